@@ -937,7 +937,7 @@ public partial class DataLinkPreviewEditDialog : Form
                     valueBoxElClass.Items.Clear();
                     foreach (uint item2 in item.SaveInfoDict.Keys)
                     {
-                        ElectricBoardClassificationItem electricBoardClassificationItem = Command.ElectricBoardManagementInfo.get_BoardClassificationItem(item2);
+                        ElectricBoardClassificationItem electricBoardClassificationItem = Command.ElectricBoardManagementInfo[item2];
                         // Classes that are unknown to the board management info are left out of
                         // the list and get no backup.
                         if (electricBoardClassificationItem != null)

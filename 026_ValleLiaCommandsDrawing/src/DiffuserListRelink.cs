@@ -37,7 +37,7 @@ namespace ValleLia.Commands.Drawing
         private DiffuserList1 Chart1Entity { get { return this.ChartEntity as DiffuserList1; } }
         private DiffuserList2 Chart2Entity { get { return this.ChartEntity as DiffuserList2; } }
 
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Entities.Drawing.SelectEntity selectEntity)
+        public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
             // The command starts directly on a preselected table only when exactly one valid table
             // is the whole selection.

@@ -36,7 +36,7 @@ namespace ValleLia.Commands.Drawing
             }
         }
 
-        public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Entities.Drawing.SelectEntity selectEntity)
+        public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
             // With nothing preselected, initialization fails. Otherwise the command works on the
             // preselection and ends after one update.

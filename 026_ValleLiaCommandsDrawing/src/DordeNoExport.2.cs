@@ -155,7 +155,7 @@ namespace ValleLia.Commands.Drawing
 		private bool ExportForPressureTest()
 		{
 			bool flag;
-			List<Marker> outputMarkerEntitiesForPressureTest = this.GetOutputMarkerEntitiesForPressureTest();
+			List<ValleLia.Entities.Drawing.Marker> outputMarkerEntitiesForPressureTest = this.GetOutputMarkerEntitiesForPressureTest();
 			// The marker list is never null here, so only its count is checked.
 			if (outputMarkerEntitiesForPressureTest.Count <= 0)
 			{
@@ -367,9 +367,9 @@ namespace ValleLia.Commands.Drawing
 			return dbEntities;
 		}
 
-		private List<Marker> GetOutputMarkerEntitiesForPressureTest()
+		private List<ValleLia.Entities.Drawing.Marker> GetOutputMarkerEntitiesForPressureTest()
 		{
-			List<Marker> markers = new List<Marker>();
+			List<ValleLia.Entities.Drawing.Marker> markers = new List<ValleLia.Entities.Drawing.Marker>();
 			// Current-view mode takes markers from the saved target settings, which is why the
 			// empty-result message points the user to the target settings. Otherwise markers are
 			// reached through the pins of the selection.
@@ -377,7 +377,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				foreach (uint num in this.GetOutputMarkerEntityIDsForPressureTest())
 				{
-					Marker item = base.FindEntity(num) as Marker;
+					ValleLia.Entities.Drawing.Marker item = base.FindEntity(num) as ValleLia.Entities.Drawing.Marker;
 					if (item == null)
 					{
 						continue;
@@ -413,7 +413,7 @@ namespace ValleLia.Commands.Drawing
 					}
 					// This is a hard cast: a linked entity that exists but is not a Marker throws
 					// instead of being skipped, unlike the as-cast in the current-view branch.
-					Marker marker = (Marker)base.FindEntity(item1.GetLinkageMarkerID());
+					ValleLia.Entities.Drawing.Marker marker = (ValleLia.Entities.Drawing.Marker)base.FindEntity(item1.GetLinkageMarkerID());
 					if (marker == null)
 					{
 						continue;

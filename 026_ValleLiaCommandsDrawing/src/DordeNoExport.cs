@@ -1034,7 +1034,7 @@ namespace ValleLia.Commands.Drawing
         /// <summary>圧力検定の目印用を表示します。</summary>
         private void HighlightTargetEntitiesForPressureTest()
         {
-            List<Marker> outputMarkerEntitiesForPressureTest = this.GetOutputMarkerEntitiesForPressureTest();
+            List<ValleLia.Entities.Drawing.Marker> outputMarkerEntitiesForPressureTest = this.GetOutputMarkerEntitiesForPressureTest();
             // Nothing is shown when there are no markers. The rubber stays hidden after the clear
             // in HighlightTargetEntities.
             if (outputMarkerEntitiesForPressureTest.Count <= 0)
@@ -1043,7 +1043,7 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                using (List<Marker>.Enumerator enumerator = outputMarkerEntitiesForPressureTest.GetEnumerator())
+                using (List<ValleLia.Entities.Drawing.Marker>.Enumerator enumerator = outputMarkerEntitiesForPressureTest.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {

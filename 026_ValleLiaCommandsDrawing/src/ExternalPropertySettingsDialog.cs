@@ -1039,6 +1039,31 @@ namespace ValleLia.Commands.Drawing
 			}
 		}
 
+		/// <summary>
+		/// Adds a new reading setup at the end, named by the user, starting from the default items,
+		/// keys, disabled entities, category type and output flag this dialog was opened with.
+		/// </summary>
+		private void NewAddToolStripMenuItem_Click(object sender, System.EventArgs e)
+		{
+			string newName = "新規";
+			int count = 1;
+			while (this.externalPropertyItemsList.Contains(newName))
+			{
+				count = count + 1;
+				newName = string.Format("{0}({1})", "新規", count);
+			}
+			System.Collections.Specialized.StringCollection names = this.externalPropertyItemsList.GetNames();
+			DialogResult result = ValleLia.Forms.NameInputDialog.Show("読み込み方法の追加", "名前", newName, names, ref newName);
+			if (result == DialogResult.OK)
+			{
+				this.externalPropertyItemsList.Add(newName, this.defaultExternalPropertyItems.Clone(), this.defaultExternalPropertyKeys.Clone(),
+					this.defaultDisableEntities.Clone(), this.defaultCategoryType, !this.defaultCanOutput);
+				this.settingValueBox.Items.Add(newName);
+				this.settingValueBox.SelectedIndex = this.settingValueBox.Items.Count - 1;
+			}
+			System.GC.KeepAlive(this);
+		}
+
 		private void OrderToolStripMenuItem_Click(object sender, System.EventArgs e)
 		{
 			OptionSortSetNameDialog dialog = new OptionSortSetNameDialog();

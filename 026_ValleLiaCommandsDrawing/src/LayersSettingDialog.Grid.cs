@@ -337,6 +337,34 @@ namespace ValleLia.Commands.Drawing
             list.Add(this.textBoxFilter, 0);
         }
 
+        // Draws the set sides of each target's style on its cell; false when one could not be drawn.
+        bool ApplyBorders(SpreadsheetGear.IWorksheet worksheet, List<BorderStyleTarget> targets)
+        {
+            bool result = true;
+            foreach (BorderStyleTarget target in targets)
+            {
+                CellStyle style = target.Style;
+                if (style == null)
+                {
+                    continue;
+                }
+                result &= ApplyBorderSide(worksheet, target, SpreadsheetGear.BordersIndex.EdgeTop, style.Top);
+                result &= ApplyBorderSide(worksheet, target, SpreadsheetGear.BordersIndex.EdgeBottom, style.Bottom);
+                result &= ApplyBorderSide(worksheet, target, SpreadsheetGear.BordersIndex.EdgeLeft, style.Left);
+                result &= ApplyBorderSide(worksheet, target, SpreadsheetGear.BordersIndex.EdgeRight, style.Right);
+            }
+            return result;
+        }
+
+        bool ApplyBorderSide(SpreadsheetGear.IWorksheet worksheet, BorderStyleTarget target, SpreadsheetGear.BordersIndex index, BorderStyle side)
+        {
+            if (side == null)
+            {
+                return true;
+            }
+            return ApplyBorder(worksheet, target.RowIndex, target.ColumnIndex, index, side.LineStyle, side.BorderWeight, side.BorderColor);
+        }
+
         // Text cells edit plain text: the key handling of the grid stays with the grid.
         void dataGridView_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {

@@ -206,7 +206,11 @@ namespace ValleLia.Commands.Drawing
             allMask = CreateMaskItem("全体", layerMask, externalLayerMask, externalGroupMask);
             TreeNode node = treeViewMask.Nodes.Add("全体");
             node.ImageIndex = node.SelectedImageIndex = 0;
-            node.Tag = new TreeNodeTag { Mask = allMask };
+            // The dialog opens on the all mask unless a layout or viewport is made active.
+            node.Tag = new TreeNodeTag { Mask = allMask, Checked = true };
+            activeMask = allMask;
+            selectedMasks.Clear();
+            selectedMasks.Add(allMask);
         }
 
         // A layout goes under its tab group's node (made on first use), its viewports under it.
@@ -299,6 +303,24 @@ namespace ValleLia.Commands.Drawing
             activeMask = found;
             selectedMasks.Clear();
             selectedMasks.Add(found);
+            ClearTreeNodeChecked(treeViewMask.Nodes);
+            CheckMaskNode(treeViewMask.Nodes, found);
+        }
+
+        // Checks and selects the tree node of the mask.
+        void CheckMaskNode(TreeNodeCollection nodes, MaskItem maskItem)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                TreeNodeTag tag = node.Tag as TreeNodeTag;
+                if (tag != null && tag.Mask == maskItem)
+                {
+                    tag.Checked = true;
+                    treeViewMask.SelectedNode = node;
+                    return;
+                }
+                CheckMaskNode(node.Nodes, maskItem);
+            }
         }
 
         // Writes the edited masks and the edited layers back to the drawing.

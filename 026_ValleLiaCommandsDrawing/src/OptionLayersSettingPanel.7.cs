@@ -266,7 +266,7 @@ namespace ValleLia.Commands.Drawing
             if (layerCreateItems.Items.Count == 1 && layerCreateItems.Items[0].LayerGroups == null)
             {
                 layerCreateItems.Items[0].LayerGroups = new LayerGroups();
-                var provider = data.DocumentSettings;
+                var provider = data.DatabaseSettings;
                 layerCreateItems.Items[0].LayerGroups.Load(provider);
             }
 
@@ -581,7 +581,7 @@ namespace ValleLia.Commands.Drawing
                     //レイヤ、レイヤグループ上での右クリックは、メニューを呼び出す
                     //Right-click on the layer or layer group to call the menu
 
-                    ValueList divisionValues = ApplicationData.ValueLists["ChangeLayerDialog.Division"];
+                    ValueList divisionValues = Application.ValueLists["ChangeLayerDialog.Division"];
 
                     Point p = Control.MousePosition;
                     p = dataGridView.PointToClient(p);

@@ -549,6 +549,183 @@ namespace ValleLia.Commands.Drawing
             SortLayer();
         }
 
+        // Gives the layer the folder's value of the tab's folder key (its group or its file);
+        // a key that a folder cannot set leaves the layer where it is.
+        bool SetFolderKey(LayerItem layerItem, FolderItem folder)
+        {
+            switch (folderKey1)
+            {
+                case "グループ":
+                    layerItem.GroupName = folder.Name;
+                    layerItem.GroupIndex = GetGroupIndex(folder.Name);
+                    return true;
+                case "ファイル名":
+                    layerItem.Filename = folder.Name;
+                    return true;
+            }
+            return false;
+        }
+
+        // Dropped layers go into the target folder.
+        void MoveItems(FolderItem targetFolder, List<Item> items)
+        {
+            if (targetFolder == null)
+            {
+                return;
+            }
+            bool moved = false;
+            foreach (Item item in items)
+            {
+                LayerItem layerItem = item as LayerItem;
+                if (layerItem != null && layerItem.ExternalID == 0 && layerItem.Parent != targetFolder && SetFolderKey(layerItem, targetFolder))
+                {
+                    moved = true;
+                }
+            }
+            if (moved)
+            {
+                UpdateGroupNames();
+                SortLayer();
+            }
+        }
+
+        // Pasted layers are new layers in the target folder, named after their source with a
+        // number where the name is taken: "Wall", "Wall(2)", "Wall(3)".
+        void CopyItems(FolderItem targetFolder, List<Item> items)
+        {
+            if (targetFolder == null)
+            {
+                return;
+            }
+            List<string> names = new List<string>();
+            foreach (LayerItem layerItem in layerItems)
+            {
+                if (layerItem.ExternalID == 0)
+                {
+                    names.Add(layerItem.Name);
+                }
+            }
+            foreach (Item item in items)
+            {
+                LayerItem source = item as LayerItem;
+                if (source == null)
+                {
+                    continue;
+                }
+                string name = source.Name;
+                for (int number = 2; names.Contains(name); number++)
+                {
+                    name = source.Name + "(" + number + ")";
+                }
+                names.Add(name);
+                LayerItem copy = AddLayerItem(0, NextLayerID(), name, source.PenColor, source.PenWidth, source.PenPattern, source.SinglePenWidth, source.SinglePenPattern, source.CGColor,
+                    source.PurposeName, source.PartsSubSetName, source.GroupName, 0, source.Category, source.Filename, source.Division,
+                    source.SearchPoint, source.HideOfCreateLayout, source.UseNotSearchColor, source.NotSearchColor);
+                SetFolderKey(copy, targetFolder);
+                copy.New = true;
+                layerItems.Add(copy);
+            }
+            UpdateGroupNames();
+            SortLayer();
+        }
+
+        // The kind of a facility layer's purpose, as the layer dialog takes it: 0 none or
+        // unknown, 2 pipe, 3 duct, 10 electric (the purpose infos tell no electric sub kinds).
+        int GetPurposeType(LayerItem layerItem)
+        {
+            if (layerItem.Category != LayerInfo.LayerCategory.Facilities && layerItem.Category != LayerInfo.LayerCategory.FacilityEquipment)
+            {
+                return 0;
+            }
+            if (purposeInfos == null || string.IsNullOrEmpty(layerItem.PurposeName) || !purposeInfos.Infos.ContainsKey(layerItem.PurposeName))
+            {
+                return 0;
+            }
+            PurposeInfo purposeInfo = purposeInfos.Infos[layerItem.PurposeName];
+            if (purposeInfo.IsPipe())
+            {
+                return 2;
+            }
+            if (purposeInfo.IsDuct())
+            {
+                return 3;
+            }
+            if (purposeInfo.IsElectric())
+            {
+                return 10;
+            }
+            return 0;
+        }
+
+        // Builds the rows' items from the layer infos of the chosen layer set (the reverse of
+        // UpdateLayerInfos). The items are numbered, so that each has an ID of its own.
+        void SetTreeData()
+        {
+            layerItems = new List<LayerItem>();
+            rootFolder = new FolderItem(this);
+            rootFolder.Name = "";
+            externalRootFolder = new FolderItem(this);
+            externalRootFolder.Name = "";
+            LayerInfos infos = CurrentLayerInfos;
+            if (infos == null)
+            {
+                return;
+            }
+            initializing = true;
+            uint id = 0;
+            foreach (LayerInfo info in infos.Infos.Values)
+            {
+                id++;
+                LayerItem item = AddLayerItem(0, id, info.Name, info.PenColor, info.PenWidth, info.PenPattern, info.SinglePenWidth, info.SinglePenPattern, info.CgColor,
+                    info.PurposeName, info.PartsSubSetName, info.GroupName, 0, info.Category, info.Filename, info.Division,
+                    info.SearchPoint, info.HideOfCreateLayout, info.UseNotSearchColor, info.NotSearchColor);
+                layerItems.Add(item);
+            }
+            initializing = false;
+            UpdateGroupNames();
+            foreach (LayerItem item in layerItems)
+            {
+                item.GroupIndex = GetGroupIndex(item.GroupName);
+            }
+        }
+
+        // The items of the panel are numbered from 1; a new one takes the next number.
+        uint NextLayerID()
+        {
+            uint id = 0;
+            foreach (LayerItem layerItem in layerItems)
+            {
+                id = System.Math.Max(id, layerItem.ID);
+            }
+            return id + 1;
+        }
+
+        // The category column shows the layer's category, measured like the division column.
+        void DrawEntityCategoryCell(Item item, DataGridViewCellPaintingEventArgs e, System.Drawing.Color foreColor, System.Drawing.Color backColor)
+        {
+            LayerItem li = item as LayerItem;
+            System.Drawing.Rectangle cellRect = e.CellBounds;
+            if (li == null)
+            {
+                ValleLia.Forms.ControlPaint.FillRectangle(e.Graphics, cellRect, backColor);
+                return;
+            }
+            string name;
+            switch (li.Category)
+            {
+                case LayerInfo.LayerCategory.General: name = "汎用"; break;
+                case LayerInfo.LayerCategory.Architecture: name = "建築"; break;
+                case LayerInfo.LayerCategory.Facility: name = "設備"; break;
+                default: name = li.Category.ToString(); break;
+            }
+            ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, name, e.CellStyle.Font, cellRect, foreColor, backColor);
+            int width = ValleLia.Forms.ControlPaint.MeasureTextItem(name, e.CellStyle.Font).Width;
+            if (!columnMaxWidths.ContainsKey(7) || columnMaxWidths[7] < width)
+            {
+                columnMaxWidths[7] = width;
+            }
+        }
+
         // True when the folder or one of its sub folders holds a layer.
         bool HaveFolderChild(FolderItem folderItem)
         {

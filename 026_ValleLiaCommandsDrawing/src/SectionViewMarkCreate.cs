@@ -155,6 +155,46 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// Builds the mark of the section view on the picked view: the size from the panel, the
+		/// text from the format panel, and the place and direction from the section view's range
+		/// as seen on the picked view (UpdateForViewportClip). With nothing picked it returns null;
+		/// when the section view gives no range on that view it returns null with msg set.
+		/// </summary>
+		private Entities.Drawing.SectionViewMark CreateEntity( SelectedViewport item, ref string msg )
+		{
+			if ( item == null || item.Viewport == null )
+				return null;
+
+			Entities.Drawing.SectionViewMark mark = CreateEntity( typeof( Entities.Drawing.SectionViewMark ) ) as Entities.Drawing.SectionViewMark;
+			if ( mark == null )
+				return null;
+
+			mark.TargetViewportID = sectionView.ID;
+			mark.MarkLength = panel.MarkLength;
+			mark.MarkArrowW = panel.MarkArrowW;
+			mark.MarkArrowL = panel.MarkArrowL;
+
+			TextFormatSetting textFormat = formatPanel.TextFormatSetting;
+			if ( textFormat != null )
+			{
+				mark.TextFamilyName = textFormat.FamilyName;
+				mark.TextBold = textFormat.Bold;
+				mark.TextItalic = textFormat.Italic;
+				mark.TextSize = textFormat.TextSize;
+				mark.TextMagnification = textFormat.Magnification;
+				mark.TextSpace = textFormat.Space;
+			}
+			mark.TextBackground = formatPanel.TextBackground;
+
+			if ( !mark.UpdateForViewportClip( item.Viewport ) )
+			{
+				msg = "選択したビューに断面図記号を作図できません";
+				return null;
+			}
+			return mark;
+		}
+
+		/// <summary>
 		/// With no view under the cursor this still runs CreateEntity with null.
 		/// </summary>
 		private void Panel_ParamChanged( object sender, EventArgs e )

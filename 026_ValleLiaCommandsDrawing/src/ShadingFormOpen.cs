@@ -92,7 +92,7 @@ namespace ValleLia.Commands.Drawing
 
             this.rubberLine = new Cylinder
             {
-                PenColor = SystemColorNo.Rubber,
+                PenColor = (short)SystemColorNo.Rubber,
                 PenPattern = SytemPenPatternNo.Pattern1,
                 PenWidth = SystemPenWidthNo.Pen1,
                 Paint = PaintFlags.JustOnOff
@@ -100,7 +100,7 @@ namespace ValleLia.Commands.Drawing
             this.rubberLine.ShapeOfLower.Radius = 100;
             this.rubberArrow = new CylinderLean
             {
-                PenColor = SystemColorNo.Rubber,
+                PenColor = (short)SystemColorNo.Rubber,
                 PenPattern = SytemPenPatternNo.Pattern1,
                 PenWidth = SystemPenWidthNo.Pen1,
                 Paint = PaintFlags.JustOnOff

@@ -693,5 +693,68 @@ namespace ValleLia.Commands.Drawing
 
             return cutLayerMask;
         }
+
+        /// <summary>
+        /// The layer entity counts of the selected scenes added up into one counter (layer ID to
+        /// the number of entities over all scenes).
+        /// </summary>
+        UInt32Counter GetEntityList(List<UInt32Counter> entityScenes)
+        {
+            UInt32Counter result = new UInt32Counter();
+
+            foreach (UInt32Counter entityCounter in entityScenes)
+            {
+                foreach (KeyValuePair<uint, int> pair in entityCounter)
+                {
+                    result[pair.Key] = result.GetCount(pair.Key) + pair.Value;
+                }
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// The same sum for one external reference: its layer counts in every selected scene.
+        /// </summary>
+        UInt32Counter GetEntityExternalList(uint externalID, List<Dictionary<uint, UInt32Counter>> entityExternalScenes)
+        {
+            List<UInt32Counter> entityScenes = new List<UInt32Counter>();
+
+            foreach (Dictionary<uint, UInt32Counter> entityExternals in entityExternalScenes)
+            {
+                UInt32Counter entityCounter;
+                if (entityExternals.TryGetValue(externalID, out entityCounter))
+                {
+                    entityScenes.Add(entityCounter);
+                }
+            }
+
+            return GetEntityList(entityScenes);
+        }
+
+        /// <summary>
+        /// A layer that holds entities in some of the selected scenes but none in another has no
+        /// single opacity over all of them, so it becomes multi value (-1); a disabled layer (-2)
+        /// stays disabled.
+        /// </summary>
+        void SetOpacitiesItemForScenesWithoutLayers(ShadingLayersSettingDialog.OpacitiesItem opacities, List<UInt32Counter> entityScenes, UInt32Counter entityCounter)
+        {
+            foreach (uint layerID in entityCounter.Keys)
+            {
+                if (entityCounter.GetCount(layerID) == 0 || opacities[layerID] == -2)
+                {
+                    continue;
+                }
+
+                foreach (UInt32Counter entityScene in entityScenes)
+                {
+                    if (entityScene.GetCount(layerID) == 0)
+                    {
+                        opacities[layerID] = -1; // multi value
+                        break;
+                    }
+                }
+            }
+        }
     }
 }

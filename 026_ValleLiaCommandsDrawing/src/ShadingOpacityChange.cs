@@ -8,6 +8,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using ValleLia.Entities.Drawing;
 using Layer = ValleLia.Drawing.Layer;
+using ExternalReferenceDatabases = ValleLia.Databases.ExternalReferenceDatabases;
 
 namespace ValleLia.Commands.Drawing
 {

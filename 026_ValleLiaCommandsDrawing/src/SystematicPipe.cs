@@ -97,7 +97,7 @@ namespace ValleLia.Commands.Drawing
                 // Looks at the joints of the pipe that fent connects to. Whichever side of that
                 // pipe contains fent is copied into beforeJoint, so this object always describes
                 // fent's side through beforeJoint, never through nextJoint.
-                bool flag = pipe.GetJoints(ref quanE, ref quanB, ref joiningMethod2, ref joiningMethod, ref beginConnect, ref endConnect, ref beginings, ref ends, ref plugs2, ref plugs, false);
+                bool flag = pipe.GetJoints(ref quanE, ref quanB, ref joiningMethod2, ref joiningMethod, ref beginConnect, ref endConnect, ref beginings, ref ends, ref plugs2, ref plugs, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
 
                 if (flag && quanE != null)
                 {
@@ -204,7 +204,7 @@ namespace ValleLia.Commands.Drawing
                     Matrix matrix1 = new Matrix();
                     Matrix matrix = new Matrix();
 
-                    bool flag = fent.GetJoints(ref quanE, ref quanB, ref method, ref method1, ref facilityEntity1, ref facilityEntity, ref matrix1, ref matrix, ref quanEP, ref quanBP, false);
+                    bool flag = fent.GetJoints(ref quanE, ref quanB, ref method, ref method1, ref facilityEntity1, ref facilityEntity, ref matrix1, ref matrix, ref quanEP, ref quanBP, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
                     if (flag)
                     {
                         // The joint lists from GetJoints come in drawing order. With reverse flow,

@@ -938,6 +938,47 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
     }
 
     /// <summary>
+    /// Writes the grid back: each system's Output from its check box (a hidden row is never
+    /// output), the systems in the grid's order, and the edited input values. With no system
+    /// checked the close is cancelled once so the user can choose.
+    /// </summary>
+    private void okButton_Click(object sender, EventArgs e)
+    {
+        if (systematics != null)
+        {
+            string[] order = new string[dataGridView.Rows.Count];
+            bool anyOutput = false;
+            for (int i = 0; i < dataGridView.Rows.Count; i++)
+            {
+                Systematic systematic = dataGridView.Rows[i].Tag as Systematic;
+                if (systematic != null)
+                {
+                    systematic.Output = dataGridView.Rows[i].Visible && (bool)dataGridView.Rows[i].Cells[0].Value;
+                    anyOutput |= systematic.Output;
+                }
+                order[i] = dataGridView.Rows[i].Cells[1].Value.ToString();
+            }
+            if (anyOutput)
+            {
+                systematics.Sort(order);
+            }
+            else
+            {
+                Application.MessageBox.ShowError("请选择要输出系统");
+                cancelClose = true;
+            }
+        }
+        if (inputDic != null)
+        {
+            for (int i = 0; i < dataGridView1.Rows.Count; i++)
+            {
+                string key = dataGridView1[0, i].Value.ToString();
+                inputDic[key] = dataGridView1[1, i].Value != null ? dataGridView1[1, i].Value.ToString() : "";
+            }
+        }
+    }
+
+    /// <summary>
     /// Runs on every close. cancelClose keeps the dialog open once and then resets itself. Any
     /// result other than Cancel, including Abort from the template edit button, saves custom
     /// templates and writes all remembered settings.

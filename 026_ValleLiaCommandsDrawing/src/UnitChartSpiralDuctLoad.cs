@@ -122,7 +122,7 @@ namespace ValleLia.Commands.Drawing
                     }
                     SystematicPipeForSpiralDuct systematicPipeForSpiralDuct = (SystematicPipeForSpiralDuct)systematicPipe;
 
-                    ushort number = systematicPipeForSpiralDuct.Number;
+                    ushort number = (ushort)systematicPipeForSpiralDuct.Number;
                     // The number is unsigned, so only 0 is skipped; run names are built as
                     // "<name>-<number>".
                     if(number <= 0) {
@@ -161,7 +161,7 @@ namespace ValleLia.Commands.Drawing
                                 }
                                 SystematicPipeForSpiralDuct systematicPipeForSpiralDuct2 = (SystematicPipeForSpiralDuct)systematicPipe2;
 
-                                ushort number2 = systematicPipeForSpiralDuct2.Number;
+                                ushort number2 = (ushort)systematicPipeForSpiralDuct2.Number;
                                 if(number2 <= 0) {
                                     continue;
                                 }
@@ -1086,7 +1086,7 @@ namespace ValleLia.Commands.Drawing
                 text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
                 double a = System.Math.Tan(Angle.ToRadian(30));
 
-                DrawingSurface surface = text.OwnerDrawingSurface;
+                IDrawingSurface surface = text.OwnerDrawingSurface;
 
                 #region 位置关系
                 Point textVector = text.Vector;
@@ -1222,7 +1222,7 @@ namespace ValleLia.Commands.Drawing
                 if(viewport != null) {
                     double a = System.Math.Tan(Angle.ToRadian(30));
 
-                    DrawingSurface surface = text.OwnerDrawingSurface;
+                    IDrawingSurface surface = text.OwnerDrawingSurface;
 
                     Point textVector = text.Vector;
                     Point offset = new Point(10 / a, -10, 0);

@@ -453,7 +453,7 @@ namespace ValleLia.Commands.Drawing
 				ref readonly ValleLia.Math.Point pt = ref selectPoint[0].Point;
 				// After the first pick, that point becomes the base for rubber-band feedback
 				// toward the second point.
-				selectPoint.SetBasePoint(in pt);
+				selectPoint.SetBasePoint(pt);
 			}
 			else
 			{

@@ -66,7 +66,7 @@ namespace ValleLia.Commands.Drawing
       ///パネル
 
       {
-        String[] viewNames = GetViewportNames( Database, true );
+        var viewNames = GetViewportNames( Database, true );
         ViewportCreateOfPlanePanel p = new ViewportCreateOfPlanePanel( viewNames );
         panel = p;
         AddPanel( p, 20 );

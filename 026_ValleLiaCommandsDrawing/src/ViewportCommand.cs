@@ -358,30 +358,30 @@ namespace ValleLia.Commands.Drawing
 
             // Left-anchored alignments negate the horizontal shift, centre-anchored ones cancel
             // it, and every other alignment keeps the positive half delta.
-            if (viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.BottomLeft
-             || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.TopLeft
-             || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.MiddleLeft)
+            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.BottomLeft
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopLeft
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleLeft)
             {
                 offsetX = -offsetX;
             }
-            else if (viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.BottomCenter
-                  || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.TopCenter
-                  || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.Default)
+            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.BottomCenter
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopCenter
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Default)
             {
                 offsetX = 0.0f;
             }
 
             // Same rule vertically: top anchors negate the shift, middle anchors and Default
             // cancel it, and the rest keep it.
-            if (viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.TopRight
-             || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.TopLeft 
-             || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.TopCenter)
+            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopRight
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopLeft 
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopCenter)
             {
                 offsetY = -offsetY;
             }
-            else if (viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.MiddleLeft 
-                  || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.MiddleRight 
-                  || viewportEntity.BaseAlignment == Entities.Drawing.Viewport.Alignment.Default)
+            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleLeft 
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleRight 
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Default)
             {
                 offsetY = 0.0f;
             }

@@ -231,9 +231,9 @@ namespace ValleLia.Commands.Drawing
 					}
 				}
 
-				RubberOfPrimitive rubberItem0 = rubberItem;
-				if(rubberItem0.Visible) {
-					rubberItem0.Visible = false;
+				RubberOfPrimitive rubberItemH = rubberItem;
+				if(rubberItemH.Visible) {
+					rubberItemH.Visible = false;
 					SetRedrawRubber();
 				}
 				return;

@@ -13,7 +13,7 @@ using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Drawing
 {
-	using Primitives;
+	using Primitives = ValleLia.Primitives;
 
 	/// <summary>
 	/// Command that flattens a view's content into plain 2D shapes and places them as a new view at

@@ -148,8 +148,8 @@ namespace ValleLia.Commands.Drawing
 				Point point3 = this.modelPoint;
 				Matrix matrix = view.Matrix;
 				point3.op_MultiplicationAssignment(matrix);
-				Point scale = this.viewport.Scale;
-				point3.op_MultiplicationAssignment(scale);
+				double scale = this.viewport.Scale;
+				point3 *= scale;
 				Point point4 = point2 - point3;
 				this.viewport.Offset = point4;
 				this.viewport.SaveOffsetByCurrentScrollPosition();

@@ -339,7 +339,9 @@ namespace ValleLia.Commands.Drawing
 		public enum Type
 		{
 			TwoPoints,
-			Center
+			Center,
+			// ViewportPolygonise reads the two-point (vertex) approach under this name
+			Size = TwoPoints
 		}
 	}
 }

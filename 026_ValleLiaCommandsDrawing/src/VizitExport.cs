@@ -36,8 +36,8 @@ namespace ValleLia.Commands.Drawing
 		bool isOrigin_Click = false;
 		string filePath = null;
 		string fileName = null;
-		Point basePoint = null;
-		Point externalbasePoint = null;
+		Point basePoint = default;
+		Point externalbasePoint = default;
 		int divideLevel = 3;
 
 		bool isNoExportPropertyInfo = false;  // プロパティ情報を出力しない付加情報

@@ -1,5 +1,4 @@
 using static ValleLia.Application;
-using ValleLia.Commands.Drawing.FacilityDrawing;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities;
@@ -21,7 +20,7 @@ using System.Xml;
 using ValleLia.Primitives;
 using ValleLia.Math;
 using ValleLia.Entities.Architecture;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Text = ValleLia.Entities.General.Text;
 

@@ -665,7 +665,7 @@ namespace ValleLia.Commands.Drawing
 					text = "";
 					if (this.dataGridView.Rows[i].Tag != null)
 					{
-						text = YFabricateData.get_SystematicDicKey(((YSystematic)this.dataGridView.Rows[i].Tag).NumberingType);
+						text = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(((YSystematic)this.dataGridView.Rows[i].Tag).NumberingType);
 					}
 					// Cells[1] is read with ToString, so every existing row needs a non-null name
 					// value here.
@@ -681,16 +681,16 @@ namespace ValleLia.Commands.Drawing
 				{
 					// A fabrication row is shown only while its box is checked. A None row is
 					// shown if either the fabrication box or the unit box is checked.
-					if (this.checkBoxPipeFabricate.Checked || ((systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeFabricate) && (this.checkBoxPipeUnit.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.None))))
+					if (this.checkBoxPipeFabricate.Checked || ((systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeFabricate) && (this.checkBoxPipeUnit.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None))))
 					{
 						// A unit row is shown only while its box is checked. A None row needs the
 						// fabrication box or the unit box checked here as well.
-						if (this.checkBoxPipeUnit.Checked || ((systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeUnit) && (this.checkBoxPipeFabricate.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.None))))
+						if (this.checkBoxPipeUnit.Checked || ((systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit) && (this.checkBoxPipeFabricate.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None))))
 						{
 							// A group row depends only on its own checkbox.
-							if (this.checkBoxPipeGroup.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeGroup))
+							if (this.checkBoxPipeGroup.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeGroup))
 							{
-								rowIndex = this.dataGridView.Rows.Add(new object[] { systematic.Output, systematic.Name, YFabricateData.GetNumberingTypeName(systematic.NumberingType) });
+								rowIndex = this.dataGridView.Rows.Add(new object[] { systematic.Output, systematic.Name, ValleLia.Entities.Facility.YFabricateData.GetNumberingTypeName(systematic.NumberingType) });
 								if (rowIndex >= 0)
 								{
 									this.dataGridView.Rows[rowIndex].Tag = systematic;
@@ -760,25 +760,25 @@ namespace ValleLia.Commands.Drawing
 				string name = null;
 				foreach (YSystematic systematic in this.systematicList)
 				{
-					if (this.checkBoxPipeFabricate.Checked || ((systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeFabricate) && (this.checkBoxPipeUnit.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.None))))
+					if (this.checkBoxPipeFabricate.Checked || ((systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeFabricate) && (this.checkBoxPipeUnit.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None))))
 					{
-						if (this.checkBoxPipeUnit.Checked || ((systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeUnit) && (this.checkBoxPipeFabricate.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.None))))
+						if (this.checkBoxPipeUnit.Checked || ((systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit) && (this.checkBoxPipeFabricate.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None))))
 						{
-							if (this.checkBoxPipeGroup.Checked || (systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeGroup))
+							if (this.checkBoxPipeGroup.Checked || (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeGroup))
 							{
 								name = systematic.Name;
 								// For numbering kinds other than fabrication, the text after the
 								// last "-" is dropped to form the group name. For example, "A-1-3"
 								// becomes "A-1", and with its type name added it becomes
 								// "A-1(type)".
-								if (systematic.NumberingType != YFabricateData.NumberingTypeFlag.PipeFabricate)
+								if (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeFabricate)
 								{
 									if (name.Contains("-"))
 									{
 										name = systematic.Name.Substring(0, name.LastIndexOf("-"));
 									}
 								}
-								typeName = YFabricateData.GetNumberingTypeName(systematic.NumberingType);
+								typeName = ValleLia.Entities.Facility.YFabricateData.GetNumberingTypeName(systematic.NumberingType);
 								if (!string.IsNullOrEmpty(typeName))
 								{
 									name = name + "(" + typeName + ")";
@@ -1015,7 +1015,7 @@ namespace ValleLia.Commands.Drawing
 		/// checkboxes. noEvent stops this from running while the constructor loads the saved
 		/// checkbox states.
 		/// </summary>
-		private void UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag numberingType)
+		private void UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
 		{
 			if (!this.noEvent)
 			{
@@ -1395,17 +1395,17 @@ namespace ValleLia.Commands.Drawing
 
 		private void CheckBoxPipeFabricate_CheckedChanged(object sender, EventArgs e)
 		{
-			this.UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.PipeFabricate);
+			this.UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeFabricate);
 		}
 
 		private void CheckBoxPipeUnit_CheckedChanged(object sender, EventArgs e)
 		{
-			this.UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.PipeUnit);
+			this.UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit);
 		}
 
 		private void CheckBoxPipeGroup_CheckedChanged(object sender, EventArgs e)
 		{
-			this.UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.PipeGroup);
+			this.UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeGroup);
 		}
 
 		private void RadioButtonList_CheckedChanged(object sender, EventArgs e)

@@ -18,7 +18,7 @@ namespace ValleLia.Commands.Drawing
     public class YFabricateNumberDelete : Command
     {
         YFabricateNumberDeletePanel panel;
-        YFabricateData.NumberingTypeFlag panelNumberingType;
+        ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag panelNumberingType;
         SelectEntity selectEntity;
         List<RubberOfRouteText> rubberItems;
 
@@ -209,7 +209,7 @@ namespace ValleLia.Commands.Drawing
 
                 if (panel.OtherChecked)
                 {
-                    if (fe.get_FabricateData(YFabricateData.NumberingTypeFlag.Default) != null)
+                    if (fe.get_FabricateData(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Default) != null)
                     {
                         return true;
                     }
@@ -217,7 +217,7 @@ namespace ValleLia.Commands.Drawing
 
                 if (panel.PipeGroupChecked)
                 {
-                    if (fe.get_FabricateData(YFabricateData.NumberingTypeFlag.PipePeace) != null)
+                    if (fe.get_FabricateData(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipePeace) != null)
                     {
                         return true;
                     }
@@ -225,7 +225,7 @@ namespace ValleLia.Commands.Drawing
 
                 if (panel.PipeSingleChecked)
                 {
-                    if (fe.get_FabricateData(YFabricateData.NumberingTypeFlag.PipeStick) != null)
+                    if (fe.get_FabricateData(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeStick) != null)
                     {
                         return true;
                     }
@@ -286,21 +286,21 @@ namespace ValleLia.Commands.Drawing
         {
             if (panel == null)
             {
-                panelNumberingType = YFabricateData.NumberingTypeFlag.Default;
+                panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Default;
                 return;
             }
 
             if (panel.PipeGroupChecked)
             {
-                panelNumberingType = YFabricateData.NumberingTypeFlag.PipePeace;
+                panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipePeace;
             }
             else if (panel.PipeSingleChecked)
             {
-                panelNumberingType = YFabricateData.NumberingTypeFlag.PipeStick;
+                panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeStick;
             }
             else
             {
-                panelNumberingType = YFabricateData.NumberingTypeFlag.Default;
+                panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Default;
             }
         }
 

@@ -8,8 +8,7 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.YFabricateData;
-using ValleLia.Entities.Map;
+using static ValleLia.Entities.Facility.YFabricateData;
 using ValleLia.Forms;
 using Point = ValleLia.Math.Point;
 

@@ -7,12 +7,9 @@ using ValleLia.Tools;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
-using ValleLia.Entities.Facility.YFabricateData;
+using static ValleLia.Entities.Facility.YFabricateData;
 using ValleLia.Entities.Drawing;
-using ValleLia.Entities.Map;
-using Shading = ValleLia.Shading.Shading;
 using System.Windows.Forms;
-using ValleLia.Drawing.FindGlueMarks;
 using Point = ValleLia.Math.Point;
 
 
@@ -102,8 +99,8 @@ namespace ValleLia.Commands.Drawing
                                 edit = true;
                                 if(!ducts.Delete && !systematic.Delete)
                                 {
-                                    entity.set_SystematicName(YFabricateData.NumberingTypeFlag.Systematics, ducts.Name);
-                                    entity.set_SystematicNumber(YFabricateData.NumberingTypeFlag.Systematics, ducts.Number);
+                                    entity.set_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Systematics, ducts.Name);
+                                    entity.set_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Systematics, ducts.Number);
                                     entity.YFablicateDuctUnit = true;
                                 }
                                 else

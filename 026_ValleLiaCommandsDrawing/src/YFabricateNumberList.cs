@@ -24,7 +24,7 @@ namespace ValleLia.Commands.Drawing
 
         private YSystematics ySystematics;
 
-        private YFabricateData.NumberingTypeFlag dialogNumberingType;
+        private ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag dialogNumberingType;
 
         private List<RubberOfRouteText> rubberItems;
 
@@ -52,10 +52,10 @@ namespace ValleLia.Commands.Drawing
                 }
             }
 
-            string systematicDicKey = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.Pipe);
-            string systematicDicKey2 = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.Sprinkler);
-            string systematicDicKey3 = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.None);
-            dialogNumberingType = YFabricateData.NumberingTypeFlag.None;
+            string systematicDicKey = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe);
+            string systematicDicKey2 = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Sprinkler);
+            string systematicDicKey3 = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None);
+            dialogNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None;
             ySystematicList = null;
             ySystematics = null;
             // Buffering wraps the three or four FindEntities scans below so they work on the same
@@ -66,7 +66,7 @@ namespace ValleLia.Commands.Drawing
                 ySystematicList = new List<YSystematic>();
                 // This local shadows the field, which stays null in pipe mode; only the flat list
                 // is handed to the dialog.
-                YSystematics ySystematics = new YSystematics(YFabricateData.NumberingTypeFlag.None);
+                YSystematics ySystematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None);
                 ySystematics.Add(base.FindEntities());
                 if (systematicOrder != null)
                 {
@@ -82,7 +82,7 @@ namespace ValleLia.Commands.Drawing
                 // The list is built in fixed group order: unnumbered systems first, then pipe,
                 // then sprinkler.
                 ySystematicList.AddRange(ySystematics.ToList());
-                YSystematics ySystematics2 = new YSystematics(YFabricateData.NumberingTypeFlag.Pipe);
+                YSystematics ySystematics2 = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe);
                 ySystematics2.Add(base.FindEntities());
                 if (systematicOrder != null)
                 {
@@ -93,7 +93,7 @@ namespace ValleLia.Commands.Drawing
                     YSystematics.Sort(ySystematics2, null);
                 }
                 ySystematicList.AddRange(ySystematics2.ToList());
-                YSystematics ySystematics3 = new YSystematics(YFabricateData.NumberingTypeFlag.Sprinkler);
+                YSystematics ySystematics3 = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Sprinkler);
                 ySystematics3.Add(base.FindEntities());
                 if (systematicOrder != null)
                 {
@@ -187,14 +187,14 @@ namespace ValleLia.Commands.Drawing
                     YSystematic ySystematic = comboBoxWithHeadline.Items[comboBoxWithHeadline.SelectedIndex] as YSystematic;
                     if (ySystematic != null)
                     {
-                        YFabricateData.NumberingTypeFlag numberingTypeFlag = dialogNumberingType;
-                        if (YFabricateData.get_SystematicDicKey(ySystematic.NumberingType) != YFabricateData.get_SystematicDicKey(numberingTypeFlag))
+                        ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingTypeFlag = dialogNumberingType;
+                        if (ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ySystematic.NumberingType) != ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(numberingTypeFlag))
                         {
                             // Any type other than Pipe or Sprinkler is shown as the unnumbered
                             // group.
-                            if (YFabricateData.NumberingTypeFlag.Pipe != ySystematic.NumberingType && YFabricateData.NumberingTypeFlag.Sprinkler != ySystematic.NumberingType)
+                            if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe != ySystematic.NumberingType && ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Sprinkler != ySystematic.NumberingType)
                             {
-                                dialogNumberingType = YFabricateData.NumberingTypeFlag.None;
+                                dialogNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None;
                             }
                             else
                             {

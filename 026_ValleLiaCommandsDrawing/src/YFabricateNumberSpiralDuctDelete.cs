@@ -4,8 +4,7 @@ using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Tools.Facility;
-using ValleLia.Entities.Facility.YFabricateData;
+using static ValleLia.Entities.Facility.YFabricateData;
 namespace ValleLia.Commands.Drawing
 {
 	public class YFabricateNumberSpiralDuctDelete : Command
@@ -426,7 +425,7 @@ namespace ValleLia.Commands.Drawing
 		private RubberOfRouteText GetPipeRubberItem(ValleLia.Databases.DbEntity ent)
 		{
 			Pipe pipe = ent as Pipe;
-			if (pipe != null && !string.IsNullOrEmpty(pipe.get_SystematicName(YFabricateData.NumberingTypeFlag.WithCount)) && !pipe.ContainsHideAreas(base.CurrentViewport))
+			if (pipe != null && !string.IsNullOrEmpty(pipe.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)) && !pipe.ContainsHideAreas(base.CurrentViewport))
 			{
 				ValleLia.Math.Point startPoint = pipe.StartPoint;
 				ValleLia.Math.Point endPoint = pipe.EndPoint;
@@ -440,7 +439,7 @@ namespace ValleLia.Commands.Drawing
 					string str = "-";
 					// The label reads name-and-subcode, a hyphen, then the number, for example
 					// "SA1-3".
-					RubberOfRouteText yRubberOfRouteText = new RubberOfRouteText(startPoint, endPoint, string.Concat(string.Concat(pipe.get_SystematicNameAndSubCode(YFabricateData.NumberingTypeFlag.WithCount), str), pipe.get_SystematicNumber(YFabricateData.NumberingTypeFlag.WithCount)));
+					RubberOfRouteText yRubberOfRouteText = new RubberOfRouteText(startPoint, endPoint, string.Concat(string.Concat(pipe.get_SystematicNameAndSubCode(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount), str), pipe.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)));
 					yRubberOfRouteText.OffsetY = 0;
 					yRubberOfRouteText.DuctMode = true;
 					yRubberOfRouteText.TargetID = ent.ID;
@@ -460,7 +459,7 @@ namespace ValleLia.Commands.Drawing
 		private RubberOfRouteText GetFacilityRubberItem(ValleLia.Databases.DbEntity ent)
 		{
 			FacilityEntity facilityEntity = ent as FacilityEntity;
-			if (facilityEntity != null && !facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.WithCount)))
+			if (facilityEntity != null && !facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)))
 			{
 				if (base.CurrentViewport != null && facilityEntity.ContainsHideAreas(base.CurrentViewport))
 				{
@@ -508,12 +507,12 @@ namespace ValleLia.Commands.Drawing
 						basePoint = routeInfomationBasePoint + point1;
 					}
           string str = "-";
-          string text = string.Concat(string.Concat(facilityEntity.get_SystematicNameAndSubCode(YFabricateData.NumberingTypeFlag.WithCount), str), facilityEntity.get_SystematicNumber(YFabricateData.NumberingTypeFlag.WithCount));
+          string text = string.Concat(string.Concat(facilityEntity.get_SystematicNameAndSubCode(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount), str), facilityEntity.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount));
           // The joint number is appended only when there is no subcode, for example "SA-3-2".
-          if (string.IsNullOrEmpty(facilityEntity.get_SystematicSubCode(YFabricateData.NumberingTypeFlag.WithCount)))
+          if (string.IsNullOrEmpty(facilityEntity.get_SystematicSubCode(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)))
 					{
 						string str1 = "-";
-						text = string.Concat(text, string.Concat(str1, facilityEntity.get_SystematicJointNumber(YFabricateData.NumberingTypeFlag.WithCount)));
+						text = string.Concat(text, string.Concat(str1, facilityEntity.get_SystematicJointNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)));
 					}
 					RubberOfRouteText yRubberOfRouteText = new RubberOfRouteText(point, basePoint, text);
 					yRubberOfRouteText.DuctMode = true;
@@ -538,7 +537,7 @@ namespace ValleLia.Commands.Drawing
 		private bool FindEntitiesCallbackNumberinged(ValleLia.Databases.DbEntity entity)
 		{
 			FacilityEntity facilityEntity = entity as FacilityEntity;
-			if (facilityEntity != null && !facilityEntity.YFablicateDuctUnit && facilityEntity.YFablicateSpiralDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.WithCount)))
+			if (facilityEntity != null && !facilityEntity.YFablicateDuctUnit && facilityEntity.YFablicateSpiralDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.WithCount)))
 			{
 				System.GC.KeepAlive(this);
 				return true;

@@ -12,7 +12,6 @@ using static ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing
 {
-	using FabricateData = ValleLia.Entities.Facility.YFabricateData;
 	using Viewport = ValleLia.Drawing.Viewport;
 
 	/// <summary>
@@ -34,7 +33,7 @@ namespace ValleLia.Commands.Drawing
         // 系統化クラス
         private YSystematics systematics;
 		// パネルナンバリングタイプ
-		private FabricateData.NumberingTypeFlag panelNumberingType;
+		private ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag panelNumberingType;
 		// ラバー
 		private List<RubberOfRouteText> rubberItems;
 		// ダミー
@@ -422,7 +421,7 @@ namespace ValleLia.Commands.Drawing
 							// A valve joint is numbered as a joint, and not as a pipe, only in
 							// valve mode and only when the numbering type is not Single. Under
 							// Single it goes through the normal pipe path.
-							if (modeValve && forValveJoint != null && panelNumberingType != FabricateData.NumberingTypeFlag.Single)
+							if (modeValve && forValveJoint != null && panelNumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single)
 							{
 								returnValue = SetNumberSingleForValveJoint(selectEntity[0].Entity);
 							}
@@ -483,7 +482,7 @@ namespace ValleLia.Commands.Drawing
 		{
             // Starts with an untyped systematics, so the panel can be built. CreateSystematics
             // below replaces it once the panel's numbering type is known.
-            systematics = new YSystematics(FabricateData.NumberingTypeFlag.None);
+            systematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None);
             panel = new YFabricateNumberingPanel(systematics, true);
 			panel.UpdateSystematics += new YFabricateNumberingPanel.UpdateSystematicsEventHandler(UpdateSystematics);
 			panel3 = new YFabricateNumberingPanel3(true);
@@ -506,10 +505,10 @@ namespace ValleLia.Commands.Drawing
 			panel3.Enabled = (panel2.IsUnitMode() && panel2.IsSingle());
 
 			// パネルナンバリングタイプ
-			panelNumberingType = FabricateData.NumberingTypeFlag.Normal;
-			if (panel2.IsNumberingTypUnit()) panelNumberingType = FabricateData.NumberingTypeFlag.Unit;
-			else if (panel2.IsNumberingTypGroup()) panelNumberingType = FabricateData.NumberingTypeFlag.Group;
-			else if (panel2.IsNumberingTypSingle()) panelNumberingType = FabricateData.NumberingTypeFlag.Single;
+			panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Normal;
+			if (panel2.IsNumberingTypUnit()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Unit;
+			else if (panel2.IsNumberingTypGroup()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group;
+			else if (panel2.IsNumberingTypSingle()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single;
 		
 			// false: the systematics are always rebuilt here, because the early return for an
 			// unchanged type applies only when modeChanged is true.
@@ -523,7 +522,7 @@ namespace ValleLia.Commands.Drawing
         private bool IsPipeSingleNumberingType()
 		{
 			int returnValue;
-			if (panelNumberingType == FabricateData.NumberingTypeFlag.Single && panel.IsValveJointNumbering())
+			if (panelNumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single && panel.IsValveJointNumbering())
 			{
 				returnValue = 1;
 			}
@@ -552,8 +551,8 @@ namespace ValleLia.Commands.Drawing
 				// its own slot.
 				if (abjleVentil != null && abjleVentil.IsExistSystematicValue())
 				{
-                    FabricateData.NumberingTypeFlag cnt = panelNumberingType;
-					if (cnt == FabricateData.NumberingTypeFlag.Normal || cnt == FabricateData.NumberingTypeFlag.Unit)
+                    ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
+					if (cnt == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Normal || cnt == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Unit)
 					{
                         return false;
 					}
@@ -863,7 +862,7 @@ namespace ValleLia.Commands.Drawing
 			// Only route items, nipples and Single-mode joints carry their own number. Their
 			// expanded joints are given the system name with number -1 and then registered, so
 			// they show as members without a number.
-			if (fe.IsRoute() || fe.IsNipple() || (panelNumberingType == FabricateData.NumberingTypeFlag.Single && YSystematics.CanNumberingJointValveForSingle(fe)))
+			if (fe.IsRoute() || fe.IsNipple() || (panelNumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single && YSystematics.CanNumberingJointValveForSingle(fe)))
 			{
 				int dpSystematicNumber = fe.get_SystematicNumber(panelNumberingType);
 				YSystematicPipe sys = systematics[fe.get_SystematicName(panelNumberingType), dpSystematicNumber];
@@ -881,7 +880,7 @@ namespace ValleLia.Commands.Drawing
 							for (int i = 0; i < ids.Count; i++)
 							{
 								FacilityEntity fe2 = FindEntity(ids[i]) as FacilityEntity;
-								if (fe2 == null || fe2.IsRoute() || fe2.IsNipple() || (panelNumberingType == FabricateData.NumberingTypeFlag.Single && YSystematics.CanNumberingJointValveForSingle(fe2)))
+								if (fe2 == null || fe2.IsRoute() || fe2.IsNipple() || (panelNumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single && YSystematics.CanNumberingJointValveForSingle(fe2)))
 								{
 									continue;
 								}
@@ -1425,7 +1424,7 @@ namespace ValleLia.Commands.Drawing
 				if (abjleVentil != null && abjleVentil.IsExistSystematicValue())
 				{
 					// 単位表記か通常
-					FabricateData.NumberingTypeFlag cnt = panelNumberingType;
+					ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
 					if (YSystematics.EqualsNumberingType(fe.get_YSystematicNumberingType(cnt), cnt))
 					{
 						GC.KeepAlive(this);
@@ -1437,7 +1436,7 @@ namespace ValleLia.Commands.Drawing
 				string label = fe.get_SystematicName(panelNumberingType);
 				if (!string.IsNullOrEmpty(label))
 				{
-					FabricateData.NumberingTypeFlag cnt = panelNumberingType;
+					ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
 
 					// 単位表記か通常
 					if (YSystematics.EqualsNumberingType(fe.get_YSystematicNumberingType(cnt), cnt))
@@ -1514,7 +1513,7 @@ namespace ValleLia.Commands.Drawing
 			FacilityEntity fe = (FacilityEntity)abjleVentil;
 			fe.SetUnitChartUse(panelNumberingType, false, false);		// 使用値が戻らないためここで修正
 
-			FabricateData.NumberingTypeFlag cnt = panelNumberingType;
+			ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
 			fe.set_SystematicName(cnt, string.Empty); 
 			fe.set_YSystematicNumberingType(cnt, cnt);
 
@@ -1789,7 +1788,7 @@ namespace ValleLia.Commands.Drawing
 								fe2.SetUnitChartUse(panelNumberingType, false, false);
 
 								// 単位表記か通常
-								FabricateData.NumberingTypeFlag cnt = panelNumberingType;
+								ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
 								fe2.set_YSystematicNumberingType(cnt, cnt);
 
 								// 描画に使用する
@@ -2094,7 +2093,7 @@ namespace ValleLia.Commands.Drawing
 							IYFabricateListUpForValveJoint abjleVentil = FindEntity(cnValue.ID) as IYFabricateListUpForValveJoint;
 							// Unit-chart flags are cleared in the None slot, as in steps 3 and 4,
 							// and not in the panel's slot.
-							fe1.SetUnitChartUse(FabricateData.NumberingTypeFlag.None, false, false);
+							fe1.SetUnitChartUse(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None, false, false);
 
 							abjleVentil.YSystematicNameForValveJoint = fe.get_SystematicName(panelNumberingType);
 							abjleVentil.YSystematicNumberForValveJoint = fe.get_SystematicNumber(panelNumberingType);
@@ -2136,7 +2135,7 @@ namespace ValleLia.Commands.Drawing
 								if (abjleVentil != null)
 								{
 									FacilityEntity fe2 = FindEntity(ztemp.ID) as FacilityEntity;
-									fe2.SetUnitChartUse(FabricateData.NumberingTypeFlag.None, false, false);
+									fe2.SetUnitChartUse(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None, false, false);
 									abjleVentil.YSystematicNameForValveJoint = fubp.get_SystematicName(panelNumberingType);
 									abjleVentil.YSystematicNumberForValveJoint = fubp.get_SystematicNumber(panelNumberingType);
 								}
@@ -2163,7 +2162,7 @@ namespace ValleLia.Commands.Drawing
 									if (abjleVentil != null)
 									{
 										FacilityEntity fe3 = FindEntity(lstTemp[m].ID) as FacilityEntity;
-										fe3.SetUnitChartUse(FabricateData.NumberingTypeFlag.None, false, false);
+										fe3.SetUnitChartUse(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None, false, false);
 										abjleVentil.YSystematicNameForValveJoint = fep.get_SystematicName(panelNumberingType);
 										abjleVentil.YSystematicNumberForValveJoint = fep.get_SystematicNumber(panelNumberingType);
 									}
@@ -2261,7 +2260,7 @@ namespace ValleLia.Commands.Drawing
 								if (fe != null && subFe != null)
 								{
 									//系統返して
-									fe.SetUnitChartUse(FabricateData.NumberingTypeFlag.None, false, false);
+									fe.SetUnitChartUse(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None, false, false);
 									abjleVentil.YSystematicNameForValveJoint = subFe.get_SystematicName(panelNumberingType);
 									abjleVentil.YSystematicNumberForValveJoint = subFe.get_SystematicNumber(panelNumberingType);
 
@@ -3153,10 +3152,10 @@ namespace ValleLia.Commands.Drawing
 			panel.SelectDividePointEnabled = state;
 			panel.OverlapEnabled = !panel2.IsNumberingTypSingle();
 			
-			panelNumberingType = FabricateData.NumberingTypeFlag.Normal;
-			if (panel2.IsNumberingTypUnit()) panelNumberingType = FabricateData.NumberingTypeFlag.Unit;
-			else if (panel2.IsNumberingTypGroup()) panelNumberingType = FabricateData.NumberingTypeFlag.Group;
-			else if (panel2.IsNumberingTypSingle()) panelNumberingType = FabricateData.NumberingTypeFlag.Single;
+			panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Normal;
+			if (panel2.IsNumberingTypUnit()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Unit;
+			else if (panel2.IsNumberingTypGroup()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group;
+			else if (panel2.IsNumberingTypSingle()) panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single;
 
 			// 新規に系統を作成
 			CreateSystematics(true);
@@ -3333,8 +3332,8 @@ namespace ValleLia.Commands.Drawing
 		{
             switch (panelNumberingType)
 			{
-				case FabricateData.NumberingTypeFlag.Group:
-				case FabricateData.NumberingTypeFlag.Single:
+				case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group:
+				case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single:
 					if (modeChanged)
 					{
 						if (systematics != null && systematics.NumberingType == panelNumberingType)
@@ -3347,13 +3346,13 @@ namespace ValleLia.Commands.Drawing
 				default:
 					if (modeChanged)
 					{
-						if (systematics != null && systematics.NumberingType == FabricateData.NumberingTypeFlag.None)
+						if (systematics != null && systematics.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None)
 						{
 							GC.KeepAlive(this);
 							return;
 						}
 					}
-					systematics = new YSystematics(FabricateData.NumberingTypeFlag.None);
+					systematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.None);
 					break;
 			}
 			systematics.Clear();
@@ -3381,13 +3380,13 @@ namespace ValleLia.Commands.Drawing
 			// 系統の並びに従う
 			if (order != null)
 			{
-				string thisSingle = FabricateData.get_SystematicDicKey(FabricateData.NumberingTypeFlag.Single);
-				string thisGroup = FabricateData.get_SystematicDicKey(FabricateData.NumberingTypeFlag.Group);
+				string thisSingle = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single);
+				string thisGroup = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group);
 
 				// The result of this call is not used; the same call is made on the next line for
 				// the sort.
-				order.GetOrder(FabricateData.get_SystematicDicKey(panelNumberingType), thisGroup, thisSingle);
-				YSystematics.Sort(systematics, order.GetOrder(FabricateData.get_SystematicDicKey(panelNumberingType), thisGroup, thisSingle));
+				order.GetOrder(ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(panelNumberingType), thisGroup, thisSingle);
+				YSystematics.Sort(systematics, order.GetOrder(ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(panelNumberingType), thisGroup, thisSingle));
 			}
 			// 系統の並びにしたがわない
 			else
@@ -3608,7 +3607,7 @@ namespace ValleLia.Commands.Drawing
 				// 隠されているエリアにいたら拒否
 				if (!pipe.ContainsHideAreas(CurrentViewport))
 				{
-					if (pipe.get_YSystematicNumberingType(panelNumberingType) == FabricateData.NumberingTypeFlag.Group)
+					if (pipe.get_YSystematicNumberingType(panelNumberingType) == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group)
 					{
 						// 描画不能な場合はGroup（同じ部類）のみ描画OK
 						if (!panel2.IsNumberingTypGroup())
@@ -3617,7 +3616,7 @@ namespace ValleLia.Commands.Drawing
 							return null;
 						}
 					}
-					else if (pipe.get_YSystematicNumberingType(panelNumberingType) == FabricateData.NumberingTypeFlag.Single)
+					else if (pipe.get_YSystematicNumberingType(panelNumberingType) == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single)
 					{
 						// 描画不能な場合はSingle（同じ部類）のみ描画OK
 						if (!panel2.IsNumberingTypSingle())
@@ -3682,7 +3681,7 @@ namespace ValleLia.Commands.Drawing
 				if (fe.YFablicateDuctUnit) return null;
 
 				// ナンバリングタイプを確認する
-				if (fe.get_YSystematicNumberingType(panelNumberingType) == FabricateData.NumberingTypeFlag.Group)
+				if (fe.get_YSystematicNumberingType(panelNumberingType) == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group)
 				{
 					// 描画不能な場合はGroup（同じ部類）のみ描画OK
 					if (!panel2.IsNumberingTypGroup())
@@ -3691,7 +3690,7 @@ namespace ValleLia.Commands.Drawing
 						return null;					
 					}
 				}
-				else if (fe.get_YSystematicNumberingType(panelNumberingType) == FabricateData.NumberingTypeFlag.Single)
+				else if (fe.get_YSystematicNumberingType(panelNumberingType) == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single)
 				{
 					// 描画不能な場合はSingle（同じ部類）のみ描画OK
 					if (!panel2.IsNumberingTypSingle())
@@ -3713,8 +3712,8 @@ namespace ValleLia.Commands.Drawing
 
 				if (forValveJoint != null && forValveJoint.IsExistSystematicValue())
 				{
-					FabricateData.NumberingTypeFlag cnt = panelNumberingType;
-					if (cnt == FabricateData.NumberingTypeFlag.Normal || cnt == FabricateData.NumberingTypeFlag.Unit)
+					ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt = panelNumberingType;
+					if (cnt == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Normal || cnt == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Unit)
 					{
 						blockMove = true;
 					}
@@ -3798,7 +3797,7 @@ namespace ValleLia.Commands.Drawing
 					}
 					else
 					{
-						if (!fe.IsNipple() && panelNumberingType != FabricateData.NumberingTypeFlag.Single)
+						if (!fe.IsNipple() && panelNumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single)
 						{
 							rrt = new RubberOfRouteText(spt, ept,
 								fe.get_SystematicName(panelNumberingType));
@@ -4124,7 +4123,7 @@ namespace ValleLia.Commands.Drawing
 					// 対象を除去してクリア対象をつくる
 					unitEnts.Remove(fentSub);
 
-					FabricateData.NumberingTypeFlag cnt;
+					ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag cnt;
 					foreach (FacilityEntity ufe in unitEnts)
 					{
 						if (string.IsNullOrEmpty(ufe.get_SystematicName(panelNumberingType)))

@@ -170,15 +170,15 @@ namespace ValleLia.Commands.Drawing
 				{
 					if (ySys.DeleteFlag)
 						continue;
-					if (false == checkBoxPipeFabricate.Checked && ySys.NumberingType == YFabricateData.NumberingTypeFlag.Fabricate)
+					if (false == checkBoxPipeFabricate.Checked && ySys.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Fabricate)
 						continue;
-					if (false == checkBoxPipeUnit.Checked && ySys.NumberingType == YFabricateData.NumberingTypeFlag.Unit)
+					if (false == checkBoxPipeUnit.Checked && ySys.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Unit)
 						continue;
-					if (false == checkBoxPipeFabricate.Checked && false == checkBoxPipeUnit.Checked && ySys.NumberingType == default(YFabricateData.NumberingTypeFlag))
+					if (false == checkBoxPipeFabricate.Checked && false == checkBoxPipeUnit.Checked && ySys.NumberingType == default(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag))
 						continue;
-					if (false == checkBoxPipeGroup.Checked && ySys.NumberingType == YFabricateData.NumberingTypeFlag.Group)
+					if (false == checkBoxPipeGroup.Checked && ySys.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group)
 						continue;
-					if (false == checkBoxPipeSingle.Checked && ySys.NumberingType == YFabricateData.NumberingTypeFlag.Single)
+					if (false == checkBoxPipeSingle.Checked && ySys.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Single)
 						continue;
 
 					string text = ySys.ToString();
@@ -342,7 +342,7 @@ namespace ValleLia.Commands.Drawing
 					display[j]
 						= YSystematics.CreateSystematicsKey(
 							ysystematic.Name,
-							YFabricateData.get_SystematicDicKey(ysystematic.NumberingType));
+							ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ysystematic.NumberingType));
 					++j;
 				}
 				return display;

@@ -20,7 +20,7 @@ namespace ValleLia.Commands.Drawing
 		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
 			selectEntity.Clear();
-			this.numberingDuctTypes = EntityInfos.GetNumberingDuctTypes();
+			this.numberingDuctTypes = ValleLia.Application.EntityInfos.GetNumberingDuctTypes();
 			this.datas = new YSystematicsDuct();
 			this.CreateSystematics();
 			this.panel = new YFabricateNumberingDuctPanel(this.datas);
@@ -262,7 +262,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				return false;
 			}
-			if (!this.panel.OverWrite && facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図)))
+			if (!this.panel.OverWrite && facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 			{
 				Message.Stock.Error("既にナンバリングされた管が指定されました。上書きはできません。");
 				GC.KeepAlive(this);
@@ -271,9 +271,9 @@ namespace ValleLia.Commands.Drawing
 			// When overwriting, the old name and number are dropped from the systematics table
 			// first; otherwise the part would stay listed under its old entry as well as the new
 			// one.
-			if (!string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図)))
+			if (!string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 			{
-				this.datas.Remove(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図), facilityEntity.get_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図), facilityEntity.ID);
+				this.datas.Remove(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図), facilityEntity.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図), facilityEntity.ID);
 				facilityEntity.ClearFabricate(false);
 			}
 			YFabricateDuct yfabricateDuct = this.datas.Find(this.panel.SystematicName, this.panel.SystematicNumber);
@@ -293,8 +293,8 @@ namespace ValleLia.Commands.Drawing
 			{
 				this.datas.GetSameShape(facilityEntity, this.panel.SystematicName, ref num);
 			}
-			facilityEntity.set_SystematicName(YFabricateData.NumberingTypeFlag.製作図, this.panel.SystematicName);
-			facilityEntity.set_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図, num);
+			facilityEntity.set_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, this.panel.SystematicName);
+			facilityEntity.set_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, num);
 			facilityEntity.YFablicateDuctUnit = true;
 			this.datas.Add(facilityEntity);
 			this.AddRubber(facilityEntity);
@@ -304,7 +304,7 @@ namespace ValleLia.Commands.Drawing
 			if (countUp)
 			{
 				short systematicNumber = this.panel.SystematicNumber;
-				if (facilityEntity.get_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図) == systematicNumber)
+				if (facilityEntity.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図) == systematicNumber)
 				{
 					this.panel.Increment();
 				}
@@ -456,7 +456,7 @@ namespace ValleLia.Commands.Drawing
 				// when the part chained at index 1 has a rectangular duct size.
 				if (facilityEntity.IsEdgeFlange() || facilityEntity.IsEdgeWovenWire() || facilityEntity.GetType() == typeof(Damper) || facilityEntity.GetType() == typeof(AirVolume) || facilityEntity.GetType() == typeof(ShortPipe) || facilityEntity.GetType() == typeof(SilentElbow) || facilityEntity.GetType() == typeof(Silencer))
 				{
-					FacilityEntity chainedItem = facilityEntity.get_ChainedItem(1);
+					var chainedItem = facilityEntity.get_ChainedItem(1);
 					if (chainedItem == null || !chainedItem.Size.IsRectDuctType())
 					{
 						GC.KeepAlive(this);
@@ -481,7 +481,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				// Without overwrite, parts that already have a name are not selectable at all, so
 				// only new parts get numbered.
-				if (!this.panel.OverWrite && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図)))
+				if (!this.panel.OverWrite && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 				{
 					GC.KeepAlive(this);
 					return false;
@@ -519,8 +519,8 @@ namespace ValleLia.Commands.Drawing
 							flag = true;
 							if (!ysystematicDuct.Delete && !yfabricateDuct.Delete)
 							{
-								facilityEntity.set_SystematicName(YFabricateData.NumberingTypeFlag.製作図, yfabricateDuct.Name);
-								facilityEntity.set_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図, yfabricateDuct.Number);
+								facilityEntity.set_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, yfabricateDuct.Name);
+								facilityEntity.set_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, yfabricateDuct.Number);
 								facilityEntity.YFablicateDuctUnit = true;
 							}
 							else
@@ -598,12 +598,12 @@ namespace ValleLia.Commands.Drawing
 		private RubberOfRouteText GetDuctRubberItem(DbEntity ent)
 		{
 			Duct duct = ent as Duct;
-			if (duct != null && !string.IsNullOrEmpty(duct.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図)) && !duct.ContainsHideAreas(base.CurrentViewport))
+			if (duct != null && !string.IsNullOrEmpty(duct.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)) && !duct.ContainsHideAreas(base.CurrentViewport))
 			{
 				Point startPoint = duct.StartPoint;
 				Point endPoint = duct.EndPoint;
                 string hyphen = "-";
-				RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(startPoint, endPoint, duct.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図) + hyphen + Convert.ToString(duct.get_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図)))
+				RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(startPoint, endPoint, duct.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図) + hyphen + Convert.ToString(duct.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 				{
 					DuctMode = true,
 					TargetID = ent.ID,
@@ -620,7 +620,7 @@ namespace ValleLia.Commands.Drawing
 		private RubberOfRouteText GetFacilityRubberItem(DbEntity ent)
 		{
 			FacilityEntity facilityEntity = ent as FacilityEntity;
-			if (facilityEntity != null && facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図)))
+			if (facilityEntity != null && facilityEntity.YFablicateDuctUnit && !string.IsNullOrEmpty(facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 			{
 				if (base.CurrentViewport != null && facilityEntity.ContainsHideAreas(base.CurrentViewport))
 				{
@@ -632,14 +632,14 @@ namespace ValleLia.Commands.Drawing
 				// route information point, 10 units to each side along the direction.
 				Point routeInfomationBasePoint = basePoint;
 				Point point = facilityEntity.Vector;
-				FacilityEntity chainedItem = facilityEntity.get_ChainedItem(1);
+				var chainedItem = facilityEntity.get_ChainedItem(1);
 				if (chainedItem != null)
 				{
 					// The direction follows the opposite of the connected part's vector; when the
 					// second connection is not parallel, as at a bend or tee, the screen X axis is
 					// used, mapped back into model space by the viewport's reverse matrix.
 					point = -chainedItem.Vector;
-					FacilityEntity chainedItem2 = facilityEntity.get_ChainedItem(2);
+					var chainedItem2 = facilityEntity.get_ChainedItem(2);
 					if (chainedItem2 != null && !chainedItem2.Vector.IsParallel(point))
 					{
 						point = Point.XVector;
@@ -668,7 +668,7 @@ namespace ValleLia.Commands.Drawing
 					routeInfomationBasePoint = point2 + point4;
 				}
                 string hyphen = "-";
-				RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(basePoint, routeInfomationBasePoint, facilityEntity.get_SystematicName(YFabricateData.NumberingTypeFlag.製作図) + hyphen + Convert.ToString(facilityEntity.get_SystematicNumber(YFabricateData.NumberingTypeFlag.製作図)))
+				RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(basePoint, routeInfomationBasePoint, facilityEntity.get_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図) + hyphen + Convert.ToString(facilityEntity.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図)))
 				{
 					DuctMode = true,
 					TargetID = ent.ID,

@@ -4,6 +4,8 @@ using ValleLia.Tools;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -247,6 +247,58 @@ namespace ValleLia.Commands.Drawing
             GC.KeepAlive(this);
             return ret;
         }
+        // InitTreeView
+        // Lists the duct types that can be numbered under their display categories. Categories
+        // that were collapsed when the dialog last closed start collapsed again.
+        private void InitTreeView()
+        {
+            this.treeView.ImageList = SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+            System.Collections.Generic.List<string> types = ValleLia.Application.EntityInfos.GetNumberingDuctTypes();
+            foreach (var info in ValleLia.Application.EntityInfos.Values)
+            {
+                if (!types.Contains(info.ID) || info.NotUse)
+                {
+                    continue;
+                }
+                TreeNodeCollection nodes = this.GetCategoryNodes(info.DisplayCategory);
+                TreeNode node = this.GetTreeNodeByText(nodes, info.Name);
+                if (node == null)
+                {
+                    node = new TreeNode();
+                    node.Name = info.ID;
+                    node.Text = info.Name;
+                    node.ImageKey = "EntityType";
+                    node.SelectedImageKey = node.ImageKey;
+                    nodes.Add(node);
+                    this.treeView.SetCheckBox(node, false);
+                }
+                else
+                {
+                    // Types with one display name in one category share a node: "X|Y".
+                    node.Name = node.Name + "|" + info.ID;
+                }
+            }
+            if (expanded != null)
+            {
+                this.RestoreExpand(this.treeView.Nodes);
+            }
+            GC.KeepAlive(this);
+        }
+        // RestoreExpand (TreeView)
+        private void RestoreExpand(TreeNodeCollection nodes)
+        {
+            foreach (TreeNode i in nodes)
+            {
+                if ((string)i.ImageKey == "EntityCategory")
+                {
+                    if (!expanded.Contains(i.Name))
+                    {
+                        i.Collapse();
+                    }
+                    this.RestoreExpand(i.Nodes);
+                }
+            }
+        }
         // GetCategoryNodes
         private TreeNodeCollection GetCategoryNodes(string category)
         {

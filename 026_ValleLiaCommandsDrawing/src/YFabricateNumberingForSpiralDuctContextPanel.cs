@@ -4,6 +4,8 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Drawing
 {

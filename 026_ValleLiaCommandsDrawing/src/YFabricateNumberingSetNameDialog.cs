@@ -5,6 +5,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 
 using ValleLia.Entities.Facility;
+using Label = System.Windows.Forms.Label;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -36,7 +37,7 @@ namespace ValleLia.Commands.Drawing
 
 		private string[] names;  // 系統名
 		private bool isSpiralDuct;  // スパイラルダクト同定継ぎ手番号作成かどうか
-		private YFabricateData.NumberingTypeFlag numberingType;  // 同定継ぎ手番号作成タイプ
+		private ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType;  // 同定継ぎ手番号作成タイプ
 
 
 
@@ -49,7 +50,7 @@ namespace ValleLia.Commands.Drawing
 			string[] names,
 			string oldName,
 			string oldSubCode,
-			YFabricateData.NumberingTypeFlag numberingType)
+			ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
 		{
 			bool bAllowDispose = false;
 			try {
@@ -254,7 +255,7 @@ namespace ValleLia.Commands.Drawing
 					// numbering type is already present.
 					foreach (string loopVariable in this.names) {
 						valueString = loopVariable;
-						if (valueString == YSystematics.CreateSystematicsKey(this.SystematicName, YFabricateData.get_SystematicDicKey(this.numberingType))) {
+						if (valueString == YSystematics.CreateSystematicsKey(this.SystematicName, ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(this.numberingType))) {
 							ValleLia.Application.MessageBox.ShowError("この系統名は既に使用されています。");
 							this.DialogResult = DialogResult.None;
 							return;

@@ -9,6 +9,7 @@ using ValleLia.Tools;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -23,7 +24,7 @@ namespace ValleLia.Commands.Drawing
         {
             selectEntity.Clear();
             this.systematics = new YSystematics(true);
-            this.panelNumberingType = YFabricateData.NumberingTypeFlag.HEAD;
+            this.panelNumberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.HEAD;
             this.CreateSystematics();
             this.methodPanel = new YFabricateNumberingSpiralDuctPanel();
             this.methodPanel.RadioChanged += new EventHandler(this.RadioChanged);
@@ -477,7 +478,7 @@ namespace ValleLia.Commands.Drawing
                         Point point2 = Point.Empty;
                         // Expanded items reuse the pick's selection number, so they are grouped
                         // with the pick that pulled them in.
-                        this.selectEntity.Add(fent, null, null, null, point2, empty, SelectedEntity.SelectMethod.ExplicitSingle, entity.SelectNo, false);
+                        this.selectEntity.Add(fent, null, null, null, point2, empty, SelectedEntity.SelectMethod.Expand, entity.SelectNo, false);
                     }
                 }
                 this.selectedEntityIDs = this.selectEntity.GetEntityIDs();
@@ -1781,6 +1782,6 @@ namespace ValleLia.Commands.Drawing
         private SelectEntity selectEntity;
         private UInt32Collection selectedEntityIDs;
         private YSystematics systematics;
-        private YFabricateData.NumberingTypeFlag panelNumberingType;
+        private ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag panelNumberingType;
     }
 }

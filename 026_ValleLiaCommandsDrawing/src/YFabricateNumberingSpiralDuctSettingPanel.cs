@@ -10,6 +10,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using Label = System.Windows.Forms.Label;
+using SystemColors = System.Drawing.SystemColors;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -379,11 +379,11 @@ namespace ValleLia.Commands.Drawing
             }
             else if (fent.GetPartsData("単位重量", ref val))//Dat File
             {
-                WeighRatio = WeightSettings.GetWeight(fent.PartsID.FullID, StringConvert.ToDouble(val));
+                WeighRatio = ValleLia.Application.WeightSettings.GetWeight(fent.PartsID.FullID, StringConvert.ToDouble(val));
             }
             else
             {
-                WeighRatio = WeightSettings.GetWeight(fent.PartsID.FullID, 0);
+                WeighRatio = ValleLia.Application.WeightSettings.GetWeight(fent.PartsID.FullID, 0);
             }
             if (sprial)
             {

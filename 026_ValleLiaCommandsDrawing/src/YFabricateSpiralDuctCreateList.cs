@@ -460,7 +460,7 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                reportCtrl.Preview(MainForm, false);
+                reportCtrl.Preview(ValleLia.Application.MainForm, false);
             }
 
             reportCtrl.Close();

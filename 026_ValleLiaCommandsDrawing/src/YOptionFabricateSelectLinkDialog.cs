@@ -55,13 +55,13 @@ namespace ValleLia.Commands.Drawing {
 			if (this.comboBoxWithHeadline1.SelectedIndex < 0)
 				return null;
 
-			return PropertyInfos[this.propertyIDs[this.comboBoxWithHeadline1.SelectedIndex]];
+			return ValleLia.Application.PropertyInfos[this.propertyIDs[this.comboBoxWithHeadline1.SelectedIndex]];
 		}
 
 		//プロパティリストの設定
 		protected void SetPropertyComboBox() {
 			foreach (string s in propertyIDs) {
-				string name = PropertyInfos[s].Name;
+				string name = ValleLia.Application.PropertyInfos[s].Name;
 				this.comboBoxWithHeadline1.Items.Add(name);
 			}
 			// Throws on an empty propertyIDs list, since index 0 would not exist.

@@ -37,7 +37,7 @@ namespace ValleLia.Commands.Drawing {
 		/// and carries the ID as Data.
 		/// </summary>
 		protected void AddComboBox(string propertyID) {
-			PropertyInfo propertyInfo = PropertyInfos[propertyID];
+			PropertyInfo propertyInfo = ValleLia.Application.PropertyInfos[propertyID];
 			this.comboBoxWithUnit1.Items.Add(new ComboMember(propertyInfo.Name, propertyID));
 		}
 
@@ -49,11 +49,11 @@ namespace ValleLia.Commands.Drawing {
 			this.comboBoxWithUnit2.Enabled = true;
 
 			//プロパティ情報から表示形式のコンボボックスを特定する
-			string formatName = PropertyInfos[propertyID].FormatID + "Title";
+			string formatName = ValleLia.Application.PropertyInfos[propertyID].FormatID + "Title";
 			// The format list is looked up by the property's FormatID plus "Title"; with no list
 			// the format combo stays empty and disabled, and buttonAdd then inserts an empty
 			// format code.
-			List<ValueListItem> vtList = ValueLists[formatName];
+			List<ValueListItem> vtList = ValleLia.Application.ValueLists[formatName];
 
 			if (vtList != null) {
 				//指定の形式ではないものをComboBoxに追加する
@@ -76,7 +76,7 @@ namespace ValleLia.Commands.Drawing {
 		/// defaults.
 		/// </summary>
 		protected string GetLinkText(string propertyID, string formatCode) {
-			PropertyInfo propertyInfo = PropertyInfos[propertyID];
+			PropertyInfo propertyInfo = ValleLia.Application.PropertyInfos[propertyID];
 			//リンクの終端
 			const string breakCode = "{#/Link#}";
 			//表示文字列
@@ -134,7 +134,7 @@ namespace ValleLia.Commands.Drawing {
 					formatCode = cm.Data;
 			}
 
-			PropertyInfo propertyInfo = PropertyInfos[propertyID];
+			PropertyInfo propertyInfo = ValleLia.Application.PropertyInfos[propertyID];
 			this.richTextBoxString.InsertValue("", "{#EntityID/#}", propertyID, formatCode, propertyInfo.Name);
 		}
 
@@ -149,7 +149,7 @@ namespace ValleLia.Commands.Drawing {
 			
 			if (ModalDialog.Show(selectLinkDialog, this) == DialogResult.OK && box != null) {
 				//リンクをクリックしたテキストボックスの文字列を置き換える
-				box.SetAtValue(box.onLinkIndex, "", "{#EntityID/#}", selectLinkDialog.PropertyID, "a", PropertyInfos[selectLinkDialog.PropertyID].Name);
+				box.SetAtValue(box.onLinkIndex, "", "{#EntityID/#}", selectLinkDialog.PropertyID, "a", ValleLia.Application.PropertyInfos[selectLinkDialog.PropertyID].Name);
 			}
 		}
 

@@ -148,13 +148,13 @@ namespace ValleLia.Commands.Drawing
         {
             // A fent whose number already exists joins that part. Otherwise it starts a new part
             // under that number.
-            if (this.parts.ContainsKey(fent.GetSystematicNumber(YFabricateData.NumberingTypeFlag.FDR)))
+            if (this.parts.ContainsKey(fent.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.FDR)))
             {
-                this.parts[fent.GetSystematicNumber(YFabricateData.NumberingTypeFlag.FDR)].Add(fent);
+                this.parts[fent.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.FDR)].Add(fent);
                 return;
             }
 
-            this.parts[fent.GetSystematicNumber(YFabricateData.NumberingTypeFlag.FDR)] = new YFabricateDuct(fent);
+            this.parts[fent.get_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.FDR)] = new YFabricateDuct(fent);
         }
 
         /// <summary>

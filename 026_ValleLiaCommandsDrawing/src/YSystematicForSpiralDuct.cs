@@ -365,12 +365,12 @@ namespace ValleLia.Commands.Drawing
                             if (!(((p_data.BeforeJoint as YFabricateJointForSpiralDuct).SystematicNumber == p.Number &&
                                 (p_data.BeforeJoint as YFabricateJointForSpiralDuct).SystematicNameAndSubCode == this.NameAndSubCode)))
                             {
-                                ((p_data.BeforeJoint as YFabricateJointForSpiralDuct).HideUnitChart = true);
+                                (p_data.BeforeJoint as YFabricateJointForSpiralDuct).HideUnitChart = true;
                             }
                         }
                         else if (!((p_data.BeforeJoint as YFabricateJointForSpiralDuct).SystematicNameAndSubCode == this.NameAndSubCode))
                         {
-                            ((p_data.BeforeJoint as YFabricateJointForSpiralDuct).HideUnitChart = true);
+                            (p_data.BeforeJoint as YFabricateJointForSpiralDuct).HideUnitChart = true;
                         }
                         
                         if (((p_data.BeforeJoint as YFabricateJointForSpiralDuct).FollowJoints != null))
@@ -428,12 +428,12 @@ namespace ValleLia.Commands.Drawing
                             if (!((p_data.NextJoint as YFabricateJointForSpiralDuct).SystematicNumber == p.Number &&
                                 (p_data.NextJoint as YFabricateJointForSpiralDuct).SystematicNameAndSubCode == this.NameAndSubCode))
                             {
-                                ((p_data.NextJoint as YFabricateJointForSpiralDuct).HideUnitChart = true);
+                                (p_data.NextJoint as YFabricateJointForSpiralDuct).HideUnitChart = true;
                             }
                         }
                         else if (!((p_data.NextJoint as YFabricateJointForSpiralDuct).SystematicNameAndSubCode == this.NameAndSubCode))
                         {
-                            ((p_data.NextJoint as YFabricateJointForSpiralDuct).HideUnitChart = true);
+                            (p_data.NextJoint as YFabricateJointForSpiralDuct).HideUnitChart = true;
                         }
 
                         if (((p_data.NextJoint as YFabricateJointForSpiralDuct).FollowJoints != null))

@@ -20,7 +20,7 @@ namespace ValleLia.Commands.Drawing
         private bool isSpiralDuct = false;
 
         //プロパティーでアクセスしてください。一度入ったら変更することはできません。
-        private YFabricateData.NumberingTypeFlag numberingType;
+        private ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType;
 
         #region コンストラクタ
         /// <summary>
@@ -28,7 +28,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         /// <param name="isSpiral">スパイラルダクトかどうか</param>
         /// <param name="type">採番対象の種類</param>
-        public YSystematics(bool isSpiral, YFabricateData.NumberingTypeFlag type)
+        public YSystematics(bool isSpiral, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag type)
         {
             systematics = new Dictionary<string, YSystematic>();
             isSpiralDuct = isSpiral;
@@ -39,7 +39,7 @@ namespace ValleLia.Commands.Drawing
         /// コンストラクタ
         /// </summary>
         /// <param name="type">採番対象の種類</param>
-        public YSystematics(YFabricateData.NumberingTypeFlag type)
+        public YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag type)
         {
             systematics = new Dictionary<string, YSystematic>();
             isSpiralDuct = false;
@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Drawing
         {
             systematics = new Dictionary<string, YSystematic>();
             isSpiralDuct = isSpiral;
-            numberingType = YFabricateData.NumberingTypeFlag.Pipe;
+            numberingType = ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe;
         }
         #endregion
 
@@ -158,7 +158,7 @@ namespace ValleLia.Commands.Drawing
         /// <returns>
         /// 採番対象
         /// </returns>
-        public YFabricateData.NumberingTypeFlag NumberingType
+        public ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag NumberingType
         {
             get
             {
@@ -270,7 +270,7 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
 
-                        bool isPipeSingleNumberingType = numberingType == YFabricateData.NumberingTypeFlag.PipeSingle ? true : false;
+                        bool isPipeSingleNumberingType = numberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeSingle ? true : false;
                         bool can = CanNumberingRoute(fent, isPipeSingleNumberingType);
 
                         // Entities that cannot be numbered as routes and are not routes themselves
@@ -888,7 +888,7 @@ namespace ValleLia.Commands.Drawing
         /// <returns>
         /// 採番されたエンティティ郡 エラーの場合はnull
         /// </returns>
-        public static DbEntities FabricateUpdateEntities(FacilityEntity fent, string SystematicName, string SystematicSubCode, short SystematicNumber, bool beforeJoint, bool nextJoint, IDrawingSurface drawingSurface, bool isSpiralDuct, YFabricateData.NumberingTypeFlag numberingType)
+        public static DbEntities FabricateUpdateEntities(FacilityEntity fent, string SystematicName, string SystematicSubCode, short SystematicNumber, bool beforeJoint, bool nextJoint, IDrawingSurface drawingSurface, bool isSpiralDuct, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
         {
             ValleLia.Databases.DbEntities ents = null;
 
@@ -932,7 +932,7 @@ namespace ValleLia.Commands.Drawing
                     fentOuput.set_SystematicJointNumber(numberingType, -1);
                     fentOuput.set_YSystematicNumberingType(numberingType, numberingType);
 
-                    bool isPipeSingleNumberingType = numberingType == YFabricateData.NumberingTypeFlag.PipeSingle ? true : false;
+                    bool isPipeSingleNumberingType = numberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeSingle ? true : false;
                     // The numberability test uses the input unit fent, not each output entity, so
                     // every member of the route follows the unit's result.
                     if (CanNumberingRoute(fent, isPipeSingleNumberingType))
@@ -1026,7 +1026,7 @@ namespace ValleLia.Commands.Drawing
         /// <returns>
         /// 採番されたエンティティ郡 エラーの場合はnull
         /// </returns>
-        public static DbEntities FabricateUpdateEntities(FacilityEntity fent, string SystematicName, short SystematicNumber, bool beforeJoint, bool nextJoint, IDrawingSurface drawingSurface, bool isSpiralDuct, YFabricateData.NumberingTypeFlag numberingType)
+        public static DbEntities FabricateUpdateEntities(FacilityEntity fent, string SystematicName, short SystematicNumber, bool beforeJoint, bool nextJoint, IDrawingSurface drawingSurface, bool isSpiralDuct, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
         {
             // An empty sub code is passed, so names are written without a sub code.
             return FabricateUpdateEntities(fent, SystematicName, "", SystematicNumber, beforeJoint, nextJoint, drawingSurface, isSpiralDuct, numberingType);
@@ -1040,7 +1040,7 @@ namespace ValleLia.Commands.Drawing
         /// <returns>
         /// ユニット化を解除した部品群
         /// </returns>
-        public static DbEntities FabricateDeleteEntities(FacilityEntity fent, YFabricateData.NumberingTypeFlag numberingType)
+        public static DbEntities FabricateDeleteEntities(FacilityEntity fent, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
         {
             ValleLia.Databases.DbEntities ents = new DbEntities();
             if (fent != null)
@@ -1201,7 +1201,7 @@ namespace ValleLia.Commands.Drawing
                             // with the numbering-type dictionary key, so the order array must be
                             // built the same way, as GetOrder(List) does; the per-instance
                             // GetOrder() omits that suffix and its output will not match here.
-                            if (string.Concat(value.Name, YFabricateData.get_SystematicDicKey(value.NumberingType)) == s)
+                            if (string.Concat(value.Name, ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(value.NumberingType)) == s)
                             {
                                 targetSystematic = value;
                                 index = j;
@@ -1424,7 +1424,7 @@ namespace ValleLia.Commands.Drawing
 
                 // The numbering-type key is appended and duplicates dropped, so the order entries
                 // match the comparison made in Sort(List, bool, string[]).
-                name = name + YFabricateData.get_SystematicDicKey(systematic.NumberingType);
+                name = name + ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(systematic.NumberingType);
                 if (!names.Contains(name))
                 {
                     names.Add(name);
@@ -1585,7 +1585,7 @@ namespace ValleLia.Commands.Drawing
             {
                 // Only systems whose numbering type maps to the same dictionary key as this
                 // collection are taken, and existing keys are never overwritten.
-                if (YFabricateData.get_SystematicDicKey(systematic.NumberingType) == YFabricateData.get_SystematicDicKey(numberingType))
+                if (ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(systematic.NumberingType) == ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(numberingType))
                 {
                     string key = systematic.Name;
                     YSystematicForSpiralDuct systematicSpiral = systematic as YSystematicForSpiralDuct;
@@ -1612,14 +1612,14 @@ namespace ValleLia.Commands.Drawing
         /// <returns>
         /// 一致:true
         /// </returns>
-        public static bool EqualsNumberingType(YFabricateData.NumberingTypeFlag numberingType0, YFabricateData.NumberingTypeFlag numberingType1)
+        public static bool EqualsNumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType0, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType1)
         {
             // UnitGroup and PipeSingle match only themselves; every other type is treated as equal
             // to any other type outside those two.
             switch (numberingType0)
             {
-                case YFabricateData.NumberingTypeFlag.UnitGroup:
-                case YFabricateData.NumberingTypeFlag.PipeSingle:
+                case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.UnitGroup:
+                case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeSingle:
                     if (numberingType0 == numberingType1)
                     {
                         return true;
@@ -1629,8 +1629,8 @@ namespace ValleLia.Commands.Drawing
                 default:
                     switch (numberingType1)
                     {
-                        case YFabricateData.NumberingTypeFlag.UnitGroup:
-                        case YFabricateData.NumberingTypeFlag.PipeSingle:
+                        case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.UnitGroup:
+                        case ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeSingle:
                             break;
                         default:
                             return true;

@@ -10,10 +10,13 @@ using ValleLia.Entities.FacilityItems;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
-using Plane = ValleLia.Drawing.Plane;
 using Point = ValleLia.Math.Point;
 using Text = ValleLia.Entities.General.Text;
 using View = ValleLia.Math.View;
+using Rectangle = ValleLia.Entities.General.Rectangle;
+using Circle = ValleLia.Entities.General.Circle;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -1154,10 +1157,10 @@ namespace ValleLia.Commands.Drawing
                                         if (0 < node.CenterIDCount)
                                             do
                                             {
-                                                if ((node.get_CenterID(searchCount) > 0u) &&
-                                                    (entities.Contains(node.get_CenterID(searchCount)) == false))
+                                                if ((node[searchCount] > 0u) &&
+                                                    (entities.Contains(node[searchCount]) == false))
                                                 {
-                                                    var appendEntity = this.FindEntity(node.get_CenterID(searchCount));
+                                                    var appendEntity = this.FindEntity(node[searchCount]);
                                                     if (appendEntity != null)
                                                     {
                                                         appendEntities.Add(appendEntity);
@@ -2483,13 +2486,13 @@ namespace ValleLia.Commands.Drawing
 
             if (Application.Settings.GetDouble("StaticSettings.Drawing.MeasureStandardScale", -1) == -1)
             {
-                var measureList = this.FindEntities(typeof(Measure));
+                var measureList = this.FindEntities(typeof(ValleLia.Entities.General.Measure));
                 var entityDictionary = measureList.Values.GetEnumerator();
                 if (entityDictionary.MoveNext())
                 {
                     do
                     {
-                        var entity = (Measure)entityDictionary.Current;
+                        var entity = (ValleLia.Entities.General.Measure)entityDictionary.Current;
                         if (entity.OwnerDrawingSurface is {TransformScale: not 0})
                         {
                             entity.StandardScale = 1 / entity.OwnerDrawingSurface.TransformScale;

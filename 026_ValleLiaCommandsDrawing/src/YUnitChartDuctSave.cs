@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ValleLia.Commands.Facility;
 using ValleLia.Databases;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
@@ -11,8 +10,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
-using ValleLia.Presentation;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing;
 
@@ -204,6 +203,53 @@ public partial class YUnitChartDuctSave : Command
     }
 
     /// <summary>
+    /// Writes the entities, with the layers, containers, patterns and viewports they refer to, to the
+    /// temporary file that the unit chart load command reads, then drops the edits made on the live
+    /// entities while preparing them.
+    /// </summary>
+    private void DoCopy(DbEntities entities, Point point, bool enabledBasePoint)
+    {
+        CopyData copyData = new CopyData();
+        copyData.Mode = this.DrawingMode == ValleLia.Drawing.DrawingMode.Paper ? CopyData.ModeFlags.Paper : CopyData.ModeFlags.Model;
+        copyData.EnabledBasePoint = enabledBasePoint;
+        copyData.BasePoint = point;
+        this.ReviseFacilityContainer(entities);
+        List<uint> deleted = new List<uint>();
+        foreach (DbEntity entity in entities.Values)
+        {
+            if (entity.IsStatusDelete)
+            {
+                deleted.Add(entity.ID);
+            }
+        }
+        foreach (uint id in deleted)
+        {
+            entities.Remove(id);
+        }
+        this.AddEntitiesAndRelatedEntities(entities, copyData);
+        this.AddCustomPattern(copyData);
+        this.AddViewports(copyData);
+        try
+        {
+            using (FileStream stream = new FileStream(Application.Directories.Temporary + "DuctUnitChart.reb", FileMode.Create))
+            {
+                DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)ValleLia.Application.ProtectedClassManager).NewDatabaseFile();
+                databaseFile.Entities = copyData.Entities;
+                databaseFile.Entities.Add(copyData.LayerEntities);
+                databaseFile.Entities.Add(copyData.FacilityEntities);
+                databaseFile.Entities.Add(copyData.ViewportEntities);
+                databaseFile.Settings = this.CreateSetting();
+                databaseFile.Write(stream, false, null, false);
+            }
+        }
+        catch (Exception e)
+        {
+            Application.MessageBox.ShowError("保存用のファイル作成に失敗しました。(" + e.Message + ") " + Application.Directories.Temporary + "DuctUnitChart.reb", "ユニット図");
+        }
+        this.CancelUpdateEntities();
+    }
+
+    /// <summary>
     /// Nodes whose entity is not in the set are flagged as disconnected before the revision, and a
     /// container left with no nodes is deleted.
     /// </summary>
@@ -343,9 +389,9 @@ public partial class YUnitChartDuctSave : Command
 
                     for (int j = 0; j < item3.CenterIDCount; j++)
                     {
-                        if (item3.get_CenterID(j) > 0 && !entities.Contains(item3.get_CenterID(j)))
+                        if (item3[j] > 0 && !entities.Contains(item3[j]))
                         {
-                            DbEntity dbEntity3 = FindEntity(item3.get_CenterID(j));
+                            DbEntity dbEntity3 = FindEntity(item3[j]);
                             if (dbEntity3 != null)
                             {
                                 dbEntities.Add(dbEntity3);

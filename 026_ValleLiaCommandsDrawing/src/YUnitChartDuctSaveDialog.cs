@@ -10,6 +10,11 @@ using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
 using MessageBox = ValleLia.Application.MessageBox;
+using CheckBox = System.Windows.Forms.CheckBox;
+using ContextMenuStrip = System.Windows.Forms.ContextMenuStrip;
+using Label = System.Windows.Forms.Label;
+using ToolStripMenuItem = System.Windows.Forms.ToolStripMenuItem;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -84,8 +89,8 @@ namespace ValleLia.Commands.Drawing
 			this.systematicNames = systematicNames;
 
 			this.filenames = new Dictionary<string, string>();
-			this.upButton.Image = SmallImages.get_Item("ArrowUp");
-			this.downButton.Image = SmallImages.get_Item("ArrowDown");
+			this.upButton.Image = SmallImages["ArrowUp"];
+			this.downButton.Image = SmallImages["ArrowDown"];
 			this.nameChanged = false;
 			this.noEvent = false;
 			// Items must stay in this order: IsShiftJIS treats index 0 as Shift-JIS, and the saved

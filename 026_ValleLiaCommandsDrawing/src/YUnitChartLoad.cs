@@ -21,6 +21,7 @@ using Point = ValleLia.Math.Point;
 using Size = ValleLia.Entities.FacilityItems.Size;
 using Text = ValleLia.Entities.General.Text;
 using Viewport = ValleLia.Entities.Drawing.Viewport;
+using Line = ValleLia.Math.Line;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -126,10 +127,10 @@ namespace ValleLia.Commands.Drawing
             bool userPartsDisplay = loadDatabase.Settings.GetBoolean(key, true);
 
             // 図形を作成する系統を取得
-            YSystematics systematics = new YSystematics(YFabricateData.NumberingTypeFlag.UnitChartNo);
+            YSystematics systematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.UnitChartNo);
             systematics.Add(FindEntities(), true, userPartsDisplay); // 図形のみを対象とする
 
-            YSystematics groupSystematics = new YSystematics(YFabricateData.NumberingTypeFlag.AssemblyChartNo);
+            YSystematics groupSystematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.AssemblyChartNo);
             groupSystematics.Add(FindEntities(), true, userPartsDisplay);
 
             EndBufferingOfEntities();
@@ -225,9 +226,9 @@ namespace ValleLia.Commands.Drawing
 
             if (loadDatabase.Settings.GetBoolean(key, true) == true)
             {
-                string groupDicKey = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.AssemblyChartNo);
-                string bomDicKey = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.BomNo);
-                string unitDicKey = YFabricateData.get_SystematicDicKey(YFabricateData.NumberingTypeFlag.UnitChartNo);
+                string groupDicKey = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.AssemblyChartNo);
+                string bomDicKey = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.BomNo);
+                string unitDicKey = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.UnitChartNo);
 
                 YSystematics.Sort(systematics, order1.GetOrder(unitDicKey, groupDicKey, bomDicKey));
                 YSystematics.Sort(groupSystematics, order1.GetOrder(groupDicKey, groupDicKey, bomDicKey));
@@ -2310,7 +2311,7 @@ namespace ValleLia.Commands.Drawing
                     // Only the data for this systematic's numbering type is kept.
                     fe.ClearFabricateDatas();
 
-                    if (systematic.NumberingType != YFabricateData.NumberingTypeFlag.SystematicNo)
+                    if (systematic.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.SystematicNo)
                     {
                         // 弁・継手の系統情報を初期化
                         IYFabricateListUpForValveJoint valveJoint = fe as IYFabricateListUpForValveJoint;
@@ -3497,7 +3498,7 @@ namespace ValleLia.Commands.Drawing
                                         Point ps = packing.get_ChainedItem(1).Point;
                                         Point pe = packing.get_ChainedItem(2).Point;
 
-                                        Measure measure = this.CreateMeasure(measureLayerID, vp, ps, pe, textOffset, measureStyle, measureTextFormat);
+                                        ValleLia.Entities.General.Measure measure = this.CreateMeasure(measureLayerID, vp, ps, pe, textOffset, measureStyle, measureTextFormat);
                                         isSuccessed = measure != null;
                                     }
 
@@ -3574,7 +3575,7 @@ namespace ValleLia.Commands.Drawing
             text.HorizontalMargin = setting.LeftRightMargin;
             text.VerticalMargin = setting.TopBottomMargin;
             text.TextType = ValleLia.Primitives.Text.DrawingType.CircumscribedRectangle;
-            text.Decoration = ValleLia.Primitives.Text.DecorationType.FrameDecoration;
+            text.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
             text.Background = true;
             text.OriginFormat = "{#Link#}:{#EntityID/#}:Fabricate.SystematicNumber::系統番号{#/Link#}";
             text.HaveLine = false;
@@ -3646,7 +3647,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="viewName">ビューポートの名称</param>
         /// <param name="numberingType">番号区分</param>
         /// <returns>エレメント</returns>
-        private Text CreateText(uint layerID, FacilityEntity fent, TextFormatSetting setting, string viewName, YFabricateData.NumberingTypeFlag numberingType)
+        private Text CreateText(uint layerID, FacilityEntity fent, TextFormatSetting setting, string viewName, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
         {
             string os = null;
             DrawingViewport viewport = this.Viewports.Find(ToViewportName(viewName));
@@ -3706,7 +3707,7 @@ namespace ValleLia.Commands.Drawing
                 // background fill.
                 byte wBackNorm = !Application.Settings.GetBoolean(trKey, false) ? (byte)1 : (byte)0;
                 text.Background = wBackNorm != 0;
-                text.Decoration = ValleLia.Primitives.Text.DecorationType.LineDecoration;
+                text.Decoration = ValleLia.Primitives.Text.DecorationType.Underline;
                 os = string.Empty;
                 fent.GetParameter("FormatedSize", ref os);
                 text.StringFormat = os;
@@ -3717,7 +3718,7 @@ namespace ValleLia.Commands.Drawing
                 string x = "StaticSettings.Drawing.NumberTransparence";
                 byte wBackNumber = !Application.Settings.GetBoolean(x, false) ? (byte)1 : (byte)0;
                 text.Background = wBackNumber != 0;
-                text.Decoration = ValleLia.Primitives.Text.DecorationType.MultipledWith3;
+                text.Decoration = ValleLia.Primitives.Text.DecorationType.Circle;
                 short num = fent.get_SystematicNumber(numberingType);
                 text.StringFormat = num.ToString();
             }
@@ -3799,7 +3800,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="style">スタイル設定用</param>
         /// <param name="textFormat">文字設定用</param>
         /// <returns>寸法線</returns>
-        private Measure CreateMeasure(uint layerID, DrawingViewport view, Point s, Point e, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
+        private ValleLia.Entities.General.Measure CreateMeasure(uint layerID, DrawingViewport view, Point s, Point e, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
         {
             Point sp = e - s;
             Point yvector = sp.UnitVector();
@@ -3856,7 +3857,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="style">スタイル設定用</param>
         /// <param name="textFormat">文字設定用</param>
         /// <returns>寸法線</returns>
-        private Measure CreateMeasure(uint layerID, DrawingViewport view, Point s, Point e, Point yvector, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
+        private ValleLia.Entities.General.Measure CreateMeasure(uint layerID, DrawingViewport view, Point s, Point e, Point yvector, double textOffset, MeasureStyleSetting style, TextFormatSetting textFormat)
         {
             if (s.IsNear(e))
             {
@@ -3879,7 +3880,7 @@ namespace ValleLia.Commands.Drawing
             Point py = Point.Cross(uv, px);
             normal = py.UnitVector();
 
-            Measure measure = this.CreateEntity(typeof(Measure)) as Measure;
+            ValleLia.Entities.General.Measure measure = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
             Point yp = e - s;
             Point vector1 = yp.UnitVector();
             measure.Vector = vector1;
@@ -3951,7 +3952,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="style">スタイル設定用</param>
         /// <param name="textFormat">文字設定用</param>
         /// <returns>寸法を作成した管のノードIDの一覧</returns>
-        private List<uint> CreateMeasureForWedge(uint layerID, DrawingViewport view, YFabricateData.NumberingTypeFlag numberingType, string systematicName, YFabricatePipe fabricatePipe
+        private List<uint> CreateMeasureForWedge(uint layerID, DrawingViewport view, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType, string systematicName, YFabricatePipe fabricatePipe
             , MeasureStyleSetting style, TextFormatSetting textFormat)
         {
             Point s = fabricatePipe.StartPoint;
@@ -4092,13 +4093,13 @@ namespace ValleLia.Commands.Drawing
             // 寸法の引き出し方向
             Point a = Point.Cross(normal, uv);
 
-            List<Measure> rightMeasures = new List<Measure>();
+            List<ValleLia.Entities.General.Measure> rightMeasures = new List<ValleLia.Entities.General.Measure>();
             for (int i = 1; i < jRightPoint.Count; i++)
             {
                 Point p1 = jRightPoint[i];
                 Point p2 = jRightPoint[i - 1];
 
-                Measure rm = this.CreateMeasure(layerID, view, p2, p1, a, MeasureTextOffsetBase, style, textFormat);
+                ValleLia.Entities.General.Measure rm = this.CreateMeasure(layerID, view, p2, p1, a, MeasureTextOffsetBase, style, textFormat);
                 if (rm != null)
                 {
                     rightMeasures.Add(rm);
@@ -4120,7 +4121,7 @@ namespace ValleLia.Commands.Drawing
                 }
             }
 
-            List<Measure> leftMeasures = new List<Measure>();
+            List<ValleLia.Entities.General.Measure> leftMeasures = new List<ValleLia.Entities.General.Measure>();
             for (int i = 1; i < jLeftPoint.Count; i++)
             {
                 Point rp2 = -a; // 逆向き
@@ -4128,7 +4129,7 @@ namespace ValleLia.Commands.Drawing
                 Point p1 = jLeftPoint[i];
                 Point p2 = jLeftPoint[i - 1];
 
-                Measure rm = this.CreateMeasure(layerID, view, p2, p1, rp2, MeasureTextOffsetBase, style, textFormat);
+                ValleLia.Entities.General.Measure rm = this.CreateMeasure(layerID, view, p2, p1, rp2, MeasureTextOffsetBase, style, textFormat);
                 if (rm != null)
                 {
                     leftMeasures.Add(rm);
@@ -4578,9 +4579,9 @@ namespace ValleLia.Commands.Drawing
             if (Application.Settings.GetDouble(tKeyl, -1) == -1)
             {
                 // 寸法線の倍率再計算
-                foreach (DbEntity ce in this.FindEntities(typeof(Measure)).Values)
+                foreach (DbEntity ce in this.FindEntities(typeof(ValleLia.Entities.General.Measure)).Values)
                 {
-                    Measure rText = (Measure)ce;
+                    ValleLia.Entities.General.Measure rText = (ValleLia.Entities.General.Measure)ce;
                     if (rText.OwnerDrawingSurface != null && rText.OwnerDrawingSurface.TransformScale != 0)
                     {
                         rText.StandardScale = 1 / rText.OwnerDrawingSurface.TransformScale;

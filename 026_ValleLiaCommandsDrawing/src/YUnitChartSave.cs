@@ -14,6 +14,7 @@ using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Drawing
 {
 	public partial class YUnitChartSave : YFabricateCommand
@@ -48,10 +49,10 @@ namespace ValleLia.Commands.Drawing
 			// Entities are found inside a buffering block so that both numbering passes see the
 			// same entity set.
 			base.BeginBufferingOfEntities();
-			YSystematics systematics = new YSystematics(YFabricateData.NumberingTypeFlag.Normal);
+			YSystematics systematics = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Normal);
 			systematics.Add(base.FindEntities(), false, true);
 			this.ySystematicList.AddRange(systematics.ToList());
-			YSystematics systematics2 = new YSystematics(YFabricateData.NumberingTypeFlag.Group);
+			YSystematics systematics2 = new YSystematics(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group);
 			systematics2.Add(base.FindEntities(), false, true);
 			this.ySystematicList.AddRange(systematics2.ToList());
 			base.EndBufferingOfEntities();
@@ -240,6 +241,53 @@ namespace ValleLia.Commands.Drawing
 
 
 		/// <summary>
+		/// Writes the entities, with the layers, containers, patterns and viewports they refer to, to the
+		/// temporary file that the unit chart load command reads, then drops the edits made on the live
+		/// entities while preparing them.
+		/// </summary>
+		private void DoCopy(DbEntities entities, Point point, bool enabledBasePoint)
+		{
+			CopyData copyData = new CopyData();
+			copyData.Mode = this.DrawingMode == ValleLia.Drawing.DrawingMode.Paper ? CopyData.ModeFlags.Paper : CopyData.ModeFlags.Model;
+			copyData.EnabledBasePoint = enabledBasePoint;
+			copyData.BasePoint = point;
+			this.ReviseFacilityContainer(entities);
+			List<uint> deleted = new List<uint>();
+			foreach (DbEntity entity in entities.Values)
+			{
+				if (entity.IsStatusDelete)
+				{
+					deleted.Add(entity.ID);
+				}
+			}
+			foreach (uint id in deleted)
+			{
+				entities.Remove(id);
+			}
+			this.AddEntitiesAndRelatedEntities(entities, copyData);
+			this.AddCustomPattern(copyData);
+			this.AddViewports(copyData);
+			try
+			{
+				using (FileStream stream = new FileStream(Application.Directories.Temporary + "UnitChart.reb", FileMode.Create))
+				{
+					DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)ValleLia.Application.ProtectedClassManager).NewDatabaseFile();
+					databaseFile.Entities = copyData.Entities;
+					databaseFile.Entities.Add(copyData.LayerEntities);
+					databaseFile.Entities.Add(copyData.FacilityEntities);
+					databaseFile.Entities.Add(copyData.ViewportEntities);
+					databaseFile.Settings = this.CreateSetting();
+					databaseFile.Write(stream, false, null, false);
+				}
+			}
+			catch (Exception e)
+			{
+				Application.MessageBox.ShowError("保存用のファイル作成に失敗しました。(" + e.Message + ") " + Application.Directories.Temporary + "UnitChart.reb", "ユニット図");
+			}
+			this.CancelUpdateEntities();
+		}
+
+		/// <summary>
 		/// Marks container nodes whose entity is not in the set as invalid, then revises each
 		/// container. A container left with no nodes is deleted.
 		/// </summary>
@@ -401,11 +449,11 @@ namespace ValleLia.Commands.Drawing
 							}
 							for (int k = 0; k < containerNode3.CenterIDCount; k++)
 							{
-								if (containerNode3.get_CenterID(k) > 0U)
+								if (containerNode3[k] > 0U)
 								{
-									if (!entities.Contains(containerNode3.get_CenterID(k)))
+									if (!entities.Contains(containerNode3[k]))
 									{
-										DbEntity entity7 = this.FindEntity(containerNode3.get_CenterID(k));
+										DbEntity entity7 = this.FindEntity(containerNode3[k]);
 										if (entity7 != null)
 										{
 											database.Add(entity7);
@@ -766,7 +814,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (ysystematic.Output)
 				{
-					if (ysystematic.NumberingType == YFabricateData.NumberingTypeFlag.Group)
+					if (ysystematic.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group)
 					{
 						string name = ysystematic.Name;
 						if (!list2.Contains(name))

@@ -152,8 +152,8 @@ namespace ValleLia.Commands.Drawing
             // 主要アイコン（名前が決まっているもの）にイメージリストから引っ張ってきた画像を設定する
             string[] akey;
             akey = new string[] { "ArrowUp", "ArrowDown" };
-            upButton.Image = SmallImages.get_Item(akey[0]);
-            downButton.Image = SmallImages.get_Item(akey[1]);
+            upButton.Image = SmallImages[akey[0]];
+            downButton.Image = SmallImages[akey[1]];
 
             this.files = files;
             this.systematicList = systematicList;
@@ -228,7 +228,7 @@ namespace ValleLia.Commands.Drawing
             noEvent = false;
 
             key = "CharacterCodeSet";
-            comboBoxCharset.Items.AddRange(ValueLists[key]);
+            comboBoxCharset.Items.AddRange(ValleLia.Application.ValueLists[key]);
             // This is a temporary selection. SetTemplate replaces it with the stored charset
             // index.
             comboBoxCharset.SelectedIndex = 0;
@@ -903,7 +903,7 @@ namespace ValleLia.Commands.Drawing
                     // A row without a Tag is keyed by its name alone.
                     if (dataGridView.Rows[f].Tag != null)
                     {
-                        type = YFabricateData.get_SystematicDicKey(((YSystematic)(dataGridView.Rows[f].Tag)).NumberingType);
+                        type = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(((YSystematic)(dataGridView.Rows[f].Tag)).NumberingType);
                     }
                     nameList[f] = dataGridView.Rows[f].Cells[1].Value.ToString() + type;
                 }
@@ -927,34 +927,34 @@ namespace ValleLia.Commands.Drawing
                     // checkbox.
                     if (false == checkBoxPipeFabricate.Checked)
                     {
-                        if (YFabricateData.NumberingTypeFlag.Pipe == sys.NumberingType) // 配管加工
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe == sys.NumberingType) // 配管加工
                             continue;
                         if (false == checkBoxPipeUnit.Checked)
                         {
-                            if (YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
+                            if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
                                 continue;
                         }
                     }
                     if (false == checkBoxPipeUnit.Checked)
                     {
-                        if (YFabricateData.NumberingTypeFlag.PipeUnit == sys.NumberingType) // ユニット図
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit == sys.NumberingType) // ユニット図
                             continue;
                         if (false == checkBoxPipeFabricate.Checked)
                         {
-                            if (YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
+                            if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
                                 continue;
                         }
                     }
                     if (false == checkBoxPipeGroup.Checked)
                     {
-                        if (YFabricateData.NumberingTypeFlag.Group == sys.NumberingType) // グループ
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group == sys.NumberingType) // グループ
                             continue;
                     }
                     object[] value =
                     {
                         sys.Output,
                         sys.Name,
-                        YFabricateData.GetNumberingTypeName(sys.NumberingType)
+                        ValleLia.Entities.Facility.YFabricateData.GetNumberingTypeName(sys.NumberingType)
                     };
                     int ins = dataGridView.Rows.Add(value);
                     if (ins >=0)
@@ -1030,40 +1030,40 @@ namespace ValleLia.Commands.Drawing
                     // set of systems.
                     if (false == checkBoxPipeFabricate.Checked)
                     {
-                        if (YFabricateData.NumberingTypeFlag.Pipe == sys.NumberingType) // 配管加工
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe == sys.NumberingType) // 配管加工
                             continue;
                         if (false == checkBoxPipeUnit.Checked)
                         {
-                            if (YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
+                            if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
                                 continue;
                         }
                     }
                     if (false == checkBoxPipeUnit.Checked)
                     {
 
-                        if (YFabricateData.NumberingTypeFlag.PipeUnit == sys.NumberingType) // ユニット図
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit == sys.NumberingType) // ユニット図
                             continue;
                         if (false == checkBoxPipeFabricate.Checked)
                         {
-                            if (YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
+                            if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.NONE == sys.NumberingType) // NONE
                                 continue;
                         }
                     }
                     if (false == checkBoxPipeGroup.Checked)
                     {
-                        if (YFabricateData.NumberingTypeFlag.Group == sys.NumberingType) // グループ
+                        if (ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group == sys.NumberingType) // グループ
                             continue;
                     }
 
                     string name = sys.Name;
-                    if (sys.NumberingType != YFabricateData.NumberingTypeFlag.Pipe) // 配管加工以外
+                    if (sys.NumberingType != ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe) // 配管加工以外
                     {
                         // [-nnn]を切り取る⇒単間系統に付加
                         if (name.Contains("-"))
                             name = sys.Name.Substring(0, name.LastIndexOf("-"));
                     }
                     // 分類はカッコ書き
-                    string type = YFabricateData.GetNumberingTypeName(sys.NumberingType);
+                    string type = ValleLia.Entities.Facility.YFabricateData.GetNumberingTypeName(sys.NumberingType);
                     if (!string.IsNullOrEmpty(type))
                         name += "(" + type + ")";
 
@@ -1508,7 +1508,7 @@ namespace ValleLia.Commands.Drawing
         /// <summary>
         /// 番号付与タイプチェック時に表示を更新する
         /// </summary>
-        private void UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag numberingType)
+        private void UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag numberingType)
         {
             // This is skipped while the constructor restores the checkboxes.
             if (noEvent) return;
@@ -1550,6 +1550,81 @@ namespace ValleLia.Commands.Drawing
         }
 
         #region イベント処理
+        /// <summary>
+        /// Takes the choice over: each system's Output from its check (a hidden row or a system under
+        /// an unchecked node is not output), the list's order, and the edited input values. With no
+        /// system chosen, or two chosen systems of one name, the close is cancelled once.
+        /// </summary>
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            if (!IsEnableOK())
+            {
+                MessageBox.ShowError("出力する系統を選択してください。");
+                cancelClose = true;
+                return;
+            }
+            if (IsSameNameOut())
+            {
+                MessageBox.ShowError("同じ名前の系統が複数選択されています。");
+                cancelClose = true;
+                return;
+            }
+            if (IsListMode)
+            {
+                string[] order = new string[dataGridView.Rows.Count];
+                for (int cnt = 0; cnt < dataGridView.Rows.Count; cnt++)
+                {
+                    string type = "";
+                    YSystematic sys = dataGridView.Rows[cnt].Tag as YSystematic;
+                    if (sys != null)
+                    {
+                        sys.Output = dataGridView.Rows[cnt].Visible && (bool)dataGridView.Rows[cnt].Cells[0].Value;
+                        type = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(sys.NumberingType);
+                    }
+                    order[cnt] = dataGridView.Rows[cnt].Cells[1].Value.ToString() + type;
+                }
+                YSystematics.Sort(this.systematicList, false, order);
+            }
+            else
+            {
+                foreach (TreeNode parent in treeView.Nodes)
+                {
+                    foreach (TreeNode node in parent.Nodes)
+                    {
+                        YSystematic sys = node.Tag as YSystematic;
+                        if (sys != null)
+                        {
+                            sys.Output = treeView.IsCheckBoxChecked(node);
+                        }
+                    }
+                }
+            }
+            if (inputDic != null)
+            {
+                for (int cnt = 0; cnt < dataGridView1.Rows.Count; cnt++)
+                {
+                    string key = dataGridView1[0, cnt].Value.ToString();
+                    inputDic[key] = dataGridView1[1, cnt].Value != null ? dataGridView1[1, cnt].Value.ToString() : "";
+                }
+            }
+        }
+        /// <summary>
+        /// Turns the check box over on one click, with the current cell moved off the check column
+        /// first so it is not in edit mode, and the list kept where it was scrolled.
+        /// </summary>
+        private void dataGridView_NotSelectColumnCellClick(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            if (e.RowIndex >= 0 && e.ColumnIndex == 0)
+            {
+                int scroll = dataGridView.FirstDisplayedScrollingRowIndex;
+                if (dataGridView.CurrentCell != null && dataGridView.CurrentCell.ColumnIndex == 0)
+                {
+                    dataGridView.CurrentCell = dataGridView[1, dataGridView.CurrentCell.RowIndex];
+                }
+                dataGridView[e.ColumnIndex, e.RowIndex].Value = !(bool)dataGridView[e.ColumnIndex, e.RowIndex].Value;
+                dataGridView.FirstDisplayedScrollingRowIndex = scroll;
+            }
+        }
         /// <summary>
         /// ダイアログを閉じるときの処理。
         /// </summary>
@@ -1691,7 +1766,7 @@ namespace ValleLia.Commands.Drawing
             {
                 string separator = "|";
                 string key = "Main.OpenDocument.YUnitChartTemplate";
-                MainForm.OnCommand(key + separator + template.FullPath);
+                ValleLia.Application.MainForm.OnCommand(key + separator + template.FullPath);
                 // Abort closes this dialog after the template has been opened as a document. The
                 // closing handler still saves the settings.
                 this.DialogResult = DialogResult.Abort;
@@ -2045,17 +2120,17 @@ namespace ValleLia.Commands.Drawing
 
         private void CheckBoxPipeGroup_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.Group);
+            UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group);
         }
 
         private void CheckBoxPipeFabricate_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.Pipe);
+            UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Pipe);
         }
 
         private void CheckBoxPipeUnit_CheckedChanged(object sender, EventArgs e)
         {
-            UpdateSystematicVisible_NumberingType(YFabricateData.NumberingTypeFlag.PipeUnit);
+            UpdateSystematicVisible_NumberingType(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.PipeUnit);
         }
         /// <summary>
         /// リスト表示とツリー表示の切り替え

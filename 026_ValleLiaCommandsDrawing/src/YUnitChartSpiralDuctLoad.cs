@@ -2190,7 +2190,7 @@ namespace ValleLia.Commands.Drawing
                 createdText.TextType = ValleLia.Primitives.Text.DrawingType.Normal;
                 createdText.LayerID = characterLayer.ID;
                 createdText.Background = forward;
-                createdText.Decoration = ValleLia.Primitives.Text.DecorationType.Parallelogram;
+                createdText.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
 
                 // 文字情報
                 var systematicNumber = fEntity.get_SystematicNumber(NumberingTypeFlag.None);
@@ -2335,7 +2335,7 @@ namespace ValleLia.Commands.Drawing
 
                 // 文字情報
                 createdText.Background = forward;
-                createdText.Decoration = ValleLia.Primitives.Text.DecorationType.Rectangle;
+                createdText.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
                 createdText.StringFormat = fEntity.GetParameter("FormatedSize");
 
                 // 座標変換
@@ -2462,7 +2462,7 @@ namespace ValleLia.Commands.Drawing
             double heightOffset = textFormatSettings.TextSize / viewport.Scale + pipe.Size * 0.5;
 
             // 作る
-            var measure = this.CreateEntity(typeof(Measure)) as Measure;
+            var measure = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
 
             // 座標設定
             measure.Vector = vector;
@@ -2595,7 +2595,7 @@ namespace ValleLia.Commands.Drawing
             {
                 foreach (var dbEntity in measureEntities.Values)
                 {
-                    var entity = dbEntity as Measure;
+                    var entity = dbEntity as ValleLia.Entities.General.Measure;
                     if (entity == null)
                     {
                         continue;

@@ -10,6 +10,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.General;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Point = ValleLia.Math.Point;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -257,6 +259,53 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
+        /// Writes the entities, with the layers, containers, patterns and viewports they refer to, to the
+        /// temporary file that the unit chart load command reads, then drops the edits made on the live
+        /// entities while preparing them.
+        /// </summary>
+        private void DoCopy(DbEntities entities, Point point, bool enabledBasePoint)
+        {
+            CopyData copyData = new CopyData();
+            copyData.Mode = this.DrawingMode == ValleLia.Drawing.DrawingMode.Paper ? CopyData.ModeFlags.Paper : CopyData.ModeFlags.Model;
+            copyData.EnabledBasePoint = enabledBasePoint;
+            copyData.BasePoint = point;
+            this.ReviseFacilityContainer(entities);
+            List<uint> deleted = new List<uint>();
+            foreach (DbEntity entity in entities.Values)
+            {
+                if (entity.IsStatusDelete)
+                {
+                    deleted.Add(entity.ID);
+                }
+            }
+            foreach (uint id in deleted)
+            {
+                entities.Remove(id);
+            }
+            this.AddEntitiesAndRelatedEntities(entities, copyData);
+            this.AddCustomPattern(copyData);
+            this.AddViewports(copyData);
+            try
+            {
+                using (FileStream stream = new FileStream(ValleLia.Application.Directories.Temporary + "UnitChartSpiralDuct.reb", FileMode.Create))
+                {
+                    DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)ValleLia.Application.ProtectedClassManager).NewDatabaseFile();
+                    databaseFile.Entities = copyData.Entities;
+                    databaseFile.Entities.Add(copyData.LayerEntities);
+                    databaseFile.Entities.Add(copyData.FacilityEntities);
+                    databaseFile.Entities.Add(copyData.ViewportEntities);
+                    databaseFile.Settings = this.CreateSetting();
+                    databaseFile.Write(stream, false, null, false);
+                }
+            }
+            catch (Exception e)
+            {
+                ValleLia.Application.MessageBox.ShowError("保存用のファイル作成に失敗しました。(" + e.Message + ") " + ValleLia.Application.Directories.Temporary + "UnitChartSpiralDuct.reb", "ユニット図");
+            }
+            this.CancelUpdateEntities();
+        }
+
+        /// <summary>
         /// 設備コンテナノードに接続しているが
         /// entities配列にキーがないものが出た場合の対策
         /// </summary>
@@ -413,9 +462,9 @@ namespace ValleLia.Commands.Drawing
 
                         for (int noIndex = 0; noIndex < containerNode.CenterIDCount; noIndex++)
                         {
-                            if (containerNode.get_CenterID(noIndex) > 0 && !entities.Contains(containerNode.get_CenterID(noIndex)))
+                            if (containerNode[noIndex] > 0 && !entities.Contains(containerNode[noIndex]))
                             {
-                                DbEntity dbEntity = this.FindEntity(containerNode.get_CenterID(noIndex));
+                                DbEntity dbEntity = this.FindEntity(containerNode[noIndex]);
                                 if (dbEntity != null)
                                 {
                                     dbEntities.Add(dbEntity);

@@ -12,6 +12,7 @@ using System.Text.RegularExpressions;
 using Alignment = ValleLia.Drawing.Text.Alignment;
 using Group = ValleLia.Entities.Drawing.Group;
 using Point = ValleLia.Math.Point;
+using LayoutOrder = ValleLia.Entities.Drawing.LayoutOrder;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -780,7 +781,7 @@ namespace ValleLia.Commands.Drawing
             foreach (DbEntity entity in entities)
             {
                 var textEntity = entity as Text;
-                var measureEntity = entity as Measure;
+                var measureEntity = entity as ValleLia.Entities.General.Measure;
                 AngleMeasure angleMeasureEntity = entity as AngleMeasure;
 
                 string text;

@@ -3,6 +3,7 @@ using System.IO;
 using ValleLia.Databases;
 using ValleLia.Entities.Drawing;
 using ValleLia.Tools;
+using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Drawing
 {

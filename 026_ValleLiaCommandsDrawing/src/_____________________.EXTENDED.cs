@@ -112,7 +112,7 @@ namespace ValleLia.Commands.Drawing
         /// <summary>
         /// 寸法エンティティを作成します。
         /// </summary>
-        private Measure CreateMeasureEntity(uint layerID, Math.Point dragStartPoint, Math.Point dragEndPoint, Math.Point centerLineStartPoint, Math.Point centerLineEndPoint, Alignment alignment, String value)
+        private ValleLia.Entities.General.Measure CreateMeasureEntity(uint layerID, Math.Point dragStartPoint, Math.Point dragEndPoint, Math.Point centerLineStartPoint, Math.Point centerLineEndPoint, Alignment alignment, String value)
         {
             // The dimension line runs along centreLineStart→End, and its text centre is projected
             // onto that line from the midpoint of the two drag points. Drag points are the
@@ -122,7 +122,7 @@ namespace ValleLia.Commands.Drawing
             Math.Point centerLineVector = (centerLineEndPoint1 - centerLineStartPoint1).UnitVector();
             Math.Line centerLine = new Math.Line(centerLineStartPoint1, centerLineEndPoint1);
 
-            var measureEntity = this.CreateEntity(typeof(Measure)) as Measure;
+            var measureEntity = this.CreateEntity(typeof(ValleLia.Entities.General.Measure)) as ValleLia.Entities.General.Measure;
             measureEntity.LayerID = layerID;
             measureEntity.PenColor = 7;
             measureEntity.PenWidth = 1;
@@ -152,8 +152,8 @@ namespace ValleLia.Commands.Drawing
             //Offset
             measureEntity.Offset = 0;
             //端末記号
-            measureEntity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow4;
-            measureEntity.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.Arrow4;
+            measureEntity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
+            measureEntity.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
 
             measureEntity.ArrowW = 32;
             measureEntity.ArrowL = 60;
@@ -182,7 +182,7 @@ namespace ValleLia.Commands.Drawing
             line.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.None;
             // The arrowhead is at the start point only, so callers pass the pointed-to spot as the
             // start.
-            line.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow1;
+            line.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow;
             line.ArrowD = 1.5f;
             line.ArrowL = 3;
             line.ArrowW = 2;
