@@ -312,6 +312,13 @@ namespace ValleLia.Commands {
 		public ZoneSetting ZoneSettingWithExternal { get { return this.Database.ZoneSettingWithExternal; } }
 
 		/// <summary>
+		/// The chained items of a route's start and end connect points (chained item numbers start
+		/// at 1: get_ChainedItem(1) is the start, (2) the end).
+		/// </summary>
+		public const short CONNECT_POINT0 = 1;
+		public const short CONNECT_POINT1 = 2;
+
+		/// <summary>
 		/// Whether the zone (category) name stands in the zone settings of the drawing or of its
 		/// external references.
 		/// </summary>
