@@ -18,7 +18,7 @@ using ValleLia.Shading;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using Document = ValleLia.Drawing.Document;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Facility

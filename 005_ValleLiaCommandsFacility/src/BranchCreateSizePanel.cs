@@ -19,7 +19,7 @@ using ValleLia.Entities.Facility;
 using FacilitySize = ValleLia.Entities.FacilityItems.Size;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Facility {
 	/// <summary>

@@ -11,7 +11,7 @@ using ValleLia.Math;
 using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 #endregion
 

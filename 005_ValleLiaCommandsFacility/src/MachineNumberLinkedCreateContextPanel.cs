@@ -9,7 +9,7 @@ namespace ValleLia.Commands.Facility
 	using ValleLia.Math;
 	using ValleLia.Forms;
 	using static ValleLia.Application;
-	using Rectangle = ValleLia.Math.Rectangle;
+	using Rectangle = System.Drawing.Rectangle;
 
 	/// <summary>
 	/// Side panel that edits the mark settings held by the create panel and the alignment and

@@ -11,7 +11,7 @@ using ValleLia.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Facility
 {

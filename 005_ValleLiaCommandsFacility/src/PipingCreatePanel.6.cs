@@ -19,7 +19,7 @@ using ValleLia.Drawing;
 using ValleLia.Commands.Drawing;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Commands.Parts;
-using Point = ValleLia.Math.Point;
+using Point = System.Drawing.Point;
 
 namespace ValleLia.Commands.Facility
 {

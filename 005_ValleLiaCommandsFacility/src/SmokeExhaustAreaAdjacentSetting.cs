@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia.Commands.Facility
 {

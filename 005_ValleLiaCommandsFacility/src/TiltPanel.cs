@@ -16,7 +16,7 @@ using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;
 using Message = System.Windows.Forms.Message;
 using RadioButton = System.Windows.Forms.RadioButton;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = System.Drawing.Rectangle;
 
 
 namespace ValleLia.Commands.Facility
