@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using ValleLia.Tools;
 using ValleLia.Databases;
+using static ValleLia.Entities.Facility.PartsSubSet;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility

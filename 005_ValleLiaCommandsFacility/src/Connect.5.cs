@@ -7,7 +7,7 @@ using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility {
 	/// <summary>配管要素（Facility）の「Connect」オブジェクトに対する処理を表すオブジェクトタイプ</summary>
-	public partial class Connect : ValleLia.Commands.Facility.FacilityCommand {
+	public partial class Connect : ValleLia.Commands.FacilityCommand {
 		/// <summary>接続するChainedItemの番号を求める</summary>
 		/// <param name="fentity0"></param>
 		/// <param name="fentity1"></param>

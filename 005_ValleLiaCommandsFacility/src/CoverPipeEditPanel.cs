@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ValleLia.Databases;
+using static ValleLia.Entities.FacilityItems.CoverArea;
 using ValleLia.Tools;
 using static ValleLia.Application;
 using ValleLia.Math;

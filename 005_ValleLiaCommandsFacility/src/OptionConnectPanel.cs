@@ -125,7 +125,7 @@ namespace ValleLia.Commands.Facility
             }
         }
 
-        public virtual void ImportSettings(ValleLia.Tools.LocalSettingsData data)
+        public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
         {
             this.textBoxWithHeadlineVerticalLength.ValueDouble = data.LocalSettings.GetDouble("StaticSettings.Facility.ConnectSprinklerVerticalLength", 100.0);
             this.textBoxWithHeadlineFlatLength.ValueDouble = data.LocalSettings.GetDouble("StaticSettings.Facility.ConnectSprinklerFlatLength", 300.0);
@@ -135,7 +135,7 @@ namespace ValleLia.Commands.Facility
         }
 
         public virtual void ExportSettings(
-          ValleLia.Tools.LocalSettingsData data,
+          ValleLia.Application.LocalSettingsData data,
           ValleLia.Forms.LocalSettingsStatus status)
         {
             // Lengths are rounded before saving, and only positive results are stored; a zero or

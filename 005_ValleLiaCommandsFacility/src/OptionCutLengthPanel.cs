@@ -13,6 +13,7 @@ using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Point = System.Drawing.Point;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 #endregion
 

@@ -410,7 +410,7 @@ namespace ValleLia.Commands.Facility
 		/// when it is absent. These defaults must stay equal to the ones used by the change check
 		/// in ExportSettings, or an untouched setting would trigger a redraw.
 		/// </summary>
-		public virtual void ImportSettings(ValleLia.Tools.LocalSettingsData data)
+		public virtual void ImportSettings(ValleLia.Application.LocalSettingsData data)
 		{
 			this.checkBoxFixedDuct.Checked = data.DatabaseSettings.GetBoolean("StaticSettings.Facility.AutomaticDivisionDuct", true);
 			checkBoxEditFlange.Checked = data.DatabaseSettings.GetBoolean("StaticSettings.Facility.AutomaticEditFlange", false);
@@ -444,7 +444,7 @@ namespace ValleLia.Commands.Facility
 			GC.KeepAlive(this);
 		}
 
-		public virtual void ExportSettings(ValleLia.Tools.LocalSettingsData data , ValleLia.Forms.LocalSettingsStatus status)
+		public virtual void ExportSettings(ValleLia.Application.LocalSettingsData data , ValleLia.Forms.LocalSettingsStatus status)
 		{
 			// The drawings need a full redraw only when a value compared here has changed: the
 			// duct and spiral-duct minimum lengths, the plug cost check, and the opening cross

@@ -16,6 +16,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Label = System.Windows.Forms.Label;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {

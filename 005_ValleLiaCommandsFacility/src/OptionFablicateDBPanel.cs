@@ -6,6 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using System.Collections.Generic;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {

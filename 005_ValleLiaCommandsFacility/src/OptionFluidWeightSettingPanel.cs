@@ -7,6 +7,7 @@ using ValleLia.Databases;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using System.Drawing.Drawing2D;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {

@@ -10,6 +10,7 @@ using ValleLia.Tools;
 using ValleLia.Math;
 using Container = System.ComponentModel.Container;
 using Rectangle = System.Drawing.Rectangle;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {

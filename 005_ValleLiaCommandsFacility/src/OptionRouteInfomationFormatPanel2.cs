@@ -15,6 +15,7 @@ using Label = System.Windows.Forms.Label;
 using RadioButton = System.Windows.Forms.RadioButton;
 using Rectangle = System.Drawing.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {

@@ -15,7 +15,7 @@ using ValleLia.Tools;
 
 namespace ValleLia.Commands.Facility
 {
-	public partial class PipingCreate : ValleLia.Commands.Facility.FacilityCommand
+	public partial class PipingCreate : ValleLia.Commands.FacilityCommand
 	{
 		void SetContextPanel(PipingCreateContextPanel2 contextPanel)
 		{

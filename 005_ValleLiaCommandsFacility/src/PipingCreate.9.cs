@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Facility
 	/// <summary>
 	/// 配管作成コマンドを表します。
 	/// </summary>
-	public partial class PipingCreate : ValleLia.Commands.Facility.FacilityCommand
+	public partial class PipingCreate : ValleLia.Commands.FacilityCommand
 	{
 		/// <summary>
 		/// Container.Createに渡すためのデータを作成します。戻り値のCreateContainerArgには様々な処理で使用される

@@ -3,6 +3,8 @@ using ValleLia.Commands.Drawing;
 using ValleLia.Commands.DWGdirect;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using static ValleLia.Entities.Facility.ElRack;
+using static ValleLia.Entities.Facility.ElRackParts;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;

@@ -12,6 +12,7 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
+using static ValleLia.Entities.Facility.PartsSubSet;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.General;
 using ValleLia.Databases;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using ValleLia.Drawing.Text;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
+using static ValleLia.Entities.Facility.RouteInfomationText;
 using ValleLia.Math;
 
 namespace ValleLia.Commands.Facility

@@ -7,6 +7,7 @@ using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using static ValleLia.Application;
+using static ValleLia.Entities.Facility.RouteInfomationText;
 using ValleLia.Drawing;
 using ValleLia.Math;
 using static ValleLia.Primitives.Text;

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using ValleLia.Drawing;
+using static ValleLia.Entities.Facility.RouteInfomationText;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -14,6 +15,7 @@ using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Rectangle = System.Drawing.Rectangle;
+using LocalSettingsData = ValleLia.Application.LocalSettingsData;
 
 namespace ValleLia.Commands.Facility
 {
