@@ -40,6 +40,7 @@ namespace ValleLia.Primitives
 			// the leader (callout) styles of 007's route information text
 			Straight, Pass, Right, Left, PassLeft, As, Arc, PassArc, ArcAs, Start, End, StartEnd, WhiteBackground, AcuteAngle,
 			Color,		// a text marked by colour (026's viewport print setting)
+			CircleLargeFill, DiamondFill, CircleSmallFill,	// filled marks round the debug numbers of 026's export commands
 		}
 
 		public enum DrawingType

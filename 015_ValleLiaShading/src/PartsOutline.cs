@@ -19,9 +19,8 @@ public class PartsOutlines
     /// Returns the first group with the given name in the category, or null if the category or name
     /// is absent.
     /// </summary>
-    public PartsOutlineGroup1 get_Item(string categoryKey, string name) { return this[categoryKey, name]; }
+    public PartsOutlineGroup1 get_PartsOutlineGroup1(string categoryKey, string name) { return this[categoryKey, name]; }
 
-    [IndexerName("PartsOutlineGroup1")]
     public  PartsOutlineGroup1 this[string categoryKey, string name]
     {
       get

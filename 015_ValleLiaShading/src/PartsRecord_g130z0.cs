@@ -193,9 +193,8 @@ namespace ValleLia.Shading
 		}
 
 		/// <summary>名前のコード（無ければ null）。添え字と同じです。</summary>
-		public PartsOutlineCode get_Item(string key) { return this[key]; }
+		public PartsOutlineCode get_PartsOutlineCode(string key) { return this[key]; }
 
-		[IndexerName("PartsOutlineCode")]
 		public PartsOutlineCode this[string key]
 		{
 			get
@@ -292,9 +291,8 @@ namespace ValleLia.Shading
 		}
 
 		/// <summary>名前のグループ（無ければ null）。添え字と同じです。</summary>
-		public PartsOutlineGroup2 get_Item(string key) { return this[key]; }
+		public PartsOutlineGroup2 get_PartsOutlineGroup2(string key) { return this[key]; }
 
-		[IndexerName("PartsOutlineGroup2")]
 		public PartsOutlineGroup2 this[string key]
 		{
 			get

@@ -154,7 +154,12 @@ namespace ValleLia.Tools
 		///<summary>
 		///No で指定した Y ベクトル建築基準線項目
 		///</summary>
-		[System.Runtime.CompilerServices.IndexerName("ItemY")]
+		public Item get_ItemY(Int32 no)
+		{
+			return this[no];
+		}
+
+		[System.Runtime.CompilerServices.IndexerName("ItemYAt")]
 		public Item this[int no]
 		{
 			get

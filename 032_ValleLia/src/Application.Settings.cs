@@ -21,6 +21,9 @@ namespace ValleLia
         {
             private const string P = "StaticSettings.";
 
+            /// <summary>The program's value lists (Application.ValueLists), as the settings pages read them.</summary>
+            public static ValueLists ValueLists { get { return Application.ValueLists; } }
+
             public enum DoubleSingleFlags
             {
                 Double,
