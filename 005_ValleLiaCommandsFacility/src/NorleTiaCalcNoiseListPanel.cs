@@ -1,5 +1,6 @@
 namespace ValleLia.Commands.Facility
 {
+    using static Application;
     using ValleLia.Entities.Facility;
     using Forms.Controls;
     using System;
@@ -98,7 +99,7 @@ namespace ValleLia.Commands.Facility
             this.itemDataGridView.AllowUserToResizeColumns = false;
             this.itemDataGridView.AllowUserToResizeRows = false;
             componentResourceManager.ApplyResources((object) this.itemDataGridView, "itemDataGridView");
-            Color window = SystemColors.Window;
+            Color window = System.Drawing.SystemColors.Window;
             this.itemDataGridView.BackgroundColor = window;
             this.itemDataGridView.MultiSelect = false;
             this.itemDataGridView.Name = "itemDataGridView";

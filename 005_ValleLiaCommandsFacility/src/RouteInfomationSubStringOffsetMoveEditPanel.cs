@@ -3,6 +3,7 @@ namespace ValleLia.Commands.Facility {
 	using System.ComponentModel;
 	using System.Windows.Forms;
 	using Entities;
+	using static Application;
 	using ValleLia.Math;
 	using ValleLia.Databases;
 
