@@ -149,6 +149,7 @@ public enum DrawingMode
     Current = 35,
     Schematic = 36,
     ModelView = Model,
+    View = Model,
 }
 public enum DrawingSurfaceType
 {
