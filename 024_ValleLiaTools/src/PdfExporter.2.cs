@@ -54,6 +54,12 @@ namespace ValleLia.Tools
             return false;
         }
 
+        /// <summary>permission true allows everything (every permission bit), false nothing.</summary>
+        public bool Save(string fileName, string password, bool permission)
+        {
+            return Save(fileName, password, permission ? -1 : 0);
+        }
+
         public string GetLastErrorMessage()
         {
             return lastErrorMessage;
