@@ -136,6 +136,8 @@ namespace SpreadsheetGear
         IFont Font { get; }
         IBorders Borders { get; }
         IInterior Interior { get; }
+        IValidation Validation { get; }
+        IFormatConditions FormatConditions { get; }
         IRange GetArea(int index);
         IRange Find(object what, IRange after, FindLookIn lookIn, LookAt lookAt, SearchOrder searchOrder, SearchDirection searchDirection, bool matchCase);
         void Sort(SortOrientation orientation, bool matchCase, SortKey[] keys);

@@ -399,6 +399,8 @@ namespace SpreadsheetGear
         public IFont Font { get { return new RangeFont(this); } }
         public IBorders Borders { get { return new RangeBorders(this, null); } }
         public IInterior Interior { get { return new RangeInterior(this); } }
+        public IValidation Validation { get { return new RangeValidation(this); } }
+        public IFormatConditions FormatConditions { get { return new RangeFormatConditions(this); } }
 
         public IRange GetArea(int index) { return new Range(Sheet, Areas[index]); }
 

@@ -190,6 +190,7 @@ namespace SpreadsheetGear
                 foreach (Area merge in source.Merges) sheet.AddMergedRegion(new CellRangeAddress(merge.Row, merge.LastRow, merge.Column, merge.LastColumn));
                 if (source.FreezePanes) sheet.CreateFreezePane(source.SplitColumns, source.SplitRows);
                 if (source.ProtectContents) sheet.ProtectSheet(string.Empty);
+                WriteValidations(target, sheet, source);
             }
             foreach (DefinedName name in NameList.List)
             {
@@ -199,6 +200,53 @@ namespace SpreadsheetGear
             }
             if (Sheets.Count > 0) target.SetActiveSheet(Math.Min(ActiveIndex, Sheets.Count - 1));
             target.Write(stream, true);
+        }
+
+        private static CellRangeAddress[] Addresses(List<Area> areas)
+        {
+            return areas.ConvertAll(a => new CellRangeAddress(a.Row, a.LastRow, a.Column, a.LastColumn)).ToArray();
+        }
+
+        /// <summary>
+        /// Pick lists as data validations (a "=Name" formula refers to a list, other text is the items, comma separated)
+        /// and "contains text" conditions as conditional fills.
+        /// </summary>
+        private static void WriteValidations(NWorkbook target, NSheet sheet, Worksheet source)
+        {
+            IDataValidationHelper helper = sheet.GetDataValidationHelper();
+            foreach (ValidationRule rule in source.Validations)
+            {
+                string formula = rule.Formula1 ?? string.Empty;
+                IDataValidationConstraint constraint = formula.StartsWith("=") ? helper.CreateFormulaListConstraint(formula.Substring(1)) : helper.CreateExplicitListConstraint(formula.Split(','));
+                CellRangeAddressList list = new CellRangeAddressList();
+                foreach (CellRangeAddress address in Addresses(rule.Areas)) list.AddCellRangeAddress(address);
+                IDataValidation validation = helper.CreateValidation(constraint, list);
+                validation.ErrorStyle = rule.AlertStyle == ValidationAlertStyle.Stop ? ERRORSTYLE.STOP : rule.AlertStyle == ValidationAlertStyle.Warning ? ERRORSTYLE.WARNING : ERRORSTYLE.INFO;
+                validation.ShowErrorBox = rule.ShowError;
+                if (validation is XSSFDataValidation) validation.SuppressDropDownArrow = true;
+                sheet.AddValidationData(validation);
+            }
+            foreach (TextCondition condition in source.TextConditions)
+            {
+                if (!condition.Fill.HasValue || condition.Areas.Count == 0) continue;
+                Area first = condition.Areas[0];
+                string cell = Range.ColumnName(first.Column) + (first.Row + 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                string text = condition.Text.Replace("\"", "\"\"");
+                IConditionalFormattingRule rule = sheet.SheetConditionalFormatting.CreateConditionalFormattingRule("NOT(ISERROR(SEARCH(\"" + text + "\"," + cell + ")))");
+                IPatternFormatting fill = rule.CreatePatternFormatting();
+                Color c = condition.Fill.Value;
+                if (target is HSSFWorkbook)
+                {
+                    NPOI.HSSF.Util.HSSFColor similar = ((HSSFWorkbook)target).GetCustomPalette().FindSimilarColor(c.R, c.G, c.B);
+                    if (similar != null) fill.FillBackgroundColor = similar.Indexed;
+                }
+                else
+                {
+                    fill.FillBackgroundColorColor = new XSSFColor(new byte[] { c.R, c.G, c.B });
+                }
+                fill.FillPattern = FillPattern.SolidForeground;
+                sheet.SheetConditionalFormatting.AddConditionalFormatting(Addresses(condition.Areas), rule);
+            }
         }
 
         private static ICellStyle WriteFormat(NWorkbook target, Dictionary<string, ICellStyle> styles, CellFormat format)

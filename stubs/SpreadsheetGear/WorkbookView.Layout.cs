@@ -54,6 +54,10 @@ namespace SpreadsheetGear.Windows.Forms
 {
     public class ActiveTabChangedEventArgs : EventArgs
     {
+        public ActiveTabChangedEventArgs(int tabIndex) { TabIndex = tabIndex; }
+
+        /// <summary>Index of the sheet whose tab became active.</summary>
+        public int TabIndex { get; private set; }
     }
 
     public delegate void ActiveTabChangedEventHandler(object sender, ActiveTabChangedEventArgs e);
@@ -113,7 +117,7 @@ namespace SpreadsheetGear.Windows.Forms
 
         private void Workbook_ActiveSheetChanged(object sender, EventArgs e)
         {
-            OnActiveTabChanged(new ActiveTabChangedEventArgs());
+            OnActiveTabChanged(new ActiveTabChangedEventArgs(((Workbook)sender).ActiveIndex));
             Invalidate();
         }
 

@@ -82,6 +82,8 @@ namespace SpreadsheetGear
         internal readonly Dictionary<int, double> ColumnWidths = new Dictionary<int, double>();
         internal readonly HashSet<int> HiddenRows = new HashSet<int>();
         internal readonly HashSet<int> HiddenColumns = new HashSet<int>();
+        internal readonly List<ValidationRule> Validations = new List<ValidationRule>();
+        internal readonly List<TextCondition> TextConditions = new List<TextCondition>();
 
         public Worksheet(Workbook workbook, string name) { this.workbook = workbook; Name = name; }
 
