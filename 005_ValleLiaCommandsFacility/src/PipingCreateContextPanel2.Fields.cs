@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using ValleLia.Forms;
+using ValleLia.Tools;
 
 namespace ValleLia.Commands.Facility
 {
@@ -305,12 +306,77 @@ namespace ValleLia.Commands.Facility
 
 		#endregion Event
 
+		#region Init
+
 		/// <summary>
-		/// Detaches the layer combo box from the shared layer panel, so the panel that outlives
-		/// this context panel no longer gets its mask changes.
+		/// Builds the panel over the command's setting panels: each control is filled from the
+		/// panel it mirrors, and the change handlers start passing values back only at the end.
+		/// timing is true when only the start type change is active (clickMode 1).
+		/// </summary>
+		public PipingCreateContextPanel2(PipingCreatePanel panel, PipingCreateSettingPanel settingPanel, PipingCreateConditionPanel conditionPanel, PipingCreateUpDnPanel updnPanel, PipingCreateAngleSettingPanel angleSettingPanel, PipingCreateInsulationAndFlowPanel insulationAndFlowPanel, LayerPanel layerPanel, bool timing, int pipekind)
+		{
+			bool initialized = false;
+			try
+			{
+				this.InitializeComponent();
+				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
+
+				this.sizePanel = panel;
+				this.heightPanel = settingPanel;
+				this.conditionPanel = conditionPanel;
+				this.updnPanel = updnPanel;
+				this.angleSettingPanel = angleSettingPanel;
+				this.insulationAndFlowPanel = insulationAndFlowPanel;
+				this.layerPanel = layerPanel;
+				this.timing = timing;
+				this.pipekind = pipekind;
+				this.planMode = ValleLia.Application.PlanMode;
+				this.eventStarted = false;
+
+				ValueList kubunList = ValleLia.Application.ValueLists["LayerKubun"];
+				if (kubunList != null)
+					this.comboBoxKubun.Items.AddRange(kubunList.GetNameArray());
+
+				this.SetupSettingValue();
+				this.SetupSizeControls(true);
+				this.SetupPartsSubSetComboBox();
+				this.SetupHeightControls(true);
+				this.SetupUpDnControls();
+				this.SetupAngleComboBox();
+				this.SetupInsulationAndFlowPanel();
+				this.SetupAlignmentControls();
+				this.SetupSettingControls();
+
+				// Index 0 maps to LayerKubun true, as comboBoxKubun_SelectedChanged writes it back.
+				this.noEventKubunSelectedChanged = true;
+				this.comboBoxKubun.Selected = this.layerPanel.LayerKubun ? 0 : 1;
+				this.noEventKubunSelectedChanged = false;
+				// Subscribes MaskStateChanged once; DestroyFormContext takes it off again.
+				this.SetupLayerControls(true);
+
+				if (this.angleSettingPanel != null)
+					this.angleSettingPanel.BendEnabledChanged += this.AngleSettingPanel_BendEnabledChanged;
+
+				this.eventStarted = true;
+				initialized = true;
+			}
+			finally
+			{
+				if (!initialized)
+					base.Dispose(true);
+			}
+		}
+
+		#endregion Init
+
+		/// <summary>
+		/// Detaches this panel from the shared panels that outlive it, so they no longer call
+		/// into a disposed panel.
 		/// </summary>
 		private void DestroyFormContext()
 		{
+			if (this.angleSettingPanel != null)
+				this.angleSettingPanel.BendEnabledChanged -= this.AngleSettingPanel_BendEnabledChanged;
 			if (this.layerPanel != null && this.layerComboBox != null)
 				this.layerComboBox.MaskStateChanged -= this.layerPanel.MaskStateChanged;
 		}
