@@ -3302,6 +3302,7 @@ namespace ValleLia.Math
       contains = Contains,
       outsideInclude = OutSide,
       InRectangle = InSide,
+      Empty = None, Onside = OnLine, Plane = InSide,
     }
   }
 }
