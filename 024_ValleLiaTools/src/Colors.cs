@@ -10,6 +10,16 @@ namespace ValleLia.Tools
 	[Serializable]
 	public class Colors
 	{
+		/// <summary>補助線などが既定で使うペンの番号。</summary>
+		public static class DefaultColor
+		{
+			/// <summary>色番号（7 は白：新しいレイヤーやラバーの既定の色）。</summary>
+			public enum PenColor { WHITE = 7 }
+
+			/// <summary>線種番号（1 は実線、2 は破線、3 は点線）。</summary>
+			public enum PenPattern { CONTINUOUS = 1, DOTTED_LINE = 3 }
+		}
+
 		/// <summary>配列添え字１の色データ。</summary>
 		/// <remarks>コンストラクタを参照してください。</remarks>
 		private ColorItem[] items;

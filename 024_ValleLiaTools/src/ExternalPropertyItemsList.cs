@@ -44,29 +44,26 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
-        /// 説明リストを取得する
+        /// 説明リストを取得、設定する
         /// </summary>
         /// <param name="index">添え字</param>
         /// <returns>説明リスト</returns>
-        public ExternalPropertyItems get_Item(int index)
+        public ExternalPropertyItems this[int index]
         {
-            ExternalPropertyItems ret = items[index].Items;
+            get
+            {
+                ExternalPropertyItems ret = items[index].Items;
 
-            GC.KeepAlive(this);
-            return ret;
-        }
-
-        /// <summary>
-        /// 説明リストを設定する
-        /// </summary>
-        /// <param name="index">添え字</param>
-        /// <param name="value">説明リスト</param>
-        public void set_Item(int index, ExternalPropertyItems value)
-        {
-            // The value is copied into the existing list instead of replacing the reference, so
-            // references obtained earlier through get_Item stay attached to this entry.
-            items[index].Items.Copy(value);
-            GC.KeepAlive(this);
+                GC.KeepAlive(this);
+                return ret;
+            }
+            set
+            {
+                // The value is copied into the existing list instead of replacing the reference, so
+                // references obtained earlier through the getter stay attached to this entry.
+                items[index].Items.Copy(value);
+                GC.KeepAlive(this);
+            }
         }
 
         /// <summary>
@@ -170,23 +167,24 @@ namespace ValleLia.Tools
         /// </summary>
         /// <param name="index">添え字</param>
         /// <returns>集計しないかどうかのフラグ</returns>
-        [IndexerName("NotOutput")]
-        public bool this[int index]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool get_NotOutput(int index)
         {
-            [return: MarshalAs(UnmanagedType.U1)]
-            get
-            {
-                bool ret = items[index].NotOutput;
+            bool ret = items[index].NotOutput;
 
-                GC.KeepAlive(this);
-                return ret;
-            }
-            [param: MarshalAs(UnmanagedType.U1)]
-            set
-            {
-                items[index].NotOutput = value;
-                GC.KeepAlive(this);
-            }
+            GC.KeepAlive(this);
+            return ret;
+        }
+
+        /// <summary>
+        /// 集計しないかどうかのフラグを設定する
+        /// </summary>
+        /// <param name="index">添え字</param>
+        /// <param name="value">集計しないかどうかのフラグ</param>
+        public void set_NotOutput(int index, [MarshalAs(UnmanagedType.U1)] bool value)
+        {
+            items[index].NotOutput = value;
+            GC.KeepAlive(this);
         }
 
         /// <summary>

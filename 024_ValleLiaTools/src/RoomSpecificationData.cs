@@ -113,6 +113,47 @@ namespace ValleLia.Tools
                 foreach (KeyValuePair<FloorAndRoomKeyPair, PropertyData> pair in source.rooms) rooms[pair.Key.Clone()] = pair.Value.Clone();
             }
 
+            /// <summary>
+            /// Excelファイルの最初のシートから読み直す：１行目が項目名、２行目から１行１室。「フロア名」と「部屋名」の列が室を決め、
+            /// 各列の（項目名→表示の値）が室の値になる。同じ室の行が続くときは、まだ値のない項目だけを足す。
+            /// </summary>
+            public void LoadFromExcel(string fileName)
+            {
+                rooms.Clear();
+                SpreadsheetGear.IWorkbook workbook = SpreadsheetGear.Factory.GetWorkbook(fileName);
+                try
+                {
+                    SpreadsheetGear.IWorksheet sheet = workbook.Worksheets[0];
+                    SpreadsheetGear.IRange used = sheet.UsedRange;
+                    int lastRow = used.Row + used.RowCount - 1, lastColumn = used.Column + used.ColumnCount - 1;
+                    List<string> titles = new List<string>();
+                    for (int column = 0; column <= lastColumn; column++) titles.Add(sheet.Cells[0, column].Text.Trim());
+                    int floorColumn = titles.IndexOf("フロア名"), roomColumn = titles.IndexOf("部屋名");
+                    if (floorColumn < 0 || roomColumn < 0) return;
+                    for (int row = 1; row <= lastRow; row++)
+                    {
+                        string floor = sheet.Cells[row, floorColumn].Text.Trim(), room = sheet.Cells[row, roomColumn].Text.Trim();
+                        if (floor.Length == 0 || room.Length == 0) continue;
+                        PropertyData propertyData;
+                        if (!TryGetPropertyData(floor, room, out propertyData))
+                        {
+                            propertyData = new PropertyData();
+                            SetPropertyData(floor, room, propertyData);
+                        }
+                        for (int column = 0; column <= lastColumn; column++)
+                        {
+                            string title = titles[column], value = sheet.Cells[row, column].Text;
+                            if (title.Length == 0 || value.Length == 0 || propertyData.ContainsKey(title)) continue;
+                            propertyData[title] = value;
+                        }
+                    }
+                }
+                finally
+                {
+                    workbook.Close();
+                }
+            }
+
             public RoomSpecificationProperties Clone()
             {
                 RoomSpecificationProperties clone = new RoomSpecificationProperties();
