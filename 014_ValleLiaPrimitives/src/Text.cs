@@ -100,6 +100,11 @@ namespace ValleLia.Primitives
 			ViewScale = 37,
 			XY = 38,
 			type6 = 39,
+			// the kinds of 005's route information and machine number texts
+			Entity = 40,
+			Genko = 41,
+			String = 42,
+			Upper = 43,
 		}
 
 		public class ShadingRouteBillboardInfo
