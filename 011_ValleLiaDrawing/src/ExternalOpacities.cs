@@ -12,13 +12,13 @@ namespace ValleLia.Drawing
 	public class ExternalOpacities : IEnumerable
 	{
 		[Serializable]
-		public class Opacity
+		public class Item
 		{
 			private Opacities opacities;
 
 			public uint ID;
 
-			public Opacity()
+			public Item()
 			{
 				this.opacities = new Opacities();
 			}
@@ -26,11 +26,11 @@ namespace ValleLia.Drawing
 			public Opacities Opacities => this.opacities;
 		}
 
-		private List<ExternalOpacities.Opacity> items;
+		private List<ExternalOpacities.Item> items;
 
 		public ExternalOpacities()
 		{
-			this.items = new List<ExternalOpacities.Opacity>();
+			this.items = new List<ExternalOpacities.Item>();
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace ValleLia.Drawing
 			get
 			{
 				bool result = true;
-				foreach (ExternalOpacities.Opacity opacity in this.items)
+				foreach (ExternalOpacities.Item opacity in this.items)
 				{
 					if (!opacity.Opacities.IsEmpty)
 					{
@@ -59,7 +59,7 @@ namespace ValleLia.Drawing
 			get
 			{
 				int num = 0;
-				foreach (ExternalOpacities.Opacity opacity in this.items)
+				foreach (ExternalOpacities.Item opacity in this.items)
 				{
 					if (!opacity.Opacities.IsEmpty)
 					{
@@ -72,7 +72,8 @@ namespace ValleLia.Drawing
 
 		public int Count => this.items.Count;
 
-		public ExternalOpacities.Opacity this[int index] => this.items[index];
+		[System.Runtime.CompilerServices.IndexerName("Items")]
+		public ExternalOpacities.Item this[int index] => this.items[index];
 
 		public ExternalOpacities Clone()
 		{
@@ -84,7 +85,7 @@ namespace ValleLia.Drawing
 		public void CopyTo(ExternalOpacities opacities)
 		{
 			opacities.items.Clear();
-			foreach (ExternalOpacities.Opacity opacity in this.items)
+			foreach (ExternalOpacities.Item opacity in this.items)
 			{
 				uint id = opacity.ID;
 				// Add copies the Opacities, so the target ends up with independent sets.
@@ -94,11 +95,11 @@ namespace ValleLia.Drawing
 
 		public void Add(uint id, Opacities opacities)
 		{
-			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			using (List<ExternalOpacities.Item>.Enumerator enumerator = this.items.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					ExternalOpacities.Opacity opacity = enumerator.Current;
+					ExternalOpacities.Item opacity = enumerator.Current;
 					if (opacity.ID == id)
 					{
 						// An existing ID has its set overwritten by a copy rather than a second
@@ -108,7 +109,7 @@ namespace ValleLia.Drawing
 					}
 				}
 			}
-			ExternalOpacities.Opacity opacity2 = new ExternalOpacities.Opacity();
+			ExternalOpacities.Item opacity2 = new ExternalOpacities.Item();
 			opacity2.ID = id;
 			opacities.CopyTo(opacity2.Opacities);
 			this.items.Add(opacity2);
@@ -159,7 +160,7 @@ namespace ValleLia.Drawing
 
 		public bool Contains(uint id)
 		{
-			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			using (List<ExternalOpacities.Item>.Enumerator enumerator = this.items.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -178,7 +179,7 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public Opacities FindOpacities(uint id)
 		{
-			foreach (ExternalOpacities.Opacity opacity in this.items)
+			foreach (ExternalOpacities.Item opacity in this.items)
 			{
 				if (opacity.ID == id)
 				{
@@ -190,18 +191,18 @@ namespace ValleLia.Drawing
 
 		public Opacities GetOpacities(uint id)
 		{
-			using (List<ExternalOpacities.Opacity>.Enumerator enumerator = this.items.GetEnumerator())
+			using (List<ExternalOpacities.Item>.Enumerator enumerator = this.items.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					ExternalOpacities.Opacity opacity = enumerator.Current;
+					ExternalOpacities.Item opacity = enumerator.Current;
 					if (opacity.ID == id)
 					{
 						return opacity.Opacities;
 					}
 				}
 			}
-			ExternalOpacities.Opacity opacity2 = new ExternalOpacities.Opacity();
+			ExternalOpacities.Item opacity2 = new ExternalOpacities.Item();
 			opacity2.ID = id;
 			this.items.Add(opacity2);
 			return opacity2.Opacities;
@@ -229,7 +230,7 @@ namespace ValleLia.Drawing
 			}
 			foreach (object obj in externalOpacities1)
 			{
-				ExternalOpacities.Opacity opacity = (ExternalOpacities.Opacity)obj;
+				ExternalOpacities.Item opacity = (ExternalOpacities.Item)obj;
 				if (!opacity.Opacities.IsEmpty)
 				{
 					Opacities opacities = externalOpacities2.FindOpacities(opacity.ID);
@@ -261,7 +262,7 @@ namespace ValleLia.Drawing
 			for (int i = 0; i < num; i++)
 			{
 				arg = key + i.ToString() + ".";
-				ExternalOpacities.Opacity opacity = new ExternalOpacities.Opacity();
+				ExternalOpacities.Item opacity = new ExternalOpacities.Item();
 				reader.ReadID(arg + "ID", ref opacity.ID);
 				// The nested set uses the entry prefix, so its keys become e.g. "X0.Count" and
 				// "X0.0.ID".
@@ -277,7 +278,7 @@ namespace ValleLia.Drawing
 			for (int i = 0; i < this.items.Count; i++)
 			{
 				string arg = key + i.ToString() + ".";
-				ExternalOpacities.Opacity opacity = this.items[i];
+				ExternalOpacities.Item opacity = this.items[i];
 				uint iD = opacity.ID;
 				writer.WriteID(arg + "ID", iD);
 				opacity.Opacities.Write(writer, arg);

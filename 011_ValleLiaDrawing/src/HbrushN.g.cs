@@ -150,6 +150,7 @@ public enum DrawingMode
     Schematic = 36,
     ModelView = Model,
     View = Model,
+    MOVE = Model,
 }
 public enum DrawingSurfaceType
 {
