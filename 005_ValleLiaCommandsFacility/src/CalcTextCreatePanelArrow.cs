@@ -12,6 +12,7 @@ using static ValleLia.Primitives.Text;
 using ValleLia.Tools;
 using CheckBox = System.Windows.Forms.CheckBox;
 using Rectangle = System.Drawing.Rectangle;
+using Application_ = ValleLia;
 
 #endregion
 

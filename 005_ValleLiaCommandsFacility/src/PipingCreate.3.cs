@@ -446,8 +446,8 @@ namespace ValleLia.Commands.Facility
             // A first point placed on an external entity has no connection yet, so it is looked up
             // before the entity data is read.
             if (this.selectPoint.Count > 0 && !this.panel.IsTrackerOrBranch && (this.selectPoint[0].Entity == null && this.selectPoint[0].SearchExternalEntity != null))
-                this.GetConnect(this.selectPoint[0], out this.connectID, out this.connectNo);
-            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, out entity, out chainedItem, out container, out connectSearchChainedItem);
+                this.GetConnect(this.selectPoint[0], ref this.connectID, ref this.connectNo);
+            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, ref entity, ref chainedItem, ref container, ref connectSearchChainedItem);
             bool basePointFlag = this.basePointFlag;
             // basePointFlag is held off while sizes are applied so that the base point is not
             // moved; it is restored afterwards.
@@ -568,8 +568,8 @@ namespace ValleLia.Commands.Facility
 
             this.editHeight = !this.settingPanel.ConnectHeightMode;
             if (this.selectPoint.Count > 0 && !this.panel.IsTrackerOrBranch && (this.selectPoint[0].Entity == null && this.selectPoint[0].SearchExternalEntity != null))
-                this.GetConnect(this.selectPoint[0], out this.connectID, out this.connectNo);
-            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, out entity, out chainedItem, out container, out connectSearchChainedItem);
+                this.GetConnect(this.selectPoint[0], ref this.connectID, ref this.connectNo);
+            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, ref entity, ref chainedItem, ref container, ref connectSearchChainedItem);
             this.SetEntityHeightData(entity, chainedItem, container);
             this.SetBasePoint(this.basePoint, this.baseVector);
             if (this.keepPoint != null && this.keepPoint.Viewport != null)
@@ -660,8 +660,8 @@ namespace ValleLia.Commands.Facility
             ChainedItem chainedItem2 = (ChainedItem)null;
             this.editHeight = !this.settingPanel.ConnectHeightMode;
             if (this.selectPoint.Count > 0 && !this.panel.IsTrackerOrBranch && (this.selectPoint[0].Entity == null && this.selectPoint[0].SearchExternalEntity != null))
-                this.GetConnect(this.selectPoint[0], out this.connectID, out this.connectNo);
-            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, out entity, out chainedItem2, out container, out chainedItem1);
+                this.GetConnect(this.selectPoint[0], ref this.connectID, ref this.connectNo);
+            this.GetEntityData(this.connectID, this.connectNo, this.basePoint, ref entity, ref chainedItem2, ref container, ref chainedItem1);
             this.SetEntityHeightData(entity, chainedItem2, container);
             this.SetBasePoint(this.basePoint, this.baseVector);
             if (this.keepPoint != null)
