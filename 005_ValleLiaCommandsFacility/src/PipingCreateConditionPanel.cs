@@ -3,6 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using ValleLia.Forms.Controls;
 using static ValleLia.Application;
+using CheckBox = System.Windows.Forms.CheckBox;
+using RadioButton = System.Windows.Forms.RadioButton;
 
 namespace ValleLia.Commands.Facility
 {

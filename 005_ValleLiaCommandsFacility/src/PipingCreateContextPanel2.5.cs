@@ -12,6 +12,7 @@ namespace ValleLia.Commands.Facility {
 	using ValleLia.Entities.FacilityItems;
 	using System.Collections.Specialized;
 	using Point = ValleLia.Math.Point;
+	using Viewport = ValleLia.Drawing.Viewport;
 	using ControlPaint = ValleLia.Forms.ControlPaint;
 	using Rectangle = System.Drawing.Rectangle;
 	using StringCollection = System.Collections.Specialized.StringCollection;
