@@ -1224,5 +1224,9 @@ namespace ValleLia.Entities
         public const string CircuitNumberSubScriptBottomPoint = nameof(CircuitNumberSubScriptBottomPoint);
 
         public const string CircuitNumberSubScriptCenterPoint = nameof(CircuitNumberSubScriptCenterPoint);
+
+        // -------------------------- コマンドのスポイトのキー
+
+        public const string Command_VerticalPipingCreate_SpuitLine = "Command.VerticalPipingCreate.SpuitLine";
     }
 }

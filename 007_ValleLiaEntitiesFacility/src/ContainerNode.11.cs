@@ -76,7 +76,48 @@ namespace ValleLia.Entities.Facility
             // Names part 026's commands use: the refrigerant pipes' sizes are adjusted
             // (AdjustRefrigerantPipe), a container's node is deleted (ContainerDelete).
             AdjustRefrigerantPipe = RemakeSize,
-            ContainerDelete = RemakeDelete
+            ContainerDelete = RemakeDelete,
+            // Marks the unit chart save/load commands put on a container's nodes: a node set up
+            // with its own ID as work ID before the copy keeps it in the copy (CopyWorkData); a
+            // node left out of the copied entities is dropped by ReviseContainer (RemakeDelete).
+            Create = CopyWorkData,
+            FromWorkID = CopyWorkData,
+            FindB = CopyWorkData,
+            Replaced = CopyWorkData,
+            LockPane = RemakeDelete,
+            Invalid = RemakeDelete,
+            InvalidID = RemakeDelete,
+            InvalidNode = RemakeDelete,
+            ForcingCreateID = RemakeDelete,
+            FindA = RemakeDelete,
+            WantDelete = RemakeDelete,
+            NotContainerLine = RemakeDelete,
+            DisConnection = RemakeDelete,
+            // Names part 005's commands use for the same work: a size, parts or height copy
+            // (Size, PartsSubset, Height, as GetContainerNodeWorkFlag gives them), a remake of the
+            // routes (Connect, RouteRefresh, ReplaceContainer, RemakeParentAndChildren), a reset
+            // (ResetRoute), a moved point (Layout, OP_BRING), a reshaped joint or notch.
+            Size = RemakeSize,
+            PartsSubset = RemakeAttribute,
+            Height = RemakePoint,
+            Layout = RemakePoint,
+            OP_BRING = RemakePoint,
+            Connect = Remake,
+            RouteRefresh = Remake,
+            ReplaceContainer = Remake,
+            RemakeParentAndChildren = Remake,
+            ResetRoute = RemakeUnconditional,
+            Protect = RemakeAttribute,
+            ContainerStart = RemakeAttribute,
+            ContainerEnd = RemakeAttribute,
+            SketchPartsSubSetID = RemakeAttribute,
+            RefreshSubSetShape = RemakeShape,
+            DuctWiderBoth = RemakeShape,
+            SketchMembers = RemakeShape,
+            SketchFormat = RemakeShape,
+            NotchStart = RemakeShape,
+            NotchEnd = RemakeShape,
+            NotchKajo = RemakeShape
         }
         
         [return: MarshalAs(UnmanagedType.U1)]

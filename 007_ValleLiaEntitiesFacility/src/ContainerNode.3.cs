@@ -497,6 +497,33 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 継続路線の直線ノードリストを取得します: this node, then on each side the nodes the straight
+        /// line runs through (GetStraightNodeWithBranchingNodeOfOtherNodeSide), up to where it stops.
+        /// </summary>
+        public List<ContainerNode> GetNodes_ToStraight()
+        {
+            List<ContainerNode> nodes = new List<ContainerNode>();
+            nodes.Add(this);
+            ContainerNode[] sides = this.parent != null
+                ? new ContainerNode[] { this.parent, this.get_Branch(0) }
+                : new ContainerNode[] { this.get_Branch(0), this.get_Branch(1) };
+            foreach (ContainerNode side in sides)
+            {
+                ContainerNode before = this;
+                ContainerNode node = side;
+                while (node != null && !nodes.Contains(node))
+                {
+                    nodes.Add(node);
+                    ContainerNode next = node.GetStraightNodeWithBranchingNodeOfOtherNodeSide(before);
+                    before = node;
+                    node = next;
+                }
+            }
+            GC.KeepAlive(this);
+            return nodes;
+        }
+
+        /// <summary>
         /// 継続路線の中心である主ノードリストを取得します
         /// </summary>
         public List<ContainerNode> GetNodes_ToMainNode()

@@ -931,6 +931,12 @@ namespace ValleLia.Entities.Facility
             return get_YSystematicName(numberingType);
         }
 
+        /// <summary>略語名 (the name part 005's commands call it by)</summary>
+        public string GetSystematicName(YFabricateData.NumberingTypeFlag numberingType)
+        {
+            return get_SystematicName(numberingType);
+        }
+
         /// <summary>略語名</summary>
         /// <param name="numberingType">採番種別:YFabricateDataを参照</param>
         public void set_SystematicName(YFabricateData.NumberingTypeFlag numberingType, string value)

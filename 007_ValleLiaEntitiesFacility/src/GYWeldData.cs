@@ -15,6 +15,42 @@ namespace ValleLia.Entities.Facility
             PipeGroup,            // グループ
             PipeSingle,           // 単品
             Standard = NoSet,     // 既定（番号区分を指定しない）
+            // Other names the commands give the same three data slots (the main one, the group one,
+            // the single one) and the pipe numbering types.
+            None = NoSet,
+            NONE = NoSet,
+            Default = NoSet,
+            Systematic = NoSet,
+            SystematicNo = NoSet,
+            Systematics = NoSet,
+            UnitChartNo = NoSet,
+            FabricateNumbering = NoSet,
+            UNIT = NoSet,
+            WithCount = NoSet,    // 本体の採番（系統名・枝番・番号）
+            製作図 = NoSet,
+            BendingDuct = NoSet,
+            FDR = NoSet,
+            HEAD = NoSet,
+            Normal = PipeFabricate,
+            Fabricate = PipeFabricate,
+            Pipe = PipeFabricate, // 配管加工
+            Unit = PipeUnit,
+            Group = PipeGroup,
+            GROUP = PipeGroup,
+            UnitGroup = PipeGroup,
+            SystematicNameGroup = PipeGroup,
+            PipePeace = PipeGroup,
+            AssemblyChartNo = PipeGroup,
+            FabricateNo3 = PipeGroup,
+            Eda = PipeGroup,
+            Single = PipeSingle,
+            ONLY = PipeSingle,
+            SystematicNameSingle = PipeSingle,
+            PipeStick = PipeSingle,
+            BomNo = PipeSingle,
+            FabricateNo4 = PipeSingle,
+            EdaParent = PipeSingle,
+            Sprinkler = PipeSingle,
         }
 
         public enum UnitChartFlag
@@ -72,7 +108,7 @@ namespace ValleLia.Entities.Facility
 	        // maps to the same empty key and so shares one entry.
 	        if( type == YFabricateData.NumberingTypeFlag.PipeGroup || 
 		        type == YFabricateData.NumberingTypeFlag.PipeSingle )
-		        return type.ToString();
+		        return type == YFabricateData.NumberingTypeFlag.PipeGroup ? "PipeGroup" : "PipeSingle";
 	        return "";
         }
 

@@ -47,7 +47,11 @@ namespace ValleLia.Commands
             // The updates after a change that may touch either: both simulations.
             Basic = Pipe | Duct,
             ExternalReference = Pipe | Duct,
-            UpdateShape = Pipe | Duct
+            UpdateShape = Pipe | Duct,
+            // The pipe's simulation is the lifting height (揚程), the duct's the static pressure.
+            Lift = Pipe,
+            StaticPressure = Duct,
+            ToStaticPressure = Duct
         }
 
         public enum CompositionTypes
@@ -100,7 +104,9 @@ namespace ValleLia.Commands
         protected enum SubMaterialMode
         {
             None,
-            ElBox
+            ElBox,
+            // An electric box run (part 005's piping create sets it for an ElBox).
+            Electric = ElBox
         } 
 
         private enum HatchingTypeFlags

@@ -610,6 +610,12 @@ namespace ValleLia.Commands
 			return Calc_UpdateVolumeData(volumeType, ents, vals, dic);
 		}
 
+		/// <summary>Recalculates by simulation kind: the duct's (static pressure) as duct mode 1, else the pipe's (0).</summary>
+		protected bool Calc_UpdateVolumeData(CalcType type, DbEntities ents)
+		{
+			return Calc_UpdateVolumeData(type == CalcType.Duct ? 1 : 0, ents);
+		}
+
 		protected bool Calc_UpdateVolumeData(int volumeType, DbEntities ents)
 		{
 			List<uint> vals = new List<uint>();

@@ -439,7 +439,9 @@ namespace ValleLia.Commands
             None = 0,
             AddSetting = 1,
             OverwriteSetting = 2,
-            CopySetting = 3
+            CopySetting = 3,
+            // Opened from a panel's edit-pattern button: the register and overwrite buttons choose.
+            SettingPattern = None
         }
 
         /// <summary>

@@ -97,7 +97,9 @@ namespace ValleLia.Commands
 
             // The names other versions give the full range (any angle).
             None = Full,
-            Free = Full
+            Free = Full,
+            // 0 to 2π, 2π itself giving 0: the 0度～360度 range (Revise360 keeps 360 out).
+            B2P_If_2P_zero_then_0_else_2P_Sandwiched = Range360
         };
 
         // 開始角度

@@ -30,6 +30,9 @@ namespace ValleLia.Commands {
             // Names the chart option panels use: the text format with background and scale (Text),
             // the measure with all its pages (Measure).
             TextFormat = Text, MeasureFull = Measure, MeasureFormat = Measure, MeasureText = Measure, Paper = Text,
+            // Names part 005's route text panels use: the text create format (Text), the route
+            // information text's format, saved or set (RouteInfomation).
+            TextCreate = Text, Property = RouteInfomation, SaveAsOrSet = RouteInfomation,
         };
         private Button buttonCancel;
         private Button buttonOK;
