@@ -470,7 +470,12 @@ namespace ValleLia.Commands.Drawing
             FirePenetrationCheck,
             IlluminanceTest,
             SleeveCheck,
-            PressureTest
+            PressureTest,
+            // The names another version's files use for the same exports.
+            AirVolumeTest = AirVolumTest,
+            FirePenetration = FirePenetrationCheck,
+            FirePenetrationTest = FirePenetrationCheck,
+            SleeveTest = SleeveCheck
         }
 
         /// <summary>

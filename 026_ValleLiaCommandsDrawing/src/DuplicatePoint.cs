@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ValleLia.Databases;
-using ValleLia.Commands.Properties;
 using ValleLia.Drawing;
 using static ValleLia.Application;
 using ValleLia.Entities;

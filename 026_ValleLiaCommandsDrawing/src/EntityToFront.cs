@@ -1,5 +1,4 @@
 using static ValleLia.Application;
-using ValleLia.Commands.Properties;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Tools;

@@ -1,4 +1,3 @@
-using ValleLia.Commands.ValvavanExecute;
 using ValleLia.Entities;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
@@ -11,10 +10,8 @@ using ValleLia.Entities.Drawing;
 using ValleLia.Entities.General;
 using ValleLia.Forms;
 using ValleLia.Databases;
-using ValleLia.Commands.Properties;
 using ValleLia.Drawing;
 using static ValleLia.Application;
-using ValleLia.Commands.DOC.PagedTreePanel;
 using ValleLia.Commands.Drawing;
 using Document = ValleLia.Databases.Document;
 

@@ -1006,6 +1006,52 @@ namespace ValleLia.Commands.Drawing
                 }
             }
         }
+        /// <summary>
+        /// OK: at least one group must be checked. Each group's Output takes its row's check, the
+        /// groups take the order of the rows, and the template, CSV and charset choices are kept
+        /// for the next time.
+        /// </summary>
+        /// <param name="sender">SENDER</param>
+        /// <param name="e">EVENTARGS</param>
+        private void okButton_Click(object sender, EventArgs e)
+        {
+            if (!this.IsEnableOK())
+            {
+                ValleLia.Application.MessageBox.ShowError("出力する系統を選択してください。", this.Text);
+                this.DialogResult = DialogResult.None;
+                return;
+            }
+
+            var order = new List<string>();
+            for (int i = 0; i < this.dataGridView.Rows.Count; i++)
+            {
+                Systematic s = this.dataGridView.Rows[i].Tag as Systematic;
+                if (s == null)
+                {
+                    continue;
+                }
+
+                s.Output = (bool)this.dataGridView.Rows[i].Cells[0].Value;
+                foreach (KeyValuePair<string, Systematic> pair in this.systematics.SystematicsDic)
+                {
+                    if (pair.Value == s)
+                    {
+                        order.Add(pair.Key);
+                        break;
+                    }
+                }
+            }
+
+            if (order.Count == this.systematics.SystematicsDic.Count)
+            {
+                this.systematics.Sort(order.ToArray());
+            }
+
+            ValleLia.Application.Parameters.set_Int32("StaticSettings.Drawing.FabricateListupDialog.TemplateNo", this.comboBoxWithHeadline1.SelectedIndex);
+            ValleLia.Application.Parameters.set_Boolean("StaticSettings.Drawing.FabricateListupDialog.CSV", this.OutputCSV);
+            ValleLia.Application.Parameters.set_Int32("StaticSettings.Drawing.FabricateListupDialog.CharSetIndex", this.comboBoxCharset.SelectedIndex);
+        }
+
 
         /// <summary>
         /// ボタン選択全て.

@@ -187,6 +187,63 @@ namespace ValleLia.Commands.Drawing
 			}
 			return flag;
 		}
+		/// <summary>
+		/// Lists the duct types that can be numbered under their display categories; types with one
+		/// display name in one category share a node ("X|Y"). Categories that were collapsed when
+		/// the dialog last closed start collapsed again.
+		/// </summary>
+		private void InitTreeView()
+		{
+			this.treeView.ImageList = ValleLia.Application.SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+			System.Collections.Generic.List<string> types = ValleLia.Application.EntityInfos.GetNumberingDuctTypes();
+			foreach (var info in ValleLia.Application.EntityInfos.Values)
+			{
+				if (!types.Contains(info.ID) || info.NotUse)
+				{
+					continue;
+				}
+				TreeNodeCollection nodes = this.GetCategoryNodes(info.DisplayCategory);
+				TreeNode node = this.GetTreeNodeByText(nodes, info.Name);
+				if (node == null)
+				{
+					node = new TreeNode();
+					node.Name = info.ID;
+					node.Text = info.Name;
+					node.ImageKey = "EntityType";
+					node.SelectedImageKey = node.ImageKey;
+					nodes.Add(node);
+					this.treeView.SetCheckBox(node, false);
+				}
+				else
+				{
+					node.Name = node.Name + "|" + info.ID;
+				}
+			}
+			if (FabricateNumberingDuctMaskDialog.expanded != null)
+			{
+				this.RestoreExpand(this.treeView.Nodes);
+			}
+			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// Collapses each category not recorded as expanded when the dialog last closed.
+		/// </summary>
+		private void RestoreExpand(TreeNodeCollection nodes)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				if (node.ImageKey == "EntityCategory")
+				{
+					if (!FabricateNumberingDuctMaskDialog.expanded.Contains(node.Name))
+					{
+						node.Collapse();
+					}
+					this.RestoreExpand(node.Nodes);
+				}
+			}
+		}
+
 
 		public void SetChecked(StringCollection names)
 		{

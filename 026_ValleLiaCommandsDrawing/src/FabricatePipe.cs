@@ -6,6 +6,7 @@ using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using ValleLia.Tools;
 using ValleLia.Commands;
+using ChainedItem = ValleLia.Entities.FacilityItems.ChainedItem;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -604,7 +605,7 @@ namespace ValleLia.Commands.Drawing
 
                 this.EndPoint = line.E;
 
-                FacilityEntity join = fent.get_ChainedItem(SocketConnector.HeadIn);
+                ChainedItem join = fent.get_ChainedItem(SocketConnector.HeadIn);
 
                 if (join != null)
                 {
@@ -614,7 +615,7 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
 
-                FacilityEntity join2 = fent.get_ChainedItem(SocketConnector.HeadOut);
+                ChainedItem join2 = fent.get_ChainedItem(SocketConnector.HeadOut);
 
                 if (join2 != null)
                 {
@@ -689,7 +690,7 @@ namespace ValleLia.Commands.Drawing
                         // It is never cleared here, so a true from the pipe's own joint stays.
                         if (!first)
                         {
-                            FacilityEntity pentChainS = pent.get_ChainedItem(SocketConnector.HeadIn);
+                            ChainedItem pentChainS = pent.get_ChainedItem(SocketConnector.HeadIn);
 
                             if (pentChainS != null)
                             {
@@ -705,7 +706,7 @@ namespace ValleLia.Commands.Drawing
                         // Every segment overwrites ConnectEndNext, so the last straight segment
                         // decides. This can reset the value set above from the pipe's own
                         // head-out.
-                        FacilityEntity pentChainE = pent.get_ChainedItem(SocketConnector.HeadOut);
+                        ChainedItem pentChainE = pent.get_ChainedItem(SocketConnector.HeadOut);
 
                         if (pentChainE != null && pentChainE.ConnectEnd)
                         {

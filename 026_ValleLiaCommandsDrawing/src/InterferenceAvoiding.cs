@@ -3134,6 +3134,36 @@ namespace ValleLia.Commands.Drawing
             GC.KeepAlive(this);
             return retvalue;
         }
+        /// <summary>回避後の長さを確かめるため、ルートの回避方向側の端点とそのノードのIDを取得します。</summary>
+        /// <param name="isParent">主管側を基準とする場合はTrue（分岐側の端点）。分岐側を基準とする場合はFalse（主管側の端点）。</param>
+        /// <param name="routeID">対象のルートです。</param>
+        /// <param name="routeNode">端点の座標が設定されます。</param>
+        /// <param name="routeNodeID">端点につながるノードのID（無い場合はルートのID）が設定されます。</param>
+        /// <returns>端点を取得できた場合はTrue。</returns>
+        private bool GetEdgeNodePointForMinimumDistance(bool isParent, uint routeID
+                , ref Point routeNode, ref uint routeNodeID)
+        {
+            FacilityEntity routeEntity = base.FindEntity(routeID) as FacilityEntity;
+            if (routeEntity == null) return false;
+            ContainerNode node = routeEntity.GetContainerNode();
+            if (node == null) return false;
+
+            ContainerNode edgeNode;
+            if (isParent == true)
+            {
+                routeNode = routeEntity.get_ChainedItem(2).Point;
+                edgeNode = node.get_Branch(0);
+            }
+            else
+            {
+                routeNode = routeEntity.get_ChainedItem(1).Point;
+                edgeNode = node.Parent;
+            }
+
+            routeNodeID = (edgeNode != null && edgeNode.ID != 0) ? edgeNode.ID : routeID;
+            return true;
+        }
+
 
         /// <summary>オンラインバルブが接続しているかを取得します。</summary>
         /// <param name="isParent">主管側を基準として取得する場合はTrue。分岐側を基準とする場合はFalse。</param>

@@ -86,6 +86,64 @@ namespace ValleLia.Commands.Drawing
 			Cell					= 0x2010,	// セル
 			RefrigerantPipeRack		= 0x2020,	// 冷媒配管ラック
 			#endregion
+
+			#region // 干渉回避・干渉作成の種別（ルートは ARoute 以上 AObject 未満、オブジェクトは AObject のビットを持つ）
+			None					= Unknown,			// 干渉対象外
+			ARoute					= 0x00F0,			// ルート全般（ルートの範囲の先頭）
+			Duct					= 0x0201,			// ダクト（丸・角・スパイラル・ボード）
+			FlexDuct				= FlexibleDuct,		// フレキシブルダクト
+			DuctPipe				= 0x0241,			// ダクト用配管
+			Duct3D					= 0x0260,			// 3Dダクト
+			Insulation3D			= 0x0270,			// 3D保温
+			ElCableRack				= CableRack,		// ケーブルラック
+			ElRack					= 0x0311,			// 電気ラック
+			ElArm					= 0x0312,			// 電気アーム
+			Electric				= UnknownElectric,	// 電気配線全般
+			FirePiping3D			= 0x0400,			// 3D消火配管
+			SprinklerArm			= 0x0410,			// スプリンクラーアーム
+			AObject					= 0xC000,			// オブジェクト全般（0x8000 以上の種別とビットを共有）
+			ElBox					= 0x9020,			// 電気ボックス
+			ElEquip					= 0x9030,			// 電気機器
+			WaterTower				= 0x9040,			// 受水槽
+
+			// 干渉作成で使う名前（Handwork は作図した図形、Ifc は IFC から取り込んだ図形）
+			Duct_Handwork			= PipeDuct,
+			Duct_Ifc				= 0x0280,
+			DuctInsulation_Ifc		= 0x0281,
+			DuctInsulation_Handwork	= 0x0282,
+			DuctAccessory_Ifc		= 0x0283,
+			DuctAccessory_Handwork	= 0x0284,
+			FlexibleDuct_Ifc		= FlexibleDuct,
+			Electric_Handwork		= Conduit,
+			ElectricCable_Handwork	= CablePipe,
+			ElectricRack_Handwork	= CableRack,
+			Electric_Ifc			= 0x0380,
+			ElectricCable_Ifc		= 0x0381,
+			ElectricRack_Ifc		= 0x0382,
+			RefrigerantPipeRack_Ifc	= RefrigerantPipeRack,
+			CollectingPipe_Ifc		= CollectingPipe,
+			Cell_Ifc				= Cell,
+			Steel_Ifc				= Steel,
+			Support_Ifc				= Support,
+			Machine_Ifc				= Machine,
+			MachineFoundation_Ifc	= MachineFoundation,
+			MaintenanceSpace_Ifc	= MaintenanceSpace,
+			UserParts_Ifc			= UserPart,
+			Diffuser_Ifc			= Diffuser,
+			Sprinkler_Ifc			= Sprinkler,
+			Fitting_Ifc				= MetalFitting,
+			MeterBox_Handwork		= MeterBox,
+			Entity3D				= General3D,
+			ArchitectureBeam		= Beam,
+			ArchitecturePillar		= Pillar,
+			ArchitectureWall		= Wall,
+			ArchitectureCeiling		= Ceiling,
+			ArchitectureFloor		= Floor,
+			ArchitectureRoof		= Roof,
+			ArchitectureFixture		= Fixture,
+			ArchitectureFooting		= Footing,
+			ArchitectureLightGaugeSteel	= LightGaugeSteel,
+			#endregion
 		}
 
 		/// <summary>
@@ -94,6 +152,30 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="entity"></param>
 		/// <returns></returns>
 		protected static InterferenceTargetEntityType GetInterferenceTargetType( Entity entity )
+		{
+			InterferenceTargetEntityType type = GetInterferenceTargetTypeDetail( entity );
+			switch( type ){
+			// 丸・角・スパイラル・ボードのダクトは干渉回避と干渉作成ではダクトとして扱う
+			case InterferenceTargetEntityType.UnknownDuct:
+			case InterferenceTargetEntityType.MetalRectDuct:
+			case InterferenceTargetEntityType.CardboardRectDuct:
+			case InterferenceTargetEntityType.CircleDuct:
+			case InterferenceTargetEntityType.CardboardCircleDuct:
+			case InterferenceTargetEntityType.SpiralDuct:
+				return InterferenceTargetEntityType.Duct;
+			// ケーブルダクト・バスダクト・ライウェイは電気配線全般として扱う
+			case InterferenceTargetEntityType.CableDuct:
+			case InterferenceTargetEntityType.Busduct:
+			case InterferenceTargetEntityType.Raceway:
+				return InterferenceTargetEntityType.Electric;
+			}
+			return type;
+		}
+
+		/// <summary>
+		/// 詳細な InterferenceTargetEntityType を取得します。
+		/// </summary>
+		private static InterferenceTargetEntityType GetInterferenceTargetTypeDetail( Entity entity )
 		{
 			if( entity == null ) return InterferenceTargetEntityType.Unknown;
 			//

@@ -975,7 +975,7 @@ namespace ValleLia.Commands.Drawing
                     UInt32Map map1 = dic[item.First.ExternalID];
                     if (map1.ContainsKey(item.First.EntityID))
                     {
-                        enum1 = map1.get_Keys(map1[item.First.EntityID]);
+                        enum1 = map1.GetKeys(map1[item.First.EntityID]);
                     }
                 }
 
@@ -984,7 +984,7 @@ namespace ValleLia.Commands.Drawing
                     UInt32Map map2 = dic[item.Second.ExternalID];
                     if (map2.ContainsKey(item.Second.EntityID))
                     {
-                        enum2 = map2.get_Keys(map2[item.Second.EntityID]);
+                        enum2 = map2.GetKeys(map2[item.Second.EntityID]);
                     }
                 }
 
@@ -1462,6 +1462,120 @@ namespace ValleLia.Commands.Drawing
             }
 
             return false;
+        }
+
+        /// <summary>
+        /// 対象の図形を登録し、起点と終点の組ごとに干渉位置をつくります。
+        /// </summary>
+        private void OnStartInterference()
+        {
+            this.itemsDicBase = new Dictionary<Point, List<InterferenceItem>>();
+            this.itemsDicTarget = new Dictionary<Point, List<InterferenceItem>>();
+            this.itemIDs = new UInt32Collection2Keys();
+            this.excludes = this.GetCollectionExclude();
+            this.baseCount = 0;
+            this.iSleeves = this.GetSleevesOnView(this.CurrentViewport, this.checkBeamPenetrationArea);
+
+            // 対象図形：選択なら選択図形、表示範囲ならビューポートの図形、それ以外は全図形
+            var list = new List<DbEntities>();
+            if (this.InterferencePanel.TargetType == InterferencePanel.TargetTypes.Selection)
+            {
+                list.Add(this.cmdSelectEntity.GetEntities());
+            }
+            else if (this.InterferencePanel.TargetType == InterferencePanel.TargetTypes.Viewport)
+            {
+                list.Add(this.FindViewportEntities(this.Database, this.CurrentViewport, true));
+                if (Application.InterferenceSettings.External)
+                {
+                    foreach (ExternalReferenceDatabases.Item extRefDatabase in this.ExternalReferenceDatabases)
+                    {
+                        list.Add(this.FindViewportEntities(extRefDatabase.Database, this.CurrentViewport, true));
+                    }
+                }
+
+                if (Application.InterferenceSettings.Layer)
+                {
+                    list = this.GetEntitiesForDrawLayerSearch(list);
+                }
+            }
+            else
+            {
+                list.Add(this.FindEntities());
+            }
+
+            int count = 0;
+            foreach (DbEntities entities in list)
+            {
+                count += entities.Count;
+            }
+
+            Application.ProgressBar.Start(true, "干渉検査", 0, count * 2, 0, count * 2, 1, 100);
+            bool keepProcessStep = true;
+            foreach (DbEntities entities in list)
+            {
+                if (!this.SetInterferenceItem(entities))
+                {
+                    keepProcessStep = false;
+                    break;
+                }
+            }
+
+            // 起点ごとに、その範囲のセルにある終点と組にします（同じ組は一度だけ）
+            var done = new UInt32Collection4Keys();
+            if (keepProcessStep)
+            {
+                foreach (List<InterferenceItem> bases in this.itemsDicBase.Values)
+                {
+                    if (Application.ProgressBar.PerformStep())
+                    {
+                        keepProcessStep = false;
+                        break;
+                    }
+
+                    foreach (InterferenceItem item2 in bases)
+                    {
+                        for (int x = item2.RangeIndexXMin; x <= item2.RangeIndexXMax; x++)
+                        {
+                            for (int y = item2.RangeIndexYMin; y <= item2.RangeIndexYMax; y++)
+                            {
+                                for (int z = item2.RangeIndexZMin; z <= item2.RangeIndexZMax; z++)
+                                {
+                                    List<InterferenceItem> targets;
+                                    if (!this.itemsDicTarget.TryGetValue(new Point(x, y, z), out targets))
+                                    {
+                                        continue;
+                                    }
+
+                                    foreach (InterferenceItem item1 in targets)
+                                    {
+                                        Entity e1 = item1.Entity;
+                                        Entity e2 = item2.Entity;
+                                        if (e1.ExternalID == e2.ExternalID && e1.ID == e2.ID)
+                                        {
+                                            continue;
+                                        }
+
+                                        if (done.ContainsPair(e1.ExternalID, e1.ID, e2.ExternalID, e2.ID)
+                                            || this.excludes.ContainsPair(e1.ExternalID, e1.ID, e2.ExternalID, e2.ID))
+                                        {
+                                            continue;
+                                        }
+
+                                        done.Add(e1.ExternalID, e1.ID, e2.ExternalID, e2.ID);
+                                        if (this.IsKeepInterferenceItem(e1, e2)
+                                            && this.CheckInterferenceByBaseRoute(e2, e1) && this.CheckInterferenceByBaseRoute(e1, e2))
+                                        {
+                                            this.InterferenceProc(item1, item2);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            // 反映（レイヤの表示・確定）と進捗の終了は呼び出し側で行います
         }
 
         /// <summary>

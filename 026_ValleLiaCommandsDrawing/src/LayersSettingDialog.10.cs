@@ -20,6 +20,7 @@ using SpreadsheetGear.Drawing;
 using static ValleLia.Commands.Drawing.LayersSettingDialog;
 using Color = System.Drawing.Color;
 using Message = ValleLia.Application.Message;
+using ValidationType = SpreadsheetGear.ValidationType;
 
 namespace ValleLia.Commands.Drawing
 {

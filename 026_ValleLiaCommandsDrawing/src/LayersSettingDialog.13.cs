@@ -139,6 +139,14 @@ namespace ValleLia.Commands.Drawing {
       private ExternalFloorMask externalFloorMask;
       private FloorMask externalGroupFloorMask;
 
+      // Works on the viewport's own floor masks, so edits go to them.
+      public ViewportFloorMaskItem(uint id, FloorMask floorMask, ExternalFloorMask externalFloorMask, FloorMask externalGroupFloorMask) {
+        this.id = id;
+        this.floorMask = floorMask;
+        this.externalFloorMask = externalFloorMask;
+        this.externalGroupFloorMask = externalGroupFloorMask;
+      }
+
       public uint ID {
         get {
           return this.id;
@@ -201,6 +209,11 @@ namespace ValleLia.Commands.Drawing {
     public class LayoutFloorMaskItem : FloorMaskItem {
       private uint id;
       private List<ViewportFloorMaskItem> items;
+
+      public LayoutFloorMaskItem(uint id) {
+        this.id = id;
+        this.items = new List<ViewportFloorMaskItem>();
+      }
 
       public uint ID {
         get {
@@ -287,6 +300,10 @@ namespace ValleLia.Commands.Drawing {
     public class LayoutTabGroupFloorMaskItem : FloorMaskItem {
       private List<LayoutFloorMaskItem> items;
 
+      public LayoutTabGroupFloorMaskItem() {
+        this.items = new List<LayoutFloorMaskItem>();
+      }
+
       public void Add(LayoutFloorMaskItem item) {
         this.items.Add(item);
       }
@@ -359,6 +376,10 @@ namespace ValleLia.Commands.Drawing {
 
     public class AllFloorMaskItem : FloorMaskItem {
       private List<LayoutTabGroupFloorMaskItem> items;
+
+      public AllFloorMaskItem() {
+        this.items = new List<LayoutTabGroupFloorMaskItem>();
+      }
 
       public void Add(LayoutTabGroupFloorMaskItem item) {
         this.items.Add(item);

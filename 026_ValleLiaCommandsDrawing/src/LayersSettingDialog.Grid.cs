@@ -224,22 +224,22 @@ namespace ValleLia.Commands.Drawing
         // header row shows the new states.
         void UpdateDivisionDisplayImage()
         {
-            dataGridView.InvalidateColumn(Column3.Index);
+            dataGridView.InvalidateColumn(DisplayColumnIndex);
         }
 
         void UpdateDivisionSearchImage()
         {
-            dataGridView.InvalidateColumn(Column10.Index);
+            dataGridView.InvalidateColumn(SearchColumnIndex);
         }
 
         void UpdateDivisionPrintImage()
         {
-            dataGridView.InvalidateColumn(Column13.Index);
+            dataGridView.InvalidateColumn(PrintColumnIndex);
         }
 
         void UpdateDivisionPaintImage()
         {
-            dataGridView.InvalidateColumn(Column4.Index);
+            dataGridView.InvalidateColumn(PaintColumnIndex);
         }
 
         // With editable set, only local layers (which can be edited together) are returned.

@@ -18,25 +18,36 @@ namespace ValleLia.Commands.Drawing
             }
         }
 
-        // The buttons over the grid toggle the state of the selected rows.
+        // The buttons over the grid toggle the state of the selected rows, taking the new value
+        // from the current row (ChangeXxxSelectedItem reads it from that item).
+        Item GetCurrentRowItem()
+        {
+            DataGridViewRow row = dataGridView.CurrentRow;
+            if (row == null && dataGridView.SelectedRows.Count > 0)
+            {
+                row = dataGridView.SelectedRows[0];
+            }
+            return row != null ? row.Tag as Item : null;
+        }
+
         void flatButtonDisplay_ButtonClick(object sender, EventArgs e)
         {
-            ChangeDisplaySelectedItem(null);
+            ChangeDisplaySelectedItem(GetCurrentRowItem());
         }
 
         void flatButtonSearch_ButtonClick(object sender, EventArgs e)
         {
-            ChangeSearchSelectedItem(null);
+            ChangeSearchSelectedItem(GetCurrentRowItem());
         }
 
         void flatButtonPrint_ButtonClick(object sender, EventArgs e)
         {
-            ChangePrintSelectedItem(null);
+            ChangePrintSelectedItem(GetCurrentRowItem());
         }
 
         void flatButtonPaint_ButtonClick(object sender, EventArgs e)
         {
-            ChangePaintSelectedItem(null);
+            ChangePaintSelectedItem(GetCurrentRowItem());
         }
 
         void editLayerMenuItem_Click(object sender, EventArgs e)

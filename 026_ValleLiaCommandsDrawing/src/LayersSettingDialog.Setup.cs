@@ -207,7 +207,8 @@ namespace ValleLia.Commands.Drawing
             TreeNode node = treeViewMask.Nodes.Add("全体");
             node.ImageIndex = node.SelectedImageIndex = 0;
             // The dialog opens on the all mask unless a layout or viewport is made active.
-            node.Tag = new TreeNodeTag { Mask = allMask, Checked = true };
+            allFloorMask = new AllFloorMaskItem();
+            node.Tag = new TreeNodeTag { Mask = allMask, FloorMask = allFloorMask, Checked = true };
             activeMask = allMask;
             selectedMasks.Clear();
             selectedMasks.Add(allMask);
@@ -240,7 +241,16 @@ namespace ValleLia.Commands.Drawing
                 layoutTabGroupMasks.Add(groupMask);
                 groupNode = allNode.Nodes.Add(groupName);
                 groupNode.ImageIndex = groupNode.SelectedImageIndex = 1;
-                groupNode.Tag = new TreeNodeTag { Mask = groupMask };
+                groupNode.Tag = new TreeNodeTag { Mask = groupMask, FloorMask = NewLayoutTabGroupFloorMask() };
+            }
+            // The floor masks follow the same tree: a viewport's floor mask is its own, the
+            // layout's and tab group's ones gather those below them.
+            LayoutTabGroupFloorMaskItem groupFloorMask = ((TreeNodeTag)groupNode.Tag).FloorMask as LayoutTabGroupFloorMaskItem;
+            LayoutFloorMaskItem layoutFloorMask = new LayoutFloorMaskItem(layout.ID);
+            layoutFloorMasks.Add(layoutFloorMask);
+            if (groupFloorMask != null)
+            {
+                groupFloorMask.Add(layoutFloorMask);
             }
 
             MaskItem layoutMask = CreateMaskItem(layout.Name, layout.LayerMask, layout.ExternalLayerMask, layout.ExternalGroupMask);
@@ -252,7 +262,7 @@ namespace ValleLia.Commands.Drawing
             layoutMasks.Add(layoutMask);
             TreeNode layoutNode = groupNode.Nodes.Add(layout.Name);
             layoutNode.ImageIndex = layoutNode.SelectedImageIndex = 2;
-            layoutNode.Tag = new TreeNodeTag { Mask = layoutMask };
+            layoutNode.Tag = new TreeNodeTag { Mask = layoutMask, FloorMask = layoutFloorMask };
 
             if (layout.ViewportList != null)
             {
@@ -268,9 +278,23 @@ namespace ValleLia.Commands.Drawing
                     viewMasks.Add(viewMask);
                     TreeNode viewNode = layoutNode.Nodes.Add(viewport.Name);
                     viewNode.ImageIndex = viewNode.SelectedImageIndex = 3;
-                    viewNode.Tag = new TreeNodeTag { Mask = viewMask };
+                    ViewportFloorMaskItem viewFloorMask = new ViewportFloorMaskItem(viewport.ID, viewport.FloorMask, viewport.ExternalFloorMask, viewport.ExternalGroupFloorMask);
+                    viewFloorMasks.Add(viewFloorMask);
+                    layoutFloorMask.Add(viewFloorMask);
+                    viewNode.Tag = new TreeNodeTag { Mask = viewMask, FloorMask = viewFloorMask };
                 }
             }
+        }
+
+        LayoutTabGroupFloorMaskItem NewLayoutTabGroupFloorMask()
+        {
+            LayoutTabGroupFloorMaskItem floorMask = new LayoutTabGroupFloorMaskItem();
+            layoutTabGroupFloorMasks.Add(floorMask);
+            if (allFloorMask != null)
+            {
+                allFloorMask.Add(floorMask);
+            }
+            return floorMask;
         }
 
         // Selects the layout or viewport mask of that ID, as the one the dialog opens on.

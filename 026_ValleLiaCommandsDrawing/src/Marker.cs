@@ -536,6 +536,152 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// Renames the panel's current classification to a name chosen by the user, and moves its
+		/// markers to the new name.
+		/// </summary>
+		protected Boolean RenameClassification()
+		{
+			MarkerManagement entity = GetMarkerManagementEntity();
+			MarkerManagementInfos infos = entity.Infos;
+			String oldName = MarkerPanel.Classification;
+			if (infos[oldName] == null)
+			{
+				return false;
+			}
+
+			String newName = "";
+			char[] splitChars = { '|' };
+			if (NameInputDialog.Show("分類名の変更", "分類名", oldName, infos.GetClassificationList().ToArray(), ref newName, splitChars) != DialogResult.OK)
+			{
+				return false;
+			}
+
+			Int32 index = infos.RenameClassification(oldName, newName);
+			if (index < 0)
+			{
+				return false;
+			}
+
+			foreach (EntityKey key in infos.GetAllMarker())
+			{
+				ValleLia.Entities.Drawing.Marker marker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
+				if (marker != null && marker.Classification == oldName)
+				{
+					marker.Classification = newName;
+				}
+			}
+
+			entity.Infos = infos;
+			UpdateDataLinkMarkerCharts(newName, false);
+			FlushUpdateEntities();
+
+			MarkerPanel.Classifications = infos.GetClassificationList();
+			MarkerPanel.ClassificationSelectedIndex = index;
+			return true;
+		}
+
+		/// <summary>
+		/// Deletes the panel's current classification with all its markers, after the user agrees.
+		/// </summary>
+		protected Boolean DeleteClassification()
+		{
+			MarkerManagement entity = GetMarkerManagementEntity();
+			MarkerManagementInfos infos = entity.Infos;
+			String name = MarkerPanel.Classification;
+			if (infos[name] == null)
+			{
+				return false;
+			}
+
+			if (Application.MessageBox.ShowInformationYesNo("分類「" + name + "」とそのマーカーを削除します。よろしいですか？", "分類の削除") != DialogResult.Yes)
+			{
+				return false;
+			}
+
+			foreach (EntityKey key in infos.GetAllMarker())
+			{
+				ValleLia.Entities.Drawing.Marker marker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
+				if (marker != null && marker.Classification == name)
+				{
+					marker.RemoveMarkerPanelList();
+					marker.Delete();
+				}
+			}
+
+			Int32 index = infos.DeleteClassification(name);
+			entity.Infos = infos;
+			UpdateDataLinkMarkerCharts();
+			FlushUpdateEntities();
+			Update();
+
+			List<string> classifications = infos.GetClassificationList();
+			MarkerPanel.Classifications = classifications;
+			MarkerPanel.ClassificationSelectedIndex = System.Math.Min(System.Math.Max(index - 1, 0), classifications.Count - 1);
+			return true;
+		}
+
+		/// <summary>
+		/// Renames a tab of a classification by index, and moves the tab's markers to the new name.
+		/// </summary>
+		protected void RenameTab(String classificationName, Int32 index, String newName)
+		{
+			MarkerManagement entity = GetMarkerManagementEntity();
+			MarkerManagementInfos infos = entity.Infos;
+			MarkerManagementClassification classification = infos[classificationName];
+			if (classification == null || index < 0 || index >= classification.Count)
+			{
+				return;
+			}
+
+			String oldName = classification.GetTabList()[index];
+			classification.RenameTab(index, newName);
+
+			foreach (EntityKey key in infos.GetAllMarker())
+			{
+				ValleLia.Entities.Drawing.Marker marker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
+				if (marker != null && marker.Classification == classificationName && marker.Tab == oldName)
+				{
+					marker.Tab = newName;
+				}
+			}
+
+			entity.Infos = infos;
+			UpdateDataLinkMarkerCharts(classificationName, false);
+			FlushUpdateEntities();
+		}
+
+		/// <summary>
+		/// Removes a tab of a classification by index, deleting the markers in it.
+		/// </summary>
+		protected void RemoveTab(String classificationName, Int32 index)
+		{
+			MarkerManagement entity = GetMarkerManagementEntity();
+			MarkerManagementInfos infos = entity.Infos;
+			MarkerManagementClassification classification = infos[classificationName];
+			if (classification == null || index < 0 || index >= classification.Count)
+			{
+				return;
+			}
+
+			String tabName = classification.GetTabList()[index];
+			foreach (EntityKey key in infos.GetAllMarker())
+			{
+				ValleLia.Entities.Drawing.Marker marker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
+				if (marker != null && marker.Classification == classificationName && marker.Tab == tabName)
+				{
+					marker.RemoveMarkerPanelList();
+					marker.Delete();
+				}
+			}
+
+			classification.RemoveTab(index);
+			entity.Infos = infos;
+			UpdateDataLinkMarkerCharts(classificationName, false);
+			FlushUpdateEntities();
+			Update();
+		}
+
+		/// <summary>
 		/// Markers and comments carry the user's display name. Without one, an error is shown, the
 		/// user-info command opens, and the caller must abort.
 		/// </summary>

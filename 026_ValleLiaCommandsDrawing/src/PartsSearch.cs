@@ -748,6 +748,64 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 		}
+		/// <summary>
+		/// 表示枠を検索結果の図形に合わせる（自図の図形だけ。範囲が求まらなければそのまま）。
+		/// </summary>
+		private void ShowViewport(ValleLia.Drawing.PartsSearchPanel.SearchItem[] items)
+		{
+			if (this.CurrentViewport == null || items.Length == 0)
+			{
+				return;
+			}
+
+			ValleLia.Databases.DbEntities entities = new ValleLia.Databases.DbEntities();
+			foreach (ValleLia.Drawing.PartsSearchPanel.SearchItem item in items)
+			{
+				if (item.ExternalID != 0)
+				{
+					continue;
+				}
+
+				ValleLia.Databases.DbEntity dbEntity = FindEntity(item.ID);
+				if (dbEntity != null)
+				{
+					entities.Add(dbEntity);
+				}
+			}
+
+			System.Drawing.RectangleF range = new System.Drawing.RectangleF();
+			if (entities.Count > 0 && this.GetFitRange(entities, this.CurrentViewport, ref range))
+			{
+				ValleLia.Entities.Drawing.Viewport viewport = FindEntity(this.CurrentViewport.ID) as ValleLia.Entities.Drawing.Viewport;
+				if (viewport != null)
+				{
+					viewport.Fit(range, 0.1, true);
+					FlushUpdateEntities();
+				}
+			}
+		}
+
+		/// <summary>
+		/// 指定の図形から一覧の項目を作る（作れない図形は飛ばす）。
+		/// </summary>
+		private void CreateListItem(UInt32Collection ids, ValleLia.Databases.DbEntities dbEntities, List<SearchItem> items)
+		{
+			foreach (uint id in ids)
+			{
+				ValleLia.Databases.DbEntity dbEntity = dbEntities[id];
+				if (dbEntity == null)
+				{
+					continue;
+				}
+
+				SearchItem item = CreateSearchItem(dbEntity.ExternalID, dbEntity.ID);
+				if (item != null)
+				{
+					items.Add(item);
+				}
+			}
+		}
+
 
 		/// <summary>
 		/// 部材が３Ｄパネルの中心になるように、３Ｄパネルを調整する。

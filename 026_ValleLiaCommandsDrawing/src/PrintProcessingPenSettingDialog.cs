@@ -623,7 +623,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void InitWidthDataGridView()
 		{
-			ValleLia.Tools.Widths widths = ValleLia.Application.Widths.TheWidths;
+			ValleLia.Tools.Widths widths = ValleLia.Application.Widths;
 			//
 			//	データグリッドクリア
 			//
@@ -655,7 +655,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void InitColorDataGridView()
 		{
-			ValleLia.Tools.Colors colors = ValleLia.Application.Colors.TheColors;
+			ValleLia.Tools.Colors colors = ValleLia.Application.Colors;
 			//
 			//	データグリッドクリア
 			//
@@ -732,7 +732,7 @@ namespace ValleLia.Commands.Drawing
 			if (penWidth == null)
 			{
 				penWidth = new PrintPenWidth();
-				penWidth.CreateStandardSet(ValleLia.Application.Widths.TheWidths);
+				penWidth.CreateStandardSet(ValleLia.Application.Widths);
 			}
 			return penWidth;
 		}
@@ -1339,7 +1339,7 @@ namespace ValleLia.Commands.Drawing
 				System.Drawing.Rectangle bounds;
 				bounds = e.CellBounds;
 				colorNo = e.RowIndex + 1;
-				ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors.TheColors, colorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
+				ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors, colorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
 			}
 			else if (e.ColumnIndex == 1)
 			{
@@ -1354,13 +1354,13 @@ namespace ValleLia.Commands.Drawing
 					if (setColorNo > 0)
 					{
 						bounds = e.CellBounds;
-						ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors.TheColors, setColorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
+						ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors, setColorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
 					}
 					else
 					{
 						System.Drawing.Color setColor;
 						string rgb;
-						setColor = this.currrentPrintPenColor.GetPenColor((short)(e.RowIndex + 1), ValleLia.Application.Colors.TheColors);
+						setColor = this.currrentPrintPenColor.GetPenColor((short)(e.RowIndex + 1), ValleLia.Application.Colors);
 						rgb = string.Format(" RGB( {0} , {1} , {2} )", setColor.R, setColor.G, setColor.B);
 						bounds = e.CellBounds;
 						ValleLia.Forms.ControlPaint.DrawRGBColorItem(e.Graphics, (uint)setColor.ToArgb(), rgb, e.CellStyle.Font, bounds, drawColor, backcolor);
@@ -1372,7 +1372,7 @@ namespace ValleLia.Commands.Drawing
 					System.Drawing.Rectangle bounds;
 					bounds = e.CellBounds;
 					colorNo = e.RowIndex + 1;
-					ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors.TheColors, colorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
+					ValleLia.Forms.ControlPaint.DrawColorItem(e.Graphics, ValleLia.Application.Colors, colorNo, (short)0, e.CellStyle.Font, bounds, drawColor, backcolor);
 				}
 			}
 			{

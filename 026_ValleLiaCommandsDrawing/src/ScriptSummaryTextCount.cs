@@ -228,7 +228,7 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			// 外部参照モデルから種類と数を調べる
-			foreach (Dictionary<uint, DbEntity> entities in this.selectEntity.GetExternalEntities().Values)
+			foreach (DbEntities entities in this.selectEntity.GetExternalEntities().Values)
 			{
 				foreach (DbEntity entity in entities.Values)
 				{

@@ -384,7 +384,7 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			// 外部参照モデル
-			foreach (Dictionary<uint, DbEntity> entities in this.selectEntity.GetExternalEntities().Values)
+			foreach (DbEntities entities in this.selectEntity.GetExternalEntities().Values)
 			{
 				foreach (DbEntity entity in entities.Values)
 				{

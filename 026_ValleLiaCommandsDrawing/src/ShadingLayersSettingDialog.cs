@@ -1340,6 +1340,19 @@ namespace ValleLia.Commands.Drawing
             {
                 dictionary.Clear();
             }
+
+            /// <summary>
+            /// Replaces the values of opacities with a copy of this one's.
+            /// </summary>
+            public void CopyTo(OpacitiesItem opacities)
+            {
+                opacities.dictionary.Clear();
+
+                foreach (var pair in dictionary)
+                {
+                    opacities.dictionary.Add(pair.Key, pair.Value);
+                }
+            }
         }
 
         public class ExternalOpacitiesItem : System.Collections.IEnumerable

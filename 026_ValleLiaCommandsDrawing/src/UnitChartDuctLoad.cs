@@ -1474,7 +1474,7 @@ namespace ValleLia.Commands.Drawing
             var dbEntities3 = loadDatabase.FindEntities(typeof(ValleLia.Entities.Drawing.Layer));
             var dbEntities4 = new DbEntities();
             var fileName2 = this.GetLayerFilename(fileName);
-            this.Paste_CreateLayerEntity(dbEntities3, fileName2, replacedInfo, replacedCustomPatternNo, dbEntities4, false);
+            this.Paste_CreateLayerEntity(dbEntities3, new DbEntities(), fileName2, replacedInfo, replacedCustomPatternNo, dbEntities4, false);
             var dbEntities5 = loadDatabase.FindEntities(typeof(PartsSubSet));
             dbEntities.Remove(dbEntities5);
             dbEntities5 = this.GetUsedPartsSubSet(true, dbEntities5, dbEntities);

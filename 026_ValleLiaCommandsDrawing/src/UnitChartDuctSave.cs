@@ -276,7 +276,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				// Always the same temporary file name; each run replaces the previous file.
 				FileStream stream = new FileStream(Application.Directories.Temporary + @"DuctUnitChart.reb", FileMode.Create);
-				DatabaseFile databaseFile = new DatabaseFile();
+				DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)ValleLia.Application.ProtectedClassManager).NewDatabaseFile();
 				databaseFile.Entities = copyData.Entities;
 				databaseFile.Entities.Add(copyData.LayerEntities);
 				databaseFile.Entities.Add(copyData.FacilityEntities);

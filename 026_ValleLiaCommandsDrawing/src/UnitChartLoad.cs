@@ -1737,7 +1737,7 @@ namespace ValleLia.Commands.Drawing
 			DbEntities layers = loadDatabase.FindEntities(typeof(Layer));
 			DbEntities preferableEntityTable = new DbEntities();
 			string layerFilename = GetLayerFilename(fileName);
-			Paste_CreateLayerEntity(layers, layerFilename, replacedInfo, replacedPatternNo, preferableEntityTable, false);
+			Paste_CreateLayerEntity(layers, new DbEntities(), layerFilename, replacedInfo, replacedPatternNo, preferableEntityTable, false);
 			DbEntities partsSubSets = loadDatabase.FindEntities(typeof(PartsSubSet));
 			allEntities.Remove(partsSubSets);
 			partsSubSets = GetUsedPartsSubSet(true, partsSubSets, allEntities);
@@ -2467,24 +2467,24 @@ namespace ValleLia.Commands.Drawing
 			routeInfomationText.LayerID = fent.LayerID;
 			if (!(fent.GetType() == typeof(Duct)) && (!fent.IsElectric() || fent.IsElPipe() || fent.IsElCablePipe()))
 			{
-				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.BOTTOM_LEFT;
+				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 			}
 			else
 			{
-				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.MIDDLE_CENTER;
+				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
 			}
 			Point normal = Point.ZVector;
 			routeInfomationText.Normal = normal;
 			routeInfomationText.SetRouteLink(fent.ExternalID, fent.ID);
 			if (fent.IsDuct())
 			{
-				routeInfomationText.Placement = ValleLia.Drawing.Text.Alignment.MIDDLE_CENTER;
-				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.MIDDLE_CENTER;
+				routeInfomationText.Placement = ValleLia.Drawing.Text.Alignment.Center;
+				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
 			}
 			else
 			{
-				routeInfomationText.Placement = ValleLia.Drawing.Text.Alignment.MIDDLE_CENTER;
-				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.BOTTOM_LEFT;
+				routeInfomationText.Placement = ValleLia.Drawing.Text.Alignment.Center;
+				routeInfomationText.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 			}
 			if (string.IsNullOrEmpty(routeInfomationText.String))
 			{
@@ -2536,7 +2536,7 @@ namespace ValleLia.Commands.Drawing
 			if (!fent.IsRoute())
 			{
 				text.Background = !Application.Settings.GetBoolean("StaticSettings.Drawing.TextTransparence", false);
-				text.Decoration = ValleLia.Primitives.Text.DecorationType.Line;
+				text.Decoration = ValleLia.Primitives.Text.DecorationType.Underline;
 				string value = "";
 				fent.GetParameter("FormatedSize", ref value);
 				text.StringFormat = value;
@@ -2551,8 +2551,8 @@ namespace ValleLia.Commands.Drawing
 			Point vector = Point.XVector;
 			text.Normal = normal;
 			text.Vector = vector;
-			text.Placement = ValleLia.Drawing.Text.Alignment.MIDDLE_LEFT;
-			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.CENTER;
+			text.Placement = ValleLia.Drawing.Text.Alignment.Left;
+			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
 			double tangent = System.Math.Tan(Angle.ToRadian(30.0));
 			Point textVector = text.Vector;
 			// The leader runs at 30° up for routes and 30° down for parts. 10/tan30° ≈ 17.32, so

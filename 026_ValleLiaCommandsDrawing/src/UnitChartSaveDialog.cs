@@ -16,8 +16,8 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
     private System.Windows.Forms.Button okButton;
     private ValleLia.Forms.Controls.DataGridView dataGridView;
     private System.Windows.Forms.Label nameLabel;
-    private ValleLia.Forms.Controls.DataGridView dataGridView1;
-    private ValleLia.Forms.Controls.ComboBoxWithHeadline comboBoxWithHeadline1;
+    protected ValleLia.Forms.Controls.DataGridView dataGridView1;
+    protected ValleLia.Forms.Controls.ComboBoxWithHeadline comboBoxWithHeadline1;
     private System.Windows.Forms.Button buttonFileNew;
     private System.Windows.Forms.Button buttonFileEdit;
     private System.Windows.Forms.Button buttonFileDel;
@@ -59,7 +59,7 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
     private Systematics systematics;
     private Dictionary<string, string> inputDic;
     private bool cancelClose = false;
-    private List<FabricateTemplate> customTemplates;
+    protected List<FabricateTemplate> customTemplates;
     private bool nameChanged;
     private PreviewKeyDownEventHandler previewKeyDownDelegate;
     private Dictionary<string, List<string>> files;
@@ -711,6 +711,33 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
         }
     }
 
+    /// <summary>
+    /// Lists the templates of this dialog's kind (pipe unit charts here): the system ones, then
+    /// the user's own (customTemplates).
+    /// </summary>
+    protected virtual void AddTemplates()
+    {
+        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate1());
+        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate2());
+        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate3());
+        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate4());
+
+        var templates = FabricateTemplate.GetCustomUnitTemplates();
+        customTemplates = templates;
+        foreach (FabricateTemplate t in templates)
+        {
+            comboBoxWithHeadline1.Items.Add(t);
+        }
+    }
+
+    /// <summary>
+    /// Keeps the user's templates of this dialog's kind (pipe unit charts here).
+    /// </summary>
+    protected virtual void SaveCustomTemplates(List<FabricateTemplate> list)
+    {
+        FabricateTemplate.SaveCustomUnitTemplates(list);
+    }
+
     public void SetDataGridData(Dictionary<string, string> dic)
     {
         inputDic = dic;
@@ -787,17 +814,7 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
     {
         comboBoxWithHeadline1.Items.Clear();
 
-        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate1());
-        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate2());
-        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate3());
-        comboBoxWithHeadline1.Items.Add(FabricateTemplate.GetSystemUnitTemplate4());
-
-        var templates = FabricateTemplate.GetCustomUnitTemplates();
-        customTemplates = templates;
-        foreach (FabricateTemplate t in templates)
-        {
-            comboBoxWithHeadline1.Items.Add(t);
-        }
+        AddTemplates();
 
 
         // Index 0 and anything out of range both fall back to the first system template, so a
@@ -992,7 +1009,7 @@ public partial class UnitChartSaveDialog : System.Windows.Forms.Form
         }
         if (this.DialogResult != DialogResult.Cancel)
         {
-            FabricateTemplate.SaveCustomUnitTemplates(customTemplates);
+            SaveCustomTemplates(customTemplates);
 
             // The stored template number is a raw list position, so it only points at the same
             // custom template while the four system templates stay first and the custom order is

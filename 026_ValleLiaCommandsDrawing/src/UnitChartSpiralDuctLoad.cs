@@ -395,7 +395,7 @@ namespace ValleLia.Commands.Drawing
             DbEntities fileNameInitialValueEntities = new DbEntities();
             string fileName = this.GetLayerFileName(path);
             margeEntities.Remove(layerEntities);
-            this.Paste_CreateLayerEntity(layerEntities, fileName, replacedInfo, replacedCustomPatternNo, fileNameInitialValueEntities, false);
+            this.Paste_CreateLayerEntity(layerEntities, new DbEntities(), fileName, replacedInfo, replacedCustomPatternNo, fileNameInitialValueEntities, false);
             #endregion //消除重复的图层和文字样式
             #endregion //预处理
 
@@ -1073,7 +1073,7 @@ namespace ValleLia.Commands.Drawing
                 text.TextType = ValleLia.Primitives.Text.DrawingType.Normal;
                 text.LayerID = largeLayer.ID;
                 text.Background = background;
-                text.Decoration = ValleLia.Primitives.Text.DecorationType.UnderLine;
+                text.Decoration = ValleLia.Primitives.Text.DecorationType.Underline;
 
 
                 #region 角度和位置

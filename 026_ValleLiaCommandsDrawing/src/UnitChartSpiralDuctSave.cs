@@ -313,7 +313,7 @@ namespace ValleLia.Commands.Drawing
 				// The copy is always written to one fixed temporary file, and FileMode.Create
 				// overwrites whatever an earlier run left there.
 				FileStream fileStream = new FileStream(ValleLia.Application.Directories.Temporary + "UnitChartSpiralDuct.reb", FileMode.Create);
-				DatabaseFile databaseFile = new DatabaseFile();
+				DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)ValleLia.Application.ProtectedClassManager).NewDatabaseFile();
 				databaseFile.Entities = copyData.Entities;
 				// Layer, facility and viewport entities are merged into the main set, so the file
 				// is written as a single entity collection.
@@ -939,7 +939,7 @@ namespace ValleLia.Commands.Drawing
 				try
 				{
 					FileStream stream = new FileStream(currentTemplate.FullPath, FileMode.Open);
-					database.Save(stream, currentTemplate.FullPath);
+					database.Save(stream, currentTemplate.FullPath, null);
 					stream.Close();
 				}
 				catch (Exception ex)

@@ -353,6 +353,28 @@ namespace ValleLia.Commands.Drawing
             this.CommandEnd();
         }
 
+        /// <summary>
+        /// Puts the picked elements on the around view: added to or taken off the around view's
+        /// elements in the add/remove modes; otherwise the around view is set to show just them,
+        /// from the command's view on the picked viewport, fitted to the given points (focus moves
+        /// there unless run from a script).
+        /// </summary>
+        private void SetViewportEntity(ValleLia.Drawing.Viewport viewport, PointArray points, UInt32Collection entities, UInt32CollectionDictionary externalEntities)
+        {
+            if (this.addEntityMode)
+            {
+                this.AddEntitiesToViewportBar(this.viewportBarNo, entities, externalEntities);
+            }
+            else if (this.removeEntityMode)
+            {
+                this.RemoveEntitiesToViewportBar(this.viewportBarNo, entities, externalEntities);
+            }
+            else
+            {
+                this.ShowViewportBar(this.viewportBarNo, entities, externalEntities, viewport, this.addBaseAngle, this.view, Point.Empty, 0.02, points, !this.scriptMode);
+            }
+        }
+
         public override void OnEnterStatus(CommandStatus status)
         {
             status.Enabled = true;

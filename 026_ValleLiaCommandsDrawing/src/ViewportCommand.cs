@@ -358,30 +358,30 @@ namespace ValleLia.Commands.Drawing
 
             // Left-anchored alignments negate the horizontal shift, centre-anchored ones cancel
             // it, and every other alignment keeps the positive half delta.
-            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.BottomLeft
-             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopLeft
-             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleLeft)
+            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.LeftBottom
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.LeftTop
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Left)
             {
                 offsetX = -offsetX;
             }
-            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.BottomCenter
-                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopCenter
-                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Default)
+            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Bottom
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Top
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Center)
             {
                 offsetX = 0.0f;
             }
 
             // Same rule vertically: top anchors negate the shift, middle anchors and Default
             // cancel it, and the rest keep it.
-            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopRight
-             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopLeft 
-             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.TopCenter)
+            if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.RightTop
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.LeftTop 
+             || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Top)
             {
                 offsetY = -offsetY;
             }
-            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleLeft 
-                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.MiddleRight 
-                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Default)
+            else if (viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Left 
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Right 
+                  || viewportEntity.BaseAlignment == ValleLia.Entities.Drawing.Viewport.Alignment.Center)
             {
                 offsetY = 0.0f;
             }
@@ -790,8 +790,8 @@ namespace ValleLia.Commands.Drawing
         protected void AddViewportAlignmentXlineRubber(RubberOfPrimitive rubberItem, Point startPoint, Point vector)
         {
             Xline xline = new Xline();
-            xline.PenColor = (int)Colors.DefaultColor.PenColor.WHITE;
-            xline.PenPattern = (int)Colors.DefaultColor.PenPattern.DOTTED_LINE;
+            xline.PenColor = (int)ValleLia.Tools.Colors.DefaultColor.PenColor.WHITE;
+            xline.PenPattern = (int)ValleLia.Tools.Colors.DefaultColor.PenPattern.DOTTED_LINE;
             xline.PenWidth = 1;
             xline.StartPoint = startPoint;
             xline.Vector = vector;
@@ -805,9 +805,9 @@ namespace ValleLia.Commands.Drawing
         protected void AddViewportAlignmentArrowRubber(RubberOfPrimitive rubberItem, Point sp, Point vector, ValleLia.Drawing.Viewport view)
         {
             PaintArea pa = new PaintArea();
-            pa.PenColor = (int)Colors.DefaultColor.PenColor.WHITE;
+            pa.PenColor = (int)ValleLia.Tools.Colors.DefaultColor.PenColor.WHITE;
             pa.PenWidth = 1;
-            pa.PenPattern = (int)Colors.DefaultColor.PenPattern.CONTINUOUS;
+            pa.PenPattern = (int)ValleLia.Tools.Colors.DefaultColor.PenPattern.CONTINUOUS;
             pa.Paint = PaintFlags.VIEWPORT;
             Point viewZVector = view.VectorToModel(Point.ZVector);
             // The arrow's sideways axis is at right angles to both the view normal and the shift,

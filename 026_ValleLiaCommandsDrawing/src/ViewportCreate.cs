@@ -829,8 +829,8 @@ namespace ValleLia.Commands.Drawing
 				entity.ArrowW = 2;
 				entity.ArrowL = 3;
 				entity.ArrowD = 1.5f;
-				entity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Fixed;
-				entity.Decoration = ValleLia.Primitives.Text.DecorationType.Border;
+				entity.BaseAngleMode = RouteInfomationText.BaseAngleModeType.Manual;
+				entity.Decoration = ValleLia.Primitives.Text.DecorationType.Box;
 				entity.DecorationSize = 10;
 				entity.TextPositionLocked = false;
 				entity.Tentative = false;
@@ -847,7 +847,7 @@ namespace ValleLia.Commands.Drawing
 				entity.HorizontalMargin = 0;
 				entity.StandardScale = 50;
 				entity.Background = false;
-				entity.Placement = ValleLia.Drawing.Text.Alignment.NorthWest;
+				entity.Placement = ValleLia.Drawing.Text.Alignment.LeftTop;
 				entity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
 				entity.BaseAlignmentManualed = false;
 
@@ -858,7 +858,7 @@ namespace ValleLia.Commands.Drawing
 
 				entity.Lateral = false;
 				entity.TextType = ValleLia.Primitives.Text.DrawingType.Text;
-				entity.DuctLead = RouteInfomationText.DuctLeadType.Middle;
+				entity.DuctLead = RouteInfomationText.DuctLeadType.Center;
 
 				var eEnt = ent as ValleLia.Entities.Entity;
 				

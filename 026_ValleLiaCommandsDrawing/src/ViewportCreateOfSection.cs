@@ -1143,6 +1143,54 @@ namespace ValleLia.Commands.Drawing
 
 		//-------------------------------------------------------------------------------
 		//
+		//  断面図記号を作成する
+		//
+		//-------------------------------------------------------------------------------
+		/// <summary>
+		/// Builds the section mark on the plan over the picked range: the cut line along the range's
+		/// direction through its centre, as wide as the range, sized from the panel and named after
+		/// the view to be made. Null when the panel asks for no mark or the range is not shown.
+		/// </summary>
+		private SectionViewMark CreateMark()
+		{
+			if (!this.panel.Mark || !this.rubberItem.Visible)
+			{
+				return null;
+			}
+
+			var mark = CreateEntity(typeof(SectionViewMark)) as SectionViewMark;
+			if (mark == null)
+			{
+				return null;
+			}
+
+			var shape = this.rubberRectangle.Shape;
+			mark.BasePoint = shape.Center;
+			mark.Vector = shape.Vector;
+			mark.DistanceOfHorizon = shape.Width;
+			mark.DistanceOfVertical = shape.Height;
+			mark.TargetViewportName = this.panel.ViewName;
+			mark.MarkLength = this.panel.MarkLength;
+			mark.MarkArrowW = this.panel.MarkArrowW;
+			mark.MarkArrowL = this.panel.MarkArrowL;
+
+			var textFormat = this.panel.TextFormatSetting;
+			if (textFormat != null)
+			{
+				mark.TextFamilyName = textFormat.FamilyName;
+				mark.TextBold = textFormat.Bold;
+				mark.TextItalic = textFormat.Italic;
+				mark.TextSize = textFormat.TextSize;
+				mark.TextMagnification = textFormat.Magnification;
+				mark.TextSpace = textFormat.Space;
+			}
+			mark.TextBackground = this.panel.TextBackground;
+
+			return mark;
+		}
+
+		//-------------------------------------------------------------------------------
+		//
 		//  クリップを取得する
 		//
 		//-------------------------------------------------------------------------------

@@ -406,7 +406,7 @@ namespace ValleLia.Commands.Drawing
 					EntityKeySet showExternalEntityIDs = viewport.ShowExternalEntityIDs;
 					// Keys are external reference IDs, with 0 for the drawing's own elements; the
 					// hidden lists differ by key.
-					System.Collections.Generic.Dictionary<uint, DbEntities> totalEntities = this.selectEntity.GetTotalEntities();
+					DbEntitiesDictionary totalEntities = this.selectEntity.GetTotalEntities();
 					foreach (uint num in totalEntities.Keys)
 					{
 						DbEntities dbEntities = totalEntities[num];

@@ -548,7 +548,7 @@ namespace ValleLia.Commands.Drawing {
             else
                 this.Margin = new double?();
             if (!databaseSettings.IsExistsEmptyValue("PrintSettingViewPort.EnableViewportNamePrint.Decoration"))
-                this.Decoration = new ValleLia.Primitives.Text.DecorationType?(databaseSettings.GetEnum<ValleLia.Primitives.Text.DecorationType>("PrintSettingViewPort.EnableViewportNamePrint.Decoration", ValleLia.Primitives.Text.DecorationType.White));
+                this.Decoration = new ValleLia.Primitives.Text.DecorationType?(databaseSettings.GetEnum<ValleLia.Primitives.Text.DecorationType>("PrintSettingViewPort.EnableViewportNamePrint.Decoration", ValleLia.Primitives.Text.DecorationType.WhiteBackground));
             else
                 this.Decoration = new ValleLia.Primitives.Text.DecorationType?();
         }
@@ -628,7 +628,7 @@ namespace ValleLia.Commands.Drawing {
             this.FontRatio = new double?(textFormatSetting.Magnification * 100.0);
             this.Alignment = new Alignment?(databaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", ValleLia.Drawing.Text.Alignment.BottomLeft));
             this.Margin = new double?(databaseSettings.GetDouble("PrintSettingViewPort.EnableViewportNamePrint.Margin", 2.0));
-            this.Decoration = new ValleLia.Primitives.Text.DecorationType?(databaseSettings.GetEnum<ValleLia.Primitives.Text.DecorationType>("PrintSettingViewPort.EnableViewportNamePrint.Decoration", ValleLia.Primitives.Text.DecorationType.White));
+            this.Decoration = new ValleLia.Primitives.Text.DecorationType?(databaseSettings.GetEnum<ValleLia.Primitives.Text.DecorationType>("PrintSettingViewPort.EnableViewportNamePrint.Decoration", ValleLia.Primitives.Text.DecorationType.WhiteBackground));
             GC.KeepAlive((object)this);
         }
 

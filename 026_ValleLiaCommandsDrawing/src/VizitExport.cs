@@ -248,10 +248,73 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		// -------------------------------------------------------
+		// ファイル保存
+		/// <summary>
+		/// Writes the drawing and its external references to fileName. Outside the shared-viewer
+		/// mode the dialog comes first: its origin becomes the base point of the export, and its
+		/// origin button hides it to let the user pick a point (the command then waits and calls
+		/// this again). False when nothing was written.
+		/// </summary>
+		private bool SaveFile(string fileName)
+		{
+			if (string.IsNullOrEmpty(fileName))
+			{
+				return false;
+			}
+			this.filePath = fileName;
+			this.fileName = Path.GetFileName(fileName);
+
+			if (this.toRebroToGo == false)
+			{
+				if (this.dialog == null)
+				{
+					this.dialog = new VizitExportDialog();
+					this.dialog.FileName = this.fileName;
+					this.dialog.OriginButtonClick += this.VizitExportDialogButtonOrigin_Click;
+					this.dialog.FormClosed += this.VizitExportDialog_FormClosed;
+				}
+
+				this.isOrigin_Click = false;
+				DialogResult result = Application.ModalDialog.Show(this.dialog);
+				if (this.isOrigin_Click == true || result != DialogResult.OK)
+				{
+					return false;
+				}
+
+				this.basePoint = this.dialog.Origin;
+				this.isNoExportPropertyInfo = this.dialog.NoExportPropertyInfo;
+			}
+
+			uint currentPartsNo = 0;
+			var partsNoList = new Dictionary<string, uint>();
+			var sameEntityList = new Dictionary<string, Dictionary<string, Entity>>();
+
+			VizitDocument vizitDocument = this.CreateExportData(ref currentPartsNo, partsNoList, sameEntityList);
+			vizitDocument.SetDataRange(this.CreateExportExternalData(ref currentPartsNo, partsNoList, sameEntityList));
+
+			try
+			{
+				return vizitDocument.WriteVizitExport(fileName);
+			}
+			catch (Exception)
+			{
+				if (this.toRebroToGo)
+				{
+					this.BatchError = -107;
+				}
+				else
+				{
+					Application.Message.Error("ファイルの保存に失敗しました。");
+				}
+				return false;
+			}
+		}
+
+		// -------------------------------------------------------
 		// エクスポートするデータ作成
 		private VizitDocument CreateExportData(ref uint currentPartsNo, Dictionary<string, uint> partsNoList, Dictionary<string, Dictionary<string, Entity>> sameEntityList)
 		{
-			VizitDocument vizitDocument = this.CreateData(ref currentPartsNo, this.Entities, this.basePoint, partsNoList, sameEntityList);
+			VizitDocument vizitDocument = this.CreateData(ref currentPartsNo, this.Entities.Values, this.basePoint, partsNoList, sameEntityList);
 
 			return vizitDocument;
 		}
@@ -267,7 +330,7 @@ namespace ValleLia.Commands.Drawing
 				// base at (100,0,0) and a host base at (500,0,0), the offset is (400,0,0).
 				Point offset = -this.externalbasePoint + this.basePoint;
 
-				list.Add(this.CreateData(ref currentPartsNo, externalDatabase.Database.Entities, offset, partsNoList, sameEntityList));
+				list.Add(this.CreateData(ref currentPartsNo, externalDatabase.Database.Entities.Values, offset, partsNoList, sameEntityList));
 			}
 
 			GC.KeepAlive(this);

@@ -1055,6 +1055,72 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// Writes the choices back before the dialog closes with OK: each shown system's Output from
+		/// its check (list rows or tree leaves; a system not shown is not output), in list mode the
+		/// systems in the rows' order, and the edited input values. With no system checked the
+		/// close is cancelled once so the user can choose.
+		/// </summary>
+		private void okButton_Click(object sender, EventArgs e)
+		{
+			if (this.systematicList != null)
+			{
+				foreach (YSystematic systematic in this.systematicList)
+				{
+					systematic.Output = false;
+				}
+				bool anyOutput = false;
+				if (this.IsListMode)
+				{
+					string[] order = new string[this.dataGridView.Rows.Count];
+					for (int i = 0; i < this.dataGridView.Rows.Count; i++)
+					{
+						string text = "";
+						YSystematic systematic = this.dataGridView.Rows[i].Tag as YSystematic;
+						if (systematic != null)
+						{
+							systematic.Output = this.dataGridView.Rows[i].Visible && (bool)this.dataGridView.Rows[i].Cells[0].Value;
+							anyOutput |= systematic.Output;
+							text = ValleLia.Entities.Facility.YFabricateData.get_SystematicDicKey(systematic.NumberingType);
+						}
+						order[i] = this.dataGridView.Rows[i].Cells[1].Value.ToString() + text;
+					}
+					if (anyOutput)
+					{
+						YSystematics.Sort(this.systematicList, false, order);
+					}
+				}
+				else
+				{
+					foreach (TreeNode groupNode in this.treeView.Nodes)
+					{
+						foreach (TreeNode subNode in groupNode.Nodes)
+						{
+							YSystematic systematic = subNode.Tag as YSystematic;
+							if (systematic != null && this.treeView.IsCheckBoxChecked(subNode))
+							{
+								systematic.Output = true;
+								anyOutput = true;
+							}
+						}
+					}
+				}
+				if (!anyOutput)
+				{
+					ValleLia.Application.MessageBox.ShowError("请选择要输出系统");
+					this.cancelClose = true;
+				}
+			}
+			if (this.inputDic != null)
+			{
+				for (int i = 0; i < this.dataGridView1.Rows.Count; i++)
+				{
+					string key = this.dataGridView1[0, i].Value.ToString();
+					this.inputDic[key] = this.dataGridView1[1, i].Value != null ? this.dataGridView1[1, i].Value.ToString() : "";
+				}
+			}
+		}
+
+		/// <summary>
 		/// Setting cancelClose once keeps the dialog open for one close attempt. The flag is then
 		/// cleared.
 		/// </summary>

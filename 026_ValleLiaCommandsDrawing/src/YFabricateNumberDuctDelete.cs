@@ -267,7 +267,7 @@ namespace ValleLia.Commands.Drawing
         {
             Duct duct = ent as Duct;
             if (duct != null &&
-                !string.IsNullOrEmpty(duct.Routes.SystematicName))
+                !string.IsNullOrEmpty(duct.SystematicName))
             {
                 if (duct.ContainsHideAreas(CurrentViewport))
                 {
@@ -279,7 +279,7 @@ namespace ValleLia.Commands.Drawing
                     Point start = duct.StartPoint;
                     Point end = duct.EndPoint;
                     RubberOfRouteText rubber = new ValleLia.Drawing.RubberOfRouteText(start, end, 
-                        duct.Routes.SystematicName + "-" + duct.Routes.SystematicNumber);
+                        duct.SystematicName + "-" + duct.SystematicNumber);
                     rubber.DuctMode = true;
                     rubber.TargetID = ent.ID;
                     rubber.DrawingTargetIDOnly = true;//図面のＩＤが対象
@@ -304,7 +304,7 @@ namespace ValleLia.Commands.Drawing
             FacilityEntity entity = ent as FacilityEntity;
             if (entity != null &&
                 entity.YFablicateDuctUnit &&
-                !string.IsNullOrEmpty(entity.Routes.SystematicName))
+                !string.IsNullOrEmpty(entity.SystematicName))
             {
                 if (CurrentViewport != null &&
                     entity.ContainsHideAreas(CurrentViewport))
@@ -347,12 +347,12 @@ namespace ValleLia.Commands.Drawing
                     // vector=(1,0), it runs from (90,0) to (110,0).
                     if (start.IsNear(end))
                     {
-                        Point p = entity.GetRouteInfomationBasePoint();
+                        Point p = entity.GetRouteInfomationBasePoint(true);
                         start = p - (vector * 10);
                         end = p + (vector * 10);
                     }
                     RubberOfRouteText rubber = new ValleLia.Drawing.RubberOfRouteText(start, end,
-                        entity.Routes.SystematicName + "-" + entity.Routes.SystematicNumber);
+                        entity.SystematicName + "-" + entity.SystematicNumber);
                     rubber.DuctMode = true;
                     rubber.TargetID = ent.ID;
                     rubber.DrawingTargetIDOnly = true;//図面のＩＤが対象

@@ -983,7 +983,7 @@ namespace ValleLia.Commands.Drawing
                         }
 
                         string sysName = sys.NameAndSubCode;
-                        List<string> dataList = ExportCSVCommon(line, sysName, system.Pipes[j]);
+                        List<string> dataList = ExportCSVCommon(line, sysName, (YSystematicPipe)system.Pipes[j]);
                         csvDoc.AddLine(dataList);
                     }
                 }

@@ -2302,7 +2302,7 @@ namespace ValleLia.Commands.Drawing
                         continue;
                     }
 
-                    YFabricateData yData = fe.get_FabricateData(systematic.NumberingType);
+                    ValleLia.Entities.Facility.YFabricateData yData = fe.get_FabricateData(systematic.NumberingType);
                     if (yData == null)
                     {
                         continue;

@@ -1237,10 +1237,10 @@ namespace ValleLia.Commands.Drawing
 									// numbered and is left out of the CSV.
 									if (ysystematic.Pipes[j].Number >= 0 && ysystematic.Pipes[j].Data.Pipe.ID != 0U)
 									{
-										List<string> list4 = this.ExportCSVCommon(list, ysystematic.Name, ysystematic.Pipes[j]);
+										List<string> list4 = this.ExportCSVCommon(list, ysystematic.Name, (YSystematicPipe)ysystematic.Pipes[j]);
 										if (flag)
 										{
-											list4.AddRange(this.AddPropertyLineCSV(list2, entityTreeNodes, ysystematic.Pipes[j].Data.Pipe));
+											list4.AddRange(this.AddPropertyLineCSV(list2, entityTreeNodes, ((YSystematicPipe)ysystematic.Pipes[j]).Data.Pipe));
 										}
 										csvdocument2.AddLine(list4);
 									}

@@ -32,8 +32,8 @@ namespace ValleLia.Commands.Drawing
         private System.Windows.Forms.Button okButton;
         private ValleLia.Forms.Controls.DataGridView dataGridView;
         private System.Windows.Forms.Label nameLabel;
-        private ValleLia.Forms.Controls.DataGridView dataGridView1;
-        private ValleLia.Forms.Controls.ComboBoxWithHeadline comboBoxWithHeadline1;
+        protected ValleLia.Forms.Controls.DataGridView dataGridView1;
+        protected ValleLia.Forms.Controls.ComboBoxWithHeadline comboBoxWithHeadline1;
         private System.Windows.Forms.Button buttonFileNew;
         private System.Windows.Forms.Button buttonFileEdit;
         private System.Windows.Forms.Button buttonFileDel;
@@ -100,7 +100,7 @@ namespace ValleLia.Commands.Drawing
         /// <summary>
         /// ユニット図テンプレートリスト
         /// </summary>
-        private List<YFabricateTemplate> customTemplates;
+        protected List<YFabricateTemplate> customTemplates;
         /// <summary>
         /// ユニット図のテンプレートの名前を変更したか
         /// </summary>
@@ -1234,9 +1234,17 @@ namespace ValleLia.Commands.Drawing
             return false;
         }
         /// <summary>
+        /// Saves the user's own templates of this dialog's kind (the unit chart ones here).
+        /// </summary>
+        protected virtual void SaveCustomTemplates(List<YFabricateTemplate> list)
+        {
+            YFabricateTemplate.SaveCustomUnitTemplates(list);
+        }
+
+        /// <summary>
         /// ユニット図のテンプレートをセットします。
         /// </summary>
-        private void SetTemplate()
+        protected virtual void SetTemplate()
         {
             this.comboBoxWithHeadline1.Items.Clear();
             //システム定義分
@@ -1640,7 +1648,7 @@ namespace ValleLia.Commands.Drawing
             // Abort from opening a template for editing.
             if (this.DialogResult != DialogResult.Cancel)
             {
-                YFabricateTemplate.SaveCustomUnitTemplates(this.customTemplates);
+                SaveCustomTemplates(this.customTemplates);
 
                 string key;
                 key = FormParameterCategory + "TemplateNo";

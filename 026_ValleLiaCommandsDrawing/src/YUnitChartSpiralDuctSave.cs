@@ -1218,7 +1218,7 @@ namespace ValleLia.Commands.Drawing
                             continue;
                         }
 
-                        List<string> stringList = this.ExportCSVCommon(titleStringList, sd.NameAndSubCode, systematic.Pipes[pipesCount]);
+                        List<string> stringList = this.ExportCSVCommon(titleStringList, sd.NameAndSubCode, (YSystematicPipe)systematic.Pipes[pipesCount]);
                         document.AddLine(stringList);
                     }
                 }
