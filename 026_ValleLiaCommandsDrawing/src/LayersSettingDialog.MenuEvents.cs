@@ -538,7 +538,7 @@ namespace ValleLia.Commands.Drawing
             UpdateDataGridHide(true);
         }
 
-        // Turns every shown floor of the selected rows on, or off when all are on.
+        // Toggles each shown floor of the selected rows, as a click on its check box does.
         void ToolStripMenuItemFloor_Click(object sender, EventArgs e)
         {
             string[] shown = ShownFloors;
