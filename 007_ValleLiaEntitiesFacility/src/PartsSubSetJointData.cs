@@ -2350,6 +2350,9 @@ namespace ValleLia.Entities.Facility
             /// サイズアップなしの一致（完全一致）
             /// </summary>
             UnSize = Match,
+            // Part 005's piping create names: OK (完全一致), AllSizeWarring (a match found by size-up).
+            OK = Match,
+            AllSizeWarring = Sizeuped,
         }
 
         #endregion
