@@ -608,7 +608,7 @@ namespace ValleLia.Commands.Drawing
 
         public override void OnSpuitedEntity(string key, DbEntity entity)
         {
-            PropertyExportPropertySelectDialog dialog = new PropertyExportPropertySelectDialog();
+            ValleLia.Commands.PropertyExportPropertySelectDialog dialog = new ValleLia.Commands.PropertyExportPropertySelectDialog();
 
             dialog.AddPropertyValueColumn();
             dialog.HideAggregate = true;

@@ -115,7 +115,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public override void OnSpuitedEntity(string key,DbEntity entity)
         {
-            PropertyExportPropertySelectDialog dlg = new PropertyExportPropertySelectDialog();
+            ValleLia.Commands.PropertyExportPropertySelectDialog dlg = new ValleLia.Commands.PropertyExportPropertySelectDialog();
             dlg.AddPropertyValueColumn();
 
             // Only one property may be chosen.

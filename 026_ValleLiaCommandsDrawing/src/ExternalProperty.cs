@@ -74,7 +74,7 @@ namespace ValleLia.Commands.Drawing
         /// <param name="entity">エンティティ</param>
         public override void OnSpuitedEntity(String key, DbEntity entity)
 		{
-            PropertyExportPropertySelectDialog dialog = new PropertyExportPropertySelectDialog();
+            ValleLia.Commands.PropertyExportPropertySelectDialog dialog = new ValleLia.Commands.PropertyExportPropertySelectDialog();
             dialog.AddPropertyValueColumn();
             dialog.OneSelectMode = true;
             dialog.DbEntity = entity;
