@@ -328,6 +328,14 @@ namespace ValleLia.Commands {
 			return setting != null && setting[zoneName] != null;
 		}
 
+		/// <summary>
+		/// The zone (category) names of the drawing and of its external references.
+		/// </summary>
+		protected System.Collections.Specialized.StringCollection GetCategoryNamesWithExternal()
+		{
+			return this.Database.GetCategoryNamesWithExternal();
+		}
+
 		// 外部参照設定を取得します
 		public ExternalReferenceSetting ExternalReferenceSetting { get { return this.Database.ExternalReferenceSetting; } }
 
