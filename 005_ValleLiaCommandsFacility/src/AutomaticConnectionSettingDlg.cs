@@ -428,7 +428,7 @@ namespace ValleLia.Commands.Facility
 					layerComboBoxWithHeadline.Colors = new System.Drawing.Color[layerComboBoxWithHeadline.Items.Count];
 					for (int i = 0; i < layerComboBoxWithHeadline.Items.Count; i++) {
 						LayerInfo li = layerComboBoxWithHeadline.Items[i] as LayerInfo;
-						layerComboBoxWithHeadline.Colors[i] = Application.Colors.get_Item((int)li.PenColor).Color;
+						layerComboBoxWithHeadline.Colors[i] = Application.Colors[(int)li.PenColor].Color;
 					}
 					index = (index >= 0) ? index : 0;
 					this.layerComboBoxWithHeadline.SelectedIndex = index;

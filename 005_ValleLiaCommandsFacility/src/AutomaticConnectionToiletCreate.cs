@@ -621,7 +621,7 @@ namespace ValleLia.Commands.Facility
 
                     // This value is fetched but not used in the checks below.
                     AutomaticConnectionToiletWaterSupplyRoutingAttribute routingAttribute =
-                        toiletSetting.get_RoutingAttribute( useType ) as AutomaticConnectionToiletWaterSupplyRoutingAttribute;
+                        toiletSetting[ useType ] as AutomaticConnectionToiletWaterSupplyRoutingAttribute;
 
                     // Use types that do not share the pipe's purpose are skipped.
                     if ( (useType & pipeUseType ) == 0 )
@@ -3205,7 +3205,7 @@ namespace ValleLia.Commands.Facility
             foreach ( PartsSubSetJoint changeJoint in changeJoints )
             {
                 List<PartsSubSetJointTypeNode> typeNodes =
-                    changeJoint.get_JointTypeNodeList( takeoutBaseEntity.PartsShapeType );
+                    changeJoint[ takeoutBaseEntity.PartsShapeType ];
 
                 if ( typeNodes != null )
                 {
@@ -3231,7 +3231,7 @@ namespace ValleLia.Commands.Facility
             foreach ( PartsSubSetJoint changeJoint in changeJoints )
             {
                 List<PartsSubSetJointTypeNode> typeNodes =
-                    changeJoint.get_JointTypeNodeList( takeoutBaseEntity.PartsShapeType );
+                    changeJoint[ takeoutBaseEntity.PartsShapeType ];
 
                 if ( typeNodes != null )
                 {

@@ -115,7 +115,7 @@ namespace ValleLia.Commands.Facility
 		{
 			// The routing attribute is picked by useType, so drainage and water supply get
 			// different values from the same setting.
-			this.routingAttribute					= toiletSetting.get_RoutingAttribute(useType);
+			this.routingAttribute					= toiletSetting[useType];
 		}
 		#endregion
 

@@ -817,7 +817,7 @@ namespace ValleLia.Commands.Facility
 			for (int existUseTypes_i = 0; existUseTypes_i < existUseTypes.Length; existUseTypes_i++)
 			{
 				AutomaticConnectionToiletSettingUseType useType=existUseTypes[existUseTypes_i];
-				routingAttribute = cSetting.get_RoutingAttribute(useType);
+				routingAttribute = cSetting[useType];
 				if (routingAttribute != null)
 				{
 					// Control names are built from the use type name with its first letter
@@ -972,7 +972,7 @@ namespace ValleLia.Commands.Facility
 					waterSupplyRoutingAttribute.VerticalPipeTakeoutValveHeight = this.waterSupplyVerticalPipeTakeoutValveHeightValueBox.ValueDouble;
 					waterSupplyRoutingAttribute.VerticalPipeTakeoutHeight = this.waterSupplyVerticalPipeTakeoutHeightValueBox.ValueDouble;
 				}
-				setting.set_RoutingAttribute(useType, routingAttribute);
+				setting[useType] = routingAttribute;
 			}
 			// The two radio buttons map to two methods. Any state other than Confluence checked,
 			// including neither checked, is saved as Tributary.
@@ -1051,14 +1051,14 @@ namespace ValleLia.Commands.Facility
 						break;
 				}
 				// A size of 0 is allowed here. Only negative sizes are rejected.
-				if (setting.get_RoutingAttribute(useType).MainRouteSize < 0)
+				if (setting[useType].MainRouteSize < 0)
 				{
 					isInvalid = true;
 					invalidMessageList.Add(string.Format("[ルート]-[{0}]-[メイン管サイズ]は0mm未満にできません。",routingUseTypeName));
 				}
 				// Vent is exempt from the takeout-distance check.
 				if (useType != AutomaticConnectionToiletSettingUseType.Vent && 
-					setting.get_RoutingAttribute(useType).TakeoutDistance < 10)
+					setting[useType].TakeoutDistance < 10)
 				{
 					isInvalid = true;
 					invalidMessageList.Add(string.Format("[ルート]-[{0}]-[器具からの引き出し距離]は10mm未満にできません。",routingUseTypeName));

@@ -2540,10 +2540,10 @@ namespace ValleLia.Commands.Facility
                 if (cuhElboFittingsName != null)
                 {
                     PartsItem parts = CachePartsSheets.GetPartsItem(cuhElboFittingsName);
-                    if (parts != null && parts.get_ChainedItem(1) != null)
+                    if (parts != null && parts[1] != null)
                     {
-                        double insertLength = parts.get_ChainedItem(1).InsertLength;
-                        result = parts.get_ChainedItem(1).Length + insertLength;
+                        double insertLength = parts[1].InsertLength;
+                        result = parts[1].Length + insertLength;
                     }
                 }
 
@@ -2553,9 +2553,9 @@ namespace ValleLia.Commands.Facility
                 if (cuhInversionFittingsName != null)
                 {
                     PartsItem parts = CachePartsSheets.GetPartsItem(cuhInversionFittingsName);
-                    if (parts != null && parts.get_ChainedItem(1) != null)
+                    if (parts != null && parts[1] != null)
                     {
-                        double insertLength = parts.get_ChainedItem(1).InsertLength;
+                        double insertLength = parts[1].InsertLength;
                         result += insertLength;
                     }
                     // 横曲げか、垂直曲げによって、一応３０を足す。

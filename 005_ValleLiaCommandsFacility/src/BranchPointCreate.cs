@@ -2808,10 +2808,10 @@ namespace ValleLia.Commands.Facility
                 if (elbowPartsID != null)
                 {
                     temp = this.CachePartsSheets.GetPartsItem(elbowPartsID);
-                    if (temp != null && temp.get_ChainedItem(1) != null)
+                    if (temp != null && temp[1] != null)
                     {
-                        elbowTempVal = temp.get_ChainedItem(1).InsertLength;
-                        sizeVal = temp.get_ChainedItem(1).Length + elbowTempVal;
+                        elbowTempVal = temp[1].InsertLength;
+                        sizeVal = temp[1].Length + elbowTempVal;
                     }
                 }
 
@@ -2820,11 +2820,11 @@ namespace ValleLia.Commands.Facility
                 if (singlePartsID != null)
                 {
                     temp = this.CachePartsSheets.GetPartsItem(singlePartsID);
-                    if (temp != null && temp.get_ChainedItem(1) != null)
+                    if (temp != null && temp[1] != null)
                     {
                         double singleSizeVal;
-                        singleSizeVal = temp.get_ChainedItem(1).InsertLength;
-                        sizeVal = temp.get_ChainedItem(1).Length + singleSizeVal + sizeVal;
+                        singleSizeVal = temp[1].InsertLength;
+                        sizeVal = temp[1].Length + singleSizeVal + sizeVal;
                     }
                 }
 

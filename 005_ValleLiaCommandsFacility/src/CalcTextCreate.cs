@@ -62,7 +62,7 @@ namespace ValleLia.Commands.Facility {
             // Lifting-height mode reads the main-type document; otherwise the duct document is
             // main type in static-pressure mode and return type in any other mode.
             if (this.SimulationPanel.SimulationIsLiftingHeightMode()) {
-                docMain = this.get_SimulationDocument(SimulationClassification.LiftingHeightMainType) as SimulationDocumentLiftingHeight;
+                docMain = this[SimulationClassification.LiftingHeightMainType] as SimulationDocumentLiftingHeight;
                 if (docMain == null) {
                     return;
                 }
@@ -106,9 +106,9 @@ namespace ValleLia.Commands.Facility {
                 }
             } else {
                 if (this.SimulationPanel.SimulationIsStaticPressureMode()) {
-                    docDuct = this.get_SimulationDocument(SimulationClassification.StaticPressureMainType) as SimulationDocumentDuct;
+                    docDuct = this[SimulationClassification.StaticPressureMainType] as SimulationDocumentDuct;
                 } else {
-                    docDuct = this.get_SimulationDocument(SimulationClassification.StaticPressureReturnType) as SimulationDocumentDuct;
+                    docDuct = this[SimulationClassification.StaticPressureReturnType] as SimulationDocumentDuct;
                 }
                 if (docDuct == null) {
                     return;

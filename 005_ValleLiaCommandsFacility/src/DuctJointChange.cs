@@ -1296,7 +1296,7 @@ namespace ValleLia.Commands.Facility
                                                             }
                                                             else
                                                             {
-                                                                node.PortNo.set_Branch(index, chainedItem.No);
+                                                                node.PortNo[index] = chainedItem.No;
                                                             }
                                                         }
 
@@ -1401,7 +1401,7 @@ namespace ValleLia.Commands.Facility
                                                         }
                                                         else
                                                         {
-                                                            node.PortNo.set_Branch(index, 1);
+                                                            node.PortNo[index] = 1;
                                                         }
 
                                                         // A rectangular duct's own sizes override the halved

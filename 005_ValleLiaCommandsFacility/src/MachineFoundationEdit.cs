@@ -285,8 +285,8 @@ namespace ValleLia.Commands.Facility
                 {
                     next = move_index + 1;
                 }
-                Point2D point6 = machineFoundation.get_Vertex(next);
-                point5 = (machineFoundation.get_Vertex(move_index) + point6) * 0.5;
+                Point2D point6 = machineFoundation[next];
+                point5 = (machineFoundation[move_index] + point6) * 0.5;
                 // The new vertex is inserted at the edge midpoint right after move_index.
                 // moveIndex is then incremented so that dragging moves the inserted vertex, not
                 // the edge's start.
@@ -491,7 +491,7 @@ namespace ValleLia.Commands.Facility
             vertex.X = Point.Valvavan(machineFoundation.Vector, term);
             vertex.Y = Point.Valvavan(machineFoundation.YVector, term);
             vertex.Round();
-            machineFoundation.set_Vertex(this.moveIndex, vertex);
+            machineFoundation[this.moveIndex] = vertex;
             base.Invalidate();
         }
 

@@ -635,14 +635,14 @@ namespace ValleLia.Commands.Facility
                 // the center, and the outer text rows at D/3 = 6.67 sit midway between a divider
                 // and the rim.
                 var angle = Angle.ToDegree(System.Math.Asin(len / circle.Radius));
-                var pm = circle.get_OnLineCircumPoint(angle);
+                var pm = circle[angle];
                 var angle2 = -angle;
                 // The points at -angle-180 and angle+180 mirror the ones at +angle and -angle
                 // across the center. Each divider therefore runs straight across at one fixed
                 // height.
-                var p0 = circle.get_OnLineCircumPoint(angle2 - 180);
-                var p1 = circle.get_OnLineCircumPoint(angle2);
-                var p2 = circle.get_OnLineCircumPoint(angle + 180);
+                var p0 = circle[angle2 - 180];
+                var p1 = circle[angle2];
+                var p2 = circle[angle + 180];
                 this.CreateLine(pm, p0, selectedPoint, groupID);
                 this.CreateLine(p1, p2, selectedPoint, groupID);
 
@@ -760,7 +760,7 @@ namespace ValleLia.Commands.Facility
                 // and to the right.
                 if (zt > circle.Radius)
                 {
-                    zp = circle.get_OnLineCircumPoint(-90d);
+                    zp = circle[-90d];
                     var vz = circle.Vector * circle.Radius;
                     zp += vz;
                     alignment = ValleLia.Drawing.Text.Alignment.TopLeft;
@@ -774,7 +774,7 @@ namespace ValleLia.Commands.Facility
                     // 6 to the side.
                     double zh = circle.Radius - zt2;
                     double za = Angle.ToDegree(System.Math.Asin(zh / circle.Radius));
-                    zp = circle.get_OnLineCircumPoint(-za);
+                    zp = circle[-za];
                     alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);
@@ -1246,11 +1246,11 @@ namespace ValleLia.Commands.Facility
                 // The same asin(1/3) angle as for the circle marks where each divider meets the
                 // end arcs. The lines join matching points on the left and right arcs.
                 double angle = Angle.ToDegree(System.Math.Asin((r / 3.0) / r));
-                var sp1 = arc1.get_OnLineCircumPoint(180 - angle);
-                var sp2 = arc2.get_OnLineCircumPoint(angle);
+                var sp1 = arc1[180 - angle];
+                var sp2 = arc2[angle];
                 this.CreateLine(sp2, sp1, selectedPoint, groupID);
-                var sp3 = arc1.get_OnLineCircumPoint(angle + 180);
-                var sp4 = arc2.get_OnLineCircumPoint(-angle);
+                var sp3 = arc1[angle + 180];
+                var sp4 = arc2[-angle];
                 this.CreateLine(sp4, sp3, selectedPoint, groupID);
 
                 //1行名
@@ -1332,7 +1332,7 @@ namespace ValleLia.Commands.Facility
                     double zt = this.panelFormat.AttachSize / mt2;
                     double zh = arc2.Radius - zt;
                     double za = Angle.ToDegree(System.Math.Asin(zh / arc2.Radius));
-                    zp = arc2.get_OnLineCircumPoint(-za);
+                    zp = arc2[-za];
                     alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);

@@ -675,9 +675,9 @@ namespace ValleLia.Commands.Facility
 			// set the language flags.
 			List<SpotPartsTreeLanguage> languages = Application.SpotPartsTreeLanguagePack.GetEnableLanguagePack();
 			// Each language flag records whether that language pack is enabled at export time.
-			cutlengths.set_LanguageFlag( SpotPartsTreeLanguage.JP, languages.Contains( SpotPartsTreeLanguage.JP ) );
-			cutlengths.set_LanguageFlag( SpotPartsTreeLanguage.CN, languages.Contains( SpotPartsTreeLanguage.CN ) );
-			cutlengths.set_LanguageFlag( SpotPartsTreeLanguage.EN, languages.Contains( SpotPartsTreeLanguage.EN ) );
+			cutlengths[SpotPartsTreeLanguage.JP] = languages.Contains( SpotPartsTreeLanguage.JP );
+			cutlengths[SpotPartsTreeLanguage.CN] = languages.Contains( SpotPartsTreeLanguage.CN );
+			cutlengths[SpotPartsTreeLanguage.EN] = languages.Contains( SpotPartsTreeLanguage.EN );
 			// save the length databases.
 			data.CutLengthSettings.Copy( cutlengths ); // CutLengthTableData
 			status.ExportCutLengthSettings = true;

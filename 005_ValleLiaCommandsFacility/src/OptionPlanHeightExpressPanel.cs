@@ -225,7 +225,7 @@ index = 0;
 	      var loc_height            = PlanHeightSettings[strKey];
 	      heightGridView.Rows[rowIndex].Cells[1].Value = loc_height.ToString();
 	      
-	      var loc_offset             = PlanHeightSettings.get_OffSetHeights(strKey);
+	      var loc_offset             = PlanHeightSettings[strKey];
 	      heightGridView.Rows[rowIndex].Cells[2].Value = loc_offset.ToString();
 	    }
 	    index++;
@@ -253,7 +253,7 @@ public virtual void ExportSettings (LocalSettingsData data, LocalSettingsStatus 
 	      // The casts rely on the cells holding strings, which import and the calculator both
 	      // write.
 	      planHeightSettings[str] =  StringConvert.ToDouble((string) tmp_row.Cells[1].Value);
-	      planHeightSettings.set_OffSetHeights(str,  StringConvert.ToDouble((string) tmp_row.Cells[2].Value));
+	      planHeightSettings[str] = StringConvert.ToDouble((string) tmp_row.Cells[2].Value);
 	  }
 	  planHeightSettings.Save(data.DatabaseSettings);
 	  
@@ -305,7 +305,7 @@ public virtual void ExportSettings (LocalSettingsData data, LocalSettingsStatus 
                     var height = planHeightSettings[strKey];
                     heightGridView.Rows[rowIndex].Cells[1].Value = height.ToString();
 
-                    var offset = planHeightSettings.get_OffSetHeights(strKey);
+                    var offset = planHeightSettings[strKey];
                     heightGridView.Rows[rowIndex].Cells[2].Value = offset.ToString();
                 }
             }
@@ -324,7 +324,7 @@ public virtual void ExportSettings (LocalSettingsData data, LocalSettingsStatus 
                 if (string.IsNullOrEmpty(key))
                     continue;
                 planHeightSettings[key] = StringConvert.ToDouble( (string) row.Cells[1].Value);
-                planHeightSettings.set_OffSetHeights(key, StringConvert.ToDouble((string)row.Cells[2].Value));
+                planHeightSettings[key] = StringConvert.ToDouble((string)row.Cells[2].Value);
             }
             // A new PlanHeightSettings is filled from the grid only, so a key with no row is saved
             // with whatever value the new object starts with.

@@ -197,7 +197,7 @@ namespace ValleLia.Commands.Facility
                         heightGridView.Rows[r].Cells[0].Value = values.get_NameOfValue(level);
                         double v = settings[level];
                         heightGridView.Rows[r].Cells[1].Value = v.ToString();
-                        double w = settings.get_OffSetHeights(level);
+                        double w = settings[level];
                         heightGridView.Rows[r].Cells[2].Value = w.ToString();
                     }
                 }
@@ -219,7 +219,7 @@ namespace ValleLia.Commands.Facility
                     // Cells hold strings written by ToString or by the calculator, and this cast
                     // depends on that.
                     settings[key] = StringConvert.ToDouble((string)row.Cells[1].Value);
-                    settings.set_OffSetHeights(key, StringConvert.ToDouble((string)row.Cells[2].Value));
+                    settings[key] = StringConvert.ToDouble((string)row.Cells[2].Value);
                 }
                 settings.Save(data.LocalSettings);
             }

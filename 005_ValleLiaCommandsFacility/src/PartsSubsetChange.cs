@@ -733,7 +733,7 @@ namespace ValleLia.Commands.Facility
               {
                 for (int i = 0; i < container.CenterIDCount; i++)
                 {
-                  SingleLine singleLine = FindEntity(container.get_CenterID(i)) as SingleLine;
+                  SingleLine singleLine = FindEntity(container[i]) as SingleLine;
                   if (singleLine != null)
                   {
                     singleLine.LayerID = layerID;

@@ -524,7 +524,7 @@ public partial class PipingCreate : FacilityCommand
 									{
 										Point routeVector = GetSlopeVector(basePoint, startPoint);
 										ChainedItem startItem = connectEntity.GetChainedItem(basePoint, routeVector, true);
-										if (startItem == null || !startItem.Point.IsNear(basePoint) || !startItem.get_PlaneVector(routeVector).IsNear(routeVector))
+										if (startItem == null || !startItem.Point.IsNear(basePoint) || !startItem[routeVector].IsNear(routeVector))
 										{
 											routeVector = GetSlopeVector(startPoint, endPoint);
 											Point heightPoint = startPoint;
@@ -564,7 +564,7 @@ public partial class PipingCreate : FacilityCommand
 													heightPoint.Z = itemHeight - basePoint.Z + heightPoint.Z;
 												}
 												ChainedItem heightItem = connectEntity.GetChainedItem(heightPoint, routeVector, true);
-												if (heightItem == null || !heightItem.get_PlaneVector(routeVector).IsNear(routeVector))
+												if (heightItem == null || !heightItem[routeVector].IsNear(routeVector))
 												{
 													Application.Message.Stock.Error("接続できない高さに作図された為、接続できませんでした");
 													connectID = 0u;
@@ -588,7 +588,7 @@ public partial class PipingCreate : FacilityCommand
 										}
 										Point routeVector = GetSlopeVector(startPoint, endPoint);
 										ChainedItem startItem = connectEntity.GetChainedItem(startPoint, routeVector, true);
-										if (startItem != null && (startItem.Point.IsNear(startPoint) || connectEntity.IsPipe_Cell()) && startItem.get_PlaneVector(routeVector).IsNear(routeVector))
+										if (startItem != null && (startItem.Point.IsNear(startPoint) || connectEntity.IsPipe_Cell()) && startItem[routeVector].IsNear(routeVector))
 										{
 											if (!routeVector.IsParallel(Point.ZVector))
 											{

@@ -1508,13 +1508,13 @@ namespace ValleLia.Commands.Facility
                         {
                             string mm = "###";
                             int idx = purpose.SinglePenWidth;
-                            string handleName = widths.get_Item(idx).Name;
+                            string handleName = widths[idx].Name;
                             item.SubItems.Add(handleName + mm).Tag = purpose.SinglePenWidth;
                         }
                         else
                         {
                             string mm = "###";
-                            string handleName = widths.get_Item(1).Name;
+                            string handleName = widths[1].Name;
                             item.SubItems.Add(handleName + mm).Tag = purpose.SinglePenWidth;
                         }
                     }

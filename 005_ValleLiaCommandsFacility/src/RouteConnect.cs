@@ -279,8 +279,8 @@ namespace ValleLia.Commands.Facility
 				int i = ( this.cmdSelectEntity.Count == 1 ) ? 1 : 0;
 				while( i < this.cmdSelectEntity.ExternalCount )
 				{
-					DbEntity dbEntity0 = this.cmdSelectEntity.get_SelectedExternalEntity( i ).Entity;
-					DbEntity dbEntity1 = this.cmdSelectEntity.get_SelectedExternalEntity( i ).Entity;
+					DbEntity dbEntity0 = this.cmdSelectEntity[ i ].Entity;
+					DbEntity dbEntity1 = this.cmdSelectEntity[ i ].Entity;
 					this.cmdSelectEntity.Remove(dbEntity1.ExternalID, dbEntity0.ID);
 				}
 
@@ -544,7 +544,7 @@ namespace ValleLia.Commands.Facility
 				}
 				else if( this.cmdSelectEntity.ExternalCount == 1 )
 				{
-					selected = this.cmdSelectEntity.get_SelectedExternalEntity(0);
+					selected = this.cmdSelectEntity[0];
 				}
 
 				if( selected == null )
@@ -1226,7 +1226,7 @@ namespace ValleLia.Commands.Facility
 					}
 					else if( this.cmdSelectEntity.ExternalCount == 1 )
 					{
-						selected = this.cmdSelectEntity.get_SelectedExternalEntity(0);
+						selected = this.cmdSelectEntity[0];
 					}
 
 					if( selected == null )
@@ -2309,7 +2309,7 @@ namespace ValleLia.Commands.Facility
 			}
 			else if( this.cmdSelectEntity.ExternalCount == 1 )
 			{
-				selected = this.cmdSelectEntity.get_SelectedExternalEntity(0);
+				selected = this.cmdSelectEntity[0];
 			}
 
 			if( selected == null )
@@ -2464,7 +2464,7 @@ namespace ValleLia.Commands.Facility
 					FacilityEntity f2;
 					if( selectEntity.ExternalCount == 1 )
 					{
-						f2 = selectEntity.get_SelectedExternalEntity(0).Entity as FacilityEntity;
+						f2 = selectEntity[0].Entity as FacilityEntity;
 					}
 					else
 					{

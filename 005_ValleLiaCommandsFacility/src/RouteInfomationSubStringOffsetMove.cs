@@ -315,7 +315,7 @@ namespace ValleLia.Commands.Facility
 							subStringCenterOffset = routeInfomationText.get_SubString2Offset(viewport.ID);
 							Point offset2 = selectedItem.Point - this.trackerPoints[this.subStringNumber - 1] + subStringCenterOffset;
 
-							subStringCenterOffset = routeInfomationText.get_SubString3Offset(viewport.ID);
+							subStringCenterOffset = routeInfomationText[viewport.ID];
 							Point offset3 = selectedItem.Point - this.trackerPoints[this.subStringNumber - 1] + subStringCenterOffset;
 
 							// 全部品更新がONの場合はすべての回路番号文字の移動先を計算する
@@ -348,7 +348,7 @@ namespace ValleLia.Commands.Facility
 								}
 								else
 								{
-									routeInfomationText.set_SubString3Offset(viewport.ID, offset3);
+									routeInfomationText[viewport.ID] = offset3;
 								}
 							}
 							else
@@ -389,7 +389,7 @@ namespace ValleLia.Commands.Facility
 										}
 										else
 										{
-											routeInfomationText.set_SubString3Offset(viewport.ID, offset3);
+											routeInfomationText[viewport.ID] = offset3;
 										}
 										break;
 								}

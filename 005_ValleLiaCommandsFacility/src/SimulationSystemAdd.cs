@@ -185,7 +185,7 @@ namespace ValleLia.Commands.Facility
                 // The popped snapshot is copied into the live document rather than replacing it.
                 // Whatever holds the live document keeps seeing the same object.
                 var beforeDocument = this.simulationDocumentStack.Pop();
-                SimulationDocument document = this.get_SimulationDocument(this.classification);
+                SimulationDocument document = this[this.classification];
                 document.Copy(beforeDocument);
                 this.SimulationPanel.SimulationUpdateList();
                 this.Invalidate();
@@ -233,7 +233,7 @@ namespace ValleLia.Commands.Facility
         {
             // Multi selection is only supported for the lifting height document. For any other
             // classification the cast fails and nothing happens.
-            var simulationDocumentForAdd = this.get_SimulationDocument(classification) as SimulationDocumentLiftingHeight;
+            var simulationDocumentForAdd = this[classification] as SimulationDocumentLiftingHeight;
             if (simulationDocumentForAdd == null)
             {
                 return false;
@@ -877,7 +877,7 @@ namespace ValleLia.Commands.Facility
         private bool SingleSelectEntity_Duct(bool isAutoMode)
         {
             // ダクト静圧対象のドキュメントに追加
-            var simulationDocumentForAdd = this.get_SimulationDocument(this.classification) as SimulationDocumentDuct;
+            var simulationDocumentForAdd = this[this.classification] as SimulationDocumentDuct;
             if (simulationDocumentForAdd == null)
             {
                 return false;
@@ -967,7 +967,7 @@ namespace ValleLia.Commands.Facility
 
             // The snapshot is pushed before the add. A failed add pops it again, so the stack
             // holds only states that [Back] can really return to.
-            this.simulationDocumentStack.Push(this.get_SimulationDocument(this.classification).Clone());
+            this.simulationDocumentStack.Push(this[this.classification].Clone());
             if (this.AddEntitiesToSystem_StaticPressure(simulationSystem, targetFixture1, targetFixture2, isAutoMode))
             {
                 // 計算済フラグを落とす
@@ -1017,7 +1017,7 @@ namespace ValleLia.Commands.Facility
         private bool SingleSelectEntity_PipeResistance(bool isAutoMode)
         {
             // 管路抵抗対象のドキュメントに追加
-            var simulationDocumentForAdd = this.get_SimulationDocument(this.classification) as SimulationDocumentLiftingHeight;
+            var simulationDocumentForAdd = this[this.classification] as SimulationDocumentLiftingHeight;
             if (simulationDocumentForAdd == null)
             {
                 return false;
@@ -1100,7 +1100,7 @@ namespace ValleLia.Commands.Facility
                 targetFixture2 = entList[1].Entity as FacilityEntity;
             }
 
-            this.simulationDocumentStack.Push(this.get_SimulationDocument(this.classification).Clone());
+            this.simulationDocumentStack.Push(this[this.classification].Clone());
             if (this.AddEntitiesToSystem_LiftingHeight(simulationSystem, targetFixture1, targetFixture2, isAutoMode) == true)
             {
                 // 計算済フラグを落とす
@@ -1201,7 +1201,7 @@ namespace ValleLia.Commands.Facility
                         }
 
                         // 名前を変更
-                        var fixtureKey = simulationSystem.get_FixtureEntityKey(true);
+                        var fixtureKey = simulationSystem[true];
                         var firstFixture = this.FindEntity(fixtureKey) as FacilityEntity;
                         // This renames smoke exhaust systems too, so the area-based name set when
                         // the system was created is replaced by a floor-number name here.
@@ -1224,7 +1224,7 @@ namespace ValleLia.Commands.Facility
                         }
 
                         // 名前を変更
-                        var fixtureKey = simulationSystem.get_FixtureEntityKey(false);
+                        var fixtureKey = simulationSystem[false];
                         var firstFixture = this.FindEntity(fixtureKey) as FacilityEntity;
                         simulationSystem.SetName(this.GetCreateSystemName(simulationDocumentForAdd, firstFixture.BaseFloor, systemsOfFLoor));
                     }
@@ -1277,7 +1277,7 @@ namespace ValleLia.Commands.Facility
                         }
 
                         // 名前を変更
-                        var fixtureKey = simulationSystem.get_FixtureEntityKey(true);
+                        var fixtureKey = simulationSystem[true];
                         var firstFixture = this.FindEntity(fixtureKey) as FacilityEntity;
                         simulationSystem.SetName(this.GetCreateSystemName(simulationDocumentForAdd, firstFixture.BaseFloor, systemsOfFLoor));
                     }
@@ -1298,7 +1298,7 @@ namespace ValleLia.Commands.Facility
                         }
 
                         // 名前を変更
-                        var fixtureKey = simulationSystem.get_FixtureEntityKey(false);
+                        var fixtureKey = simulationSystem[false];
                         var firstFixture = this.FindEntity(fixtureKey) as FacilityEntity;
                         simulationSystem.SetName(this.GetCreateSystemName(simulationDocumentForAdd, firstFixture.BaseFloor, systemsOfFLoor));
                     }

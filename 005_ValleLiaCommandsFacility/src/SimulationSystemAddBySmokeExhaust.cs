@@ -131,7 +131,7 @@ namespace ValleLia.Commands.Facility
                     break;
                 }
             }
-            SimulationDocumentSmokeExhaust doc = this.get_SimulationDocument(SimulationClassification.SupplyAndExhaust) as SimulationDocumentSmokeExhaust;
+            SimulationDocumentSmokeExhaust doc = this[SimulationClassification.SupplyAndExhaust] as SimulationDocumentSmokeExhaust;
             if (doc == null)
             {
                 return false;
@@ -180,7 +180,7 @@ namespace ValleLia.Commands.Facility
         private bool AddSystemsByGroupAdd(ref bool isUserCancelled)
         {
             // スモークエリア系統ドキュメント取得
-            SimulationDocumentSmokeExhaust doc = this.get_SimulationDocument(SimulationClassification.SupplyAndExhaust) as SimulationDocumentSmokeExhaust;
+            SimulationDocumentSmokeExhaust doc = this[SimulationClassification.SupplyAndExhaust] as SimulationDocumentSmokeExhaust;
             if (doc == null)
             {
                 return false;

@@ -225,7 +225,7 @@ namespace ValleLia.Commands.Facility
 			{
 				SmokeExhaustExportData.SmokeRow smokeRow = new SmokeExhaustExportData.SmokeRow();
 
-				var fixtureEntityKey = systems[i].get_FixtureEntityKey(true);
+				var fixtureEntityKey = systems[i][true];
 				smokeRow.FixtureEntityKey = fixtureEntityKey;
 				sheet.RowList.Add(smokeRow);
 
@@ -945,7 +945,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		bool CreateStaticPressureSheet_SetUpdateAirVolumeZeroForSmokeExhaustSimulation(SimulationSystemDuct systemDuct)
 		{
-			var fixtureEntityKey = systemDuct.get_FixtureEntityKey(true);
+			var fixtureEntityKey = systemDuct[true];
 			if (!(this.FindEntity(fixtureEntityKey) is FacilityEntity fixture))
 			{
 				return false;
@@ -1050,7 +1050,7 @@ namespace ValleLia.Commands.Facility
 		void CreateStaticPressureSheet_CancelUpdateAirVolumeZeroForSmokeExhaustSimulation(SimulationSystemDuct systemDuct)
 		{
 			CancelUpdateEntities();
-			var fixtureEntityKey = systemDuct.get_FixtureEntityKey(true);
+			var fixtureEntityKey = systemDuct[true];
 			if (!(this.FindEntity(fixtureEntityKey) is FacilityEntity fixture))
 			{
 				return;

@@ -223,7 +223,7 @@ namespace ValleLia.Commands.Facility
                 if (head != null)
                 {
                     // The length is set for the tapping chain given in the command arguments.
-                    head.set_TappingLength(chainNo, vector);
+                    head[chainNo] = vector;
 
                     // A header in a container must have its route rebuilt, unless the tap's end is
                     // connected.
