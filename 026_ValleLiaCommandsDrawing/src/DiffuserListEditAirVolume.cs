@@ -4,8 +4,6 @@ using ValleLia.Entities.General;
 using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using ValleLia.Tools;
-using ValleLia.Forms.Dialog;
-using ValleLia.Forms.Dialog.PropertyPageDialog;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

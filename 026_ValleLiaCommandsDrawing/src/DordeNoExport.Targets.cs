@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
+using EntityKey = ValleLia.Tools.EntityKey;
 using Point = ValleLia.Math.Point;
 
 namespace ValleLia.Commands.Drawing

@@ -11,7 +11,6 @@ using static ValleLia.Application;
 using ValleLia.Entities;
 using ValleLia.Entities.Architecture;
 using ValleLia.Entities.Facility;
-using ValleLia.Databases.DirectX;
 using ValleLia.Entities.General;
 using ValleLia.Entities.Drawing;
 

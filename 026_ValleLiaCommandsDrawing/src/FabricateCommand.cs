@@ -18,7 +18,6 @@ using ValleLia.Tools;
 using SpreadsheetGear.Windows.Forms;
 using SpreadsheetGear;
 using static ValleLia.Application;
-using ValleLia.Drawing.Dialogs;
 using ValleLia.Forms;
 using ValleLia.Math;
 
