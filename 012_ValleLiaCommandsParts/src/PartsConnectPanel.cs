@@ -8,9 +8,8 @@ namespace ValleLia.Commands.Parts
     /// Panel that decides whether moved, copied or pasted parts connect to the routes at the place
     /// they go to: connect on or off, keep the parts' size or match the route's, and for paste the
     /// search range (HLength, VLength in metres), the trimming of the route and connecting upwards
-    /// at an edge. The placing commands of this part (SpotPartsCreate) use it too, with Create and
-    /// HangerArate; it stands here, below 028, which wrote it first (028's PartsConnectPanel.cs is
-    /// the same class).
+    /// at an edge. The placing commands of this part (SpotPartsCreate) use it with Create and
+    /// HangerArate, and 028's move, reproduce and paste commands with theirs.
     /// </summary>
     public class PartsConnectPanel : UserControl, ICommandChildPanel
     {

@@ -25,6 +25,7 @@ using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
 using Layout = ValleLia.Drawing.Layout;
 using Measure = ValleLia.Entities.General.Measure;
 using Viewport = ValleLia.Drawing.Viewport;
+using PartsConnectPanel = ValleLia.Commands.Parts.PartsConnectPanel;
 
 namespace ValleLia.Commands.Common
 {

@@ -18,6 +18,7 @@ using Rectangle = ValleLia.Primitives.Rectangle;
 using Cube = ValleLia.Primitives.Cube;
 using Message = ValleLia.Application.Message;
 using ElectricWire = ValleLia.Entities.Facility.ElectricWire;
+using PartsConnectPanel = ValleLia.Commands.Parts.PartsConnectPanel;
 
 namespace ValleLia.Commands.Common
 {

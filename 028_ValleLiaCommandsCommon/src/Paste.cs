@@ -19,6 +19,7 @@ using Point = ValleLia.Math.Point;
 using Viewport = ValleLia.Drawing.Viewport;
 using ZoneCategory = ValleLia.Drawing.ZoneCategory;
 using EntityCategoryType = ValleLia.Tools.EntityInfo.CategoryTypes;
+using PartsConnectPanel = ValleLia.Commands.Parts.PartsConnectPanel;
 
 namespace ValleLia.Commands.Common
 {
