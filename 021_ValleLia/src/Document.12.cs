@@ -727,6 +727,89 @@ namespace ValleLia
     }
 
     /// <summary>
+    /// 電気盤の回路ごとの機器集計を作成
+    /// </summary>
+    /// <returns>回路番号情報ごとの集計</returns>
+    public override ElectricBoardManagementAutoSumEquipmentInfos CreateElectricBoardAutoSumEquipmentInfos()
+    {
+      // One total a circuit, over the equipment, wires and height symbols that name it (the
+      // drawing's and its external references'). Only equipment carries loads; wires and height
+      // symbols are listed by key.
+      var infos = new ElectricBoardManagementAutoSumEquipmentInfos();
+      foreach (KeyValuePair<ElectricCircuitNumberInfo, DbEntityList> pair in this.CreateElectricBoardConnectingMachines())
+      {
+        var info = new ElectricBoardManagementAutoSumEquipmentInfo();
+        foreach (DbEntity entity in pair.Value)
+        {
+          var key = new EntityKey(entity.ExternalID, entity.ID);
+          var machine = entity as FacilityEntity;
+          if (machine == null || entity is ElectricWire)
+          {
+            info.WireAndFixtureEntityList.Add(key);
+            continue;
+          }
+          info.MachineEntityList.Add(key);
+
+          AddAutoSumText(info.LoadNames, machine.GetPropertyValue("名称"));
+          AddAutoSumText(info.PartsCodes, machine.PartsCode);
+          AddAutoSumText(info.PartsItemNames, machine.PartsItemName);
+          AddAutoSumText(info.CircuitNumberSubscriptList, machine.ElCircuitNumberSubScript);
+          AddAutoSumText(info.CircuitNumberSubscript2List, machine.ElCircuitNumberSubScript2);
+          AddAutoSumText(info.CircuitNumberSubscript3List, machine.ElCircuitNumberSubScript3);
+          AddAutoSumText(info.Phases, GetAutoSumParameter(machine, "ElPhase"));
+          AddAutoSumText(info.ConstructionSections, GetAutoSumParameter(machine, "ElConstructionSection"));
+          AddAutoSumText(info.StartMethods, GetAutoSumParameter(machine, "ElStartMethod"));
+
+          info.LoadCapacityVA += AddAutoSumValue(info.LoadCapacityDictionaryVA, GetAutoSumParameter(machine, "ElLoadCapacityVA"));
+          info.LoadCapacityW += AddAutoSumValue(info.LoadCapacityDictionaryW, GetAutoSumParameter(machine, "ElLoadCapacityW"));
+          AddAutoSumValue(info.VoltageDictionary, GetAutoSumParameter(machine, "ElVoltage"));
+          info.OpeRatedCurrentAllSum += AddAutoSumValue(info.OpeRatedCurrentDictionary, GetAutoSumParameter(machine, "ElOpeRatedCurrent"));
+          info.OpeMaxCurrentAllSum += AddAutoSumValue(info.OpeMaxCurrentDictionary, GetAutoSumParameter(machine, "ElOpeMaxCurrent"));
+        }
+        infos[pair.Key] = info;
+      }
+      GC.KeepAlive(this);
+      return infos;
+    }
+
+    private static string GetAutoSumParameter(FacilityEntity machine, string name)
+    {
+      string value = null;
+      if (!machine.GetParameter(name, ref value))
+      {
+        return null;
+      }
+      return value;
+    }
+
+    /// <summary>
+    /// 空でない文字列を重複なしで追加
+    /// </summary>
+    private static void AddAutoSumText(System.Collections.Specialized.StringCollection list, string text)
+    {
+      if (!string.IsNullOrEmpty(text) && !list.Contains(text))
+      {
+        list.Add(text);
+      }
+    }
+
+    /// <summary>
+    /// 数値を個数付きで追加し、加えた値を返す（空や数値でない文字列は 0）
+    /// </summary>
+    private static double AddAutoSumValue(Dictionary<double, int> counts, string text)
+    {
+      double value = 0;
+      if (string.IsNullOrEmpty(text) || !double.TryParse(text, out value))
+      {
+        return 0;
+      }
+      int count = 0;
+      counts.TryGetValue(value, out count);
+      counts[value] = count + 1;
+      return value;
+    }
+
+    /// <summary>
     /// 電気盤回路番号情報を取得する。
     /// </summary>
     /// <param name="electricWireHeightSymbolEntity">電気配線高さ記号</param>

@@ -311,11 +311,11 @@ namespace ValleLia
 
                         exp.ParseExpression();
 
-                        double result;
+                        double result = 0;
                         // When the calculation reports failure the slot keeps its earlier content,
                         // which is null for formula items. Only a parse or evaluation exception
                         // writes "0".
-                        if (exp.CalculateExpressionTree(out result))
+                        if (exp.CalculateExpressionTree(ref result))
                         {
                             values[i - 3] = ((double)result).ToString();
                         }
