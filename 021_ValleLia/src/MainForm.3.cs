@@ -768,10 +768,28 @@ namespace ValleLia
             }
         }
 
+        /// <summary>
+        /// The window's style (GWL_STYLE); where user32 is missing (Mono), the minimize and maximize
+        /// bits are taken from the window state.
+        /// </summary>
+        private int GetWindowStyle()
+        {
+            try
+            {
+                return NativeMethods.GetWindowLongW(Handle, -16);
+            }
+            catch (Exception ex) when (ex is EntryPointNotFoundException || ex is DllNotFoundException)
+            {
+                if (WindowState == FormWindowState.Minimized)
+                    return 1 << 29;
+                return WindowState == FormWindowState.Maximized ? 1 << 24 : 0;
+            }
+        }
+
         protected bool IsMinimized()
         {
             // -16 is GWL_STYLE. Bit 29 is WS_MINIMIZE.
-            int windowLongW = NativeMethods.GetWindowLongW(Handle, -16);
+            int windowLongW = GetWindowStyle();
             GC.KeepAlive(this);
             return (byte)((uint)(windowLongW >> 29) & 1U) != (byte)0;
         }
@@ -779,7 +797,7 @@ namespace ValleLia
         protected bool IsMaximized()
         {
             // Bit 24 of the style is WS_MAXIMIZE.
-            int windowLongW = NativeMethods.GetWindowLongW(Handle, -16);
+            int windowLongW = GetWindowStyle();
             GC.KeepAlive(this);
             return (byte)((uint)(windowLongW >> 24) & 1U) != (byte)0;
         }
