@@ -171,6 +171,14 @@ namespace ValleLia.Drawing
 		}
 
 		/// <summary>
+		/// Builds the tree and the list again after the selected setting's properties changed.
+		/// </summary>
+		public void UpdateEntityList()
+		{
+			UpdatePanel();
+		}
+
+		/// <summary>
 		/// 選択中の設定の種類名
 		/// </summary>
 		public string GetSelectKindName()

@@ -987,6 +987,9 @@ public enum ViewportNamePrintType
 
     ViewportName = 1,
 
-    ViewportNameRightScale = ViewportNameAndScale
+    ViewportNameRightScale = ViewportNameAndScale,
+
+    // The default of the layout tab's print setting: the name with the scale (as everywhere else).
+    Top = ViewportNameAndScale
 
 }

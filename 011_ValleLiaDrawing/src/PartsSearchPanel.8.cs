@@ -210,7 +210,11 @@ namespace ValleLia.Drawing {
                 /// <summary>
                 /// 両方持っている、大きさ変更系
                 /// </summary>
-                Both
+                Both,
+                /// <summary>
+                /// 変更行(Both の別名)
+                /// </summary>
+                Changed = Both
             }
 
         }

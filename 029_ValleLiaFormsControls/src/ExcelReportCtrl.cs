@@ -27,6 +27,11 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		private static string openErrorMessage = string.Empty;
 
+		/// <summary>
+		/// 開く時に指定されたブックの形式(Auto はファイルから判定)。OpenBook の前に設定されます。
+		/// </summary>
+		protected ExcelReportFormat format = ExcelReportFormat.Auto;
+
 		public enum XlsColor { Black, White }
 
 		public enum LineStyle { None, Solid, Valvavan_1, Valvavan_4, Valvavan_4_1, Valvavan_4_2 }
@@ -73,6 +78,22 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		public static ExcelReportCtrl OpenFile(string fileName, ExcelReportVarInsertMode excelReportVarInsertMode)
 		{
+			return OpenFile(fileName, ExcelReportFormat.Auto, excelReportVarInsertMode);
+		}
+
+		/// <summary>
+		/// テンプレートをブックの形式を指定して開きます(Auto はファイルから判定)。開けなければ null を返します。
+		/// </summary>
+		public static ExcelReportCtrl OpenFile(string fileName, ExcelReportFormat format)
+		{
+			return OpenFile(fileName, format, ExcelReportVarInsertMode.None);
+		}
+
+		/// <summary>
+		/// テンプレートをブックの形式と変数の挿入モードを指定して開きます。開けなければ null を返します。
+		/// </summary>
+		public static ExcelReportCtrl OpenFile(string fileName, ExcelReportFormat format, ExcelReportVarInsertMode excelReportVarInsertMode)
+		{
 			if (string.IsNullOrEmpty(fileName) || !File.Exists(fileName))
 			{
 				openErrorMessage = "File not found: " + fileName;
@@ -85,6 +106,7 @@ namespace ValleLia.Forms.Controls
 				return null;
 			}
 			ExcelReportCtrl ctrl = (ExcelReportCtrl)Activator.CreateInstance(engine);
+			ctrl.format = format;
 			ctrl.OpenBook(fileName, excelReportVarInsertMode);
 			openErrorMessage = string.Empty;
 			return ctrl;
@@ -157,6 +179,14 @@ namespace ValleLia.Forms.Controls
 		public abstract void Init(int col, int row);
 		public abstract void NextPage();
 		public abstract void Preview(Control parent, bool overfit);
+
+		/// <summary>
+		/// 帳票をそのままの大きさでプレビューします。
+		/// </summary>
+		public void Preview(Control parent)
+		{
+			Preview(parent, false);
+		}
 		public abstract void PrintArea(int colS, int rowS, int colE, int rowE);
 		public abstract void RowCopy(int rowBase, int rowCopy);
 		public abstract void RowCopyInsert(int rowBase, int rowInsert);

@@ -68,9 +68,12 @@ namespace ValleLia
             internal static PrintPenColors printPenColors = new PrintPenColors();
             // The settings that new drawings start with.
             private static SettingsProvider databaseSettings = LoadSettings("DatabaseSettings.xml");
+            // The document settings (the DocumentSettings entity's) that new drawings start with.
+            private static SettingsProvider documentSettings = LoadSettings("DocumentSettings.xml");
 
             public SettingsProvider LocalSettings { get; set; } = new SettingsProvider(DpiHelper.DeviceDpi);
             public SettingsProvider DatabaseSettings { get; set; } = new SettingsProvider(DpiHelper.DeviceDpi);
+            public SettingsProvider DocumentSettings { get; set; } = new SettingsProvider(DpiHelper.DeviceDpi);
             public ContextMenuInfos ContextMenuInfos { get; set; }
             public PipeInsertLengthSettings PipeInsertLengthSettings { get; set; }
             public CutLengthSettings CutLengthSettings { get; set; }
@@ -156,6 +159,7 @@ namespace ValleLia
                 LocalSettingsData data = new LocalSettingsData();
                 data.LocalSettings = settings.Clone();
                 data.DatabaseSettings = databaseSettings.Clone();
+                data.DocumentSettings = documentSettings.Clone();
                 data.ContextMenuInfos = contextMenuInfos;
                 data.PipeInsertLengthSettings = pipeInsertLengthSettings;
                 data.CutLengthSettings = cutLengthSettings;
@@ -199,6 +203,8 @@ namespace ValleLia
                 data.LocalSettings.Load(Directories.DefaultLocalDataFiles + FileName);
                 data.DatabaseSettings = new SettingsProvider(DpiHelper.DeviceDpi);
                 data.DatabaseSettings.Load(Directories.DefaultLocalDataFiles + "DatabaseSettings.xml");
+                data.DocumentSettings = new SettingsProvider(DpiHelper.DeviceDpi);
+                data.DocumentSettings.Load(Directories.DefaultLocalDataFiles + "DocumentSettings.xml");
                 return data;
             }
 
@@ -231,12 +237,13 @@ namespace ValleLia
                 }
             }
 
-            /// <summary>What a new drawing starts from: the drawing settings in force and the drawing-creation data.</summary>
+            /// <summary>What a new drawing starts from: the drawing and document settings in force and the drawing-creation data.</summary>
             public static NewDocumentData GetNewDocumentData(bool sharing)
             {
                 SharingDocumentData document = GetSharingDocumentData(sharing);
                 NewDocumentData data = new NewDocumentData();
                 data.DatabaseSettings = databaseSettings.Clone();
+                data.DocumentSettings = documentSettings.Clone();
                 data.LayoutCreateItems = document.LayoutCreateItems ?? data.LayoutCreateItems;
                 data.LayerCreateItems = document.LayerCreateItems ?? data.LayerCreateItems;
                 data.PurposeCreateItem = document.PurposeCreateItem ?? data.PurposeCreateItem;
@@ -256,6 +263,7 @@ namespace ValleLia
             {
                 settings.Copy(data.LocalSettings);
                 databaseSettings.Copy(data.DatabaseSettings);
+                documentSettings.Copy(data.DocumentSettings);
                 contextMenuInfos = data.ContextMenuInfos ?? contextMenuInfos;
                 pipeInsertLengthSettings = data.PipeInsertLengthSettings ?? pipeInsertLengthSettings;
                 cutLengthSettings = data.CutLengthSettings ?? cutLengthSettings;
@@ -314,7 +322,8 @@ namespace ValleLia
                 {
                     customRibbonInfo.Save(Directories.LocalDataFiles + CustomRibbonFileName);
                 }
-                return settings.Save(Directories.LocalDataFiles + FileName) && databaseSettings.Save(Directories.LocalDataFiles + "DatabaseSettings.xml");
+                return settings.Save(Directories.LocalDataFiles + FileName) && databaseSettings.Save(Directories.LocalDataFiles + "DatabaseSettings.xml")
+                    && documentSettings.Save(Directories.LocalDataFiles + "DocumentSettings.xml");
             }
 
             /// <summary>

@@ -8,6 +8,7 @@ namespace ValleLia.Tools
     public class NewDocumentData
     {
         public SettingsProvider DatabaseSettings { get; set; }
+        public SettingsProvider DocumentSettings { get; set; } = new SettingsProvider();
         public LayoutCreateItems LayoutCreateItems { get; set; } = new LayoutCreateItems();
         public LayerCreateItems LayerCreateItems { get; set; } = new LayerCreateItems();
         public PurposeCreateItem PurposeCreateItem { get; set; } = new PurposeCreateItem();
