@@ -41,6 +41,7 @@ namespace ValleLia.Primitives
 			Straight, Pass, Right, Left, PassLeft, As, Arc, PassArc, ArcAs, Start, End, StartEnd, WhiteBackground, AcuteAngle,
 			Color,		// a text marked by colour (026's viewport print setting)
 			CircleLargeFill, DiamondFill, CircleSmallFill,	// filled marks round the debug numbers of 026's export commands
+			Background = WhiteBackground,	// the filled background of 026's planimetry text format
 		}
 
 		public enum DrawingType

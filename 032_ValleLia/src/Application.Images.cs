@@ -132,11 +132,14 @@ namespace ValleLia
         public static class Images
         {
             public static ImageStore SmallImages { get { return Application.SmallImages; } }
-            public static Image GetSmallIcon(string key) { return SmallImages[key]; }
+            // Blank placeholders of the stores' sizes, for an icon whose file is missing.
+            private static Image blankSmallIcon;
+            private static Image blankLargeIcon;
+            public static Image GetSmallIcon(string key) { return SmallImages[key] ?? (blankSmallIcon = blankSmallIcon ?? new Bitmap(DpiHelper.ToDevice(16), DpiHelper.ToDevice(16))); }
             public static Image GetLayoutIcon(Color color) { return SmallImages.get_LayoutIcon(color); }
             /// <summary>The icon of a layout's TabColor, an RGB value (0xRRGGBB) as Layout keeps it.</summary>
             public static Image GetLayoutIcon(uint tabColor) { return GetLayoutIcon(Color.FromArgb(unchecked((int)(tabColor | 0xFF000000u)))); }
-            public static Image GetLargeIcon(string key) { return LargeImages[key]; }
+            public static Image GetLargeIcon(string key) { return LargeImages[key] ?? (blankLargeIcon = blankLargeIcon ?? new Bitmap(DpiHelper.ToDevice(32), DpiHelper.ToDevice(32))); }
             public static Image GetOther(string key) { return OtherImages[key]; }
             public static Image GetOtherLanguage(string key) { return OtherImages.get_LanguageImage(key); }
 
