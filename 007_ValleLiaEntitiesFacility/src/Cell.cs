@@ -274,6 +274,27 @@ namespace ValleLia.Entities.Facility
 			return !Calc.IsNearZero(cellSlopDepth);
 		}
 
+		/// <summary>汚水桝</summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool IsSewageCell()
+		{
+			return cellKind == "汚水桝";
+		}
+
+		/// <summary>雨水桝・雑排水桝</summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool IsDrainCell()
+		{
+			return cellKind == "雨水桝" || cellKind == "雑排水桝";
+		}
+
+		/// <summary>泥だめ桝</summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool IsMudCell()
+		{
+			return cellKind.Contains("泥");
+		}
+
 		#endregion 判別
 
 		#region 接続口と高さ
@@ -393,6 +414,150 @@ namespace ValleLia.Entities.Facility
 		{
 			Point direction = vector.IsNear() ? vector : vector.UnitVector();
 			return basePoint + direction * (cellSize * 0.5 + cellSideThick);
+		}
+
+		/// <summary>
+		/// 接続口の管の口径のうち最も大きいもの（配管の接続口がなければ 0）
+		/// </summary>
+		public double CellPipeSize
+		{
+			get
+			{
+				double size = 0.0;
+				if (this.ChainedItems != null)
+				{
+					foreach (ChainedItem item in this.ChainedItems.Dictionary.Values)
+					{
+						if (item.Size != null && item.Size.IsPipeType() && item.Size.Inside > size)
+						{
+							size = item.Size.Inside;
+						}
+					}
+				}
+				GC.KeepAlive(this);
+				return size;
+			}
+		}
+
+		/// <summary>
+		/// 接続口 no に付く管の point の高さでの桝の中心（中心軸上の点）。接続口がなければ point。
+		/// </summary>
+		public Point GetChainedItemCenterPoint(short no, Point point)
+		{
+			if (get_ChainedItem(no) == null)
+			{
+				return point;
+			}
+			return GetPartsCellCrossPoint(point);
+		}
+
+		/// <summary>
+		/// 桝の中心から水平の向き vector に内壁まで進んだ点（高さは point のまま）。
+		/// 丸桝は内径の半分、角桝は内幅の正方形の辺まで。内幅が無いか向きが無ければ false。
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool GetInsidePointXY(Point point, Point vector, ref Point insidePoint)
+		{
+			Point direction = vector.UnitVectorXY();
+			if (cellSize <= 0.0 || direction.IsNear())
+			{
+				return false;
+			}
+			double half = cellSize * 0.5;
+			double length = half;
+			if (IsCubeCell())
+			{
+				Point u = this.Vector.UnitVectorXY();
+				if (u.IsNear())
+				{
+					u = Point.XVector;
+				}
+				Point v = u.Vertical();
+				double along = System.Math.Max(System.Math.Abs(Point.Valvavan(direction, u)), System.Math.Abs(Point.Valvavan(direction, v)));
+				length = half / along;
+			}
+			Point center = GetPartsCellCrossPoint(point);
+			insidePoint = center + direction * length;
+			insidePoint.Z = point.Z;
+			GC.KeepAlive(this);
+			return true;
+		}
+
+		/// <summary>
+		/// 角桝の四辺の外壁の中点（いちばん低い接続口の管底の高さ）。丸桝は中心の一点。
+		/// </summary>
+		public PointArray GetConnectPoints()
+		{
+			PointArray points = new PointArray();
+			Point center = this.BasePoint;
+			center.Z = cellBottomRealPipeHeight;
+			if (!IsCubeCell())
+			{
+				points.Add(center);
+				return points;
+			}
+			Point u = this.Vector.UnitVectorXY();
+			if (u.IsNear())
+			{
+				u = Point.XVector;
+			}
+			Point v = u.Vertical();
+			double outer = cellSize * 0.5 + cellSideThick;
+			points.Add(center + u * outer);
+			points.Add(center + v * outer);
+			points.Add(center - u * outer);
+			points.Add(center - v * outer);
+			GC.KeepAlive(this);
+			return points;
+		}
+
+		/// <summary>
+		/// 平面（planeNormal が桝の軸の向き）で、point を桝の外形（丸桝は円、角桝は正方形）の
+		/// 線上のいちばん近い点に移す。それ以外の面では point のまま。
+		/// </summary>
+		public Point GetOnEdgelinePoint(Point planeNormal, Point point)
+		{
+			Point axis = this.Normal.IsNear() ? Point.ZVector : this.Normal;
+			if (!planeNormal.IsParallel(axis) || cellSize <= 0.0)
+			{
+				return point;
+			}
+			Point center = GetPartsCellCrossPoint(point);
+			Point offset = point - center;
+			double outer = cellSize * 0.5 + cellSideThick;
+			Point result;
+			if (IsCubeCell())
+			{
+				Point u = this.Vector.UnitVectorXY();
+				if (u.IsNear())
+				{
+					u = Point.XVector;
+				}
+				Point v = u.Vertical();
+				double a = System.Math.Max(-outer, System.Math.Min(outer, Point.Valvavan(offset, u)));
+				double b = System.Math.Max(-outer, System.Math.Min(outer, Point.Valvavan(offset, v)));
+				// The nearer side is the one whose distance from the point is smaller.
+				if (outer - System.Math.Abs(a) < outer - System.Math.Abs(b))
+				{
+					a = a < 0.0 ? -outer : outer;
+				}
+				else
+				{
+					b = b < 0.0 ? -outer : outer;
+				}
+				result = center + u * a + v * b;
+			}
+			else
+			{
+				Point direction = offset.IsNear() ? this.Vector.UnitVectorXY() : offset.UnitVector();
+				if (direction.IsNear())
+				{
+					direction = Point.XVector;
+				}
+				result = center + direction * outer;
+			}
+			GC.KeepAlive(this);
+			return result;
 		}
 
 		#endregion 接続口と高さ

@@ -270,6 +270,14 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// 手動で挿入するノードの指定（CreateContainer の前の接続口番号に渡す。None は 0：接続口なし）
+        /// </summary>
+        public enum ManualInsertFlag : short
+        {
+            None = 0,
+        }
+
+        /// <summary>
         /// 先端以外の指定位置のノードを得る
         /// </summary>
         /// <param name="no">先端以外の何番目のノードのインデックス</param>

@@ -34,6 +34,8 @@ namespace ValleLia.Entities.Facility
             None,
             Straight,
             Main,
+            /// <summary>幹線も枝線も (None と同じ：絞り込み無し)</summary>
+            RouteAndBranchRoute = None,
         }
 
         /// <summary>

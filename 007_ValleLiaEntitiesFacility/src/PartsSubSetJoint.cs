@@ -291,6 +291,15 @@ namespace ValleLia.Entities.Facility
             }
             return null;
         }
+
+        /// <summary>
+        /// 分岐グループを取得 (現在の設定言語を優先的にチェックする)
+        /// </summary>
+        /// <returns>分岐グループ (見つからない場合はnull)</returns>
+        public PartsJointGroup GetJointGroup()
+        {
+            return this.GetJointGroup(true);
+        }
         #endregion publicメソッド（String型パス指定）
 
         #region IReadOrWrite メンバ

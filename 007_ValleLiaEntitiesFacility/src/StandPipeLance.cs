@@ -33,7 +33,14 @@ namespace ValleLia.Entities.Facility
 		{
 			UpperStream			= 0,
 			LowerStream			= 1,
-			None				= 2
+			None				= 2,
+			// the same directions under the names the mark commands use
+			Up					= UpperStream,
+			Down				= LowerStream,
+			Undecided			= None,
+			NONE				= None,
+			DEPARFLOW			= UpperStream,
+			ARRIVALFLOW			= LowerStream,
 		}
 		private StreamType				arrowDirection;
 
@@ -45,6 +52,14 @@ namespace ValleLia.Entities.Facility
 			Normal				= 0,
 			Triangle			= 1,
 			TriangleLean		= 2,
+			/// <summary>矢印を描かない</summary>
+			None				= 3,
+			// the same shapes under the names the mark commands use
+			Open				= Normal,
+			Close				= Triangle,
+			DecrementSolid		= Normal,
+			DecrementFill		= Triangle,
+			DecrementHollow		= TriangleLean,
 		}
 		private ArrowType				arrowShape;
 		private Point					point;
@@ -908,9 +923,9 @@ namespace ValleLia.Entities.Facility
 				arrowSize = arrowSize - rotateLength / System.Math.Tan(Angle.ToRadian(60.0));
 			}
 
-			// Upstream puts the arrow at the end point. None draws no arrow.
-			if  (this.ArrowDirection == StreamType.UpperStream
-				|| this.ArrowDirection == StreamType.LowerStream)
+			// Upstream puts the arrow at the end point. A None direction or shape draws no arrow.
+			if  ((this.ArrowDirection == StreamType.UpperStream
+				|| this.ArrowDirection == StreamType.LowerStream) && this.ArrowShape != ArrowType.None)
 			{
 				Point	a = vector * length;
 				Point	s1 = this.BasePoint + a;

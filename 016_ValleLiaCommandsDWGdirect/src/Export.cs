@@ -35,6 +35,16 @@ namespace ValleLia.Commands.DWGdirect
     protected Point frameExternalReferenceOffset = Point.Empty;
     /// <summary>The image files a PDF export wrote beside it.</summary>
     protected List<string> pdfImageFileNames = new List<string>();
+    /// <summary>The layout the estimate-link DXF writes (set by the subclass before SaveFile).</summary>
+    protected ValleLia.Drawing.Layout rmcLayout;
+    /// <summary>Per external ID, the viewports whose elements the estimate-link DXF writes.</summary>
+    protected Dictionary<uint, Dictionary<uint, ValleLia.Entities.Drawing.Viewport>> rmcViewportInfo;
+    /// <summary>The progress bar's text while the estimate-link DXF is written.</summary>
+    protected string rmcProgressMessage;
+    /// <summary>The part (0..100) of the progress bar this file fills: from.</summary>
+    protected int rmcProgressStartValue;
+    /// <summary>The part (0..100) of the progress bar this file fills: to.</summary>
+    protected int rmcProgressEndValue = 100;
 
     /// <summary>Solid fills are written painted.</summary>
     public bool Paint { get; set; }

@@ -26,6 +26,10 @@ namespace ValleLia.Entities.FacilityItems
 			Positive,
 			/// <summary>流れと逆の側（計算書を記入する面：通常）</summary>
 			Negative,
+			/// <summary>入口 (IN)</summary>
+			Inlet = IN,
+			/// <summary>出口 (OUT)</summary>
+			Outlet = OUT,
 		}
 
 		/// <summary>
@@ -36,6 +40,8 @@ namespace ValleLia.Entities.FacilityItems
 			ONEWAY,
 			PLANE,
 			FREE,
+			/// <summary>一方向だけ (ONEWAY)</summary>
+			Single = ONEWAY,
 		}
 
 		#endregion
@@ -2238,6 +2244,56 @@ namespace ValleLia.Entities.FacilityItems
 					Scope = ConnectScope.ONEWAY;
 					break;
 			}
+		}
+
+		/// <summary>
+		/// この接続口を部品データの接続口にする（SetPartsChainedItem の逆：番号、点、法線、ベクトル、
+		/// サイズの口径名と最初の２つの値、名称、長さ、用途名、流れの向き、結合範囲）。
+		/// </summary>
+		public PartsChainedItem GetPartsData()
+		{
+			PartsChainedItem partsChainedItem = new PartsChainedItem();
+			partsChainedItem.No = No;
+			partsChainedItem.Point = Point;
+			partsChainedItem.Normal = Normal;
+			partsChainedItem.Vector = Vector;
+			if (Size != null)
+			{
+				partsChainedItem.SizeCategory = Size.Category;
+				partsChainedItem.SizeList = new System.Collections.Generic.List<double>() { Size.Value1, Size.Value2 };
+			}
+			partsChainedItem.ConnectTypeName = ConnectTypeName;
+			partsChainedItem.InsertTypeName = InsertTypeName;
+			partsChainedItem.PipeTypeName = PipeTypeName;
+			partsChainedItem.InsertLength = InsertLength;
+			partsChainedItem.Length = Length;
+			partsChainedItem.SingleLength = SingleLength;
+			partsChainedItem.PurposeName = PurposeName;
+			switch (Flow)
+			{
+				case FlowDirection.IN:
+					partsChainedItem.FlowDirection = PartsChainedItem.FlowDirections.In;
+					break;
+				case FlowDirection.OUT:
+					partsChainedItem.FlowDirection = PartsChainedItem.FlowDirections.Out;
+					break;
+				default:
+					partsChainedItem.FlowDirection = PartsChainedItem.FlowDirections.None;
+					break;
+			}
+			switch (Scope)
+			{
+				case ConnectScope.PLANE:
+					partsChainedItem.ConnectScope = PartsChainedItem.ConnectScopes.Plane;
+					break;
+				case ConnectScope.FREE:
+					partsChainedItem.ConnectScope = PartsChainedItem.ConnectScopes.Free;
+					break;
+				default:
+					partsChainedItem.ConnectScope = PartsChainedItem.ConnectScopes.OneWay;
+					break;
+			}
+			return partsChainedItem;
 		}
 
 		// チェーンアイテム同士の交換

@@ -18,7 +18,14 @@ namespace ValleLia.Entities.FacilityItems
             SayaKan = 0,        //鞘管
             CeilingCap = 1,     //天井キャップ
             Fireproof = 2,      //防火区画
-            UBpenet = 3         //UB貫通処理
+            UBpenet = 3,        //UB貫通処理
+            PartitalCover = 4,  //部分被覆
+            Blockout = 5,       //箱抜き
+            Elbow = 6,          //エルボ
+            Reducer = 7,        //レジューサ
+            CoverPipe = SayaKan,
+            FireComp = Fireproof,
+            UB貫通 = UBpenet,
         };
 
         public Math.Point point;            //地点

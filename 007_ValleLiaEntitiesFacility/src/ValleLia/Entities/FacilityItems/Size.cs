@@ -1650,6 +1650,16 @@ namespace ValleLia.Entities.FacilityItems
             }
             return string.IsNullOrEmpty(errMsg) ? false : true;
         }
+        /// <summary>
+        /// 作図パネルの部材モード（パネルの MaterialMode の値）。Electric より小さい値は平面で描く配管・ダクト。
+        /// </summary>
+        public enum MaterialMode
+        {
+            Duct = 1,
+            Electric = 2,
+            Piping = 5,
+            Rack = 6,
+        }
         [Serializable]
         public class SizeElement {
             /// <summary>

@@ -25,5 +25,7 @@ namespace ValleLia.Entities.FacilityItems
         Unfixed = Unknow,
         /// <summary>円形の拡大ダクト（円形として扱う）</summary>
         CircleExpanderDuct = 6,
+        /// <summary>任意寸法で固定（どのサイズカテゴリからも決まらない）</summary>
+        ArbitraryFixed = 7,
     }
 }
