@@ -68,6 +68,8 @@ namespace ValleLia
 				DirectX.Initialize(version == DirectX.Version.DirectX12 ? DirectX.Version.DirectX9 : DirectX.Version.DirectX12);
 
 			LoadIfExists(Application.Directories.Files + "EntityInfos.xml", path => Application.EntityInfos.Load(path));
+			// The value lists the panels and dialogs fill their drop-downs from (Application.ValueLists[id]).
+			LoadIfExists(Application.Directories.Files + "ValueLists.xml", path => Application.ValueLists.Load(path, true));
 			// Both command sets hold every command of the command parts; the options in force
 			// disable those a command's Options attribute asks for.
 			string commandInfosPath = Application.Directories.Files + "CommandInfos.xml";
