@@ -659,6 +659,14 @@ namespace ValleLia.Tools
         }
 
         /// <summary>
+        /// The same bus duct sheets under their other maker name (GetSolvoRioEBDBusductBox maps them).
+        /// </summary>
+        public bool IsElBusDuctJoinerSolvoRioPartsSheet()
+        {
+            return IsElBusDuctJoinerKyodoKyTecPartsSheet();
+        }
+
+        /// <summary>
         /// 発電機バスダクトのパーツシートであるか
         /// </summary>
         /// <returns></returns>

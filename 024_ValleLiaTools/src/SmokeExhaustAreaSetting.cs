@@ -222,6 +222,33 @@ namespace ValleLia.Tools
 			return text;
 		}
 
+		/// <summary>
+		/// The same for an area name on a base floor: a name no area of that floor shows yet.
+		/// </summary>
+		public string GetEnabledNewAreaName(string baseFloorName, string name)
+		{
+			List<SmokeExhaustArea> areasOfFloor = this.GetAreasByBaseFloorName(baseFloorName);
+			string text = name;
+			int num = 2;
+			while (areasOfFloor.Exists(area => area.Name == text))
+			{
+				text = name + " (" + num + ")";
+				num++;
+			}
+			GC.KeepAlive(this);
+			return text;
+		}
+
+		/// <summary>
+		/// A new area of the base floor with the name (made unique on the floor as SetName does).
+		/// </summary>
+		public SmokeExhaustArea AddArea(string baseFloorName, string name)
+		{
+			SmokeExhaustArea smokeExhaustArea = this.AddArea(baseFloorName);
+			smokeExhaustArea.SetName(name);
+			return smokeExhaustArea;
+		}
+
 		public void AddArea(SmokeExhaustArea smokeExhaustArea)
 		{
 			this.InsertArea(this.AreaCount, smokeExhaustArea);
