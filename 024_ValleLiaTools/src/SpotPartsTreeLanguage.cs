@@ -7,5 +7,7 @@ namespace ValleLia.Tools {
 		JP,
 		CN,
 		EN,
+		// no language (yet): the start value of a look-up that may find none
+		None = -1,
 	}
 }

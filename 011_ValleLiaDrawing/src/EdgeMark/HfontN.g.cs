@@ -53,10 +53,5 @@ public enum Type : short
     Mix = 17,
     DoubleTriangle = 18,
     ArrowIso = 19,
-    // Other names the commands use for the marks above.
-    NoMark = None,
-    OpenArrow = Arrow,
-    FullTriangle = FillTriangle,
-    ArrowPointCroth = Arrow,
 }
 }

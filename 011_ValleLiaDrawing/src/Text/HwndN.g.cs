@@ -61,15 +61,6 @@ public enum Alignment
     BaseLineCenter = Bottom,
     BCCenter = Bottom,
     ReferencePoint = LeftBottom,
-    LeftBaseline = LeftBottom,
-    CenterBaseline = Bottom,
-    RightBaseline = RightBottom,
-    LeftCenter = Left,
-    RightCenter = Right,
-    LEFT = Left,
-    MiddleBottom = Bottom,
-    HorizontalCenterTop = Top,
-    UP_CENTER = Top,
 }
 public enum DecorationType
 {
