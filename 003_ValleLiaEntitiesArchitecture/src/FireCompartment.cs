@@ -4027,6 +4027,8 @@ namespace ValleLia.Entities.Architecture
             Arc = ArcType,
             Line = Wall,
             Area = Floor,
+            /// <summary>防火区画の出隅（別の版の種類：この版で作るものはない）</summary>
+            防火区画出隅 = 3,
         }
     }
 }

@@ -55,6 +55,8 @@ namespace ValleLia.Entities
             SPEXPORT_SMOKE = 39,
             Spreadsheet = 40,
             TxtImport = 41,
+            /// <summary>分電盤管理情報</summary>
+            BoardManagement = 42,
         }
 
         Point DordeNoBasePoint { get; }

@@ -657,6 +657,8 @@ namespace ValleLia.Entities.Facility
 				cellManholeName = source.cellManholeName;
 				cellNo = source.cellNo;
 				cellNoMark = source.cellNoMark;
+				symbolRatioByViewScale.Copy(source.symbolRatioByViewScale);
+				symbolRatioByViewScaleH = source.symbolRatioByViewScaleH != null ? source.symbolRatioByViewScaleH.Clone() : null;
 			}
 		}
 
@@ -680,6 +682,10 @@ namespace ValleLia.Entities.Facility
 			reader.ReadString("CellManholeName", ref cellManholeName);
 			reader.ReadString("CellNo", ref cellNo);
 			reader.ReadString("CellNoMark", ref cellNoMark);
+			symbolRatioByViewScale.Read(reader, "SymbolRatioByViewScale.");
+			// The H ratio is kept only when its keys were found (as Header does).
+			SymbolRatioByViewScale ratioH = new SymbolRatioByViewScale();
+			symbolRatioByViewScaleH = ratioH.Read(reader, "SymbolRatioByViewScaleH.") ? ratioH : null;
 		}
 
 		public override void Write(DictionaryWriter writer)
@@ -702,6 +708,11 @@ namespace ValleLia.Entities.Facility
 			writer.WriteString("CellManholeName", cellManholeName);
 			writer.WriteString("CellNo", cellNo);
 			writer.WriteString("CellNoMark", cellNoMark);
+			symbolRatioByViewScale.Write(writer, "SymbolRatioByViewScale.");
+			if (symbolRatioByViewScaleH != null)
+			{
+				symbolRatioByViewScaleH.Write(writer, "SymbolRatioByViewScaleH.");
+			}
 			GC.KeepAlive(this);
 		}
 

@@ -1220,6 +1220,30 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
+        /// ステムコードが DRADAVAN の分岐コントローラの分類か（分類の名称のどれかが「分岐コントローラ」を含むか）
+        /// </summary>
+        public bool IsDradaVanSplitCotrollerStemCode()
+        {
+            string field = null;
+            string large = null;
+            string middle = null;
+            string small = null;
+            string detail = null;
+            if (!Application.StemTable.GetCategoryNameWithCode(this.GetStemCodeNoDivide(), ref field, ref large, ref middle, ref small, ref detail))
+            {
+                return false;
+            }
+            foreach (string name in new string[] { large, middle, small, detail })
+            {
+                if (!string.IsNullOrEmpty(name) && name.Contains("分岐コントローラ"))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// システムエネルギー連携用のBE BRIDGE分類コードを配列で取得する。
         /// </summary>
         /// <returns>システムエネルギー連携用のBE BRIDGE分類コードの配列</returns>

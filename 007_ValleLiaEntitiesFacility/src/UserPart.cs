@@ -3025,30 +3025,6 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
-        /// ステムコードが DRADAVAN の分岐コントローラの分類か（分類の名称のどれかが「分岐コントローラ」を含むか）
-        /// </summary>
-        public bool IsDradaVanSplitCotrollerStemCode()
-        {
-            string field = null;
-            string large = null;
-            string middle = null;
-            string small = null;
-            string detail = null;
-            if (!Application.StemTable.GetCategoryNameWithCode(this.GetStemCodeNoDivide(), ref field, ref large, ref middle, ref small, ref detail))
-            {
-                return false;
-            }
-            foreach (string name in new string[] { large, middle, small, detail })
-            {
-                if (!string.IsNullOrEmpty(name) && name.Contains("分岐コントローラ"))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>
         /// 部品のステムコードを更新する
         /// </summary>
         public void UpdatePartsStemCode()

@@ -38,7 +38,7 @@ namespace ValleLia.Commands.DWGdirect
     /// <summary>The layout the estimate-link DXF writes (set by the subclass before SaveFile).</summary>
     protected ValleLia.Drawing.Layout rmcLayout;
     /// <summary>Per external ID, the viewports whose elements the estimate-link DXF writes.</summary>
-    protected Dictionary<uint, Dictionary<uint, ValleLia.Entities.Drawing.Viewport>> rmcViewportInfo;
+    protected Dictionary<uint, Dictionary<uint, ValleLia.Drawing.Viewport>> rmcViewportInfo;
     /// <summary>The progress bar's text while the estimate-link DXF is written.</summary>
     protected string rmcProgressMessage;
     /// <summary>The part (0..100) of the progress bar this file fills: from.</summary>
