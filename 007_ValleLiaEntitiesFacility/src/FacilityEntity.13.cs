@@ -736,7 +736,7 @@ namespace ValleLia.Entities.Facility
 			return false;
 		}
 
-		protected string GetPurposeType()
+		public string GetPurposeType()
 		{
 			var purpose = GetPurpose();
 			if (purpose != null)

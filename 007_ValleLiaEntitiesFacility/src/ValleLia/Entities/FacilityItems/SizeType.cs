@@ -25,6 +25,8 @@ namespace ValleLia.Entities.FacilityItems
         Unfixed = Unknow,
         /// <summary>円形の拡大ダクト（円形として扱う）</summary>
         CircleExpanderDuct = 6,
+        /// <summary>幅×高さのサイズ（RectDuct と同じ：高さは下端で読む）</summary>
+        SIZE_LRH = RectDuct,
         /// <summary>任意寸法で固定（どのサイズカテゴリからも決まらない）</summary>
         ArbitraryFixed = 7,
     }
