@@ -67,6 +67,9 @@ namespace ValleLia
 			if (!DirectX.Initialize(version))
 				DirectX.Initialize(version == DirectX.Version.DirectX12 ? DirectX.Version.DirectX9 : DirectX.Version.DirectX12);
 
+			// The shortcut keys kept in the local settings ("ShortcutKeys.<key>") are put in force.
+			Application.LocalSettingsData.ToStatic();
+
 			LoadIfExists(Application.Directories.Files + "EntityInfos.xml", path => Application.EntityInfos.Load(path));
 			// The value lists the panels and dialogs fill their drop-downs from (Application.ValueLists[id]).
 			LoadIfExists(Application.Directories.Files + "ValueLists.xml", path => Application.ValueLists.Load(path, true));
@@ -85,6 +88,8 @@ namespace ValleLia
 		{
 			Directory.CreateDirectory(Application.Directories.LocalDataFiles);
 			Application.Parameters.Save(Application.Directories.LocalDataFiles + "Parameters.xml");
+			// The shortcut keys in force go back into the local settings before they are written.
+			Application.LocalSettingsData.FromStatic();
 			Application.LocalSettingsData.Save();
 		}
 
