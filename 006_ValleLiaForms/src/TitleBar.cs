@@ -32,6 +32,35 @@ namespace ValleLia.Forms {
     [return: MarshalAs(UnmanagedType.Bool)]
     private static extern bool PostMessageW(IntPtr hWnd, uint msg, IntPtr wParam, IntPtr lParam);
 
+    // Where user32 is missing (Mono), the title bar moves (0) or top-edge sizes (5) the form itself:
+    // the region pressed, the pointer's screen point and the form's bounds at the press.
+    private int managedDragIndex = -1;
+    private Point managedDragStart;
+    private Rectangle managedDragBounds;
+
+    /// <summary>
+    /// Lets Windows run its modal move or size loop (WM_SYSCOMMAND); without user32 the drag is
+    /// followed in OnMouseMove instead.
+    /// </summary>
+    private void StartSysCommandDrag(Form form, int command, int index) {
+      try {
+        SetCapture(form.Handle);
+        ReleaseCapture();
+        PostMessageW(form.Handle, 0x112, new IntPtr(command), IntPtr.Zero);
+        return;
+      }
+      catch (DllNotFoundException) {
+      }
+      catch (EntryPointNotFoundException) {
+      }
+      if (form.WindowState == FormWindowState.Normal) {
+        managedDragIndex = index;
+        managedDragStart = Control.MousePosition;
+        managedDragBounds = form.Bounds;
+        Capture = true;
+      }
+    }
+
     public TitleBar() {
       try {
         DoubleBuffered = true;
@@ -234,6 +263,18 @@ namespace ValleLia.Forms {
 
     protected override void OnMouseMove(MouseEventArgs e) {
       base.OnMouseMove(e);
+      Form dragForm = TopLevelControl as Form;
+      if (managedDragIndex >= 0 && dragForm != null) {
+        Point pointer = Control.MousePosition;
+        int dx = pointer.X - managedDragStart.X;
+        int dy = pointer.Y - managedDragStart.Y;
+        if (managedDragIndex == 0) {
+          dragForm.Location = new Point(managedDragBounds.X + dx, managedDragBounds.Y + dy);
+        } else {
+          dragForm.SetBounds(managedDragBounds.X, managedDragBounds.Y + dy, managedDragBounds.Width, managedDragBounds.Height - dy);
+        }
+        return;
+      }
       Point location = e.Location;
       int hitIndex = HitTest(location);
       if (hotButtonIndex != hitIndex) {
@@ -294,9 +335,7 @@ namespace ValleLia.Forms {
                   // Capture is taken and released so the mouse is free; the posted WM_SYSCOMMAND
                   // then lets Windows run its own modal move (0xF012) or top-edge size (0xF003)
                   // loop.
-                  SetCapture(topLevelControl.Handle);
-                  ReleaseCapture();
-                  PostMessageW(topLevelControl.Handle, 0x112, new IntPtr(0xf012), IntPtr.Zero);
+                  StartSysCommandDrag(topLevelControl, 0xf012, 0);
                   return;
                 }
 
@@ -309,9 +348,7 @@ namespace ValleLia.Forms {
                 }
 
               case 5: {
-                  SetCapture(topLevelControl.Handle);
-                  ReleaseCapture();
-                  PostMessageW(topLevelControl.Handle, 0x112, new IntPtr(0xf003), IntPtr.Zero);
+                  StartSysCommandDrag(topLevelControl, 0xf003, 5);
                   return;
                 }
             }
@@ -337,6 +374,10 @@ namespace ValleLia.Forms {
 
     protected override void OnMouseUp(MouseEventArgs e) {
       base.OnMouseUp(e);
+      if (managedDragIndex >= 0) {
+        managedDragIndex = -1;
+        Capture = false;
+      }
       if (e.Button == System.Windows.Forms.MouseButtons.Left) {
         Form topLevelControl;
         int pushedIndex = pushedButtonIndex;

@@ -10,14 +10,15 @@ namespace ValleLia.Drawing
 	{
 		/// <summary>
 		/// The native buffers of a poly item: the points (PointF) and the point count of each figure
-		/// (int), as PolyPolygon, PolyPolyline and PolyBezier take them.
+		/// (int), as PolyPolygon, PolyPolyline and PolyBezier take them. The points are stored with Y
+		/// negated, as DummyItem stores its points (GdiGraphics maps Y straight to the device).
 		/// </summary>
 		static unsafe void CopyToNative(List<PointF> points, List<int> counts, out void* nativePoints, out void* nativeCounts)
 		{
 			PointF* p = (PointF*)GdiNative.malloc(points.Count * sizeof(PointF));
 			for (int i = 0; i < points.Count; i++)
 			{
-				p[i] = points[i];
+				p[i] = Flip(points[i]);
 			}
 			int* c = (int*)GdiNative.malloc(counts.Count * sizeof(int));
 			for (int i = 0; i < counts.Count; i++)
@@ -27,6 +28,8 @@ namespace ValleLia.Drawing
 			nativePoints = p;
 			nativeCounts = c;
 		}
+
+		static PointF Flip(PointF point) => new PointF(point.X, -point.Y);
 
 		static unsafe RectangleF GetRange(void* points, int pointCount)
 		{
@@ -186,7 +189,7 @@ namespace ValleLia.Drawing
 		{
 			public PointItem(PointF point, PointMark.Type type)
 			{
-				this.point = point;
+				this.point = Flip(point);
 				this.type = type;
 			}
 		}
@@ -195,8 +198,8 @@ namespace ValleLia.Drawing
 		{
 			public AxisItem(PointF point, PointF vector)
 			{
-				this.point = point;
-				this.vector = vector;
+				this.point = Flip(point);
+				this.vector = Flip(vector);
 			}
 		}
 
@@ -204,8 +207,9 @@ namespace ValleLia.Drawing
 		{
 			public XlineItem(PointF point, PointF vector, bool isBoth)
 			{
-				this.point = point;
-				this.vector = vector;
+				// Stored flipped: GetSearchLine flips both back for the snap line.
+				this.point = Flip(point);
+				this.vector = Flip(vector);
 				this.isBoth = isBoth;
 			}
 		}

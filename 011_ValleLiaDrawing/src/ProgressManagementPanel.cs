@@ -1405,6 +1405,17 @@ namespace ValleLia.Drawing
 			Application.Parameters.set_Boolean("ProgressManagementPanel.IsAutoUpdate", autoUpdateCheckBox.Checked);
 		}
 		
+		/// <summary>
+		/// Whether the visual styles draw this track bar part (Mono has none, or no tick element).
+		/// </summary>
+		static bool
+		IsTrackBarElementDefined(
+			System.Windows.Forms.VisualStyles.VisualStyleElement element
+			)
+		{
+			return System.Windows.Forms.TrackBarRenderer.IsSupported && System.Windows.Forms.VisualStyles.VisualStyleRenderer.IsElementDefined( element );
+		}
+
 		/*!
 		 * スライダパネルを描画
 		 * 
@@ -1419,11 +1430,26 @@ namespace ValleLia.Drawing
 		{
 			// スライダのトラックを描画
 			Rectangle trackBounds = GetSliderControlTrackBounds();
-			System.Windows.Forms.TrackBarRenderer.DrawHorizontalTrack( e.Graphics, trackBounds );
+			// Without visual styles (Mono) the track, ticks and thumb are drawn plainly.
+			if (System.Windows.Forms.TrackBarRenderer.IsSupported) {
+				System.Windows.Forms.TrackBarRenderer.DrawHorizontalTrack( e.Graphics, trackBounds );
+			}
+			else {
+				System.Windows.Forms.ControlPaint.DrawBorder3D( e.Graphics, trackBounds, Border3DStyle.Sunken );
+			}
 			
 			// スライダのティックマークを描画
 			Rectangle ticksBounds = GetSliderControlTicksBounds();
-			System.Windows.Forms.TrackBarRenderer.DrawHorizontalTicks( e.Graphics, ticksBounds, GetSliderRangeTickCount(), System.Windows.Forms.VisualStyles.EdgeStyle.Etched );
+			if (IsTrackBarElementDefined( System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar.Ticks.Normal )) {
+				System.Windows.Forms.TrackBarRenderer.DrawHorizontalTicks( e.Graphics, ticksBounds, GetSliderRangeTickCount(), System.Windows.Forms.VisualStyles.EdgeStyle.Etched );
+			}
+			else {
+				int tickCount = GetSliderRangeTickCount();
+				for (int i = 0; i < tickCount; i++) {
+					int x = ticksBounds.Left + (tickCount > 1 ? (ticksBounds.Width - 1) * i / (tickCount - 1) : 0);
+					e.Graphics.DrawLine( SystemPens.ControlDark, x, ticksBounds.Top, x, ticksBounds.Bottom - 1 );
+				}
+			}
 			
 			// サムの状態を取得
 			System.Windows.Forms.VisualStyles.TrackBarThumbState thumbState = System.Windows.Forms.VisualStyles.TrackBarThumbState.Normal;
@@ -1440,7 +1466,23 @@ namespace ValleLia.Drawing
 			// スライダのサムを描画
 			Rectangle thumbBounds = new Rectangle();
 			if (GetSliderControlThumbBounds( ref thumbBounds )) {
-				System.Windows.Forms.TrackBarRenderer.DrawBottomPointingThumb( e.Graphics, thumbBounds, thumbState );
+				if (IsTrackBarElementDefined( System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar.ThumbBottom.Normal )) {
+					System.Windows.Forms.TrackBarRenderer.DrawBottomPointingThumb( e.Graphics, thumbBounds, thumbState );
+				}
+				else {
+					// A pentagon pointing down, darker while pressed or disabled.
+					int tip = thumbBounds.Height / 3;
+					Point[] thumb = {
+						new Point( thumbBounds.Left, thumbBounds.Top ),
+						new Point( thumbBounds.Right - 1, thumbBounds.Top ),
+						new Point( thumbBounds.Right - 1, thumbBounds.Bottom - 1 - tip ),
+						new Point( thumbBounds.Left + thumbBounds.Width / 2, thumbBounds.Bottom - 1 ),
+						new Point( thumbBounds.Left, thumbBounds.Bottom - 1 - tip ) };
+					Brush thumbBrush = thumbState == System.Windows.Forms.VisualStyles.TrackBarThumbState.Normal ? SystemBrushes.Control
+						: thumbState == System.Windows.Forms.VisualStyles.TrackBarThumbState.Hot ? SystemBrushes.ControlLight : SystemBrushes.ControlDark;
+					e.Graphics.FillPolygon( thumbBrush, thumb );
+					e.Graphics.DrawPolygon( SystemPens.ControlDarkDark, thumb );
+				}
 			}
 			
 			// 最過去の色のバーを描画
