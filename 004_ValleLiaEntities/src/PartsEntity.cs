@@ -582,6 +582,17 @@ public abstract class PartsEntity : Entity
 		return searchDatas;
 	}
 
+	/// <summary>
+	/// Sets the part ID with the revision of the sheet that holds the part in the entity's parts
+	/// sheets (no revision when the part is not found there).
+	/// </summary>
+	public void SetPartsID(PartsID id)
+	{
+		PartsSheets partsSheets = GetPartsSheets();
+		PartsItem partsItem = (id != null && partsSheets != null) ? partsSheets.GetPartsItem(id) : null;
+		SetPartsID(id, partsItem != null ? partsItem.SheetRevisionID : null);
+	}
+
 	public void SetPartsID(PartsID id, string revId)
 	{
 		if (string.IsNullOrEmpty(revId))

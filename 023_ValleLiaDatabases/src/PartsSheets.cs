@@ -1113,6 +1113,16 @@ namespace ValleLia.Databases
 		}
 
 		/// <summary>
+		/// Saves a sheet whose parts were changed: the sheet gets a new revision ID, as the other
+		/// saves after adding parts (import, symbol creation) do.
+		/// </summary>
+		[return: MarshalAs(UnmanagedType.U1)]
+		public bool SaveFileSheet(string sheetID)
+		{
+			return SaveFileSheet(sheetID, true);
+		}
+
+		/// <summary>
 		/// Old binary layout: a sheet count and the sheets, then the customisations, then folder
 		/// and item data in sheet-key order. The stream must be read in exactly that order. Returns
 		/// false as soon as a sheet fails to read, leaving the sheets read so far added.
