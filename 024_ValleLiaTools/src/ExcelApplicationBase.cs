@@ -61,7 +61,7 @@ namespace ValleLia.Tools
         /// <summary>
         /// Excel の Workbooks を包んだものを返す（初回に作る）。Excel が起動していなければ null。
         /// </summary>
-        protected T GetWorkbooks()
+        public T GetWorkbooks()
         {
             if (excelWorkbooks == null && excel != null)
             {
@@ -76,7 +76,7 @@ namespace ValleLia.Tools
             return excelWorkbooks;
         }
 
-        protected virtual bool Begin()
+        public virtual bool Begin()
         {
             // A second Begin quits and releases the previous instance before starting a new one.
             if (excel != null)

@@ -81,7 +81,7 @@ namespace ValleLia.Tools.DataLink
         #endregion 
 
         #region メソッド
-        protected override bool Begin()
+        public override bool Begin()
         {
             if (base.Begin())
             {
