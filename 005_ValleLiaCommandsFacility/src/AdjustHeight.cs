@@ -793,7 +793,7 @@ namespace ValleLia.Commands.Facility {
             // relative modes the container first tests the move vector.
             if (!fModepanel.MachineSeparate) {
                 ents = new DbEntities();
-                Dictionary<uint, DbEntities> tEnties = Entities.Facility.Container.GetContainerEntities(entities);
+                Dictionary<uint, DbEntities> tEnties = ValleLia.Entities.Facility.Container.GetContainerEntities(entities);
                 foreach (uint id in tEnties.Keys) {
                     Entities.Facility.Container container = FindEntity(id) as Entities.Facility.Container;
                     if (container != null) {
@@ -836,7 +836,7 @@ namespace ValleLia.Commands.Facility {
                     }
                 }
             }
-            Dictionary<uint, DbEntities> cts = Entities.Facility.Container.GetContainerEntities(ents);
+            Dictionary<uint, DbEntities> cts = ValleLia.Entities.Facility.Container.GetContainerEntities(ents);
             // Duct boxes and chambers that are not being moved but end a branch or parent run of a
             // moved route get the connect point of that port shifted by the same move vector. This
             // keeps them joined to the route. It is skipped in shape mode and when the angle
@@ -937,7 +937,7 @@ namespace ValleLia.Commands.Facility {
                         container.SeparateContainer(cts[id]);
                     }
                 }
-                cts = Entities.Facility.Container.GetContainerEntities(ents);
+                cts = ValleLia.Entities.Facility.Container.GetContainerEntities(ents);
             }
             // Chained item vectors are freed for every container before moving, so the move is not
             // held back by fixed neighbours.
@@ -1120,7 +1120,7 @@ namespace ValleLia.Commands.Facility {
             removeSelectEtities = new DbEntities();
             if (!fModepanel.ExpandEntity) {
                 entities = GetEntities_PolyHeader(entities);
-                Dictionary<uint, DbEntities> tempEntities = Entities.Facility.Container.GetContainerEntities(entities);
+                Dictionary<uint, DbEntities> tempEntities = ValleLia.Entities.Facility.Container.GetContainerEntities(entities);
                 foreach (uint id in tempEntities.Keys) {
                     Entities.Facility.Container container = FindEntity(id) as Entities.Facility.Container;
                     if (container != null) {
@@ -1139,7 +1139,7 @@ namespace ValleLia.Commands.Facility {
             }
             if (panel.CheckVertical) {
                 if (panel.RelativeMode || panel.WRelativeMode || !panel.SameHeightMode) {
-                    Dictionary<uint, DbEntities> tempEntities = Entities.Facility.Container.GetContainerEntities(entities);
+                    Dictionary<uint, DbEntities> tempEntities = ValleLia.Entities.Facility.Container.GetContainerEntities(entities);
                     foreach (uint id in tempEntities.Keys) {
                         Entities.Facility.Container container = FindEntity(id) as Entities.Facility.Container;
                         if (container != null) {
@@ -1899,9 +1899,9 @@ namespace ValleLia.Commands.Facility {
                     tracker.Clicked += TrackerClickedEventForDivideToMove;
                     tracker.LayoutID = lytID;
                     if (viewID != 0) {
-                        Viewport vpt = Viewports[viewID];
-                        if (vpt != null) {
-                            tracker.Viewport = vpt;
+                        Viewport vp = Viewports[viewID];
+                        if (vp != null) {
+                            tracker.Viewport = vp;
                         }
                     }
                     Point p1 = fEnt.BasePoint;
@@ -2140,7 +2140,7 @@ namespace ValleLia.Commands.Facility {
                         }
                         bool divided = false;
                         if (rEnts.Count > 0) {
-                            Dictionary<uint, DbEntities> tEntities = Entities.Facility.Container.GetContainerEntities(rEnts);
+                            Dictionary<uint, DbEntities> tEntities = ValleLia.Entities.Facility.Container.GetContainerEntities(rEnts);
                             foreach (uint id in tEntities.Keys) {
                                 Entities.Facility.Container cont = FindEntity(id) as Entities.Facility.Container;
                                 if (cont != null) {

@@ -277,7 +277,7 @@ namespace ValleLia.Commands.Facility
                 double height = 0;
                 if (floorSetting != null && flatComboBoxBaseFloor.Selected != -1)
                 {
-                    floorSetting.GetFloorLevel(flatComboBoxBaseFloor.Items[flatComboBoxBaseFloor.Selected], out height);
+                    floorSetting.GetFloorLevel(flatComboBoxBaseFloor.Items[flatComboBoxBaseFloor.Selected], ref height);
                 }
                 return textBoxWithUnitHeight.ValueDouble + height;
             }
@@ -440,14 +440,14 @@ namespace ValleLia.Commands.Facility
             // stray or uninitialised parameter value cannot seed the panel with an absurd height.
             // A value of exactly 1e6 is also rejected.
             textBoxWithUnitHeight.ValueDouble = Application.Parameters.get_Double("CmdPanel.Facility.AdjustHeight2PointsPanel.Height");
-            if (Math.Abs(textBoxWithUnitHeight.ValueDouble) >= 1e6)
+            if (System.Math.Abs(textBoxWithUnitHeight.ValueDouble) >= 1e6)
             {
                 textBoxWithUnitHeight.ValueDouble = 0.0;
             }
             RelativeHeightOfText = Application.Parameters.get_Double("CmdPanel.Facility.AdjustHeight2PointsPanel.RelativeHeightOfText");
             // The same 1e6 limit applies to the stored relative offset, so both height fields
             // share one acceptance range.
-            if (Math.Abs(RelativeHeightOfText) >= 1e6)
+            if (System.Math.Abs(RelativeHeightOfText) >= 1e6)
             {
                 RelativeHeightOfText = 0.0;
             }

@@ -555,14 +555,14 @@ namespace ValleLia.Commands.Facility
             paramName = "CmdPanel.Facility.AdjustHeightPanel.Height";
             this.textBoxWithUnitHeight.ValueDouble = Parameters.get_Double(paramName);
             // Stored values with a magnitude of 1000000 or more are discarded and reset to 0.
-            if (Math.Abs(this.textBoxWithUnitHeight.ValueDouble) >= 1000000)
+            if (System.Math.Abs(this.textBoxWithUnitHeight.ValueDouble) >= 1000000)
             {
                 this.textBoxWithUnitHeight.ValueDouble = 0.0;
             }
 
             paramName = "CmdPanel.Facility.AdjustHeightPanel.RelativeHeightOfText";
             this.RelativeHeightOfText = Parameters.get_Double(paramName);
-            if (Math.Abs(this.RelativeHeightOfText) >= 1000000)
+            if (System.Math.Abs(this.RelativeHeightOfText) >= 1000000)
             {
                 this.RelativeHeightOfText = 0.0;
             }
@@ -570,7 +570,7 @@ namespace ValleLia.Commands.Facility
             this.WRelativeHeightOfText = Parameters.get_Double(paramName);
             // A zero step would add nothing to the step list, because the up and down buttons skip
             // zero. So zero is replaced with the step default, as are out-of-range values.
-            if (Math.Abs(this.WRelativeHeightOfText) >= 1000000||this.WRelativeHeightOfText==0.0)
+            if (System.Math.Abs(this.WRelativeHeightOfText) >= 1000000||this.WRelativeHeightOfText==0.0)
             {
                 this.WRelativeHeightOfText = 50;
             }

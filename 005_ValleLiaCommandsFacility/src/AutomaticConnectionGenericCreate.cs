@@ -5431,6 +5431,22 @@ namespace ValleLia.Commands.Facility
             }
         }
 
+        /// <summary>
+        /// 縦ルートの起点: a vertical route's ports all stand on its one base point, so their
+        /// trackers are raised to the main-line height.
+        /// </summary>
+        protected class TerminalPrimaryVerticalRouteItem : TerminalPrimaryItem
+        {
+        }
+
+        /// <summary>
+        /// 縦ルートの引下口 (as TerminalPrimaryVerticalRouteItem); branch connections to it take
+        /// their own path.
+        /// </summary>
+        protected class TerminalSecondaryVerticalRouteItem : TerminalSecondaryItem
+        {
+        }
+
         protected class TerminalSecondaryItems : List<TerminalSecondaryItem>
         {
             public void Sort(MainLineItem mainLineItem)

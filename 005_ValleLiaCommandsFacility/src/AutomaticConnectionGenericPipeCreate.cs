@@ -477,6 +477,21 @@ namespace ValleLia.Commands.Facility
         }
 
 
+        /// <summary>
+        /// ヘッダーの起点: its ports as an equipment's (the equipment items give a header's ports
+        /// the purpose that every pipe purpose matches); its trackers show no purpose.
+        /// </summary>
+        private class TerminalPrimaryHeaderItem : TerminalPrimaryEquipmentItem
+        {
+        }
+
+        /// <summary>
+        /// ヘッダーの引下口: as TerminalPrimaryHeaderItem.
+        /// </summary>
+        private class TerminalSecondaryHeaderItem : TerminalSecondaryEquipmentItem
+        {
+        }
+
         private class TerminalSecondaryPipePartsItem : TerminalSecondaryItem
         {
 
@@ -578,30 +593,30 @@ namespace ValleLia.Commands.Facility
 			// Adding the layer panel can raise a layer change before any selection exists. The
 			// flag keeps OnLayerChanged from rebuilding at that point.
 			this.isSkipEvent = true;
-			base.AddFacilityLayerPanel(23u, SubMaterialMode.None, "");
+			base.AddFacilityLayerPanel(23, SubMaterialMode.None, "");
 			this.isSkipEvent = false;
 			base.OnInitialize(cmd, args, selectEntity);
 
 			// 高さ設定
 			this.heightPanel = new AutomaticConnectionGenericHeightPanel(AutomaticConnectionSettingType.Pipe);
 			this.heightPanel.HeightChanged += new EventHandler(HeightPanel_HeightChanged);
-			base.AddPanel(this.heightPanel, 20u);
+			base.AddPanel(this.heightPanel, 20);
 
 			// 部屋設定
 			this.roomPanel = new AutomaticConnectionGenericRoomPanel(AutomaticConnectionSettingType.Pipe);
 			this.roomPanel.PanelChanged += new EventHandler(RoomPanel_PanelChanged);
-			base.AddPanel(this.roomPanel, 20u);
+			base.AddPanel(this.roomPanel, 20);
 
 			// 詳細設定
 			this.designPanel = new AutomaticConnectionGenericDesignPanel(AutomaticConnectionSettingType.Pipe);
 			this.designPanel.PanelChanged += new EventHandler(DesignPanel_PanelChanged);
-			base.AddPanel(this.designPanel, 20u, true);
+			base.AddPanel(this.designPanel, 20, true);
 
 			// デバッグ設定
 			if (Application.Debug == true) {
 				this.debugPanel = new AutomaticConnectionGenericDebugPanel();
 				this.debugPanel.PanelChanged += new EventHandler(DebugPanel_PanelChanged);
-				base.AddPanel(this.debugPanel, 20u);
+				base.AddPanel(this.debugPanel, 20);
 
 				this.debugSettings = new DebugSettings();
 				this.UpdateDebugSettings();
@@ -1852,6 +1867,35 @@ namespace ValleLia.Commands.Facility
         }
 
         /// <summary>
+        /// メイン作図ルートの作図モード変更トラッカーを登録する: one marker on the primary terminal at
+        /// the main-line height (plan views only, as the port trackers); a click toggles the
+        /// drawing mode (MainRouteTypeChangeTrackerClicked).
+        /// </summary>
+        private void AddMainRouteTypeChangeTracker(TerminalPrimaryItem terminalPrimaryItem, double trackerHeight)
+        {
+            if (base.CurrentViewport == null)
+            {
+                return;
+            }
+            if (Point.ZVector.IsParallel(base.CurrentViewport.BasePlaneNormal) == false)
+            {
+                return;
+            }
+
+            Tracker tracker = new Tracker();
+            tracker.LayoutID = this.CurrentLayoutID;
+            tracker.Viewport = this.CurrentViewport;
+            tracker.Type = TrackerType.Type01;
+            tracker.ClientColorNo = SystemColorNo.AutomaticConectionTracker;
+            tracker.Name = "MainRouteTypeChangeTracker(" + terminalPrimaryItem.ID + ")";
+            tracker.Point = terminalPrimaryItem.Point;
+            tracker.Point.Z = trackerHeight;
+            tracker.ToolTipText = "メインルートの作図方法を切り替えます。";
+            tracker.Clicked += new TrackerEventHandler(this.MainRouteTypeChangeTrackerClicked);
+            base.AddTracker(tracker);
+        }
+
+        /// <summary>
         /// 接続口変更トラッカークリック時の処理
         /// </summary>
         /// <param name="tracker"></param>
@@ -2370,6 +2414,30 @@ namespace ValleLia.Commands.Facility
 
         #region 作図の作図形式毎の送信情報
 
+
+        /// <summary>
+        /// 作成するルートの共通属性: the selected layer's purpose and parts set, double line, no
+        /// fill, on the given base floor (as the other route creates build it). Null when no layer
+        /// is selected.
+        /// </summary>
+        protected override FacilityCommonAttribute GetFacilityCommonAttribute(Object arg, string baseFloorName)
+        {
+            Layer layer = this.Layers.FindLayer(this.GetLayerID());
+            if (layer == null)
+            {
+                return null;
+            }
+
+            FacilityCommonAttribute attribute = new FacilityCommonAttribute();
+            attribute.LayerID = layer.ID;
+            attribute.PurposeID = layer.PurposeID;
+            attribute.PartsSubSetID = layer.PartsSubSetID;
+            attribute.Paint = PaintFlags.NoFill;
+            attribute.Single = false;
+            attribute.BaseFloorName = baseFloorName;
+            attribute.PipeSectionMarkType = -1;
+            return attribute;
+        }
 
         /// <summary>
         /// 主軸側の作図情報を作る

@@ -3,6 +3,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using AutomaticConnectionData = ValleLia.Tools.AutomaticConnectionRefrigerantOrDrainSetting;
 
 namespace ValleLia.Commands.Facility
 {
@@ -97,7 +98,7 @@ namespace ValleLia.Commands.Facility
 		}
 
 		// タブ更新
-		private void SetTabControl(ValleLia.Tools.AutomaticConnectionData automaticConnectionData)
+		private void SetTabControl(AutomaticConnectionData automaticConnectionData)
 		{
 			// 種類、用途
 			this.SetLayerComboBox(automaticConnectionData);		// 図面・データベース共通
@@ -105,7 +106,7 @@ namespace ValleLia.Commands.Facility
 			this.doubleRadioButton.Checked = !automaticConnectionData.IsSingle;
 			this.heightRadioButton1.Checked = automaticConnectionData.IsFloorHeight;
 			this.heightRadioButton2.Checked = !automaticConnectionData.IsFloorHeight;
-			if (automaticConnectionData.HeightBaseType == ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes.吊頂) {
+			if (automaticConnectionData.HeightBaseType == AutomaticConnectionData.HeightBaseTypes.CeilingBase) {
 				this.heightBaseComboBox.SelectedIndex = 0;
 			} else {
 				this.heightBaseComboBox.SelectedIndex = 1;
@@ -189,7 +190,7 @@ namespace ValleLia.Commands.Facility
 		}
 
 		// タブ取得
-		private void GetTabControl(ValleLia.Tools.AutomaticConnectionData automaticConnectionData)
+		private void GetTabControl(AutomaticConnectionData automaticConnectionData)
 		{
 			// 種類、用途
 			automaticConnectionData.LayerName = layerComboBoxWithHeadline.Text;	// 図面・データベース共通
@@ -206,9 +207,9 @@ namespace ValleLia.Commands.Facility
 			automaticConnectionData.IsSingle = singleRadioButton.Checked;
 			automaticConnectionData.IsFloorHeight = heightRadioButton1.Checked;
 			if (heightBaseComboBox.SelectedIndex == 0) {
-				automaticConnectionData.HeightBaseType = ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes.吊頂;
+				automaticConnectionData.HeightBaseType = AutomaticConnectionData.HeightBaseTypes.CeilingBase;
 			} else {
-				automaticConnectionData.HeightBaseType = ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes.板;
+				automaticConnectionData.HeightBaseType = AutomaticConnectionData.HeightBaseTypes.FloorBase;
 			}
 			automaticConnectionData.FloorHeight = heightComboBox.ValueDouble;
 			automaticConnectionData.OffSetHeight = heightTextBoxWithHeadline2.ValueDouble;
@@ -255,7 +256,7 @@ namespace ValleLia.Commands.Facility
 
 
 		// パラメータ取得
-		private void DataAcquireParameters(ValleLia.Tools.AutomaticConnectionData automaticConnectionData)
+		private void DataAcquireParameters(AutomaticConnectionData automaticConnectionData)
 		{
 			if (automaticConnectionData.IsRefrigerantPurpose) {
 				// 冷媒
@@ -264,7 +265,7 @@ namespace ValleLia.Commands.Facility
 				automaticConnectionData.MaterialName = "";
 				automaticConnectionData.IsSingle = Application.Parameters.GetBoolean("AutomaticConnection.Refrigerant.IsSingle", false);
 				automaticConnectionData.IsFloorHeight = Application.Parameters.GetBoolean("AutomaticConnection.Refrigerant.IsFloorHeight", true);
-				automaticConnectionData.HeightBaseType = Application.Parameters.GetEnum<ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes>("AutomaticConnection.Refrigerant.HeightBaseType", ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes.吊頂);
+				automaticConnectionData.HeightBaseType = Application.Parameters.GetEnum<AutomaticConnectionData.HeightBaseTypes>("AutomaticConnection.Refrigerant.HeightBaseType", AutomaticConnectionData.HeightBaseTypes.CeilingBase);
 				automaticConnectionData.FloorHeight = Application.Parameters.GetDouble("AutomaticConnection.Refrigerant.FloorHeight", 3000);
 				automaticConnectionData.OffSetHeight = Application.Parameters.GetDouble("AutomaticConnection.Refrigerant.OffSetHeight", 0);
 				automaticConnectionData.IsRoomUnit = Application.Parameters.GetBoolean("AutomaticConnection.Refrigerant.IsRoomUnit", true);
@@ -275,7 +276,7 @@ namespace ValleLia.Commands.Facility
 				automaticConnectionData.MaterialName = Application.Parameters.GetString("AutomaticConnection.DrainAir.MaterialName", "镀锌钢管＋螺纹/排水螺纹");
 				automaticConnectionData.IsSingle = Application.Parameters.GetBoolean("AutomaticConnection.DrainAir.IsSingle", false);
 				automaticConnectionData.IsFloorHeight = Application.Parameters.GetBoolean("AutomaticConnection.DrainAir.IsFloorHeight", true);
-				automaticConnectionData.HeightBaseType = Application.Parameters.GetEnum<ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes>("AutomaticConnection.DrainAir.HeightBaseType", ValleLia.Tools.AutomaticConnectionData.HeightBaseTypes.吊頂);
+				automaticConnectionData.HeightBaseType = Application.Parameters.GetEnum<AutomaticConnectionData.HeightBaseTypes>("AutomaticConnection.DrainAir.HeightBaseType", AutomaticConnectionData.HeightBaseTypes.CeilingBase);
 				automaticConnectionData.FloorHeight = Application.Parameters.GetDouble("AutomaticConnection.DrainAir.FloorHeight", 3500);
 				automaticConnectionData.OffSetHeight = Application.Parameters.GetDouble("AutomaticConnection.DrainAir.OffSetHeight", 0);
 				automaticConnectionData.IsRoomUnit = Application.Parameters.GetBoolean("AutomaticConnection.DrainAir.IsRoomUnit", true);
@@ -297,7 +298,7 @@ namespace ValleLia.Commands.Facility
 
 
 		// パラメータ更新
-		private void DataUpdateParameters(ValleLia.Tools.AutomaticConnectionData automaticConnectionData)
+		private void DataUpdateParameters(AutomaticConnectionData automaticConnectionData)
 		{
 			if (automaticConnectionData.IsRefrigerantPurpose) {
 				// 冷媒
@@ -399,7 +400,7 @@ namespace ValleLia.Commands.Facility
 			return true;
 		}
 		// 用途レイヤコンボボックス
-		private void SetLayerComboBox(ValleLia.Tools.AutomaticConnectionData automaticConnectionData)
+		private void SetLayerComboBox(AutomaticConnectionData automaticConnectionData)
 		{
 			bool refrigerant = automaticConnectionData.IsRefrigerantPurpose;
 			string layerName = automaticConnectionData.LayerName;
@@ -513,13 +514,13 @@ namespace ValleLia.Commands.Facility
 
 			if (DialogResult.OK == dlg.ShowDialog()) {
 				// 現状を保存
-				var d = this.AutomaticConnectionSettings[SelectIndex];
+				var d = this.AutomaticConnectionSettings[SelectIndex] as AutomaticConnectionData;
 				if (d != null) {
 					GetTabControl(d);
 					DataUpdateParameters(d);
 				}
 				// 新規追加
-				var nextItem = new AutomaticConnectionData(dlg.IsRefrigerantPurpose);
+				var nextItem = AutomaticConnectionSetting.Create(dlg.IsRefrigerantPurpose ? AutomaticConnectionSettingType.Refrigerant : AutomaticConnectionSettingType.Drain) as AutomaticConnectionData;
 				nextItem.SettingName = dlg.FileName;
 				nextItem.Comment = dlg.Comment;
 				// The new preset starts from the last stored values of the chosen purpose.
@@ -553,7 +554,7 @@ namespace ValleLia.Commands.Facility
 					}
 				}
 				if (DialogResult.OK == dlg.ShowDialog()) {
-					var data = this.AutomaticConnectionSettings[index];
+					var data = this.AutomaticConnectionSettings[index] as AutomaticConnectionData;
 					if (data != null) {
 						data.SettingName = dlg.FileName;
 						this.nameComboBox.Items[index] = dlg.FileName;
@@ -608,7 +609,7 @@ namespace ValleLia.Commands.Facility
 			// SelectIndex moves to the new selection.
 			if (isInit) {
 				// 現状を保存
-				var d = this.AutomaticConnectionSettings[this.SelectIndex];
+				var d = this.AutomaticConnectionSettings[this.SelectIndex] as AutomaticConnectionData;
 				GetTabControl(d);
 				DataUpdateParameters(d);
 			}
@@ -632,7 +633,7 @@ namespace ValleLia.Commands.Facility
 			this.label11.Text = "";
 			if (index >= 0) {
 				this.SelectIndex = index;
-				var data = this.AutomaticConnectionSettings[index];
+				var data = this.AutomaticConnectionSettings[index] as AutomaticConnectionData;
 				if (data != null) {
 					this.labelComment.Text = data.Comment;
 					var pv = Application.ValueLists["AutomaticConnectionSettingDlg.Purpos"];
@@ -657,7 +658,7 @@ namespace ValleLia.Commands.Facility
 			// history entries, keys 0 to 9, in list order.
 			int index = this.nameComboBox.SelectedIndex;
 			this.SelectIndex = index;
-			AutomaticConnectionData data = this.AutomaticConnectionSettings[index];
+			AutomaticConnectionData data = this.AutomaticConnectionSettings[index] as AutomaticConnectionData;
 			GetTabControl(data);
 			DataUpdateParameters(data);
 
@@ -691,12 +692,12 @@ namespace ValleLia.Commands.Facility
 				// Copies keep the source purpose.
 				dlg.PurposeEnabled = false;
 				if (DialogResult.OK == dlg.ShowDialog()) {
-					AutomaticConnectionData data = this.AutomaticConnectionSettings[index];
+					AutomaticConnectionData data = this.AutomaticConnectionSettings[index] as AutomaticConnectionData;
 					GetTabControl(data);
 					DataUpdateParameters(data);
 					// The clone is taken after the save, so the values DataAcquireParameters
 					// reloads are the ones just written from the source preset.
-					copyItem = this.AutomaticConnectionSettings[index].Clone();
+					copyItem = this.AutomaticConnectionSettings[index].Clone() as AutomaticConnectionData;
 					copyItem.SettingName = dlg.FileName;
 					copyItem.Comment = dlg.Comment;
 					DataAcquireParameters(copyItem);
@@ -745,7 +746,7 @@ namespace ValleLia.Commands.Facility
 				AutomaticConnectionSettings aa = new AutomaticConnectionSettings();
 				int i = this.nameComboBox.SelectedIndex;
 				if (i >= 0) {
-					AutomaticConnectionData data = this.AutomaticConnectionSettings[i];
+					AutomaticConnectionData data = this.AutomaticConnectionSettings[i] as AutomaticConnectionData;
 					aa.Add(data);
 					SaveFileDialog dialog = new SaveFileDialog();
 					dialog.InitialDirectory = Application.Parameters.GetDirectory("AutomaticConnectionSettingDlg.SaveFolder");
@@ -818,7 +819,7 @@ namespace ValleLia.Commands.Facility
 		{
 			SetPictureBoxImage();
 			// どちらに入力をしても両方の値にその数が入るようにする。
-			AutomaticConnectionData data = this.AutomaticConnectionSettings[SelectIndex];
+			AutomaticConnectionData data = this.AutomaticConnectionSettings[SelectIndex] as AutomaticConnectionData;
 			if(this.drainHeightComboBoxWithHeadline.SelectedIndex == 1) {
 				// 天井(index1)が選択されたとき。
 				data.DrainHeightFromConnection = this.drainHeightTextBoxWithHeadline.ValueDouble;

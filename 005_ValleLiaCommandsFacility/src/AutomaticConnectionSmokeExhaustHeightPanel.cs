@@ -3,7 +3,7 @@ namespace ValleLia.Commands.Facility
     /// <summary>
     /// 排煙自動接続の高さ入力をまとめたサブパネルです。
     /// </summary>
-    public class AutomaticConnectionSmokeExhaustHeightPanel : System.Windows.Forms.UserControl, ValleLia.Commands.Parts.ICommandChildPanel
+    public class AutomaticConnectionSmokeExhaustHeightPanel : System.Windows.Forms.UserControl, ValleLia.Commands.ICommandChildPanel
     {
         private ValleLia.Forms.Controls.ValueBox absoluteHeightValueBox;
         private System.ComponentModel.Container components = null;

@@ -13,7 +13,6 @@ using ControlPaint = ValleLia.Forms.ControlPaint;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
 using Size = System.Drawing.Size;
-using SystemColors = ValleLia.Application.SystemColors;
 using TextBox = System.Windows.Forms.TextBox;
 using UserControl = System.Windows.Forms.UserControl;
 using CheckBox = System.Windows.Forms.CheckBox;
@@ -399,12 +398,12 @@ namespace ValleLia.Commands.Facility
             {
                 // A checked option shows a filled swatch; an unchecked one shows the control
                 // background with only an inner outline in the same colour.
-                ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, SystemColors.AutoConnectionMainRoute );
+                ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, Application.SystemColors.AutoConnectionMainRoute );
             }
             else
 			{
                 ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, System.Drawing.SystemColors.Control );
-                ControlPaint.DrawRectangleInner( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, SystemColors.AutoConnectionMainRoute );
+                ControlPaint.DrawRectangleInner( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, Application.SystemColors.AutoConnectionMainRoute );
             }
 		}
 
@@ -413,12 +412,12 @@ namespace ValleLia.Commands.Facility
 
             if( avoidanceRoomCheckBox.Checked )
 			{
-				ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, SystemColors.AutoConnectionAvoidance );
+				ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, Application.SystemColors.AutoConnectionAvoidance );
 			}
 			else
 			{
                 ControlPaint.FillRectangle( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, System.Drawing.SystemColors.Control );
-                ControlPaint.DrawRectangleInner( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, SystemColors.AutoConnectionAvoidance );
+                ControlPaint.DrawRectangleInner( paintEventArgs.Graphics, paintEventArgs.ClipRectangle, Application.SystemColors.AutoConnectionAvoidance );
             }
 		}		
 		private void PassageRoomPictureBox_Click( Object @object, EventArgs eventArgs)

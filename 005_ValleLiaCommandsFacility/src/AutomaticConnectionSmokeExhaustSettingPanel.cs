@@ -39,6 +39,27 @@ namespace ValleLia.Commands.Facility
 
 		#region IAutomaticConnectionSettingPanel メンバ
 
+		/// <summary>
+		/// Shows a smoke exhaust setting (the reverse of GetSetting): insulation on unless its mode
+		/// is None, Inner as index 0 and Outer as index 1, and the thickness.
+		/// </summary>
+		public virtual void SetSetting(ValleLia.Tools.AutomaticConnectionSetting setting)
+		{
+			ValleLia.Tools.AutomaticConnectionSmokeExhaustSetting exhaustSetting = setting as ValleLia.Tools.AutomaticConnectionSmokeExhaustSetting;
+			if (exhaustSetting == null)
+			{
+				return;
+			}
+
+			this.settingName    = exhaustSetting.SettingName;
+			this.settingComment = exhaustSetting.Comment;
+
+			this.insulationCheckBox.Checked = exhaustSetting.InsulationMode != AutomaticConnectionSmokeExhaustSetting.InsulationModes.None;
+			this.insulationTypeValueBox.SelectedIndex = (exhaustSetting.InsulationMode == AutomaticConnectionSmokeExhaustSetting.InsulationModes.Outer) ? 1 : 0;
+			this.insulationThicknessValueBox.ValueDouble = exhaustSetting.InsulationThicknessForManual;
+			InsulationCheckBox_CheckedChanged(this, null);
+		}
+
 		public virtual ValleLia.Tools.AutomaticConnectionSetting GetSetting()
 		{
 			ValleLia.Tools.AutomaticConnectionSmokeExhaustSetting exhaustSetting = new ValleLia.Tools.AutomaticConnectionSmokeExhaustSetting();

@@ -13,7 +13,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using Line = ValleLia.Math.Line;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 using Zone = ValleLia.Drawing.Zone;
 
 namespace ValleLia.Commands.Facility

@@ -117,6 +117,17 @@ namespace ValleLia.Commands.Facility
 			// different values from the same setting.
 			this.routingAttribute					= toiletSetting[useType];
 		}
+
+		/// <summary>
+		/// The given attribute's values for another use (drainage, water supply, ...): the routing
+		/// attribute is the setting's one for that use.
+		/// </summary>
+		public AutomaticConnectionToiletCreatePipingAttribute(AutomaticConnectionToiletCreateAttribute attribute, AutomaticConnectionToiletSettingUseType useType)
+		{
+			base.Copy(attribute);
+			this.useType							= useType;
+			this.routingAttribute					= this.toiletSetting[useType];
+		}
 		#endregion
 
 		#region プロパティ

@@ -94,7 +94,7 @@ namespace ValleLia.Commands.Facility
                 AutomaticConnectionToiletCreatePipingAttribute attribute2 = new AutomaticConnectionToiletCreatePipingAttribute(attribute, system.UseType);
                 foreach (AutomaticConnectionToiletCreateEquipmentGroup group in (includeTrunkRoute ? system.GetEquipmentGroupListIncludeTrunkRoute(attribute2) : system.EquipmentGroupList))
                 {
-                    if (((group.groupID != this.groupID) && (group.ParentSystem != null)) && (!(group is AutomaticConnectionToiletCreateEquipmentGroupForOnlyOne) && this.EnabledConnectGroupOfPurpose(group, attribute)))
+                    if (((group.GroupID != this.groupID) && (group.ParentSystem != null)) && (!(group is AutomaticConnectionToiletCreateEquipmentGroupForOnlyOne) && this.EnabledConnectGroupOfPurpose(group, attribute)))
                     {
                         groupList.Add(group);
                     }
@@ -303,6 +303,12 @@ namespace ValleLia.Commands.Facility
         public class ConnectToGroupItemSortComparerForMetalFitting : AutomaticConnectionToiletCreateEquipmentGroupForOnlyOne.ConnectToGroupItemSortComparer
         {
             private SettingsProvider documentSettings;
+
+            public ConnectToGroupItemSortComparerForMetalFitting(SettingsProvider documentSettings, AutomaticConnectionToiletCreateEquipmentGroupForOnlyOne mainGroupItem, AutomaticConnectionToiletCreateAttribute attribute)
+                : base(mainGroupItem, attribute)
+            {
+                this.documentSettings = documentSettings;
+            }
 
             public override int Compare(AutomaticConnectionToiletCreateEquipmentGroup x, AutomaticConnectionToiletCreateEquipmentGroup y)
             {

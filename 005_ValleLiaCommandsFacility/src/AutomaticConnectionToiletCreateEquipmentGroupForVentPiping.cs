@@ -8,6 +8,13 @@ namespace ValleLia.Commands.Facility
         private Point extraRouteOffsetVector;
         private Zone belongZone;
 
+        public AutomaticConnectionToiletCreateEquipmentGroupForVentPiping(bool isCrossVector, AutomaticConnectionToiletCreateEquipmentItem equipmentItem, Point extraRouteOffsetVector, Zone belongZone)
+            : base(isCrossVector, equipmentItem)
+        {
+            this.extraRouteOffsetVector = extraRouteOffsetVector;
+            this.belongZone = belongZone;
+        }
+
         public override Zone BelongZone
         {
             get

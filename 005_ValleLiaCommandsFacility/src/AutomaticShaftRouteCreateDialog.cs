@@ -10,7 +10,7 @@ using ValleLia.Tools;
 using DataGridViewCell = System.Windows.Forms.DataGridViewCell;
 using Point = System.Drawing.Point;
 using Zone = ValleLia.Drawing.Zone;
-using AutomaticShaftRouteCreateSetting = ValleLia.Entities.Facility.AutomaticShaftRouteCreateSetting;
+using AutomaticShaftRouteCreateSetting = ValleLia.Tools.AutomaticShaftRouteCreateSetting;
 using PointF = System.Drawing.PointF;
 using Rectangle = System.Drawing.Rectangle;
 
@@ -1587,7 +1587,7 @@ namespace ValleLia.Commands.Facility
 			foreach(DataGridViewRow row in this.dataGridView.Rows) {
 				ValleLia.Tools.FloorHeightSetting.FloorData floorData = (ValleLia.Tools.FloorHeightSetting.FloorData)row.Cells[0].Value;
 
-				double drawHeight = automaticShaftRouteCreateSetting.get_HorizonDrawHeight(floorData.Name);
+				double drawHeight = automaticShaftRouteCreateSetting[floorData.Name];
 				row.Cells[2].Value = drawHeight;
 			}
 
@@ -1645,6 +1645,53 @@ namespace ValleLia.Commands.Facility
 		}
 
 		// 自動配管経路作成データグリッドでマウスクリックされた場合
+		/// <summary>
+		/// セルのドラッグ複写: in room edit mode, the dragged shaft cells' rooms are repeated over the
+		/// cells dragged across (each as the room of that floor, as a paste does); the floor, height
+		/// and draw height columns and the flow edit mode are left alone.
+		/// </summary>
+		private void DataGridView_DragAutoFill(object sender, ValleLia.Forms.Controls.DataGridViewDragAutoFillEventArgs e)
+		{
+			e.Handled = true;
+			if(this.EditMode != EditModes.RoomEdit) {
+				return;
+			}
+
+			bool vertical = e.Direction == ValleLia.Forms.Controls.DataGridViewDragAutoFillDirection.Up || e.Direction == ValleLia.Forms.Controls.DataGridViewDragAutoFillDirection.Down;
+			int size = vertical ? e.RowCount : e.ColumnCount;
+			for(int i = 0; i < e.Count; i++) {
+				int offset = i % size;
+				for(int j = 0; j < (vertical ? e.ColumnCount : e.RowCount); j++) {
+					int srcRow, srcCol, dstRow, dstCol;
+					switch(e.Direction) {
+						case ValleLia.Forms.Controls.DataGridViewDragAutoFillDirection.Down:
+							srcRow = e.RowIndex + offset; dstRow = e.RowIndex + e.RowCount + i; srcCol = dstCol = e.ColumnIndex + j; break;
+						case ValleLia.Forms.Controls.DataGridViewDragAutoFillDirection.Up:
+							srcRow = e.RowIndex + e.RowCount - 1 - offset; dstRow = e.RowIndex - 1 - i; srcCol = dstCol = e.ColumnIndex + j; break;
+						case ValleLia.Forms.Controls.DataGridViewDragAutoFillDirection.Right:
+							srcCol = e.ColumnIndex + offset; dstCol = e.ColumnIndex + e.ColumnCount + i; srcRow = dstRow = e.RowIndex + j; break;
+						default:
+							srcCol = e.ColumnIndex + e.ColumnCount - 1 - offset; dstCol = e.ColumnIndex - 1 - i; srcRow = dstRow = e.RowIndex + j; break;
+					}
+					if(dstRow < 0 || dstRow >= this.dataGridView.RowCount || dstCol < 3 || dstCol >= this.dataGridView.ColumnCount || srcCol < 3) {
+						continue;
+					}
+
+					DataGridViewCell cell = this.dataGridView.Rows[dstRow].Cells[dstCol];
+					object value = this.dataGridView.Rows[srcRow].Cells[srcCol].Value;
+					if(value is EntityKey roomEntityKey && !roomEntityKey.IsEmpty) {
+						cell.Value = this.GetMostProperRoomEntityKey(roomEntityKey, cell.OwningRow.Cells[0].Value.ToString());
+					}
+					else {
+						cell.Value = EntityKey.Empty;
+					}
+				}
+			}
+
+			this.UpdateRoomViewButtonEnabled();
+			this.dataGridView.Invalidate();
+		}
+
 		private void DataGridView_MouseDown(object sender, MouseEventArgs e)
 		{
 			if((e.Button & MouseButtons.Left) == 0 && (e.Button & MouseButtons.Right) == 0) {

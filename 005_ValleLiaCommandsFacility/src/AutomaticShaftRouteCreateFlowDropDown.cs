@@ -16,7 +16,7 @@ using DataGridViewColumn = System.Windows.Forms.DataGridViewColumn;
 using DataGridViewSelectionMode = System.Windows.Forms.DataGridViewSelectionMode;
 using Font = System.Drawing.Font;
 using Point = System.Drawing.Point;
-using AutomaticShaftRouteCreateSetting = ValleLia.Entities.Facility.AutomaticShaftRouteCreateSetting;
+using AutomaticShaftRouteCreateSetting = ValleLia.Tools.AutomaticShaftRouteCreateSetting;
 using Document = ValleLia.Databases.Document;
 
 namespace ValleLia.Commands.Facility
@@ -337,7 +337,7 @@ namespace ValleLia.Commands.Facility
         {
             uint layerId = flowItem.FlowAttribute.LayerID;
 
-            Entity entity = document.Database.FindEntity(layerId);
+            DbEntity entity = document.Database.FindEntity(layerId);
             Layer layer = entity as Layer;
             if (layer != null)
             {

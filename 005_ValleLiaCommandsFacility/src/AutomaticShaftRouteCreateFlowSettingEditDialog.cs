@@ -499,7 +499,7 @@ namespace ValleLia.Commands.Facility
             {
                 if (this.document.Database.Colors.IsEnableIndex(layer.PenColor))
                 {
-                    Colors.Item item = this.document.Database.Colors[layer.PenColor];
+                    Colors.ColorItem item = this.document.Database.Colors[layer.PenColor];
                     ValleLia.Forms.ControlPaint.DrawRGBColorItem(e.Graphics, (uint)item.Color.ToArgb(), layer.Name, e.Font, e.Bounds, e.ForeColor, e.BackColor);
                 }
                 else

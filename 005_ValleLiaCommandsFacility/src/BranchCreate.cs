@@ -2174,7 +2174,7 @@ namespace ValleLia.Commands.Facility
 
             textEntity.Lateral = false;
             textEntity.TextType = ValleLia.Primitives.Text.DrawingType.MultiText;
-            textEntity.Decoration = ValleLia.Primitives.Text.DecorationType.NONE;
+            textEntity.Decoration = ValleLia.Primitives.Text.DecorationType.None;
             textEntity.OriginFormat = format;
             textEntity.HaveLine = false;
             textEntity.LayerID = layerID;
@@ -2206,13 +2206,13 @@ namespace ValleLia.Commands.Facility
 
             if (settingKey == ductPanelKeyDuct || settingKey == ductPanelKeyElDuct)
             {
-                textEntity.Placement = ValleLia.Drawing.Text.Alignment.UP_CENTER;
-                textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.UP_CENTER;
+                textEntity.Placement = ValleLia.Drawing.Text.Alignment.Top;
+                textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Top;
             }
             else
             {
-                textEntity.Placement = ValleLia.Drawing.Text.Alignment.LEFT;
-                textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.LEFT;
+                textEntity.Placement = ValleLia.Drawing.Text.Alignment.Left;
+                textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Left;
             }
             GC.KeepAlive(this);
             return textEntity;

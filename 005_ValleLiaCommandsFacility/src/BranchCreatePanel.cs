@@ -25,7 +25,9 @@ namespace ValleLia.Commands.Facility {
 		/// RouteType を設定する。
 		/// </summary>
 		public enum PanelMode{
-			Pipe, Spiral, Flex, PipeDuct, RectDuct, RectCardboardDuct
+			Pipe, Spiral, Flex, PipeDuct, RectDuct, RectCardboardDuct,
+			// 電気 (busducts, racks): a sliding branch keeps its side approach
+			Electric
 		}
 		private PanelMode mode;
 		private bool revTracker;

@@ -203,7 +203,7 @@ namespace ValleLia.Commands.Facility {
 		/// <summary>
 		/// 冷媒配管サイズ設定
 		/// </summary>
-		private RefrigerantSizeSetting refrigerantSizeSetting = null;
+		private ValleLia.Tools.RefrigerantSizeSetting refrigerantSizeSetting = null;
 		/// <summary>
 		/// 書式タイプ
 		/// </summary>
@@ -895,7 +895,7 @@ namespace ValleLia.Commands.Facility {
 		/// <summary>
 		/// 冷媒配管のサイズ情報を取得します。
 		/// </summary>
-		public RefrigerantSizeSetting RefrigerantSizeSetting
+		public ValleLia.Tools.RefrigerantSizeSetting RefrigerantSizeSetting
 		{
 			get
 			{
@@ -1649,7 +1649,7 @@ namespace ValleLia.Commands.Facility {
 		/// </summary>
 		/// <param name="refrigerantSizeSetting">冷媒配管サイズ設定クラス</param>
 		/// <param name="sizeType">カテゴリタイプ</param>
-		public void SetRefrigerantPipeSizeList(RefrigerantSizeSetting refrigerantSizeSetting, string sizeType) {
+		public void SetRefrigerantPipeSizeList(ValleLia.Tools.RefrigerantSizeSetting refrigerantSizeSetting, string sizeType) {
 			this.refrigerantSizeSetting = refrigerantSizeSetting;
 			this.comboBoxSizeRefrigerantPipe.Items.Clear();
 			if (refrigerantSizeSetting != null && refrigerantSizeSetting.Count > 0) {
@@ -1657,7 +1657,7 @@ namespace ValleLia.Commands.Facility {
 				Boolean isPair = FacilitySize.IsRefrigerantPipe2Category(sizeType);
 				Size maxSize = this.comboBoxSizeRefrigerantPipe.Size;
 				for (int i = 0; i < refrigerantSizeSetting.Count; i++) {
-					RefrigerantSizeItem item = new RefrigerantSizeItem(refrigerantSizeSetting.get_NameTextWithParenthesis(i) + " " + refrigerantSizeSetting.get_SizeText(i), refrigerantSizeSetting.get_ToolTipText(i), refrigerantSizeSetting.get_Item(i));
+					RefrigerantSizeItem item = new RefrigerantSizeItem(refrigerantSizeSetting.get_NameTextWithParenthesis(i) + " " + refrigerantSizeSetting.get_SizeText(i), refrigerantSizeSetting[i], refrigerantSizeSetting.get_Item(i));
 					// Without a format type, every entry is listed. Otherwise only entries of the
 					// same pair or triple kind as sizeType are listed. The drop-down is made as
 					// wide as the longest name and never narrower than the box.
@@ -1763,7 +1763,7 @@ namespace ValleLia.Commands.Facility {
 				// become a new entry at index 0. Its name starts with four spaces, which marks it
 				// as temporary, and the drop-down is widened if the text does not fit.
 				if (!(newSizeCreate == false && index >= 0)) {
-					RefrigerantSizeItem RefrigerantSizeItem = new RefrigerantSizeItem("    " + this.refrigerantSizeSetting.get_SizeText(info, isTriple), refrigerantSizeSetting.get_ToolTipText(info, isTriple), info);
+					RefrigerantSizeItem RefrigerantSizeItem = new RefrigerantSizeItem("    " + this.refrigerantSizeSetting.get_SizeText(info, isTriple), refrigerantSizeSetting[info, isTriple], info);
 					this.comboBoxSizeRefrigerantPipe.Items.Insert(0, RefrigerantSizeItem);
 					Size size = System.Windows.Forms.TextRenderer.MeasureText(RefrigerantSizeItem.Name, this.comboBoxSizeRefrigerantPipe.Font);
 					if (this.comboBoxSizeRefrigerantPipe.DropDownWidth < size.Width) {
@@ -2239,6 +2239,22 @@ namespace ValleLia.Commands.Facility {
 					SetPlanSubsetByPartsSubSet();
 				}
 			}
+		}
+
+		/// <summary>
+		/// 指定したIDの資材サブセットのパスを取得します。見つからないときは空文字を返します。
+		/// </summary>
+		/// <param name="partsSubSetID">資材サブセットのID</param>
+		private string GetPartsSubSetPath(uint partsSubSetID) {
+			if (this.comboBoxWithHeadlinePartsSubSet.Items != null) {
+				foreach (string path in this.comboBoxWithHeadlinePartsSubSet.GetSortPaths()) {
+					PartsSubSet subSet = this.comboBoxWithHeadlinePartsSubSet.Items[path] as PartsSubSet;
+					if (subSet != null && subSet.ID == partsSubSetID) {
+						return path;
+					}
+				}
+			}
+			return string.Empty;
 		}
 
 		/// <summary>

@@ -18,6 +18,7 @@ namespace ValleLia.Commands.Facility
     using Point = ValleLia.Math.Point;
     using Size = ValleLia.Entities.FacilityItems.Size;
     using Line = ValleLia.Math.Line;
+    using Movement = ValleLia.Entities.FacilityItems.Movement;
 
     public class BranchPointCreate : FacilityCommand
     {
@@ -2366,7 +2367,7 @@ namespace ValleLia.Commands.Facility
 
                 entity.Lateral = false;
                 entity.TextType = ValleLia.Primitives.Text.DrawingType.Regular;
-                entity.Decoration = ValleLia.Primitives.Text.DecorationType.NoDecoration;
+                entity.Decoration = ValleLia.Primitives.Text.DecorationType.None;
                 entity.OriginFormat = format;
                 entity.HaveLine = false;
                 entity.LayerID = layerID;

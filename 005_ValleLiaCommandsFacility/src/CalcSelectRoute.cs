@@ -225,9 +225,9 @@ namespace ValleLia.Commands.Facility
 							{
 								for (int i = 0; i < containerNode.NodeCount; i++)
 								{
-									if (containerNode[i].ID != 0)
+									if (containerNode.get_Node(i).ID != 0)
 									{
-										dbEntities.Add(FindEntity(containerNode[i].ID));
+										dbEntities.Add(FindEntity(containerNode.get_Node(i).ID));
 									}
 								}
 							}
@@ -280,7 +280,7 @@ namespace ValleLia.Commands.Facility
 				{
 					// A null result means no usable path between the two nodes, which is reported
 					// to the user.
-					List<ContainerNode> betweenTwoNodes = containerNode.GetBetweenTwoNodes(facilityEntity.Database, containerNode2);
+					List<ContainerNode> betweenTwoNodes = containerNode.GetBetweenNodes(facilityEntity.Database, containerNode2);
 					if (betweenTwoNodes == null)
 					{
 						MessageBox.ShowError("Can not choose section.  Apparatus is included among section, or route may break off.");
@@ -375,12 +375,12 @@ namespace ValleLia.Commands.Facility
 					}
 					// IDs already used by any interval of the current set, passed to the node
 					// expansion.
-					Dictionary<uint, bool> dictionary = new Dictionary<uint, bool>();
+					Dictionary<EntityKey, bool> dictionary = new Dictionary<EntityKey, bool>();
 					for (int i = 0; i < base.CurrentStaticPressureSet.IntervalCount; i++)
 					{
-						foreach (uint id in base.CurrentStaticPressureSet[i].IDs)
+						foreach (uint id in base.CurrentStaticPressureSet.get_Interval(i).IDs)
 						{
-							dictionary[id] = true;
+							dictionary[new EntityKey(base.CurrentStaticPressureSet.get_Interval(i).ExternalID, id)] = true;
 						}
 					}
 					Calc_ExpandNodes(facilityEntity.Database, list, dictionary);

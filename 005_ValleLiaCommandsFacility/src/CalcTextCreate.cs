@@ -34,6 +34,55 @@ namespace ValleLia.Commands.Facility {
         private Viewport viewportBak;
         private const string LayerInitialKey = "図形\\文字\\";
 
+        /// <summary>
+        /// 区間の境界の文字: one text of the given value at a boundary point of the view, in the
+        /// panels' layer, design, text format and decoration (as the text create command makes
+        /// one); with the leader on, the text stands the panel's length (paper) above the point
+        /// with a line back to it.
+        /// </summary>
+        private void CreateText(Viewport viewport, Point point, string value) {
+            Text text = (Text)this.CreateEntity(typeof(Text));
+            text.SetCommonMode(null, viewport, ModelMode.Current);
+            text.LayerID = GetLayerID();
+            text.PenColor = DesignPanel.Color;
+            text.PenWidth = DesignPanel.Width;
+            text.PenPattern = DesignPanel.Pattern;
+
+            TextFormatSetting format = this.panelFormat.Format;
+            text.FontName = format.FamilyName;
+            text.Bold = format.Bold;
+            text.Italic = format.Italic;
+            text.Size = format.TextSize;
+            text.FontRatio = format.Magnification;
+            text.CharVacancy = format.Space;
+            text.LineVacancy = format.LineSpace;
+            text.HorizontalMargin = format.LeftRightMargin;
+            text.VerticalMargin = format.TopBottomMargin;
+
+            TextCreatePanelFormat1.TextStyle style = this.panelFormat.Style;
+            text.Background = style.Background;
+            text.Placement = style.Placement;
+            text.Angle = style.Angle;
+            text.Normal = viewport.BasePlaneNormal;
+            text.Vector = viewport.DrawingPlaneVector;
+            text.Decoration = this.panelArrow.Decoration;
+            text.DecorationSize = this.panelArrow.DecorationSize;
+            double scale = (viewport.TransformScale != 0) ? 1 / viewport.TransformScale : 1;
+            text.StandardScale = text.IsModel ? scale : 0;
+            text.String = value;
+
+            TextCreatePanelArrow.ArrowData arrow = this.panelArrow.Arrow;
+            text.ArrowType = arrow.ArrowType;
+            text.ArrowL = (float)arrow.ArrowLength;
+            text.ArrowW = (float)arrow.ArrowWidth;
+            text.ArrowD = (float)arrow.ArrowDiameter;
+            text.BasePoint = point;
+            if (this.panelArrow.IsArrow && this.panelArrow.Length > 0) {
+                text.HaveLine = true;
+                text.Offset = viewport.DrawingPlaneYVector * (this.panelArrow.Length * scale);
+            }
+        }
+
         private void CreateText(SelectedViewport item) {
 
             Viewport viewport;

@@ -422,7 +422,7 @@ namespace ValleLia.Commands.Facility
       UpdateEnabled();
     }
 
-    protected void AddData(System.Windows.Forms.DataGridView dataGridView, SayaPipeSetting ens)
+    protected void AddData(System.Windows.Forms.DataGridView dataGridView, ValleLia.Tools.SayaPipeSetting ens)
     {
       string partsFolderName;
       string partsItemName;
@@ -538,8 +538,8 @@ namespace ValleLia.Commands.Facility
           return 1;
         }
 
-        SayaPipeSetting ensX = rowX.Tag as SayaPipeSetting;
-        SayaPipeSetting ensY = rowY.Tag as SayaPipeSetting;
+        ValleLia.Tools.SayaPipeSetting ensX = rowX.Tag as ValleLia.Tools.SayaPipeSetting;
+        ValleLia.Tools.SayaPipeSetting ensY = rowY.Tag as ValleLia.Tools.SayaPipeSetting;
         // Rows without a setting in Tag, or whose pipe no longer resolves, compare equal to
         // everything.
         if (ensX == null || ensY == null)
@@ -571,7 +571,7 @@ namespace ValleLia.Commands.Facility
       }
     }
 
-    private void AddPipe(PartsFolder pipeFolder, PartsFolder sayaFolder, PartsFolder optionFolder, double length, Dictionary<string, SayaPipeSetting> dic)
+    private void AddPipe(PartsFolder pipeFolder, PartsFolder sayaFolder, PartsFolder optionFolder, double length, Dictionary<string, ValleLia.Tools.SayaPipeSetting> dic)
     {
       if (pipeFolder == null || dic == null)
       {
@@ -585,7 +585,7 @@ namespace ValleLia.Commands.Facility
         // option and length already set for its pipes.
         if (pipeItem != null && !dic.ContainsKey(pipeItem.PartsID.FullID))
         {
-          SayaPipeSetting ens = new SayaPipeSetting();
+          ValleLia.Tools.SayaPipeSetting ens = new ValleLia.Tools.SayaPipeSetting();
           ens.PipeID = pipeItem.PartsID;
           // Pipe IDs with no mapping give "", so the sleeve and option lookups only match items
           // named with that empty prefix. In most cases the sleeve and option stay unset for those
@@ -655,7 +655,7 @@ namespace ValleLia.Commands.Facility
         return;
       }
 
-      SayaPipeSetting item = dataGridView.Rows[dataGridView.SelectedCells[0].RowIndex].Tag as SayaPipeSetting;
+      ValleLia.Tools.SayaPipeSetting item = dataGridView.Rows[dataGridView.SelectedCells[0].RowIndex].Tag as ValleLia.Tools.SayaPipeSetting;
       if (item == null)
       {
         GC.KeepAlive(this);
@@ -674,7 +674,7 @@ namespace ValleLia.Commands.Facility
         item.Subtractions = dlg.Length;
       }
 
-      Dictionary<string, SayaPipeSetting> items;
+      Dictionary<string, ValleLia.Tools.SayaPipeSetting> items;
       // Tab index 0 is the cold-water page and any other index the hot-water page. The dictionary
       // is chosen by the selected tab, not by the grid passed in.
       if (tabControl.SelectedIndex == 0)
@@ -704,7 +704,7 @@ namespace ValleLia.Commands.Facility
       UpdateData();
     }
 
-    public void buttonAdd_Click(Dictionary<string, SayaPipeSetting> dic)
+    public void buttonAdd_Click(Dictionary<string, ValleLia.Tools.SayaPipeSetting> dic)
     {
       SayaPipeSettingAddDialog dlg = new SayaPipeSettingAddDialog(sheets);
 
@@ -718,7 +718,7 @@ namespace ValleLia.Commands.Facility
     }
 
     // 削除ボタンを押したとき
-    public void buttonDel_Click(DataGridView dataGridView, Dictionary<string, SayaPipeSetting> dic)
+    public void buttonDel_Click(DataGridView dataGridView, Dictionary<string, ValleLia.Tools.SayaPipeSetting> dic)
     {
       List<int> rowNumbers = new List<int>();
 
@@ -737,7 +737,7 @@ namespace ValleLia.Commands.Facility
       // valid. With rows 1 and 3 selected, row 3 goes first, then row 1.
       for (int i = rowNumbers.Count - 1; 0 <= i; i--)
       {
-        SayaPipeSetting item = dataGridView.Rows[rowNumbers[i]].Tag as SayaPipeSetting;
+        ValleLia.Tools.SayaPipeSetting item = dataGridView.Rows[rowNumbers[i]].Tag as ValleLia.Tools.SayaPipeSetting;
         if (item != null && dic.ContainsKey(item.PipeID.FullID))
         {
           dic.Remove(item.PipeID.FullID);

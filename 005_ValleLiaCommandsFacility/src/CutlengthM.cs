@@ -493,7 +493,7 @@ namespace ValleLia.Commands.Facility
                 GC.KeepAlive(this);
                 return ents;
             }
-            else if (!(selectedEntity.Entity is FacilityEntity entity))
+            if (!(selectedEntity.Entity is FacilityEntity entity))
             {
                 return ents;
             }
@@ -536,7 +536,7 @@ namespace ValleLia.Commands.Facility
                 GC.KeepAlive(this);
                 return ents;
             }
-            else if (!(selectedEntity.Entity is FacilityEntity entity))
+            if (!(selectedEntity.Entity is FacilityEntity entity))
             {
                 return ents;
             }

@@ -36,7 +36,7 @@ namespace ValleLia.Commands.Facility
         /// Always returns an empty string, so using this editor clears the cell whatever value it
         /// held.
         /// </summary>
-        public override string ShowDialog(Control owner, Drawing.Rectangle cellBounds, string value)
+        public override string ShowDialog(Control owner, System.Drawing.Rectangle cellBounds, string value)
         {
             
             return "";

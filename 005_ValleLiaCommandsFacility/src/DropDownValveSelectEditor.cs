@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Facility
             get { return true; }
         }
 
-        public override string ShowDialog(Control owner, Drawing.Rectangle cellBounds, string value)
+        public override string ShowDialog(Control owner, System.Drawing.Rectangle cellBounds, string value)
         {
             //ダクト[部材]\換気用配管部材\ダクトE管継手\ボリュームダンパー
             PartsSubSetAssemblyFileDialog dlg = new PartsSubSetAssemblyFileDialog(database.CachePartsSheets);

@@ -44,41 +44,41 @@ namespace ValleLia.Commands.Facility
 		/// Get/Set 加工方法
 		/// </summary>
 		/// <value>加工方法</value>
-		public FabricateDuctMethodChange.Items MethodMode
+		public ValleLia.Tools.FabricateDuctMethodChange.Items MethodMode
 		{
 			get
 			{
 				if (this.radioButtonMethod.Checked)
 				{
-					return FabricateDuctMethodChange.Items.工法;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.Method;
 				}
 				else if (this.radioButtonSeam.Checked)
 				{
-					return FabricateDuctMethodChange.Items.はぜ;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.Seam;
 				}
 				else if (this.radioButtonReinforcingRib.Checked)
 				{
-					return FabricateDuctMethodChange.Items.補強リブ;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingRib;
 				}
 				else if (this.radioButtonSeal.Checked)
 				{
-					return FabricateDuctMethodChange.Items.シール;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.Seal;
 				}
 				else if (this.radioButtonReinforcingHorizontal.Checked)
 				{
-					return FabricateDuctMethodChange.Items.横補強;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingHorizontal;
 				}
 				else if (this.radioButtonReinforcingVertical.Checked)
 				{
-					return FabricateDuctMethodChange.Items.縦補強;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingVertical;
 				}
 				else if (this.radioButtonOpeningOffset.Checked)
 				{
-					return FabricateDuctMethodChange.Items.開口の拡張;
+					return ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset;
 				}
 				// Falls back to 工法 when no button is checked; this matches the designer default,
 				// where radioButtonMethod starts checked.
-				return FabricateDuctMethodChange.Items.工法;
+				return ValleLia.Tools.FabricateDuctMethodChange.Items.Method;
 			}
 			set
 			{
@@ -93,25 +93,25 @@ namespace ValleLia.Commands.Facility
 				this.radioButtonOpeningOffset.Checked = false;
 				switch (value)
 				{
-					case FabricateDuctMethodChange.Items.工法:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.Method:
 						this.radioButtonMethod.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.はぜ:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.Seam:
 						this.radioButtonSeam.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.補強リブ:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingRib:
 						this.radioButtonReinforcingRib.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.シール:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.Seal:
 						this.radioButtonSeal.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.横補強:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingHorizontal:
 						this.radioButtonReinforcingHorizontal.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.縦補強:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingVertical:
 						this.radioButtonReinforcingVertical.Checked = true;
 						break;
-					case FabricateDuctMethodChange.Items.開口の拡張:
+					case ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset:
 						this.radioButtonOpeningOffset.Checked = true;
 						break;
 				}
@@ -373,9 +373,9 @@ namespace ValleLia.Commands.Facility
 		{
 			// The stored mode is applied first because the value key is built from the mode name,
 			// for example "CmdPanel.Facility.FabricateDuctMethodChangePanel.はぜ".
-			this.MethodMode = StringConvert.ToEnum<FabricateDuctMethodChange.Items>(Parameters.get_Item("CmdPanel.Facility.FabricateDuctMethodChangePanel.MethodMode"));
+			this.MethodMode = StringConvert.ToEnum<ValleLia.Tools.FabricateDuctMethodChange.Items>(Parameters.get_Item("CmdPanel.Facility.FabricateDuctMethodChangePanel.MethodMode"));
 			int mode = (int)this.MethodMode;
-			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((FabricateDuctMethodChange.Items)mode).ToString();
+			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((ValleLia.Tools.FabricateDuctMethodChange.Items)mode).ToString();
 			string automatic = "設定に依存";
 			this.MethodValue = Parameters.GetString(parameterName, automatic);
 			string[] offsetParameter = { "W", "H", "D" };
@@ -400,9 +400,9 @@ namespace ValleLia.Commands.Facility
 		public virtual void UpdateParameters()
 		{
 			int mode = (int)this.MethodMode;
-			Parameters.set_Item("CmdPanel.Facility.FabricateDuctMethodChangePanel.MethodMode", ((FabricateDuctMethodChange.Items)mode).ToString());
+			Parameters.set_Item("CmdPanel.Facility.FabricateDuctMethodChangePanel.MethodMode", ((ValleLia.Tools.FabricateDuctMethodChange.Items)mode).ToString());
 			mode = (int)this.MethodMode;
-			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((FabricateDuctMethodChange.Items)mode).ToString();
+			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((ValleLia.Tools.FabricateDuctMethodChange.Items)mode).ToString();
 			// Each mode has its own stored value, so switching mode never overwrites the value
 			// saved for another mode.
 			Parameters.set_String(parameterName, this.MethodValue);
@@ -478,7 +478,7 @@ namespace ValleLia.Commands.Facility
 
 			// The offset boxes take input only in opening enlargement mode with a manual value;
 			// 設定に依存 leaves them disabled.
-			bool enableNumber = this.MethodMode == FabricateDuctMethodChange.Items.開口の拡張
+			bool enableNumber = this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset
 				&& !this.IsAuto;
 			this.openingOffsetWComboBox.Enabled = enableNumber;
 			this.openingOffsetHComboBox.Enabled = enableNumber;
@@ -582,43 +582,43 @@ namespace ValleLia.Commands.Facility
 		{
 			// The offset boxes are shown only in opening enlargement mode; their enabled state is
 			// set separately in ListComboBox_SelectedIndexChanged.
-			bool visibleNumber = this.MethodMode == FabricateDuctMethodChange.Items.開口の拡張;
+			bool visibleNumber = this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset;
 			this.openingOffsetWComboBox.Visible = visibleNumber;
 			this.openingOffsetHComboBox.Visible = visibleNumber;
 			this.openingOffsetDComboBox.Visible = visibleNumber;
 
 			ValueList list = null;
-			if (this.MethodMode == FabricateDuctMethodChange.Items.工法)
+			if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.Method)
 			{
 				this.listComboBox.Title = "工法";
 				list = ValleLia.Application.ValueLists["FabricateDuctMethodChangeMethodItems"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.はぜ)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.Seam)
 			{
 				this.listComboBox.Title = "はぜ";
 				list = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeams"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.補強リブ)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingRib)
 			{
 				this.listComboBox.Title = "補強リブ";
 				list = ValleLia.Application.ValueLists["FabricateDuctMethodOutputReinforcingRibs"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.シール)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.Seal)
 			{
 				this.listComboBox.Title = "シール";
 				list = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeals"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.横補強)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingHorizontal)
 			{
 				this.listComboBox.Title = "横補強";
 				list = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.縦補強)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingVertical)
 			{
 				this.listComboBox.Title = "縦補強";
 				list = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
 			}
-			else if (this.MethodMode == FabricateDuctMethodChange.Items.開口の拡張)
+			else if (this.MethodMode == ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset)
 			{
 				this.listComboBox.Title = "開口の拡張";
 				// Opening enlargement has no stored list; its only choice besides 設定に依存 is manual
@@ -637,7 +637,7 @@ namespace ValleLia.Commands.Facility
 				this.listComboBox.Items.AddRange(list);
 			}
 			int mode = (int)this.MethodMode;
-			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((FabricateDuctMethodChange.Items)mode).ToString();
+			string parameterName = "CmdPanel.Facility.FabricateDuctMethodChangePanel." + ((ValleLia.Tools.FabricateDuctMethodChange.Items)mode).ToString();
 			string automatic = "設定に依存";
 			// Setting MethodValue here fires SelectedIndexChanged, which updates the offset box
 			// enabled state for the new mode.
@@ -659,33 +659,33 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		/// <param name="item">加工方法項目</param>
 		/// <param name="enabled">true:有効 false:無効</param>
-		public void SetMethodModeRadioButtonEnabled(FabricateDuctMethodChange.Items item, bool enabled)
+		public void SetMethodModeRadioButtonEnabled(ValleLia.Tools.FabricateDuctMethodChange.Items item, bool enabled)
 		{
-			if (item == FabricateDuctMethodChange.Items.工法)
+			if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.Method)
 			{
 				this.radioButtonMethod.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.はぜ)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.Seam)
 			{
 				this.radioButtonSeam.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.補強リブ)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingRib)
 			{
 				this.radioButtonReinforcingRib.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.シール)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.Seal)
 			{
 				this.radioButtonSeal.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.横補強)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingHorizontal)
 			{
 				this.radioButtonReinforcingHorizontal.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.縦補強)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.ReinforcingVertical)
 			{
 				this.radioButtonReinforcingVertical.Enabled = enabled;
 			}
-			else if (item == FabricateDuctMethodChange.Items.開口の拡張)
+			else if (item == ValleLia.Tools.FabricateDuctMethodChange.Items.OpeningOffset)
 			{
 				this.radioButtonOpeningOffset.Enabled = enabled;
 			}

@@ -1,6 +1,5 @@
 namespace ValleLia.Commands.Facility
 {
-    using ValleLia.Application.Commands;
     using ValleLia.Databases;
     using ValleLia.Drawing;
     using ValleLia.Entities.Facility;
@@ -13,7 +12,7 @@ namespace ValleLia.Commands.Facility
     /// Restores hidden areas in one viewport for the selected runs and for every hidden entity
     /// connected to them through the container tree.
     /// </summary>
-    public class HideAreaDelete : ValleLia.Tools.Command
+    public class HideAreaDelete : Command
     {
         private SelectEntity selectEntity;
         private DbEntities entities;

@@ -292,7 +292,7 @@ namespace ValleLia.Commands.Facility
                 cells[row, index.columnFrictionResistance].Value = interval.PressureLossUnit;
                 // A pressure loss that was overwritten is shown in blue.
                 if (interval.OverwritedPressureLossUnit)
-                    cells[row, index.columnFrictionResistance].Font.Color = Colors.Blue;
+                    cells[row, index.columnFrictionResistance].Font.Color = SpreadsheetGear.Colors.Blue;
 
                 // 通過流量区間当たりの摩擦抵抗の合計
                 cells[row, index.columnResistancePerInterval].Value
@@ -373,7 +373,7 @@ namespace ValleLia.Commands.Facility
                     {
                         // サイズ
                         cells[row, index.columnPipeSize].Value = "サイズ未定";
-                        cells[row, index.columnPipeSize].Font.Color = Colors.Red;
+                        cells[row, index.columnPipeSize].Font.Color = SpreadsheetGear.Colors.Red;
                     }
                     else
                     {
@@ -412,10 +412,10 @@ namespace ValleLia.Commands.Facility
                 }
 
                 // 設定した値は青字で表示
-                SpreadsheetGear.Color color = Colors.Black;
+                SpreadsheetGear.Color color = SpreadsheetGear.Colors.Black;
                 // Red for a zero length takes precedence over blue for an overwritten one.
-                if (sum.Length == 0d) color = Colors.Red;
-                else if (sum.IsOverwritedLength()) color = Colors.Blue;
+                if (sum.Length == 0d) color = SpreadsheetGear.Colors.Red;
+                else if (sum.IsOverwritedLength()) color = SpreadsheetGear.Colors.Blue;
                 cells[row, index.columnEquivalentLengthPerPiece].Font.Color = color;
                 cells[row, index.columnTotalLength].Font.Color = color;
 

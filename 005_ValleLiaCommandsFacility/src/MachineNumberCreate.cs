@@ -128,10 +128,10 @@ namespace ValleLia.Commands.Facility
             this.panelFormat.PanelChanged += new EventHandler(this.OnPanelChanged);
             this.panelFormat.TextSettingSpuitClicked += new EventHandler(this.OnTextSettingSpuitClicked);
             //パネルにCurrentLayer取得設定
-            base.AddLayerPanel(Command.LayerPanelValueType.Initial, LayerInitialKey);
+            base.AddLayerPanel(LayerPanelValueType.Initial, LayerInitialKey);
             // The design panel supplies the pen color, width, pattern and model mode used by every
             // entity this command creates.
-            base.AddDesignPanel(Command.DesignPanelValueType.initialValues, true, true, true, false, true);
+            base.AddDesignPanel(DesignPanelValueType.initialValues, true, true, true, false, true);
             base.AddPanel(this.panel, 30);
             base.AddPanel(this.panelFormat, 15);
             this.cmdSelectPoint = new SelectPoint()

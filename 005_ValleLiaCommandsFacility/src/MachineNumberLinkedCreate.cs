@@ -17,7 +17,7 @@ using ValleLia.Tools;
 using ValleLia.Entities.General;
 using Message = ValleLia.Application.Message;
 using Point = ValleLia.Math.Point;
-using Rectangle = ValleLia.Entities.General.Rectangle;
+using Rectangle = ValleLia.Math.Rectangle;
 
 #endregion
 
@@ -352,7 +352,7 @@ namespace ValleLia.Commands.Facility
                             }
                         }
 
-                        SelectItem = selectPoint;
+                        SelectItem = this.selectPoint;
 
                         SetOperationMessage();
                         break;
@@ -373,7 +373,7 @@ namespace ValleLia.Commands.Facility
                         tempMmlEntities = dbEntities;
                         dbEntities.Add(mnl);
 
-                        SelectItem = selectMachineEntity;
+                        SelectItem = this.selectMachineEntity;
 
                         // The machines already linked to the label are marked and recorded, so the
                         // next clicks toggle them off or add new ones.
@@ -822,7 +822,7 @@ namespace ValleLia.Commands.Facility
                 fent.EntityType != "Facility.MachineFoundation"
                 && fent.EntityType != "Facility.UserPart.MachineFoundation"
                 && fent.EntityType != "Facility.Stem.MachineFoundation"
-                && Application.AggregateInfos.IsElectricGroupKey(fent.AggregateGroupKey) == false;
+                && ValleLia.Tools.AggregateInfos.IsElectricGroupKey(fent.AggregateGroupKey) == false;
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using ValleLia.Primitives;
 using ValleLia.Tools;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
+using AutomaticConnectionData = ValleLia.Tools.AutomaticConnectionRefrigerantOrDrainSetting;
 
 namespace ValleLia.Commands.Facility
 {
@@ -226,7 +227,7 @@ this.PerformLayout();
 			// the settings, so the list index doubles as the settings index.
 			for (int i = 0; i < this.automaticConnectionSettings.Count; i++)
 			{
-				AutomaticConnectionData ACdata = this.automaticConnectionSettings[i];
+				AutomaticConnectionData ACdata = this.automaticConnectionSettings[i] as AutomaticConnectionData;
 				// 名称とディスクリプション設定
 				this.buttonList.Items.Add(ACdata.SettingName + "\r\n" + ACdata.Comment);
 			}

@@ -1400,8 +1400,8 @@ namespace ValleLia.Commands.Facility
                 // example, floor levels 0, 3500 and 7000 give 3500, 3500 and 0.
                 if (i + 1 != this.FloorHeightSetting.FloorCount)
                 {
-                    var upperFloorHeight = this.FloorHeightSetting.get_FloorHeight(i + 1);
-                    floorHeight = upperFloorHeight - this.FloorHeightSetting.get_FloorHeight(i);
+                    var upperFloorHeight = this.FloorHeightSetting[i + 1];
+                    floorHeight = upperFloorHeight - this.FloorHeightSetting[i];
                 }
                 else
                 {
@@ -1425,7 +1425,7 @@ namespace ValleLia.Commands.Facility
                 floor.AppendChild(tmp);
 
                 tmp = xmlDoc.CreateElement("Height");
-                tmp.InnerText = this.FloorHeightSetting.get_FloorHeight(i).ToString("0.00");
+                tmp.InnerText = this.FloorHeightSetting[i].ToString("0.00");
                 floor.AppendChild(tmp);
             }
 

@@ -3376,6 +3376,57 @@ namespace ValleLia.Commands.Facility
         }
 
         /// <summary>
+        /// 室内に部材を並べる基準点を取得する
+        /// </summary>
+        /// <param name="room">室</param>
+        /// <param name="installationHeight">据付高さ種別（床据えは室の床面、天井設置・天井裏吊りは天井面の高さ）</param>
+        /// <param name="count">作成数</param>
+        /// <returns>室の外形の長い方向に等間隔に並べた基準点。室の外に出る点は室の中心にする</returns>
+        private List<Point> GetBasePoints(Zone room, InstallationHeight installationHeight, int count)
+        {
+            var points = new List<Point>();
+            if (room == null || count <= 0)
+            {
+                return points;
+            }
+
+            var z = (installationHeight == InstallationHeight.Ceiling || installationHeight == InstallationHeight.AboveCeiling)
+                ? room.BasePointOfUpper.Z : room.BasePointOfLower.Z;
+            var center = room.CenterPointOfLower;
+
+            double minX = center.X, maxX = center.X, minY = center.Y, maxY = center.Y;
+            var edges = room.GetPoints();
+            if (edges != null)
+            {
+                foreach (Point edge in edges)
+                {
+                    minX = System.Math.Min(minX, edge.X);
+                    maxX = System.Math.Max(maxX, edge.X);
+                    minY = System.Math.Min(minY, edge.Y);
+                    maxY = System.Math.Max(maxY, edge.Y);
+                }
+            }
+            var midX = (minX + maxX) / 2.0;
+            var midY = (minY + maxY) / 2.0;
+            bool alongX = (maxX - minX) >= (maxY - minY);
+            for (int i = 0; i < count; i++)
+            {
+                var t = (i + 1.0) / (count + 1.0);
+                var point = alongX
+                    ? new Point(minX + (maxX - minX) * t, midY, z)
+                    : new Point(midX, minY + (maxY - minY) * t, z);
+                if (!room.IsInSidePoint(new Point(point.X, point.Y, room.BasePointOfLower.Z)))
+                {
+                    point = new Point(center.X, center.Y, z);
+                }
+                points.Add(point);
+            }
+
+            GC.KeepAlive(this);
+            return points;
+        }
+
+        /// <summary>
         /// 部材アイテムリスト内の部材を削除する
         /// </summary>
         /// <param name="entities">図面要素リスト</param>

@@ -605,9 +605,9 @@ namespace ValleLia.Commands.Facility
             // The language flags are stamped with the language packs enabled at export time before
             // the settings are copied out.
             List<SpotPartsTreeLanguage> enableLanguagePack = ValleLia.Application.SpotPartsTreeLanguagePack.GetEnableLanguagePack();
-            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.Japanese, enableLanguagePack.Contains(SpotPartsTreeLanguage.Japanese));
-            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.English, enableLanguagePack.Contains(SpotPartsTreeLanguage.English));
-            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.China, enableLanguagePack.Contains(SpotPartsTreeLanguage.China));
+            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.JP, enableLanguagePack.Contains(SpotPartsTreeLanguage.JP));
+            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.EN, enableLanguagePack.Contains(SpotPartsTreeLanguage.EN));
+            this.dbs.set_LanguageFlag(SpotPartsTreeLanguage.CN, enableLanguagePack.Contains(SpotPartsTreeLanguage.CN));
             dbSettings.Copy(this.dbs);
         }
 

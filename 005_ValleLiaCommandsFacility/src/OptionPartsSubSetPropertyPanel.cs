@@ -601,14 +601,14 @@ namespace ValleLia.Commands.Facility
           {
             if (this.languageComboBox.Value == "CN")
             {
-              return ValleLia.Tools.SpotPartsTreeLanguage.SC;
+              return ValleLia.Tools.SpotPartsTreeLanguage.CN;
             }
             else if (this.languageComboBox.Value == "EN")
             {
-              return ValleLia.Tools.SpotPartsTreeLanguage.E;
+              return ValleLia.Tools.SpotPartsTreeLanguage.EN;
             }
 
-            return ValleLia.Tools.SpotPartsTreeLanguage.J;
+            return ValleLia.Tools.SpotPartsTreeLanguage.JP;
           }
 
           return ValleLia.Application.SpotPartsTreeDefaultLanguage;
@@ -1154,7 +1154,7 @@ namespace ValleLia.Commands.Facility
       // replaces only those languages.
       data.LocalSettings.set_Boolean("SubSetSettings.Remove", true);
 
-      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.J))
+      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.JP))
       {
         data.LocalSettings.set_Boolean("SubSetSettings.ContainsJP", true);
       }
@@ -1163,7 +1163,7 @@ namespace ValleLia.Commands.Facility
         data.LocalSettings.Remove("SubSetSettings.ContainsJP");
       }
 
-      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.SC))
+      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.CN))
       {
         data.LocalSettings.set_Boolean("SubSetSettings.ContainsCN", true);
       }
@@ -1172,7 +1172,7 @@ namespace ValleLia.Commands.Facility
         data.LocalSettings.Remove("SubSetSettings.ContainsCN");
       }
 
-      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.E))
+      if (enables.Contains(ValleLia.Tools.SpotPartsTreeLanguage.EN))
       {
         data.LocalSettings.set_Boolean("SubSetSettings.ContainsEN", true);
       }
@@ -1258,17 +1258,17 @@ namespace ValleLia.Commands.Facility
                 var language = new ValleLia.Tools.PartsID(id).GetPartsLanguage();
                 switch (language)
                 {
-                  case ValleLia.Tools.SpotPartsTreeLanguage.J:
+                  case ValleLia.Tools.SpotPartsTreeLanguage.JP:
                     {
                       containsJP = true;
                       break;
                     }
-                  case ValleLia.Tools.SpotPartsTreeLanguage.SC:
+                  case ValleLia.Tools.SpotPartsTreeLanguage.CN:
                     {
                       containsCN = true;
                       break;
                     }
-                  case ValleLia.Tools.SpotPartsTreeLanguage.E:
+                  case ValleLia.Tools.SpotPartsTreeLanguage.EN:
                     {
                       containsEN = true;
                       break;
@@ -1297,7 +1297,7 @@ namespace ValleLia.Commands.Facility
               var language = new ValleLia.Tools.PartsID(id).GetPartsLanguage();
               switch (language)
               {
-                case ValleLia.Tools.SpotPartsTreeLanguage.J:
+                case ValleLia.Tools.SpotPartsTreeLanguage.JP:
                   {
                     if (containsJP)
                     {
@@ -1305,7 +1305,7 @@ namespace ValleLia.Commands.Facility
                     }
                     break;
                   }
-                case ValleLia.Tools.SpotPartsTreeLanguage.SC:
+                case ValleLia.Tools.SpotPartsTreeLanguage.CN:
                   {
                     if (containsCN)
                     {
@@ -1313,7 +1313,7 @@ namespace ValleLia.Commands.Facility
                     }
                     break;
                   }
-                case ValleLia.Tools.SpotPartsTreeLanguage.E:
+                case ValleLia.Tools.SpotPartsTreeLanguage.EN:
                   {
                     if (containsEN)
                     {
@@ -1348,17 +1348,17 @@ namespace ValleLia.Commands.Facility
             var language = new ValleLia.Tools.PartsID(id).GetPartsLanguage();
             switch (language)
             {
-              case ValleLia.Tools.SpotPartsTreeLanguage.J:
+              case ValleLia.Tools.SpotPartsTreeLanguage.JP:
                 {
                   exec = containsJP;
                   break;
                 }
-              case ValleLia.Tools.SpotPartsTreeLanguage.SC:
+              case ValleLia.Tools.SpotPartsTreeLanguage.CN:
                 {
                   exec = containsCN;
                   break;
                 }
-              case ValleLia.Tools.SpotPartsTreeLanguage.E:
+              case ValleLia.Tools.SpotPartsTreeLanguage.EN:
                 {
                   exec = containsEN;
                   break;

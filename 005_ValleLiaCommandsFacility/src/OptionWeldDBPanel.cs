@@ -519,9 +519,9 @@ namespace ValleLia.Commands.Facility
 		public void ExportSettings(WeldDBSettings setting)
 		{
 			List<SpotPartsTreeLanguage> languages = ValleLia.Application.SpotPartsTreeLanguagePack.GetEnableLanguagePack();
-			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.Japanese, languages.Contains(SpotPartsTreeLanguage.Japanese));
-			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.English, languages.Contains(SpotPartsTreeLanguage.English));
-			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.Chinese, languages.Contains(SpotPartsTreeLanguage.Chinese));
+			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.JP, languages.Contains(SpotPartsTreeLanguage.JP));
+			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.EN, languages.Contains(SpotPartsTreeLanguage.EN));
+			this.weldDBs.set_LanguageFlag(SpotPartsTreeLanguage.CN, languages.Contains(SpotPartsTreeLanguage.CN));
 			setting.Copy(this.weldDBs);
 		}
 
@@ -651,7 +651,7 @@ namespace ValleLia.Commands.Facility
 				{
 					// Stored for each checked pipe under the key "pipe\size". Blank cells that now
 					// hold a value stop being blank only after the next SetList.
-					this.weldDBs.set_WeldDB(weldType, pipe + "\\" + rows[row].ToString(), values[weldType]);
+					this.weldDBs.set_WeldDB((WeldDBSettings.WeldType)weldType, pipe + "\\" + rows[row].ToString(), values[weldType]);
 				}
 			}
 		}
@@ -830,7 +830,7 @@ namespace ValleLia.Commands.Facility
 					int i = 0;
 					do
 					{
-						insertDBItem.WeldDBs[i] = this.weldDBs.get_WeldDB(i, pipeName);
+						insertDBItem.WeldDBs[i] = this.weldDBs.get_WeldDB((WeldDBSettings.WeldType)i, pipeName);
 					}
 					while (++i < 7);
 					bool flag3 = !this.items.ContainsKey(insertDBItem.Size);

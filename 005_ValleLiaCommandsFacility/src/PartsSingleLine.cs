@@ -14,8 +14,6 @@ using ValleLia.Databases;
 using ValleLia.Commands.Fabricate;
 using ValleLia.Entities.General;
 
-using Document = ValleLia.Commands.Parts.Document;
-using TreeMap = ValleLia.Commands.Parts.TreeMap;
 
 
 namespace ValleLia.Commands.Facility

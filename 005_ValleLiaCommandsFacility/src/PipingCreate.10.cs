@@ -882,7 +882,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="id"></param>
         void SetLayerFromLayerID(uint id)
         {
-            Drawing.Layer l = Layers.FindLayer(id);
+            ValleLia.Drawing.Layer l = Layers.FindLayer(id);
             if (l != null && LayerPanel.PurposeMask != null)
             {
                 uint purposeID = l.PurposeID;

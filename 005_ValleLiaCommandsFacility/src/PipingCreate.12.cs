@@ -147,7 +147,7 @@ namespace ValleLia.Commands.Facility
 							Point ZVec1 = ValleLia.Math.Point.ZVector;
 							if (this.CurrentViewport.Normal.IsParallel(ZVec1))
 							{
-								int viewportID = this.CurrentViewportID;
+								uint viewportID = this.CurrentViewportID;
 								if (chamber.IsSingle(viewportID))
 								{
 									entity = chamber;
@@ -858,11 +858,11 @@ namespace ValleLia.Commands.Facility
 			{
 				if (true == item.IsDuctCanvasNecessaryConnectType())
 				{
-					Entities.Facility.Canvas.DefaultCanvasMode = true;
+					ValleLia.Entities.Facility.Canvas.DefaultCanvasMode = true;
 				}
 				else if (true == item.IsDuctCanvasUnnecessaryConnectType())
 				{
-					Entities.Facility.Canvas.DefaultCanvasMode = false;
+					ValleLia.Entities.Facility.Canvas.DefaultCanvasMode = false;
 				}
 			}
 		}

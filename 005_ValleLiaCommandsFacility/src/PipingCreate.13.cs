@@ -55,7 +55,7 @@ namespace ValleLia.Commands.Facility
                 Size conSize;
                 conSize = null;
                 if (panel.IsSelectedConnectSize() == false)
-                    conSize = base.GetSize(false);
+                    conSize = this.GetSize(false);
 
                 // The larger of the panel size and the entity size is used, so the entity size
                 // applies whenever no size is taken from the panel or the panel size is smaller.

@@ -15,7 +15,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Primitives;
 using Point = ValleLia.Math.Point;
-using SizeType = System.Windows.Forms.SizeType;
+using SizeType = ValleLia.Entities.FacilityItems.SizeType;
 
 namespace ValleLia.Commands.Facility
 {

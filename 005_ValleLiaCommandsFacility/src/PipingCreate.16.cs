@@ -889,14 +889,14 @@ namespace ValleLia.Commands.Facility
                 // others centre vertically on the line.
                 if (infomationText != "Duct" && infomationText != "ElDuct")
                 {
-                    textEntity.Placement = Text.Alignment.NearLeading;
-                    textEntity.BaseAlignment = Text.Alignment.Middle;
+                    textEntity.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
+                    textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Middle;
 
                 }
                 else
                 {
-                    textEntity.Placement = Text.Alignment.NearLeading;
-                    textEntity.BaseAlignment = Text.Alignment.NearLeading;
+                    textEntity.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
+                    textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 }
 
                 // テキストが線上の表示範囲に収まらない場合は削除する

@@ -154,7 +154,7 @@ namespace ValleLia.Commands.Facility
                     {
                         string currentShapeType = null;
                         string branchPath = null;
-                        LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, out currentShapeType, out branchPath, new SettingsProvider());
+                        LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, ref currentShapeType, ref branchPath, new SettingsProvider());
 
                         PartsID changeShapePathPartsID = new PartsID(changeShapePath);
 
@@ -242,6 +242,7 @@ namespace ValleLia.Commands.Facility
                                         jointManager.UpdateFromParts();
 
                                         double diffScore = 0;
+                                        int matchCount = 0;
 
                                         ChainedItems chkItem = new ChainedItems();
                                         // The check runs on a copy, so the reshaping below never
@@ -327,7 +328,7 @@ namespace ValleLia.Commands.Facility
                                                                 , ref retID
                                                                 , ref diffScore
                                                                 , true
-                                                                , out _
+                                                                , ref matchCount
                                                         );
                                         if (findResult !=
                                             PartsSubSetJointData.FindResult.OK)
@@ -385,6 +386,7 @@ namespace ValleLia.Commands.Facility
                     jointManager.UpdateFromParts();
 
                     double diffScore = 0;
+                    int matchCount = 0;
 
                     var chainedItems = new ChainedItems();
                     // A cap has a single connection, so attachment 2 of the current fitting is
@@ -400,7 +402,7 @@ namespace ValleLia.Commands.Facility
                         , ref retID
                         , ref diffScore
                         , true
-                        , out _
+                        , ref matchCount
                     ) == PartsSubSetJointData.FindResult.OK)
                     {
                         return true;
@@ -543,7 +545,7 @@ namespace ValleLia.Commands.Facility
                     var preShapePath = "";
                     var preDuctJointData = new SettingsProvider();
 
-                    LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, out preShapeType, out preShapePath, preDuctJointData);
+                    LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, ref preShapeType, ref preShapePath, preDuctJointData);
                     // Picking exactly the stored type again turns it back into the default. The
                     // data matches when every stored key is present with the same value. Extra
                     // keys in the new data are not compared.
@@ -614,7 +616,7 @@ namespace ValleLia.Commands.Facility
                 backupTypePathInfo.ShapePath = "";
                 backupTypePathInfo.ShapeType = "";
                 backupTypePathInfo.DuctJointData = new SettingsProvider();
-                LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, out backupTypePathInfo.ShapeType, out backupTypePathInfo.ShapePath, backupTypePathInfo.DuctJointData);
+                LoadTypePath(changeSubsetID, changeShapeType, changeShapePath, ref backupTypePathInfo.ShapeType, ref backupTypePathInfo.ShapePath, backupTypePathInfo.DuctJointData);
 
                 SaveTypePath(changeSubsetID, changeShapeType, changeShapePath, shapeType, shapePath, ductJointData);
 

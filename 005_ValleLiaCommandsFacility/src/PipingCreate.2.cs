@@ -713,7 +713,7 @@ namespace ValleLia.Commands.Facility
 				}
 
 				contextPanel1 = new PipingCreateContextPanel1( this.panel, this.settingPanel, this.conditionPanel, this.updnPanel, this.angleSettingPanel, this.insulationAndFlowPanel, this.LayerPanel, destination, this.pipeKind );
-				base.SetContextPanel( contextPanel1, true );
+				this.SetContextPanel( contextPanel1, true );
 
 				if ( this.selectPoint.Count != 0 || this.basePointFlag ) {
 					contextPanel1.ButtonClicked += this.Context_ButtonClicked;

@@ -150,7 +150,7 @@ namespace ValleLia.Commands.Facility
                         catch (Exception)
                         {
                         }
-                        if (Entities.FacilityItems.Size.IsPipeType(Entities.FacilityItems.Size.GetSizeType(sizeCategory)))
+                        if (ValleLia.Entities.FacilityItems.Size.IsPipeType(ValleLia.Entities.FacilityItems.Size.GetSizeType(sizeCategory)))
                             list = partsSubSet.GetSizeAll();
                         else if (partsSubSet.HasElPipeSizeList())
                             list = partsSubSet.GetElPipeSizeList();
@@ -203,7 +203,7 @@ namespace ValleLia.Commands.Facility
                                     heightList.Add(valueListItem.Name);
                             }
                         }
-                        if (Entities.FacilityItems.Size.IsElCategory(sizeCategory))
+                        if (ValleLia.Entities.FacilityItems.Size.IsElCategory(sizeCategory))
                             this.panel.HideSingleMode();
                     }
                 }
@@ -261,7 +261,7 @@ namespace ValleLia.Commands.Facility
                 // set.
                 if (reversedSize != null && !reversedSize.IsRefrigerantPipeCategory() && (!ValleLia.Entities.FacilityItems.Size.IsRefrigerantPipeCategory(sizeCategory) && !reversedSize.IsElCategory()) && !ValleLia.Entities.FacilityItems.Size.IsElCategory(sizeCategory))
                 {
-                    Entities.FacilityItems.Size size = reversedSize.ExchangeSizeCategory(Entities.FacilityItems.Size.GetSizeTable(this.DocumentSettings), sizeCategory);
+                    ValleLia.Entities.FacilityItems.Size size = reversedSize.ExchangeSizeCategory(ValleLia.Entities.FacilityItems.Size.GetSizeTable(this.DocumentSettings), sizeCategory);
                     if (size != null)
                     {
                         // Width-only categories take just Value1; the others take width and
@@ -298,14 +298,14 @@ namespace ValleLia.Commands.Facility
                     // mode with materialMode below 2.
                     if (ValleLia.Entities.FacilityItems.Size.IsRectDuctCategory(sizeCategory) || ValleLia.Entities.FacilityItems.Size.IsRectCardboardDuctCategory(sizeCategory) || ValleLia.Entities.FacilityItems.Size.IsElCategory(sizeCategory) && !ValleLia.Entities.FacilityItems.Size.IsElPipeCategory(sizeCategory) && !ValleLia.Entities.FacilityItems.Size.IsElCablePipeCategory(sizeCategory))
                     {
-                        if (this.settingPanel.TargetType == DrawingAccount.TargetKind.Plan || ValleLia.Application.PlanMode && this.materialMode < 2)
+                        if (this.settingPanel.TargetType == PipingCreateSettingPanel.DuctTargetType.Plan || ValleLia.Application.PlanMode && this.materialMode < 2)
                         {
                             this.settingPanel.VerticalAlignment = 2;
                             this.settingPanel.LevelUpAlignment = 2;
                             this.settingPanel.EditLevelUpHeight = false;
                         }
                     }
-                    else if (this.settingPanel.TargetType == DrawingAccount.TargetKind.Plan || ValleLia.Application.PlanMode && this.materialMode < 2)
+                    else if (this.settingPanel.TargetType == PipingCreateSettingPanel.DuctTargetType.Plan || ValleLia.Application.PlanMode && this.materialMode < 2)
                     {
                         this.settingPanel.VerticalAlignment = 0;
                         this.settingPanel.LevelUpAlignment = 1;

@@ -390,7 +390,7 @@ public partial class PipingCreate : FacilityCommand
 						}
 						uint pCID = connectID;
 						ContainerNode inNode = null;
-						if (container.GetVerticalRouteNode(ref pCID, pH, inErrorSurface: false, ref inNode))
+						if (container.GetVerticalRouteNode(ref pCID, pH, false, ref inNode))
 						{
 							connectID = pCID;
 							connectNo = 0;
@@ -770,7 +770,7 @@ public partial class PipingCreate : FacilityCommand
 							}
 							uint pCID2 = endConnectID;
 							ContainerNode inNode2 = null;
-							if (endContainer.GetVerticalRouteNode(ref pCID2, nodePoint, inErrorSurface: false, ref inNode2))
+							if (endContainer.GetVerticalRouteNode(ref pCID2, nodePoint, false, ref inNode2))
 							{
 								endConnectID = pCID2;
 								endConnectNo = 0;
@@ -883,7 +883,7 @@ public partial class PipingCreate : FacilityCommand
 									direction = false;
 								}
 							}
-							bool routeSet = SetRoute(routeBasePoint, startPoint, 0u, 0, inUseDelegate: true, routeDirection, selectedPoint, ref routeDuplicationStatus, null);
+							bool routeSet = SetRoute(routeBasePoint, startPoint, 0u, 0, true, routeDirection, selectedPoint, ref routeDuplicationStatus, null);
 							// If the riser failed and only a stand-alone container is left, the
 							// whole step is rejected.
 							if (!routeSet && (!string.IsNullOrEmpty(shapeType) || string.IsNullOrEmpty(changeShapeType)))

@@ -556,7 +556,7 @@ namespace ValleLia.Commands.Facility
                 this.CancelSpuit();
                 this.LayerPanel.SpuitButtonChecked = false;
             } else {
-                this.StartSpuit("SpuitTextToLayer", "参照する要素を選択します");
+                this.StartSpuit("SpuitTextToLayer", "参照する要素を選択します", null);
                 this.LayerPanel.SpuitButtonChecked = true;
             }
         }
@@ -595,7 +595,7 @@ namespace ValleLia.Commands.Facility
                 this.CancelSpuit();
                 this.panel.SpoitButtonChecked = false;
             } else {
-                this.StartSpuit("SpuitTextToSize", "参照する要素を選択します");
+                this.StartSpuit("SpuitTextToSize", "参照する要素を選択します", null);
                 this.panel.SpoitButtonChecked = true;
             }
         }
@@ -606,7 +606,7 @@ namespace ValleLia.Commands.Facility
                 this.CancelSpuit();
                 this.heightPanel.SpoitButtonChecked = false;
             } else {
-                this.StartSpuit("SpuitTextToHeight", "参照する要素を選択します");
+                this.StartSpuit("SpuitTextToHeight", "参照する要素を選択します", null);
                 this.heightPanel.SpoitButtonChecked = true;
             }
         }

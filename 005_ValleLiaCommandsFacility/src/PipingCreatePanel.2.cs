@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Facility
             int size2Offset = 0;
             if (drawingMode == (int)DrawingMode.MODE_PLAN)
             {
-                if (materialMode == (int)MaterialMode.MODE_CABLE)
+                if (materialMode == (int)MaterialModes.MODE_CABLE)
                 {
                     // For cable in plan mode the width is 1/8 + 1/4 + 1 of the unit, using integer
                     // division. With a unit of 600 that is 75 + 150 + 600 = 825.
@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Facility
                 // Only the electrical drawing mode with a material from cable through wire hanger
                 // gets the extra width. Every other case keeps size2Offset at 0, so the width and
                 // location changes that add it below do nothing.
-                if (drawingMode == (int)DrawingMode.MODE_EL && materialMode >= (int)MaterialMode.MODE_CABLE && materialMode <= (int)MaterialMode.MODE_EL_WIRE_HANGER)
+                if (drawingMode == (int)DrawingMode.MODE_EL && materialMode >= (int)MaterialModes.MODE_CABLE && materialMode <= (int)MaterialModes.MODE_EL_WIRE_HANGER)
                 {
                     // One sixth of the unit, by integer division. With a unit of 600 that gives
                     // 100, which widens the panel and the combo boxes that take size2Offset.
@@ -260,7 +260,7 @@ namespace ValleLia.Commands.Facility
             this.drawingMode = drawingMode;
 
             // 平面図ダイアログから呼び出された状態
-            this.planMode = (this.materialMode < (int)MaterialMode.MODE_CABLE && planMode);
+            this.planMode = (this.materialMode < (int)MaterialModes.MODE_CABLE && planMode);
 
             // タブが切り替わるとサイズが変動するので、高さにあわせる
             this.Height = this.MinimumSize.Height;
@@ -291,15 +291,15 @@ namespace ValleLia.Commands.Facility
             ValleLia.Application.ToolTip.Set(this.whSelectButton, "PipingCreate.WHChange_ElBusduct", 2);
             ValleLia.Application.ToolTip.Set(this.flatButtonCableSelect, "ケーブルの追加", "敷設するケーブルの材料を選択します。", 2);
 
-            if (materialMode == (int)MaterialMode.MODE_CABLE)
+            if (materialMode == (int)MaterialModes.MODE_CABLE)
             {
                 ValleLia.Application.ToolTip.Set(this.flatButtonCableCalc, "電線管サイズの計算", "電線管に敷設したケーブルに併せて、管サイズを計算します。", 2);
             }
-            else if (materialMode == (int)MaterialMode.MODE_EL_CABLE_RACK)
+            else if (materialMode == (int)MaterialModes.MODE_EL_CABLE_RACK)
             {
                 ValleLia.Application.ToolTip.Set(this.flatButtonCableCalc, "ケーブルラックサイズの計算", "ケーブルラックに敷設したケーブルに併せて、ラックサイズを計算します。", 2);
             }
-            else if (materialMode == (int)MaterialMode.MODE_REFRIGERANT_PIPE)
+            else if (materialMode == (int)MaterialModes.MODE_REFRIGERANT_PIPE)
             {
                 ValleLia.Application.ToolTip.Set(this.ductulatorButton, "フローメジャー", "配管のサイズを求めます。", 2);
                 ValleLia.Application.ToolTip.Set(this.refrigerantPipeSizeflatButton, "冷媒サイズの設定", "冷媒サイズの追加、変更及び表示方法の設定を行います。", 2);
@@ -308,7 +308,7 @@ namespace ValleLia.Commands.Facility
                     this.ductulatorButton.Visible = false;
                 }
             }
-            else if (materialMode == (int)MaterialMode.MODE_DUCT)
+            else if (materialMode == (int)MaterialModes.MODE_DUCT)
             {
                 ValleLia.Application.ToolTip.Set(this.ductulatorButton, "ダクチュレーター", "ダクトのサイズを求めます。", 2);
                 this.whChangeButton.Visible = true;
@@ -338,7 +338,7 @@ namespace ValleLia.Commands.Facility
             // Every material other than refrigerant pipe and duct is treated as electrical here.
             // Parts-subset controls are hidden first, and the cable-type branches below make some
             // of them visible again, so this block must run before those branches.
-            if (materialMode != (int)MaterialMode.MODE_REFRIGERANT_PIPE && materialMode != (int)MaterialMode.MODE_DUCT)
+            if (materialMode != (int)MaterialModes.MODE_REFRIGERANT_PIPE && materialMode != (int)MaterialModes.MODE_DUCT)
             {
                 ductulatorButton.Visible = false;
                 this.whChangeButton.Visible = true;
@@ -371,7 +371,7 @@ namespace ValleLia.Commands.Facility
                 }
             }
 
-            if (materialMode == (int)MaterialMode.MODE_CABLE)
+            if (materialMode == (int)MaterialModes.MODE_CABLE)
             {
                 this.partsSubSetLabel.Visible = true;
                 this.partsSubSetComboBox.Visible = true;
@@ -392,13 +392,13 @@ namespace ValleLia.Commands.Facility
                     rackCoverTypeComboBox.Visible = true;
                 }
             }
-            else if (materialMode == (int)MaterialMode.MODE_PIPING)
+            else if (materialMode == (int)MaterialModes.MODE_PIPING)
             {
                 this.partsSubSetLabel.Visible = true;
                 this.partsSubSetComboBox.Visible = true;
                 this.sideCoverVectorComboBox.Location = new Point(this.sideCoverVectorComboBox.Location.X, this.partsSubSetComboBox.Bottom);
             }
-            else if (materialMode == (int)MaterialMode.MODE_EL_CABLE_RACK)
+            else if (materialMode == (int)MaterialModes.MODE_EL_CABLE_RACK)
             {
                 this.partsSubSetLabel.Visible = true;
                 this.partsSubSetComboBox.Visible = true;
@@ -407,7 +407,7 @@ namespace ValleLia.Commands.Facility
                 Point p = new Point(this.size2Label.Left + ((this.size1ComboBox.Right - this.size1ComboBox.Right)), this.size1ComboBox.Top);
                 this.flatButtonCableCalc.Location = p;
             }
-            else if (materialMode == (int)MaterialMode.MODE_EL_WIRE_HANGER)
+            else if (materialMode == (int)MaterialModes.MODE_EL_WIRE_HANGER)
             {
                 this.wiringMaterialValueBox.Visible = true;
                 this.wiringMaterialConfigureButton.Visible = true;
@@ -418,7 +418,7 @@ namespace ValleLia.Commands.Facility
             // The cable row takes the dropper's current row, and the dropper then moves up to the
             // parts-subset row. The order matters: reversing these steps would place the cable row
             // on the dropper's new position.
-            if (materialMode == (int)MaterialMode.MODE_CABLE || materialMode == (int)MaterialMode.MODE_EL_CABLE_RACK)
+            if (materialMode == (int)MaterialModes.MODE_CABLE || materialMode == (int)MaterialModes.MODE_EL_CABLE_RACK)
             {
                 // ケーブル用の配置を行う
                 this.flatButtonCableSelect.Top = this.spoitButton.Top;
@@ -428,7 +428,7 @@ namespace ValleLia.Commands.Facility
                 this.flatButtonCableCalc.Visible = true;
                 this.spoitButton.Top = this.partsSubSetComboBox.Top;
 
-                if (materialMode == (int)MaterialMode.MODE_CABLE)
+                if (materialMode == (int)MaterialModes.MODE_CABLE)
                 {
                     // For cable, the parts-subset pair moves down one combo height. The combo box
                     // is then cut to 12/20 of its width, with integer division first, so 500
@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Facility
             }
 
             // 電線管は敷設方法も指定があるので、それを入れるスペースを作る
-            if ((drawingMode == (int)DrawingMode.MODE_EL && materialMode > (int)MaterialMode.MODE_CABLE && materialMode <= (int)MaterialMode.MODE_EL_WIRE_HANGER) || materialMode == (int)MaterialMode.MODE_CABLE)
+            if ((drawingMode == (int)DrawingMode.MODE_EL && materialMode > (int)MaterialModes.MODE_CABLE && materialMode <= (int)MaterialModes.MODE_EL_WIRE_HANGER) || materialMode == (int)MaterialModes.MODE_CABLE)
             {
                 // Each offset moves its control so that its right edge sits 3 DPI-scaled pixels
                 // inside the panel's right edge. The configure button reuses the dropper's offset,
@@ -552,7 +552,7 @@ namespace ValleLia.Commands.Facility
                     this.spoitButton.Location = this.partsSubSetConfigureButton.Location;
                 }
             }
-            else if (this.drawingMode == (int)DrawingMode.MODE_PLAN && materialMode == (int)MaterialMode.MODE_CABLE)
+            else if (this.drawingMode == (int)DrawingMode.MODE_PLAN && materialMode == (int)MaterialModes.MODE_CABLE)
             {
                 {
                     // The checkbox is right-aligned with the cable select button. The dropper then
@@ -596,7 +596,7 @@ namespace ValleLia.Commands.Facility
             {
                 // ダクトか配管の選択ボタンを設置する
                 this.flatComboBoxPipeOrDuct.Visible = true;
-                if (materialMode == (int)MaterialMode.MODE_DUCT)
+                if (materialMode == (int)MaterialModes.MODE_DUCT)
                 {
                     // Index 0 is always the current material, so Selected = 0 matches the mode the
                     // panel was opened with.

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using SpreadsheetGear;
 using static ValleLia.Application;
-using ValleLia.Application.Properties;
-using ValleLia.Application.Commands;
 using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
@@ -175,7 +173,7 @@ namespace ValleLia.Commands.Facility
 		}
 
 		// 冷媒配管のサイズ一覧をセットする
-		public void SetRefrigerantPipeSizeList(RefrigerantSizeSetting refrigerantSizeSetting)
+		public void SetRefrigerantPipeSizeList(Tools.RefrigerantSizeSetting refrigerantSizeSetting)
 		{
 			this.refrigerantSizeSetting = refrigerantSizeSetting;
 
@@ -186,7 +184,7 @@ namespace ValleLia.Commands.Facility
 				for (int i = 0; i < this.refrigerantSizeSetting.Count; i++)
 				{
 					string nameText = " ";
-					RefrigerantSizeItem item = new RefrigerantSizeItem(this.refrigerantSizeSetting.get_NameTextWithParenthesis(i) + nameText + this.refrigerantSizeSetting.get_SizeText(i), this.refrigerantSizeSetting.get_ToolTipText(i), this.refrigerantSizeSetting.get_Item(i));
+					RefrigerantSizeItem item = new RefrigerantSizeItem(this.refrigerantSizeSetting.get_NameTextWithParenthesis(i) + nameText + this.refrigerantSizeSetting.get_SizeText(i), this.refrigerantSizeSetting[i], this.refrigerantSizeSetting.get_Item(i));
 					this.sizeRefrigerantPipeComboBox.Items.Add(item);
 					Size size = TextRenderer.MeasureText(item.Name, this.sizeRefrigerantPipeComboBox.Font);
 					if (sizeMax.Width < size.Width)
@@ -815,7 +813,7 @@ namespace ValleLia.Commands.Facility
 				}
 			}
 
-			RefrigerantSizeSetting refrigerantSizeSetting = this.refrigerantSizeSetting;
+			Tools.RefrigerantSizeSetting refrigerantSizeSetting = this.refrigerantSizeSetting;
 
 			if (refrigerantSizeSetting != null)
 			{
@@ -828,7 +826,7 @@ namespace ValleLia.Commands.Facility
 					// This leading indent differs from the name-and-size text of listed items,
 					// which sets the added entry apart.
 					string nameText = "    ";
-					RefrigerantSizeItem item = new RefrigerantSizeItem(nameText + this.refrigerantSizeSetting.get_SizeText(info, isTriple), refrigerantSizeSetting.get_ToolTipText(info, isTriple), info);
+					RefrigerantSizeItem item = new RefrigerantSizeItem(nameText + this.refrigerantSizeSetting.get_SizeText(info, isTriple), refrigerantSizeSetting[info, isTriple], info);
 					this.sizeRefrigerantPipeComboBox.Items.Insert(0, item);
 					Size size = TextRenderer.MeasureText(item.Name, this.sizeRefrigerantPipeComboBox.Font);
 					if (this.sizeRefrigerantPipeComboBox.DropDownWidth < size.Width)

@@ -708,7 +708,7 @@ namespace ValleLia.Commands.Facility
                 return;
             }
 
-            if (!Size.IsElBusductCategory(this.sizeType))
+            if (!ValleLia.Entities.FacilityItems.Size.IsElBusductCategory(this.sizeType))
             {
                 GC.KeepAlive(this);
                 return;
@@ -812,7 +812,7 @@ namespace ValleLia.Commands.Facility
             bool flag = false;
             // Rack, duct and raceway size codes use swapped size boxes. Busduct and other codes do
             // not.
-            if (Size.IsElRackCategory(sizeType) || Size.IsElDuctCategory(sizeType) || Size.IsElLacewayCategory(sizeType))
+            if (ValleLia.Entities.FacilityItems.Size.IsElRackCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElDuctCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElLacewayCategory(sizeType))
             {
                 flag = true;
             }
@@ -830,7 +830,7 @@ namespace ValleLia.Commands.Facility
         public bool IsSwapSize1ToSize2(string sizeType, double size1, double size2)
         {
             bool flag = false;
-            if (Size.IsElRackCategory(sizeType) || Size.IsElDuctCategory(sizeType))
+            if (ValleLia.Entities.FacilityItems.Size.IsElRackCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElDuctCategory(sizeType))
             {
                 // For rack and duct, a swap is needed when size 1 is smaller than size 2, for
                 // example 100 and 200 need it while 200 and 100 do not.
@@ -839,7 +839,7 @@ namespace ValleLia.Commands.Facility
                     flag = true;
                 }
             }
-            else if (Size.IsElLacewayCategory(sizeType))
+            else if (ValleLia.Entities.FacilityItems.Size.IsElLacewayCategory(sizeType))
             {
                 // For raceway, the swap is needed whenever size 1 is anything other than 40.
                 if (size1 != 40)

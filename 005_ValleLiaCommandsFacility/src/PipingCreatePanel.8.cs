@@ -20,6 +20,26 @@ namespace ValleLia.Commands.Facility
         #region サイズ，指定のパス取得
 
         /// <summary>
+        /// 指定したIDの資材サブセットのパスを取得します．見つからないときは空文字を返します．
+        /// </summary>
+        /// <param name="partsSubSetID">資材サブセットのID</param>
+        string GetPartsSubSetPath(uint partsSubSetID)
+        {
+            if (this.partsSubSetComboBox.Items != null)
+            {
+                foreach (var key in this.partsSubSetComboBox.GetSortPaths())
+                {
+                    PartsSubSet subSet = this.partsSubSetComboBox.Items[key] as PartsSubSet;
+                    if (subSet != null && subSet.ID == partsSubSetID)
+                    {
+                        return key;
+                    }
+                }
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
         /// 指定したサイズカテゴリから，資材サブセットのパスを取得します．
         /// </summary>
         /// <param name="sizeCategory"></param>

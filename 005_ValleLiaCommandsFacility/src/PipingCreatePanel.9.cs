@@ -725,7 +725,7 @@ namespace ValleLia.Commands.Facility
 			}
 			try
 			{
-				this.DisposeManaged();
+				this.DisposeComponents();
 			}
 			finally
 			{

@@ -421,6 +421,8 @@ namespace ValleLia.Commands.Facility
             Hood = 3,
             DuctBranch = 4,
             DuctBump = 5,
+            /// <summary>平面図の作図対象（PipingCreate が平面図の位置合わせを選ぶときに比べます。ここで設定するものはありません）</summary>
+            Plan = 6,
         }
 
         protected override void Dispose(bool disposing)

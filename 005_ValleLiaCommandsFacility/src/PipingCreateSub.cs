@@ -746,7 +746,7 @@ namespace ValleLia.Commands.Facility
                         {
                             for (int i = 0; i < joints.Count; i++)
                             {
-                                var folders = joints[i].GetPartsFolders();
+                                var folders = joints[i].GetPartsFolders(true);
                                 if (folders != null && folders.Count > 0)
                                 {
                                     foreach (var folder in folders)

@@ -199,7 +199,7 @@ namespace ValleLia.Commands.Facility
 				// change the text box and raise TextChanged, which may fire PanelChanged.
 				if (ret < 0.0)
 					this.textBoxWithUnitPitch.ValueDouble = -ret;
-				return Math.Abs(ret);
+				return System.Math.Abs(ret);
 			}
 			set
 			{

@@ -489,7 +489,7 @@ namespace ValleLia.Commands.Facility
 					while (info.BackMode == PipingCreateBackMode.UndoOnly);
 				}
 
-				if (info.BackMode == PipingCreateBackMode.Undo)
+				if (info.BackMode == PipingCreateBackMode.UndoRubber)
 				{
 					if (FlushCount > 0)
 					{

@@ -1864,12 +1864,12 @@ namespace ValleLia.Commands.Facility
 
     private string InImageComboBoxSymbolText(string text)
     {
-      return string.IsNullOrEmpty(text) ? "" : Application.PurposeList.SymbolKeyNameToLanguageName(Application.PurposeList.SymbolSubSetNameToListName(text));
+      return string.IsNullOrEmpty(text) ? "" : ValleLia.Tools.PurposeList.SymbolKeyNameToLanguageName(ValleLia.Tools.PurposeList.SymbolSubSetNameToListName(text));
     }
 
     private string OutImageComboBoxSymbolText(string text)
     {
-      return string.IsNullOrEmpty(text) ? "" : Application.PurposeList.ListNameToSymbolSubSetName(Application.PurposeList.LanguageNameToSymbolKeyName(text));
+      return string.IsNullOrEmpty(text) ? "" : ValleLia.Tools.PurposeList.ListNameToSymbolSubSetName(ValleLia.Tools.PurposeList.LanguageNameToSymbolKeyName(text));
     }
 
     private Boolean IsPipe()

@@ -53,7 +53,7 @@ namespace ValleLia.Commands.Facility
 			selectEntity.EnabledSelectModule = false;
 			this.selectEntity.SelectMode = SelectEntity.SelectModeFlags.OnlyEntity;
 			panel = new PurposeMarkEditPanel();
-			AddPanel(panel, ContextFormInitialCommand.ModifyEntity);
+			AddPanel(panel);
 			panel.PanelChanged += new EventHandler(Panel_Changed);
 			panel.ResetClicked += new EventHandler(Panel_Reset);
 			trackers = new List<Tracker>();

@@ -131,7 +131,7 @@ namespace ValleLia.Commands.Facility {
     /// </summary>
     public void SetTree(List<System.Tuple<string, StringCollection>> usednames, StringCollection checkedNames) {
       treeView.Nodes.Clear();
-      treeView.ImageList = Images.CreateSmallIconList("Folder", "File");
+      treeView.ImageList = Images.CreateSmallIconList(new string[] { "Folder", "File" });
       if (usednames == null) {
         return;
       }

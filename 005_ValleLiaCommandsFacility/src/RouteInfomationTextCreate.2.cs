@@ -17,8 +17,6 @@ using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;
 using ValleLia.Commands.Fabricate;
 using static ValleLia.Application;
-using ValleLia.Application.Config;
-using ValleLia.Application.Utils;
 using ValleLia.Tools;
 
 using MessageFunction = ValleLia.Application.Message.Stock;
@@ -752,7 +750,7 @@ namespace ValleLia.Commands.Facility
 									// next text there is pushed past this one; otherwise a new
 									// entry starts with this text's corner and size.
 									Point ptSizeMod = edgePts[3] - edgePts[0];
-									offsetInfoItemTemp.Offset.op_AdditionAssignment(ptSizeMod);
+									offsetInfoItemTemp.Offset += ptSizeMod;
 								}
 								else
 								{

@@ -458,7 +458,7 @@ namespace ValleLia.Commands.Facility
 
             // Rows are added in dictionary order and then sorted by the parts tree, so the display
             // order does not depend on the order in which settings were added.
-            Dictionary<string, SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
+            Dictionary<string, Tools.SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
             if (hots.Count > 0)
             {
                 foreach (string id in hots.Keys)
@@ -468,7 +468,7 @@ namespace ValleLia.Commands.Facility
                 this.dataGridViewHot.Sort(new RowIndexComparer(this.sheets));
             }
 
-            Dictionary<string, SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
+            Dictionary<string, Tools.SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
             if (colds.Count > 0)
             {
                 foreach (string id in colds.Keys)
@@ -493,7 +493,7 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         /// <param name="dataGridView">設定データを追加するデータグリッドビュー</param>
         /// <param name="ens">配管情報</param>
-        protected void AddData(System.Windows.Forms.DataGridView dataGridView, SayaPipeSetting ens)
+        protected void AddData(System.Windows.Forms.DataGridView dataGridView, Tools.SayaPipeSetting ens)
         {
             // A setting whose pipe part is no longer found in the sheets is skipped silently. It
             // stays in the settings but gets no row, so it cannot be edited or deleted from this
@@ -602,7 +602,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="optionFolder">さや管オプション部材のフォルダ</param>
         /// <param name="length">控除長さ</param>
         /// <param name="dic">追加先の設定</param>
-        private void AddPipe(PartsFolder pipeFolder, PartsFolder sayaFolder, PartsFolder optionFolder, double length, Dictionary<string, SayaPipeSetting> dic)
+        private void AddPipe(PartsFolder pipeFolder, PartsFolder sayaFolder, PartsFolder optionFolder, double length, Dictionary<string, Tools.SayaPipeSetting> dic)
         {
             // Nothing is added without a pipe folder or a target dictionary; missing sleeve and
             // option folders only leave those IDs unset.
@@ -618,7 +618,7 @@ namespace ValleLia.Commands.Facility
                 if (dic.ContainsKey(pipeItem.PartsID.FullID))
                     continue;
 
-                SayaPipeSetting setting = new SayaPipeSetting();
+                Tools.SayaPipeSetting setting = new Tools.SayaPipeSetting();
                 setting.PipeID = pipeItem.PartsID;
 
                 // さや管の ID を取得
@@ -676,7 +676,7 @@ namespace ValleLia.Commands.Facility
             if (dataGridView.SelectedCells == null || dataGridView.SelectedCells.Count == 0)
 		        return;
 
-            SayaPipeSetting ens = dataGridView.Rows[dataGridView.SelectedCells[0].RowIndex].Tag as SayaPipeSetting;
+            Tools.SayaPipeSetting ens = dataGridView.Rows[dataGridView.SelectedCells[0].RowIndex].Tag as Tools.SayaPipeSetting;
 		    if (ens == null)
 		        return;
 
@@ -697,7 +697,7 @@ namespace ValleLia.Commands.Facility
 		        ens.Subtractions = dlg.Length;
 		    }
 
-		    Dictionary<string, SayaPipeSetting> dic;
+		    Dictionary<string, Tools.SayaPipeSetting> dic;
 		    // Index 0 is the first tab, which holds the cold-water grid, so the setting is written
 		    // back into Colds.
 		    if (this.tabControl.SelectedIndex == 0)
@@ -720,7 +720,7 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 追加ボタンのクリックイベントハンドラ
         /// </summary>
-        public void buttonAdd_Click(Dictionary<string, SayaPipeSetting> dic)
+        public void buttonAdd_Click(Dictionary<string, Tools.SayaPipeSetting> dic)
 		{
             // The add dialog is modal; rows are added only on OK.
             SayaPipeSettingAddDialog dlg = new SayaPipeSettingAddDialog(sheets);
@@ -731,7 +731,7 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 削除ボタンのクリックイベントハンドラ
         /// </summary>
-        public void buttonDel_Click(System.Windows.Forms.DataGridView dataGridView, Dictionary<string, SayaPipeSetting> dic)
+        public void buttonDel_Click(System.Windows.Forms.DataGridView dataGridView, Dictionary<string, Tools.SayaPipeSetting> dic)
 		{
             // Row indexes are collected without duplicates, because several selected cells can
             // belong to the same row.
@@ -747,7 +747,7 @@ namespace ValleLia.Commands.Facility
             // indexes still waiting to be removed.
             for (int i = list.Count - 1; i >= 0; i--)
             {
-                SayaPipeSetting ens = dataGridView.Rows[list[i]].Tag as SayaPipeSetting;
+                Tools.SayaPipeSetting ens = dataGridView.Rows[list[i]].Tag as Tools.SayaPipeSetting;
                 if (ens != null)
                 {
                     // The settings entry and the grid row are removed together. A row without a
@@ -798,7 +798,7 @@ namespace ValleLia.Commands.Facility
 		{
             // The dictionary is changed in place by the add dialog and then assigned back through
             // the setter.
-            Dictionary<string, SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
+            Dictionary<string, Tools.SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
             buttonAdd_Click(hots);
             this.sayaPipeSettings.Hots = hots;
 
@@ -810,7 +810,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void buttonAddCold_Click(object sender, System.EventArgs e)
 		{
-            Dictionary<string, SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
+            Dictionary<string, Tools.SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
             buttonAdd_Click(colds);
             this.sayaPipeSettings.Colds = colds;
 
@@ -838,7 +838,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void buttonDelHot_Click(object sender, System.EventArgs e)
 		{
-            Dictionary<string, SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
+            Dictionary<string, Tools.SayaPipeSetting> hots = this.sayaPipeSettings.Hots;
             buttonDel_Click(this.dataGridViewHot, hots);
             this.sayaPipeSettings.Hots = hots;
 		}
@@ -848,7 +848,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void buttonDelCold_Click(object sender, System.EventArgs e)
 		{
-            Dictionary<string, SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
+            Dictionary<string, Tools.SayaPipeSetting> colds = this.sayaPipeSettings.Colds;
             buttonDel_Click(this.dataGridViewCold, colds);
             this.sayaPipeSettings.Colds = colds;
 		}
@@ -1045,8 +1045,8 @@ namespace ValleLia.Commands.Facility
                 else if (rowY == null)
                     return 1;
 
-                SayaPipeSetting settingX = rowX.Tag as SayaPipeSetting;
-                SayaPipeSetting settingY = rowY.Tag as SayaPipeSetting;
+                Tools.SayaPipeSetting settingX = rowX.Tag as Tools.SayaPipeSetting;
+                Tools.SayaPipeSetting settingY = rowY.Tag as Tools.SayaPipeSetting;
                 if (settingX != null && settingY != null)
                 {
                     PartsItem partsItemX = this.sheets.GetPartsItem(settingX.PipeID);

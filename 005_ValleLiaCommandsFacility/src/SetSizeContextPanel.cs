@@ -28,11 +28,11 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         bool initializing;
 
-        RefrigerantSizeSetting refrigerantSetting;
+        Tools.RefrigerantSizeSetting refrigerantSetting;
 
         SetSizePanel panel;
 
-        public SetSizeContextPanel(bool ductMode, RefrigerantSizeSetting refrigerantSetting,
+        public SetSizeContextPanel(bool ductMode, Tools.RefrigerantSizeSetting refrigerantSetting,
             SetSizePanel panel)
         {
             InitializeComponent();
@@ -151,7 +151,7 @@ namespace ValleLia.Commands.Facility
 
         #region パブリック メソッド
 
-        public void SetRefrigerantSetting(RefrigerantSizeSetting setting)
+        public void SetRefrigerantSetting(Tools.RefrigerantSizeSetting setting)
         {
             this.refrigerantSetting = setting;
             SetPanel();

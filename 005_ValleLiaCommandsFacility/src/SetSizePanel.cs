@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Facility
         private System.ComponentModel.IContainer components = null;
 
         private bool ductMode;
-        private RefrigerantSizeSetting refrigerantSetting;
+        private Tools.RefrigerantSizeSetting refrigerantSetting;
         private int pipeIndex;
         private int copperRefrigerantPipeIndex;
         private int refrigerantPipeIndex;
@@ -46,7 +46,7 @@ namespace ValleLia.Commands.Facility
 
         #endregion フィールド
 
-        public SetSizePanel(bool ductMode, RefrigerantSizeSetting refrigerantSetting)
+        public SetSizePanel(bool ductMode, Tools.RefrigerantSizeSetting refrigerantSetting)
         {
             try
             {
@@ -699,7 +699,7 @@ namespace ValleLia.Commands.Facility
         /// before the setting is replaced, then each row is tried until one gives the same three
         /// sizes. If none matches, the loop ends on the last row, the "サイズ未定" entry.
         /// </summary>
-        public void SetRefrigerantSetting(RefrigerantSizeSetting setting)
+        public void SetRefrigerantSetting(Tools.RefrigerantSizeSetting setting)
         {
             double key1 = this.Size1;
             double key2 = this.Size2;

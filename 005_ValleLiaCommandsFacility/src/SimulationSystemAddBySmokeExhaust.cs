@@ -124,7 +124,7 @@ namespace ValleLia.Commands.Facility
             uint fireSectionID = 0;
             foreach (uint smokeExhaustAreaID in this.argSmokeExhaustAreaIds)
             {
-                ValleLia.Drawing.SmokeExhaustArea smokeExhaustArea = this.Database.SmokeExhaustAreas[smokeExhaustAreaID];
+                ValleLia.Tools.SmokeExhaustArea smokeExhaustArea = this.Database.SmokeExhaustAreas[smokeExhaustAreaID];
                 if (smokeExhaustArea != null)
                 {
                     fireSectionID = smokeExhaustArea.GroupID;
@@ -378,7 +378,7 @@ namespace ValleLia.Commands.Facility
                 {
                     continue;
                 }
-                ValleLia.Drawing.SmokeExhaustArea smokeExhaustArea = facilityEntity.Database.SmokeExhaustAreas[diffuser1.SmokeExhaustAreaID];
+                ValleLia.Tools.SmokeExhaustArea smokeExhaustArea = facilityEntity.Database.SmokeExhaustAreas[diffuser1.SmokeExhaustAreaID];
                 if (smokeExhaustArea == null)
                 {
                     continue;

@@ -53,7 +53,7 @@ namespace ValleLia.Commands.Facility
         private bool sizeChange;
         private bool sizeChange_RefrigerantSize;
         private bool sizeChange_KyodoKytecBusDuct;
-        private RefrigerantSizeSetting refrigerantSizeSetting;
+        private Tools.RefrigerantSizeSetting refrigerantSizeSetting;
         private string layerName;
         private PartsSubSet subset;
         private List<Tuple<WiringMaterialInfo, string>> cables;
@@ -154,7 +154,7 @@ namespace ValleLia.Commands.Facility
         public double Size2 { get{ return this.comboBoxWithUnitSize2.ValueDouble; } set { if(value > 0){ this.comboBoxWithUnitSize2.ValueDouble = value; } else {this.comboBoxWithUnitSize2.Value = "";}}}
         public double Size3 { get{ return this.comboBoxWithUnitSize3.ValueDouble; } set { if(value > 0){ this.comboBoxWithUnitSize3.ValueDouble = value; } else {this.comboBoxWithUnitSize3.Value = "";}}}
         public string BusductSize { get { BusductSizeInfo info = GetChangeToBusductSizeInfo(); if(info == null) { return ""; } return info.Name; } }
-        public RefrigerantSizeSetting RefrigerantSizeSetting { get { return refrigerantSizeSetting; } }
+        public Tools.RefrigerantSizeSetting RefrigerantSizeSetting { get { return refrigerantSizeSetting; } }
 
         public string SizeType { get { return sizeType; } }
         public string PropertyName1 { get { return propertyName1; } }
@@ -690,7 +690,7 @@ namespace ValleLia.Commands.Facility
             this.sizeChange = false;
         }
 
-        public void SetRefrigerantSizeList(RefrigerantSizeSetting setting, string sizeType,
+        public void SetRefrigerantSizeList(Tools.RefrigerantSizeSetting setting, string sizeType,
             double size1, string propertyName1,
             double size2, string propertyName2,
             double size3, string propertyName3,
@@ -1513,7 +1513,7 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         void ReplaceSizeControl()
         {
-            RefrigerantSizeSetting setting = this.refrigerantSizeSetting;
+            Tools.RefrigerantSizeSetting setting = this.refrigerantSizeSetting;
             if (setting != null && setting.IsGasSizeFirst() == false)
             {
                 if (IsSize3Visible() == true)

@@ -56,7 +56,7 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 副排煙エリア設定
         /// </summary>
-        private SmokeExhaustAreaSetting smokeExhaustAreaSetting;
+        private Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting;
 
         /// <summary>
         /// エンティティキー
@@ -88,7 +88,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="entityKey">エンティティキー</param>
         /// <param name="smokeExhaustAreaId">副排煙エリアID</param>
         /// <param name="selectedAdjacentAreaId">選択されている隣エリアID</param>
-        public SmokeExhaustAreaAdjacentSettingDropDown(SimulationPanel simulationPanel, SmokeExhaustAreaSetting smokeExhaustAreaSetting, EntityKey entityKey, uint smokeExhaustAreaId, uint selectedAdjacentAreaId)
+        public SmokeExhaustAreaAdjacentSettingDropDown(SimulationPanel simulationPanel, Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting, EntityKey entityKey, uint smokeExhaustAreaId, uint selectedAdjacentAreaId)
         {
             InitializeComponent();
             DpiHelper.SetupDefaultFont(this);
@@ -437,7 +437,7 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 指定した副排煙エリアが設定されているSmokeExhaustAreaSettingのSmokeExhaustAreaのUpdateされた構造を返す
         /// </summary>
-        public SmokeExhaustAreaSetting GetUpdateSmokeExhaustAreaSetting()
+        public Tools.SmokeExhaustAreaSetting GetUpdateSmokeExhaustAreaSetting()
         {
             List<uint> adjacentAreaIds = new List<uint>();
             // Count - 1 leaves out the trailing placeholder row, so 0 is never saved as a
@@ -449,7 +449,7 @@ namespace ValleLia.Commands.Facility
             }
             // Works on a clone, so the setting this form was built from is unchanged until the
             // caller uses the result.
-            SmokeExhaustAreaSetting newSmokeExhaustAreaSetting = this.smokeExhaustAreaSetting.Clone();
+            Tools.SmokeExhaustAreaSetting newSmokeExhaustAreaSetting = this.smokeExhaustAreaSetting.Clone();
             SmokeExhaustArea newSmokeExhaustArea = newSmokeExhaustAreaSetting.get_Area(this.smokeExhaustAreaId);
             newSmokeExhaustArea.SetAdjacentAreas(adjacentAreaIds);
 

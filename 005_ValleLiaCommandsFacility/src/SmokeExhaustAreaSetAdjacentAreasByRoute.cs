@@ -77,7 +77,7 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         private bool SetAdjacentAreas(uint smokeExhaustAreaId)
         {
-            ValleLia.Drawing.SmokeExhaustArea frontSmokeExhaustArea;
+            ValleLia.Tools.SmokeExhaustArea frontSmokeExhaustArea;
             List<FacilityEntity> entities = null;
             List<FacilityEntity> list = new List<FacilityEntity>();
             using (List<ValleLia.Tools.EntityKey>.Enumerator enumerator = ((ValleLia.Drawing.Document) base.Document).GetSmokeExhaustEdgeEntityKeys().GetEnumerator())
@@ -108,8 +108,8 @@ namespace ValleLia.Commands.Facility
             {
                 return false;
             }
-            ValleLia.Drawing.SmokeExhaustArea smokeExhaustArea = ((ValleLia.Drawing.Document) base.Document).SmokeExhaustAreas[smokeExhaustAreaId];
-            ValleLia.Drawing.SmokeExhaustArea backSmokeExhaustArea = null;
+            ValleLia.Tools.SmokeExhaustArea smokeExhaustArea = ((ValleLia.Drawing.Document) base.Document).SmokeExhaustAreas[smokeExhaustAreaId];
+            ValleLia.Tools.SmokeExhaustArea backSmokeExhaustArea = null;
             // Walks back from the area's position; diffusers of the same area are passed over.
             for (int i = index - 1; i >= 0; i--)
             {

@@ -48,7 +48,7 @@ namespace ValleLia.Commands.Facility
         SelectEntity cmdSelectEntity = null;
         CommandMode commandMode = CommandMode.Unknown;
         uint cmdSelectedAreaId = 0;
-        EntityKey cmdSelectDiffuserEntityKey = null;
+        EntityKey cmdSelectDiffuserEntityKey = EntityKey.Empty;
         System.Drawing.Rectangle cmdDropDownBounds = new System.Drawing.Rectangle();
         ValleLia.Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting = null;
         uint outSelectionSmokeExhaustId = 0;

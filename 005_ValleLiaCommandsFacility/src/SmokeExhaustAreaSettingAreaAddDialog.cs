@@ -28,13 +28,13 @@ namespace ValleLia.Commands.Facility
         private System.ComponentModel.Container components = null;
 
         Dictionary<string, StringCollection> usedNames;
-        SmokeExhaustAreaSetting smokeExhaustAreaSetting;
+        Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting;
 
         /// <summary>
         /// Builds a per-floor index of area names already in use, so the dialog can propose a free
         /// default name and reject duplicates on OK.
         /// </summary>
-        public SmokeExhaustAreaSettingAreaAddDialog(SmokeExhaustAreaSetting smokeExhaustAreaSetting, FloorHeightSetting floorHeightSetting, bool isFixedControl)
+        public SmokeExhaustAreaSettingAreaAddDialog(Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting, FloorHeightSetting floorHeightSetting, bool isFixedControl)
         {
             //
             // Windows フォーム デザイナ サポートに必要です。

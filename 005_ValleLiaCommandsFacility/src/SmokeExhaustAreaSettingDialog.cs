@@ -41,13 +41,13 @@ namespace ValleLia.Commands.Facility
 
 		private bool isInitialized = false;
 
-		private SmokeExhaustAreaSetting edittedSmokeExhaustAreaSetting;
+		private Tools.SmokeExhaustAreaSetting edittedSmokeExhaustAreaSetting;
 		private FloorHeightSetting floorHeightSetting;
 		private Dictionary<uint, Dictionary<string, int>> entityNamesOfAreaIds;
         #endregion Fields
 
         #region Ctor
-        public SmokeExhaustAreaSettingDialog(SmokeExhaustAreaSetting smokeExhaustAreaSetting, FloorHeightSetting floorHeightSetting, uint selectedAreaId, Dictionary<uint, Dictionary<string, int>> entityNamesOfAreaIds)
+        public SmokeExhaustAreaSettingDialog(Tools.SmokeExhaustAreaSetting smokeExhaustAreaSetting, FloorHeightSetting floorHeightSetting, uint selectedAreaId, Dictionary<uint, Dictionary<string, int>> entityNamesOfAreaIds)
         {
             this.InitializeComponent();
             DpiHelper.SetupDefaultFont(this);
@@ -292,7 +292,7 @@ namespace ValleLia.Commands.Facility
 		/// <summary>
 		/// 編集した排煙区画情報を返します
 		/// </summary>
-		public SmokeExhaustAreaSetting EdittedSmokeExhaustAreaSetting
+		public Tools.SmokeExhaustAreaSetting EdittedSmokeExhaustAreaSetting
 		{
 			get
 			{

@@ -22,8 +22,7 @@ using ValleLia.Math;
 using Directories = ValleLia.Application.Directories;
 using Message = ValleLia.Application.Message;
 using ModalDialog = ValleLia.Application.ModalDialog;
-using Parameters = ValleLia.Application.Parameters;
-using Settings = ValleLia.Application.Settings;
+using static ValleLia.Application;
 using SpreadsheetGear;
 using System.Drawing;
 using Application = ValleLia.Application;
@@ -257,7 +256,7 @@ namespace ValleLia.Commands.Facility
 			//排煙装置がない場合はない								
 			foreach (var setSystem in systemsInGroup)
 			{
-				var setDevice = this.FindEntity(setSystem.FixtureEntityKey) as ISmokeExhaustDiffuser;
+				var setDevice = this.FindEntity(setSystem[true]) as ISmokeExhaustDiffuser;
 				if (null == setDevice)
 					continue;
 				var setZone = this.FindEntity(setDevice.BelongRoomEntktyKey) as Zone;
@@ -306,7 +305,7 @@ namespace ValleLia.Commands.Facility
 				// replace it.
 				if (null == iSmokeExhaustMachine)
 				{
-					var setMachine = this.FindEntity(systemInGroup.MachineEntityKey);
+					var setMachine = this.FindEntity(systemInGroup.get_MachineEntityKey(true));
 					var ifMachine = setMachine as ISmokeExhaustMachine;
 					if (null != ifMachine)
 					{
@@ -314,7 +313,7 @@ namespace ValleLia.Commands.Facility
 					}
 				}
 
-				var smokeExhaustDiffuser = this.FindEntity(systemInGroup.FixtureEntityKey) as ISmokeExhaustDiffuser;
+				var smokeExhaustDiffuser = this.FindEntity(systemInGroup[true]) as ISmokeExhaustDiffuser;
 				if (null == smokeExhaustDiffuser)
 				{
 					// A system without a diffuser still uses up a row but gets only these two
@@ -358,7 +357,7 @@ namespace ValleLia.Commands.Facility
 							var collows = cells[row, 2].EntireRow;
 							groupTemplateRows.Copy(collows);
 						}
-						var domachineKey = tempnextsystem.FixtureEntityKey;
+						var domachineKey = tempnextsystem[true];
 						// Every list in existRoom holds only systems whose fixture is an
 						// ISmokeExhaustDiffuser, so this cast holds.
 						var machineDevice = (ISmokeExhaustDiffuser)this.FindEntity(domachineKey);

@@ -33,6 +33,15 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class StaticPressureExcelExport : Command
 	{
+		/// <summary>Where the export was started from: the simulation panel (the third argument
+		/// absent), or for smoke exhaust the simulation panel or the smoke exhaust area panel.</summary>
+		private enum CommandMode
+		{
+			FromSimulationPanel,
+			SmokeFromSimulationPanel,
+			SmokeFromAreaPanel,
+		}
+
 		/// <summary>
 		/// True when the second argument is "Group". The whole panel selection is then exported
 		/// instead of only the selected system.
@@ -785,7 +794,7 @@ namespace ValleLia.Commands.Facility
 								  Int32 row, 
 								  SmokeStaticPressureTemplateIndexForCompartment indexForCompartment,
 								  ISmokeExhaustDiffuser iSmokeExhaustDiffuser,
-								  ValleLia.Drawing.SmokeExhaustArea mainSmokeExhaustArea)
+								  ValleLia.Tools.SmokeExhaustArea mainSmokeExhaustArea)
 		{
 			// When no area is found, fixed placeholder text and values are written in place of
 			// area data.
@@ -833,7 +842,7 @@ namespace ValleLia.Commands.Facility
 											 Int32 row,
 											 SmokeStaticPressureTemplateIndexForCompartment indexForCompartment,
 											  ISmokeExhaustDiffuser iSmokeExhaustDiffuser,
-											  ValleLia.Drawing.SmokeExhaustArea smokeExhaustArea)
+											  ValleLia.Tools.SmokeExhaustArea smokeExhaustArea)
 		{
 			var dummy2 = cells[row, indexForCompartment.ColIndexCompartmentFloor].Value;
 			var dummy3 = cells[row, indexForCompartment.ColIndexCompartmentRoom].Value;

@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Facility
         SelectEntity selectEntity = null;
         DbEntities entities = null;
         SelectPoint selectPoint = null;
-        Drawing.Tracker basePointTracker = null;
+        ValleLia.Drawing.Tracker basePointTracker = null;
         List<TrackerButton> trackerButtonlist = null;
         /// <summary>
         /// Route ID to rise sign, +1 or -1 after UpdateSelected. GetTilts multiplies the entered
@@ -78,7 +78,7 @@ namespace ValleLia.Commands.Facility
 
         List<RubberOfTiltText> routeRubber = null;
         List<RubberOfVectorText> rubber = null;
-        Drawing.RubberOfPrimitive rubberOfPrimitiveRubberItem = null;
+        ValleLia.Drawing.RubberOfPrimitive rubberOfPrimitiveRubberItem = null;
         string errMsg = "";
 
         FindSleeveInfos findSleeveInfos = null;
@@ -175,7 +175,7 @@ namespace ValleLia.Commands.Facility
             this.selectPoint = new SelectPoint();
             this.entitiesGradeList = new Dictionary<uint, double>();
             this.entitiesMainIDsList = new List<List<uint>>();
-            this.basePointTracker = new Drawing.Tracker();
+            this.basePointTracker = new ValleLia.Drawing.Tracker();
             this.trackerButtonlist = new List<TrackerButton>();
             if (!this.showTiltMode)
             {
@@ -218,7 +218,7 @@ namespace ValleLia.Commands.Facility
 
                 // The handle's layout and paper position are saved so later code can compare
                 // against where the handle was placed.
-                Drawing.Tracker basepointTracker = this.basePointTracker;
+                ValleLia.Drawing.Tracker basepointTracker = this.basePointTracker;
                 this.trackerLayoutID = basepointTracker.LayoutID;
                 PointF paperPoint = basepointTracker.PaperPoint;
                 this.trackerLocation = paperPoint;
@@ -1392,7 +1392,7 @@ namespace ValleLia.Commands.Facility
         /// Clicking the handle starts a base-point pick; the handle and buttons are hidden until a
         /// point is chosen.
         /// </summary>
-        private void TrackerClickedEvent(Drawing.Tracker tracker, TrackerEventArgs e)
+        private void TrackerClickedEvent(ValleLia.Drawing.Tracker tracker, TrackerEventArgs e)
         {
             this.selectPoint.Clear();
             this.SelectItem = (SelectItem)this.selectPoint;
@@ -1505,10 +1505,10 @@ namespace ValleLia.Commands.Facility
             // The handler is added again on every call, so repeated calls can stack several
             // Clicked subscriptions on the same tracker.
             this.basePointTracker.Clicked += this.TrackerClickedEvent;
-            Drawing.Layout layout = this.selectEntity[index].Layout;
+            ValleLia.Drawing.Layout layout = this.selectEntity[index].Layout;
             this.basePointTracker.LayoutID = layout.ID;
             this.tiltpoint = outPoint;
-            Drawing.Viewport viewport = this.selectEntity[index].Viewport;
+            ValleLia.Drawing.Viewport viewport = this.selectEntity[index].Viewport;
             this.basePointTracker.Viewport = viewport;
             this.basePointTracker.Point = outPoint;
             this.basePointTracker.Visible = true;
@@ -2284,7 +2284,7 @@ namespace ValleLia.Commands.Facility
 
 
 
-        private void ExpandRouteEvent(Drawing.Tracker tracker, TrackerEventArgs e)
+        private void ExpandRouteEvent(ValleLia.Drawing.Tracker tracker, TrackerEventArgs e)
         {
             TrackerButton trackerButton = tracker as TrackerButton;
             if (trackerButton != null && this.trackerButtonlist != null)
@@ -2743,7 +2743,7 @@ namespace ValleLia.Commands.Facility
             }
             if (flag)
             {
-                this.rubberOfPrimitiveRubberItem = new Drawing.RubberOfPrimitive();
+                this.rubberOfPrimitiveRubberItem = new ValleLia.Drawing.RubberOfPrimitive();
                 System.Drawing.Color color = Application.SystemColors.Rubber;
                 this.rubberOfPrimitiveRubberItem.SetFixColor(color);
                 this.rubberOfPrimitiveRubberItem.Visible = false;
@@ -2754,7 +2754,7 @@ namespace ValleLia.Commands.Facility
                     point2.PenPattern =(1);
                     point2.PenWidth = 1;
                     point2.Type = (ValleLia.Drawing.PointMark.Type)(4);
-                    Drawing.Viewport viewport = tempItem.Viewport;
+                    ValleLia.Drawing.Viewport viewport = tempItem.Viewport;
                     if (viewport != null)
                     {
                         Math.Point point3 = viewport.PointToPaper(outPoint);
@@ -2770,8 +2770,8 @@ namespace ValleLia.Commands.Facility
                 point4.PenColor = 7;
                 point4.PenPattern = 1;
                 point4.PenWidth = 1;
-                point4.Type = (Drawing.PointMark.Type)4;
-                Drawing.Viewport viewport2 = tempItem.Viewport;
+                point4.Type = (ValleLia.Drawing.PointMark.Type)4;
+                ValleLia.Drawing.Viewport viewport2 = tempItem.Viewport;
                 if (viewport2 != null)
                 {
                     Math.Point point5 = viewport2.PointToPaper(outPoint2);
@@ -2786,7 +2786,7 @@ namespace ValleLia.Commands.Facility
                 line.PenColor = 7;
                 line.PenPattern = 25;
                 line.PenWidth = 1;
-                Drawing.Viewport viewport3 = tempItem.Viewport;
+                ValleLia.Drawing.Viewport viewport3 = tempItem.Viewport;
                 if (viewport3 != null)
                 {
                     Math.Point point6 = viewport3.PointToPaper(outPoint2);
@@ -2803,7 +2803,7 @@ namespace ValleLia.Commands.Facility
                 }
                 this.rubberOfPrimitiveRubberItem.Add(line);
             }
-            Drawing.RubberOfPrimitive rubber = this.rubberOfPrimitiveRubberItem;
+            ValleLia.Drawing.RubberOfPrimitive rubber = this.rubberOfPrimitiveRubberItem;
             if (rubber != null)
             {
                 rubber.LayoutID = tempItem.Layout.ID;
@@ -2824,7 +2824,7 @@ namespace ValleLia.Commands.Facility
             this.rubber = new List<RubberOfVectorText>();
             if (this.selectEntity != null && this.selectEntity.Count != 0)
             {
-                Drawing.Viewport viewport = this.selectEntity[0].Viewport;
+                ValleLia.Drawing.Viewport viewport = this.selectEntity[0].Viewport;
                 if (viewport == null)
                 {
                     GC.KeepAlive(this);

@@ -76,12 +76,12 @@ namespace ValleLia.Commands.Facility
 			{
 				this.panel.RouteType = StringConvert.ToEnum<UnifyRoutePanel.UnifyRouteType>(cmd[3]);
 			}
-			this.AddPanel(this.panel, PanelLayout.Horizontal);
+			this.AddPanel(this.panel, PanelType.Docked);
 			this.panel.RadioChanged += new EventHandler(this.RadioChanged);
 
 			var panel = new UnifyRouteDispPanel();
 			this.dispPanel = panel;
-			this.AddPanel(panel, PanelLayout.Horizontal);
+			this.AddPanel(panel, PanelType.Docked);
 			this.dispPanel.Panel_Changed += new EventHandler(this.Panel_Changed);
 
 			GC.KeepAlive(this);
@@ -91,7 +91,7 @@ namespace ValleLia.Commands.Facility
 
 		public override void OnStart()
 		{
-			if(Application.Debug("ラバー色表示"))
+			if(Application.get_Debug("ラバー色表示"))
 			{
 				this.RubberColorInRubberEntities = true;
 			}
@@ -300,7 +300,7 @@ namespace ValleLia.Commands.Facility
 							var backupVectors = new Dictionary<uint, Point>();
 							if (oldNodes != null)
 							{
-								foreach (var node in oldNodes)
+								foreach (ContainerNode node in oldNodes)
 								{
 									if (!node.Movement.IsRoute())
 									{
@@ -340,7 +340,7 @@ namespace ValleLia.Commands.Facility
 								var nodes = container.GetNodesWithParameter(param, addNode);
 								if ((nodes != null) && (nodes.Count > 0))
 								{
-									foreach (var node in nodes)
+									foreach (ContainerNode node in nodes)
 									{
 										// 計測点の接続を調節する
 										this.ReviseMeasureLink(container, node, backupVectors);
@@ -362,7 +362,7 @@ namespace ValleLia.Commands.Facility
 								flag = true;
 								if (nodes != null && nodes.Count > 0)
 								{
-									foreach (var node in nodes)
+									foreach (ContainerNode node in nodes)
 									{  
 										if ((node.ID != 0) && (!backupEntities.Contains(node.ID)))
 										{
@@ -485,6 +485,28 @@ namespace ValleLia.Commands.Facility
 			return rt;
 		}
 
+
+		/// <summary>
+		/// Shows the new flow direction of the reversed routes: an arrowed line along each route's
+		/// centre line, from its start to its end.
+		/// </summary>
+		private void UpdateRubber(DbEntities entities)
+		{
+			this.rubber.Clear();
+			foreach (DbEntity entity in entities)
+			{
+				FacilityEntity facilityEntity = entity as FacilityEntity;
+				if (facilityEntity == null || !facilityEntity.IsRoute())
+				{
+					continue;
+				}
+				var arrow = new ValleLia.Primitives.LineArrowed();
+				arrow.Shape = facilityEntity.GetRouteCenterLine();
+				arrow.MarkTypeE = EdgeMark.Type.Arrow;
+				this.rubber.Add(arrow);
+			}
+			this.rubber.Visible = this.rubber.Count > 0;
+		}
 
 		/// <summary>
 		/// Disp

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using Application = ValleLia.Application;
 using Calc = ValleLia.Math.Calc;
 using DpiHelper = ValleLia.Application.DpiHelper;
-using Parameters = ValleLia.Application.Parameters;
+using static ValleLia.Application;
 using ValueBox = ValleLia.Forms.Controls.ValueBox;
 using ValueBoxStyle = ValleLia.Forms.Controls.ValueBoxStyle;
 using ValueType = ValleLia.Forms.Controls.ValueType;

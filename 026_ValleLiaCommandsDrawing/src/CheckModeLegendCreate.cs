@@ -223,6 +223,71 @@ namespace ValleLia.Commands.Drawing
 
         #region メソッド
         /// <summary>
+        /// 凡例を作成します: a chart of two columns at the point, the title over both and one row a
+        /// value with its colour in the left cell, in the text format panel's font. It stays an
+        /// update entity until the command flushes or cancels it.
+        /// </summary>
+        /// <param name="selectedPoint">配置位置</param>
+        private void CreateLegend(SelectedPoint selectedPoint)
+        {
+            this.CancelUpdateEntities();
+            this.entity = null;
+            if (selectedPoint == null || this.values == null)
+            {
+                return;
+            }
+
+            Chart chartEntity = (Chart)this.CreateEntity(typeof(Chart));
+            chartEntity.SetCommonMode(selectedPoint.Layout, selectedPoint.Viewport, this.DesignPanel.ModelMode);
+            chartEntity.LayerID = this.GetLayerID();
+            chartEntity.PenColor = this.DesignPanel.Color;
+            chartEntity.PenWidth = this.DesignPanel.Width;
+            chartEntity.PenPattern = this.DesignPanel.Pattern;
+            if (selectedPoint.Viewport != null)
+            {
+                chartEntity.Vector = selectedPoint.Vector;
+                chartEntity.Normal = selectedPoint.Normal;
+            }
+            chartEntity.BasePoint = selectedPoint.Point;
+
+            TextFormatSetting format = this.formatPanel.Format;
+            double rowHeight = format.TextSize * 2;
+            ChartForm chart = chartEntity.ChartForm;
+            chart.Scaling = true;
+            var lineStyle = new ChartLineStyle() { PenColorNo = 0, PenWidthNo = 0, PenPatternNo = 0 };
+            chart.DefaultCellStyle.SetBorder(ChartBorderType.Left, lineStyle);
+            chart.DefaultCellStyle.SetBorder(ChartBorderType.Top, lineStyle);
+            chart.DefaultCellStyle.SetBorder(ChartBorderType.Right, lineStyle);
+            chart.DefaultCellStyle.SetBorder(ChartBorderType.Bottom, lineStyle);
+            chart.CreateChart(this.values.Count + 1, 2);
+            chart.Columns.set_Width(0, rowHeight * 2);
+            chart.Columns.set_Width(1, rowHeight * 8);
+            for (int i = 0; i < this.values.Count + 1; i++)
+            {
+                chart.Rows.set_Height(i, rowHeight);
+                for (int j = 0; j < 2; j++)
+                {
+                    chart[i, j].CreateStyle();
+                    chart[i, j].Style.FontName = format.FamilyName;
+                    chart[i, j].Style.FontSize = format.TextSize;
+                    chart[i, j].Style.ShrinkToFit = true;
+                }
+            }
+            chart.JointCells(0, 0, 1, 2);
+            chart[0, 0].Text = this.title ?? "";
+            for (int i = 0; i < this.values.Count; i++)
+            {
+                chart[i + 1, 0].Style.BackgroundCustomColor = this.values[i].Color;
+                chart[i + 1, 1].Text = this.values[i].Text;
+            }
+            chart.RowHeightFixed = true;
+            chart.UpdateDisplayText();
+            chartEntity.ChartForm = chart;
+
+            this.entity = chartEntity;
+        }
+
+        /// <summary>
         /// チェックモード種別に対応する見出し文字列を返します。
         /// </summary>
         /// <returns></returns>

@@ -20,6 +20,23 @@ namespace ValleLia.Commands.Drawing
     /// </summary>
     public partial class ConnectInspect
     {
+        /// <summary>
+        /// The search list's error flags for the entity's connection error flags (the two enums
+        /// give each kind its own bit).
+        /// </summary>
+        private static PartsSearchPanel.SearchItemOfConnectInspect.ConnectError ToConnectError(ContainerConnectedErrorSw error)
+        {
+            var result = PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.None;
+            if ((error & ContainerConnectedErrorSw.Position) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.Position;
+            if ((error & ContainerConnectedErrorSw.Purpose) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.Purpose;
+            if ((error & ContainerConnectedErrorSw.Size) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.Size;
+            if ((error & ContainerConnectedErrorSw.PartsSubSet) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.PartsSubSet;
+            if ((error & ContainerConnectedErrorSw.Proxy) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.Proxy;
+            if ((error & ContainerConnectedErrorSw.CellDepth) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.CellDepth;
+            if ((error & ContainerConnectedErrorSw.その他) != 0) result |= PartsSearchPanel.SearchItemOfConnectInspect.ConnectError.Other;
+            return result;
+        }
+
         /// <summary>チェック実行</summary>
         private void Inspect()
         {
@@ -166,7 +183,7 @@ namespace ValleLia.Commands.Drawing
                             item1.PositionText = GetErrorPositionText(currentEntity, currentChainedItem2, searchEntity, searchChainedItem1);
                             item1.Property1 = GetErrorDetailsText(currentEntity, currentChainedItem2, currentError, true);
                             item1.Property2 = GetErrorDetailsText(searchEntity, searchChainedItem1, currentError, false);
-                            item1.Error = currentError;
+                            item1.Error = ToConnectError(currentError);
                             var basePoint1 = currentEntity.BasePoint;
                             item1.BasePoint = basePoint1;
                             item1.Box = box;
@@ -191,7 +208,7 @@ namespace ValleLia.Commands.Drawing
 
                 var isRoute = currentEntity.IsRoute();
 
-                foreach (var pair in currentEntity.ChainedItems)
+                foreach (KeyValuePair<short, ChainedItem> pair in currentEntity.ChainedItems)
                 {
                     if (ProgressBar.IsCancel()) break;
 
@@ -331,7 +348,7 @@ namespace ValleLia.Commands.Drawing
                     item.PositionText = GetErrorPositionText(currentEntity, currentChainedItem, searchEntity, searchChainedItem);
                     item.Property1 = GetErrorDetailsText(currentEntity, currentChainedItem, error, true);
                     item.Property2 = GetErrorDetailsText(searchEntity, searchChainedItem, error, false);
-                    item.Error = error;
+                    item.Error = ToConnectError(error);
                     var basePoint1 = currentEntity.BasePoint;
                     item.BasePoint = basePoint1;
                     item.Box = box;

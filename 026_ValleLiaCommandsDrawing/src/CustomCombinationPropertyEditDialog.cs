@@ -318,6 +318,32 @@ namespace ValleLia.Commands.Drawing
             }
         }
         /// <summary>
+        /// Fills the tree with the entity types in SortNo order under their display categories; a
+        /// type's node is named by its full key.
+        /// </summary>
+        private void InitTreeView()
+        {
+            this.treeView.ImageList = Application.SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+            List<EntityInfo> infos = new List<EntityInfo>(Application.EntityInfos.Values);
+            infos.Sort((a, b) => a.SortNo.CompareTo(b.SortNo));
+            foreach (EntityInfo info in infos)
+            {
+                if (info.NotUse)
+                {
+                    continue;
+                }
+                TreeNodeCollection nodes = string.IsNullOrEmpty(info.CategoryKey)
+                    ? this.treeView.Nodes : this.GetCategoryNodes(info.DisplayCategory ?? "", info.CategoryKey);
+                TreeNode node = new TreeNode(info.Name);
+                node.Name = info.FullKey;
+                node.ImageKey = "EntityType";
+                node.SelectedImageKey = node.ImageKey;
+                nodes.Add(node);
+                this.treeView.SetCheckBox(node, false);
+            }
+        }
+
+        /// <summary>
         /// Walks the category tree along fullPath and creates any missing category nodes. It
         /// returns the child collection of the deepest node. Each node's Text comes from the
         /// matching category segment, or from the path segment once category runs out; its Name is

@@ -719,8 +719,8 @@ namespace ValleLia.Commands.Drawing
                         conditionPropertyValueBoxes[num].Items.Clear();
                         conditionPropertyValueBoxes[num].Items.Add(customPropertyExpression.get_MatchingProperty(j));
                         conditionPropertyValueBoxes[num].SelectedIndex = 0;
-                        conditionTypeValueBoxes[num].SelectedIndex = GetExpressionTypeIndex(customPropertyExpression.get_MatchingExpression(j));
-                        conditionValueValueBoxes[num].Value = GetExpressionValue(customPropertyExpression.get_MatchingExpression(j));
+                        conditionTypeValueBoxes[num].SelectedIndex = GetExpressionTypeIndex(customPropertyExpression[j]);
+                        conditionValueValueBoxes[num].Value = GetExpressionValue(customPropertyExpression[j]);
                         // When the property ID is not known to PropertyInfos, the row keeps
                         // showing its raw ID.
                         PropertyInfo propertyInfo = Application.PropertyInfos[customPropertyExpression.get_MatchingProperty(j)];

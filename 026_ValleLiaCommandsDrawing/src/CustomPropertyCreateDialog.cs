@@ -746,6 +746,35 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
+        /// Fills the tree with the entity types in SortNo order, each under its display category
+        /// (GetCategoryNodes). A type's node is named by its full key and holds the IDs under that
+        /// key, which SetCheckedByEntityPath compares with a setting's target IDs.
+        /// </summary>
+        private void InitTreeView()
+        {
+            this.treeView.ImageList = ValleLia.Application.SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+            System.Collections.Generic.List<EntityInfo> infos = new System.Collections.Generic.List<EntityInfo>(ValleLia.Application.EntityInfos.Values);
+            infos.Sort((a, b) => a.SortNo.CompareTo(b.SortNo));
+            foreach (EntityInfo info in infos)
+            {
+                if (info.NotUse)
+                {
+                    continue;
+                }
+                System.Windows.Forms.TreeNodeCollection nodes = string.IsNullOrEmpty(info.CategoryKey)
+                    ? this.treeView.Nodes : this.GetCategoryNodes(info.DisplayCategory ?? "", info.CategoryKey);
+                System.Windows.Forms.TreeNode node = new System.Windows.Forms.TreeNode(info.Name);
+                node.Name = info.FullKey;
+                node.Tag = ValleLia.Application.EntityInfos.GetIDsOfKey(info.FullKey);
+                node.ImageKey = "EntityType";
+                node.SelectedImageKey = node.ImageKey;
+                nodes.Add(node);
+                this.treeView.SetCheckBox(node, false);
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
         /// Index 0 is "1,000 (四捨五入)", so a new formula is saved as "Round(f,0)" unless another item
         /// is picked.
         /// </summary>
@@ -1300,8 +1329,8 @@ namespace ValleLia.Commands.Drawing
                     {
                         categoryName = string.Format("{0}({1})", info.Name, info.Category);
                     }
-                    string value = GetExpressionValue(expression.get_MatchingExpression(j));
-                    switch (GetExpressionTypeIndex(expression.get_MatchingExpression(j)))
+                    string value = GetExpressionValue(expression[j]);
+                    switch (GetExpressionTypeIndex(expression[j]))
                     {
                         case 0:
                             conditionText += string.Format("[{0}]が[{1}]以上", categoryName, value);

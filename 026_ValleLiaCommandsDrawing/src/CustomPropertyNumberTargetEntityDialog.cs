@@ -170,6 +170,37 @@ namespace ValleLia.Commands.Drawing
 		}
 		#endregion
 
+		/// <summary>
+		/// Fills the tree with the property's target entity types (IDs) in SortNo order, each under
+		/// its display category; types shown under one name in one category share a leaf whose
+		/// Name joins their IDs with '|'. Every leaf starts checked.
+		/// </summary>
+		private void InitTreeView( StringCollection targetPathList )
+		{
+			treeView.ImageList = Application.SmallImages.CreateImageList( 16 , 16 , new string[] { "EntityCategory" , "EntityType" } );
+			System.Collections.Generic.List<EntityInfo> infos = new System.Collections.Generic.List<EntityInfo>();
+			foreach( string id in targetPathList ) {
+				EntityInfo info = Application.EntityInfos.Contains( id ) ? Application.EntityInfos[id] : null;
+				if( info != null ) infos.Add( info );
+			}
+			infos.Sort( ( a , b ) => a.SortNo.CompareTo( b.SortNo ) );
+			foreach( EntityInfo info in infos ) {
+				TreeNodeCollection nodes = string.IsNullOrEmpty( info.DisplayCategory ) ? treeView.Nodes : GetCategoryNodes( info.DisplayCategory );
+				TreeNode node = GetTreeNodeByText( nodes , info.Name );
+				if( node != null && node.ImageKey == "EntityType" ) {
+					node.Name += "|" + info.ID;
+					continue;
+				}
+				node = new TreeNode( info.Name );
+				node.Name = info.ID;
+				node.ImageKey = "EntityType";
+				node.SelectedImageKey = node.ImageKey;
+				nodes.Add( node );
+				treeView.SetCheckBox( node , true );
+			}
+			SetChecked( treeView.Nodes , targetPathList );
+		}
+
 		private bool SetChecked( System.Windows.Forms.TreeNodeCollection nodes ,  StringCollection names )
 		{
 			bool result = false;

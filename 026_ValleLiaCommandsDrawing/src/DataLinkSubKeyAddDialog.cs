@@ -73,7 +73,7 @@ namespace ValleLia.Commands.Drawing
 
 				// Categories listed by GetExceptCategoryNames are never offered in the category
 				// box.
-				System.Collections.Specialized.StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames();
+				System.Collections.Specialized.StringCollection exceptCategoryNames = PropertyExportPropertyInfo.GetExceptCategoryNames(Application.Info.AcademicOption, Application.Info.DordeNoAddin);
 				foreach (string categoryName in Application.PropertyInfos.GetCategoryList())
 				{
 					if (!exceptCategoryNames.Contains(categoryName))

@@ -82,7 +82,7 @@ namespace ValleLia.Commands.Drawing
             {
                 foreach(var pair in this.selectEntity.GetEntities())
                 {
-                    var entity = pair.Value;
+                    var entity = pair;
                     if(entity is DiffuserList1 chart1)
                     {
                         // Room links are refreshed only when room names are set to fill in

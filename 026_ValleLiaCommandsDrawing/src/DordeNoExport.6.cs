@@ -305,7 +305,7 @@ namespace ValleLia.Commands.Drawing
 			if (dbEntity != null)
 			{
 				// 分電盤エンティティのデータ設定
-				string[] values = (dbEntity as Entities.IDordeNoExport).GetDordeNoData(Entities.IDordeNoExport.DordeNoExportType.BoardManagement, ExportLayout, ExportViewport);
+				string[] values = (dbEntity as ValleLia.Entities.IDordeNoExport).GetDordeNoData(ValleLia.Entities.IDordeNoExport.DordeNoExportType.BoardManagement, ExportLayout, ExportViewport);
 				// Entity data is copied only when it has exactly 13 values; otherwise the row
 				// keeps nulls apart from the fields set below.
 				if (values != null && values.Length == 13)

@@ -214,14 +214,14 @@ namespace ValleLia.Commands.Drawing
                                     arrowLine.EndPoint = paperPoint3d;
                                     arrowLine.StartPoint = paperPoint3d + ( normal * 500.0 );
 
-                                    arrowLine.SetCommonMode(CurrentLayout, CurrentViewport);
+                                    arrowLine.SetCommonMode(CurrentLayout, CurrentViewport, ModelMode.Default);
                                     arrowLine.LayerID = layerID;
 
                                     arrowLine.PenColor = 6;
                                     arrowLine.PenWidth = 0;
                                     arrowLine.PenPattern = 0;
 
-                                    arrowLine.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.ArrowPointCroth;
+                                    arrowLine.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow;
                                     arrowLine.ArrowL = 1.0F;
                                     arrowLine.ArrowW = 1.0F;
                                     arrowLine.ArrowD = 1.0F;
@@ -337,7 +337,7 @@ namespace ValleLia.Commands.Drawing
 
             var line1 = (Line)CreateEntity( typeof( Line ) );
 
-            line1.SetCommonMode( CurrentLayout, CurrentViewport );
+            line1.SetCommonMode( CurrentLayout, CurrentViewport, ModelMode.Default );
             line1.LayerID = layerID;
 
             line1.PenColor   = 6;
@@ -350,7 +350,7 @@ namespace ValleLia.Commands.Drawing
 
             var line2 = (Line)CreateEntity( typeof( Line ) );
 
-            line2.SetCommonMode( CurrentLayout, CurrentViewport );
+            line2.SetCommonMode( CurrentLayout, CurrentViewport, ModelMode.Default );
             line2.LayerID = layerID;
 
             line2.PenColor   = 6;
@@ -393,7 +393,7 @@ namespace ValleLia.Commands.Drawing
 
             var textEntity = (Text)CreateEntity( typeof( Text ) );
 
-            textEntity.SetCommonMode( CurrentLayout, CurrentViewport );
+            textEntity.SetCommonMode( CurrentLayout, CurrentViewport, ModelMode.Default );
             // Label text uses size 1.0, while number markers use 5.0 with a decoration of size
             // 3.0, so numbers stand out over the multi-line labels.
             textEntity.Size              = 1.0;
@@ -435,7 +435,7 @@ namespace ValleLia.Commands.Drawing
 
             var textEntity = (Text)CreateEntity( typeof( Text ) );
 
-            textEntity.SetCommonMode( CurrentLayout, CurrentViewport );
+            textEntity.SetCommonMode( CurrentLayout, CurrentViewport, ModelMode.Default );
             textEntity.Size              = 5.0;
             textEntity.FontRatio         = textFormatSetting.Magnification;
             textEntity.FontName          = ControlPaint.GetFontFamilyName( textFormatSetting.FamilyName );

@@ -224,7 +224,7 @@ namespace ValleLia.Commands.Drawing
 				PropertyImportSetting info = (PropertyImportSetting)comboBoxReadSetting.SelectedItem;
 				for (int i = 0; i < info.ReadInfosCount; i++)
 				{
-					PropertyImportReadInfo readInfo = info.get_ReadInfos(i);
+					PropertyImportReadInfo readInfo = info[i];
 					if (!readItems.Contains(readInfo.ReadItem))
 					{
 						AddRow(readInfo);
@@ -613,7 +613,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				text = "DordeNoImportJSONForPressure.dat";
 			}
-			propertyImportSettings.Save(Directories.LocalDataFiles + text, forceDirectory: true);
+			propertyImportSettings.Save(Directories.LocalDataFiles + text, asVer1: false);
 		}
 
 		private void ComboBoxReadSetting_SelectedIndexChanged(object sender, EventArgs e)
@@ -977,7 +977,7 @@ namespace ValleLia.Commands.Drawing
 					fileStream.Close();
 				}
 			}
-			ListSelectDialog listSelectDialog = new ListSelectDialog(isSingleSelect: false);
+			ListSelectDialog listSelectDialog = new ListSelectDialog(sameNameOption: false);
 			listSelectDialog.Text = "設定の読み込み";
 			listSelectDialog.Title = "名前";
 			listSelectDialog.SetItem(settings.SettingNames, null);
@@ -1037,7 +1037,7 @@ namespace ValleLia.Commands.Drawing
 
 		private void SaveToolStripMenuItem_Click(object sender, EventArgs e)
 		{
-			ListSelectDialog listSelectDialog = new ListSelectDialog(isSingleSelect: false);
+			ListSelectDialog listSelectDialog = new ListSelectDialog(sameNameOption: false);
 			listSelectDialog.Text = "設定の保存";
 			listSelectDialog.Title = "名前";
 			listSelectDialog.SetItem(propertyImportSettings.SettingNames, null);
@@ -1089,7 +1089,7 @@ namespace ValleLia.Commands.Drawing
 				settingsProvider.set_String("Type", "Pressure");
 				break;
 			}
-			if (!infos.Save(settingsProvider, forceDirectory: true))
+			if (!infos.Save(settingsProvider, asVer1: false))
 			{
 				MessageBox.ShowError("SPIDER+からの読み込み設定ファイルの保存に失敗しました。", "設定の保存");
 				return;

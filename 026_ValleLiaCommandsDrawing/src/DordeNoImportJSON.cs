@@ -652,6 +652,32 @@ namespace ValleLia.Commands.Drawing
         }
         
         /// <summary>
+        /// 図面マーカーの並びを整える: each inspection's point markers follow its result (average
+        /// illuminance) marker on the selected classification's tab, in measurement order.
+        /// </summary>
+        private void SortMarkersForIlluminances()
+        {
+	        if (this.sortDictionary == null)
+		        return;
+	        MarkerManagementInfos markerManagementInfos = base.GetMarkerManagementEntity().Infos;
+	        foreach (KeyValuePair<int, List<EntityKey>> pair in this.sortDictionary)
+	        {
+		        EntityKey resultKey = new EntityKey((uint)pair.Key);
+		        int offset = 0;
+		        foreach (EntityKey pointKey in pair.Value)
+		        {
+			        markerManagementInfos.RemoveMarker(this.classification, this.tab, pointKey);
+			        // GetMarkerNo is one-based, so it is also the index just after the result marker.
+			        int resultNo = markerManagementInfos.GetMarkerNo(this.classification, this.tab, resultKey);
+			        if (resultNo < 0)
+				        break;
+			        markerManagementInfos.InsertMarker(this.classification, this.tab, pointKey, resultNo + offset);
+			        offset++;
+		        }
+	        }
+        }
+
+        /// <summary>
         /// 選定された図面マーカー情報を更新する
         /// </summary>
         /// <param name="readInfos">取得対象の情報</param>

@@ -235,7 +235,7 @@ namespace ValleLia.Commands.Drawing
         {
 
             //属性設定
-            CommonEntity roomSpecification = (CommonEntity)this.FindEntity(typeof(RoomSpecification));
+            DbEntity roomSpecification = this.FindEntity(typeof(RoomSpecification));
 
             // A drawing without a RoomSpecification is left untouched.
             if (roomSpecification == null)
@@ -805,7 +805,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     if (entity.EntityType != "Facility.PipeBend.FlexibleDuctBend")
                     {
-                        if (!(string.IsNullOrEmpty(entity.get_SystematicSubCode(YFabricateData.NumberingTypeFlag.Standard))))
+                        if (!(string.IsNullOrEmpty(entity.get_SystematicSubCode(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard))))
                         {
                             //製作システム番号あり
                             dummy = true;
@@ -919,8 +919,8 @@ namespace ValleLia.Commands.Drawing
 
 
                 //製作管群・製作単管
-                entity.ClearFabricate(YFabricateData.NumberingTypeFlag.SystematicNameGroup, false);
-                entity.ClearFabricate(YFabricateData.NumberingTypeFlag.SystematicNameSingle, false);
+                entity.ClearFabricate(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.SystematicNameGroup, false);
+                entity.ClearFabricate(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.SystematicNameSingle, false);
 
             }
 

@@ -14,6 +14,9 @@ using ValleLia.Entities;
 using ElectricBoardManagementInfo = ValleLia.Entities.Facility.ElectricBoardManagementInfo;
 using ElectricBoardTypeSetting = ValleLia.Entities.Facility.ElectricBoardTypeSetting;
 using ElectricMainLineManagementInfo = ValleLia.Entities.Facility.ElectricMainLineManagementInfo;
+// The board schedules' table classes under the names this file gives them.
+using ElectricBoardManagementInfoTable = ValleLia.Tools.ElectricBoardManagementInfo;
+using ElectricBoardTypeSettingTable = ValleLia.Tools.ElectricBoardTypeSetting;
 
 namespace ValleLia.Commands.Drawing
 {

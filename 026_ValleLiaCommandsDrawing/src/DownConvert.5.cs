@@ -598,7 +598,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				// The fabrication data is cleared only for wedges that have a non-empty Y
 				// systematic name under the default numbering type.
-				if (!string.IsNullOrEmpty(item.get_YSystematicName(YFabricateData.NumberingTypeFlag.Default)) && item.IsWedge())
+				if (!string.IsNullOrEmpty(item.get_YSystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Default)) && item.IsWedge())
 				{
 					item.ClearFabricate();
 				}

@@ -580,6 +580,42 @@ namespace ValleLia.Commands.Drawing
             }
         }
 
+        /// <summary>
+        /// Fits the current viewport to the selected entities of this drawing (those of external
+        /// references are left out); nothing changes when no range is found.
+        /// </summary>
+        /// <param name="dictEntities">選択要素 (外部参照ID ごと)</param>
+        private void ShowViewport(Dictionary<uint, DbEntities> dictEntities)
+        {
+            DbEntities entities;
+            if (this.CurrentViewport == null || !dictEntities.TryGetValue(0, out entities) || entities.Count == 0)
+            {
+                return;
+            }
+
+            System.Drawing.RectangleF range = new System.Drawing.RectangleF();
+            if (this.GetFitRange(entities, this.CurrentViewport, ref range))
+            {
+                ValleLia.Entities.Drawing.Viewport viewport = this.FindEntity(this.CurrentViewport.ID) as ValleLia.Entities.Drawing.Viewport;
+                if (viewport != null)
+                {
+                    viewport.Fit(range, 0.1, true);
+                    this.FlushUpdateEntities();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether an entity's tree values are read fresh instead of from the panel's cache when
+        /// external properties are disabled for this command: the cache holds values read with
+        /// them, and a parts entity may carry external properties.
+        /// </summary>
+        /// <param name="key">要素キー</param>
+        private bool IsIgnorePropertyCache(EntityKey key)
+        {
+            return this.FindEntity(key) is PartsEntity;
+        }
+
         // Parts-DB検索陰影図
         private void ShowShading(Box box)
         {

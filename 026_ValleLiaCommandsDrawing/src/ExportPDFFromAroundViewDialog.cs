@@ -206,6 +206,11 @@ namespace ValleLia.Commands.Drawing
 				int index = this.comboBoxPaperSize.SelectedIndex;
 				return (index >= 1 && index <= paperSizes.Length) ? paperSizes[index - 1] : SizeF.Empty;
 			}
+			set
+			{
+				int index = Array.IndexOf(paperSizes, value);
+				this.comboBoxPaperSize.SelectedIndex = index >= 0 ? index + 1 : 0;
+			}
 		}
 
 		/// <summary>印刷の色</summary>
@@ -215,25 +220,53 @@ namespace ValleLia.Commands.Drawing
 			set { this.comboBoxPrintColor.SelectedIndex = (int)value; }
 		}
 
-		public new bool Paint { get { return this.checkBoxPaint.Checked; } }
-		public bool IsDrawFlowDirection { get { return this.checkBoxFlowDirection.Checked; } }
-		public bool ScalePen { get { return this.checkBoxScalePen.Checked; } }
-		public bool NotUseNonSearchLayerColor { get { return this.checkBoxNotUseNonSearchLayerColor.Checked; } }
-		public bool IsPrintOriginalColorExternalLayer { get { return this.checkBoxOriginalColorExternalLayer.Checked; } }
-		public bool IsPrintFloating { get { return this.checkBoxFloating.Checked; } }
-		public bool Microfigure { get { return this.checkBoxMicrofigure.Checked; } }
+		public new bool Paint { get { return this.checkBoxPaint.Checked; } set { this.checkBoxPaint.Checked = value; } }
+		public bool IsDrawFlowDirection { get { return this.checkBoxFlowDirection.Checked; } set { this.checkBoxFlowDirection.Checked = value; } }
+		public bool ScalePen { get { return this.checkBoxScalePen.Checked; } set { this.checkBoxScalePen.Checked = value; } }
+		public bool NotUseNonSearchLayerColor { get { return this.checkBoxNotUseNonSearchLayerColor.Checked; } set { this.checkBoxNotUseNonSearchLayerColor.Checked = value; } }
+		public bool IsPrintOriginalColorExternalLayer { get { return this.checkBoxOriginalColorExternalLayer.Checked; } set { this.checkBoxOriginalColorExternalLayer.Checked = value; } }
+		public bool IsPrintFloating { get { return this.checkBoxFloating.Checked; } set { this.checkBoxFloating.Checked = value; } }
+		public bool Microfigure { get { return this.checkBoxMicrofigure.Checked; } set { this.checkBoxMicrofigure.Checked = value; } }
 		/// <summary>曲面の分割の細かさ</summary>
-		public int Divide { get { return (int)this.numericDivide.Value; } }
+		public int Divide { get { return (int)this.numericDivide.Value; } set { this.numericDivide.Value = Clamp(value, this.numericDivide); } }
 		/// <summary>図形の座標の桁数</summary>
-		public int Digits { get { return (int)this.numericDigits.Value; } }
+		public int Digits { get { return (int)this.numericDigits.Value; } set { this.numericDigits.Value = Clamp(value, this.numericDigits); } }
 		/// <summary>イメージの精度</summary>
-		public int ImagePrecision { get { return (int)this.numericImagePrecision.Value; } }
-		public bool EmbedFont { get { return this.checkBoxEmbedFont.Checked; } }
+		public int ImagePrecision { get { return (int)this.numericImagePrecision.Value; } set { this.numericImagePrecision.Value = Clamp(value, this.numericImagePrecision); } }
+		public bool EmbedFont { get { return this.checkBoxEmbedFont.Checked; } set { this.checkBoxEmbedFont.Checked = value; } }
 		/// <summary>PDF のパスワード。空ならなし (null)</summary>
 		public string Password { get { return string.IsNullOrEmpty(this.textBoxPassword.Text) ? null : this.textBoxPassword.Text; } }
+		/// <summary>パスワード欄の文字列そのもの</summary>
+		public string RawPassword { get { return this.textBoxPassword.Text; } set { this.textBoxPassword.Text = passwordEnabled ? value ?? string.Empty : string.Empty; } }
+		private bool passwordEnabled = true;
+		/// <summary>パスワードを付けるか: 欄が空でないとき。false を設定すると欄を空にする</summary>
+		public bool EnabledPassword
+		{
+			get { return this.textBoxPassword.Text.Length > 0; }
+			set { passwordEnabled = value; if (!value) this.textBoxPassword.Text = string.Empty; }
+		}
+
+		/// <summary>
+		/// 保存せず設定だけを編集する使い方 (PDF の自動出力の設定): ファイル名と保存後に開く指定は使わない
+		/// </summary>
+		public void EnableSettingMode()
+		{
+			this.textBoxFilename.Enabled = false;
+			this.checkBoxOpenFile.Enabled = false;
+		}
+
+		/// <summary>
+		/// Rebro To Go への出力の設定: 設定だけを編集し、用紙とパスワードは使わない
+		/// </summary>
+		public void EnableRebroToGoMode()
+		{
+			EnableSettingMode();
+			this.comboBoxPaperSize.Enabled = false;
+			this.textBoxPassword.Enabled = false;
+		}
 		/// <summary>パスワードで開いた読み手に印刷とコピーを許す場合に true</summary>
-		public bool Permission { get { return this.checkBoxPermission.Checked; } }
-		public bool OpenFile { get { return this.checkBoxOpenFile.Checked; } }
+		public bool Permission { get { return this.checkBoxPermission.Checked; } set { this.checkBoxPermission.Checked = value; } }
+		public bool OpenFile { get { return this.checkBoxOpenFile.Checked; } set { this.checkBoxOpenFile.Checked = value; } }
 
 		/// <summary>
 		/// 図面ごとの指定 (用紙、色、描画) を図面の設定から読む

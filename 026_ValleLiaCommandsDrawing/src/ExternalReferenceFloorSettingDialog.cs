@@ -13,10 +13,10 @@ public class ExternalReferenceFloorSettingDialog : System.Windows.Forms.Form
   private Button cancelButton;
   private Button okButton;
   private System.ComponentModel.Container components = null;
-  private FloorHeightSetting floorHeightSetting;
+  private ValleLia.Tools.FloorHeightSetting floorHeightSetting;
   private DocumentInformation documentInfo;
 
-  public ExternalReferenceFloorSettingDialog(FloorHeightSetting floorHeightSetting,DocumentInformation documentInfo)
+  public ExternalReferenceFloorSettingDialog(ValleLia.Tools.FloorHeightSetting floorHeightSetting,DocumentInformation documentInfo)
   {
     try
     {

@@ -1004,7 +1004,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 
-			DatabaseFile databaseFile = new DatabaseFile();
+			DatabaseFile databaseFile = ((ValleLia.Databases.ProtectedClassManager)Application.ProtectedClassManager).NewDatabaseFile();
 			// The stream is closed right after reading, before the entities are used. On any
 			// failed read an empty list is returned.
 			DatabaseFile.ReadResult readResult = databaseFile.Read(fileStream, false, false, null, true, true, false );

@@ -1485,8 +1485,8 @@ namespace ValleLia.Commands.Drawing
 			entity.Center = projectPos;
 			entity.Gap = 40.0;
 			entity.Offset = 0.0;
-			entity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.FullTriangle;
-			entity.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.FullTriangle;
+			entity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
+			entity.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.FillTriangle;
 			entity.ArrowW = 32.0f;
 			entity.ArrowL = 60.0f;
 			entity.ArrowD = 16.0f;
@@ -1511,7 +1511,7 @@ namespace ValleLia.Commands.Drawing
 			entity.StartPoint = startPoint;
 			entity.EndPoint = endPoint;
 			entity.ArrowTypeE = ValleLia.Drawing.EdgeMark.Type.None;
-			entity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.OpenArrow;
+			entity.ArrowTypeS = ValleLia.Drawing.EdgeMark.Type.Arrow;
 			entity.ArrowD = 1.5f;
 			entity.ArrowL = 3;
 			entity.ArrowW = 2;

@@ -602,6 +602,43 @@ namespace ValleLia.Commands.Drawing
             return GetExportValue(keyword, fabricateDuctExportValue, null);
         }
 
+        /// <summary>
+        /// The text of one template keyword for one record. A "**[field][owner]" keyword (a trailing
+        /// number allowed) is read from the record's properties, which the XML holds under the name
+        /// without the number. On a steel row the kind, steel size and flange size keywords describe
+        /// that steel item. Anything else gives an empty text.
+        /// </summary>
+        private string GetExportValue(string keyword, FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue, FabricateDuctCreateList.ExportSteelItem exportSteelItem)
+        {
+            if (exportSteelItem != null)
+            {
+                switch (keyword)
+                {
+                    case YLanguageText.YFabricateDuctCreateList.Keyword21:
+                        switch (exportSteelItem.ItemType)
+                        {
+                            case FabricateDuctCreateList.ExportSteelItem.ItemTypes.Flange: return "フランジ";
+                            case FabricateDuctCreateList.ExportSteelItem.ItemTypes.Horizontal: return "横補強";
+                            case FabricateDuctCreateList.ExportSteelItem.ItemTypes.Vertical: return "縦補強";
+                            default: return "平鉄";
+                        }
+                    case YLanguageText.YFabricateDuctCreateList.Keyword22:
+                        return exportSteelItem.GetSteelSize();
+                    case YLanguageText.YFabricateDuctCreateList.Keyword23:
+                        return exportSteelItem.SizeW.ToString() + "×" + exportSteelItem.SizeH.ToString();
+                }
+            }
+
+            string[] names = null;
+            string key = keyword;
+            if (this.TryGetPropertyNameFormat(new System.Text.RegularExpressions.Regex(PropertyKeyPattern), keyword, ref names))
+            {
+                key = "**[" + names[1] + "][" + names[2] + "]";
+            }
+            string value;
+            return fabricateDuctExportValue.Properties.TryGetValue(key, out value) ? value : "";
+        }
+
         private FacilityEntity GetFacilityEntity(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             // The record is linked back to its drawing entity through the "要素ID" field. This

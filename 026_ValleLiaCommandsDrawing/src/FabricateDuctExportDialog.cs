@@ -16,6 +16,8 @@ using System.Windows.Forms;
 using FabricateDuctExportSettings = ValleLia.Tools.FabricateDuctExportSettings;
 using Point = System.Drawing.Point;
 using Rectangle = System.Drawing.Rectangle;
+// The steel material drop-down stands once, under its Y name.
+using FabricateDuctExportSteelMaterialSettingDialog = ValleLia.Commands.Drawing.YFabricateDuctExportSteelMaterialSettingDialog;
 
 namespace ValleLia.Commands.Drawing
 {

@@ -47,6 +47,8 @@ namespace ValleLia.Commands.Drawing
         public double PortSize;                  // 接続ポートの径
         public string ConnectTypeName;           // 接続タイプ
         public string SizeWithUnit;              // サイズ(すべて単位付)
+        public bool IsUserPart;                  // 任意部品かどうか (collected only when user parts are displayed)
+        private bool userPartsDisplay = false;   // user parts are collected as joints while this is set
         public bool Wedge;                       // ウエッジ継手かどうか
         public bool Flange;                      // フランジかどうか
         public bool Valve;                       // 仕切り弁
@@ -143,6 +145,7 @@ namespace ValleLia.Commands.Drawing
         public virtual void Clear()
         {
             Code = "";
+            IsUserPart = false;
             Size = "";
             ShapeType = "";
             Weight = 0;
@@ -197,7 +200,7 @@ namespace ValleLia.Commands.Drawing
             }
             else if (fEnt.GetType() == typeof(Machine) ||
                      fEnt.GetType() == typeof(Stem) ||
-                     fEnt.GetType() == typeof(UserPart) ||
+                     (fEnt.GetType() == typeof(UserPart) && !this.userPartsDisplay) ||
                      fEnt.GetType() == typeof(Header))
             {
                 return false;
@@ -425,7 +428,7 @@ namespace ValleLia.Commands.Drawing
             }
             else if (fEnt.GetType() == typeof(Machine) ||
                      fEnt.GetType() == typeof(Stem) ||
-                     fEnt.GetType() == typeof(UserPart) ||
+                     (fEnt.GetType() == typeof(UserPart) && !this.userPartsDisplay) ||
                      fEnt.GetType() == typeof(Header))
             {
                 return false;
@@ -827,6 +830,64 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
+        /// The forms of Set and SetFabricateJoint that the spiral duct commands call: with
+        /// userPartsDisplay a user part is collected as a joint (IsUserPart set) instead of being
+        /// refused; otherwise they act as the forms without it.
+        /// </summary>
+        public virtual void Set(List<FacilityEntity> fEnts, FacilityEntity pipe, PartsSubSetPipeJoiningMethod jMethod, Matrix pipeMat, List<FacilityEntity> overJoints, bool userPartsDisplay)
+        {
+            this.userPartsDisplay = userPartsDisplay;
+            try
+            {
+                Set(fEnts, pipe, jMethod, pipeMat, overJoints);
+            }
+            finally
+            {
+                this.userPartsDisplay = false;
+            }
+        }
+
+        public virtual bool Set(FacilityEntity fEnt, bool userPartsDisplay)
+        {
+            return SetFabricateJoint(fEnt, userPartsDisplay);
+        }
+
+        public virtual bool Set(FacilityEntity fEnt, FacilityEntity pipe, PartsSubSetPipeJoiningMethod jMethod, Matrix pipeMat, bool userPartsDisplay)
+        {
+            return SetFabricateJoint(fEnt, pipe, jMethod, pipeMat, userPartsDisplay);
+        }
+
+        public bool SetFabricateJoint(FacilityEntity fEnt, bool userPartsDisplay)
+        {
+            this.userPartsDisplay = userPartsDisplay;
+            try
+            {
+                bool result = SetFabricateJoint(fEnt);
+                IsUserPart = result && fEnt.GetType() == typeof(UserPart);
+                return result;
+            }
+            finally
+            {
+                this.userPartsDisplay = false;
+            }
+        }
+
+        public bool SetFabricateJoint(FacilityEntity fEnt, FacilityEntity pipe, PartsSubSetPipeJoiningMethod jMethod, Matrix pipeMat, bool userPartsDisplay)
+        {
+            this.userPartsDisplay = userPartsDisplay;
+            try
+            {
+                bool result = SetFabricateJoint(fEnt, pipe, jMethod, pipeMat);
+                IsUserPart = result && fEnt.GetType() == typeof(UserPart);
+                return result;
+            }
+            finally
+            {
+                this.userPartsDisplay = false;
+            }
+        }
+
+        /// <summary>
         /// Joins follow-joint names with "、", skipping packings and welds. It returns an empty
         /// string when the list is null or nothing qualifies.
         /// </summary>
@@ -1100,6 +1161,7 @@ namespace ValleLia.Commands.Drawing
             retv.ShapeType = ShapeType;
             retv.Weight = Weight;
             retv.ID = ID;
+            retv.IsUserPart = IsUserPart;
             retv.ProcessingMethod = ProcessingMethod;
             retv.Angle = Angle;
             retv.PortNo = PortNo;

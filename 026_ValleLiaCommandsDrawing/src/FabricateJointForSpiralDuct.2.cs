@@ -4,6 +4,8 @@ using ValleLia.Entities.Facility;
 using ValleLia.Math;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+// A purpose's FlowDirection values under the name this file gives them.
+using FlowDirection = ValleLia.Commands.Drawing.PipeFlowDirection;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -201,7 +203,7 @@ namespace ValleLia.Commands.Drawing
             List<FacilityEntity> over = null, jugged = null;
             // The trailing true is passed to GetJoints in every call in this class.
             if (pipe.GetJoints(ref entities, ref overEntities, ref nextMethod, ref prevMethod, ref nextJoint, ref prevJoint,
-                ref nextTrans, ref prevTrans, ref over, ref jugged, true))
+                ref nextTrans, ref prevTrans, ref over, ref jugged, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, true))
             {
                 if (entities != null)
                 {
@@ -297,7 +299,7 @@ namespace ValleLia.Commands.Drawing
                     Matrix prevTrans = default(Matrix), nextTrans = default(Matrix);
                     List<FacilityEntity> over = null, jugged = null;
                     if (fent.GetJoints(ref entities, ref overEntities, ref nextMethod, ref prevMethod, ref nextJoint, ref prevJoint, 
-                        ref nextTrans, ref prevTrans, ref over, ref jugged, true))
+                        ref nextTrans, ref prevTrans, ref over, ref jugged, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, true))
                     {
                         // For reverse flow the joint groups go to the opposite ends, to match the
                         // swapped connection flags above.
@@ -349,7 +351,7 @@ namespace ValleLia.Commands.Drawing
             Matrix prevTrans = default(Matrix), nextTrans = default(Matrix);
             List<FacilityEntity> over = null, jugged = null;
             if (pipe.GetJoints(ref entities, ref overEntities, ref nextMethod, ref prevMethod, ref nextJoint, ref prevJoint,
-                ref nextTrans, ref prevTrans, ref over, ref jugged, true))
+                ref nextTrans, ref prevTrans, ref over, ref jugged, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, true))
             {
                 if (entities != null)
                 {

@@ -1052,6 +1052,102 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// システムのプレハブリストテンプレート(スパイラルダクト、3段)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemPrefabListTemplate1ForSpiralDuct()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = true;
+			element.Name = "プレハブリスト(3段)";
+			element.Filename = "SpiralDuctPrefabListTemplate1.reb";
+
+			return element;
+		}
+
+		/// <summary>
+		/// システムのプレハブリストテンプレート(スパイラルダクト、5段)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemPrefabListTemplate2ForSpiralDuct()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = true;
+			element.Name = "プレハブリスト(5段)";
+			element.Filename = "SpiralDuctPrefabListTemplate2.reb";
+
+			return element;
+		}
+
+		/// <summary>
+		/// システムの直管リストテンプレート(スパイラルダクト、xlsx)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemStraightListTemplateForSpiralDuctXlsx()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = false;
+			element.Name = "直管リスト(xlsx)";
+			element.Filename = "SpiralDuctStraightListTemplate.xlsx";
+
+			return element;
+		}
+
+		/// <summary>
+		/// システムの直管リストテンプレート(スパイラルダクト、xls)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemStraightListTemplateForSpiralDuctXls()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = false;
+			element.Name = "直管リスト(xls)";
+			element.Filename = "SpiralDuctStraightListTemplate.xls";
+
+			return element;
+		}
+
+		/// <summary>
+		/// システムの継手リストテンプレート(スパイラルダクト)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemJointListTemplateForSpiralDuctXlsx()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = false;
+			element.Name = "継手リスト(xlsx)";
+			element.Filename = "SpiralDuctJointListTemplate.xlsx";
+
+			return element;
+		}
+
+		/// <summary>
+		/// システムのフレキシブルダクトリストテンプレート(スパイラルダクト)を取得する。
+		/// </summary>
+		public static FabricateTemplate GetSystemFlexibleDuctListTemplateForSpiralDuctXlsx()
+		{
+			FabricateTemplate element;
+
+			element = new FabricateTemplate();
+			element.SystemTemplate = true;
+			element.UnitMode = false;
+			element.Name = "フレキシブルダクトリスト(xlsx)";
+			element.Filename = "SpiralDuctFlexibleDuctListTemplate.xlsx";
+
+			return element;
+		}
+
+		/// <summary>
 		/// テンプレートファイルをコピーして取得する。
 		/// </summary>
 		public bool CreateNewTemplateFileForSpiralDuct(string refTemplateFile, bool isRebro)

@@ -82,11 +82,11 @@ namespace ValleLia.Commands.Drawing
                     {
                         if (behindExternal)
                         {
-                            image.SetArrangementType(Image.ArrangementTypes.Behind);
+                            image.SetArrangementType(ValleLia.Entities.General.Image.ArrangementTypes.BehindExternal);
                         }
                         else
                         {
-                            image.SetArrangementType(Image.ArrangementTypes.Front);
+                            image.SetArrangementType(ValleLia.Entities.General.Image.ArrangementTypes.Front);
                         }
                     }
                 }

@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Drawing
                     ValleLia.Entities.General.Image image = dbEntity as ValleLia.Entities.General.Image;
                     if (image != null)
                     {
-                        image.SetArrangementType(ValleLia.Entities.General.Image.ArrangementTypes.FOLLOW_PLAN);
+                        image.SetArrangementType(ValleLia.Entities.General.Image.ArrangementTypes.Front);
                     }
                 }
                 selectEntity.Clear();

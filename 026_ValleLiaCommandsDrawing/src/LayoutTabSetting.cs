@@ -573,5 +573,55 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		#endregion メソッド
+
+		/// <summary>
+		/// Gives a layout the paper the dialog chose. When the size changed, the layout's viewports
+		/// are scaled by the change ratio and moved by the change offset, as the paper size change
+		/// command does; each viewport then takes the scale denominator the dialog set for it.
+		/// </summary>
+		private void ResizeLayout(entities.Layout layout, LayoutTabSettingDialog.LayoutData layoutData)
+		{
+			SizeF paperSize = new SizeF((float)layoutData.PaperWidth, (float)layoutData.PaperHeight);
+			bool resized = paperSize.Width > 0 && paperSize.Height > 0 && layout.PaperSize != paperSize;
+			if (resized)
+			{
+				if (!string.IsNullOrEmpty(layoutData.PaperSize))
+				{
+					layout.PaperName = layoutData.PaperSize;
+				}
+				layout.PaperSize = paperSize;
+			}
+
+			float ratio = (float)layoutData.ChangeRatio;
+			float offsetX = layoutData.ChangeViewSize != null ? layoutData.ChangeViewSize.OffsetX : 0;
+			float offsetY = layoutData.ChangeViewSize != null ? layoutData.ChangeViewSize.OffsetY : 0;
+			foreach (entities.Viewport viewport in this.FindEntities(typeof(entities.Viewport)).Values)
+			{
+				if (viewport.LayoutID != layout.ID)
+				{
+					continue;
+				}
+				if (resized && ratio > 0)
+				{
+					// The centre is kept through the change, as in LayoutSizeChange.
+					var center = viewport.Center;
+					entities.Viewport.Alignment alignment = viewport.BaseAlignment;
+					viewport.BaseAlignment = entities.Viewport.Alignment.LeftBottom;
+					viewport.RangeWidth = viewport.RangeWidth * ratio;
+					viewport.RangeHeight = viewport.RangeHeight * ratio;
+					viewport.LocationX = offsetX + viewport.LocationX * ratio;
+					viewport.LocationY = offsetY + viewport.LocationY * ratio;
+					viewport.Center = center;
+					viewport.BaseAlignment = alignment;
+				}
+				double denominator;
+				if (layoutData.ViewScales != null && layoutData.ViewScales.TryGetValue(viewport.ID, out denominator) && denominator > 0
+					&& System.Math.Abs(viewport.Scale - 1 / denominator) > 1e-12)
+				{
+					viewport.Scale = 1 / denominator;
+					viewport.SaveOffsetByCurrentScrollPosition();
+				}
+			}
+		}
 	}
 }

@@ -6,6 +6,8 @@ using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
 using static ValleLia.Application;
+// This panel names the application class by its other version's name.
+using ApplicationBase = ValleLia.Application;
 
 namespace ValleLia.Commands.Drawing {
     /// <summary>

@@ -4,6 +4,8 @@ using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using ValleLia.Tools;
 using static ValleLia.Application;
+// This panel names the application class by its other version's name.
+using ApplicationBase = ValleLia.Application;
 using ValleLia.Forms;
 using ValleLia.Drawing;
 using ValleLia.Forms.Controls;

@@ -9,5 +9,7 @@ namespace ValleLia.Commands.Drawing
 		public const int None = -1;
 		public const int Reverse = 0;
 		public const int Forward = 1;
+		// the name the spiral duct joints compare the return run with
+		public const int Back = Reverse;
 	}
 }

@@ -495,7 +495,7 @@ namespace ValleLia.Commands.Drawing
           this.textFormatPanel.StandardScale = text.StandardScale;
 
           this.textFormatPanel.BaseAlignment = text.BaseAlignment;
-          this.textFormatPanel.Decoration = text.Decoration;
+          this.textFormatPanel.Decoration = (ValleLia.Drawing.Text.DecorationType)text.Decoration;
           this.textFormatPanel.DecorationSize = text.DecorationSize;
         }
         else
@@ -523,7 +523,7 @@ namespace ValleLia.Commands.Drawing
             this.textFormatPanel.StandardScale = routeText.StandardScale;
 
             this.textFormatPanel.BaseAlignment = routeText.BaseAlignment;
-            this.textFormatPanel.Decoration = routeText.Decoration;
+            this.textFormatPanel.Decoration = (ValleLia.Drawing.Text.DecorationType)routeText.Decoration;
             this.textFormatPanel.DecorationSize = routeText.DecorationSize;
           }
         }
@@ -694,6 +694,48 @@ namespace ValleLia.Commands.Drawing
 
       // 確定時にエンティティを登録する
       this.enableEntryText = true;
+    }
+
+    /// <summary>
+    /// Places the last area's text (as the result panel shows it) at the point, on the text
+    /// layer, in the text format panel's format. It stays an update entity until the command
+    /// flushes or cancels it.
+    /// </summary>
+    /// <param name="tempItem">文字の位置</param>
+    private void CreateTextEntity(SelectedPoint tempItem)
+    {
+      string areaText = this.resultPanel.GetTextTailArea();
+      if (tempItem == null || string.IsNullOrEmpty(areaText))
+      {
+        return;
+      }
+
+      Entities.General.Text text = (Entities.General.Text)this.CreateEntity(typeof(Entities.General.Text));
+      text.SetCommonMode(tempItem.Layout, tempItem.Viewport, this.DesignPanel.ModelMode, tempItem.BaseFloor);
+      text.LayerID = this.GetLayerID();
+      text.PenColor = this.DesignPanel.Color;
+      text.PenWidth = this.DesignPanel.Width;
+      text.PenPattern = this.DesignPanel.Pattern;
+
+      TextFormatSetting format = this.textFormatPanel.Format;
+      text.FontName = format.FamilyName;
+      text.Size = format.TextSize;
+      text.FontRatio = format.Magnification;
+      text.Bold = format.Bold;
+      text.Italic = format.Italic;
+      text.CharVacancy = format.Space;
+      text.LineVacancy = format.LineSpace;
+      text.HorizontalMargin = format.LeftRightMargin;
+      text.VerticalMargin = format.TopBottomMargin;
+      text.Background = this.textFormatPanel.Background;
+      text.TextType = this.textFormatPanel.Billboard ? Primitives.Text.DrawingType.Paper : Primitives.Text.DrawingType.Plane;
+      text.StandardScale = this.textFormatPanel.StandardScale;
+      text.BaseAlignment = this.textFormatPanel.BaseAlignment;
+      text.Decoration = (Primitives.Text.DecorationType)this.textFormatPanel.Decoration;
+      text.DecorationSize = this.textFormatPanel.DecorationSize;
+
+      text.BasePoint = tempItem.Point;
+      text.StringFormat = areaText;
     }
 
     /// <summary>

@@ -4,7 +4,9 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Primitives;
-using ValleLia.Primitives.Text;
+using static ValleLia.Primitives.Text;
+using DecorationType = ValleLia.Drawing.Text.DecorationType;
+using Alignment = ValleLia.Drawing.Text.Alignment;
 using ValleLia.Tools;
 using System;
 using System.ComponentModel;
@@ -75,22 +77,22 @@ namespace ValleLia.Commands.Drawing {
             set {
                 this.baseAlignment = value;
                 switch (value) {
-                    case Alignment.LeftBaseline:
+                    case Alignment.LeftBottom:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVLeftBottom";
                         break;
-                    case Alignment.CenterBaseline:
+                    case Alignment.Bottom:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVBottom";
                         break;
-                    case Alignment.RightBaseline:
+                    case Alignment.RightBottom:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVRightBottom";
                         break;
-                    case Alignment.LeftCenter:
+                    case Alignment.Left:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVLeft";
                         break;
                     case Alignment.Center:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVCenter";
                         break;
-                    case Alignment.RightCenter:
+                    case Alignment.Right:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVRight";
                         break;
                     case Alignment.LeftTop:
@@ -189,7 +191,7 @@ namespace ValleLia.Commands.Drawing {
             this.StandardScale = Application.Parameters.GetDouble(parameterName, -1);
             parameterName = "Cmd.PlanimetryTextFormatPanel.BaseAlignment";
             // Setting BaseAlignment through the property also updates the alignment button image.
-            this.BaseAlignment = Application.Parameters.GetEnum(parameterName, Alignment.CenterBaseline);
+            this.BaseAlignment = Application.Parameters.GetEnum(parameterName, Alignment.Bottom);
             parameterName = "Cmd.PlanimetryTextFormatPanel.Decoration";
             // The decoration is applied after the value list has been loaded into the combo in the
             // constructor, so the index lookup has items to select.

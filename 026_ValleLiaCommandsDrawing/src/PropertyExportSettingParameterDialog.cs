@@ -682,6 +682,37 @@ namespace ValleLia.Commands.Drawing {
         /// <summary>
         /// OKボタンがクリックされたイベント
         /// </summary>
+        /// <summary>
+        /// Fills the entity tree with the entity types in SortNo order, each under its display
+        /// category; a type's node is named by its display full name (the names a setting keeps),
+        /// and types of one name in one category share a node.
+        /// </summary>
+        private void InitEntityTreeView()
+        {
+            this.entityTreeView.ImageList = Application.SmallImages.CreateImageList(16, 16, new string[] { "EntityCategory", "EntityType" });
+            System.Collections.Generic.List<EntityInfo> infos = new System.Collections.Generic.List<EntityInfo>(Application.EntityInfos.Values);
+            infos.Sort((a, b) => a.SortNo.CompareTo(b.SortNo));
+            foreach (EntityInfo info in infos)
+            {
+                if (info.NotUse)
+                {
+                    continue;
+                }
+                TreeNodeCollection nodes = string.IsNullOrEmpty(info.DisplayCategory) ? this.entityTreeView.Nodes : this.GetCategoryNodes(info.DisplayCategory);
+                if (this.GetTreeNodeByText(nodes, info.Name) != null)
+                {
+                    continue;
+                }
+                TreeNode node = new TreeNode(info.Name);
+                node.Name = info.DisplayFullName;
+                node.ImageKey = "EntityType";
+                node.SelectedImageKey = node.ImageKey;
+                nodes.Add(node);
+                this.entityTreeView.SetCheckBox(node, false);
+            }
+            GC.KeepAlive(this);
+        }
+
         public event EventHandler OKButtonClick;
         /// <summary>
         /// 図形タイプのツリーに登録するツリービューのノードを取得

@@ -59,7 +59,7 @@ namespace ValleLia.Commands.Drawing
 			if(names.Length > 0) {
 				List<Tuple<Tools.EntityTreeNode, string, string>> entityTreeNodes = new List<Tuple<Tools.EntityTreeNode, string, string>>();
 				Tools.ToRebroToGoInfo tri = ((ValleLia.Drawing.Document)Document).ToRebroToGoInfo;
-				IEnumerable<Tools.ToRebroToGoInfo.EntityTreeInfo> itemList = tri.OutputEntityTreeInfos;
+				var itemList = tri.OutputEntityTreeInfos;
 				ValleLia.Tools.StringCollection outputIdList = PropertyExport.GetRebroToGoPropertyExportEntityTypeIDs();
 				foreach(Tools.ToRebroToGoInfo.EntityTreeInfo info in itemList) {
 					int index = Array.IndexOf(names, info.KindName);

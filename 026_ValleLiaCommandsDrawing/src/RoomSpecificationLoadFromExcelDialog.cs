@@ -12,6 +12,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PropertyData = ValleLia.Tools.RoomSpecificationData.PropertyData;
 using RoomSpecificationProperties = ValleLia.Tools.RoomSpecificationData.RoomSpecificationProperties;
+using RoomSpecification = ValleLia.Entities.Drawing.RoomSpecification;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -576,6 +577,29 @@ namespace ValleLia.Commands.Drawing
 
 			return retSetting;
 		}
+		/// <summary>
+		/// One row an item of the setting, checked: its title, its kind (部屋 or 機器), the file's
+		/// title of the same name ("指定なし" when the file has none) and that title's value in the
+		/// file.
+		/// </summary>
+		private void AddItemDataGridViewRows(
+			ValleLia.Tools.RoomSpecificationSetting roomSpecificationSetting,
+			CustomPropertySettings customPropertySettings)
+		{
+			for (int i = 0; i < roomSpecificationSetting.Count; i++)
+			{
+				RoomSpecificationItem item = roomSpecificationSetting[i];
+				string type = item is RoomSpecificationEquipmentItem ? "機器" : "部屋";
+				string excelTitle = "指定なし";
+				string excelValue = "";
+				if (this.propertyData != null && this.propertyData.TryGetValue(item.Title, out excelValue))
+				{
+					excelTitle = item.Title;
+				}
+				this.itemDataGridView.Rows.Add(true, item.Title, type, excelTitle, excelValue ?? "");
+			}
+		}
+
 
 		private void InitializeItemDataGridViewColumns(
 			ValleLia.Tools.RoomSpecificationSetting roomSpecificationSetting,

@@ -188,7 +188,7 @@ namespace ValleLia.Commands.Drawing
 					}
 				}
 
-				PropertyExportPropertySelectDialog dialog = new PropertyExportPropertySelectDialog();
+				ValleLia.Commands.PropertyExportPropertySelectDialog dialog = new ValleLia.Commands.PropertyExportPropertySelectDialog();
 				dialog.AddPropertyValueColumn();
 				dialog.OneSelectMode = key == "Property";
 				dialog.PropertyIDs = propertyIDs;

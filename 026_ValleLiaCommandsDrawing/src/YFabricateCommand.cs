@@ -485,7 +485,7 @@ namespace ValleLia.Commands.Drawing
                         // 板厚
                         if (x32 >= 0)
                         {
-                            pipeSpiral = ySystematic.Pipes[i].Data.Pipe as YFabricatePipeForSpiralDuct;
+                            pipeSpiral = (ySystematic.Pipes[i] as YSystematicPipe)?.Data.Pipe as YFabricatePipeForSpiralDuct;
                             if (pipeSpiral != null)
                             {
                                 double thickness = pipeSpiral.Thickness;

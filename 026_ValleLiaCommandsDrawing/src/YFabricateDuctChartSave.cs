@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using ValleLia.Math;
+// The Y duct export stands on the plain FPC export and its dialog (one copy of each is built).
+using YFabricateDuctFPCExport = ValleLia.Commands.Drawing.FabricateDuctFPCExport;
+using YFabricateDuctExportDialog = ValleLia.Commands.Drawing.FabricateDuctExportDialog;
 
 namespace ValleLia.Commands.Drawing
 {

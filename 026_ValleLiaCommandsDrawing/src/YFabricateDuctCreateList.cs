@@ -17,6 +17,9 @@ using ValleLia.Math;
 using ValleLia.Tools;
 using ValleLia.Forms.Controls;
 using Point = System.Drawing.Point;
+// The Y duct export stands on the plain FPC export and its dialog (one copy of each is built).
+using YFabricateDuctFPCExport = ValleLia.Commands.Drawing.FabricateDuctFPCExport;
+using YFabricateDuctExportDialog = ValleLia.Commands.Drawing.FabricateDuctExportDialog;
 
 namespace ValleLia.Commands.Drawing
 {
@@ -482,11 +485,11 @@ namespace ValleLia.Commands.Drawing
 
         #region フィールド
 
-        private YFabricateDuctCommonCommand.ExportModes exportMode;
+        private FabricateDuctCommonCommand.ExportModes exportMode;
         private Dictionary<string, string> inputData;
         private List<string> headerKeywordList;
         private List<string> keywordList;
-        private List<YFabricateDuctCommonCommand.FabricateDuctExportValue> xmlList;
+        private List<FabricateDuctCommonCommand.FabricateDuctExportValue> xmlList;
 
         private const string StartCellName = "**Start";
         private const string EndCellName = "**End";
@@ -506,7 +509,7 @@ namespace ValleLia.Commands.Drawing
         #region プロパティ
 
         #region ExportMode
-        public override YFabricateDuctCommonCommand.ExportModes ExportMode
+        public override FabricateDuctCommonCommand.ExportModes ExportMode
         {
             get
             {
@@ -527,7 +530,7 @@ namespace ValleLia.Commands.Drawing
             {
                 return false;
             }
-            this.exportMode = StringConvert.ToEnum<YFabricateDuctCommonCommand.ExportModes>(cmd[3]);
+            this.exportMode = StringConvert.ToEnum<FabricateDuctCommonCommand.ExportModes>(cmd[3]);
 
             selectEntity.Clear();
             GC.KeepAlive(this);
@@ -556,7 +559,7 @@ namespace ValleLia.Commands.Drawing
             }
 
             //xmlファイルの入力
-            List<YFabricateDuctCommonCommand.FabricateDuctExportValue> list;
+            List<FabricateDuctCommonCommand.FabricateDuctExportValue> list;
             this.xmlList = list = this.ParseXml();
             if (list.Count < 1)
             {
@@ -582,11 +585,11 @@ namespace ValleLia.Commands.Drawing
                 title = null;
                 switch (this.ExportMode)
                 {
-                    case YFabricateDuctCommonCommand.ExportModes.StraightList:
+                    case FabricateDuctCommonCommand.ExportModes.StraightList:
                         filter = "直管リストファイル (*.xlsx)|*.xlsx";
                         title = "直管リスト";
                         break;
-                    case YFabricateDuctCommonCommand.ExportModes.FlangeList:
+                    case FabricateDuctCommonCommand.ExportModes.FlangeList:
                         filter = "フランジ・補強・平鉄リストファイル (*.xlsx)|*.xlsx";
                         title = "フランジ・補強・平鉄リスト";
                         break;
@@ -946,11 +949,11 @@ namespace ValleLia.Commands.Drawing
             report = ExcelReportCtrl.OpenFile(tempFileName, ExcelReportFormat.e2003Xml, ExcelReportVarInsertMode.Row);
             sheetNo = 1;
             outputConut = 0;
-            foreach (YFabricateDuctCommonCommand.FabricateDuctExportValueSortKey key in dic.Keys)
+            foreach (FabricateDuctCommonCommand.FabricateDuctExportValueSortKey key in dic.Keys)
             {
                 YFabricateDuctCreateList.ExportRowItemList itemList;
                 int rr;
-                List<YFabricateDuctCommonCommand.FabricateDuctExportValue> list;
+                List<FabricateDuctCommonCommand.FabricateDuctExportValue> list;
 
                 report.SelectSheet(sheetName);
                 foreach (string inputKey in this.inputData.Keys)
@@ -973,10 +976,10 @@ namespace ValleLia.Commands.Drawing
                 itemList = new YFabricateDuctCreateList.ExportRowItemList();
                 switch (this.ExportMode)
                 {
-                    case YFabricateDuctCommonCommand.ExportModes.StraightList:
+                    case FabricateDuctCommonCommand.ExportModes.StraightList:
                         itemList = this.GetExportRowItemList_StraightList(this.keywordList, list);
                         break;
-                    case YFabricateDuctCommonCommand.ExportModes.FlangeList:
+                    case FabricateDuctCommonCommand.ExportModes.FlangeList:
                         itemList = this.GetExportRowItemList_FlangeList(this.keywordList, list);
                         break;
                 }
@@ -1084,7 +1087,7 @@ namespace ValleLia.Commands.Drawing
                 YFabricateDuctCreateList.ExportRowItemList outputItemList;
                 List<string> colDataList;
                 int cnt;
-                List<YFabricateDuctCommonCommand.FabricateDuctExportValue> list;
+                List<FabricateDuctCommonCommand.FabricateDuctExportValue> list;
 
                 // 各ファイルの出力
                 List<string> inputList;
@@ -1103,8 +1106,8 @@ namespace ValleLia.Commands.Drawing
                 csvDoc.AddLine(inputList);
 
                 // 出力対象エンティティの選択
-                list = new List<YFabricateDuctCommonCommand.FabricateDuctExportValue>();
-                foreach (YFabricateDuctCommonCommand.FabricateDuctExportValue item in this.xmlList)
+                list = new List<FabricateDuctCommonCommand.FabricateDuctExportValue>();
+                foreach (FabricateDuctCommonCommand.FabricateDuctExportValue item in this.xmlList)
                 {
                     list.Add(item);
                 }
@@ -1112,10 +1115,10 @@ namespace ValleLia.Commands.Drawing
                 itemList = new YFabricateDuctCreateList.ExportRowItemList();
                 switch (this.ExportMode)
                 {
-                    case YFabricateDuctCommonCommand.ExportModes.StraightList:
+                    case FabricateDuctCommonCommand.ExportModes.StraightList:
                         itemList = this.GetExportRowItemList_StraightList(allKeywordList, list);
                         break;
-                    case YFabricateDuctCommonCommand.ExportModes.FlangeList:
+                    case FabricateDuctCommonCommand.ExportModes.FlangeList:
                         itemList = this.GetExportRowItemList_FlangeList(allKeywordList, list);
                         break;
                 }
@@ -1177,10 +1180,10 @@ namespace ValleLia.Commands.Drawing
             targetPv = "";
             switch (this.ExportMode)
             {
-                case YFabricateDuctCommonCommand.ExportModes.StraightList:
+                case FabricateDuctCommonCommand.ExportModes.StraightList:
                     targetPv = "直管リスト";
                     break;
-                case YFabricateDuctCommonCommand.ExportModes.FlangeList:
+                case FabricateDuctCommonCommand.ExportModes.FlangeList:
                     targetPv = "フランジ・補強・平鉄リスト";
                     break;
             }
@@ -1195,10 +1198,10 @@ namespace ValleLia.Commands.Drawing
             ret = "";
             switch (this.ExportMode)
             {
-                case YFabricateDuctCommonCommand.ExportModes.StraightList:
+                case FabricateDuctCommonCommand.ExportModes.StraightList:
                     ret = "直管リスト";
                     break;
-                case YFabricateDuctCommonCommand.ExportModes.FlangeList:
+                case FabricateDuctCommonCommand.ExportModes.FlangeList:
                     ret = "リスト";
                     break;
             }
@@ -1213,23 +1216,23 @@ namespace ValleLia.Commands.Drawing
         /// numbered sheet. With no header keywords, all entities go into a single group under an
         /// empty key.
         /// </summary>
-        private Dictionary<YFabricateDuctCommonCommand.FabricateDuctExportValueSortKey, List<YFabricateDuctCommonCommand.FabricateDuctExportValue>> SortEntitiesByKeywordList(List<YFabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList, List<string> keywordList)
+        private Dictionary<FabricateDuctCommonCommand.FabricateDuctExportValueSortKey, List<FabricateDuctCommonCommand.FabricateDuctExportValue>> SortEntitiesByKeywordList(List<FabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList, List<string> keywordList)
         {
-            var dic = new Dictionary<YFabricateDuctCommonCommand.FabricateDuctExportValueSortKey, List<YFabricateDuctCommonCommand.FabricateDuctExportValue>>();
+            var dic = new Dictionary<FabricateDuctCommonCommand.FabricateDuctExportValueSortKey, List<FabricateDuctCommonCommand.FabricateDuctExportValue>>();
 
             // An empty header list would give every entity the same empty key anyway. This branch
             // just skips computing per-entity values in that case.
             if (keywordList.Count == 0)
             {
-                var key = new YFabricateDuctCommonCommand.FabricateDuctExportValueSortKey();
-                dic[key] = new List<YFabricateDuctCommonCommand.FabricateDuctExportValue>();
+                var key = new FabricateDuctCommonCommand.FabricateDuctExportValueSortKey();
+                dic[key] = new List<FabricateDuctCommonCommand.FabricateDuctExportValue>();
                 dic[key].AddRange(fabricateDuctExportValueList);
             }
             else
             {
-                foreach (YFabricateDuctCommonCommand.FabricateDuctExportValue value in fabricateDuctExportValueList)
+                foreach (FabricateDuctCommonCommand.FabricateDuctExportValue value in fabricateDuctExportValueList)
                 {
-                    var key = new YFabricateDuctCommonCommand.FabricateDuctExportValueSortKey();
+                    var key = new FabricateDuctCommonCommand.FabricateDuctExportValueSortKey();
 
                     foreach (string keyword in keywordList)
                     {
@@ -1238,7 +1241,7 @@ namespace ValleLia.Commands.Drawing
 
                     if (!dic.ContainsKey(key))
                     {
-                        dic[key] = new List<YFabricateDuctCommonCommand.FabricateDuctExportValue>();
+                        dic[key] = new List<FabricateDuctCommonCommand.FabricateDuctExportValue>();
                     }
 
                     dic[key].Add(value);
@@ -1251,21 +1254,58 @@ namespace ValleLia.Commands.Drawing
         #endregion
 
         #region GetExportValueメソッド
-        private string GetExportValue(string keyword, YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private string GetExportValue(string keyword, FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             return GetExportValue(keyword, fabricateDuctExportValue, null);
+        }
+
+        /// <summary>
+        /// The text of one template keyword for one record. A "**[field][owner]" keyword (a trailing
+        /// number allowed) is read from the record's properties, which the XML holds under the name
+        /// without the number. On a steel row the kind, steel size and flange size keywords describe
+        /// that steel item. Anything else gives an empty text.
+        /// </summary>
+        private string GetExportValue(string keyword, FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue, YFabricateDuctCreateList.ExportSteelItem exportSteelItem)
+        {
+            if (exportSteelItem != null)
+            {
+                switch (keyword)
+                {
+                    case YLanguageText.YFabricateDuctCreateList.Keyword21:
+                        switch (exportSteelItem.ItemType)
+                        {
+                            case YFabricateDuctCreateList.ExportSteelItem.ItemTypes.Flange: return "フランジ";
+                            case YFabricateDuctCreateList.ExportSteelItem.ItemTypes.Horizontal: return "横補強";
+                            case YFabricateDuctCreateList.ExportSteelItem.ItemTypes.Vertical: return "縦補強";
+                            default: return "平鉄";
+                        }
+                    case YLanguageText.YFabricateDuctCreateList.Keyword22:
+                        return exportSteelItem.GetSteelSize();
+                    case YLanguageText.YFabricateDuctCreateList.Keyword23:
+                        return exportSteelItem.SizeW.ToString() + "×" + exportSteelItem.SizeH.ToString();
+                }
+            }
+
+            string[] names = null;
+            string key = keyword;
+            if (this.TryGetPropertyNameFormat(new System.Text.RegularExpressions.Regex(PropertyKeyPattern), keyword, ref names))
+            {
+                key = "**[" + names[1] + "][" + names[2] + "]";
+            }
+            string value;
+            return fabricateDuctExportValue.Properties.TryGetValue(key, out value) ? value : "";
         }
         #endregion
 
         #region GetFacilityEntityメソッド
-        private FacilityEntity GetFacilityEntity(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private FacilityEntity GetFacilityEntity(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             uint id;
             FacilityEntity facilityEntity;
 
             // The entity is found by the "要素ID" value stored in the XML. It may be null when that
             // entity is no longer present.
-            id = StringConvert.ToUInt32(fabricateDuctExportValue.YSystematics["要素ID"]);
+            id = StringConvert.ToUInt32(fabricateDuctExportValue.Systematics["要素ID"]);
             facilityEntity = this.FindEntity(id) as FacilityEntity;
 
             GC.KeepAlive(this);
@@ -1277,7 +1317,7 @@ namespace ValleLia.Commands.Drawing
         /// <summary>
         /// An entity that cannot be found counts as not max length.
         /// </summary>
-        private bool IsMaxLengthData(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private bool IsMaxLengthData(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             FacilityEntity facilityEntity;
             facilityEntity = this.GetFacilityEntity(fabricateDuctExportValue);
@@ -1298,7 +1338,7 @@ namespace ValleLia.Commands.Drawing
         /// Low pressure means that the "仕様" method equals the entry at index 1 of the pressure
         /// value list. When that list is missing, the result is false.
         /// </summary>
-        private static bool IsLowPressure(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private static bool IsLowPressure(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             ValleLia.Tools.ValueList valueList = ValleLia.Application.ValueLists["FabricateDuctMethodTargetPressures"];
             return valueList != null && fabricateDuctExportValue.Methods["仕様"].Value == valueList.get_NameOfIndex(1);
@@ -1310,10 +1350,10 @@ namespace ValleLia.Commands.Drawing
         /// One row per entity with no merging. Duplicates are collapsed later in
         /// GetExportRowItemList.
         /// </summary>
-        private YFabricateDuctCreateList.ExportRowItemList GetExportRowItemList_StraightList(List<string> keywordList, List<YFabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList)
+        private YFabricateDuctCreateList.ExportRowItemList GetExportRowItemList_StraightList(List<string> keywordList, List<FabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList)
         {
             YFabricateDuctCreateList.ExportRowItemList rowItemList = new YFabricateDuctCreateList.ExportRowItemList();
-            foreach (YFabricateDuctCommonCommand.FabricateDuctExportValue item in fabricateDuctExportValueList)
+            foreach (FabricateDuctCommonCommand.FabricateDuctExportValue item in fabricateDuctExportValueList)
             {
                 bool isMaxLength;
                 Dictionary<string, string> keywordValues;
@@ -1342,11 +1382,11 @@ namespace ValleLia.Commands.Drawing
         /// One row per steel part, so a single duct can give several rows. IsMaxLength is always
         /// false here.
         /// </summary>
-        private YFabricateDuctCreateList.ExportRowItemList GetExportRowItemList_FlangeList(List<string> keywordList, List<YFabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList)
+        private YFabricateDuctCreateList.ExportRowItemList GetExportRowItemList_FlangeList(List<string> keywordList, List<FabricateDuctCommonCommand.FabricateDuctExportValue> fabricateDuctExportValueList)
         {
             YFabricateDuctCreateList.ExportRowItemList rowItemList = new YFabricateDuctCreateList.ExportRowItemList();
 
-            foreach (YFabricateDuctCommonCommand.FabricateDuctExportValue value in fabricateDuctExportValueList)
+            foreach (FabricateDuctCommonCommand.FabricateDuctExportValue value in fabricateDuctExportValueList)
             {
                 YFabricateDuctCreateList.ExportSteelItemList itemList;
                 itemList = this.GetExportSteelItemList(value);
@@ -1394,7 +1434,7 @@ namespace ValleLia.Commands.Drawing
             // Rows that are not at max length are moved after the max-length rows only for the
             // straight list with the matching option set. The flange list never sets IsMaxLength,
             // so this ordering would have no effect there.
-            if (this.ExportMode == YFabricateDuctCommonCommand.ExportModes.StraightList && this.dlg.OutputNotMaxLengthLater)
+            if (this.ExportMode == FabricateDuctCommonCommand.ExportModes.StraightList && this.dlg.OutputNotMaxLengthLater)
             {
                 comparer.IsSortMaxLength = true;
             }
@@ -1403,7 +1443,7 @@ namespace ValleLia.Commands.Drawing
             list.Sort(comparer);
 
             //Maxの長さではない行がその前にある行と繋がらないように空行をいれる
-            if (this.ExportMode == YFabricateDuctCommonCommand.ExportModes.StraightList && this.dlg.OutputNotMaxLengthLater)
+            if (this.ExportMode == FabricateDuctCommonCommand.ExportModes.StraightList && this.dlg.OutputNotMaxLengthLater)
             {
                 int i = 0;
                 while (i < list.Count)
@@ -1430,7 +1470,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         /// <param name="fabricateDuctExportValue">直管のエンティティ</param>
         /// <returns>鋼材のサイズリスト</returns>
-        private YFabricateDuctCreateList.ExportSteelItemList GetExportSteelItemList(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private YFabricateDuctCreateList.ExportSteelItemList GetExportSteelItemList(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             YFabricateDuctCreateList.ExportSteelItemList itemList = new YFabricateDuctCreateList.ExportSteelItemList();
 
@@ -1457,7 +1497,7 @@ namespace ValleLia.Commands.Drawing
 
         #region GetExportFlangeItemList : 鋼材フランジのサイズのリストを取得する
 
-        private YFabricateDuctCreateList.ExportSteelItemList GetExportFlangeItemList(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private YFabricateDuctCreateList.ExportSteelItemList GetExportFlangeItemList(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             YFabricateDuctCreateList.ExportSteelItemList steelItemList = new YFabricateDuctCreateList.ExportSteelItemList();
 
@@ -1521,7 +1561,7 @@ namespace ValleLia.Commands.Drawing
 
         #region GetExportHorizontalItemList : 鋼材横補強のサイズのリストを取得する
 
-        private YFabricateDuctCreateList.ExportSteelItemList GetExportHorizontalItemList(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private YFabricateDuctCreateList.ExportSteelItemList GetExportHorizontalItemList(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             YFabricateDuctCreateList.ExportSteelItemList steelItemList = new YFabricateDuctCreateList.ExportSteelItemList();
 
@@ -1568,7 +1608,7 @@ namespace ValleLia.Commands.Drawing
 
         #region GetExportVerticalItemList : 鋼材縦補強のサイズのリストを取得する
 
-        private YFabricateDuctCreateList.ExportSteelItemList GetExportVerticalItemList(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private YFabricateDuctCreateList.ExportSteelItemList GetExportVerticalItemList(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             YFabricateDuctCreateList.ExportSteelItemList steelItemList = new YFabricateDuctCreateList.ExportSteelItemList();
 
@@ -1611,7 +1651,7 @@ namespace ValleLia.Commands.Drawing
 
         #region GetExportFlatIronItemList : 鋼材平鉄のサイズのリストを取得する
 
-        private YFabricateDuctCreateList.ExportSteelItemList GetExportFlatIronItemList(YFabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
+        private YFabricateDuctCreateList.ExportSteelItemList GetExportFlatIronItemList(FabricateDuctCommonCommand.FabricateDuctExportValue fabricateDuctExportValue)
         {
             YFabricateDuctCreateList.ExportSteelItemList steelItemList = new YFabricateDuctCreateList.ExportSteelItemList();
 
