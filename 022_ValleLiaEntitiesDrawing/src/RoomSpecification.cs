@@ -459,6 +459,45 @@ namespace ValleLia.Entities.Drawing
 
         #region Object Methods : Other
 
+        /// <summary>
+        /// 部屋仕様書のExcelファイル（最初のシート：１行目が項目名、「フロア名」「部屋名」の列で室を決める）
+        /// から階・室ごとの値を読む。読めないファイルは空。excludeTitle が null でなければ、読んだ項目名のうち
+        /// 部屋の値として取り込めないもの（キー項目：グループ、フロア名、部屋名、機器番号）を足す。
+        /// </summary>
+        public static RoomSpecificationData.RoomSpecificationProperties GetRoomSpecificationPropertiesFromExcel(string excelPath, List<string> excludeTitle)
+        {
+            RoomSpecificationData.RoomSpecificationProperties properties = new RoomSpecificationData.RoomSpecificationProperties();
+            if (string.IsNullOrEmpty(excelPath) || !System.IO.File.Exists(excelPath))
+            {
+                return properties;
+            }
+            try
+            {
+                properties.LoadFromExcel(excelPath);
+            }
+            catch (Exception ex)
+            {
+                ValleLia.Application.Message.Error(System.IO.Path.GetFileName(excelPath) + " : " + ex.Message);
+                return new RoomSpecificationData.RoomSpecificationProperties();
+            }
+            if (excludeTitle != null)
+            {
+                RoomSpecificationSetting keySetting = new RoomSpecificationSetting();
+                keySetting.AddKeyItems();
+                foreach (RoomSpecificationData.PropertyData propertyData in properties.Values)
+                {
+                    foreach (string title in propertyData.Keys)
+                    {
+                        if (keySetting.ExistItem(title) && !excludeTitle.Contains(title))
+                        {
+                            excludeTitle.Add(title);
+                        }
+                    }
+                }
+            }
+            return properties;
+        }
+
         // 全分類の階室キーリストの比較
         private bool IsAllFloorAndRoomKeyEquals(List<List<FloorAndRoomKeyPair>> source)
         {
