@@ -8,6 +8,8 @@ using ValleLia.Primitives;
 using ValleLia.Web;
 using ValleLia.Web.CatendaHub;
 using static ValleLia.Application;
+using Image = System.Drawing.Image;
+using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Debug
 {

@@ -4,6 +4,7 @@ using ValleLia.Tools;
 using ValleLia.Databases;
 using static ValleLia.Application;
 using System.Windows.Forms;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace ValleLia.Commands.Debug
 {
@@ -62,7 +63,7 @@ namespace ValleLia.Commands.Debug
             // folder produces a report containing only the heading.
             var filePaths = Directory.GetFiles(dialog.SelectedPath);
             // The bar's maximum is the file count, and it advances one step per file.
-            Application.ProgressBar.Start(onceEnd: true, label: "パーツシートの解析中です", minimum: 0, maximum: filePaths.Length, step: 1, messageLevel: 5);
+            Application.ProgressBar.Start(true, "パーツシートの解析中です", 0, filePaths.Length, 1, 5);
 
             for (var i = 0; i < filePaths.Length; i++)
             {

@@ -268,7 +268,7 @@ namespace ValleLia.Commands.Debug
                 primitive.InsertVertex(start + 1, point10);
                 // VertexType_2 on the inserted midpoint marks the start-mid-end triple as an arc
                 // instead of straight edges.
-                primitive.set_VertexType(start + 1, Primitives.PolyfaceSolidVertexType.VertexType_2);
+                primitive[start + 1] = Primitives.PolyfaceSolidVertexType.VertexType_2;
 
                 //最初の小さい弧状を追加したので、今回の範囲の総数(元の座標群)を
                 //次回以降の計算時にマイナスする

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using ValleLia.Drawing;
 using ValleLia.Forms;
+using ToolTip = System.Windows.Forms.ToolTip;
 
 namespace ValleLia.Commands.Debug {
   /// <summary>

@@ -16,6 +16,8 @@ using ValleLia.Tools;
 
 using Point = ValleLia.Math.Point;
 using Size = ValleLia.Entities.FacilityItems.Size;
+using Line = ValleLia.Math.Line;
+using DumpEntityInfoPanel = ValleLia.Commands.Common.DumpEntityInfoPanel;
 
 namespace ValleLia.Commands.Debug
 {
@@ -326,7 +328,7 @@ namespace ValleLia.Commands.Debug
 					vector = CurrentViewport.Vector;
 					mark.Vector = vector;
 					mark.Text = value;
-					mark.Alignment = Drawing.Text.Alignment.MiddleCenter;
+					mark.Alignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
 					color = Color.Blue;
 					AddRubber(mark, color);
 				}
@@ -484,7 +486,7 @@ namespace ValleLia.Commands.Debug
 					// In this mode the label shows the IFC debug P21 id at the bounding-box
 					// centre.
 					mark.Text = ifcInf.DebugP21ID;
-					mark.Alignment = Drawing.Text.Alignment.MiddleCenter;
+					mark.Alignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
 					color = Color.Blue;
 					AddRubber(mark, color);
 				}

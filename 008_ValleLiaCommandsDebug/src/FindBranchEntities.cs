@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Debug
     /// <summary>
     /// 엔티티를 대상으로 같은 트리(Branch) 상에 존재하는 엔티티를 식별아이디로 찾는 명령입니다.
     /// </summary>
-    public class FindBranchEntities : ValleLia.Commands.Facility.FacilityCommand
+    public class FindBranchEntities : ValleLia.Commands.FacilityCommand
     {
         SelectEntity cmdSelectEntity;
 

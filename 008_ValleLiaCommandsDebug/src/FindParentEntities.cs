@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Debug
     /// <summary>
     /// 엔티티를 대상으로 최대의 부모(Parent)에 해당하는 엔티티를 식별아이디로 찾는 명령입니다.
     /// </summary>
-    public class FindParentEntities : ValleLia.Commands.Facility.FacilityCommand
+    public class FindParentEntities : ValleLia.Commands.FacilityCommand
     {
         SelectEntity cmdSelectEntity;
 

@@ -70,7 +70,7 @@ namespace ValleLia.Commands.Debug
 		////それ以外の場合は true を返します。
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
-		public override bool OnInitialize(string[] cmd, string[] args, ValleLia.Tools.SelectEntity selectEntity)
+		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
 			mode = ExecMode.AutoTest;
 			// With fewer than four tokens, or an unrecognised fourth token, the mode stays
@@ -118,13 +118,13 @@ namespace ValleLia.Commands.Debug
 			CommandEnd();
 		}
 
-		private void Capture(string savePath, string ext, List<Drawing.Layout> layouts)
+		private void Capture(string savePath, string ext, List<ValleLia.Drawing.Layout> layouts)
 		{
 			string progressBarCaption = "レイアウトのキャプチャ";
 
 			ValleLia.Application.ProgressBar.Start(true, progressBarCaption, 0, layouts.Count, 1, 1);
 
-			foreach (Drawing.Layout layoutData in layouts)
+			foreach (ValleLia.Drawing.Layout layoutData in layouts)
 			{
 				// The layout is selected before its entities are updated, so the capture draws
 				// this layout and not the previous one.
@@ -187,10 +187,10 @@ namespace ValleLia.Commands.Debug
 				folderDialog.Title = "出力先フォルダを選択してください";
 				if (folderDialog.ShowDialog() == DialogResult.OK)
 				{
-					List<Drawing.Layout> layouts = new List<Drawing.Layout>();
+					List<ValleLia.Drawing.Layout> layouts = new List<ValleLia.Drawing.Layout>();
 					foreach (uint layoutID in LayoutOrder)
 					{
-						Drawing.Layout layoutData = Layouts[layoutID];
+						ValleLia.Drawing.Layout layoutData = Layouts[layoutID];
 						if (layoutData != null)
 						{
 							// Null layouts and viewport bars are skipped and produce no image.

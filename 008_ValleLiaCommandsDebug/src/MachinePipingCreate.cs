@@ -10,6 +10,7 @@ using ValleLia.Forms;
 using ValleLia.Forms.Controls;
 using ValleLia.Math;
 using ValleLia.Tools;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.Debug
 {

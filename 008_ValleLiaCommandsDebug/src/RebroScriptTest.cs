@@ -11,6 +11,7 @@ namespace ValleLia.Commands.Debug
     using ValleLia.Entities.General;
     using ValleLia.Math;
     using ValleLia.Tools;
+    using Point = ValleLia.Math.Point;
 
     /// <summary>
     /// レブロスクリプトテストのコマンドクラスです。
@@ -2305,7 +2306,7 @@ namespace ValleLia.Commands.Debug
             {
                 // Weather covers look up their parameter names through the PartsTranslate list.
                 // When that list is null, no sizes are written.
-                ValueList valueList = diffuser.GetPartsIDLanguage().ValueLists["PartsTranslate"];
+                ValueList valueList = ValleLia.Application.get_ValueLists(diffuser.GetPartsIDLanguage())["PartsTranslate"];
 
                 if (valueList != null)
                 {

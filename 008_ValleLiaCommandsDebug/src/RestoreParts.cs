@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Forms;
 using ValleLia.Tools;
+using PartsItemTypes = ValleLia.Tools.SpotPartsTreeItem.ItemTypes;
 
 namespace ValleLia.Commands.Debug
 {
