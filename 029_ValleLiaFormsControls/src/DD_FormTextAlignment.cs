@@ -274,6 +274,7 @@ namespace ValleLia.Forms.Controls
                 this.buttonBottom.Checked = false;
                 this.buttonRightBottom.Checked = false;
 
+                value = ToPositionName(value);
                 if (!string.IsNullOrEmpty(value))
                 {
                     if (value == "LeftTop") this.buttonLeftTop.Checked = true;
@@ -286,6 +287,28 @@ namespace ValleLia.Forms.Controls
                     else if (value == "Bottom") this.buttonBottom.Checked = true;
                     else if (value == "RightBottom") this.buttonRightBottom.Checked = true;               
                 }
+            }
+        }
+
+        /// <summary>
+        /// The position name for another name that the alignment enum gives the same place
+        /// (Enum.ToString of a place with several names may give any of them, as under Mono);
+        /// other text as it is.
+        /// </summary>
+        public static string ToPositionName(string name)
+        {
+            switch (name)
+            {
+                case "BottomLeft": case "BaseLeft": case "ReferencePoint": return "LeftBottom";
+                case "BottomCenter": case "CenterBottom": case "BaseCenter": case "BaseLineCenter": case "BCCenter": return "Bottom";
+                case "BottomRight": case "BaseRight": return "RightBottom";
+                case "LeftMiddle": case "MiddleLeft": case "lm": return "Left";
+                case "CenterMiddle": case "MiddleCenter": case "Middle": return "Center";
+                case "RightMiddle": case "MiddleRight": return "Right";
+                case "TopLeft": return "LeftTop";
+                case "CenterTop": case "TopCenter": return "Top";
+                case "TopRight": return "RightTop";
+                default: return name;
             }
         }
 
@@ -480,6 +503,7 @@ namespace ValleLia.Forms.Controls
             string txt = null;
 
             string[] ss = value.Split(':');
+            ss[0] = DropDownFormTextAlignment.ToPositionName(ss[0]);
             if (ss.Length >= 2 && ss[1] == "Manualed")
             {
                 if (ss[0] == "Left") txt = "左";
@@ -522,6 +546,7 @@ namespace ValleLia.Forms.Controls
         {
             string txt = null;
 
+            value = DropDownFormTextAlignment.ToPositionName(value);
             if (value == "Left") txt = "左";
             else if (value == "Center") txt = "中央";
             else if (value == "Right") txt = "右";
@@ -558,6 +583,7 @@ namespace ValleLia.Forms.Controls
         {
             string txt = null;
 
+            value = DropDownFormTextAlignment.ToPositionName(value);
             if (value == "Top") txt = "上";
             else if (value == "Bottom") txt = "下";
             else if (value == "LeftTop") txt = "左上";

@@ -92,7 +92,8 @@ public class EdgeMarkComboBox : ValueBox
       int index = -1;
       for (int i = 0; i < Items.Count; ++i)
       {
-        if (Items[i].ToString() == value)
+        // Case aside: a mark with two names differing in case (Circle, CIRCLE) may print as either.
+        if (string.Equals(Items[i].ToString(), value, StringComparison.OrdinalIgnoreCase))
         {
           index = i;
           break;
