@@ -59,7 +59,6 @@ namespace ValleLia.Entities.Facility
             Plane,      //段落ちカバー
             Roof,       //屋根付きカバー
             NoCover = None,   //カバーなし
-            Normal = None,    //通常（特になし）
         }
         /// <summary>
         /// 下側部材表示有り（段落とし）か、無し（蓋）か

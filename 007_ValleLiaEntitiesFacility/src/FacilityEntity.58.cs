@@ -72,13 +72,7 @@ namespace ValleLia.Entities.Facility
 			/// <summary>
 			/// 表示オブジェクトを極力、非表示とする
 			/// </summary>
-			MoreSimple = 2,
-			// The same levels under the names other panels use.
-			DisplayNormal = Normal,
-			DisplaySimple = Simple,
-			DisplayMoreSimple = MoreSimple,
-			/// <summary>全て表示する (Normal)</summary>
-			LEVEL_ALL_VALUE = Normal
+			MoreSimple = 2
 		}
 		#endregion DisplayLevelFlag
 
@@ -131,19 +125,7 @@ namespace ValleLia.Entities.Facility
 			/// <summary>
 			/// 無し
 			/// </summary>
-			None = 3,
-			// The same flags under the names other panels use (button F3 = Flange3, F1 = Flange1,
-			// F0 = Flange0).
-			Type0 = Flange3,
-			Type1 = Flange1,
-			Type2 = Flange0,
-			Full = Flange3,
-			Normal = Flange1,
-			Simple = Flange0,
-			終端 = Flange3,
-			始端 = Flange1,
-			全 = Flange0,
-			NO_FLANGE = None
+			None = 3
 		}
 		#endregion FlangeTypeFlag
 

@@ -34,8 +34,6 @@ namespace ValleLia.Entities.Facility
             None,
             Straight,
             Main,
-            /// <summary>幹線も枝線も (None と同じ：絞り込み無し)</summary>
-            RouteAndBranchRoute = None,
         }
 
         /// <summary>

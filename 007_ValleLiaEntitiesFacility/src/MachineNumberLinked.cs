@@ -46,12 +46,6 @@ namespace ValleLia.Entities.Facility
 
 			/// <summary>六角形のマークを使用します。</summary>
 			Hexagonal,
-
-			/// <summary>四角形（Cube と同じ）</summary>
-			Polygon4 = Cube,
-
-			/// <summary>六角形（Hexagonal と同じ）</summary>
-			Polygon6 = Hexagonal,
 		}
 
 		/// <summary>方向を表す列挙型です。</summary>

@@ -69,11 +69,6 @@ namespace ValleLia.Entities.Facility
 			/// 管（キャンバス付き、長さを持つ）
 			/// </summary>
 			PipeCanvas = 6,
-
-			/// <summary>
-			/// 電気（Electric と同じ）
-			/// </summary>
-			El = Electric,
 		}
 
 		#endregion

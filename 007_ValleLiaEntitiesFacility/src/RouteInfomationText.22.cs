@@ -95,12 +95,6 @@ namespace ValleLia.Entities.Facility
 			Auto = 7,
 			/// <summary>指定の方向</summary>
 			Direction = 8,
-			/// <summary>対象の向き (Parallel)</summary>
-			ObjectAngle = Parallel,
-			/// <summary>固定の向き (Horizon)</summary>
-			FixAngle = Horizon,
-			/// <summary>水平・垂直 (Vertical)</summary>
-			H_V = Vertical,
 		}
 
 		/// <summary>
@@ -118,12 +112,6 @@ namespace ValleLia.Entities.Facility
 			VL = 3,
 			/// <summary>線頭記号 CL（大小ダクトの既定）</summary>
 			CL = 4,
-			/// <summary>45度の引出線 (Both)</summary>
-			Diagonal45 = Both,
-			/// <summary>片側にまっすぐ (Side)</summary>
-			StraightSide = Side,
-			/// <summary>見出し (Center)</summary>
-			Title = Center,
 		}
 
 		/// <summary>

@@ -36,12 +36,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
         /// <summary>
         /// 角形
         /// </summary>
-        Rectangle = 1,
-
-        /// <summary>
-        /// 通常の形（角形、ShapeType の既定）
-        /// </summary>
-        Normal = Rectangle
+        Rectangle = 1
     }
 
 

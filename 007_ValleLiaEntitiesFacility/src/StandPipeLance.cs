@@ -33,14 +33,7 @@ namespace ValleLia.Entities.Facility
 		{
 			UpperStream			= 0,
 			LowerStream			= 1,
-			None				= 2,
-			// the same directions under the names the mark commands use
-			Up					= UpperStream,
-			Down				= LowerStream,
-			Undecided			= None,
-			NONE				= None,
-			DEPARFLOW			= UpperStream,
-			ARRIVALFLOW			= LowerStream,
+			None				= 2
 		}
 		private StreamType				arrowDirection;
 
@@ -54,12 +47,6 @@ namespace ValleLia.Entities.Facility
 			TriangleLean		= 2,
 			/// <summary>矢印を描かない</summary>
 			None				= 3,
-			// the same shapes under the names the mark commands use
-			Open				= Normal,
-			Close				= Triangle,
-			DecrementSolid		= Normal,
-			DecrementFill		= Triangle,
-			DecrementHollow		= TriangleLean,
 		}
 		private ArrowType				arrowShape;
 		private Point					point;

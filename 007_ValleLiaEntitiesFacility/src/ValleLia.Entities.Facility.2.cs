@@ -287,8 +287,6 @@ namespace ValleLia.Entities.Facility {
             ShortLength = 1,
             /// <summary>長辺を被覆</summary>
             LongLength = 2,
-            /// <summary>既定の向き（自動）</summary>
-            DefaultVector = Auto,
         }
         /// <summary>
         /// Rewrites the measurement links on other entities that point at this busduct. This is
@@ -911,12 +909,6 @@ public class CreateContainerArg {
         SizeCheck = 0,
         SizeAndHeightCheck = 1,
         AllRoute = 2,
-        /// <summary>書式に高さが無い：サイズの変わる所に表記 (SizeCheck)</summary>
-        Default = SizeCheck,
-        /// <summary>書式に高さが有る：サイズと高さの変わる所に表記 (SizeAndHeightCheck)</summary>
-        Advanced = SizeAndHeightCheck,
-        /// <summary>簡易表記：全てのルートに表記 (AllRoute)</summary>
-        Simple = AllRoute,
     }
 }
 public class EdaAttribute {

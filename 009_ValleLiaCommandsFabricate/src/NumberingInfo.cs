@@ -16,9 +16,6 @@ namespace ValleLia.Commands.Fabricate
         SpiralDuct = 3,
         // what StringConvert.ToEnum gives for a command argument that names no kind
         Invalid = Unknown,
-        // the duct and spiral duct numbering kinds under the names the route text command uses
-        TrunkWithDuctChart = RectDuct,
-        SpiralDuctUnit = SpiralDuct,
     }
 
     /// <summary>

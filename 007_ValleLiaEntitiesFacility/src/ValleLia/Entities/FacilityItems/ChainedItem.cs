@@ -26,10 +26,6 @@ namespace ValleLia.Entities.FacilityItems
 			Positive,
 			/// <summary>流れと逆の側（計算書を記入する面：通常）</summary>
 			Negative,
-			/// <summary>入口 (IN)</summary>
-			Inlet = IN,
-			/// <summary>出口 (OUT)</summary>
-			Outlet = OUT,
 		}
 
 		/// <summary>
@@ -40,8 +36,6 @@ namespace ValleLia.Entities.FacilityItems
 			ONEWAY,
 			PLANE,
 			FREE,
-			/// <summary>一方向だけ (ONEWAY)</summary>
-			Single = ONEWAY,
 		}
 
 		#endregion

@@ -23,9 +23,6 @@ namespace ValleLia.Entities.FacilityItems
             Blockout = 5,       //箱抜き
             Elbow = 6,          //エルボ
             Reducer = 7,        //レジューサ
-            CoverPipe = SayaKan,
-            FireComp = Fireproof,
-            UB貫通 = UBpenet,
         };
 
         public Math.Point point;            //地点

@@ -25,14 +25,6 @@ namespace ValleLia.Entities.FacilityItems
         Unfixed = Unknow,
         /// <summary>円形の拡大ダクト（円形として扱う）</summary>
         CircleExpanderDuct = 6,
-        /// <summary>冷媒のガス・吐出ガス・液の３値（RefrigerantPipe3 と同じ）</summary>
-        GasAndLiquid = RefrigerantPipe3,
-        /// <summary>冷媒のガス・液の２値（RefrigerantPipe と同じ）</summary>
-        DoubleGas = RefrigerantPipe,
-        /// <summary>幅×高さ（RectDuct と同じ）</summary>
-        Rectangle = RectDuct,
-        /// <summary>幅×高さのサイズ（RectDuct と同じ：高さは下端で読む）</summary>
-        SIZE_LRH = RectDuct,
         /// <summary>任意寸法で固定（どのサイズカテゴリからも決まらない）</summary>
         ArbitraryFixed = 7,
     }
