@@ -429,8 +429,8 @@ namespace ValleLia.Commands.Debug
 			en.Vector = Point.XVector;
 			en.Normal = Point.ZVector;
 			en.BasePoint = location;
-			en.BaseAlignment = ValleLia.Drawing.Text.Alignment.UpperLeft;
-			en.Placement = ValleLia.Drawing.Text.Alignment.LowerLeft;
+			en.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftTop;
+			en.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
 			en.BaseAlignmentAuto = false;
 			// Scale 0 with paper scale mode keeps the label a fixed size of 4 regardless of
 			// drawing scale.

@@ -129,14 +129,14 @@ namespace ValleLia.Commands.Debug
 		}
 
 		/// <summary>
-		/// GUID ごとに、その GUID を持つ要素を集めます。2 つ以上の要素が持つ GUID だけを、
+		/// データベースの要素を GUID ごとに集めます。2 つ以上の要素が持つ GUID だけを、
 		/// 最初に現れた順に返します。GUID が空の要素は数えません。
 		/// </summary>
-		public static List<KeyValuePair<string, List<DbEntity>>> FindDuplicates(IEnumerable<DbEntity> entities)
+		public static List<KeyValuePair<string, List<DbEntity>>> FindDuplicates(Database database)
 		{
 			var order = new List<string>();
 			var dic = new Dictionary<string, List<DbEntity>>();
-			foreach (DbEntity entity in entities)
+			foreach (DbEntity entity in database.Entities)
 			{
 				if (string.IsNullOrEmpty(entity.GUID))
 				{
@@ -177,12 +177,7 @@ namespace ValleLia.Commands.Debug
 				return;
 			}
 
-			var entities = new List<DbEntity>();
-			foreach (DbEntity entity in document.Database.Entities)
-			{
-				entities.Add(entity);
-			}
-			var duplicates = FindDuplicates(entities);
+			var duplicates = FindDuplicates(document.Database);
 
 			this.listViewDuplicates.BeginUpdate();
 			foreach (var duplicate in duplicates)
@@ -198,7 +193,7 @@ namespace ValleLia.Commands.Debug
 			this.listViewDuplicates.EndUpdate();
 
 			this.labelResult.Text = duplicates.Count == 0
-				? string.Format("{0} 個の要素に GUID の重複はありません。", entities.Count)
+				? "GUID の重複はありません。"
 				: string.Format("{0} 個の GUID が重複しています。", duplicates.Count);
 		}
 

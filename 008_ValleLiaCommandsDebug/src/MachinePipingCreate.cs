@@ -248,7 +248,7 @@ namespace ValleLia.Commands.Debug
 				// Every dimension is converted from the item's category to the subset's category
 				// through the document's size table. Gas-and-liquid carries three values, double
 				// gas two, and rectangle a width and height.
-				if (chainedItem.Size.Type == SizeType.GasAndLiquid)
+				if (chainedItem.Size.Type == SizeType.RefrigerantPipe3)
 				{
 					double gas = chainedItem.Size.GasInside;
 					gas = Size.ExchangeSizeCategory(Size.GetSizeTable(this.DocumentSettings), gas, chainedItem.Size.Category, sizeCategory);
@@ -258,7 +258,7 @@ namespace ValleLia.Commands.Debug
 					liquid = Size.ExchangeSizeCategory(Size.GetSizeTable(this.DocumentSettings), liquid, chainedItem.Size.Category, sizeCategory);
 					pipeSize.Set(gas, gas2, liquid);
 				}
-				else if (chainedItem.Size.Type == SizeType.DoubleGas)
+				else if (chainedItem.Size.Type == SizeType.RefrigerantPipe)
 				{
 					double gas = chainedItem.Size.GasInside;
 					gas = Size.ExchangeSizeCategory(Size.GetSizeTable(this.DocumentSettings), gas, chainedItem.Size.Category, sizeCategory);
@@ -266,7 +266,7 @@ namespace ValleLia.Commands.Debug
 					liquid = Size.ExchangeSizeCategory(Size.GetSizeTable(this.DocumentSettings), liquid, chainedItem.Size.Category, sizeCategory);
 					pipeSize.Set(gas, liquid);
 				}
-				else if (chainedItem.Size.Type == SizeType.Rectangle)
+				else if (chainedItem.Size.Type == SizeType.RectDuct)
 				{
 					var width = chainedItem.Size.Value1;
 					width = Size.ExchangeSizeCategory(Size.GetSizeTable(this.DocumentSettings), width, chainedItem.Size.Category, sizeCategory);
