@@ -405,21 +405,22 @@ namespace ValleLia.Tools
 			/// </summary>
 			TYPE_PARAMETRIC_USERPARTS = 0x1100
 			,
-			// 呼び出し側が使う項目
-			_3DADP_Mask = 4370,
-			_DCM2D_Mask = 4371,
-			DesignSymbol = 4372,
-			Js = 4373,
-			None = 4374,
-			Proto_Mask = 4375,
-			PSNODE = 4376,
-			Type2D = 4377,
-			Type3D = 4378,
-			TypeParametric = 4379,
-			TypeUserParts = 4380,
-			User = 4381,
-			コピー = 4382,
-			登録 = 4383,
+			// 呼び出し側が使う項目: flags like the types above (callers test them with &), so the
+			// other names of those types take their values and the rest bits the types leave free.
+			None = TYPE_NONE,
+			Type2D = TYPE_2D,
+			Type3D = TYPE_3D,
+			TypeParametric = TYPE_PARAMETRIC,
+			TypeUserParts = TYPE_USERPARTS,
+			User = 0x0002,
+			Js = 0x0004,
+			DesignSymbol = 0x0008,
+			PSNODE = 0x0020,
+			登録 = 0x0040,
+			コピー = 0x0080,
+			Proto_Mask = 0x0200,
+			_3DADP_Mask = 0x0400,
+			_DCM2D_Mask = 0x0800,
 		}
 
 		/// <summary>
