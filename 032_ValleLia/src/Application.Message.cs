@@ -113,6 +113,8 @@ namespace ValleLia
                 private static readonly List<KeyValuePair<Kind, string>> items = new List<KeyValuePair<Kind, string>>();
 
                 public static void Error(string message) { Add(Kind.Error, message); }
+                /// <summary>Each of the collected messages as one error.</summary>
+                public static void Error(System.Collections.Specialized.StringCollection messages) { foreach (string message in messages) Add(Kind.Error, message); }
                 public static void Warning(string message) { Add(Kind.Warning, message); }
                 public static void Information(string message) { Add(Kind.Information, message); }
                 public static void Debug(string message) { Add(Kind.Debug, message); }
