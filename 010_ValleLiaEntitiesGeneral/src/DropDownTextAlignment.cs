@@ -207,6 +207,8 @@ namespace ValleLia.Entities.General
             // Kept until the form closes; OnClosed calls it at most once, and never when it is
             // null.
             this.eventHandler = eventHandler;
+            // A value written with Enum.ToString may carry another name of the same place (Mono).
+            value = global::ValleLia.Forms.Controls.DropDownFormTextAlignment.ToPositionName(value);
 
             // Matching is exact and case-sensitive. A null or unknown value checks no button, and
             // if the user then closes without picking one, no value is reported.

@@ -31,6 +31,8 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override string ValueToDisplayText(string value)
         {
+            // A value written with Enum.ToString may carry another name of the same place (Mono).
+            value = global::ValleLia.Forms.Controls.DropDownFormTextAlignment.ToPositionName(value);
             // Same nine values the drop-down uses, matched exactly and case-sensitively.
             if (value == "Left") {
                 return "左";

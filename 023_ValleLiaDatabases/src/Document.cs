@@ -18,6 +18,12 @@ namespace ValleLia.Databases
     {
         public Dictionary<ValleLia.Tools.EntityKey, ValleLia.Tools.PropertyInfo> PropertyInfoPerEntityKey;
 
+        /// <summary>The property table the document's elements are described with: the program's one.</summary>
+        public ValleLia.Tools.PropertyInfos PropertyInfos
+        {
+            get { return ValleLia.Application.PropertyInfos; }
+        }
+
         public abstract Database Database
         { 
             get; 
