@@ -1240,6 +1240,25 @@ namespace ValleLia.Commands
 
         #region + SmokeExhaust
         /// <summary>
+        /// entity の属する排煙の経路系の終端継ぎ手（吹出口）を、いちばん親の経路から経路順に取得する。
+        /// baseFixtures にも同じ順で入る。経路系が無いか終端継ぎ手が無ければ null。
+        /// </summary>
+        protected List<FacilityEntity> GetSortedTerminalFixtures(FacilityEntity entity, ref List<FacilityEntity> baseFixtures)
+        {
+            List<FacilityEntity> fixtures = null;
+            ContainerNode routeNode = entity != null
+                ? GetSortedTerminalFixturesForSmokeExhaustAdjacentAreas(SimulationClassification.SmokeExhaustFan, entity, ref fixtures)
+                : null;
+            baseFixtures = fixtures != null ? new List<FacilityEntity>(fixtures) : new List<FacilityEntity>();
+            GC.KeepAlive(this);
+            if (routeNode == null || fixtures == null || fixtures.Count == 0)
+            {
+                return null;
+            }
+            return fixtures;
+        }
+
+        /// <summary>
         /// 排煙機接続室準拠の機能に合致した終端継ぎ手をソートして取得する
         /// </summary>
         /// <param name="classification"></param>
