@@ -58,7 +58,7 @@ namespace ValleLia.Commands.Architecture {
                 {
                     for (index = 0; ((index < selectEntity.ExternalCount) && !status.Enabled); index += 1)
                     {
-                        if (IsEnabledSelectingEntity(selectEntity[index].Entity))
+                        if (IsEnabledSelectingEntity(selectEntity.GetSelectedExternalEntity(index).Entity))
                         {
                             status.Enabled = true;
                         }

@@ -1538,9 +1538,9 @@ namespace ValleLia.Commands.Architecture
 			List<DbEntity> list = new List<DbEntity>();
 			for (int i = 0; i < selectEntity.ExternalCount; i++)
 			{
-				if (selectEntity[i].Entity is ArchiBaseLineArc)
+				if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLineArc)
 				{
-					list.Add(selectEntity[i].Entity);
+					list.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
 				}
 			}
 			// External settings live on the viewport entity. Without it, nothing is written.
@@ -1634,9 +1634,9 @@ namespace ValleLia.Commands.Architecture
 			List<DbEntity> list = new List<DbEntity>();
 			for (int i = 0; i < selectEntity.ExternalCount; i++)
 			{
-				if (selectEntity[i].Entity is ArchiBaseLine)
+				if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLine)
 				{
-					list.Add(selectEntity[i].Entity);
+					list.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
 				}
 			}
 			ValleLia.Entities.Drawing.Viewport viewportEntity = FindEntity(viewport.ID) as ValleLia.Entities.Drawing.Viewport;
@@ -1722,13 +1722,13 @@ namespace ValleLia.Commands.Architecture
 			List<DbEntity> list2 = new List<DbEntity>();
 			for (int i = 0; i < selectEntity.ExternalCount; i++)
 			{
-				if (selectEntity[i].Entity is ArchiBaseLine)
+				if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLine)
 				{
-					list.Add(selectEntity[i].Entity);
+					list.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
 				}
-				else if (selectEntity[i].Entity is ArchiBaseLineArc)
+				else if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLineArc)
 				{
-					list2.Add(selectEntity[i].Entity);
+					list2.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
 				}
 			}
 			double width = rectangle.Width;
@@ -2333,7 +2333,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				for (int j = 0; j < selectEntity.ExternalCount; j++)
 				{
-					ArchiBaseLine archiBaseLine2 = selectEntity[j].Entity as ArchiBaseLine;
+					ArchiBaseLine archiBaseLine2 = selectEntity.GetSelectedExternalEntity(j).Entity as ArchiBaseLine;
 					if (archiBaseLine2 == null)
 					{
 						continue;

@@ -177,17 +177,17 @@ namespace ValleLia.Commands
         }
 
         /// <summary>
-        /// The indexer is renamed so it does not clash with get_Item, which serves the
-        /// current-drawing list. This indexer reads the external list.
+        /// The indexer is renamed so it does not clash with get_Item; like get_Item it reads this
+        /// drawing's list (callers loop up to Count). The external list is GetSelectedExternalEntity's.
         /// </summary>
         [IndexerName("SelectedExternalEntity")]
         public SelectedEntity this[int index]
         {
             get
             {
-                if (index >= 0 && index < this.externalItems.Count)
+                if (index >= 0 && index < this.items.Count)
                 {
-                    SelectedEntity result = this.externalItems[index];
+                    SelectedEntity result = this.items[index];
                     GC.KeepAlive(this);
                     return result;
                 }
@@ -501,7 +501,7 @@ namespace ValleLia.Commands
                     SelectEntity.SelectedEntityOrder externalOrder = new SelectEntity.SelectedEntityOrder();
                     externalOrder.IsExternal = true;
                     externalOrder.Index = externalIndex;
-                    externalOrder.SelectedEnt = this[externalIndex];
+                    externalOrder.SelectedEnt = this.GetSelectedExternalEntity(externalIndex);
                     list.Add(externalOrder);
                     externalIndex++;
                 }

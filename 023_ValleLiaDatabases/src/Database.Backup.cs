@@ -236,7 +236,25 @@ namespace ValleLia.Databases
                     updateIds.AddRange(backup.BackupEntities.ToIDArray());
                     UInt32Collection deleteIds = new UInt32Collection();
                     deleteIds.AddRange(backup.RemoveEntities.ToIDArray());
-                    this.UpdateEntityTreePanel(updateIds, deleteIds, null);
+                    // The entities the changed ones relate to in the entity tree (never null: the
+                    // document walks the list).
+                    EntityKeys relatedEntityKeys = new EntityKeys();
+                    foreach (uint id in updateIds)
+                    {
+                        DbEntity entity = this.FindEntity(id);
+                        if (entity == null)
+                        {
+                            continue;
+                        }
+                        foreach (EntityKey key in entity.GetEntityTreeRelatedEntityKeys())
+                        {
+                            if (!key.Equals(entity.EntityKey) && !relatedEntityKeys.Contains(key))
+                            {
+                                relatedEntityKeys.Add(key);
+                            }
+                        }
+                    }
+                    this.UpdateEntityTreePanel(updateIds, deleteIds, relatedEntityKeys);
                 }
             }
         }
