@@ -116,6 +116,65 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// 数量の情報を取得します: the quantity row of a last-level item. When every part of the
+		/// item has a numeric length (routes), the quantity is their total length in m, otherwise
+		/// the number of parts. The note column gives the weight when every part has a unit weight
+		/// (unit weight by the metre for lengths, by the piece otherwise), else the thickness, else
+		/// the note. Under a group key the item's value names the row, otherwise it is the item.
+		/// </summary>
+		/// <param name="isGroupKey">上位の出力項目が GroupKey か</param>
+		/// <param name="level">集約情報を作成する階層レベルです。</param>
+		private List<AggregateOutputRow> GetOutputSize(bool isGroupKey, int level)
+		{
+			if (AggregateDatas.Count == 0)
+				return null;
+
+			bool byLength = true;
+			double totalLength = 0;
+			foreach (AggregateData aggregateData in AggregateDatas) {
+				double length;
+				if (!double.TryParse(aggregateData.GetData(AggregateData.Key_Length), out length)) {
+					byLength = false;
+					break;
+				}
+				totalLength += length;
+			}
+			double quantity = byLength ? totalLength / 1000.0 : AggregateDatas.Count;
+
+			double weight = 0;
+			bool hasWeight = true;
+			foreach (AggregateData aggregateData in AggregateDatas) {
+				double unitWeight = 0;
+				if (!TryGetUnitWeight(aggregateData, ref unitWeight)) {
+					hasWeight = false;
+					break;
+				}
+				double length;
+				weight += byLength && double.TryParse(aggregateData.GetData(AggregateData.Key_Length), out length) ? unitWeight * length / 1000.0 : unitWeight;
+			}
+
+			string unit = byLength ? "m" : "個";
+			string value = isGroupKey ? null : ItemValue;
+			AggregateOutputRow row = new AggregateOutputRow(level, isGroupKey ? ItemValue : null, value, quantity.ToString(), unit, null);
+			if (!isGroupKey && !string.IsNullOrEmpty(ItemValueFormat))
+				row.Col1_TypeFormat = ItemValueFormat;
+			string thickness = AggregateDatas[0].GetData(AggregateData.Key_Thickness);
+			if (hasWeight) {
+				row.Col4_Note = weight.ToString();
+				row.Col4_Type = "KG";
+				row.Col4_ValueType = typeof(double);
+			} else if (!string.IsNullOrEmpty(thickness)) {
+				row.Col4_Note = thickness;
+				row.Col4_Type = "T";
+				row.Col4_ValueType = typeof(double);
+			} else if (!string.IsNullOrEmpty(Note)) {
+				row.Col4_Note = Note;
+				row.Col4_ValueType = typeof(string);
+			}
+			return new List<AggregateOutputRow> { row };
+		}
+
+		/// <summary>
 		/// 集約項目へ出力する情報を取得します。
 		/// </summary>
         /// <param name="level">集約情報を作成する階層レベルです。</param>

@@ -1564,6 +1564,19 @@ public partial class DataLinkPreviewEditDialog : Form
         }
     }
 
+    /// <summary>
+    /// Excel is closing a book: when it is the book opened for editing, the dialog leaves the
+    /// Excel editing mode and its controls are enabled again.
+    /// </summary>
+    private void ExceApp_WorkbookBeforeClose(ExcelWorkBook workBook, ref bool cancel)
+    {
+        if (workBook != null && excelEditFilename != null
+            && string.Equals(System.IO.Path.GetFullPath(workBook.FullName), System.IO.Path.GetFullPath(excelEditFilename), System.StringComparison.OrdinalIgnoreCase))
+        {
+            UpdateExcelEditingMode(isWorking: false);
+        }
+    }
+
     private void UpdateExcelEditingMode(bool isWorking)
     {
         if (base.InvokeRequired)

@@ -407,6 +407,61 @@ namespace ValleLia.Commands.Drawing
             }
             GC.KeepAlive(this);
         }
+        /// <summary>
+        /// Creates the layouts of the layout set named by the command's argument (the selected set
+        /// when none is named or the name is not found): each with its paper, print mark and tab,
+        /// and, where the set says so, a plan viewport over the whole paper at the set's scale
+        /// (a denominator). Layouts whose name is already used are skipped.
+        /// </summary>
+        private void CreateLayouts(NewDocumentData data)
+        {
+            LayoutCreateItems items = data.LayoutCreateItems;
+            if (items == null || items.Items.Count == 0)
+            {
+                return;
+            }
+            LayoutCreateItem item = null;
+            if (!string.IsNullOrEmpty(layoutCreateItemName))
+            {
+                item = items.Items.Find(x => x.Name == layoutCreateItemName);
+            }
+            if (item == null && 0 <= items.SelectedIndex && items.SelectedIndex < items.Items.Count)
+            {
+                item = items.Items[items.SelectedIndex];
+            }
+            if (item == null || item.LayoutCreateInfos == null)
+            {
+                return;
+            }
+
+            foreach (LayoutCreateInfo info in item.LayoutCreateInfos.Infos)
+            {
+                if (string.IsNullOrEmpty(info.LayoutName) || Layouts.Contains(info.LayoutName))
+                {
+                    continue;
+                }
+                ValleLia.Entities.Drawing.Layout layout = (ValleLia.Entities.Drawing.Layout)CreateEntity(typeof(ValleLia.Entities.Drawing.Layout));
+                layout.Name = info.LayoutName;
+                layout.PaperSize = info.Size;
+                layout.PrintMark = info.PrintMark;
+                layout.TabColor = info.TabColor;
+                layout.TabGroup = info.TabGroup;
+                layout.InitializeLayerMaskFromDatabase();
+                if (info.Viewport)
+                {
+                    ValleLia.Entities.Drawing.Viewport viewport = (ValleLia.Entities.Drawing.Viewport)CreateEntity(typeof(ValleLia.Entities.Drawing.Viewport));
+                    viewport.LayoutID = layout.ID;
+                    viewport.Range = new System.Drawing.RectangleF(0f, 0f, layout.PaperWidth, layout.PaperHeight);
+                    viewport.Name = info.DependOnLayout ? "" : info.ViewportName;
+                    viewport.Scale = info.ViewportScale > 0 ? 1.0 / info.ViewportScale : 1.0;
+                    viewport.SortNo = 1;
+                    viewport.GridPitch = 1000;
+                    viewport.SetAutoHiddenLineFromSettings();
+                }
+            }
+            GC.KeepAlive(this);
+        }
+
 
         private void CreateCustomPropertySettings(NewDocumentData data)
         {

@@ -221,6 +221,50 @@ namespace ValleLia.Commands.Drawing {
             return list;
         }
 
+        /// <summary>
+        /// The fire penetrations among the collected entities: a route (a facility entity whose first
+        /// two chained items are its ends) crossing a fire compartment gives one entry a crossing
+        /// point, with the compartment's division type (its value-list value), the route, the point
+        /// and the compartment. A fire compartment part stands for itself at its base point.
+        /// </summary>
+        private List<System.Tuple<string, DbEntity, Point, DbEntity>> ContainsOnlyTargetEntityForFirePenetrationCheck(List<DbEntity> entities) {
+            var result = new List<System.Tuple<string, DbEntity, Point, DbEntity>>();
+            var compartments = new List<FireCompartment>();
+            foreach (DbEntity entity in entities) {
+                if (entity.GetType() == typeof(FireCompartment)) {
+                    compartments.Add((FireCompartment)entity);
+                }
+            }
+
+            foreach (DbEntity entity in entities) {
+                if (entity is FireCompartmentParts parts) {
+                    result.Add(System.Tuple.Create("", entity, parts.BasePoint, entity));
+                    continue;
+                }
+                FacilityEntity route = entity as FacilityEntity;
+                if (route == null || !route.IsRoute()) {
+                    continue;
+                }
+                ValleLia.Entities.FacilityItems.ChainedItem start = route.get_ChainedItem(1);
+                ValleLia.Entities.FacilityItems.ChainedItem end = route.get_ChainedItem(2);
+                if (start == null || end == null) {
+                    continue;
+                }
+                foreach (FireCompartment compartment in compartments) {
+                    PointArray crossPoints = new PointArray();
+                    if (!compartment.IsInsideEntity(start.Point, end.Point, crossPoints)) {
+                        continue;
+                    }
+                    string divisionType = ((int)compartment.DivisionTypeName).ToString();
+                    for (int i = 0; i < crossPoints.Count; i++) {
+                        result.Add(System.Tuple.Create(divisionType, entity, crossPoints[i], (DbEntity)compartment));
+                    }
+                }
+            }
+            GC.KeepAlive(this);
+            return result;
+        }
+
         private List<DbEntity> GetTargetEntitiesForFirePenetrationCheck(Database database) {
             List<DbEntity> list = new List<DbEntity>();
 

@@ -642,7 +642,7 @@ namespace ValleLia.Commands.Drawing
                 // and IDs not found in the database are left alone.
                 if(smokeExhaustArea.IsAutoName)
                 {
-                    ValleLia.Drawing.SmokeExhaustArea dbDicObj = Database.SmokeExhaustAreas[smokeExhaustArea.ID];
+                    ValleLia.Tools.SmokeExhaustArea dbDicObj = Database.SmokeExhaustAreas[smokeExhaustArea.ID];
                     if(dbDicObj != null)
                     {
                         smokeExhaustArea.SetName(dbDicObj.Name);

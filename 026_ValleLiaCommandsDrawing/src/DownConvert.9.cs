@@ -48,7 +48,7 @@ namespace ValleLia.Commands.Drawing
                 SilentElbow elbow = entity as SilentElbow;
                 if (elbow == null) continue;
                 // Only normal-shaped silent elbows are removed.
-                if (elbow.ShapeType == SilentElbow.ElbowType.Normal)
+                if (elbow.ShapeType == SilentElbow.ElbowType.Rectangle)
                 {
                     dbEntities.Add(entity);
                 }

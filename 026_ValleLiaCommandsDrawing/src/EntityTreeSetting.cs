@@ -232,7 +232,7 @@ namespace ValleLia.Commands.Drawing
             if (this.propertySettingDialog == null)
             {
                 EntityTreeSettings entityTreeSettings = this.entityTreeSettings;
-                EntityTreeSettingsEditPropertyCategoryDialog dialog = new EntityTreeSettingsEditPropertyCategoryDialog(entityTreeSettings, Document.PropertyInfos, ((Document)base.Document).GetLoadedExternalCustomPropertyNames());
+                EntityTreeSettingsEditPropertyCategoryDialog dialog = new EntityTreeSettingsEditPropertyCategoryDialog(entityTreeSettings, ValleLia.Application.PropertyInfos, ((Document)base.Document).GetLoadedExternalCustomPropertyNames());
                 this.propertySettingDialog = dialog;
                 dialog.ZoneCategories = this.GetCategoryNamesWithExternal();
                 dialog.CustomPropertySettings = this.CustomPropertySettings;

@@ -179,7 +179,6 @@ namespace ValleLia.Commands.Drawing
 					item.Enabled = true;
 					item.Name = Path.GetFileNameWithoutExtension(fileName);
 					item.FileName = fileName;
-					item.CloudStorageService = CloudStorageService;
 					item.Scale = 1.0;
 					item.Color = Color.Empty;
 					item.ViewName = CurrentViewName;

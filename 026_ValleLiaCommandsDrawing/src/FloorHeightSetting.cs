@@ -130,7 +130,7 @@ namespace ValleLia.Commands.Drawing
 
             // Smoke exhaust areas are stored on the database, not as entities, so they are
             // gathered separately.
-            foreach (ValleLia.Drawing.SmokeExhaustArea area in Database.SmokeExhaustAreas)
+            foreach (ValleLia.Tools.SmokeExhaustArea area in Database.SmokeExhaustAreas)
             {
                 if(string.IsNullOrEmpty(area.BaseFloorName) == false && useFloorNames.Contains(area.BaseFloorName) == false)
                 {

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using Group = ValleLia.Entities.Group;
+using Group = ValleLia.Entities.Drawing.Group;
 using static ValleLia.Application;
 using ValleLia.Databases;
 using ValleLia.Entities;

@@ -2461,6 +2461,85 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// Writes every marker of the drawing to the sheet "Marker" of a new workbook, in the form
+		/// LoadFromExcel reads: a header row whose cells carry the names LoadFromExcel looks up,
+		/// then one block a marker, its first row holding the marker's own values and each row the
+		/// next comment and pin. Classification and tab are not written; the import takes them.
+		/// </summary>
+		protected Boolean SaveToExcel(String excelFileName)
+		{
+			string[] names = { "No", "GUID", "Type", "Condition", "Title", "Contents", "Author", "CommentDateTime",
+				"CommentCondition", "Comment", "CommentGUID", "PinX", "PinY", "PinZ" };
+			IWorkbook workbook = null;
+			try
+			{
+				workbook = Factory.GetWorkbook();
+				IWorksheet sheet = workbook.Worksheets[0];
+				sheet.Name = "Marker";
+				for (int column = 0; column < names.Length; column++)
+				{
+					sheet.Cells[0, column].Value = names[column];
+					workbook.Names.Add(names[column], "=Marker!$" + (char)('A' + column) + "$1");
+				}
+
+				int row = 1;
+				int no = 0;
+				foreach (EntityKey key in GetMarkerManagementEntity().Infos.GetAllMarker())
+				{
+					ValleLia.Entities.Drawing.Marker marker = FindEntity(key.EntityID) as ValleLia.Entities.Drawing.Marker;
+					if (marker == null)
+					{
+						continue;
+					}
+					no++;
+					sheet.Cells[row, 0].Value = no;
+					sheet.Cells[row, 1].Value = marker.GUID;
+					sheet.Cells[row, 2].Value = marker.Type;
+					sheet.Cells[row, 3].Value = MarkerComment.EnumToDisplayText(marker.Condition);
+					sheet.Cells[row, 4].Value = marker.Title;
+					sheet.Cells[row, 5].Value = marker.ContentText;
+
+					List<Tuple<UInt32, Point>> pins = ((ValleLia.Drawing.Document)Document).GetPinPositionsForMarkerAddDlg(marker.ID);
+					int lines = System.Math.Max(1, System.Math.Max(marker.Comments.Count, pins.Count));
+					for (int i = 0; i < lines; i++)
+					{
+						if (i < marker.Comments.Count)
+						{
+							MarkerComment comment = marker.Comments[i];
+							sheet.Cells[row + i, 6].Value = comment.Author;
+							sheet.Cells[row + i, 7].Value = comment.DateTime.ToString();
+							sheet.Cells[row + i, 8].Value = comment.EnumToDisplayText();
+							sheet.Cells[row + i, 9].Value = comment.CommentText;
+							sheet.Cells[row + i, 10].Value = comment.Guid;
+						}
+						if (i < pins.Count)
+						{
+							sheet.Cells[row + i, 11].Value = pins[i].Item2.X;
+							sheet.Cells[row + i, 12].Value = pins[i].Item2.Y;
+							sheet.Cells[row + i, 13].Value = pins[i].Item2.Z;
+						}
+					}
+					row += lines;
+				}
+
+				workbook.SaveAs(excelFileName, FileFormat.OpenXMLWorkbook);
+				return true;
+			}
+			catch (Exception e)
+			{
+				Application.MessageBox.ShowError(String.Format("ファイルの保存に失敗しました。({0})", e.Message));
+				return false;
+			}
+			finally
+			{
+				if (workbook != null)
+				{
+					workbook.Close();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Imports the sheet "Marker" into the given classification and tab. Data starts on the row
 		/// below the "No" header cell. Updates are committed only if every block succeeds. Any
 		/// early return or exception cancels all entity changes in finally.

@@ -80,7 +80,7 @@ namespace ValleLia.Commands.Drawing
             this.checkBoxAutoExport = new System.Windows.Forms.CheckBox();
             this.radioButtonFolderAuto = new System.Windows.Forms.RadioButton();
             this.radioButtonFolderManual = new System.Windows.Forms.RadioButton();
-            this.textBoxFolderManual = new ValleLia.Forms.Controls.TextBox();
+            this.textBoxFolderManual = new ValleLia.Forms.Controls.TextBoxWithHeadline();
             this.flatButtonFolderSelect = new ValleLia.Forms.Controls.FlatButton();
             this.checkBoxMultiFile = new System.Windows.Forms.CheckBox();
             this.checkBoxDailyFilename = new System.Windows.Forms.CheckBox();
@@ -529,7 +529,7 @@ namespace ValleLia.Commands.Drawing
         private System.Windows.Forms.CheckBox checkBoxAutoExport;
         private System.Windows.Forms.RadioButton radioButtonFolderAuto;
         private System.Windows.Forms.RadioButton radioButtonFolderManual;
-        private ValleLia.Forms.Controls.TextBox textBoxFolderManual;
+        private ValleLia.Forms.Controls.TextBoxWithHeadline textBoxFolderManual;
         private ValleLia.Forms.Controls.FlatButton flatButtonFolderSelect;
         private System.Windows.Forms.CheckBox checkBoxMultiFile;
         private System.Windows.Forms.CheckBox checkBoxDailyFilename;

@@ -682,6 +682,8 @@ namespace ValleLia.Commands.Drawing {
         /// <summary>
         /// OKボタンがクリックされたイベント
         /// </summary>
+        public event EventHandler OKButtonClick;
+
         /// <summary>
         /// Fills the entity tree with the entity types in SortNo order, each under its display
         /// category; a type's node is named by its display full name (the names a setting keeps),
@@ -713,7 +715,6 @@ namespace ValleLia.Commands.Drawing {
             GC.KeepAlive(this);
         }
 
-        public event EventHandler OKButtonClick;
         /// <summary>
         /// 図形タイプのツリーに登録するツリービューのノードを取得
         /// </summary>

@@ -591,6 +591,37 @@ namespace ValleLia.Commands.Drawing
       GC.KeepAlive((object) this);
       return this.UpdateGeneralProperty((Entity) fEntity, readItem);
     }
+    /// <summary>
+    /// Recalculates the volumes of the routes whose inputs were read (key 0 flow volumes, pipe
+    /// simulation; key 1 air volumes, duct simulation), then sorts the inputs: one whose entity
+    /// now carries the input value (and did not before) succeeded, any other failed. Returns
+    /// the simulations to update.
+    /// </summary>
+    private Command.CalcType NormalizeUpdateVolumeInput(UpdateEntityArgs args, PropertyImport.EntityIDInfoSet succeeded, PropertyImport.EntityIDInfoSet failed) {
+      Command.CalcType flags = 0;
+      foreach (KeyValuePair<int, List<VolumeInputInfo>> pair in args.UpdateVolumeInputEntDic) {
+        bool ductMode = pair.Key == 1;
+        DbEntities entities = new DbEntities();
+        foreach (VolumeInputInfo info in pair.Value)
+          entities.Add(info.Entity);
+        this.Calc_UpdateVolumeData(ductMode ? 1 : 0, entities);
+        flags |= ductMode ? Command.CalcType.Duct : Command.CalcType.Pipe;
+        foreach (VolumeInputInfo info in pair.Value) {
+          FacilityEntity facilityEntity = info.Entity as FacilityEntity;
+          Entity entity = info.Entity as Entity;
+          if (entity == null)
+            continue;
+          double value = facilityEntity == null ? double.NaN : ductMode ? facilityEntity.AirVolume : facilityEntity.FlowVolume;
+          if (info.IsSetSucceed(value))
+            succeeded.Add(new PropertyImport.EntityIDInfo(entity));
+          else
+            failed.Add(new PropertyImport.EntityIDInfo(entity));
+        }
+      }
+      GC.KeepAlive((object) this);
+      return flags;
+    }
+
 
     private bool UpdateVolumeInput(Entity entity, PropertyReadItem readItem, Dictionary<int, List<VolumeInputInfo>> updateVolumeInputEntDic) {
       double num1 = 0.0, num2 = 0.0, num3 = 0.0, num4 = 0.0;
