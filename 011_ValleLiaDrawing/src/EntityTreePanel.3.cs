@@ -64,6 +64,9 @@ namespace ValleLia.Drawing
 		public EntityTreePanel()
 		{
 			InitializeComponent();
+			// The settings exist from the start: creating a new drawing adds its default kinds to
+			// them before the document calls Initialize.
+			settings = new EntityTreeSettings(Application.ValueLists["EntityTreeProperty"]);
 		}
 
 		private void InitializeComponent()

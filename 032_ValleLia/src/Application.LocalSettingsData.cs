@@ -208,14 +208,47 @@ namespace ValleLia
                 return data;
             }
 
-            // The drawing-creation data of the local settings and of the shared folder.
-            private static SharingDocumentData localDocumentData = new SharingDocumentData();
+            // The drawing-creation data of the local settings (read at first use) and of the shared folder.
+            private static SharingDocumentData localDocumentData;
             private static SharingDocumentData sharingDocumentData = new SharingDocumentData();
+
+            private static SharingDocumentData LocalDocumentData
+            {
+                get
+                {
+                    if (localDocumentData == null)
+                    {
+                        localDocumentData = LoadLocalDocumentData();
+                    }
+                    return localDocumentData;
+                }
+            }
+
+            /// <summary>
+            /// The drawing-creation data of the user's local data folder, each file from the one that
+            /// ships with the program where the user has none; a missing file leaves its part empty.
+            /// </summary>
+            private static SharingDocumentData LoadLocalDocumentData()
+            {
+                SharingDocumentData data = new SharingDocumentData();
+                data.LayoutCreateItems.Load(LocalDataFile("LayoutCreateInfos.dat"));
+                data.LayerCreateItems.Load(LocalDataFile("LayerInfos.dat"));
+                data.PurposeCreateItem.Load(LocalDataFile("PurposeInfos.dat"));
+                data.PartsSubSetCreateItem.Load(LocalDataFile("PartsSubSetInfos.dat"));
+                data.CustomPatterns.Load(LocalDataFile("CustomPatterns.xml"));
+                return data;
+            }
+
+            private static string LocalDataFile(string fileName)
+            {
+                string path = Directories.LocalDataFiles + fileName;
+                return File.Exists(path) ? path : Directories.DefaultLocalDataFiles + fileName;
+            }
 
             /// <summary>A copy of the drawing-creation data, the shared folder's when sharing is set.</summary>
             public static SharingDocumentData GetSharingDocumentData(bool sharing)
             {
-                SharingDocumentData source = sharing ? sharingDocumentData : localDocumentData;
+                SharingDocumentData source = sharing ? sharingDocumentData : LocalDocumentData;
                 SharingDocumentData data = new SharingDocumentData();
                 data.LayoutCreateItems = source.LayoutCreateItems;
                 data.LayerCreateItems = source.LayerCreateItems;
