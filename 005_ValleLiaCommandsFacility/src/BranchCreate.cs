@@ -2198,7 +2198,7 @@ namespace ValleLia.Commands.Facility
             string key22 = "Lead";
             string key23 = "CmdPanel.Facility.RouteInfomationTextCreatePanel.";
             textEntity.DuctLead = ValleLia.Application.Parameters.GetEnum<RouteInfomationText.DuctLeadType>(key23 + settingKey + key22,
-                    RouteInfomationText.DuctLeadType.Title);
+                    RouteInfomationText.DuctLeadType.Center);
 
             textEntity.SetRouteLink(0, linkID);
             Point ptn = Point.ZVector;

@@ -2406,7 +2406,7 @@ namespace ValleLia.Commands.Facility
                 prefix0 = "CmdPanel.Facility.RouteInfomationTextCreatePanel.";
                 entity.DuctLead = ValleLia.Application.Parameters.GetEnum<RouteInfomationText.DuctLeadType>(
                     prefix0 + type + nameCmpPrefix,
-                    RouteInfomationText.DuctLeadType.Diagonal45);
+                    RouteInfomationText.DuctLeadType.Both);
 
                 entity.SetRouteLink(0, linkID);
                 Point normal = ValleLia.Math.Point.ZVector;

@@ -40,9 +40,9 @@ namespace ValleLia.Commands.Facility {
         /// one); with the leader on, the text stands the panel's length (paper) above the point
         /// with a line back to it.
         /// </summary>
-        private void CreateText(Viewport viewport, Point point, string value) {
+        private void CreateText(Viewport viewport, ValleLia.Math.Point point, string value) {
             Text text = (Text)this.CreateEntity(typeof(Text));
-            text.SetCommonMode(null, viewport, ModelMode.Current);
+            text.SetCommonMode(null, viewport, ValleLia.Entities.ModelMode.Current);
             text.LayerID = GetLayerID();
             text.PenColor = DesignPanel.Color;
             text.PenWidth = DesignPanel.Width;
@@ -69,7 +69,7 @@ namespace ValleLia.Commands.Facility {
             text.DecorationSize = this.panelArrow.DecorationSize;
             double scale = (viewport.TransformScale != 0) ? 1 / viewport.TransformScale : 1;
             text.StandardScale = text.IsModel ? scale : 0;
-            text.String = value;
+            text.StringFormat = value;
 
             TextCreatePanelArrow.ArrowData arrow = this.panelArrow.Arrow;
             text.ArrowType = arrow.ArrowType;

@@ -361,7 +361,7 @@ namespace ValleLia.Commands.Facility
     private void comboBoxDecoration_SelectedIndexChanged(object sender, System.EventArgs e)
     {
       // The size box is enabled only for the Text decoration.
-      bool b = (Decoration == DecorationType.Text) ? true : false;
+      bool b = (DecorationSelectIndex == 4) ? true : false;
       textBoxWithHeadlineDecorationSize.Enabled = b;
     }
 

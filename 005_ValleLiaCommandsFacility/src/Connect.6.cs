@@ -9,7 +9,7 @@ using ValleLia.Entities.Facility;
 using ValleLia.Entities.FacilityItems;
 using ValleLia.Forms;
 using ValleLia.Math;
-using Layer = ValleLia.Drawing.Layer;
+using Layer = ValleLia.Entities.Drawing.Layer;
 
 namespace ValleLia.Commands.Facility;
 

@@ -1334,7 +1334,7 @@ namespace ValleLia.Commands.Facility
                         aggregateName = null;
                         middleCategory = null;
                         hertzs = null;
-                        Application.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
+                        ValleLia.Tools.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
                         if (hertzs != null)
                         {
                             foreach (string hertz in hertzs)
@@ -1379,7 +1379,7 @@ namespace ValleLia.Commands.Facility
                         aggregateName = null;
                         middleCategory = null;
                         hertzs = null;
-                        Application.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
+                        ValleLia.Tools.StemTable.DivideInfo(stemParts.get_Title(j), ref aggregateName, ref middleCategory, ref hertzs);
                         if (hertzs != null)
                         {
                             foreach (string hertz in hertzs)
@@ -1511,12 +1511,12 @@ namespace ValleLia.Commands.Facility
             string partsSearchSheetImageFolder;
             if (Application.SharingSettings.SharingModeParts)
             {
-                database = new PartsSearchDatabase(Application.SharingSettings.FullPathPartsSearchSheet);
+                database = new PartsSearchDatabase(Application.SharingSettings.FullPathPartsSearchSheet, false);
                 partsSearchSheetImageFolder = Application.SharingSettings.FullPathPartsSearchImage;
             }
             else
             {
-                database = new PartsSearchDatabase(Application.Directories.Parts.CommonUserSearchSheets);
+                database = new PartsSearchDatabase(Application.Directories.Parts.CommonUserSearchSheets, false);
                 partsSearchSheetImageFolder = Application.Directories.Parts.CommonUserSearchImages;
             }
             searchSheet = sheet.CreatePartsSearchSheet(Application.PropertyPartsOrder);

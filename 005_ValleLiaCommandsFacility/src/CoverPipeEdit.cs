@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class CoverPipeEdit : Command
 	{
-		private CoverPipeEditPanel panel = new CoverPipeEditPanel();
+		private CoverPipeEditPanel panel;
 
 		private SelectEntity selectEntity = new SelectEntity();
 
@@ -44,12 +44,34 @@ namespace ValleLia.Commands.Facility
 
 		private List<DbEntities> routes = null;
 
-		public bool IsUBpenet => CoverType == CoverAreaType.UB貫通;
+		public bool IsUBpenet => CoverType == CoverAreaType.UBpenet;
 
 		private int lastEnteredFlushCount;
 
 		public CoverPipeEdit()
 		{
+		}
+
+		/// <summary>
+		/// The command's variant names the cover kind (Cmd.Facility.CoverPipeEdit.SayaKan,
+		/// .CeilingCap, .Fireproof, .UBpenet; さや管 without one). The panel lists that kind's parts
+		/// from the drawing's exchange name settings. A preselected pipe is the target (OnStart).
+		/// </summary>
+		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
+		{
+			CoverType = (cmd != null && cmd.Length > 3) ? StringConvert.ToEnum<CoverAreaType>(cmd[3]) : CoverAreaType.SayaKan;
+			ExchangeNameSettings exchangeNameSettings = new ExchangeNameSettings();
+			exchangeNameSettings.Load(this.DocumentSettings);
+			panel = new CoverPipeEditPanel(new PartsSheets(), exchangeNameSettings, CoverType);
+			panel.RadioButtonChanged += RadioButton_Changed;
+			panel.PanelChanged += Panel_Changed;
+			AddPanel(panel);
+			if (selectEntity != null)
+			{
+				ObjectStart = selectEntity.Count > 0;
+				this.selectEntity = selectEntity;
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -913,7 +935,7 @@ namespace ValleLia.Commands.Facility
 			// a failed add never loses the cover.
 			if (pipe2.ID == pipe.ID)
 			{
-				flag2 = ((!IsUBpenet) ? pipe2.ReplaceCoverList(index, outPoint, CoverType, expandSingle: true) : pipe2.ReplaceCoverListUBpenet(index, outPoint, bendmidPoint, expandSingle: true, viewport));
+				flag2 = ((!IsUBpenet) ? pipe2.ReplaceCoverList(index, outPoint, CoverType, true) : pipe2.ReplaceCoverListUBpenet(index, outPoint, bendmidPoint, true, viewport));
 				if (flag2)
 				{
 					// Linked single lines are backed up after every cover change so the edit can
@@ -928,7 +950,7 @@ namespace ValleLia.Commands.Facility
 				CoverArea coverArea = pipe.GetCoverArea(index);
 				if (coverArea != null)
 				{
-					flag2 = ((!IsUBpenet) ? pipe2.AddCoverList(outPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, coverArea.Type, expandSingle: true) : pipe2.AddCoverListUBpenet(outPoint, bendmidPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, expandSingle: true, viewport));
+					flag2 = ((!IsUBpenet) ? pipe2.AddCoverList(outPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, coverArea.Type, true) : pipe2.AddCoverListUBpenet(outPoint, bendmidPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, true, viewport));
 					if (flag2)
 					{
 						BackUpSingleLine(pipe2);
@@ -1483,6 +1505,100 @@ namespace ValleLia.Commands.Facility
 			return null;
 		}
 
+		/// <summary>
+		/// 追加: a cover of the panel's part and length on the route's pipe nearest the point (at
+		/// its projection on the pipe; a UB penetration cover at its bend middle).
+		/// </summary>
+		private void AddCover(Point point, Viewport viewport)
+		{
+			if (viewport is null || routes is null || routes.Count == 0)
+			{
+				return;
+			}
+			Point outPoint = default;
+			if (!(FindOnLineEntity(routes, point, viewport, near: true, ref outPoint) is Pipe pipe))
+			{
+				return;
+			}
+			bool added;
+			if (IsUBpenet)
+			{
+				Point bendmidPoint = outPoint;
+				pipe.GetBendmidPoint(viewport, pipe.StartPoint, pipe.EndPoint, ref bendmidPoint);
+				added = pipe.AddCoverListUBpenet(outPoint, bendmidPoint, panel.Length, panel.PartsID, VecterMode.EqualUpper, true, viewport);
+			}
+			else
+			{
+				added = pipe.AddCoverList(outPoint, panel.Length, panel.PartsID, VecterMode.EqualUpper, CoverType, true);
+			}
+			if (added)
+			{
+				BackUpSingleLine(pipe);
+			}
+		}
+
+		/// <summary>
+		/// 端点の移動: the cover's start (sEdge) or end edge goes to the point's projection on its
+		/// pipe while the other edge stays; the cover's centre and length follow.
+		/// </summary>
+		private void EdgeMoveCover(bool sEdge, uint id, int index, Point newPoint, Viewport viewport)
+		{
+			if (viewport is null || routes is null || routes.Count == 0)
+			{
+				return;
+			}
+			if (!(FindTrackerEntity(routes, id) is Pipe pipe))
+			{
+				return;
+			}
+			Point s = default;
+			Point e = default;
+			double length = 0.0;
+			if (!pipe.GetCoverPointWithEdgePoint(index, CoverType, ref s, ref e, ref length))
+			{
+				return;
+			}
+			Point onPoint = default;
+			if (!GetProjectPoint(pipe, viewport, newPoint, ref onPoint))
+			{
+				return;
+			}
+			Point fixedEdge = sEdge ? e : s;
+			double newLength = fixedEdge.Distance(onPoint);
+			if (Calc.IsNearZero(newLength))
+			{
+				return;
+			}
+			Point center = (fixedEdge + onPoint) * 0.5;
+			if (pipe.ReplaceCoverList(index, center, CoverType, newLength, false))
+			{
+				BackUpSingleLine(pipe);
+			}
+		}
+
+		/// <summary>
+		/// The point's foot on a pipe's centre line as seen in the view (measured on paper, applied
+		/// to the model line); false for other entities and for a foot beyond the pipe's ends.
+		/// </summary>
+		private bool GetProjectPoint(DbEntity entity, Viewport viewport, Point point, ref Point outPoint)
+		{
+			if (!(entity is Pipe pipe))
+			{
+				return false;
+			}
+			Point sp = pipe.StartPoint;
+			Point ep = pipe.EndPoint;
+			double interpolater = (viewport != null)
+				? Math.Line.GetProjectInterpolaterXY(viewport.PointToPaper(sp), viewport.PointToPaper(ep), viewport.PointToPaper(point))
+				: Math.Line.GetProjectInterpolaterXY(sp, ep, point);
+			if (interpolater < -0.001 || interpolater > 1.001)
+			{
+				return false;
+			}
+			outPoint = new Math.Line(sp, ep).Lerp(interpolater);
+			return true;
+		}
+
 		private double GetArcLineLength(Math.Line line, Point point)
 		{
 			Point point2 = point;
@@ -1499,7 +1615,7 @@ namespace ValleLia.Commands.Facility
 			{
 				point2 = line.S;
 			}
-			double result = line.S.Distance(in point2);
+			double result = line.S.Distance(point2);
 			GC.KeepAlive((object)this);
 			return result;
 		}

@@ -58,16 +58,16 @@ namespace ValleLia.Commands.Facility
             {
                 Text = "部分さや管挿入";
             }
-            else if (coverType == CoverAreaType.FireComp)
+            else if (coverType == CoverAreaType.Fireproof)
             {
                 Text = "防火区画処理キット挿入";
             }
-            else if (coverType == CoverAreaType.CoverPipe || coverType == CoverAreaType.Blockout)
+            else if (coverType == CoverAreaType.SayaKan || coverType == CoverAreaType.Blockout)
             {
                 // Only the cover pipe and bath-unit kit types shrink the panel and hide the length
                 // box. The other types keep the designer size and the length input.
                 this.SuspendLayout();
-                if (this.coverType == CoverAreaType.CoverPipe)
+                if (this.coverType == CoverAreaType.SayaKan)
                 {
                     this.Text = "さや管部材挿入";
                 }

@@ -34,7 +34,7 @@ namespace ValleLia.Commands.Facility
     public override void OnStart()
     {
       ValleLia.Tools.UInt32Collection idList = new ValleLia.Tools.UInt32Collection();
-      Dictionary<UInt32, DbEntity> entities = FindEntities(typeof(Container));
+      DbEntities entities = FindEntities(typeof(Container));
       foreach (DbEntity dbEntity in entities.Values)
       {
         Container container = dbEntity as Container;

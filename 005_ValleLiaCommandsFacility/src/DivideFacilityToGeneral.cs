@@ -412,7 +412,7 @@ namespace ValleLia.Commands.Facility
 											}
 											else if (item.Size.IsElCategory())
 											{
-												cp.ConnectingType = PartsConnectingPort.ConnectingTypes.El;
+												cp.ConnectingType = PartsConnectingPort.ConnectingTypes.Electric;
 											}
 
 											// An empty purpose name is filled in from the entity's

@@ -49,29 +49,29 @@ namespace ValleLia.Commands.Facility
             // result falls back to normal.
             get
             {
-                if (buttonDisplayMoreSimple.Checked) return FacilityEntity.DisplayLevelFlag.DisplayMoreSimple;
-                if (buttonDisplaySimple.Checked) return FacilityEntity.DisplayLevelFlag.DisplaySimple;
-                return FacilityEntity.DisplayLevelFlag.DisplayNormal;
+                if (buttonDisplayMoreSimple.Checked) return FacilityEntity.DisplayLevelFlag.MoreSimple;
+                if (buttonDisplaySimple.Checked) return FacilityEntity.DisplayLevelFlag.Simple;
+                return FacilityEntity.DisplayLevelFlag.Normal;
             }
             // Exactly one button is left checked. A value other than the three known levels leaves
             // the buttons as they are.
             set
             {
-                if (value == FacilityEntity.DisplayLevelFlag.DisplayMoreSimple)
+                if (value == FacilityEntity.DisplayLevelFlag.MoreSimple)
                 {
                     buttonDisplayMoreSimple.Checked = true;
                     buttonDisplaySimple.Checked = false;
                     buttonDisplayNormal.Checked = false;
                 }
                 else
-                if (value == FacilityEntity.DisplayLevelFlag.DisplaySimple)
+                if (value == FacilityEntity.DisplayLevelFlag.Simple)
                 {
                     buttonDisplayMoreSimple.Checked = false;
                     buttonDisplaySimple.Checked = true;
                     buttonDisplayNormal.Checked = false;
                 }
                 else
-                if (value == FacilityEntity.DisplayLevelFlag.DisplayNormal)
+                if (value == FacilityEntity.DisplayLevelFlag.Normal)
                 {
                     buttonDisplayMoreSimple.Checked = false;
                     buttonDisplaySimple.Checked = false;
@@ -111,7 +111,7 @@ namespace ValleLia.Commands.Facility
             // parameters, and normal is the default when no level is stored.
             IsViewOnly = true;
             key = "CmdPanel.Facility.ElBeamDispTypePanel.DisplayLevel";
-            DisplayLevel = Application.Parameters.GetEnum<FacilityEntity.DisplayLevelFlag>(key, FacilityEntity.DisplayLevelFlag.DisplayNormal);
+            DisplayLevel = Application.Parameters.GetEnum<FacilityEntity.DisplayLevelFlag>(key, FacilityEntity.DisplayLevelFlag.Normal);
 
             GC.KeepAlive(this);
             return;
@@ -145,7 +145,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="e"></param>
         public void ButtonDisplayNormal_Click(object sender, EventArgs e)
         {
-            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.DisplayNormal;
+            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.Normal;
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="e"></param>
         public void ButtonDisplaySimple_Click(object sender, EventArgs e)
         {
-            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.DisplaySimple;
+            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.Simple;
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="e"></param>
         public void ButtomDisplayMoreSimple_Click(object sender, EventArgs e)
         {
-            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.DisplayMoreSimple;
+            this.DisplayLevel = FacilityEntity.DisplayLevelFlag.MoreSimple;
         }
 
         #endregion

@@ -16,7 +16,7 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class FacilityChildPanel : UserControl, ICommandChildPanel
 	{
-		private const int RowHeight = 24;
+		protected const int RowHeight = 24;
 
 		private int nextTop = 4;
 
@@ -58,6 +58,13 @@ namespace ValleLia.Commands.Facility
 			nextTop += RowHeight;
 			Height = System.Math.Max(Height, nextTop + 4);
 			return control;
+		}
+
+		/// <summary>Leaves room below the last row (for a control taller than one row).</summary>
+		protected void AddSpace(int height)
+		{
+			nextTop += height;
+			Height = System.Math.Max(Height, nextTop + 4);
 		}
 
 		protected RadioButton AddRadio(string text, bool sameRow = false, int left = 6)

@@ -140,32 +140,32 @@ namespace ValleLia.Commands.Facility
                 if (this.buttonAlignmentF0.Checked)
                 {
                     System.GC.KeepAlive(this);
-                    return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.全;
+                    return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange0;
                 }
                 if (this.buttonAlignmentF1.Checked)
                 {
                     System.GC.KeepAlive(this);
-                    return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.始端;
+                    return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange1;
                 }
-                return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.終端;
+                return ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange3;
             }
             set
             {
                 // Any value other than the three known flags leaves the buttons unchanged, so the
                 // getter keeps returning the previous choice.
-                if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.全)
+                if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange0)
                 {
                     this.buttonAlignmentF0.Checked = true;
                     this.buttonAlignmentF1.Checked = false;
                     this.buttonAlignmentF3.Checked = false;
                 }
-                else if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.始端)
+                else if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange1)
                 {
                     this.buttonAlignmentF0.Checked = false;
                     this.buttonAlignmentF1.Checked = true;
                     this.buttonAlignmentF3.Checked = false;
                 }
-                else if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.終端)
+                else if (value == ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange3)
                 {
                     this.buttonAlignmentF0.Checked = false;
                     this.buttonAlignmentF1.Checked = false;
@@ -209,7 +209,7 @@ namespace ValleLia.Commands.Facility
             // View-only is always reset to true on load, although UpdateParameters saves it; only
             // the flange type is restored, defaulting to 終端.
             this.IsViewOnly = true;
-            this.FlangeType = ValleLia.Application.Parameters.GetEnum<ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag>("CmdPanel.Facility.FlangeDispTypeContextPanel.FlangeType", ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.終端);
+            this.FlangeType = ValleLia.Application.Parameters.GetEnum<ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag>("CmdPanel.Facility.FlangeDispTypeContextPanel.FlangeType", ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange3);
             System.GC.KeepAlive(this);
         }
 
@@ -258,7 +258,7 @@ namespace ValleLia.Commands.Facility
 
         public void buttonAlignmentF3_Click(object sender, System.EventArgs e)
         {
-            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.終端;
+            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange3;
             // Without a linked ribbon the choice stays local to this panel.
             if (this.contextRibbon != null)
             {
@@ -269,7 +269,7 @@ namespace ValleLia.Commands.Facility
 
         public void buttonAlignmentF1_Click(object sender, System.EventArgs e)
         {
-            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.始端;
+            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange1;
             if (this.contextRibbon != null)
             {
                 this.contextRibbon.FlangeType = this.FlangeType;
@@ -279,7 +279,7 @@ namespace ValleLia.Commands.Facility
 
         public void buttonAlignmentF0_Click(object sender, System.EventArgs e)
         {
-            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.全;
+            this.FlangeType = ValleLia.Entities.Facility.FacilityEntity.FlangeTypeFlag.Flange0;
             if (this.contextRibbon != null)
             {
                 this.contextRibbon.FlangeType = this.FlangeType;

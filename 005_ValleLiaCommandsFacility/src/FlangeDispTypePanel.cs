@@ -35,17 +35,17 @@ namespace ValleLia.Commands.Facility
             {
                 // The button names do not match the types: F0 maps to Type2, F1 to Type1 and F3 to
                 // Type0.
-                if (buttonAlignmentF0.Checked)  return FacilityEntity.FlangeTypeFlag.Type2;
-                if (buttonAlignmentF1.Checked)  return FacilityEntity.FlangeTypeFlag.Type1;
-                                                return FacilityEntity.FlangeTypeFlag.Type0;
+                if (buttonAlignmentF0.Checked)  return FacilityEntity.FlangeTypeFlag.Flange0;
+                if (buttonAlignmentF1.Checked)  return FacilityEntity.FlangeTypeFlag.Flange1;
+                                                return FacilityEntity.FlangeTypeFlag.Flange3;
             }
             // Exactly one button is checked for each of the three handled values; any other value
             // leaves the buttons as they are.
             set
             {
-                if (value == FacilityEntity.FlangeTypeFlag.Type2) { buttonAlignmentF0.Checked = true; buttonAlignmentF1.Checked = false; buttonAlignmentF3.Checked = false; }
-                if (value == FacilityEntity.FlangeTypeFlag.Type1) { buttonAlignmentF0.Checked = false; buttonAlignmentF1.Checked = true; buttonAlignmentF3.Checked = false; }
-                if (value == FacilityEntity.FlangeTypeFlag.Type0) { buttonAlignmentF0.Checked = false; buttonAlignmentF1.Checked = false; buttonAlignmentF3.Checked = true; }
+                if (value == FacilityEntity.FlangeTypeFlag.Flange0) { buttonAlignmentF0.Checked = true; buttonAlignmentF1.Checked = false; buttonAlignmentF3.Checked = false; }
+                if (value == FacilityEntity.FlangeTypeFlag.Flange1) { buttonAlignmentF0.Checked = false; buttonAlignmentF1.Checked = true; buttonAlignmentF3.Checked = false; }
+                if (value == FacilityEntity.FlangeTypeFlag.Flange3) { buttonAlignmentF0.Checked = false; buttonAlignmentF1.Checked = false; buttonAlignmentF3.Checked = true; }
             }
         }
 
@@ -66,7 +66,7 @@ namespace ValleLia.Commands.Facility
         public virtual void AcquireParameters()
         {
             IsViewOnly = true;
-            FlangeType = Parameters.GetEnum("CmdPanel.Facility.FlangeDispTypePanel.FlangeType", FacilityEntity.FlangeTypeFlag.Type0);
+            FlangeType = Parameters.GetEnum("CmdPanel.Facility.FlangeDispTypePanel.FlangeType", FacilityEntity.FlangeTypeFlag.Flange3);
         }
 
         public virtual void UpdateParameters()
@@ -81,17 +81,17 @@ namespace ValleLia.Commands.Facility
 
         public void buttonAlignmentF3_Click(object sender, EventArgs e)
         {
-            FlangeType = FacilityEntity.FlangeTypeFlag.Type0;
+            FlangeType = FacilityEntity.FlangeTypeFlag.Flange3;
         }
 
         public void buttonAlignmentF1_Click(object sender, EventArgs e)
         {
-            FlangeType = FacilityEntity.FlangeTypeFlag.Type1;
+            FlangeType = FacilityEntity.FlangeTypeFlag.Flange1;
         }
 
         public void buttonAlignmentF0_Click(object sender, EventArgs e)
         {
-            FlangeType = FacilityEntity.FlangeTypeFlag.Type2;
+            FlangeType = FacilityEntity.FlangeTypeFlag.Flange0;
         }
         #endregion
     }

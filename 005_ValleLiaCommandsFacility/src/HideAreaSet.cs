@@ -364,7 +364,7 @@ namespace ValleLia.Commands.Facility
                     UpperFlag = true,
                     JunctionFlag = false,
                     AddInpreMachine = true,
-                    RouteTypeFlag = GetRouteArg.RouteType.RouteAndBranchRoute
+                    RouteTypeFlag = GetRouteArg.RouteType.None
                 };
                 List<uint> routeIDs = new List<uint>();
                 foreach (DbEntity value in values.Values)

@@ -765,7 +765,7 @@ namespace ValleLia.Commands.Facility
             }
             entity.SetPoints(pts);
 
-            object? sizeValue = entity.FormatedSize;
+            var sizeValue = entity.FormatedSize;
             string sizeName = "型番";
             string comment = "";
             entity.SetPropertyValue(sizeName, sizeValue, comment, Databases.PartsDataTypes.NormalText);
@@ -869,7 +869,7 @@ namespace ValleLia.Commands.Facility
             entity.SetPoints(pts);
             string sizeName = "型番";
             string comment = "";
-            object? sizeValue = entity.FormatedSize;
+            var sizeValue = entity.FormatedSize;
             entity.SetPropertyValue(sizeName, sizeValue, comment, Databases.PartsDataTypes.NormalText);
             entity.SetPropertyValue("備考", "", true);
             // Rotation runs after the rectangle is built and turns it about the picked point, not
@@ -950,7 +950,7 @@ namespace ValleLia.Commands.Facility
             }
             entity.SetPoints(pts);
 
-            object? sizeValue = entity.FormatedSize;
+            var sizeValue = entity.FormatedSize;
             string sizeName = "型番";
             string comment = "";
             entity.SetPropertyValue(sizeName, sizeValue, comment, Databases.PartsDataTypes.NormalText);
@@ -1018,7 +1018,7 @@ namespace ValleLia.Commands.Facility
             entity.PartsAlignmentInfo = pa;
             entity.SetPoints(pts);
 
-            object? sizeValue = entity.FormatedSize;
+            var sizeValue = entity.FormatedSize;
             string sizeName = "型番";
             string comment = "";
             entity.SetPropertyValue(sizeName, sizeValue, comment, Databases.PartsDataTypes.NormalText);

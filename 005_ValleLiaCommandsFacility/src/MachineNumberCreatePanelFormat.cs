@@ -595,6 +595,22 @@ namespace ValleLia.Commands.Facility
 		}
 		#region ボタンコントロール
 		
+		/// <summary>
+		/// 書式の詳細: the text format dialog opened under the button on the panel's format; OK
+		/// takes its format.
+		/// </summary>
+		private void splitButtonEtc_ButtonClick(object sender, System.EventArgs e)
+		{
+			TextMeasureStyleDialog dialog = new TextMeasureStyleDialog(TextMeasureStyleDialog.DialogType.TextFormat);
+			dialog.Bounds = ValleLia.Forms.ControlPaint.GetDropDownBounds(this.RectangleToScreen(this.etcButton.Bounds), dialog.Size);
+			dialog.TabPageIndex = 0;
+			dialog.Format = this.Format;
+			if (ValleLia.Application.ModalDialog.Show(dialog) == DialogResult.OK) {
+				this.Format = dialog.Format;
+				raise_PanelChanged(this, e);
+			}
+		}
+
 		private void splitButtonEtc_DropDownButtonClick(object sender, System.EventArgs e)
 		{
 			// The menu is rebuilt on every open so it follows the current list of stored text

@@ -2105,7 +2105,7 @@ namespace ValleLia.Commands.Facility
                     // contains it, or the containment result is anything other than NotInclude or
                     // Partially; partial overlaps start a new stack.
                     var resType = items.HeadItem.BoundingBoxXY.ContainsPlane(newItems.BoundingBoxXY);
-                    if (resType is Rectangle.ContainsRes.NotInclude or Rectangle.ContainsRes.Partially)
+                    if (resType is Rectangle.ContainsRes.OutSide or Rectangle.ContainsRes.OnLine)
                     {
                         continue;
                     }

@@ -534,13 +534,13 @@ namespace ValleLia.Commands.Facility
             byte flag4 = (MarkType == MachineNumberLinked.MarkTypes.Capsule ? (byte)1 : (byte)0);
             valueBox4.Visible = flag4 != 0;
             ValueBox valueBox5 = valueBoxWidthCube;
-            byte flag5 = (MarkType == MachineNumberLinked.MarkTypes.Polygon4 ? (byte)1 : (byte)0);
+            byte flag5 = (MarkType == MachineNumberLinked.MarkTypes.Cube ? (byte)1 : (byte)0);
             valueBox5.Visible = flag5 != 0;
             ValueBox valueBox6 = valueBoxHeightCube;
-            byte flag6 = (MarkType == MachineNumberLinked.MarkTypes.Polygon4 ? (byte)1 : (byte)0);
+            byte flag6 = (MarkType == MachineNumberLinked.MarkTypes.Cube ? (byte)1 : (byte)0);
             valueBox6.Visible = flag6 != 0;
             ValueBox valueBox7 = valueBoxDiameterHexagonal;
-            byte flag7 = (MarkType == MachineNumberLinked.MarkTypes.Polygon6 ? (byte)1 : (byte)0);
+            byte flag7 = (MarkType == MachineNumberLinked.MarkTypes.Hexagonal ? (byte)1 : (byte)0);
             valueBox7.Visible = flag7 != 0;
             GC.KeepAlive(this);
         }

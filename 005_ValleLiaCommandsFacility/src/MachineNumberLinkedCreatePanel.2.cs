@@ -234,8 +234,8 @@ using System.Windows.Forms;
                 // the drawing first.
                 if (keyData == Keys.Return)
                 {
-                    Application.MainForm.FocusToActiveDrawingPanel(false);
-                    Global.MainForm.OnCommand("Cmd.Operation.Enter");
+                    ValleLia.Application.MainForm.FocusToActiveDrawingPanel(false);
+                    ValleLia.Application.MainForm.OnCommand("Cmd.Operation.Enter");
                     return true;
                 }
                 // These two modifier combinations are swallowed by returning true, so the text box
@@ -385,7 +385,7 @@ using System.Windows.Forms;
             {
                 list.AddItem(hi.Text, hi.Keep);
             }
-            list.Show(Global.MainForm);
+            list.Show(ValleLia.Application.MainForm);
         }
         private void RichTextBoxString_SelectionChanged(object sender,
             System.EventArgs e)

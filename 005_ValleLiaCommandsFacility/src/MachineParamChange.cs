@@ -83,7 +83,7 @@ namespace ValleLia.Commands.Facility
             this.basePointTracker.LayoutID = layoutID;
             this.basePointTracker.Viewport = viewport;
             this.basePointTracker.Point = this.basePoint;
-            this.AddTracker((ValleLia.Drawing.Item)this.basePointTracker);
+            this.AddTracker(this.basePointTracker);
             this.selectVectorOnAxis = new SelectVectorOnAxis();
             SelectPoint selectPoint = new SelectPoint();
             this.selectPoint = selectPoint;

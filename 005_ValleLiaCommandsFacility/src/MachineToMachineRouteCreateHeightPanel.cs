@@ -163,15 +163,15 @@ namespace ValleLia.Commands.Facility
 
         public void CommandUpdateParameters(SettingsProvider parameters)
         {
-            parameters["CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.IsFloorHeight"] = (object)this.IsFloorHeight;
-            parameters["CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.HeightBase"] = (object)this.IsCeiling;
-            parameters["CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.OffSetHeight"] = (object)this.OffSetHeight;
+            parameters.SetValue("CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.IsFloorHeight", this.IsFloorHeight);
+            parameters.SetValue("CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.HeightBase", this.IsCeiling);
+            parameters.SetValue("CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.OffSetHeight", this.OffSetHeight);
             // Pushes the current floor height into the history before saving, so saved history
             // always starts with it.
             this.AddFloorHeightHistory();
             for (int index = 0; index < this.historiesBuckup.Count; ++index)
-                parameters[string.Format("{0}.{1}", (object)"CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.FloorHeight", (object)index)] = (object)this.historiesBuckup[index];
-            parameters["CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.FloorHeight"] = (object)this.FloorHeight;
+                parameters.SetValue(string.Format("{0}.{1}", (object)"CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.FloorHeight", (object)index), this.historiesBuckup[index]);
+            parameters.SetValue("CmdPanel.Facility.MachineToMachineRouteCreateHeightPanel.FloorHeight", this.FloorHeight);
         }
 
         private void radioButton2_CheckedChanged(object sender, EventArgs e) => this.SetEnabled();

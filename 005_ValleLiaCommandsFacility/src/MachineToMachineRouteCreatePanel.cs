@@ -250,7 +250,7 @@ this.PerformLayout();
 			// CommandAcquireParameters reaches this indexer when no stored value exists.
 			if (this.automaticConnectionSettings[SelectIndex] != null)
 			{
-				bool isRefrigerant = this.automaticConnectionSettings[SelectIndex].IsRefrigerantPurpose;
+				bool isRefrigerant = (this.automaticConnectionSettings[SelectIndex] as AutomaticConnectionData)?.IsRefrigerantPurpose == true;
 				// Refrigerant settings show a fixed label in place of their own material name.
 				if (isRefrigerant)
 				{
@@ -258,7 +258,7 @@ this.PerformLayout();
 				}
 				else
 				{
-					return this.automaticConnectionSettings[SelectIndex].MaterialName;
+					return (this.automaticConnectionSettings[SelectIndex] as AutomaticConnectionData)?.MaterialName;
 				}
 			}
 			else
@@ -308,7 +308,7 @@ this.PerformLayout();
 				// place rather than replaced; this keeps the same settings object that was handed
 				// to the constructor.
 				this.automaticConnectionSettings.Clear();
-				this.automaticConnectionSettings.Add(settingDlg.AutomaticConnectionSettings);
+				this.automaticConnectionSettings.AddRange(settingDlg.AutomaticConnectionSettings);
 				automaticConnectionSettings.Save(Directories.LocalDataFiles + "AutomaticConnectionSettings.dat");
 
 				// The list is rebuilt before the index is restored, so the selection points into

@@ -47,7 +47,7 @@ namespace ValleLia.Commands.Facility
             bool chainedExistSizeLRHFlag = false;
             if (!(fa.ChainedItems is null))
             {
-                if (fa.ChainedItems.FindSizeType(SizeType.SIZE_LRH) > 0)
+                if (fa.ChainedItems.FindSizeType(SizeType.RectDuct) > 0)
                 {
                     chainedExistSizeLRHFlag = true;
                 }

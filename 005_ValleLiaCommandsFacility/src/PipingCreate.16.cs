@@ -460,7 +460,7 @@ namespace ValleLia.Commands.Facility
                 if (Application.Settings.GetBoolean(mode, false))
                 {
                     GC.KeepAlive(this);
-                    return CreateContainerArg.RouteInfomationTextMode.Simple;
+                    return CreateContainerArg.RouteInfomationTextMode.AllRoute;
                 }
 
                 // Circle duct is tested before the pipe and duct types, so a round duct reports
@@ -489,7 +489,7 @@ namespace ValleLia.Commands.Facility
                 if (Application.Settings.GetBoolean(mode, false))
                 {
                     GC.KeepAlive(this);
-                    return CreateContainerArg.RouteInfomationTextMode.Simple;
+                    return CreateContainerArg.RouteInfomationTextMode.AllRoute;
                 }
 
                 label = "Electric";
@@ -508,7 +508,7 @@ namespace ValleLia.Commands.Facility
                 if (Application.Settings.GetBoolean(mode, false))
                 {
                     GC.KeepAlive(this);
-                    return CreateContainerArg.RouteInfomationTextMode.Simple;
+                    return CreateContainerArg.RouteInfomationTextMode.AllRoute;
                 }
                 label = "Pipe";
                 idText = label;
@@ -587,7 +587,7 @@ namespace ValleLia.Commands.Facility
                     if (text == "Height" || text == "TopHeight" || text == "BottomHeight" || text == "TopHeightWithInsulation" || text == "BottomHeightWithInsulation")
                     {
                         GC.KeepAlive(this);
-                        return CreateContainerArg.RouteInfomationTextMode.Advanced;
+                        return CreateContainerArg.RouteInfomationTextMode.SizeAndHeightCheck;
                     }
 
                 }
@@ -595,7 +595,7 @@ namespace ValleLia.Commands.Facility
             }
             // A format with no height field, including the built-in size-only format, gives
             // Default.
-            return CreateContainerArg.RouteInfomationTextMode.Default;
+            return CreateContainerArg.RouteInfomationTextMode.SizeCheck;
         }
 
         /// <summary>
@@ -881,7 +881,7 @@ namespace ValleLia.Commands.Facility
                 string at = "CmdPanel.Facility.RouteInfomationTextCreatePanel.";
                 // Lead style is keyed by infomationText, not pipeName, unlike the arrow settings
                 // above.
-                textEntity.DuctLead = Application.Parameters.GetEnum(at + infomationText + @as, RouteInfomationText.DuctLeadType.StraightSide);
+                textEntity.DuctLead = Application.Parameters.GetEnum(at + infomationText + @as, RouteInfomationText.DuctLeadType.Side);
                 textEntity.SetRouteLink(0, linkID);
                 textEntity.Normal = Point.ZVector;
 

@@ -703,20 +703,20 @@ public partial class PipingCreate : FacilityCommand
 								ChainedItem.FlowDirection chainedItemFlowDirection = connectEntity.get_ChainedItemFlowDirection(connectNo);
 								if (purposeEntityOfLayer2.IsFlowForward())
 								{
-									if (chainedItemFlowDirection == ChainedItem.FlowDirection.Inlet)
+									if (chainedItemFlowDirection == ChainedItem.FlowDirection.IN)
 									{
 										direction = false;
 									}
-									else if (chainedItemFlowDirection == ChainedItem.FlowDirection.Outlet)
+									else if (chainedItemFlowDirection == ChainedItem.FlowDirection.OUT)
 									{
 										direction = true;
 									}
 								}
-								else if (chainedItemFlowDirection == ChainedItem.FlowDirection.Outlet)
+								else if (chainedItemFlowDirection == ChainedItem.FlowDirection.OUT)
 								{
 									direction = false;
 								}
-								else if (chainedItemFlowDirection == ChainedItem.FlowDirection.Inlet)
+								else if (chainedItemFlowDirection == ChainedItem.FlowDirection.IN)
 								{
 									direction = true;
 								}
@@ -726,22 +726,22 @@ public partial class PipingCreate : FacilityCommand
 							{
 								if (purposeEntityOfLayer2.IsFlowForward())
 								{
-									if (connectItem.Flow == ChainedItem.FlowDirection.Inlet)
+									if (connectItem.Flow == ChainedItem.FlowDirection.IN)
 									{
 										direction = false;
 									}
-									if (connectItem.Flow == ChainedItem.FlowDirection.Outlet)
+									if (connectItem.Flow == ChainedItem.FlowDirection.OUT)
 									{
 										direction = true;
 									}
 								}
 								else
 								{
-									if (connectItem.Flow == ChainedItem.FlowDirection.Outlet)
+									if (connectItem.Flow == ChainedItem.FlowDirection.OUT)
 									{
 										direction = false;
 									}
-									if (connectItem.Flow == ChainedItem.FlowDirection.Inlet)
+									if (connectItem.Flow == ChainedItem.FlowDirection.IN)
 									{
 										direction = true;
 									}

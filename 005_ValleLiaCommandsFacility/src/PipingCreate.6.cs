@@ -304,7 +304,7 @@ namespace ValleLia.Commands.Facility
 				if (lastBaseEntity != null)
 				{
 					//接続しているか判定
-					if (lastBaseEntity.ChainedItems[lastconnectNo] != null && !lastBaseEntity.ChainedItems[lastconnectNo].Vector.IsEmpty() && lastBaseEntity.ChainedItems[lastconnectNo].Scope != ChainedItem.ConnectScope.Single)
+					if (lastBaseEntity.ChainedItems[lastconnectNo] != null && !lastBaseEntity.ChainedItems[lastconnectNo].Vector.IsEmpty() && lastBaseEntity.ChainedItems[lastconnectNo].Scope != ChainedItem.ConnectScope.ONEWAY)
 					{
 						//コネクター属性位置と直近選択接続口が一致するか
 						if (!lastBaseEntity.ChainedItems[lastconnectNo].ConnectEnd)

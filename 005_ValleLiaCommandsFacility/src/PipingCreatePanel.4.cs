@@ -356,7 +356,7 @@ namespace ValleLia.Commands.Facility
 			{
 				// For any size type other than "バスダクト系" the default vector is returned without
 				// reading the combo box.
-				if (this.sizeType != "バスダクト系") return ValleLia.Entities.Facility.ElRack.BusductSideCoverVectors.DefaultVector;
+				if (this.sizeType != "バスダクト系") return ValleLia.Entities.Facility.ElRack.BusductSideCoverVectors.Auto;
 
 				// This needs a selected item; with SelectedIndex at -1 the indexer throws.
 				ValleLia.Entities.Facility.ElRack.BusductSideCoverVectors vector = ValleLia.Math.StringConvert.ToEnum<ValleLia.Entities.Facility.ElRack.BusductSideCoverVectors>((this.sideCoverVectorComboBox.Items[this.sideCoverVectorComboBox.SelectedIndex] as ValleLia.Tools.ValueListItem).Value);
@@ -464,14 +464,14 @@ namespace ValleLia.Commands.Facility
 			{
 				// When the flange buttons are hidden the result is always Full, whatever buttons
 				// are checked, so a stored Normal or Simple is dropped for non-duct types.
-				if (!this.buttonAlignmentF3.Visible) return FacilityEntity.FlangeTypeFlag.Full;
-				if (this.buttonAlignmentF1.Checked) return FacilityEntity.FlangeTypeFlag.Normal;
-				if (this.buttonAlignmentF0.Checked) return FacilityEntity.FlangeTypeFlag.Simple;
-				return FacilityEntity.FlangeTypeFlag.Full;
+				if (!this.buttonAlignmentF3.Visible) return FacilityEntity.FlangeTypeFlag.Flange3;
+				if (this.buttonAlignmentF1.Checked) return FacilityEntity.FlangeTypeFlag.Flange1;
+				if (this.buttonAlignmentF0.Checked) return FacilityEntity.FlangeTypeFlag.Flange0;
+				return FacilityEntity.FlangeTypeFlag.Flange3;
 			}
 			set
 			{
-				if (value == FacilityEntity.FlangeTypeFlag.Normal)
+				if (value == FacilityEntity.FlangeTypeFlag.Flange1)
 				{
 					this.buttonAlignmentF3.Checked = false;
 					this.buttonAlignmentF1.Checked = true;
@@ -479,7 +479,7 @@ namespace ValleLia.Commands.Facility
 					return;
 				}
 
-				if (value == FacilityEntity.FlangeTypeFlag.Simple)
+				if (value == FacilityEntity.FlangeTypeFlag.Flange0)
 				{
 					this.buttonAlignmentF3.Checked = false;
 					this.buttonAlignmentF1.Checked = false;
@@ -540,7 +540,7 @@ namespace ValleLia.Commands.Facility
 			{
 				// When the cover type box is hidden the result is always Normal. Otherwise, as
 				// with the cover vector, a selected item is needed.
-				if (this.rackCoverTypeComboBox.Visible == false) return RackCoverTypes.Normal;
+				if (this.rackCoverTypeComboBox.Visible == false) return RackCoverTypes.None;
 
 				int index = this.rackCoverTypeComboBox.SelectedIndex;
 				return StringConvert.ToEnum<RackCoverTypes>((this.rackCoverTypeComboBox.Items[index] as ValueListItem).Value);

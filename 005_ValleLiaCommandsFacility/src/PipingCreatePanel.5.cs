@@ -153,13 +153,13 @@ namespace ValleLia.Commands.Facility
             // フランジ種類
             strPanelKey = "CmdPanel.Facility.PipingCreatePanel.FlangeType";
             FlangeType = Parameters.GetEnum<FacilityEntity.FlangeTypeFlag>(
-                strPanelKey + materialType + strPlan, FacilityEntity.FlangeTypeFlag.NO_FLANGE);
+                strPanelKey + materialType + strPlan, FacilityEntity.FlangeTypeFlag.None);
             // Elupボックス線表示
             strPanelKey = "CmdPanel.Facility.PipingCreatePanel.ElBeamDisplayLevel";
             // This key has no plan suffix, so the display level is shared by plan and elevation
             // drawings of the same material.
             ElBeamDisplayLevel = Parameters.GetEnum<FacilityEntity.DisplayLevelFlag>(
-                        strPanelKey + materialType, FacilityEntity.DisplayLevelFlag.LEVEL_ALL_VALUE);
+                        strPanelKey + materialType, FacilityEntity.DisplayLevelFlag.Normal);
             // 目的マーク表示の有無
             strPanelKey = "CmdPanel.Facility.PipingCreatePanel.PurposeMarkHide";
             PurposeMarkHide = Parameters.GetBoolean(strPanelKey, false);

@@ -26,9 +26,7 @@ namespace ValleLia.Commands.Facility
 		public RouteConnectPanel() : base("接続の種類")
 		{
 			listBoxType = AddRow(new ListBox { Width = 168, Height = 96, IntegralHeight = false });
-			AddRow(new Label(), 6, false);
-			AddRow(new Label(), 6, false);
-			AddRow(new Label(), 6, false);
+			AddSpace(listBoxType.Height - RowHeight);
 			buttonEnter = AddRow(new Button { Text = "接続", Width = 80, Enabled = false }, 94);
 			listBoxType.SelectedIndexChanged += (sender, e) =>
 			{

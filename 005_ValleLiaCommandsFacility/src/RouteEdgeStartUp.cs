@@ -106,7 +106,7 @@ namespace ValleLia.Commands.Facility
             this.selectEntity.SelectMode = SelectEntity.SelectModeFlags.Single;
             this.panel = new RouteEdgeStartUpPanel();
             this.panel.DestinationSettings = this.destinationSettings;
-            this.AddPanel(this.panel, CommandPanelSize.Normal);
+            this.AddPanel(this.panel, PanelType.Docked);
             this.viewport = new Viewport();
             return true;
         }

@@ -10,6 +10,7 @@ namespace ValleLia.Commands.Facility
     using static ValleLia.Primitives.Text;
     using ValleLia.Tools;
     using StringCollection = System.Collections.Specialized.StringCollection;
+    using Stock = ValleLia.Application.Message.Stock;
 
     /// <summary>
     /// [コマンドパネル]ルート情報の文字高さの記入の記入個所移動

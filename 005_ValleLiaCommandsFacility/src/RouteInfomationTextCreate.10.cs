@@ -21,6 +21,8 @@ namespace ValleLia.Commands.Facility
 			SpaceAttribute,
 			BlinkPartition,
 			FabricateNumberSpiralDuct,
+			/// <summary>ケーブル籠番記入 (cable basket numbers): named by the rubber clean-up; no command argument of this part starts it</summary>
+			FabricateNumberCell,
 		}
 
 		public partial class NumberTypeBaseRouteTextInfo

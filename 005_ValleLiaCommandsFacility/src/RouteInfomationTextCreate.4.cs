@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Facility
 			// Decoration is disabled when the format contains a refrigerant size name shown in a
 			// circle.
 			if (this.panelStyle != null)
-				this.panelStyle.EnabledDecoration = !Entities.Facility.RouteInfomationText.ContainsRefrigerantSizeNameInCircle(this.panelContent.StringFormat);
+				this.panelStyle.EnabledDecoration = !ValleLia.Entities.Facility.RouteInfomationText.ContainsRefrigerantSizeNameInCircle(this.panelContent.StringFormat);
 
 			switch (this.commandType) {
 				// Fabrication and cell numbering types keep a placement that does not depend on

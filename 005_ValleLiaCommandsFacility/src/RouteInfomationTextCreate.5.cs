@@ -579,10 +579,10 @@ namespace ValleLia.Commands.Facility
                     // The box is moved by the external base point, so the label runs between the
                     // midpoints of two opposite box edges.
                     boundingBox.Center += externalPoint;
-                    Point p6 = boundingBox.Edge[2];
-                    Point point = (boundingBox.Edge[1] + p6) * 0.5;
-                    Point p7 = boundingBox.Edge[3];
-                    Point point2 = (boundingBox.Edge[0] + p7) * 0.5;
+                    Point p6 = boundingBox.get_Edge(2);
+                    Point point = (boundingBox.get_Edge(1) + p6) * 0.5;
+                    Point p7 = boundingBox.get_Edge(3);
+                    Point point2 = (boundingBox.get_Edge(0) + p7) * 0.5;
                     RubberOfRouteText routeText = new RubberOfRouteText(point, point2, cell.CellNo);
                     routeText.DecorationFit = true;
                     if (cell.IsCellNoMarkCube())

@@ -579,7 +579,7 @@ namespace ValleLia.Commands.Facility
 								{
 									if (cel.IsCellNoMarkCube())
 									{
-										this.entity.Decoration = Text.DecorationType.Cube;
+										this.entity.Decoration = Text.DecorationType.Arc;
 									}
 									// Circle is checked after cube, so a cell marked as both gets
 									// a circle.

@@ -197,7 +197,7 @@ namespace ValleLia.Commands.Facility
                 // The initial value only satisfies the out parameter; a type is added only when
                 // the lookup succeeds, and each type appears once.
                 ElectricCircuitType type = ElectricCircuitType.Pull;
-                if (Entities.Facility.RouteInfomationText.TryGetElectricCircuitType(selList[i].Entity, out type))
+                if (ValleLia.Entities.Facility.RouteInfomationText.TryGetElectricCircuitType(selList[i].Entity, ref type))
                 {
                     if (!list.Contains(type))
                     {
@@ -246,8 +246,8 @@ namespace ValleLia.Commands.Facility
                     CancelUpdateEntities();
                     entity = null;
                     entityDict = null;
-                    Point p;
-                    if (GetBasePoint(selectTextPoint[0], out p) == true)
+                    Point p = new Point();
+                    if (GetBasePoint(selectTextPoint[0], ref p) == true)
                     {
                         selectTextPoint.SetBasePoint(p);
                     }
@@ -415,7 +415,7 @@ namespace ValleLia.Commands.Facility
         private bool OnEnterForPolyline()
         {
             bool created = false;
-            if (GetRadioType() == RadioTypes.PolylineLeadline)
+            if (IsPolyline())
             {
                 // A polyline leader needs at least a start point and a text point; with fewer,
                 // Enter does nothing and the command state is kept.
@@ -635,7 +635,7 @@ namespace ValleLia.Commands.Facility
                 {
                     return false;
                 }
-                if (facility.HaveFabricateData() == true && NumberingUtility.GetNumberingKind(facility) == NumberingKind.TrunkWithDuctChart)
+                if (facility.HaveFabricateData() == true && NumberingUtility.GetNumberingKind(facility) == NumberingKind.RectDuct)
                 {
                     return true;
                 }
@@ -651,7 +651,7 @@ namespace ValleLia.Commands.Facility
                 {
                     return false;
                 }
-                if (facility.HaveFabricateData() == true && NumberingUtility.GetNumberingKind(facility) == NumberingKind.SpiralDuctUnit)
+                if (facility.HaveFabricateData() == true && NumberingUtility.GetNumberingKind(facility) == NumberingKind.SpiralDuct)
                 {
                     return true;
                 }

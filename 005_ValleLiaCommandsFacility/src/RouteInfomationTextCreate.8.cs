@@ -14,7 +14,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using SpreadsheetGear;
 using ValleLia.Commands.Parts;
-using Dimension = ValleLia.Drawing.Dimension;
 using Message = ValleLia.Application.Message;
 
 namespace ValleLia.Commands.Facility
@@ -791,7 +790,7 @@ namespace ValleLia.Commands.Facility
 		/// Enter可能かどうか
 		/// </summary>
 		/// <param name="status"></param>
-		public override void OnEnterStatus(CommandStatus status)
+		public override void OnEnterStatus(Tools.CommandStatus status)
 		{
 			// Enter is available during entity selection, before any step is set, or at the point
 			// step on a polyline. It is unavailable at the point step for other routes.
@@ -846,7 +845,7 @@ namespace ValleLia.Commands.Facility
 		/// 戻るが可能かどうか
 		/// </summary>
 		/// <param name="status"></param>
-		public override void OnBackStatus(CommandStatus status)
+		public override void OnBackStatus(Tools.CommandStatus status)
 		{
 			// Back is always enabled because OnBack always has an action: step back, undo, or end.
 			status.Enabled = true;

@@ -13,12 +13,9 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class RouteInfomationTextCreateBlinkPartitionContextPanel : FacilityChildPanel
 	{
-		private readonly RouteInfomationTextCreateBlinkPartitionPanel panel;
-
 		public RouteInfomationTextCreateBlinkPartitionContextPanel(RouteInfomationTextCreateBlinkPartitionPanel panel,
 			TextCreatePanelFormat1 panelFormat) : base("点滅区分")
 		{
-			this.panel = panel;
 			ComboBox comboBoxDecoration = AddCombo("記号", Enum.GetNames(typeof(ExtendedDecorationTypeForBlinkPartition)));
 			TextBox textBoxAngle = AddText("角度", panel.Angle.ToString());
 			CheckBox checkBoxColumnDisplay = AddCheck("列で表示する");

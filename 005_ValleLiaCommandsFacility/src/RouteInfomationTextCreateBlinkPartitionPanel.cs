@@ -17,8 +17,6 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class RouteInfomationTextCreateBlinkPartitionPanel : FacilityChildPanel
 	{
-		private readonly TextCreatePanelFormat1 panelFormat;
-
 		private ComboBox comboBoxDecoration;
 
 		private TextBox textBoxDiameter;
@@ -49,7 +47,6 @@ namespace ValleLia.Commands.Facility
 
 		public RouteInfomationTextCreateBlinkPartitionPanel(TextCreatePanelFormat1 panelFormat) : base("点滅区分")
 		{
-			this.panelFormat = panelFormat;
 			comboBoxDecoration = AddCombo("記号", Enum.GetNames(typeof(ExtendedDecorationTypeForBlinkPartition)));
 			textBoxDiameter = AddText("直径", "6");
 			textBoxAngle = AddText("角度", "0");

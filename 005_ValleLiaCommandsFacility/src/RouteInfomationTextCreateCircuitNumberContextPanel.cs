@@ -12,12 +12,9 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class RouteInfomationTextCreateCircuitNumberContextPanel : FacilityChildPanel
 	{
-		private readonly RouteInfomationTextCreateCircuitNumberPanel panel;
-
 		public RouteInfomationTextCreateCircuitNumberContextPanel(RouteInfomationTextCreateCircuitNumberPanel panel,
 			TextCreatePanelFormat1 panelFormat, RouteInfomationTextCreate command) : base("回路番号")
 		{
-			this.panel = panel;
 			ComboBox comboBoxDecoration = AddCombo("囲み", Enum.GetNames(typeof(ExtendedDecorationType)));
 			TextBox textBoxAngle = AddText("角度", panel.Angle.ToString());
 			comboBoxDecoration.SelectedItem = panel.ExtendedDecoration;

@@ -19,10 +19,6 @@ namespace ValleLia.Commands.Facility
 	/// </summary>
 	public class RouteInfomationTextCreateCircuitNumberPanel : FacilityChildPanel
 	{
-		private readonly TextCreatePanelFormat1 panelFormat;
-
-		private readonly RouteInfomationTextCreate command;
-
 		private CheckBox checkBoxManual;
 
 		private ComboBox comboBoxDecoration;
@@ -45,8 +41,6 @@ namespace ValleLia.Commands.Facility
 
 		public RouteInfomationTextCreateCircuitNumberPanel(TextCreatePanelFormat1 panelFormat, RouteInfomationTextCreate command) : base("回路番号")
 		{
-			this.panelFormat = panelFormat;
-			this.command = command;
 			checkBoxManual = AddCheck("囲みを指定する");
 			comboBoxDecoration = AddCombo("囲み", Enum.GetNames(typeof(ExtendedDecorationType)));
 			textBoxH = AddText("高さ", "6");

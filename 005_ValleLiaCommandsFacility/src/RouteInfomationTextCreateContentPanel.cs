@@ -19,10 +19,6 @@ namespace ValleLia.Commands.Facility
 
 		private readonly FloorHeightSetting floorHeightSetting;
 
-		private readonly SettingsProvider settings;
-
-		private readonly Dictionary<string, List<string>> customPropertyNames;
-
 		private ComboBox comboBoxFormat;
 
 		private ComboBox comboBoxBaseFloor;
@@ -51,8 +47,6 @@ namespace ValleLia.Commands.Facility
 		{
 			this.formatType = formatType;
 			this.floorHeightSetting = floorHeightSetting;
-			this.settings = settings;
-			this.customPropertyNames = customPropertyNames;
 			comboBoxFormat = AddRow(new ComboBox { Width = 168, DropDownStyle = ComboBoxStyle.DropDown });
 			comboBoxBaseFloor = AddCombo("基準階");
 			comboBoxBaseFloor.DropDownStyle = ComboBoxStyle.DropDown;

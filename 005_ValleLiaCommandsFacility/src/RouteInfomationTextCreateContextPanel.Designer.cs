@@ -616,10 +616,10 @@ namespace ValleLia.Commands.Facility
 		{
 			get
 			{
-				var mode = BaseAngleModeType.ObjectAngle;
+				var mode = BaseAngleModeType.Parallel;
 				if ( formatType == "WiringLength" )
 				{
-					mode = BaseAngleModeType.FixAngle;
+					mode = BaseAngleModeType.Horizon;
 				}
 
 				var dict = panelStyle.TextBaseAngleModeValueList;
@@ -706,7 +706,7 @@ namespace ValleLia.Commands.Facility
 			{
 				if ( buttonAlignVTop.Checked )
 				{
-					return Alignment.HorizontalCenterTop;
+					return Alignment.Top;
 				}
 				else if ( buttonAlignVRightTop.Checked )
 				{
@@ -730,7 +730,7 @@ namespace ValleLia.Commands.Facility
 				}
 				else if ( buttonAlignVBottom.Checked )
 				{
-					return Alignment.MiddleBottom;
+					return Alignment.Bottom;
 				}
 				else if ( buttonAlignVRightBottom.Checked )
 				{
@@ -758,7 +758,7 @@ namespace ValleLia.Commands.Facility
 						this.buttonAlignVLeftBottom.Checked = true;
 						break;
 
-					case Alignment.MiddleBottom:
+					case Alignment.Bottom:
 						this.buttonAlignVBottom.Checked = true;
 						break;
 
@@ -782,7 +782,7 @@ namespace ValleLia.Commands.Facility
 						this.buttonAlignVLeftTop.Checked = true;
 						break;
 
-					case Alignment.HorizontalCenterTop:
+					case Alignment.Top:
 						this.buttonAlignVTop.Checked = true;
 						break;
 
@@ -929,13 +929,13 @@ namespace ValleLia.Commands.Facility
                 var index = -1;
                 switch ( panelStyle.BaseAngleMode )
                 {
-			        case BaseAngleModeType.ObjectAngle:
+			        case BaseAngleModeType.Parallel:
 				        index = 0;
                         break;
-			        case BaseAngleModeType.FixAngle:
+			        case BaseAngleModeType.Horizon:
 				        index = 1;
                         break;
-			        case BaseAngleModeType.H_V:
+			        case BaseAngleModeType.Vertical:
 				        index = 2;
                         break;
                 }
@@ -1414,7 +1414,7 @@ namespace ValleLia.Commands.Facility
 		private void buttonAlignVTop_Click(object sender, EventArgs e)
 		{
 			this.BaseAlignmentManualed = true;
-			this.BaseAlignment = Alignment.HorizontalCenterTop;
+			this.BaseAlignment = Alignment.Top;
 
 			if ( bStarted == true )
 			{
@@ -1510,7 +1510,7 @@ namespace ValleLia.Commands.Facility
 		private void buttonAlignVBottom_Click(object sender, EventArgs e)
 		{
 			this.BaseAlignmentManualed = true;
-			this.BaseAlignment = Alignment.MiddleBottom;
+			this.BaseAlignment = Alignment.Bottom;
 
 			if ( bStarted == true )
 			{

@@ -39,8 +39,6 @@ namespace ValleLia.Commands.Facility
 
 		private readonly string formatType;
 
-		private readonly SettingsProvider settings;
-
 		private readonly string key;
 
 		private RadioButton[] radioButtons;
@@ -68,7 +66,6 @@ namespace ValleLia.Commands.Facility
 		public RouteInfomationTextCreateStylePanel(string formatType, SettingsProvider settings) : base("配置")
 		{
 			this.formatType = formatType;
-			this.settings = settings;
 			key = ParameterKey + formatType + ".";
 			radioButtons = new RadioButton[]
 			{

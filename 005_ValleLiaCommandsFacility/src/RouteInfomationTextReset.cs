@@ -131,15 +131,15 @@ namespace ValleLia.Commands.Facility
                         }
                         if (routeTop)
                         {
-                            info.BaseAlignment = Alignment.BaseAlignmentTop;
+                            info.BaseAlignment = Alignment.Top;
                         }
                         else if (routeMiddle)
                         {
-                            info.BaseAlignment = Alignment.BaseAlignmentCenter;
+                            info.BaseAlignment = Alignment.Center;
                         }
                         else
                         {
-                            info.BaseAlignment = Alignment.BaseAlignmentNone;
+                            info.BaseAlignment = Alignment.Bottom;
                         }
                         // Unlocks the position and clears every offset so SetRouteLink places the
                         // text from scratch.
@@ -166,7 +166,7 @@ namespace ValleLia.Commands.Facility
                             else
                             {
                                 info.HaveLine = false;
-                                info.BaseAlignment = Alignment.BaseAlignmentNone;
+                                info.BaseAlignment = Alignment.Bottom;
                                 info.TextPositionLocked = false;
                                 info.Offset = ValleLia.Math.Point.Empty;
                                 info.ResetLeadLineOffset();

@@ -84,7 +84,7 @@ namespace ValleLia.Commands.Facility {
 					// The displayed text comes from the exchanged names under
 					// exchangeNameSettings; when no name is found the label is cleared so it never
 					// shows a previous item.
-					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,out kao, out tsusho, out hinban ) ) {
+					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,ref kao, ref tsusho, ref hinban ) ) {
 						// The pipe label shows only the kao and hinban parts, joined by one space;
 						// tsusho is not shown for the pipe.
 						this.labelPipe.Text = kao + " " + hinban;
@@ -113,7 +113,7 @@ namespace ValleLia.Commands.Facility {
 					string hinban = null;
 					// When GetExchangedName fails here, labelSaya keeps its previous text even
 					// though sayaItem has already changed.
-					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,out kao, out tsusho, out hinban ) ) {
+					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,ref kao, ref tsusho, ref hinban ) ) {
 						this.labelSaya.Text = tsusho;
 						// A space is added only after a non-empty tsusho; for example tsusho "A",
 						// kao "B" and hinban "C" give "A B C", and an empty tsusho gives "B C".
@@ -142,7 +142,7 @@ namespace ValleLia.Commands.Facility {
 					string kao = null;
 					string tsusho = null;
 					string hinban = null;
-					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,out kao, out tsusho, out hinban ) ) {
+					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,ref kao, ref tsusho, ref hinban ) ) {
 						this.labelOption.Text = tsusho;
 						if (!String.IsNullOrEmpty(this.labelOption.Text)) {
 							this.labelOption.Text += " ";

@@ -100,23 +100,23 @@ namespace ValleLia.Commands.Facility
                 if (languageComboBox.Value == "CN")
                 {
                     GC.KeepAlive (this);
-                    return SpotPartsTreeLanguage.chinese;
+                    return SpotPartsTreeLanguage.CN;
                 }
                 if (languageComboBox.Value == "EN")
                 {
                     GC.KeepAlive (this);
-                    return SpotPartsTreeLanguage.england;
+                    return SpotPartsTreeLanguage.EN;
                 }
-                return SpotPartsTreeLanguage.japanese;
+                return SpotPartsTreeLanguage.JP;
             }
             set
             {
                 string val;
-                if (value == SpotPartsTreeLanguage.chinese)
+                if (value == SpotPartsTreeLanguage.CN)
                 {
                     val = "CN";
                 }
-                else if (value == SpotPartsTreeLanguage.england)
+                else if (value == SpotPartsTreeLanguage.EN)
                 {
                     val = "EN";
                 }

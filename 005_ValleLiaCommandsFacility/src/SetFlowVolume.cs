@@ -1033,6 +1033,39 @@ namespace ValleLia.Commands.Facility
         #region データ更新
 
         /// <summary>
+        /// The picked entities to work on: a single line stands for the routes it draws in its
+        /// viewport; deleted or hidden ones are left out (as the height commands gather them).
+        /// </summary>
+        private DbEntities GetEntities(SelectEntity selectEntity)
+        {
+            DbEntities entSet = new DbEntities();
+            foreach (SelectedEntity selEnt in selectEntity.Items)
+            {
+                SingleLine singleLine = selEnt.Entity as SingleLine;
+                if (singleLine != null && selEnt.Entity.GetType() == typeof(SingleLine))
+                {
+                    List<uint> ids = singleLine.GetSingleLineIDs(selEnt.Viewport.ID);
+                    if (ids != null)
+                    {
+                        foreach (uint id in ids)
+                        {
+                            DbEntity entity = entSet.Contains(id) ? null : FindEntity(id);
+                            if (entity != null && entity.IsStatusNormal)
+                            {
+                                entSet.Add(entity);
+                            }
+                        }
+                    }
+                }
+                else if (selEnt.Entity.IsStatusNormal)
+                {
+                    entSet.Add(selEnt.Entity);
+                }
+            }
+            return entSet;
+        }
+
+        /// <summary>
         /// データ更新
         /// </summary>
         /// <param name="rubber">流量表示行うかどうか</param>

@@ -133,7 +133,7 @@ namespace ValleLia.Commands.Facility
 					string value = null;
 					// If the parameter is missing, length keeps its previous value. Every later
 					// move is measured against this starting length.
-					if (facilityEntity.GetParameter("LengthRealLines_NoFake", out value))
+					if (facilityEntity.GetParameter("LengthRealLines_NoFake", ref value))
 					{
 						length = ValleLia.Math.StringConvert.ToDouble(value);
 					}

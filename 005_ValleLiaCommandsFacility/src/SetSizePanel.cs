@@ -299,7 +299,7 @@ namespace ValleLia.Commands.Facility
                     // 0.
                     if ((this.refrigerantSetting != null) && (this.listBoxSize1.SelectedIndex >= 0) && (this.listBoxSize1.SelectedIndex < this.refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = this.refrigerantSetting[this.listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = this.refrigerantSetting.get_Item(this.listBoxSize1.SelectedIndex);
                         if (info != null)
                         {
                             // A single pipe returns SingleSize. For a pair or triple, Size1 is the
@@ -340,7 +340,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if ((refrigerantSetting != null) && (listBoxSize1.SelectedIndex >= 0) && (listBoxSize1.SelectedIndex < refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = refrigerantSetting[listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = refrigerantSetting.get_Item(listBoxSize1.SelectedIndex);
                         if (info != null)
                         {
                             // A triple gives its inlet gas size here and its outlet gas size in
@@ -372,7 +372,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if ((this.refrigerantSetting != null) && (this.listBoxSize1.SelectedIndex >= 0) && (this.listBoxSize1.SelectedIndex < this.refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = this.refrigerantSetting[this.listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = this.refrigerantSetting.get_Item(this.listBoxSize1.SelectedIndex);
                         if ((info != null) && info.IsTriple)
                         {
                             return info.OutGasSize;
@@ -407,7 +407,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if ((this.refrigerantSetting != null) && (this.listBoxSize1.SelectedIndex >= 0) && (this.listBoxSize1.SelectedIndex < this.refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = this.refrigerantSetting[this.listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = this.refrigerantSetting.get_Item(this.listBoxSize1.SelectedIndex);
                         if (info != null)
                         {
                             if (info.IsTriple)
@@ -447,7 +447,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if ((this.refrigerantSetting != null) && (this.listBoxSize1.SelectedIndex >= 0) && (this.listBoxSize1.SelectedIndex < this.refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = this.refrigerantSetting[this.listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = this.refrigerantSetting.get_Item(this.listBoxSize1.SelectedIndex);
                         if (info != null)
                         {
                             if (info.IsTriple)
@@ -481,7 +481,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if ((this.refrigerantSetting != null) && (this.listBoxSize1.SelectedIndex >= 0) && (this.listBoxSize1.SelectedIndex < this.refrigerantSetting.Count))
                     {
-                        RefrigerantSizeInfo info = this.refrigerantSetting[this.listBoxSize1.SelectedIndex];
+                        RefrigerantSizeInfo info = this.refrigerantSetting.get_Item(this.listBoxSize1.SelectedIndex);
                         if ((info != null) && info.IsTriple)
                         {
                             return "Pipe_OutGas";

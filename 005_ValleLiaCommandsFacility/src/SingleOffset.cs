@@ -4,7 +4,6 @@ using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using static ValleLia.Application;
-using ValleLia.Application.Utility;
 using ValleLia.Drawing;
 using ValleLia.Entities.Facility;
 using ValleLia.Forms.Controls;

@@ -775,6 +775,15 @@ namespace ValleLia.Commands.Facility
         }
 
         /// <summary>
+        /// 冷媒配管のサイズを変更する: the panel has put the gas and liquid sizes of the chosen
+        /// refrigerant size into its size boxes, so they are applied as any size change is.
+        /// </summary>
+        private void SizeChangeEntityForRefrigerantPipeSize()
+        {
+            this.SizeChangeEntity();
+        }
+
+        /// <summary>
         /// ブスダクトのサイズ設定を変更する
         /// </summary>
         private void SizeChangeEntityForBusductSize()

@@ -407,9 +407,9 @@ namespace ValleLia.Commands.Facility
                             {
                                 RefrigerantSizeSettingItem refrigerantSizeSettingItem = new RefrigerantSizeSettingItem();
                                 refrigerantSizeSettingItem.Name = this.refrigerantSizeSetting.get_NameTextWithParenthesis(num8) + " " + this.refrigerantSizeSetting.get_SizeText(num8);
-                                refrigerantSizeSettingItem.SizeInfo = this.refrigerantSizeSetting[num8];
+                                refrigerantSizeSettingItem.SizeInfo = this.refrigerantSizeSetting.get_Item(num8);
                                 this.sizeRefrigerantPipeComboBox.Items.Add(refrigerantSizeSettingItem);
-                                RefrigerantSizeInfo refrigerantSizeInfo3 = this.refrigerantSizeSetting[num8];
+                                RefrigerantSizeInfo refrigerantSizeInfo3 = this.refrigerantSizeSetting.get_Item(num8);
                                 // A triple set is matched on in-gas, out-gas and liquid sizes. A
                                 // pair is matched on GasSize against the current in-gas size and
                                 // on the liquid size. If several entries match, the last one ends

@@ -32,6 +32,21 @@ namespace ValleLia.Commands.Facility
         {
             public UInt32 ID ;
             public EqualSideFlag EqualSide ;
+
+            /// <summary>
+            /// The face the hopper keeps flush, as Container.GetEqualSurfaceMoveVector numbers it:
+            /// 2 for the first side only, 3 for the second side only, 0 for neither.
+            /// </summary>
+            public int GetSurfaceSideNo()
+            {
+                if ( ( EqualSide & EqualSideFlag.FIRST_SIDE_ONLY ) != 0 ) {
+                    return 2 ;
+                }
+                if ( ( EqualSide & EqualSideFlag.SECOND_SIDE_ONLY ) != 0 ) {
+                    return 3 ;
+                }
+                return 0 ;
+            }
         }
 
         public Sizing()

@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Facility
         /// The command stays enabled when nothing is selected; with a selection it is enabled only
         /// if at least one SleeveCube or SleeveCylinder is among the items.
         /// </summary>
-        static public void OnCommandStatus(SelectEntity selectEntity, CommandStatus status)
+        static public void OnCommandStatus(SelectEntity selectEntity, Tools.CommandStatus status)
         {
             status.Exists = true;
             status.Enabled = true;

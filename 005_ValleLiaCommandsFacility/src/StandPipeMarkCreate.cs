@@ -210,7 +210,7 @@ namespace ValleLia.Commands.Facility
 				}
 			}
 			else if (this.SelectItem == this.selectPoint && this.selectPoint.Count > 0 &&
-				this.CheckLayerIDAndFloor() == 0)
+				this.CheckLayerIDAndFloor(null) == 0)
 			{
 				this.CreateMark(null);
 				this.ClearTracker();
@@ -529,8 +529,8 @@ namespace ValleLia.Commands.Facility
 			}
 			ent.Length = this.panel.Length;
 
-			StandPipeLance.StreamType st = StandPipeLance.StreamType.Undecided;
-			ent.ArrowDirection = StandPipeLance.StreamType.Undecided;
+			StandPipeLance.StreamType st = StandPipeLance.StreamType.None;
+			ent.ArrowDirection = StandPipeLance.StreamType.None;
 			if (fent != null)
 			{
 				// 流れの向きを設定する
@@ -549,13 +549,13 @@ namespace ValleLia.Commands.Facility
 						blRever = (!blRever);
 					}
 				}
-				st = (!blRever) ? StandPipeLance.StreamType.Down : StandPipeLance.StreamType.Up;
+				st = (!blRever) ? StandPipeLance.StreamType.LowerStream : StandPipeLance.StreamType.UpperStream;
 				ent.ArrowDirection = st;
 				// Purposes without flow keep no arrow direction. The derived value st is still
 				// kept, because the comparison further down needs it.
 				if (purpose != null && purpose.IsFlowNone())
 				{
-					ent.ArrowDirection = StandPipeLance.StreamType.Undecided;
+					ent.ArrowDirection = StandPipeLance.StreamType.None;
 				}
 			}
 
@@ -564,13 +564,13 @@ namespace ValleLia.Commands.Facility
 			switch (this.autopanel.ArrowDirection)
 			{
 				case 0:
-					ent.ArrowDirection = StandPipeLance.StreamType.Up;
+					ent.ArrowDirection = StandPipeLance.StreamType.UpperStream;
 					break;
 				case 1:
-					ent.ArrowDirection = StandPipeLance.StreamType.Down;
+					ent.ArrowDirection = StandPipeLance.StreamType.LowerStream;
 					break;
 				case 2:
-					ent.ArrowDirection = StandPipeLance.StreamType.Undecided;
+					ent.ArrowDirection = StandPipeLance.StreamType.None;
 					break;
 			}
 			if (!String.IsNullOrEmpty(floorName))
@@ -580,8 +580,8 @@ namespace ValleLia.Commands.Facility
 			// When the requested arrow opposes the route's own flow, the container is asked to
 			// adjust the flow. This is done only for entities in the host drawing (ExternalID 0);
 			// referenced drawings are left as they are.
-			if ((st == StandPipeLance.StreamType.Up && ent.ArrowDirection == StandPipeLance.StreamType.Down) ||
-				(st == StandPipeLance.StreamType.Down && ent.ArrowDirection == StandPipeLance.StreamType.Up))
+			if ((st == StandPipeLance.StreamType.UpperStream && ent.ArrowDirection == StandPipeLance.StreamType.LowerStream) ||
+				(st == StandPipeLance.StreamType.LowerStream && ent.ArrowDirection == StandPipeLance.StreamType.UpperStream))
 			{
 				// A missing entity or container returns the mark before the arrow shape, size and
 				// vector are assigned.
@@ -598,8 +598,8 @@ namespace ValleLia.Commands.Facility
 			}
 			switch (panel.ArrowShapeFlag)
 			{
-				case 0: ent.ArrowShape = StandPipeLance.ArrowType.Open; break;
-				case 1: ent.ArrowShape = StandPipeLance.ArrowType.Close; break;
+				case 0: ent.ArrowShape = StandPipeLance.ArrowType.Normal; break;
+				case 1: ent.ArrowShape = StandPipeLance.ArrowType.Triangle; break;
 				default: ent.ArrowShape = StandPipeLance.ArrowType.None; break;
 			}
 
@@ -1052,8 +1052,8 @@ namespace ValleLia.Commands.Facility
 			text.HaveLine = false;
 			Point v = Point.Empty;
 			text.LeadLineOffset = v;
-			text.ArrowType = EdgeMark.Type.NoMark;
-			text.Decoration = ValleLia.Primitives.Text.DecorationType.Nothing;
+			text.ArrowType = EdgeMark.Type.None;
+			text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
 
 			text.LayerID = this.GetLayerID();
 
@@ -1146,8 +1146,8 @@ namespace ValleLia.Commands.Facility
 
 			// Only fittings whose centre height lies within the riser's Z range are collected.
 			// Values that are near either end count as inside.
-			Double minZ = Math.Min(standPipeInfo.Line.S.Z, standPipeInfo.Line.E.Z);
-			Double maxZ = Math.Max(standPipeInfo.Line.S.Z, standPipeInfo.Line.E.Z);
+			Double minZ = System.Math.Min(standPipeInfo.Line.S.Z, standPipeInfo.Line.E.Z);
+			Double maxZ = System.Math.Max(standPipeInfo.Line.S.Z, standPipeInfo.Line.E.Z);
 
 			List<PartsInfo> partsInfos = new List<PartsInfo>();// 配管～竪管の範囲 配置する弁類の情報のリスト
 
@@ -1248,7 +1248,7 @@ namespace ValleLia.Commands.Facility
 				ents.Add(symb);
 
 				// The label is anchored to the right-middle edge of the symbol's bounding box.
-				Point basePoint = box.get_Edge((Int32)Box.EdgePosition.RightMiddle);
+				Point basePoint = (box.get_Edge(0) + box.get_Edge(3)) * 0.5;
 				Text txt = this.CreateSymbolText(p1, basePoint, pi.Code, floorName);
 				ents.Add(txt);
 				sdp = lance.Vector * len * pitch;

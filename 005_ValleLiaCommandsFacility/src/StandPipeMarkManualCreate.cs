@@ -161,7 +161,7 @@ namespace ValleLia.Commands.Facility {
 				CommandEnd();
 				return;
 			}
-			if (CheckLayerIDAndFloor(null) == Error.OK) {
+			if (CheckLayerIDAndFloor(null) == 0) {
 				CreateMark(null);
 				FlushUpdateEntities();
 				Invalidate();
@@ -369,6 +369,20 @@ namespace ValleLia.Commands.Facility {
 		}
 
 		/// <summary>
+		/// Makes the marks again from the start: one at each picked point, and the one under the
+		/// cursor when it is given (null: the picked points only).
+		/// </summary>
+		private void CreateMark(SelectedPoint temp) {
+			CancelUpdateEntities();
+			for (int i = 0; i < selectPoint.Count; i++) {
+				CreateMark(selectPoint[i].Point, selectPoint[i]);
+			}
+			if (temp != null) {
+				CreateMark(temp.Point, temp);
+			}
+		}
+
+		/// <summary>
 		/// Pen settings come from the design panel first; a found purpose then overrides width and
 		/// pattern and sets the code source.
 		/// </summary>
@@ -435,13 +449,13 @@ namespace ValleLia.Commands.Facility {
 			// arrival flow.
 			switch (panel2.ArrowDirection) {
 				case 0:
-					mark.ArrowDirection = StandPipeLance.StreamType.NONE;
+					mark.ArrowDirection = StandPipeLance.StreamType.None;
 					break;
 				case 1:
-					mark.ArrowDirection = StandPipeLance.StreamType.DEPARFLOW;
+					mark.ArrowDirection = StandPipeLance.StreamType.UpperStream;
 					break;
 				default:
-					mark.ArrowDirection = StandPipeLance.StreamType.ARRIVALFLOW;
+					mark.ArrowDirection = StandPipeLance.StreamType.LowerStream;
 					break;
 			}
 			if (HeightPanel.IsEnabledHeight) { mark.BaseFloor = HeightPanel.BaseFloor; }
@@ -449,13 +463,13 @@ namespace ValleLia.Commands.Facility {
 			// Shape index 0 gives solid and 1 gives fill; any other value gives hollow.
 			switch (panel.ArrowShapeFlag) {
 				case 0:
-					mark.ArrowShape = StandPipeLance.ArrowType.DecrementSolid;
+					mark.ArrowShape = StandPipeLance.ArrowType.Normal;
 					break;
 				case 1:
-					mark.ArrowShape = StandPipeLance.ArrowType.DecrementFill;
+					mark.ArrowShape = StandPipeLance.ArrowType.Triangle;
 					break;
 				default:
-					mark.ArrowShape = StandPipeLance.ArrowType.DecrementHollow;
+					mark.ArrowShape = StandPipeLance.ArrowType.TriangleLean;
 					break;
 			}
 

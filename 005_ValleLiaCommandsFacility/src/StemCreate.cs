@@ -17,7 +17,7 @@ using System.IO;
 using Point = ValleLia.Math.Point;
 using Line = ValleLia.Math.Line;
 using CustomPatterns = ValleLia.Entities.Drawing.CustomPatterns;
-using Rectangle = ValleLia.Math.Rectangle;
+using Rectangle = ValleLia.Primitives.Rectangle;
 using StringCollection = System.Collections.Specialized.StringCollection;
 using Viewport = ValleLia.Drawing.Viewport;
 
@@ -589,7 +589,7 @@ namespace ValleLia.Commands.Facility
             connectTable.Load(Application.Directories.Files + connectionFile);
             panel.Table = table;
             AddLayerPanel(LayerPanelValueType.Parts, "部材");
-            AddDesignPanel(DesignPanelValueType.Facility, isVisibleByLayer: true, isVisibleByColor: true, isVisibleByPattern: true, isVisibleByWidth: false, isVisibleByGage: false);
+            AddDesignPanel(DesignPanelValueType.Facility, color: true, width: false, pattern: true, paint: false, modelMode: false);
             AddPanel(panel, 10);
             AddPanel(alignmentPanel, 20);
             AddPanel(heightPanel, 20);
@@ -867,7 +867,7 @@ namespace ValleLia.Commands.Facility
                 // main picker.
                 if (heatherKeyInput)
                 {
-                    contextControlRotate = new SpotPartsRotateControlAxis(true, ISUP: false, hasRotateLine: true);
+                    contextControlRotate = new SpotPartsRotateControlAxis(true, false, true);
                     Point vector = tempItemBak.Viewport.Vector;
                     Point normal = tempItemBak.Viewport.Normal;
                     contextControlRotate.SetMatrix(vector, normal, planeMatrix, isXReverse, isScale, valueScale);
@@ -1028,6 +1028,26 @@ namespace ValleLia.Commands.Facility
             AddPartsItemToTemporary(partsItem.FullID);
             GC.KeepAlive(this);
             return partsName;
+        }
+
+        /// <summary>
+        /// The view each of the part's drawing files is shown in (StemParts.GetDxfFiles order: top,
+        /// front, back, left, right, bottom, 3D), whether or not the file is given.
+        /// </summary>
+        private Databases.Part.ViewMaskFlags[] GetViewMaskFlags(string[] dxfFiles)
+        {
+            Databases.Part.ViewMaskFlags[] masks =
+            {
+                Databases.Part.ViewMaskFlags.Top, Databases.Part.ViewMaskFlags.Front, Databases.Part.ViewMaskFlags.Back,
+                Databases.Part.ViewMaskFlags.Left, Databases.Part.ViewMaskFlags.Right, Databases.Part.ViewMaskFlags.Bottom,
+                Databases.Part.ViewMaskFlags.Other,
+            };
+            Databases.Part.ViewMaskFlags[] result = new Databases.Part.ViewMaskFlags[dxfFiles.Length];
+            for (int i = 0; i < dxfFiles.Length; i++)
+            {
+                result[i] = i < masks.Length ? masks[i] : Databases.Part.ViewMaskFlags.Other;
+            }
+            return result;
         }
 
         /// <summary>
@@ -1238,7 +1258,7 @@ namespace ValleLia.Commands.Facility
                 {
                     string rowString7 = "";
                     StemTable table3 = this.table;
-                    PartsPropertyDatas propertyDatasReferrer = partsItem.PropertyDatasReferrer;
+                    PartsDatas propertyDatasReferrer = partsItem.PropertyDatasReferrer;
                     string infoName = table3.GetInfoName(stemParts.get_Title(i));
                     string data = stemParts[i];
                     propertyDatasReferrer.SetData(infoName, data, rowString7, PartsDataTypes.Text, stemParts.get_Title(i));
@@ -1289,23 +1309,23 @@ namespace ValleLia.Commands.Facility
                     stemEntity.SetViewportData(viewport);
                     stemEntity.BaseFloorName = heightPanel.FloorName;
                     string name = "StaticSettings.Facility.StemOutline";
-                    stemEntity.DispOutline = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispOutline = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemDetail";
-                    stemEntity.DispDetail = Application.Settings.GetBoolean(name, def: true);
+                    stemEntity.DispDetail = Application.Settings.GetBoolean(name, true);
                     name = "StaticSettings.Facility.StemBasis";
-                    stemEntity.DispBasis = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispBasis = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemSize";
-                    stemEntity.DispSize = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispSize = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemNote";
-                    stemEntity.DispNote = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispNote = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemArrange";
-                    stemEntity.DispArrange = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispArrange = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemFix";
-                    stemEntity.DispFix = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispFix = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemServicespace";
-                    stemEntity.DispServicespace = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispServicespace = Application.Settings.GetBoolean(name, false);
                     name = "StaticSettings.Facility.StemEtc";
-                    stemEntity.DispEtc = Application.Settings.GetBoolean(name, def: false);
+                    stemEntity.DispEtc = Application.Settings.GetBoolean(name, false);
                     string def = "条件なし";
                     name = "StaticSettings.Facility.StemElec";
                     stemEntity.ConditionElec = Application.Settings.GetString(name, def);

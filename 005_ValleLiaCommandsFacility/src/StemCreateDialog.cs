@@ -7,8 +7,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using static ValleLia.Application;
-using ValleLia.Application.Commands;
-using ValleLia.Application.Interface;
 using ValleLia.Entities;
 using ValleLia.Tools;
 using ValleLia.Entities.Architecture;

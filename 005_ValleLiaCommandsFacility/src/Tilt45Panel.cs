@@ -342,7 +342,7 @@ namespace ValleLia.Commands.Facility {
 		{
 			string key;
 			key = this.commandKey + "CmdPanel.Facility.Tilt45Panel.HeightBase";
-			this.HeightBase = Parameters.GetInt32(key);
+			this.HeightBase = Parameters.GetInt32(key, 0);
 			key = this.commandKey + "CmdPanel.Facility.Tilt45Panel.Height";
 			// Only the typed offset is stored and restored, never the absolute total, so it is
 			// read again against whatever floor is selected at that time.

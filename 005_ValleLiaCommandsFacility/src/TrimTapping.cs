@@ -229,7 +229,7 @@ namespace ValleLia.Commands.Facility
                     // connected.
                     if (head.ContainerID > 0)
                     {
-                        TappingItem item = head.get_ChainedItem(chainNo);
+                        ValleLia.Entities.FacilityItems.ChainedItem item = head.get_ChainedItem(chainNo);
                         if (!item.ConnectEnd)
                         {
                             Container container = this.FindEntity(head.ContainerID) as Container;

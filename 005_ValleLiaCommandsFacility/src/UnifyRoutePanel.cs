@@ -29,8 +29,9 @@ namespace ValleLia.Commands.Facility
 
 		public event EventHandler RadioChanged;
 
-		/// <param name="text">The panel's title; null gives the default one.</param>
-		public UnifyRoutePanel(string text) : base(text ?? "流れ方向の反転")
+		/// <param name="parentPanel">null for the command's panel; for the context panel, the command's
+		/// panel, whose choices it shows and writes back to.</param>
+		public UnifyRoutePanel(UnifyRoutePanel parentPanel) : base("流れ方向の反転")
 		{
 			radioButtonArea = AddRadio("区間");
 			radioButtonAll = AddRadio("主管から全体", true, 80);
@@ -44,6 +45,19 @@ namespace ValleLia.Commands.Facility
 				radioButtonArea.Checked = true;
 			}
 			checkBoxDefault.Checked = Parameters.GetBoolean(ParameterKey + "SelectedDefault", false);
+			if (parentPanel != null)
+			{
+				RouteType = parentPanel.RouteType;
+				radioButtonArea.Checked = parentPanel.AreaMode;
+				radioButtonAll.Checked = parentPanel.AllMode;
+				checkBoxDefault.Checked = parentPanel.SelectedDefault;
+				RadioChanged += (sender, e) =>
+				{
+					parentPanel.radioButtonArea.Checked = AreaMode;
+					parentPanel.radioButtonAll.Checked = AllMode;
+				};
+				checkBoxDefault.CheckedChanged += (sender, e) => parentPanel.checkBoxDefault.Checked = SelectedDefault;
+			}
 			EventHandler changed = (sender, e) =>
 			{
 				if (((RadioButton)sender).Checked)

@@ -306,7 +306,7 @@ namespace ValleLia.Commands.Facility
                 textBoxWithUnitHeight.ValueDouble = panel.HeightValue;
 
                 #region 基準階用フロアセッティング
-                SimpleFloorSetting floorSetting = panel.FloorSetting;
+                ValleLia.Tools.FloorHeightSetting floorSetting = panel.FloorSetting;
                 // BaseFloorNo is an index into this names array, so it stays valid only while the
                 // floor setting keeps the same order.
                 flatComboBoxBaseFloor.Items.AddRange(floorSetting.GetNamesArray());

@@ -1673,6 +1673,33 @@ namespace ValleLia.Commands.Facility
 		}
 
 		/// <summary>
+		/// A new container for the vertical run, with the attributes the panels give: the layer and
+		/// its purpose, the parts subset, the design panel's pen and paint, single or double line
+		/// and the base floor (none for a shaft).
+		/// </summary>
+		private Container CreateContainer()
+		{
+			Container container = this.CreateEntity(typeof(Container)) as Container;
+			if (container == null)
+			{
+				return null;
+			}
+			bool isShaft = this.floorPanel != null ? this.floorPanel.IsShaft : this.heightPanel.IsShaft;
+			FacilityCommonAttribute commonAttribute = new FacilityCommonAttribute();
+			commonAttribute.LayerID = this.GetLayerID();
+			commonAttribute.PurposeID = this.GetLayerPurposeID();
+			commonAttribute.PartsSubSetID = this.panel.PartsSubSetID;
+			commonAttribute.PenColor = this.DesignPanel.Color;
+			commonAttribute.PenWidth = this.DesignPanel.Width;
+			commonAttribute.PenPattern = this.DesignPanel.Pattern;
+			commonAttribute.Paint = this.DesignPanel.Paint;
+			commonAttribute.Single = this.IsSingle();
+			commonAttribute.BaseFloorName = isShaft ? "" : (this.floorPanel != null ? this.floorPanel.BaseFloorName : this.heightPanel.FloorName1);
+			container.CommonAttribute = commonAttribute;
+			return container;
+		}
+
+		/// <summary>
 		/// Decides single-line drawing. Electric rectangular shapes are never single. An explicit
 		/// Single or Double choice wins. Auto is single when Size1 &lt;= the purpose's
 		/// DoubleMinimum: with a minimum of 50, sizes 40 and 50 are single and 65 is double. No
