@@ -92,8 +92,16 @@ namespace ValleLia.Commands.Drawing
 		public Dictionary<int, Point2DArrayArray> PlanHollowDict { get; set; }
 		/// <summary>1 / the current viewport's scale, for the "viewport scale" print scale.</summary>
 		public double ViewportScale { get; set; } = 1.0;
-		/// <summary>The print range on the layout (mm).</summary>
-		public RectangleF PrintSize { get; set; }
+		/// <summary>The print range on the layout (mm); a fitted scale follows it.</summary>
+		public RectangleF PrintSize
+		{
+			get { return printSize; }
+			set {
+				printSize = value;
+				UpdateScale();
+			}
+		}
+		private RectangleF printSize;
 		public bool PaperSizeChanged { get; set; }
 
 		public double ScalePer { get; private set; } = 100.0;
