@@ -141,6 +141,10 @@ namespace ValleLia.Commands.Facility.Tests
             Assert.False(Enabled(database, "Cmd.Facility.DuctJointChange.Scurve2ToScurve", scurve));
             Assert.False(Enabled(database, "Cmd.Facility.DuctJointChange.ScurveToHopper", loose));
             Assert.False(Enabled(database, "Cmd.Facility.DuctJointChange.ScurveToHopper"));
+
+            Chamber box = Part<Chamber>(database, "Facility.Chamber.Box");
+            Assert.True(Enabled(database, "Cmd.Facility.DuctJointChange.ToChamber", box));
+            Assert.False(Enabled(database, "Cmd.Facility.DuctJointChange.ToChamber", loose));
         }
     }
 }
