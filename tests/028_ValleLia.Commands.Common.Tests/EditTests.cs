@@ -57,5 +57,32 @@ namespace ValleLia.Commands.Common.Tests
             TheProgram.MainForm.OnCommand("Doc.Undo");
             Assert.True(((Text)db.FindEntity(shape.ID)).BasePoint.IsNear(new Point(10, 20, 0)));
         }
+
+        /// <summary>
+        /// Rotate turns the selected marker shape about the given centre through IRotate: the
+        /// angle picked in the view (preview, then pick) puts a text at (10,0) on (0,10) for 90 degrees.
+        /// </summary>
+        [Fact]
+        public void RotateTurnsTheMarkerShapeAboutTheCentre()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            db.BeginBackup("Test");
+            Layout layoutEntity = (Layout)db.CreateEntity(typeof(Layout));
+            Marker marker = (Marker)db.CreateEntity(typeof(Marker));
+            Text shape = NewText(db, new Point(10, 0, 0), marker);
+            db.EndBackup(false, false, false);
+
+            TheProgram.Selection(doc).Add(shape, doc.get_Layout(layoutEntity.ID), null);
+            TheProgram.CloseMessageBoxes(() => TheProgram.MainForm.OnCommand("Cmd.Common.Rotate"));
+            Rotate rotate = Assert.IsType<Rotate>(TheProgram.ActiveCommand(doc));
+
+            var angle = new SelectedAngle { Angle = 90, Normal = Point.ZVector, Vector = Point.XVector, BasePoint = new Point(0, 0, 0) };
+            rotate.OnMoveAngle(angle);
+            rotate.OnSelectAngle(angle);
+
+            Assert.True(shape.BasePoint.IsNear(new Point(0, 10, 0)), shape.BasePoint.ToString());
+            Assert.IsNotType<Rotate>(TheProgram.ActiveCommand(doc));
+        }
     }
 }
