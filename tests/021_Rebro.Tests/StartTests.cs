@@ -33,6 +33,19 @@ namespace ValleLia.Tests
         }
 
         /// <summary>
+        /// The shipped entity list, as the start loads it, gives each type its kind through its category
+        /// key (FacilityEntity.IsDuct / IsPipe read it): a duct is a duct, a pipe a pipe.
+        /// </summary>
+        [Fact]
+        public void TheStartsEntityListGivesADuctAndAPipeTheirKinds()
+        {
+            Program.Initialize();
+
+            Assert.Equal(EntityInfo.CategoryTypes.Duct, Application.EntityInfos["Facility.Duct.Duct"].CategoryType);
+            Assert.Equal(EntityInfo.CategoryTypes.Pipe, Application.EntityInfos["Facility.Pipe.Pipe"].CategoryType);
+        }
+
+        /// <summary>
         /// Every listed command of a command part that lies beside the program is made by
         /// Command.CreateInstance from its id, as MainForm.OnCommand hands the id on.
         /// </summary>
