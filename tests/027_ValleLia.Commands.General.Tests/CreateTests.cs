@@ -1,0 +1,89 @@
+using System.Linq;
+using System.Reflection;
+using ValleLia.Databases;
+using ValleLia.Math;
+using ValleLia.Tests;
+using Xunit;
+using Point = ValleLia.Math.Point;
+using Rectangle = ValleLia.Entities.General.Rectangle;
+
+namespace ValleLia.Commands.General.Tests
+{
+    public class CreateTests
+    {
+        // The viewer edition's Document.CreateCommand drops the general create commands
+        // (IsInvalidCommandForViewer); this starts one as CreateCommand does after that check:
+        // Command.CreateInstance, Initialize on the program's Document and Database with the
+        // selection it hands on, then Start.
+        private static T StartCommand<T>(Document doc, string id) where T : Command
+        {
+            string[] cmd = id.Split('.');
+            T command = Assert.IsType<T>(Command.CreateInstance(cmd));
+            Assert.True(command.Initialize(cmd, new[] { id }, doc, doc.Database, TheProgram.Selection(doc)));
+            command.Start();
+            return command;
+        }
+
+        // The line patterns the design panel lists. Nothing in the program's start loads
+        // Application.Patterns (no patterns file ships), so the test loads the 29 as a file would hold them.
+        private static void LoadPatterns()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ValleLia.Commands.General.Tests.Patterns.xml");
+            System.IO.File.WriteAllText(file, "<Patterns>" + string.Concat(Enumerable.Range(1, 29).Select(i => "<Pattern ID=\"" + i + "\" Name=\"P" + i + "\"/>")) + "</Patterns>");
+            Assert.True(Application.Patterns.Load(file));
+        }
+
+        // A pick in the view as the select item hands it on (its point in the XY plane, then the
+        // command's own handler); the new drawing shows no layout, so SetPoint has no viewport to use.
+        private static void Pick(Command command, SelectPoint select, Point point)
+        {
+            select.Items.Add(new SelectedPoint { Point = point, Normal = Point.ZVector, Vector = Point.XVector });
+            command.OnSelectChangedPoint();
+        }
+
+        private static Rectangle[] Rectangles(Database db)
+        {
+            return db.FindEntities(typeof(Rectangle)).Values.Cast<Rectangle>().ToArray();
+        }
+
+        /// <summary>
+        /// RectangleCreate makes a rectangle from two picked points: with the first method they are
+        /// opposite corners (centre between them, full spans); with the second the first is the
+        /// centre and the second a corner (spans doubled). A rectangle of no width is refused (its
+        /// parameters' check) and none is kept.
+        /// </summary>
+        [Fact]
+        public void RectangleFromTwoPointsByEachMethod()
+        {
+            LoadPatterns();
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            RectangleCreate command = StartCommand<RectangleCreate>(doc, "Cmd.General.RectangleCreate");
+            SelectPoint select = Assert.IsType<SelectPoint>(command.SelectItem);
+
+            Pick(command, select, new Point(0, 0, 0));
+            Pick(command, select, new Point(40, 20, 0));
+            Rectangle corners = Assert.Single(Rectangles(db));
+            Assert.True(corners.BasePoint.IsNear(new Point(20, 10, 0)), corners.BasePoint.ToString());
+            Assert.Equal(40, corners.Width, 6);
+            Assert.Equal(20, corners.Height, 6);
+
+            RectangleCreatePanel panel = (RectangleCreatePanel)typeof(RectangleCreate).GetField("panel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(command);
+            panel.ProssessType = 1;
+            Pick(command, select, new Point(100, 100, 0));
+            Pick(command, select, new Point(115, 105, 0));
+            Rectangle centred = Assert.Single(Rectangles(db), r => r.ID != corners.ID);
+            Assert.True(centred.BasePoint.IsNear(new Point(100, 100, 0)), centred.BasePoint.ToString());
+            Assert.Equal(30, centred.Width, 6);
+            Assert.Equal(10, centred.Height, 6);
+
+            TheProgram.CloseMessageBoxes(() =>
+            {
+                Pick(command, select, new Point(200, 0, 0));
+                Pick(command, select, new Point(200, 0, 0));
+            });
+            Assert.Equal(2, Rectangles(db).Length);
+            command.End();
+        }
+    }
+}
