@@ -447,6 +447,7 @@ namespace ValleLia.Commands.Drawing
                 layout.TabColor = info.TabColor;
                 layout.TabGroup = info.TabGroup;
                 layout.InitializeLayerMaskFromDatabase();
+                InsertLayoutOrder(0, layout.ID);
                 if (info.Viewport)
                 {
                     ValleLia.Entities.Drawing.Viewport viewport = (ValleLia.Entities.Drawing.Viewport)CreateEntity(typeof(ValleLia.Entities.Drawing.Viewport));
@@ -459,6 +460,8 @@ namespace ValleLia.Commands.Drawing
                     viewport.SetAutoHiddenLineFromSettings();
                 }
             }
+            // The window was opened before the layouts were made: its tabs show them now.
+            UpdateTabPanel();
             GC.KeepAlive(this);
         }
 
