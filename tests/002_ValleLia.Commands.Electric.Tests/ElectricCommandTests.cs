@@ -91,7 +91,7 @@ namespace ValleLia.Commands.Electric.Tests
         }
 
         // The value lists the board tables read, as the program loads them at its start.
-        private static void LoadValueLists()
+        internal static void LoadValueLists()
         {
             string file = Path.Combine(Path.GetTempPath(), "ValleLia.Commands.Electric.Tests.ValueLists.xml");
             File.WriteAllText(file,
