@@ -85,5 +85,28 @@ namespace ValleLia.Commands.General.Tests
             Assert.Equal(2, Rectangles(db).Length);
             command.End();
         }
+    
+        /// <summary>
+        /// Measure2PointsCreate: two picks make a linear measure between them, its length the
+        /// distance and its value that length as the format gives it (digits grouped); the picks then start over.
+        /// </summary>
+        [Fact]
+        public void MeasureBetweenTwoPicksShowsTheirDistance()
+        {
+            LoadPatterns();
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            Measure2PointsCreate command = StartCommand<Measure2PointsCreate>(doc, "Cmd.General.Measure2PointsCreate");
+            SelectPoint select = Assert.IsType<SelectPoint>(command.SelectItem);
+
+            Pick(command, select, new Point(0, 0, 0));
+            Pick(command, select, new Point(3000, 4000, 0));
+            ValleLia.Entities.General.Measure measure = Assert.Single(db.FindEntities(typeof(ValleLia.Entities.General.Measure)).Values.Cast<ValleLia.Entities.General.Measure>());
+            Assert.Equal(5000, measure.Length, 6);
+            Assert.True(measure.Center.IsNear(new Point(1500, 2000, 0)), measure.Center.ToString());
+            Assert.Equal("5,000", measure.Value);
+            Assert.Equal(0, select.Count);
+            command.End();
+        }
     }
 }
