@@ -22,7 +22,7 @@ namespace ValleLia.Commands.Architecture.Tests
         }
 
         // A pick in the view as the select item hands it on (a point in the XY plane, then the
-        // command's own handler); the new drawing shows no layout, so SetPoint has no viewport to use.
+        // command's own handler), in the XY plane whatever viewport the window shows.
         private static void Pick(Command command, SelectPoint select, Point point)
         {
             select.Items.Add(new SelectedPoint { Point = point, Normal = Point.ZVector, Vector = Point.XVector });
