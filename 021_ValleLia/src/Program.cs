@@ -73,6 +73,8 @@ namespace ValleLia
 			LoadIfExists(Application.Directories.Files + "EntityInfos.xml", path => Application.EntityInfos.Load(path));
 			// The value lists the panels and dialogs fill their drop-downs from (Application.ValueLists[id]).
 			LoadIfExists(Application.Directories.Files + "ValueLists.xml", path => Application.ValueLists.Load(path, true));
+			// The 29 line patterns (Patterns.Save's form), each numbered and sorted as the design panel and the layers dialog list them.
+			LoadIfExists(Application.Directories.Files + "Patterns.xml", path => Application.Patterns.Load(path));
 			// Both command sets hold every command of the command parts; the options in force
 			// disable those a command's Options attribute asks for.
 			string commandInfosPath = Application.Directories.Files + "CommandInfos.xml";

@@ -1,0 +1,41 @@
+using System.Linq;
+using ValleLia.Tools;
+using Xunit;
+
+namespace ValleLia.Tests
+{
+    public class StartDataTests
+    {
+        /// <summary>
+        /// The start loads the shipped line patterns: each of the 29 numbers has its place in the
+        /// sorted list the design panel and the layers dialog fill from (no number left at 0), 1 is
+        /// the solid line and 2 a dashed one.
+        /// </summary>
+        [Fact]
+        public void TheStartLoadsTheLinePatternsInTheirOrder()
+        {
+            Program.Initialize();
+
+            short[] sorted = Application.Patterns.GetSortedNumbers();
+            Assert.Equal(Enumerable.Range(1, 29).Select(i => (short)i), sorted.OrderBy(n => n));
+            Assert.Null(Application.Patterns[1].Pattern);
+            Assert.True(Application.Patterns[2].Pattern.Length >= 2);
+        }
+
+        /// <summary>
+        /// The circuit types' default names come from the shipped ExtendedDecoration list, both ways:
+        /// type to name and name to type; Empty, which the list leaves out, shows as a space.
+        /// </summary>
+        [Fact]
+        public void TheCircuitTypesTakeTheirNamesFromTheShippedList()
+        {
+            Program.Initialize();
+
+            ElectricCircuitTypeSetting setting = new ElectricCircuitTypeSetting(Application.ValueLists["ExtendedDecoration"]);
+            string name = setting.get_Name(ElectricCircuitType.Circle1);
+            Assert.False(string.IsNullOrEmpty(name));
+            Assert.Equal(ElectricCircuitType.Circle1, setting[name]);
+            Assert.Equal(" ", setting.get_Name(ElectricCircuitType.Empty));
+        }
+    }
+}
