@@ -75,6 +75,9 @@ namespace ValleLia
 			LoadIfExists(Application.Directories.Files + "ValueLists.xml", path => Application.ValueLists.Load(path, true));
 			// The 29 line patterns (Patterns.Save's form), each numbered and sorted as the design panel and the layers dialog list them.
 			LoadIfExists(Application.Directories.Files + "Patterns.xml", path => Application.Patterns.Load(path));
+			// The 255 pen colours (Colors.Save's form) the screen and shading draw with, on a white and on a black background.
+			LoadIfExists(Application.Directories.Files + "Colors.xml", path => Application.Colors.Load(path));
+			LoadIfExists(Application.Directories.Files + "BlackBackColors.xml", path => Application.BlackBackColors.Load(path));
 			// Both command sets hold every command of the command parts; the options in force
 			// disable those a command's Options attribute asks for.
 			string commandInfosPath = Application.Directories.Files + "CommandInfos.xml";

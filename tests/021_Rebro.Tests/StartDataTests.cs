@@ -23,6 +23,21 @@ namespace ValleLia.Tests
         }
 
         /// <summary>
+        /// The start loads the pen colours the screen draws with: every number is an opaque colour,
+        /// and 7 (white, the new layers' and rubber lines' pen) is black on the white background and
+        /// white on the black one.
+        /// </summary>
+        [Fact]
+        public void TheStartLoadsThePenColoursForEachBackground()
+        {
+            Program.Initialize();
+
+            Assert.All(Enumerable.Range(1, Application.Colors.Count), i => Assert.Equal(255, Application.Colors[i].Color.A));
+            Assert.Equal(System.Drawing.Color.Black.ToArgb(), Application.Colors[(int)Colors.DefaultColor.PenColor.WHITE].Color.ToArgb());
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), Application.BlackBackColors[(int)Colors.DefaultColor.PenColor.WHITE].Color.ToArgb());
+        }
+
+        /// <summary>
         /// The circuit types' default names come from the shipped ExtendedDecoration list, both ways:
         /// type to name and name to type; Empty, which the list leaves out, shows as a space.
         /// </summary>
