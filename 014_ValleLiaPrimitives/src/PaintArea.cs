@@ -16,8 +16,8 @@ namespace ValleLia.Primitives
     {
         #region 数据成员
 
-        private PointArray pointArray;  //顶点坐标
-        private List<bool> isSplines;  //是否曲线
+        private PointArray pointArray = new PointArray();  //顶点坐标
+        private List<bool> isSplines = new List<bool>();  //是否曲线
 
         //使用反序列化发送数据时，此属性将为NULL，需要按需创建实例！！
         [OptionalField] private PaintAreaOpeningList openingList;
