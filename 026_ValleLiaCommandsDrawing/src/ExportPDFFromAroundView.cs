@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Drawing
 	/// </summary>
 	public class ExportPDFFromAroundView : Command
 	{
-		private enum ExportStatus
+		protected enum ExportStatus
 		{
 			Processing,
 			Error,
@@ -181,7 +181,7 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="exportParameters">出力パラメータ</param>
 		/// <param name="status">処理の状態</param>
 		/// <param name="errorMessage">エラーメッセージ</param>
-		private void Export(ExportParameters exportParameters, ref ExportStatus status, ref string errorMessage)
+		protected void Export(ExportParameters exportParameters, ref ExportStatus status, ref string errorMessage)
 		{
 			status = ExportStatus.Processing;
 
