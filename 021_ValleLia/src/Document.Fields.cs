@@ -117,6 +117,9 @@ namespace ValleLia
 			{
 				viewportPanels[i] = new ViewportPanel();
 				viewportPanels[i].Initialize(this, i);
+				// The around view's layout and viewport are looked up in the database (its export, print, viewport bar).
+				database.Layouts.Add(viewportPanels[i].Layout);
+				database.Viewports.Add(viewportPanels[i].Viewport);
 			}
 			zoomPanel = new ZoomPanel();
 			zoomPanel.Initialize(this);
