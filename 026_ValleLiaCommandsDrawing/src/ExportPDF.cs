@@ -124,6 +124,14 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
+		/// The layout's paper coordinates are millimetres of the page: the viewports scale the model themselves.
+		/// </summary>
+		protected override double PageScale(ValleLia.Drawing.Viewport viewport)
+		{
+			return 1.0;
+		}
+
+		/// <summary>
 		/// The choices last made in the PDF dialog (its saved drawing settings and parameters), without showing it.
 		/// </summary>
 		private void ReadDialogSettings(ExportParameters parameters)

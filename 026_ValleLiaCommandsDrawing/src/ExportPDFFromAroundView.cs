@@ -320,7 +320,7 @@ namespace ValleLia.Commands.Drawing
 				// viewport scale is used unchanged.
 				if (exportParameters.paperSize.IsEmpty)
 				{
-					pDFExporter.Scale = viewportForExport.Scale;
+					pDFExporter.Scale = PageScale(viewportForExport);
 				}
 				else
 				{
@@ -331,7 +331,7 @@ namespace ValleLia.Commands.Drawing
 					y = (float)((double)exportParameters.paperSize.Height / boundsForExport.Height);
 					x = (float)((double)exportParameters.paperSize.Width / boundsForExport.Width);
 					double scaleDivisor = System.Math.Min(x, y);
-					pDFExporter.Scale = viewportForExport.Scale * (float)scaleDivisor;
+					pDFExporter.Scale = PageScale(viewportForExport) * (float)scaleDivisor;
 				}
 				double scale;
 				// With scalePen, line widths follow the fitted page scale. Without it, they keep
@@ -342,7 +342,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				else
 				{
-					scale = viewportForExport.Scale;
+					scale = PageScale(viewportForExport);
 				}
 				pDFExporter.PenScale = scale;
 				if (pDFExporter.BeginExpotPage(sizeForExport, paperSizeForExport, boundsForExport))
@@ -387,6 +387,14 @@ namespace ValleLia.Commands.Drawing
 			{
 				status = ExportStatus.Completed;
 			}
+		}
+		/// <summary>
+		/// The exporter's scale before paper fitting: the around view's viewport scale; a paper layout's page is
+		/// its paper in millimetres (ExportPDF), where the viewports themselves scale the model.
+		/// </summary>
+		protected virtual double PageScale(ValleLia.Drawing.Viewport viewport)
+		{
+			return viewport.Scale;
 		}
 		/// <summary>
 		///  コマンド初期化時に呼び出される
