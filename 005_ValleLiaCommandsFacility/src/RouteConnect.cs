@@ -2464,7 +2464,7 @@ namespace ValleLia.Commands.Facility
 					FacilityEntity f2;
 					if( selectEntity.ExternalCount == 1 )
 					{
-						f2 = selectEntity[0].Entity as FacilityEntity;
+						f2 = selectEntity.GetSelectedExternalEntity(0).Entity as FacilityEntity;
 					}
 					else
 					{

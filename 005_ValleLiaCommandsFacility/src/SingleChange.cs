@@ -55,7 +55,7 @@ namespace ValleLia.Commands.Facility
                 }
                 for (int i = 0; i < selectEntity.ExternalCount; i++)
                 {
-                    if (IsSelectableEntity(selectEntity[i].Entity))
+                    if (IsSelectableEntity(selectEntity.GetSelectedExternalEntity(i).Entity))
                     {
                         status.Enabled = true;
                         return;
