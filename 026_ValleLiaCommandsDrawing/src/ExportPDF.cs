@@ -18,12 +18,12 @@ namespace ValleLia.Commands.Drawing
 	/// Document.18.cs: colour "mono"/"gray"/"color", paint, non-search layer colour, external colour, divide level,
 	/// shape level, image level, micro shapes, embed font, password, permission, flow direction, scale pen,
 	/// paper width, paper height, ...). Without option fields the choices last made in the PDF dialog are used.
-	/// One layout gives one page through the around-view export's core (the layout's current viewport is the page).
+	/// Each layout gives one page, in order, through the around-view export's core (the layout's current viewport is the page).
 	/// </remarks>
 	public class ExportPDF : ExportPDFFromAroundView
 	{
 		private string exportFileName;
-		private Layout exportLayout;
+		private List<Layout> exportLayouts;
 		private string[] options;
 
 		/// <summary>
@@ -39,9 +39,8 @@ namespace ValleLia.Commands.Drawing
 			}
 			exportFileName = args[1];
 
-			// No layout ID (or an empty one) means the current layout. Several IDs name one file:
-			// the export core writes one page, so the first layout found is written.
-			exportLayout = null;
+			// No layout ID (or an empty one) means the current layout. Several IDs name one file of one page each.
+			exportLayouts = new List<Layout>();
 			if (args.Length >= 3 && !string.IsNullOrEmpty(args[2]))
 			{
 				foreach (string text in args[2].Split(','))
@@ -49,21 +48,20 @@ namespace ValleLia.Commands.Drawing
 					uint id;
 					if (uint.TryParse(text, out id) && Layouts[id] != null)
 					{
-						exportLayout = Layouts[id];
-						break;
+						exportLayouts.Add(Layouts[id]);
 					}
 				}
 			}
-			else
+			else if (CurrentLayout != null)
 			{
-				exportLayout = CurrentLayout;
+				exportLayouts.Add(CurrentLayout);
 			}
 
 			options = args.Length >= 4 ? args : null;
 
-			// As the around-view export, the layout needs a current viewport: its range is the page.
-			if (exportLayout == null || exportLayout.ViewportList == null
-				|| exportLayout.ViewportList.Find(exportLayout.CurrentViewportID) == null)
+			// As the around-view export, each layout needs a current viewport: its range is the page.
+			if (exportLayouts.Count == 0 || exportLayouts.Exists(layout => layout.ViewportList == null
+				|| layout.ViewportList.Find(layout.CurrentViewportID) == null))
 			{
 				if (!IsBatchRun)
 				{
@@ -81,10 +79,8 @@ namespace ValleLia.Commands.Drawing
 		public override void OnStart()
 		{
 			ExportParameters parameters = new ExportParameters();
-			parameters.layout = exportLayout;
+			parameters.layouts = exportLayouts;
 			parameters.fileName = exportFileName;
-			var viewport = exportLayout.ViewportList.Find(exportLayout.CurrentViewportID);
-			parameters.exportBounds = new RectangleF(0, 0, viewport.Range.Width, viewport.Range.Height);
 
 			if (options != null)
 			{

@@ -157,6 +157,10 @@ namespace ValleLia.Commands.Drawing
 			/// </summary>
 			public Layout layout;
 			/// <summary>
+			/// 出力するレイアウト（複数、順に 1 ページずつ。null なら layout のみ）
+			/// </summary>
+			public List<Layout> layouts;
+			/// <summary>
 			/// ファイル名の一覧
 			/// </summary>
 			public List<string> fileNames;
@@ -288,72 +292,82 @@ namespace ValleLia.Commands.Drawing
 				}
 
 				double y, x;
-				Layout layoutForExport;
 				ValleLia.Drawing.Viewport viewportTemp;
 				ValleLia.Drawing.Viewport viewportForExport;
 				RectangleF paperSizeForExport;
 				SizeF sizeForExport;
 				RectangleF boundsForExport;
 
-				layoutForExport = exportParameters.layout;
-				// OnInitialize has already checked that the current viewport exists, so
-				// viewportForExport is not null here.
-				viewportTemp = exportParameters.layout.ViewportList.Find(layoutForExport.CurrentViewportID);
-				viewportForExport = viewportTemp;
+				// One page a layout, in order (ExportPDF hands several; the around view its one layout).
+				foreach (Layout layoutForExport in exportParameters.layouts ?? new List<Layout> { exportParameters.layout })
+				{
+					// OnInitialize has already checked that the current viewport exists, so
+					// viewportForExport is not null here.
+					viewportTemp = layoutForExport.ViewportList.Find(layoutForExport.CurrentViewportID);
+					viewportForExport = viewportTemp;
 
-				boundsForExport = viewportForExport.Range;
+					boundsForExport = viewportForExport.Range;
 
-				exportResource.Layout = exportParameters.layout;
-
-				if (exportParameters.paperSize.IsEmpty)
-				{
-					sizeForExport = boundsForExport.Size;
-				}
-				else
-				{
-					sizeForExport = exportParameters.paperSize;
-				}
-
-				paperSizeForExport = new RectangleF(0.0f, 0.0f, sizeForExport.Width, sizeForExport.Height);
-
-				// When no paper size is chosen, the page is the viewport range itself, so the
-				// viewport scale is used unchanged.
-				if (exportParameters.paperSize.IsEmpty)
-				{
-					pDFExporter.Scale = PageScale(viewportForExport);
-				}
-				else
-				{
-					// The scale factor fits the viewport range inside the paper on both axes by
-					// taking the smaller ratio. Example: a 420x297 paper against a 210x100 range
-					// gives x = 2.0 and y = 2.97. The factor is 2.0, so a viewport scale of 1
-					// becomes 2.
-					y = (float)((double)exportParameters.paperSize.Height / boundsForExport.Height);
-					x = (float)((double)exportParameters.paperSize.Width / boundsForExport.Width);
-					double scaleDivisor = System.Math.Min(x, y);
-					pDFExporter.Scale = PageScale(viewportForExport) * (float)scaleDivisor;
-				}
-				double scale;
-				// With scalePen, line widths follow the fitted page scale. Without it, they keep
-				// the viewport scale, so widths do not grow or shrink with paper fitting.
-				if (exportParameters.scalePen)
-				{
-					scale = pDFExporter.Scale;
-				}
-				else
-				{
-					scale = PageScale(viewportForExport);
-				}
-				pDFExporter.PenScale = scale;
-				if (pDFExporter.BeginExpotPage(sizeForExport, paperSizeForExport, boundsForExport))
-				{
-					if (Export(exportResource, true, 0, 100))
+					exportResource.Layout = layoutForExport;
+					if (exportParameters.layouts != null)
 					{
-						// Export(...) returning true is read as the user cancelling. The status is
-						// then Cancel, so the save below is skipped.
-						status = ExportStatus.Cancel;
+						exportResource.ExportBounds = new RectangleF(0, 0, boundsForExport.Width, boundsForExport.Height);
 					}
-					pDFExporter.EndExpotPage();
+
+					if (exportParameters.paperSize.IsEmpty)
+					{
+						sizeForExport = boundsForExport.Size;
+					}
+					else
+					{
+						sizeForExport = exportParameters.paperSize;
+					}
+
+					paperSizeForExport = new RectangleF(0.0f, 0.0f, sizeForExport.Width, sizeForExport.Height);
+
+					// When no paper size is chosen, the page is the viewport range itself, so the
+					// viewport scale is used unchanged.
+					if (exportParameters.paperSize.IsEmpty)
+					{
+						pDFExporter.Scale = PageScale(viewportForExport);
+					}
+					else
+					{
+						// The scale factor fits the viewport range inside the paper on both axes by
+						// taking the smaller ratio. Example: a 420x297 paper against a 210x100 range
+						// gives x = 2.0 and y = 2.97. The factor is 2.0, so a viewport scale of 1
+						// becomes 2.
+						y = (float)((double)exportParameters.paperSize.Height / boundsForExport.Height);
+						x = (float)((double)exportParameters.paperSize.Width / boundsForExport.Width);
+						double scaleDivisor = System.Math.Min(x, y);
+						pDFExporter.Scale = PageScale(viewportForExport) * (float)scaleDivisor;
+					}
+					double scale;
+					// With scalePen, line widths follow the fitted page scale. Without it, they keep
+					// the viewport scale, so widths do not grow or shrink with paper fitting.
+					if (exportParameters.scalePen)
+					{
+						scale = pDFExporter.Scale;
+					}
+					else
+					{
+						scale = PageScale(viewportForExport);
+					}
+					pDFExporter.PenScale = scale;
+					if (pDFExporter.BeginExpotPage(sizeForExport, paperSizeForExport, boundsForExport))
+					{
+						if (Export(exportResource, true, 0, 100))
+						{
+							// Export(...) returning true is read as the user cancelling. The status is
+							// then Cancel, so the save below is skipped.
+							status = ExportStatus.Cancel;
+						}
+						pDFExporter.EndExpotPage();
+					}
+					if (status != ExportStatus.Processing)
+					{
+						break;
+					}
 				}
 			}
 

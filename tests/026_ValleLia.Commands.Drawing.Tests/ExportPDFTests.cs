@@ -63,5 +63,44 @@ namespace ValleLia.Commands.Drawing.Tests
                 File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// Several layout IDs, as the auto export's one-file mode joins them, give one page a layout, in order, each of its paper.
+        /// </summary>
+        [Fact]
+        public void EveryNamedLayoutIsWrittenAsItsOwnPage()
+        {
+            IdleMainForm.Install();
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            var ids = new[] { new SizeF(420, 297), new SizeF(297, 210) }.Select(paper =>
+            {
+                var layout = (ValleLia.Entities.Drawing.Layout)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Layout));
+                layout.PaperSize = paper;
+                var viewport = (ValleLia.Entities.Drawing.Viewport)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Viewport));
+                viewport.LayoutID = layout.ID;
+                viewport.Range = new RectangleF(PointF.Empty, paper);
+                viewport.Scale = 0.01;
+                viewport.View = new ValleLia.Math.View(0, 0, 0);
+                return layout.ID;
+            }).ToList();
+
+            string file = Path.Combine(Path.GetTempPath(), "026-exportpdf-" + Guid.NewGuid().ToString("N") + ".pdf");
+            string id = "Cmd.Drawing.ExportPDF|" + file + "|" + string.Join(",", ids) + "|color,false,false|True|False|True|3|2|2|False|False||True|False|True|0|0";
+            var command = new ExportPDF();
+            Assert.True(command.Initialize("Cmd.Drawing.ExportPDF".Split('.'), id.Split('|'), null, db, null));
+            try
+            {
+                command.OnStart();
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(file))
+                {
+                    Assert.Equal(new[] { 420, 297 }, pdf.GetPages().Select(p => (int)System.Math.Round(p.Width / PointsPerMillimetre)));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
