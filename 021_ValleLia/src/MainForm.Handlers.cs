@@ -588,7 +588,8 @@ namespace ValleLia {
 					continue;
 				string output = Path.ChangeExtension(file, "." + format.ToLowerInvariant());
 				document.OnBatchCommand(command + "|" + output);
-				document.Close();
+				// Closed as its window is closed: the last child window's close closes the document.
+				document.ActiveChildForm.Close();
 			}
 		}
 		#endregion

@@ -13,7 +13,9 @@ namespace ValleLia
 	public static class Program
 	{
 		/// <summary>
-		/// args[0], when given, is a drawing to open once the window is up.
+		/// args[0], when given, is a drawing to open once the window is up, or the switch of a batch
+		/// run ("/ToPDF drawing pdf", "/ToIFC ...", "/ToDWG ...": Functions.Function18's forms), which
+		/// runs its export on the drawing and ends with the export's exit code.
 		/// </summary>
 		[STAThread]
 		public static int Main(string[] args)
@@ -25,6 +27,17 @@ namespace ValleLia
 
 			MainForm mainForm = new MainForm();
 			Application.MainForm = mainForm;
+			object batchInfo;
+			if (args.Length > 0 && args[0].StartsWith("/") && Functions.Function18(args, out batchInfo) == Functions.Result18.True)
+			{
+				Application.Info.RunModeIsBatch = true;
+				mainForm.Initialize(0, true);
+				mainForm.Show();
+				int? exitCode = mainForm.RunBatch(batchInfo);
+				mainForm.Close();
+				DirectX.Release();
+				return exitCode ?? -3;
+			}
 			// IdleInitialize closes the splash once the window is idle for the first time.
 			mainForm.SplashDialog = new Form();
 			if (args.Length > 0 && File.Exists(args[0]))
