@@ -131,17 +131,17 @@ namespace ValleLia.Commands.Facility
 
 		private PipingCreateBackInfo backInfo;
 
-		private List<PipingCreateBackInfo> backInfoList;
+		private List<PipingCreateBackInfo> backInfoList = new List<PipingCreateBackInfo>();
 
-		private PipingCreateCancelInfo backupCancelInfo;
+		private PipingCreateCancelInfo backupCancelInfo = new PipingCreateCancelInfo();
 
-		private PipingCreateTypePathInfo backupTypePathInfo;
+		private PipingCreateTypePathInfo backupTypePathInfo = new PipingCreateTypePathInfo();
 
-		private PipingCreateTypeChangeInfo startTypeChangeInfo;
+		private PipingCreateTypeChangeInfo startTypeChangeInfo = new PipingCreateTypeChangeInfo();
 
-		private PipingCreateTypeChangeInfo endTypeChangeInfo;
+		private PipingCreateTypeChangeInfo endTypeChangeInfo = new PipingCreateTypeChangeInfo();
 
-		private PipingCreateDestinationInfo destinationInfo;
+		private PipingCreateDestinationInfo destinationInfo = new PipingCreateDestinationInfo();
 
 		#endregion Undo and type change
 

@@ -413,6 +413,7 @@ namespace ValleLia.Commands.Facility
             resources.ApplyResources(this.rackCoverTypeComboBox, "rackCoverTypeComboBox");
             this.rackCoverTypeComboBox.Name = "rackCoverTypeComboBox";
             this.rackCoverTypeComboBox.Style = ValleLia.Forms.Controls.ValueBoxStyle.DropDownList;
+            this.rackCoverTypeComboBox.Visible = false; // shown for racks only (SetElectricMaterial); the view's .resx is not in the tree
             // 
             // refrigerantPipeSizeflatButton
             // 
