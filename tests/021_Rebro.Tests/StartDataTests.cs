@@ -52,5 +52,20 @@ namespace ValleLia.Tests
             Assert.Equal(ElectricCircuitType.Circle1, setting[name]);
             Assert.Equal(" ", setting.get_Name(ElectricCircuitType.Empty));
         }
+
+        /// <summary>
+        /// The layout and viewport dialogs name papers and views from the shipped lists: A1 (a new
+        /// frame layout's paper) has its size, an A3 size its name, and a viewport seen from above
+        /// (direction 0, elevation 0) is the plan view.
+        /// </summary>
+        [Fact]
+        public void TheLayoutsAndViewportsTakeTheirPaperAndViewNamesFromTheShippedLists()
+        {
+            Program.Initialize();
+
+            Assert.Equal(new System.Drawing.SizeF(841, 594), ValleLia.Drawing.Layout.PaperNameToSize("A1"));
+            Assert.Equal("A3", ValleLia.Drawing.Layout.SizeToPaperName(new System.Drawing.SizeF(420, 297)));
+            Assert.Equal("平面", new ValleLia.Entities.Drawing.Viewport().ViewName);
+        }
     }
 }
