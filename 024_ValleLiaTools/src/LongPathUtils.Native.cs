@@ -105,8 +105,22 @@ namespace ValleLia.Tools
             }
         }
 
-        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
-        private static extern unsafe uint GetFileAttributesW(char* fileName);
+        /// <summary>
+        /// GetFileAttributesW；Windows 以外（Mono）には kernel32 が無いので、同じ値を System.IO から返す
+        /// （無ければ INVALID_FILE_ATTRIBUTES）。
+        /// </summary>
+        private static unsafe uint GetFileAttributesW(char* fileName)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            {
+                return Win32GetFileAttributesW(fileName);
+            }
+            string path = new string(fileName);
+            return System.IO.File.Exists(path) || System.IO.Directory.Exists(path) ? (uint)System.IO.File.GetAttributes(path) : INVALID_FILE_ATTRIBUTES;
+        }
+
+        [DllImport("kernel32.dll", EntryPoint = "GetFileAttributesW", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern unsafe uint Win32GetFileAttributesW(char* fileName);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern unsafe int SetFileAttributesW(char* fileName, uint fileAttributes);
