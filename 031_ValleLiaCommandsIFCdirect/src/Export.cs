@@ -13,9 +13,9 @@ namespace ValleLia.Commands.IFCdirect
     /// <summary>
     /// The IFC export command: writes the drawing's elements (with the external references when
     /// the settings say so) to an .ifc file, or an .ifczip holding one, with the stored export
-    /// settings (the set "Cmd.IFCdirect.ExportSettingsDialog"). args[1] names the file; without
-    /// it the file is picked. The cloud and web exports set ExportSettingsFileName and run
-    /// StartProcess themselves.
+    /// settings (the set "Cmd.IFCdirect.ExportSettingsDialog"; a batch run's settings file args[2]).
+    /// args[1] names the file; without it the file is picked. The cloud and web exports set
+    /// ExportSettingsFileName and run StartProcess themselves.
     /// </summary>
     public class Export : CommandCommon
     {
@@ -47,6 +47,12 @@ namespace ValleLia.Commands.IFCdirect
             this.exportSettings.FloorHeightSetting = this.FloorHeightSetting;
             ValleLia.Tools.IFCdirect.ExportSaveSet saveSet = new ValleLia.Tools.IFCdirect.ExportSaveSet();
             saveSet.Load("Cmd.IFCdirect.ExportSettingsDialog", ValleLia.Application.Settings);
+            // the batch run (/ToIFC) hands a settings file, as the settings dialog saves one
+            if (this.IsBatchRun && args.Length > 2 && !string.IsNullOrEmpty(args[2]) && !saveSet.Load(args[2]))
+            {
+                this.BatchError = -2;
+                return false;
+            }
             this.exportSettings.SetSaveSet(saveSet);
             return true;
         }
@@ -75,6 +81,10 @@ namespace ValleLia.Commands.IFCdirect
         protected virtual bool StartProcess(bool isCommandEnd)
         {
             bool isOk = this.SaveFile(this.exportSettings.FileName);
+            if (!isOk)
+            {
+                this.BatchError = -3;
+            }
             if (isCommandEnd)
             {
                 this.CommandEnd();
@@ -146,7 +156,7 @@ namespace ValleLia.Commands.IFCdirect
             }
             if (count == 0 && !this.AllowEmptyFile)
             {
-                if (this.ShowEmptyFileMessage)
+                if (this.ShowEmptyFileMessage && !this.IsBatchRun)
                 {
                     ValleLia.Application.MessageBox.ShowError("保存する要素が存在しません。\n処理を中止しました。");
                 }

@@ -68,6 +68,51 @@ namespace ValleLia.Commands.IFCdirect.Tests
             return value;
         }
 
+        private static string SettingsFile(string name, bool architecture)
+        {
+            ValleLia.Tools.IFCdirect.ExportSaveSet set = new ValleLia.Tools.IFCdirect.ExportSaveSet();
+            set.EnableArchitecture = architecture;
+            string file = Path.Combine(Path.GetTempPath(), "ifc031", name);
+            Assert.True(set.Save(file));
+            return file;
+        }
+
+        /// <summary>
+        /// The batch run (/ToIFC drawing file settings) exports with the settings file it hands
+        /// on: one that takes the architecture writes the wall, which the stored settings leave
+        /// out; with one that leaves it out nothing is written and the batch gets an error, as it
+        /// does for a settings file that cannot be read.
+        /// </summary>
+        [Fact]
+        public void ABatchExportTakesTheSettingsFileItIsHanded()
+        {
+            LoadData();
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            db.FloorHeightSetting.AddFloor("1F", 0.0, true);
+            AWall wall = (AWall)db.CreateEntity(typeof(AWall));
+            wall.Vector = Point.XVector;
+            wall.Normal = Point.ZVector;
+            wall.BreadthOfWall = 4000;
+            wall.ThicknessOfWall = 150;
+            wall.Depth = 2800;
+            wall.BaseFloor = "1F";
+            db.EndBackup(false, false, false);
+            string file = Path.Combine(Path.GetTempPath(), "ifc031", "batch.ifc");
+            string[] cmd = { "Cmd", "IFCdirect", "Export" };
+            // no box (the window's word for nothing exported), which would wait for OK
+            int Run(string settings) => new Export { ShowEmptyFileMessage = false }.BatchRun(cmd, new[] { "Cmd.IFCdirect.Export", file, settings, "", "", "" }, null, db);
+            File.Delete(file);
+
+            Assert.Equal(0, Run(SettingsFile("taken.RebroIfcExportSetting", true)));
+            Assert.Contains("IFCWALL(", File.ReadAllText(file));
+
+            File.Delete(file);
+            Assert.Equal(-3, Run(SettingsFile("leftout.RebroIfcExportSetting", false)));
+            Assert.False(File.Exists(file));
+            Assert.Equal(-2, Run(Path.Combine(Path.GetTempPath(), "ifc031", "missing.RebroIfcExportSetting")));
+        }
+
         /// <summary>
         /// A wall of a drawing written to an IFC file comes back from it as an IfcWall under the
         /// wall's name, in its storey, with a body, and with the property sets it carried (a single value and a list).
