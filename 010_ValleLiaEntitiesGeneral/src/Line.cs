@@ -470,15 +470,24 @@ namespace ValleLia.Entities.General
             base.Read(reader);
             // The empty prefix stores the primitive's keys next to the base entity keys, so Read
             // and Write must use the same prefix.
-            primitive.Read(reader, "");
+            StoredPrimitive.Read(reader, "");
             GC.KeepAlive(this);
         }
 
         public override void Write(DictionaryWriter writer)
         {
             base.Write(writer);
-            primitive.Write(writer, "");
+            StoredPrimitive.Write(writer, "");
             GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// The primitive Read and Write keep under the empty prefix; a subclass holding its own
+        /// primitive gives that one, so its keys are stored once.
+        /// </summary>
+        protected virtual ValleLia.Primitives.Line StoredPrimitive
+        {
+            get { return primitive; }
         }
 
         public override bool GetParameter(string name, ref string value)

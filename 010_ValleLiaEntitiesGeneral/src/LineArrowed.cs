@@ -650,10 +650,16 @@ namespace ValleLia.Entities.General
             }
             return;
         }
+        protected override ValleLia.Primitives.Line StoredPrimitive
+        {
+            get
+            {
+                return this.primitive;
+            }
+        }
         public override void Read(DictionaryReader reader)
         {
             base.Read(reader);
-            this.primitive.Read(reader, "");
             // StandardScale is read after the primitive. A file without it keeps the current
             // value, and zero means paper mode.
             reader.ReadDouble("StandardScale", ref this.standardScale);
@@ -663,7 +669,6 @@ namespace ValleLia.Entities.General
         public override void Write(DictionaryWriter writer)
         {
             base.Write(writer);
-            this.primitive.Write(writer, "");
             writer.WriteDouble("StandardScale", this.standardScale);
             GC.KeepAlive(this);
             return;
