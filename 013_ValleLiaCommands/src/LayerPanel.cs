@@ -155,6 +155,9 @@ namespace ValleLia.Commands
 			set
 			{
 				this.layerKey = value ?? "";
+				// A panel given only its key (Command.AddLayerPanel) takes the key's default layer name.
+				if (string.IsNullOrEmpty(this.defaultLayerName) && this.layerKey.Length > 0)
+					this.defaultLayerName = Application.get_DefaultLayerNames(this.layerKey) ?? "";
 				SettingsProvider settings = GetSettings();
 				string name = this.defaultLayerName;
 				string file = "";

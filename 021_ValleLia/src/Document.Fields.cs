@@ -48,7 +48,7 @@ namespace ValleLia
 		private readonly Dictionary<string, object> commandParameters = new Dictionary<string, object>();
 		private bool isQueuedCommandExecutionEnabled;
 		private readonly List<string> idleCommand = new List<string>();
-		private SelectEntity emptySelectEntity;
+		private SelectEntity emptySelectEntity = new SelectEntity();
 		private string lastRibbonPageName;
 
 		// 子ウインドウ
@@ -160,7 +160,17 @@ namespace ValleLia
 		/// While set, the drawing panels of the document's windows are not painted (a drawing being
 		/// opened paints once it is loaded).
 		/// </summary>
-		public bool NoPaintDrawingPanel { get; set; }
+		public bool NoPaintDrawingPanel
+		{
+			get { return noPaintDrawingPanel; }
+			set
+			{
+				noPaintDrawingPanel = value;
+				foreach (ChildForm childForm in childForms)
+					childForm.DrawingPanel.NoPaint = value;
+			}
+		}
+		private bool noPaintDrawingPanel;
 
 		/// <summary>
 		/// Walking through the shading position (construction support); its mark is drawn on the

@@ -1,0 +1,33 @@
+using System.Windows.Forms;
+using ValleLia.Tools;
+using Xunit;
+
+namespace ValleLia.Tests
+{
+    public class DrawingWindowTests
+    {
+        /// <summary>
+        /// A new drawing's view paints once it is open (it builds the entities a click picks from),
+        /// and the ribbon's state of a selection command is asked while another command runs, with
+        /// nothing selected: it is on (the command asks for the text to change).
+        /// </summary>
+        [Fact]
+        public void ANewDrawingsViewPaintsAndACommandsStateNeedsNoSelection()
+        {
+            Program.Initialize();
+            MainForm form = new MainForm();
+            Application.MainForm = form;
+            form.SplashDialog = new Form();
+            form.Initialize(0, false);
+            form.Show();
+            form.OnCommand("Main.NewDocument");
+            Assert.False(form.ActiveChildForm.DrawingPanel.NoPaint);
+
+            form.OnCommand("Cmd.Drawing.Measure");
+            CommandStatus status = new CommandStatus();
+            form.OnCommandStatus("Cmd.General.TextResize", status);
+            Assert.True(status.Enabled);
+            form.Close();
+        }
+    }
+}
