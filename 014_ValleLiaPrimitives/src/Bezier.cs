@@ -13,7 +13,7 @@ namespace ValleLia.Primitives {
 		#region ñ{ëÃ
 
 		//ç¿ïWíl
-		private PointArray pointArray;
+		private PointArray pointArray = new PointArray();
 
 		public short PenColor;
 		public short PenWidth;
