@@ -2808,6 +2808,67 @@ namespace ValleLia.Primitives
 			setting.BasedOnFirstLine = BasedOnFirstLine;
 		}
 
+		public override void Write(DictionaryWriter writer, string key)
+		{
+			base.Write(writer, key);
+
+			// Bits1 and Bits2 are packed as Read unpacks them.
+			byte bit1 = 0;
+			if (HaveLine) bit1 |= 1;
+			if (OffsetIsScaling) bit1 |= 2;
+			if (Background) bit1 |= 4;
+			if (DecorationNoneIsBasedOnFirstLine) bit1 |= 8;
+			if (EnableUnderlineAdjust) bit1 |= 16;
+			byte bit2 = 0;
+			if (setting.Bold) bit2 |= 1;
+			if (setting.Italic) bit2 |= 2;
+			if (setting.Vertical) bit2 |= 4;
+			if (setting.Scaling) bit2 |= 8;
+			if (setting.BasedOnFirstLine) bit2 |= 16;
+
+			writer.WriteInt16(key + "PenColor", PenColor);
+			writer.WriteInt16(key + "PenWidth", PenWidth);
+			writer.WriteInt16(key + "PenPattern", PenPattern);
+			writer.WriteUInt32(key + "CGColor", CGColor);
+			writer.WriteEnum(key + "TypeOfText", TypeOfText);
+			writer.WritePoint(key + "Point", Point);
+			writer.WritePoint(key + "Offset", Offset);
+			writer.WriteVector(key + "Normal", Normal);
+			writer.WriteVector(key + "Vector", Vector);
+			writer.WriteEnum(key + "Decoration", Decoration);
+			writer.WriteEnum(key + "MarkType", MarkType);
+			writer.WriteSingle(key + "MarkSizeLength", MarkSize.Length);
+			writer.WriteSingle(key + "MarkSizeWidth", MarkSize.Width);
+			writer.WriteSingle(key + "MarkSizeDiameter", MarkSize.Diameter);
+			writer.WriteByte(key + "Bits1", bit1);
+
+			writer.WriteString(key + "FamilyName", setting.FamilyName);
+			writer.WriteInt32(key + "ScalingReviseNumber", setting.ScalingReviseNumber);
+			writer.WriteDouble(key + "Size", setting.Size);
+			writer.WriteDouble(key + "Magnification", setting.Magnification);
+			writer.WriteDouble(key + "Space", setting.Space);
+			writer.WriteDouble(key + "LineSpace", setting.LineSpace);
+			writer.WriteDouble(key + "LeftRightMargin", setting.LeftRightMargin);
+			writer.WriteDouble(key + "TopBottomMargin", setting.TopBottomMargin);
+			writer.WriteEnum(key + "Position", setting.Position);
+			writer.WriteEnum(key + "Fitting", setting.Fitting);
+			writer.WriteString(key + "String", setting.String);
+			writer.WriteByte(key + "Bits2", bit2);
+			writer.WriteDouble(key + "StandardScale", standardScale);
+			writer.WriteDouble(key + "DecorationSize", DecorationSize);
+
+			// Offsets is written only when present; Read leaves it null when no count was saved.
+			if (Offsets != null)
+			{
+				string s2 = key + "Offsets.";
+				writer.WriteInt32(s2 + "Count", Offsets.Count);
+				for (int index = 0; index < Offsets.Count; index++)
+				{
+					writer.WritePoint(s2 + index, Offsets[index]);
+				}
+			}
+		}
+
 		public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
 		{
 		}
