@@ -208,7 +208,11 @@ namespace ValleLia.Commands.IFCdirect
                 IfcEntities polygon = new IfcEntities();
                 foreach (PolygonMesh.Vertex vertex in face.Vertexs)
                 {
-                    polygon.Add(ifcPoints[vertex.Index]);
+                    // a triangle is a face of four vertices, one repeated: a loop lists each point once
+                    if (!polygon.Contains(ifcPoints[vertex.Index]))
+                    {
+                        polygon.Add(ifcPoints[vertex.Index]);
+                    }
                 }
                 IfcEntity loop = CreateInstance("IfcPolyLoop");
                 loop.AddEntityArr("Polygon", polygon);

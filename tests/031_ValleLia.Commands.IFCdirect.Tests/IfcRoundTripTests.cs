@@ -68,6 +68,46 @@ namespace ValleLia.Commands.IFCdirect.Tests
             return value;
         }
 
+        /// <summary>A drawing of one wall, 4000 long, 150 thick and 2800 high, on the floor 1F.</summary>
+        private static Database WallDrawing()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            db.FloorHeightSetting.AddFloor("1F", 0.0, true);
+            AWall wall = (AWall)db.CreateEntity(typeof(AWall));
+            wall.Vector = Point.XVector;
+            wall.Normal = Point.ZVector;
+            wall.BreadthOfWall = 4000;
+            wall.ThicknessOfWall = 150;
+            wall.Depth = 2800;
+            wall.BaseFloor = "1F";
+            db.EndBackup(false, false, false);
+            return db;
+        }
+
+        /// <summary>
+        /// A wall's body is written as the faceted boundary of its mesh, whose triangles are
+        /// faces of four vertices with one repeated: each face's loop names its points once.
+        /// </summary>
+        [Fact]
+        public void TheFacesOfAnExportedBodyNameEachPointOnce()
+        {
+            LoadData();
+            string file = Path.Combine(Path.GetTempPath(), "ifc031", "body.ifc");
+            WallExport export = new WallExport();
+            Assert.True(export.Initialize(new[] { "Cmd", "IFCdirect", "Export" }, new[] { "", file }, null, WallDrawing(), null));
+            Assert.True(export.Save(file));
+
+            string[] loops = File.ReadAllLines(file).Where(line => line.Contains("=IFCPOLYLOOP(")).ToArray();
+            Assert.NotEmpty(loops);
+            foreach (string loop in loops)
+            {
+                string[] points = loop.Substring(loop.IndexOf("((") + 2).TrimEnd(';', ')').Split(',');
+                Assert.True(points.Length >= 3, loop);
+                Assert.Equal(points.Length, points.Distinct().Count());
+            }
+        }
+
         private static string SettingsFile(string name, bool architecture)
         {
             ValleLia.Tools.IFCdirect.ExportSaveSet set = new ValleLia.Tools.IFCdirect.ExportSaveSet();
@@ -87,17 +127,7 @@ namespace ValleLia.Commands.IFCdirect.Tests
         public void ABatchExportTakesTheSettingsFileItIsHanded()
         {
             LoadData();
-            Database db = new Database((ValleLia.Databases.Document)null);
-            db.BeginBackup("Test");
-            db.FloorHeightSetting.AddFloor("1F", 0.0, true);
-            AWall wall = (AWall)db.CreateEntity(typeof(AWall));
-            wall.Vector = Point.XVector;
-            wall.Normal = Point.ZVector;
-            wall.BreadthOfWall = 4000;
-            wall.ThicknessOfWall = 150;
-            wall.Depth = 2800;
-            wall.BaseFloor = "1F";
-            db.EndBackup(false, false, false);
+            Database db = WallDrawing();
             string file = Path.Combine(Path.GetTempPath(), "ifc031", "batch.ifc");
             string[] cmd = { "Cmd", "IFCdirect", "Export" };
             // no box (the window's word for nothing exported), which would wait for OK
