@@ -1051,8 +1051,10 @@ namespace ValleLia.Forms.Controls
         {
             IntPtr handle = this.Handle;
             // Turns on native double buffering once the handle exists, which reduces flicker while
-            // items repaint. The style is sent before the base handler raises HandleCreated.
-            SendMessage(handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
+            // items repaint. The style is sent before the base handler raises HandleCreated, on
+            // Windows only (user32 is missing under Mono).
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                SendMessage(handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
             base.OnHandleCreated(e);
         }
 

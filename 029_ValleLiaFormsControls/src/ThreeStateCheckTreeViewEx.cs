@@ -893,8 +893,9 @@ public class ThreeStateCheckTreeViewEx : ThreeStateCheckTreeView
         const int TVS_EX_DOUBLEBUFFER = 4;
 
         // Double buffering is a native extended style, so it can only be set once the handle
-        // exists.
-        _ = SendMessageW(this.Handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
+        // exists. user32 stands only on Windows; elsewhere (Mono) the style is skipped.
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            _ = SendMessageW(this.Handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
 
         base.OnHandleCreated(e);
     }

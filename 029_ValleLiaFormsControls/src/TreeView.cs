@@ -67,8 +67,9 @@ public class TreeView : System.Windows.Forms.TreeView
     {
         // Extended styles belong to the native handle, so they are sent each time a handle is
         // created, including recreation. Passing TVS_EX_DOUBLEBUFFER as both mask and value turns
-        // on only that style.
-        SendMessageW(Handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
+        // on only that style. user32 stands only on Windows; elsewhere (Mono) the style is skipped.
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            SendMessageW(Handle, TVM_SETEXTENDEDSTYLE, (IntPtr)TVS_EX_DOUBLEBUFFER, (IntPtr)TVS_EX_DOUBLEBUFFER);
         base.OnHandleCreated(e);
     }
 
