@@ -315,7 +315,7 @@ namespace ValleLia.Commands.General
 				}
 			}
 
-			this.entity.SetCommonMode(tempItem.Layout, tempItem.Viewport, DesignPanel.ModelMode, tempItem.BaseFloor);
+			this.entity.SetCommonMode(tempItem.Layout, tempItem.Viewport, ModelMode.Model, tempItem.BaseFloor);
 
 			Entity target2 = this.entity;
 			target2.LayerID = GetLayerID();

@@ -108,5 +108,29 @@ namespace ValleLia.Commands.General.Tests
             Assert.Equal(0, select.Count);
             command.End();
         }
+
+        /// <summary>
+        /// A pin marker (Cmd.General.PinCreate.Marker|marker ID, one of the create commands the viewer
+        /// starts from its window) is placed at the pick and linked to its marker both ways: the pin
+        /// under "Marker", the marker under "MarkerToPin(pin ID)".
+        /// </summary>
+        [Fact]
+        public void PinMarkerIsPlacedAtThePickAndLinkedToItsMarker()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            db.BeginBackup("Test");
+            ValleLia.Entities.Drawing.Marker marker = (ValleLia.Entities.Drawing.Marker)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Marker));
+            db.EndBackup(false, false, false);
+
+            doc.OnCommand("Cmd.General.PinCreate.Marker|" + marker.ID);
+            PinCreate command = Assert.IsType<PinCreate>(TheProgram.ActiveCommand(doc));
+            Pick(command, Assert.IsType<SelectPoint>(command.SelectItem), new Point(10, 20, 0));
+
+            ValleLia.Entities.General.Pin pin = Assert.Single(db.FindEntities(typeof(ValleLia.Entities.General.Pin)).Values.Cast<ValleLia.Entities.General.Pin>());
+            Assert.True(pin.BasePoint.IsNear(new Point(10, 20, 0)), pin.BasePoint.ToString());
+            Assert.Equal(marker.ID, pin.GetLinkageItem("Marker").ID);
+            Assert.Equal(pin.ID, marker.GetLinkageItem("MarkerToPin(" + pin.ID + ")").ID);
+        }
     }
 }
