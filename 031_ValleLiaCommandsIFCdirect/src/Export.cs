@@ -50,7 +50,7 @@ namespace ValleLia.Commands.IFCdirect
             // the batch run (/ToIFC) hands a settings file, as the settings dialog saves one
             if (this.IsBatchRun && args.Length > 2 && !string.IsNullOrEmpty(args[2]) && !saveSet.Load(args[2]))
             {
-                this.BatchError = -2;
+                this.BatchError = -3;
                 return false;
             }
             this.exportSettings.SetSaveSet(saveSet);
@@ -83,7 +83,7 @@ namespace ValleLia.Commands.IFCdirect
             bool isOk = this.SaveFile(this.exportSettings.FileName);
             if (!isOk)
             {
-                this.BatchError = -3;
+                this.BatchError = -4;
             }
             if (isCommandEnd)
             {

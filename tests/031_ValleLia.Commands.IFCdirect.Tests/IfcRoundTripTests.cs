@@ -138,9 +138,9 @@ namespace ValleLia.Commands.IFCdirect.Tests
             Assert.Contains("IFCWALL(", File.ReadAllText(file));
 
             File.Delete(file);
-            Assert.Equal(-3, Run(SettingsFile("leftout.RebroIfcExportSetting", false)));
+            Assert.Equal(-4, Run(SettingsFile("leftout.RebroIfcExportSetting", false)));
             Assert.False(File.Exists(file));
-            Assert.Equal(-2, Run(Path.Combine(Path.GetTempPath(), "ifc031", "missing.RebroIfcExportSetting")));
+            Assert.Equal(-3, Run(Path.Combine(Path.GetTempPath(), "ifc031", "missing.RebroIfcExportSetting")));
         }
 
         /// <summary>
