@@ -84,5 +84,30 @@ namespace ValleLia.Commands.Common.Tests
             Assert.True(shape.BasePoint.IsNear(new Point(0, 10, 0)), shape.BasePoint.ToString());
             Assert.IsNotType<Rotate>(TheProgram.ActiveCommand(doc));
         }
+
+        /// <summary>
+        /// Delete, the marker shape's context menu item (削除), removes the selected marker shapes;
+        /// a selected text that is no marker's stays.
+        /// </summary>
+        [Fact]
+        public void DeleteRemovesTheSelectedMarkerShapesOnly()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            db.BeginBackup("Test");
+            Layout layoutEntity = (Layout)db.CreateEntity(typeof(Layout));
+            Marker marker = (Marker)db.CreateEntity(typeof(Marker));
+            Text shape = NewText(db, new Point(10, 20, 0), marker);
+            Text plain = NewText(db, new Point(50, 20, 0), null);
+            db.EndBackup(false, false, false);
+            ValleLia.Drawing.Layout layout = doc.get_Layout(layoutEntity.ID);
+
+            TheProgram.Selection(doc).Add(shape, layout, null);
+            TheProgram.Selection(doc).Add(plain, layout, null);
+            TheProgram.CloseMessageBoxes(() => TheProgram.MainForm.OnCommand("Cmd.Common.Delete"));
+
+            Assert.Null(db.FindEntity(shape.ID));
+            Assert.NotNull(db.FindEntity(plain.ID));
+        }
     }
 }
