@@ -106,7 +106,7 @@ namespace ValleLia.Entities.Facility
 		protected short singlePenWidth;
 		protected short singlePenPattern;
 		protected uint purposeID;
-		protected ChainedItems items;
+		protected ChainedItems items = new ChainedItems();
 
 		/// <summary>
 		/// The private const maxSubScriptCount is 6. AddSymbolSubScript does not check against it.
