@@ -58,6 +58,17 @@ namespace ValleLia.Primitives
             reader.ReadSingle(key + "MarkSizeDiameter", ref this.MarkSize.Diameter);
         }
 
+        public override void Write(DictionaryWriter writer, string key)
+        {
+            base.Write(writer, key);
+
+            writer.WriteEnum<EdgeMark.Type>(key + "MarkTypeS", this.MarkTypeS);
+            writer.WriteEnum<EdgeMark.Type>(key + "MarkTypeE", this.MarkTypeE);
+            writer.WriteSingle(key + "MarkSizeLength", this.MarkSize.Length);
+            writer.WriteSingle(key + "MarkSizeWidth", this.MarkSize.Width);
+            writer.WriteSingle(key + "MarkSizeDiameter", this.MarkSize.Diameter);
+        }
+
         public override void AddHiddenItemsToHiddenEntity(HiddenEntity hiddenEntity, IDrawingSurface drawingSurface)
         {
             // 隠線なし ; no hidden lines

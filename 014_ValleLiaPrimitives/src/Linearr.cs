@@ -74,6 +74,17 @@ namespace ValleLia.Primitives
 			reader.ReadSingle(key + "MarkSizeDiameter", ref MarkSize.Diameter);
 		}
 		//-------------------------------------------------------------------------
+		public override void Write(DictionaryWriter writer, string key)
+		{
+			base.Write(writer, key);
+
+			writer.WriteEnum(key + "MarkTypeS", MarkTypeS);
+			writer.WriteEnum(key + "MarkTypeE", MarkTypeE);
+			writer.WriteSingle(key + "MarkSizeLength", MarkSize.Length);
+			writer.WriteSingle(key + "MarkSizeWidth", MarkSize.Width);
+			writer.WriteSingle(key + "MarkSizeDiameter", MarkSize.Diameter);
+		}
+		//-------------------------------------------------------------------------
 		/// <summary>
 		/// 隠線図情報 内部投影線図インスタンスに登録
 		/// </summary>
@@ -408,6 +419,27 @@ namespace ValleLia.Primitives
 			reader.ReadSingle(key + "MarkSizeDiameter", ref MarkSize.Diameter);
 			reader.ReadEnum(key + "MarkDirectionS", ref MarkDirectionS);
 			reader.ReadEnum(key + "MarkDirectionE", ref MarkDirectionE);
+		}
+		//------------------------------------------------------------------
+		public override void Write(DictionaryWriter writer, string key)
+		{
+			base.Write(writer, key);
+
+			writer.WriteInt16(key + "PenColor", PenColor);
+			writer.WriteInt16(key + "PenWidth", PenWidth);
+			writer.WriteInt16(key + "PenPattern", PenPattern);
+			writer.WriteUInt32(key + "CGColor", CGColor);
+			writer.WriteVector(key + "Normal", Normal);
+			writer.WriteVector(key + "Vector", Vector);
+			writer.WritePoint(key + "Point", Point);
+			writer.WriteDouble(key + "Length", Length);
+			writer.WriteEnum(key + "MarkTypeS", MarkTypeS);
+			writer.WriteEnum(key + "MarkTypeE", MarkTypeE);
+			writer.WriteSingle(key + "MarkSizeLength", MarkSize.Length);
+			writer.WriteSingle(key + "MarkSizeWidth", MarkSize.Width);
+			writer.WriteSingle(key + "MarkSizeDiameter", MarkSize.Diameter);
+			writer.WriteEnum(key + "MarkDirectionS", MarkDirectionS);
+			writer.WriteEnum(key + "MarkDirectionE", MarkDirectionE);
 		}
 		//------------------------------------------------------------------
 		/// <summary>

@@ -2717,6 +2717,72 @@ namespace ValleLia.Primitives
 
 			TextReverse = ( ( bits3 & 0x01 ) != 0 );
 		}
+
+		public override void Write(
+			DictionaryWriter writer,
+			string key )
+		{
+			base.Write( writer, key );
+
+			// Bits1, Bits2 and Bits3 are packed as Read unpacks them.
+			byte	bits1 = 0;		//-- 表1
+			if ( HideText ) bits1 |= 0x01;
+			if ( HideMeasure ) bits1 |= 0x02;
+			if ( HideDragS ) bits1 |= 0x04;
+			if ( HideDragE ) bits1 |= 0x08;
+			if ( FixDragLengthS ) bits1 |= 0x10;
+			if ( FixDragLengthE ) bits1 |= 0x20;
+			if ( Background ) bits1 |= 0x40;
+			byte	bits2 = 0;		//-- 表2
+			if ( textLowerSide ) bits2 |= 0x01;
+			if ( textCommaOff ) bits2 |= 0x02;
+			if ( textBold ) bits2 |= 0x04;
+			if ( textItalic ) bits2 |= 0x08;
+			if ( manualed ) bits2 |= 0x10;
+			if ( textShowZero ) bits2 |= 0x20;
+			if ( Billboard ) bits2 |= 0x40;
+			byte	bits3 = 0;		//-- 表3
+			if ( TextReverse ) bits3 |= 0x01;
+
+			writer.WriteInt16( key + "PenColor", PenColor );
+			writer.WriteInt16( key + "PenWidth", PenWidth );
+			writer.WriteInt16( key + "PenPattern", PenPattern );
+			writer.WriteUInt32( key + "CGColor", CGColor );
+			writer.WriteVector( key + "Normal", Normal );
+			writer.WriteVector( key + "Vector", Vector );
+			writer.WritePoint( key + "Center", Center );
+			writer.WriteEnum<ValleLia.Drawing.EdgeMark.Type>( key + "MarkTypeS", MarkTypeS );
+			writer.WriteEnum<ValleLia.Drawing.EdgeMark.Type>( key + "MarkTypeE", MarkTypeE );
+			writer.WriteSingle( key + "MarkSizeLength", MarkSize.Length );
+			writer.WriteSingle( key + "MarkSizeWidth", MarkSize.Width );
+			writer.WriteSingle( key + "MarkSizeDiameter", MarkSize.Diameter );
+			writer.WriteDouble( key + "DragLengthS", DragLengthS );
+			writer.WriteDouble( key + "DragLengthE", DragLengthE );
+			writer.WriteDouble( key + "DragGap", DragGap );
+			writer.WriteDouble( key + "DragOffset", DragOffset );
+			writer.WriteByte( key + "Bits1", bits1 );
+
+			writer.WriteDouble( key + "Length", length );
+			writer.WriteDouble( key + "TextDistanceX", textDistanceX );
+			writer.WriteDouble( key + "TextDistanceY", textDistanceY );
+			writer.WriteInt32( key + "TextDigitNumber", textDigitNumber );
+			writer.WriteString( key + "TextFamilyName", textFamilyName );
+			writer.WriteInt16( key + "TextColor", textColor );
+			writer.WriteDouble( key + "TextSize", textSize );
+			writer.WriteDouble( key + "TextMagnification", textMagnification );
+			writer.WriteDouble( key + "TextSpace", textSpace );
+			writer.WriteDouble( key + "TextLineSpace", textLineSpace );
+			writer.WriteDouble( key + "TextLeftRightMargin", textLeftRightMargin );
+			writer.WriteDouble( key + "TextTopBottomMargin", textTopBottomMargin );
+			writer.WriteEnum<Alignment>( key + "TextPosition", textPosition );
+			writer.WriteEnum<Alignment>( key + "TextFitting", textFitting );
+			writer.WriteString( key + "TextString", textString );
+			writer.WriteString( key + "PrefixString", prefixString );
+			writer.WriteString( key + "SuffixString", suffixString );
+			writer.WriteByte( key + "Bits2", bits2 );
+			writer.WriteDouble( key + "StandardScale", standardScale );
+			writer.WriteByte( key + "Bits3", bits3 );
+		}
 		/// <summary>
 		///	描画情報追加
 		///	<param name="drawEntity">

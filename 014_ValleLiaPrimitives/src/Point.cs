@@ -80,13 +80,22 @@ namespace ValleLia.Primitives
 		{
 			base.Read(reader, key);
 
-			// The Point class overrides Read but not Write, so these keys rely on whatever the
-			// base write produces.
 			reader.ReadInt16($"{key}PenColor", ref PenColor);
 			reader.ReadInt16($"{key}PenWidth", ref PenWidth);
 			reader.ReadInt16($"{key}PenPattern", ref PenPattern);
 			reader.ReadEnum($"{key}Type", ref Type);
 			reader.ReadPoint($"{key}Location", ref Location);
+		}
+
+		public override void Write(DictionaryWriter writer, string key)
+		{
+			base.Write(writer, key);
+
+			writer.WriteInt16($"{key}PenColor", PenColor);
+			writer.WriteInt16($"{key}PenWidth", PenWidth);
+			writer.WriteInt16($"{key}PenPattern", PenPattern);
+			writer.WriteEnum($"{key}Type", Type);
+			writer.WritePoint($"{key}Location", Location);
 		}
 
 		/// <summary>

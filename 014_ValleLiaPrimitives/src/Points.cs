@@ -102,6 +102,21 @@ namespace ValleLia.Primitives
 			GC.KeepAlive(this);
 		}
 
+		public override void Write(DictionaryWriter writer, string key)
+		{
+			base.Write(writer, key);
+			writer.WriteInt16($"{key}PenColor", PenColor);
+			writer.WriteInt16($"{key}PenWidth", PenWidth);
+			writer.WriteInt16($"{key}PenPattern", PenPattern);
+			writer.WriteEnum<ValleLia.Drawing.PointMark.Type>($"{key}Type", Type);
+			writer.WriteInt32($"{key}Count", pointArray.Count);
+			for (int i = 0; i < pointArray.Count; i++)
+			{
+				writer.WritePoint($"{key + "Pt."}{i}", pointArray[i]);
+			}
+			GC.KeepAlive(this);
+		}
+
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 		{
 			if (NoneShowPart)

@@ -1,4 +1,5 @@
 using System.IO;
+using ValleLia.Drawing;
 using ValleLia.Math;
 using ValleLia.Tools;
 using Xunit;
@@ -101,6 +102,51 @@ namespace ValleLia.Primitives.Tests
 			Assert.Equal(ValleLia.Drawing.Text.Alignment.Center, s.Position);
 			Assert.True(s.Bold && s.Vertical && s.BasedOnFirstLine);
 			Assert.False(s.Italic || s.Scaling);
+		}
+
+		[Fact]
+		public void MarkedPrimitivesOpenWithTheirMarksAndPoints()
+		{
+			// the marker arrow, a port's arrow, an angle measure's arc, a measure, a point, a point set
+			LineArrowed arrow = new LineArrowed { MarkTypeE = EdgeMark.Type.Arrow };
+			arrow.MarkSize.Length = 5;
+			arrow.Shape.E = new MathPoint(100, 0, 0);
+			LineArrowed openedArrow = SaveAndOpen(arrow, new LineArrowed());
+			Assert.Equal(EdgeMark.Type.Arrow, openedArrow.MarkTypeE);
+			Assert.Equal(5f, openedArrow.MarkSize.Length);
+			Assert.True(openedArrow.Shape.E.IsNear(new MathPoint(100, 0, 0), 1e-9));
+
+			LineArrowedPlane port = new LineArrowedPlane { MarkTypeS = EdgeMark.Type.Arrow, Point = new MathPoint(1, 2, 3), Length = 40, Vector = MathPoint.XVector, MarkDirectionE = EdgeMark.Direction.Normal };
+			LineArrowedPlane openedPort = SaveAndOpen(port, new LineArrowedPlane());
+			Assert.Equal(EdgeMark.Type.Arrow, openedPort.MarkTypeS);
+			Assert.Equal(40, openedPort.Length);
+			Assert.Equal(EdgeMark.Direction.Normal, openedPort.MarkDirectionE);
+			Assert.True(openedPort.Point.IsNear(new MathPoint(1, 2, 3), 1e-9));
+
+			ArcArrowedPlane arc = new ArcArrowedPlane { MarkTypeS = EdgeMark.Type.Arrow };
+			arc.MarkSize.Width = 2;
+			ArcArrowedPlane openedArc = SaveAndOpen(arc, new ArcArrowedPlane());
+			Assert.Equal(EdgeMark.Type.Arrow, openedArc.MarkTypeS);
+			Assert.Equal(2f, openedArc.MarkSize.Width);
+
+			Measure measure = new Measure { Center = new MathPoint(5, 6, 0), HideMeasure = true, Billboard = true, TextReverse = true, DragGap = 3, Length = 1500, TextString = "W1500", Manualed = true };
+			Measure openedMeasure = SaveAndOpen(measure, new Measure());
+			Assert.True(openedMeasure.Center.IsNear(new MathPoint(5, 6, 0), 1e-9));
+			Assert.True(openedMeasure.HideMeasure && openedMeasure.Billboard && openedMeasure.TextReverse);
+			Assert.False(openedMeasure.HideText || openedMeasure.Background);
+			Assert.Equal(3, openedMeasure.DragGap);
+			Assert.Equal(1500, openedMeasure.Length);
+			Assert.Equal("W1500", openedMeasure.TextString);
+
+			Point point = new Point { Location = new MathPoint(7, 8, 9), Type = PointMark.Type.Cross };
+			Point openedPoint = SaveAndOpen(point, new Point());
+			Assert.True(openedPoint.Location.IsNear(new MathPoint(7, 8, 9), 1e-9));
+			Assert.Equal(PointMark.Type.Cross, openedPoint.Type);
+
+			Points points = new Points();
+			points.Add(new MathPoint(1, 1, 0));
+			points.Add(new MathPoint(2, 2, 0));
+			Assert.Equal(2, SaveAndOpen(points, new Points()).Count);
 		}
 	}
 }
