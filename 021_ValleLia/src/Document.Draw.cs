@@ -148,7 +148,9 @@ namespace ValleLia
 			}
 
 			graphics.TranslateTransform(drawingPanel.Offset.X, drawingPanel.Offset.Y);
-			graphics.ScaleTransform(drawingPanel.Scale, drawingPanel.Scale);
+			// A panel not yet zoomed (scale 0) draws unscaled; GDI+ refuses a zero scale.
+			if (drawingPanel.Scale > 0)
+				graphics.ScaleTransform(drawingPanel.Scale, drawingPanel.Scale);
 			resource.UpdateClipBounds();
 			return resource;
 		}
