@@ -105,7 +105,6 @@ public enum DrawingMode
     Paper = 0,
 
     Model = 1,
-    Viewport = Model,
     Plane = 2,
     Select = 3,
     Normal = 4,
@@ -116,12 +115,10 @@ public enum DrawingMode
     HeightMode = 9,
     Input = 10,
     Layout = Paper,
-    LayoutMode = Paper,
+    LayoutMode = 12,
     MODE_DRAWING = 13,
     MULTILAYOUT = 14,
     MeasureEntity = 15,
-    ModelMode = Model,
-    ModelSpace = Model,
     ModelTransform = 17,
     NORMAL = Normal,
     OnXYPlane = 18,
@@ -133,8 +130,6 @@ public enum DrawingMode
     Virtual = 23,
     paper = Paper,
     PAPER = Paper,
-    ModeModel = Model,
-    EditModel = Model,
     None = 24,
     Object = 25,
     Space = 26,
@@ -148,9 +143,6 @@ public enum DrawingMode
     Plan = Plane,
     Current = 35,
     Schematic = 36,
-    ModelView = Model,
-    View = Model,
-    MOVE = Model,
 }
 public enum DrawingSurfaceType
 {
@@ -985,11 +977,6 @@ public enum ViewportNamePrintType
 
     ViewportNameAndScale = 0,
 
-    ViewportName = 1,
-
-    ViewportNameRightScale = ViewportNameAndScale,
-
-    // The default of the layout tab's print setting: the name with the scale (as everywhere else).
-    Top = ViewportNameAndScale
+    ViewportName = 1
 
 }

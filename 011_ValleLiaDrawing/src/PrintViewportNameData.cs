@@ -125,7 +125,7 @@ namespace ValleLia.Drawing
             // The scale is written as its reciprocal. For example, a scale of 0.01 prints as "name
             // 1/100". A scale of 0 gives infinity, and a scale that is not an exact reciprocal of
             // a whole number prints with decimals.
-            if (this.PrintType == ViewportNamePrintType.ViewportNameRightScale)
+            if (this.PrintType == ViewportNamePrintType.ViewportNameAndScale)
             {
                 // 右寄せで縮尺
                 drawingString = $"{name} 1/{1 / scale}";

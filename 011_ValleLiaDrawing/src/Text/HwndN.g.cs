@@ -39,28 +39,6 @@ public enum Alignment
     VTop = 16,
 
     VRightTop = 17,
-    BottomCenter = Bottom,
-    CenterBottom = Bottom,
-    BottomLeft = LeftBottom,
-    BottomRight = RightBottom,
-    CenterMiddle = Center,
-    MiddleCenter = Center,
-    Middle = Center,
-    CenterTop = Top,
-    TopCenter = Top,
-    LeftMiddle = Left,
-    MiddleLeft = Left,
-    lm = Left,
-    RightMiddle = Right,
-    MiddleRight = Right,
-    TopLeft = LeftTop,
-    TopRight = RightTop,
-    BaseLeft = LeftBottom,
-    BaseCenter = Bottom,
-    BaseRight = RightBottom,
-    BaseLineCenter = Bottom,
-    BCCenter = Bottom,
-    ReferencePoint = LeftBottom,
 }
 public enum DecorationType
 {
