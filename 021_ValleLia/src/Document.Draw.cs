@@ -23,8 +23,9 @@ namespace ValleLia
 			Layout layout = GetActiveLayout(drawingPanel);
 			if (layout == null)
 				return;
-			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Display);
+			// Saved before the resource moves and scales the graphics, so the restore takes that back.
 			GraphicsState state = graphics.Save();
+			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Display);
 			try
 			{
 				layout.Draw(resource, this);
@@ -45,8 +46,9 @@ namespace ValleLia
 			Layout layout = GetActiveLayout(drawingPanel);
 			if (layout == null || ViewportBarIsOrbitStart(drawingPanel))
 				return;
-			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Display);
+			// Saved before the resource moves and scales the graphics, so the restore takes that back.
 			GraphicsState state = graphics.Save();
+			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Display);
 			try
 			{
 				layout.DrawSelect(resource);
@@ -68,8 +70,9 @@ namespace ValleLia
 			Layout layout = GetActiveLayout(drawingPanel);
 			if (layout == null || drawingPanel.CaptureMode || ViewportBarIsOrbitStart(drawingPanel))
 				return;
-			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Rubber);
+			// Saved before the resource moves and scales the graphics, so the restore takes that back.
 			GraphicsState state = graphics.Save();
+			DrawingResource resource = CreateDrawingResource(drawingPanel, graphics, interruptPaint, layout, DrawingResource.ModeFlags.Rubber);
 			try
 			{
 				Command command = this.activeCommand;
