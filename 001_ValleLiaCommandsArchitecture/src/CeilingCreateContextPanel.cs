@@ -130,32 +130,32 @@ namespace ValleLia.Commands.Architecture
                 // itself is left unchanged.
                 switch (p.Position)
                 {
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                     default:
                         buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         buttonAlignVRightTop.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         buttonAlignVRightBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         buttonAlignVBottom.Checked = true;
                         break;
                 }
@@ -324,7 +324,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.TopLeft;
+                p.Position = Alignment.LeftTop;
             }
         }
 
@@ -352,7 +352,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.TopCenter;
+                p.Position = Alignment.Top;
             }
         }
 
@@ -380,7 +380,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.TopRight;
+                p.Position = Alignment.RightTop;
             }
         }
 
@@ -408,7 +408,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.MiddleLeft;
+                p.Position = Alignment.Left;
             }
         }
 
@@ -436,7 +436,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.MiddleCenter;
+                p.Position = Alignment.Center;
             }
         }
 
@@ -464,7 +464,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.MiddleRight;
+                p.Position = Alignment.Right;
             }
         }
 
@@ -492,7 +492,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.BottomLeft;
+                p.Position = Alignment.LeftBottom;
             }
         }
 
@@ -520,7 +520,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.BottomCenter;
+                p.Position = Alignment.Bottom;
             }
         }
 
@@ -548,7 +548,7 @@ namespace ValleLia.Commands.Architecture
             CeilingCreatePanel p = panel;
             if (p != null)
             {
-                p.Position = Alignment.BottomRight;
+                p.Position = Alignment.RightBottom;
             }
         }
     }

@@ -19,7 +19,7 @@ namespace ValleLia.Commands.Architecture
 		}
 
 		/// <summary>位置を取得、設定します</summary>
-		[DefaultValue(Alignment.MiddleCenter)]
+		[DefaultValue(Alignment.Center)]
 		public Alignment Position { get; set; }
 
 		/// <summary>高さを取得、設定します</summary>

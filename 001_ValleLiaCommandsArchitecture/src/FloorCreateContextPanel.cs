@@ -487,39 +487,39 @@ namespace ValleLia.Commands.Architecture
                     // Any alignment not in the grid falls back to top left, so one button is
                     // always checked after setup.
                     default:
-                    case ValleLia.Drawing.Text.Alignment.TopLeft:
+                    case ValleLia.Drawing.Text.Alignment.LeftTop:
                         buttonAlignVLeftTop.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.CenterTop:
+                    case ValleLia.Drawing.Text.Alignment.Top:
                         buttonAlignVTop.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.TopRight:
+                    case ValleLia.Drawing.Text.Alignment.RightTop:
                         buttonAlignVRightTop.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleLeft:
+                    case ValleLia.Drawing.Text.Alignment.Left:
                         buttonAlignVLeft.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+                    case ValleLia.Drawing.Text.Alignment.Center:
                         buttonAlignVCenter.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleRight:
+                    case ValleLia.Drawing.Text.Alignment.Right:
                         buttonAlignVRight.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.BottomLeft:
+                    case ValleLia.Drawing.Text.Alignment.LeftBottom:
                         buttonAlignVLeftBottom.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.BottomCenter:
+                    case ValleLia.Drawing.Text.Alignment.Bottom:
                         buttonAlignVBottom.Checked = true;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.BottomRight:
+                    case ValleLia.Drawing.Text.Alignment.RightBottom:
                         buttonAlignVRightBottom.Checked = true;
                         break;
                 }
@@ -702,7 +702,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.TopLeft;
+                        ValleLia.Drawing.Text.Alignment.LeftTop;
             }
         }
 
@@ -726,7 +726,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.CenterTop;
+                        ValleLia.Drawing.Text.Alignment.Top;
             }
         }
 
@@ -750,7 +750,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.TopRight;
+                        ValleLia.Drawing.Text.Alignment.RightTop;
             }
         }
 
@@ -774,7 +774,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.MiddleLeft;
+                        ValleLia.Drawing.Text.Alignment.Left;
             }
         }
 
@@ -798,7 +798,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                        ValleLia.Drawing.Text.Alignment.Center;
             }
         }
 
@@ -822,7 +822,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.MiddleRight;
+                        ValleLia.Drawing.Text.Alignment.Right;
             }
         }
 
@@ -846,7 +846,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.BottomLeft;
+                        ValleLia.Drawing.Text.Alignment.LeftBottom;
             }
         }
 
@@ -870,7 +870,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.BottomCenter;
+                        ValleLia.Drawing.Text.Alignment.Bottom;
             }
         }
 
@@ -894,7 +894,7 @@ namespace ValleLia.Commands.Architecture
             if (panel != null)
             {
                 panel.Position =
-                        ValleLia.Drawing.Text.Alignment.BottomRight;
+                        ValleLia.Drawing.Text.Alignment.RightBottom;
             }
         }
 

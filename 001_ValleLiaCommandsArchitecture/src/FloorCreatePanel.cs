@@ -46,7 +46,7 @@ namespace ValleLia.Commands.Architecture {
         private static int radioTypeBackup = 0;
 
         /// <summary>次の描画文字列の位置を保持する変数</summary>
-        private static Alignment positionBak = Alignment.MiddleCenter;
+        private static Alignment positionBak = Alignment.Center;
 
         /// <summary>入力情報が更新されたときに発生するイベントです</summary>
         public event EventHandler RadioChanged;
@@ -75,33 +75,33 @@ namespace ValleLia.Commands.Architecture {
             set {
                 this.position = value;
                 switch (value) {
-                case Alignment.BottomLeft:
+                case Alignment.LeftBottom:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVLeftBottom";
                     break;
-                case Alignment.BottomCenter:
+                case Alignment.Bottom:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVBottom";
                     break;
-                case Alignment.BottomRight:
+                case Alignment.RightBottom:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVRightBottom";
                     break;
-                case Alignment.MiddleLeft:
+                case Alignment.Left:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVLeft";
                     break;
-                case Alignment.MiddleCenter:
+                case Alignment.Center:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVCenter";
                     break;
-                case Alignment.MiddleRight:
+                case Alignment.Right:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVRight";
                     break;
-                case Alignment.TopLeft:
+                case Alignment.LeftTop:
                 // An unlisted alignment is still stored in position but shows the top-left image.
                 default:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVLeftTop";
                     break;
-                case Alignment.TopCenter:
+                case Alignment.Top:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVTop";
                     break;
-                case Alignment.TopRight:
+                case Alignment.RightTop:
                     this.buttonPosition.ButtonImageKey = "SteelAlignVRightTop";
                     break;
                 }

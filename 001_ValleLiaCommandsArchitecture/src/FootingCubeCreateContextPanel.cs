@@ -285,32 +285,32 @@ namespace ValleLia.Commands.Architecture
 				// TopLeft included, falls back to the top-left button.
 				switch (this.panel.Position)
 				{
-				case ValleLia.Drawing.Text.Alignment.TopLeft:
+				case ValleLia.Drawing.Text.Alignment.LeftTop:
 				default:
 					this.buttonAlignVLeftTop.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.TopCenter:
+				case ValleLia.Drawing.Text.Alignment.Top:
 					this.buttonAlignVTop.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.TopRight:
+				case ValleLia.Drawing.Text.Alignment.RightTop:
 					this.buttonAlignVRightTop.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.MiddleLeft:
+				case ValleLia.Drawing.Text.Alignment.Left:
 					this.buttonAlignVLeft.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+				case ValleLia.Drawing.Text.Alignment.Center:
 					this.buttonAlignVCenter.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.MiddleRight:
+				case ValleLia.Drawing.Text.Alignment.Right:
 					this.buttonAlignVRight.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.BottomLeft:
+				case ValleLia.Drawing.Text.Alignment.LeftBottom:
 					this.buttonAlignVLeftBottom.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.BottomCenter:
+				case ValleLia.Drawing.Text.Alignment.Bottom:
 					this.buttonAlignVBottom.Checked = true;
 					break;
-				case ValleLia.Drawing.Text.Alignment.BottomRight:
+				case ValleLia.Drawing.Text.Alignment.RightBottom:
 					this.buttonAlignVRightBottom.Checked = true;
 					break;
 				}
@@ -446,7 +446,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+					panel.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -468,7 +468,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopCenter;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Top;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -490,7 +490,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopRight;
+					panel.Position = ValleLia.Drawing.Text.Alignment.RightTop;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -512,7 +512,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Left;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -534,7 +534,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Center;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -556,7 +556,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleRight;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Right;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -578,7 +578,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.BottomLeft;
+					panel.Position = ValleLia.Drawing.Text.Alignment.LeftBottom;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -600,7 +600,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.BottomCenter;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Bottom;
 				}
 				System.GC.KeepAlive(this);
 			}
@@ -622,7 +622,7 @@ namespace ValleLia.Commands.Architecture
 				FootingCubeCreatePanel panel = this.panel;
 				if (panel != null)
 				{
-					panel.Position = ValleLia.Drawing.Text.Alignment.BottomRight;
+					panel.Position = ValleLia.Drawing.Text.Alignment.RightBottom;
 				}
 				System.GC.KeepAlive(this);
 			}

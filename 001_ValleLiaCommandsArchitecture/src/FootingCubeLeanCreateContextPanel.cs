@@ -312,16 +312,16 @@ namespace ValleLia.Commands.Architecture
 				buttonAlignVRightBottom.Checked = false;
 				switch (panel.Position)
 				{
-					case Alignment.BottomLeft: buttonAlignVLeftBottom.Checked = true; break;
-					case Alignment.BottomCenter: buttonAlignVBottom.Checked = true; break;
-					case Alignment.BottomRight: buttonAlignVRightBottom.Checked = true; break;
-					case Alignment.MiddleLeft: buttonAlignVLeft.Checked = true; break;
-					case Alignment.MiddleCenter: buttonAlignVCenter.Checked = true; break;
-					case Alignment.MiddleRight: buttonAlignVRight.Checked = true; break;
+					case Alignment.LeftBottom: buttonAlignVLeftBottom.Checked = true; break;
+					case Alignment.Bottom: buttonAlignVBottom.Checked = true; break;
+					case Alignment.RightBottom: buttonAlignVRightBottom.Checked = true; break;
+					case Alignment.Left: buttonAlignVLeft.Checked = true; break;
+					case Alignment.Center: buttonAlignVCenter.Checked = true; break;
+					case Alignment.Right: buttonAlignVRight.Checked = true; break;
 					// Any Alignment value not listed also falls back to top-left.
-					case Alignment.TopLeft: default: buttonAlignVLeftTop.Checked = true; break;
-					case Alignment.TopCenter: buttonAlignVTop.Checked = true; break;
-					case Alignment.TopRight: buttonAlignVRightTop.Checked = true; break;
+					case Alignment.LeftTop: default: buttonAlignVLeftTop.Checked = true; break;
+					case Alignment.Top: buttonAlignVTop.Checked = true; break;
+					case Alignment.RightTop: buttonAlignVRightTop.Checked = true; break;
 				}
 
 				// This is called directly here because the type combo's handler ignores changes
@@ -471,7 +471,7 @@ namespace ValleLia.Commands.Architecture
 				{
 					// The anchor is passed as an Alignment value, and InitParam's switch maps it
 					// back to the same button.
-					panel.Position = Alignment.TopLeft;
+					panel.Position = Alignment.LeftTop;
 				}
 			}
 		}
@@ -492,7 +492,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.TopCenter;
+					panel.Position = Alignment.Top;
 				}
 			}
 		}
@@ -513,7 +513,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.TopRight;
+					panel.Position = Alignment.RightTop;
 				}
 			}
 		}
@@ -534,7 +534,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.MiddleLeft;
+					panel.Position = Alignment.Left;
 				}
 			}
 		}
@@ -555,7 +555,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.MiddleCenter;
+					panel.Position = Alignment.Center;
 				}
 			}
 		}
@@ -576,7 +576,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.MiddleRight;
+					panel.Position = Alignment.Right;
 				}
 			}
 		}
@@ -597,7 +597,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.BottomLeft;
+					panel.Position = Alignment.LeftBottom;
 				}
 			}
 		}
@@ -618,7 +618,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.BottomCenter;
+					panel.Position = Alignment.Bottom;
 				}
 			}
 		}
@@ -639,7 +639,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				if (panel != null)
 				{
-					panel.Position = Alignment.BottomRight;
+					panel.Position = Alignment.RightBottom;
 				}
 			}
 		}

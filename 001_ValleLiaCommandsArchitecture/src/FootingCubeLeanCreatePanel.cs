@@ -17,6 +17,6 @@ namespace ValleLia.Commands.Architecture
 		[DefaultValue(1000.0)] public double Height2 { get; set; }
 		[DefaultValue(500.0)] public double Depth2 { get; set; }
 		[DefaultValue(0.0)] public double IntervalFromTop { get; set; }
-		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
+		[DefaultValue(Alignment.Center)] public Alignment Position { get; set; }
 	}
 }

@@ -421,31 +421,31 @@ namespace ValleLia.Commands.Architecture {
 					buttonAlignVBottom.Checked = false ;
 					buttonAlignVRightBottom.Checked = false ;
 					switch(panel.Position)  {
-					case ValleLia.Drawing.Text.Alignment.BaseLeft :
+					case ValleLia.Drawing.Text.Alignment.LeftBottom :
 						buttonAlignVLeftBottom.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.BottomCenter :
+					case ValleLia.Drawing.Text.Alignment.Bottom :
 						buttonAlignVBottom.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.BottomRight :
+					case ValleLia.Drawing.Text.Alignment.RightBottom :
 						buttonAlignVRightBottom.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.MiddleLeft :
+					case ValleLia.Drawing.Text.Alignment.Left :
 						buttonAlignVLeft.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.MiddleCenter :
+					case ValleLia.Drawing.Text.Alignment.Center :
 						buttonAlignVCenter.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.MiddleRight :
+					case ValleLia.Drawing.Text.Alignment.Right :
 						buttonAlignVRight.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.TopCenter :
+					case ValleLia.Drawing.Text.Alignment.Top :
 						buttonAlignVTop.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.TopRight :
+					case ValleLia.Drawing.Text.Alignment.RightTop :
 						buttonAlignVRightTop.Checked = true ;
 						break;
-					case ValleLia.Drawing.Text.Alignment.TopLeft :
+					case ValleLia.Drawing.Text.Alignment.LeftTop :
 					// Any Position value not listed here, including TopLeft, falls back to the
 					// top-left button. Note that the bottom-left button is mapped from
 					// BaselineLeft, not from a BottomLeft value.
@@ -631,7 +631,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopLeft ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.LeftTop ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -654,7 +654,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopCenter ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Top ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -677,7 +677,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.TopRight ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.RightTop ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -700,7 +700,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleLeft ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Left ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -723,7 +723,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Center ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -746,7 +746,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.MiddleRight ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Right ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -771,7 +771,7 @@ namespace ValleLia.Commands.Architecture {
 				if (null != panel) {
 					// The bottom-left button stores BaselineLeft. InitParam maps BaselineLeft back
 					// to this same button, so the value survives a round trip.
-					panel.Position = ValleLia.Drawing.Text.Alignment.BaseLeft ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.LeftBottom ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -794,7 +794,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.BottomCenter ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.Bottom ;
 				}
 
 				System.GC.KeepAlive( this ) ;
@@ -817,7 +817,7 @@ namespace ValleLia.Commands.Architecture {
 
 			if (this.bStarted) {
 				if (null != panel) {
-					panel.Position = ValleLia.Drawing.Text.Alignment.BottomRight ;
+					panel.Position = ValleLia.Drawing.Text.Alignment.RightBottom ;
 				}
 
 				System.GC.KeepAlive( this ) ;

@@ -18,6 +18,6 @@ namespace ValleLia.Commands.Architecture
 		[DefaultValue(0.0)] public double IntervalFromTop { get; set; }
 		[DefaultValue(false)] public bool HaveBrokenLine { get; set; }
 		[DefaultValue(false)] public bool IsRotate90 { get; set; }
-		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
+		[DefaultValue(Alignment.Center)] public Alignment Position { get; set; }
 	}
 }

@@ -596,7 +596,7 @@ namespace ValleLia.Commands.Architecture
 			entityFloor.NormalOfUpper = movePoint.Normal;
 			entityFloor.ThicknessOfSlab = panelStyle.Thickness;
 			entityFloor.BasePoint = movePoint.Point;
-			if (panelStyle.Alignment == Drawing.Text.Alignment.TopLeft)
+			if (panelStyle.Alignment == Drawing.Text.Alignment.LeftTop)
 			{
 				// The offsets use the entity's Width and Height, which are read before the new
 				// outline is set below.
@@ -605,46 +605,46 @@ namespace ValleLia.Commands.Architecture
 				Point mB = entityFloor.BasePoint + mLT;
 				entityFloor.BasePoint = mB;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.BottomLeft)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.LeftBottom)
 			{
 				Point pN = entityFloor.YVector * entityFloor.Height * 0.5;
 				Point pLT = entityFloor.Vector * entityFloor.Width * 0.5 - pN;
 				Point pB = entityFloor.BasePoint + pLT;
 				entityFloor.BasePoint = pB;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.TopRight)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.RightTop)
 			{
 				Point pN = entityFloor.YVector * entityFloor.Height * 0.5;
 				Point pLT = -entityFloor.Vector * entityFloor.Width * 0.5 + pN;
 				Point pB = entityFloor.BasePoint + pLT;
 				entityFloor.BasePoint = pB;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.BottomRight)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.RightBottom)
 			{
 				Point mN = entityFloor.YVector * entityFloor.Height * 0.5;
 				Point mLT = -entityFloor.Vector * entityFloor.Width * 0.5 - mN;
 				Point mB = entityFloor.BasePoint + mLT;
 				entityFloor.BasePoint = mB;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.TopCenter)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.Top)
 			{
 				Point m = entityFloor.YVector * entityFloor.Height * 0.5;
 				Point p = entityFloor.BasePoint + m;
 				entityFloor.BasePoint = p;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.BottomCenter)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.Bottom)
 			{
 				Point m = - entityFloor.YVector * entityFloor.Height * 0.5;
 				Point p = entityFloor.BasePoint + m;
 				entityFloor.BasePoint = p;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.MiddleLeft)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.Left)
 			{
 				Point m = entityFloor.Vector * entityFloor.Width * 0.5;
 				Point p = entityFloor.BasePoint + m;
 				entityFloor.BasePoint = p;
 			}
-			else if (panelStyle.Alignment == Drawing.Text.Alignment.MiddleRight)
+			else if (panelStyle.Alignment == Drawing.Text.Alignment.Right)
 			{
 				Point m = - entityFloor.Vector * entityFloor.Width * 0.5;
 				Point p = entityFloor.BasePoint + m;

@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Architecture
                 // including a centre alignment, keeps the pick as the centre.
                 switch (this.panelStyle.Alignment)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         {
                             // The offsets use the entity's own Width and Height, which are not yet
                             // updated from the panel in this call. The rectangle built below uses
@@ -53,7 +53,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         {
                             Point vy = this.entityCeiling.YVector * this.entityCeiling.Height * 0.5;
                             Point va = this.entityCeiling.Vector * this.entityCeiling.Width * 0.5 - vy;
@@ -62,7 +62,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         {
                             Point vy = this.entityCeiling.YVector * this.entityCeiling.Height * 0.5;
                             Point va = -this.entityCeiling.Vector * this.entityCeiling.Width * 0.5 + vy;
@@ -71,7 +71,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         {
                             Point vy = this.entityCeiling.YVector * this.entityCeiling.Height * 0.5;
                             Point va = -this.entityCeiling.Vector * this.entityCeiling.Width * 0.5 - vy;
@@ -80,7 +80,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         {
                             Point vb = this.entityCeiling.YVector * this.entityCeiling.Height * 0.5;
                             Point va = this.entityCeiling.BasePoint + vb;
@@ -88,7 +88,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = va;
                         }
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         {
                             Point vb = -this.entityCeiling.YVector * this.entityCeiling.Height * 0.5;
                             Point va = this.entityCeiling.BasePoint + vb;
@@ -96,7 +96,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = va;
                         }
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         {
                             Point va = this.entityCeiling.Vector * this.entityCeiling.Width * 0.5;
                             Point vb = this.entityCeiling.BasePoint + va;
@@ -104,7 +104,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityCeiling.BasePoint = vb;
                         }
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         {
                             Point vb = -this.entityCeiling.Vector * this.entityCeiling.Width * 0.5;
                             Point va = this.entityCeiling.BasePoint + vb;
@@ -350,7 +350,7 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.panelStyle.Alignment)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         {
                             Point vy = this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = this.entityRoof.Vector * this.entityRoof.Width * 0.5 + vy;
@@ -359,7 +359,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         {
                             Point vy = this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = this.entityRoof.Vector * this.entityRoof.Width * 0.5 - vy;
@@ -368,7 +368,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         {
                             Point vy = this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = -this.entityRoof.Vector * this.entityRoof.Width * 0.5 + vy;
@@ -377,7 +377,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         {
                             Point vy = this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = -this.entityRoof.Vector * this.entityRoof.Width * 0.5 - vy;
@@ -386,7 +386,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         {
                             Point vb = this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = this.entityRoof.BasePoint + vb;
@@ -394,7 +394,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = va;
                         }
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         {
                             Point vb = -this.entityRoof.YVector * this.entityRoof.Height * 0.5;
                             Point va = this.entityRoof.BasePoint + vb;
@@ -402,7 +402,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = va;
                         }
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         {
                             Point va = this.entityRoof.Vector * this.entityRoof.Width * 0.5;
                             Point vb = this.entityRoof.BasePoint + va;
@@ -410,7 +410,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityRoof.BasePoint = vb;
                         }
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         {
                             Point vb = -this.entityRoof.Vector * this.entityRoof.Width * 0.5;
                             Point va = this.entityRoof.BasePoint + vb;
@@ -654,7 +654,7 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.panelStyle.Alignment)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         {
                             Point vy = this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = this.entityFooting.Vector * this.entityFooting.Width1 * 0.5 + vy;
@@ -663,7 +663,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         {
                             Point vy = this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = this.entityFooting.Vector * this.entityFooting.Width1 * 0.5 - vy;
@@ -672,7 +672,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         {
                             Point vy = this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = -this.entityFooting.Vector * this.entityFooting.Width1 * 0.5 + vy;
@@ -681,7 +681,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = vb;
                         }
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         {
                             Point vy = this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = -this.entityFooting.Vector * this.entityFooting.Width1 * 0.5 - vy;
@@ -690,7 +690,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = vb;
                         }
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         {
                             Point vb = this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = this.entityFooting.BasePoint + vb;
@@ -698,7 +698,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = va;
                         }
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         {
                             Point vb = -this.entityFooting.YVector * this.entityFooting.Height1 * 0.5;
                             Point va = this.entityFooting.BasePoint + vb;
@@ -706,7 +706,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = va;
                         }
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         {
                             Point va = this.entityFooting.Vector * this.entityFooting.Width1 * 0.5;
                             Point vb = this.entityFooting.BasePoint + va;
@@ -714,7 +714,7 @@ namespace ValleLia.Commands.Architecture
                             this.entityFooting.BasePoint = vb;
                         }
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         {
                             Point vb = -this.entityFooting.Vector * this.entityFooting.Width1 * 0.5;
                             Point va = this.entityFooting.BasePoint + vb;

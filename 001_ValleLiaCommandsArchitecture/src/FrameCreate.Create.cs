@@ -515,53 +515,53 @@ namespace ValleLia.Commands.Architecture
 			entityPillar.Depth = panelStyle.Depth;
 			entityPillar.BasePoint = movePoint.Point;
 
-			if (panelStyle.Alignment == Alignment.BottomLeft)
+			if (panelStyle.Alignment == Alignment.LeftBottom)
 			{
 				var shiftY = entityPillar.YVector * entityPillar.Height * 0.5;
 				var shiftX = entityPillar.Vector * entityPillar.Width * 0.5;
 				var moved = entityPillar.BasePoint + (shiftX + shiftY);
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.TopLeft)
+			else if (panelStyle.Alignment == Alignment.LeftTop)
 			{
 				var shiftY = entityPillar.YVector * entityPillar.Height * 0.5;
 				var shift = entityPillar.Vector * entityPillar.Width * 0.5 - shiftY;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.BottomRight)
+			else if (panelStyle.Alignment == Alignment.RightBottom)
 			{
 				var shiftY = entityPillar.YVector * entityPillar.Height * 0.5;
 				var shift = -entityPillar.Vector * entityPillar.Width * 0.5 + shiftY;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.TopRight)
+			else if (panelStyle.Alignment == Alignment.RightTop)
 			{
 				var shiftY = entityPillar.YVector * entityPillar.Height * 0.5;
 				var shift = -entityPillar.Vector * entityPillar.Width * 0.5 - shiftY;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.BottomCenter)
+			else if (panelStyle.Alignment == Alignment.Bottom)
 			{
 				var shift = entityPillar.YVector * entityPillar.Height * 0.5;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.TopCenter)
+			else if (panelStyle.Alignment == Alignment.Top)
 			{
 				var shift = -entityPillar.YVector * entityPillar.Height * 0.5;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.MiddleLeft)
+			else if (panelStyle.Alignment == Alignment.Left)
 			{
 				var shift = entityPillar.Vector * entityPillar.Width * 0.5;
 				var moved = entityPillar.BasePoint + shift;
 				entityPillar.BasePoint = moved;
 			}
-			else if (panelStyle.Alignment == Alignment.MiddleRight)
+			else if (panelStyle.Alignment == Alignment.Right)
 			{
 				var shift = -entityPillar.Vector * entityPillar.Width * 0.5;
 				var moved = entityPillar.BasePoint + shift;

@@ -189,7 +189,7 @@ namespace ValleLia.Commands.Architecture
 		/// <summary>Left (0), center (1) or right (2) of the picked line: beams and walls.</summary>
 		public int Position { get { return Get("Position", 1); } }
 		/// <summary>Which point of the outline is picked: pillars, floors, ceilings, roofs, footings.</summary>
-		public Alignment Alignment { get { return Get("Position", Alignment.MiddleCenter); } }
+		public Alignment Alignment { get { return Get("Position", Alignment.Center); } }
 		public double Depth { get { return Get("Depth", 0.0); } }
 		public double IntervalFromTop { get { return Get("IntervalFromTop", 0.0); } }
 		public double IntervalFromBottom { get { return Get("IntervalFromBottom", 0.0); } }

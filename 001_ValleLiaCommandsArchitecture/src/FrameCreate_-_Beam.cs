@@ -267,8 +267,8 @@ namespace ValleLia.Commands.Architecture
 
             entityText.DuctLead = global::ValleLia.Entities.Facility.RouteInfomationText.DuctLeadType.Side;
 
-            entityText.Placement = global::ValleLia.Drawing.Text.Alignment.BottomLeft;
-            entityText.BaseAlignment = global::ValleLia.Drawing.Text.Alignment.BottomLeft;
+            entityText.Placement = global::ValleLia.Drawing.Text.Alignment.LeftBottom;
+            entityText.BaseAlignment = global::ValleLia.Drawing.Text.Alignment.LeftBottom;
             entityText.Normal = Point.ZVector;
 
             // IRoute is tested first, so an entity that is both a route and an IRouteInfomation is

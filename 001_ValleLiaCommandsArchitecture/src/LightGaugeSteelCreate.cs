@@ -1043,9 +1043,9 @@ namespace ValleLia.Commands.Architecture
             // centre 25 along -myv, and any other non-BOTTOM_LEFT value moves it 25 along +myv.
             if (panelAngle.RadioType == 0)
             {
-                if (panelAngle.BaseAlignH != Alignment.BottomLeft)
+                if (panelAngle.BaseAlignH != Alignment.LeftBottom)
                 {
-                    if (panelAngle.BaseAlignH == Alignment.BottomRight)
+                    if (panelAngle.BaseAlignH == Alignment.RightBottom)
                     {
                         Point manme = myv * mheightB * 0.5;
                         centerPoint -= manme;
@@ -1056,9 +1056,9 @@ namespace ValleLia.Commands.Architecture
                         centerPoint += myane;
                     }
                 }
-                if (panelAngle.BaseAlignV != Alignment.BottomLeft)
+                if (panelAngle.BaseAlignV != Alignment.LeftBottom)
                 {
-                    if (panelAngle.BaseAlignV == Alignment.TopLeft)
+                    if (panelAngle.BaseAlignV == Alignment.LeftTop)
                     {
                         Point manmxe = mzv * mheightA * 0.5;
                         centerPoint -= manmxe;
@@ -1075,9 +1075,9 @@ namespace ValleLia.Commands.Architecture
                 // In placement mode the horizontal and vertical alignments act on the other axes
                 // than in two-point mode: horizontal uses mzv with mheightA, and vertical uses myv
                 // with mheightB.
-                if (panelAngle.BaseAlignH != Alignment.BottomLeft)
+                if (panelAngle.BaseAlignH != Alignment.LeftBottom)
                 {
-                    if (panelAngle.BaseAlignH == Alignment.BottomRight)
+                    if (panelAngle.BaseAlignH == Alignment.RightBottom)
                     {
                         Point mambys = mzv * mheightA * 0.5;
                         centerPoint -= mambys;
@@ -1088,9 +1088,9 @@ namespace ValleLia.Commands.Architecture
                         centerPoint += mbys;
                     }
                 }
-                if (panelAngle.BaseAlignV != Alignment.BottomLeft)
+                if (panelAngle.BaseAlignV != Alignment.LeftBottom)
                 {
-                    if (panelAngle.BaseAlignV == Alignment.TopLeft)
+                    if (panelAngle.BaseAlignV == Alignment.LeftTop)
                     {
                         Point msxany = myv * mheightB * 0.5;
                         centerPoint -= msxany;

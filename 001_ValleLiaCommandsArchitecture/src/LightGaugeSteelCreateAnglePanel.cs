@@ -25,7 +25,7 @@ namespace ValleLia.Commands.Architecture
 		private readonly ComboBox comboBoxFloor = new ComboBox();
 		private int radioType;
 		private double angleAxis;
-		private Alignment baseAlignment = Alignment.BottomLeft;
+		private Alignment baseAlignment = Alignment.LeftBottom;
 		private bool heightEnable;
 		private double floorHeight;
 		private double floorHeight2;
@@ -88,13 +88,13 @@ namespace ValleLia.Commands.Architecture
 					case Alignment.LeftBottom:
 					case Alignment.Left:
 					case Alignment.LeftTop:
-						return Alignment.BottomLeft;
+						return Alignment.LeftBottom;
 					case Alignment.RightBottom:
 					case Alignment.Right:
 					case Alignment.RightTop:
-						return Alignment.BottomRight;
+						return Alignment.RightBottom;
 					default:
-						return Alignment.BottomCenter;
+						return Alignment.Bottom;
 				}
 			}
 		}
@@ -112,13 +112,13 @@ namespace ValleLia.Commands.Architecture
 					case Alignment.LeftBottom:
 					case Alignment.Bottom:
 					case Alignment.RightBottom:
-						return Alignment.BottomLeft;
+						return Alignment.LeftBottom;
 					case Alignment.LeftTop:
 					case Alignment.Top:
 					case Alignment.RightTop:
-						return Alignment.TopLeft;
+						return Alignment.LeftTop;
 					default:
-						return Alignment.MiddleLeft;
+						return Alignment.Left;
 				}
 			}
 		}
@@ -228,7 +228,7 @@ namespace ValleLia.Commands.Architecture
 				return;
 			this.radioType = this.settings.GetInt32(ParameterKey + "RadioType", 0);
 			this.angleAxis = this.settings.GetDouble(ParameterKey + "AngleAxis", 0.0);
-			this.baseAlignment = (Alignment)this.settings.GetInt32(ParameterKey + "BaseAlignment", (int)Alignment.BottomLeft);
+			this.baseAlignment = (Alignment)this.settings.GetInt32(ParameterKey + "BaseAlignment", (int)Alignment.LeftBottom);
 			this.heightEnable = this.settings.GetBoolean(ParameterKey + "HeightEnable", false);
 			this.floorHeight = this.settings.GetDouble(ParameterKey + "FloorHeight", 0.0);
 			this.floorHeight2 = this.settings.GetDouble(ParameterKey + "FloorHeight2", 0.0);

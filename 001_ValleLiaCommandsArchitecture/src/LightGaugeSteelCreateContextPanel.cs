@@ -539,48 +539,48 @@ namespace ValleLia.Commands.Architecture
                 {
                     // Values outside the nine named alignments fall through to TopLeft for the
                     // buttons, but the unchanged value is still written to panelStyle below.
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                     default:
                         buttonAlignDepthLeftTop.Checked = true;
                         buttonAlignHLeft.Checked = true;
                         buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         buttonAlignDepthTop.Checked = true;
                         buttonAlignHCenter.Checked = true;
                         buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         buttonAlignDepthRightTop.Checked = true;
                         buttonAlignHRight.Checked = true;
                         buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         buttonAlignDepthLeft.Checked = true;
                         buttonAlignHLeft.Checked = true;
                         buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         buttonAlignDepthCenter.Checked = true;
                         buttonAlignHCenter.Checked = true;
                         buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         buttonAlignDepthRight.Checked = true;
                         buttonAlignHRight.Checked = true;
                         buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         buttonAlignDepthLeftBottom.Checked = true;
                         buttonAlignHLeft.Checked = true;
                         buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         buttonAlignDepthBottom.Checked = true;
                         buttonAlignHCenter.Checked = true;
                         buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         buttonAlignDepthRightBottom.Checked = true;
                         buttonAlignHRight.Checked = true;
                         buttonAlignVBottom.Checked = true;
@@ -598,24 +598,24 @@ namespace ValleLia.Commands.Architecture
                 if (buttonAlignHLeft.Checked == true)
                 {
                     if (buttonAlignVTop.Checked == true)
-                        return Alignment.TopLeft;
+                        return Alignment.LeftTop;
                     if (this.buttonAlignVBottom.Checked == true)
-                        return Alignment.BottomLeft;
-                    return Alignment.MiddleLeft;
+                        return Alignment.LeftBottom;
+                    return Alignment.Left;
                 }
                 if (this.buttonAlignHRight.Checked == true)
                 {
                     if (this.buttonAlignVTop.Checked == true)
-                        return Alignment.TopRight;
+                        return Alignment.RightTop;
                     if (this.buttonAlignVBottom.Checked == true)
-                        return Alignment.BottomRight;
-                    return Alignment.MiddleRight;
+                        return Alignment.RightBottom;
+                    return Alignment.Right;
                 }
                 if (this.buttonAlignVTop.Checked == true)
-                    return Alignment.TopCenter;
+                    return Alignment.Top;
                 if (this.buttonAlignVBottom.Checked == true)
-                    return Alignment.BottomCenter;
-                return Alignment.MiddleCenter;
+                    return Alignment.Bottom;
+                return Alignment.Center;
             }
         }
 
@@ -738,9 +738,9 @@ namespace ValleLia.Commands.Architecture
             buttonRotate180.ButtonImageKey = this.panelStyle.GetAngleIconKey(180);
             buttonRotate270.ButtonImageKey = this.panelStyle.GetAngleIconKey(270);
 
-            buttonAlignVTop.Image = panelStyle.GetAngleAxisIcon(Alignment.TopCenter);
-            buttonAlignVCenter.Image = panelStyle.GetAngleAxisIcon(Alignment.MiddleCenter);
-            buttonAlignVBottom.Image = panelStyle.GetAngleAxisIcon(Alignment.BottomCenter);
+            buttonAlignVTop.Image = panelStyle.GetAngleAxisIcon(Alignment.Top);
+            buttonAlignVCenter.Image = panelStyle.GetAngleAxisIcon(Alignment.Center);
+            buttonAlignVBottom.Image = panelStyle.GetAngleAxisIcon(Alignment.Bottom);
 
             switch (iComboIndex)
             {
@@ -1008,23 +1008,23 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.BottomLeft:
-                    case Alignment.BottomRight:
-                        this.BaseAlignment = Alignment.BottomCenter;
+                    case Alignment.LeftBottom:
+                    case Alignment.RightBottom:
+                        this.BaseAlignment = Alignment.Bottom;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         break;
-                    case Alignment.MiddleLeft:
-                    case Alignment.MiddleRight:
-                        this.BaseAlignment = Alignment.MiddleCenter;
+                    case Alignment.Left:
+                    case Alignment.Right:
+                        this.BaseAlignment = Alignment.Center;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         break;
-                    case Alignment.TopLeft:
-                    case Alignment.TopRight:
-                        this.BaseAlignment = Alignment.TopCenter;
+                    case Alignment.LeftTop:
+                    case Alignment.RightTop:
+                        this.BaseAlignment = Alignment.Top;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         break;
                     default:
                         break;
@@ -1039,23 +1039,23 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.BottomCenter:
-                    case Alignment.BottomRight:
-                        this.BaseAlignment = Alignment.BottomLeft;
+                    case Alignment.Bottom:
+                    case Alignment.RightBottom:
+                        this.BaseAlignment = Alignment.LeftBottom;
                         break;
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         break;
-                    case Alignment.MiddleCenter:
-                    case Alignment.MiddleRight:
-                        this.BaseAlignment = Alignment.MiddleLeft;
+                    case Alignment.Center:
+                    case Alignment.Right:
+                        this.BaseAlignment = Alignment.Left;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         break;
-                    case Alignment.TopCenter:
-                    case Alignment.TopRight:
-                        this.BaseAlignment = Alignment.TopLeft;
+                    case Alignment.Top:
+                    case Alignment.RightTop:
+                        this.BaseAlignment = Alignment.LeftTop;
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         break;
                     default:
                         break;
@@ -1070,23 +1070,23 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.BottomLeft:
-                    case Alignment.BottomCenter:
-                        this.BaseAlignment = Alignment.BottomRight;
+                    case Alignment.LeftBottom:
+                    case Alignment.Bottom:
+                        this.BaseAlignment = Alignment.RightBottom;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         break;
-                    case Alignment.MiddleLeft:
-                    case Alignment.MiddleCenter:
-                        this.BaseAlignment = Alignment.MiddleRight;
+                    case Alignment.Left:
+                    case Alignment.Center:
+                        this.BaseAlignment = Alignment.Right;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         break;
-                    case Alignment.TopLeft:
-                    case Alignment.TopCenter:
-                        this.BaseAlignment = Alignment.TopRight;
+                    case Alignment.LeftTop:
+                    case Alignment.Top:
+                        this.BaseAlignment = Alignment.RightTop;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         break;
                     default:
                         break;
@@ -1105,23 +1105,23 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.BottomLeft:
-                    case Alignment.TopLeft:
-                        this.BaseAlignment = Alignment.MiddleLeft;
+                    case Alignment.LeftBottom:
+                    case Alignment.LeftTop:
+                        this.BaseAlignment = Alignment.Left;
                         break;
-                    case Alignment.BottomCenter:
-                    case Alignment.TopCenter:
-                        this.BaseAlignment = Alignment.MiddleCenter;
+                    case Alignment.Bottom:
+                    case Alignment.Top:
+                        this.BaseAlignment = Alignment.Center;
                         break;
-                    case Alignment.BottomRight:
-                    case Alignment.TopRight:
-                        this.BaseAlignment = Alignment.MiddleRight;
+                    case Alignment.RightBottom:
+                    case Alignment.RightTop:
+                        this.BaseAlignment = Alignment.Right;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         break;
                     default:
                         break;
@@ -1140,17 +1140,17 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.BottomLeft:
-                    case Alignment.MiddleLeft:
-                        this.BaseAlignment = Alignment.TopLeft;
+                    case Alignment.LeftBottom:
+                    case Alignment.Left:
+                        this.BaseAlignment = Alignment.LeftTop;
                         break;
-                    case Alignment.BottomCenter:
-                    case Alignment.MiddleCenter:
-                        this.BaseAlignment = Alignment.TopCenter;
+                    case Alignment.Bottom:
+                    case Alignment.Center:
+                        this.BaseAlignment = Alignment.Top;
                         break;
-                    case Alignment.BottomRight:
-                    case Alignment.MiddleRight:
-                        this.BaseAlignment = Alignment.TopRight;
+                    case Alignment.RightBottom:
+                    case Alignment.Right:
+                        this.BaseAlignment = Alignment.RightTop;
                         break;
                 }
                 CommandOperation.RepeatTemp();
@@ -1166,17 +1166,17 @@ namespace ValleLia.Commands.Architecture
             {
                 switch (this.BaseAlignment)
                 {
-                    case Alignment.MiddleLeft:
-                    case Alignment.TopLeft:
-                        this.BaseAlignment = Alignment.BottomLeft;
+                    case Alignment.Left:
+                    case Alignment.LeftTop:
+                        this.BaseAlignment = Alignment.LeftBottom;
                         break;
-                    case Alignment.MiddleCenter:
-                    case Alignment.TopCenter:
-                        this.BaseAlignment = Alignment.BottomCenter;
+                    case Alignment.Center:
+                    case Alignment.Top:
+                        this.BaseAlignment = Alignment.Bottom;
                         break;
-                    case Alignment.MiddleRight:
-                    case Alignment.TopRight:
-                        this.BaseAlignment = Alignment.BottomRight;
+                    case Alignment.Right:
+                    case Alignment.RightTop:
+                        this.BaseAlignment = Alignment.RightBottom;
                         break;
                 }
                 CommandOperation.RepeatTemp();

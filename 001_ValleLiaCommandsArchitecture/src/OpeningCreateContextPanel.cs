@@ -236,42 +236,42 @@ namespace ValleLia.Commands.Architecture
                 this.buttonAlignVRightBottom.Checked = false;
                 switch (panel.Position)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         this.buttonAlignVLeftBottom.Checked = true;
                         break;
 
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         this.buttonAlignVBottom.Checked = true;
                         break;
 
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         this.buttonAlignVRightBottom.Checked = true;
                         break;
 
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         this.buttonAlignVLeft.Checked = true;
                         break;
 
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         this.buttonAlignVCenter.Checked = true;
                         break;
 
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         this.buttonAlignVRight.Checked = true;
                         break;
 
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                     // A Position outside the nine named values shows top-left as checked, but the
                     // panel's Position is left unchanged.
                     default:
                         this.buttonAlignVLeftTop.Checked = true;
                         break;
 
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         this.buttonAlignVTop.Checked = true;
                         break;
 
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         this.buttonAlignVRightTop.Checked = true;
                         break;
                 }
@@ -354,7 +354,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopLeft;
+                    panel.Position = Alignment.LeftTop;
                 }
             }
         }
@@ -375,7 +375,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopCenter;
+                    panel.Position = Alignment.Top;
                 }
             }
         }
@@ -396,7 +396,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopRight;
+                    panel.Position = Alignment.RightTop;
                 }
             }
         }
@@ -417,7 +417,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleLeft;
+                    panel.Position = Alignment.Left;
                 }
             }
         }
@@ -438,7 +438,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleCenter;
+                    panel.Position = Alignment.Center;
                 }
             }
         }
@@ -459,7 +459,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleRight;
+                    panel.Position = Alignment.Right;
                 }
             }
         }
@@ -480,7 +480,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomLeft;
+                    panel.Position = Alignment.LeftBottom;
                 }
             }
         }
@@ -501,7 +501,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomCenter;
+                    panel.Position = Alignment.Bottom;
                 }
             }
         }
@@ -522,7 +522,7 @@ namespace ValleLia.Commands.Architecture
                 OpeningCreatePanel panel = this.panel;
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomRight;
+                    panel.Position = Alignment.RightBottom;
                 }
             }
         }

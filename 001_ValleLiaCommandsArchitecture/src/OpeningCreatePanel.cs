@@ -18,7 +18,7 @@ namespace ValleLia.Commands.Architecture
 		}
 
 		/// <summary>位置を取得、設定します</summary>
-		[DefaultValue(Alignment.BottomLeft)]
+		[DefaultValue(Alignment.LeftBottom)]
 		public Alignment Position { get; set; }
 
 		/// <summary>高さを取得、設定します</summary>

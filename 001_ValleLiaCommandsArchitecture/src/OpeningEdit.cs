@@ -577,25 +577,25 @@ namespace ValleLia.Commands.Architecture
 			double height = 0.5;
 			switch (this.panelCreate.Position)
 			{
-				case Alignment.TopLeft:
+				case Alignment.LeftTop:
 				{
 					width = 0;
 					height = 1;
 					break;
 				}
-				case Alignment.TopCenter:
+				case Alignment.Top:
 				{
 					width = 0.5;
 					height = 1;
 					break;
 				}
-				case Alignment.TopRight:
+				case Alignment.RightTop:
 				{
 					width = 1;
 					height = 1;
 					break;
 				}
-				case Alignment.LeftMiddle:
+				case Alignment.Left:
 				{
 					width = 0;
 					height = 0.5;
@@ -607,25 +607,25 @@ namespace ValleLia.Commands.Architecture
 					height = 0.5;
 					break;
 				}
-				case Alignment.MiddleRight:
+				case Alignment.Right:
 				{
 					width = 1;
 					height = 0.5;
 					break;
 				}
-				case Alignment.BottomLeft:
+				case Alignment.LeftBottom:
 				{
 					width = 0;
 					height = 0;
 					break;
 				}
-				case Alignment.BottomCenter:
+				case Alignment.Bottom:
 				{
 					width = 0.5;
 					height = 0;
 					break;
 				}
-				case Alignment.BottomRight:
+				case Alignment.RightBottom:
 				{
 					width = 1;
 					height = 0;

@@ -334,22 +334,22 @@ namespace ValleLia.Commands.Architecture
 					case Alignment.LeftBottom:
 						buttonAlignVLeftBottom.Checked = true;
 						break;
-					case Alignment.CenterBottom:
+					case Alignment.Bottom:
 						buttonAlignVBottom.Checked = true;
 						break;
 					case Alignment.RightBottom:
 						buttonAlignVRightBottom.Checked = true;
 						break;
-					case Alignment.LeftMiddle:
+					case Alignment.Left:
 						buttonAlignVLeft.Checked = true;
 						break;
 					case Alignment.Center:
 						buttonAlignVCenter.Checked = true;
 						break;
-					case Alignment.RightMiddle:
+					case Alignment.Right:
 						buttonAlignVRight.Checked = true;
 						break;
-					case Alignment.CenterTop:
+					case Alignment.Top:
 						buttonAlignVTop.Checked = true;
 						break;
 					case Alignment.RightTop:
@@ -490,7 +490,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.CenterTop;
+					this.panel.Position = Alignment.Top;
 			}
 		}
 
@@ -528,7 +528,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.LeftMiddle;
+					this.panel.Position = Alignment.Left;
 			}
 		}
 
@@ -565,7 +565,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.RightMiddle;
+					this.panel.Position = Alignment.Right;
 			}
 		}
 
@@ -602,7 +602,7 @@ namespace ValleLia.Commands.Architecture
 			if (this.bStarted)
 			{
 				if (this.panel != null)
-					this.panel.Position = Alignment.CenterBottom;
+					this.panel.Position = Alignment.Bottom;
 			}
 		}
 

@@ -134,32 +134,32 @@ namespace ValleLia.Commands.Architecture
                 // Any value not listed falls back to TopLeft.
                 switch (panel.Position)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         buttonAlignVRightBottom.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                     default:
                         buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         buttonAlignVRightTop.Checked = true;
                         break;
                 }
@@ -334,7 +334,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopLeft;
+                    panel.Position = Alignment.LeftTop;
                 }
             }
         }
@@ -355,7 +355,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopCenter;
+                    panel.Position = Alignment.Top;
                 }
             }
         }
@@ -376,7 +376,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.TopRight;
+                    panel.Position = Alignment.RightTop;
                 }
             }
         }
@@ -397,7 +397,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleLeft;
+                    panel.Position = Alignment.Left;
                 }
             }
         }
@@ -418,7 +418,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleCenter;
+                    panel.Position = Alignment.Center;
                 }
             }
         }
@@ -439,7 +439,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.MiddleRight;
+                    panel.Position = Alignment.Right;
                 }
             }
         }
@@ -460,7 +460,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomLeft;
+                    panel.Position = Alignment.LeftBottom;
                 }
             }
         }
@@ -481,7 +481,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomCenter;
+                    panel.Position = Alignment.Bottom;
                 }
             }
         }
@@ -502,7 +502,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (panel != null)
                 {
-                    panel.Position = Alignment.BottomRight;
+                    panel.Position = Alignment.RightBottom;
                 }
             }
         }

@@ -19,7 +19,7 @@ namespace ValleLia.Commands.Architecture
 		[DefaultValue(0.0)] public double IntervalFromBottom { get; set; }
 		[DefaultValue(false)] public bool HaveBrokenLine { get; set; }
 		[DefaultValue(false)] public bool IsRotate90 { get; set; }
-		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
+		[DefaultValue(Alignment.Center)] public Alignment Position { get; set; }
 		[DefaultValue(ResistCoverSetting.Shape.HShape)] public ResistCoverSetting.Shape ResistCoverShape { get; set; }
 	}
 }

@@ -418,31 +418,31 @@ namespace ValleLia.Commands.Architecture
                 this.buttonAlignVRightBottom.Checked = false;
                 switch (this.panel.Position)
                 {
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         this.buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         this.buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         this.buttonAlignVRightBottom.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         this.buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         this.buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         this.buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         this.buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         this.buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         this.buttonAlignVRightTop.Checked = true;
                         break;
                     // An unknown Position value shows top-left as checked but leaves
@@ -628,7 +628,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopLeft;
+                    this.panel.Position = Alignment.LeftTop;
                 }
             }
 		}
@@ -648,7 +648,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopCenter;
+                    this.panel.Position = Alignment.Top;
                 }
             }
 		}
@@ -668,7 +668,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopRight;
+                    this.panel.Position = Alignment.RightTop;
                 }
             }
 		}
@@ -688,7 +688,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleLeft;
+                    this.panel.Position = Alignment.Left;
                 }
             }
 		}
@@ -708,7 +708,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleCenter;
+                    this.panel.Position = Alignment.Center;
                 }
             }
 		}
@@ -728,7 +728,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleRight;
+                    this.panel.Position = Alignment.Right;
                 }
             }
 		}
@@ -748,7 +748,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomLeft;
+                    this.panel.Position = Alignment.LeftBottom;
                 }
             }
 		}
@@ -768,7 +768,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomCenter;
+                    this.panel.Position = Alignment.Bottom;
                 }
             }
 		}
@@ -788,7 +788,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomRight;
+                    this.panel.Position = Alignment.RightBottom;
                 }
             }
 		}

@@ -16,6 +16,6 @@ namespace ValleLia.Commands.Architecture
 		[DefaultValue(3000.0)] public double Depth { get; set; }
 		[DefaultValue(0.0)] public double IntervalFromBottom { get; set; }
 		[DefaultValue(false)] public bool HaveBrokenLine { get; set; }
-		[DefaultValue(Alignment.MiddleCenter)] public Alignment Position { get; set; }
+		[DefaultValue(Alignment.Center)] public Alignment Position { get; set; }
 	}
 }

@@ -464,33 +464,33 @@ namespace ValleLia.Commands.Architecture
                 this.buttonAlignVRightBottom.Checked = false;
                 switch (this.panel.Position)
                 {
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                     // Any Position value outside the nine listed cases is shown as top left.
                     default:
                         this.buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         this.buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         this.buttonAlignVRightTop.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         this.buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         this.buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         this.buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         this.buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         this.buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         this.buttonAlignVRightBottom.Checked = true;
                         break;
                 }
@@ -720,7 +720,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopLeft;
+                    this.panel.Position = Alignment.LeftTop;
                 }
             }
         }
@@ -755,7 +755,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopCenter;
+                    this.panel.Position = Alignment.Top;
                 }
             }
         }
@@ -789,7 +789,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.TopRight;
+                    this.panel.Position = Alignment.RightTop;
                 }
             }
         }
@@ -823,7 +823,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleLeft;
+                    this.panel.Position = Alignment.Left;
                 }
             }
         }
@@ -857,7 +857,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleCenter;
+                    this.panel.Position = Alignment.Center;
                 }
             }
         }
@@ -892,7 +892,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.MiddleRight;
+                    this.panel.Position = Alignment.Right;
                 }
             }
         }
@@ -927,7 +927,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomLeft;
+                    this.panel.Position = Alignment.LeftBottom;
                 }
             }
         }
@@ -962,7 +962,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomCenter;
+                    this.panel.Position = Alignment.Bottom;
                 }
             }
         }
@@ -997,7 +997,7 @@ namespace ValleLia.Commands.Architecture
             {
                 if (this.panel != null)
                 {
-                    this.panel.Position = Alignment.BottomRight;
+                    this.panel.Position = Alignment.RightBottom;
                 }
             }
         }

@@ -157,33 +157,33 @@ namespace ValleLia.Commands.Architecture {
 			set {
 				this.position = value;
 				switch (value) {
-					case Alignment.BottomLeft:
+					case Alignment.LeftBottom:
 						buttonPosition.ButtonImageKey = "SteelAlignVLeftBottom";
 						break;
-					case Alignment.BottomCenter:
+					case Alignment.Bottom:
 						buttonPosition.ButtonImageKey = "SteelAlignVBottom";
 						break;
-					case Alignment.BottomRight:
+					case Alignment.RightBottom:
 						buttonPosition.ButtonImageKey = "SteelAlignVRightBottom";
 						break;
-					case Alignment.MiddleLeft:
+					case Alignment.Left:
 						buttonPosition.ButtonImageKey = "SteelAlignVLeft";
 						break;
-					case Alignment.MiddleCenter:
+					case Alignment.Center:
 						buttonPosition.ButtonImageKey = "SteelAlignVCenter";
 						break;
-					case Alignment.MiddleRight:
+					case Alignment.Right:
 						buttonPosition.ButtonImageKey = "SteelAlignVRight";
 						break;
 					// Values not listed show the top-left icon.
 					default:
-					case Alignment.TopLeft:
+					case Alignment.LeftTop:
 						buttonPosition.ButtonImageKey = "SteelAlignVLeftTop";
 						break;
-					case Alignment.TopCenter:
+					case Alignment.Top:
 						buttonPosition.ButtonImageKey = "SteelAlignVTop";
 						break;
-					case Alignment.TopRight:
+					case Alignment.RightTop:
 						buttonPosition.ButtonImageKey = "SteelAlignVRightTop";
 						break;
 				}
@@ -271,7 +271,7 @@ namespace ValleLia.Commands.Architecture {
 		/// Shared across instances like radioTypeBackup. It starts as MiddleCenter until
 		/// UpdateParameters runs.
 		/// </summary>
-		static Alignment positionBak = Alignment.MiddleCenter;
+		static Alignment positionBak = Alignment.Center;
 		/// <summary>
 		/// The floor list is filled first so later floor lookups see the current names.
 		/// </summary>

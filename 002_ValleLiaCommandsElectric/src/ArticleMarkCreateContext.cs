@@ -898,7 +898,7 @@ namespace ValleLia.Commands.Electric
 				switch (value) 
 				{
 					case ValleLia.Drawing.Text.Alignment.LeftBottom:   this.alignLeftBottomButton.Checked = true;  break;
-					case ValleLia.Drawing.Text.Alignment.CenterBottom: this.alignBottomButton.Checked = true;      break;
+					case ValleLia.Drawing.Text.Alignment.Bottom: this.alignBottomButton.Checked = true;      break;
 					case ValleLia.Drawing.Text.Alignment.RightBottom:  this.alignRightBottomButton.Checked = true; break;
 					// Only the top and bottom rows have buttons. A center alignment leaves every
 					// button unchecked, but it is still stored.
@@ -906,7 +906,7 @@ namespace ValleLia.Commands.Electric
 					case ValleLia.Drawing.Text.Alignment.Center: break;
 					case ValleLia.Drawing.Text.Alignment.Right:  break;
 					case ValleLia.Drawing.Text.Alignment.LeftTop:	     this.alignLeftTopButton.Checked = true; break;
-					case ValleLia.Drawing.Text.Alignment.CenterTop:    this.alignTopButton.Checked = true; break;
+					case ValleLia.Drawing.Text.Alignment.Top:    this.alignTopButton.Checked = true; break;
 					case ValleLia.Drawing.Text.Alignment.RightTop:     this.alignRightTopButton.Checked = true; break;
 				}
 				// The mark box gets the alignment before the panel, so its preview matches the
@@ -1678,7 +1678,7 @@ namespace ValleLia.Commands.Electric
 		{
 			if (this.SubscriptAlignmentButtonClicked != null)
 				this.SubscriptAlignmentButtonClicked(this, null);
-			this.SubscriptAlignment = ValleLia.Drawing.Text.Alignment.CenterTop;
+			this.SubscriptAlignment = ValleLia.Drawing.Text.Alignment.Top;
 		}
 		
 		public void AlignRightTopButton_Click(object sender, System.EventArgs e)
@@ -1699,7 +1699,7 @@ namespace ValleLia.Commands.Electric
 		{
 			if (this.SubscriptAlignmentButtonClicked != null)
 				this.SubscriptAlignmentButtonClicked(this, null);
-			this.SubscriptAlignment = ValleLia.Drawing.Text.Alignment.CenterBottom;
+			this.SubscriptAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
 		}
 		
 		public void AlignRightBottomButton_Click(object sender, System.EventArgs e)

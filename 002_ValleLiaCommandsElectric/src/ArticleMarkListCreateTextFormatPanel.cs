@@ -484,7 +484,7 @@ namespace ValleLia.Commands.Electric {
 			setting.LeftRightMargin = format.LeftRightMargin;
 			setting.TopBottomMargin = format.TopBottomMargin;
 			setting.Magnification = format.Magnification;
-			setting.Position = Alignment.TopLeft;
+			setting.Position = Alignment.LeftTop;
 			articleMarkList.Create(accessory, constructDivision, setting, this.panelSize.NoteColumnEnabled);
 
 			List<uint> articleMarkIDs = new List<uint>();

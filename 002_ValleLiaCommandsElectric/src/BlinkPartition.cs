@@ -441,7 +441,7 @@ namespace ValleLia.Commands.Electric {
 
             public BlinkPartitionTextCreateArg() {
                 this.StringFormat = "";
-                this.BaseAlignment = Alignment.MiddleCenter;
+                this.BaseAlignment = Alignment.Center;
                 this.FormatType = "";
                 this.Vector = Point.XVector;
                 this.Normal = Point.ZVector;
@@ -612,21 +612,21 @@ namespace ValleLia.Commands.Electric {
             }
 
             // stamp direction
-            Alignment textPosition = Alignment.MiddleLeft;
+            Alignment textPosition = Alignment.Left;
             // Text alignment follows the direction on screen: straight up or down centers it, the
             // right half starts it at the left, the left half ends it at the right.
             double textAngle = Angle.Revise360((vector * transformMatrix).AngleXY());
             if (Angle.IsNear(textAngle, 90)) {
-                textPosition = Alignment.TopCenter;
+                textPosition = Alignment.Top;
             }
             else if (Angle.IsNear(textAngle, 270)) {
-                textPosition = Alignment.BottomCenter;
+                textPosition = Alignment.Bottom;
             }
             else if (textAngle >= -0.001 && textAngle < 90.001 || textAngle > 269.999 && textAngle <= 360.001) {
-                textPosition = Alignment.MiddleLeft;
+                textPosition = Alignment.Left;
             }
             else if (textAngle > 90 && textAngle < 270) {
-                textPosition = Alignment.MiddleRight;
+                textPosition = Alignment.Right;
             }
             arg.Offset = offset;
             Point normal = Point.ZVector * transformReverseMatrix;

@@ -634,7 +634,7 @@ namespace ValleLia.Commands.Electric
 					LeftRightMargin = textFormatSetting.LeftRightMargin,
 					TopBottomMargin = textFormatSetting.TopBottomMargin,
 					Magnification = textFormatSetting.Magnification,
-					Position = Drawing.Text.Alignment.MiddleLeft,
+					Position = Drawing.Text.Alignment.Left,
 				};
 
 				chart = null;
@@ -711,7 +711,7 @@ namespace ValleLia.Commands.Electric
 						if (enabledSymbolHeight && j == 2)
 						{
 							var s = chart[row, 2].Style.TextSetting;
-							s.Position = Drawing.Text.Alignment.MiddleRight;
+							s.Position = Drawing.Text.Alignment.Right;
 							chart[row, 2].Style.TextSetting = s;
 						}
 					}
@@ -825,7 +825,7 @@ namespace ValleLia.Commands.Electric
 					if (i == 1)
 					{
 						var s = chart[1, j].Style.TextSetting;
-						s.Position = Drawing.Text.Alignment.MiddleCenter;
+						s.Position = Drawing.Text.Alignment.Center;
 						chart[1, j].Style.TextSetting = s;
 					}
 				}

@@ -34,7 +34,7 @@ namespace ValleLia.Commands.Electric
 		public class ArticleMarkItem
 		{
 			public Point Position;
-			public ValleLia.Drawing.Text.Alignment SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BaseRight;
+			public ValleLia.Drawing.Text.Alignment SubscriptAlignment = ValleLia.Drawing.Text.Alignment.RightBottom;
 
 			public ArticleMarkItem (Point point)
 			{
@@ -68,17 +68,17 @@ namespace ValleLia.Commands.Electric
 				// BaseCenter, (0, -1) gives 270 and BottomCenter.
 				angle = Angle.Revise360 (vector2D.Angle ());
 				if (angle < 60) {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BaseRight;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.RightBottom;
 				} else if (angle <= 120) {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BaseCenter;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
 				} else if (angle <= 180) {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BaseLeft;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 				} else if (angle < 240) {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 				} else if (angle <= 300) {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
 				} else {
-					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.BottomRight;
+					SubscriptAlignment = ValleLia.Drawing.Text.Alignment.RightBottom;
 				}
 				return (SubscriptAlignment);
 			}

@@ -222,7 +222,7 @@ namespace ValleLia.Commands.Electric
                     ElectricSymbolTemplateSetting setting = new ElectricSymbolTemplateSetting();
                     setting.Name = "";
                     setting.Enabled = true;
-                    setting.Aligment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+                    setting.Aligment = ValleLia.Drawing.Text.Alignment.Bottom;
                     setting.Height = 0.0d;
                     setting.RotateAngle = -GetBaseAlignmentAngle(ents.PrimitiveList);
                     templateInfo.Setting = setting;

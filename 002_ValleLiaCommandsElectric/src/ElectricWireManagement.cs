@@ -4295,7 +4295,7 @@ namespace ValleLia.Commands.Electric {
 			// 文字設定
 			ValleLia.Drawing.Text.Setting tSetting = new ValleLia.Drawing.Text.Setting();
 			tSetting.FamilyName = "Microsoft Sans Serif";
-			tSetting.Position = ValleLia.Drawing.Text.Alignment.BaseCenter;
+			tSetting.Position = ValleLia.Drawing.Text.Alignment.Bottom;
 			tSetting.Scaling = true;
 			tSetting.Size = 150.0;
 			tSetting.Magnification = 1.0;

@@ -1245,13 +1245,13 @@ namespace ValleLia.Commands.Electric
 	      if (electricWire1 != null && electricWire1.GetArticleMarkCount() == 0)
 	      {
 		      var index = electricWire1.AddArticleMark();
-		      electricWire1.set_ArticleMarkSubscriptAlignment(index, Alignment.MiddleLeft);
+		      electricWire1.set_ArticleMarkSubscriptAlignment(index, Alignment.Left);
 	      }
 
 	      if (electricWire2 != null && electricWire2.GetArticleMarkCount() == 0)
 	      {
 		      var index = electricWire2.AddArticleMark();
-		      electricWire2.set_ArticleMarkSubscriptAlignment(index, Alignment.MiddleLeft);
+		      electricWire2.set_ArticleMarkSubscriptAlignment(index, Alignment.Left);
 	      }
 
 	      GC.KeepAlive(this);

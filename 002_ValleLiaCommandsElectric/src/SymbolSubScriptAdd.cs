@@ -536,17 +536,17 @@ namespace ValleLia.Commands.Electric
 			// with a center alignment and a box 100 wide, the box moves left by 50.
 			switch (valign)
 			{
-				case Alignment.BottomLeft:
-				case Alignment.MiddleLeft:
-				case Alignment.TopLeft:
+				case Alignment.LeftBottom:
+				case Alignment.Left:
+				case Alignment.LeftTop:
 					
 					this.textEditDialog.SetTextBoxAlignment(HorizontalAlignment.Left);
 					
 					break;
 				
-				case Alignment.BottomCenter:
-				case Alignment.MiddleCenter:
-				case Alignment.TopCenter:
+				case Alignment.Bottom:
+				case Alignment.Center:
+				case Alignment.Top:
 					this.textEditDialog.SetTextBoxAlignment(HorizontalAlignment.Center);
 					
 					var halfWidth = this.textEditDialog.TextBoxSize.Width / 2;
@@ -554,9 +554,9 @@ namespace ValleLia.Commands.Electric
 					
 					break;
 				
-				case Alignment.BottomRight:
-				case Alignment.MiddleRight:
-				case Alignment.TopRight:
+				case Alignment.RightBottom:
+				case Alignment.Right:
+				case Alignment.RightTop:
 					this.textEditDialog.SetTextBoxAlignment(HorizontalAlignment.Right);
 					
 					sp.X -= this.textEditDialog.TextBoxSize.Width;
@@ -568,16 +568,16 @@ namespace ValleLia.Commands.Electric
 			// its height. Top alignments need no shift.
 			switch (valign)
 			{
-				case Alignment.BottomLeft:
-				case Alignment.BottomCenter:
-				case Alignment.BottomRight:
+				case Alignment.LeftBottom:
+				case Alignment.Bottom:
+				case Alignment.RightBottom:
 					sp.Y -= this.textEditDialog.TextBoxSize.Height;
 					
 					break;
 				
-				case Alignment.MiddleLeft:
-				case Alignment.MiddleCenter:
-				case Alignment.MiddleRight:
+				case Alignment.Left:
+				case Alignment.Center:
+				case Alignment.Right:
 					var halfHeight = this.textEditDialog.TextBoxSize.Height / 2;
 					sp.Y -= halfHeight;
 					

@@ -50,7 +50,7 @@ namespace ValleLia.Commands.Electric
 				this.locked = false;
 				this.markComboBox.ConstructDivisionSetting = command.ConstructDivisionSetting;
 				this.markComboBox.Patterns = command.Patterns;
-				this.markComboBox.SetBaseAlignment (ValleLia.Drawing.Text.Alignment.MiddleCenter);
+				this.markComboBox.SetBaseAlignment (ValleLia.Drawing.Text.Alignment.Center);
 				String unsetString = "Unset";
 				this.groupComboBoxNoSetting.Items.Add (unsetString);
 				this.groupComboBoxNoSetting.SelectedIndex = 0;

@@ -341,7 +341,7 @@ namespace ValleLia.Entities.Architecture
 
 		public virtual Alignment GetFrameRouteInfomationTextAlignment()
 		{
-			return Alignment.BottomCenter;
+			return Alignment.Bottom;
 		}
 
 		public virtual double GetFrameRouteOffsetOfArc()

@@ -580,7 +580,7 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		public virtual double GetFrameShapeHeight() => Depth; // 壁の高さを形状高さとして返す
 
-		public virtual Alignment GetFrameRouteInfomationTextAlignment() => Alignment.MiddleRight; // ルート説明文の基準位置を返す
+		public virtual Alignment GetFrameRouteInfomationTextAlignment() => Alignment.Right; // ルート説明文の基準位置を返す
 
 		/// <summary>
 		/// 円弧オフセットのフレーム計算用値を返します。

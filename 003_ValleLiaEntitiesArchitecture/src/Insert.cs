@@ -1058,8 +1058,8 @@ namespace ValleLia.Entities.Architecture
 
                             ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
                             setting.FamilyName = "ＭＳ ゴシック";
-                            setting.Fitting = ValleLia.Drawing.Text.Alignment.Middle;
-                            setting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+                            setting.Fitting = ValleLia.Drawing.Text.Alignment.Center;
+                            setting.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
                             setting.Scaling = false;
                             setting.Size = textHeight;
                             // In plan-like views (normal near Z, pointing up) the labels read

@@ -3724,7 +3724,7 @@ namespace ValleLia.Entities.Architecture
         /// <returns></returns>
         public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            return ValleLia.Drawing.Text.Alignment.Center;
         }
         #endregion
 

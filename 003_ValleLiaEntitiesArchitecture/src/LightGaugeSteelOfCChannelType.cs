@@ -3322,7 +3322,7 @@ namespace ValleLia.Entities.Architecture
 
         public virtual ValleLia.Drawing.Text.Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return ValleLia.Drawing.Text.Alignment.MiddleLeft;
+            return ValleLia.Drawing.Text.Alignment.Left;
         }
         
         // ------------------------------------------------------------------------------

@@ -3198,7 +3198,7 @@ namespace ValleLia.Entities.Architecture
         /// <returns>文字の配置</returns>
         public virtual Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Alignment.MiddleCenter;
+            return Alignment.Center;
         }
         #endregion
 

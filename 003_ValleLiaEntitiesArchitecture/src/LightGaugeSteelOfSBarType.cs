@@ -3123,7 +3123,7 @@ namespace ValleLia.Entities.Architecture
         }
         public virtual Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Alignment.BaseLineCenter;
+            return Alignment.Bottom;
         }
 
         /// <summary>

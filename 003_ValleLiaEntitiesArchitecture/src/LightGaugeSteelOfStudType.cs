@@ -2922,7 +2922,7 @@ namespace ValleLia.Entities.Architecture
         //ルート情報文字の配置
         public virtual Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Alignment.BCCenter;//中下
+            return Alignment.Bottom;//中下
         }
         #endregion
 

@@ -2249,7 +2249,7 @@ namespace ValleLia.Entities.Architecture {
 		}
 
 		public virtual Alignment GetFrameRouteInfomationTextAlignment() {
-			return Alignment.CenterMiddle;
+			return Alignment.Center;
 		}
 		/// <summary>指定されたパラメータで図形を編集します</summary>
 		public virtual void Stretch(StretchArg arg) {

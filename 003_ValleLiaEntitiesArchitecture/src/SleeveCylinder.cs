@@ -3561,7 +3561,7 @@ namespace ValleLia.Entities.Architecture
 
 		public virtual Alignment GetFrameRouteInfomationTextAlignment()
 		{
-			return Alignment.MiddleCenter;
+			return Alignment.Center;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

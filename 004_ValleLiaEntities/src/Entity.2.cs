@@ -252,7 +252,7 @@ namespace ValleLia.Entities
             IDrawingSurface drawingSurface = null;
             if (ExternalID != 0)
             {
-                if (Database.ParentDatabase.DrawingMode == DrawingMode.Viewport)
+                if (Database.ParentDatabase.DrawingMode == DrawingMode.Model)
                     drawingSurface = Database.ParentDatabase.CurrentViewport;
 
                 if (drawingSurface == null)
@@ -260,7 +260,7 @@ namespace ValleLia.Entities
             }
             else
             {
-                if (Database.DrawingMode == DrawingMode.Viewport)
+                if (Database.DrawingMode == DrawingMode.Model)
                     drawingSurface = CurrentViewport;
 
                 if (drawingSurface == null)

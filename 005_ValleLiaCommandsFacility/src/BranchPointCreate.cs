@@ -2415,13 +2415,13 @@ namespace ValleLia.Commands.Facility
                 // Duct labels sit on their bottom edge. Pipe labels sit on their baseline.
                 if (type == "Duct" || type == "ElDuct")    // ダクト型電線管
                 {
-                    entity.Placement = ValleLia.Drawing.Text.Alignment.BottomCenter;
-                    entity.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+                    entity.Placement = ValleLia.Drawing.Text.Alignment.Bottom;
+                    entity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
                 }
                 else
                 {
-                    entity.Placement = ValleLia.Drawing.Text.Alignment.BaseCenter;
-                    entity.BaseAlignment = ValleLia.Drawing.Text.Alignment.BaseCenter;
+                    entity.Placement = ValleLia.Drawing.Text.Alignment.Bottom;
+                    entity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
                 }
                 GC.KeepAlive(this);
                 return entity;

@@ -454,21 +454,21 @@ namespace ValleLia.Commands.Facility
 			get {
 				if (this.buttonPlacementLeft.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.TopLeft;
+					return Alignment.LeftTop;
 				}
 				else if (buttonPlacementCenter.Checked) {
 					GC.KeepAlive(this);
 					return Alignment.Center;
 				}
 				else {
-					return Alignment.BottomRight;
+					return Alignment.RightBottom;
 				}
 			}
 			// Only BottomRight and Center are matched, so any other Alignment value, not just
 			// TopLeft, selects the left button.
 			set {
 				// 右
-				if (		value == Alignment.BottomRight)				{
+				if (		value == Alignment.RightBottom)				{
 					this.buttonPlacementRight.Checked = true;
 					this.buttonPlacementLeft.Checked = false;
 					this.buttonPlacementCenter.Checked = false;
@@ -496,11 +496,11 @@ namespace ValleLia.Commands.Facility
 			get {
 				if (this.buttonAlignVTop.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.TopCenter;
+					return Alignment.Top;
 				}
 				else if (this.buttonAlignVRightTop.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.TopRight;
+					return Alignment.RightTop;
 				}
 				else if (this.buttonAlignVLeft.Checked) {
 					GC.KeepAlive(this);
@@ -516,18 +516,18 @@ namespace ValleLia.Commands.Facility
 				}
 				else if (this.buttonAlignVLeftBottom.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.BottomLeft;
+					return Alignment.LeftBottom;
 				}
 				else if (this.buttonAlignVBottom.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.BottomCenter;
+					return Alignment.Bottom;
 				}
 				else if (this.buttonAlignVRightBottom.Checked) {
 					GC.KeepAlive(this);
-					return Alignment.BottomRight;
+					return Alignment.RightBottom;
 				}
 				else {
-					return Alignment.TopLeft;
+					return Alignment.LeftTop;
 				}
 			}
 			// All nine buttons are cleared before one is set, so exactly one anchor button is
@@ -545,16 +545,16 @@ namespace ValleLia.Commands.Facility
 				this.buttonAlignVRightBottom.Checked = false;
 
 				switch (value) {
-					case Alignment.TopLeft:
+					case Alignment.LeftTop:
 					default:		this.buttonAlignVLeftTop.Checked = true;	break;
-					case Alignment.TopCenter:		this.buttonAlignVTop.Checked = true;	break;
-					case Alignment.TopRight:		this.buttonAlignVRightTop.Checked = true;	break;
+					case Alignment.Top:		this.buttonAlignVTop.Checked = true;	break;
+					case Alignment.RightTop:		this.buttonAlignVRightTop.Checked = true;	break;
 					case Alignment.Left: 		this.buttonAlignVLeft.Checked = true; 		break;
 					case Alignment.Center: 		this.buttonAlignVCenter.Checked = true; 	break;
 					case Alignment.Right: 		this.buttonAlignVRight.Checked = true;	 	break;
-					case Alignment.BottomLeft:	this.buttonAlignVLeftBottom.Checked = true;	break;
-					case Alignment.BottomCenter:	this.buttonAlignVBottom.Checked = true;	break;
-					case Alignment.BottomRight:	this.buttonAlignVRightBottom.Checked = true;	break;
+					case Alignment.LeftBottom:	this.buttonAlignVLeftBottom.Checked = true;	break;
+					case Alignment.Bottom:	this.buttonAlignVBottom.Checked = true;	break;
+					case Alignment.RightBottom:	this.buttonAlignVRightBottom.Checked = true;	break;
 				}
 				GC.KeepAlive(this);
 			}
@@ -808,7 +808,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVLeftTop_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.TopLeft;
+			BaseAlignment = Alignment.LeftTop;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);
@@ -816,7 +816,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVTop_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.TopCenter;
+			BaseAlignment = Alignment.Top;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);
@@ -824,7 +824,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVRightTop_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.TopRight;
+			BaseAlignment = Alignment.RightTop;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);
@@ -856,7 +856,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVLeftBottom_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.BottomLeft;
+			BaseAlignment = Alignment.LeftBottom;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);
@@ -864,7 +864,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVBottom_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.BottomCenter;
+			BaseAlignment = Alignment.Bottom;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);
@@ -872,7 +872,7 @@ namespace ValleLia.Commands.Facility
 
 		private void buttonAlignVRightBottom_Click(object sender, System.EventArgs e)
 		{
-			BaseAlignment = Alignment.BottomRight;
+			BaseAlignment = Alignment.RightBottom;
 			panelFormat.BaseAlignment = BaseAlignment;
 			Application.CommandOperation.RepeatTemp();
 			GC.KeepAlive(this);

@@ -792,7 +792,7 @@ namespace ValleLia.Commands.Facility
             entity.NormalOfUpper = movePoint.Normal;
             entity.Thickness = panel.Thickness;
             entity.BasePoint = movePoint.Point;
-            if (panel.Position == Alignment.TopRight)
+            if (panel.Position == Alignment.RightTop)
             {
                 // Width and HeightSize are read from the entity, not from the panel. The offsets
                 // only match panel.Width and panel.Height if the entity already holds that size.
@@ -800,19 +800,19 @@ namespace ValleLia.Commands.Facility
                 Point pt2 = entity.BasePoint + pt;
                 entity.BasePoint = pt2;
             }
-            else if (panel.Position == Alignment.TopLeft)
+            else if (panel.Position == Alignment.LeftTop)
             {
                 Point pt = entity.Vector * entity.Width * 0.5 + entity.YVector * entity.HeightSize * 0.5;
                 Point pt2 = entity.BasePoint + pt;
                 entity.BasePoint = pt2;
             }
-            else if (panel.Position == Alignment.BottomLeft)
+            else if (panel.Position == Alignment.LeftBottom)
             {
                 Point pt = entity.Vector * entity.Width * 0.5 - entity.YVector * entity.HeightSize * 0.5;
                 Point pt2 = entity.BasePoint + pt;
                 entity.BasePoint = pt2;
             }
-            else if (panel.Position == Alignment.BottomRight)
+            else if (panel.Position == Alignment.RightBottom)
             {
                 Point pt = -entity.Vector * entity.Width * 0.5 - entity.YVector * entity.HeightSize * 0.5;
                 Point pt2 = entity.BasePoint + pt;

@@ -115,31 +115,31 @@ namespace ValleLia.Commands.Facility
                 // first.
                 switch (this.panel.Position)
                 {
-                    case Alignment.TopLeft:
+                    case Alignment.LeftTop:
                         this.buttonAlignVLeftTop.Checked = true;
                         break;
-                    case Alignment.TopCenter:
+                    case Alignment.Top:
                         this.buttonAlignVTop.Checked = true;
                         break;
-                    case Alignment.TopRight:
+                    case Alignment.RightTop:
                         this.buttonAlignVRightTop.Checked = true;
                         break;
-                    case Alignment.MiddleLeft:
+                    case Alignment.Left:
                         this.buttonAlignVLeft.Checked = true;
                         break;
-                    case Alignment.MiddleCenter:
+                    case Alignment.Center:
                         this.buttonAlignVCenter.Checked = true;
                         break;
-                    case Alignment.MiddleRight:
+                    case Alignment.Right:
                         this.buttonAlignVRight.Checked = true;
                         break;
-                    case Alignment.BottomLeft:
+                    case Alignment.LeftBottom:
                         this.buttonAlignVLeftBottom.Checked = true;
                         break;
-                    case Alignment.BottomCenter:
+                    case Alignment.Bottom:
                         this.buttonAlignVBottom.Checked = true;
                         break;
-                    case Alignment.BottomRight:
+                    case Alignment.RightBottom:
                         this.buttonAlignVRightBottom.Checked = true;
                         break;
                 }
@@ -230,7 +230,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.TopLeft;
+                    panel.Position = Alignment.LeftTop;
                 }
                 GC.KeepAlive(this);
             }
@@ -253,7 +253,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.TopCenter;
+                    panel.Position = Alignment.Top;
                 }
                 GC.KeepAlive(this);
             }
@@ -276,7 +276,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.TopRight;
+                    panel.Position = Alignment.RightTop;
                 }
                 GC.KeepAlive(this);
             }
@@ -299,7 +299,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.MiddleLeft;
+                    panel.Position = Alignment.Left;
                 }
                 GC.KeepAlive(this);
             }
@@ -322,7 +322,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.MiddleCenter;
+                    panel.Position = Alignment.Center;
                 }
                 GC.KeepAlive(this);
             }
@@ -345,7 +345,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.MiddleRight;
+                    panel.Position = Alignment.Right;
                 }
                 GC.KeepAlive(this);
             }
@@ -368,7 +368,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.BottomLeft;
+                    panel.Position = Alignment.LeftBottom;
                 }
                 GC.KeepAlive(this);
             }
@@ -391,7 +391,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.BottomCenter;
+                    panel.Position = Alignment.Bottom;
                 }
                 GC.KeepAlive(this);
             }
@@ -414,7 +414,7 @@ namespace ValleLia.Commands.Facility
                 MachineFoundationCreatePanel panel = this.panel;
                 if (null != panel)
                 {
-                    panel.Position = Alignment.BottomRight;
+                    panel.Position = Alignment.RightBottom;
                 }
                 GC.KeepAlive(this);
             }

@@ -273,7 +273,7 @@ namespace ValleLia.Commands.Facility
                 point2 = (point3 + centerPoint) * 0.5;
                 base.ClearTracker();
                 base.SelectItem = this.selectVectorOnAxis;
-                this.selectVectorOnAxis.SetAxis(DrawingMode.MOVE, point2, this.moveVector);
+                this.selectVectorOnAxis.SetAxis(DrawingMode.Model, point2, this.moveVector);
             }
             else if (panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.AddPoint)
             {

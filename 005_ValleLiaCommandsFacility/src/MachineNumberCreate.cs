@@ -763,7 +763,7 @@ namespace ValleLia.Commands.Facility
                     zp = circle[-90d];
                     var vz = circle.Vector * circle.Radius;
                     zp += vz;
-                    alignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftTop;
                 }
                 else
                 {
@@ -775,7 +775,7 @@ namespace ValleLia.Commands.Facility
                     double zh = circle.Radius - zt2;
                     double za = Angle.ToDegree(System.Math.Asin(zh / circle.Radius));
                     zp = circle[-za];
-                    alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);
                 text.BaseAlignment = alignment;
@@ -1073,7 +1073,7 @@ namespace ValleLia.Commands.Facility
                     zp += vz;
                     var vy = ellipse.YVector * ellipse.RadiusY;
                     zp -= vy;
-                    alignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftTop;
                 }
                 else
                 {
@@ -1088,7 +1088,7 @@ namespace ValleLia.Commands.Facility
                     var pz2 = -(ellipse.YVector * (ellipse.RadiusY - zt2));
                     line.Move(pz2);
                     zp = e.GetCrossPoint(line.S, line.E)[0];
-                    alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);
                 text.BaseAlignment = alignment;
@@ -1324,7 +1324,7 @@ namespace ValleLia.Commands.Facility
                     zp = rect.get_Edge(3);
                     var vz = arc2.Vector * arc2.Radius;
                     zp += vz;
-                    alignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftTop;
                 }
                 else
                 {
@@ -1333,7 +1333,7 @@ namespace ValleLia.Commands.Facility
                     double zh = arc2.Radius - zt;
                     double za = Angle.ToDegree(System.Math.Asin(zh / arc2.Radius));
                     zp = arc2[-za];
-                    alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);
                 text.BaseAlignment = alignment;
@@ -1495,7 +1495,7 @@ namespace ValleLia.Commands.Facility
             if (!string.IsNullOrEmpty(panel.AttachText))
             {
                 var text = CreateText(this.panel.AttachText, selectedPoint.Point, this.panelFormat.AttachSize, selectedPoint, groupID);
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftTop;
                 // The note always hangs top-left from the lower right corner, whatever its size.
                 var p = rect.RightBottomPoint;
                 text.BasePoint = p;
@@ -1762,7 +1762,7 @@ namespace ValleLia.Commands.Facility
                     zp = circle.get_PassPoint(0);
                     var vz = circle.YVector * zr;
                     zp -= vz;
-                    alignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftTop;
                 }
                 else
                 {
@@ -1775,7 +1775,7 @@ namespace ValleLia.Commands.Facility
                     var pvy = circle.YVector * zt2;
                     var pv2 = pvx * tmp + pvy;
                     zp = circle.get_PassPoint(0) - pv2;
-                    alignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                    alignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 }
                 var text = CreateText(this.panel.AttachText, zp, this.panelFormat.AttachSize, selectedPoint, groupID);
                 text.BaseAlignment = alignment;
@@ -1849,8 +1849,8 @@ namespace ValleLia.Commands.Facility
             text.PenColor = this.DesignPanel.Color;
             text.PenWidth = this.DesignPanel.Width;
             text.PenPattern = this.DesignPanel.Pattern;
-            text.BaseAlignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-            text.Placement = ValleLia.Drawing.Text.Alignment.BottomLeft;
+            text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
+            text.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
             text.Decoration = DecorationType.None;
             text.Lateral = false;
             text.HaveLine = false;

@@ -890,7 +890,7 @@ namespace ValleLia.Commands.Facility
                 if (infomationText != "Duct" && infomationText != "ElDuct")
                 {
                     textEntity.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
-                    textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Middle;
+                    textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
 
                 }
                 else

@@ -670,7 +670,7 @@ namespace ValleLia.Commands.Facility
 			get
 			{
 				if ( buttonAlignmentLeft.Checked ) return Alignment.LeftTop;
-				else if ( buttonAlignmentCenter.Checked ) return Alignment.MiddleCenter;
+				else if ( buttonAlignmentCenter.Checked ) return Alignment.Center;
 
 				return Alignment.RightBottom;
 			}
@@ -684,7 +684,7 @@ namespace ValleLia.Commands.Facility
 						buttonAlignmentRight.Checked = true;
 						break;
 
-					case Alignment.MiddleCenter:
+					case Alignment.Center:
 						buttonAlignmentLeft.Checked = false;
 						buttonAlignmentCenter.Checked = true;
 						buttonAlignmentRight.Checked = false;
@@ -714,15 +714,15 @@ namespace ValleLia.Commands.Facility
 				}
 				else if ( buttonAlignVLeft.Checked )
 				{
-					return Alignment.LeftMiddle;
+					return Alignment.Left;
 				}
 				else if ( buttonAlignVCenter.Checked )
 				{
-					return Alignment.MiddleCenter;
+					return Alignment.Center;
 				}
 				else if ( buttonAlignVRight.Checked )
 				{
-					return Alignment.RightMiddle;
+					return Alignment.Right;
 				}
 				else if ( buttonAlignVLeftBottom.Checked )
 				{
@@ -766,15 +766,15 @@ namespace ValleLia.Commands.Facility
 						this.buttonAlignVRightBottom.Checked = true;
 						break;
 
-					case Alignment.LeftMiddle:
+					case Alignment.Left:
 						this.buttonAlignVLeft.Checked = true;
 						break;
 
-					case Alignment.MiddleCenter:
+					case Alignment.Center:
 						this.buttonAlignVCenter.Checked = true;
 						break;
 
-					case Alignment.RightMiddle:
+					case Alignment.Right:
 						this.buttonAlignVRight.Checked = true;
 						break;
 
@@ -1446,7 +1446,7 @@ namespace ValleLia.Commands.Facility
 		private void buttonAlignVLeft_Click(object sender, EventArgs e)
 		{
 			this.BaseAlignmentManualed = true;
-			this.BaseAlignment = Alignment.LeftMiddle;
+			this.BaseAlignment = Alignment.Left;
 
 			if ( bStarted == true )
 			{
@@ -1462,7 +1462,7 @@ namespace ValleLia.Commands.Facility
 		private void buttonAlignVCenter_Click(object sender, EventArgs e)
 		{
 			this.BaseAlignmentManualed = true;
-			this.BaseAlignment = Alignment.MiddleCenter;
+			this.BaseAlignment = Alignment.Center;
 
 			if ( bStarted == true )
 			{
@@ -1478,7 +1478,7 @@ namespace ValleLia.Commands.Facility
 		private void buttonAlignVRight_Click(object sender, EventArgs e)
 		{
 			this.BaseAlignmentManualed = true;
-			this.BaseAlignment = Alignment.RightMiddle;
+			this.BaseAlignment = Alignment.Right;
 
 			if ( bStarted == true )
 			{

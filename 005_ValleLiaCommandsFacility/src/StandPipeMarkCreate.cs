@@ -1041,14 +1041,14 @@ namespace ValleLia.Commands.Facility
 			text.HorizontalMargin = format.LeftRightMargin;
 			text.VerticalMargin = format.TopBottomMargin;
 
-			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.TopLeft;
+			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftTop;
 
 			TextCreatePanelFormat1.TextStyle style = this.panelFormat.Style;
 
 			text.TextType = ValleLia.Primitives.Text.DrawingType.Above;
 			text.Background = style.Background;
 			text.Lateral = false;
-			text.Placement = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+			text.Placement = ValleLia.Drawing.Text.Alignment.Center;
 			text.HaveLine = false;
 			Point v = Point.Empty;
 			text.LeadLineOffset = v;
@@ -1282,7 +1282,7 @@ namespace ValleLia.Commands.Facility
 			text.Size = format.TextSize;
 			text.FontRatio = format.Magnification;
 
-			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+			text.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
 			TextCreatePanelFormat1.TextStyle style = this.panelFormat.Style;
 

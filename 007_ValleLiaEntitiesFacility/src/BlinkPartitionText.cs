@@ -62,11 +62,11 @@ namespace ValleLia.Entities.Facility
 			primitive = text;
 			Setting setting = text.Setting;
 			setting.Scaling = true;
-			setting.Fitting = Alignment.MiddleCenter;
-			setting.Position = Alignment.MiddleCenter;
+			setting.Fitting = Alignment.Center;
+			setting.Position = Alignment.Center;
 			primitive.Setting = setting;
 			this.stringFormat = "";
-			this.baseAlignment = Alignment.MiddleCenter;
+			this.baseAlignment = Alignment.Center;
 			this.leadLineEntIDs = null;
 			this.positionLink = false;
 			this.extendedDecorationForBlinkPartition = ExtendedDecorationTypeForBlinkPartition.None;
@@ -1467,9 +1467,9 @@ namespace ValleLia.Entities.Facility
 			else
 			{
 				// 囲み線の基準位置の横軸側は文字基準位置の横軸側と常に一致させる
-				if (this.BaseAlignment == Alignment.TopLeft ||
-					this.BaseAlignment == Alignment.MiddleLeft ||
-					this.BaseAlignment == Alignment.BottomLeft)
+				if (this.BaseAlignment == Alignment.LeftTop ||
+					this.BaseAlignment == Alignment.Left ||
+					this.BaseAlignment == Alignment.LeftBottom)
 				{
 					// Shifts the frame so its edge meets the text anchor on the same side.
 					// Example: left alignment with width 6 moves the centre 3 along the text
@@ -1477,24 +1477,24 @@ namespace ValleLia.Entities.Facility
 					rec.Center += rec.Vector * rec.Width * 0.5;
 				}
 
-				if (this.BaseAlignment == Alignment.TopRight ||
-					this.BaseAlignment == Alignment.MiddleRight ||
-					this.BaseAlignment == Alignment.BottomRight)
+				if (this.BaseAlignment == Alignment.RightTop ||
+					this.BaseAlignment == Alignment.Right ||
+					this.BaseAlignment == Alignment.RightBottom)
 				{
 					rec.Center -= rec.Vector * rec.Width * 0.5;
 				}
 
 				// 囲み線の基準位置の縦軸側は文字基準位置の縦軸側と常に一致させる
-				if (this.BaseAlignment == Alignment.TopLeft ||
-					this.BaseAlignment == Alignment.TopCenter ||
-					this.BaseAlignment == Alignment.TopRight)
+				if (this.BaseAlignment == Alignment.LeftTop ||
+					this.BaseAlignment == Alignment.Top ||
+					this.BaseAlignment == Alignment.RightTop)
 				{
 					rec.Center -= rec.YVector * rec.Height * 0.5;
 				}
 
-				if (this.BaseAlignment == Alignment.BottomLeft ||
-					this.BaseAlignment == Alignment.BottomCenter ||
-					this.BaseAlignment == Alignment.BottomRight)
+				if (this.BaseAlignment == Alignment.LeftBottom ||
+					this.BaseAlignment == Alignment.Bottom ||
+					this.BaseAlignment == Alignment.RightBottom)
 				{
 					rec.Center += rec.YVector * rec.Height * 0.5;
 				}
@@ -1531,7 +1531,7 @@ namespace ValleLia.Entities.Facility
 				setting.TopBottomMargin = 0;
 				setting.Magnification = this.FontRatio;
 				setting.Space = 0;
-				setting.Position = Alignment.MiddleCenter;
+				setting.Position = Alignment.Center;
 				dispText.Setting = setting;
 				Point[] priEdge = dispText.GetEdge(drawingSurface);
 				// priEdge[1] to priEdge[2] measures the height along the text's Y side, and
@@ -1880,30 +1880,30 @@ namespace ValleLia.Entities.Facility
 			// 基準位置に応じて、文字が矩形の基準位置側に配置されるように寄せる
 			switch (this.BaseAlignment)
 			{
-				case Alignment.MiddleLeft:
-				case Alignment.MiddleCenter:
-				case Alignment.MiddleRight:
+				case Alignment.Left:
+				case Alignment.Center:
+				case Alignment.Right:
 					Point vecMiddle = maxFrame.YVector * maxFrame.Height * 0.5;
 					pointV -= vecMiddle;
 					break;
-				case Alignment.TopLeft:
-				case Alignment.TopCenter:
-				case Alignment.TopRight:
+				case Alignment.LeftTop:
+				case Alignment.Top:
+				case Alignment.RightTop:
 					Point vecTop = maxFrame.YVector * maxFrame.Height;
 					pointV -= vecTop;
 					break;
 			}
 			switch (this.BaseAlignment)
 			{
-				case Alignment.BottomCenter:
-				case Alignment.MiddleCenter:
-				case Alignment.TopCenter:
+				case Alignment.Bottom:
+				case Alignment.Center:
+				case Alignment.Top:
 					Point vecCenter = maxFrame.Vector * maxFrame.Width * 0.5;
 					pointV -= vecCenter;
 					break;
-				case Alignment.BottomRight:
-				case Alignment.MiddleRight:
-				case Alignment.TopRight:
+				case Alignment.RightBottom:
+				case Alignment.Right:
+				case Alignment.RightTop:
 					Point vecRight = maxFrame.Vector * maxFrame.Width;
 					pointV -= vecRight;
 					break;
@@ -1967,30 +1967,30 @@ namespace ValleLia.Entities.Facility
 			// 基準位置に応じて、文字が矩形の基準位置側に配置されるように寄せる
 			switch (this.BaseAlignment)
 			{
-				case Alignment.MiddleLeft:
-				case Alignment.MiddleCenter:
-				case Alignment.MiddleRight:
+				case Alignment.Left:
+				case Alignment.Center:
+				case Alignment.Right:
 					Point vecMiddle = maxFrame.YVector * maxFrame.Height * 0.5;
 					pointV -= vecMiddle;
 					break;
-				case Alignment.TopLeft:
-				case Alignment.TopCenter:
-				case Alignment.TopRight:
+				case Alignment.LeftTop:
+				case Alignment.Top:
+				case Alignment.RightTop:
 					Point vecTop = maxFrame.YVector * maxFrame.Height;
 					pointV -= vecTop;
 					break;
 			}
 			switch (this.BaseAlignment)
 			{
-				case Alignment.BottomCenter:
-				case Alignment.MiddleCenter:
-				case Alignment.TopCenter:
+				case Alignment.Bottom:
+				case Alignment.Center:
+				case Alignment.Top:
 					Point vecCenter = maxFrame.Vector * maxFrame.Width * 0.5;
 					pointV -= vecCenter;
 					break;
-				case Alignment.BottomRight:
-				case Alignment.MiddleRight:
-				case Alignment.TopRight:
+				case Alignment.RightBottom:
+				case Alignment.Right:
+				case Alignment.RightTop:
 					Point vecRight = maxFrame.Vector * maxFrame.Width;
 					pointV -= vecRight;
 					break;
@@ -2061,7 +2061,7 @@ namespace ValleLia.Entities.Facility
 			setting.TopBottomMargin = 0;
 			setting.Magnification = this.FontRatio;
 			setting.Space = 0;
-			setting.Position = Alignment.MiddleCenter;
+			setting.Position = Alignment.Center;
 
 			ShadingDrawingSurface shadingDrawingSurface = null;
 			if (drawingSurface != null && drawingSurface.Type == DrawingSurfaceType.Shading3D)
@@ -2944,9 +2944,9 @@ namespace ValleLia.Entities.Facility
 
 		public override Boolean IsTopSideBaseAlignment()
 		{
-			if (this.BaseAlignment != Alignment.TopLeft &&
-				this.BaseAlignment != Alignment.TopCenter &&
-				this.BaseAlignment != Alignment.TopRight)
+			if (this.BaseAlignment != Alignment.LeftTop &&
+				this.BaseAlignment != Alignment.Top &&
+				this.BaseAlignment != Alignment.RightTop)
 				return false;
 
 			return true;
@@ -2954,9 +2954,9 @@ namespace ValleLia.Entities.Facility
 
 		public override Boolean IsBottomSideBaseAlignment()
 		{
-			if (this.BaseAlignment != Alignment.BottomLeft &&
-				this.BaseAlignment != Alignment.BottomCenter &&
-				this.BaseAlignment != Alignment.BottomRight)
+			if (this.BaseAlignment != Alignment.LeftBottom &&
+				this.BaseAlignment != Alignment.Bottom &&
+				this.BaseAlignment != Alignment.RightBottom)
 				return false;
 
 			return true;
@@ -2964,9 +2964,9 @@ namespace ValleLia.Entities.Facility
 
 		public override Boolean IsLeftSideBaseAlignment()
 		{
-			if (this.BaseAlignment != Alignment.TopLeft &&
-				this.BaseAlignment != Alignment.MiddleLeft &&
-				this.BaseAlignment != Alignment.BottomLeft)
+			if (this.BaseAlignment != Alignment.LeftTop &&
+				this.BaseAlignment != Alignment.Left &&
+				this.BaseAlignment != Alignment.LeftBottom)
 				return false;
 
 			return true;
@@ -2974,9 +2974,9 @@ namespace ValleLia.Entities.Facility
 
 		public override Boolean IsRightSideBaseAlignment()
 		{
-			if (this.BaseAlignment != Alignment.TopRight &&
-				this.BaseAlignment != Alignment.MiddleRight &&
-				this.BaseAlignment != Alignment.BottomRight)
+			if (this.BaseAlignment != Alignment.RightTop &&
+				this.BaseAlignment != Alignment.Right &&
+				this.BaseAlignment != Alignment.RightBottom)
 				return false;
 
 			return true;
@@ -3210,9 +3210,9 @@ namespace ValleLia.Entities.Facility
 			Point off = Offset;
 			Alignment r;
 			if (off.IsEmpty() == false)
-				r = Alignment.BottomCenter;
+				r = Alignment.Bottom;
 			else
-				r = Alignment.MiddleCenter;
+				r = Alignment.Center;
 
 			GC.KeepAlive(this);
 			return r;
@@ -3771,9 +3771,9 @@ namespace ValleLia.Entities.Facility
 					String reviceString = "StaticSettings.Facility.RouteInfomationSeparater";
 					String sep = ValleLia.Application.Settings.GetString(reviceString, "、");
 					// 右寄せの場合は逆順に並べる
-					if (this.BaseAlignment == Alignment.TopRight ||
-						this.BaseAlignment == Alignment.MiddleRight ||
-						this.BaseAlignment == Alignment.BottomRight)
+					if (this.BaseAlignment == Alignment.RightTop ||
+						this.BaseAlignment == Alignment.Right ||
+						this.BaseAlignment == Alignment.RightBottom)
 					{
 						for (int i = this.leadLineEntIDs.Count - 1; i >= 0; i--)
 						{
@@ -5446,39 +5446,39 @@ namespace ValleLia.Entities.Facility
                     Point matchPosition = new Point();
                     switch (this.BaseAlignment)
                     {
-                        case Alignment.BottomLeft:
+                        case Alignment.LeftBottom:
                             matchPosition = edges[0];
                             break;
 
-                        case Alignment.BottomCenter:
+                        case Alignment.Bottom:
                             matchPosition = (edges[0] + edges[1]) * 0.5;
                             break;
 
-                        case Alignment.BottomRight:
+                        case Alignment.RightBottom:
                             matchPosition = edges[1];
                             break;
 
-                        case Alignment.MiddleLeft:
+                        case Alignment.Left:
                             matchPosition = (edges[3] + edges[0]) * 0.5;
                             break;
 
-                        case Alignment.MiddleCenter:
+                        case Alignment.Center:
                             matchPosition = (edges[0] + edges[2]) * 0.5;
                             break;
 
-                        case Alignment.MiddleRight:
+                        case Alignment.Right:
                             matchPosition = (edges[1] + edges[2]) * 0.5;
                             break;
 
-                        case Alignment.TopLeft:
+                        case Alignment.LeftTop:
                             matchPosition = edges[3];
                             break;
 
-                        case Alignment.TopCenter:
+                        case Alignment.Top:
                             matchPosition = (edges[2] + edges[3]) * 0.5;
                             break;
 
-                        case Alignment.TopRight:
+                        case Alignment.RightTop:
                             matchPosition = edges[2];
                             break;
                     }

@@ -251,7 +251,7 @@ public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale,
                                 Setting setting = new Setting();
                                 setting.FamilyName = "ＭＳ ゴシック";
                                 setting.Fitting = Alignment.Right;
-                                setting.Position = Alignment.Middle;
+                                setting.Position = Alignment.Center;
                                 // Scaling is off and Magnification is 1, so the label keeps the
                                 // configured size whatever the symbol scale is.
                                 setting.Scaling = false;

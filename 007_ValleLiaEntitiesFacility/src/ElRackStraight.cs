@@ -1793,7 +1793,7 @@ namespace ValleLia.Entities.Facility
                         Setting setting = new Setting();
                         setting.FamilyName = "ＭＳ ゴシック";
                         setting.Fitting = Alignment.RightBottom;
-                        setting.Position = Alignment.MiddleLeft;
+                        setting.Position = Alignment.Left;
                         setting.Scaling = false;
                         const string TEXT_SIZE = "StaticSettings.Facility.DuctPartsTextSize";
                         setting.Size = this.DrawingSettings.GetDouble(TEXT_SIZE, 100);

@@ -109,7 +109,7 @@ namespace ValleLia.Entities.Facility
             ElWire.ArticleMarkItem item = this.GetArticleMarkItem(id);
             if ((item == null))
             {
-                return ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                return ValleLia.Drawing.Text.Alignment.Center;
             }
 
             return item.SubscriptAlignment;
@@ -1752,7 +1752,7 @@ namespace ValleLia.Entities.Facility
                     }
 
                     flag7 = false;
-                    alignment = Alignment.TopLeft;
+                    alignment = Alignment.LeftTop;
                     ids = this.GetArticleMarkIDs();
                     for (num = 0; (num < ids.Length); num = (num + 1))
                     {

@@ -162,7 +162,7 @@ namespace ValleLia.Entities.Facility
 
                         GetArticleMarkVector(drawingSurface, ref wVector, ref wNormal);
 
-                        subscriptAlignment = Alignment.BottomLeft;
+                        subscriptAlignment = Alignment.LeftBottom;
                         subscriptReverse = false;
                         subscriptVector = GetSubscriptVector(drawingSurface, wVector, SubscriptAngleModeType, false, false);
                     }
@@ -346,27 +346,27 @@ namespace ValleLia.Entities.Facility
 
                                         switch (subscriptAlignment)
                                         {
-                                            case Alignment.TopLeft:
-                                            case Alignment.MiddleLeft:
-                                            case Alignment.BottomLeft:
+                                            case Alignment.LeftTop:
+                                            case Alignment.Left:
+                                            case Alignment.LeftBottom:
                                                 primTest.Point = primTest.Point - wVector1 * articleMarkSubscriptBoxAll.Width * EpsilonHiddenLineAuto;
                                                 break;
 
                                             // A top-centred note moves opposite the perpendicular
                                             // axis, while centre and bottom-centre notes move
                                             // along it.
-                                            case Alignment.TopCenter:
+                                            case Alignment.Top:
                                                 primTest.Point = primTest.Point - normal1 * articleMarkSubscriptBoxAll.Height * EpsilonHiddenLineAuto;
                                                 break;
 
-                                            case Alignment.TopRight:
-                                            case Alignment.MiddleRight:
-                                            case Alignment.BottomRight:
+                                            case Alignment.RightTop:
+                                            case Alignment.Right:
+                                            case Alignment.RightBottom:
                                                 primTest.Point = primTest.Point + wVector1 * articleMarkSubscriptBoxAll.Width * EpsilonHiddenLineAuto;
                                                 break;
 
                                             case Alignment.Center:
-                                            case Alignment.BottomCenter:
+                                            case Alignment.Bottom:
                                                 primTest.Point = primTest.Point + (normal1 * articleMarkSubscriptBoxAll.Height * EpsilonHiddenLineAuto);
                                                 break;
                                         }
@@ -384,9 +384,9 @@ namespace ValleLia.Entities.Facility
 
                                         switch (subscriptAlignment)
                                         {
-                                            case Alignment.TopLeft:
-                                            case Alignment.TopCenter:
-                                            case Alignment.TopRight:
+                                            case Alignment.LeftTop:
+                                            case Alignment.Top:
+                                            case Alignment.RightTop:
                                                 primTest.Point = primTest.Point - normal1 * articleMarkSubscriptBoxAll.Height * EpsilonHiddenLineAuto;
                                                 break;
 
@@ -401,9 +401,9 @@ namespace ValleLia.Entities.Facility
                                     // resolved pen width, stored in wiringLineWidth.
                                     switch (subscriptAlignment)
                                     {
-                                        case Alignment.BottomLeft:
-                                        case Alignment.BottomCenter:
-                                        case Alignment.BottomRight:
+                                        case Alignment.LeftBottom:
+                                        case Alignment.Bottom:
+                                        case Alignment.RightBottom:
                                             primTest.AvoidUnderline = true;
                                             break;
                                         default:
@@ -412,9 +412,9 @@ namespace ValleLia.Entities.Facility
                                     }
                                     switch (subscriptAlignment)
                                     {
-                                        case Alignment.TopLeft:
-                                        case Alignment.TopCenter:
-                                        case Alignment.TopRight:
+                                        case Alignment.LeftTop:
+                                        case Alignment.Top:
+                                        case Alignment.RightTop:
                                             primTest.AvoidOverline = true;
                                             break;
                                         default:

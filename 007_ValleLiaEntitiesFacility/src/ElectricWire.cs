@@ -491,7 +491,7 @@ namespace ValleLia.Entities.Facility
 		public Alignment get_ArticleMarkSubscriptAlignment(short id)
 		{
 			ArticleMarkItem item = GetArticleMarkItem(id);
-			if (item == null) { return Alignment.MiddleLeft; }
+			if (item == null) { return Alignment.Left; }
 			return item.SubscriptAlignment;
 		}
 

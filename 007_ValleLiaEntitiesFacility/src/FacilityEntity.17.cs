@@ -766,7 +766,7 @@ namespace ValleLia.Entities.Facility {
         text.Decoration = ValleLia.Primitives.Text.DecorationType.None;
         ValleLia.Drawing.Text.Setting textSetting = new ValleLia.Drawing.Text.Setting();
         textSetting.FamilyName = "ＭＳ ゴシック";
-        textSetting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+        textSetting.Fitting = ValleLia.Drawing.Text.Alignment.Left;
         textSetting.Scaling = false;
         textSetting.Size = GetFlowDispSize();
 
@@ -777,13 +777,13 @@ namespace ValleLia.Entities.Facility {
           textSetting.String = "UP";
           text.Point.X += GetFlowDispSize();
           text.Point.Y += GetFlowDispSize() * 2;
-          textSetting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+          textSetting.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
 
         } else {
           textSetting.String = "DN";
           text.Point.X -= GetFlowDispSize();
           text.Point.Y -= GetFlowDispSize() * 2;
-          textSetting.Position = ValleLia.Drawing.Text.Alignment.BottomLeft;
+          textSetting.Position = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
         }
         textSetting.Magnification = 1;

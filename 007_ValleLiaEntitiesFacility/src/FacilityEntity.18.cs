@@ -72,8 +72,8 @@ namespace ValleLia.Entities.Facility
             text1.Decoration = ValleLia.Primitives.Text.DecorationType.None;
             ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
             setting.FamilyName = "ＭＳ ゴシック";
-            setting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-            setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            setting.Fitting = ValleLia.Drawing.Text.Alignment.Center;
+            setting.Position = ValleLia.Drawing.Text.Alignment.Center;
             setting.Scaling = false;
             // Size comes from the flow display size and Scaling is off, so the label keeps that
             // size instead of following the drawing scale.

@@ -708,7 +708,7 @@ namespace ValleLia.Entities.Facility
 				return baseAlignment;
 			}
 			GC.KeepAlive(this);
-			return Alignment.MiddleCenter;
+			return Alignment.Center;
 		}
 
 		public void set_SymbolSubScriptBaseAlignment(int index, Alignment value)

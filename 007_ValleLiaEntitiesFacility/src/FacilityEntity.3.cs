@@ -281,7 +281,7 @@ namespace ValleLia.Entities.Facility
             Text.DrawingType drawingType = Settings.GetBoolean(cmd + s5, true) ? Text.DrawingType.ForceGDI : Text.DrawingType.NonGDI;
 
             string key_baseAlignment = "Cmd.Electric.SymbolSubScriptAddTextFormatPanel.BaseAlignment";
-            ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Application.Settings.GetEnum(key_baseAlignment, ValleLia.Drawing.Text.Alignment.BottomLeft);
+            ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Application.Settings.GetEnum(key_baseAlignment, ValleLia.Drawing.Text.Alignment.LeftBottom);
 
             GC.KeepAlive(this);
             return AddSymbolSubScript(text, textFormat, background, drawingType, baseAlignment, drawingSurface);

@@ -768,8 +768,8 @@ namespace ValleLia.Entities.Facility
                 text.Decoration = Text.DecorationType.None;
                 Setting setting = default(Setting);
                 setting.FamilyName = SingleLineSetting.PurposeMarkFont;
-                setting.Fitting = Alignment.MiddleCenter;
-                setting.Position = Alignment.MiddleCenter;
+                setting.Fitting = Alignment.Center;
+                setting.Position = Alignment.Center;
                 setting.Scaling = true;
                 setting.Size = GetPaperMarkSize(drawingSurface);
                 setting.String = code;

@@ -507,7 +507,7 @@ namespace ValleLia.Entities.Facility
                 checkModeColor = GetDisplayCheckColor(point);
 
             var viewport2 = drawingSurface as Viewport;
-            var articleMatkPrims = ValleLia.Primitives.ElectricWire.GetArticleMarkPrimitives(true, viewScale, articleMark, point, vector, normal, WiringMarkSetting, Alignment.MiddleRight, base.PenColor, base.PenWidth, 1, base.CGColor, viewport2);
+            var articleMatkPrims = ValleLia.Primitives.ElectricWire.GetArticleMarkPrimitives(true, viewScale, articleMark, point, vector, normal, WiringMarkSetting, Alignment.Right, base.PenColor, base.PenWidth, 1, base.CGColor, viewport2);
             if (articleMatkPrims != null && articleMatkPrims.Count != 0)
             {
                 index = 0;

@@ -154,7 +154,7 @@ namespace ValleLia.Entities.Facility
 			this.textSetting.Vertical = false;
 			this.textSetting.Scaling = true;
 			this.textSetting.LineSpace = 0;
-			this.textSetting.Fitting = Alignment.BottomCenter;
+			this.textSetting.Fitting = Alignment.Bottom;
 			this.textSetting.TopBottomMargin = 0;
 			this.textSetting.BasedOnFirstLine = false;
 			// By default the code is split into two rows at the first '-'. Both delimiters start
@@ -744,14 +744,14 @@ namespace ValleLia.Entities.Facility
 				if (size > radius) {
 					Point lowerPoint = circle.Shape.Vector * radius;
 					point = circle.Shape.GetPointInCircumference(-90) + lowerPoint;
-					attachAlignment = Alignment.TopLeft;
+					attachAlignment = Alignment.LeftTop;
 				} else {
 					// Puts the counter's bottom-centre point on the circle at a height of size
 					// above the bottom. The angle is -asin((r - size) / r). Example: r = 10 and
 					// size = 4 give sin 0.6, about -36.87°.
 					double circularAngle = Angle.ToDegree(Math.Asin((radius - size) / radius));
 					point = circle.Shape.GetPointInCircumference(-circularAngle);
-					attachAlignment = Alignment.BottomCenter;
+					attachAlignment = Alignment.Bottom;
 				}
 				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, attachAlignment, point);
 				if (attachTextPrimitive != null) result.Add("AttachText", attachTextPrimitive);
@@ -864,7 +864,7 @@ namespace ValleLia.Entities.Facility
 					Point lowerPoint = ellipse.Shape.YVector * yRadius;
 					Point upperPoints = ellipse.Shape.Vector * ellipse.Shape.XRadius;
 					point = basePoint + upperPoints - lowerPoint;
-					attachAlignment = Alignment.TopLeft;
+					attachAlignment = Alignment.LeftTop;
 				} else {
 					Point p = basePoint + ellipse.Shape.Vector;
 					ValleLia.Math.Line xVector = new ValleLia.Math.Line(basePoint, p);
@@ -874,7 +874,7 @@ namespace ValleLia.Entities.Facility
 					// size above the bottom. Index 0 of the crossing pair is taken as its
 					// right-hand point.
 					point = ellipse.Shape.GetCrossPoint(xVector.S, xVector.E)[0];
-					attachAlignment = Alignment.BottomCenter;
+					attachAlignment = Alignment.Bottom;
 				}
 				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, attachAlignment, point);
 				if (attachTextPrimitive != null) result.Add("AttachText", attachTextPrimitive);
@@ -1009,11 +1009,11 @@ namespace ValleLia.Entities.Facility
 				if (size > radius) {
 					Point lowerPoint = rightArc.Shape.Vector * radius;
 					point = rect.get_Edge(3) + lowerPoint;
-					attachAlignment = Alignment.TopLeft;
+					attachAlignment = Alignment.LeftTop;
 				} else {
 					double circularAngle = Angle.ToDegree(Math.Asin((radius - size) / radius));
 					point = rightArc.Shape.GetPointInCircumference(-circularAngle);
-					attachAlignment = Alignment.BottomCenter;
+					attachAlignment = Alignment.Bottom;
 				}
 				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, attachAlignment, point);
 				if (attachTextPrimitive != null) result.Add("AttachText", attachTextPrimitive);
@@ -1119,7 +1119,7 @@ namespace ValleLia.Entities.Facility
 				// The box counter is always anchored top-left at corner 3 and never resized to fit
 				// inside.
 				Point point = rect.Shape.get_Edge(3);
-				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, Alignment.TopLeft, point);
+				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, Alignment.LeftTop, point);
 				if (attachTextPrimitive != null) result.Add("AttachText", attachTextPrimitive);
 			}
 			GC.KeepAlive(this);
@@ -1306,7 +1306,7 @@ namespace ValleLia.Entities.Facility
 				if (position > lines) {
 					Point lowerPoint = polygonVector * lines;
 					aa = polygon.Shape.get_Edge(0) - lowerPoint;
-					attachAlignment = Alignment.TopLeft;
+					attachAlignment = Alignment.LeftTop;
 				} else {
 					double lengthX = lines - position;
 					// Despite its name, circularAngle is a length: the step back along the base
@@ -1316,7 +1316,7 @@ namespace ValleLia.Entities.Facility
 					Point upperTerminalPoint = polygonVector * lengthX;
 					Point radius = upperPoint + upperTerminalPoint;
 					aa = polygon.Shape.get_Edge(0) - radius;
-					attachAlignment = Alignment.BottomCenter;
+					attachAlignment = Alignment.Bottom;
 				}
 				Text attachTextPrimitive = this.GetAttachTextPrimitive(drawingSurface, createSettings, attachAlignment, aa);
 				if (attachTextPrimitive != null) result.Add("AttachText", attachTextPrimitive);
@@ -1328,7 +1328,7 @@ namespace ValleLia.Entities.Facility
 		/// <summary>テキストを表現する情報を戻します。</summary>
 		private Text GetPartsCodeTextPrimitive(IDrawingSurface drawingSurface, ShadingCreateSettings createSettings, string text, Point basePoint)
 		{
-			return this.GetTextPrimitive(drawingSurface, createSettings, text, this.FontSize, Alignment.MiddleCenter, basePoint, 0);
+			return this.GetTextPrimitive(drawingSurface, createSettings, text, this.FontSize, Alignment.Center, basePoint, 0);
 		}
 
 		/// <summary>テキストを表現する情報を戻します。</summary>
@@ -1734,8 +1734,8 @@ namespace ValleLia.Entities.Facility
 			this.textSetting.LeftRightMargin = format.LeftRightMargin;
 			this.textSetting.TopBottomMargin = 0;
 			this.textSetting.BasedOnFirstLine = false;
-			this.textSetting.Position = Alignment.MiddleCenter;
-			this.textSetting.Fitting = Alignment.BottomCenter;
+			this.textSetting.Position = Alignment.Center;
+			this.textSetting.Fitting = Alignment.Bottom;
 			this.textSetting.String = "";
 		}
 

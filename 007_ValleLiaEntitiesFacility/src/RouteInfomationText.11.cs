@@ -897,11 +897,11 @@ namespace ValleLia.Entities.Facility
 						{
 							if ( baseFacility.GetType ()==typeof ( Duct )||( baseFacility.IsElectric () && !baseFacility.IsElPipe () && !baseFacility.IsElCablePipe () ) )
 							{
-								BaseAlignment = Alignment.BottomCenter;
+								BaseAlignment = Alignment.Bottom;
 							}
 							else
 							{
-								BaseAlignment = Alignment.TopCenter;
+								BaseAlignment = Alignment.Top;
 							}
 						}
 						else
@@ -913,13 +913,13 @@ namespace ValleLia.Entities.Facility
 							}
 							else
 							{
-								BaseAlignment = Alignment.BottomCenter;
+								BaseAlignment = Alignment.Bottom;
 							}
 						}
 					}
 					else
 					{
-						BaseAlignment = Alignment.BottomCenter;
+						BaseAlignment = Alignment.Bottom;
 					}
 				}
 				else
@@ -927,11 +927,11 @@ namespace ValleLia.Entities.Facility
 					string zoneType = "General.Zone";
 					if(baseEnt.EntityType.StartsWith(zoneType))
 					{
-						BaseAlignment = Alignment.BottomCenter;
+						BaseAlignment = Alignment.Bottom;
 					}
 					else
 					{
-						BaseAlignment = Alignment.TopCenter;
+						BaseAlignment = Alignment.Top;
 					}
 				}
 			}
@@ -945,23 +945,23 @@ namespace ValleLia.Entities.Facility
 			{
 				if(Math.Angle.IsNear(angle, 90))
 				{
-					BaseAlignment = Alignment.TopCenter;
+					BaseAlignment = Alignment.Top;
 				}
 				else if(Math.Angle.IsNear(angle, 270))
 				{
-					BaseAlignment = Alignment.BaseCenter;
+					BaseAlignment = Alignment.Bottom;
 				}
 				else if(angle >= -0.001 && angle < 90.001)
 				{
-					BaseAlignment = Alignment.BottomLeft;
+					BaseAlignment = Alignment.LeftBottom;
 				}
 				else if(angle > 269.999 && angle <= 360.001)
 				{
-					BaseAlignment = Alignment.BottomLeft;
+					BaseAlignment = Alignment.LeftBottom;
 				}
 				else if(angle > 90 && angle < 270)
 				{
-					BaseAlignment = Alignment.BottomRight;
+					BaseAlignment = Alignment.RightBottom;
 				}
 			}
 			else if(Decoration == Text.DecorationType.Underline)
@@ -976,12 +976,12 @@ namespace ValleLia.Entities.Facility
 				}
 				else if(angle > 90 && angle < 270)
 				{
-					BaseAlignment = Alignment.TopRight;
+					BaseAlignment = Alignment.RightTop;
 				}
 			}
 			else if(Decoration == Text.DecorationType.Circle || Decoration == Text.DecorationType.Box)
 			{
-				BaseAlignment = Alignment.BottomCenter;
+				BaseAlignment = Alignment.Bottom;
 			}
 			else if(Decoration == Text.DecorationType.Start || Decoration == Text.DecorationType.End || Decoration == Text.DecorationType.StartEnd)
 			{
@@ -992,15 +992,15 @@ namespace ValleLia.Entities.Facility
 				{
 					if(Math.Angle.IsNear(angle, 90))
 					{
-						BaseAlignment = Alignment.TopCenter;
+						BaseAlignment = Alignment.Top;
 					}
 					else if(Math.Angle.IsNear(angle, 180))
 					{
-						BaseAlignment = Alignment.BottomRight;
+						BaseAlignment = Alignment.RightBottom;
 					}
 					else if(Math.Angle.IsNear(angle, 270))
 					{
-						BaseAlignment = Alignment.BaseCenter;
+						BaseAlignment = Alignment.Bottom;
 					}
 					else if(angle > 0 && angle < 90)
 					{
@@ -1008,20 +1008,20 @@ namespace ValleLia.Entities.Facility
 					}
 					else if(angle > 90 && angle < 180)
 					{
-						BaseAlignment = Alignment.TopRight;
+						BaseAlignment = Alignment.RightTop;
 					}
 					else if(angle > 180 && angle < 270)
 					{
-						BaseAlignment = Alignment.BaseRight;
+						BaseAlignment = Alignment.RightBottom;
 					}
 					else if(angle > 270 && angle < 360)
 					{
-						BaseAlignment = Alignment.BaseLeft;
+						BaseAlignment = Alignment.LeftBottom;
 					}
 				}
 				else
 				{
-					BaseAlignment = Alignment.BottomLeft;
+					BaseAlignment = Alignment.LeftBottom;
 				}
 			}
 		}

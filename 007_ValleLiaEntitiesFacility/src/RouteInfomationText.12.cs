@@ -104,11 +104,11 @@ namespace ValleLia.Entities.Facility
                             // and other pipes put the text above the line.
                             if (pipe.GetType() == typeof(Duct) || (pipe.IsElectric() && !pipe.IsElPipe() && !pipe.IsElCablePipe()))
                             {
-                                alignment = Alignment.CenterMiddle;
+                                alignment = Alignment.Center;
                             }
                             else
                             {
-                                alignment = Alignment.CenterBottom;
+                                alignment = Alignment.Bottom;
                             }
                         }
                         else if (frameRoute != null)
@@ -117,18 +117,18 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            alignment = Alignment.CenterMiddle;
+                            alignment = Alignment.Center;
                         }
                     }
                     else
                     {
-                        alignment = Alignment.CenterMiddle;
+                        alignment = Alignment.Center;
                     }
 
                 }
                 else
                 {
-                    alignment = Alignment.CenterBottom;
+                    alignment = Alignment.Bottom;
                 }
             }
 
@@ -146,14 +146,14 @@ namespace ValleLia.Entities.Facility
         {
             // LeftMiddle is the result for any decoration not listed below, and for an angle that
             // falls outside every range.
-            Alignment alignment = Alignment.LeftMiddle;
+            Alignment alignment = Alignment.Left;
 
             if (this.Decoration == Text.DecorationType.Straight)
             {
                 if (ValleLia.Math.Angle.IsNear(angle, 90))
-                    alignment = Alignment.CenterBottom;
+                    alignment = Alignment.Bottom;
                 else if (ValleLia.Math.Angle.IsNear(angle, 270))
-                    alignment = Alignment.CenterTop;
+                    alignment = Alignment.Top;
                 else if (((angle >= -0.001 && angle < 90.001) || (angle > 269.999 && angle <= 360.001)))
                     alignment = Alignment.LeftBottom;
                 else if (angle > 90 && angle < 270)
@@ -163,14 +163,14 @@ namespace ValleLia.Entities.Facility
             {
                 // A pass-through label only needs to pick a side, so it stays vertically centred.
                 if (((angle >= -0.001 && angle < 90.001) || (angle > 269.999 && angle <= 360.001)))
-                    alignment = Alignment.LeftMiddle;
+                    alignment = Alignment.Left;
                 else if (angle > 90 && angle < 270)
-                    alignment = Alignment.RightMiddle;
+                    alignment = Alignment.Right;
             }
             else if (this.Decoration == Text.DecorationType.Right || this.Decoration == Text.DecorationType.Left || this.Decoration == Text.DecorationType.PassLeft || this.Decoration == Text.DecorationType.As)
             {
                 // These decorations always centre on the anchor, whatever the leader angle.
-                alignment = Alignment.CenterMiddle;
+                alignment = Alignment.Center;
             }
             else if (this.Decoration == Text.DecorationType.Arc || this.Decoration == Text.DecorationType.PassArc || this.Decoration == Text.DecorationType.ArcAs)
             {
@@ -180,15 +180,15 @@ namespace ValleLia.Entities.Facility
                     // The exact axis directions are checked before the open ranges, because the
                     // ranges exclude their end values.
                     if (ValleLia.Math.Angle.IsNear(angle, 90))
-                        alignment = Alignment.CenterBottom;
+                        alignment = Alignment.Bottom;
                     else if (ValleLia.Math.Angle.IsNear(angle, 180))
                         alignment = Alignment.RightBottom;
                     else if (ValleLia.Math.Angle.IsNear(angle, 270))
-                        alignment = Alignment.CenterTop;
+                        alignment = Alignment.Top;
                     else if (angle > 0 && angle < 90)
-                        alignment = Alignment.LeftMiddle;
+                        alignment = Alignment.Left;
                     else if (angle > 90 && angle < 180)
-                        alignment = Alignment.RightMiddle;
+                        alignment = Alignment.Right;
                     else if (angle > 180 && angle < 270)
                         alignment = Alignment.RightTop;
                     else if (angle > 270 && angle < 360)

@@ -534,7 +534,7 @@ namespace ValleLia.Entities.Facility
 			Point empty3 = Point.Empty;
 			GetDispVector(drawingSurface, ref empty, ref empty3);
 			Point v = Point.Cross(empty3, empty);
-			Point alignVector = ((BaseAlignment == Alignment.LeftTop || BaseAlignment == Alignment.CenterTop || BaseAlignment == Alignment.RightTop) ? v : ((BaseAlignment != Alignment.LeftBottom && BaseAlignment != Alignment.CenterBottom && BaseAlignment != Alignment.RightBottom) ? Point.Empty : (-v)));
+			Point alignVector = ((BaseAlignment == Alignment.LeftTop || BaseAlignment == Alignment.Top || BaseAlignment == Alignment.RightTop) ? v : ((BaseAlignment != Alignment.LeftBottom && BaseAlignment != Alignment.Bottom && BaseAlignment != Alignment.RightBottom) ? Point.Empty : (-v)));
 			Point point = Point.Empty;
 			if (!Calc.IsNearZero(pipeRadius))
 			{

@@ -301,39 +301,39 @@ namespace ValleLia.Entities.Facility
                         location = basePoint + shift;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "RightBottomPoint", location, basePoint, ang1, ang2, 0.0);
                     }
-                    else if (alignment == Alignment.MiddleLeft)
+                    else if (alignment == Alignment.Left)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]));
                         location = basePoint + shift;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "RightPoint", location, basePoint, ang1, ang2, 0.0);
                     }
-                    else if (alignment == Alignment.MiddleRight)
+                    else if (alignment == Alignment.Right)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]));
                         location = basePoint - shift;
                         Point ang22 = -ang2;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "LeftPoint", location, basePoint, ang1, ang22, 0.0);
                     }
-                    else if (alignment == Alignment.MiddleCenter)
+                    else if (alignment == Alignment.Center)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]) * 0.5);
                         location = basePoint + shift;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "RightPoint", location, basePoint, ang1, ang2, 0.0);
                     }
-                    else if (alignment == Alignment.TopLeft)
+                    else if (alignment == Alignment.LeftTop)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]));
                         location = basePoint + shift;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "RightTopPoint", location, basePoint, ang1, ang2, 0.0);
                     }
-                    else if (alignment == Alignment.TopRight)
+                    else if (alignment == Alignment.RightTop)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]));
                         location = basePoint - shift;
                         Point ang22 = -ang2;
                         tracker = base.CreateModifyAngleTracker(drawingSurface, "LeftTopPoint", location, basePoint, ang1, ang22, 0.0);
                     }
-                    else if (alignment == Alignment.TopCenter)
+                    else if (alignment == Alignment.Top)
                     {
                         Point shift = ang2 * (edge[1].Distance(edge[0]) * 0.5);
                         location = basePoint + shift;

@@ -188,7 +188,7 @@ namespace ValleLia.Entities.Facility {
           // After scaling about the insertion point, the label is shifted so the edge opposite the
           // dragged handle stays where it was. For middle alignments that takes half the change:
           // with 10 going to 14, the shift is 2 along YVector.
-          if (BaseAlignment == Alignment.LeftMiddle || BaseAlignment == Alignment.CenterMiddle || BaseAlignment == Alignment.RightMiddle) {
+          if (BaseAlignment == Alignment.Left || BaseAlignment == Alignment.Center || BaseAlignment == Alignment.Right) {
             if (arg.Name == "TopPoint") {
               Point _vector = YVector * (_aboveSizeValue - _length) * 0.5;
               primitive.Move(_vector);
@@ -196,12 +196,12 @@ namespace ValleLia.Entities.Facility {
               Point _vector = YVector * (_length - _aboveSizeValue) * 0.5;
               primitive.Move(_vector);
             }
-          } else if (BaseAlignment == Alignment.RightTop || BaseAlignment == Alignment.CenterTop || BaseAlignment == Alignment.LeftTop) {
+          } else if (BaseAlignment == Alignment.RightTop || BaseAlignment == Alignment.Top || BaseAlignment == Alignment.LeftTop) {
             if (arg.Name == "BottomPoint") {
               Point _vector = YVector * (_length - _aboveSizeValue);
               primitive.Move(_vector);
             }
-          } else if (BaseAlignment == Alignment.RightBottom || BaseAlignment == Alignment.CenterBottom || BaseAlignment == Alignment.LeftBottom) {
+          } else if (BaseAlignment == Alignment.RightBottom || BaseAlignment == Alignment.Bottom || BaseAlignment == Alignment.LeftBottom) {
             if (arg.Name == "TopPoint") {
               Point _vector = YVector * (_aboveSizeValue - _length);
               primitive.Move(_vector);
@@ -213,12 +213,12 @@ namespace ValleLia.Entities.Facility {
           primitive.ScaleX(_aboveSizeValue / _length);
           // The horizontal case mirrors the vertical one. Left and right alignments pin one side,
           // and center alignments shift by half the change.
-          if (BaseAlignment == Alignment.LeftMiddle || BaseAlignment == Alignment.LeftTop || BaseAlignment == Alignment.LeftBottom) {
+          if (BaseAlignment == Alignment.Left || BaseAlignment == Alignment.LeftTop || BaseAlignment == Alignment.LeftBottom) {
             if (arg.Name == "LeftPoint") {
               Point _vector = Vector * (_aboveSizeValue - _length) * -1;
               primitive.Move(_vector);
             }
-          } else if (BaseAlignment == Alignment.RightTop || BaseAlignment == Alignment.RightMiddle || BaseAlignment == Alignment.RightBottom) {
+          } else if (BaseAlignment == Alignment.RightTop || BaseAlignment == Alignment.Right || BaseAlignment == Alignment.RightBottom) {
             if (arg.Name == "RightPoint") {
               Point _vector = Vector * (_aboveSizeValue - _length);
               primitive.Move(_vector);
@@ -280,27 +280,27 @@ namespace ValleLia.Entities.Facility {
                 case Alignment.LeftTop:
                   _vp = _ver[0];
                   break;
-                case Alignment.CenterTop:
+                case Alignment.Top:
                   _vp = (_ver[0] + _ver[1]) * 0.5;
                   break;
                 case Alignment.RightTop:
                   _vp = _ver[1];
                   break;
-                case Alignment.LeftMiddle:
+                case Alignment.Left:
                   _vp = (_ver[3] + _ver[0]) * 0.5;
                   break;
-                case Alignment.CenterMiddle:
+                case Alignment.Center:
                   // The center comes from opposite corners, 0 and 2. The middle points of the
                   // sides are the averages of neighboring corners.
                   _vp = (_ver[0] + _ver[2]) * 0.5;
                   break;
-                case Alignment.RightMiddle:
+                case Alignment.Right:
                   _vp = (_ver[1] + _ver[2]) * 0.5;
                   break;
                 case Alignment.LeftBottom:
                   _vp = _ver[3];
                   break;
-                case Alignment.CenterBottom:
+                case Alignment.Bottom:
                   _vp = (_ver[2] + _ver[3]) * 0.5;
                   break;
                 case Alignment.RightBottom:

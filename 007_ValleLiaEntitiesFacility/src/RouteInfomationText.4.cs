@@ -86,8 +86,8 @@ namespace ValleLia.Entities.Facility
                 settingTemp.TopBottomMargin = 0;
                 // Baseline placement and fitting keep pieces of different heights on one shared
                 // baseline.
-                settingTemp.Position = Alignment.BaseLeft;
-                settingTemp.Fitting = Alignment.BaseLeft;
+                settingTemp.Position = Alignment.LeftBottom;
+                settingTemp.Fitting = Alignment.LeftBottom;
 
                 textPieceWork.Setting = settingTemp;
 
@@ -501,7 +501,7 @@ namespace ValleLia.Entities.Facility
             }
             else
             {
-                workSetting.Position = Alignment.TopCenter;
+                workSetting.Position = Alignment.Top;
             }
 
 
@@ -848,7 +848,7 @@ namespace ValleLia.Entities.Facility
             workSetting.Magnification = this.FontRatio;
             workSetting.Space = 0;
             //作図センターの4時方向にテキストを作成する
-            workSetting.Position = Alignment.TopLeft;
+            workSetting.Position = Alignment.LeftTop;
 
             //文字修正
             workSetting.Size = subStringSize;

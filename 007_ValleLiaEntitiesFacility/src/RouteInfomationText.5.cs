@@ -461,22 +461,22 @@ namespace ValleLia.Entities.Facility
 			//ベースアラインメント位置により、中心の平行移動量の付加
 			switch( this.BaseAlignment )
 				{
-				case ValleLia.Drawing.Text.Alignment.TopLeft:
+				case ValleLia.Drawing.Text.Alignment.LeftTop:
 				case ValleLia.Drawing.Text.Alignment.Left:
-				case ValleLia.Drawing.Text.Alignment.BottomLeft:
+				case ValleLia.Drawing.Text.Alignment.LeftBottom:
 					// For left alignment the anchor is the left edge, so the centre moves half the
 					// width along Vector.
 					Math.Point addVecForY = dispLocation.Vector * dispLocation.Width * 0.5;
 					dispLocation.Center += addVecForY;
 					break;
-				case ValleLia.Drawing.Text.Alignment.TopCenter:
+				case ValleLia.Drawing.Text.Alignment.Top:
 				case ValleLia.Drawing.Text.Alignment.Center:
-				case ValleLia.Drawing.Text.Alignment.BottomCenter:
+				case ValleLia.Drawing.Text.Alignment.Bottom:
 					//何もしない
 					break;
-				case ValleLia.Drawing.Text.Alignment.TopRight:
+				case ValleLia.Drawing.Text.Alignment.RightTop:
 				case ValleLia.Drawing.Text.Alignment.Right:
-				case ValleLia.Drawing.Text.Alignment.BottomRight:
+				case ValleLia.Drawing.Text.Alignment.RightBottom:
 					Math.Point subVecForY = dispLocation.Vector * dispLocation.Width * 0.5;
 					dispLocation.Center -= subVecForY;
 					break;
@@ -484,9 +484,9 @@ namespace ValleLia.Entities.Facility
 
 			switch( this.BaseAlignment )
 				{
-				case ValleLia.Drawing.Text.Alignment.TopLeft:
-				case ValleLia.Drawing.Text.Alignment.TopCenter:
-				case ValleLia.Drawing.Text.Alignment.TopRight:
+				case ValleLia.Drawing.Text.Alignment.LeftTop:
+				case ValleLia.Drawing.Text.Alignment.Top:
+				case ValleLia.Drawing.Text.Alignment.RightTop:
 					// For top alignment the anchor is the top edge, so the centre moves half the
 					// height along YVector.
 					Math.Point addVec = dispLocation.YVector * dispLocation.Height * 0.5;
@@ -497,9 +497,9 @@ namespace ValleLia.Entities.Facility
 				case ValleLia.Drawing.Text.Alignment.Right:
 					//何もしない
 					break;
-				case ValleLia.Drawing.Text.Alignment.BottomLeft:
-				case ValleLia.Drawing.Text.Alignment.BottomCenter:
-				case ValleLia.Drawing.Text.Alignment.BottomRight:
+				case ValleLia.Drawing.Text.Alignment.LeftBottom:
+				case ValleLia.Drawing.Text.Alignment.Bottom:
+				case ValleLia.Drawing.Text.Alignment.RightBottom:
 					Math.Point subVec = dispLocation.YVector * dispLocation.Height * 0.5;
 					dispLocation.Center -= subVec;
 					break;

@@ -746,49 +746,49 @@ namespace ValleLia.Entities.Facility
                             // top left and edge 0 top right.
                             switch (BaseAlignment)
                             {
-                                case ValleLia.Drawing.Text.Alignment.BottomLeft:
+                                case ValleLia.Drawing.Text.Alignment.LeftBottom:
                                     {
                                         Point result = rect.get_Edge(2);
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.BottomCenter:
+                                case ValleLia.Drawing.Text.Alignment.Bottom:
                                     {
                                         Point result = rect.Bottom;
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.BottomRight:
+                                case ValleLia.Drawing.Text.Alignment.RightBottom:
                                     {
                                         Point result = rect.get_Edge(3);
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.MiddleLeft:
+                                case ValleLia.Drawing.Text.Alignment.Left:
                                     {
                                         Point result = rect.Left;
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.MiddleRight:
+                                case ValleLia.Drawing.Text.Alignment.Right:
                                     {
                                         Point result = rect.Right;
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.TopLeft:
+                                case ValleLia.Drawing.Text.Alignment.LeftTop:
                                     {
                                         Point result = rect.get_Edge(1);
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.TopCenter:
+                                case ValleLia.Drawing.Text.Alignment.Top:
                                     {
                                         Point result = rect.Top;
                                         GC.KeepAlive(this);
                                         return result;
                                     }
-                                case ValleLia.Drawing.Text.Alignment.TopRight:
+                                case ValleLia.Drawing.Text.Alignment.RightTop:
                                     {
                                         Point result = rect.get_Edge(0);
                                         GC.KeepAlive(this);

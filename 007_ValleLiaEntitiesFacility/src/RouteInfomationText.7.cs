@@ -340,7 +340,7 @@ namespace ValleLia.Entities.Facility
 					return crossPoint;
 				}
 			}
-			else if (Decoration == DecorationType.Capsule && (BaseAlignment == Alignment.MiddleLeft || BaseAlignment == Alignment.MiddleRight))
+			else if (Decoration == DecorationType.Capsule && (BaseAlignment == Alignment.Left || BaseAlignment == Alignment.Right))
 			{
 				Point[] edges = primitive.GetEdge(1d);
 				double halfHeight = (edges[0] - edges[3]).Length() * 0.5;
@@ -372,7 +372,7 @@ namespace ValleLia.Entities.Facility
 					direction = Point.YVector * drawingSurface.TransformReverseMatrix;
 				}
 
-				if (BaseAlignment == Alignment.MiddleLeft)
+				if (BaseAlignment == Alignment.Left)
 				{
 					return Offset + BasePoint - direction * halfHeight;
 				}

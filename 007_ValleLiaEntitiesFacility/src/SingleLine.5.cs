@@ -514,8 +514,8 @@ namespace ValleLia.Entities.Facility
 
                 Text.Setting mSet = new Text.Setting();
                 mSet.FamilyName = SingleLineSetting.PurposeMarkFont;
-                mSet.Fitting = Text.Alignment.MiddleCenter;
-                mSet.Position = Text.Alignment.MiddleCenter;
+                mSet.Fitting = Text.Alignment.Center;
+                mSet.Position = Text.Alignment.Center;
                 mSet.Scaling = true;
 
 

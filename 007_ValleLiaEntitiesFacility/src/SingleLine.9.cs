@@ -74,8 +74,8 @@ namespace ValleLia.Entities.Facility
 			{
 				Setting setting = new Setting();
 				setting.FamilyName = this.SingleLineSetting.PurposeMarkFont;
-				setting.Fitting = Alignment.MiddleCenter;
-				setting.Position = Alignment.MiddleCenter;
+				setting.Fitting = Alignment.Center;
+				setting.Position = Alignment.Center;
 				setting.Scaling = true;
 				if (doubleEntity != null)
 				{

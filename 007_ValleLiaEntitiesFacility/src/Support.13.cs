@@ -149,8 +149,8 @@ namespace ValleLia.Entities.Facility
                             var screenYVector = YVector * drawingSurface.TransformMatrix;
                             var setting = new ValleLia.Drawing.Text.Setting();
                             setting.FamilyName = "ＭＳ ゴシック";
-                            setting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleLeft;
-                            setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                            setting.Fitting = ValleLia.Drawing.Text.Alignment.Left;
+                            setting.Position = ValleLia.Drawing.Text.Alignment.Center;
                             setting.Scaling = false;
                             setting.Size = textSize;
                             setting.Magnification = 1.0;

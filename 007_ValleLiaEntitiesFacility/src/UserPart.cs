@@ -2048,8 +2048,8 @@ namespace ValleLia.Entities.Facility
                     textData.PenColor = 40;
                     var setting = new ValleLia.Drawing.Text.Setting();
                     setting.FamilyName = "ＭＳ ゴシック";
-                    setting.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-                    setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                    setting.Fitting = ValleLia.Drawing.Text.Alignment.Center;
+                    setting.Position = ValleLia.Drawing.Text.Alignment.Center;
                     setting.Scaling = false;
                     string itemname = "StaticSettings.Facility.UserPartsChainNoSize";
                     double itemvalue = 20;

@@ -1954,8 +1954,8 @@ namespace ValleLia.Entities.Facility
 
 								ValleLia.Drawing.Text.Setting setting2 = default;
 								setting2.FamilyName = "ＭＳ ゴシック";
-								setting2.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-								setting2.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+								setting2.Fitting = ValleLia.Drawing.Text.Alignment.Center;
+								setting2.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
 								setting2.Scaling = false;
 								setting2.Size = size;
 

@@ -496,31 +496,31 @@ namespace ValleLia.Entities.Facility {
 			double _w = rectangle.Width / 2.0;
 			double _h = rectangle.Height / 2.0;
 			switch (alignment) {
-				case Alignment.MiddleCenter: {
+				case Alignment.Center: {
 					return cp;
 				}
-				case Alignment.TopLeft: {
+				case Alignment.LeftTop: {
 					return cp - _v * _w + _yv * _h;
 				}
-				case Alignment.TopCenter: {
+				case Alignment.Top: {
 					return cp + _yv * _h;
 				}
-				case Alignment.TopRight: {
+				case Alignment.RightTop: {
 					return cp + _v * _w + _yv * _h;
 				}
-				case Alignment.MiddleLeft: {
+				case Alignment.Left: {
 					return cp - _v * _w;
 				}
-				case Alignment.MiddleRight: {
+				case Alignment.Right: {
 					return cp + _v * _w;
 				}
-				case Alignment.BottomLeft: {
+				case Alignment.LeftBottom: {
 					return cp - _v * _w - _yv * _h;
 				}
-				case Alignment.BottomCenter: {
+				case Alignment.Bottom: {
 					return cp - _yv * _h;
 				}
-				case Alignment.BottomRight: {
+				case Alignment.RightBottom: {
 					return cp + _v * _w - _yv * _h;
 				}
 			}
@@ -543,7 +543,7 @@ namespace ValleLia.Entities.Facility {
 			_rectangle *= transform;
 			ValleLia.Math.Point rectanglePoint;
 			ValleLia.Math.Point fp = BasePoint * transform;
-			Alignment basePoint = Alignment.BottomLeft;
+			Alignment basePoint = Alignment.LeftBottom;
 			// firstFind makes the first alignment's distance the starting minimum, so the initial
 			// 0.0 in _distance never wins.
 			bool firstFind = false;

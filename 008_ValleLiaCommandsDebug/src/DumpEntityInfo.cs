@@ -328,7 +328,7 @@ namespace ValleLia.Commands.Debug
 					vector = CurrentViewport.Vector;
 					mark.Vector = vector;
 					mark.Text = value;
-					mark.Alignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+					mark.Alignment = ValleLia.Drawing.Text.Alignment.Center;
 					color = Color.Blue;
 					AddRubber(mark, color);
 				}
@@ -486,7 +486,7 @@ namespace ValleLia.Commands.Debug
 					// In this mode the label shows the IFC debug P21 id at the bounding-box
 					// centre.
 					mark.Text = ifcInf.DebugP21ID;
-					mark.Alignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+					mark.Alignment = ValleLia.Drawing.Text.Alignment.Center;
 					color = Color.Blue;
 					AddRubber(mark, color);
 				}

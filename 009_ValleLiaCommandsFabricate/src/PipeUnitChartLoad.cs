@@ -1436,8 +1436,8 @@ namespace ValleLia.Commands.Fabricate
             Point xVectorElbow = Point.XVector;
             textEntity.Vector = xVectorElbow;
 
-            textEntity.Placement = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-            textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+            textEntity.Placement = ValleLia.Drawing.Text.Alignment.Center;
+            textEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
             if (viewport != null)
             {

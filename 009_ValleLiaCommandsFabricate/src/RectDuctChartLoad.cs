@@ -2186,7 +2186,7 @@ namespace ValleLia.Commands.Fabricate
 			editFormat.Size = size;
 			editFormat.Angle = angle;
 			// Placement is fixed; only the base alignment varies per call.
-			editFormat.Placement = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+			editFormat.Placement = ValleLia.Drawing.Text.Alignment.Left;
 			editFormat.BaseAlignment = alignment;
 			editFormat.FontRatio = 0.8;
 			editFormat.TextType = ValleLia.Primitives.Text.DrawingType.SimpleOuterLine;
@@ -2567,10 +2567,10 @@ namespace ValleLia.Commands.Fabricate
 			// Port ① sits left of the origin at posLeftX, ② 100 past the length, both 100 below
 			// the duct.
 			var noTextPos0 = new Point(posLeftX, -100, 0);
-			var noText0 = this.CreateTextEntity(layerID, PortNumberFontSize, 0, ValleLia.Drawing.Text.Alignment.MiddleCenter, "①", noTextPos0);
+			var noText0 = this.CreateTextEntity(layerID, PortNumberFontSize, 0, ValleLia.Drawing.Text.Alignment.Center, "①", noTextPos0);
 			result.Add(noText0);
 			var noTextPos1 = new Point(arg.L + 100, -100, 0);
-			var noText1 = this.CreateTextEntity(layerID, PortNumberFontSize, 0, ValleLia.Drawing.Text.Alignment.MiddleCenter, "②", noTextPos1);
+			var noText1 = this.CreateTextEntity(layerID, PortNumberFontSize, 0, ValleLia.Drawing.Text.Alignment.Center, "②", noTextPos1);
 			result.Add(noText1);
 
 			return result;
@@ -2787,7 +2787,7 @@ namespace ValleLia.Commands.Fabricate
 					var openingStart = new Point(arrowStartPosX, arrowStartPosY, 0);
 					var arrowLine = this.CreateArrowEntity(layerID, openingStart, openingEnd);
 					var textPoint = new Point(openingPosX, openingPosY, 0);
-					var text = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, ValleLia.Drawing.Text.Alignment.MiddleCenter, "[" + tupleLine.Item1 + "]", textPoint);
+					var text = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, ValleLia.Drawing.Text.Alignment.Center, "[" + tupleLine.Item1 + "]", textPoint);
 					result.Add(arrowLine);
 					result.Add(text);
 				}
@@ -2821,13 +2821,13 @@ namespace ValleLia.Commands.Fabricate
 			var s2 = new Point(-MeasureHWOffsetX, 0, 0);
 			var e1 = new Point(-MeasureEntityGapValue, arg.WH, 0);
 			var e2 = new Point(-MeasureEntityGapValue, 0, 0);
-			var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, wLengthStr);
+			var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, wLengthStr);
 			result.Add(measureWH);
 
 			if (arg.Plane == RectDuctOpeningPlanes.Top)
 			{
 				var textCenter = new Point(-250, arg.WH * 0.5, 0);
-				var measureWHText = CreateTextEntity(layerID, MeasureValueFontSize, 90, ValleLia.Drawing.Text.Alignment.TopCenter, "×" + arg.H.ToString(), textCenter);
+				var measureWHText = CreateTextEntity(layerID, MeasureValueFontSize, 90, ValleLia.Drawing.Text.Alignment.Top, "×" + arg.H.ToString(), textCenter);
 				result.Add(measureWHText);
 			}
 
@@ -2856,7 +2856,7 @@ namespace ValleLia.Commands.Fabricate
 				var s2 = new Point(-500, 0, 0);
 				var e1 = new Point(-MeasureEntityGapValue, arg.WH, 0);
 				var e2 = new Point(-MeasureEntityGapValue, 0, 0);
-				var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, wh.ToString());
+				var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, wh.ToString());
 				result.Add(measureWH);
 
 				// 変形部の長さ
@@ -2865,7 +2865,7 @@ namespace ValleLia.Commands.Fabricate
 				e1 = new Point(-MeasureEntityGapValue, offsetL, 0);
 				// The transition dimension starts from the offset end at O2, not at the origin.
 				e2 = new Point(arg.O2 - MeasureEntityGapValue, 0, 0);
-				var measureWH0 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, offsetL.ToString());
+				var measureWH0 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, offsetL.ToString());
 
 				// L2
 				var hLine2 = (double)arg.L2;
@@ -2874,7 +2874,7 @@ namespace ValleLia.Commands.Fabricate
 				s2 = new Point(-250, offsetL, 0);
 				e1 = new Point(-MeasureEntityGapValue, arg.WH, 0);
 				e2 = new Point(-MeasureEntityGapValue, offsetL, 0);
-				var measureWH1 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, hLine2.ToString());
+				var measureWH1 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, hLine2.ToString());
 				result.Add(measureWH0);
 				result.Add(measureWH1);
 			}
@@ -2886,7 +2886,7 @@ namespace ValleLia.Commands.Fabricate
 				var s2 = new Point(-250, 0, 0);
 				var e1 = new Point(-MeasureEntityGapValue, arg.WH, 0);
 				var e2 = new Point(-MeasureEntityGapValue, 0, 0);
-				var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, wLengthStr);
+				var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, wLengthStr);
 				result.Add(measureWH);
 			}
 
@@ -2927,7 +2927,7 @@ namespace ValleLia.Commands.Fabricate
 					var e1 = new Point(x, y, 0);
 					var e2 = new Point(arg.L + 40, 0, 0);
 
-					var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, y.ToString());
+					var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, y.ToString());
 
 					s1 = new Point(hPos, arg.WH, 0);
 					s2 = new Point(hPos, y, 0);
@@ -2936,7 +2936,7 @@ namespace ValleLia.Commands.Fabricate
 					var w = (arg.WH - y);
 					e1 = new Point(arg.L + 40, arg.WH, 0);
 					e2 = new Point(x, y, 0);
-					var measureWH0 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, w.ToString());
+					var measureWH0 = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, w.ToString());
 					result.Add(measureWH);
 					result.Add(measureWH0);
 				}
@@ -2981,7 +2981,7 @@ namespace ValleLia.Commands.Fabricate
 						var s2 = new Point(measureX, yBottom, 0);
 						var e1 = new Point(x1, yTop, 0);
 						var e2 = new Point(x1, yBottom, 0);
-						var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.BottomCenter, (hHalf * 2).ToString());
+						var measureWH = this.CreateMeasureEntity(layerID, e2, e1, s2, s1, ValleLia.Drawing.Text.Alignment.Bottom, (hHalf * 2).ToString());
 						result.Add(measureWH);
 					}
 				}
@@ -3020,7 +3020,7 @@ namespace ValleLia.Commands.Fabricate
 			var s2 = new Point(arg.L, lLineMargin, 0);
 			var e1 = new Point(0, -MeasureEntityGapValue, 0);
 			var e2 = new Point(arg.L, -MeasureEntityGapValue, 0);
-			var measureL = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.BottomCenter, lLengthStr);
+			var measureL = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.Bottom, lLengthStr);
 			result.Add(measureL);
 			result.Add(this.CreateOpeningMeasureL(layerID, arg, openingsOnPlane));
 			return result;
@@ -3059,9 +3059,9 @@ namespace ValleLia.Commands.Fabricate
 				var s4 = new Point(arg.O2, lLineMargin, 0);
 				var e3 = new Point(arg.O2 + arg.W1, -MeasureEntityGapValue, 0);
 				var e4 = new Point(arg.O2, -MeasureEntityGapValue, 0);
-				var measureL = this.CreateMeasureEntity(layerID, e4, e3, s4, s3, ValleLia.Drawing.Text.Alignment.BottomCenter, arg.W1.ToString());
+				var measureL = this.CreateMeasureEntity(layerID, e4, e3, s4, s3, ValleLia.Drawing.Text.Alignment.Bottom, arg.W1.ToString());
 				var measureContent1 = new Point((arg.W1 * 0.5) + arg.O2, lLineMargin, 0);
-				var measure1 = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, ValleLia.Drawing.Text.Alignment.TopCenter, "×" + arg.H1.ToString(), measureContent1);
+				var measure1 = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, ValleLia.Drawing.Text.Alignment.Top, "×" + arg.H1.ToString(), measureContent1);
 				result.Add(measureL);
 				result.Add(measure1);
 
@@ -3082,7 +3082,7 @@ namespace ValleLia.Commands.Fabricate
 				var s6 = new Point(arg.W2, lLineMargin, 0);
 				var e5 = new Point(arg.O2 + arg.W1, -MeasureEntityGapValue, 0);
 				var e6 = new Point(arg.W2, measureOffsetY, 0);
-				var measureO = this.CreateMeasureEntity(layerID, e5, e6, s5, s6, ValleLia.Drawing.Text.Alignment.BottomCenter, o1.ToString());
+				var measureO = this.CreateMeasureEntity(layerID, e5, e6, s5, s6, ValleLia.Drawing.Text.Alignment.Bottom, o1.ToString());
 
 				// O2
 				double o2 = 0;
@@ -3098,7 +3098,7 @@ namespace ValleLia.Commands.Fabricate
 				var s8 = new Point(arg.O2, lLineMargin, 0);
 				var e7 = new Point(0, measureOffsetY, 0);
 				var e8 = new Point(arg.O2, -MeasureEntityGapValue, 0);
-				var measureL0 = this.CreateMeasureEntity(layerID, e7, e8, s7, s8, ValleLia.Drawing.Text.Alignment.BottomCenter, o2.ToString());
+				var measureL0 = this.CreateMeasureEntity(layerID, e7, e8, s7, s8, ValleLia.Drawing.Text.Alignment.Bottom, o2.ToString());
 
 				result.Add(measureO);
 				result.Add(measureL0);
@@ -3110,10 +3110,10 @@ namespace ValleLia.Commands.Fabricate
 				var s10 = new Point(0, amountStartPos, 0);
 				var e9 = new Point(arg.W2, (arg.WH + MeasureEntityOffsetValue), 0);
 				var e10 = new Point(0, (arg.WH + MeasureEntityOffsetValue), 0);
-				var measureWw = this.CreateMeasureEntity(layerID, e10, e9, s10, s9, ValleLia.Drawing.Text.Alignment.BottomCenter, arg.W2.ToString());
+				var measureWw = this.CreateMeasureEntity(layerID, e10, e9, s10, s9, ValleLia.Drawing.Text.Alignment.Bottom, arg.W2.ToString());
 
 				var measure2Content = new Point(arg.W2 * 0.5, amountStartPos, 0);
-				var measure2 = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, ValleLia.Drawing.Text.Alignment.TopCenter, "×" + arg.H2.ToString(), measure2Content);
+				var measure2 = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, ValleLia.Drawing.Text.Alignment.Top, "×" + arg.H2.ToString(), measure2Content);
 				result.Add(measureWw);
 				result.Add(measure2);
 
@@ -3127,7 +3127,7 @@ namespace ValleLia.Commands.Fabricate
 					var e11 = new Point(arg.W1 * 0.1 + offset, 400, 0);
 					var measureZ = this.CreateArrowEntity(layerID, e11, s11);
 					var measureZCenter = new Point(arg.W1 * 0.2 + offset, offsetL * 0.5, 0);
-					var measureZText = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, ValleLia.Drawing.Text.Alignment.MiddleLeft, measureZValue, measureZCenter);
+					var measureZText = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, ValleLia.Drawing.Text.Alignment.Left, measureZValue, measureZCenter);
 					result.Add(measureZ);
 					result.Add(measureZText);
 				}
@@ -3142,7 +3142,7 @@ namespace ValleLia.Commands.Fabricate
 				var e1 = new Point(0, -MeasureEntityGapValue, 0);
 				var e2 = new Point(arg.L, -MeasureEntityGapValue, 0);
 
-				var measureL = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.BottomCenter, lLengthStr);
+				var measureL = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.Bottom, lLengthStr);
 				result.Add(measureL);
 			}
 			result.Add(this.CreateOpeningMeasureL(layerID, arg, openingsOnPlane));
@@ -3185,7 +3185,7 @@ namespace ValleLia.Commands.Fabricate
 						var s2 = new Point(x, measureY, 0);
 						var e1 = new Point(0, arg.WH + MeasureEntityOffsetValue, 0);
 						var e2 = new Point(x, y, 0);
-						var measureX = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.BottomCenter, x.ToString());
+						var measureX = this.CreateMeasureEntity(layerID, e1, e2, s1, s2, ValleLia.Drawing.Text.Alignment.Bottom, x.ToString());
 
 						// 開口の中心位置から端部までの寸法
 						var fullWholeLength = arg.L - x;
@@ -3193,7 +3193,7 @@ namespace ValleLia.Commands.Fabricate
 						var s4 = new Point(arg.L, measureY, 0);
 						var e3 = new Point(x, y, 0);
 						var e4 = new Point(arg.L, arg.WH + MeasureEntityOffsetValue, 0);
-						var measureRest = this.CreateMeasureEntity(layerID, e3, e4, s3, s4, ValleLia.Drawing.Text.Alignment.BottomCenter, fullWholeLength.ToString());
+						var measureRest = this.CreateMeasureEntity(layerID, e3, e4, s3, s4, ValleLia.Drawing.Text.Alignment.Bottom, fullWholeLength.ToString());
 
 						result.Add(measureX);
 						result.Add(measureRest);
@@ -3244,11 +3244,11 @@ namespace ValleLia.Commands.Fabricate
 						var s6 = new Point(plus, -MeasureLOffsetY, 0);
 						var e5 = new Point(min, bottomY, 0);
 						var e6 = new Point(plus, bottomY, 0);
-						var measureL = this.CreateMeasureEntity(layerID, e5, e6, s5, s6, ValleLia.Drawing.Text.Alignment.BottomCenter, wTwice.ToString());
+						var measureL = this.CreateMeasureEntity(layerID, e5, e6, s5, s6, ValleLia.Drawing.Text.Alignment.Bottom, wTwice.ToString());
 
 						// 開口番号
 						var p5 = new Point(x, -MeasureLOffsetY, 0);
-						var t4 = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, ValleLia.Drawing.Text.Alignment.TopCenter, "[" + openingNoStr + "]", p5);
+						var t4 = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, ValleLia.Drawing.Text.Alignment.Top, "[" + openingNoStr + "]", p5);
 
 						result.Add(measureL);
 						result.Add(t4);
@@ -3330,12 +3330,12 @@ namespace ValleLia.Commands.Fabricate
 			var offsetWBottomEndMarkLineLength = MeasureLOffsetY + offsetWBottomEndMarkLength + BottomEndMarkLineLength;
 
 			var nameCenter = new Point(0, -offsetWBottomEndMarkLineLength, 0);
-			var nameText = CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, ValleLia.Drawing.Text.Alignment.TopLeft, "切り欠き面の直部長さ", nameCenter);
+			var nameText = CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, ValleLia.Drawing.Text.Alignment.LeftTop, "切り欠き面の直部長さ", nameCenter);
 			result.Add(nameText);
 
 			var s1s2Pos = offsetWBottomEndMarkLineLength + BoxChamberNotchTextFontSize;
 			var s1CenterX = new Point(0, -s1s2Pos, 0);
-			var s1 = CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, ValleLia.Drawing.Text.Alignment.TopLeft, $"S1:{arg.S1} S2:{arg.S2}", s1CenterX);
+			var s1 = CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, ValleLia.Drawing.Text.Alignment.LeftTop, $"S1:{arg.S1} S2:{arg.S2}", s1CenterX);
 			result.Add(s1);
 
 			return result;
@@ -4302,7 +4302,7 @@ namespace ValleLia.Commands.Fabricate
 				pos.X -= viewport.SizeWidth / viewport.Scale * 0.5;
 				pos.Y -= viewport.SizeHeight / viewport.Scale * 0.5;
 				// Uses the layerID left over from the last CopyEntities call.
-				var textEntity = this.CreateTextEntity(layerReplacedInfo.GetNewID(this.layerID), 100, 0, ValleLia.Drawing.Text.Alignment.BottomLeft, unitChartLayerName, pos);
+				var textEntity = this.CreateTextEntity(layerReplacedInfo.GetNewID(this.layerID), 100, 0, ValleLia.Drawing.Text.Alignment.LeftBottom, unitChartLayerName, pos);
 				textEntity.ViewportName = viewport.Name;
 			}
 		}

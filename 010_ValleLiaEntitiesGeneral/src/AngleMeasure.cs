@@ -2645,7 +2645,7 @@ namespace ValleLia.Entities.General
 			else if (angle < 80)
 				setting.Position = TextAlignment.RightTop;
 			else if (angle < 100)
-				setting.Position = TextAlignment.CenterTop;
+				setting.Position = TextAlignment.Top;
 			else if (angle < 170)
 				setting.Position = TextAlignment.LeftTop;
 			else if (angle < 190)
@@ -2653,7 +2653,7 @@ namespace ValleLia.Entities.General
 			else if (angle < 260)
 				setting.Position = TextAlignment.LeftBottom;
 			else if (angle < 280)
-				setting.Position = TextAlignment.CenterBottom;
+				setting.Position = TextAlignment.Bottom;
 			else
 				setting.Position = TextAlignment.RightBottom;
 			

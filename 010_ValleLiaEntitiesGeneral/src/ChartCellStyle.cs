@@ -133,20 +133,20 @@ public class ChartCellStyle
 			// example, TopRight and BottomRight both give MiddleRight.
 			switch (textSetting.Position)
 			{
-			case Alignment.TopLeft:
-			case Alignment.MiddleLeft:
-			case Alignment.BottomLeft:
-				textSetting.Fitting = Alignment.MiddleLeft;
+			case Alignment.LeftTop:
+			case Alignment.Left:
+			case Alignment.LeftBottom:
+				textSetting.Fitting = Alignment.Left;
 				break;
-			case Alignment.TopCenter:
-			case Alignment.MiddleCenter:
-			case Alignment.BottomCenter:
-				textSetting.Fitting = Alignment.MiddleCenter;
+			case Alignment.Top:
+			case Alignment.Center:
+			case Alignment.Bottom:
+				textSetting.Fitting = Alignment.Center;
 				break;
-			case Alignment.TopRight:
-			case Alignment.MiddleRight:
-			case Alignment.BottomRight:
-				textSetting.Fitting = Alignment.MiddleRight;
+			case Alignment.RightTop:
+			case Alignment.Right:
+			case Alignment.RightBottom:
+				textSetting.Fitting = Alignment.Right;
 				break;
 			}
 		}

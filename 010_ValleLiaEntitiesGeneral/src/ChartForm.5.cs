@@ -337,7 +337,7 @@ namespace ValleLia.Entities.General
 										cell = new ChartCell(this, i, j);
 										cell.Copy(this[i, j]);
 										Setting st = cell.Style.TextSetting;
-										st.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+										st.Position = ValleLia.Drawing.Text.Alignment.Center;
 										cell.Style.TextSetting = st;
 									}
 									else cell = this[i, j];
@@ -705,23 +705,23 @@ namespace ValleLia.Entities.General
 							// middle ones by half. Lower ones stay at the top margin line.
 							point -= YVector * hmsize;
 							break;
-						case ValleLia.Drawing.Text.Alignment.MiddleLeft:
-						case ValleLia.Drawing.Text.Alignment.MiddleCenter:
-						case ValleLia.Drawing.Text.Alignment.MiddleRight:
+						case ValleLia.Drawing.Text.Alignment.Left:
+						case ValleLia.Drawing.Text.Alignment.Center:
+						case ValleLia.Drawing.Text.Alignment.Right:
 							point -= YVector * (hmsize * 0.5F);
 							break;
 					}
 					switch (cell.Style.TextSetting.Position)
 					{
 						case ValleLia.Drawing.Text.Alignment.Top:
-						case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+						case ValleLia.Drawing.Text.Alignment.Center:
 						case ValleLia.Drawing.Text.Alignment.Bottom:
 							// Center alignments move right by half the inner width and right
 							// alignments by the full inner width.
 							point += vector * (wmsize * 0.5F);
 							break;
 						case ValleLia.Drawing.Text.Alignment.RightTop:
-						case ValleLia.Drawing.Text.Alignment.MiddleRight:
+						case ValleLia.Drawing.Text.Alignment.Right:
 						case ValleLia.Drawing.Text.Alignment.RightBottom:
 							point += vector * wmsize;
 							break;

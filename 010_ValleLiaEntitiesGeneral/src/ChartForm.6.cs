@@ -447,7 +447,7 @@ namespace ValleLia.Entities.General {
                 // The font size is multiplied by 0.35 before it becomes the text size.
                 textSetting.Size = loadStyle.Font.Size * 0.35;
                 textSetting.Space = 0;
-                textSetting.Position = Alignment.MiddleLeft;
+                textSetting.Position = Alignment.Left;
                 textSetting.Scaling = false;
                 defaultCellStyle.TextSetting = textSetting;
                 defaultCellStyle.TextColorNo = 0;
@@ -625,16 +625,16 @@ namespace ValleLia.Entities.General {
                 case HAlign.Right: {
                         // A vertical alignment other than Top or Bottom, including Justify and
                         // Distributed, is treated as middle here.
-                        return (vAlign == VAlign.Top) ? Alignment.TopRight : ((vAlign == VAlign.Bottom) ? Alignment.BottomRight : Alignment.MiddleRight);
+                        return (vAlign == VAlign.Top) ? Alignment.RightTop : ((vAlign == VAlign.Bottom) ? Alignment.RightBottom : Alignment.Right);
                     }
                 case HAlign.Center:
                 // Center-across-selection is drawn centered here. Its spreading behavior is
                 // reported separately by GetChartAlignmentTypeByExcel.
                 case HAlign.CenterAcrossSelection: {
-                        return (vAlign == VAlign.Top) ? Alignment.TopCenter : ((vAlign == VAlign.Bottom) ? Alignment.BottomCenter : Alignment.MiddleCenter);
+                        return (vAlign == VAlign.Top) ? Alignment.Top : ((vAlign == VAlign.Bottom) ? Alignment.Bottom : Alignment.Center);
                     }
                 default: {
-                        return (vAlign == VAlign.Top) ? Alignment.TopLeft : ((vAlign == VAlign.Bottom) ? Alignment.BottomLeft : Alignment.MiddleLeft);
+                        return (vAlign == VAlign.Top) ? Alignment.LeftTop : ((vAlign == VAlign.Bottom) ? Alignment.LeftBottom : Alignment.Left);
                     }
             }
         }

@@ -596,7 +596,7 @@ namespace ValleLia.Entities.General
 				// the label the same size at any zoom.
 				setting.Size = MarkerNoTextSize / drawingSurface.TransformScale;
 				setting.Magnification = 1;
-				setting.Position = ValleLia.Drawing.Text.Alignment.BaseLeft;
+				setting.Position = ValleLia.Drawing.Text.Alignment.LeftBottom;
 				int no = MarkerNo;
 				string markerNo = "No.";
 				setting.String = markerNo + no.ToString();

@@ -124,7 +124,7 @@ namespace ValleLia.Entities.General
             {
                 chartForm[i, 0].CreateStyle();
                 setting = chartForm[i, 0].Style.TextSetting;
-                setting.Position = Alignment.CenterMiddle;
+                setting.Position = Alignment.Center;
                 chartForm[i, 0].Style.TextSetting = setting;
                 chartForm[i, 1].CreateStyle();
                 setting = chartForm[i, 1].Style.TextSetting;

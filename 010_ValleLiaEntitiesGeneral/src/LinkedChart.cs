@@ -1845,7 +1845,7 @@ namespace ValleLia.Entities.General
 			// The position is changed on the returned setting, which is then assigned to the
 			// header cells.
 			var retval = this.chartForm.DefaultCellStyle.TextSetting;
-			retval.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+			retval.Position = ValleLia.Drawing.Text.Alignment.Center;
 			GC.KeepAlive(this);
 			return retval;
 		}

@@ -1188,13 +1188,13 @@ namespace ValleLia.Entities.General
         {
           if (this.BasePositionInWHWordwrap == MeasureStyleSetting.Alignment.Left)
           {
-            return Alignment.TopLeft;
+            return Alignment.LeftTop;
           }
           else
           {
             return this.BasePositionInWHWordwrap == MeasureStyleSetting.Alignment.Right
-                ? Alignment.TopRight
-                : Alignment.TopCenter;
+                ? Alignment.RightTop
+                : Alignment.Top;
           }
         }
 
@@ -1212,11 +1212,11 @@ namespace ValleLia.Entities.General
             && this.WordwrapInWH
             && !string.IsNullOrEmpty(this.ValueWH))
           {
-            if (value == Alignment.TopLeft)
+            if (value == Alignment.LeftTop)
             {
               this.BasePositionInWHWordwrap = MeasureStyleSetting.Alignment.Left;
             }
-            else if (value == Alignment.TopRight)
+            else if (value == Alignment.RightTop)
             {
               this.BasePositionInWHWordwrap = MeasureStyleSetting.Alignment.Right;
             }
@@ -4959,19 +4959,19 @@ namespace ValleLia.Entities.General
           // 折り返しあり
           format = "{2}{0}{3}\n×{2}{1}{3}";
 
-          primitive.TextFitting = Alignment.MiddleLeft;
+          primitive.TextFitting = Alignment.Left;
 
           if (this.BasePositionInWHWordwrap == MeasureStyleSetting.Alignment.Left)
           {
-            primitive.TextPosition = Alignment.TopLeft;
+            primitive.TextPosition = Alignment.LeftTop;
           }
           else if (this.BasePositionInWHWordwrap == MeasureStyleSetting.Alignment.Right)
           {
-            primitive.TextPosition = Alignment.TopRight;
+            primitive.TextPosition = Alignment.RightTop;
           }
           else
           {
-            primitive.TextPosition = Alignment.TopCenter;
+            primitive.TextPosition = Alignment.Top;
           }
         }
         else

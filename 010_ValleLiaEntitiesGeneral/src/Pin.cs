@@ -331,7 +331,7 @@ namespace ValleLia.Entities.General
                 // the text a fixed screen size.
                 setting.Size = this.MarkerNoTextSize / drawingSurface.TransformScale;
                 setting.Magnification = 1.0;
-                setting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+                setting.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
                 setting.String = "No." + this.MarkerNo;
 
                 ValleLia.Primitives.Text text = new ValleLia.Primitives.Text();
@@ -788,7 +788,7 @@ namespace ValleLia.Entities.General
                 setting.Scaling = true;
                 setting.Size = size;
                 setting.Magnification = 1.0;
-                setting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+                setting.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
                 setting.String = "No." + this.MarkerNo;
 
                 ShadingTextItem shadingTextItem = new ShadingTextItem();

@@ -2232,7 +2232,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         public virtual Alignment GetFrameRouteInfomationTextAlignment()
         {
-            return Alignment.MiddleCenter;
+            return Alignment.Center;
         }
         /// <summary>
         /// 抜け漏れデータの処理時、アイテム(情報)名として使用するかの判定値です。

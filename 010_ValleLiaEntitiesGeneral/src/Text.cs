@@ -1673,7 +1673,7 @@ namespace ValleLia.Entities.General
 				}
 				else if (TextAlignment.Center == Placement)
 				{
-					BaseAlignment = TextAlignment.CenterTop;
+					BaseAlignment = TextAlignment.Top;
 				}
 				else if (TextAlignment.Right == Placement)
 				{
@@ -2000,9 +2000,9 @@ namespace ValleLia.Entities.General
 				{
 					alignment = TextAlignment.RightBottom;
 				}
-				else if (Placement == TextAlignment.CenterTop || Placement == TextAlignment.Center || Placement == TextAlignment.CenterBottom)
+				else if (Placement == TextAlignment.Top || Placement == TextAlignment.Center || Placement == TextAlignment.Bottom)
 				{
-					alignment = TextAlignment.CenterBottom;
+					alignment = TextAlignment.Bottom;
 				}
 				else
 				{
@@ -2018,11 +2018,11 @@ namespace ValleLia.Entities.General
 				ret = true;
 				if (ValleLia.Math.Angle.IsNear(angle, 90d))
 				{
-					alignment = TextAlignment.CenterBottom;
+					alignment = TextAlignment.Bottom;
 				}
 				else if (ValleLia.Math.Angle.IsNear(angle, 270d))
 				{
-					alignment = TextAlignment.CenterTop;
+					alignment = TextAlignment.Top;
 				}
 				else if (angle >= 0 && angle < 90 || angle > 270 && angle <= 360)
 				{
@@ -2068,7 +2068,7 @@ namespace ValleLia.Entities.General
 				else if (ValleLia.Math.Angle.IsNear(angle, 90d))
 				{
 					ret = true;
-					alignment = TextAlignment.CenterBottom;
+					alignment = TextAlignment.Bottom;
 				}
 				else if (ValleLia.Math.Angle.IsNear(angle, 180d))
 				{
@@ -2078,7 +2078,7 @@ namespace ValleLia.Entities.General
 				else if (ValleLia.Math.Angle.IsNear(angle, 270d))
 				{
 					ret = true;
-					alignment = TextAlignment.CenterTop;
+					alignment = TextAlignment.Top;
 				}
 				else if (angle > 0 && angle < 90)
 				{
@@ -3777,11 +3777,11 @@ namespace ValleLia.Entities.General
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "LeftBottomPoint", leftCenter, rightCenter, normal2, -vector, 0d);
 				}
-				else if (BaseAlignment == TextAlignment.CenterBottom)
+				else if (BaseAlignment == TextAlignment.Bottom)
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "RightBottomPoint", rightBottom, bottomCenter, normal2, vector, 0d);
 				}
-				else if (BaseAlignment == TextAlignment.CenterTop)
+				else if (BaseAlignment == TextAlignment.Top)
 				{
 					tracker = base.CreateModifyAngleTracker(drawingSurface, "RightTopPoint", rightTop, topCenter, normal2, vector, 0d);
 				}
@@ -4772,7 +4772,7 @@ namespace ValleLia.Entities.General
 
 				primitive.ScaleY(value / length);
 				if (BaseAlignment == TextAlignment.LeftTop ||
-					BaseAlignment == TextAlignment.CenterTop ||
+					BaseAlignment == TextAlignment.Top ||
 					BaseAlignment == TextAlignment.RightTop)
 				{
 					if (arg.basePointIsCenter)
@@ -4785,7 +4785,7 @@ namespace ValleLia.Entities.General
 					}
 				}
 				else if (BaseAlignment == TextAlignment.LeftBottom ||
-				   BaseAlignment == TextAlignment.CenterBottom ||
+				   BaseAlignment == TextAlignment.Bottom ||
 				   BaseAlignment == TextAlignment.RightBottom)
 				{
 					if (arg.basePointIsCenter)
@@ -5229,8 +5229,8 @@ namespace ValleLia.Entities.General
 					case TextAlignment.LeftBottom:
 						setting.Position = TextAlignment.LeftTop;
 						break;
-					case TextAlignment.CenterBottom:
-						setting.Position = TextAlignment.CenterTop;
+					case TextAlignment.Bottom:
+						setting.Position = TextAlignment.Top;
 						break;
 					case TextAlignment.RightBottom:
 						setting.Position = TextAlignment.RightTop;
@@ -5238,8 +5238,8 @@ namespace ValleLia.Entities.General
 					case TextAlignment.LeftTop:
 						setting.Position = TextAlignment.LeftBottom;
 						break;
-					case TextAlignment.CenterTop:
-						setting.Position = TextAlignment.CenterBottom;
+					case TextAlignment.Top:
+						setting.Position = TextAlignment.Bottom;
 						break;
 					case TextAlignment.RightTop:
 						setting.Position = TextAlignment.RightBottom;
@@ -5278,11 +5278,11 @@ namespace ValleLia.Entities.General
 					case TextAlignment.LeftBottom:
 						setting.Position = TextAlignment.RightTop;
 						break;
-					case TextAlignment.CenterBottom:
+					case TextAlignment.Bottom:
 						// A centre-bottom or centre-top alignment is swapped only for a mirror
 						// (isReverse). A plain rotation by 180 degrees leaves it as it is.
 						if (isReverse == true)
-							setting.Position = TextAlignment.CenterTop;
+							setting.Position = TextAlignment.Top;
 						break;
 					case TextAlignment.RightBottom:
 						setting.Position = TextAlignment.LeftTop;
@@ -5298,9 +5298,9 @@ namespace ValleLia.Entities.General
 					case TextAlignment.LeftTop:
 						setting.Position = TextAlignment.RightBottom;
 						break;
-					case TextAlignment.CenterTop:
+					case TextAlignment.Top:
 						if (isReverse == true)
-							setting.Position = TextAlignment.CenterBottom;
+							setting.Position = TextAlignment.Bottom;
 						break;
 					case TextAlignment.RightTop:
 						setting.Position = TextAlignment.LeftBottom;

@@ -163,7 +163,7 @@ namespace ValleLia.Entities.General
             ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
             this.chartForm[0, 0].CreateStyle();
             setting = this.chartForm[0, 0].Style.TextSetting;
-            setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            setting.Position = ValleLia.Drawing.Text.Alignment.Center;
             this.chartForm[0, 0].Style.TextSetting = setting;
             this.chartForm.UpdateRowsHeight(false);
             GC.KeepAlive(this);
@@ -417,7 +417,7 @@ namespace ValleLia.Entities.General
                     ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
                     this.chartForm[dataIndex, 0].CreateStyle();
                     setting = this.chartForm[dataIndex, 0].Style.TextSetting;
-                    setting.Position = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+                    setting.Position = ValleLia.Drawing.Text.Alignment.Left;
                     this.chartForm[dataIndex, 0].Style.TextSetting = setting;
 
                     //次行追加、結合、セルスタイルは吹出口型種の右
@@ -425,7 +425,7 @@ namespace ValleLia.Entities.General
                     this.chartForm.JointCells(dataIndex, 1, 2, 1);
                     this.chartForm[dataIndex, 1].CreateStyle();
                     ValleLia.Drawing.Text.Setting setting2 = this.chartForm[dataIndex, 1].Style.TextSetting;
-                    setting2.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                    setting2.Position = ValleLia.Drawing.Text.Alignment.Center;
                     this.chartForm[dataIndex, 1].Style.TextSetting = setting2;
 
                     //フォマットされた寸法

@@ -307,7 +307,7 @@ namespace ValleLia.Commands.Parts
         offsetPos = intPts[1] - fentBox.Center + addPosY;
       }
 
-      Alignment align = Alignment.MiddleLeft;
+      Alignment align = Alignment.Left;
       Point embedYVector = vec * transformMatrix;
       // Text alignment follows the label direction on screen. Straight up anchors at the bottom
       // center, straight down at the top center, the right half at the middle left, and the left
@@ -316,19 +316,19 @@ namespace ValleLia.Commands.Parts
 
       if (Angle.IsNear(angleZ, 90.0)) //90度の場合
       {
-        align = Alignment.BottomCenter;
+        align = Alignment.Bottom;
       }
       else if (Angle.IsNear(angleZ, 270.0)) // 270度の場合
       {
-        align = Alignment.TopCenter;
+        align = Alignment.Top;
       }
       else if ((angleZ >= -0.001 && angleZ < 90.001) || (angleZ > 269.999 && angleZ <= 360.001)) //0度-90度以内, 270度-360度以内の場合
       {
-        align = Alignment.MiddleLeft;
+        align = Alignment.Left;
       }
       else if (angleZ > 90.0 && angleZ < 270.0) // 90度-270度以内の場合
       {
-        align = Alignment.MiddleRight;
+        align = Alignment.Right;
       }
 
       arg.Offset = offsetPos;
@@ -402,7 +402,7 @@ namespace ValleLia.Commands.Parts
       Point vector = Point.XVector * transformReverseMatrix;
       arg.Vector = vector;
 
-      arg.BaseAlignment = Alignment.MiddleCenter;
+      arg.BaseAlignment = Alignment.Center;
       arg.FormatType = "Pipe"; //「配管」を明示的に指定しておこう
 
       if (typeof(Damper).IsInstanceOfType(fent))

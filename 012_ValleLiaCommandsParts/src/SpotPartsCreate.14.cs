@@ -779,7 +779,7 @@ namespace ValleLia.Commands.Parts
               // The lead line is anchored at the part's base point and tied to the part's IDs.
               text.AddLeadLineEntity(fEntity.ExternalID, fEntity.ID, basePoint);
               text.Offset = arg.Offset;
-              text.Placement = ValleLia.Drawing.Text.Alignment.Middle;
+              text.Placement = ValleLia.Drawing.Text.Alignment.Center;
               text.BaseAlignment = arg.BaseAlignment;
             }
           }

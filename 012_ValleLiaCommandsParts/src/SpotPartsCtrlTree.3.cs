@@ -752,7 +752,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
             Point v4 = yVector * (3.0 / num);
             v2 = crossPoints[1] - boundingBox.Center + v4;
         }
-        ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Drawing.Text.Alignment.MiddleRight;
+        ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Drawing.Text.Alignment.Right;
         Point p2 = yVector * identity;
         // Alignment follows the screen angle of the direction: straight up gives BottomCenter,
         // straight down gives TopCenter, the right half gives MiddleRight and the left half gives
@@ -760,19 +760,19 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         double num2 = Angle.Revise360(p2.AngleXY());
         if (Angle.IsNear(num2, 90.0))
         {
-            baseAlignment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+            baseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
         }
         else if (Angle.IsNear(num2, 270.0))
         {
-            baseAlignment = ValleLia.Drawing.Text.Alignment.TopCenter;
+            baseAlignment = ValleLia.Drawing.Text.Alignment.Top;
         }
         else if ((-0.001 <= num2 && num2 < 90.001) || (269.999 < num2 && num2 <= 360.001))
         {
-            baseAlignment = ValleLia.Drawing.Text.Alignment.MiddleRight;
+            baseAlignment = ValleLia.Drawing.Text.Alignment.Right;
         }
         else if (90.0 < num2 && num2 < 270.0)
         {
-            baseAlignment = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+            baseAlignment = ValleLia.Drawing.Text.Alignment.Left;
         }
         arg.Offset = v2;
         Point v5 = Point.ZVector * identity2;

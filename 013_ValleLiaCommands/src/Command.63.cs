@@ -231,7 +231,7 @@ namespace ValleLia.Commands
             // Anchored at the shape's top-left corner, not its center as the other shapes are.
             text.BasePoint = new Point(shape.Left * 0.35, -shape.Top * 0.35, 0);
             text.BaseAlignment = Alignment.Center;
-            text.Placement = Alignment.BottomLeft;
+            text.Placement = Alignment.LeftBottom;
             text.BaseAlignmentAuto = false;
             text.StandardScale = 0;
             text.ScaleModePaper = true;

@@ -399,7 +399,7 @@ namespace ValleLia.Commands
                         // Only texts without a leader line get the MiddleLeft alignment, and it is
                         // marked as manual.
                         rit.BaseAlignmentManualed = true;
-                        rit.BaseAlignment = Drawing.Text.Alignment.MiddleLeft;
+                        rit.BaseAlignment = Drawing.Text.Alignment.Left;
                     }
                     // The old base point is kept so that the offset can be corrected after the
                     // base point moves.

@@ -1630,7 +1630,7 @@ namespace ValleLia.Commands
         /// </summary>
         internal override DrawingMode GetSelectDrawingMode()
         {
-            return baseViewport != null ? DrawingMode.ModelSpace : DrawingMode.PaperSpace;
+            return baseViewport != null ? DrawingMode.Model : DrawingMode.PaperSpace;
         }
 
         /// <summary>

@@ -288,7 +288,7 @@ public partial class SelectEntity : SelectItem
             GC.KeepAlive(this);
             return;
         }
-        if (drawingMode == DrawingMode.LayoutMode)
+        if (drawingMode == DrawingMode.Model)
         {
             viewport = Database.CurrentViewport;
             if (viewport == null)
@@ -311,7 +311,7 @@ public partial class SelectEntity : SelectItem
                 }
             }
         }
-        if (externalLayerIDs != null && drawingMode == DrawingMode.LayoutMode)
+        if (externalLayerIDs != null && drawingMode == DrawingMode.Model)
         {
             foreach (ExternalReferenceDatabases.Item item in Database.ExternalReferenceDatabases)
             {
@@ -691,7 +691,7 @@ public partial class SelectEntity : SelectItem
             Layout layout = (searchLayout = Database.Layouts[activeDrawingPanel.LayoutID]);
             if (layout != null)
             {
-                if (searchDrawingMode == DrawingMode.LayoutMode)
+                if (searchDrawingMode == DrawingMode.Model)
                 {
                     Viewport viewport = (searchViewport = layout.FindViewport(searchPoint, true));
                     if (viewport != null)
@@ -838,7 +838,7 @@ public partial class SelectEntity : SelectItem
                 item.Copy(searchEntityIDs);
                 searchEntityIDsList.Add(item);
             }
-            if (searchDrawingMode == DrawingMode.LayoutMode)
+            if (searchDrawingMode == DrawingMode.Model)
             {
                 bool marginArea = searchViewport.IsMarginArea(searchPoint);
                 SearchEntityIDsList(0u, searchViewport.DrawEntities, searchRange, marginArea);
@@ -905,7 +905,7 @@ public partial class SelectEntity : SelectItem
                 item.Copy(searchEntityIDs);
                 searchEntityIDsList.Add(item);
             }
-            if (searchDrawingMode == DrawingMode.LayoutMode)
+            if (searchDrawingMode == DrawingMode.Model)
             {
                 bool marginArea = searchViewport.IsMarginArea(searchPoint);
                 SearchEntityIDsList(0u, searchViewport.DrawEntities, searchRange, marginArea);

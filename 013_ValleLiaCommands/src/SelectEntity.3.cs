@@ -27,7 +27,7 @@ public partial class SelectEntity : SelectItem
 		{
 			// In viewport mode the surface is the current viewport; otherwise it is the layout
 			// itself. With no layout, or no viewport in viewport mode, nothing changes.
-			if (selectDrawingMode == DrawingMode.Viewport)
+			if (selectDrawingMode == DrawingMode.Model)
 			{
 				viewport = base.Command.CurrentViewport;
 				if (viewport != null)
@@ -136,7 +136,7 @@ public partial class SelectEntity : SelectItem
 											continue;
 										}
 									}
-									else if (selectDrawingMode == DrawingMode.Viewport)
+									else if (selectDrawingMode == DrawingMode.Model)
 									{
 										// An entry with no viewport cannot be restored while in
 										// viewport mode.
@@ -190,7 +190,7 @@ public partial class SelectEntity : SelectItem
 											continue;
 										}
 									}
-									else if (selectDrawingMode == DrawingMode.Viewport)
+									else if (selectDrawingMode == DrawingMode.Model)
 									{
 										continue;
 									}
@@ -313,7 +313,7 @@ public partial class SelectEntity : SelectItem
 			GC.KeepAlive(this);
 			return;
 		}
-		if (drawingMode == DrawingMode.Viewport)
+		if (drawingMode == DrawingMode.Model)
 		{
 			currentViewport = Database.CurrentViewport;
 			if (currentViewport == null)
@@ -330,7 +330,7 @@ public partial class SelectEntity : SelectItem
 		// viewport.
 		foreach (uint key in selectedLayerIDs.Keys)
 		{
-			if (key != 0 && (!EnabledSelectExternal || drawingMode != DrawingMode.Viewport))
+			if (key != 0 && (!EnabledSelectExternal || drawingMode != DrawingMode.Model))
 			{
 				continue;
 			}
@@ -395,7 +395,7 @@ public partial class SelectEntity : SelectItem
 	/// </summary>
 	private void SelectFromShadingPanel(string value)
 	{
-		if (GetSelectDrawingMode() != DrawingMode.Viewport)
+		if (GetSelectDrawingMode() != DrawingMode.Model)
 		{
 			return;
 		}
@@ -496,7 +496,7 @@ public partial class SelectEntity : SelectItem
 				// same pick point and select number.
 				foreach (DbEntity item in GetSelectTogetherEntities(entity, useSelected: false, reverse: true))
 				{
-					if (IsSelect(item, DrawingMode.Viewport))
+					if (IsSelect(item, DrawingMode.Model))
 					{
 						Add(item, currentDrawingPanel, currentLayout, currentViewport, point3, point3, SelectedEntity.SelectMethod.EqualExternalID, selectNo);
 					}
@@ -528,7 +528,7 @@ public partial class SelectEntity : SelectItem
 	/// </summary>
 	private void SelectEntitiesFromShadingPanel(string value)
 	{
-		if (GetSelectDrawingMode() != DrawingMode.Viewport || base.Command == null)
+		if (GetSelectDrawingMode() != DrawingMode.Model || base.Command == null)
 		{
 			return;
 		}
@@ -562,7 +562,7 @@ public partial class SelectEntity : SelectItem
 				}
 				// Entities that are already selected are kept even if IsSelect would refuse them
 				// now, so the sync does not drop them.
-				if (entity2.Selected || IsSelect(entity2, DrawingMode.Viewport))
+				if (entity2.Selected || IsSelect(entity2, DrawingMode.Model))
 				{
 					EntityKey entityKey = entity2.EntityKey;
 					entityKeyDictionary.Add(entityKey, entity2);

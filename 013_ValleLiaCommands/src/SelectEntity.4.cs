@@ -569,7 +569,7 @@ namespace ValleLia.Commands
             // no layout, or no viewport in viewport mode, the result is empty.
             if (layout != null)
             {
-                if (mode == DrawingMode.Viewport)
+                if (mode == DrawingMode.Model)
                 {
                     viewport = this.Command.CurrentViewport;
                     if (viewport != null)
@@ -910,7 +910,7 @@ namespace ValleLia.Commands
                         }
                         // Module members found along a route are tested in viewport mode
                         // regardless of the current drawing mode.
-                        if (!IsSelect(element, DrawingMode.Viewport, true))
+                        if (!IsSelect(element, DrawingMode.Model, true))
                         {
                             continue;
                         }

@@ -232,7 +232,7 @@ namespace ValleLia.Commands
                 searchLayout = layout;
                 if (layout != null)
                 {
-                    if (searchDrawingMode == DrawingMode.ModelMode)
+                    if (searchDrawingMode == DrawingMode.Model)
                     {
                         var viewport = layout.FindViewport(searchPoint);
                         searchViewport = viewport;
@@ -722,7 +722,7 @@ namespace ValleLia.Commands
         {
             if (activeDrawingPanel != null)
             {
-                if (GetSelectDrawingMode() == DrawingMode.ModelMode)
+                if (GetSelectDrawingMode() == DrawingMode.Model)
                 {
                     var layout = Database.Layouts[activeDrawingPanel.LayoutID];
                     if (layout != null)
@@ -740,7 +740,7 @@ namespace ValleLia.Commands
                             {
                                 var pt = (ValleLia.Math.Point)paper;
                                 var model = viewport.PointToModel(pt);
-                                SetStatusBarPointText(DrawingMode.ModelMode, viewport, model);
+                                SetStatusBarPointText(DrawingMode.Model, viewport, model);
                                 GC.KeepAlive(this);
                                 return;
                             }
@@ -905,7 +905,7 @@ namespace ValleLia.Commands
                     return DrawingMode.PaperMode;
 
                 case SelectModeFlags.Model:
-                    return DrawingMode.ModelMode;
+                    return DrawingMode.Model;
 
                 // In Auto mode the command's current drawing mode is followed. This is the only
                 // case where IsEnableDrawingModeChange allows switching.
@@ -1023,7 +1023,7 @@ namespace ValleLia.Commands
         // .if({private}) detail=カーソルの表示をします。
         internal override void SetCursor(DrawingPanel drawingPanel, Point point)
         {
-            if (GetSelectDrawingMode() == DrawingMode.ModelMode)
+            if (GetSelectDrawingMode() == DrawingMode.Model)
             {
                 var layout = Database.Layouts[drawingPanel.LayoutID];
                 if (layout != null)

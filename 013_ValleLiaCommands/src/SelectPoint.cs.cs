@@ -284,7 +284,7 @@ namespace ValleLia.Commands
 				case SelectModeFlags.Paper:
 					return DrawingMode.PaperMode;
 				case SelectModeFlags.Model:
-					return DrawingMode.ModelMode;
+					return DrawingMode.Model;
 				default:
 					// In Auto mode the command's current drawing mode is followed.
 					return this.Command.DrawingMode;

@@ -235,12 +235,12 @@ namespace ValleLia.Commands {
                 if (ActiveLayout != null) {
                     ValleLia.Math.Point point = ActivePaperPoint;
 
-                    if (GetSelectDrawingMode() == DrawingMode.ModelSpace) {
+                    if (GetSelectDrawingMode() == DrawingMode.Model) {
                         Viewport viewport = ActiveViewport;
 
                         if (viewport != null) {
                             point = viewport.PointToModel(point);
-                            SetStatusBarPointText(DrawingMode.ModelSpace, viewport, point);
+                            SetStatusBarPointText(DrawingMode.Model, viewport, point);
                         } else {
                             SetStatusBarPointText();
                         }
@@ -402,7 +402,7 @@ namespace ValleLia.Commands {
             // In model space a point can be picked only inside a viewport; paper space needs only
             // a layout.
             if (ActiveLayout != null) {
-                if (GetSelectDrawingMode() == DrawingMode.ModelSpace) {
+                if (GetSelectDrawingMode() == DrawingMode.Model) {
                     if (ActiveViewport != null) {
                         if (string.IsNullOrEmpty(CursorName)) {
                             drawingPanel.Cursor = Application.Cursors["SelectPoint"];

@@ -83,7 +83,7 @@ namespace ValleLia.Commands {
 			if(this.activeDrawingPanel == null || this.activeLayout == null) {
 				return false;
 			}
-			if(GetSelectDrawingMode() == DrawingMode.ModelSpace && this.activeViewport == null) {
+			if(GetSelectDrawingMode() == DrawingMode.Model && this.activeViewport == null) {
 				return false;
 			}
 			return true;
@@ -148,7 +148,7 @@ namespace ValleLia.Commands {
 			this.searchLayout = this.activeLayout;
 			this.searchDrawingMode = GetSelectDrawingMode();
 			var items = new ItemsArray(this.PriorityPointType, this.osnapType);
-			if(this.searchDrawingMode == DrawingMode.ModelSpace) {
+			if(this.searchDrawingMode == DrawingMode.Model) {
 				Viewport viewport = this.activeViewport;
 				if(viewport == null) {
 					return;
@@ -250,7 +250,7 @@ namespace ValleLia.Commands {
 			ValleLia.Math.Point point;
 			if(this.searchSearchPoint != null) {
 				SearchPoint searchPoint = this.searchSearchPoint;
-				item.Viewport = this.searchDrawingMode == DrawingMode.ModelSpace ? this.searchViewport : this.activeViewport;
+				item.Viewport = this.searchDrawingMode == DrawingMode.Model ? this.searchViewport : this.activeViewport;
 				item.SearchPointItem = searchPoint;
 				item.SearchPointType = searchPoint.PointType;
 				item.SearchOSnapType = searchPoint.OSnapType;
@@ -264,7 +264,7 @@ namespace ValleLia.Commands {
 					item.Entity = entity;
 				}
 				point = searchPoint.Point;
-			} else if(GetSelectDrawingMode() == DrawingMode.ModelSpace) {
+			} else if(GetSelectDrawingMode() == DrawingMode.Model) {
 				Viewport viewport = this.activeViewport;
 				item.Viewport = viewport;
 				point = viewport.PointToModel(this.activePaperPoint);
@@ -293,7 +293,7 @@ namespace ValleLia.Commands {
 				return;
 			}
 			ValleLia.Math.Point paper = searchPoint.Point;
-			if(this.searchViewport != null && this.searchDrawingMode == DrawingMode.ModelSpace) {
+			if(this.searchViewport != null && this.searchDrawingMode == DrawingMode.Model) {
 				paper = this.searchViewport.PointToPaper(paper);
 			}
 			System.Drawing.Point center = drawingPanel.PointToWindow((PointF)paper);

@@ -458,7 +458,7 @@ namespace ValleLia.Commands {
 			if(this.searchExternalID != 0) {
 				return null;
 			}
-			if(this.searchDrawingMode == DrawingMode.ModelSpace && this.searchViewport != null) {
+			if(this.searchDrawingMode == DrawingMode.Model && this.searchViewport != null) {
 				return null;
 			}
 			return drawEntity;
@@ -1444,7 +1444,7 @@ namespace ValleLia.Commands {
 		/// </summary>
 		/// <returns>描画モードについて、特別な場合にfalseを返す</returns>
 		internal override bool IsDrawDisableColorByDrawingMode() {
-			return !(this.GetSelectDrawingMode() == DrawingMode.ModelSpace && this.SearchModel);
+			return !(this.GetSelectDrawingMode() == DrawingMode.Model && this.SearchModel);
 		}
 	}
 }

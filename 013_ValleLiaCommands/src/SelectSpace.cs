@@ -327,7 +327,7 @@ namespace ValleLia.Commands {
                     if (viewport != null) {
                         ValleLia.Math.Point modelPoint = (ValleLia.Math.Point) point;
                         modelPoint = viewport.PointToModel(modelPoint);
-                        SetStatusBarPointText(DrawingMode.ModelSpace, viewport, modelPoint);
+                        SetStatusBarPointText(DrawingMode.Model, viewport, modelPoint);
                     } else {
                         SetStatusBarPointText();
                     }

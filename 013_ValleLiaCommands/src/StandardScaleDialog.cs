@@ -275,7 +275,7 @@ namespace ValleLia.Commands
 			}
 			set
 			{
-				if (value == DrawingMode.ModeModel)
+				if (value == DrawingMode.Model)
 				{
 					groupBox6.Enabled = false;
 					// Model mode always forces paper-scale mode and locks the group, so the getter

@@ -243,16 +243,16 @@ namespace ValleLia.Commands {
         public Alignment Placement {
             get {
                 if( buttonAlignmentLeft.Checked )
-                    return Alignment.TopLeft;
+                    return Alignment.LeftTop;
                 else if( buttonAlignmentCenter.Checked )
                     return Alignment.Center;
                 else
-                    return Alignment.BottomRight;
+                    return Alignment.RightBottom;
             }
             // Only BottomRight and Center are matched. Every other alignment value selects the
             // left button, so exactly one of the three stays checked.
             set {
-                if( Alignment.BottomRight == value ) {
+                if( Alignment.RightBottom == value ) {
                     buttonAlignmentRight.Checked = true;
                     buttonAlignmentLeft.Checked = false;
                     buttonAlignmentCenter.Checked = false;
@@ -682,10 +682,10 @@ namespace ValleLia.Commands {
                 case Alignment.LeftBottom:
                     buttonAlignment.ButtonImageKey = "SteelAlignVLeftBottom";
                     break;
-                case Alignment.BottomCenter:
+                case Alignment.Bottom:
                     buttonAlignment.ButtonImageKey = "SteelAlignVBottom";
                     break;
-                case Alignment.BottomRight:
+                case Alignment.RightBottom:
                     buttonAlignment.ButtonImageKey = "SteelAlignVRightBottom";
                     break;
                 case Alignment.Center:
@@ -700,10 +700,10 @@ namespace ValleLia.Commands {
                 case Alignment.Top:
                     buttonAlignment.ButtonImageKey = "SteelAlignVTop";
                     break;
-                case Alignment.TopLeft:
+                case Alignment.LeftTop:
                     buttonAlignment.ButtonImageKey = "SteelAlignVLeftTop";
                     break;
-                case Alignment.TopRight:
+                case Alignment.RightTop:
                     buttonAlignment.ButtonImageKey = "SteelAlignVRightTop";
                     break;
                 default:
@@ -821,7 +821,7 @@ namespace ValleLia.Commands {
             // choices already on the panel are kept. The exception is the first load, when
             // textStyle is still null.
             if( !reflectDocSetting ) {
-                this.Placement = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "Placement", Alignment.TopLeft );
+                this.Placement = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "Placement", Alignment.LeftTop );
             }
             if( !reflectDocSetting || textStyle == null ) {
                 textStyle = new TextStyle();
@@ -844,7 +844,7 @@ namespace ValleLia.Commands {
                     BaseAlignmentManualed = Application.Settings.GetBoolean( baseKey + "BaseAlignmentManualed", false );
                     break;
                 case TextFormatTypes.RoomSpecification:
-                    BaseAlignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment", Alignment.TopLeft );
+                    BaseAlignment = (Alignment)Application.Settings.GetEnum<Alignment>( baseKey + "BaseAlignment", Alignment.LeftTop );
                     // RoomSpecification is always manual; no stored flag is read for it.
                     BaseAlignmentManualed = true;
                     break;

@@ -195,7 +195,7 @@ namespace ValleLia.Commands
                 }
                 else
                 {
-                    if (this.searchDrawingMode == DrawingMode.Viewport)
+                    if (this.searchDrawingMode == DrawingMode.Model)
                     {
                         // In viewport mode the viewport is found at the press point, not the
                         // current point. This keeps the whole drag tied to the viewport where it
@@ -1106,7 +1106,7 @@ namespace ValleLia.Commands
             IDrawingSurface drawingSurface = null;
             if (layout != null)
             {
-                if (drawingMode == DrawingMode.Viewport)
+                if (drawingMode == DrawingMode.Model)
                 {
                     viewport = this.Command.CurrentViewport;
                     if (viewport != null)
@@ -1189,7 +1189,7 @@ namespace ValleLia.Commands
             IDrawingSurface drawingSurface = null;
             if (layout != null)
             {
-                if (drawingMode == DrawingMode.Viewport)
+                if (drawingMode == DrawingMode.Model)
                 {
                     viewport = this.Command.CurrentViewport;
                     if (viewport != null)

@@ -233,8 +233,8 @@ public partial class ArchiBaseLine : Primitive
             {
                 result.Scale(num);
             }
-            result.Position = Alignment.ReferencePoint;
-            result.Fitting = Alignment.ReferencePoint;
+            result.Position = Alignment.LeftBottom;
+            result.Fitting = Alignment.LeftBottom;
             result.String = baseLineName;
             return result;
         }
@@ -1393,8 +1393,8 @@ public partial class ArchiBaseLine : Primitive
         setting.Italic = textItalic;
         setting.FamilyName = textFamilyName;
         setting.Magnification = textMagnification;
-        setting.Position = Alignment.ReferencePoint;
-        setting.Fitting = Alignment.ReferencePoint;
+        setting.Position = Alignment.LeftBottom;
+        setting.Fitting = Alignment.LeftBottom;
         if (textColor == 0)
         {
             text.PenColor = PenColor;

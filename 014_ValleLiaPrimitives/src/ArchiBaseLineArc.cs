@@ -234,8 +234,8 @@ public class ArchiBaseLineArc : Primitive
             if (num != 0.0)
                 result.Scale(num);
 
-            result.Position = Alignment.MiddleCenter;
-            result.Fitting = Alignment.MiddleCenter;
+            result.Position = Alignment.Center;
+            result.Fitting = Alignment.Center;
             result.String = this.baseLineName;
             return result;
         }
@@ -1235,8 +1235,8 @@ public class ArchiBaseLineArc : Primitive
                             textSetting.Italic = this.textItalic;
                             textSetting.FamilyName = this.textFamilyName;
                             textSetting.Magnification = num20;
-                            textSetting.Position = Alignment.MiddleCenter;
-                            textSetting.Fitting = Alignment.MiddleCenter;
+                            textSetting.Position = Alignment.Center;
+                            textSetting.Fitting = Alignment.Center;
                             Text text = new Text();
                             short num21 = this.textColor;
                             if (num21 == 0)
@@ -1296,8 +1296,8 @@ public class ArchiBaseLineArc : Primitive
                             textSetting2.Italic = this.textItalic;
                             textSetting2.FamilyName = this.textFamilyName;
                             textSetting2.Magnification = num25;
-                            textSetting2.Position = Alignment.MiddleCenter;
-                            textSetting2.Fitting = Alignment.MiddleCenter;
+                            textSetting2.Position = Alignment.Center;
+                            textSetting2.Fitting = Alignment.Center;
                             Text text2 = new Text();
                             text2.TypeOfText = Text.DrawingType.Plane;
                             short num26 = this.textColor;

@@ -2131,40 +2131,40 @@ namespace ValleLia.Primitives
                 // position.
                 switch (subscriptAlignment)
                 {
-                    case ValleLia.Drawing.Text.Alignment.BaseLeft:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.TopRight;
+                    case ValleLia.Drawing.Text.Alignment.LeftBottom:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.RightTop;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.BaseCenter:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.TopCenter;
+                    case ValleLia.Drawing.Text.Alignment.Bottom:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.Top;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.BaseRight:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.TopLeft;
+                    case ValleLia.Drawing.Text.Alignment.RightBottom:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.LeftTop;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleLeft:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.MiddleRight;
+                    case ValleLia.Drawing.Text.Alignment.Left:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.Right;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleCenter:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                    case ValleLia.Drawing.Text.Alignment.Center:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.Center;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.MiddleRight:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+                    case ValleLia.Drawing.Text.Alignment.Right:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.Left;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.TopLeft:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.BaseRight;
+                    case ValleLia.Drawing.Text.Alignment.LeftTop:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.RightBottom;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.TopCenter:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.BaseCenter;
+                    case ValleLia.Drawing.Text.Alignment.Top:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.Bottom;
                         break;
 
-                    case ValleLia.Drawing.Text.Alignment.TopRight:
-                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.BaseLeft;
+                    case ValleLia.Drawing.Text.Alignment.RightTop:
+                        xTextSetting.Position = ValleLia.Drawing.Text.Alignment.LeftBottom;
                         break;
                 }
 
@@ -2192,9 +2192,9 @@ namespace ValleLia.Primitives
                 {
                     switch (subscriptAlignment)
                     {
-                        case ValleLia.Drawing.Text.Alignment.BaseLeft:
-                        case ValleLia.Drawing.Text.Alignment.MiddleLeft:
-                        case ValleLia.Drawing.Text.Alignment.TopLeft:
+                        case ValleLia.Drawing.Text.Alignment.LeftBottom:
+                        case ValleLia.Drawing.Text.Alignment.Left:
+                        case ValleLia.Drawing.Text.Alignment.LeftTop:
                             {
                                 Math.Point xP1M15 = vector * xMarkLength2 * 0.5D;
                                 Math.Point xD11 = basePoint - xP1M15;
@@ -2203,7 +2203,7 @@ namespace ValleLia.Primitives
                                 break;
                             }
 
-                        case ValleLia.Drawing.Text.Alignment.BaseCenter:
+                        case ValleLia.Drawing.Text.Alignment.Bottom:
                             {
                                 Math.Point xP1M16 = xP1M5 * xMarkHeight2 * 0.5D;
                                 Math.Point xD15 = basePoint - xP1M16;
@@ -2212,11 +2212,11 @@ namespace ValleLia.Primitives
                                 break;
                             }
 
-                        case ValleLia.Drawing.Text.Alignment.MiddleCenter:
+                        case ValleLia.Drawing.Text.Alignment.Center:
                             subscriptText.Point = basePoint;
                             break;
 
-                        case ValleLia.Drawing.Text.Alignment.TopCenter:
+                        case ValleLia.Drawing.Text.Alignment.Top:
                             {
                                 Math.Point xP1M21 = xP1M5 * xMarkHeight2 * 0.5D;
                                 Math.Point xD16 = basePoint + xP1M21;
@@ -2225,9 +2225,9 @@ namespace ValleLia.Primitives
                                 break;
                             }
 
-                        case ValleLia.Drawing.Text.Alignment.BaseRight:
-                        case ValleLia.Drawing.Text.Alignment.MiddleRight:
-                        case ValleLia.Drawing.Text.Alignment.TopRight:
+                        case ValleLia.Drawing.Text.Alignment.RightBottom:
+                        case ValleLia.Drawing.Text.Alignment.Right:
+                        case ValleLia.Drawing.Text.Alignment.RightTop:
                             {
                                 Math.Point xP1M17 = vector * xMarkLength2 * 0.5D;
                                 Math.Point xD12 = basePoint + xP1M17;

@@ -2022,26 +2022,26 @@ namespace ValleLia.Primitives
                     case Alignment.LeftTop:
                         setting.Position = Alignment.RightBottom;
                         break;
-                    case Alignment.CenterTop:
-                        setting.Position = Alignment.CenterBottom;
+                    case Alignment.Top:
+                        setting.Position = Alignment.Bottom;
                         break;
                     case Alignment.RightTop:
                         setting.Position = Alignment.LeftBottom;
                         break;
-                    case Alignment.LeftMiddle:
-                        setting.Position = Alignment.RightMiddle;
+                    case Alignment.Left:
+                        setting.Position = Alignment.Right;
                         break;
-                    case Alignment.CenterMiddle:
-                        setting.Position = Alignment.CenterMiddle;
+                    case Alignment.Center:
+                        setting.Position = Alignment.Center;
                         break;
-                    case Alignment.RightMiddle:
-                        setting.Position = Alignment.LeftMiddle;
+                    case Alignment.Right:
+                        setting.Position = Alignment.Left;
                         break;
                     case Alignment.LeftBottom:
                         setting.Position = Alignment.RightTop;
                         break;
-                    case Alignment.CenterBottom:
-                        setting.Position = Alignment.CenterTop;
+                    case Alignment.Bottom:
+                        setting.Position = Alignment.Top;
                         break;
                     case Alignment.RightBottom:
                         setting.Position = Alignment.LeftTop;
@@ -2066,7 +2066,7 @@ namespace ValleLia.Primitives
                     switch (subscriptAlignment)
                     {
                         case Alignment.LeftTop:
-                        case Alignment.LeftMiddle:
+                        case Alignment.Left:
                         case Alignment.LeftBottom:
                             {
                                 Math.Point v49 = v47 * markBasicWidth * 0.5;
@@ -2074,17 +2074,17 @@ namespace ValleLia.Primitives
                                 primitive.Point = v50;
                                 break;
                             }
-                        case Alignment.CenterTop:
+                        case Alignment.Top:
                             {
                                 Math.Point v51 = up * markBasicHeight * 0.5;
                                 Math.Point v52 = basePoint - v51;
                                 primitive.Point = v52;
                                 break;
                             }
-                        case Alignment.CenterMiddle:
+                        case Alignment.Center:
                             primitive.Point = basePoint;
                             break;
-                        case Alignment.CenterBottom:
+                        case Alignment.Bottom:
                             {
                                 Math.Point v53 = up * markBasicHeight * 0.5;
                                 Math.Point v54 = basePoint + v53;
@@ -2092,7 +2092,7 @@ namespace ValleLia.Primitives
                                 break;
                             }
                         case Alignment.RightTop:
-                        case Alignment.RightMiddle:
+                        case Alignment.Right:
                         case Alignment.RightBottom:
                             {
                                 Math.Point v55 = v47 * markBasicWidth * 0.5;

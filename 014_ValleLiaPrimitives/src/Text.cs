@@ -1032,16 +1032,16 @@ namespace ValleLia.Primitives
 				ValleLia.Math.Point lrDiff = points[1] - points[0];
 				ValleLia.Math.Point lrMarginPoint = new ValleLia.Math.Point();
 				lrMarginPoint = lrDiff.UnitVector();
-				if (setting.Position == Alignment.TopLeft ||
-					setting.Position == Alignment.BottomLeft ||
-					setting.Position == Alignment.MiddleLeft)
+				if (setting.Position == Alignment.LeftTop ||
+					setting.Position == Alignment.LeftBottom ||
+					setting.Position == Alignment.Left)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
-				else if (setting.Position == Alignment.TopRight ||
-						 setting.Position == Alignment.BottomRight ||
-						 setting.Position == Alignment.MiddleRight)
+				else if (setting.Position == Alignment.RightTop ||
+						 setting.Position == Alignment.RightBottom ||
+						 setting.Position == Alignment.Right)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
@@ -1791,16 +1791,16 @@ namespace ValleLia.Primitives
 			{
 				ValleLia.Math.Point lrDiff = points[1] - points[0];
 				ValleLia.Math.Point lrMarginPoint = lrDiff.UnitVector();
-				if (setting.Position == Alignment.TopLeft ||
-					setting.Position == Alignment.BottomLeft ||
-					setting.Position == Alignment.MiddleLeft)
+				if (setting.Position == Alignment.LeftTop ||
+					setting.Position == Alignment.LeftBottom ||
+					setting.Position == Alignment.Left)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
-				else if (setting.Position == Alignment.TopRight ||
-						 setting.Position == Alignment.BottomRight ||
-						 setting.Position == Alignment.MiddleRight)
+				else if (setting.Position == Alignment.RightTop ||
+						 setting.Position == Alignment.RightBottom ||
+						 setting.Position == Alignment.Right)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
@@ -1965,14 +1965,14 @@ namespace ValleLia.Primitives
 				arc.StartAngle = 90;
 				arc.SweepAngle = 180;
 				decorationItem.AddArc(arc);
-				if (setting.Position == Alignment.MiddleLeft)
+				if (setting.Position == Alignment.Left)
 				{
 					offset = arc.Middle - point;
 				}
 				arc.Center = (points[1] + points[2]) * 0.5;
 				arc.StartAngle = 270;
 				decorationItem.AddArc(arc);
-				if (setting.Position == Alignment.MiddleRight)
+				if (setting.Position == Alignment.Right)
 				{
 					offset = arc.Middle - point;
 				}
@@ -1994,14 +1994,14 @@ namespace ValleLia.Primitives
 				arc.StartAngle = 180;
 				arc.SweepAngle = 180;
 				decorationItem.AddArc(arc);
-				if (setting.Position == Alignment.TopCenter)
+				if (setting.Position == Alignment.Top)
 				{
 					offset = arc.Middle - point;
 				}
 				arc.Center = (points[2] + points[3]) * 0.5;
 				arc.StartAngle = 0;
 				decorationItem.AddArc(arc);
-				if (setting.Position == Alignment.BottomCenter)
+				if (setting.Position == Alignment.Bottom)
 				{
 					offset = arc.Middle - point;
 				}
@@ -2198,16 +2198,16 @@ namespace ValleLia.Primitives
 			{
 				ValleLia.Math.Point lrDiff = points[1] - points[0];
 				ValleLia.Math.Point lrMarginPoint = lrDiff.UnitVector();
-				if (setting.Position == Alignment.TopLeft ||
-					setting.Position == Alignment.BottomLeft ||
-					setting.Position == Alignment.MiddleLeft)
+				if (setting.Position == Alignment.LeftTop ||
+					setting.Position == Alignment.LeftBottom ||
+					setting.Position == Alignment.Left)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[1] -= workPoint;
 				}
-				else if (setting.Position == Alignment.TopRight ||
-						 setting.Position == Alignment.BottomRight ||
-						 setting.Position == Alignment.MiddleRight)
+				else if (setting.Position == Alignment.RightTop ||
+						 setting.Position == Alignment.RightBottom ||
+						 setting.Position == Alignment.Right)
 				{
 					ValleLia.Math.Point workPoint = lrMarginPoint * lrMargin;
 					points[0] += workPoint;
@@ -2318,7 +2318,7 @@ namespace ValleLia.Primitives
 				arc.Shape = arcShape;
 				// Clones are added because arcShape is reused for the second arc.
 				list.Add(arc.Clone());
-				if (setting.Position == Alignment.MiddleLeft)
+				if (setting.Position == Alignment.Left)
 				{
 					offset = arcShape.Middle - point;
 					offset *= scale;
@@ -2328,7 +2328,7 @@ namespace ValleLia.Primitives
 				arcShape.StartAngle = 270;
 				arc.Shape = arcShape;
 				list.Add(arc.Clone());
-				if (setting.Position == Alignment.MiddleRight)
+				if (setting.Position == Alignment.Right)
 				{
 					offset = arcShape.Middle - point;
 					offset *= scale;
@@ -2370,7 +2370,7 @@ namespace ValleLia.Primitives
 				arcShape.SweepAngle = 180;
 				arc.Shape = arcShape;
 				list.Add(arc.Clone());
-				if (setting.Position == Alignment.TopCenter)
+				if (setting.Position == Alignment.Top)
 				{
 					offset = arcShape.Middle - point;
 					offset *= scale;
@@ -2381,7 +2381,7 @@ namespace ValleLia.Primitives
 				arcShape.StartAngle = 0;
 				arc.Shape = arcShape;
 				list.Add(arc.Clone());
-				if (setting.Position == Alignment.BottomCenter)
+				if (setting.Position == Alignment.Bottom)
 				{
 					offset = arcShape.Middle - point;
 					offset *= scale;

@@ -1731,7 +1731,7 @@ namespace ValleLia.Shading
             setting.FamilyName = "ＭＳ Ｐゴシック";
             setting.Size = 1.0;
             setting.Magnification = 1.0;
-            setting.Position = Alignment.lm;
+            setting.Position = Alignment.Left;
             setting.String = text;
             ShadingTextItem shadingTextItem = new ShadingTextItem();
             shadingTextItem.DrawingData = setting.CreateDrawingData();

@@ -622,7 +622,7 @@ namespace ValleLia.Commands.RebroLink
           text.FontName = ControlPaint.GetFontFamilyName(roomTextSetting.FamilyName);
           text.Normal = ValleLia.Math.Point.ZVector;
           text.Vector = ValleLia.Math.Point.XVector;
-          text.BaseAlignment = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+          text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
           text.ViewportName = baseFloorName + "-平面";
           text.StringFormat = name;
 

@@ -136,9 +136,9 @@ namespace ValleLia.Commands.RebroLink
 
 				t = new TagRevitPartsBoundingInfo();
 				t.BoundingBox = box;
-				ValleLia.Drawing.Text.Alignment xAlignment = Alignment.TopLeft;
-				ValleLia.Drawing.Text.Alignment yAlignment = Alignment.TopLeft;
-				ValleLia.Drawing.Text.Alignment zAlignment = Alignment.TopLeft;
+				ValleLia.Drawing.Text.Alignment xAlignment = Alignment.LeftTop;
+				ValleLia.Drawing.Text.Alignment yAlignment = Alignment.LeftTop;
+				ValleLia.Drawing.Text.Alignment zAlignment = Alignment.LeftTop;
 				CalcAlignmentOfBoundingBox( box, ref xAlignment, ref yAlignment, ref zAlignment );
 				t.XAlignment = xAlignment;
 				t.YAlignment = yAlignment;
@@ -423,9 +423,9 @@ namespace ValleLia.Commands.RebroLink
 					Matrix toPlanM = Matrix.ToPlane( newEntity.Normal, vector );
 					bb.Rotate( toPlanM );
 				}
-				ValleLia.Drawing.Text.Alignment xAlignment = Alignment.TopLeft;
-				ValleLia.Drawing.Text.Alignment yAlignment = Alignment.TopLeft;
-				ValleLia.Drawing.Text.Alignment zAlignment = Alignment.TopLeft;
+				ValleLia.Drawing.Text.Alignment xAlignment = Alignment.LeftTop;
+				ValleLia.Drawing.Text.Alignment yAlignment = Alignment.LeftTop;
+				ValleLia.Drawing.Text.Alignment zAlignment = Alignment.LeftTop;
 				CalcAlignmentOfBoundingBox( bb, ref xAlignment, ref yAlignment, ref zAlignment );
 				t = new TagRebroPartsBoundingInfo();
 				t.BoundingBox = bb;
@@ -446,9 +446,9 @@ namespace ValleLia.Commands.RebroLink
 		/// </summary>
 		private void CalcAlignmentOfBoundingBox( Box boundingBox, ref ValleLia.Drawing.Text.Alignment xAlignment, ref ValleLia.Drawing.Text.Alignment yAlignment, ref ValleLia.Drawing.Text.Alignment zAlignment )
 		{
-			xAlignment = Alignment.MiddleCenter;
-			yAlignment = Alignment.MiddleCenter;
-			zAlignment = Alignment.MiddleCenter;
+			xAlignment = Alignment.Center;
+			yAlignment = Alignment.Center;
+			zAlignment = Alignment.Center;
 			PointArray pointArray = new PointArray();
 			// For each level j = 0, 1, 2 the points are offset by 0, Depth/2 and Depth along the
 			// normal. Each level adds corners 0..3 with the edge midpoints between them, then the
@@ -506,17 +506,17 @@ namespace ValleLia.Commands.RebroLink
 				case 0:
 				case 6:
 				case 7:
-					xAlignment = Alignment.MiddleRight;
+					xAlignment = Alignment.Right;
 					break;
 				case 1:
 				case 5:
 				case 8:
-					xAlignment = Alignment.MiddleCenter;
+					xAlignment = Alignment.Center;
 					break;
 				case 2:
 				case 3:
 				case 4:
-					xAlignment = Alignment.MiddleLeft;
+					xAlignment = Alignment.Left;
 					break;
 			}
 			switch( position )
@@ -524,22 +524,22 @@ namespace ValleLia.Commands.RebroLink
 				case 0:
 				case 1:
 				case 2:
-					yAlignment = Alignment.BottomCenter;
+					yAlignment = Alignment.Bottom;
 					break;
 				case 3:
 				case 7:
 				case 8:
-					yAlignment = Alignment.MiddleCenter;
+					yAlignment = Alignment.Center;
 					break;
 				case 4:
 				case 5:
 				case 6:
-					yAlignment = Alignment.TopCenter;
+					yAlignment = Alignment.Top;
 					break;
 			}
 			// Index 0-8 is the bottom level (TopCenter), 9-17 mid-depth (MiddleCenter) and 18-26
 			// the top (BottomCenter).
-			zAlignment = ( nearestIndex >= 18 ) ? Alignment.BottomCenter : ( ( nearestIndex < 9 ) ? Alignment.TopCenter : Alignment.MiddleCenter );
+			zAlignment = ( nearestIndex >= 18 ) ? Alignment.Bottom : ( ( nearestIndex < 9 ) ? Alignment.Top : Alignment.Center );
 			GC.KeepAlive( this );
 		}
 	}

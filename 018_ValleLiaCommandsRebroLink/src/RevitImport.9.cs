@@ -165,24 +165,24 @@ namespace ValleLia.Commands.RebroLink
 				// Tied rotations are settled by the parts' alignment anchors, and only when both
 				// the old and the new part are anchored somewhere other than the centre. Otherwise
 				// the first tied rotation stays.
-				if (bestIndices.Count >= 2 && (oldEntityBoundingInfo.XAlignment != TextAlignment.MiddleCenter || oldEntityBoundingInfo.YAlignment != TextAlignment.MiddleCenter) && (newEntityBoundingInfo.XAlignment != TextAlignment.MiddleCenter || newEntityBoundingInfo.YAlignment != TextAlignment.MiddleCenter))
+				if (bestIndices.Count >= 2 && (oldEntityBoundingInfo.XAlignment != TextAlignment.Center || oldEntityBoundingInfo.YAlignment != TextAlignment.Center) && (newEntityBoundingInfo.XAlignment != TextAlignment.Center || newEntityBoundingInfo.YAlignment != TextAlignment.Center))
 				{
 					Point oldDirection = Point.Empty;
 					switch (oldEntityBoundingInfo.XAlignment)
 					{
-					case TextAlignment.MiddleRight:
+					case TextAlignment.Right:
 						oldDirection.X = 1.0;
 						break;
-					case TextAlignment.MiddleLeft:
+					case TextAlignment.Left:
 						oldDirection.X = -1.0;
 						break;
 					}
 					switch (oldEntityBoundingInfo.YAlignment)
 					{
-					case TextAlignment.TopCenter:
+					case TextAlignment.Top:
 						oldDirection.Y = 1.0;
 						break;
-					case TextAlignment.BottomCenter:
+					case TextAlignment.Bottom:
 						oldDirection.Y = -1.0;
 						break;
 					}
@@ -193,19 +193,19 @@ namespace ValleLia.Commands.RebroLink
 					Matrix oldPlane = Matrix.FromPlane(oldEntityBoundingBox.Normal, oldEntityBoundingBox.Vector);
 					oldDirection *= oldPlane;
 					Point newDirection = Point.Empty;
-					if (newEntityBoundingInfo.XAlignment == TextAlignment.MiddleRight)
+					if (newEntityBoundingInfo.XAlignment == TextAlignment.Right)
 					{
 						newDirection.X = 1.0;
 					}
-					else if (newEntityBoundingInfo.XAlignment == TextAlignment.MiddleLeft)
+					else if (newEntityBoundingInfo.XAlignment == TextAlignment.Left)
 					{
 						newDirection.X = -1.0;
 					}
-					if (newEntityBoundingInfo.YAlignment == TextAlignment.TopCenter)
+					if (newEntityBoundingInfo.YAlignment == TextAlignment.Top)
 					{
 						newDirection.Y = 1.0;
 					}
-					else if (newEntityBoundingInfo.YAlignment == TextAlignment.BottomCenter)
+					else if (newEntityBoundingInfo.YAlignment == TextAlignment.Bottom)
 					{
 						newDirection.Y = -1.0;
 					}
@@ -269,28 +269,28 @@ namespace ValleLia.Commands.RebroLink
 				moveArg.MoveVector = Point.Empty;
 				switch (newEntityBoundingInfo.XAlignment)
 				{
-				case TextAlignment.MiddleLeft:
+				case TextAlignment.Left:
 					moveArg.MoveVector -= ((PartsEntity)newEntity).Vector * xOffset;
 					break;
-				case TextAlignment.MiddleRight:
+				case TextAlignment.Right:
 					moveArg.MoveVector += ((PartsEntity)newEntity).Vector * xOffset;
 					break;
 				}
 				switch (newEntityBoundingInfo.YAlignment)
 				{
-				case TextAlignment.TopCenter:
+				case TextAlignment.Top:
 					moveArg.MoveVector += ((PartsEntity)newEntity).YVector * yOffset;
 					break;
-				case TextAlignment.BottomCenter:
+				case TextAlignment.Bottom:
 					moveArg.MoveVector -= ((PartsEntity)newEntity).YVector * yOffset;
 					break;
 				}
 				switch (newEntityBoundingInfo.ZAlignment)
 				{
-				case TextAlignment.TopCenter:
+				case TextAlignment.Top:
 					moveArg.MoveVector += ((PartsEntity)newEntity).Normal * zOffset;
 					break;
-				case TextAlignment.BottomCenter:
+				case TextAlignment.Bottom:
 					moveArg.MoveVector -= ((PartsEntity)newEntity).Normal * zOffset;
 					break;
 				}

@@ -551,9 +551,9 @@ namespace ValleLia.Commands.RebroLink
             {
                 Math.Box boundingBox = new Math.Box();
                 Math.Point upVector = Math.Point.XVector;
-                Drawing.Text.Alignment xAlignment = Drawing.Text.Alignment.MiddleCenter;
-                Drawing.Text.Alignment yAlignment = Drawing.Text.Alignment.MiddleCenter;
-                Drawing.Text.Alignment zAlignment = Drawing.Text.Alignment.MiddleCenter;
+                Drawing.Text.Alignment xAlignment = Drawing.Text.Alignment.Center;
+                Drawing.Text.Alignment yAlignment = Drawing.Text.Alignment.Center;
+                Drawing.Text.Alignment zAlignment = Drawing.Text.Alignment.Center;
                 Primitives.Primitives partsPritimives = partsItem.GetPrimitives(Databases.Part.ViewMaskFlags.All);
                 //パーツのメッシュから求める
                 if (partsPritimives.Count > 0)
@@ -758,9 +758,9 @@ namespace ValleLia.Commands.RebroLink
                 boundingInfo.BoundingBox = boundingBox;
 
                 //アライメント情報を設定する
-                Drawing.Text.Alignment xAlignment = Drawing.Text.Alignment.MiddleCenter;
-                Drawing.Text.Alignment yAlignment = Drawing.Text.Alignment.MiddleCenter;
-                Drawing.Text.Alignment zAlignment = Drawing.Text.Alignment.MiddleCenter;
+                Drawing.Text.Alignment xAlignment = Drawing.Text.Alignment.Center;
+                Drawing.Text.Alignment yAlignment = Drawing.Text.Alignment.Center;
+                Drawing.Text.Alignment zAlignment = Drawing.Text.Alignment.Center;
                 CalcAlignmentOfBoundingBox(boundingBox, ref xAlignment, ref yAlignment, ref zAlignment);
                 boundingInfo.XAlignment = xAlignment;
                 boundingInfo.YAlignment = yAlignment;
@@ -1004,9 +1004,9 @@ namespace ValleLia.Commands.RebroLink
             , ref Drawing.Text.Alignment yAlignment
             , ref Drawing.Text.Alignment zAlignment)
         {
-            xAlignment = Drawing.Text.Alignment.MiddleCenter;
-            yAlignment = Drawing.Text.Alignment.MiddleCenter;
-            zAlignment = Drawing.Text.Alignment.MiddleCenter;
+            xAlignment = Drawing.Text.Alignment.Center;
+            yAlignment = Drawing.Text.Alignment.Center;
+            zAlignment = Drawing.Text.Alignment.Center;
             Math.PointArray centers = new Math.PointArray();
             // This builds 27 probe points in three layers of nine, at 0, 0.5 and 1 times Depth
             // along the box Normal. Within each layer the order is: corner 0, edge midpoint,
@@ -1055,17 +1055,17 @@ namespace ValleLia.Commands.RebroLink
                 case 0:
                 case 6:
                 case 7:
-                    xAlignment = Drawing.Text.Alignment.MiddleRight;
+                    xAlignment = Drawing.Text.Alignment.Right;
                     break;
                 case 1:
                 case 5:
                 case 8:
-                    xAlignment = Drawing.Text.Alignment.MiddleCenter;
+                    xAlignment = Drawing.Text.Alignment.Center;
                     break;
                 case 2:
                 case 3:
                 case 4:
-                    xAlignment = Drawing.Text.Alignment.MiddleLeft;
+                    xAlignment = Drawing.Text.Alignment.Left;
                     break;
             }
             //YアライメントはTop=7、Middle=4、Bottom=1
@@ -1074,25 +1074,25 @@ namespace ValleLia.Commands.RebroLink
                 case 0:
                 case 1:
                 case 2:
-                    yAlignment = Drawing.Text.Alignment.BottomCenter;
+                    yAlignment = Drawing.Text.Alignment.Bottom;
                     break;
                 case 3:
                 case 7:
                 case 8:
-                    yAlignment = Drawing.Text.Alignment.MiddleCenter;
+                    yAlignment = Drawing.Text.Alignment.Center;
                     break;
                 case 4:
                 case 5:
                 case 6:
-                    yAlignment = Drawing.Text.Alignment.TopCenter;
+                    yAlignment = Drawing.Text.Alignment.Top;
                     break;
             }
             //ZアライメントはWallTop=7、WallCenter=4、WallBottom=1
             zAlignment = minIndex >= 18
-                ? Drawing.Text.Alignment.BottomCenter
+                ? Drawing.Text.Alignment.Bottom
                 : minIndex < 9
-                    ? Drawing.Text.Alignment.TopCenter
-                    : Drawing.Text.Alignment.MiddleCenter;
+                    ? Drawing.Text.Alignment.Top
+                    : Drawing.Text.Alignment.Center;
         }
         /// <summary>
         /// Revitの要素からパラメータをエンティティに設定する
@@ -2154,31 +2154,31 @@ namespace ValleLia.Commands.RebroLink
             if (reviseSortIndexs.Count >= 2)
             {
                 //候補が複数あるときはアライメントから求める
-                if ((oldEntityBoundingInfo.XAlignment != Drawing.Text.Alignment.MiddleCenter)
-                    || (oldEntityBoundingInfo.YAlignment != Drawing.Text.Alignment.MiddleCenter))
+                if ((oldEntityBoundingInfo.XAlignment != Drawing.Text.Alignment.Center)
+                    || (oldEntityBoundingInfo.YAlignment != Drawing.Text.Alignment.Center))
                 {
-                    if ((newEntityBoundingInfo.XAlignment != Drawing.Text.Alignment.MiddleCenter)
-                        || (newEntityBoundingInfo.YAlignment != Drawing.Text.Alignment.MiddleCenter))
+                    if ((newEntityBoundingInfo.XAlignment != Drawing.Text.Alignment.Center)
+                        || (newEntityBoundingInfo.YAlignment != Drawing.Text.Alignment.Center))
                     {
                         // The alignment is turned into a local unit direction. MiddleRight maps to
                         // +X, MiddleLeft to -X, BottomCenter to +Y and TopCenter to -Y. The result
                         // is then normalised and taken into world space.
                         Math.Point unitAlignment = Math.Point.Empty;
                         Drawing.Text.Alignment xAlignment = oldEntityBoundingInfo.XAlignment;
-                        if (xAlignment == Drawing.Text.Alignment.MiddleRight)
+                        if (xAlignment == Drawing.Text.Alignment.Right)
                         {
                             unitAlignment.X = 1;
                         }
-                        else if (xAlignment == Drawing.Text.Alignment.MiddleLeft)
+                        else if (xAlignment == Drawing.Text.Alignment.Left)
                         {
                             unitAlignment.X = -1;
                         }
                         Drawing.Text.Alignment yAlignment = oldEntityBoundingInfo.YAlignment;
-                        if (yAlignment == Drawing.Text.Alignment.BottomCenter)
+                        if (yAlignment == Drawing.Text.Alignment.Bottom)
                         {
                             unitAlignment.Y = 1;
                         }
-                        else if (yAlignment == Drawing.Text.Alignment.TopCenter)
+                        else if (yAlignment == Drawing.Text.Alignment.Top)
                         {
                             unitAlignment.Y = -1;
                         }
@@ -2186,19 +2186,19 @@ namespace ValleLia.Commands.RebroLink
                         Math.Matrix matrixA = Math.Matrix.FromPlane(oldEntityBoundingBox.Normal, oldEntityBoundingBox.Vector);
                         unitAlignment *= matrixA;
                         Math.Point unitAlignment2 = Math.Point.Empty;
-                        if (newEntityBoundingInfo.XAlignment == Drawing.Text.Alignment.MiddleRight)
+                        if (newEntityBoundingInfo.XAlignment == Drawing.Text.Alignment.Right)
                         {
                             unitAlignment2.X = 1;
                         }
-                        else if (newEntityBoundingInfo.XAlignment == Drawing.Text.Alignment.MiddleLeft)
+                        else if (newEntityBoundingInfo.XAlignment == Drawing.Text.Alignment.Left)
                         {
                             unitAlignment2.X = -1;
                         }
-                        if (newEntityBoundingInfo.YAlignment == Drawing.Text.Alignment.BottomCenter)
+                        if (newEntityBoundingInfo.YAlignment == Drawing.Text.Alignment.Bottom)
                         {
                             unitAlignment2.Y = 1;
                         }
-                        else if (newEntityBoundingInfo.YAlignment == Drawing.Text.Alignment.TopCenter)
+                        else if (newEntityBoundingInfo.YAlignment == Drawing.Text.Alignment.Top)
                         {
                             unitAlignment2.Y = -1;
                         }
@@ -2253,28 +2253,28 @@ namespace ValleLia.Commands.RebroLink
             // centring step placed it.
             switch (newEntityBoundingInfo.XAlignment)
             {
-                case ValleLia.Drawing.Text.Alignment.MiddleLeft:
+                case ValleLia.Drawing.Text.Alignment.Left:
                     newEntityMoveArg.MoveVector -= (newEntity.Vector * newEntityXAbtOfPoint);
                     break;
-                case ValleLia.Drawing.Text.Alignment.MiddleRight:
+                case ValleLia.Drawing.Text.Alignment.Right:
                     newEntityMoveArg.MoveVector += (newEntity.Vector * newEntityXAbtOfPoint);
                     break;
             }
             switch (newEntityBoundingInfo.YAlignment)
             {
-                case ValleLia.Drawing.Text.Alignment.TopCenter:
+                case ValleLia.Drawing.Text.Alignment.Top:
                     newEntityMoveArg.MoveVector -= (newEntity.YVector * newEntityYAbtOfPoint);
                     break;
-                case ValleLia.Drawing.Text.Alignment.BottomCenter:
+                case ValleLia.Drawing.Text.Alignment.Bottom:
                     newEntityMoveArg.MoveVector += (newEntity.YVector * newEntityYAbtOfPoint);
                     break;
             }
             switch (newEntityBoundingInfo.ZAlignment)
             {
-                case ValleLia.Drawing.Text.Alignment.TopCenter:
+                case ValleLia.Drawing.Text.Alignment.Top:
                     newEntityMoveArg.MoveVector -= (newEntity.Normal * newEntityNormalAbtOfPoint);
                     break;
-                case ValleLia.Drawing.Text.Alignment.BottomCenter:
+                case ValleLia.Drawing.Text.Alignment.Bottom:
                     newEntityMoveArg.MoveVector += (newEntity.Normal * newEntityNormalAbtOfPoint);
                     break;
             }

@@ -244,7 +244,7 @@ namespace ValleLia.Databases
 				{
 					// Outside viewport drawing mode the main drawing reports check mode as off,
 					// whatever the stored setting holds.
-					if (DrawingMode == DrawingMode.Viewport)
+					if (DrawingMode == DrawingMode.Model)
 					{
 						return checkModeSetting.CheckMode;
 					}
@@ -279,7 +279,7 @@ namespace ValleLia.Databases
 			{
 				if (externalID == 0u)
 				{
-					if (DrawingMode == DrawingMode.Viewport)
+					if (DrawingMode == DrawingMode.Model)
 					{
 						return checkModeSetting;
 					}

@@ -1931,7 +1931,7 @@ namespace ValleLia.Databases
             setting.Magnification = textFormatSetting.Magnification;
             setting.Space = textFormatSetting.Space;
             setting.Position = position;
-            setting.Fitting = Alignment.TopLeft;
+            setting.Fitting = Alignment.LeftTop;
             setting.Scaling = true;
             setting.Vertical = false;
             setting.String = s;

@@ -1289,23 +1289,23 @@ namespace ValleLia.Commands.JWWdirect
 		private int GetTextBaseAlignment(Alignment alignment)
 		{
 			int result = default(int);
-			if (alignment == Alignment.BaseLeft)
+			if (alignment == Alignment.LeftBottom)
 				result = 1;
-			else if (alignment == Alignment.BaseCenter)
+			else if (alignment == Alignment.Bottom)
 				result = 2;
-			else if (alignment == Alignment.BaseRight)
+			else if (alignment == Alignment.RightBottom)
 				result = 3;
-			else if (alignment == Alignment.MiddleLeft)
+			else if (alignment == Alignment.Left)
 				result = 4;
-			else if (alignment == Alignment.MiddleCenter)
+			else if (alignment == Alignment.Center)
 				result = 5;
-			else if (alignment == Alignment.MiddleRight)
+			else if (alignment == Alignment.Right)
 				result = 6;
-			else if (alignment == Alignment.TopLeft)
+			else if (alignment == Alignment.LeftTop)
 				result = 7;
-			else if (alignment == Alignment.TopCenter)
+			else if (alignment == Alignment.Top)
 				result = 8;
-			else if (alignment == Alignment.TopRight)
+			else if (alignment == Alignment.RightTop)
 				result = 9;
 
 			return result;
@@ -1967,23 +1967,23 @@ namespace ValleLia.Commands.JWWdirect
 			double num3 = drawingData.Range.Height * num2;
 			Point point = text.BasePoint + text.Offset;
 
-			if (setting.Position == Alignment.BaseLeft)
+			if (setting.Position == Alignment.LeftBottom)
 				result = point + text.Vector * (num - setting.Size);
-			else if (setting.Position == Alignment.BaseCenter)
+			else if (setting.Position == Alignment.Bottom)
 				result = point + text.Vector * (num * 0.5 - setting.Size);
-			else if (setting.Position == Alignment.BaseRight)
+			else if (setting.Position == Alignment.RightBottom)
 				result = point - text.Vector * setting.Size;
-			else if (setting.Position == Alignment.MiddleLeft)
+			else if (setting.Position == Alignment.Left)
 				result = point + text.Vector * (num - setting.Size) - text.YVector * num3 / 2.0;
-			else if (setting.Position == Alignment.MiddleCenter)
+			else if (setting.Position == Alignment.Center)
 				result = point + text.Vector * (num * 0.5 - setting.Size) - text.YVector * num3 / 2.0;
-			else if (setting.Position == Alignment.MiddleRight)
+			else if (setting.Position == Alignment.Right)
 				result = point - text.Vector * setting.Size - text.YVector * num3 / 2.0;
-			else if (setting.Position == Alignment.TopLeft)
+			else if (setting.Position == Alignment.LeftTop)
 				result = point + text.Vector * (num - setting.Size) - text.YVector * num3;
-			else if (setting.Position == Alignment.TopCenter)
+			else if (setting.Position == Alignment.Top)
 				result = point + text.Vector * (num * 0.5 - setting.Size) - text.YVector * num3;
-			else if (setting.Position == Alignment.TopRight)
+			else if (setting.Position == Alignment.RightTop)
 				result = point - text.Vector * setting.Size - text.YVector * num3;
 
 			return result;
@@ -2001,23 +2001,23 @@ namespace ValleLia.Commands.JWWdirect
 			double num3 = drawingData.Range.Width * num2;
 			Point point = text.BasePoint + text.Offset;
 
-			if (setting.Position == Alignment.BaseLeft)
+			if (setting.Position == Alignment.LeftBottom)
 				result = point + text.YVector * (num - setting.Size);
-			else if (setting.Position == Alignment.BaseCenter)
+			else if (setting.Position == Alignment.Bottom)
 				result = point + text.YVector * (num - setting.Size) - text.Vector * num3 / 2.0;
-			else if (setting.Position == Alignment.BaseRight)
+			else if (setting.Position == Alignment.RightBottom)
 				result = point + text.YVector * (num - setting.Size) - text.Vector * num3;
-			else if (setting.Position == Alignment.MiddleLeft)
+			else if (setting.Position == Alignment.Left)
 				result = point + text.YVector * (num * 0.5 - setting.Size);
-			else if (setting.Position == Alignment.MiddleCenter)
+			else if (setting.Position == Alignment.Center)
 				result = point + text.YVector * (num * 0.5 - setting.Size) - text.Vector * num3 / 2.0;
-			else if (setting.Position == Alignment.MiddleRight)
+			else if (setting.Position == Alignment.Right)
 				result = point + text.YVector * (num * 0.5 - setting.Size) - text.Vector * num3;
-			else if (setting.Position == Alignment.TopLeft)
+			else if (setting.Position == Alignment.LeftTop)
 				result = point - text.YVector * setting.Size;
-			else if (setting.Position == Alignment.TopCenter)
+			else if (setting.Position == Alignment.Top)
 				result = point - text.YVector * setting.Size - text.Vector * num3 / 2.0;
-			else if (setting.Position == Alignment.TopRight)
+			else if (setting.Position == Alignment.RightTop)
 				result = point - text.YVector * setting.Size - text.Vector * num3;
 
 			return result;

@@ -382,7 +382,7 @@ namespace ValleLia.Commands.Drawing
             textSetting.LineSpace = 0;
             textSetting.Magnification = 1.0d;
             textSetting.Space = 0;
-            textSetting.Position = Alignment.LeftMiddle;
+            textSetting.Position = Alignment.Left;
             chartForm.DefaultCellStyle.TextSetting = textSetting;
             chartForm.DefaultCellStyle.AutoBreak = false;
             chartForm.DefaultCellStyle.ShrinkToFit = true;
@@ -422,7 +422,7 @@ namespace ValleLia.Commands.Drawing
                     if (panel2.Columns[i].Checked)
                     {
                         // Numeric columns are right-aligned and all others left-aligned.
-                        Alignment hr = panel2.Columns[i].IsNumber() ? Alignment.RightMiddle :  Alignment.LeftMiddle;
+                        Alignment hr = panel2.Columns[i].IsNumber() ? Alignment.Right :  Alignment.Left;
                         double width = panel2.Columns[i].Width;
                         string title = panel2.Columns[i].Title;
                         List<ColumnFormatSetting> column = panel2.Columns;

@@ -44,7 +44,7 @@ namespace ValleLia.Commands.Drawing
 			selectVector = new SelectVector();
 			// The vector is measured from the empty point, so the picked position itself becomes
 			// the offset of the new origin.
-			selectVector.SetBasePoint(DrawingMode.View, Point.Empty);
+			selectVector.SetBasePoint(DrawingMode.Model, Point.Empty);
 
 			//	基本点の選択（回転）
 			selectPoint = new SelectPoint();

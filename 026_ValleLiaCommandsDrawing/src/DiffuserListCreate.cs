@@ -813,7 +813,7 @@ namespace ValleLia.Commands.Drawing
                     setting.LineSpace = 0.0;
                     setting.Magnification = this.magnification;
                     setting.Space = 0.0;
-                    setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                    setting.Position = ValleLia.Drawing.Text.Alignment.Center;
                     chartFormWk1.DefaultCellStyle.TextColorNo = 0;
                     chartFormWk1.DefaultCellStyle.TextSetting = setting;
                     chartFormWk1.DefaultCellStyle.AutoBreak = false;
@@ -1012,7 +1012,7 @@ namespace ValleLia.Commands.Drawing
                         setting.LineSpace = 0.0;
                         setting.Magnification = this.magnification;
                         setting.Space = 0.0;
-                        setting.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                        setting.Position = ValleLia.Drawing.Text.Alignment.Center;
                         chartFormWk2.DefaultCellStyle.TextColorNo = 0;
                         chartFormWk2.DefaultCellStyle.TextSetting = setting;
                         chartFormWk2.DefaultCellStyle.AutoBreak = false;

@@ -401,14 +401,14 @@ namespace ValleLia.Commands.Drawing
             textEntity.FontName          = ControlPaint.GetFontFamilyName( textFormatSetting.FamilyName );
             textEntity.Normal            = Point.ZVector;
             textEntity.Vector            = Point.XVector;
-            textEntity.BaseAlignment     = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            textEntity.BaseAlignment     = ValleLia.Drawing.Text.Alignment.Center;
             textEntity.BasePoint         = point;
             textEntity.LayerID = layerID;
             textEntity.StringFormat      = textString;
             textEntity.PenColor = 6;
             textEntity.PenWidth          = 0;
             textEntity.PenPattern        = 0;
-            textEntity.Placement         = ValleLia.Drawing.Text.Alignment.BottomLeft;
+            textEntity.Placement         = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
             GC.KeepAlive( this );
         }
@@ -441,7 +441,7 @@ namespace ValleLia.Commands.Drawing
             textEntity.FontName          = ControlPaint.GetFontFamilyName( textFormatSetting.FamilyName );
             textEntity.Normal            = Point.ZVector;
             textEntity.Vector            = Point.XVector;
-            textEntity.BaseAlignment     = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            textEntity.BaseAlignment     = ValleLia.Drawing.Text.Alignment.Center;
             textEntity.BasePoint         = point;
             textEntity.LayerID = layerID;
             // Concatenating with "" converts the int to its decimal string.
@@ -451,7 +451,7 @@ namespace ValleLia.Commands.Drawing
             textEntity.PenPattern        = 0;
             textEntity.Decoration        = type;
             textEntity.DecorationSize    = 3.0;
-            textEntity.Placement         = ValleLia.Drawing.Text.Alignment.BottomLeft;
+            textEntity.Placement         = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
             GC.KeepAlive( this );
         }

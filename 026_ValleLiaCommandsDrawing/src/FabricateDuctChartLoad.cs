@@ -1442,7 +1442,7 @@ namespace ValleLia.Commands.Drawing
 			entity.Size = size;
 			entity.Angle = angle;
 			// Placement is always middle-left; only BaseAlignment follows the argument.
-			entity.Placement = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+			entity.Placement = ValleLia.Drawing.Text.Alignment.Left;
 			entity.BaseAlignment = alignment;
 			entity.FontRatio = 0.8;
 			entity.TextType = Primitives.Text.DrawingType.Text;
@@ -1906,7 +1906,7 @@ namespace ValleLia.Commands.Drawing
 				layerID,
 				PortNumberFontSize,
 				0.0,
-				ValleLia.Drawing.Text.Alignment.MiddleCenter,
+				ValleLia.Drawing.Text.Alignment.Center,
 				"①",
 				basePoint1);
 			newEntities.Add(text1);
@@ -1917,7 +1917,7 @@ namespace ValleLia.Commands.Drawing
 				layerID,
 				PortNumberFontSize,
 				0.0,
-				ValleLia.Drawing.Text.Alignment.MiddleCenter,
+				ValleLia.Drawing.Text.Alignment.Center,
 				"②",
 				basePoint2);
 			newEntities.Add(text2);
@@ -2156,7 +2156,7 @@ namespace ValleLia.Commands.Drawing
 						layerID,
 						OpeningIndicatorFontSize,
 						0.0,
-						ValleLia.Drawing.Text.Alignment.MiddleCenter,
+						ValleLia.Drawing.Text.Alignment.Center,
 						"[" + opening.Item1 + "]",
 						textPosition);
 					newEntities.Add(arrow);
@@ -2197,7 +2197,7 @@ namespace ValleLia.Commands.Drawing
 				widthDragEndPoint,
 				widthCenterLineStartPoint,
 				widthCenterLineEndPoint,
-				ValleLia.Drawing.Text.Alignment.BottomCenter,
+				ValleLia.Drawing.Text.Alignment.Bottom,
 				widthValue);
 			newEntities.Add(widthMeasure);
 
@@ -2210,7 +2210,7 @@ namespace ValleLia.Commands.Drawing
 					layerID,
 					MeasureValueFontSize,
 					90.0,
-					ValleLia.Drawing.Text.Alignment.TopCenter,
+					ValleLia.Drawing.Text.Alignment.Top,
 					"×" + heightValue,
 					heightTextPosition);
 				newEntities.Add(heightText);
@@ -2247,7 +2247,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragEndPoint1,
 					widthCenterLineStartPoint1,
 					widthCenterLineEndPoint1,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					widthValue2.ToString());
 
 				// print 上端平行部分长度 (L)
@@ -2261,7 +2261,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragEndPoint2,
 					widthCenterLineStartPoint2,
 					widthCenterLineEndPoint2,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					widthValue1.ToString());
 
 				var widthDragStartPoint3 = new Math.Point(-40, widthValue1, 0);
@@ -2274,7 +2274,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragEndPoint3,
 					widthCenterLineStartPoint3,
 					widthCenterLineEndPoint3,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					arg.L2.ToString());
 				newEntities.Add(widthMeasure1);
 				newEntities.Add(widthMeasure2);
@@ -2293,7 +2293,7 @@ namespace ValleLia.Commands.Drawing
 					heightDragEndPoint,
 					heightCenterLineStartPoint,
 					heightCenterLineEndPoint,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					arg.WH.ToString());
 				newEntities.Add(heightMeasure);
 			}
@@ -2348,7 +2348,7 @@ namespace ValleLia.Commands.Drawing
 					startPointLeft,
 					centerLineEndPointLeft,
 					centerLineStartPointLeft,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					offsetY.ToString());
 
 				double posRightX = arg.L + j * 250;
@@ -2364,7 +2364,7 @@ namespace ValleLia.Commands.Drawing
 					endPointRight,
 					centerLineStartPointRight,
 					centerLineEndPointRight,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					offsetRightY.ToString());
 
 				newEntities.Add(measureLeft);
@@ -2462,7 +2462,7 @@ namespace ValleLia.Commands.Drawing
 					leftBasePoint,
 					rightEndPoint,
 					leftEndPoint,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					subValue.ToString());
 
 				newEntities.Add(measureSub);
@@ -2503,7 +2503,7 @@ namespace ValleLia.Commands.Drawing
 				dragStartPoint,
 				centerLineEndPoint,
 				centerLineStartPoint,
-				ValleLia.Drawing.Text.Alignment.BottomCenter,
+				ValleLia.Drawing.Text.Alignment.Bottom,
 				arg.L.ToString());
 			newEntities.Add(measureEntity);
 
@@ -2554,7 +2554,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragStartPoint1,
 					widthCenterLineEndPoint1,
 					widthCenterLineStartPoint1,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					size1.ToString());
 
 				// print 开口面高度
@@ -2564,7 +2564,7 @@ namespace ValleLia.Commands.Drawing
 					layerID,
 					MeasureValueFontSize,
 					0.0,
-					ValleLia.Drawing.Text.Alignment.TopCenter,
+					ValleLia.Drawing.Text.Alignment.Top,
 					"×" + heightValue,
 					heightTextPosition);
 				newEntities.Add(widthMeasure1);
@@ -2592,7 +2592,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragStartPoint2,
 					widthCenterLineEndPoint2,
 					widthCenterLineStartPoint2,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					size2.ToString());
 
 				// print 上端オフセット (O2)
@@ -2617,7 +2617,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragStartPoint4,
 					widthCenterLineEndPoint4,
 					widthCenterLineStartPoint4,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					size4.ToString());
 
 				newEntities.Add(widthMeasure2);
@@ -2639,7 +2639,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragStartPoint3,
 					widthCenterLineEndPoint3,
 					widthCenterLineStartPoint3,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					square2Size.ToString());
 
 				// print 开口面高度
@@ -2649,7 +2649,7 @@ namespace ValleLia.Commands.Drawing
 					layerID,
 					MeasureValueFontSize,
 					0.0,
-					ValleLia.Drawing.Text.Alignment.TopCenter,
+					ValleLia.Drawing.Text.Alignment.Top,
 					"×" + height2Value,
 					height2TextPosition);
 				newEntities.Add(widthMeasure3);
@@ -2669,7 +2669,7 @@ namespace ValleLia.Commands.Drawing
 						layerID,
 						ConnectingDuctAlignFontSize,
 						0.0,
-						ValleLia.Drawing.Text.Alignment.MiddleLeft,
+						ValleLia.Drawing.Text.Alignment.Left,
 						value,
 						textPosition);
 					newEntities.Add(arrow);
@@ -2690,7 +2690,7 @@ namespace ValleLia.Commands.Drawing
 					dragStartPoint,
 					centerLineEndPoint,
 					centerLineStartPoint,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					arg.L.ToString());
 				newEntities.Add(measureEntity);
 			}
@@ -2768,7 +2768,7 @@ namespace ValleLia.Commands.Drawing
 					startPointLeft,
 					centerLineEndPointLeft,
 					centerLineStartPointLeft,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					offsetY.ToString());
 
 				double posRightX = arg.WH + j * 250;
@@ -2783,7 +2783,7 @@ namespace ValleLia.Commands.Drawing
 					endPointRight,
 					centerLineStartPointRight,
 					centerLineEndPointRight,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					offsetRightY.ToString());
 
 				newEntities.Add(measureLeft);
@@ -2831,7 +2831,7 @@ namespace ValleLia.Commands.Drawing
 					widthDragEndPoint,
 					widthCenterLineStartPoint,
 					widthCenterLineEndPoint,
-					ValleLia.Drawing.Text.Alignment.BottomCenter,
+					ValleLia.Drawing.Text.Alignment.Bottom,
 					widthSize.ToString());
 
 				// 开口编号
@@ -2840,7 +2840,7 @@ namespace ValleLia.Commands.Drawing
 					layerID,
 					OpeningIndicatorFontSize,
 					0.0,
-					ValleLia.Drawing.Text.Alignment.TopCenter,
+					ValleLia.Drawing.Text.Alignment.Top,
 					"[" + posNoValue + "]",
 					textPosition);
 
@@ -2926,7 +2926,7 @@ namespace ValleLia.Commands.Drawing
 				layerID,
 				BoxChamberNotchTextFontSize,
 				0.0,
-				ValleLia.Drawing.Text.Alignment.TopLeft,
+				ValleLia.Drawing.Text.Alignment.LeftTop,
 				"缺口面直线长度",
 				point));
 
@@ -2935,7 +2935,7 @@ namespace ValleLia.Commands.Drawing
 				layerID,
 				BoxChamberNotchTextFontSize,
 				0.0,
-				ValleLia.Drawing.Text.Alignment.TopLeft,
+				ValleLia.Drawing.Text.Alignment.LeftTop,
 				string.Format("S1:{0} S2:{1}", arg.S1, arg.S2),
 				point2));
 
@@ -3905,7 +3905,7 @@ namespace ValleLia.Commands.Drawing
 				layerReplacedInfo.GetNewID(this.layerID),
 				100.0,
 				0.0,
-				ValleLia.Drawing.Text.Alignment.BottomLeft,
+				ValleLia.Drawing.Text.Alignment.LeftBottom,
 				unitChartLayerName,
 				center);
 

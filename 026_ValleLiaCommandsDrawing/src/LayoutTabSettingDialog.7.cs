@@ -357,7 +357,7 @@ namespace ValleLia.Commands.Drawing
 				get
 				{
 					return this.PrintSetting.GetEnum<ViewportNamePrintType>(
-						"PrintSettingViewPort.EnableViewportNamePrint.PrintType", ViewportNamePrintType.Top);
+						"PrintSettingViewPort.EnableViewportNamePrint.PrintType", ViewportNamePrintType.ViewportNameAndScale);
 				}
 			}
 

@@ -995,7 +995,7 @@ namespace ValleLia.Commands.Drawing
 				ValleLia.Drawing.Viewport drawingViewport = null;
 				// A viewport is attached only in model view. In other modes the selection is
 				// layout level.
-				if (DrawingMode == DrawingMode.ModelView)
+				if (DrawingMode == DrawingMode.Model)
 				{
 					drawingViewport = CurrentViewport;
 				}

@@ -98,7 +98,7 @@ namespace ValleLia.Commands.Drawing {
                     case Alignment.LeftTop:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVLeftTop";
                         break;
-                    case Alignment.CenterTop:
+                    case Alignment.Top:
                         this.alignmentButton.ButtonImageKey = "SteelAlignVTop";
                         break;
                     case Alignment.RightTop:

@@ -411,7 +411,7 @@ namespace ValleLia.Commands.Drawing
 				vlist = ValleLia.Application.ValueLists[listType];
 				if (vlist != null)
 				{
-					Alignment alignValue = data.DatabaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", Alignment.BottomLeft);
+					Alignment alignValue = data.DatabaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", Alignment.LeftBottom);
 					// IndexOfValue on a value the list lacks may return -1, which would clear the
 					// selection.
 					this.positionComboBox.SelectedIndex = vlist.IndexOfValue(alignValue.ToString());

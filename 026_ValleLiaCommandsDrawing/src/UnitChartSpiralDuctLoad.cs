@@ -1082,8 +1082,8 @@ namespace ValleLia.Commands.Drawing
                 Point vector = Point.XVector;
                 text.Normal = normal;
                 text.Vector = vector;
-                text.Placement = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                text.Placement = ValleLia.Drawing.Text.Alignment.Center;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
                 double a = System.Math.Tan(Angle.ToRadian(30));
 
                 IDrawingSurface surface = text.OwnerDrawingSurface;
@@ -1215,8 +1215,8 @@ namespace ValleLia.Commands.Drawing
                 Point vector = Point.XVector;
                 text.Normal = normal;
                 text.Vector = vector;
-                text.Placement = ValleLia.Drawing.Text.Alignment.MiddleCenter;
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                text.Placement = ValleLia.Drawing.Text.Alignment.Center;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
                 #region 位置关系
                 if(viewport != null) {

@@ -540,7 +540,7 @@ namespace ValleLia.Commands.Drawing {
             else
                 this.FontRatio = new double?();
             if (!databaseSettings.IsExistsEmptyValue("PrintSettingViewPort.EnableViewportNamePrint.Position"))
-                this.Alignment = new Alignment?(databaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", ValleLia.Drawing.Text.Alignment.BottomLeft));
+                this.Alignment = new Alignment?(databaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", ValleLia.Drawing.Text.Alignment.LeftBottom));
             else
                 this.Alignment = new ValleLia.Drawing.Text.Alignment?();
             if (!databaseSettings.IsExistsEmptyValue("PrintSettingViewPort.EnableViewportNamePrint.Margin"))
@@ -626,7 +626,7 @@ namespace ValleLia.Commands.Drawing {
             this.Italic = new bool?(textFormatSetting.Italic);
             this.FontSize = new double?(textFormatSetting.TextSize);
             this.FontRatio = new double?(textFormatSetting.Magnification * 100.0);
-            this.Alignment = new Alignment?(databaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", ValleLia.Drawing.Text.Alignment.BottomLeft));
+            this.Alignment = new Alignment?(databaseSettings.GetEnum<Alignment>("PrintSettingViewPort.EnableViewportNamePrint.Position", ValleLia.Drawing.Text.Alignment.LeftBottom));
             this.Margin = new double?(databaseSettings.GetDouble("PrintSettingViewPort.EnableViewportNamePrint.Margin", 2.0));
             this.Decoration = new ValleLia.Primitives.Text.DecorationType?(databaseSettings.GetEnum<ValleLia.Primitives.Text.DecorationType>("PrintSettingViewPort.EnableViewportNamePrint.Decoration", ValleLia.Primitives.Text.DecorationType.WhiteBackground));
             GC.KeepAlive((object)this);

@@ -183,7 +183,7 @@ namespace ValleLia.Commands.Drawing
             Alignment alignment = this.panelApproach.Alignment;
             switch (alignment)
             {
-                case Alignment.BottomLeft:
+                case Alignment.LeftBottom:
                     {
                         // Each case moves the rectangle by minus the offset from the centre to the
                         // chosen edge or corner, so that point ends up on the picked point.
@@ -199,7 +199,7 @@ namespace ValleLia.Commands.Drawing
                         range.Move(vec);
                         break;
                     }
-                case Alignment.BottomRight:
+                case Alignment.RightBottom:
                     {
                         Point vec = -(range.get_Edge(3) - range.Center);
                         range.Move(vec);
@@ -212,7 +212,7 @@ namespace ValleLia.Commands.Drawing
                         break;
                     }
                 // Middle leaves the centre on the picked point. Unknown values do the same.
-                case Alignment.Middle:
+                case Alignment.Center:
                     {
                         break;
                     }
@@ -222,7 +222,7 @@ namespace ValleLia.Commands.Drawing
                         range.Move(vec);
                         break;
                     }
-                case Alignment.TopLeft:
+                case Alignment.LeftTop:
                     {
                         Point vec = -(range.get_Edge(1) - range.Center);
                         range.Move(vec);
@@ -234,7 +234,7 @@ namespace ValleLia.Commands.Drawing
                         range.Move(vec);
                         break;
                     }
-                case Alignment.TopRight:
+                case Alignment.RightTop:
                     {
                         Point vec = -(range.get_Edge(0) - range.Center);
                         range.Move(vec);

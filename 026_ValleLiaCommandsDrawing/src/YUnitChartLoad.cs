@@ -3596,11 +3596,11 @@ namespace ValleLia.Commands.Drawing
 
             if (!(fent.GetType() == typeof(Duct)) && (!fent.IsElectric() || fent.IsElPipe() || fent.IsElCablePipe()))
             {
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.TopCenter;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Top;
             }
             else
             {
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
             }
 
             Point p = Point.ZVector;
@@ -3611,13 +3611,13 @@ namespace ValleLia.Commands.Drawing
 
             if (fent.IsDuct())
             {
-                text.Placement = ValleLia.Drawing.Text.Alignment.BottomCenter;
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomCenter;
+                text.Placement = ValleLia.Drawing.Text.Alignment.Bottom;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
             }
             else
             {
-                text.Placement = ValleLia.Drawing.Text.Alignment.BottomCenter;
-                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.TopCenter;
+                text.Placement = ValleLia.Drawing.Text.Alignment.Bottom;
+                text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Top;
             }
 
             // A route label with no text is deleted, and null is returned.
@@ -3727,8 +3727,8 @@ namespace ValleLia.Commands.Drawing
             Point x1 = Point.XVector;
             text.Normal = p;
             text.Vector = x1;
-            text.Placement = ValleLia.Drawing.Text.Alignment.BottomLeft;
-            text.BaseAlignment = ValleLia.Drawing.Text.Alignment.MiddleLeft;
+            text.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
+            text.BaseAlignment = ValleLia.Drawing.Text.Alignment.Left;
 
             // 30度方向に引き出す
             double tan30 = System.Math.Tan(Angle.ToRadian(30));

@@ -2203,8 +2203,8 @@ namespace ValleLia.Commands.Drawing
                 createdText.Vector = vector;
 
                 // 表位置
-                createdText.Placement = ValleLia.Drawing.Text.Alignment.TopRight;
-                createdText.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                createdText.Placement = ValleLia.Drawing.Text.Alignment.RightTop;
+                createdText.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
                 double adjustMagnification = System.Math.Tan(Angle.ToRadian(30));
 
@@ -2345,8 +2345,8 @@ namespace ValleLia.Commands.Drawing
                 createdText.Vector = vector;
 
                 // 表位置
-                createdText.Placement = ValleLia.Drawing.Text.Alignment.TopRight;
-                createdText.BaseAlignment = ValleLia.Drawing.Text.Alignment.BottomLeft;
+                createdText.Placement = ValleLia.Drawing.Text.Alignment.RightTop;
+                createdText.BaseAlignment = ValleLia.Drawing.Text.Alignment.LeftBottom;
 
                 double adjustMagnification = System.Math.Tan(Angle.ToRadian(30));
 

@@ -1536,7 +1536,7 @@ namespace ValleLia.Commands.Drawing
             // the paper size divided by the scale.
             position.X = position.X - viewport.SizeWidth / viewport.Scale * 0.5;
             position.Y = position.Y - viewport.SizeHeight / viewport.Scale * 0.5;
-            var text = this.CreateTextEntity(layerReplacedInfo.GetNewID(this.layerID), 100, 0, Alignment.TopLeft, unitChartLayerName, position);
+            var text = this.CreateTextEntity(layerReplacedInfo.GetNewID(this.layerID), 100, 0, Alignment.LeftTop, unitChartLayerName, position);
             text.ViewportName = viewport.Name;
         }
         #endregion

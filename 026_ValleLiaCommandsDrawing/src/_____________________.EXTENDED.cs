@@ -97,7 +97,7 @@ namespace ValleLia.Commands.Drawing
             text.Size = size;
             text.Angle = angle;
 
-            text.Placement = Alignment.MiddleLeft;
+            text.Placement = Alignment.Left;
             text.BaseAlignment = alignment;
             text.FontRatio = 0.8;
             text.TextType = ValleLia.Primitives.Text.DrawingType.Internal;
@@ -542,12 +542,12 @@ namespace ValleLia.Commands.Drawing
             var dbEntities = new DbEntities();
             {
                 var pos = new Point(posLeftX, -100, 0);
-                var text = this.CreateTextEntity(layerID, PortNumberFontSize, 0, Alignment.MiddleCenter, "①", pos);
+                var text = this.CreateTextEntity(layerID, PortNumberFontSize, 0, Alignment.Center, "①", pos);
                 dbEntities.Add(text);
             }
             {
                 var position = new Point(arg.L + 100, -100, 0);
-                var text = this.CreateTextEntity(layerID, PortNumberFontSize, 0, Alignment.MiddleCenter, "②", position);
+                var text = this.CreateTextEntity(layerID, PortNumberFontSize, 0, Alignment.Center, "②", position);
                 dbEntities.Add(text);
             }
 
@@ -778,7 +778,7 @@ namespace ValleLia.Commands.Drawing
 
                     var startStr = "[";
                     var endStr = "]";
-                    var text = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, Alignment.MiddleCenter, startStr + val.Item1 + endStr, textPosVar);
+                    var text = this.CreateTextEntity(layerID, OpeningIndicatorFontSize, 0, Alignment.Center, startStr + val.Item1 + endStr, textPosVar);
 
                     dbEntities.Add(colLine);
                     dbEntities.Add(text);
@@ -811,7 +811,7 @@ namespace ValleLia.Commands.Drawing
                 var end = new Point(-MeasureHWOffsetX, 0, 0);
                 var dragStart = new Point(-MeasureEntityOffsetValue, arg.WH, 0);
                 var dragEnd = new Point(-MeasureEntityOffsetValue, 0, 0);
-                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, value);
+                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, value);
                 dbEntities.Add(line);
             }
 
@@ -819,7 +819,7 @@ namespace ValleLia.Commands.Drawing
             {
                 var start = new Point(-MeasureHWOffsetX, arg.WH * 0.5, 0);
                 var value = "×" + arg.H.ToString();
-                var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 90, Alignment.BottomCenter, value, start);
+                var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 90, Alignment.Bottom, value, start);
                 dbEntities.Add(text);
             }
 
@@ -848,7 +848,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(-MeasureHWOffsetX * 2, 0, 0);
                     var dragStart = new Point(-MeasureEntityOffsetValue, arg.WH, 0);
                     var dragEnd = new Point(-MeasureEntityOffsetValue, 0, 0);
-                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, value1at.ToString());
+                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, value1at.ToString());
                     dbEntities.Add(line1);
                 }
 
@@ -858,7 +858,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(-MeasureHWOffsetX, 0, 0);
                     var dragStart = new Point(-MeasureEntityOffsetValue, value2, 0);
                     var dragEnd = new Point(arg.O2 - MeasureEntityOffsetValue, 0, 0);
-                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, value2.ToString());
+                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, value2.ToString());
                     dbEntities.Add(line1);
                 }
 
@@ -868,7 +868,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(-MeasureHWOffsetX, value2, 0);
                     var dragStart = new Point(-MeasureEntityOffsetValue, arg.WH, 0);
                     var dragEnd = new Point(-MeasureEntityOffsetValue, value2, 0);
-                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, value1.ToString());
+                    var line1 = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, value1.ToString());
                     dbEntities.Add(line1);
                 }
             }
@@ -879,7 +879,7 @@ namespace ValleLia.Commands.Drawing
                 var end = new Point(-MeasureHWOffsetX, 0, 0);
                 var dragStart = new Point(-MeasureEntityOffsetValue, arg.WH, 0);
                 var dragEnd = new Point(-MeasureEntityOffsetValue, 0, 0);
-                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, value.ToString());
+                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, value.ToString());
                 dbEntities.Add(line);
             }
 
@@ -912,7 +912,7 @@ namespace ValleLia.Commands.Drawing
                     var start1 = new Point(arg.L + MeasureEntityGapValue, 0, 0);
                     var end0 = new Point(x, y, 0);
                     var end1 = new Point(value, 0, 0);
-                    var line0 = this.CreateMeasureEntity(layerID, start1, end0, end1, start0, Alignment.TopCenter, y.ToString());
+                    var line0 = this.CreateMeasureEntity(layerID, start1, end0, end1, start0, Alignment.Top, y.ToString());
 
                     var value0 = arg.WH - y;
                     var start2 = new Point(value, arg.WH, 0);
@@ -920,7 +920,7 @@ namespace ValleLia.Commands.Drawing
                     var value1 = arg.L + MeasureEntityGapValue;
                     var end2 = new Point(value1, arg.WH, 0);
                     var end3 = new Point(x, y, 0);
-                    var line2 = this.CreateMeasureEntity(layerID, end3, end2, start3, start2, Alignment.TopCenter, value0.ToString());
+                    var line2 = this.CreateMeasureEntity(layerID, end3, end2, start3, start2, Alignment.Top, value0.ToString());
                     dbEntities.Add(line0);
                     dbEntities.Add(line2);
                 }
@@ -971,7 +971,7 @@ namespace ValleLia.Commands.Drawing
                         var affsetY = MeasureEntityGapValue * 1.5;
                         var end0 = new Point(posX - affsetY, posY, 0);
                         var end1 = new Point(posX - affsetY, posStartY, 0);
-                        var line2 = this.CreateMeasureEntity(layerID, start0, start1, end0, end1, Alignment.TopCenter, height.ToString());
+                        var line2 = this.CreateMeasureEntity(layerID, start0, start1, end0, end1, Alignment.Top, height.ToString());
                         dbEntities.Add(line2);
                     }
                 }
@@ -1000,7 +1000,7 @@ namespace ValleLia.Commands.Drawing
                 var end = new Point(0, offset, 0);
                 var dragStart = new Point(arg.L, -MeasureEntityOffsetValue, 0);
                 var dragEnd = new Point(0, -MeasureEntityOffsetValue, 0);
-                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, arg.L.ToString());
+                var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, arg.L.ToString());
                 dbEntities.Add(line);
             }
 
@@ -1033,10 +1033,10 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(arg.O2, offset, 0);
                     var dragStart = new Point(arg.O2 + arg.W1, -MeasureEntityOffsetValue, 0);
                     var dragEnd = new Point(arg.O2, -MeasureEntityOffsetValue, 0);
-                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, arg.W1.ToString());
+                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, arg.W1.ToString());
 
                     var textPos = new Point(arg.W1 * 0.5 + arg.O2, offset, 0);
-                    var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, Alignment.BottomCenter, "×" + arg.H1.ToString(), textPos);
+                    var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, Alignment.Bottom, "×" + arg.H1.ToString(), textPos);
 
                     dbEntities.Add(line);
                     dbEntities.Add(text);
@@ -1061,7 +1061,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(arg.O2 + arg.W1, offset, 0);
                     var dragStart = new Point(arg.W2, dragY, 0);
                     var dragEnd = new Point(arg.O2 + arg.W1, -MeasureEntityOffsetValue, 0);
-                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, o1.ToString());
+                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, o1.ToString());
                     dbEntities.Add(line);
                 }
 
@@ -1081,7 +1081,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(0, offset, 0);
                     var dragStart = new Point(arg.O2, -MeasureEntityOffsetValue, 0);
                     var dragEnd = new Point(0, dragY, 0);
-                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, o2.ToString());
+                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, o2.ToString());
                     dbEntities.Add(line);
                 }
 
@@ -1096,10 +1096,10 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(0, offset, 0);
                     var dragStart = new Point(arg.W2, arg.WH + MeasureEntityGapValue, 0);
                     var dragEnd = new Point(0, arg.WH + MeasureEntityGapValue, 0);
-                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, arg.W2.ToString());
+                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, arg.W2.ToString());
 
                     var textPos = new Point(arg.W2 * 0.5, offset, 0);
-                    var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, Alignment.BottomCenter, "×" + arg.H2.ToString(), textPos);
+                    var text = this.CreateTextEntity(layerID, MeasureValueFontSize, 0, Alignment.Bottom, "×" + arg.H2.ToString(), textPos);
 
                     dbEntities.Add(line);
                     dbEntities.Add(text);
@@ -1117,7 +1117,7 @@ namespace ValleLia.Commands.Drawing
                     var seiLine = this.CreateArrowEntity(layerID, end4, end3);
 
                     var posOffset = new Point(0.2 * arg.W1 + textOffset1, 0.5 * far, 0);
-                    var seiText = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, Alignment.MiddleLeft, tateH, posOffset);
+                    var seiText = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, Alignment.Left, tateH, posOffset);
 
                     dbEntities.Add(seiLine);
                     dbEntities.Add(seiText);
@@ -1130,7 +1130,7 @@ namespace ValleLia.Commands.Drawing
                     var end = new Point(0, offset, 0);
                     var dragStart = new Point(arg.L, -MeasureEntityOffsetValue, 0);
                     var dragEnd = new Point(0, -MeasureEntityOffsetValue, 0);
-                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.TopCenter, arg.L.ToString());
+                    var line = this.CreateMeasureEntity(layerID, dragEnd, dragStart, end, start, Alignment.Top, arg.L.ToString());
 
                     dbEntities.Add(line);
                 }
@@ -1171,7 +1171,7 @@ namespace ValleLia.Commands.Drawing
 
                         var end0 = new Point(x, y, 0);
                         var end1 = new Point(0, arg.WH + MeasureEntityGapValue, 0);
-                        var line0 = this.CreateMeasureEntity(layerID, end1, end0, start1, start0, Alignment.TopCenter, x.ToString());
+                        var line0 = this.CreateMeasureEntity(layerID, end1, end0, start1, start0, Alignment.Top, x.ToString());
                         dbEntities.Add(line0);
 
                         var value = arg.L - x;
@@ -1180,7 +1180,7 @@ namespace ValleLia.Commands.Drawing
                         var offset = arg.WH + MeasureEntityGapValue;
                         var end2 = new Point(x, y, 0);
                         var end3 = new Point(arg.L, offset, 0);
-                        var line1 = this.CreateMeasureEntity(layerID, end2, end3, start3, start2, Alignment.TopCenter, value.ToString());
+                        var line1 = this.CreateMeasureEntity(layerID, end2, end3, start3, start2, Alignment.Top, value.ToString());
                         dbEntities.Add(line1);
 
                         var shapeObj = opening["開口の形状"];
@@ -1232,10 +1232,10 @@ namespace ValleLia.Commands.Drawing
                         var end30 = new Point(posOffset2, -MeasureHWOffsetX, 0);
                         var end31 = new Point(posOffset, -MeasureHWOffsetX, 0);
 
-                        var line2 = this.CreateMeasureEntity(layerID, drag0, drag1, end30, end31, Alignment.TopCenter, (seiVal * 2).ToString());
+                        var line2 = this.CreateMeasureEntity(layerID, drag0, drag1, end30, end31, Alignment.Top, (seiVal * 2).ToString());
 
                         var rightTop = new Point(x, -MeasureHWOffsetX, 0);
-                        var text = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, Alignment.BottomCenter, "[" + opNum + "]", rightTop);
+                        var text = this.CreateTextEntity(layerID, ConnectingDuctAlignFontSize, 0, Alignment.Bottom, "[" + opNum + "]", rightTop);
                         dbEntities.Add(line2);
                         dbEntities.Add(text);
                     }
@@ -1299,12 +1299,12 @@ namespace ValleLia.Commands.Drawing
             var offsetY = -MeasureHWOffsetX - offsetVal - BottomEndMarkLineLength;
             {
                 var pos = new Point(0, offsetY, 0);
-                var text = this.CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, Alignment.BottomLeft, "切り欠き面の直部長さ", pos);
+                var text = this.CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, Alignment.LeftBottom, "切り欠き面の直部長さ", pos);
                 dbEntities.Add(text);
             }
             {
                 var position = new Point(0, offsetY - BoxChamberNotchTextFontSize, 0);
-                var text = this.CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, Alignment.BottomLeft, String.Format("S1:{0} S2:{1}", arg.S1, arg.S2), position);
+                var text = this.CreateTextEntity(layerID, BoxChamberNotchTextFontSize, 0, Alignment.LeftBottom, String.Format("S1:{0} S2:{1}", arg.S1, arg.S2), position);
                 dbEntities.Add(text);
             }
 

@@ -176,10 +176,10 @@ namespace ValleLia.Commands.General
 								text.Placement = Alignment.RightTop;
 							else
 							{
-								if (text.Placement == Alignment.TopRight)
-									text.Placement = Alignment.BottomLeft;
-								else if (text.Placement == Alignment.BottomRight)
-									text.Placement = Alignment.TopLeft;
+								if (text.Placement == Alignment.RightTop)
+									text.Placement = Alignment.LeftBottom;
+								else if (text.Placement == Alignment.RightBottom)
+									text.Placement = Alignment.LeftTop;
 							}
 						}
 

@@ -210,7 +210,7 @@ public class ExcelPaste : Command
         setting1.Magnification = 1.0;
         setting1.Size = 3.9;
         setting1.Space = 0.0;
-        setting1.Position = Alignment.MiddleCenter;
+        setting1.Position = Alignment.Center;
         chartForm.DefaultCellStyle.TextSetting = setting1;
         chartForm.DefaultCellStyle.AutoBreak = false;
         var rows = this.excelXml.Rows;
@@ -272,7 +272,7 @@ public class ExcelPaste : Command
                                     var textSetting1 = chartForm.get_Cells(rowIndex, columnIndex).Style.TextSetting;
                                     // Cells with no known style follow spreadsheet defaults: text
                                     // to the left, numbers to the right.
-                                    var position1 = cell.IsString ? Alignment.MiddleLeft : Alignment.MiddleRight;
+                                    var position1 = cell.IsString ? Alignment.Left : Alignment.Right;
                                     textSetting1.Position = position1;
                                     chartForm.get_Cells(rowIndex, columnIndex).Style.TextSetting = textSetting1;
                                 }
@@ -489,7 +489,7 @@ public class ExcelPaste : Command
         else
         {
             var textSetting2 = chartStyle.TextSetting;
-            var alignment = isString ? Alignment.MiddleLeft : Alignment.MiddleRight;
+            var alignment = isString ? Alignment.Left : Alignment.Right;
             textSetting2.Position = alignment;
             chartStyle.TextSetting = textSetting2;
         }

@@ -731,14 +731,14 @@ namespace ValleLia.Commands.General
             switch (this.panelFormat.MeasureStyle.BasePosition)
             {
                 case MeasureStyleSetting.Alignment.Top:
-                    this.entity.TextAlignment = Drawing.Text.Alignment.BottomCenter;
+                    this.entity.TextAlignment = Drawing.Text.Alignment.Bottom;
                     break;
                 case MeasureStyleSetting.Alignment.Center:
                     this.entity.TextAlignment = Drawing.Text.Alignment.Center;
                     break;
                 case MeasureStyleSetting.Alignment.Bottom:
                 default:
-                    this.entity.TextAlignment = Drawing.Text.Alignment.TopCenter;
+                    this.entity.TextAlignment = Drawing.Text.Alignment.Top;
                     break;
 
             }

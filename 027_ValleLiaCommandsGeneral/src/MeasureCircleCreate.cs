@@ -1038,7 +1038,7 @@ namespace ValleLia.Commands.General
             // Under maps to Center, and any other value maps to BottomLeft.
             if (basePosition == MeasureStyleSetting.Alignment.Above)
             {
-                this.entity.TextAlignment = Drawing.Text.Alignment.MiddleLeft;
+                this.entity.TextAlignment = Drawing.Text.Alignment.Left;
             }
             else if (basePosition == MeasureStyleSetting.Alignment.Under)
             {
@@ -1046,7 +1046,7 @@ namespace ValleLia.Commands.General
             }
             else
             {
-                this.entity.TextAlignment = Drawing.Text.Alignment.BottomLeft;
+                this.entity.TextAlignment = Drawing.Text.Alignment.LeftBottom;
             }
             if (this.panelAffix.PrefixChecked == true)
             {

@@ -72,7 +72,7 @@ namespace ValleLia.Commands.General
 		}
 
 		/// <summary>位置を取得、設定します</summary>
-		public Alignment Position { get; set; } = Alignment.BottomLeft;
+		public Alignment Position { get; set; } = Alignment.LeftBottom;
 
 		/// <summary>高さを取得、設定します</summary>
 		public new double Height
@@ -92,7 +92,7 @@ namespace ValleLia.Commands.General
 		public virtual void AcquireParameters()
 		{
 			RadioType = Parameters.GetInt32(ParameterPrefix + "RadioType", 0);
-			Position = (Alignment)Parameters.GetInt32(ParameterPrefix + "Position", (int)Alignment.BottomLeft);
+			Position = (Alignment)Parameters.GetInt32(ParameterPrefix + "Position", (int)Alignment.LeftBottom);
 			Width = Parameters.GetDouble(ParameterPrefix + "Width", 1000.0);
 			Height = Parameters.GetDouble(ParameterPrefix + "Height", 1000.0);
 			SetControlEnabled();

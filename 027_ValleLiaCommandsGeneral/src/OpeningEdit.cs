@@ -223,45 +223,45 @@ namespace ValleLia.Commands.General
 				// example, TopLeft with width 100 and height 50 puts the corners at x 0 to +100
 				// and y -50 to 0 from the picked point.
 				switch(panelCreate.Position) {
-					case Enums.Alignment.TopLeft:
+					case Enums.Alignment.LeftTop:
 						x = 0d;
 						y = 1d;
 						break;
-					case Enums.Alignment.TopCenter:
+					case Enums.Alignment.Top:
 						x = 0.5d;
 						y = 1d;
 						break;
-					case Enums.Alignment.TopRight:
+					case Enums.Alignment.RightTop:
 						x = 1d;
 						y = 1d;
 						// Edge and base trackers share one naming scheme; click handlers read the
 						// opening index back from bracket 0 and the edge index from bracket 1, so
 						// both must keep the same format.
 						break;
-					case Enums.Alignment.MiddleLeft:
+					case Enums.Alignment.Left:
 						// Each edge tracker sits at its edge midpoint, with the last vertex
 						// wrapping to vertex 0 so a four-point opening gets four edge trackers.
 						x = 0d;
 						y = 0.5d;
 						break;
-					case Enums.Alignment.MiddleCenter:
+					case Enums.Alignment.Center:
 					default:
 						x = 0.5d;
 						y = 0.5d;
 						break;
-					case Enums.Alignment.MiddleRight:
+					case Enums.Alignment.Right:
 						x = 1d;
 						y = 0.5d;
 						break;
-					case Enums.Alignment.BottomLeft:
+					case Enums.Alignment.LeftBottom:
 						x = 0d;
 						y = 0d;
 						break;
-					case Enums.Alignment.BottomCenter:
+					case Enums.Alignment.Bottom:
 						x = 0.5d;
 						y = 0d;
 						break;
-					case Enums.Alignment.BottomRight:
+					case Enums.Alignment.RightBottom:
 						x = 1d;
 						y = 0d;
 						break;

@@ -692,11 +692,11 @@ namespace ValleLia.Commands.General
 
             ValleLia.Drawing.Text.Setting string1 = new ValleLia.Drawing.Text.Setting();
             string1.FamilyName = "ＭＳ ゴシック";
-            string1.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            string1.Fitting = ValleLia.Drawing.Text.Alignment.Center;
             string1.Scaling = false;
             string1.Size = 100;
             string1.String = @string;
-            string1.Position = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            string1.Position = ValleLia.Drawing.Text.Alignment.Center;
             string1.Magnification = 1;
             name.Setting = string1;
             name.Background = true;
@@ -740,7 +740,7 @@ namespace ValleLia.Commands.General
 
             ValleLia.Drawing.Text.Setting string1 = new ValleLia.Drawing.Text.Setting();
             string1.FamilyName = "ＭＳ ゴシック";
-            string1.Fitting = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+            string1.Fitting = ValleLia.Drawing.Text.Alignment.Center;
             string1.Scaling = false;
 
             string1.Size = 75;
@@ -751,7 +751,7 @@ namespace ValleLia.Commands.General
             name.Point.Y -= 150;
 
 
-            string1.Position = ValleLia.Drawing.Text.Alignment.BottomLeft;
+            string1.Position = ValleLia.Drawing.Text.Alignment.LeftBottom;
             string1.Magnification = 1;
             name.Setting = string1;
             name.Background = true;

@@ -724,7 +724,7 @@ namespace ValleLia.Commands.General
 			attributeEntity.ArrowW = 2.0f;
 			attributeEntity.ArrowD = 1.5f;
 			attributeEntity.DuctLead = RouteInfomationText.DuctLeadType.Center;
-			attributeEntity.Placement = Drawing.Text.Alignment.RightMiddle;
+			attributeEntity.Placement = Drawing.Text.Alignment.Right;
 			// Unless the layer is picked by hand, the label goes on the room's layer, so entity
 			// must be set before this method runs.
 			if (LayerPanel.ManualChecked)
@@ -741,7 +741,7 @@ namespace ValleLia.Commands.General
 			attributeEntity.PenWidth = textdecoration.Width;
 			attributeEntity.PenPattern = textdecoration.PenPattern;
 			attributeEntity.Tentative = textdecoration.IsTentative;
-			attributeEntity.BaseAlignment = Drawing.Text.Alignment.LeftMiddle;
+			attributeEntity.BaseAlignment = Drawing.Text.Alignment.Left;
 			attributeEntity.BaseAlignmentManualed = false;
 			// 基点
 			Point bp = entity.BasePoint;

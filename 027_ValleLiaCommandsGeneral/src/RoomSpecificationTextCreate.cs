@@ -709,14 +709,14 @@ namespace ValleLia.Commands.General
                 // alignment is right or center still lines up with the frame that starts at the
                 // picked point. For example, with a width of 40 the offset is 40 for right
                 // alignment and 20 for center; left alignment keeps 0.
-                if (this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight)
+                if (this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightBottom ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Right ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightTop)
                     rectOffset.X = this.drawingPanel.RectangleWidth;
                 else if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopCenter)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Bottom ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Center ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Top)
                     rectOffset.X = this.drawingPanel.RectangleWidth / 2.0;
 
                 // 矩形の位置を作る。(X)
@@ -725,38 +725,38 @@ namespace ValleLia.Commands.General
                 // which suggests BasePoint is the rectangle center. For example, with a width of
                 // 40, right alignment gives -20, left gives +20 and center gives 0.
                 if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightTop ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Right ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightBottom)
                     leftTopRectOffset.X = -this.drawingPanel.RectangleWidth / 2.0;
                 else if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomLeft)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.LeftTop ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Left ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.LeftBottom)
                     leftTopRectOffset.X = this.drawingPanel.RectangleWidth / 2.0;
 
                 // 文字の位置を作る。(Height)
                 if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.MiddleRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Left ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Center ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Right)
                     rectOffset.Y = -this.drawingPanel.RectangleHeight / 2.0;
                 else if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.LeftTop ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Top ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightTop)
                     rectOffset.Y = -this.drawingPanel.RectangleHeight;
 
                 // 矩形の位置を作る。(Y)
                 if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomCenter ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.BottomRight)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.LeftBottom ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Bottom ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightBottom)
                     leftTopRectOffset.Y = -this.drawingPanel.RectangleHeight / 2.0;
                 else if (
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopLeft ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopRight ||
-                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.TopCenter)
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.LeftTop ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.RightTop ||
+                    this.formatPanel.BaseAlignment == Drawing.Text.Alignment.Top)
                     leftTopRectOffset.Y = this.drawingPanel.RectangleHeight / 2.0;
 
                 // フロアと部屋のキーペアごとにエンティティを作る。

@@ -643,44 +643,44 @@ namespace ValleLia.Commands.General
                 // its width and up by its full height.
                 switch (text.BaseAlignment)
                 {
-                    case Drawing.Text.Alignment.BottomLeft:
+                    case Drawing.Text.Alignment.LeftBottom:
                         {
                             loc.Offset(0, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Drawing.Text.Alignment.BottomCenter:
+                    case Drawing.Text.Alignment.Bottom:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Drawing.Text.Alignment.BottomRight:
+                    case Drawing.Text.Alignment.RightBottom:
                         {
                             loc.Offset(-this.textBoxPanel.Width, -this.textBoxPanel.Height);
                         }
                         break;
-                    case Drawing.Text.Alignment.MiddleLeft:
+                    case Drawing.Text.Alignment.Left:
                         {
                             loc.Offset(0, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Drawing.Text.Alignment.MiddleCenter:
+                    case Drawing.Text.Alignment.Center:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Drawing.Text.Alignment.MiddleRight:
+                    case Drawing.Text.Alignment.Right:
                         {
                             loc.Offset(-this.textBoxPanel.Width, -this.textBoxPanel.Height / 2);
                         }
                         break;
-                    case Drawing.Text.Alignment.TopLeft:
+                    case Drawing.Text.Alignment.LeftTop:
                         break;
-                    case Drawing.Text.Alignment.TopCenter:
+                    case Drawing.Text.Alignment.Top:
                         {
                             loc.Offset(-this.textBoxPanel.Width / 2, 0);
                         }
                         break;
-                    case Drawing.Text.Alignment.TopRight:
+                    case Drawing.Text.Alignment.RightTop:
                         {
                             loc.Offset(-this.textBoxPanel.Width, 0);
                         }

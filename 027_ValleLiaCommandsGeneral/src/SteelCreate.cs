@@ -2025,16 +2025,16 @@ namespace ValleLia.Commands.General
       // Horizontal and connected runs use Y for horizontal alignment and Z for vertical alignment.
       if (this.panelAngle.RadioType != 1)
       {
-        if (this.panelAngle.BaseAlignH != Alignment.MiddleCenter)
+        if (this.panelAngle.BaseAlignH != Alignment.Center)
         {
-          if (this.panelAngle.BaseAlignH == Alignment.MiddleLeft)
+          if (this.panelAngle.BaseAlignH == Alignment.Left)
             centerPoint -= myv * sizeY * 0.5;
           else
             centerPoint += myv * sizeY * 0.5;
         }
-        if (this.panelAngle.BaseAlignV == Alignment.MiddleCenter)
+        if (this.panelAngle.BaseAlignV == Alignment.Center)
           return;
-        if (this.panelAngle.BaseAlignV == Alignment.BottomCenter)
+        if (this.panelAngle.BaseAlignV == Alignment.Bottom)
           centerPoint -= mzv * sizeZ * 0.5;
         else
           centerPoint += mzv * sizeZ * 0.5;
@@ -2043,16 +2043,16 @@ namespace ValleLia.Commands.General
       {
         // In vertical placement (RadioType 1), the member axis is vertical, so the roles swap:
         // horizontal alignment shifts along view Z and vertical alignment along view Y.
-        if (this.panelAngle.BaseAlignH != Alignment.MiddleCenter)
+        if (this.panelAngle.BaseAlignH != Alignment.Center)
         {
-          if (this.panelAngle.BaseAlignH == Alignment.MiddleLeft)
+          if (this.panelAngle.BaseAlignH == Alignment.Left)
             centerPoint -= mzv * sizeZ * 0.5;
           else
             centerPoint += mzv * sizeZ * 0.5;
         }
-        if (this.panelAngle.BaseAlignV == Alignment.MiddleCenter)
+        if (this.panelAngle.BaseAlignV == Alignment.Center)
           return;
-        if (this.panelAngle.BaseAlignV == Alignment.BottomCenter)
+        if (this.panelAngle.BaseAlignV == Alignment.Bottom)
           centerPoint -= myv * sizeY * 0.5;
         else
           centerPoint += myv * sizeY * 0.5;

@@ -158,13 +158,13 @@ namespace ValleLia.Commands.General
 					case Alignment.LeftBottom:
 					case Alignment.Left:
 					case Alignment.LeftTop:
-						return Alignment.MiddleLeft;
+						return Alignment.Left;
 					case Alignment.RightBottom:
 					case Alignment.Right:
 					case Alignment.RightTop:
-						return Alignment.MiddleRight;
+						return Alignment.Right;
 					default:
-						return Alignment.MiddleCenter;
+						return Alignment.Center;
 				}
 			}
 		}
@@ -181,13 +181,13 @@ namespace ValleLia.Commands.General
 					case Alignment.LeftTop:
 					case Alignment.Top:
 					case Alignment.RightTop:
-						return Alignment.TopCenter;
+						return Alignment.Top;
 					case Alignment.LeftBottom:
 					case Alignment.Bottom:
 					case Alignment.RightBottom:
-						return Alignment.BottomCenter;
+						return Alignment.Bottom;
 					default:
-						return Alignment.MiddleCenter;
+						return Alignment.Center;
 				}
 			}
 		}

@@ -1308,7 +1308,7 @@ namespace ValleLia.Commands.General
 								outsideViewLeft.Vector = rectBuilding.YVector;
 								Point zLeft = Point.Cross(rectBuilding.YVector, -rectBuilding.Vector);
 								outsideViewLeft.Normal = zLeft;
-								outsideViewLeft.BaseAlignment = DRW.Text.Alignment.TopCenter;
+								outsideViewLeft.BaseAlignment = DRW.Text.Alignment.Top;
 
 								Point centerLeft0 = line5.MiddlePoint;
 								outsideViewLeft.BasePoint = centerLeft0;
@@ -1373,7 +1373,7 @@ namespace ValleLia.Commands.General
 								outsideViewRight.Vector = -rectBuilding.YVector;
 								Point zRight = Point.Cross(-rectBuilding.YVector, rectBuilding.Vector);
 								outsideViewRight.Normal = zRight;
-								outsideViewRight.BaseAlignment = DRW.Text.Alignment.TopCenter;
+								outsideViewRight.BaseAlignment = DRW.Text.Alignment.Top;
 								Point centerRight0 = outsidelineRight.MiddlePoint;
 								outsideViewRight.BasePoint = centerRight0;
 								outsideViewRight.StringFormat = string.Format("{0:#,##0}", panel.get_FloorHeight(i));
@@ -1546,7 +1546,7 @@ namespace ValleLia.Commands.General
 							outsideViewLeft1.Vector = rectBuilding.YVector;
 							Point zLeft1 = Point.Cross(rectBuilding.YVector, -rectBuilding.Vector);
 							outsideViewLeft1.Normal = zLeft1;
-							outsideViewLeft1.BaseAlignment = DRW.Text.Alignment.TopCenter;
+							outsideViewLeft1.BaseAlignment = DRW.Text.Alignment.Top;
 
 							Point centerLeft = outsideViewLeft.MiddlePoint;
 							outsideViewLeft1.BasePoint = centerLeft;
@@ -1563,7 +1563,7 @@ namespace ValleLia.Commands.General
 							textEntityGL.Vector = rectBuilding.Vector;
 							Point zRight = Point.Cross(rectBuilding.Vector, rectBuilding.YVector);
 							textEntityGL.Normal = zRight;
-							textEntityGL.BaseAlignment = DRW.Text.Alignment.TopRight;
+							textEntityGL.BaseAlignment = DRW.Text.Alignment.RightTop;
 							textEntityGL.BasePoint = tmpCenterRight;
 							textEntityGL.StringFormat = "GL";
 							entities.Add(textEntityGL);
@@ -1597,7 +1597,7 @@ namespace ValleLia.Commands.General
 							outsideViewLeft1.Vector = -rectBuilding.YVector;
 							Point zLeft1 = Point.Cross(-rectBuilding.YVector, rectBuilding.Vector);
 							outsideViewLeft1.Normal = zLeft1;
-							outsideViewLeft1.BaseAlignment = DRW.Text.Alignment.TopCenter;
+							outsideViewLeft1.BaseAlignment = DRW.Text.Alignment.Top;
 
 							Point centerLeft = outsideViewLeft.MiddlePoint;
 							outsideViewLeft1.BasePoint = centerLeft;

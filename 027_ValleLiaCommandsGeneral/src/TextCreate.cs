@@ -1437,30 +1437,30 @@ namespace ValleLia.Commands.General
 					// height up.
 					switch (tx.BaseAlignment)
 					{
-						case Alignment.TopLeft:
+						case Alignment.LeftTop:
 							point2.Offset(0, -this.textBoxPanel.Height);
 							break;
-						case Alignment.TopCenter:
+						case Alignment.Top:
 							point2.Offset(this.textBoxPanel.Width / -2, -this.textBoxPanel.Height);
 							break;
-						case Alignment.TopRight:
+						case Alignment.RightTop:
 							point2.Offset(-this.textBoxPanel.Width, -this.textBoxPanel.Height);
 							break;
-						case Alignment.MiddleLeft:
+						case Alignment.Left:
 							point2.Offset(0, this.textBoxPanel.Height / -2);
 							break;
-						case Alignment.MiddleCenter:
+						case Alignment.Center:
 							point2.Offset(this.textBoxPanel.Width / -2, this.textBoxPanel.Height / -2);
 							break;
-						case Alignment.MiddleRight:
+						case Alignment.Right:
 							point2.Offset(-this.textBoxPanel.Width, this.textBoxPanel.Height / -2);
 							break;
-						case Alignment.BaseLeft:
+						case Alignment.LeftBottom:
 							break;
-						case Alignment.BaseCenter:
+						case Alignment.Bottom:
 							point2.Offset(this.textBoxPanel.Width / -2, 0);
 							break;
-						case Alignment.BaseRight:
+						case Alignment.RightBottom:
 							point2.Offset(-this.textBoxPanel.Width, 0);
 							break;
 					}

@@ -288,7 +288,7 @@ namespace ValleLia.Commands.General
                 if (buttonAlignVLeft.Checked)
                 {
                     GC.KeepAlive(this);
-                    return Alignment.LeftMiddle;
+                    return Alignment.Left;
                 }
 
                 if (buttonAlignVCenter.Checked)
@@ -300,7 +300,7 @@ namespace ValleLia.Commands.General
                 if (buttonAlignVRight.Checked)
                 {
                     GC.KeepAlive(this);
-                    return Alignment.RightMiddle;
+                    return Alignment.Right;
                 }
 
                 if (buttonAlignVLeftBottom.Checked)
@@ -353,7 +353,7 @@ namespace ValleLia.Commands.General
                         buttonAlignVRightBottom.Checked = true;
                         break;
 
-                    case Alignment.LeftMiddle:
+                    case Alignment.Left:
                         buttonAlignVLeft.Checked = true;
                         break;
 
@@ -361,7 +361,7 @@ namespace ValleLia.Commands.General
                         buttonAlignVCenter.Checked = true;
                         break;
 
-                    case Alignment.RightMiddle:
+                    case Alignment.Right:
                         buttonAlignVRight.Checked = true;
                         break;
 
@@ -1281,7 +1281,7 @@ namespace ValleLia.Commands.General
 
         private void buttonAlignVLeft_Click(object sender, EventArgs e)
         {
-            this.BaseAlignment = Alignment.LeftMiddle;
+            this.BaseAlignment = Alignment.Left;
             this.panelFormat.BaseAlignment = this.BaseAlignment;
             this.panelFormat.BaseAlignmentManualed = !this.BaseAlignmentAuto;
             CommandOperation.RepeatTemp();
@@ -1299,7 +1299,7 @@ namespace ValleLia.Commands.General
 
         private void buttonAlignVRight_Click(object sender, EventArgs e)
         {
-            this.BaseAlignment = Alignment.RightMiddle;
+            this.BaseAlignment = Alignment.Right;
             this.panelFormat.BaseAlignment = this.BaseAlignment;
             this.panelFormat.BaseAlignmentManualed = !this.BaseAlignmentAuto;
             CommandOperation.RepeatTemp();

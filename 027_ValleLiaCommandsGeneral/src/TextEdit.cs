@@ -1044,46 +1044,46 @@ namespace ValleLia.Commands.General
                     // 文字位置に応じてのずらし
                     switch (textEnt.BaseAlignment)
                     {
-                        case Alignment.TopLeft:
+                        case Alignment.LeftTop:
                             {
                                 control.Offset(0, -textBoxPanel.Height);
                                 break;
                             }
-                        case Alignment.TopCenter:
+                        case Alignment.Top:
                             {
                                 control.Offset(textBoxPanel.Width / -2, -textBoxPanel.Height);
                                 break;
                             }
-                        case Alignment.TopRight:
+                        case Alignment.RightTop:
                             {
                                 control.Offset(-textBoxPanel.Width, -textBoxPanel.Height);
                                 break;
                             }
-                        case Alignment.MiddleLeft:
+                        case Alignment.Left:
                             {
                                 control.Offset(0, textBoxPanel.Height / -2);
                                 break;
                             }
-                        case Alignment.MiddleCenter:
+                        case Alignment.Center:
                             {
                                 control.Offset(textBoxPanel.Width / -2, textBoxPanel.Height / -2);
                                 break;
                             }
-                        case Alignment.MiddleRight:
+                        case Alignment.Right:
                             {
                                 control.Offset(-textBoxPanel.Width, textBoxPanel.Height / -2);
                                 break;
                             }
-                        case Alignment.BottomLeft:
+                        case Alignment.LeftBottom:
                             {
                                 break;
                             }
-                        case Alignment.BottomCenter:
+                        case Alignment.Bottom:
                             {
                                 control.Offset(textBoxPanel.Width / -2, 0);
                                 break;
                             }
-                        case Alignment.BottomRight:
+                        case Alignment.RightBottom:
                             {
                                 control.Offset(-textBoxPanel.Width, 0);
                                 break;

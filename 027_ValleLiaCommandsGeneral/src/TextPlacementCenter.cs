@@ -256,15 +256,15 @@ namespace ValleLia.Commands.General
                 {
                     if (panel.IsLeftPlacement)
                     {
-                        text.Placement = ValleLia.Drawing.Text.Alignment.BaseLeft;
+                        text.Placement = ValleLia.Drawing.Text.Alignment.LeftBottom;
                     }
                     else if (panel.IsCenterPlacement)
                     {
-                        text.Placement = ValleLia.Drawing.Text.Alignment.MiddleCenter;
+                        text.Placement = ValleLia.Drawing.Text.Alignment.Center;
                     }
                     else
                     {
-                        text.Placement = ValleLia.Drawing.Text.Alignment.TopRight;
+                        text.Placement = ValleLia.Drawing.Text.Alignment.RightTop;
                     }
                 }
 
@@ -308,16 +308,16 @@ namespace ValleLia.Commands.General
                 movePoint *= inverseTransform;
 
                 // 揃え方によって移動量を変える
-                if (text.BaseAlignment == ValleLia.Drawing.Text.Alignment.MiddleRight
-                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.TopRight
-                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.BaseRight)
+                if (text.BaseAlignment == ValleLia.Drawing.Text.Alignment.Right
+                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.RightTop
+                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.RightBottom)
                 {
                     Point mvx = text.Vector * inverseTransform * (textWidth * 0.5);
                     movePoint += mvx;
                 }
-                else if (text.BaseAlignment == ValleLia.Drawing.Text.Alignment.MiddleLeft
-                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.TopLeft
-                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.BaseLeft)
+                else if (text.BaseAlignment == ValleLia.Drawing.Text.Alignment.Left
+                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftTop
+                    || text.BaseAlignment == ValleLia.Drawing.Text.Alignment.LeftBottom)
                 {
                     Point mvx = text.Vector * inverseTransform * (textWidth * 0.5);
                     movePoint -= mvx;
@@ -458,11 +458,11 @@ namespace ValleLia.Commands.General
                 if (text != null && text.HaveLine == false)
                 {
                     enablePanel = true;
-                    if (text.Placement == ValleLia.Drawing.Text.Alignment.BaseLeft)
+                    if (text.Placement == ValleLia.Drawing.Text.Alignment.LeftBottom)
                     {
                         type = TextPlacementPanel.PlacementType.Left;
                     }
-                    else if (text.Placement == ValleLia.Drawing.Text.Alignment.MiddleCenter)
+                    else if (text.Placement == ValleLia.Drawing.Text.Alignment.Center)
                     {
                         type = TextPlacementPanel.PlacementType.Center;
                     }

@@ -289,32 +289,32 @@ public class TextPlacementParity : Command
             {
                 switch ( alignment )
                 {
-                    case Drawing.Text.Alignment.TopLeft:
-                        alignment = Drawing.Text.Alignment.TopRight;
+                    case Drawing.Text.Alignment.LeftTop:
+                        alignment = Drawing.Text.Alignment.RightTop;
                         break;
-                    case Drawing.Text.Alignment.TopCenter:
-                        alignment = Drawing.Text.Alignment.MiddleRight;
+                    case Drawing.Text.Alignment.Top:
+                        alignment = Drawing.Text.Alignment.Right;
                         break;
-                    case Drawing.Text.Alignment.TopRight:
-                        alignment = Drawing.Text.Alignment.BottomRight;
+                    case Drawing.Text.Alignment.RightTop:
+                        alignment = Drawing.Text.Alignment.RightBottom;
                         break;
-                    case Drawing.Text.Alignment.MiddleLeft:
-                        alignment = Drawing.Text.Alignment.TopCenter;
+                    case Drawing.Text.Alignment.Left:
+                        alignment = Drawing.Text.Alignment.Top;
                         break;
-                    case Drawing.Text.Alignment.MiddleCenter:
-                        alignment = Drawing.Text.Alignment.MiddleCenter;
+                    case Drawing.Text.Alignment.Center:
+                        alignment = Drawing.Text.Alignment.Center;
                         break;
-                    case Drawing.Text.Alignment.MiddleRight:
-                        alignment = Drawing.Text.Alignment.BottomCenter;
+                    case Drawing.Text.Alignment.Right:
+                        alignment = Drawing.Text.Alignment.Bottom;
                         break;
-                    case Drawing.Text.Alignment.BottomLeft:
-                        alignment = Drawing.Text.Alignment.TopLeft;
+                    case Drawing.Text.Alignment.LeftBottom:
+                        alignment = Drawing.Text.Alignment.LeftTop;
                         break;
-                    case Drawing.Text.Alignment.BottomCenter:
-                        alignment = Drawing.Text.Alignment.MiddleLeft;
+                    case Drawing.Text.Alignment.Bottom:
+                        alignment = Drawing.Text.Alignment.Left;
                         break;
-                    case Drawing.Text.Alignment.BottomRight:
-                        alignment = Drawing.Text.Alignment.BottomLeft;
+                    case Drawing.Text.Alignment.RightBottom:
+                        alignment = Drawing.Text.Alignment.LeftBottom;
                         break;
                     default:
                         break;
@@ -354,25 +354,25 @@ public class TextPlacementParity : Command
                 if ( selp.X > op.X )
                 {
                     if (
-                        alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                        alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if (
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         // Centred alignments anchor at the midpoint of the two projected points,
                         // whichever way round they were picked.
@@ -383,23 +383,23 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                    else if ( alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -411,25 +411,25 @@ public class TextPlacementParity : Command
             {
                 if ( selp.X > op.X )
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -438,25 +438,25 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                        alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -468,24 +468,24 @@ public class TextPlacementParity : Command
             {
                 if ( selp.Y > op.Y )
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -495,24 +495,24 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -526,24 +526,24 @@ public class TextPlacementParity : Command
             {
                 if ( selp.Y > op.Y )
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
                     else if ( 
-                        alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                        alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;
@@ -553,23 +553,23 @@ public class TextPlacementParity : Command
                 }
                 else
                 {
-                    if ( alignment == Drawing.Text.Alignment.TopRight ||
-                        alignment == Drawing.Text.Alignment.MiddleRight ||
-                        alignment == Drawing.Text.Alignment.BottomRight )
+                    if ( alignment == Drawing.Text.Alignment.RightTop ||
+                        alignment == Drawing.Text.Alignment.Right ||
+                        alignment == Drawing.Text.Alignment.RightBottom )
                     {
                         p *= mToPlane;
                         entity.BasePoint = p - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopLeft ||
-                        alignment == Drawing.Text.Alignment.MiddleLeft ||
-                        alignment == Drawing.Text.Alignment.BottomLeft )
+                    else if ( alignment == Drawing.Text.Alignment.LeftTop ||
+                        alignment == Drawing.Text.Alignment.Left ||
+                        alignment == Drawing.Text.Alignment.LeftBottom )
                     {
                         selp *= mToPlane;
                         entity.BasePoint = selp - insOffset;
                     }
-                    else if ( alignment == Drawing.Text.Alignment.TopCenter ||
-                        alignment == Drawing.Text.Alignment.MiddleCenter ||
-                        alignment == Drawing.Text.Alignment.BottomCenter )
+                    else if ( alignment == Drawing.Text.Alignment.Top ||
+                        alignment == Drawing.Text.Alignment.Center ||
+                        alignment == Drawing.Text.Alignment.Bottom )
                     {
                         Point half = (p + selp) * 0.5;
                         half *= mToPlane;

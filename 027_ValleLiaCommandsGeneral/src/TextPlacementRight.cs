@@ -234,15 +234,15 @@ public class TextPlacementRight : Command
             {
                 if ( this.panel.IsLeftPlacement )
                 {
-                    entity.Placement = Drawing.Text.Alignment.BottomLeft;
+                    entity.Placement = Drawing.Text.Alignment.LeftBottom;
                 }
                 else if ( this.panel.IsCenterPlacement )
                 {
-                    entity.Placement = Drawing.Text.Alignment.MiddleCenter;
+                    entity.Placement = Drawing.Text.Alignment.Center;
                 }
                 else
                 {
-                    entity.Placement = Drawing.Text.Alignment.TopRight;
+                    entity.Placement = Drawing.Text.Alignment.RightTop;
                 }
             }
 
@@ -291,7 +291,7 @@ public class TextPlacementRight : Command
             p = Line.ProjectXY(basep, bp0, p);
 
             // UVECTORの長さ*DISTANCE - UVECTOR/2の長さで調整体を求める
-            if ( entity.BaseAlignment is Drawing.Text.Alignment.MiddleCenter or Drawing.Text.Alignment.TopCenter or Drawing.Text.Alignment.BottomCenter )
+            if ( entity.BaseAlignment is Drawing.Text.Alignment.Center or Drawing.Text.Alignment.Top or Drawing.Text.Alignment.Bottom )
             {
                 // The anchor is pulled back from the right end by the part of the width past it:
                 // half the width for centred texts, the whole width for left ones. For example a
@@ -299,7 +299,7 @@ public class TextPlacementRight : Command
                 // projected point.
                 p -= entity.Vector * mFromPlane * (len * 0.5);
             }
-            else if ( entity.BaseAlignment is Drawing.Text.Alignment.MiddleLeft or Drawing.Text.Alignment.TopLeft or Drawing.Text.Alignment.BottomLeft )
+            else if ( entity.BaseAlignment is Drawing.Text.Alignment.Left or Drawing.Text.Alignment.LeftTop or Drawing.Text.Alignment.LeftBottom )
             {
                 p -= entity.Vector * mFromPlane * len;
             }
@@ -418,11 +418,11 @@ public class TextPlacementRight : Command
                 if ( entity.HaveLine is false )
                 {
                     this.enablePanel = true;
-                    if ( entity.Placement == Drawing.Text.Alignment.BottomLeft )
+                    if ( entity.Placement == Drawing.Text.Alignment.LeftBottom )
                     {
                         type = TextPlacementPanel.PlacementType.Left;
                     }
-                    else if ( entity.Placement == Drawing.Text.Alignment.MiddleCenter )
+                    else if ( entity.Placement == Drawing.Text.Alignment.Center )
                     {
                         type = TextPlacementPanel.PlacementType.Center;
                     }

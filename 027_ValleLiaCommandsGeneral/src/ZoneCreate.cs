@@ -867,7 +867,7 @@ namespace ValleLia.Commands.General
             this.attributeEntity.PenPattern = decoration.PenPattern;
             this.attributeEntity.Tentative = decoration.IsTentative;
 
-            this.attributeEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.CenterMiddle;
+            this.attributeEntity.BaseAlignment = ValleLia.Drawing.Text.Alignment.Center;
             this.attributeEntity.BaseAlignmentManualed = false;
 
             Point insertPosition = this.entity.BasePoint;

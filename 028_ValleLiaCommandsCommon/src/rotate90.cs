@@ -153,7 +153,7 @@ namespace ValleLia.Commands.Common
 
             // In model editing the guide is drawn on the layout of the first selected element,
             // falling back to the current layout.
-            if(this.DrawingMode == DrawingMode.EditModel)
+            if(this.DrawingMode == DrawingMode.Model)
             {
                 if(this.selectEntity[0].Layout != null)
                 {
@@ -173,7 +173,7 @@ namespace ValleLia.Commands.Common
             this.selectPoint.CursorName = "SelectPointMoveBasePoint";    // カーソル名
             // The picked point is taken in paper coordinates in model editing and in model
             // coordinates otherwise. OnLeavePoint converts the tracker point to match.
-            if(this.DrawingMode == DrawingMode.EditModel)
+            if(this.DrawingMode == DrawingMode.Model)
             {
                 this.selectPoint.SelectMode	= SelectPoint.SelectModeFlags.Paper;  // 用紙座標を入力
             }
