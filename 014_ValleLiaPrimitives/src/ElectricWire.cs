@@ -18,7 +18,7 @@ namespace ValleLia.Primitives
     [Serializable]
     public class ElectricWire : Primitive
     {
-        private Pts pointArray;
+        private Pts pointArray = new Pts();
 
         public Pts Points
         {
