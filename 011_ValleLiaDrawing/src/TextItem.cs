@@ -576,7 +576,11 @@ namespace ValleLia.Drawing {
                 // multiplied in, both on failure and after drawing.
                 var transform = drawingResource.Graphics.Transform.Clone();
                 try {
-                    drawingResource.Graphics.MultiplyTransform(this.mat);
+                    // Set whole: Mono's MultiplyTransform moves the clip the wrong way round, and
+                    // the glyphs fell outside it.
+                    var textTransform = transform.Clone();
+                    textTransform.Multiply(this.mat);
+                    drawingResource.Graphics.Transform = textTransform;
                 }
                 catch (Exception) {
                     drawingResource.Graphics.Transform = transform;
