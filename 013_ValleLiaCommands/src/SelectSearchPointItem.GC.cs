@@ -238,7 +238,7 @@ namespace ValleLia.Commands {
 		/// Fills the pick from the current snap point; with none, from the mouse itself (in model
 		/// space the point of the view under the mouse, taken to the depth of basePoint when one
 		/// is given). With the mouse off any layout, or off every view in model space, the pick is
-		/// left empty.
+		/// left empty. A pick in paper space has no view (as SetCommonMode reads it: on the layout's paper).
 		/// </summary>
 		protected void GetSelectedPoint(SelectedPoint item, ValleLia.Math.Point basePoint) {
 			item.Reset();
@@ -250,7 +250,7 @@ namespace ValleLia.Commands {
 			ValleLia.Math.Point point;
 			if(this.searchSearchPoint != null) {
 				SearchPoint searchPoint = this.searchSearchPoint;
-				item.Viewport = this.searchDrawingMode == DrawingMode.Model ? this.searchViewport : this.activeViewport;
+				item.Viewport = this.searchDrawingMode == DrawingMode.Model ? this.searchViewport : null;
 				item.SearchPointItem = searchPoint;
 				item.SearchPointType = searchPoint.PointType;
 				item.SearchOSnapType = searchPoint.OSnapType;
@@ -273,7 +273,6 @@ namespace ValleLia.Commands {
 					point += normal * ValleLia.Math.Point.Dot(basePoint - point, normal);
 				}
 			} else {
-				item.Viewport = this.activeViewport;
 				point = this.activePaperPoint;
 			}
 			item.SearchPoint = point;

@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Reflection;
+using ValleLia.Databases;
+using ValleLia.Drawing;
+using ValleLia.Entities.General;
+using ValleLia.Tests;
+using Xunit;
+
+namespace ValleLia.Commands.Tests
+{
+    public class PickTests
+    {
+        // The select item's own handler of the view's mouse event, as the drawing panel calls it.
+        private static void Mouse(SelectItem select, string name, DrawingPanel panel, System.Drawing.Point point)
+        {
+            select.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
+                .First(m => m.Name == name && m.GetParameters().Length == 2).Invoke(select, new object[] { panel, point });
+        }
+
+        /// <summary>
+        /// A pick in paper space lies on the layout's paper even over a viewport: a cloud marker
+        /// drawn in paper mode (the marker commands start in the mode their last run saved) with two
+        /// clicks inside the plan viewport is put on the layout, not into the viewport's model space
+        /// at its paper coordinates (where the saved drawing showed it, a speck at the model origin).
+        /// </summary>
+        [Fact]
+        public void CloudDrawnInPaperModeOverTheViewportIsOnThePaper()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Paper");
+            doc.OnCommand("Cmd.General.CloudMarkCreate.Marker|0");
+            Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Model");
+            Assert.Equal(DrawingMode.Paper, db.DrawingMode);
+
+            DrawingPanel panel = db.CurrentDrawingPanel;
+            Viewport viewport = db.CurrentViewport;
+            var inside = Enumerable.Range(1, 20).SelectMany(i => Enumerable.Range(1, 20).Select(j => new System.Drawing.Point(panel.Width * i / 21, panel.Height * j / 21)))
+                .Where(p => viewport.Range.Contains(panel.PointToPaper(p))).ToList();
+            SelectItem select = TheProgram.ActiveCommand(doc).SelectItem;
+            TheProgram.CloseMessageBoxes(() =>
+            {
+                foreach (System.Drawing.Point point in new[] { inside.First(), inside.Last() })
+                {
+                    Mouse(select, "MouseMove", panel, point);
+                    Mouse(select, "MouseDown", panel, point);
+                    Mouse(select, "MouseUp", panel, point);
+                }
+            });
+
+            CloudMark cloud = Assert.Single(db.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
+            Assert.Equal(db.CurrentLayout.ID, cloud.LayoutID);
+        }
+    }
+}
