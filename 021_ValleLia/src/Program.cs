@@ -91,6 +91,8 @@ namespace ValleLia
 			// The 255 pen colours (Colors.Save's form) the screen and shading draw with, on a white and on a black background.
 			LoadIfExists(Application.Directories.Files + "Colors.xml", path => Application.Colors.Load(path));
 			LoadIfExists(Application.Directories.Files + "BlackBackColors.xml", path => Application.BlackBackColors.Load(path));
+			// The colours the drawing views paint the paper, its surround, frames, selection and rubber bands with.
+			LoadIfExists(Application.Directories.Files + "SystemColors.xml", path => Application.SystemColors.Initialize(path));
 			// Both command sets hold every command of the command parts; the options in force
 			// disable those a command's Options attribute asks for.
 			string commandInfosPath = Application.Directories.Files + "CommandInfos.xml";

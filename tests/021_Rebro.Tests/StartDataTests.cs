@@ -25,7 +25,7 @@ namespace ValleLia.Tests
         /// <summary>
         /// The start loads the pen colours the screen draws with: every number is an opaque colour,
         /// and 7 (white, the new layers' and rubber lines' pen) is black on the white background and
-        /// white on the black one.
+        /// white on the black one; and the system colours the views clear and paint the paper with.
         /// </summary>
         [Fact]
         public void TheStartLoadsThePenColoursForEachBackground()
@@ -35,6 +35,9 @@ namespace ValleLia.Tests
             Assert.All(Enumerable.Range(1, Application.Colors.Count), i => Assert.Equal(255, Application.Colors[i].Color.A));
             Assert.Equal(System.Drawing.Color.Black.ToArgb(), Application.Colors[(int)Colors.DefaultColor.PenColor.WHITE].Color.ToArgb());
             Assert.Equal(System.Drawing.Color.White.ToArgb(), Application.BlackBackColors[(int)Colors.DefaultColor.PenColor.WHITE].Color.ToArgb());
+            // The views clear to the paper's surround and paint the paper with the system colours.
+            Assert.Equal(255, Application.SystemColors.PaperBackground.A);
+            Assert.Equal(System.Drawing.Color.White.ToArgb(), Application.SystemColors.Paper.ToArgb());
         }
 
         /// <summary>
