@@ -1,5 +1,4 @@
 using System.IO;
-using System.Windows.Forms;
 using Xunit;
 
 namespace ValleLia.Tests
@@ -18,18 +17,12 @@ namespace ValleLia.Tests
             Directory.CreateDirectory(folder);
             string drawing = Path.Combine(folder, "plan.reb"), pdf = Path.Combine(folder, "plan.pdf");
             File.Delete(pdf);
-            Program.Initialize();
-            MainForm form = new MainForm();
-            Application.MainForm = form;
-            form.SplashDialog = new Form();
-            form.Initialize(0, false);
-            form.Show();
-            form.OnCommand("Main.NewDocument");
-            form.OnCommand("Doc.SaveCopyAsDocument|" + drawing);
-            form.Close();
+            TheProgram.NewDrawing();
+            TheProgram.MainForm.OnCommand("Doc.SaveCopyAsDocument|" + drawing);
 
             Assert.Equal(-1, Program.Main(new[] { "/ToPDF", Path.Combine(folder, "none.reb"), pdf }));
             Assert.Equal(0, Program.Main(new[] { "/ToPDF", drawing, pdf }));
+            Application.MainForm = TheProgram.MainForm;
             Assert.StartsWith("%PDF", File.ReadAllText(pdf).Substring(0, 4));
         }
     }

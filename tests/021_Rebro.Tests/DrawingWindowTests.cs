@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using ValleLia.Tools;
 using Xunit;
 
@@ -14,20 +13,14 @@ namespace ValleLia.Tests
         [Fact]
         public void ANewDrawingsViewPaintsAndACommandsStateNeedsNoSelection()
         {
-            Program.Initialize();
-            MainForm form = new MainForm();
-            Application.MainForm = form;
-            form.SplashDialog = new Form();
-            form.Initialize(0, false);
-            form.Show();
-            form.OnCommand("Main.NewDocument");
+            TheProgram.NewDrawing();
+            MainForm form = TheProgram.MainForm;
             Assert.False(form.ActiveChildForm.DrawingPanel.NoPaint);
 
             form.OnCommand("Cmd.Drawing.Measure");
             CommandStatus status = new CommandStatus();
             form.OnCommandStatus("Cmd.General.TextResize", status);
             Assert.True(status.Enabled);
-            form.Close();
         }
     }
 }

@@ -1,9 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Windows.Forms;
 using ValleLia.Commands;
 using ValleLia.Tools;
 using Xunit;
@@ -62,7 +58,7 @@ namespace ValleLia.Tests
                 if (cmd[0] != "Cmd" || !File.Exists(Path.Combine(folder, "ValleLia.Commands." + cmd[1] + ".dll")))
                     continue;
                 Command command = null;
-                string message = CloseMessageBoxes(() => command = Command.CreateInstance(cmd));
+                string message = TheProgram.CloseMessageBoxes(() => command = Command.CreateInstance(cmd));
                 if (command == null || command.GetType().FullName != "ValleLia.Commands." + cmd[1] + "." + cmd[2])
                     failed.Add(id + " " + message);
                 parts.Add(cmd[1]);
@@ -79,37 +75,10 @@ namespace ValleLia.Tests
         public void ACommandIdNamingNoClassFailsWithTheCodesMessage()
         {
             Command command = null;
-            string message = CloseMessageBoxes(() => command = Command.CreateInstance("Cmd.General.NoSuchCommand".Split('.')));
+            string message = TheProgram.CloseMessageBoxes(() => command = Command.CreateInstance("Cmd.General.NoSuchCommand".Split('.')));
 
             Assert.Null(command);
             Assert.StartsWith("コマンド（ValleLia.Commands.General.NoSuchCommand）の作成ができませんでした。", message);
-        }
-
-        /// <summary>
-        /// Runs the action with a timer on this thread that closes the message boxes it shows (their
-        /// modal loop runs the timer) and gives back the text of the first one, or null.
-        /// </summary>
-        private static string CloseMessageBoxes(Action action)
-        {
-            string text = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToList())
-                    {
-                        if (form.GetType().Name != "MessageBoxForm")
-                            continue;
-                        FieldInfo field = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                        if (text == null)
-                            text = field != null ? (string)field.GetValue(form) : form.Text;
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                action();
-            }
-            return text;
         }
     }
 }
