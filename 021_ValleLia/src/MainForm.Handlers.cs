@@ -502,13 +502,24 @@ namespace ValleLia {
 		#endregion
 
 		#region 外部サービス
-		// The sign-in services (BIMcloud, BIM XD, Catenda Hub, cloud storages, Qrespo), the add-ins
-		// and the licence's user information need servers and a licence these machines lack: their
-		// commands stay disabled and do nothing.
+		// The sign-in services (BIMcloud, BIM XD, Catenda Hub, cloud storages, Qrespo) and the add-ins
+		// need servers and a licence these machines lack: their commands stay disabled and do nothing.
 		private void OnAddinSetting(string[] cmd, string[] args) { }
 		private void OnAddinSettingStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnUserInfo(string[] cmd, string[] args) { }
-		private void OnUserInfoStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
+		/// <summary>
+		/// The user's information (the display name the markers carry): OK saves it to the user's
+		/// settings folder, where the start reads it again.
+		/// </summary>
+		private void OnUserInfo(string[] cmd, string[] args) {
+			using (UserInfoDialog dialog = new UserInfoDialog(Application.UserInfo)) {
+				if (Application.ModalDialog.Show(dialog) != DialogResult.OK)
+					return;
+				dialog.GetData(Application.UserInfo);
+				Directory.CreateDirectory(Application.Directories.LocalDataFiles);
+				Application.UserInfo.Save(Application.Directories.LocalDataFiles + Program.UserInfoFileName);
+			}
+		}
+		private void OnUserInfoStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
 		private void OnBIMcloudLogin(string[] cmd, string[] args) { }
 		private void OnBIMcloudLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		private void OnBIMcloudDisplayBrowser(string[] cmd, string[] args) { }

@@ -12,6 +12,9 @@ namespace ValleLia
 	/// </summary>
 	public static class Program
 	{
+		/// <summary>The user's information (UserInfo.Save's file) in the user's settings folder.</summary>
+		public const string UserInfoFileName = "UserInfo.dat";
+
 		/// <summary>
 		/// args[0], when given, is a drawing to open once the window is up, or the switch of a batch
 		/// run ("/ToPDF drawing pdf", "/ToIFC ...", "/ToDWG ...": Functions.Function18's forms), which
@@ -83,6 +86,8 @@ namespace ValleLia
 			// The shortcut keys kept in the local settings ("ShortcutKeys.<key>") are put in force.
 			Application.LocalSettingsData.ToStatic();
 
+			// The user's information Main.UserInfo saved (the display name the markers carry).
+			LoadIfExists(Application.Directories.LocalDataFiles + UserInfoFileName, path => Application.UserInfo.Load(path));
 			LoadIfExists(Application.Directories.Files + "EntityInfos.xml", path => Application.EntityInfos.Load(path));
 			// The value lists the panels and dialogs fill their drop-downs from (Application.ValueLists[id]).
 			LoadIfExists(Application.Directories.Files + "ValueLists.xml", path => Application.ValueLists.Load(path, true));
