@@ -7,6 +7,11 @@ using System.Windows.Forms;
 using ValleLia.Forms;
 using ValleLia.Forms.Docking;
 using ValleLia.Tools;
+using ValleLia.Web;
+using ValleLia.Web.BIMXD;
+using ValleLia.Web.CatendaHub;
+using ValleLia.Web.CloudStorage;
+using ValleLia.Web.OAuth;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace ValleLia {
@@ -502,8 +507,9 @@ namespace ValleLia {
 		#endregion
 
 		#region 外部サービス
-		// The sign-in services (BIMcloud, BIM XD, Catenda Hub, cloud storages, Qrespo) and the add-ins
-		// need servers and a licence these machines lack: their commands stay disabled and do nothing.
+		// The add-ins, Qrespo and the open commands of BIMcloud and Catenda Hub need servers and a
+		// licence these machines lack: their commands stay disabled and do nothing. The sign-in
+		// commands go as far as the services' stand-ins (024's BimCloudClient, 017's browser).
 		private void OnAddinSetting(string[] cmd, string[] args) { }
 		private void OnAddinSettingStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		/// <summary>
@@ -520,30 +526,117 @@ namespace ValleLia {
 			}
 		}
 		private void OnUserInfoStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
-		private void OnBIMcloudLogin(string[] cmd, string[] args) { }
-		private void OnBIMcloudLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnBIMcloudDisplayBrowser(string[] cmd, string[] args) { }
-		private void OnBIMcloudDisplayBrowserStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
+		/// <summary>
+		/// The BIMcloud sign-in settings (the server, account and password BIMcloudFolderDialog signs in
+		/// with), then a sign-in with them; once in, the command that asked (args[1]) runs again.
+		/// </summary>
+		private void OnBIMcloudLogin(string[] cmd, string[] args) {
+			using (BIMcloudLoginDialog dialog = new BIMcloudLoginDialog()) {
+				dialog.Server = Application.Parameters.GetString("BIMcloud.Server", "");
+				dialog.Account = Application.Parameters.GetString("BIMcloud.Account", "");
+				string password = Application.Parameters.GetString("BIMcloud.Password", "");
+				dialog.RememberPassword = !string.IsNullOrEmpty(password);
+				dialog.Password = dialog.RememberPassword ? ValleLia.Math.StringConvert.Unprotect(password) : "";
+				if (Application.ModalDialog.Show(dialog) != DialogResult.OK)
+					return;
+				Application.Parameters.set_String("BIMcloud.Server", dialog.Server);
+				Application.Parameters.set_String("BIMcloud.Account", dialog.Account);
+				// The password is kept for this run; in the saved settings only when asked.
+				password = string.IsNullOrEmpty(dialog.Password) ? "" : ValleLia.Math.StringConvert.Protect(dialog.Password);
+				Application.TemporaryParameters.set_String("BIMcloud.Password", password);
+				Application.Parameters.set_String("BIMcloud.Password", dialog.RememberPassword ? password : "");
+			}
+			BimCloudClient client = null;
+			if (new BIMcloudFolderDialog().BimCloudClientLogin(ref client) && args.Length >= 2)
+				OnCommand(args[1]);
+		}
+		private void OnBIMcloudLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		/// <summary>
+		/// The BIMcloud server of the sign-in settings, in the browser.
+		/// </summary>
+		private void OnBIMcloudDisplayBrowser(string[] cmd, string[] args) {
+			Uri server;
+			if (!Uri.TryCreate(Application.Parameters.GetString("BIMcloud.Server", ""), UriKind.Absolute, out server) || (server.Scheme != "http" && server.Scheme != "https")) {
+				Application.MessageBox.ShowError("サーバーが正しく入力されていません。BIMcloudログイン設定を行ってください。");
+				return;
+			}
+			LaunchBrowser(server);
+		}
+		private void OnBIMcloudDisplayBrowserStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
 		private void OnBIMcloudOpenIFC(string[] cmd, string[] args) { }
 		private void OnBIMcloudOpenIFCStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnBimXdLogin(string[] cmd, string[] args) { }
-		private void OnBimXdLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnBimXdLogout(string[] cmd, string[] args) { }
-		private void OnBimXdLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
+		private void OnBimXdLogin(string[] cmd, string[] args) { Login(ServiceManager.GetService<BimXdClient>(Application.Parameters), false); }
+		private void OnBimXdLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		private void OnBimXdLogout(string[] cmd, string[] args) { Logout(ServiceManager.GetService<BimXdClient>(Application.Parameters)); }
+		private void OnBimXdLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
 		private void OnCatendaHubBar(string[] cmd, string[] args) { }
 		private void OnCatendaHubBarStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		private void OnCatendaHubOpenIFC(string[] cmd, string[] args) { }
 		private void OnCatendaHubOpenIFCStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnCatendaHubWeb(string[] cmd, string[] args) { }
-		private void OnCatendaHubWebStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnCatendaHubLogin(string[] cmd, string[] args) { }
-		private void OnCatendaHubLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnCatendaHubLogout(string[] cmd, string[] args) { }
-		private void OnCatendaHubLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnCloudStorageLogin(string[] cmd, string[] args) { }
-		private void OnCloudStorageLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
-		private void OnCloudStorageLogout(string[] cmd, string[] args) { }
-		private void OnCloudStorageLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
+		private void OnCatendaHubWeb(string[] cmd, string[] args) { LaunchBrowser(new Uri("https://hub.catenda.com/")); }
+		private void OnCatendaHubWebStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		/// <summary>
+		/// Signs in to Catenda Hub (Main.CatendaHubLogin.AutoLaunch, the hub panel's button, opens the
+		/// browser at once); the hub panel shows the change.
+		/// </summary>
+		private void OnCatendaHubLogin(string[] cmd, string[] args) {
+			if (Login(ServiceManager.GetService<CatendaHubClient>(Application.Parameters), cmd.Length >= 3 && cmd[2] == "AutoLaunch"))
+				UpdateCatendaHubPanel();
+		}
+		private void OnCatendaHubLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		private void OnCatendaHubLogout(string[] cmd, string[] args) {
+			Logout(ServiceManager.GetService<CatendaHubClient>(Application.Parameters));
+			UpdateCatendaHubPanel();
+		}
+		private void OnCatendaHubLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		/// <summary>
+		/// Signs in to the cloud storage the id names (Main.CloudStorageLogin.Box), else the one chosen.
+		/// </summary>
+		private void OnCloudStorageLogin(string[] cmd, string[] args) {
+			IOAuth2Client client = GetCloudStorageService(cmd) as IOAuth2Client;
+			if (client != null)
+				Login(client, false);
+		}
+		private void OnCloudStorageLoginStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+		private void OnCloudStorageLogout(string[] cmd, string[] args) {
+			IOAuth2Client client = GetCloudStorageService(cmd) as IOAuth2Client;
+			if (client != null)
+				Logout(client);
+		}
+		private void OnCloudStorageLogoutStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = true; }
+
+		private static ICloudStorageService GetCloudStorageService(string[] cmd) {
+			string serviceId = cmd.Length >= 3 ? cmd[2] : CloudStorageSelectDialog.ShowDialog("クラウドの選択");
+			return string.IsNullOrEmpty(serviceId) ? null : CloudStorageManager.GetService(serviceId, Application.Parameters);
+		}
+
+		/// <summary>
+		/// The sign-in dialog of a web service, unless its saved sign-in holds; true when it signed in now.
+		/// </summary>
+		private static bool Login(IOAuth2Client client, bool autoLaunch) {
+			bool authorize = false;
+			OAuth2Dialog.ShowDialogIfNeedLogin(client, autoLaunch, true, ref authorize);
+			return authorize;
+		}
+
+		/// <summary>
+		/// Gives up the service's sign-in and the saved one (a service not signed in has nothing to give up).
+		/// </summary>
+		private static void Logout(IOAuth2Client client) {
+			client.RevokeTokenAsync(System.Threading.CancellationToken.None).Wait();
+			client.ClearToken(Application.Parameters);
+		}
+
+		/// <summary>
+		/// A web page in the browser; what stops it is said.
+		/// </summary>
+		private static void LaunchBrowser(Uri url) {
+			try {
+				ValleLia.Web.HttpUtility.LaunchBrowser(url);
+			} catch (Exception exception) {
+				Application.MessageBox.ShowError(exception.Message);
+			}
+		}
 		private void OnQrespoBrowse(string[] cmd, string[] args) { }
 		private void OnQrespoBrowseStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		#endregion
