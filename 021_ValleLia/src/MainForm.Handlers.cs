@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 using ValleLia.Forms;
@@ -435,6 +436,9 @@ namespace ValleLia {
 		private void OnLocalSettings(string[] cmd, string[] args) {
 			LocalSettingsDialog dialog = new LocalSettingsDialog();
 			dialog.ActiveDocument = ActiveDocument;
+			// "Main.LocalSettings|category|page|page's arguments..." opens that page (the quick access toolbar's menu).
+			if (!dialog.Initialize(args.Length > 1 ? args[1] : null, args.Length > 2 ? args[2] : null, args.Skip(3).ToArray(), documents.Count))
+				return;
 			Application.ModalDialog.Show(dialog);
 			RedrawDocuments();
 		}
