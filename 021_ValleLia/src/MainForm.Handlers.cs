@@ -511,9 +511,10 @@ namespace ValleLia {
 		#endregion
 
 		#region 外部サービス
-		// The add-ins, Qrespo and the open commands of BIMcloud and Catenda Hub need servers and a
-		// licence these machines lack: their commands stay disabled and do nothing. The sign-in
-		// commands go as far as the services' stand-ins (024's BimCloudClient, 017's browser).
+		// The add-ins, the Catenda Hub bar and the open commands of BIMcloud and Catenda Hub need
+		// servers and a licence these machines lack, and nothing in the tree names Qrespo's page: their
+		// commands stay disabled and do nothing. The sign-in commands go as far as the services'
+		// stand-ins (024's BimCloudClient, 017's browser).
 		private void OnAddinSetting(string[] cmd, string[] args) { }
 		private void OnAddinSettingStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		/// <summary>
