@@ -1,5 +1,5 @@
-// LaunchBrowser is a stand-in that refuses (see its comment); the other helpers are real.
 using System;
+using System.Diagnostics;
 using System.Security.Cryptography;
 
 namespace ValleLia.Web
@@ -42,13 +42,11 @@ namespace ValleLia.Web
         }
 
         /// <summary>
-        /// Stand-in for the user's browser: the addresses it is handed are the web services' (their
-        /// sign-in pages, Catenda Hub, the BIMcloud server), which are not reached from here, so it
-        /// refuses before any connection and the caller's failure path runs.
+        /// Opens the address in the user's browser.
         /// </summary>
         public static void LaunchBrowser(Uri url)
         {
-            throw new InvalidOperationException($"The web services are not reached from here: {url.GetLeftPart(UriPartial.Authority)} was not opened.");
+            Process.Start(new ProcessStartInfo(url.AbsoluteUri) { UseShellExecute = true })?.Dispose();
         }
     }
 }

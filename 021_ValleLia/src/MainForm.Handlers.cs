@@ -513,8 +513,8 @@ namespace ValleLia {
 		#region 外部サービス
 		// The add-ins, the Catenda Hub bar and the open commands of BIMcloud and Catenda Hub need
 		// servers and a licence these machines lack, and nothing in the tree names Qrespo's page: their
-		// commands stay disabled and do nothing. The sign-in commands go as far as the services'
-		// stand-ins (024's BimCloudClient, 017's browser).
+		// commands stay disabled and do nothing. The sign-in commands go as far as the services' sign-in
+		// (024's BimCloudClient stand-in refuses; the web services' sign-in pages open in the browser).
 		private void OnAddinSetting(string[] cmd, string[] args) { }
 		private void OnAddinSettingStatus(string[] cmd, string[] args, CommandStatus status) { status.Enabled = false; }
 		/// <summary>
