@@ -187,7 +187,8 @@ namespace ValleLia.Databases
 
         /// <summary>
         /// Renews the draw data of the entities a step changed and drops that of the entities it
-        /// removed, then updates the entity tree.
+        /// removed (a viewport with automatic hidden lines only queues them: its hidden-line pass
+        /// draws them), then updates the entity tree.
         /// </summary>
         private void UpdateDrawEntitiesOfBackup(BackupDbEntities backup)
         {
@@ -222,6 +223,10 @@ namespace ValleLia.Databases
                 }
             }
             this.SetRedrawLayout();
+            if (!backup.Empty)
+            {
+                this.UpdateAutoHiddenLines();
+            }
 
             if (!this.DisabledUpdateEntityTree)
             {

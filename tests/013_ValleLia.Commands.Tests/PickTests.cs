@@ -33,6 +33,37 @@ namespace ValleLia.Commands.Tests
             Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Model");
             Assert.Equal(DrawingMode.Paper, db.DrawingMode);
 
+            CloudMark cloud = PickTwoCornersInTheViewport(doc);
+            Assert.Equal(db.CurrentLayout.ID, cloud.LayoutID);
+        }
+
+        /// <summary>
+        /// A cloud marker drawn in model mode with two clicks in the new drawing's plan viewport,
+        /// which has automatic hidden lines, is among that viewport's draw entities at once (at the
+        /// view's next paint, not only after the drawing is opened again): the step's commit runs
+        /// the hidden-line pass that draws the elements such a viewport only queues.
+        /// </summary>
+        [Fact]
+        public void CloudDrawnInModelModeInTheViewportIsAmongItsDrawEntities()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Model");
+            doc.OnCommand("Cmd.General.CloudMarkCreate.Marker|0");
+            Assert.Equal(DrawingMode.Model, db.DrawingMode);
+            Viewport viewport = db.CurrentViewport;
+            Assert.True(viewport.AutoHiddenLine);
+
+            CloudMark cloud = PickTwoCornersInTheViewport(doc);
+            doc.RefreshUpdateDrawEntity(db.CurrentLayout.ID);
+
+            Assert.True(viewport.DrawEntities.Contains(cloud.ID));
+        }
+
+        // Two clicks in the current viewport, as the running command's select item takes them from the view.
+        private static CloudMark PickTwoCornersInTheViewport(Document doc)
+        {
+            Database db = doc.Database;
             DrawingPanel panel = db.CurrentDrawingPanel;
             Viewport viewport = db.CurrentViewport;
             var inside = Enumerable.Range(1, 20).SelectMany(i => Enumerable.Range(1, 20).Select(j => new System.Drawing.Point(panel.Width * i / 21, panel.Height * j / 21)))
@@ -47,9 +78,7 @@ namespace ValleLia.Commands.Tests
                     Mouse(select, "MouseUp", panel, point);
                 }
             });
-
-            CloudMark cloud = Assert.Single(db.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
-            Assert.Equal(db.CurrentLayout.ID, cloud.LayoutID);
+            return Assert.Single(db.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
         }
     }
 }
