@@ -11,6 +11,7 @@ using System.Text;
 using PdfSharp.Drawing;
 using PdfSharp.Fonts;
 using PdfSharp.Pdf;
+using PdfSharp.Pdf.IO;
 using PointF = System.Drawing.PointF;
 
 namespace ValleLia.Tools
@@ -140,6 +141,22 @@ namespace ValleLia.Tools
                 {
                     document.AddPage();
                 }
+                // PDFsharp ends its FlateDecode streams (page contents, fonts, images) without the
+                // zlib Adler-32, so readers never reach their end: the document is read back and
+                // each such stream gets its checksum before the file is written.
+                var written = new MemoryStream();
+                document.Save(written, false);
+                PdfDocument checkedDocument = PdfReader.Open(written, PdfDocumentOpenMode.Modify);
+                foreach (PdfObject item in checkedDocument.Internals.GetAllObjects())
+                {
+                    PdfDictionary dictionary = item as PdfDictionary;
+                    if (dictionary != null && dictionary.Stream != null && dictionary.Elements.GetName("/Filter") == "/FlateDecode")
+                    {
+                        dictionary.Stream.Value = AppendAdler32(dictionary.Stream.Value);
+                    }
+                }
+                document.Dispose();
+                document = checkedDocument;
                 bool restricted = permission != -1;
                 if (!string.IsNullOrEmpty(password) || restricted)
                 {
@@ -166,6 +183,33 @@ namespace ValleLia.Tools
                 lastErrorMessage = exception.Message;
                 return false;
             }
+        }
+
+        /// <summary>A zlib stream without its trailer, with the Adler-32 of its inflated bytes added.</summary>
+        private static byte[] AppendAdler32(byte[] data)
+        {
+            uint a = 1, b = 0;
+            using (var deflate = new System.IO.Compression.DeflateStream(new MemoryStream(data, 2, data.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+            {
+                byte[] buffer = new byte[65536];
+                int count;
+                while ((count = deflate.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    for (int i = 0; i < count; i++)
+                    {
+                        a = (a + buffer[i]) % 65521;
+                        b = (b + a) % 65521;
+                    }
+                }
+            }
+            uint adler = (b << 16) | a;
+            byte[] result = new byte[data.Length + 4];
+            Array.Copy(data, result, data.Length);
+            result[data.Length] = (byte)(adler >> 24);
+            result[data.Length + 1] = (byte)(adler >> 16);
+            result[data.Length + 2] = (byte)(adler >> 8);
+            result[data.Length + 3] = (byte)adler;
+            return result;
         }
 
         /// <summary>permission true allows everything (every permission bit), false nothing.</summary>
