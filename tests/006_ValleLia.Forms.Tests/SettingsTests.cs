@@ -64,6 +64,29 @@ namespace ValleLia.Forms.Tests
             Assert.Equal(string.Empty, new LocalFileSaveDirectorySetting("Company", "Product", true).BeforeCommonDataDirectory);
         }
 
+        [Fact]
+        public void LocalSettingsDialogClosesWithCancel()
+        {
+            Exception error = null;
+            System.Threading.ThreadExceptionEventHandler handler = (sender, e) => error = e.Exception;
+            System.Windows.Forms.Application.ThreadException += handler;
+            try
+            {
+                using (LocalSettingsDialog dialog = new LocalSettingsDialog())
+                {
+                    Assert.True(dialog.Initialize(null, null, null, 0));
+                    dialog.Shown += (sender, e) => ((System.Windows.Forms.Button)dialog.CancelButton).PerformClick();
+                    Assert.Equal(System.Windows.Forms.DialogResult.Cancel, dialog.ShowDialog());
+                    Assert.False(dialog.Visible);
+                }
+            }
+            finally
+            {
+                System.Windows.Forms.Application.ThreadException -= handler;
+            }
+            Assert.Null(error);
+        }
+
         private static FilenameFormatItem Format(string name, string text)
         {
             FilenameFormatItem item = new FilenameFormatItem();
