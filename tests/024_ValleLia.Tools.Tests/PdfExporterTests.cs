@@ -19,7 +19,7 @@ namespace ValleLia.Tools.Tests
                 var exporter = new PDFExporter();
                 Assert.True(exporter.BeginExpot());
                 Assert.True(exporter.BeginExpotPage(new SizeF(297, 210)));
-                exporter.ExportFill(new[] { new PointF(10, 10), new PointF(100, 10), new PointF(100, 50) });
+                exporter.ExportFill(new[] { new PointF(10, -10), new PointF(100, -10), new PointF(100, -50) });
                 Assert.True(exporter.Save(path, null, -1));
                 exporter.EndExpot();
 
