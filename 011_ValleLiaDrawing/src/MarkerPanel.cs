@@ -337,6 +337,14 @@ namespace ValleLia.Drawing
 		public const string ButtonImageConfirmed_OFF = "MarkerButtonImageConfirmed_OFF";
 		public const string ReplaceTextForVerticalBar = "#####_MarkerMarkerMarker_$$$$$";
 
+		static System.Drawing.Image blankConditionImage;
+
+		/// <summary>A condition button's image; one the program lacks is a blank of the buttons' 20 px.</summary>
+		static System.Drawing.Image ConditionImage(string key)
+		{
+			return Application.OtherImages[key] ?? (blankConditionImage = blankConditionImage ?? new System.Drawing.Bitmap(Application.DpiHelper.ToDevice(20), Application.DpiHelper.ToDevice(20)));
+		}
+
 		/// <summary>
 		/// Persisted application-wide, not per document. Controls whether grid column 3 (ID and
 		/// GUID) is shown.
@@ -3154,9 +3162,9 @@ namespace ValleLia.Drawing
 			}
 			if (e.Button == MouseButtons.Left)
 			{
-				System.Drawing.Image okImage = Application.OtherImages[ButtonImageOK_ON];
-				System.Drawing.Image ngImage = Application.OtherImages[ButtonImageNG_ON];
-				System.Drawing.Image confirmedImage = Application.OtherImages[ButtonImageConfirmed_ON];
+				System.Drawing.Image okImage = ConditionImage(ButtonImageOK_ON);
+				System.Drawing.Image ngImage = ConditionImage(ButtonImageNG_ON);
+				System.Drawing.Image confirmedImage = ConditionImage(ButtonImageConfirmed_ON);
 
 				int rowIndex = dataGridViewMarkers.FirstDisplayedScrollingRowIndex;
 				for (; rowIndex < dataGridViewMarkers.Rows.Count; ++rowIndex)
@@ -3364,29 +3372,29 @@ namespace ValleLia.Drawing
 
 						if (item.Condition == MarkerComment.ConditionTypes.OK)
 						{
-							okImage = Application.OtherImages[ButtonImageOK_ON];
+							okImage = ConditionImage(ButtonImageOK_ON);
 						}
 						else
 						{
-							okImage = Application.OtherImages[ButtonImageOK_OFF];
+							okImage = ConditionImage(ButtonImageOK_OFF);
 						}
 
 						if (item.Condition == MarkerComment.ConditionTypes.NG)
 						{
-							ngImage = Application.OtherImages[ButtonImageNG_ON];
+							ngImage = ConditionImage(ButtonImageNG_ON);
 						}
 						else
 						{
-							ngImage = Application.OtherImages[ButtonImageNG_OFF];
+							ngImage = ConditionImage(ButtonImageNG_OFF);
 						}
 
 						if (item.Condition == MarkerComment.ConditionTypes.Confirmed)
 						{
-							confirmedImage = Application.OtherImages[ButtonImageConfirmed_ON];
+							confirmedImage = ConditionImage(ButtonImageConfirmed_ON);
 						}
 						else
 						{
-							confirmedImage = Application.OtherImages[ButtonImageConfirmed_OFF];
+							confirmedImage = ConditionImage(ButtonImageConfirmed_OFF);
 						}
 
 						System.Drawing.Rectangle okRect = new System.Drawing.Rectangle();

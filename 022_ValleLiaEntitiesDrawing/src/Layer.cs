@@ -1797,6 +1797,8 @@ namespace ValleLia.Entities.Drawing
             layer.NotSearchColor = this.notSearchColor;
             layer.SearchPoint = this.searchPoint;
             layer.HideOfCreateLayout = this.hideOfCreateLayout;
+            // The layer bar lists the new layer at the next idle, once the command has named it.
+            this.Database.LayersPanel?.SetUpdateItemsInIdle();
         }
         #endregion
 
@@ -1813,6 +1815,7 @@ namespace ValleLia.Entities.Drawing
             // レイアウトおよびビューボートに追加されているレイヤを削除する
             Database.Layouts.RemoveDrawLayer(this.ID);
             Database.Viewports.RemoveDrawLayer(this.ID);
+            Database.LayersPanel?.SetUpdateItemsInIdle();
 
             GC.KeepAlive(this);
         }
