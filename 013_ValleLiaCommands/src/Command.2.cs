@@ -376,9 +376,10 @@ namespace ValleLia.Commands
         /// Returns false when cmd is too short, the type cannot be found, or the type has no public
         /// static OnCommandStatus in one of the forms the commands declare; true means the status
         /// method was invoked. The five-argument form is asked first; then the shorter forms:
-        /// (string[] cmd, SelectEntity, CommandStatus), (string cmd3, SelectEntity, CommandStatus)
-        /// with the command's fourth part (cmd[3], "" when none), (SelectEntity, bool ductMode,
-        /// CommandStatus) with whether that part is "Duct", and (SelectEntity, CommandStatus).
+        /// (string[] cmd, SelectEntity, CommandStatus), (SelectEntity, string[] cmd, CommandStatus),
+        /// (string cmd3, SelectEntity, CommandStatus) with the command's fourth part (cmd[3], ""
+        /// when none), (SelectEntity, bool ductMode, CommandStatus) with whether that part is
+        /// "Duct", and (SelectEntity, CommandStatus).
         /// </summary>
         public static bool OnCommandStatus(string[] cmd, string[] args, Database database, SelectEntity selectEntity, CommandStatus status)
         {
@@ -420,12 +421,14 @@ namespace ValleLia.Commands
             string cmd3 = (cmd.Length >= 4) ? cmd[3] : "";
             object[][] shortForms = new object[][] {
                 new object[] { cmd, selectEntity, status },
+                new object[] { selectEntity, cmd, status },
                 new object[] { cmd3, selectEntity, status },
                 new object[] { selectEntity, cmd3 == "Duct", status },
                 new object[] { selectEntity, status },
             };
             Type[][] shortTypes = new Type[][] {
                 new Type[] { typeof(string[]), typeof(SelectEntity), typeof(CommandStatus) },
+                new Type[] { typeof(SelectEntity), typeof(string[]), typeof(CommandStatus) },
                 new Type[] { typeof(string), typeof(SelectEntity), typeof(CommandStatus) },
                 new Type[] { typeof(SelectEntity), typeof(bool), typeof(CommandStatus) },
                 new Type[] { typeof(SelectEntity), typeof(CommandStatus) },

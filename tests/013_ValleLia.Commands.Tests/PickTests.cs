@@ -60,25 +60,66 @@ namespace ValleLia.Commands.Tests
             Assert.True(viewport.DrawEntities.Contains(cloud.ID));
         }
 
-        // Two clicks in the current viewport, as the running command's select item takes them from the view.
-        private static CloudMark PickTwoCornersInTheViewport(Document doc)
+        /// <summary>
+        /// Move's own status rule (its OnCommandStatus takes the selection before the command) is
+        /// asked: Move is disabled with nothing selected (it would start and end at once) and
+        /// enabled once a click in the view selects a marker shape, which it then takes.
+        /// </summary>
+        [Fact]
+        public void MoveIsEnabledByAClickOnAMarkerShape()
         {
+            Document doc = TheProgram.NewDrawing();
             Database db = doc.Database;
-            DrawingPanel panel = db.CurrentDrawingPanel;
-            Viewport viewport = db.CurrentViewport;
+            db.BeginBackup("Test");
+            var marker = (ValleLia.Entities.Drawing.Marker)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Marker));
+            marker.IsVisible = true;
+            db.EndBackup(false, false, false);
+            Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Model");
+            doc.OnCommand("Cmd.General.CloudMarkCreate.Marker|" + marker.ID);
+            CloudMark cloud = PickTwoCornersInTheViewport(doc);
+            var moveStatus = new ValleLia.Tools.CommandStatus();
+            TheProgram.MainForm.OnCommandStatus("Cmd.Common.Move", moveStatus);
+            Assert.False(moveStatus.Enabled);
+
+            System.Drawing.Point[] corners = Corners(doc);
+            Click(doc, new System.Drawing.Point(corners[0].X, (corners[0].Y + corners[1].Y) / 2));
+            TheProgram.MainForm.OnCommandStatus("Cmd.Common.Move", moveStatus);
+            Assert.True(moveStatus.Enabled);
+            TheProgram.CloseMessageBoxes(() => TheProgram.MainForm.OnCommand("Cmd.Common.Move"));
+
+            Assert.Equal("Move", TheProgram.ActiveCommand(doc).GetType().Name);
+            Assert.Equal(new[] { cloud.ID }, TheProgram.Selection(doc).Items.Select(i => i.Entity.ID).ToArray());
+        }
+
+        // Two points of the view inside the current viewport, far apart.
+        private static System.Drawing.Point[] Corners(Document doc)
+        {
+            DrawingPanel panel = doc.Database.CurrentDrawingPanel;
+            Viewport viewport = doc.Database.CurrentViewport;
             var inside = Enumerable.Range(1, 20).SelectMany(i => Enumerable.Range(1, 20).Select(j => new System.Drawing.Point(panel.Width * i / 21, panel.Height * j / 21)))
                 .Where(p => viewport.Range.Contains(panel.PointToPaper(p))).ToList();
+            return new[] { inside.First(), inside.Last() };
+        }
+
+        // A click in the view, as the running command's select item takes it from the drawing panel.
+        private static void Click(Document doc, System.Drawing.Point point)
+        {
+            DrawingPanel panel = doc.Database.CurrentDrawingPanel;
             SelectItem select = TheProgram.ActiveCommand(doc).SelectItem;
             TheProgram.CloseMessageBoxes(() =>
             {
-                foreach (System.Drawing.Point point in new[] { inside.First(), inside.Last() })
-                {
-                    Mouse(select, "MouseMove", panel, point);
-                    Mouse(select, "MouseDown", panel, point);
-                    Mouse(select, "MouseUp", panel, point);
-                }
+                Mouse(select, "MouseMove", panel, point);
+                Mouse(select, "MouseDown", panel, point);
+                Mouse(select, "MouseUp", panel, point);
             });
-            return Assert.Single(db.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
+        }
+
+        // Two clicks in the current viewport draw the running cloud command's cloud.
+        private static CloudMark PickTwoCornersInTheViewport(Document doc)
+        {
+            foreach (System.Drawing.Point point in Corners(doc))
+                Click(doc, point);
+            return Assert.Single(doc.Database.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
         }
     }
 }
