@@ -100,5 +100,39 @@ namespace ValleLia.Commands.Drawing.Tests
             var grid = (DataGridView)Field(doc.LayersPanel, "dataGridView");
             Assert.Equal(new object[] { "図面マーカー(雲)" }, grid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value));
         }
+
+        /// <summary>
+        /// A marker with its cloud, saved to a marker file (Cmd.Drawing.Marker.Save, as MarkerSave
+        /// sends it) and read into another drawing (Load, its marker choice confirmed): the marker
+        /// keeps its comment and its cloud, and the bar lists it.
+        /// </summary>
+        [Fact]
+        public void MarkersAreSavedAndReadBack()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Application.UserInfo.CommandDispName = "検査者";
+            ValleLia.Entities.Drawing.Marker marker = AddMarker(doc, "雲の範囲");
+            DrawCloud(doc, marker.ID);
+            string file = Path.Combine(Path.GetTempPath(), "MarkersTests.RebroMarker");
+            doc.OnCommand("Cmd.Drawing.Marker.Save|" + file + "|" + marker.ID);
+            Assert.False(doc.Database.MarkerDirty);
+
+            Document reopened = TheProgram.NewDrawing();
+            TheProgram.MainForm.OnCommand("Main.MarkerBar|True");
+            WithForms(f =>
+            {
+                if (f is MarkerSelectDialog dialog && dialog.Visible)
+                {
+                    dialog.DialogResult = DialogResult.OK;
+                    dialog.Close();
+                }
+            }, () => reopened.OnCommand("Cmd.Drawing.Marker.Load|" + file));
+
+            var loaded = Assert.Single(reopened.Database.FindEntities(typeof(ValleLia.Entities.Drawing.Marker)).Values.Cast<ValleLia.Entities.Drawing.Marker>());
+            Assert.Equal(marker.GUID, loaded.GUID);
+            Assert.Equal("雲の範囲", Assert.Single(loaded.Comments).CommentText);
+            Assert.IsType<ValleLia.Entities.General.CloudMark>(reopened.Database.FindEntity(Assert.Single(loaded.GetLinkedListOnlyShape())));
+            Assert.Equal(1, ((DataGridView)Field(reopened.Database.MarkerPanel, "dataGridViewMarkers")).Rows.Count);
+        }
     }
 }
