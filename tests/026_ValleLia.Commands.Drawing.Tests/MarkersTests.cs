@@ -86,19 +86,27 @@ namespace ValleLia.Commands.Drawing.Tests
         }
 
         /// <summary>
-        /// A layer that a command makes (the cloud marker's layer, which a new drawing lacks) is
-        /// listed in the layer bar at the next idle.
+        /// A layer that leaves the drawing, and one that a command makes (the cloud marker's layer,
+        /// once the drawing lacks it), leave and join the layer bar at the next idle.
         /// </summary>
         [Fact]
         public void LayerBarListsTheLayerACommandMakes()
         {
             Document doc = TheProgram.NewDrawing();
             TheProgram.MainForm.OnCommand("Main.LayerBar");
+            var grid = (DataGridView)Field(doc.LayersPanel, "dataGridView");
+            Func<string[]> listed = () => grid.Rows.Cast<DataGridViewRow>().Select(row => (string)row.Cells[0].Value).ToArray();
+            var cloudLayer = doc.Database.FindEntities(typeof(ValleLia.Entities.Drawing.Layer)).Values
+                .Cast<ValleLia.Entities.Drawing.Layer>().Single(layer => layer.Name == "図面マーカー(雲)");
+            doc.Database.BeginBackup("Delete");
+            doc.Database.DeleteEntity(cloudLayer.ID);
+            doc.Database.EndBackup(false, true, false);
+            doc.Idle();
+            Assert.DoesNotContain("図面マーカー(雲)", listed());
+
             DrawCloud(doc, 0);
             doc.Idle();
-
-            var grid = (DataGridView)Field(doc.LayersPanel, "dataGridView");
-            Assert.Equal(new object[] { "図面マーカー(雲)" }, grid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells[0].Value));
+            Assert.Contains("図面マーカー(雲)", listed());
         }
 
         /// <summary>
