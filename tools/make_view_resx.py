@@ -303,6 +303,8 @@ class View:
             if m.group(1) in self.ctls:
                 self.ctls[m.group(1)].hidden = True
         self.hint = HINTS.get(full, {})
+        for n, o in self.hint.get('orientation', {}).items():
+            self.ctls[n].props['Orientation'] = 'Orientation.' + o
         for n, d in self.hint.get('dock', {}).items():
             self.ctls[n].props['Dock'] = 'DockStyle.' + d
             self.ctls[n].hint_dock = d
@@ -452,6 +454,7 @@ class View:
             c.w, c.h = max(c.w, 40), max(c.h, 40)
             return
         sub = VIEW_SIZES.get(c.typ.split('.')[-1]) if c.typ else None
+        sub = self.hint.get('size', {}).get(c.name, sub)
         if sub and not kids:
             c.w, c.h = sub
             return
@@ -509,6 +512,7 @@ class View:
         maxw, maxh = left, top
         colx = left
         prev = None
+        tallest = 0
         for k in flowing:
             same_row = prev is not None and (
                 (prev.kind == 'label' and k.kind != 'label' and prev.x + prev.w + 4 + k.w <= colx + 640) or
@@ -519,13 +523,14 @@ class View:
                 rowh = max(rowh, k.h)
             else:
                 y = y + rowh + (4 if prev else 0)
-                if prev is not None and y + k.h > 560:
+                if prev is not None and y + k.h > max(560, tallest + top + 60):
                     colx = maxw + 12
                     y = top
                 k.x, k.y = colx, y
                 rowh = k.h
             maxw = max(maxw, k.x + k.w)
             maxh = max(maxh, k.y + k.h)
+            tallest = max(tallest, k.h)
             prev = k
         if bottom:
             y = maxh + 10
@@ -592,6 +597,8 @@ class View:
                 out.append((r + '.Size', 'size', '%d, %d' % (k.w, k.h)))
             if k.hint_dock:
                 out.append((r + '.Dock', 'dock', k.hint_dock))
+            if k.name in self.hint.get('orientation', {}):
+                out.append((r + '.Orientation', 'orientation', self.hint['orientation'][k.name]))
             if k.kind == 'split' and getattr(k, 'split', None):
                 out.append((r + '.SplitterDistance', 'int', str(k.split)))
             if text is not None:
@@ -626,6 +633,20 @@ VIEW_SIZES = {}
 
 # Views whose code expects one arrangement: rows of a container (top to bottom, each left to right) and docks.
 HINTS = {
+    # The constructor hides createViewportButton and moves the five buttons right of it left by its width.
+    'ValleLia.Drawing.ViewportPanel': {
+        'rows': {'panel': [['opacityButton', 'showEntitiesButton', 'cgButton', 'lockButton', 'autoHiddenLineButton', 'orbitButton',
+                            'createViewportButton', 'printButton', 'captureButton', 'entityAddShowButton', 'entityRemoveButton', 'copyButton'],
+                           ['label1']]},
+    },
+    # The pages (setting panels) are docked into pagePanel*, under their title; the code centres the sharing path
+    # label in the page split's upper panel.
+    'ValleLia.Forms.LocalSettingsDialog': {
+        'orientation': {'splitContainerGeneralPage': 'Horizontal', 'splitContainerInitDrawingPage': 'Horizontal'},
+        'size': {'pagePanelGeneral': (520, 420), 'pagePanelInitDrawing': (520, 420)},
+        'rows': {'panelGeneral': [['titleLabelGeneral'], ['pagePanelGeneral']],
+                 'borderPanel': [['titleLabelInitDrawing'], ['pagePanelInitDrawing']]},
+    },
     # The code hides the licence, serial and activation rows, moves the version and build rows up by one row,
     # shrinks panel1 by those three rows and sets the window's height to the splash image's plus panel1's.
     'ValleLia.VersionDialog': {
@@ -660,6 +681,7 @@ TYPES = {
     'size': ' type="System.Drawing.Size, System.Drawing"',
     'int': ' type="System.Int32, mscorlib"',
     'dock': ' type="System.Windows.Forms.DockStyle, System.Windows.Forms"',
+    'orientation': ' type="System.Windows.Forms.Orientation, System.Windows.Forms"',
     'str': ' xml:space="preserve"',
 }
 

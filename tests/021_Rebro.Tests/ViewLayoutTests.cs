@@ -35,7 +35,7 @@ namespace ValleLia.Tests
             // laid out again by their own code
             "ValleLia.Forms.StatusPanel", "ValleLia.Forms.NowLoadingPanel", "ValleLia.Forms.SearchPointMaskDropDown", "ValleLia.Forms.SettingsPageDialog",
             "ValleLia.Forms.FilenameFormatItemDialog", "ValleLia.Forms.Controls.PartsSearchTarget.PartsSearchTargetWithRadioButton",
-            "ValleLia.Drawing.ViewportPanel", "ValleLia.Drawing.CatendaHubNewIssuePanel", "ValleLia.Drawing.CatendaHubTopicPanel",
+            "ValleLia.Drawing.CatendaHubNewIssuePanel", "ValleLia.Drawing.CatendaHubTopicPanel",
             "ValleLia.Shading.ShadingMarkupPanel",
             "ValleLia.Commands.DataLinkDefineExcelOptionPanel", "ValleLia.Commands.FilenameSettingDialog", "ValleLia.Commands.OptionDragMeasurePanel",
             "ValleLia.Commands.SaveFrameDialog", "ValleLia.Commands.SpotPartsAlignmentPanel", "ValleLia.Commands.SpotPartsCreatePanel",
