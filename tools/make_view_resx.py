@@ -71,6 +71,13 @@ def kind_of(typ):
         if k:
             return k
         t = BASES.get(t)
+    t = typ.split('.')[-1]
+    if t.endswith('ColumnHeader'):
+        return 'column'
+    if t.endswith('Column'):
+        return 'gridcolumn'
+    if t.startswith('ToolStrip') and t not in ('ToolStrip', 'ToolStripContainer'):
+        return 'item'
     return 'other'
 
 
@@ -248,7 +255,7 @@ class View:
                 return local[n]
             return (n, '') if n in self.ctls else (None, '')
 
-        def add(parent, slot, names):
+        def add(parent, slot, names, coll):
             if parent not in self.ctls:
                 return
             for n in names:
@@ -256,6 +263,8 @@ class View:
                 if n and n not in self.owned and n != parent:
                     self.owned.add(n)
                     self.ctls[parent].children.append((slot, n))
+                    if coll not in ('Controls', 'TabPages') and self.ctls[n].kind not in ('item', 'column'):
+                        self.ctls[n].kind = 'gridcolumn' if coll == 'Columns' else 'item'
 
         for st in b.split(';'):
             st = ' '.join(st.split())
@@ -292,7 +301,7 @@ class View:
                     names = arrays[arg.strip()]
                 else:
                     names = [x.strip() for x in arg.split(',') if re.fullmatch(r'\w+', x.strip())]
-                add(parent, slot, names)
+                add(parent, slot, names, m.group(3))
                 continue
             m = re.match(r'^(?:(\w+)\.)?(\w+)\s*=(?!=)\s*(.+)$', st)
             if m:
@@ -523,7 +532,7 @@ class View:
                 rowh = max(rowh, k.h)
             else:
                 y = y + rowh + (4 if prev else 0)
-                if prev is not None and y + k.h > max(560, tallest + top + 60):
+                if prev is not None and self.is_form and y + k.h > max(560, tallest + top + 60):
                     colx = maxw + 12
                     y = top
                 k.x, k.y = colx, y
