@@ -71,6 +71,13 @@ def kind_of(typ):
         if k:
             return k
         t = BASES.get(t)
+    t = typ.split('.')[-1]
+    if t.endswith('ColumnHeader'):
+        return 'column'
+    if t.endswith('Column'):
+        return 'gridcolumn'
+    if t.startswith('ToolStrip') and t not in ('ToolStrip', 'ToolStripContainer'):
+        return 'item'
     return 'other'
 
 
@@ -248,7 +255,7 @@ class View:
                 return local[n]
             return (n, '') if n in self.ctls else (None, '')
 
-        def add(parent, slot, names):
+        def add(parent, slot, names, coll):
             if parent not in self.ctls:
                 return
             for n in names:
@@ -256,6 +263,8 @@ class View:
                 if n and n not in self.owned and n != parent:
                     self.owned.add(n)
                     self.ctls[parent].children.append((slot, n))
+                    if coll not in ('Controls', 'TabPages') and self.ctls[n].kind not in ('item', 'column'):
+                        self.ctls[n].kind = 'gridcolumn' if coll == 'Columns' else 'item'
 
         for st in b.split(';'):
             st = ' '.join(st.split())
@@ -292,7 +301,7 @@ class View:
                     names = arrays[arg.strip()]
                 else:
                     names = [x.strip() for x in arg.split(',') if re.fullmatch(r'\w+', x.strip())]
-                add(parent, slot, names)
+                add(parent, slot, names, m.group(3))
                 continue
             m = re.match(r'^(?:(\w+)\.)?(\w+)\s*=(?!=)\s*(.+)$', st)
             if m:
@@ -303,6 +312,8 @@ class View:
             if m.group(1) in self.ctls:
                 self.ctls[m.group(1)].hidden = True
         self.hint = HINTS.get(full, {})
+        for n, o in self.hint.get('orientation', {}).items():
+            self.ctls[n].props['Orientation'] = 'Orientation.' + o
         for n, d in self.hint.get('dock', {}).items():
             self.ctls[n].props['Dock'] = 'DockStyle.' + d
             self.ctls[n].hint_dock = d
@@ -452,6 +463,7 @@ class View:
             c.w, c.h = max(c.w, 40), max(c.h, 40)
             return
         sub = VIEW_SIZES.get(c.typ.split('.')[-1]) if c.typ else None
+        sub = self.hint.get('size', {}).get(c.name, sub)
         if sub and not kids:
             c.w, c.h = sub
             return
@@ -509,6 +521,7 @@ class View:
         maxw, maxh = left, top
         colx = left
         prev = None
+        tallest = 0
         for k in flowing:
             same_row = prev is not None and (
                 (prev.kind == 'label' and k.kind != 'label' and prev.x + prev.w + 4 + k.w <= colx + 640) or
@@ -519,13 +532,14 @@ class View:
                 rowh = max(rowh, k.h)
             else:
                 y = y + rowh + (4 if prev else 0)
-                if prev is not None and y + k.h > 560:
+                if prev is not None and self.is_form and y + k.h > max(560, tallest + top + 60):
                     colx = maxw + 12
                     y = top
                 k.x, k.y = colx, y
                 rowh = k.h
             maxw = max(maxw, k.x + k.w)
             maxh = max(maxh, k.y + k.h)
+            tallest = max(tallest, k.h)
             prev = k
         if bottom:
             y = maxh + 10
@@ -592,6 +606,8 @@ class View:
                 out.append((r + '.Size', 'size', '%d, %d' % (k.w, k.h)))
             if k.hint_dock:
                 out.append((r + '.Dock', 'dock', k.hint_dock))
+            if k.name in self.hint.get('orientation', {}):
+                out.append((r + '.Orientation', 'orientation', self.hint['orientation'][k.name]))
             if k.kind == 'split' and getattr(k, 'split', None):
                 out.append((r + '.SplitterDistance', 'int', str(k.split)))
             if text is not None:
@@ -626,6 +642,20 @@ VIEW_SIZES = {}
 
 # Views whose code expects one arrangement: rows of a container (top to bottom, each left to right) and docks.
 HINTS = {
+    # The constructor hides createViewportButton and moves the five buttons right of it left by its width.
+    'ValleLia.Drawing.ViewportPanel': {
+        'rows': {'panel': [['opacityButton', 'showEntitiesButton', 'cgButton', 'lockButton', 'autoHiddenLineButton', 'orbitButton',
+                            'createViewportButton', 'printButton', 'captureButton', 'entityAddShowButton', 'entityRemoveButton', 'copyButton'],
+                           ['label1']]},
+    },
+    # The pages (setting panels) are docked into pagePanel*, under their title; the code centres the sharing path
+    # label in the page split's upper panel.
+    'ValleLia.Forms.LocalSettingsDialog': {
+        'orientation': {'splitContainerGeneralPage': 'Horizontal', 'splitContainerInitDrawingPage': 'Horizontal'},
+        'size': {'pagePanelGeneral': (520, 420), 'pagePanelInitDrawing': (520, 420)},
+        'rows': {'panelGeneral': [['titleLabelGeneral'], ['pagePanelGeneral']],
+                 'borderPanel': [['titleLabelInitDrawing'], ['pagePanelInitDrawing']]},
+    },
     # The code hides the licence, serial and activation rows, moves the version and build rows up by one row,
     # shrinks panel1 by those three rows and sets the window's height to the splash image's plus panel1's.
     'ValleLia.VersionDialog': {
@@ -660,6 +690,7 @@ TYPES = {
     'size': ' type="System.Drawing.Size, System.Drawing"',
     'int': ' type="System.Int32, mscorlib"',
     'dock': ' type="System.Windows.Forms.DockStyle, System.Windows.Forms"',
+    'orientation': ' type="System.Windows.Forms.Orientation, System.Windows.Forms"',
     'str': ' xml:space="preserve"',
 }
 
