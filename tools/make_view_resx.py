@@ -337,6 +337,8 @@ class View:
         self.rootbase = (re.search(r'\bclass\s+' + cls + r'\s*:\s*([\w.]+)', class_text) or [None, ''])[1]
         b0 = self.rootbase.split('.')[-1]
         self.is_form = self._derives_form(b0) or (b0 not in BASES and b0 not in KINDS and re.search(r'(Dialog|Form)$', cls) is not None)
+        # a command's panel (ICommandChildPanel) stands in the ribbon's command tab: its controls go in columns of the ribbon's height
+        self.cmdpanel = re.search(r'\bclass\s+' + cls + r'\s*:[^{]*\bICommandChildPanel\b', class_text) is not None
 
     @staticmethod
     def _derives_form(t):
@@ -519,6 +521,11 @@ class View:
         x, y = left, top
         rowh = 0
         maxw, maxh = left, top
+        columns = self.cmdpanel and c.name == 'this'
+        if columns:
+            for k in flowing:
+                if not k.children:          # a grid or list keeps to the tab's height; a container keeps its own
+                    k.h = min(k.h, RIBBON_HEIGHT - top)
         colx = left
         prev = None
         tallest = 0
@@ -532,7 +539,8 @@ class View:
                 rowh = max(rowh, k.h)
             else:
                 y = y + rowh + (4 if prev else 0)
-                if prev is not None and self.is_form and y + k.h > max(560, tallest + top + 60):
+                if prev is not None and (columns and y + k.h > RIBBON_HEIGHT or
+                                         not columns and self.is_form and y + k.h > max(560, tallest + top + 60)):
                     colx = maxw + 12
                     y = top
                 k.x, k.y = colx, y
@@ -641,6 +649,8 @@ class View:
 VIEW_SIZES = {}
 
 # Views whose code expects one arrangement: rows of a container (top to bottom, each left to right) and docks.
+RIBBON_HEIGHT = 80     # the command tab's panels: their controls' bottom edge at most, before the bottom pad
+
 HINTS = {
     # The constructor hides createViewportButton and moves the five buttons right of it left by its width.
     'ValleLia.Drawing.ViewportPanel': {
