@@ -562,7 +562,7 @@ namespace ValleLia {
 		private void OnBIMcloudDisplayBrowser(string[] cmd, string[] args) {
 			Uri server;
 			if (!Uri.TryCreate(Application.Parameters.GetString("BIMcloud.Server", ""), UriKind.Absolute, out server) || (server.Scheme != "http" && server.Scheme != "https")) {
-				Application.MessageBox.ShowError("サーバーが正しく入力されていません。BIMcloudログイン設定を行ってください。");
+				Application.MessageBox.ShowError(ValleLia.Forms.LanguageText.BIMcloud.Error08);
 				return;
 			}
 			LaunchBrowser(server);

@@ -64,7 +64,7 @@ namespace ValleLia
 		{
 			if (string.IsNullOrEmpty(commandDispName.Text))
 			{
-				Application.MessageBox.ShowError("ユーザー情報にある必須の項目を入力してください。");
+				Application.MessageBox.ShowError(LanguageText2.UserInfoDialog.Error01);
 				commandDispName.Focus();
 				return;
 			}
