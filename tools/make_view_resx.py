@@ -5,7 +5,8 @@ Each part's .csproj lists such views as <EmptyView Include="Namespace.Class" />.
 parts named on the command line (default: every part with EmptyView lines), this script reads the view's
 InitializeComponent (in whichever file of the part holds it), and writes <Class>.resx beside that file:
 every control that ApplyResources places gets a Location and Size inside its parent, in the order the
-designer adds it, none covering another; the view itself a size that holds them; texts come from the code
+designer adds it, none covering another (a rule line, a label painted dark with no text, one pixel across its parent);
+the view itself a size that holds them; texts come from the code
 that sets them, the command list (Files/CommandInfos.xml) for a CommandButton's Command, else the control's
 name. It then replaces the view's <EmptyView> line by an <EmbeddedResource> line with the manifest name
 ComponentResourceManager looks up, and turns on the pre-serialized resources build in that part.
@@ -194,6 +195,7 @@ class Ctl:
         self.x = self.y = 0
         self.w = self.h = 0
         self.hidden = False      # the class's code hides it
+        self.handled = False     # the designer code takes its clicks or paints it (a colour swatch)
         self.hint_dock = None
 
 
@@ -303,6 +305,10 @@ class View:
                     names = [x.strip() for x in arg.split(',') if re.fullmatch(r'\w+', x.strip())]
                 add(parent, slot, names, m.group(3))
                 continue
+            m = re.match(r'^(\w+)\.(?:Click|Paint)\s*\+=', st)
+            if m and ref(m.group(1))[0]:
+                self.ctls[ref(m.group(1))[0]].handled = True
+                continue
             m = re.match(r'^(?:(\w+)\.)?(\w+)\s*=(?!=)\s*(.+)$', st)
             if m:
                 c = ref(m.group(1))[0] if m.group(1) else 'this'
@@ -353,11 +359,19 @@ class View:
             t = BASES.get(t)
         return False
 
+    @staticmethod
+    def is_rule(c):
+        """A rule line: a plain label the designer paints a dark colour and gives no text, clicks nor painting."""
+        return (c.kind == 'label' and re.search(r'\b(ControlText|WindowText|ControlDark|Black)$', c.props.get('BackColor', '')) is not None
+                and 'Text' not in c.props and 'BorderStyle' not in c.props and c.text is None and not c.dynamic and not c.handled)
+
     # ------------------------------------------------------------ texts
 
     def shown_text(self, c):
         """(text to write or None, text for sizing)."""
         p = c.props
+        if self.is_rule(c):
+            return None, ''
         if c.kind == 'cmdbutton':
             cmd = expr_text(p.get('Command', '""')) or ''
             if c.text:
@@ -383,6 +397,8 @@ class View:
         tw = text_width(text)
         lines = text_lines(text)
         p = c.props
+        if self.is_rule(c):
+            return 1, 1         # flow lays it across its parent (down a command tab's column)
         if k == 'label':
             if c.dynamic:
                 tw = max(tw, 240)
@@ -517,6 +533,7 @@ class View:
                 maxw = max(maxw, x - 4)
                 y += rowh + 2
             c.w, c.h = maxw + pad, y - 2 + pad
+            self.stretch_rules(c, kids, left, pad)
             return
         x, y = left, top
         rowh = 0
@@ -526,11 +543,13 @@ class View:
             for k in flowing:
                 if not k.children:          # a grid or list keeps to the tab's height; a container keeps its own
                     k.h = min(k.h, RIBBON_HEIGHT - top)
+                if self.is_rule(k):         # a rule parts the tab's columns: it stands down one of its own
+                    k.h = RIBBON_HEIGHT - top
         colx = left
         prev = None
         tallest = 0
         for k in flowing:
-            same_row = prev is not None and (
+            same_row = prev is not None and not self.is_rule(prev) and (
                 (prev.kind == 'label' and k.kind != 'label' and prev.x + prev.w + 4 + k.w <= colx + 640) or
                 (prev.kind in ('icon', 'flatbutton', 'button', 'cmdbutton') and k.kind in ('icon', 'flatbutton', 'button', 'cmdbutton')
                  and prev.x + prev.w + 4 + k.w <= colx + 520))
@@ -567,10 +586,17 @@ class View:
             if k.kind != 'strip':
                 maxw, maxh = max(maxw, k.w + left), max(maxh, k.h + top)
         c.w, c.h = maxw + pad, maxh + pad
+        self.stretch_rules(c, flowing, left, pad)
         if not flowing and not bottom and not docked:
             c.w, c.h = (200, 100) if c.name != 'this' else (200, 100)
             if c.kind == 'page':
                 c.w, c.h = 200, 100
+
+    def stretch_rules(self, c, kids, left, pad):
+        """Lays each one-pixel-high rule across its parent, inside the parent's padding."""
+        for k in kids:
+            if self.is_rule(k) and k.h == 1:
+                k.x, k.w = left, max(1, c.w - left - pad)
 
     # ------------------------------------------------------------ output
 
@@ -634,6 +660,8 @@ class View:
                 emit(c, None)
         if self.is_form:
             out.append(('$this.ClientSize', 'size', '%d, %d' % (root.w, root.h)))
+            if self.hint.get('minimum'):
+                out.append(('$this.MinimumSize', 'size', '%d, %d' % (root.w + TOOL_FRAME[0], root.h + TOOL_FRAME[1])))
             t = None
             if 'Text' not in root.props:
                 t = name_text(self.cls)
@@ -650,6 +678,7 @@ VIEW_SIZES = {}
 
 # Views whose code expects one arrangement: rows of a container (top to bottom, each left to right) and docks.
 RIBBON_HEIGHT = 80     # the command tab's panels: their controls' bottom edge at most, before the bottom pad
+TOOL_FRAME = (6, 22)   # a tool window's frame under Mono: 3-pixel borders and a 16-pixel caption
 
 HINTS = {
     # The constructor hides createViewportButton and moves the five buttons right of it left by its width.
@@ -657,6 +686,12 @@ HINTS = {
         'rows': {'panel': [['opacityButton', 'showEntitiesButton', 'cgButton', 'lockButton', 'autoHiddenLineButton', 'orbitButton',
                             'createViewportButton', 'printButton', 'captureButton', 'entityAddShowButton', 'entityRemoveButton', 'copyButton'],
                            ['label1']]},
+    },
+    # The code shows a command's panel right below lineLabel and sizes the window as its MinimumSize (the window's size
+    # without the panel) plus the panel's height.
+    'ValleLia.Commands.ContextForm': {
+        'minimum': True,
+        'rows': {'this': [['miniTitle', 'closeButton'], ['lineLabel2'], ['backButton', 'endButton', 'enterButton'], ['lineLabel']]},
     },
     # The pages (setting panels) are docked into pagePanel*, under their title; the code centres the sharing path
     # label in the page split's upper panel.

@@ -99,6 +99,8 @@ namespace ValleLia.Tests
                     faults.Add(name + " has no size");
                 else if (!parent.ClientRectangle.Contains(c.Bounds))
                     faults.Add(name + " " + c.Bounds + " lies outside " + parent.ClientRectangle);
+                else if (c is Label && c.BackColor.IsSystemColor && c.BackColor.Name.EndsWith("Text") && System.Math.Min(c.Width, c.Height) > 2)
+                    faults.Add(name + " is a rule line laid as a text box " + c.Size);
                 foreach (Control other in shown.TakeWhile(o => o != c))
                     if (c.Bounds.IntersectsWith(other.Bounds))
                         faults.Add(name + " covers " + other.Name);
