@@ -591,6 +591,15 @@ namespace ValleLia.Forms.Controls
 			bool onLink;
 			bool addChar;
 
+			// An Rtf without \protect holds no link: the text is one plain piece. (Mono's RichTextBox
+			// writes no \protect, and its Rtf has lines of its own form that the split below misreads.)
+			if (this.Rtf.IndexOf("\\protect") < 0)
+			{
+				textArr.Add(this.Text);
+				isProtectedArr.Add(false);
+				return;
+			}
+
 			// Splits Rtf into lines that keep their trailing "\r\n". Text after the last "\r\n" is
 			// never added.
 			StringCollection rtfLines = new StringCollection();
