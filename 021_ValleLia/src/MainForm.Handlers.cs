@@ -447,8 +447,11 @@ namespace ValleLia {
 		}
 
 		private void OnVersion(string[] cmd, string[] args) {
-			using (VersionDialog dialog = new VersionDialog())
+			using (VersionDialog dialog = new VersionDialog()) {
+				dialog.VersionText = Application.Info.VersionText;
+				dialog.BuildText = Application.Info.Build;
 				Application.ModalDialog.Show(dialog);
+			}
 		}
 		private void OnVersionStatus(string[] cmd, string[] args, CommandStatus status) {
 			status.Enabled = true;

@@ -57,6 +57,7 @@ namespace ValleLia {
 			buttonActivation.Visible = false;
 			homeLabel.Text = "ホームページ";
 			homeLinkLabel.Text = "https://www.vendor.example";
+			rightLinkLabel.Text = "著作権及び使用許諾表記";
 			// The licence row is hidden, so the version and build rows each move up by one
 			// licence-label height to close the gap it leaves; e.g. with a 20 px label, a row at
 			// Top 60 moves to 40.
