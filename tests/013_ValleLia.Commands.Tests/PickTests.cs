@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using ValleLia.Entities.General;
@@ -10,11 +11,31 @@ namespace ValleLia.Commands.Tests
 {
     public class PickTests
     {
-        // The select item's own handler of the view's mouse event, as the drawing panel calls it.
-        private static void Mouse(SelectItem select, string name, DrawingPanel panel, System.Drawing.Point point)
+        // The view's own handler of a mouse event (DrawingPanel's OnMouseMove/OnMouseDown/OnMouseUp), with the
+        // pointer put there first and the window's messages let through (the mouse's up to the view's first
+        // leave: a tooltip under the pointer makes the view leave and enter again without end).
+        private static void Mouse(DrawingPanel panel, string name, MouseButtons button, System.Drawing.Point point)
         {
-            select.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance)
-                .First(m => m.Name == name && m.GetParameters().Length == 2).Invoke(select, new object[] { panel, point });
+            Cursor.Position = panel.PointToScreen(point);
+            System.Threading.Thread.Sleep(100);
+            var untilLeave = new UntilLeave();
+            System.Windows.Forms.Application.AddMessageFilter(untilLeave);
+            System.Windows.Forms.Application.DoEvents();
+            System.Windows.Forms.Application.RemoveMessageFilter(untilLeave);
+            typeof(DrawingPanel).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(MouseEventArgs) }, null)
+                .Invoke(panel, new object[] { new MouseEventArgs(button, 1, point.X, point.Y, 0) });
+        }
+
+        private class UntilLeave : IMessageFilter
+        {
+            private bool left;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                bool drop = left && (m.Msg >= 0x200 && m.Msg <= 0x20E || m.Msg == 0x2A1 || m.Msg == 0x2A3);  // WM_MOUSEFIRST..LAST, WM_MOUSEHOVER, WM_MOUSELEAVE
+                left |= m.Msg == 0x2A3;
+                return drop;
+            }
         }
 
         /// <summary>
@@ -91,6 +112,26 @@ namespace ValleLia.Commands.Tests
             Assert.Equal(new[] { cloud.ID }, TheProgram.Selection(doc).Items.Select(i => i.Entity.ID).ToArray());
         }
 
+        /// <summary>
+        /// A box drag in the view over a cloud marker drawn in model space in the viewport selects it
+        /// (the range search takes the viewport's model-space shapes, as a click does).
+        /// </summary>
+        [Fact]
+        public void ABoxDragOverAMarkerShapeSelectsIt()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Application.Parameters.SetValue("Cmd.Drawing.Marker.EditMarker.DrawingMode", "Model");
+            doc.OnCommand("Cmd.General.CloudMarkCreate.Marker|0");
+            System.Drawing.Point[] corners = Corners(doc);
+            var inner = corners.Select(p => new System.Drawing.Point((corners[0].X + corners[1].X + p.X * 2) / 4, (corners[0].Y + corners[1].Y + p.Y * 2) / 4)).ToArray();
+            Click(doc, inner[0]);
+            Click(doc, inner[1]);
+            CloudMark cloud = Assert.Single(doc.Database.FindEntities(typeof(CloudMark)).Values.Cast<CloudMark>());
+
+            Drag(doc, corners[0], corners[1]);
+            Assert.Equal(new[] { cloud.ID }, TheProgram.Selection(doc).Items.Select(i => i.Entity.ID).ToArray());
+        }
+
         // Two points of the view inside the current viewport, far apart.
         private static System.Drawing.Point[] Corners(Document doc)
         {
@@ -101,16 +142,22 @@ namespace ValleLia.Commands.Tests
             return new[] { inside.First(), inside.Last() };
         }
 
-        // A click in the view, as the running command's select item takes it from the drawing panel.
+        // A click in the view as the window takes it.
         private static void Click(Document doc, System.Drawing.Point point)
         {
+            Drag(doc, point, point);
+        }
+
+        // A press, a move and a release with the left button in the view, as the window takes them.
+        private static void Drag(Document doc, System.Drawing.Point from, System.Drawing.Point to)
+        {
             DrawingPanel panel = doc.Database.CurrentDrawingPanel;
-            SelectItem select = TheProgram.ActiveCommand(doc).SelectItem;
             TheProgram.CloseMessageBoxes(() =>
             {
-                Mouse(select, "MouseMove", panel, point);
-                Mouse(select, "MouseDown", panel, point);
-                Mouse(select, "MouseUp", panel, point);
+                Mouse(panel, "OnMouseMove", MouseButtons.None, from);
+                Mouse(panel, "OnMouseDown", MouseButtons.Left, from);
+                Mouse(panel, "OnMouseMove", MouseButtons.Left, to);
+                Mouse(panel, "OnMouseUp", MouseButtons.Left, to);
             });
         }
 
