@@ -834,8 +834,8 @@ namespace ValleLia.Entities
 		/// <returns></returns>
 		public override bool IsSelectDrawingMode(DrawingMode drawingMode)
 		{
-			// Normal mode selects model-space entities. Every other mode selects paper ones.
-			if (drawingMode == DrawingMode.Normal)
+			// Model mode selects model-space entities. Every other mode selects paper ones.
+			if (drawingMode == DrawingMode.Model)
 			{
 				return IsModel;
 			}

@@ -24,7 +24,7 @@ namespace ValleLia.Forms.Controls
 			}
 			this.label.Text = text;
 			Point point = Cursor.Position;
-			point.Offset(Cursors.Default.Size.Width / 2, Cursors.Default.Size.Height / 2);
+			point.Offset(SystemInformation.CursorSize.Width / 2, SystemInformation.CursorSize.Height / 2);
 			this.dropDown.Show(point);
 		}
 
