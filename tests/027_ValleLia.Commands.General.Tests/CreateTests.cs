@@ -132,5 +132,29 @@ namespace ValleLia.Commands.General.Tests
             Assert.Equal(marker.ID, pin.GetLinkageItem("Marker").ID);
             Assert.Equal(pin.ID, marker.GetLinkageItem("MarkerToPin(" + pin.ID + ")").ID);
         }
+
+        /// <summary>
+        /// A text marker (Cmd.General.TextCreate.Marker|marker ID, the add dialog's text shape button):
+        /// the text in its panel's box is the text the pick places, linked to its marker.
+        /// </summary>
+        [Fact]
+        public void TextMarkerTakesTheBoxTextAndIsLinkedToItsMarker()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            db.BeginBackup("Test");
+            ValleLia.Entities.Drawing.Marker marker = (ValleLia.Entities.Drawing.Marker)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Marker));
+            db.EndBackup(false, false, false);
+
+            doc.OnCommand("Cmd.General.TextCreate.Marker|" + marker.ID);
+            TextCreate command = Assert.IsType<TextCreate>(TheProgram.ActiveCommand(doc));
+            var box = (TextCreatePanelTextBox)typeof(TextCreate).GetField("panelTextBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(command);
+            box.StringFormat = "配管確認";
+            Pick(command, Assert.IsType<SelectPoint>(command.SelectItem), new Point(10, 20, 0));
+
+            ValleLia.Entities.General.Text text = Assert.Single(db.FindEntities(typeof(ValleLia.Entities.General.Text)).Values.Cast<ValleLia.Entities.General.Text>());
+            Assert.Equal("配管確認", text.StringFormat);
+            Assert.Equal(marker.ID, text.GetLinkageItem("Marker").ID);
+        }
     }
 }
