@@ -5,9 +5,9 @@ Each part's .csproj lists such views as <EmptyView Include="Namespace.Class" />.
 parts named on the command line (default: every part with EmptyView lines), this script reads the view's
 InitializeComponent (in whichever file of the part holds it), and writes <Class>.resx beside that file:
 every control that ApplyResources places gets a Location and Size inside its parent, in the order the
-designer adds it, none covering another (a rule line, a label painted dark with no text, one pixel across its parent);
-the view itself a size that holds them; texts come from the code
-that sets them, the command list (Files/CommandInfos.xml) for a CommandButton's Command, else the control's
+designer adds it, none covering another (a rule line, a label painted dark with no text, one pixel
+across its parent); the view itself a size that holds them; texts come from the code that sets them,
+the command list (Files/CommandInfos.xml) for a CommandButton's Command, else the control's
 name. It then replaces the view's <EmptyView> line by an <EmbeddedResource> line with the manifest name
 ComponentResourceManager looks up, and turns on the pre-serialized resources build in that part.
 
