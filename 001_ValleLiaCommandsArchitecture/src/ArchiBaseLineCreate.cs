@@ -1274,10 +1274,11 @@ namespace ValleLia.Commands.Architecture
 						Point vect = tOfLin.Line.Vector;
 						tOfLin.Vector = vect;
 						// A cross-line InterimLine adds a second TagLine for its other stroke.
-						// That TagLine has no Entity or Viewport, so it is never deleted and its
-						// coordinates are not transformed during sorting.
+						// That TagLine has no Entity, so it is never deleted; it shares the
+						// Viewport of the selected entity.
 						if (iLin.IsCrossLine) {
 							temple = new TagLine();
+							temple.Viewport = ents[j].Viewport;
 							Point pt3 = iLin.StartPoint2;
 							temple.Line.S = pt3;
 							Point pt4 = iLin.EndPoint2;
@@ -1298,6 +1299,7 @@ namespace ValleLia.Commands.Architecture
 						tOfLin.IsXlineE = true;
 						if (iLin.IsCrossLine) {
 							temple = new TagLine();
+							temple.Viewport = ents[j].Viewport;
 							Point p3 = iLin.BasePoint;
 							temple.Line.S = p3;
 							Point p4V = iLin.YVector * 1000;
