@@ -107,8 +107,8 @@ namespace ValleLia.Commands.Architecture
 			this.layoutID = StringConvert.ToUInt32(args[7]);
 			uint viewportID = StringConvert.ToUInt32(args[8]);
 			this.viewportID = viewportID;
-			// A viewport ID of zero means no viewport; the balloon branches in Modify read
-			// viewport.TransformScale and would fail with null.
+			// A viewport ID of zero means no viewport; Modify then changes no arc, since
+			// ArchiBaseLineArc.IsDrawShape and the balloon branches need one.
 			if (viewportID != 0)
 			{
 				this.viewport = base.Viewports[viewportID];
@@ -286,7 +286,7 @@ namespace ValleLia.Commands.Architecture
 			foreach (DbEntity dbEntity in entities.Values)
 			{
 				ArchiBaseLineArc archiBaseLineArc = dbEntity as ArchiBaseLineArc;
-				if (archiBaseLineArc != null && archiBaseLineArc.IsDrawShape(this.viewport))
+				if (archiBaseLineArc != null && this.viewport != null && archiBaseLineArc.IsDrawShape(this.viewport))
 				{
 					if (hideFloating)
 					{
