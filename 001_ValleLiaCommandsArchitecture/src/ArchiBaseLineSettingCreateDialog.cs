@@ -929,7 +929,7 @@ namespace ValleLia.Commands.Architecture
                     text_moreUpper = dataGridView[0, (rowIndex - 1)].Value.ToString();
                 }
                 string newName = ArchiBaseLineSettingCreateDialog.GetNewName(text_upper, text_moreUpper);
-                if (newName == null)
+                if (string.IsNullOrEmpty(newName))
                 {
                     if (dataGridView.Name == "yDataGridView")
                     {
