@@ -299,6 +299,7 @@ namespace ValleLia.Commands.Architecture
 			this.buttonRotate0.Name = "buttonRotate0";
 			this.buttonRotate0.ShowImage = true;
 			this.buttonRotate0.ShowText = false;
+			this.buttonRotate0.ButtonClick += new System.EventHandler(this.buttonRotate0_Click);
 			// 
 			// buttonRotate90
 			// 
@@ -307,6 +308,7 @@ namespace ValleLia.Commands.Architecture
 			this.buttonRotate90.Name = "buttonRotate90";
 			this.buttonRotate90.ShowImage = true;
 			this.buttonRotate90.ShowText = false;
+			this.buttonRotate90.ButtonClick += new System.EventHandler(this.buttonRotate90_Click);
 			// 
 			// comboBoxWithHeadlineHaunchType2
 			// 
@@ -894,8 +896,8 @@ namespace ValleLia.Commands.Architecture
 	
 		private void buttonRotate0_Click(object sender, EventArgs e)
 		{
-			// buttonRotate0 and buttonRotate90 have no ButtonClick handler attached in
-			// InitializeComponent, so this code runs only if it is wired up elsewhere.
+			// buttonRotate0 and buttonRotate90 have their ButtonClick handlers attached in
+			// InitializeComponent, so this code runs when either button is clicked.
 			buttonRotate0.Checked = true;
 			buttonRotate90.Checked = false;
 			//────────────────────────────────────────
