@@ -183,9 +183,9 @@ namespace ValleLia.Commands.Architecture
 			else
 			{
 				this.textBoxTubaRadiusOffset.Text = strTubaRadiusOffset[0];
-				// Needs a comma in a non-empty value; for example "50" gives one element, and
-				// index 1 throws.
-				this.textBoxTubaThickness.Text = strTubaRadiusOffset[1];
+				// A non-empty value without a comma, for example "50", gives one element and
+				// leaves the thickness empty.
+				this.textBoxTubaThickness.Text = strTubaRadiusOffset.Length > 1 ? strTubaRadiusOffset[1] : string.Empty;
 			}
 		}
 
