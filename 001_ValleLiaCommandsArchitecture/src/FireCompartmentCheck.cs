@@ -398,7 +398,7 @@ namespace ValleLia.Commands.Architecture
 						}
 						else
 						{
-							DbEntity ontPipe = this.FindEntity(id);
+							DbEntity ontPipe = this.FindEntity(fEntity.ExternalID, id);
 							if(ontPipe != null)
 							{
 								correctEntities.Add(ontPipe);
