@@ -1557,7 +1557,11 @@ namespace ValleLia.Commands.Architecture
 							if (this.entity.IsCrossArea())
 							{
 								this.CancelUpdateEntities();
-								this.entity = null;
+								if (this.fireCompartmentInfos.Count > 0)
+								{
+									this.fireCompartmentInfos.RemoveAt(this.fireCompartmentInfos.Count - 1);
+								}
+								this.entity = (FireCompartment)base.FindEntity(datumID);
 								Message.Error("Could not create Fire/Smoke Compartment.");
 							}
 							else
@@ -1847,8 +1851,8 @@ namespace ValleLia.Commands.Architecture
 					points.Add(point6);
 				}
 				// Same choice for wall2 using searchPoint2. The endpoint test here compares
-				// against wall1's ends, not wall2's.
-				if (wall2.IsOnLine(point6) && !point6.IsNear(wall1.S) && !point6.IsNear(wall1.E))
+				// against wall2's ends.
+				if (wall2.IsOnLine(point6) && !point6.IsNear(wall2.S) && !point6.IsNear(wall2.E))
 				{
 					Point point8 = searchPoint2 - point6;
 					if (Point.Valvavan(wall2.S - point6, point8) > 0.0)
