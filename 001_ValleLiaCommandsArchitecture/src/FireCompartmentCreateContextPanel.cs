@@ -435,6 +435,7 @@ namespace ValleLia.Commands.Architecture
 
 
 			this.ListInit();
+			this.typePanel.SetItem(this.DivisionType, this.DivisionName);
 
 		}
 
