@@ -332,6 +332,8 @@ namespace ValleLia.Commands.Architecture
         private void SettingButton_ButtonClick(object sender, EventArgs e)
         {
             ValleLia.Application.ShowOptionSettingsDialog("Building", "Treatment material for fire protection compartment penetration");
+            partsInfos = new FireCompartmentPartsInfos();
+            partsInfos.Load(ValleLia.Application.Settings);
             // The options dialog can change the configured parts, so the drop-down lists are
             // rebuilt afterwards.
             SetDropDownItems();
