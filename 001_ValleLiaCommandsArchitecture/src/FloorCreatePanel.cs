@@ -448,6 +448,7 @@ namespace ValleLia.Commands.Architecture {
 				IsUseMaterialName = false;
                 return;
 			}
+			this.floorMaterialNameCheckBox.Enabled = true;
 			string[] disp = new string[n];
 			for (i = 0; i < n; i++) {
                 // Items and DispleyTexts are parallel arrays filled by the same index. Items holds
