@@ -173,15 +173,14 @@ namespace ValleLia.Commands.Architecture
    point.PenWidth = 1;
    point.Type = PointMark.Type.おおきい破線バツ;
 
-   // In a viewport the preview must be in paper coordinates; without one the selected point itself
-   // is used and p is ignored.
+   // In a viewport the preview must be in paper coordinates; without one p is used as it is.
    if (sp.Viewport != null)
    {
     point.Location = sp.Viewport.PointToPaper(p);
    }
    else
    {
-    point.Location = sp.Point;
+    point.Location = p;
    }
 
    this.rubberItem.Add(point);
