@@ -561,6 +561,7 @@ namespace ValleLia.Commands.Architecture
 			// Changing mode resets the base point together with the kept lists so that a base
 			// point from the previous mode is never reused by the next one.
 			selectPoint.SetBasePoint(); // モード変更したらすぐに基準点を初期化しておく
+			isSetBasePoint = false;
 			keepBasePoints.Clear();
 			keepIDs.Clear();
 			SetEntityNullptr();
