@@ -502,7 +502,7 @@ namespace ValleLia.Commands.Architecture
             if (panelAngle.RadioType == 0 && panelAngle.HeightEnable)
             {
                 pt.Z = basePoint.Z;
-                if (v.Normal.IsNearXY())
+                if (p.Normal.IsNearXY())
                 {
                     double ch = 0;
                     if (FloorHeightSetting.GetFloorLevel(panelAngle.SelectedFloorName, ref ch) != -1)
