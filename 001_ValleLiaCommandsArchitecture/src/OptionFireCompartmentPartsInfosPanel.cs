@@ -1129,6 +1129,10 @@ namespace ValleLia.Commands.Architecture
             for (index = 1; index < csv.LineCount; ++index)
             {
                 line = csv[index];
+                if (line == null || line.Count < 3)
+                {
+                    continue;
+                }
                 info = new FireCompartmentPartsInfo();
                 if (String.IsNullOrEmpty(line[0]))
                 {
