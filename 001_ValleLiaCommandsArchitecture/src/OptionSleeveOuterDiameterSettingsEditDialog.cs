@@ -177,7 +177,7 @@ namespace ValleLia.Commands.Architecture
         private void FormClosingErrorCheckSleeveUpper(FormClosingEventArgs e)
         {
             // Only negative values are rejected here. Zero passes.
-            if (this.NominalDiameter < 0.0 )
+            if (this.OuterDiameter < 0.0 )
             {
                 Application.MessageBox.ShowError("Please input the value that is bigger than 0.", this.Text);
                 e.Cancel = true;
