@@ -260,6 +260,10 @@ namespace ValleLia.Commands.Architecture
 				{
 					flag=SleeveTypeRoundVerticalZituTuba;
 				}
+				else if(cmd[3]=="RoundVerticalVU")
+				{
+					flag=SleeveTypeRoundVerticalVU;
+				}
 				else if(cmd[3]=="RoundVerticalTetu")
 				{
 					flag=SleeveTypeRoundVerticalTetu;
@@ -1405,7 +1409,7 @@ namespace ValleLia.Commands.Architecture
 					else if(panel.HeightType==2)
 					{
 						Point offset=entityCube.YVector * panel.SizeOutside2/2;
-						Point basePoint=entityCube.BasePoint+offset;
+						Point basePoint=entityCube.BasePoint-offset;
 						entityCube.BasePoint=basePoint;
 						entityCube.IntervalFromBottom=panel.Height;
 					}
