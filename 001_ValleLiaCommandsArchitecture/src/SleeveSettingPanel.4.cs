@@ -90,11 +90,10 @@ namespace ValleLia.Commands.Architecture
 							string text5 = result2.ToString();
 							for (int i = 0; i < rowCount; i++)
 							{
-								// A row is skipped when it is the row being edited or when both
-								// its cells are empty. It is also skipped when either value
-								// differs. If only one of its cells is empty, Value.ToString() is
-								// still reached on that cell.
-								if (i == e.RowIndex || (IsCellsNullOrEmpty(dataGridViewTwoWallPipe[e.ColumnIndex, i]) && IsCellsNullOrEmpty(dataGridViewTwoWallPipe[num, i])) || !(dataGridViewTwoWallPipe[e.ColumnIndex, i].Value.ToString() == text3) || !(dataGridViewTwoWallPipe[num, i].Value.ToString() == text5))
+								// A row is skipped when it is the row being edited or when either
+								// of its cells is empty. It is also skipped when either value
+								// differs.
+								if (i == e.RowIndex || (IsCellsNullOrEmpty(dataGridViewTwoWallPipe[e.ColumnIndex, i]) || IsCellsNullOrEmpty(dataGridViewTwoWallPipe[num, i])) || !(dataGridViewTwoWallPipe[e.ColumnIndex, i].Value.ToString() == text3) || !(dataGridViewTwoWallPipe[num, i].Value.ToString() == text5))
 								{
 									continue;
 								}
@@ -180,8 +179,7 @@ namespace ValleLia.Commands.Architecture
 					}
 					while (num < ductSleeveSizeLists.Count);
 				}
-				// With an empty list, setting SelectedIndex = 0 on an empty combo throws
-				// ArgumentOutOfRangeException.
+				// With an empty list, nothing is selected: ValueBox ignores an index out of range.
 				valueBoxDuctName.SelectedIndex = 0;
 			}
 			SleeveSizeList ductRectCardboardSleeveSizeList = sleeveSizeListSettings.DuctRectCardboardSleeveSizeList;
@@ -378,7 +376,7 @@ namespace ValleLia.Commands.Architecture
 				valueBoxDuctName.Items.Remove(item);
 				int num = selectedIndex - 1;
 				// After deleting, the previous entry is selected, or the first one when index 0
-				// was deleted. If the list is now empty, setting index 0 throws.
+				// was deleted. If the list is now empty, nothing is selected.
 				int selectedIndex2 = ((num >= 0) ? num : 0);
 				valueBoxDuctName.SelectedIndex = selectedIndex2;
 			}
@@ -666,10 +664,9 @@ namespace ValleLia.Commands.Architecture
 						{
 							if (num3 == dataGridViewSpiralDuct.Rows.Count - 1)
 							{
-								// The offset is taken from the last row by dropping its first
-								// character, the "+" written on load. A value without that prefix
-								// loses its first digit.
-								sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, num3].Value.ToString().Substring(1));
+								// The offset is taken from the last row with the "+" written on
+								// load removed.
+								sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, num3].Value.ToString().Replace("+", ""));
 							}
 							else
 							{
