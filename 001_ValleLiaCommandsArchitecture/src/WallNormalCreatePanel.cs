@@ -251,6 +251,7 @@ namespace ValleLia.Commands.Architecture {
                 IsUseMaterialName = false;
                 return;
             } else {
+                wallMaterialNameCheckBox.Enabled = true;
                 string[] names = new string[cnt];
                 for (int i = 0; i < cnt; i++) {
                     // Items hold the fire class and DispleyTexts hold the names, index for index.
