@@ -328,9 +328,10 @@ namespace ValleLia.Commands.Electric
 				{
 					if (value == ((ArticleMarkGroup)(((System.Collections.ArrayList)(groupComboBox.Items))[i])).ID)
 					{
+						bool wasChangedByProgram = isMarkChangedByProgram;
 						isMarkChangedByProgram = true;
 						groupComboBox.SelectedIndex = i;
-						isMarkChangedByProgram = false;
+						isMarkChangedByProgram = wasChangedByProgram;
 						return;
 					}
 				}
