@@ -237,6 +237,7 @@ namespace ValleLia.Commands.Electric
 				this.NoteColumnWidth = articleMarkListCreateSizeDropDown.NoteColumnWidth;
 				this.NoteColumnEnabled = articleMarkListCreateSizeDropDown.NoteColumnEnabled;
 				this.NoteColumnWidthFixed = articleMarkListCreateSizeDropDown.NoteColumnWidthFixed;
+				this.raise_ParamChanged(this, null);
 			}
 		}
 	}
