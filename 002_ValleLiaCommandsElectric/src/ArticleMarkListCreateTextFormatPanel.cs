@@ -595,10 +595,12 @@ namespace ValleLia.Commands.Electric {
 				}
 			} else {
 				ElWire elWire = entity as ElWire;
-				// ElWire entries add an ID and a construction ID but no detail. Here any ID above
-				// 0 counts, with no lookup in the info table.
+				// ElWire entries add an ID, a detail and a construction ID. Here any ID above
+				// 0 counts; an ElWire has no detail of its own, so its info's detail is taken.
 				if (elWire.ArticleMarkInfoID > 0) {
+					ArticleMarkInfo elWireInfo = this.ArticleMarkSetting.Infos[elWire.ArticleMarkInfoID];
 					articleMarkIDs.Add(elWire.ArticleMarkInfoID);
+					articleMarkDetail.Add(elWireInfo != null ? elWireInfo.Detail.Clone() : new ArticleMarkDetail());
 					constructDivisionIDs.Add(elWire.ConstructDivisionID);
 				}
 			}
