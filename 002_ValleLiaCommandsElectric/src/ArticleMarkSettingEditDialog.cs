@@ -813,8 +813,8 @@ namespace ValleLia.Commands.Electric
 				this.buttonEdit.Enabled = false;
 				this.buttonDelete.Enabled = false;
 			}
-			// OK needs both a non-empty name and a chosen construction division.
-			if ((!String.IsNullOrEmpty(this.Name)) &&
+			// OK needs a non-empty name, unless the name box is disabled, and a chosen construction division.
+			if ((!String.IsNullOrEmpty(this.Name) || !this.nameTextBox.Enabled) &&
 			    (this.constructionComboBox.SelectedIndex != -1)) {
 				this.okButton.Enabled = true;
 			} else {
