@@ -507,6 +507,8 @@ namespace ValleLia.Commands.Electric
                     var mainLineId = mainLineIDs[i];
 
                     int thisSecondaryRow = boardItem.BoardManagementSecondaryTable.IndexOfMainLineRow(mainLineId);
+                    if (0 > thisSecondaryRow)
+                        continue;
                     int nextSecondaryRow = -1;
                     if (i == mainLineIDs.Count - 1)
                     {
@@ -514,12 +516,14 @@ namespace ValleLia.Commands.Electric
                     }
                     else
                     {
-                        nextSecondaryRow = boardItem.BoardManagementSecondaryTable.IndexOfMainLineRow(mainLineIDs[i + 1]);
+                        for (int k = i + 1; k < mainLineIDs.Count && 0 > nextSecondaryRow; k++)
+                            nextSecondaryRow = boardItem.BoardManagementSecondaryTable.IndexOfMainLineRow(mainLineIDs[k]);
+                        if (0 > nextSecondaryRow)
+                            nextSecondaryRow = boardItem.BoardManagementSecondaryTable.Rows.Count;
                     }
                     // Row count for this main line runs up to the next main line's start row, or
                     // to the end of the table for the last one. For example, starts at 3 and 7
-                    // give 4 rows. If a start index is -1, the difference is wrong, and a negative
-                    // count removes every branch.
+                    // give 4 rows. Main lines with no start row are skipped.
                     var secondaryRowNum = nextSecondaryRow - thisSecondaryRow;
 
                     var mainLineItem = mainLineManagementInfo.GetMainLine(boardItem.ID, mainLineId);
