@@ -717,8 +717,8 @@ namespace ValleLia.Commands.Electric
                     uint circuitID = 0;
                     var @continue = !row.Rows[cell.RowIndex].TryGetCircuitID(ref circuitID);
                     // On other boards, a row is read-only when it has no circuit or its circuit
-                    // has no machines. get_CircuitItem is dereferenced without a null check here.
-                    if (@continue || boardManagementInfo.get_CircuitItem(circuitID).MachineEntityList.Count == 0)
+                    // has no machines. A circuit ID with no circuit item counts as having no machines.
+                    if (@continue || (boardManagementInfo.get_CircuitItem(circuitID)?.MachineEntityList.Count ?? 0) == 0)
                     {
                         e.ReadOnly = true;
                         e.Handled = true;
