@@ -199,11 +199,14 @@ namespace ValleLia.Commands.Electric
 			else if (boardItem.IsDistributionBoardType)
 			{
 				bool hasMultipleValues = false;
-				double voltage = double.Parse(text);
+				if (!double.TryParse(text, out double voltage))
+				{
+					return;
+				}
 				IList<double> voltages = GetVoltagesByItem(itemInfo, cell.RowIndex, ref hasMultipleValues);
 				// The voltage is only written when the row's items do not already share exactly
-				// this value, so choosing the current voltage again makes no change. double.Parse
-				// throws on text that is not a number.
+				// this value, so choosing the current voltage again makes no change. Text that
+				// is not a number is ignored.
 				if (voltages.Count != 1 || voltages.Count == 1 && voltages[0] != voltage)
 				{
 					// テキスト設定
@@ -716,7 +719,7 @@ namespace ValleLia.Commands.Electric
 
 							// メインラインを設定
 							uint boardID = oldMainLineItem.ParentBoardID;
-							table.Rows[cell.RowIndex].SetCellMainLine(itemInfo.ItemId, dialog.SelectedMainLineID);
+							table.Rows[newCurrentRowIndex].SetCellMainLine(itemInfo.ItemId, dialog.SelectedMainLineID);
 
 							MainLineManagement_CombineMainLineBranches(boardID, childMainLineIDs, removedMainLineIDs);
 						}
