@@ -319,8 +319,10 @@ namespace ValleLia.Commands.Electric
 						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS24_WiringBoxDepth:
 						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS25_ClassicalFuse_A:
 						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS20_Enclosure:
-						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS35_Remarks:
 							textBox.KeyPress += handler;
+							break;
+
+						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS35_Remarks:
 							break;
 
 						case ElectricBoardTypeSettingSecondaryItemType.Item_BTS7_BoardCable when boardItem.IsDistributionBoardType:
