@@ -142,7 +142,7 @@ namespace ValleLia.Commands.Electric
 					// tree of switchboards is summed depth-first, so a board that lists itself or
 					// an ancestor would recurse without end. The child rows' own auto flags are
 					// discarded.
-					if (isAutoValue)
+					if (isAutoValue && boardItem.BoardManagementTable != null)
 					{
 						bool isLoadCapacityDefault = false;
 						// Zero rows in the child table leave the result at 0, because nothing was
