@@ -392,7 +392,7 @@ namespace ValleLia.Commands.Electric {
 			bool flag = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
 			Color foreColor = !flag ? e.CellStyle.ForeColor : e.CellStyle.SelectionForeColor;
 			Color backColor = !flag ? e.CellStyle.BackColor : e.CellStyle.SelectionBackColor;
-			string itemValue = dataGridViewCell.Value.ToString();
+			string itemValue = dataGridViewCell.Value?.ToString() ?? "";
 			Rectangle cellBounds = e.CellBounds;
 			ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, itemValue, e.CellStyle.Font, cellBounds, foreColor, backColor);
 		}
@@ -421,7 +421,7 @@ namespace ValleLia.Commands.Electric {
 			}
 			dropDownFormListBox.SetDropDownItems((object)this.dropDownItemValueList);
 			// Matching is by display name. This assumes item titles are unique within the type.
-			dropDownFormListBox.SelectedIndex = this.dropDownItemValueList.get_IndexOfName(dataGridViewCell.Value.ToString());
+			dropDownFormListBox.SelectedIndex = this.dropDownItemValueList.get_IndexOfName(dataGridViewCell.Value?.ToString() ?? "");
 			dropDownFormListBox.CalcBounds(cellDisplayRectangle);
 			dropDownFormListBox.Selected += new SelectedIndexEventHandler(this.ItemCell_DropDownSelected);
 			((Form)dropDownFormListBox).Show((IWin32Window)this.dataGridView);
