@@ -1026,7 +1026,7 @@ namespace ValleLia.Commands.Electric
 
               if (usingIdList.Contains(id) != false && IsUsedPrimaryItemType(id ,itemInfo.ItemId) != false)
               {
-                this.primaryDataGridView.Rows[index].Cells[1].ReadOnly = true;
+                this.primaryDataGridView.Rows[index].Cells[0].ReadOnly = true;
               }
             }
   
@@ -1051,6 +1051,8 @@ namespace ValleLia.Commands.Electric
    
       DataGridViewRow row = this.primaryDataGridView.Rows[rowIndex];
       ElectricBoardTypeSettingPrimaryItemInfo itemInfo = typeInfo.PrimaryItemList[rowIndex];
+
+      row.Tag = itemInfo;
     
       foreach (DataGridViewCell cell in row.Cells)
       {
@@ -1150,7 +1152,7 @@ namespace ValleLia.Commands.Electric
 
       int rowIndex = this.primaryDataGridView.CurrentCell.RowIndex;
 
-      ElectricBoardTypeSettingSecondaryItemInfo itemInfo = this.primaryDataGridView.Rows[rowIndex].Tag as ElectricBoardTypeSettingSecondaryItemInfo;
+      ElectricBoardTypeSettingPrimaryItemInfo itemInfo = this.primaryDataGridView.Rows[rowIndex].Tag as ElectricBoardTypeSettingPrimaryItemInfo;
 
       if (itemInfo == null)
       {
