@@ -106,7 +106,7 @@ namespace ValleLia.Commands.Electric
             // Deleting the first or second point clears the start gap, and deleting one of the
             // last two points clears the end gap. For example, with 5 points left after the
             // deletion, an index above 3 clears the end gap.
-            if (index < 2)
+            if ((index >= 0) && (index < 2))
             {
                 electricWireEntity.ClearStartGap();
             }
