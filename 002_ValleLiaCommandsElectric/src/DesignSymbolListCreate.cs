@@ -183,6 +183,8 @@ namespace ValleLia.Commands.Electric
 				}
 
 				//特殊フラグで回転させない物
+				Matrix undoDefaultMatrix = Matrix.Identity;
+				Matrix undoNormalVectorMatrix = Matrix.Identity;
 				if (partsItem.NotRotate)
 				{
 					// Symbols flagged NotRotate are turned on the entity itself. Both matrices are
@@ -196,6 +198,8 @@ namespace ValleLia.Commands.Electric
 					fEntity.Rotate(rotateArg);
 					rotateArg.RotateMatrix = defaultMatrix;
 					fEntity.Rotate(rotateArg);
+					undoDefaultMatrix = ~defaultMatrix;
+					undoNormalVectorMatrix = ~normalVectorMatrix;
 					normalVectorMatrix = Matrix.Identity;
 					defaultMatrix = Matrix.Identity;
 				}
@@ -218,6 +222,16 @@ namespace ValleLia.Commands.Electric
 
 					if (single)
 					{ fEntity.SetDouble(viewport.ID); }
+				}
+				// The entity turned for the NotRotate flag is turned back, in the reverse order.
+				if (partsItem.NotRotate)
+				{
+					RotateArg rotateArg = new RotateArg();
+					rotateArg.BasePoint = fEntity.BasePoint;
+					rotateArg.RotateMatrix = undoDefaultMatrix;
+					fEntity.Rotate(rotateArg);
+					rotateArg.RotateMatrix = undoNormalVectorMatrix;
+					fEntity.Rotate(rotateArg);
 				}
 
 				primitiveList = new PrimitiveList();
