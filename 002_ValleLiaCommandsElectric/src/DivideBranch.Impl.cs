@@ -404,7 +404,7 @@ namespace ValleLia.Commands.Electric
         {
             bool result = false;
             int i;
-            int count = this.entities.Count;
+            int count = this.selectEntity.Count;
             for (i = 0; i < count; i++)
             {
                 Type ty = this.selectEntity[i].Entity.GetType();
