@@ -263,14 +263,9 @@ namespace ValleLia.Commands.Electric
                 else if (typeof(Polyline).IsInstanceOfType(primitive))
                 {
                     var polyline = (Polyline)primitive;
-                    int count = polyline.Points.Count;
-                    // A closed polyline has its last point equal to its first, so dropping one
-                    // point avoids a zero-length closing edge. The wrap of nextCount to 0 covers
-                    // the final edge when the count is not reduced.
-                    if (polyline.Closed)
-                    {
-                        count--;
-                    }
+                    // The last point starts no segment, so an open polyline gets no closing
+                    // edge; a closed one's closing edge is left out as well.
+                    int count = polyline.Points.Count - 1;
 
                     for (int i = 0; i < count; ++i)
                     {
@@ -424,11 +419,7 @@ namespace ValleLia.Commands.Electric
                 else if (typeof(Polyline).IsInstanceOfType(primitive))
                 {
                     var polyline = (Polyline)primitive;
-                    int count = polyline.Points.Count;
-                    if (polyline.Closed)
-                    {
-                        count--;
-                    }
+                    int count = polyline.Points.Count - 1;
 
                     for (int i = 0; i < count; ++i)
                     {
@@ -591,7 +582,7 @@ namespace ValleLia.Commands.Electric
         private DbEntities CreateElectricWires(GroupingEntitiesForWire groupingEntities)
         {
             var electricWireInfos = groupingEntities.ElectricWireInfos;
-            if (electricWireInfos == null)
+            if (electricWireInfos == null || electricWireInfos.Count == 0)
             {
                 return null;
             }
