@@ -27,12 +27,12 @@ namespace ValleLia.Commands.Electric
 			}
 			//弧が接しているかを見る
 			bool isOutsideContact = false;
-			// Arcs count as touching when their centres coincide (concentric) or when the centre
+			// Arcs count as touching when their centres coincide with equal radii (same circle) or when the centre
 			// distance equals the sum of the radii. Example: radii 3 and 4 with centres 7 apart.
 			// When this holds, all four endpoint pairs below are entered even if the endpoints are
 			// far apart.
 			double distanceSub = arc1.Center.DistanceXY(arc2.Center);
-			if (Calc.IsNearZero(distanceSub) || Calc.IsNearValue(distanceSub, arc1.Radius + arc2.Radius))
+			if ((Calc.IsNearZero(distanceSub) && Calc.IsNearValue(arc1.Radius, arc2.Radius)) || Calc.IsNearValue(distanceSub, arc1.Radius + arc2.Radius))
 			{
 				isOutsideContact = true;
 			}
