@@ -272,22 +272,21 @@ namespace ValleLia.Commands.Electric
                          (SymbolRatioByViewScale.GetDefaultSymbolRatio(
                                         1.0d / this.viewport.TransformScale));
 
-            // The area box starts with zero size at the origin. PrimitiveRegist widens it through
-            // ref. The same box is shared by every template in this loop, so later templates can
-            // report a size that includes earlier ones.
-            Box areaBox = new Box();
-            areaBox.Center = Point.Empty;
-            areaBox.Vector = Point.XVector;
-            areaBox.Normal = Point.ZVector;
-            areaBox.Width = 0.0d;
-            areaBox.Height = 0.0d;
-
             foreach (ElectricSymbolTemplateInfo templateInfo in templateInfos)
             {
                 if (templateInfo.GroupingEntitiesList.Count == 0)
                 {
                     continue;
                 }
+
+                // The area box starts with zero size at the origin. PrimitiveRegist widens it through
+                // ref. Each template starts with its own box.
+                Box areaBox = new Box();
+                areaBox.Center = Point.Empty;
+                areaBox.Vector = Point.XVector;
+                areaBox.Normal = Point.ZVector;
+                areaBox.Width = 0.0d;
+                areaBox.Height = 0.0d;
 
                 // 部品項目
                 Dictionary<string, Part> parts = new Dictionary<string, Part>();
@@ -400,7 +399,7 @@ namespace ValleLia.Commands.Electric
                 string alignmentHeadName = templateInfo.Setting.Aligment.ToString();
 
                 // The alignment is read from the enum name. A Left or Right prefix shifts by half
-                // the width, and a Top or Bottom suffix by half the height. With BottomCenter and
+                // the width, and a Top or Bottom suffix by half the height. With Bottom and
                 // a height of 10, the move is Y = +5.
                 if (alignmentHeadName.StartsWith("Left"))
                 {
