@@ -140,7 +140,7 @@ namespace ValleLia.Commands.Electric
 						pa0           = electricWire0.GetDisplayPoints(vport);
 						// A wire with fewer than two display points is dropped, and a later wire
 						// in the selection may take its place.
-						if(pa0 != null && pa0.Count < 2)
+						if(pa0 == null || pa0.Count < 2)
 						{
 							//	ï\é¶ç¿ïWçÏê¨ÇÃéÊìæÇ©Ç»Ç¢.
 							pa0           = null;
@@ -161,7 +161,7 @@ namespace ValleLia.Commands.Electric
 						electricWire1 = (ElectricWire)(selectEntity[c].Entity);
 						vport         = selectEntity[c].Viewport;
 						pa1           = electricWire1.GetDisplayPoints(vport);
-						if(pa1 != null && pa1.Count < 2)
+						if(pa1 == null || pa1.Count < 2)
 						{
 							//	ï\é¶ç¿ïWçÏê¨ÇÃéÊìæÇ©Ç»Ç¢.
 							electricWire1 = null;
