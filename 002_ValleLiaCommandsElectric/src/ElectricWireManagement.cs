@@ -1187,10 +1187,10 @@ namespace ValleLia.Commands.Electric {
 							Line selectLine = tempLines[nearIndex];
 							// The walk continues from the end opposite the one just reached:
 							// entering at E leaves from S, and entering at S leaves from E.
-							t = selectLine.E;
+							t = selectLine.S;
 						} else {
 							Line selectLine = tempLines[nearIndex];
-							t = selectLine.S;
+							t = selectLine.E;
 						}
 						tempPoint = t;
 						nestedentities.RemoveAt(nearIndex);
@@ -1201,6 +1201,11 @@ namespace ValleLia.Commands.Electric {
 
 				// 整列した順番で、Facility.FacilityEntity のリストに格納
 				retv.AddRange(nestedSortedEntities);
+			}
+
+			// 逆方向の場合は経路順を反転
+			if (reverse) {
+				retv.Reverse();
 			}
 
 			GC.KeepAlive(this);
@@ -1302,10 +1307,10 @@ namespace ValleLia.Commands.Electric {
 						Point t;
 						if (isReverse) {
 							Line selectLine = tempLines[nearIndex];
-							t = selectLine.E;
+							t = selectLine.S;
 						} else {
 							Line selectLine = tempLines[nearIndex];
-							t = selectLine.S;
+							t = selectLine.E;
 						}
 						tempPoint = t;
 						nestedentities.RemoveAt(nearIndex);
