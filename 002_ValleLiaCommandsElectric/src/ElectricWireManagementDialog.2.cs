@@ -462,9 +462,9 @@ namespace ValleLia.Commands.Electric
         protected override void OnKeyDown(KeyEventArgs e)
         {
             // Shortcuts only act while no cell is being edited, so Delete and Ctrl+C/V keep their
-            // normal text behaviour inside an editing cell. Only the wire grid's edit state is
+            // normal text behaviour inside an editing cell. The edit state of both grids is
             // checked.
-            if (!this.wireDataGridView.IsCurrentCellInEditMode)
+            if (!this.wireDataGridView.IsCurrentCellInEditMode && !this.mainLineDataGridView.IsCurrentCellInEditMode)
             {
                 if (e.KeyCode == Keys.Insert)
                 {
