@@ -99,6 +99,13 @@ namespace ValleLia.Commands.Electric {
         long selectStartColumnIndex = copyColumnIndex;
         long selectEndColumnIndex = pasteColumnIndex;
 
+        // Rows are pasted bottom-up when the target starts below the copied rows, so a copied row
+        // that is also a target row is read before it is overwritten.
+        int[] pasteOrder = new int[pasteRowCount];
+        for(int n = 0; n < pasteRowCount; n++) {
+          pasteOrder[n] = pasteRowIndex > copyRowIndex ? pasteRowCount - 1 - n : n;
+        }
+
         if(this.MainLineMode) {
           // The loop walks the copied columns. Every setter is passed false, and each pasted row
           // is refreshed once after the loop.
@@ -106,7 +113,7 @@ namespace ValleLia.Commands.Electric {
             switch(columnIndex) {
 
               case 4: { // 分岐番号
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   // The source row index is i % copyRowCount + copyRowIndex, which repeats the
                   // copied block when more rows are pasted than were copied.
                   this.SetMainLineBranchNumber(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.Number, false);
@@ -115,7 +122,7 @@ namespace ValleLia.Commands.Electric {
               break;  // 分岐番号
 
               case 7: {   // レイヤ（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   MainLineRow row = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                   Layer layer = row.DraftLayer;
                   // A draft layer takes priority over the stored layer ID.
@@ -130,28 +137,28 @@ namespace ValleLia.Commands.Electric {
               break;  // レイヤ
 
               case 8: {   // 材料（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetMainLineMaterial(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.Material, false);
                 }
               }
               break;  // 材料
 
               case 9: {   // 大きさ（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetMainLineSize(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.Size, false);
                 }
               }
               break;  // 大きさ
 
               case 10: {   // 管種（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetMainLinePipe(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.Pipe, false);
                 }
               }
               break;  // 管種
 
               case 11: {  // 施工区分（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   MainLineRow row = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                   // The construction division comes from the first route. When there are no
                   // routes, 0 is pasted.
@@ -169,7 +176,7 @@ namespace ValleLia.Commands.Electric {
                 // Pasting into the same column sets the start. Pasting into the end column turns
                 // the copied start into the end.
                 if(pasteColumnIndex == selectStartColumnIndex) {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var rows = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                     // A nonzero entity ID means the location is an entity, so its key is copied.
                     // Otherwise the raw point is copied.
@@ -182,7 +189,7 @@ namespace ValleLia.Commands.Electric {
                   }
                 }
                 else {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var rows = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                     if(rows.MainLineManagementInfoBranchItem.StartEntityID != 0) {
                       this.SetMainLineEndEntity(pasteRowIndex + i, rows.MainLineManagementInfoBranchItem.StartEntityKey, false);
@@ -199,7 +206,7 @@ namespace ValleLia.Commands.Electric {
                 // Pasting into the same column sets the end. Pasting into the start column turns
                 // the copied end into the start.
                 if(pasteColumnIndex == selectStartColumnIndex) {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var rows = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                     if(rows.MainLineManagementInfoBranchItem.EndEntityID != 0) {
                       this.SetMainLineEndEntity(pasteRowIndex + i, rows.MainLineManagementInfoBranchItem.EndEntityKey, false);
@@ -210,7 +217,7 @@ namespace ValleLia.Commands.Electric {
                   }
                 }
                 else {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var rows = this.mainLineDisplayRows[i % copyRowCount + copyRowIndex];
                     if(rows.MainLineManagementInfoBranchItem.EndEntityID != 0) {
                       this.SetMainLineStartEntity(pasteRowIndex + i, rows.MainLineManagementInfoBranchItem.EndEntityKey, false);
@@ -224,7 +231,7 @@ namespace ValleLia.Commands.Electric {
               break;  // 終端箇所（分岐）
 
               case 14: {   // 経由箇所（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   int rowIndex = i % copyRowCount;
                   MainLineRow sourceRow = this.mainLineDisplayRows[rowIndex + copyRowIndex];
                   // Routes are copied onto the target row's object directly rather than through a
@@ -237,14 +244,14 @@ namespace ValleLia.Commands.Electric {
               break;  // 経由箇所（分岐）
 
               case 15: {   // 余長（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetMainLineExtraLength(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.ExtraLengthExpression, false);
                 }
               }
               break;  // 余長
 
               case 19: {   // 備考（分岐）
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetMainLineRemark(pasteRowIndex + i, this.mainLineDisplayRows[i % copyRowCount + copyRowIndex].MainLineManagementInfoBranchItem.Remark, false);
                 }
               }
@@ -264,7 +271,7 @@ namespace ValleLia.Commands.Electric {
             switch(columnIndex) {
 
               case 0: {  // 親盤
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   WireRow wr = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                   this.SetWireElBoard(pasteRowIndex + i, wr.WireManagementInfo.ParentBoardName, false);
                 }
@@ -272,28 +279,28 @@ namespace ValleLia.Commands.Electric {
               break; // 親盤
 
               case 1: {   // 配置階
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetWireFloor(pasteRowIndex + i, this.wireDisplayRows[i % copyRowCount + copyRowIndex].WireManagementInfo.BaseFloorName, false);
                 }
               }
               break;  // 配置階
 
               case 2: {   // 回路種類
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetWireCType(pasteRowIndex + i, this.wireDisplayRows[i % copyRowCount + copyRowIndex].WireManagementInfo.CircuitType, false);
                 }
               }
               break;  // 回路種類
 
               case 3: {    // 回路番号
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetWireCNumber(pasteRowIndex + i, this.wireDisplayRows[i % copyRowCount + copyRowIndex].WireManagementInfo.CircuitNumber, false);
                 }
               }
               break; // 回路番号
 
               case 4: {   // レイヤ
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   WireRow row = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                   Layer layer = row.DraftLayer;
                   if(layer != null) {
@@ -307,7 +314,7 @@ namespace ValleLia.Commands.Electric {
               break;  // レイヤ
 
               case 5: {    // 材料
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   WireRow row = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                   // A nonzero article mark ID takes priority over the plain material ID.
                   if(row.WireManagementInfo.ArticleMarkID != 0) {
@@ -321,7 +328,7 @@ namespace ValleLia.Commands.Electric {
               break; // 材料
 
               case 6: {  // 施工区分
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   WireRow row = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                   if(row.WireManagementInfo.Routes.Count >= 1) {
                     this.SetWireConstructDivision(pasteRowIndex + i, row.WireManagementInfo.Routes[0].ConstructionID, false);
@@ -336,7 +343,7 @@ namespace ValleLia.Commands.Electric {
               case 7: {   // 始端箇所
                 // Same start and end handling as the main line columns 12 and 13.
                 if(pasteColumnIndex == selectStartColumnIndex) {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var wirerow = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                     if(wirerow.WireManagementInfo.StartEntityID != 0) {
                       this.SetWireStartEntity(pasteRowIndex + i, wirerow.WireManagementInfo.StartEntityKey, false);
@@ -347,7 +354,7 @@ namespace ValleLia.Commands.Electric {
                   }
                 }
                 else {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var wirerow = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                     if(wirerow.WireManagementInfo.StartEntityID != 0) {
                       this.SetWireEndEntity(pasteRowIndex + i, wirerow.WireManagementInfo.StartEntityKey, false);
@@ -362,7 +369,7 @@ namespace ValleLia.Commands.Electric {
 
               case 8: {   // 終端箇所
                 if(pasteColumnIndex == selectStartColumnIndex) {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var wirerow = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                     if(wirerow.WireManagementInfo.EndEntityID != 0) {
                       this.SetWireEndEntity(pasteRowIndex + i, wirerow.WireManagementInfo.EndEntityKey, false);
@@ -373,7 +380,7 @@ namespace ValleLia.Commands.Electric {
                   }
                 }
                 else {
-                  for(int i = 0; i < pasteRowCount; i++) {
+                  foreach(int i in pasteOrder) {
                     var wirerow = this.wireDisplayRows[i % copyRowCount + copyRowIndex];
                     if(wirerow.WireManagementInfo.EndEntityID != 0) {
                       this.SetWireStartEntity(pasteRowIndex + i, wirerow.WireManagementInfo.EndEntityKey, false);
@@ -387,7 +394,7 @@ namespace ValleLia.Commands.Electric {
               break;  // 終端箇所
 
               case 9: {   // 経路箇所
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   int rowIndex = i % copyRowCount;
                   WireRow sourceRow = this.wireDisplayRows[rowIndex + copyRowIndex];
                   // The target row is changed in place, and its route text is then pushed into
@@ -400,14 +407,14 @@ namespace ValleLia.Commands.Electric {
               break;  // 経路箇所
 
               case 10: {   // 余長
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetWireExtraLength(pasteRowIndex + i, this.wireDisplayRows[i % copyRowCount + copyRowIndex].WireManagementInfo.ExtraLengthExpression, false);
                 }
               }
               break;  // 余長
 
               case 12: {   // 備考
-                for(int i = 0; i < pasteRowCount; i++) {
+                foreach(int i in pasteOrder) {
                   this.SetWireRemark(pasteRowIndex + i, this.wireDisplayRows[i % copyRowCount + copyRowIndex].WireManagementInfo.Remark, false);
                 }
               }
