@@ -636,10 +636,10 @@ namespace ValleLia.Commands.Electric
 			var machine = electricWireSymbol as Machine;
 			if ((machine != null) && (machine.ElectricWireSymbolData != null)) {
 				Point p = machine.BasePoint;
-				// The upper end lies UpperLength below the base Z, subtracted, while the lower end
-				// adds LowerLength; with Z 3000, UpperLength 200 and LowerLength 500 the ends are
-				// 2800 and 3500.
-				double z1 = p.Z - machine.ElectricWireSymbolData.UpperLength;
+				// The upper end lies UpperLength above the base Z, added, while the lower end
+				// subtracts LowerLength; with Z 3000, UpperLength 200 and LowerLength 500 the ends are
+				// 3200 and 2500.
+				double z1 = p.Z + machine.ElectricWireSymbolData.UpperLength;
 				var up = new Point(p.X, p.Y, z1);
 				return up;
 			}
@@ -666,7 +666,7 @@ namespace ValleLia.Commands.Electric
 			var machine = electricWireSymbol as Machine;
 			if ((machine != null) && (machine.ElectricWireSymbolData != null)) {
 				Point p = machine.BasePoint;
-				double z1 = machine.ElectricWireSymbolData.LowerLength + p.Z;
+				double z1 = p.Z - machine.ElectricWireSymbolData.LowerLength;
 				var lp = new Point(p.X, p.Y, z1);
 				return lp;
 			}
