@@ -187,7 +187,7 @@ namespace ValleLia.Commands.Electric
                         // selected (n = 2) the index is 4.
                         var downerIndex = selectedRows[selectedRows.Length - 1] + (2 - selectedRows.Length); //下へボタンで下に移動する行のインデックスを取得
 
-                        wireRows.InsertRange(wireRows.IndexOf(wireDisplayRows[downerIndex]), selectedWireRows); //下へボタンで下に移動する行の上に移動させた選択行を挿入
+                        wireRows.InsertRange(downerIndex < wireDisplayRows.Count ? wireRows.IndexOf(wireDisplayRows[downerIndex]) : wireRows.IndexOf(wireDisplayRows[downerIndex - 1]) + 1, selectedWireRows); //下へボタンで下に移動する行の上に移動させた選択行を挿入
                         wireDisplayRows.InsertRange(downerIndex, selectedWireRows);
 
                         isRowMoving = true;
