@@ -233,7 +233,7 @@ namespace ValleLia.Commands.Electric
                             }
                         }
                     }
-                    if (index != -1)
+                    if (index != -1 && this.ContainsSameElectricWire(item, this.rearrangeItems) == false)
                     {
                         this.rearrangeItems.Add(new RearrangeItem(item.ElectricWire, index, viewport));
                     }
