@@ -278,7 +278,7 @@ namespace ValleLia.Commands.Electric
 		{
             // Indexes 11 and 12 are not in the Line or Fire lists and get their own base shapes; 6
             // and 13 land in Line with the first row's plain items.
-            if (symbolTypeComboBox.Selected == 0 || symbolTypeComboBox.Selected == 2 || symbolTypeComboBox.Selected == 4 || symbolTypeComboBox.Selected == 6 || symbolTypeComboBox.Selected == 7 || symbolTypeComboBox.Selected == 9) { return ElectricWireSymbolData.BaseShapeType.Line; }
+            if (symbolTypeComboBox.Selected == 0 || symbolTypeComboBox.Selected == 2 || symbolTypeComboBox.Selected == 4 || symbolTypeComboBox.Selected == 6 || symbolTypeComboBox.Selected == 7 || symbolTypeComboBox.Selected == 9 || symbolTypeComboBox.Selected == 13) { return ElectricWireSymbolData.BaseShapeType.Line; }
             if (symbolTypeComboBox.Selected == 1 || symbolTypeComboBox.Selected == 3 || symbolTypeComboBox.Selected == 5 || symbolTypeComboBox.Selected == 8 || symbolTypeComboBox.Selected == 10) { return ElectricWireSymbolData.BaseShapeType.Fire; }
             if (symbolTypeComboBox.Selected == 11) { return ElectricWireSymbolData.BaseShapeType.DownFire; }
             if (symbolTypeComboBox.Selected == 12) { return ElectricWireSymbolData.BaseShapeType.UpFire; }
