@@ -597,14 +597,15 @@ namespace ValleLia.Commands.Electric
             this.ConstructDivisionID1 = this.ConstructDivisionID2;
             this.ConstructDivisionID2 = swap;
             
-            // noEvent is cleared before the article marks are swapped, but those combo boxes'
-            // handlers never check it, so their changes are still forwarded.
-            this.noEvent = false;
+            // noEvent stays set while the article marks are swapped, so those combo boxes'
+            // handlers do not forward their changes either.
 
             //関連記号マークIDを入替
             swap = this.ArticleMarkID1;
             this.ArticleMarkID1 = this.ArticleMarkID2;
             this.ArticleMarkID2 = swap;
+
+            this.noEvent = false;
 
 			// The context ribbon then runs its own swap with the same arguments. If the ribbon has
 			// no context ribbon of its own, it raises ChangePanel.
@@ -719,6 +720,12 @@ namespace ValleLia.Commands.Electric
         /// <param name="e">イベント引数</param>
         private void ArticleMarkComboBox1_SelectedIndexChanged(object sender, EventArgs e)
         {
+            //「変更」ボタンクリックルーチンによるイベントは処理しない
+            if (this.noEvent)
+            {
+                return;
+            }
+
             if (this.contextRibbon != null)
             {
                 this.contextRibbon.ArticleMarkID1 = this.ArticleMarkID1;
@@ -736,6 +743,12 @@ namespace ValleLia.Commands.Electric
         /// <param name="e">イベント引数</param>
         private void ArticleMarkComboBox2_SelectedIndexChanged(object sender, EventArgs e)
         {
+            //「変更」ボタンクリックルーチンによるイベントは処理しない
+            if (this.noEvent)
+            {
+                return;
+            }
+
             if (this.contextRibbon != null)
             {
                 this.contextRibbon.ArticleMarkID2 = this.ArticleMarkID2;
