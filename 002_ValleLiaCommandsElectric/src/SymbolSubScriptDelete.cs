@@ -234,9 +234,9 @@ namespace ValleLia.Commands.Electric
                         tracker.ToolTipText = string.Format("Delete additional character ({0}).", n + 1);
                         tracker.ClientColorNo = SystemColorNo.AddedTrackerColor;
                         tracker.Viewport = this.cmdSelectEntity[entityCount].Viewport;
-                        // Marker positions are taken for the command's current viewport, while the
-                        // tracker's own viewport comes from the selection.
-                        Point symbolSubScriptPoint = entity.GetSymbolSubScriptPoint(n, base.CurrentViewport);
+                        // Marker positions are taken for the same viewport as the tracker's own
+                        // viewport, which comes from the selection.
+                        Point symbolSubScriptPoint = entity.GetSymbolSubScriptPoint(n, tracker.Viewport);
                         tracker.Point = symbolSubScriptPoint;
                         this.entityDictionary.Add(tracker, entity);
                         trackers.Add(tracker);
