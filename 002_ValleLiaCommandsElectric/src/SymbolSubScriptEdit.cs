@@ -545,13 +545,17 @@ namespace ValleLia.Commands.Electric
                     for (int j = 0; j < this.selectTrackerNames.Count; j++)
                     {
                         int trackerIndex = StringConvert.ToInt32(this.selectTrackerNames[j]);
+                        if (other.SymbolSubScriptCount <= trackerIndex)
+                        {
+                            continue;
+                        }
                         if (this.panel.SubScriptText != other.get_SymbolSubScriptText(trackerIndex))
                         {
                             this.panel.UndecidedSubScriptText = true;
                         }
                         if (!this.formatPanel.UndecidedTextSize)
                         {
-                            double otherSize = other.GetSymbolSubscriptToViewSize(other.get_SymbolSubScriptSize(trackerIndex, viewportID), viewport);
+                            double otherSize = this.GetScaledSubscriptViewSize(other, trackerIndex, viewportID, viewport);
                             if (format.TextSize != otherSize)
                             {
                                 this.formatPanel.UndecidedTextSize = true;
@@ -571,7 +575,7 @@ namespace ValleLia.Commands.Electric
                             }
                             if (!this.formatPanel.UndecidedTextSize)
                             {
-                                double otherSize = other.GetSymbolSubscriptToViewSize(other.get_SymbolSubScriptSize(editSubscriptIndex, viewportID), viewport);
+                                double otherSize = this.GetScaledSubscriptViewSize(other, editSubscriptIndex, viewportID, viewport);
                                 if (format.TextSize != otherSize)
                                 {
                                     this.formatPanel.UndecidedTextSize = true;
@@ -671,6 +675,20 @@ namespace ValleLia.Commands.Electric
                     fe.set_SymbolSubScriptBillboard(index, drawingType);
                 }
             }
+        }
+
+        /// <summary>
+        /// Gets the view size of an additional character with its standard scale applied
+        /// </summary>
+        private double GetScaledSubscriptViewSize(FacilityEntity entity, int index, UInt32 viewportID, IDrawingSurface viewport)
+        {
+            double size = entity.get_SymbolSubScriptSize(index, viewportID);
+            Primitives.Text primitive = entity.get_SymbolSubScriptPrimitive(index);
+            if (primitive != null && primitive.StandardScale != 0)
+            {
+                size *= primitive.StandardScale;
+            }
+            return entity.GetSymbolSubscriptToViewSize(size, viewport);
         }
 
         /// <summary>
