@@ -397,8 +397,8 @@ namespace ValleLia.Commands.Electric
 
         /// <summary>
         /// Rebuilds the candidate from the tree in display order, so moves, adds, edits and deletes
-        /// made in the tree are stored only here. Only second-level nodes become materials;
-        /// top-level nodes supply just the group name.
+        /// made in the tree are stored only here. Second-level nodes and top-level material nodes
+        /// become materials; top-level folders supply just the group name.
         /// </summary>
         private void UpDateMaterialCandidate()
         {
@@ -408,6 +408,18 @@ namespace ValleLia.Commands.Electric
 
             foreach (TreeNode root in nodes)
             {
+                if (root.Tag != null)
+                {
+                    var topMaterial = new WiringMaterialInfo(
+                        StringConvert.ToUInt32(root.Name), ((WiringMaterialInfo)root.Tag).GroupName, root.Text);
+                    uint topId = this.articleMarkSetting.AddMaterialList(topMaterial, true);
+                    if (root == this.treeView1.SelectedNode)
+                    {
+                        this.SelectedID = topId;
+                    }
+                    continue;
+                }
+
                 if (string.IsNullOrEmpty(categoryName) || categoryName != root.Text)
                 {
                     char[] separator = new char[] { '\\' };
