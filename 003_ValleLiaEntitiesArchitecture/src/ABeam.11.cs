@@ -343,7 +343,7 @@ namespace ValleLia.Entities.Architecture
 								}
 							}
 
-							_haunchBreath1 = Breadth1 - BreadthOfBeam;
+							_haunchBreath1 = (Breadth1 - BreadthOfBeam) / 2;
 
 							if (_haunchBreath1 - OffsetOfBreadth1 > 0.000)
 							{
@@ -605,7 +605,7 @@ namespace ValleLia.Entities.Architecture
 
 			prims.Add(baseHType);
 
-			if (isLowerHaunch == true)
+			if (isLowerHaunch == true && !isLowerCut && (bottomLineOfLowerHaunch.Length() > 0))
 			{
 				// Break lines are added only when display is requested and the beam has break
 				// lines enabled; they are built in either case.
@@ -639,7 +639,7 @@ namespace ValleLia.Entities.Architecture
 								prims.Add(lowerHaunch1);
 							}
 
-							_levelBreath1 = Breadth1 - BreadthOfBeam;
+							_levelBreath1 = (Breadth1 - BreadthOfBeam) / 2;
 
 							if (_levelBreath1 - OffsetOfBreadth1 > 0.000)
 							{
