@@ -561,7 +561,7 @@ namespace ValleLia.Entities.Architecture
 				double cutLength = System.Math.Abs(System.Math.Tan(Angle.ToRadian(cutAngle2)) * BreadthOfBeam);
 				Point normalOffset = Normal * OffsetOfBack * 0.5;
 				Point lengthOffset = Vector * Length * 0.5;
-				basePoint = BasePoint + lengthOffset - normalOffset;
+				basePoint = BasePoint + lengthOffset + normalOffset;
 				Point cutOffset = Vector * cutLength;
 				Point e = basePoint - cutOffset;
 				cutLine = new Line(basePoint, e);
