@@ -399,7 +399,7 @@ namespace ValleLia.Entities.Architecture {
           // 0.6, giving 32/0.6 = 53.33 and then 53.34 after the margin.
           double sinValue;
           //梁の傾き
-          double tangent = System.Math.Atan(this.Length / this.OffsetOfBack);
+          double tangent = System.Math.Atan(this.Length / System.Math.Abs(this.OffsetOfBack));
           //sin(梁の傾き)
           sinValue = System.Math.Sin(tangent);
 
