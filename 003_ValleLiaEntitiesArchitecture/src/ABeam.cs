@@ -224,8 +224,8 @@ namespace ValleLia.Entities.Architecture
                     base.Backup();
                     this.hatchPitch = value;
                     // After the pitch changes, the style is re-matched to the nearest ID for the
-                    // current style and the new pitch, keeping the pair consistent.
-                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    // current style type and the new pitch, keeping the pair consistent.
+                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
