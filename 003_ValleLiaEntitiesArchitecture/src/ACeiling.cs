@@ -299,7 +299,7 @@ namespace ValleLia.Entities.Architecture
 				{
 					this.Backup();
 					this.hatchPitch = value;
-					this.hatchStyle = (short)ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.hatchStyle = (short)ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}
@@ -3187,7 +3187,7 @@ namespace ValleLia.Entities.Architecture
 			projectPolyfaceByMiddlePlane = this.GetProjectPolyfaceByMiddlePlane();
 			determinantRange = projectPolyfaceByMiddlePlane.GetRange();
 			// A range that misses the clip box is rejected without the slower polyface clip.
-			if (!viewport.ClipBox.Intersects(determinantRange, true))
+			if (viewport.ClipBox != null && !viewport.ClipBox.Intersects(determinantRange, true))
 			{
 				GC.KeepAlive(this);
 				return false;
