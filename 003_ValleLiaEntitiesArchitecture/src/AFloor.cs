@@ -253,7 +253,7 @@ namespace ValleLia.Entities.Architecture
                     this.hatchPitch = value;
 
                     //ピッチで検索してstyleに格納
-                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
                     GC.KeepAlive(this);
                 }
@@ -2952,7 +2952,7 @@ namespace ValleLia.Entities.Architecture
             Polyface projPolyface = GetProjectPolyfaceByMiddlePlane();
             Rectangle range = projPolyface.GetRange();
 				
-            if (!viewport.ClipBox.Intersects(range, true))
+            if (viewport.ClipBox != null && !viewport.ClipBox.Intersects(range, true))
             {
                 GC.KeepAlive(this);
                 return false;
