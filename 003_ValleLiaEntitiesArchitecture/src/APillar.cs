@@ -529,7 +529,7 @@ namespace ValleLia.Entities.Architecture
                     this.hatchPitch = value;
                     // After a pitch change the style is re-chosen as the nearest id for the new
                     // pitch, so the style and the pitch stay paired.
-                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
