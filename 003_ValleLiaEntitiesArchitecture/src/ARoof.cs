@@ -128,7 +128,7 @@ namespace ValleLia.Entities.Architecture
                 {
                     Backup();
                     hatchPitch = value;
-                    hatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    hatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
@@ -2139,7 +2139,7 @@ namespace ValleLia.Entities.Architecture
             {
                 Rectangle areaPolyfaceRange = areaPolyface.GetRange();
 
-                if (!viewport.ClipBox.Intersects(areaPolyfaceRange, true))
+                if (viewport.ClipBox != null && !viewport.ClipBox.Intersects(areaPolyfaceRange, true))
                 {
                     GC.KeepAlive(this);
                     return false;
