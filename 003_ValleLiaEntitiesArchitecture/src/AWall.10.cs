@@ -123,6 +123,15 @@ namespace ValleLia.Entities.Architecture
 				if (IsShapeArc()) {
 					var cubeBend = GetPrimitives(null)[0] as CubeBend;
 					if (cubeBend.Deflection < (ThicknessOfWall * 0.5) + 1) {
+						if (!arg.basePointIsCenter) {
+							double restoreShift = (tmpDouble3 - BreadthOfWall) * 0.5;
+							if (arg.Name == "RightPointOfLower") {
+								restoreShift = -restoreShift;
+							}
+							for (int i = 0; i < openingList.Count(); i++) {
+								openingList.ModifyOpeningPoints(i, restoreShift, 0); // 開口点を元に戻す
+							}
+						}
 						BasePoint = tmpPoint2;
 						BreadthOfWall = tmpDouble3;
 					}
@@ -172,6 +181,9 @@ namespace ValleLia.Entities.Architecture
 					}
 					Math.Point tmpPoint = Normal * ((Depth - SideValue) * 0.5);
 					BasePoint = BasePoint + tmpPoint;
+					for (int i = 0; i < openingList.Count(); i++) {
+						openingList.ModifyOpeningPoints(i, 0, -(Depth - SideValue) * 0.5);
+					}
 					Depth = SideValue;
 				}
 				UpdateAttachFixtures();
