@@ -834,8 +834,8 @@ namespace ValleLia.Entities.Architecture
                         continue;
                     }
 
-                    // For a circular opening i, both point sets come from the same circle i, and
-                    // opening j is not used in this branch.
+                    // For a circular opening i, the left set comes from circle i and the right set
+                    // from opening j, divided as a circle when j is circular.
                     if (this.openingList.IsCircle(i))
                     {
                         var openingEditCircle = this.GetOpeningEditCircle(i);
@@ -847,7 +847,17 @@ namespace ValleLia.Entities.Architecture
 
                         var openingPointsLeft = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
 
-                        var openingPointsRight = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircle.Divide(Calc.DefaultDivideSetting));
+                        Point2DArray openingPointsRight;
+                        if (this.openingList.IsCircle(j))
+                        {
+                            var openingEditCircleRight = this.GetOpeningEditCircle(j);
+                            openingEditCircleRight.Center = this.GetOpeningPoints(j)[0];
+                            openingPointsRight = shaperPolyface.GetPolyface().CreateOpeningPoints(openingEditCircleRight.Divide(Calc.DefaultDivideSetting));
+                        }
+                        else
+                        {
+                            openingPointsRight = this.openingList.GetOpeningPoints2D(j);
+                        }
 
                         Application.DrawingSettings.DivideLevel = divideLevel;
 
