@@ -174,11 +174,22 @@ namespace ValleLia.Entities.Architecture
                         }
                         else
                         {
-                            List<Rectangle> rectangles = GetRectangles(viewport, clipCheck);
-                            Rectangle rectangle2 = fixture.GetRectangle();
-                            foreach (Rectangle rectangle1 in rectangles)
+                            if (CutAngle1 == 0.0 && CutAngle2 == 0.0)
                             {
-                                envelopeData.AddLines(rectangle1, rectangle2);
+                                List<Rectangle> rectangles = GetRectangles(viewport, clipCheck);
+                                Rectangle rectangle2 = fixture.GetRectangle();
+                                foreach (Rectangle rectangle1 in rectangles)
+                                {
+                                    envelopeData.AddLines(rectangle1, rectangle2);
+                                }
+                            }
+                            else
+                            {
+                                PointArray pointArray = fixture.GetPolygonPoints();
+                                foreach (PointArray pointArray2 in GetPolygonPointsList(viewport, clipCheck))
+                                {
+                                    envelopeData.AddLines(pointArray2, pointArray);
+                                }
                             }
                         }
                     }
