@@ -282,9 +282,9 @@ namespace ValleLia.Entities.Architecture
                     this.Backup();
                     this.hatchPitch = value;
                     // After the pitch changes, the style is re-chosen to the nearest ID for the
-                    // new pitch. The HatchStyle property is read here, so the style value used is
-                    // the one stored at this point.
-                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    // new pitch. The HatchStyleType property is read here, so the style type used is
+                    // the one of the style stored at this point.
+                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
                 else
