@@ -2274,6 +2274,9 @@ namespace ValleLia.Entities.Architecture
         {
           Backup ();
           basePoint = point;
+
+          Database.ClearArchiBaseLineLists ();
+          GC.KeepAlive (this);
         }
       }
     }
@@ -4822,12 +4825,19 @@ namespace ValleLia.Entities.Architecture
       if (get_ShowShape (activeViewport.ID) == false && get_ShowFloating (activeViewport.ID))
       {
         Boolean backupManualedPoint = get_ManualedPoint (activeViewport.ID);
+        Double backupLengthS        = get_LengthS (activeViewport.ID);
+        Double backupLengthE        = get_LengthE (activeViewport.ID);
 
         // A floating-only line is exported at its frame-fitted extent by turning off manual point
         // mode for the duration of the call. That call leaves a per-viewport entry behind.
         set_ManualedPoint (activeViewport.ID, false);
         affterShape       = GetDrawShape (activeViewport);
         set_ManualedPoint (activeViewport.ID, backupManualedPoint);
+        if (backupManualedPoint)
+        {
+          this [activeViewport.ID].LengthS = backupLengthS;
+          this [activeViewport.ID].LengthE = backupLengthE;
+        }
       }
       else
         affterShape        = GetDrawShape (activeViewport);      
