@@ -4709,18 +4709,24 @@ namespace ValleLia.Entities.Architecture
 			{
 				foreach (uint viewportID in this.shapeSettings.Keys)
 				{
-					double sweep = this.get_SweepAngle(viewportID);
-					double startAngle = -this.get_SweepAngle(viewportID);
-					double startValue = 0;
-					startValue = startAngle - this.get_StartAngle(viewportID);
-					this.set_StartAngle(viewportID, Angle.Revise(startValue));
-					this.set_SweepAngle(viewportID, sweep);
-					bool balloonS = this.get_ShowBalloonS(viewportID);
-					this.set_ShowBalloonS(viewportID, this.get_ShowBalloonE(viewportID));
-					this.set_ShowBalloonE(viewportID, balloonS);
-					double balloonOffset = this.get_BalloonOffsetS(viewportID);
-					this.set_BalloonOffsetS(viewportID, this.get_BalloonOffsetE(viewportID));
-					this.set_BalloonOffsetE(viewportID, balloonOffset);
+					if (viewportID == 0 || this.get_ManualedPoint(viewportID))
+					{
+						double sweep = this.get_SweepAngle(viewportID);
+						double startAngle = -this.get_SweepAngle(viewportID);
+						double startValue = 0;
+						startValue = startAngle - this.get_StartAngle(viewportID);
+						this.set_StartAngle(viewportID, Angle.Revise(startValue));
+						this.set_SweepAngle(viewportID, sweep);
+					}
+					if (viewportID == 0 || this.get_ManualedSize(viewportID))
+					{
+						bool balloonS = this.get_ShowBalloonS(viewportID);
+						this.set_ShowBalloonS(viewportID, this.get_ShowBalloonE(viewportID));
+						this.set_ShowBalloonE(viewportID, balloonS);
+						double balloonOffset = this.get_BalloonOffsetS(viewportID);
+						this.set_BalloonOffsetS(viewportID, this.get_BalloonOffsetE(viewportID));
+						this.set_BalloonOffsetE(viewportID, balloonOffset);
+					}
 				}
 			}
 			this.basePoint = new Point2D(p1.X, p1.Y);
