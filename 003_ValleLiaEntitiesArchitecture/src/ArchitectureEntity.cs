@@ -1492,7 +1492,7 @@ namespace ValleLia.Entities.Architecture
 			format[2] = "8";
 			format[3] = "2";
 			format[4] = "D=" + (circle.Radius * 2.0).ToString();
-			string cubeType = "FG=" + ceqOpeningType.ToString();
+			string cubeType = "FG=" + (int)ceqOpeningType;
 			format[5] = cubeType;
 			format[6] = "0";
 			format[7] = "0";
@@ -1776,7 +1776,7 @@ namespace ValleLia.Entities.Architecture
 		public override bool NotifyDeletedLinkage(string linkageName, DbEntity senderEntity,
 			string parameter1, string parameter2)
 		{
-			if (base.NotifyLinkage(linkageName, senderEntity, parameter1, parameter2))
+			if (base.NotifyDeletedLinkage(linkageName, senderEntity, parameter1, parameter2))
 				return true;
 
 			if (linkageName.StartsWith(@"AutoEnvelope.", StringComparison.Ordinal))
