@@ -293,7 +293,7 @@ namespace ValleLia.Entities.Architecture
 				primitive.HatchPitch = value;
 
 				// ハッチピッチ変更に伴い隣接スタイルに切り替える
-				short hatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				short hatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 
 				if ((primitive.HatchStyle != hatchStyle))
 				{
