@@ -285,7 +285,7 @@ namespace ValleLia.Entities.Architecture
                 }
                 this.Backup();
                 this.hatchPitch = value;
-                this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
             }
         }
 
@@ -827,7 +827,7 @@ namespace ValleLia.Entities.Architecture
                     Point p = new Point(p1.X, p0.Y, minZ);
                     this.divisionPoints[i] = p;
                 }
-                this.depth = this.depth + (minZ + maxZ);
+                this.depth = this.depth + (maxZ - minZ);
             }
             else
             {
