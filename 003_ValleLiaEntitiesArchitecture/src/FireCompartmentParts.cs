@@ -223,9 +223,9 @@ namespace ValleLia.Entities.Architecture
                 if (this.hatchPitch != value && !(value < 0.1f)) {
                     Backup();
                     this.hatchPitch = value;
-                    // HatchStyle passes the current style ID into GetNearID as the style type.
-                    // HatchStyleType's setter and getter pass a style type instead.
-                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    // HatchStyleType passes the current style type into GetNearID, as
+                    // HatchStyleType's setter and getter do.
+                    this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     System.GC.KeepAlive(this);
                 }
             }
