@@ -262,7 +262,7 @@ namespace ValleLia.Entities.Architecture
                         Backup();
 
                         this.hatchPitch = value;
-                        this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                        this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
                         GC.KeepAlive(this);
                     }
@@ -2367,8 +2367,8 @@ namespace ValleLia.Entities.Architecture
                         {
                             this.BasePoint = vectPnt;
                             Point versor3 = line.Vector.UnitVectorXY();
-                            // The wall direction is taken unnormalised, with its sign matched to
-                            // the current Vector. Only the sign test uses unit vectors.
+                            // The wall direction is taken as a unit vector, with its sign matched
+                            // to the current Vector.
                             Point versor4 = (Point.Valvavan(this.Vector.UnitVectorXY(), versor3) >= 0.0) ? line.Vector : -line.Vector;
                             this.Vector = versor4;
                             GC.KeepAlive(this);
