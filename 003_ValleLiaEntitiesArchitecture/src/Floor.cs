@@ -1909,7 +1909,7 @@ namespace ValleLia.Entities.Architecture
                     Point diff = this.Normal * ((this.ThicknessOfSlab - depth) * 0.5);
 
                     // 下面の座標を上に上げる
-                    Point newBasePoint2 = this.BasePoint + diff;
+                    Point newBasePoint2 = this.BasePoint - diff;
                     this.BasePoint = newBasePoint2;
 
                     // 深さを登録する
