@@ -289,7 +289,7 @@ namespace ValleLia.Entities.Architecture
                 primitive.HatchPitch = value;
                 // The style is re-resolved to the nearest ID at the new pitch. HatchPitch here
                 // already returns the value just stored.
-                primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                 GC.KeepAlive(this);
             }
         }
