@@ -289,8 +289,8 @@ namespace ValleLia.Entities.Architecture
 
                     this.primitive.HatchPitch = value;
                     // this.HatchPitch now returns the new value, so the style is moved to the ID
-                    // closest to the current style at the new pitch.
-                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    // closest to the current style type at the new pitch.
+                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
                     System.GC.KeepAlive(this);
                 }
