@@ -299,7 +299,7 @@ namespace ValleLia.Entities.Architecture
 				{
 					Backup();
 					primitive.HatchPitch = value;
-					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				}
 				GC.KeepAlive(this);
 			}
