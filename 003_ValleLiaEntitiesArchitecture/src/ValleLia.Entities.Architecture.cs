@@ -148,9 +148,9 @@ namespace ValleLia.Entities.Architecture {
                 // Ends without a haunch record four covered flange points per pass. These later
                 // replace section points in GetResistCoverHaunchPoints.
                 if (pass < 2 && LevelHaunchLength2 <= 0d && HaunchStraightLength2 <= 0d) {
-                    AddAdjustablePoints(adjustablePoints, RightTopPointOfUpper, RightBottomPointOfUpper, direction, thickness, scale);
-                } else if (LevelHaunchLength1 <= 0d && HaunchStraightLength1 <= 0d) {
-                    AddAdjustablePoints(adjustablePoints, LeftTopPointOfUpper, LeftBottomPointOfUpper, direction, thickness, scale);
+                    AddAdjustablePoints(adjustablePoints, rightTop, rightBottom, direction, thickness, scale);
+                } else if (pass > 1 && LevelHaunchLength1 <= 0d && HaunchStraightLength1 <= 0d) {
+                    AddAdjustablePoints(adjustablePoints, leftTop, leftBottom, direction, thickness, scale);
                 }
             }
             result.Add(GetResistCoverHaunchPoints(result, adjustablePoints));
@@ -158,7 +158,7 @@ namespace ValleLia.Entities.Architecture {
             // Ends are pulled back only when at least 0.001 of the clip line remains.
             if (clipLine.Length() - 0.001 > 0d) {
                 double slope = System.Math.Atan2(OffsetOfBack, Length);
-                if (endClipped && rightHaunch.Length() > clipLine.Length()) {
+                if (endClipped && leftHaunch.Length() > clipLine.Length()) {
                     // This moves the block back by the part of the haunch beyond the clip,
                     // measured along the slope. For example, with HaunchLength1 500, clip length
                     // 300 and slope 0, shift is 200.
@@ -169,7 +169,7 @@ namespace ValleLia.Entities.Architecture {
                         result[i] = result[i] - Vector * shift - Normal * (System.Math.Tan(slope) * shift);
                     }
                 }
-                if (startClipped && leftHaunch.Length() > clipLine.Length()) {
+                if (startClipped && rightHaunch.Length() > clipLine.Length()) {
                     double shift = HaunchLength2 - System.Math.Cos(slope) * clipLine.Length();
                     for (int i = 0; i < 24; i++) {
                         result[i] = result[i] + Vector * shift + Normal * (System.Math.Tan(slope) * shift);
