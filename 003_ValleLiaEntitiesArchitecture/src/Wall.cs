@@ -1006,8 +1006,7 @@ namespace ValleLia.Entities.Architecture
 				Point data = Point.Parse(value);
 				this.Vector = data ;
 			}
-			
-			if (name == "PenColor")	// ペンã®è‰²
+			else if (name == "PenColor")	// ペンã®è‰²
 			{
 				this.PenColor = StringConvert.ToInt16(value);
 			}
