@@ -205,9 +205,9 @@ namespace ValleLia.Entities
 				{
 					if (entityBoundingRange.Bottom.Y > this.boundingRange.Bottom.Y)
 					{
-						if (entityBoundingRange.Right.X > this.boundingRange.Right.X)
+						if (entityBoundingRange.Right.X < this.boundingRange.Right.X)
 						{
-							if (entityBoundingRange.Top.Y > this.boundingRange.Top.Y)
+							if (entityBoundingRange.Top.Y < this.boundingRange.Top.Y)
 							{
 								if (this.CuttingSpaces.Count == 1)
 								{
