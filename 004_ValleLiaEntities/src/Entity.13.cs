@@ -303,7 +303,7 @@ namespace ValleLia.Entities {
 							}
 							#endregion
 
-							if (!FrontDraw) {
+							if (!FrontDraw && viewportCuttingInfoStart >= 0 && viewportCuttingInfoStart < cuttingInfoLayout.CuttingViewportList.Count) {
 								//パーツ分のラベル情報領域カット
 
 								//当該ビューポートを除くスペース情報のカットラベル
