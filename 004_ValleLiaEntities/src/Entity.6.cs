@@ -796,6 +796,10 @@ namespace ValleLia.Entities
                 // The distance is measured from the start point, which is already shifted for
                 // external entities.
                 zoneLine.SetDistance(startPoint);
+                if (IsExternal == true)
+                {
+                    zoneLine.Line.Move(-ExternalBasePoint);
+                }
                 string zoneName = zoneLine.ZoneName;
                 string categoryName2 = zoneLine.CategoryName;
                 var zone = Database.Zones[categoryName2, zoneName];
