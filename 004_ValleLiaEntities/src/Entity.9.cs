@@ -126,6 +126,7 @@ namespace ValleLia.Entities
 
 				if (removeEntity.TryGetExchangeGUID(ref guid))
 				{
+					// GUID already shows the exchanged one (GUIDForProperty); the original is the entity's own.
 					value = this.GUID;
 					ret = true;
 				}
@@ -562,9 +563,9 @@ namespace ValleLia.Entities
 				CaltaNoBimProperty sp = this.get_CaltaNoBimProperty(this.GUIDForProperty);
 				if (sp != null)
 				{
-					// 8 is the length of "CaltaNoBIM". An unknown suffix returns false, and a
+					// 10 is the length of "CaltaNoBIM". An unknown suffix returns false, and a
 					// missing property record exits at once without the KeepAlive call.
-					String s = name.Substring(8);
+					String s = name.Substring(10);
 					ret = true;
 
 					if (s == "Color")
