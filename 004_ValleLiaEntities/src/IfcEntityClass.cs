@@ -170,6 +170,7 @@ public class IfcEntityClass
 		ifcSchemaVersion = source.ifcSchemaVersion;
 		EntityClass = source.EntityClass;
 		TypeClass = source.TypeClass;
+		outputPsetCEQMode = source.outputPsetCEQMode;
 		// The dictionaries are refilled entry by entry rather than shared, so later edits to
 		// either instance stay separate.
 		dicEntityClassKey.Clear();
