@@ -575,10 +575,9 @@ namespace ValleLia.Entities
                 itemCount++;
             }
             // These single-key entries match what Read falls back to when neither count key
-            // exists. The indexer throws KeyNotFoundException when either dictionary has no
-            // IFC2X3_TC1 entry, so Write expects both to hold one.
-            writer.WriteString("IfcInformation.EntityClass", entityClassDic[IfcSchemaVersionInfo.Versions.IFC2X3_TC1]);
-            writer.WriteString("IfcInformation.TypeClass", typeClassDic[IfcSchemaVersionInfo.Versions.IFC2X3_TC1]);
+            // exists. A missing or null IFC2X3_TC1 entry in either dictionary is written as "".
+            writer.WriteString("IfcInformation.EntityClass", get_EntityClass(IfcSchemaVersionInfo.Versions.IFC2X3_TC1));
+            writer.WriteString("IfcInformation.TypeClass", this[IfcSchemaVersionInfo.Versions.IFC2X3_TC1]);
             writer.WriteInt32("IfcInformation.TypeClassCount", itemCount);
 
             writer.WriteString("IfcInformation.Name", name);
@@ -987,8 +986,8 @@ namespace ValleLia.Entities
             else
             {
                 // 検出できないときはコピーして終了
-                entityClassDic[otherVersion] = entityClassDic[version];
-                typeClassDic[otherVersion] = typeClassDic[version];
+                entityClassDic[otherVersion] = get_EntityClass(version);
+                typeClassDic[otherVersion] = this[version];
                 GC.KeepAlive(this); // Don't aggressive optimization.
             }
         }
