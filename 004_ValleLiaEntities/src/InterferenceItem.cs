@@ -653,21 +653,21 @@ namespace ValleLia.Entities
         {
           Point projected = Plane.Project(center, normal, p1, edge1);
           Point offset = projected - center;
-          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth || System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p1, p2, projected))
+          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth && System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p1, p2, projected))
             return true;
         }
         if (!Calc.IsNearZero(Point.Valvavan(edge2, normal)))
         {
-          Point projected = Plane.Project(center, normal, p1, edge2);
+          Point projected = Plane.Project(center, normal, p2, edge2);
           Point offset = projected - center;
-          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth || System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p1, p2, projected))
+          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth && System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p2, p3, projected))
             return true;
         }
         if (!Calc.IsNearZero(Point.Valvavan(edge3, normal)))
         {
-          Point projected = Plane.Project(center, normal, p1, edge3);
+          Point projected = Plane.Project(center, normal, p3, edge3);
           Point offset = projected - center;
-          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth || System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p1, p2, projected))
+          if ((System.Math.Abs(Point.Valvavan(offset, vector)) <= halfWidth && System.Math.Abs(Point.Valvavan(offset, yvector)) <= halfHeight) && Line.IsOnLine(p3, p1, projected))
             return true;
         }
         Point triangleNormal = Point.Cross(edge1, edge2).UnitVector();
@@ -682,7 +682,7 @@ namespace ValleLia.Entities
             Point side1 = Point.Cross(edge1, projected - p2);
             Point side2 = Point.Cross(edge2, projected - p3);
             Point side3 = Point.Cross(edge3, projected - p1);
-            if (Point.Valvavan(side1, side2) > 0.0 || Point.Valvavan(side1, side3) > 0.0)
+            if (Point.Valvavan(side1, side2) > 0.0 && Point.Valvavan(side1, side3) > 0.0)
               return true;
           }
         }
@@ -977,7 +977,7 @@ namespace ValleLia.Entities
               Mesh.Face face = mesh.Faces[index2];
               if (face != null)
               {
-                // Each quad face is tested as triangles (0,1,2) and (1,2,3). This differs from the
+                // Each quad face is tested as triangles (0,1,2) and (0,2,3), matching the
                 // (2,3,0) split used for cross lines.
                 Point vertex2 = face.Vertexs[2].Point.op_Implicit();
                 Point vertex1 = face.Vertexs[1].Point.op_Implicit();
@@ -987,7 +987,7 @@ namespace ValleLia.Entities
                 {
                   Point vertex3 = face.Vertexs[3].Point.op_Implicit();
                   Point otherVertex2 = face.Vertexs[2].Point.op_Implicit();
-                  Point otherVertex1 = face.Vertexs[1].Point.op_Implicit();
+                  Point otherVertex1 = face.Vertexs[0].Point.op_Implicit();
                   intersects = InterferenceItem.IntersectsBox(clearanceBox, otherVertex1, otherVertex2, vertex3);
                 }
                 if (intersects)
