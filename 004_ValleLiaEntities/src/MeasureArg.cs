@@ -345,10 +345,10 @@ public class MeasureArg
 		if (Vector.IsParallel(rectangle.Vector))
 		{
 			// With zero rate and zero length the width collapses to 0.01, because offset becomes
-			// 0.01 minus the current width.
+			// 0.01 minus the current width (half of that from an edge, where the offset is doubled).
 			if (0 == rate && 0 == MoveLength)
 			{
-				offset = 0.01 - rectangle.Width;
+				offset = (0.01 - rectangle.Width) * (isEdge ? 0.5 : 1.0);
 			}
 			else
 			{
@@ -375,7 +375,7 @@ public class MeasureArg
 
 			if (0 == rate && 0 == MoveLength)
 			{
-				offset = 0.01 - rectangle.Height;
+				offset = (0.01 - rectangle.Height) * (isEdge ? 0.5 : 1.0);
 			}
 			else
 			{
