@@ -171,6 +171,7 @@ namespace ValleLia.Commands.Facility
                 // to route selection.
                 if (SelectItem == SelectPoint)
                 {
+                    selectPoint.Clear();
                     selectEntity.Clear();
                     SelectItem = selectEntity;
                     OperationMessage = "ルートを選択します";
