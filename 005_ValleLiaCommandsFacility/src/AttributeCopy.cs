@@ -1298,12 +1298,14 @@ namespace ValleLia.Commands.Facility
 							entity.SetParameter( p.Key1, p.ParamValue );
 							if( p.Key1 == "LayerID" ) {
 								//レイヤ変更に合わせて用途IDを格納する
+								uint layerId = StringConvert.ToUInt32( p.ParamValue );
+								ValleLia.Entities.Drawing.Layer layer = this.FindEntity( layerId ) as ValleLia.Entities.Drawing.Layer;
+								if( layer != null ) {
+									//ルート情報のレイヤIDを更新する
+									UpdateRouteInfomationLayerID( entity, orginalLayerId, layerId );
+								}
 								if( string.IsNullOrEmpty( purposeId ) ) {
-									uint layerId = StringConvert.ToUInt32( p.ParamValue );
-									ValleLia.Entities.Drawing.Layer layer = this.FindEntity( layerId ) as ValleLia.Entities.Drawing.Layer;
 									if( layer != null ) {
-										//ルート情報のレイヤIDを更新する
-										UpdateRouteInfomationLayerID( entity, orginalLayerId, layerId );
 										//引用したレイヤに用途がある
 										uint targetPurposeId = layer.PurposeID;
 										ValleLia.Entities.Facility.Purpose purpose = this.FindEntity( layer.PurposeID ) as ValleLia.Entities.Facility.Purpose;
