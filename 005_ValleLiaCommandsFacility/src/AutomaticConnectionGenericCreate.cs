@@ -2469,6 +2469,7 @@ namespace ValleLia.Commands.Facility
 
             if(isSucceededA == true && isSucceededB == true)
             {
+                DrawingModes selectedDrawingMode = drawingMode;
                 // With a tracker click and a fixed mode, the user's mode is kept and the automatic
                 // choice is skipped.
                 if(isTrackerClicked == false || drawingMode ==  DrawingModes.Automatic)
@@ -2655,13 +2656,15 @@ namespace ValleLia.Commands.Facility
                         }
                     }
 
+                    selectedDrawingMode = decidedDrawingMode;
+
                     if (isTrackerClicked == false)
                     {
                         drawingMode = decidedDrawingMode;
                     }
                 }
 
-                if (drawingMode == DrawingModes.ModeB)
+                if (selectedDrawingMode == DrawingModes.ModeB)
                 {
                     retMainLineItem = mainLineItemB;
                     retSubLineItem = subLineItemB;
@@ -3997,6 +4000,11 @@ namespace ValleLia.Commands.Facility
                 return false;
             }
 
+            if (branchConnectInfoList.Count == 0)
+            {
+                return false;
+            }
+
             var mainLineRouteSizeW = GetMainLineRouteSizeW(terminalPrimaryItem, terminalSecondaryItems, mainLineItem);
             var mainLineRouteSizeH = GetMainLineRouteSizeH(terminalPrimaryItem, terminalSecondaryItems, mainLineItem);
             var mainLineHeight = GetMainLineHeight(terminalSecondaryItems);
@@ -4897,6 +4905,10 @@ namespace ValleLia.Commands.Facility
 
                     var createdEndNodes = CreateContainer(arg, container, GetCreateContainerArgForSecondaryConnect(arg, branchRouteSizeW, branchRouteSizeH),
                         baseFloorName, prevNodeID, 0, endSecondaryEntityID, (short)connectMainLineChainedNumber, locationRouteRedirect2);
+                    if (createdEndNodes == null)
+                    {
+                        return false;
+                    }
                     if (isTemporaryCreate == true)
                     {
                         List<ContainerNode> resultIDList2 = new List<ContainerNode>();
