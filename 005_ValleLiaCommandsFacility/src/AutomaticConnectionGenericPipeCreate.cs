@@ -786,6 +786,7 @@ namespace ValleLia.Commands.Facility
 
 				base.ClearDummySelectEntity();
 				this.selectEntityEquipment.Clear();
+				this.selectEntityFixtures.Clear();
 				this.ClearConnectItemIndexDic();
 				this.drawingMode = DrawingModes.Automatic;
 				this.isTrackerClicked = false;
