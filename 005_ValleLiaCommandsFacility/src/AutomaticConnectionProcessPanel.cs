@@ -259,6 +259,8 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         private void SettingsButton_SelectedChanged(object sender, EventArgs e)
         {
+            SetExtensionPanel(this.SelectedSetting);
+
             // 外部に通知
             SettingSelectChanged?.Invoke(this, null);
         }
