@@ -729,7 +729,9 @@ namespace ValleLia.Commands.Facility
 						string name = this.AutomaticConnectionSettings.GetUniqueSettingName(aa[i].SettingName);
 						aa[i].SettingName = name;
 						this.AutomaticConnectionSettings.Add(aa[i]);
+						isInit = (this.nameComboBox.Items.Count > 0);
 						this.nameComboBox.SelectedIndex = this.nameComboBox.Items.Add(aa[i].SettingName);
+						isInit = true;
 					}
 				}
 			}
