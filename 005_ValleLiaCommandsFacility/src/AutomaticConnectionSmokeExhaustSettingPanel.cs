@@ -68,7 +68,7 @@ namespace ValleLia.Commands.Facility
 			exhaustSetting.Comment     = this.settingComment;
 
 			//材料
-			if (this.insulationCheckBox.Checked && this.insulationThicknessValueBox.ValueDouble != 0)
+			if (this.insulationCheckBox.Checked && (this.insulationTypeValueBox.SelectedIndex == 0 || this.insulationThicknessValueBox.ValueDouble != 0))
 			{
 				switch (this.insulationTypeValueBox.SelectedIndex)
 				{
@@ -112,7 +112,7 @@ namespace ValleLia.Commands.Facility
 		private void InsulationTypeValueBox_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			// Thickness is editable only for index 1 (Outer). With index 0 the box is disabled,
-			// yet GetSetting still needs a nonzero value in it to pick Inner.
+			// and GetSetting picks Inner without needing a value in it.
 			this.insulationThicknessValueBox.Enabled = this.insulationCheckBox.Checked && this.insulationTypeValueBox.SelectedIndex == 1;
 		}
 		#endregion
