@@ -123,7 +123,10 @@ namespace ValleLia.Commands.Facility
             if ( this.FlushCount == 0 )
                 this.CommandEnd();
             else
+            {
                 this.Undo();
+                this.isTempFlushing = false;
+            }
         }
 
         public override void OnBackStatus(CommandStatus status)
