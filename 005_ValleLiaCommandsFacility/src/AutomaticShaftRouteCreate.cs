@@ -109,6 +109,10 @@ namespace ValleLia.Commands.Facility {
             // Esc in a preview or dropper mode returns to the settings dialog instead of ending
             // the command.
             if(commandMode != CommandModes.Default) {
+                if(SelectItem == spuitSelectEntity) {
+                    SelectItem = null;
+                    spuitedKey = null;
+                }
                 ShowDialog();
                 return false;
             }
