@@ -1212,6 +1212,10 @@ namespace ValleLia.Commands.Facility
 
 						//
 						foreach(DataGridViewCell cell in pasteCells) {
+							if(cell.ColumnIndex < 3) {
+								continue;
+							}
+
 							// Item1 is the row index in the flow grid, not a shaft index. Values
 							// are written only to flows that exist and are currently checked, so
 							// pasting between differently ordered flow lists targets by position.
