@@ -84,7 +84,7 @@ namespace ValleLia.Commands.Facility {
 				// are kept.
 				if (value != null) {
 					this.selectedFlowIndexs.Clear();
-					foreach (int index in value) {
+					foreach (int index in new List<int>(value)) {
 						if (index >= 0 && index < this.AutomaticShaftRouteCreateSetting.FlowItemList.Count) {
 							this.selectedFlowIndexs.Add(index);
 						}
