@@ -661,8 +661,8 @@ namespace ValleLia.Commands.Facility
 		/// <summary>
 		/// Builds one vertical run per unbroken stack of cells that have a lower or upper link.
 		/// Heights are coded as levels: level 2*f is the floor line of floor f, and 2*f+1 is the
-		/// drawing height inside floor f. Each tuple holds the run's end level in Item1 and its
-		/// start level in Item2, both with the shaft index as X.
+		/// drawing height inside floor f. Each tuple holds the run's start level in Item1 and its
+		/// end level in Item2, both with the shaft index as X.
 		/// </summary>
 		private static List<Tuple<System.Drawing.Point, System.Drawing.Point>> CreateShaftLineList(ValleLia.Databases.Document document, RoomCellTable roomCellTable, FlowItem flowItem)
 		{
@@ -731,7 +731,7 @@ namespace ValleLia.Commands.Facility
 						{
 							endLevel--;
 						}
-						list.Add(new Tuple<System.Drawing.Point, System.Drawing.Point>(new System.Drawing.Point(shaftIndex, endLevel), new System.Drawing.Point(shaftIndex, startLevel)));
+						list.Add(new Tuple<System.Drawing.Point, System.Drawing.Point>(new System.Drawing.Point(shaftIndex, startLevel), new System.Drawing.Point(shaftIndex, endLevel)));
 						// Marks every cell of the run so that later start floors inside it don't
 						// produce a second overlapping run.
 						for (int n = 0; n < length; n++)
