@@ -1791,7 +1791,8 @@ namespace ValleLia.Commands.Facility
                 {
                     foreach (PartsSubSet subSet in subsets.Values)
                     {
-                        if (subSet.Pipes[0] != null && PartsID.IsDuctNewhope(subSet.Pipes[0].SheetID))
+                        if (subSet != null && subSet.Pipes != null && subSet.Pipes.Count > 0 &&
+                            subSet.Pipes[0] != null && PartsID.IsDuctNewhope(subSet.Pipes[0].SheetID))
                         {
                             id = subSet.ID;
                             break;
