@@ -301,7 +301,7 @@ namespace ValleLia.Commands.Facility
 								ContainerNode nextNode = containerNode3.GetNextNode(containerNode4);
 								containerNode4 = containerNode3;
 								containerNode3 = nextNode;
-								if ((nextNode.NodeCount > 2 && !nextNode.Movement.IsJunction()) || betweenTwoNodes.Contains(nextNode))
+								if (nextNode == null || (nextNode.NodeCount > 2 && !nextNode.Movement.IsJunction()) || betweenTwoNodes.Contains(nextNode))
 								{
 									break;
 								}
@@ -323,7 +323,7 @@ namespace ValleLia.Commands.Facility
 								ContainerNode nextNode2 = containerNode3.GetNextNode(containerNode4);
 								containerNode4 = containerNode3;
 								containerNode3 = nextNode2;
-								if ((nextNode2.NodeCount > 2 && !nextNode2.Movement.IsJunction()) || betweenTwoNodes.Contains(nextNode2))
+								if (nextNode2 == null || (nextNode2.NodeCount > 2 && !nextNode2.Movement.IsJunction()) || betweenTwoNodes.Contains(nextNode2))
 								{
 									break;
 								}
@@ -446,6 +446,10 @@ namespace ValleLia.Commands.Facility
 		{
 			if (staticPressureMode)
 			{
+				if (base.CurrentStaticPressureSet == null)
+				{
+					return;
+				}
 				if (staticPressureStack == null)
 				{
 					staticPressureStack = new Stack<StaticPressureSet>();
