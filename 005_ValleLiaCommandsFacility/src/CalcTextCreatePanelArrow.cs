@@ -341,6 +341,8 @@ namespace ValleLia.Commands.Facility
         arrowData.ArrowWidth = dlg.ArrowWidth;
         arrowData.ArrowLength = dlg.ArrowLength;
         arrowData.ArrowDiameter = dlg.ArrowDiameter;
+        EventHandler arrowChanged = ArrowChanged;
+        if (arrowChanged != null) arrowChanged(this, EventArgs.Empty);
       }
       dlg = null;
     }
