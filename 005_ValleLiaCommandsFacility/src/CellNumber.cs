@@ -337,7 +337,7 @@ namespace ValleLia.Commands.Facility
 			{
 				var firstY = false;
 
-				for (var i = 0; i < valueList.Count - 1; i++)
+				for (var i = 0; i < valueList.Count; i++)
 				{
 					var firstData = valueList[i];
 					var firstPoint = firstData.Value;
