@@ -211,6 +211,11 @@ namespace ValleLia.Commands.Facility
       {
         ci0 = fentity0.GetChainedItem(chainNo0);
         ci1 = fentity1.GetChainedItem(chainNo1);
+        if (ci0 == null || ci1 == null || ci0.Size == null || (ci1.Size == null && ci0.Size.IsRefrigerantPipeType()))
+        {
+          this.CancelUpdateEntities();
+          return false;
+        }
         // Refrigerant pipe sizes are forced to be equal on both ends, taken from ci0. Other types
         // keep their own sizes.
         if (ci0.Size.IsRefrigerantPipeType())
@@ -598,6 +603,7 @@ namespace ValleLia.Commands.Facility
         }
         else
         {
+          this.CancelUpdateEntities();
           GC.KeepAlive((object) this);
           return false;
         }
