@@ -140,9 +140,9 @@ namespace ValleLia.Commands.Facility
                             Point vector = machine.get_ChainedItem(machineChainNo).Vector * length;
                             Point machineVP = machineConnectPoint + vector;
                             // A positive port number projects the stand-off point onto the route.
-                            // Otherwise the earlier t is kept, so the branch starts opposite the
-                            // port centre.
-                            double ip = (machineChainNo > 0) ? Line.GetProjectInterpolater(routeEntityTmp.get_ChainedItem(1).Point, routeEntityTmp.get_ChainedItem(2).Point, machineVP) : t;
+                            // Otherwise the port centre is projected onto the route segment, so the
+                            // branch starts opposite the port centre.
+                            double ip = (machineChainNo > 0) ? Line.GetProjectInterpolater(routeEntityTmp.get_ChainedItem(1).Point, routeEntityTmp.get_ChainedItem(2).Point, machineVP) : Line.GetProjectInterpolater(routeEntityTmp.get_ChainedItem(1).Point, routeEntityTmp.get_ChainedItem(2).Point, machineConnectPoint);
                             Point routeIP = Line.Lerp(routeEntityTmp.get_ChainedItem(1).Point, routeEntityTmp.get_ChainedItem(2).Point, ip);
                             Point vecXY = routeEntityTmp.get_ChainedItem(2).Point - routeEntityTmp.get_ChainedItem(1).Point;
 
