@@ -310,21 +310,31 @@ namespace ValleLia.Commands.Facility {
 
 				// The same replace rule as in the search is applied to the final ports, so the
 				// returned entities and port numbers point at the route ends.
-				ChainedItem lastFromItem = fromEntity.get_ChainedItem(no0);
+				ChainedItem lastFromItem = fromEntity.get_ChainedItem(sp ? no1 : no0);
 				if (lastFromItem != null && fromNode != null && (!lastFromItem.ConnectEnd || (!fromNode.Movement.IsRoute() && fromNode.GetNodeOfPortNoSide(lastFromItem.No) != null))) {
 					ValleLia.Math.Point replacePoint0 = default(ValleLia.Math.Point);
 					if (fromEntity.GetReplaceRouteEntity(lastFromItem.No, ref replaceID0, ref replaceNo0, ref replacePoint0)) {
-						fentity0 = (FindEntity(replaceID0) as ValleLia.Entities.Facility.FacilityEntity);
-						no0 = replaceNo0;
+						if (sp) {
+							fentity1 = (FindEntity(replaceID0) as ValleLia.Entities.Facility.FacilityEntity);
+							no1 = replaceNo0;
+						} else {
+							fentity0 = (FindEntity(replaceID0) as ValleLia.Entities.Facility.FacilityEntity);
+							no0 = replaceNo0;
+						}
 					}
 				}
 
-				ChainedItem lastToItem = toEntity.get_ChainedItem(no1);
+				ChainedItem lastToItem = toEntity.get_ChainedItem(sp ? no0 : no1);
 				if (lastToItem != null && toNode != null && (!lastToItem.ConnectEnd || (!toNode.Movement.IsRoute() && toNode.GetNodeOfPortNoSide(lastToItem.No) != null))) {
 					ValleLia.Math.Point replacePoint1 = default(ValleLia.Math.Point);
 					if (toEntity.GetReplaceRouteEntity(lastToItem.No, ref replaceID1, ref replaceNo1, ref replacePoint1)) {
-						fentity1 = (FindEntity(replaceID1) as ValleLia.Entities.Facility.FacilityEntity);
-						no1 = replaceNo1;
+						if (sp) {
+							fentity0 = (FindEntity(replaceID1) as ValleLia.Entities.Facility.FacilityEntity);
+							no0 = replaceNo1;
+						} else {
+							fentity1 = (FindEntity(replaceID1) as ValleLia.Entities.Facility.FacilityEntity);
+							no1 = replaceNo1;
+						}
 					}
 				}
 
