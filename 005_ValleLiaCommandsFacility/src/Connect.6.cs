@@ -506,9 +506,9 @@ public partial class Connect : FacilityCommand
             double dtCmp = (point1 - point0).ComponentsOfVector(unitVector);
             double dtZ = (point1 - point0).ComponentsOfVector(verticalVector);
 
-            // The along-run offset and the perpendicular offset are summed before scaling. For a
-            // 0.02 slope, an offset of 300 along and 0 across gives a height change of 6.
-            partsCellHeightChange = (dtZ + dtCmp) * slopeRate;
+            // Only the along-run offset is scaled; the perpendicular offset does not change the
+            // height. For a 0.02 slope, an offset of 300 along gives a height change of 6.
+            partsCellHeightChange = dtCmp * slopeRate;
 
             GC.KeepAlive(this);
             return partsCellHeightChange;
@@ -718,7 +718,7 @@ public partial class Connect : FacilityCommand
             }
             if (chamber != null)
             {
-                Point vector = item.Vector;
+                Point vector = -item.Vector;
                 // A chamber is used only if it has a port facing the diffuser port at that point.
                 if (chamber.GetChainedItem(point, vector) != null)
                 {
