@@ -96,6 +96,7 @@ namespace ValleLia.Commands.Facility
         bool dxfColorToCGColor;
         string toSpotPartsCreateStemFileName;
         string addTabName;
+        List<PartsID> removedPartsIDs = new List<PartsID>();
 
         /// <summary>
         /// 読み込みモード
@@ -317,6 +318,7 @@ namespace ValleLia.Commands.Facility
                     {
                         string fileName = "SpotPartsTreeUser.xml";
                         Application.SpotPartsTreeUserLocal.Save(Application.Directories.Parts.Common + fileName);
+                        DeleteRemovedLocalUserPartsSheets();
                     }
                     else
                     {
@@ -477,11 +479,18 @@ namespace ValleLia.Commands.Facility
                     Application.SpotPartsTreeUserSharing.Save(Application.SharingSettings.FullPathParts + fileName);
                     Application.SharingSettings.WriteEndParts();
                     Application.ResetSpotPartsUserSharing();
+                    if (toSpotPartsCreate)
+                    {
+                        Application.SpotPartsTreeUserLocal.Save(Application.Directories.Parts.Common + fileName);
+                        DeleteRemovedLocalUserPartsSheets();
+                        Application.ResetSpotPartsUserLocal();
+                    }
                 }
                 else
                 {
                     string fileName = "SpotPartsTreeUser.xml";
                     Application.SpotPartsTreeUserLocal.Save(Application.Directories.Parts.Common + fileName);
+                    DeleteRemovedLocalUserPartsSheets();
                     Application.ResetSpotPartsUserLocal();
                 }
 
@@ -1441,7 +1450,7 @@ namespace ValleLia.Commands.Facility
                     {
                         if (partsFolder.GetPartsItem(itemId).ItemName == itemName)
                         {
-                            DeleteLocalUserPartsSheet(treeFolder.get_TreeItem(i).PartsID);
+                            removedPartsIDs.Add(treeFolder.get_TreeItem(i).PartsID);
                             treeFolder.RemoveTreeItem(treeFolder.get_TreeItem(i));
 
                             return true;
@@ -1451,6 +1460,18 @@ namespace ValleLia.Commands.Facility
             }
             GC.KeepAlive(this);
             return false;
+        }
+
+        /// <summary>
+        /// Moves the sheets of parts removed from the local tree once that tree has been saved.
+        /// </summary>
+        private void DeleteRemovedLocalUserPartsSheets()
+        {
+            foreach (PartsID partsID in removedPartsIDs)
+            {
+                DeleteLocalUserPartsSheet(partsID);
+            }
+            removedPartsIDs.Clear();
         }
 
         /// <summary>
