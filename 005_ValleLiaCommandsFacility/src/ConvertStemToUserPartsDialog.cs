@@ -144,7 +144,7 @@ namespace ValleLia.Commands.Facility
         public StemIndex [] GetSelectedItems()
         {
             var selectedNode = this.directoryTreeView.SelectedNode;
-            if (selectedNode.ImageKey != "StemMaker")
+            if (selectedNode == null || selectedNode.ImageKey != "StemMaker")
             {
                 return new StemIndex[0];
             }
