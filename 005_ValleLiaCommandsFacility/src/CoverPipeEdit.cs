@@ -317,7 +317,7 @@ namespace ValleLia.Commands.Facility
 			{
 				CancelUpdateEntities();
 				viewport = (tempItem.Viewport ?? GetViewport());
-				foreach (string clickedTrackerArg in clickedTrackerArgs)
+				foreach (string clickedTrackerArg in GetArgsByIndexDescending())
 				{
 					MoveCover(clickedTrackerArg, tempItem.Point, viewport);
 				}
@@ -337,7 +337,7 @@ namespace ValleLia.Commands.Facility
 				int index = selectPoint.Count - 1;
 				SelectedPoint selectedPoint = selectPoint[index];
 				Viewport viewport = selectedPoint.Viewport ?? GetViewport();
-				foreach (string clickedTrackerArg in clickedTrackerArgs)
+				foreach (string clickedTrackerArg in GetArgsByIndexDescending())
 				{
 					MoveCover(clickedTrackerArg, selectedPoint.Point, viewport);
 				}
@@ -986,6 +986,27 @@ namespace ValleLia.Commands.Facility
 						break;
 				}
 			}
+		}
+
+		private List<string> GetArgsByIndexDescending()
+		{
+			// Higher cover indices are handled first so removals do not shift the remaining ones.
+			List<string> list = new List<string>(clickedTrackerArgs);
+			list.Sort((a, b) =>
+			{
+				uint idA = 0u;
+				uint idB = 0u;
+				int indexA = 0;
+				int indexB = 0;
+				string commandA = null;
+				string commandB = null;
+				Point pointA = default;
+				Point pointB = default;
+				GetTrackerArg(a, ref idA, ref indexA, ref commandA, ref pointA);
+				GetTrackerArg(b, ref idB, ref indexB, ref commandB, ref pointB);
+				return indexB.CompareTo(indexA);
+			});
+			return list;
 		}
 
 		private void BackUpSingleLine(FacilityEntity facilityEntity)
