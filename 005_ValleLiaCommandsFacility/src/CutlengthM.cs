@@ -1610,7 +1610,7 @@ namespace ValleLia.Commands.Facility
 
                     if (!dialog!.MeasureAnchor) //片アンカーならば
                     {
-                        eiNode = node.get_Branch(0).GetMainNode();
+                        eiNode = node.get_Branch(0)?.GetMainNode() ?? node;
                         // The move equals the typed length minus the current length, taken along
                         // the segment's direction vector. From 1000 to 1200 that is 200 units.
                         // With one anchor the vector is negated and the parent side moves. With
@@ -1620,7 +1620,7 @@ namespace ValleLia.Commands.Facility
                     }
                     else //両アンカーのとき
                     {
-                        eiNode = node.Parent.GetMainNode();
+                        eiNode = node.Parent?.GetMainNode() ?? node;
                         moveVec = (node.Movement.Vector) * ((double)(this.dialog.Length - this.length));
                         node = node.get_Branch(0).GetMainNode();
                     }
@@ -1875,11 +1875,11 @@ namespace ValleLia.Commands.Facility
                     var b = enableB ? (byte)1 : (byte)0;
                     if (p != b)
                     {
-                        if (p == 0)
+                        if (p == 0 && node!.Parent != null)
                         {
                             var parent = entity.Database.FindEntity(node!.Parent.GetMainNode().ID);
                         }
-                        else if (b == 0)
+                        else if (b == 0 && node!.get_Branch(0) != null)
                         {
                             var branch = entity.Database.FindEntity(node!.get_Branch(0).GetMainNode().ID);
                         }
