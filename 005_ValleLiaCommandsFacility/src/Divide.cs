@@ -131,6 +131,14 @@ namespace ValleLia.Commands.Facility
         #endregion
 
 
+        #region 分割毎の線分割点数
+        /// <summary>
+        /// 分割毎の線分割点数
+        /// </summary>
+        private List<int> dividePointCounts = new List<int>();
+        #endregion
+
+
         #region マウス検索点
         /// <summary>
         /// マウス検索点
@@ -414,6 +422,7 @@ namespace ValleLia.Commands.Facility
                     }
 
                     dividePoints.Add(lastdividePoints);
+                    dividePointCounts.Add(lastdividePoints.Count);
                 }
 
                 // The picked points are cleared so the next pick starts a new split and the same
@@ -587,11 +596,13 @@ namespace ValleLia.Commands.Facility
                     {
                         Undo();
 
-                        if (dividePoints != null)
+                        if (dividePoints != null && dividePointCounts.Count > 0)
                         {
-                            // The loop empties every recorded divide point, not only the last one,
-                            // even though only one split is undone.
-                            for (int i = dividePoints.Count - 1; i >= 0; i--)
+                            // The loop removes only the divide points recorded by the last split,
+                            // since only one split is undone.
+                            int removeCount = dividePointCounts[dividePointCounts.Count - 1];
+                            dividePointCounts.RemoveAt(dividePointCounts.Count - 1);
+                            for (int i = dividePoints.Count - 1; i >= 0 && removeCount > 0; i--, removeCount--)
                             {
                                 dividePoints.RemoveAt(i);
                             }
