@@ -600,9 +600,13 @@ namespace ValleLia.Commands.Facility
 			{
 				entity.Delete();
 			}
-			foreach (MachineNumberLinked MNLEntity in machineNumberLinked)
+			// Links are converted only when every viewport is the target, so they are removed only then.
+			if (string.IsNullOrEmpty(viewStr))
 			{
-				MNLEntity.Delete();
+				foreach (MachineNumberLinked MNLEntity in machineNumberLinked)
+				{
+					MNLEntity.Delete();
+				}
 			}
 
 			// All creations and deletions are flushed as one batch, which lets OnBack undo the
