@@ -1220,8 +1220,8 @@ namespace ValleLia.Commands.Facility
                                             {
                                                 // A spiral subset gets the elbow folder that matches
                                                 // the diameter and curvature. Other subsets take
-                                                // curvature through work parameters, which assumes
-                                                // WorkDuctParameter already exists.
+                                                // curvature through work parameters, creating
+                                                // WorkDuctParameter when it is missing.
                                                 if (subSet.IsSpiraDuct())
                                                 {
                                                     // スパイラルダクトの場合は、内部作業パラメータでは提供しない
@@ -1235,6 +1235,10 @@ namespace ValleLia.Commands.Facility
                                                 else
                                                 {
                                                     // 通常は作業パラメータで情報を提供する
+                                                    if (node.WorkDuctParameter == null)
+                                                    {
+                                                        node.WorkDuctParameter = new SettingsProvider();
+                                                    }
                                                     node.WorkDuctParameter["Curvature"] = str2;
                                                 }
                                             }
