@@ -355,13 +355,13 @@ namespace ValleLia.Commands.Facility
                 {
                     // Ｌ型をＺ型に変更
                     Point basePoint = chainedItem.CenterPoint;
-                    points[indexPrev] = basePoint;
-                    Point nextPoint = points[indexNext];
-                    Point midPoint = (points[indexPrev] + nextPoint) * 0.5;
+                    points[indexNext] = basePoint;
+                    Point nextPoint = points[indexPrev];
+                    Point midPoint = (points[indexNext] + nextPoint) * 0.5;
                     points[index] = midPoint;
                     // 終点
-                    Point destPoint = points[indexNext];
-                    if (points[indexPrev].IsNear(destPoint) == false)
+                    Point destPoint = points[indexPrev];
+                    if (points[indexNext].IsNear(destPoint) == false)
                     {
                         //　配管の取出し方向
                         Point vector = (points[indexNext] - points[indexPrev]).UnitVector();
