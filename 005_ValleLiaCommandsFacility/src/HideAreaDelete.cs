@@ -186,8 +186,8 @@ namespace ValleLia.Commands.Facility
                 {
                     entities.Add(entity.Entity);
                     // This uses the item's own viewport, not viewid; a SingleLine with a null
-                    // Viewport would throw here.
-                    List<uint> list = ((SingleLine)entity.Entity).GetSingleLineIDs(entity.Viewport.ID);
+                    // Viewport falls back to ID 0.
+                    List<uint> list = ((SingleLine)entity.Entity).GetSingleLineIDs((entity.Viewport != null) ? entity.Viewport.ID : 0);
                     if (list != null)
                     {
                         foreach (uint num in list)
