@@ -737,9 +737,9 @@ namespace ValleLia.Commands.Facility
                         }
                     }
                 }
-                // An entity replaced from a single line is not null-checked here; a lookup that
-                // failed for both end runs reaches this call as null.
-                if (entity.CanHideAreas())
+                // An entity replaced from a single line is null when the lookup failed for both
+                // end runs, so nothing is marked for it.
+                if (entity != null && entity.CanHideAreas())
                 {
                     // When the run lacks either of the two ends or one of them is not connectable,
                     // every connectable end gets a mark, walking keys 1, 2, 3 and so on until a
