@@ -256,7 +256,7 @@ namespace ValleLia.Commands.Facility
             string Str;
             if (entity.IsExternal)
             {
-                object[] objArray = new object[0];
+                object[] objArray = new object[2] { (object) entity.ID, (object) "外部" };
                 Str = string.Format("{0} ({1})", objArray);
             }
             else
