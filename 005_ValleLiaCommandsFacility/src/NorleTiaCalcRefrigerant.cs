@@ -1093,6 +1093,7 @@ namespace ValleLia.Commands.Facility
             Stack<int> s = new Stack<int>();
 
             Boolean bsUnit = false;
+            EntityChainTree bsUnitTree = null;
             while (chainTree != null)
             {
                 if (this.IsRefrigerantPipe(chainTree.Entity))
@@ -1118,6 +1119,7 @@ namespace ValleLia.Commands.Facility
                     else
                     {
                         // A refrigerant header sets the same downstream flag as a BS unit.
+                        if (!bsUnit) bsUnitTree = chainTree;
                         bsUnit = true;
                     }
                 }
@@ -1141,6 +1143,7 @@ namespace ValleLia.Commands.Facility
 
                             return false;
                         }
+                        bsUnitTree = chainTree;
                         bsUnit = true;
                     }
                 }
@@ -1166,11 +1169,12 @@ namespace ValleLia.Commands.Facility
                             break;
                         }
 
-                        // The flag is cleared only when the walk climbs out of a BS/multi unit.
-                        // Sibling branches after that unit are then checked fresh.
+                        // The flag is cleared only when the walk climbs out of the BS/multi unit or
+                        // refrigerant header that set it. Sibling branches after that unit are then
+                        // checked fresh.
                         if (bsUnit)
                         {
-                            if (this.IsBsUnitSelector(chainTree.Entity) || this.IsBsUnitHeader(chainTree.Entity) || this.IsMultiRefrigerantControlUnit(chainTree.Entity)) bsUnit = false;
+                            if (chainTree == bsUnitTree) bsUnit = false;
                         }
 
                         chainTree = chainTree.Parent;
