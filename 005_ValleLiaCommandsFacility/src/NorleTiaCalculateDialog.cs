@@ -249,6 +249,8 @@ namespace ValleLia.Commands.Facility
 
 		protected override void OnLoad(System.EventArgs e)
 		{
+			base.OnLoad(e);
+
 			string buildingName = Parameters.GetString("Cmd.Facility.NorleTiaCalculateDialog.BuildingName","");
 			string calculationConditionName = Parameters.GetString("Cmd.Facility.NorleTiaCalculateDialog.CalcName", "");
 
