@@ -5427,9 +5427,11 @@ namespace ValleLia.Commands.Facility
 
                             if (fields.Length >= 1)
                             {
-                                // TryParse writes 0 on failure. A non-numeric first field would
-                                // therefore read as success if the line is not empty.
-                                int.TryParse(fields[0], out code);
+                                // TryParse writes 0 on failure, so the code is set back to -1 then.
+                                if (!int.TryParse(fields[0], out code))
+                                {
+                                    code = -1;
+                                }
                             }
                             if (fields.Length >= 2)
                             {
