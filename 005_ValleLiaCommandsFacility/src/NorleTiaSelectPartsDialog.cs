@@ -877,6 +877,7 @@ namespace ValleLia.Commands.Facility
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				UpdateButtonEnable();
 			}
 		}
 
@@ -896,6 +897,7 @@ namespace ValleLia.Commands.Facility
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				UpdateButtonEnable();
 			}
 		}
 		#endregion
