@@ -622,9 +622,12 @@ namespace ValleLia.Commands.Facility
 				// Mode 100 returns a single replacement part, so multiple selection is turned off.
 				dataGridView.MultiSelect = false; 
 			}
-			// Clearing partsID here means an ID given by Expand before the form is shown is
-			// dropped once the form loads.
-			partsID = null;
+			else
+			{
+				// Outside mode 100 the ID given by Expand is not used, so it is dropped once the
+				// form loads.
+				partsID = null;
+			}
 			initializing = false;
 		}
 		#endregion
