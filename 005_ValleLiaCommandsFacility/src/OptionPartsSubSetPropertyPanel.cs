@@ -946,7 +946,7 @@ namespace ValleLia.Commands.Facility
         {
           ValleLia.Databases.PartsFolder part = this.sheets.GetPartsFolder(ids[i]);
           string text = "FALSE";
-          if (part.GetPropertyValue("部材配置の非表示", text) == text)
+          if (part != null && part.GetPropertyValue("部材配置の非表示", text) == text)
           {
             id = ids[i];
             break;
