@@ -601,9 +601,29 @@ namespace ValleLia.Commands.Facility
 			{
 				for (int i = 0; i < treeItems.Count; i++)
 				{
-					this.checkedPipes.Remove(treeItems[i].FolderFullID);
+					if (!this.IsPipeChecked(this.treeView.Nodes, treeItems[i].FolderFullID))
+					{
+						this.checkedPipes.Remove(treeItems[i].FolderFullID);
+					}
 				}
 			}
+		}
+
+		private bool IsPipeChecked(TreeNodeCollection nodes, string folderFullID)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				List<SpotPartsTreeItem> treeItems = node.Tag as List<SpotPartsTreeItem>;
+				if (node.Checked && treeItems != null && treeItems.Exists(item => item.FolderFullID == folderFullID))
+				{
+					return true;
+				}
+				if (this.IsPipeChecked(node.Nodes, folderFullID))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private void treeView_BeforeExpand(object sender, TreeViewCancelEventArgs e)
