@@ -180,7 +180,10 @@ namespace ValleLia.Commands.Facility
 				return;
 			}
 			this.PackingUpdateRouteArea();
-			this.SetStockErrorMessage();
+			if (this.selectEntity.Count >= 2)
+			{
+				this.SetStockErrorMessage();
+			}
 		}
 
 		private void PackingUpdateRouteArea()
