@@ -162,7 +162,7 @@ namespace ValleLia.Commands.Facility
                                     // In plan mode the vertical alignment is forced to 2 for
                                     // rectangular ducts and 0 otherwise, ignoring the panel's
                                     // alignment setting.
-                                    alignment = item.Size.IsRectDuctType() ? 2 : 0;
+                                    alignment = item.Size != null && item.Size.IsRectDuctType() ? 2 : 0;
                                     if (facilityEntity.IsRoute())
                                     {
                                         upDownOffset = updnPanel.Pitch * updnPanel.UpDownFlag;
@@ -251,16 +251,19 @@ namespace ValleLia.Commands.Facility
                         {
                             // Unlike the item branch above, the full unit vector is used here, so
                             // a sloped reference segment affects the projected Z.
-                            G.Point vector = bItem.Vector.UnitVector();
-                            G.Point projectionPoint = bItem.Point + vector;
-                            G.Point line = G.Line.Project(bItem.Point, projectionPoint, basePoint);
+                            if (bItem != null)
+                            {
+                                G.Point vector = bItem.Vector.UnitVector();
+                                G.Point projectionPoint = bItem.Point + vector;
+                                G.Point line = G.Line.Project(bItem.Point, projectionPoint, basePoint);
 
-                            int alignment = 0;
-                            // bItem is dereferenced here without a null check; the earlier null
-                            // test only guards the vertical early return.
-                            alignment = bItem.Size.IsRectDuctType() ? 2 : 0;
-                            G.Point v = EF.Container.GetOffsetVectorV(G.Point.Empty, bItem.Vector, bItem, alignment);
-                            basePoint.Z = line.Z - v.Z;
+                                int alignment = 0;
+                                // The projection is taken only when the route has a reference
+                                // segment; otherwise basePoint.Z is kept as it is.
+                                alignment = bItem.Size != null && bItem.Size.IsRectDuctType() ? 2 : 0;
+                                G.Point v = EF.Container.GetOffsetVectorV(G.Point.Empty, bItem.Vector, bItem, alignment);
+                                basePoint.Z = line.Z - v.Z;
+                            }
                             upDown = updnPanel.Pitch * updnPanel.UpDownFlag;
                         }
                         else
