@@ -624,7 +624,7 @@ namespace ValleLia.Commands.Facility
                                 ChainedItem item = null;
                                 for (i = 0; i < 2; i++)
                                 {
-                                    item = fe.get_ChainedItem(i);
+                                    item = ent.get_ChainedItem(i);
                                     if ((item != null) && (item.ConnectEnd))
                                     {
                                         break;
