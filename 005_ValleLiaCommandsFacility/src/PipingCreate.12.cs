@@ -348,9 +348,9 @@ namespace ValleLia.Commands.Facility
 					if (0 < no && true == entity.ChainedItems.ContainsKey(no))
 					{
 						ChainedItem item = entity.get_ChainedItem(no);
-						// This also runs when the entity has no node. In that case item may be
-						// null, which is used just below.
-						if (null != item && true == item.ConnectEnd || null == node)
+						// This also runs when the entity has no node, as long as the port item
+						// exists.
+						if (null != item && (true == item.ConnectEnd || null == node))
 						{
 							//ローカル列を使わないようにしています。
 							//ダクトに場合はフレキも接続できる。
