@@ -54,7 +54,7 @@ namespace ValleLia.Commands.Facility
 
                 Size conSize;
                 conSize = null;
-                if (panel.IsSelectedConnectSize() == false)
+                if (panel != null && panel.IsSelectedConnectSize() == false)
                     conSize = this.GetSize(false);
 
                 // The larger of the panel size and the entity size is used, so the entity size
