@@ -497,6 +497,7 @@ namespace ValleLia.Commands.Facility
 
             if (!string.IsNullOrEmpty(shapePath))
             {
+                var subsetChanged = false;
                 if (startTypeChangeInfo.Enabled)
                 {
                     e_newSubset = false;
@@ -538,6 +539,7 @@ namespace ValleLia.Commands.Facility
                     shapeType = backup2;
                     ductJointData = backup3;
                     defflag = true;
+                    subsetChanged = true;
                 }
                 else if (!defflag)
                 {
@@ -599,7 +601,7 @@ namespace ValleLia.Commands.Facility
                 }
                 else
                 {
-                    defflag = false;
+                    defflag = subsetChanged;
                     string keyPath = shapePath;
                     PartsFolder pf = CachePartsSheets.GetPartsFolder(keyPath);
                     if (pf != null)
