@@ -555,12 +555,14 @@ namespace ValleLia.Commands.Facility
 						string str = "";
 						//勾配の取得
 						str = ValleLia.Application.Parameters.GetString( str2, str );
-						str = purpose.Option.GetString( "Slope", str );
+						if ( purpose.Option != null )
+							str = purpose.Option.GetString( "Slope", str );
 
 						bool f = false;
 						//反転の取得
 						f = ValleLia.Application.Parameters.GetBoolean( str2 + ".Rev", f );
-						f = purpose.Option.GetBoolean( "SlopeReverse", f );
+						if ( purpose.Option != null )
+							f = purpose.Option.GetBoolean( "SlopeReverse", f );
 
 						if ( string.IsNullOrEmpty( str ) == false ) {
 							if ( ValleLia.Application.PlanMode == false || materialMode >= 2 ) {
