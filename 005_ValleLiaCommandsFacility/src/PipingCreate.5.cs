@@ -890,6 +890,10 @@ public partial class PipingCreate : FacilityCommand
 							{
 								if (container != null && container.Nodes != null && container.Nodes.IsStandAlone())
 								{
+									changeShapeType = shapeType;
+									changeSubsetID = subsetID;
+									changeShapePath = shapePath;
+									startTypeChangeInfo.Enabled = enabled;
 									setEntityFlag = false;
 									return false;
 								}
@@ -900,6 +904,10 @@ public partial class PipingCreate : FacilityCommand
 								// is returned and no horizontal run is added.
 								if (startPoint.IsNear(endPoint))
 								{
+									changeShapeType = shapeType;
+									changeSubsetID = subsetID;
+									changeShapePath = shapePath;
+									startTypeChangeInfo.Enabled = enabled;
 									setEntityFlag = false;
 									return routeSet;
 								}
