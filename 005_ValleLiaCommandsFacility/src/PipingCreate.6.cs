@@ -446,9 +446,9 @@ namespace ValleLia.Commands.Facility
 
 									//床に角度を付けているなら当然こちらの方が。
 									Point resultPoint = lastBaseEntity.ChainedItems[lastconnectNo].Point;
-									// The port point is flattened to Z 0 before taking the
-									// direction from the crossing.
-									resultPoint.Z = 0;
+									// The port point is put at the crossing's height before
+									// taking the direction from the crossing.
+									resultPoint.Z = resultLine.S.Z;
 									Point vector = (resultPoint - resultLine.S).UnitVector();
 									if (vector.IsNear(lastBaseEntity.ChainedItems[lastconnectNo].Vector))
 									{
@@ -621,6 +621,10 @@ namespace ValleLia.Commands.Facility
 
 									foreach (ChainedItem chainedItem in lastBaseEntity.ChainedItems.Values)
 									{
+										if (chainedItem == null)
+										{
+											continue;
+										}
 										double distance = chainedItem.Point.DistanceXY(lastSePoint.SearchPoint);
 
 										if (connectChainedItem == null || distance < dist)
@@ -644,6 +648,10 @@ namespace ValleLia.Commands.Facility
 											// When the nearest port is not an end, any end port
 											// whose rectangle contains the pick is used, the last
 											// match winning.
+											if (chainedItem == null)
+											{
+												continue;
+											}
 											Rectangle rect = chainedItem.GetRectangle();
 
 											//包含。
