@@ -427,9 +427,9 @@ namespace ValleLia.Commands.Facility
 								{
 									pointTemp = points[i];
 									// Following points that were level with the segment start are
-									// set to an absolute Z of length times slope, with no existing
-									// Z added. The run stops at the first point that is not level.
-									pointTemp.Z = (points[Index - 1] - points[Index]).Length() * slope;
+									// raised by length times slope on top of their existing Z.
+									// The run stops at the first point that is not level.
+									pointTemp.Z = (points[Index - 1] - points[Index]).Length() * slope + pointTemp.Z;
 									if (Calc.IsNearZero(points[Index - 1].Z - points[i].Z))
 									{
 										points[i] = pointTemp;
@@ -505,9 +505,8 @@ namespace ValleLia.Commands.Facility
 					Point vector1 = vector.UnitVector();
 					// The horizontal direction is used so that the run length is measured in plan.
 					vector1.Z = 0;
-					// The return value is discarded, so vector1 keeps its length. It is only unit
-					// length when the segment was already horizontal.
-					vector1.UnitVector();
+					// The horizontal direction is brought back to unit length.
+					vector1 = vector1.UnitVector();
 					if (vector1.IsNear() == true)
 						return false;
 
