@@ -201,7 +201,7 @@ namespace ValleLia.Commands.Facility
                                                 if (fa.IsMachine())
                                                     this.pipeKind += 30;
                                             } else {
-                                                this.pipeKind = 8;
+                                                this.pipeKind = 10;
                                                 layerName = "電気可とう管";
                                             }
                                         } else
