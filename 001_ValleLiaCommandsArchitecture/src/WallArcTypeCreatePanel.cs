@@ -548,6 +548,7 @@ namespace ValleLia.Commands.Architecture
             }
             else
             {
+                wallMaterialNameCheckBox.Enabled = true;
                 string[] wts = new string[ count ];
 
                 for ( int i = 0; i < count; i++ )
