@@ -175,7 +175,7 @@ namespace ValleLia.Commands.Electric
             // row has no circuit ID.
             if (boardManagementSecondaryTable.Rows[cell.RowIndex].TryGetCircuitID(ref circuitID))
             {
-                int count = boardManagementInfo.get_CircuitItem(circuitID).MachineEntityList.Count;
+                int count = boardManagementInfo.get_CircuitItem(circuitID)?.MachineEntityList.Count ?? 0;
                 // A count of zero shows an empty cell rather than "0".
                 if (count > 0)
                 {
