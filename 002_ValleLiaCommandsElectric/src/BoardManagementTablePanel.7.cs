@@ -284,7 +284,9 @@ namespace ValleLia.Commands.Electric
 
 							if (table != null) {
 								// 電圧値にして比較する。
-								double newVoltage = double.Parse(text);
+								if (!double.TryParse(text, out double newVoltage)) {
+									return;
+								}
 								bool isAutoValue = false;
 								IList<double>? voltages = this.GetVoltagesByItem(settingInfo, cell.RowIndex, ref isAutoValue);
 
