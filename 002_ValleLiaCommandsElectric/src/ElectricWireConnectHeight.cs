@@ -271,7 +271,7 @@ namespace ValleLia.Commands.Electric
 
 					// A wire with fewer than two display points cannot give an end segment. It is
 					// dropped, and the next candidate takes its place.
-					if (ar0 != null && ar0.Count < 2)
+					if (ar0 == null || ar0.Count < 2)
 					{
 						ar0 = null;
 						electricWire0 = null;
@@ -293,7 +293,7 @@ namespace ValleLia.Commands.Electric
 					electricWire1 = (ElectricWire)selectEntity[i].Entity;
 					ar1 = electricWire1.GetDisplayPoints(vp);
 
-					if (ar1 != null && ar1.Count < 2)
+					if (ar1 == null || ar1.Count < 2)
 					{
 						electricWire1 = null;
 						continue;
