@@ -278,7 +278,7 @@ namespace ValleLia.Entities.Architecture
                     primitive.HatchPitch = value;
                     // After the pitch changes, the style is re-picked so that the style ID stays
                     // consistent with the new pitch.
-                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

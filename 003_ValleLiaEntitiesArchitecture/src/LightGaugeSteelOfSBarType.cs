@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Architecture
                     primitive.HatchPitch = value;
                     // After the pitch changes, the style id is remapped to the nearest one for the
                     // new pitch. This reads HatchPitch, which is now the value just stored.
-                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

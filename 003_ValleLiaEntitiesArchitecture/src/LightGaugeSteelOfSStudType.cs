@@ -332,7 +332,7 @@ namespace ValleLia.Entities.Architecture
 
                 // The style is chosen again to match the new pitch, so style and pitch stay
                 // consistent.
-                this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
             }
         }
 

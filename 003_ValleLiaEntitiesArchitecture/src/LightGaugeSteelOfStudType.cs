@@ -250,7 +250,7 @@ namespace ValleLia.Entities.Architecture
                     {
                         this.Backup();
                         this.primitive.HatchPitch = value;
-                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     }
                 }
             }

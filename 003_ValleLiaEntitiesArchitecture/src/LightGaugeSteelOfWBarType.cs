@@ -131,7 +131,7 @@ namespace ValleLia.Entities.Architecture {
 					primitive.HatchPitch = value;
 					// After the pitch changes, the style is reselected to the nearest ID that
 					// matches the new pitch.
-					primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 				}
 			}
 		}
