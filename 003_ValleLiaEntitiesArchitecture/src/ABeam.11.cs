@@ -304,7 +304,7 @@ namespace ValleLia.Entities.Architecture
 							// strips shifted by OffsetOfBreadth1. Example: Breadth1 400,
 							// BreadthOfBeam 300, offset 20 gives widths 70 and 30, and a strip is
 							// built only when its width is positive.
-							_haunchBreath1 = Breadth1 - BreadthOfBeam;
+							_haunchBreath1 = (Breadth1 - BreadthOfBeam) / 2;
 
 							if ((OffsetOfBreadth1 + _haunchBreath1) > 0.000)
 							{
@@ -525,7 +525,7 @@ namespace ValleLia.Entities.Architecture
 					{
 						if ((HaunchStraightLength2 > 0) || (LevelHaunchLength2 > 0))
 						{
-							_haunchBreath2 = Breadth2 - BreadthOfBeam;
+							_haunchBreath2 = (Breadth2 - BreadthOfBeam) / 2;
 
 							if ((OffsetOfBreadth2 + _haunchBreath2) > 0.000)
 							{
@@ -561,7 +561,7 @@ namespace ValleLia.Entities.Architecture
 								}
 							}
 
-							_haunchBreath2 = Breadth2 - BreadthOfBeam;
+							_haunchBreath2 = (Breadth2 - BreadthOfBeam) / 2;
 
 							if (_haunchBreath2 - OffsetOfBreadth2 > 0.000)
 							{
@@ -631,7 +631,7 @@ namespace ValleLia.Entities.Architecture
 					{
 						if ((HaunchStraightLength1 > 0) || (LevelHaunchLength1 > 0))
 						{
-							var _levelBreath1 = Breadth1 - BreadthOfBeam;
+							var _levelBreath1 = (Breadth1 - BreadthOfBeam) / 2;
 
 							if ((OffsetOfBreadth1 + _levelBreath1) > 0.000)
 							{
@@ -678,7 +678,7 @@ namespace ValleLia.Entities.Architecture
 					{
 						if ((HaunchStraightLength2 > 0) || (LevelHaunchLength2 > 0))
 						{
-							var _levelBreath2 = Breadth2 - BreadthOfBeam;
+							var _levelBreath2 = (Breadth2 - BreadthOfBeam) / 2;
 
 							if ((OffsetOfBreadth2 + _levelBreath2) > 0.000)
 							{
@@ -686,7 +686,7 @@ namespace ValleLia.Entities.Architecture
 								prims.Add(topHaunch1);
 							}
 
-							_levelBreath2 = Breadth2 - BreadthOfBeam;
+							_levelBreath2 = (Breadth2 - BreadthOfBeam) / 2;
 
 							if (_levelBreath2 - OffsetOfBreadth2 > 0.000)
 							{
