@@ -654,7 +654,7 @@ namespace ValleLia.Entities.Architecture
 			}
 
 			// 先端ハンチ処理
-			if (isTopHaunch == true)
+			if (isTopHaunch == true && !isTopCut && (bottomLineOfTopHaunch.Length() > 0))
 			{
 				if (isShowBrokenFlag)
 				{
