@@ -2579,8 +2579,7 @@ namespace ValleLia.Entities.Architecture
         /// <returns>成功した場合は true</returns>
         public override bool NotifyDeletedLinkage(string linkageName, DbEntity senderEntity, string parameter1, string parameter2)
         {
-            // This calls the base NotifyLinkage, not NotifyDeletedLinkage.
-            if (base.NotifyLinkage(linkageName, senderEntity, parameter1, parameter2) == true)
+            if (base.NotifyDeletedLinkage(linkageName, senderEntity, parameter1, parameter2) == true)
             {
                 return true;
             }
