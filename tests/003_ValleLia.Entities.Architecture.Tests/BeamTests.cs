@@ -71,5 +71,22 @@ namespace ValleLia.Entities.Architecture.Tests
             Assert.True(cover.Maximum().IsNear(new Point(3000, 175, 3000)));
             Assert.True(cover.Minimum().IsNear(new Point(-3000, -175, 2375)));
         }
+
+        [Fact]
+        public void SlopedBeamDraggedFlatKeepsRoomForBothFlanges()
+        {
+            ABeam beam = Beam();
+            beam.WebThickness = 9;
+            beam.FlangeThickness = 16;
+            beam.OffsetOfBack = -8000;
+
+            ModifyOnAxisArg arg = new ModifyOnAxisArg();
+            arg.Name = "CenterPointOfLower";
+            arg.Value = -590;
+            beam.ModifyOnAxis(arg);
+
+            // Two flanges of 16 measured across a slope whose sine is 0.6, plus the 0.01 margin.
+            Assert.Equal(53.343, beam.BackOfBeam, 3);
+        }
     }
 }

@@ -84,5 +84,26 @@ namespace ValleLia.Entities.Architecture.Tests
             Assert.True(ceiling.BasePoint.IsNear(new Point(1000, 500, 2500)));
             Assert.True(ceiling.GetPolyfaceSolid().GetPoints()[0].IsNear(new Point(0, 0, 2500)));
         }
+
+        [Fact]
+        public void SlabThicknessResizedAboutTheMiddleGrowsBothWays()
+        {
+            Architecture.Floor floor = (Architecture.Floor)TestDatabase.Create().CreateEntity(typeof(Architecture.Floor));
+            floor.Normal = Point.ZVector;
+            floor.Vector = Point.XVector;
+            floor.Width = 2000;
+            floor.Height = 1000;
+            floor.ThicknessOfSlab = 200;
+            floor.BasePoint = new Point(0, 0, 3000);
+
+            ModifyOnAxisArg arg = new ModifyOnAxisArg();
+            arg.Name = "CenterPointOfUpper";
+            arg.Value = 50;
+            arg.basePointIsCenter = true;
+            floor.ModifyOnAxis(arg);
+
+            Assert.Equal(300, floor.ThicknessOfSlab, 3);
+            Assert.True(floor.BasePoint.IsNear(new Point(0, 0, 3050)));
+        }
     }
 }
