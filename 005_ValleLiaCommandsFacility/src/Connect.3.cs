@@ -288,6 +288,7 @@ namespace ValleLia.Commands.Facility
                                 return true;
                             }
 
+                            this.CancelUpdateEntities();
                             return false;
                         }
 
@@ -425,6 +426,7 @@ namespace ValleLia.Commands.Facility
                         return true;
                     }
 
+                    this.CancelUpdateEntities();
                     if (headHeightError)
                     {
                         Message.Stock.Error("現在のヘッド高さでは結合できません");
