@@ -91,6 +91,7 @@ namespace ValleLia.Commands.Facility
 			// join without a message.
 			if (sections == null || sections.Count != 2)
 			{
+				CancelUpdateEntities();
 				GC.KeepAlive(this);
 				return false;
 			}
