@@ -2130,7 +2130,10 @@ namespace ValleLia.Commands.Facility
                             var s = lines[0].Split(':');
                             if (s.Length >= 1)
                             {
-                                Int32.TryParse(s[0], out code);
+                                if (!Int32.TryParse(s[0], out code))
+                                {
+                                    code = -1;
+                                }
                             }
                             if (s.Length >= 2)
                             {
