@@ -239,6 +239,8 @@ namespace ValleLia.Commands.Facility
 
 		protected override void OnLoad(System.EventArgs e)
 		{
+			base.OnLoad(e);
+
 			// ProgramW6432 gives the 64-bit Program Files folder even in a 32-bit process; if it
 			// is unset, the process's own Program Files folder is used instead.
 			string programFilesFolderPath = Environment.GetEnvironmentVariable("ProgramW6432");
