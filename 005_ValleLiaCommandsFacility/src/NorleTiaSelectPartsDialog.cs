@@ -466,6 +466,8 @@ namespace ValleLia.Commands.Facility
 
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
+
 			// The reconnect choice is kept in Parameters under this key and defaults to true when
 			// nothing is stored.
 			const string Section = "Cmd.Facility.NorleTiaSelectParts.ReconnectRoute";
