@@ -104,6 +104,8 @@ namespace ValleLia.Commands.Facility
         /// <param name="e"></param>
         protected override void OnLoad( System.EventArgs e )
         {
+            base.OnLoad( e );
+
             // Selects the first point on load so the labels and grid are filled; with no points
             // everything stays empty.
             if( soundReceivingPointValueBox.SelectedIndex < 0 && soundReceivingPointValueBox.Items.Count >= 1)
