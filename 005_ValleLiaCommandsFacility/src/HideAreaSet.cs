@@ -333,7 +333,7 @@ namespace ValleLia.Commands.Facility
                 {
                     // A null list means the single line has nothing in this viewport, so it adds
                     // nothing.
-                    List<uint> singleLineIDs = ((SingleLine)item.Entity).GetSingleLineIDs(item.Viewport.ID);
+                    List<uint> singleLineIDs = ((SingleLine)item.Entity).GetSingleLineIDs((item.Viewport != null) ? item.Viewport.ID : 0);
                     if (singleLineIDs == null)
                     {
                         continue;
