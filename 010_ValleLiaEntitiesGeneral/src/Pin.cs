@@ -656,7 +656,7 @@ namespace ValleLia.Entities.General
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool NotifyDeletedLinkage(string linkageName, DbEntity senderEntity, string parameter1, string parameter2)
         {
-            if (base.NotifyLinkage(linkageName, senderEntity, parameter1, parameter2))
+            if (base.NotifyDeletedLinkage(linkageName, senderEntity, parameter1, parameter2))
             {
                 return true;
             }
