@@ -247,7 +247,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 				Backup();
 
 				primitive.HatchPitch = value;
-				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				GC.KeepAlive(this);
 			}
 		}

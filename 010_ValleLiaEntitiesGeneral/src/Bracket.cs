@@ -283,7 +283,7 @@ namespace ValleLia.Entities.General
 					this.Backup();
 					this.hatchPitch = value;
 
-					this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.hatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 				}
 			}
 		}

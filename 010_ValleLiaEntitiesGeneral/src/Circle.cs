@@ -240,7 +240,7 @@ namespace ValleLia.Entities.General
 					{
 						this.Backup();
 						this.primitive.HatchPitch = value;
-						this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+						this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 					}
 				}
 			}

@@ -307,7 +307,7 @@ namespace ValleLia.Entities.General
 						Backup();
 						primitive.HatchPitch = value;
 
-						primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+						primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 						GC.KeepAlive(this);
 					}
 				}

@@ -183,7 +183,7 @@ namespace ValleLia.Entities.General
                 Backup();
                 primitive.HatchPitch = value;
 
-                primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
             }
         }
         public override short HatchWidth

@@ -254,7 +254,7 @@ namespace ValleLia.Entities.General
                     // The style is snapped to the one nearest this pitch, so setting the pitch can
                     // change HatchStyle.
                     this.primitive.HatchStyle =
-                        ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                        ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

@@ -213,7 +213,7 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     this.primitive.HatchPitch = value;
-                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                 }
             }
         }

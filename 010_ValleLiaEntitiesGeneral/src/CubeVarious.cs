@@ -221,7 +221,7 @@ namespace ValleLia.Entities.General
                         primitive.HatchPitch = value;
                         // The style is re-matched to the new pitch, so HatchStyle can change as a
                         // side effect of setting HatchPitch.
-                        primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     }
                 }
             }

@@ -297,7 +297,7 @@ public class CylinderBarrel : CommonEntity,
                     this.primitive.HatchPitch = value;
 
                     // HatchStyle更新
-                    this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     
                     GC.KeepAlive(this);    
                 }

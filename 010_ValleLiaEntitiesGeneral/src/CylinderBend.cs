@@ -218,7 +218,7 @@ public class CylinderBend : CommonEntity
             primitive.HatchPitch = value;
             // The style is re-snapped to the ID nearest the new pitch; HatchPitch is read back
             // through the getter here, after the assignment.
-            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 
             GC.KeepAlive(this);
         }

@@ -219,7 +219,7 @@ namespace ValleLia.Entities.General
 				{
 					Backup();
 					primitive.HatchPitch = value;
-					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				}
 			}
 		}

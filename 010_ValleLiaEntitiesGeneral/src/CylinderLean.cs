@@ -252,7 +252,7 @@ public class CylinderLean : CommonEntity, IMove, IRotate, IScale, IReverse, IMea
 			this.primitive.HatchPitch = value;
 			// The style ID follows the new pitch, so the reported style type stays the same.
 			this.primitive.HatchStyle = 
-				Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
 			GC.KeepAlive(this);
 			return;

@@ -230,7 +230,7 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     this.primitive.HatchPitch = value;
-                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

@@ -191,7 +191,7 @@ namespace ValleLia.Entities.General
 					this.primitive.HatchPitch = value;
 					// After a pitch change, the style is re-matched to the nearest ID for the new
 					// pitch.
-					this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 				}
 				GC.KeepAlive(this);
 			}

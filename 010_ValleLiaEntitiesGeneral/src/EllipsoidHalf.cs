@@ -247,7 +247,7 @@ namespace ValleLia.Entities.General
 					{
                         base.Backup();
                         this.primitive.HatchPitch = value;
-                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        this.primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 						GC.KeepAlive(this);
                     }
                 }

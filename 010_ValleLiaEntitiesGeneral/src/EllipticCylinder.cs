@@ -189,7 +189,7 @@ namespace ValleLia.Entities.General
   		      Backup();
   				primitive.HatchPitch = value;
   				// The style ID is matched again so that style and pitch stay a consistent pair.
-  				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+  				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 	          GC.KeepAlive(this);
            }
         }

@@ -221,7 +221,7 @@ namespace ValleLia.Entities.General
 				{
 					base.Backup();
 					this.primitive.HatchPitch = value;
-					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 				}
 			}
 		}

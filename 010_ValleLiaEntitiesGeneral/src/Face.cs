@@ -266,7 +266,7 @@ namespace ValleLia.Entities.General
 					this.primitive.HatchPitch = value;
 
 					// 指定されたハッチ線間隔から最も近いハッチ線間隔となるハッチパターンに変更する
-					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
 					GC.KeepAlive(this);
 				}

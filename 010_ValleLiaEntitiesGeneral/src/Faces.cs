@@ -142,7 +142,7 @@ namespace ValleLia.Entities.General
           primitive.HatchPitch = value;
           // Both arguments read through the getters, so HatchStyle is the current style and
           // HatchPitch is the value just stored.
-          primitive.HatchStyle =  Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+          primitive.HatchStyle =  Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
         }
 			}
     }

@@ -256,7 +256,7 @@ namespace ValleLia.Entities.General
 					primitive.HatchPitch = value;
 
 					// 近似値取得後、ハッチング属性を更新
-					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				}
 			}
 		}

@@ -279,7 +279,7 @@ public class Luminaire : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
                 // The pitch must be stored before the next line, because the HatchPitch getter
                 // there has to return the new value when the nearest ID is chosen.
                 primitive.HatchPitch = value;
-                primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
             }
         }
         get

@@ -212,7 +212,7 @@ namespace ValleLia.Entities.General
 				//ハッチングパターンの間隔を保存
 				this.primitive.HatchPitch = value;
 				//ハッチングスタイルを保存
-				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 			}
 		}
 

@@ -353,7 +353,7 @@ namespace ValleLia.Entities.General
 				if (hatchPitch != value && !(value < 0.1)) {
 					Backup();
 					hatchPitch = value;
-					hatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+					hatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}

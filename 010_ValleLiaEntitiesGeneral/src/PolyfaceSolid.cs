@@ -247,7 +247,7 @@ namespace ValleLia.Entities.General
                 this.primitive.HatchPitch = value;
                 // Style and pitch are linked, so a new pitch re-selects the nearest style ID for
                 // the current type.
-                this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                 System.GC.KeepAlive(this);
             }
         }

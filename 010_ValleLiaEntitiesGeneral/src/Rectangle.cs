@@ -301,7 +301,7 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			{
 				Backup();
 				primitive.HatchPitch = value;
-				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				GC.KeepAlive(this);
 			}
 		}

@@ -330,7 +330,7 @@ namespace ValleLia.Entities.General
 				this.primitive.HatchPitch = value;
 
 				// Changing the pitch can move the entity to the style ID nearest that pitch.
-				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+				this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 
 				GC.KeepAlive(this);
 			}

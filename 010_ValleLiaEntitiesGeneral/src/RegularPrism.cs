@@ -152,7 +152,7 @@ namespace ValleLia.Entities.General
                     return;
                 this.Backup();
                 this.primitive.HatchPitch = value;
-                this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
             }
         }
         public override short HatchWidth

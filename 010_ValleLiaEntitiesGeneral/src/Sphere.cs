@@ -217,7 +217,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
             primitive.HatchPitch = value;
             // After storing the new pitch, the style ID is re-resolved so that style and pitch
             // stay consistent; this depends on the pitch being written first.
-            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+            primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
         }
     }
 

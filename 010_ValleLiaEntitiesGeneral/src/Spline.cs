@@ -142,7 +142,7 @@ namespace ValleLia.Entities.General {
 				&& value >= 0.1f) {
 					this.Backup();
 					this.primitive.HatchPitch = value;
-					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}

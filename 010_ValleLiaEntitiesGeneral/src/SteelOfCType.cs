@@ -284,7 +284,7 @@ namespace ValleLia.Entities.General
 					primitive.HatchPitch=value;
 					// After a pitch change, the style is snapped to the nearest ID for the new
 					// pitch. Style and pitch are kept consistent.
-					primitive.HatchStyle=Application.HatchStyles.GetNearID(HatchStyle,HatchPitch);
+					primitive.HatchStyle=Application.HatchStyles.GetNearID(HatchStyleType,HatchPitch);
 
 					GC.KeepAlive(this); 
 				}

@@ -214,7 +214,7 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     primitive.HatchPitch = value;
-                    primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    primitive.HatchStyle = Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                 }
             }
         }

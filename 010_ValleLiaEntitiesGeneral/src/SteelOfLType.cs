@@ -229,7 +229,7 @@ namespace ValleLia.Entities.General
 				if (primitive.HatchPitch == value || value < 0.1f) return;
 				Backup();
 				primitive.HatchPitch = value;
-				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				primitive.HatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 			}
 		}
 		/// <summary>

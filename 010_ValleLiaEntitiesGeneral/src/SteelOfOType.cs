@@ -204,7 +204,7 @@ namespace ValleLia.Entities.General {
                 if (((float)this.primitive.HatchPitch != (float)value) && (value >= 0.1f)) {
                     base.Backup();
                     this.primitive.HatchPitch = value;
-                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                 }
             }
         }

@@ -275,7 +275,7 @@ namespace ValleLia.Entities.General
 					this.primitive.HatchPitch = value;
 					// This runs after the pitch is stored, so this.HatchPitch returns the new
 					// value and the style is re-picked to match it.
-					this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch );
+					this.primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch );
 					GC.KeepAlive(this);
 				}
 			}

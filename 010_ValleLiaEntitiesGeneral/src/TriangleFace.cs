@@ -230,7 +230,7 @@ namespace ValleLia.Entities.General
                         // The pitch is stored first, so the HatchPitch getter used here returns
                         // the new value. The style ID is then moved to the ID closest to the
                         // current style at that pitch.
-                        primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        primitive.HatchStyle = ValleLia.Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     }
                 }
             }

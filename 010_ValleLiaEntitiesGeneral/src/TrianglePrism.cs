@@ -204,7 +204,7 @@ namespace ValleLia.Entities.General
                     primitive.HatchPitch= value;
                     // The style ID is re-picked to match the same style type at the new pitch, so
                     // the style may change along with the pitch.
-                    primitive.HatchStyle= Application.HatchStyles.GetNearID(this.HatchStyle, this.HatchPitch);
+                    primitive.HatchStyle= Application.HatchStyles.GetNearID(this.HatchStyleType, this.HatchPitch);
                     GC.KeepAlive(this);
                 }
             }

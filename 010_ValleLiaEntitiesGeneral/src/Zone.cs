@@ -336,7 +336,7 @@ namespace ValleLia.Entities.General
                     Backup();
                     this.primitive.HatchPitch = value;
                     this.primitive.HatchStyle =
-                        Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+                        Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
