@@ -310,8 +310,8 @@ namespace ValleLia
 
     /// <summary>
     /// Returns Point.Empty for null. Returns the base point for a symbol that is not a wire symbol,
-    /// or for one with no machine wire data. Otherwise returns the base point lowered by
-    /// UpperLength in Z; for example, Z 3000 with UpperLength 200 gives 2800.
+    /// or for one with no machine wire data. Otherwise returns the base point raised by
+    /// UpperLength in Z; for example, Z 3000 with UpperLength 200 gives 3200.
     /// </summary>
     Point GetElectricWireSymbolUpperPoint(FacilityEntity electricWireSymbol)
     {
@@ -332,7 +332,7 @@ namespace ValleLia
       if (null != machineSymbol && null != machineSymbol.ElectricWireSymbolData)
       {
         var wirePoint = machineSymbol.BasePoint;
-        var newWirePoint = new Point(wirePoint.X, wirePoint.Y, wirePoint.Z - machineSymbol.ElectricWireSymbolData.UpperLength);
+        var newWirePoint = new Point(wirePoint.X, wirePoint.Y, wirePoint.Z + machineSymbol.ElectricWireSymbolData.UpperLength);
         GC.KeepAlive(this);
         return newWirePoint;
       }
@@ -366,9 +366,8 @@ namespace ValleLia
       if (null != machineSymbol && null != machineSymbol.ElectricWireSymbolData)
       {
         var wirePoint = machineSymbol.BasePoint;
-        // The lower point adds LowerLength to Z, which is the opposite sign to the upper point; Z
-        // 3000 with LowerLength 200 gives 3200.
-        var newWirePoint = new Point(wirePoint.X, wirePoint.Y, machineSymbol.ElectricWireSymbolData.LowerLength + wirePoint.Z);
+        // The lower point is LowerLength below Z; Z 3000 with LowerLength 200 gives 2800.
+        var newWirePoint = new Point(wirePoint.X, wirePoint.Y, wirePoint.Z - machineSymbol.ElectricWireSymbolData.LowerLength);
         GC.KeepAlive(this);
         return newWirePoint;
       }
