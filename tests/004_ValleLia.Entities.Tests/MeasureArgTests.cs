@@ -48,5 +48,16 @@ namespace ValleLia.Entities.Tests
 
             Assert.Equal(radius, circle.Radius, 6);
         }
+
+        // A rectangle 10 wide measured from its center to its edge and set to 0 shrinks to the 0.01 floor.
+        [Fact]
+        public void RectangleMeasuredFromItsCenterToZeroKeepsTheLowerLimit()
+        {
+            var arg = new MeasureArg { Vector = new Point(1, 0, 0), AfterRate = 0, MoveLength = 0 };
+            var rectangle = new Rectangle { Center = new Point(0, 0, 0), Normal = new Point(0, 0, 1), Vector = new Point(1, 0, 0), Width = 10, Height = 4 };
+
+            Assert.True(arg.MeasureMoveRectangle(ref rectangle, new Point(0, 0, 0), new Point(5, 0, 0)));
+            Assert.Equal(0.01, rectangle.Width, 6);
+        }
     }
 }
