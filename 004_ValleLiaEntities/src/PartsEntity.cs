@@ -348,8 +348,8 @@ public abstract class PartsEntity : Entity
 				Backup();
 				hatchPitch = value;
 				// After the pitch changes, the style is re-picked as the nearest ID for the
-				// current style and the new pitch.
-				hatchStyle = Application.HatchStyles.GetNearID(HatchStyle, HatchPitch);
+				// current style's type and the new pitch.
+				hatchStyle = Application.HatchStyles.GetNearID(HatchStyleType, HatchPitch);
 				GC.KeepAlive(this);
 			}
 		}
