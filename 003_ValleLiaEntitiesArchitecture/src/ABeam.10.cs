@@ -195,8 +195,8 @@ namespace ValleLia.Entities.Architecture
                 bool hasLeftHaunch = ContainsHaunch(true, line, ref leftHaunchLine);       //左側にハンチがあるか
                 bool hasRightHaunch = ContainsHaunch(false, line, ref rightHaunchLine);     //右側にハンチがあるか
 
-                // Cut lines replace the ends only when the clip left both ends unchanged. A
-                // clipped end keeps the viewport boundary.
+                // Cut lines replace the ends only when the clip changed an end, so a clipped
+                // segment that ends inside a cut still takes the whole cut wedge.
                 if (!clipLineResult.IsNotChangeSE())
                 {
                     if (hasLeftCut)
