@@ -466,6 +466,8 @@ namespace ValleLia.Commands.Facility
 
 		protected override void OnLoad(EventArgs e)
 		{
+			base.OnLoad(e);
+
 			// The reconnect choice is kept in Parameters under this key and defaults to true when
 			// nothing is stored.
 			const string Section = "Cmd.Facility.NorleTiaSelectParts.ReconnectRoute";
@@ -877,6 +879,7 @@ namespace ValleLia.Commands.Facility
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				UpdateButtonEnable();
 			}
 		}
 
@@ -896,6 +899,7 @@ namespace ValleLia.Commands.Facility
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				UpdateButtonEnable();
 			}
 		}
 		#endregion
