@@ -27,8 +27,9 @@ namespace ValleLia.Commands.Electric
 			}
 			//弧が接しているかを見る
 			bool isOutsideContact = false;
-			// Arcs count as touching when their centres coincide with equal radii (same circle) or when the centre
-			// distance equals the sum of the radii. Example: radii 3 and 4 with centres 7 apart.
+			// Arcs count as touching when their centres coincide with equal radii (same circle) or
+			// when the centre distance equals the sum of the radii. Example: radii 3 and 4 with
+			// centres 7 apart.
 			// When this holds, all four endpoint pairs below are entered even if the endpoints are
 			// far apart.
 			double distanceSub = arc1.Center.DistanceXY(arc2.Center);
