@@ -1067,7 +1067,9 @@ namespace ValleLia.Commands.Facility {
             }
             else {
                 // 上がクリックされていたら上下ボタンともにオフにする.
-                this.updnPanel.UpDownFlag = 0;
+                if (this.updnPanel != null) {
+                    this.updnPanel.UpDownFlag = 0;
+                }
                 this.UpDownFlag = 0;
             }
 
@@ -1089,7 +1091,9 @@ namespace ValleLia.Commands.Facility {
             }
             else {
                 // ボタンがクリックされていたら上下ボタンともにオフにする.
-                this.updnPanel.UpDownFlag = 0;
+                if (this.updnPanel != null) {
+                    this.updnPanel.UpDownFlag = 0;
+                }
                 this.UpDownFlag = 0;
             }
 
