@@ -781,9 +781,10 @@ namespace ValleLia.Commands.Facility
 
 		public void ResizeHeightToLarge()
 		{
-			// The extra 3 pixels leave a margin below the tab control. This does not re-enable the
+			// The extra 3 pixels leave a margin below the tab control. This also re-enables the
 			// tab control disabled by ResizeHeightToSmall.
 			this.Height = this.tabControl.Bottom + 3;
+			this.tabControl.Enabled = true;
 			GC.KeepAlive(this);
 		}
 
