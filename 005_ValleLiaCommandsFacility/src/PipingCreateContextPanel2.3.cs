@@ -121,9 +121,9 @@ namespace ValleLia.Commands.Facility
             this.vflatButton3.Enabled = true;
             // The path is expected as "shape|used". The part before the bar is the wanted shape,
             // and the part after it lists shapes already taken, which are disabled. With no bar,
-            // the whole path counts as the shape and str2 repeats it.
+            // the whole path counts as the shape and str2 stays empty.
             string str = path;
-            string str2 = path;
+            string str2 = "";
             char[] separator = new char[] { '|' };
             string[] values = path.Split(separator);
             if (values != null)
