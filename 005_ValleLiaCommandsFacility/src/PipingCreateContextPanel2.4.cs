@@ -749,8 +749,7 @@ namespace ValleLia.Commands.Facility
                 Point p = new Point(x, p3.Y);
 
                 // The width label, width box, height label and height box are stacked flush with
-                // no gaps between them. The alignment panel is not repositioned in this branch, so
-                // it keeps whatever location it had before.
+                // no gaps between them. The alignment panel goes below the height box.
                 cardboardBoxWidthLabel.Location = p;
                 cardboardBoxWidthLabel.Visible = true;
 
@@ -786,6 +785,13 @@ namespace ValleLia.Commands.Facility
 
                 cardboardBoxHeightTextBox.Location = default_alignment_location_h;
                 cardboardBoxHeightTextBox.Visible = true;
+
+                Point p6q = cardboardBoxHeightTextBox.Location;
+                Size s6q = cardboardBoxHeightTextBox.Size;
+                x = s6q.Height + p6q.Y + dy;
+                alignmentPanel.Location = new Point(s5q4.Width + p5q4.X + dx, x);
+                if (isleft)
+                    leftAlignmentRadioButton.Location = default_alignment_location;
             } else {
                 // This is the fallback for types with no parameter field. Alignment goes at the
                 // top of the column, the same as Height.
