@@ -1434,6 +1434,8 @@ namespace ValleLia.Commands.Facility
                                     (attribute1.EPoint.Distance(selectEntityToPointList[index2].EPoint) > this.ToleranceLength)) {
                                     continue;
                                 }
+                            } else {
+                                continue;
                             }
                             if ( true == attribute1.IsNearPointS && crossLine.IsOnLineExclusionEdge(attribute1.SPoint) 
                                 || true == attribute1.IsNearPointE && crossLine.IsOnLineExclusionEdge(attribute1.EPoint)) {
