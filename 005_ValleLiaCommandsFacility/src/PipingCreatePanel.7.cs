@@ -736,8 +736,9 @@ namespace ValleLia.Commands.Facility
                         // Width and height are matched in either order. A swapped match sets
                         // IsHSelectBusduct, so GetBusductSize returns the pair in the order the
                         // panel holds.
-                        if ((b.BusductSizeInfo.Width == this.Size1 && b.BusductSizeInfo.Height == this.Size2) ||
-                            (b.BusductSizeInfo.Width == this.Size2 && b.BusductSizeInfo.Height == this.Size1))
+                        if (b.BusductSizeInfo != null &&
+                            ((b.BusductSizeInfo.Width == this.Size1 && b.BusductSizeInfo.Height == this.Size2) ||
+                            (b.BusductSizeInfo.Width == this.Size2 && b.BusductSizeInfo.Height == this.Size1)))
                         {
                             // Event suppression keeps this programmatic selection from running the
                             // busduct change handler.
