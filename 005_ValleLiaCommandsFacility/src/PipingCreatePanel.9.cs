@@ -534,9 +534,9 @@ namespace ValleLia.Commands.Facility
 				Color foreColor = e.ForeColor;
 				ControlPaint.DrawTextItem(e.Graphics, text, e.Font, bounds2, foreColor);
 			}
-			// Y is set to the half height itself, not offset from e.Bounds.Y. With bounds of
+			// Y is offset from e.Bounds.Y by the half height. With bounds of
 			// height 40 at Y=0, the second line goes at Y=20.
-			bounds2.Y = bounds2.Height;
+			bounds2.Y = e.Bounds.Y + bounds2.Height;
 			if (!string.IsNullOrEmpty(text2))
 			{
 				Color foreColor2 = e.ForeColor;
