@@ -1011,13 +1011,13 @@ namespace ValleLia.Commands.Facility
         }
 
         /// <summary>
-        /// Compares the controls' pixel Height, not the route height, before copying the height
+        /// Compares the route height text before copying the height
         /// text.
         /// </summary>
         public void ResetToHeightComboBox(ValleLia.Forms.Controls.HeightComboBox comboBox)
         {
-            int height = this.heightComboBox.Height;
-            if (comboBox.Height != height)
+            string routeHeightText = this.heightComboBox.RouteHeightText;
+            if (comboBox.RouteHeightText != routeHeightText)
             {
                 comboBox.RouteHeightText = this.heightComboBox.RouteHeightText;
             }
