@@ -489,8 +489,8 @@ namespace ValleLia.Commands.Facility
             // The old order must be read before it is replaced, because it drives the merge below.
             Tools.PurposeOrder oldOrder = purposeCreateItem.PurposeOrder;
             purposeCreateItem.PurposeOrder = new Tools.PurposeOrder(Application.PurposeList);
-            // Export all: the drawing's order comes first, followed by old entries that are also
-            // in it. Example: exported order A,B and old order C,A give A,B,A.
+            // Export all: the drawing's order comes first, followed by old entries that are not
+            // in it. Example: exported order A,B and old order C,A give A,B,C.
             if (ExportMode == 0)
             {
                 for (int index = 0; index < exportPurposeOrder.Count; index++)
@@ -499,7 +499,7 @@ namespace ValleLia.Commands.Facility
                 }
                 for (int index = 0; index < oldOrder.Count; index++)
                 {
-                    if (exportPurposeOrder.Contains(oldOrder[index]))
+                    if (!exportPurposeOrder.Contains(oldOrder[index]))
                         purposeCreateItem.PurposeOrder.Add(oldOrder[index]);
                 }
             }
