@@ -497,6 +497,12 @@ namespace ValleLia.Commands.Facility
 						// Flipping the radio buttons back raises CheckedChanged again; since
 						// sharingModeNewDocument still matches the restored mode, that nested call
 						// does nothing.
+						this.purposeCreateItem = t1;
+						this.partsSubSetInfos = t2;
+						this.customPatterns = t3;
+						backPurposeCreateItem = null;
+						backPartsSubSetInfos = null;
+						backCustomPatterns = null;
 						SharingModeChecked = (SharingModeChecked ? false : true);
 						this.Cursor = cursor;
 
