@@ -1444,7 +1444,7 @@ namespace ValleLia.Commands.Facility
                             {
                                 if (hIDs[i] == 0u)
                                 {
-                                    deleteEntities.Add(hLineEnts[i]);
+                                    deleteEntities.Add(hLineEnts[index]);
                                 }
                                 hLineEnts.RemoveAt(index);
                                 hPoints.RemoveAt(index);
@@ -1749,7 +1749,7 @@ namespace ValleLia.Commands.Facility
                             {
                                 if (wIDs[i] == 0u)
                                 {
-                                    deleteEntities.Add(wLineEnts[i]);
+                                    deleteEntities.Add(wLineEnts[index]);
                                 }
                                 wLineEnts.RemoveAt(index);
                                 wPoints.RemoveAt(index);
