@@ -783,7 +783,7 @@ namespace ValleLia.Commands.Facility
 								&& ! retLine.S.IsNear(line1.S)
 								&& ! retLine.S.IsNear(line1.E)
 								&& line2.IsOnLine(retLine.E)
-								&& ! retLine.S.IsNear(line2.E)
+								&& ! retLine.E.IsNear(line2.S)
 								&& ! retLine.E.IsNear(line2.E) )
 						{
 							// X字型
