@@ -137,7 +137,7 @@ namespace ValleLia.Commands.Facility
         {
             // Both a picked pipe and at least one destination are needed; otherwise Enter ends the
             // command.
-            if(this.selectEntity.Count > 0 && this.destinationSettings.Count > 0)
+            if(this.selectEntity.Count > 0 && this.destinationSettings != null && this.destinationSettings.Count > 0)
             {
                 if(this.selectEntity[0].Viewport != null)
                 {
