@@ -285,7 +285,7 @@ namespace ValleLia.Commands.Facility
                         //行き先の長さが一定以下であるは、文字追加する
                         if (staName.Length <= staLength)
                         {
-                            for (int num = 0; staName.Length + num <= staLength; num++)
+                            for (int num = 0; staName.Length <= staLength; num++)
                             {
                                 staName += " ";
                             }
@@ -315,6 +315,7 @@ namespace ValleLia.Commands.Facility
         }
         private void ChangeTopIndexToSelectedIndex()
         {
+            if (this.destinationListBox.SelectedIndex < 0) return;
             var client = this.destinationListBox.ClientRectangle;
             var selected = this.destinationListBox.GetItemRectangle(this.destinationListBox.SelectedIndex);
             // Scrolls only when the selected row is fully outside the visible area; a row that is
