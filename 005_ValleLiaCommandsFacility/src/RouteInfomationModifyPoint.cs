@@ -131,7 +131,7 @@ namespace ValleLia.Commands.Facility
                     {
                         // A framed annotation with more than one lead line that can route-link
                         // also disables the panel.
-                        if ((routeText.LeadLineEntIDs.Count > 1) && routeText.CanRouteLink(routeText.ExternalLeadLineEntIDs[0], routeText.LeadLineEntIDs[0]))
+                        if ((routeText.LeadLineEntIDs.Count > 1) && routeText.ExternalLeadLineEntIDs != null && routeText.ExternalLeadLineEntIDs.Count > 0 && routeText.CanRouteLink(routeText.ExternalLeadLineEntIDs[0], routeText.LeadLineEntIDs[0]))
                         {
                             this.panel.Enabled = false;
                         }
