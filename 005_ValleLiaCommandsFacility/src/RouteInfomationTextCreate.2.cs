@@ -129,7 +129,7 @@ namespace ValleLia.Commands.Facility
 			entity = null;
 			entityDict = null;
 
-			if ((linkEntities != null) || (CurrentViewport != null))
+			if (linkEntities != null)
 			{
 				// Collects each placed text's paper-space base point and size, so later texts with
 				// the same base point are stacked instead of overlapping.
