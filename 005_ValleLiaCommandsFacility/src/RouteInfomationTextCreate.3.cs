@@ -26,7 +26,7 @@ namespace ValleLia.Commands.Facility {
 			this.entity = null;
 			this.entityDict = null;
 			
-			if (this.linkEntities != null || this.CurrentViewport != null) {
+			if (this.linkEntities != null) {
 				
 				BlinkPartitionText entity;
 				Entity iEntity;
