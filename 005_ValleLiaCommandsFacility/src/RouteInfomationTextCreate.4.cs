@@ -472,12 +472,12 @@ namespace ValleLia.Commands.Facility
 					}
 					else
 					{
-						tpos = basePoint + baseinfo.ToLeadlineVector;
+						tpos = route.GetRouteInfomationBasePoint(this.IsUseConnectCenter()) + baseinfo.ToLeadlineVector;
 					}
 				}
 				else
 				{
-					tpos = basePoint + baseinfo.ToLeadlineVector;
+					tpos = route.GetRouteInfomationBasePoint(this.IsUseConnectCenter()) + baseinfo.ToLeadlineVector;
 				}
 				var externalBasePoint = ent.ExternalBasePoint;
 				// The external base point is added here after tpos is built, so every branch above
@@ -512,7 +512,8 @@ namespace ValleLia.Commands.Facility
 					// the same delta that moved the leader point, so their shape is kept while the
 					// label follows the route.
 					var d = tpos - baseinfo.LeadlinePoint;
-					leadLinePoints += d;
+					for (int i = 0; i < leadLinePoints.Count; i++)
+						leadLinePoints[i] += d;
 				}
 				if (arg != null)
 				{
