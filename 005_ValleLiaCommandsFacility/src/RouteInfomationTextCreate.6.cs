@@ -398,7 +398,8 @@ namespace ValleLia.Commands.Facility
 						return outString;
 					}
 					//スパイラル本体のみ連番を付加
-					if (fent.IsFlexibleDuct() == false &&
+					if (fent != null &&
+						fent.IsFlexibleDuct() == false &&
 						fent.EntityType != "Facility.PipeBend.FlexibleDuctBend" &&
 						fent.IsRoute() == false)
 					{
