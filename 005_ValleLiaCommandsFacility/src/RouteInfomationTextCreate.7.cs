@@ -511,7 +511,7 @@ namespace ValleLia.Commands.Facility
                     // External items are checked only when the loop over local items ran to
                     // completion; a loop stopped early by the callback skips them.
                     var result = Parallel.ForEach(selectEntity.Items, action);
-                    if (result.IsCompleted)
+                    if (!result.IsCompleted)
                     {
                         return;
                     }
