@@ -152,6 +152,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonPipeCenter.Name = "radioButtonPipeCenter";
             this.radioButtonPipeCenter.TabStop = true;
             this.radioButtonPipeCenter.UseVisualStyleBackColor = true;
+            this.radioButtonPipeCenter.CheckedChanged += new System.EventHandler(this.radioButtonCenter_CheckedChanged);
             // 
             // radioButtonPipeBoth
             // 
@@ -159,6 +160,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonPipeBoth.Name = "radioButtonPipeBoth";
             this.radioButtonPipeBoth.TabStop = true;
             this.radioButtonPipeBoth.UseVisualStyleBackColor = true;
+            this.radioButtonPipeBoth.CheckedChanged += new System.EventHandler(this.radioButtonBoth_CheckedChanged);
             // 
             // radioButtonPipeSide
             // 
@@ -166,6 +168,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonPipeSide.Name = "radioButtonPipeSide";
             this.radioButtonPipeSide.TabStop = true;
             this.radioButtonPipeSide.UseVisualStyleBackColor = true;
+            this.radioButtonPipeSide.CheckedChanged += new System.EventHandler(this.radioButtonSide_CheckedChanged);
             // 
             // tabPage2
             // 
@@ -190,6 +193,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctCenter1.Name = "radioButtonDuctCenter1";
             this.radioButtonDuctCenter1.TabStop = true;
             this.radioButtonDuctCenter1.UseVisualStyleBackColor = true;
+            this.radioButtonDuctCenter1.CheckedChanged += new System.EventHandler(this.radioButtonCenter_CheckedChanged);
             // 
             // radioButtonDuctBoth1
             // 
@@ -197,6 +201,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctBoth1.Name = "radioButtonDuctBoth1";
             this.radioButtonDuctBoth1.TabStop = true;
             this.radioButtonDuctBoth1.UseVisualStyleBackColor = true;
+            this.radioButtonDuctBoth1.CheckedChanged += new System.EventHandler(this.radioButtonBoth_CheckedChanged);
             // 
             // radioButtonDuctSide1
             // 
@@ -204,6 +209,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctSide1.Name = "radioButtonDuctSide1";
             this.radioButtonDuctSide1.TabStop = true;
             this.radioButtonDuctSide1.UseVisualStyleBackColor = true;
+            this.radioButtonDuctSide1.CheckedChanged += new System.EventHandler(this.radioButtonSide_CheckedChanged);
             // 
             // groupBox2
             // 
@@ -220,6 +226,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctCenter2.Name = "radioButtonDuctCenter2";
             this.radioButtonDuctCenter2.TabStop = true;
             this.radioButtonDuctCenter2.UseVisualStyleBackColor = true;
+            this.radioButtonDuctCenter2.CheckedChanged += new System.EventHandler(this.radioButtonCenter_CheckedChanged);
             // 
             // radioButtonDuctBoth2
             // 
@@ -227,6 +234,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctBoth2.Name = "radioButtonDuctBoth2";
             this.radioButtonDuctBoth2.TabStop = true;
             this.radioButtonDuctBoth2.UseVisualStyleBackColor = true;
+            this.radioButtonDuctBoth2.CheckedChanged += new System.EventHandler(this.radioButtonBoth_CheckedChanged);
             // 
             // radioButtonDuctSide2
             // 
@@ -234,6 +242,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonDuctSide2.Name = "radioButtonDuctSide2";
             this.radioButtonDuctSide2.TabStop = true;
             this.radioButtonDuctSide2.UseVisualStyleBackColor = true;
+            this.radioButtonDuctSide2.CheckedChanged += new System.EventHandler(this.radioButtonSide_CheckedChanged);
             // 
             // tabPage3
             // 
@@ -258,6 +267,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricCenter1.Name = "radioButtonElectricCenter1";
             this.radioButtonElectricCenter1.TabStop = true;
             this.radioButtonElectricCenter1.UseVisualStyleBackColor = true;
+            this.radioButtonElectricCenter1.CheckedChanged += new System.EventHandler(this.radioButtonCenter_CheckedChanged);
             // 
             // radioButtonElectricBoth1
             // 
@@ -265,6 +275,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricBoth1.Name = "radioButtonElectricBoth1";
             this.radioButtonElectricBoth1.TabStop = true;
             this.radioButtonElectricBoth1.UseVisualStyleBackColor = true;
+            this.radioButtonElectricBoth1.CheckedChanged += new System.EventHandler(this.radioButtonBoth_CheckedChanged);
             // 
             // radioButtonElectricSide1
             // 
@@ -272,6 +283,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricSide1.Name = "radioButtonElectricSide1";
             this.radioButtonElectricSide1.TabStop = true;
             this.radioButtonElectricSide1.UseVisualStyleBackColor = true;
+            this.radioButtonElectricSide1.CheckedChanged += new System.EventHandler(this.radioButtonSide_CheckedChanged);
             // 
             // groupBox5
             // 
@@ -288,6 +300,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricCenter2.Name = "radioButtonElectricCenter2";
             this.radioButtonElectricCenter2.TabStop = true;
             this.radioButtonElectricCenter2.UseVisualStyleBackColor = true;
+            this.radioButtonElectricCenter2.CheckedChanged += new System.EventHandler(this.radioButtonCenter_CheckedChanged);
             // 
             // radioButtonElectricBoth2
             // 
@@ -295,6 +308,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricBoth2.Name = "radioButtonElectricBoth2";
             this.radioButtonElectricBoth2.TabStop = true;
             this.radioButtonElectricBoth2.UseVisualStyleBackColor = true;
+            this.radioButtonElectricBoth2.CheckedChanged += new System.EventHandler(this.radioButtonBoth_CheckedChanged);
             // 
             // radioButtonElectricSide2
             // 
@@ -302,6 +316,7 @@ namespace ValleLia.Commands.Facility {
             this.radioButtonElectricSide2.Name = "radioButtonElectricSide2";
             this.radioButtonElectricSide2.TabStop = true;
             this.radioButtonElectricSide2.UseVisualStyleBackColor = true;
+            this.radioButtonElectricSide2.CheckedChanged += new System.EventHandler(this.radioButtonSide_CheckedChanged);
             // 
             // RouteInfomationTextCreateDuctLeadDropDown
             // 
