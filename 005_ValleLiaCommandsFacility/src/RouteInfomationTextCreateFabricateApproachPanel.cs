@@ -22,6 +22,7 @@ namespace ValleLia.Commands.Facility
 
         private string formatType;
         private bool prevSelectMode = false;
+        private bool showTarget = true;
 
         /// <summary>
         /// ルート情報文字のコマンド操作コントロールのコンストラクタです。
@@ -234,13 +235,14 @@ namespace ValleLia.Commands.Facility
         {
             get
             {
-                // Control.Visible also reads false while any parent is hidden, so this follows the
-                // on-screen state and not only the value last assigned.
-                return this.labelTarget.Visible;
+                // Control.Visible also reads false while any parent is hidden, so this returns the
+                // value last assigned and not the on-screen state.
+                return this.showTarget;
             }
 
             set
             {
+                this.showTarget = value;
                 this.labelTarget.Visible = value;
                 this.checkBoxRoute.Visible = value;
                 this.checkBoxFitting.Visible = value;
