@@ -206,7 +206,7 @@ namespace ValleLia.Commands.Facility
         private void BreakRouteInfomation(ValleLia.Entities.Facility.RouteInfomationText info)
         {
             //続線を再分割する
-            if (info != null && info.LinkID == 0 && info.LeadLineEntIDs.Count > 0)
+            if (info != null && info.LinkID == 0 && info.LeadLineEntIDs != null && info.LeadLineEntIDs.Count > 0)
             {
                 // Backup runs before the lists on info are emptied below.
                 info.Backup();
