@@ -111,8 +111,8 @@ namespace ValleLia.Commands.Facility {
 					string kao = null;
 					string tsusho = null;
 					string hinban = null;
-					// When GetExchangedName fails here, labelSaya keeps its previous text even
-					// though sayaItem has already changed.
+					// When GetExchangedName fails here, labelSaya is cleared so it never shows a
+					// previous item.
 					if (FacilityEntity.GetExchangedName(value, this.exchangeNameSettings ,ref kao, ref tsusho, ref hinban ) ) {
 						this.labelSaya.Text = tsusho;
 						// A space is added only after a non-empty tsusho; for example tsusho "A",
@@ -121,6 +121,9 @@ namespace ValleLia.Commands.Facility {
 							this.labelSaya.Text += " ";
 						}
 						this.labelSaya.Text += kao + " " + hinban;
+					}
+					else {
+						this.labelSaya.Text = "";
 					}
 				}
 				else {
