@@ -703,6 +703,9 @@ namespace ValleLia.Commands.Facility
 			}
 
 			for (int i=0; i<folder.TreeItemCount; i++) {
+				if (folder.get_TreeItem(i).PartsID == null) {
+					continue;
+				}
 				PartsFolder pf = partsSheets.GetPartsFolder(folder.get_TreeItem(i).PartsID.FolderFullID);
 				if (pf != null) {
 					List<string> str = pf.ItemIDs;
