@@ -101,6 +101,7 @@ namespace ValleLia.Commands.Facility
 			resources.ApplyResources(this.radioButtonShow, "radioButtonShow");
 			this.radioButtonShow.Name = "radioButtonShow";
 			this.radioButtonShow.UseVisualStyleBackColor = true;
+			this.radioButtonShow.CheckedChanged += new System.EventHandler(this.radioButtonSet_CheckedChanged);
 			// 
 			// radioButtonSet
 			// 
