@@ -198,9 +198,9 @@ namespace ValleLia.Commands.Facility
 					// The check box picks which end moves. When unchecked, the parent-side node
 					// moves along the negated vector. When checked, the branch-side node moves
 					// along the vector as is.
-					if (!dialog.MeasureAnchor)
+					if ((!dialog.MeasureAnchor && enableParent) || !enableBranch)
 					{
-						en = fn.get_Branch(0).GetMainNode();
+						en = (fn.get_Branch(0) != null) ? fn.get_Branch(0).GetMainNode() : null;
 						fn = fn.Parent.GetMainNode();
 
 						ValleLia.Math.Point v = -(fn.Movement.Vector);
@@ -211,7 +211,7 @@ namespace ValleLia.Commands.Facility
 					}
 					else
 					{
-						en = fn.Parent.GetMainNode();
+						en = (fn.Parent != null) ? fn.Parent.GetMainNode() : null;
 						fn = fn.get_Branch(0).GetMainNode();
 
 						ValleLia.Math.Point v = (fn.Movement.Vector);
@@ -245,7 +245,11 @@ namespace ValleLia.Commands.Facility
 					base.DrawingSettings.set_Boolean(key, false);
 
 					// 実際に移動を行う
-					fe.MoveJointNode(fn, en, fp2);
+					// MoveJointNode reads the other end's node, so the move needs one.
+					if (en != null)
+					{
+						fe.MoveJointNode(fn, en, fp2);
+					}
 
 					key = "StaticSettings.Facility.AutomaticDivisionDuct";
 					base.DrawingSettings.set_Boolean(key, automaticDivisionDuct);
