@@ -915,6 +915,12 @@ namespace ValleLia.Commands.Facility
                     targetFixture1 = GetBaseEntityBySingleLine(dbEntity1 as FacilityEntity);
                 }
 
+                if (targetFixture1 == null)
+                {
+                    GC.KeepAlive(this);
+                    return false;
+                }
+
                 // ルートがつながってない場合は先へ進まない
                 var mostParentRouteEntity = FacilityCommand.GetMostParentRouteNodeForSimulation(targetFixture1.Database, targetFixture1.GetContainerNode());
                 if (mostParentRouteEntity == null)
@@ -1051,6 +1057,12 @@ namespace ValleLia.Commands.Facility
                 {
                     dbEntity1 = this.selectEntity[0].Entity;
                     targetFixture1 = GetBaseEntityBySingleLine(dbEntity1 as FacilityEntity);
+                }
+
+                if (targetFixture1 == null)
+                {
+                    GC.KeepAlive(this);
+                    return false;
                 }
 
                 // ルートがつながってない場合は先へ進まない
@@ -1476,7 +1488,7 @@ namespace ValleLia.Commands.Facility
 
                                 // The node that stops the walk is not added, so the span ends just
                                 // before the branch.
-                                if ((preNode.NodeCount > 2 && !preNode.Movement.IsJunction()) || matchNodeList.Contains(preNode))
+                                if (preNode == null || (preNode.NodeCount > 2 && !preNode.Movement.IsJunction()) || matchNodeList.Contains(preNode))
                                 {
                                     break;
                                 }
@@ -1501,7 +1513,7 @@ namespace ValleLia.Commands.Facility
                                 lastNode2 = lastNode;
                                 lastNode = lastNode3;
 
-                                if ((lastNode3.NodeCount > 2 && !lastNode3.Movement.IsJunction()) || matchNodeList.Contains(lastNode3))
+                                if (lastNode3 == null || (lastNode3.NodeCount > 2 && !lastNode3.Movement.IsJunction()) || matchNodeList.Contains(lastNode3))
                                 {
                                     break;
                                 }
