@@ -876,8 +876,8 @@ namespace ValleLia.Commands.Facility
                                     return false ;
                                 }
                                 if ( containerNode.BranchNodeCount > 0  &&
-                                     containerNode.Parent.get_Branch( 0 ).Movement.IsJunction() &&
-                                     ! ( FindEntity( containerNode.Parent.get_Branch( 0 ).ID) is Chamber ) ) {
+                                     containerNode.get_Branch( 0 ).GetMainNode().Movement.IsJunction() &&
+                                     ! ( FindEntity( containerNode.get_Branch( 0 ).GetMainNode().ID) is Chamber ) ) {
                                     GC.KeepAlive( this ) ;
                                     return false ;
                                 }
