@@ -241,12 +241,11 @@ namespace ValleLia.Commands.Facility
             DbEntities entities = AreaAutoCreate(baseEntity);
             if (entities != null)
             {
-                // If the edited setting equals the stored one, no area was added and the pending
-                // entity updates are dropped. Outlet ID changes made on existing areas are dropped
-                // with them.
+                // If the edited setting equals the stored one, no area was added; the pending
+                // outlet ID changes made on existing areas are still written.
                 if (smokeExhaustAreaSetting.IsEquals(setting.Get()))
                 {
-                    CancelUpdateEntities();
+                    FlushUpdateEntities();
                 }
                 else
                 {
