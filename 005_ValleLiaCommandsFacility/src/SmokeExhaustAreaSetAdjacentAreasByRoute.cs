@@ -113,9 +113,9 @@ namespace ValleLia.Commands.Facility
             // Walks back from the area's position; diffusers of the same area are passed over.
             for (int i = index - 1; i >= 0; i--)
             {
-                ISmokeExhaustDiffuser diffuser2 = (ISmokeExhaustDiffuser) entities[i];
-                // A diffuser with area ID 0 ends the search with no back neighbour.
-                if (diffuser2.SmokeExhaustAreaID == 0)
+                ISmokeExhaustDiffuser diffuser2 = entities[i] as ISmokeExhaustDiffuser;
+                // An entity that is not a diffuser, or a diffuser with area ID 0, ends the search with no back neighbour.
+                if ((diffuser2 == null) || (diffuser2.SmokeExhaustAreaID == 0))
                 {
                     backSmokeExhaustArea = null;
                     break;
