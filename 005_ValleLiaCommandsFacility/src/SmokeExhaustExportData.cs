@@ -82,8 +82,9 @@ namespace ValleLia.Commands.Facility
                     // The existing list is cleared and the given rows are copied in one by one, so
                     // later changes to the caller's collection do not reach this sheet. The rows
                     // themselves are shared, not copied.
+                    var rows = new List<SmokeExhaustExportData.SmokeRow>(value);
                     this.rowList.Clear();
-                    foreach (var x in value) {
+                    foreach (var x in rows) {
                         this.rowList.Add(x);
                     }
                 }
