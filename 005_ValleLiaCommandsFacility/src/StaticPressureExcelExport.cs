@@ -479,9 +479,9 @@ namespace ValleLia.Commands.Facility
 				return false;
 			}
 
-			// This is evaluated in every mode, so a simulation document with a selected system
-			// group is needed even on the area-panel path.
-			var systemNameforFile = this.Database.SimulationPanel.SelectedSimulationDocument.SelectedSystemGroup.Name;
+			// The selected system group is read only outside smoke mode, where the smoke sheet
+			// names below supply the file name instead.
+			var systemNameforFile = this.IsSmokeMode ? "" : this.Database.SimulationPanel.SelectedSimulationDocument.SelectedSystemGroup.Name;
 			if (this.IsSmokeMode)
 			{
 				// The smoke file name uses the first and last sheet names. Example: sheets G1, G2
