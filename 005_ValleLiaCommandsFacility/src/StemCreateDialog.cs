@@ -762,9 +762,9 @@ namespace ValleLia.Commands.Facility
             str = null;
             string nodePath = GetNodePath(node);
             StemIndex stemIndex = new StemIndex();
-            // The index loaded here is local, so the titles built for the current list are dropped
-            // and rebuilt on the next SetListView.
-            this.infoTitles = null;
+            // The index loaded here is local, so the titles built for the current list are kept;
+            // they are dropped only when no list index is loaded.
+            if (this.indexFile == null) this.infoTitles = null;
             if (stemIndex.LoadFromFolder(nodePath))
             {
                 strs = null;
@@ -877,6 +877,7 @@ namespace ValleLia.Commands.Facility
 
         private void partsListView_DoubleClick(object sender, System.EventArgs e)
         {
+            if (!buttonOK.Enabled) return;
             DialogResult = DialogResult.OK;
             Close();
         }
