@@ -424,7 +424,10 @@ namespace ValleLia.Commands.Facility
                 if (!panel.RelativeMode)
                 {
                     basePointTracker.Visible = true;
-                    SetBaseTracker();
+                    if (adjustEntity == null)
+                    {
+                        SetBaseTracker();
+                    }
                 }
                 else
                 {
