@@ -187,9 +187,12 @@ namespace ValleLia.Commands.Facility {
                     if (!(dtentryval >= 1) && !(dtentryval <= 0)) {
                         DataGridViewComboBoxCell combo = this.dataGridView1[1, e.RowIndex] as DataGridViewComboBoxCell;
                         if (combo != null) {
-                            // A typed value is added to the cell's item list and kept in
-                            // strkeeptilt. CellEndEdit then writes this exact text back as the
-                            // cell value.
+                            // A typed value, written in "1/" form, is added to the cell's item
+                            // list and kept in strkeeptilt. CellEndEdit then writes this exact
+                            // text back as the cell value.
+                            if (!strvalidating.Contains("1/")) {
+                                strvalidating = "1/" + (1 / dtentryval).ToString();
+                            }
                             this.InsertComboBoxCell(combo, strvalidating);
                             this.strkeeptilt = strvalidating;
                         }
