@@ -205,15 +205,15 @@ namespace ValleLia.Commands.Facility
                 double num = (double)passPoints.Count;
                 double tot = num * 0.5;
                 // An odd point count has an even number of segments and no single middle segment.
-                // Example: 5 points give tot = 2.5 (Round gives 2 under banker's rounding), so
+                // Example: 5 points give tot = 2.5 (Floor gives 2), so
                 // segments 0 to 1 count as front and 2 to 3 as back.
                 if (System.Math.Round(tot) != tot)
                 {
                     // 中間
                     double val = (double)nearCount;
-                    // Round(tot) - 1 is the last front segment index; any higher index belongs to
+                    // Floor(tot) - 1 is the last front segment index; any higher index belongs to
                     // the back half.
-                    if ((System.Math.Round(tot) - 1.0) < val)
+                    if ((System.Math.Floor(tot) - 1.0) < val)
                     {
                         // 後側
                         return 2;
@@ -339,11 +339,15 @@ namespace ValleLia.Commands.Facility
 
             // チェックボックス
             panel.CheckChanged += new EventHandler(this.CheckChanged);
-            // Picking always begins with the runs, even with a preselection; Enter moves on to the
-            // point or line step.
+            // Picking begins with the runs; Enter moves on to the point or line step, and a
+            // preselection moves on at once.
             this.SelectItem = this.selectEntity;
 
             OperationMessage = "トリミングする配管・ダクト・ケーブルラック等を指定します";
+            if (ObjectStart)
+            {
+                this.OnEnter();
+            }
         }
 
         /// <summary>
