@@ -241,6 +241,10 @@ namespace ValleLia.Commands.Facility
 					break;
 				}
 				container = this.FindEntity(facEntity.ContainerID) as Container;
+				if (container == null)
+				{
+					ids.Add(facEntity.ID);
+				}
 
 				if (container != null)
 				{
