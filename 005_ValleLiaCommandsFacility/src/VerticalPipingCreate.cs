@@ -104,7 +104,10 @@ namespace ValleLia.Commands.Facility
 
 			// The selection is cleared so the preselected entity does not remain picked while
 			// points are placed.
-			selectEntity.Clear();
+			if (selectEntity != null)
+			{
+				selectEntity.Clear();
+			}
 			this.materialMode = 0;
 			this.alignmentIndex = 0;
 			this.routeEntity = null;
