@@ -606,6 +606,7 @@ namespace ValleLia.Commands.Facility
 			resources.ApplyResources(this.insulationDisplayCheckBox, "insulationDisplayCheckBox");
 			this.insulationDisplayCheckBox.Name = "insulationDisplayCheckBox";
 			this.insulationDisplayCheckBox.UseVisualStyleBackColor = true;
+			this.insulationDisplayCheckBox.CheckedChanged += new System.EventHandler(this.InsulationDisplayCheckBox_CheckedChanged);
 			// 
 			// insulationThicknessValueBox
 			// 
@@ -613,18 +614,21 @@ namespace ValleLia.Commands.Facility
 			this.insulationThicknessValueBox.Name = "insulationThicknessValueBox";
 			this.insulationThicknessValueBox.Style = ValleLia.Forms.Controls.ValueBoxStyle.Editable;
 			this.insulationThicknessValueBox.ValueType = ValleLia.Forms.Controls.ValueType.FloatPositive;
+			this.insulationThicknessValueBox.TextChanged += new System.EventHandler(this.InsulationThicknessValueBox_ValueChanged);
 			// 
 			// insulationTypeValueBox
 			// 
 			resources.ApplyResources(this.insulationTypeValueBox, "insulationTypeValueBox");
 			this.insulationTypeValueBox.Name = "insulationTypeValueBox";
 			this.insulationTypeValueBox.Style = ValleLia.Forms.Controls.ValueBoxStyle.DropDownList;
+			this.insulationTypeValueBox.SelectedIndexChanged += new System.EventHandler(this.InsulationTypeValueBox_SelectedIndexChanged);
 			// 
 			// insulationCheckBox
 			// 
 			resources.ApplyResources(this.insulationCheckBox, "insulationCheckBox");
 			this.insulationCheckBox.Name = "insulationCheckBox";
 			this.insulationCheckBox.UseVisualStyleBackColor = true;
+			this.insulationCheckBox.CheckedChanged += new System.EventHandler(this.InsulationCheckBox_CheckedChanged);
 			// 
 			// flowDisplayCheckBox
 			// 
