@@ -659,7 +659,7 @@ namespace ValleLia.Forms {
 							fileCount++;
 							break;
 						} else {
-							if (fileEntry.Name.EndsWith(fileTypeExt[j])) {
+							if (fileEntry.Name.EndsWith(fileTypeExt[j], StringComparison.OrdinalIgnoreCase)) {
 								fileCount++;
 								break;
 							}
@@ -694,7 +694,7 @@ namespace ValleLia.Forms {
 								fileIndex++;
 								break;
 							} else {
-								if (fileEntry.Name.EndsWith(fileTypeExt[j])) {
+								if (fileEntry.Name.EndsWith(fileTypeExt[j], StringComparison.OrdinalIgnoreCase)) {
 									string fileDate = fileEntry.ModifiedDate.ToString("yyyy/MM/dd HH:mm:ss");
 									string fileSize = Calc.Round(fileEntry.Size * 0.0009765625, 0) + "KB";
 									BimCloudFolder bimCloudFile = new BimCloudFolder(fileEntry, fileEntry.Name, fileDate, fileSize);
@@ -873,7 +873,7 @@ namespace ValleLia.Forms {
 						string tempExt = Path.GetExtension(fileExts[j]);
 						// ".*" is skipped, so even with the "*.*" filter only extensions listed
 						// explicitly in some item are accepted.
-						if (tempExt != ".*" && tempExt == fileExt) {
+						if (tempExt != ".*" && string.Equals(tempExt, fileExt, StringComparison.OrdinalIgnoreCase)) {
 							return true;
 						}
 					}
