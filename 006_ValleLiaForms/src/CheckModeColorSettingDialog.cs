@@ -1507,6 +1507,9 @@ namespace ValleLia.Forms
             }
             // The indexer result is tested for null before merging. The loaded definition is
             // sorted by name and then merged into the existing entry.
+            if (!this.checkCustomPropertyColorSetting.Contains(
+                tempCustomPropertyColorSetting.PropertyID))
+                this.checkCustomPropertyColorSetting.Add(tempCustomPropertyColorSetting.PropertyID);
             var setCategory = this.checkCustomPropertyColorSetting[
                 tempCustomPropertyColorSetting.PropertyID];
             if (setCategory != null)
