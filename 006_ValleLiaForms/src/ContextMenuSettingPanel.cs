@@ -740,6 +740,10 @@ namespace ValleLia.Forms
                         if (pItem != null)
                         {
                             pItem.Name = nodeText;
+                            if (pItem.CommandItem == null)
+                            {
+                                pItem.CommandItem = new ContextMenuCommandItem();
+                            }
                             pItem.CommandItem.Name = nodeText;
                             pItem.CommandItem.ID = cd.CommandID;
                         }
@@ -754,6 +758,11 @@ namespace ValleLia.Forms
 
                     ContextMenuPopupItem pItem;
                     pItem = item as ContextMenuPopupItem;
+                    if (pItem == null)
+                    {
+                        pItem = new ContextMenuPopupItem();
+                        node.Tag = pItem;
+                    }
                     pItem.Name = cd.FolderText;
                     // Choosing folder mode drops the wrapped command, so the popup saves as a
                     // plain folder even when it has no children.
