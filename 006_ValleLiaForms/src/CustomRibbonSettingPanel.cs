@@ -1388,7 +1388,7 @@ namespace ValleLia.Forms
 			TreeNode selectedNode = this.SelectedNode;
 			if (selectedNode != null)
 			{
-				bool toElectricMode = (this.modeTabControl.SelectedIndex == 2 ? true : false);
+				bool toElectricMode = (this.CurrentTreeView == page3TreeView ? true : false);
 
 				CustomRibbonGroupDialog dialog = new CustomRibbonGroupDialog(toElectricMode);
 				dialog.Text = "グループの追加";
@@ -1447,7 +1447,7 @@ namespace ValleLia.Forms
 			}
 			else
 			{
-				bool toElectricMode = (this.modeTabControl.SelectedIndex == 2 ? true : false);
+				bool toElectricMode = (this.CurrentTreeView == page3TreeView ? true : false);
 
 				CustomRibbonGroupDialog dialog = new CustomRibbonGroupDialog(toElectricMode);
 				dialog.Text = "グループの編集";
