@@ -242,7 +242,7 @@ namespace ValleLia.Forms.Docking
                     max = 0;
                     for (width = 0; width < this.Count; width++)
                     {
-                        if (controlList[width].IsShow)
+                        if (controlList[width] != null && controlList[width].IsShow)
                         {
                             if (max >= this.showOffsetIndex)
                             {
@@ -1079,7 +1079,7 @@ namespace ValleLia.Forms.Docking
             {
                 //コントロールの取得
                 DockingControl control = this.controlList[width];
-                if (control.IsShow)
+                if (control != null && control.IsShow)
                 {
                     ofset += this.tabWidth[width];
                 }
@@ -1111,7 +1111,7 @@ namespace ValleLia.Forms.Docking
                     {
                         //コントロールの取得
                         DockingControl control = this.controlList[x];
-                        if (control.IsShow)
+                        if (control != null && control.IsShow)
                         {
                             rect.X += this.tabWidth[x];
                         }
@@ -1126,7 +1126,7 @@ namespace ValleLia.Forms.Docking
                     {
                         //コントロールの取得
                         DockingControl control = this.controlList[x];
-                        if (control.IsShow)
+                        if (control != null && control.IsShow)
                         {
                             rect.X += this.tabWidth[x];
                         }
@@ -1141,7 +1141,7 @@ namespace ValleLia.Forms.Docking
                     {
                         //コントロールの取得
                         DockingControl control = this.controlList[y];
-                        if (control.IsShow)
+                        if (control != null && control.IsShow)
                         {
                             rect.Y += this.tabWidth[y];
                         }
@@ -1155,7 +1155,7 @@ namespace ValleLia.Forms.Docking
                     {
                         //コントロールの取得
                         DockingControl control = this.controlList[y];
-                        if (control.IsShow)
+                        if (control != null && control.IsShow)
                         {
                             rect.Y += this.tabWidth[y];
                         }
