@@ -84,7 +84,7 @@ namespace ValleLia.Forms.DockingBar
       }
 
       // 見つからなかったら、モードレスなダイアログを表示して、そこに表示する。
-      DumpObjectDialog.ShowObject(object1, null, "", compareFlags, DockStyle.Right, 1);
+      DumpObjectDialog.ShowObject(object1, object2, "", compareFlags, DockStyle.Right, 1);
 
     }
 
