@@ -1455,7 +1455,7 @@ namespace ValleLia.Forms
                 CheckModeColorSettingDialog dialog = new CheckModeColorSettingDialog();
                 dialog.RecentKey = "CaltaNoBIM";
                 dialog.CheckMode = this.CheckMode;
-                dialog.CaltaNoBIMColorSettings = checkModeSetting.CheckCaltaNoBIMColorSettings;
+                dialog.CaltaNoBIMColorSettings = checkModeSetting.CheckCaltaNoBIMColorSettings.Clone();
                 dialog.SetReacquiredCaltaNoBIMSettingFromDrawing(caltaNoBIMColorSettings);
                 dialog.SetSelectedIndex(this.comboBoxWithHeadlineKinds.SelectedIndex);
 
