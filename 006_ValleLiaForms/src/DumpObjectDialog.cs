@@ -177,7 +177,7 @@ namespace ValleLia.Forms
             break;
 
           case DockStyle.Bottom:
-            dlg.Location = new Point(0, screen.WorkingArea.Height - dlg.Height);
+            dlg.Location = new Point(0, screen.WorkingArea.Height - top);
             dlg.Width = screen.WorkingArea.Width;
             dlg.Height = top;
             break;
@@ -189,7 +189,7 @@ namespace ValleLia.Forms
             break;
 
           case DockStyle.Right:
-            dlg.Location = new Point(screen.WorkingArea.Width - dlg.Width, 0);
+            dlg.Location = new Point(screen.WorkingArea.Width - left, 0);
             dlg.Width = left;
             dlg.Height = screen.WorkingArea.Height;
             break;
