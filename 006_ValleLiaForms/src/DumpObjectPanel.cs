@@ -878,7 +878,16 @@ namespace ValleLia.Forms
                         {
                             displayName = displayName.Substring(0, pos);
                         }
-                        string filter = "ParentPath='" + typeName + "' AND Name='" + displayName + "'";
+                        // An element row's display name carries "[index]"; the Name column holds
+                        // the bare name and ListIndex holds the index.
+                        string indexFilter = "";
+                        int bracket = displayName.LastIndexOf('[');
+                        if ((0 <= bracket) && displayName.EndsWith("]"))
+                        {
+                            indexFilter = " AND ListIndex=" + displayName.Substring(bracket + 1, displayName.Length - bracket - 2);
+                            displayName = displayName.Substring(0, bracket);
+                        }
+                        string filter = "ParentPath='" + typeName + "' AND Name='" + displayName + "'" + indexFilter;
                         dataRows = dataTable.Select(filter);
                     }
                     if ((dataRows != null) && (0 < dataRows.Length))
@@ -1640,14 +1649,14 @@ namespace ValleLia.Forms
                     dataRow2.ItemArray = items;
                 }
             }
-            else if (isCompareMode && (itemArray[5] != null))
+            else if (isCompareMode && (itemArray[5] != null) && !(itemArray[5] is DBNull))
             {
                 // Compare mode reflects both values only when the second one is present. Otherwise
                 // only Value1 is expanded, so children of a one-sided row hold data for that side
                 // alone.
                 AddObject(itemArray[4], itemArray[5], parentPath, AttributeFlags.All, true);
             }
-            else
+            else if ((itemArray[4] != null) && !(itemArray[4] is DBNull))
             {
                 AddObject(itemArray[4], parentPath, AttributeFlags.All, true);
             }
