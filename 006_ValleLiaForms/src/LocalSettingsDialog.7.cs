@@ -470,6 +470,8 @@ namespace ValleLia.Forms
 				return;
 			}
 
+			try
+			{
 			bool importConstructDivision = false;
 			// Construction division is imported first, from root 1 only, because the article mark
 			// conversion below reads the construction division through
@@ -813,7 +815,7 @@ namespace ValleLia.Forms
 				}
 				// Each later parts step runs only while the previous PerformStep call returned
 				// false, so once PerformStep returns true the remaining parts steps are skipped
-				// and the file moves below are run instead.
+				// and the file moves below are not run.
 				if ( !stepResult && ids.Contains( "SystemParts" ) )
 				{
 					moveFiles.AddRange( this.LoadSystemParts( settings, page.SharingModeParts ) );
@@ -835,10 +837,10 @@ namespace ValleLia.Forms
 					stepResult = ValleLia.Application.ProgressBar.PerformStep();
 				} // ここで参照されている画像を移動・削除して良いかの判定を行う
 
-				// The queued moves run only when the last PerformStep returned true. Whether or
+				// The queued moves run only when the last PerformStep returned false. Whether or
 				// not they run, the parent folders of every staged path are still deleted in the
 				// loop after this block.
-				if ( stepResult )
+				if ( !stepResult )
 				{
 					ValleLia.Application.ProgressBar.End();
 
@@ -906,6 +908,15 @@ namespace ValleLia.Forms
 				}
 				ValleLia.Application.ProgressBar.End();
 			} // ここまで
+			}
+			catch
+			{
+				this.Cursor = oldCursor;
+				this.SharingModeChecked = oldSharingModeChecked;
+				throw;
+			}
+			finally
+			{
 
 			// Write sessions are ended before the locks are released, mirroring the order in which
 			// they were started.
@@ -929,6 +940,7 @@ namespace ValleLia.Forms
 			if ( partsWriteStart )
 			{
 				ValleLia.Application.SharingSettings.UnlockParts();
+			}
 			}
 			// Parts caches are reset after the locks are released, from shared or local storage
 			// depending on the mode chosen in the dialog.
