@@ -127,7 +127,7 @@ namespace ValleLia.Forms
 
                 for (int index = this.localSettingPageTree.Count - 1; index >= 0; index--)
                 {
-                    foreach (TreeNode treeNode in this.localSettingPageTree[0].Nodes)
+                    foreach (TreeNode treeNode in this.localSettingPageTree[index].Nodes)
                     {
                         foreach (TreeNode node in treeNode.Nodes)
                         {
