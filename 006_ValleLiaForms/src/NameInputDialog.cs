@@ -32,8 +32,8 @@ namespace ValleLia.Forms
             FormBorderStyle = FormBorderStyle.FixedDialog;
 
             // The string[] overloads add into this empty collection. The StringCollection
-            // overloads replace it with the caller's own collection, not a copy, so a null there
-            // reaches usingNames.Contains when OK is pressed.
+            // overloads replace it with the caller's own collection, not a copy, and a null there
+            // skips the duplicate check when OK is pressed.
             usingNames = new StringCollection();
         }
 
@@ -78,7 +78,7 @@ namespace ValleLia.Forms
                     e.Cancel = true;
                     textBoxWithHeadline.Focus();
                 }
-                else if (usingNames.Contains(textBoxWithHeadline.Value) == true)
+                else if (usingNames != null && usingNames.Contains(textBoxWithHeadline.Value) == true)
                 {
                     Forms.Controls.ValueBox valueBox = this.textBoxWithHeadline;
                     ValleLia.Application.MessageBox.ShowError(string.Format("入力された{0}は既に存在します。", valueBox.Title), Text);
