@@ -305,7 +305,7 @@ namespace ValleLia.Forms
 
 			if (item.RightCovered == true)
 			{
-				if (slide > remainMaxWidth)
+				if (slide < remainMaxWidth)
 				{
 					Slide(remainMaxWidth);
 				}
