@@ -35,7 +35,7 @@ namespace ValleLia.Forms
 		{
 			Controls.Add(switchPanel);
 			// Mirrored child index; Controls.Count already includes the added panel.
-			Controls.SetChildIndex(switchPanel, Controls.Count - index);
+			Controls.SetChildIndex(switchPanel, Controls.Count - 1 - index);
 		}
 
 		/// <summary>
@@ -98,7 +98,7 @@ namespace ValleLia.Forms
 				return xindex;
 
 			// Converts the child index to the list position used by InsertSwitchPanel.
-			int xrindex = Controls.Count - xindex;
+			int xrindex = Controls.Count - 1 - xindex;
 
 			GC.KeepAlive(this);
 
