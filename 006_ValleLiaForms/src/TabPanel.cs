@@ -404,6 +404,8 @@ namespace ValleLia.Forms
 					this.list.RemoveAt(i);
 					if (this.selectItem == i)
 						this.selectItem = -1;
+					else if (this.selectItem > i)
+						this.selectItem--;
 					// topItem is kept inside the list after removal. An empty list leaves it
 					// unchanged.
 					if (this.topItem >= this.list.Count && this.list.Count > 0)
