@@ -82,6 +82,9 @@ namespace ValleLia.Forms
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
                 this.FormBorderStyle = FormBorderStyle.FixedDialog;
+                // The cancel button only requests cancellation, so it closes nothing by itself;
+                // Mono's CancelButton setter would give it Cancel, which closes a modal form at once.
+                this.cancelButton.DialogResult = DialogResult.None;
                 this.Reset();
             }
             catch
