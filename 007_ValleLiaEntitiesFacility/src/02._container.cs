@@ -902,9 +902,9 @@ namespace ValleLia.Entities.Facility
 				return null;
 			}
 
-			// The route node at index 0 is used without a null check.
+			// The route node at index 0 is used only when it exists.
 			ContainerNode routeNode = node.GetRouteNode(0);
-			if (routeNode.Movement.IsRoute())
+			if (routeNode != null && routeNode.Movement.IsRoute())
 			{
 				GC.KeepAlive(this);
 				return this.FindFacilityEntity(routeNode);
