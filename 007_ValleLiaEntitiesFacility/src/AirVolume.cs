@@ -2133,7 +2133,7 @@ namespace ValleLia.Entities.Facility
                     heightOffset = 1.0;
                     break;
                 case (int)HeightBaseCode.Top:
-                    heightOffset = -1.0;
+                    heightOffset = 1.0;
                     break;
                 case (int)HeightBaseCode.TopWithInsulation:
                     heightOffset = 1.0;
