@@ -2075,6 +2075,8 @@ namespace ValleLia.Entities.Facility
 					Double expectationWidth = decoratedTextMax2.Width;
 					List<PrimitiveList> plists = new List<PrimitiveList>();
 					setting.String = textAry[i];
+					setting.Magnification = this.FontRatio;
+					textprim.Setting = setting;
 					Point[] priEdge = textprim.GetEdge(drawingSurface);
 					Double width = priEdge[1].Distance(priEdge[2]);
 					Double height = priEdge[0].Distance(priEdge[1]);
@@ -2144,8 +2146,8 @@ namespace ValleLia.Entities.Facility
 							setting.Magnification = 0.2;
 					}
 
-					// setting is shared between iterations, so a magnification lowered for one
-					// partition carries over into the next.
+					// setting is shared between iterations, and its magnification is reset for
+					// each partition before measuring.
 					textprim.Setting = setting;
 
 					Point offset = decoratedTextMax2.Center - textprim.Point;
@@ -2804,7 +2806,7 @@ namespace ValleLia.Entities.Facility
 						normal = Point.ZVector;
 					// Removes the part of the normal along Vector and normalises it, so the normal
 					// becomes perpendicular to the text direction.
-					normal -= Vector * (Vector.ComponentsOfVector(Vector));
+					normal -= Vector * (normal.ComponentsOfVector(Vector));
 					normal = normal.UnitVector();
 				}
 			}
@@ -3678,10 +3680,10 @@ namespace ValleLia.Entities.Facility
 					picksUpPoints1.Add(pick3);
 				}
 			}
-			else
+			else if (edges.Count > 0)
 			{
 				// With a single text, the whole label box is used as the step. With no text at all
-				// edges[0] is out of range.
+				// no extra points are added.
 				Box box = this.GetBoundingBox();
 				Point vec_box = box.Vector * box.Width;
 				Point pick1 = edges[0] + vec_box;
@@ -4579,6 +4581,7 @@ namespace ValleLia.Entities.Facility
                         entityIDAry[i] = "0";
                 }
             }
+            stringFormat = StringConvert.JoinStringFormat(textAry, entityIDAry, propertyIDAry, parameterTypeAry, stringAry);
 
             // Lead IDs that are missing from the map are removed. The index steps back so the next
             // element is not skipped.
@@ -5017,7 +5020,7 @@ namespace ValleLia.Entities.Facility
             }
 
             // 倍率が設定されている場合、矩形の幅が文字と合わないため調整する
-            if (this.StandardScale == 0)
+            if (this.StandardScale == 0 && this.OwnerDrawingSurface != null)
             {
                 // Paper mode needs the owner surface. Its scale converts the size back to model
                 // units.
