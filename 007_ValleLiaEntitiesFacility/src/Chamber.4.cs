@@ -227,6 +227,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (name == "PartsReverse")
             {
+                bSetParameter = true;
                 // The alignment info is read, changed and written back as a whole. Assigning only
                 // the field would change a copy and be lost if the type is a struct.
                 var alignment = base.PartsAlignmentInfo;
