@@ -574,6 +574,9 @@ namespace ValleLia.Entities.Facility
         if (this.HidePlaneSingle != value)
         {
           this.Backup();
+          List<object> initializeData = this.GetInitializeData();
+          while (this.data.Count <= 8)
+            this.data.Add(initializeData[this.data.Count]);
           // This writes the data list directly instead of going through set_Data, unlike the other
           // setters.
           this.data[8] = (object) value;
