@@ -818,7 +818,7 @@ namespace ValleLia.Entities.Facility
                 if (minLentgh < 0 || minLentgh > _l)
                 {
                     minLentgh = _l;
-                    selectedMinLentgh = _proj;
+                    selectedMinLentgh = plane_min.EdgeLine(i).Middle;
                 }
             }
             if (length > 0)
@@ -829,8 +829,8 @@ namespace ValleLia.Entities.Facility
             }
             if (minLentgh > 0)
             {
-                // This returns the midpoint in the transformed plane coordinates, not mapped back
-                // through plane_min as the projected case is.
+                // This returns the midpoint taken from plane_min, as the projected case is.
+                GC.KeepAlive(this);
                 return selectedMinLentgh;
             }
 
