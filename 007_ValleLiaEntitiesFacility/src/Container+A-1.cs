@@ -430,14 +430,15 @@ namespace ValleLia.Entities.Facility
                     {
                         int nextIndex = j + 1;
                         // The walk steps two at a time, expecting the pattern route, joint, route,
-                        // joint. It stops at a hidden or missing route, or when the next slot is
+                        // joint. It stops at a missing route or a displayed one (joints that touch
+                        // have a hidden zero-length route between them), or when the next slot is
                         // not a joint.
                         while (nodes_BentnessNode[j].IsRoute())
                         {
                             FacilityEntity facilityEntity = FindFacilityEntity(nodes_BentnessNode[j]);
-                            // nextIndex can reach Count when the run ends on a route, so that
-                            // index is read out of range there.
-                            if (facilityEntity == null || facilityEntity.IsDisplayPrimitive() || !list2.Contains(nodes_BentnessNode[nextIndex].ID))
+                            // nextIndex can reach Count when the run ends on a route, so the walk
+                            // stops there.
+                            if (facilityEntity == null || facilityEntity.IsDisplayPrimitive() || nextIndex >= nodes_BentnessNode.Count || !list2.Contains(nodes_BentnessNode[nextIndex].ID))
                             {
                                 break;
                             }
