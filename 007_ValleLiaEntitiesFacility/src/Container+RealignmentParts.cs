@@ -592,7 +592,7 @@ namespace ValleLia.Entities.Facility
                                         // counter moves past it.
                                         n = n + 1;
                                         MoveNode(copyNodes3, ve2);
-                                        copyNodes3.AddRange(copyNodes3);
+                                        capNodes.AddRange(copyNodes3);
                                     }
                                     if (copyNodes != null)
                                     {
