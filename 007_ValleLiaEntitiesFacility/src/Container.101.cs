@@ -768,7 +768,7 @@ namespace ValleLia.Entities.Facility
 												if (facilityEntity.IsRoute())
 												{
 													// Non-route items are gathered only after a route
-													// found past index 0. Each new route adds the
+													// has been found. Each new route adds the
 													// pending batch first and then clears it, so the
 													// batch is only flushed when a later route arrives.
 													num2 = num;
@@ -776,7 +776,7 @@ namespace ValleLia.Entities.Facility
 													dbEntities2.Clear();
 													dbEntities.Add(facilityEntity);
 												}
-												else if (num2 > 0)
+												else if (num2 >= 0)
 												{
 													dbEntities2.Add(facilityEntity);
 												}
