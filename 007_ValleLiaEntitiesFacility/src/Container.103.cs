@@ -297,9 +297,9 @@ namespace ValleLia.Entities.Facility
                 else
                 {
                     var ret = new CEQPartsList();
-                    // The foreach throws if the list is still null here, which happens when the
-                    // catalogue lookup finds nothing, no mapping applies and the path is empty.
-                    foreach (var parts in list)
+                    // The list is still null here when the catalogue lookup finds nothing, no
+                    // mapping applies and the path is empty; an empty list stands in then.
+                    foreach (var parts in list ?? new CEQPartsList())
                     {
                         if (string.IsNullOrEmpty(parts.DuctMaterialCode))
                         {
