@@ -608,9 +608,12 @@ namespace ValleLia.Entities.Facility
             }
 
             assemblyPath = null;
-            // Assembly path is read from the subset's first pipe; partsSubSet must be non-null
-            // with at least one pipe here.
-            partsSubSet.Pipes[0].GetShapeTypeFromAssembly(ref assemblyPath);
+            // Assembly path is read from the subset's first pipe when a subset is present; it must
+            // then have at least one pipe.
+            if (partsSubSet != null)
+            {
+                partsSubSet.Pipes[0].GetShapeTypeFromAssembly(ref assemblyPath);
+            }
 
             if (item.IsDuctItem && item.BECodeL == 8 && connectItem.No == 1)//ダクト平行部始まり
             {
