@@ -134,7 +134,7 @@ namespace ValleLia.Entities.Facility
 				// Cross product of the two directions; points 0 and 1 are each projected along it
 				// onto the normal plane through the other, so with parallel segments this vector
 				// is zero.
-				Point v = Point.Cross(prm2.line.Vector, prm1.line.Vector);
+				Point v = Point.Cross(line2.Vector, line1.Vector);
 				Point prj = Plane.Project(points[1], v, points[0], plane.Normal);
 				points.Add(prj);
 				prj = Plane.Project(points[0], v, points[1], plane.Normal);
