@@ -183,10 +183,9 @@ namespace ValleLia.Entities.Facility
                     {
                         for (int n = 0; n < nodeList.Count; n++)
                         {
-                            // The test uses nodeList[i], which is the same object as ub, and it
-                            // does not depend on n. So it gives the same answer on every pass, and
-                            // a match adds ub once for each other node in the list.
-                            if (i != n && nodeList[i].IsBranchOrParent(ub))//親子以外の部分でリンクがある場合...
+                            // The test uses nodeList[n], each other node in turn, so ub is added
+                            // once for each other node that still links to it.
+                            if (i != n && nodeList[n].IsBranchOrParent(ub))//親子以外の部分でリンクがある場合...
                             {
                                 if (expNotFE_SameLayer.Length > 0) expNotFE_SameLayer = expNotFE_SameLayer + ", ";
                                 expNotFE_SameLayer = expNotFE_SameLayer + ub.Movement.ShapeType + "(" + ub.ID + ")";
