@@ -482,7 +482,7 @@ namespace ValleLia.Entities.Facility
                         && !rtNode.Movement.CanTurn())
                     {
                         var fe= FindEntity(rtNode.ID) as FacilityEntity;
-                        if (fe.CanExtendChainedItem() && fe.ChainedItems != null && fe.ChainedItems.IsExistExtendChainedItem())
+                        if (fe != null && fe.CanExtendChainedItem() && fe.ChainedItems != null && fe.ChainedItems.IsExistExtendChainedItem())
                         {
                             deleteRouteNodes.Add(rtNode);
                         }
