@@ -252,7 +252,7 @@ partial class Container
                 {
                     connectNode = newNode;
 
-                    var partsSubSet = FindEntity(newNode.PartsSubSetID) as PartsSubSet;
+                    var partsSubSet = newNode != null ? FindEntity(newNode.PartsSubSetID) as PartsSubSet : null;
                     if (partsSubSet != null)
                     {
                         if (partsSubSet.IsRectDuct() || partsSubSet.IsCircleDuct())
