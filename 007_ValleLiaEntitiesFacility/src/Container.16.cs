@@ -40,9 +40,9 @@ namespace ValleLia.Entities.Facility
             Boolean isFirstRouteEntity = true;
             Boolean isSelectSizeChange = false;
             errMsg = null;
-            // fent is read before addfent is checked, so a null addfent with a non-null fent
-            // throws here. Joining an entity to itself is refused with 0.
-            if (fent == null || fent.ID == addfent.ID)
+            // A null addfent is left to the later check. Joining an entity to itself is refused
+            // with 0.
+            if (fent == null || (addfent != null && fent.ID == addfent.ID))
             {
                 GC.KeepAlive(this);
                 return 0;
@@ -1119,9 +1119,8 @@ namespace ValleLia.Entities.Facility
                     this.CommonAttribute.PenPattern = fent.PenPattern;
                     this.CommonAttribute.PenWidth = fent.PenWidth;
                     this.CommonAttribute.Paint = fent.Paint;
-                    // viewport is used here without a null check, although it is checked for null
-                    // above.
-                    this.CommonAttribute.Single = fent.IsSingle(viewport.ID);
+                    // Without a viewport the run is not treated as single-line.
+                    this.CommonAttribute.Single = viewport != null && fent.IsSingle(viewport.ID);
                     this.CommonAttribute.BaseFloorName = fent.BaseFloorName;
                     this.CommonAttribute.UnfixedSize = addfent.UnfixedSize;
                     if (isRoute == true)
