@@ -324,7 +324,7 @@ namespace ValleLia.Entities.Facility
                                                                         if (nodeS0 != null && nodeS0.ParentNodeCount + nodeS0.BranchNodeCount == 1 && nodeS0.ID == 0)
                                                                         {
 
-                                                                            removeEntities.Add(endData[node.ID]);
+                                                                            removeEntities.Add(routeEntity);
                                                                             endData.Remove(routeEntity.ID);
                                                                         }
                                                                     }
@@ -753,7 +753,8 @@ namespace ValleLia.Entities.Facility
                 {
                     for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++)
                     {
-                        node.GetRouteNode(i).FlagOr = ContainerNode.WorkFlag.RemakeUnconditional;
+                        ContainerNode routeNode = node.GetRouteNode(i);
+                        if (routeNode != null) routeNode.FlagOr = ContainerNode.WorkFlag.RemakeUnconditional;
                     }
                 }
 
