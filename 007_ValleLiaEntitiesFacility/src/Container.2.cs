@@ -134,7 +134,7 @@ namespace ValleLia.Entities.Facility
 
 				// Only walks the branch side when the parent walk did not reach the parent. This
 				// keeps one side of a run from being counted twice.
-				if (!listToParent.Contains(targetNode.Parent))
+				if (listToParent == null || !listToParent.Contains(targetNode.Parent))
 				{
 					List<ContainerNode> listToBranch = targetNode.GetNodes_MainRoadNodeWithBranchingNodeOfOtherNodeSide(targetNode.Branch(0));
 
