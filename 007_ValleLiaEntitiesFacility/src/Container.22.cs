@@ -455,7 +455,7 @@ namespace ValleLia.Entities.Facility
 
                                     // When the node's parent port is not 1, the chained items are
                                     // swapped so that Duct1 is always the M side.
-                                    if (node.PortNo.Parent != 1)
+                                    if (node.PortNo.Parent != 1 && ChBefDuct1 != null && ChBefDuct2 != null)
                                     {
                                         ChBefDuct1.Swap(ChBefDuct2);
                                     }
