@@ -171,10 +171,9 @@ namespace ValleLia.Entities.Facility
 
                                     if (null != p && p.IsPolyPipe())
                                     {
-                                        // This adds the connecting node branch 0, not the route
-                                        // node found by the walk, while CreateEdaAttr gets the
-                                        // route node.
-                                        PassNodelist.Add(ent1.ContainerNode.get_Branch(0));
+                                        // This adds the route node found by the walk, the same
+                                        // node CreateEdaAttr gets.
+                                        PassNodelist.Add(node);
                                         CreateEdaAttr(-1,
                                                       ent1.ContainerNode,
                                                       node,
@@ -1023,6 +1022,10 @@ namespace ValleLia.Entities.Facility
                             {
                                 ++count;
                             }
+                        }
+                        else
+                        {
+                            j = j + 1;
                         }
 
                     }
