@@ -178,13 +178,12 @@ namespace ValleLia.Entities.Facility
                     if (nodes != null && nodes.Count > 1 && nodes[nodes.Count - 1].ID == route.ID)
                     {
                         // Walks from the route node back to the branching node on the far side;
-                        // the result is dereferenced below, so a null branch node is not tolerated
-                        // here.
+                        // a null branch node is skipped below.
                         ContainerNode branchnode = nodes[nodes.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(nodes[nodes.Count - 2]);
                         if (branchnode != null) branchnode = branchnode.GetMainNode();
                         // A separate branch node is turned into a plain node with shape "S(S)" so
                         // the fitting can slide along the run instead of staying a detached piece.
-                        if (branchnode.IsSeparate())
+                        if (branchnode != null && branchnode.IsSeparate())
                         {
                             ReplaceMovement(branchnode, "Node");
                             string shapetype = "S(S)";
@@ -344,7 +343,7 @@ namespace ValleLia.Entities.Facility
                     {
                         ContainerNode branchnode = nodes[nodes.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(nodes[nodes.Count - 2]);
                         if (branchnode != null) branchnode = branchnode.GetMainNode();
-                        if (branchnode.IsSeparate())
+                        if (branchnode != null && branchnode.IsSeparate())
                         {
                             ReplaceMovement(branchnode, "Node");
                             string shapetype = "S(S)";
@@ -459,7 +458,7 @@ namespace ValleLia.Entities.Facility
                     {
                         ContainerNode branchnode = nodes[nodes.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(nodes[nodes.Count - 2]);
                         if (branchnode != null) branchnode = branchnode.GetMainNode();
-                        if (branchnode.IsSeparate())
+                        if (branchnode != null && branchnode.IsSeparate())
                         {
                             ReplaceMovement(branchnode, "Node");
                             string shapetype = "S(S)";
