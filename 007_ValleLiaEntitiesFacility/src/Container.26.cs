@@ -504,7 +504,7 @@ namespace ValleLia.Entities.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool UpdateContainerCorrectFerrule()
 		{
-			var nodes = Nodes.GetAllNodes();
+			var nodes = Nodes?.GetAllNodes();
 			if(nodes != null && nodes.Count > 0)
 			{
 
