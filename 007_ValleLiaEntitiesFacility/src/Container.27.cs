@@ -447,6 +447,7 @@ namespace ValleLia.Entities.Facility
                                     this.TrimNode(edgeNode);
                                     Point orignPoint3 = edgeNode.Movement.OrignPoint;
                                     a = p - orignPoint3;
+                                    a2 = a * matrix;
                                 }
                             }
                             // Only the view-Z part of the offset is kept and turned back into
