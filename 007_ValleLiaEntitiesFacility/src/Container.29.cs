@@ -932,14 +932,28 @@ namespace ValleLia.Entities.Facility
 
             foreach (DbEntity entity in entities.Values)
             {
+                FacilityEntity checkEntity = entity as FacilityEntity;
+
+                if (checkEntity != null &&
+                    checkEntity.IsRoute() &&
+                    !(checkEntity.IsStatusDelete) &&
+                    !checkEntity.IsDuct())
+                {
+                    System.GC.KeepAlive(this);
+                    return new DbEntities();
+                }
+            }
+
+            foreach (DbEntity entity in entities.Values)
+            {
                 FacilityEntity ductEntitySelectedEntity = entity as FacilityEntity;
 
                 if (ductEntitySelectedEntity != null &&
                     ductEntitySelectedEntity.IsRoute() &&
                     !(ductEntitySelectedEntity.IsStatusDelete))
                 {
-                    // Any non-duct route makes the whole call return an empty collection, even if
-                    // routes were already added for earlier entities.
+                    // Any non-duct route makes the whole call return an empty collection, before
+                    // any route is added.
                     if (!ductEntitySelectedEntity.IsDuct())
                     {
                         // ダクトではなかったら
@@ -1418,8 +1432,6 @@ namespace ValleLia.Entities.Facility
                             Backup();
                         }
 
-                        bIsFirstChange = true;
-
                         // 近い側のノードを動かす
                         int index;
 
@@ -1435,10 +1447,17 @@ namespace ValleLia.Entities.Facility
                         if (!parentBranchNodes[index].Movement.CanChangeParts())
                         {
                             // If the nearer node cannot change parts, false is returned, and ends
-                            // already moved stay moved without a rebuild.
+                            // already moved stay moved with their parts rebuilt.
+                            if (bIsFirstChange)
+                            {
+                                CreateParts(0u, null);
+                            }
+
                             System.GC.KeepAlive(this);
                             return false;
                         }
+
+                        bIsFirstChange = true;
 
                         ContainerNode node1 = parentBranchNodes[index];
                         bool isLessNode0 = node1.ParentNodeCount + node1.BranchNodeCount == 1;
