@@ -171,7 +171,7 @@ namespace ValleLia.Entities.Facility
                     //始端
                     newRouteNode.Movement.Trim(2, prevChainedItem.Point);
                     //終端はコンバートで旧node2は消えるので 
-                    newRouteNode.Movement.Trim(1, prevChainedItem.Point);
+                    newRouteNode.Movement.Trim(1, nextChainedItem.Point);
 
                     // The part node is trimmed to its new neighbour after the insert so that its
                     // ends meet the new route.
@@ -891,7 +891,7 @@ namespace ValleLia.Entities.Facility
                     else
                     {
                         currentOffset = nodeOrign - point;
-                        crossOffset = crossLine.S - point;
+                        crossOffset = crossLine.S - nodeOrign;
                         if (currentOffset.Length() > crossOffset.Length())
                         {
                             point = crossLine.S;
