@@ -293,7 +293,7 @@ namespace ValleLia.Entities.Facility {
             // The last route between the nodes is split at dividePoint, and dividedNode becomes
             // the new branch node.
             ContainerNode dividedNode = DivideNode( otherlist[ otherlist.Count - 1 ], dividePoint );
-            ContainerNode parentNode = dividedNode.Parent;
+            ContainerNode parentNode = dividedNode != null ? dividedNode.Parent : null;
         if ( parentNode != null ) {
           // The loop visits the parent and then the first branch of the new node. It stops when
           // the parent is the first branch, or when there is none, so it runs at most twice.
@@ -316,7 +316,7 @@ namespace ValleLia.Entities.Facility {
             parentNode = dividedNode.get_Branch( 0 );
           } while ( parentNode != null );
         }
-        if ( otherItem != null ) {
+        if ( otherItem != null && dividedNode != null ) {
           ContainerNode otherDividedNode = otherlist[ otherlist.Count - 1 ];
           // When the first and last nodes are not directly linked, the other division is made on
           // the route reached from the new dividedNode.
@@ -527,7 +527,9 @@ namespace ValleLia.Entities.Facility {
                 skipIntervalNode = divideNode;
                 divideNode = BetweenNode( divideNode, searchNode, null );
                 // The new intermediate node inherits the work ID of the node it was split from.
-                divideNode.WorkID = skipIntervalNode.WorkID;
+                if ( divideNode != null ) {
+                  divideNode.WorkID = skipIntervalNode.WorkID;
+                }
                 backnodelist.Add( divideNode );
                 if ( divideNode != null && addRouteAngle < 80 && Calc.IsNearZero( addRouteAngle ) == false ) {  // 角度が小さな線では、80度でチェックしている。
                   ContainerNode middleNode = GetBetweenRouteNode( skipIntervalNode, divideNode );
