@@ -400,8 +400,8 @@ namespace ValleLia.Entities.Facility
             {
                 branchItem.Point = trimPoint;
 
-                double normalCompTarget = routeItem0.Normal.ComponentsOfVector(branchItem.Normal);
-                double yCompTarget = routeItem0.Normal.ComponentsOfVector(branchItem.YVector);
+                double normalCompTarget = System.Math.Abs(routeItem0.Normal.ComponentsOfVector(branchItem.Normal));
+                double yCompTarget = System.Math.Abs(routeItem0.Normal.ComponentsOfVector(branchItem.YVector));
 
                 Line mainLine0 = new Line();
                 Line branchLine0 = new Line();
