@@ -610,11 +610,12 @@ namespace ValleLia.Entities.Facility
 
                             if (Angle.IsNear(rot2check, angleTarget2) == false)
                             {
-                                // Here angle is not negated after flipping, so the later undo
-                                // turns by −angle from whichever orientation was kept.
+                                // Here angle is negated after flipping, so the later undo
+                                // turns back by the rotation actually kept.
                                 matrix2 = Matrix.RotationV(targetVec, -(angle * 2));
                                 matrix.op_MultiplicationAssignment(matrix2);
                                 targetNode.Movement.Rotate(matrix2);
+                                angle = -angle;
                             }
 
                             targetNode.Movement.Move(nodecenterPoint);
@@ -683,6 +684,7 @@ namespace ValleLia.Entities.Facility
                                 matrix2 = Matrix.RotationV(targetVec, -(angle * 2));
                                 matrix.op_MultiplicationAssignment(matrix2);
                                 targetNode.Movement.Rotate(matrix2);
+                                angle = -angle;
                             }
 
                             targetNode.Movement.Move(nodecenterPoint);
