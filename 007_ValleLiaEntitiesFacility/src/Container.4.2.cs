@@ -159,15 +159,15 @@ namespace ValleLia.Entities.Facility{
 									}else
 									{
                                         //分岐の場合、繋がりを連結するもしく、＋（１）の[分岐の器具]を削除する。
-									        ReviseBendNodeEdge(nodeBr,node);
-									        // neoNodes is not reassigned by the bend, wedge or
-									        // notch revise calls, so these checks repeat the
-									        // route-edge result.
+									        neoNodes	=	ReviseBendNodeEdge(nodeBr,node);
+									        // neoNodes is reassigned by the bend, wedge and
+									        // notch revise calls, so each check tests that
+									        // call's result.
 									        if(neoNodes?.Count		>	0)	
 								 		       allNodes.Add(neoNodes);
 										else{
 										//リダイレクトルートの部分になるなら、並列部分と共に[分岐の器具] 
-										ReviseWedgeNodeEdge(nodeBr,node);
+										neoNodes	=	ReviseWedgeNodeEdge(nodeBr,node);
 										if(neoNodes?.Count		>	0)	
 										{
 								
@@ -176,7 +176,7 @@ namespace ValleLia.Entities.Facility{
 										}else
 										{
 										//分岐部分になるなら繋がが削除される[分岐の器具] 
-                                           ReviseNotchNodeEdge(nodeBr, befBrMain, deleteNodes);
+                                           neoNodes	=	ReviseNotchNodeEdge(nodeBr, befBrMain, deleteNodes);
 										   if(neoNodes?.Count		>	0)	
 											 allNodes.Add(neoNodes);
 										 else{
