@@ -176,11 +176,10 @@ namespace ValleLia.Entities.Facility
                                                 //親側
                                                 short moveport = index < 0 ? nodeMain.PortNo.Parent : nodeMain.PortNo[index];
                                                 ChainedItem ci = cell.get_ChainedItem(moveport);
-                                                // On the branch side there is no near-horizontal
-                                                // check on the port vector, unlike the parent side.
-                                                // A horizontal vector therefore reaches the cross
-                                                // product below.
-                                                if (ci != null)
+                                                // A port vector parallel to Z gives a zero line of
+                                                // sight in the cross product below, so it is skipped.
+                                                bool zdirection = false;
+                                                if (ci != null && !ci.Vector.IsParallel(Point.ZVector, ref zdirection))
                                                 {
                                                     Point p = ci.Point;
                                                     Point zplane = ci.Vector;
