@@ -154,7 +154,7 @@ namespace ValleLia.Entities.Facility
                     else
                     {
                         int no = node0.GetBranchIndex(locknode);
-                        if (node0.PortNo.Branches.Count >= no)
+                        if (node0.PortNo.Branches.Count <= no)
                         {
                             node0.PortNo.Branches.Add((short)port);
                         }
