@@ -658,7 +658,7 @@ namespace ValleLia.Entities.Facility
 					num3 = 90.0;
 				}
 				node.FlagOr = ContainerNode.WorkFlag.RemakeShape;
-				if ((ductFlag2 && item0.Size.IsElCategory() && item0.Size.IsRectDuctType()) || (item1.Size.IsElCategory() && item1.Size.IsRectDuctType()))
+				if (ductFlag2 && ((item0.Size.IsElCategory() && item0.Size.IsRectDuctType()) || (item1.Size.IsElCategory() && item1.Size.IsRectDuctType())))
 				{
 					if (maxroutenode.Count > 1)
 					{
