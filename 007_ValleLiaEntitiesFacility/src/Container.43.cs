@@ -596,7 +596,7 @@ namespace ValleLia.Entities.Facility
             }
 
             // With no base route, the node is only trimmed and the caller receives false.
-            if (routenode0 is null || routenode0.Count == 0)
+            if (routenode0 is null || routenode0.Count < 2)
             {
                 TrimNode(node);
                 return false;
