@@ -307,7 +307,7 @@ namespace ValleLia.Entities.Facility
 
 
                                                     }
-                                                    else
+                                                    else if (faci != null)
                                                     {
                                                         // With no container node, the old route shrinks to a
                                                         // zero-length line at the entity's base point. The
