@@ -644,9 +644,9 @@ namespace ValleLia.Entities.Facility
             for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++)
             {
                 routenodes = node.get_Node(i).GetNodesToRouteNodeOfOtherNodeSide(node);
-                // The result's last element is read before the null check below, so a null result
-                // from GetNodesToRouteNodeOfOtherNodeSide reaches this line first.
-                if (!object.ReferenceEquals(routenodes[routenodes.Count - 1], routenode))
+                // A null result from GetNodesToRouteNodeOfOtherNodeSide is skipped before its last
+                // element is read.
+                if (routenodes != null && !object.ReferenceEquals(routenodes[routenodes.Count - 1], routenode))
                 {
                     if (routenodes != null)
                     {
@@ -744,7 +744,8 @@ namespace ValleLia.Entities.Facility
                     // The step is Count-1, so only the first and last entries (the two ends of the
                     // run) are looked at. The Count>1 guard keeps the step from being zero. Nodes
                     // appended inside the loop change Count but are not visited by it.
-                    for (int i = 0; i < nodes.Count; i += (nodes.Count - 1))
+                    int lastIndex = nodes.Count - 1;
+                    for (int i = 0; i <= lastIndex; i += lastIndex)
                     {
                         if (!nodes[i].Movement.IsRoute())
                         {
