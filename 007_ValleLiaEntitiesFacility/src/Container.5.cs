@@ -401,7 +401,7 @@ namespace ValleLia.Entities.Facility
                         var purpose = FindEntity(arg.PurposeID) as Purpose;
                         if (purpose != null)
                         {
-                            arg.LastPurposeID = selectNode.PurposeID;
+                            arg.LastPurposeID = arg.PurposeID;
                             arg.LastPurposeIsReverse = purpose.IsFlowForward();
                         }
                         else
