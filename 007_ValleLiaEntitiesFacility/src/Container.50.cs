@@ -76,11 +76,11 @@ namespace ValleLia.Entities.Facility
 						continue;
 					}
 					straight = routeNode_ParalleVector.GetStraight();
-					// A straight with fewer than two nodes stops the whole scan, not just this
-					// boundary. A null straight passes this check and fails in the loop below.
+					// A straight with fewer than two nodes skips only this boundary. A null
+					// straight passes this check and fails in the loop below.
 					if (straight != null && straight.Count < 2)
 					{
-						break;
+						continue;
 					}
 					List<ContainerNode> candidates = new List<ContainerNode>();
 					bool flag = false;
