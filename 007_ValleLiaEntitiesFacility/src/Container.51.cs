@@ -546,6 +546,7 @@ namespace ValleLia.Entities.Facility
             {
               return containers;
             }
+            containers = new List<ContainerNode>();
           }
         }
         containers.Add(node);
@@ -823,7 +824,8 @@ namespace ValleLia.Entities.Facility
             befornode = nodes[nodes.Count - 1];
             for (chin = 0; chin < befornode.ParentNodeCount + befornode.BranchNodeCount; ++chin)
             {
-              if (cleanoutnodes.Contains(befornode.get_Node(chin)) == false)
+              if (cleanoutnodes.Contains(befornode.get_Node(chin)) == false
+                && containernodes.Contains(befornode.get_Node(chin)) == false)
               {
                 node = befornode.get_Node(chin);
                 break;
