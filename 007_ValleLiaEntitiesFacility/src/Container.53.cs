@@ -519,7 +519,7 @@ namespace ValleLia.Entities.Facility
                         // The chained-item vector is used as is when the first node cannot change
                         // parts or turn, has only one connection, or the vector is already
                         // non-zero; only otherwise is a fallback through another route node tried.
-                        if (!firstNode.Movement.CanChangeParts() || !firstNode.Movement.CanTurn() || firstNode.ParentNodeCount + firstNode.BranchNodeCount == 1 || vector.IsNear())
+                        if (!firstNode.Movement.CanChangeParts() || !firstNode.Movement.CanTurn() || firstNode.ParentNodeCount + firstNode.BranchNodeCount == 1 || !vector.IsNear())
                         {
                             return vector;
                         }
@@ -610,7 +610,7 @@ namespace ValleLia.Entities.Facility
                         chainedItem1,
                         chainedItem2))
                     {
-                        if (chainedItem1.Size.IsPipeCategory() || chainedItem1.Size.IsPipeCategory())
+                        if (chainedItem1.Size.IsPipeCategory() || chainedItem2.Size.IsPipeCategory())
                         {
                             var info = node.Movement.PartsAlignmentInfo;
                             PartsSubSet subset = null;
@@ -637,7 +637,7 @@ namespace ValleLia.Entities.Facility
                     }
                     else
                     {
-                        if (chainedItem1.Size.IsPipeCategory() || chainedItem1.Size.IsPipeCategory())
+                        if (chainedItem1.Size.IsPipeCategory() || chainedItem2.Size.IsPipeCategory())
                         {
                             if (chainedItem1.IsLapOver_Part(chainedItem2))
                             {
