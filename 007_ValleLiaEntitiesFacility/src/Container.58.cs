@@ -347,10 +347,17 @@ namespace ValleLia.Entities.Facility
                         // When the end symbol may not shrink below its min rate, that end keeps
                         // its min size and the remaining length is shared by the start symbol and
                         // gap.
-                        rate = (distance - endLength * endMinRate) / (gapLength + startLength);
-                        if (rate < 1.0)
+                        if (Calc.IsNearZero(gapLength + startLength))
                         {
-                            interpolater = rate;
+                            interpolater = endMinRate;
+                        }
+                        else
+                        {
+                            rate = (distance - endLength * endMinRate) / (gapLength + startLength);
+                            if (rate < 1.0)
+                            {
+                                interpolater = rate;
+                            }
                         }
                     }
                     return interpolater;
