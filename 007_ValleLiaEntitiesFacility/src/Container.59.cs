@@ -48,7 +48,6 @@ namespace ValleLia.Entities.Facility
                                             // backward search. That node is kept, and every node
                                             // in front of it is dropped, so the walk starts at it.
                                             k--;
-                                            j--;
                                             // Once the loop below has run, k is negative, so the
                                             // enclosing for loop exits after this removal.
                                             if (k >= 0)
