@@ -180,6 +180,9 @@ namespace ValleLia.Entities.Facility
                             if (i == distlist.Count - 1)
                             {
                                 distance = distance2;
+                                // The concealed length lies at the far end, which only this
+                                // first segment reaches, as in the branch below.
+                                dr = startOffsetLength;
                             }
                             else
                             {
@@ -209,8 +212,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(jointList);
                             }
                             // When not reversed, the branch runs are not consulted. The next
-                            // segment just ends at this wedge, and the final pass picks up the
-                            // concealed-length carry.
+                            // segment just ends at this wedge.
                             if (!insertSettings.IsBaseReverse)
                             {
                                 if (i >= 0)
@@ -226,8 +228,6 @@ namespace ValleLia.Entities.Facility
                             //    隠蔽部ﾃﾞｰﾀは基点から@の前方にあるのでi個目を見つけてその次の@距離(@+JDだった場合)から
                             if (i < 0)
                             {
-                                // The segment nearest the start is the one shifted by the
-                                // concealed length.
                                 dr = startOffsetLength;
                             }
                             else
