@@ -736,6 +736,7 @@ namespace ValleLia.Entities.Facility
 
                                                 //接続が水平ルートかどうか
                                                 if ((!startnodes.Contains(startnode.GetRouteNode(i)))
+                                                    && (startnode.GetRouteNode(i) != null)
                                                     && (startnode.GetRouteNode(i).IsVerticalVector() == false))
                                                     nodeResult = startnode.GetRouteNode(i);
                                             }
