@@ -927,6 +927,10 @@ namespace ValleLia.Entities.Facility
                     //記号として存在している型号も可変しないようにする。
                     ChainedItem chainedItem1 = entity0.GetChainedItem(1);
                     ChainedItem chainedItem2 = entity1.GetChainedItem(1);
+                    if (chainedItem1 == null || chainedItem2 == null)
+                    {
+                        return false;
+                    }
 
                     if (checkWorkSize)
                     {
