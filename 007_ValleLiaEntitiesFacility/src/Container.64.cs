@@ -898,9 +898,8 @@ namespace ValleLia.Entities.Facility
                   }
                }
 
-               // This compares Value1 directly instead of width1 and width2, which may have been
-               // swapped above.
-               if(fent.ChainedItems[1].Size.Value1 != fent.ChainedItems[2].Size.Value1)
+               // This compares width1 and width2, which may have been swapped above.
+               if(width1 != width2)
                {
                   Point p1,
                   p2;
