@@ -741,9 +741,9 @@ namespace ValleLia.Entities.Facility
                         }
                         Point point = vectorLine.Project(item.Point);
                         ContainerNode nodeToBranchingNodeOfOtherNodeSide = containerNode.GetNodeToBranchingNodeOfOtherNodeSide(node);
-                        // GetNodeToBranchingNodeOfOtherNodeSide is dereferenced here without a
-                        // null check, while the later test allows null.
-                        if (nodeToBranchingNodeOfOtherNodeSide.IsBendNode())
+                        // GetNodeToBranchingNodeOfOtherNodeSide may return null, which both this
+                        // test and the later test allow.
+                        if (nodeToBranchingNodeOfOtherNodeSide != null && nodeToBranchingNodeOfOtherNodeSide.IsBendNode())
                         {
                             otherBendNode = nodeToBranchingNodeOfOtherNodeSide;
                         }
