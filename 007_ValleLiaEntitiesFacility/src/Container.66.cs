@@ -43,9 +43,9 @@ namespace ValleLia.Entities.Facility
                 if (!(vec0.IsParallel(Point.ZVector) || line1.Vector.IsParallel(Point.ZVector)))
                 {
                     Point uvec0 = line0.Vector.UnitVector();
-                    // Both unit vectors come from line0, so the two tilt checks below test the
-                    // same vector; line1's slope is not examined here.
-                    Point uvec2 = line0.Vector.UnitVector();
+                    // One unit vector comes from each line, so the two tilt checks below test
+                    // the slopes of both runs.
+                    Point uvec2 = line1.Vector.UnitVector();
                     // flag0 true means the runs are treated as parallel in plan with a slope
                     // within the tilt limit, which skips the crossing-point checks below.
                     flag0 = true;
@@ -593,7 +593,7 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         private bool IsCorrectionSlopeNode(ContainerNode node, Point move_vector, Viewport viewport)
         {
-            if (node == null && node.Movement.IsRoute())
+            if (node == null || node.Movement.IsRoute())
             {
                 GC.KeepAlive(this);
                 return false;
