@@ -640,9 +640,9 @@ namespace ValleLia.Entities.Facility
 			{
 				Point vector1 = route1.GetRemoveTiltVector(targetCornerNode);
 				Point vector2 = route2.GetRemoveTiltVector(targetCornerNode);
-				// The result is inverted, so this overload returns true for right or obtuse
-				// corners, despite its name.
-				return !IsAcuteCornerNode(vector1, vector2);
+				// Returns true when the vectors toward both route nodes form an acute
+				// corner.
+				return IsAcuteCornerNode(vector1, vector2);
 			}
 			return false;
 		}
