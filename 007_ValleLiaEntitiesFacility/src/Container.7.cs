@@ -930,7 +930,7 @@ namespace ValleLia.Entities.Facility
 
                         // If the chosen run ends at a fixed node that cannot move, the other run
                         // is tried; the two runs and their items are swapped only when that one is
-                        // also blocked.
+                        // free to move.
                         if (nodeshortR1next != null )
                         {
                             if (!nodeshortR1next.Movement.IsRoute( ) )
@@ -952,7 +952,7 @@ namespace ValleLia.Entities.Facility
                                     {
                                         ContainerNode nodeshortRnext2 = nodes2indexBdir[nodes2indexBdir.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(nodes2indexBdir[nodes2indexBdir.Count - 2]);
 
-                                        if (nodeshortRnext2 == null || nodeshortRnext2.Movement.IsRoute() || !nodeshortRnext2.Movement.CanMove())
+                                        if (nodeshortRnext2 == null || nodeshortRnext2.Movement.IsRoute() || nodeshortRnext2.Movement.CanMove())
                                         {
                                             ContainerNode swapnode2 = swapNodeHand;
                                             swapNodeHand = swapNode;
