@@ -213,7 +213,7 @@ namespace ValleLia.Entities.Facility
                                 }
                             }
                         }
-                        else if ((nodesOfJunctionSide.Count > 2) &&
+                        else if ((nodesOfJunctionSide != null) && (nodesOfJunctionSide.Count > 2) &&
                             (nodesOfJunctionSide[nodesOfJunctionSide.Count - 2].Parent == null) &&
                             nodesOfJunctionSide[nodesOfJunctionSide.Count - 2].IsBranch(nodesOfJunctionSide[nodesOfJunctionSide.Count - 1]))
                         {
