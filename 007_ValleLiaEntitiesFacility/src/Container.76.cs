@@ -397,7 +397,7 @@ namespace ValleLia.Entities.Facility
                                 // The new division node is marked with the straight joint path
                                 // before the gasket path may replace it.
                                 path = "S(S)";
-                                fn.Movement.Set(path);
+                                if (fn != null) { fn.Movement.Set(path); }
 
                                 SetGasketPathForDivisionNode(fn, ref subset);
                                 if (fn != null)
