@@ -594,7 +594,7 @@ namespace ValleLia.Entities.Facility
 						if (one8 == null || one8.ID != node.get_Node(i).PartsSubSetID)
 							one8 = this.FindEntity(route.PartsSubSetID) as PartsSubSet;
 						if (one8 == null) continue;
-						Size t_repNewlSize = t_changeChainedItem.Size.Clone();
+						Size t_repNewlSize = t_Size.Clone();
 						// If the subset has no part for this size, the connection keeps its
 						// current size.
 						if (one8.FindPipeSize(t_repNewlSize) == (PartsID)null)
