@@ -222,7 +222,7 @@ namespace ValleLia.Entities.Facility
             // A full re-placement runs when the node is flagged for remake, or the main node has
             // an attribute, size, new-entity or move flag, or the node is not a boundary module
             // node. Otherwise only purpose and alignment are copied onto an existing entity.
-            if (isRemake == false && (node.GetMainNode().IsOnRemakeAttribute() || node.GetMainNode().IsOnRemakeSize() || node.GetMainNode().IsOnNewEntityFlag() || node.GetMainNode().IsOnRemakeMove_AroundRouteNode() || !IsBoundaryModuleNode(node, true)))
+            if (isRemake == true || (node.GetMainNode().IsOnRemakeAttribute() || node.GetMainNode().IsOnRemakeSize() || node.GetMainNode().IsOnNewEntityFlag() || node.GetMainNode().IsOnRemakeMove_AroundRouteNode() || !IsBoundaryModuleNode(node, true)))
             {
                 Point MoveBeforeECenter;
 
