@@ -711,7 +711,12 @@ namespace ValleLia.Entities.Facility
 				for (int i = 0; i < item.NodeCount; i++)
 				{
 					FacilityEntity facilityEntity2 = FindFacilityEntity(item.GetRouteNode(i));
-					// The route neighbour is assumed to exist; a null result here is not guarded.
+					// A route neighbour that has no entity yet is skipped.
+					if (facilityEntity2 == null)
+					{
+						continue;
+					}
+
 					if (facilityEntity2.IsFlexibleDuct())
 					{
 						if (facilityEntity2.get_SystematicNameAndSubCode(YFabricateData.NumberingTypeFlag.NoSet) == facilityEntity.get_SystematicNameAndSubCode(YFabricateData.NumberingTypeFlag.NoSet) &&
