@@ -453,6 +453,7 @@ namespace ValleLia.Entities.Facility
                     }
                     if (trimmed)
                     {
+                        containearNodes5.Add(boxNode);
                         continue;
                     }
                 }
