@@ -76,8 +76,7 @@ namespace ValleLia.Entities.Facility
                 // change parts, and that are set for remake without reallocation.
                 if ((node.NodeCount > 0) && (node.CreateRemakeFlag() && (!node.IsRemakeReallocate() && (node.IsMainNode() && node.Movement.CanChangeParts()))) && node.Movement.CanTurn())
                 {
-                    bool flag;
-                    bool flagB = false;
+                    bool flag = false;
                     if (!modeZero)
                     {
                         flag = addRoute;
@@ -91,7 +90,7 @@ namespace ValleLia.Entities.Facility
                     for (int index = 0; index < node.NodeCount; index++)
                     {
                         ContainerNode item = node.GetRouteNode(index);
-                        if ((item != null) && this.DeleteNode(node, item, flagB))
+                        if ((item != null) && this.DeleteNode(node, item, flag))
                         {
                             if (lockedFlange)
                             {
