@@ -432,9 +432,12 @@ namespace ValleLia.Entities.Facility
                         workNode = workNode.GetMainNode();
                 }
 
-                workSubset = subset;
                 // When the first node is a route with no fitting beyond it, workNode is null at
-                // this point.
+                // this point, and the subset taken from the last node stands.
+                if (workNode == null)
+                    return;
+
+                workSubset = subset;
                 if ((workSubset == null) || (workSubset.ID != workNode.PartsSubSetID))
                 {
                     subset = FindEntity(workNode.PartsSubSetID) as ValleLia.Entities.Facility.PartsSubSet;
