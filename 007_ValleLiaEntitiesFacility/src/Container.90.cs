@@ -206,7 +206,7 @@ namespace ValleLia.Entities.Facility
                     // Every outside neighbour of the first node must run parallel to the node
                     // being followed. If one is not parallel, the shift would bend that neighbour,
                     // so nothing moves.
-                    if (nodelist.Contains(route) == false)
+                    if (route != null && nodelist.Contains(route) == false)
                     {
                         Point v2 = route.Movement.Vector;
                         Point v3 = outNode.Movement.Vector;
@@ -701,7 +701,7 @@ namespace ValleLia.Entities.Facility
                                                     // vector and normal lies more across the tee's
                                                     // normal. The smaller component along that normal
                                                     // wins.
-                                                    if (System.Math.Abs(ci1.YVector.ComponentsOfVector(normal3)) < System.Math.Abs(ci1.Normal.ComponentsOfVector(normal3)))
+                                                    if (System.Math.Abs(ci1.YVector.ComponentsOfVector(normal3)) > System.Math.Abs(ci1.Normal.ComponentsOfVector(normal3)))
                                                         normal2 = ci1.Normal;
 
                                                     Point p0 = ci1.Point + normal2;
