@@ -929,6 +929,8 @@ namespace ValleLia.Entities.Facility
                 if (gradeList is not null && gradeList.ContainsKey(routeNode.ID))
                 {
                     grade = gradeList[routeNode.ID];
+                }
+                {
                     Line line = routeNode.Movement.GetLine();
                     // The line is turned so S is the end at the cell.
                     if (routeNode.Parent != cellNode)
