@@ -216,6 +216,7 @@ namespace ValleLia.Entities.Facility
                                         {
                                             straightnodes = nextNodeList;
                                         }
+                                        break;
                                     }
                                     else
                                     {
