@@ -130,7 +130,7 @@ namespace ValleLia.Entities.Facility
                         // The handle angle is taken before the joint is rotated, so it reflects
                         // the original orientation of the last joint against its route. It is
                         // applied again to the last node after the joints are rebuilt.
-                        double handleAngle = Movement.GetHandleAngle(routeNode.Movement.Vector, lastNodeYVector);
+                        double? handleAngle = (routeNode != null) ? Movement.GetHandleAngle(routeNode.Movement.Vector, lastNodeYVector) : (double?)null;
                         ContainerNode branchNode = null;
                         short branchTargetPort = 0;
                         ContainerNode cleanoutnode = null;
@@ -318,7 +318,10 @@ namespace ValleLia.Entities.Facility
                             this.CreateJoint(cleanoutnode, null, 0, null);
                         }
                         // 掃除口付ジョイントの角度を設定する
-                        lastNode.SetWorkAngle(handleAngle);
+                        if (handleAngle.HasValue)
+                        {
+                            lastNode.SetWorkAngle(handleAngle.Value);
+                        }
                         this.CreateJoint(lastNode, null, 0, null);
                         // 接続し直した部分の終端現品を掃除口付ジョイントに合わせて角度付けする
                         FacilityEntity endroutefec = this.FindFacilityEntity(lastNode);
@@ -558,7 +561,7 @@ namespace ValleLia.Entities.Facility
                                     EdaAttribute targetAttr = new EdaAttribute();
                                     // The attachment node at index i must already have an
                                     // attribute; the dictionary indexer throws if the key is
-                                    // missing. Here i counts only the targets processed so far,
+                                    // missing. Here i counts every target, skipped ones included,
                                     // which keeps it in step with the attachment list.
                                     EdaAttribute connectingAttr = EdaAttrDic[lastNodeIDArray[i]];
                                     targetAttr.parent = connectingAttr;
@@ -668,6 +671,10 @@ namespace ValleLia.Entities.Facility
                             // The return value counts the target nodes processed across all
                             // levels.
                             dataCount++;
+                        }
+                        else
+                        {
+                            i++;
                         }
                     }
                     rootList.Add(ents);
