@@ -169,7 +169,7 @@ namespace ValleLia.Entities.Facility
             int index1 = 1;
             // When the first run is already parallel to the head normal, node 1 is placed first
             // and the later loop starts at 2, so that run keeps its direction.
-            if (ValleLia.Entities.FacilityItems.Movement.IsParallel(flexRoutes[0].Movement.Vector, sprinklerHeadNormal))
+            if (flexRoutes.Count > 1 && ValleLia.Entities.FacilityItems.Movement.IsParallel(flexRoutes[0].Movement.Vector, sprinklerHeadNormal))
             {
                 Point oldPoint = flexRoutes[1].Movement.OrignPoint;
                 Point moveVector = intersectionPoint - oldPoint;
