@@ -210,7 +210,7 @@ public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
                             }
                             else
                             {
-                                if (dlt.IsNear() == false)
+                                if (dlt.IsNear() == false && nodes_ != null && nodes_.Count > 0)
                                 {
                                     var p_line = nodes_[nodes_.Count - 1].Movement.Vector;
                                     var r_line = setbacknode.Movement.Vector;
@@ -542,6 +542,7 @@ public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
         if (deleteNodes == null) return;
 
         var addDeleteWork = new ContainerNodeCollection();
+        var removeDeleteWork = new ContainerNodeCollection();
         foreach (ContainerNode item in deleteNodes)
         {
             if (item.ID == 0) continue;
@@ -680,7 +681,7 @@ public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
                                 {
                                     main.ID = 0;                        // 別部品に設定されている場合設定をヘッドクリアする
                                 }
-                                deleteNodes.Remove(main);
+                                removeDeleteWork.Add(main);
 
                                 main = RemoveNode(top, main);
 
@@ -723,6 +724,8 @@ public partial class Container : SystemEntity, IMove, IFireCompartmentRoute
                 nodes = item.GetNodesToMainNodeOfBranchSide();
             }
         }
+        foreach (ContainerNode removeItem in removeDeleteWork)
+            deleteNodes.Remove(removeItem);
         deleteNodes.Add(addDeleteWork);
         System.GC.KeepAlive(this);
     }
