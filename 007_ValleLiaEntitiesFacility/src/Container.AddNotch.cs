@@ -424,6 +424,7 @@ namespace ValleLia.Entities.Facility
 
                 if (rebuildFullPath)
                 {
+                    if (wfent == null) return wfent;
                     // The joint is rebuilt from its own folder with an unconditional remake flag.
                     connectornode.SetWorkFullPath(wfent.PartsFolderFullID);
                     connectornode.FlagOr = ContainerNode.WorkFlag.RemakeUnconditional;
