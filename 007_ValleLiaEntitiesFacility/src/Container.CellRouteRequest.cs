@@ -57,7 +57,7 @@ namespace ValleLia.Entities.Facility
 
 					// A parts cell moved with crank is not stretched edge by edge. Its node is
 					// forced to rebuild, and its origin is replaced using a zero offset.
-					if ((cel).IsPartsCell() && crank)
+					if ((cel).IsPartsCell() && crank && node != null)
 					{
 						node.FlagOr = ContainerNode.WorkFlag.RemakeUnconditional;
 						Point p = Point.ZVector;
