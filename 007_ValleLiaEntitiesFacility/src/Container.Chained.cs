@@ -201,6 +201,8 @@ namespace ValleLia.Entities.Facility
                             if (size != null && size.IsRectDuctCategory() == true)
                             {
                                 citem = GetChainedItem(nodelist[nodelist.Count - 1]);
+                                if (citem == null)
+                                    return null;
                                 int indexS3 = nodelist.Count - 1;
                                 int indexS2 = nodelist.Count - 2;
                                 Point prePoint4 = GetRouteNodePoint(nodelist[indexS2], nodelist[indexS3]);
@@ -632,11 +634,13 @@ namespace ValleLia.Entities.Facility
                                                     Point cpoint = entityChamber.GetCenterPoint(r1.Vector);
 
                                                     var citem = entity.GetChainedItem(cpoint, r1.Vector);
+                                                    if (citem != null)
+                                                    {
+                                                        var cha = (Point.ZVector * (citem.Point - r1.Point).ComponentsOfVector(Point.ZVector));
+                                                        r1.Point += cha;
 
-                                                    var cha = (Point.ZVector * (citem.Point - r1.Point).ComponentsOfVector(Point.ZVector));
-                                                    r1.Point += cha;
-
-                                                    return r1;
+                                                        return r1;
+                                                    }
                                                 }
                                             }
                                         }
@@ -663,9 +667,11 @@ namespace ValleLia.Entities.Facility
                                         Point cpoint = entityChamber.GetCenterPoint(r1.Vector);
 
                                         var citem = entity.GetChainedItem(cpoint, r1.Vector);
-
-                                        var cha = (Point.ZVector * (citem.Point - r1.Point).ComponentsOfVector(Point.ZVector));
-                                        r1.Point += cha;
+                                        if (citem != null)
+                                        {
+                                            var cha = (Point.ZVector * (citem.Point - r1.Point).ComponentsOfVector(Point.ZVector));
+                                            r1.Point += cha;
+                                        }
 
                                         return r1;
                                     }
@@ -993,9 +999,13 @@ namespace ValleLia.Entities.Facility
 
                 bool preok = CheckChainedItem(entity, preCitem, cItem);
 
-                ChainedItem citem = new ChainedItem();
-                citem.Copy(entity[portNo]);
-                CheckChainedItem(entity, citem, cItem);
+                ChainedItem citem = null;
+                if (entity[portNo] != null)
+                {
+                    citem = new ChainedItem();
+                    citem.Copy(entity[portNo]);
+                    CheckChainedItem(entity, citem, cItem);
+                }
 
 
                 if (citem != null)
