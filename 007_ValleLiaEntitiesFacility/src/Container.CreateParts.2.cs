@@ -897,8 +897,8 @@ namespace ValleLia.Entities.Facility
                                 subset = FindEntity(workNode.PartsSubSetID) as PartsSubSet;
                             }
                             RemoveNotch(workNode);
-                            // notFindSizeFlag is never reset inside the loop, so once it is set,
-                            // later parts are also recorded as having no size.
+                            // CreateJoint clears notFindSizeFlag first, so only parts without a
+                            // size are recorded as having no size.
                             FacilityEntity userParts = CreateJoint(workNode, subset, 0, null, ref notFindSizeFlag);
 
                             if (userParts != null)
