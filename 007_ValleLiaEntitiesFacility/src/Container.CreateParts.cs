@@ -296,11 +296,12 @@ namespace ValleLia.Entities.Facility
                                 var vy2 = parentAlign.YVector;
                                 var v2 = branchAlign.YVector;
 
-                                // If the rotated Y vector still differs in direction, a rotation
-                                // by the negated angle is applied to the result.
+                                // If the rotated Y vector still differs in direction, the result
+                                // is rotated back past the start so the net rotation is the
+                                // negated angle.
                                 if (!v2.IsSameDirection(vy2))
                                 {
-                                    matInv = Matrix.RotationV(branchAlign.Vector, -cosx);
+                                    matInv = Matrix.RotationV(branchAlign.Vector, -2 * cosx);
 
                                     parentAlign.Vector *= matInv;
                                     parentAlign.Normal *= matInv;
@@ -427,8 +428,12 @@ namespace ValleLia.Entities.Facility
                                 if (this.IsConnectRouteNode(parentNode, branchNode, true, true) && this.ConnectNode(node, parentNode, branchNode))
                                 {
                                     // After merging, the joints are rebuilt on both sides of the
-                                    // merged node using the subset left cached by the earlier
-                                    // passes.
+                                    // merged node using the merged node's subset. Without one,
+                                    // CreateJoint looks up each joint's own subset.
+                                    if (subset == null || subset.ID != node.PartsSubSetID)
+                                    {
+                                        subset = (FindEntity(node.PartsSubSetID) as PartsSubSet);
+                                    }
                                     var question0 = CreateJoint(branchNode.GetMainNodeOfParentSide(), subset, layerID, size, ref b);
                                     var question1 = CreateJoint(branchNode.GetMainNodeOfBranchSide(), subset, layerID, size, ref b);
                                 }
@@ -859,6 +864,10 @@ namespace ValleLia.Entities.Facility
                             // The main node on the far side of the path's end becomes the joint to
                             // rebuild.
                             subNode = nodesToRoute[0].GetNodeToBranchingNodeOfOtherNodeSide(nodesToRoute[1]);
+                            if (subNode == null)
+                            {
+                                continue;
+                            }
                             subNode = subNode.GetMainNode();
 
                             var checkSetbackNode = subNode;
