@@ -423,9 +423,11 @@ namespace ValleLia.Entities.Facility
 
                             FacilityEntity facility = null;
 
+                            bool isReversed = false;
+
                             // The port item comes from currentNode's entity. If that entity is
-                            // absent, newNode's item is used with its vector negated, so both are
-                            // compared against the same sense of the route.
+                            // absent, newNode's item is compared against the route in the
+                            // opposite sense, so both are judged against the same sense of the route.
                             facility = this.FindFacilityEntity(currentNode);
                             if (facility != null)
                             {
@@ -437,13 +439,13 @@ namespace ValleLia.Entities.Facility
                                 if (newFacility != null)
                                 {
                                     currentChainedItem = newFacility.GetChainedItem((short)newNode.GetPortNo(node));
-                                    currentChainedItem.Vector *= -1.0;
+                                    isReversed = true;
                                 }
                             }
 
                             if (currentChainedItem != null)
                             {
-                                Point currentVector = -node.Movement.Vector;
+                                Point currentVector = isReversed ? node.Movement.Vector : -node.Movement.Vector;
 
                                 // If the port vector matches the reversed route vector, newNode
                                 // becomes the route's parent. Otherwise currentNode does. In both
@@ -457,6 +459,11 @@ namespace ValleLia.Entities.Facility
                                     // unchanged.
                                     if (newPortNo != 0)
                                     {
+                                        if (isBackup == false)
+                                        {
+                                            this.Backup();
+                                            isBackup = true;
+                                        }
                                         newNode.RemoveOfNodeSide(node, false);
                                         newNode.PortNo.Parent = 0;
 
@@ -471,6 +478,11 @@ namespace ValleLia.Entities.Facility
 
                                     if (currentPortNo != 0)
                                     {
+                                        if (isBackup == false)
+                                        {
+                                            this.Backup();
+                                            isBackup = true;
+                                        }
                                         currentNode.RemoveOfNodeSide(node, false);
                                         currentNode.PortNo.Parent = 0;
 
@@ -541,8 +553,7 @@ namespace ValleLia.Entities.Facility
                     this.TrimNode(newRouteNode);
                 }
             }
-            // Only end node creation sets isBackup. The parent swap above changes links without a
-            // backup and does not affect the return value.
+            // End node creation and the parent swap above both set isBackup.
             if (isBackup)
             {
                 // Nodes are fetched again so that the nodes created above also have their work
