@@ -305,7 +305,7 @@ namespace ValleLia.Entities.Facility
 											// instead.
 											if (tagAdjust != adjustAngle)
 											{
-												if (divideCount == 2)
+												if (divideCount == 2 || workIdList.Count < 3)
 												{
 													Message.Stock.Error("曲率が維持できないため、分割できません。");
 													return false;
@@ -571,6 +571,8 @@ namespace ValleLia.Entities.Facility
 																if ((Calc.IsNearValue(curveRadiusByContactRadius, tValue) == false))
 																{
 																	Message.Stock.Error("フランジ位置が維持できないため、分割できません。");
+																	DrawingSettings.set_Boolean("StaticSettings.Facility.Gasket", isGasketEnabled);
+																	DrawingSettings.set_Double("StaticSettings.Facility.GasketLength", gasketLength);
 																	return (false);
 																}
 															}
