@@ -217,10 +217,9 @@ namespace ValleLia.Entities.Facility
 						//反転ルートの継手はエラーにしない
 						PartsSubSet checkSubSet = null;
 
-						// parentNode and branchNode are dereferenced here before the null checks
-						// further down, so an inversion node needs both a parent and a branch 0 to
-						// reach those checks.
-						if (parentNode.IsBoxNode())
+						// parentNode or branchNode may be null here; a missing side is skipped by
+						// the box checks below and by the null checks further down.
+						if (parentNode != null && parentNode.IsBoxNode())
 						{
 							checkSubSet = this.FindEntity(parentNode.PartsSubSetID) as PartsSubSet;
 							if (checkSubSet != null)
@@ -230,7 +229,7 @@ namespace ValleLia.Entities.Facility
 							}
 						}
 
-						if (branchNode.IsBoxNode())
+						if (branchNode != null && branchNode.IsBoxNode())
 						{
 							// If a polygon cardboard duct subset is on either side of the
 							// inversion, the node is never reported.
