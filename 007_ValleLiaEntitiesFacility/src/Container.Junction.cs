@@ -543,18 +543,21 @@ namespace ValleLia.Entities.Facility
 										if(cnodeBranch != null){
 											cnodeBranch = cnodeBranch.GetMainNode();
 										}
-										Point pt = cnode.Movement.OrignPoint;
-										Line line = cnodeRoute.Movement.GetLine();
-										Point pt1 = line.Project(pt);
-										// Rotates wedge, branch route and branch fitting about the
-										// foot of the origin on the parent route by 90 minus the
-										// angle; for example 30 degrees gives a 60 degree turn.
-										Matrix mt = Matrix.RotationV(cnodeBranch.Movement.Normal, 90.0 - ang);
-										RotateNode(cnode, pt1, mt);
-										RotateNode(cnodeWedgeRoute, pt1, mt);
-										RotateNode(cnodeBranch, pt1, mt);
-										SetOrignPoint(cnodeBranch);
-										TrimNode(cnodeBranch);
+										if (cnodeBranch != null)
+										{
+											Point pt = cnode.Movement.OrignPoint;
+											Line line = cnodeRoute.Movement.GetLine();
+											Point pt1 = line.Project(pt);
+											// Rotates wedge, branch route and branch fitting about the
+											// foot of the origin on the parent route by 90 minus the
+											// angle; for example 30 degrees gives a 60 degree turn.
+											Matrix mt = Matrix.RotationV(cnodeBranch.Movement.Normal, 90.0 - ang);
+											RotateNode(cnode, pt1, mt);
+											RotateNode(cnodeWedgeRoute, pt1, mt);
+											RotateNode(cnodeBranch, pt1, mt);
+											SetOrignPoint(cnodeBranch);
+											TrimNode(cnodeBranch);
+										}
 									}
 								}
 							}
