@@ -542,7 +542,7 @@ namespace ValleLia.Entities.Facility
                                             DeleteEntity(endNodes[kcnt]);
                                             if(object.ReferenceEquals(endNodes[kcnt], this.Nodes)) {
                                                 //  最上流ノードの場合は入れ替える
-                                                this.Nodes = endNodes[istart];
+                                                this.Nodes = endNodes[ilust];
                                             }
                                         }
                                         this.ConnectNode(endNodes[ilust], endNodes[icnt], endNodes[iend]);
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.Facility
                                             DeleteEntity(endNodes[kcnt2]);
                                             if(object.ReferenceEquals(endNodes[kcnt2], this.Nodes)) {
                                                 //  最上流ノードの場合は入れ替える
-                                                this.Nodes = endNodes[istart];
+                                                this.Nodes = endNodes[ilust];
                                             }
                                         }
                                         Point v3 = Point.ZVector;
