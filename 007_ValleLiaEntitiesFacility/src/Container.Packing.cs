@@ -44,7 +44,7 @@ namespace ValleLia.Entities.Facility
 						// When the main node itself cannot change parts, only the one route that
 						// contains the original node is followed, and the loop stops at the first
 						// match. Otherwise the end of every route is collected.
-						var isContainsOrgNode = !mainNode.Movement.CanChangeParts();
+						var isContainsOrgNode = mainNode != null && !mainNode.Movement.CanChangeParts();
 						if (mainNode != null)
 						{
 							collect.Add(mainNode);
@@ -529,7 +529,7 @@ namespace ValleLia.Entities.Facility
 								}
 
 								var ent = FindFacilityEntity(nextNode);
-								if (ent.GetType() == typeof(Separator))
+								if (ent != null && ent.GetType() == typeof(Separator))
 								{
 									fentsWithJoint[ent.ID] = ent;
 								}
@@ -763,7 +763,7 @@ namespace ValleLia.Entities.Facility
 								if (routeNode.PartsSubSetID == mainNode.PartsSubSetID)
 								{
 									var isShortened = false;
-									for (int i = 0; i < routeNode.ParentNodeCount + routeNode.BranchNodeCount; ++i)
+									for (int i = 0; i < mainNode.ParentNodeCount + mainNode.BranchNodeCount; ++i)
 									{
 										var zNode = mainNode.GetRouteNode(i);
 										if (zNode != null && zNode.ID != routeNode.ID && zNode.PartsSubSetID == routeNode.PartsSubSetID)
