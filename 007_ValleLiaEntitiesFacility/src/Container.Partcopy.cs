@@ -536,6 +536,7 @@ namespace ValleLia.Entities.Facility
                                             // size group exists, so a lone port can still bind to
                                             // a route facing another way.
                                             var isNonDirectionCheck = ls.Count == 1;
+                                            var lsAll = new List<short>(ls);
                                             // Repeats until a pass assigns nothing: each pass
                                             // binds at most one port per route, and the ports left
                                             // on a matched route are fed back in for the next
@@ -580,7 +581,7 @@ namespace ValleLia.Entities.Facility
                                             else
                                             {
                                                 //　方向なしは一応、入れておく
-                                                nos.AddRange(ls);
+                                                nos.AddRange(lsAll);
                                             }
                                         }
                                     }
