@@ -421,12 +421,12 @@ namespace ValleLia.Entities.Facility
 								if (current.Angle > 0.0)
 								{
 									double angle = current.Angle;
-									double angleDiff = System.Math.Abs(result.Angle - angle);
+									double angleDiff = System.Math.Abs(angle - R90);
 									// Rectangular duct parts are only taken when their angle is at
 									// least as close to the "RA" angle as the current pick's, then
 									// filtered by the "DA" size using the same max/min rule as
 									// pipes.
-									if (angleDiff <= System.Math.Abs(angle - R90))
+									if (angleDiff <= System.Math.Abs(result.Angle - R90))
 									{
 										if (current.MaxSize > 0.0)
 										{
