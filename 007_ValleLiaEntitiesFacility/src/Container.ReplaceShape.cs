@@ -315,9 +315,9 @@ namespace ValleLia.Entities.Facility
                 }
             }
 
-            // The flag is read again because the connecting-node step above may have changed the
-            // movement.
-            flagRev = node.Movement.ReverseFlag;
+            // The flag is read again, keeping the value taken before it was cleared, because the
+            // connecting-node step above may have changed the movement.
+            flagRev = flagRev || node.Movement.ReverseFlag;
             ReversePartsAlignmentInfo2( node, newChainedItems, 1, flagRev );
             BusDuctChainedItemSwapWHSize( subset, node, newChainedItems );
             if ( isSetSize ) {
