@@ -395,11 +395,11 @@ namespace ValleLia.Entities.Facility
 					prm1.edgeNode.Movement.Set( lineP1.S );
 					prm1.edgeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
 					TrimNode( prm1.edgeNode );
-					// Both moves act on the first run's edge node, so it ends at lineP2.S. The
-					// connection is still made between lineP1.S and lineP2.S.
-					prm1.edgeNode.Movement.Set( lineP2.S );
-					prm1.edgeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
-					TrimNode( prm1.edgeNode );
+					// Each run's edge node is moved to its own start point. The connection is
+					// made between lineP1.S and lineP2.S.
+					prm2.edgeNode.Movement.Set( lineP2.S );
+					prm2.edgeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
+					TrimNode( prm2.edgeNode );
 					node = ConnectContainerToNode( prm1.edgeNode, lineP1.S, prm2.edgeNode, lineP2.S );
 				}
 			}
