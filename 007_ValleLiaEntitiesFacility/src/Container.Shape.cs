@@ -552,7 +552,7 @@ namespace ValleLia.Entities.Facility
                                                     info.Normal = vTemp;
                                                 }
                                             }
-                                            else if (dTemp1 > 0.0D)
+                                            else if (dTemp2 > 0.0D)
                                             {
                                                 var vTemp = item.YVector;
                                                 info.Normal = vTemp;
@@ -696,7 +696,7 @@ namespace ValleLia.Entities.Facility
                             node.Movement.Set(shapeType);
 
                         }
-                        reversed = true;
+                        reversed = tempPortNo != 0;
                     }
                 }
 
