@@ -431,7 +431,8 @@ namespace ValleLia.Entities.Facility
                     // rebuild, so CreateParts remakes the piping up to the new position.
                     for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++)
                     {
-                        node.GetRouteNode(i).Flag = ContainerNode.WorkFlag.RemakeUnconditional;
+                        ContainerNode routeNode = node.GetRouteNode(i);
+                        if (routeNode != null) routeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
                     }
                     this.CreateParts(0u, null);
                     return;
