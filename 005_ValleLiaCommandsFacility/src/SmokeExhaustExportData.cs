@@ -172,8 +172,9 @@ namespace ValleLia.Commands.Facility
                 set {
                     // Assignment clears and refills the inner list rather than replacing it, so a
                     // reference taken earlier through RowList sees the new contents.
+                    var rows = new List<SmokeExhaustExportData.SmokeRow>(value);
                     this.rowList.Clear();
-                    foreach (var x in value) {
+                    foreach (var x in rows) {
                         this.rowList.Add(x);
                     }
                 }
