@@ -115,7 +115,7 @@ namespace ValleLia.Commands.Facility
 
                     // Only labels without a single link and with two or more lead lines are split;
                     // any others in the selection are left untouched.
-                    if (text.LinkID == 0 && text.LeadLineEntIDs.Count > 1)
+                    if (text.LinkID == 0 && text.LeadLineEntIDs != null && text.LeadLineEntIDs.Count > 1)
                     {
                         // A backup is taken before the lead-line lists are consumed, because the
                         // original label is deleted afterwards.
