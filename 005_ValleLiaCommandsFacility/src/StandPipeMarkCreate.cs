@@ -70,10 +70,10 @@ namespace ValleLia.Commands.Facility
 				Action<SelectedEntity, ParallelLoopState> setStatus = new CommandStatus(status).SetStatus;
 				if (selectEntity.Count > 0)
 				{
-					// SetStatus calls Break on the first selectable entity, so IsCompleted is true
-					// only when no item among the drawing's own selection was selectable; in that
-					// case the method returns here and the external items are not examined.
-					if (Parallel.ForEach(selectEntity.Items, setStatus).IsCompleted) return;
+					// SetStatus calls Break on the first selectable entity, so IsCompleted is false
+					// once an item among the drawing's own selection was selectable; in that case
+					// the method returns here and the external items are not examined.
+					if (!Parallel.ForEach(selectEntity.Items, setStatus).IsCompleted) return;
 				}
 				if (selectEntity.ExternalCount > 0)
 				{
