@@ -302,7 +302,7 @@ namespace ValleLia.Commands.Facility {
 				var c = wiringMaterialValueBox.ForeColor;
 				ControlPaint.DrawTextItem(e.Graphics, title, e.Font, titleRect, c);
 			}
-			titleRect.Y = titleRect.Height;
+			titleRect.Y = bds.Y + titleRect.Height;
 			if (!string.IsNullOrEmpty(val)) {
 				var c = wiringMaterialValueBox.ForeColor;
 				ControlPaint.DrawTextItem(e.Graphics, val, e.Font, titleRect, c);
