@@ -246,7 +246,7 @@ namespace ValleLia.Commands.Facility
 			}
 
 			// The second line starts one half-height down, directly under the first line.
-			drawRect.Y = drawRect.Height;
+			drawRect.Y = e.Bounds.Y + drawRect.Height;
 			if(!string.IsNullOrEmpty(text2))
 			{
 				SD.Color foreColor = e.ForeColor;
