@@ -1460,9 +1460,9 @@ namespace ValleLia.Commands.Facility
 					this.wiringMaterialValueBox.ForeColor);
 			}
 
-			// The second line starts at half the item height. For example, a 40-pixel item puts it
-			// at Y 20.
-			rect.Y = rect.Height;
+			// The second line starts half the item height below the item's top. For example, a
+			// 40-pixel item at Y 0 puts it at Y 20.
+			rect.Y = e.Bounds.Y + rect.Height;
 			if (!string.IsNullOrEmpty(hinsyu))
 			{
 				ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, hinsyu, e.Font, rect,
