@@ -1113,7 +1113,7 @@ namespace ValleLia.Forms {
 				// of the current type. For example, "model" becomes "model.ifc".
 				string defaultExt = this.GetFileTypeExt()[0];
 				if (string.IsNullOrEmpty(this.fileNameValueBox.Value) == false) {
-					if (this.fileNameValueBox.Value.EndsWith(defaultExt) == false) {
+					if (this.fileNameValueBox.Value.EndsWith(defaultExt, StringComparison.OrdinalIgnoreCase) == false) {
 						this.fileNameValueBox.Value += defaultExt;
 					}
 				}
