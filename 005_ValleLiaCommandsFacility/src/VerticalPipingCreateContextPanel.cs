@@ -606,6 +606,7 @@ namespace ValleLia.Commands.Facility
 			resources.ApplyResources(this.insulationDisplayCheckBox, "insulationDisplayCheckBox");
 			this.insulationDisplayCheckBox.Name = "insulationDisplayCheckBox";
 			this.insulationDisplayCheckBox.UseVisualStyleBackColor = true;
+			this.insulationDisplayCheckBox.CheckedChanged += new System.EventHandler(this.InsulationDisplayCheckBox_CheckedChanged);
 			// 
 			// insulationThicknessValueBox
 			// 
@@ -613,18 +614,21 @@ namespace ValleLia.Commands.Facility
 			this.insulationThicknessValueBox.Name = "insulationThicknessValueBox";
 			this.insulationThicknessValueBox.Style = ValleLia.Forms.Controls.ValueBoxStyle.Editable;
 			this.insulationThicknessValueBox.ValueType = ValleLia.Forms.Controls.ValueType.FloatPositive;
+			this.insulationThicknessValueBox.TextChanged += new System.EventHandler(this.InsulationThicknessValueBox_ValueChanged);
 			// 
 			// insulationTypeValueBox
 			// 
 			resources.ApplyResources(this.insulationTypeValueBox, "insulationTypeValueBox");
 			this.insulationTypeValueBox.Name = "insulationTypeValueBox";
 			this.insulationTypeValueBox.Style = ValleLia.Forms.Controls.ValueBoxStyle.DropDownList;
+			this.insulationTypeValueBox.SelectedIndexChanged += new System.EventHandler(this.InsulationTypeValueBox_SelectedIndexChanged);
 			// 
 			// insulationCheckBox
 			// 
 			resources.ApplyResources(this.insulationCheckBox, "insulationCheckBox");
 			this.insulationCheckBox.Name = "insulationCheckBox";
 			this.insulationCheckBox.UseVisualStyleBackColor = true;
+			this.insulationCheckBox.CheckedChanged += new System.EventHandler(this.InsulationCheckBox_CheckedChanged);
 			// 
 			// flowDisplayCheckBox
 			// 
@@ -1456,9 +1460,9 @@ namespace ValleLia.Commands.Facility
 					this.wiringMaterialValueBox.ForeColor);
 			}
 
-			// The second line starts at half the item height. For example, a 40-pixel item puts it
-			// at Y 20.
-			rect.Y = rect.Height;
+			// The second line starts half the item height below the item's top. For example, a
+			// 40-pixel item at Y 0 puts it at Y 20.
+			rect.Y = e.Bounds.Y + rect.Height;
 			if (!string.IsNullOrEmpty(hinsyu))
 			{
 				ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, hinsyu, e.Font, rect,
