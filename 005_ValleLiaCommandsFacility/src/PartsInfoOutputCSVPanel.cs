@@ -27,10 +27,11 @@ namespace ValleLia.Commands.Facility
 			: base("開始")
 		{
 			selectRadioButton = AddRadio("選択した要素");
+			// Beside the first row: the command tab shows only the panel's top rows.
+			startButton = AddRow(new Button { Text = "開始する", AutoSize = true, UseVisualStyleBackColor = true }, 104, true);
 			viewRadioButton = AddRadio("カレントビュー");
 			allRadioButton = AddRadio("図面全体");
 			saveNullCodeCheckBox = AddCheck("機器番号のない部材も保存する");
-			startButton = AddRow(new Button { Text = "開始する", AutoSize = true, UseVisualStyleBackColor = true });
 			AcquireParameters();
 			selectRadioButton.CheckedChanged += RadioButton_CheckedChanged;
 			viewRadioButton.CheckedChanged += RadioButton_CheckedChanged;
