@@ -178,8 +178,8 @@ namespace ValleLia.Entities.Facility {
 						prm2.edgeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
 						TrimNode(prm2.edgeNode);
 
-						// The join is made at points[1] even though prm2 was moved to points[2].
-						node = ConnectContainerToNode(prm1.edgeNode, points[1], prm2.edgeNode, points[1]);
+						// Both ends are joined at points[2], the position prm2 was moved to.
+						node = ConnectContainerToNode(prm1.edgeNode, points[2], prm2.edgeNode, points[2]);
 
 					} else if (info.Type == "Type7") {
 						// 終点を接続可能な位置に移動して接続するタイプ。片側は既存のノードにくっつくだけ
