@@ -675,6 +675,7 @@ namespace ValleLia.Entities.Facility
                     if ((partsSubSet == null) || (partsSubSet.ID != smoveNodeSet[0].PartsSubSetID))
                     {
                         partsSubSet = FindPartsSubSet(smoveNodeSet[0].PartsSubSetID);
+                        maxDivisionLength = 0.0;
                         IsAutomaticDivision(smoveNodeSet[0], partsSubSet, ref flartLengthUp, ref flartLengthDown, ref flartLengthFlat);
                         if (((partsSubSet != null) && (partsSubSet.Pipes != null)) && ((partsSubSet.Pipes.Count > 0) && partsSubSet.Pipes[0].IsGetCutLength()))
                         {
@@ -831,9 +832,9 @@ namespace ValleLia.Entities.Facility
                     }
                     if (inversionIndex < smoveNodeSet.Count)
                     {
-                        // This assumes an inverted route is never the last node in the set,
-                        // because the next node is passed as the delete anchor.
-                        DeleteNode(smoveNodeSet[inversionIndex], null, 0, null, smoveNodeSet[inversionIndex + 1], false);
+                        // The next node is passed as the delete anchor; an inverted route that
+                        // is the last node in the set has none, so null is passed.
+                        DeleteNode(smoveNodeSet[inversionIndex], null, 0, null, inversionIndex + 1 < smoveNodeSet.Count ? smoveNodeSet[inversionIndex + 1] : null, false);
                     }
                 }
             }
