@@ -331,7 +331,7 @@ namespace ValleLia.Entities.Facility
                                 }
 
                                 temp = 0.0;
-                                for (int j = 1; j < routenodes.Count; j++)
+                                for (int j = 1; maxZHigh > 0.0 && j < routenodes.Count; j++)
                                 {
                                     if (routenodes[j].IsRoute())
                                     {
@@ -342,8 +342,8 @@ namespace ValleLia.Entities.Facility
                                         }
 
                                         // Lerp places the point at that fraction of the way along
-                                        // lnONode. If maxZHigh is zero, the fraction is not a
-                                        // number.
+                                        // lnONode. maxZHigh is never zero here, since the loop
+                                        // is skipped then.
                                         Point ptOffset = lnONode.Lerp(temp / maxZHigh);
                                         // This reads entry j + 1, so a route node must never be
                                         // the last entry of the path.
