@@ -204,11 +204,13 @@ namespace ValleLia.Entities.Facility
                 ContainerNode containerNode = this.parent;
                 if (containerNode != null)
                 {
-                    // A parent that can change parts is walked recursively. One that can only be
-                    // trimmed gets the flag, but the walk stops there.
+                    // A parent that can change parts is walked recursively, unless it is already
+                    // in the list. One that can only be trimmed gets the flag, but the walk stops
+                    // there.
                     if (containerNode.movement.CanChangeParts())
                     {
-                        this.parent.SetRemakeFlag_AroundNode(flag, ref nodes);
+                        if (!nodes.Contains(containerNode))
+                            this.parent.SetRemakeFlag_AroundNode(flag, ref nodes);
                     }
                     else if (this.parent.movement.CanTrim())
                     {
@@ -226,7 +228,8 @@ namespace ValleLia.Entities.Facility
                     // else flag once if the branch can be trimmed.
                     if (this.get_Branch(num).movement.CanChangeParts())
                     {
-                        this.get_Branch(num).SetRemakeFlag_AroundNode(flag, ref nodes);
+                        if (!nodes.Contains(this.get_Branch(num)))
+                            this.get_Branch(num).SetRemakeFlag_AroundNode(flag, ref nodes);
                     }
                     else if (this.get_Branch(num).movement.CanTrim() && !nodes.Contains(this.get_Branch(num)))
                     {
