@@ -475,7 +475,7 @@ namespace ValleLia.Entities.Facility
                 return;
             }
             ContainerNode node = GetNodeToBranchingNodeOfOtherNodeSide(beforenode);
-            if (node != null)
+            if (node != null && !nodes.Contains(node))
             {
                 // The walk stops before a trimmed neighbour, so a trimmed node never ends up in
                 // the list.
@@ -603,9 +603,10 @@ namespace ValleLia.Entities.Facility
             ContainerNode node;
             for (i = 0; i < BranchNodeCount + (parent != null ? 1 : 0); i++)
             {
-                // Every port must have a route node here, because node is dereferenced without a
-                // null check.
+                // A port without a route node is skipped.
                 node = this.GetRouteNode(i);
+                if (node == null)
+                    continue;
                 // A route vector points away from its parent side. When this node is not on the
                 // route's parent side, the query vector is flipped so both are compared in the
                 // same sense.
