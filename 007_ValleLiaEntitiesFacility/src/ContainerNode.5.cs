@@ -989,6 +989,10 @@ namespace ValleLia.Entities.Facility
                     if (_list2.Count > 0)
                     {
                         int num4 = _list2.Count - num;
+                        if (_list[_list.Count - num - 1].id == _list2[_list2.Count - num - 1].id)
+                        {
+                            num4--;
+                        }
                         nodes.AddRange(_list2.GetRange(0, num4));
                     }
                 }
