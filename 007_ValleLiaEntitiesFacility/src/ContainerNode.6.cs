@@ -894,6 +894,8 @@ namespace ValleLia.Entities.Facility
                 branches = new List<ContainerNode>();
             }
 
+            bool insertedFirst = false;
+
             if (movement.IsRoute())
             {
                 // On a route whose first branch is a wedge or shape-B node not parented to the
@@ -910,6 +912,7 @@ namespace ValleLia.Entities.Facility
                             !communicateNextNode.IsWedgeParentRouteNode(beforeNode))
                     {
                         branches.Insert(0, node);
+                        insertedFirst = true;
                     }
                     else
                     {
@@ -943,7 +946,7 @@ namespace ValleLia.Entities.Facility
                 }
             }
 
-            int no = (branches.Count - 1);
+            int no = insertedFirst ? 0 : (branches.Count - 1);
 
             GC.KeepAlive(this);
             return (no);
