@@ -479,9 +479,9 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            this.portNo.Parent = (short) 2;
-                            this.portNo.Branches.Add((short) 3);
+                            this.portNo.Parent = (short) 3;
                             this.portNo.Branches.Add((short) 1);
+                            this.portNo.Branches.Add((short) 2);
                             this.movement.Set(item1.Point, item1.Vector, item2.Point, item2.Vector, item0.Point, item0.Vector);
                         }
                         this.movement.Set("Y");
