@@ -119,9 +119,9 @@ namespace ValleLia.Entities.Facility
                     Stack<string>        shapeType    = node.Work.ShapeType   ; Work.ShapeType   = shapeType;   
                     Stack<double>        angleargument= node.Work.Angle       ; Work.Angle       = angleargument;
                     // Each Size is copied into a new instance. Enumerating a Stack goes from top
-                    // to bottom, and pushing in that order leaves the copied stack in reverse
-                    // order compared with the source.
-                    foreach (Size size1 in node.Work.Size)
+                    // to bottom, so the source is walked in reverse and the copied stack keeps
+                    // the same order as the source.
+                    foreach (Size size1 in System.Linq.Enumerable.Reverse(node.Work.Size))
                     {
                         Size size2 = new Size();
                         size2.Copy(size1);
