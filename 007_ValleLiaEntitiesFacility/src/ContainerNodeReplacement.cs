@@ -402,7 +402,8 @@ namespace ValleLia.Entities.Facility
 				}
 				// A flexible subset on an entity-less node with fewer than three routes is kept,
 				// not replaced.
-				if(subset.Pipes[0].IsShapeFlexible()
+				if(subset.Pipes != null && subset.Pipes.Count > 0
+					&& subset.Pipes[0].IsShapeFlexible()
 					&& mNode.ID == 0
 					&& mNode.ParentNodeCount + mNode.BranchNodeCount < 3)
 				{
