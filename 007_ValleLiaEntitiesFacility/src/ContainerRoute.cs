@@ -366,29 +366,32 @@ namespace ValleLia.Entities.Facility
 								}
 							}
 
-							Point parentOrign = prevNode.Parent.Movement.OrignPoint;
-
-							s = point.Distance(parentOrign);
-
-							Point branch0Orign = prevNode.get_Branch(0).Movement.OrignPoint;
-
-							r = point.Distance(branch0Orign);
-
-							// Keeps the nearest main node found so far, measured from the parent
-							// or from branch 0, whichever is closer.
-							if (foundNode is null || workDistance > System.Math.Min(s, r))
+							if (!(prevNode.Parent is null) && !(prevNode.get_Branch(0) is null))
 							{
-								ContainerNode mn;
-								if (s < r)
+								Point parentOrign = prevNode.Parent.Movement.OrignPoint;
+
+								s = point.Distance(parentOrign);
+
+								Point branch0Orign = prevNode.get_Branch(0).Movement.OrignPoint;
+
+								r = point.Distance(branch0Orign);
+
+								// Keeps the nearest main node found so far, measured from the parent
+								// or from branch 0, whichever is closer.
+								if (foundNode is null || workDistance > System.Math.Min(s, r))
 								{
-									mn = prevNode.Parent.GetMainNode();
+									ContainerNode mn;
+									if (s < r)
+									{
+										mn = prevNode.Parent.GetMainNode();
+									}
+									else
+									{
+										mn = prevNode.get_Branch(0).GetMainNode();
+									}
+									foundNode = mn;
+									workDistance = System.Math.Min(s, r);
 								}
-								else
-								{
-									mn = prevNode.get_Branch(0).GetMainNode();
-								}
-								foundNode = mn;
-								workDistance = System.Math.Min(s, r);
 							}
 						}
 
@@ -450,10 +453,10 @@ namespace ValleLia.Entities.Facility
 			{
 				prevNode = node;
 
-				checkNode = checkNodes[i].GetMainNode();
+				checkNode = checkNodes[i]?.GetMainNode();
 				// A neighbour whose main node is not a simple end is searched only if it is a
 				// cut-length node.
-				if (checkNode.ParentNodeCount + checkNode.BranchNodeCount != 1)
+				if (!(checkNode is null) && checkNode.ParentNodeCount + checkNode.BranchNodeCount != 1)
 				{
 					if (!IsCutLengthNode(Database, checkNodes[i].GetMainNode()))
 					{
