@@ -600,7 +600,7 @@ namespace ValleLia.Entities.Facility
             var nextFacil = nextparent.Facility;
             var work = nextFacil.Node;
 
-            if (work == null || work.WorkSize == null)
+            if (work == null || work.WorkSize == null || work.WorkSize.Count == 0)
             {
                 GC.KeepAlive(this);
 
