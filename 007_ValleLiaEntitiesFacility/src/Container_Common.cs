@@ -371,9 +371,10 @@ namespace ValleLia.Entities.Facility
 					ContainerNode p1 = elbow1.get_Node(p);
 					if (p1 != null)
 					{
-						shapeS = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(elbow1);
-						if (shapeS != null && shapeS.Contains(elbow2))
+						List<ContainerNode> list0 = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(elbow1);
+						if (list0 != null && list0.Contains(elbow2))
 						{
+							shapeS = list0;
 							// reversF is false when the connecting run leaves from a parent of
 							// elbow1. That decides which end survives the merge.
 							reversF = !elbow1.IsParent(p1) ? reversF : false;
