@@ -80,19 +80,17 @@ namespace ValleLia.Entities.Facility
 					{
 						if ((result.FullID.Contains("ホッパー")))
 						{
-							// string.Replace returns a new string and the result here is not
-							// assigned, so FullID on result is left as it was; the swap only takes
-							// effect if the return value is stored.
-							result.FullID.Replace("ホッパー", "Ｓ管");
+							// string.Replace returns a new string, so a new part ID is built from
+							// the replaced FullID and stored in result.
+							result = new PartsID(result.FullID.Replace("ホッパー", "Ｓ管"));
 						}
 					}
 					if ((entity.PartsID.FullID.Contains("ホッパー")))
 					{
 						if ((result.FullID.Contains("Ｓ管")))
 						{
-							// As above, the returned string is discarded, so result.FullID keeps
-							// "Ｓ管" after this line.
-							result.FullID.Replace("Ｓ管", "ホッパー");
+							// As above, the replaced string is stored through a new part ID.
+							result = new PartsID(result.FullID.Replace("Ｓ管", "ホッパー"));
 						}
 					}
 				}
