@@ -959,7 +959,7 @@ namespace ValleLia.Entities.Facility {
 
                         if (nodes[k].IsRoute()) {
 
-                            if(partsSubSet.IsDuct()) {
+                            if(partsSubSet != null && partsSubSet.IsDuct()) {
 
                                 if (!Calc.IsNearZero(GetRealLengthChainedItem1ToChainedItem2(nodes[k]))) {
 
@@ -973,7 +973,7 @@ namespace ValleLia.Entities.Facility {
                                         break;
                                     }
                                 }
-                            } else if (partsSubSet.IsPipe() &&  !partsSubSet.HaveRouteMaterialPath(materialPath)) {
+                            } else if (partsSubSet != null && partsSubSet.IsPipe() &&  !partsSubSet.HaveRouteMaterialPath(materialPath)) {
                                 retDefined = false;
                                 errorIndex = -2;
                                 break;
@@ -1135,7 +1135,7 @@ namespace ValleLia.Entities.Facility {
                         //防火区画確認で（調査距離+ダンパの半分の距離）がサーチ距離を超えたら警告とする
                         if (rf != null && rf.T16 == false) { //パイプのみ
                             double damperLength2 = regulationPoint.Length * 0.5;
-                            if ((retEffectivenessLangth - damperLength2) > investigationLength) {
+                            if ((retEffectivenessLangth + damperLength2) > investigationLength) {
                                 retDefined = false;
                                 errorIndexForDamper = -4;
                             }
