@@ -577,7 +577,7 @@ namespace ValleLia.Entities.Facility
 
                 for (int i = 0; i < node.BranchNodeCount; i++)
                 {
-                    if (!node.IsMatchPortNoForShapeType(node.PortNo[i]))
+                    if (node.IsMatchPortNoForShapeType(node.PortNo[i]))
                     {
                         portnode = node;
                         nnode = node.get_Branch(i);
