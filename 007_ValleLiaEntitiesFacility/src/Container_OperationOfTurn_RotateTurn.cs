@@ -217,7 +217,7 @@ namespace ValleLia.Entities.Facility
                                             {
                                                 node = rotateRouteNode[index1];
                                                 Point tiltVector;
-                                                if (isAngle)
+                                                if (isWorkSurface)
                                                 {
                                                     tiltVector = node.GetRemoveTiltVector(rotateNode);
                                                 }
