@@ -987,7 +987,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     //remove last Object Pipe.
                                     edaAttr2 = edaAttrDic[fent2.ID.ToString()];
-                                    edaAttr2.branches.RemoveAt(edaAttr2.branches.Count - 1);
+                                    edaAttr2.branches.Remove(edaAttrDic[fent.ID.ToString()]);
                                     entities.RemoveAt(entities.Count - 1);
                                 }
                             }
