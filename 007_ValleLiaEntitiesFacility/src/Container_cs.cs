@@ -341,7 +341,7 @@ namespace ValleLia.Entities.Facility
             }
             if (flag1)
             {
-              if (num4 > 0 && num5 > 0)
+              if (num4 > 0 && num4 < nodelist.Count && num5 > 0)
               {
                 // For a steep slope, num3 and num5 are deleted and the vertical route is joined
                 // straight to num4. The container's root Nodes must be moved off any node that is
