@@ -712,12 +712,12 @@ namespace ValleLia.Entities.Facility
             ref FacilityEntity inoutEntity, ref short inoutNo)
         {
             List<ContainerNode> nodesToRouteNodeOfOtherNode = GetNodes_NonDisplayPipeDelete(node, vector, notchOnly);
-            if (nodesToRouteNodeOfOtherNode != null && nodesToRouteNodeOfOtherNode.Count >= 2)
+            if (nodesToRouteNodeOfOtherNode != null && nodesToRouteNodeOfOtherNode.Count >= 3)
             {
                 var facilityEntity = FindFacilityEntity(nodesToRouteNodeOfOtherNode[1]);
                 var targetIndex = 2;
-                // Index 2 is read without a count check, so the list must hold at least three
-                // nodes here; index 3 is tried when index 2 has no entity.
+                // The list holds at least three nodes here, so index 2 is always present; index 3
+                // is tried when index 2 has no entity.
                 var entity = FindFacilityEntity(nodesToRouteNodeOfOtherNode[2]);
                 if (entity == null && nodesToRouteNodeOfOtherNode.Count > 3)
                 {
