@@ -51,7 +51,7 @@ namespace ValleLia.Entities.Facility {
 					// nearest that duct's connection point.
 					if(chamber.IsConnectingDuct()) {
 						ChainedItem chainedItem = chamber.get_ChainedItem(1);
-						if(chainedItem == null || chainedItem.ConnectEnd) {
+						if(chainedItem != null && chainedItem.ConnectEnd) {
 							PointArray points = this.GetConnectHandlePoints(true);
 							if(points != null && points.Count > 0) {
 								Point point, minPoint;
