@@ -242,7 +242,7 @@ namespace ValleLia.Entities.Facility
             rectangle1.Shape.Vector = PartsAlignmentInfo.Vector;
             rectangle1.Shape.Height = num1 - 100.0;
             rectangle1.Shape.Width = num2 - 100.0;
-            primitives1.Add("Rectangle", rectangle1);
+            primitives1.Add("Rectangle1", rectangle1);
           }
         }
         // Center lines use the full frame size, not the body size.
