@@ -210,6 +210,10 @@ namespace ValleLia.Entities.Facility
                 width = this.SingleScale * width;
                 length = this.SingleScale * length;
                 boxHeight = this.SingleScale * boxHeight;
+                if (boxHeight < boxsideSize)
+                {
+                    boxHeight = boxsideSize;
+                }
             }
 
             //プランビューかどうかの判定
