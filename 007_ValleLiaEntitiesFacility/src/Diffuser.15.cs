@@ -480,7 +480,7 @@ namespace ValleLia.Entities.Facility
             // When the half width is under 10 the margin would be negative, so the point is
             // centered on that axis instead.
             if (width < 10d) xComponentsOfVector = 0d;
-            if (System.Math.Abs(xComponentsOfVector) > upMargin)
+            else if (System.Math.Abs(xComponentsOfVector) > upMargin)
             {
                 if (xComponentsOfVector < 0) xComponentsOfVector = -upMargin;
                 else xComponentsOfVector = upMargin;
@@ -489,7 +489,7 @@ namespace ValleLia.Entities.Facility
             // Same rule for the vertical axis: a face less than 20 high puts the point on its
             // center line.
             if (rect.Height * 0.5 < 10d) yComponentsOfVector = 0d;
-            if (System.Math.Abs(yComponentsOfVector) > downMargin)
+            else if (System.Math.Abs(yComponentsOfVector) > downMargin)
             {
                 if (yComponentsOfVector < 0) yComponentsOfVector = -downMargin;
                 else yComponentsOfVector = downMargin;
