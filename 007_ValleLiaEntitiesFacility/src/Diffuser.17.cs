@@ -729,7 +729,7 @@ namespace ValleLia.Entities.Facility
                     if (num4 < 0.0 || num4 > num6)
                     {
                         num4 = num6;
-                        point4 = middle;
+                        point4 = rectangle.get_EdgeLine(k).Middle;
                     }
                 }
                 // A distance of exactly zero is treated as not found by this test.
@@ -740,8 +740,7 @@ namespace ValleLia.Entities.Facility
                 }
                 if (num4 > 0.0)
                 {
-                    // The midpoint is returned in the transformed frame, not in model coordinates,
-                    // unlike the other results.
+                    // The midpoint is returned in model coordinates, like the other results.
                     return point4;
                 }
             }
