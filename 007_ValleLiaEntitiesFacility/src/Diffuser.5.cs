@@ -40,7 +40,7 @@ namespace ValleLia.Entities.Facility
             {
                 // When there is no purpose, hantei stays false and the item stays a supply outlet
                 // (吹出口), except for code 111, which is always smoke exhaust.
-                hantei = pp.FlowDirection == EnumFlowDirection.Supply;
+                hantei = pp.FlowDirection == EnumFlowDirection.Return;
             }
 
             point2 = default;
@@ -48,7 +48,7 @@ namespace ValleLia.Entities.Facility
             Point end = default;
             string[] partsnames;
             // Every code starts as a supply outlet; the branches below switch it to an intake
-            // (吸込口) only when the purpose flow is Supply.
+            // (吸込口) only when the purpose flow is Return.
             SetPropertyValue("給排の区別", "吹出口");
             num = item.BECodeL;
 
