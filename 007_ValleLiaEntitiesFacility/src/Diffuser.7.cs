@@ -689,9 +689,9 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (name.StartsWith("CenterLineOfVerticalRight"))
                     {
-                        var lineTop = box.get_EdgeLine(3);
+                        var lineTop = box.get_EdgeLine(7);
                         var point2 = lineTop.Middle;
-                        var lineBottom = box.get_EdgeLine(7);
+                        var lineBottom = box.get_EdgeLine(3);
                         var point3 = lineBottom.Middle;
                         Line line = new Line(point3, point2);
                         point = line.Lerp(parameterBracketToDouble);
