@@ -218,13 +218,13 @@ namespace ValleLia.Entities.Facility
             {
                 var height = this.get_ChainedItem(1).Size.Value2;
                 var dh3 = height - H3;
-                var dz1 = value;
+                var dz1 = value + dh3 * 0.5;
                 if (this.get_ChainedItem(1).Normal.Z < -0.001)
                 {
-                    dz1 = -value;
+                    dz1 = -dz1;
                 }
 
-                this.set_Data(2, dh3 * 0.5 + dz1);
+                this.set_Data(2, dz1);
             }
         }
 
@@ -2558,6 +2558,7 @@ namespace ValleLia.Entities.Facility
             {
                 result = true;
                 var l = StringConvert.ToDouble(value);
+                set_Data(0, l);
             }
             else if (name == "StraightLength")
             {
