@@ -477,8 +477,8 @@ public partial class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute
         {
             var routeEntity = base.FindEntity(routenode.ID) as FacilityEntity;
             var vector = base.Vector;
-            var routeVector = routeEntity.Vector;
-            if (routeVector.IsParallel(vector) && (routeEntity == null || !routeEntity.IsDraw(drawingSurface) || routeEntity.ContainsHideAreas(drawingSurface)))
+            var routeVector = routeEntity != null ? routeEntity.Vector : vector;
+            if (routeEntity == null || routeVector.IsParallel(vector) && (!routeEntity.IsDraw(drawingSurface) || routeEntity.ContainsHideAreas(drawingSurface)))
             {
                 hide = true;
                 return true;
@@ -491,9 +491,9 @@ public partial class Duct : FacilityEntity, IMeasure, IMeasureWHNotation, IRoute
         {
             var routeEntity = base.FindEntity(routenode.ID) as FacilityEntity;
             var vector = base.Vector;
-            var routeVector = routeEntity.Vector;
-            if (routeVector.IsParallel(vector)
-                && (routeEntity == null || !routeEntity.IsDraw(drawingSurface) || routeEntity.ContainsHideAreas(drawingSurface)))
+            var routeVector = routeEntity != null ? routeEntity.Vector : vector;
+            if (routeEntity == null || routeVector.IsParallel(vector)
+                && (!routeEntity.IsDraw(drawingSurface) || routeEntity.ContainsHideAreas(drawingSurface)))
             {
                 isDiversionPart = true;
             }
