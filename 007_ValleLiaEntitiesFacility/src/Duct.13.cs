@@ -720,9 +720,9 @@ namespace ValleLia.Entities.Facility
 					// 搬出入口からの取得
 					if (downFacilityCatch.EntityTypeName == "Facility.DuctJoint.Hopper")
 					{
-						// The branch-side search still takes the port number from the parent's
-						// main node, so it runs only when Parent is not null.
-						var nn = (short)(containerCatch.GetPortNo(containerCatch.Parent.GetMainNode()));
+						// The branch-side search takes the port number from the branch's
+						// main node.
+						var nn = (short)(containerCatch.GetPortNo(containerCatch.get_Branch(0).GetMainNode()));
 
 						if (downFacilityCatch.get_ChainedItem(1) != null &&
 							downFacilityCatch.get_ChainedItem(2) != null)
@@ -755,7 +755,7 @@ namespace ValleLia.Entities.Facility
 					// 分岐からの取得
 					if (downFacilityCatch.EntityTypeName == "Facility.DuctJoint.Branch")
 					{
-						var nm = (short)(containerCatch.GetPortNo(containerCatch.Parent.GetMainNode()));
+						var nm = (short)(containerCatch.GetPortNo(containerCatch.get_Branch(0).GetMainNode()));
 
 						if (downFacilityCatch.get_ChainedItem(1) != null &&
 							downFacilityCatch.get_ChainedItem(2) != null)
