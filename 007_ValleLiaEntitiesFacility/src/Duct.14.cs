@@ -148,9 +148,13 @@ namespace ValleLia.Entities.Facility
 		/// <param name="isSetSize">サイズをセットする場合はtrue、ない場合はfalseを指定します。</param>
 		public override void SetSpotPartsParameters(SettingsProvider @params, bool isSetSize)
 		{
+			if (!isSetSize)
+			{
+				return;
+			}
 			var key = "Duct_W";
-			// A missing width or height falls back to "300.0". The isSetSize flag is not read, so
-			// the size is always written.
+			// A missing width or height falls back to "300.0". The size is written only when
+			// isSetSize is true.
 			SetParameter(key, @params.GetString(key, "300.0"));
 
 			key = "Duct_H";
