@@ -574,11 +574,11 @@ namespace ValleLia.Entities.Facility
 					{
 						double value = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(0, num2)));
 						double num3 = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(count, strSlope.Length - num2 - 1)));
-						// Only an "a/b" form with a numerator other than 1 and a positive
+						// Only an "a/b" form with a positive
 						// denominator is stored, rewritten with absolute values. For example,
 						// "-2/100" becomes "2/100". Any other input gives num = 0 and clears the
 						// property.
-						if (value != 1.0 && 0.0 < num3)
+						if (0.0 < num3)
 						{
 							strSlope = value.ToString() + "/" + num3.ToString();
 							num = StringConvert.Calculate(strSlope);
