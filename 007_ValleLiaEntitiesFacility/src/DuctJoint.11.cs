@@ -382,14 +382,14 @@ namespace ValleLia.Entities.Facility
                             // its edge length is increased by the distance moved, so the old
                             // overall dimension is kept.
                             if (!item1.Point.IsNear(item2_1.Point)) {
-                                double edgeLen1 = (double)data[7];
+                                double edgeLen1 = data.Count > 7 ? (double)data[7] : 0d;
                                 double d = item1.Point.Distance(item2_1.Point) + edgeLen1;
                                 base.SetParameter("EdgeLength1", d.ToString());//다른 위치일 때만 기존 치수 입력후 설정
                             }
                         }
                         if (item2 != null && item2_2 != null) {
                             if (!item2.Point.IsNear(item2_2.Point)) {
-                                double edgeLen2 = (double)data[8];
+                                double edgeLen2 = data.Count > 8 ? (double)data[8] : 0d;
                                 double d = item2.Point.Distance(item2_2.Point) + edgeLen2;
                                 base.SetParameter("EdgeLength2", d.ToString());//다른 위치일 때만 기존 치수 입력후 설정
                             }
