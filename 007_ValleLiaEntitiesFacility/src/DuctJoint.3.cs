@@ -891,7 +891,7 @@ namespace ValleLia.Entities.Facility
                 }
                 // Cardboard branches and elbows are shown only at an exact 90 degree bend. When no
                 // straight pair is found, rotateAngle stays 0, so the branch is not shown.
-                if (!Calc.IsNearValue(rotateAngle, 90.0))
+                if (!Calc.IsNearValue(System.Math.Abs(rotateAngle), 90.0))
                 {
                     return true;
                 }
