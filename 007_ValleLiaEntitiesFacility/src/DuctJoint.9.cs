@@ -503,9 +503,12 @@ namespace ValleLia.Entities.Facility
             }
             // The round end has no width, so offsets are measured from each rectangle face to the
             // round end's center point, not to its face.
-            double diff = (GetChainedItem(1).Point + (chkNormal * first1 * 0.5) - GetChainedItem(2).Point).ComponentsOfVector(chkNormal);
+            bool isRectFirst = GetChainedItem(1).Size.IsRectDuctType();
+            var rectPoint = isRectFirst ? GetChainedItem(1).Point : GetChainedItem(2).Point;
+            var roundPoint = isRectFirst ? GetChainedItem(2).Point : GetChainedItem(1).Point;
+            double diff = (rectPoint + (chkNormal * first1 * 0.5) - roundPoint).ComponentsOfVector(chkNormal);
             valuesForExport.Add(new Tuple<string, string, string>("O1", Calc.Round(diff).ToString(), comment));
-            diff = (GetChainedItem(1).Point - (chkNormal * first1 * 0.5) - GetChainedItem(2).Point).ComponentsOfVector(-chkNormal);
+            diff = (rectPoint - (chkNormal * first1 * 0.5) - roundPoint).ComponentsOfVector(-chkNormal);
             valuesForExport.Add(new Tuple<string, string, string>("O2", Calc.Round(diff).ToString(), comment));
 
             var chk = Point.Cross(GetChainedItem(1).Vector, chkNormal);
