@@ -415,7 +415,8 @@ namespace ValleLia.Entities.Facility
                             if (rectJoint == null || rectJoint.IsRectJointBusductBox())
                             {
                                 // A `continue` inside do-while goes straight to the FI < 3 test,
-                                // so the child reassignment below is skipped on that pass.
+                                // so the child is reassigned here before it.
+                                child = parent.GetMainNodeOfBranchSide();
                                 FI++;
                                 continue;
                             }
