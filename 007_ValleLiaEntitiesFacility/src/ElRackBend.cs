@@ -1584,7 +1584,7 @@ namespace ValleLia.Entities.Facility
                         cube7.ShapeOfLower.Center += subWidthMath;
                     }
 
-                    primitives.Add("cubeC", this.ConvertDisplayLevelPrimitiveForBeam(displayLevel, cube7.Clone()));
+                    primitives.Add("cubeC" + j, this.ConvertDisplayLevelPrimitiveForBeam(displayLevel, cube7.Clone()));
                 }
             }
             else
