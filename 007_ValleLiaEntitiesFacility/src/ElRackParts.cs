@@ -1382,7 +1382,7 @@ namespace ValleLia.Entities.Facility
         public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
         {
             var widthName = "ElRackW"; var heightName = "ElRackH";
-            var sizeType = "接続口種類";
+            var sizeType = "サイズ種類";
             var sizeLists = Application.SizeTable.get_SizeLists(get_PartsSystemData(sizeType));
             if (sizeLists != null)
             {
