@@ -1452,7 +1452,7 @@ namespace ValleLia.Entities.Facility
             }
             else if (connectItem1 && !chains[2].Item.ConnectEnd && chains[3].Item.ConnectEnd && !chains[4].Item.ConnectEnd)
             {
-                result = "L24" + CEQ_GetUpDownType(chains, 2, 3);
+                result = "L24" + CEQ_GetUpDownType(chains, 2, 4);
             }
             else if (!connectItem1 && chains[2].Item.ConnectEnd && !chains[3].Item.ConnectEnd && !chains[4].Item.ConnectEnd)
             {
