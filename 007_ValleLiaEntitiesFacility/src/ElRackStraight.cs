@@ -110,7 +110,7 @@ namespace ValleLia.Entities.Facility
                     else
                     {
                         //縦棒
-                        ret = System.Math.Min(chain1.Point.Z, chain2.Point.Z);
+                        ret = System.Math.Max(chain1.Point.Z, chain2.Point.Z);
                     }
                 }
                 return ret;
