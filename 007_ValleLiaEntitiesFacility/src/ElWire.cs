@@ -1152,11 +1152,12 @@ namespace ValleLia.Entities.Facility
                 Point normal;
                 
                 normal = default(Point);
-                // Lerp is called only to find which segment the parameter falls on. The segment is
+                // Lerp finds which segment the parameter falls on and the point on it. The segment is
                 // set before the position so that PrevPoint uses the new segment.
-                this.Lerp(drawingSurface, interpolater, ref normal, ref lineNo);
+                Point lerpPoint = this.Lerp(drawingSurface, interpolater, ref normal, ref lineNo);
+                Line line = this.GetLine(drawingSurface, lineNo);
                 this.set_HiddenLineMarkLineNo(id, lineNo);
-                this.set_HiddenLineMarkPositionOfLine(id, interpolater);
+                this.set_HiddenLineMarkPositionOfLine(id, line.GetProjectInterpolaterXY(lerpPoint));
             }
         }
 
