@@ -1708,13 +1708,13 @@ namespace ValleLia.Entities.Facility
                 {
                     Backup();
                     {
-                        // The offset is recomputed for each point, and BasePoint moves after the
-                        // first point changes.
+                        // The offset is computed once from the original base point and applied
+                        // to every point.
+                        Point basePoint = BasePoint;
+                        Point point2 = value - basePoint;
                         for(int i = 0; i < pointArray.Count; ++i)
                         {
-                            Point point, point2;
-                            Point basePoint = BasePoint;
-                            point2 = value - basePoint;
+                            Point point;
                             point = pointArray[i] + point2;
                             pointArray[i] = point;
                         }
@@ -2125,8 +2125,7 @@ namespace ValleLia.Entities.Facility
                     return drawEntity;
                 }
             }
-            // TransformScale is dereferenced here, so a null surface fails at this point even
-            // though the block above allows null.
+            // CreateBasicDrawEntity above already reads the surface, so it is not null here.
             PrimitiveList primitiveList = GetPrimitives(drawingSurface, drawingSurface.TransformScale);
             IEnumerator enumerator = primitiveList.GetEnumerator();
             if(enumerator.MoveNext())
