@@ -1505,8 +1505,13 @@ namespace ValleLia.Entities.Facility
                         {
                             Bezier tempBezierM = bezierS[bezierIndex];
                             Bezier bezier1 = tempBezierM;
-                            double checkinterpolate = bezier1.GetProjectInterpolaterXY(dataPoints[0] * matrix);
-                            double checkInpolate0 = bezier1.GetProjectInterpolaterXY(roundPointE * matrix);
+                            Bezier bezierView = tempBezierM;
+                            bezierView.S *= matrix;
+                            bezierView.C1 *= matrix;
+                            bezierView.C2 *= matrix;
+                            bezierView.E *= matrix;
+                            double checkinterpolate = bezierView.GetProjectInterpolaterXY(dataPoints[0] * matrix);
+                            double checkInpolate0 = bezierView.GetProjectInterpolaterXY(roundPointE * matrix);
                             // A mark that falls before the piece's own start on this half yields
                             // no piece, and its gap is skipped.
                             if (checkInpolate0 < checkinterpolate)
