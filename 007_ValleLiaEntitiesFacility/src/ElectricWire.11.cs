@@ -37,8 +37,8 @@ namespace ValleLia.Entities.Facility {
 				Point startGapVector = GetStartGapVector(drawingSurface);
 				Point endGapVector = GetEndGapVector(drawingSurface);
 				// Gap vectors shift the end points toward the linked items. Interpolation is
-				// measured along this adjusted path, while the result is projected back onto the
-				// stored points.
+				// measured along the stored points (as SetArticleMarkPoint stores it), while the
+				// result is projected onto this adjusted path.
 				realPoints = GetLinkPoints(drawingSurface, startGapVector, endGapVector);
 			}
 			if (IsBezier && unCurve == false) {
@@ -236,12 +236,12 @@ namespace ValleLia.Entities.Facility {
 			}
 			else {
 				// In add-line mode a new point is inserted instead of moving the old one. For the
-				// far end, addIndex is the count after insertion, which is the index of that point
+				// far end, addIndex is the last index after insertion, which is the index of that point
 				// once the copy is reversed back.
 				movedPoints.Insert(0, distPoint);
 				addIndex = 0;
 				if (start != true) {
-					addIndex = movedPoints.Count;
+					addIndex = movedPoints.Count - 1;
 				}
 			}
 			if (start != true) {
