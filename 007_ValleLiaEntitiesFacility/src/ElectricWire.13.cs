@@ -38,8 +38,7 @@ namespace ValleLia.Entities.Facility
                     Backup();
 
                     // The smallest free ID at or above 1 is found, and copied ranges are then
-                    // numbered one after another from it. An ID that is already taken further up
-                    // can be overwritten, because the indexer assigns over an existing key.
+                    // numbered from it, skipping any ID that is already taken further up.
                     short nextID = 1;
                     if (manualHiddenLineRanges.ContainsKey(1))
                     {
@@ -54,6 +53,10 @@ namespace ValleLia.Entities.Facility
                     {
                         // Each range is cloned so that the two wires never share one item object.
                         ManualHiddenLineItem item = electricWire1.manualHiddenLineRanges[key].Clone();
+                        while (manualHiddenLineRanges.ContainsKey(nextID))
+                        {
+                            nextID += 1;
+                        }
                         item.ID = nextID;
                         manualHiddenLineRanges[nextID] = item;
                         nextID += 1;
