@@ -325,7 +325,7 @@ namespace ValleLia.Entities.Facility
 									if (isParallelMove == false)
 									{
 										byte _startO = (byte)(start ? 0 : 1);
-										AdjustmentPointByLinkedEntity(_startO == 1, false, false);
+										AdjustmentPointByLinkedEntity(_startO == 1, false, true);
 									}
 								}
 							}
