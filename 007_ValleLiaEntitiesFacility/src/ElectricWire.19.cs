@@ -374,9 +374,9 @@ namespace ValleLia.Entities.Facility
                     {
                         PointArray linkedPoint = GetSearchPoints(OwnerDrawingSurface);
                         int index = StringConvert.GetParameterParenthesisToInt(name, 0);
-                        // This bound uses the wire's own line count while the line is built from
-                        // the search points, so both lists are assumed to have matching lengths.
-                        if (index > -1 && index < GetLineCount())
+                        // The line is built from the search points, so the bound comes from them
+                        // and the last point cannot start a segment.
+                        if (index > -1 && index < linkedPoint.Count - 1)
                         {
                             // The ratio comes from the bracketed part of the name, defaulting to
                             // 0; 0.5 gives the midpoint of the segment.
