@@ -70,7 +70,8 @@ namespace ValleLia.Entities.Facility {
 							vector = vector,
 							lineNo = 0,
 							markIndexOfLine = 0,
-							positionOfLine = 0.0
+							positionOfLine = 0.0,
+							markType = markType,
 						};
 						result.Add(resultItem);
 						// A short id wraps if it goes past its limit, so a long run of marks can
