@@ -267,7 +267,7 @@ namespace ValleLia.Entities.Facility
                     Arc otherArc = default(Arc);
                     Bezier otherBezier = default(Bezier);
                     PrimitivesElectricWire.GetLineAndBend(Matrix.Identity, 1, Point.Empty, otherBendRadius, otherPoints, null, otherLineNo, ref otherLine, ref otherArc, ref otherBezier, ref otherDivideType);
-                    // The untransformed other segment is kept because the
+                    // A transformed copy of the other segment is kept because the
                     // source-bend-vs-other-line branch projects against it when computing
                     // positionOfOtherLine.
                     Line otherWireLine = otherEntity.GetLine(otherPoints, otherLineNo);
@@ -435,11 +435,10 @@ namespace ValleLia.Entities.Facility
                                     if (item3 != null)
                                     {
                                         item3.positionOfLine = list3[index];
-                                        // This projects onto otherWireLine, which has not been
-                                        // transformed, while crossPoint is in surface coordinates;
-                                        // this is the only place that uses the untransformed
-                                        // segment.
-                                        item3.positionOfOtherLine = otherWireLine.GetProjectInterpolaterXY(crossPoint);
+                                        // This projects onto the transformed copy of the other
+                                        // segment, which is in the same surface coordinates as
+                                        // crossPoint.
+                                        item3.positionOfOtherLine = transformedOtherWireLine.GetProjectInterpolaterXY(crossPoint);
                                         item3.nextArc = true;
                                         item3.point = crossPoint;
                                         list.Add(item3);
