@@ -336,8 +336,8 @@ namespace ValleLia.Entities.Facility
 
 			var t = new TrackerOnLine()
 			{
-				StartPoint = l.S,
-				EndPoint = l.E,
+				StartPoint = line.S,
+				EndPoint = line.E,
 				LayoutID = drawingSurface.LayoutID,
 				Viewport = drawingSurface as Viewport,
 				ClientColorNo = SystemColorNo.Connect,
