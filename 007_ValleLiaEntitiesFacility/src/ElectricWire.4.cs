@@ -499,12 +499,12 @@ namespace ValleLia.Entities.Facility {
             if (!ValleLia.Math.Calc.IsNearZero(gap)) {
                 PointArray edgePoints = this.GetEdgePoints(start);
                 if (edgePoints != null && edgePoints.Count > 1) {
-                    // The direction is always taken from the first segment, even for the end side.
+                    // The direction is taken from the edge segment of the requested side.
                     // For a two-point wire the end side is negated, as in GetEndGapVector.
-                    Point vector = (this.Points[1] - this.Points[0]).UnitVectorXY().Vertical();
-                    if (this.Points.Count > 2) {
-                        Math.Point p1 = this.Points[1];
-                        Math.Point p2 = this.Points[2];
+                    Point vector = (edgePoints[1] - edgePoints[0]).UnitVectorXY().Vertical();
+                    if (edgePoints.Count > 2) {
+                        Math.Point p1 = edgePoints[1];
+                        Math.Point p2 = edgePoints[2];
                         Math.Point p3 = p2 - p1;
                         Math.Point p4 = p3.UnitVector();
                         if (vector.ComponentsOfVector(p4) < 0) {
