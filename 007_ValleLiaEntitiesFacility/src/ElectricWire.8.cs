@@ -77,6 +77,7 @@ namespace ValleLia.Entities.Facility
 
                 Polyline polyline = null;
                 bool newLine = true;
+                System.Drawing.Color runZoneColor = System.Drawing.Color.Empty;
                 int count = 0;
 
                 // With n subdivided points there are n-1 segments. Fewer than two points means no
@@ -105,13 +106,18 @@ namespace ValleLia.Entities.Facility
                         }
 
 
-                        // Pieces are joined into one polyline across segments. A run closes only
-                        // when a piece's end was moved by clipping, so an unclipped wire stays one
-                        // polyline.
+                        // Pieces are joined into one polyline across segments. A run closes when
+                        // a piece's end was moved by clipping or when the zone colour changes.
                         int clipCount = 0;
                         int clipEndC = clipLineResultList.Count;
                         for (; clipCount < clipEndC;clipCount++)
                         {
+                            if (!newLine && zoneColors != null && zoneColors[clipCount] != runZoneColor)
+                            {
+                                primitiveList.Add(polyline);
+                                polyline = null;
+                                newLine = true;
+                            }
                             // A new run takes its start point from the piece. A continuing run
                             // only appends the end, because its start equals the previous end.
                             if (newLine)
@@ -126,6 +132,7 @@ namespace ValleLia.Entities.Facility
                                     // at least as many entries as clipLineResultList.
                                     polyline.SetPenColor(zoneColors[clipCount]);
                                     polyline.SetCGColor(zoneColors[clipCount]);
+                                    runZoneColor = zoneColors[clipCount];
                                 }
                                 else
                                 {
