@@ -743,7 +743,8 @@ namespace ValleLia.Entities.Facility
                                                 // With four entries, the first drop lowers index 3,
                                                 // and the next drop lowers index 2.
                                                 int index = makingTempArrDict.Count - revCount - 1;
-                                                makingTempArrDict[index] = makingTempArrDict[index] - 1;
+                                                if (makingTempArrDict.ContainsKey(index))
+                                                    makingTempArrDict[index] = makingTempArrDict[index] - 1;
                                             }
 
                                             divPs.RemoveAt(0);
