@@ -958,7 +958,7 @@ namespace ValleLia.Entities.Facility
 							var passPoint = displayPoints0[ 0 ];
 							ele.Points.Insert( 0, passPoint);
 							backup?.AddPointRevision( 0 );
-							ReviseLinkFromAddPoint( 0);
+							ele.ReviseLinkFromAddPoint( 0);
 							start ++;
 						}
 					}
@@ -1068,6 +1068,8 @@ namespace ValleLia.Entities.Facility
 					this.ModifyPoint( ma );
 				}
 			}
+			ArrangePoints( backup );
+			ReNewArticleMarkPoints( backup );
 		}
 
 		/// <summary>
