@@ -240,7 +240,7 @@ namespace ValleLia.Entities.Facility
 									}
 									else if (bezierNo == divideBezierNo)
 									{
-										List<Bezier> newBeziers = newWire.GetBeziers(GetSearchPoints(ownerDrawingSurface));
+										List<Bezier> newBeziers = newWire.GetBeziers(newWire.GetSearchPoints(ownerDrawingSurface));
 										// If the new wire has no beziers, the item is deleted and
 										// nothing replaces it.
 										if (newBeziers != null && newBeziers.Count > 0)
