@@ -59,8 +59,8 @@ public partial class FabricateDuctUnitOfCubeCylinderHopper : FabricateDuctUnit
       }
 
       /// <summary>
-      /// The length field is never assigned here, so it stays at its default. It still takes part
-      /// in IsEquals.
+      /// The length field is the distance between the ends, measured across the rectangular end's
+      /// plane. It takes part in IsEquals.
       /// </summary>
       private void SetParameter(DuctJoint ductjoint)
       {
@@ -98,6 +98,7 @@ public partial class FabricateDuctUnitOfCubeCylinderHopper : FabricateDuctUnit
             offsetX = Calc.Round(Point.Valvavan(rect1.Vector, dist));
             temp = Calc.Round(Point.Valvavan(rect1.YVector, dist));
             offsetY = temp;
+            length = Calc.Round(global::System.Math.Sqrt(global::System.Math.Max(0.0, Point.Valvavan(dist, dist) - offsetX * offsetX - offsetY * offsetY)));
 
             if (isInversion)
             {
