@@ -187,18 +187,19 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
 
-            // Inside curve radii are not part of this comparison, while outside radii are. Two
-            // units that differ only in inside radius count as the same.
+            // Inside and outside curve radii are both part of this comparison.
             if (Calc.IsNearValue(startWidth, realUnit.startWidth) &&
                 Calc.IsNearValue(startHeight, realUnit.startHeight) &&
                 Calc.IsNearValue(branch1Width, realUnit.branch1Width) &&
                 Calc.IsNearValue(branch1Height, realUnit.branch1Height) &&
                 Calc.IsNearValue(branch1Angle, realUnit.branch1Angle) &&
+				Calc.IsNearValue(branch1InsideCurveRadius, realUnit.branch1InsideCurveRadius) &&
 				Calc.IsNearValue(branch1OutsideCurveRadius, realUnit.branch1OutsideCurveRadius) &&
                 Calc.IsNearValue(branch1SeparateWidth, realUnit.branch1SeparateWidth) &&
                 Calc.IsNearValue(branch2Width, realUnit.branch2Width) &&
                 Calc.IsNearValue(branch2Height, realUnit.branch2Height) &&
                 Calc.IsNearValue(branch2Angle, realUnit.branch2Angle) &&
+				Calc.IsNearValue(branch2InsideCurveRadius, realUnit.branch2InsideCurveRadius) &&
 				Calc.IsNearValue(branch2OutsideCurveRadius, realUnit.branch2OutsideCurveRadius) &&
                 Calc.IsNearValue(branch2SeparateWidth, realUnit.branch2SeparateWidth) &&
                 Calc.IsNearValue(branch1OffsetX, realUnit.branch1OffsetX) &&
