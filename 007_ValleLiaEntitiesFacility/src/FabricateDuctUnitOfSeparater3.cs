@@ -147,9 +147,10 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
 
-            // Start width and height are not part of this comparison. Only branch sizes and
-            // offsets are.
-            if (Calc.IsNearValue(branch1Width, realUnit.branch1Width) &&
+            // Start width and height, branch sizes and offsets are part of this comparison.
+            if (Calc.IsNearValue(startWidth, realUnit.startWidth) &&
+                Calc.IsNearValue(startHeight, realUnit.startHeight) &&
+                Calc.IsNearValue(branch1Width, realUnit.branch1Width) &&
                 Calc.IsNearValue(branch1Height, realUnit.branch1Height) &&
                 Calc.IsNearValue(branch2Width, realUnit.branch2Width) &&
                 Calc.IsNearValue(branch2Height, realUnit.branch2Height) &&
