@@ -145,8 +145,10 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
 
-            // Start sizes are not compared. Only branch sizes, split widths and offsets are.
-            if (Calc.IsNearValue(branch1Width, realUnit.branch1Width) &&
+            // Start sizes, branch sizes, split widths and offsets are compared.
+            if (Calc.IsNearValue(startWidth, realUnit.startWidth) &&
+                Calc.IsNearValue(startHeight, realUnit.startHeight) &&
+                Calc.IsNearValue(branch1Width, realUnit.branch1Width) &&
                 Calc.IsNearValue(branch1Height, realUnit.branch1Height) &&
                 Calc.IsNearValue(branch1SeparateWidth, realUnit.branch1SeparateWidth) &&
                 Calc.IsNearValue(branch2Width, realUnit.branch2Width) &&
