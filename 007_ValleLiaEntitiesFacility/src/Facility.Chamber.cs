@@ -535,7 +535,7 @@ namespace ValleLia.Entities.Facility
                         {
                             if( isInit )
                             {
-                                if( point6.Distance( point ) < point6.Distance( point2 ) )
+                                if( point6.Distance( point ) < point2.Distance( point ) )
                                 {
                                     point2 = point6;
                                     point3 = same.Normal;
@@ -561,7 +561,7 @@ namespace ValleLia.Entities.Facility
             chainedItem.Vector = point3;
             // If the item's normal now lies along its new vector, it no longer spans a plane. The
             // given vector is used in its place.
-            if( chainedItem.Normal.IsVertical( chainedItem.Vector ) )
+            if( chainedItem.Normal.IsParallel( chainedItem.Vector ) )
             {
                 chainedItem.Normal = vector;
             }
@@ -814,10 +814,10 @@ namespace ValleLia.Entities.Facility
             if( Normal.IsParallel( vector ) )
             {
                 DepthSize += addSize;
-                // Example: adding 100 along the normal makes DepthSize 100 larger and assigns
-                // BasePoint half of that, 50, against the normal.
+                // Example: adding 100 along the normal makes DepthSize 100 larger and shifts
+                // BasePoint by half of that, 50, against the normal.
                 var point = -( Normal * addSize * 0.5 );
-                BasePoint = point;
+                BasePoint += point;
                 return true;
             }
 
