@@ -711,7 +711,7 @@ namespace ValleLia.Entities.Facility
                     // The first same-module main connection supplies the base size. It marks the
                     // dimensions as not matching when the route size differs from the existing
                     // port of the same number.
-                    if (node.IsMainNode() == true && IsSameModuleIDNode(node, routenode0) == true && baseSize == null && !node.IsWedgeNode())
+                    if (item0 != null && node.IsMainNode() == true && IsSameModuleIDNode(node, routenode0) == true && baseSize == null && !node.IsWedgeNode())
                     {
                         short portNo = (short)node.GetPortNo(node.Parent);
 
@@ -779,7 +779,7 @@ namespace ValleLia.Entities.Facility
 
                 if (entity != null && node.IsOnNewEntityFlag() == false)
                 {
-                    if (node.IsMainNode() == true && IsSameModuleIDNode(node, parentNode) == true && baseSize == null && !node.IsWedgeNode())
+                    if (item != null && node.IsMainNode() == true && IsSameModuleIDNode(node, parentNode) == true && baseSize == null && !node.IsWedgeNode())
                     {
                         short portNo = (short)node.GetPortNo(node.get_Branch(i));
 
@@ -792,7 +792,7 @@ namespace ValleLia.Entities.Facility
                         baseSize = item.Size;
                     }
                 }
-                else if (IsModuleRouteNode(parentNode) == true && baseSize == null)
+                else if (item != null && IsModuleRouteNode(parentNode) == true && baseSize == null)
                 {
                     dimensionFlag = false;
                     baseSize = item.Size;
