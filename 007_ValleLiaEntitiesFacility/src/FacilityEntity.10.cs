@@ -863,7 +863,7 @@ namespace ValleLia.Entities.Facility
                     return true;
                 }
                 else if (!(IsEdgeFlange() || IsEdgeWovenWire() || GetType() == typeof(Damper) || GetType() == typeof(AirVolume) || GetType() == typeof(ShortPipe)) ||
-                    this[1] != null && this[1].Size.IsRectDuctType())
+                    this[1] != null && this[1].Size != null && this[1].Size.IsRectDuctType())
                 {
                     // A circle canvas never has duct fabrication.
                     if (IsCanvas() && ((Canvas)this).GetEntityTypeEx() == "Facility.Canvas.CircleCanvas")
@@ -985,7 +985,7 @@ namespace ValleLia.Entities.Facility
                             Pipe parentPipe = (Pipe)entities.Find(containerNode.GetRouteNodeOfParentSide().ID);
                             if (parentPipe != null)
                             {
-                                if (!parentPipe[1].Point.IsNear(parentPipe[2].Point) || parentPipe[1].InsertTypeName == "メス" && parentPipe[2].InsertTypeName == "メス")
+                                if (parentPipe[1] == null || parentPipe[2] == null || !parentPipe[1].Point.IsNear(parentPipe[2].Point) || parentPipe[1].InsertTypeName == "メス" && parentPipe[2].InsertTypeName == "メス")
                                 {
                                     GC.KeepAlive(this);
                                     return false;
@@ -997,7 +997,7 @@ namespace ValleLia.Entities.Facility
                             Pipe branchPipe = (Pipe)entities.Find(containerNode.GetRouteNodeOfBranchSide(0).ID);
                             if (branchPipe != null)
                             {
-                                if (!branchPipe[1].Point.IsNear(branchPipe[2].Point) || branchPipe[1].InsertTypeName == "メス" && branchPipe[2].InsertTypeName == "メス")
+                                if (branchPipe[1] == null || branchPipe[2] == null || !branchPipe[1].Point.IsNear(branchPipe[2].Point) || branchPipe[1].InsertTypeName == "メス" && branchPipe[2].InsertTypeName == "メス")
                                 {
                                     GC.KeepAlive(this);
                                     return false;
