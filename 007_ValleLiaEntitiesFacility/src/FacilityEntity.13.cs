@@ -566,6 +566,9 @@ namespace ValleLia.Entities.Facility
 			// Other parts with a positive insert length move backward by it.
 			if (IsRectCardboardDuct() || IsPolygonCardboardDuct())
 			{
+				if (get_ChainedItem(portNo) == null)
+					return false;
+
 				var insertLength = get_ChainedItem(portNo).InsertLength;
 				var vector = get_ChainedItem(portNo).Vector * insertLength;
 				point = get_ChainedItem(portNo).Point + vector;
