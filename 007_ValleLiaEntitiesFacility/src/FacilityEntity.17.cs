@@ -233,7 +233,9 @@ namespace ValleLia.Entities.Facility {
         return false;
       }
 
-      bool ret = false;
+      // Other surfaces (3D export, shading, interference) draw the entity; a layout does not, since
+      // a model entity reaches paper only through its viewports.
+      bool ret = drawingSurface.Type != DrawingSurfaceType.Viewport && drawingSurface.Type != DrawingSurfaceType.Layout;
       if (drawingSurface.Type == DrawingSurfaceType.Viewport) {
         // An entity with no viewport name is drawn in every viewport; a named one is drawn only
         // where the viewport accepts its name or shared names.
@@ -490,7 +492,7 @@ namespace ValleLia.Entities.Facility {
         } else {
           // When a layer ID list is given, it replaces the file extension check on the layer file
           // name.
-          if (ceqAndIfcLayerIDs.Contains(ID)) {
+          if (ceqAndIfcLayerIDs.Contains(LayerID)) {
             GC.KeepAlive(this);
             return true;
           }
