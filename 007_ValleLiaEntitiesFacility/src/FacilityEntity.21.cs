@@ -448,7 +448,7 @@ namespace ValleLia.Entities.Facility
         public Boolean IsBothConnect(ContainerNode node)
         {
             var isBurring = false;
-            return IsBothConnect(GetContainerNode(), ref isBurring);
+            return IsBothConnect(node, ref isBurring);
         }
         public Boolean IsBothConnect()
         {
