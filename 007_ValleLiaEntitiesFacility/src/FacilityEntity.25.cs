@@ -594,13 +594,13 @@ namespace ValleLia.Entities.Facility
           }
           PartsID partId = new PartsID(partsPath);
           PartsSheet sheet = localPartsSheets.GetPartsSheet(partId.SheetID, sheetRevisionID);
-          // Only external frames return null for a missing sheet. Otherwise execution continues to
-          // sheet.GetPartsItem with a null sheet.
+          // A missing sheet gives null, whether or not the frame is external.
           if (sheet == null) {
             if (Database.IsFrameExternal) {
               GC.KeepAlive(this);
               return null;
             }
+            return null;
           }
           symbolPartsItem =
             sheet.GetPartsItem(partId.FolderID, partId.ItemID);
