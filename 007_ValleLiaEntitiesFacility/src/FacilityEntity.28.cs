@@ -117,24 +117,24 @@ namespace ValleLia.Entities.Facility
                             Point yVector = nodes[0].Movement.YVector;
 
                             // Each route node in the group rotates vector and yVector about the
-                            // cross product of vector and the first node's direction, turned by
-                            // the angle between them. The first node's vector is used every time,
-                            // not nodes[i]'s.
+                            // cross product of vector and that node's direction, turned by
+                            // the angle between them.
                             for (i = 1; i < nodes.Count; i++)
                             {
                                 if (nodes[i].Movement.IsRoute())
                                 {
-                                    // When vector already lies along that direction, the cross
-                                    // product is zero, and the result of UnitVector and the
-                                    // rotation then depends on the Point and Matrix
-                                    // implementations.
-                                    Point cross = Point.Cross(vector, nodes[0].Movement.Vector);
-                                    Point point = cross.UnitVector();
-                                    double num = vector.Angle(nodes[0].Movement.Vector);
-                                    Matrix r = Matrix.RotationV(point, num);
+                                    // When vector already lies along that direction, no
+                                    // rotation is applied.
+                                    double num = vector.Angle(nodes[i].Movement.Vector);
+                                    if (num > 0)
+                                    {
+                                        Point cross = Point.Cross(vector, nodes[i].Movement.Vector);
+                                        Point point = cross.UnitVector();
+                                        Matrix r = Matrix.RotationV(point, num);
 
-                                    vector *= r;
-                                    yVector *= r;
+                                        vector *= r;
+                                        yVector *= r;
+                                    }
                                 }
                             }
 
@@ -235,10 +235,9 @@ namespace ValleLia.Entities.Facility
                                 entity = FindEntity(list[i].ID) as FacilityEntity;
                                 if (entity != null && entity.GetType() != typeof(Pipe))
                                 {
-                                    // This tests beforeJoints.Count, not nextJoints.Count, so
-                                    // whether an after-side nipple is kept depends on whether the
-                                    // before side found any fittings.
-                                    if (entity.IsNipple() && beforeJoints.Count != 0)
+                                    // As on the before side, a nipple is kept only when it is the
+                                    // first fitting on this side, or in spiral-duct mode.
+                                    if (entity.IsNipple() && nextJoints.Count != 0)
                                     {
                                         if (isSpiralDuctFabricate && entity.IsNipple())
                                         {
@@ -400,14 +399,13 @@ namespace ValleLia.Entities.Facility
                 if (baseNode.GetRouteNodeOfParentSide() != null)
                 {
                     bPort = (short)baseNode.GetPortNo(baseNode.Parent);
-                    // A notch node next to the nipple is taken directly as the joint. It goes into
-                    // nextJoints even on the parent side, so beforeJoints stays empty.
+                    // A notch node next to the nipple is taken directly as the joint on this side.
                     if (baseNode.Parent.Movement.IsNotch() && baseNode.Parent.ID != 0)
                     {
                         rEntity = FindEntity(baseNode.Parent.ID) as FacilityEntity;
                         if (rEntity != null)
                         {
-                            nextJoints.Add(rEntity);
+                            beforeJoints.Add(rEntity);
                         }
                     }
                     else
