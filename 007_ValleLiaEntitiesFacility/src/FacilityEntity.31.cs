@@ -196,9 +196,9 @@ namespace ValleLia.Entities.Facility
 								continue;
 							}
 							findEntity = FindEntity(cn.get_Branch(j).ID) as FacilityEntity;
-							// Unlike the other lookups, the result of FindEntity is not
+							// As with the other lookups, the result of FindEntity is
 							// null-checked here.
-							if(findEntity.IsPipe() == false)
+							if(findEntity == null || findEntity.IsPipe() == false)
 							{
 								continue;
 							}
