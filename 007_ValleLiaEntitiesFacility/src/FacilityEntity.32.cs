@@ -399,7 +399,7 @@ namespace ValleLia.Entities.Facility
 			// onto the line between the end centres.
 			if (PurposeMarkPoints != null && IsRoute() && get_ChainedItem(1) != null && get_ChainedItem(2) != null)
 			{
-				foreach (uint key in PurposeMarkPoints.Keys)
+				foreach (uint key in new List<uint>(PurposeMarkPoints.Keys))
 				{
 					PointArray pointArray = get_PurposeMarkPoints(key);
 					if (pointArray == null)
@@ -439,7 +439,9 @@ namespace ValleLia.Entities.Facility
 					// of the incoming array.
 					if (PurposeMarkPoints.ContainsKey(key))
 					{
-						get_PurposeMarkPoints(key).Add(value[key]);
+						PointArray pointArray = get_PurposeMarkPoints(key);
+						pointArray.Add(value[key]);
+						set_PurposeMarkPoints(key, pointArray);
 					}
 					else
 					{
