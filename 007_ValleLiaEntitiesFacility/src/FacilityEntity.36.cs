@@ -252,7 +252,7 @@ namespace ValleLia.Entities.Facility
                                 // A flange mark is always shown at its original width; a
                                 // deleted-weld mark is always hidden; any other mark keeps the
                                 // scale-based hide state.
-                                if (flangeCIList.Contains(chainItemNo))
+                                if (flangeCIList != null && flangeCIList.Contains(chainItemNo))
                                 {
                                     //フランジ法兰
                                     isHideChain = false;
@@ -260,7 +260,7 @@ namespace ValleLia.Entities.Facility
                                 }
                                 else
                                 {
-                                    isHideChain = delWeldCIList.Contains(chainItemNo) ? true : isHideChain;
+                                    isHideChain = delWeldCIList != null && delWeldCIList.Contains(chainItemNo) ? true : isHideChain;
                                 }
                             }
 
