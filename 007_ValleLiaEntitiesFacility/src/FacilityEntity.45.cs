@@ -64,11 +64,8 @@ namespace ValleLia.Entities.Facility
                                 item.Point = point;
 
                                 //法線、局所X方向ベクトルの処理
-                                if (!Clear)
-                                {
-                                    item.Normal = normal;
-                                    item.Vector = vector;
-                                }
+                                item.Normal = normal;
+                                item.Vector = vector;
 
                                 //直線部設備では接続口はBasePointに対して左右プラスマイナス、[ｘ=0.0]になるケースが多い
 
