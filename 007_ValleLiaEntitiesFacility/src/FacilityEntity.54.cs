@@ -473,7 +473,7 @@ namespace ValleLia.Entities.Facility
 				{
 					string addstr = ",機器分類コード,,";
 					string divisionstr = ",CGRYCODE,";
-					formatArray[14] += divisionstr + this.GetPropertyValue(key) + addstr;
+					formatArray[14] += divisionstr + (this.GetPropertyValue(key) ?? "").Replace(",", "，") + addstr;
 					outflgCGRYCODE = true;
 				}
 				//型式名称
@@ -481,7 +481,7 @@ namespace ValleLia.Entities.Facility
 				{
 					string addstr = ",型式名称,,";
 					string divisionstr = ",NAME2,";
-					formatArray[14] += divisionstr + this.GetPropertyValue(key) + addstr;
+					formatArray[14] += divisionstr + (this.GetPropertyValue(key) ?? "").Replace(",", "，") + addstr;
 					outflgNAME2 = true;
 				}
 
@@ -490,7 +490,7 @@ namespace ValleLia.Entities.Facility
 				{
 					string addstr = ",メーカー型番,,";
 					string divisionstr = ",NAME1,";
-					formatArray[14] += divisionstr + this.GetPropertyValue(key) + addstr;
+					formatArray[14] += divisionstr + (this.GetPropertyValue(key) ?? "").Replace(",", "，") + addstr;
 					outflgNAME1 = true;
 				}
 			}
