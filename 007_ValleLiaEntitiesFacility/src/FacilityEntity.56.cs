@@ -646,7 +646,7 @@ namespace ValleLia.Entities.Facility
 						System.GC.KeepAlive(this);
 						return primitive.Setting.String;
 					}
-					if (!String.IsNullOrEmpty(primitive.Setting.String))
+					if (primitive != null && !String.IsNullOrEmpty(primitive.Setting.String))
 					{
 						System.GC.KeepAlive(this);
 						return primitive.Setting.String;
@@ -663,7 +663,7 @@ namespace ValleLia.Entities.Facility
 						return txt.Setting.String;
 					}
 					System.GC.KeepAlive(this);
-					return primitive.Setting.String;
+					return primitive != null ? primitive.Setting.String : "";
 				}
 				set
 				{
