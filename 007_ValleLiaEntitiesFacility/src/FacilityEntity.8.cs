@@ -592,6 +592,7 @@ namespace ValleLia.Entities.Facility
                 {
                     // Backup runs only once a real change is certain.
                     this.Backup();
+                    if (this.emergencyLightingSetting == null) this.emergencyLightingSetting = els;
                     if (dataType == 1)
                     {
                         els.SetMiddleA1(v);
@@ -700,6 +701,7 @@ namespace ValleLia.Entities.Facility
                 if (v != 0)
                 {
                     this.Backup();
+                    if (this.emergencyLightingSetting == null) this.emergencyLightingSetting = els;
                     if (dataType == 1)
                     {
                         els.SetDarkestA1(v);
