@@ -648,7 +648,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 		if (IsRoute() && facilityEntity.IsEqualsPartsData("動作タイプ", "Node"))
 		{
 			Point externalBasePoint = facilityEntity.ExternalBasePoint;
-			Point offset = base.ExternalBasePoint + externalBasePoint;
+			Point offset = base.ExternalBasePoint - externalBasePoint;
 			Line routeCenterLine = GetRouteCenterLine();
 			Point relativeBasePoint = facilityEntity.BasePoint - offset;
 			Point projectedPoint = routeCenterLine.Project(relativeBasePoint);
@@ -851,7 +851,7 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 						{
 							item4.Vector = line.Vector;
 						}
-						Point reversedVector2 = -item3.Vector;
+						Point reversedVector2 = -item4.Vector;
 						PartsAlignmentInfo alignmentInfo4 = Movement.GetPartsAlignmentInfo(BasePoint, item1.Vector, reversedVector2);
 						if (alignmentInfo4.Normal.IsSameDirection(base.PartsAlignmentInfo.Normal) && alignmentInfo4.Vector.IsSameDirection(base.PartsAlignmentInfo.Vector))
 						{
