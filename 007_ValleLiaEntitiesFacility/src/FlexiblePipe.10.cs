@@ -406,7 +406,7 @@ namespace ValleLia.Entities.Facility
 				IsFlowDisp() && this.VertexCount > 1)
 			{
 				//　中央点で検討　2021/10/4
-				int index = (this.VertexCount / 2);
+				int index = ((this.VertexCount - 1) / 2);
 				Point mid = this.get_VertexPoint(index);
 				Point nextPointMid = this.get_VertexPoint(index + 1);
 				Line beamLine = new Line(mid, nextPointMid);
