@@ -341,8 +341,11 @@ namespace ValleLia.Entities.Facility
             }
             else if (name == "TopHeight2")
             {
-                // Unlike the sibling branches, this one reads chained item 2 without a presence
+                // Like the sibling branches, this one reads chained item 2 only after a presence
                 // check.
+                if (ChainedItems == null) return true;
+                if (!ChainedItems.ContainsKey(2)) return true;
+
                 var offset = get_ChainedItem(2).UpwardNormal * Size.Value2 * 0.5;
                 var top = get_ChainedItem(2).CenterPoint + offset;
                 var height = Calc.RoundEntity(GetReviceHeightFromFloor(top.Z, BaseFloorName2));
