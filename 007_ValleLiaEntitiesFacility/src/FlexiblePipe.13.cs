@@ -908,11 +908,14 @@ namespace ValleLia.Entities.Facility
                         }
                     }
 
-                    // The run moves along the start-side slide direction when the start side has
-                    // no neighbouring run, and straight sideways otherwise.
-                    if (!flag2)
+                    // The run moves along the start-side slide direction when a neighbouring run
+                    // borders its start side, and straight sideways otherwise. Along the slide
+                    // direction it goes as far as it takes to move num3 sideways, so a drag the
+                    // other way than that direction moves it back along it.
+                    double slide = unitVector.ComponentsOfVector(vector2);
+                    if (flag2 && !Calc.IsNearZero(slide))
                     {
-                        Point point42 = (unitVector * num3) / 1.0;
+                        Point point42 = (unitVector * (num3 / slide)) / 1.0;
                         arg2.Vector = point42;
                     }
                     else
