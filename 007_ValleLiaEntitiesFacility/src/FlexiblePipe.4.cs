@@ -898,15 +898,14 @@ namespace ValleLia.Entities.Facility
                 primitive.PenPattern = pitch;
                 primitive.PenWidth = penWidth;
                 primitive.PenColor = enColor;
-                // Only the first and last runs use their own ends. Other runs draw the center line
-                // between the two chained item points.
+                // Each run draws its center line between its own two ends.
                 if (firstPipe)
                 {
                     primitive.Shape.S = s;
                 }
                 else
                 {
-                    primitive.Shape.S = this.get_ChainedItem(1).Point;
+                    primitive.Shape.S = s;
                 }
                 if (lastPipe)
                 {
@@ -916,7 +915,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else
                 {
-                    primitive.Shape.E = this.get_ChainedItem(2).Point;
+                    primitive.Shape.E = s + normal * length;
                 }
                 primitive.HL_NoneHiddenLine = true;
                 if (hidden)
