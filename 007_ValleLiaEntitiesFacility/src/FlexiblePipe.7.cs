@@ -839,10 +839,11 @@ namespace ValleLia.Entities.Facility {
 					if (p0.IsParallel(p1, ref ret)&&ret) {
 						vertexs.RemoveAt(i);
 						i = i-1;
+						continue;
 					}
 				}
-				// After a removal above, i may already be one lower, so this duplicate check runs
-				// on the shifted index in the same pass.
+				// After a removal above, the pass ends early, so this duplicate check runs on the
+				// shifted index in the next pass.
 				ValleLia.Math.Point p;
 				ValleLia.Math.Point pp;
 				pp = get_VertexPoint(i);
