@@ -380,7 +380,7 @@ namespace ValleLia.Entities.Facility
 					vertexs[index].Radius = radius;
 					// SingleRadius keeps the uncapped radius limited only by MaxRadiusSingle, so
 					// it can differ from Radius when the pipe is not a refrigerant pipe.
-					if (singleRadius > vertexs[index].MaxRadiusSingle)
+					if (vertexs[index].MaxRadiusSingle > 0.0 && singleRadius > vertexs[index].MaxRadiusSingle)
 					{
 						singleRadius = vertexs[index].MaxRadiusSingle;
 					}
