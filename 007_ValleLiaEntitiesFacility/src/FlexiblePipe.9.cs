@@ -351,6 +351,10 @@ namespace ValleLia.Entities.Facility
 						GC.KeepAlive(this);
 						return false;
 					}
+					if (num >= this.VertexCount)
+					{
+						break;
+					}
 					Point vertexPoint = this.get_VertexPoint(num);
 					Point item = newPoints[num1];
 					if (item.IsNear(vertexPoint))
@@ -359,6 +363,11 @@ namespace ValleLia.Entities.Facility
 					}
 					num1 = num1 + 1;
 				} while (num1 < newPoints.Count);
+			}
+			if (num1 - num > 1)
+			{
+				GC.KeepAlive(this);
+				return false;
 			}
 			GC.KeepAlive(this);
 			return true;
@@ -555,7 +564,7 @@ namespace ValleLia.Entities.Facility
 						// 座標と指定点での長さをバッファに格納し、
 						// バッファと既定値を比較、
 						Point point2 = Line.ProjectXYOnSegment(vertexPoint, point1, toXyPoints);
-						length = point2.Distance(toXyPoints);
+						length = point2.DistanceXY(toXyPoints);
 						// 既定値のほうが大きかったら更新
 						if (length < distance)
 						{
