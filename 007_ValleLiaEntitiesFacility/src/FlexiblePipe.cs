@@ -173,9 +173,8 @@ namespace ValleLia.Entities.Facility
                         string str3 = "";
                         str1 = Settings.GetString(sizeLists.SizeFormatName, str3);
                         // The unit is whatever follows the last link tag in the size format. If
-                        // there is no closing tag, LastIndexOf gives -1 and the whole format is
-                        // returned from index 8.
-                        str = str1.Substring(str1.LastIndexOf("{#/Link#}") + 9);
+                        // there is no closing tag, the whole format is returned.
+                        str = str1.Substring(str1.LastIndexOf("{#/Link#}") < 0 ? 0 : str1.LastIndexOf("{#/Link#}") + 9);
                         return str;
                     }
                     else
