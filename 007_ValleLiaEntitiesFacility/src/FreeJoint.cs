@@ -3015,6 +3015,10 @@ namespace ValleLia.Entities.Facility
 				{
 					path = PartsID.GetDuctJointSymbolFolderPartsID().FolderFullID + "\\" + path;
 				}
+				else
+				{
+					path = PartsID.GetJoint0SymbolFolderPartsID().FolderFullID + "\\" + path;
+				}
 			}
 			else if (this.IsDuct())
 			{
