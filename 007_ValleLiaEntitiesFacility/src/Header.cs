@@ -3877,6 +3877,11 @@ namespace ValleLia.Entities.Facility
 				ret = true;
 				BodyLength = StringConvert.ToDouble(value);
 			}
+			else if (name == "HeaderHeight")
+			{
+				ret = true;
+				Height = StringConvert.ToDouble(value);
+			}
 			else if (name == "HeaderSize")
 			{
 				ret = true;
