@@ -902,7 +902,7 @@ namespace ValleLia.Entities.Facility
                         string before = "外保温厚";
                         // An air-volume port uses the item name with "外保温厚" replaced by the
                         // symbol. This branch runs even when the name is empty or null.
-                        ret = partsItemName.Replace(before, base.GetPropertyValue("略号"));
+                        ret = (partsItemName ?? "").Replace(before, base.GetPropertyValue("略号"));
                     }
                     else if (!string.IsNullOrEmpty(partsItemName) && !IsEqualsPartsData("動作タイプ", "Junction"))
                     {
