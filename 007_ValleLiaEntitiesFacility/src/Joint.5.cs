@@ -311,7 +311,7 @@ namespace ValleLia.Entities.Facility
                                 }
                             }
 
-                            bool flangeDisp = IsSingleFlangeDisplay();  //フランジ単線表記
+                            bool flangeDisp = IsSingleFlangeDisplay() && ChainedItems != null;  //フランジ単線表記
                             List<short> listTubeEdgeMark = null;        //単線表記の端末マーク
 
                             //単線表記のフランジ表記の条件がTrueの場合
