@@ -755,7 +755,7 @@ namespace ValleLia.Entities.Facility
                     // so it shrinks toward that point.
                     if (pt.ShapeOfLower.Center.Distance(item.Point) < vt.Center.Distance(item.Point))
                     {
-                        offset = items[ChainNo].Vector * diffX;
+                        offset = -items[ChainNo].Vector * diffX;
                         pt.Move(offset);
                     }
                 }
