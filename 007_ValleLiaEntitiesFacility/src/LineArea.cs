@@ -111,22 +111,24 @@ namespace ValleLia.Entities.Facility {
       } else if (Calc.IsNearZero(E.Distance(nextArea.E))) {
         Double dNextLength = nextArea.E.Distance(nextArea.S);
         Double dThisLength = E.Distance(S);
+        Point vector = E - nextArea.S;
+        if (!Calc.IsNearZero(dNextLength) && !Point.IsParallel(E - S, vector)) {
+          return false;
+        }
         if (dNextLength > dThisLength) {
-          Point vector = E - nextArea.S;
-          if (Point.IsParallel(E - S, vector)) {
-            S = nextArea.S;
-            CombineHatchingLines(nextArea, false);
-          }
+          S = nextArea.S;
+          CombineHatchingLines(nextArea, false);
         }
         return true;
       } else if (Calc.IsNearZero(S.Distance(nextArea.S))) {
         var distance = nextArea.E.Distance(nextArea.S);
+        Point b = S - nextArea.E;
+        if (!Calc.IsNearZero(distance) && !Point.IsParallel(S - E, b)) {
+          return false;
+        }
         if (distance > E.Distance(S)) {
-          Point b = S - nextArea.E;
-          if (Point.IsParallel(S - E, b)) {
-            E = nextArea.E;
-            CombineHatchingLines(nextArea, true);
-          }
+          E = nextArea.E;
+          CombineHatchingLines(nextArea, true);
         }
         return true;
       } else if (IsOnLine(nextArea.S)) {
@@ -314,6 +316,9 @@ namespace ValleLia.Entities.Facility {
       // projection parameter, with 0 at S and 1 at E.
       Double t = Line.GetProjectInterpolater(S, E, point);
       if (t < -0.001 || t > 1.001) {
+        return false;
+      }
+      if (!S.IsNear(point) && !Point.IsParallel(d1, S - point)) {
         return false;
       }
       return true;
