@@ -390,9 +390,9 @@ namespace ValleLia.Entities.Facility
             }
             set
             {
-                // A non-symbol returns null here, so this comparison throws for machines that are
-                // not wire riser symbols.
-                if(this.ElectricWireSymbolArticleMarkDetail.Equals(value) == false)
+                // A non-symbol returns null here, so this comparison must accept null on either
+                // side.
+                if(object.Equals(this.ElectricWireSymbolArticleMarkDetail, value) == false)
                 {
                     Backup();
 
