@@ -154,11 +154,11 @@ namespace ValleLia.Entities.Facility
         /// <returns>判定結果　初期設定は True、初期設定以外は False</returns>
         public override bool get_IsDefaultSingleOffset(uint viewportID)
         {
-            // Before any override has ever been set this reports false, even though every viewport
-            // uses the default. After the map exists, a missing key reports true.
+            // Before any override has ever been set every viewport uses the default, so this
+            // reports true. After the map exists, a missing key reports true.
             if (this.singleOffsets == null)
             {
-                return false;
+                return true;
             }
             bool result = this.singleOffsets.ContainsKey(viewportID) == false;
             GC.KeepAlive(this);
