@@ -247,7 +247,7 @@ namespace ValleLia.Entities.Facility
 				
 				Backup();
 				var alignmentInfo = PartsAlignmentInfo;
-				alignmentInfo.Normal = value;
+				alignmentInfo.Normal = polyface.Normal;
 				PartsAlignmentInfo = alignmentInfo;
 				normalOfUpper = value;
 			}
