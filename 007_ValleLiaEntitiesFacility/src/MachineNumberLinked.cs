@@ -2128,9 +2128,8 @@ namespace ValleLia.Entities.Facility
 			bool isChange = false;
 			foreach (EntityKeys entity in entities) {
 				foreach (EntityKey eKey in entity) {
-					// Expects externalLinkageItemDict to be set. Callers reach here only after
-					// links were counted.
-					if (!this.externalLinkageItemDict.ContainsKey(eKey.ExternalID)) continue;
+					// externalLinkageItemDict may already be null after earlier unlinking.
+					if (this.externalLinkageItemDict == null || !this.externalLinkageItemDict.ContainsKey(eKey.ExternalID)) continue;
 					List<LinkageItem> items = this.externalLinkageItemDict[eKey.ExternalID];
 					for (int i = 0; i < items.Count; i++) {
 						// Only the first item with a matching ID is removed from each key's list,
@@ -3578,9 +3577,9 @@ namespace ValleLia.Entities.Facility
 						uint newUint = newID;
 						uint oldUint = item.ID;
 						string name = item.Name;
-						// Rewrites the ID inside the name by replacing the digits of the old ID
-						// with the new ID.
-						newItem.Name = name.Replace(oldUint.ToString(), newUint.ToString());
+						// Rewrites the entity ID part of the name, after the '-', with the new
+						// ID.
+						newItem.Name = name.Replace("-" + oldUint.ToString() + ")", "-" + newUint.ToString() + ")");
 						newItem.Parameter1 = item.Parameter1;
 						newItem.Parameter2 = item.Parameter2;
 						list.Add(newItem);
