@@ -389,13 +389,15 @@ namespace ValleLia.Entities.Facility {
 
 				foreach (string purpose in this.symbolSizeDic.Keys )
 				{
-					// The eight named purposes are the scale sources and the valve-driven group.
+					// The eleven named purposes are the scale sources and the valve-driven group.
 					// They are never scaled by the 一般 or 一般(竪) ratio here, so they keep their own
 					// entered values.
 					if( !( ( purpose == "一般" ) || ( purpose == "一般(竪)" ) 
 						|| (purpose == "弁類") || (purpose == "ダンパー類")
 						|| (purpose == "キャンバス") || ( purpose == "VAV・CAV" )
 						|| ( purpose == "ダクトW(竪)" ) || ( purpose == "ダクトH(竪)" ) 
+						|| ( purpose == "フランジ止め・金網 (間隔)" ) || ( purpose == "フランジ止め・金網 (サイズ)" )
+						|| ( purpose == "消音エルボ" )
 						) )
 					{
 
