@@ -180,7 +180,7 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (reverseResult == PartsSubSetJointData.FindResult.MatchPartCondition)
                     {
-                        useReverse = (result == PartsSubSetJointData.FindResult.NotFound) && (!id.IsEmpty());
+                        useReverse = (result == PartsSubSetJointData.FindResult.NotFound) && ((id == null) || (!id.IsEmpty()));
                     }
                     else if (reverseResult == PartsSubSetJointData.FindResult.Sizeuped)
                     {
