@@ -227,7 +227,7 @@ namespace ValleLia.Entities.Facility
                     // joint table.
                     if (items.GetVerticalElChainedItem() != null && IsElRack())
                     {
-                        if (joints.Count > 0)
+                        if (joints != null && joints.Count > 0)
                         {
                             path = PartsID.GetElRackFittingElbowPartsID().GetPartsIDByLanguage(GetJointLanguage()).FullID;
                             GC.KeepAlive(this);
