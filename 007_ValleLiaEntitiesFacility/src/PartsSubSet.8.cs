@@ -15,7 +15,7 @@ namespace ValleLia.Entities.Facility
                 TreeNode node1 = (TreeNode)x;
                 TreeNode node2 = (TreeNode)y;
                 // Folders always come before non-folder nodes.
-                if (node1.ImageKey != node2.ImageKey)
+                if (node1.ImageKey != node2.ImageKey && (node1.ImageKey == "Folder" || node2.ImageKey == "Folder"))
                 {
                     if (node1.ImageKey == "Folder")
                     {
