@@ -666,15 +666,15 @@ namespace ValleLia.Entities.Facility
                         isTwoCutsScurve = true;
                     }
                 }
+                if (isTwoCutsScurve)
+                {
+                    // Port sizes 1 and 2 are swapped only when the mirrored T-90 key was
+                    // found. Later fallbacks start again from inputItems, but only when this
+                    // swap did not happen.
+                    items = ExchangeChainedItemSize(inputItems, 1, 2);
+                }
                 if (!this.nodes.ContainsKey(jointType))
                 {
-                    if (isTwoCutsScurve)
-                    {
-                        // Port sizes 1 and 2 are swapped only when the mirrored T-90 key was
-                        // found. Later fallbacks start again from inputItems, but only when this
-                        // swap did not happen.
-                        items = ExchangeChainedItemSize(inputItems, 1, 2);
-                    }
                     //S(H)検索作成
                     if (jointType == "S(H)")
                     {
@@ -1071,9 +1071,9 @@ namespace ValleLia.Entities.Facility
                     key = propKey;
 
                     // The last character of a property key gives the port number from the circled
-                    // digits. ① is index 0 and gives no port, so ports start at ② for 2. Keys that
-                    // do not end in a circled digit give -1 and are ignored.
-                    short no = (short)"①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳".IndexOf(key[key.Length - 1]);
+                    // digits. ① gives port 1, ② gives port 2, and so on. Keys that
+                    // do not end in a circled digit give 0 and are ignored.
+                    short no = (short)("①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳".IndexOf(key[key.Length - 1]) + 1);
 
                     if (no > 0)
                     {
@@ -1333,11 +1333,11 @@ namespace ValleLia.Entities.Facility
         {
             //分岐グループ名を変更
             string tmp = infos.Convert("分岐グループ\\" + this.path);
-            // The path changes only when the conversion changed the prefixed string. The result
-            // keeps the "分岐グループ\\" prefix.
+            // The path changes only when the conversion changed the prefixed string. The
+            // "分岐グループ\\" prefix is removed from the stored result.
             if (tmp != "分岐グループ\\" + this.path)
             {
-                this.path = tmp;
+                this.path = tmp.StartsWith("分岐グループ\\") ? tmp.Substring("分岐グループ\\".Length) : tmp;
             }
 
             if (this.nodes != null && this.nodes.Count != 0)
