@@ -1477,6 +1477,14 @@ namespace ValleLia.Entities.Facility
                                 partsID.SheetID = partsFolder.SheetID;
                                 partsID.FolderID = partsFolder.FolderID;
                                 partsID.ItemID = item;
+                                if (parentNo != 0)
+                                {
+                                    short rootNo = this.rootNo;
+                                    if (rootNo > 0 && rootNo != parentNo)
+                                    {
+                                        return FindResult.MismatchesRoot;
+                                    }
+                                }
                                 return findResult;
                             }
                         }
@@ -1877,12 +1885,12 @@ namespace ValleLia.Entities.Facility
                 return true;
             }
 
-            if (junctionConditions.Count < 2)
+            if (junctionConditions.Count < 2 || !junctionConditions.ContainsKey(1) || !junctionConditions.ContainsKey(2))
             {
                 return true;
             }
-            // Points 1 and 2 are indexed directly, so both must exist once there are two or more
-            // conditions. Different size categories count as reversed.
+            // Points 1 and 2 are indexed directly, so both must exist to be compared. Different
+            // size categories count as reversed.
             string category = junctionConditions[2].SizeCategory;
             if (junctionConditions[1].SizeCategory != category)
             {
