@@ -149,7 +149,7 @@ namespace ValleLia.Entities.Facility
             }
 
             // The joint data is always recreated here, even when nothing was saved under ".JD".
-            jointData = new PartsSubSetJointData(parent);
+            jointData = parent != null ? new PartsSubSetJointData(parent) : new PartsSubSetJointData(partsSheets);
             jointData.Read(reader, key + ".JD");
         }
 
@@ -176,7 +176,7 @@ namespace ValleLia.Entities.Facility
         {
             // The entry is built and updated from the parts folder in a local first, so the field
             // is replaced only once the entry is complete.
-            PartsSubSetJointData jointData = new PartsSubSetJointData(parent);
+            PartsSubSetJointData jointData = parent != null ? new PartsSubSetJointData(parent) : new PartsSubSetJointData(partsSheets);
             jointData.JointName = name;
             jointData.AssemblyPath = path;
 
@@ -313,7 +313,7 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
 
-            if (!jointData.Equals(source.jointData))
+            if (!Equals(jointData, source.jointData))
             {
                 return false;
             }
@@ -375,8 +375,8 @@ namespace ValleLia.Entities.Facility
 
             if (info.JointData != null)
             {
-                // The joint data is rebuilt on this node's parent before the info is applied.
-                jointData = new PartsSubSetJointData(parent);
+                // The joint data is rebuilt on this node's parent or sheets before the info is applied.
+                jointData = parent != null ? new PartsSubSetJointData(parent) : new PartsSubSetJointData(partsSheets);
                 jointData.SetPartsSubSetJointDataInfo(info.JointData);
             }
 
