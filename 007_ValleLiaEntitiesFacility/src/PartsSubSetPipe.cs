@@ -766,7 +766,7 @@ namespace ValleLia.Entities.Facility
 				sizeItem = new KeyValuePair<double, double>(sizeInside, sizeOutside);
 				sizeList.Add(sizeItem);
 			}
-			sizeList.Sort();
+			sizeList.Sort((a, b) => a.Key != b.Key ? a.Key.CompareTo(b.Key) : a.Value.CompareTo(b.Value));
 			return sizeList;
 		}
 
@@ -1676,7 +1676,7 @@ namespace ValleLia.Entities.Facility
 						if (d < dMin)
 						{
 							dMin = d;
-							selectItemID = String.Format("{0:0.0}×{1:0.0}", i[0], i[1]);
+							selectItemID = String.Format("{0:0.00}×{1:0.00}", i[0], i[1]);
 						}
 						if (Calc.IsNearZero(dMin))
 						{
