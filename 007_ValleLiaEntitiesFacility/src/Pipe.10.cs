@@ -544,9 +544,9 @@ namespace ValleLia.Entities.Facility
 
     private bool IsRouteEdgeMove(PortNumber no)
     {
-      // This returns false only when both ports are empty. With one port empty, the member calls
+      // This returns false when either port is empty. With one port empty, the member calls
       // below would fail.
-      if ((this.GetChainedItem(PortNumber.Port1) == null) && (this.GetChainedItem(PortNumber.Port2) == null))
+      if ((this.GetChainedItem(PortNumber.Port1) == null) || (this.GetChainedItem(PortNumber.Port2) == null))
       {
         return false;
       }
