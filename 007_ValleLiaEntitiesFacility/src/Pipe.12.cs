@@ -63,10 +63,9 @@ namespace ValleLia.Entities.Facility
                 //Vector点とパーツの座標が微妙に非同軸だったので、
                 //同軸判断をパーツの座標で行ったほうがよいかもしれないという処理
                 var thisVector = Vector;
-                // rootFacility is dereferenced here before the null test on the next lines, so
-                // that test only guards IsDraw and ContainsHideAreas, not this read of Vector.
-                var routeVector = rootFacility.Vector;
-                if (routeVector.IsParallel(thisVector))
+                // rootFacility is null-tested before its Vector is read, so a missing entity
+                // takes the early return.
+                if (rootFacility == null || rootFacility.Vector.IsParallel(thisVector))
                 {
                     if (rootFacility == null || !rootFacility.IsDraw(drawingSurface) || rootFacility.ContainsHideAreas(drawingSurface))
                     {
@@ -85,8 +84,7 @@ namespace ValleLia.Entities.Facility
             {
                 var rootFacility = FindEntity(routenode.ID) as FacilityEntity;
                 var thisVector = Vector;
-                var routeVector = rootFacility.Vector;
-                if (routeVector.IsParallel(thisVector))
+                if (rootFacility == null || rootFacility.Vector.IsParallel(thisVector))
                 {
                     if (rootFacility == null || !rootFacility.IsDraw(drawingSurface) || rootFacility.ContainsHideAreas(drawingSurface))
                     {
