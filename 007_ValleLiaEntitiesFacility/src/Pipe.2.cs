@@ -121,8 +121,8 @@ namespace ValleLia.Entities.Facility
                     }
 
                     // Reached when no flange end was found; parentnode is null here if thisnode
-                    // has no Parent, because the null checks above only guard the flange search.
-                    if (!startSet && parentnode.Movement.IsProxy())
+                    // has no Parent, so it is checked before use.
+                    if (!startSet && parentnode != null && parentnode.Movement.IsProxy())
                     {
                         if (parentnode.ShapeType == "S")
                         {
@@ -181,8 +181,8 @@ namespace ValleLia.Entities.Facility
                     }
 
                     // Mirrors the start-side logic for the far end; childnode is null here if
-                    // there is no branch 0.
-                    if (!endSet && childnode.Movement.IsProxy())
+                    // there is no branch 0, so it is checked before use.
+                    if (!endSet && childnode != null && childnode.Movement.IsProxy())
                     {
                         if (childnode.ShapeType == "S")
                         {
