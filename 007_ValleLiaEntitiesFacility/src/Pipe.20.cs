@@ -676,9 +676,9 @@ namespace ValleLia.Entities.Facility
                 // 管上端の取得
                 ChainedItem item = this.get_ChainedItem(2);
                 ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(2);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
