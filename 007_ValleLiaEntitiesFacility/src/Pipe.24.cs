@@ -199,9 +199,8 @@ namespace ValleLia.Entities.Facility
 					if (GetPipeCreateTrackerPoint(ref partNo, ref placePoint))
 					{
 						tracker2 = CreatePipeCreateTracker(drawingSurface, partNo, placePoint);
-						// Mode is set before the null check, so a null result here would throw
-						// when the run is vertical.
-						if (flag6)
+						// Mode is set only when a handle was created; vertical runs hide it.
+						if (flag6 && tracker2 != null)
 						{
 							tracker2.Mode = TrackerMode.Hidden;
 						}
