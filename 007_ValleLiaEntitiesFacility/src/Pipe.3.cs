@@ -219,9 +219,9 @@ namespace ValleLia.Entities.Facility
 				{
 					int i = shiftedIndexes[n];
 					Point shiftedPoint = CoverList[i].Point;
-					// The bound stops one short of the end, so the last cover is never tested as a
+					// The bound runs to the end, so every cover, the last included, is tested as a
 					// duplicate.
-					for (int j = 0; j < this.coverList.Count - 1; j++)
+					for (int j = 0; j < this.coverList.Count; j++)
 					{
 						// The shifted cover is excluded so it is never scheduled to remove itself;
 						// only covers at its new point are collected.
