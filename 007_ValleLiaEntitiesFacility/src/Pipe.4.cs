@@ -240,9 +240,9 @@ namespace ValleLia.Entities.Facility
 					{
 						Point point4 = cover.Point;
 						this.GetBendmidPoint(drawingSurface, point1, point2, ref point4);
-						// The cover rebuilt at its bend middle is what gets compared, so a cover
-						// stored off the line still matches when its bend middle equals midPoint.
-						if (midPoint.IsNear(point4) && cover.IsEqual(new CoverArea(point4, length, partsID, mode, CoverArea.CoverAreaType.UBpenet)))
+						// The cover is compared at its stored point, so a cover stored off the
+						// line still matches when its bend middle equals midPoint.
+						if (midPoint.IsNear(point4) && cover.IsEqual(new CoverArea(point3, length, partsID, mode, CoverArea.CoverAreaType.UBpenet)))
 						{
 							flag1 = true;
 							break;
