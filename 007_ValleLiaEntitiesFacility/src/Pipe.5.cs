@@ -356,6 +356,8 @@ namespace ValleLia.Entities.Facility
                 foreach (CoverArea coverInCoverAreaList in CoverAreaList.Covers)
                 {
                     cover = coverInCoverAreaList;
+                    if (cover.PartsID == (PartsID)null)
+                        continue;
                     coverAreaData = new CoverAreaData();
                     exchangeNameSetting = exNameSettings.GetExchangeName(cover.PartsID.FullID, ref found);
                     coverAreaData.Type = cover.type;
