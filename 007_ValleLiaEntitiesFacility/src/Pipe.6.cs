@@ -267,7 +267,7 @@ namespace ValleLia.Entities.Facility
 		public Point GetBendStartPoint(ref uint id)
 		{
 			List<uint> routeIDs = this.GetBendRouteIDs();
-			var pipe = this.FindEntity(routeIDs[0]) as Pipe;
+			var pipe = routeIDs.Count == 0 ? null : this.FindEntity(routeIDs[0]) as Pipe;
 			if (pipe != null)
 			{
 				id = pipe.ID;
@@ -302,7 +302,7 @@ namespace ValleLia.Entities.Facility
 		public Point GetBendEndPoint(ref uint id)
 		{
 			List<uint> routeIDs = this.GetBendRouteIDs();
-			var pipe = this.FindEntity(routeIDs[routeIDs.Count - 1]) as Pipe;
+			var pipe = routeIDs.Count == 0 ? null : this.FindEntity(routeIDs[routeIDs.Count - 1]) as Pipe;
 			if (pipe != null)
 			{
 				id = pipe.ID;
