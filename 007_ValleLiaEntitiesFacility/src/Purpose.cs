@@ -2607,9 +2607,14 @@ namespace ValleLia.Entities.Facility
 				return false;
 			}
 
-			// Only the target's keys are enumerated, so a key present in this table but absent
-			// from the target does not make the two unequal. Values are compared exactly, without
+			// The tables must have the same number of entries, and every key of the target must be
+			// present here. Values are compared exactly, without
 			// the tolerance used elsewhere.
+			if (pipeThermalInsulationThicknessDic.Count != target.pipeThermalInsulationThicknessDic.Count)
+			{
+				GC.KeepAlive(this);
+				return false;
+			}
 			foreach (var key in target.pipeThermalInsulationThicknessDic.Keys)
 			{
 				if (pipeThermalInsulationThicknessDic.ContainsKey(key))
@@ -2629,6 +2634,11 @@ namespace ValleLia.Entities.Facility
 			}
 			if (overSizeDuctThermalInsulationThickness != target.overSizeDuctThermalInsulationThickness)
 			{
+				return false;
+			}
+			if (ductThermalInsulationThicknessDic.Count != target.ductThermalInsulationThicknessDic.Count)
+			{
+				GC.KeepAlive(this);
 				return false;
 			}
 			foreach (var key in target.ductThermalInsulationThicknessDic.Keys)
