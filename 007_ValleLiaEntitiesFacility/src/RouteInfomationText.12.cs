@@ -657,7 +657,7 @@ namespace ValleLia.Entities.Facility
                     // Stops at the first leader entry whose layer resolves to a non-zero ID.
                     for (int i = 0; i < count; i++)
                     {
-                        if (this.externalLeadLineEntIDs[i] != 0)
+                        if (this.externalLeadLineEntIDs[i] == 0)
                         {
                             uint id = this.leadLineEntIDs[i];
                             var layerID = this.GetLayerID(id);
