@@ -610,12 +610,11 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 
 	public int CountLinkageItemWithExternal()
 	{
-		// The total counts internal linkage items plus the number of external-ID groups, not the
-		// items inside those groups.
+		// The total counts internal linkage items plus every item inside the external-ID groups.
 		int num = CountLinkageItem();
 		if (externalLinkageItemDict != null)
 		{
-			num += externalLinkageItemDict.Values.Count;
+			num += externalLinkageItemDict.Values.Sum(list => list.Count);
 		}
 		GC.KeepAlive(this);
 		return num;
