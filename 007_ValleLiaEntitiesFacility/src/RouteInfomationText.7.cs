@@ -37,7 +37,7 @@ namespace ValleLia.Entities.Facility
 					{
 						normal = Point.ZVector;
 					}
-					normal -= Vector * Vector.ComponentsOfVector(Vector);
+					normal -= Vector * normal.ComponentsOfVector(Vector);
 					normal = normal.UnitVector();
 				}
 			}
