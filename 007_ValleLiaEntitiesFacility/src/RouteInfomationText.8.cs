@@ -544,6 +544,7 @@ namespace ValleLia.Entities.Facility
 				}
 			}
 
+			bool secondNearer = drawOffset.DistanceXY(cp2) < drawOffset.DistanceXY(cp1);
 			if(bl1)
 			{
 				// Only the first hit takes the offset point's Z before going back to model space;
@@ -570,7 +571,7 @@ namespace ValleLia.Entities.Facility
 
 			// When both edges are hit, the one nearer the offset point is put first, since the
 			// list was filled in edge order.
-			if(bl1 && bl2 && (drawOffset.DistanceXY(cp2) < drawOffset.DistanceXY(cp1)))
+			if(bl1 && bl2 && secondNearer)
 			{
 				points.Reverse();
 			}
