@@ -423,6 +423,7 @@ namespace ValleLia.Entities.Facility
                         }
                         var transformMatrix2 = drawingSurface.TransformMatrix;
                         Point callLinePoint = GetLeadLineNoArrowPoint() * transformMatrix2;
+                        result *= transformMatrix2;
                         // Z is taken from the leader end in screen space before mapping back, as
                         // in the other crossing helpers.
                         result.Z = callLinePoint.Z;
@@ -533,8 +534,10 @@ namespace ValleLia.Entities.Facility
                 int num = 0;
                 do
                 {
-                    // Only the first corner of each sub-string's edge is kept. Each of the three
-                    // slots must have been filled with at least one point.
+                    // Only the first corner of each sub-string's edge is kept. A slot left
+                    // unfilled makes the method return false.
+                    if (array[num] == null)
+                        return false;
                     points[num] = array[num][0];
                     num++;
                 }
