@@ -1192,6 +1192,7 @@ namespace ValleLia.Entities.Facility {
             // SetChainedItem finishes the geometry. Otherwise sizes are written only when
             // isSetSize is true.
             if (this.ChainedItems.Count == 0) {
+                this.Length = @params.GetDouble("Length", 450.0);
                 items = new ChainedItems();
                 item0 = new ChainedItem();
                 item0.Size = new Size();
