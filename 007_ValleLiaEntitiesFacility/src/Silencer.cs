@@ -276,7 +276,7 @@ namespace ValleLia.Entities.Facility
             newL = null;
             // Round labels take priority; when the round parameters are not available the base
             // label is used.
-            if (GetParameter("Duct_Phi", ref newW) && GetParameter("SilencerLength", ref newL))
+            if (IsCircle && GetParameter("Duct_Phi", ref newW) && GetParameter("SilencerLength", ref newL))
             {
                 plus = "L";
                 return newW + "φ×" + newL + plus;
@@ -1634,7 +1634,7 @@ namespace ValleLia.Entities.Facility
             {
                 ChainedItems chains;
 
-                bool isCircle = @params.GetBoolean("IsCircle", false);
+                bool isCircle = @params.GetBoolean("IsCircle", false) || @params.GetString("形状", "") == "Circle";
                 double phi = 0;
                 double height;
                 double width;
