@@ -327,7 +327,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
         }
         set
         {
-            if (DuctW != value)
+            if (DuctH1 != value)
             {
                 if (ChainedItems != null && ChainedItems.Count >= 2)
                 {
@@ -392,7 +392,7 @@ public class SilentElbow : DuctParts, IDordeNoExport
         }
         set
         {
-            if (DuctW != value)
+            if (DuctH2 != value)
             {
                 if (ChainedItems != null && ChainedItems.Count >= 2)
                 {
