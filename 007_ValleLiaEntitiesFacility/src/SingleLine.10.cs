@@ -197,6 +197,7 @@ namespace ValleLia.Entities.Facility
 			
 			List<uint> ids = new List<uint>();
 
+			if (OnLineIDs != null)
 			foreach (uint id in OnLineIDs)
 			{
 				FacilityEntity entity = FindEntity(id) as FacilityEntity;
@@ -236,12 +237,12 @@ namespace ValleLia.Entities.Facility
 				// 万能ビットの全部単線
 				else if (StaticSettings.DoubleSingleOfViewportBar == StaticSettings.DoubleSingleFlags.AllSingle)
 				{
-					return false;
+					return true;
 				}
 				// 万能ビットの全部複線
 				else if (StaticSettings.DoubleSingleOfViewportBar == StaticSettings.DoubleSingleFlags.AllDouble)
 				{
-					return true;
+					return false;
 				}
 				// 万能ビットで個別の単線さや管が設定されられている場合
 				else if (entity.IsExternal)
