@@ -286,7 +286,11 @@ namespace ValleLia.Entities.Facility
             {
                 for (Int32 i = 0; i < OnLineIDs.Count; i++)
                 {
-                    (FindEntity(OnLineIDs[i]) as FacilityEntity).FlowVolumeDistribution = value;
+                    var e = FindEntity(OnLineIDs[i]) as FacilityEntity;
+                    if (e != null)
+                    {
+                        e.FlowVolumeDistribution = value;
+                    }
                 }
                 GC.KeepAlive(this);
             }
