@@ -1018,6 +1018,10 @@ namespace ValleLia.Entities.Facility
 							this.singleScales.Add(viewportID, entity.singleScales[viewportID]);
 						}
 					}
+					else
+					{
+						this.singleScales = null;
+					}
 				}
 			}
 		}
