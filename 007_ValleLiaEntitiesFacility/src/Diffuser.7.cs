@@ -698,9 +698,9 @@ namespace ValleLia.Entities.Facility
                     }
                     else if (name.StartsWith("CenterLineOfRight"))
                     {
-                        var lineTop = box.get_EdgeLine(11);
+                        var lineTop = box.get_EdgeLine(8);
                         var point2 = lineTop.Middle;
-                        var lineBottom = box.get_EdgeLine(8);
+                        var lineBottom = box.get_EdgeLine(11);
                         var point3 = lineBottom.Middle;
                         Line line = new Line(point3, point2);
                         point = line.Lerp(parameterBracketToDouble);
