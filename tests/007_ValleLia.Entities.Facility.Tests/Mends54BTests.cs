@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using ValleLia.Databases;
 using ValleLia.Entities.FacilityItems;
 using Xunit;
@@ -64,6 +65,49 @@ namespace ValleLia.Entities.Facility.Tests
             duct.SetInputSlope("1/100");
 
             Assert.Equal("1/100", duct.GetInputSlope());
+        }
+
+        /// <summary>
+        /// A duct whose route neighbour no longer exists gets the hidden single-line edge symbol
+        /// instead of failing.
+        /// </summary>
+        [Fact]
+        public void DuctEdgeSymbolWithAMissingRouteNeighbourIsHidden()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            Duct duct = (Duct)db.CreateEntity(typeof(Duct));
+            duct.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector });
+            duct.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(1000, 0, 0), Vector = Point.XVector, Normal = Point.ZVector });
+            ContainerNode routeNode = new ContainerNode(0, 0, new MvRoute());
+            routeNode.ID = duct.ID + 1000;
+            bool hide = false;
+
+            Assert.True(duct.IsSingleEdgeSymbol(null, routeNode, null, ref hide));
+            Assert.True(hide);
+        }
+
+        /// <summary>
+        /// On an outlet face only 16 wide, the connect point is put on the face's centre line.
+        /// </summary>
+        [Fact]
+        public void DiffuserConnectPointOnANarrowFaceIsCentred()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            Diffuser diffuser = (Diffuser)db.CreateEntity(typeof(Diffuser));
+            ValleLia.Math.Rectangle face = new ValleLia.Math.Rectangle();
+            face.Center = new Point(0, 0, 0);
+            face.Normal = Point.ZVector;
+            face.Vector = Point.XVector;
+            face.Width = 16.0;
+            face.Height = 100.0;
+            ChainedItem item = new ChainedItem { No = 1, Point = new Point(3, 0, 0), Vector = Point.ZVector, Normal = Point.XVector };
+            MethodInfo revise = typeof(Diffuser).GetMethod("ReviceChainedItemCube", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            revise.Invoke(diffuser, new object[] { item, face });
+
+            Assert.Equal(0.0, item.Point.X, 3);
         }
     }
 }
