@@ -986,7 +986,7 @@ namespace ValleLia.Entities.Facility
 					{
 						var passPoint =displayPoints0[displayPoints0.Count - 1];
 						ele.Points.Add( passPoint);
-						ReviseLinkFromAddPoint( ele.Points.Count - 1 );
+						ele.ReviseLinkFromAddPoint( ele.Points.Count - 1 );
 					}
 
 					ma.Name = "PassPoint(" + end + ")";
