@@ -728,7 +728,7 @@ namespace ValleLia.Entities.Facility
                 {
                     // A route from another module supplies the base size when none has been set,
                     // and always asks for the sizes to be unified.
-                    if (baseSize == null)
+                    if (baseSize == null && item0 != null)
                     {
                         dimensionFlag = false;
                         baseSize = item0.Size;
