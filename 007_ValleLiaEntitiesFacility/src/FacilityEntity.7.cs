@@ -1022,8 +1022,7 @@ namespace ValleLia.Entities.Facility
 
     public void set_EmergencyLightingBrightestText(int dataType, string value)
     {
-      // With no stored setting, the values are written to a temporary object and then lost. A
-      // backup is still taken.
+      // With no stored setting, a new one is attached once a value is really stored.
       EmergencyLightingSetting obj = this.emergencyLightingSetting ?? new EmergencyLightingSetting();
       if (get_EmergencyLightingBrightestText(dataType) == value) {
         GC.KeepAlive(this);
@@ -1036,6 +1035,7 @@ namespace ValleLia.Entities.Facility
         return;
       }
       Backup();
+      if (this.emergencyLightingSetting == null) this.emergencyLightingSetting = obj;
       // A dataType outside 1 to 4 takes a backup and changes nothing.
       switch (dataType) {
         case 1:
