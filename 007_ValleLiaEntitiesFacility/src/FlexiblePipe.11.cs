@@ -163,8 +163,11 @@ namespace ValleLia.Entities.Facility
             // answers take precedence over any the base would give.
             if (name == "Height")
             {
-                // This path reads chained item 1 without first checking that ChainedItems exists
-                // or holds key 1.
+                // Like the other height branches, chained item 1 is read only after a presence
+                // check.
+                if (ChainedItems == null) return true;
+                if (!ChainedItems.ContainsKey(1)) return true;
+
                 var pt = get_ChainedItem(1).CenterPoint;
                 var height = Calc.RoundEntity(GetReviceHeightFromFloor(pt.Z, BaseFloorName));
 
@@ -231,6 +234,9 @@ namespace ValleLia.Entities.Facility
             }
             else if (name == "TopHeight")
             {
+                if (ChainedItems == null) return true;
+                if (!ChainedItems.ContainsKey(1)) return true;
+
                 // Top is the centre moved half of Value2 along the upward normal. For example, a
                 // centre at Z 3000, a normal of (0,0,1) and a Value2 of 100 give a top at Z 3050.
                 Point offset =
