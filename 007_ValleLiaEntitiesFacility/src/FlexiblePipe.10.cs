@@ -287,7 +287,7 @@ namespace ValleLia.Entities.Facility
 				{
 					if (this.get_ChainedItem(2) != null)
 					{
-						foreach (uint key in this.PurposeMarkPoints.Keys)
+						foreach (uint key in new List<uint>(this.PurposeMarkPoints.Keys))
 						{
 							PointArray old = this.get_PurposeMarkPoints(key);
 							PointArray points = new PointArray();
