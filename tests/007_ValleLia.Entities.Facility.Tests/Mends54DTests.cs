@@ -94,5 +94,29 @@ namespace ValleLia.Entities.Facility.Tests
             Assert.Equal(200.0, pipe.get_PurposeMarkPoints(7)[0].X, 3);
             Assert.Equal(600.0, pipe.get_PurposeMarkPoints(8)[0].X, 3);
         }
+
+        /// <summary>
+        /// A flexible pipe with purpose marks in two views refits them without an error.
+        /// </summary>
+        [Fact]
+        public void FlexiblePipePurposeMarksInTwoViewsAreRefitted()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            FlexiblePipe pipe = (FlexiblePipe)db.CreateEntity(typeof(FlexiblePipe));
+            pipe.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector });
+            pipe.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(1000, 0, 0), Vector = Point.XVector, Normal = Point.ZVector });
+            PointArray a = new PointArray();
+            a.Add(new Point(200, 0, 0));
+            PointArray b = new PointArray();
+            b.Add(new Point(600, 0, 0));
+            pipe.SetPurposeMarkPoints(7, a);
+            pipe.SetPurposeMarkPoints(8, b);
+
+            pipe.RevicePurposeMarkPoints();
+
+            Assert.NotNull(pipe.get_PurposeMarkPoints(7));
+            Assert.NotNull(pipe.get_PurposeMarkPoints(8));
+        }
     }
 }
