@@ -818,8 +818,9 @@ namespace ValleLia.Entities.Facility
                         var tmpVar = "";
                         string format = Settings.GetString(sl.SizeFormatName, tmpVar);
                         // The unit is whatever follows the last closing link tag in the format,
-                        // defaulting to "A" when the size kind or its list is missing.
-                        res = format.Substring(format.LastIndexOf("{#/Link#}") + 9);
+                        // defaulting to "A" when the size kind or its list is missing. Without a
+                        // closing tag the whole format is the unit.
+                        res = format.Substring(format.LastIndexOf("{#/Link#}") < 0 ? 0 : format.LastIndexOf("{#/Link#}") + 9);
                     }
                 }
                 return res;
