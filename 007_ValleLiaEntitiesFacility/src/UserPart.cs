@@ -182,7 +182,9 @@ namespace ValleLia.Entities.Facility
         /// <param name="viewportID">ビューポートID</param>
         public override bool get_IsDefaultSingleOffset(uint viewportID)
         {
-            return this[viewportID];
+            // Before any override has ever been set every viewport uses the default, as after a
+            // load, where the table always exists.
+            return this.singleOffsets == null || this[viewportID];
         }
         /// <summary>
         /// 記号表示座標値の倍率は、図面縮尺による効果を取得または設定する
