@@ -1411,6 +1411,14 @@ namespace ValleLia.Entities.Facility
                             partsID.SheetID = partsFolder.SheetID;
                             partsID.FolderID = partsFolder.FolderID;
                             partsID.ItemID = item;
+                            if (parentNo != 0)
+                            {
+                                short rootNo = this.rootNo;
+                                if (rootNo > 0 && rootNo != parentNo)
+                                {
+                                    return FindResult.MismatchesRoot;
+                                }
+                            }
                             return FindResult.Match;
                         }
                     }
@@ -1529,6 +1537,15 @@ namespace ValleLia.Entities.Facility
                     if (sizes[i] == fusedPartsSizie[i])
                     {
                         matchCount++;
+                    }
+                }
+
+                if (parentNo != 0)
+                {
+                    short rootNo = this.rootNo;
+                    if (rootNo > 0 && rootNo != parentNo)
+                    {
+                        return FindResult.MismatchesRoot;
                     }
                 }
 
