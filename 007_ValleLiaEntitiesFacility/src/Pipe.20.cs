@@ -650,9 +650,9 @@ namespace ValleLia.Entities.Facility
 				// The chained item is copied so that CellConvert can move the copy to the cell
 				// centre without changing the connection stored on the pipe.
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(1);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -701,9 +701,9 @@ namespace ValleLia.Entities.Facility
 				// 管下端の取得
 				ChainedItem item = this.get_ChainedItem(1);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(1);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -726,11 +726,11 @@ namespace ValleLia.Entities.Facility
 				// ダクトの底辺(=Cellを飛ばして底辺)の高さを取得
 				ChainedItem item = this.get_ChainedItem(1);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
 				// Unlike BottomHeight1, the cell conversion here always runs, whether or not the
 				// end is branched onto a cell.
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
 					// セル位置に来る
 					item1.CellConvert(0);
 
@@ -749,9 +749,9 @@ namespace ValleLia.Entities.Facility
 				// 管下端の取得
 				ChainedItem item = this.get_ChainedItem(2);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(2);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -774,9 +774,9 @@ namespace ValleLia.Entities.Facility
 				// ダクトの底辺(=Cellを飛ばして底辺)の高さを取得
 				ChainedItem item = this.get_ChainedItem(2);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
 					// The conversion is unconditional here as well, so the height is always
 					// measured from the cell position.
 					item1.CellConvert(0);
@@ -795,9 +795,9 @@ namespace ValleLia.Entities.Facility
 			{
 				ChainedItem item = this.get_ChainedItem(1);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(1);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -819,9 +819,9 @@ namespace ValleLia.Entities.Facility
 			{
 				ChainedItem item = this.get_ChainedItem(2);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(2);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -843,9 +843,9 @@ namespace ValleLia.Entities.Facility
 			{
 				ChainedItem item = this.get_ChainedItem(1);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(1);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
@@ -867,9 +867,9 @@ namespace ValleLia.Entities.Facility
 			{
 				ChainedItem item = this.get_ChainedItem(2);
 				ChainedItem item1 = new ChainedItem();
-				item1.Copy(item);
-				if (item1 != null)
+				if (item != null)
 				{
+					item1.Copy(item);
                     FacilityEntity ontoFacilityEntity = this.GetBunkiEntity(2);
                     if (ontoFacilityEntity != null && ontoFacilityEntity.IsPipe_Cell())
                     {
