@@ -958,7 +958,7 @@ namespace ValleLia.Entities.Facility
 							var passPoint = displayPoints0[ 0 ];
 							ele.Points.Insert( 0, passPoint);
 							backup?.AddPointRevision( 0 );
-							ReviseLinkFromAddPoint( 0);
+							ele.ReviseLinkFromAddPoint( 0);
 							start ++;
 						}
 					}
@@ -986,7 +986,7 @@ namespace ValleLia.Entities.Facility
 					{
 						var passPoint =displayPoints0[displayPoints0.Count - 1];
 						ele.Points.Add( passPoint);
-						ReviseLinkFromAddPoint( ele.Points.Count - 1 );
+						ele.ReviseLinkFromAddPoint( ele.Points.Count - 1 );
 					}
 
 					ma.Name = "PassPoint(" + end + ")";
@@ -1068,6 +1068,8 @@ namespace ValleLia.Entities.Facility
 					this.ModifyPoint( ma );
 				}
 			}
+			ArrangePoints( backup );
+			ReNewArticleMarkPoints( backup );
 		}
 
 		/// <summary>

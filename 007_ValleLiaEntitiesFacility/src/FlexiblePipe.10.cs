@@ -287,7 +287,7 @@ namespace ValleLia.Entities.Facility
 				{
 					if (this.get_ChainedItem(2) != null)
 					{
-						foreach (uint key in this.PurposeMarkPoints.Keys)
+						foreach (uint key in new List<uint>(this.PurposeMarkPoints.Keys))
 						{
 							PointArray old = this.get_PurposeMarkPoints(key);
 							PointArray points = new PointArray();
@@ -406,7 +406,7 @@ namespace ValleLia.Entities.Facility
 				IsFlowDisp() && this.VertexCount > 1)
 			{
 				//　中央点で検討　2021/10/4
-				int index = (this.VertexCount / 2);
+				int index = ((this.VertexCount - 1) / 2);
 				Point mid = this.get_VertexPoint(index);
 				Point nextPointMid = this.get_VertexPoint(index + 1);
 				Line beamLine = new Line(mid, nextPointMid);
