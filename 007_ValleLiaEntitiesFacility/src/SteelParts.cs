@@ -196,6 +196,10 @@ namespace ValleLia.Entities.Facility
                 partsAlignmentInfo.Scale = StringConvert.ToDouble(value);
                 PartsAlignmentInfo = partsAlignmentInfo;
             }
+            else
+            {
+                return false;
+            }
 
             return true;
         }
