@@ -1816,7 +1816,7 @@ namespace ValleLia.Entities.Facility
 
 			// The special shapes apply only to the two listed sheet IDs. Any other product keeps
 			// the base primitives.
-			string product = PartsID.RemoveSheetIDLanguagePrifix(GetPartsItem().SheetID);
+			string product = GetPartsItem() == null ? "" : PartsID.RemoveSheetIDLanguagePrifix(GetPartsItem().SheetID);
 			if (product == "2-03-13-02-003")
 			{
 				// The corner sizes are multiplied by the placement scale, so the cut matches the
