@@ -747,11 +747,11 @@ namespace ValleLia.Entities.Facility
 				{
 					AddModifyLengthTrackersForSupportSteelCounter(PartsID, drawingSurface, trackers);
 				}
-				else if (IsSupportSteelHangingBracket || IsSupportSteelHangingBracketToBeam || IsSupportSteelHangingBracket2)
+				else if (IsSupportSteelHangingBracket || IsSupportSteelHangingBracketToBeam)
 				{
 					AddModifyLengthTrackersForSupportSteelHangingBracket(PartsID, drawingSurface, trackers);
 				}
-				else if (IsSupportSteelHangingBracket_Duct1 || IsSupportSteelHangingBracket1 || IsSupportSteelHangingBracket_Duct2 ||
+				else if (IsSupportSteelHangingBracket_Duct1 || IsSupportSteelHangingBracket1 || IsSupportSteelHangingBracket_Duct2 || IsSupportSteelHangingBracket2 ||
 					IsSupportSteelHangingBracketToBeam_Duct1 || IsSupportSteelHangingBracketToBeam1 || IsSupportSteelHangingBracketToBeam_Duct2 ||
 					IsSupportSteelHangingBracketToBeam2)
 				{
