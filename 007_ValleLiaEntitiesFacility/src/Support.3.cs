@@ -844,8 +844,8 @@ namespace ValleLia.Entities.Facility
             }
             {
                 var start2 = BasePoint;
-                // This handle always points along +YVector, even when normal was flipped above.
-                var normal2 = YVector;
+                // This handle points along normal, away from the opposite width handle.
+                var normal2 = normal;
                 var tracker = CreateModifyNoMenuOnAxisTracker(
                     drawingSurface, "LeftPointOfUpper", start2, start2, normal2);
 
