@@ -1048,7 +1048,7 @@ namespace ValleLia.Entities.Facility {
 			// added back to the result. Results at or below zero become 0.001. These values are
 			// stored unrounded.
 			calc = setZ - base1 - factorValue;
-			ratio = (calcZ - endValue) / calc;
+			ratio = ((setY > setX ? calcZ : calcA) - endValue) / calc;
 			if (ratio < 0.5 || ValleLia.Math.Calc.IsNearValue(ratio, 0.5)) {
 				variousValue = calc * 0.5 + endValue;
 				if (ValleLia.Math.Calc.IsNearZero(variousValue) || variousValue < 0) {
@@ -1068,7 +1068,7 @@ namespace ValleLia.Entities.Facility {
 			}
 
 			calc1 = setZ - base0 - factorValue;
-			ratio = (calcA - endValue) / calc1;
+			ratio = ((setY > setX ? calcA : calcZ) - endValue) / calc1;
 			if (ratio < 0.5 || ValleLia.Math.Calc.IsNearValue(ratio, 0.5)) {
 				variousValue = calc1 * 0.5 + endValue;
 				if (ValleLia.Math.Calc.IsNearZero(variousValue) || variousValue < 0) {
@@ -1193,7 +1193,7 @@ namespace ValleLia.Entities.Facility {
 			// Results are floored at 0.001 and rounded to 2 places.
 			prevdegZ = z1 - updnchanne1D;
 			variousValue = prevdegZ - SetupZ;
-			setVariousValue1 = difference / variousValue;
+			setVariousValue1 = (temp1 > temp ? difference : releas) / variousValue;
 
 			if (setVariousValue1 < 0.5 || ValleLia.Math.Calc.IsNearValue(setVariousValue1 , 0.5)) {
 				setAxisValue = variousValue * 0.5;
@@ -1215,7 +1215,7 @@ namespace ValleLia.Entities.Facility {
 			// The smaller leg's pair is kept between half and the whole of Ｚ - ① - smaller leg,
 			// with the same flooring and rounding.
 			factorValue4 = prevdegZ - prevTemp1;
-			setVariousValue1 = releas / factorValue4;
+			setVariousValue1 = (temp1 > temp ? releas : difference) / factorValue4;
 
 			if (setVariousValue1 < 0.5 || ValleLia.Math.Calc.IsNearValue(setVariousValue1, 0.5)) {
 				setAxisValue = factorValue4 * 0.5;
