@@ -155,7 +155,7 @@ namespace ValleLia.Entities.Facility
                     if (nodes[0].IsRoute())
                     {
                         Line routeLine = nodes[0].Movement.GetLine();
-                        xMinPoint = routeLine.E;
+                        xMinPoint = routeLine.S;
                     }
                     else
                     {
@@ -324,7 +324,7 @@ namespace ValleLia.Entities.Facility
                 //------
                 // 保温からのエッジ出しなので、 cosθ で割り増し
                 //-----
-                Point v0 = planeRouteVector.UnitVector();
+                Point v0 = planeRouteVector.UnitVectorXY();
                 // The half height is divided by cos of the slope so that the vertical extent over
                 // the support matches a sloped pipe. For example, at 30° a half height of 50
                 // becomes about 57.7. A run at 90° would give a cosine of zero; the caller already
