@@ -23,7 +23,7 @@ namespace ValleLia.Entities.Facility
         /// Same rule as MaxBendRadius, applied to the single-line slots 3 (maximum) and 4
         /// (current).
         /// </summary>
-        public double MaxSingleBendRadius { get { return get_Data(0x03) == null ? (double) 0 : (double) get_Data(0x03); } set { if (MaxSingleBendRadius == value) { if (SingleBendRadius != value) { Backup(); set_Data(0x03, value); } } else { Backup(); set_Data(0x03, value); set_Data(0x04, value); } } }
+        public double MaxSingleBendRadius { get { return get_Data(0x03) == null ? (double) 0 : (double) get_Data(0x03); } set { if (MaxSingleBendRadius == value) { if (SingleBendRadius != value) { Backup(); set_Data(0x04, value); } } else { Backup(); set_Data(0x03, value); set_Data(0x04, value); } } }
         /// <summary>
         /// Tangent length of the bend, tan(sweep / 2) × radius. For example, a 90° sweep with a
         /// radius of 100 gives tan 45° × 100 = 100, and a 60° sweep gives about 57.7.
