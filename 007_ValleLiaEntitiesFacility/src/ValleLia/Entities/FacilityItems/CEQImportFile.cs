@@ -756,11 +756,14 @@ namespace ValleLia.Entities.FacilityItems
 			double offset = item.Duct.ShapeDatas.get_Double("ZA");
 			if (length < 0)
 			{
-				Line line = new Line(nextItem.Point, nextItem.Point + item.Facility.MajorVector);
+				Point startPoint = nextItem != null ? nextItem.Point : point;
+				Point endPoint = nextItem2 != null ? nextItem2.Point : point2;
+				Line line = new Line(startPoint, startPoint + item.Facility.MajorVector);
 				// With no LA in the shape data, each end run is half the axial distance between
-				// the two neighbours' points. If a centre piece exists, half of its length is also
+				// the two neighbours' points, or the fitting's own end where no neighbour is
+				// linked. If a centre piece exists, half of its length is also
 				// removed, so the runs plus the centre still span that distance.
-				length = nextItem.Point.Distance(line.Project(nextItem2.Point)) * 0.5;
+				length = startPoint.Distance(line.Project(endPoint)) * 0.5;
 				if (0.0 < centerLength)
 				{
 					length -= centerLength * 0.5;
@@ -2440,7 +2443,7 @@ namespace ValleLia.Entities.FacilityItems
 					var nextItemNull = true;
 					for (int i = 0; i < cceqItem.Facility.ConnectItems.Length; i++)
 					{
-						var nextItem = cceqItem.Facility.ConnectItems[i].NextItem;
+						var nextItem = cceqItem.Facility.ConnectItems[i] != null ? cceqItem.Facility.ConnectItems[i].NextItem : null;
 						if (nextItem != null && nextItem.Parent != null)
 						{
 							nextItemNull = false;
@@ -2734,7 +2737,7 @@ namespace ValleLia.Entities.FacilityItems
 									targetClone.Facility.ConnectItems[1].NextItem = itemClone.Facility.ConnectItems[0];
 									targetClone.Facility.ConnectItems[1].Point = v;
 									targetClone.Facility.ConnectItems[1].Vector = vector;
-									targetItem.Facility.ConnectItems[0].NextItem = itemClone.Facility.ConnectItems[1];
+									target.NextItem.NextItem = itemClone.Facility.ConnectItems[1];
 									nextConnectItem.NextItem = itemClone.Facility.ConnectItems[2];
 									target.NextItem = targetClone.Facility.ConnectItems[0];
 									connectItem.Point = v;
