@@ -2528,7 +2528,7 @@ namespace ValleLia.Entities.FacilityItems
 				double len;
 				Point tvec = vector;
 				double half;
-				Point tyvec = vector;
+				Point tyvec = yvector;
 				if (Size.IsRectDuctType() == false && !Size.IsRefrigerantPipeType())
 				{
 					// 円ダクト
