@@ -967,7 +967,7 @@ namespace ValleLia.Entities.FacilityItems
 						if(targetRoute)
 						{
 							Point project = Line.Project( targetItem.Point + offset , targetItem.Point + targetItem.Vector + offset , item.Point );
-							Point cp = project - targetItem.Point + offset;
+							Point cp = project - (targetItem.Point + offset);
 							if(cp.IsNear() || cp.ComponentsOfVector(targetItem.Vector) >= 0)
 							{
 								double vector = project.Distance( targetItem.Point + offset );
@@ -1525,7 +1525,7 @@ namespace ValleLia.Entities.FacilityItems
 							return false;
 						}
 					}
-					if(!item1.Vector.IsVertical(vector))
+					if(no != 1 && !item1.Vector.IsVertical(vector))
 					{
 						return false;
 					}
