@@ -295,9 +295,12 @@ namespace ValleLia.Entities.FacilityItems
 		public void Copy(DifferentConnections source)
 		{
 			this.connections.Clear();
-			// Copies references only: the clone shares DifferentConnection objects with the
-			// source, so editing one entry changes both.
-			this.connections.AddRange(source.connections);
+			// Each entry is copied, so the copy does not share DifferentConnection objects with
+			// the source.
+			foreach (DifferentConnection item in source.connections)
+			{
+				this.connections.Add(item == null ? null : new DifferentConnection(item));
+			}
 
 			this.susPartsChangeType = source.susPartsChangeType;
 			this.susDifferentConnectionType = source.susDifferentConnectionType;
