@@ -379,8 +379,8 @@ namespace ValleLia.Entities.FacilityItems
                 rectangle.Vector = vector;
 
                 // For round sections, the outline is a square around the circle of radius Value1/2
-                // + r0. For example, Value1 = 200 and r0 = 25 give a side of 250.
-                df = chain.Size.Value1 * 0.5 + r0;
+                // + flangeHeightVal. For example, Value1 = 200 and flangeHeightVal = 25 give a side of 250.
+                df = chain.Size.Value1 * 0.5 + flangeHeightVal;
                 cwaVal = df * 2.0;
 
                 rectangle.Width = cwaVal;
