@@ -360,6 +360,11 @@ namespace ValleLia.Entities.FacilityItems
 		public void ReviceAreas(PointArray points)
 		{
 			var list = areas;
+			if (list == null)
+			{
+				GC.KeepAlive(this);
+				return;
+			}
 			areas = new List<HideArea>();
 			foreach (var area in list)
 			{
@@ -436,7 +441,7 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public void Delete(Point s, Point e)
 		{
-			if (areas.Count == 0)
+			if (areas == null || areas.Count == 0)
 			{
 				GC.KeepAlive(this);
 				return;
