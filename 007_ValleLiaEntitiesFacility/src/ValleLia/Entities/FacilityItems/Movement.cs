@@ -993,7 +993,7 @@ namespace ValleLia.Entities.FacilityItems
         public static bool IsInclusionShapeType(string partsShapeType, string shapeType)
         {
             // Prefix match: "L" includes "L-90(U)". An empty part shape never includes anything.
-            if (shapeType.StartsWith(partsShapeType) && (!(string.IsNullOrEmpty(partsShapeType))))
+            if ((!(string.IsNullOrEmpty(partsShapeType))) && shapeType.StartsWith(partsShapeType))
             {
                 return true;
             }
