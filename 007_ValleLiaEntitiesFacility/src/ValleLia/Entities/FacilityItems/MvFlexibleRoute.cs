@@ -459,7 +459,7 @@ namespace ValleLia.Entities.FacilityItems
                         {
                             Point point7 = migPoints[n];
                             Point ploint4 = migPoints[n + 1];
-                            found = !point7.IsNearXY(intersection) && ploint4.IsNearXY(intersection) && interpolater > 0 && interpolater < 1;
+                            found = !point7.IsNearXY(intersection) && !ploint4.IsNearXY(intersection) && interpolater > 0 && interpolater < 1;
                         }
                         else
                         {
@@ -736,8 +736,8 @@ namespace ValleLia.Entities.FacilityItems
                                 if ((num6 < PassPointCount - 1) && !point11.IsNear())
                                 {
                                     Point point18 = point11.UnitVector();
-                                    // The slide is compared with lowerVector, not UpperVector.
-                                    if (!point18.IsNear(lowerVector))
+                                    // The slide is compared with UpperVector.
+                                    if (!point18.IsNear(UpperVector))
                                     {
                                         int num8 = PassPointCount - 2;
                                         this[num8] += point11;
@@ -1515,10 +1515,10 @@ namespace ValleLia.Entities.FacilityItems
         /// <returns>Строка.</returns>
         public override string ToString()
         {
-            // Without pass points the array access throws.
+            // Without pass points both ends are read as empty points.
             int pos2 = this.PassPointCount - 1;
-            var ploint2 = passPoints[pos2];
-            var ploint1 = passPoints[0];
+            var ploint2 = this[pos2];
+            var ploint1 = this[0];
             string paper;
             paper = ")";
             string plot;
