@@ -1365,6 +1365,10 @@ namespace ValleLia.Entities.FacilityItems
                 {
                     SearchAtRoute_ReturnByNextJoint(searchArgStack, (SearchAtRouteArg_ReturnByNextJoint)arg);
                 }
+                else if (typeof(SearchAtJoint2Arg_ReturnByNextRoute).IsInstanceOfType(arg))
+                {
+                    SearchAtJoint2_ReturnByNextRoute(searchArgStack, (SearchAtJoint2Arg_ReturnByNextRoute)arg);
+                }
                 else if (typeof(SearchAtRouteArg_ReturnByNextSupport).IsInstanceOfType(arg))
                 {
                     SearchAtRoute_ReturnByNextSupport(searchArgStack, (SearchAtRouteArg_ReturnByNextSupport)arg);
