@@ -33,12 +33,13 @@ namespace ValleLia.Entities.FacilityItems
 		/// <param name="attribute">属性</param>
 		public void Copy(TransportAttribute attribute)
 		{
-			// SingleSymbolName is not among the copied fields, so the target keeps its own value.
+			// SingleSymbolName is among the copied fields, so the target takes the source's value.
 			this.EntityTypeName = attribute.EntityTypeName;
 			this.MovementKeyName = attribute.MovementKeyName;
 			this.SubSetID = attribute.SubSetID;
 			this.YoutoName = attribute.YoutoName;
 			this.MaterialName = attribute.MaterialName;
+			this.SingleSymbolName = attribute.SingleSymbolName;
 			this.Single = attribute.Single;
 
 			//表示ビューポートIDのコピー
