@@ -137,7 +137,7 @@ namespace ValleLia.Entities.Facility {
 				_item.T1 = bracket.SteelThicknessB;
 				_item.T2 = bracket.SteelThicknessA;
 				double _kg = GetUnitWeight("Steel.LType", _item.H, _item.B, _item.T1, _item.T2);
-				_item.Kg = _kg;
+				_item.Kg = _kg >= 0.0 ? _kg : 0.0;
 				if (_kg >= 0.0) {
 					steel.Size = _item.ToString();
 				} else {
@@ -148,8 +148,8 @@ namespace ValleLia.Entities.Facility {
 				ValleLia.Tools.AggregateDataSteel[] datas2;
 				datas2 = new ValleLia.Tools.AggregateDataSteel[5];
 				steel.Length = Calc.Round(bracket.SteelOfLTypeH.Depth, 2);
-				// This entry has no basic-weight fallback, so the weight is taken from _item.Kg
-				// exactly as GetUnitWeight returned it.
+				// This entry has no basic-weight fallback, so a size missing from the table gives
+				// a weight of 0.
 				steel.Value = _item.Kg * (bracket.SteelOfLTypeH.Depth * 0.001);
 				SetAggregateCustomPropertyZoneData(arg, steel);
 				datas2[0] = steel;
