@@ -964,6 +964,7 @@ namespace ValleLia.Entities.Facility
 		public override void SetSpotPartsParameters(SettingsProvider @params, bool isSetSize)
 		{
 			string shape = @params.GetString("形状", "Rect");
+			Length = @params.GetDouble(PrmName.GetLength(), 450.0);
 
 			if (0 == ChainedItems.Count)
 			{
