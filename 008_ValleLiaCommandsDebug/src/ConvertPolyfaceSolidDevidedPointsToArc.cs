@@ -255,11 +255,11 @@ namespace ValleLia.Commands.Debug
 
                 //弧状の範囲の間の不要な線要素を削除
                 var nextStart = start + 1;
-                if (nextStart < end)
+                if (nextStart < end || end == 0)
                 {
-                    // Removes end - start - 1 vertices, always at start + 1, leaving only the
+                    // Removes the vertices between start and end, always at start + 1, leaving only the
                     // run's two end vertices.
-                    for (int i = end - nextStart; i > 0; i--)
+                    for (int i = (end == 0 ? primitive.VertexCount : end) - nextStart; i > 0; i--)
                     {
                         primitive.RemoveAtPoint(start + 1);
                     }
