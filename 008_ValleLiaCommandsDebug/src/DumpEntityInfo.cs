@@ -789,6 +789,11 @@ namespace ValleLia.Commands.Debug
 			// behind.
 			ClearTracker();
 			ClearRubberItem();
+			if (selectedEntity == null)
+			{
+				Invalidate();
+				return;
+			}
 			switch (panel.RadioMode)
 			{
 				case DumpEntityInfoPanel.RadioModes.Rebro:
