@@ -162,9 +162,11 @@ namespace ValleLia.Commands.Debug
 				// A failure only warns, and the loop moves on to the next layout.
 				try
 				{
-					Bitmap bitmap = CreateCaptureBitmap(size, rect);
-					bitmap.SetResolution(IMAGE_DPI, IMAGE_DPI);
-					bitmap.Save(fullPath, ImageFormat.Png);
+					using (Bitmap bitmap = CreateCaptureBitmap(size, rect))
+					{
+						bitmap.SetResolution(IMAGE_DPI, IMAGE_DPI);
+						bitmap.Save(fullPath, ImageFormat.Png);
+					}
 				}
 				catch (Exception ex)
 				{
