@@ -984,7 +984,7 @@ namespace ValleLia.Commands.Debug
                                 script.Add(parameters);
                             }
 
-                            ids.Add(facility.ID);
+                            ids.Add(ductIds[ductIdsIndex]);
                         }
                     }
                     while (++ductIdsIndex < ductIds.Count);
@@ -2327,7 +2327,7 @@ namespace ValleLia.Commands.Debug
                     // 奥行
                     ScriptInfo depth = new ScriptInfo();
                     depth.CommandType = ScriptInfo.Type.Param;
-                    depth.ParamID = "H";
+                    depth.ParamID = "D";
                     depth.ParamValue = diffuser.GetParametricValue(valueList.get_ValueOfName("Facility.Diffuser.WeatherCover.Parameter.Depth"));
                     scriptInfos.Add(depth);
                 }
