@@ -269,9 +269,9 @@ namespace ValleLia.Commands.Fabricate
                         {
                             string str1 = "EntityTree.EntityTreeProperty_";
 
-                            // This uses the first candidate ID, not the current one. The node name
+                            // This uses the current candidate ID. The node name
                             // is the text after the prefix.
-                            string str2 = strCollection[0].Substring(str1.Length);
+                            string str2 = key.Substring(str1.Length);
                             EntityTreeNode node;
 
                             if (entityTreeNodes.TryGetValue(str2, out node))
