@@ -606,9 +606,9 @@ namespace ValleLia.Commands.Fabricate
 
 			try
 			{
-				// FileMode.Open requires the file to exist; an I/O failure is reported as an error
-				// message, not thrown.
-				FileStream fl = new FileStream(filePath, FileMode.Open);
+				// FileMode.Truncate requires the file to exist and empties it first; an I/O failure
+				// is reported as an error message, not thrown.
+				FileStream fl = new FileStream(filePath, FileMode.Truncate);
 				database.Save(fl, filePath, null);
 				fl.Close();
 			}
