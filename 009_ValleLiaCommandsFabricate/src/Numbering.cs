@@ -592,7 +592,6 @@ namespace ValleLia.Commands.Fabricate
             if (typeof(IRoute).IsInstanceOfType(facilityEntity))
             {
                 var route = (IRoute)facilityEntity;
-                vector = (startPoint - endPoint).UnitVector();
 
                 startPoint = route.StartPoint;
                 endPoint = route.EndPoint;
@@ -603,6 +602,8 @@ namespace ValleLia.Commands.Fabricate
                     GC.KeepAlive(this);
                     return null;
                 }
+
+                vector = (endPoint - startPoint).UnitVector();
             }
             else
             {
@@ -2353,12 +2354,12 @@ namespace ValleLia.Commands.Fabricate
             if (this.deleteSelectEntity.Count != 0)
             {
                 NumberingItem newItem = null;
-                // Only a growth in the count is handled: the entity at index 0 is grown to its
+                // Only a growth in the count is handled: the last added entity is grown to its
                 // flex route. Otherwise the count is just stored.
                 if (this.deleteSelectEntity.Count > this.prevCmdSelectEntityCount)
                 {
                     this.prevCmdSelectEntityCount = this.deleteSelectEntity.Items.Count;
-                    EntityKey key = this.deleteSelectEntity.Items[0].Entity.EntityKey;
+                    EntityKey key = this.deleteSelectEntity.Items[this.deleteSelectEntity.Count - 1].Entity.EntityKey;
 
                     newItem = NumberingItem.CreateItem(Database, key, GetClassification());
                     if (newItem != null)
