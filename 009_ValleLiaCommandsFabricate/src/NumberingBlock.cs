@@ -678,7 +678,7 @@ namespace ValleLia.Commands.Fabricate
             }
             else if (rightSubInfoVisibleCount > leftSubInfoVisibleCount)
             {
-                isBlock1First = 0 < rightSubInfoVisibleCount;
+                isBlock1First = false;
             }
             else
             {
@@ -1434,6 +1434,7 @@ namespace ValleLia.Commands.Fabricate
             }
 
             sortedNumberingItems = this.GetSortedNumberingItems();
+            List<NumberingItem> otherSortedNumberingItems = otherNumberingBlock.GetSortedNumberingItems();
             otherIndex = 0;
             index = 0;
 
@@ -1465,20 +1466,20 @@ namespace ValleLia.Commands.Fabricate
                         return false;
                     }
 
-                    otherItemKey = sortedNumberingItems[otherIndex].ItemKey;
+                    otherItemKey = otherSortedNumberingItems[otherIndex].ItemKey;
 
                     if (skipOtherItemKeys.Contains(otherItemKey))
                     {
                         do
                         {
                             otherIndex = otherIndex + 1;
-                            otherItemKey = sortedNumberingItems[otherIndex].ItemKey;
+                            otherItemKey = otherSortedNumberingItems[otherIndex].ItemKey;
                         }
                         while (skipOtherItemKeys.Contains(otherItemKey));
                     }
 
                     otherChildItem = null;
-                    isOtherItemFinded = numberingItems.TryGetValue(otherItemKey, out otherChildItem);
+                    isOtherItemFinded = otherNumberingBlock.numberingItems.TryGetValue(otherItemKey, out otherChildItem);
 
                     GC.KeepAlive(this);
 
@@ -1546,6 +1547,7 @@ namespace ValleLia.Commands.Fabricate
             }
 
             sortedNumberingItems = this.GetSortedNumberingItems();
+            List<NumberingItem> otherSortedNumberingItems = otherNumberingBlock.GetSortedNumberingItems();
             otherIndex = 0;
             index = 0;
 
@@ -1573,19 +1575,19 @@ namespace ValleLia.Commands.Fabricate
                 {
                     return false;
                 }
-                otherItemKey = sortedNumberingItems[otherIndex].ItemKey;
+                otherItemKey = otherSortedNumberingItems[otherIndex].ItemKey;
 
                 if (skipOtherItemKeys.Contains(otherItemKey))
                 {
                     do
                     {
                         otherIndex = otherIndex + 1;
-                        otherItemKey = sortedNumberingItems[otherIndex].ItemKey;
+                        otherItemKey = otherSortedNumberingItems[otherIndex].ItemKey;
                     }
                     while (skipOtherItemKeys.Contains(otherItemKey));
                 }
                 otherChildItem = null;
-                isOtherItemFinded = numberingItems.TryGetValue(otherItemKey, out otherChildItem);
+                isOtherItemFinded = otherNumberingBlock.numberingItems.TryGetValue(otherItemKey, out otherChildItem);
 
                 GC.KeepAlive(this);
                 if (isOtherItemFinded == false)
@@ -2009,9 +2011,6 @@ namespace ValleLia.Commands.Fabricate
                         }
                         while (index < tempEntityKeys.Count);
                     }
-                    // On this path no checks run after the loop. Only blocks produced by
-                    // CreateMergeBlock have been checked and flushed.
-                    return result;
                 }
             }
             result.CheckValidInstance();
