@@ -346,9 +346,6 @@ namespace ValleLia.Commands.Fabricate
 			else if (this is INumberingMultiJoint)
 			{
 				((INumberingMultiJoint)this).SetBranchConnectInfo(numberingBranchIndex, numberingConnectInfo);
-				// This branch reports false even after the set call, so callers cannot treat its
-				// result as a sign that nothing was written.
-				ret = false;
 			}
 			else
 			{
