@@ -166,6 +166,8 @@ namespace ValleLia.Commands.Fabricate
 				case NumberingKind.Pipe:
 					this.pipeRadioButton.Checked = true;
 					this.unitRadioButton.Visible = true;
+					this.individualRadioButton.Visible = true;
+					this.fabricateRadioButton.Visible = true;
 					this.unitRadioButton.Text = "ユニット";
 					break;
 				// Rectangular duct forces the Fabricate classification and hides every
@@ -181,6 +183,8 @@ namespace ValleLia.Commands.Fabricate
 				case NumberingKind.SpiralDuct:
 					this.spiralDuctRadioButton.Checked = true;
 					this.unitRadioButton.Visible = true;
+					this.individualRadioButton.Visible = true;
+					this.fabricateRadioButton.Visible = true;
 					this.unitRadioButton.Text = "プレハブ";
 					break;
 				}
@@ -331,7 +335,10 @@ namespace ValleLia.Commands.Fabricate
 			{
 				NumberingListPanel.NumberingListColumnHeader numberingListColumnHeader = numberingListColumnHeaders[i];
 				int index = this.dataGridView.Columns.Add(numberingListColumnHeader.Name, numberingListColumnHeader.Title);
-				this.dataGridView.Columns[index].Width = numberingListColumnHeader.DefaultWidth;
+				if (numberingListColumnHeader.DefaultWidth >= 0)
+				{
+					this.dataGridView.Columns[index].Width = numberingListColumnHeader.DefaultWidth;
+				}
 				this.dataGridView.Columns[index].Tag = numberingListColumnHeader;
 			}
 			// The last column fills the remaining width; the header lists give it a width of -1
