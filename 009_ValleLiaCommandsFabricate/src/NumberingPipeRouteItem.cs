@@ -18,13 +18,13 @@ using System.Collections.Generic;
 using Point = ValleLia.Math.Point;
 namespace ValleLia.Commands.Fabricate{public class NumberingPipeRouteItem:NumberingPipeRouteBaseItem,INumberingRouteWithWedge{
 /// <summary>
-/// branchWedgeConnectInfos is never initialised in Create, so the indexer, count, GetNotes and
-/// AddBranchWedgeConnectInfo depend on it being assigned before use.
+/// branchWedgeConnectInfos is initialised at construction, so the indexer, count, GetNotes and
+/// AddBranchWedgeConnectInfo can use it without further setup.
 /// </summary>
 private Pipe pipeEntity;
 private NumberingConnectInfo parentConnectInfo;
 private NumberingConnectInfo branchConnectInfo;
-private List<NumberingConnectInfo> branchWedgeConnectInfos;
+private List<NumberingConnectInfo> branchWedgeConnectInfos=new List<NumberingConnectInfo>();
 public static NumberingPipeRouteItem Create(Database database,EntityKey entityKey){
 Pipe pipeEntity=(database.FindEntity(entityKey) as Pipe);
 if(pipeEntity==null){
