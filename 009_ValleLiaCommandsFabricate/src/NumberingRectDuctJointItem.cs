@@ -717,7 +717,7 @@ namespace ValleLia.Commands.Fabricate
 		/// <summary>
 		/// 分岐接続情報配列
 		/// </summary>
-		private List<NumberingConnectInfo> branchConnectInfos;
+		private List<NumberingConnectInfo> branchConnectInfos = new List<NumberingConnectInfo>();
 		#endregion
 
 		#region public methods...
