@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		private NumberingConnectInfo branchConnectInfo;
 
-		private List<NumberingConnectInfo> branchWedgeConnectInfos;
+		private List<NumberingConnectInfo> branchWedgeConnectInfos = new List<NumberingConnectInfo>();
 		#endregion
 
 		/// <summary>
