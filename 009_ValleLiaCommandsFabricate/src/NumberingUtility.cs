@@ -281,11 +281,10 @@ namespace ValleLia.Commands.Fabricate
             // 親が主体であれば対象外
             if (containerNode.Parent != null)
             {
-                // The check calls IsKeyRouteEntity again, which can lead back here for a
-                // neighbouring nipple. The recursion only ends because a nipple's parent and
-                // branch chain runs out.
+                // A neighbouring nipple is not checked through IsKeyRouteEntity, since that would
+                // lead back here; it never counts as a main part for this test.
                 FacilityEntity targetEntity = facilityEntity.Database.FindEntity(containerNode.Parent.ID) as FacilityEntity;
-                if (targetEntity != null &&
+                if (targetEntity != null && !targetEntity.IsNipple() &&
                     IsKeyRouteEntity(targetEntity, NumberingClassification.Fabricate))
                 {
                     return false;
@@ -297,7 +296,7 @@ namespace ValleLia.Commands.Fabricate
             if (containerNode.BranchNodeCount >= 1 && containerNode.get_Branch(0) != null)
             {
                 FacilityEntity targetEntity = facilityEntity.Database.FindEntity(containerNode.get_Branch(0).ID) as FacilityEntity;
-                if (targetEntity != null &&
+                if (targetEntity != null && !targetEntity.IsNipple() &&
                     IsKeyRouteEntity(targetEntity, NumberingClassification.Fabricate))
                 {
                     return false;
