@@ -1707,8 +1707,8 @@ namespace ValleLia.Commands.Fabricate
 				// checked joints × pipes, using the flare overload where it applies.
 				if (selectedCell.ColumnIndex == 0)
 				{
-					// The size is read as an integer for the settings call.
-					int num7 = StringConvert.ToInt32(selectedCell.Value.ToString());
+					// The size is read as a double for the settings call.
+					double num7 = StringConvert.ToDouble(selectedCell.Value.ToString());
 					for (int j = 1; j < dataGridView1.ColumnCount; j++)
 					{
 						string text = dataGridView1.Columns[j].HeaderText;
@@ -1728,7 +1728,7 @@ namespace ValleLia.Commands.Fabricate
 				DataGridViewRow dataGridViewRow = dataGridView1.Rows[selectedCell.RowIndex];
 				if (dataGridViewRow.Cells.Count > 0)
 				{
-					int num8 = StringConvert.ToInt32(dataGridViewRow.Cells[0].Value.ToString());
+					double num8 = StringConvert.ToDouble(dataGridViewRow.Cells[0].Value.ToString());
 					string text2 = dataGridView1.Columns[selectedCell.ColumnIndex].HeaderText;
 					text2 = GetReverseDisplayConnectName(text2);
 					foreach (string checkedJoint2 in checkedJoints)
