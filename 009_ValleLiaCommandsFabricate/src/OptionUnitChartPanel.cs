@@ -521,8 +521,9 @@ namespace ValleLia.Commands.Fabricate {
 				}
 			}
 			// テキストと数値のサイズのドロップダウンメニュー
-			edgeMarkInvalidateMode = true;
-			// Arrow-combo change events are suppressed before the combos are refilled.
+			edgeMarkInvalidateMode = comboBoxEdgeMark.SelectedEdgeMarkName != styleMeasure.ArrowType1;
+			// Arrow-combo change events are suppressed before the combos are refilled, when the
+			// shown arrow differs from the loaded one.
 			// ListInitMeasureStyle then writes the loaded arrow into comboBoxEdgeMark, and that
 			// one change must not mark the loaded style as custom.
 			ListInitText(formatText);
