@@ -986,6 +986,10 @@ namespace ValleLia.Commands.Fabricate
                     var nextItemKey = numberingConnectInfo.NextEntityKey;
                     prevItem = NumberingUtility.CreateNumberingItem(database, nextItemKey) as NumberingPipeItem;
                 }
+                else
+                {
+                    break;
+                }
             }
 
             //品番情報が継手部でなければ前のメインの配管部品品番に繋ぐ
@@ -1120,6 +1124,10 @@ namespace ValleLia.Commands.Fabricate
                 {
                     var nextItemKey = numberingConnectInfo.NextEntityKey;
                     nextItem = NumberingUtility.CreateNumberingItem(database, nextItemKey) as NumberingPipeItem;
+                }
+                else
+                {
+                    break;
                 }
             }
 
