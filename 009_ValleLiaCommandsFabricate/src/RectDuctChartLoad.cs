@@ -1007,7 +1007,10 @@ namespace ValleLia.Commands.Fabricate
 				// 登録が必要なキーワード
 				List<string> keywordList = CreateCsvKeywordList(templateLayout.ID);
 				// CSVファイルを作成する
-				CreateCSV(csvPath, exportValuesBySameLayout, keywordList);
+				if (!CreateCSV(csvPath, exportValuesBySameLayout, keywordList))
+				{
+					Application.Message.Error("CSVファイルを出力できませんでした。");
+				}
 			}
 
 			// selectLayoutID stays 0 only if no part ever reached SetEntitiesToViewport.
@@ -4074,7 +4077,7 @@ namespace ValleLia.Commands.Fabricate
 				if (isShiftJIS == true)
 				{
 					// The "shift_jis" encoding must be available on the platform; any failure
-					// while writing returns false silently.
+					// while writing returns false.
 					textEncode = System.Text.Encoding.GetEncoding("shift_jis");
 				}
 				else
