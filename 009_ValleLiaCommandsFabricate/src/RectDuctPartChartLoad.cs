@@ -748,6 +748,10 @@ namespace ValleLia.Commands.Fabricate
 				{
 					var key = new EntityKey(blockEntityKey.ExternalID, totalReplacedInfo.GetNewID(blockEntityKey.EntityID));
 					var rotateEntity = this.FindEntity(key);
+					if (rotateEntity == null)
+					{
+						continue;
+					}
 					wawRotateDatabase.Add(rotateEntity);
 					var fe = rotateEntity as FacilityEntity;
 					if (fe != null)
