@@ -97,9 +97,11 @@ namespace ValleLia.Commands.Fabricate
 
 			if (dialog.TemplatePanel.IsCsvExport)
 			{
-				// The CSV sits beside the chosen save file with the same base name and a .csv
-				// extension, written in the encoding picked in the template panel.
-				chartCreateDocument.SaveToCsv(System.IO.Path.GetDirectoryName(dialog.SaveFileName) + "\\" + System.IO.Path.GetFileNameWithoutExtension(dialog.SaveFileName) + ".csv", Encoding.GetEncoding(dialog.TemplatePanel.CsvEncodeName), templateDocumentInfo.PropertyKeys, dialog.TemplatePanel.IsAddForeignDocument);
+				// The CSV sits beside the chosen save file (or the external document when adding to
+				// one) with the same base name and a .csv extension, written in the encoding picked
+				// in the template panel.
+				string csvBaseFile = dialog.TemplatePanel.IsAddForeignDocument ? templateDocumentInfo.FilePath : dialog.SaveFileName;
+				chartCreateDocument.SaveToCsv(System.IO.Path.GetDirectoryName(csvBaseFile) + "\\" + System.IO.Path.GetFileNameWithoutExtension(csvBaseFile) + ".csv", Encoding.GetEncoding(dialog.TemplatePanel.CsvEncodeName), templateDocumentInfo.PropertyKeys, dialog.TemplatePanel.IsAddForeignDocument);
 			}
             if (dialog.TemplatePanel.IsAddForeignDocument)
             {
