@@ -137,7 +137,7 @@ namespace ValleLia.Commands.Fabricate
 
             // The rows to export are limited to the numbering keys ticked in the dialog.
             NumberingDictionary filteredNumberingsBySelectedKeys =
-                numberings.GetFilteredDictionary(
+                filteredNumberings.GetFilteredDictionary(
                     spiralDuctExportListDialog.NumberAndAttributePanel.SelectedNumberingKeys);
 
 
@@ -429,6 +429,7 @@ namespace ValleLia.Commands.Fabricate
                         DateTime dateTime = chartCreateDocument.CreateDateTime;
                         // This is a Japanese long date without zero padding on the month or day.
                         string format = "yyyy年M月d日";
+                        position = excelReportCtrl.GetCellPos(keyword);
                         excelReportCtrl.SetString(position.X, position.Y, dateTime.ToString(format));
                     }
                 }
