@@ -1885,9 +1885,10 @@ namespace ValleLia.Entities.General
 				SetAdditionalArc(drawingSurface.TransformScale);
 			if (dispAdditionalArc == true)
 			{
+				Primitives.Arc additionalArc = (primitiveAdditionalArc.Clone() as Primitives.Arc);
 				if (CheckMode  == true)
-					primitiveAdditionalArc.SetPenColor(checkColor);
-				primitiveAdditionalArc.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+					additionalArc.SetPenColor(checkColor);
+				additionalArc.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 			}
 
 			if (hideText == false)
@@ -2154,7 +2155,7 @@ namespace ValleLia.Entities.General
 			Primitives.Arc arc = primitiveAdditionalArc;
 			if (CheckMode == true)
 			{
-				arc = primitiveAdditionalArc;
+				arc = (primitiveAdditionalArc.Clone() as Primitives.Arc);
 				arc.SetCGColor(checkColor);
 			}
 			arc.AddShadingItemsToShadingEntity(shadingEntity,
