@@ -556,6 +556,7 @@ namespace ValleLia.Entities.General
     public void Create(DbEntity articleMarkEntity, DbEntity constrcutDivisionEntity, Setting textFormatSetting, bool isNoteColumnEnabled) {
       Backup();
       defaultRowHeight = 6.0d;
+      this.isNoteColumnEnabled = isNoteColumnEnabled;
       DeleteLinkageItem(ArticleMarkLinkageName);
       AddLinkageItem(ArticleMarkLinkageName, articleMarkEntity, null, null);
       DeleteLinkageItem(ConstructLinkageName);
@@ -1048,11 +1049,14 @@ namespace ValleLia.Entities.General
 
       articleMarkIDs.Clear();
       constructDivisionIDs.Clear();
-      // The rows are rebuilt from articleMarkInfoIDs, but the details list is left as it is, so
-      // the three lists can differ in length until they are set again.
+      // The rows are rebuilt from articleMarkInfoIDs; existing details are kept and default
+      // details are added for any extra rows, so every row has a detail.
       foreach (uint articleInfoID in articleMarkInfoIDs) {
         articleMarkIDs.Add(articleInfoID);
         constructDivisionIDs.Add(constructDivisionID);
+      }
+      while (articleMarkDetails.Count < articleMarkIDs.Count) {
+        articleMarkDetails.Add(new ArticleMarkDetail());
       }
 
       if (replacedConstructDivisionInfoID != null) {
@@ -1354,6 +1358,8 @@ namespace ValleLia.Entities.General
       base.Copy(sourceEntity);
       ArticleMarkList entity = sourceEntity as ArticleMarkList;
       if (entity != null) {
+        this.articleMarkInfoIDs.Clear();
+        this.articleMarkInfoIDs.AddRange(entity.articleMarkInfoIDs);
         this.articleMarkIDs.Clear();
         this.articleMarkIDs.AddRange(entity.articleMarkIDs);
         this.articleMarkDetails.Clear();
@@ -1394,6 +1400,7 @@ namespace ValleLia.Entities.General
       }
 
       this.articleMarkIDs.Clear();
+      this.articleMarkDetails.Clear();
       this.constructDivisionIDs.Clear();
 
       int ArticleMarkListCount = 0;
