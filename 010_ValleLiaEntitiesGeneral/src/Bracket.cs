@@ -3356,6 +3356,7 @@ namespace ValleLia.Entities.General
 				this.steelBasicWeight = from.steelBasicWeight;
 				this.reverseAxis = from.reverseAxis;
 				this.haveBrokenLine = from.haveBrokenLine;
+				this.arrangeBaseID = from.arrangeBaseID;
 				this.paint = from.paint;
 				this.penColor = from.penColor;
 				this.penWidth = from.penWidth;
