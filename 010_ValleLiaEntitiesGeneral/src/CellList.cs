@@ -67,8 +67,13 @@ namespace ValleLia.Entities.General
 						// so the typed text is scaled by 1000 before writing back. For example,
 						// 1.25 becomes 1250.
 						if(columnFormats[column].MeterMode){
-							findEntity.SetParameter(columnFormats[column].ParameterID,
-							                        (StringConvert.ToDouble(value)*1000.0).ToString());
+							try{
+								findEntity.SetParameter(columnFormats[column].ParameterID,
+								                        (StringConvert.ToDouble(value)*1000.0).ToString());
+							}
+							catch(Exception){
+								findEntity.SetParameter(columnFormats[column].ParameterID, value);
+							}
 						}
 						else{
 							findEntity.SetParameter(columnFormats[column].ParameterID, value);
@@ -712,7 +717,9 @@ namespace ValleLia.Entities.General
 			if(columnIndex>=0 && columnIndex<ColumnCount){
 				Backup();
 				chartForm.RemoveColumn(columnIndex);
-				columnFormats.RemoveAt(columnIndex);
+				if(columnIndex<columnFormats.Count){
+					columnFormats.RemoveAt(columnIndex);
+				}
 				System.GC.KeepAlive(this);
 			}
 		}
