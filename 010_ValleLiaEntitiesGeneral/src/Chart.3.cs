@@ -566,7 +566,7 @@ namespace ValleLia.Entities.General
 					}
 					// Dates are kept as DateTime values instead of text so they can be formatted
 					// or compared later.
-					if (value.GetType() == typeof(DateTime))
+					if (value is DateTime)
 					{
 						DateTime dateValue = (DateTime)value;
 						if (!cells[markerAddr].DateTimeList.Contains(dateValue))
