@@ -1480,6 +1480,9 @@ namespace ValleLia.Entities.General
 				for ( int j = 0 ; j <= i ; j++ ) {
 
 					ChartCell tmpSTChartCell = this.parent.GetCellByWorkBookAddress( tmpSTCell );
+					if ( tmpSTChartCell == null ) {
+						break;
+					}
 
 					//結合セル対応
 					ChartCellJoint joint = tmpSTChartCell.Joint;
