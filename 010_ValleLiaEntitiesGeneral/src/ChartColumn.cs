@@ -93,19 +93,12 @@ namespace ValleLia.Entities.General
         }
 
         /// <summary>
-        /// Unlike ChartRow.Copy, a hidden source gives a stored width of 0. That width is lost for
-        /// good when the copy is later unhidden and read through Width.
+        /// A hidden source passes on its stored width, so the copy keeps that width when it is
+        /// later unhidden and read through Width.
         /// </summary>
         public void Copy(ChartColumn sourceCol)
         {
-            if (sourceCol.hidden)
-            {
-                width = 0.0;
-            } 
-            else
-            {
-                width = sourceCol.width;
-            }
+            width = sourceCol.width;
             hidden = sourceCol.hidden;
         }
     }
