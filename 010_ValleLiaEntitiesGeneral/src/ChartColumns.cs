@@ -184,8 +184,8 @@ namespace ValleLia.Entities.General
                 withBlock.ReadInt32("ColumnsCount", ref n);
                 for (int i = 0, loopTo = n - 1; i <= loopTo; i++)
                 {
-                    Add();
-                    columns[i].Read(i, reader);
+                    int k = Add();
+                    columns[k].Read(i, reader);
                 }
             }
             GC.KeepAlive(this);
