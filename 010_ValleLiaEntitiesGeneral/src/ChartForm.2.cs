@@ -403,7 +403,12 @@ namespace ValleLia.Entities.General
 			// 指定シートのデータリンク用図形を削除する
 			UInt32Collection pictIDs = new UInt32Collection();
 			DataLinkSheetShapes shapes = this.ShapeManager[sheetName];
-			foreach (IShape shape in sheet.Shapes)
+			List<IShape> sheetShapes = new List<IShape>();
+			foreach (IShape s in sheet.Shapes)
+			{
+				sheetShapes.Add(s);
+			}
+			foreach (IShape shape in sheetShapes)
 			{
 				if (shapes.Contains(shape.ID) == true)
 				{
