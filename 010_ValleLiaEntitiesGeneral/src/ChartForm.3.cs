@@ -416,7 +416,7 @@ public double GetMinimumHeight(int rowIndex)
         double rt = this.scaleByCommand * this.displayScaleY;
         for (int i = 0; i < this.columns.Count; i++)
         {
-            if (this[rowIndex, i].Joint == null)
+            if (this[rowIndex, i].Joint == null || this[rowIndex, i].IsJointMainCell())
             {
                 double dd = this[rowIndex, i].GetMinimumHeight();
                 if (rt < dd)
@@ -432,7 +432,7 @@ public double GetMinimumHeight(int rowIndex)
                         }
                         else dd = this.rows.get_Height(rowIndex);
                     }
-                    rt = dd;
+                    if (rt < dd) rt = dd;
                 }
             }
         }
