@@ -250,10 +250,10 @@ namespace ValleLia.Entities.General
                 {
                     if (this.displayWorkBookRange != null)
                     {
-                        // The last two arguments add row and column counts to the top-left
-                        // position, so with a top-left of row 2, column 1 and 3 rows by 4 columns
-                        // the range spans rows 2 to 5 and columns 1 to 5.
-                        return this.workBook.Worksheets[this.displayWorkBookRange.SheetName].Cells[this.displayWorkBookRange.LeftTopCell.Row, this.displayWorkBookRange.LeftTopCell.Column, this.displayWorkBookRange.RowCount + this.displayWorkBookRange.LeftTopCell.Row, this.displayWorkBookRange.ColumnCount + this.displayWorkBookRange.LeftTopCell.Column];
+                        // The last two arguments are the inclusive bottom-right position, so with
+                        // a top-left of row 2, column 1 and 3 rows by 4 columns the range spans
+                        // rows 2 to 4 and columns 1 to 4.
+                        return this.workBook.Worksheets[this.displayWorkBookRange.SheetName].Cells[this.displayWorkBookRange.LeftTopCell.Row, this.displayWorkBookRange.LeftTopCell.Column, this.displayWorkBookRange.RowCount + this.displayWorkBookRange.LeftTopCell.Row - 1, this.displayWorkBookRange.ColumnCount + this.displayWorkBookRange.LeftTopCell.Column - 1];
                     }
                 }
 
