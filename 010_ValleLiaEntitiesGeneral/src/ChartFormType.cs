@@ -261,7 +261,7 @@ namespace ValleLia.Entities.General
 				if (pasteSum >= elBoardRangeRowCount)
 				{
 					startRow = sumCount;
-					if (sumCount >= (elBoardRange.RowCountWithEmptyRows - fromRow))
+					if (addCount >= (elBoardRange.RowCountWithEmptyRows - fromRow))
 					{
 						startRow = 0;
 					}
