@@ -275,7 +275,8 @@ namespace ValleLia.Entities.General
                                         mh = parent.Rows.get_Height(rowIndex);
                                     }
                                 }
-                                maxMH = mh;
+                                if (maxMH < mh)
+                                    maxMH = mh;
                             }
                             if (!string.IsNullOrEmpty(withBlock.Text))
                                 allEmpty = false;
