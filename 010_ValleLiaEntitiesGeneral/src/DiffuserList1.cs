@@ -252,7 +252,8 @@ namespace ValleLia.Entities.General
             {
                 // Only the first listed diffuser is compared. This relies on every member already
                 // matching it, which AddDiffuser callers are expected to check with this method.
-                if (IsSameData(entity, FindEntity(diffuserIDs[0]), roomCheck))
+                DbEntity firstDiffuser = FindEntity(diffuserIDs[0]);
+                if (firstDiffuser != null && IsSameData(entity, firstDiffuser, roomCheck))
                 {
                     result = true;
                 }
@@ -339,6 +340,7 @@ namespace ValleLia.Entities.General
             bool blncheckInsulation = false;
             bool blncheckNewTypeOfFrame = false;
             bool blncheckNewInsulation = false;
+            bool blnContainsBox = ContainsBox();
 
             bool blnIsChamber;
             string strTypeOfFrame;
@@ -448,14 +450,14 @@ namespace ValleLia.Entities.General
 
                     if (noBox == false)
                     {
-                        // Rows 3 and 4 are cleared on every iteration until the first box name or
-                        // insulation is collected. Old text does not survive from an earlier
-                        // refresh.
-                        if (sameTypeOfFrame.Count == 0)
+                        // When any diffuser has a box, rows 3 and 4 are cleared on every iteration
+                        // until the first box name or insulation is collected. Otherwise the
+                        // editable rows keep their hand-typed text.
+                        if (sameTypeOfFrame.Count == 0 && blnContainsBox)
                         {
                             chartForm[3, 1].Text = "";
                         }
-                        if (sameInsulation.Count == 0)
+                        if (sameInsulation.Count == 0 && blnContainsBox)
                         {
                             chartForm[4, 1].Text = ""; ;
                         }
@@ -504,11 +506,11 @@ namespace ValleLia.Entities.General
                                 blncheckNewTypeOfFrame = true;
                                 blncheckNewInsulation = true;
                             }
-                            else
+                            else if (blnContainsBox)
                             {
-                                // A later diffuser without a box appends "なし" once per row. This
-                                // happens only if the row already has text; an empty row is left
-                                // alone.
+                                // When another diffuser has a box, a later one without appends "なし"
+                                // once per row, only if the row already has text; hand-typed text is
+                                // left alone.
                                 if (blncheckTypeOfFrame == false)
                                 {
                                     strTypeOfFrame = chartForm[3, 1].Text;
