@@ -359,7 +359,11 @@ namespace ValleLia.Entities.General
 
         private void radioButtonLeftBottom_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            Close();
+            if (e.KeyCode == Keys.Escape) {
+                escape = true;
+            }
+            if (e.KeyCode == Keys.Return || e.KeyCode == Keys.Escape)
+                Close();
         }
 
         private void radioButtonBottom_MouseClick(object sender, MouseEventArgs e)
