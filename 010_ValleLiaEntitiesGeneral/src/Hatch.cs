@@ -2307,9 +2307,9 @@ namespace ValleLia.Entities.General
             if (arg.Name == "BasePointOfPattern")
             {
                 Math.Point vector = this.Vector;
-                Matrix planeMatrix = Matrix.ToPlane(this.Normal, vector);
+                Matrix planeMatrix = Matrix.FromPlane(this.Normal, vector);
                 
-                // The handle reports a delta in plane coordinates. It is mapped through ToPlane
+                // The handle reports a delta in plane coordinates. It is mapped through FromPlane
                 // and added to the current pattern point, then goes through the PatternBasePoint
                 // setter, which takes a backup and snaps the point.
                 Math.Point basePointAfter = new Math.Point(arg.XValue, arg.YValue, 0);
