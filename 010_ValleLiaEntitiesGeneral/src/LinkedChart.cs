@@ -879,8 +879,8 @@ namespace ValleLia.Entities.General
 		public void RemoveLinkEntity(EntityKeys entityKeys)
 		{
 			if ((entityKeys == null) || (entityKeys.Count == 0)) { GC.KeepAlive(this); return; }
-			// This overload does not call Backup or Update itself. The DbEntities overload calls
-			// Backup beforehand.
+			// Backup runs before the change, and the table is rebuilt afterwards.
+			Backup();
 			foreach (var entityKey in entityKeys)
 			{
 				if (entityKey.IsExternal)
@@ -893,6 +893,7 @@ namespace ValleLia.Entities.General
 					DeleteLinkageItem(linkageName);
 				}
 			}
+			Update(false);
 		}
 
 		// リンク図形を削除する
@@ -2094,6 +2095,7 @@ namespace ValleLia.Entities.General
 			{
 				foreach (LinkageItem itr in linkageItems)
 				{
+					if (!itr.Name.StartsWith(ChartLinkName)) continue;
 					linkageItem = itr;
 					string linkageName = GetLinkageName(linkageItem.ID);
 					RenameLinkageItem(linkageItem.Name, linkageName);
