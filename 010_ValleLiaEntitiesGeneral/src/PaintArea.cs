@@ -363,7 +363,7 @@ namespace ValleLia.Entities.General
                     // getter here already returns the newly stored value.
                     primitive.HatchStyle =
                         ValleLia.Application.HatchStyles.GetNearID(
-                            HatchStyle, HatchPitch);
+                            HatchStyleType, HatchPitch);
                     GC.KeepAlive(this);
                 }
             }
