@@ -268,9 +268,8 @@ namespace ValleLia.Entities.General
                 return true;
             }
 
-            // The "BasePointNoRound" test compares the raw name, not alName, unlike every other
-            // branch here. Both names return the same unrounded BasePoint text.
-            if (alName == "BasePoint" || name == "BasePointNoRound")
+            // Both names return the same unrounded BasePoint text.
+            if (alName == "BasePoint" || alName == "BasePointNoRound")
             {
                 Math.Point point = this.BasePoint;
               
@@ -293,41 +292,42 @@ namespace ValleLia.Entities.General
             if (base.SetParameter(name, value) == true)
                 return true;
 
-            // Unlike GetParameter, names here are compared as given, without
-            // StringConvert.GetParameterName, so a prefixed ID such as "Design.PenColor" is not
-            // matched by these branches.
-            if (name == "PenColor")
+            // As in GetParameter, names are compared after StringConvert.GetParameterName, so a
+            // name with a bracketed suffix, such as "BasePoint(0)", is matched by these branches.
+            string alName = StringConvert.GetParameterName(name);
+
+            if (alName == "PenColor")
             {
                 // The value is parsed as unsigned 16-bit and then cast to short, so inputs above
                 // 32767 wrap to negative pen values.
                 this.PenColor = (short)StringConvert.ToUInt16(value);
                 return true;
             }
-            if (name == "PenWidth")
+            if (alName == "PenWidth")
             {
                 this.PenWidth = (short)StringConvert.ToUInt16(value);
                 return true;
             }
-            if (name == "PenPattern")
+            if (alName == "PenPattern")
             {
                 this.PenPattern = (short)StringConvert.ToUInt16(value);
                 return true;
             }
 
-            if (name == "PointType")
+            if (alName == "PointType")
             {
                 this.Type = StringConvert.ToEnum<PointMark.Type>(value);
                 return true;
             }
 
-            if (name == "BasePoint" || name == "BasePointNoRound")
+            if (alName == "BasePoint" || alName == "BasePointNoRound")
             {
                 Math.Point point = Math.Point.Parse(value);
 
                 this.BasePoint = point;
                 return true;
             }
-            if (name == "CenterPoint")
+            if (alName == "CenterPoint")
             {
                 Math.Point point = Math.Point.Parse(value);
 
