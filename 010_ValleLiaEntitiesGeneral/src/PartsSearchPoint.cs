@@ -266,7 +266,7 @@ namespace ValleLia.Entities.General
             else if (t_parameterName == "OrderIndex")
                 value = this.OrderIndex.ToString();
             else if (t_parameterName == "BasePoint"
-                || name == "BasePointNoRound")
+                || t_parameterName == "BasePointNoRound")
             {
                 Math.Point basePoint = this.BasePoint;
                 value = basePoint.ToString();
