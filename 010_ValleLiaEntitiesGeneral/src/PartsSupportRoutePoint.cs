@@ -215,7 +215,7 @@ namespace ValleLia.Entities.General
 
 			else if (parameterName == "SupportAlignmentType") value = this.AlignmentType.ToString();
 			else if (parameterName == "Length") value = this.Length.ToString();
-			else if ((parameterName == "BasePoint") || (name == "BasePointNoRound")) value = this.BasePoint.ToString();
+			else if ((parameterName == "BasePoint") || (parameterName == "BasePointNoRound")) value = this.BasePoint.ToString();
 			else if (parameterName == "CenterPoint") value = this.BasePoint.ToString();
 
 			else return (false);
@@ -233,6 +233,7 @@ namespace ValleLia.Entities.General
 			if (base.SetParameter(name, value)) return (true);
 
 			// Set the value by parameter name
+			name = StringConvert.GetParameterName(name);
 			if (name == "PenColor") this.PenColor = (short)StringConvert.ToUInt16(value);
 			else if (name == "PenWidth") this.PenWidth = (short)StringConvert.ToUInt16(value);
 			else if (name == "PenPattern") this.PenPattern = (short)StringConvert.ToUInt16(value);
