@@ -314,9 +314,7 @@ namespace ValleLia.Entities.General
 				return true;
 			}
 
-			// Lookup uses the normalised parameter name, but SetParameter below compares the raw
-			// name. A name that only matches after normalisation can therefore be read but not
-			// written.
+			// Lookup uses the normalised parameter name, as SetParameter below does.
 			string parameterName = StringConvert.GetParameterName(name);
 			if (parameterName == "PenColor")
 			{
@@ -381,19 +379,20 @@ namespace ValleLia.Entities.General
 				return true;
 			}
 
+			name = StringConvert.GetParameterName(name);
 			if (name == "PenColor")
 			{
-				// Pen values are parsed as unsigned 16-bit and then cast to short. This means "-1"
-				// (default) must arrive in a form ToUInt16 accepts, and 65535 maps to -1.
-				this.PenColor = (short)StringConvert.ToUInt16(value);
+				// Pen values are parsed as 32-bit integers and then cast to short, so "-1"
+				// (default) is accepted and 65535 maps to -1.
+				this.PenColor = (short)StringConvert.ToInt32(value);
 			}
 			else if (name == "PenWidth")
 			{
-				this.PenWidth = (short)StringConvert.ToUInt16(value);
+				this.PenWidth = (short)StringConvert.ToInt32(value);
 			}
 			else if (name == "PenPattern")
 			{
-				this.PenPattern = (short)StringConvert.ToUInt16(value);
+				this.PenPattern = (short)StringConvert.ToInt32(value);
 			}
 			else if (name == "CGColor")
 			{
