@@ -121,7 +121,7 @@ namespace ValleLia.Entities.General
                 return null;
             }
 
-            Item.AddDrawItemsToDrawEntity(tl,drawingSurface);
+            Item?.AddDrawItemsToDrawEntity(tl,drawingSurface);
 
             GC.KeepAlive(this);
             return tl;
@@ -136,7 +136,7 @@ namespace ValleLia.Entities.General
         /// <returns>Box.</returns>
         public override Box GetBoundingBox()
         {
-            var returnValue  = Item.GetBoundingBox();
+            var returnValue  = Item != null ? Item.GetBoundingBox() : default(Box);
             GC.KeepAlive(this);
             return returnValue;
         }
@@ -243,7 +243,11 @@ namespace ValleLia.Entities.General
         {
             // The list holds a clone, so callers can change it without touching this entity's
             // shape.
-            var returnValue = new PrimitiveList {Item.Clone()};
+            var returnValue = new PrimitiveList();
+            if (Item != null)
+            {
+                returnValue.Add(Item.Clone());
+            }
             GC.KeepAlive(this);
             return returnValue;
         }
