@@ -530,7 +530,8 @@ namespace ValleLia.Entities.General
 				Backup();
 				// ■変更
 				primitive.OffsetIsScaling = value;
-				double sc = OwnerDrawingSurface.TransformScale;
+				var drawingSurface = OwnerDrawingSurface;
+				double sc = drawingSurface != null ? drawingSurface.TransformScale : 1;
 				if (sc != 1 && sc != 0)
 				{
 					if (value == true)
