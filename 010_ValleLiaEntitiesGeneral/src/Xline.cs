@@ -742,8 +742,10 @@ namespace ValleLia.Entities.General
                 return true;
             }
 
-            // The name is compared as given here, unlike GetParameter, which strips it first;
+            // The name is reduced to its parameter part first, as in GetParameter;
             // Vector and OnXline are readable but cannot be set through this method.
+            name = StringConvert.GetParameterName(name);
+
             if (name == "PaperModel")
             {
                 this.PaperModel = StringConvert.ToBoolean(value);
