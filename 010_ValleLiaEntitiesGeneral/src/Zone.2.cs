@@ -276,7 +276,7 @@ namespace ValleLia.Entities.General {
 										// exists, so its link is removed. Otherwise the link is
 										// re-added with the renumbered parameter.
 										if (indexDic[index] < 0)
-											DeleteLinkageItem(item.Name);
+											linkedEntity.DeleteLinkageItem(item.Name);
 										else {
 											strParameter = item.Parameter1;
 											StringConvert.SetParameterParenthesis(ref strParameter, 0,
