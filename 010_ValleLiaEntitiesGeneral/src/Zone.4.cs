@@ -24,7 +24,7 @@ namespace ValleLia.Entities.General {
             // When the next two vertices coincide, both are removed if the edges are parallel, so
             // the zero-length edge and the bend it hides vanish together.
             if(this.Vertex[index2].IsNear(this.Vertex[index3])) {
-                if((this.Vertex[index] - this.Vertex[index2]).Implicit().IsParallel((this.Vertex[index2] - this.Vertex[index3]).Implicit())) {
+                if((this.Vertex[index] - this.Vertex[index2]).Implicit().IsParallel((this.Vertex[index3] - this.Vertex[this.CorrectIndex(index3 + 1)]).Implicit())) {
                     // The higher position is deleted first so the lower one keeps its position;
                     // after each deletion index moves down by one if it sat above the removed
                     // vertex, so it still names the same vertex.
@@ -65,7 +65,7 @@ namespace ValleLia.Entities.General {
             int index1 = this.CorrectIndex(index - 1);
             int index0 = this.CorrectIndex(index1 - 1);
             if(this.Vertex[index1].IsNear(Vertex[index0])) {
-                if((this.Vertex[index1] - this.Vertex[index]).Implicit().IsParallel((this.Vertex[index0] - this.Vertex[index1]).Implicit())) {
+                if((this.Vertex[index1] - this.Vertex[index]).Implicit().IsParallel((this.Vertex[this.CorrectIndex(index0 - 1)] - this.Vertex[index0]).Implicit())) {
                     // Again the higher of the two positions is deleted first so the other position
                     // stays valid.
                     if(index1 > index0) {
