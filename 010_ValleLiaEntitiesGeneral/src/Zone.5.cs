@@ -649,8 +649,8 @@ namespace ValleLia.Entities.General
                     return false;
                 }
 
-                // If cutting the combined openings from the outline yields any polyface,
-                // validation fails.
+                // Opening returns the indices of the combined openings that could not be cut
+                // from the outline; any such index makes validation fail.
                 if (polyface.Opening(openingArray).Count > 0)
                 {
                     GC.KeepAlive(this);
