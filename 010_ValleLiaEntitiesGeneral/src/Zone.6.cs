@@ -309,17 +309,27 @@ namespace ValleLia.Entities.General
 					continue;
 				}
 
+				var currentIndexes = new Dictionary<string, int>();
+				int removedCount = 0;
 				foreach (int removeIndex in removeIndexList)
 				{
-					// The items come from the lookup taken before any change. A link renamed for
-					// one removal is still compared with its original index for the next one.
+					// The items come from the lookup taken before any change. Each link's current
+					// index is carried from one removal to the next, and a deleted link is skipped.
 					foreach (var linkageItem in lookuptable[entityID])
 					{
 						string paremterName = StringConvert.GetParameterName(linkageItem.Parameter1);
 						if (paremterName == "OnLineOpeningOfLower" || paremterName == "OnLineOpeningOfUpper")
 						{
 							//線上点に維持リンクがかかっている。
-							int rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							int rectPointIndex;
+							if (!currentIndexes.TryGetValue(linkageItem.Name, out rectPointIndex))
+							{
+								rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							}
+							if (rectPointIndex < 0)
+							{
+								continue;
+							}
 							// When the removed vertex is 0, the closing line of the loop, from the
 							// last vertex back to vertex 0, is the one ending at it. Otherwise it
 							// is the line before it.
@@ -331,13 +341,14 @@ namespace ValleLia.Entities.General
 							}
 							else
 							{
-								maxPointIndex = prevpoints.Count - 1;
+								maxPointIndex = prevpoints.Count - 1 - removedCount;
 							}
 
-							if (rectPointIndex == maxPointIndex && rectPointIndex == removeIndex)
+							if (rectPointIndex == maxPointIndex || rectPointIndex == removeIndex)
 							{
 								//線上点の指定点を削除したので維持リンクを解除する。
 								entity.DeleteLinkageItem(linkageItem.Name);
+								currentIndexes[linkageItem.Name] = -1;
 							}
 							else if (rectPointIndex > removeIndex)
 							{
@@ -351,17 +362,27 @@ namespace ValleLia.Entities.General
 								// Re-adding under the same name replaces the entry, so the link
 								// keeps its name and its Parameter2 and only its index changes.
 								entity.AddLinkageItem(name, this, reMakedParameter, parameter2); //上書される。
+								currentIndexes[name] = rectPointIndex - 1;
 							}
 						}
 						else if (paremterName == "OpeningPassPointOfLower" || paremterName == "OpeningPassPointOfUpper")
 						{
 							//四辺角頂点に維持リンクがかかっている。
-							int rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							int rectPointIndex;
+							if (!currentIndexes.TryGetValue(linkageItem.Name, out rectPointIndex))
+							{
+								rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							}
+							if (rectPointIndex < 0)
+							{
+								continue;
+							}
 
 							if (rectPointIndex == removeIndex)
 							{
 								//四辺角頂点の指定点を削除したので維持リンクを解除する。
 								entity.DeleteLinkageItem(linkageItem.Name);
+								currentIndexes[linkageItem.Name] = -1;
 							}
 							else if (rectPointIndex > removeIndex)
 							{
@@ -373,9 +394,11 @@ namespace ValleLia.Entities.General
 											linkageItem.Parameter1,rectPointIndex - 1
 										);
 								entity.AddLinkageItem(name, this, reMakedParameter, parameter2); //上書される。
+								currentIndexes[name] = rectPointIndex - 1;
 							}
 						}
 					}
+					removedCount++;
 				}
 			}
 		}
@@ -400,6 +423,7 @@ namespace ValleLia.Entities.General
 					continue;
 				}
 
+				var currentIndexes = new Dictionary<string, int>();
 				foreach (int insertIndex in insertIndexList)
 				{
 					foreach (var linkageItem in lookuptable[entityID])
@@ -408,7 +432,11 @@ namespace ValleLia.Entities.General
 						if (paremterName == "OnLineOpeningOfLower" || paremterName == "OnLineOpeningOfUpper")
 						{
 							//線上点に維持リンクがかかっている。
-							int rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							int rectPointIndex;
+							if (!currentIndexes.TryGetValue(linkageItem.Name, out rectPointIndex))
+							{
+								rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							}
 							
 							// A line link whose index equals insertIndex keeps its index, because
 							// the new vertex splits that line. Only lines after it move up by one.
@@ -422,12 +450,17 @@ namespace ValleLia.Entities.General
 											linkageItem.Parameter1, rectPointIndex + 1
 										);
 								entity.AddLinkageItem(name, this, reMakedParameter, parameter2); //上書される。
+								currentIndexes[name] = rectPointIndex + 1;
 							}
 						}
 						else if (paremterName == "OpeningPassPointOfLower" || paremterName == "OpeningPassPointOfUpper")
 						{
 							//四辺角頂点に維持リンクがかかっている。
-							int rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							int rectPointIndex;
+							if (!currentIndexes.TryGetValue(linkageItem.Name, out rectPointIndex))
+							{
+								rectPointIndex = StringConvert.GetParameterParenthesisToInt(linkageItem.Parameter1, 1);
+							}
 
 							// A vertex at the insertion position is pushed one place along, so
 							// here equality also shifts by one.
@@ -441,6 +474,7 @@ namespace ValleLia.Entities.General
 											linkageItem.Parameter1, rectPointIndex + 1
 										);
 								entity.AddLinkageItem(name, this, reMakedParameter, parameter2); //上書される。
+								currentIndexes[name] = rectPointIndex + 1;
 							}
 						}
 					}
