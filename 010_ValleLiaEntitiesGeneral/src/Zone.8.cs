@@ -618,8 +618,8 @@ namespace ValleLia.Entities.General
             {
                 basePoint = base.ExternalBasePoint;
             }
-            // The room name, not the category, is written into arg.CategoryName.
-            arg.CategoryName = this.ZoneName;
+            // The zone category is written into arg.CategoryName.
+            arg.CategoryName = this.ZoneCategory;
             bool flag;
             ValleLia.Math.Point point = arg.Point - basePoint;
             flag = this.IsInSidePoint(point);
