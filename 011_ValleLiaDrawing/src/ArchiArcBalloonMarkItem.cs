@@ -257,6 +257,13 @@ namespace ValleLia.Drawing
 								}
 							}
 						}
+						font.Dispose();
+						pen.Dispose();
+						brush.Dispose();
+						brush2.Dispose();
+						format.Dispose();
+						matrix.Dispose();
+						transform.Dispose();
 						GC.KeepAlive( this );
 					}
 				}
