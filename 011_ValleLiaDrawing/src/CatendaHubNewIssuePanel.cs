@@ -741,10 +741,17 @@ namespace ValleLia.Drawing
             // 送信に使用する場合があるため保持
             this.addImage = image;
 
+            this.point = ValleLia.Math.Point.Empty;
+            this.direction = ValleLia.Math.Point.Empty;
+            this.upDirection = ValleLia.Math.Point.Empty;
+
+            this.guids = null;
+            this.clippingPlanesDic = null;
+
             // アスペクトを保持した状態でリサイズ
             int width = Application.DpiHelper.ToDevice(240);
-            // Same fit-into-240×135 rule as the Bitmap overload. This overload does not reset the
-            // viewpoint or GUID fields.
+            // Same fit-into-240×135 rule as the Bitmap overload. This overload also resets the
+            // viewpoint and GUID fields.
             double rate = (double)width / image.Width;
             int height = (int)(image.Height * rate);
             if (height > Application.DpiHelper.ToDevice(135))
