@@ -1228,6 +1228,11 @@ namespace ValleLia.Drawing
                 // In Normal mode an entity with no IEntity or no layer is not drawn at all.
                 if (!(this.Entity is IEntity entity3) || !(this.DrawLayer is DrawLayer drawLayer2))
                 {
+                    if ((flags & beginFixColor) != 0)
+                    {
+                        drawingResource.EndFixColor();
+                        this.BeginFixColor = false;
+                    }
                     return false;
                 }
                 if (!drawLayer2.Search && drawLayer2.UseNotSearchColor)
@@ -1661,8 +1666,13 @@ namespace ValleLia.Drawing
                 }
                 return true;
             }
-            // Without both an IEntity and a layer, nothing is exported, even if a fix colour was
-            // started above.
+            // Without both an IEntity and a layer, nothing is exported, and a fix colour started
+            // above is ended here.
+            if ((flags & beginFixColor) != 0)
+            {
+                exportResource.EndFixColor();
+                this.BeginFixColor = false;
+            }
             return false;
         }
         public void EndExport(ExportResource exportResource)
