@@ -2338,6 +2338,12 @@ namespace ValleLia.Drawing
 			{
 				hoverTimer.Dispose();
 			}
+			System.Windows.Forms.Timer flashTimer = this.blinkTimer;
+			if (flashTimer != null)
+			{
+				flashTimer.Stop();
+				flashTimer.Dispose();
+			}
 			BufferedGraphics layoutBuffer = this.grafx1;
 			if (layoutBuffer != null)
 			{
