@@ -203,6 +203,10 @@ namespace ValleLia.Drawing
 						{
 							textBrush.Dispose();
 						}
+						if (font != null)
+						{
+							font.Dispose();
+						}
 					}
 					// Smoothing and graphics state are put back so later drawing is not affected
 					// by this rubber.
