@@ -827,6 +827,7 @@ namespace ValleLia.Drawing
                 fixColorInfo.Flag = flag;
                 fixColorInfo.Color = color;
                 pen.Color = color;
+                penColorNo = 0;
                 brush.Color = color;
             }
             ++fixColorCounter;
@@ -872,6 +873,9 @@ namespace ValleLia.Drawing
             {
                 var color = pen.Color;
                 var colorMatrix = new System.Drawing.Imaging.ColorMatrix();
+                colorMatrix.Matrix00 = 0;
+                colorMatrix.Matrix11 = 0;
+                colorMatrix.Matrix22 = 0;
                 colorMatrix.Matrix33 = 1;
                 colorMatrix.Matrix40 = (float)(color.R / 255.0);
                 colorMatrix.Matrix41 = (float)(color.G / 255.0);
