@@ -742,12 +742,11 @@ namespace ValleLia.Drawing
                 string param = listParams[i];
 
                 PropertyInfo info = Application.PropertyInfos.FindInfo(param);
-                // An unknown parameter ends the method early. The dummy column is then never
-                // added, and the two suppression flags stay set to true.
-                if (info == null)
-                    return;
-
-                string title = info.Name;
+                // An unknown parameter keeps its own name as the column title, so the columns
+                // stay in step with the list parameters.
+                string title = param;
+                if (info != null)
+                    title = info.Name;
 
                 string dataPropName = listParams[i];
                 int index = this.dataGridView.Columns.Add(dataPropName, title);
