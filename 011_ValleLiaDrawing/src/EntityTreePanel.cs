@@ -122,7 +122,7 @@ namespace ValleLia.Drawing {
 						// pointed to before, starting with the root's children.
 						foreach (EntityTreeNode folderNode in folderList) {
 							parentName = folderNode.Name;
-							if (entityTreeSetting[i].TreeText.StartsWith(parentName)) {
+							if (entityTreeSetting[i].TreeText.StartsWith(parentName + "|")) {
 								parentNodes = folderNode.Nodes;
 							}
 						}
@@ -307,7 +307,7 @@ namespace ValleLia.Drawing {
 			Application.Parameters.Remove(splitterDistanceRatioName);
 			// Example: a height of 500 gives a splitter distance of 400.
 			int num = (int)(splitContainer.Size.Height * 0.8);
-			if (splitContainer.Panel1MinSize < num || splitContainer.Panel2MinSize < num) {
+			if (splitContainer.Panel1MinSize < num && splitContainer.Panel2MinSize <= splitContainer.Size.Height - num - splitContainer.SplitterWidth) {
 				splitContainer.SplitterDistance = num;
 			}
 			GC.KeepAlive(this);
