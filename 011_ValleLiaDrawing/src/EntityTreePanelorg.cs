@@ -1020,7 +1020,7 @@ namespace ValleLia.Drawing
                         {
                             numberOtherGroup = new Tuple<int, Dictionary<int, string>>(number, new Dictionary<int, string>());
                         }
-                        numberOtherGroup.Item2.Add(localname.Length, localname);
+                        numberOtherGroup.Item2[localname.Length] = localname;
                     }
                 }
                 if (numberOtherGroup != null)
