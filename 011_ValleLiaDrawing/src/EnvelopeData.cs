@@ -835,7 +835,7 @@ namespace ValleLia.Drawing
                 foreach (Point wPoint in wCircle1.GetCrossPointXY(circle2)) {
                     // Crossings are kept only if they lie on the arc itself, not just on its full
                     // circle.
-                    if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto)) phis1.Add(Angle.Revise360(warc1.GetAngle(wPoint)));
+                    if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto)) phis1.Add(ReviseAngleToArc(warc1.GetAngle(wPoint), warc1.StartAngle, warc1.SweepAngle));
                 }
                 phis1.Add(warc1.StartAngle);
                 phis1.Add(warc1.SweepAngle + warc1.StartAngle);
@@ -843,7 +843,7 @@ namespace ValleLia.Drawing
 
                 phis2 = new List<double>();
                 foreach (Point wPoint in wCircle2.GetCrossPointXY(circle2)) {
-                    if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto)) phis2.Add(Angle.Revise360(warc2.GetAngle(wPoint)));
+                    if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto)) phis2.Add(ReviseAngleToArc(warc2.GetAngle(wPoint), warc2.StartAngle, warc2.SweepAngle));
                 }
                 phis2.Add(warc2.StartAngle);
                 phis2.Add(warc2.SweepAngle + warc2.StartAngle);
@@ -962,6 +962,18 @@ namespace ValleLia.Drawing
                 return (checkLines.Count > 0);
             }
             return false;
+        }
+        /// <summary>
+        /// Brings an angle into the arc's own range, lifting it above the start angle so that an
+        /// arc crossing 0 degrees is ordered as one range. An angle just before the start stays
+        /// below it.
+        /// </summary>
+        private static double ReviseAngleToArc(double angle, double startAngle, double sweepAngle)
+        {
+            var a = Angle.Revise360(angle);
+            if (a < startAngle) a += 360.0;
+            if (a - (startAngle + sweepAngle) > startAngle + 360.0 - a) a -= 360.0;
+            return a;
         }
         /// <summary>
         /// Circle circle1 against thick arc arc2. Only circle1's outline is split, at its crossings
