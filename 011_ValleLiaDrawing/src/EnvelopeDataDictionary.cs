@@ -12,7 +12,7 @@ namespace ValleLia.Drawing
     {
         /// <summary>
         /// Stays null until the first Add or a Read with a positive count, and Clear sets it back
-        /// to null; every member except Values and Keys treats null as empty.
+        /// to null; every member treats null as empty.
         /// </summary>
         private Dictionary<uint, EnvelopeData> dictionary = null;
 
@@ -91,9 +91,8 @@ namespace ValleLia.Drawing
         {
             get
             {
-                // Unlike the other members this does not check for null, so it throws
-                // NullReferenceException while the dictionary is empty or cleared.
-                var dict = this.dictionary.Values;
+                // While the dictionary is null an empty collection is returned.
+                var dict = (this.dictionary ?? new Dictionary<uint, EnvelopeData>()).Values;
                 GC.KeepAlive(this);
                 return dict;
             }
@@ -106,9 +105,8 @@ namespace ValleLia.Drawing
         {
             get
             {
-                // Same as Values: throws NullReferenceException when nothing has been added or
-                // after Clear.
-                var coll = this.dictionary.Keys;
+                // Same as Values: an empty collection when nothing has been added or after Clear.
+                var coll = (this.dictionary ?? new Dictionary<uint, EnvelopeData>()).Keys;
                 GC.KeepAlive(this);
                 return coll;
             }
