@@ -128,7 +128,7 @@ namespace ValleLia.Drawing
         }
 
         /// <summary>
-        /// Single is added without removing the key from the double set. Any other state clears
+        /// Single is added after removing the key from the double set. Any other state clears
         /// Single, then adds the key to Double or removes it from Double. Unset therefore clears
         /// both sets.
         /// </summary>
@@ -136,6 +136,7 @@ namespace ValleLia.Drawing
         {
             if (state == ExternalDoubleSingleState.Single)
             {
+                doubleEntityKeys.Remove(entityKey);
                 singleEntityKeys.Add(entityKey);
             }
             else
