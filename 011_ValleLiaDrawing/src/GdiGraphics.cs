@@ -574,7 +574,7 @@ namespace ValleLia.Drawing
 			{
 				return;
 			}
-			if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || penColorNo != 999))
+			if (penFixColorMode)
 			{
 				tmpp = drawingResource.FixColor;
 			}
@@ -714,7 +714,7 @@ namespace ValleLia.Drawing
 			else
 			{
 				Color color;
-				if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || brushColorNo != 999))
+				if (brushFixColorMode)
 				{
 					color = drawingResource.FixColor;
 				}
