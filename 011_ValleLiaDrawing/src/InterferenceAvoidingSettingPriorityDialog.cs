@@ -228,23 +228,22 @@ namespace ValleLia.Drawing
                             // Entries are matched by bare name only. Anything whose stored name
                             // itself contains a backslash splits into more than two parts and can
                             // never match or be listed.
-                            if (fullNames.Length == 2 && item == fullNames[1])
+                            if (fullNames.Length == 2 && item == fullNames[1] && !addedNames.Contains(full))
                             {
-                                // Only the first match is used, so when the same name appears
-                                // under two folders (for example in both 配管 and 電気), the item
-                                // always takes the earlier folder.
+                                // Only the first match not yet added is used, so when the same name
+                                // appears under two folders (for example in both 配管 and 電気), each
+                                // occurrence in value takes the next folder in order.
                                 materialItem = new MaterialItem(materialFullNameOrderForSort, fullNames[1], fullNames[0]);
                                 break;
                             }
                         }
                         if (materialItem != null)
                         {
-                            // A name given twice in value is added twice, because only the second
-                            // pass checks addedNames.
+                            // A name given more times than it has folders is ignored beyond that.
                             priorityRouteListBox.Items.Add(materialItem);
-                            if (!addedNames.Contains(materialItem.Name))
+                            if (!addedNames.Contains(materialItem.FullPath))
                             {
-                                addedNames.Add(materialItem.Name);
+                                addedNames.Add(materialItem.FullPath);
                             }
                         }
                     }
@@ -255,7 +254,7 @@ namespace ValleLia.Drawing
                     if (fullNames.Length == 2)
                     {
                         var materialItem = new MaterialItem(materialFullNameOrderForSort, fullNames[1], fullNames[0]);
-                        if (!addedNames.Contains(materialItem.Name))
+                        if (!addedNames.Contains(materialItem.FullPath))
                         {
                             priorityRouteListBox.Items.Add(materialItem);
                         }
