@@ -306,7 +306,7 @@ namespace ValleLia.Drawing
                 return true;
             }
 
-            return base.ProcessDialogKey(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         #region IMoveFocusByEnterKey メンバ
