@@ -235,7 +235,7 @@ namespace ValleLia.Drawing
         /// <param name="sourceEntity">コピー元レイヤー</param>
         public void Copy(Layer sourceEntity)
         {
-            // EnabledSinglePen is not among the copied fields, so the target keeps its own value.
+            // EnabledSinglePen is copied along with the other single-pen fields.
             this.ID = sourceEntity.ID;
             this.Name = sourceEntity.Name;
             this.PenColor = sourceEntity.PenColor;
@@ -244,6 +244,7 @@ namespace ValleLia.Drawing
             this.CGColor = sourceEntity.CGColor;
             this.PurposeID = sourceEntity.PurposeID;
             this.PartsSubSetID = sourceEntity.PartsSubSetID;
+            this.EnabledSinglePen = sourceEntity.EnabledSinglePen;
             this.SinglePenWidth = sourceEntity.SinglePenWidth;
             this.SinglePenPattern = sourceEntity.SinglePenPattern;
             this.Category = sourceEntity.Category;
