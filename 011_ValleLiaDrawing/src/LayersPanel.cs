@@ -1279,7 +1279,7 @@ namespace ValleLia.Drawing
                                 {
                                     if (externalItems[i].ID == ID)
                                     {
-                                        division2ValueBox.SelectedIndex = i + 1;
+                                        externalReferenceComboBox.SelectedExternalID = ID;
                                         this.SetSelectedItems(layerIDsDictionary, false);
 
                                         GC.KeepAlive(this);
