@@ -599,7 +599,7 @@ namespace ValleLia.Drawing
             else
             {
                 //それ以外の場合は親クラスの処理をコールする
-                ret = base.ProcessDialogKey(keyData);
+                ret = base.ProcessCmdKey(ref msg, keyData);
 
             }
 
