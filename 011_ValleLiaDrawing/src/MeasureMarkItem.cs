@@ -407,6 +407,9 @@ namespace ValleLia.Drawing
                         double cx = rectAngle.Width * 0.5;
                         centerAngle.X = (float)(centerAngle.X + cx);
                     }
+
+                    rectAngle.X = (float)(centerAngle.X - rectAngle.Width * 0.5);
+                    rectAngle.Y = (float)(centerAngle.Y - rectAngle.Height * 0.5);
                 }
                 else
                 {
@@ -515,14 +518,6 @@ namespace ValleLia.Drawing
             // text over both.
             if(drawAngle)
             {
-                // rectAngle had only its size until now; here it is centred on the moved label
-                // point.
-                double cx = centerAngle.X - rectAngle.Width * 0.5;
-                rectAngle.X = (float)cx;
-
-                double cy = centerAngle.Y - rectAngle.Height * 0.5;
-                rectAngle.Y = (float)cy;
-
                 drawingResource.Graphics.FillRectangle(bgBrush, rectAngle);
 
                 float sweepAngle = (float)arc.SweepAngle;
