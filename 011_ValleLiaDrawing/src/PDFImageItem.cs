@@ -10,7 +10,7 @@ namespace ValleLia.Drawing
 	{
 		/// <summary>
 		/// The document may be null while the corners are set; Draw then shows an error frame and
-		/// Export is not guarded against it.
+		/// Export outputs nothing.
 		/// </summary>
 		private ValleLia.Tools.PDFDocument pdfDocument;
 		/// <summary>
@@ -357,6 +357,11 @@ namespace ValleLia.Drawing
 		/// <param name="exportResource">出力資源</param>
 		internal override void Export(ExportResource exportResource)
 		{
+			if (this.pdfDocument == null)
+			{
+				GC.KeepAlive(this);
+				return;
+			}
 			ValleLia.Math.Point leftTop, rightBottom;
 			RectangleF area;
 			{
@@ -449,8 +454,10 @@ namespace ValleLia.Drawing
 
 			for (int index = 0; index < count; ++index)
 			{
-				Bitmap image = this.pdfDocument.CreateImage(0, imageSize, imageLeftTop, imageRightTop, imageLeftBottom, imageRightBottom);
-				exportResource.Exporter.ExportImage(image, destinationPoints, null, false, maskColor);
+				using (Bitmap image = this.pdfDocument.CreateImage(0, imageSize, imageLeftTop, imageRightTop, imageLeftBottom, imageRightBottom))
+				{
+					exportResource.Exporter.ExportImage(image, destinationPoints, null, false, maskColor);
+				}
 				// Moving the corners up by the strip height makes the next bitmap render the next
 				// band of the page.
 				imageLeftTop.Y -= imageSize.Height;
