@@ -1350,8 +1350,11 @@ namespace ValleLia.Drawing
             checkBoxKeyCircuitNumber.Checked = true;
             // Checked = true sets CheckState to Checked. If that changes Checked, the handler sets
             // all three subscript flags to true. If the box was Indeterminate, Checked is already
-            // true and no event fires, so a mixed set of flags remains as it was.
+            // true and no event fires, so the flags are also set to true directly.
             checkBoxKeySubScript.Checked = true;
+            SubscriptChecked1 = true;
+            SubscriptChecked2 = true;
+            SubscriptChecked3 = true;
 
 
             checkBoxKeyTextMeasure.Checked = true;
@@ -1522,7 +1525,9 @@ namespace ValleLia.Drawing
         private void CheckBoxKeySubScript_CheckedChanged(object sender, System.EventArgs e)
         {
             // One click on the subscript box sets all three flags to its Checked value.
-            // Indeterminate counts as true, so such a click would set them all to true.
+            // Indeterminate (a mixed set from the detail dialog) leaves the flags as they are.
+            if (checkBoxKeySubScript.CheckState == CheckState.Indeterminate)
+                return;
             SubscriptChecked1 = checkBoxKeySubScript.Checked;
             SubscriptChecked2 = checkBoxKeySubScript.Checked;
             SubscriptChecked3 = checkBoxKeySubScript.Checked;
@@ -1586,8 +1591,7 @@ namespace ValleLia.Drawing
                 }
                 // This method only changes the box's appearance and never assigns the three flags
                 // itself. If it moves the box between Checked and Unchecked, CheckedChanged
-                // overwrites all three flags with that value. Moving to Indeterminate from
-                // Unchecked does the same with true.
+                // overwrites all three flags with that value. Moving to Indeterminate leaves them.
                 checkBoxKeySubScript.CheckState = subScriptCheckState;
             }
             GC.KeepAlive(this);
