@@ -400,7 +400,6 @@ public partial class PartsSearchPanel : UserControl
 	/// </summary>
 	private bool IsDrawFilterFireCompartmentCheckItem(SearchItemOfFireCompartmentCheck.FilterTypes filterType)
 	{
-		if (checkBoxBeam.Checked)
 		{
 			if (checkBoxPenetrationNg.Checked)
 			{
