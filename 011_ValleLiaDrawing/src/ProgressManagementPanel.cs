@@ -2023,7 +2023,7 @@ namespace ValleLia.Drawing
 			// The bar is clipped at the track's left edge. It is dropped if it starts past the
 			// right edge and clipped if it runs past it.
 			if (0 > offset) {
-				width = width - offset;
+				width = width + offset;
 				offset = 0;
 			}
 			else if (offset >= GetSliderControlTrackWidth()) {
