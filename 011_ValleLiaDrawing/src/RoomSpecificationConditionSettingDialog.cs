@@ -985,7 +985,7 @@ namespace ValleLia.Drawing
 				    this.bfTitle != this.valueBoxName.Value )
 				{
 					// 新規作成
-					if ( Array.IndexOf( this.setting.GetAllTitles() , this.valueBoxName.Value ) > 0 )
+					if ( Array.IndexOf( this.setting.GetAllTitles() , this.valueBoxName.Value ) >= 0 )
 					{
 						Application.MessageBox.ShowError( "指定されたタイトル表示名は既に使用されています。" );
 						e.Cancel = true;
