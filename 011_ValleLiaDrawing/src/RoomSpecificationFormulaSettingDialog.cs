@@ -208,7 +208,7 @@ namespace ValleLia.Drawing
 
 			// The duplicate check is skipped when the title is unchanged from the one passed in,
 			// so an existing entry can be reopened and saved under its own name.
-			if ((string.IsNullOrEmpty(this.bfTitle) || this.bfTitle != this.titleValueBox.Value) && Array.IndexOf(setting.GetAllTitles(), this.titleValueBox.Value) > 0)
+			if ((string.IsNullOrEmpty(this.bfTitle) || this.bfTitle != this.titleValueBox.Value) && Array.IndexOf(setting.GetAllTitles(), this.titleValueBox.Value) >= 0)
 			{
 				Application.MessageBox.ShowError("指定されたタイトル表示名は既に使用されています。");
 				e.Cancel = true;
