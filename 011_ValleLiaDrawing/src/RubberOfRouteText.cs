@@ -536,9 +536,8 @@ namespace ValleLia.Drawing
           drawingResource.Graphics.DrawString(drawText, rubberFont, rubberBrush, drawPointText, sf);
           rubberBrush.Dispose();
         }
-        // ScaleTransform multiplies onto the current scale, so (1,1) does not undo the squeeze;
-        // the outer Save/Restore in DrawRubber puts the state back.
-        drawingResource.Graphics.ScaleTransform(1, 1);
+        // ScaleTransform multiplies onto the current scale, so the inverse scale undoes the squeeze.
+        drawingResource.Graphics.ScaleTransform(1 / decoratoinXScale, 1);
         if (verticalFlag != 0)
         {
           // 線を引く
