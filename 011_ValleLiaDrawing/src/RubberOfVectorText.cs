@@ -36,13 +36,14 @@ namespace ValleLia.Drawing
             }
 
             float angle = 0;
+            Font font = null;
 
             try
             {
                 this.CheckVector(viewport, ref angle);
 
                 var drawTextSize = (float)(this.textSize.Height / drawingResource.Scale * drawingResource.RubberTextScale);
-                var font = new Font("Arial", drawTextSize, FontStyle.Regular);
+                font = new Font("Arial", drawTextSize, FontStyle.Regular);
                 var textMeasureSize = drawingResource.Graphics.MeasureString(this.Text, font);
                 
                 var stringFormat = new StringFormat();
@@ -108,6 +109,11 @@ namespace ValleLia.Drawing
             }
             catch (Exception)
             {
+            }
+
+            if (font != null)
+            {
+                font.Dispose();
             }
 
             viewport.EndDraw(drawingResource);
