@@ -27,7 +27,7 @@ namespace ValleLia.Drawing {
     /// </summary>
     private bool noEvent;
     /// <summary>
-    /// Chooses which set type Edit renames through the row Tag.
+    /// Records which set type the row Tags hold.
     /// </summary>
     private bool staticPressureMode;
 
@@ -266,6 +266,7 @@ namespace ValleLia.Drawing {
           ret.Add(this.nameGridView.Rows[i].Cells[0].Value.ToString());
         }
         else {
+          set.Name = this.nameGridView.Rows[i].Cells[0].Value.ToString();
           ret.Add(set);
         }
       }
@@ -285,6 +286,7 @@ namespace ValleLia.Drawing {
           ret.Add(this.nameGridView.Rows[i].Cells[0].Value.ToString());
         }
         else {
+          set.Name = this.nameGridView.Rows[i].Cells[0].Value.ToString();
           ret.Add(set);
         }
       }
@@ -359,20 +361,8 @@ namespace ValleLia.Drawing {
 
         name = "";
         if (ValleLia.Forms.NameInputDialog.Show("Editing", "System name", this.nameGridView.Rows[index].Cells[0].Value.ToString(), names, ref name) == DialogResult.OK) {
-          if (this.staticPressureMode) {
-            StaticPressureSet set = this.nameGridView.Rows[index].Tag as StaticPressureSet;
-            if (set != null) {
-              set.Name = name;
-            }
-          }
-          else {
-            LiftingHeightSet set = this.nameGridView.Rows[index].Tag as LiftingHeightSet;
-            if (set != null) {
-              set.Name = name;
-            }
-          }
-          // The grid text is updated even for a new row with no Tag, since its name becomes the
-          // set name later.
+          // The grid text is updated for every row, since its name becomes the set name when
+          // the caller builds the new calculation.
           this.nameGridView.Rows[index].Cells[0].Value = name;
         }
       }
