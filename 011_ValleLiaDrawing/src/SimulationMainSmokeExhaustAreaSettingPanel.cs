@@ -517,7 +517,7 @@ namespace ValleLia.Drawing
 					return true;
 				}
 			}
-			return false;
+			return base.ProcessCmdKey(ref msg, key);
 		}
 
 		#region IHelpTopic メンバ
@@ -1263,7 +1263,7 @@ namespace ValleLia.Drawing
 				{
 					// The value is the uint area ID stored by UpdateDataGridView. An ID with no
 					// area shows as "Unset".
-					uint id = (uint)e.Value;
+					uint id = e.Value is uint valueId ? valueId : 0;
 					var area = document.SmokeExhaustAreaSetting.get_Area(id);
 					if (area != null)
 					{
@@ -1297,7 +1297,7 @@ namespace ValleLia.Drawing
 			// Index 0 is the invalid area. When the current ID matches no area, the list
 			// preselects this entry.
 			smokeExhaustAreas.Insert(0, ValleLia.Tools.SmokeExhaustArea.CreateInvalidSmokeExhaustArea());
-			uint tag = (uint)cell.Value;
+			uint tag = cell.Value is uint cellId ? cellId : 0;
 			var dropDown = new DropDownFormListBox();
 			dropDown.Tag = new Tuple<List<ValleLia.Tools.SmokeExhaustArea>, DataGridViewCell>(smokeExhaustAreas, cell);
 			dropDown.SetDropDownItems(smokeExhaustAreas);
