@@ -395,6 +395,7 @@ namespace ValleLia.Drawing {
 					simulationSystem = null;
 					if (this.edittedSimulationDocument.TryGetSystem(simulationSystemGroup.ID, targetSystem.Name, ref simulationSystem)) {
 						this.edittedSimulationDocument.RemoveSystem(simulationSystem.ID);
+						toGroupTreeNode.Nodes.RemoveByKey(simulationSystem.ID.ToString());
 					}
 				} else {
 					string enabledNewSystemName = this.edittedSimulationDocument.GetEnabledNewSystemName(targetSystem.Name, simulationSystemGroup.ID);
