@@ -193,9 +193,9 @@ namespace ValleLia.Drawing
 
 		private void SmokeExhaustAreaBaseFloorChangeDialog_Load(object sender, EventArgs e)
 		{
-			// Loading also clears the flag, so IsAutoValue reads true only before the dialog is
-			// first shown.
-			isAutoValue = false;
+			// Reset when the dialog is shown, so a change caused by setting BaseFloorName
+			// beforehand does not count as a user choice (as in SmokeExhaustAreaGroupChangeDialog).
+			isAutoValue = true;
 		}
 	}
 
