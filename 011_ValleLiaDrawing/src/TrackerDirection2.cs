@@ -166,10 +166,10 @@ namespace ValleLia.Drawing
 				return;
 			}
 			
-			bool startVisible = false;
-			bool endVisible = false;
+			bool startVisible = this.Viewport == null;
+			bool endVisible = this.Viewport == null;
 			// Each end is clipped by the viewport on its own; drawing stops only if both ends are
-			// outside. Without a viewport both flags stay false, so neither arrow is drawn.
+			// outside. Without a viewport both flags are true, so both arrows are drawn.
 			if (this.Viewport!=null)
 			{
 				if (this.Viewport.ContainsClipRange(LocationS))
