@@ -143,10 +143,10 @@ namespace ValleLia.Drawing
                     Math.Point centerP = center;
                     Math.Rectangle rectangle3 = new Math.Rectangle(rectangle);
                     Math.Rectangle.ContainsRes containsRes = rectangle3.ContainsPlane(centerP);
-                    // The clipped midpoint is used only when it lies outside, or on the edge of,
-                    // the area inset by a 5 px margin. Otherwise the method falls through to the
-                    // full line midpoint.
-                    if (containsRes == Math.Rectangle.ContainsRes.Out || containsRes == Math.Rectangle.ContainsRes.Clip)
+                    // The clipped midpoint is used only when it lies inside the area inset by a
+                    // 5 px margin, not outside it or on its edge. Otherwise the method falls
+                    // through to the full line midpoint.
+                    if (containsRes != Math.Rectangle.ContainsRes.Out && containsRes != Math.Rectangle.ContainsRes.Clip)
                     {
                         Point point4 = new Point((int)centerX, (int)centerY);
                         GC.KeepAlive(this);
