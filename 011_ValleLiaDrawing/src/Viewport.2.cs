@@ -672,11 +672,11 @@ namespace ValleLia.Drawing
 				range.Height = (float)(range.Height + height2);
 				double x = range.X;
 				double num3 = offsetRatio * 0.5;
-				// This uses the already enlarged Width, so the shift is Width × offsetRatio / 2 of
-				// the new size and not the old one.
-				range.X = (float)(x - range.Width * num3);
+				// The shift is half of the growth, so the enlarged range stays centred on the
+				// original one.
+				range.X = (float)(x - height * 0.5);
 				double num = range.Y;
-				range.Y = (float)(num - range.Height * num3);
+				range.Y = (float)(num - height2 * 0.5);
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -731,9 +731,9 @@ namespace ValleLia.Drawing
 				range.Height = (float)(range.Height + height2);
 				double x = range.X;
 				double num3 = offsetRatio * 0.5;
-				range.X = (float)(x - (double)range.Width * num3);
+				range.X = (float)(x - height * 0.5);
 				double num = range.Y;
-				range.Y = (float)(num - (double)range.Height * num3);
+				range.Y = (float)(num - height2 * 0.5);
 			}
 			else
 			{
@@ -1000,9 +1000,8 @@ namespace ValleLia.Drawing
 			{
 				for (int i = 0; i < sharedNames.Length; i++)
 				{
-					// This compares the entries of sharedNames with this viewport's Name and not
-					// with the name argument.
-					if (sharedNames[i] == Name)
+					// This compares the entries of sharedNames with the name argument.
+					if (sharedNames[i] == name)
 					{
 						return true;
 					}
