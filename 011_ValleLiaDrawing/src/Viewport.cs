@@ -655,6 +655,11 @@ namespace ValleLia.Drawing
 			ShadingPositionState = source.ShadingPositionState;//シェーディング描画位置の情報
 			SortNo = source.SortNo;//リスト順番
 			NotClip = source.NotClip;//クリッピングしない
+			HideBasepoint = source.HideBasepoint;//添字基準点を表示しない
+			IsFitArchiBaseLine = source.IsFitArchiBaseLine;//三面図基準線整形
+			IsPrintFloating = source.IsPrintFloating;//用紙枠を超えて印刷
+			PrintBounds = source.PrintBounds;//印刷範囲
+			PrintMargin = source.PrintMargin;//用紙枠と印刷範囲の余白
 		}
 
 		/// <summary>
