@@ -1551,7 +1551,7 @@ namespace ValleLia.Commands.Parts
 						// ファイルを検索
 						if (searchPartsData == null)
 						{
-							searchPartsData = this.SearchGenericParts(spec, equipment.InstallationType);
+							searchPartsData = this.SearchGenericParts((SpecData)spec, equipment.InstallationType);
 							if (searchPartsData == null)
 							{
 								searchPartsData = this.SearchDummyParts();
@@ -1567,7 +1567,7 @@ namespace ValleLia.Commands.Parts
 						data.Room = room;
 						data.SystemName = system.Name;
 						data.PartsCode = equipment.PartsCode;
-						data.Model = spec.ModelNumber;
+						data.Model = spec != null ? spec.ModelNumber : null;
 						data.TreeTabName = searchPartsData.TreeItem != null ? searchPartsData.TreeItem.Parent.ParentTreeTab.Name : null;
 						data.TreeListName = searchPartsData.TreeItem != null ? searchPartsData.TreeItem.Parent.ParentTreeList.Name : null;
 						data.PartsName = searchPartsData.SearchItem != null ? searchPartsData.SearchItem.Name : searchPartsData.PartsItem.ItemName;
@@ -1641,7 +1641,7 @@ namespace ValleLia.Commands.Parts
 						// ファイルを検索
 						if (searchPartsData == null)
 						{
-							searchPartsData = this.SearchGenericParts(spec, equipment.InstallationType);
+							searchPartsData = this.SearchGenericParts((SpecData)spec, equipment.InstallationType);
 							if (searchPartsData == null)
 							{
 								searchPartsData = this.SearchDummyParts();
@@ -1657,7 +1657,7 @@ namespace ValleLia.Commands.Parts
 						data.Room = room;
 						data.SystemName = system.Name;
 						data.PartsCode = equipment.PartsCode;
-						data.Model = spec.ModelNumber;
+						data.Model = spec != null ? spec.ModelNumber : null;
 						data.TreeTabName = searchPartsData.TreeItem != null ? searchPartsData.TreeItem.Parent.ParentTreeTab.Name : null;
 						data.TreeListName = searchPartsData.TreeItem != null ? searchPartsData.TreeItem.Parent.ParentTreeList.Name : null;
 						data.PartsName = searchPartsData.SearchItem != null ? searchPartsData.SearchItem.Name : searchPartsData.PartsItem.ItemName;
