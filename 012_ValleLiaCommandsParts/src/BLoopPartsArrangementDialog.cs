@@ -1578,6 +1578,7 @@ namespace ValleLia.Commands.Parts
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				this.UpdateButtonEnable();
 			}
 		}
 
@@ -1599,6 +1600,7 @@ namespace ValleLia.Commands.Parts
 					this.dataGridView.RefreshEdit();
 				}
 				this.dataGridView.InvalidateColumn(COL_INDEX_SELECT);
+				this.UpdateButtonEnable();
 			}
 		}
 
