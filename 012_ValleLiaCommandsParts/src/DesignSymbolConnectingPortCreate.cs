@@ -150,7 +150,12 @@ namespace ValleLia.Commands.Parts
 		/// </summary>
 		public override void OnBack()
 		{
-			this.entity = null;
+			if (this.entity != null)
+			{
+				this.CancelUpdateEntities();
+				this.entity = null;
+				this.Invalidate();
+			}
 
 			// Back removes the last committed port if there is one; otherwise it ends the command.
 			if (this.FlushCount > 0)
