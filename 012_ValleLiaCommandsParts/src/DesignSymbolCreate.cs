@@ -612,12 +612,8 @@ namespace ValleLia.Commands.Parts
 			}
 			else
 			{
-				SelectEntity selectEntity1 = cmdSelectEntityHideArea;
-				SelectPoint selectPoint = cmdSelectPointNotRotate;
-				if (base.SelectItem == selectEntity1 && selectPoint.Count == 0)
-				{
-					notRotateEntities = null;
-				}
+				// hideAreaEntities is kept: it is null until OnEnter sets it just before turning
+				// this toggle off, which raises this event.
 				cmdSelectEntityHideArea.Clear();
 				SetRegistEntityType();
 			}
@@ -2543,8 +2539,8 @@ namespace ValleLia.Commands.Parts
 				ShowCreateDialog(DesignSymbolCreateDialog.PageName.TabPageLightData);
 				return;
 			}
-			// The tool runs synchronously. Standard output is read only after exit, and any output
-			// is shown as a warning.
+			// The tool runs synchronously. Standard output is read until the tool exits, and any
+			// output is shown as a warning.
 			ProcessStartInfo processStartInfo = new ProcessStartInfo(string.Concat(lPBatch, "LPBatch"), string.Concat("/SearchAdd /XML \"", str1, "\" /3D_IFC"))
             {
 	            UseShellExecute = false,
@@ -2553,8 +2549,8 @@ namespace ValleLia.Commands.Parts
             Process runLP = new Process();
 			runLP.StartInfo = processStartInfo;
 			runLP.Start();
-			runLP.WaitForExit();
 			string end = runLP.StandardOutput.ReadToEnd();
+			runLP.WaitForExit();
 			if (!string.IsNullOrEmpty(end))
 			{
 				ValleLia.Application.MessageBox.ShowWarning(end);
