@@ -139,10 +139,12 @@ namespace ValleLia.Commands.Parts
             if (lockObject != null)
             {
                 // The caller's lock, when given, serialises bitmap creation so the background icon
-                // task and the UI thread never render at the same time. If a create call throws,
-                // the monitor is not released.
+                // task and the UI thread never render at the same time. The monitor is released
+                // even if a create call throws.
                 Monitor.Enter(lockObject);
             }
+            try
+            {
             // A zero-by-zero size means "standard icon": the command picks the small or large icon
             // size itself, and the cache file name swaps in the 16x16 or 32x32 size scaled to
             // device DPI.
@@ -161,9 +163,13 @@ namespace ValleLia.Commands.Parts
             {
                 image = command.CreateBitmap(refPartsItem, true, imageSize, rotateMatrix, 0.01, set, false);
             }
-            if (lockObject != null)
+            }
+            finally
             {
-                Monitor.Exit(lockObject);
+                if (lockObject != null)
+                {
+                    Monitor.Exit(lockObject);
+                }
             }
 
             // スマートアイコン作成ダイアログの表示か判別できるパラメータを解除
@@ -335,6 +341,8 @@ namespace ValleLia.Commands.Parts
                 {
                     Monitor.Enter(lockObject);
                 }
+                try
+                {
                 PreviewBitmapArg arg = new PreviewBitmapArg();
                 arg.View = view;
                 arg.ViewScale = 0;
@@ -349,9 +357,13 @@ namespace ValleLia.Commands.Parts
                 argParts.Single = isSymbol;
                 argParts.ShowNo = false;
                 image = command.CreatePreviewBitmap(refPartsItem, arg, argParts);
+                }
+                finally
+                {
                 if (lockObject != null)
                 {
                     Monitor.Exit(lockObject);
+                }
                 }
             }
             else
@@ -361,6 +373,8 @@ namespace ValleLia.Commands.Parts
                 {
                     Monitor.Enter(lockObject);
                 }
+                try
+                {
                 PreviewBitmapArg arg = new PreviewBitmapArg();
                 arg.View = view;
                 arg.ViewScale = 0;
@@ -375,9 +389,13 @@ namespace ValleLia.Commands.Parts
                 argParts.Single = isSymbol;
                 argParts.ShowNo = false;
                 image = command.CreatePreviewBitmap(refPartsItem, arg, argParts);
+                }
+                finally
+                {
                 if (lockObject != null)
                 {
                     Monitor.Exit(lockObject);
+                }
                 }
             }
 
@@ -693,7 +711,7 @@ namespace ValleLia.Commands.Parts
             this.createTreeIconCancelTokenSource = ts;
             CancellationToken tk = ts.Token;
             // LongRunning gives icon building its own thread instead of tying up a pool thread.
-            Task task = new Task(act, 0, tk, TaskCreationOptions.LongRunning);
+            Task task = new Task(act, 0, TaskCreationOptions.LongRunning);
             task.Start();
         }
 
@@ -729,17 +747,17 @@ namespace ValleLia.Commands.Parts
             }
 
             // フォルダのクラス別の名称
-            if (item.ParentFolder.ClassName == "Damper")
+            if (item != null && item.ParentFolder.ClassName == "Damper")
             {
                 string key = "UsersCode";
                 param.set_String(key, PartsName);
             }
-            else if (item.ParentFolder.ClassName == "Header")
+            else if (item != null && item.ParentFolder.ClassName == "Header")
             {
                 string key = "名称";
                 param.set_String(key, PartsName);
             }
-            else if (item.ParentFolder.ClassName == "Chamber")
+            else if (item != null && item.ParentFolder.ClassName == "Chamber")
             {
                 // A chamber gets a single space as its name, not an empty string.
                 param.set_String("Name", " ");
