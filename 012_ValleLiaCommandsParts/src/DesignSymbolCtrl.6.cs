@@ -142,7 +142,7 @@ namespace ValleLia.Commands.Parts
                 var dlg = new UserPartsCreateItemMoveDialog(false, true);
                 dlg.Arg = this.Arg;
                 dlg.TreeItem = treeItem;
-                dlg.TreeParent = treeItem.Parent;
+                dlg.TreeParent = treeItem?.Parent;
                 // The move dialog runs only when the selected item has a parent folder to move
                 // from.
                 if ((treeItem != null) && (dlg.TreeParent != null))
@@ -469,7 +469,7 @@ namespace ValleLia.Commands.Parts
                                         listViewItem.ImageKey = key;
                                         break;
                                     }
-                                    break;
+                                    continue;
                                 }
                             }
                         }
