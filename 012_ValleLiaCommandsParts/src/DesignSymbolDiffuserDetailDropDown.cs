@@ -263,7 +263,7 @@ namespace ValleLia.Commands.Parts
 				this.Close();
 				return true;
 			}
-			return base.ProcessDialogKey(keyData);
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 		#endregion
 	
