@@ -640,6 +640,18 @@ namespace ValleLia.Commands.Parts
                     // tree, along with its subfolders. break then skips the rest of this folder's
                     // items.
                     node.Nodes.RemoveAt(node.Nodes.Count - 1);
+                    // AddImage still numbered the symbols of the skipped items, so advance past them.
+                    for (int j = i + 1; j < tree.TreeItemCount; ++j)
+                    {
+                        ValleLia.Tools.SpotPartsTreeItem rest = tree.get_TreeItem(j);
+                        if (symbolTable.ContainsKey(rest.FolderFullID))
+                        {
+                            foreach (ValleLia.Tools.DesignSymbolItem skipped in symbolTable[rest.FolderFullID])
+                            {
+                                ++imageIndex;
+                            }
+                        }
+                    }
                     break;
                 }
             }
