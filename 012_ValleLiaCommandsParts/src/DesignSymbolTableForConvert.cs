@@ -1345,7 +1345,7 @@ namespace ValleLia.Commands.Parts
 						PartsSheets Sheets = new PartsSheets();
 						string path = srcPath;
 						// lpMode 0 selects the piping sheet folder and any other value selects the
-						// electric one. lpMode advances only after a table loads.
+						// electric one. lpMode advances once for each table entry.
 						if( lpMode == 0 )
 							path += "SheetsUserSymbol\\";
 						else
@@ -1365,6 +1365,7 @@ namespace ValleLia.Commands.Parts
 							kFileStream.Dispose();
 						}
 
+						if(xItem.Item3 != null)
 						foreach(SpotPartsTree itemTree in xItem.Item3)
 						{
 							string out_ImageDir = path + "Icon\\";
@@ -1464,8 +1465,8 @@ namespace ValleLia.Commands.Parts
 								}
 							}
 						}
-						++lpMode;
 					}
+					++lpMode;
 				}
 			}
 		}
