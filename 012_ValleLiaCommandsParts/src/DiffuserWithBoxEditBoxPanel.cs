@@ -536,9 +536,9 @@ namespace ValleLia.Commands.Parts
                 {
                     string key = "InsulationType";
                     if (this.mixiedValueKeys.Contains("InsulationType")) {
-                        // If the chamber has no stored type, this falls back to true, while
-                        // InitializePanel reads the same missing value as false.
-                        sp.set_Boolean(key, csp.GetBoolean("InsulationType", true));
+                        // If the chamber has no stored type, this falls back to false, as
+                        // InitializePanel reads the same missing value.
+                        sp.set_Boolean(key, csp.GetBoolean("InsulationType", false));
                     }
                     else {
                         sp.set_Boolean(key, this.IsInsulationOuter);
