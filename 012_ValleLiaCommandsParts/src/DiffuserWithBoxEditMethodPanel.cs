@@ -336,9 +336,9 @@ namespace ValleLia.Commands.Parts
             // blank selection.
             if( this.mixiedValueKeys.Contains( "給排の区別"))
             {
-                // An outlet with no stored kind gets an empty string here, not the panel's
-                // default.
-                parameters.set_String("給排の区別", src.GetString("給排の区別", ""));
+                // An outlet with no stored kind gets the panel's default, as during loading.
+                string defaultPitchType = this.isSmoke ? "排煙口(二重線)" : "吹出口";
+                parameters.set_String("給排の区別", src.GetString("給排の区別", defaultPitchType));
             }
             else
             {
