@@ -2992,7 +2992,7 @@ namespace ValleLia.Commands.Parts
                         string highPress = this.LoadText(sheet, sizedHighPressGasIdC + beginRowNumber);
                         string lowPress = this.LoadText(sheet, sizedLowPressGasIdC + beginRowNumber);
                         // Rows with no GUID are skipped without reading their sizes.
-                        pSize = RefrigerantSize.CreateInstance(liquid, highPress, lowPress);
+                        pSize = RefrigerantSize.CreateInstance(liquid, lowPress, highPress);
 
                         // Infoに情報を入れる
                         info.SizeDict[guid] = pSize;
