@@ -25,7 +25,7 @@ namespace ValleLia.Commands.Parts
             xpathRoot = xPathNavigator;
             // xpathRoot is the same navigator, so this moves it onto the document element.
             // Relative queries start there, and NamespaceURI below is read from that element.
-            xPathNavigator.MoveToFirstChild();
+            xPathNavigator.MoveToChild(XPathNodeType.Element);
             xmlnsMngr = new XmlNamespaceManager(xpathRoot.NameTable);
             // Unprefixed names in an XPath query only match elements with no namespace, so queries
             // must name root-namespace elements through this prefix.
