@@ -579,7 +579,11 @@ namespace ValleLia.Commands.Parts
             Parameters.set_String(this.PreviousKeyEachItem + "ApertureRatio", this.valueBoxApertureRatio.Value);
 
             // 品番毎の略号を保存する
-            Parameters.set_String(prmKey + this.GetPartsItem().ItemID + "SubSetCode", this.textBoxPartsSubSetCode.Text);
+            if (this.GetPartsItem() != null)
+            {
+                Parameters.set_String(prmKey + this.GetPartsItem().ItemID + "SubSetCode", this.textBoxPartsSubSetCode.Text);
+            }
+
             if (this.radioButton0.Checked)
             {
                 this.subSetCodeCircle = this.textBoxPartsSubSetCode.Text;
@@ -698,6 +702,7 @@ namespace ValleLia.Commands.Parts
         /// </summary>
         public override void SetSimulationDiffuser()
         {
+            if (this.GetPartsItem() != null)
             {
                 // Setting Checked raises CheckBoxAirVolume_CheckedChanged, which writes the same
                 // value straight back under the current item's key.
