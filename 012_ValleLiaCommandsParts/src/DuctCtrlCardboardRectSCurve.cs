@@ -500,11 +500,11 @@ namespace ValleLia.Commands.Parts
 				}
 			}
 
-			// Setting this fires the radio CheckedChanged handlers, which enable the length box
-			// and disable the angle box.
-			IsSetLength = true;
+			// Setting this fires the radio CheckedChanged handlers, which enable the box for the
+			// saved mode and disable the other.
+			IsSetLength = @params.GetBoolean("IsSetLength", true);
 			double length = @params.GetDouble("Length", 2000.0);
-			comboBoxWithHeadlineAngle.ValueDouble = @params.GetDouble("CardboardAngle", 30.0);
+			comboBoxWithHeadlineAngle.ValueDouble = @params.GetDouble("Angle", 30.0);
 
 			// This recomputes the offset box state and raises ImageChanged so the preview follows
 			// the restored alignment.
