@@ -481,7 +481,7 @@ namespace ValleLia.Commands.Parts
 			PartsItem result = default(PartsItem);
 			List<double> list = new List<double>();
 			list.Add(this.comboBoxD1.ValueDouble);
-			list.Add(this.comboBoxD2.ValueDouble);
+			list.Add(this.checkBoxD2.Checked ? this.comboBoxD2.ValueDouble : this.comboBoxD1.ValueDouble);
 			// The part is looked up by both diameters in D1, D2 order.
 			result = this.GetPartsItem(list.ToArray());
 			if (result != null)
@@ -600,7 +600,7 @@ namespace ValleLia.Commands.Parts
 			{
 				stringCollection.Add("D1(直径)");
 			}
-			if (string.IsNullOrEmpty(this.comboBoxD2.Text) || this.comboBoxD2.ValueDouble <= 0.0)
+			if (this.checkBoxD2.Checked && (string.IsNullOrEmpty(this.comboBoxD2.Text) || this.comboBoxD2.ValueDouble <= 0.0))
 			{
 				stringCollection.Add("D2(直径)");
 			}
