@@ -428,7 +428,7 @@ namespace ValleLia.Commands.Parts
                 SetRadioButtonArrangeSection(arrangeS);
 
                 comboBoxOffsetY.ValueDouble = @params.GetDouble("ズレ幅(平面)", comboBoxOffsetY.ValueDouble);
-                comboBoxOffsetZ.ValueDouble = @params.GetDouble("ズレ幅(断面)", comboBoxOffsetZ.ValueDouble);
+                comboBoxOffsetZ.ValueDouble = @params.GetDouble("ズレ幅(高さ)", comboBoxOffsetZ.ValueDouble);
 
             }
             // This call must come after the values are set, because it toggles enabling from the
