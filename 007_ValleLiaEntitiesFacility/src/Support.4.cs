@@ -1012,7 +1012,7 @@ namespace ValleLia.Entities.Facility {
                 {
                     length = ValleLia.Math.Calc.GetAboveMinimumValue(false, lengthY, arg.Value * 2.0);
                     length = ValleLia.Math.Calc.RoundEntity(length);
-                    var yVector = YVector;
+                    var yVector = IsSupportSteelBracket ? YVector : -YVector;
                     var fullOffset = yVector * (lengthY - length);
                     var halfOffset = fullOffset * 0.5;
                     var offset = -halfOffset;
@@ -1028,7 +1028,7 @@ namespace ValleLia.Entities.Facility {
                     // grows from a fixed base.
                     if (arg.Name == "LeftPointOfUpper")
                     {
-                        var yVector = YVector;
+                        var yVector = IsSupportSteelBracket ? YVector : -YVector;
                         var fullOffset = yVector * (lengthY - length);
                         var offset = -fullOffset;
                         var basePoint = BasePoint + offset;
