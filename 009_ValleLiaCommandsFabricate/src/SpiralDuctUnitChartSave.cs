@@ -113,9 +113,10 @@ namespace ValleLia.Commands.Fabricate
                 var fabDocument = (SpiralDuctFabricateChartCreateDocument)fabUtility.NewChartCreateDocument(Database, numberingDictionary, dialog.TemplatePanel.SelectedDocumentInfo, dialog.NumberAndAttributePanel.Attributes, fabOption);
                 string extension = ".csv";
                 string foldername = @"\";
-                // The CSV sits beside the save file with the same base name, e.g. C:\work\A1.reb
-                // gives C:\work\A1.csv.
-                fabDocument.SaveToCsv(Path.GetDirectoryName(dialog.SaveFileName) + foldername + Path.GetFileNameWithoutExtension(dialog.SaveFileName) + extension, Encoding.GetEncoding(dialog.TemplatePanel.CsvEncodeName), templateFileInfo.PropertyKeys, dialog.TemplatePanel.IsAddForeignDocument, true);
+                // The CSV sits beside the save file (or the external document when adding to one)
+                // with the same base name, e.g. C:\work\A1.reb gives C:\work\A1.csv.
+                string csvBaseFile = dialog.TemplatePanel.IsAddForeignDocument ? templateFileInfo.FilePath : dialog.SaveFileName;
+                fabDocument.SaveToCsv(Path.GetDirectoryName(csvBaseFile) + foldername + Path.GetFileNameWithoutExtension(csvBaseFile) + extension, Encoding.GetEncoding(dialog.TemplatePanel.CsvEncodeName), templateFileInfo.PropertyKeys, dialog.TemplatePanel.IsAddForeignDocument, true);
             }
 
             if (dialog.TemplatePanel.IsAddForeignDocument == true)
