@@ -468,6 +468,7 @@ namespace ValleLia.Commands.Fabricate
                         // The date is written as text in the Japanese year, month and day form,
                         // for example 2024年3月5日, so Excel does not reformat it.
                         const string yyyyMd = "yyyy年M月d日";
+                        position = excelReportCtrl.GetCellPos(reservedKeyword);
                         excelReportCtrl.SetString(position.X, position.Y, date.ToString(yyyyMd));
                     }
                 }
