@@ -322,9 +322,10 @@ namespace ValleLia.Commands.Fabricate {
 			foreach(string reservedKeyword in templateExcelFileDocumentInfo.ReservedKeywords) {
 				Point onceReservedKeywordPosition = new Point();
 				if(exportExcelInfo.TryGetOnceReservedKeywordPosition(reservedKeyword, ref onceReservedKeywordPosition)) {
+					// The position is read again, as rows inserted above may have moved the cell.
+					onceReservedKeywordPosition = excelReportCtrl.GetCellPos(reservedKeyword);
 					// 管材略号T
 					if(reservedKeyword == "**管材略号T") {
-						// This position was read before any rows were inserted.
 						excelReportCtrl.SetString(onceReservedKeywordPosition.X, onceReservedKeywordPosition.Y, reservedJointTValue);
 					}
 					// **日付
