@@ -202,8 +202,7 @@ namespace ValleLia.Entities.General
 
 
         /// <summary>
-        /// Appends the stored rows to the current ones. It does not clear first, so a non-empty
-        /// list would get the loaded rows added after its own and misaligned indexes.
+        /// Appends the stored rows to the current ones without clearing first.
         /// </summary>
         public void Read(DictionaryReader reader)
         {
@@ -213,8 +212,8 @@ namespace ValleLia.Entities.General
                 withBlock.ReadInt32("RowsCount", ref n);
                 for (int i = 0, loopTo = n - 1; i <= loopTo; i++)
                 {
-                    Add();
-                    rows[i].Read(i, reader);
+                    int k = Add();
+                    rows[k].Read(i, reader);
                 }
             }
             GC.KeepAlive(this);
