@@ -233,7 +233,7 @@ namespace ValleLia.Entities.General
 					this.Backup();
 					this.primitive.HatchPitch = value;
 					this.primitive.HatchStyle = Application.HatchStyles.GetNearID(
-						this.HatchStyle, this.HatchPitch);
+						this.HatchStyleType, this.HatchPitch);
 					GC.KeepAlive(this);
 				}
 			}
