@@ -258,7 +258,7 @@ namespace ValleLia.Entities.General
           // and the new pitch.
           this.primitive.HatchStyle =
           Application.HatchStyles.GetNearID(
-          this.HatchStyle, this.HatchPitch);
+          this.HatchStyleType, this.HatchPitch);
           GC.KeepAlive(this);
         }
       }
