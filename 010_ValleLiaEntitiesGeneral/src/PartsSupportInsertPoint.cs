@@ -221,8 +221,7 @@ namespace ValleLia.Entities.General
         {
             if (base.GetParameter(name, ref value))
                 return true;
-            // Matching is done on the reduced parameter name, while SetParameter compares the raw
-            // name.
+            // Matching is done on the reduced parameter name, as in SetParameter.
             string t_parameterName = StringConvert.GetParameterName(name);
             if (t_parameterName == "PenColor")
                 value = this.PenColor.ToString();
@@ -235,7 +234,7 @@ namespace ValleLia.Entities.General
             else if (t_parameterName == "InsertArchitectureType")
                 value = ((ArchitectureTypes)(int)this.ArchitectureType).ToString();
             else if (t_parameterName == "BasePoint"
-                || name == "BasePointNoRound")
+                || t_parameterName == "BasePointNoRound")
             {
                 Math.Point basePoint = this.BasePoint;
                 value = basePoint.ToString();
@@ -258,6 +257,7 @@ namespace ValleLia.Entities.General
         {
             if (base.SetParameter(name, value))
                 return true;
+            name = StringConvert.GetParameterName(name);
             // Pen values are parsed as unsigned 16-bit and cast to short, so "65535" is stored as
             // -1.
             if (name == "PenColor")
