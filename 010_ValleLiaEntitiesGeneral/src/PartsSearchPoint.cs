@@ -252,8 +252,7 @@ namespace ValleLia.Entities.General
             // this entity.
             if (base.GetParameter(name, ref value))
                 return true;
-            // Matching is done on the name reduced by GetParameterName, while SetParameter
-            // compares the raw name.
+            // Matching is done on the name reduced by GetParameterName, as in SetParameter.
             string t_parameterName = StringConvert.GetParameterName(name);
             if (t_parameterName == "PenColor")
                 value = this.PenColor.ToString();
@@ -289,6 +288,7 @@ namespace ValleLia.Entities.General
         {
             if (base.SetParameter(name, value))
                 return true;
+            name = StringConvert.GetParameterName(name);
             // Pen values are parsed as unsigned 16-bit and cast to short, so "65535" is stored as
             // -1.
             if (name == "PenColor")
