@@ -1433,11 +1433,11 @@ namespace ValleLia.Entities.General
 				Backup();
 
 				var surface = OwnerDrawingSurface;
-				if (AutoResizeOfOffset)
+				if (AutoResizeOfOffset && surface != null)
 				{
 					// Offset passed in world units is stored times the surface scale when
-					// auto-resize is on, to match how ChangeOffsets stores offsets. This reads
-					// OwnerDrawingSurface without a null check.
+					// auto-resize is on, to match how ChangeOffsets stores offsets. Without a
+					// surface the scale counts as 1.
 					value.op_MultiplicationAssignment(surface.TransformScale);
 				}
 				primitive.SetOffset(value);
