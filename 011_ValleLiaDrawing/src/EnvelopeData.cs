@@ -1155,12 +1155,12 @@ namespace ValleLia.Drawing
             if (!sameCenter) {
                 foreach (Point wPoint in wCircle1.GetCrossPointXY(wCircle3)) {
                     if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto) && warc3.IsOnLineXY(wPoint, epsilonEnvAuto)) {
-                        phis.Add(Angle.Revise360(warc1.GetAngle(wPoint)));
+                        phis.Add(ReviseAngleToArc(warc1.GetAngle(wPoint), warc1.StartAngle, warc1.SweepAngle));
                     }
                 }
                 foreach (Point wPoint in wCircle1.GetCrossPointXY(wCircle4)) {
                     if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto) && warc4.IsOnLineXY(wPoint, epsilonEnvAuto)) {
-                        phis.Add(Angle.Revise360(warc1.GetAngle(wPoint)));
+                        phis.Add(ReviseAngleToArc(warc1.GetAngle(wPoint), warc1.StartAngle, warc1.SweepAngle));
                     }
                 }
             }
@@ -1168,22 +1168,22 @@ namespace ValleLia.Drawing
                 if (warc4.IsOnLineXY(warc1.S, epsilonEnvAuto))
                     phis.Add(warc1.StartAngle);
                 else if (warc1.IsOnLineXY(warc4.S, epsilonEnvAuto))
-                    phis.Add(Angle.Revise360(warc1.GetAngle(warc4.S)));
+                    phis.Add(ReviseAngleToArc(warc1.GetAngle(warc4.S), warc1.StartAngle, warc1.SweepAngle));
                 if (warc4.IsOnLineXY(warc1.E, epsilonEnvAuto))
                     phis.Add(warc1.SweepAngle + warc1.StartAngle);
                 else if (warc1.IsOnLineXY(warc4.E, epsilonEnvAuto))
-                    phis.Add(Angle.Revise360(warc1.GetAngle(warc4.E)));
+                    phis.Add(ReviseAngleToArc(warc1.GetAngle(warc4.E), warc1.StartAngle, warc1.SweepAngle));
             }
             foreach (Point wPoint in wCircle1.GetCrossPointXY(warc3.S, warc4.S)) {
                 if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto) 
                     && Line.IsOnLineXY(warc3.S, warc4.S, wPoint, epsilonEnvAuto)) {
-                    phis.Add(Angle.Revise360(warc1.GetAngle(wPoint)));
+                    phis.Add(ReviseAngleToArc(warc1.GetAngle(wPoint), warc1.StartAngle, warc1.SweepAngle));
                 }
             }
             foreach (Point wPoint in wCircle1.GetCrossPointXY(warc3.E, warc4.E)) {
                 if (warc1.IsOnLineXY(wPoint, epsilonEnvAuto) 
                     && Line.IsOnLineXY(warc3.E, warc4.E, wPoint, epsilonEnvAuto)) {
-                    phis.Add(Angle.Revise360(warc1.GetAngle(wPoint)));
+                    phis.Add(ReviseAngleToArc(warc1.GetAngle(wPoint), warc1.StartAngle, warc1.SweepAngle));
                 }
             }
             phis.Add(warc1.StartAngle);
@@ -1218,12 +1218,12 @@ namespace ValleLia.Drawing
             if (!sameCenter) {
                 foreach (Point wPoint in wCircle2.GetCrossPointXY(wCircle3)) {
                     if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto) && warc3.IsOnLineXY(wPoint, epsilonEnvAuto)) {
-                        phis.Add(Angle.Revise360(warc2.GetAngle(wPoint)));
+                        phis.Add(ReviseAngleToArc(warc2.GetAngle(wPoint), warc2.StartAngle, warc2.SweepAngle));
                     }
                 }
                 foreach (Point wPoint in wCircle2.GetCrossPointXY(wCircle4)) {
                     if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto) && warc4.IsOnLineXY(wPoint, epsilonEnvAuto)) {
-                        phis.Add(Angle.Revise360(warc2.GetAngle(wPoint)));
+                        phis.Add(ReviseAngleToArc(warc2.GetAngle(wPoint), warc2.StartAngle, warc2.SweepAngle));
                     }
                 }
             }
@@ -1231,22 +1231,22 @@ namespace ValleLia.Drawing
                 if (warc3.IsOnLineXY(warc2.S, epsilonEnvAuto))
                     phis.Add(warc2.StartAngle);
                 else if (warc2.IsOnLineXY(warc3.S, epsilonEnvAuto))
-                    phis.Add(Angle.Revise360(warc2.GetAngle(warc3.S)));
+                    phis.Add(ReviseAngleToArc(warc2.GetAngle(warc3.S), warc2.StartAngle, warc2.SweepAngle));
                 if (warc3.IsOnLineXY(warc2.E, epsilonEnvAuto))
                     phis.Add(warc2.SweepAngle + warc2.StartAngle);
                 else if (warc2.IsOnLineXY(warc3.E, epsilonEnvAuto))
-                    phis.Add(Angle.Revise360(warc2.GetAngle(warc3.E)));
+                    phis.Add(ReviseAngleToArc(warc2.GetAngle(warc3.E), warc2.StartAngle, warc2.SweepAngle));
             }
             foreach (Point wPoint in wCircle2.GetCrossPointXY(warc3.S, warc4.S)) {
                 if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto)
                     && Line.IsOnLineXY(warc3.S, warc4.S, wPoint, epsilonEnvAuto)) {
-                    phis.Add(Angle.Revise360(warc2.GetAngle(wPoint)));
+                    phis.Add(ReviseAngleToArc(warc2.GetAngle(wPoint), warc2.StartAngle, warc2.SweepAngle));
                 }
             }
             foreach (Point wPoint in wCircle2.GetCrossPointXY(warc3.E, warc4.E)) {
                 if (warc2.IsOnLineXY(wPoint, epsilonEnvAuto)
                     && Line.IsOnLineXY(warc3.E, warc4.E, wPoint, epsilonEnvAuto)) {
-                    phis.Add(Angle.Revise360(warc2.GetAngle(wPoint)));
+                    phis.Add(ReviseAngleToArc(warc2.GetAngle(wPoint), warc2.StartAngle, warc2.SweepAngle));
                 }
             }
             phis.Add(warc2.StartAngle);
@@ -1592,7 +1592,7 @@ namespace ValleLia.Drawing
                     foreach (Point p1 in cpts1) {
                         if (warc1.IsOnLineXY(p1, epsilonEnvAuto)
                             && Line.IsOnLineXY(points2[k2], points2[k1], p1, epsilonEnvAuto)) {
-                            phis1.Add(Angle.Revise360(warc1.GetAngle(p1)));
+                            phis1.Add(ReviseAngleToArc(warc1.GetAngle(p1), warc1.StartAngle, warc1.SweepAngle));
                         }
                     }
                 }
@@ -1601,7 +1601,7 @@ namespace ValleLia.Drawing
                     foreach (Point p1 in cpts2) {
                         if (warc2.IsOnLineXY(p1, epsilonEnvAuto)
                             && Line.IsOnLineXY(points2[k2], points2[k1], p1, epsilonEnvAuto)) {
-                            phis2.Add(Angle.Revise360(warc2.GetAngle(p1)));
+                            phis2.Add(ReviseAngleToArc(warc2.GetAngle(p1), warc2.StartAngle, warc2.SweepAngle));
                         }
                     }
                 }
