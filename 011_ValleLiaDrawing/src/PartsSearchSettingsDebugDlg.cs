@@ -165,9 +165,8 @@ namespace ValleLia.Drawing
                 return true;
             }
 
-            // Only Escape is handled here; every other key goes to ProcessDialogKey, so the usual
-            // command-key routing in the base ProcessCmdKey is skipped.
-            return base.ProcessDialogKey(keyData);
+            // Only Escape is handled here; every other key goes to the base ProcessCmdKey.
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         /// <summary>
