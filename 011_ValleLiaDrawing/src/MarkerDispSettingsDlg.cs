@@ -164,7 +164,7 @@ namespace ValleLia.Drawing
                 return true;
             }
 
-            return base.ProcessDialogKey(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
         }
     }
 }
