@@ -1161,14 +1161,14 @@ namespace ValleLia.Drawing
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected override bool ProcessCmdKey(ref global::System.Windows.Forms.Message msg, global::System.Windows.Forms.Keys keyData)
 		{
-			// Escape closes the drop-down and consumes the key. Other keys go to ProcessDialogKey
-			// instead of the base ProcessCmdKey, so menu shortcuts on this form are not processed.
+			// Escape closes the drop-down and consumes the key. Other keys go to the base
+			// ProcessCmdKey.
 			if (keyData == global::System.Windows.Forms.Keys.Escape)
 			{
 				base.Close();
 				return true;
 			}
-			return base.ProcessDialogKey(keyData);
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		/// <summary>
