@@ -114,13 +114,13 @@ namespace ValleLia.Drawing
 
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
-			// Escape closes the drop-down; all other keys go through dialog-key processing.
+			// Escape closes the drop-down; all other keys go to the base ProcessCmdKey.
 			if (keyData == Keys.Escape)
 			{
 				base.Close();
 				return true;
 			}
-			return base.ProcessDialogKey(keyData);
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		private void listView1_ItemChecked(object sender, ItemCheckedEventArgs e)
