@@ -70,8 +70,7 @@ namespace ValleLia.Drawing
         }
 
         /// <summary>
-        /// Escape closes the drop-down and is consumed; other keys go to dialog-key handling rather
-        /// than base command-key handling.
+        /// Escape closes the drop-down and is consumed; other keys go to the base ProcessCmdKey.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
@@ -81,7 +80,7 @@ namespace ValleLia.Drawing
                 return true;
             }
 
-            return base.ProcessDialogKey(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         private void CheckBoxSubscript1_CheckedChanged(object sender, EventArgs e)
