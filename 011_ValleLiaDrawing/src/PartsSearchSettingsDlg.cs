@@ -56,7 +56,7 @@ namespace ValleLia.Drawing
                 return true;
             }
 
-            return base.ProcessDialogKey(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         /// <summary>
