@@ -345,6 +345,13 @@ namespace ValleLia.Drawing
 								drawingResource.Graphics.DrawString( text2, font, brush, bottomPoint.X, y4, format );
 							}
 						}
+						font.Dispose();
+						pen.Dispose();
+						brush.Dispose();
+						brush2.Dispose();
+						format.Dispose();
+						matrix.Dispose();
+						transform.Dispose();
 						GC.KeepAlive( this );
 					}
 				}
