@@ -201,6 +201,8 @@ namespace ValleLia.Drawing
 						// The rotation is undone so later drawing in this pass is not rotated.
 						drawingResource.Graphics.RotateTransform(-angle);
 					}
+					font.Dispose();
+					stringFormat.Dispose();
 				}
 				catch (Exception exception)
 				{
