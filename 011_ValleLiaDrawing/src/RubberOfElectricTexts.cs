@@ -273,6 +273,7 @@ namespace ValleLia.Drawing
       }
       bgBrush.Dispose();
       textBrush.Dispose();
+      rubberFont.Dispose();
     }
 
     /// <summary>
