@@ -270,6 +270,7 @@ namespace ValleLia.Drawing {
         }
         catch (Exception exc) { }
       }
+      font.Dispose();
 
       // The smoothing mode is set back explicitly before the saved state is restored;
       // UpdateClipBounds then re-reads the clip.
