@@ -641,7 +641,7 @@ namespace ValleLia.Drawing
 			{
 				return;
 			}
-			if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || penColorNo != 999))
+			if (penFixColorMode)
 			{
 				tmpp = drawingResource.FixColor;
 			}
