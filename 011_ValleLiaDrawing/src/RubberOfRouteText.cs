@@ -203,6 +203,7 @@ namespace ValleLia.Drawing
         return;
       }
       // 描画開始
+      Font rubberFont = null;
       try 
       { 
         Math.Point pt = new Math.Point();
@@ -290,7 +291,7 @@ namespace ValleLia.Drawing
                                                                                                                      // (ズームイン・ズームアウトしても文字高さは同じに表示しないと、クリックによる仮登録時に位置がずれる)
 
         string rubfontFamily = "ＭＳ Ｐゴシック"; // 文字フォント
-        Font rubberFont = new Font(rubfontFamily, rubberFontSize, FontStyle.Regular);
+        rubberFont = new Font(rubfontFamily, rubberFontSize, FontStyle.Regular);
         SizeF stringSize = drawingResource.Graphics.MeasureString(drawText, rubberFont);
 
         // The fit check only applies to horizontal text: subText is tried first, then either a
@@ -328,6 +329,7 @@ namespace ValleLia.Drawing
                   {
                     return;
                   }
+                  rubberFont.Dispose();
                   rubberFont = new Font(rubfontFamily, rubberFontSize, FontStyle.Regular);
                   stringSize = drawingResource.Graphics.MeasureString(drawText, rubberFont);
                 }
@@ -562,6 +564,11 @@ namespace ValleLia.Drawing
       }
       catch (Exception)
       {
+      }
+      finally
+      {
+        if (rubberFont != null)
+          rubberFont.Dispose();
       }
     }
     /// <summary>
