@@ -324,7 +324,7 @@ namespace ValleLia.Commands.Parts
                 this.comboBoxOffsetY.ValueDouble = @params.GetDouble(StyleDbOffsetYKey, this.comboBoxOffsetY.ValueDouble);
 
                 // OffsetZ
-                string StyleDbOffsetZKey = "ズレ幅(断面)";
+                string StyleDbOffsetZKey = "ズレ幅(高さ)";
                 this.comboBoxOffsetZ.ValueDouble = @params.GetDouble(StyleDbOffsetZKey, this.comboBoxOffsetZ.ValueDouble);
             }
 
