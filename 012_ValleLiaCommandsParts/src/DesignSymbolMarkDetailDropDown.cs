@@ -179,7 +179,7 @@ namespace ValleLia.Commands.Parts
 
 		/// <summary>
 		/// Escape closes the drop-down and is reported as handled. Other keys are passed to
-		/// ProcessDialogKey.
+		/// the base ProcessCmdKey.
 		/// </summary>
 		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
 		{
@@ -189,7 +189,7 @@ namespace ValleLia.Commands.Parts
 				this.Close();
 				return true;
 			}
-			return base.ProcessDialogKey(keyData);
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 		#endregion
 	}
