@@ -654,9 +654,12 @@ namespace ValleLia.Commands.Parts
 			const string dataKey3 = "ApertureRatio";
 			valueBoxApertureRatio.Value = Application.Parameters.GetString(PreviousKeyEachItem + dataKey3, GetDefDiffuserApertureRatio(GetPartsItem()));
 
-			List<double> list = GetPartsItem().ChainedItems[0].SizeList;
 			// The surface area text is derived from the first size of the first chained item.
-			labelSurfaceArea.Text = GetDiffuserSurfaceAreaText(list[0]);
+			if (GetPartsItem() != null)
+			{
+				List<double> list = GetPartsItem().ChainedItems[0].SizeList;
+				labelSurfaceArea.Text = GetDiffuserSurfaceAreaText(list[0]);
+			}
 
 			SetSimulationEnabled();
 		}
