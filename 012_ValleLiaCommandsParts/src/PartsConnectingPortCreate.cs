@@ -93,7 +93,12 @@ namespace ValleLia.Commands.Parts
         /// </summary>
         public override void OnBack()
         {
-            entity = null;
+            if (entity != null)
+            {
+                CancelUpdateEntities();
+                entity = null;
+                Invalidate();
+            }
 
             if (FlushCount > 0)
             {
