@@ -81,7 +81,12 @@ namespace ValleLia.Commands.Parts
 
 		public override void OnBack()
 		{
-			this.entity = null;
+			if (this.entity != null)
+			{
+				CancelUpdateEntities();
+				this.entity = null;
+				Invalidate();
+			}
 			if (FlushCount > 0)
 				Undo();
 			else
