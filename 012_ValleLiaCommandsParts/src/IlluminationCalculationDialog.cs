@@ -1086,10 +1086,9 @@ namespace ValleLia.Commands.Parts
 				startInfo.RedirectStandardOutput = true;
 				process.StartInfo = startInfo;
 				process.Start();
-				// Waiting for the process and only then reading all of standard output can block
-				// if the tool fills the output pipe before it exits.
-				process.WaitForExit();
+				// Standard output is read until the tool exits, so a full output pipe cannot block it.
 				var standardOutput = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
 				if (!string.IsNullOrEmpty(standardOutput))
 				{
 					var list = StringConvert.SplitCsvString(standardOutput);
