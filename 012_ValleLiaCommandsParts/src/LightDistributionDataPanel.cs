@@ -1323,9 +1323,8 @@ namespace ValleLia.Commands.Parts
         p.Start();
         // Blocks the UI until the tool exits. Any console output is shown as a warning and does
         // not stop the import.
-        p.WaitForExit();
-
         string message = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
 
         if (!string.IsNullOrEmpty(message))
         {
