@@ -208,7 +208,7 @@ string tempFolder){string lPBatch=Application.Directories.LuminousPlanner.LPBatc
 "\\lpdata.xml";if(File.Exists(text)){File.Delete(text);}if(!File.Exists(lPBatch+"LPBatch.exe")){return
  null;}string arguments="/SearchAdd /XML \""+text+"\" /3D_IFCFix";Process process=new Process();ProcessStartInfo
 startInfo=new ProcessStartInfo(lPBatch+"LPBatch",arguments);startInfo.UseShellExecute=false;startInfo.RedirectStandardOutput=
-true;process.StartInfo=startInfo;process.Start();process.WaitForExit();string text2=process.StandardOutput.ReadToEnd();
+true;process.StartInfo=startInfo;process.Start();string text2=process.StandardOutput.ReadToEnd();process.WaitForExit();
 // Any standard output from the batch tool is shown as a warning, but it does not stop processing;
 // only a missing or unreadable XML file ends the call with null.
 if(!string.IsNullOrEmpty(text2)){Application.MessageBox.ShowWarning(text2);}if(!File.Exists(text)){return
@@ -220,7 +220,7 @@ lightDistributionData)){Application.MessageBox.ShowError("ルミナスプラン�
 if(!File.Exists(lPBatch+"LPBatch.exe")){return null;}string arguments="/Machinery /STEM \""+tempFolder+
 "\"";Process process=new Process();ProcessStartInfo startInfo=new ProcessStartInfo(lPBatch+"LPBatch",arguments);
 startInfo.UseShellExecute=false;startInfo.RedirectStandardOutput=true;process.StartInfo=startInfo;process.Start();
-process.WaitForExit();string text=process.StandardOutput.ReadToEnd();if(!string.IsNullOrEmpty(text)){
+string text=process.StandardOutput.ReadToEnd();process.WaitForExit();if(!string.IsNullOrEmpty(text)){
 Application.MessageBox.ShowWarning(text);}string text2="";string[] directories=Directory.GetDirectories(
 tempFolder);if(directories.Length==0){return null;}for(int i=0;i<directories.Length;i++){string[] directories2=
 Directory.GetDirectories(directories[i]);for(int j=0;j<directories2.Length;j++){string[] files=Directory.GetFiles(
