@@ -193,9 +193,8 @@ namespace ValleLia.Entities.Facility
 			}
 
 			string parameterName = ValleLia.Math.StringConvert.GetParameterName(name);
-			// "BasePointNoRound" is compared against the raw name, while "BasePoint" is compared
-			// against the name after GetParameterName; both return the same unrounded point text.
-			if (parameterName == "BasePoint" || name == "BasePointNoRound"){
+			// Both names are compared after GetParameterName and return the same unrounded point text.
+			if (parameterName == "BasePoint" || parameterName == "BasePointNoRound"){
 				Point basePoint = BasePoint;
 				value = basePoint.ToString();
 			}

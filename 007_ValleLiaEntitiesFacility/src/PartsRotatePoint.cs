@@ -187,9 +187,7 @@ namespace ValleLia.Entities.Facility
 			}
 
 			string parameterName = ValleLia.Math.StringConvert.GetParameterName(name);
-			// "BasePointNoRound" is matched on the raw name, "BasePoint" on the name after
-			// GetParameterName.
-			if (parameterName == "BasePoint" || name == "BasePointNoRound"){
+			if (parameterName == "BasePoint" || parameterName == "BasePointNoRound"){
 				Point basePoint = BasePoint;
 				value = basePoint.ToString();
 			}
