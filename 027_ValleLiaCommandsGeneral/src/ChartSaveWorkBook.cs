@@ -331,7 +331,11 @@ public class ChartSaveWorkBook : Command {
                     }
                     // Every shape that the data-link build did not register for this sheet is
                     // removed, so shapes are never duplicated when the sheet already held copies.
-                    foreach (IShape shape in targetWorksheet.Shapes) {
+                    List<IShape> targetShapes = new List<IShape>();
+                    foreach (IShape s in targetWorksheet.Shapes) {
+                        targetShapes.Add(s);
+                    }
+                    foreach (IShape shape in targetShapes) {
                         if (shapeManager.Contains(sheetName)) {
                             if (shapeManager[sheetName].Contains(shape.ID)) {
                                 continue;
@@ -431,7 +435,11 @@ public class ChartSaveWorkBook : Command {
             }
             if (sheet != null) {
                 DataLinkSheetShapes sheetShapes = chartForm.ShapeManager[sheetName];
-                foreach (IShape shape in sheet.Shapes) {
+                List<IShape> shapes = new List<IShape>();
+                foreach (IShape s in sheet.Shapes) {
+                    shapes.Add(s);
+                }
+                foreach (IShape shape in shapes) {
                     if (sheetShapes.Contains(shape.ID)) {
                         shape.Delete();
                     }
