@@ -1089,9 +1089,8 @@ namespace ValleLia.Commands.Drawing
 						{
 							string name;
 							const string ENTITY_TREE = "EntityTree.EntityTreeProperty_";
-							// The node name is cut from ids[0], not from the current propertyID,
-							// so every entity-tree candidate looks up the same node.
-							name = ids[0].Substring(ENTITY_TREE.Length);
+							// The node name is the text of the current propertyID after the prefix.
+							name = propertyID.Substring(ENTITY_TREE.Length);
 							if (entityTreeNodes.ContainsKey(name))
 							{
 								List<string> list = new List<string>();

@@ -1390,9 +1390,8 @@ namespace ValleLia.Commands.Drawing
                         // エンティティツリー
 
                         string id = "EntityTree.EntityTreeProperty_";
-                        // The tree node name is cut from the first ID in the collection, not from
-                        // itemID, so every EntityTree ID in this loop resolves to the same node.
-                        string str1 = propertyIds[0].Substring(id.Length);
+                        // The tree node name is the text of itemID after the prefix.
+                        string str1 = itemID.Substring(id.Length);
                         // A missing node skips only this ID; the loop goes on to the remaining
                         // IDs.
                         if (entityTreeNodes.ContainsKey(str1) == false) continue;
