@@ -60,7 +60,7 @@ namespace ValleLia.Math
 			return value != null && ulong.TryParse( value.Trim(), NumberStyles.Integer, Invariant, out result );
 		}
 
-		// 整数は整数の表記だけを読み、型の範囲を超える値も 0 にする
+		// 整数は整数の表記だけを読み、型の範囲を超える値も 0 にする（ToUInt16 だけは short の表記も同じ 16 ビットとして読む）
 		public static short ToInt16( this string value )
 		{
 			long v;
@@ -85,10 +85,11 @@ namespace ValleLia.Math
 			return ( TryUnsigned( value, out v ) && v <= byte.MaxValue ) ? (byte)v : (byte)0;
 		}
 
+		// A short's text reads as the same 16 bits: callers cast it back, so "-1" (a default pen) stays -1
 		public static ushort ToUInt16( string value )
 		{
-			ulong v;
-			return ( TryUnsigned( value, out v ) && v <= ushort.MaxValue ) ? (ushort)v : (ushort)0;
+			long v;
+			return ( TryInteger( value, out v ) && v >= short.MinValue && v <= ushort.MaxValue ) ? (ushort)v : (ushort)0;
 		}
 
 		public static uint ToUInt32( this string value )
