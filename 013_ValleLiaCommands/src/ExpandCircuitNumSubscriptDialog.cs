@@ -213,7 +213,7 @@ namespace ValleLia.Commands
 				return true;
 			}
 			
-			return base.ProcessDialogKey(keyData);
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		//-------------------------------------------------------------------
