@@ -187,7 +187,7 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                return base.ProcessDialogKey(keyData);
+                return base.ProcessCmdKey(ref msg, keyData);
             }
         }
     }
