@@ -317,7 +317,7 @@ namespace ValleLia.Commands.Drawing
 					return true;
 
 				default:
-					return base.ProcessDialogKey(keyData);
+					return base.ProcessCmdKey(ref msg, keyData);
 			}
 		}
 
