@@ -191,9 +191,7 @@ namespace ValleLia.Commands.Common
                 base.Close();
                 return true;
             }
-            // Every key other than Escape goes to ProcessDialogKey and not to the base
-            // ProcessCmdKey.
-            return base.ProcessDialogKey(keyData);
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         protected override void OnShown(EventArgs e)
