@@ -1189,7 +1189,7 @@ namespace ValleLia.Commands.Drawing
 					if (cell.ColumnIndex == 0)
 					{
 						// 左側なので、リセットすると言うか、削除処理を実行する。
-						var size = StringConvert.ToInt32(cell.Value.ToString());
+						var size = StringConvert.ToDouble(cell.Value.ToString());
 						for (var i = 1; i < this.dataGridView1.ColumnCount; ++i)
 						{
 							var jointName = this.dataGridView1.Columns[i].HeaderText;
@@ -1211,7 +1211,7 @@ namespace ValleLia.Commands.Drawing
 						var row = this.dataGridView1.Rows[cell.RowIndex];
 						if (row.Cells.Count > 0)
 						{
-							var size = StringConvert.ToInt32(row.Cells[0].Value.ToString());
+							var size = StringConvert.ToDouble(row.Cells[0].Value.ToString());
 							// 取得したインデックスを使用して継手長さのみを消去する。
 							var jointName = this.dataGridView1.Columns[cell.ColumnIndex].HeaderText;
 							jointName = GetReverseDisplayConnectName(jointName);
