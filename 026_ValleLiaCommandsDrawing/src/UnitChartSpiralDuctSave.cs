@@ -938,7 +938,7 @@ namespace ValleLia.Commands.Drawing
 				database.Settings.set_Double("UnitChartRowHeight", dlg.UnitChartRowHeight);
 				try
 				{
-					FileStream stream = new FileStream(currentTemplate.FullPath, FileMode.Open);
+					FileStream stream = new FileStream(currentTemplate.FullPath, FileMode.Truncate);
 					database.Save(stream, currentTemplate.FullPath, null);
 					stream.Close();
 				}

@@ -982,9 +982,9 @@ namespace ValleLia.Commands.Drawing
 			database.Settings.set_Double(name2, unitChartRowHeight);
 			try
 			{
-				// FileMode.Open does not truncate the file. The stream is closed only when Save
+				// FileMode.Truncate empties the file first. The stream is closed only when Save
 				// does not throw.
-				FileStream fileStream = new FileStream(currentTemplate.FullPath, FileMode.Open);
+				FileStream fileStream = new FileStream(currentTemplate.FullPath, FileMode.Truncate);
 				database.Save(fileStream, currentTemplate.FullPath, null);
 				fileStream.Close();
 			}

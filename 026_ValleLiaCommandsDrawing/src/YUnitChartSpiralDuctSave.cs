@@ -1030,7 +1030,7 @@ namespace ValleLia.Commands.Drawing
             database.Settings.set_Double( "UnitChartRowHeight", this.dlg.UnitChartRowHeight );
             try
             {
-                FileStream stream = new FileStream( template.FullPath, FileMode.Open );
+                FileStream stream = new FileStream( template.FullPath, FileMode.Truncate );
                 database.Save( stream, template.FullPath, null );
 
                 stream.Close();
