@@ -17,6 +17,8 @@ namespace ValleLia.Commands.IFCdirect.Tests
 
         private static IfcFileImport Open(string file, ref IfcEntities entities, FloorHeightSetting plan)
         {
+            // Open copies the file into the program's temporary folder, which the program's start makes.
+            Directory.CreateDirectory(ValleLia.Application.Directories.Temporary);
             IfcFileImport ifcFile = new IfcFileImport(new ImportSettings());
             string expandDir = null;
             Assert.True(IfcFileImport.Open(file, ref ifcFile, ref expandDir));

@@ -174,6 +174,8 @@ namespace ValleLia.Commands.IFCdirect.Tests
             Assert.True(export.Initialize(new[] { "Cmd", "IFCdirect", "Export" }, new[] { "", file }, null, db, null));
             Assert.True(export.Save(file));
 
+            // Open copies the file into the program's temporary folder, which the program's start makes.
+            Directory.CreateDirectory(ValleLia.Application.Directories.Temporary);
             IfcFileImport ifcFile = new IfcFileImport(new ImportSettings());
             string expandDir = null;
             Assert.True(IfcFileImport.Open(file, ref ifcFile, ref expandDir));
