@@ -1310,8 +1310,8 @@ namespace ValleLia.Drawing
                 Close();
                 return true;
             }
-            // Every key other than Escape is passed on through base.ProcessDialogKey.
-            return base.ProcessDialogKey(keyData);
+            // Every key other than Escape is passed on through base.ProcessCmdKey.
+            return base.ProcessCmdKey(ref msg, keyData);
         }
         /// <summary>
         /// 全選択ボタンをクリック時の処理を行います。
