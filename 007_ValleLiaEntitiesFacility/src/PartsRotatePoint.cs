@@ -208,6 +208,7 @@ namespace ValleLia.Entities.Facility
 				return true;
 			}
 
+			name = ValleLia.Math.StringConvert.GetParameterName(name);
 			if (name == "PenColor"){
 				this.PenColor = (System.Int16)ValleLia.Math.StringConvert.ToUInt16(value);
 			}
