@@ -193,9 +193,8 @@ namespace ValleLia.Entities.Facility
 			}
 
 			string parameterName = ValleLia.Math.StringConvert.GetParameterName(name);
-			// "BasePointNoRound" is compared against the raw name, while "BasePoint" is compared
-			// against the name after GetParameterName; both return the same unrounded point text.
-			if (parameterName == "BasePoint" || name == "BasePointNoRound"){
+			// Both names are compared after GetParameterName and return the same unrounded point text.
+			if (parameterName == "BasePoint" || parameterName == "BasePointNoRound"){
 				Point basePoint = BasePoint;
 				value = basePoint.ToString();
 			}
@@ -216,6 +215,7 @@ namespace ValleLia.Entities.Facility
 				return true;
 			}
 
+			name = ValleLia.Math.StringConvert.GetParameterName(name);
 			if (name == "PenColor"){
 				this.PenColor = (System.Int16)ValleLia.Math.StringConvert.ToUInt16(value);
 			}

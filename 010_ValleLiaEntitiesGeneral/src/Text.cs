@@ -530,7 +530,8 @@ namespace ValleLia.Entities.General
 				Backup();
 				// ■変更
 				primitive.OffsetIsScaling = value;
-				double sc = OwnerDrawingSurface.TransformScale;
+				var drawingSurface = OwnerDrawingSurface;
+				double sc = drawingSurface != null ? drawingSurface.TransformScale : 1;
 				if (sc != 1 && sc != 0)
 				{
 					if (value == true)
@@ -1432,11 +1433,11 @@ namespace ValleLia.Entities.General
 				Backup();
 
 				var surface = OwnerDrawingSurface;
-				if (AutoResizeOfOffset)
+				if (AutoResizeOfOffset && surface != null)
 				{
 					// Offset passed in world units is stored times the surface scale when
-					// auto-resize is on, to match how ChangeOffsets stores offsets. This reads
-					// OwnerDrawingSurface without a null check.
+					// auto-resize is on, to match how ChangeOffsets stores offsets. Without a
+					// surface the scale counts as 1.
 					value.op_MultiplicationAssignment(surface.TransformScale);
 				}
 				primitive.SetOffset(value);
