@@ -481,7 +481,7 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
         radioButtonDouble.Checked = !radioButtonSingle.Checked;
         PartsItem partsItem = GetPartsItem();
         textBoxPartsSubSetCode.Text = global::ValleLia.Application.Parameters.GetString(prmKey + "SubSetCode"
-                                        , partsItem.GetPropertyValue("略号"));
+                                        , partsItem != null ? partsItem.GetPropertyValue("略号") : textBoxPartsSubSetCode.Text);
         comboBoxWidth.ValueDouble = global::ValleLia.Application.Parameters.GetDouble(prmKey + "Width"
                                         , comboBoxWidth.ValueDouble);
         comboBoxHeight.ValueDouble = global::ValleLia.Application.Parameters.GetDouble(prmKey + "Height"
@@ -690,8 +690,8 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
         PartsItem partsItem = listBox1.SelectedItems[0] as PartsItem;
         if (partsItem != null) {
             comboBoxWidth.ValueDouble = StringConvert.ToDouble(partsItem.GetPropertyValue("横", comboBoxWidth.Text));
-            comboBoxHeight.ValueDouble = StringConvert.ToDouble(partsItem.GetPropertyValue("高さ", comboBoxHeight.Text));
-            comboBoxDepth.ValueDouble = StringConvert.ToDouble(partsItem.GetPropertyValue("縦", comboBoxDepth.Text));
+            comboBoxHeight.ValueDouble = StringConvert.ToDouble(partsItem.GetPropertyValue("縦", comboBoxHeight.Text));
+            comboBoxDepth.ValueDouble = StringConvert.ToDouble(partsItem.GetPropertyValue("高さ", comboBoxDepth.Text));
         }
     }
 
