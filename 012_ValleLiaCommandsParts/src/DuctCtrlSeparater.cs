@@ -1150,10 +1150,10 @@ namespace ValleLia.Commands.Parts
 			double	W1	= ductParam.GetDouble("Duct_W1",comboBoxW1.ValueDouble);
 			double	H1	= ductParam.GetDouble("Duct_H1",comboBoxH1.ValueDouble);
 			// These read the underscore keys written by SelectedEntity, not the final
-			// Duct_W2/Duct_W3 keys; when absent, both widths fall back to the inlet width W1.
-			double	W2	= ductParam.GetDouble("_Duct_W2",comboBoxW1.ValueDouble);
+			// Duct_W2/Duct_W3 keys; when absent, each width falls back to its typed value.
+			double	W2	= ductParam.GetDouble("_Duct_W2",comboBoxW2.ValueDouble);
 			double	H2	= ductParam.GetDouble("_Duct_H2",comboBoxH2.ValueDouble);
-			double	W3	= ductParam.GetDouble("_Duct_W3",comboBoxW1.ValueDouble);
+			double	W3	= ductParam.GetDouble("_Duct_W3",comboBoxW3.ValueDouble);
 			double	H3	= ductParam.GetDouble("_Duct_H3",comboBoxH3.ValueDouble);
 
 			double	angle2	= ductParam.GetDouble("_Angle2",90 );
@@ -1220,10 +1220,10 @@ namespace ValleLia.Commands.Parts
 					// gives LengthX1 = 800.
 					ductParam.set_Double("LengthX1",result.DistanceXY(points[0]) - W3*0.5);
 					ductParam.set_Double("LengthY1",result.DistanceXY(points[1]) - W1*0.5);
-					// This tests connected2 because the flags were swapped above, so it is the
+					// This tests connected3 because the flags were swapped above, so it is the
 					// flag that belongs to the second pick. The typed offset is kept only when the
 					// point is not on an existing duct and lies at the inlet's height.
-					if( ! connected2 && Calc.IsNearValue(points[1].Z,points[0].Z))
+					if( ! connected3 && Calc.IsNearValue(points[1].Z,points[0].Z))
 					{
 						ductParam.set_Double("Z3(ずれ)",comboBoxSideZ3.ValueDouble);
 					}
@@ -1280,7 +1280,7 @@ namespace ValleLia.Commands.Parts
 					                     points[2] + Direction2, ref result);
 					ductParam.set_Double("LengthX2", result.DistanceXY(points[0]) - W2 * 0.5);
 					ductParam.set_Double("LengthY2", result.DistanceXY(points[2]) - W1 * 0.5);
-					if ( ! connected3 && Calc.IsNearValue(points[2].Z,points[0].Z))
+					if ( ! connected2 && Calc.IsNearValue(points[2].Z,points[0].Z))
 					{
 						ductParam.set_Double("Z2(ずれ)",comboBoxSideZ2.ValueDouble);
 					}
