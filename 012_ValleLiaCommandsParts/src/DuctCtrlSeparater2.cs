@@ -587,7 +587,7 @@ namespace ValleLia.Commands.Parts
             SetComboBoxItem(this.comboBoxRadius2, "Duct.Length");
             SetComboBoxItem(this.comboBoxLengthX2, "Duct.Length2");
             SetComboBoxItem(this.comboBoxLengthY2, "Duct.Length2");
-            SetComboBoxItem(this.comboBoxSideZ2, "Duct.Offset, 0");
+            SetComboBoxItem(this.comboBoxSideZ2, "Duct.Offset", 0);
             SetComboBoxItem(this.comboBoxW3, "Duct.Width");
             SetComboBoxItem(this.comboBoxH3, "Duct.Height");
             SetComboBoxItem(this.comboBoxR3, "Duct.R");
