@@ -348,8 +348,12 @@ namespace ValleLia.Commands.Parts
 
         public override PartsItem GetPartsItem()
         {
-            // This requires a selected item. The result is null if the selection is not a
-            // PartsItem.
+            // The result is null if nothing is selected or the selection is not a PartsItem.
+            if (this.listBox1.SelectedItems.Count == 0)
+            {
+                return null;
+            }
+
             return this.listBox1.SelectedItems[0] as PartsItem;
         }
 
@@ -452,7 +456,7 @@ namespace ValleLia.Commands.Parts
                 PartsItem p = this.GetPartsItem();
                 {
                     // 略号
-                    string subSetCode = p.GetPropertyValue("略号");
+                    string subSetCode = (p != null) ? p.GetPropertyValue("略号") : this.textBoxPartsSubSetCode.Text;
                     string key = "SubSetCode";
                     this.textBoxPartsSubSetCode.Text = ValleLia.Application.Parameters.GetString(prmKey + key, subSetCode);
                 }
