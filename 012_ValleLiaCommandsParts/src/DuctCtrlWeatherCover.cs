@@ -423,7 +423,11 @@ namespace ValleLia.Commands.Parts
 			// the fallback is the value the catalog just filled in, so the catalog value stays.
 			this.listBox1_SelectedIndexChanged(null, null);
 			string keyList = "list";
-			this.listBox1.SelectedIndex = Application.Parameters.GetInt32(prmKey + keyList, 0);
+			int listIndex = Application.Parameters.GetInt32(prmKey + keyList, 0);
+			if (listIndex >= -1 && listIndex < this.listBox1.Items.Count)
+			{
+				this.listBox1.SelectedIndex = listIndex;
+			}
 			string defaultSubSetCode = "";
 			string keySubSetCode = "SubSetCode";
 			this.textBoxPartsSubSetCode.Text = Application.Parameters.GetString(prmKey + keySubSetCode, defaultSubSetCode);
