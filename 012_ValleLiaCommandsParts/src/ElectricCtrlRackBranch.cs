@@ -208,8 +208,11 @@ namespace ValleLia.Commands.Parts
 			var valueBox = this.comboBoxCover;
 			// SelectedIndex is -1 when nothing is selected, and indexing Items with it throws;
 			// this reads only a selected cover item.
-			var selectedItem = valueBox.Items[valueBox.SelectedIndex] as Tools.ValueListItem;
-			params_.set_String("RackCoverType", selectedItem.Value);
+			if(valueBox.SelectedIndex >= 0)
+			{
+				var selectedItem = valueBox.Items[valueBox.SelectedIndex] as Tools.ValueListItem;
+				params_.set_String("RackCoverType", selectedItem.Value);
+			}
 			return params_;
 		}
 		public override void SetSpotPartsParameters(SettingsProvider @params)
