@@ -634,10 +634,11 @@ namespace ValleLia.Commands.Parts
         private void SetDataGridViewDuct()
         {
             // No group for the selection returns before the header and bolt column are touched,
-            // and the grid keeps its old rows.
+            // and the grid is emptied.
             SupportIntervalItems si = this.GetSupportIntervalItems(this.treeViewDuct.SelectedNode);
             if (si == null)
             {
+                this.dataGridViewDuct.Rows.Clear();
                 return;
             }
 
@@ -668,9 +669,10 @@ namespace ValleLia.Commands.Parts
         {
             // ケーブルラックは矩形
             SupportIntervalItems si = this.GetSupportIntervalItems(this.treeViewElectric.SelectedNode);
-            // With no group, the header and rows from the last selection stay on screen.
+            // With no group, the rows are cleared and the header from the last selection stays.
             if (si == null)
             {
+                this.dataGridViewElectric.Rows.Clear();
                 return;
             }
 
