@@ -226,6 +226,7 @@ namespace ValleLia.Commands.Parts
             } else if (steelType == "PH") {
                 steelTypeItems.AddRange(Application.SteelSizeTable.DactorTypeItems);
             }
+            steelTypeItems = steelTypeItems.Select(i => i.Clone()).ToList();
             this.steelSizeValueBox.Items.Clear();
             foreach (var item in this.steelTypeItems) {
                 item.JIS = false;
