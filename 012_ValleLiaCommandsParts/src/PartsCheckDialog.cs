@@ -802,8 +802,6 @@ namespace ValleLia.Commands.Parts
 
 						var entity = Command.CreateDummyPartsEntity(item1);
 
-						var s = entity.GetPropertyIDs();
-
 						var values = new Dictionary<string, string>();
 						lines[item1.FullID] = values;
 
@@ -815,6 +813,8 @@ namespace ValleLia.Commands.Parts
 							values["(EntityName)"] = "nullptr";
 							continue;
 						}
+
+						var s = entity.GetPropertyIDs();
 
 						values["(EntityName)"] = entity.Appellation;
 						values["(partsItem)"] = item1.ItemName;
@@ -1247,6 +1247,11 @@ namespace ValleLia.Commands.Parts
 				{
 					debug_isAllPartsLoad = true,
 				};
+			}
+
+			if (Directory.Exists(ValleLia.Application.Directories.Parts.Develop + "Log") == false)
+			{
+				Directory.CreateDirectory(ValleLia.Application.Directories.Parts.Develop + "Log");
 			}
 
 			string filePath = ValleLia.Application.Directories.Parts.Develop + ("Log\\パラメトリック画像(" + DateTime.Now.ToString("yyMMdd_HHmmss") + ").csv");
