@@ -215,7 +215,7 @@ namespace ValleLia.Commands.Parts
             var basePt = new Point();
             var vp = new Point();
             var yp = new Point();
-            if(selectPoint.Count == 0)
+            if(selectPoint.Count == 0 || panel.IsElectricWire())
             {
                 basePt = point.Point;
                 vp = Point.YVector;
