@@ -288,24 +288,29 @@ namespace ValleLia.Commands.Parts
                 comboBoxCanvasTypeName.Visible = false;
                 Point cp = comboBoxCanvasTypeName.Location;
                 Point tp = comboBoxConnectTypeName.Location;
-                // With the designer positions this is 189 - 157 = 32, so connect, pipe and length
-                // each move 32 down and the form loses 32 in height.
+                // With the designer positions this is 189 - 157 = 32, so the pipe box and the
+                // buttons below the hidden box move 32 up and the form loses 32 in height.
                 int space = cp.Y - tp.Y;
 
-                valueBoxLength.Top += space;
-                comboBoxPipeTypeName.Top += space;
-                comboBoxConnectTypeName.Top += space;
+                comboBoxPipeTypeName.Top -= space;
+                buttonOK.Top -= space;
+                buttonCancel.Top -= space;
 
                 this.Height = this.Height - space;
             }
-            // Only the height is reduced here and no control is moved. The gap is measured after
-            // the earlier shift, so it depends on whether the Duct block ran first.
+            // The controls below the hidden length box and the buttons move up by its slot, and
+            // the height shrinks by the same amount.
             if (type != PartsConnectingPort.ConnectingTypes.PipeCanvas)
             {
                 valueBoxLength.Visible = false;
                 Point ip = valueBoxLength.Location;
-                Point fp = comboBoxFlowDirection.Location;
-                int space = ip.Y - fp.Y;
+                Point cp = comboBoxConnectTypeName.Location;
+                int space = cp.Y - ip.Y;
+                comboBoxConnectTypeName.Top -= space;
+                comboBoxCanvasTypeName.Top -= space;
+                comboBoxPipeTypeName.Top -= space;
+                buttonOK.Top -= space;
+                buttonCancel.Top -= space;
                 this.Height = this.Height - space;
             }
             // An ElPipe port has no choosable flow direction. The box is hidden, and index 0 is
