@@ -674,15 +674,16 @@ namespace ValleLia.Commands.Parts
                             continue;
                         }
                     }
+                    bool noExchange = NoExchangeKey(data.Key);
                     // Only PartsValue entries of the parametric-change classes get a translated
                     // key.
                     if (keyConvert && data.Type == PartsDataTypes.PartsValue)
                     {
                         data.Key = csv["PropertyKey:" + data.Key];
                     }
-                    // The exclusion lists are checked against the key as it stands now, which may
-                    // already be translated.
-                    if (!NoExchangeKey(data.Key) && IsText(data.Value))
+                    // The exclusion lists are checked against the original key, before any
+                    // translation.
+                    if (!noExchange && IsText(data.Value))
                     {
                         if (csv.ContainsKey("PropertyValue:" + data.Value))
                         {
