@@ -65,6 +65,7 @@ namespace ValleLia.Commands.Parts
                 // 部材パックの保存先、使用する
                 bool enable = ValleLia.Application.SpotPartsTreeLanguagePack.Enabled;
                 checkBoxSaveFolder.Checked = enable;
+                this.EnableDlgControls(this.checkBoxSaveFolder.Checked);
 
                 // 編集中などの状態
                 this.updatePartsPack = false;
