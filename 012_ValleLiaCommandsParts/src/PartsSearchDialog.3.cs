@@ -688,9 +688,17 @@ namespace ValleLia.Commands.Parts
                 // entries are then padded in so that later index-based lookups through s still
                 // line up with the keyword positions.
                 if (keywords[i] == "(") {
-                    // The index returned here is used directly as the closing bracket position for
-                    // the recursive call and the padding counts below.
-                    int index = keywords.BinarySearch(j, c, ")", null);
+                    // The matching closing bracket, past any nested group, ends the range of the
+                    // recursive call and the padding counts below; the loop then goes on after it.
+                    int index = j;
+                    for (int depth = 1; index <= end; index++) {
+                        if (keywords[index] == "(") {
+                            depth++;
+                        }
+                        else if (keywords[index] == ")" && --depth == 0) {
+                            break;
+                        }
+                    }
                     MatchingExpression expression = CreateExpression(keywords, j, index - 1);
 
                     if (expression != null) {
@@ -708,6 +716,12 @@ namespace ValleLia.Commands.Parts
                             }
                         }
                     }
+                    int skip = index - i;
+                    i += skip;
+                    c -= skip;
+                    s += skip;
+                    e += skip;
+                    j += skip;
                     continue;
                 }
                 else if (keywords[i] == "or" || keywords[i] == "|") {
