@@ -52,7 +52,9 @@ namespace ValleLia.Commands.Parts
                     while (!this.entityImageCreateQueue.IsCompleted)
                     {
                         // Gets the arguments of the image create.
-                        ImageCreateArgs args = this.entityImageCreateQueue.Take(cancelToken);
+                        ImageCreateArgs args;
+                        if (!this.entityImageCreateQueue.TryTake(out args, Timeout.Infinite, cancelToken))
+                            break;
 
                         // Declare the image.
                         System.Drawing.Image image = null;
