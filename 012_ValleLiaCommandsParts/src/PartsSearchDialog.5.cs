@@ -77,7 +77,7 @@ namespace ValleLia.Commands.Parts {
 						// [0, 2] plus a new 0 give [0, 0, 2].
 						int i = sortedOrder.Count;
 						for (int iCheck = 0; iCheck < sortedOrder.Count; iCheck++) {
-							if (sortOrder < sortedOrder[iCheck]) {
+							if (sortedOrder[iCheck] < 0 || sortOrder < sortedOrder[iCheck]) {
 								i = iCheck;
 								break;
 							}
@@ -110,7 +110,7 @@ namespace ValleLia.Commands.Parts {
 						if (sortOrder >= 0) {
 							int i = sortedOrder.Count;
 							for (int iCheck = 0; iCheck < sortedOrder.Count; iCheck++) {
-								if (sortOrder < sortedOrder[iCheck]) {
+								if (sortedOrder[iCheck] < 0 || sortOrder < sortedOrder[iCheck]) {
 									i = iCheck;
 									break;
 								}
@@ -371,7 +371,10 @@ namespace ValleLia.Commands.Parts {
 					}
 				}
 				else {
-					return Image.FromStream(fileStream);
+					// The copy no longer needs the stream, which is closed here, nor locks the file.
+					using (Image image = Image.FromStream(fileStream)) {
+						return new Bitmap(image);
+					}
 				}
 			}
 		}
