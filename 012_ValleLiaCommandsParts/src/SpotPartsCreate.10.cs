@@ -123,7 +123,7 @@ namespace ValleLia.Commands.Parts
 							else if (createArg.PartsItem.ParentFolder.ClassName == "Damper" || createArg.PartsItem.ParentFolder.ClassName == "AirVolume")
 							{
 								double viewScale2 = 1.0 / base.CurrentViewport.Scale;
-								double symbolSize2 = base.SingleLineSetting.PurposeSymbolSizeValves.GetSymbolSize(viewScale2);
+								double symbolSize2 = base.SingleLineSetting.PurposeSymbolSizeDampers.GetSymbolSize(viewScale2);
 								double num2 = symbolSize2 * 0.5;
 								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * num2, 2));
 								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * num2, 2));
