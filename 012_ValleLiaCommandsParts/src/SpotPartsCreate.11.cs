@@ -566,9 +566,9 @@ namespace ValleLia.Commands.Parts
 				ChainedItem item1;
 				if (data.Value < 0 && item0 != null)
 				{
-					// This lookup passes the port vector as it is, while the two earlier -1
-					// lookups pass it negated.
-					item1 = fentity1.GetChainedItem(item0.Point, item0.Vector);
+					// Like the two earlier -1 lookups, this lookup passes the port vector negated.
+					Point vl = -item0.Vector;
+					item1 = fentity1.GetChainedItem(item0.Point, vl);
 				}
 				else
 				{
