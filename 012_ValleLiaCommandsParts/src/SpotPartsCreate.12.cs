@@ -138,10 +138,10 @@ namespace ValleLia.Commands.Parts
             List<bool> nearFlags = new List<bool>();
             for (int i = 0; i < cmdSelectPoint.Count; i++)
             {
-                // When the first pick snapped to a connector, the second pick only gave the
+                // When the first pick did not snap to a connector, the second pick only gave the
                 // direction, so it is skipped and the chained item list stays aligned with the
                 // points list rather than with cmdSelectPoint.
-                if (i == 1 && selectedChainedItems[0] != null) continue;
+                if (i == 1 && selectedChainedItems[0] == null) continue;
 
                 // Indexed by points.Count, not i, so that after the skipped pick each collected
                 // point still matches its own chained item slot.
@@ -195,10 +195,10 @@ namespace ValleLia.Commands.Parts
                 if (selectedChainedItems[i] == null && !nearFlags[i])
                 {
                     int n;
-                    // Maps the points index back to the pick list: with a connector the direction
-                    // pick is skipped, so the index stays the same; without one every later point
-                    // sits one pick further on. Past the end of the list the rubber-band point is
-                    // used.
+                    // Maps the points index back to the pick list: with a connector no pick is
+                    // skipped, so the index stays the same; without one the direction pick is
+                    // skipped and every later point sits one pick further on. Past the end of the
+                    // list the rubber-band point is used.
                     if (selectedChainedItems[0] != null)
                         n = i;
                     else
