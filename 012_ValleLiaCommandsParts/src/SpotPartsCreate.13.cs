@@ -483,8 +483,9 @@ namespace ValleLia.Commands.Parts
 												}
 											}
 											if(isSizeDifferent==false && subEntityChainedItem.Size.IsRectDuctType()==true){
-												subEntityChainedItem.IsEqualsSize(selectedChainedItems[selectCount],Dfi.Size.GetSizeTable(DocumentSettings));
+												isSizeDifferent=(subEntityChainedItem.IsEqualsSize(selectedChainedItems[selectCount],Dfi.Size.GetSizeTable(DocumentSettings))==false);
 											}
+											if(isSizeDifferent==false){
 											// View, paint, hatch and insulation properties are
 											// copied from the first matched target only.
 											if(firstFlag==false){
@@ -584,6 +585,7 @@ namespace ValleLia.Commands.Parts
 														continueIDList.Add(targetEntity.ID);
 													}
 												}
+											}
 											}
 										}
 									}
