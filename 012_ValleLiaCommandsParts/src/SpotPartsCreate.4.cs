@@ -866,6 +866,10 @@ namespace ValleLia.Commands.Parts
 					// RebroScript記録用に設定
 					this.createArg.SpotPoint = roundPoint;
 					CreateEntity();
+					if (createArg.AddRouteInfomationText)
+					{
+						CreateRouteInfomationText();
+					}
 					AddRubberCircle(this.cmdSelectedPoint);
 				}
 			}
