@@ -341,7 +341,7 @@ namespace ValleLia.Commands.Parts
 
 					// Each pass adds one sprinkler, the free cell nearest the first uncovered edge
 					// segment, and then recomputes the segments. The loop ends when no segment
-					// over 1.0 remains, or when no free cell is left.
+					// over 1.0 remains, or when no free cell reaches the first one.
 					while (true)
 					{
 						var toCoverVariableArea = new List<Line>();
@@ -406,8 +406,8 @@ namespace ValleLia.Commands.Parts
 
 								var distance = line.Middle.DistanceXY(c2.Center);
 								//距離が短く、線と円が重なっていることを確認
-								if (nearestCol == -1 ||
-								    (distance < nearestDistance && (isInside || crossPoints.Count != 0)))
+								if ((isInside || crossPoints.Count != 0) &&
+								    (nearestCol == -1 || distance < nearestDistance))
 								{
 									nearestDistance = distance;
 									nearestCol = col;
@@ -419,7 +419,7 @@ namespace ValleLia.Commands.Parts
 
 						if (nearestCol == -1 || nearestRow == -1)
 						{
-							// Every cell is already in use, so the remaining gaps stay uncovered.
+							// No free cell reaches the segment, so the remaining gaps stay uncovered.
 							Application.Message.Debug("放水範囲を埋められません。");
 							break;
 						}
