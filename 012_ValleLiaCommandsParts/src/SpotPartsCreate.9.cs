@@ -710,7 +710,7 @@ namespace ValleLia.Commands.Parts
             selectedChainedItems = new ChainedItem[spread.ConnectItemCount];
             selectedRoutes = new FacilityEntity[spread.ConnectItemCount];
 
-            if (spread.PartsItem.IsMachineCategory)
+            if (spread.PartsItem != null && spread.PartsItem.IsMachineCategory)
             {
                 // Machine parts use a stored scale. If none is stored, 2.0 is used.
                 double scale = ValleLia.Application.Parameters.GetDouble("Cmd.Parts.SpotPartsCreate.PartsScale", 2.0);
@@ -719,7 +719,7 @@ namespace ValleLia.Commands.Parts
             SpotPartsCommandArg arg = Arg;
             // Records the chosen part ID for the user-parts key; both flags are cleared at the end
             // of this method.
-            if (arg.IsLpLuminousUserParts || arg.IsLpMachineUserParts)
+            if ((arg.IsLpLuminousUserParts || arg.IsLpMachineUserParts) && createArg.PartsItem != null)
             {
                 PartsItem partsItem = createArg.PartsItem;
                 string parametersKey = Arg.ParametersKey;
@@ -729,7 +729,7 @@ namespace ValleLia.Commands.Parts
             // A part that needs a revision has its sheet cached and added to the temporary parts
             // once per sheet and revision pair. The ContainsSheet check stops it being added
             // twice.
-            if (createArg.PartsItem.IsNeedRevision())
+            if (createArg.PartsItem != null && createArg.PartsItem.IsNeedRevision())
             {
                 PartsItem revisionItem = createArg.PartsItem;
                 PartsItem parentSheet = createArg.PartsItem;
@@ -780,8 +780,7 @@ namespace ValleLia.Commands.Parts
                 Point diffuserBoxOffset = dialog.GetDiffuserBoxOffset();
                 createArg.DiffuserBoxOffset = diffuserBoxOffset;
             }
-            // Ends the command with a message if the dialog gave no spot info or no part. The
-            // checks run only after createArg.PartsItem has already been used above.
+            // Ends the command with a message if the dialog gave no spot info or no part.
             SpotPartsCreateArg arg2 = createArg;
             if (arg2.SpotInfo == null)
             {
