@@ -55,6 +55,7 @@ namespace ValleLia.Commands.Parts
 			resources.ApplyResources(valueBoxBaseFloorName, "valueBoxBaseFloorName");
 			valueBoxBaseFloorName.Name = "valueBoxBaseFloorName";
 			valueBoxBaseFloorName.Style = ValueBoxStyle.DropDownList;
+			valueBoxBaseFloorName.SelectedIndexChanged += new System.EventHandler(ComboBoxBaseFloorName_SelectedIndexChanged);
 			resources.ApplyResources(valueBoxHeight, "valueBoxHeight");
 			valueBoxHeight.Name = "valueBoxHeight";
 			valueBoxHeight.OwnerDropDown = true;
