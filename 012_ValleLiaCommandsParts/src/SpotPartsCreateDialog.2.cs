@@ -254,6 +254,7 @@ namespace ValleLia.Commands.Parts
                     // 共有設定がOKなら削除
                     if (!Application.SharingSettings.WriteStartParts())
                     {
+                        Arg.DataChangeing = false;
                         GC.KeepAlive(this);
                         return;
                     }
@@ -343,6 +344,7 @@ namespace ValleLia.Commands.Parts
                     // 共有設定がOKなら削除
                     if (!Application.SharingSettings.WriteStartParts())
                     {
+                        Arg.DataChangeing = false;
                         GC.KeepAlive(this);
                         return;
                     }
