@@ -328,8 +328,7 @@ namespace ValleLia.Commands.Parts
 			}
 			string classificationName = Parameters.GetString(registryKeyName + "LastClassificationName." + classificationKey, "");
 			// An empty stored name, or one no longer defined, falls back to the first
-			// classification ID. The fallback in the else branch assumes that ID list is not
-			// empty.
+			// classification ID. The fallback is skipped when that ID list is empty.
 			if (string.IsNullOrEmpty(classificationName) && boardManagementInfo.BoardClassificationIDs.Count >= 1)
 			{
 				BoardClassificationID = boardManagementInfo.BoardClassificationIDs[0];
@@ -341,7 +340,7 @@ namespace ValleLia.Commands.Parts
 				{
 					BoardClassificationID = item.ID;
 				}
-				else
+				else if (boardManagementInfo.BoardClassificationIDs.Count >= 1)
 				{
 					BoardClassificationID = boardManagementInfo.BoardClassificationIDs[0];
 				}
