@@ -130,8 +130,8 @@ namespace ValleLia.Commands.Parts {
 				Point old = new Point(0, 0);
 				Point start = new Point(0, 0);
 				// The selected point gets a 9x9 square and the others get 7x7 circles. Each marker
-				// rectangle, including its position, goes through ToDevice before the centring
-				// offset is added. MouseDown uses the same steps, so hit areas match what is
+				// size goes through ToDevice, then the marker is moved to the scaled point plus the
+				// centring offset. MouseDown uses the same steps, so hit areas match what is
 				// drawn.
 				for(int i = 0; i < handlePointInfo.PointList.Length; i ++) {
 					int x1 = (int)(handlePointInfo.PointList[i].X * ratio_x);
@@ -140,12 +140,12 @@ namespace ValleLia.Commands.Parts {
 					int y2 = (int)(handlePointInfo.PointList[i].Y * ratio_y);
 
 					if( handlePointInfo.SelectedIndex == i )	{
-						Rectangle r1 = new Rectangle(x1 - 4, y1 - 4, 9, 9);
-						Rectangle r2 = new Rectangle(x2 - 4, y2 - 4, 9, 9);
+						Rectangle r1 = new Rectangle(-4, -4, 9, 9);
+						Rectangle r2 = new Rectangle(-4, -4, 9, 9);
 						r1 = ValleLia.Application.DpiHelper.ToDevice(r1);
 						r2 = ValleLia.Application.DpiHelper.ToDevice(r2);
-						r1.Offset(offset_x, offset_y);
-						r2.Offset(offset_x, offset_y);
+						r1.Offset(x1 + offset_x, y1 + offset_y);
+						r2.Offset(x2 + offset_x, y2 + offset_y);
 						e.Graphics.FillRectangle(Brushes.LightSkyBlue, r1);
 						e.Graphics.DrawRectangle(p, r1);
 
@@ -157,12 +157,12 @@ namespace ValleLia.Commands.Parts {
 						old.Y = y2;
 					}
 					else {
-						Rectangle r1 = new Rectangle(x1 - 3, y1 - 3, 7, 7);
-						Rectangle r2 = new Rectangle(x2 - 3, y2 - 3, 7, 7);
+						Rectangle r1 = new Rectangle(-3, -3, 7, 7);
+						Rectangle r2 = new Rectangle(-3, -3, 7, 7);
 						r1 = ValleLia.Application.DpiHelper.ToDevice(r1);
 						r2 = ValleLia.Application.DpiHelper.ToDevice(r2);
-						r1.Offset(offset_x, offset_y);
-						r2.Offset(offset_x, offset_y);
+						r1.Offset(x1 + offset_x, y1 + offset_y);
+						r2.Offset(x2 + offset_x, y2 + offset_y);
 						// start and old hold the last selected point drawn, or (0,0) before one is
 						// drawn. Unselected points at those coordinates are not outlined over the
 						// square.
@@ -197,12 +197,12 @@ namespace ValleLia.Commands.Parts {
 					int y1 = (int)(handlePointInfo.PointList[i].Y * ratio_y);
 					int x2 = (int)(handlePointInfo.PointList[i].X * ratio_x);
 					int y2 = (int)(handlePointInfo.PointList[i].Y * ratio_y);
-					Rectangle r1 = new Rectangle(x1 - 4, y1 - 4, 9, 9);
-					Rectangle r2 = new Rectangle(x2 - 4, y2 - 4, 9, 9);
+					Rectangle r1 = new Rectangle(-4, -4, 9, 9);
+					Rectangle r2 = new Rectangle(-4, -4, 9, 9);
 					r1 = ValleLia.Application.DpiHelper.ToDevice(r1);
 					r2 = ValleLia.Application.DpiHelper.ToDevice(r2);
-					r1.Offset(offset_x, offset_y);
-					r2.Offset(offset_x, offset_y);
+					r1.Offset(x1 + offset_x, y1 + offset_y);
+					r2.Offset(x2 + offset_x, y2 + offset_y);
 					if( r1.Contains(e.Location) || r2.Contains(e.Location))	{
 						handlePointInfo.SelectedIndex = i;
 						// Reloads the image and handle info from control, then repaints with the
