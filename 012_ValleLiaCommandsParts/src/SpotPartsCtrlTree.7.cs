@@ -444,7 +444,7 @@ namespace ValleLia.Commands.Parts
 		}
 		void listBoxPartsItem_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (Arg.IsFolderCustomMode && !Arg.IsMakerPartsTab && this.dragIndexItem >= 0 && listBoxPartsItem.SelectedIndex >= 0 && e.Button == MouseButtons.Left && e.Clicks == 1)
+			if (Arg.IsFolderCustomMode && !Arg.IsMakerPartsTab && this.dragIndexItem >= 0 && listBoxPartsItem.SelectedIndex >= 0 && e.Button == MouseButtons.Left)
 			{
 				// A drag starts only after the pointer moves more than 5 pixels on either axis
 				// from the mouse-down point, so ordinary clicks are not taken as drags.
@@ -700,8 +700,8 @@ namespace ValleLia.Commands.Parts
 					for (ii = 0; ii < sPre.Length; ii++)
 					{
 						s = sPre[ii] + " : ";
-						// Substring throws for names shorter than four characters.
-						if (s1.Substring(0, 4) == s)
+						// Names that are empty or shorter than four characters never match.
+						if (s1 != null && s1.Length >= 4 && s1.Substring(0, 4) == s)
 						{
 							bVisible = true;
 							break;
