@@ -808,12 +808,12 @@ namespace ValleLia.Commands.Parts
             createArg.IsReverseLeftSide = false;
 
             // Spot flag from the info.
-            createArg.IsSpot = createArg.SpotInfo.IsSpot;
+            createArg.IsSpot = createArg.SpotInfo != null && createArg.SpotInfo.IsSpot;
             // The dialog fills in the remaining fields.
             dialog.GetSpotPartsCreateArg(this.createArg);
 
             //ユーザーパーツは、単線Ｃが保持するキャッシュに登録する。
-            if (createArg.PartsItem.IsUserParts() == true &&
+            if (createArg.PartsItem != null && createArg.PartsItem.IsUserParts() == true &&
                 !base.CachePartsSheets.ContainsSheet(createArg.PartsItem.SheetID, createArg.PartsItem.SheetRevisionID))
             {
                 createArg.PartsItem.ParentSheet.SetCacheData(true);
