@@ -280,6 +280,7 @@ namespace ValleLia.Commands.Parts {
 			set {
 				squareSizeMode = value;
 				UpdatePanel();
+				UpdateNormalSize();
 			}
 		}
 
