@@ -272,7 +272,7 @@ namespace ValleLia.Commands.Parts
                     // The group keyed by the base entity's folder is the one passed as the edited
                     // list.
                     Arg = GetSpotPartsCommandArg(editMode, entity, entitiesForFittingReplace[entity.PartsFolderFullID], CurrentViewport, treeItem, sheetInfo, language, isMixiedSelect);
-                    if (Arg.EditListLock)
+                    if ((Arg != null) && (Arg.EditListLock))
                     {
                         if ((Arg.EditSelectEntityBase.EntityType == "Facility.Damper.Damper") || (Arg.EditSelectEntityBase.EntityType.StartsWith("Facility.AirVolume.")))
                         {
@@ -1287,8 +1287,8 @@ namespace ValleLia.Commands.Parts
             info.RedirectStandardOutput = true;
             process.StartInfo = info;
             process.Start();
-            process.WaitForExit();
             var readString = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             if (!string.IsNullOrEmpty(readString))
             {
                 Application.MessageBox.ShowWarning(readString);
@@ -1334,8 +1334,8 @@ namespace ValleLia.Commands.Parts
             info.RedirectStandardOutput = true;
             process.StartInfo = info;
             process.Start();
-            process.WaitForExit();
             string str = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
             if (!string.IsNullOrEmpty(str))
             {
                 Application.MessageBox.ShowWarning(str);
