@@ -982,8 +982,12 @@ namespace ValleLia.Commands.Parts
                 {
                     metalNode = ittekibiyoTreeNode.Nodes.Add(metalTree.Name, metalTree.Name, 5, 5);
                 }
-                // A tree whose name matches none of the three groups leaves metalNode null, so
-                // this line throws if that tree has any children.
+                // A tree whose name matches none of the three groups leaves metalNode null and
+                // is not shown.
+                if (metalNode == null)
+                {
+                    continue;
+                }
                 foreach (SpotPartsTree furmTree in metalTree)
                 {
                     // Node keys are the backslash-joined names from the top tree down, the same
