@@ -776,6 +776,7 @@ namespace ValleLia.Commands.Parts
 			this.listComboBoxAnchorBoltType.Name = "listComboBoxAnchorBoltType";
 			this.listComboBoxAnchorBoltType.Style = ValleLia.Forms.Controls.ValueBoxStyle.DropDownList;
 			this.listComboBoxAnchorBoltType.ValueType = ValleLia.Forms.Controls.ValueType.Number;
+			this.listComboBoxAnchorBoltType.SelectedIndexChanged += new System.EventHandler(this.AcquireSymbolParameter);
 			// 
 			// listComboBoxInsertType
 			// 
