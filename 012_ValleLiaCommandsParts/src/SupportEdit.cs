@@ -1691,10 +1691,10 @@ namespace ValleLia.Commands.Parts
 											(neighborLastSupports[isSameDirection].Entity.ID == lastSupportInfo[isSameDirection].Entity.ID))
 											)
 										{
-											// This break leaves the loop over route groups, not
-											// only this branch. Route groups after this one are
-											// not processed in this call.
-											break;
+											// This continue skips only this route group. Route
+											// groups after this one are still processed in this
+											// call.
+											continue;
 										}
 									}
 
