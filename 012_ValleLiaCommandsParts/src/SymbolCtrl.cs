@@ -202,9 +202,9 @@ var spotName = Parameters.GetString(key,defaultItemName);
 
 for (int i = 0; i < this.listView.Items.Count; i++)
 {
-// EndsWith is used, so the stored value only has to end with the tile's FullID. Every tile that
-// matches gets selected, and the last one wins.
-if (spotName.EndsWith(this.listView.Items[i].Name))
+// The stored value is the tile's item name. Every tile that matches gets selected, and the last
+// one wins.
+if (spotName == this.listView.Items[i].Text)
 {
 this.listView.Items[i].Selected=true;
 }
