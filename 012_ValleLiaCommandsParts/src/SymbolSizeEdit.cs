@@ -589,9 +589,14 @@ namespace ValleLia.Commands.Parts {
             if (uras != null)
             {
                 // 横方向（Width方向）
-                SymbolRatioByViewScale mergedValueW = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSizeW(), uras.SymbolRatioByViewScaleW, symbolRatioByViewScaleW, manualSymbolSizeW10, manualSymbolSizeW20, manualSymbolSizeW30, manualSymbolSizeW50, manualSymbolSizeW60, manualSymbolSizeW100, manualSymbolSizeW200, manualSymbolSizeW300, manualSymbolSizeW400, manualSymbolSizeW500, manualSymbolSizeW600, manualSymbolSizeWOther);
+                double viewScale = fentity.get_SingleScale(viewport.ViewportID);
+                SymbolRatioByViewScale entityRatioW = uras.SymbolRatioByViewScaleW.Clone();
+                entityRatioW.Scale(fentity.SingleScale * fentity.SingleScaleW * viewScale); // 元データのコピーに対し、比率データに倍率を掛ける
+                SymbolRatioByViewScale mergedValueW = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSizeW(), entityRatioW, symbolRatioByViewScaleW, manualSymbolSizeW10, manualSymbolSizeW20, manualSymbolSizeW30, manualSymbolSizeW50, manualSymbolSizeW60, manualSymbolSizeW100, manualSymbolSizeW200, manualSymbolSizeW300, manualSymbolSizeW400, manualSymbolSizeW500, manualSymbolSizeW600, manualSymbolSizeWOther);
                 // 縦方向（Height方向）
-                SymbolRatioByViewScale mergedValueH = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSizeH(), uras.SymbolRatioByViewScaleH, symbolRatioByViewScaleH, manualSymbolSizeH10, manualSymbolSizeH20, manualSymbolSizeH30, manualSymbolSizeH50, manualSymbolSizeH60, manualSymbolSizeH100, manualSymbolSizeH200, manualSymbolSizeH300, manualSymbolSizeH400, manualSymbolSizeH500, manualSymbolSizeH600, manualSymbolSizeHOther);
+                SymbolRatioByViewScale entityRatioH = uras.SymbolRatioByViewScaleH.Clone();
+                entityRatioH.Scale(fentity.SingleScale * fentity.SingleScaleH * viewScale); // 元データのコピーに対し、比率データに倍率を掛ける
+                SymbolRatioByViewScale mergedValueH = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSizeH(), entityRatioH, symbolRatioByViewScaleH, manualSymbolSizeH10, manualSymbolSizeH20, manualSymbolSizeH30, manualSymbolSizeH50, manualSymbolSizeH60, manualSymbolSizeH100, manualSymbolSizeH200, manualSymbolSizeH300, manualSymbolSizeH400, manualSymbolSizeH500, manualSymbolSizeH600, manualSymbolSizeHOther);
 
                 // The dialog values already include the old SingleScale and viewport scales folded
                 // in when the data was read. Resetting the scales after storing the ratios keeps
@@ -617,7 +622,9 @@ namespace ValleLia.Commands.Parts {
             if (uras != null)
             {
                 // 各用紙線の記号サイズを統合した結果を作成
-                SymbolRatioByViewScale mergedValue = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSize(), uras.SymbolRatioByViewScale, symbolRatioByViewScale, manualSymbolSize10, manualSymbolSize20, manualSymbolSize30, manualSymbolSize50, manualSymbolSize60, manualSymbolSize100, manualSymbolSize200, manualSymbolSize300, manualSymbolSize400, manualSymbolSize500, manualSymbolSize600, manualSymbolSizeOther);
+                SymbolRatioByViewScale entityRatio = uras.SymbolRatioByViewScale.Clone();
+                entityRatio.Scale(fentity.SingleScale * fentity.get_SingleScale(viewport.ViewportID)); // 元データのコピーに対し、比率データに倍率を掛ける
+                SymbolRatioByViewScale mergedValue = GetMergeSymbolRatioByViewScale(fentity.GetSymbolBaseSize(), entityRatio, symbolRatioByViewScale, manualSymbolSize10, manualSymbolSize20, manualSymbolSize30, manualSymbolSize50, manualSymbolSize60, manualSymbolSize100, manualSymbolSize200, manualSymbolSize300, manualSymbolSize400, manualSymbolSize500, manualSymbolSize600, manualSymbolSizeOther);
 
                 // Stored first, then the scales are reset, for the same reason as in the width and
                 // height overload.
