@@ -433,16 +433,23 @@ namespace ValleLia.Commands.Parts
                     // export.
                     Parameters.set_String("Cmd.Parts.SystemPartsFileExport.Directory", Path.GetDirectoryName(saveFileDialog1.FileName));
                     Windows.SuspendDrawing(this);
+                    try {
+                        Cursor.Current = Application.Cursors["WaitCursor"];
+                        List<TreeNode> treeList = GetSelectedTree();
+                        // The progress range is the number of leaf nodes being saved.
+                        Application.ProgressBar.Start(false, "システム部材情報の保存", 0, treeList.Count, 1, 1);
+                        try {
+                            SaveSystemParts(saveFileDialog1.FileName, treeList);
+                        }
+                        finally {
+                            Application.ProgressBar.End();
+                        }
+                    }
+                    finally {
+                        Cursor.Current = Application.Cursors["Default"];
 
-                    Cursor.Current = Application.Cursors["WaitCursor"];
-                    List<TreeNode> treeList = GetSelectedTree();
-                    // The progress range is the number of leaf nodes being saved.
-                    Application.ProgressBar.Start(false, "システム部材情報の保存", 0, treeList.Count, 1, 1);
-                    SaveSystemParts(saveFileDialog1.FileName, treeList);
-                    Application.ProgressBar.End();
-                    Cursor.Current = Application.Cursors["Default"];
-
-                    Windows.ResumeDrawing(this, false);
+                        Windows.ResumeDrawing(this, false);
+                    }
                     // Setting DialogResult closes the modal dialog. On cancel it stays open.
                     DialogResult = DialogResult.OK;
                 }
