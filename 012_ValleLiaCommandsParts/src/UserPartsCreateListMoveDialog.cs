@@ -133,8 +133,8 @@ namespace ValleLia.Commands.Parts
             if (this.DialogResult == DialogResult.OK)
             {
                 // Relies on the load step having selected an item; with no user tabs,
-                // SelectedIndex stays -1 and this indexing throws.
-                SpotPartsTree parent = this.comboBoxTabName.Items[this.comboBoxTabName.SelectedIndex] as SpotPartsTree;
+                // SelectedIndex stays -1 and parent is left null.
+                SpotPartsTree parent = this.comboBoxTabName.SelectedIndex >= 0 ? this.comboBoxTabName.Items[this.comboBoxTabName.SelectedIndex] as SpotPartsTree : null;
                 this.TreeParentNew = parent;
                 if (parent == null)
                 {
