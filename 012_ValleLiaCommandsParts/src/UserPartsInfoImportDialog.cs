@@ -235,9 +235,12 @@ namespace ValleLia.Commands.Parts
 						{
 							if (currentProperies != null)
 							{
-								// A block closed here is added without an IsValid check, unlike
-								// the final block below.
-								partsProperiesList.Add(currentProperies);
+								// A block closed here is added only when valid, like the final
+								// block below.
+								if (currentProperies.IsValid)
+								{
+									partsProperiesList.Add(currentProperies);
+								}
 								currentProperies = null;
 							}
 							// A blank-ID row both closes the current block and supplies the keys
