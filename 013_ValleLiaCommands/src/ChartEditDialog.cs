@@ -468,6 +468,7 @@ namespace ValleLia.Commands
 				int selstart = this.richTextBoxString.SelectionStart;
 				int sel = this.richTextBoxString.SelectionLength + selstart;
 				this.richTextBoxString.SelectionStart = sel;
+				this.richTextBoxString.SelectionLength = 0;
 			}
 			this.richTextBoxString.Paste();
 			GC.KeepAlive(this);
