@@ -361,11 +361,12 @@ namespace ValleLia.Commands {
         };
 
       int index = 0;
-      while(partsSubSetInfos.ContainsKey(partsSubSetInfoKeys[index])) {
+      while(index < partsSubSetInfoKeys.Length) {
 
         string skey = partsSubSetInfoKeys[index];
 
-        checkPartsSubSetInfos.Add(skey, partsSubSetInfos[partsSubSetInfoKeys[index]].Clone());
+        if(partsSubSetInfos.ContainsKey(skey))
+          checkPartsSubSetInfos.Add(skey, partsSubSetInfos[partsSubSetInfoKeys[index]].Clone());
         index++;
         if(index >= partsSubSetInfoKeys.Length) {
           break;
