@@ -233,14 +233,17 @@ namespace ValleLia.Commands
                         if (node != null && node.Movement.IsRoute() == true)
                         {
                             // Connected single pipes are gathered only for nodes whose movement is
-                            // a route. FindEntity may return null, and null is then added
-                            // unchecked.
+                            // a route. FindEntity may return null, and such a result is skipped.
                             for (int i = 0; i < node.SingleIDCount; i++)
                             {
                                 // 単管路がリストに含まれない場合は、リストに追加する
                                 if (includeEntities.Contains(node.get_SingleID(i)) == false)
                                 {
-                                    includeEntities.Add(facilityEntity.Database.FindEntity(node.get_SingleID(i)));
+                                    DbEntity singleEntity = facilityEntity.Database.FindEntity(node.get_SingleID(i));
+                                    if (singleEntity != null)
+                                    {
+                                        includeEntities.Add(singleEntity);
+                                    }
                                 }
                             }
                         }
@@ -354,7 +357,11 @@ namespace ValleLia.Commands
                             {
                                 if (resultEntities.Contains(node.get_SingleID(i)) == false)
                                 {
-                                    resultEntities.Add(routeEntity.Database.FindEntity(node.get_SingleID(i)));
+                                    DbEntity singleEntity = routeEntity.Database.FindEntity(node.get_SingleID(i));
+                                    if (singleEntity != null)
+                                    {
+                                        resultEntities.Add(singleEntity);
+                                    }
                                 }
                             }
                         }
