@@ -124,6 +124,7 @@ namespace ValleLia.Commands
                         // The joint group's sheet decides the joint's language, not the language
                         // of the library file.
                         PartsFolder jointGroup = database.GetPartsFolder( elJoint.GUID );
+                        if( jointGroup == null ) continue;
                         PartsSubSetJoint joint = new PartsSubSetJoint( partsSubSet );
                         //継手名称
                         joint.Name = elJoint.Name;
@@ -353,6 +354,7 @@ namespace ValleLia.Commands
                     foreach( ElectricParts elJoint in elMaterial.Joints )
                     {
                         PartsFolder jointGroup = database.GetPartsFolder( elJoint.GUID );
+                        if( jointGroup == null ) continue;
                         PartsSubSetJoint joint = new PartsSubSetJoint( partsSubSet );
                         //継手名称
                         joint.Name = elJoint.Name;
