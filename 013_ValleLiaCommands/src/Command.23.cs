@@ -882,7 +882,7 @@ namespace ValleLia.Commands
                 // then fail.
                 if (item.IsCellCode == false) continue;
                 CEQCellItem cellItem = item.Facility.Cell;
-                if (cellItem == null) continue;
+                if (cellItem == null || cellItem.Entity == null) continue;
 
                 List<CEQConnectItem> openConnectItems = new List<CEQConnectItem>();
                 Cell cell = cellItem.Entity;
