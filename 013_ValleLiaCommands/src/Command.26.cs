@@ -1005,7 +1005,7 @@ namespace ValleLia.Commands
                                         {
                                             if (ceqFile.EntityInfoDict[single.ExternalID].Items.ContainsKey(sid) == false)
                                             {
-                                                ceqFile.EntityInfoDict[single.ExternalID].UnionChild.Add(id, container.ID);
+                                                ceqFile.EntityInfoDict[entityId].UnionChild.Add(id, container.ID);
                                                 unionChildIds.Add(id);
                                                 break;
                                             }
