@@ -59,12 +59,15 @@ namespace ValleLia.Commands
                             if (facilityEntity.AggregateGroupKey == key)
                             {// 集約キーは Luminaire
                                 var info = facilityEntity.CreateAutoWiringHiddenLineRangeInfo();
-                                if (createInfos == null)
+                                if (info != null)
                                 {
-                                    createInfos = new List<AutoWiringHiddenLineRangeInfo>();
-                                }
+                                    if (createInfos == null)
+                                    {
+                                        createInfos = new List<AutoWiringHiddenLineRangeInfo>();
+                                    }
 
-                                createInfos.Add(info);
+                                    createInfos.Add(info);
+                                }
                             }
                         }
                     }
@@ -93,12 +96,15 @@ namespace ValleLia.Commands
                             if (facilityEntity.AggregateGroupKey == key)
                             {// 集約キーは Luminaire
                                 var info = facilityEntity.CreateAutoWiringHiddenLineRangeInfo();
-                                if (editInfos == null)
+                                if (info != null)
                                 {
-                                    editInfos = new List<AutoWiringHiddenLineRangeInfo>();
-                                }
+                                    if (editInfos == null)
+                                    {
+                                        editInfos = new List<AutoWiringHiddenLineRangeInfo>();
+                                    }
 
-                                editInfos.Add(info);
+                                    editInfos.Add(info);
+                                }
                             }
                         }
                     }
@@ -146,12 +152,15 @@ namespace ValleLia.Commands
                                 if (facilityEntity.AggregateGroupKey == key)
                                 {// 集約キーは Luminaire
                                     var info = facilityEntity.CreateAutoWiringHiddenLineRangeInfo();
-                                    if (otherInfos == null)
+                                    if (info != null)
                                     {
-                                        otherInfos = new List<AutoWiringHiddenLineRangeInfo>();
-                                    }
+                                        if (otherInfos == null)
+                                        {
+                                            otherInfos = new List<AutoWiringHiddenLineRangeInfo>();
+                                        }
 
-                                    otherInfos.Add(info);
+                                        otherInfos.Add(info);
+                                    }
                                 }
                             }
                         }
