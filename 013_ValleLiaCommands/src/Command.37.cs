@@ -567,7 +567,7 @@ namespace ValleLia.Commands
                                         StaticPressureResult tmp =
                                             result.ResultList[j];
 
-                                        if (j > 0 && result.ResultList[j - 1].IsDivide())
+                                        if (tmpResult.Count > 0 && tmpResult.ResultList[tmpResult.Count - 1].IsDivide())
                                         {
                                             if (tmp.IsDuct() && Calc.IsNearZero(tmp.Length))
                                             {
@@ -734,17 +734,18 @@ namespace ValleLia.Commands
             // direction.
             if (nodes.Count == 1 && nodes[0].NodeCount < 3)
             {
-                for (int n = 0; n < nodes[0].NodeCount; n++)
+                ContainerNode startNode = nodes[0];
+                for (int n = 0; n < startNode.NodeCount; n++)
                 {
-                    if (!exists.ContainsKey(nodes[0].get_Node(n).ID))
+                    if (!exists.ContainsKey(startNode.get_Node(n).ID))
                     {
                         if (n == 0)
                         {
-                            nodes.Insert(0, nodes[0].get_Node(0));
+                            nodes.Insert(0, startNode.get_Node(0));
                         }
                         else
                         {
-                            nodes.Add(nodes[0].get_Node(n));
+                            nodes.Add(startNode.get_Node(n));
                         }
                     }
                 }
@@ -763,6 +764,7 @@ namespace ValleLia.Commands
                 next = nodes[1];
                 bool first = true;
                 bool reachedEnd = false;
+                ContainerNode droppedNode = null;
                 if (node != null)
                 {
                     do
@@ -816,13 +818,15 @@ namespace ValleLia.Commands
                     // end on an unresolved branch.
                     if (reachedEnd && node.NodeCount > 2 && 1 < nodes.Count)
                     {
+                        droppedNode = nodes[0];
                         nodes.RemoveAt(0);
                     }
                 }
 
                 // The same walk toward the far end uses preNode as the side the walk came from.
                 node = nodes[nodes.Count - 1];
-                preNode = nodes[nodes.Count - 2];
+                // With only one node left, the walk came from the dropped end node.
+                preNode = 1 < nodes.Count ? nodes[nodes.Count - 2] : droppedNode;
                 first = true;
                 reachedEnd = false;
                 if (node != null)
