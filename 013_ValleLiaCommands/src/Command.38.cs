@@ -402,7 +402,7 @@ namespace ValleLia.Commands
 					name = "EV";
 				else if (folder.DefaultFolderKey[2] == "減圧弁")
 					// 減圧弁
-					name = "DV";
+					name = "RV";
 				else if (folder.DefaultFolderKey[2] == "圧力調整弁")
 					// 圧力調整弁
 					name = "PV";
