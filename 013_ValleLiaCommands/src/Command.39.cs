@@ -260,7 +260,7 @@ namespace ValleLia.Commands
 
                         // 分岐の場合、上流の辺が存在する場合で、上流の辺の走査対象で無い場合は、設定する
                         // 上の分岐は2つまで対象とし、1箇所でも3つ以上の上の分岐がある場合は、対象外とする
-                        if (check.IsRoute() && !check.get_Branch(0).IsWedgeNode() && !exists.Contains(check.get_Branch(0)))
+                        if (check.IsRoute() && null != check.get_Branch(0) && !check.get_Branch(0).IsWedgeNode() && !exists.Contains(check.get_Branch(0)))
                         {
                             if (!Calc_IsEdgeClosed(check, check.get_Branch(0)))
                             {
@@ -630,7 +630,7 @@ namespace ValleLia.Commands
                             Calc_SetInputVolume(edge, edge.Parent, ductMode, volume, inputVolumes);
                             Calc_SetVolume(edge, volume, exists, volumes);
 
-                            // For a junction, branches that are null or whose Parent is not this
+                            // For a junction, non-null branches whose Parent is not this
                             // edge are given the same found volume as well.
                             if (edge.Movement.IsJunction())
                             {
@@ -638,7 +638,7 @@ namespace ValleLia.Commands
                                 {
                                     for (var i = 0; i < edge.BranchNodeCount; i++)
                                     {
-                                        if (null == edge.get_Branch(i) || !object.ReferenceEquals(edge.get_Branch(i).Parent, edge))
+                                        if (null != edge.get_Branch(i) && !object.ReferenceEquals(edge.get_Branch(i).Parent, edge))
                                         {
                                             Calc_SetVolume(edge.get_Branch(i), volume, exists, volumes);
                                         }
@@ -775,7 +775,7 @@ namespace ValleLia.Commands
                         if (edge3.IsWedgeNode())
                         {
                             ContainerNode wedge_node = edge3.GetWedgeBranchRouteNode(); // ユニーク分割された辺の取得
-                            if (wedge_node != null && object.ReferenceEquals(wedge_node.Parent.GetMainNode(), edge3))
+                            if (wedge_node != null && null != wedge_node.Parent && object.ReferenceEquals(wedge_node.Parent.GetMainNode(), edge3))
                             {
                                 // 通常は、親側から全て探索するはずなので、処理しなくてよい
                                 continue;
@@ -812,6 +812,7 @@ namespace ValleLia.Commands
                             {
                                 // 切り分け中に親(入力風量値が設定された辺)の配下の辺を検知した場合
                                 // 取得した辺から、さらに風量を設定する辺を取得する
+                                volume = 0.0;
                                 if (edgeVolumes.ContainsKey(nextEdges[nextEdges.Count - 1]))
                                 {
                                     volume = edgeVolumes[nextEdges[nextEdges.Count - 1]];
@@ -821,8 +822,8 @@ namespace ValleLia.Commands
                                     volume = edgeVolumes[nextEdges[nextEdges.Count - 2]];
                                 }
 
-                                // volume still holds the previous value when neither end edge has
-                                // an input, so that value is added again in that case.
+                                // volume stays zero when neither end edge has an input, so
+                                // nothing is added in that case.
                                 if (volume != 0.0)
                                 {
                                     // 入力風量が指定されている場合で、その値が0の場合は風量の入力なし
