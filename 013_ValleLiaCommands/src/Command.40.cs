@@ -135,14 +135,17 @@ namespace ValleLia.Commands
 							{ 
 								if (edgeVolumes.ContainsKey(nodes[nodes.Count - 1]))
 								{
-									// This overwrites volume, so later siblings and later passes
-									// of the do-loop use this branch's value and not the original
-									// edge's.
+									// volume is set afresh for each sibling: its own edge volume,
+									// or zero when neither end node has one.
 									volume = edgeVolumes[nodes[nodes.Count - 1]];
 								}
 								else if (edgeVolumes.ContainsKey(nodes[nodes.Count - 2]))
 								{
 									volume = edgeVolumes[nodes[nodes.Count - 2]];
+								}
+								else
+								{
+									volume = 0;
 								}
 								if (volume != 0)
 								{
