@@ -750,7 +750,7 @@ namespace ValleLia.Commands
                 Point zVector = Point.ZVector;
                 // When the pick plane faces Z, the picked point has no meaningful height, so the
                 // height of the parts base point is used.
-                if (tempItem.Normal.IsParallel(zVector))
+                if (tempItem.Normal.IsParallel(zVector) && baseEntity is PartsEntity)
                 {
                     Point pp = ((PartsEntity)baseEntity).BasePoint;
                     basePoint.Z = pp.Z;
