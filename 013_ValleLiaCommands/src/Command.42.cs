@@ -1012,10 +1012,9 @@ namespace ValleLia.Commands
                                 case "OnLineLeftTopOfBend":
                                 case "OnLineLeftBottomOfBend":
                                     d = StringConvert.GetParameterBracketToDouble(LinkageItem_New.Parameter1, 0);
-                                    LinkageItem_New.Parameter1 = sideName + "[" + (1 - d) + "]";
-                                    // The same Footing switch runs twice, so a matching parameter
-                                    // is flipped twice and ends where it began: 0.3 becomes 0.7,
-                                    // then 0.3 again.
+                                    LinkageItem_New.Parameter1 = sideName + "[" + d + "]";
+                                    // The second Footing switch keeps the ratio already flipped
+                                    // by the first: 0.3 becomes 0.7 and stays 0.7.
                                     break;
                             }
                         }
