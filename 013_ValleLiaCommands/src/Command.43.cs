@@ -452,7 +452,7 @@ namespace ValleLia.Commands
 
                 result = true;
 
-                if (!isHeader) continue;
+                if (!isHeader || folder == null) continue;
                 if (joint.ContainerID <= 0) continue;
                 cont = FindEntity(joint.ContainerID) as Container;
                 if (cont == null) continue;
@@ -466,8 +466,8 @@ namespace ValleLia.Commands
                 node.Movement.Set(alignmentInfo);
                 var defaultValue = "";
                 var propertyName = "形状タイプ";
-                // Here folder is never null, because the isHeader branch is only reached after
-                // folder was set. A missing property reads as an empty string.
+                // Here folder is never null, because header joints without a folder were skipped
+                // above. A missing property reads as an empty string.
                 node.Movement.Set(folder.GetPropertyValue(propertyName, defaultValue));
                 result = true;
             }
