@@ -238,6 +238,7 @@ namespace ValleLia.Commands
             ConvertMDJoint02010000(FindEntities(typeof(Joint)));
             ConvertAirVolume02010000(FindEntities(typeof(AirVolume)));
             ConvertText02010000(FindEntities(typeof(Text)));
+            ConvertJointChainedItem02010000(FindEntities(typeof(Joint)), ref convertMessage);
             GC.KeepAlive(this);
         }
         private void ConvertDrawing02010000ForCompositeDrawing(DbEntities newEntities, ref string convertMessage)
@@ -735,7 +736,7 @@ namespace ValleLia.Commands
                 ConvertCustomProperty03000102CN(FindEntities(typeof(ValleLia.Entities.Drawing.CustomPropertySettings)));
             }
             //IFC情報
-            ConvertIfcInformation03010002(FindEntities(typeof(Entity)));
+            ConvertIfcInformation03010002(newEntities);
             ConvertRouteInformationTextOnStandPipeMark03010002(newEntities);
         }
 
