@@ -211,8 +211,6 @@ namespace ValleLia.Commands
 			// 使用中のデータがあるなら
 			if ( usedPartsSubSetName.Contains( initialPartsSubSetCreateItem.PartsSubSetInfos.Infos[partsSubSetName].Name ) == true ) {
 
-				PartsSubSet partsSubSet = ( PartsSubSet ) CreateEntity( typeof( PartsSubSet ) );
-
 				// 置き換えたいエンティティを検索
 				foreach ( DbEntity item in partsSubSetEntities ) {
 					PartsSubSet partsSubSetOther = item as PartsSubSet;
@@ -445,14 +443,14 @@ namespace ValleLia.Commands
 				}
 				purpose.Name = newName;
 
-				int index = purposeOrderNew.IndexOf(beforeName) + 1;
+				int index = purposeOrder.IndexOf(beforeName) + 1;
 				if (index > -1)
 				{
-					purposeOrderNew.Insert(index, purpose.Name);
+					purposeOrder.Insert(index, purpose.Name);
 				}
 				else
 				{
-					purposeOrderNew.Insert(0, purpose.Name);
+					purposeOrder.Insert(0, purpose.Name);
 				}
 
 			}
