@@ -56,9 +56,10 @@ namespace ValleLia.Commands
                     // Dictionary.Add throws ArgumentException if two settings share the same old
                     // PropertyName, so old names must be unique here.
                     changeSettings.Add(settingToAdd.PropertyName, new Tuple<string, string>(newCategoryName, item.Item2));
+                    database.CustomPropertySettings.Remove(settingToAdd.CategoryName, settingToAdd.PropertyName);
                     settingToAdd.SetPropertyName(newCategoryName, item.Item2);
-                    // Re-adding waits for the second loop, so the collection enumerated here is
-                    // never modified inside it.
+                    // The old entry goes now and re-adding waits for the second loop. The foreach
+                    // walks a snapshot of the collection, so the removal does not disturb it.
                     listToAdd.Add(settingToAdd);
                     // This collects the distinct new category names, which GetUniqueName must
                     // avoid.
