@@ -793,10 +793,11 @@ namespace ValleLia.Commands
             //***********************************************
             // Excel更新
             //***********************************************
+            IWorkbook orgWorkBook = form.WorkBook;
             try
             {
                 // The form's workbook is taken off the form before it is rebuilt. If the rebuild
-                // throws, the exception is swallowed and the form is left with no workbook.
+                // throws, the original workbook is put back, so the form keeps a workbook.
                 IWorkbook workBook = form.WorkBook;
                 form.WorkBook = null;
                 if (form.WorkBookOverwriteMode == false)
@@ -832,6 +833,10 @@ namespace ValleLia.Commands
             }
             catch(Exception)
             {
+                if (form.WorkBook == null)
+                {
+                    form.WorkBook = orgWorkBook;
+                }
             }
             GC.KeepAlive(this);
         }
