@@ -68,7 +68,7 @@ namespace ValleLia.Commands
 								shape.Width = range.Width ;
 							}
 						} else if ( isNearSheetRight ) {
-							shape.Width = range.Width ;
+							shape.Width = sheetRight - shape.Left ;
 						} else {
 							// Pushes the shape's offset from the column's left edge out by 8%:
 							// 10pt from the edge becomes 10.8pt. Left and width are not changed
