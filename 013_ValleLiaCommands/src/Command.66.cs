@@ -491,7 +491,7 @@ namespace ValleLia.Commands
 				i++;
 			}
 
-			int finalIndex = 0;
+			int finalIndex = new List<int>(blinkLines.Keys)[0];
 			if (blinkLines.Count > 1)
 			{
 				// Ties are broken by casting a line from the projected box centre along the paper
