@@ -132,8 +132,10 @@ namespace ValleLia.Commands
                     //配置平面（法線と方向ベクトル）
                     if (result.Viewport != null)
                     {
-                        // The search copies get the viewport transform and scale a second time
-                        // here, on top of the first application above.
+                        // The search copies are reset to the model values and get the viewport
+                        // transform and scale once again here.
+                        xLine.BasePointForSearch = xLine.BasePoint;
+                        xLine.VectorForSearch = xLine.Vector;
                         xLine.BasePointForSearch *= result.Viewport.TransformMatrix;
                         xLine.BasePointForSearch *= result.Viewport.TransformScale;
 
