@@ -207,6 +207,7 @@ namespace ValleLia.Commands
                         // "key(1)", and removing the plain key lets the next line of the same
                         // style start a new compound.
                         prims.Add(primkey + "(" + groupNum + ")", lines);
+                        prims.Remove(primkey);
                         groupNum++;
 
                         linesList.Remove(primkey);
@@ -661,13 +662,13 @@ namespace ValleLia.Commands
             // Open compounds are appended after the cleanup, so only those with two or more
             // sources reach the caller, following the compounds closed at the limit.
             foreach (var item in linesList.Values)
-                newEnts.Add(item);
+                if (IDcol.Contains(item.ID)) newEnts.Add(item);
 
             foreach (var item in ptsList.Values)
-                newEnts.Add(item);
+                if (IDcol.Contains(item.ID)) newEnts.Add(item);
 
             foreach (var item in facesList.Values)
-                newEnts.Add(item);
+                if (IDcol.Contains(item.ID)) newEnts.Add(item);
             GC.KeepAlive(this);
             return newEnts;
         }
