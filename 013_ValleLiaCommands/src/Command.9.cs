@@ -785,8 +785,8 @@ namespace ValleLia.Commands
         /// </summary>
         protected ExportList GetEntityListForExport2D(Viewport viewport, bool paint)
         {
-            // The database call is always made with true for the second argument.
-            ExportList list = this.database.GetEntityListForExport2D(viewport, true);
+            // The paint flag is passed on to the database call as the second argument.
+            ExportList list = this.database.GetEntityListForExport2D(viewport, paint);
             return list;
         }
 
