@@ -577,7 +577,10 @@ namespace ValleLia.Commands
 						}
 						#endregion
 						
-						isUpdateVolume = Calc_SetEntityVolume(isCalcAir, volume, inputVolumes);
+						if (Calc_SetEntityVolume(isCalcAir, volume, inputVolumes))
+						{
+							isUpdateVolume = true;
+						}
 
 						if (ductMode == 2)
 						{
