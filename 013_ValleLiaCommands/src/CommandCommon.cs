@@ -1249,7 +1249,7 @@ namespace ValleLia.Commands
         /// </summary>
         public bool IsSameDrawingCopyPaste(CopyData copyData)
         {
-            var sourceDataID = copyData.Settings.get_String("CopyDataID");
+            var sourceDataID = copyData.Settings?.get_String("CopyDataID");
             var drawingID = this.Parameters.get_String("CopyDataID");
             if (!string.IsNullOrEmpty(sourceDataID) && !string.IsNullOrEmpty(drawingID))
             {
