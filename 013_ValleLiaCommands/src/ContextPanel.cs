@@ -24,9 +24,9 @@ namespace ValleLia.Commands
         private Container components;
         /// <summary>
         /// Last scale passed to ScaleControl; all spacing in design pixels is multiplied by it.
-        /// Until the first scaling it is zero, giving zero-sized rows.
+        /// Until the first scaling it is one, matching standard display scaling.
         /// </summary>
-        private SizeF scaleFactor;
+        private SizeF scaleFactor = new SizeF(1f, 1f);
         /// <summary>
         /// Y position where the next control is placed; every Add method advances it by the height
         /// it used.
