@@ -31,6 +31,8 @@ namespace ValleLia.Commands
                 return -1;
             else if (this.SortNo > obj.SortNo)
                 return 1;
+            if (Name == obj.Name)
+                return 0;
             //追加項目
             if ("自定义属性项目未登录的对象" == obj.Name)
                 return -1;
