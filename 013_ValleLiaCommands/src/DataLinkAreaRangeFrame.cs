@@ -92,8 +92,12 @@ namespace ValleLia.Commands
                         num ++;
                     }
 
-                    // The bounds check runs only before a step, so the last step can land at or
-                    // beyond the block's end and that cell is still returned.
+                    // A last step that lands at or beyond the block's end gives null.
+                    if (column >= Width + Column)
+                    {
+                        return null;
+                    }
+
                     return View.GetCell(SheetIndex, Row, column, true);
                 }
 
@@ -109,6 +113,11 @@ namespace ValleLia.Commands
                     size = View.GetCellSize(SheetIndex, row, Column);
                     row = row + size.Height;
                     num2 ++;
+                }
+
+                if (row >= Height + Row)
+                {
+                    return null;
                 }
 
                 return View.GetCell(SheetIndex, row, Column, true);
