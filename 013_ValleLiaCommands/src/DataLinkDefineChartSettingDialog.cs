@@ -346,6 +346,7 @@ namespace ValleLia.Commands
 			// With no cellLength the dialog opens in automatic mode, every row holds 0 and the
 			// default size is 0.
 			this.AutoMode = ((cellLength != null) ? cellLength.AutoMode : true);
+			this.EnableControls(!this.AutoMode);
 
 			this.dataGridViewColumnRow.Rows.Clear();
 
