@@ -334,7 +334,7 @@ namespace ValleLia.Commands
 
             // An empty row is added when there is no mapping row yet, so Mapping can read at least
             // one row once columns exist.
-            if (dataGridViewExcel.RowCount == 0)
+            if (dataGridViewExcel.ColumnCount > 0 && dataGridViewExcel.RowCount == 0)
             {
                 dataGridViewExcel.Rows.Add();
             }
