@@ -207,8 +207,9 @@ namespace ValleLia.Commands
             }
             else
             {
-                // The hidden state of flatButton is not reset here, so switching back from
-                // PartsCount leaves the button hidden inside the visible mapping panel.
+                // The hidden state of flatButton is reset here, so switching back from
+                // PartsCount shows the button again inside the visible mapping panel.
+                flatButton.Visible = true;
                 panelMapping.Visible = true;
                 panelFloor.Visible = false;
                 var location2 = new System.Drawing.Point(0, 0);
