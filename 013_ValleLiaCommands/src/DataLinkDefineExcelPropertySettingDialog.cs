@@ -1225,10 +1225,9 @@ namespace ValleLia.Commands
 
 		void DataGridViewProperties_KeyDown(object sender, KeyEventArgs e)
 		{
-			// The Delete key skips the enabled check of the Delete button, so it also removes
-			// attribute-item rows.
+			// The Delete key acts like the Delete button, including its visible and enabled checks.
 			if (e.KeyCode == Keys.Delete) {
-			    this.DeleteSelectedItems();
+			    this.FlatButtonDel_ButtonClick(sender, e);
 			}
 		}
 
