@@ -361,6 +361,12 @@ namespace ValleLia.Commands
                     data.Row -= dy;
                     data.Height = frame.Height;
                 }
+                else
+                {
+                    // In vertical layout, a sub frame with PartsHeight 0 is skipped. It is
+                    // neither backed up nor changed.
+                    continue;
+                }
 
                 // This bound is row 0, not the chart area's Y, unlike the check on the main frame.
                 if (data.Row < 0)
@@ -424,7 +430,7 @@ namespace ValleLia.Commands
                 dy = (mouseRange.Row) + (1 - frame.Row);
             }
 
-            if (frame.Height != dy)
+            if ((frame.Height != dy) && (dy > 0))
             {
                 Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
                 // The new bottom row, Row + dy, must not pass the bottom of the used chart area.
@@ -1030,7 +1036,7 @@ namespace ValleLia.Commands
                 dy = (mouseRange.Row) + (1 - frame.Row);
             }
 
-            if (frame.Height != dy)
+            if ((frame.Height != dy) && (dy > 0))
             {
                 frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
                 // The new bottom edge must not pass the main range's bottom edge.
