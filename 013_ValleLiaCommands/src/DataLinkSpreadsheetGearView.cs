@@ -234,7 +234,8 @@ namespace ValleLia.Commands
                 {
                     // For a merged range the result is whether the range exactly matches its merge
                     // area.
-                    result = range.MergeCellsDefined;
+                    SpreadsheetGear.IRange mergeArea = range.MergeArea;
+                    result = range.MergeCellsDefined && mergeArea.Row == range.Row && mergeArea.Column == range.Column && mergeArea.RowCount == range.RowCount && mergeArea.ColumnCount == range.ColumnCount;
                 }
                 else
                 {
@@ -487,9 +488,9 @@ namespace ValleLia.Commands
                     }
                     else
                     {
-                        // bottomRow starts at the requested row, not at mergedRow, so when the
-                        // start cell sits below the top of a merge the row walk is measured from
-                        // the requested row.
+                        // bottomRow is reset to mergedRow before the row walk, so when the start
+                        // cell sits below the top of a merge the row walk is measured from the
+                        // merge's top row.
                         int baseRow = row;
                         int topRow = baseRow;
                         int leftColumn = column;
@@ -524,6 +525,7 @@ namespace ValleLia.Commands
                         int mergedRow = rowCell.Row;
                         int mergedColumn = rowCell.Column;
                         rowCell = sheetCells[mergedRow, mergedColumn];
+                        bottomRow = mergedRow;
                         for (int j = 0; j < height - 1; j++)
                         {
                             // Each step moves down by the row count of the current merge, so
