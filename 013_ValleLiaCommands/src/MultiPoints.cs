@@ -423,7 +423,7 @@ namespace ValleLia.Commands
 					list.Add(inpLastCross);
 					list.Sort();
 					double preV = list[0];
-					for (int i = 1; i < list.Count - 1; ++i)
+					for (int i = 1; i < list.Count; ++i)
 					{
 						double nextV = list[i];
 
@@ -676,6 +676,11 @@ namespace ValleLia.Commands
 						selectPoints.Add(selectPoint);
 						lineBezier.Add(tagSelectedLineList[i].IsBezier);
 					}
+				}
+				if (pointsList.Count < 2)
+				{
+					GC.KeepAlive(this);
+					return result;
 				}
 				// With exactly two lines, each line is both the previous and the next of the
 				// other, so the first piece is not trimmed at the end.
