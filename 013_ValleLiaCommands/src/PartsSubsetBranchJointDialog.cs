@@ -358,8 +358,8 @@ namespace ValleLia.Commands
 						}
 						if (this.joint[innerText] != null)
 						{
-							// num counts only nodes that have JointData, so Number matches the
-							// position in the model only if every node has data.
+							// num counts every node, including those without JointData, so Number
+							// matches the position in the model.
 							int num = 0;
 							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint[innerText])
 							{
@@ -368,8 +368,8 @@ namespace ValleLia.Commands
 									ListViewItem listViewItem2 = this.listView.Items.Add("<link>" + partsSubSetJointTypeNode.JointData.GetDisplayName() + "</link>");
 									listViewItem2.Tag = new PartsSubsetBranchJointDialog.TagData(innerText, groupName, partsSubSetJointTypeNode, num);
 									listViewItem2.IndentCount = 1;
-									num++;
 								}
+								num++;
 							}
 						}
 						string text = " ";
@@ -419,6 +419,10 @@ namespace ValleLia.Commands
 						{
 							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint[innerText])
 							{
+								if (partsSubSetJointTypeNode.JointData == null)
+								{
+									continue;
+								}
 								ListViewItem listViewItem2 = this.listView.Items.Add(partsSubSetJointTypeNode.JointData.JointName);
 								listViewItem2.Tag = partsSubSetJointTypeNode;
 								listViewItem2.IndentCount = 1;
