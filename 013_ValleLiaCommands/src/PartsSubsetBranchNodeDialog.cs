@@ -221,6 +221,11 @@ namespace ValleLia.Commands
             }
 
             TreeNode node = this.AddNode(tnc, rootTree.Name, "Folder", null);
+            if (node == null)
+            {
+                GC.KeepAlive(this);
+                return;
+            }
             foreach (SpotPartsTree tree in rootTree)
             {
 
