@@ -4480,7 +4480,10 @@ namespace ValleLia.Commands
 				foreach (string name in dialog.GetUnCheckedSubSetNames())
 				{
 					createItem.PartsSubSetInfos.Infos.Remove(name);
-					createItem.PartsSubSetOrder.RemoveName(name);
+					if (createItem.PartsSubSetOrder != null)
+					{
+						createItem.PartsSubSetOrder.RemoveName(name);
+					}
 				}
 				infos = createItem.PartsSubSetInfos;
 			}
