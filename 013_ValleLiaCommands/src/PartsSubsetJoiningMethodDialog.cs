@@ -457,7 +457,7 @@ namespace ValleLia.Commands
                         // With no stored size the middle entry is preselected; for example 9 sizes
                         // give (int)4.5 = 4, the fifth item. With an empty list this gives -1,
                         // which clears the selection.
-                        int i = (int)(comboBoxWithUnitSize.Items.Count * 0.5);
+                        int i = (comboBoxWithUnitSize.Items.Count > 0) ? (int)(comboBoxWithUnitSize.Items.Count * 0.5) : -1;
                         comboBoxWithUnitSize.SelectedIndex = i;
                     }
                     // This is the inverse of the mapping in buttonOK_Click: UpperEqual selects
