@@ -345,6 +345,12 @@ namespace ValleLia.Commands
 						// removed even when its row index has changed.
 						Pipe.JoiningMethods.Remove(method);
 					}
+					else
+					{
+						// A row without a Tag is matched by position. Each earlier pass has removed one
+						// method, so the model index is the row index less the rows already handled.
+						Pipe.JoiningMethods.RemoveAt(linkedListViewJointingMethod.SelectedItems[i].Index-i);
+					}
 					SelectedIndexes[i]=linkedListViewJointingMethod.SelectedItems[i].Index;
 				}
 				linkedListViewJointingMethod.DeleteListViewItem(SelectedIndexes);
@@ -452,6 +458,10 @@ namespace ValleLia.Commands
 						}
 					}
 					item.SubItems.Add(tmp);
+				}
+				else
+				{
+					item.SubItems.Add("");
 				}
 
 				// The limit column is always filled, even with an empty string, so column
