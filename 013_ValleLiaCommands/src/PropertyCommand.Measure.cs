@@ -324,14 +324,14 @@ namespace ValleLia.Commands {
                     if (d0.SearchPointItem !=null && d0.SearchPointItem.IsLine) {
                         o1 = d0.SearchPointItem.GetOnLinePoint(point);
                     } else {
-                        o1 = d0.SearchPointItem.Point;
+                        o1 = d0.SearchPointItem?.Point ?? d0.Point;
                     }
                 }
                 if (d1.SearchOSnapType != OSnapType.SearchExternalFloorPoint) {
                     if (d1.SearchPointItem !=null && d1.SearchPointItem.IsLine) {
                         o2 = d1.SearchPointItem.GetOnLinePoint(point);
                     } else {
-                        o2 = d1.SearchPointItem.Point;
+                        o2 = d1.SearchPointItem?.Point ?? d1.Point;
                     }
                 }
                 var p1 = ValleLia.Math.Plane.Project(point, normal, o1);
