@@ -468,7 +468,7 @@ namespace ValleLia.Commands {
         public Forms.ValueEditor ValueEditor;
         public ValueList ValueList;
         public string Command;
-        public string ID;
+        public new string ID { get { return base.ID; } set { base.ID = value; } }
         private string value;
 
         /// <summary>
@@ -613,8 +613,8 @@ namespace ValleLia.Commands {
         }
 
         /// <summary>
-        /// This class declares its own ID alongside the base one, so both are copied: the base
-        /// field by base.Clone and this one here. CategoryID reads the base field.
+        /// This class's ID passes through to the base field, so base.Clone copies it and the copy
+        /// here sets the same field. CategoryID reads the base field.
         /// </summary>
         public override object Clone() {
             object obj2 = base.Clone();
