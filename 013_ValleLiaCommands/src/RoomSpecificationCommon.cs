@@ -107,10 +107,10 @@ namespace ValleLia.Commands
                     if (component == null)
                         continue;
                     string suffix = component.PropertyID.Substring(propertyIDPrefix.Length);
-                    // The suffix is a unit-separator (U+001F) list; with empty entries removed, a
-                    // link with a blank field shifts the later positions. Positions used here: 0
+                    // The suffix is a unit-separator (U+001F) list; blank fields are kept so the
+                    // later positions do not shift. Positions used here: 0
                     // classification, 3 title.
-                    string[] items = suffix.Split(new string[] { "\u001F" }, System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] items = suffix.Split(new string[] { "\u001F" }, System.StringSplitOptions.None);
                     // Links with fewer than six fields are left untouched rather than rewritten
                     // partially.
                     if (items.Length < 6)
