@@ -84,7 +84,7 @@ namespace ValleLia.Commands
         {
             bool isAll = viewName == "すべて";
             this.layoutTreeView.Nodes.Clear();
-            TreeNode tabGroupNode = new TreeNode();
+            TreeNode tabGroupNode = null;
             uint[] layoutOrder = this.cmd.LayoutOrder;
             for (int tab = 0; tab < layoutOrder.Length; tab++)
             {
@@ -119,7 +119,7 @@ namespace ValleLia.Commands
                 }
                 // Layouts that follow one another and share a tab group text go under one group
                 // node; the same group name appearing again later gets a new node.
-                if (tabGroupNode.Text != layout.TabGroupText)
+                if ((tabGroupNode == null) || (tabGroupNode.Text != layout.TabGroupText))
                 {
                     tabGroupNode = new TreeNode();
                     tabGroupNode.Text = layout.TabGroupText;
