@@ -580,6 +580,7 @@ namespace ValleLia.Commands
         /// </summary>
         private bool IsTrueName()
         {
+            this.fileName = null;
             FrameInfo frameInfo = this.frameInfos.FindByName(this.nameTextBox.Text);
             bool flag = frameInfo != null;
             bool result;
@@ -651,6 +652,7 @@ namespace ValleLia.Commands
             }
             catch (Exception)
             {
+                Application.MessageBox.ShowError("図枠を保存するフォルダを作成できませんでした。", "図枠の登録");
                 bool result = false;
                 return result;
             }
