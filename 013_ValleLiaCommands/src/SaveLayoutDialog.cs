@@ -381,18 +381,24 @@ namespace ValleLia.Commands
                 else
                 {
                     this.layoutInfo.Name = this.LayoutName;
+                    bool saved;
                     if (!string.IsNullOrEmpty(this.fileName))
                     {
-                        this.SaveLayout(this.fileName, this.layoutInfo, this.viewportEntities, this.layerEntities, this.entities);
+                        saved = this.SaveLayout(this.fileName, this.layoutInfo, this.viewportEntities, this.layerEntities, this.entities);
                     }
                     else
                     {
-                        this.SaveLayout(this.layoutInfo, this.viewportEntities, this.layerEntities, this.entities);
+                        saved = this.SaveLayout(this.layoutInfo, this.viewportEntities, this.layerEntities, this.entities);
                     }
                     if (this.SharingModeChecked)
                     {
                         ValleLia.Application.SharingSettings.WriteEndDocument();
                         ValleLia.Application.SharingSettings.UnlockDocument();
+                    }
+                    if (!saved)
+                    {
+                        ValleLia.Application.MessageBox.ShowError("レイアウトを保存できませんでした。", this.Text);
+                        e.Cancel = true;
                     }
                 }
             }
@@ -400,6 +406,7 @@ namespace ValleLia.Commands
 
         private bool IsTrueName()
         {
+            this.fileName = null;
             LayoutInfo layoutInfo = this.layoutInfos.FindByName(this.nameTextBox.Text);
             bool result;
             if (layoutInfo != null)
