@@ -1756,16 +1756,9 @@ namespace ValleLia.Commands
             v = Vector;
             tempItem.Vector = v;
             tempItem.BasePoint = basePoint;
-            // In two-point mode the item's start angle is 0. In one-point mode it carries the
-            // start angle given to SetViewport.
-            if (selectAngleMode == SelectAngleMode.TwoPoint)
-            {
-                tempItem.StartAngle = 0;
-            }
-            else
-            {
-                tempItem.StartAngle = startAngle;
-            }
+            // The item's start angle is the start direction: the one chosen in two-point mode, or
+            // the one given to SetViewport in one-point mode.
+            tempItem.StartAngle = startAngle;
 
             tempItem.InputKey = true;
 
