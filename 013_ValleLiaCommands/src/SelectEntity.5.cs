@@ -461,9 +461,14 @@ namespace ValleLia.Commands
                     else
                     {
                         // Otherwise the local order is shifted by this drawing's stored total;
-                        // this lookup needs the external ID to have been added above.
+                        // a drawing not added above is shifted by the full running total.
+                        int floorOffset;
+                        if (!currentFloorCount.TryGetValue(item.Entity.ExternalID, out floorOffset))
+                        {
+                            floorOffset = floorHeightSettingCount;
+                        }
                         orderIndex = item.Entity.Database.FloorHeightSetting.GetOrderIndex(value) 
-                                        + currentFloorCount[item.Entity.ExternalID];
+                                        + floorOffset;
                     }
                     floorInfos.Add(value, orderIndex);
                 }
