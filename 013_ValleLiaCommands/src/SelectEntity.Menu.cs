@@ -160,7 +160,7 @@ namespace ValleLia.Commands
               // The chained items are fetched again, and the index is trusted only if it is still
               // within range. If the list shrank, the pick is dropped instead of throwing.
               if((chainedItems=facilityEntity.GetExpandRouteChainedItems(
-                expandBaseItem.Viewport))==null||
+                viewportForEntity))==null||
                 chainedItems.Count==0)
               {
                 return;
