@@ -175,7 +175,7 @@ namespace ValleLia.Commands {
 				osnapSettings[osnapType] = true;
 				osnapSettings[OSnapType.OnLineCenter] = osnapSettings[OSnapType.Center];
 				osnapSettings[OSnapType.OnLinePerpendicular] = osnapSettings[OSnapType.Perpendicular];
-				osnapSettings[OSnapType.OnLineNearest] = osnapSettings[OSnapType.Center];
+				osnapSettings[OSnapType.OnLineNearest] = osnapSettings[OSnapType.Nearest];
 				GC.KeepAlive(this);
 				return this.GetList(osnapSettings);
 			}
