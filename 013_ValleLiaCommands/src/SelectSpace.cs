@@ -97,13 +97,24 @@ namespace ValleLia.Commands {
                 Layout layout = Database.Layouts[activeDrawingPanel.LayoutID];
 
                 // Searches only when a viewport lies under the cursor; otherwise the list stays
-                // empty and the method returns early without raising OnLeaveSpace.
+                // empty and the method returns early, raising OnLeaveSpace if a candidate was current.
                 if (layout != null && (layout.IsViewportBar == false)) {
                     ValleLia.Math.Point dPoint = (ValleLia.Math.Point) activeDrawingPanel.PointToPaper(activeMousePoint);
                     PointF paperPoint = (PointF) dPoint;
                     Viewport viewport = layout.FindViewport(paperPoint);
 
                     if (viewport == null) {
+                        if (lastTempItem != null) {
+                            Command.OnLeaveSpace();
+                        }
+
+                        UpdateStatusBarPoint();
+                        UpdateToolTip();
+
+                        if (lastTempItem != null) {
+                            Database.SetRedrawRubber();
+                        }
+
                         return;
                     }
 
