@@ -156,7 +156,7 @@ namespace ValleLia.Commands
 			this.comboBoxAngle.MaxLength = 23;
 			this.comboBoxAngle.Name = "comboBoxAngle";
 			this.comboBoxAngle.Style = ValleLia.Forms.Controls.ValueBoxStyle.Edit;
-			this.comboBoxAngle.ValueType = ValleLia.Forms.Controls.ValueType.Integer;
+			this.comboBoxAngle.ValueType = ValleLia.Forms.Controls.ValueType.Double;
 			this.comboBoxAngle.TextChanged += new System.EventHandler(this.comboBoxAngle_TextChanged);
 			// 
 			// tabControl1
