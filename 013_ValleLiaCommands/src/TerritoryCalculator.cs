@@ -1050,8 +1050,8 @@ System.GC.KeepAlive(this);
 				if (beam.Type == ABeam.BeamType.Arc && beam.OffsetOfArc != 0d)
 				{
 				}
-                else if (!(beam.Type == ABeam.BeamType.Square || beam.OffsetOfBack != 0d ||
-                    beam.HaunchStyle1 != ABeam.HaunchStyle.Flat || beam.HaunchStyle2 != ABeam.HaunchStyle.Flat))
+                else if (!(beam.Type == ABeam.BeamType.Square && (beam.OffsetOfBack != 0d ||
+                    beam.HaunchStyle1 != ABeam.HaunchStyle.Flat || beam.HaunchStyle2 != ABeam.HaunchStyle.Flat)))
                 {
                     PointArray points = new PointArray();
                     Point centerLower = beam.CenterPointOfLower;
@@ -2388,8 +2388,8 @@ System.GC.KeepAlive(this);
             else
             {
                 // shapePart.ListPage is still 0 at this point, because it is set from the settings
-                // on the next lines. The edge test therefore always reads page 0.
-                shapePart.IsWallEdge = startShapeSettings.ArchiFrame.IsEdgeLine(shapePart.ListPage, startShapeSettings.FigureIndex);
+                // on the next lines. The edge test therefore reads the page from the settings.
+                shapePart.IsWallEdge = startShapeSettings.ArchiFrame.IsEdgeLine(startShapeSettings.ListPage, startShapeSettings.FigureIndex);
                 int listPage = startShapeSettings.ListPage;
 
                 shapePart.ListPage = listPage;
