@@ -800,9 +800,8 @@ namespace ValleLia.Commands {
                 this.LeftRightMargin = value.LeftRightMargin;
                 this.TopBottomMargin = value.TopBottomMargin;
 
-                // Only the name is kept for the later EqualsData comparison. The other fields live
-                // in the controls.
-                this.format.FormatName = value.FormatName;
+                // A copy of the loaded format is kept for the later EqualsData comparison.
+                this.format = value.Clone();
                 this.format.Scaling = true;
             }
         }
