@@ -295,10 +295,9 @@ namespace ValleLia.Commands
                                                 if (this.searchAngleRangeAngle != 0.0d)
                                                 {
                                                     // For the rotated box the base point is turned by
-                                                    // the positive angle before the shift. This differs
-                                                    // from the viewport offset above, which is turned by
-                                                    // the negated angle.
-                                                    externalViewportBasePoint.RotateZ(this.searchAngleRangeAngle);
+                                                    // the negated angle before the shift, the same as
+                                                    // the viewport offset above.
+                                                    externalViewportBasePoint.RotateZ(-this.searchAngleRangeAngle);
                                                     extrnalviewportangleRange.Offset((PointF)(-externalViewportBasePoint));
                                                 }
 
@@ -342,7 +341,7 @@ namespace ValleLia.Commands
 
                                                 if (this.searchAngleRangeAngle != 0.0d)
                                                 {
-                                                    externalViewportBasePoint.RotateZ(this.searchAngleRangeAngle);
+                                                    externalViewportBasePoint.RotateZ(-this.searchAngleRangeAngle);
                                                     extrnalviewportangleRange.Offset((PointF)(-externalViewportBasePoint));
                                                 }
 
