@@ -61,6 +61,10 @@ namespace ValleLia.Primitives
 			}
 			// The caller's angle is compared as is, so it must already lie in 0..360. A sweep of
 			// exactly 360 gives equal ends, takes the wrapping branch and accepts every angle.
+			if (Shape.SweepAngle < 0.0)
+			{
+				Calc.Swap(ref sAngle, ref eAngle);
+			}
 			if (sAngle < eAngle)
 			{
 				return sAngle <= angle && angle <= eAngle;
