@@ -559,7 +559,7 @@ public class ArchiBaseLineArc : Primitive
         if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.PrintOnly)
         {
             flag = false;
-            if (viewport.IsPrintFloating)
+            if (viewport != null && viewport.IsPrintFloating)
             {
                 bool isShowFloating;
                 if ((baseLineFlags & 8) == 0)
@@ -574,7 +574,7 @@ public class ArchiBaseLineArc : Primitive
         if (drawingSurface != null)
         {
             Matrix transformMatrix = drawingSurface.TransformMatrix;
-            bool isPrintFloating = viewport.IsPrintFloating;
+            bool isPrintFloating = viewport != null && viewport.IsPrintFloating;
             double transformScale = drawingSurface.TransformScale;
             Math.Point empty = Math.Point.Empty;
             this.CreatePrimitiveArchiBaseLineArc(transformScale, transformMatrix, empty, drawEntity, flag, isShowShape,
@@ -584,7 +584,7 @@ public class ArchiBaseLineArc : Primitive
         else
         {
             Matrix identity = Matrix.Identity;
-            bool isPrintFloating2 = viewport.IsPrintFloating;
+            bool isPrintFloating2 = viewport != null && viewport.IsPrintFloating;
             Math.Point empty2 = Math.Point.Empty;
             this.CreatePrimitiveArchiBaseLineArc(1.0, identity, empty2, drawEntity, flag, isShowShape, isPrintFloating2,
                 null);
