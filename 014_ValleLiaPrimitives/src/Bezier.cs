@@ -392,7 +392,7 @@ namespace ValleLia.Primitives {
 							// still null.
 							pl = pl2.Explode2D(explode2DSettings, null);
 							short ht = HatchStyle;
-							if(ht != 0) {
+							if(Closed && ht != 0) {
 								float dtch = HatchPitch;
 								HatchStyle hs = Application.HatchStyles.GetHatchStyle(ht, dtch);
 								if(hs != null) {
