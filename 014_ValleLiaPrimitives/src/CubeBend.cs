@@ -283,9 +283,9 @@ namespace ValleLia.Primitives
                     ValleLia.Math.Point straight = shapeOfLower.Normal * straightOfLower;
                     ValleLia.Math.Point center = ((shapeOfLower.Center + straight) + offset) + halfHeight;
                     arc.Center = center;
-                    // A negative theta mirrors the pivot to +Vector. The arc starts at 360 - theta
+                    // A negative theta mirrors the pivot to +Vector. The arc starts at 180 + theta
                     // and sweeps by -theta, so the swept range stays positive.
-                    arc.StartAngle = 360.0 - theta;
+                    arc.StartAngle = 180.0 + theta;
                     arc.SweepAngle = -theta;
                 }
                 showItem.AddArc(arc, envelopeData);
