@@ -719,11 +719,15 @@ namespace ValleLia.Primitives {
 			if(straightOfUpper != 0) {
 				faceCount = faceCount + 1;
 			}
+			if(gap != 0) {
+				faceCount = faceCount + 2;
+			}
 			Int32 faceLevel;
 			faceLevel = 0;
 			// One side band per adjacent ring pair: the leaning body always, plus one for each
-			// straight section. Ring indices are faceLevel * verticalCount, so the loop relies on
-			// rings having been added in bottom-to-top order above.
+			// straight section and two for the gap rings. Ring indices are faceLevel *
+			// verticalCount, so the loop relies on rings having been added in bottom-to-top
+			// order above.
 			if(faceLevel < faceCount) {
 				Int16 v1 = (Int16)verticalCount;
 				do {
@@ -1517,11 +1521,13 @@ namespace ValleLia.Primitives {
 			parameter.GetValue(targetName + "CGColor", ref CGColor);
 			parameter.GetValue(targetName + "HideShapeOfLower", ref HideShapeOfLower);
 			parameter.GetValue(targetName + "HideShapeOfUpper", ref HideShapeOfUpper);
-			// These keys differ from the ones GetParameter writes (HideEdgeLineOfPassLower /
-			// HideEdgeLineOfPassUpper), so the two flags only come back when a provider supplies
-			// these names.
+			// The older HideEdgeLineOfLower / HideEdgeLineOfUpper keys are still read; the keys
+			// GetParameter writes (HideEdgeLineOfPassLower / HideEdgeLineOfPassUpper) are read
+			// after them.
 			parameter.GetValue(targetName + "HideEdgeLineOfLower", ref HideEdgeLineOfPassLower);
 			parameter.GetValue(targetName + "HideEdgeLineOfUpper", ref HideEdgeLineOfPassUpper);
+			parameter.GetValue(targetName + "HideEdgeLineOfPassLower", ref HideEdgeLineOfPassLower);
+			parameter.GetValue(targetName + "HideEdgeLineOfPassUpper", ref HideEdgeLineOfPassUpper);
 			parameter.GetValue(targetName + "Center", ref ShapeOfLower.Center);
 			parameter.GetValue(targetName + "Normal", ref ShapeOfLower.Normal);
 			parameter.GetValue(targetName + "Vector", ref ShapeOfLower.Vector);
