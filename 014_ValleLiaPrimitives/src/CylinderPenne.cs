@@ -1321,10 +1321,10 @@ namespace ValleLia.Primitives
                 Math.Point v4;
                 Math.Circle sc = this.ShapeOfLower;
 
-                // sc is moved back along the axis by tan(AngleOfLower)·radius, the furthest the
+                // sc is moved back along the axis by |tan(AngleOfLower)|·radius, the furthest the
                 // cut lower face reaches. Example: radius 10 at 45° moves it by 10.
                 len = sc.Radius;
-                an = System.Math.Tan(Angle.ToRadian(this.AngleOfLower)) * len;
+                an = System.Math.Abs(System.Math.Tan(Angle.ToRadian(this.AngleOfLower))) * len;
                 v4 = sc.Normal * an;
                 sc.Center -= v4;
 
@@ -1509,8 +1509,8 @@ namespace ValleLia.Primitives
                 {
                     if (explode2DSettings.NonePaint == false || this.AlwaysPaint == true)
                     {
-                        // Always-paint fills are kept in paint-only mode, and ordinary fills only
-                        // outside it.
+                        // The paint-only pass leaves out always-paint fills, which already come out
+                        // with the outline.
                         if (explode2DSettings.PaintOnly == false || this.AlwaysPaint == false)
                         {
                             tempEnt = new PrimitiveCreator();
