@@ -578,7 +578,7 @@ namespace ValleLia.Primitives
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
             // A scale of zero would collapse every shape to a point, so nothing is drawn.
-            if (drawingSurface.TransformScale == 0)
+            if (drawingSurface != null && drawingSurface.TransformScale == 0)
             {
                 return;
             }
