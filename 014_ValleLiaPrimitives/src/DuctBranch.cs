@@ -606,6 +606,7 @@ namespace ValleLia.Primitives {
 
                // 隠線を登録する
                if( penHide != null ) {
+                  ((IAddDrawItem)penHide).AddPolyline( hideLines );
                   drawEntity.AddGdiItem( penHide );
                }
             }
