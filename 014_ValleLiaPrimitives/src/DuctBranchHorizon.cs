@@ -707,7 +707,7 @@ namespace ValleLia.Primitives
 		/// <param name="drawingSurface">描画面</param>
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 		{
-			if(drawingSurface.TransformScale == 0)
+			if(drawingSurface != null && drawingSurface.TransformScale == 0)
 				return;
 
 			DuctBranchHorizon tempDuct = this.Clone() as DuctBranchHorizon;
@@ -799,7 +799,10 @@ namespace ValleLia.Primitives
 				}
 				// 隠す
 				if(hideItem != null)
+				{
+					hideItem.AddPolyline(hideLst);
 					drawEntity.AddGdiItem(hideItem);
+				}
 			}
 
 			//---------------------------------------------------
@@ -1463,16 +1466,16 @@ namespace ValleLia.Primitives
 				drawingSurface);
 
 
-			// The end-face size and axes used here come from the upper run, but the corners are
-			// placed around CenterOfBranch.
+			// The end-face axes used here come from the upper run, the size is the branch's, and
+			// the corners are placed around CenterOfBranch.
 			Math.Rectangle tmpUpperLeft = DuctPartsCreator.GetShapeOfUpper(ShapeOfLower,
 				CenterOfUpper,
 				WidthOfUpper,
 				HeightOfUpper);
 			downLeftVec = tmpUpperLeft.Vector;
-			tmpDw = tmpUpperLeft.Width;
+			tmpDw = this.WidthOfBranch;
 			tmpDVector = tmpUpperLeft.YVector;
-			tmpDh = tmpUpperLeft.Height;
+			tmpDh = this.HeightOfBranch;
 
 			searchPoints.AddPrimitivePoint(CenterOfBranch -
 				downLeftVec * tmpDw * 0.5 +
