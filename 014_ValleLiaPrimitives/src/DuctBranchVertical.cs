@@ -741,6 +741,7 @@ namespace ValleLia.Primitives
 				}
 				if (hideItem != null)
 				{
+					((IAddDrawItem)hideItem).AddPolyline(hideList);
 					drawEntity.AddGdiItem(hideItem);
 				}
 			}
