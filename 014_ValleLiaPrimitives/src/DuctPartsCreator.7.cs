@@ -274,10 +274,14 @@ namespace ValleLia.Primitives {
       for(int i = 0; i < 2; i++) {
         var tLeft = new Math.Circle();
         tLeft.Center = lastValue[i].Center;
-        tLeft.Radius = lastValue[i].Radius;
+        tLeft.Radius = System.Math.Abs(lastValue[i].Radius);
         tLeft.Vector = lastValue[i].Vector;
         tLeft.Normal = lastValue[i].Normal;
         Math.Arc tLeft2 = lastValue[i];
+        if(tLeft2.Radius < 0) {
+          tLeft2.Radius = -tLeft2.Radius;
+          tLeft2.Vector = -tLeft2.Vector;
+        }
         Math.Circle tRight = tLeft;
         tLeft2 *= tMatrix;
         tRight *= tMatrix;
