@@ -532,11 +532,16 @@ namespace ValleLia.Primitives
       {
         Math.Circle circle2 = new Math.Circle();
         circle2.Center = arcs[i].Center;
-        circle2.Radius = arcs[i].Radius;
+        circle2.Radius = System.Math.Abs(arcs[i].Radius);
         circle2.Vector = arcs[i].Vector;
         circle2.Normal = arcs[i].Normal;
 
         var arcLeft = arcs[i];
+        if (arcLeft.Radius < 0)
+        {
+          arcLeft.Radius = -arcLeft.Radius;
+          arcLeft.Vector = -arcLeft.Vector;
+        }
         var circleLeft = circle2;
 
         arcLeft *= m;
