@@ -191,11 +191,11 @@ namespace ValleLia.Primitives
 			if ( hideItem != null ) hideLine = new List<DM.PointFArray>();
 
 			// GetDrawLine is called with null for any list whose item is absent. The hidden-line
-			// list is filled but never added to hideItem, so only the visible outline reaches a
-			// drawing item.
+			// list goes to hideItem and the visible outline to showItem.
 			sideFaceMesh.GetDrawLine(drawLine, hideLine);
 
 			if ( showItem != null ) showItem.AddPolyline(drawLine);
+			if ( hideItem != null ) hideItem.AddPolyline(hideLine);
 		}
 
 		public override DM.Mesh CreateMesh(DM.DivideSetting divideSetting)
@@ -433,9 +433,9 @@ namespace ValleLia.Primitives
 
 		public override void AddDrawItemsToDrawEntity(DI.DrawEntity drawEntity, DI.IDrawingSurface drawingSurface)
 		{
-			// A zero scale returns before anything is added. This test reads drawingSurface before
-			// the null check below, so a null surface can never reach that check.
-			if ( drawingSurface.TransformScale == 0 )
+			// A zero scale returns before anything is added. A null surface skips this test and
+			// reaches the null check below.
+			if ( drawingSurface!=null && drawingSurface.TransformScale == 0 )
 				return ;
 
 			var item = this.Clone() as DuctScurve;
