@@ -886,6 +886,7 @@ namespace ValleLia.Primitives
 
                 if (hiddenItem != null)
                 {
+                    ((IAddDrawItem)hiddenItem).AddPolyline(hideList);
                     drawEntity.AddGdiItem(hiddenItem);
                 }
             }
