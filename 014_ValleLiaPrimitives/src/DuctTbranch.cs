@@ -564,6 +564,7 @@ namespace ValleLia.Primitives
 
 					if (hideItem != null)
 					{
+						((IAddDrawItem)hideItem).AddPolyline(hideLine);
 						drawEntity.AddGdiItem(hideItem);
 					}
 				}
