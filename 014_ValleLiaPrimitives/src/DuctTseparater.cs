@@ -529,6 +529,7 @@ public class DuctTseparater : Primitive
 			}
 			if (gdiItem2 != null)
 			{
+				((IAddDrawItem)gdiItem2).AddPolyline(hideLines);
 				drawEntity.AddGdiItem(gdiItem2);
 			}
 		}
