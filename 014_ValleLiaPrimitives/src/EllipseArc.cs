@@ -61,6 +61,11 @@ namespace ValleLia.Primitives
 				}
 				while (num3 > 360.0);
 			}
+			// With a negative sweep the ends are swapped, so the range always runs upward.
+			if (Shape.SweepAngle < 0.0)
+			{
+				Math.Calc.Swap(ref num2, ref num3);
+			}
 			bool result;
 			// A plain range with no wrap. Both ends are inclusive.
 			if (num2 < num3)
