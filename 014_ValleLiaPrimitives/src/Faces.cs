@@ -1151,7 +1151,7 @@ namespace ValleLia.Primitives
                 Face points = this.GetFacePrimitive(i);
                 Face primitivePoint = primitivePoints.GetFacePrimitive(i);
 
-                if (!points.IsNear(primitivePoint, 0.001))
+                if (!points.IsNear(primitivePoint, epsilon))
                     return false;
             }
 
