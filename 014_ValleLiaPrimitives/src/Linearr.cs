@@ -204,10 +204,15 @@ namespace ValleLia.Primitives
 		/// <returns>判定結果</returns>
 		public override bool IsNearPrimitiveForOverlapEntity(Primitive prim)
 		{
-			// Two primitives count as the same only if the mark types match exactly and every mark
-			// dimension is near-equal. The line itself is not compared here.
+			// Two primitives count as the same only if both endpoints are near-equal, the mark types
+			// match exactly and every mark dimension is near-equal.
 			var lineArrowed = prim as LineArrowed;
 			if (lineArrowed == null)
+			{
+				return false;
+			}
+
+			if (!Shape.S.IsNear(lineArrowed.Shape.S) || !Shape.E.IsNear(lineArrowed.Shape.E))
 			{
 				return false;
 			}
