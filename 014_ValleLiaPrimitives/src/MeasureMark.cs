@@ -55,6 +55,7 @@ namespace ValleLia.Primitives
 				this.PenColor = source.PenColor;
 				this.PenWidth = source.PenWidth;
 				this.PenPattern = source.PenPattern;
+				this.Is2DMode = source.Is2DMode;
 				this.Shape = source.Shape;
 				this.Length3D = source.Length3D;
 				this.Length2D = source.Length2D;
@@ -210,9 +211,10 @@ namespace ValleLia.Primitives
 		//---------------------------------------------------------------
 		public override void Move(Math.Point vector)
 		{
-			// Only Shape follows the transform; AnglePoint, Vector and Normal stay put, so the
-			// angle base and axes can drift from the line after a move, rotate, scale or mirror.
+			// A move shifts Shape and AnglePoint; other transforms change only Shape, so the
+			// angle base and axes can drift from the line after a rotate, scale or mirror.
 			this.Shape.Move (vector);
+			this.AnglePoint = this.AnglePoint + vector;
 		}
 
 		public override void Rotate(Matrix mat)
