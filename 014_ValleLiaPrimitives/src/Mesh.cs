@@ -658,6 +658,7 @@ namespace ValleLia.Primitives
 		public override Box GetBoundingBox(Math.Point normal, Math.Point vector)
 		{
 			PointArray pointArray = new PointArray();
+			if (Shape != null)
 			foreach (ValleLia.Math.Mesh.Vertex vertex in Shape.Vertexs)
 			{
 				Math.Point point = vertex.Point.op_Implicit();
@@ -678,7 +679,7 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override Box GetBoundingBox()
 		{
-			for (int num = 0; num < Shape.Faces.Count; num++)
+			for (int num = 0; Shape != null && num < Shape.Faces.Count; num++)
 			{
 				ValleLia.Math.Mesh.Face face = Shape.Faces[num];
 				ValleLia.Math.Mesh.Vertex[] vertexs = face.Vertexs;
