@@ -1115,7 +1115,7 @@ namespace ValleLia.Primitives
             {
                 if (showItem != null)
                 {
-                    showItem.AddLine(lowerLeftBottom, upperLeftBottom1);
+                    showItem.AddLine(lowerRightBottom, upperLeftBottom0);
                     showItem.AddLine(lowerRightTop0, upperLeftTop);
                 }
             }
