@@ -101,7 +101,7 @@ namespace ValleLia.Primitives
                     GC.KeepAlive(this);
                     areas = area2;
                 }
-                else if (IsCrossArea())
+                else if (pointArray.Count > 3 && IsCrossArea())
                 {
                     Math.Point projectPoint, p0, p1, p2;
 
@@ -989,8 +989,11 @@ namespace ValleLia.Primitives
                 if (points.IsCoplanar(ref isPlane, ref vSnormal) && Math.Point.IsParallel(oNormal, vSnormal))
                 {
                     var pointXYArray = points.Clone();
-                    var m = drawingSurface.TransformMatrix;
-                    pointXYArray *= m;
+                    if (drawingSurface != null)
+                    {
+                        var m = drawingSurface.TransformMatrix;
+                        pointXYArray *= m;
+                    }
 
                     var area = new Point2DArray(pointXYArray).GetArea();
 
