@@ -169,13 +169,13 @@ namespace ValleLia.Primitives
         {
             if (shape == null)
             {
-                meshData = null;
+                this.meshData = null;
                 return;
             }
 
             // A new snapshot is always allocated. Earlier snapshots, possibly shared by clones
             // through Copy, are never written to.
-            meshData = new MeshData(shape.Vertexs.Count, shape.Faces.Count);
+            MeshData meshData = new MeshData(shape.Vertexs.Count, shape.Faces.Count);
 
             for (int i = 0; i < shape.Vertexs.Count; i++)
             {
@@ -207,6 +207,8 @@ namespace ValleLia.Primitives
                     );
 
             }
+
+            this.meshData = meshData;
         }
 
         /// <summary>
