@@ -1294,7 +1294,7 @@ namespace ValleLia.Primitives
             int divCount = 0;
             if (maxRound > 0.0)
             {
-                divCount = Calc.GetDivideCount(90.0, roundOfLower);
+                divCount = Calc.GetDivideCount(90.0, maxRound);
             }
             PointArray edgesOfLower = (PointArray)null;
             PointArray edges = (PointArray)null;
