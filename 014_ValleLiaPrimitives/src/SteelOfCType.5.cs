@@ -174,11 +174,11 @@ namespace ValleLia.Primitives
 							brokenLine.PenPattern = 2;
 							if ((value & 4) != 0)
 							{
-								// When the top cut does not rise above the centre cut, the cut
+								// When the bottom cut does not rise above the centre cut, the cut
 								// corner points (22 for lower, 26 for upper) replace the uncut
 								// corners 5 and 13.
-								int lowerIndex = ((!(CutTopOfLower > CutCenterOfLower)) ? 22 : 5);
-								int upperIndex = ((!(CutTopOfUpper > CutCenterOfUpper)) ? 26 : 13);
+								int lowerIndex = ((!(CutBottomOfLower > CutCenterOfLower)) ? 22 : 5);
+								int upperIndex = ((!(CutBottomOfUpper > CutCenterOfUpper)) ? 26 : 13);
 								brokenLine.AddLine(points[lowerIndex], points[upperIndex]);
 							}
 							else if ((value & 8) != 0)
