@@ -434,12 +434,12 @@ namespace ValleLia.Primitives
                         showItem.AddLine ( points[27] , points[13] );
                     }
                     if ( hideItem != null ) {
-                        hideItem.AddLine ( points[1] , points[0] );
-                        hideItem.AddLine ( points[2] , points[1] );
-                        hideItem.AddLine ( points[5] , points[4] );
-                        hideItem.AddLine ( points[6] , points[5] );
-                        hideItem.AddLine ( points[9] , points[8] );
-                        hideItem.AddLine ( points[10] , points[9] );
+                        hideItem.AddLine ( points[15] , points[14] );
+                        hideItem.AddLine ( points[16] , points[15] );
+                        hideItem.AddLine ( points[19] , points[18] );
+                        hideItem.AddLine ( points[20] , points[19] );
+                        hideItem.AddLine ( points[23] , points[22] );
+                        hideItem.AddLine ( points[24] , points[23] );
                         hideItem.AddLine ( points[15] , points[1] );
                         hideItem.AddLine ( points[19] , points[5] );
                         hideItem.AddLine ( points[22] , points[8] );
