@@ -987,7 +987,7 @@ namespace ValleLia.Primitives
 			double thicknessB = ThicknessB;
 			double heightB = HeightB;
 			double heightA = HeightA;
-			return CreateMesh(BasePoint, Normal, Vector, heightA, heightB, ThicknessA, thicknessB, depth, 0);
+			return CreateMesh(BasePoint, Normal, Vector, heightA, heightB, Thickness, thicknessB, depth, 0);
 		}
 
 		/// <summary>
@@ -1645,7 +1645,7 @@ namespace ValleLia.Primitives
 			Math.Point normal = Normal;
 			Math.Point vector = Vector;
 			double depth = Depth;
-			double thickness = ThicknessA;
+			double thickness = Thickness;
 			double thicknessB = ThicknessB;
 			double heightA = HeightA;
 			double heightB = HeightB;
