@@ -2300,9 +2300,12 @@ namespace ValleLia.Primitives
 			// The bounding box is taken from a transformed clone so the original stays untouched.
 			// The mesh is transformed separately to the same frame.
 			Primitive copyPrimitive = this.Clone();
-			copyPrimitive.Rotate((drawingSurface.TransformMatrix));
-			copyPrimitive.Scale(drawingSurface.TransformScale);
-			copyPrimitive.Move(drawingSurface.TransformOffset);
+			if(drawingSurface != null)
+			{
+				copyPrimitive.Rotate((drawingSurface.TransformMatrix));
+				copyPrimitive.Scale(drawingSurface.TransformScale);
+				copyPrimitive.Move(drawingSurface.TransformOffset);
+			}
 
 			Box box = copyPrimitive.GetBoundingBox();
 			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(box);
@@ -2539,6 +2542,7 @@ namespace ValleLia.Primitives
 		{
 			BasePoint.op_MultiplicationAssignment(scale);
 
+			Width = width * scale;
 			Height = height * scale;
 			LeftWidth = LeftWidth * scale;
 			RightWidth = RightWidth * scale;
