@@ -2944,6 +2944,7 @@ namespace ValleLia.Primitives
         {
             BasePoint.op_MultiplicationAssignment(scale);
             //独自処理
+            var tempRadius = radius;
             Height = height * scale;
             var tempWidth = width;
             var tmpChWidth = tempWidth * scale;
@@ -2952,7 +2953,7 @@ namespace ValleLia.Primitives
                 width = tmpChWidth;
                 HeightToRadius();
             }
-            Radius = radius * scale;
+            Radius = tempRadius * scale;
             Offset1 = Offset1 * scale;
             Offset2 = Offset2 * scale;
         }
