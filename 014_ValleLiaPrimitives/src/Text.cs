@@ -998,13 +998,15 @@ namespace ValleLia.Primitives
 				}
 				else if (scale != 0.0 && OffsetIsScaling == true)
 				{
-					Offset /= drawingSurface.TransformScale;
+					TransformOffsets(1.0 / drawingSurface.TransformScale);
+					OffsetIsScaling = false;
 				}
 				else if (scale == 0.0 && OffsetIsScaling == true)
 				{
 					standardScale = 1.0 / drawingSurface.TransformScale;
 					drawingData = null;
-					Offset /= drawingSurface.TransformScale;
+					TransformOffsets(1.0 / drawingSurface.TransformScale);
+					OffsetIsScaling = false;
 				}
 			}
 			GC.KeepAlive(this);
