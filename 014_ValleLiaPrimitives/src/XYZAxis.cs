@@ -87,7 +87,7 @@ namespace ValleLia.Primitives
         /// <param name="sourcePrimitive">The copy source primitive</param>
         public override void Copy(Primitive sourcePrimitive)
         {
-            // HideCharacter is not copied, so a clone or copy keeps its own value for it.
+            // HideCharacter is copied too, so a clone or copy shows or hides its labels like the source.
             base.Copy(sourcePrimitive);
             XYZAxis xyzAxis = sourcePrimitive as XYZAxis;
             if (xyzAxis != null)
@@ -97,6 +97,7 @@ namespace ValleLia.Primitives
                 this.YVector = xyzAxis.YVector;
                 this.ZVector = xyzAxis.ZVector;
                 this.Length = xyzAxis.Length;
+                this.HideCharacter = xyzAxis.HideCharacter;
                 this.AxisColorX = xyzAxis.AxisColorX;
                 this.AxisColorY = xyzAxis.AxisColorY;
                 this.AxisColorZ = xyzAxis.AxisColorZ;
