@@ -453,7 +453,7 @@ namespace ValleLia.Primitives
             // Triangulation expects counter-clockwise order. Both point arrays are reversed
             // together, so index i still means the same vertex in the bottom, the top and the
             // triangle list.
-            var copyVecs = vertexs.Clone();
+            var copyVecs = new Point2DArray(pointsOfLower);
             if (copyVecs.IsClockwise())
             {
                 copyVecs.Reverse();
@@ -2049,10 +2049,11 @@ namespace ValleLia.Primitives
                             double z = zVector.Z;
                             if (z <= -0.001)
                             {
-                                // This reverses pointsOfLower in place, so any side mesh created
-                                // after this point sees the reversed order.
-                                pointsOfLower.Reverse();
-                                paintCreator.AddPaint(pointsOfLower);
+                                // The bottom paint uses a reversed copy, so pointsOfLower keeps
+                                // the order that the side mesh needs.
+                                PointArray pointList = pointsOfLower.Clone();
+                                pointList.Reverse();
+                                paintCreator.AddPaint(pointList);
                             }
                             if (z >= 0.001)
                             {
