@@ -42,12 +42,13 @@ namespace ValleLia.Shading
 		}
 
 		/// <summary>
-		/// NotCutInfiPoints is not copied, so a clone keeps the default value.
+		/// NotCutInfiPoints is copied, so a clone keeps the source value.
 		/// </summary>
 		public void Copy(CutPlane cutPlanes)
 		{
 			this.Point = cutPlanes.Point;
 			this.Normal = cutPlanes.Normal;
+			this.NotCutInfiPoints = cutPlanes.NotCutInfiPoints;
 			this.layerMask.Clear();
 			this.layerMask.AddRange(cutPlanes.layerMask);
 			GC.KeepAlive(this);
