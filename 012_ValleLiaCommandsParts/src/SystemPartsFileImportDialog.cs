@@ -599,22 +599,32 @@ namespace ValleLia.Commands.Parts
                 return;
             }
 
-            // Drawing is suspended during the import and resumed after. If ImportSystemParts
-            // throws, the cursor, progress bar and drawing are not restored, because there is no
-            // try/finally.
+            // Drawing is suspended during the import and resumed after, even if ImportSystemParts
+            // throws.
             Application.Windows.SuspendDrawing(this);
-            Cursor.Current = Application.Cursors["WaitCursor"];
+            try
+            {
+                Cursor.Current = Application.Cursors["WaitCursor"];
 
-            // 選択されたTreeNodeリストを作成します
-            List<TreeNode> treeList = this.GetSelectedTree();
-            // The progress range runs from 0 to the number of selected leaves, so each imported
-            // leaf is one step.
-            Application.ProgressBar.Start(false, "システム部材情報の読み込み", 0, treeList.Count, 1, 1);
-            this.ImportSystemParts(treeList);
-            Application.ProgressBar.End();
-
-            Cursor.Current = Application.Cursors["Default"];
-            Application.Windows.ResumeDrawing(this, false);
+                // 選択されたTreeNodeリストを作成します
+                List<TreeNode> treeList = this.GetSelectedTree();
+                // The progress range runs from 0 to the number of selected leaves, so each imported
+                // leaf is one step.
+                Application.ProgressBar.Start(false, "システム部材情報の読み込み", 0, treeList.Count, 1, 1);
+                try
+                {
+                    this.ImportSystemParts(treeList);
+                }
+                finally
+                {
+                    Application.ProgressBar.End();
+                }
+            }
+            finally
+            {
+                Cursor.Current = Application.Cursors["Default"];
+                Application.Windows.ResumeDrawing(this, false);
+            }
 
             this.DialogResult = DialogResult.OK;
         }
