@@ -161,7 +161,7 @@ namespace ValleLia.Commands
                     if (component == null)
                         continue;
                     string suffix = component.PropertyID.Substring(propertyIDPrefix.Length);
-                    string[] items = suffix.Split(new string[] { "\u001F" }, System.StringSplitOptions.RemoveEmptyEntries);
+                    string[] items = suffix.Split(new string[] { "\u001F" }, System.StringSplitOptions.None);
                     if (items.Length < 6)
                         continue;
                     // The old and new lists are matched by position: a link on old pair i is moved
