@@ -554,7 +554,7 @@ public partial class ArchiBaseLine : Primitive
             // Printed output never gets the on-screen floating dashed lines.
             isShowFloating = false;
             Viewport viewport = drawingSurface as Viewport;
-            if (viewport.IsPrintFloating)
+            if (viewport != null && viewport.IsPrintFloating)
             {
                 if ((baseLineFlags & showFloating) != 0)
                 {
@@ -562,10 +562,9 @@ public partial class ArchiBaseLine : Primitive
                 }
             }
         }
-        // This cast assumes every surface is a Viewport. A surface of another type, or null, fails
-        // at the IsPrintFloating access before the null check below is reached.
+        // A surface that is not a Viewport, such as a layout, has no print-floating setting.
         Viewport viewport2 = drawingSurface as Viewport;
-        if (viewport2.IsPrintFloating && drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot)
+        if (viewport2 != null && viewport2.IsPrintFloating && drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot)
         {
             // Unlike the local override above, this sets the stored flag, so the element stays
             // shown after printing.
@@ -573,7 +572,7 @@ public partial class ArchiBaseLine : Primitive
         }
         if (drawingSurface != null)
         {
-            if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot && Viewport.IsViewportBarID((int)viewport2.ViewportID))
+            if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.Plot && viewport2 != null && Viewport.IsViewportBarID((int)viewport2.ViewportID))
             {
                 // For a viewport bar the line direction is mapped to paper, so floating balloons
                 // pick the side by the paper direction.
@@ -582,7 +581,7 @@ public partial class ArchiBaseLine : Primitive
             }
             else
             {
-                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2.IsPrintFloating, null, Math.Point.Empty);
+                CreatePrimitiveArchiBaseLine(drawingSurface.TransformScale, drawingSurface.TransformMatrix, Math.Point.Empty, drawEntity, isShowFloating, isShowShape, viewport2 != null && viewport2.IsPrintFloating, null, Math.Point.Empty);
                 GC.KeepAlive(this);
             }
         }
