@@ -622,7 +622,7 @@ namespace ValleLia.Primitives
 	        Math.Point centerOfBranch;
 
             // With a zero scale every length would collapse to zero, so nothing is drawn.
-            if (drawingSurface.TransformScale == 0)
+            if (drawingSurface != null && drawingSurface.TransformScale == 0)
             {
 				// 縮尺が０なら描いてもしょうがないので抜ける。
                 return;
