@@ -736,7 +736,7 @@ namespace ValleLia.Primitives
             DrawEntity drawEntity, ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             // サーフェイスのスケールがゼロだったら
-            if (drawingSurface.TransformScale == 0)
+            if (drawingSurface != null && drawingSurface.TransformScale == 0)
             {
                 // 図面エンティティに登録しない。
                 return;
