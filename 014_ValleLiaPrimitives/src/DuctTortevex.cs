@@ -755,9 +755,8 @@ namespace ValleLia.Primitives
         /// </summary>
         public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
         {
-            // A zero scale returns before anything is drawn. drawingSurface is dereferenced here,
-            // so the null check below never guards this line.
-            if (drawingSurface.TransformScale == 0)
+            // A zero scale returns before anything is drawn.
+            if (drawingSurface != null && drawingSurface.TransformScale == 0)
             {
                 return;
             }
