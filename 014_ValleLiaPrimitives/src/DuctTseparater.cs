@@ -455,7 +455,7 @@ public class DuctTseparater : Primitive
 	/// </summary>
 	public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 	{
-		if (drawingSurface.TransformScale == 0.0)
+		if (drawingSurface != null && drawingSurface.TransformScale == 0.0)
 		{
 			return;
 		}
