@@ -468,9 +468,8 @@ namespace ValleLia.Primitives {
 		/// <param name="drawEntity">使用するドローエンティティ。</param>
 		/// <param name="drawingSurface">プリミティブの描画で使用する、座標変換方法の情報を保持した描画サーフェス。nullは使用しないこと...</param>
 		public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface) {
-			// A zero scale would collapse the geometry, so nothing is drawn. The surface is
-			// dereferenced here before the null check below, so a null surface fails at this line.
-			if (drawingSurface.TransformScale == 0)
+			// A zero scale would collapse the geometry, so nothing is drawn.
+			if (drawingSurface != null && drawingSurface.TransformScale == 0)
 			{
 				return;
 			}
@@ -515,8 +514,6 @@ namespace ValleLia.Primitives {
 			}
 			if (!NoneHidePart) {
 				hideItem = new GdiItem();
-				// The hidden-line item is added with its pen settings but no polylines. The hide
-				// lines gathered below are not attached to it.
 				hideItem.Hide = true;
 				hideItem.PenColor = PenColor;
 				hideItem.PenWidth = PenWidth;
@@ -542,6 +539,7 @@ namespace ValleLia.Primitives {
 					drawEntity.AddGdiItem(showItem);
 				}
 				if (hideItem != null) {
+					hideItem.AddPolyline(hideLineList);
 					drawEntity.AddGdiItem(hideItem);
 				}
 			}
