@@ -1438,7 +1438,7 @@ namespace ValleLia.Primitives
                         int divCount = 0;
                         if (maxRound > 0.0)
                         {
-                            divCount = Calc.GetDivideCount(90.0, roundOfLower);
+                            divCount = Calc.GetDivideCount(90.0, maxRound);
                         }
                         if (!this.HideShapeOfLower && shapeOfLower.Normal.Z <= -0.001)
                         {
@@ -1743,7 +1743,7 @@ namespace ValleLia.Primitives
             int divCount = 0;
             if (maxRound > 0.0)
             {
-                divCount = Calc.GetDivideCount(90.0, round1);
+                divCount = Calc.GetDivideCount(90.0, maxRound);
             }
             // Paint-only runs skip the lines. Once hidden-line processing has finished, only
             // primitives excluded from it still give lines.
