@@ -1499,7 +1499,7 @@ namespace ValleLia.Primitives
 			double topWidth = HeightB;
 			double depth = HeightA;
 
-			var mesh = GetPoints(BasePoint, Normal, Vector, depth, topWidth, ThicknessA, bottomWidth, height);
+			var mesh = GetPoints(BasePoint, Normal, Vector, depth, topWidth, Thickness, bottomWidth, height);
 
 			Math.Point yVector = YVector;
 
