@@ -2879,6 +2879,7 @@ namespace ValleLia.Primitives
         public override void Scale(double scaleX, double scaleY, double scaleZ)
         {
             BasePoint.Scale(scaleX, scaleY, scaleZ);
+            var tempRadius = radius;
 
             // Sizes are scaled by the factor of the axis that Vector points along. If Vector lies
             // along none of them, only BasePoint scales.
@@ -2894,7 +2895,7 @@ namespace ValleLia.Primitives
                     width = tmpChWidth;
                     HeightToRadius();
                 }
-                Radius = radius * scaleX;
+                Radius = tempRadius * scaleX;
                 Offset1 = Offset1 * scaleX;
                 Offset2 = Offset2 * scaleX;
 
@@ -2912,7 +2913,7 @@ namespace ValleLia.Primitives
                     width = tmpChWidth;
                     HeightToRadius();
                 }
-                Radius = radius * scaleY;
+                Radius = tempRadius * scaleY;
                 Offset1 = Offset1 * scaleY;
                 Offset2 = Offset2 * scaleY;
 
@@ -2930,7 +2931,7 @@ namespace ValleLia.Primitives
                     width = tmpChWidth;
                     HeightToRadius();
                 }
-                Radius = radius * scaleZ;
+                Radius = tempRadius * scaleZ;
                 Offset1 = Offset1 * scaleZ;
                 Offset2 = Offset2 * scaleZ;
     
