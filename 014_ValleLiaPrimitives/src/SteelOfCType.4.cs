@@ -314,11 +314,11 @@ namespace ValleLia.Primitives
 					if ((directionFlag & 4) != 0)
 					{
 						int index;
-						// When the top cut is larger than the center cut, the outline keeps its
+						// When the bottom cut is larger than the center cut, the outline keeps its
 						// original corner point (5). Otherwise the broken line ends at the
 						// cut-face point (22). The upper end and the 8/16 branches pick their ends
 						// the same way.
-						if (this.CutTopOfLower > this.CutCenterOfLower)
+						if (this.CutBottomOfLower > this.CutCenterOfLower)
 						{
 							index = 5;
 						}
@@ -327,7 +327,7 @@ namespace ValleLia.Primitives
 							index = 22;
 						}
 						int index2;
-						if (this.CutTopOfUpper > this.CutCenterOfUpper)
+						if (this.CutBottomOfUpper > this.CutCenterOfUpper)
 						{
 							index2 = 13;
 						}

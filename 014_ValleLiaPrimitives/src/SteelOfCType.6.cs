@@ -209,13 +209,13 @@ namespace ValleLia.Primitives
                                 if ((wDirectionPlane & 4) != 0)
                                 {// X+方向
                                     // Which edge point the break line ends at depends on the upper
-                                    // cut's shape: when CutTopOfUpper exceeds CutCenterOfUpper the
+                                    // cut's shape: when CutBottomOfUpper exceeds CutCenterOfUpper the
                                     // point at index 13 is used, otherwise index 26. For example,
-                                    // a top of 30 against a center of 20 gives 13.
-                                    int upper  = ((this.CutTopOfUpper > this.CutCenterOfUpper)? 13: 26);
-                                    // The lower end follows the same rule with CutTopOfLower and
+                                    // a bottom of 30 against a center of 20 gives 13.
+                                    int upper  = ((this.CutBottomOfUpper > this.CutCenterOfUpper)? 13: 26);
+                                    // The lower end follows the same rule with CutBottomOfLower and
                                     // CutCenterOfLower, choosing between index 5 and index 22.
-                                    int lower  = ((this.CutTopOfLower > this.CutCenterOfLower)? 5: 22);
+                                    int lower  = ((this.CutBottomOfLower > this.CutCenterOfLower)? 5: 22);
                                     Math.Point pt0 = wEdge[upper];
                                     Math.Point pt1 = wEdge[lower];
                                     brokenLine.AddLine(pt1, pt0);
