@@ -2507,6 +2507,7 @@ namespace ValleLia.Primitives
 
 			if(Calc.IsNearValue(System.Math.Abs(Vector.X), 1.0))		// ベクトルがＸ方向に向いている
 			{
+				Width = width * scaleX;
 				Height = height * scaleX;
 				LeftWidth = LeftWidth * scaleX;
 				RightWidth = RightWidth * scaleX;
@@ -2516,6 +2517,7 @@ namespace ValleLia.Primitives
 			}
 			else if(Calc.IsNearValue(System.Math.Abs(Vector.Y), 1.0))	// ベクトルがＹ方向に向いている
 			{
+				Width = width * scaleY;
 				Height = height * scaleY;
 				LeftWidth = LeftWidth * scaleY;
 				RightWidth = RightWidth * scaleY;
@@ -2525,6 +2527,7 @@ namespace ValleLia.Primitives
 			}
 			else if(Calc.IsNearValue(System.Math.Abs(Vector.Z), 1.0))	// ベクトルがＺ方向に向いている
 			{
+				Width = width * scaleZ;
 				Height = height * scaleZ;
 				LeftWidth = LeftWidth * scaleZ;
 				RightWidth = RightWidth * scaleZ;
