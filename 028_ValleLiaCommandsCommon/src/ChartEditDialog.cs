@@ -461,6 +461,7 @@ namespace ValleLia.Commands.Common
 				// With a selection, the caret moves to the end of it first, so pasting inserts
 				// after the selected text instead of replacing it.
 				this.richTextBoxString.SelectionStart = this.richTextBoxString.SelectionLength + this.richTextBoxString.SelectionStart;
+				this.richTextBoxString.SelectionLength = 0;
 			}
 			this.richTextBoxString.Paste();
 		}
