@@ -725,11 +725,11 @@ namespace ValleLia.Entities.Drawing
             {
                 // The name after "Value_" is split on the U+001F separator into classification,
                 // floor, room, title, row index and auto-unit flag, for example
-                // "Value_A␟1F␟101␟Area␟0␟True" gives six parts. Empty entries are removed, so
-                // every field must be non-empty or the later fields would shift position.
+                // "Value_A␟1F␟101␟Area␟0␟True" gives six parts. Blank fields are kept, so each
+                // field stays at its position.
                 name = name.Substring("Value_".Length);
                 string[] substrs = name.Split(new string[] { "\u001F" },
-                    StringSplitOptions.RemoveEmptyEntries);
+                    StringSplitOptions.None);
                 if (substrs.Length < 6)
                 {
                     GC.KeepAlive(this);
@@ -779,7 +779,7 @@ namespace ValleLia.Entities.Drawing
                 name = name.Substring("RoomSpecification_".Length);
                 string[] substrs = name.Split(new string[]
                 { "\u001F" },
-                    StringSplitOptions.RemoveEmptyEntries);
+                    StringSplitOptions.None);
 
                 if (substrs.Length < 4)
                 {

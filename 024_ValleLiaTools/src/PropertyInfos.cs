@@ -2021,13 +2021,13 @@ namespace ValleLia.Tools
                 propertyInfo.Category = "部屋諸元";
                 propertyInfo.Name = "部屋諸元";
                 // The parameter name is assumed to start with "Value_", which is cut off before
-                // splitting. The fields are separated by a control character, and empty fields are
-                // dropped.
+                // splitting. The fields are separated by a control character, and blank fields are
+                // kept.
                 string buff = propertyInfo.ParameterName.Substring("Value_".Length);
                 valueStrings = new string[1];
                 valueStrings[0] = "\u001f";
-                rowStrings = buff.Split(valueStrings, StringSplitOptions.RemoveEmptyEntries);
-                // With fewer than six non-empty fields, the name stays "部屋諸元". Otherwise it
+                rowStrings = buff.Split(valueStrings, StringSplitOptions.None);
+                // With fewer than six fields, the name stays "部屋諸元". Otherwise it
                 // becomes field 0 + "-" + field 3.
                 if (rowStrings.Length >= 6)
                 {

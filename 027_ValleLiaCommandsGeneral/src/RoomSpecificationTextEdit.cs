@@ -218,9 +218,8 @@ namespace ValleLia.Commands.General
 
         private static string[] SplitRoomSpecificationTextLinkPropertyId(string roomSpecificationTextLinkPropertyId)
         {
-            // RemoveEmptyEntries drops empty fields, so an empty floor or room shifts the later
-            // indices; the callers' length checks only guard against too few fields.
-            return roomSpecificationTextLinkPropertyId.Substring(roomSpecificationTextLinkPrefix.Length).Split(new string[]{"\u001F"}, StringSplitOptions.RemoveEmptyEntries);
+            // Blank fields are kept, so an empty floor or room leaves the later indices in place.
+            return roomSpecificationTextLinkPropertyId.Substring(roomSpecificationTextLinkPrefix.Length).Split(new string[]{"\u001F"}, StringSplitOptions.None);
         }
 
         private static int GetRoomSpecificationTextCount(SelectEntity selectEntity)
