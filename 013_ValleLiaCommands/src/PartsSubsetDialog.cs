@@ -4619,7 +4619,10 @@ namespace ValleLia.Commands
 					foreach (string name in dialog.GetUnCheckedSubSetNames())
 					{
 						dialog.PartsSubSetInfos.Infos.Remove(name);
-						dialog.PartsSubSetOrder.RemoveName(name);
+						if (dialog.PartsSubSetOrder != null)
+						{
+							dialog.PartsSubSetOrder.RemoveName(name);
+						}
 					}
 					infos = dialog.PartsSubSetInfos;
 				}
