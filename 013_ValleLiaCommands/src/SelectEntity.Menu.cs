@@ -51,7 +51,7 @@ namespace ValleLia.Commands
             // drawn position.
             ExpandRouteInfo? expandRouteInfoPaper=entity.GetExpandRouteInfo(
               this.trackerParam.SelectPoint-entity.ExternalBasePoint,
-              expandBaseItem.Viewport);
+              viewport);
             if(expandRouteInfoPaper==null)
             {
               // No tracker is added when there is no expand info, so nothing is shown and the bar
