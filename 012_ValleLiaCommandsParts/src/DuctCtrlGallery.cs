@@ -526,9 +526,12 @@ namespace ValleLia.Commands.Parts
 			comboBoxWithHeadline4.ValueDouble = Parameters.GetDouble(prmKey + "comboBoxWithHeadline4", comboBoxWithHeadline4.ValueDouble);
 			comboBoxWithHeadline5.ValueDouble = Parameters.GetDouble(prmKey + "comboBoxWithHeadline5", comboBoxWithHeadline5.ValueDouble);
 			// Setting SelectedIndex fires the selection handler, which reloads the code and
-			// simulation values for that item; a stored index beyond the list length would throw
-			// here.
-			listBox1.SelectedIndex = Parameters.GetInt32(prmKey + "list", 0);
+			// simulation values for that item; a stored index beyond the list length is skipped.
+			int listIndex = Parameters.GetInt32(prmKey + "list", 0);
+			if (listIndex >= -1 && listIndex < listBox1.Items.Count)
+			{
+				listBox1.SelectedIndex = listIndex;
+			}
 			// Double is set from Single explicitly so the pair is consistent even if the stored
 			// value matches the current state and no radio event fires.
 			radioButtonSingle.Checked = Parameters.GetBoolean(prmKey + "Single", false);
