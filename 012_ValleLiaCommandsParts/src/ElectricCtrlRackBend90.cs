@@ -265,8 +265,11 @@ namespace ValleLia.Commands.Parts
             paramsSet.set_String(s, this.comboBoxSt.Text);
 
             s = "RackCoverType";
-            objValueListItem = this.comboBoxCover.Items[this.comboBoxCover.SelectedIndex] as ValleLia.Tools.ValueListItem;
-            paramsSet.set_String(s, objValueListItem.Value);
+            if (this.comboBoxCover.SelectedIndex >= 0)
+            {
+                objValueListItem = this.comboBoxCover.Items[this.comboBoxCover.SelectedIndex] as ValleLia.Tools.ValueListItem;
+                paramsSet.set_String(s, objValueListItem.Value);
+            }
 
 			GC.KeepAlive(this);
 			return paramsSet;
