@@ -514,8 +514,7 @@ namespace ValleLia.Commands.Parts
                 }
             }
 
-            // The return value is ignored. The call indexes SelectedItems[0] and will throw if no
-            // item is selected.
+            // The return value is ignored.
             this.GetPartsItem();
 
             {
@@ -688,8 +687,12 @@ namespace ValleLia.Commands.Parts
         /// </summary>
         public override PartsItem GetPartsItem()
         {
-            // Indexes SelectedItems[0] without a count check, so callers rely on an item being
-            // selected.
+            // The result is null if nothing is selected or the selection is not a PartsItem.
+            if (this.listBox1.SelectedItems.Count == 0)
+            {
+                return null;
+            }
+
             return this.listBox1.SelectedItems[0] as PartsItem;
         }
 
