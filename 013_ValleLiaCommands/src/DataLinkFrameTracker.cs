@@ -54,7 +54,7 @@ namespace ValleLia.Commands
                 dx = (frame.Column) + (-1 - mouseRange.Column);
             }
 
-            if (dx == 0) return;
+            if (dx == 0 || frame.Width + dx <= 0) return;
 
             Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
             // The new left column must not pass the left side of the used chart area. The check
@@ -314,7 +314,7 @@ namespace ValleLia.Commands
                 dy = (frame.Row) + (-1 - mouseRange.Row);
             }
 
-            if (dy == 0) return;
+            if (dy == 0 || frame.Height + dy <= 0) return;
 
             Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
             // The new top row must not go above the used chart area.
@@ -943,7 +943,7 @@ namespace ValleLia.Commands
                 dx = (frame.Column) + (-1 - mouseRange.Column);
             }
 
-            if (dx == 0) return;
+            if (dx == 0 || frame.Width + dx <= 0) return;
 
             frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
             // The new left column must not pass the main range's left column.
@@ -1005,7 +1005,7 @@ namespace ValleLia.Commands
                 dy = (frame.Row) + (-1 - mouseRange.Row);
             }
 
-            if (dy == 0) return;
+            if (dy == 0 || frame.Height + dy <= 0) return;
 
             frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
             // The new top row must not pass the main range's top row.
