@@ -503,7 +503,7 @@ namespace ValleLia.Commands
                         for (int i = 0; i < width - 1; i++)
                         {
                             int columnCount = columnCell.MergeArea.ColumnCount;
-                            rightColumn += columnCount;
+                            rightColumn = columnCell.MergeArea.Column + columnCount;
                             columnCell = sheetCells[topRow, rightColumn];
                             if (columnCell == null)
                             {
