@@ -54,7 +54,7 @@ namespace ValleLia.Commands
                 dx = (frame.Column) + (-1 - mouseRange.Column);
             }
 
-            if (dx == 0) return;
+            if (dx == 0 || frame.Width + dx <= 0) return;
 
             Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
             // The new left column must not pass the left side of the used chart area. The check
@@ -314,7 +314,7 @@ namespace ValleLia.Commands
                 dy = (frame.Row) + (-1 - mouseRange.Row);
             }
 
-            if (dy == 0) return;
+            if (dy == 0 || frame.Height + dy <= 0) return;
 
             Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
             // The new top row must not go above the used chart area.
@@ -360,6 +360,12 @@ namespace ValleLia.Commands
                     // In horizontal layout, sub frames match the main frame's row span directly.
                     data.Row -= dy;
                     data.Height = frame.Height;
+                }
+                else
+                {
+                    // In vertical layout, a sub frame with PartsHeight 0 is skipped. It is
+                    // neither backed up nor changed.
+                    continue;
                 }
 
                 // This bound is row 0, not the chart area's Y, unlike the check on the main frame.
@@ -424,7 +430,7 @@ namespace ValleLia.Commands
                 dy = (mouseRange.Row) + (1 - frame.Row);
             }
 
-            if (frame.Height != dy)
+            if ((frame.Height != dy) && (dy > 0))
             {
                 Rectangle chartUsedRange = view.GetChartUsedRange(pane, false);
                 // The new bottom row, Row + dy, must not pass the bottom of the used chart area.
@@ -937,7 +943,7 @@ namespace ValleLia.Commands
                 dx = (frame.Column) + (-1 - mouseRange.Column);
             }
 
-            if (dx == 0) return;
+            if (dx == 0 || frame.Width + dx <= 0) return;
 
             frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
             // The new left column must not pass the main range's left column.
@@ -999,7 +1005,7 @@ namespace ValleLia.Commands
                 dy = (frame.Row) + (-1 - mouseRange.Row);
             }
 
-            if (dy == 0) return;
+            if (dy == 0 || frame.Height + dy <= 0) return;
 
             frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
             // The new top row must not pass the main range's top row.
@@ -1030,7 +1036,7 @@ namespace ValleLia.Commands
                 dy = (mouseRange.Row) + (1 - frame.Row);
             }
 
-            if (frame.Height != dy)
+            if ((frame.Height != dy) && (dy > 0))
             {
                 frameMain = view.FrameList.GetCellRangeFrame("CellRange.Main");
                 // The new bottom edge must not pass the main range's bottom edge.

@@ -736,7 +736,7 @@ namespace ValleLia.Primitives
             DrawEntity drawEntity, ValleLia.Drawing.IDrawingSurface drawingSurface)
         {
             // サーフェイスのスケールがゼロだったら
-            if (drawingSurface.TransformScale == 0)
+            if (drawingSurface != null && drawingSurface.TransformScale == 0)
             {
                 // 図面エンティティに登録しない。
                 return;
@@ -886,6 +886,7 @@ namespace ValleLia.Primitives
 
                 if (hiddenItem != null)
                 {
+                    ((IAddDrawItem)hiddenItem).AddPolyline(hideList);
                     drawEntity.AddGdiItem(hiddenItem);
                 }
             }

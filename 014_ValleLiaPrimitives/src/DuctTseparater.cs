@@ -455,7 +455,7 @@ public class DuctTseparater : Primitive
 	/// </summary>
 	public override void AddDrawItemsToDrawEntity(DrawEntity drawEntity, IDrawingSurface drawingSurface)
 	{
-		if (drawingSurface.TransformScale == 0.0)
+		if (drawingSurface != null && drawingSurface.TransformScale == 0.0)
 		{
 			return;
 		}
@@ -529,6 +529,7 @@ public class DuctTseparater : Primitive
 			}
 			if (gdiItem2 != null)
 			{
+				((IAddDrawItem)gdiItem2).AddPolyline(hideLines);
 				drawEntity.AddGdiItem(gdiItem2);
 			}
 		}

@@ -2300,9 +2300,12 @@ namespace ValleLia.Primitives
 			// The bounding box is taken from a transformed clone so the original stays untouched.
 			// The mesh is transformed separately to the same frame.
 			Primitive copyPrimitive = this.Clone();
-			copyPrimitive.Rotate((drawingSurface.TransformMatrix));
-			copyPrimitive.Scale(drawingSurface.TransformScale);
-			copyPrimitive.Move(drawingSurface.TransformOffset);
+			if(drawingSurface != null)
+			{
+				copyPrimitive.Rotate((drawingSurface.TransformMatrix));
+				copyPrimitive.Scale(drawingSurface.TransformScale);
+				copyPrimitive.Move(drawingSurface.TransformOffset);
+			}
 
 			Box box = copyPrimitive.GetBoundingBox();
 			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(box);
@@ -2504,6 +2507,7 @@ namespace ValleLia.Primitives
 
 			if(Calc.IsNearValue(System.Math.Abs(Vector.X), 1.0))		// ベクトルがＸ方向に向いている
 			{
+				Width = width * scaleX;
 				Height = height * scaleX;
 				LeftWidth = LeftWidth * scaleX;
 				RightWidth = RightWidth * scaleX;
@@ -2513,6 +2517,7 @@ namespace ValleLia.Primitives
 			}
 			else if(Calc.IsNearValue(System.Math.Abs(Vector.Y), 1.0))	// ベクトルがＹ方向に向いている
 			{
+				Width = width * scaleY;
 				Height = height * scaleY;
 				LeftWidth = LeftWidth * scaleY;
 				RightWidth = RightWidth * scaleY;
@@ -2522,6 +2527,7 @@ namespace ValleLia.Primitives
 			}
 			else if(Calc.IsNearValue(System.Math.Abs(Vector.Z), 1.0))	// ベクトルがＺ方向に向いている
 			{
+				Width = width * scaleZ;
 				Height = height * scaleZ;
 				LeftWidth = LeftWidth * scaleZ;
 				RightWidth = RightWidth * scaleZ;
@@ -2539,6 +2545,7 @@ namespace ValleLia.Primitives
 		{
 			BasePoint.op_MultiplicationAssignment(scale);
 
+			Width = width * scale;
 			Height = height * scale;
 			LeftWidth = LeftWidth * scale;
 			RightWidth = RightWidth * scale;
