@@ -113,6 +113,7 @@ namespace ValleLia.Shading
 				this.size = cloudItem.size;
 				this.angle = cloudItem.angle;
 				this.fill = cloudItem.fill;
+				this.points = null;
 			}
 		}
 
