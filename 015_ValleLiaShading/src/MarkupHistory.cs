@@ -133,8 +133,8 @@ namespace ValleLia.Shading
 			GC.KeepAlive(this);
 		}
 		/// <summary>
-		/// Items must be non-null. Each item's keys are prefixed with its ItemName and index, for
-		/// example key + ItemName + ".2.".
+		/// Items must be non-null. Each item's keys are prefixed with its class name and index, for
+		/// example key + "MarkupLineItem.2.".
 		/// </summary>
 		public void Write(DictionaryWriter writer, string key)
 		{
@@ -158,11 +158,18 @@ namespace ValleLia.Shading
 					markupPropName = ".";
 					localitems     = this.Items;
 					this.Items[i].Write(writer, key +
-					                    localitems[i].ItemName + markupPropName + i + markupPropName);
+					                    ItemKeyName(localitems[i].ItemName) + markupPropName + i + markupPropName);
 					i++;
 				} while (i < Items.Count);
 			
 			GC.KeepAlive(this);
+		}
+		
+		private static string ItemKeyName(string itemName)
+		{
+			if (itemName == "LineText")
+				return "MarkupTextItem";
+			return "Markup" + itemName + "Item";
 		}
 		#endregion read/write
 	}
