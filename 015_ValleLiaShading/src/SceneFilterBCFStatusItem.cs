@@ -73,6 +73,8 @@ namespace ValleLia.Shading
 			reader.ReadBoolean(key + "InactiveTypeSet", ref tempB);
 			if (tempB)
 			{
+				if (this.InactiveTypeSet != null)
+					this.InactiveTypeSet.Clear();
 				count = 0;
 				reader.ReadInt32(key + "InactiveTypeSetCount", ref count);
 				for (int ix = 0; ix < count; ix++)
