@@ -113,6 +113,7 @@ namespace ValleLia.Shading
             reader.ReadBoolean(key + "InactiveSet", ref tempB);
             if (tempB)
             {
+                this.inactiveSet = new StringCollection();
                 count = 0;
                 reader.ReadInt32(key + "InactiveSetCount", ref count);
                 for (int ix = 0; ix < count; ix++)
