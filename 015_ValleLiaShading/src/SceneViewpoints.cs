@@ -179,15 +179,20 @@ namespace ValleLia.Shading
 		{
 			// Out-of-range indices are ignored rather than thrown.
 			if(index>= 0 && index< this.viewpoints.Count)
+			{
 				this.viewpoints.RemoveAt(index);
+
+				if(this.currentIndex>= this.viewpoints.Count && this.viewpoints.Count> 0)
+					this.currentIndex= this.viewpoints.Count- 1;
+			}
 
 			GC.KeepAlive(this);
 		}
 
 		/// <summary>
 		/// Walks backwards so that removing an entry does not skip the next one; every entry with a
-		/// matching guid is removed, compared case-insensitively. The current index is not
-		/// adjusted.
+		/// matching guid is removed, compared case-insensitively. The current index is only
+		/// clamped to the last entry.
 		/// </summary>
 		public void Remove(string guid)
 		{
