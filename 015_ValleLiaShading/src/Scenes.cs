@@ -519,6 +519,7 @@ namespace ValleLia.Shading
 			catch (Exception ex)
 			{
 				var message = ex.Message;
+				return false;
 			}
 			GC.KeepAlive(this);
 			return true;
@@ -550,6 +551,7 @@ namespace ValleLia.Shading
 			catch (Exception ex)
 			{
 				var message = ex.Message;
+				return false;
 			}
 			GC.KeepAlive(this);
 			return true;
