@@ -1277,7 +1277,7 @@ namespace ValleLia.Shading {
 		public double GetHeightPitch() {
 			double ret;
 			double basePluseLength = this.textBoxHeightPitch.ValueDouble;
-			ret = basePluseLength / Application.ShadingSettings.Speed;
+			ret = basePluseLength;
 			GC.KeepAlive(this);
 			return ret;
 		}
