@@ -23,6 +23,7 @@ namespace ValleLia.Shading
                 MarkupItems.FlushBackup();
                 ShadingForm.MarkupPanel.UpdateUndoRedoButton();
             }
+            MarkupItems.BackupSelected();
             markupRotateInfo = new MarkupRotateInfo();
             MarkupMode = MarkupMode.Rotate;
             ShadingForm.MarkupPanel.SetSelectPage(null);
