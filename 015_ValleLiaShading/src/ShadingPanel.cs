@@ -357,7 +357,7 @@ namespace ValleLia.Shading
 					{
 						// While the markup panel itself is changing the viewpoint, its items stay
 						// shown.
-						if (!this.ShadingForm.MarkupPanel.ViewPointChange)
+						if (this.ShadingForm?.MarkupPanel == null || !this.ShadingForm.MarkupPanel.ViewPointChange)
 							HideMarkupItem();
 
 						measureProcessKeyInMouseDown = Keys.None;
