@@ -110,14 +110,14 @@ namespace ValleLia.Shading
                 this.AddViewpointNodes();
                 var sceneNodes = this.GetSceneNodes(this.treeViewScenes.Nodes);
                 var length = sceneNodes.Length;
-                // On first show, every scene starts with only its first viewpoint ticked, whether
-                // or not the scene itself was ticked. NormalizeTreeCheckBox then derives the scene
-                // and tab states from these children.
+                // On first show, every ticked scene starts with only its first viewpoint ticked,
+                // and unticked scenes keep all viewpoints cleared. NormalizeTreeCheckBox then
+                // derives the scene and tab states from these children.
                 for (int index = 0; index < length; index++)
                 { 
                     var node = sceneNodes[index];
 
-                    bool first = true;
+                    bool first = !this.treeViewScenes.IsCheckBoxUnchecked(node);
                     foreach (System.Windows.Forms.TreeNode childNode in node.Nodes)
                     {
                         this.treeViewScenes.SetCheckBox(childNode, first);
