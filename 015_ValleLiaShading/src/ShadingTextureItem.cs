@@ -123,6 +123,7 @@ namespace ValleLia.Shading
 
 		public void AddFace(Point rightTop, Point leftTop, Point leftBottom, Point rightBottom)
 		{
+			int count = this.vertices.Count;
 			POSITION_TEXTURE posTexture1 = new POSITION_TEXTURE();
 			posTexture1.x = (float)rightTop.X;
 			posTexture1.y = (float)rightTop.Y;
@@ -151,14 +152,14 @@ namespace ValleLia.Shading
 			posTexture4.tu = 1f;
 			posTexture4.tv = 1f;
 			this.vertices.Add(posTexture4);
-			// These indices are absolute 0 to 3 rather than offset by the existing vertex count,
-			// so they address the first four vertices of the item.
-			this.indices.Add((short)0);
-			this.indices.Add((short)1);
-			this.indices.Add((short)2);
-			this.indices.Add((short)2);
-			this.indices.Add((short)3);
-			this.indices.Add((short)0);
+			// These indices are offset by the vertex count taken before the four corners were added,
+			// so they address the vertices just added.
+			this.indices.Add((short)count);
+			this.indices.Add((short)(count + 1));
+			this.indices.Add((short)(count + 2));
+			this.indices.Add((short)(count + 2));
+			this.indices.Add((short)(count + 3));
+			this.indices.Add((short)count);
 			GC.KeepAlive(this);
 		}
 
@@ -166,6 +167,7 @@ namespace ValleLia.Shading
 		{
 			// The first point is appended again to close the seam, so tu can run from 0 to exactly
 			// 1 with no wrap.
+			int count = this.vertices.Count;
 			PointArray pointArray1 = shapeOfLower.Divide(divideSetting);
 			Point point1 = pointArray1[0];
 			pointArray1.Add(point1);
@@ -203,18 +205,18 @@ namespace ValleLia.Shading
 				this.vertices.Add(posTexture2);
 				num3 += 1f;
 			}
-			// Each quad between the rings uses bottom i, i+1 and top i+1, i. Indices are absolute
-			// from 0, so they assume the item's vertex list was empty.
+			// Each quad between the rings uses bottom i, i+1 and top i+1, i. Indices are offset
+			// by the vertex count taken at the start.
 			for (int index = 0; index < pointArray1.Count - 1; ++index)
 			{
-				short index1 = (short)index;
+				short index1 = (short)(count + index);
 				this.indices.Add(index1);
-				this.indices.Add((short)(index + 1));
-				int num4 = pointArray1.Count + index + 1;
+				this.indices.Add((short)(count + index + 1));
+				int num4 = count + pointArray1.Count + index + 1;
 				this.indices.Add((short)num4);
-				int num5 = pointArray1.Count + index + 1;
+				int num5 = count + pointArray1.Count + index + 1;
 				this.indices.Add((short)num5);
-				int num6 = pointArray1.Count + index;
+				int num6 = count + pointArray1.Count + index;
 				this.indices.Add((short)num6);
 				this.indices.Add(index1);
 			}
