@@ -596,7 +596,7 @@ namespace ValleLia.Shading
                 double diffDist = dist - currDistBase;
                 if (System.Math.Abs(diffDist) > length)
                 {
-                    tempViewPoint.Move(0, 0, (float)diffDist * 0.5f); // 移動
+                    tempViewPoint.Move(0, 0, -(float)diffDist * 0.5f); // 移動
                 }
 
                 Position = tempViewPoint.Position;
