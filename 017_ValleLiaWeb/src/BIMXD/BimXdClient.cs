@@ -370,7 +370,15 @@ public class BimXdClient : OAuth2Client, IService
             // downloadFilePath is assigned only when the download succeeds. On any exception it
             // keeps the caller's value and the method returns false. Blocks the calling thread
             // until the download ends.
-            downloadFilePath = DownloadFileAsync(buildingCode, buildingFlowId, tempDir, uniqueFileName, CancellationToken.None).Result;
+            var path = DownloadFileAsync(buildingCode, buildingFlowId, tempDir, uniqueFileName, CancellationToken.None).Result;
+            if (string.IsNullOrEmpty(path))
+            {
+                result = false;
+            }
+            else
+            {
+                downloadFilePath = path;
+            }
         }
         catch (Exception)
         {
