@@ -895,8 +895,8 @@ namespace ValleLia.Web.CatendaHub
                 .ConfigureAwait(false);
             try
             {
-                // ResponseHeadersRead lets the snapshot bytes go straight into Image.FromStream
-                // without the body being buffered first.
+                // ResponseHeadersRead lets the snapshot bytes be copied straight into a memory
+                // stream that the returned image keeps for its lifetime.
                 using var response = await HttpClientPool
                     .Default
                     .GetAsync(
@@ -913,7 +913,11 @@ namespace ValleLia.Web.CatendaHub
                     .ConfigureAwait(false);
                 using (stream)
                 {
-                    return Image.FromStream(stream);
+                    var memoryStream = new MemoryStream();
+                    await stream.CopyToAsync(memoryStream, DefaultBufferSize, cancellationToken)
+                        .ConfigureAwait(false);
+                    memoryStream.Position = 0;
+                    return Image.FromStream(memoryStream);
                 }
             }
             catch (OperationCanceledException exception) when (!cancellationToken.IsCancellationRequested)
