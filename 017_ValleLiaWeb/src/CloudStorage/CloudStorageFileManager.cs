@@ -638,7 +638,8 @@ public abstract class CloudStorageFileManager
                 .ConfigureAwait(false);
             {
                 // The new path-to-id mapping lets the next lookup by path skip FindFileAsync.
-                UpdateFileIdentifier(cloudStorageKey, metadata.Path, metadata.Id);
+                using (await metadataAsyncLockContext.LockAsync(CancellationToken.None).ConfigureAwait(false))
+                    UpdateFileIdentifier(cloudStorageKey, metadata.Path, metadata.Id);
 
                 var cacheFilePath = GetNewCacheFilePath(metadata.Extension);
 
@@ -677,7 +678,8 @@ public abstract class CloudStorageFileManager
             var metadata = await client.UploadFileAsync(local, file, directory, progress, cancellationToken)
                 .ConfigureAwait(false);
             {
-                UpdateFileIdentifier(cloudStorageKey, metadata.Path, metadata.Id);
+                using (await metadataAsyncLockContext.LockAsync(CancellationToken.None).ConfigureAwait(false))
+                    UpdateFileIdentifier(cloudStorageKey, metadata.Path, metadata.Id);
 
                 var cacheFilePath = GetNewCacheFilePath(metadata.Extension);
 
@@ -1125,7 +1127,7 @@ public abstract class CloudStorageFileManager
                     var cancellation = new CancellationTokenSource();
                     var progress = new HttpProgressObservable();
 
-                    var task = GetFileMetadataCore(cloudStorageKey, target, useIdentifier, cancellation.Token);
+                    var task = GetFileMetadataCore(cloudStorageKey, useIdentifier ? file : target, useIdentifier, cancellation.Token);
 
                     WaitAction(CloudStorageFileManagerAction.Metadata, cloudStorageKey, target, useIdentifier, task, cancellation, progress);
 
