@@ -107,9 +107,13 @@ namespace ValleLia.Web.CloudStorage
                 return null;
             }
 
-            // An unknown service key gives a null service. That reaches the final branch and
-            // throws NullReferenceException when GetCloudStorageClient is called.
+            // An unknown service key gives a null service, and then null is returned.
             var service = GetService(serviceKey, settings);
+            if (service == null)
+            {
+                return null;
+            }
+
             if (service is ICloudStorageDoubleLayeredService doubleLayeredService)
             {
                 if (parameters.Length != 2)
