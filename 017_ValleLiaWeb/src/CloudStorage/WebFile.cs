@@ -67,7 +67,7 @@ namespace ValleLia.Web.CloudStorage
 
                 if (contentDisposition.FileName != null)
                 {
-                    return contentDisposition.FileName;
+                    return contentDisposition.FileName.Trim('"');
                 }
             }
 
