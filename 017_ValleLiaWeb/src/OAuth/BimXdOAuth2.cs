@@ -26,13 +26,24 @@ namespace ValleLia.Web.OAuth {
 		/// <param name="redirectParameters"></param>
 		/// <returns></returns>
 		protected override Uri GetTokenRequestUrl(IDictionary<string, string> parameters, IDictionary<string, string> redirectParameters) {
-			if (redirectParameters.ContainsKey("host")) {
+			if (redirectParameters.ContainsKey("host") && IsTrustedHost(redirectParameters["host"])) {
 				var builder = new UriBuilder(Setting.TokenEndpointUrl);
 				builder.Host = redirectParameters["host"];
 				return builder.Uri;
 			}
 			return Setting.TokenEndpointUrl;
 
+		}
+
+		private bool IsTrustedHost(string host) {
+			if (Uri.CheckHostName(host) != UriHostNameType.Dns) {
+				return false;
+			}
+			var baseHost = Setting.TokenEndpointUrl.Host;
+			var labels = baseHost.Split('.');
+			var domain = labels.Length >= 2 ? labels[labels.Length - 2] + "." + labels[labels.Length - 1] : baseHost;
+			return string.Equals(host, domain, StringComparison.OrdinalIgnoreCase)
+				|| host.EndsWith("." + domain, StringComparison.OrdinalIgnoreCase);
 		}
 		#endregion
 	}
