@@ -14,6 +14,7 @@ namespace ValleLia.Web.OAuth
         UnsupportedGrantType,
         InvalidRequest,
         TemporarilyUnavailable,
-        ServerError
+        ServerError,
+        InvalidClient
     }
 }

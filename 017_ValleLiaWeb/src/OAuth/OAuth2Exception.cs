@@ -112,6 +112,9 @@ public class OAuth2Exception : Exception
          // 認可リクエスト, トークン リクエスト
          "invalid_grant" => OAuth2Error.InvalidGrant, // The provided authorization grant (e.g., authorization code, resource owner credentials) or refresh token is invalid, expired, revoked, does not match the redirection URI used in the authorization request, or was issued to another client.
 
+         // トークン リクエスト
+         "invalid_client" => OAuth2Error.InvalidClient, // Client authentication failed (e.g., unknown client, no client authentication included, or unsupported authentication method).
+
          // 認可リクエスト, トークン リクエスト
          "invalid_scope" => OAuth2Error.InvalidScope, // The requested scope is invalid, unknown, malformed, or exceeds the scope granted by the resource owner.
 
