@@ -83,9 +83,10 @@ namespace ValleLia.Web.Synchronization
                     {
                         // The counter is read while the global lock is held, so no writer can bump
                         // it between this read and the file read.
-                        this.cachedVersion = this.sharedMemoryAccessor.ReadInt64(ShardMemoryVersionOffset + 0);
+                        var version = this.sharedMemoryAccessor.ReadInt64(ShardMemoryVersionOffset + 0);
                         var value = await this.ReadAsyncCore(stream, cancellationToken).ConfigureAwait(false);
                         this.cachedValue = value;
+                        this.cachedVersion = version;
                         return value;
                     }
                 }
