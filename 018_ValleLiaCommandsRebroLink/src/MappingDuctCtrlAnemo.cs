@@ -406,8 +406,8 @@ namespace ValleLia.Commands.RebroLink {
               this.boxHeightComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxHeight", this.boxHeightComboBox.ValueDouble);
               this.boxDepthComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxDepth", this.boxDepthComboBox.ValueDouble);
               this.boxLevelHeightComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxLevelHeight", this.boxLevelHeightComboBox.ValueDouble);
-            } else {
-              // This assumes the list is not empty. On an empty list, setting index 0 throws.
+            } else if (0 < this.partsListBox.Items.Count) {
+              // Index 0 is selected only when the list holds at least one model.
               this.partsListBox.SelectedIndex = 0;
             }
             this.insulationCheckBox.Checked = Application.Parameters.GetBoolean(prmKey + "Insulation", true);
@@ -531,9 +531,9 @@ namespace ValleLia.Commands.RebroLink {
                     }
                 }
                 // The list selection was set just above, so this picks up the first model of the
-                // new type. If the folder was missing or empty, the selection is empty and
-                // GetPartsItem indexes past the end.
-                PartsItem item = this.GetPartsItem();
+                // new type. If the folder was missing or empty, the selection is empty and the
+                // item is left null.
+                PartsItem item = (0 < this.partsListBox.SelectedItems.Count) ? this.GetPartsItem() : null;
                 if (e2RadioButton.Checked) {
                     // The text box still shows the code of the type being left, so it is saved
                     // under that type before the new type's code is shown. radioButtonSelectIndex
