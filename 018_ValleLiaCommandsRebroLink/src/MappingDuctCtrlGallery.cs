@@ -342,6 +342,8 @@ namespace ValleLia.Commands.RebroLink
 				this.subSetCodeDictionary[key] = this.partsSubSetCodeTextBox.Text;
 			}
 			var  partsItem = this.GetPartsItem();
+			if (partsItem == null)
+				return;
 			var id = partsItem.ItemID;
 			this.selectItemId = id;
 			// The part's own "略号" property seeds the code only the first time a part is seen. A
