@@ -579,9 +579,9 @@ namespace ValleLia.Commands.RebroLink
 				key = "BoxLevelHeight";
 				this.boxLevelHeightComboBox.ValueDouble = Parameters.GetDouble(prmKey + key, this.boxLevelHeightComboBox.ValueDouble);
 			}
-			else
+			else if (0 < this.partsListBox.Items.Count)
 			{
-				// This throws if the list is empty.
+				// An empty list is left with no selection.
 				this.partsListBox.SelectedIndex = 0;
 			}
 
