@@ -183,9 +183,9 @@ namespace ValleLia.Commands.RebroLink
 			const string subSetCodeKey = "略号";
 			const string partsSubSetCodeKey = "SubSetCode";
 			// Without a saved value, the default is the "略号" property of the part selected at this
-			// moment. This runs before the saved list index is restored, so the default comes from
-			// the earlier selection.
-			this.partsSubSetCodeTextBox.Text = Application.Parameters.GetString(prmKey + partsSubSetCodeKey, partsItem.GetPropertyValue(subSetCodeKey));
+			// moment, or the current text when no part is selected. This runs before the saved list
+			// index is restored, so the default comes from the earlier selection.
+			this.partsSubSetCodeTextBox.Text = Application.Parameters.GetString(prmKey + partsSubSetCodeKey, partsItem != null ? partsItem.GetPropertyValue(subSetCodeKey) : this.partsSubSetCodeTextBox.Text);
 
 			const string listKey = "list";
 			int list = Application.Parameters.GetInt32(prmKey + listKey, 0);
