@@ -588,9 +588,9 @@ namespace ValleLia.Commands.RebroLink
                 boxDepthComboBox.ValueDouble = Parameters.GetDouble(prmKey + "BoxDepth", boxDepthComboBox.ValueDouble);
                 boxLevelHeightComboBox.ValueDouble = Parameters.GetDouble(prmKey + "BoxLevelHeight", boxLevelHeightComboBox.ValueDouble);
             }
-            else
+            else if (0 < partsListBox.Items.Count)
             {
-                // This throws if the list is empty, because index 0 does not exist.
+                // Falls back to the first item when the list is not empty.
                 partsListBox.SelectedIndex = 0;
             }
 
@@ -643,11 +643,13 @@ namespace ValleLia.Commands.RebroLink
 
             //サイズ
             Parameters.set_Boolean(prmKey + "SizeManual", sizeCheckBox.Checked);
+            Parameters.set_Double(prmKey + "Width", widthComboBox.ValueDouble);
+            Parameters.set_Double(prmKey + "Height", heightComboBox.ValueDouble);
 
             //リストと略号
             Parameters.set_Int32(prmKey + "list", partsListBox.SelectedIndex);
 
-            // Width and Height are not written here, although AcquireParameters reads them.
+            // Box dimensions, read back by AcquireParameters.
             Parameters.set_Double(prmKey + "BoxHeight", boxHeightComboBox.ValueDouble);
             Parameters.set_Double(prmKey + "BoxWidth", boxWidthComboBox.ValueDouble);
             Parameters.set_Double(prmKey + "BoxDepth", boxDepthComboBox.ValueDouble);
