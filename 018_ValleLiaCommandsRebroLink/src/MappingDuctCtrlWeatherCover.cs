@@ -240,9 +240,9 @@ namespace ValleLia.Commands.RebroLink
 				this.partsListBox.SelectedIndex = index;
 			}
 			PartsItem partsItem = this.GetPartsItem();
-			// With no stored code, the default comes from the selected part's own property, so a
-			// part must be selected at this point.
-			this.partsSubSetCodeTextBox.Text = Application.Parameters.GetString(prmKey + "SubSetCode", partsItem.GetPropertyValue("略号"));
+			// With no stored code, the default comes from the selected part's own property, or
+			// the box keeps its current text when no part is selected.
+			this.partsSubSetCodeTextBox.Text = Application.Parameters.GetString(prmKey + "SubSetCode", (null != partsItem) ? partsItem.GetPropertyValue("略号") : this.partsSubSetCodeTextBox.Text);
 			this.w2ComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "ComboBoxW2", this.w2ComboBox.ValueDouble);
 			this.h2ComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "ComboBoxH2", this.h2ComboBox.ValueDouble);
 			this.w1ComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "ComboBoxW1", this.w1ComboBox.ValueDouble);
