@@ -374,6 +374,10 @@ namespace ValleLia.Commands.RebroLink
                 }
                 TreeNode node = null;
                 if(nodeOfFolderIDs.TryGetValue(folderFullID, out node)) {
+                    // Reselecting the current node raises no AfterSelect to consume the flag.
+                    if (this.partsTreeView.SelectedNode == node) {
+                        breakAfterTreeSelect = false;
+                    }
                     // ツリーノードの選択
                     this.partsTreeView.SelectedNode = node;
                     SetItemList(node);
@@ -402,6 +406,10 @@ namespace ValleLia.Commands.RebroLink
             breakAfterTreeSelect = true;
             TreeNode node = null;
             if (nodeOfFolderIDs.TryGetValue(partsFolder.FolderFullID, out node)) {
+                // Reselecting the current node raises no AfterSelect to consume the flag.
+                if (partsTreeView.SelectedNode == node) {
+                    breakAfterTreeSelect = false;
+                }
                 // ツリーノードの選択
                 partsTreeView.SelectedNode = node;
 
