@@ -459,7 +459,7 @@ namespace ValleLia.Commands.RebroLink
         {
             if (!string.IsNullOrEmpty(itemID))
             {
-                SpotPartsTreeItem partsItem = this.spotPartsTree.FindTreeItemAll(itemID);
+                SpotPartsTreeItem partsItem = this.spotPartsTree != null ? this.spotPartsTree.FindTreeItemAll(itemID) : null;
                 if (partsItem != null)
                 {
                     if (partsItem.Parent != null)
@@ -613,7 +613,7 @@ namespace ValleLia.Commands.RebroLink
                         // The fallback is a generic tree control. Pipe paths create it with true
                         // and other paths with false, while duct paths get none and therefore show
                         // the "not created" notice.
-                        SpotPartsTree tree = this.spotPartsTree.FindTreeByFullName(path);
+                        SpotPartsTree tree = this.spotPartsTree != null ? this.spotPartsTree.FindTreeByFullName(path) : null;
                         if (tree != null)
                         {
                             if (isPipe)
