@@ -472,11 +472,11 @@ namespace ValleLia.Commands.RebroLink
           image = ValleLia.Application.Images.GetSmallIcon(str2);
           if (image == null)
           {
-            // Searches for the last '.' starting two characters before the end of the full key,
-            // which skips a valvavan that is the key's own last character. The index comes from str2,
-            // but the Substring is taken from str1.
-            int num2 = str2.Length - 2;
-            string str3 = str1.Substring(0, str2.LastIndexOf('.', num2));
+            // Searches for the last '.' starting two characters before the end of the prefix,
+            // which skips the prefix's own trailing '.'. Both the index and the Substring come
+            // from str1.
+            int num2 = str1.Length - 2;
+            string str3 = str1.Substring(0, str1.LastIndexOf('.', num2));
             str2 = str3 + '.' + root.IconKey;
             image = ValleLia.Application.Images.GetSmallIcon(str2);
           }
@@ -485,7 +485,7 @@ namespace ValleLia.Commands.RebroLink
         }
         // The duct tab's caption comes from the "Canvas" entry of the language's
         // RectangleDuctPartsText list instead of the tree name. If either lookup returns null, no
-        // page is added for this root, yet the Tag assignment below still indexes page num1.
+        // page is added for this root and no tag is set for it.
         if (root.CmdID == "TabDuct")
         {
           ValueLists valueLists = ValleLia.Application.get_ValueLists(this.selectedLanguage);
@@ -506,7 +506,8 @@ namespace ValleLia.Commands.RebroLink
           string name = root.Name;
           this.partsTabControl.TabPages.Add(root.FullPath, name, num1);
         }
-        this.partsTabControl.TabPages[num1].Tag = (object) root;
+        if (this.partsTabControl.TabPages.Count > 0 && this.partsTabControl.TabPages[this.partsTabControl.TabPages.Count - 1].Tag == null)
+          this.partsTabControl.TabPages[this.partsTabControl.TabPages.Count - 1].Tag = (object) root;
         ++num1;
       }
       this.partsTabControl.ImageList = smallIconList;
