@@ -215,10 +215,9 @@ namespace ValleLia.Commands.RebroLink
                     value = valueList.get_NameOfValue("インバート桝");
                 }
             }
-            // Spec and manhole name come from the non-Parametric keys "CellSpec" and
-            // "CellManholeName", not the "Parametric.種別" and "Parametric.蓋仕様" keys that
-            // GetSpotPartsParameters writes.
-            this.comboBox_spec.Text = @params.GetString("CellSpec", value);
+            // Spec and manhole name come from the "Parametric.種別" and "Parametric.蓋仕様" keys
+            // that GetSpotPartsParameters writes.
+            this.comboBox_spec.Text = @params.GetString("Parametric.種別", value);
 
             key = "Parametric.種別";
             this.textBox_spec.Text = @params.GetString(key, "");
@@ -229,7 +228,7 @@ namespace ValleLia.Commands.RebroLink
             Application.ConvertLanguageOfValueListName("CubeCellMark", SpotPartsTreeLanguage.JP, @params.GetString("Parametric.記号", "丸印1"), Application.SpotPartsTreeDefaultLanguage, ref value);
             this.comboBox_mark.Text = value;
 
-            this.comboBox_manholename.Text = @params.GetString("CellManholeName", "MHA");
+            this.comboBox_manholename.Text = @params.GetString("Parametric.蓋仕様", "MHA");
             key = "Parametric.蓋仕様";
             this.textBox_manholename.Text = @params.GetString(key, "");
 
@@ -321,6 +320,7 @@ namespace ValleLia.Commands.RebroLink
                 this.comboBox_depth.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellDepth", 2000.0);
                 this.comboBox_manholesize.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellManholeSize", 600.0);
                 this.textBox_Slop.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellSlopDepth", 1200.0);
+                this.comboBox_sidethick.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellSide", 40.0);
             }
             else if (this.IsSmallerCell() == true)
             {
@@ -330,8 +330,7 @@ namespace ValleLia.Commands.RebroLink
             }
             else
             {
-                // Side thickness is loaded only for the standard type here, although it is also
-                // shown for bigger cells.
+                // Side thickness is loaded for the standard type here and for bigger cells above.
                 this.comboBox_sidethick.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellSide", 40.0);
                 this.comboBox_size.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellSize", 450.0);
                 this.comboBox_depth.ValueDouble = Application.Parameters.GetDouble(prmKey + "CellDepth", 800.0);
