@@ -3055,19 +3055,22 @@ namespace ValleLia.Commands.RebroLink
 
                     RevitEnum.BuiltInCategory builtInCategory = RevitEnum.BuiltInCategory.INVALID;
                     string bunruiGroupName = mepSystemType.BunruiGroupKey;
-                    // This line reads purposeCategory without a null check, so a purpose whose
-                    // category is not registered cannot reach here with a null category.
-                    if (purposeCategory.Kind == "配管")
+                    // A purpose whose category is not registered keeps the default category and
+                    // name.
+                    if (purposeCategory != null && purposeCategory.Kind == "配管")
                     {
                         builtInCategory = RevitEnum.BuiltInCategory.OST_PipingSystem;
                         bunruiGroupName = "配管";
                     }
-                    else if (purposeCategory.Kind == "ダクト")
+                    else if (purposeCategory != null && purposeCategory.Kind == "ダクト")
                     {
                         builtInCategory = RevitEnum.BuiltInCategory.OST_DuctSystem;
                         bunruiGroupName = "ダクト";
                     }
-                    bunruiGroupName = bunruiGroupName + "\\" + purposeCategory.DisplayName;
+                    if (purposeCategory != null)
+                    {
+                        bunruiGroupName = bunruiGroupName + "\\" + purposeCategory.DisplayName;
+                    }
 
                     mepSystemType.ID = this.revitContents.MEPSystemTypes.Count + 1;
                     mepSystemType.CategoryID = (int)builtInCategory;
