@@ -247,7 +247,11 @@ namespace ValleLia.Commands.RebroLink
 				}
 				// If none of the element's own parameters match, the parameters of its route type
 				// are searched.
-				RebroLinkForRevit.Elements.RevitMEPRouteInstance revitMEPRouteInstance = (RebroLinkForRevit.Elements.RevitMEPRouteInstance)revitElement;
+				RebroLinkForRevit.Elements.RevitMEPRouteInstance revitMEPRouteInstance = revitElement as RebroLinkForRevit.Elements.RevitMEPRouteInstance;
+				if (revitMEPRouteInstance == null)
+				{
+					continue;
+				}
 				RevitMEPRouteType revitMEPRouteType = null;
 				int mEPTypeID = revitMEPRouteInstance.MEPTypeID;
 				if (contentsItem.Contents.MEPRouteTypes.TryGetValue(mEPTypeID, out revitMEPRouteType))
