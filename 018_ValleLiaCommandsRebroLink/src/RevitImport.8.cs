@@ -507,8 +507,8 @@ namespace ValleLia.Commands.RebroLink
 				foreach (Tuple<string, double> tuple in rebroParameterValues) {
 					// Each size's share of the group total. With W=300 and H=200, the total is 500
 					// and the shares are 0.6 and 0.4. If every value in the group is 0, the
-					// division is 0/0 and the shares come out NaN.
-					double rebroParameterValue = tuple.Item2 / rebroTotalValue;
+					// shares are split equally.
+					double rebroParameterValue = (rebroTotalValue == 0) ? 1.0 / rebroParameterValues.Count : tuple.Item2 / rebroTotalValue;
 					calcAfterValues.Add(new Tuple<string, double>(tuple.Item1, rebroParameterValue));
 				}
 
