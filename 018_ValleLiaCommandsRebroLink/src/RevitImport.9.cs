@@ -270,7 +270,7 @@ namespace ValleLia.Commands.RebroLink
 				switch (newEntityBoundingInfo.XAlignment)
 				{
 				case TextAlignment.Left:
-					moveArg.MoveVector -= ((PartsEntity)newEntity).Vector * xOffset;
+					moveArg.MoveVector += ((PartsEntity)newEntity).Vector * Point.Valvavan(oldEntityBoundingBox.GetRectangle(-box.Vector).Center - box.GetRectangle(-box.Vector).Center, box.Vector);
 					break;
 				case TextAlignment.Right:
 					moveArg.MoveVector += ((PartsEntity)newEntity).Vector * xOffset;
@@ -282,7 +282,7 @@ namespace ValleLia.Commands.RebroLink
 					moveArg.MoveVector += ((PartsEntity)newEntity).YVector * yOffset;
 					break;
 				case TextAlignment.Bottom:
-					moveArg.MoveVector -= ((PartsEntity)newEntity).YVector * yOffset;
+					moveArg.MoveVector += ((PartsEntity)newEntity).YVector * Point.Valvavan(oldEntityBoundingBox.GetRectangle(-yVector2).Center - box.GetRectangle(-yVector2).Center, yVector2);
 					break;
 				}
 				switch (newEntityBoundingInfo.ZAlignment)
@@ -291,7 +291,7 @@ namespace ValleLia.Commands.RebroLink
 					moveArg.MoveVector += ((PartsEntity)newEntity).Normal * zOffset;
 					break;
 				case TextAlignment.Bottom:
-					moveArg.MoveVector -= ((PartsEntity)newEntity).Normal * zOffset;
+					moveArg.MoveVector += ((PartsEntity)newEntity).Normal * Point.Valvavan(oldEntityBoundingBox.GetRectangle(-box.Normal).Center - box.GetRectangle(-box.Normal).Center, box.Normal);
 					break;
 				}
 				newEntity.Move(moveArg);
