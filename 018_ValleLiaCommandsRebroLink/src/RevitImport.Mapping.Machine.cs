@@ -571,7 +571,7 @@ namespace ValleLia.Commands.RebroLink
 					//
 					if (reviseDirection == true)
 					{
-						ValleLia.Entities.FacilityItems.ChainedItems chainedItems = oldEntity.ChainedItems.Clone();
+						ValleLia.Entities.FacilityItems.ChainedItems chainedItems = oldEntity.ChainedItems != null ? oldEntity.ChainedItems.Clone() : null;
 						Matrix replacementPartsMatrix = Matrix.Identity;
 						{
 							if (chainedItems != null)
