@@ -942,9 +942,8 @@ namespace ValleLia.Commands.RebroLink
 
 									// The older single PartsRevise attribute sets both flags. The
 									// separate ReviseAngle and RevisePoint attributes then
-									// override it, and a missing attribute resets the flag to
-									// false. In effect only the newer attributes decide the
-									// result.
+									// override it, and a missing attribute keeps the value
+									// from PartsRevise, or false when neither is present.
 									if (!string.IsNullOrEmpty(typeElement.GetAttribute("PartsRevise")))
 									{
 										mapping.ReviseAngle = StringConvert.ToBoolean(typeElement.GetAttribute("PartsRevise"));
@@ -958,12 +957,12 @@ namespace ValleLia.Commands.RebroLink
 
 									if (!string.IsNullOrEmpty(typeElement.GetAttribute("ReviseAngle")))
 										mapping.ReviseAngle = StringConvert.ToBoolean(typeElement.GetAttribute("ReviseAngle"));
-									else
+									else if (string.IsNullOrEmpty(typeElement.GetAttribute("PartsRevise")))
 										mapping.ReviseAngle = false;
 
 									if (!string.IsNullOrEmpty(typeElement.GetAttribute("RevisePoint")))
 										mapping.RevisePoint = StringConvert.ToBoolean(typeElement.GetAttribute("RevisePoint"));
-									else
+									else if (string.IsNullOrEmpty(typeElement.GetAttribute("PartsRevise")))
 										mapping.RevisePoint = false;
 
 									string value = typeElement.GetAttribute("UseRGF");
