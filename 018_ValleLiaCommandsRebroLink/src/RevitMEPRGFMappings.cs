@@ -831,7 +831,7 @@ namespace ValleLia.Commands.RebroLink
 				if (workbook.Worksheets.Count >= 1)
 				{
 					// Only the first worksheet holds mapping rows.
-					LoadXlsx_ReadSheet(workbook.Worksheets[0]);
+					success = LoadXlsx_ReadSheet(workbook.Worksheets[0]);
 				}
 			}
 			catch (Exception)
