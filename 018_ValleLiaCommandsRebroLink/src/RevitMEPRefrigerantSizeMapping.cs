@@ -117,9 +117,8 @@ namespace ValleLia.Commands.RebroLink
         {
             foreach (var kvp in this.refrigerantSizeMapping)
             {
-                // The == operator is not overloaded on this key type, so this compares references.
-                // An equal but separate key instance is not found.
-                if (kvp.Item1 == key)
+                // Keys are compared by value, so an equal but separate key instance is found.
+                if (object.Equals(kvp.Item1, key))
                 {
                     return true;
                 }
