@@ -27,6 +27,7 @@ namespace ValleLia.Commands.RebroLink
 			
 
 			ValleLia.Application.DpiHelper.SetupDefaultFont( this );
+			this.FormClosing += new FormClosingEventHandler( XMpLantImportDialog_FormClosing );
 			// The designer sets no border and the style is changed to FixedDialog here, after
 			// InitializeComponent.
 			FormBorderStyle = FormBorderStyle.FixedDialog;			// ピクチャボックスから画像をドロップがうまくいかないため
@@ -380,16 +381,23 @@ namespace ValleLia.Commands.RebroLink
 		#endregion
 
 		#region イベント発生メソッド
+		private void XMpLantImportDialog_FormClosing(object sender, FormClosingEventArgs e)
+		{
+			// On OK, out-of-range angles above 15 or below 0 show an error and keep the dialog open.
+			if( this.DialogResult == DialogResult.OK &&
+			    ( 15 < this.EpsAngle || this.EpsAngle < 0 ) )
+			{
+				Application.MessageBox.ShowError( "誤差と見なす角度は0°～15°の範囲内にしてください。" , this.Text );
+				e.Cancel = true;
+			}
+		}
+		
 		private void XMpLantImportDialog_FormClosed(object sender, FormClosedEventArgs e)
 		{
-			// Out-of-range angles above 15 or below 0 show an error and set DialogResult to None,
-			// and nothing is saved to Parameters in that case.
+			// Nothing is saved to Parameters when the angle is above 15 or below 0.
 			if( 15 < this.EpsAngle ||
 			    this.EpsAngle < 0 )
 			{
-				Application.MessageBox.ShowError( "誤差と見なす角度は0°～15°の範囲内にしてください。" , this.Text );
-				this.DialogResult = DialogResult.None;
-				
 				return;
 			}
 			
