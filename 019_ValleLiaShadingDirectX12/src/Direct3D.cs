@@ -28,10 +28,12 @@ namespace ValleLia.Shading.DirectX12
 
 		static Bitmap CreateBitmap(string familyName, bool bold, bool italic, bool vertical, string @string)
 		{
-			// Width leaves one glyph cell of slack beyond the string length and height is two
-			// cells, so the text drawn at a half-cell offset fits. Example: "AB" gives a 288 x 192
-			// bitmap.
-			Bitmap bitmap = new Bitmap((@string.Length + 1) * TextValvavanSize, TextValvavanSize * 2, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			// For horizontal text, width leaves one glyph cell of slack beyond the string length and
+			// height is two cells, so the text drawn at a half-cell offset fits; vertical text swaps
+			// the two. Example: horizontal "AB" gives a 288 x 192 bitmap.
+			Bitmap bitmap = vertical
+				? new Bitmap(TextValvavanSize * 2, (@string.Length + 1) * TextValvavanSize, System.Drawing.Imaging.PixelFormat.Format32bppArgb)
+				: new Bitmap((@string.Length + 1) * TextValvavanSize, TextValvavanSize * 2, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap);
 			// White text on black lets the pixel brightness act as coverage.
 			g.Clear(System.Drawing.Color.Black);
