@@ -622,7 +622,7 @@ namespace ValleLia.Shading.DirectX12
             {
                 foreach (BillboardLineItem billboardLineItem in billboardLineItems)
                 {
-                    if (billboardLineItem.Color == shadingLineItem.Color && billboardLineItem.AlphaType == shadingLineItem.AlphaType)
+                    if (billboardLineItem.BillboardPlanes == null && billboardLineItem.Color == shadingLineItem.Color && billboardLineItem.AlphaType == shadingLineItem.AlphaType)
                     {
                         int basisTriangleVertexCount = billboardLineItem.VertexCount;
 
