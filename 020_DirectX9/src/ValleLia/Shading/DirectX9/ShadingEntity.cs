@@ -479,7 +479,7 @@ namespace ValleLia.Shading.DirectX9
             {
                 foreach (ShadingEntity.BillboardLineItem billboardLineItem in this.billboardLineItems)
                 {
-                    if (billboardLineItem.Color == shadingLineItem.Color && billboardLineItem.AlphaType == shadingLineItem.AlphaType && shadingLineItem.VertexCount + billboardLineItem.VertexCount <= ShadingEntity.MaxVertexCount && (double)billboardLineItem.Point.X == (double)(float)point.X && (double)billboardLineItem.Point.Y == (double)(float)point.Y && (double)billboardLineItem.Point.Z == (double)(float)point.Z)
+                    if (billboardLineItem.BillboardPlanes == null && billboardLineItem.Color == shadingLineItem.Color && billboardLineItem.AlphaType == shadingLineItem.AlphaType && shadingLineItem.VertexCount + billboardLineItem.VertexCount <= ShadingEntity.MaxVertexCount && (double)billboardLineItem.Point.X == (double)(float)point.X && (double)billboardLineItem.Point.Y == (double)(float)point.Y && (double)billboardLineItem.Point.Z == (double)(float)point.Z)
                     {
                         short startIndex = (short)billboardLineItem.VertexCount;
                         POSITION_ONLY* vertices1 = billboardLineItem.Vertices;
