@@ -284,7 +284,7 @@ namespace ValleLia.Shading.DirectX9
                         {
                             // Only batches with no planes are shared, so a batch's planes always
                             // belong to its single member.
-                            if (billboardLineItem2.BillboardPlanes == null
+                            if (billboardLineItem2.BillboardPlanes == null && billboardLineItem.BillboardPlanes == null
                                 && billboardLineItem2.Color == billboardLineItem.Color
                                 && billboardLineItem2.AlphaType == billboardLineItem.AlphaType
                                 && billboardLineItem2.Point == billboardLineItem.Point
@@ -343,7 +343,7 @@ namespace ValleLia.Shading.DirectX9
                     {
                         unsafe
                         {
-                            if (billboardFaceItem2.BillboardPlanes == null
+                            if (billboardFaceItem2.BillboardPlanes == null && billboardFaceItem.BillboardPlanes == null
                                 && billboardFaceItem2.Color == billboardFaceItem.Color
                                 && billboardFaceItem2.AlphaType == billboardFaceItem.AlphaType
                                 && billboardFaceItem2.Point == billboardFaceItem.Point
