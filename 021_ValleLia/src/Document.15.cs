@@ -899,7 +899,7 @@ namespace ValleLia // 2019/11/01
 				{
 					this.OnShadingWalkModeStatus(cmd,args,status);
 				}
-				else if(cmd[1]=="MarkerAddDlgShowStatus") // 2018/09/06
+				else if(cmd[1]=="MarkerAddDlgShow") // 2018/09/06
 				{
 					this.OnMarkerAddDlgShowStatus(cmd,args,status);
 				}
