@@ -525,6 +525,8 @@ namespace ValleLia
             filter.Add("GIFファイル (*.gif)|*.gif");
             filter.Add("TIFFファイル (*.tif)|*.tif");
             filter.Add("PNGファイル (*.png)|*.png");
+            filter.Add("PDFファイル (*.pdf)|*.pdf");
+            filter.Add("PDF(3D)ファイル (*.pdf)|*.pdf");
             dlg.Filter = string.Join("|", filter);
             if (pdfType == ExportPDFFromAroundView.PDFType.PDF2D)
             {
