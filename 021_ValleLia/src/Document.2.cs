@@ -761,17 +761,24 @@ namespace ValleLia
 			// Serialises into the temporary file first, then copies it to the target in the 90 to
 			// 100 progress range. The temporary file is checked for zero size before the copy, and
 			// the copy is verified afterwards.
-			database.Save(tempFileStream, filename, null);
-
 			string tempFilename = tempFileStream.Name;
-			tempFileStream.Close();
-			CheckFileSizeZero(tempFilename);
+			FileStream inputFileStream = null;
+			try
+			{
+				database.Save(tempFileStream, filename, null);
 
-			FileStream inputFileStream = new FileStream(tempFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
-			Application.Tools.FileCopy(inputFileStream, outputFileStream, "保存", false, 90, 100);
+				tempFileStream.Close();
+				CheckFileSizeZero(tempFilename);
 
-			inputFileStream.Close();
-			outputFileStream.Close();
+				inputFileStream = new FileStream(tempFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
+				Application.Tools.FileCopy(inputFileStream, outputFileStream, "保存", false, 90, 100);
+			}
+			finally
+			{
+				tempFileStream.Close();
+				inputFileStream?.Close();
+				outputFileStream.Close();
+			}
 
 			DateTime dt = File.GetLastWriteTime(filename);
 			// Gives the temporary file the target's new write time so the two match for the
@@ -935,17 +942,24 @@ namespace ValleLia
 
 			FileStream tempFileStream = CreateSaveTempStream();
 
-			database.Save(tempFileStream, filename, null);
-
 			string tempFilename = tempFileStream.Name;
-			tempFileStream.Close();
-			CheckFileSizeZero(tempFilename);
+			FileStream inputFileStream = null;
+			try
+			{
+				database.Save(tempFileStream, filename, null);
 
-			FileStream inputFileStream = new FileStream(tempFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
-			Application.Tools.FileCopy(inputFileStream, outputFileStream, "保存", false, 90, 100);
+				tempFileStream.Close();
+				CheckFileSizeZero(tempFilename);
 
-			inputFileStream.Close();
-			outputFileStream.Close();
+				inputFileStream = new FileStream(tempFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
+				Application.Tools.FileCopy(inputFileStream, outputFileStream, "保存", false, 90, 100);
+			}
+			finally
+			{
+				tempFileStream.Close();
+				inputFileStream?.Close();
+				outputFileStream.Close();
+			}
 
 			DateTime dt = File.GetLastWriteTime(filename);
 			File.SetLastWriteTime(tempFilename, dt);
