@@ -242,9 +242,9 @@ namespace ValleLia
                 else
                 {
                     int index = tabIndex - TabIndexFirstExternal;
-                    if ((index >= 0) && (index < this.database.ExternalReferenceSetting.Count))
+                    if ((index >= 0) && (index < this.database.ExternalReferenceDatabases.Count))
                     {
-                        uint result = this.database.ExternalReferenceSetting.get_Item(index).ID;
+                        uint result = this.database.ExternalReferenceDatabases.get_Item(index).SettingItem.ID;
                         GC.KeepAlive(this);
                         return result;
                     }
