@@ -980,10 +980,10 @@ namespace ValleLia
         /// <param name="checked">リンクを行うかどうか</param>
         public override bool EntityTreeFolderLinkFlags(bool @checked)
         {
-            String registKey = "EntityTreePanel.FolderLinkButton";
+            String registKey = "EntityTreePanel.FolderLinkFlatButton";
             var value_bool = Application.Parameters.GetBoolean(registKey, true);
-            // The value is read under one key but written under a different one, so the check
-            // compares against a setting this method never writes.
+            // The value is read and written under the same key, so the check compares against
+            // the setting this method writes.
             if (value_bool != @checked)
             {
                 var value = @checked;
@@ -1145,6 +1145,7 @@ namespace ValleLia
                         // The document is closed before the flag is read, so any error raised
                         // while closing is also seen by the check below.
                         doc.Close();
+                        doc = null;
                         value = "Main.DownConvert.Error";
                         var value_bool = Application.TemporaryParameters.GetBoolean(value, false);
                         if (value_bool)
@@ -1160,8 +1161,12 @@ namespace ValleLia
             catch (Exception)
             {
             }
-            // A failed open and any exception both end here with false; after an exception the
-            // document is not closed on this path.
+            finally
+            {
+                doc?.Close();
+            }
+            // A failed open and any exception both end here with false; the document is closed
+            // in the finally block.
             return false;
         }
 
