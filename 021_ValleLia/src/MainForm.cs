@@ -782,8 +782,8 @@ namespace ValleLia {
 				//
 				dockingManager.Load();
 				if (Application.Info.ElectricOption || Application.ElectricMode) {
-					simulationBar.HidePanel();
-					hvacMeasureBar.HidePanel();
+					simulationBar?.HidePanel();
+					hvacMeasureBar?.HidePanel();
 				}
 				shortcutBar.HidePanel();
 			}
