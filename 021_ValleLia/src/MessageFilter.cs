@@ -429,8 +429,11 @@ namespace ValleLia
 										}
 									}
 								}
-								dataGridView3.CurrentCell = dataGridViewCell;
-								dataGridView3.CurrentCell.Selected = true;
+								if (dataGridViewCell != null)
+								{
+									dataGridView3.CurrentCell = dataGridViewCell;
+									dataGridView3.CurrentCell.Selected = true;
+								}
 							}
 							return true;
 						}
