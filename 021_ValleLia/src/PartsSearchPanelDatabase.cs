@@ -395,8 +395,13 @@ namespace ValleLia
 			// sleeve projects onto decides the limit directly. Otherwise the nearest area centre
 			// decides.
 			double minDistance = -1;
+			bool onLineFound = false;
 			foreach (DbEntities entities in beamPenetrationAreaEntitiesDic.Values)
 			{
+				if (onLineFound)
+				{
+					break;
+				}
 				foreach (DbEntity entity in entities.Values)
 				{
 					Box box = entity.GetBoundingBox();
@@ -419,6 +424,7 @@ namespace ValleLia
 						{
 							maxDiameter = generalDiameter;
 						}
+						onLineFound = true;
 						break;
 					}
 					if (box.Median.Distance(sleevePoint) < minDistance || minDistance < 0)
@@ -1641,10 +1647,10 @@ namespace ValleLia
 		                        GC.KeepAlive(this);
 		                        return false;
 	                        }
-	                        targetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Beam;
-	                        GC.KeepAlive(this);
-	                        return true;
                         }
+                        targetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Beam;
+                        GC.KeepAlive(this);
+                        return true;
                     }
                 }
 			}
@@ -1688,10 +1694,10 @@ namespace ValleLia
 			                        GC.KeepAlive(this);
 			                        return false;
 		                        }
-		                        targetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Beam;
-		                        GC.KeepAlive(this);
-		                        return true;
 	                        }
+	                        targetInfo.TargetStructure = FireCompartmentPenetrationItem.TargetStructures.Beam;
+	                        GC.KeepAlive(this);
+	                        return true;
                         }
 					}
 				}
