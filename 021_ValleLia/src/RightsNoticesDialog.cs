@@ -95,6 +95,8 @@ namespace ValleLia
 			// The file name is appended with no separator, so the Helps path must end with one.
 			webBrowser.Url = new Uri(Application.Directories.Helps + htmlExpressionTextFile);
 
+			base.OnLoad( e );
+
 			GC.KeepAlive(this);
 		}
 
