@@ -1394,9 +1394,9 @@ namespace ValleLia.Entities.Drawing
                 writer.WriteInt16("PenColor", this.penColor);
                 writer.WriteInt16("PenWidth", this.penWidth);
                 writer.WriteInt16("PenPattern", this.penPattern);
-                // CGColor is written as a 16-bit value, so only its low 16 bits are stored. On
-                // reading, the stored value replaces the colour derived from the pen.
-                writer.WriteInt16("CGColor", (short)this.cgColor);
+                // CGColor is written as a 32-bit value. On reading, the stored value replaces the
+                // colour derived from the pen.
+                writer.WriteUInt32("CGColor", this.cgColor);
             }
         }
         #endregion//ディクショナリ
@@ -2284,7 +2284,7 @@ namespace ValleLia.Entities.Drawing
                         this.polylines.Add(entity.polylines[i]);
                     }
                 }
-                // cgColor is not copied here.
+                this.cgColor = entity.cgColor;
                 this.penColor = entity.penColor;
                 this.penWidth = entity.penWidth;
                 this.penPattern = entity.penPattern;
