@@ -1050,9 +1050,15 @@ namespace ValleLia.Entities.Drawing
             this.Category = (ValleLia.Drawing.Layer.LayerCategory)Enum.Parse(typeof(ValleLia.Drawing.Layer.LayerCategory), info.Category.ToString());
             // The dictionary is replaced before the incoming entries are applied. Keys the dialog
             // did not return are therefore gone. Because the replacement is empty, the per-key
-            // setters below back up and mirror each entry, but keys that are missing or set to the
-            // placeholder are not mirrored at all.
+            // setters below back up and mirror each entry. Keys that are missing or set to the
+            // placeholder are not mirrored by the setters, so the displayed layer's group names
+            // are cleared here as well.
             this.groupNames = new Dictionary<string, string>();
+            var groupLayer = this.Database.Layers.FindLayer(this.ID);
+            if (groupLayer != null)
+            {
+                groupLayer.GroupNames.Clear();
+            }
             if (info.GroupNames != null && info.GroupNames.Count > 0)
             {
                 foreach (string gKey in info.GroupNames.Keys)
