@@ -371,8 +371,9 @@ namespace ValleLia.Entities.Drawing
             }
 
             string ductItemKeyName = "DuctItem.";
-            // The same index variable holds the count for every section. Each section overwrites
-            // it with the count read for its own prefix.
+            // The same index variable holds the count for every section. Each section resets it
+            // to zero and then overwrites it with the count read for its own prefix, if present.
+            index = 0;
             reader.ReadInt32(ductItemKeyName + "Count", ref index);
             ductOrder = new string[index];
             int num17 = 0;
@@ -389,6 +390,7 @@ namespace ValleLia.Entities.Drawing
             }
 
             string spiralDuctItemKeyNameForPrefabList = "SpiralDuctForPrefabListItem.";
+            index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForPrefabList + "Count", ref index);
             spiralDuctOrderForPrefabList = new string[index];
             int num20 = 0;
@@ -405,6 +407,7 @@ namespace ValleLia.Entities.Drawing
             }
 
             string spiralDuctItemKeyNameForStraightList = "SpiralDuctForStraightListItem.";
+            index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForStraightList + "Count", ref index);
             spiralDuctOrderForStraightList = new string[index];
             int num23 = 0;
@@ -421,6 +424,7 @@ namespace ValleLia.Entities.Drawing
             }
 
             string spiralDuctItemKeyNameForJointList = "SpiralDuctForJointListItem.";
+            index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForJointList + "Count", ref index);
             spiralDuctOrderForJointList = new string[index];
             int num26 = 0;
@@ -437,6 +441,7 @@ namespace ValleLia.Entities.Drawing
             }
 
             string spiralDuctItemKeyNameForFlexibleDuctList = "SpiralDuctForFlexibleDuctListItem.";
+            index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForFlexibleDuctList + "Count", ref index);
             spiralDuctOrderForFlexibleDuctList = new string[index];
             int num29 = 0;
