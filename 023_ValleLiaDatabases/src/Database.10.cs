@@ -786,7 +786,7 @@ namespace ValleLia.Databases
               zoneList.AddRange(externalCategory);
           }
         }
-        else if (parentDatabase != null)
+        else if (isContainExternal && parentDatabase != null)
         {
           //本体
           ValleLia.Drawing.ZoneCategory parentCategory = parentDatabase.zones[categoryName];
