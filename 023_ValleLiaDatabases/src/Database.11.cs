@@ -279,7 +279,7 @@ namespace ValleLia.Databases
                 {
                     if (entity.LayerID != 0)
                     {
-                        if ((layerIDs == null) || (layerIDs.Contains(entity.LayerID)))
+                        if ((layerIDs == null) || (layerIDs.Count == 0) || (layerIDs.Contains(entity.LayerID)))
                         {
                             uint entityID = entity.id;
                             viewport.RemoveAutoHiddenEntity(entity.ExternalID, entityID);
@@ -296,7 +296,7 @@ namespace ValleLia.Databases
                     {
                         if (entity.LayerID != 0)
                         {
-                            if ((layerIDs == null) || (layerIDs.Contains(entity.LayerID)))
+                            if ((layerIDs == null) || (layerIDs.Count == 0) || (layerIDs.Contains(entity.LayerID)))
                             {
                                 uint entityID = entity.id;
                                 viewport.RemoveAutoHiddenEntity(entity.ExternalID, entityID);
