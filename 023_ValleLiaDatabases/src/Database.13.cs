@@ -106,7 +106,7 @@ namespace ValleLia.Databases
 					viewport.EndExternal();
 				}
 				Application.ParallelProcessing.End();
-				Application.PropertyInfos.BeginParallel();
+				Application.PropertyInfos.EndParallel();
 			}
 
 			GC.KeepAlive(this);
