@@ -420,7 +420,7 @@ namespace ValleLia.Databases
                     }
                     count2--;
                 }
-                while (0 < count2);
+                while (0 < count2 && undo.Count > 0);
             }
             if (Application.get_Debug("[開発.DumpDatabase]パネルの表示"))
             {
