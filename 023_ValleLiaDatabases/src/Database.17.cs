@@ -569,10 +569,10 @@ namespace ValleLia.Databases
 
             if (version < 0x04010000)
             {
-                int n = this.settings.GetInt32("IlluminanceCalculationListCreate.Count", 0);
+                int n = optimized.GetInt32("IlluminanceCalculationListCreate.Count", 0);
                 for (int i = 0; i < n; i++)
                 {
-                    this.settings.Remove("IlluminanceCalculationListCreate." + i + "PartsID");
+                    optimized.Remove("IlluminanceCalculationListCreate." + i + "PartsID");
                 }
             }
 
