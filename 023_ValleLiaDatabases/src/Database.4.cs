@@ -641,7 +641,7 @@ namespace ValleLia.Databases
                                 // BeginExternal switches the viewport into the reference's
                                 // coordinate context; the finally block guarantees EndExternal, so
                                 // the viewport is never left in that state after an exception.
-                                viewport.BeginExternal(viewports[item.ReferenceViewportID], item);
+                                viewport.BeginExternal(reference.Database.viewports[item.ReferenceViewportID], item);
                                 try
                                 {
                                     var matrix = viewport.ToPaperMatrix;
