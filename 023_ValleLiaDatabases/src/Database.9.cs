@@ -410,7 +410,7 @@ namespace ValleLia.Databases
             UInt32Collection hideEntityIDs = sp.Viewport.HideEntityIDs.Clone();
             p.Viewport.HideEntityIDs = hideEntityIDs;
 
-            UInt32CollectionDictionary externalIDs = sp.Viewport.ShowExternalEntityIDsOfViewportBar.Clone();
+            UInt32CollectionDictionary externalIDs = sp.Viewport.ShowExternalEntityIDsOfViewportBar != null ? sp.Viewport.ShowExternalEntityIDsOfViewportBar.Clone() : null;
             p.Viewport.ShowExternalEntityIDsOfViewportBar = externalIDs;
 
             p.Viewport.EnabledViewportBarBaseAngle = sp.Viewport.EnabledViewportBarBaseAngle;
@@ -719,7 +719,7 @@ namespace ValleLia.Databases
 
                                     // Reached when there is no cache or the cache failed to load.
                                     // A successful import ends this item with continue.
-                                    if (item.ErrorMessage != "Success")
+                                    if (notLoaded)
                                     {
                                         Database importDatabase = new Database(item.ID, this);
                                         if (this.document.ImportExternal(importDatabase, item, forceUseCacheFile))
