@@ -316,10 +316,6 @@ namespace ValleLia.Databases
                     {
                         this.WriteRecentUserInfosToSettingsForDownConvert();
                     }
-                    if (databaseVersion < 0x0202)
-                    {
-                        stm = new MemoryStream();
-                    }
                 }
                 this.WriteCore(stream: stm, progressMessage: progressMessage, isAsAcademicStyle: isAsAcademicStyle, databaseVersion: databaseVersion, progress: progress, progressEmbedStart: progressEmbedStart, progressEmbedEnd: progressEmbedEnd, aesManaged: aesManaged);
 
