@@ -1946,11 +1946,11 @@ namespace ValleLia.Databases
 			DbEntity temp = this.database.FindEntity(targetID);
 			GC.KeepAlive(this);
 			if (temp != null) {
-				// The count is taken once before the loop while the loop deletes, so after a
-				// removal some items are skipped and GetLinkageItem returns null past the end. The
-				// null check covers the past-the-end case.
+				// The count is taken once before the loop and the items are walked from the end,
+				// so a removal never shifts an item that is still to be visited. The null check
+				// covers an index that GetLinkageItem cannot resolve.
 				int count = temp.CountLinkageItem();
-				for (int index = 0; index < count; index++) {
+				for (int index = count - 1; index >= 0; index--) {
 					LinkageItem item = temp.GetLinkageItem(index);
 					if (item != null) {
 						// Items on the target are matched by pointing at this entity and having
