@@ -471,7 +471,7 @@ namespace ValleLia.Databases
                     if (zv.IsParallel(zVector, ref parallel) == false || parallel == true)
                         angle = -angle;
 
-                    Matrix temp4 = Matrix.RotationV(yVector, angle);
+                    Matrix temp4 = Matrix.RotationV(yv, angle);
                     total_mat *= temp4;
                 }
             }
@@ -777,7 +777,7 @@ namespace ValleLia.Databases
 			#endregion
 			// Plain parts take only the scale change; their orientation is returned exactly as
 			// stored.
-			if (this.jointMode == false)
+			if (this.jointMode == false || drawingSurface == null)
 			{
 				partsName = this.partsPath;
 				return true;
