@@ -137,22 +137,27 @@ namespace ValleLia.Databases
 
             int progressValue = 0;
 
-            foreach (var entity in entities.Values)
+            try
             {
-                AddToQueue(entity);
+                foreach (var entity in entities.Values)
+                {
+                    AddToQueue(entity);
 
-                progressValue += 100;
-                // Progress is count-scaled, e.g. 3 of 4 entities gives 300 / 4 = 75; an empty
-                // collection skips the loop and never divides.
-                Application.ProgressBar.Set(progressValue / count);
+                    progressValue += 100;
+                    // Progress is count-scaled, e.g. 3 of 4 entities gives 300 / 4 = 75; an empty
+                    // collection skips the loop and never divides.
+                    Application.ProgressBar.Set(progressValue / count);
+                }
             }
+            finally
+            {
+                // Cancel only signals "no more items"; the writer task still empties the queue before
+                // it stops.
+                token.Cancel();
 
-            // Cancel only signals "no more items"; the writer task still empties the queue before
-            // it stops.
-            token.Cancel();
-
-            // End seeks the stream, so the writer task must be finished before End runs.
-            task.Wait();
+                // End seeks the stream, so the writer task must be finished before End runs.
+                task.Wait();
+            }
 
             End();
         }
