@@ -181,6 +181,15 @@ namespace ValleLia.Databases
             info.EnableItemPurposeKind = this.EnableItemPurposeKind;
             info.EnableItemPurposeGroupName = this.EnableItemPurposeGroupName;
             info.EnableItemPurposeName = this.EnableItemPurposeName;
+            info.EnableItemSize = this.EnableItemSize;
+            info.EnableZoneCategory = this.EnableZoneCategory;
+            info.EnableZoneName = this.EnableZoneName;
+            info.EnableElCableWiringMaterialGroup = this.EnableElCableWiringMaterialGroup;
+            info.EnableElCableWiringMaterial = this.EnableElCableWiringMaterial;
+            info.EnableFireCompartmentType = this.EnableFireCompartmentType;
+            info.EnableFireCompartmentArea = this.EnableFireCompartmentArea;
+            info.EnableFireProof = this.EnableFireProof;
+            info.EnableArchitectureInfoMaterialName = this.EnableArchitectureInfoMaterialName;
             info.EnableArticleMarkMaterial = this.EnableArticleMarkMaterial;
             info.EnableArticleMark = this.EnableArticleMark;
             info.EnableConstruct = this.EnableConstruct;
@@ -191,6 +200,7 @@ namespace ValleLia.Databases
             info.EnabledSelectModule = this.EnabledSelectModule;
 
             info.ViewportName = this.ViewportName;
+            info.SharedViewportNames = this.SharedViewportNames;
             info.LayerID = this.LayerID;
             info.Color = this.Color;
             info.Pattern = this.Pattern;
@@ -233,6 +243,12 @@ namespace ValleLia.Databases
             info.KeyItemPurposeGroupName = this.KeyItemPurposeGroupName;
             info.KeyItemPurposeName = this.KeyItemPurposeName;
             info.KeyItemSize = this.KeyItemSize;
+            info.ZoneCategory = this.ZoneCategory;
+            info.ZoneName = this.ZoneName;
+            info.KeyElCableWiringMaterialGroupName = this.KeyElCableWiringMaterialGroupName;
+            info.KeyElCableWiringMaterialID = this.KeyElCableWiringMaterialID;
+            info.KeyFireCompartmentType = this.KeyFireCompartmentType;
+            info.KeyFireCompartmentArea = this.KeyFireCompartmentArea;
             info.KeyArticleMarkMaterial = this.KeyArticleMarkMaterial;
             info.KeyArticleMarkDetail = this.KeyArticleMarkDetail;
             info.KeyConstruct = this.KeyConstruct;
