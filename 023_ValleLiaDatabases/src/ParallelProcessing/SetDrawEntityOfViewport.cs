@@ -74,7 +74,7 @@ namespace ValleLia.Databases.ParallelProcessing
                         entity.ParallelBuffer = drawEntity;
                     }
                 }
-                else if (!clearCaseHide && !myEntity.DrawLayer.Display && !viewport.LayerThumbnail)
+                else if (clearCaseHide && !myEntity.DrawLayer.Display && !viewport.LayerThumbnail)
                 {
                     myEntity.Clear();
                     entity.ParallelBuffer = null;
