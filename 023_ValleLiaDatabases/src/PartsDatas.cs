@@ -1238,9 +1238,9 @@ namespace ValleLia.Databases
                         else
                         {
                             Application.Message.Debug("パラメトリック値が不正です。 " + key + " : " + newValue);
-                            // This break leaves the whole key loop, so no "Prim." entry after the
-                            // bad one is evaluated.
-                            break;
+                            // This continue skips only the bad entry, so later "Prim." entries
+                            // are still evaluated.
+                            continue;
                         }
 
                         // 値を登録
