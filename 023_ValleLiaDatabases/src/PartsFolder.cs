@@ -622,6 +622,14 @@ public partial class PartsFolder
 			parametricDatas.SetDatas(@base.ParametricDatas);
 		}
 
+		//部品法適用規格の属性値
+		aggregateDatas = null;
+		if (@base.aggregateDatas != null)
+		{
+			aggregateDatas = new PartsDatas();
+			aggregateDatas.SetDatas(@base.aggregateDatas);
+		}
+
 		//RouteJointTypes
 		routeJointTypes = null;
 		if (@base.RouteJointTypes != null)
@@ -1276,8 +1284,8 @@ public partial class PartsFolder
 
 	/// <summary>
 	/// Records this folder's stream offset under its full ID before writing, so the reader can seek
-	/// to it. Only PartsItem entries are indexed, with consecutive "Item.N." keys, yet "Count" is
-	/// items.Count. The item bodies follow the index block.
+	/// to it. Only PartsItem entries are indexed, with consecutive "Item.N." keys, and "Count" is
+	/// the number of indexed entries. The item bodies follow the index block.
 	/// </summary>
 	internal void SaveFileFolder(FileStream stream, Dictionary<string, long> seeks)
 	{
@@ -1290,7 +1298,9 @@ public partial class PartsFolder
 
 		int itemIndex = 0;
         PartsItem item;
-        sheetWriter.WriteInt32("Count", items.Count);
+        int indexCount = 0;
+        foreach (PartsItemBase entry in items.Values) if (entry is PartsItem) indexCount++;
+        sheetWriter.WriteInt32("Count", indexCount);
         string itemID; foreach (string key in items.Keys)
         {
             itemID = key;
