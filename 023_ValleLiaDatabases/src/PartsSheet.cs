@@ -5,6 +5,7 @@ using Microsoft.Win32.SafeHandles;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SpotPartsTreeLanguage = ValleLia.Tools.SpotPartsTreeLanguage;
 
 namespace ValleLia.Databases
@@ -440,7 +441,8 @@ namespace ValleLia.Databases
             }
             if (folders.ContainsKey(folderID))
             {
-                return folders[folderID].ContainsItem(itemID);
+                PartsFolder folder = GetPartsFolder(folderID);
+                return folder != null && folder.ContainsItem(itemID);
             }
             return false;
         }
@@ -456,7 +458,8 @@ namespace ValleLia.Databases
             }
             if (folders.ContainsKey(folderID))
             {
-                return folders[folderID].IsSetItem(itemID);
+                PartsFolder folder = GetPartsFolder(folderID);
+                return folder != null && folder.IsSetItem(itemID);
             }
             return false;
         }
@@ -689,7 +692,7 @@ namespace ValleLia.Databases
             }
             // The default branch comes first in source order but only runs for file types that
             // have no case of their own. It probes the four common user and maker folders.
-            switch (ParentSheets.FileType)
+            switch (ParentSheets?.FileType)
             {
                 default:
                     if (LongPathUtils.File.Exists(Application.Directories.Parts.CommonUserParts + fileName))
@@ -1407,7 +1410,7 @@ namespace ValleLia.Databases
             WriteSheetInfo(sheetWriter);
             sheetWriter.WriteFlush();
             num = 0;
-            sheetWriter.WriteInt32("Count", folders.Count);
+            sheetWriter.WriteInt32("Count", folders.Values.Count(f => f != null));
             // Folder names are numbered only over non-null entries, so "Folder.N" keys are written
             // as 0, 1, 2 and so on, with no gaps.
             foreach (string key in folders.Keys)
