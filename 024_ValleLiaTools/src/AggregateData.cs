@@ -1005,10 +1005,10 @@ namespace ValleLia.Tools
         /// <returns>番号</returns>
         public int GetAssortSortIndex()
         {
-            // Stays null when the group key is in no trade list, such as a null group key or a key
-            // matched by none of the checks; the foreach below then throws NullReferenceException,
+            // Stays empty when the group key is in no trade list, such as a null group key or a key
+            // matched by none of the checks; the method then returns 0,
             // so any new trade needs a branch here as well as a key list.
-            List<string> kindList = null;
+            List<string> kindList = new List<string>();
             int ret = 0;
 
             // 種類取得。
