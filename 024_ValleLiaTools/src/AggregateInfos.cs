@@ -639,7 +639,7 @@ namespace ValleLia.Tools
       LoadInfo(element);
       // The lookup by group key and OrderIndex are rebuilt from every category in load order, so
       // OrderIndex counts up across categories, for example 0,1 for the first category's two
-      // groups and 2 for the next. A group key that appears twice makes Dictionary.Add throw. A
+      // groups and 2 for the next. A group key that appears twice makes Load return false. A
       // second Load appends categories without clearing the earlier ones.
       groups = new Dictionary<string, AggregateInfosGroup>();
       int index = 0;
@@ -650,6 +650,7 @@ namespace ValleLia.Tools
         {
           AggregateInfosGroup group = bunrui.get_Group(j);
           group.OrderIndex = index++;
+          if (groups.ContainsKey(group.Key)) return false;
           groups.Add(group.Key, group);
         }
       }
