@@ -103,9 +103,9 @@ namespace ValleLia.Tools
 
 		internal void Add(ArticleMarkGroup group)
 		{
-			// Inserts before the current last element. On a set holding only the default group,
-			// the new group goes ahead of it, so the default stays last.
-			int index = this.list.Count - 1;
+			// Inserts before the current last element, or at the start of an empty list. On a set
+			// holding only the default group, the new group goes ahead of it, so the default stays last.
+			int index = System.Math.Max(0, this.list.Count - 1);
 			this.list.Insert(index, group);
 			GC.KeepAlive(this);
 		}
