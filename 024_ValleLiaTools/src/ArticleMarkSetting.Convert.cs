@@ -354,7 +354,7 @@ namespace ValleLia.Tools
             convertList.Add("転がし_18_VVF1.6-2C×2_309_VVF1.6-2C_180_VVF1.6-2C_180_");
             convertList.Add("転がし_18_VVF1.6-2C +1.6-3C_310_VVF1.6-2C_180_VVF1.6-3C_181_");
             convertList.Add("転がし_18_VVF1.6-3C×2_311_VVF1.6-3C_181_VVF1.6-3C_181_");
-            convertList.Add("転がし_18_VVF1.6-2C×2 +1.6-3C_312_VVF1.6-2C_180_VVF1.6-3C_181_");
+            convertList.Add("転がし_18_VVF1.6-2C×2 +1.6-3C_312_VVF1.6-2C_180_VVF1.6-2C_180_VVF1.6-3C_181_");
             // The pair order follows the item name. Two 3C cables come first, then the 2C cable.
             convertList.Add("転がし_18_VVF1.6-3C×2 +1.6-2C_313_VVF1.6-3C_181_VVF1.6-3C_181_VVF1.6-2C_180_");
             convertList.Add("転がし_18_VVF2.0-2C_314_VVF2.0-2C_182_");
