@@ -508,8 +508,8 @@ namespace ValleLia.Tools
             infos.Clear();
 
             // 符号グループに設定された符号を消去
-            for (int i = 0; i < groups.Count; i++)
-                groups[(uint)i].Order.Clear();
+            foreach (ArticleMarkGroup group in groups.GetGroupList())
+                groups[group.ID].Order.Clear();
             GC.KeepAlive(this);
         }
 
