@@ -79,13 +79,12 @@ namespace ValleLia.Tools
         /// </summary>
         public override int GetHashCode()
         {
-            // A null or empty name falls back to the identity hash, so two distinct instances with
-            // an empty name and the same index are equal yet hash differently. Dictionary lookups
-            // for such keys can then miss.
+            // A null or empty name hashes to zero, so equal instances with such a name share a
+            // hash.
             if (string.IsNullOrEmpty(this.BaseFloorName))
             {
                 GC.KeepAlive(this);
-                return base.GetHashCode();
+                return 0;
             }
 
             // Since the hash uses a mutable field, changing BaseFloorName while the object is a
