@@ -320,10 +320,11 @@ namespace ValleLia.Tools {
 
         private Task<Buildings> GetBuildingsAsync(Session session, int page, int limit, CancellationToken token) {
             Uri uri = new Uri(serverUrl, $"forge/api/v1/buildings?page={Uri.EscapeDataString(page.ToString())}&limit={Uri.EscapeDataString(limit.ToString())}");
-            // The bearer token is set on the shared default headers before each request, so every
-            // later request from this HttpClient carries the token of the last call.
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
-            return httpClient.GetAsync(uri, token).ContinueWith(ParseServerResponse<Buildings>, token);
+            // The bearer token is set on this request only, so each call carries its own session's
+            // token.
+            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
+            return httpClient.SendAsync(request, token).ContinueWith(ParseServerResponse<Buildings>, token);
         }
 
         /// <summary>
@@ -419,8 +420,9 @@ namespace ValleLia.Tools {
 
         private Task<Drawings> GetDrawingsAsync(Session session, string buildingCode, CancellationToken token) {
             Uri uri = new Uri(serverUrl, $"forge/api/v1/ifc-files?buildingCode={Uri.EscapeDataString(buildingCode)}");
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
-            return httpClient.GetAsync(uri, token).ContinueWith(ParseServerResponse<Drawings>, token);
+            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
+            return httpClient.SendAsync(request, token).ContinueWith(ParseServerResponse<Drawings>, token);
         }
 
         public Task<BimXdDrawing[]> GetDrawingsAsync(string buildingCode, CancellationToken token) {
@@ -516,8 +518,9 @@ namespace ValleLia.Tools {
 
         private Task<BuildingFlows> GetBuildingFlowsAsync(Session session, string buildingCode, CancellationToken token) {
             Uri uri = new Uri(serverUrl, $"api/v1/building_service/buildings/{Uri.EscapeDataString(buildingCode)}/building_flows");
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
-            return httpClient.GetAsync(uri, token).ContinueWith(ParseServerResponse<BuildingFlows>, token);
+            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
+            return httpClient.SendAsync(request, token).ContinueWith(ParseServerResponse<BuildingFlows>, token);
         }
 
         public Task<BimXdBuildingFlow[]> GetBuildingFlowsAsync(string buildingCode, CancellationToken token) {
@@ -652,7 +655,8 @@ namespace ValleLia.Tools {
         private Task PutDrawingFileAsync(Session session, string ifcFileId, string fileName, Stream stream, int length, CancellationToken token) {
             Uri uri = new Uri(serverUrl, $"forge/api/v1/ifc-files/{Uri.EscapeDataString(ifcFileId)}/details/with-import");
 
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
+            var request = new HttpRequestMessage(HttpMethod.Post, uri);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
 
             var args = new PutDrawingFileArgs();
             args.UserID = session.Data.ID;
@@ -671,7 +675,8 @@ namespace ValleLia.Tools {
             fileContent.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream"); 
             multi_form_content.Add(fileContent, "file", fileName);
 
-            return httpClient.PostAsync(uri, multi_form_content, token).ContinueWith(ProcessServerResponse, token);
+            request.Content = multi_form_content;
+            return httpClient.SendAsync(request, token).ContinueWith(ProcessServerResponse, token);
         }
 
         /// <summary>
@@ -847,12 +852,13 @@ namespace ValleLia.Tools {
         }
         private Task<CsvFile> GetCsvFileAsync(Session session, string buildingCode, string buildingFlowId, CancellationToken token) {
             Uri uri = new Uri(serverUrl, $"forge/api/v2/progress-histories/current/rebro/csv?buildingCode={Uri.EscapeDataString(buildingCode)}&buildingFlowId={Uri.EscapeDataString(buildingFlowId)}");
-            httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
+            var request = new HttpRequestMessage(HttpMethod.Get, uri);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", session.Data.Attributes.AccessToken);
 
             // ResponseHeadersRead returns as soon as headers arrive, so the CSV body is streamed,
             // not buffered in memory. The response stream then belongs to the caller, and
             // DownloadFile disposes it.
-            return httpClient.GetAsync(uri, HttpCompletionOption.ResponseHeadersRead, token).ContinueWith(ParseGetCsvFile, token);
+            return httpClient.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, token).ContinueWith(ParseGetCsvFile, token);
         }
 
         /// <summary>
