@@ -141,6 +141,8 @@ namespace ValleLia.Tools
                 index = index + 1;
             }
 
+            count = stainlessHeights.Count;
+            settingsProvider.SetValue("BurringSettings.StainlessHeights.Count", count);
             index = 0;
             foreach (double size in stainlessHeights.Keys)
             {
