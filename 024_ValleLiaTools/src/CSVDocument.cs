@@ -347,8 +347,12 @@ namespace ValleLia.Tools
                     Encoding encoding = Encoding.GetEncoding("shift_jis");
                     stream = httpWebResponse.GetResponseStream();
                     reader = new System.IO.StreamReader(stream, encoding);
-                    // The result of Load is not checked, so a partial parse still returns true.
-                    Load(reader, removeCRLF);
+                    // A partial parse reports failure.
+                    if (!Load(reader, removeCRLF))
+                    {
+                        bool result = false;
+                        return result;
+                    }
                 }
                 catch (Exception)
                 {
