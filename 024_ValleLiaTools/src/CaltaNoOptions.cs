@@ -932,6 +932,10 @@ namespace ValleLia.Tools
                     {
                         CheckProgressManagementColorSetting = new CheckProgressManagementColorSetting();
                         CheckProgressManagementColorSetting.Copy(item);
+                        if (CheckProgressManagementColorSetting.IsTodayMode)
+                        {
+                            CheckProgressManagementColorSetting.BasisDate = DateTime.Today;
+                        }
                         DateTime date = new DateTime();
 
                         //プロパティー値を日付型に変換する。
