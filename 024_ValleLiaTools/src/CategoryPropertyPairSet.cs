@@ -49,14 +49,15 @@ namespace ValleLia.Tools {
 		}
 
 		/// <summary>
-		/// The hash depends on iteration order while Equals ignores order, so equal sets may hash
-		/// differently.
+		/// The hash is built from the members in sorted order, so equal sets hash the same
+		/// regardless of iteration order.
 		/// </summary>
 		public override int GetHashCode() {
 			var strs = new List<string>();
 			foreach (var pair in this ) {
 				strs.Add( string.Format( "{0}.{1}", pair.Category, pair.Name) );
 			}
+			strs.Sort( StringComparer.Ordinal );
 			var ans = String.Join( "\n", strs ).GetHashCode();
 			return ans;
 		}
