@@ -63,9 +63,9 @@ namespace ValleLia.Tools
 		public Colors Clone( int brightness )
 		{
 			var dest = this.Clone();
-			// Brightness -100 to 100 becomes a ratio of -6 to 6, e.g. 50 becomes 3.0. A ratio
-			// above 1 pushes channels past the 0 to 255 range, and Color.FromArgb then throws.
-			dest.LightColor( brightness * 6 / 100d );
+			// Brightness -100 to 100 becomes a ratio of -6 to 6, e.g. 50 becomes 3.0. The ratio
+			// is limited to -1 to 1 so channels stay within the 0 to 255 range.
+			dest.LightColor( System.Math.Max( -1d, System.Math.Min( 1d, brightness * 6 / 100d ) ) );
 			return dest;
 		}
 
@@ -86,7 +86,7 @@ namespace ValleLia.Tools
 		public void CopyTo( Colors colors, int brightness )
 		{
 			this.CopyTo( colors );
-			colors.LightColor( brightness * 6 / 100d );
+			colors.LightColor( System.Math.Max( -1d, System.Math.Min( 1d, brightness * 6 / 100d ) ) );
 		}
 
 		/// <summary>インスタンスをコピーする。</summary>
