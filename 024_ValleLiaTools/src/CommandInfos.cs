@@ -379,6 +379,16 @@ namespace ValleLia.Tools
 								xmlElement3.AppendChild(xmlElement6);
 							}
 						}
+						if (commandInfo.DisableExternalProperty)
+						{
+							const string element5 = "DisableExternalProperty";
+							XmlElement xmlElement7 = xmlDocument.CreateElement(element5, xmlElement3.NamespaceURI);
+							if (xmlElement7 != null)
+							{
+								xmlElement7.InnerText = "true";
+								xmlElement3.AppendChild(xmlElement7);
+							}
+						}
 					}
 				}
 			}
