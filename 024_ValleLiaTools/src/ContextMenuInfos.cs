@@ -852,6 +852,10 @@ namespace ValleLia.Tools
                             {
                                 child.SetAttribute("ID", commandItem.ID);
                             }
+                            if (!string.IsNullOrEmpty(commandItem.Arg))
+                            {
+                                child.SetAttribute("Arg", commandItem.Arg);
+                            }
                             bool Default = commandItem.Default;
                             if (Default)
                             {
