@@ -1179,9 +1179,14 @@ namespace ValleLia.Tools
             this.formatedStringDictionary.Clear();
             foreach (string formatKey in expressionSource.formatedStringDictionary.Keys)
             {
-                // The StringCollection instances are shared with the source, not copied, so
-                // editing a format list on the clone also changes the source.
-                this.formatedStringDictionary.Add(formatKey, expressionSource.formatedStringDictionary[formatKey]);
+                // Each StringCollection is copied item by item, so editing a format list on the
+                // clone does not change the source.
+                StringCollection copiedCollection = new StringCollection();
+                foreach (string value in expressionSource.formatedStringDictionary[formatKey])
+                {
+                    copiedCollection.Add(value);
+                }
+                this.formatedStringDictionary.Add(formatKey, copiedCollection);
             }
         }
 
