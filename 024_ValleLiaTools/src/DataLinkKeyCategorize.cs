@@ -82,7 +82,7 @@ namespace ValleLia.Tools
             // takes its number flags from it.
             if (this.GetIndexByKeyWord(keys) >= 0)
             {
-                List<DataLinkKeyEntity> dataLinkKeyEntityList = this[keys];
+                List<DataLinkKeyEntity> dataLinkKeyEntityList = this.dataLinkKeyWord[this.GetIndexByKeyWord(keys)].DataLinkEntities;
                 if (boardID == 0U)
                 {
                     DataLinkKeyEntity dataLinkKeyEntity = new DataLinkKeyEntity();
@@ -133,7 +133,7 @@ namespace ValleLia.Tools
             if (this.GetIndexByKeyWord(keys) < 0)
                 return false;
             bool flag = false;
-            List<DataLinkKeyEntity> dataLinkKeyEntityList = this[keys];
+            List<DataLinkKeyEntity> dataLinkKeyEntityList = this.dataLinkKeyWord[this.GetIndexByKeyWord(keys)].DataLinkEntities;
             for (int index = 0; index < dataLinkKeyEntityList.Count; ++index)
             {
                 if (dataLinkKeyEntityList[index].ExternalID == externID && dataLinkKeyEntityList[index].ID == entityID)
@@ -330,7 +330,7 @@ namespace ValleLia.Tools
             int num1 = System.Math.Min(objectList1.Count, objectList2.Count);
             for (int index = 0; index < num1; ++index)
             {
-                if (objectList1[index].GetType() == objectList2[index].GetType())
+                if (objectList1[index].GetType() == objectList2[index].GetType() && !(objectList1[index] is string))
                 {
                     if (!Calc.IsNearValue(StringConvert.ToDouble(objectList1[index].ToString()), StringConvert.ToDouble(objectList2[index].ToString())))
                         return false;
