@@ -39,12 +39,12 @@ namespace ValleLia.Tools
             int priorityCount = this.ValueOrder.Count;
             for (int priorityIndex = 0; priorityIndex < priorityCount; ++priorityIndex)
             {
-                // Stops once both lists are used up, but if only one is shorter the indexer below
-                // throws.
+                // Stops once both lists are used up; a position past the end of only one list
+                // counts as an empty value.
                 if (index1 >= count1 && index1 >= count2)
                     break;
-                string str2 = stringList1[index1];
-                string str1 = stringList2[index1];
+                string str2 = index1 < count1 ? stringList1[index1] : null;
+                string str1 = index1 < count2 ? stringList2[index1] : null;
                 ++index1;
                 // A group with a value at this position sorts before one with an empty value; two
                 // empty values move on to the next priority.
