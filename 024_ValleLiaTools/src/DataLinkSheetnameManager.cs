@@ -137,19 +137,17 @@ namespace ValleLia.Tools
 		{
 			string sheetName = null;
 
-			// Counting stops below 1000; if every number is used, the last tried name is returned
-			// and GenerateSheetname's loop tests it again.
-			for (int index = this.startIndex; (index < 1000); index++)
+			// Counting goes on past 999 until a name not in the used list is found, so a base
+			// ending in "(999)" or higher still gets a name.
+			for (int index = this.startIndex; ; index++)
 			{
 				sheetName = this.baseSheetName + "(" + index + ")";
 				if (!usedNameList.Contains(sheetName))
 				{
 					this.startIndex = index + 1;
-					break;
+					return sheetName;
 				}
 			}
-
-			return sheetName;
 		}
 		/// <summary>
 		/// Setting the sheet name throws when the name is too long; each failure drops one base
