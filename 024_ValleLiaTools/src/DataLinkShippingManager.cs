@@ -290,9 +290,9 @@ namespace ValleLia.Tools
             // バージョン更新情報を削除する
             XmlNode shippingsNode = xmlDoc.SelectSingleNode(@"/a:root/a:shippings", xmlNsMngr);
             if (shippingsNode != null) {
-                // SelectNodes returns a snapshot list, so removing each node while iterating it
+                // The selected nodes are copied into a list first, so removing each node while iterating it
                 // does not skip entries.
-                foreach (XmlNode node in xmlDoc.SelectNodes(@"/a:root/a:shippings/a:history", xmlNsMngr))
+                foreach (XmlNode node in xmlDoc.SelectNodes(@"/a:root/a:shippings/a:history", xmlNsMngr).Cast<XmlNode>().ToList())
                 {
                     shippingsNode.RemoveChild(node);
                 }
