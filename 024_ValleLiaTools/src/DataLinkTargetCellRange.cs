@@ -830,9 +830,9 @@ namespace ValleLia.Tools
 				DataLinkCellRange once = new DataLinkCellRange();
 				once.Copy(oneRange);
                 addr.Row = (once.RowCount + addr.Row);
-				// Every range after the first is given this same address object, which keeps
-				// moving. All of them share it and end at the last row set.
-				once.LeftTopCell = addr;
+				// Every range after the first is given its own copy of the moved address, so
+				// each keeps the row it had when it was added.
+				once.LeftTopCell = addr.Clone();
 				repeatedRange.Add(once);
 			}
 			DataLinkTargetCellRange cellRange = new DataLinkTargetCellRange();
