@@ -320,8 +320,10 @@ namespace ValleLia.Tools
 				floorRoomCount += (floorCount - 1);     //フロア切り替わりを表現するため、フロアごとに1つの空の部屋が必要
 
 			// A ceiling division. Example: 7 slots over 3 count items gives 7/3 = 2, plus 1 for
-			// the remainder, so 3. When rooms exist but maxCount is 0, this branch divides by
-			// zero.
+			// the remainder, so 3. With no count items (maxCount 0) nothing can be placed, so 0
+			// is returned.
+			if (maxCount == 0)
+				return 0;
 			if (floorRoomCount > maxCount)
 			{
 				int overwriteCount = floorRoomCount / maxCount;
@@ -452,8 +454,7 @@ namespace ValleLia.Tools
 				}
 
 				// Names found in the list sort by their list position, ahead of names not found.
-				// Two unknown names compare as -1 in both directions, so the ordering among them
-				// is not consistent.
+				// Two unknown names compare as equal.
 				if (xIndex >= 0)
 				{
 					if (yIndex >= 0)
@@ -466,7 +467,7 @@ namespace ValleLia.Tools
 					if (yIndex >= 0)
 						return 1;
 					else
-						return -1;
+						return 0;
 				}
 			}
 		}
