@@ -341,7 +341,7 @@ public partial class DesignSymbolTable : IEnumerable, IDisposable
 		string folderPath1;
 		string folderPath1P;
 		folderPath1 = "GUID\\" + "2-07-02-01-001\\" + "100"; // 2-07-02-01-001\100
-		sourceFolder = source.folders[folderPath1];
+		source.folders.TryGetValue(folderPath1, out sourceFolder);
 		if (sourceFolder != default(DesignSymbolFolder))
 		{
 			wkItemFlange = sourceFolder[sourceFolder.IndexOf("法兰")];
@@ -355,7 +355,7 @@ public partial class DesignSymbolTable : IEnumerable, IDisposable
 			    this.Add(wkItemPipeSleeve);
 		}
 		var s = "GUID\\" + "2-07-02-03-003\\" + "100";
-		sourceFolder = source.folders[s];
+		source.folders.TryGetValue(s, out sourceFolder);
 		if (sourceFolder != default(DesignSymbolFolder))
 		{
 			wkItemCanvasDuct = sourceFolder[sourceFolder.IndexOf("帆布风管")];
@@ -369,7 +369,7 @@ public partial class DesignSymbolTable : IEnumerable, IDisposable
 			    this.Add(wkItemMetalMesh);
 		}
 		folderPath1P = "GUID\\" + "2-07-02-02-002\\" + "100";
-		wkFolder = source.folders[folderPath1P];
+		source.folders.TryGetValue(folderPath1P, out wkFolder);
 		if (wkFolder != default(DesignSymbolFolder))
 		{
 			wkItem = wkFolder[wkFolder.IndexOf("墙面清扫口")];
@@ -778,11 +778,11 @@ public partial class DesignSymbolTable : IEnumerable, IDisposable
 			foreach (DesignSymbolItem item in folder) // フォルダの項目について
 			{
 				// 参照図例の元のフォルダIDを取得
-				var orgRefSymbolPathName = item.RefSymbolID.FolderFullID_Original;
+				var orgRefSymbolPathName = item.RefSymbolID?.FolderFullID_Original;
 				// Only references whose original folder is one of the two mapped folders are
 				// moved. The item name is kept, the folder is swapped, and the result is adapted
 				// to the current language.
-				if (!SymbolIDs.ContainsKey(orgRefSymbolPathName))
+				if (orgRefSymbolPathName == null || !SymbolIDs.ContainsKey(orgRefSymbolPathName))
 				{
 					continue;
 				}
