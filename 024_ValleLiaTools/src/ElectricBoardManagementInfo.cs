@@ -374,8 +374,9 @@ namespace ValleLia.Tools
 
             if (this.boardItems.TryGetValue(id, out boardItem))
             {
-                // A board holds one EntityKey. Relinking to a new key overwrites it but leaves the
-                // board's ID in the old key's collection.
+                // A board holds one EntityKey. Relinking to a new key first removes the board's
+                // ID from the old key's collection.
+                this.UnlinkEntityToBoardItem(id);
                 boardItem.EntityKey = entityKey;
 
                 boardIDs = null;
@@ -1205,7 +1206,7 @@ namespace ValleLia.Tools
             for (int i = 0; i < boardItemCount; i++)
             {
                 boardItem = new ElectricBoardManagementInfoBoardItem(this);
-                boardItem.Read(reader, key + "BoardItem." + i + ".");
+                boardItem.Read(reader, "BoardItem." + i + ".");
 
                 // Add throws on a duplicate board ID in the stored data.
                 this.boardItems.Add(boardItem.ID, boardItem);
@@ -1227,8 +1228,8 @@ namespace ValleLia.Tools
             {
                 mainLineItem = new ElectricBoardManagementInfoMainLineItem(this);
                 // Main line, circuit and classification items are read with keys that lack the
-                // outer key prefix, which matches how Write stores them. Boards are read with the
-                // prefix, but Write stores them without it.
+                // outer key prefix, which matches how Write stores them. Boards are read the
+                // same way.
                 mainLineItem.Read(reader, "MainLineItem." + i + ".");
 
                 this.mainLineItems.Add(mainLineItem.ID, mainLineItem);
