@@ -144,7 +144,7 @@ namespace ValleLia.Tools {
 								}
 							}
 						}
-						if (ParentBoardItem.BoardManagementSecondaryTable.Rows[rowIndex].Contains(boardTypeInfo.ItemId)) {
+						if (rowIndex >= 0 && ParentBoardItem.BoardManagementSecondaryTable.Rows[rowIndex].Contains(boardTypeInfo.ItemId)) {
 							foreach (ElectricBoardManagementSecondaryTableCell cell2 in ParentBoardItem.BoardManagementSecondaryTable.Rows[rowIndex].Cells.Values) {
 								if (cell2.BoardTypeItemID == boardTypeInfo.ItemId) {
 									return cell2.ToString();
