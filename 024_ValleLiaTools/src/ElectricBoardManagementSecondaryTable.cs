@@ -981,9 +981,9 @@ namespace ValleLia.Tools
 				{
 					uint id3 = boardItem.ID;
 					ElectricMainLineManagementInfoMainLineItem mainLine = mainLineManagementInfo.GetMainLine(id3, mainLineID);
-					if (mainLine != null && mainLine.Branches.Count > num && mainLine.Branches.Count > branchIndex)
+					if (mainLine != null && mainLine.Branches.Count > 0 && mainLine.Branches.Count > branchIndex)
 					{
-						uint startEntityID = mainLine.Branches[num].StartEntityID;
+						uint startEntityID = mainLine.Branches[0].StartEntityID;
 						uint startEntityID2 = mainLine.Branches[branchIndex].StartEntityID;
 						if (startEntityID != 0 && startEntityID2 != 0 && startEntityID != startEntityID2)
 						{
