@@ -1352,7 +1352,7 @@ namespace ValleLia.Tools
                 UInt32 itemTypeID = itemInfo.ItemId;
                 try
                 {
-                    return this.RemoveCell(itemTypeID, false);
+                    return this.RemoveCell(itemTypeID, removeItem);
                 }
                 finally
                 {
@@ -3054,6 +3054,10 @@ namespace ValleLia.Tools
             if (this.TryGetCircuitID(ref circuitID))
             {
                 circuitItem = this.boardManagementInfo.get_CircuitItem(circuitID);
+                if (circuitItem == null)
+                {
+                    return false;
+                }
                 count = circuitItem.MachineEntityList.Count;
                 GC.KeepAlive(this);
                 return true;
@@ -3061,6 +3065,10 @@ namespace ValleLia.Tools
             else if (this.TryGetBoardID(ref boardID))
             {
                 boardItem = this.boardManagementInfo.get_BoardItem(boardID);
+                if (boardItem == null)
+                {
+                    return false;
+                }
                 count = boardItem.MachineEntityList.Count;
                 GC.KeepAlive(this);
                 return true;
