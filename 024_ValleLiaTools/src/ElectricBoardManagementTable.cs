@@ -483,9 +483,12 @@ namespace ValleLia.Tools
 		/// <returns>成否</returns>
 		public bool Move(int[] indexes, int insertIndex)
 		{
+			int[] sortedIndexes = (int[])indexes.Clone();
+			Array.Sort(sortedIndexes);
+
 			// The move is checked on a copy of the list first, so a refused move leaves the table
 			// untouched.
-			if (EnabledMoveTarget(indexes, insertIndex) == false)
+			if (EnabledMoveTarget(sortedIndexes, insertIndex) == false || insertIndex < 0 || boardTableRows.Count < insertIndex)
 			{
 				return false;
 			}
@@ -493,9 +496,9 @@ namespace ValleLia.Tools
 			List<ElectricBoardManagementTableRow> moveTableRows = new List<ElectricBoardManagementTableRow>();
 
 			int index;
-			for (index = 0; index < indexes.Length; ++index)
+			for (index = 0; index < sortedIndexes.Length; ++index)
 			{
-				int boardRowIndex = indexes[index];
+				int boardRowIndex = sortedIndexes[index];
 				// Out-of-range indexes are skipped when collecting rows, but the removal loop
 				// below uses every index without that check.
 				if (0 <= boardRowIndex && boardRowIndex < boardTableRows.Count)
@@ -506,14 +509,14 @@ namespace ValleLia.Tools
 
 			int count = 0;
 
-			// Removing from the last index down keeps earlier indexes valid, which assumes indexes
-			// are in ascending order.
-			for (index = indexes.Length - 1; 0 <= index; --index)
+			// Removing from the last index down, on a sorted copy of the indexes, keeps earlier
+			// indexes valid.
+			for (index = sortedIndexes.Length - 1; 0 <= index; --index)
 			{
-				boardTableRows.RemoveAt(indexes[index]);
+				boardTableRows.RemoveAt(sortedIndexes[index]);
 				// Each removed row above the target shifts the target up one. Example: moving rows
 				// 1 and 2 to 5 removes two rows above it, so the rows go back at 3.
-				if (indexes[index] < insertIndex)
+				if (sortedIndexes[index] < insertIndex)
 				{
 					--count;
 				}
@@ -994,11 +997,12 @@ namespace ValleLia.Tools
 			if (rowInsertIndex < boardTableRows.Count && boardTableRows[rowInsertIndex].TryGetMainLineID(ref matchMainLineID) && matchMainLineID == mainLineID)
 			{
 				boardTableRows.InsertRange((rowInsertIndex + 1), boardRows);
-				// When the main-line row also carries a board, that board is inserted again at
-				// position 2 of the same main line, using the uint overload.
+				// When the main-line row also carries a board, that board is moved to position 2
+				// of the same main line, using the uint overload.
 				if (boardTableRows[rowInsertIndex].TryGetBoardID(ref matchBoardID))
 				{
 					this.InsertChildBoard(mainLineID, 2, matchBoardID);
+					this.RemoveChildBoard(matchBoardID, true);
 				}
 			}
 			else
@@ -1032,6 +1036,7 @@ namespace ValleLia.Tools
                 if (boardTableRows[rowInsertIndex].TryGetBoardID(ref matchBoardID))
 				{
 					this.InsertChildBoard(mainLineID, 2, matchBoardID);
+					this.RemoveChildBoard(matchBoardID, true);
 				}
 			}
 			else
