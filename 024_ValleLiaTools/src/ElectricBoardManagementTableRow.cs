@@ -1011,7 +1011,7 @@ namespace ValleLia.Tools
             if (this.boardItem.BoardTypeSettingTypeInfo.TryGetItemInfo(systemItem,ref boardTypeSettingItemInfo) == true)
             {
                 uint typeItemID = boardTypeSettingItemInfo.ItemId;
-                return this.RemoveCell(typeItemID,false);
+                return this.RemoveCell(typeItemID,removeItem);
             }
             return false;
         }
