@@ -169,8 +169,8 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>
-		/// The TypeIds gathered here are looked up by name in this list, yet they filter the source
-		/// list by its own TypeId, so only types whose ids match on both sides get merged.
+		/// The TypeIds gathered here are looked up by name in the source setting, and they filter
+		/// the source list by its own TypeId.
 		/// typeNames must not be null, or the foreach throws.
 		/// </summary>
 		public void MergeWithOtherTypeList(ElectricBoardTypeSetting setting, ImportTypes importType, IEnumerable<string> typeNames, Dictionary<string, string> mappedTypeNames)
@@ -180,7 +180,7 @@ namespace ValleLia.Tools
 			foreach (string name in typeNames)
 			{
 				info = null;
-				if (this.TryGetTypeInfo(name, ref info))
+				if (setting != null && setting.TryGetTypeInfo(name, ref info))
 				{
 					mergeTypes.Add(info.TypeId);
 				}
@@ -517,10 +517,10 @@ namespace ValleLia.Tools
 			{
 				fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
-				this.Read(fs);
+				bool read = this.Read(fs);
 
 				fs.Close();
-				ret = true;
+				ret = read;
 			}
 			catch (Exception ex)
 			{
