@@ -279,6 +279,10 @@ namespace ValleLia.Tools
             {
                 return false;
             }
+            if (moveToBoardID == boardID)
+            {
+                return true;
+            }
             var destMainLine = GetMainLine(moveToBoardID, mainLineID);
             for (var i = 0; i < srcMainLine.Branches.Count; ++i)
             {
@@ -339,8 +343,9 @@ namespace ValleLia.Tools
             // The branch is copied before it is removed, because removing it first would shift the
             // source indices. Both steps act on the same line when source and destination are the
             // same.
-            destMainLine.InsertBranch(insertIndex).Copy(srcMainLine.Branches[index]);
-            srcMainLine.RemoveBranch(index);
+            var srcBranch = srcMainLine.Branches[index];
+            destMainLine.InsertBranch(insertIndex).Copy(srcBranch);
+            srcMainLine.RemoveBranch(srcMainLine == destMainLine && insertIndex <= index ? index + 1 : index);
             GC.KeepAlive(this);
             return true;
         }
@@ -369,7 +374,7 @@ namespace ValleLia.Tools
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(insertIndex + 1).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcMainLine.Branches[i + startIndex]);
             }
             srcMainLine.RemoveBranches(startIndex, count);
             GC.KeepAlive(this);
@@ -390,7 +395,7 @@ namespace ValleLia.Tools
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(insertIndex + 1).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcMainLine.Branches[i + startIndex]);
             }
             srcMainLine.RemoveBranches(startIndex, count);
             GC.KeepAlive(this);
