@@ -402,14 +402,16 @@ namespace ValleLia.Tools
                     // afterwards; for example 2500 bytes go as 1024, 1024 and then 452.
                     while (fSize > 1024)
                     {
-                        britReader.Read(data, 0, 1024);
-                        fileStream.Write(data, 0, 1024);
-                        fSize = fSize - 1024;
+                        int readByte = britReader.Read(data, 0, 1024);
+                        if (readByte <= 0) throw new EndOfStreamException();
+                        fileStream.Write(data, 0, readByte);
+                        fSize = fSize - readByte;
                         if (fSize <= 0) break;
                     }
                     int endByte = (int)fSize;
-                    britReader.Read(data, 0, endByte);
-                    fileStream.Write(data, 0, endByte);
+                    byte[] endData = britReader.ReadBytes(endByte);
+                    if (endData.Length != endByte) throw new EndOfStreamException();
+                    fileStream.Write(endData, 0, endByte);
                 }
                 fileStream.Close();
 
