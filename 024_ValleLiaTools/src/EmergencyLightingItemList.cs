@@ -267,9 +267,9 @@ namespace ValleLia.Tools
 					types.Add( "A'1" );
 				if( item.Type.StartsWith( "B1" ) && !types.Contains( "B1" ) )
 					types.Add( "B1" );
-				// A1 is always present. The scan stops once two more clauses have been added,
-				// because there are only three candidates.
-				if( types.Count > 2 ) break;
+				// A1 is always present. The scan stops once all three other clauses have been
+				// added, because there are only three candidates.
+				if( types.Count > 3 ) break;
 			}
 			GC.KeepAlive( this );
 			return( types );
@@ -473,13 +473,13 @@ namespace ValleLia.Tools
 			// 未設定(ダミー)なデータが最高高さ以下にある場合、
 			// ダミーから最も近い高さのデータを使用する。
 			Int32 num = this.Count;
-			// If no item lies at or below the query, the last usable item in the list is used
-			// instead. The call recurses with that item's height and marks the result risky.
+			// If no item lies at or below the query, the last usable brightest-clause item in the
+			// list is used instead. The call recurses with that item's height and marks the result risky.
 			if( !isDecide && num > 0){
 				EmergencyLightingItem last = null;
 				for( Int32 i = num - 1; i >= 0; i-- ){
 					EmergencyLightingItem workItem = this.list[i];
-					if( workItem.Disable || workItem.Unset )continue;
+					if( workItem.Disable || workItem.Unset || !this.IsBrightestSingleType( workItem.Type, ref lx ) )continue;
 					last = workItem;
 					break;
 				}
