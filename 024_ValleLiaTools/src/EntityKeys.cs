@@ -75,9 +75,9 @@ namespace ValleLia.Tools
         {
             if (fullIDs is ICollection<ulong> collection)
             {
-                // Sizes for count plus current Capacity rather than Count, so this may reserve
-                // more than needed; non-collection sources just grow as they are enumerated.
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                // Sizes for count plus current Count; non-collection sources just grow as they
+                // are enumerated.
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (ulong fullID in fullIDs)
@@ -91,7 +91,7 @@ namespace ValleLia.Tools
         {
             if (entityIDs is ICollection<uint> collection)
             {
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (uint entityID in entityIDs)
@@ -105,7 +105,7 @@ namespace ValleLia.Tools
         {
             if (entityIDs is ICollection<uint> collection)
             {
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (uint entityID in entityIDs)
@@ -142,7 +142,7 @@ namespace ValleLia.Tools
             {
                 // Reserving space ahead keeps the repeated single inserts below from reallocating
                 // again and again.
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (ulong fullID in fullIDs)
@@ -159,7 +159,7 @@ namespace ValleLia.Tools
         {
             if (entityIDs is ICollection<uint> collection)
             {
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (uint entityID in entityIDs)
@@ -174,7 +174,7 @@ namespace ValleLia.Tools
         {
             if (entityIDs is ICollection<uint> collection)
             {
-                this.EnsureCapacity(collection.Count + this.Capacity);
+                this.EnsureCapacity(collection.Count + this.Count);
             }
 
             foreach (uint entityID in entityIDs)
