@@ -911,6 +911,7 @@ namespace ValleLia.Tools
 						}
 					}
 				}
+			}
 
 				if (version <= 1)
 				{
@@ -942,7 +943,6 @@ namespace ValleLia.Tools
 					// 2026対応でParamKeyの重複ラベルリスト不正対応
 					ConvertParamKeyTo2026();
 				}
-			}
 		}
 
 		/// <summary>
@@ -1247,7 +1247,7 @@ namespace ValleLia.Tools
 					{
 						if (!vs[j].Substring("CustomProperty_".Length).Contains("__"))
 						{
-							string v2 = vs[j];
+							string v2 = vs[j].Substring("CustomProperty_".Length);
 							string v3 = "__";
 							string v4 = "UnCategorizedKey";
 							string v1 = "CustomProperty_";
@@ -1299,9 +1299,9 @@ namespace ValleLia.Tools
 				}
 			}
 
-			if (selectedSumParamID.StartsWith("Custom.CustomProperty_"))
+			if (selectedSumParamID.StartsWith("Custom.CustomProperty_") && !selectedSumParamID.Substring(m).Contains("__"))
 			{
-				string total = selectedSumParamID;
+				string total = selectedSumParamID.Substring(m);
 				string separator = "__";
 				string category = "UnCategorizedKey";
 				string prefix = "Custom.CustomProperty_";
