@@ -758,14 +758,16 @@ namespace ValleLia.Tools
         }
         /// <summary>
         /// The setting object is changed in place and then stored back under the same name at the
-        /// raw selection index.
+        /// selected index.
         /// </summary>
         public void SetSelectDisableEntity(StringCollection disableEntity)
         {
             var valueList = this.get_ValueList(this.SelectedIndex);
             if (valueList != null)
+            {
                 valueList.DisableEntity = disableEntity;
-            this.settingList[selectIndex] = new KeyValuePair<string, EntityTreeSetting>(this.settingList[selectIndex].Key, valueList);
+                this.settingList[this.SelectedIndex] = new KeyValuePair<string, EntityTreeSetting>(this.settingList[this.SelectedIndex].Key, valueList);
+            }
         }
         public StringCollection GetSelectDisableEntity()
         {
@@ -900,7 +902,7 @@ namespace ValleLia.Tools
             EntityTreeSetting valueList2 = this.get_ValueList(trueIndex2);
 
             // Nothing changes if either index is out of range.
-            if (valueList1 != null && valueList2 != null)
+            if (valueList1 != null && valueList2 != null && trueIndex1 != trueIndex2)
             {
                 // The higher index is removed first so the lower one still points at the same
                 // entry. The lower one is inserted first so the higher insert lands at its
