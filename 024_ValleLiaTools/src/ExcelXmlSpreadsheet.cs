@@ -93,7 +93,7 @@ namespace ValleLia.Tools
                             string strs = "ss:Data";
                             if (element.Name == strs)
                             {
-                                string str1 = "ss:Type";
+                                string str1 = "Type";
                                 attribute = element.GetAttribute(str1, element.NamespaceURI);
                                 if (!string.IsNullOrEmpty(attribute) && !(attribute == "String"))
                                 {
