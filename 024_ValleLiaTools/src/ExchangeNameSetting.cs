@@ -534,10 +534,10 @@ namespace ValleLia.Tools
 					if (isDrawingNote)
 					{
 						int length = arr.Length;
-						// The last cell counts as a drawing note only when the row has more than
-						// five cells, yet the option loop below skips the last cell whenever
+						// The last cell counts as a drawing note when the row has more than four
+						// cells, matching the option loop below, which skips that cell whenever
 						// isDrawingNote is set.
-						if (length > 5)
+						if (length > 4)
 						{
 							this.drawingNote = TrimCSV(arr[length - 1]);
 						}
