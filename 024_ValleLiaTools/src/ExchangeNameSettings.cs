@@ -1302,6 +1302,11 @@ namespace ValleLia.Tools
 			}
 			else if ((!valve && key == "通称") || (valve && key == "略号"))//弁類のときには略号を通称として取得する
 			{
+				if (setting.PopularName == "[NullString]")
+				{
+					name = "";
+					return true;
+				}
 				name = setting.PopularName;
 			}
 			else
