@@ -256,8 +256,7 @@ namespace ValleLia.Tools
 
         /// <summary>
         /// Makes a deep copy of the dictionaries and nested settings, unlike ShallowCopy.
-        /// NotSearchPoint and CloudStorageIdentifier are not copied here, so they keep the defaults
-        /// of a new item.
+        /// NotSearchPoint is not copied here, so it keeps the default of a new item.
         /// </summary>
         public void Copy(ExternalReferenceSetting source)
         {
@@ -275,6 +274,7 @@ namespace ValleLia.Tools
                 item.Name = itemSource.Name;
                 item.FileName = itemSource.FileName;
                 item.CloudStorageService = itemSource.CloudStorageService;
+                item.CloudStorageIdentifier = itemSource.CloudStorageIdentifier;
                 item.RelativePath = itemSource.RelativePath;
                 item.BasePoint = itemSource.BasePoint;
                 item.GroupName = itemSource.GroupName;
