@@ -187,6 +187,15 @@ namespace ValleLia.Tools
 			try
 			{
 				string str = string.Concat(userSettingsFolder, "FabricateTemplate");
+				string str3 = string.Concat(str, "_import");
+				if (Directory.Exists(str3))
+				{
+					Directory.Delete(str3, true);
+				}
+				// The import is read into a separate folder first so the current templates stay
+				// in place when reading fails.
+				Directory.CreateDirectory(str3);
+				sreader.ReadFiles(str3);
 				if (Directory.Exists(str))
 				{
 					// Read-only spreadsheet templates have that flag cleared first so File.Delete
@@ -212,10 +221,14 @@ namespace ValleLia.Tools
 						File.Delete(str2);
 					}
 					// The whole folder is replaced, so any template not in the import is lost.
+					foreach (string str4 in Directory.GetFiles(str, "*", SearchOption.AllDirectories))
+					{
+						File.SetAttributes(str4, FileAttributes.Normal);
+					}
 					Directory.Delete(str, true);
 				}
 				// Runs even when the folder did not exist, so an import also creates it.
-				sreader.ReadFiles(str);
+				Directory.Move(str3, str);
 			}
 			catch (Exception)
 			{
