@@ -1113,11 +1113,12 @@ namespace ValleLia.Tools
 			FileStream stream = null;
 			try {
 				// FileMode.Create truncates an existing file before writing; errors while writing
-				// are swallowed and can leave the file partial.
+				// are passed on to the caller and can leave the file partial.
 				stream = new FileStream( filename, FileMode.Create, FileAccess.Write );
 				this.Write( stream );
 
 			} catch( Exception ) {
+				throw;
 			} finally {
 				if( stream != null ) {
 					stream.Close();
