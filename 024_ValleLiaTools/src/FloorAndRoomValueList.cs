@@ -149,7 +149,8 @@ namespace ValleLia.Tools
             {
                 var equipmentCount = index.EquipmentIndex;
 
-                if (equipmentCount >= 0)
+                if (equipmentCount >= 0 &&
+                    equipmentCount < this[index.Index].EquipmentCount)
                 {
                     // An entry with no equipment still takes one row, but that row maps to no
                     // equipment line.
