@@ -76,7 +76,7 @@ namespace ValleLia.Tools
 
 				int originalBaseIndex = originalFloorHeightSetting.GetOrderIndex(originalBaseFloorName);
 				bool shifted = false;
-				if (exchangedFloors[originalBaseIndex] != null)
+				if (originalBaseIndex >= 0 && exchangedFloors[originalBaseIndex] != null)
 				{
 					int changedOriginalIndex = changedConcurrentFloors.IndexOf(exchangedFloors[originalBaseIndex]);
 					int changedBaseIndex = changedConcurrentFloors.IndexOf(changedBaseFloorName);
@@ -117,7 +117,8 @@ namespace ValleLia.Tools
 					for (int i = 0; i < exchangedFloors.Length; i++)
 						exchangedFloors[i] = null;
 
-					exchangedFloors[originalBaseIndex] = changedBaseFloorName;
+					if (originalBaseIndex >= 0)
+						exchangedFloors[originalBaseIndex] = changedBaseFloorName;
 				}
 			}
 
