@@ -120,6 +120,7 @@ namespace ValleLia.Tools
                     string myname = "ID";
                     element.SetAttribute(myname, id.ToString());
                     element.SetAttribute("Name", hatch.Name);
+                    element.SetAttribute("StyleType", hatch.StyleType.ToString());
 
                     string sPenWidth = "PenWidth";
                     // Numbers are written with ToString() under the current culture.
