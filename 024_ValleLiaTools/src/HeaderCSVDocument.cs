@@ -52,8 +52,8 @@ namespace ValleLia.Tools
             var header = GetHeader(key);
             if (header != null)
             {
-                // 列ヘッダーを考慮する場合は、+1 する
-                var addHeaderColumn = ExistsColumnHeader ? column + 1 : column;
+                // 列ヘッダーは GetHeader で既に除かれているので、+1 しない
+                var addHeaderColumn = column;
                 // No bounds check: a column at or past the padded header length throws instead of
                 // returning null.
                 return header[addHeaderColumn];
