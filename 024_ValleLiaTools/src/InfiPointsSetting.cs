@@ -188,7 +188,7 @@ namespace ValleLia.Tools
 			bw.Write(this.Enabled);
 			// BinaryWriter writes the string with a length prefix, which BinaryReader.ReadString
 			// in Read expects.
-			bw.Write(this.FileName);
+			bw.Write(this.FileName ?? "");
 			bw.Write(this.RelativePath);
 			// The base point is always written, so the output matches the layout Read expects for
 			// version 0x0B000003 and later.
