@@ -398,7 +398,6 @@ namespace ValleLia.Tools
 
 		/// <summary>
 		/// Only JointData is created here, and Conditions stays null until Load or Copy runs.
-		/// IsEqualsForObjectCompare dereferences both.
 		/// </summary>
 		public PartsSubSetJointTypeNodeInfo()
 		{
@@ -489,7 +488,16 @@ namespace ValleLia.Tools
 			{
 				return false;
 			}
-			if (!this.Conditions.IsEqualsForObjectCompare(partsSubSetJointTypeNodeInfo.Conditions))
+			// Two null Conditions count as equal, but null and non-null do not.
+			if (this.Conditions == null)
+			{
+				if (partsSubSetJointTypeNodeInfo.Conditions != null)
+				{
+					GC.KeepAlive(this);
+					return false;
+				}
+			}
+			else if (!this.Conditions.IsEqualsForObjectCompare(partsSubSetJointTypeNodeInfo.Conditions))
 			{
 				GC.KeepAlive(this);
 				return false;
