@@ -195,7 +195,7 @@ namespace ValleLia.Tools
         public bool GetIntervalPoint(int no, List<IntervalPoint> pointList)
         {
             pointList.Clear();
-            if ((no < 0) || (no > liftingHeightIntervals.Count)) return false;
+            if ((no < 0) || (no > liftingHeightIntervals.Count) || (liftingHeightIntervals.Count == 0)) return false;
             ValleLia.Math.Point pnt;
             uint segID = 0;
             if (no == 0)
