@@ -173,6 +173,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "SBar");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     // Text, comment and whitespace nodes are skipped, so only element children
@@ -195,6 +196,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "WBar");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
@@ -215,6 +217,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "CChannel");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
@@ -235,6 +238,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "Runner");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
@@ -255,6 +259,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "Stud");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
@@ -275,6 +280,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "SStud");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
@@ -295,6 +301,7 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 XmlElement xmlElementSub = this.GetXmlElement(filename, "AntiVibrarion");
+                if (xmlElementSub == null) return;
                 foreach (XmlNode node in xmlElementSub.ChildNodes)
                 {
                     if (node is XmlElement xmlElementChild)
