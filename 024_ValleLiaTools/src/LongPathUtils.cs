@@ -176,6 +176,11 @@ namespace ValleLia.Tools
                     // characters passed to PathCchCombineEx.
                     char* joinedPath2 = (char*)allocate(65536);
                     char* absolutePath = ToAbsolutePath(false, path1);
+                    if (absolutePath == null)
+                    {
+                        LongPathUtils.delete(joinedPath2);
+                        throw new ArgumentException();
+                    }
                     IntPtr path2Ptr = Marshal.StringToHGlobalUni(path2);
                     // Any non-zero HRESULT counts as failure; both native buffers are freed before
                     // the exception is thrown.
