@@ -475,8 +475,8 @@ namespace ValleLia.Tools
         public bool TryGetFirstValue(TKey key, ref TValue value)
         {
             LookupGroup<TKey, TValue> grouping = null;
-            // Returns true only if the key exists, but an empty group still throws here.
-            if (dictionary.TryGetValue(key, out grouping)) { value = grouping[0]; GC.KeepAlive(this); return true; }
+            // Returns true only if the key exists and its group is not empty.
+            if (dictionary.TryGetValue(key, out grouping) && grouping.Count >= 1) { value = grouping[0]; GC.KeepAlive(this); return true; }
             return false;
         }
 
@@ -490,8 +490,8 @@ namespace ValleLia.Tools
         public bool TryGetLastValue(TKey key, ref TValue value)
         {
             LookupGroup<TKey, TValue> grouping = null;
-            // An empty group would index at -1 and throw.
-            if (dictionary.TryGetValue(key, out grouping)) { value = grouping[grouping.Count - 1]; GC.KeepAlive(this); return true; }
+            // An empty group returns false rather than indexing at -1.
+            if (dictionary.TryGetValue(key, out grouping) && grouping.Count >= 1) { value = grouping[grouping.Count - 1]; GC.KeepAlive(this); return true; }
             return false;
         }
 
