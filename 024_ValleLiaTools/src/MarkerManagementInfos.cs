@@ -556,8 +556,9 @@ namespace ValleLia.Tools
             {
                 return false;
             }
+            int countBefore = tab.Count;
             tab.InsertMarker(marker, index);
-            return index != 0;
+            return tab.Count != countBefore;
         }
 
         /// <summary>
