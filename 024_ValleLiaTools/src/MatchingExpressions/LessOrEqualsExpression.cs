@@ -36,14 +36,14 @@ namespace ValleLia.Tools.MatchingExpressions
         }
 
         /// <summary>
-        /// An empty limit matches only non-empty cells, while an empty cell always matches a
+        /// An empty limit matches only empty cells, while an empty cell always matches a
         /// non-empty limit.
         /// </summary>
         protected override bool IsMatchString(string value)
         {
             if (string.IsNullOrEmpty(Value))
             {
-                return !string.IsNullOrEmpty(value);
+                return string.IsNullOrEmpty(value);
             }
             if (string.IsNullOrEmpty(value))
             {
