@@ -81,9 +81,8 @@ namespace ValleLia.Tools.MatchingExpressions
 
             if (string.IsNullOrEmpty(value))
             {
-                // Empty or null input does not match a non-empty condition. This is the same
-                // result as EqualsExpression, not its opposite.
-                return false;
+                // Empty or null input differs from a non-empty condition, so it matches.
+                return true;
             }
 
             // Width is ignored, so this is the opposite of EqualsExpression whenever both the
