@@ -589,13 +589,17 @@ namespace ValleLia.Tools
                 return new Int32Collection();
             }
             Point2DArrayArray openArray = new Point2DArrayArray();
+            List<int> indexMap = new List<int>();
+            int openIndex = 0;
             foreach (Opening op in openingList)
             {
                 Point2DArray pts = op.GetClockwisePoints(null);
                 if (pts.Count >= 3)
                 {
                     openArray.Add(pts);
+                    indexMap.Add(openIndex);
                 }
+                openIndex = openIndex + 1;
             }
             if (openArray.Count <= 1)
             {
@@ -628,7 +632,7 @@ namespace ValleLia.Tools
                                     // The other openings are grown by 0.1 before merging, so a
                                     // hole sharing an edge with its container is still fully
                                     // covered.
-                                    arrayExpand.Expend(0.1);
+                                    arrayExpand = arrayExpand.Expend(0.1);
                                     condensedArray.Add(arrayExpand);
                                 }
                             }
@@ -652,8 +656,13 @@ namespace ValleLia.Tools
                     }
                 }
             }
+            Int32Collection result = new Int32Collection();
+            foreach (int k in list)
+            {
+                result.Add(indexMap[k]);
+            }
             GC.KeepAlive(this);
-            return list;
+            return result;
         }
 
         public bool ExistsContainsOpenings()
