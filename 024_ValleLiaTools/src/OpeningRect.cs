@@ -260,8 +260,8 @@ namespace ValleLia.Tools
 
 		public virtual Point2DArrayArray Cut(Point2D sp, Point2D ep)
 		{
-			// A segment with both ends inside the opening is wholly removed and yields no pieces.
-			if(Contains(sp) && Contains(ep))
+			// A segment with both ends inside a convex opening is wholly removed and yields no pieces.
+			if(Contains(sp) && Contains(ep) && (sp.IsNear(ep) || IsConvexOutline()))
 			{
 				return new Point2DArrayArray();
 			}
@@ -393,6 +393,38 @@ namespace ValleLia.Tools
 		{
 			Point2D result = points[index];
 			return result;
+		}
+
+		private bool IsConvexOutline()
+		{
+			int count = points.Count;
+			if(count < 3)
+			{
+				return false;
+			}
+			int sign = 0;
+			double turn = 0.0;
+			for(int i = 0; i < count; ++i)
+			{
+				Point2D a = points[i];
+				Point2D b = points[(i + 1) % count];
+				Point2D c = points[(i + 2) % count];
+				double x1 = b.X - a.X;
+				double y1 = b.Y - a.Y;
+				double x2 = c.X - b.X;
+				double y2 = c.Y - b.Y;
+				double cross = x1 * y2 - y1 * x2;
+				if((cross > 0 && sign < 0) || (cross < 0 && sign > 0))
+				{
+					return false;
+				}
+				if(cross != 0)
+				{
+					sign = cross > 0 ? 1 : -1;
+				}
+				turn += System.Math.Atan2(cross, x1 * x2 + y1 * y2);
+			}
+			return System.Math.Abs(turn) < 3 * System.Math.PI;
 		}
 	}
 
