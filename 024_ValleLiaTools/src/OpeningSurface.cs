@@ -82,11 +82,11 @@ namespace ValleLia.Tools
         /// </summary>
         public int GetHashCode(OpeningSurface obj)
         {
-            Point p = Normal;
+            Point p = obj.Normal;
             p.Round(2);
-            Point p1 = Normal;
+            Point p1 = obj.Vector;
             p1.Round(2);
-            Point p2 = BasePoint;
+            Point p2 = obj.BasePoint;
             p2.Round(2);
             return ((p.X, p.Y, p.Z).GetHashCode(),   // 해시 함수에서도 소수점 자리수를 고려해서 비교
                 (p1.X, p1.Y, p1.Z).GetHashCode(),  // 해시 함수에서도 소수점 자리수를 고려해서 비교
