@@ -398,8 +398,14 @@ namespace ValleLia.Tools
 		public string GetCsv()
 		{
 			var csv = "";
-			if (isLibrary)
+			if (this.IsLibrary)
 				csv += ("Library\\" + this.partsPath);
+			else if (this.IsDesignSymbol)
+				csv += this.partsPath.Replace("GUID", "DesignSymbolID");
+			else if (this.IsOldSymbol)
+				csv += ("Symbol\\" + this.partsPath);
+			else if (this.IsOldElSymbol)
+				csv += ("ElectricSymbol\\" + this.partsPath);
 			else
 				// パーツIDの場合、EXCELはパーツIDで出力する必要があるため対処
 				csv += this.partsPath.Replace("GUID", "PartsID");
