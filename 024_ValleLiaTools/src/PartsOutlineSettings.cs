@@ -214,7 +214,7 @@ namespace ValleLia.Tools
             }
             else
             {
-                settings.RemoveStartsWith("CustomOrderKeyList.");
+                settings.RemoveStartsWith(key + "CustomOrderKeyList.");
             }
 
             var cntExpand = this.expandNodeKeys.Count;
