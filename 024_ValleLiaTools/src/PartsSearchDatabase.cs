@@ -184,7 +184,7 @@ namespace ValleLia.Tools {
 				GC.KeepAlive(this);
 				return true;
 			} else {
-				var ret = LongPathUtils.File.Exists(LongPathUtils.Path.Combine(paths[0], sheetID + ".PartsSearchSheet"));
+				var ret = paths.Any(p => LongPathUtils.File.Exists(LongPathUtils.Path.Combine(p, sheetID + ".PartsSearchSheet")));
 				GC.KeepAlive(this);
 				return ret;
 			}
