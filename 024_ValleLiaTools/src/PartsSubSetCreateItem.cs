@@ -1866,6 +1866,15 @@ namespace ValleLia.Tools {
       this.PartsSubSetInfos.Infos.Remove(strKey);
       this.PartsSubSetInfos.Infos[subKey] = partssubInfo;
 
+      // 部分セット順
+      if(this.PartsSubSetOrder != null) {
+        int orderIndex = this.PartsSubSetOrder.IndexOf(strKey);
+        if(orderIndex >= 0) {
+          this.PartsSubSetOrder.RemoveAt(orderIndex);
+          this.PartsSubSetOrder.Insert(orderIndex, subKey);
+        }
+      }
+
       // レイヤ
       foreach(LayerCreateItem item in layerCreateItems.Items) {
         foreach(LayerInfo layerinfo in item.LayerInfos.Infos.Values) {
