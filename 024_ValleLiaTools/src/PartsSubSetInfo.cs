@@ -481,11 +481,18 @@ namespace ValleLia.Tools
                 }
             }
             {
-                // this.CustomData is dereferenced directly, so this relies on CustomData having
-                // been set by Load or Copy.
+                // Two null CustomData values are equal, and one null against one non-null is
+                // unequal.
                 var customdata = this.CustomData;
                 var customdata2 = pipeinfo.CustomData;
-                if (customdata.IsEqualsForObjectCompare(customdata2) != true)
+                if (customdata == null || customdata2 == null)
+                {
+                    if (customdata != customdata2)
+                    {
+                        return (false);
+                    }
+                }
+                else if (customdata.IsEqualsForObjectCompare(customdata2) != true)
                 {
                     return (false);
                 }
