@@ -458,6 +458,7 @@ namespace ValleLia.Shading.DirectX12
                         // A group that has its own billboard planes is never shared. Only groups
                         // with null planes take more items.
                         if (itemSearch.BillboardPlanes != null
+                            || itemShading.BillboardPlanes != null
                             || itemSearch.Color != itemShading.Color
                             || itemSearch.AlphaType != itemShading.AlphaType
                             || itemSearch.Point != itemShading.Point
@@ -515,6 +516,7 @@ namespace ValleLia.Shading.DirectX12
                         // Same rule as billboard lines: groups with planes hold a single source
                         // item, and the others merge by color, alpha type, point and room left.
                         if (itemSearch.BillboardPlanes != null
+                            || itemShading.BillboardPlanes != null
                             || itemSearch.Color != itemShading.Color
                             || itemSearch.AlphaType != itemShading.AlphaType
                             || itemSearch.Point != itemShading.Point
