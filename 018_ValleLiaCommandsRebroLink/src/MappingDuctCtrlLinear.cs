@@ -321,7 +321,7 @@ namespace ValleLia.Commands.RebroLink
                 boxDepthComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxDepth", boxDepthComboBox.ValueDouble);
                 boxLevelHeightComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxLevelHeight", boxLevelHeightComboBox.ValueDouble);
             }
-            else
+            else if (0 < partsListBox.Items.Count)
             {
                 partsListBox.SelectedIndex = 0;
             }
