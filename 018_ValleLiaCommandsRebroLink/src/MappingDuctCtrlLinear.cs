@@ -547,6 +547,8 @@ namespace ValleLia.Commands.RebroLink
                 string text = selectItemId;
                 subSetCodeDictionary[text] = partsSubSetCodeTextBox.Text;
             }
+            if (partsListBox.SelectedItems.Count == 0)
+                return;
             PartsItem partsItem = GetPartsItem();
             selectItemId = partsItem.ItemID;
             string propertyName = "長さ";
