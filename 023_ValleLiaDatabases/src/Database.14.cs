@@ -485,7 +485,7 @@ namespace ValleLia.Databases
                     }
                     num2--;
                 }
-                while (0 < num2);
+                while (0 < num2 && redo.Count > 0);
             }
             if (Application.get_Debug("[開発.DumpDatabase]パネルの表示"))
             {
