@@ -802,17 +802,25 @@ namespace ValleLia
 
 			// 保存用一時ファイルを構成する
 			FileStream saveTempStream = CreateSaveTempStream();
-			database.Save(saveTempStream, filename, null);
 			string tempRemoveFilename = saveTempStream.Name;
-			saveTempStream.Close();
-			CheckFileSizeZero(tempRemoveFilename);
+			FileStream tempRemoveFileStream = null;
+			try
+			{
+				database.Save(saveTempStream, filename, null);
+				saveTempStream.Close();
+				CheckFileSizeZero(tempRemoveFilename);
 
-			// 一時ファイルから結果ファイルにデータコピー
-			FileStream tempRemoveFileStream = new FileStream(tempRemoveFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
-			// The copy reports progress from 90 to 100.
-			Application.Tools.FileCopy(tempRemoveFileStream, resultFileStream, "保存", false, 90, 100);
-			tempRemoveFileStream.Close();
-			resultFileStream.Close();
+				// 一時ファイルから結果ファイルにデータコピー
+				tempRemoveFileStream = new FileStream(tempRemoveFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
+				// The copy reports progress from 90 to 100.
+				Application.Tools.FileCopy(tempRemoveFileStream, resultFileStream, "保存", false, 90, 100);
+			}
+			finally
+			{
+				saveTempStream.Close();
+				tempRemoveFileStream?.Close();
+				resultFileStream.Close();
+			}
 
 			// 書き出したファイルの更新日時を一時ファイルに設定
 			DateTime lastWriteTime = File.GetLastWriteTime(filename);
