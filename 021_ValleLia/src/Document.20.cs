@@ -388,14 +388,22 @@ namespace ValleLia
 			// UnLockBySave. An exception in between leaves it disabled.
 			worksharing.Lockable = false;
 			FileStream tempStream = CreateSaveTempStream();
-			database.Save(tempStream, fileName, null);
 			string tempFileName = tempStream.Name;
-			tempStream.Close();
-			CheckFileSizeZero(tempFileName);
-			FileStream source = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-			Application.Tools.FileCopy(source, fileStream, "保存", false, 90, 100);
-			source.Close();
-			fileStream.Close();
+			FileStream source = null;
+			try
+			{
+				database.Save(tempStream, fileName, null);
+				tempStream.Close();
+				CheckFileSizeZero(tempFileName);
+				source = new FileStream(tempFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+				Application.Tools.FileCopy(source, fileStream, "保存", false, 90, 100);
+			}
+			finally
+			{
+				tempStream.Close();
+				source?.Close();
+				fileStream.Close();
+			}
 			DateTime lastWriteTime = File.GetLastWriteTime(fileName);
 			// Gives the temp copy the target's timestamp so both files compare as identical.
 			File.SetLastWriteTime(tempFileName, lastWriteTime);
