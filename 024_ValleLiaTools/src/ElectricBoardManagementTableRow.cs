@@ -1687,6 +1687,10 @@ namespace ValleLia.Tools
             if (this.TryGetCircuitID(ref circuitId) == true)
             {
                 ElectricBoardManagementInfoCircuitItem circuitItem = this.boardManagementInfo.get_CircuitItem(circuitId);
+                if (circuitItem == null)
+                {
+                    return false;
+                }
                 count = circuitItem.MachineEntityList.Count;
                 return true;
             }
@@ -1695,6 +1699,10 @@ namespace ValleLia.Tools
             if (this.TryGetBoardID(ref boardId) == true)
             {
                 ElectricBoardManagementInfoBoardItem boardItem = this.boardManagementInfo.get_BoardItem(boardId);
+                if (boardItem == null)
+                {
+                    return false;
+                }
                 count = boardItem.MachineEntityList.Count;
                 return true;
             }
