@@ -333,13 +333,15 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>
-		/// Moves rows only when EnabledMoveTarget accepts the result. Rows are removed from the end
-		/// of the array backwards, so indexes must be in ascending order for earlier removals not
-		/// to shift later ones.
+		/// Moves rows only when EnabledMoveTarget accepts the result and the target lies in the
+		/// table. Rows are removed from the end of a sorted copy of the indexes backwards, so
+		/// earlier removals do not shift later ones.
 		/// </summary>
 		public bool Move(int[] indexes, int insertIndex)
 		{
-			if (!EnabledMoveTarget(indexes, insertIndex))
+			indexes = (int[])indexes.Clone();
+			Array.Sort(indexes);
+			if (!EnabledMoveTarget(indexes, insertIndex) || insertIndex < 0 || boardTableRows.Count < insertIndex)
 			{
 				return false;
 			}
