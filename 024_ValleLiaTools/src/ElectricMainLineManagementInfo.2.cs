@@ -372,11 +372,12 @@ namespace ValleLia.Tools
                 return false;
             }
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
+            var srcBranches = srcMainLine.Branches.Skip(startIndex).Take(count).ToList();
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(i + insertIndex).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcBranches[i]);
             }
-            srcMainLine.RemoveBranches(startIndex, count);
+            srcMainLine.RemoveBranches(srcMainLine == destMainLine && insertIndex <= startIndex ? startIndex + count : startIndex, count);
             GC.KeepAlive(this);
             return true;
         }
@@ -393,11 +394,12 @@ namespace ValleLia.Tools
             // growing. Example: 5 rows with startIndex 2 move 3 rows.
             var count = srcMainLine.Branches.Count - startIndex;
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
+            var srcBranches = srcMainLine.Branches.Skip(startIndex).Take(count).ToList();
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(i + insertIndex).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcBranches[i]);
             }
-            srcMainLine.RemoveBranches(startIndex, count);
+            srcMainLine.RemoveBranches(srcMainLine == destMainLine && insertIndex <= startIndex ? startIndex + count : startIndex, count);
             GC.KeepAlive(this);
             return true;
         }
