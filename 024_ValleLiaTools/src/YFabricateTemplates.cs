@@ -241,16 +241,23 @@ namespace ValleLia.Tools
 		}
 
 		/// <summary>
-		/// The existing template folder is removed before the imported files are extracted.
-		/// ReadOnly is cleared first on Template*.xls and Template*.xlsx, because File.Delete
-		/// throws on read-only files. Any failure is swallowed, which can leave the folder partly
-		/// replaced.
+		/// The imported files are extracted into a separate folder first, then the existing
+		/// template folder is removed and the new one put in its place. ReadOnly is cleared first
+		/// on every file, because File.Delete throws on read-only files. Any failure is swallowed;
+		/// a failed read leaves the existing templates in place.
 		/// </summary>
 		public static void Import(SectionFileReader sreader, string userSettingsFolder, SettingsProvider optionSettings)
 		{
 			try
 			{
 				string text = userSettingsFolder + "FabricateTemplate";
+				string text6 = text + "_import";
+				if (Directory.Exists(text6))
+				{
+					Directory.Delete(text6, true);
+				}
+				Directory.CreateDirectory(text6);
+				sreader.ReadFiles(text6);
 				if (Directory.Exists(text))
 				{
 					string text2 = "Template*.xls";
@@ -275,9 +282,13 @@ namespace ValleLia.Tools
 						}
 						File.Delete(text5);
 					}
+					foreach (string text7 in Directory.GetFiles(text, "*", SearchOption.AllDirectories))
+					{
+						File.SetAttributes(text7, FileAttributes.Normal);
+					}
 					Directory.Delete(text, true);
 				}
-				sreader.ReadFiles(text);
+				Directory.Move(text6, text);
 			}
 			catch (Exception)
 			{
