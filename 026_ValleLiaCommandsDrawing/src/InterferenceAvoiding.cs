@@ -2499,7 +2499,7 @@ namespace ValleLia.Commands.Drawing
                     // are combined. After Combine every result is shrunk by 1 again, so areas that
                     // only touch are merged without changing the final size.
                     if (pointArray.IsClockwise() == true) pointArray.Reverse();
-                    pointArray.Expend(true, 1);
+                    pointArray = pointArray.Expend(true, 1);
 
                     // The first area becomes the base outline of the polyface, and every later one
                     // is passed to Combine as an extra outline.
@@ -2518,7 +2518,7 @@ namespace ValleLia.Commands.Drawing
             List<Polyface> retPolyfaces = commonPolyface.Combine(openPointArray, uniteEdgeDic);
             foreach (Polyface polyface in retPolyfaces)
             {
-                polyface.Vertexs.Expend(true, -1);
+                polyface.Vertexs.Copy(polyface.Vertexs.Expend(true, -1));
             }
             GC.KeepAlive(this);
             return retPolyfaces;
