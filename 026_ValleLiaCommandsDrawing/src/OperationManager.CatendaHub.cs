@@ -260,8 +260,14 @@ namespace ValleLia.Commands.Drawing {
             try {
                 const string DefaultFilename = AggregateTemplateFolder;
                 string path = Directories.LocalDataFiles + DefaultFilename;
-                // Existing templates are removed first, so the imported files replace rather than
-                // merge with them.
+                // The import is read into a separate folder first, so the current templates stay
+                // in place when reading fails; then they are removed and the imported files
+                // replace rather than merge with them.
+                string importPath = path.TrimEnd('\\') + "_import";
+                if (System.IO.Directory.Exists(importPath)) {
+                    System.IO.Directory.Delete(importPath, true);
+                }
+                sreader.ReadFiles(importPath);
                 if (System.IO.Directory.Exists(path)) {
                     string[] filePaths = System.IO.Directory.GetFiles(path, "Template*.xlsx");
                     for (int index = 0; index < filePaths.Length; ++index) {
@@ -273,7 +279,7 @@ namespace ValleLia.Commands.Drawing {
                     }
                     System.IO.Directory.Delete(path, true);
                 }
-                sreader.ReadFiles(path);
+                System.IO.Directory.Move(importPath, path.TrimEnd('\\'));
             } catch (Exception) {
             }
         }
