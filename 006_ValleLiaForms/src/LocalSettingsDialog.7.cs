@@ -674,15 +674,21 @@ namespace ValleLia.Forms
 			}
 			if ( ids.Contains( "AggregateTemplates" ) )
 			{
-				// The folder is deleted first so that templates missing from the imported file do
-				// not survive the import.
+				// The import is read into a separate folder first, so the current templates stay
+				// when reading fails; then the folder is replaced, so templates missing from the
+				// imported file do not survive the import.
 				string directory = ValleLia.Application.Directories.LocalDataFiles + "AggregateTemplate";
+				if ( Directory.Exists( directory + "_import" ) )
+				{
+					Directory.Delete( directory + "_import", true );
+				}
+				settings.AggregateTemplatesStream.Position = 0;
+				ValleLia.Tools.SectionFileReader.ReadFiles( settings.AggregateTemplatesStream, directory + "_import" );
 				if ( Directory.Exists( directory ) )
 				{
 					Directory.Delete( directory, true );
 				}
-				settings.AggregateTemplatesStream.Position = 0;
-				ValleLia.Tools.SectionFileReader.ReadFiles( settings.AggregateTemplatesStream, directory );
+				Directory.Move( directory + "_import", directory );
 			}
 			if ( ids.Contains( "PropertyExportSettings" ) )
 			{
@@ -719,23 +725,35 @@ namespace ValleLia.Forms
 				}
 				else
 				{
+					// Read into a separate folder first, so a failed read keeps the current templates.
+					if ( Directory.Exists( directory2 + "_import" ) )
+					{
+						Directory.Delete( directory2 + "_import", true );
+					}
+					settings.FabricateTemplatesStream.Position = 0;
+					ValleLia.Tools.SectionFileReader.ReadFiles( settings.FabricateTemplatesStream, directory2 + "_import" );
 					if ( Directory.Exists( directory2 ) )
 					{
 						Directory.Delete( directory2, true );
 					}
-					settings.FabricateTemplatesStream.Position = 0;
-					ValleLia.Tools.SectionFileReader.ReadFiles( settings.FabricateTemplatesStream, directory2 );
+					Directory.Move( directory2 + "_import", directory2 );
 				}
 			}
 			if ( ids.Contains( "PolyPipeTemplates" ) )
 			{
 				string directory3 = ValleLia.Application.Directories.LocalDataFiles + "PolyPipeTemplate";
+				// Read into a separate folder first, so a failed read keeps the current templates.
+				if ( Directory.Exists( directory3 + "_import" ) )
+				{
+					Directory.Delete( directory3 + "_import", true );
+				}
+				settings.PolyPipeTemplatesStream.Position = 0;
+				ValleLia.Tools.SectionFileReader.ReadFiles( settings.PolyPipeTemplatesStream, directory3 + "_import" );
 				if ( Directory.Exists( directory3 ) )
 				{
 					Directory.Delete( directory3, true );
 				}
-				settings.PolyPipeTemplatesStream.Position = 0;
-				ValleLia.Tools.SectionFileReader.ReadFiles( settings.PolyPipeTemplatesStream, directory3 );
+				Directory.Move( directory3 + "_import", directory3 );
 			}
 			if ( ids.Contains( "ExcludeRoomSettings" ) )
 			{
