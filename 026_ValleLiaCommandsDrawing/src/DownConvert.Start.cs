@@ -45,7 +45,7 @@ namespace ValleLia.Commands.Drawing
 
 		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
-			selectEntity.Clear();
+			if (selectEntity != null) selectEntity.Clear();
 			this.argVersion = cmd.Length >= 4 ? cmd[3] : Formats[0][0];
 			this.version = null;
 			foreach (string[] format in Formats)
