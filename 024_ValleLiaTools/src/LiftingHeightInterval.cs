@@ -359,8 +359,8 @@ namespace ValleLia.Tools
             if (this.externalID != data.externalID) { return false; }
             if (this.flowVolume != data.flowVolume) { return false; }
             if (this.velocity != data.velocity) { return false; }
-            // PartsID is compared by reference here, and the getter returns a fresh clone each
-            // time, so two non-null parts ids always count as different.
+            // PartsID's != compares sheet, folder and item ids (PartsID.IsEqual), so the fresh
+            // clones the getter returns still compare by value.
             if (this.PipePartsID != data.PipePartsID)
             {
                 GC.KeepAlive(this);
