@@ -321,7 +321,7 @@ namespace ValleLia.Commands.RebroLink
                 boxDepthComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxDepth", boxDepthComboBox.ValueDouble);
                 boxLevelHeightComboBox.ValueDouble = Application.Parameters.GetDouble(prmKey + "BoxLevelHeight", boxLevelHeightComboBox.ValueDouble);
             }
-            else
+            else if (0 < partsListBox.Items.Count)
             {
                 partsListBox.SelectedIndex = 0;
             }
@@ -547,6 +547,8 @@ namespace ValleLia.Commands.RebroLink
                 string text = selectItemId;
                 subSetCodeDictionary[text] = partsSubSetCodeTextBox.Text;
             }
+            if (partsListBox.SelectedItems.Count == 0)
+                return;
             PartsItem partsItem = GetPartsItem();
             selectItemId = partsItem.ItemID;
             string propertyName = "長さ";

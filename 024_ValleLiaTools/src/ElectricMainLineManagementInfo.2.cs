@@ -279,6 +279,10 @@ namespace ValleLia.Tools
             {
                 return false;
             }
+            if (moveToBoardID == boardID)
+            {
+                return true;
+            }
             var destMainLine = GetMainLine(moveToBoardID, mainLineID);
             for (var i = 0; i < srcMainLine.Branches.Count; ++i)
             {
@@ -339,8 +343,9 @@ namespace ValleLia.Tools
             // The branch is copied before it is removed, because removing it first would shift the
             // source indices. Both steps act on the same line when source and destination are the
             // same.
-            destMainLine.InsertBranch(insertIndex).Copy(srcMainLine.Branches[index]);
-            srcMainLine.RemoveBranch(index);
+            var srcBranch = srcMainLine.Branches[index];
+            destMainLine.InsertBranch(insertIndex).Copy(srcBranch);
+            srcMainLine.RemoveBranch(srcMainLine == destMainLine && insertIndex <= index ? index + 1 : index);
             GC.KeepAlive(this);
             return true;
         }
@@ -367,11 +372,12 @@ namespace ValleLia.Tools
                 return false;
             }
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
+            var srcBranches = srcMainLine.Branches.Skip(startIndex).Take(count).ToList();
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(insertIndex + 1).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcBranches[i]);
             }
-            srcMainLine.RemoveBranches(startIndex, count);
+            srcMainLine.RemoveBranches(srcMainLine == destMainLine && insertIndex <= startIndex ? startIndex + count : startIndex, count);
             GC.KeepAlive(this);
             return true;
         }
@@ -388,11 +394,12 @@ namespace ValleLia.Tools
             // growing. Example: 5 rows with startIndex 2 move 3 rows.
             var count = srcMainLine.Branches.Count - startIndex;
             var destMainLine = GetMainLine(moveToBoardID, moveToMainLineID);
+            var srcBranches = srcMainLine.Branches.Skip(startIndex).Take(count).ToList();
             for (var i = 0; i < count; ++i)
             {
-                destMainLine.InsertBranch(insertIndex + 1).Copy(srcMainLine.Branches[i + startIndex]);
+                destMainLine.InsertBranch(i + insertIndex).Copy(srcBranches[i]);
             }
-            srcMainLine.RemoveBranches(startIndex, count);
+            srcMainLine.RemoveBranches(srcMainLine == destMainLine && insertIndex <= startIndex ? startIndex + count : startIndex, count);
             GC.KeepAlive(this);
             return true;
         }
