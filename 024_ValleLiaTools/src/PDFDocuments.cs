@@ -148,9 +148,10 @@ namespace ValleLia.Tools
                     // = 2500 gives two full blocks and then a last block of 452 bytes.
                     while (l > 1024)
                     {
-                        // ReadFully keeps reading until the whole block has arrived, so only bytes
+                        // ReadBytes keeps reading until the whole block has arrived, so only bytes
                         // that were read are written and the stream stays in step.
-                        ReadFully(reader, buffer, 1024);
+                        buffer = reader.ReadBytes(1024);
+                        if (buffer.Length != 1024) throw new EndOfStreamException();
                         write.Write(buffer, 0, 1024);
                         l -= 1024;
                         if (l <= 0)
@@ -160,7 +161,8 @@ namespace ValleLia.Tools
                     }
                     // By this point l is between 1 and 1024, so the cast to int cannot overflow.
                     int x = (int)l;
-                    ReadFully(reader, buffer, x);
+                    buffer = reader.ReadBytes(x);
+                    if (buffer.Length != x) throw new EndOfStreamException();
                     write.Write(buffer, 0, x);
                 }
                 write.Close();
@@ -171,23 +173,6 @@ namespace ValleLia.Tools
                 pdfDocument.Open(tmpPath, password);
                 dictionary[id] = pdfDocument;
                 GC.KeepAlive(this);
-            }
-        }
-
-        /// <summary>
-        /// 指定したバイト数をすべて読み込む
-        /// </summary>
-        private static void ReadFully(BinaryReader reader, byte[] buffer, int count)
-        {
-            int offset = 0;
-            while (offset < count)
-            {
-                int n = reader.Read(buffer, offset, count - offset);
-                if (n <= 0)
-                {
-                    throw new EndOfStreamException();
-                }
-                offset += n;
             }
         }
 
