@@ -134,6 +134,7 @@ namespace ValleLia.Tools
 		public bool Load(SettingsProvider setting, int index, bool loadDefaultOrder)
 		{
 			this.list.Clear();
+			this.UpdateDictionary();
 			this.groupList.Clear();
 			if (setting == null)
 			{
@@ -233,6 +234,7 @@ namespace ValleLia.Tools
 		public bool Load(SettingsProvider setting)
 		{
 			this.list.Clear();
+			this.UpdateDictionary();
 			this.groupList.Clear();
 			if (setting == null)
 			{
