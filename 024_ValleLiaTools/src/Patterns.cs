@@ -60,8 +60,13 @@ namespace ValleLia.Tools
 			for(int i=0; i< 29; i++)
 			{
 				j = i + 1;
-				sortedNumbers[items[i].SortNo - 1] = (Int16)j;
+				sortedNumbers[i] = (Int16)j;
 			}
+			Array.Sort(sortedNumbers, (a, b) =>
+			{
+				int c = items[a - 1].SortNo.CompareTo(items[b - 1].SortNo);
+				return (c != 0) ? c : a.CompareTo(b);
+			});
 			return(sortedNumbers);
 		}
 
