@@ -325,9 +325,9 @@ namespace ValleLia.Tools
         public double GetMachineToMachineRouteCreate(bool isCeiling)
         {
             if (isCeiling)
-                return heights[HeightKeys.Ceiling.ToString()].FloorHeight;
+                return get_Item(HeightKeys.Ceiling.ToString());
             else
-                return heights[HeightKeys.Floor.ToString()].FloorHeight;
+                return get_Item(HeightKeys.Floor.ToString());
         }
 
     }
