@@ -216,7 +216,7 @@ namespace ValleLia.Tools
                             }
                             dic.Add("Geometry.PassPointRadiusInPaper", newRadiusArray);
                         }
-                        else if (pair.Key == "Geometry.PassPointRadiusInPaper")
+                        else if (pair.Key == "Geometry.PassPointRadiusInPaper" && !HasModelRadius(editData))
                         {
                             // With a scale of 0 the conversion is skipped and the model radius
                             // list is written out empty.
@@ -321,6 +321,18 @@ namespace ValleLia.Tools
         public bool ContainsIndex(int index)
         {
             return (index >= 0) && (index < this.data.Count);
+        }
+
+        private bool HasModelRadius(PropertyDataOnZone editData)
+        {
+            foreach (KeyValuePair<string, object> pair in editData)
+            {
+                if (pair.Key == "Geometry.PassPointRadiusInModel")
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private object RoundValue(object o)
