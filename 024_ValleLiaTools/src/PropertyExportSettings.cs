@@ -456,8 +456,11 @@ namespace ValleLia.Tools
 
         private void Convert2024(EntityInfos entityInfos)
         {
-            // Convert2016 is not called from here, so even version-0 data starts at the
-            // 2018SP1Rev4_2 step.
+            // Version-0 data starts at the 2016 step, and each later step runs in order.
+            if (this.loadVersion < 1)
+            {
+                Convert2016();
+            }
             if (this.loadVersion < 2)
             {
                 Convert2018SP1Rev4_2();
