@@ -565,14 +565,14 @@ namespace ValleLia.Tools
             for (i = 0; i < this.readInfos.Count; i++)
             {
                 PropertyImportReadInfo info = this.readInfos[i];
-                // The loop returns true as soon as one entry of this object is also found in s.
-                if (s.readInfos.ContainsInfo(info))
+                // The loop returns false as soon as one entry of this object is not found in s.
+                if (!s.readInfos.ContainsInfo(info))
                 {
-                    return true;
+                    return false;
                 }
             }
             GC.KeepAlive(this);
-            return false;            
+            return true;
         }
 
         /// <summary>
