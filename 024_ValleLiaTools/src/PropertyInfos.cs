@@ -149,9 +149,17 @@ namespace ValleLia.Tools
                 if (concurrentDictionary != null)
                 {
                     // While parallel mode is on, unknown IDs are built and stored in the
-                    // concurrent map. GetOrAdd may run the factory more than once for one ID, but
-                    // only one result is kept.
-                    var v = concurrentDictionary.GetOrAdd(id, this.nonRegistrationInfoFactory);
+                    // concurrent map. A definition may be built more than once for one ID, but
+                    // only one result is kept. IDs that cannot be built are not stored.
+                    PropertyInfo v;
+                    if (!concurrentDictionary.TryGetValue(id, out v))
+                    {
+                        v = this.CreateNonRegistrationInfo(id);
+                        if (v != null)
+                        {
+                            v = concurrentDictionary.GetOrAdd(id, v);
+                        }
+                    }
                     GC.KeepAlive(this);
                     return v;
                 }
@@ -1193,7 +1201,8 @@ namespace ValleLia.Tools
                 PropertyInfo propertyInfo = this.dictionary[id];
 
                 // カテゴリタグIDを取得
-                string categoryTagID = propertyInfo.ID.Substring(0, propertyInfo.ID.IndexOf('.'));
+                int separatorIndex = propertyInfo.ID.IndexOf('.');
+                string categoryTagID = separatorIndex >= 0 ? propertyInfo.ID.Substring(0, separatorIndex) : "";
 
                 // 対応するカテゴリタグの要素が見つからない場合
                 xmlCategoryElement = null;
@@ -1234,9 +1243,14 @@ namespace ValleLia.Tools
                 xmlPropertyInfoElement.SetAttribute("Name", propertyInfo.Name);
                 xmlPropertyInfoElement.SetAttribute("ID", propertyInfo.ID);
 
-                // Each saved ID needs an entry in xmlExistFlags. IDs added by Translation get one
-                // only when flags exist.
-                foreach (string tagName in this.xmlExistFlags[id])
+                // IDs without an entry in xmlExistFlags are written with no tags. IDs added by
+                // Translation get one only when flags exist.
+                StringCollection tagNames;
+                if (!this.xmlExistFlags.TryGetValue(id, out tagNames))
+                {
+                    tagNames = new StringCollection();
+                }
+                foreach (string tagName in tagNames)
                 {
                     // タグ要素を作成する
                     xmlTagElement = document.CreateElement(tagName, xmlPropertyInfoElement.NamespaceURI);
