@@ -1681,11 +1681,10 @@ namespace ValleLia.Tools
 							sizeSymbol = i.ToString();
 						}
 
-						// Rewrites the entry through the four-argument overload, so it becomes a
-						// triple-pipe entry even when it was a pair. For a pair, OutGasSize is
-						// passed in the liquid slot. EditInfo also re-sorts, but sorting only
-						// happens in auto mode, which this branch is not, so the stored indexes
-						// stay valid between iterations.
+						// Rewrites the entry with its own sizes in the in-gas, out-gas and liquid
+						// slots; a pair has OutGasSize 0, so it stays a pair. EditInfo also
+						// re-sorts, but sorting only happens in auto mode, which this branch is
+						// not, so the stored indexes stay valid between iterations.
 						EditInfo(index, infoList[index].GasSize, infoList[index].OutGasSize, infoList[index].LiquidSize, sizeSymbol);
 					}
 				}
