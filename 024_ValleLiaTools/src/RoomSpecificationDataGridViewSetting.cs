@@ -56,8 +56,8 @@ namespace ValleLia.Tools
 					}
 				}
 
-				// 一件も無い
-				return 0;
+				// 「なし」が無いので全て有効
+				return this.sortKeys.Length;
 			}
 		}	// public int EnableKeyCount
 
