@@ -263,6 +263,7 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return format;
             }
+            result = format.Substring(0, startIndex);
             // Each pass handles one link segment: header, link ID, option, then text up to and
             // including the closing tag. Any malformed segment or unknown ID makes the whole
             // conversion return null rather than a partial string.
