@@ -5,6 +5,7 @@ namespace ValleLia.Tools
     using System.Collections;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using System.IO;
     using System.Text;
 
@@ -296,10 +297,11 @@ namespace ValleLia.Tools
                 {
                     str2 = str.Substring(5);
                     str2 = str2.TrimStart(new char[0]);
-                    // Spaces become commas before Point.Parse, so "Point 1 2 3" is parsed as
-                    // "1,2,3".
-                    str2 = str2.Replace(" ", ",");
-                    Point point = Point.Parse(str2);
+                    // The numbers are separated by spaces and written with the invariant culture, so
+                    // "Point 1.5 2 3" is read as (1.5, 2, 3) whatever the current culture.
+                    string[] values = str2.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    Array.Resize(ref values, 3);
+                    Point point = new Point(StringConvert.ToDouble(values[0]), StringConvert.ToDouble(values[1]), StringConvert.ToDouble(values[2]));
                     // Points are rounded to two decimals on read and again on write, so finer
                     // coordinates do not survive a round trip.
                     point.Round(2);
@@ -351,16 +353,20 @@ namespace ValleLia.Tools
                             break;
                         case ScriptInfo.Type.Point:
                             {
-                                Point point = Point.Parse(this[i].ParamValue);
+                                // ParamValue holds Point.ToString(): fields separated by " , " in the current
+                                // culture, so a decimal comma stays inside its field.
+                                string[] values = this[i].ParamValue.Split(new string[] { " , " }, StringSplitOptions.None);
+                                Array.Resize(ref values, 3);
+                                Point point = new Point(Convert.ToDouble(values[0]), Convert.ToDouble(values[1]), Convert.ToDouble(values[2]));
                                 point.Round(2);
                                 double num3 = point.Z;
                                 string num4 = " ";
                                 double num5 = point.Y;
                                 double num6 = point.X;
                                 // Coordinates go out in X, Y, Z order, separated by spaces, as
-                                // Read expects, and the numbers are formatted with the current
+                                // Read expects, and the numbers are formatted with the invariant
                                 // culture.
-                                str = string.Concat("Point", num4, num6, num4, num5, num4, num3);
+                                str = string.Concat("Point", num4, num6.ToString(CultureInfo.InvariantCulture), num4, num5.ToString(CultureInfo.InvariantCulture), num4, num3.ToString(CultureInfo.InvariantCulture));
                                 break;
                             }
                     }
