@@ -117,8 +117,8 @@ namespace ValleLia.Tools
             if (source != null)
             {
                 this.beamCondition = source.beamCondition;
-                // When the source has no fire penetration map, this object's map is left as it
-                // was. Only the beam condition is copied.
+                // When the source has no fire penetration map, this object's map is also set to
+                // none.
                 if (source.firePenetrationComfirmed != null)
                 {
                     if (this.firePenetrationComfirmed != null)
@@ -141,6 +141,10 @@ namespace ValleLia.Tools
                         }
                         this.firePenetrationComfirmed.Add(fireCompartmentID, dic);
                     }
+                }
+                else
+                {
+                    this.firePenetrationComfirmed = null;
                 }
                 GC.KeepAlive(this);
             }
