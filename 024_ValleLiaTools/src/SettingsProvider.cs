@@ -1002,8 +1002,9 @@ namespace ValleLia.Tools
         foreach (string ei in keyList)
         {
           keyString = ei;
-          // Both indexers throw KeyNotFoundException for a key present in only one side.
-          if (dictionary[keyString] == double_dic[keyString]) dic[keyString] = dictionary[keyString];
+          // A key present in only one side is treated as a differing value.
+          string value1, value2;
+          if (dictionary.TryGetValue(keyString, out value1) && double_dic.TryGetValue(keyString, out value2) && value1 == value2) dic[keyString] = value1;
           else if (unionValue == false) dic[keyString] = "";
         }
         dictionary = dic;
