@@ -170,21 +170,21 @@ namespace ValleLia.Tools
 					int j = 0;
 					if (0 < array.Length)
 					{
-						// This copies entries only up to the first RoomData entry and stops there.
-						// For "a|RoomData,Floor,0|b" it returns "a".
-						while (!array[j].StartsWith("RoomData"))
+						// This copies every entry except RoomData entries.
+						// For "a|RoomData,Floor,0|b" it returns "a|b".
+						do
 						{
-							if (!string.IsNullOrEmpty(text))
+							if (!array[j].StartsWith("RoomData"))
 							{
-								text += "|";
+								if (!string.IsNullOrEmpty(text))
+								{
+									text += "|";
+								}
+								text += array[j];
 							}
-							text += array[j];
 							j++;
-							if (j >= array.Length)
-							{
-								break;
-							}
 						}
+						while (j < array.Length);
 					}
 				}
 			}
