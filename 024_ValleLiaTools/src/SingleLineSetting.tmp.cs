@@ -1008,8 +1008,10 @@ namespace ValleLia.Tools
 				reader.ReadString(key + "PurposeMarkFont", ref PurposeMarkFont);
 				// The store holds the ratio as a fraction while the field holds a percentage.
 				// Example: a stored 0.8 becomes 80. Write divides by 100 to reverse this.
-				reader.ReadDouble(key + "PurposeMarkMagnificationt", ref PurposeMarkRatio);
-				PurposeMarkRatio *= 100.0;
+				if (reader.ReadDouble(key + "PurposeMarkMagnificationt", ref PurposeMarkRatio))
+				{
+					PurposeMarkRatio *= 100.0;
+				}
 				reader.ReadDouble(key + "PurposeMarkDistance", ref PurposeMarkDistance);
 				reader.ReadDouble(key + "PurposeMarkMinDistance", ref PurposeMarkMinDistance);
 				reader.ReadInt32(key + "ReducerSingleType", ref ReducerSingleType);
@@ -2294,9 +2296,9 @@ namespace ValleLia.Tools
 					}
 				}
 			}
-			// This check uses an unprefixed key, so it ignores the key argument. The derived
+			// This check uses the key argument as a prefix. The derived
 			// vertical and VAV/CAV sizes follow the same ratios as in Read.
-			if (!settings.ContainsKey("PurposeSymbolSize.一般(竪).10"))
+			if (!settings.ContainsKey(key + "PurposeSymbolSize.一般(竪).10"))
 			{
 				PurposeSymbolSizeVertialGeneral.Copy(PurposeSymbolSizeGeneral);
 				PurposeSymbolSizeVertialDrain.Copy(PurposeSymbolSizeDrain);
@@ -2319,7 +2321,7 @@ namespace ValleLia.Tools
 				PurposeSymbolSizeVertialSpiral2.Scale(0.8);
 				PurposeSymbolSizeVertialSpiral3.Scale(0.8);
 			}
-			if (!settings.ContainsKey("PurposeSymbolSize.VAV・CAV.10"))
+			if (!settings.ContainsKey(key + "PurposeSymbolSize.VAV・CAV.10"))
 			{
 				PurposeSymbolSizeVAVCAV.Copy(PurposeSymbolSizeDampers);
 				PurposeSymbolSizeVAVCAV.Scale(2.5);
