@@ -144,7 +144,7 @@ namespace ValleLia.Tools
 					{
 						anglepath2 = anglepath;
 					}
-					else if (path.StartsWith(anglepath.Path))
+					else if (!string.IsNullOrEmpty(path) && path.StartsWith(anglepath.Path))
 					{
 						// When two prefixes have the same length, the earlier entry wins, because
 						// ">=" skips the later one. Order in the file therefore decides ties.
