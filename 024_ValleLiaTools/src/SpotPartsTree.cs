@@ -1330,13 +1330,10 @@ namespace ValleLia.Tools
                             --index;
                         }
                         while ( index >= 0 );
-
-                        if ( index >= 0 )
-                        {
-                            otherRoot.nodes.Insert(index + 1, electricTree);
-                            electricTree.Parent = otherRoot;
-                        }
                     }
+
+                    otherRoot.nodes.Insert(index + 1, electricTree);
+                    electricTree.Parent = otherRoot;
                 }
             }
             while ( false );
