@@ -375,10 +375,10 @@ namespace ValleLia.Tools
         /// <returns></returns>
         public double GetDuctPressure()
         {
-            // Unlike GetPressure, this reads the stored length and loss per unit directly, so
-            // overrides and the unfixed-size rule have no effect here. For example 12.5 × 1.20
+            // Like GetPressure, this reads the length and loss per unit through their properties,
+            // so overrides and the unfixed-size rule apply here. For example 12.5 × 1.20
             // gives 15.00.
-            double result = Calc.Round(this.length * this.pressureLossUnit, 2);
+            double result = Calc.Round(this.Length * this.PressureLossUnit, 2);
             GC.KeepAlive(this);
             return result;
         }
@@ -641,10 +641,10 @@ namespace ValleLia.Tools
             if (oldResult.isOverwritedLength)
                 this.OverwriteLength(oldResult.Length);
 
-            // Passes the old object name, not the old overwrite name. OverwriteName then sets the
-            // flag only if the two object names differ.
+            // Passes the old overwrite name. OverwriteName then sets the flag only if it differs
+            // from this object name.
             if (oldResult.isOverwritedName)
-                this.OverwriteName(oldResult.objectName);
+                this.OverwriteName(oldResult.overwriteName);
 
             // Hide is always taken from the old line, even when it has no overrides. The argument
             // must not be null.
