@@ -381,7 +381,11 @@ public class StaticPressureResultSum
 	[return: MarshalAs(UnmanagedType.U1)]
 	public bool IsOverwritedName()
 	{
-		return overwritedName;
+		// Read from the first member, as IsOverwritedPressure does, so a group built anew from
+		// renamed results also reports the rename.
+		bool result = results[0].IsOverwritedName();
+		GC.KeepAlive(this);
+		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
