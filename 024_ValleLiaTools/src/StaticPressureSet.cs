@@ -210,7 +210,7 @@ namespace ValleLia.Tools
             // no ranges over boundary points, so it may equal the count: 0 is the start of the
             // first section, Count is the end of the last, and anything between is the joint of
             // sections no-1 and no.
-            if (no >= 0 && no <= staticPressureIntervals.Count)
+            if (staticPressureIntervals.Count > 0 && no >= 0 && no <= staticPressureIntervals.Count)
             {
                 //最初と最後の場合
                 if (no == 0)
@@ -327,7 +327,7 @@ namespace ValleLia.Tools
                     }
                 }
             }
-            // Reached for a negative no or one above the count; pointList is left empty.
+            // Reached for an empty set, a negative no or one above the count; pointList is left empty.
             return false;
         }
 
