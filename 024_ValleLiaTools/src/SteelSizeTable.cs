@@ -390,9 +390,10 @@ namespace ValleLia.Tools
             if (filename != null)
             {
                 // GetXmlElement returns null when the file cannot be opened or has no SteelType
-                // element with ID "H". This line dereferences the result directly.
-                var en = this.GetXmlElement(filename, "H").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                // element with ID "H". In that case no XML entries are added.
+                var xmlElement = this.GetXmlElement(filename, "H");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     // Comments, whitespace and other non-element nodes inside the SteelType
@@ -439,8 +440,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "L").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "L");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -476,8 +478,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "I").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "I");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -517,8 +520,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "C").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "C");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -558,8 +562,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "Lip").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "Lip");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -599,8 +604,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "Dactor").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "Dactor");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -640,8 +646,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "T").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "T");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -681,8 +688,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "O").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "O");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -722,8 +730,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "Cube").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "Cube");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -763,8 +772,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "Cylinder").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "Cylinder");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
@@ -804,8 +814,9 @@ namespace ValleLia.Tools
             }
             if (filename != null)
             {
-                var en = this.GetXmlElement(filename, "Flat").ChildNodes.GetEnumerator();
-                while (en.MoveNext())
+                var xmlElement = this.GetXmlElement(filename, "Flat");
+                var en = xmlElement == null ? null : xmlElement.ChildNodes.GetEnumerator();
+                while (en != null && en.MoveNext())
                 {
                     var xmlElementChild = en.Current as System.Xml.XmlElement;
                     if (xmlElementChild != null)
