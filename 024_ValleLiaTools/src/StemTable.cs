@@ -142,6 +142,10 @@ namespace ValleLia.Tools
 			{
 				return false;
 			}
+			finally
+			{
+				conn.Close();
+			}
 			return true;
 		}
 
@@ -736,9 +740,8 @@ namespace ValleLia.Tools
 					}
 					else if (pattern == 2)
 					{
-						// This step compares against middleName, not smallName, so smallName only
-						// affects the cache key.
-						if (itemName == middleName && mid == targetName)
+						// This step compares against smallName.
+						if (itemName == smallName && mid == targetName)
 						{
 							code = str;
 							small = big;
