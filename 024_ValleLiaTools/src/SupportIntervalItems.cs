@@ -29,8 +29,9 @@ namespace ValleLia.Tools
 		/// <param name="xmlElement">パラメータファイルの貫通部処理</param>
 		public SupportIntervalItem(System.Xml.XmlElement xmlElement)
 		{
-			// A null element leaves supportIntervalList null, so every property and GetValue on
-			// that item throws; the parameterless constructor is the one that allocates the array.
+			// The array is always allocated, so an element without a matching child (or a null
+			// element) gives an all-zero item.
+			this.supportIntervalList = new double[(int)ListIndex.ListMax];
 			if (xmlElement != null)
 			{
 
@@ -358,8 +359,7 @@ namespace ValleLia.Tools
 		/// <param name="source">設定</param>
 		public void Copy(SupportIntervalItem source)
 		{
-			// Both arrays must be allocated and of equal length; an item built from a null element
-			// has no array and throws here.
+			// Both arrays are allocated by the constructors and are of equal length.
 			source.supportIntervalList.CopyTo(this.supportIntervalList, 0);
 		}
 		#endregion
