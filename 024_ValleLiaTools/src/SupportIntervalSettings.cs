@@ -613,9 +613,9 @@ namespace ValleLia.Tools
             if (items != null && !(size < 0))
             {   
                 List<double> keys = items.GetKeysOrderByAsc();
-                // With one key or none, 0 is returned rather than that single key. A negative size
+                // With no key, 0 is returned. A negative size
                 // or null items also gives 0.
-                if (keys.Count <= 1)
+                if (keys.Count == 0)
                     return 0;
 
                 for (int no = 1; no < keys.Count; ++no)
