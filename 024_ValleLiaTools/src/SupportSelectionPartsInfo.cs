@@ -234,6 +234,11 @@ namespace ValleLia.Tools
                             }
                         }
                     }
+                    else
+                    {
+                        msg += "no matching selection row.";
+                        errorMaterials.Add(msg);
+                    }
                 }
             }
 
