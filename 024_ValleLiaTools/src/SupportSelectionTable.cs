@@ -244,6 +244,7 @@ namespace ValleLia.Tools {
                             C = col - 1;
                             bool act = wsh.ProtectContents;
                             wsh.ProtectContents = false;
+                            wsh.Cells[0, col].EntireColumn.Insert();
                             wsh.Cells[3, col].Value = "Anchor_Floor";
                             wsh.Cells[4, col].Value = "A,B";
                             wsh.Cells[7, col].Value = "躯体取付アンカー";
