@@ -170,14 +170,15 @@ namespace ValleLia.Tools
 		public void Copy(UBoltSizeGroup source)
 		{
 			this.SheetID = source.SheetID;
-			// Copied items are not added to the parent table's item index, so Find on the copied
-			// table cannot reach them through that index.
+			// Copied items are also added to the parent table's item index, so Find on the copied
+			// table can reach them through that index.
 			this.items.Clear();
 			foreach (UBoltSizeItem sourceItem in source.items)
 			{
 				UBoltSizeItem item = new UBoltSizeItem(this);
 				item.Copy(sourceItem);
 				this.items.Add(item);
+				this.parentTable.AddItem(item.ItemFullID, item);
 			}
 		}
 
@@ -348,6 +349,7 @@ namespace ValleLia.Tools
 		public void Copy(UBoltSizeTable source)
 		{
 			this.groups.Clear();
+			this.items.Clear();
 			foreach (string key in source.groups.Keys)
 			{
 				this.groups[key] = source.groups[key].Clone(this);
