@@ -593,6 +593,7 @@ namespace ValleLia.Tools
     {
         //Default constructor
 	public UInt32Dictionary() : base(){}
+        protected UInt32Dictionary( System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context){}
     }
 
 
