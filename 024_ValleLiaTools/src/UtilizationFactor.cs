@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using ValleLia.Math;
 
@@ -375,7 +376,7 @@ namespace ValleLia.Tools
 					{
 						str = str + ",";
 					}
-					str = str + factors[ i, j ];
+					str = str + factors[ i, j ].ToString( CultureInfo.InvariantCulture );
 				}
 				if( i != 11 )
 				{
