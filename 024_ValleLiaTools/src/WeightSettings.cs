@@ -728,7 +728,7 @@ namespace ValleLia.Tools
                     }
 
                     // CustomOverSize is always written, as 0 when it is absent. Oversize weights
-                    // only reach the file together with a custom-size table.
+                    // without a custom-size table are written separately below.
                     strAttrName = "CustomOverSize";
                     XmlElement overSize = xmlDocument.CreateElement(strAttrName, root.NamespaceURI);
 
@@ -738,6 +738,31 @@ namespace ValleLia.Tools
                         double weight = 0;
                         customOverSizeDucts.TryGetValue(ductPath, out weight);
                         overSize.InnerText = weight.ToString();
+                    }
+                }
+            }
+
+            // カスタムサイズ表なしのダクトオーバーサイズ書き込み
+            foreach (string ductPath in customOverSizeDucts.Keys)
+            {
+                if (customSizeDucts.ContainsKey(ductPath))
+                {
+                    continue;
+                }
+
+                eleConfig = xmlDocument.CreateElement("Duct", root.NamespaceURI);
+
+                if (eleConfig != null)
+                {
+                    root.AppendChild(eleConfig);
+                    eleConfig.SetAttribute("Name", ductPath);
+
+                    XmlElement overSize = xmlDocument.CreateElement("CustomOverSize", root.NamespaceURI);
+
+                    if (overSize != null)
+                    {
+                        eleConfig.AppendChild(overSize);
+                        overSize.InnerText = customOverSizeDucts[ductPath].ToString();
                     }
                 }
             }
@@ -782,6 +807,31 @@ namespace ValleLia.Tools
                         double weight = 0;
                         customOverSizeElectrics.TryGetValue(electricPath, out weight);
                         overSize.InnerText = weight.ToString();
+                    }
+                }
+            }
+
+            // カスタムサイズ表なしの電気オーバーサイズ書き込み
+            foreach (string electricPath in customOverSizeElectrics.Keys)
+            {
+                if (customSizeElectrics.ContainsKey(electricPath))
+                {
+                    continue;
+                }
+
+                eleConfig = xmlDocument.CreateElement("Electric", root.NamespaceURI);
+
+                if (eleConfig != null)
+                {
+                    root.AppendChild(eleConfig);
+                    eleConfig.SetAttribute("Name", electricPath);
+
+                    XmlElement overSize = xmlDocument.CreateElement("CustomOverSize", root.NamespaceURI);
+
+                    if (overSize != null)
+                    {
+                        eleConfig.AppendChild(overSize);
+                        overSize.InnerText = customOverSizeElectrics[electricPath].ToString();
                     }
                 }
             }
@@ -1165,7 +1215,7 @@ namespace ValleLia.Tools
             #region ダクトオーバーサイズ重量
 
             int customOverSizeDuctCount = customOverSizeDucts.Count;
-            // Oversize weights are written even when they have no custom-size table, unlike the
+            // Oversize weights are written even when they have no custom-size table, as in the
             // XML Save.
             bw.Write(customOverSizeDuctCount);
 
