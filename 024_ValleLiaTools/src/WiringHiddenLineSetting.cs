@@ -153,10 +153,10 @@ namespace ValleLia.Tools {
         sign1 = 0;
       }
       Int32 sign2 = -1;
-      // Gives 1 when exactly one of IsDirectionLower45 and "first is steeper" is true, otherwise
+      // Gives 1 when exactly one of IsDirectionLower45 and "first rises more" is true, otherwise
       // -1. For example, if IsDirectionLower45 is false and tmp1.Y is greater than tmp2.Y, the
       // result is 1.
-      if (((this.IsDirectionLower45 ? 1 : 0) ^ sign1) == 0) {
+      if (((this.IsDirectionLower45 ? 1 : 0) ^ sign1) != 0) {
         sign2 = -sign2;
       }
       return sign2;
