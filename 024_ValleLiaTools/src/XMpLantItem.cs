@@ -213,14 +213,14 @@ namespace ValleLia.Tools
         }
         /// <summary>
         /// Rotates vector in plan so it meets baseVector at angle, on the side vector already lies,
-        /// keeping its Z and returning a unit vector.
+        /// keeping its Z and its length in plan, so a bend's outlet leg keeps its length.
         /// </summary>
         public static void SetVectorAngleXY(Point baseVector, double angle, ref Point vector)
         {
             baseVector = baseVector.UnitVectorXY();
             // After normalising in XY, a length above sin 45° means a usable horizontal base
-            // direction, so nothing is done in that case or when the base is vertical or zero.
-            if (!baseVector.IsEmpty() && !(baseVector.Length() > 0.7071067811865475))
+            // direction, so the rotation is done only in that case and not when the base is vertical or zero.
+            if (!baseVector.IsEmpty() && baseVector.Length() > 0.7071067811865475)
             {
                 var length = vector.LengthXY();
                 var z = vector.Z;
@@ -240,8 +240,6 @@ namespace ValleLia.Tools
                 vector = Point.XVector * length * matrix3;
                 vector *= matrix2;
                 vector.Z = z;
-                var point = vector.UnitVector();
-                vector = point;
             }
         }
         public override string ToString()
@@ -469,11 +467,11 @@ namespace ValleLia.Tools
                     double z;
                     if (flag)
                     {
-                        z = -num;
+                        z = -System.Math.Tan(num * System.Math.PI / 180.0);
                     }
                     else
                     {
-                        z = num;
+                        z = System.Math.Tan(num * System.Math.PI / 180.0);
                     }
                     vector.Z = z;
                 }
