@@ -834,7 +834,7 @@ namespace ValleLia.Tools
                                     else
                                     {
                                         Point point1 = bend.Axis2.UnitVector() * pipe2.Length;
-                                        Point q = pipe2.EndPoint - point1;
+                                        Point q = pipe2.EndPoint + point1;
                                         pipe2.Position.Location = q;
                                     }
                                     continue;
