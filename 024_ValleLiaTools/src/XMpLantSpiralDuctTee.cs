@@ -49,9 +49,9 @@ public class XMpLantSpiralDuctTee:XMpLantTee
 		// 分岐部サイズ
 		if(Calc.IsNearZero( this.BranchDiameter ))
 		{
-			// With no branch diameter, sizeM takes the current sizeB in place of the main size
+			// With no branch diameter, sizeB takes the main size
 			// just looked up.
-			this.sizeM = this.sizeB;
+			this.sizeB = this.sizeM;
 		}
 		else
 		{
