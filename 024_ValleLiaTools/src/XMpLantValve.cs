@@ -275,6 +275,13 @@ public class XMpLantValve:XMpLantItem
 		else if(no == 1)
 		{
 			
+			if(Type == XMpLantValveTypes.AngleValve)
+			{
+				Point unitAxis2 = this.Axis2.UnitVector();
+				
+				GC.KeepAlive( this );
+				return unitAxis2;
+			}
 			GC.KeepAlive( this );
 			return this.Position.Axis;
 		}
