@@ -111,7 +111,7 @@ namespace ValleLia.Tools {
 				}
 				elem = doc.CreateElement(tagName, namespaceURI);
 				// ISO 8601 with offset, e.g. 2020-01-02T03:04:05+09:00.
-				elem.InnerText = date.ToString("yyyy-MM-ddTHH:mm:sszzzz");
+				elem.InnerText = date.ToString("yyyy-MM-ddTHH:mm:sszzzz", System.Globalization.CultureInfo.InvariantCulture);
 				return elem;
 			}
 			return null;
