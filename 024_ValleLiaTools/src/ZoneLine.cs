@@ -81,6 +81,7 @@ namespace ValleLia.Tools
 			this.DistanceS = source.DistanceS;
 			this.DistanceE = source.DistanceE;
 			this.SortID = source.SortID;
+			this.CeilingSpace = source.CeilingSpace;
 		}
 
 		/// <summary>
