@@ -608,7 +608,7 @@ namespace ValleLia.Tools
             foreach (ZoneCategory zoneCategory in zoneCategories)
             {
                 ZoneCategoryEdit zoneCategoryEdit = zoneCategory as ZoneCategoryEdit;
-                if (zoneCategoryEdit != null && zoneCategoryEdit.Deleted) continue;
+                if (zoneCategoryEdit == null || zoneCategoryEdit.Deleted) continue;
                 if (!String.IsNullOrEmpty(zoneCategoryEdit.OldName))
                 {
                     dict[zoneCategoryEdit.OldName] = zoneCategoryEdit;
@@ -632,7 +632,7 @@ namespace ValleLia.Tools
             foreach (ZoneCategory zoneCategory in zoneCategories)
             {
                 ZoneCategoryEdit zoneCategoryEdit = zoneCategory as ZoneCategoryEdit;
-                if (zoneCategoryEdit != null && zoneCategoryEdit.Deleted) continue;
+                if (zoneCategoryEdit == null || zoneCategoryEdit.Deleted) continue;
                 if (String.IsNullOrEmpty(zoneCategoryEdit.OldName)) continue;
                 if (zoneCategoryEdit.OldName != oldCategoryName) continue; 
                 
