@@ -164,13 +164,15 @@ namespace ValleLia.Commands.Drawing {
             var size = new System.Drawing.Size(this.ShadingDocument.ShadingPanel.Width * ratio, height);
             Bitmap bitmap = this.GetShadingThumbnail(size);
             if (bitmap != null) {
-                // Keyed by each plane's point. Two cut planes through the same point make Add
-                // throw.
+                // Keyed by each plane's point. Of two cut planes through the same point, only the
+                // first is kept.
                 Dictionary<Point, Point> cutSections = new Dictionary<Point, Point>();
                 for (int i = 0; i < this.ShadingDocument.CutPlanes.Count; ++i) {
                     Point viewNormal = this.ShadingDocument.CutPlanes[i].Normal;
                     Point position = this.ShadingDocument.CutPlanes[i].Point;
-                    cutSections.Add(position, viewNormal);
+                    if (!cutSections.ContainsKey(position)) {
+                        cutSections.Add(position, viewNormal);
+                    }
                 }
             
                 ShadingView shadingView = this.ShadingDocument.View;
