@@ -114,10 +114,14 @@ namespace ValleLia.Commands.Drawing {
 	                            }
 	                        }
 
-		                    // This looks up the host database, not the external one;
-		                    // GetAggregateDataFrom for wires is then given the host record
+		                    // This looks up the external database the selection belongs to;
+		                    // GetAggregateDataFrom for wires is then given that drawing's record
 		                    // alongside the external entities.
-		                    var externalElectricWireManagementInfos = FindEntity(typeof(Entities.Facility.ElectricWireManagementInfos)) as Entities.Facility.ElectricWireManagementInfos;
+		                    Entities.Facility.ElectricWireManagementInfos externalElectricWireManagementInfos = null;
+		                    foreach(var selectedEntity in externalSelectedEntities.Values) {
+		                        externalElectricWireManagementInfos = selectedEntity.Database.FindEntity(typeof(Entities.Facility.ElectricWireManagementInfos)) as Entities.Facility.ElectricWireManagementInfos;
+		                        break;
+		                    }
 		                    if(externalElectricWireManagementInfos != null) {
 			                    externalEntities.Add(externalElectricWireManagementInfos);
 		                    }
@@ -1594,9 +1598,9 @@ namespace ValleLia.Commands.Drawing {
 			        data.LayerGroups = layer.GroupName;
 			        string kubunName = null;
 			        if(entity.IsExternal) {
-				        kubunName = ((ValleLia.Drawing.Document)entity.Database.ParentDatabase.Document).GetLayerKubunName(entity.ExternalID, entity.LayerID);
+				        kubunName = ((ValleLia.Drawing.Document)entity.Database.ParentDatabase.Document).GetLayerKubunName(entity.ExternalID, r.LayerID);
 			        } else {
-				        kubunName = ((ValleLia.Drawing.Document)entity.Database.Document).GetLayerKubunName(0, entity.LayerID);
+				        kubunName = ((ValleLia.Drawing.Document)entity.Database.Document).GetLayerKubunName(0, r.LayerID);
 			        }
 			        const string kubunKey = "ChangeLayerDialog.Division";
 			        var nameOfKubun = Application.ValueLists[kubunKey].get_NameOfValue(kubunName);
