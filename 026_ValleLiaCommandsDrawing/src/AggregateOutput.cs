@@ -802,7 +802,7 @@ namespace ValleLia.Commands.Drawing
                         workIndex = workCategory.IndexOf(workPropValue);
 
                         // 部材のゾーン名が天井裏をつけている場合の対応
-                        if (workIndex == -1 && ZoneCategory.IsRoomCategoryName(workPropName) && workPropValue.EndsWith("(天井裏)")) {
+                        if (workIndex == -1 && ZoneCategory.IsRoomCategoryName(workPropName) && workPropValue != null && workPropValue.EndsWith("(天井裏)")) {
                             int ceilingLength = "(天井裏)".Length;
                             // The ceiling-space suffix is stripped to find the base zone. The
                             // match is then shifted by Count so these entries follow all plain
@@ -947,10 +947,11 @@ namespace ValleLia.Commands.Drawing
             }
 
             // いずれもが数値だった場合
-			if (0 < result1.Length && 0 < result2.Length) {
-				if (double.Parse(result1) > double.Parse(result2)) {
+			double number1, number2;
+			if (0 < result1.Length && 0 < result2.Length && double.TryParse(result1, out number1) && double.TryParse(result2, out number2)) {
+				if (number1 > number2) {
 					return 1;
-				} else if (double.Parse(result1) < double.Parse(result2)) {
+				} else if (number1 < number2) {
 					return -1;
 				}
 			}
