@@ -77,11 +77,11 @@ namespace ValleLia.Commands.Drawing {
         }
         
         /// <summary>
-        /// Settings are not reloaded here, so LoadSettings must be called afterwards for changes
-        /// made in the dialog to show.
+        /// Settings are reloaded afterwards so that changes made in the dialog show.
         /// </summary>
         private void SettingButtonClick(System.Object sender, System.EventArgs e) {
             ValleLia.Application.ShowOptionSettingsDialog("スリーブ", "梁貫通");
+            this.LoadSettings();
         }
         
         private ValleLia.Tools.BeamPenetrationAreaSettings settings;
