@@ -330,13 +330,14 @@ namespace ValleLia.Commands.Drawing
 							Bitmap val2 = CreateBitmap(range);
 							if (val2 != null)
 							{
-								// A failed image save is ignored without a message.
+								// A failed image save is reported with an error message.
 								try
 								{
 									val2.Save(fileName, format);
 								}
 								catch (Exception)
 								{
+									Application.MessageBox.ShowError("画像ファイルの保存中にエラーが起きました。", "キャプチャ");
 								}
 
 
