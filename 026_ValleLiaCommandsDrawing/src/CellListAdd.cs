@@ -137,6 +137,10 @@ namespace ValleLia.Commands.Drawing
 		public override void OnBack()
 		{
 			entity = null;
+			SelectItem = selectEntities;
+			selectCells.Clear();
+			selectEntities.Clear();
+			OperationMessage = "桝リストを指定します";
 			// Back undoes the last committed addition if there is one, and otherwise ends the
 			// command.
 			if (FlushCount > 0)
