@@ -201,8 +201,12 @@ namespace ValleLia.Commands.Drawing
         {
             foreach (DbEntity entity in this.selectEntities.GetEntities().Values)
             {
-                // The cast relies on OnSelectingEntity admitting only Chart entities.
+                // A pre-selection may hold other entities; only convertible charts are processed.
                 Chart chart = (entity) as Chart;
+                if (chart == null || !chart.CanToChart)
+                {
+                    continue;
+                }
                 List<DbEntities> entities = new List<DbEntities>();
                 chart.ConvertToChartEntity(entities);
 
