@@ -212,6 +212,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     if (ProgressBar.IsCancel()) break;
 
+                    currentEntity = (FacilityEntity)entity;
                     currentChainedItem = pair.Value;
 
                     // Only ends flagged as connection ends are inspected; other chained items are
@@ -262,15 +263,15 @@ namespace ValleLia.Commands.Drawing
                             // An error-free candidate always wins. Among candidates with errors
                             // only a strictly nearer one replaces the current best, so on equal
                             // distance the first one found stays.
-                            if (error2 != 0 && distance2 >= minDistance) continue;
+                            if (error2 != 0 && ((searchEntity != null && error == 0) || distance2 >= minDistance)) continue;
 
                             searchEntity = entity2;
                             returnPort = port;
                             error = error2;
                             minDistance = distance2;
                             // An error-free match ends the scan of this external drawing only;
-                            // later drawings are still scanned, and another candidate there
-                            // replaces it only if it is nearer.
+                            // later drawings are still scanned, and only another error-free
+                            // candidate there replaces it.
                             if (error2 == 0) break;
                         }
                     }
@@ -308,7 +309,9 @@ namespace ValleLia.Commands.Drawing
                     {
                         // This may replace the entities, port numbers and error in place.
                         // Everything filled in below must read them after this call.
-                        ReplaceDataCanConnectByDeleteZeroRoute(ref error, ref currentEntity, ref currentChainedItem.No, ref searchEntity, ref returnPort, replacedInfoDictionary[searchEntity.ExternalID]);
+                        short inspectNo = currentChainedItem.No;
+                        ReplaceDataCanConnectByDeleteZeroRoute(ref error, ref currentEntity, ref inspectNo, ref searchEntity, ref returnPort, replacedInfoDictionary[searchEntity.ExternalID]);
+                        if (!ReferenceEquals(currentEntity, entity)) currentChainedItem = currentEntity.GetChainedItem(inspectNo);
 
                         if (searchEntity.IsFreeChainedItemParts())
                         {
