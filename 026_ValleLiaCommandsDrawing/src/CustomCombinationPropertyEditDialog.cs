@@ -628,6 +628,7 @@ namespace ValleLia.Commands.Drawing
                 string categoryName;
                 string formatName;
                 PropertyInfo info = Application.PropertyInfos[idText];
+                if (info == null) { continue; }
                 categoryName = info.Category;
                 formatName = info.Name;
                 if (Application.PropertyInfos.GetIDs(categoryName, formatName).Count == 0)
