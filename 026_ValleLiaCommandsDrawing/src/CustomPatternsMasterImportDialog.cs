@@ -304,6 +304,9 @@ namespace ValleLia.Commands.Drawing
                     if (!LoadFile())
                     {
                         // 共有失敗 
+                        customPatterns = tempCustomPatterns;
+                        backCustomPatterns = null;
+
                         SharingModeChecked = !SharingModeChecked;
 
                         this.Cursor = currentCursor;
