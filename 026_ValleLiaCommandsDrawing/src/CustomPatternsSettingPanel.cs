@@ -508,6 +508,7 @@ namespace ValleLia.Commands.Drawing
                 Rectangle bounds = e.CellBounds;
                 int lineY = bounds.Y + bounds.Height / 2;
                 e.Graphics.DrawLine (pen, bounds.X, lineY, bounds.Right, lineY);
+                pen.Dispose ();
                 // Marks the cell as painted, so the grid does not also draw the float array as
                 // text.
                 e.Handled = true;
