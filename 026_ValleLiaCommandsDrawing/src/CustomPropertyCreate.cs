@@ -350,7 +350,15 @@ namespace ValleLia.Commands.Drawing
                 Tuple<string, string> cmpName = null;
                 // For a renamed setting the map gives the name it had before, so the old setting
                 // can be found; otherwise the current name is used.
-                if (!propertyMappingKey2Name.TryGetValue(CustomPropertySetting.ToUniqueKey(setting.CategoryName, setting.PropertyName), out cmpName))
+                foreach (var pair in propertyMappingKey2Name)
+                {
+                    if (pair.Value.Item1 == setting.CategoryName && pair.Value.Item2 == setting.PropertyName)
+                    {
+                        cmpName = new Tuple<string, string>(CustomPropertySetting.ToCategoryName(pair.Key), CustomPropertySetting.ToPropertyName(pair.Key));
+                        break;
+                    }
+                }
+                if (cmpName == null)
                 {
                     cmpName = new Tuple<string, string>(setting.CategoryName, setting.PropertyName);
                 }
