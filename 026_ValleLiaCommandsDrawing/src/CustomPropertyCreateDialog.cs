@@ -678,6 +678,10 @@ namespace ValleLia.Commands.Drawing
                 foreach (string id in propertyIDs)
                 {
                     PropertyInfo info1 = ValleLia.Application.PropertyInfos[id];
+                    if (info1 == null)
+                    {
+                        continue;
+                    }
                     string category = info1.Category;
                     string name = info1.Name;
                     // IDs whose category and name no longer resolve to any property are skipped.
