@@ -49,10 +49,11 @@ namespace ValleLia.Commands.Drawing
                 this.panel.ZoneCategories = zoneCategories;
                 this.panel.SpuitEnable = true;
                 this.Controls.Add(this.panel);
-                // The panel is built in code, so it takes its position from panelDummy, which
+                // The panel is built in code, so it takes its position and size from panelDummy, which
                 // exists only to mark where the panel goes in the designer layout.
                 Point location = this.panelDummy.Location;
                 this.panel.Location = location;
+                this.panel.Size = this.panelDummy.Size;
                 this.panel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
                 this.panel.TabIndex = 0;
                 // Subscribed after the panel is set up, so the export items follow the panel's
