@@ -493,6 +493,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (ent.Count > 0)
 				{
+					CancelUpdateEntities();
 					selectEntity.ReSelecting();
 					OnSelectChangedEntity();
 				}
@@ -1058,7 +1059,7 @@ namespace ValleLia.Commands.Drawing
 								continue;
 							}
 							DbEntity nodeEnt = FindEntity(node.ID);
-							if (IsTargetEntity(nodeEnt))
+							if (IsTargetEntity(nodeEnt) && (panelMethod.IsUpdateNumber || String.IsNullOrEmpty(GetCustomPropertyValue(panelTarget.TargetPropertyName, nodeEnt))))
 							{
 								sortEnts.Add(nodeEnt);
 							}
