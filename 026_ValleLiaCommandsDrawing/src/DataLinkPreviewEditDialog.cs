@@ -1643,8 +1643,8 @@ public partial class DataLinkPreviewEditDialog : Form
             {
                 DataLinkKeyCategorize categorizedSearchInfos = typeItem.SaveInfoDict[0u].CategorizedSearchInfos;
                 int countOverwrite = ValleLia.Entities.General.Chart.GetAllRoomsOfFloors(Command.Database, updatedDataLinkSetting, categorizedSearchInfos).GetOverwriteCount(updatedDataLinkSetting.ExcelSetting);
-                // With an overwrite count of 1 or less, the adjuster from the earlier type is
-                // neither created nor cleared.
+                // With an overwrite count of 1 or less, no adjuster is used.
+                roomFloorAdjuster = null;
                 if (countOverwrite > 1)
                 {
                     roomFloorAdjuster = new RoomFloorAdjuster();
