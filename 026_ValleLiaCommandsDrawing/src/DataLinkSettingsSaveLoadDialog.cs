@@ -35,6 +35,11 @@ namespace ValleLia.Commands.Drawing
         /// same order.
         /// </summary>
         List<string> usingNames;
+
+        /// <summary>
+        /// true when opened in load mode, where the overwrite checkbox is shown.
+        /// </summary>
+        bool isLoadMode;
         #endregion
         #region コンストラクタ
 
@@ -49,6 +54,7 @@ namespace ValleLia.Commands.Drawing
             //既定のフォントを設定
             DpiHelper.SetupDefaultFont(this);
 
+            isLoadMode = isLoad;
             if (isLoad)
             {
                 Text = "データリンク設定ファイルの読み込み";
@@ -235,10 +241,14 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
-        /// Stores the checkbox value whenever the dialog closes, whether by OK or Cancel.
+        /// Stores the checkbox value whenever the dialog closes in load mode, whether by OK or Cancel.
         /// </summary>
         protected override void OnClosed(System.EventArgs e)
         {
+            if (!isLoadMode)
+            {
+                return;
+            }
             string parameterName = "DataLinkSettingsSaveLoadDialog.OverWrite";
             Parameters.set_Boolean(parameterName, IsOverWrite);
         }
