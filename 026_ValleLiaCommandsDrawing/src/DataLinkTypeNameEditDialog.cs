@@ -472,6 +472,8 @@ namespace ValleLia.Commands.Drawing
 			int index = groupListBox.SelectedIndex;
 
 			// Expects a selected row.
+			if (index < 0 || index >= groupListBox.Items.Count)
+				return;
 			TypeNameItem copyFormerItem = groupListBox.Items[index] as TypeNameItem;
 
             var existNames = GetExistTypeNames();
