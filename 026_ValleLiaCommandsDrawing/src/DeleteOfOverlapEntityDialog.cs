@@ -598,10 +598,10 @@ namespace ValleLia.Commands.Drawing
         {
           if (dic.ContainsKey(key1))
           {
-            // For a swap of adjacent ranks only ranks changedPriortyOfPlan-1, changedPriortyOfPlan
-            // and changedPriortyOfPlan+1 are rebuilt; rows for other ranks stay in the grid
+            // For a swap of adjacent ranks the ranks up to changedPriortyOfPlan+1 are walked so
+            // dic2 sees every higher-ranked claim; rows for other ranks stay in the grid
             // untouched.
-            if (changedPriortyOfPlan == -1 || key1 == changedPriortyOfPlan - 1 || key1 == changedPriortyOfPlan || key1 == changedPriortyOfPlan + 1)
+            if (changedPriortyOfPlan == -1 || key1 <= changedPriortyOfPlan + 1)
             {
               // key2 starts at key1, so an entity is only ever deleted in favour of an entity from
               // the same or a higher-ranked group.
@@ -1336,7 +1336,10 @@ namespace ValleLia.Commands.Drawing
         {
           dataGridViewDeleteOverLapEntity.Rows[selIndex].Selected = true;
         }
-        dataGridViewDeleteOverLapEntity.FirstDisplayedScrollingRowIndex = firstIndex;
+        if (firstIndex >= 0 && firstIndex < dataGridViewDeleteOverLapEntity.RowCount)
+        {
+          dataGridViewDeleteOverLapEntity.FirstDisplayedScrollingRowIndex = firstIndex;
+        }
         if (IsLayerFileName)
         {
           createRowsForFileName = new List<CreateOverlapEntityRow>();
