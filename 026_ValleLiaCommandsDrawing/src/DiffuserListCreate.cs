@@ -572,28 +572,28 @@ namespace ValleLia.Commands.Drawing
             string typeHaien = "排煙";
             string typeKyuki = "給気";
 
-            if (diffuser1.GetPurpose().PurposeType == typeGiki)
+            if (purpose1.PurposeType == typeGiki)
             {
                 return -1;
             }
-            else if (diffuser1.GetPurpose().PurposeType == typeGaiki)
+            else if (purpose1.PurposeType == typeGaiki)
             {
-                return (diffuser2.GetPurpose().PurposeType == typeKyuki ? 1 : -1);
+                return (purpose2.PurposeType == typeKyuki ? 1 : -1);
             }
-            else if (diffuser1.GetPurpose().PurposeType == typeKanki)
+            else if (purpose1.PurposeType == typeKanki)
             {
-                return (diffuser2.GetPurpose().PurposeType == typeKyuki || diffuser2.GetPurpose().PurposeType == typeGaiki ? 1 : -1);
+                return (purpose2.PurposeType == typeKyuki || purpose2.PurposeType == typeGaiki ? 1 : -1);
             }
-            else if (diffuser1.GetPurpose().PurposeType == typeHaiki)
+            else if (purpose1.PurposeType == typeHaiki)
             {
-                return (diffuser2.GetPurpose().PurposeType == typeKyuki || diffuser2.GetPurpose().PurposeType == typeGaiki || diffuser2.GetPurpose().PurposeType == typeKanki ? 1 : -1);
+                return (purpose2.PurposeType == typeKyuki || purpose2.PurposeType == typeGaiki || purpose2.PurposeType == typeKanki ? 1 : -1);
             }
-            else if (diffuser1.GetPurpose().PurposeType == typeHaien)
+            else if (purpose1.PurposeType == typeHaien)
             {
-                return (diffuser2.GetPurpose().PurposeType == typeKyuki || diffuser2.GetPurpose().PurposeType == typeGaiki || diffuser2.GetPurpose().PurposeType == typeKanki || diffuser2.GetPurpose().PurposeType == typeHaiki ? 1 : -1);
+                return (purpose2.PurposeType == typeKyuki || purpose2.PurposeType == typeGaiki || purpose2.PurposeType == typeKanki || purpose2.PurposeType == typeHaiki ? 1 : -1);
             }
-            else if (diffuser2.GetPurpose().PurposeType == typeKyuki || diffuser2.GetPurpose().PurposeType == typeGaiki || diffuser2.GetPurpose().PurposeType == typeKanki
-            || diffuser2.GetPurpose().PurposeType == typeHaiki || diffuser2.GetPurpose().PurposeType == typeHaien)
+            else if (purpose2.PurposeType == typeKyuki || purpose2.PurposeType == typeGaiki || purpose2.PurposeType == typeKanki
+            || purpose2.PurposeType == typeHaiki || purpose2.PurposeType == typeHaien)
             {
                 return 1;
             }
