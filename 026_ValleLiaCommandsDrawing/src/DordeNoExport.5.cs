@@ -352,6 +352,8 @@ namespace ValleLia.Commands.Drawing
                     continue;
 
                 string[] data = item.GetDordeNoData(ValleLia.Entities.IDordeNoExport.DordeNoExportType.SleeveCheck, ExportLayout, ExportViewport);
+                if (data is null || data.Length != 12)
+                    continue;
                 Point point = item.DordeNoBasePoint;
                 ArchiBaseLineList archiBaseLineList = get_ArchiBaseLineList(ExportViewport.ID);
                 if (item is ValleLia.Entities.Architecture.SleeveCube sleeveCube)
