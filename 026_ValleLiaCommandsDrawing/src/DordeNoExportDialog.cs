@@ -253,11 +253,11 @@ namespace ValleLia.Commands.Drawing
                     {
                         if (dummy.AggregateGroupKey == "PAC")
                         {
-                            entityID = "Facility.Stem.PAC";
+                            entityID = "Facility.Machine.PAC";
                         }
                         else if (dummy.AggregateGroupKey == "AHU")
                         {
-                            entityID = "Facility.Stem.AHU";
+                            entityID = "Facility.Machine.AHU";
                         }
                         else if (dummy.AggregateGroupKey == "DiffuserCircle")
                         {
@@ -754,13 +754,14 @@ namespace ValleLia.Commands.Drawing
 					return;
 				}
 
-				// The prefix has no trailing valvavan, so the removal also clears the UnCheckedFloor
-				// keys and every per-type count. SaveUnChecked depends on this, because it
-				// continues from whatever count is stored.
+				// The prefix ends with the separator after the viewport ID, so the removal clears
+				// this viewport's UnCheckedFloor keys and every per-type count, and no key of another
+				// viewport. SaveUnChecked depends on this, because it continues from whatever count
+				// is stored.
 				string baseKey = "DordeNoExportDialog.FirePenetration." + this.viewportID;
 				string floorViewportIDKey = baseKey + ".UnCheckedFloor.";
 				//前のを残る可能性があるから、
-				this.settings.RemoveStartsWith(baseKey);
+				this.settings.RemoveStartsWith(baseKey + ".");
 
 				// This is the number of floors left unchecked, written as Int16, and it is what
 				// InitEntityTreeViewForFirePenetration reads back. It assumes every checked floor
@@ -2151,8 +2152,8 @@ namespace ValleLia.Commands.Drawing
                         TotalCount += 1;
 
                         var key = new FireCompartmentPartsSummarizerKey();
-                        key.TypeName = fcParts.Type;
-                        key.CertificationNumber = fcParts.CertificationNumber;
+                        key.TypeName = fcParts.Type ?? "";
+                        key.CertificationNumber = fcParts.CertificationNumber ?? "";
 
                         // The first time a key is seen it is recorded in keyOrder, so that
                         // GetSummarizedData can return groups in the order they were encountered.
