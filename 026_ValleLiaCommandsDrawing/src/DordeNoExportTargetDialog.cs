@@ -212,7 +212,7 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			string default_classification = settings.GetString("DordeNoExportTargetDialog.Classification", "");
-			// Throws when no classification qualified; isDialogValid reports the same empty case.
+			// Selects nothing when no classification qualified; isDialogValid reports that empty case.
 			classificationValueBox.SelectedIndex = 0;
 			for (int item = 0; item < classificationValueBox.Items.Count; item++)
 			{
