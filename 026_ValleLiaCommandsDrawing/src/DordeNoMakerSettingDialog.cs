@@ -167,6 +167,10 @@ namespace ValleLia.Commands.Drawing
     /// </summary>
     private void DordeNoMakerSettingDialog_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
     {
+      if (DialogResult != DialogResult.OK)
+      {
+        return;
+      }
       if (string.IsNullOrEmpty(classificationValueBox.Value))
       {
         MessageBox.ShowError("分類が入力されていません。", this.Text);
