@@ -443,8 +443,8 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void DeleteBusduct()
 		{
-			// Holds the ID of the first PartsSubSet whose first pipe is a busduct. Zero means none
-			// has been found yet.
+			// Holds the ID of the first PartsSubSet, not queued for deletion, whose first pipe is a
+			// busduct. Zero means none has been found yet.
 			uint busductID = 0;
 
 			//  collects busduct entities of PartsSubSet
@@ -460,8 +460,8 @@ namespace ValleLia.Commands.Drawing
 					deleteBusductPartsSubSets.Add(dbEntity);
 				}
 
-				// remembers the first PartsSubSet that holds a busduct.
-				if (busductID == 0)
+				// remembers the first PartsSubSet that holds a busduct and is kept.
+				if (busductID == 0 && !busductPartsSubSet.IsElFixSizeBusduct())
 					if (busductPartsSubSet.Pipes != null && busductPartsSubSet.Pipes.Count > 0 &&
 					    busductPartsSubSet.Pipes[0] != null)
 					{
@@ -469,8 +469,8 @@ namespace ValleLia.Commands.Drawing
 					}
 			}
 
-			// A busduct PartsSubSet that is also fixed-size is queued for deletion but can still
-			// become busductID, so the redirect target may itself be deleted later.
+			// A busduct PartsSubSet that is also fixed-size is queued for deletion and never
+			// becomes busductID, so the redirect target is not deleted later.
 			if (busductID == 0) // no busduct PartsSubSet remains
 			{
 				// create a busduct PartsSubSet
