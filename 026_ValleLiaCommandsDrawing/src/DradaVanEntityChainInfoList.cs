@@ -453,7 +453,7 @@ namespace ValleLia.Commands.Drawing
 
             DradaVanTreeNode dradaVanTreeNode = CreateDradaVanTreeNode(fentList);
             // Later chains are grafted onto the existing node with the same key as the new root.
-            // If no such node exists, Find yields null and adding to it fails.
+            // If no such node exists, the new chain is not grafted.
             if (partsTree != null)
             {
                 FacilityEntity fEntity = dradaVanTreeNode.fEntity;
@@ -461,10 +461,13 @@ namespace ValleLia.Commands.Drawing
                 {
                     EntityKey entityKey = fEntity.EntityKey;
                     DradaVanTreeNode dradaVanTreeNode2 = partsTree.Find(entityKey);
-                    foreach (DradaVanTreeNode node in dradaVanTreeNode.Nodes)
+                    if (dradaVanTreeNode2 != null)
                     {
-                        dradaVanTreeNode2.Nodes.Add(node);
-                        node.Parent = dradaVanTreeNode2;
+                        foreach (DradaVanTreeNode node in dradaVanTreeNode.Nodes)
+                        {
+                            dradaVanTreeNode2.Nodes.Add(node);
+                            node.Parent = dradaVanTreeNode2;
+                        }
                     }
                 }
             }
