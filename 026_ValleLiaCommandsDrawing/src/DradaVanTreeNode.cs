@@ -515,12 +515,15 @@ namespace ValleLia.Commands.Drawing
                     }
 
                     bool result = this.Parent.IsParentOutdoorPartPath();
-                    GC.KeepAlive(this);
-                    return result;
+                    if (result == true)
+                    {
+                        GC.KeepAlive(this);
+                        return true;
+                    }
                 }
 
-                // A parent that is not Outdoor ends the upward walk; only its other children's
-                // subtrees are searched, not anything higher up.
+                // A parent that is not Outdoor ends the upward walk; in either case the parent's
+                // other children's subtrees are searched too.
                 foreach (DradaVanTreeNode node in this.Parent.Nodes)
                 {
                     if (node != this && node.IsChildOutdoorPartPath())
