@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using ValleLia.Databases;
 using ValleLia.Drawing;
 using static ValleLia.Application;
@@ -142,7 +143,7 @@ namespace ValleLia.Commands.Drawing
                 string trimStr = value.Trim();
 
                 double valueFormatted;
-                if (double.TryParse(trimStr,out valueFormatted))
+                if (double.TryParse(trimStr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out valueFormatted))
                 {
                     // The comparison is textual after trimming, so "1.5" against a shown "1.50"
                     // counts as a change and makes the axis valid again with the typed value.
@@ -229,7 +230,7 @@ namespace ValleLia.Commands.Drawing
                 bool isSetX = false;
                 if (this.XValid)
                 {
-                    arr[0] = System.Math.Round(this.point.X, this.RoundDigit, MidpointRounding.AwayFromZero).ToString();
+                    arr[0] = System.Math.Round(this.point.X, this.RoundDigit, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                     isSetX = true;
                 }
                 else
@@ -237,14 +238,14 @@ namespace ValleLia.Commands.Drawing
                 bool isSetY = false;
                 if (this.YValid)
                 {
-                    arr[1] = System.Math.Round(this.point.Y, this.RoundDigit, MidpointRounding.AwayFromZero).ToString();
+                    arr[1] = System.Math.Round(this.point.Y, this.RoundDigit, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                     isSetY = true;
                 }
                 else
                     arr[1] = "";
                 if (this.ZValid)
                 {
-                    arr[2] = System.Math.Round(this.point.Z, this.RoundDigit, MidpointRounding.AwayFromZero).ToString();
+                    arr[2] = System.Math.Round(this.point.Z, this.RoundDigit, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -266,7 +267,7 @@ namespace ValleLia.Commands.Drawing
         private void ParseToDouble(string str, ref Status status, ref double value)
         {
             double newValue;
-            if (double.TryParse(str, out newValue))
+            if (double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out newValue))
             {
                 // An axis already marked invalid (Init without Valid) matches neither case and
                 // stays as it is.
