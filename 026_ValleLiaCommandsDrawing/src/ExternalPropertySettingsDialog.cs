@@ -1168,6 +1168,10 @@ namespace ValleLia.Commands.Drawing
 								{
 									int index = this.externalPropertyItemsList.IndexOf(list.get_Name(selectedIndex));
 									this.externalPropertyItemsList[index] = list[selectedIndex];
+									this.externalPropertyItemsList.set_Keys(index, list.get_Keys(selectedIndex));
+									this.externalPropertyItemsList.set_DisableEntities(index, list.get_DisableEntities(selectedIndex));
+									this.externalPropertyItemsList.set_CategoryType(index, list.get_CategoryType(selectedIndex));
+									this.externalPropertyItemsList.set_NotOutput(index, list.get_NotOutput(selectedIndex));
 									// プロパティアイテムリストからデータグリッドビューの項目を設定
 									if (this.settingValueBox.SelectedIndex == index)
 										SetDataGridViewItems();
