@@ -566,11 +566,12 @@ namespace ValleLia.Commands.Drawing
 									Bitmap bmp = CreateLargeIconBitmap( shapeCSharp );
 									if( bmp != null )
 									{
-										// A bitmap generated on demand is cached in both side
-										// lists so later rows reuse it. This assumes both lists
-										// exist whenever a mark column exists on either side.
-										shapes[0].Images.Add( shapeCSharp, bmp );
-										shapes[1].Images.Add( shapeCSharp, bmp );
+										// A bitmap generated on demand is cached in each side
+										// list that exists so later rows reuse it.
+										if( shapes[0] != null )
+											shapes[0].Images.Add( shapeCSharp, bmp );
+										if( shapes[1] != null )
+											shapes[1].Images.Add( shapeCSharp, bmp );
 										excel.SetImage( mark, tmpY, bmp, markOffsetX, markOffsetY );
 									}
 									else
@@ -711,6 +712,8 @@ namespace ValleLia.Commands.Drawing
 					//管材代号T
 					if (systematicPipe.Data.Pipe.Code != "NI")
 						lineCSV.Add(systematicPipe.Data.Pipe.Code);
+					else
+						lineCSV.Add("");
 				}
 				else if (item == "日期")
 				{
