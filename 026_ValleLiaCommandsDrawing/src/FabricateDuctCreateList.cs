@@ -1051,9 +1051,9 @@ namespace ValleLia.Commands.Drawing
 
                     // The label is the text before the last hyphen and is compared as a string;
                     // the part after it is compared as a number, so "S-10" sorts after "S-2". A
-                    // value with no hyphen makes LastIndexOf return -1, and Substring then throws.
-                    string labelX = strX.Substring(0, iIndex);
-                    string labelY = strY.Substring(0, iIndex2);
+                    // value with no hyphen is taken whole as its label.
+                    string labelX = iIndex < 0 ? strX : strX.Substring(0, iIndex);
+                    string labelY = iIndex2 < 0 ? strY : strY.Substring(0, iIndex2);
                     if (labelX != labelY)
                         return labelX.CompareTo(labelY);
 
