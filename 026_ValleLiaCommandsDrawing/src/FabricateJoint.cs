@@ -650,10 +650,10 @@ namespace ValleLia.Commands.Drawing
             {
                 ProcessingMethod = "切放し";
             }
-            if (fEnt.GetType() == typeof(Joint) && pipe!=null)
+            if (fEnt.GetType() == typeof(Joint) && pipe!=null && node != null)
             {
                 // The angle is taken only for fittings whose exact type is Joint and that have a
-                // pipe. All other fittings keep Angle at 0.
+                // pipe and a container node. All other fittings keep Angle at 0.
                 Angle = GetAngle(fEnt, pipeMat, PortNo, node.Movement.ShapeType);
             }
             SizeWithUnit = fEnt.GetFabricateSizeText();
@@ -1175,6 +1175,10 @@ namespace ValleLia.Commands.Drawing
             retv.Wedge = Wedge;
             retv.Flange = Flange;
             retv.Vector = Vector;
+            retv.PartsSheetID = PartsSheetID;
+            retv.PartsFolderID = PartsFolderID;
+            retv.Valve = Valve;
+            retv.PortSize = PortSize;
             if (followJoints != null)
             {
                 retv.followJoints = new List<FabricateJoint>();
