@@ -2993,7 +2993,7 @@ namespace ValleLia.Commands.Drawing
             {
               if (panel.OverWrite)
               {
-                this.systematics.Remove(systematicName, systematicNumber, wentCheck.ID);
+                this.systematics.Remove(wentCheck.SystematicName, wentCheck.SystematicNumber, wentCheck.ID);
               }
               else
               {
@@ -3315,7 +3315,7 @@ namespace ValleLia.Commands.Drawing
             {
               continue;
             }
-            if (IsDivideUnitNode(checknode, checknode, ref fent))
+            if (IsDivideUnitNode(checknode, checknode.Parent, ref fent))
             {
               if (IsAppendUnit(checknode, fent))
               {
