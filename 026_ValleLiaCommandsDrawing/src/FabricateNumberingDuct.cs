@@ -237,6 +237,9 @@ namespace ValleLia.Commands.Drawing
             // 配管番号付与したか否か
             bool setNumbered = false;
 
+            // The panel number before this pick, put back if the pick is rolled back.
+            short systematicNumber = this.panel.SystematicNumber;
+
             if (this.selectEntity.Count > 0)
             {
                 // Messages are collected while numbering and shown together at the Flush below, so
@@ -304,6 +307,16 @@ namespace ValleLia.Commands.Drawing
                 // This also undoes ClearFabricate calls made in overwrite mode before numbering
                 // failed.
                 this.CancelUpdateEntities();
+
+                // The cached systematics, the panel list and the labels are rebuilt from the
+                // restored drawing, and the panel number goes back to its value before the pick.
+                this.CreateSystematics();
+
+                this.panel.SystematicsUpdate();
+
+                this.panel.SystematicNumber = systematicNumber;
+
+                this.ShowRubber();
             }
 
             // Each pick, or pair of picks, starts a new operation.
@@ -341,6 +354,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     // 上書きモードの場合、選択中の配管要素の配管番号をクリアを行う
 
+                    if (entities != null)
                     foreach (DbEntity ent in entities.Values)
                     {
                         if (this.IsNumberingEnable(ent))
