@@ -316,6 +316,9 @@ namespace ValleLia.Commands.Drawing {
         private void buttonListUp_Click(object sender, System.EventArgs e)
         {
             // The dialog edits a clone, so cancelling leaves the panel's systematics untouched.
+            if (systematics == null) {
+                return;
+            }
             FabricateNumberingDuctDialog dlg = new FabricateNumberingDuctDialog((SystematicsDuct)(systematics.Clone()));
             dlg.SetName(comboBoxWithHeadlineName.Value);
             if (ValleLia.Application.ModalDialog.Show(dlg, this) == DialogResult.OK) {
