@@ -83,10 +83,12 @@ namespace ValleLia.Commands.Drawing
             this.radioButtonArea.Name = "radioButtonArea";
             this.radioButtonArea.TabStop = true;
             this.radioButtonArea.UseVisualStyleBackColor = true;
+            this.radioButtonArea.CheckedChanged += new EventHandler(this.radioButtonOne_CheckedChanged);
             manager.ApplyResources(this.radioButtonAll, "radioButtonAll");
             this.radioButtonAll.Name = "radioButtonAll";
             this.radioButtonAll.TabStop = true;
             this.radioButtonAll.UseVisualStyleBackColor = true;
+            this.radioButtonAll.CheckedChanged += new EventHandler(this.radioButtonOne_CheckedChanged);
             manager.ApplyResources(this.panel1, "panel1");
             this.panel1.Controls.Add(this.radioButtonOne);
             this.panel1.Controls.Add(this.radioButtonAll);
@@ -180,13 +182,13 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
-        /// Only radioButtonOne is wired. Because the three scope buttons share panel1, any scope
-        /// change unchecks or checks this one, so a single handler still fires on every scope
-        /// switch.
+        /// All three scope buttons are wired to this handler. Because they share panel1, a scope
+        /// switch unchecks one and checks another; only the newly checked button raises the event,
+        /// so it fires once on every scope switch.
         /// </summary>
         private void radioButtonOne_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.started)
+            if (this.started && ((RadioButton)sender).Checked)
             {
                 this.raise_RadioChanged(sender, e);
             }
