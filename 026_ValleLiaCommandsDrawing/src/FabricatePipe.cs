@@ -834,6 +834,20 @@ namespace ValleLia.Commands.Drawing
 
             dst.PartsFullID = this.PartsFullID;
 
+            dst.ID = this.ID;
+
+            dst.Bend = this.Bend;
+
+            if (this.BendVectors != null)
+            {
+                dst.BendVectors = new List<Point>(this.BendVectors);
+            }
+
+            if (this.BendRadii != null)
+            {
+                dst.BendRadii = new List<double>(this.BendRadii);
+            }
+
             dst.Nipple = this.Nipple;
             dst.ConnectEndBefore = this.ConnectEndBefore;
             dst.ConnectEndNext = this.ConnectEndNext;
