@@ -957,6 +957,8 @@ namespace ValleLia.Commands.Drawing
 					String.Empty,
 					String.Empty});
 				dataGridView.Rows[this.calculateCell.RowIndex - 1].Cells[this.calculateCell.ColumnIndex].Value = e.Value;
+				this.CellEndEdit(this.calculateCell.RowIndex - 1, this.calculateCell.ColumnIndex);
+				return;
 			}
 			else
 			{
