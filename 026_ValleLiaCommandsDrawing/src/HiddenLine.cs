@@ -1356,7 +1356,7 @@ namespace ValleLia.Commands.Drawing
 				{
 					continue;
 				}
-				Pipe pipe = FindEntity(id) as Pipe;
+				Pipe pipe = FindEntity(nodeData.ExternalID, id) as Pipe;
 				if (pipe != null && pipe.Vector.IsParallel(viewport.Normal))
 				{
 					GC.KeepAlive(this);
