@@ -608,7 +608,7 @@ namespace ValleLia.Commands.Drawing
 		        Rectangle rectangle = e.CellBounds;
 		        ValleLia.Forms.ControlPaint.FillRectangle(e.Graphics, rectangle, color);
 		        Color penColor = Color.Red;
-		        if (color == Color.Red)
+		        if (color.ToArgb() == Color.Red.ToArgb())
 		        {
 		            penColor = System.Drawing.SystemColors.ControlText;
 		        }
