@@ -1588,7 +1588,7 @@ namespace ValleLia.Commands.Drawing
             if (divideRouteNode == null)
             {
                 errorMessage = "不明なエラーが発生しました。";
-                return result;
+                return InterferenceAvoiding.DivideResult.UnknownError;
             }
             // The original route may no longer exist after the parent divide. The divide node's ID
             // then becomes the route ID used by the branch-side divide.
