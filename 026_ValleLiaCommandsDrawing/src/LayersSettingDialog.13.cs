@@ -560,10 +560,10 @@ namespace ValleLia.Commands.Drawing {
       /// the source.
       /// </summary>
       public CellStyle(LayersSettingDialog.CellStyle cellStyle) {
-        this.top = cellStyle.top.Clone();
-        this.bottom = cellStyle.bottom.Clone();
-        this.left = cellStyle.left.Clone();
-        this.right = cellStyle.right.Clone();
+        this.top = cellStyle.top == null ? null : cellStyle.top.Clone();
+        this.bottom = cellStyle.bottom == null ? null : cellStyle.bottom.Clone();
+        this.left = cellStyle.left == null ? null : cellStyle.left.Clone();
+        this.right = cellStyle.right == null ? null : cellStyle.right.Clone();
       }
 
       /// <summary>
