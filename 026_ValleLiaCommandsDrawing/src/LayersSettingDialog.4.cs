@@ -467,7 +467,7 @@ namespace ValleLia.Commands.Drawing
             List<Item> folders = new List<Item>();
             List<Item> layers = new List<Item>();
             CollectSelectedItems(folders, layers);
-            if (selectedMasks.Count == 0)
+            if (item == null || selectedMasks.Count == 0)
             {
                 return;
             }
@@ -476,7 +476,7 @@ namespace ValleLia.Commands.Drawing
             foreach (MaskItem maskItem in selectedMasks)
             {
                 // item is dereferenced here, so reaching this loop requires a non-null item whose
-                // row is selected; a null item with a non-empty selection would fail at this line.
+                // row is selected; a null item returns above.
                 ValleLia.Drawing.Mask mask = maskItem.GetMask(item.ExternalID);
                 if (item.IsLayer)
                 {
@@ -545,7 +545,7 @@ namespace ValleLia.Commands.Drawing
             List<Item> folders = new List<Item>();
             List<Item> layers = new List<Item>();
             CollectSelectedItems(folders, layers);
-            if (selectedMasks.Count == 0)
+            if (item == null || selectedMasks.Count == 0)
             {
                 return;
             }
@@ -618,7 +618,7 @@ namespace ValleLia.Commands.Drawing
             List<Item> folders = new List<Item>();
             List<Item> layers = new List<Item>();
             CollectSelectedItems(folders, layers);
-            if (selectedMasks.Count == 0)
+            if (item == null || selectedMasks.Count == 0)
             {
                 return;
             }
@@ -691,7 +691,7 @@ namespace ValleLia.Commands.Drawing
             List<Item> folders = new List<Item>();
             List<Item> layers = new List<Item>();
             CollectSelectedItems(folders, layers);
-            if (selectedMasks.Count == 0)
+            if (item == null || selectedMasks.Count == 0)
             {
                 return;
             }
