@@ -359,8 +359,8 @@ namespace ValleLia.Commands.Drawing
 				foreach (LayerItem layerItem in layerItems) {
 					if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
 						uint externalID=layerItem.ExternalID;
-						// The external ID is passed as both arguments.
-						CheckState externalDisplayState=selectedFloorMask.GetExternalDisplayState(externalID, externalID, floor);
+						// The external ID and the layer ID are passed.
+						CheckState externalDisplayState=selectedFloorMask.GetExternalDisplayState(externalID, layerItem.ID, floor);
 						state=(state || externalDisplayState!=CheckState.Unchecked);
 						flag2=true;
 						if (state) {
