@@ -309,7 +309,7 @@ namespace ValleLia.Commands.Drawing {
 			}
 			// After a folder move the selection is reduced to the target folder's row, when it has
 			// one.
-			dataGridView.SelectedRows.Clear();
+			dataGridView.ClearSelection();
 			DataGridViewRow r = newParentFolderItem.DataGridRow;
 			if(r != null) {
 				r.Selected = true;
