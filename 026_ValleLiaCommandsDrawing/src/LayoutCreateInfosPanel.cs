@@ -816,8 +816,8 @@ namespace ValleLia.Commands.Drawing
 
         /// <summary>
         /// Writes the chosen sets together with just the layouts and frames they use, read from the
-        /// current sharing or local folder. Write errors are ignored, so a partial file can be
-        /// left.
+        /// current sharing or local folder. Write errors are passed on to the caller, and a partial
+        /// file can be left.
         /// </summary>
         private void ExportLayoutSetFile(SectionFileWriter writer, LayoutCreateItems exportLayoutCreateItems)
         {
@@ -900,6 +900,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception)
             {
+                throw;
             }
             //----- レイアウトセットファイルの保存
         }
@@ -1579,8 +1580,9 @@ namespace ValleLia.Commands.Drawing
                 comboBoxWithHeadline1.Items.Insert(selectedIndex, newName);
                 comboBoxWithHeadline1.SelectedIndex = selectedIndex;
 
-                // Only the name changes; the grid is reloaded from the stored list, so edits not
-                // yet saved by UpdateLayoutItems are lost here.
+                // Only the name changes; the grid is saved into the set first, so reloading it
+                // keeps the edits on screen.
+                UpdateLayoutItems();
                 layoutCreateItems.Items[selectedIndex].Name = newName;
                 SelectedLayoutSetIndex = selectedIndex;
 
@@ -1790,6 +1792,9 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception)
             {
+                ValleLia.Application.MessageBox.ShowWarning(
+                    "レイアウトセットファイルの保存に失敗しました。",
+                    "レイアウトセットの保存");
             }
             finally
             {
