@@ -196,7 +196,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				else
 				{
-					bool flag3 = layoutOrder.Order.Length == 0;
+					bool flag3 = layoutOrder.Order.Length == 0 || Array.IndexOf(layoutOrder.Order, id) < 0;
 					if (flag3)
 					{
 						GC.KeepAlive(this);
