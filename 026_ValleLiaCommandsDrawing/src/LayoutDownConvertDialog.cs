@@ -161,7 +161,7 @@ namespace ValleLia.Commands.Drawing
         private void treeViewLayout_DrawNode(object sender, DrawTreeNodeEventArgs e)
         {
             // Bit 1 of the draw state is the selected flag; selected layouts are painted in
-            // highlight text colour on the node's back colour.
+            // highlight text colour on the highlight colour.
             int num = ((int)e.State) & 1;
             Rectangle bounds = e.Bounds;
             bounds.X += ValleLia.Application.DpiHelper.ToDevice(1);
@@ -171,7 +171,7 @@ namespace ValleLia.Commands.Drawing
             {
                 if (num != 0)
                 {
-                    Color backColor = e.Node.BackColor;
+                    Color backColor = SystemColors.Highlight;
                     Color highlightText = SystemColors.HighlightText;
                     string name = tag.Name;
                     uint tabColor = tag.TabColor;
