@@ -255,6 +255,7 @@ namespace ValleLia.Commands.Drawing
 
 				// The second pass recomputes groupName the same way, so it again depends on group
 				// rows coming before their layouts.
+				groupName = "";
 				for (n = 0; n < dataGridView.Rows.Count; n++)
 				{
 					ItemData item = (ItemData) dataGridView.Rows[n].Tag;
