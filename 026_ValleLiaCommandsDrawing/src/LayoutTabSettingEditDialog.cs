@@ -820,6 +820,7 @@ namespace ValleLia.Commands.Drawing
                     // The old custom slot is replaced by a new one at the end, which keeps the
                     // "last item is custom" rule. The new item is a plain string, so it has no
                     // value.
+                    this.init = true;
                     this.paperSizeValueBox.Items.RemoveAt(this.paperSizeValueBox.Items.Count - 1);
                     string str1 = "カスタム";
                     string str2 = str1 + string.Format("（{0}mm×{1}mm）", (object) this.PaperWidth, (object) this.PaperHeight);
@@ -838,6 +839,7 @@ namespace ValleLia.Commands.Drawing
                     }
                     else
                         this.paperSizeValueBox.SelectedIndex = this.paperSizeValueBox.Items.Count - 1;
+                    this.init = false;
                     string key1 = "Cmd.Drawing.LayoutTabSettingEditDialog.CustomWidth";
                     Application.Parameters.set_Double(key1, this.PaperWidth);
                     string key2 = "Cmd.Drawing.LayoutTabSettingEditDialog.CustomHeight";
