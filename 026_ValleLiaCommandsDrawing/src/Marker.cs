@@ -253,6 +253,7 @@ namespace ValleLia.Commands.Drawing
 					if (linkageItem == null)
 					{
 						GC.KeepAlive(this);
+						CommandEnd();
 						return;
 					}
 
@@ -2311,6 +2312,10 @@ namespace ValleLia.Commands.Drawing
 			foreach (EntityKey key in infos.GetAllMarker())
 			{
 				DbEntity drawEntity = FindEntity(key.EntityID);
+				if (drawEntity == null)
+				{
+					continue;
+				}
 				String guid = drawEntity.GUID;
 				UInt32 id = drawEntity.ID;
 				updateMarkerDictionary[guid] = id;
