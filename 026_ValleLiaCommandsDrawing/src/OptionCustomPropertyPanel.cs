@@ -1210,6 +1210,9 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		public void ExportExternalFile()
 		{
+			// valueboxの選択中項目の更新をする
+			this.UpdateValueBoxItemFromDatagridView();
+
 			// 1つでもカスタムプロパティの設定があるなら保存を許可
 			bool isExist = false;
 			foreach (var box in this.valueboxCategoryName.Items.OfType<CustomPropertySettingItem>())
