@@ -658,7 +658,7 @@ namespace ValleLia.Commands.Drawing
 			#endregion
 
 			// 寸法矢印グループをダーティにしない
-			edgeMarkInvalidateMode = true;
+			edgeMarkInvalidateMode = this.comboBoxEdgeMark.SelectedEdgeMarkName != styleMeasure.ArrowType1;
 
 			// リストの更新
 			ListInitText(formatText);
@@ -1324,8 +1324,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			// While edgeMarkInvalidateMode is set, a selection change counts as loading, not a
 			// user edit. The style is left untouched and the flag is cleared, so only the first
-			// change event after loading is skipped. If that reload produces no change event, the
-			// flag stays set and the user's next real edit is ignored once.
+			// change event after loading is skipped. Loading raises the flag only when it changes
+			// the selection, so the user's next real edit is not swallowed.
 			if (edgeMarkInvalidateMode == false)
 			{
 				//読み込み中以外はここで設定
