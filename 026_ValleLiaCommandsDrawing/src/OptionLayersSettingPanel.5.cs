@@ -603,7 +603,7 @@ namespace ValleLia.Commands.Drawing
                                         int index = CurrentLayerGroups.IndexOf(folders[i].Name);
 					// Renaming a folder's group into a name that already exists merges them by
 					// removing the old entry. Otherwise the entry is renamed in place.
-					if (0 <= index && index != ushort.MaxValue) {
+					if (0 <= index && index != ushort.MaxValue && folders[i].Name != name) {
 						if (CurrentLayerGroups.Contains(name)) {
                                                         CurrentLayerGroups.RemoveAt(index);
 						} else {
