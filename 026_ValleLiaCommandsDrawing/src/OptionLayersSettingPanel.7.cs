@@ -146,9 +146,10 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception)
             {
-                // Any exception while writing is swallowed, so a partly written file can result
-                // with no error reported to the caller.
+                // Any exception while writing is passed on to the caller, so a partly written
+                // file is reported as an error.
                 GC.KeepAlive(this);
+                throw;
             }
         }
 

@@ -101,6 +101,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception)
             {
+                Application.MessageBox.ShowError("An error occurred while saving the layer set.", "Saving of layer set");
             }
             finally
             {
