@@ -153,10 +153,9 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 					entityViewTargets = new ValleLia.Tools.EntityKeys();
-					// Unlike the other pair loops this bound is args.Length, so an odd-length args
-					// (index 0 plus complete pairs) reads args[i + 1] past the end when a pair is
-					// incomplete.
-					for (int i = 1; i < args.Length; i += 2)
+					// As with the other pair loops, a trailing unpaired value is ignored by the
+					// Length - 1 bound.
+					for (int i = 1; i < args.Length - 1; i += 2)
 					{
 						uint externalID = StringConvert.ToUInt32(args[i]);
 						uint entityID = StringConvert.ToUInt32(args[i + 1]);
