@@ -34,7 +34,10 @@ namespace ValleLia.Commands.Drawing
       // Clearing first means a second call replaces the rows instead of appending to them.
       this.dataGridView.Rows.Clear();
       // Adds all rows in one call so the copy below can use the same row index as the source grid.
-      this.dataGridView.Rows.Add(dataGridView.Rows.Count);
+      if (dataGridView.Rows.Count > 0)
+      {
+        this.dataGridView.Rows.Add(dataGridView.Rows.Count);
+      }
       for (int i = 0; i < dataGridView.Rows.Count; i++)
       {
         for (int j = 0; j < dataGridView.Rows[i].Cells.Count; j++)
