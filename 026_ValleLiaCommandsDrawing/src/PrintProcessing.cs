@@ -921,6 +921,7 @@ namespace ValleLia.Commands.Drawing
 					float drawHeight = (float)((double)currentViewport.Range.Height * (double)res.Scale);
 					var size2 = new SizeF((float)((double)currentViewport.Range.Width * (double)res.Scale), drawHeight);
 					gr.DrawImage(bitmap, imageOffset.X, imageOffset.Y, size2.Width, size2.Height);
+					bitmap.Dispose();
 				}
 			}
 			else {
