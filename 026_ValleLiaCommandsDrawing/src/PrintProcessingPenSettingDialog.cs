@@ -617,6 +617,7 @@ namespace ValleLia.Commands.Drawing
 					Parameters.set_Double(key, this.magnificationValueBox.ValueDouble);
 				}
 			}
+			base.OnFormClosed(e);
       }
 		/// <summary>
 		/// 幅データグリッドビュー初期化
