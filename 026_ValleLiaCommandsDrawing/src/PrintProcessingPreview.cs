@@ -60,7 +60,7 @@ namespace ValleLia.Commands.Drawing
                     printRect.Y + positionOffset.Y,
                     paperSize.Width,
                     paperSize.Height);
-                RectangleF firstPlanRect = ToScaledRect(planSizes[0]);
+                RectangleF firstPlanRect = planSizes.Count > 0 ? ToScaledRect(planSizes[0]) : printRect;
 
                 // 全体の範囲
                 float left = System.Math.Min(System.Math.Min(paperRect.Left, printRect.Left), firstPlanRect.Left);
