@@ -459,6 +459,13 @@ namespace ValleLia.Commands.Drawing
 			// construction failed.
 			if (this.textFormatSetting != null)
 			{
+				this.SizeComboBox_TextChanged(this.sizeComboBox, EventArgs.Empty);
+				// The ratio box is compared by the expression that filled it, so an untouched box leaves a
+				// named format as it is.
+				if (this.ratioComboBox.ValueDouble != 100.0 * this.textFormatSetting.Magnification)
+				{
+					this.RatioComboBox_TextChanged(this.ratioComboBox, EventArgs.Empty);
+				}
 				this.textFormatSetting.Save("PrintSettingViewPort.EnableViewportNamePrint.TextFormat.", data.DatabaseSettings);
 			}
 			{
@@ -542,8 +549,8 @@ namespace ValleLia.Commands.Drawing
 			
 		}
 		/// <summary>
-		/// This is wired to SelectedIndexChanged, so text typed without choosing a list item does
-		/// not reach the setting here.
+		/// This is wired to SelectedIndexChanged; text typed without choosing a list item reaches the
+		/// setting when the settings are exported, which calls it too.
 		/// </summary>
 		private void SizeComboBox_TextChanged(object sender, System.EventArgs e)
 		{
