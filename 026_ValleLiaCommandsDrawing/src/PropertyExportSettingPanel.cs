@@ -212,7 +212,7 @@ namespace ValleLia.Commands.Drawing
             {
                 // The combo box holds a separator item between settings (see ListInit), so setting
                 // n sits at item index 2n; for example setting 2 is item 4.
-                value = value * 2;
+                value = value < 0 ? -1 : value * 2;
                 if (value >= this.flatComboBoxSetting.Items.Count)
                 {
                     // An out-of-range index selects the last item; with an empty list this sets
