@@ -1637,6 +1637,9 @@ namespace ValleLia.Commands.Drawing {
             //昇順に並べ替え
             List.Sort();//小⇒大
 
+            // The setting is brought in line with the grid first, so both lists match by index.
+            this.SaveDialogSettingData(this.selectSetting);
+
             //削除
             for (i = List.Count - 1; i >= 0; --i)
             {
