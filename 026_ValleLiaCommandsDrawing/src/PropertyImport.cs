@@ -545,9 +545,9 @@ namespace ValleLia.Commands.Drawing
           this.SetPropertyStemInfoCode(fEntity, str4, new string[2]{ str1, name });
         // A property whose stem info code parses to zero cannot be stem-linked, so the flag is
         // cleared whatever the file says.
-        if (StemLinkProperties.Parse(fEntity.GetPropertyStemInfoCode(str1)) == 0)
+        if (StemLinkProperties.Parse(fEntity.GetPropertyStemInfoCode(str4)) == 0)
           flag2 = false;
-        fEntity.SetPropertyIsStemLinkProperties(str1, flag2);
+        fEntity.SetPropertyIsStemLinkProperties(str4, flag2);
         GC.KeepAlive((object) this);
         return true;
       }
