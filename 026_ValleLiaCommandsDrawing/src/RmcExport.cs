@@ -2371,7 +2371,7 @@ namespace ValleLia.Commands.Drawing
 
             if (facilityEntity != null)
             {
-                targetEntities = facilityEntity.GetBendRouteEntities();
+                targetEntities = facilityEntity.GetBendRouteEntities() ?? new DbEntities();
                 
                 // Returns null straight away for single-segment routes, unless they are flexible
                 // duct, flexible pipe, refrigerant pipe or electric pipe. Non-facility entities
@@ -3746,19 +3746,25 @@ namespace ValleLia.Commands.Drawing
                 var startPointInModel = "Geometry.StartPointInModel";
                 outDictionary.Add(startPointInModel, startPoint.ToRoundString(2));
                 
-                // Assumes a viewport was found. When the trace lies in no exported viewport,
-                // exportViewportInfo is null here.
-                var matrix = exportViewportInfo.ToPaperMatrix;
-                // Model to paper is rotate, then scale, then add the viewport offset. Paper
-                // coordinates are rounded to 2 decimals.
-                startPoint *= matrix;
-                startPoint *= exportViewportInfo.Scale;
-                var paperOffset = exportViewportInfo.Offset;
-                startPoint += paperOffset;
-                var startPoint2D = new ValleLia.Math.Point2D(startPoint.X, startPoint.Y);
-                startPoint2D.Round(2);
-                var startPointInPaper = "Geometry.StartPointInPaper";
-                outDictionary.Add(startPointInPaper, startPoint2D.ToString());
+                // Paper coordinates are written only when a viewport was found.
+                if (exportViewportInfo != null)
+                {
+                    var matrix = exportViewportInfo.ToPaperMatrix;
+                    // Model to paper is rotate, then scale, then add the viewport offset. Paper
+                    // coordinates are rounded to 2 decimals.
+                    startPoint *= matrix;
+                    startPoint *= exportViewportInfo.Scale;
+                    var paperOffset = exportViewportInfo.Offset;
+                    startPoint += paperOffset;
+                    var startPoint2D = new ValleLia.Math.Point2D(startPoint.X, startPoint.Y);
+                    startPoint2D.Round(2);
+                    var startPointInPaper = "Geometry.StartPointInPaper";
+                    outDictionary.Add(startPointInPaper, startPoint2D.ToString());
+                }
+                else
+                {
+                    outDictionary.Add("Geometry.StartPointInPaper", "");
+                }
             }
             else
             {
@@ -3771,15 +3777,22 @@ namespace ValleLia.Commands.Drawing
                 var endPoint = results[results.Count - 1];
                 var endPointInModel = "Geometry.EndPointInModel";
                 outDictionary.Add(endPointInModel, endPoint.ToRoundString(2));
-                var matrix = exportViewportInfo.ToPaperMatrix;
-                endPoint *= matrix;
-                endPoint *= exportViewportInfo.Scale;
-                var paperOffset = exportViewportInfo.Offset;
-                endPoint += paperOffset;
-                var endPoint2D = new ValleLia.Math.Point2D(endPoint.X, endPoint.Y);
-                endPoint2D.Round(2);
-                var endPointInPaper = "Geometry.EndPointInPaper";
-                outDictionary.Add(endPointInPaper, endPoint2D.ToString());
+                if (exportViewportInfo != null)
+                {
+                    var matrix = exportViewportInfo.ToPaperMatrix;
+                    endPoint *= matrix;
+                    endPoint *= exportViewportInfo.Scale;
+                    var paperOffset = exportViewportInfo.Offset;
+                    endPoint += paperOffset;
+                    var endPoint2D = new ValleLia.Math.Point2D(endPoint.X, endPoint.Y);
+                    endPoint2D.Round(2);
+                    var endPointInPaper = "Geometry.EndPointInPaper";
+                    outDictionary.Add(endPointInPaper, endPoint2D.ToString());
+                }
+                else
+                {
+                    outDictionary.Add("Geometry.EndPointInPaper", "");
+                }
             }
             else
             {
@@ -3795,7 +3808,7 @@ namespace ValleLia.Commands.Drawing
                 var countInModel = "Geometry.CountInModel";
                 outDictionary.Add(countInModel, passPointCount.ToString());
                 var countInPaper = "Geometry.CountInPaper";
-                outDictionary.Add(countInPaper, passPointCount.ToString());
+                outDictionary.Add(countInPaper, exportViewportInfo != null ? passPointCount.ToString() : "");
                 passPoint2D = "";
                 passPoint = "";
                 for (i = 0; i < passPointCount; i++)
@@ -3809,6 +3822,11 @@ namespace ValleLia.Commands.Drawing
                     var resultsPoint = results[i + 1];
 
                     passPoint += resultsPoint.ToRoundString(2);
+                    if (exportViewportInfo == null)
+                    {
+                        continue;
+                    }
+
                     var matrix = exportViewportInfo.ToPaperMatrix;
                     resultsPoint *= matrix;
                     resultsPoint *= exportViewportInfo.Scale;
@@ -3820,7 +3838,7 @@ namespace ValleLia.Commands.Drawing
                 }
 
                 outDictionary.Add("Geometry.PassPointInModel", passPoint);
-                outDictionary.Add("Geometry.PassPointInPaper", passPoint2D);
+                outDictionary.Add("Geometry.PassPointInPaper", exportViewportInfo != null ? passPoint2D : "");
 
             }
             else
@@ -3836,15 +3854,23 @@ namespace ValleLia.Commands.Drawing
 
             // The viewport's layout must be one of the exported layouts, or the dictionary lookup
             // throws.
-            var layoutNumber = this.exportLayoutIDs[exportViewportInfo.LayoutID];
-            var drawingNumber = "Geometry.DrawingNumber";
-            outDictionary.Add(drawingNumber, layoutNumber.ToString("0000"));
-            // Scale is written as "1/" followed by its inverse. For example, a viewport Scale of
-            // 0.01 gives "1/100".
-            var scale = 1 / exportViewportInfo.Scale;
-            const string vectorScale = "1/";
-            var modelScale = "Geometry.Scale";
-            outDictionary.Add(modelScale, vectorScale + scale.ToString());
+            if (exportViewportInfo != null)
+            {
+                var layoutNumber = this.exportLayoutIDs[exportViewportInfo.LayoutID];
+                var drawingNumber = "Geometry.DrawingNumber";
+                outDictionary.Add(drawingNumber, layoutNumber.ToString("0000"));
+                // Scale is written as "1/" followed by its inverse. For example, a viewport Scale of
+                // 0.01 gives "1/100".
+                var scale = 1 / exportViewportInfo.Scale;
+                const string vectorScale = "1/";
+                var modelScale = "Geometry.Scale";
+                outDictionary.Add(modelScale, vectorScale + scale.ToString());
+            }
+            else
+            {
+                outDictionary.Add("Geometry.DrawingNumber", "");
+                outDictionary.Add("Geometry.Scale", "");
+            }
             GC.KeepAlive(this);
             return outDictionary;
         }
