@@ -375,8 +375,7 @@ namespace ValleLia.Commands.Drawing
         }
 
         /// <summary>
-        /// This method does not check FloorID, so a room whose floor is missing throws
-        /// KeyNotFoundException. The loaders skip such rooms instead.
+        /// A room whose floor is missing is skipped, as the loaders also do.
         /// </summary>
         private List<FloorAndRoomKeyPair> GetFloorAndRoomListFromBLoop(FileData fileData, Dictionary<int, FloorData> floors)
         {
@@ -385,7 +384,10 @@ namespace ValleLia.Commands.Drawing
             for (var i = 0; i < rooms.Length; i++)
             {
                 var roomData = rooms[i];
-                list.Add(new FloorAndRoomKeyPair(floors[roomData.FloorID].Name, roomData.Name));
+                if (floors.ContainsKey(roomData.FloorID))
+                {
+                    list.Add(new FloorAndRoomKeyPair(floors[roomData.FloorID].Name, roomData.Name));
+                }
             }
             return list;
         }
@@ -808,6 +810,10 @@ namespace ValleLia.Commands.Drawing
     /// </summary>
     private bool ReferenceRoomSpecification(string classification, Dictionary<FloorAndRoomKeyPair, List<LoadedData>> loadedRoomDataDict, bool isOverWrite, ValleLia.Databases.Document document, string absoluteFilePath)
     {
+      if (loadedRoomDataDict.Count == 0)
+      {
+        return false;
+      }
       var num = 0;
       var roomSpecificationEntity = GetRoomSpecificationEntity();
       var roomSpecificationSettings = roomSpecificationEntity.GetRoomSpecificationSettings();
