@@ -659,17 +659,25 @@ namespace ValleLia.Commands.Drawing
 			string[] sortedClassifications = sttings.GetAllClassifications();
 			List<List<FloorAndRoomKeyPair>> floorAndRoomKeyListOfAllClassifications = roomSpecification.GetFloorAndRoomKeyListOfAllClassifications();
 			List<List<FloorAndRoomKeyPair>> sortedFloorAndRoomKeyListOfAllClassifications = new List<List<FloorAndRoomKeyPair>>();
+			List<Lookup<FloorAndRoomKeyPair, string>> sortedPartsCodesOfAllClassifications = new List<Lookup<FloorAndRoomKeyPair, string>>();
 
-			// Room lists are reordered to match, by finding each sorted name's old position. For
+			// Room lists and parts codes are reordered to match, by finding each sorted name's old position. For
 			// example, old [A,B,C] sorted to [C,A,B] gives room lists [2,0,1]. This relies on
 			// classification names being unique.
 			for (int i = 0; i < sortedClassifications.Length; i++)
 			{
 				string sortedClassification = sortedClassifications[i];
 				sortedFloorAndRoomKeyListOfAllClassifications.Add(floorAndRoomKeyListOfAllClassifications[Array.IndexOf(availableClassifications, sortedClassification)]);
+				sortedPartsCodesOfAllClassifications.Add(roomSpecification.GetPartsCodes(Array.IndexOf(availableClassifications, sortedClassification)) ?? new Lookup<FloorAndRoomKeyPair, string>());
 			}
 
 			roomSpecification.SetFloorAndRoomKeyListOfAllClassifications(sortedFloorAndRoomKeyListOfAllClassifications);
+
+			for (int i = 0; i < sortedPartsCodesOfAllClassifications.Count; i++)
+			{
+				roomSpecification.RemovePartsCodes(i);
+				roomSpecification.InsertPartsCodes(i, sortedPartsCodesOfAllClassifications[i]);
+			}
 
 			FlushUpdateEntities();
 
