@@ -31,7 +31,7 @@ namespace ValleLia.Commands.Drawing
 			for ( int i = 0; i < selectEntity.Count; ++ i )
 			{
 				Entities.Drawing.SectionViewMark sectionViewMark = selectEntity[ i ].Entity as Entities.Drawing.SectionViewMark;
-				if ( sectionViewMark.TargetViewport != null )
+				if ( sectionViewMark != null && sectionViewMark.TargetViewport != null )
 				{
 					viewportID = sectionViewMark.TargetViewport.ID;
 					break;
