@@ -582,7 +582,7 @@ namespace ValleLia.Commands.Drawing
                     opacity = opacities[layer.ID];
                 }
 
-                if (opacity != mergeOpacity)
+                if (opacity != mergeOpacity && opacitiesItem != null)
                 {
                     // Two different nonzero values, such as 40 and 70, give -1; if either side is
                     // 0, such as 0 and 70, the layer becomes -2.
