@@ -4832,7 +4832,7 @@ namespace ValleLia.Commands.Drawing
                                     {
                                         short rowCut = GetShadingCut(rowItem);
 
-                                        if (rowCut != cut)
+                                        if (rowCut != (cut != 0 ? 0 : 2))
                                         {
                                             byte tmpCuts;
 
