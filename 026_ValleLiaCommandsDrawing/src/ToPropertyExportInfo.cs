@@ -160,9 +160,8 @@ namespace ValleLia.Commands.Drawing
             strings[4] = DestinationFileName;
             strings[5] = LogFileName;
             strings[6] = string.Join("|", Options);
-            object[] objArray = new object[] { };
-            // With no arguments, Format still reads braces in the paths as format items.
-            return string.Format(string.Join("|", strings), objArray);
+            // The joined string is returned as is, so braces in the paths are kept.
+            return string.Join("|", strings);
         }
 
         /// <summary>
