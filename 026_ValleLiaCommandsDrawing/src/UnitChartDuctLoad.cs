@@ -620,14 +620,22 @@ namespace ValleLia.Commands.Drawing
 
                         var item = (ValleLia.Entities.Drawing.Layout)this.FindEntity(newLayoutID);
                         var layerMask = item.LayerMask;
-                        foreach (var id in layerIDs)
+                        for (var k = 0; k < layerIDs.Count; k++)
                         {
-                            layerMask.set_Display(id, false);
+                            if (layouts[k].ID != newLayoutID)
+                            {
+                                layerMask.set_Display(layerIDs[k], false);
+                            }
                         }
 
                         item.LayerMask = layerMask;
                         foreach (var localLayout3 in layouts)
                         {
+                            if (localLayout3.ID == newLayoutID)
+                            {
+                                continue;
+                            }
+
                             var item2 = localLayout3.LayerMask;
                             item2.set_Display(localLayer5.ID, false);
                             localLayout3.LayerMask = item2;
@@ -1434,6 +1442,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception e)
             {
+                database = null;
                 if (Application.Debug)
                 {
                     Application.Message.Error(e.Message);
