@@ -269,13 +269,19 @@ namespace ValleLia.Commands.Drawing
                         }
 
                         #region 设定值
-                        jointIndex += this.SetTexts(layout, layoutCount, sourceDatabase.Settings, systematicsName, note, unitCount, pipe, joints, counts, jointIndex);
+                        int writtenRows = this.SetTexts(layout, layoutCount, sourceDatabase.Settings, systematicsName, note, unitCount, pipe, joints, counts, jointIndex);
+                        jointIndex += writtenRows;
                         #endregion //设定值
 
                         // Template charts are filled in turn: with templateChartCount 3,
                         // layoutCount runs 0,1,2,0; a return to 0 makes the next pass create a
-                        // fresh layout. templateChartCount of 0 throws DivideByZeroException here.
-                        layoutCount = (layoutCount + 1) % templateChartCount;
+                        // fresh layout. A templateChartCount of 0 is treated as one chart.
+                        layoutCount = (layoutCount + 1) % System.Math.Max(templateChartCount, 1);
+
+                        // No rows could be written, so further passes would make no progress.
+                        if(writtenRows == 0) {
+                            break;
+                        }
 
                         /// 大学版本，写入两个信息后退出。
                         if(Info.AcademicOption && 2 < jointIndex) {
