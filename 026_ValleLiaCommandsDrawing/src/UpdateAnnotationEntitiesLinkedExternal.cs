@@ -126,17 +126,16 @@ namespace ValleLia.Commands.Drawing
                 externalReferenceItem = ExternalReferenceDatabases[indexOfexternalReferenceDatabases].SettingItem;
 
                 //  対象の外部部品参照設定項目が有効で、IFC形式で読み込まれていたら処理をします。
-                if (externalReferenceItem.Enabled == true && externalReferenceItem.IsIfcFile == true)
+                if (externalReferenceItem.Enabled == true && externalReferenceItem.IsIfcFile == true && ExternalReferenceDatabases[indexOfexternalReferenceDatabases].Database != null)
                 {
-                    // Disabled or non-IFC externals keep whatever items are already stored and get
+                    // Disabled, non-IFC or unloaded externals keep whatever items are already stored and get
                     // no replacement map.
                     externalID = externalReferenceItem.ID;
 
                     //  外部IFC設定ファイル内から対象の外部IDを持つ外部IFC要素を取得してから、外部IFC設定ファイルから要素を取得して整理して登録します。
                     ExternalIfcEntityItems oldItems = oldExternalIfcEntitySetting.Find(externalID);
                     externalIfcEntityItems = GetExternalIfcEntityItems(ExternalReferenceDatabases[indexOfexternalReferenceDatabases].Database);
-                    // Stored even when the database is missing, in which case the external's list
-                    // becomes empty.
+                    // Stored as the external's current item list.
                     ExternalIfcEntitySetting[externalID] = externalIfcEntityItems;
 
                     //  置き換えるIDのIDリストのインスタンスを作成します。
