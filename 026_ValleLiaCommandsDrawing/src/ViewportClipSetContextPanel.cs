@@ -231,7 +231,9 @@ namespace ValleLia.Commands.Drawing {
             // The button is a child of panelTarget, so its bounds are turned into screen
             // coordinates through that panel before the drop-down is placed.
             this.detailDropDown.Bounds = ValleLia.Forms.ControlPaint.GetDropDownBounds(this.panelTarget.RectangleToScreen(dd), size, true);
-            this.detailDropDown.SetDetail(this.targetPanel.RouteCut, this.targetPanel.SteelCut, this.targetPanel.FrameCut);
+            if (this.targetPanel != null) {
+                this.detailDropDown.SetDetail(this.targetPanel.RouteCut, this.targetPanel.SteelCut, this.targetPanel.FrameCut);
+            }
             this.detailDropDown.Show(this);
         }
 
