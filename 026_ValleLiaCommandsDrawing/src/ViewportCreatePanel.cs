@@ -505,7 +505,8 @@ namespace ValleLia.Commands.Drawing
 			//リストに対して細かすぎる設定の場合
 			//(カスタム)
 			viewComboBox.SelectedIndex = viewIndex;
-			// Only the custom view needs explicit angles; a preset is filled in by
+			rotationComboBox.ValueDouble = viewport.View.Rotate;
+			// Only the custom view needs explicit direction and elevation; a preset is filled in by
 			// ViewComboBox_SelectedIndexChanged.
 			if(viewIndex == viewListBuffer.Count)
 			{
