@@ -791,6 +791,8 @@ namespace ValleLia.Commands.Drawing
 
 				process.Start();
 
+				process.StandardOutput.ReadToEnd();
+
 				process.WaitForExit();
 
 				string separator = "\\";
