@@ -453,8 +453,8 @@ namespace ValleLia.Commands.Drawing
                         {
                             if (value.IsDraw(base.CurrentViewport))
                             {
-                                // Spiral duct labels are not added to rubberItems, so later passes
-                                // and OnEnd do not remove them through that list.
+                                // Spiral duct labels are added to rubberItems inside
+                                // AddRubberForSpiralDuct, so later passes and OnEnd remove them.
                                 AddRubberForSpiralDuct(value);
                             }
                         }
@@ -616,6 +616,7 @@ namespace ValleLia.Commands.Drawing
                 if (rubberOfRouteText != null)
                 {
                     AddRubberItem(rubberOfRouteText);
+                    rubberItems.Add(rubberOfRouteText);
                 }
             }
         }
