@@ -176,10 +176,14 @@ namespace ValleLia.Commands.Drawing
 
 				// While SelectDividePoint is read and applied, methodPanel's mode is forced to 0.
 				// The caller's mode is then put back, so methodPanel ends where it started.
-				int radioNo = this.methodPanel.RadioNo;
-				this.methodPanel.RadioNo = 0;
-				this.checkBoxSelectDividePoint.Checked = this.settingPanel.SelectDividePoint;
-				this.methodPanel.RadioNo = radioNo;
+				if (this.methodPanel != null) {
+					int radioNo = this.methodPanel.RadioNo;
+					this.methodPanel.RadioNo = 0;
+					this.checkBoxSelectDividePoint.Checked = this.settingPanel.SelectDividePoint;
+					this.methodPanel.RadioNo = radioNo;
+				} else {
+					this.checkBoxSelectDividePoint.Checked = this.settingPanel.SelectDividePoint;
+				}
 
 				// The divide-point option is editable only in individual picking mode (0).
 				if (this.RadioNo != 0) {
