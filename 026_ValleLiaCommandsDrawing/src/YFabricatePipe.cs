@@ -560,8 +560,8 @@ namespace ValleLia.Commands.Drawing
             GC.KeepAlive(this);
         }
         /// <summary>
-        /// Bend, ID, BendVectors and BendRadii are not copied, so a clone of a bent pipe has Bend
-        /// false and compares unequal only if the source had Bend true.
+        /// ID is not copied; Bend, BendVectors and BendRadii are copied so a clone of a bent pipe
+        /// compares equal to its source.
         /// </summary>
         public virtual YFabricatePipe Clone()
         {
@@ -580,6 +580,11 @@ namespace ValleLia.Commands.Drawing
             fpipe.Nipple = Nipple;
             fpipe.ConnectEndBefore = ConnectEndBefore;
             fpipe.ConnectEndNext = ConnectEndNext;
+            fpipe.Bend = Bend;
+            if (BendVectors != null)
+                fpipe.BendVectors = new List<Point>(BendVectors);
+            if (BendRadii != null)
+                fpipe.BendRadii = new List<double>(BendRadii);
             if (Wedges != null)
             {
                 fpipe.Wedges = new List<YFabricateWedgeJoint>();
