@@ -396,9 +396,9 @@ namespace ValleLia.Commands.Drawing
 
                 if (unitChartMode)
                 {
-                    foreach (YSystematic systematicOrigin in systematics.Values)
+                    foreach (KeyValuePair<string, YSystematic> systematicOrigin in systematics)
                     {
-                        unitChartIds[systematicOrigin.Name] = systematicOrigin.GetAllUsedJointsID();
+                        unitChartIds[systematicOrigin.Key] = systematicOrigin.Value.GetAllUsedJointsID();
                     }
                 }
 
