@@ -725,6 +725,7 @@ namespace ValleLia.Commands.Drawing
                                             childEntity.LayerID = createLayer.ID;
                                             var baseLayouts = (Layout)this.FindEntity(newLayoutID);
                                             var mask = baseLayouts.LayerMask;
+                                            if (!layouts.Exists(l => l.ID == newLayoutID))
                                             foreach (var layerID in layerIDs)
                                             {
                                                 // The new layout hides every per-unit layer made for
@@ -737,6 +738,11 @@ namespace ValleLia.Commands.Drawing
                                             {
                                                 foreach (var baseLayout in layouts)
                                                 {
+                                                    if (baseLayout.ID == newLayoutID)
+                                                    {
+                                                        continue;
+                                                    }
+
                                                     var layoutMask = baseLayout.LayerMask;
                                                     // Every earlier layout hides this new layer.
                                                     // Together with the line above, each layout shows
@@ -1503,9 +1509,8 @@ namespace ValleLia.Commands.Drawing
                     var sizeFlow2 = baseDuct.get_ChainedItem((short)2);
                     var sizeFlow1Flag = !Calc.IsNearZero(sizeFlow1.InsertLength);
                     var sizeFlow2Flag = !Calc.IsNearZero(sizeFlow2.InsertLength);
-                    // A duct is skipped when only end 2 has an insert length. A duct with no
-                    // insert length on either end goes on, but neither trim below runs for it.
-                    if (!sizeFlow1Flag && sizeFlow2Flag)
+                    // A duct is skipped when neither end has an insert length.
+                    if (!sizeFlow1Flag && !sizeFlow2Flag)
                     {
                         continue;
                     }
@@ -1816,6 +1821,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception ex)
             {
+                database = null;
                 if (Application.Debug)
                 {
                     Application.Message.Error(ex.Message);
