@@ -1880,10 +1880,10 @@ namespace ValleLia.Commands.Drawing
                 }
 
                 Container container = this.FindEntity(entity.ContainerID) as Container;
-                // コンテナが見つからなければ処理を中止する
+                // コンテナが見つからなければこのEntityは飛ばす
                 if (container == null)
                 {
-                    break;
+                    continue;
                 }
 
                 // コンテナを加える
@@ -2124,7 +2124,7 @@ namespace ValleLia.Commands.Drawing
             var textFormatSettings = this.LoadTextFormatSetting("Cmd.FabricateDuctChart.Number.", "Default.TextFormatSettings.Index.RouteInfomation");
 
             // 尺度
-            string textStandardScaleKey = "StaticSettings.Drawing.FabricateDuctChart.TextStandardScale";
+            string textStandardScaleKey = "StaticSettings.Drawing.FabricateDuctChart.NumberStandardScale";
             // A configured scale above 0 fixes the text's standard scale. Otherwise it is left at
             // 0, and `AdjustStandardScale` sets it from the viewport once fitting is done.
             double textStandardScale = Application.Settings.GetDouble(textStandardScaleKey, -1);
