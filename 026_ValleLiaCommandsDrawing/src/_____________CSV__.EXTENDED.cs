@@ -18,7 +18,7 @@ namespace ValleLia.Commands.Drawing
         {
             // Keeps "**" or "***" words ending in "1" or in any non-digit, so only slot 1 or
             // unnumbered cells become CSV columns.
-            var regex = new Regex("^(\\*{2,3})([^*].*([1]|[^0-9]))$");
+            var regex = new Regex("^(\\*{2,3})([^*].*((?<![0-9])[1]|[^0-9]))$");
             var reservedWordList = new List<string>();
             foreach (Text text in this.get_Entities(typeof(Text)))
             {
