@@ -2953,7 +2953,7 @@ namespace ValleLia.Commands.Drawing
       {
         if (panel.OverWrite)
         {
-          this.systematics.Remove(systematicName, systematicNumber, ent.ID);
+          this.systematics.Remove(ent.SystematicName, ent.SystematicNumber, ent.ID);
         }
         else
         {
