@@ -2692,9 +2692,8 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (panel.OverWrite)
 				{
-					// The old entry is removed under the new name and number that were passed in,
-					// and not under the entity's current values.
-					systematics.Remove(systematicName, systematicNumber, fe.ID);
+					systematics.Remove(fe.get_SystematicName(panelNumberingType),
+					   fe.get_SystematicNumber(panelNumberingType), fe.ID);
 				}
 				else
 				{
@@ -2738,7 +2737,8 @@ namespace ValleLia.Commands.Drawing
 						{
 							if (panel.OverWrite)
 							{
-								systematics.Remove(systematicName, systematicNumber, fep.ID);
+								systematics.Remove(fep.get_SystematicName(panelNumberingType),
+								   fep.get_SystematicNumber(panelNumberingType), fep.ID);
 							}
 							else
 							{
