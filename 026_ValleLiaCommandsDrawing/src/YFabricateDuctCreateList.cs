@@ -230,8 +230,8 @@ namespace ValleLia.Commands.Drawing
                         vy = y.ExportValues[key];
                         dpx = vx.LastIndexOf("-");
                         dpy = vy.LastIndexOf("-");
-                        px = vx.Substring(0, dpx);
-                        py = vy.Substring(0, dpy);
+                        px = dpx < 0 ? vx : vx.Substring(0, dpx);
+                        py = dpy < 0 ? vy : vy.Substring(0, dpy);
                         if (px != py)
                         {
                             return px.CompareTo(py);
