@@ -532,6 +532,7 @@ namespace ValleLia.Commands.Drawing
 						float height = size.Height * 100.0f;
 						float width = size.Width * 100.0f;
 						ev.Graphics.DrawImage(bitmap, offset.X, offset.Y, width, height);
+						bitmap.Dispose();
 					}
 				}
 			}
