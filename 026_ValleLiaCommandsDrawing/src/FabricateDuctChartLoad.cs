@@ -3568,6 +3568,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			catch (Exception ex)
 			{
+				recoveryDatabase = null;
 				if (Application.Debug)
 				{
 					Application.Message.Error(ex.Message);
