@@ -300,6 +300,7 @@ namespace ValleLia.Commands.Drawing {
         }
     }
     catch (Exception ex) {
+        result = null;
         if (Application.Debug) {
           Application.Message.Error(ex.Message);
         }
