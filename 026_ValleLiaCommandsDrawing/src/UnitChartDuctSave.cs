@@ -801,6 +801,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			catch (Exception e)
 			{
+				database = null;
 				// Load errors are shown only in debug mode; otherwise the caller just gets null.
 				if (Application.Debug)
 				{
