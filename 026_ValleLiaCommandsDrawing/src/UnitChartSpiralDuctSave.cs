@@ -906,6 +906,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			catch (Exception ex)
 			{
+				result = null;
 				if (ValleLia.Application.Debug)
 				{
 					ValleLia.Application.Message.Error(ex.Message);
