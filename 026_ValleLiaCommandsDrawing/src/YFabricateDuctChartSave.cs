@@ -444,6 +444,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception ex)
             {
+                db = null;
                 if (Application.Debug)
                 {
                     Application.Message.Error(ex.Message);
