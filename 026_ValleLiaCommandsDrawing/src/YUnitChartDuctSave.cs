@@ -746,6 +746,7 @@ public partial class YUnitChartDuctSave : Command
         }
         catch (Exception ex)
         {
+            result = null;
             if (Application.Debug)
             {
                 Application.Message.Error(ex.Message);
