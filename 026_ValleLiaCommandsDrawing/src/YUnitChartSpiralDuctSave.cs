@@ -982,6 +982,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception ex)
             {
+                database = null;
                 if (ValleLia.Application.Debug)
                 {
                     ValleLia.Application.Message.Error(ex.Message);
