@@ -161,6 +161,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception ex)
             {
+                database = null;
                 if (Application.Debug)
                 {
                     Application.Message.Error(ex.Message);
