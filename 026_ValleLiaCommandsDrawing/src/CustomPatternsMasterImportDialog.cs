@@ -395,6 +395,7 @@ namespace ValleLia.Commands.Drawing
                 e.Graphics.DrawLine(penLine, e.CellBounds.X,
                     e.CellBounds.Y + e.CellBounds.Height / 2,
                     e.CellBounds.Right, iY);
+                penLine.Dispose();
 
                 // Marks the cell handled so the grid does not paint the array's text over the
                 // preview.
