@@ -388,6 +388,7 @@ namespace ValleLia.Commands.Drawing
 				int y = e.CellBounds.Y + e.CellBounds.Height / 2;
 				int x = e.CellBounds.Y + e.CellBounds.Height / 2;
 				e.Graphics.DrawLine(pen, e.CellBounds.X, y, e.CellBounds.Right, x);
+				pen.Dispose();
 
 				e.Handled = true;
 				GC.KeepAlive(this);
