@@ -502,6 +502,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (selectEntityForRangeEnd.Count > 0)
 				{
+					CancelUpdateEntities();
 					// Each selector is re-evaluated while it is active, so SelectItem is switched
 					// before each ReSelecting and ends on the end selector.
 					SelectItem = selectEntity;
