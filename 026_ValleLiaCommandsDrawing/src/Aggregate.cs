@@ -1379,9 +1379,9 @@ namespace ValleLia.Commands.Drawing {
 			            data.LayerGroups = layer.GroupName;
 						string kubunName = null;
 			            if(entity.IsExternal) {
-				            kubunName = ((ValleLia.Drawing.Document)entity.Database.ParentDatabase.Document).GetLayerKubunName(entity.ExternalID, entity.LayerID);
+				            kubunName = ((ValleLia.Drawing.Document)entity.Database.ParentDatabase.Document).GetLayerKubunName(entity.ExternalID, branch.LayerID);
 			            } else {
-				            kubunName = ((ValleLia.Drawing.Document)entity.Database.Document).GetLayerKubunName(0, entity.LayerID);
+				            kubunName = ((ValleLia.Drawing.Document)entity.Database.Document).GetLayerKubunName(0, branch.LayerID);
 			            }
 			            const string kubunKey = "ChangeLayerDialog.Division";
 			            var nameOfKubun = Application.ValueLists[kubunKey].get_NameOfValue(kubunName);
