@@ -1042,7 +1042,7 @@ namespace ValleLia.Commands.Drawing
             TextFormatSetting textFormatSetting = this.LoadTextFormatSetting("Cmd.FabricateDuctChart.Number.", "Default.TextFormatSettings.Index.RouteInfomation");
 
             // 文本大小
-            double textSize = Application.Settings.GetDouble("StaticSettings.Drawing.FabricateDuctChart.TextStandardScale", -1);
+            double textSize = Application.Settings.GetDouble("StaticSettings.Drawing.FabricateDuctChart.NumberStandardScale", -1);
             bool background = !Application.Settings.GetBoolean("StaticSettings.Drawing.FabricateDuctChart.NumberTransparence", false);
 
             foreach(DbEntity entity in entities.Values) {
