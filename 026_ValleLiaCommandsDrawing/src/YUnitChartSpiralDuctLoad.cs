@@ -887,11 +887,17 @@ namespace ValleLia.Commands.Drawing
                                 }
 
                                 // 文字を入れる
-                                chartCreatedCount += this.SetTexts(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, note, unitCount, pipe, joints, counts, chartCreatedCount);
+                                int setCount = this.SetTexts(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, note, unitCount, pipe, joints, counts, chartCreatedCount);
+                                chartCreatedCount += setCount;
 
                                 // 図面レイアウトを進める
                                 chartIndex = (chartIndex + 1) % templateChartCount;
                                 ++chartPosition;
+                                // No row could be written, so further passes would make no progress.
+                                if (setCount == 0)
+                                {
+                                    break;
+                                }
                                 if (Application.Info.AcademicOption && 2 < chartCreatedCount)
                                 {
                                     break;
@@ -1195,11 +1201,17 @@ namespace ValleLia.Commands.Drawing
                         }
 
                         // 文字を入れる
-                        chartCreatedCount += this.SetTextsWithSubCode(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, unitCount, sPipes, joints, counts, chartCreatedCount);
+                        int setCount = this.SetTextsWithSubCode(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, unitCount, sPipes, joints, counts, chartCreatedCount);
+                        chartCreatedCount += setCount;
 
                         // 図面レイアウトを進める
                         chartIndex = (chartIndex + 1) % templateChartCount;
                         ++chartPosition;
+                        // No row could be written, so further passes would make no progress.
+                        if (setCount == 0)
+                        {
+                            break;
+                        }
                         if (Application.Info.AcademicOption && 2 < chartCreatedCount)
                         {
                             break;
