@@ -2391,6 +2391,7 @@ namespace ValleLia.Commands.Drawing
             }
             catch (Exception ex)
             {
+                lDatabase = null;
                 if (Application.Debug)
                 {
                     Application.Message.Error(ex.Message);
