@@ -3588,7 +3588,7 @@ namespace ValleLia.Commands.Drawing
 		// 从模板布局中提取所考虑的属性字符（类似的实体未提取）
 		private List<string> CreateCsvKeywordList(uint templateLayoutID)
 		{
-			Regex rx = new Regex("^(\\*{2,3})([^*].*([1]|[^0-9]))$");
+			Regex rx = new Regex("^(\\*{2,3})([^*].*((?<![0-9])[1]|[^0-9]))$");
 			List<string> resultList = new List<string>();
 			foreach (Text text in this.get_Entities(typeof(Text)))
 			{
