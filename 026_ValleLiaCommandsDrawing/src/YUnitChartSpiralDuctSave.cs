@@ -565,13 +565,13 @@ namespace ValleLia.Commands.Drawing
                 {
                     entities.Add(dbEntity);
                     Layer layer = (Layer)dbEntity;
-                    if (layer.PurposeID != 0 && facilityEntities.Contains(layer.PurposeID))
+                    if (layer.PurposeID != 0 && !facilityEntities.Contains(layer.PurposeID))
                     {
                         DbEntity dbEntity2 = this.FindEntity(layer.PurposeID);
                         facilityEntities.Add(dbEntity2);
                     }
 
-                    if (layer.PartsSubSetID != 0 && facilityEntities.Contains(layer.PartsSubSetID))
+                    if (layer.PartsSubSetID != 0 && !facilityEntities.Contains(layer.PartsSubSetID))
                     {
                         DbEntity dbEntity2 = this.FindEntity(layer.PartsSubSetID);
                         facilityEntities.Add(dbEntity2);
