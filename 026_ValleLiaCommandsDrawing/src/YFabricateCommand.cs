@@ -1050,9 +1050,8 @@ namespace ValleLia.Commands.Drawing
                         if (jointSpiral != null)
                         {
                             thickness = jointSpiral.Thickness;
-                            // -1 produces an empty field, but a joint that is not a spiral-duct
-                            // joint adds nothing, which shifts every later field left by one
-                            // relative to the header.
+                            // -1 produces an empty field, as does a joint that is not a
+                            // spiral-duct joint, so later fields stay aligned with the header.
                             if (thickness != -1)
                             {
                                 string output = Convert.ToString(thickness);
@@ -1062,6 +1061,10 @@ namespace ValleLia.Commands.Drawing
                             {
                                 pipeData.Add("");
                             }
+                        }
+                        else
+                        {
+                            pipeData.Add("");
                         }
                         break;
                     case "後継手":
@@ -1140,6 +1143,10 @@ namespace ValleLia.Commands.Drawing
                                 pipeData.Add("");
                             }
                         }
+                        else
+                        {
+                            pipeData.Add("");
+                        }
                         break;
                     case "板厚":
                         pipeSpiral = systematicPipe.Data.Pipe as YFabricatePipeForSpiralDuct;
@@ -1155,6 +1162,10 @@ namespace ValleLia.Commands.Drawing
                             {
                                 pipeData.Add("");
                             }
+                        }
+                        else
+                        {
+                            pipeData.Add("");
                         }
                         break;
                     // Unknown header names add nothing, so the row has fewer fields than the
