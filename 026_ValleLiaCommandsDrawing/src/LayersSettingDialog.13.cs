@@ -549,10 +549,10 @@ namespace ValleLia.Commands.Drawing {
         LayersSettingDialog.BorderStyle bottom,
         LayersSettingDialog.BorderStyle left,
         LayersSettingDialog.BorderStyle right) {
-        this.top = top.Clone();
-        this.bottom = bottom.Clone();
-        this.left = left.Clone();
-        this.right = right.Clone();
+        this.top = top == null ? null : top.Clone();
+        this.bottom = bottom == null ? null : bottom.Clone();
+        this.left = left == null ? null : left.Clone();
+        this.right = right == null ? null : right.Clone();
       }
 
       /// <summary>
