@@ -674,6 +674,26 @@ namespace ValleLia.Commands.Drawing
 		/// <param name="status"></param>
 		public virtual void ExportSettings(LocalSettingsData data, LocalSettingsStatus status)
 		{
+			// The size and ratio boxes are wired to SelectedIndexChanged only, so a value typed without
+			// choosing a list item reaches the formats here. This comes before the standard scales are
+			// saved, because a size handler may reset one; it opens its dialog only for a changed size.
+			// A ratio box is compared by the expression that filled it, so an untouched box leaves a
+			// named format as it is.
+			comboBoxTextSize_TextChanged(comboBoxTextSize, EventArgs.Empty);
+			comboBoxTextSize2_TextChanged(comboBoxTextSize2, EventArgs.Empty);
+			comboBoxTextSize3_TextChanged(comboBoxTextSize3, EventArgs.Empty);
+			if (comboBoxRatio.ValueDouble != formatText.Magnification * 100)
+			{
+				comboBoxRatio_TextChanged(comboBoxRatio, EventArgs.Empty);
+			}
+			if (comboBoxRatio2.ValueDouble != formatNumber.Magnification * 100)
+			{
+				comboBoxRatio2_TextChanged(comboBoxRatio2, EventArgs.Empty);
+			}
+			if (comboBoxRatio3.ValueDouble != formatMeasure.Magnification * 100)
+			{
+				comboBoxRatio3_TextChanged(comboBoxRatio3, EventArgs.Empty);
+			}
 			// 文字 
 			data.LocalSettings.set_Boolean("StaticSettings.Drawing.FabricateDuctChart.TextTransparence", transparenceText);
 			// 数値
