@@ -121,8 +121,8 @@ namespace ValleLia.Commands.Drawing
                         }
                     }
 
-                    // quanB is only reached when quanE did not contain fent. It is iterated
-                    // without a null check, unlike quanE.
+                    // quanB is only reached when quanE did not contain fent. GetJoints always sets
+                    // it to a list, so it needs no null check.
                     foreach (FacilityEntity entity in quanB)
                     {
                         if (entity.ID == fent.ID)
