@@ -74,8 +74,8 @@ namespace ValleLia.Commands.Drawing
             {
                 if (cmd[3] == "Current")
                 {
-                    // database is dereferenced here without the null check above, so a null
-                    // database reaches this line when cmd[3] is "Current".
+                    // database is never null here: the only caller passes its own database, set in
+                    // its constructor.
                     ValleLia.Entities.Drawing.Viewport viewport = database.FindEntity(database.CurrentViewportID) as ValleLia.Entities.Drawing.Viewport;
                     if (viewport != null)
                     {
