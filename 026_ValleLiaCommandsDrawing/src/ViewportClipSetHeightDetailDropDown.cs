@@ -83,8 +83,8 @@ namespace ValleLia.Commands.Drawing {
         public event EventHandler ValueEditEnd;
 
         /// <summary>
-        /// Enter and Escape both close the panel instead of reaching the focused box, so Enter
-        /// never moves on to the next field here.
+        /// Enter and Escape both close the panel. Enter reaches this only from the last box; on
+        /// the other boxes the message filter moves it on to the next field.
         /// </summary>
         protected override bool ProcessDialogKey(Keys keyData) {
             switch (keyData) {
