@@ -74,7 +74,7 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 
-					// If GetJoints leaves overJoints null, this loop throws a null reference.
+					// GetJoints always sets overJoints to a list, so this loop needs no null check.
 					foreach (var cand in overJoints)
 					{
 						if (cand.ID == fent.ID)
