@@ -181,8 +181,8 @@ namespace ValleLia.Commands.Drawing
 			FacilityEntity facilityEntity2 = entityE as FacilityEntity;
 			if (facilityEntity != null && facilityEntity2 != null)
 			{
-				// The route may be null; the overwrite loop below enumerates it without a check,
-				// while the numbering loop does check.
+				// GetRouteBetween always returns a collection, empty when no route is found, so the
+				// overwrite loop below needs no null check.
 				DbEntities routeBetween = facilityEntity.GetRouteBetween(facilityEntity2, viewport);
 				DbEntities setNumberEntities = new DbEntities();
 				if (this.panel.OverWrite)
