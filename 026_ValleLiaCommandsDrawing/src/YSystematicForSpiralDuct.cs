@@ -289,15 +289,16 @@ namespace ValleLia.Commands.Drawing
             else 
             {
                 YFabricateJointForSpiralDuct electricalBoxBef = (systematicJoint.Data as YFabricateDataForSpiralDuct).BeforeJoint as YFabricateJointForSpiralDuct;
-                // A fitting that is not yet attached to any numbered duct in this system is
-                // appended as a separate entry, even when an entry with the same number exists.
+                // A fitting already attached to a numbered duct in this system is appended as a
+                // separate entry, even when an entry with the same number exists; readers skip
+                // such entries by the same CheckOnlyJoint test.
                 if (!CheckOnlyJoint(electricalBoxBef.ID))            //設備をもらっていない、つないでるだけの継手の場合
                 {
                     Pipes.Add(systematicJoint);                      //単独でつなげて
                 }                                                   //それ以外の条件
                 else if ( sp1.Data.Equals(systematicJoint.Data) )   //データが一致するならば、
                 {
-                    // The fitting is already attached to a numbered duct, so it is merged only
+                    // The fitting is not attached to any numbered duct, so it is merged only
                     // when the data is equal. Otherwise the add fails with false.
                     sp1.Add(fent, systematicJoint.Data);            //追加する
                 }
