@@ -209,8 +209,8 @@ namespace ValleLia.Commands.Drawing
             
             // 列ヘッダー名の設定
             this.Column1.Tag = "レイヤー名";
-            // The header text is kept in each column's Tag, set in the same column order as the
-            // DisplayIndex block above.
+            // Each column's Tag is its key for sorting and for the hidden-column lists, not its
+            // header text. The Tag stays with the column, whatever its display position.
             this.Column17.Tag = "区分";
             this.Column5.Tag = "用途";
             this.Column9.Tag = "材料";
