@@ -36,8 +36,8 @@ namespace ValleLia.Tools
 		public static string ToPropertyID(string category, string name)
 		{
 			// The prefix and category appear twice. Example: "A","N" gives
-			// "RoomSpecification_A.RoomSpecification_A.N". The parsers below read the segment
-			// after the first separator as the name.
+			// "RoomSpecification_A.RoomSpecification_A.N". Callers cut the first segment and pass
+			// the rest, "RoomSpecification_A.N", to the parsers below.
 			return $"{RoomSpecificationProperties.Prefix + category}{Separator}{ToParameter(category, name)}";
 		}
 
