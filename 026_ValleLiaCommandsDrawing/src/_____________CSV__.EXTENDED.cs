@@ -16,8 +16,8 @@ namespace ValleLia.Commands.Drawing
         /// <returns></returns>
         private List<string> CreateCsvKeywordList(uint templateLayoutID)
         {
-            // Keeps "**" or "***" words ending in "1" or in any non-digit, so only slot 1 or
-            // unnumbered cells become CSV columns.
+            // Keeps "**" or "***" words ending in a single "1" (not one after another digit, as
+            // in "11") or in any non-digit, so only slot 1 or unnumbered cells become CSV columns.
             var regex = new Regex("^(\\*{2,3})([^*].*((?<![0-9])[1]|[^0-9]))$");
             var reservedWordList = new List<string>();
             foreach (Text text in this.get_Entities(typeof(Text)))
