@@ -3971,6 +3971,7 @@ namespace ValleLia.Commands.Fabricate
 			{
 				// Exceptions are swallowed and show up as a null database; the message appears
 				// only in debug mode.
+				database = null;
 				if (Application.Debug == true)
 				{
 					Application.Message.Error(everyException.Message);
