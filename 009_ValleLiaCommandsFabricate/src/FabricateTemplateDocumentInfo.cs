@@ -110,6 +110,7 @@ namespace ValleLia.Commands.Fabricate
 			catch(Exception ex)
 			{
 				// Exceptions are only written to the debug output; the caller just gets null.
+				database = null;
 				Message.Debug(ex.Message);
 			}
 			finally
