@@ -275,6 +275,7 @@ namespace ValleLia.Commands.Common
       }
       catch (Exception ex)
       {
+        database = null;
         if (ValleLia.Application.Debug)
         {
           ValleLia.Application.Message.Error(ex.Message);
