@@ -3995,8 +3995,8 @@ namespace ValleLia.Commands.Fabricate
 		{
 			var result = new List<string>();
 
-			// 「**」または「***」で始まり、数字以外か「1」で終わる予約語
-			var addableRegex = new Regex(@"^(\*{2,3})([^*].*([1]|[^0-9]))$");
+			// 「**」または「***」で始まり、数字以外か、直前が数字でない「1」で終わる予約語
+			var addableRegex = new Regex(@"^(\*{2,3})([^*].*((?<![0-9])[1]|[^0-9]))$");
 
 			foreach (Text text in this.get_Entities(typeof(Text)))
 			{
