@@ -3971,6 +3971,7 @@ namespace ValleLia.Commands.Fabricate
 			{
 				// Exceptions are swallowed and show up as a null database; the message appears
 				// only in debug mode.
+				database = null;
 				if (Application.Debug == true)
 				{
 					Application.Message.Error(everyException.Message);
@@ -3994,8 +3995,8 @@ namespace ValleLia.Commands.Fabricate
 		{
 			var result = new List<string>();
 
-			// 「**」または「***」で始まり、数字以外か「1」で終わる予約語
-			var addableRegex = new Regex(@"^(\*{2,3})([^*].*([1]|[^0-9]))$");
+			// 「**」または「***」で始まり、数字以外か、直前が数字でない「1」で終わる予約語
+			var addableRegex = new Regex(@"^(\*{2,3})([^*].*((?<![0-9])[1]|[^0-9]))$");
 
 			foreach (Text text in this.get_Entities(typeof(Text)))
 			{

@@ -493,6 +493,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (ent.Count > 0)
 				{
+					CancelUpdateEntities();
 					selectEntity.ReSelecting();
 					OnSelectChangedEntity();
 				}
@@ -501,6 +502,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (selectEntityForRangeEnd.Count > 0)
 				{
+					CancelUpdateEntities();
 					// Each selector is re-evaluated while it is active, so SelectItem is switched
 					// before each ReSelecting and ends on the end selector.
 					SelectItem = selectEntity;
@@ -1058,7 +1060,7 @@ namespace ValleLia.Commands.Drawing
 								continue;
 							}
 							DbEntity nodeEnt = FindEntity(node.ID);
-							if (IsTargetEntity(nodeEnt))
+							if (IsTargetEntity(nodeEnt) && (panelMethod.IsUpdateNumber || String.IsNullOrEmpty(GetCustomPropertyValue(panelTarget.TargetPropertyName, nodeEnt))))
 							{
 								sortEnts.Add(nodeEnt);
 							}

@@ -532,6 +532,7 @@ namespace ValleLia.Commands.Drawing
 						float height = size.Height * 100.0f;
 						float width = size.Width * 100.0f;
 						ev.Graphics.DrawImage(bitmap, offset.X, offset.Y, width, height);
+						bitmap.Dispose();
 					}
 				}
 			}
@@ -921,6 +922,7 @@ namespace ValleLia.Commands.Drawing
 					float drawHeight = (float)((double)currentViewport.Range.Height * (double)res.Scale);
 					var size2 = new SizeF((float)((double)currentViewport.Range.Width * (double)res.Scale), drawHeight);
 					gr.DrawImage(bitmap, imageOffset.X, imageOffset.Y, size2.Width, size2.Height);
+					bitmap.Dispose();
 				}
 			}
 			else {

@@ -887,11 +887,17 @@ namespace ValleLia.Commands.Drawing
                                 }
 
                                 // 文字を入れる
-                                chartCreatedCount += this.SetTexts(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, note, unitCount, pipe, joints, counts, chartCreatedCount);
+                                int setCount = this.SetTexts(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, note, unitCount, pipe, joints, counts, chartCreatedCount);
+                                chartCreatedCount += setCount;
 
                                 // 図面レイアウトを進める
                                 chartIndex = (chartIndex + 1) % templateChartCount;
                                 ++chartPosition;
+                                // No row could be written, so further passes would make no progress.
+                                if (setCount == 0)
+                                {
+                                    break;
+                                }
                                 if (Application.Info.AcademicOption && 2 < chartCreatedCount)
                                 {
                                     break;
@@ -1195,11 +1201,17 @@ namespace ValleLia.Commands.Drawing
                         }
 
                         // 文字を入れる
-                        chartCreatedCount += this.SetTextsWithSubCode(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, unitCount, sPipes, joints, counts, chartCreatedCount);
+                        int setCount = this.SetTextsWithSubCode(currentLayout, chartIndex, loadDatabase.Settings, systematicNamesText, unitCount, sPipes, joints, counts, chartCreatedCount);
+                        chartCreatedCount += setCount;
 
                         // 図面レイアウトを進める
                         chartIndex = (chartIndex + 1) % templateChartCount;
                         ++chartPosition;
+                        // No row could be written, so further passes would make no progress.
+                        if (setCount == 0)
+                        {
+                            break;
+                        }
                         if (Application.Info.AcademicOption && 2 < chartCreatedCount)
                         {
                             break;
@@ -1880,10 +1892,10 @@ namespace ValleLia.Commands.Drawing
                 }
 
                 Container container = this.FindEntity(entity.ContainerID) as Container;
-                // コンテナが見つからなければ処理を中止する
+                // コンテナが見つからなければこのEntityは飛ばす
                 if (container == null)
                 {
-                    break;
+                    continue;
                 }
 
                 // コンテナを加える
@@ -2124,7 +2136,7 @@ namespace ValleLia.Commands.Drawing
             var textFormatSettings = this.LoadTextFormatSetting("Cmd.FabricateDuctChart.Number.", "Default.TextFormatSettings.Index.RouteInfomation");
 
             // 尺度
-            string textStandardScaleKey = "StaticSettings.Drawing.FabricateDuctChart.TextStandardScale";
+            string textStandardScaleKey = "StaticSettings.Drawing.FabricateDuctChart.NumberStandardScale";
             // A configured scale above 0 fixes the text's standard scale. Otherwise it is left at
             // 0, and `AdjustStandardScale` sets it from the viewport once fitting is done.
             double textStandardScale = Application.Settings.GetDouble(textStandardScaleKey, -1);
