@@ -704,8 +704,9 @@ namespace ValleLia.Commands.Fabricate
             }
             // Setting the edge-mark combo from code raises SelectedIndexChanged. This flag makes
             // that one event skip the custom marking, so a freshly loaded style keeps its
-            // StyleName.
-            this.edgeMarkInvalidateMode = true;
+            // StyleName. It is raised only when the loaded arrow changes the selection, since an
+            // unchanged selection raises no event and the flag would swallow the user's next edit.
+            this.edgeMarkInvalidateMode = this.comboBoxEdgeMark.SelectedEdgeMarkName != this.styleMeasure.ArrowType1;
             // The fields are passed to themselves here, so each ListInit copies a setting onto
             // itself and then only refreshes the controls.
             ListInitText(this.formatText);
