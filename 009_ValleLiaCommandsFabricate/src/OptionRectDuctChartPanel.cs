@@ -722,6 +722,26 @@ namespace ValleLia.Commands.Fabricate
         /// <param name="status">設定の状態</param>
         public virtual void ExportSettings(LocalSettingsData data, LocalSettingsStatus status)
         {
+            // The size and ratio boxes are wired to SelectedIndexChanged only, so a value typed without
+            // choosing a list item reaches the formats here. This comes before the standard scales are
+            // saved, because a size handler may reset one; it opens its dialog only for a changed size.
+            // A ratio box is compared by the expression that filled it, so an untouched box leaves a
+            // named format as it is.
+            comboBoxTextSize_TextChanged(this.comboBoxTextSize, EventArgs.Empty);
+            comboBoxTextSize2_TextChanged(this.comboBoxTextSize2, EventArgs.Empty);
+            comboBoxTextSize3_TextChanged(this.comboBoxTextSize3, EventArgs.Empty);
+            if (this.comboBoxRatio.ValueDouble != this.formatText.Magnification * 100)
+            {
+                comboBoxRatio_TextChanged(this.comboBoxRatio, EventArgs.Empty);
+            }
+            if (this.comboBoxRatio2.ValueDouble != this.formatNumber.Magnification * 100)
+            {
+                comboBoxRatio2_TextChanged(this.comboBoxRatio2, EventArgs.Empty);
+            }
+            if (this.comboBoxRatio3.ValueDouble != this.formatMeasure.Magnification * 100)
+            {
+                comboBoxRatio3_TextChanged(this.comboBoxRatio3, EventArgs.Empty);
+            }
             data.LocalSettings.set_Boolean("StaticSettings.Drawing.FabricateDuctChart.TextTransparence", this.transparenceText);
             data.LocalSettings.set_Boolean("StaticSettings.Drawing.FabricateDuctChart.NumberTransparence", this.transparenceNumber);
             data.LocalSettings.set_Boolean("StaticSettings.Drawing.FabricateDuctChart.MeasureTransparence", this.transparenceMeasure);
