@@ -787,8 +787,8 @@ namespace ValleLia.Commands.Drawing
 				{
 					//板厚
 					FabricateJointForSpiralDuct jointSF = systematicPipe.Data[0] as FabricateJointForSpiralDuct;
-					// A non-spiral-duct joint adds no field at all. A spiral-duct joint with
-					// thickness -1 adds an empty field.
+					// A non-spiral-duct joint, or a spiral-duct joint with thickness -1, adds an
+					// empty field, so later fields stay under their headers.
 					if (jointSF != null)
 					{
 						double testVal = jointSF.Thickness;
@@ -801,6 +801,10 @@ namespace ValleLia.Commands.Drawing
 						{
 							lineCSV.Add("");
 						}
+					}
+					else
+					{
+						lineCSV.Add("");
 					}
 				}
 				else if (item == "后管件")
@@ -884,6 +888,10 @@ namespace ValleLia.Commands.Drawing
 							lineCSV.Add("");
 						}
 					}
+					else
+					{
+						lineCSV.Add("");
+					}
 				}
 				else if (item == "板厚")
 				{
@@ -900,6 +908,10 @@ namespace ValleLia.Commands.Drawing
 						{
 							lineCSV.Add("");
 						}
+					}
+					else
+					{
+						lineCSV.Add("");
 					}
 				}
 			}
