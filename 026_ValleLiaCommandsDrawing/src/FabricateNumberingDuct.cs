@@ -354,7 +354,6 @@ namespace ValleLia.Commands.Drawing
                 {
                     // 上書きモードの場合、選択中の配管要素の配管番号をクリアを行う
 
-                    if (entities != null)
                     foreach (DbEntity ent in entities.Values)
                     {
                         if (this.IsNumberingEnable(ent))
