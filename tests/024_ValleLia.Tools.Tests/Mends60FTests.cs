@@ -11,12 +11,12 @@ namespace ValleLia.Tools.Tests
 	/// </summary>
 	public class Mends60FTests
 	{
-		private class Writer : DictionaryWriter
+		internal class Writer : DictionaryWriter
 		{
 			public void Save(BinaryWriter values, BinaryWriter buffer) { WriteValues(values); WriteBuffer(buffer); }
 		}
 
-		private class Reader : DictionaryReader
+		internal class Reader : DictionaryReader
 		{
 			public void Load(BinaryReader values, BinaryReader buffer) { ReadBuffer(buffer); ReadValues(values); }
 		}

@@ -11,16 +11,6 @@ namespace ValleLia.Tools.Tests
 	/// </summary>
 	public class Mends62ATests
 	{
-		private class Writer : DictionaryWriter
-		{
-			public void Save(BinaryWriter values, BinaryWriter buffer) { WriteValues(values); WriteBuffer(buffer); }
-		}
-
-		private class Reader : DictionaryReader
-		{
-			public void Load(BinaryReader values, BinaryReader buffer) { ReadBuffer(buffer); ReadValues(values); }
-		}
-
 		/// <summary>
 		/// Joining two settings that do not hold the same keys keeps equal values and shows every
 		/// other key, one-sided ones included, as mixed ("").
@@ -74,11 +64,11 @@ namespace ValleLia.Tools.Tests
 		[Fact]
 		public void SingleLineSettingKeepsTheMarkRatioWhenTheStoreLacksIt()
 		{
-			Writer writer = new Writer();
+			Mends60FTests.Writer writer = new Mends60FTests.Writer();
 			MemoryStream values = new MemoryStream(), buffer = new MemoryStream();
 			writer.Save(new BinaryWriter(values), new BinaryWriter(buffer));
 			values.Position = buffer.Position = 0;
-			Reader reader = new Reader();
+			Mends60FTests.Reader reader = new Mends60FTests.Reader();
 			reader.Load(new BinaryReader(values), new BinaryReader(buffer));
 
 			var setting = new SingleLineSetting();
