@@ -187,8 +187,8 @@ namespace ValleLia.Commands.General
 
         public override void OnModeChanged()
         {
-            // This assumes panel exists, which is only the case in ToArrow mode.
-            panel.OnModeChanged();
+            // The panel exists only in ToArrow mode.
+            panel?.OnModeChanged();
             GC.KeepAlive(this);
         }
 
@@ -202,9 +202,9 @@ namespace ValleLia.Commands.General
                 {
                     var inEntity = selectEntity[i].Entity as LineArrowed;
 
-                    // A Line is created even when the selected entity is not a LineArrowed; only
+                    // A Line is created only when the selected entity is a LineArrowed; only
                     // matching entities are copied and deleted.
-                    Line outEntity = CreateEntity(typeof(Line)) as Line;
+                    Line outEntity = inEntity != null ? CreateEntity(typeof(Line)) as Line : null;
 
                     if (inEntity != null)
                     {
@@ -233,9 +233,9 @@ namespace ValleLia.Commands.General
                 {
                     var inEntity = selectEntity[i].Entity as Line;
 
-                    // An arrow is created for every selected entity, but only selected Lines are
-                    // filled in and replace their originals.
-                    var outEntity = CreateEntity(typeof(LineArrowed)) as LineArrowed;
+                    // An arrow is created only for selected Lines, which are filled in and
+                    // replace their originals.
+                    var outEntity = inEntity != null ? CreateEntity(typeof(LineArrowed)) as LineArrowed : null;
 
                     if (inEntity != null)
                     {
