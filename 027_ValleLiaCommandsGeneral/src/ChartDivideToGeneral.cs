@@ -56,7 +56,7 @@ namespace ValleLia.Commands.General
 		}
 		public override void OnStart()
 		{
-			if (ObjectStart)
+			if (ObjectStart || selectEntity.Count == 0)
 			{
 				OperationMessage = "汎用図形に変換する表を指定します。";
 				SelectItem = selectEntity;
