@@ -1402,6 +1402,15 @@ namespace ValleLia.Commands.General
                 this.LeftRightMargin = value.LeftRightMargin;
                 this.TopBottomMargin = value.TopBottomMargin;
                 this.format.FormatName = value.FormatName;
+                this.format.Bold = this.Bold;
+                this.format.Italic = this.Italic;
+                this.format.FamilyName = this.FamilyName;
+                this.format.Space = this.Space;
+                this.format.LineSpace = this.LineSpace;
+                this.format.TextSize = this.TextSize;
+                this.format.Magnification = this.Magnification;
+                this.format.LeftRightMargin = this.LeftRightMargin;
+                this.format.TopBottomMargin = this.TopBottomMargin;
                 // Scaling is always forced on when a format is applied, whatever the value passed
                 // in.
                 this.format.Scaling = true;
