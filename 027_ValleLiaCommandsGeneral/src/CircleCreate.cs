@@ -79,6 +79,7 @@ namespace ValleLia.Commands.General
         //コマンド終了通知
         public override void OnEnd()
         {
+            RestoreReviseSettings();
             selectPoint.Clear();
 
             GC.KeepAlive(this);
@@ -89,6 +90,7 @@ namespace ValleLia.Commands.General
         {
             // A change of common mode, layer or pen invalidates the partial input, so the points
             // and the preview are dropped.
+            RestoreReviseSettings();
             selectPoint.Clear();
             selectPoint.SetBasePoint();
 
@@ -570,6 +572,7 @@ namespace ValleLia.Commands.General
             SetOperationMessage();
             // Each mode reads the points differently, so switching modes discards every point and
             // the preview.
+            RestoreReviseSettings();
             selectPoint.Clear();
             selectPoint.SetBasePoint();
             if (entity != null)
@@ -577,6 +580,17 @@ namespace ValleLia.Commands.General
                 base.CancelUpdateEntities();
                 entity = null;
                 base.Invalidate();
+            }
+        }
+
+        //点の修正・検索条件復元
+        private void RestoreReviseSettings()
+        {
+            if (restoreRevise)
+            {
+                restoreRevise = false;
+                selectPoint.Panel.Revise = reviseBackup;
+                selectPoint.Panel.Search = searchBackup;
             }
         }
 
