@@ -1813,8 +1813,8 @@ namespace ValleLia.Commands.General {
 				Xline xlineEntity = p.Entity as Xline;
 				// The same rule is applied when the reference itself is a one-way xline.
 				if ((xlineEntity != null)&&(!xlineEntity.IsBoth)) {
-					Point start = xlineEntity.StartPoint;
-					Point vector = (crossPointTemp - start) * fromPaper;
+					Point start = xlineEntity.StartPoint * fromPaper;
+					Point vector = crossPointTemp - start;
 					vector.Normalize();
 					Point vector1 = xlineEntity.Vector * fromPaper;
 					Double temp = Point.Valvavan(vector, vector1);
@@ -2229,8 +2229,8 @@ namespace ValleLia.Commands.General {
 				Point one = regularPolygon.get_PassPoint(i);
 				ValleLia.Math.Line ln = new ValleLia.Math.Line(one, two);
 				Point crossPointTemp = new Point();
-				// Each side is tested on its own, and only crossings within both segments are
-				// kept.
+				// Each side is tested on its own, and only crossings within the side are kept; the
+				// reference line counts beyond its ends, as for rectangles and polylines.
 				if (ValleLia.Math.Line.GetCrossPointXY(ln.S * fromPaper, ln.E * fromPaper, p.Line.S * fromPaper, p.Line.E * fromPaper, ref crossPointTemp)) {
 					if (ValleLia.Math.Line.IsOnLineXY(ln.S * fromPaper, ln.E * fromPaper, crossPointTemp)) {
 						vertexes.Add(crossPointTemp);
