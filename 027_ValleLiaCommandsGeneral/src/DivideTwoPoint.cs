@@ -761,6 +761,24 @@ namespace ValleLia.Commands.General
                     Point pLineEnd = selectSplitEntity.EndPoint;
                     line.EndPoint = pLineEnd;
                 }
+
+                // 矢印線種の場合
+                if (selectSplitLineArrowed != null)
+                {
+                    if (ta >= 1)
+                    {
+                        (line as LineArrowed).ArrowTypeS = selectSplitLineArrowed.ArrowTypeS;
+                        (line as LineArrowed).ArrowTypeE = EdgeMark.Type.None;
+                    }
+                    else if (ta <= 0)
+                    {
+                        (line as LineArrowed).ArrowTypeS = EdgeMark.Type.None;
+                        (line as LineArrowed).ArrowTypeE = selectSplitLineArrowed.ArrowTypeE;
+                    }
+                    (line as LineArrowed).ArrowD = selectSplitLineArrowed.ArrowD;
+                    (line as LineArrowed).ArrowW = selectSplitLineArrowed.ArrowW;
+                    (line as LineArrowed).ArrowL = selectSplitLineArrowed.ArrowL;
+                }
             }
             else
             {
