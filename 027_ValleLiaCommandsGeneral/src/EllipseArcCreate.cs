@@ -62,6 +62,7 @@ namespace ValleLia.Commands.General
         {
             selectPoint.Clear();
             selectPoint.SetBasePoint();
+            SelectItem = selectPoint;
             if (entity != null)
             {
                 CancelUpdateEntities();
