@@ -225,7 +225,7 @@ namespace ValleLia.Commands.General
 
 			key = "CmdPanel.General.EllipticCylinderCreatePanel.ProcessType";
 			//新規にデフォルト値を登録時は楕円の中心をクリックする方法をデフォルトにする
-			this.ProcessType = ValleLia.Application.Parameters.GetInt32(key, 0);
+			this.ProcessType = ValleLia.Application.Parameters.GetInt32(key, 1);
 
 			key = "CmdPanel.General.EllipticCylinderCreatePanel.EllipseRadiusX";
 			this.textBoxWithHeadline1.ValueDouble = ValleLia.Application.Parameters.GetDouble(key, 1000);
