@@ -850,8 +850,10 @@ namespace ValleLia.Commands.General
 					sp = entity2.BasePoint;
 				}
 			}
-			Point drawingPlaneNormal = selectLine[0].Viewport.DrawingPlaneNormal;
-			Point normal = selectLine[0].Viewport.Normal;
+			// A line picked on a layout's paper has no viewport: the paper's plane (normal Z,
+			// vector X) stands in for the drawing plane, as the other commands turn about Z there.
+			Point drawingPlaneNormal = selectLine[0].Viewport?.DrawingPlaneNormal ?? Point.ZVector;
+			Point normal = selectLine[0].Viewport?.Normal ?? Point.ZVector;
 			// Every outline point is projected along the view normal onto the drawing plane
 			// through sp, so the solid's base is flat even when the chosen lines lie at different
 			// depths.
@@ -861,8 +863,8 @@ namespace ValleLia.Commands.General
 				Point sp2 = Plane.Project(sp, drawingPlaneNormal, p, normal);
 				pointArray[i] = sp2;
 			}
-			Point drawingPlaneVector = selectLine[0].Viewport.DrawingPlaneVector;
-			Point drawingPlaneNormal2 = selectLine[0].Viewport.DrawingPlaneNormal;
+			Point drawingPlaneVector = selectLine[0].Viewport?.DrawingPlaneVector ?? Point.XVector;
+			Point drawingPlaneNormal2 = drawingPlaneNormal;
 			Viewport viewport = selectLine[selectLine.Count - 1].Viewport;
 			Viewport viewport2 = selectLine[selectLine.Count - 1].Viewport;
 			SetPolyfaceSolidEntity(pointArray, list, selectLine[selectLine.Count - 1].Layout, viewport, drawingPlaneNormal2, drawingPlaneVector, viewport2);
