@@ -349,8 +349,9 @@ namespace ValleLia.Commands.General
                 case 3: // 矩形作成の順序で指定　 内側の矩形
                     if (selectPoint.Count == 2)
                     {
-                        // No rebuild happens here. The entity from the last mouse move, with the
-                        // second corner under the cursor, is the one validated and committed.
+                        // The preview is rebuilt from the two picked corners, so the committed
+                        // shape matches the clicks, not the last mouse position.
+                        CreateEllipticCylinderTwoPoint(selectPoint[1]);
                         var messageCollection = new System.Collections.Specialized.StringCollection();
                         if (entity.CheckParameters(messageCollection))
                         {
