@@ -611,6 +611,7 @@ namespace ValleLia.Commands.General
                                     else
                                     {
                                         // それ以外の形は生成しない
+                                        entity.Delete();
                                         return null;
                                     }
                                 }
@@ -883,6 +884,7 @@ namespace ValleLia.Commands.General
             else
             {
                 // それ以外の形は生成しない
+                entity.Delete();
                 return null;
             }
 
