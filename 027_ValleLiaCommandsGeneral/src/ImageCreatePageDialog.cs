@@ -79,6 +79,7 @@ namespace ValleLia.Commands.General
 		{
 			Parameters.set_Int32("Cmd.General.ImageCreatePageDialog.Width", this.Width);
 			Parameters.set_Int32("Cmd.General.ImageCreatePageDialog.Height", this.Height);
+			base.OnFormClosed(e);
 			GC.KeepAlive(this);
 		}
 
