@@ -91,6 +91,7 @@ namespace ValleLia.Commands.General
             // An empty or null name marks the style as unset, and AcquireParameters then loads the
             // saved style name in its place.
             StyleName = styleName;
+            lastStyleFlag = StyleFlag;
             initialize = false;
         }
 
