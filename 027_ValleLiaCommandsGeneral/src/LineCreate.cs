@@ -406,6 +406,7 @@ namespace ValleLia.Commands.General
 							// History is recorded only for lines that were actually committed in
 							// continuous mode, so each entry matches exactly one Undo.
 							onBackArgList.Add(new OnBackArg(basePoint));
+							setTwoPoint = true;
 						}
 					}
 					else
@@ -427,7 +428,7 @@ namespace ValleLia.Commands.General
 				{
 					// setTwoPoint becomes true only when this pick finished a segment. The pick
 					// then also becomes the start of the next segment.
-					setTwoPoint = setBasePoint;
+					setTwoPoint = setBasePoint && setTwoPoint;
 					setBasePoint = true;
 					basePoint = selectPoint[0].Point;
 					selectPoint.SetBasePoint(basePoint);
