@@ -792,7 +792,8 @@ namespace ValleLia.Commands.General
                 {
                     this.entity.AddLink_DragPoint1(p2.SearchEntity, p2.SearchPropertyName);
                 }
-                else
+                else if (this.panelStyle.LinkEntity != true || p2.Entity == null ||
+                    string.IsNullOrEmpty(p2.PropertyName) == true)
                 {
                     this.entity.AddLink_DragPoint1(null, null);
                 }
