@@ -324,7 +324,7 @@ namespace ValleLia.Commands.General
 
                 // For a trimmed arc, a point before the start keeps a negative position instead of
                 // wrapping. For example, start 30 and point 20 with a sweep of 90 gives -10/90.
-                if (isTrimmed && aa < -0.001)
+                if (isTrimmed && aa < -0.001 && !arc.IsInAngleRange(Angle.Revise360(arc.GetAngle(point))))
                     return aa / arc.SweepAngle;
 
                 double a = Angle.Revise360(aa);
