@@ -268,10 +268,10 @@ namespace ValleLia.Commands.General
 				}
 				// Corners are added in the order right-top, left-top, left-bottom, right-bottom,
 				// the same winding as the corner-to-corner case.
-				points.Add(basep + yv * panelCreate.Height * y + xv * panelCreate.Width * (1d - x));
-				points.Add(basep + yv * panelCreate.Height * y - xv * panelCreate.Width * x);
-				points.Add(basep - yv * panelCreate.Height * (1d - y) - xv * panelCreate.Width * x);
-				points.Add(basep - yv * panelCreate.Height * (1d - y) + xv * panelCreate.Width * (1d - x));
+				points.Add(basep + yv * panelCreate.Height * (1d - y) + xv * panelCreate.Width * (1d - x));
+				points.Add(basep + yv * panelCreate.Height * (1d - y) - xv * panelCreate.Width * x);
+				points.Add(basep - yv * panelCreate.Height * y - xv * panelCreate.Width * x);
+				points.Add(basep - yv * panelCreate.Height * y + xv * panelCreate.Width * (1d - x));
 			}
 			return SetPointsToFrame(points);
 		}
