@@ -648,7 +648,7 @@ namespace ValleLia.Commands.General
 					// deleted are not in the grid, so their names can be reused.
 					for (int i = 0; i < dataGridView.Rows.Count; i++)
 					{
-						if (i != e.RowIndex && text == dataGridView.Rows[i].Cells[0].Value.ToString())
+						if (i != e.RowIndex && text == dataGridView.Rows[i].Cells[0].Value?.ToString())
 						{
 							flag = true;
 						}
@@ -884,7 +884,8 @@ namespace ValleLia.Commands.General
 			if (category.Load(dlg.FileName))
 			{
 				// A file whose name matches a category that is present and not deleted asks before
-				// overwriting. A match on a deleted category is merged without asking.
+				// overwriting. A match on a deleted category is added beside it without asking,
+				// since the name indexer skips deleted categories.
 				if (zoneSetting.Contains(category.Name))
 				{
 					ZoneCategoryEdit zoneCategoryEdit = zoneSetting[category.Name] as ZoneCategoryEdit;
