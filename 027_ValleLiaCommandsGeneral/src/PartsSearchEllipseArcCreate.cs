@@ -543,6 +543,7 @@ namespace  ValleLia.Commands.General
             // one pick batch is committed as one update.
             selectEntity.Clear();
             this.FlushUpdateEntities();
+            this.entity = null;
         }
 
         /// <summary>
