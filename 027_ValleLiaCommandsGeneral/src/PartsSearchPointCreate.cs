@@ -345,7 +345,7 @@ namespace ValleLia.Commands.General
                 else if (entity.GetType() == typeof(CubeVarious))
                 {
                     // 四角種別図形
-                    var cubeVarious = (CubeBend)entity;
+                    var cubeVarious = (CubeVarious)entity;
                     pa.Add(cubeVarious.CenterPointOfLower);
                     pa.Add(cubeVarious.CenterPointOfUpper);
                 }
@@ -381,6 +381,7 @@ namespace ValleLia.Commands.General
             selectEntity.Clear();
             // All points made in this pass are flushed together as one undo step.
             FlushUpdateEntities();
+            this.entity = null;
         }
 
         //! <summary>
