@@ -103,6 +103,7 @@ namespace ValleLia.Commands.General
 							// cast fails if the ID is not a pin.
 							uint id = StringConvert.ToUInt32(args[1]);    //Pin ID
 							entity = (Pin)FindEntity(id);
+							if (entity == null) { return false; }
 							point.X = StringConvert.ToDouble(args[2]);
 							point.Y = StringConvert.ToDouble(args[3]);
 							point.Z = StringConvert.ToDouble(args[4]);
