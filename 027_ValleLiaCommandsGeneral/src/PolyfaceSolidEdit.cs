@@ -214,7 +214,7 @@ namespace ValleLia.Commands.General
                 && panel.EditType != PolyfaceSolidEditPanel.PolyfaceSolidEditType.Combination && this.moveIndex.Count > 0) {
                 // For vertex addition, Enter is allowed only after the edge has been clicked and
                 // at least one pass point has been fixed, or when nothing is pending.
-                if (panel.EditType == PolyfaceSolidEditPanel.PolyfaceSolidEditType.PointAdd && this.moveIndex.Count > 1) {
+                if (panel.EditType == PolyfaceSolidEditPanel.PolyfaceSolidEditType.PointAdd && this.moveIndex.Count > 1 && this.selectedPoints.Count > 0) {
                     status.Enabled = true;
                 }
                 else {
@@ -970,6 +970,8 @@ namespace ValleLia.Commands.General
             rubberLineItem.Clear();
             this.SetRedrawRubber();
             this.moveIndex.Clear();
+            this.selectedPoints.Clear();
+            this.selectVectorOnPlane.ClearAdditionalPoint();
 
             this.CreateTrackers();
             this.SetOperationMessage();
@@ -1078,7 +1080,7 @@ namespace ValleLia.Commands.General
             // num is zero or negative because moveIndex was sorted, so Vertexs.Count + num is the
             // number of vertices from eindex round to sindex, counted inclusive of one end. For
             // example, with 6 vertices, sindex 1 and eindex 4, num is -3, and the loop collects
-            // vertices 5 and then 0 or 6 before stopping.
+            // vertices 5 and then 6, which get_PassPoint reads as vertex 0, before stopping.
             int num = sindex - eindex;
             // The remaining piece keeps the two split vertices, then walks from the vertex after
             // eindex round to the vertex before sindex. If the split vertices are the only ones
@@ -1087,9 +1089,8 @@ namespace ValleLia.Commands.General
                 int i = eindex + 1;
                 do {
                     int point;
-                    // Wraps indices past the vertex count back to the start. The comparison is
-                    // strictly greater, so an index equal to the count is passed to get_PassPoint
-                    // unchanged.
+                    // Wraps indices past the vertex count back to the start. An index equal to
+                    // the count is passed unchanged, and get_PassPoint reads it as vertex 0.
                     if (i > this.entity.Polyface.Vertexs.Count) {
                         point = i - this.entity.Polyface.Vertexs.Count;
                     }
