@@ -811,6 +811,10 @@ namespace ValleLia.Commands.General
                             for (int j = 0; j < 4; ++j)
                             {
                                 ValleLia.Math.PolygonMesh.Vertex[] vertexs = face.Vertexs;
+                                if (vertexs[j] == null || vertexs[(j + 1) % 4] == null)
+                                {
+                                    continue;
+                                }
                                 int normalVertexIdx0 = vertexs[j].Index;
                                 int normalVertexIdx1 = vertexs[(j + 1) % 4].Index;
                                 if (idx2 == normalVertexIdx0 && idx1 == normalVertexIdx1)
