@@ -555,9 +555,10 @@ namespace ValleLia.Commands.General
             // acting only on the newly checked one raises EditTypeChanged once per switch.
             if (((RadioButton)sender).Checked)
             {
-                // This handler does not toggle flatButtonAll, unlike the EditType setter and
-                // SetAdd4Mode.
+                // This handler toggles flatButtonAll together with the combo, like the EditType
+                // setter and SetAdd4Mode.
                 comboBoxRidgeType.Enabled = radioButtonRidge.Checked;
+                flatButtonAll.Enabled = radioButtonRidge.Checked;
                 this.EditTypeChanged?.Invoke(this, e);
                 if (radioButtonMove.Checked)
                 {
