@@ -214,8 +214,8 @@ namespace ValleLia.Commands.General
 				return false;
 			}
 
-			// Face indices are 1-based and counted from the last "g" line. With 5 vertices before
-			// the "g", "f 1 2 3" maps to list positions 5, 6 and 7.
+			// Face indices are 1-based and counted from the start of the file, across all "g"
+			// groups. "f 1 2 3" maps to list positions 0, 1 and 2.
 			int iNumVertex = 0;
 			int index = 0;
 			string strLine = textReader.ReadLine();
@@ -231,7 +231,7 @@ namespace ValleLia.Commands.General
 					{
 						if (strs[0] == "g")
 						{
-							iNumVertex = index;
+							iNumVertex = 0;
 						}
 						else if (strs[0] == "v")
 						{
