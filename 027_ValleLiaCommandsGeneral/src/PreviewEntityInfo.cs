@@ -796,8 +796,7 @@ namespace ValleLia.Commands.General
 
                     if (overlapped)
                     {
-                        name.Point.X -= 45;
-                        name.Point.Y -= 90;
+                        name.Point = name.Point - name.Vector * 45 - name.YVector * 90;
                     }
                 }
             }
