@@ -1454,13 +1454,13 @@ namespace ValleLia.Commands.General
                     return;
             }
 
-            // The counter advances only over default items. The index given to SelectedSize is
-            // therefore the position among default items, not among all items.
+            // The counter advances over every item, so the index given to SelectedSize is the
+            // position in the size list, where user items stand sorted among the default ones.
             int stlIndexReal = 0;
             // 完全一致、デフォルト
             foreach (var stlItem in items)
             {
-                if (!stlItem.IsDefault) continue;
+                if (!stlItem.IsDefault) { stlIndexReal++; continue; }
                 if (stlItem.H == steelSizies[0] && stlItem.B == steelSizies[1] && stlItem.T1 == steelSizies[2] && stlItem.T2 == steelSizies[3])
                 {
                     this.SelectedSize = stlIndexReal;
@@ -1471,12 +1471,12 @@ namespace ValleLia.Commands.General
             }
 
             // The second pass looks for an exact match among user-defined items only, counting
-            // positions among those items.
+            // positions among all items.
             int usrIndex = 0;
             // 完全一致、ユーザー定義
             foreach (var usrItem in items)
             {
-                if (usrItem.IsDefault) continue;
+                if (usrItem.IsDefault) { usrIndex++; continue; }
                 if (usrItem.H == steelSizies[0] && usrItem.B == steelSizies[1] && usrItem.T1 == steelSizies[2] && usrItem.T2 == steelSizies[3])
                 {
                     this.SelectedSize = usrIndex;
@@ -1503,6 +1503,7 @@ namespace ValleLia.Commands.General
                 if (!stlItem.IsDefault) 
                 {
                     // デフォルトのみにする
+                    nearIndex++;
                     continue;
                 }
                 acq = Math.Abs(stlItem.H - steelSizies[0]);
