@@ -771,8 +771,8 @@ namespace ValleLia.Commands.General
             if (this.DialogResult == System.Windows.Forms.DialogResult.OK)
             {
                 var floorlist = new StringCollection();
-                // This is counted before blank rows are removed below. The shaft check compares
-                // against this count.
+                // This is counted before blank rows are removed below and reduced with each
+                // removal. The shaft check compares against this count.
                 var floorCount = this.GetFloorCount();
                 double totalFloorHeight = 0;
                 bool floorHeightZeroOverride = false;
@@ -789,6 +789,7 @@ namespace ValleLia.Commands.General
                         (this.dataGridView.Rows[i].Cells[1].Value == null || string.IsNullOrEmpty(this.dataGridView.Rows[i].Cells[1].Value.ToString().Trim()))))
                     {
                         this.dataGridView.Rows.RemoveAt(i);
+                        --floorCount;
                         --i;
                         continue;
                     }
@@ -1358,9 +1359,9 @@ namespace ValleLia.Commands.General
             }
             if (this.comboBoxGLBaseFloor.SelectedIndex == -1 && this.comboBoxGLBaseFloor.Items.Count > 0)
             {
-                // Falls back to the bottom floor. This index counts every real row, while the list
-                // holds only named rows.
-                int num2 = this.GetFloorCount() - 1;
+                // Falls back to the bottom floor. This index counts only the named rows held in
+                // the list.
+                int num2 = this.comboBoxGLBaseFloor.Items.Count - 1;
                 this.comboBoxGLBaseFloor.SelectedIndex = num2;
             }
         }
