@@ -589,6 +589,7 @@ namespace ValleLia.Commands.General
 			// HeightRadioButton, which raises this event, so both directions are covered.
 			this.textBoxWithHeadlineHeight1.Enabled = this.HeightRadioButton.Checked;
 			this.textBoxWithHeadlineRadius.Enabled = ! this.HeightRadioButton.Checked;
+			raise_RadioChanged(this.HeightRadioButton, e);
 		}
 		#endregion
 
