@@ -399,8 +399,7 @@ namespace ValleLia.Commands.General
 					//--------------------------------------------------------
 					ValleLia.Tools.PropertyInfo info = Application.PropertyInfos[dialog.selectParameter];
 					string parameterArgType = dialog.selectParameterType;
-					string contentStr = "";
-					dialog.dbEntity.GetPropertyText( info, parameterArgType );
+					string contentStr = dialog.dbEntity.GetPropertyText( info, parameterArgType );
 					string temp = "{" + info.Name + "}";
 					// Drawing-info properties are linked to the current layout ID rather than to
 					// an element ID.
@@ -459,8 +458,7 @@ namespace ValleLia.Commands.General
 					string idStr = dialog.selectParameter;
 					ValleLia.Tools.PropertyInfo info = Application.PropertyInfos[idStr];
 					string parameterArgType = dialog.selectParameterType;
-					string contentStr = "";
-					dialog.dbEntity.GetPropertyText( info, parameterArgType );
+					string contentStr = dialog.dbEntity.GetPropertyText( info, parameterArgType );
 					string temp = "{" + info.Name + "}";
 					if (info.ID.StartsWith("DrawingInfo"))
 					{
@@ -488,8 +486,8 @@ namespace ValleLia.Commands.General
 					CreateText(null);
 					Invalidate();
 				}
-				this.DrawingInfoTarget = flagBak;
 			}
+			this.DrawingInfoTarget = flagBak;
 		}
 		/// <summary>
 		/// 文テキストBoxトに関連付けされているパラメータが更新されるとき
@@ -1135,8 +1133,7 @@ namespace ValleLia.Commands.General
 				string idStr = dialog.selectParameter;
 				ValleLia.Tools.PropertyInfo info = Application.PropertyInfos[idStr];
 				string parameterArgType = dialog.selectParameterType;
-				string contentStr = "";
-				dialog.dbEntity.GetPropertyText( info, parameterArgType );
+				string contentStr = dialog.dbEntity.GetPropertyText( info, parameterArgType );
 				string temp = "{" + info.Name + "}";
 				panelTextBox.InsertValue(contentStr, dialog.dbEntity.ID, info.ID, parameterArgType, temp);
 
