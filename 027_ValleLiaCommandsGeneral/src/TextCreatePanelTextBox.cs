@@ -664,10 +664,11 @@ namespace ValleLia.Commands.General
 
             DropDownFormPinList dd = new DropDownFormPinList();
             // The history list opens with its top-left corner just below the text box's top-left
-            // corner.
+            // corner. Its location is a screen point and holds only with a manual start position.
+            dd.StartPosition = FormStartPosition.Manual;
             Point p = richTextBoxString.Location;
             Point pp = PointToScreen(p);
-            p = dd.PointToClient(pp);
+            p = pp;
             p.Y += richTextBoxString.Size.Height;
             dd.Location = p;
             dd.Closed += DropDownClosed;
