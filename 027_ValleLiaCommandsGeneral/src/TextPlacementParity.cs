@@ -194,6 +194,7 @@ public class TextPlacementParity : Command
 
             // 用紙を戻す
             this.CancelUpdateEntities();
+            this.selectPoint.Clear();
             // 文字を選択に戻る
             this.OperationMessage = "均等割り付けする文字を選択します";
             this.SelectItem = this.selectEntity;
