@@ -102,7 +102,7 @@ namespace ValleLia.Commands.General
                     // 置換した結果、再検索される場合は、検索ピースを更新し置換ピースを
                     // 次に置換するピースに移します。置換した結果、再検索されない場合は、
                     // この検索ピースを除外し次の置換するピースに移します。
-                    if ((text.StringFormat.IndexOf(panel.searchString) >= 0) && !deleteFlag) {
+                    if (!deleteFlag && SearchText(text.StringFormat)) {
                         // The same element still matches, so the index stays on it and the next
                         // click replaces its next occurrence. For example, "AAB" with "A"→"X"
                         // becomes "XAB". The name and box are refreshed because the string and its
