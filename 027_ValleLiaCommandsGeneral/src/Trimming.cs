@@ -524,13 +524,13 @@ namespace ValleLia.Commands.General {
                                     // meaning the tail is cut.
                                     double startDist = new ValleLia.Math.Line(pointArray1[pointArray1.Count - 1], crossPoint).Length();
                                     double endDist = new ValleLia.Math.Line(crossPoint,pointArray1[pointArray1.Count - 2]).Length();
-                                    int j = pointArray1.Count - 1;
-                                    if (j > 1) {
+                                    int j = pointArray1.Count - 2;
+                                    if (j > 0) {
                                         do {
                                             Point pt1 = pointArray1[j - 1];
                                             Point pt0 = pointArray1[j];
                                             endDist += new ValleLia.Math.Line(pt0,pt1).Length();
-                                        } while (--j > 1);
+                                        } while (--j > 0);
                                     }
                                     if (startDist < endDist) {
                                         isCrossEnd[i] = true;
