@@ -436,16 +436,25 @@ namespace ValleLia.Commands.General
             if (this.errorList != null)
             {
                 int count = 0;
+                int rectangleCount = 0;
                 foreach (CommonEntity entity in this.errorList)
                 {
                     if (entity is Cube)
                     {
                         count++;
                     }
+                    else if (entity is ValleLia.Entities.General.Rectangle)
+                    {
+                        rectangleCount++;
+                    }
+                }
+                if (rectangleCount > 0)
+                {
+                    ValleLia.Application.Message.Error(string.Format("{0}個の長方形をフィレットできませんでした。", rectangleCount.ToString()));
                 }
                 if (count > 0)
                 {
-                    // Only cubes are counted, because rectangles never land in errorList.
+                    // Cubes and rectangles are counted and reported separately.
                     ValleLia.Application.Message.Error(string.Format("{0}個の直方体をフィレットできませんでした。", count.ToString()));
                 }
                 this.errorList.Clear();
@@ -529,6 +538,11 @@ namespace ValleLia.Commands.General
                     // The offset is measured along the edges. In radius mode it also sets each arc
                     // centre, which sits offset in from both edges of the corner.
                     double offset = (this.panel.RadioType == 1) ? this.panel.Radius : this.panel.Length;
+                    if ((offset < 0.0) || ((offset * 2.0) >= entity.Width) || ((offset * 2.0) >= entity.Height))
+                    {
+                        this.errorList.Add(entity);
+                        continue;
+                    }
                     Point topRightX = entity.RightTopPoint - (vector * offset);
                     Point topLeftX = entity.LeftTopPoint + (vector * offset);
                     Point bottomLeftX = entity.LeftBottomPoint + (vector * offset);
@@ -558,8 +572,8 @@ namespace ValleLia.Commands.General
                         this.CreateLine(bottomLeftX, bottomLeftY, entity);
                         this.CreateLine(bottomRightX, bottomRightY, entity);
                     }
-                    // The four straight sides run between the trimmed points. Nothing checks that
-                    // 2·offset fits inside the rectangle.
+                    // The four straight sides run between the trimmed points. The check above keeps
+                    // 2·offset inside the rectangle.
                     this.CreateLine(topRightX, topLeftX, entity);
                     this.CreateLine(topLeftY, bottomLeftY, entity);
                     this.CreateLine(bottomLeftX, bottomRightX, entity);
