@@ -23,7 +23,7 @@ namespace ValleLia.Commands.General
         /// Static, so the chosen option outlives the panel and is restored by AcquireParameters;
         /// radius, length and diameter mode are kept in application parameters instead.
         /// </summary>
-        private static int radioTypeBackup;
+        private static int radioTypeBackup = 1;
         /// <summary>
         /// Set only on a context-form copy and points back to the main panel. When it is null,
         /// edits raise ValueReseted so the command redraws its preview.
@@ -102,7 +102,7 @@ namespace ValleLia.Commands.General
 
         public virtual void AcquireParameters()
         {
-            // Option 1 when nothing was saved yet, because the static field starts at 0 and any
+            // Option 1 when nothing was saved yet, because the static field starts at 1; any
             // value other than 1 selects option 2.
             this.RadioType = radioTypeBackup;
             string name = "TrimmingRadiusPanel.Radius";
