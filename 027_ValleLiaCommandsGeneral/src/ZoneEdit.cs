@@ -571,7 +571,7 @@ namespace ValleLia.Commands.General
                 {
                     // A divide with only its first vertex chosen is reset to choosing the first
                     // vertex, instead of ending the command.
-                    if (this.panel.EditType == ZoneEditPanel.ZoneEditType.Divide && this.divideIndex.Count == 1)
+                    if (!this.isTrackerStart && this.panel.EditType == ZoneEditPanel.ZoneEditType.Divide && this.divideIndex.Count == 1)
                     {
                         this.divideIndex.Clear();
                         this.rubberLineItem.Clear();
