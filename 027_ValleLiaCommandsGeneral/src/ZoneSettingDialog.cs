@@ -869,8 +869,10 @@ namespace ValleLia.Commands.General{
 			if(master.Load(Application.Directories.LocalDataFiles + fileName)){
 				string	categoryName	= this.CategoryName;
 				// The room category is kept across the reload, or recreated if it was missing,
-				// because the defaults file does not store it.
+				// because the defaults file does not store it. The board territory category is
+				// kept for the same reason.
 				ZoneCategory	roomCategory	= this.zoneSetting.GetRoomCategory();
+				ZoneCategory	boardTerritoryCategory	= this.zoneSetting.GetBoardTerritoryCategory();
 				// The existing setting is only cleared after the defaults file has loaded
 				// successfully. If the load fails, nothing changes.
 				this.zoneSetting.Clear();
@@ -878,6 +880,9 @@ namespace ValleLia.Commands.General{
 					this.zoneSetting.AddRoomCategory();
 				}else{
 					this.zoneSetting.Add(roomCategory);
+				}
+				if(boardTerritoryCategory != null){
+					this.zoneSetting.Add(boardTerritoryCategory);
 				}
 				this.zoneSetting.Marge(master, false);
 				this.zoneSetting.ToDataEdit();
