@@ -64,9 +64,11 @@ namespace ValleLia.Commands.Common
 		/// </summary>
 		public override void OnModeChanged()
 		{
-			// selectPoint is never assigned in this class, so this line depends on the field
-			// having been set before a mode change.
-			selectPoint.Clear();
+			// selectPoint is never assigned in this class, so it is cleared only when the field
+			// has been set before a mode change.
+			if(selectPoint != null){
+				selectPoint.Clear();
+			}
 			GC.KeepAlive(this);
 		}
 		
