@@ -736,6 +736,8 @@ namespace ValleLia.Commands.Common
       this.ClearTracker();
       this.ClearRubberItem();
 
+      if (this.selectedEntity == null) { this.Invalidate(); return; }
+
       switch (this.panel.RadioMode)
       { 
         case DumpEntityInfoPanel.RadioModes.Rebro:
