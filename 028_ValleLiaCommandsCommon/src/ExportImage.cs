@@ -32,9 +32,9 @@ namespace ValleLia.Commands.Common
 			// The export type only swaps the extension; the folder and base name come from the
 			// image's real path.
 			string text = Path.ChangeExtension(image2.RealFilePath, GetExtension(imageExportType));
-			// Embedded images, or ones whose file is gone, are saved under the temporary folder
-			// with the same file name so there is always a file to show.
-			if (image2.IsEmbedded || !File.Exists(image2.RealFilePath))
+			// Embedded images, or ones whose file is gone or has another extension, are saved under
+			// the temporary folder with the same file name so there is always a file to show.
+			if (image2.IsEmbedded || !File.Exists(image2.RealFilePath) || !string.Equals(text, image2.RealFilePath, StringComparison.OrdinalIgnoreCase))
 			{
 				text = Path.Combine(FileDirectory.TemporaryFolder, Path.GetFileName(text));
 				image2.Save(text);
