@@ -337,7 +337,8 @@ namespace ValleLia.Commands.Common
                                 {
                                     string tname = ttag.Name;
                                     // Renaming onto a name this entity already uses. The old entry
-                                    // is queued in nk and removed after the loop. If the existing
+                                    // is queued in nk and, unless the overwrite is declined, removed
+                                    // after the loop. If the existing
                                     // target has the same path and flag, it is kept as is.
                                     if (hls[i].Name != tname)
                                     {
@@ -359,6 +360,7 @@ namespace ValleLia.Commands.Common
                                             }
                                             if (ereq1 == false)
                                             {
+                                                nk.Remove(hls[i].Name);
                                                 continue;
                                             }
                                             else
