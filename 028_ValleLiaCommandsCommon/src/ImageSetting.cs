@@ -731,7 +731,7 @@ namespace ValleLia.Commands.Common
 					// An entry is skipped only when its GUID and its file name have both been
 					// written out already. A file name already used gets a unique name in the
 					// target folder, so two images do not overwrite one another.
-					if (!(guidList.Contains(imageSettingGuid) && relativeFileNameList.Contains(filePath)))
+					if (!string.IsNullOrEmpty(imageSettingGuid) && !(guidList.Contains(imageSettingGuid) && relativeFileNameList.Contains(filePath)))
 					{
 						fileName = Path.GetFileName(filePath);
 
@@ -784,9 +784,9 @@ namespace ValleLia.Commands.Common
 					guid = setting.GUIDs[fileNameIndex];
 					fileName = setting.FileNames[fileNameIndex];
 
-					if (!(guidList.Contains(guid) && relativeFileNameList.Contains(fileName)))
+					if (!string.IsNullOrEmpty(guid) && !(guidList.Contains(guid) && relativeFileNameList.Contains(fileName)))
 					{
-						path = StringConvert.GetUniqueFileName(foldPath, Path.GetFileNameWithoutExtension(fileName), Path.GetExtension(fileName));
+						path = foldPath + "\\" + StringConvert.GetUniqueFileName(foldPath, Path.GetFileNameWithoutExtension(fileName), Path.GetExtension(fileName).TrimStart('.')) + Path.GetExtension(fileName);
 
 						if (ReleaseEmbeddedImageInfo(guid, path) == false)
 						{
