@@ -513,6 +513,10 @@ namespace ValleLia.Commands.Common
 						if (newMeasureEntity != null)
 							CancelUpdateEntities();
 						newMeasureEntity = (Measure)CreateEntity(measureEntity);
+						newMeasureEntity.TextDistanceX = 0;
+						newMeasureEntity.TextDistanceY = 0;
+						newMeasureEntity.Manualed = false;
+						newMeasureEntity.TextString = "";
 						double ip = Line.GetProjectInterpolater(
 								this.measureEntity.MeasurePoint0, this.measureEntity.MeasurePoint1, point.Point);
 						Point ipPoint = Line.Lerp(
@@ -586,6 +590,10 @@ namespace ValleLia.Commands.Common
 						if (newMeasureEntity != null)
 							CancelUpdateEntities();
 						newMeasureEntity = (Measure)CreateEntity(newRightMeasure);
+						newMeasureEntity.TextDistanceX = 0;
+						newMeasureEntity.TextDistanceY = 0;
+						newMeasureEntity.Manualed = false;
+						newMeasureEntity.TextString = "";
 						double ip = Line.GetProjectInterpolater(
 								this.measureEntity.MeasurePoint0, this.measureEntity.MeasurePoint1, point.Point);
 						Point ipPoint = Line.Lerp(
