@@ -179,9 +179,8 @@ public class MeasureDividePanelSelect : UserControl, ICommandChildPanel
 	public void SetLengthPanel(MeasureDividePanelLength panel)
 	{
 		lengthPanel = panel;
-		// This sets the whole length panel's Enabled, whereas PointRadioButton_CheckedChanged sets
-		// EnabledManual.
-		lengthPanel.Enabled = SelectPoint;
+		// This sets EnabledManual, as PointRadioButton_CheckedChanged does.
+		lengthPanel.EnabledManual = SelectPoint;
 	}
 #region private member variable
 	public MeasureDividePanelSelect contextRibbon;//親のリボン
