@@ -322,6 +322,7 @@ namespace ValleLia.Commands.Common
 
                     if (this.newBaseEntity != null)
                         this.baseEntity = this.newBaseEntity;
+                    this.newBaseEntity = null;
 
                     // SingleLines are dropped before regrouping; the resetting and second pass
                     // bring the ones that belong back in.
