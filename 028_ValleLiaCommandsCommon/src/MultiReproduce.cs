@@ -1295,16 +1295,22 @@ namespace ValleLia.Commands.Common
 						int ret = PopIn(this.newEntities, selectedPoint, vector, popType);
 						if (ret != 0) 
 						{                            
-							// A ret of 3 means no member or material subset exists. Only the
-							// message is stored; it is shown after the flush.
+							// Unless the copy was connected (1), it is cancelled, as for 0, so the
+							// plain copy below does not add a second set. A ret of 3 means no member
+							// or material subset exists; the message is stored and shown after the flush.
 							if (ret == 3) 
 							{
+								CancelUpdateEntities();
 								this.popInError = "部材または材料サブセットがないため、接続できません";
 							}
 							else if (ret == 1) 										
 							{
 								this.selectPoint.SelectByEnter = true; 
 								isPoppedIn = true;
+							}
+							else
+							{
+								CancelUpdateEntities();
 							}
 						} 
 						else 
