@@ -70,7 +70,7 @@ namespace ValleLia.Commands.Common
                     string parameter = linkageItem.Parameter1;
                     string name = Application.PropertyInfos.Infos[parameter].Name;
                     string separator2 = " : ";
-                    columnNames.Add(dbEntity.EntityName + separator2 + name);
+                    columnNames.Add(dbEntity != null ? dbEntity.EntityName + separator2 + name : "");
                 }
                 else
                     columnNames.Add("");
