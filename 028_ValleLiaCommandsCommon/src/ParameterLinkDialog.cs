@@ -151,6 +151,7 @@ namespace ValleLia.Commands.Common
 				}
 
 			}
+			buttonOK.Enabled = 0 <= listBoxEntity.SelectedIndex;
 		}
 
 		private void listBoxEntity_SelectedIndexChanged(object sender, System.EventArgs e)
