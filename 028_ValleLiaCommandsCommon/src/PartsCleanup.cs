@@ -102,10 +102,9 @@ namespace ValleLia.Commands.Common
                                         entries.Add(entity1);
                                         trap0 = true;
                                     }
-                                    // A line that touches no polyline seeds a new one and is not
-                                    // added to entries, so that line survives. Only lines that
-                                    // were appended to an existing polyline get deleted. Polylines
-                                    // are never merged with each other.
+                                    // A line that touches no polyline seeds a new one and is also
+                                    // added to entries, so the polyline replaces that line.
+                                    // Polylines are never merged with each other.
                                     if (!trap0)
                                     {
                                         Polyline polyline1 = (Polyline)this.CreateEntity(typeof(Polyline));
@@ -123,6 +122,7 @@ namespace ValleLia.Commands.Common
                                         polyline1.Add(line0.EndPoint);
 
                                         polylines.Add(polyline1);
+                                        entries.Add(entity1);
                                     }
                                 }
                             }
