@@ -101,6 +101,10 @@ namespace ValleLia.Commands.Common
 				entity = e as Entity;
 
 				layername = entity.LayerName;
+				if(!layername.Contains("-"))
+				{
+					continue;
+				}
 				// The suffix keeps its '-'. For example, "Valve - 正面" gives "- 正面", which is
 				// joined to the picked base name to form the target layer.
 				layername =layername.Substring(layername.LastIndexOf("-"));
