@@ -667,6 +667,10 @@ namespace ValleLia.Commands.Common
                             basePointIndex = copyData.Entities.Count - 1;
                         }
                     }
+                    if (basePointIndex == oldIndex)
+                    {
+                        break;
+                    }
                     if (ResetBasePoint())
                     {
                         break;
@@ -2147,6 +2151,10 @@ namespace ValleLia.Commands.Common
                                 if (popInContainerEdgeNodes == null) break;
                             }
                             container.GetPopInContainerEgdeNodes(containerList[containerID], 2);
+                            container.DeleteDuctReverseRouteEntity(reverseEntity);
+                        }
+                        else
+                        {
                             container.DeleteDuctReverseRouteEntity(reverseEntity);
                         }
                     }
