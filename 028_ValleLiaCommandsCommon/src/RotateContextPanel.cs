@@ -67,7 +67,7 @@ namespace ValleLia.Commands.Common
 		private System.Windows.Forms.CheckBox designSymbolCheckBox;
 		private ValleLia.Forms.Controls.FlatButton RotateByLineButton;
 
-		private SizeF scaleFactor;
+		private SizeF scaleFactor = new SizeF( 1f, 1f );
 		private RotatePanel rotatePanel;
 		private SelectFacilityModePanel facilityModePanel;
 
@@ -110,7 +110,7 @@ namespace ValleLia.Commands.Common
 			base.ScaleControl( factor, specified ); 
 
 			// Kept for InitPanel, which converts design-time pixel offsets to the current DPI. It
-			// stays (0,0) until the first scaling pass, and then the offset computed there is 0.
+			// stays (1,1) until the first scaling pass, so standard DPI uses the design-time offset.
 			scaleFactor = factor;
 			} 
 
