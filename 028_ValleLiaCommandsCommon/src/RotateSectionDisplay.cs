@@ -108,6 +108,7 @@ namespace ValleLia.Commands.Common
 				}
 				else
 				{
+					selectPoint.Clear();
 					SelectItem = selectEntity;
 					OperationMessage = "断面方向に回転する2D図形を平面ビューから選択して、右クリックの「確定(Enter)」を選択します";
 				}
