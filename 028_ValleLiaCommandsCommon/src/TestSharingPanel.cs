@@ -630,7 +630,7 @@ namespace ValleLia.Commands.Common
 				parameter.FileName = dialog.FileName;
 				parameter.WaitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
-				Thread thread = new Thread(new ParameterizedThreadStart(this.ReadThreadMethod));
+				Thread thread = new Thread(new ParameterizedThreadStart(this.WriteThreadMethod));
 				thread.Start(parameter);
 
 				ValleLia.Application.MessageBox.ShowInformation("現在ファイルに連続書き込みを行っています。");
