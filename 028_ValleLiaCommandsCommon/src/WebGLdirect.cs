@@ -60,9 +60,10 @@ namespace ValleLia.Commands.Common
 			footer = footerReader.ReadToEnd();
 			footerReader.Close();
 
-			// The second argument, false, makes the writer overwrite any existing file instead of
-			// appending.
-			writer = new StreamWriter("E:\\開発作業用\\WebGL\\" + "index.htm", false, encoding);
+			// The page goes to the program's own documents folder. The second argument, false, makes
+			// the writer overwrite any existing file instead of appending.
+			Directory.CreateDirectory(ValleLia.Application.Directories.RebroDocuments);
+			writer = new StreamWriter(ValleLia.Application.Directories.RebroDocuments + "index.htm", false, encoding);
 			writer.WriteLine(header);
 			WriteLine(writer);
 			writer.WriteLine(footer);
