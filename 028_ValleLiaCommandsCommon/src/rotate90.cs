@@ -764,7 +764,7 @@ namespace ValleLia.Commands.Common
                 if(this.selectEntity.Count > 0)
                 {
                     var layout							=	this.selectEntity[0].Layout;
-                    this.basePointTracker.LayoutID		=	layout.ID;
+                    this.basePointTracker.LayoutID		=	(layout != null) ? layout.ID : this.CurrentLayoutID;
 
                     var viewPort						=	this.selectEntity[0].Viewport;
                     this.basePointTracker.Viewport		=	viewPort;
@@ -937,9 +937,12 @@ namespace ValleLia.Commands.Common
 
                 // The pivot is the plain average of the base points. For example, (0,0,0) and
                 // (10,4,2) give (5,2,1).
-                bp.X			=	totalX / pointArray.Count;
-                bp.Y			=	totalY / pointArray.Count;
-                bp.Z			=	totalZ / pointArray.Count;
+                if(0 < pointArray.Count)
+                {
+                    bp.X			=	totalX / pointArray.Count;
+                    bp.Y			=	totalY / pointArray.Count;
+                    bp.Z			=	totalZ / pointArray.Count;
+                }
             }
             #endregion
 
