@@ -197,8 +197,8 @@ namespace ValleLia.Forms.Controls
 		protected string GetButtonText() => this.addinText;
 		/// <summary>
 		/// Every offset is a design-time pixel value multiplied by scaleFactor and rounded. At a
-		/// factor of 1.5, 20 becomes 30, 32 becomes 48 and 120 becomes 180. scaleFactor stays (0,0)
-		/// until ScaleControl records it, so before that every scaled size is 0.
+		/// factor of 1.5, 20 becomes 30, 32 becomes 48 and 120 becomes 180. scaleFactor stays (1,1)
+		/// until ScaleControl records it, so before that every size is the design-time size.
 		/// </summary>
 		protected void GetBounds(Rectangle bounds, ref Rectangle imageBounds
 			, ref Rectangle textBounds, ref Rectangle buttonBounds, ref Rectangle checkBounds)
@@ -407,7 +407,7 @@ namespace ValleLia.Forms.Controls
 		private bool hot;
 		private bool mouseDown;
 
-		private SizeF scaleFactor;
+		private SizeF scaleFactor = new SizeF(1f, 1f);
 
 		#endregion
 
@@ -539,7 +539,7 @@ namespace ValleLia.Forms.Controls
 				// state.
 				bool wasHot = hot;
 				mouseDown = false;
-				hot = false;
+				hot = ClientRectangle.Contains(PointToClient(MousePosition));
 
 				// A click requires the press to end while still hovering and the control to be
 				// enabled.
