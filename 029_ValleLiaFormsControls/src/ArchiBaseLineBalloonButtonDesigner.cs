@@ -24,6 +24,7 @@ namespace ValleLia.Forms.Controls
 			properties.Remove("BottomCheckState");
 			properties.Remove("RightCheckState");
 			GC.KeepAlive(this);
+			base.PostFilterProperties(properties);
 		}
 	}
 }
