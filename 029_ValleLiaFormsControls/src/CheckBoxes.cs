@@ -33,7 +33,7 @@ namespace ValleLia.Forms.Controls
 			public System.Windows.Forms.CheckBox CheckBox;
 			public bool IsPenetrate;
 		}
-		private System.Drawing.SizeF scaleFactor;
+		private System.Drawing.SizeF scaleFactor=new System.Drawing.SizeF(1f,1f);
 		private int blankSizeOfColumn;
 		private System.Collections.Generic.List<CheckBoxes.ItemSetting> itemSettings;
 		/// <summary>
@@ -342,9 +342,8 @@ namespace ValleLia.Forms.Controls
 			int maxWidth;
 			float columnLeft;
 			base.OnLayout(e);
-			// The row height is 22 scaled by the vertical factor. scaleFactor stays default (0,0)
-			// until ScaleControl runs. In that case ch is 0, the division is infinite, and the
-			// result of the cast to int is not reliable.
+			// The row height is 22 scaled by the vertical factor. scaleFactor stays (1,1)
+			// until ScaleControl runs.
 			float ch=((float)this.scaleFactor.Height*22f);
 			// Rows per column are the whole number of rows that fit in the height. Example: height
 			// 100 and ch 22 give 4 rows. If zero rows fit, nothing is laid out.
