@@ -37,7 +37,7 @@ namespace ValleLia.Forms.Controls
 		private FlatButton uncheckAllButton;
 
 		[Category("2.スタイル")]
-		[DefaultValue(true)]	// DefaultValue 属性
+		[DefaultValue(false)]	// DefaultValue 属性
 		[Browsable(true)]	// Browsable 属性
 		[Description("複数選択して一括でチェックを変更できるモード")]	// Description 属性
 		public bool MultiSelectMode
@@ -225,8 +225,8 @@ namespace ValleLia.Forms.Controls
 			var item = this.get_Item(index);
 			if (item is null)
 				return string.Empty;
-			// This throws if the item's Value is null.
-			return item.Value.ToString();
+			// A null Value gives an empty string.
+			return item.Value?.ToString() ?? string.Empty;
 		}
 
 		[System.Runtime.CompilerServices.IndexerName("ItemSelected")]
