@@ -149,7 +149,7 @@ namespace ValleLia.Forms.Controls
 		[Localizable(true)]
 		[Category("X.使用禁止")]
 		[Description("EmptyValueDispleyTextを使用してください")]
-		public string EmptyText { get { return DesignMode ? "" : EmptyValueDispleyText; } set { designModeEmptyText = DesignMode; EmptyValueDispleyText = value; } }
+		public string EmptyText { get { return DesignMode ? "" : EmptyValueDispleyText; } set { designModeEmptyText = DesignMode; base.EmptyValueDispleyText = value; } }
 
 		/// <summary>
 		/// SuffixTextsを使用してください。
