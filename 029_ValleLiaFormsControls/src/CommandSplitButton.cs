@@ -245,12 +245,12 @@ namespace ValleLia.Forms.Controls
         }
 
         /// <summary>
-        /// The buttonWidth argument is not passed on; items added through this overload always get
-        /// width 0, and commandOnCurrentForm is false.
+        /// Items added through this overload get the given button width, and commandOnCurrentForm
+        /// is false.
         /// </summary>
         public void Add(string command, string argument, string text, string imageKey, string toolTipInfoID, int buttonWidth)
         {
-            this.Add(command, argument, false, text, imageKey, toolTipInfoID, 0);
+            this.Add(command, argument, false, text, imageKey, toolTipInfoID, buttonWidth);
         }
 
         public void Add(string command, string argument, bool commandOnCurrentForm, string text, string imageKey, string toolTipInfoID)
