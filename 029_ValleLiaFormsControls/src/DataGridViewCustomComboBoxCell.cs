@@ -726,17 +726,19 @@ public class DataGridViewColorCell
                   .Highlight;
       }
 
-      // The value is cast to Color without a check, so a null or non-Color value throws while
-      // painting.
-      ControlPaint.DrawColorItem(
-         graphics,
-         (System.Drawing.Color)value,
-         null,
-         false,
-         this.Style.Font,
-         cellBounds,
-         foreColor,
-         backColor);
+      // A value that is not a Color, such as null or a database null, draws no swatch.
+      if (value is System.Drawing.Color)
+      {
+         ControlPaint.DrawColorItem(
+            graphics,
+            (System.Drawing.Color)value,
+            null,
+            false,
+            this.Style.Font,
+            cellBounds,
+            foreColor,
+            backColor);
+      }
    }
 }
 
