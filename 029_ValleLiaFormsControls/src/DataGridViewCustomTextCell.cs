@@ -249,9 +249,10 @@ namespace ValleLia.Forms.Controls
             bool singleVerticalBorderAdded, bool singleHorizontalBorderAdded,
             bool isFirstDisplayedColumn, bool isFirstDisplayedRow)
         {
-            // The editing control is narrowed by one ButtonWidth per shown button, so the buttons
+            // The editing control is narrowed by one button width per shown button, so the buttons
             // stay visible while editing.
             var buttonWidth = ButtonWidth;
+            if (buttonWidth == 0) { buttonWidth = cellBounds.Height - Application.DpiHelper.ToDevice(1); }
 
             //セルの幅から表示するボタンの幅を差し引く。
             var editingPanelBounds = cellBounds;
