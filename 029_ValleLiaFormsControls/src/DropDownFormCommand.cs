@@ -212,7 +212,7 @@ namespace ValleLia.Forms.Controls
           sep.Size = new Size( 1, 1 );
           sep.BackColor = SystemColors.ControlDark;
           Controls.Add( sep );
-          Int32 next = rect.X + rect.X;
+          Int32 next = rect.X;
           rect.X = rect.Width + next + extraWidth + 3;
           // The next column starts at the top, and its widening is recomputed from the minimum
           // width alone.
