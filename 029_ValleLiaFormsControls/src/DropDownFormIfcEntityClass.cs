@@ -192,6 +192,7 @@ namespace ValleLia.Forms.Controls
                 return;
             }
 
+            this.initValue = isAutoSelectStr;
             var pair = isAutoSelectStr.Split('|');
 
             var autoArray = autoEntityClassType.Split('|');
