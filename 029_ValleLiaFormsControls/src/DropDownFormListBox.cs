@@ -108,7 +108,7 @@ private System.ComponentModel.Container components = null;
 						break;
 					case ItemsMode.Colors:
 					case ItemsMode.Widths:
-						if(isByLayer == false)
+						if(isByLayer == false && selectedIndex != -1)
 						{
 							// Without a ByLayer row, row 0 is the first real entry. Adding one
 							// makes the returned index use the same numbering as lists with a
