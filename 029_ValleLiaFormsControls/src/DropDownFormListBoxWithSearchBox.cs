@@ -682,11 +682,11 @@ namespace ValleLia.Forms.Controls
 				        if (String.IsNullOrEmpty(filter))
 				        {
 					        filter += " ";
+					        nexChainType = NextChainType.None;
                         }
 
-				        // On the first term the chain type is None unless the text starts with OR
-				        // or AND. A leading keyword puts a bare "or "/"and " in front of the first
-				        // term.
+				        // On the first term the chain type is reset to None, so a leading OR or
+				        // AND adds no "or "/"and " in front of the first term.
 				        switch (nexChainType)
 				        {
 					        case NextChainType.None:
