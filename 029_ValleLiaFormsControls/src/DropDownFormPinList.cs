@@ -341,9 +341,9 @@ namespace ValleLia.Forms.Controls
 					// before the first '-' and the part after it.
 					if (s.StartsWith("[電気器具]"))
 					{
-						var split = s.Split(new char[] { '-' });
+						var split = s.Split(new char[] { '-' }, 2);
 						split[0] = "[電気属性]";
-						s = split[0] + "-" + split[1];
+						if (split.Length > 1) s = split[0] + "-" + split[1];
 					}
 					if (b)
 						pins.Add(s);
