@@ -213,10 +213,9 @@ namespace ValleLia.Forms.Controls
         [DefaultValue(60)]
         public int HeadlineWidth
         {
-            // The getter returns the width scaled by the last DPI factor, while the setter stores
-            // the value unscaled. With 60 stored and a factor of 1.5 the getter returns 90, so
-            // reading and writing back the same number changes the stored width.
-            get => (int)ValleLia.Math.Calc.Round(this.headlineWidth * (double)this.scaleFactor.Width);
+            // The getter and the setter both use the unscaled width. OnLayout applies the DPI
+            // factor, so reading and writing back the same number keeps the stored width.
+            get => this.headlineWidth;
             set
             {
                 headlineWidth = value;
