@@ -75,6 +75,7 @@ namespace ValleLia.Forms.Controls
         /// <param name="folderOnly"></param>
         public void SetNodes(List<Item> layerItems, string rootText, bool folderOnly)
         {
+            Nodes.Clear();
             // Expand the current node.
             TreeNode root = new TreeNode();
             // IconSpace pads the text so the node's text area is wide enough to leave room for the
