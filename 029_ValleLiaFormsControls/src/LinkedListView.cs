@@ -75,7 +75,7 @@ namespace ValleLia.Forms.Controls
       base.OnDrawSubItem(e);
     }
 
-    protected virtual void OnDrawOriginalSubItem(DrawListViewSubItemEventArgs e)
+    protected override void OnDrawOriginalSubItem(DrawListViewSubItemEventArgs e)
     {
       // The text is split into plain and link segments, drawn left to right, each starting where
       // the previous one's measured width ended.
@@ -256,6 +256,8 @@ namespace ValleLia.Forms.Controls
         if ((float) point.X <= num1)
           break;
         int index = text.IndexOf("</link>", num2);
+        if (index < 0)
+          break;
         XmlNode xmlNode = this.StringToXml(text.Substring(num2, index - num2 + 7));
         if (xmlNode == null)
           break;
@@ -280,7 +282,15 @@ namespace ValleLia.Forms.Controls
       XmlDocument xmlDocument = new XmlDocument();
       // With no resolver, the markup cannot make the parser load external entities or DTDs.
       xmlDocument.XmlResolver = null;
-      xmlDocument.InnerXml = @string;
+      try
+      {
+        xmlDocument.InnerXml = @string;
+      }
+      catch (XmlException)
+      {
+        // Markup that does not parse, such as a bare & in the link text, holds no link.
+        return (XmlNode) null;
+      }
       return xmlDocument.FirstChild;
     }
 
