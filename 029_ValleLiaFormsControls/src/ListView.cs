@@ -1175,6 +1175,7 @@ namespace ValleLia.Forms.Controls
             {
                 int length1 = rowIndexes.Length;
                 ListViewItem[] items = new ListViewItem[this.Items.Count - length1];
+                int originalInsertIndex = insertIndex;
                 for (n = 0; n < this.Items.Count; n++)
                 {
                     bool isMoving = false;
@@ -1192,7 +1193,7 @@ namespace ValleLia.Forms.Controls
                         // A moved item that sits before the insertion point shifts every later
                         // index down by one. For example, moving rows 1 and 2 to index 5 leaves
                         // index 3 among the remaining rows.
-                        if (n < insertIndex)
+                        if (n < originalInsertIndex)
                         {
                             insertIndex = insertIndex - 1;
                         }
@@ -1253,7 +1254,7 @@ namespace ValleLia.Forms.Controls
                     if (this.Items[j].Group != null)
                     {
                         hasGroups = true;
-                        groups[0] = this.Items[j].Group;
+                        groups[k] = this.Items[j].Group;
                         if (ns < 0)
                         {
                             // ns is the index of the first row in the moved row's group. It turns
@@ -2052,7 +2053,11 @@ namespace ValleLia.Forms.Controls
                 for (m = 0; m < items.Length; m++)
                 {
                     if (items[m] == Items[i])
+                    {
                         Items.RemoveAt(i);
+                        i--;
+                        break;
+                    }
                 }
             }
             int targetIndex;
