@@ -436,18 +436,31 @@ namespace ValleLia.Forms.Controls
 
             DropDownFormPartsTree treeForm = GetDropDownForm();
             TreeNode node = treeForm.GetNode(selectedPath);
+            if (node == null)
+            {
+                foreach (string key in items.Keys)
+                {
+                    node = treeForm.GetNode(key);
+                    if (node != null) break;
+                }
+            }
 
-            // 現在、選択しているノードが見つからない場合は終了
+            // 選択ノードも項目のノードも見つからない場合は終了
             if (node == null) return;
 
             // 選択済みノードの前ノードを検索し、なくなるまで繰り返す
             TreeNode preNode = treeForm.PrevNode(node);
-            // Walks backwards from the current node to reach the first node in display order;
-            // nothing is selected if the current path is not in the tree.
+            // Walks backwards from the current node, or from an item node when the current path
+            // is not in the tree, to reach the first node in display order.
             while( preNode != null )
             {
                 node = preNode;
                 preNode = treeForm.PrevNode( preNode );
+            }
+
+            while (node != null && !items.ContainsKey(treeForm.NodeFullName(node)))
+            {
+                node = treeForm.NextNode(node);
             }
 
             // 次のノードが見つからない場合は終了
