@@ -231,7 +231,7 @@ namespace ValleLia.Forms.Controls
 
 					// With no more buttons than slots there is nothing to scroll, so display
 					// starts at 0.
-					int showIndex = this.buttons.Count > this.MaxVisibleButtonCount ? targetIndex : 0;
+					int showIndex = this.buttons.Count > this.MaxVisibleButtonCount ? System.Math.Min(targetIndex, this.buttons.Count - this.MaxVisibleButtonCount) : 0;
 
 					this.UpdateChildButtons(showIndex);
 
@@ -352,6 +352,10 @@ namespace ValleLia.Forms.Controls
 						{
 							control.Height = value;
 						}
+					}
+					foreach (FlatButton button in this.buttons)
+					{
+						button.Height = value;
 					}
 					this.Size = this.DefaultSize;
 				}
