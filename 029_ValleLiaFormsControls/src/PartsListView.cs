@@ -395,9 +395,16 @@ namespace ValleLia.Forms.Controls
     {
       if (partsID == (PartsID) null)
         throw new ArgumentNullException();
-      // The selected index is not shifted after a removal, so it may point to a different part or
-      // to one past the end.
+      // The selected index is shifted after a removal so it keeps pointing to the same part, or
+      // cleared if that part was removed.
+      PartsData removedData = this.partsDataCollection.Contains(partsID.FullID) ? this.partsDataCollection[partsID.FullID] : (PartsData) null;
+      int removedIndex = removedData == null ? -1 : ((Collection<PartsData>) this.partsDataCollection).IndexOf(removedData);
       this.partsDataCollection.Remove(partsID.FullID);
+      if (removedIndex >= 0 && removedIndex <= this.selectedIndex)
+      {
+        this.selectedIndex = removedIndex == this.selectedIndex ? -1 : this.selectedIndex - 1;
+        this.OnSelectedIndexChanged(EventArgs.Empty);
+      }
       this.UpdateScrollBar();
       this.UpdateValues();
       this.UpdateSelected();
