@@ -181,7 +181,7 @@ namespace ValleLia.Forms.Controls
 			// fires the event once, not once for the button that turns off as well.
 			if(radio != null && radio.Checked)
 			{
-				foreach(EventHandler  elem in SelectedChanged_EventHandler)
+				foreach(EventHandler  elem in SelectedChanged_EventHandler.ToArray())
 				{
 					EventArgs evt = new EventArgs();
 					elem(this,evt);
