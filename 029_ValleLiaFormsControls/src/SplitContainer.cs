@@ -53,6 +53,8 @@ namespace ValleLia.Forms.Controls
                 this.splitterWidth = base.SplitterWidth;
                 this.splitterDistance = base.SplitterDistance;
 
+                this.UpdateFixPanelParamFromSplitterDistance();
+
 			}
 			catch
 			{
