@@ -439,6 +439,8 @@ namespace ValleLia.Forms.Controls
 				buttonPress = false;
 				Invalidate();
 			}
+
+			base.OnMouseLeave(e);
 		}
 		protected override void OnMouseDown(MouseEventArgs e) {
 			if (buttonHover && !buttonPress) {
