@@ -354,14 +354,15 @@ namespace ValleLia.Forms.Controls
 				isProtected = new List<bool>();
 				try
 				{
-					// Any exception while parsing leaves no pieces. The next step then empties
-					// both the control and the buffer.
+					// Any exception while parsing leaves the control and the buffer as they are.
 					this.DivideRtf(ref texts, ref isProtected);
 				}
 				catch (Exception)
 				{
 					texts.Clear();
 					isProtected.Clear();
+					this.isInitProp = false;
+					return;
 				}
 				if (texts.Count == 0)
 					this.ClearText();
