@@ -1211,7 +1211,7 @@ public class ThreeStateCheckTreeViewEx : ThreeStateCheckTreeView
                     TextRenderer.DrawText(e.Graphics, e.Node.Text, font, rect2, foreColor, TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
                 }
 
-                if ( isShellFolder && font != null )
+                if ( isShellFolder && font != null && font != this.Font )
                     font.Dispose();
 
                 if ( this.enabledRowsMoveInsertByDragDrop && this.dragDropRowsMoving )
