@@ -654,7 +654,7 @@ public class TreeView : System.Windows.Forms.TreeView
         Point point = new(drgevent.X, drgevent.Y);
         Point point2 = PointToClient(point);
         SetDropTreeNode(GetNodeAt(point2));
-        base.OnDragOver(drgevent);
+        base.OnDragEnter(drgevent);
     }
 
     protected override void OnDragOver(DragEventArgs drgevent)
@@ -774,7 +774,10 @@ public class TreeView : System.Windows.Forms.TreeView
         Point point = new(drgevent.X, drgevent.Y);
         Point point2 = PointToClient(point);
         SetDropTreeNode(GetNodeAt(point2));
-        base.OnDragDrop(drgevent);
+        if (!dragDropRowsMoving)
+        {
+            base.OnDragDrop(drgevent);
+        }
         SetDropTreeNode(null);
         if (dragDropRowsMoving)
         {
