@@ -255,8 +255,8 @@ namespace ValleLia.Forms.Controls
             Application.Parameters.SetWindowSize( "DropDownFormElectricBoardManagement", this );
 
             // The escape flag is set only by the Escape key. Every other way of closing reports
-            // the current main line.
-            if(escape == false)
+            // the current main line, when a main line node is selected.
+            if(escape == false && this.treeView.SelectedNode != null && this.treeView.SelectedNode.Tag is ElectricBoardManagementInfoMainLineItem)
             {
                 var value = this.MainLineID;
                 this.eventHandler(value.ToString());
