@@ -668,10 +668,10 @@ namespace ValleLia.Forms.Controls
 
 		public override void CellCopy(int rowBase, int colBase, int rowInsert, int colInsert)
 		{
-			// Pos is given rowBase, colBase here, which is the reverse of the (col, row) order
-			// used elsewhere in this class. The same applies to rowInsert, colInsert.
-			this.excel7.Pos(rowBase, colBase).Copy();
-			this.excel7.Pos(rowInsert, colInsert).Paste();
+			// Pos is given colBase, rowBase here, matching the (col, row) order
+			// used elsewhere in this class. The same applies to colInsert, rowInsert.
+			this.excel7.Pos(colBase, rowBase).Copy();
+			this.excel7.Pos(colInsert, rowInsert).Paste();
 		}
 
 		public override bool GetRangeAddress(string cellName, ref int sCol, ref int sRow, ref int eCol, ref int eRow)
