@@ -37,7 +37,7 @@ namespace ValleLia.Forms.Controls
 			Browsable( true ),
 			Category( "2.スタイル" ),
 			Description( "レイアウトを選択するコンボボックスになります。" ),
-			DefaultValue( true ),
+			DefaultValue( false ),
 		]
 		public bool LayoutMode
 		{
