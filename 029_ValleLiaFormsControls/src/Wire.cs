@@ -91,7 +91,10 @@ namespace ValleLia.Forms.Controls
 			// 終了座標
 			Point EndPoint = new Point( 433, 263 );
 
-			SetConnectLine( StartPoint, EndPoint );
+			if ( Region == null )
+			{
+				SetConnectLine( StartPoint, EndPoint );
+			}
 		}
 
 		/// <summary>
