@@ -91,6 +91,23 @@ public struct Arc
 	public Point Project(Point point)
 	{
 		double num = GetAngle(point);
+		// A negative sweep is handled as the mirror case: the window ends at StartAngle.
+		if (SweepAngle < 0.0)
+		{
+			if (num > StartAngle)
+			{
+				num -= 360.0;
+			}
+			if (num > StartAngle)
+			{
+				num = StartAngle;
+			}
+			else if (num < SweepAngle + StartAngle)
+			{
+				num = SweepAngle + StartAngle;
+			}
+			return GetPointInCircumference(num);
+		}
 		// The angle is moved into the window that begins at StartAngle, then clamped to the arc,
 		// so points off the arc project onto the nearer end only when they lie past an end in the
 		// positive direction.
@@ -275,8 +292,8 @@ public struct Arc
 		p.Y = Sin(num2) * Radius;
 		p2.Minimize(p);
 		p3.Maximize(p);
-		double num8 = Angle.Revise360(StartAngle);
-		double num9 = Angle.Revise360(SweepAngle + StartAngle);
+		double num8 = Angle.Revise360(SweepAngle < 0.0 ? SweepAngle + StartAngle : StartAngle);
+		double num9 = Angle.Revise360(SweepAngle < 0.0 ? StartAngle : SweepAngle + StartAngle);
 		// The end is unwrapped past the start so the quadrant check can use a plain interval:
 		// start 300°, end 30° becomes 300°..390°.
 		if (num8 >= num9)
