@@ -170,13 +170,13 @@ namespace ValleLia.Math
         {
             double num1 = System.Math.Abs(value1);
             double num3 = System.Math.Abs(value2);
-            // Equal values, or a value of about 1, short-cut the loop. When one value is about 1,
-            // that value is returned.
+            // Equal values, or a value of about 1, short-cut the loop. When one value is about 1
+            // and the other is about a whole number, the value of about 1 is returned.
             if (Calc.IsNearValue(num1, num3))
                 return num1;
-            if (Calc.IsNearValue(num1, 1.0))
+            if (Calc.IsNearValue(num1, 1.0) && Calc.IsNearValue(num3, System.Math.Round(num3)))
                 return num1;
-            if (Calc.IsNearValue(num3, 1.0))
+            if (Calc.IsNearValue(num3, 1.0) && Calc.IsNearValue(num1, System.Math.Round(num1)))
                 return num3;
             double num4 = System.Math.Max(num1, num3);
             double val2 = System.Math.Min(num1, num3);
@@ -1260,7 +1260,7 @@ namespace ValleLia.Math
         /// </summary>
         public static System.Drawing.Point LParamToPoint(IntPtr lParam)
         {
-            int int32 = lParam.ToInt32();
+            int int32 = unchecked((int)lParam.ToInt64());
             return new System.Drawing.Point((int)(short)int32, (int)(short)(int32 >> 16));
         }
     }
