@@ -101,13 +101,13 @@ namespace ValleLia.Math
             Point d1 = e1 - s1;
             if (d1.IsNear(0.001))
             {
-                return Line.Distance(s2, e2, s1);
+                return (s1 - Line.ProjectOnSegment(s2, e2, s1)).Length();
             }
 
             Point d2 = e2 - s2;
             if (d2.IsNear(0.001))
             {
-                return Line.Distance(s1, e1, s2);
+                return (s2 - Line.ProjectOnSegment(s1, e1, s2)).Length();
             }
 
             // 線分が張る二次元平面の計量テンソル
