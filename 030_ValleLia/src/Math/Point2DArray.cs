@@ -1472,10 +1472,10 @@ namespace ValleLia.Math
 						continue;
 					}
 
-					var d=p4 - p3;
-					// The raw edge vectors are not normalised, so this valvavan is near 1 only for
-					// particular edge lengths. The collinearity test below runs only then.
-					if(Calc.IsNearValue(System.Math.Abs(Point2D.Valvavan(p2 - p1,d)),1.0)) 
+					var d=(p4 - p3).UnitVector();
+					// The edge vectors are normalised, so this valvavan is near 1 only for
+					// parallel edges. The collinearity test below runs only then.
+					if(Calc.IsNearValue(System.Math.Abs(Point2D.Valvavan((p2 - p1).UnitVector(),d)),1.0)) 
 					{
 						Point p11,p22,p33,p44;
 
@@ -1895,7 +1895,7 @@ namespace ValleLia.Math
 		}
 
         /// <summary>
-        /// Sums |p_i × p_{i+1}| and gives each term the sign of its Z relative to the first term,
+        /// Sums |p_i × p_{i+1}| and gives each term the sign of its Z relative to the first non-zero term,
         /// which is the shoelace sum. Example: the unit square (0,0),(1,0),(1,1),(0,1) gives terms
         /// 0, 1, 1, 0 and an area of 0.5·|2| = 1. Self-overlapping loops partly cancel.
         /// </summary>
@@ -1942,7 +1942,8 @@ namespace ValleLia.Math
                 }
                 else 
                 {
-                    befVec=pts;
+                    if (pts.Length() > 0.0)
+                        befVec=pts;
                     area=pts.Length();
                 }
             }
@@ -2272,6 +2273,7 @@ namespace ValleLia.Math
 				for(int i=removeList.Count-1;i>=0;i--)
 				{
 					results.RemoveAt(removeList[i]);
+					flagsList.RemoveAt(removeList[i]);
 				}
 			}
 
@@ -4855,7 +4857,7 @@ namespace ValleLia.Math
                 w.S=new Point(p1.X,p1.Y,0.0);
                 w.E=new Point(p2.X,p2.Y,0.0);
 
-                if(next==0)
+                if(i==0)
                 {					
                     w.LengthXY();
                 }
