@@ -3207,8 +3207,8 @@ namespace ValleLia.Math
                 result.points.Add(point);
                 System.GC.KeepAlive(result);
             }
-            // The end point is interpolated unless the walk ran to the last vertex.
-            if (endIndex < (points.Count - 1))
+            // The end point is interpolated unless an open walk ran to the last vertex.
+            if ((endIndex < (points.Count - 1)) || closed)
             {
                 Point endPoint = LerpXY(closed, endInterpolater);
                 result.points.Add(endPoint);
@@ -3777,14 +3777,16 @@ namespace ValleLia.Math
                                 continue;
                             }
 
+                            int insertPosition = next;
                             if (addIndex == 0)
                             {
-                                // Each Insert at the same index goes before the points inserted
-                                // earlier, so the added points end up in reverse index order.
+                                // Each Insert goes after the points inserted earlier, so the
+                                // added points keep their index order.
                                 for (int i = 1; i < previousAdd; i++)
                                 {
                                     Point point = addArea[i];
-                                    points.Insert(next, point);
+                                    points.Insert(insertPosition, point);
+                                    insertPosition++;
                                 }
                             }
                             else
@@ -3792,12 +3794,14 @@ namespace ValleLia.Math
                                 for (int i = addIndex + 1; i < addArea.Count; i++)
                                 {
                                     Point point = addArea[i];
-                                    points.Insert(next, point);
+                                    points.Insert(insertPosition, point);
+                                    insertPosition++;
                                 }
                                 for (int i = 0; i < previousAdd; i++)
                                 {
                                     Point point = addArea[i];
-                                    points.Insert(next, point);
+                                    points.Insert(insertPosition, point);
+                                    insertPosition++;
                                 }
                             }
                             System.GC.KeepAlive(this);
@@ -4155,9 +4159,9 @@ namespace ValleLia.Math
                     }
                 }
             }
-            else
+            else if (points.Count == 1)
             {
-                // With one point or fewer this branch runs. An empty list throws here.
+                // With one point this branch runs.
                 Point single = points[0];
                 result.points.Add(single);
                 System.GC.KeepAlive(result);
