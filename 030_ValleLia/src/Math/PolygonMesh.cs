@@ -2467,14 +2467,14 @@ public class PolygonMesh
 			Point span = firstPoint - lastPoint;
 			double spanLength = span.Length();
 			Point toCurrent = firstPoint - currentPoint;
-			if (spanLength < toCurrent.Length())
+			Point lastToCurrent = lastPoint - currentPoint;
+			if (spanLength < toCurrent.Length() && lastToCurrent.Length() < toCurrent.Length())
 			{
 				lastPoint = currentPoint;
 				last = i;
 			}
 			else
 			{
-				Point lastToCurrent = lastPoint - currentPoint;
 				if (spanLength < lastToCurrent.Length())
 				{
 					firstPoint = currentPoint;
