@@ -1995,8 +1995,13 @@ namespace ValleLia.Math
       Matrix mat1 = Matrix.ToPlane(this.Normal, this.Vector);
       Rectangle rect = this;
       rect.Rotate(mat1);
-      shape.Rotate(mat1);
-      intersectEntire = rect.IntersectPlane(shape, points);
+      PointArray work = new PointArray();
+      for (int i = 0; i < shape.Count; ++i)
+      {
+        work.Add(shape[i]);
+      }
+      work.Rotate(mat1);
+      intersectEntire = rect.IntersectPlane(work, points);
 
       // Points are collected in the plane frame. They are rotated back only when the result is
       // OnLine.
