@@ -37,11 +37,12 @@ namespace ValleLia.Math {
     /// <summary>拡大縮小</summary>
     /// <param name="scale">拡大縮小値</param>
     public void Scale(double scale) {
-      // FlangeThickness is not scaled, and neither Normal nor Vector is, so a scale of 2 doubles
-      // the outer size but keeps the wall thickness.
+      // Neither Normal nor Vector is scaled, so a scale of 2 doubles the outer size and the
+      // wall thickness.
       BasePoint*=scale;
       Width*=scale;
       Height*=scale;
+      FlangeThickness*=scale;
     }
 
     /// <summary>指定した軸の向きに反転する</summary>
