@@ -328,10 +328,13 @@ namespace ValleLia.Commands.IFCdirect
             {
                 this.models = Array.Empty<CatendaHubModel>();
 
-                // As with projects, a cancel returns before the model combo box is refilled, so it
-                // keeps its earlier items while models is empty.
+                // A cancel shows no message; the model combo box is cleared to match the empty
+                // models array before returning.
                 if ((exception.InnerExceptions.Count == 1) && (exception.InnerExceptions[0] as System.Threading.Tasks.TaskCanceledException != null))
+                {
+                    UpdateModelComboBox();
                     return;
+                }
 
                 var message = "Catenda Hubとの通信中にエラーが発生しました。";
 
