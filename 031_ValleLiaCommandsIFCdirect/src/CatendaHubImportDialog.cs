@@ -392,6 +392,7 @@ namespace ValleLia.Commands.IFCdirect
                     ex.InnerExceptions[0] as System.Threading.Tasks.TaskCanceledException != null)
                 {
                     // Cancel
+                    UpdateModelComboBox();
                     return;
                 }
                 else
@@ -442,6 +443,7 @@ namespace ValleLia.Commands.IFCdirect
                     ex.InnerExceptions[0] as System.Threading.Tasks.TaskCanceledException != null)
                 {
                     // Cancel
+                    UpdateRevisionComboBox();
                     return;
                 }
                 else
