@@ -1404,12 +1404,43 @@ namespace ValleLia.Commands.IFCdirect
 		{
 			IfcEntity entity = GetEntity("BasisCurve");
 			Point location = entity.GetLocation("Pnt");
-			Point p = entity.GetPoint("Dir");
-			p.UnitVector();
+			// Dir is an IfcVector, so a parameter u lies at Pnt + u * Orientation * Magnitude.
+			Point p = default(Point);
+			IfcEntity entity2 = entity.GetEntity("Dir");
+			if (entity2 != null)
+			{
+				p = entity2.GetPoint("Orientation").UnitVector() * entity2.GetDouble("Magnitude");
+			}
 			GC.KeepAlive(entity);
 			Line result = default(Line);
-			result.S = GetTrimPoint("Trim1");
-			result.E = GetTrimPoint("Trim2");
+			result.S = GetTrimPoint("Trim1", location, p);
+			result.E = GetTrimPoint("Trim2", location, p);
+			return result;
+		}
+
+		private Point GetTrimPoint(string key, Point basePoint, Point direction)
+		{
+			foreach (IfcEntity entity in GetEntities(key))
+			{
+				if (entity.entityClass == "IfcCartesianPoint")
+				{
+					Point location = entity.GetLocation();
+					GC.KeepAlive(this);
+					return location;
+				}
+			}
+			foreach (string text in GetStrings(key))
+			{
+				if (!string.IsNullOrEmpty(text))
+				{
+					double d = ValleLia.Math.StringConvert.ToDouble(text) * importSettings.UnitConvertLength;
+					Point point = basePoint + direction * d;
+					GC.KeepAlive(this);
+					return point;
+				}
+			}
+			Point result = Point.Empty;
+			GC.KeepAlive(this);
 			return result;
 		}
 
@@ -1964,7 +1995,7 @@ namespace ValleLia.Commands.IFCdirect
 						Ellipse ellipse = default(Ellipse);
 						Point normal = Point.ZVector;
 						ellipse.Normal = normal;
-						Point vector = Point.XVector;
+						Point vector = p2;
 						ellipse.Vector = vector;
 						ellipse.XRadius = num;
 						ellipse.YRadius = num2;
@@ -2373,7 +2404,7 @@ namespace ValleLia.Commands.IFCdirect
 						string key27 = "Depth";
 						double unitConvertLength27 = entity.importSettings.UnitConvertLength;
 						double num37 = entity.GetDouble(key27) * unitConvertLength27;
-						entity.GetDouble("FlangeWidth");
+						double num43 = entity.GetDouble("FlangeWidth") * entity.importSettings.UnitConvertLength;
 						string key28 = "WebThickness";
 						double unitConvertLength28 = entity.importSettings.UnitConvertLength;
 						double num38 = entity.GetDouble(key28) * unitConvertLength28 * 0.5;
@@ -2387,7 +2418,7 @@ namespace ValleLia.Commands.IFCdirect
 						Point p5 = p2 * p114 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d38;
-						double p115 = num38 * -0.5;
+						double p115 = num38 - num43;
 						Point p7 = p2 * p115 + p6;
 						pointArray.Add(p7);
 						double num40 = d38 - num39;
@@ -2402,7 +2433,7 @@ namespace ValleLia.Commands.IFCdirect
 						Point p122 = p2 * p119 - p121;
 						pointArray.Add(p122);
 						Point p123 = p3 * d38;
-						double p124 = num38 * 0.5;
+						double p124 = num43 - num38;
 						Point p125 = p2 * p124 - p123;
 						pointArray.Add(p125);
 						Point p126 = p3 * num40;
@@ -2666,7 +2697,7 @@ namespace ValleLia.Commands.IFCdirect
 				IfcEntity entity4 = ifcEntityItem.GetEntity("MappingTarget");
 				if (entity4 != null)
 				{
-					Point point = entity4.GetPoint("LocalOrigin");
+					Point point = entity4.GetLocation("LocalOrigin");
 					if (!point.IsEmpty())
 					{
 						ifcShapeItem.MappingOrigin = point;
@@ -2947,9 +2978,9 @@ namespace ValleLia.Commands.IFCdirect
 					}
 					foreach (IfcEntity item2 in entities2)
 					{
-						// Depth is compared raw, without unit conversion, against num, which is
-						// already converted.
-						if (item2.GetDouble("Depth") < num - 1.0)
+						// Depth is converted to length units before it is compared against num,
+						// which is already converted.
+						if (item2.GetLength("Depth") < num - 1.0)
 						{
 							num2++;
 						}
