@@ -811,12 +811,11 @@ namespace ValleLia.Commands.IFCdirect
                     SetName = PsetBEBridge_Hedder + SetName;
                     break;
             }
-            // An unknown large pattern returns null, which also drops the already-built duct
-            // common set.
+            // An unknown large pattern returns only the already-built duct common set.
             if (string.IsNullOrEmpty(SetName))
             {
                 GC.KeepAlive(this);
-                return null;
+                return psets;
             }
 
             Dictionary<string, string> keys = new Dictionary<string, string>();
