@@ -858,10 +858,9 @@ namespace ValleLia.Commands.IFCdirect
             }
             else if (prefix == ".DECA.")
             {
-                // Unlike the other prefixes, DECA returns 1 and not 10, so a length in decametres
-                // is not scaled by this method.
+                double result = System.Math.Pow(10, 1);
                 GC.KeepAlive(this);
-                return 1;
+                return result;
             }
             else if (prefix == ".DECI.")
             {
