@@ -295,10 +295,9 @@ namespace ValleLia.Commands.IFCdirect
 
 			public virtual int Compare(TagShapeLineList a, TagShapeLineList b)
 			{
-				// DirectionID is unsigned, so the subtraction wraps when a is smaller; the value
-				// is passed through Calc.Round and cast to int, so it yields the sign of the
-				// difference.
-				return (int)Calc.Round( a.DirectionID - b.DirectionID, 0 );
+				// DirectionID is unsigned, so the IDs are compared directly rather than
+				// subtracted.
+				return a.DirectionID.CompareTo( b.DirectionID );
 			}
 
 			#endregion 
@@ -1049,9 +1048,9 @@ namespace ValleLia.Commands.IFCdirect
 						else
 							return false;
 
-						// The base point is the middle of the diagonal of the unrotated outline,
-						// so it stays in model coordinates.
-						BasePoint = ( LinesBottom[0] + LinesBottom[2] ) * 0.5;
+						// The base point is the middle of the diagonal of the reduced outline,
+						// mapped back from the section plane to model coordinates.
+						BasePoint = ( lines1[0] + lines1[2] ) * 0.5 * Matrix.FromPlane( Normal, Vector );
 					}
 					else
 					{
