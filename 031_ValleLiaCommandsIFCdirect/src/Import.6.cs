@@ -397,7 +397,7 @@ namespace ValleLia.Commands.IFCdirect
             {
                 return null;
             }
-            if (!item.SweepVector.IsEmpty() && !Point.IsParallel(item.SweepVector, item.Normal))
+            if (!item.SweepVector.IsEmpty() && !Point.IsParallel(item.SweepVector, item.Normal) && item.SweepType != IfcShapeItem.SweepTypes.Circle)
             {
                 GC.KeepAlive(this);
                 return null;
@@ -442,7 +442,7 @@ namespace ValleLia.Commands.IFCdirect
             // A circular pillar may lean. When the sweep is not parallel to the normal, the lean
             // is split into a vertical depth of cos(a)*depth and a horizontal offset of
             // sin(a)*depth. For example, a = 30° and depth = 1000 give about 866 and 500.
-            if (!item.SweepVector.IsParallel(normal) && (entity.Type == APillar.PillarType.CircularPillarType))
+            if (!item.SweepVector.IsEmpty() && !item.SweepVector.IsParallel(normal) && (entity.Type == APillar.PillarType.CircularPillarType))
             {
                 Point point3 = entity.Normal;
                 // The lean direction is the sweep vector projected onto the base plane. It becomes
