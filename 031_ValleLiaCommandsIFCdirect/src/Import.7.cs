@@ -207,7 +207,7 @@ namespace ValleLia.Commands.IFCdirect
                         str4 = "LiningProperties";
                         if (str == (ifcEntity.EntityClass + str4))
                         {
-                            double num = entity2.GetDouble("LiningThickness");
+                            double num = entity2.GetDouble("LiningThickness") * this.importSettings.UnitConvertLength;
                             // A lining thickness of zero means no frame. FrameWidth is left
                             // unchanged in that case, but LiningDepth is still read.
                             byte num3 = (num != 0.0) ? (byte)1 : (byte)0;
@@ -216,14 +216,14 @@ namespace ValleLia.Commands.IFCdirect
                             {
                                 fixture.FrameWidth = num;
                             }
-                            liningDepth = entity2.GetDouble("LiningDepth");
+                            liningDepth = entity2.GetDouble("LiningDepth") * this.importSettings.UnitConvertLength;
                             continue;
                         }
                         str2 = entity2.EntityClass;
                         str4 = "PanelProperties";
                         if (str2 == (ifcEntity.EntityClass + str4))
                         {
-                            double num4 = entity2.GetDouble("PanelDepth");
+                            double num4 = entity2.GetDouble("PanelDepth") * this.importSettings.UnitConvertLength;
                             fixture.Thickness = num4;
                         }
                     }
