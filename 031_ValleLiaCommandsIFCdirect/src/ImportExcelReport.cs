@@ -202,7 +202,7 @@ namespace ValleLia.Commands.IFCdirect
                         if (entity.GetType() == typeof(AFooting)) { GC.KeepAlive(this); return 13; } // 基礎
                         if (entity.GetType() == typeof(Fixture))
                         {
-                            if ((entity as Fixture).FixtureCategory == Fixture.FixtureCategoryFlags.Frame) { GC.KeepAlive(this); return 15; } // 実取り込み-建具情報(窓)
+                            if ((entity as Fixture).FixtureCategory == Fixture.FixtureCategoryFlags.Frame) { GC.KeepAlive(this); return 14; } // 実取り込み-建具情報(窓)
                             else { GC.KeepAlive(this); return 16; } // 建築部品-建具情報(窓)					
                         }
                     }
