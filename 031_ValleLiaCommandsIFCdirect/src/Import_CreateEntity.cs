@@ -225,7 +225,7 @@ namespace ValleLia.Commands.IFCdirect
                                                 {
                                                     if (createItem.Pipe != null)
                                                     {
-                                                        FacilityEntity _jt = ceq.Pipe.EntityJoint;
+                                                        FacilityEntity _jt = createItem.Pipe.EntityJoint;
                                                         if (_jt != null)
                                                         {
                                                             ceqCreateEntities.Add(_jt);
@@ -643,6 +643,11 @@ namespace ValleLia.Commands.IFCdirect
 
 
                     Message.Information("\n◆エラーメッセージ");
+
+                    if (errorString.Count > 0)
+                    {
+                        Message.Error(errorString);
+                    }
 
 
                     if (checkString.Count > 0)
