@@ -368,7 +368,7 @@ namespace ValleLia.Commands.IFCdirect
 								if (string.IsNullOrEmpty(cpV1[i]) == false)
 								{
 									string[] tokens = cpV1[i].Split(',');
-									if (tokens.Length >= 3)
+									if (tokens.Length >= 4)
 									{
 										string z = tokens[2];
 										// The fourth token is carried after the converted point
