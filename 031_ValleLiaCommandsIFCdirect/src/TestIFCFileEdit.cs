@@ -180,6 +180,11 @@ namespace ValleLia.Commands.IFCdirect
 									errorText = "文字の終わりを示すシングルクォーテーションが見つかりません。";
 									return false;
 								}
+								if( ni + 1 < textLine.Length && textLine[ni + 1] == '\'' )
+								{
+									iOff0 = ni + 2;
+									continue;
+								}
 								if( IsTrueQuatation( textLine, ni ) )
 								{
 									break;
@@ -656,7 +661,7 @@ namespace ValleLia.Commands.IFCdirect
 						ValleLia.Application.ProgressBar.Set( p );
 						text += line;
 					}
-					if( line == null || line.EndsWith( ";" ) )
+					if( line == null || line.TrimEnd().EndsWith( ";" ) )
 					{
 						// A comment marker anywhere in a statement only triggers a warning after
 						// reading. The statement is kept as it is.
