@@ -377,12 +377,12 @@ namespace ValleLia
                 }
                 // Double-checked lazy load: the unlocked null test above lets later callers skip
                 // the lock, and this second test stops two threads that both saw null from loading
-                // the tree twice. Field is assigned before loading finishes, so an unlocked reader
-                // may briefly see a tree that is still filling.
+                // the tree twice. The field is assigned only after loading finishes, so an unlocked
+                // reader never sees a tree that is still filling.
                 spotPartsTreeSystem_JP_SyncLocker.Lock();
                 if (spotPartsTreeSystem_JP == null)
                 {
-                    spotPartsTreeSystem_JP = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     List<string> paths = spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.JP);
                     // The program's own SpotPartsTree.xml is put at index 0 so it always loads
                     // before the language-pack files. The Japanese tree is the only one that gets
@@ -393,8 +393,10 @@ namespace ValleLia
                     // An empty path list still leaves the base file.
                     foreach (string path in paths)
                     {
-                        spotPartsTreeSystem_JP.Load(path);
+                        tree.Load(path);
                     }
+                    Thread.MemoryBarrier();
+                    spotPartsTreeSystem_JP = tree;
                 }
                 // Unlock is not in a finally block, so if Load throws, the lock stays held and
                 // later callers will block on it.
