@@ -243,29 +243,37 @@ namespace RebroLinkBimRvTaskMgr
             // The lock is held while the extra lines are read, so a paint never sees a half-filled
             // section list. Every return path must call Monitor.Exit.
             Monitor.Enter(CriticalSection);
-            // The header line gives the count of section lines that follow. Those lines are read
-            // straight from the pipe and get no reply of their own; only the header is answered.
-            int count = int.Parse(args[1]);
-            for (int i = 0; i < count; i++)
+            try
             {
-                string[] parameter = processReader.ReadLine().Split('|');
-                // Each section line needs at least five fields. A short line aborts the whole
-                // registration, and the sections already added stay in the list.
-                if (parameter.Length <= 4)
+                // The header line gives the count of section lines that follow. Those lines are read
+                // straight from the pipe and get no reply of their own; only the header is answered.
+                int count = int.Parse(args[1]);
+                for (int i = 0; i < count; i++)
                 {
-                    Monitor.Exit(CriticalSection);
-                    return false;
+                    string[] parameter = processReader.ReadLine().Split('|');
+                    // Each section line needs at least five fields. A short line aborts the whole
+                    // registration, and the sections already added stay in the list.
+                    if (parameter.Length <= 4)
+                    {
+                        Monitor.Exit(CriticalSection);
+                        return false;
+                    }
+
+                    string message = parameter[0];
+                    string countText = parameter[1];
+                    int ratio = int.Parse(parameter[2]);
+                    // bool.Parse accepts only "True" or "False" (case-insensitive). Any other text
+                    // throws here, and ServerMain turns that into Error.
+                    bool enabledPause = bool.Parse(parameter[3]);
+                    bool enabledCancel = bool.Parse(parameter[4]);
+
+                    SectionInfos.Add(new SectionInfo(message, countText, ratio, enabledPause, enabledCancel));
                 }
-
-                string message = parameter[0];
-                string countText = parameter[1];
-                int ratio = int.Parse(parameter[2]);
-                // bool.Parse accepts only "True" or "False" (case-insensitive). Any other text
-                // throws here, and ServerMain turns that into Error.
-                bool enabledPause = bool.Parse(parameter[3]);
-                bool enabledCancel = bool.Parse(parameter[4]);
-
-                SectionInfos.Add(new SectionInfo(message, countText, ratio, enabledPause, enabledCancel));
+            }
+            catch
+            {
+                Monitor.Exit(CriticalSection);
+                throw;
             }
             Monitor.Exit(CriticalSection);
 
@@ -508,6 +516,7 @@ namespace RebroLinkBimRvTaskMgr
             }
 
             TaskEndResult taskEndResult = TaskEndResult.Default;
+            bool isSaveFailed = false;
             // The loop ends when the exporter disconnects, when a read fails (Error), or when an
             // End result arrives. A ProjectFileSaved result keeps it reading.
             while (pipeServer.IsConnected)
@@ -573,8 +582,13 @@ namespace RebroLinkBimRvTaskMgr
                                 File.Copy(tempRvtFileName, rawSaveFileName, false);
                                 isSaveFileOK = true;
                             }
-                            catch (System.IO.IOException)
+                            catch (System.IO.IOException e)
                             {
+                                if (!File.Exists(rawSaveFileName))
+                                {
+                                    MessageBox.Show("[Exception]\r\n" + e.Message);
+                                    break;
+                                }
                                 rawSaveFileName = Path.GetDirectoryName(OutputFileName) + "\\" +
                                 Path.GetFileNameWithoutExtension(OutputFileName) + "(" + addNameNumber + ")" + Path.GetExtension(OutputFileName);
                             }
@@ -600,10 +614,11 @@ namespace RebroLinkBimRvTaskMgr
                     try
                     {
                         // The temp file is deleted whether or not the copy worked. fileCreated is
-                        // set only when that delete succeeds, and it is the flag that enables the
-                        // open-folder button.
+                        // set only when the copy worked and that delete succeeds, and it is the
+                        // flag that enables the open-folder button.
+                        if (!isSaveFileOK) isSaveFailed = true;
                         File.Delete(tempRvtFileName);
-                        fileCreatedEventHandle.Set();
+                        if (isSaveFileOK) fileCreatedEventHandle.Set();
                     }
                     catch (Exception e)
                     {
@@ -620,6 +635,11 @@ namespace RebroLinkBimRvTaskMgr
             // For a paused task, the XML and marker files stay in place, so the task can be
             // started again from the same settings.
             pipeServer.Close();
+
+            if (isSaveFailed && taskEndResult == TaskEndResult.Finish)
+            {
+                taskEndResult = TaskEndResult.Error;
+            }
 
             // 一時停止の場合は、タスクを削除せずに一時停止状態にする
             if (taskEndResult == TaskEndResult.Pause)
