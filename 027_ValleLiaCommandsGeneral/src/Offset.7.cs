@@ -220,7 +220,7 @@ public partial class Offset : Command
             var subtractAngle = ellipseArc.StartAngle;
             var angle = Angle.Revise360(ellipseArc.GetAngle(point)) - subtractAngle;
 
-            if (isTrimmed && angle < -0.001)
+            if (isTrimmed && angle < -0.001 && !ellipseArc.IsInAngleRange(Angle.Revise360(ellipseArc.GetAngle(point))))
                 return angle / ellipseArc.SweepAngle;
 
 
