@@ -424,9 +424,10 @@ namespace ValleLia.Commands.Common
 						{
 							nameAndOrder = imageSetting.Name;
 							// A key that differs from the stored Name means the image was renamed.
-							// If the new name already exists on the entity, the old entry is
-							// dropped and the existing one is kept, or overwritten only when the
-							// user agrees.
+							// If the new name already exists on the entity with the same path, the
+							// old entry is dropped and the existing one kept. Otherwise the existing
+							// one is overwritten only when the user agrees; a declined overwrite
+							// leaves both entries as they are.
 							if (imageProperties[index1].Name != nameAndOrder)
 							{
 								index = imageProperties.Find(imageSetting.Name);
@@ -450,6 +451,7 @@ namespace ValleLia.Commands.Common
 									}
 									if (!isEternal)
 									{
+										nameList.Remove(imageProperties[index1].Name);
 										continue;
 									}
 									index1 = index;
