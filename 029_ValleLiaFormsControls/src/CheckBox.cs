@@ -10,6 +10,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             // UseVisualStyleBackColor is hidden from the designer's property grid. The constructor
             // always sets it to true.
             Properties.Remove("UseVisualStyleBackColor");
