@@ -14,6 +14,7 @@ namespace ValleLia.Forms.Controls
 	{
 		protected override void PostFilterProperties(System.Collections.IDictionary properties)
 		{
+			base.PostFilterProperties(properties);
 			properties.Remove("Checked");
 			properties.Remove("CheckKeys");
 			GC.KeepAlive(this);
