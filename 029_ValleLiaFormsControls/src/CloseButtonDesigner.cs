@@ -11,6 +11,7 @@ namespace ValleLia.Forms.Controls {
         /// since the close button only paints a fixed cross.
         /// </summary>
         protected override void PostFilterProperties(IDictionary Properties) {
+            base.PostFilterProperties(Properties);
             //EImageButton
             Properties.Remove("AutoSize");
             Properties.Remove("Image");
