@@ -7,9 +7,10 @@ namespace ValleLia.Forms.Controls {
     //色板のデザイナ
     public class ColorPaletteDesigner : ControlDesigner {
         /// <summary>
-        /// Base filtering is not called here; only PaperColor is removed from the property grid.
+        /// The base filtering runs first; then only PaperColor is removed from the property grid.
         /// </summary>
         protected override void PostFilterProperties(IDictionary Properties) {
+            base.PostFilterProperties(Properties);
             Properties.Remove("PaperColor");
             GC.KeepAlive(this);
         }
