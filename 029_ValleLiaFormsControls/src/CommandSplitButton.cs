@@ -19,6 +19,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             Properties.Remove("AutoSize");
             Properties.Remove("Image");
             Properties.Remove("ImageKey");
