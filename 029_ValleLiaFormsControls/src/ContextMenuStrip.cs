@@ -350,6 +350,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties( System.Collections.IDictionary Properties )
         {
+            base.PostFilterProperties( Properties );
             // ControlDesignerクラスに定義されているプロパティをデザイナから表示されなくすることができる。
             // ここで、BaseClassに置いて表示させたくないメンバーを取り除いている。
             Properties.Remove( "AutoSize" );
@@ -499,6 +500,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties( System.Collections.IDictionary properties )
         {
+            base.PostFilterProperties( properties );
             // These properties are taken out of the designer's property grid for this panel.
             properties.Remove( "Item" );
             properties.Remove( "LinkItems" );
