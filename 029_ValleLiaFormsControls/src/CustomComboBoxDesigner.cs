@@ -12,6 +12,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
         }
     }
 }
