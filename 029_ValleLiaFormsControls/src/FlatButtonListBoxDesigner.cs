@@ -16,6 +16,7 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		protected override void PostFilterProperties(IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 			Properties.Remove("DrawMode");
 			Properties.Remove("IntegralHeight");
 			Properties.Remove("BackColor");
