@@ -6,10 +6,11 @@ namespace ValleLia.Forms.Controls
 	public class LabelDesigner : ControlDesigner
 	{
 		/// <summary>
-		/// Left empty, so the base filter is skipped and no property is changed.
+		/// Only the base filtering runs; no property is removed.
 		/// </summary>
 		protected override void PostFilterProperties(IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 		}
 	}
 }
