@@ -828,6 +828,7 @@ namespace ValleLia.Forms.Controls
         /// <param name="Properties"></param>
         protected override void PostFilterProperties(System.Collections.IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
         }
     }
 
@@ -880,6 +881,7 @@ namespace ValleLia.Forms.Controls
         /// <param name="Properties"></param>
         protected override void PostFilterProperties(System.Collections.IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
         }
     }
 }
