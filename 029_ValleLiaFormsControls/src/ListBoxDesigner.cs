@@ -16,6 +16,7 @@ namespace ValleLia.Forms.Controls
 	{
 		protected override void PostFilterProperties(System.Collections.IDictionary properties)
 		{
+			base.PostFilterProperties(properties);
 			properties.Remove("DrawMode");
 			properties.Remove("SelectedValue");
 			properties.Remove("ItemValue");
