@@ -19,6 +19,7 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		protected override void PostFilterProperties(IDictionary properties)
 		{
+			base.PostFilterProperties(properties);
 			properties.Remove("MeasureStyles");
 			properties.Remove("MeasureStyle");
 			properties.Remove("TextFormats");
