@@ -74,6 +74,7 @@ namespace ValleLia.Forms.Controls
         /// </summary>
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             // The strip paints neither text nor images and has a fixed size, so these properties
             // are hidden from the property grid.
             Properties.Remove("AutoSize");
