@@ -20,6 +20,7 @@ namespace ValleLia.Forms.Controls
 		/// <param name="Properties">プロパティの辞書</param>
 		protected override void PostFilterProperties(IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 			Properties.Remove("AutoSize");
 			Properties.Remove("Image");
 			Properties.Remove("ImageKey");
