@@ -23,6 +23,7 @@ namespace ValleLia.Forms.Controls
         /// </param>
         protected override void PostFilterProperties(System.Collections.IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             // 説明
             // 背景色の適用プロパティを非表示とするため
 
