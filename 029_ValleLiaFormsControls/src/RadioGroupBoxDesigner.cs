@@ -6,6 +6,7 @@ namespace ValleLia.Forms.Controls
   {
     protected override void PostFilterProperties(System.Collections.IDictionary Properties)
     {
+      base.PostFilterProperties(Properties);
       // Hides SelectedRadioButton from the designer's property grid.
       Properties.Remove((object) "SelectedRadioButton");
       GC.KeepAlive((object) this);
