@@ -19,6 +19,7 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		protected override void PostFilterProperties(System.Collections.IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 
 			Properties.Remove("AutoSize");
 			Properties.Remove("Image");
