@@ -12,6 +12,7 @@ namespace ValleLia.Forms.Controls
         /// </summary>
         protected override void PostFilterProperties(System.Collections.IDictionary properties)
         {
+            base.PostFilterProperties(properties);
             // プロパティ非表示設定
             properties.Remove("CategoryName");
             properties.Remove("PropertyName");
