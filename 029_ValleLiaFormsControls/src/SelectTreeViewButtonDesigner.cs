@@ -14,6 +14,7 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		protected override void PostFilterProperties(System.Collections.IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 			// DrawMode is fixed to OwnerDrawText by the constructor, so it is hidden here to keep
 			// the designer from changing it.
 			Properties.Remove( "DrawMode"       );
