@@ -12,6 +12,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties(System.Collections.IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
         }
     }
 
