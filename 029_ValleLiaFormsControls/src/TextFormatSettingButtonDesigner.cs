@@ -12,6 +12,7 @@ namespace ValleLia.Forms.Controls
         /// </summary>
         protected override void PostFilterProperties(IDictionary properties)
         {
+            base.PostFilterProperties(properties);
             properties.Remove("TextFormats");
             properties.Remove("TextFormat");
             properties.Remove("StandardScale");
