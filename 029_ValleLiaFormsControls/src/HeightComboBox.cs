@@ -59,11 +59,12 @@ namespace ValleLia.Forms.Controls
     public class FloorHeightComboBoxDesigner : ControlDesigner
     {
         /// <summary>
-        /// Base filtering is not called here. These run-time values depend on the floor setting, so
+        /// The base filtering runs first. These run-time values depend on the floor setting, so
         /// they are kept out of the property grid and out of the generated form code.
         /// </summary>
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             Properties.Remove("BaseHeight");
             Properties.Remove("BaseHeightFloorLock");
             Properties.Remove("FloorHeight");
@@ -74,6 +75,7 @@ namespace ValleLia.Forms.Controls
     {
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             // Removes ConnectHeight from the designer's property list.
             Properties.Remove("ConnectHeight");
         }
