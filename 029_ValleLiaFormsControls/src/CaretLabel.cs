@@ -556,11 +556,12 @@ namespace ValleLia.Forms.Controls
     public class RGBColorPaletteDesigner : ControlDesigner
     {
         /// <summary>
-        /// The base filter is not called here; only these three palette properties are removed from
+        /// The base filter runs first; then only these three palette properties are removed from
         /// the designer.
         /// </summary>
         protected override void PostFilterProperties(IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             Properties.Remove("RecentKey");
             Properties.Remove("ZeroColor");
             Properties.Remove("SelectedColor");
