@@ -1074,7 +1074,8 @@ public class ThreeStateCheckTreeViewEx : ThreeStateCheckTreeView
             this.SetDropTreeNode(this.GetNodeAt(p));
         }
 
-        base.OnDragDrop(drgevent);
+        if ( !this.dragDropRowsMoving )
+            base.OnDragDrop(drgevent);
 
         this.SetDropTreeNode(null);
 
