@@ -370,6 +370,7 @@ namespace ValleLia.Forms.Controls {
 		// Restores the default number, which is -1 unless DefaultColor was set.
 		this.SelectedColor = this.defaultColorNo;
 	    }
+	    base.OnMouseLeave(e);
 	}
 
 	private Rectangle GetColorBox(int colorNo) {
