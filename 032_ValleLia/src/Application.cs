@@ -416,11 +416,13 @@ namespace ValleLia
                 spotPartsTreeSystem_CN_SyncLocker.Lock();
                 if (spotPartsTreeSystem_CN == null)
                 {
-                    spotPartsTreeSystem_CN = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.CN))
                     {
-                        spotPartsTreeSystem_CN.Load(path);
+                        tree.Load(path);
                     }
+                    Thread.MemoryBarrier();
+                    spotPartsTreeSystem_CN = tree;
                 }
                 spotPartsTreeSystem_CN_SyncLocker.Unlock();
                 return spotPartsTreeSystem_CN;
@@ -438,11 +440,13 @@ namespace ValleLia
                 spotPartsTreeSystem_EN_SyncLocker.Lock();
                 if (spotPartsTreeSystem_EN == null)
                 {
-                    spotPartsTreeSystem_EN = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     foreach (string path in spotPartsTreeLanguagePack.GetSpotPartsTreeFilePathList(SpotPartsTreeLanguage.EN))
                     {
-                        spotPartsTreeSystem_EN.Load(path);
+                        tree.Load(path);
                     }
+                    Thread.MemoryBarrier();
+                    spotPartsTreeSystem_EN = tree;
                 }
                 spotPartsTreeSystem_EN_SyncLocker.Unlock();
                 return spotPartsTreeSystem_EN;
@@ -460,10 +464,12 @@ namespace ValleLia
                 spotPartsTreeUserLocal_SyncLocker.Lock();
                 if (spotPartsTreeUserLocal == null)
                 {
-                    spotPartsTreeUserLocal = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     // Reads from Directories.Parts.Common. Unlike the shared trees, the local ones
                     // have no existence check and no default-file fallback.
-                    spotPartsTreeUserLocal.Load(Directories.Parts.Common + "SpotPartsTreeUser.xml");
+                    tree.Load(Directories.Parts.Common + "SpotPartsTreeUser.xml");
+                    Thread.MemoryBarrier();
+                    spotPartsTreeUserLocal = tree;
                 }
                 spotPartsTreeUserLocal_SyncLocker.Unlock();
                 return spotPartsTreeUserLocal;
@@ -480,8 +486,10 @@ namespace ValleLia
                 spotPartsTreeMakerLocal_SyncLocker.Lock();
                 if (spotPartsTreeMakerLocal == null)
                 {
-                    spotPartsTreeMakerLocal = new SpotPartsTree();
-                    spotPartsTreeMakerLocal.Load(Directories.Parts.Common + "SpotPartsTreeMaker.xml");
+                    SpotPartsTree tree = new SpotPartsTree();
+                    tree.Load(Directories.Parts.Common + "SpotPartsTreeMaker.xml");
+                    Thread.MemoryBarrier();
+                    spotPartsTreeMakerLocal = tree;
                 }
                 spotPartsTreeMakerLocal_SyncLocker.Unlock();
                 return spotPartsTreeMakerLocal;
@@ -501,11 +509,13 @@ namespace ValleLia
                 // again.
                 if (spotPartsTreeUserSharing == null && sharingSettings.ReadStartParts())
                 {
-                    spotPartsTreeUserSharing = new SpotPartsTree();
-                    spotPartsTreeUserSharing.Load(sharingSettings.FullPathParts + "SpotPartsTreeUser.xml");
+                    SpotPartsTree tree = new SpotPartsTree();
+                    tree.Load(sharingSettings.FullPathParts + "SpotPartsTreeUser.xml");
                     // Pairs with the ReadStartParts above; it is reached only when ReadStartParts
                     // succeeded, so every start is ended exactly once inside the lock.
                     sharingSettings.ReadEndParts();
+                    Thread.MemoryBarrier();
+                    spotPartsTreeUserSharing = tree;
                 }
                 spotPartsTreeUserSharing_SyncLocker.Unlock();
                 return spotPartsTreeUserSharing;
@@ -523,17 +533,19 @@ namespace ValleLia
                 spotPartsTreeMakerSharing_SyncLocker.Lock();
                 if (spotPartsTreeMakerSharing == null && sharingSettings.ReadStartParts())
                 {
-                    spotPartsTreeMakerSharing = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     //SpotPartsTreeMaker.xmlが存在しない場合は、規定値ファイルを参照する
                     if (File.Exists(sharingSettings.FullPathParts + "SpotPartsTreeMaker.xml"))
                     {
-                        spotPartsTreeMakerSharing.Load(sharingSettings.FullPathParts + "SpotPartsTreeMaker.xml");
+                        tree.Load(sharingSettings.FullPathParts + "SpotPartsTreeMaker.xml");
                     }
                     else
                     {
-                        spotPartsTreeMakerSharing.Load(Directories.Parts.ProgramDefault + "SpotPartsTreeMaker.xml");
+                        tree.Load(Directories.Parts.ProgramDefault + "SpotPartsTreeMaker.xml");
                     }
                     sharingSettings.ReadEndParts();
+                    Thread.MemoryBarrier();
+                    spotPartsTreeMakerSharing = tree;
                 }
                 spotPartsTreeMakerSharing_SyncLocker.Unlock();
                 return spotPartsTreeMakerSharing;
@@ -551,15 +563,17 @@ namespace ValleLia
                 spotPartsTreeUserDesignSymbolLocal_SyncLocker.Lock();
                 if (spotPartsTreeUserDesignSymbolLocal == null)
                 {
-                    spotPartsTreeUserDesignSymbolLocal = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     // When the file cannot be loaded, one empty folder is added so the
                     // design-symbol tree always has a root folder to show and to add to.
-                    if (!spotPartsTreeUserDesignSymbolLocal.Load(Directories.Parts.Common + "SpotPartsTreeUserDesignSymbol.xml"))
+                    if (!tree.Load(Directories.Parts.Common + "SpotPartsTreeUserDesignSymbol.xml"))
                     {
                         SpotPartsTree folder = new SpotPartsTree();
                         folder.Name = "単線記号[部材]";
-                        spotPartsTreeUserDesignSymbolLocal.Add(folder);
+                        tree.Add(folder);
                     }
+                    Thread.MemoryBarrier();
+                    spotPartsTreeUserDesignSymbolLocal = tree;
                 }
                 spotPartsTreeUserDesignSymbolLocal_SyncLocker.Unlock();
                 return spotPartsTreeUserDesignSymbolLocal;
@@ -577,17 +591,19 @@ namespace ValleLia
                 spotPartsTreeUserDesignSymbolSharing_SyncLocker.Lock();
                 if (spotPartsTreeUserDesignSymbolSharing == null && sharingSettings.ReadStartParts())
                 {
-                    spotPartsTreeUserDesignSymbolSharing = new SpotPartsTree();
+                    SpotPartsTree tree = new SpotPartsTree();
                     // Same fallback as the local design-symbol tree: a failed load still gives a
                     // single named folder. Unlike the local version, this runs only when
                     // ReadStartParts succeeded.
-                    if (!spotPartsTreeUserDesignSymbolSharing.Load(sharingSettings.FullPathParts + "SpotPartsTreeUserDesignSymbol.xml"))
+                    if (!tree.Load(sharingSettings.FullPathParts + "SpotPartsTreeUserDesignSymbol.xml"))
                     {
                         SpotPartsTree folder = new SpotPartsTree();
                         folder.Name = "単線記号[部材]";
-                        spotPartsTreeUserDesignSymbolSharing.Add(folder);
+                        tree.Add(folder);
                     }
                     sharingSettings.ReadEndParts();
+                    Thread.MemoryBarrier();
+                    spotPartsTreeUserDesignSymbolSharing = tree;
                 }
                 spotPartsTreeUserDesignSymbolSharing_SyncLocker.Unlock();
                 return spotPartsTreeUserDesignSymbolSharing;
@@ -636,11 +652,13 @@ namespace ValleLia
                 spotPartsTreeItemsSystem_JP_SyncLocker.Lock();
                 if (spotPartsTreeItemsSystem_JP == null)
                 {
-                    spotPartsTreeItemsSystem_JP = new SpotPartsTreeItems();
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
                     // Reading SpotPartsTreeSystem_JP here may take the tree's own lock while this
                     // items lock is held. The order is always items lock first, then tree lock,
                     // never the reverse.
-                    spotPartsTreeItemsSystem_JP.SetItems(SpotPartsTreeSystem_JP);
+                    items.SetItems(SpotPartsTreeSystem_JP);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsSystem_JP = items;
                 }
                 spotPartsTreeItemsSystem_JP_SyncLocker.Unlock();
                 return spotPartsTreeItemsSystem_JP;
@@ -658,8 +676,10 @@ namespace ValleLia
                 spotPartsTreeItemsSystem_CN_SyncLocker.Lock();
                 if (spotPartsTreeItemsSystem_CN == null)
                 {
-                    spotPartsTreeItemsSystem_CN = new SpotPartsTreeItems();
-                    spotPartsTreeItemsSystem_CN.SetItems(SpotPartsTreeSystem_CN);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeSystem_CN);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsSystem_CN = items;
                 }
                 spotPartsTreeItemsSystem_CN_SyncLocker.Unlock();
                 return spotPartsTreeItemsSystem_CN;
@@ -677,8 +697,10 @@ namespace ValleLia
                 spotPartsTreeItemsSystem_EN_SyncLocker.Lock();
                 if (spotPartsTreeItemsSystem_EN == null)
                 {
-                    spotPartsTreeItemsSystem_EN = new SpotPartsTreeItems();
-                    spotPartsTreeItemsSystem_EN.SetItems(SpotPartsTreeSystem_EN);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeSystem_EN);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsSystem_EN = items;
                 }
                 spotPartsTreeItemsSystem_EN_SyncLocker.Unlock();
                 return spotPartsTreeItemsSystem_EN;
@@ -696,8 +718,10 @@ namespace ValleLia
                 spotPartsTreeItemsUserLocal_SyncLocker.Lock();
                 if (spotPartsTreeItemsUserLocal == null)
                 {
-                    spotPartsTreeItemsUserLocal = new SpotPartsTreeItems();
-                    spotPartsTreeItemsUserLocal.SetItems(SpotPartsTreeUserLocal);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeUserLocal);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsUserLocal = items;
                 }
                 spotPartsTreeItemsUserLocal_SyncLocker.Unlock();
                 return spotPartsTreeItemsUserLocal;
@@ -715,8 +739,10 @@ namespace ValleLia
                 spotPartsTreeItemsMakerLocal_SyncLocker.Lock();
                 if (spotPartsTreeItemsMakerLocal == null)
                 {
-                    spotPartsTreeItemsMakerLocal = new SpotPartsTreeItems();
-                    spotPartsTreeItemsMakerLocal.SetItems(SpotPartsTreeMakerLocal);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeMakerLocal);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsMakerLocal = items;
                 }
                 spotPartsTreeItemsMakerLocal_SyncLocker.Unlock();
                 return spotPartsTreeItemsMakerLocal;
@@ -734,10 +760,12 @@ namespace ValleLia
                 spotPartsTreeItemsUserSharing_SyncLocker.Lock();
                 if (spotPartsTreeItemsUserSharing == null)
                 {
-                    spotPartsTreeItemsUserSharing = new SpotPartsTreeItems();
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
                     // SpotPartsTreeUserSharing can be null when the shared folder could not be
                     // read, and SetItems receives that null as it is.
-                    spotPartsTreeItemsUserSharing.SetItems(SpotPartsTreeUserSharing);
+                    items.SetItems(SpotPartsTreeUserSharing);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsUserSharing = items;
                 }
                 spotPartsTreeItemsUserSharing_SyncLocker.Unlock();
                 return spotPartsTreeItemsUserSharing;
@@ -755,8 +783,10 @@ namespace ValleLia
                 spotPartsTreeItemsMakerSharing_SyncLocker.Lock();
                 if (spotPartsTreeItemsMakerSharing == null)
                 {
-                    spotPartsTreeItemsMakerSharing = new SpotPartsTreeItems();
-                    spotPartsTreeItemsMakerSharing.SetItems(SpotPartsTreeMakerSharing);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeMakerSharing);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsMakerSharing = items;
                 }
                 spotPartsTreeItemsMakerSharing_SyncLocker.Unlock();
                 return spotPartsTreeItemsMakerSharing;
@@ -774,8 +804,10 @@ namespace ValleLia
                 spotPartsTreeItemsUserDesignSymbolLocal_SyncLocker.Lock();
                 if (spotPartsTreeItemsUserDesignSymbolLocal == null)
                 {
-                    spotPartsTreeItemsUserDesignSymbolLocal = new SpotPartsTreeItems();
-                    spotPartsTreeItemsUserDesignSymbolLocal.SetItems(SpotPartsTreeUserDesignSymbolLocal);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeUserDesignSymbolLocal);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsUserDesignSymbolLocal = items;
                 }
                 spotPartsTreeItemsUserDesignSymbolLocal_SyncLocker.Unlock();
                 return spotPartsTreeItemsUserDesignSymbolLocal;
@@ -793,8 +825,10 @@ namespace ValleLia
                 spotPartsTreeItemsUserDesignSymbolSharing_SyncLocker.Lock();
                 if (spotPartsTreeItemsUserDesignSymbolSharing == null)
                 {
-                    spotPartsTreeItemsUserDesignSymbolSharing = new SpotPartsTreeItems();
-                    spotPartsTreeItemsUserDesignSymbolSharing.SetItems(SpotPartsTreeUserDesignSymbolSharing);
+                    SpotPartsTreeItems items = new SpotPartsTreeItems();
+                    items.SetItems(SpotPartsTreeUserDesignSymbolSharing);
+                    Thread.MemoryBarrier();
+                    spotPartsTreeItemsUserDesignSymbolSharing = items;
                 }
                 spotPartsTreeItemsUserDesignSymbolSharing_SyncLocker.Unlock();
                 return spotPartsTreeItemsUserDesignSymbolSharing;
