@@ -397,6 +397,7 @@ namespace ValleLia.Commands.Electric
         /// </summary>
         protected override void PostFilterProperties(System.Collections.IDictionary Properties)
         {
+            base.PostFilterProperties(Properties);
             Properties.Remove("DrawMode");
             Properties.Remove("DropDownStyle");
             Properties.Remove("Items");
