@@ -26,6 +26,7 @@ namespace ValleLia.Commands.Electric
 		/// <param name="Properties">デザイナにフィルタを適用する、コンポーネントのプロパティ</param>
 		protected override void PostFilterProperties(IDictionary Properties)
 		{
+			base.PostFilterProperties(Properties);
 			// These names are removed from the designer's property grid; a property added to the
 			// base class stays visible unless it is listed here.
 			Properties.Remove("ArticleMarkInfoList");
