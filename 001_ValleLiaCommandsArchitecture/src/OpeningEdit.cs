@@ -633,24 +633,23 @@ namespace ValleLia.Commands.Architecture
 				}
 			}
 			// For example, with Width 2, Height 1, width fraction 0 and height fraction 1, the
-			// corners are p+(2,1), p+(0,1), p and p+(2,0).
-			Point point6 = yVector * this.panelCreate.Height * height;
+			// corners are p+(2,0), p, p-(0,1) and p+(2,-1): a top anchor hangs the opening below p.
+			Point point6 = yVector * this.panelCreate.Height * (1 - height);
 			Point width1 = xVector * this.panelCreate.Width;
 			double num = 1 - width;
 			Point point7 = width1 * num;
 			Point item = point2 + point7 + point6;
 			pointArray.Add(item);
-			Point point8 = yVector * this.panelCreate.Height * height;
+			Point point8 = yVector * this.panelCreate.Height * (1 - height);
 			Point point9 = xVector * this.panelCreate.Width * width;
 			Point point10 = point2 - point9 + point8;
 			pointArray.Add(point10);
 			Point height1 = yVector * this.panelCreate.Height;
-			double num1 = 1 - height;
-			Point point11 = height1 * num1;
+			Point point11 = height1 * height;
 			Point width2 = xVector * this.panelCreate.Width * width;
 			Point point12 = point2 - width2 - point11;
 			pointArray.Add(point12);
-			Point point13 = yVector * this.panelCreate.Height * num1;
+			Point point13 = yVector * this.panelCreate.Height * height;
 			Point point14 = xVector * this.panelCreate.Width * num;
 			Point point15 = point2 + point14 - point13;
 			pointArray.Add(point15);
