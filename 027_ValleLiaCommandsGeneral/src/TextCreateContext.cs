@@ -1114,8 +1114,8 @@ namespace ValleLia.Commands.General
         private void flatButtonHistory_Click(object sender, EventArgs e)
         {
             DropDownFormPinList d = new DropDownFormPinList();
-            Point sp = this.PointToScreen(this.flatButtonHistory.Location);
-            Point p = d.PointToClient(sp);
+            d.StartPosition = FormStartPosition.Manual;
+            Point p = this.PointToScreen(this.flatButtonHistory.Location);
             p.Y += this.flatButtonHistory.Size.Height;
             d.Location = p;
             d.Closed += new DropDownFormPinList.TextHistoryCloseEventHandler(this.DropDownClosed);
