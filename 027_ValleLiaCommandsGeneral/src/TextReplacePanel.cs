@@ -377,10 +377,10 @@ namespace ValleLia.Commands.General
         {
             //検索文字列のコンボボックスをクリックした時の処理
             DropDownFormPinList dropDownFormPinList = new DropDownFormPinList();
+            dropDownFormPinList.StartPosition = FormStartPosition.Manual;
             Point point = this.textBoxSearch.Location;
-            // Converts the text box position from panel coordinates into the dropdown's coordinate
-            // space.
-            point = dropDownFormPinList.PointToClient(this.PointToScreen(point));
+            // Converts the text box position from panel coordinates into screen coordinates.
+            point = this.PointToScreen(point);
             Rectangle enableRect = textBoxSearch.BoxBounds;
             // Shifts right to the input area of the box and down below its height, so the list
             // opens under the box.
@@ -399,8 +399,9 @@ namespace ValleLia.Commands.General
         {
             //置換する文字列のコンボボックスをクリックした時の処理
             DropDownFormPinList dropDownFormPinList = new DropDownFormPinList();
+            dropDownFormPinList.StartPosition = FormStartPosition.Manual;
             Point point = this.textBoxReplace.Location;
-            point = dropDownFormPinList.PointToClient(this.PointToScreen(point));
+            point = this.PointToScreen(point);
             // This takes the horizontal offset from the search box's input area. Both boxes share
             // the same X and width in the designer layout.
             Rectangle enableRect = textBoxSearch.BoxBounds;
