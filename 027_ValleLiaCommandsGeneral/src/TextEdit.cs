@@ -826,8 +826,8 @@ namespace ValleLia.Commands.General
             dlg.propertyID = button.onLinkPropertyID;
             dlg.parameterType = button.onLinkParameterType;
 
-            // When the linked entity is not found, no dialog is shown and the filter is left as
-            // None.
+            // When the linked entity is not found, no dialog is shown; the filter is restored
+            // either way.
             if (dlg.dbEntity != null)
             {
                 if (DialogResult.OK == Application.ModalDialog.Show(dlg) || dlg.dialogResultIsOK)
@@ -885,9 +885,8 @@ namespace ValleLia.Commands.General
                 {
                     panel1.SetFocus();
                 }
-
-                DrawingInfoTarget = org;
             }
+            DrawingInfoTarget = org;
         }
         private void TextChanged(object sender, EventArgs e)
         {
