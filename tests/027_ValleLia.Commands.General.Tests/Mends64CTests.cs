@@ -13,9 +13,9 @@ using Rectangle = ValleLia.Entities.General.Rectangle;
 namespace ValleLia.Commands.General.Tests
 {
     /// <summary>
-    /// General command repairs of issue 64: the parity placement's Back, the corner fillet of a
-    /// rectangle too small for it, the steel size a script names, and the base floor the system
-    /// diagram falls back to.
+    /// General command repairs of issue 64: the parity placement's Back, the drawing-info target
+    /// around a text link, the corner fillet of a rectangle too small for it, the steel size a
+    /// script names, and the base floor the system diagram falls back to.
     /// </summary>
     public class Mends64CTests
     {
@@ -56,7 +56,7 @@ namespace ValleLia.Commands.General.Tests
 
             string[] cmd = "Cmd.General.TextPlacementParity".Split('.');
             TextPlacementParity command = Assert.IsType<TextPlacementParity>(Command.CreateInstance(cmd));
-            SelectEntity selection = TheProgram.Selection(doc);
+            SelectEntity selection = new SelectEntity();
             Assert.True(command.Initialize(cmd, new[] { "Cmd.General.TextPlacementParity" }, doc, db, selection));
             command.Start();
             selection.Add(text, doc.get_Layout(layoutEntity.ID), null);
@@ -75,6 +75,28 @@ namespace ValleLia.Commands.General.Tests
             Assert.Same(select, command.SelectItem);
             Assert.Equal(1, select.Count);
             Assert.True(((Text)db.FindEntity(text.ID)).BasePoint.IsNear(new Point(10, 0, 0)));
+            command.End();
+        }
+
+        /// <summary>
+        /// TextCreate: a link in the text box whose element is no longer in the drawing opens no
+        /// dialog and leaves the drawing's drawing-info target as it was, instead of switched off.
+        /// </summary>
+        [Fact]
+        public void LinkToAMissingElementKeepsTheDrawingInfoTarget()
+        {
+            Document doc = TheProgram.NewDrawing();
+            string[] cmd = "Cmd.General.TextCreate".Split('.');
+            TextCreate command = Assert.IsType<TextCreate>(Command.CreateInstance(cmd));
+            Assert.True(command.Initialize(cmd, new[] { "Cmd.General.TextCreate" }, doc, doc.Database, TheProgram.Selection(doc)));
+            command.Start();
+            DocumentSettings.DrawingInfoTargets target = command.DrawingInfoTarget;
+            Assert.NotEqual(DocumentSettings.DrawingInfoTargets.None, target);
+
+            var link = new ValleLia.Forms.Controls.TextLinkBox { onLinkPropertyID = "Name", onLinkEntityID = 0x7FFFFFFF };
+            typeof(TextCreate).GetMethod("LinkParameterClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(command, new object[] { link, System.EventArgs.Empty });
+
+            Assert.Equal(target, command.DrawingInfoTarget);
             command.End();
         }
 
