@@ -374,9 +374,9 @@ using System.Windows.Forms;
         private void FlatButtonHistory_Click(object sender, EventArgs e)
         {
             DropDownFormPinList list = new DropDownFormPinList();
+            list.StartPosition = FormStartPosition.Manual;
             System.Drawing.Point p = this.richTextBoxString.Location;
             p = this.PointToScreen(p);
-            p = list.PointToClient(p);
             // Places the drop-down just below the text box.
             p.Y += this.richTextBoxString.Size.Height;
             list.Location = p;
