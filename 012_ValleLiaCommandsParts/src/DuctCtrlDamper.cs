@@ -983,10 +983,10 @@ namespace ValleLia.Commands.Parts
         private void dropDownButton_Click(object sender, EventArgs e)
         {
             var frm = new DropDownFormPinList();
+            frm.StartPosition = FormStartPosition.Manual;
 
             var sp = this.textBoxWithHeadlineName.Location;
-            var bp = this.PointToScreen(sp);
-            var tp = frm.PointToClient(bp);
+            var tp = this.PointToScreen(sp);
             var headLineWidth = this.textBoxWithHeadlineName.HeadlineWidth;
             tp.X = tp.X + headLineWidth + 4;
             tp.Y = this.textBoxWithHeadlineName.Size.Height + tp.Y;
