@@ -858,11 +858,11 @@ namespace ValleLia.Commands.Parts
 		private void dropDownButton_Click(object sender, System.EventArgs e)
 		{
 			DropDownFormPinList form = new DropDownFormPinList();
+			form.StartPosition = FormStartPosition.Manual;
 
 			System.Drawing.Point point;
 
 			point = PointToScreen(textBoxWithHeadlineName.Location);
-			point = form.PointToClient(point);
 			
 			// The popup starts just below the text box, to the right of its headline plus 4
 			// pixels, and stretches to the right edge of the drop-down button.
