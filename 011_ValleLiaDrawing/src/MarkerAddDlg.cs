@@ -305,8 +305,8 @@ namespace ValleLia.Drawing
             {
                 // 現在のスクリーン位置で変換する
                 var location = this.typeValueBox.Location;
-                var partsScreenLocation = this.contentPage.PointToScreen(location);
-                var dropDownFormLocation = dropDownFormPinList.PointToClient(partsScreenLocation);
+                var dropDownFormLocation = this.contentPage.PointToScreen(location);
+                dropDownFormPinList.StartPosition = FormStartPosition.Manual;
 
                 // The drop-down is placed under the value part of the box, to the right of the
                 // title, and spans up to the right edge of the drop-down button.
@@ -361,8 +361,8 @@ namespace ValleLia.Drawing
             {
                 // 現在のスクリーン位置で変換する
                 var location = this.titleValueBox.Location;
-                var partsScreenLocation = this.contentPage.PointToScreen(location);
-                var dropDownFormLocation = dropDownFormPinList.PointToClient(partsScreenLocation);
+                var dropDownFormLocation = this.contentPage.PointToScreen(location);
+                dropDownFormPinList.StartPosition = FormStartPosition.Manual;
 
                 int right = this.titleValueBox.TitleWidth;
 
