@@ -430,6 +430,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public override void OnEnd()
         {
+            RestoreReviseSettings();
             selectPoint.Clear();
             selectLine.Clear();
             this.cmdSelectedLineList.Clear();
@@ -443,6 +444,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public override void OnModeChanged()
         {
+            RestoreReviseSettings();
             this.selectPoint.Clear();
             this.selectPoint.SetBasePoint();
             this.selectLine.Clear();
@@ -454,6 +456,17 @@ namespace ValleLia.Commands.General
                 CancelUpdateEntities();
                 this.entity = null;
                 Invalidate();
+            }
+        }
+
+        //点の修正・検索条件復元
+        private void RestoreReviseSettings()
+        {
+            if (restoreRevise)
+            {
+                restoreRevise = false;
+                selectPoint.Panel.Revise = reviseBackup;
+                selectPoint.Panel.Search = searchBackup;
             }
         }
         #endregion
@@ -884,6 +897,7 @@ namespace ValleLia.Commands.General
 
             this.selectLine.Clear();
             this.cmdSelectedLineList.Clear();
+            RestoreReviseSettings();
             this.selectPoint.Clear();
             this.selectPoint.SetBasePoint();
             this.rubberItem.Clear();
