@@ -347,6 +347,7 @@ namespace  ValleLia.Commands.General
                             // In continuous mode each committed segment's start is stored so
                             // OnBack can step back one segment at a time.
                             this.onBackArgList.Add(new OnBackArg(this.basePoint));
+                            this.setTwoPoint = true;
                         }
                     }
                     else
@@ -370,7 +371,7 @@ namespace  ValleLia.Commands.General
                 if (this.selectPoint.Count > 0)
                 {
                     // In continuous mode each pick's point becomes the next segment's start.
-                    this.setTwoPoint = this.setBasePoint;
+                    this.setTwoPoint = this.setBasePoint && this.setTwoPoint;
                     this.setBasePoint = true;
                     int index = this.selectPoint.Count - 1;
                     this.basePoint = this.selectPoint[index].Point;
