@@ -115,6 +115,7 @@ namespace ValleLia.Commands.General
             // mixes input from two modes.
             selectPoint.Clear();
             selectPoint.SetBasePoint();
+            SelectItem = selectPoint;
             if (entity != null)
             {
                 CancelUpdateEntities();
