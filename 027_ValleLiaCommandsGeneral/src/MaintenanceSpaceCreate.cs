@@ -163,6 +163,9 @@ namespace ValleLia.Commands.General {
         /// </summary>
         public override void OnModeChanged() {
             selectPoint.Clear();
+            if(SelectItem == selectAngleOnPlane) {
+                SelectItem = selectPoint;
+            }
             if(entity != null) {
                 CancelUpdateEntities();
                 entity = null;
