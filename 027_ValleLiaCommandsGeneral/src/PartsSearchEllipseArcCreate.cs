@@ -108,6 +108,10 @@ namespace  ValleLia.Commands.General
             // it is not left half-built.
             this.selectPoint.Clear();
             this.selectPoint.SetBasePoint();
+            if (base.SelectItem == this.selectAngleOnPlane)
+            {
+                base.SelectItem = this.selectPoint;
+            }
             if (this.entity != null)
             {
                 base.CancelUpdateEntities();
