@@ -264,6 +264,7 @@ namespace ValleLia.Commands.Facility
 			// highlighted node.
 			Parameters.set_String("Cmd.Facility.NorleTiaCalculateDialog.BuildingName", this.BuildingName);
 			Parameters.set_String("Cmd.Facility.NorleTiaCalculateDialog.CalcName", this.CalculationConditionName);
+			base.OnFormClosed(e);
 			GC.KeepAlive(this);
 		}
 
