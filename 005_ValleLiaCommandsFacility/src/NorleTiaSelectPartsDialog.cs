@@ -480,6 +480,7 @@ namespace ValleLia.Commands.Facility
 			// Saves the checkbox state under the same key that OnLoad reads, so the next dialog
 			// starts with the last choice.
 			Parameters.set_Boolean(Section, this.ReconnectRoute);
+			base.OnFormClosed(e);
 		}
 
 		private void DropDownFloor(object sender, System.Windows.Forms.DataGridViewCellEventArgs e)
