@@ -272,6 +272,7 @@ namespace ValleLia.Commands.Facility
 				Parameters.set_Boolean("NorleTia.RememberPassword", this.RememberPassword);
 				Parameters.set_String("NorleTia.InstallPath", this.NorleTiaInstallPath);
 			}
+			base.OnFormClosed(e);
 			GC.KeepAlive(this);
 		}
 
