@@ -168,6 +168,7 @@ namespace ValleLia.Commands.Parts
 			Application.Parameters.set_Boolean("Cmd.Facility.CreatePartsSearchDatabase.CreateEN"       , checkBoxEN.Checked);
 			Application.Parameters.set_Boolean("Cmd.Facility.CreatePartsSearchDatabase.CreateUser"     , checkBoxUser.Checked);
 			Application.Parameters.set_Boolean("Cmd.Facility.CreatePartsSearchDatabase.Overwrite"      , checkBoxOverwrite.Checked);
+			base.OnFormClosed(e);
 		}
 
 		/// <summary>
