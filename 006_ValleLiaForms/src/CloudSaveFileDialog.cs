@@ -1336,6 +1336,7 @@ namespace ValleLia.Forms
           Application.Parameters.set_String(this.ParameterKeyPrefix + this.CloudStorageService.ServiceKey + ".Container2", this.secondLevelContainerValueBox.Value);
         GC.KeepAlive((object) this);
       }
+      base.OnFormClosed(e);
     }
 
     private void FirstLevelContainerValueBox_SelectedIndexChanged(object sender, EventArgs e)
