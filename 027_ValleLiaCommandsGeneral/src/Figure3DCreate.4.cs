@@ -540,9 +540,9 @@ namespace ValleLia.Commands.General
 				cylinder = (Cylinder)this.CreateEntity(typeof(Cylinder));
 			}
 			Point zvector = Point.ZVector;
-			// The centre is projected along Z onto the plane of the rim pick, so the radius is
-			// measured in the rim point's plane. For example, centre (0,0,5), a rim at (3,4,0) and
-			// a horizontal plane give a projected centre of (0,0,0) and a radius of 5.
+			// The rim pick is projected along Z onto the plane through the centre, so the radius is
+			// measured in the centre's plane. For example, centre (0,0,5), a rim at (3,4,0) and a
+			// horizontal plane give a projected rim of (3,4,5) and a radius of 5.
 			Point point = Plane.Project(centerPoint.Point, passPoint.Normal, passPoint.Point, zvector);
 			string baseFloor = passPoint.BaseFloor;
 			Viewport viewport = passPoint.Viewport;
@@ -621,7 +621,7 @@ namespace ValleLia.Commands.General
 			cylinder.Normal = passPoint2.Normal;
 			cylinder.Vector = passPoint2.Vector;
 			// The two picks are the ends of a diameter. Picks at (0,0,0) and (4,0,0) give radius 2
-			// and base point (2,0,0). The first pick is projected along Z onto the second pick's
+			// and base point (2,0,0). The second pick is projected along Z onto the first pick's
 			// plane first, so height differences do not lengthen the diameter.
 			cylinder.Radius = passPoint1.Point.Distance(point) * 0.5;
 			cylinder.Depth = cylinderCreatePanel.Height;
