@@ -237,8 +237,8 @@ namespace ValleLia.Commands.General
                         if (num >= 0 && num < num2)
                         {
                             text = text.Substring(num + 1, num2 - num - 1);
-                            // Point.Parse is not guarded, so a malformed value inside braces
-                            // throws out of this method and the reader is not disposed.
+                            // Point.Parse does not throw: a field inside the braces that is not
+                            // a number reads as 0.
                             ValleLia.Math.Point point = ValleLia.Math.Point.Parse(text);
                             this.points.Add(point);
                         }
