@@ -959,8 +959,8 @@ namespace ValleLia.Commands.General
 					int num6;
 					Point point4;
 					do {
-						// Wraps indices past the end back to the start. The test uses ">" rather
-						// than ">=".
+						// Wraps indices past the end back to the start; index Count is passed as
+						// is, and get_PassPoint reads it on this closed polyline as point 0.
 						if (j > this.entity.Count) {
 							num6 = j - this.entity.Count;
 						}
