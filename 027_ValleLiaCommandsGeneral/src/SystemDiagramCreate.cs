@@ -1663,8 +1663,8 @@ namespace ValleLia.Commands.General
 					{
 						double btmFloorHeight = rows[i + 1];
 						double topFloorHeight = rows[i];
-						// A floor's height is the difference from the next row down. This assumes
-						// the rows run top to bottom.
+						// A floor's height is the rise to the next row up: the rows run bottom to
+						// top, as the database keeps its floors, and the top row gets 0 above.
 						double tmpFloorHeight = btmFloorHeight - topFloorHeight;
 						floorSetting[i].FloorHeight = tmpFloorHeight;
 					}
@@ -1672,7 +1672,7 @@ namespace ValleLia.Commands.General
 
 				// 最後の階層は表示しない
 				int lastIndex = floorSetting.Count - 1;
-				// The bottom row is only the ground line, so it has no width.
+				// The top row only closes the building, so it has no width.
 				floorSetting[lastIndex].FloorWidthClass = SystemDiagramCreatePanel.FloorWidthClassList.None;
 
 				GC.KeepAlive(this);
