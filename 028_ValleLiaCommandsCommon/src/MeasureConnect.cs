@@ -194,8 +194,8 @@ public class MeasureConnect : Command
 		foreach(SelectedEntity selectedEntity in selectEntity.Items)
 		{
 			Measure measure = selectedEntity.Entity as Measure;
-			// Only exact Measure instances take part; derived measure types are skipped. An entity
-			// that is not a Measure at all would make measure null here.
+			// Only exact Measure instances take part; derived measure types are skipped.
+			// OnSelectingEntity admits only measures, so no item here is anything else.
 			if(measure.GetType() != typeof(Measure)) continue;
 			// The first usable measure is kept, and each later one is tested against it. The first
 			// one that can be joined becomes the measure to delete.
