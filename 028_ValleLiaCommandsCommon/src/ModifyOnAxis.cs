@@ -56,7 +56,7 @@ namespace ValleLia.Commands.Common
         /// <returns>パラメータが不正でコマンドが開始できないときはfalse</returns>
         public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
-            // マーカー形状を候補からはずす
+            // マーカー形状以外を候補からはずす
             UInt32Collection table = new UInt32Collection();
             // Collects the ID of every item that is not a marker shape, so that after Remove the
             // selection holds only marker shapes.
