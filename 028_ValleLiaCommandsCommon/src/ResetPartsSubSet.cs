@@ -37,8 +37,8 @@ namespace ValleLia.Commands.Common
         }
 
         /// <summary>
-        /// An empty selection cancels the command before the selection is stored, so OnEnd must not
-        /// assume selectEntity was set.
+        /// An empty selection cancels the command; OnEnd runs only after a successful start, when
+        /// the selection is stored.
         /// </summary>
         public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
