@@ -108,6 +108,10 @@ namespace  ValleLia.Commands.General
             // it is not left half-built.
             this.selectPoint.Clear();
             this.selectPoint.SetBasePoint();
+            if (base.SelectItem == this.selectAngleOnPlane)
+            {
+                base.SelectItem = this.selectPoint;
+            }
             if (this.entity != null)
             {
                 base.CancelUpdateEntities();
@@ -543,6 +547,7 @@ namespace  ValleLia.Commands.General
             // one pick batch is committed as one update.
             selectEntity.Clear();
             this.FlushUpdateEntities();
+            this.entity = null;
         }
 
         /// <summary>

@@ -424,9 +424,10 @@ namespace ValleLia.Commands.Common
 						{
 							nameAndOrder = imageSetting.Name;
 							// A key that differs from the stored Name means the image was renamed.
-							// If the new name already exists on the entity, the old entry is
-							// dropped and the existing one is kept, or overwritten only when the
-							// user agrees.
+							// If the new name already exists on the entity with the same path, the
+							// old entry is dropped and the existing one kept. Otherwise the existing
+							// one is overwritten only when the user agrees; a declined overwrite
+							// leaves both entries as they are.
 							if (imageProperties[index1].Name != nameAndOrder)
 							{
 								index = imageProperties.Find(imageSetting.Name);
@@ -450,6 +451,7 @@ namespace ValleLia.Commands.Common
 									}
 									if (!isEternal)
 									{
+										nameList.Remove(imageProperties[index1].Name);
 										continue;
 									}
 									index1 = index;
@@ -731,7 +733,7 @@ namespace ValleLia.Commands.Common
 					// An entry is skipped only when its GUID and its file name have both been
 					// written out already. A file name already used gets a unique name in the
 					// target folder, so two images do not overwrite one another.
-					if (!(guidList.Contains(imageSettingGuid) && relativeFileNameList.Contains(filePath)))
+					if (!string.IsNullOrEmpty(imageSettingGuid) && !(guidList.Contains(imageSettingGuid) && relativeFileNameList.Contains(filePath)))
 					{
 						fileName = Path.GetFileName(filePath);
 
@@ -784,9 +786,9 @@ namespace ValleLia.Commands.Common
 					guid = setting.GUIDs[fileNameIndex];
 					fileName = setting.FileNames[fileNameIndex];
 
-					if (!(guidList.Contains(guid) && relativeFileNameList.Contains(fileName)))
+					if (!string.IsNullOrEmpty(guid) && !(guidList.Contains(guid) && relativeFileNameList.Contains(fileName)))
 					{
-						path = StringConvert.GetUniqueFileName(foldPath, Path.GetFileNameWithoutExtension(fileName), Path.GetExtension(fileName));
+						path = foldPath + "\\" + StringConvert.GetUniqueFileName(foldPath, Path.GetFileNameWithoutExtension(fileName), Path.GetExtension(fileName).TrimStart('.')) + Path.GetExtension(fileName);
 
 						if (ReleaseEmbeddedImageInfo(guid, path) == false)
 						{

@@ -1074,7 +1074,8 @@ public class ThreeStateCheckTreeViewEx : ThreeStateCheckTreeView
             this.SetDropTreeNode(this.GetNodeAt(p));
         }
 
-        base.OnDragDrop(drgevent);
+        if ( !this.dragDropRowsMoving )
+            base.OnDragDrop(drgevent);
 
         this.SetDropTreeNode(null);
 
@@ -1211,7 +1212,7 @@ public class ThreeStateCheckTreeViewEx : ThreeStateCheckTreeView
                     TextRenderer.DrawText(e.Graphics, e.Node.Text, font, rect2, foreColor, TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
                 }
 
-                if ( isShellFolder && font != null )
+                if ( isShellFolder && font != null && font != this.Font )
                     font.Dispose();
 
                 if ( this.enabledRowsMoveInsertByDragDrop && this.dragDropRowsMoving )
