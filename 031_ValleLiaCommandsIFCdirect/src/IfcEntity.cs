@@ -1418,32 +1418,6 @@ namespace ValleLia.Commands.IFCdirect
 			return result;
 		}
 
-		private Point GetTrimPoint(string key, Point basePoint, Point direction)
-		{
-			foreach (IfcEntity entity in GetEntities(key))
-			{
-				if (entity.entityClass == "IfcCartesianPoint")
-				{
-					Point location = entity.GetLocation();
-					GC.KeepAlive(this);
-					return location;
-				}
-			}
-			foreach (string text in GetStrings(key))
-			{
-				if (!string.IsNullOrEmpty(text))
-				{
-					double d = ValleLia.Math.StringConvert.ToDouble(text) * importSettings.UnitConvertLength;
-					Point point = basePoint + direction * d;
-					GC.KeepAlive(this);
-					return point;
-				}
-			}
-			Point result = Point.Empty;
-			GC.KeepAlive(this);
-			return result;
-		}
-
 		/// <summary>
 		/// Builds an arc from an IfcTrimmedCurve on a circle. Trims may be points or parameters.
 		/// SenseAgreement false flips the normal, which reverses the direction of travel. The start
@@ -1549,7 +1523,7 @@ namespace ValleLia.Commands.IFCdirect
 			return point;
 		}
 
-		private Point GetTrimPoint(string key)
+		private Point GetTrimPoint(string key, Point basePoint, Point direction)
 		{
 			foreach (IfcEntity entity in GetEntities(key))
 			{
@@ -1558,6 +1532,16 @@ namespace ValleLia.Commands.IFCdirect
 					Point location = entity.GetLocation();
 					GC.KeepAlive(this);
 					return location;
+				}
+			}
+			foreach (string text in GetStrings(key))
+			{
+				if (!string.IsNullOrEmpty(text))
+				{
+					double d = ValleLia.Math.StringConvert.ToDouble(text) * importSettings.UnitConvertLength;
+					Point point = basePoint + direction * d;
+					GC.KeepAlive(this);
+					return point;
 				}
 			}
 			Point result = Point.Empty;
