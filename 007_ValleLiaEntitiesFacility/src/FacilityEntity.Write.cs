@@ -11,7 +11,7 @@ namespace ValleLia.Entities.Facility
 	{
 		/// <summary>
 		/// Saves the part's properties to a drawing file after the base fields, under the keys Read
-		/// takes them back from (FacilityEntity.46.cs): each list behind its flag and count, each
+		/// takes them back from (FacilityEntity.CopyAndRead.cs): each list behind its flag and count, each
 		/// optional setting behind its Exist flag, the sub-scripts always in the counted layout.
 		/// </summary>
 		public override void Write(DictionaryWriter writer)
