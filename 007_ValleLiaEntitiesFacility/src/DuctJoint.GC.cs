@@ -219,7 +219,7 @@ namespace ValleLia.Entities.Facility
         }
 
         /// <summary>
-        /// The alignment points of a fitting, as the kinds in DuctJoint.5 give them: for each end
+        /// The alignment points of a fitting, as the kinds in DuctJoint.AlignmentItems give them: for each end
         /// in number order its centre (carrying its number) and the two side points half its width
         /// along its Y vector, then the base point at the height of the first end. The upper and
         /// lower heights move the ends by half their height against world Z. Null when the fitting
