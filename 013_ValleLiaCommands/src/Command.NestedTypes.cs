@@ -76,7 +76,7 @@ namespace ValleLia.Commands
         public enum AggregateTypes
         {
             Default,
-            // Not given: the entity's own aggregate flag decides (Command.32).
+            // Not given: the entity's own aggregate flag decides (Command.ChangeParts.cs).
             None = Default,
             Aggregate,
             // The part edit's NonAggregate switch: on makes a non-aggregate item, off an aggregate one.
