@@ -8,7 +8,7 @@ namespace ValleLia.Commands.Facility
 		private enum DrawingMode
 		{
 			MODE_STANDARD = 0,
-			/// <summary>電気の部材も通常の作図（PipingCreatePanel.7 でラックのカバー種類を出す drawingMode == 0）です。</summary>
+			/// <summary>電気の部材も通常の作図（PipingCreatePanel.MaterialControls でラックのカバー種類を出す drawingMode == 0）です。</summary>
 			MODE_EL = MODE_STANDARD,
 			/// <summary>縦管の作図です。</summary>
 			MODE_PLAN = 1,
@@ -19,7 +19,7 @@ namespace ValleLia.Commands.Facility
 
 		/// <summary>
 		/// 材料（コンストラクタの materialMode、MaterialMode プロパティ）：PipingCreate の 0 配管、1 ダクト、2 ラック、5 バスダクト、6 電線管、8 配電線。
-		/// PipingCreatePanel.7 の材料ごとの配置と同じ対応です。
+		/// PipingCreatePanel.MaterialControls の材料ごとの配置と同じ対応です。
 		/// </summary>
 		private enum MaterialModes
 		{
