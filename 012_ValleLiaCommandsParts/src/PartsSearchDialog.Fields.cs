@@ -11,7 +11,7 @@ namespace ValleLia.Commands.Parts
 
         private sealed partial class SearchArgs
         {
-            // The values behind the search arguments' properties (PartsSearchDialog.8.cs).
+            // The values behind the search arguments' properties (PartsSearchDialog.SearchArgs.cs).
             private SpotPartsTreeLanguage ex;
             private MatchingExpression ey;
             private string ez;
