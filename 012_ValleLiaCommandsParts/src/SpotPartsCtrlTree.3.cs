@@ -290,7 +290,7 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
     /// <summary>
     /// The key the last-used values of the selected part are kept under: its full ID, with
     /// "\UserSharing" added for a shared user sheet, as the placing command reads them back
-    /// (SpotPartsCreate.15.cs). Empty when no part is selected.
+    /// (SpotPartsCreate.SavedSettingsAndSubsets.cs). Empty when no part is selected.
     /// </summary>
     private string PreviousItemID
     {
