@@ -174,7 +174,7 @@ namespace ValleLia.Commands.Parts
 			Edit,
 			NewClone,
 			ViewnMaskEdit,
-			// the item dialog's OnInitialize (UserPartsCreateItemDialog.3.cs) takes these
+			// the item dialog's OnInitialize (UserPartsCreateItemDialog.ChainPreviewAndInitialize.cs) takes these
 			UserPartsAdd,
 			UserPartsEdit,
 			UserPartsReplace
