@@ -451,7 +451,7 @@ namespace ValleLia.Commands.Electric
 			IsParallel = 0x100,
 			IsConnect = 0x200,
 			IsExtension = 0x400,
-			// ElectricReplace.5/.8 name the same flags this way: A_xPointyPointSC is "A's x point on B's y point",
+			// ElectricReplace.WireCore/.LacewayWireCore name the same flags this way: A_xPointyPointSC is "A's x point on B's y point",
 			// _1 is the first shape's end, _2 the second's.
 			A_SPointSPointSC = StartToStart,
 			A_SPointEPointSC = StartToEnd,
@@ -463,7 +463,7 @@ namespace ValleLia.Commands.Electric
 			END_2 = ToEnd,
 			CONNECT = IsConnect,
 			PARALLEL = IsParallel,
-			// ElectricReplace.5/.7/.8's names: touching or lying on the extension, running the same
+			// ElectricReplace.WireCore/.LacewayWireCheck/.LacewayWireCore's names: touching or lying on the extension, running the same
 			// way (tangent or parallel), one of this wire's ends on the other shape.
 			Overlap = IsConnect | IsExtension,
 			NEAR = Overlap,
