@@ -44,7 +44,7 @@ namespace ValleLia.Entities.Architecture
 			Drop = 2,
 			LevelHaunch = 3,
 			LevelDrop = 4,
-			// Style whose ends take no end-point handles (ABeam.16's CreateTrackers skips them).
+			// Style whose ends take no end-point handles (CreateTrackers in ABeam.TrackersAndBounds.cs skips them).
 			DirectMode = 5,
 			Flat = 6,
 			HAUNCH = Haunch,
