@@ -11,7 +11,7 @@ namespace ValleLia.Entities.Architecture
 	{
 		/// <summary>
 		/// Builds the box-steel section of a pillar leaning along its width, as the H-steel one
-		/// does (APillar.3.cs): the section is Height by Width projected by cos theta, the lower
+		/// does (APillar.ShapePrimitives.cs): the section is Height by Width projected by cos theta, the lower
 		/// end cut by theta and the upper end by theta plus the pillar's cut angle unless
 		/// noCutFlag suppresses it. The width lean cuts across the Top/Bottom sides of the box,
 		/// where the H-steel takes its LeftBottom/RightBottom cuts.
