@@ -10,7 +10,7 @@ using ValleLia.Web;
 
 namespace ValleLia.Databases {
     public partial class Database {
-        // The fields and properties that stood here repeat those of Database.cs and Database.13.cs; they are built there once.
+        // The fields and properties that stood here repeat those of Database.cs and Database.FindAndCreateEntities.cs; they are built there once.
 
         /// <summary>
         /// 保存を始める
