@@ -44,7 +44,7 @@ namespace ValleLia.Primitives
             Cut,
             Trim,
             Half,
-            // the cut sides that SteelOfDactorType.6 names, with its numbers
+            // the cut sides that SteelOfDactorType.TransformAndParameters names, with its numbers
             Left = 1,
             Right = 2,
             Top = 3,
