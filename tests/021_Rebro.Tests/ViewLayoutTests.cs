@@ -11,7 +11,7 @@ namespace ValleLia.Tests
 {
     public class ViewLayoutTests
     {
-        /// <summary>The parts whose designer views the viewer's jobs open (issue 42).</summary>
+        /// <summary>The parts whose designer views the viewer's jobs open.</summary>
         private static readonly string[] Parts =
         {
             "Rebro", "ValleLia.Forms", "ValleLia.Drawing", "ValleLia.Forms.Controls", "ValleLia.Shading",
