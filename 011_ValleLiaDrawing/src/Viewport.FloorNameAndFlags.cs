@@ -371,7 +371,7 @@ namespace ValleLia.Drawing
 			MarginRightOut = 28,
 			MarginTopIn = 29,
 			MarginTopOut = 30,
-			// The buttons the document handles (Document.6.cs): resize, lock, the draw range, the view turns and
+			// The buttons the document handles (Document.RubberBlinkAndInput.cs): resize, lock, the draw range, the view turns and
 			// directions, the spuit and distance, the margin steps and the section view mark.
 			Resize = 31,
 			Lock = 32,

@@ -102,7 +102,7 @@ namespace ValleLia.Primitives
             NotCut = 0,
             CutByFlange = 1,
             CutByCenter = 2,
-            // the names and numbers of the cut types that SteelOfHType.3/.5/.6/.7/.8 use;
+            // the names and numbers of the cut types that the other SteelOfHType pieces use;
             // None must stay 0, the enum's default, so a beam that never had a cut type set reads
             // as uncut. Individual is the only cut type whose angle is left out of IsNear.
             None = 0,

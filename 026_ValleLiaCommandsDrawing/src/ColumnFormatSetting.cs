@@ -6,7 +6,7 @@ namespace ValleLia.Commands.Drawing
 	/// <summary>
 	/// 桝リスト(CellList)の一列の書式設定。
 	/// 列の並びは GetTitles の順で固定で、設定キー "CmdPanel.Drawing.CellListCreatePanel2.*.i" の i と対応する
-	/// (既定の単位と幅は Command の設定取込み(Command.51)と同じ値)。
+	/// (既定の単位と幅は Command の設定取込み(Command.ConvertCommandSettings07010000.cs)と同じ値)。
 	/// </summary>
 	public class ColumnFormatSetting
 	{

@@ -15,7 +15,7 @@ namespace ValleLia.Commands.Drawing
 	/// Its callers pass "Cmd.Drawing.ExportPDF|&lt;file&gt;" (save as, the multiple export: the current layout),
 	/// "Cmd.Drawing.ExportPDF|&lt;file&gt;||&lt;option&gt;" (RunToPDF) and
 	/// "Cmd.Drawing.ExportPDF|&lt;file&gt;|&lt;layout IDs, comma separated&gt;|&lt;option fields&gt;" (the PDF auto export,
-	/// Document.18.cs: colour "mono"/"gray"/"color", paint, non-search layer colour, external colour, divide level,
+	/// Document.AutoExportPDF.cs: colour "mono"/"gray"/"color", paint, non-search layer colour, external colour, divide level,
 	/// shape level, image level, micro shapes, embed font, password, permission, flow direction, scale pen,
 	/// paper width, paper height, ...). Without option fields the choices last made in the PDF dialog are used.
 	/// Each layout gives one page, in order, through the around-view export's core (the layout's current viewport is the page).
@@ -154,7 +154,7 @@ namespace ValleLia.Commands.Drawing
 		}
 
 		/// <summary>
-		/// The option fields from args[3] on, in the order Document.18.cs joins them.
+		/// The option fields from args[3] on, in the order Document.AutoExportPDF.cs joins them.
 		/// </summary>
 		private static void ReadOptions(ExportParameters parameters, string[] args)
 		{
