@@ -14,9 +14,9 @@ namespace ValleLia.Commands.Architecture
         /// <summary>
         /// 使用中のリソースをすべてクリーンアップします。
         /// </summary>
-        protected override void Dispose([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([global::System.Runtime.InteropServices.MarshalAs(global::System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

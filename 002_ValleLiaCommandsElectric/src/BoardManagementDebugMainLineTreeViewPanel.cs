@@ -66,9 +66,9 @@ namespace ValleLia.Commands.Electric
         /// <summary>
         /// 後始末
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
@@ -76,11 +76,11 @@ namespace ValleLia.Commands.Electric
                 }
                 finally
                 {
-                    base.Dispose(A_0);
+                    base.Dispose(disposing);
                 }
             }
             else
-                base.Dispose(A_0);
+                base.Dispose(disposing);
         }
 
         private void DisposeComponents()

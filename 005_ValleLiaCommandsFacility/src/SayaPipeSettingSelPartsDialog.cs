@@ -77,7 +77,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void DisposeComponents()
 		{
-			// A_0 is the disposing flag. Components are released only on the disposing path, and
+			// Dispose calls this on the disposing path only, so components are released there, and
 			// base.Dispose always runs afterwards.
 			IContainer container = components;
 			if (container != null) {
@@ -89,9 +89,9 @@ namespace ValleLia.Commands.Facility
 		}
 
 		/// Clean up any resources being used.
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			if (A_0) {
+			if (disposing) {
 				try {
 					DisposeComponents();
 				}

@@ -44,9 +44,9 @@ namespace ValleLia.Commands.Facility
         #region Dispose
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 // The finally block makes sure the base control is disposed even when disposing
                 // the components throws.

@@ -60,9 +60,9 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 使用されているリソースに後処理を実行します。
         /// </summary>
-        protected override void Dispose([MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] [In] bool A_0)
+        protected override void Dispose([MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] [In] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -55,16 +55,16 @@ namespace ValleLia.Commands.Facility
         /// <summary>
         /// 使用されているリソースに後処理を実行します。
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 if (components != null)
                 {
                     components.Dispose();
                 }
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
 
         #region Windows フォーム デザイナで生成されたコード

@@ -843,9 +843,9 @@ namespace ValleLia.Commands.Facility
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.I1)] [In] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.I1)] [In] bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -99,9 +99,9 @@ namespace ValleLia.Drawing
         }
 
         [global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0 != false)
+            if (disposing != false)
             {
                 try
                 {

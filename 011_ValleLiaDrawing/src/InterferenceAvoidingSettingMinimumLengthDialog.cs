@@ -181,11 +181,11 @@ namespace ValleLia.Drawing
         }
 
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // On explicit disposal the designer components are released first, and the finally
             // block still runs the base disposal if that throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

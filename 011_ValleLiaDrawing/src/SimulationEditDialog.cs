@@ -72,16 +72,16 @@ namespace ValleLia.Drawing {
     /// <summary>
     /// リソースの後始末をする。
     /// </summary>
-    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
       try {
-        if (A_0) {
+        if (disposing) {
           if (this.components != null) {
             this.components.Dispose();
           }
         }
       } finally {
-        base.Dispose(A_0);
+        base.Dispose(disposing);
       }
     }
 

@@ -89,18 +89,18 @@ namespace ValleLia.Drawing
 
 		[DebuggerNonUserCode]
 		[DebuggerStepThrough]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			try
 			{
-				if (A_0)
+				if (disposing)
 				{
 					DisposeComponents();
 				}
 			}
 			finally
 			{
-				base.Dispose(A_0);
+				base.Dispose(disposing);
 			}
 		}
 

@@ -278,11 +278,11 @@ namespace ValleLia.Commands.Parts
     /// 使用しているリソースをすべてクリーンアップします。
     /// </summary>
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
       // On a disposing call, this control's components are released first, and the base class is
       // still disposed even if that release throws.
-      if (A_0)
+      if (disposing)
       {
         try
         {

@@ -1816,11 +1816,11 @@ namespace ValleLia.Commands.Parts
         /// リソースのクリーンアップを行う
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            // A_0 is the disposing flag. Components are released only on an explicit dispose, and
+            // Components are released only on an explicit dispose (disposing true), and
             // base.Dispose runs even if that throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -474,9 +474,9 @@ namespace ValleLia.Commands.Parts
         /// A disposing pass frees the designer components first; base disposal still runs even if
         /// that throws.
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

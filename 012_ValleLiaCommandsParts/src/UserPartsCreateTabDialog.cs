@@ -193,9 +193,9 @@ namespace ValleLia.Commands.Parts
         }
 
 		#region フォームの終了
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

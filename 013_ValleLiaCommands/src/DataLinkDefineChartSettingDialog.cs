@@ -194,11 +194,11 @@ namespace ValleLia.Commands
 		    this.PerformLayout();
 		}
 
-		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
 			// The components container is disposed before the base form. The base dispose still
 			// runs if that throws.
-			if (A_0) 
+			if (disposing) 
 			{
 				try
 				{

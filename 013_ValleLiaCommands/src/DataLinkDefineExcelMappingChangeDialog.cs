@@ -354,9 +354,9 @@ namespace ValleLia.Commands
             list.Add(textBoxRebro, 0);
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
                 try
                 {
                     DisposeComponents();
@@ -366,7 +366,7 @@ namespace ValleLia.Commands
                     base.Dispose(true);
                 }
             else
-                base.Dispose(A_0);
+                base.Dispose(disposing);
         }
     }
 }

@@ -110,9 +110,9 @@ namespace ValleLia.Commands
             raise_PickupButtonClicked(null, null);
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
                 try
                 {
                     DisposeComponents();
@@ -122,7 +122,7 @@ namespace ValleLia.Commands
                     base.Dispose(true);
                 }
             else
-                base.Dispose(A_0);
+                base.Dispose(disposing);
         }
     }
 }

@@ -274,11 +274,11 @@ namespace ValleLia.Commands
             raise_FromDrawingCheckedChanged(this, null);
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             // The base Dispose runs in finally so the form is released even when disposing the
             // components throws.
-            if (A_0)
+            if (disposing)
                 try
                 {
                     DisposeComponents();
@@ -288,7 +288,7 @@ namespace ValleLia.Commands
                     base.Dispose(true);
                 }
             else
-                base.Dispose(A_0);
+                base.Dispose(disposing);
         }
     }
 }

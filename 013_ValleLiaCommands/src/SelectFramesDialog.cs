@@ -385,9 +385,9 @@ namespace ValleLia.Commands
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] Boolean disposing)
 		{
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

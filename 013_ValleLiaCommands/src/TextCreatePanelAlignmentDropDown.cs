@@ -72,11 +72,11 @@ namespace ValleLia.Commands
 
 		// Form 重写 Dispose，以清理组件列表。
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
 			// The early return inside try still runs the finally, so base.Dispose(true) always
 			// runs on the disposing path even if components.Dispose throws.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

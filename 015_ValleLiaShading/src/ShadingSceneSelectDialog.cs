@@ -726,9 +726,9 @@ namespace ValleLia.Shading
         ///     Clean up any resources being used.
         ///     クリーンアップ、使用されているすべてのリソースをします。
         /// </summary>
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -163,11 +163,11 @@ namespace ValleLia.Shading
 		{
 		}
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			// Managed children are torn down only when A_0 is true; a finalizer call passes false
+			// Managed children are torn down only when disposing is true; a finalizer call passes false
 			// and just reaches the base class.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

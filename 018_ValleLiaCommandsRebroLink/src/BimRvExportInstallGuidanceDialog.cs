@@ -113,11 +113,11 @@ public class BimRvExportInstallGuidanceDialog : Form
 	}
 
 	[HandleProcessCorruptedStateExceptions]
-	protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+	protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		// Base disposal runs in the finally, so it happens even if disposing the components
 		// throws.
-		if (A_0)
+		if (disposing)
 		{
 			try
 			{

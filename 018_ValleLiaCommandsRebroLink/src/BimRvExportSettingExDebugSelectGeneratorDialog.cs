@@ -157,11 +157,11 @@ public class BimRvExportSettingExDebugSelectGeneratorDialog : Form
 	}
 
 	[HandleProcessCorruptedStateExceptions]
-	protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+	protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 	{
 		// Base disposal sits in the finally, so it still runs when disposing the components
 		// throws.
-		if (A_0)
+		if (disposing)
 		{
 			try
 			{

@@ -391,11 +391,11 @@ namespace ValleLia.Commands.RebroLink
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
 			// Owned components are released only on an explicit dispose. The base class is still
 			// disposed if that fails.
-			if (A_0)
+			if (disposing)
 			{
 				try
 				{

@@ -132,10 +132,10 @@ namespace ValleLia.Tools
         //---------------------
         // 関数
         //---------------------
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Both branches do the same release, so finalizer and explicit disposal behave alike.
-            if (A_0)
+            if (disposing)
             {
                 Release();
             }

@@ -72,11 +72,11 @@ namespace ValleLia.Tools
         // 関数
         //---------------------
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Both branches release identically; the attribute lets corrupted-state exceptions
             // from COM reach handlers in this method.
-            if (A_0)
+            if (disposing)
             {
                 Release();
             }

@@ -62,10 +62,10 @@ namespace ValleLia.Tools
         // Dispose
         //--------
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose(bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
             // Both branches release identically, whether called from Dispose or a finalizer.
-            if (A_0)
+            if (disposing)
             {
                 Release();
             }

@@ -39,9 +39,9 @@ namespace ValleLia.Commands.Drawing
         /// <summary>
         /// Without disposing, only the base cleanup runs and components is left alone.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -36,9 +36,9 @@ namespace ValleLia.Commands.Drawing
         }
         
         [HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -4,11 +4,11 @@ namespace ValleLia.Commands.Drawing {
     public partial class ViewportClipSetContextPanel {
         private System.ComponentModel.IContainer components = null;
 
-        protected override void Dispose(bool A_0) {
-            if (A_0 && (components != null)) {
+        protected override void Dispose(bool disposing) {
+            if (disposing && (components != null)) {
                 components.Dispose();
             }
-            base.Dispose(A_0);
+            base.Dispose(disposing);
         }
         
         private void InitializeComponent() {

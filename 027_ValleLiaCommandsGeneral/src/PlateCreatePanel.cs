@@ -59,9 +59,9 @@ namespace ValleLia.Commands.General
 		/// When disposing, designer components are released first; base.Dispose still runs even if
 		/// that step throws.
 		/// </summary>
-		protected override void Dispose( bool A_0 )
+		protected override void Dispose( bool disposing )
 		{
-			if ( A_0 )
+			if ( disposing )
 			{
 				try
 				{

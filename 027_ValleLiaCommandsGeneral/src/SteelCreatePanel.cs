@@ -253,11 +253,11 @@ namespace ValleLia.Commands.General
         /// </summary>
         [HandleProcessCorruptedStateExceptions]
         protected override void
-        Dispose(bool A_0)
+        Dispose(bool disposing)
         {
             // Managed teardown runs only on an explicit Dispose; base.Dispose still runs in the
             // finally block if DestroyObjects throws.
-            if (A_0)
+            if (disposing)
                 try
                 {
                     DestroyObjects();

@@ -680,10 +680,10 @@ public partial class ChangeLayerDialog : Form {
 
 
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0) {
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
         // A true argument means explicit disposal, so the designer components are released.
         // base.Dispose still runs even if that throws.
-        if (A_0) {
+        if (disposing) {
             try {
                 this.DisposeComponents();
             } finally {

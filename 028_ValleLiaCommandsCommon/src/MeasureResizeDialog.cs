@@ -820,11 +820,11 @@ namespace ValleLia.Commands.Common
 			this.DialogResult = System.Windows.Forms.DialogResult.OK;
 		}
 
-		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
 			// Designer components are released only on an explicit Dispose. The finally block
 			// makes sure the base Dispose runs even if that release throws.
-			if (!A_0)
+			if (!disposing)
 			{
 				base.Dispose(false);
 			}

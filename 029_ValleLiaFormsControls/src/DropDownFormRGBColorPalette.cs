@@ -287,9 +287,9 @@ namespace ValleLia.Forms.Controls
 			this.Close();
 		}
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions()]
-		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
 		{
-			if(A_0)
+			if(disposing)
 			{
 				try
 				{

@@ -137,15 +137,15 @@ namespace ValleLia.Tools.DataLink
         }
 
         //-------------
-        // Dispose(bool A_0)
-        // @param[in] A_0 trueの場合、Dispose(), falseの場合、ファイナライズ経由
+        // Dispose(bool disposing)
+        // @param[in] disposing trueの場合、Dispose(), falseの場合、ファイナライズ経由
         //-------------
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose(bool A_0)
+        protected override void Dispose(bool disposing)
         {
             // Tracked workbooks are released first and the base collection last, even if releasing
             // a workbook throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {
