@@ -550,8 +550,8 @@ namespace ValleLia.Entities.Facility
 							size.Scale((float)viewScale);
 							primitive.MarkSize = size;
 
-							Text text1 = primitive;
-							text1.DecorationSize *= viewScale;
+							Text primitiveText = primitive;
+							primitiveText.DecorationSize *= viewScale;
 
 							Setting setting4 = primitive.Setting;
 							setting4.Scale(1 / value);
@@ -574,8 +574,8 @@ namespace ValleLia.Entities.Facility
 						size.Scale((float)viewScale);
 						primitive.MarkSize = size;
 
-						Text text2 = primitive;
-						text2.DecorationSize *= viewScale;
+						Text primitiveText = primitive;
+						primitiveText.DecorationSize *= viewScale;
 					}
 
 					// Set last, because the branches above read the old StandardScale.
