@@ -3310,16 +3310,16 @@ namespace ValleLia.Entities.Facility
 				aggregateDataPipeDuct.Item = this.PartsItemName;
 			}
 
-			String text7 = null;
+			String lengthText = null;
 			// The tooltip length, rounded to whole units, goes into the size text, such as
 			// "400×300(300×200)×450L".
-			if (!this.GetParameter("ToolTipLength",ref text7))
+			if (!this.GetParameter("ToolTipLength",ref lengthText))
 			{
-				double num8 = Calc.Round(this.Length,0);
-				text7 = num8.ToString();
+				double roundedLength = Calc.Round(this.Length,0);
+				lengthText = roundedLength.ToString();
 			}
 
-			aggregateDataPipeDuct.Size = this.SizeToString + "×" + text7 + "L";
+			aggregateDataPipeDuct.Size = this.SizeToString + "×" + lengthText + "L";
 
 			base.SetAggregateCustomPropertyZoneData(arg, aggregateDataPipeDuct);
 	  	
@@ -3897,19 +3897,19 @@ namespace ValleLia.Entities.Facility
 				return ContainerNode.WorkFlag.RemakeMove;
 			}
 
-			ContainerNode.WorkFlag flag=base.GetContainerNodeWorkFlag(name);
+			ContainerNode.WorkFlag workFlag=base.GetContainerNodeWorkFlag(name);
 			// Only keys the base would remake unconditionally are narrowed here; any other base
 			// flag is returned unchanged.
-			if(flag!=ContainerNode.WorkFlag.RemakeUnconditional)
+			if(workFlag!=ContainerNode.WorkFlag.RemakeUnconditional)
 			{
-				return flag;
+				return workFlag;
 			}
 
 			switch(name)
 			{
 				case "Duct_Phi1":
 				case "Duct_Phi2":
-					flag=ContainerNode.WorkFlag.RemakeSize;
+					workFlag=ContainerNode.WorkFlag.RemakeSize;
 					break;
 
 				case "Length":
@@ -3917,12 +3917,12 @@ namespace ValleLia.Entities.Facility
 				case "VerticalHeight2":
 				case "VerticalHeight1_Flow":
 				case "VerticalHeight2_Flow":
-					flag=ContainerNode.WorkFlag.RemakeMove;
+					workFlag=ContainerNode.WorkFlag.RemakeMove;
 					break;
 			}
 
 			GC.KeepAlive(this);
-			return flag;
+			return workFlag;
 		}
 
 		#region CEQ
