@@ -216,8 +216,8 @@ namespace ValleLia.Entities.Facility
         public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
         {
             bool isInsulationTrue = true;
-            var flag = base.GetContainerNodeWorkFlag(name);
-            switch (flag)
+            var workFlag = base.GetContainerNodeWorkFlag(name);
+            switch (workFlag)
             {
                 case ContainerNode.WorkFlag.RemakeUnconditional:
                 case ContainerNode.WorkFlag.None:
@@ -226,9 +226,9 @@ namespace ValleLia.Entities.Facility
                     if (name == nameof(WidthSize) || name == nameof(HeightSize) || name == nameof(DepthSize) || ((name == nameof(InsulationThickness) || name == "Insulation") && InsulationType == isInsulationTrue))
                         return ContainerNode.WorkFlag.RemakeUnconditional;
 
-                    return flag;
+                    return workFlag;
             }
-            return flag;
+            return workFlag;
         }
         public override Dictionary<string, Point> GetElectricWirePort(IDrawingSurface drawingSurface)
         {
@@ -300,7 +300,7 @@ namespace ValleLia.Entities.Facility
         public override AggregateData[] GetAggregateData(AggregateArg arg, AggregateFile aggregateFile)
         {
             AggregateData[] datas = null;
-            string text = null, text2 = null;
+            string text = null, noteText = null;
 
             string key = AggregateGroupKey;
             // Returns null when an aggregate file is supplied that does not include this group
@@ -419,17 +419,17 @@ namespace ValleLia.Entities.Facility
                 aggregateData.Value = 1;
                 if (IsRefrigerantHeader())
                 {
-                    text2 = null;
+                    noteText = null;
                     //品番
-                    if (GetParameter("REFNET品番(NORLETIA)", ref text2)) aggregateData.Note = text2;
+                    if (GetParameter("REFNET品番(NORLETIA)", ref noteText)) aggregateData.Note = noteText;
                 }
                 // A header matches both conditions. When both parameters exist, the model number
                 // read here overwrites the part number set just before it.
                 if (IsRefrigerantHeader() || IsSplitController())
                 {
-                    text2 = null;
+                    noteText = null;
                     //型番
-                    if (GetParameter("型番(DRADAVAN)", ref text2)) aggregateData.Note = text2;
+                    if (GetParameter("型番(DRADAVAN)", ref noteText)) aggregateData.Note = noteText;
                 }
             }
             return datas;
@@ -468,22 +468,22 @@ namespace ValleLia.Entities.Facility
             data = GetDataList(new object[] { 500d, 500d, 400d, true, false, 50d, 1, "", false, InsulationTypes.None, 0d, false ,0,0,0d,0d});
             double d1 = 0;
             string value = "";
-            bool flag = false;
+            bool boolValue = false;
             int int1 = 0;
             if (reader.ReadDouble("Width", ref d1)) data[0] = d1;
             if (reader.ReadDouble("Height", ref d1)) data[1] = d1;
             if (reader.ReadDouble("Depth", ref d1)) data[2] = d1;
-            if (reader.ReadBoolean("IsInsu", ref flag)) data[3] = flag;
-            if (reader.ReadBoolean("InsuType", ref flag)) data[4] = flag;
+            if (reader.ReadBoolean("IsInsu", ref boolValue)) data[3] = boolValue;
+            if (reader.ReadBoolean("InsuType", ref boolValue)) data[4] = boolValue;
             if (reader.ReadDouble("InsuThickness", ref d1)) data[5] = d1;
             if (reader.ReadInt32("Count", ref int1)) data[6] = int1;
             if (reader.ReadString("Name", ref value)) data[7] = value;
-            if (reader.ReadBoolean("HidePlaneSingle", ref flag)) data[8] = flag;
+            if (reader.ReadBoolean("HidePlaneSingle", ref boolValue)) data[8] = boolValue;
             // The value read here is stored as an int, while the default in the same slot is an
             // InsulationTypes value. Code reading slot 9 can therefore meet either type.
             if (reader.ReadInt32("InsuTypeN", ref int1)) data[9] = int1;
             if (reader.ReadDouble("Width2", ref d1)) data[10] = d1;
-            if (reader.ReadBoolean("DivideS", ref flag)) data[11] = flag;
+            if (reader.ReadBoolean("DivideS", ref boolValue)) data[11] = boolValue;
             if (reader.ReadInt32("NotchType", ref int1)) data[12] = int1;
             if (reader.ReadInt32("NotchDirection", ref int1)) data[13] = int1;
             // When S1Size is absent, metal duct boxes take 100 and metal chambers 200. Any other
