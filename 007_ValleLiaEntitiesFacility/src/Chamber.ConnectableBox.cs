@@ -157,11 +157,11 @@ using System.Runtime.InteropServices;
                         }
                     }
                 }
-                PointArray array2 = new PointArray();
-                array2.Add(resultPoint);
+                PointArray resultPoints = new PointArray();
+                resultPoints.Add(resultPoint);
                 // Rejects a point that lies in the removed corner of a notched box. For a box
                 // without a notch this check always passes.
-                if (!this.IsPointInsideTrapezoidalFace_BoxChamberWithNotch(rect, array2, 0.0))
+                if (!this.IsPointInsideTrapezoidalFace_BoxChamberWithNotch(rect, resultPoints, 0.0))
                 {
                     return null;
                 }
@@ -204,8 +204,8 @@ using System.Runtime.InteropServices;
             box.Normal = this.Normal;
             if (this.IsOldInsulationType() && (this.InsulationType && (this.InsulationThickness > 0.0)))
             {
-                double num3 = this.InsulationThickness * 2.0;
-                box.Width = this.WidthSize + num3;
+                double bothSidesInsulation = this.InsulationThickness * 2.0;
+                box.Width = this.WidthSize + bothSidesInsulation;
                 box.Height = this.HeightSize + this.InsulationThickness * 2.0;
                 box.Depth = this.DepthSize + this.InsulationThickness * 2.0;
             }
@@ -217,10 +217,10 @@ using System.Runtime.InteropServices;
             }
             else
             {
-                double num = this.GetDuctThickness() * 2.0;
-                box.Width = this.WidthSize + num;
-                box.Height = this.HeightSize + num;
-                box.Depth = this.DepthSize + num;
+                double bothSidesWall = this.GetDuctThickness() * 2.0;
+                box.Width = this.WidthSize + bothSidesWall;
+                box.Height = this.HeightSize + bothSidesWall;
+                box.Depth = this.DepthSize + bothSidesWall;
             }
             return box;
         }
@@ -384,12 +384,12 @@ using System.Runtime.InteropServices;
                 return plane;
             }
             double maxNotchSize_BoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(false);
-            double num2 = (maxNotchSize_BoxChamberWithNotch - this.S2Size) * 0.5;
+            double s2Offset = (maxNotchSize_BoxChamberWithNotch - this.S2Size) * 0.5;
             if ((this.NotchType != 1) && (this.NotchType != 3))
             {
                 direction = ((this.NotchDirection == 0) || (this.NotchDirection == 1)) ? plane.Vector : -plane.Vector;
                 plane.Width = this.S2Size;
-                plane.Move(direction * num2);
+                plane.Move(direction * s2Offset);
                 return plane;
             }
             direction = ((this.NotchDirection == 0) || (this.NotchDirection == 3)) ? plane.YVector : -plane.YVector;
@@ -398,7 +398,7 @@ using System.Runtime.InteropServices;
                 direction = -direction;
             }
             plane.Height = this.S2Size;
-            plane.Move(direction * num2);
+            plane.Move(direction * s2Offset);
             return plane;
         }
 
