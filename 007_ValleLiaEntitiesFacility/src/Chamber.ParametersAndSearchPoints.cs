@@ -584,8 +584,8 @@ namespace ValleLia.Entities.Facility
             }
             //ユニットは機種情報で選択する
             string text = "\\";
-            string text2 = this.PartsID.FolderFullID + text;
-            @string = text2 + this.UnitName;
+            string folderPrefix = this.PartsID.FolderFullID + text;
+            @string = folderPrefix + this.UnitName;
             GC.KeepAlive(this);
             return @string;
         }
