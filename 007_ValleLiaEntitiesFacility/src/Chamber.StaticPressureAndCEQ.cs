@@ -747,8 +747,8 @@ namespace ValleLia.Entities.Facility {
       string singleCode = GetCEQSingleCode(ceqFile.FileVersion, viewportID);
       format[25] = singleCode;
 
-      double num = DepthSize * 0.5;
-      Point point = Normal * (num);
+      double halfDepth = DepthSize * 0.5;
+      Point point = Normal * (halfDepth);
       Point p = BasePoint + (point);
       format[26] = GetCEQPoint(ceqFile, p);
       format[27] = "0";
@@ -789,8 +789,8 @@ namespace ValleLia.Entities.Facility {
       format[9] = "HB=" + DepthSize;
       // NA is the part of the total length not taken up by the straight part, WidthSize minus
       // WidthSize2. For 500 and 200 that gives NA=300.
-      double num = WidthSize - WidthSize2;
-      format[10] = "NA=" + num;
+      double remainingWidth = WidthSize - WidthSize2;
+      format[10] = "NA=" + remainingWidth;
       format[11] = "LB=" + WidthSize2;
       format[12] = "0";
       format[13] = "0";
@@ -814,8 +814,8 @@ namespace ValleLia.Entities.Facility {
       Point vector = Vector * WidthSize;
       // The end point is the far end along Vector, at the centre of the depth.
       Point p = BasePoint + (vector) + (point);
-      string text2 = ",0";
-      string insideText = GetCEQPoint(ceqFile, p) + text2;
+      string zeroSuffix = ",0";
+      string insideText = GetCEQPoint(ceqFile, p) + zeroSuffix;
       format[28] = insideText;
       format[29] = "0";
       format[30] = "0";
