@@ -76,19 +76,19 @@ namespace ValleLia.Entities.Facility
 					Rectangle plane = box.get_Plane(index);
 					PointArray pointArray = new PointArray();
 					pointArray.Add(plane.Center);
-					double num = plane.Width;
+					double planeWidth = plane.Width;
 					// Each liner plane gets three candidate points: its centre and two more at
 					// ±width/6 along the plane vector. For a plane 600 wide, these sit at centre
 					// ±100.
-					pointArray.Add(plane.Center + ((plane.Vector * num) / 6));
-					pointArray.Add(plane.Center - ((plane.Vector * num) / 6));
+					pointArray.Add(plane.Center + ((plane.Vector * planeWidth) / 6));
+					pointArray.Add(plane.Center - ((plane.Vector * planeWidth) / 6));
 					// The reference point is the middle of the box along its depth. Subtracting it
 					// from a plane centre gives the outward direction of that face.
 					Point point = box.Center + ((box.Normal * box.Depth) * 0.5);
 					Point point2 = (plane.Center - point).UnitVector();
 					foreach (Point point3 in pointArray)
 					{
-						bool flag = false;
+						bool occupied = false;
 						if (IsDuctBox() || IsElBox())
 						{
 							if (ChainedItems != null && ChainedItems.Count > 0)
@@ -101,11 +101,11 @@ namespace ValleLia.Entities.Facility
 									// candidate.
 									if (point2.IsNear(chainedItem.Vector) && point3.Distance(chainedItem.Point) < ((plane.Width / 12) * 1))
 									{
-										flag = true;
+										occupied = true;
 										break;
 									}
 								}
-								if (flag)
+								if (occupied)
 								{
 									continue;
 								}
