@@ -166,8 +166,8 @@ namespace ValleLia.Entities.Facility
             // Changing the width shrinks the notch limits, so S1 (slot 14) and S2 (slot 15) are
             // cut to one less than their new maximum. Example: a maximum of 200 with S1 at 250
             // stores S1 as 199. Unlike the S1Size setter, this never raises a value up to 0.1.
-            double num = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
-            this.set_Data(14, (object) System.Math.Min(this.S1Size, num));
+            double s1Limit = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
+            this.set_Data(14, (object) System.Math.Min(this.S1Size, s1Limit));
             double maxNotchSizeBoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(false);
             double val2 = maxNotchSizeBoxChamberWithNotch - 1.0;
             this.set_Data(15, (object) System.Math.Min(this.S2Size, val2));
@@ -199,8 +199,8 @@ namespace ValleLia.Entities.Facility
           this.set_Data(1, (object) value);
           if (this.IsMetalDuctBox() || this.IsMetalChamber())
           {
-            double num = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
-            this.set_Data(14, (object) System.Math.Min(this.S1Size, num));
+            double s1Limit = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
+            this.set_Data(14, (object) System.Math.Min(this.S1Size, s1Limit));
             double maxNotchSizeBoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(false);
             double val2 = maxNotchSizeBoxChamberWithNotch - 1.0;
             this.set_Data(15, (object) System.Math.Min(this.S2Size, val2));
@@ -291,17 +291,17 @@ namespace ValleLia.Entities.Facility
     {
       get
       {
-        int num = 1;
+        int count = 1;
         // Without slot 6 the count is 1. Stored values are read clamped to the range 1 to 100.
         if (this.Data != null && this.Data.Count > 6)
         {
-          num = (int) this.get_Data(6);
-          if (num < 1)
-            num = 1;
+          count = (int) this.get_Data(6);
+          if (count < 1)
+            count = 1;
           else
-            num = num <= 100 ? num : 100;
+            count = count <= 100 ? count : 100;
         }
-        return num;
+        return count;
       }
       set
       {
@@ -335,12 +335,12 @@ namespace ValleLia.Entities.Facility
     {
       get
       {
-        int num;
+        int notchType;
         if (this.data.Count > 12)
-          num = (int) this.get_Data(12);
+          notchType = (int) this.get_Data(12);
         else
-          num = 0;
-        return num;
+          notchType = 0;
+        return notchType;
       }
       set
       {
@@ -350,11 +350,11 @@ namespace ValleLia.Entities.Facility
           this.set_Data(12, (object) value);
           // A new notch type changes both notch limits, so S1 and S2 are re-clamped right after
           // the type is stored.
-          double num1 = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
-          this.set_Data(14, (object) System.Math.Min(this.S1Size, num1));
+          double s1Limit = this.GetMaxNotchSize_BoxChamberWithNotch(true) - 1.0;
+          this.set_Data(14, (object) System.Math.Min(this.S1Size, s1Limit));
           double maxNotchSizeBoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(false);
-          double num2 = maxNotchSizeBoxChamberWithNotch - 1.0;
-          this.set_Data(15, (object) System.Math.Min(this.S2Size, num2));
+          double s2Limit = maxNotchSizeBoxChamberWithNotch - 1.0;
+          this.set_Data(15, (object) System.Math.Min(this.S2Size, s2Limit));
           GC.KeepAlive((object) this);
         }
       }
@@ -364,12 +364,12 @@ namespace ValleLia.Entities.Facility
     {
       get
       {
-        int num;
+        int notchDirection;
         if (this.data.Count > 13)
-          num = (int) this.get_Data(13);
+          notchDirection = (int) this.get_Data(13);
         else
-          num = 0;
-        return num;
+          notchDirection = 0;
+        return notchDirection;
       }
       set
       {
@@ -385,23 +385,23 @@ namespace ValleLia.Entities.Facility
     {
       get
       {
-        double num;
+        double s1Size;
         if (this.data.Count > 14)
-          num = (double) this.get_Data(14);
+          s1Size = (double) this.get_Data(14);
         else
-          num = 0.0;
-        return num;
+          s1Size = 0.0;
+        return s1Size;
       }
       set
       {
         if (this.S1Size != value)
         {
           double maxNotchSizeBoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(true);
-          double num = maxNotchSizeBoxChamberWithNotch - 1.0;
+          double s1Limit = maxNotchSizeBoxChamberWithNotch - 1.0;
           // S1 is held between 0.1 and one less than the maximum notch size. Example: a maximum of
           // 50 with a request of 80 stores 49, and a request of 0 stores 0.1. If the maximum is
           // below 1.1, the result is 0.1 even though that is above the limit.
-          value = System.Math.Max(0.1, System.Math.Min(value, num));
+          value = System.Math.Max(0.1, System.Math.Min(value, s1Limit));
           this.Backup();
           this.set_Data(14, (object) value);
         }
@@ -412,21 +412,21 @@ namespace ValleLia.Entities.Facility
     {
       get
       {
-        double num;
+        double s2Size;
         if (this.data.Count > 15)
-          num = (double) this.get_Data(15);
+          s2Size = (double) this.get_Data(15);
         else
-          num = 0.0;
-        return num;
+          s2Size = 0.0;
+        return s2Size;
       }
       set
       {
         if (this.S2Size != value)
         {
           double maxNotchSizeBoxChamberWithNotch = this.GetMaxNotchSize_BoxChamberWithNotch(false);
-          double num = maxNotchSizeBoxChamberWithNotch - 1.0;
+          double s2Limit = maxNotchSizeBoxChamberWithNotch - 1.0;
           // Same clamp as S1Size, against the second notch maximum.
-          value = System.Math.Max(0.1, System.Math.Min(value, num));
+          value = System.Math.Max(0.1, System.Math.Min(value, s2Limit));
           this.Backup();
           this.set_Data(15, (object) value);
         }
@@ -640,9 +640,9 @@ namespace ValleLia.Entities.Facility
       PressureLossCoefficientTable tableByShapeKey = ValleLia.Application.CalculationTables.PressureLossCoefficients.GetTableByShapeKey(this.GetStaticPressureShapeKey(), ref coefficient);
       // True only when a table is found for the shape key and its name is "SilentBoxNoSudden".
       // Kinds that give an empty key go through the same lookup.
-      int num = tableByShapeKey == null ? 0 : (((XmlTable) tableByShapeKey).Name == "SilentBoxNoSudden" ? 1 : 0);
+      int isNoSudden = tableByShapeKey == null ? 0 : (((XmlTable) tableByShapeKey).Name == "SilentBoxNoSudden" ? 1 : 0);
       GC.KeepAlive((object) this);
-      return num != 0;
+      return isNoSudden != 0;
     }
 
     public override bool IsAutoInsulation
@@ -810,10 +810,10 @@ namespace ValleLia.Entities.Facility
 
     public static bool CEQDuct_SetParameter(CEQItem item)
     {
-      bool flag = false;
+      bool handled = false;
       if (item.BECode == "0701")
       {
-        flag = true;
+        handled = true;
         CEQDuctItem duct = item.Duct;
         CEQFacilityItem facility = item.Facility;
         double ductWidthx = duct.ShapeDatas.get_Double("WB");
@@ -873,9 +873,9 @@ namespace ValleLia.Entities.Facility
       }
       else if (item.BECode == "0702" || item.BECode == "0703")
       {
-        flag = true;
+        handled = true;
       }
-      return flag;
+      return handled;
     }
 
     public static bool CEQElectric_SetParameter(CEQItem item)
