@@ -768,8 +768,8 @@ namespace ValleLia.Entities.Facility {
                             // then inserted between it and the last node on the path.
                             workNodes[workNodes.Count - 2].ID = 0;
                             int workCount = (workNodes.Count - 2);
-                            int num2 = workNodes.Count - 1;
-                            workNodes[num2].InsertOfNodeSide(workNodes[workCount], mewNode);
+                            int lastIndex = workNodes.Count - 1;
+                            workNodes[lastIndex].InsertOfNodeSide(workNodes[workCount], mewNode);
 
                             string data = "Node";
                             SetMovement(workNodes[workNodes.Count - 2], data);
