@@ -393,11 +393,11 @@ namespace ValleLia.Entities.Facility
                         }
 
                         routeNodes = new List<ContainerNode>();
-                        for (int num4 = 0; num4 < tmpNodes.Count; num4++)
+                        for (int nodeIndex = 0; nodeIndex < tmpNodes.Count; nodeIndex++)
                         {
-                            if (!level2[copynumber].Contains(tmpNodes[num4]))
+                            if (!level2[copynumber].Contains(tmpNodes[nodeIndex]))
                             {
-                                routeNodes.Add(tmpNodes[num4]);
+                                routeNodes.Add(tmpNodes[nodeIndex]);
                             }
                         }
                         if (routeNodes.Count == 0)
@@ -597,23 +597,23 @@ namespace ValleLia.Entities.Facility
                                     if (copyNodes != null)
                                     {
                                         copyNodes3 = new List<ContainerNode>();
-                                        for (int num3 = 0; num3 < copyNodes.Count; num3++)
+                                        for (int copyNodeIndex = 0; copyNodeIndex < copyNodes.Count; copyNodeIndex++)
                                         {
-                                            if (copyNodes[num3].IsRoute())
+                                            if (copyNodes[copyNodeIndex].IsRoute())
                                             {
-                                                for (int br = 1; br < copyNodes[num3].BranchNodeCount; br++)
+                                                for (int br = 1; br < copyNodes[copyNodeIndex].BranchNodeCount; br++)
                                                 {
-                                                    if (copyNodes[num3].get_Branch(br) != null)
+                                                    if (copyNodes[copyNodeIndex].get_Branch(br) != null)
                                                     {
-                                                        copyNodes3.Add(copyNodes[num3].get_Branch(br));
+                                                        copyNodes3.Add(copyNodes[copyNodeIndex].get_Branch(br));
                                                     }
                                                 }
                                             }
-                                            else if (copyNodes[num3].IsMainNode())
+                                            else if (copyNodes[copyNodeIndex].IsMainNode())
                                             {
-                                                if (copyNodes[num3].Movement.CanChangeParts())
+                                                if (copyNodes[copyNodeIndex].Movement.CanChangeParts())
                                                 {
-                                                    copyNodes3.Add(copyNodes[num3]);
+                                                    copyNodes3.Add(copyNodes[copyNodeIndex]);
                                                 }
                                             }
                                         }
@@ -874,9 +874,9 @@ namespace ValleLia.Entities.Facility
             List<ContainerNode> tmpNodes = null;
             int specialIndex = -1;
             DbEntities entities = null;
-            int num5 = 0;
+            int removeIndex = 0;
             int n = 0;
-            uint num8 = 0;
+            uint pass = 0;
             ContainerNode enode1 = null;
             entities = new DbEntities();
             // Only removes when there are more horizontal groups than blocks; each pass takes away
@@ -885,14 +885,14 @@ namespace ValleLia.Entities.Facility
             {
                 List<ContainerNode> nodes = new List<ContainerNode>();
                 int scount = haveJunctions.Count - heightCount;//削除数を記録
-                num5 = 1;
+                removeIndex = 1;
                 if (1 < haveJunctions.Count)
                 {
-                    num5 = 1;
+                    removeIndex = 1;
                 }
                 else
                 {
-                    num5 = 0;
+                    removeIndex = 0;
                 }
                 specialIndex = -1;
                 if (0 < scount)
@@ -901,15 +901,15 @@ namespace ValleLia.Entities.Facility
                     do
                     {
                         nodes = new List<ContainerNode>();
-                        nodes.AddRange(deletelevel2[num5]);
+                        nodes.AddRange(deletelevel2[removeIndex]);
                         for (int targetIndex = 0; targetIndex < deletelevel2.Count; ++targetIndex)
                         {
-                            if (targetIndex != num5)
+                            if (targetIndex != removeIndex)
                             {
                                 // A group that shares its width position with the target causes
                                 // the target's own level2 nodes to be dropped, and that group
                                 // becomes the next one to remove.
-                                if (deletelevel2[targetIndex].Contains(deletelevel2[num5][0]))//横幅位置が同じ
+                                if (deletelevel2[targetIndex].Contains(deletelevel2[removeIndex][0]))//横幅位置が同じ
                                 {
                                     nodes.Clear();
                                     specialIndex = targetIndex;
@@ -918,12 +918,12 @@ namespace ValleLia.Entities.Facility
                         }
                         if (nodes.Count > 0)
                         {
-                            foreach (ContainerNode item in deletelevel2[num5])
+                            foreach (ContainerNode item in deletelevel2[removeIndex])
                             {
                                 if (item.IsRoute())
                                 {
                                     tmpNodes = item.GetNodesToMainNodeOfParentSide();
-                                    for (num8 = 2; num8 > 0; --num8)
+                                    for (pass = 2; pass > 0; --pass)
                                     {
                                         if (tmpNodes != null)
                                         {
@@ -947,11 +947,11 @@ namespace ValleLia.Entities.Facility
                                 }
                             }
                         }
-                        for (int num4 = 0; num4 < haveJunctions[num5].Count; num4++)
+                        for (int junctionIndex = 0; junctionIndex < haveJunctions[removeIndex].Count; junctionIndex++)
                         {
                             for (n = 0; n < level1Nodess.Count; ++n)
                             {
-                                if (level1Nodess[n].Contains(haveJunctions[num5][num4]))
+                                if (level1Nodess[n].Contains(haveJunctions[removeIndex][junctionIndex]))
                                 {
                                     if (specialIndex >= 0)
                                     {
@@ -968,31 +968,31 @@ namespace ValleLia.Entities.Facility
                         }
                         // The partner's index moves down by one when a list entry before it is
                         // removed.
-                        if (specialIndex > num5)
+                        if (specialIndex > removeIndex)
                         {
                             specialIndex = specialIndex - 1;
                         }
                         this.ContainsAddRangeNodes(nodes, this.GetCapNodes(nodes));
                         GetNodesEntities(nodes, ref entities);
                         // All three lists are removed from at the same index to keep them aligned.
-                        deletelevel2.RemoveAt(num5);
-                        level2Nodess.RemoveAt(num5);
-                        haveJunctions.RemoveAt(num5);
+                        deletelevel2.RemoveAt(removeIndex);
+                        level2Nodess.RemoveAt(removeIndex);
+                        haveJunctions.RemoveAt(removeIndex);
                         if (specialIndex >= 0)
                         {
-                            num5 = specialIndex;
+                            removeIndex = specialIndex;
                             specialIndex = -1;
                         }
                         else
                         {
-                            num5 = 1;
+                            removeIndex = 1;
                             if (1 < haveJunctions.Count)
                             {
-                                num5 = 1;
+                                removeIndex = 1;
                             }
                             else
                             {
-                                num5 = 0;
+                                removeIndex = 0;
                             }
                         }
                         cc = cc - 1;
@@ -1021,9 +1021,9 @@ namespace ValleLia.Entities.Facility
             {
                 // Takes the first level1 run only when its last node is a dead end or cannot be
                 // replaced.
-                int num1 = level1[0].Count - 1;
-                ContainerNode enode1 = level1[0][num1];
-                if (enode1.ParentNodeCount + enode1.BranchNodeCount == 1 || !level1[0][num1].Movement.CanChangeParts())
+                int lastIndex = level1[0].Count - 1;
+                ContainerNode enode1 = level1[0][lastIndex];
+                if (enode1.ParentNodeCount + enode1.BranchNodeCount == 1 || !level1[0][lastIndex].Movement.CanChangeParts())
                 {
                     retNodes = level1[0];
                 }
@@ -1042,11 +1042,11 @@ namespace ValleLia.Entities.Facility
                 {
                     for (int i = 1; i < level1.Count; ++i)
                     {
-                        int num1 = level1[i].Count - 1;
-                        ContainerNode enode1 = level1[i][num1];
+                        int lastIndex = level1[i].Count - 1;
+                        ContainerNode enode1 = level1[i][lastIndex];
                         if (!(enode1.ParentNodeCount + enode1.BranchNodeCount == 1))
                         {
-                            if (level1[i][num1].Movement.CanChangeParts())
+                            if (level1[i][lastIndex].Movement.CanChangeParts())
                             {
                                 retNodes = null;
                                 break;
