@@ -344,7 +344,7 @@ namespace ValleLia.Entities.Facility
                             }
                         }
 
-                        ErrorCode flag = ErrorCode.None;
+                        ErrorCode errors = ErrorCode.None;
 
                         Dictionary<uint, string> before_Names = new Dictionary<uint, string>();
                         List<ContainerNode> before_RsetNodes = new List<ContainerNode>();
@@ -359,7 +359,7 @@ namespace ValleLia.Entities.Facility
                         // caused by this change are reported later.
                         if (isCheck)
                         {
-                            flag = PartsCheck(true, before_Names, true, before_RsetNodes,
+                            errors = PartsCheck(true, before_Names, true, before_RsetNodes,
                                 true, before_RdupNode_FEntity, before_RdupNode_PartsLine,
                                 before_RdupNode_Route);
                         }
@@ -378,12 +378,12 @@ namespace ValleLia.Entities.Facility
                         }
                         if (isCheck)
                         {
-                            flag = PartsCheck(true, after_Names, false, after_RsetNodes,
+                            errors = PartsCheck(true, after_Names, false, after_RsetNodes,
                                 false, before_RdupNode_FEntity,
                                 after_RdupNode_PartsLine, after_RdupNode_Route);
                             if (overlap)
                             {
-                                flag |= ErrorCode.OverLapRoute;
+                                errors |= ErrorCode.OverLapRoute;
                             }
                         }
                         // These L-shape types always adjust the base side, even when its edge node
@@ -475,7 +475,7 @@ namespace ValleLia.Entities.Facility
                             }
                             if (after_Names.Count > 0)
                             {
-                                flag |= ErrorCode.ErrorParts;
+                                errors |= ErrorCode.ErrorParts;
                             }
 
                             // Only overlaps that were not present before are counted. Overlaps
@@ -489,7 +489,7 @@ namespace ValleLia.Entities.Facility
                             }
                             if (after_RdupNode_PartsLine.Count > 0)
                             {
-                                flag |= ErrorCode.OverLapRoute;
+                                errors |= ErrorCode.OverLapRoute;
                             }
 
                             foreach (ContainerNode pc in before_RdupNode_Route)
@@ -501,25 +501,25 @@ namespace ValleLia.Entities.Facility
                             }
                             if (after_RdupNode_Route.Count > 0)
                             {
-                                flag |= ErrorCode.InversionRoute;
+                                errors |= ErrorCode.InversionRoute;
                             }
 
                             // In check mode, any new error makes the result false, even though the
                             // route was built.
-                            if ((flag & (ErrorCode.InversionRoute |
+                            if ((errors & (ErrorCode.InversionRoute |
                                 ErrorCode.OverLapRoute | ErrorCode.ErrorParts)) != 0)
                             {
                                 if (Application.Debug)
                                 {
-                                    if ((flag & ErrorCode.ErrorParts) != 0)
+                                    if ((errors & ErrorCode.ErrorParts) != 0)
                                     {
                                         Application.Message.Debug("ErrorParts" + info.BtnText + "→" + info.Text);
                                     }
-                                    if ((flag & ErrorCode.InversionRoute) != 0)
+                                    if ((errors & ErrorCode.InversionRoute) != 0)
                                     {
                                         Application.Message.Debug("InversionRoute" + info.BtnText + "→" + info.Text);
                                     }
-                                    if ((flag & ErrorCode.OverLapRoute) != 0)
+                                    if ((errors & ErrorCode.OverLapRoute) != 0)
                                     {
                                         Application.Message.Debug("OverLapRoute" + info.BtnText + "→" + info.Text);
                                     }
