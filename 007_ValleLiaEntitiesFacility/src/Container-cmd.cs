@@ -49,20 +49,20 @@ namespace ValleLia.Entities.Facility
                                 if (last.ParentNodeCount + last.BranchNodeCount == 1)
                                 {
                                     // ジャンクションであれば、回転中心から外れる。
-                                    bool flag = true;
-                                    // The flag stays true only if every node on the run has at
+                                    bool noJunction = true;
+                                    // The noJunction stays true only if every node on the run has at
                                     // most two connections. The loop exits at the check after the
                                     // first node with more, so a run that reaches a junction is
                                     // left in place.
                                     for (int i=0; i<list.Count;i++)
                                     {
-                                        if (!flag)
+                                        if (!noJunction)
                                             break;
                                         ContainerNode sub = list[i];
-                                        flag = sub.ParentNodeCount + sub.BranchNodeCount <= 2;
+                                        noJunction = sub.ParentNodeCount + sub.BranchNodeCount <= 2;
                                     }
 
-                                    if (flag)
+                                    if (noJunction)
                                     {
                                         // The list is added to nodes before the wedge node is
                                         // inserted. This keeps the straight run out of the
@@ -176,7 +176,7 @@ namespace ValleLia.Entities.Facility
             {
                 if (GetNode(entity.ID) == null)
                     continue;
-                bool flag = false;
+                bool inSelection = false;
                 foreach (SelectionNodes sub in list)
                 {
                     // A boundary-straight group in any selection aborts the whole rotation, not
@@ -188,16 +188,16 @@ namespace ValleLia.Entities.Facility
                     {
                         if (node.ID == entity.ID)
                         {
-                            flag = true;
+                            inSelection = true;
                             break;
                         }
                     }
-                    if (flag)
+                    if (inSelection)
                         break;
                 }
                 // Every selected facility entity that has a node must belong to some selection
                 // group; otherwise the rotation is refused.
-                if(!flag && entity is FacilityEntity)
+                if(!inSelection && entity is FacilityEntity)
                     return false;
             }
 
@@ -314,7 +314,7 @@ namespace ValleLia.Entities.Facility
 
                 CreateParts(0u, null, true, false);
                 // 取合継手追加処理
-                bool flag = Junction_AddVerticalRoute();
+                bool changed = Junction_AddVerticalRoute();
                 // 端接手にボールジョイントを設置できる場合にそこから作り直し
                 foreach (SelectionNodes sn in list)
                 {
@@ -343,11 +343,11 @@ namespace ValleLia.Entities.Facility
                         node.Movement.Set(type);
                         node.SetRemakeFlag_AroundNode(ContainerNode.WorkFlag.RemakeShape);
 
-                        flag = true;
+                        changed = true;
                     }
                 }
                 // Parts are created a second time only when something was changed above.
-                if (flag)
+                if (changed)
                 {
                     CreateParts(0, null);
                 }
