@@ -51,8 +51,8 @@ namespace ValleLia.Entities.Facility
 			// query does not return 3.
 			if (!this.IsSameReverseFlagForPortNo(node) && fent.ChainedItems != null)
 			{
-				int num = node.ParentNodeCount + node.BranchNodeCount;
-				if (fent.ChainedItems.Count == num && fent.GetDirectionChainedItemNo(base.CurrentViewport) != 3)
+				int linkCount = node.ParentNodeCount + node.BranchNodeCount;
+				if (fent.ChainedItems.Count == linkCount && fent.GetDirectionChainedItemNo(base.CurrentViewport) != 3)
 				{
 					node.Movement.Set(!node.Movement.ReverseFlag);
 				}
@@ -74,9 +74,9 @@ namespace ValleLia.Entities.Facility
 			base.Backup();
 			FacilityEntity fentAdd = null;
 			string text = "";
-			string text2 = text;
-			string text3 = text;
-			ContainerNode containerNode = this.AddSpot_GetNodeAndTargetEntityCheck(drawingSurface, id, addEntity, point, ref fentAdd, ref text2, ref text3, ref addRoute);
+			string addShapeType = text;
+			string notchPath = text;
+			ContainerNode containerNode = this.AddSpot_GetNodeAndTargetEntityCheck(drawingSurface, id, addEntity, point, ref fentAdd, ref addShapeType, ref notchPath, ref addRoute);
 			if (containerNode == null)
 			{
 				return null;
@@ -85,8 +85,8 @@ namespace ValleLia.Entities.Facility
 			// the original position.
 			Point point2 = containerNode.Movement.OrignPoint;
 			outnode = containerNode;
-			bool flag = false;
-			if (!this.AddSpot_SetNodeWorkData(drawingSurface, addEntity, fentAdd, containerNode, text2, text3, sizeFix, ref flag))
+			bool setWorkChainedItems = false;
+			if (!this.AddSpot_SetNodeWorkData(drawingSurface, addEntity, fentAdd, containerNode, addShapeType, notchPath, sizeFix, ref setWorkChainedItems))
 			{
 				return null;
 			}
@@ -95,8 +95,8 @@ namespace ValleLia.Entities.Facility
 			{
 				chainedItem = fentAdd.GetChainedItem(1);
 			}
-			FacilityEntity facilityEntity = this.AddSpot_CreateJointAndNotch(containerNode, sizeFix, spot3Points, flag, chainedItem);
-			if (!this.AddSpot_CopyAttributesOriginalEntityToNewEntity(containerNode, facilityEntity, addEntity, text3, point2, ref addNotchToEdge))
+			FacilityEntity facilityEntity = this.AddSpot_CreateJointAndNotch(containerNode, sizeFix, spot3Points, setWorkChainedItems, chainedItem);
+			if (!this.AddSpot_CopyAttributesOriginalEntityToNewEntity(containerNode, facilityEntity, addEntity, notchPath, point2, ref addNotchToEdge))
 			{
 				return null;
 			}
@@ -104,7 +104,7 @@ namespace ValleLia.Entities.Facility
 			// The reverse check runs before CreateParts, but the reversal itself waits until the
 			// parts exist. Work data is cleared first so that ReverseContainer starts from a clean
 			// state.
-			bool flag2 = this.AddSpot_ReversedRootToMatchOriginalEntity(containerNode, facilityEntity, addEntity);
+			bool needsReverse = this.AddSpot_ReversedRootToMatchOriginalEntity(containerNode, facilityEntity, addEntity);
 			this.CreateParts(0, null);
 			if (facilityEntity != null)
 			{
@@ -125,7 +125,7 @@ namespace ValleLia.Entities.Facility
 					}
 				}
 			}
-			if (flag2)
+			if (needsReverse)
 			{
 				this.ClearWorkData();
 				if (facilityEntity2 != null)
@@ -159,8 +159,8 @@ namespace ValleLia.Entities.Facility
 				}
 			}
 			GC.KeepAlive(this);
-			bool flag = false;
-			return this.AddSpot(id, addEntity, drawingSurface, point, sizeFix, false, ref outnode, ref flag, ref addNotchToEdge);
+			bool addRoute = false;
+			return this.AddSpot(id, addEntity, drawingSurface, point, sizeFix, false, ref outnode, ref addRoute, ref addNotchToEdge);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -269,7 +269,7 @@ namespace ValleLia.Entities.Facility
 				RotateMatrix = rotateMatrixToRouteVector
 			};
 			addEntity.Rotate(rotateArg);
-			bool flag5 = false;
+			bool isInversion = false;
 			foreach (KeyValuePair<short, ChainedItem> current in addEntity.ChainedItems)
 			{
 				short key = current.Key;
@@ -279,18 +279,18 @@ namespace ValleLia.Entities.Facility
 				// port 1 size.
 				if (key > 0 && ChainedItem.ConnectScope.ONEWAY == value.Scope && value.Size != null && value.Size.IsPipeCategory() == size.IsPipeCategory() && value.Size.IsDuctCategory() == size.IsDuctCategory() && value.Size.IsElPipeCategory() == size.IsElPipeCategory())
 				{
-					// IsParallel reports through flag5 which way the port points relative to the
+					// IsParallel reports through isInversion which way the port points relative to the
 					// route vector. Ports in one direction fill chainedItem, which later becomes
 					// the parent-side port. Ports in the other direction fill chainedItem2, which
 					// becomes the branch-side port.
-					if (value.Vector.IsParallel(vector, ref flag5))
+					if (value.Vector.IsParallel(vector, ref isInversion))
 					{
 						Point point4 = value.Point + value.Vector;
 						// The port's axis must pass through the aligned base point, so the part
 						// sits on the route line.
 						if (Calc.IsNearZero(Line.Distance(value.Point, point4, point2)))
 						{
-							if (flag5)
+							if (isInversion)
 							{
 								// When several ports qualify on one side, the one nearest the base
 								// point wins. On equal distance the first one found is kept.
@@ -319,8 +319,8 @@ namespace ValleLia.Entities.Facility
 				GC.KeepAlive(this);
 				return false;
 			}
-			bool flag3 = false;
-			bool flag4 = false;
+			bool useParentPort = false;
+			bool useBranchPort = false;
 			if (containerNode == null)
 			{
 				Line line = default(Line);
@@ -374,7 +374,7 @@ namespace ValleLia.Entities.Facility
 						return false;
 					}
 					containerNode = containerNode2.Parent;
-					flag4 = true;
+					useBranchPort = true;
 				}
 				else if (onFreeUpperEnd)
 				{
@@ -390,7 +390,7 @@ namespace ValleLia.Entities.Facility
 						return false;
 					}
 					containerNode = containerNode2.get_Branch(0);
-					flag3 = true;
+					useParentPort = true;
 				}
 				else if (containerNode2.Movement.IsOnLine(point5))
 				{
@@ -404,18 +404,18 @@ namespace ValleLia.Entities.Facility
 					// Each port is tested for whether it still lands on the route after the shift.
 					// Both landing means the route is split at the point. Only one landing means a
 					// free end node is moved to the point.
-					bool flag6 = containerNode2.Movement.IsOnLine(point9) || containerNode2.Movement.IsOnLowerPoint(point9) || containerNode2.Movement.IsOnUpperPoint(point9);
-					bool flag8 = containerNode2.Movement.IsOnLine(point8) || containerNode2.Movement.IsOnLowerPoint(point8) || containerNode2.Movement.IsOnUpperPoint(point8);
-					if (flag6)
+					bool parentPortOnRoute = containerNode2.Movement.IsOnLine(point9) || containerNode2.Movement.IsOnLowerPoint(point9) || containerNode2.Movement.IsOnUpperPoint(point9);
+					bool branchPortOnRoute = containerNode2.Movement.IsOnLine(point8) || containerNode2.Movement.IsOnLowerPoint(point8) || containerNode2.Movement.IsOnUpperPoint(point8);
+					if (parentPortOnRoute)
 					{
-						if (flag8)
+						if (branchPortOnRoute)
 						{
 							base.Backup();
 							// DivideNode makes a new node at point5 between the two route halves.
 							// The junction connects on both sides.
 							containerNode = this.DivideNode(containerNode2, point5);
-							flag3 = true;
-							flag4 = true;
+							useParentPort = true;
+							useBranchPort = true;
 						}
 						else
 						{
@@ -434,12 +434,12 @@ namespace ValleLia.Entities.Facility
 							// route so the junction sits at its end.
 							this.MoveNode(containerNode2.get_Branch(0), point10);
 							containerNode = containerNode2.get_Branch(0);
-							flag3 = true;
+							useParentPort = true;
 						}
 					}
 					else
 					{
-						if (!flag8)
+						if (!branchPortOnRoute)
 						{
 							GC.KeepAlive(this);
 							return false;
@@ -455,7 +455,7 @@ namespace ValleLia.Entities.Facility
 						Point point11 = point5 - orignPoint2;
 						this.MoveNode(containerNode2.Parent, point11);
 						containerNode = containerNode2.Parent;
-						flag4 = true;
+						useBranchPort = true;
 					}
 				}
 				else
@@ -474,7 +474,7 @@ namespace ValleLia.Entities.Facility
 						GC.KeepAlive(this);
 						return false;
 					}
-					flag3 = true;
+					useParentPort = true;
 				}
 				else
 				{
@@ -482,7 +482,7 @@ namespace ValleLia.Entities.Facility
 					{
 						return false;
 					}
-					flag4 = true;
+					useBranchPort = true;
 				}
 			}
 			base.Backup();
@@ -494,11 +494,11 @@ namespace ValleLia.Entities.Facility
 			addEntity.Move(moveArg);
 			addEntity.ContainerID = this.ID;
 			addEntity.PurposeID = containerNode2.PurposeID;
-			if (flag3)
+			if (useParentPort)
 			{
 				addEntity.SetConnectEnd(chainedItem.No, false);
 			}
-			if (flag4)
+			if (useBranchPort)
 			{
 				addEntity.SetConnectEnd(chainedItem2.No, false);
 			}
@@ -520,11 +520,11 @@ namespace ValleLia.Entities.Facility
 			// The node now refers to the junction entity. The port numbers set below map the
 			// node's parent and branch links to that entity's ports.
 			containerNode.ID = addEntity.ID;
-			if (flag3)
+			if (useParentPort)
 			{
 				containerNode.PortNo.Parent = chainedItem.No;
 			}
-			if (flag4)
+			if (useBranchPort)
 			{
 				// A junction node keeps exactly one branch port here. Any earlier ones are
 				// dropped.
@@ -536,7 +536,7 @@ namespace ValleLia.Entities.Facility
 			{
 				// The notch's parts folder is kept only when a connecting port has a flange
 				// connect type. Otherwise the node gets no work path.
-				if ((flag3 && chainedItem.IsFlangeConnectType()) || (flag4 && chainedItem2.IsFlangeConnectType()))
+				if ((useParentPort && chainedItem.IsFlangeConnectType()) || (useBranchPort && chainedItem2.IsFlangeConnectType()))
 				{
 					containerNode.SetWorkPath(workPath);
 				}
@@ -549,7 +549,7 @@ namespace ValleLia.Entities.Facility
 			if (partsSubSet != null && partsSubSet.IsDuct() && !partsSubSet.IsRectCardboardDuct() && !partsSubSet.IsPolygonCardboardDuct())
 			{
 				this.CreateJointAndNotch(containerNode, partsSubSet, 0u, null);
-				if (flag3 && containerNode.Parent != null && chainedItem != null && chainedItem.IsDuctCanvasNecessaryConnectType() && containerNode.Parent.IsRoute())
+				if (useParentPort && containerNode.Parent != null && chainedItem != null && chainedItem.IsDuctCanvasNecessaryConnectType() && containerNode.Parent.IsRoute())
 				{
 					// The main node beyond the route is read before and after AddNotchNode. If a
 					// notch was inserted in between, the two differ and that side is also
@@ -574,7 +574,7 @@ namespace ValleLia.Entities.Facility
 						this.MoveNodeByRouteZeroLength(this.GetBetweenRouteNode(containerNode3, mainNodeOfOtherMainNodeSide2), containerNode3);
 					}
 				}
-				if (flag4 && containerNode.get_Branch(0) != null && chainedItem2 != null && chainedItem2.IsDuctCanvasNecessaryConnectType() && containerNode.get_Branch(0).IsRoute())
+				if (useBranchPort && containerNode.get_Branch(0) != null && chainedItem2 != null && chainedItem2.IsDuctCanvasNecessaryConnectType() && containerNode.get_Branch(0).IsRoute())
 				{
 					ContainerNode mainNodeOfOtherMainNodeSide3 = containerNode.get_Branch(0).GetMainNodeOfOtherMainNodeSide(containerNode);
 					this.AddNotchNode(containerNode.get_Branch(0), partsSubSet, 0u, null, null, null, null, false);
@@ -749,8 +749,8 @@ namespace ValleLia.Entities.Facility
 						{
 							containerNode3.ReverseRouteOfBranch(null);
 						}
-						List<ContainerNode> list2 = new List<ContainerNode>();
-						if (!this.SetBranchNodes(containerNode4, containerNode3, list2, false, true))
+						List<ContainerNode> setNodes = new List<ContainerNode>();
+						if (!this.SetBranchNodes(containerNode4, containerNode3, setNodes, false, true))
 						{
 							return false;
 						}
