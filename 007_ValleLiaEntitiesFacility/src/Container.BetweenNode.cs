@@ -97,8 +97,8 @@ namespace ValleLia.Entities.Facility {
                     // size, but never past the closest point itself. For example, with size 100,
                     // dividePoint becomes item point + 200 unless the crossing is nearer than
                     // that.
-                    Boolean flag = dividePoint.Distance( dloot.E ) > addPoint.Distance( dloot.S );
-                    if ( flag ) {
+                    Boolean dividePointFarther = dividePoint.Distance( dloot.E ) > addPoint.Distance( dloot.S );
+                    if ( dividePointFarther ) {
                       dividePoint += kijuIitem.Vector * size;
                       if ( kijuIitem.Point.Distance( dloot.E ) < kijuIitem.Point.Distance( dividePoint ) ) {
                         dividePoint = dloot.E;
@@ -357,14 +357,14 @@ namespace ValleLia.Entities.Facility {
             // recreated after each shift. If the second node cannot be set back, the loop stops
             // and the first node is restored.
             for ( ; ; ) {
-              Boolean flag2 = false;
+              Boolean dividedNodeSetBack = false;
               oldPoint = dividedNode.Movement.OrignPoint;
               if ( SetBackBendNode( dividedNode, kijunNode ) ) {
                 EdgeMove( dividedNode );
-                flag2 = true;
+                dividedNodeSetBack = true;
               }
               if ( addNode != null ) {
-                if ( flag2 ) {
+                if ( dividedNodeSetBack ) {
                   if ( funchaini == null ) {
                     funchaini = FindEntity( addNode.PartsSubSetID ) as PartsSubSet;
                   }
@@ -377,7 +377,7 @@ namespace ValleLia.Entities.Facility {
                 EdgeMove( addNode );
               }
               else if ( otherlist[ 0 ].Movement.IsFlexible() ) {
-                if ( flag2 ) {
+                if ( dividedNodeSetBack ) {
                   if ( funchaini == null ) {
                     funchaini = FindEntity( otherlist[ 0 ].PartsSubSetID ) as PartsSubSet;
                   }
@@ -398,7 +398,7 @@ namespace ValleLia.Entities.Facility {
                   MoveNode( otherlist[ 0 ], moveVector2 );
                   EdgeMove( otherlist[ 0 ] );
                 }
-                if ( flag2 == false ) {
+                if ( dividedNodeSetBack == false ) {
                   break;
                 }
               }
