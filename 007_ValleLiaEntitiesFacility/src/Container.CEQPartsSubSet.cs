@@ -702,7 +702,7 @@ namespace ValleLia.Entities.Facility
             }
             else
             {
-                int num2 = connectItem.No;
+                int connectNo = connectItem.No;
                 if (item.IsPipeItem)
                 {
                     CEQPipeItem pipe = item.Pipe;
@@ -711,12 +711,12 @@ namespace ValleLia.Entities.Facility
                     size.Category = assemblyPath;
                     // Pipes with fewer size entries than the connector number get zero sizes
                     // instead of failing.
-                    if ((pipe.Size1.Count > num2) && (pipe.Size2.Count > num2))
+                    if ((pipe.Size1.Count > connectNo) && (pipe.Size2.Count > connectNo))
                     {
                         size.Set(ValleLia.Entities.FacilityItems.Size.GetSizeTable(base.DocumentSettings), assemblyPath, new double[]
                             {
-                                pipe.Size1[num2],
-                                pipe.Size2[num2]
+                                pipe.Size1[connectNo],
+                                pipe.Size2[connectNo]
                             });
                     }
                     else
@@ -734,14 +734,14 @@ namespace ValleLia.Entities.Facility
                     if (item.IsRectangleCode && (item.BECodeL != 8 || connectItem.No == 0))
                     {
                         size.Category = "矩形ダクト系";
-                        size.Value1 = item.Duct.ShapeDatas.GetDouble("W" + signs[num2], item.Duct.ShapeDatas.get_Double("WA"));
-                        size.Value2 = item.Duct.ShapeDatas.GetDouble("H" + signs[num2], item.Duct.ShapeDatas.get_Double("HA"));
+                        size.Value1 = item.Duct.ShapeDatas.GetDouble("W" + signs[connectNo], item.Duct.ShapeDatas.get_Double("WA"));
+                        size.Value2 = item.Duct.ShapeDatas.GetDouble("H" + signs[connectNo], item.Duct.ShapeDatas.get_Double("HA"));
                     }
                     else
                     {
                         size.Category = "スパイラルダクト系";
-                        size.Value1 = item.Duct.ShapeDatas.GetDouble("D" + signs[num2], item.Duct.ShapeDatas.get_Double("DA"));
-                        size.Value2 = item.Duct.ShapeDatas.GetDouble("D" + signs[num2], item.Duct.ShapeDatas.get_Double("DA"));
+                        size.Value1 = item.Duct.ShapeDatas.GetDouble("D" + signs[connectNo], item.Duct.ShapeDatas.get_Double("DA"));
+                        size.Value2 = item.Duct.ShapeDatas.GetDouble("D" + signs[connectNo], item.Duct.ShapeDatas.get_Double("DA"));
                     }
                 }
                 else if (item.IsElectricItem)
