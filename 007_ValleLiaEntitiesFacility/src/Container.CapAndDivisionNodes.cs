@@ -150,13 +150,13 @@ namespace ValleLia.Entities.Facility
 				}
 				// Starts at 1 because branch 0 is not a sibling candidate. The wedge itself is
 				// skipped by reference.
-				for (int num = 1; num < wedgeParentRouteNode.BranchNodeCount; num++)
+				for (int branchIndex = 1; branchIndex < wedgeParentRouteNode.BranchNodeCount; branchIndex++)
 				{
-					if (object.ReferenceEquals(wedgeParentRouteNode.get_Branch(num), wedgeNode))
+					if (object.ReferenceEquals(wedgeParentRouteNode.get_Branch(branchIndex), wedgeNode))
 					{
 						continue;
 					}
-					ContainerNode wedgeBranchRouteNode1 = wedgeParentRouteNode.get_Branch(num).GetWedgeBranchRouteNode();
+					ContainerNode wedgeBranchRouteNode1 = wedgeParentRouteNode.get_Branch(branchIndex).GetWedgeBranchRouteNode();
 					// An ID of 0 is excluded, so only route nodes with an assigned ID take part.
 					if (wedgeBranchRouteNode1 != null && wedgeBranchRouteNode1.ID != 0)
 					{
@@ -164,7 +164,7 @@ namespace ValleLia.Entities.Facility
 						Point s = line.S;
 						// Uses the line's start if the branch lies on the route's parent side,
 						// otherwise its end, so the endpoint touching the wedge is projected.
-						if (!wedgeBranchRouteNode1.IsParentSide(wedgeParentRouteNode.get_Branch(num)))
+						if (!wedgeBranchRouteNode1.IsParentSide(wedgeParentRouteNode.get_Branch(branchIndex)))
 						{
 							Line line1 = wedgeBranchRouteNode1.Movement.GetLine();
 							s = line1.E;
@@ -186,12 +186,12 @@ namespace ValleLia.Entities.Facility
 								}
 								// The lap tolerance is 1 for rectangular metal duct and 0 for all
 								// other entities.
-								double num1 = 1;
+								double lapTolerance = 1;
 								if (!facilityEntity.IsRectMetalDuct())
 								{
-									num1 = 0;
+									lapTolerance = 0;
 								}
-								if (itemBase.IsLapOver_Part(chainedItem, num1))
+								if (itemBase.IsLapOver_Part(chainedItem, lapTolerance))
 								{
 									Point point1 = point - s;
 									// Accepts the branch only when the offset from the route end
@@ -199,7 +199,7 @@ namespace ValleLia.Entities.Facility
 									// meaning the component is zero or negative.
 									if (!(point1.ComponentsOfVector(itemBase.Vector) > 0))
 									{
-										ContainerNode containerNode = wedgeParentRouteNode.get_Branch(num);
+										ContainerNode containerNode = wedgeParentRouteNode.get_Branch(branchIndex);
 										GC.KeepAlive(this);
 										return containerNode;
 									}
@@ -228,7 +228,7 @@ namespace ValleLia.Entities.Facility
 			ContainerNode nodeToBranchingNodeOfOtherNodeSide;
 			ContainerNode wedgeSplitterNode;
 			ContainerNode wedgeBranchRouteNode;
-			int num;
+			int nodeIndex;
 			List<ContainerNode> containerNodes = new List<ContainerNode>();
 			List<ContainerNode> mainNodesBentAndUnitCapRouteNode = this.GetMainNodes_BentAndUnitCapRouteNodes(selectedNode, befornode, findLevel1);
 			if (mainNodesBentAndUnitCapRouteNode != null && mainNodesBentAndUnitCapRouteNode.Count > 1)
@@ -238,8 +238,8 @@ namespace ValleLia.Entities.Facility
 				// the wedge.
 				if (!findLevel1 && mainNodesBentAndUnitCapRouteNode[mainNodesBentAndUnitCapRouteNode.Count - 1].IsWedgeNode())
 				{
-					num = mainNodesBentAndUnitCapRouteNode.Count - 1;
-					wedgeSplitterNode = this.GetWedgeSplitterNode(mainNodesBentAndUnitCapRouteNode[num].GetWedgeParentRouteNode(), mainNodesBentAndUnitCapRouteNode[num], null);
+					nodeIndex = mainNodesBentAndUnitCapRouteNode.Count - 1;
+					wedgeSplitterNode = this.GetWedgeSplitterNode(mainNodesBentAndUnitCapRouteNode[nodeIndex].GetWedgeParentRouteNode(), mainNodesBentAndUnitCapRouteNode[nodeIndex], null);
 					if (wedgeSplitterNode != null)
 					{
 						wedgeBranchRouteNode = wedgeSplitterNode.GetWedgeBranchRouteNode();
@@ -265,8 +265,8 @@ namespace ValleLia.Entities.Facility
 			// marking where the level-1 run is anchored.
 			if (containerNodes != null && containerNodes.Count > 1 && findLevel1)
 			{
-				num = containerNodes.Count - 2;
-				nodeToBranchingNodeOfOtherNodeSide = containerNodes[containerNodes.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(containerNodes[num]);
+				nodeIndex = containerNodes.Count - 2;
+				nodeToBranchingNodeOfOtherNodeSide = containerNodes[containerNodes.Count - 1].GetNodeToBranchingNodeOfOtherNodeSide(containerNodes[nodeIndex]);
 				if (nodeToBranchingNodeOfOtherNodeSide != null && !nodeToBranchingNodeOfOtherNodeSide.Movement.CanChangeParts() && !nodeToBranchingNodeOfOtherNodeSide.IsRoute())
 				{
 					containerNodes.Add(nodeToBranchingNodeOfOtherNodeSide);
@@ -286,7 +286,7 @@ namespace ValleLia.Entities.Facility
 			List<ContainerNode> mainNodesIncludedWedgeSplitter;
 			ContainerNode containerNode;
 			List<ContainerNode> nodesToRouteNode;
-			int num;
+			int linkIndex;
 			List<ContainerNode> containerNodes1 = new List<ContainerNode>();
 			foreach (DbEntity value in entities.Values)
 			{
@@ -329,12 +329,12 @@ namespace ValleLia.Entities.Facility
 							while (mainNodesIncludedWedgeSplitter.Count > 2)
 							{
 								ContainerNode item1 = mainNodesIncludedWedgeSplitter[0];
-								num = 0;
+								linkIndex = 0;
 								if (0 < item1.ParentNodeCount + item1.BranchNodeCount)
 								{
 									do
 									{
-										containerNode = item1.GetRouteNode(num);
+										containerNode = item1.GetRouteNode(linkIndex);
 										if (this.IsNeck(containerNode))
 										{
 											nodesToRouteNode = containerNode.GetNodesToMainNodeOfParentSide();
@@ -357,9 +357,9 @@ namespace ValleLia.Entities.Facility
 												}
 											}
 										}
-										num++;
+										linkIndex++;
 									}
-									while (num < item1.ParentNodeCount + item1.BranchNodeCount);
+									while (linkIndex < item1.ParentNodeCount + item1.BranchNodeCount);
 								}
 								ContainerNode item2 = mainNodesIncludedWedgeSplitter[mainNodesIncludedWedgeSplitter.Count - 1];
 								// The segment is recorded only when its last node can change
@@ -424,8 +424,8 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		private bool DivisionLevel(DbEntities entities, Point rectangleNormal, ref List<List<ContainerNode>> level1Nodess, ref List<List<ContainerNode>> level2Nodess, ref List<List<ContainerNode>> deleteNodess, ref List<List<ContainerNode>> haveJunctions, ref ContainerNodeCollection allNodes, ref Point rectangleVector)
 		{
-			bool flag;
-			int num;
+			bool hasGroups;
+			int runIndex;
 			if (!this.DivisionFirstLevel(entities, ref level1Nodess, ref allNodes, false))
 			{
 				return false;
@@ -529,8 +529,8 @@ namespace ValleLia.Entities.Facility
 							int nodesIndexByLevel1Nodes = this.GetNodesIndexByLevel1Nodes(mainNodesIncludedWedgeSplitter, level1Nodess);
 							this.RemoveNodesEdgeTToL(mainNodesIncludedWedgeSplitter, nodesIndexByLevel1Nodes, rectangleNormal, point);
 							List<ContainerNode> mainNodesIncludedWedgeSplitter1 = this.GetMainNodes_IncludedWedgeSplitter(routeNodeOtherRouteNode, routeNodeOtherRouteNode.get_Branch(0), false);
-							int num1 = this.GetNodesIndexByLevel1Nodes(mainNodesIncludedWedgeSplitter1, level1Nodess);
-							this.RemoveNodesEdgeTToL(mainNodesIncludedWedgeSplitter1, num1, rectangleNormal, point);
+							int level1Index = this.GetNodesIndexByLevel1Nodes(mainNodesIncludedWedgeSplitter1, level1Nodess);
+							this.RemoveNodesEdgeTToL(mainNodesIncludedWedgeSplitter1, level1Index, rectangleNormal, point);
 							if (mainNodesIncludedWedgeSplitter != null && mainNodesIncludedWedgeSplitter.Count > 1 && mainNodesIncludedWedgeSplitter1 != null && mainNodesIncludedWedgeSplitter1.Count > 1)
 							{
 								// Builds one continuous line: the branch-side run is reversed, the
@@ -554,10 +554,10 @@ namespace ValleLia.Entities.Facility
 								// two sides. Junctions on the same side as item1[0] go to
 								// containerNodes4, the others to containerNodes5.
 								bool componentsOfVector = point2.ComponentsOfVector(point5) > 0;
-								for (num = 0; num < containerNodes2.Count; num++)
+								for (runIndex = 0; runIndex < containerNodes2.Count; runIndex++)
 								{
-									int num2 = containerNodes2[num].Count - 1;
-									ContainerNode item3 = containerNodes2[num][num2];
+									int lastIndex = containerNodes2[runIndex].Count - 1;
+									ContainerNode item3 = containerNodes2[runIndex][lastIndex];
 									ContainerNode routeNodeOtherRouteNode1 = this.GetRouteNode_OtherRouteNode(item3, allNodes);
 									if (routeNodeOtherRouteNode1 != null && mainNodesIncludedWedgeSplitter1.Contains(routeNodeOtherRouteNode1))
 									{
@@ -568,27 +568,27 @@ namespace ValleLia.Entities.Facility
 											GC.KeepAlive(this);
 											return false;
 										}
-										Point orignPoint1 = containerNodes2[num][0].Movement.OrignPoint;
+										Point orignPoint1 = containerNodes2[runIndex][0].Movement.OrignPoint;
 										Point point6 = ValleLia.Math.Plane.Project(item3.Movement.OrignPoint, rectangleNormal, orignPoint1);
 										Point point7 = item3.Movement.OrignPoint;
 										Point point8 = point6 - point7;
 										Point point9 = point8.UnitVector();
-										bool flag1 = (point2.ComponentsOfVector(point9) > 0 ? true : false);
-										if (flag1 == componentsOfVector)
+										bool sameSide = (point2.ComponentsOfVector(point9) > 0 ? true : false);
+										if (sameSide == componentsOfVector)
 										{
-											if (!containerNodes4.Contains(containerNodes2[num][0]) && !containerNodes5.Contains(containerNodes2[num][0]))
+											if (!containerNodes4.Contains(containerNodes2[runIndex][0]) && !containerNodes5.Contains(containerNodes2[runIndex][0]))
 											{
-												containerNodes4.Add(containerNodes2[num][0]);
+												containerNodes4.Add(containerNodes2[runIndex][0]);
 											}
 										}
-										else if (!containerNodes4.Contains(containerNodes2[num][0]) && !containerNodes5.Contains(containerNodes2[num][0]))
+										else if (!containerNodes4.Contains(containerNodes2[runIndex][0]) && !containerNodes5.Contains(containerNodes2[runIndex][0]))
 										{
-											containerNodes5.Add(containerNodes2[num][0]);
+											containerNodes5.Add(containerNodes2[runIndex][0]);
 										}
 										// Level-1 runs attached to this group are consumed here.
 										// The index is stepped back after removal.
-										containerNodes2.RemoveAt(num);
-										num--;
+										containerNodes2.RemoveAt(runIndex);
+										runIndex--;
 									}
 								}
 								if (containerNodes4.Count > 0)
@@ -598,12 +598,12 @@ namespace ValleLia.Entities.Facility
 									Line line = new Line(orignPoint2, point10);
 									Point point11 = ValleLia.Math.Plane.Project(line.S, rectangleNormal, line.E);
 									line.E = point11;
-									int num3 = 1;
+									int sameSideIndex = 1;
 									if (1 < containerNodes4.Count)
 									{
 										do
 										{
-											Point orignPoint3 = containerNodes4[num3].Movement.OrignPoint;
+											Point orignPoint3 = containerNodes4[sameSideIndex].Movement.OrignPoint;
 											Point point12 = ValleLia.Math.Plane.Project(containerNodes4[0].Movement.OrignPoint, rectangleNormal, orignPoint3);
 											// All junctions on one side must lie on a single line
 											// along the reference direction once projected into
@@ -613,9 +613,9 @@ namespace ValleLia.Entities.Facility
 												GC.KeepAlive(this);
 												return false;
 											}
-											num3++;
+											sameSideIndex++;
 										}
-										while (num3 < containerNodes4.Count);
+										while (sameSideIndex < containerNodes4.Count);
 									}
 									if (containerNodes5.Count > 0)
 									{
@@ -624,21 +624,21 @@ namespace ValleLia.Entities.Facility
 										Line line1 = new Line(point13, orignPoint4);
 										Point point14 = ValleLia.Math.Plane.Project(line1.S, rectangleNormal, line1.E);
 										line1.E = point14;
-										int num4 = 1;
+										int otherSideIndex = 1;
 										if (1 < containerNodes5.Count)
 										{
 											do
 											{
-												Point point15 = containerNodes5[num4].Movement.OrignPoint;
+												Point point15 = containerNodes5[otherSideIndex].Movement.OrignPoint;
 												Point point16 = ValleLia.Math.Plane.Project(containerNodes5[0].Movement.OrignPoint, rectangleNormal, point15);
 												if (!ValleLia.Math.Calc.IsNearZero(line1.Distance(point16)))
 												{
 													GC.KeepAlive(this);
 													return false;
 												}
-												num4++;
+												otherSideIndex++;
 											}
-											while (num4 < containerNodes5.Count);
+											while (otherSideIndex < containerNodes5.Count);
 										}
 									}
 								}
@@ -690,16 +690,16 @@ namespace ValleLia.Entities.Facility
 			}
 			for (int k = 0; k < level2Nodess.Count - 1; k++)
 			{
-				for (int num5 = k + 1; num5 < level2Nodess.Count; num5++)
+				for (int otherIndex = k + 1; otherIndex < level2Nodess.Count; otherIndex++)
 				{
-					List<ContainerNode> item4 = ContainsCombineNodes(haveJunctions[k], haveJunctions[num5]);
-					int num6 = haveJunctions[num5].Count + haveJunctions[k].Count;
+					List<ContainerNode> item4 = ContainsCombineNodes(haveJunctions[k], haveJunctions[otherIndex]);
+					int junctionTotal = haveJunctions[otherIndex].Count + haveJunctions[k].Count;
 					// Two groups merge unless they have no junctions in common and their junction
 					// lines are offset perpendicular to the reference direction. The parallel
 					// lists are merged and removed together to keep their indices aligned.
-					if (item4.Count == num6)
+					if (item4.Count == junctionTotal)
 					{
-						Point orignPoint5 = haveJunctions[num5][0].Movement.OrignPoint;
+						Point orignPoint5 = haveJunctions[otherIndex][0].Movement.OrignPoint;
 						Point point17 = ValleLia.Math.Plane.Project(haveJunctions[k][0].Movement.OrignPoint, rectangleNormal, orignPoint5);
 						Point point18 = haveJunctions[k][0].Movement.OrignPoint - point17;
 						if (!point18.IsParallel(point))
@@ -708,14 +708,14 @@ namespace ValleLia.Entities.Facility
 						}
 					}
 					haveJunctions[k] = item4;
-					haveJunctions.RemoveAt(num5);
-					List<ContainerNode> containerNodes8 = ContainsCombineNodes(level2Nodess[k], level2Nodess[num5]);
+					haveJunctions.RemoveAt(otherIndex);
+					List<ContainerNode> containerNodes8 = ContainsCombineNodes(level2Nodess[k], level2Nodess[otherIndex]);
 					level2Nodess[k] = containerNodes8;
-					level2Nodess.RemoveAt(num5);
-					List<ContainerNode> item8 = ContainsCombineNodes(deleteNodess[k], deleteNodess[num5]);
+					level2Nodess.RemoveAt(otherIndex);
+					List<ContainerNode> item8 = ContainsCombineNodes(deleteNodess[k], deleteNodess[otherIndex]);
 					deleteNodess[k] = item8;
-					deleteNodess.RemoveAt(num5);
-					num5--;
+					deleteNodess.RemoveAt(otherIndex);
+					otherIndex--;
 				}
 			}
 			for (int l = 0; l < level2Nodess.Count; l++)
@@ -726,14 +726,14 @@ namespace ValleLia.Entities.Facility
 			List<List<ContainerNode>> containerNodes10 = level2Nodess;
 			if (containerNodes10 != null && containerNodes10.Count != 0)
 			{
-				flag = true;
+				hasGroups = true;
 			}
 			else
 			{
 				GC.KeepAlive(this);
-				flag = false;
+				hasGroups = false;
 			}
-			return flag;
+			return hasGroups;
 		}
 		/// <summary>
 		/// Returns the run from an unnamed single-connection end node (ID 0) to a changeable main
@@ -786,9 +786,9 @@ namespace ValleLia.Entities.Facility
 					// for short runs of at most three nodes.
 					if (containerNodes[containerNodes.Count - 1].Movement.IsProxy() && (!notchOnly || containerNodes.Count <= 3))
 					{
-						int num = containerNodes.Count - 2;
-						int num1 = containerNodes.Count - 1;
-						ContainerNode nodeToBranchingNodeOfOtherNodeSide = containerNodes[num1].GetNodeToBranchingNodeOfOtherNodeSide(containerNodes[num]);
+						int secondLastIndex = containerNodes.Count - 2;
+						int lastIndex = containerNodes.Count - 1;
+						ContainerNode nodeToBranchingNodeOfOtherNodeSide = containerNodes[lastIndex].GetNodeToBranchingNodeOfOtherNodeSide(containerNodes[secondLastIndex]);
 						if (nodeToBranchingNodeOfOtherNodeSide != null && nodeToBranchingNodeOfOtherNodeSide.Movement.IsNotch())
 						{
 							containerNodes.Add(nodeToBranchingNodeOfOtherNodeSide);
@@ -797,11 +797,11 @@ namespace ValleLia.Entities.Facility
 					FacilityEntity facilityEntity1 = this.FindFacilityEntity(containerNodes[containerNodes.Count - 1]);
 					if (notchOnly)
 					{
-						int num2 = containerNodes.Count - 2;
-						int num3 = containerNodes.Count - 1;
+						int secondLastIndex = containerNodes.Count - 2;
+						int lastIndex = containerNodes.Count - 1;
 						// With notchOnly, the result is kept only when the run enters the end node
 						// at port 2 and that node is a notch.
-						if (containerNodes[num3].GetPortNo(containerNodes[num2]) != 2)
+						if (containerNodes[lastIndex].GetPortNo(containerNodes[secondLastIndex]) != 2)
 						{
 							facilityEntity1 = null;
 						}
@@ -846,7 +846,7 @@ namespace ValleLia.Entities.Facility
 			allnodes.Add(nodeRouteNodes);
 			List<ContainerNode> nodesToMainNodeOfParentSide = item.GetNodesToMainNodeOfParentSide();
 			// Visits two sides: first the parent side, then the branch side.
-			uint num = 2;
+			uint sidesLeft = 2;
 			do
 			{
 				if (nodesToMainNodeOfParentSide != null && nodesToMainNodeOfParentSide.Count > 1)
@@ -854,30 +854,30 @@ namespace ValleLia.Entities.Facility
 					ContainerNode item1 = nodesToMainNodeOfParentSide[nodesToMainNodeOfParentSide.Count - 1];
 					if (!allnodes.Contains(item1))
 					{
-						bool flag = !isSizeChange;
-						if (this.IsReplacementAdjustmentNode(item1, flag))
+						bool isMove = !isSizeChange;
+						if (this.IsReplacementAdjustmentNode(item1, isMove))
 						{
-							bool flag1 = false;
-							int num1 = 0;
+							bool recursed = false;
+							int linkIndex = 0;
 							if (0 < item1.ParentNodeCount + item1.BranchNodeCount)
 							{
 								do
 								{
-									List<ContainerNode> nodesToRouteNode = item1.GetNodesToRouteNode(num1);
+									List<ContainerNode> nodesToRouteNode = item1.GetNodesToRouteNode(linkIndex);
 									// Recurses into every connection of the adjustment node except
 									// the run that leads back to the current node.
 									if (nodesToRouteNode == null || nodesToRouteNode.Count <= 1 || !object.ReferenceEquals(nodesToRouteNode[nodesToRouteNode.Count - 1], item))
 									{
-										flag1 = true;
+										recursed = true;
 										this.GetReplacementNodes(nodesToRouteNode, allnodes, isSizeChange);
 									}
-									num1++;
+									linkIndex++;
 								}
-								while (num1 < item1.ParentNodeCount + item1.BranchNodeCount);
+								while (linkIndex < item1.ParentNodeCount + item1.BranchNodeCount);
 							}
 							// When nothing was recursed into, the side run itself is added. This
 							// is skipped for size changes.
-							if (!flag1 && !isSizeChange)
+							if (!recursed && !isSizeChange)
 							{
 								allnodes.Add(nodesToMainNodeOfParentSide);
 							}
@@ -885,9 +885,9 @@ namespace ValleLia.Entities.Facility
 					}
 				}
 				nodesToMainNodeOfParentSide = item.GetNodesToMainNodeOfBranchSide();
-				num--;
+				sidesLeft--;
 			}
-			while (num > 0);
+			while (sidesLeft > 0);
 			FacilityEntity facilityEntity = this.FindFacilityEntity(item);
 			// For size changes on pipe, wedges are not followed.
 			if (isSizeChange && facilityEntity != null && facilityEntity.IsPipe())
@@ -900,20 +900,20 @@ namespace ValleLia.Entities.Facility
 			{
 				for (int i = 0; i < wedgeList.Count; i++)
 				{
-					int num2 = 0;
+					int linkIndex = 0;
 					ContainerNode containerNode = wedgeList[i];
 					if (0 < containerNode.ParentNodeCount + containerNode.BranchNodeCount)
 					{
 						do
 						{
-							List<ContainerNode> nodesToRouteNode1 = wedgeList[i].GetNodesToRouteNode(num2);
+							List<ContainerNode> nodesToRouteNode1 = wedgeList[i].GetNodesToRouteNode(linkIndex);
 							if (nodesToRouteNode1 != null && !object.ReferenceEquals(item, nodesToRouteNode1[nodesToRouteNode1.Count - 1]))
 							{
 								this.GetReplacementNodes(nodesToRouteNode1, allnodes, isSizeChange);
 							}
-							num2++;
+							linkIndex++;
 						}
-						while (num2 < wedgeList[i].ParentNodeCount + wedgeList[i].BranchNodeCount);
+						while (linkIndex < wedgeList[i].ParentNodeCount + wedgeList[i].BranchNodeCount);
 					}
 				}
 			}
