@@ -169,13 +169,13 @@ namespace ValleLia.Entities.Facility
                                 Line p   = node.Movement.GetLine();
                                 Line line3 = tiltnodes[parallel].Movement.GetLowerLine();
                                 Point source1 = line3.ProjectXY(p.S);
-                                double num1 = source1.DistanceXY(line2.S);
+                                double currentDistance = source1.DistanceXY(line2.S);
                                 Line line4 = node.Movement.GetLine();
                                 Line inputLine = node.Movement.GetLine();
                                 Line line5 = tiltnodes[ix].Movement.GetLowerLine();
                                 Point source2 = line5.ProjectXY(inputLine.S);
-                                double num2 = source2.DistanceXY(line4.S);
-                                if (num1 > num2)
+                                double candidateDistance = source2.DistanceXY(line4.S);
+                                if (currentDistance > candidateDistance)
                                     parallel = ix;
                             }
                         }
@@ -190,13 +190,13 @@ namespace ValleLia.Entities.Facility
                             Point point = currentVector.UnitVectorXY();
                             vector = node.Movement.Vector;
                             Point unitVector = vector.UnitVectorXY();
-                            double num1 = System.Math.Abs(unitVector.ComponentsOfVector(point));
+                            double currentValvavan = System.Math.Abs(unitVector.ComponentsOfVector(point));
                             Point inputVector = tiltnodes[ix].Movement.Vector;
                             Point vector1 = inputVector.UnitVectorXY();
                             vector = node.Movement.Vector;
                             Point unitVector1 = vector.UnitVectorXY();
-                            double num2 = System.Math.Abs(unitVector1.ComponentsOfVector(vector1));
-                            if (num1 < num2)
+                            double candidateValvavan = System.Math.Abs(unitVector1.ComponentsOfVector(vector1));
+                            if (currentValvavan < candidateValvavan)
                                 nonparallel = ix;
                         }
                     }
