@@ -503,13 +503,13 @@ namespace ValleLia.Entities.Facility
 			// Index 0 and index 1 hold the parts subset found at the far end of each side of the
 			// node. A side with one node or fewer keeps 0.
 			uint[] array = new uint[2] { 0u, 0u };
-			List<ContainerNode>[] array2 = new List<ContainerNode>[2];
+			List<ContainerNode>[] sideNodes = new List<ContainerNode>[2];
 			for (int i = 0; i < 2; i++)
 			{
-				array2[i] = node.GetNodesToRouteNode(i);
-				if (array2[i] != null && array2[i].Count() > 1)
+				sideNodes[i] = node.GetNodesToRouteNode(i);
+				if (sideNodes[i] != null && sideNodes[i].Count() > 1)
 				{
-					array[i] = array2[i].Last().PartsSubSetID;
+					array[i] = sideNodes[i].Last().PartsSubSetID;
 				}
 			}
 
@@ -537,7 +537,7 @@ namespace ValleLia.Entities.Facility
 					// spiral nor rectangular. A spiral-to-rectangular pair is left alone.
 					if (partsSubSet.IsSpiraDuct() && !partsSubSet2.IsSpiraDuct() && !partsSubSet2.IsRectDuct())
 					{
-						List<ContainerNode> list = array2[0];
+						List<ContainerNode> list = sideNodes[0];
 						if (list != null && list.Count() > 1)
 						{
 							// The port number of the first node on the spiral side decides which
@@ -572,10 +572,10 @@ namespace ValleLia.Entities.Facility
 					}
 					else if (!partsSubSet.IsSpiraDuct() && !partsSubSet.IsRectDuct() && partsSubSet2.IsSpiraDuct())
 					{
-						List<ContainerNode> list2 = array2[1];
-						if (list2 != null && list2.Count() > 1)
+						List<ContainerNode> side1Nodes = sideNodes[1];
+						if (side1Nodes != null && side1Nodes.Count() > 1)
 						{
-							if (node.GetPortNo(list2[1]) == 1)
+							if (node.GetPortNo(side1Nodes[1]) == 1)
 							{
 								if (items[2].Size.Value1 == items[1].Size.Value1)
 								{
@@ -706,7 +706,7 @@ namespace ValleLia.Entities.Facility
 				// Fabrication data is cleared only when every non-flexible route neighbour has a
 				// different systematic name or number. Flexible ducts with the same numbering are
 				// cleared along with the part.
-				bool flag = true;
+				bool allDiffer = true;
 				List<FacilityEntity> list = new List<FacilityEntity>();
 				for (int i = 0; i < item.NodeCount; i++)
 				{
@@ -733,11 +733,11 @@ namespace ValleLia.Entities.Facility
 							continue;
 						}
 
-						flag = false;
+						allDiffer = false;
 						break;
 					}
 				}
-				if (flag)
+				if (allDiffer)
 				{
 					facilityEntity.ClearFabricate();
 					for (int j = 0; j < list.Count; j++)
