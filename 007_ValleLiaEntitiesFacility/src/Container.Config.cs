@@ -534,7 +534,7 @@ namespace ValleLia.Entities.Facility
 
 				if (item.IsRevitLoad == false || item.MappingPartsList != null)
 				{
-					bool flag = false;
+					bool foundUnionPath = false;
 
 					String portPath = "";
 
@@ -551,7 +551,7 @@ namespace ValleLia.Entities.Facility
 						{
 							if (String.IsNullOrEmpty(connectedItem.UnionPartsPath) == false)
 							{
-								flag = true;
+								foundUnionPath = true;
 								portPath = portPath + connectedItem.UnionPartsPath;
 							}
 						}
@@ -559,7 +559,7 @@ namespace ValleLia.Entities.Facility
 
 					if (item.IsInfiPointsLoad == false || item.BECodeT != "B")
 					{
-						string data = flag ? portPath : "";
+						string data = foundUnionPath ? portPath : "";
 						string partsID = faci.Parts.PartsID;
 
 						containerNode.WorkPath.Push(partsID + data);
@@ -644,8 +644,8 @@ namespace ValleLia.Entities.Facility
 				// CEQPipeBC_CreateNode can return null for a box item, in which case the
 				// SetWorkAngle call below would fail.
 				containerNode = CEQPipeBC_CreateNode(item);
-				int num = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
-				containerNode.SetWorkAngle(num);
+				int valveAngle = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+				containerNode.SetWorkAngle(valveAngle);
 			}
 			return containerNode;
 		}
@@ -736,8 +736,8 @@ namespace ValleLia.Entities.Facility
 				if (item.BECode == "0601" || item.BECode == "1601" || item.BECode == "0602" || item.BECode == "0603"
 					|| item.BECode == "1602" || item.BECode == "1603")
 				{
-					int num = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
-					containerNode.SetWorkAngle(num);
+					int valveAngle = (int)CEQ_GetValveAngle(faci.MajorVector, faci.MinorVector, 0);
+					containerNode.SetWorkAngle(valveAngle);
 				}
 
 				// For these codes the node is also flipped when the purpose has reversed flow.
