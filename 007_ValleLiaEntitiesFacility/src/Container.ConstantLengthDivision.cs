@@ -1016,7 +1016,7 @@ namespace ValleLia.Entities.Facility
             uint verticalNodeID = 0;
             FacilityEntity ee, et;
             List<ContainerNode> plists;
-            bool flag = false;
+            bool hasVerticalRoute = false;
 
             verticalNodeID = 0;
             int index0 = node.ParentNodeCount - 1;
@@ -1031,7 +1031,7 @@ namespace ValleLia.Entities.Facility
                 if (!ip.Movement.IsRoute()) continue;
                 if (ip.Movement.IsVertical())
                 {
-                    flag = true;
+                    hasVerticalRoute = true;
                     continue;
                 }
                 else
@@ -1043,7 +1043,7 @@ namespace ValleLia.Entities.Facility
                 }
             }
             // Nothing changes unless the node joins both a vertical route and a flat route.
-            if (verticalNodeID == 0 || !flag)
+            if (verticalNodeID == 0 || !hasVerticalRoute)
             {
                 GC.KeepAlive(this);
                 return;
