@@ -525,8 +525,8 @@ namespace ValleLia.Entities.Facility
                                 // direction item number is not 3.
                                 if (entity.GetDirectionChainedItemNo(CurrentViewport) != 3)
                                 {
-                                    byte flag = (byte)((connectnode.Movement.ReverseFlag == false) ? 1 : 0);
-                                    connectnode.Movement.Set(flag != 0);
+                                    byte newReverse = (byte)((connectnode.Movement.ReverseFlag == false) ? 1 : 0);
+                                    connectnode.Movement.Set(newReverse != 0);
                                 }
                             }
                         }
