@@ -414,24 +414,24 @@ namespace ValleLia.Primitives {
         }
       }
       Math.Point v = shapeOfPassLower.Left;
-      double num3 = Math.Point.Valvavan (shapeOfPassUpper.Left - v, shapeOfPassLower.Normal);
+      double normalOffset = Math.Point.Valvavan (shapeOfPassUpper.Left - v, shapeOfPassLower.Normal);
       Math.Point v2 = shapeOfPassLower.Left;
-      double num4 = Math.Point.Valvavan (shapeOfPassUpper.Left - v2, shapeOfPassLower.Vector);
-      double num5 = Math.Point.Valvavan (shapeOfPassLower.Center - shapeOfLower.Center, shapeOfLower.Normal);
-      double num6 = Math.Point.Valvavan (shapeOfUpper.Center - shapeOfPassUpper.Center, shapeOfUpper.Normal);
+      double widthOffset = Math.Point.Valvavan (shapeOfPassUpper.Left - v2, shapeOfPassLower.Vector);
+      double lowerStraight = Math.Point.Valvavan (shapeOfPassLower.Center - shapeOfLower.Center, shapeOfLower.Normal);
+      double upperStraight = Math.Point.Valvavan (shapeOfUpper.Center - shapeOfPassUpper.Center, shapeOfUpper.Normal);
       // The pass faces' left edges coincide in both normal and width direction, so the seam line
       // across the lower face's edges 1 to 2 is drawn as well. It goes to the hidden item when the
       // lower face points up and the upper face points down, and to the shown item otherwise.
-      if (Calc.IsNearZero (num3) && Calc.IsNearZero (num4)) {
+      if (Calc.IsNearZero (normalOffset) && Calc.IsNearZero (widthOffset)) {
 
         Math.Point v3 = new Math.Point ();
         Math.Point v4 = new Math.Point ();
 
         // Drawn only when both straight parts are zero, or both are non-zero.
-        if (Calc.IsNearZero (num5) == Calc.IsNearZero (num6)) {
-          v = shapeOfLower.Normal * num5;
+        if (Calc.IsNearZero (lowerStraight) == Calc.IsNearZero (upperStraight)) {
+          v = shapeOfLower.Normal * lowerStraight;
           v3 = shapeOfLower.get_Edge (1) + v;
-          v2 = shapeOfLower.Normal * num5;
+          v2 = shapeOfLower.Normal * lowerStraight;
           v4 = shapeOfLower.get_Edge (2) + v2;
           if (shapeOfLower.Normal.Z >= 0.001 && shapeOfUpper.Normal.Z <= -0.001) {
             if (hideItem != null) {
@@ -455,23 +455,23 @@ namespace ValleLia.Primitives {
     }
 
     public static Math.Arc GetRidgeArc ([MarshalAs (UnmanagedType.U1)] bool isRight, double theta, double curveRadius, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper) {
-      double num = 180.0 - theta;
+      double ridgeAngle = 180.0 - theta;
       Math.Arc result = new Math.Arc ();
       if (isRight) {
         result.Normal = -shapeOfBend.YVector;
-        result.SweepAngle = (90.0 - num * 0.5) * 2.0;
+        result.SweepAngle = (90.0 - ridgeAngle * 0.5) * 2.0;
         // The arc is fitted on whichever leg is shorter, so it stays within both legs. It starts
         // at the lower pass edge, or ends at the upper pass edge.
         if (shapeOfPassLower.Right.Distance (shapeOfBend.Right) < shapeOfPassUpper.Right.Distance (shapeOfBend.Right)) {
-          result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassLower.Right.Distance (shapeOfBend.Right));
+          result.Radius = CubeVarious.GetRidgeRadius (ridgeAngle, shapeOfPassLower.Right.Distance (shapeOfBend.Right));
           result.Vector = shapeOfPassLower.Vector;
           Math.Point sVC = result.Vector * result.Radius;
           Math.Point center = shapeOfPassLower.Right - sVC;
           result.Center = center;
           result.StartAngle = 0.0;
         } else {
-          result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassUpper.Right.Distance (shapeOfBend.Right));
-          Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector, 180.0 - num);
+          result.Radius = CubeVarious.GetRidgeRadius (ridgeAngle, shapeOfPassUpper.Right.Distance (shapeOfBend.Right));
+          Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector, 180.0 - ridgeAngle);
           result.Vector = shapeOfPassLower.Vector * mat;
           Math.Point sVC = result.Vector * result.Radius;
           Math.Point center = shapeOfPassUpper.Right - sVC;
@@ -480,17 +480,17 @@ namespace ValleLia.Primitives {
         }
       } else {
         result.Normal = -shapeOfBend.YVector;
-        result.SweepAngle = (90.0 - num * 0.5) * 2.0;
+        result.SweepAngle = (90.0 - ridgeAngle * 0.5) * 2.0;
         if (shapeOfPassLower.Left.Distance (shapeOfBend.Left) < shapeOfPassUpper.Left.Distance (shapeOfBend.Left)) {
-          result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassLower.Left.Distance (shapeOfBend.Left));
+          result.Radius = CubeVarious.GetRidgeRadius (ridgeAngle, shapeOfPassLower.Left.Distance (shapeOfBend.Left));
           result.Vector = shapeOfPassLower.Vector;
           Math.Point sVC = result.Vector * result.Radius;
           Math.Point center = shapeOfPassLower.Left - sVC;
           result.Center = center;
           result.StartAngle = 0.0;
         } else {
-          result.Radius = CubeVarious.GetRidgeRadius (num, shapeOfPassUpper.Left.Distance (shapeOfBend.Left));
-          Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector,180.0 - num);
+          result.Radius = CubeVarious.GetRidgeRadius (ridgeAngle, shapeOfPassUpper.Left.Distance (shapeOfBend.Left));
+          Matrix mat = Matrix.RotationV(-shapeOfPassLower.YVector,180.0 - ridgeAngle);
           result.Vector = shapeOfPassLower.Vector * mat;
           Math.Point sVC = result.Vector * result.Radius;
           Math.Point center = shapeOfPassUpper.Left - sVC;
@@ -506,14 +506,14 @@ namespace ValleLia.Primitives {
           curveRadius = -curveRadius;
         }
         double d = Angle.ToRadian (result.SweepAngle * 0.5);
-        double num2 = result.Radius;
-        double num3 = num2 / System.Math.Cos (d);
-        num3 -= curveRadius / System.Math.Cos (d);
+        double ridgeRadius = result.Radius;
+        double centerShift = ridgeRadius / System.Math.Cos (d);
+        centerShift -= curveRadius / System.Math.Cos (d);
         result.Radius = curveRadius;
         if (0.0 < curveRadius) {
-          result.Center += (result.Middle - result.Center).UnitVector () * num3;
+          result.Center += (result.Middle - result.Center).UnitVector () * centerShift;
         } else {
-          result.Center -= (result.Middle - result.Center).UnitVector () * num3;
+          result.Center -= (result.Middle - result.Center).UnitVector () * centerShift;
         }
       }
       return result;
@@ -548,7 +548,7 @@ namespace ValleLia.Primitives {
           curveRadiusL = curveRadiusOfOutside;
           curveRadiusR = curveRadiusOfInside;
         }
-        int num = 8;
+        int ringSize = 8;
         // When the lower and upper centres coincide, no side surface can be built and the mesh
         // comes back with no vertices. Callers that index fixed vertices must allow for this.
         if (shapeOfLower.Center.IsNear (shapeOfUpper.Center, 0.0001)) {
@@ -584,14 +584,14 @@ namespace ValleLia.Primitives {
               faceEdgeFlags = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
-          for (int k = 0; k < num; k++) {
+          for (int k = 0; k < ringSize; k++) {
             // Wraps the last position back to the first. For k = 7 the step is 1 - 8 = -7, so 7 +
             // (-7) = 0 closes the ring.
-            int next_Point = k < num - 1 ? 1 : (1 - num);
+            int next_Point = k < ringSize - 1 ? 1 : (1 - ringSize);
             bool isUp_On_Left = k % 2 == 0;
-            int num3 = passLowerPolySetIndex * num;
-            int num4 = lowerPolySetIndex * num;
-            mesh.AddFace ((short)(num4 + k), (short)(num4 + next_Point + k), (short)(num3 + next_Point + k), (short)(num3 + k), faceEdgeFlags, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, isUp_On_Left ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
+            int passLowerStart = passLowerPolySetIndex * ringSize;
+            int lowerStart = lowerPolySetIndex * ringSize;
+            mesh.AddFace ((short)(lowerStart + k), (short)(lowerStart + next_Point + k), (short)(passLowerStart + next_Point + k), (short)(passLowerStart + k), faceEdgeFlags, (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, isUp_On_Left ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
 
@@ -617,12 +617,12 @@ namespace ValleLia.Primitives {
               faceEdgeFlags2 = (Math.Mesh.FaceEdgeFlags)16;
             }
           }
-          for (int n = 0; n < num; n++) {
-            int next_Point2 = n < num - 1 ? 1 : (1 - num);
+          for (int n = 0; n < ringSize; n++) {
+            int next_Point2 = n < ringSize - 1 ? 1 : (1 - ringSize);
             bool isUp_On_Left2 = n % 2 == 0;
-            int num5 = upperPolySetIndex * num;
-            int num6 = passUpperPolySetIndex * num;
-            mesh.AddFace ((short)(num6 + n), (short)(num6 + next_Point2 + n), (short)(num5 + next_Point2 + n), (short)(num5 + n), (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags2, isUp_On_Left2 ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
+            int upperStart = upperPolySetIndex * ringSize;
+            int passUpperStart = passUpperPolySetIndex * ringSize;
+            mesh.AddFace ((short)(passUpperStart + n), (short)(passUpperStart + next_Point2 + n), (short)(upperStart + next_Point2 + n), (short)(upperStart + n), (Math.Mesh.FaceEdgeFlags)0, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags2, isUp_On_Left2 ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
         // Signed distance from the lower pass centre to the upper pass centre along the lower
@@ -639,7 +639,7 @@ namespace ValleLia.Primitives {
         shapeOfPassUpper.Center = Plane.Project (shapeOfPassLower.Center, shapeOfPassLower.YVector, shapeOfPassUpper.Center);
         // Height growth from the lower pass face to the upper pass face. Each section's half
         // height is interpolated with it below.
-        double num7 = shapeOfPassUpper.Height - shapeOfPassLower.Height;
+        double heightGrowth = shapeOfPassUpper.Height - shapeOfPassLower.Height;
         // A side is forced to Straight when the bend edge lies behind the lower pass edge along
         // its normal, or beyond the upper pass edge. A ridge arc on that side could not join the
         // two faces.
@@ -656,9 +656,9 @@ namespace ValleLia.Primitives {
           typeFlag2 = TypeFlag.Straight;
         }
 
-        // num13 is the number of bend sections, which is the number of points each side list must
+        // sectionCount is the number of bend sections, which is the number of points each side list must
         // end up holding. The value 1 means a single section, as used for a plain corner.
-        int num13 = 1;
+        int sectionCount = 1;
         Math.Arc arc = default(Math.Arc);
         Math.Arc arc2 = default(Math.Arc);
         if (typeFlag == TypeFlag.Curve || typeFlag == TypeFlag.StraightRadius) {
@@ -673,24 +673,24 @@ namespace ValleLia.Primitives {
         if (typeFlag == TypeFlag.Curve || typeFlag2 == TypeFlag.Curve || typeFlag == TypeFlag.StraightRadius || typeFlag2 == TypeFlag.StraightRadius) {
           int nSubdivs = Calc.GetDivideCount (divideSetting, arc.SweepAngle, arc.Radius);
           int nSubdivs2 = Calc.GetDivideCount (divideSetting, arc2.SweepAngle, arc2.Radius);
-          num13 = ((nSubdivs > nSubdivs2) ? nSubdivs : nSubdivs2);
-          num13 = num13 + 1;
-          num13 = num13 + 1;
+          sectionCount = ((nSubdivs > nSubdivs2) ? nSubdivs : nSubdivs2);
+          sectionCount = sectionCount + 1;
+          sectionCount = sectionCount + 1;
         }
-        // num14 keeps the count before the extra corner section. The corner branches compare
+        // baseSectionCount keeps the count before the extra corner section. The corner branches compare
         // against it to know whether a duplicated corner point was asked for.
-        int num14 = num13;
+        int baseSectionCount = sectionCount;
 
         // With a divide setting, a corner side gets one more section. That section holds a second
         // copy of the corner point, which gives a zero-length band and so a sharp crease.
         if (divideSetting != null) {
           if (typeFlag == TypeFlag.Corner || typeFlag2 == TypeFlag.Corner) {
-            num13 = num13 + 1;
+            sectionCount = sectionCount + 1;
           }
         }
 
         PointArray list = new PointArray ();
-        PointArray list2 = new PointArray ();
+        PointArray rightPoints = new PointArray ();
         int cornerIndexR = -1;
         int cornerIndexL = -1;
 
@@ -698,25 +698,25 @@ namespace ValleLia.Primitives {
           case ((short)TypeFlag.Curve): {
               // Arc.Divide(n) is relied on to return n + 1 points. Each branch below drops the arc
               // ends that already coincide with a pass face, because those ends are inserted again
-              // later. Every branch leaves exactly num13 points. Example with both ends
-              // coinciding: Divide(num13 + 1) gives num13 + 2 points, minus 2 leaves num13.
-              bool flag2 = shapeOfPassLower.Left.IsNear (arc.S);
-              bool flag3 = shapeOfPassUpper.Left.IsNear (arc.E);
+              // later. Every branch leaves exactly sectionCount points. Example with both ends
+              // coinciding: Divide(sectionCount + 1) gives sectionCount + 2 points, minus 2 leaves sectionCount.
+              bool leftStartsOnPass = shapeOfPassLower.Left.IsNear (arc.S);
+              bool leftEndsOnPass = shapeOfPassUpper.Left.IsNear (arc.E);
 
-              if (flag2) {
-                if (flag3) {
-                  list.Add (arc.Divide (num13 + 1));
+              if (leftStartsOnPass) {
+                if (leftEndsOnPass) {
+                  list.Add (arc.Divide (sectionCount + 1));
                   list.RemoveAt (0);
                   list.RemoveAt (list.Count - 1);
                 } else {
-                  list.Add (arc.Divide (num13));
+                  list.Add (arc.Divide (sectionCount));
                   list.RemoveAt (0);
                 }
-              } else if (flag3) {
-                list.Add (arc.Divide (num13));
+              } else if (leftEndsOnPass) {
+                list.Add (arc.Divide (sectionCount));
                 list.RemoveAt (list.Count - 1);
               } else {
-                list.Add (arc.Divide (num13 - 1));
+                list.Add (arc.Divide (sectionCount - 1));
               }
             }
             break;
@@ -728,29 +728,29 @@ namespace ValleLia.Primitives {
             }
             {
               Math.Line line = new Math.Line (shapeOfPassLower.Left, shapeOfPassUpper.Left);
-              // A forced-straight side has no bend of its own but must still supply num13 points.
+              // A forced-straight side has no bend of its own but must still supply sectionCount points.
               // It repeats either the first or the last interpolated point, depending on which
               // face the bend edge fell behind. The repeated points give zero-length bands.
               if (isStraightLeft) {
-                double t = num13 + 1;
+                double t = sectionCount + 1;
                 Math.Point item3 = line.Lerp (1 / t);
-                Math.Point item4 = line.Lerp (num13 / t);
+                Math.Point item4 = line.Lerp (sectionCount / t);
                 if (isBendLeft) {
-                  for (int i = 1; i < num13; i++) {
+                  for (int i = 1; i < sectionCount; i++) {
                     list.Add (item3);
                   }
                   list.Add (item4);
                 } else {
                   list.Add (item3);
-                  for (int num17 = 1; num17 < num13; num17++) {
+                  for (int repeatEndL = 1; repeatEndL < sectionCount; repeatEndL++) {
                     list.Add (item4);
                   }
                 }
               } else {
-                // Evenly spaced interior points. Example: num13 = 3 gives t = 1/4, 2/4 and 3/4
+                // Evenly spaced interior points. Example: sectionCount = 3 gives t = 1/4, 2/4 and 3/4
                 // along the edge line.
-                for (int num18 = 0; num18 < num13; num18++) {
-                  Math.Point item5 = line.Lerp ((double)(num18 + 1) / (double)(num13 + 1));
+                for (int sectionL = 0; sectionL < sectionCount; sectionL++) {
+                  Math.Point item5 = line.Lerp ((double)(sectionL + 1) / (double)(sectionCount + 1));
                   list.Add (item5);
                 }
               }
@@ -759,14 +759,14 @@ namespace ValleLia.Primitives {
           case ((short)TypeFlag.Corner):
             // Plain corner with a single section: the bend corner itself, copied once more if the
             // extra crease section was added.
-            if (num14 == 1) {
+            if (baseSectionCount == 1) {
               Math.Point item6 = shapeOfBend.Left;
               list.Add (item6);
               // cornerIndexL is the position in this list where the second leg starts. The body
               // loop below compares it with the section index to flag the edges next to the
               // corner.
               cornerIndexL = list.Count;
-              if (1 < num13) {
+              if (1 < sectionCount) {
                 cornerL = 1;
                 Math.Point item7 = shapeOfBend.Left;
                 list.Add (item7);
@@ -775,22 +775,22 @@ namespace ValleLia.Primitives {
               Math.Line line2 = new Math.Line (shapeOfPassLower.Left, shapeOfBend.Left);
               Math.Line line3 = new Math.Line (shapeOfBend.Left, shapeOfPassUpper.Left);
               // About half the points go on the leg from the lower pass edge to the corner, not
-              // counting the leg's ends. Example: num13 = 6 gives 3 points, at t = 1/4, 2/4 and
+              // counting the leg's ends. Example: sectionCount = 6 gives 3 points, at t = 1/4, 2/4 and
               // 3/4.
-              int num19 = num13 / 2;
-              for (int j = 0; j < num19; j++) {
-                Math.Point item8 = line2.Lerp ((double)(j + 1)/ (double)(num19+1));
+              int firstLegCountL = sectionCount / 2;
+              for (int j = 0; j < firstLegCountL; j++) {
+                Math.Point item8 = line2.Lerp ((double)(j + 1)/ (double)(firstLegCountL+1));
                 list.Add (item8);
               }
-              if (num14 < num13) {
-                cornerL = num19;
+              if (baseSectionCount < sectionCount) {
+                cornerL = firstLegCountL;
                 list.Add (line3.S);
               }
               cornerIndexL = list.Count;
               // The second leg starts at t = 0, the corner itself, and stops short of the upper
               // pass edge, which is appended later.
-              for (int num21 = 0; num21 < num13 - num19; num21++) {
-                Math.Point item9 = line3.Lerp ((double)num21 / (double)(num13 - num19));
+              for (int secondLegIndexL = 0; secondLegIndexL < sectionCount - firstLegCountL; secondLegIndexL++) {
+                Math.Point item9 = line3.Lerp ((double)secondLegIndexL / (double)(sectionCount - firstLegCountL));
                 list.Add (item9);
               }
             }
@@ -801,11 +801,11 @@ namespace ValleLia.Primitives {
               // the points sit on the start and the rest on the end, so the transition shows as
               // one straight chord.
               Math.Line line7 = new Math.Line (arc.S, arc.E);
-              int num26 = num13 / 2;
-              for (int k = 0; k < num26; k++) {
+              int startCountL = sectionCount / 2;
+              for (int k = 0; k < startCountL; k++) {
                 list.Add (line7.S);
               }
-              for (int l = num26; l < num13; l++) {
+              for (int l = startCountL; l < sectionCount; l++) {
                 list.Add (line7.E);
               }
             }
@@ -814,22 +814,22 @@ namespace ValleLia.Primitives {
 
         switch ((short)typeFlag2) {
           case ((short)TypeFlag.Curve): {
-              bool flag4 = shapeOfPassLower.Right.IsNear (arc2.S);
-              bool flag5 = shapeOfPassUpper.Right.IsNear (arc2.E);
-              if (flag4) {
-                if (flag5) {
-                  list2.Add (arc2.Divide (num13 + 1));
-                  list2.RemoveAt (0);
-                  list2.RemoveAt (list2.Count - 1);
+              bool rightStartsOnPass = shapeOfPassLower.Right.IsNear (arc2.S);
+              bool rightEndsOnPass = shapeOfPassUpper.Right.IsNear (arc2.E);
+              if (rightStartsOnPass) {
+                if (rightEndsOnPass) {
+                  rightPoints.Add (arc2.Divide (sectionCount + 1));
+                  rightPoints.RemoveAt (0);
+                  rightPoints.RemoveAt (rightPoints.Count - 1);
                 } else {
-                  list2.Add (arc2.Divide (num13));
-                  list2.RemoveAt (0);
+                  rightPoints.Add (arc2.Divide (sectionCount));
+                  rightPoints.RemoveAt (0);
                 }
-              } else if (flag5) {
-                list2.Add (arc2.Divide (num13));
-                list2.RemoveAt (list2.Count - 1);
+              } else if (rightEndsOnPass) {
+                rightPoints.Add (arc2.Divide (sectionCount));
+                rightPoints.RemoveAt (rightPoints.Count - 1);
               } else {
-                list2.Add (arc2.Divide (num13 - 1));
+                rightPoints.Add (arc2.Divide (sectionCount - 1));
               }
             }
             break;
@@ -853,86 +853,86 @@ namespace ValleLia.Primitives {
                 bool isCrossLower = Math.Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassLower.Right, ref line6);
                 bool isCrossUpper = Math.Line.GetCrossPoint (crossPoint, crossPoint + line4.Vector, shapeOfBend.Right, shapeOfPassUpper.Right, ref line7);
                 if (isCrossLower && isCrossUpper) {
-                  list2.Add (line6.E);
-                  list2.Add (line7.E);
-                  num13 = 2;
+                  rightPoints.Add (line6.E);
+                  rightPoints.Add (line7.E);
+                  sectionCount = 2;
                 }
               }
               // When the crossing or a cut point cannot be found, the right side falls back to a
               // single corner at the bend edge.
-              if (list2.Count == 0) {
+              if (rightPoints.Count == 0) {
                 Math.Point right5 = shapeOfBend.Right;
-                list2.Add (right5);
-                cornerIndexR = list2.Count;
-                if (num14 < num13) {
+                rightPoints.Add (right5);
+                cornerIndexR = rightPoints.Count;
+                if (baseSectionCount < sectionCount) {
                   cornerR = 1;
                   Math.Point right6 = shapeOfBend.Right;
-                  list2.Add (right6);
+                  rightPoints.Add (right6);
                 }
               }
             } else {
               Math.Line line8 = new Math.Line (shapeOfPassLower.Right, shapeOfPassUpper.Right);
               if (isStraightRight) {
-                double t = num13 + 1;
+                double t = sectionCount + 1;
                 Math.Point item10 = line8.Lerp (1 / t);
-                Math.Point item11 = line8.Lerp (num13 / t);
+                Math.Point item11 = line8.Lerp (sectionCount / t);
                 if (isBendRight) {
-                  for (int num27 = 1; num27 < num13; num27++) {
-                    list2.Add (item10);
+                  for (int repeatStartR = 1; repeatStartR < sectionCount; repeatStartR++) {
+                    rightPoints.Add (item10);
                   }
-                  list2.Add (item11);
+                  rightPoints.Add (item11);
                 } else {
-                  list2.Add (item10);
-                  for (int num28 = 1; num28 < num13; num28++) {
-                    list2.Add (item11);
+                  rightPoints.Add (item10);
+                  for (int repeatEndR = 1; repeatEndR < sectionCount; repeatEndR++) {
+                    rightPoints.Add (item11);
                   }
                 }
               } else {
-                for (int num29 = 0; num29 < num13; num29++) {
-                  Math.Point item12 = line8.Lerp ((double)(num29 + 1) / (double)(num13 + 1));
-                  list2.Add (item12);
+                for (int sectionR = 0; sectionR < sectionCount; sectionR++) {
+                  Math.Point item12 = line8.Lerp ((double)(sectionR + 1) / (double)(sectionCount + 1));
+                  rightPoints.Add (item12);
                 }
               }
             }
             break;
           case ((short)TypeFlag.Corner):
-            if (num14 == 1) {
+            if (baseSectionCount == 1) {
               Math.Point right3 = shapeOfBend.Right;
-              list2.Add (right3);
-              cornerIndexR = list2.Count;
-              if (1 < num13) {
+              rightPoints.Add (right3);
+              cornerIndexR = rightPoints.Count;
+              if (1 < sectionCount) {
                 cornerR = 1;
                 Math.Point right4 = shapeOfBend.Right;
-                list2.Add (right4);
+                rightPoints.Add (right4);
               }
             } else {
               Math.Line line9 = new Math.Line (shapeOfPassLower.Right, shapeOfBend.Right);
               Math.Line line10 = new Math.Line (shapeOfBend.Right, shapeOfPassUpper.Right);
-              int num30 = num13 / 2;
-              for (int m = 0; m < num30; m++) {
-                Math.Point item13 = line9.Lerp ((double)(m + 1) / (double)(num30 + 1));
-                list2.Add (item13);
+              int firstLegCountR = sectionCount / 2;
+              for (int m = 0; m < firstLegCountR; m++) {
+                Math.Point item13 = line9.Lerp ((double)(m + 1) / (double)(firstLegCountR + 1));
+                rightPoints.Add (item13);
               }
-              if (num14 < num13) {
-                cornerR = num30;
-                list2.Add (line10.S);
+              if (baseSectionCount < sectionCount) {
+                cornerR = firstLegCountR;
+                rightPoints.Add (line10.S);
               }
-              cornerIndexR = list2.Count;
-              for (int num31 = 0; num31 < num13 - num30; num31++) {
-                Math.Point item14 = line10.Lerp ((double)num31 / (double)(num13 - num30));
-                list2.Add (item14);
+              cornerIndexR = rightPoints.Count;
+              for (int secondLegIndexR = 0; secondLegIndexR < sectionCount - firstLegCountR; secondLegIndexR++) {
+                Math.Point item14 = line10.Lerp ((double)secondLegIndexR / (double)(sectionCount - firstLegCountR));
+                rightPoints.Add (item14);
               }
             }
             break;
           case ((short)TypeFlag.StraightRadius):
             {
               Math.Line line13 = new Math.Line (arc2.S, arc2.E);
-              int num36 = num13 / 2;
-              for (int n = 0; n < num36; n++) {
-                list2.Add (line13.S);
+              int startCountR = sectionCount / 2;
+              for (int n = 0; n < startCountR; n++) {
+                rightPoints.Add (line13.S);
               }
-              for (int num37 = num36; num37 < num13; num37++) {
-                list2.Add (line13.E);
+              for (int endSectionR = startCountR; endSectionR < sectionCount; endSectionR++) {
+                rightPoints.Add (line13.E);
               }
             }
             break;
@@ -946,50 +946,50 @@ namespace ValleLia.Primitives {
           list.Add(shapeOfPassLower.Left);
           list.Add(shapeOfPassUpper.Left);
           list.Add(shapeOfUpper.Left);
-          list2.Insert(0, shapeOfLower.Right);
-          list2.Add(shapeOfUpper.Right);
+          rightPoints.Insert(0, shapeOfLower.Right);
+          rightPoints.Add(shapeOfUpper.Right);
         } else {
           // Normal case: both lists gain the pass-face points at each end. The loop below reads
-          // indices 1 to num13, so the added first point is used only as the start of the length
+          // indices 1 to sectionCount, so the added first point is used only as the start of the length
           // sum.
           list.Insert(0, shapeOfPassLower.Left);
           list.Add(shapeOfPassUpper.Left);
-          list2.Insert(0, shapeOfPassLower.Right);
-          list2.Add(shapeOfPassUpper.Right);
+          rightPoints.Insert(0, shapeOfPassLower.Right);
+          rightPoints.Add(shapeOfPassUpper.Right);
         }
         double totalLength = list.GetTotalLength ();
-        double totalLength2 = list2.GetTotalLength ();
-        double num38 = 0.0;
-        double num42 = 0.0;
+        double totalLength2 = rightPoints.GetTotalLength ();
+        double runLengthR = 0.0;
+        double runLengthL = 0.0;
         // Each pass builds one bend ring. Cumulative arc length over total length sets how far the
         // ring has moved toward the upper face. The Y offset and the half height both scale with
         // that fraction. Example: lower height 10, growth 10, fraction 0.5 gives half height (10 +
         // 5) / 2 = 7.5.
-        for (int num43 = 0; num43 < num13; num43++) {
-          int next_Point3 = num43 + 1;
-          Math.Point item15 = list2[next_Point3];
+        for (int bendIndex = 0; bendIndex < sectionCount; bendIndex++) {
+          int next_Point3 = bendIndex + 1;
+          Math.Point item15 = rightPoints[next_Point3];
           Math.Point vector = shapeOfPassLower.YVector;
-          Math.Point p = list2[num43];
-          num38 = item15.Distance (p) + num38;
+          Math.Point p = rightPoints[bendIndex];
+          runLengthR = item15.Distance (p) + runLengthR;
           // A zero total length would divide by zero, so the ring keeps the lower half height and
           // no Y shift.
           if (0.0 < totalLength2) {
             Math.Point vector2 = shapeOfPassLower.YVector;
-            double num44 = num38 / totalLength2;
-            item15 += vector2 * (num44 * distance);
-            vector *= (shapeOfPassLower.Height + num44 * num7) * 0.5;
+            double fractionR = runLengthR / totalLength2;
+            item15 += vector2 * (fractionR * distance);
+            vector *= (shapeOfPassLower.Height + fractionR * heightGrowth) * 0.5;
           } else {
             vector *= shapeOfPassLower.Height * 0.5;
           }
           Math.Point item16 = list[next_Point3];
           Math.Point vector3 = shapeOfPassLower.YVector;
-          Math.Point p2 = list[num43];
-          num42 = item16.Distance (p2) + num42;
+          Math.Point p2 = list[bendIndex];
+          runLengthL = item16.Distance (p2) + runLengthL;
           if (0.0 < totalLength) {
             Math.Point vector4 = shapeOfPassLower.YVector;
-            double num45 = num42 / totalLength;
-            item16 += vector4 * (num45 * distance);
-            vector3 *= (shapeOfPassLower.Height + num45 * num7) * 0.5;
+            double fractionL = runLengthL / totalLength;
+            item16 += vector4 * (fractionL * distance);
+            vector3 *= (shapeOfPassLower.Height + fractionL * heightGrowth) * 0.5;
           } else {
             vector3 *= shapeOfPassLower.Height * 0.5;
           }
@@ -1006,9 +1006,9 @@ namespace ValleLia.Primitives {
           mesh.AddVertex((PointF)(new Math.Line(item15 - vector, item15 + vector).Middle));
         }
         // First bend band, joining the lower pass ring (1) to the first bend ring (4).
-        int num46 = passLowerPolySetIndex * num;
-        int num47 = bendPolySetIndex * num;
-        for (int num48 = 0; num48 < num; num48++) {
+        int fromRingStart = passLowerPolySetIndex * ringSize;
+        int toRingStart = bendPolySetIndex * ringSize;
+        for (int lowerPosition = 0; lowerPosition < ringSize; lowerPosition++) {
           Math.Mesh.FaceEdgeFlags faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfLower && isLowerOnPass) {
             if (shapeOfLower.Normal.Z >= 0.0) {
@@ -1028,88 +1028,88 @@ namespace ValleLia.Primitives {
             bool isParallelWithXYDown = -0.001 > Math.Point.Valvavan (shapeOfLower.Vector, shapeOfUpper.Right - shapeOfLower.Right);
 
             if (isParallelWithXYLeft) {
-              if (num48 == 0 || num48 == 1) {
+              if (lowerPosition == 0 || lowerPosition == 1) {
                 faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYRight) {
-              if (num48 == 2 || num48 == 3) {
+              if (lowerPosition == 2 || lowerPosition == 3) {
                 faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYUp) {
-              if (num48 == 4 || num48 == 5) {
+              if (lowerPosition == 4 || lowerPosition == 5) {
                 faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
 
             if (isParallelWithXYDown) {
-              if (num48 == 6 || num48 == 7) {
+              if (lowerPosition == 6 || lowerPosition == 7) {
                 faceEdgeFlags3 = (Math.Mesh.FaceEdgeFlags)16;
               }
             }
           }
 
-          int next_Point4 = ((num48 >= num - 1) ? (1 - num) : 1);
-          int next_Point5 = next_Point4 + num48;
+          int next_Point4 = ((lowerPosition >= ringSize - 1) ? (1 - ringSize) : 1);
+          int next_Point5 = next_Point4 + lowerPosition;
           // On the ±Y faces, the corner-to-midpoint half and the midpoint-to-corner half swap
           // which side edge gets flag 1. That places the drawn side edge on the corner, not on the
           // midpoint.
-          if (num48 == 0 || num48 == 1 || num48 == 4 || num48 == 5) {
+          if (lowerPosition == 0 || lowerPosition == 1 || lowerPosition == 4 || lowerPosition == 5) {
             Math.Mesh.FaceEdgeFlags faceEdgeFlags4;
             Math.Mesh.FaceEdgeFlags faceEdgeFlags5;
-            if (num48 == 0 || num48 == 4) {
+            if (lowerPosition == 0 || lowerPosition == 4) {
               faceEdgeFlags4 = (Math.Mesh.FaceEdgeFlags)1;
               faceEdgeFlags5 = (Math.Mesh.FaceEdgeFlags)256;
             } else {
               faceEdgeFlags4 = (Math.Mesh.FaceEdgeFlags)256;
               faceEdgeFlags5 = (Math.Mesh.FaceEdgeFlags)1;
             }
-            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, faceEdgeFlags5, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags4);
+            mesh.AddFace ((short)(lowerPosition + fromRingStart), (short)(fromRingStart + next_Point5), (short)(toRingStart + next_Point5), (short)(lowerPosition + toRingStart), faceEdgeFlags3, faceEdgeFlags5, (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags4);
           } else {
-            bool isSide = num48 == 2 || num48 == 6;
-            bool isCorner = (typeFlag == TypeFlag.Corner && (num48 == 2 || num48 == 3)) || (typeFlag2 == TypeFlag.Corner && (num48 == 6 || num48 == 7));
+            bool isSide = lowerPosition == 2 || lowerPosition == 6;
+            bool isCorner = (typeFlag == TypeFlag.Corner && (lowerPosition == 2 || lowerPosition == 3)) || (typeFlag2 == TypeFlag.Corner && (lowerPosition == 6 || lowerPosition == 7));
             // Corner crease edges are flagged only when there are two sections or fewer. With more
             // sections, the body loop flags them through the corner index.
-            isCorner = num13 <= 2 && isCorner;
-            mesh.AddFace ((short)(num48 + num46), (short)(num46 + next_Point5), (short)(num47 + next_Point5), (short)(num48 + num47), faceEdgeFlags3, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCorner ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
+            isCorner = sectionCount <= 2 && isCorner;
+            mesh.AddFace ((short)(lowerPosition + fromRingStart), (short)(fromRingStart + next_Point5), (short)(toRingStart + next_Point5), (short)(lowerPosition + toRingStart), faceEdgeFlags3, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCorner ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
 
         // 本体部分
-        for (int next_Section = 0; next_Section < num13 - 1; next_Section++) {
-          int num56 = (next_Section + bendPolySetIndex) * num;
-          for (int num57 = 0; num57 < num; num57++) {
-            int next_Point7 = ((num57 >= num - 1) ? (1 - num) : 1);
-            int num58 = num57 + num56;
-            int num59 = next_Point7 + num57 + num56;
-            if (num57 == 0 || num57 == 1 || num57 == 4 || num57 == 5) {
+        for (int next_Section = 0; next_Section < sectionCount - 1; next_Section++) {
+          int sectionStart = (next_Section + bendPolySetIndex) * ringSize;
+          for (int ringPosition = 0; ringPosition < ringSize; ringPosition++) {
+            int next_Point7 = ((ringPosition >= ringSize - 1) ? (1 - ringSize) : 1);
+            int vertexIndex = ringPosition + sectionStart;
+            int nextVertexIndex = next_Point7 + ringPosition + sectionStart;
+            if (ringPosition == 0 || ringPosition == 1 || ringPosition == 4 || ringPosition == 5) {
               Math.Mesh.FaceEdgeFlags faceEdgeFlags7;
               Math.Mesh.FaceEdgeFlags faceEdgeFlags8;
-              if (num57 == 0 || num57 == 4) {
+              if (ringPosition == 0 || ringPosition == 4) {
                 faceEdgeFlags7 = (Math.Mesh.FaceEdgeFlags)1;
                 faceEdgeFlags8 = (Math.Mesh.FaceEdgeFlags)256;
               } else {
                 faceEdgeFlags7 = (Math.Mesh.FaceEdgeFlags)256;
                 faceEdgeFlags8 = (Math.Mesh.FaceEdgeFlags)1;
               }
-              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags8, (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags7);
+              mesh.AddFace ((short)vertexIndex, (short)nextVertexIndex, (short)(nextVertexIndex + ringSize), (short)(vertexIndex + ringSize), (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags8, (Math.Mesh.FaceEdgeFlags)256, faceEdgeFlags7);
             } else {
               // The corner index is compared with the section index, and with the section index +
               // 2, to flag the crease edge on the band that starts or ends at the corner point.
-              bool isCornerStart = ((num57 == 2 || num57 == 3) && next_Section == cornerIndexL) || ((num57 == 6 || num57 == 7) && next_Section == cornerIndexR);
-              bool isCornerEnd = ((num57 == 2 || num57 == 3) && next_Section + 2 == cornerIndexL) || ((num57 == 6 || num57 == 7) && next_Section + 2 == cornerIndexR);
-              bool isSide = num57 == 2 || num57 == 6;
-              mesh.AddFace ((short)num58, (short)num59, (short)(num59 + num), (short)(num58 + num), isCornerStart ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCornerEnd ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
+              bool isCornerStart = ((ringPosition == 2 || ringPosition == 3) && next_Section == cornerIndexL) || ((ringPosition == 6 || ringPosition == 7) && next_Section == cornerIndexR);
+              bool isCornerEnd = ((ringPosition == 2 || ringPosition == 3) && next_Section + 2 == cornerIndexL) || ((ringPosition == 6 || ringPosition == 7) && next_Section + 2 == cornerIndexR);
+              bool isSide = ringPosition == 2 || ringPosition == 6;
+              mesh.AddFace ((short)vertexIndex, (short)nextVertexIndex, (short)(nextVertexIndex + ringSize), (short)(vertexIndex + ringSize), isCornerStart ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, isCornerEnd ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
             }
           }
         }
         // 上の面
-        num46 = (num13 + bendPolySetIndex - 1) * num;
-        num47 = passUpperPolySetIndex * num;
-        for (int next_Point8 = 0; next_Point8 < num; next_Point8++) {
+        fromRingStart = (sectionCount + bendPolySetIndex - 1) * ringSize;
+        toRingStart = passUpperPolySetIndex * ringSize;
+        for (int next_Point8 = 0; next_Point8 < ringSize; next_Point8++) {
           Math.Mesh.FaceEdgeFlags faceEdgeFlags11 = (Math.Mesh.FaceEdgeFlags)0;
           if (!hideShapeOfUpper && isUpperOnPass) {
             if (shapeOfUpper.Normal.Z <= 0.0) {
@@ -1153,8 +1153,8 @@ namespace ValleLia.Primitives {
             }
           }
 
-          int next_Point9 = ((next_Point8 >= num - 1) ? (1 - num) : 1);
-          int num68 = next_Point9 + next_Point8;
+          int next_Point9 = ((next_Point8 >= ringSize - 1) ? (1 - ringSize) : 1);
+          int nextPosition = next_Point9 + next_Point8;
           if (next_Point8 == 0 || next_Point8 == 1 || next_Point8 == 4 || next_Point8 == 5) {
             Math.Mesh.FaceEdgeFlags faceEdgeFlags12;
             Math.Mesh.FaceEdgeFlags faceEdgeFlags13;
@@ -1165,14 +1165,14 @@ namespace ValleLia.Primitives {
               faceEdgeFlags12 = (Math.Mesh.FaceEdgeFlags)256;
               faceEdgeFlags13 = (Math.Mesh.FaceEdgeFlags)1;
             }
-            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags13, faceEdgeFlags11, faceEdgeFlags12);
+            mesh.AddFace ((short)(next_Point8 + fromRingStart), (short)(fromRingStart + nextPosition), (short)(toRingStart + nextPosition), (short)(next_Point8 + toRingStart), (Math.Mesh.FaceEdgeFlags)0, faceEdgeFlags13, faceEdgeFlags11, faceEdgeFlags12);
           } else {
             // A single-section corner whose index is 1 places the crease on this last band.
-            bool isCornerEdge = ((next_Point8 == 2 || next_Point8 == 3) && num13 == 1 && cornerIndexL == 1) || ((next_Point8 == 6 || next_Point8 == 7) && num13 == 1 && cornerIndexR == 1);
+            bool isCornerEdge = ((next_Point8 == 2 || next_Point8 == 3) && sectionCount == 1 && cornerIndexL == 1) || ((next_Point8 == 6 || next_Point8 == 7) && sectionCount == 1 && cornerIndexR == 1);
             bool isSide = next_Point8 == 2 || next_Point8 == 6;
             bool isCorner = (typeFlag == TypeFlag.Corner && (next_Point8 == 2 || next_Point8 == 3)) || (typeFlag2 == TypeFlag.Corner && (next_Point8 == 6 || next_Point8 == 7));
-            isCorner = num13 <= 2 && isCorner;
-            mesh.AddFace ((short)(next_Point8 + num46), (short)(num46 + num68), (short)(num47 + num68), (short)(next_Point8 + num47), (isCornerEdge || isCorner) ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, faceEdgeFlags11, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
+            isCorner = sectionCount <= 2 && isCorner;
+            mesh.AddFace ((short)(next_Point8 + fromRingStart), (short)(fromRingStart + nextPosition), (short)(toRingStart + nextPosition), (short)(next_Point8 + toRingStart), (isCornerEdge || isCorner) ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0, isSide ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1, faceEdgeFlags11, isSide ? (Math.Mesh.FaceEdgeFlags)1 : (Math.Mesh.FaceEdgeFlags)0);
           }
         }
       } catch (Exception ex) {
@@ -1264,36 +1264,36 @@ namespace ValleLia.Primitives {
     /// </summary>
     public static Math.Mesh CreateMesh(DivideSetting divideSetting,TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Rectangle shapeOfLower, Math.Rectangle shapeOfPassLower, Math.Rectangle shapeOfBend, Math.Rectangle shapeOfPassUpper, Math.Rectangle shapeOfUpper, double curveRadiusOfInside, double curveRadiusOfOutside, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfLower, [MarshalAs(UnmanagedType.U1)] bool hideShapeOfUpper) {
       Math.Mesh mesh;
-      double num;
-      double num2;
+      double curveRadiusL;
+      double curveRadiusR;
       TypeFlag typeFlag;
       TypeFlag typeFlag2;
       if (theta >= 0) {
         typeFlag = typeIn;
         typeFlag2 = typeOut;
-        num = curveRadiusOfInside;
-        num2 = curveRadiusOfOutside;
+        curveRadiusL = curveRadiusOfInside;
+        curveRadiusR = curveRadiusOfOutside;
       } else {
         typeFlag = typeOut;
         typeFlag2 = typeIn;
-        num = curveRadiusOfOutside;
-        num2 = curveRadiusOfInside;
+        curveRadiusL = curveRadiusOfOutside;
+        curveRadiusR = curveRadiusOfInside;
       }
       int cornerL = 0;
       int cornerR = 0;
       // Side surface built with both end faces hidden, so the caps can be added below as whole
       // quads.
-      mesh = CreateMeshSideFace (divideSetting, ref cornerL, ref cornerR, typeFlag, typeFlag2, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, num, num2, true, true);
+      mesh = CreateMeshSideFace (divideSetting, ref cornerL, ref cornerR, typeFlag, typeFlag2, theta, shapeOfLower, shapeOfPassLower, shapeOfBend, shapeOfPassUpper, shapeOfUpper, curveRadiusL, curveRadiusR, true, true);
 
       // 張弦錘の上下の面を作る
-      Math.Mesh.FaceEdgeFlags num12 = hideShapeOfLower ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
+      Math.Mesh.FaceEdgeFlags lowerCapFlags = hideShapeOfLower ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
       // Cap over the lower face's four corners (even indices 0 to 6 of ring 0). The order is
       // reversed relative to the upper cap so the two caps face opposite ways. This needs the full
       // ring layout, so the mesh must not be the empty one.
-      mesh.AddFace (6, 4, 2, 0, num12, num12, num12, num12);
-      Math.Mesh.FaceEdgeFlags num8 = hideShapeOfUpper ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
+      mesh.AddFace (6, 4, 2, 0, lowerCapFlags, lowerCapFlags, lowerCapFlags, lowerCapFlags);
+      Math.Mesh.FaceEdgeFlags upperCapFlags = hideShapeOfUpper ? (Math.Mesh.FaceEdgeFlags)0 : (Math.Mesh.FaceEdgeFlags)1;
       // Cap over the upper face's corners, at even indices 16 to 22 of ring 2.
-      mesh.AddFace (16, 18, 20, 22, num8, num8, num8, num8);
+      mesh.AddFace (16, 18, 20, 22, upperCapFlags, upperCapFlags, upperCapFlags, upperCapFlags);
       return mesh;
     }
 
@@ -1311,11 +1311,11 @@ namespace ValleLia.Primitives {
         cubeVarious.Scale(drawingSurface.TransformScale);
       }
       cubeVarious.ShapeOfLower.Center -= cubeVarious.ShapeOfLower.Normal * gap;
-      double num = gap * 2.0;
-      cubeVarious.ShapeOfLower.Height = cubeVarious.ShapeOfLower.Height + num;
-      cubeVarious.ShapeOfLower.Width = cubeVarious.ShapeOfLower.Width + num;
-      cubeVarious.HeightOfUpper = cubeVarious.HeightOfUpper + num;
-      cubeVarious.WidthOfUpper = cubeVarious.WidthOfUpper + num;
+      double sizeGrowth = gap * 2.0;
+      cubeVarious.ShapeOfLower.Height = cubeVarious.ShapeOfLower.Height + sizeGrowth;
+      cubeVarious.ShapeOfLower.Width = cubeVarious.ShapeOfLower.Width + sizeGrowth;
+      cubeVarious.HeightOfUpper = cubeVarious.HeightOfUpper + sizeGrowth;
+      cubeVarious.WidthOfUpper = cubeVarious.WidthOfUpper + sizeGrowth;
       cubeVarious.StraightOfLower = cubeVarious.StraightOfLower + gap;
       cubeVarious.StraightOfUpper = cubeVarious.StraightOfUpper + gap;
       cubeVarious.CurveRadiusOfInside = cubeVarious.CurveRadiusOfInside - gap;
@@ -2049,50 +2049,50 @@ namespace ValleLia.Primitives {
         int vertexNum = shadingItem.VertexCount;
         // Number of 8-vertex rings. Each ring is expanded below into 12 shading vertices: 4
         // triangles of 3, for positions (0,1,2), (2,3,4), (4,5,6) and (6,7,0).
-        int num = mesh.Vertexs.Count / 8;
-        if (num > 0) {
+        int ringCount = mesh.Vertexs.Count / 8;
+        if (ringCount > 0) {
 
-          for (int k = 0; k < num; k++) {
+          for (int k = 0; k < ringCount; k++) {
             int polySetIndex = k * 8;
-            int num5 = 0;
+            int triangleOffset = 0;
             int i = 2;
             do {
-              int num3 = (i - 2) % 8;
-              int num4 = (i - 1) % 8;
-              int num2 = i % 8;
+              int firstPosition = (i - 2) % 8;
+              int middlePosition = (i - 1) % 8;
+              int lastPosition = i % 8;
               Math.Point v = Math.Point.Empty;
               // Only the lower and upper face rings (0 and 2) get an explicit normal. It runs from
               // the opposite midpoint to this triangle's midpoint. The other rings get an empty
               // vector and rely on ReCalcNormal.
               if (k == 0 || k == 2) {
-                v = (mesh.Vertexs[num4 + polySetIndex].Point - mesh.Vertexs[(i + 3) % 8 + polySetIndex].Point);
+                v = (mesh.Vertexs[middlePosition + polySetIndex].Point - mesh.Vertexs[(i + 3) % 8 + polySetIndex].Point);
                 v = v.UnitVector();
               }
-              Math.Point item = mesh.Vertexs[num3 + polySetIndex].Point;
+              Math.Point item = mesh.Vertexs[firstPosition + polySetIndex].Point;
               shadingItem.AddVertex (item, v);
-              Math.Point item2 = mesh.Vertexs[num4 + polySetIndex].Point;
+              Math.Point item2 = mesh.Vertexs[middlePosition + polySetIndex].Point;
               shadingItem.AddVertex (item2, v);
-              Math.Point item3 = mesh.Vertexs[num2 + polySetIndex].Point;
+              Math.Point item3 = mesh.Vertexs[lastPosition + polySetIndex].Point;
 
               shadingItem.AddVertex (item3, v);
-              if (createSettings.get_CreateEdgeLine (shadingEntity.MaterialType) && k + 1 < num) {
-                int num6 = k * 12 + num5 + vertexNum;
+              if (createSettings.get_CreateEdgeLine (shadingEntity.MaterialType) && k + 1 < ringCount) {
+                int vertexNoA = k * 12 + triangleOffset + vertexNum;
                 int vertexNoB = 0;
                 // Edge lines join each ring to the ring the surface continues into. Ring 1 (lower
                 // pass) jumps 3 rings ahead to the first bend ring 4, which is 36 vertices on.
-                // Ring 3 (upper pass) jumps to the last ring, num - 1. All other rings join the
+                // Ring 3 (upper pass) jumps to the last ring, ringCount - 1. All other rings join the
                 // next ring, 12 vertices on.
                 if (k == 1) {
-                  vertexNoB = num6 + 36;
+                  vertexNoB = vertexNoA + 36;
                 } else if (k == 3) {
-                  vertexNoB = (num - 4) * 12 + num6;
+                  vertexNoB = (ringCount - 4) * 12 + vertexNoA;
                 } else {
-                  vertexNoB = num6 + 12;
+                  vertexNoB = vertexNoA + 12;
                 }
-                shadingItem.AddLine ((short)num6, (short)vertexNoB);
+                shadingItem.AddLine ((short)vertexNoA, (short)vertexNoB);
               }
               i += 2;
-              num5 += 3;
+              triangleOffset += 3;
             } while (i < 10);
           }
 
@@ -2251,16 +2251,16 @@ namespace ValleLia.Primitives {
           shadingItem.AddTriangleStrip ((short)v3, (short)(vertexNum + 24), 12, 3);
 
           shadingItem.AddTriangleStrip ((short)v4, (short)(vertexNum + 48), 12, 3);
-          shadingItem.AddTriangleStrip ((short)(num * 12 + vertexNum - 12), (short)v3, 12, 3);
+          shadingItem.AddTriangleStrip ((short)(ringCount * 12 + vertexNum - 12), (short)v3, 12, 3);
           // Bend ring count is the ring count minus the 4 face rings. One strip fewer than that
           // count is needed between them.
-          int num15 = mesh.Vertexs.Count / 8 - 1;
-          if (4 < num15) {
+          int lastRing = mesh.Vertexs.Count / 8 - 1;
+          if (4 < lastRing) {
             int v = vertexNum + 48;
-            for (uint num16 = (uint)(num15 - 4); num16 > 0; num16--) {
-              int num17 = v + 12;
-              shadingItem.AddTriangleStrip ((short)v, (short)num17, 12, 3);
-              v = num17;
+            for (uint stripsLeft = (uint)(lastRing - 4); stripsLeft > 0; stripsLeft--) {
+              int nextRingStart = v + 12;
+              shadingItem.AddTriangleStrip ((short)v, (short)nextRingStart, 12, 3);
+              v = nextRingStart;
             }
           }
         }
@@ -2388,30 +2388,30 @@ namespace ValleLia.Primitives {
       Math.Point item = point2 + source+point;
       searchPoints.AddPrimitivePoint(item, drawingSurface);
 
-      double num9 = (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat) / ((shapeOfPassUpper.Left * mat).DistanceXY(shapeOfBend.Left * mat) + (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat));
-      Math.Point source2 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num9), shapeOfPassLower.YVector));
-      double num10 = Math.Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
-      double num11 = Math.Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
-      Math.Point point3 = shapeOfPassLower.Normal * num11;
-      Math.Point point4 = shapeOfPassLower.Vector * num10;
+      double weightTop = (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat) / ((shapeOfPassUpper.Left * mat).DistanceXY(shapeOfBend.Left * mat) + (shapeOfPassLower.Left * mat).DistanceXY(shapeOfBend.Left * mat));
+      Math.Point source2 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * weightTop), shapeOfPassLower.YVector));
+      double yTop = Math.Point.Valvavan((shapeOfBend.Left), shapeOfPassLower.Vector);
+      double xTop = Math.Point.Valvavan(shapeOfBend.Left, shapeOfPassLower.Normal);
+      Math.Point point3 = shapeOfPassLower.Normal * xTop;
+      Math.Point point4 = shapeOfPassLower.Vector * yTop;
       Math.Point item2 = point4 + source2 + point3;
       searchPoints.AddPrimitivePoint(item2, drawingSurface);
 
-      double num13 = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
-      Math.Point source3 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * num13), shapeOfPassLower.YVector));
-      double num14 = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
-      double num15 = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
-      Math.Point point5 = shapeOfPassLower.Normal * num15;
-      Math.Point point6 = shapeOfPassLower.Vector * num14;
+      double weightBottomRight = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
+      Math.Point source3 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Bottom + ((shapeOfPassUpper.Bottom - shapeOfPassLower.Bottom) * weightBottomRight), shapeOfPassLower.YVector));
+      double yBottomRight = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
+      double xBottomRight = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
+      Math.Point point5 = shapeOfPassLower.Normal * xBottomRight;
+      Math.Point point6 = shapeOfPassLower.Vector * yBottomRight;
       Math.Point item3 = point6 + source3 + point5;
       searchPoints.AddPrimitivePoint(item3, drawingSurface);
 
-      double num17 = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
-      Math.Point source4 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * num17), shapeOfPassLower.YVector));
-      double num18 = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
-      double num19 = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
-      Math.Point point7 = shapeOfPassLower.Normal * num19;
-      Math.Point point8 = shapeOfPassLower.Vector * num18;
+      double weightTopRight = (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat) / ((shapeOfPassUpper.Right * mat).DistanceXY(shapeOfBend.Right * mat) + (shapeOfPassLower.Right * mat).DistanceXY(shapeOfBend.Right * mat));
+      Math.Point source4 = (shapeOfPassLower.YVector * Math.Point.Valvavan(shapeOfPassLower.Top + ((shapeOfPassUpper.Top - shapeOfPassLower.Top) * weightTopRight), shapeOfPassLower.YVector));
+      double yTopRight = Math.Point.Valvavan((shapeOfBend.Right), shapeOfPassLower.Vector);
+      double xTopRight = Math.Point.Valvavan(shapeOfBend.Right, shapeOfPassLower.Normal);
+      Math.Point point7 = shapeOfPassLower.Normal * xTopRight;
+      Math.Point point8 = shapeOfPassLower.Vector * yTopRight;
       Math.Point item4 = point8 + source4 + point7;
       searchPoints.AddPrimitivePoint(item4, drawingSurface);
 
@@ -2420,8 +2420,8 @@ namespace ValleLia.Primitives {
       if (System.Math.Abs(Theta) >= 5.0) {
         Math.Point point9 = shapeOfPassLower.Center;
         double deflectionOfLower = DeflectionOfLower;
-        double num21 = (deflectionOfLower / System.Math.Tan(Angle.ToRadian (Theta * 0.5)));
-        Math.Point iVC = shapeOfLower.Vector * num21;
+        double deflectionShift = (deflectionOfLower / System.Math.Tan(Angle.ToRadian (Theta * 0.5)));
+        Math.Point iVC = shapeOfLower.Vector * deflectionShift;
         point9 -= iVC;
         searchPoints.AddPrimitivePoint(point9, drawingSurface);
       }
@@ -2505,50 +2505,50 @@ namespace ValleLia.Primitives {
 
       // Same ring expansion as the shading code: 12 points per ring, joined with the same
       // ring-to-ring jumps, to give snap lines along the surface.
-      int num = mesh.Vertexs.Count / 8;
-      if (num > 0)
+      int ringCount = mesh.Vertexs.Count / 8;
+      if (ringCount > 0)
       {
 
-        for (int k = 0; k < num; k++)
+        for (int k = 0; k < ringCount; k++)
         {
-          int num7 = k * 8;
+          int ringStart = k * 8;
           int i = 2;
           do
           {
-            int num3 = (i - 2) % 8;
-            int num4 = (i - 1) % 8;
-            int num2 = i % 8;
-            Math.Point item6 = mesh.Vertexs[num3 + num7].Point;
+            int firstPosition = (i - 2) % 8;
+            int middlePosition = (i - 1) % 8;
+            int lastPosition = i % 8;
+            Math.Point item6 = mesh.Vertexs[firstPosition + ringStart].Point;
             pointArray.Add(item6);
-            Math.Point item7 = mesh.Vertexs[num4 + num7].Point;
+            Math.Point item7 = mesh.Vertexs[middlePosition + ringStart].Point;
             pointArray.Add(item7);
-            Math.Point item8 = mesh.Vertexs[num2 + num7].Point;
+            Math.Point item8 = mesh.Vertexs[lastPosition + ringStart].Point;
             pointArray.Add(item8);
             i += 2;
           } while (i < 10);
         }
-        for (int a = 0; a < num; a++)
+        for (int a = 0; a < ringCount; a++)
         {
-          for (int num5 = 0; num5 < 12; num5 += 3)
+          for (int pointOffset = 0; pointOffset < 12; pointOffset += 3)
           {
-            if (a + 1 < num)
+            if (a + 1 < ringCount)
             {
-              int num6 = a * 12 + num5;
+              int vertexNoA = a * 12 + pointOffset;
               int vertexNoB = 0;
               if (a == 1)
               {
-                vertexNoB = num6 + 36;
+                vertexNoB = vertexNoA + 36;
               }
               else if (a == 3)
               {
-                vertexNoB = (num - 4) * 12 + num6;
+                vertexNoB = (ringCount - 4) * 12 + vertexNoA;
               }
               else
               {
-                vertexNoB = num6 + 12;
+                vertexNoB = vertexNoA + 12;
               }
               Math.Point v2 = pointArray[vertexNoB];
-              Math.Point v = pointArray[num6];
+              Math.Point v = pointArray[vertexNoA];
               searchPoints.AddPrimitiveLine(v, v2, drawingSurface);
             }
           }
@@ -2591,15 +2591,15 @@ namespace ValleLia.Primitives {
       ShapeOfLower.Reverse (x, y, z);
       // An odd number of mirrored axes flips handedness, so the Y offset changes sign to keep the
       // upper face on the same side.
-      bool flag = false;
-      flag = x;
+      bool isOddMirror = false;
+      isOddMirror = x;
       if (y) {
-        flag = !flag;
+        isOddMirror = !isOddMirror;
       }
       if (z) {
-        flag = !flag;
+        isOddMirror = !isOddMirror;
       }
-      if (flag) {
+      if (isOddMirror) {
         OffsetOfYVector = -OffsetOfYVector;
       }
     }
@@ -2773,36 +2773,36 @@ namespace ValleLia.Primitives {
       switch (GetNearAxis (axis, vectorBaseAxis, vectorAxis)) {
         case Primitive.ParameterAxis.X:
           {
-            double num6 = ShapeOfLower.Width;
-            parameter.SetValue(targetName + "StartWidth", num6);
-            double num5 = WidthOfUpper;
-            parameter.SetValue(targetName + "WidthOfUpper", num5);
-            double num4 = DeflectionOfUpper;
-            parameter.SetValue(targetName + "DeflectionOfUpper", num4);
-            double num3 = StraightOfUpper;
-            parameter.SetValue(targetName + "StraightOfUpper", num3);
-            double num2 = CurveRadiusOfInside;
-            parameter.SetValue(targetName + "CurveRadiusOfInside", num2);
-            double num = CurveRadiusOfOutside;
-            parameter.SetValue(targetName + "CurveRadiusOfOutside", num);
+            double startWidth = ShapeOfLower.Width;
+            parameter.SetValue(targetName + "StartWidth", startWidth);
+            double widthOfUpper = WidthOfUpper;
+            parameter.SetValue(targetName + "WidthOfUpper", widthOfUpper);
+            double deflectionOfUpper = DeflectionOfUpper;
+            parameter.SetValue(targetName + "DeflectionOfUpper", deflectionOfUpper);
+            double straightOfUpper = StraightOfUpper;
+            parameter.SetValue(targetName + "StraightOfUpper", straightOfUpper);
+            double curveRadiusOfInside = CurveRadiusOfInside;
+            parameter.SetValue(targetName + "CurveRadiusOfInside", curveRadiusOfInside);
+            double curveRadiusOfOutside = CurveRadiusOfOutside;
+            parameter.SetValue(targetName + "CurveRadiusOfOutside", curveRadiusOfOutside);
             break;
           }
         case Primitive.ParameterAxis.Y:
           {
-            double num = ShapeOfLower.Height;
-            parameter.SetValue(targetName + "StartHeight", num);
-            double num8 = HeightOfUpper;
-            parameter.SetValue(targetName + "HeightOfUpper", num8);
-            double num7 = OffsetOfYVector;
-            parameter.SetValue(targetName + "OffsetOfYVector", num7);
+            double startHeight = ShapeOfLower.Height;
+            parameter.SetValue(targetName + "StartHeight", startHeight);
+            double heightOfUpper = HeightOfUpper;
+            parameter.SetValue(targetName + "HeightOfUpper", heightOfUpper);
+            double offsetOfYVector = OffsetOfYVector;
+            parameter.SetValue(targetName + "OffsetOfYVector", offsetOfYVector);
             break;
           }
         case Primitive.ParameterAxis.Z:
           {
-            double num = DeflectionOfLower;
-            parameter.SetValue(targetName + "DeflectionOfLower", num);
-            double num9 = StraightOfLower;
-            parameter.SetValue(targetName + "StraightOfLower", num9);
+            double deflectionOfLower = DeflectionOfLower;
+            parameter.SetValue(targetName + "DeflectionOfLower", deflectionOfLower);
+            double straightOfLower = StraightOfLower;
+            parameter.SetValue(targetName + "StraightOfLower", straightOfLower);
             break;
           }
       }
