@@ -222,8 +222,8 @@ public class ArchiBaseLineArc : Primitive
             result.Bold = this.textBold;
             result.Italic = this.textItalic;
             result.Vertical = false;
-            double num = this.standardScale;
-            result.Scaling = num == 0.0;
+            double stdScale = this.standardScale;
+            result.Scaling = stdScale == 0.0;
             result.ScalingReviseNumber = 0;
             result.Size = this.textSize;
             result.Magnification = this.textMagnification;
@@ -231,8 +231,8 @@ public class ArchiBaseLineArc : Primitive
             result.LineSpace = 0.0;
             result.LeftRightMargin = 0.0;
             result.TopBottomMargin = 0.0;
-            if (num != 0.0)
-                result.Scale(num);
+            if (stdScale != 0.0)
+                result.Scale(stdScale);
 
             result.Position = Alignment.Center;
             result.Fitting = Alignment.Center;
@@ -418,8 +418,8 @@ public class ArchiBaseLineArc : Primitive
         // not valid it becomes 0.
         if (!reader.ReadUInt32(key + "CGColor", ref this.CGColor))
         {
-            short num = this.PenColor;
-            if (Application.Colors.IsEnableIndex(num))
+            short penColor = this.PenColor;
+            if (Application.Colors.IsEnableIndex(penColor))
             {
                 int index = this.PenColor;
                 this.CGColor = (uint)Application.Colors[index].Color.ToArgb();
@@ -455,21 +455,21 @@ public class ArchiBaseLineArc : Primitive
             this.hideAreaList = new List<HideArea>();
 
         this.hideAreaList.Clear();
-        int num2 = 0;
+        int hideAreaCount = 0;
         // If the count key is missing, the count stays 0 and no hide areas are read. Each area is
         // read under the key "HideArea.{i}.".
-        reader.ReadInt32(key + "HideAreaCount", ref num2);
-        int num3 = 0;
-        if (0 < num2)
+        reader.ReadInt32(key + "HideAreaCount", ref hideAreaCount);
+        int areaIndex = 0;
+        if (0 < hideAreaCount)
         {
             do
             {
                 HideArea hideArea = new HideArea();
-                hideArea.Read(reader, key + "HideArea." + num3 + ".");
+                hideArea.Read(reader, key + "HideArea." + areaIndex + ".");
                 this.hideAreaList.Add(hideArea);
-                num3++;
+                areaIndex++;
             }
-            while (num3 < num2);
+            while (areaIndex < hideAreaCount);
         }
 
         GC.KeepAlive(this);
@@ -501,44 +501,44 @@ public class ArchiBaseLineArc : Primitive
         writer.WriteDouble(key + "BalloonOffsetS", balloonOffsetS);
         double balloonOffsetE = this.BalloonOffsetE;
         writer.WriteDouble(key + "BalloonOffsetE", balloonOffsetE);
-        ushort num = this.baseLineFlags;
-        writer.WriteUInt16(key + "BaseLineFlags", num);
-        double num2 = this.standardScale;
-        writer.WriteDouble(key + "StandardScale", num2);
+        ushort flags = this.baseLineFlags;
+        writer.WriteUInt16(key + "BaseLineFlags", flags);
+        double scale = this.standardScale;
+        writer.WriteDouble(key + "StandardScale", scale);
         string text = this.textFamilyName;
         writer.WriteString(key + "TextFamilyName", text);
         bool value = this.textBold;
         writer.WriteBoolean(key + "TextBold", value);
         bool value2 = this.textItalic;
         writer.WriteBoolean(key + "TextItalic", value2);
-        double num3 = this.textSize;
-        writer.WriteDouble(key + "TextSize", num3);
-        double num4 = this.textMagnification;
-        writer.WriteDouble(key + "TextMagnification", num4);
-        double num5 = this.textSpace;
-        writer.WriteDouble(key + "TextSpace", num5);
-        short num6 = this.textColor;
-        writer.WriteInt16(key + "TextColor", num6);
-        short num7 = this.balloonColor;
-        writer.WriteInt16(key + "BalloonColor", num7);
-        short num8 = this.balloonWidth;
-        writer.WriteInt16(key + "BalloonWidth", num8);
-        string text2 = this.baseLineName;
-        writer.WriteString(key + "BaseLineName", text2);
+        double size = this.textSize;
+        writer.WriteDouble(key + "TextSize", size);
+        double magnification = this.textMagnification;
+        writer.WriteDouble(key + "TextMagnification", magnification);
+        double space = this.textSpace;
+        writer.WriteDouble(key + "TextSpace", space);
+        short colorOfText = this.textColor;
+        writer.WriteInt16(key + "TextColor", colorOfText);
+        short colorOfBalloon = this.balloonColor;
+        writer.WriteInt16(key + "BalloonColor", colorOfBalloon);
+        short widthOfBalloon = this.balloonWidth;
+        writer.WriteInt16(key + "BalloonWidth", widthOfBalloon);
+        string lineName = this.baseLineName;
+        writer.WriteString(key + "BaseLineName", lineName);
         // The count is written after the items and only when a list exists. When there is no list,
         // nothing is written, which loads back as zero areas.
         List<HideArea> list = this.hideAreaList;
         if (list != null)
         {
-            int num9 = 0;
+            int areaIndex = 0;
             foreach (HideArea item in list)
             {
                 string key2 = ".";
-                item.Write(writer, key + "HideArea." + num9 + key2);
-                num9++;
+                item.Write(writer, key + "HideArea." + areaIndex + key2);
+                areaIndex++;
             }
 
-            writer.WriteInt32(key + "HideAreaCount", num9);
+            writer.WriteInt32(key + "HideAreaCount", areaIndex);
         }
 
         GC.KeepAlive(this);
@@ -550,7 +550,7 @@ public class ArchiBaseLineArc : Primitive
         if (base.NoneShowPart)
             return;
 
-        bool flag = (baseLineFlags & 8) != 0;
+        bool showFloating = (baseLineFlags & 8) != 0;
         bool isShowShape = (baseLineFlags & 1) != 0;
         Viewport viewport = drawingSurface as Viewport;
         // When drawing for print only, the floating marks are never drawn. If the viewport prints
@@ -558,7 +558,7 @@ public class ArchiBaseLineArc : Primitive
         // set.
         if (drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.PrintOnly)
         {
-            flag = false;
+            showFloating = false;
             if (viewport != null && viewport.IsPrintFloating)
             {
                 bool isShowFloating;
@@ -577,7 +577,7 @@ public class ArchiBaseLineArc : Primitive
             bool isPrintFloating = viewport != null && viewport.IsPrintFloating;
             double transformScale = drawingSurface.TransformScale;
             Math.Point empty = Math.Point.Empty;
-            this.CreatePrimitiveArchiBaseLineArc(transformScale, transformMatrix, empty, drawEntity, flag, isShowShape,
+            this.CreatePrimitiveArchiBaseLineArc(transformScale, transformMatrix, empty, drawEntity, showFloating, isShowShape,
                 isPrintFloating, null);
             GC.KeepAlive(this);
         }
@@ -586,7 +586,7 @@ public class ArchiBaseLineArc : Primitive
             Matrix identity = Matrix.Identity;
             bool isPrintFloating2 = viewport != null && viewport.IsPrintFloating;
             Math.Point empty2 = Math.Point.Empty;
-            this.CreatePrimitiveArchiBaseLineArc(1.0, identity, empty2, drawEntity, flag, isShowShape, isPrintFloating2,
+            this.CreatePrimitiveArchiBaseLineArc(1.0, identity, empty2, drawEntity, showFloating, isShowShape, isPrintFloating2,
                 null);
             GC.KeepAlive(this);
         }
@@ -617,11 +617,11 @@ public class ArchiBaseLineArc : Primitive
         PrimitiveList primitiveList2 = new PrimitiveList();
         Math.Point transformOffset = drawingSurface.TransformOffset;
         Matrix transformMatrix = drawingSurface.TransformMatrix;
-        ushort num = this.baseLineFlags;
-        byte show = (byte)(num & 1);
+        ushort flags = this.baseLineFlags;
+        byte show = (byte)(flags & 1);
         // Bit 3 is the floating flag and is passed as isShowFloating. With no draw entity, that
         // argument has no effect.
-        int showBalloon = (num >> 3) & 1;
+        int showBalloon = (flags >> 3) & 1;
         double transformScale = drawingSurface.TransformScale;
         this.CreatePrimitiveArchiBaseLineArc(transformScale, transformMatrix, transformOffset, null,
             showBalloon != 0,
@@ -678,9 +678,9 @@ public class ArchiBaseLineArc : Primitive
         {
             Math.Point empty2 = Math.Point.Empty;
             identity = Matrix.Identity;
-            ushort num = baseLineFlags;
-            show = (byte)(num & 1);
-            showBalloon2 = (num >> 3) & 1;
+            ushort flags = baseLineFlags;
+            show = (byte)(flags & 1);
+            showBalloon2 = (flags >> 3) & 1;
             double scale = 1.0;
             int showBalloon = showBalloon2;
             empty = empty2;
@@ -848,14 +848,14 @@ public class ArchiBaseLineArc : Primitive
         baseLine.StartAngle = this.StartAngle;
         baseLine.SweepAngle = this.SweepAngle;
         List<ValleLia.Math.Arc> list = this.DivideArcByHideArea(baseLine);
-        ushort num = this.baseLineFlags;
-        bool flag = (num & 2) != 0;
-        bool flag2 = (num & 4) != 0;
+        ushort lineFlags = this.baseLineFlags;
+        bool showStartBalloon = (lineFlags & 2) != 0;
+        bool showEndBalloon = (lineFlags & 4) != 0;
         // Only in floating mode while printing floating marks do the global top, bottom, left and
         // right settings replace the per-element balloon flags. Which setting drives which end
         // depends on the main direction from arc start S to arc end E. A tie, where |dx| equals
         // |dy|, goes to the vertical branch.
-        if ((num & 8) != 0 && isPrintFloating)
+        if ((lineFlags & 8) != 0 && isPrintFloating)
         {
             bool showTopArchiBalloon = Application.StaticSettings.ShowTopArchiBalloon;
             bool showBottomArchiBalloon = Application.StaticSettings.ShowBottomArchiBalloon;
@@ -864,44 +864,44 @@ public class ArchiBaseLineArc : Primitive
             PointF pointF = default;
             pointF.X = (float)(baseLine.E.X - baseLine.S.X);
             pointF.Y = (float)(baseLine.E.Y - baseLine.S.Y);
-            double num2 = System.Math.Abs(pointF.X);
-            if (num2 <= System.Math.Abs(pointF.Y))
+            double absDx = System.Math.Abs(pointF.X);
+            if (absDx <= System.Math.Abs(pointF.Y))
             {
                 if (pointF.Y > 0f)
                 {
-                    flag = showBottomArchiBalloon;
-                    flag2 = showTopArchiBalloon;
+                    showStartBalloon = showBottomArchiBalloon;
+                    showEndBalloon = showTopArchiBalloon;
                 }
                 else
                 {
-                    flag = showTopArchiBalloon;
-                    flag2 = showBottomArchiBalloon;
+                    showStartBalloon = showTopArchiBalloon;
+                    showEndBalloon = showBottomArchiBalloon;
                 }
             }
             else if (pointF.X > 0f)
             {
-                flag = showLeftArchiBalloon;
-                flag2 = showRightArchiBalloon;
+                showStartBalloon = showLeftArchiBalloon;
+                showEndBalloon = showRightArchiBalloon;
             }
             else
             {
-                flag = showRightArchiBalloon;
-                flag2 = showLeftArchiBalloon;
+                showStartBalloon = showRightArchiBalloon;
+                showEndBalloon = showLeftArchiBalloon;
             }
         }
 
         double value = this.BalloonRadius;
         double balloonOffsetS = this.BalloonOffsetS;
         double balloonOffsetE = this.BalloonOffsetE;
-        double num3 = this.standardScale;
+        double stdScale = this.standardScale;
         // With a standard scale, balloon sizes are multiplied by it. With a zero standard scale
         // they are divided by the view scale, which cancels the later multiplication by scale, so
         // balloons keep a fixed drawn size.
-        if (num3 != 0.0)
+        if (stdScale != 0.0)
         {
-            value *= num3;
-            balloonOffsetS *= num3;
-            balloonOffsetE *= num3;
+            value *= stdScale;
+            balloonOffsetS *= stdScale;
+            balloonOffsetE *= stdScale;
         }
         else
         {
@@ -926,8 +926,8 @@ public class ArchiBaseLineArc : Primitive
         circle3.Vector = baseLine.Vector;
         circle3.Radius = baseLine.Radius;
         PointArray crossPointXY = circle3.GetCrossPointXY(circle);
-        double num4;
-        // num4 is the angle of base arc that lies inside a balloon circle: the angle between the
+        double balloonAngle;
+        // balloonAngle is the angle of base arc that lies inside a balloon circle: the angle between the
         // two points where the balloon circle centred on the arc start crosses the base arc. Half
         // of it is added at each end, so the balloon sits just beyond the arc end. With a zero
         // radius, or when there are not exactly two crossings, no room is made.
@@ -937,37 +937,37 @@ public class ArchiBaseLineArc : Primitive
             double angle = circle3.GetAngle(p);
             Math.Point p2 = crossPointXY[1];
             double angle2 = circle3.GetAngle(p2);
-            num4 = Angle.Revise(angle - angle2);
-            num4 = System.Math.Abs(num4);
+            balloonAngle = Angle.Revise(angle - angle2);
+            balloonAngle = System.Math.Abs(balloonAngle);
             if (this.SweepAngle < 0.0)
-                num4 = 0.0 - num4;
+                balloonAngle = 0.0 - balloonAngle;
         }
         else
         {
-            num4 = 0.0;
+            balloonAngle = 0.0;
         }
 
-        double num5 = this.StartAngle;
+        double startBalloonAngle = this.StartAngle;
         // Turns the start balloon offset from a length into degrees on the base arc. Example:
         // radius 100 has length 628.3, or 1.745 per degree, so an offset of 5 becomes about 2.86°.
         // The sign then follows the sweep direction, so the offset always points away from the
         // arc.
-        double num6 = balloonOffsetS / (circle3.Length() / 360.0);
+        double startOffsetAngle = balloonOffsetS / (circle3.Length() / 360.0);
         if (this.SweepAngle < 0.0)
-            num6 = 0.0 - num6;
+            startOffsetAngle = 0.0 - startOffsetAngle;
 
         // Moves the start balloon backwards from StartAngle by half the balloon angle plus the
         // offset. The end balloon below moves forwards from the arc end by the same rule, so both
         // sit outside the arc.
-        num5 -= 0.5 * num4 + num6;
-        circle.Center = circle3.GetPointInCircumference(num5);
-        double num7 = this.SweepAngle + this.StartAngle;
-        double num8 = balloonOffsetE / (circle3.Length() / 360.0);
+        startBalloonAngle -= 0.5 * balloonAngle + startOffsetAngle;
+        circle.Center = circle3.GetPointInCircumference(startBalloonAngle);
+        double endBalloonAngle = this.SweepAngle + this.StartAngle;
+        double endOffsetAngle = balloonOffsetE / (circle3.Length() / 360.0);
         if (this.SweepAngle < 0.0)
-            num8 = 0.0 - num8;
+            endOffsetAngle = 0.0 - endOffsetAngle;
 
-        num7 = 0.5 * num4 + num8 + num7;
-        circle2.Center = circle3.GetPointInCircumference(num7);
+        endBalloonAngle = 0.5 * balloonAngle + endOffsetAngle + endBalloonAngle;
+        circle2.Center = circle3.GetPointInCircumference(endBalloonAngle);
         Math.Point normal = this.Normal;
         Math.Point normal2 = this.Normal;
         Math.Point lhs = default;
@@ -975,9 +975,9 @@ public class ArchiBaseLineArc : Primitive
         if ((this.baseLineFlags & 0x10) != 0)
         {
             lhs = this.Vector;
-            lhs.RotateZ(num5);
+            lhs.RotateZ(startBalloonAngle);
             lhs2 = this.Vector;
-            lhs2.RotateZ(num7);
+            lhs2.RotateZ(endBalloonAngle);
         }
         else
         {
@@ -985,13 +985,13 @@ public class ArchiBaseLineArc : Primitive
             lhs2 = this.Normal.Vertical();
         }
 
-        ushort num9 = this.baseLineFlags;
-        byte num10 = (byte)((num9 >> 4) & 1);
-        int num11 = (num9 >> 5) & 1;
+        ushort leanFlags = this.baseLineFlags;
+        byte leanBit = (byte)((leanFlags >> 4) & 1);
+        int verticalBit = (leanFlags >> 5) & 1;
         // When exactly one of the lean and vertical flags is set, each text direction is turned a
         // quarter turn within the plane of Normal. With both set the two turns cancel, and no turn
         // is made.
-        if ((num10 ^ num11) != 0)
+        if ((leanBit ^ verticalBit) != 0)
         {
             Math.Point point = Math.Point.Cross(normal, lhs);
             lhs = point.UnitVector();
@@ -1008,13 +1008,13 @@ public class ArchiBaseLineArc : Primitive
             ValleLia.Math.Arc arc = baseLine;
             arc *= matrix;
             arc *= scale;
-            List<ValleLia.Math.Arc> list2 = new List<ValleLia.Math.Arc>();
+            List<ValleLia.Math.Arc> transformedArcs = new List<ValleLia.Math.Arc>();
             foreach (ValleLia.Math.Arc item in list)
             {
                 ValleLia.Math.Arc transformedArc = item;
                 transformedArc *= matrix;
                 transformedArc *= scale;
-                list2.Add(transformedArc);
+                transformedArcs.Add(transformedArc);
             }
 
             ValleLia.Math.Circle circle4 = circle;
@@ -1063,10 +1063,10 @@ public class ArchiBaseLineArc : Primitive
                 rhs4.Reverse();
             }
 
-            ushort num12 = this.baseLineFlags;
+            ushort textDirFlags = this.baseLineFlags;
             // With neither lean nor vertical set, the text is always horizontal along X. Any
             // direction worked out above is discarded; only the corrected normal is kept.
-            if (((num12 >> 4) & 1) == 0 && ((num12 >> 5) & 1) == 0)
+            if (((textDirFlags >> 4) & 1) == 0 && ((textDirFlags >> 5) & 1) == 0)
             {
                 rhs = Math.Point.XVector;
                 Math.Point point7 = Math.Point.Cross(lhs3, rhs);
@@ -1094,7 +1094,7 @@ public class ArchiBaseLineArc : Primitive
                 drawItem.PenColor = this.PenColor;
                 drawItem.PenWidth = this.PenWidth;
                 drawItem.PenPattern = this.PenPattern;
-                foreach (ValleLia.Math.Arc item2 in list2)
+                foreach (ValleLia.Math.Arc item2 in transformedArcs)
                     drawItem.AddArc(item2);
 
                 drawEntity.AddGdiItem(drawItem);
@@ -1108,29 +1108,29 @@ public class ArchiBaseLineArc : Primitive
                 drawItem2.PenPattern = this.PenPattern;
                 drawItem2.AddArc(arc);
                 drawEntity.AddGdiItem(drawItem2);
-                if (flag || flag2)
+                if (showStartBalloon || showEndBalloon)
                 {
                     GdiItem gdiItem = new GdiItem();
                     gdiItem.NotSearch = this.NotSearch;
                     gdiItem.Hide = this.HideShowPart;
-                    short num13 = this.balloonColor;
+                    short drawBalloonColor = this.balloonColor;
                     // A balloon colour or width of 0 means the pen colour or width is used. The
                     // same rule applies to text colour.
-                    if (num13 == 0)
+                    if (drawBalloonColor == 0)
                         gdiItem.PenColor = this.PenColor;
                     else
-                        gdiItem.PenColor = num13;
+                        gdiItem.PenColor = drawBalloonColor;
 
-                    short num14 = this.balloonWidth;
-                    if (num14 == 0)
+                    short drawBalloonWidth = this.balloonWidth;
+                    if (drawBalloonWidth == 0)
                         gdiItem.PenWidth = this.PenWidth;
                     else
-                        gdiItem.PenWidth = num14;
+                        gdiItem.PenWidth = drawBalloonWidth;
 
                     // The balloon outline is always drawn with pattern 1, whatever the pen pattern
                     // is.
                     gdiItem.PenPattern = 1;
-                    if (flag)
+                    if (showStartBalloon)
                     {
                         if (value > 0.0)
                             gdiItem.AddCircle(circle4);
@@ -1141,11 +1141,11 @@ public class ArchiBaseLineArc : Primitive
                         {
                             TextItem textItem = new TextItem();
                             textItem.Hide = this.HideShowPart;
-                            short num15 = this.textColor;
-                            if (num15 == 0)
+                            short drawStartTextColor = this.textColor;
+                            if (drawStartTextColor == 0)
                                 textItem.PenColor = this.PenColor;
                             else
-                                textItem.PenColor = num15;
+                                textItem.PenColor = drawStartTextColor;
 
                             textItem.Background = false;
                             textItem.Set(this.DrawingData, circle4.Center.op_Implicit(), rhs, rhs2, (float)scale,
@@ -1154,7 +1154,7 @@ public class ArchiBaseLineArc : Primitive
                         }
                     }
 
-                    if (flag2)
+                    if (showEndBalloon)
                     {
                         if (value > 0.0)
                             gdiItem.AddCircle(circle5);
@@ -1163,11 +1163,11 @@ public class ArchiBaseLineArc : Primitive
                         {
                             TextItem textItem2 = new TextItem();
                             textItem2.Hide = this.HideShowPart;
-                            short num16 = this.textColor;
-                            if (num16 == 0)
+                            short drawEndTextColor = this.textColor;
+                            if (drawEndTextColor == 0)
                                 textItem2.PenColor = this.PenColor;
                             else
-                                textItem2.PenColor = num16;
+                                textItem2.PenColor = drawEndTextColor;
 
                             textItem2.Background = false;
                             textItem2.Set(this.DrawingData, circle5.Center.op_Implicit(), rhs3, rhs4, (float)scale,
@@ -1182,7 +1182,7 @@ public class ArchiBaseLineArc : Primitive
 
             if (primitiveList != null)
             {
-                foreach (ValleLia.Math.Arc item3 in list2)
+                foreach (ValleLia.Math.Arc item3 in transformedArcs)
                 {
                     Arc arc2 = new Arc();
                     arc2.PenColor = this.PenColor;
@@ -1195,22 +1195,22 @@ public class ArchiBaseLineArc : Primitive
                     primitiveList.Add(arc2);
                 }
 
-                if (flag)
+                if (showStartBalloon)
                 {
                     if (value > 0.0)
                     {
                         Circle circle6 = new Circle();
-                        short num17 = this.balloonColor;
-                        if (num17 == 0)
+                        short startBalloonColor = this.balloonColor;
+                        if (startBalloonColor == 0)
                             circle6.PenColor = this.PenColor;
                         else
-                            circle6.PenColor = num17;
+                            circle6.PenColor = startBalloonColor;
 
-                        short num18 = this.balloonWidth;
-                        if (num18 == 0)
+                        short startBalloonWidth = this.balloonWidth;
+                        if (startBalloonWidth == 0)
                             circle6.PenWidth = this.PenWidth;
                         else
-                            circle6.PenWidth = num18;
+                            circle6.PenWidth = startBalloonWidth;
 
                         circle6.PenPattern = this.PenPattern;
                         circle6.CGColor = this.CGColor;
@@ -1219,30 +1219,30 @@ public class ArchiBaseLineArc : Primitive
                         primitiveList.Add(circle6);
                     }
 
-                    double num19 = this.textSize;
-                    if (num19 > 0.0)
+                    double startTextSize = this.textSize;
+                    if (startTextSize > 0.0)
                     {
-                        double num20 = this.textMagnification;
-                        if (num20 > 0.0)
+                        double startMagnification = this.textMagnification;
+                        if (startMagnification > 0.0)
                         {
                             // This text setting is built fresh from the fields, not from
                             // TextSetting, so the standard scale is not applied to it.
                             Setting textSetting = default;
                             textSetting.String = this.baseLineName;
-                            textSetting.Size = num19;
+                            textSetting.Size = startTextSize;
                             textSetting.Space = this.textSpace;
                             textSetting.Bold = this.textBold;
                             textSetting.Italic = this.textItalic;
                             textSetting.FamilyName = this.textFamilyName;
-                            textSetting.Magnification = num20;
+                            textSetting.Magnification = startMagnification;
                             textSetting.Position = Alignment.Center;
                             textSetting.Fitting = Alignment.Center;
                             Text text = new Text();
-                            short num21 = this.textColor;
-                            if (num21 == 0)
+                            short startTextColor = this.textColor;
+                            if (startTextColor == 0)
                                 text.PenColor = this.PenColor;
                             else
-                                text.PenColor = num21;
+                                text.PenColor = startTextColor;
 
                             text.PenWidth = this.PenWidth;
                             text.PenPattern = this.PenPattern;
@@ -1258,22 +1258,22 @@ public class ArchiBaseLineArc : Primitive
                     }
                 }
 
-                if (flag2)
+                if (showEndBalloon)
                 {
                     if (value > 0.0)
                     {
                         Circle circle7 = new Circle();
-                        short num22 = this.balloonColor;
-                        if (num22 == 0)
+                        short endBalloonColor = this.balloonColor;
+                        if (endBalloonColor == 0)
                             circle7.PenColor = this.PenColor;
                         else
-                            circle7.PenColor = num22;
+                            circle7.PenColor = endBalloonColor;
 
-                        short num23 = this.balloonWidth;
-                        if (num23 == 0)
+                        short endBalloonWidth = this.balloonWidth;
+                        if (endBalloonWidth == 0)
                             circle7.PenWidth = this.PenWidth;
                         else
-                            circle7.PenWidth = num23;
+                            circle7.PenWidth = endBalloonWidth;
 
                         circle7.PenPattern = this.PenPattern;
                         circle7.CGColor = this.CGColor;
@@ -1282,39 +1282,39 @@ public class ArchiBaseLineArc : Primitive
                         primitiveList.Add(circle7);
                     }
 
-                    double num24 = this.textSize;
-                    if (num24 > 0.0)
+                    double endTextSize = this.textSize;
+                    if (endTextSize > 0.0)
                     {
-                        double num25 = this.textMagnification;
-                        if (num25 > 0.0)
+                        double endMagnification = this.textMagnification;
+                        if (endMagnification > 0.0)
                         {
                             Setting textSetting2 = default;
                             textSetting2.String = this.baseLineName;
-                            textSetting2.Size = num24;
+                            textSetting2.Size = endTextSize;
                             textSetting2.Space = this.textSpace;
                             textSetting2.Bold = this.textBold;
                             textSetting2.Italic = this.textItalic;
                             textSetting2.FamilyName = this.textFamilyName;
-                            textSetting2.Magnification = num25;
+                            textSetting2.Magnification = endMagnification;
                             textSetting2.Position = Alignment.Center;
                             textSetting2.Fitting = Alignment.Center;
-                            Text text2 = new Text();
-                            text2.TypeOfText = Text.DrawingType.Plane;
-                            short num26 = this.textColor;
-                            if (num26 == 0)
-                                text2.PenColor = this.PenColor;
+                            Text endText = new Text();
+                            endText.TypeOfText = Text.DrawingType.Plane;
+                            short endTextColor = this.textColor;
+                            if (endTextColor == 0)
+                                endText.PenColor = this.PenColor;
                             else
-                                text2.PenColor = num26;
+                                endText.PenColor = endTextColor;
 
-                            text2.PenWidth = this.PenWidth;
-                            text2.PenPattern = this.PenPattern;
-                            text2.CGColor = this.CGColor;
+                            endText.PenWidth = this.PenWidth;
+                            endText.PenPattern = this.PenPattern;
+                            endText.CGColor = this.CGColor;
                             Math.Point point10 = circle5.Center + offset;
-                            text2.Point = point10;
-                            text2.Normal = lhs4;
-                            text2.Vector = rhs3;
-                            text2.Setting = textSetting2;
-                            primitiveList.Add(text2);
+                            endText.Point = point10;
+                            endText.Normal = lhs4;
+                            endText.Vector = rhs3;
+                            endText.Setting = textSetting2;
+                            primitiveList.Add(endText);
                         }
                     }
                 }
@@ -1329,67 +1329,67 @@ public class ArchiBaseLineArc : Primitive
                 arc3 *= matrix;
                 arc3 *= scale;
                 // Degrees of arc per drawn unit at this scale. The arc length of one degree is
-                // 2πR·scale/360, so num28 is how many degrees give 10 units, the same value
+                // 2πR·scale/360, so markAngle is how many degrees give 10 units, the same value
                 // FloatingLength returns. Example: R = 100 and scale = 1 give 1.745 units per
-                // degree, so num28 is about 5.73°.
-                double num27 = (Radius * scale * 2.0 * System.Math.PI) / 360.0;
-                double num28 = 10.0 / num27;
-                double num29 = num28;
+                // degree, so markAngle is about 5.73°.
+                double unitsPerDegree = (Radius * scale * 2.0 * System.Math.PI) / 360.0;
+                double markAngle = 10.0 / unitsPerDegree;
+                double startMarkAngle = markAngle;
                 if (SweepAngle < 0.0)
-                    num29 = 0.0 - num29;
+                    startMarkAngle = 0.0 - startMarkAngle;
 
-                double num30 = num28;
+                double endMarkAngle = markAngle;
                 if (SweepAngle < 0.0)
-                    num30 = 0.0 - num30;
+                    endMarkAngle = 0.0 - endMarkAngle;
 
                 double startAngle = baseLine.StartAngle;
-                double num31 = startAngle;
-                bool flag3 = false;
+                double markStart = startAngle;
+                bool hasStartGap = false;
                 ValleLia.Math.Arc arc4 = baseLine;
                 // The floating mark starts FloatingLength beyond the balloon. With a start
-                // balloon, arc4 is the gap between the arc start and the balloon, and num31 steps
+                // balloon, arc4 is the gap between the arc start and the balloon, and markStart steps
                 // back past the balloon's own angle. Without a balloon, the mark is lengthened by
                 // the offset and balloon angles instead, so its far end lands in the same place
                 // either way.
-                if (flag)
+                if (showStartBalloon)
                 {
-                    arc4.StartAngle = num31 - num6;
-                    arc4.SweepAngle = num6;
+                    arc4.StartAngle = markStart - startOffsetAngle;
+                    arc4.SweepAngle = startOffsetAngle;
                     if (balloonOffsetS != 0.0)
-                        flag3 = true;
+                        hasStartGap = true;
 
-                    num31 = arc4.StartAngle - num4;
+                    markStart = arc4.StartAngle - balloonAngle;
                 }
                 else
                 {
-                    num29 = num6 + num4 + num29;
+                    startMarkAngle = startOffsetAngle + balloonAngle + startMarkAngle;
                 }
 
-                double num32 = baseLine.SweepAngle + startAngle;
-                bool flag4 = false;
+                double markEnd = baseLine.SweepAngle + startAngle;
+                bool hasEndGap = false;
                 ValleLia.Math.Arc arc5 = baseLine;
                 // Mirrors the start side for the end balloon. Here arc5 begins at the arc end and
                 // spans the end offset.
-                if (flag2)
+                if (showEndBalloon)
                 {
-                    arc5.StartAngle = num32;
-                    arc5.SweepAngle = num8;
+                    arc5.StartAngle = markEnd;
+                    arc5.SweepAngle = endOffsetAngle;
                     if (balloonOffsetE != 0.0)
-                        flag4 = true;
+                        hasEndGap = true;
 
-                    num32 = arc5.StartAngle + num8 + num4;
+                    markEnd = arc5.StartAngle + endOffsetAngle + balloonAngle;
                 }
                 else
                 {
-                    num30 = num8 + num4 + num30;
+                    endMarkAngle = endOffsetAngle + balloonAngle + endMarkAngle;
                 }
 
                 // arc3 covers everything from the outer tip of the start mark to the outer tip of
                 // the end mark. It is used when the shape is not shown, and as the span of the
                 // mark item.
-                double num33 = num31 - num29;
-                arc3.StartAngle = num33;
-                arc3.SweepAngle = num32 + num30 - num33;
+                double outerStart = markStart - startMarkAngle;
+                arc3.StartAngle = outerStart;
+                arc3.SweepAngle = markEnd + endMarkAngle - outerStart;
                 // When the shape is drawn, only the extra pieces are added: the two end marks, any
                 // nonzero offset gaps, and the parts covered by hide areas. This fills in what the
                 // shape does not draw.
@@ -1399,11 +1399,11 @@ public class ArchiBaseLineArc : Primitive
                     arc6 *= matrix;
                     arc6 *= scale;
                     ValleLia.Math.Arc arc7 = arc6;
-                    arc7.StartAngle = num33;
-                    arc7.SweepAngle = num29;
+                    arc7.StartAngle = outerStart;
+                    arc7.SweepAngle = startMarkAngle;
                     ValleLia.Math.Arc arc8 = arc6;
-                    arc8.StartAngle = num32;
-                    arc8.SweepAngle = num30;
+                    arc8.StartAngle = markEnd;
+                    arc8.SweepAngle = endMarkAngle;
                     GdiItem drawItem3 = new GdiItem();
                     drawItem3.NotSearch = NotSearch;
                     drawItem3.Hide = HideShowPart;
@@ -1414,9 +1414,9 @@ public class ArchiBaseLineArc : Primitive
                     drawItem3.PenPattern = 1;
                     drawItem3.AddArc(arc7);
                     drawItem3.AddArc(arc8);
-                    if (flag3 || flag4)
+                    if (hasStartGap || hasEndGap)
                     {
-                        if (flag3)
+                        if (hasStartGap)
                         {
                             ValleLia.Math.Arc arc9 = arc4;
                             arc9 *= matrix;
@@ -1424,7 +1424,7 @@ public class ArchiBaseLineArc : Primitive
                             drawItem3.AddArc(arc9);
                         }
 
-                        if (flag4)
+                        if (hasEndGap)
                         {
                             ValleLia.Math.Arc arc10 = arc5;
                             arc10 *= matrix;
@@ -1471,9 +1471,9 @@ public class ArchiBaseLineArc : Primitive
                 {
                     double startAngle2 = arc3.StartAngle;
                     double value2 = startAngle2;
-                    double num34 = sweepAngle + startAngle2;
-                    arc3.StartAngle = num34;
-                    arc3.SweepAngle = value2 - num34;
+                    double positiveStart = sweepAngle + startAngle2;
+                    arc3.StartAngle = positiveStart;
+                    arc3.SweepAngle = value2 - positiveStart;
                 }
 
                 ArchiArcBalloonMarkItem archiArcBalloonMarkItem = new ArchiArcBalloonMarkItem();
@@ -1610,16 +1610,16 @@ public class ArchiBaseLineArc : Primitive
                 // The hide area starts at or before the arc. If it ends before the arc starts,
                 // nothing is hidden. If it reaches the arc end, everything is hidden. Otherwise
                 // the part after it is left.
-                double num = this.SweepAngle + startAngle;
-                if (num < startAngle2)
+                double hideEnd = this.SweepAngle + startAngle;
+                if (hideEnd < startAngle2)
                     return HideResult.None;
 
-                double num2 = arc.SweepAngle + startAngle2;
-                if (num >= num2)
+                double arcEnd = arc.SweepAngle + startAngle2;
+                if (hideEnd >= arcEnd)
                     return HideResult.HideAll;
 
-                item.StartAngle = num;
-                item.SweepAngle = num2 - num;
+                item.StartAngle = hideEnd;
+                item.SweepAngle = arcEnd - hideEnd;
                 list.Add(item);
                 return HideResult.HidePart;
             }
@@ -1628,16 +1628,16 @@ public class ArchiBaseLineArc : Primitive
             // two. If not, only the part before it is left.
             if (startAngle > startAngle2)
             {
-                double num2 = arc.SweepAngle + startAngle2;
-                if (startAngle < num2)
+                double arcEnd = arc.SweepAngle + startAngle2;
+                if (startAngle < arcEnd)
                 {
-                    if (this.SweepAngle + startAngle < num2)
+                    if (this.SweepAngle + startAngle < arcEnd)
                     {
                         item.SweepAngle = startAngle - startAngle2;
                         list.Add(item);
-                        double num = this.SweepAngle + this.StartAngle;
-                        item.StartAngle = num;
-                        item.SweepAngle = num2 - num;
+                        double hideEnd = this.SweepAngle + this.StartAngle;
+                        item.StartAngle = hideEnd;
+                        item.SweepAngle = arcEnd - hideEnd;
                         resultArc.Add(item);
                         return HideResult.HideSplit;
                     }
@@ -1689,19 +1689,19 @@ public class ArchiBaseLineArc : Primitive
                 overlapArc = arc;
                 double startAngle = arc.StartAngle;
                 double startAngle2 = this.StartAngle;
-                double num = arc.SweepAngle + startAngle;
+                double arcEnd = arc.SweepAngle + startAngle;
                 // For a partial hide, the overlap is the stretch from whichever end of the hide
                 // area lies inside the arc to the matching end of the arc.
-                if (startAngle <= startAngle2 && startAngle2 <= num)
+                if (startAngle <= startAngle2 && startAngle2 <= arcEnd)
                 {
                     overlapArc.StartAngle = startAngle2;
-                    overlapArc.SweepAngle = num - this.StartAngle;
+                    overlapArc.SweepAngle = arcEnd - this.StartAngle;
                 }
                 else
                 {
-                    double num2 = this.SweepAngle + startAngle2;
-                    if (startAngle <= num2 && num2 <= arc.SweepAngle + startAngle)
-                        overlapArc.SweepAngle = num2 - startAngle;
+                    double hideEnd = this.SweepAngle + startAngle2;
+                    if (startAngle <= hideEnd && hideEnd <= arc.SweepAngle + startAngle)
+                        overlapArc.SweepAngle = hideEnd - startAngle;
                 }
             }
 
