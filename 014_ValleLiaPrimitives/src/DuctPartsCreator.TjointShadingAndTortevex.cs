@@ -17,226 +17,226 @@ namespace ValleLia.Primitives{
 		public static void AddShadingItemsTjoint(ShadingEntity shadingEntity, ShadingCreateSettings createSettings, Math.Mesh mesh, [MarshalAs(UnmanagedType.U1)] bool attachOfUpper, [MarshalAs(UnmanagedType.U1)] bool attachOfRight, [MarshalAs(UnmanagedType.U1)] bool attachOfLeft, ElbowTypeFlag typeOfRight, ElbowTypeFlag typeOfLeft, int baseVertexRightHopperBottomIndex, int baseVertexRightHopperTopIndex, int pointsRightHopperLeftCount, int pointsRightHopperRightCount, int baseVertexLeftHopperBottomIndex, int baseVertexLeftHopperTopIndex, int pointsLeftHopperLeftCount, int pointsLeftHopperRightCount, int baseVertexStraightIndex, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperRight, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfLowerLeft, [MarshalAs(UnmanagedType.U1)] bool zeroLengthOfUpperLeft, ShadingItem item){
 
 
-			// num2 is the number of points along one edge of the straight section. It starts at 4,
+			// edgePointCount is the number of points along one edge of the straight section. It starts at 4,
 			// drops to 3 when both lower lengths are zero and drops by one more when both upper
 			// lengths are zero, so it ranges from 2 to 4.
-			int num2 = 4;
+			int edgePointCount = 4;
 			if (zeroLengthOfLowerLeft && zeroLengthOfLowerRight){
-				num2 = 3;
+				edgePointCount = 3;
 			}
 			if (zeroLengthOfUpperLeft && zeroLengthOfUpperRight){
-				num2--;
+				edgePointCount--;
 			}
 			int vertexStraightIndex = baseVertexStraightIndex;
 			// The second straight block in mesh begins after both rows of the first, each row
-			// being num2 vertices long. For example, with num2 = 4 it begins 8 vertices after
+			// being edgePointCount vertices long. For example, with edgePointCount = 4 it begins 8 vertices after
 			// baseVertexStraightIndex.
-			int num3 = num2 * 2;
-			int vertexStraightIndex2 = baseVertexStraightIndex + num3;
-			int num4;
-			// num4 and num5 are how many points are held back from the top of the left and right
+			int rowPairSize = edgePointCount * 2;
+			int vertexStraightIndex2 = baseVertexStraightIndex + rowPairSize;
+			int heldBackLeft;
+			// heldBackLeft and heldBackRight are how many points are held back from the top of the left and right
 			// rows. Two points are held back only when that upper length is nonzero and nothing is
 			// attached above, so the cap quad added at the end can close the opening.
 			if (!zeroLengthOfUpperLeft && !attachOfUpper){
-				num4 = 2;
+				heldBackLeft = 2;
 			}else{
-				num4 = 1;
+				heldBackLeft = 1;
 			}
-			int num5;
+			int heldBackRight;
 			if (!zeroLengthOfUpperRight && !attachOfUpper){
-				num5 = 2;
+				heldBackRight = 2;
 			}else{
-				num5 = 1;
+				heldBackRight = 1;
 			}
 			// Vertex indices from here are relative to item's current count, because earlier faces
 			// may already be in item.
 			int vertexCount = item.VertexCount;
 			int i;
-			for (i = 0; i < num2; i++){
+			for (i = 0; i < edgePointCount; i++){
 				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
 			}
-			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
+			for (i = 0; i < edgePointCount; i++){
+				item.AddVertex(mesh.Vertexs[edgePointCount + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
 			}
-			// The top end of each strip is clamped to num2 - num4 on the left and num2 - num5 on
+			// The top end of each strip is clamped to edgePointCount - heldBackLeft on the left and edgePointCount - heldBackRight on
 			// the right, so the strip stops short where the cap quad will go. For example, with
-			// num2 = 4 and num4 = 2, indices stop at 2.
-			int num6 = num2 - num4;
-			int num7 = num2 - num5;
-			int num8 = 1;
+			// edgePointCount = 4 and heldBackLeft = 2, indices stop at 2.
+			int leftTop = edgePointCount - heldBackLeft;
+			int rightTop = edgePointCount - heldBackRight;
+			int rung = 1;
 
-			// Runs num2 - 1 times, one quad per gap between consecutive points.
-			for (int num9 = num2 - 1; num9 > 0; num9--){
-				int num46;
-				if (num8 > num6){
-					num46 = num6;
+			// Runs edgePointCount - 1 times, one quad per gap between consecutive points.
+			for (int quadsLeft = edgePointCount - 1; quadsLeft > 0; quadsLeft--){
+				int leftIndex;
+				if (rung > leftTop){
+					leftIndex = leftTop;
 				}else{
-					num46 = num8;
+					leftIndex = rung;
 				}
-				int num10;
-				if (num8 > num7){
-					num10 = num7;
+				int rightIndex;
+				if (rung > rightTop){
+					rightIndex = rightTop;
 				}else{
-					num10 = num8;
+					rightIndex = rung;
 				}
-				item.AddTriangle((short)(vertexCount - 1 + num8), (short)(vertexCount + num2 - 1 + num8), (short)(vertexCount + num2 + num10), (short)(vertexCount + num46));
-				num8++;
+				item.AddTriangle((short)(vertexCount - 1 + rung), (short)(vertexCount + edgePointCount - 1 + rung), (short)(vertexCount + edgePointCount + rightIndex), (short)(vertexCount + leftIndex));
+				rung++;
 			}
 
 			// This block repeats the previous one for the opposite straight face. The corner order
 			// is reversed so the face points the other way.
 			vertexCount = item.VertexCount;
-			for (i = 0; i < num2; i++){
+			for (i = 0; i < edgePointCount; i++){
 				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
 			}
-			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
+			for (i = 0; i < edgePointCount; i++){
+				item.AddVertex(mesh.Vertexs[edgePointCount + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
 			}
-			int num11 = num2 - num4;
-			int num12 = num2 - num5;
-			int num13 = 1;
+			int leftTop2 = edgePointCount - heldBackLeft;
+			int rightTop2 = edgePointCount - heldBackRight;
+			int rung2 = 1;
 
-			for (int num14 = num2 - 1; num14 > 0; num14--){
-				int num15;
-				if (num13 > num11){
-					num15 = num11;
+			for (int quadsLeft2 = edgePointCount - 1; quadsLeft2 > 0; quadsLeft2--){
+				int leftIndex2;
+				if (rung2 > leftTop2){
+					leftIndex2 = leftTop2;
 				}else{
-					num15 = num13;
+					leftIndex2 = rung2;
 				}
-				int num16;
-				if (num13 > num12){
-					num16 = num12;
+				int rightIndex2;
+				if (rung2 > rightTop2){
+					rightIndex2 = rightTop2;
 				}else{
-					num16 = num13;
+					rightIndex2 = rung2;
 				}
 				// The winding here is mirrored from the first face so that both faces point
 				// outward.
-				item.AddTriangle((short)(num13 + vertexCount + num2 - 1), (short)(num13 + vertexCount - 1), (short)(num15 + vertexCount), (short)(num16 + vertexCount + num2));
-				num13++;
+				item.AddTriangle((short)(rung2 + vertexCount + edgePointCount - 1), (short)(rung2 + vertexCount - 1), (short)(leftIndex2 + vertexCount), (short)(rightIndex2 + vertexCount + edgePointCount));
+				rung2++;
 			}
 			// When either lower length is nonzero, index 0 starts the lower straight piece. The
 			// quad that follows it is the one the side branch replaces.
-			int num17;
+			int branchQuad;
 			if (!zeroLengthOfLowerRight || !zeroLengthOfLowerLeft){
-				num17 = 1;
+				branchQuad = 1;
 			}else{
-				num17 = 0;
+				branchQuad = 0;
 			}
 			// This side face joins the first rows of both straight blocks, and its vertices are
 			// added again rather than reused, so the shading for this face stays separate.
 			int vertexCount2 = item.VertexCount;
-			for (i = 0; i < num2; i++){
+			for (i = 0; i < edgePointCount; i++){
 				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
 			}
-			for (i = 0; i < num2; i++){
+			for (i = 0; i < edgePointCount; i++){
 				item.AddVertex(mesh.Vertexs[i + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
 			}
-			int num18 = num2 - num4;
+			int stripLength = edgePointCount - heldBackLeft;
 
-			if (0 < num18){
-				int num19 = num17;
-				int num20 = -1;
-				int num21 = 1;
-				while (num20 + num21 < num18){
-					// When a left branch is attached, the quad at index num19 is left out so the
+			if (0 < stripLength){
+				int skipQuadL = branchQuad;
+				int quadOffsetL = -1;
+				int quadL = 1;
+				while (quadOffsetL + quadL < stripLength){
+					// When a left branch is attached, the quad at index skipQuadL is left out so the
 					// branch opening stays clear.
-					if (!attachOfLeft || num20 + num21 != num19){
-						int num22 = num21 + vertexCount2;
-						int num23 = num22 - 1;
-						int num24 = num21 + num2 + vertexCount2;
-						int num25 = num23 + num2;
-						short num26 = (short)num22;
-						item.AddTriangle((short)num23, num26, (short)num24, (short)num25);
+					if (!attachOfLeft || quadOffsetL + quadL != skipQuadL){
+						int firstRow1 = quadL + vertexCount2;
+						int firstRow0 = firstRow1 - 1;
+						int secondRow1 = quadL + edgePointCount + vertexCount2;
+						int secondRow0 = firstRow0 + edgePointCount;
+						short firstRow1Short = (short)firstRow1;
+						item.AddTriangle((short)firstRow0, firstRow1Short, (short)secondRow1, (short)secondRow0);
 						// The edge lines trace only the two rungs of the quad, never its long
 						// sides, so adjacent strips do not draw the same line twice.
 						if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)){
-							item.AddLine((short)num23, num26);
-							item.AddLine((short)num25, (short)num24);
+							item.AddLine((short)firstRow0, firstRow1Short);
+							item.AddLine((short)secondRow0, (short)secondRow1);
 						}
 					}
-					num21++;
+					quadL++;
 				}
 			}
 
 			vertexCount2 = item.VertexCount;
-			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
+			for (i = 0; i < edgePointCount; i++){
+				item.AddVertex(mesh.Vertexs[edgePointCount + vertexStraightIndex + i].Point.op_Implicit(), Math.Point.Empty);
 			}
-			for (i = 0; i < num2; i++){
-				item.AddVertex(mesh.Vertexs[num2 + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
+			for (i = 0; i < edgePointCount; i++){
+				item.AddVertex(mesh.Vertexs[edgePointCount + vertexStraightIndex2 + i].Point.op_Implicit(), Math.Point.Empty);
 			}
-			num18 = num2 - num5;
-			if (0 < num18){
-				int num27 = num17;
-				int num28 = -1;
-				int num29 = 1;
+			stripLength = edgePointCount - heldBackRight;
+			if (0 < stripLength){
+				int skipQuadR = branchQuad;
+				int quadOffsetR = -1;
+				int quadR = 1;
 
-				while (num28 + num29 < num18){
-					// Same as the left side. The quad at num27 is left out so the right branch can
+				while (quadOffsetR + quadR < stripLength){
+					// Same as the left side. The quad at skipQuadR is left out so the right branch can
 					// connect.
-					if (!attachOfRight || num29 + num28 != num27){
-						int num30 = num29 + vertexCount2;
-						int num31 = num30 + num2;
-						int num32 = num29 + num2 + vertexCount2 - 1;
-						int num33 = num30 - 1;
-						short num34 = (short)num30;
-						item.AddTriangle((short)num33, (short)num32, (short)num31, num34);
+					if (!attachOfRight || quadR + quadOffsetR != skipQuadR){
+						int firstRow1R = quadR + vertexCount2;
+						int secondRow1R = firstRow1R + edgePointCount;
+						int secondRow0R = quadR + edgePointCount + vertexCount2 - 1;
+						int firstRow0R = firstRow1R - 1;
+						short firstRow1ShortR = (short)firstRow1R;
+						item.AddTriangle((short)firstRow0R, (short)secondRow0R, (short)secondRow1R, firstRow1ShortR);
 						if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)){
-							item.AddLine((short)num33, num34);
-							item.AddLine((short)num32, (short)num31);
+							item.AddLine((short)firstRow0R, firstRow1ShortR);
+							item.AddLine((short)secondRow0R, (short)secondRow1R);
 						}
 					}
-					num29++;
+					quadR++;
 				}
 			}
-			int num35;
+			int leftBottomVertex;
 			if (!zeroLengthOfLowerRight || !zeroLengthOfLowerLeft){
-				num35 = 1;
+				leftBottomVertex = 1;
 			}else{
-				num35 = 0;
+				leftBottomVertex = 0;
 			}
-			// Rebuilds the start offsets of the four 2·num2 vertex groups just added to item. The
-			// branch opening starts num35 into each group, and these offsets are passed to
+			// Rebuilds the start offsets of the four 2·edgePointCount vertex groups just added to item. The
+			// branch opening starts leftBottomVertex into each group, and these offsets are passed to
 			// AddShadingItemsThopper. They are computed from zero, so they hold only when item was
 			// empty on entry.
-			int num36 = num35 + num2;
-			int vertexStraightIndex3 = num36 + num2;
-			int num37 = vertexStraightIndex3 + num2;
-			int vertexStraightIndex4 = num37 + num2;
-			int num38 = vertexStraightIndex4 + num2;
-			int num39 = num38 + num2;
-			int num40 = num39 + num2;
+			int rightBottomVertex = leftBottomVertex + edgePointCount;
+			int vertexStraightIndex3 = rightBottomVertex + edgePointCount;
+			int rightTopVertex = vertexStraightIndex3 + edgePointCount;
+			int vertexStraightIndex4 = rightTopVertex + edgePointCount;
+			int leftSideTopVertex = vertexStraightIndex4 + edgePointCount;
+			int rightSideBottomVertex = leftSideTopVertex + edgePointCount;
+			int num40 = rightSideBottomVertex + edgePointCount;
 			if (attachOfRight){
-				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfRight, rightBranch: true, baseVertexRightHopperBottomIndex, baseVertexRightHopperTopIndex, pointsRightHopperLeftCount, pointsRightHopperRightCount, num36, num37, num39, num40, item);
+				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfRight, rightBranch: true, baseVertexRightHopperBottomIndex, baseVertexRightHopperTopIndex, pointsRightHopperLeftCount, pointsRightHopperRightCount, rightBottomVertex, rightTopVertex, rightSideBottomVertex, num40, item);
 				// When a top piece is attached, this line marks where the upper straight length
 				// meets it, because the side strip stopped short of the top there.
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && !zeroLengthOfUpperRight && attachOfUpper){
-					item.AddLine((short)(num40 + 1), (short)(num39 + 1));
+					item.AddLine((short)(num40 + 1), (short)(rightSideBottomVertex + 1));
 				}
 			}
 			if (attachOfLeft){
-				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfLeft, rightBranch: false, baseVertexLeftHopperBottomIndex, baseVertexLeftHopperTopIndex, pointsLeftHopperLeftCount, pointsLeftHopperRightCount, num35, vertexStraightIndex3, vertexStraightIndex4, num38, item);
+				AddShadingItemsThopper(shadingEntity, createSettings, mesh, typeOfLeft, rightBranch: false, baseVertexLeftHopperBottomIndex, baseVertexLeftHopperTopIndex, pointsLeftHopperLeftCount, pointsLeftHopperRightCount, leftBottomVertex, vertexStraightIndex3, vertexStraightIndex4, leftSideTopVertex, item);
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && !zeroLengthOfUpperLeft && attachOfUpper){
-					item.AddLine((short)(num38 + 1), (short)(vertexStraightIndex4 + 1));
+					item.AddLine((short)(leftSideTopVertex + 1), (short)(vertexStraightIndex4 + 1));
 				}
 			}
 			// The open top of the straight section is closed with one quad whose corners are the
 			// first held-back point of each of the four rows.
 			if (!attachOfUpper){
 				num40 = item.VertexCount;
-				item.AddVertex(mesh.Vertexs[num2 - num4 + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
-				int num41 = num3 - num5;
-				item.AddVertex(mesh.Vertexs[num41 + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
-				item.AddVertex(mesh.Vertexs[num41 + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
-				item.AddVertex(mesh.Vertexs[vertexStraightIndex2 - num4 + num2].Point.op_Implicit(), Math.Point.Empty);
-				int num42 = num40 + 3;
-				int num43 = num40 + 2;
-				int num44 = num40 + 1;
-				short num45 = (short)num40;
-				item.AddTriangle(num45, (short)num44, (short)num43, (short)num42);
+				item.AddVertex(mesh.Vertexs[edgePointCount - heldBackLeft + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
+				int rightCapIndex = rowPairSize - heldBackRight;
+				item.AddVertex(mesh.Vertexs[rightCapIndex + baseVertexStraightIndex].Point.op_Implicit(), Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[rightCapIndex + vertexStraightIndex2].Point.op_Implicit(), Math.Point.Empty);
+				item.AddVertex(mesh.Vertexs[vertexStraightIndex2 - heldBackLeft + edgePointCount].Point.op_Implicit(), Math.Point.Empty);
+				int cap3 = num40 + 3;
+				int cap2 = num40 + 2;
+				int cap1 = num40 + 1;
+				short cap0 = (short)num40;
+				item.AddTriangle(cap0, (short)cap1, (short)cap2, (short)cap3);
 				if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType)){
-					item.AddLine(num45, (short)num44);
-					item.AddLine((short)num43, (short)num42);
+					item.AddLine(cap0, (short)cap1);
+					item.AddLine((short)cap2, (short)cap3);
 				}
 			}
 		}
@@ -278,14 +278,14 @@ namespace ValleLia.Primitives{
 				point3 = shapeOfLower.Right;
 				point4 = rectangle.Right;
 				Math.Point right2 = shapeOfLower.Right;
-				double num = Math.Point.Valvavan(rectangle.Right - right2, point2);
-				if (Calc.IsNearZero(num)){
+				double rightOffset = Math.Point.Valvavan(rectangle.Right - right2, point2);
+				if (Calc.IsNearZero(rightOffset)){
 					return false;
 				}
 				byte b2;
 				// edgeLower is true when the upper edge lies farther out than the lower one. The
 				// arc is then hung from the upper point.
-				if (num > 0.0){
+				if (rightOffset > 0.0){
 					b2 = 1;
 				}else{
 					b2 = 0;
@@ -303,12 +303,12 @@ namespace ValleLia.Primitives{
 				point4 = rectangle.Left;
 				Math.Point point7 = -point2;
 				Math.Point left = shapeOfLower.Left;
-				double num2 = Math.Point.Valvavan(rectangle.Left - left, point7);
-				if (Calc.IsNearZero(num2)){
+				double leftOffset = Math.Point.Valvavan(rectangle.Left - left, point7);
+				if (Calc.IsNearZero(leftOffset)){
 					return false;
 				}
 				byte b3;
-				if (num2 > 0.0){
+				if (leftOffset > 0.0){
 					b3 = 1;
 				}else{
 					b3 = 0;
@@ -322,28 +322,28 @@ namespace ValleLia.Primitives{
 				vector = yVector;
 				yVector2 = point2;
 			}
-			double num3 = System.Math.Abs(Math.Point.Valvavan(point4 - point3, point2));
-			double num4 = System.Math.Abs(Math.Point.Valvavan(point4 - point3, normal));
-			if (num3 > num4){
+			double sideOffset = System.Math.Abs(Math.Point.Valvavan(point4 - point3, point2));
+			double axialOffset = System.Math.Abs(Math.Point.Valvavan(point4 - point3, normal));
+			if (sideOffset > axialOffset){
 				okflag = false;
 				return false;
 			}
-			// For sideways offset num3 and axial offset num4, the sweep is π − 2·atan2(num4,
-			// num3). For example, with num3 = 1 and num4 = 2 the sweep is about 0.93 rad, or 53°.
-			double num5 = 3.1415926535897931 - System.Math.Atan2(num4, num3) * 2.0;
-			double num6 = num4 / System.Math.Tan(num5);
-			// Because num3 ≤ num4 is checked above, Min here always returns num3.
-			double num7 = System.Math.Min(num3, num4) + num6;
-			Math.Point point = yVector2 * num7;
+			// For sideways offset sideOffset and axial offset axialOffset, the sweep is π − 2·atan2(axialOffset,
+			// sideOffset). For example, with sideOffset = 1 and axialOffset = 2 the sweep is about 0.93 rad, or 53°.
+			double sweepRad = 3.1415926535897931 - System.Math.Atan2(axialOffset, sideOffset) * 2.0;
+			double num6 = axialOffset / System.Math.Tan(sweepRad);
+			// Because sideOffset ≤ axialOffset is checked above, Min here always returns sideOffset.
+			double radius = System.Math.Min(sideOffset, axialOffset) + num6;
+			Math.Point point = yVector2 * radius;
 			Math.Point center = point5 + point;
 			arc.Center = center;
-			arc.Radius = num7;
+			arc.Radius = radius;
 			Math.Point vector2 = point3 - arc.Center;
 			Math.Point vector3 = vector2.UnitVector();
 			arc.Vector = vector3;
 			arc.Normal = vector;
 			arc.StartAngle = 0.0;
-			arc.SweepAngle = System.Math.Abs(Angle.ToDegree(num5));
+			arc.SweepAngle = System.Math.Abs(Angle.ToDegree(sweepRad));
 			return true;
 		}
 		
@@ -366,10 +366,10 @@ namespace ValleLia.Primitives{
 			Math.Point normal2 = shapeOfLower.Normal;
 			Math.Arc arc = default(Math.Arc);
 			bool edgeLower = false;
-			bool num = GetTortevexParametersArc(right: false, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc, ref edgeLower, ref okflag);
+			bool useLeftArc = GetTortevexParametersArc(right: false, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc, ref edgeLower, ref okflag);
 			Math.Arc arc2 = default(Math.Arc);
 			bool edgeLower2 = false;
-			bool num2 = GetTortevexParametersArc(right: true, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc2, ref edgeLower2, ref okflag);
+			bool useRightArc = GetTortevexParametersArc(right: true, shapeOfLower, centerOfUpper, widthOfUpper, heightOfUpper, straight1, straight2, ref arc2, ref edgeLower2, ref okflag);
 			// Both arcs are computed first so that okflag reflects both sides even when only a
 			// check was asked for.
 			if (mesh == null){
@@ -378,14 +378,14 @@ namespace ValleLia.Primitives{
 			// If either side fails the check, both sides fall back to straight lines, so the
 			// transition stays symmetric.
 			if (!okflag){
-				num = false;
-				num2 = false;
+				useLeftArc = false;
+				useRightArc = false;
 			}
 			List<Math.Arc> list = new List<Math.Arc>();
-			if (num){
+			if (useLeftArc){
 				list.Add(arc);
 			}
-			if (num2){
+			if (useRightArc){
 				list.Add(arc2);
 			}
 			// All four edges are split with the same count, so vertex i on one edge pairs with
@@ -413,7 +413,7 @@ namespace ValleLia.Primitives{
 			Math.Line line4 = new Math.Line(edge4, point8);
 			PointArray pointArray = new PointArray();
 			PointArray pointArray2 = new PointArray();
-			if (num2){
+			if (useRightArc){
 				pointArray.Add(DividePoints(arc2, line4, normal2, vector, maxDivideCount));
 				pointArray2.Add(DividePoints(arc2, line, normal2, vector, maxDivideCount));
 			}else{
@@ -422,7 +422,7 @@ namespace ValleLia.Primitives{
 			}
 			PointArray pointArray3 = new PointArray();
 			PointArray pointArray4 = new PointArray();
-			if (num){
+			if (useLeftArc){
 				pointArray3.Add(DividePoints(arc, line3, normal2, vector, maxDivideCount));
 				pointArray4.Add(DividePoints(arc, line2, normal2, vector, maxDivideCount));
 			}else{
@@ -443,10 +443,10 @@ namespace ValleLia.Primitives{
 				// An edge line is shown where a straight run meets the arc, but only on the end
 				// where the arc is hung.
 				if (edgeLower2){
-					edgeOfRightLower = num2;
+					edgeOfRightLower = useRightArc;
 				}
 				if (edgeLower){
-					edgeOfLeftLower = num;
+					edgeOfLeftLower = useLeftArc;
 				}
 			}
 			if (straight2 != 0.0){
@@ -467,10 +467,10 @@ namespace ValleLia.Primitives{
 				Math.Point point16 = centerOfUpper + point15 - yVector8;
 				pointArray.Add(point16);
 				if (!edgeLower2){
-					edgeOfRightUpper = num2;
+					edgeOfRightUpper = useRightArc;
 				}
 				if (!edgeLower){
-					edgeOfLeftUpper = num;
+					edgeOfLeftUpper = useLeftArc;
 				}
 			}
 			// length is the vertex count before these vertices are added. All face indices are
@@ -496,16 +496,16 @@ namespace ValleLia.Primitives{
 			// Index i2 + 1 has to stay within range, so only pointsLeftCount − 1 quads are made.
 			// The right arrays are assumed to have the same count as the left ones.
 			for (int i2 = 0; i2 < pointsLeftCount - 1; i2++){
-				int num17 = baseVertexBottomIndex;
-				int num3 = i2 + length + num17;
-				int num4 = pointsLeftCount + i2 + length + num17;
-				mesh.AddFace((short)num3, (short)num4, (short)(num4 + 1), (short)(num3 + 1), Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
+				int bottomBase = baseVertexBottomIndex;
+				int bottomVertexA = i2 + length + bottomBase;
+				int bottomVertexB = pointsLeftCount + i2 + length + bottomBase;
+				mesh.AddFace((short)bottomVertexA, (short)bottomVertexB, (short)(bottomVertexB + 1), (short)(bottomVertexA + 1), Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i3 = 0; i3 < pointsLeftCount - 1; i3++){
-				int num5 = baseVertexTopIndex;
-				int num6 = i3 + length + num5;
-				int num7 = pointsLeftCount + i3 + length + num5;
-				mesh.AddFace((short)(num6 + 1), (short)(num7 + 1), (short)num7, (short)num6, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
+				int topBase = baseVertexTopIndex;
+				int topVertexA = i3 + length + topBase;
+				int topVertexB = pointsLeftCount + i3 + length + topBase;
+				mesh.AddFace((short)(topVertexA + 1), (short)(topVertexB + 1), (short)topVertexB, (short)topVertexA, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible, Math.Mesh.FaceEdgeFlags.None, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i4 = 0; i4 < pointsLeftCount - 1; i4++){
 				Math.Mesh.FaceEdgeFlags b;
@@ -522,11 +522,11 @@ namespace ValleLia.Primitives{
 				}else{
 					b2 = Math.Mesh.FaceEdgeFlags.None;
 				}
-				int num8 = baseVertexTopIndex;
-				int num9 = i4 + length;
-				int num10 = num9 + baseVertexBottomIndex;
-				int num11 = num8 + i4 + length;
-				mesh.AddFace((short)num11, (short)num10, (short)(num10 + 1), (short)(num11 + 1), b, Math.Mesh.FaceEdgeFlags.Visible, b2, Math.Mesh.FaceEdgeFlags.Visible);
+				int topBaseL = baseVertexTopIndex;
+				int offsetL = i4 + length;
+				int bottomVertexL = offsetL + baseVertexBottomIndex;
+				int topVertexL = topBaseL + i4 + length;
+				mesh.AddFace((short)topVertexL, (short)bottomVertexL, (short)(bottomVertexL + 1), (short)(topVertexL + 1), b, Math.Mesh.FaceEdgeFlags.Visible, b2, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			for (int i5 = 0; i5 < pointsRightCount - 1; i5++){
 				Math.Mesh.FaceEdgeFlags b3;
@@ -541,12 +541,12 @@ namespace ValleLia.Primitives{
 				}else{
 					b4 = Math.Mesh.FaceEdgeFlags.None;
 				}
-				int num12 = pointsLeftCount;
-				int num13 = baseVertexTopIndex;
-				int num14 = i5 + length + num12;
-				int num15 = num13 + num14;
-				int num16 = i5 + length + num12 + baseVertexBottomIndex;
-				mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, b3, Math.Mesh.FaceEdgeFlags.Visible, b4, Math.Mesh.FaceEdgeFlags.Visible);
+				int leftCount = pointsLeftCount;
+				int topBaseR = baseVertexTopIndex;
+				int offsetR = i5 + length + leftCount;
+				int topVertexR = topBaseR + offsetR;
+				int bottomVertexR = i5 + length + leftCount + baseVertexBottomIndex;
+				mesh.AddFace((short)(topVertexR + 1), (short)(bottomVertexR + 1), (short)bottomVertexR, (short)topVertexR, b3, Math.Mesh.FaceEdgeFlags.Visible, b4, Math.Mesh.FaceEdgeFlags.Visible);
 			}
 			return okflag;
 		}
