@@ -110,9 +110,9 @@ namespace ValleLia.Primitives
                 Math.Point unitVectorX;
                 Math.Arc arc = default;
                 ref double radius = ref arc.Radius;
-                double num = Deflection;
-                radius = num;
-                Math.Point point9 = ShapeOfLower.Vector * num;
+                double deflection = Deflection;
+                radius = deflection;
+                Math.Point point9 = ShapeOfLower.Vector * deflection;
                 Math.Point center = ShapeOfLower.Center - point9;
                 arc.Center = center;
                 Math.Point unitVectorY = ShapeOfLower.YVector * (-1.0);
@@ -120,10 +120,10 @@ namespace ValleLia.Primitives
                 ref Math.Point vector = ref arc.Vector;
                 vector = ShapeOfLower.Vector;
                 arc.StartAngle = 0.0;
-                double num3 = Theta;
-                arc.SweepAngle = num3;
+                double bendAngle = Theta;
+                arc.SweepAngle = bendAngle;
                 Math.Circle circle2 = default;
-                Math.Point pointInCircumference = arc.GetPointInCircumference(num3 * interpolater);
+                Math.Point pointInCircumference = arc.GetPointInCircumference(bendAngle * interpolater);
                 circle2.Center = pointInCircumference;
                 circle2.Radius = ShapeOfLower.Radius;
                 Math.Point point3 = circle2.Center - arc.Center;
@@ -190,7 +190,7 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         private bool AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple, ref Math.Mesh sideFaceMesh)
         {
-            int num = -1;
+            int viewCase = -1;
             if (theta <= 180.0)
             {
                 // Case 0: the bend plane contains the Z axis (both Normal and Vector have no Z),
@@ -198,27 +198,27 @@ namespace ValleLia.Primitives
                 // concentric arcs.
                 if (Calc.IsNearZero(shapeOfLower.Normal.Z) && Calc.IsNearZero(shapeOfLower.Vector.Z))
                 {
-                    num = 0;
+                    viewCase = 0;
                 }
                 else if (shapeOfLower.Normal.IsNearXY())
                 {
-                    num = 1;
+                    viewCase = 1;
                 }
                 else if (shapeOfUpper.Normal.IsNearXY())
                 {
-                    num = 2;
+                    viewCase = 2;
                 }
             }
             bool result = false;
-            if (num == 0)
+            if (viewCase == 0)
             {
                 AddDrawItemToByCalcSide(showItem, hideItem, shapeOfLower, shapeOfUpper, deflection, theta, straightOfLower, straightOfUpper, simple);
             }
-            else if (num == 1)
+            else if (viewCase == 1)
             {
                 AddDrawItemToByCalcVertical(showItem, hideItem, shapeOfLower, shapeOfUpper, deflection, theta, straightOfLower, straightOfUpper, HideShapeOfLower, HideShapeOfUpper, simple);
             }
-            else if (num == 2)
+            else if (viewCase == 2)
             {
                 // Case 2 draws from the far end. The ends are swapped and both normals reversed so
                 // that the vertical routine can treat the upper end as its start. The Circle
@@ -241,7 +241,7 @@ namespace ValleLia.Primitives
         /// </summary>
         private void AddDrawItemToByCalcSide(IAddDrawItem showItem, IAddDrawItem hideItem, Math.Circle shapeOfLower, Math.Circle shapeOfUpper, double deflection, double theta, double straightOfLower, double straightOfUpper, [MarshalAs(UnmanagedType.U1)] bool simple)
         {
-            double num;
+            double arcStart;
             Math.Point yVector = shapeOfLower.YVector;
             Math.Point point6 = shapeOfLower.Vector * shapeOfLower.Radius;
             Math.Point point9 = shapeOfLower.Center + point6;
@@ -274,27 +274,27 @@ namespace ValleLia.Primitives
                 // viewer is drawn, depending on the sign of the Y direction's Z.
                 if (yVector.Z < 0.0)
                 {
-                    num = 180.0;
+                    arcStart = 180.0;
                 }
                 else
                 {
-                    num = 0.0;
+                    arcStart = 0.0;
                 }
                 if (!HideShapeOfLower)
                 {
-                    showItem?.AddArc(shapeOfLower, num, 180.0);
+                    showItem?.AddArc(shapeOfLower, arcStart, 180.0);
                 }
                 else
                 {
-                    hideItem?.AddArc(shapeOfLower, num, 180.0);
+                    hideItem?.AddArc(shapeOfLower, arcStart, 180.0);
                 }
                 if (!HideShapeOfUpper)
                 {
-                    showItem?.AddArc(shapeOfUpper, num, 180.0);
+                    showItem?.AddArc(shapeOfUpper, arcStart, 180.0);
                 }
                 else
                 {
-                    hideItem?.AddArc(shapeOfUpper, num, 180.0);
+                    hideItem?.AddArc(shapeOfUpper, arcStart, 180.0);
                 }
             }
             if (straightOfLower != 0.0 && showItem != null)
@@ -603,13 +603,13 @@ namespace ValleLia.Primitives
         {
             Math.Circle circle = shape;
             double radian = Angle.ToRadian(theta);
-            double num = System.Math.Cos(radian);
-            double num2 = System.Math.Sin(radian);
-            Math.Point point3 = shape.Normal * num2;
-            Math.Point vector = shape.Vector * num + point3;
+            double cosTheta = System.Math.Cos(radian);
+            double sinTheta = System.Math.Sin(radian);
+            Math.Point point3 = shape.Normal * sinTheta;
+            Math.Point vector = shape.Vector * cosTheta + point3;
             circle.Vector = vector;
-            Math.Point point2 = shape.Vector * (0.0 - num2);
-            Math.Point normal = shape.Normal * num + point2;
+            Math.Point point2 = shape.Vector * (0.0 - sinTheta);
+            Math.Point normal = shape.Normal * cosTheta + point2;
             circle.Normal = normal;
             // The center is taken back to the bend axis first and then pushed out along the
             // rotated Vector, so it stays exactly deflection away from the axis at every angle.
@@ -646,7 +646,7 @@ namespace ValleLia.Primitives
             Math.Mesh mesh = new Math.Mesh();
             // A full 360 bend with no straights closes on itself. Its last ring would repeat the
             // first, so that ring is left out and the last band joins back to ring 0.
-            bool flag = Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0) && (straightOfUpper == 0.0);
+            bool isClosedLoop = Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0) && (straightOfUpper == 0.0);
             int forCountY = Calc.GetDivideCount(360.0, shapeOfLower.Radius);
             int forCountX = 0;
             if (theta != 0.0)
@@ -667,13 +667,13 @@ namespace ValleLia.Primitives
             if (forCountX != 0)
             {
                 Math.Circle shape = shapeOfLower;
-                double num5 = theta / forCountX;
-                for (int num3 = 0; num3 <= forCountX; num3++)
+                double stepAngle = theta / forCountX;
+                for (int ringIndex = 0; ringIndex <= forCountX; ringIndex++)
                 {
-                    shape = GetShapeOfBendPass(shapeOfLower, deflection, num3 * num5);
-                    if (flag)
+                    shape = GetShapeOfBendPass(shapeOfLower, deflection, ringIndex * stepAngle);
+                    if (isClosedLoop)
                     {
-                        if (num3 != forCountX)
+                        if (ringIndex != forCountX)
                         {
                             mesh.AddVertex(shape.Divide(forCountY));
                         }
@@ -708,14 +708,14 @@ namespace ValleLia.Primitives
             {
                 forCountX++;
             }
-            for (int num2 = 0; num2 < forCountX; num2++)
+            for (int bandIndex = 0; bandIndex < forCountX; bandIndex++)
             {
-                // Vertex indices are short. The ring offset num2*forCountY must stay below 32768,
+                // Vertex indices are short. The ring offset bandIndex*forCountY must stay below 32768,
                 // or the cast wraps around.
-                short division = (short)(num2 * forCountY);
-                if (flag)
+                short division = (short)(bandIndex * forCountY);
+                if (isClosedLoop)
                 {
-                    if (num2 == (forCountX - 1))
+                    if (bandIndex == (forCountX - 1))
                     {
                         mesh.AddLoopFace(division, 0, (short)forCountY);
                     }
@@ -730,7 +730,7 @@ namespace ValleLia.Primitives
                 // The lower end's outer direction is minus its normal, because the normal points
                 // into the pipe. A normal Z at or below -0.001 means the cap faces the viewer, and
                 // the 2D edge is switched off because the cap circle is drawn on its own.
-                if ((num2 == 0) && !hideShapeOfLower)
+                if ((bandIndex == 0) && !hideShapeOfLower)
                 {
                     if (point2.Z <= -0.001)
                     {
@@ -743,7 +743,7 @@ namespace ValleLia.Primitives
                 }
                 // The upper normal points out of the pipe. The cap faces the viewer when its Z is
                 // at or above 0.001, which is the opposite sign test from the lower end.
-                if ((num2 == (forCountX - 1)) && !hideShapeOfUpper)
+                if ((bandIndex == (forCountX - 1)) && !hideShapeOfUpper)
                 {
                     if (point.Z >= 0.001)
                     {
@@ -765,7 +765,7 @@ namespace ValleLia.Primitives
         }
 
         /// <summary>
-        /// Builds the closed solid used for hidden-line work: rings of num vertices, then two
+        /// Builds the closed solid used for hidden-line work: rings of ringSize vertices, then two
         /// center points, then two end caps. When everything is zero and there is no gap, only a
         /// flat disc is built. A disc whose normal is near horizontal gives an empty mesh.
         /// </summary>
@@ -803,55 +803,55 @@ namespace ValleLia.Primitives
             }
             Math.Mesh mesh2 = new Math.Mesh();
             Math.Circle shapeOfLower = shape;
-            int num = Calc.GetDivideCount(divideSetting, 360.0, shapeOfLower.Radius);
-            int num2 = 0;
+            int ringSize = Calc.GetDivideCount(divideSetting, 360.0, shapeOfLower.Radius);
+            int bendSteps = 0;
             if (theta != 0.0)
             {
-                num2 = Calc.GetDivideCount(divideSetting, theta, (shapeOfLower.Radius + deflection));
+                bendSteps = Calc.GetDivideCount(divideSetting, theta, (shapeOfLower.Radius + deflection));
             }
             // The lower straight adds two rings, one at its start and one at its end. This is why
-            // bend faces start at ring 2 (num7) and not ring 1.
+            // bend faces start at ring 2 (firstBendRing) and not ring 1.
             if (straightOfLower != 0.0)
             {
-                mesh2.AddVertex(shapeOfLower.Divide(num));
+                mesh2.AddVertex(shapeOfLower.Divide(ringSize));
                 shapeOfLower.Center += shapeOfLower.Normal * straightOfLower;
-                mesh2.AddVertex(shapeOfLower.Divide(num));
+                mesh2.AddVertex(shapeOfLower.Divide(ringSize));
             }
-            if (num2 != 0)
+            if (bendSteps != 0)
             {
                 // When deflection is smaller than the radius, the inner side of the tube would
-                // pass across the bend axis and fold over itself. num5 is how far the axis lies
+                // pass across the bend axis and fold over itself. axisInset is how far the axis lies
                 // inside the inner edge.
-                double num3 = deflection - shapeOfLower.Radius;
+                double axisClearance = deflection - shapeOfLower.Radius;
                 Math.Circle circle = shapeOfLower;
-                double num4 = theta / num2;
-                for (int i = 0; i <= num2; i++)
+                double stepAngle = theta / bendSteps;
+                for (int i = 0; i <= bendSteps; i++)
                 {
-                    circle = GetShapeOfBendPass(shapeOfLower, deflection, i * num4);
-                    if (num3 >= 0.0)
+                    circle = GetShapeOfBendPass(shapeOfLower, deflection, i * stepAngle);
+                    if (axisClearance >= 0.0)
                     {
-                        mesh2.AddVertex(circle.Divide(num));
+                        mesh2.AddVertex(circle.Divide(ringSize));
                     }
                     else
                     {
-                        PointArray vertexToPointArray = circle.Divide(num);
-                        double num5 = 0.0 - num3;
-                        for (int j = 0; j < num; j++)
+                        PointArray vertexToPointArray = circle.Divide(ringSize);
+                        double axisInset = 0.0 - axisClearance;
+                        for (int j = 0; j < ringSize; j++)
                         {
-                            // num6 measures each ring point's distance from the inner edge along
-                            // the ring's Vector. Points closer than num5 are pushed out to num5.
-                            // Example: radius 50 and deflection 30 give num5 = 20. The inner edge
-                            // point has valvavan -50, so num6 = 0, and it moves 20 along Vector so that
+                            // edgeDistance measures each ring point's distance from the inner edge along
+                            // the ring's Vector. Points closer than axisInset are pushed out to axisInset.
+                            // Example: radius 50 and deflection 30 give axisInset = 20. The inner edge
+                            // point has valvavan -50, so edgeDistance = 0, and it moves 20 along Vector so that
                             // it sits on the bend axis.
                             Math.Point point = vertexToPointArray[j] - circle.Center;
-                            double num6 = Math.Point.Valvavan(circle.Vector, point);
-                            num6 = circle.Radius + num6;
-                            if (num6 >= num5)
+                            double edgeDistance = Math.Point.Valvavan(circle.Vector, point);
+                            edgeDistance = circle.Radius + edgeDistance;
+                            if (edgeDistance >= axisInset)
                             {
                                 mesh2.AddVertex((PointF)vertexToPointArray[j]);
                                 continue;
                             }
-                            Math.Point point2 = circle.Vector * (num5 - num6);
+                            Math.Point point2 = circle.Vector * (axisInset - edgeDistance);
                             PointF pf = (PointF)(vertexToPointArray[j] + point2);
                             mesh2.AddVertex(pf);
                         }
@@ -861,34 +861,34 @@ namespace ValleLia.Primitives
             }
             if (straightOfUpper != 0.0)
             {
-                mesh2.AddVertex(shapeOfLower.Divide(num));
+                mesh2.AddVertex(shapeOfLower.Divide(ringSize));
                 Math.Point point5 = shapeOfLower.Normal * straightOfUpper;
                 shapeOfLower.Center += point5;
-                mesh2.AddVertex(shapeOfLower.Divide(num));
+                mesh2.AddVertex(shapeOfLower.Divide(ringSize));
             }
             // The two center points must come last. The cap faces below find them at Count-2
-            // (lower) and Count-1 (upper), and find the final ring at Count-2-num.
+            // (lower) and Count-1 (upper), and find the final ring at Count-2-ringSize.
             mesh2.AddVertex((PointF)shape.Center);
             mesh2.AddVertex((PointF)shapeOfLower.Center);
-            int num7 = 0;
+            int firstBendRing = 0;
             if (straightOfLower != 0.0)
             {
-                num7 = 2;
-                short num8 = (short)num;
-                mesh2.AddLoopFace(0, num8, num8);
+                firstBendRing = 2;
+                short ringSizeShort = (short)ringSize;
+                mesh2.AddLoopFace(0, ringSizeShort, ringSizeShort);
             }
-            for (int k = 0; k < num2; k++)
+            for (int k = 0; k < bendSteps; k++)
             {
-                short num9 = (short)((k + num7) * num);
-                short num8 = (short)num;
-                mesh2.AddLoopFace(num9, (short)(num9 + num), num8);
+                short ringStart = (short)((k + firstBendRing) * ringSize);
+                short ringSizeShort = (short)ringSize;
+                mesh2.AddLoopFace(ringStart, (short)(ringStart + ringSize), ringSizeShort);
             }
             if (straightOfUpper != 0.0)
             {
                 // The upper straight's first ring starts two rings and two center points before
-                // the end: Count - 2*num - 2.
-                short beginVertex4 = (short)(mesh2.Vertexs.Count - (num + 1) * 2);
-                mesh2.AddLoopFace(beginVertex4, (short)(beginVertex4 + num), (short)num);
+                // the end: Count - 2*ringSize - 2.
+                short beginVertex4 = (short)(mesh2.Vertexs.Count - (ringSize + 1) * 2);
+                mesh2.AddLoopFace(beginVertex4, (short)(beginVertex4 + ringSize), (short)ringSize);
             }
             short centerIndex = (short)(mesh2.Vertexs.Count - 2);
             // An end cap keeps its 3D edge visible only when that end is marked hidden. Otherwise
@@ -896,11 +896,11 @@ namespace ValleLia.Primitives
             Math.Mesh.FaceEdgeFlags flags = hideShapeOfLower ? default(Math.Mesh.FaceEdgeFlags) : Math.Mesh.FaceEdgeFlags.Edge3DOff;
             // The lower cap is wound the other way (true) from the upper cap, because the two caps
             // face opposite ways along the pipe.
-            mesh2.AddCircleFace(centerIndex, 0, (short)num, true, flags);
+            mesh2.AddCircleFace(centerIndex, 0, (short)ringSize, true, flags);
             centerIndex++;
-            short beginVertex = (short)(mesh2.Vertexs.Count - 2 - num);
+            short beginVertex = (short)(mesh2.Vertexs.Count - 2 - ringSize);
             Math.Mesh.FaceEdgeFlags flags2 = hideShapeOfUpper ? default(Math.Mesh.FaceEdgeFlags) : Math.Mesh.FaceEdgeFlags.Edge3DOff;
-            mesh2.AddCircleFace(centerIndex, beginVertex, (short)num, false, flags2);
+            mesh2.AddCircleFace(centerIndex, beginVertex, (short)ringSize, false, flags2);
             return mesh2;
         }
 
@@ -937,10 +937,10 @@ namespace ValleLia.Primitives
             Math.Mesh mesh2 = new Math.Mesh();
             Math.Circle circle = shape;
             Calc.GetDivideCount(divideSetting, 360.0, circle.Radius);
-            int num = 0;
+            int bendSteps = 0;
             if (theta != 0.0)
             {
-                num = Calc.GetDivideCount(divideSetting, theta, (circle.Radius + deflection));
+                bendSteps = Calc.GetDivideCount(divideSetting, theta, (circle.Radius + deflection));
             }
             if (straightOfLower != 0.0)
             {
@@ -950,22 +950,22 @@ namespace ValleLia.Primitives
                 mesh2.AddVertex((PointF)circle.get_Edge(2));
                 circle.Center += circle.Normal * straightOfLower;
             }
-            if (num != 0)
+            if (bendSteps != 0)
             {
-                double num2 = deflection - circle.Radius;
+                double axisClearance = deflection - circle.Radius;
                 Math.Circle circle2 = circle;
-                double num3 = theta / num;
-                for (int i = 0; i <= num; i++)
+                double stepAngle = theta / bendSteps;
+                for (int i = 0; i <= bendSteps; i++)
                 {
-                    circle2 = GetShapeOfBendPass(circle, deflection, i * num3);
-                    if (num2 >= 0.0)
+                    circle2 = GetShapeOfBendPass(circle, deflection, i * stepAngle);
+                    if (axisClearance >= 0.0)
                     {
                         mesh2.AddVertex((PointF)circle2.get_Edge(0));
                         mesh2.AddVertex((PointF)circle2.get_Edge(2));
                         continue;
                     }
                     mesh2.AddVertex((PointF)circle2.get_Edge(0));
-                    Math.Point point = circle2.Vector * (0.0 - num2);
+                    Math.Point point = circle2.Vector * (0.0 - axisClearance);
                     PointF pf = (PointF)(circle2.get_Edge(2) + point);
                     mesh2.AddVertex(pf);
                 }
@@ -978,24 +978,24 @@ namespace ValleLia.Primitives
                 mesh2.AddVertex((PointF)circle.get_Edge(0));
                 mesh2.AddVertex((PointF)circle.get_Edge(2));
             }
-            int num4 = mesh2.Vertexs.Count - 2;
-            if (0 < num4)
+            int lastPair = mesh2.Vertexs.Count - 2;
+            if (0 < lastPair)
             {
-                // Each step joins the pair at num5-3/num5-2 to the pair at num5-1/num5. Both
+                // Each step joins the pair at pairEnd-3/pairEnd-2 to the pair at pairEnd-1/pairEnd. Both
                 // windings are added so the strip survives DeleteBackFace from either side. The
                 // loop stops once every pair after the first has been joined.
-                int num5 = 3;
+                int pairEnd = 3;
                 do
                 {
-                    short num8 = (short)(num5 - 1);
-                    short num7 = (short)num5;
-                    short num6 = (short)(num5 - 2);
-                    short index = (short)(num5 - 3);
-                    mesh2.AddFace(index, num6, num7, num8);
-                    mesh2.AddFace(index, num8, num7, num6);
-                    num5 += 2;
+                    short nextEdge0 = (short)(pairEnd - 1);
+                    short nextEdge2 = (short)pairEnd;
+                    short prevEdge2 = (short)(pairEnd - 2);
+                    short index = (short)(pairEnd - 3);
+                    mesh2.AddFace(index, prevEdge2, nextEdge2, nextEdge0);
+                    mesh2.AddFace(index, nextEdge0, nextEdge2, prevEdge2);
+                    pairEnd += 2;
                 }
-                while (num5 - 3 < num4);
+                while (pairEnd - 3 < lastPair);
             }
             return mesh2;
         }
@@ -1007,36 +1007,36 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsLoop(double theta, double straightOfLower, double straightOfUpper)
         {
-            int num;
+            int isLoop;
             if (Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0) && (straightOfUpper == 0.0))
             {
-                num = 1;
+                isLoop = 1;
             }
             else
             {
-                num = 0;
+                isLoop = 0;
             }
             GC.KeepAlive(this);
-            return num != 0;
+            return isLoop != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsLoop()
         {
-            int num;
-            double num2 = StraightOfUpper;
-            double num3 = StraightOfLower;
-            double num4 = Theta;
-            if (Calc.IsNearValue(num4, 360.0) && (num3 == 0.0) && (num2 == 0.0))
+            int isLoop;
+            double straightUpper = StraightOfUpper;
+            double straightLower = StraightOfLower;
+            double bendAngle = Theta;
+            if (Calc.IsNearValue(bendAngle, 360.0) && (straightLower == 0.0) && (straightUpper == 0.0))
             {
-                num = 1;
+                isLoop = 1;
             }
             else
             {
-                num = 0;
+                isLoop = 0;
             }
             GC.KeepAlive(this);
-            return num != 0;
+            return isLoop != 0;
         }
 
         public override Primitive Clone()
@@ -1111,8 +1111,8 @@ namespace ValleLia.Primitives
             reader.ReadDouble(key + "StraightOfUpper", ref StraightOfUpper);
             bool hideShapeOfUpper;
             // Bit 0 is the lower hide flag and bit 1 the upper. These must match Write.
-            bool flag = (v & 1) != 0;
-            HideShapeOfLower = flag;
+            bool hideShapeOfLower = (v & 1) != 0;
+            HideShapeOfLower = hideShapeOfLower;
             hideShapeOfUpper = ((v & 2) >> 1) != 0;
             HideShapeOfUpper = hideShapeOfUpper;
         }
@@ -1268,20 +1268,20 @@ namespace ValleLia.Primitives
             hiddenEntityItem.CrossLinePenColor = PenColor;
             hiddenEntityItem.CrossLinePenWidth = PenWidth;
             hiddenEntityItem.CrossLinePenPattern = PenPattern;
-            double num = StraightOfLower;
-            double num2 = StraightOfUpper;
+            double straightOfLower = StraightOfLower;
+            double straightOfUpper = StraightOfUpper;
             Math.Circle circle = ShapeOfLower;
-            double num3 = Deflection;
+            double deflection = Deflection;
             if (drawingSurface != null)
             {
                 Matrix transformMatrix = drawingSurface.TransformMatrix;
                 circle *= transformMatrix;
                 circle *= drawingSurface.TransformScale;
-                num = drawingSurface.TransformScale * num;
-                num2 = drawingSurface.TransformScale * num2;
-                num3 = drawingSurface.TransformScale * num3;
+                straightOfLower = drawingSurface.TransformScale * straightOfLower;
+                straightOfUpper = drawingSurface.TransformScale * straightOfUpper;
+                deflection = drawingSurface.TransformScale * deflection;
             }
-            Math.Circle shapeOfUpper = GetShapeOfUpper(circle, num3, Theta, num, num2);
+            Math.Circle shapeOfUpper = GetShapeOfUpper(circle, deflection, Theta, straightOfLower, straightOfUpper);
             Math.Mesh mesh = null;
             if (!(NoneShowPart || HideShowPart || HL_NoneHiddenLine || hiddenEntity.FinishedHiddenLine))
             {
@@ -1292,10 +1292,10 @@ namespace ValleLia.Primitives
                 mesh = null;
                 // simple is false here, so ends are drawn as half ellipses and the bend as arcs,
                 // not as straight spans.
-                hiddenEntityItem.HiddenLineInItem = AddDrawItemTo(hiddenLine, null, circle, shapeOfUpper, num3, Theta, num, num2, simple: false, ref mesh);
+                hiddenEntityItem.HiddenLineInItem = AddDrawItemTo(hiddenLine, null, circle, shapeOfUpper, deflection, Theta, straightOfLower, straightOfUpper, simple: false, ref mesh);
                 hiddenEntityItem.HiddenLines.Add(hiddenLine);
-                short num4 = HatchStyle;
-                if (num4 != 0)
+                short hatchStyleNo = HatchStyle;
+                if (hatchStyleNo != 0)
                 {
                     float hatchPitch = HatchPitch;
                     short hatchStyle = HatchStyle;
@@ -1306,17 +1306,17 @@ namespace ValleLia.Primitives
                         hiddenLine2.PenColor = PenColor;
                         hiddenLine2.PenWidth = (short)GetDrawingHatchPenWidth(hatchStyle2, HatchWidth);
                         hiddenLine2.PenPattern = 1;
-                        if (!HideShapeOfLower && !IsLoop(Theta, num, num2) && circle.Normal.Z <= -0.001)
+                        if (!HideShapeOfLower && !IsLoop(Theta, straightOfLower, straightOfUpper) && circle.Normal.Z <= -0.001)
                         {
                             hiddenLine2.AddHatch(circle, hatchStyle2);
                         }
-                        if (!HideShapeOfUpper && !IsLoop(Theta, num, num2) && shapeOfUpper.Normal.Z >= 0.001)
+                        if (!HideShapeOfUpper && !IsLoop(Theta, straightOfLower, straightOfUpper) && shapeOfUpper.Normal.Z >= 0.001)
                         {
                             hiddenLine2.AddHatch(shapeOfUpper, hatchStyle2);
                         }
                         if (mesh == null)
                         {
-                            mesh = CreateMeshSideFace(circle, num3, Theta, num, num2, HideShapeOfLower, HideShapeOfUpper);
+                            mesh = CreateMeshSideFace(circle, deflection, Theta, straightOfLower, straightOfUpper, HideShapeOfLower, HideShapeOfUpper);
                         }
                         hiddenLine2.AddHatch(mesh, hatchStyle2);
                         hiddenEntityItem.HiddenLines.Add(hiddenLine2);
@@ -1325,11 +1325,11 @@ namespace ValleLia.Primitives
             }
             // The two-point strip mesh is used only in simple mode, and only when the start's Y
             // direction is near the XY plane.
-            bool flag = hiddenEntity.EnabledSimpleMode && Application.StaticSettings.HiddenLineSimpleMode;
+            bool simpleMode = hiddenEntity.EnabledSimpleMode && Application.StaticSettings.HiddenLineSimpleMode;
             bool hideShapeOfUpper = HideShapeOfUpper;
             bool hideShapeOfLower = HideShapeOfLower;
             double theta = Theta;
-            Math.Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta, num, num2, hideShapeOfLower, hideShapeOfUpper, 0.0);
+            Math.Mesh mesh2 = CreateMesh(Calc.DefaultDivideSetting, circle, deflection, theta, straightOfLower, straightOfUpper, hideShapeOfLower, hideShapeOfUpper, 0.0);
             // Back faces are removed and unused vertices cleared before the mesh is shared, so
             // every list gets the trimmed mesh.
             mesh2.DeleteBackFace();
@@ -1337,7 +1337,7 @@ namespace ValleLia.Primitives
             if (!HL_NoneHideMesh)
             {
                 bool simpleHideMesh = false;
-                if (flag)
+                if (simpleMode)
                 {
                     Math.Point unitVectorX = circle.YVector;
                     simpleHideMesh = unitVectorX.IsNearXY();
@@ -1345,7 +1345,7 @@ namespace ValleLia.Primitives
                 if (simpleHideMesh)
                 {
                     double theta2 = Theta;
-                    Math.Mesh mesh3 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta2, num, num2, 0.0);
+                    Math.Mesh mesh3 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, deflection, theta2, straightOfLower, straightOfUpper, 0.0);
                     mesh3.DeleteBackFace();
                     mesh3.PurgeVertex();
                     hiddenEntityItem.HideMeshes.Add(mesh3);
@@ -1357,7 +1357,7 @@ namespace ValleLia.Primitives
                 if (!HL_NoneGapHideMesh && hiddenEntity.Gap > 0f)
                 {
                     bool simpleGapMesh = false;
-                    if (flag)
+                    if (simpleMode)
                     {
                         Math.Point point = circle.YVector;
                         simpleGapMesh = point.IsNearXY();
@@ -1366,7 +1366,7 @@ namespace ValleLia.Primitives
                     {
                         double gap = hiddenEntity.Gap;
                         double theta3 = Theta;
-                        Math.Mesh mesh4 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, num3, theta3, num, num2, gap);
+                        Math.Mesh mesh4 = CreateMeshSimple(Calc.DefaultDivideSetting, circle, deflection, theta3, straightOfLower, straightOfUpper, gap);
                         mesh4.DeleteBackFace();
                         mesh4.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(mesh4);
@@ -1377,7 +1377,7 @@ namespace ValleLia.Primitives
                         bool hideShapeOfUpper2 = HideShapeOfUpper;
                         bool hideShapeOfLower2 = HideShapeOfLower;
                         double theta4 = Theta;
-                        Math.Mesh mesh5 = CreateMesh(Calc.DefaultDivideSetting, circle, num3, theta4, num, num2, hideShapeOfLower2, hideShapeOfUpper2, gap2);
+                        Math.Mesh mesh5 = CreateMesh(Calc.DefaultDivideSetting, circle, deflection, theta4, straightOfLower, straightOfUpper, hideShapeOfLower2, hideShapeOfUpper2, gap2);
                         mesh5.DeleteBackFace();
                         mesh5.PurgeVertex();
                         hiddenEntityItem.GapHideMeshes.Add(mesh5);
@@ -1427,64 +1427,64 @@ namespace ValleLia.Primitives
             Math.Circle circle = ShapeOfLower;
             // The shading rings follow the same layout as the wall mesh: one ring at the start of
             // the lower straight, bend rings, then one ring at the end of the upper straight.
-            int num = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, 360.0, circle.Radius);
-            int num2 = 0;
+            int ringSize = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, 360.0, circle.Radius);
+            int bandCount = 0;
             double theta = Theta;
             if (theta != 0.0)
             {
-                double num3 = Deflection + circle.Radius;
-                num2 = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, theta, num3);
+                double outerRadius = Deflection + circle.Radius;
+                bandCount = Calc.GetDivideCount(Application.ShadingSettings.DivideSetting, theta, outerRadius);
             }
             PointArray pointArray = new PointArray();
             if (StraightOfLower != 0.0)
             {
-                AddPoints(circle, item, pointArray, num);
+                AddPoints(circle, item, pointArray, ringSize);
                 Math.Point point = circle.Normal * StraightOfLower;
                 circle.Center += point;
             }
-            if (num2 != 0)
+            if (bandCount != 0)
             {
                 Math.Circle shapeOfLower = circle;
-                double num4 = Theta / num2;
-                for (int i = 0; i <= num2; i++)
+                double stepAngle = Theta / bandCount;
+                for (int i = 0; i <= bandCount; i++)
                 {
-                    shapeOfLower = GetShapeOfBendPass(circle, Deflection, i * num4);
-                    AddPoints(shapeOfLower, item, pointArray, num);
+                    shapeOfLower = GetShapeOfBendPass(circle, Deflection, i * stepAngle);
+                    AddPoints(shapeOfLower, item, pointArray, ringSize);
                 }
                 circle = shapeOfLower;
             }
             else
             {
-                AddPoints(circle, item, pointArray, num);
+                AddPoints(circle, item, pointArray, ringSize);
             }
             double straightOfUpper = StraightOfUpper;
             if (straightOfUpper != 0.0)
             {
                 Math.Point point3 = circle.Normal * straightOfUpper;
                 circle.Center += point3;
-                AddPoints(circle, item, pointArray, num);
+                AddPoints(circle, item, pointArray, ringSize);
             }
             if (StraightOfLower != 0.0)
             {
-                num2++;
+                bandCount++;
             }
             if (StraightOfUpper != 0.0)
             {
-                num2++;
+                bandCount++;
             }
-            // num5 is the total number of vertices to stitch. Each pass joins one ring to the
-            // next. Example: num 24 with 4 bands gives 96, so 4 passes.
-            int num5 = num2 * num;
-            if (num5 > 0)
+            // totalVertices is the total number of vertices to stitch. Each pass joins one ring to the
+            // next. Example: ringSize 24 with 4 bands gives 96, so 4 passes.
+            int totalVertices = bandCount * ringSize;
+            if (totalVertices > 0)
             {
-                short num10 = (short)num;
-                int num6 = vertexCount;
+                short ringSizeShort = (short)ringSize;
+                int ringStart = vertexCount;
                 do
                 {
-                    item.AddTriangleLoop((short)num6, (short)(num6 + num), num10);
-                    num6 += num;
+                    item.AddTriangleLoop((short)ringStart, (short)(ringStart + ringSize), ringSizeShort);
+                    ringStart += ringSize;
                 }
-                while (num6 - vertexCount < num5);
+                while (ringStart - vertexCount < totalVertices);
             }
             shadingEntity.Add(item);
         }
@@ -1516,11 +1516,11 @@ namespace ValleLia.Primitives
                     item.HL_NoneHiddenLine = HL_NoneHiddenLine;
                     primitiveList.AddRange(item.Explode2D(explode2DSettings, null));
                 }
-                short num = HatchStyle;
-                if (num != 0)
+                short hatchStyleNo = HatchStyle;
+                if (hatchStyleNo != 0)
                 {
                     float hatchPitch = HatchPitch;
-                    HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(num, hatchPitch);
+                    HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(hatchStyleNo, hatchPitch);
                     if (hatchStyle != null)
                     {
                         PrimitiveCreator primitiveCreator2 = new PrimitiveCreator();
@@ -1891,16 +1891,16 @@ namespace ValleLia.Primitives
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsIfcSurfaceModelShape()
         {
-            int num;
+            int isSurfaceShape;
             if (ShapeOfLower.Radius < 0.1)
             {
-                num = 1;
+                isSurfaceShape = 1;
             }
             else
             {
-                num = 0;
+                isSurfaceShape = 0;
             }
-            return num != 0;
+            return isSurfaceShape != 0;
         }
 
         public override Math.Point GetBasePoint()
