@@ -47,7 +47,7 @@ namespace ValleLia.Primitives
             // When the Y axes of the two rectangles differ, the start rectangle's width and height
             // are swapped and its X axis set to its old Y axis, so both ends share the same
             // orientation before meshing.
-            bool flag;
+            bool swapAxes;
             Math.Point vectorY;
             Math.Point vectorYOfStart;
             double width;
@@ -56,8 +56,8 @@ namespace ValleLia.Primitives
             arc = new Math.Arc();
             vectorYOfEnd = shapeOfEnd.YVector;
             vectorYOfStart = shapeOfStart.YVector;
-            flag = !vectorYOfStart.IsNear(vectorYOfEnd);
-            if (flag)
+            swapAxes = !vectorYOfStart.IsNear(vectorYOfEnd);
+            if (swapAxes)
             {
                 width = shapeOfStart.Width;
                 shapeOfStart.Width = shapeOfStart.Height;
@@ -65,7 +65,7 @@ namespace ValleLia.Primitives
                 vectorY = shapeOfStart.YVector;
                 shapeOfStart.Vector = vectorY;
             }
-            AddMeshElbow_Detail(mesh, divideSetting, flag, shapeOfStart, shapeOfEnd, radiusOfInside, radiusOfOutside, 0d, 0d, ref arc, ref ridgeArcOfOutSidePoints);
+            AddMeshElbow_Detail(mesh, divideSetting, swapAxes, shapeOfStart, shapeOfEnd, radiusOfInside, radiusOfOutside, 0d, 0d, ref arc, ref ridgeArcOfOutSidePoints);
             return arc;
         }
 
@@ -83,98 +83,98 @@ namespace ValleLia.Primitives
             // Builds shaded triangles and optional edge lines from an elbow mesh laid out as rings
             // of 8 vertices. Each ring gives 4 faces of 3 vertices, 12 shading vertices in all.
             DivideSetting divideSetting = ValleLia.Application.ShadingSettings.DivideSetting;
-            int num, num2, num3;
+            int ringIndex, triangleOffset, ringStart;
             int vertexCount = item.VertexCount;
             // An empty mesh adds nothing.
-            int num6 = mesh.Vertexs.Count / 8;
-            if (num6 <= 0)
+            int ringCount = mesh.Vertexs.Count / 8;
+            if (ringCount <= 0)
             {
                 return;
             }
-            num = 0;
+            ringIndex = 0;
             for (; ; )
             {
-                num3 = num * 8;
-                num2 = 0;
-                int num5 = 2;
+                ringStart = ringIndex * 8;
+                triangleOffset = 0;
+                int step = 2;
                 do
                 {
                     // The 2, 4, 6, 8 steps take vertex triples (0,1,2), (2,3,4), (4,5,6) and
                     // (6,7,0), wrapping through % 8.
-                    int num7 = (num5 - 2) % 8 + num3;
-                    int num9 = (num5 - 1) % 8 + num3;
-                    int num11 = num5 % 8 + num3;
+                    int firstVertex = (step - 2) % 8 + ringStart;
+                    int midVertex = (step - 1) % 8 + ringStart;
+                    int lastVertex = step % 8 + ringStart;
                     Math.Point normal = Math.Point.Empty;
                     // Only faces 0 and 2 get a normal, taken across the ring from the opposite
                     // vertex; faces 1 and 3 keep Point.Empty.
-                    if (num == 0 || num == 2)
+                    if (ringIndex == 0 || ringIndex == 2)
                     {
-                        PointF pointF = mesh.Vertexs[(num5 + 3) % 8 + num3].Point;
-                        PointF vector = mesh.Vertexs[num9].Point - pointF;
+                        PointF pointF = mesh.Vertexs[(step + 3) % 8 + ringStart].Point;
+                        PointF vector = mesh.Vertexs[midVertex].Point - pointF;
                         normal = vector;
                         normal = normal.UnitVector();
                     }
-                    Math.Point point = mesh.Vertexs[num7].Point;
+                    Math.Point point = mesh.Vertexs[firstVertex].Point;
                     item.AddVertex(point, normal);
-                    Math.Point point2 = mesh.Vertexs[num9].Point;
+                    Math.Point point2 = mesh.Vertexs[midVertex].Point;
                     item.AddVertex(point2, normal);
-                    Math.Point point3 = mesh.Vertexs[num11].Point;
+                    Math.Point point3 = mesh.Vertexs[lastVertex].Point;
                     item.AddVertex(point3, normal);
                     // Edge lines join each face to the matching face of the next ring. Face 1
                     // jumps 36 and face 3 links back toward the last rings, so the offsets depend
                     // on the ring order the strips below use; there is no line after the last
                     // ring.
-                    if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && num + 1 < num6)
+                    if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType) && ringIndex + 1 < ringCount)
                     {
-                        int num15 = num * 12 + num2 + vertexCount;
-                        int num17;
-                        if (num == 1)
+                        int lineStart = ringIndex * 12 + triangleOffset + vertexCount;
+                        int lineEnd;
+                        if (ringIndex == 1)
                         {
-                            num17 = num15 + 36;
+                            lineEnd = lineStart + 36;
                         }
-                        else if (num == 3)
+                        else if (ringIndex == 3)
                         {
-                            num17 = (num6 - 4) * 12 + num15;
+                            lineEnd = (ringCount - 4) * 12 + lineStart;
                         }
                         else
                         {
-                            num17 = num15 + 12;
+                            lineEnd = lineStart + 12;
                         }
                         // The indices are cast to short, so total vertices must stay under 32768.
-                        item.AddLine((short)num15, (short)num17);
+                        item.AddLine((short)lineStart, (short)lineEnd);
                     }
-                    num5 += 2;
-                    num2 += 3;
-                } while (num5 < 10);
-                if (++num >= num6)
+                    step += 2;
+                    triangleOffset += 3;
+                } while (step < 10);
+                if (++ringIndex >= ringCount)
                 {
                     break;
                 }
             }
             // The first four strips join the leading rings in a fixed order, 0 to 1, 3 to 2 and 1
             // to 4, then the last ring to 3. This assumes at least five rings.
-            int num19 = vertexCount + 12;
-            item.AddTriangleStrip((short)vertexCount, (short)num19, 12, 3);
-            int num21 = vertexCount + 36;
-            item.AddTriangleStrip((short)num21, (short)(vertexCount + 24), 12, 3);
-            item.AddTriangleStrip((short)num19, (short)(vertexCount + 48), 12, 3);
-            item.AddTriangleStrip((short)(num6 * 12 + vertexCount - 12), (short)num21, 12, 3);
+            int secondRingStart = vertexCount + 12;
+            item.AddTriangleStrip((short)vertexCount, (short)secondRingStart, 12, 3);
+            int fourthRingStart = vertexCount + 36;
+            item.AddTriangleStrip((short)fourthRingStart, (short)(vertexCount + 24), 12, 3);
+            item.AddTriangleStrip((short)secondRingStart, (short)(vertexCount + 48), 12, 3);
+            item.AddTriangleStrip((short)(ringCount * 12 + vertexCount - 12), (short)fourthRingStart, 12, 3);
             // The remaining rings from index 4 are joined one after another; with five or fewer
             // rings nothing more is added.
-            int num22 = mesh.Vertexs.Count / 8 - 1 - 4;
-            if (0 >= num22)
+            int remainingStrips = mesh.Vertexs.Count / 8 - 1 - 4;
+            if (0 >= remainingStrips)
             {
                 return;
             }
-            int num23 = vertexCount + 48;
-            uint num25 = (uint)num22;
+            int stripStart = vertexCount + 48;
+            uint stripsLeft = (uint)remainingStrips;
             do
             {
-                int num26 = num23 + 12;
-                item.AddTriangleStrip((short)num23, (short)num26, 12, 3);
-                num23 = num26;
-                num25--;
-            } while (num25 > 0u);
+                int nextStripStart = stripStart + 12;
+                item.AddTriangleStrip((short)stripStart, (short)nextStripStart, 12, 3);
+                stripStart = nextStripStart;
+                stripsLeft--;
+            } while (stripsLeft > 0u);
         }
 
 
@@ -202,7 +202,7 @@ namespace ValleLia.Primitives
         {
             // Distance between the two sections measured along the lower section's normal; the
             // straight runs are subtracted from it below.
-            double num10 = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, shapeOfLower.Normal);
+            double axialDistance = Math.Point.Valvavan(centerOfUpper - shapeOfLower.Center, shapeOfLower.Normal);
             Math.Rectangle shapeOfLower1 = shapeOfLower;
             Math.Rectangle shapeOfUpper = shapeOfLower;
             shapeOfUpper.Center = centerOfUpper;
@@ -248,56 +248,56 @@ namespace ValleLia.Primitives
             else
             {
                 double width2 = shapeOfLower1.Width;
-                double num7 = shapeOfUpper.Width;
-                if (width2 > num7)
+                double upperWidth = shapeOfUpper.Width;
+                if (width2 > upperWidth)
                 {
-                    double num8 = (width2 - num7) * 0.5;
-                    shapeOfLower1.Width = num7;
+                    double widthShift = (width2 - upperWidth) * 0.5;
+                    shapeOfLower1.Width = upperWidth;
                     if (right)
                     {
-                        Math.Point point8 = shapeOfLower1.Vector * num8;
+                        Math.Point point8 = shapeOfLower1.Vector * widthShift;
                         shapeOfLower1.Center = shapeOfLower1.Center + point8;
                     }
                     else
                     {
-                        Math.Point point7 = shapeOfLower1.Vector * num8;
+                        Math.Point point7 = shapeOfLower1.Vector * widthShift;
                         shapeOfLower1.Center = shapeOfLower1.Center - point7;
                     }
                 }
                 else
                 {
-                    double num3 = (num7 - width2) * 0.5;
+                    double widthShiftUpper = (upperWidth - width2) * 0.5;
                     shapeOfUpper.Width = width2;
                     if (right)
                     {
-                        Math.Point point6 = shapeOfUpper.Vector * num3;
+                        Math.Point point6 = shapeOfUpper.Vector * widthShiftUpper;
                         shapeOfUpper.Center = shapeOfUpper.Center + point6;
                     }
                     else
                     {
-                        Math.Point point5 = shapeOfUpper.Vector * num3;
+                        Math.Point point5 = shapeOfUpper.Vector * widthShiftUpper;
                         shapeOfUpper.Center = shapeOfUpper.Center - point5;
                     }
                 }
             }
             // Axial length left for the two arcs after both straight runs are removed.
-            double height3 = num10 - straightOfLower - straightOfUpper;
+            double height3 = axialDistance - straightOfLower - straightOfUpper;
             double height4;
-            double num2;
-            double num;
+            double lowerSize;
+            double upperSize;
             Math.Point item;
             if (vertical)
             {
                 height4 = shapeOfLower1.Height;
-                num2 = shapeOfLower.Height;
-                num = heightOfUpper;
+                lowerSize = shapeOfLower.Height;
+                upperSize = heightOfUpper;
                 item = shapeOfLower.YVector;
             }
             else
             {
                 height4 = shapeOfLower1.Width;
-                num2 = shapeOfLower.Width;
-                num = widthOfUpper;
+                lowerSize = shapeOfLower.Width;
+                upperSize = widthOfUpper;
                 item = shapeOfLower.Vector;
             }
             Math.Point point4;
@@ -321,63 +321,63 @@ namespace ValleLia.Primitives
                 return false;
             }
             double rad = System.Math.Abs(tangentDistance);
-            double num14 = height3 * 2.0;
-            double num15 = -rad;
-            double num4;
+            double quadB = height3 * 2.0;
+            double quadC = -rad;
+            double curvatureFactor;
             if (autoCalcCurvature)
             {
-                num4 = 0.5;
+                curvatureFactor = 0.5;
             }
             else
             {
-                num4 = curvature;
+                curvatureFactor = curvature;
             }
-            double num17 = num14 * num14;
+            double quadBSquared = quadB * quadB;
             // Upper limit for the curvature factor derived from the offset and axial length, less
             // 0.001 so the square-root term below stays on the valid side.
-            double num16 = -((num17 / (num15 * 4.0) - rad) / (num + num2)) * 0.5 - 0.001;
+            double maxCurvature = -((quadBSquared / (quadC * 4.0) - rad) / (upperSize + lowerSize)) * 0.5 - 0.001;
             // A curvature of zero, or one above the limit, takes the limit; the value is then
             // raised to at least 0.5.
-            if (num4 == 0.0 || num4 > num16)
+            if (curvatureFactor == 0.0 || curvatureFactor > maxCurvature)
             {
-                num4 = num16;
+                curvatureFactor = maxCurvature;
             }
-            if (num4 < 0.5)
+            if (curvatureFactor < 0.5)
             {
-                num4 = 0.5;
+                curvatureFactor = 0.5;
             }
             // Leading coefficient of the quadratic in tan(angle/2); a zero value would divide by
             // zero below.
-            double num18 = rad - num4 * 2.0 * height4 * 2.0;
-            if (Calc.IsNearZero(num18))
+            double quadA = rad - curvatureFactor * 2.0 * height4 * 2.0;
+            if (Calc.IsNearZero(quadA))
             {
                 okflag = false;
                 return false;
             }
             // Discriminant; a negative value means no real bend angle fits the given offset and
             // length.
-            double num19 = num17 - num18 * 4.0 * num15;
-            if (num19 < 0.0)
+            double discriminant = quadBSquared - quadA * 4.0 * quadC;
+            if (discriminant < 0.0)
             {
                 okflag = false;
                 return false;
             }
-            // Root for tan(angle/2), so num21 is the full sweep angle in radians.
-            double num20 = (System.Math.Sqrt(num19) - num14) / (num18 * 2.0);
-            double num21 = System.Math.Atan(num20) * 2.0;
+            // Root for tan(angle/2), so sweepRad is the full sweep angle in radians.
+            double tanHalf = (System.Math.Sqrt(discriminant) - quadB) / (quadA * 2.0);
+            double sweepRad = System.Math.Atan(tanHalf) * 2.0;
             // A sweep beyond 90 degrees is allowed only when the curvature was zero; the sweep is
             // then fixed at 90 degrees and the curvature recomputed, failing if it drops below
             // 0.5.
-            if (Calc.IsNearZero(System.Math.Sin(num21)) || Angle.ToDegree(num21) > 90.0)
+            if (Calc.IsNearZero(System.Math.Sin(sweepRad)) || Angle.ToDegree(sweepRad) > 90.0)
             {
-                if (curvature != 0.0 || !(Angle.ToDegree(num21) > 90.0))
+                if (curvature != 0.0 || !(Angle.ToDegree(sweepRad) > 90.0))
                 {
                     okflag = false;
                     return false;
                 }
-                num4 = (num15 + rad + num14) / (height4 * 4.0);
-                num21 = 1.5707963267948966;
-                if (num4 < 0.5)
+                curvatureFactor = (quadC + rad + quadB) / (height4 * 4.0);
+                sweepRad = 1.5707963267948966;
+                if (curvatureFactor < 0.5)
                 {
                     okflag = false;
                     return false;
@@ -385,10 +385,10 @@ namespace ValleLia.Primitives
             }
             // Centre-line radii of the two arcs: the curvature factor times the full size of each
             // section.
-            double num22 = num4 * num2;
-            double num23 = num4 * num;
+            double lowerCenterRadius = curvatureFactor * lowerSize;
+            double upperCenterRadius = curvatureFactor * upperSize;
             pointY = shapeOfUpper.Center - shapeOfLower1.Center;
-            double num25 = pointY.ComponentsOfVector(point4);
+            double planeOffset = pointY.ComponentsOfVector(point4);
             if (tangentDistance >= 0.0)
             {
                 arcOfLower.Vector = item;
@@ -406,28 +406,28 @@ namespace ValleLia.Primitives
             {
                 if (vertical)
                 {
-                    arcOfLower.Radius = shapeOfLower.Height * 0.5 + num22;
+                    arcOfLower.Radius = shapeOfLower.Height * 0.5 + lowerCenterRadius;
                 }
                 else
                 {
-                    arcOfLower.Radius = shapeOfLower.Width * 0.5 + num22;
+                    arcOfLower.Radius = shapeOfLower.Width * 0.5 + lowerCenterRadius;
                 }
             }
             else if (vertical)
             {
-                arcOfLower.Radius = num22 - shapeOfLower.Height * 0.5;
+                arcOfLower.Radius = lowerCenterRadius - shapeOfLower.Height * 0.5;
             }
             else
             {
-                arcOfLower.Radius = num22 - shapeOfLower.Width * 0.5;
+                arcOfLower.Radius = lowerCenterRadius - shapeOfLower.Width * 0.5;
             }
             // In auto mode a negative or near-zero radius is forced positive, with 0.001 as the
             // floor, so the arc stays drawable.
             if (autoCalcCurvature)
             {
-                double num28 = System.Math.Abs(arcOfLower.Radius);
-                arcOfLower.Radius = num28;
-                if (Calc.IsNearZero(num28))
+                double lowerRadius = System.Math.Abs(arcOfLower.Radius);
+                arcOfLower.Radius = lowerRadius;
+                if (Calc.IsNearZero(lowerRadius))
                 {
                     arcOfLower.Radius = 0.001;
                 }
@@ -461,7 +461,7 @@ namespace ValleLia.Primitives
             // The lower arc starts at 0 and sweeps the solved angle; the upper arc ends at 0 so
             // the two meet tangentially.
             arcOfLower.StartAngle = 0.0;
-            arcOfLower.SweepAngle = Angle.ToDegree(num21);
+            arcOfLower.SweepAngle = Angle.ToDegree(sweepRad);
             if (tangentDistance >= 0.0)
             {
                 arcOfUpper.Vector = -item;
@@ -476,26 +476,26 @@ namespace ValleLia.Primitives
             {
                 if (vertical)
                 {
-                    arcOfUpper.Radius = num23 - heightOfUpper * 0.5;
+                    arcOfUpper.Radius = upperCenterRadius - heightOfUpper * 0.5;
                 }
                 else
                 {
-                    arcOfUpper.Radius = num23 - widthOfUpper * 0.5;
+                    arcOfUpper.Radius = upperCenterRadius - widthOfUpper * 0.5;
                 }
             }
             else if (vertical)
             {
-                arcOfUpper.Radius = heightOfUpper * 0.5 + num23;
+                arcOfUpper.Radius = heightOfUpper * 0.5 + upperCenterRadius;
             }
             else
             {
-                arcOfUpper.Radius = widthOfUpper * 0.5 + num23;
+                arcOfUpper.Radius = widthOfUpper * 0.5 + upperCenterRadius;
             }
             if (autoCalcCurvature)
             {
-                double num29 = System.Math.Abs(arcOfUpper.Radius);
-                arcOfUpper.Radius = num29;
-                if (Calc.IsNearZero(num29))
+                double upperRadius = System.Math.Abs(arcOfUpper.Radius);
+                arcOfUpper.Radius = upperRadius;
+                if (Calc.IsNearZero(upperRadius))
                 {
                     arcOfUpper.Radius = 0.001;
                 }
@@ -526,14 +526,14 @@ namespace ValleLia.Primitives
             }
             // Removes the upper centre's offset across the bend plane so the upper arc lies in the
             // same plane as the lower one.
-            Math.Point shift = point4 * num25;
+            Math.Point shift = point4 * planeOffset;
             t = t - shift;
             Math.Point vector2 = arcOfUpper.Vector * arcOfUpper.Radius;
             vector3 = vectorX * straightOfUpper;
             Math.Point point11 = t - vector3 - vector2;
             arcOfUpper.Center = point11;
-            arcOfUpper.StartAngle = -Angle.ToDegree(num21);
-            arcOfUpper.SweepAngle = Angle.ToDegree(num21);
+            arcOfUpper.StartAngle = -Angle.ToDegree(sweepRad);
+            arcOfUpper.SweepAngle = Angle.ToDegree(sweepRad);
             return true;
         }
 
@@ -573,13 +573,13 @@ namespace ValleLia.Primitives
         private static int GetMaxDivideCount(DivideSetting divideSetting, List<Math.Arc> arcList)
         {
             // Starts at 1, so an empty list still yields a usable count.
-            int num = 1;
+            int maxCount = 1;
             foreach (Math.Arc arc in arcList)
             {
                 int divideCount = Calc.GetDivideCount(divideSetting, arc.SweepAngle, arc.Radius);
-                num = ((divideCount <= num) ? num : divideCount);
+                maxCount = ((divideCount <= maxCount) ? maxCount : divideCount);
             }
-            return num;
+            return maxCount;
         }
 
 
@@ -596,7 +596,7 @@ namespace ValleLia.Primitives
         private static PointArray DividePoints(Math.Arc arc1, Math.Arc arc2, Math.Line line, Math.Point normal, Math.Point vector, int divideCount)
         {
             Math.Point point;
-            int num = 0;
+            int projectStage = 0;
             PointArray pointArray2;
             PointArray pointArray = new PointArray();
             Math.Point v = Math.Point.Cross(normal, vector);
@@ -611,10 +611,10 @@ namespace ValleLia.Primitives
             }
             // The projection direction is the in-plane perpendicular unless the arc normal is
             // parallel to vector, in which case vector itself is used.
-            bool flag = !arc1.Normal.IsParallel(vector);
+            bool useCrossAxis = !arc1.Normal.IsParallel(vector);
             PointArray pointArray3 = new PointArray();
             pointArray3.Add(arc1.Divide(divideCount));
-            point = flag ? point4 : vector;
+            point = useCrossAxis ? point4 : vector;
             foreach (Math.Point point5 in pointArray3)
             {
                 Math.Point point6 = new Math.Point();
@@ -628,16 +628,16 @@ namespace ValleLia.Primitives
                     Math.Point v3 = pointArray2[0] - point5;
                     Math.Point point7 = point * Math.Point.Valvavan(v3, point);
                     point6 = point5 + point7;
-                    num = 1;
+                    projectStage = 1;
                 }
-                else if (num == 0)
+                else if (projectStage == 0)
                 {
                     Math.Point v4 = arc2.S - point5;
                     Math.Point point8 = point * Math.Point.Valvavan(v4, point);
                     point6 = point5 + point8;
-                    num = 1;
+                    projectStage = 1;
                 }
-                else if (num == 1)
+                else if (projectStage == 1)
                 {
                     Math.Line line2 = new Math.Line();
                     Math.Point vector3 = point5 + point;
@@ -671,14 +671,14 @@ namespace ValleLia.Primitives
             Math.Point v;
             PointArray pointArray2;
             PointArray pointArray3;
-            int num = 0;
+            int projectStage = 0;
             PointArray pointArray = new PointArray();
             Math.Point v2 = Math.Point.Cross(normal, vector);
             Math.Point point4 = v2.UnitVector();
-            double num2 = arc1.Length() + arc3.Length();
+            double firstPairLength = arc1.Length() + arc3.Length();
             // The pair with the larger total length is divided, so arc1/arc3 and arc2/arc4 swap
             // together.
-            if (num2 < arc2.Length() + arc4.Length())
+            if (firstPairLength < arc2.Length() + arc4.Length())
             {
                 Math.Arc arc = arc1;
                 arc1 = arc2;
@@ -687,11 +687,11 @@ namespace ValleLia.Primitives
                 arc3 = arc4;
                 arc4 = arc5;
             }
-            bool flag = !arc1.Normal.IsParallel(vector);
+            bool useCrossAxis = !arc1.Normal.IsParallel(vector);
             PointArray point3 = new PointArray();
             point3.Add(arc1.Divide(divideCount));
             point3.Add(arc3.Divide(divideCount));
-            if (flag)
+            if (useCrossAxis)
             {
                 point = point4;
                 v = vector;
@@ -711,21 +711,21 @@ namespace ValleLia.Primitives
                     Math.Point v4 = pointArray2[0] - point5;
                     Math.Point point7 = point * Math.Point.Valvavan(v4, point);
                     point6 = point5 + point7;
-                    num = 1;
+                    projectStage = 1;
                 }
-                else if (num == 0)
+                else if (projectStage == 0)
                 {
                     Math.Point v5 = arc2.S - point5;
                     Math.Point point8 = point * Math.Point.Valvavan(v5, point);
                     point6 = point5 + point8;
-                    num = 1;
+                    projectStage = 1;
                 }
                 else
                 {
                     // After the arc2 section, points project onto the plane bridging arc2's end
-                    // and arc4's start until they pass arc4's start along normal; num then becomes
+                    // and arc4's start until they pass arc4's start along normal; projectStage then becomes
                     // 2 and arc4 is used.
-                    if (num == 1)
+                    if (projectStage == 1)
                     {
                         Plane plane = new Plane();
                         Math.Point point9 = arc2.E;
@@ -734,9 +734,9 @@ namespace ValleLia.Primitives
                         Math.Point point11 = point10.UnitVector();
                         plane.Normal = point11;
                         point10 = plane.Project(point5, point);
-                        double num3 = Math.Point.Valvavan(arc4.S - arc2.E, normal);
-                        double num4 = Math.Point.Valvavan(point10 - arc2.E, normal);
-                        if (num4 < num3)
+                        double bridgeDepth = Math.Point.Valvavan(arc4.S - arc2.E, normal);
+                        double pointDepth = Math.Point.Valvavan(point10 - arc2.E, normal);
+                        if (pointDepth < bridgeDepth)
                         {
                             Math.Point v6 = point10 - point5;
                             Math.Point point12 = point * Math.Point.Valvavan(v6, point);
@@ -744,10 +744,10 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            num = 2;
+                            projectStage = 2;
                         }
                     }
-                    if (num >= 2)
+                    if (projectStage >= 2)
                     {
                         Math.Point vector3 = point5 + point;
                         pointArray3 = arc4.GetCrossPoint(point5, vector3);
@@ -756,9 +756,9 @@ namespace ValleLia.Primitives
                             Math.Point v7 = pointArray3[0] - point5;
                             Math.Point point13 = point * Math.Point.Valvavan(v7, point);
                             point6 = point5 + point13;
-                            num = 3;
+                            projectStage = 3;
                         }
-                        else if (num == 2)
+                        else if (projectStage == 2)
                         {
                             Math.Point v8 = arc4.S - point5;
                             Math.Point point14 = point * Math.Point.Valvavan(v8, point);
@@ -795,9 +795,9 @@ namespace ValleLia.Primitives
             Math.Point v2 = Math.Point.Cross(normal, vector);
             Math.Point point4 = v2.UnitVector();
             PointArray pointArray2 = new PointArray();
-            bool flag = !arc.Normal.IsParallel(vector);
+            bool useCrossAxis = !arc.Normal.IsParallel(vector);
             PointArray pointArray = arc.Divide(divideCount);
-            if (flag)
+            if (useCrossAxis)
             {
                 v = point4;
                 point = vector;
@@ -835,12 +835,12 @@ namespace ValleLia.Primitives
             // Gives divideCount+1 points including both ends; a zero count divides by zero.
             // Example: length 100 and count 4 give a step of 25. The step is scaled by
             // line.Vector, so the ends match only if that vector is a unit vector.
-            double num = line.Length() / (double) divideCount;
+            double stepLength = line.Length() / (double) divideCount;
             Math.Point point3 = line.S;
             pointArray.Add(point3);
             for (int i = divideCount; i > 0; i--)
             {
-                Math.Point item = line.Vector * num;
+                Math.Point item = line.Vector * stepLength;
                 point3 = point3 + item;
                 pointArray.Add(point3);
             }
