@@ -85,15 +85,15 @@ namespace ValleLia.Primitives
 			{
 				do
 				{
-					var num = Math.Point.Valvavan(direction, pointArray[i] - ellipse.Center);
-					if (minValue > num)
+					var offsetAlong = Math.Point.Valvavan(direction, pointArray[i] - ellipse.Center);
+					if (minValue > offsetAlong)
 					{
-						minValue = num;
+						minValue = offsetAlong;
 						array[0] = pointArray[i];
 					}
-					if (maxValue < num)
+					if (maxValue < offsetAlong)
 					{
-						maxValue = num;
+						maxValue = offsetAlong;
 						array[1] = pointArray[i];
 					}
 					i++;
@@ -102,26 +102,26 @@ namespace ValleLia.Primitives
 			}
 			var point2 = Math.Point.Cross(Math.Point.ZVector, direction);
 			var point3 = point2.UnitVector();
-			int num2;
+			int leansToSide;
 			if (Math.Point.Valvavan(ellipse.Vector, point3) > 0.0)
 			{
-				num2 = 1;
+				leansToSide = 1;
 			}
 			else
 			{
-				num2 = 0;
+				leansToSide = 0;
 			}
-			int num3;
+			int facesDown;
 			if (ellipse.Normal.Z < 0.0)
 			{
-				num3 = 1;
+				facesDown = 1;
 			}
 			else
 			{
-				num3 = 0;
+				facesDown = 0;
 			}
 			double result;
-			if ((num3 ^ num2) != 0)
+			if ((facesDown ^ leansToSide) != 0)
 			{
 				var point4 = array[0] - ellipse.Center;
 				var vector2 = point4.UnitVector();
@@ -192,15 +192,15 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
-						if (minValue > num)
+						var offsetAlong = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						if (minValue > offsetAlong)
 						{
-							minValue = num;
+							minValue = offsetAlong;
 							array[0] = pointArray[i];
 						}
-						if (maxValue < num)
+						if (maxValue < offsetAlong)
 						{
-							maxValue = num;
+							maxValue = offsetAlong;
 							array[1] = pointArray[i];
 						}
 						i++;
@@ -254,25 +254,25 @@ namespace ValleLia.Primitives
 						// in either orientation.
 						var point4 = Math.Point.Cross(Math.Point.ZVector, direction);
 						var point5 = point4.UnitVector();
-						int num2;
+						int leansToSide;
 						if (Math.Point.Valvavan(shapeOfLower.Vector, point5) > 0.0)
 						{
-							num2 = 1;
+							leansToSide = 1;
 						}
 						else
 						{
-							num2 = 0;
+							leansToSide = 0;
 						}
-						int num3;
+						int facesDown;
 						if (shapeOfLower.Normal.Z < 0.0)
 						{
-							num3 = 1;
+							facesDown = 1;
 						}
 						else
 						{
-							num3 = 0;
+							facesDown = 0;
 						}
-						if ((num3 ^ num2) != 0)
+						if ((facesDown ^ leansToSide) != 0)
 						{
 							var point6 = array[0] - shapeOfLower.Center;
 							var vector2 = point6.UnitVector();
@@ -316,25 +316,25 @@ namespace ValleLia.Primitives
 					ellipseArc.YRadius = shapeOfLower.YRadius;
 					var point8 = Math.Point.Cross(Math.Point.ZVector, direction);
 					var point9 = point8.UnitVector();
-					int num2;
+					int leansToSide;
 					if (Math.Point.Valvavan(shapeOfLower.Vector, point9) > 0.0)
 					{
-						num2 = 1;
+						leansToSide = 1;
 					}
 					else
 					{
-						num2 = 0;
+						leansToSide = 0;
 					}
-					int num3;
+					int facesDown;
 					if (shapeOfLower.Normal.Z < 0.0)
 					{
-						num3 = 1;
+						facesDown = 1;
 					}
 					else
 					{
-						num3 = 0;
+						facesDown = 0;
 					}
-					if ((num3 ^ num2) != 0)
+					if ((facesDown ^ leansToSide) != 0)
 					{
 						var point10 = array[0] - shapeOfLower.Center;
 						var vector5 = point10.UnitVector();
@@ -447,15 +447,15 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
-						if (minValue > num)
+						var offsetAlong = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						if (minValue > offsetAlong)
 						{
-							minValue = num;
+							minValue = offsetAlong;
 							array[0] = pointArray[i];
 						}
-						if (maxValue < num)
+						if (maxValue < offsetAlong)
 						{
-							maxValue = num;
+							maxValue = offsetAlong;
 							array[1] = pointArray[i];
 						}
 						i++;
@@ -497,15 +497,15 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						var num = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
-						if (minValue > num)
+						var offsetAlong = Math.Point.Valvavan(direction, pointArray[i] - shapeOfLower.Center);
+						if (minValue > offsetAlong)
 						{
-							minValue = num;
+							minValue = offsetAlong;
 							array[0] = pointArray[i];
 						}
-						if (maxValue < num)
+						if (maxValue < offsetAlong)
 						{
-							maxValue = num;
+							maxValue = offsetAlong;
 							array[1] = pointArray[i];
 						}
 						i++;
@@ -514,25 +514,25 @@ namespace ValleLia.Primitives
 				}
 				var point6 = Math.Point.Cross(Math.Point.ZVector, direction);
 				var point7 = point6.UnitVector();
-				int num2;
+				int leansToSide;
 				if (Math.Point.Valvavan(shapeOfLower.Vector, point7) > 0.0)
 				{
-					num2 = 1;
+					leansToSide = 1;
 				}
 				else
 				{
-					num2 = 0;
+					leansToSide = 0;
 				}
-				int num3;
+				int facesDown;
 				if (shapeOfLower.Normal.Z < 0.0)
 				{
-					num3 = 1;
+					facesDown = 1;
 				}
 				else
 				{
-					num3 = 0;
+					facesDown = 0;
 				}
-				if ((num3 ^ num2) != 0)
+				if ((facesDown ^ leansToSide) != 0)
 				{
 					var point8 = array[0] - shapeOfLower.Center;
 					var vector3 = point8.UnitVector();
@@ -620,16 +620,16 @@ namespace ValleLia.Primitives
 				while (i < pointArray.Count);
 			}
 			var point = shapeOfLower.Normal * depth;
-			var num = 0;
-			if (num < pointArray.Count)
+			var upperIndex = 0;
+			if (upperIndex < pointArray.Count)
 			{
 				do
 				{
-					var v2 = (PointF)(pointArray[num] + point);
+					var v2 = (PointF)(pointArray[upperIndex] + point);
 					mesh.AddVertex(v2);
-					num++;
+					upperIndex++;
 				}
-				while (num < pointArray.Count);
+				while (upperIndex < pointArray.Count);
 			}
 			var faceEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
 			var faceEdgeFlags2 = Math.Mesh.FaceEdgeFlags.None;
@@ -696,16 +696,16 @@ namespace ValleLia.Primitives
 				while (i < pointArray.Count);
 			}
 			var point2 = shapeOfLower.Normal * depth;
-			var num = 0;
-			if (num < pointArray.Count)
+			var upperIndex = 0;
+			if (upperIndex < pointArray.Count)
 			{
 				do
 				{
-					var v2 = (PointF)(pointArray[num] + point2);
+					var v2 = (PointF)(pointArray[upperIndex] + point2);
 					mesh.AddVertex(v2);
-					num++;
+					upperIndex++;
 				}
-				while (num < pointArray.Count);
+				while (upperIndex < pointArray.Count);
 			}
 			var v3 = (PointF)shapeOfLower.Center;
 			mesh.AddVertex(v3);
@@ -717,14 +717,14 @@ namespace ValleLia.Primitives
 			// within the short range.
 			var count = (short)pointArray.Count;
 			mesh.AddLoopFace(0, (short)pointArray.Count, count, faceEdgeFlags, faceEdgeFlags2);
-			var num2 = (short)pointArray.Count;
+			var ringSize = (short)pointArray.Count;
 			// The centre vertices are added after both rings, so Count - 2 is the lower centre and
 			// Count - 1 is the upper centre. Adding any vertex after them would shift these
 			// indices.
-			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, num2, true, faceEdgeFlags);
+			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, ringSize, true, faceEdgeFlags);
 			var item2 = (short)pointArray.Count;
-			var num3 = (short)pointArray.Count;
-			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), num3, item2, false, faceEdgeFlags2);
+			var upperRingStart = (short)pointArray.Count;
+			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), upperRingStart, item2, false, faceEdgeFlags2);
 			return mesh;
 		}
 
@@ -760,16 +760,16 @@ namespace ValleLia.Primitives
 				while (i < pointArray.Count);
 			}
 			var point2 = shapeOfLower.Normal * depth;
-			var num = 0;
-			if (num < pointArray.Count)
+			var upperIndex = 0;
+			if (upperIndex < pointArray.Count)
 			{
 				do
 				{
-					var v2 = (PointF)(pointArray[num] + point2);
+					var v2 = (PointF)(pointArray[upperIndex] + point2);
 					mesh.AddVertex(v2);
-					num++;
+					upperIndex++;
 				}
-				while (num < pointArray.Count);
+				while (upperIndex < pointArray.Count);
 			}
 			var v3 = (PointF)shapeOfLower.Center;
 			mesh.AddVertex(v3);
@@ -777,18 +777,18 @@ namespace ValleLia.Primitives
 			mesh.AddVertex(v4);
 			// For an odd Count the halves are floored, so the two faces split the ring unevenly.
 			var count = (short)(pointArray.Count / 2);
-			var num2 = pointArray.Count / 2;
-			var item = (short)(pointArray.Count + num2);
+			var halfCount = pointArray.Count / 2;
+			var item = (short)(pointArray.Count + halfCount);
 			mesh.AddFace(0, (short)pointArray.Count, item, count);
 			var count2 = (short)pointArray.Count;
-			var num3 = pointArray.Count / 2;
-			var item2 = (short)(pointArray.Count + num3);
+			var halfCount2 = pointArray.Count / 2;
+			var item2 = (short)(pointArray.Count + halfCount2);
 			mesh.AddFace(0, (short)(pointArray.Count / 2), item2, count2);
-			var num4 = (short)pointArray.Count;
-			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, num4, true);
+			var ringSize = (short)pointArray.Count;
+			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, ringSize, true);
 			var item3 = (short)pointArray.Count;
-			var num5 = (short)pointArray.Count;
-			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), num5, item3, false);
+			var upperRingStart = (short)pointArray.Count;
+			mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), upperRingStart, item3, false);
 			return mesh;
 		}
 
@@ -1070,18 +1070,18 @@ namespace ValleLia.Primitives
 					}
 				}
 			}
-			var flag = hiddenEntity.EnabledSimpleMode && Application.StaticSettings.HiddenLineSimpleMode;
-			var flag2 = HideShapeOfUpper;
-			var flag3 = HideShapeOfLower;
+			var simpleMode = hiddenEntity.EnabledSimpleMode && Application.StaticSettings.HiddenLineSimpleMode;
+			var hideUpper = HideShapeOfUpper;
+			var hideLower = HideShapeOfLower;
 			// The full mesh is built and culled even when simple mode supplies the occluder,
 			// because the same mesh instance is also added to the cross-line and in-entity lists
 			// below.
-			var mesh2 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, depth, flag3, flag2, 0.0);
+			var mesh2 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, depth, hideLower, hideUpper, 0.0);
 			mesh2.DeleteBackFace();
 			mesh2.PurgeVertex();
 			if (!HL_NoneHideMesh)
 			{
-				if (flag)
+				if (simpleMode)
 				{
 					var mesh3 = CreateMeshSimple(Calc.DefaultDivideSetting, shapeOfLower, depth, 0.0);
 					mesh3.DeleteBackFace();
@@ -1099,7 +1099,7 @@ namespace ValleLia.Primitives
 					var gap = hiddenEntity.Gap;
 					if (gap > 0f)
 					{
-						if (flag)
+						if (simpleMode)
 						{
 							var mesh4 = CreateMeshSimple(Calc.DefaultDivideSetting, shapeOfLower, depth, gap);
 							mesh4.DeleteBackFace();
@@ -1108,9 +1108,9 @@ namespace ValleLia.Primitives
 						}
 						else
 						{
-							var flag4 = HideShapeOfUpper;
-							var flag5 = HideShapeOfLower;
-							var mesh5 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, depth, flag5, flag4, gap);
+							var hideUpper2 = HideShapeOfUpper;
+							var hideLower2 = HideShapeOfLower;
+							var mesh5 = CreateMesh(Calc.DefaultDivideSetting, shapeOfLower, depth, hideLower2, hideUpper2, gap);
 							mesh5.DeleteBackFace();
 							mesh5.PurgeVertex();
 							hiddenEntityItem.GapHideMeshes.Add(mesh5);
