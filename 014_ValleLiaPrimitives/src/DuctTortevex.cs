@@ -187,7 +187,7 @@ namespace ValleLia.Primitives
         public bool GetLeftArc(ref Math.Arc arc, ref bool edgeLower)
         {
             // The flag output from the call is not used.
-            var flag = false;
+            var okFlag = false;
             // The first argument false selects the left arc; GetRightArc passes true. The return
             // value is passed straight to the caller.
             var Value = DuctPartsCreator.GetTortevexParametersArc(
@@ -200,7 +200,7 @@ namespace ValleLia.Primitives
                 Straight2,
                 ref arc,
                 ref edgeLower,
-                ref flag);
+                ref okFlag);
 
             // Keeps this instance reachable until the call has returned.
             GC.KeepAlive(this);
@@ -215,7 +215,7 @@ namespace ValleLia.Primitives
         public bool GetRightArc(ref Math.Arc arc, ref bool edgeLower)
         {
             // The flag output from the call is not used.
-            var flag = false;
+            var okFlag = false;
             // Same call as GetLeftArc, with true selecting the right arc.
             var Value = DuctPartsCreator.GetTortevexParametersArc(
                 true,
@@ -227,7 +227,7 @@ namespace ValleLia.Primitives
                 Straight2,
                 ref arc,
                 ref edgeLower,
-                ref flag);
+                ref okFlag);
 
             GC.KeepAlive(this);
             return Value;
@@ -279,7 +279,7 @@ namespace ValleLia.Primitives
             // The counts and flags returned by AddMeshTortevex are only needed for shading, so they
             // are dropped here.
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
             DuctPartsCreator.AddMeshTortevex(
                 Value,
                 divideSetting,
@@ -293,10 +293,10 @@ namespace ValleLia.Primitives
                 ref count2,
                 ref count3,
                 ref count4,
-                ref flag1,
-                ref flag2,
-                ref flag3,
-                ref flag4);
+                ref edgeOfRightLower,
+                ref edgeOfLeftLower,
+                ref edgeOfRightUpper,
+                ref edgeOfLeftUpper);
 
             return Value;
         }
@@ -323,7 +323,7 @@ namespace ValleLia.Primitives
 
                 var Value = new Math.Mesh();
                 int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                 DuctPartsCreator.AddMeshTortevex(
                     Value,
                     divideSetting,
@@ -337,10 +337,10 @@ namespace ValleLia.Primitives
                     ref count2,
                     ref count3,
                     ref count4,
-                    ref flag1,
-                    ref flag2,
-                    ref flag3,
-                    ref flag4);
+                    ref edgeOfRightLower,
+                    ref edgeOfLeftLower,
+                    ref edgeOfRightUpper,
+                    ref edgeOfLeftUpper);
 
                 sideFaceMesh = Value;
             }
@@ -387,7 +387,7 @@ namespace ValleLia.Primitives
             var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
             DuctPartsCreator.AddMeshTortevex(
                 Value,
                 divideSetting,
@@ -401,10 +401,10 @@ namespace ValleLia.Primitives
                 ref count2,
                 ref count3,
                 ref count4,
-                ref flag1,
-                ref flag2,
-                ref flag3,
-                ref flag4);
+                ref edgeOfRightLower,
+                ref edgeOfLeftLower,
+                ref edgeOfRightUpper,
+                ref edgeOfLeftUpper);
 
             return Value;
 
@@ -432,7 +432,7 @@ namespace ValleLia.Primitives
             var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
             DuctPartsCreator.AddMeshTortevex(
                 Value,
                 divideSetting,
@@ -446,10 +446,10 @@ namespace ValleLia.Primitives
                 ref count2,
                 ref count3,
                 ref count4,
-                ref flag1,
-                ref flag2,
-                ref flag3,
-                ref flag4);
+                ref edgeOfRightLower,
+                ref edgeOfLeftLower,
+                ref edgeOfRightUpper,
+                ref edgeOfLeftUpper);
 
             return Value;
         }
@@ -476,7 +476,7 @@ namespace ValleLia.Primitives
             var Value = new Math.Mesh();
 
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
             DuctPartsCreator.AddMeshTortevex(
                 Value,
                 divideSetting,
@@ -490,10 +490,10 @@ namespace ValleLia.Primitives
                 ref count2,
                 ref count3,
                 ref count4,
-                ref flag1,
-                ref flag2,
-                ref flag3,
-                ref flag4);
+                ref edgeOfRightLower,
+                ref edgeOfLeftLower,
+                ref edgeOfRightUpper,
+                ref edgeOfLeftUpper);
 
             return Value;
         }
@@ -509,7 +509,7 @@ namespace ValleLia.Primitives
                 // shading divide setting; nothing is added.
                 var divideSetting = Application.ShadingSettings.DivideSetting;
                 int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                 var Value = DuctPartsCreator.AddMeshTortevex(
                     null,
                     divideSetting,
@@ -523,10 +523,10 @@ namespace ValleLia.Primitives
                     ref count2,
                     ref count3,
                     ref count4,
-                    ref flag1,
-                    ref flag2,
-                    ref flag3,
-                    ref flag4);
+                    ref edgeOfRightLower,
+                    ref edgeOfLeftLower,
+                    ref edgeOfRightUpper,
+                    ref edgeOfLeftUpper);
 
                 // Keeps this instance reachable until AddMeshTortevex has returned.
                 GC.KeepAlive(this);
@@ -863,7 +863,7 @@ namespace ValleLia.Primitives
                             var divideSetting = Calc.DefaultDivideSetting;
                             var meshValue = new Math.Mesh();
                             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                             DuctPartsCreator.AddMeshTortevex(
                                 meshValue,
                                 divideSetting,
@@ -877,10 +877,10 @@ namespace ValleLia.Primitives
                                 ref count2,
                                 ref count3,
                                 ref count4,
-                                ref flag1,
-                                ref flag2,
-                                ref flag3,
-                                ref flag4);
+                                ref edgeOfRightLower,
+                                ref edgeOfLeftLower,
+                                ref edgeOfRightUpper,
+                                ref edgeOfLeftUpper);
 
                             sideFaceMesh = meshValue;
                         }
@@ -906,7 +906,7 @@ namespace ValleLia.Primitives
                         var divideSetting = Calc.DefaultDivideSetting;
                         var meshValue = new Math.Mesh();
                         int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                        bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                        bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                         DuctPartsCreator.AddMeshTortevex(
                             meshValue,
                             divideSetting,
@@ -920,10 +920,10 @@ namespace ValleLia.Primitives
                             ref count2,
                             ref count3,
                             ref count4,
-                            ref flag1,
-                            ref flag2,
-                            ref flag3,
-                            ref flag4);
+                            ref edgeOfRightLower,
+                            ref edgeOfLeftLower,
+                            ref edgeOfRightUpper,
+                            ref edgeOfLeftUpper);
 
                         sideFaceMesh = meshValue;
                     }
@@ -1017,7 +1017,7 @@ namespace ValleLia.Primitives
                                 var divideSetting = Calc.DefaultDivideSetting;
                                 var meshValue = new Math.Mesh();
                                 int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                                bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                                bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                                 DuctPartsCreator.AddMeshTortevex(
                                     meshValue,
                                     divideSetting,
@@ -1031,10 +1031,10 @@ namespace ValleLia.Primitives
                                     ref count2,
                                     ref count3,
                                     ref count4,
-                                    ref flag1,
-                                    ref flag2,
-                                    ref flag3,
-                                    ref flag4);
+                                    ref edgeOfRightLower,
+                                    ref edgeOfLeftLower,
+                                    ref edgeOfRightUpper,
+                                    ref edgeOfLeftUpper);
 
                                 sideFaceMesh = meshValue;
                             }
@@ -1110,7 +1110,7 @@ namespace ValleLia.Primitives
             var divideSetting = Application.ShadingSettings.DivideSetting;
             var mesh = new Math.Mesh();
             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
             DuctPartsCreator.AddMeshTortevex(
                 mesh,
                 divideSetting,
@@ -1124,10 +1124,10 @@ namespace ValleLia.Primitives
                 ref count2,
                 ref count3,
                 ref count4,
-                ref flag1,
-                ref flag2,
-                ref flag3,
-                ref flag4);
+                ref edgeOfRightLower,
+                ref edgeOfLeftLower,
+                ref edgeOfRightUpper,
+                ref edgeOfLeftUpper);
 
             DuctPartsCreator.AddShadingItemsTortevex(
                 shadingEntity,
@@ -1139,10 +1139,10 @@ namespace ValleLia.Primitives
                 count2,
                 count3,
                 count4,
-                flag1,
-                flag2,
-                flag3,
-                flag4,
+                edgeOfRightLower,
+                edgeOfLeftLower,
+                edgeOfRightUpper,
+                edgeOfLeftUpper,
                 shadingItem);
 
             // Normals are recalculated after all faces have been added.
@@ -1235,7 +1235,7 @@ namespace ValleLia.Primitives
 
                                         var meshValue = new Math.Mesh();
                                         int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                                        bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                                        bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                                         DuctPartsCreator.AddMeshTortevex(
                                             meshValue,
                                             divideSetting,
@@ -1249,10 +1249,10 @@ namespace ValleLia.Primitives
                                             ref count2,
                                             ref count3,
                                             ref count4,
-                                            ref flag1,
-                                            ref flag2,
-                                            ref flag3,
-                                            ref flag4);
+                                            ref edgeOfRightLower,
+                                            ref edgeOfLeftLower,
+                                            ref edgeOfRightUpper,
+                                            ref edgeOfLeftUpper);
 
                                         mesh = meshValue;
                                     }
@@ -1295,7 +1295,7 @@ namespace ValleLia.Primitives
                             var divideSetting = Calc.DefaultDivideSetting;
                             var meshValue = new Math.Mesh();
                             int count1 = 0, count2 = 0, count3 = 0, count4 = 0;
-                            bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+                            bool edgeOfRightLower = false, edgeOfLeftLower = false, edgeOfRightUpper = false, edgeOfLeftUpper = false;
                             DuctPartsCreator.AddMeshTortevex(
                                 meshValue,
                                 divideSetting,
@@ -1309,10 +1309,10 @@ namespace ValleLia.Primitives
                                 ref count2,
                                 ref count3,
                                 ref count4,
-                                ref flag1,
-                                ref flag2,
-                                ref flag3,
-                                ref flag4);
+                                ref edgeOfRightLower,
+                                ref edgeOfLeftLower,
+                                ref edgeOfRightUpper,
+                                ref edgeOfLeftUpper);
 
                             mesh = meshValue;
                         }
