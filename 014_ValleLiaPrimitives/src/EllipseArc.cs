@@ -26,58 +26,58 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public bool IsRangeAngle(double angle)
 		{
-			double num = Shape.StartAngle;
-			double num2 = num;
-			if (num2 < 0.0)
+			double startAngle = Shape.StartAngle;
+			double rangeStart = startAngle;
+			if (rangeStart < 0.0)
 			{
 				do
 				{
-					num2 += 360.0;
+					rangeStart += 360.0;
 				}
-				while (num2 < 0.0);
+				while (rangeStart < 0.0);
 			}
-			if (num2 > 360.0)
+			if (rangeStart > 360.0)
 			{
 				do
 				{
-					num2 -= 360.0;
+					rangeStart -= 360.0;
 				}
-				while (num2 > 360.0);
+				while (rangeStart > 360.0);
 			}
-			double num3 = Shape.SweepAngle + num;
-			if (num3 < 0.0)
+			double rangeEnd = Shape.SweepAngle + startAngle;
+			if (rangeEnd < 0.0)
 			{
 				do
 				{
-					num3 += 360.0;
+					rangeEnd += 360.0;
 				}
-				while (num3 < 0.0);
+				while (rangeEnd < 0.0);
 			}
-			if (num3 > 360.0)
+			if (rangeEnd > 360.0)
 			{
 				do
 				{
-					num3 -= 360.0;
+					rangeEnd -= 360.0;
 				}
-				while (num3 > 360.0);
+				while (rangeEnd > 360.0);
 			}
 			// With a negative sweep the ends are swapped, so the range always runs upward.
 			if (Shape.SweepAngle < 0.0)
 			{
-				Math.Calc.Swap(ref num2, ref num3);
+				Math.Calc.Swap(ref rangeStart, ref rangeEnd);
 			}
 			bool result;
 			// A plain range with no wrap. Both ends are inclusive.
-			if (num2 < num3)
+			if (rangeStart < rangeEnd)
 			{
-				result = (num2 <= angle && angle <= num3);
+				result = (rangeStart <= angle && angle <= rangeEnd);
 			}
 			else
 			{
 				// Wrapped range: from the start up to 360, or from 0 up to the end.
-				bool flag = num2 <= angle && angle <= 360.0;
-				double num4 = 0.0;
-				result = (flag || (num4 <= angle && angle <= num3));
+				bool inUpperPart = rangeStart <= angle && angle <= 360.0;
+				double wrapStart = 0.0;
+				result = (inUpperPart || (wrapStart <= angle && angle <= rangeEnd));
 			}
 			return result;
 		}
@@ -228,19 +228,19 @@ namespace ValleLia.Primitives
 				Math.PointF[] array = new Math.PointF[4];
 				Math.Mesh mesh = new Math.Mesh();
 				Math.PointArray pointArray = ellipseArc.Divide();
-				int num = 0;
+				int segment = 0;
 				if (0 < pointArray.Count - 1)
 				{
 					do
 					{
-						Math.PointF end = (Math.PointF)pointArray[num + 1];
-						if (Line.GetGapRange((Math.PointF)pointArray[num], end, hiddenEntity.Gap, array))
+						Math.PointF end = (Math.PointF)pointArray[segment + 1];
+						if (Line.GetGapRange((Math.PointF)pointArray[segment], end, hiddenEntity.Gap, array))
 						{
 							mesh.AddVertexAndFace(array);
 						}
-						num++;
+						segment++;
 					}
-					while (num < pointArray.Count - 1);
+					while (segment < pointArray.Count - 1);
 				}
 				hiddenEntityItem.GapHideMeshes.Add(mesh);
 			}
@@ -269,8 +269,8 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, Drawing.EnvelopeData envelopeData)
 		{
-			double num2 = 0.0;
-			double num3 = 0.0;
+			double middleY = 0.0;
+			double middleX = 0.0;
 			PrimitiveList primitiveList = new PrimitiveList();
 			Math.PointArray pointArray = new Math.PointArray();
 			Math.Rectangle.ContainsRes containsRes = explode2DSettings.Range.Contains3D(GetBoundingBox());
@@ -304,39 +304,39 @@ namespace ValleLia.Primitives
 						// The list holds sorted cut angles. Every neighbouring pair becomes a
 						// candidate piece.
 						List<double> list = new List<double>();
-						double num4 = Math.Angle.Revise360(Shape.StartAngle);
-						double num5 = num4;
+						double cutStart = Math.Angle.Revise360(Shape.StartAngle);
+						double cutEnd = cutStart;
 						// For an arc shorter than a full turn, the two ends become cuts and the
 						// end is moved past the start by a turn if needed. For example, start 350
 						// and sweep 40 give 350 and 390. A crossing at 10 becomes 370 and sorts
 						// between them.
 						if (System.Math.Abs(Shape.SweepAngle) < 360.0)
 						{
-							num5 = Math.Angle.Revise360(Shape.SweepAngle + Shape.StartAngle);
+							cutEnd = Math.Angle.Revise360(Shape.SweepAngle + Shape.StartAngle);
 							// With a negative sweep the ends are swapped, so the list always runs
 							// upward.
 							if (Shape.SweepAngle < 0.0)
 							{
-								Math.Calc.Swap(ref num4, ref num5);
+								Math.Calc.Swap(ref cutStart, ref cutEnd);
 							}
-							if (num5 < num4)
+							if (cutEnd < cutStart)
 							{
-								num5 += 360.0;
+								cutEnd += 360.0;
 							}
-							list.Add(num4);
-							list.Add(num5);
+							list.Add(cutStart);
+							list.Add(cutEnd);
 						}
 						for (int i = 0; i < pointArray.Count; i++)
 						{
 							Math.Point point = pointArray[i];
 							double item = Math.Angle.Revise360(Shape.GetAngle(point));
-							if (item < num4)
+							if (item < cutStart)
 							{
 								item += 360.0;
 							}
 							// Crossings past the end of the arc are dropped. For a full ellipse,
 							// where the start equals the end, every crossing is kept.
-							if (num4 != num5 && num5 < item)
+							if (cutStart != cutEnd && cutEnd < item)
 							{
 								continue;
 							}
@@ -357,7 +357,7 @@ namespace ValleLia.Primitives
 						}
 						// A full ellipse is closed by repeating its first cut one turn later, so
 						// the last piece reaches back to the first.
-						if (num4 == num5 && list.Count > 0)
+						if (cutStart == cutEnd && list.Count > 0)
 						{
 							list.Add(list[0] + 360.0);
 						}
@@ -371,24 +371,24 @@ namespace ValleLia.Primitives
 							// range in X and Y. Points on the edge do not count.
 							Math.Point middle = ellipseArc.Middle;
 							Math.Point left = explode2DSettings.Range.Left;
-							num3 = middle.X;
-							if (!(left.X < num3))
+							middleX = middle.X;
+							if (!(left.X < middleX))
 							{
 								continue;
 							}
 							Math.Point right = explode2DSettings.Range.Right;
-							if (!(num3 < right.X))
+							if (!(middleX < right.X))
 							{
 								continue;
 							}
 							Math.Point bottom = explode2DSettings.Range.Bottom;
-							num2 = middle.Y;
-							if (!(bottom.Y < num2))
+							middleY = middle.Y;
+							if (!(bottom.Y < middleY))
 							{
 								continue;
 							}
 							Math.Point top = explode2DSettings.Range.Top;
-							if (!(num2 < top.Y))
+							if (!(middleY < top.Y))
 							{
 								continue;
 							}
@@ -429,28 +429,28 @@ namespace ValleLia.Primitives
 		{
 			Math.PointArray pointArray = new Math.PointArray();
 			int i = 0;
-			double num2 = 0.0;
+			double projectT = 0.0;
 			for (; i < rangePoints.Count; i++)
 			{
 				int j = i + 1;
-				int num;
+				int nextIndex;
 				if (j != rangePoints.Count)
 				{
-					num = j;
+					nextIndex = j;
 				}
 				else
 				{
-					num = 0;
+					nextIndex = 0;
 				}
-				Math.Point point = rangePoints[num];
+				Math.Point point = rangePoints[nextIndex];
 				Math.Point item = rangePoints[i];
 				foreach (Math.Point current in Shape.GetCrossPointXY(item, point))
 				{
-					item = rangePoints[num];
-					num2 = Math.Line.GetProjectInterpolaterXY(rangePoints[i], item, current);
+					item = rangePoints[nextIndex];
+					projectT = Math.Line.GetProjectInterpolaterXY(rangePoints[i], item, current);
 					// Only crossings that lie within the edge segment itself are kept, which means
 					// a projection parameter from 0 to 1.
-					if (num2 >= 0.0 && num2 <= 1.0)
+					if (projectT >= 0.0 && projectT <= 1.0)
 					{
 						pointArray.Add(current);
 					}
@@ -483,20 +483,20 @@ namespace ValleLia.Primitives
 				for (int k = 0; k < list.Count; k++)
 				{
 					int j = (k + 1 != list.Count) ? (k + 1) : 0;
-					double num4 = list[k];
-					double num5 = list[j];
+					double cutStart = list[k];
+					double cutEnd = list[j];
 					if (k == list.Count - 1)
 					{
-						num5 += 360.0;
+						cutEnd += 360.0;
 					}
-					double num6 = (num5 + num4) * 0.5;
+					double midAngle = (cutEnd + cutStart) * 0.5;
 					// Gaps between cuts that fall outside the arc's own angle range are skipped.
 					// Only the midpoint of each gap is tested against the polygon.
-					if (!Shape.IsInAngleRange(num6))
+					if (!Shape.IsInAngleRange(midAngle))
 					{
 						continue;
 					}
-					Math.Point pointInCircumference = Shape.GetPointInCircumference(num6);
+					Math.Point pointInCircumference = Shape.GetPointInCircumference(midAngle);
 					Math.SpatialResult containsRes2 = rangePoints.SpatialXY(pointInCircumference);
 					if ((containsRes2 & Math.SpatialResult.OnLine) != 0 || (inside ? ((containsRes2 & Math.SpatialResult.Inside) != 0) : ((containsRes2 & Math.SpatialResult.Outside) != 0)))
 					{
@@ -508,8 +508,8 @@ namespace ValleLia.Primitives
 						shape.Normal = Shape.Normal;
 						shape.XRadius = Shape.XRadius;
 						shape.YRadius = Shape.YRadius;
-						shape.StartAngle = num4;
-						shape.SweepAngle = num5 - num4;
+						shape.StartAngle = cutStart;
+						shape.SweepAngle = cutEnd - cutStart;
 						EllipseArc ellipseArc = new EllipseArc();
 						ellipseArc.Shape = shape;
 						ellipseArc.PenColor = PenColor;
@@ -608,18 +608,18 @@ namespace ValleLia.Primitives
 			item = Shape.E * mat;
 			pointArray.AddXSort(item);
 			pointArray2.AddYSort(item);
-			int num = 0;
+			int quadrantAngle = 0;
 			do
 			{
-				if (IsRangeAngle(num))
+				if (IsRangeAngle(quadrantAngle))
 				{
-					item = Shape.GetPointInCircumference(num) * mat;
+					item = Shape.GetPointInCircumference(quadrantAngle) * mat;
 					pointArray.AddXSort(item);
 					pointArray2.AddYSort(item);
 				}
-				num += 90;
+				quadrantAngle += 90;
 			}
-			while (num < 360);
+			while (quadrantAngle < 360);
 			// Depth is 0 because the arc is flat.
 			Math.Box box = default(Math.Box);
 			box.Normal = Shape.Normal;
