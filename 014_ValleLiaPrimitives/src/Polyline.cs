@@ -36,7 +36,7 @@ namespace ValleLia.Primitives
             get
             {
                 int index;
-                double num = 0.0;
+                double totalLength = 0.0;
 				index = 1;
 				ValleLia.Math.Point p, s, t;
 				if (1 < this.pointArray.Count)
@@ -45,7 +45,7 @@ namespace ValleLia.Primitives
 					{
 						s = this.pointArray[index];
 						ValleLia.Math.Point v = this.pointArray[index - 1];
-						num = v.Distance(s) + num;
+						totalLength = v.Distance(s) + totalLength;
 						index = index + 1;
 					} while (index < this.pointArray.Count);
 				}
@@ -55,10 +55,10 @@ namespace ValleLia.Primitives
                     p = this.pointArray[0];
 					var count = this.pointArray.Count - 1;
                     t = this.pointArray[count];
-                    num = t.Distance(p) + num;
+                    totalLength = t.Distance(p) + totalLength;
                 }
                 GC.KeepAlive(this);
-                return num;
+                return totalLength;
             }
         }
 
@@ -177,22 +177,22 @@ namespace ValleLia.Primitives
             // on. Write uses the same layout.
             string path = key + "Point.";
             this.pointArray.Clear();
-            int num2 = 0;
-            reader.ReadInt32(path + "Count", ref num2);
+            int pointCount = 0;
+            reader.ReadInt32(path + "Count", ref pointCount);
             // Capacity is set from the stored count before the points are appended.
-            this.pointArray.Capacity = num2;
+            this.pointArray.Capacity = pointCount;
             ValleLia.Math.Point point = new ValleLia.Math.Point();
-			int num = 0;
-            if (0 < num2)
+			int pointIndex = 0;
+            if (0 < pointCount)
             {
                 do
                 {
                     // The same point variable is reused for every read and added after each one.
-                    reader.ReadPoint(path + num.ToString(), ref point);
+                    reader.ReadPoint(path + pointIndex.ToString(), ref point);
                     this.pointArray.Add(point);
-                    num = num + 1;
+                    pointIndex = pointIndex + 1;
                 }
-                while (num < num2);
+                while (pointIndex < pointCount);
             }
             GC.KeepAlive(this);
         }
@@ -307,7 +307,7 @@ namespace ValleLia.Primitives
         {
             HiddenEntityItem item;
             PointArray array = new PointArray();
-			int num2;
+			int segmentIndex;
             if (drawingSurface != null)
             {
                 int index = 0;
@@ -368,29 +368,29 @@ namespace ValleLia.Primitives
             {
                 PointF[] rangePoints = new PointF[4];
                 ValleLia.Math.Mesh item3 = new ValleLia.Math.Mesh();
-                num2 = 0;
-                if (num2 < array.Count)
+                segmentIndex = 0;
+                if (segmentIndex < array.Count)
                 {
                     do
                     {
                         PointF tf3;
-                        int num3 = num2 + 1;
-                        if ((num2 + 1) >= array.Count)
+                        int nextIndex = segmentIndex + 1;
+                        if ((segmentIndex + 1) >= array.Count)
                         {
                             if (!this.Closed)
                             {
                                 break;
                             }
-                            num3 = 0;
+                            nextIndex = 0;
                         }
-                        tf3 = (PointF)array[num3];
-                        if (Line.GetGapRange((PointF)array[num2], tf3, hiddenEntity.Gap, rangePoints))
+                        tf3 = (PointF)array[nextIndex];
+                        if (Line.GetGapRange((PointF)array[segmentIndex], tf3, hiddenEntity.Gap, rangePoints))
                         {
                             // Segments for which GetGapRange returns false add no face.
                             item3.AddVertexAndFace(rangePoints);
                         }
-                        num2++;
-                    } while (num2 < array.Count);
+                        segmentIndex++;
+                    } while (segmentIndex < array.Count);
                 }
                 item.GapHideMeshes.Add(item3);
             }
@@ -483,14 +483,14 @@ namespace ValleLia.Primitives
 					if (!explode2DSettings.FinishedHiddenLine || this.HL_NoneHiddenLine)
 					{
 						Polyline line = null;
-						int num2 = 1;
+						int pointIndex = 1;
 						if (1 < pa.Count)
 						{
 							do
 							{
 								ValleLia.Math.Point p10, p11;
-								p10 = pa[num2 - 1];
-								p11 = pa[num2];
+								p10 = pa[pointIndex - 1];
+								p11 = pa[pointIndex];
 								ValleLia.Math.Point t;
 								ValleLia.Math.Point vector = ValleLia.Math.Point.ZVector;
 								// Each clipped segment is kept when its midpoint, projected onto
@@ -520,8 +520,8 @@ namespace ValleLia.Primitives
 										line.pointArray.Add(p11);
 									}
 								}
-								num2 = num2 + 1;
-							} while (num2 < pa.Count);
+								pointIndex = pointIndex + 1;
+							} while (pointIndex < pa.Count);
 						}
 						// Hatch and paint are built from the unclipped points and then run through
 						// Explode2D themselves, so they are clipped to the same range.
@@ -619,13 +619,13 @@ namespace ValleLia.Primitives
 			double[] interpolaterArrayXY = destPoints.GetInterpolaterArrayXY(this.Closed);
 			ValleLia.Math.Point np = destPoints[0];
 			double inp = 0;
-			int num7 = 1;
-			// Each span runs from inp to num10. It is judged by its midpoint: crossings at 0.2 and
+			int vertexCursor = 1;
+			// Each span runs from inp to spanEnd. It is judged by its midpoint: crossings at 0.2 and
 			// 0.6 give spans 0-0.2, 0.2-0.6 and 0.6-1, tested at 0.1, 0.4 and 0.8.
-			foreach (double num10 in set)
+			foreach (double spanEnd in set)
 			{
-				ValleLia.Math.Point point4 = destPoints.LerpXY(this.Closed, num10);
-				ValleLia.Math.Point point2 = destPoints.LerpXY(this.Closed, ((num10 + inp) * 0.5));
+				ValleLia.Math.Point point4 = destPoints.LerpXY(this.Closed, spanEnd);
+				ValleLia.Math.Point point2 = destPoints.LerpXY(this.Closed, ((spanEnd + inp) * 0.5));
 				ValleLia.Math.SpatialResult result2 = rangePoints.SpatialXY(point2);
 				// Same keep rule as the no-crossing case above, applied to the midpoint of this
 				// span.
@@ -636,14 +636,14 @@ namespace ValleLia.Primitives
 					// hatch.
 					Polyline line = new Polyline();
 					line.pointArray.Add(np);
-					if (num7 < interpolaterArrayXY.Length)
+					if (vertexCursor < interpolaterArrayXY.Length)
 					{
-						while ((num7 < destPoints.Count) && (interpolaterArrayXY[num7] < num10))
+						while ((vertexCursor < destPoints.Count) && (interpolaterArrayXY[vertexCursor] < spanEnd))
 						{
-							ValleLia.Math.Point p = destPoints[num7];
+							ValleLia.Math.Point p = destPoints[vertexCursor];
 							line.pointArray.Add(p);
-							num7++;
-							if (num7 >= interpolaterArrayXY.Length)
+							vertexCursor++;
+							if (vertexCursor >= interpolaterArrayXY.Length)
 							{
 								break;
 							}
@@ -661,14 +661,14 @@ namespace ValleLia.Primitives
 				{
 					// A dropped span still moves the vertex cursor past its vertices, so the next
 					// kept span does not pick them up.
-					while ((num7 < interpolaterArrayXY.Length) && (interpolaterArrayXY[num7] < num10))
+					while ((vertexCursor < interpolaterArrayXY.Length) && (interpolaterArrayXY[vertexCursor] < spanEnd))
 					{
-						num7++;
+						vertexCursor++;
 					}
 				}
 				// The end of this span becomes the start of the next one.
 				np = point4;
-				inp = num10;
+				inp = spanEnd;
 			}
 			GC.KeepAlive(this);
 			return list;
@@ -787,11 +787,11 @@ namespace ValleLia.Primitives
             parameter.GetValue(targetName + "Closed", ref this.Closed);
             ValleLia.Math.Point p = new ValleLia.Math.Point();
             int index = 0;
-            int num2 = 0;
+            int keyIndex = 0;
             string text = "Point";
             // Stored points only overwrite existing indices. Entries beyond the current count are
             // read but ignored, and the point count never changes here.
-            if (parameter.GetValue(targetName + text + num2, ref p))
+            if (parameter.GetValue(targetName + text + keyIndex, ref p))
             {
                 do
                 {
@@ -800,9 +800,9 @@ namespace ValleLia.Primitives
                         this.pointArray[index] = p;
                     }
                     index = index + 1;
-                    num2 = index;
+                    keyIndex = index;
                 }
-                while (parameter.GetValue(targetName + text + num2, ref p));
+                while (parameter.GetValue(targetName + text + keyIndex, ref p));
             }
             // A scale that is missing defaults to 1. The scaling runs only if at least one scale
             // key is present, and it runs after the points are set.
@@ -971,23 +971,23 @@ namespace ValleLia.Primitives
 			}
 
 			bool forward = true;
-			int num3 = start;
+			int thisIndex = start;
 			// Forward check: this[start+k], wrapping at count, must be near other[k]. For example,
 			// A,B,C matches B,C,A with start 1.
-			for (int num2 = 0; num2 < count; num2++)
+			for (int otherIndex = 0; otherIndex < count; otherIndex++)
 			{
-				if (num3 == count)
+				if (thisIndex == count)
 				{
-					num3 = 0;
+					thisIndex = 0;
 				}
-				item = this.pointArray[num3];
-				ValleLia.Math.Point n = polyline.pointArray[num2];
+				item = this.pointArray[thisIndex];
+				ValleLia.Math.Point n = polyline.pointArray[otherIndex];
 				if (!n.IsNear(item, epsilonPoint))
 				{
 					forward = false;
 					break;
 				}
-				num3 = num3 + 1;
+				thisIndex = thisIndex + 1;
 			}
 
 			bool backward = false;
@@ -997,30 +997,30 @@ namespace ValleLia.Primitives
 			if (!forward)
 			{
 				backward = true;
-				int num4 = 0;
-				int num6 = start;
-				for (int num5 = 0; num5 < count; num5++)
+				int otherIndexBack = 0;
+				int thisIndexBack = start;
+				for (int stepBack = 0; stepBack < count; stepBack++)
 				{
-					if (num6 == count)
+					if (thisIndexBack == count)
 					{
-						num6 = 0;
+						thisIndexBack = 0;
 					}
-					item = this.pointArray[num6];
-					ValleLia.Math.Point a = polyline.pointArray[num4];
+					item = this.pointArray[thisIndexBack];
+					ValleLia.Math.Point a = polyline.pointArray[otherIndexBack];
 					if (!a.IsNear(item, epsilonPoint))
 					{
 						backward = false;
 						break;
 					}
-					if (num4 == 0)
+					if (otherIndexBack == 0)
 					{
-						num4 = count - 1;
+						otherIndexBack = count - 1;
 					}
 					else
 					{
-						num4 += -1;
+						otherIndexBack += -1;
 					}
-					num6 += 1;
+					thisIndexBack += 1;
 				}
 			}
 			GC.KeepAlive(this);
