@@ -96,16 +96,16 @@ namespace ValleLia.Primitives
 				}
 			}
 			string text = key + "Point.";
-			int num = 0;
-			reader.ReadInt32(text + "Count", ref num);
+			int itemCount = 0;
+			reader.ReadInt32(text + "Count", ref itemCount);
 			// A zero or missing point count leaves Shape null. Write stores a count of 0 for a
 			// null shape, so the two round-trip.
-			if (num > 0)
+			if (itemCount > 0)
 			{
 				Shape = new ValleLia.Math.Mesh();
 				PointF value = default(PointF);
 				int i = 0;
-				if (i < num)
+				if (i < itemCount)
 				{
 					do
 					{
@@ -113,35 +113,35 @@ namespace ValleLia.Primitives
 						Shape.AddVertex(value);
 						i++;
 					}
-					while (i < num);
+					while (i < itemCount);
 				}
-				string text2 = key + "Face.";
+				string faceKey = key + "Face.";
 				PointF value2 = default(PointF);
-				num = 0;
-				reader.ReadInt32(text2 + "Count", ref num);
+				itemCount = 0;
+				reader.ReadInt32(faceKey + "Count", ref itemCount);
 				ushort edges = 0;
 				int v0 = 0;
 				int v1 = 0;
 				int v2 = 0;
 				int v3 = 0;
 				int j = 0;
-				if (j < num)
+				if (j < itemCount)
 				{
 					do
 					{
-						string text3 = text2 + j + ".";
-						reader.ReadPointF(text3 + "Normal", ref value2);
-						reader.ReadUInt16(text3 + "Edges", ref edges);
-						reader.ReadInt32(text3 + "V0", ref v0);
-						reader.ReadInt32(text3 + "V1", ref v1);
-						reader.ReadInt32(text3 + "V2", ref v2);
-						reader.ReadInt32(text3 + "V3", ref v3);
+						string faceItemKey = faceKey + j + ".";
+						reader.ReadPointF(faceItemKey + "Normal", ref value2);
+						reader.ReadUInt16(faceItemKey + "Edges", ref edges);
+						reader.ReadInt32(faceItemKey + "V0", ref v0);
+						reader.ReadInt32(faceItemKey + "V1", ref v1);
+						reader.ReadInt32(faceItemKey + "V2", ref v2);
+						reader.ReadInt32(faceItemKey + "V3", ref v3);
 						// Face corners refer to vertices by their position in the order just read,
 						// and each index is narrowed to short.
 						Shape.AddSafeFace((short)v0, (short)v1, (short)v2, (short)v3, edges, value2);
 						j++;
 					}
-					while (j < num);
+					while (j < itemCount);
 				}
 			}
 			else
@@ -187,21 +187,21 @@ namespace ValleLia.Primitives
 				{
 					do
 					{
-						string text2 = key2 + j + ".";
+						string faceItemKey = key2 + j + ".";
 						ValleLia.Math.Mesh.Face face = Shape.Faces[j];
-						writer.WritePointF(text2 + "Normal", face.Normal);
+						writer.WritePointF(faceItemKey + "Normal", face.Normal);
 						ushort edges = face.Edges;
-						writer.WriteUInt16(text2 + "Edges", edges);
+						writer.WriteUInt16(faceItemKey + "Edges", edges);
 						// All four corners are written even for triangles. The repeated corner
 						// keeps that shape on reload.
 						int index = face.Vertexs[0].index;
-						writer.WriteInt32(text2 + "V0", index);
+						writer.WriteInt32(faceItemKey + "V0", index);
 						int index2 = face.Vertexs[1].index;
-						writer.WriteInt32(text2 + "V1", index2);
+						writer.WriteInt32(faceItemKey + "V1", index2);
 						int index3 = face.Vertexs[2].index;
-						writer.WriteInt32(text2 + "V2", index3);
+						writer.WriteInt32(faceItemKey + "V2", index3);
 						int index4 = face.Vertexs[3].index;
-						writer.WriteInt32(text2 + "V3", index4);
+						writer.WriteInt32(faceItemKey + "V3", index4);
 						j++;
 					}
 					while (j < count2);
@@ -253,17 +253,17 @@ namespace ValleLia.Primitives
 			if (gdiItem != null || gdiItem2 != null)
 			{
 				List<PointFArray> list = null;
-				List<PointFArray> list2 = null;
+				List<PointFArray> hiddenLines = null;
 				if (gdiItem != null)
 				{
 					list = new List<PointFArray>();
 				}
 				if (gdiItem2 != null)
 				{
-					list2 = new List<PointFArray>();
+					hiddenLines = new List<PointFArray>();
 				}
 				// A null list tells GetDrawLine not to collect that group of lines.
-				mesh.GetDrawLine(list, list2);
+				mesh.GetDrawLine(list, hiddenLines);
 				if (gdiItem != null)
 				{
 					gdiItem.AddPolyline(list);
@@ -271,7 +271,7 @@ namespace ValleLia.Primitives
 				}
 				if (gdiItem2 != null)
 				{
-					gdiItem2.AddPolyline(list2);
+					gdiItem2.AddPolyline(hiddenLines);
 					drawEntity.AddGdiItem(gdiItem2);
 				}
 			}
@@ -403,27 +403,27 @@ namespace ValleLia.Primitives
 			shadingItem.AlphaType = ShadingAlphaType;
 			Dictionary<int, List<IndexAndNormalForShading>> dictionary = new Dictionary<int, List<IndexAndNormalForShading>>();
 			List<int> list = new List<int>(4);
-			List<bool> list2 = new List<bool>(4);
+			List<bool> lineEdges = new List<bool>(4);
 			// Numbers the vertices so that vertex.index is the vertex's position in Shape.Vertexs.
 			// The lookups and dictionary keys below depend on that.
 			Shape.SetupVertexIndex();
 			foreach (ValleLia.Math.Mesh.Face face in Shape.Faces)
 			{
 				list.Clear();
-				list2.Clear();
+				lineEdges.Clear();
 				for (int i = 0; i < 4; i++)
 				{
 					// Index of the next corner, wrapping round: 0→1, 1→2, 2→3, 3→0.
-					int num = ((i != 3) ? (i + 1) : 0);
+					int nextCorner = ((i != 3) ? (i + 1) : 0);
 					ValleLia.Math.Mesh.Vertex[] vertexs = face.Vertexs;
 					ValleLia.Math.Mesh.Vertex vertex = vertexs[i];
 					// Skips empty corners and any corner identical to the next one. A quad stored
 					// with V2 == V3, for example, yields three corners and is treated as a
 					// triangle.
-					if (vertex != null && (object)vertex != (object)vertexs[num])
+					if (vertex != null && (object)vertex != (object)vertexs[nextCorner])
 					{
 						list.Add(vertex.index);
-						list2.Add(face.get_FaceEdgeFlag(i) == ValleLia.Math.Mesh.FaceEdgeFlags.Line || face.get_FaceEdgeFlag(i) == ValleLia.Math.Mesh.FaceEdgeFlags.LineWithoutShade);
+						lineEdges.Add(face.get_FaceEdgeFlag(i) == ValleLia.Math.Mesh.FaceEdgeFlags.Line || face.get_FaceEdgeFlag(i) == ValleLia.Math.Mesh.FaceEdgeFlags.LineWithoutShade);
 					}
 				}
 				// Fewer than three distinct corners has no area, so the face produces no shading
@@ -440,19 +440,19 @@ namespace ValleLia.Primitives
 				point.Normalize();
 				for (int j = 0; j < list.Count; j++)
 				{
-					int num2;
+					int prevCorner;
 					if (j == 0)
 					{
-						num2 = list.Count - 1;
+						prevCorner = list.Count - 1;
 					}
 					else
 					{
-						num2 = j - 1;
+						prevCorner = j - 1;
 					}
 					// The edges before and after this corner are both drawn lines. The corner gets
 					// a vertex of its own that is never shared, so the shading stays sharp along
 					// outlined edges.
-					if (list2[j] && list2[num2])
+					if (lineEdges[j] && lineEdges[prevCorner])
 					{
 						ValleLia.Math.Point normal = ValleLia.Math.Point.Empty;
 						Math.Point vertex2 = Shape.Vertexs[list[j]].Point.op_Implicit();
@@ -462,43 +462,43 @@ namespace ValleLia.Primitives
 						list[j] = shadingItem.VertexCount - 1;
 						continue;
 					}
-					List<IndexAndNormalForShading> list3;
+					List<IndexAndNormalForShading> madeVertices;
 					// Each mesh vertex keeps the shading vertices already made for it, together
 					// with the face normal each one was made for.
 					if (dictionary.ContainsKey(list[j]))
 					{
-						list3 = dictionary[list[j]];
+						madeVertices = dictionary[list[j]];
 					}
 					else
 					{
-						list3 = new List<IndexAndNormalForShading>();
-						dictionary[list[j]] = list3;
+						madeVertices = new List<IndexAndNormalForShading>();
+						dictionary[list[j]] = madeVertices;
 					}
-					int num3 = -1;
-					foreach (IndexAndNormalForShading item in list3)
+					int shadingIndex = -1;
+					foreach (IndexAndNormalForShading item in madeVertices)
 					{
 						PointF normal2 = (PointF)item.Normal;
 						if (PointF.Valvavan(point, normal2) >= val)
 						{
-							num3 = item.Index;
+							shadingIndex = item.Index;
 							break;
 						}
 					}
-					if (num3 < 0)
+					if (shadingIndex < 0)
 					{
 						// A new shading vertex is added with an empty normal. Real normals come
 						// from ReCalcNormal once every face is in.
 						ValleLia.Math.Point normal3 = ValleLia.Math.Point.Empty;
 						Math.Point vertex3 = Shape.Vertexs[list[j]].Point.op_Implicit();
 						shadingItem.AddVertex(vertex3, normal3);
-						num3 = shadingItem.VertexCount - 1;
+						shadingIndex = shadingItem.VertexCount - 1;
 						IndexAndNormalForShading indexAndNormalForShading = new IndexAndNormalForShading();
-						indexAndNormalForShading.Index = num3;
+						indexAndNormalForShading.Index = shadingIndex;
 						Math.Point normal4 = point.op_Implicit();
 						indexAndNormalForShading.Normal = normal4;
-						list3.Add(indexAndNormalForShading);
+						madeVertices.Add(indexAndNormalForShading);
 					}
-					list[j] = num3;
+					list[j] = shadingIndex;
 				}
 				if (list.Count == 4)
 				{
@@ -518,18 +518,18 @@ namespace ValleLia.Primitives
 				// corner 0. Only edges flagged as lines are emitted.
 				for (int k = 0; k < list.Count; k++)
 				{
-					if (list2[k])
+					if (lineEdges[k])
 					{
-						int num4;
+						int edgeEnd;
 						if (k == list.Count - 1)
 						{
-							num4 = 0;
+							edgeEnd = 0;
 						}
 						else
 						{
-							num4 = k + 1;
+							edgeEnd = k + 1;
 						}
-						short endIndex = (short)list[num4];
+						short endIndex = (short)list[edgeEnd];
 						shadingItem.AddLine((short)list[k], endIndex);
 					}
 				}
@@ -679,9 +679,9 @@ namespace ValleLia.Primitives
 		/// </summary>
 		public override Box GetBoundingBox()
 		{
-			for (int num = 0; Shape != null && num < Shape.Faces.Count; num++)
+			for (int faceIndex = 0; Shape != null && faceIndex < Shape.Faces.Count; faceIndex++)
 			{
-				ValleLia.Math.Mesh.Face face = Shape.Faces[num];
+				ValleLia.Math.Mesh.Face face = Shape.Faces[faceIndex];
 				ValleLia.Math.Mesh.Vertex[] vertexs = face.Vertexs;
 				if (vertexs[0] != null)
 				{
