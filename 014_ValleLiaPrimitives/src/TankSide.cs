@@ -1920,9 +1920,9 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = Normal * W1SideRadius;
-                        double num = W1MaxWidth * 0.5;
-                        double num2 = W1SideArc + num;
-                        var hol = Vector * num2;
+                        double halfMaxWidth = W1MaxWidth * 0.5;
+                        double centerOffset = W1SideArc + halfMaxWidth;
+                        var hol = Vector * centerOffset;
                         var point2 = point + hol + vert;
 
                         arc.Radius = W1SideRadius;
@@ -1936,8 +1936,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         var vert = Normal * V3SideRadius;
-                        double num = V3Width * 0.5;
-                        var hol = Vector * num;
+                        double halfWidth = V3Width * 0.5;
+                        var hol = Vector * halfWidth;
                         var point2 = point + hol + vert;
 
                         arc.Radius = V3SideRadius;
@@ -1959,11 +1959,11 @@ namespace ValleLia.Primitives
             {
                 case GrooveTypeFlag.W1:
                     {
-                        var num3 = W1Height - W1CenterRadius;
-                        var vert = Normal * num3;
-                        double num4 = W1MinWidth * 0.5;
-                        double num5 = num4 - W1CenterArc;
-                        var hol = Vector * num5;
+                        var centerHeight = W1Height - W1CenterRadius;
+                        var vert = Normal * centerHeight;
+                        double halfMinWidth = W1MinWidth * 0.5;
+                        double centerOffset = halfMinWidth - W1CenterArc;
+                        var hol = Vector * centerOffset;
                         var point2 = point + hol + vert;
 
                         arc.Radius = W1CenterRadius;
@@ -1976,8 +1976,8 @@ namespace ValleLia.Primitives
                     break;
                 case GrooveTypeFlag.V3:
                     {
-                        var num3 = V3Height - V3CenterRadius;
-                        var vert = Normal * num3;
+                        var centerHeight = V3Height - V3CenterRadius;
+                        var vert = Normal * centerHeight;
                         var point2 = point + vert;
 
                         arc.Radius = V3CenterRadius;
@@ -2000,8 +2000,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = Normal * W1SideRadius;
-                        double num = W1MaxWidth * 0.5;
-                        var hol = -Vector * (W1SideArc + num);
+                        double halfMaxWidth = W1MaxWidth * 0.5;
+                        var hol = -Vector * (W1SideArc + halfMaxWidth);
                         var point2 = point + hol + vert;
 
                         arc.Radius = W1SideRadius;
@@ -2017,8 +2017,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         var vert = Normal * V3SideRadius;
-                        double num = V3Width * 0.5;
-                        var hol = -Vector * num;
+                        double halfWidth = V3Width * 0.5;
+                        var hol = -Vector * halfWidth;
                         var point2 = point + hol + vert;
 
                         arc.Radius = V3SideRadius;
@@ -2040,10 +2040,10 @@ namespace ValleLia.Primitives
             {
                 case GrooveTypeFlag.W1:
                     {
-                        var num3 = W1Height - W1CenterRadius;
-                        var vert = Normal * num3;
-                        double num4 = W1MinWidth * 0.5;
-                        var hol = -Vector * (num4 - W1CenterArc);
+                        var centerHeight = W1Height - W1CenterRadius;
+                        var vert = Normal * centerHeight;
+                        double halfMinWidth = W1MinWidth * 0.5;
+                        var hol = -Vector * (halfMinWidth - W1CenterArc);
                         var point2 = point + hol + vert;
 
                         arc.Radius = W1CenterRadius;
@@ -2057,8 +2057,8 @@ namespace ValleLia.Primitives
                     break;
                 case GrooveTypeFlag.V3:
                     {
-                        var num3 = V3Height - V3CenterRadius;
-                        var vert = Normal * num3;
+                        var centerHeight = V3Height - V3CenterRadius;
+                        var vert = Normal * centerHeight;
                         var point2 = point + vert;
 
                         arc.Radius = V3CenterRadius;
@@ -2081,9 +2081,9 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = -YVector * W1SideRadius;
-                        double num = W1MaxWidth * 0.5;
-                        double num2 = W1SideArc + num;
-                        var hol = Vector * num2;
+                        double halfMaxWidth = W1MaxWidth * 0.5;
+                        double centerOffset = W1SideArc + halfMaxWidth;
+                        var hol = Vector * centerOffset;
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 + (hol + vert);
 
@@ -2098,8 +2098,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         var vert = -YVector * V3SideRadius;
-                        double num = V3Width * 0.5;
-                        var hol = Vector * num;
+                        double halfWidth = V3Width * 0.5;
+                        var hol = Vector * halfWidth;
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 + hol + vert;
 
@@ -2123,8 +2123,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = -YVector * (W1Height - W1CenterRadius);
-                        double num = W1MinWidth * 0.5;
-                        var hol = Vector * (num - W1CenterArc);
+                        double halfMinWidth = W1MinWidth * 0.5;
+                        var hol = Vector * (halfMinWidth - W1CenterArc);
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 + hol + vert;
 
@@ -2162,9 +2162,9 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = -YVector * (W1Height - W1CenterRadius);
-                        double num = W1MinWidth * 0.5;
-                        double num2 = num - W1CenterArc;
-                        var hol = Vector * num2;
+                        double halfMinWidth = W1MinWidth * 0.5;
+                        double centerOffset = halfMinWidth - W1CenterArc;
+                        var hol = Vector * centerOffset;
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 - hol + vert;
 
@@ -2202,8 +2202,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.W1:
                     {
                         var vert = -YVector * W1SideRadius;
-                        double num = W1MaxWidth * 0.5;
-                        var hol = Vector * (W1SideArc + num);
+                        double halfMaxWidth = W1MaxWidth * 0.5;
+                        var hol = Vector * (W1SideArc + halfMaxWidth);
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 - hol + vert;
 
@@ -2218,8 +2218,8 @@ namespace ValleLia.Primitives
                 case GrooveTypeFlag.V3:
                     {
                         var vert = -YVector * V3SideRadius;
-                        double num = V3Width * 0.5;
-                        var hol = Vector * num;
+                        double halfWidth = V3Width * 0.5;
+                        var hol = Vector * halfWidth;
                         var hol1 = Vector * GrooveOffset;
                         var point2 = point + hol1 - hol + vert;
 
