@@ -205,14 +205,14 @@ public class TrianglePrism : Primitive
 	{
 		byte b = 0;
 		bool clockwise = shapeOfLower.Clockwise;
-		double num = shapeOfLower.Normal.Z;
+		double viewZ = shapeOfLower.Normal.Z;
 		// The 0.001 band around zero makes a prism seen edge-on (normal nearly in the view plane)
 		// set neither cap bit. A normal Z of -0.5 gives bit 1, and 0.0005 gives no cap bit.
-		if (num <= -0.001)
+		if (viewZ <= -0.001)
 		{
 			b = 1;
 		}
-		else if (num >= 0.001)
+		else if (viewZ >= 0.001)
 		{
 			b = 2;
 		}
@@ -222,22 +222,22 @@ public class TrianglePrism : Primitive
 		// This is the Z of the cross product between the edge direction and the face normal, so it
 		// tells whether the outward side normal points toward the viewer. The sign is swapped for
 		// clockwise triangles, so that "outward" holds for both windings.
-		num = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
-		if (num >= 0.001)
+		viewZ = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
+		if (viewZ >= 0.001)
 		{
 			b |= 4;
 		}
 		point = points[2] - points[1];
 		point.Normalize();
-		num = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
-		if (num >= 0.001)
+		viewZ = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
+		if (viewZ >= 0.001)
 		{
 			b |= 8;
 		}
 		point = points[0] - points[2];
 		point.Normalize();
-		num = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
-		if (num >= 0.001)
+		viewZ = ((!clockwise) ? (shapeOfLower.Normal.Y * point.X - shapeOfLower.Normal.X * point.Y) : (shapeOfLower.Normal.X * point.Y - shapeOfLower.Normal.Y * point.X));
+		if (viewZ >= 0.001)
 		{
 			b |= 0x10;
 		}
@@ -433,16 +433,16 @@ public class TrianglePrism : Primitive
 		// 4 side 2. Write must use the same bit layout. For example, 0x0A hides the upper face and
 		// side 1.
 		reader.ReadByte(key + "HideShapeBits", ref res);
-		bool flag = (res & 1) != 0;
-		HideShapeOfLower = flag;
-		flag = ((res & 2) >> 1 != 0);
-		HideShapeOfUpper = flag;
-		flag = ((res & 4) >> 2 != 0);
-		HideShapeOfSide0 = flag;
-		flag = ((res & 8) >> 3 != 0);
-		HideShapeOfSide1 = flag;
-		flag = ((res & 0x10) >> 4 != 0);
-		HideShapeOfSide2 = flag;
+		bool isHidden = (res & 1) != 0;
+		HideShapeOfLower = isHidden;
+		isHidden = ((res & 2) >> 1 != 0);
+		HideShapeOfUpper = isHidden;
+		isHidden = ((res & 4) >> 2 != 0);
+		HideShapeOfSide0 = isHidden;
+		isHidden = ((res & 8) >> 3 != 0);
+		HideShapeOfSide1 = isHidden;
+		isHidden = ((res & 0x10) >> 4 != 0);
+		HideShapeOfSide2 = isHidden;
 	}
 
 	public override void Write(DictionaryWriter writer, string key)
@@ -465,20 +465,20 @@ public class TrianglePrism : Primitive
 		{
 			b |= 0x10;
 		}
-		short num = PenColor;
-		writer.WriteInt16(key + "PenColor", num);
-		num = PenWidth;
-		writer.WriteInt16(key + "PenWidth", num);
-		num = PenPattern;
-		writer.WriteInt16(key + "PenPattern", num);
-		num = HatchStyle;
-		writer.WriteInt16(key + "HatchStyle", num);
+		short shortValue = PenColor;
+		writer.WriteInt16(key + "PenColor", shortValue);
+		shortValue = PenWidth;
+		writer.WriteInt16(key + "PenWidth", shortValue);
+		shortValue = PenPattern;
+		writer.WriteInt16(key + "PenPattern", shortValue);
+		shortValue = HatchStyle;
+		writer.WriteInt16(key + "HatchStyle", shortValue);
 		float hatchPitch = HatchPitch;
 		writer.WriteSingle(key + "HatchPitch", hatchPitch);
-		num = HatchWidth;
-		writer.WriteInt16(key + "HatchWidth", num);
-		uint num2 = CGColor;
-		writer.WriteUInt32(key + "CGColor", num2);
+		shortValue = HatchWidth;
+		writer.WriteInt16(key + "HatchWidth", shortValue);
+		uint colorValue = CGColor;
+		writer.WriteUInt32(key + "CGColor", colorValue);
 		writer.WritePoint(key + "BasePoint", ShapeOfLower.BasePoint);
 		writer.WriteVector(key + "Normal", ShapeOfLower.Normal);
 		writer.WriteVector(key + "Vector", ShapeOfLower.Vector);
@@ -647,11 +647,11 @@ public class TrianglePrism : Primitive
 			hiddenLine.PenPattern = PenPattern;
 			AddDrawItemTo(hiddenLine, null, points, directionFlag);
 			obj.HiddenLines.Add(hiddenLine);
-			short num = HatchStyle;
-			if (num != 0)
+			short hatchStyleNo = HatchStyle;
+			if (hatchStyleNo != 0)
 			{
 				float hatchPitch = HatchPitch;
-				HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(num, hatchPitch);
+				HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(hatchStyleNo, hatchPitch);
 				if (hatchStyle != null)
 				{
 					HiddenLine hiddenLine2 = new HiddenLine();
@@ -732,7 +732,7 @@ public class TrianglePrism : Primitive
 	/// <summary>
 	/// Shading vertices are grouped by the face they belong to. Indices 0..2 are the lower corners
 	/// with the downward normal, and 3..5 are the upper corners with the upward normal. Each
-	/// visible side then appends four vertices with its own flat normal, so edges stay sharp. num
+	/// visible side then appends four vertices with its own flat normal, so edges stay sharp. nextIndex
 	/// tracks the next free index, starting at 6.
 	/// </summary>
 	public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
@@ -744,7 +744,7 @@ public class TrianglePrism : Primitive
 		ShadingItem shadingItem = new ShadingItem();
 		shadingItem.Color = CGColor;
 		shadingItem.AlphaType = ShadingAlphaType;
-		int num = 6;
+		int nextIndex = 6;
 		bool clockwise = ShapeOfLower.Clockwise;
 		for (int i = 0; i < 3; i++)
 		{
@@ -803,13 +803,13 @@ public class TrianglePrism : Primitive
 			shadingItem.AddVertex(vertex7, point);
 			if (!clockwise)
 			{
-				shadingItem.AddTriangle((short)num, (short)(num + 1), (short)(num + 2), (short)(num + 3));
+				shadingItem.AddTriangle((short)nextIndex, (short)(nextIndex + 1), (short)(nextIndex + 2), (short)(nextIndex + 3));
 			}
 			else
 			{
-				shadingItem.AddTriangle((short)(num + 3), (short)(num + 2), (short)(num + 1), (short)num);
+				shadingItem.AddTriangle((short)(nextIndex + 3), (short)(nextIndex + 2), (short)(nextIndex + 1), (short)nextIndex);
 			}
-			num += 4;
+			nextIndex += 4;
 		}
 		if (!HideShapeOfSide1)
 		{
@@ -831,13 +831,13 @@ public class TrianglePrism : Primitive
 			shadingItem.AddVertex(vertex11, point4);
 			if (!clockwise)
 			{
-				shadingItem.AddTriangle((short)num, (short)(num + 1), (short)(num + 2), (short)(num + 3));
+				shadingItem.AddTriangle((short)nextIndex, (short)(nextIndex + 1), (short)(nextIndex + 2), (short)(nextIndex + 3));
 			}
 			else
 			{
-				shadingItem.AddTriangle((short)(num + 3), (short)(num + 2), (short)(num + 1), (short)num);
+				shadingItem.AddTriangle((short)(nextIndex + 3), (short)(nextIndex + 2), (short)(nextIndex + 1), (short)nextIndex);
 			}
-			num += 4;
+			nextIndex += 4;
 		}
 		if (!HideShapeOfSide2)
 		{
@@ -859,11 +859,11 @@ public class TrianglePrism : Primitive
 			shadingItem.AddVertex(vertex15, point7);
 			if (!clockwise)
 			{
-				shadingItem.AddTriangle((short)num, (short)(num + 1), (short)(num + 2), (short)(num + 3));
+				shadingItem.AddTriangle((short)nextIndex, (short)(nextIndex + 1), (short)(nextIndex + 2), (short)(nextIndex + 3));
 			}
 			else
 			{
-				shadingItem.AddTriangle((short)(num + 3), (short)(num + 2), (short)(num + 1), (short)num);
+				shadingItem.AddTriangle((short)(nextIndex + 3), (short)(nextIndex + 2), (short)(nextIndex + 1), (short)nextIndex);
 			}
 		}
 		// The edge lines index only the cap vertices 0..5, so they stay valid whichever side
@@ -945,11 +945,11 @@ public class TrianglePrism : Primitive
 				item.HL_NoneHiddenLine = HL_NoneHiddenLine;
 				primitiveList.AddRange(item.Explode2D(explode2DSettings, null));
 			}
-			short num = HatchStyle;
-			if (num != 0)
+			short hatchStyleNo = HatchStyle;
+			if (hatchStyleNo != 0)
 			{
 				float hatchPitch = HatchPitch;
-				HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(num, hatchPitch);
+				HatchStyle hatchStyle = Application.HatchStyles.GetHatchStyle(hatchStyleNo, hatchPitch);
 				if (hatchStyle != null)
 				{
 					PrimitiveCreator primitiveCreator2 = new PrimitiveCreator();
