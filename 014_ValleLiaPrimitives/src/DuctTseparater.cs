@@ -135,30 +135,30 @@ public class DuctTseparater : Primitive
 		// -Normal.
 		Math.Point value = ductTseparater.ShapeOfLower.Normal * gap;
 		ductTseparater.ShapeOfLower.Center -= value;
-		double num = gap * 2.0;
-		ductTseparater.ShapeOfLower.Height += num;
-		ductTseparater.ShapeOfLower.Width += num;
-		double num2 = (ductTseparater.HeightOfRight += num);
-		double num3 = (ductTseparater.WidthOfRight += num);
-		double num4 = (ductTseparater.HeightOfLeft += num);
-		double num5 = (ductTseparater.WidthOfLeft += num);
+		double growth = gap * 2.0;
+		ductTseparater.ShapeOfLower.Height += growth;
+		ductTseparater.ShapeOfLower.Width += growth;
+		double heightOfRight = (ductTseparater.HeightOfRight += growth);
+		double widthOfRight = (ductTseparater.WidthOfRight += growth);
+		double heightOfLeft = (ductTseparater.HeightOfLeft += growth);
+		double widthOfLeft = (ductTseparater.WidthOfLeft += growth);
 		// Rounded inner corners shrink by gap so that they stay inside the grown outline. Example:
 		// radius 30 with gap 5 gives 25.
-		double num6 = (ductTseparater.RadiusOfRight -= gap);
-		double num7 = (ductTseparater.RadiusOfLeft -= gap);
+		double radiusOfRight = (ductTseparater.RadiusOfRight -= gap);
+		double radiusOfLeft = (ductTseparater.RadiusOfLeft -= gap);
 		// A radius that was positive but is now zero or less switches to a sharp Corner, so no
 		// elbow is built with a negative radius. Example: radius 3 with gap 5 gives -2, which
 		// becomes Corner. The test reads the untransformed radius; only its sign matters, and a
 		// positive scale keeps that sign.
-		if (RadiusOfRight > 0.0 && num6 <= 0.0)
+		if (RadiusOfRight > 0.0 && radiusOfRight <= 0.0)
 		{
 			ductTseparater.TypeOfRight = DuctPartsCreator.ElbowTypeFlag.Corner;
 		}
-		if (RadiusOfLeft > 0.0 && num7 <= 0.0)
+		if (RadiusOfLeft > 0.0 && radiusOfLeft <= 0.0)
 		{
 			ductTseparater.TypeOfLeft = DuctPartsCreator.ElbowTypeFlag.Corner;
 		}
-		return DuctTseparater.CreateMeshSideFace(Calc.DefaultDivideSetting, ductTseparater.ShapeOfLower, ductTseparater.CenterOfRight, num3, num2, ductTseparater.TypeOfRight, num6, ductTseparater.CutXOfRight, ductTseparater.CutZOfRight, ductTseparater.CenterOfLeft, num5, num4, ductTseparater.TypeOfLeft, num7, ductTseparater.CutXOfLeft, ductTseparater.CutZOfLeft);
+		return DuctTseparater.CreateMeshSideFace(Calc.DefaultDivideSetting, ductTseparater.ShapeOfLower, ductTseparater.CenterOfRight, widthOfRight, heightOfRight, ductTseparater.TypeOfRight, radiusOfRight, ductTseparater.CutXOfRight, ductTseparater.CutZOfRight, ductTseparater.CenterOfLeft, widthOfLeft, heightOfLeft, ductTseparater.TypeOfLeft, radiusOfLeft, ductTseparater.CutXOfLeft, ductTseparater.CutZOfLeft);
 	}
 
 	private void AddDrawItemTo(IAddDrawItem showItem, IAddDrawItem hideItem, ValleLia.Math.Rectangle shapeOfLower, Math.Point centerOfRight, double widthOfRight, double heightOfRight, DuctPartsCreator.ElbowTypeFlag typeOfRight, double radiusOfRight, double cutXOfRight, double cutZOfRight, Math.Point centerOfLeft, double widthOfLeft, double heightOfLeft, DuctPartsCreator.ElbowTypeFlag typeOfLeft, double radiusOfLeft, double cutXOfLeft, double cutZOfLeft, ref ValleLia.Math.Mesh sideFaceMesh)
@@ -224,8 +224,8 @@ public class DuctTseparater : Primitive
 		Math.Point value3 = shapeOfLower.Normal * System.Math.Max(value, value2);
 		Math.Point c = shapeOfLower.Center + value3;
 		int item1 = 0, item2 = 0, item3 = 0, item4 = 0, item5 = 0, item6 = 0, item7 = 0, item8 = 0, item9 = 0;
-		bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
-		DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, shapeOfLower, false, true, true, c, shapeOfLower.Width, shapeOfLower.Height, centerOfRight, widthOfRight, heightOfRight, typeOfRight, radiusOfRight, cutXOfRight, cutZOfRight, centerOfLeft, widthOfLeft, heightOfLeft, typeOfLeft, radiusOfLeft, cutXOfLeft, cutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref flag1, ref flag2, ref flag3, ref flag4);
+		bool zeroLengthOfLowerRight = false, zeroLengthOfUpperRight = false, zeroLengthOfLowerLeft = false, zeroLengthOfUpperLeft = false;
+		DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, shapeOfLower, false, true, true, c, shapeOfLower.Width, shapeOfLower.Height, centerOfRight, widthOfRight, heightOfRight, typeOfRight, radiusOfRight, cutXOfRight, cutZOfRight, centerOfLeft, widthOfLeft, heightOfLeft, typeOfLeft, radiusOfLeft, cutXOfLeft, cutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref zeroLengthOfLowerRight, ref zeroLengthOfUpperRight, ref zeroLengthOfLowerLeft, ref zeroLengthOfUpperLeft);
 		return mesh;
 	}
 
@@ -696,7 +696,7 @@ public class DuctTseparater : Primitive
 	public override void AddShadingItemsToShadingEntity(ShadingEntity shadingEntity, ShadingCreateSettings createSettings)
 	{
 		int item1 = 0, item2 = 0, item3 = 0, item4 = 0, item5 = 0, item6 = 0, item7 = 0, item8 = 0, item9 = 0;
-		bool flag1 = false, flag2 = false, flag3 = false, flag4 = false;
+		bool zeroLengthOfLowerRight = false, zeroLengthOfUpperRight = false, zeroLengthOfLowerLeft = false, zeroLengthOfUpperLeft = false;
 		if (!NoneShowPart && !HideShowPart)
 		{
 			ValleLia.Math.DivideSetting divideSetting = Application.ShadingSettings.DivideSetting;
@@ -711,8 +711,8 @@ public class DuctTseparater : Primitive
 			Math.Point value3 = ShapeOfLower.Normal * System.Math.Max(value, value2);
 			Math.Point c = ShapeOfLower.Center + value3;
 			// Add the Tjoint meshes
-			DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, ShapeOfLower, false, true, true, c, ShapeOfLower.Width, ShapeOfLower.Height, CenterOfRight, WidthOfRight, HeightOfRight, TypeOfRight, RadiusOfRight, CutXOfRight, CutZOfRight, CenterOfLeft, WidthOfLeft, HeightOfLeft, TypeOfLeft, RadiusOfLeft, CutXOfLeft, CutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref flag1, ref flag2, ref flag3, ref flag4);
-			DuctPartsCreator.AddShadingItemsTjoint(shadingEntity, createSettings, mesh, false, true, true, TypeOfRight, TypeOfLeft, item1, item2, item3, item4, item5, item6, item7, item8, item9, flag1, flag2, flag3, flag4, shadingItem);
+			DuctPartsCreator.AddMeshTjoint(mesh, divideSetting, ShapeOfLower, false, true, true, c, ShapeOfLower.Width, ShapeOfLower.Height, CenterOfRight, WidthOfRight, HeightOfRight, TypeOfRight, RadiusOfRight, CutXOfRight, CutZOfRight, CenterOfLeft, WidthOfLeft, HeightOfLeft, TypeOfLeft, RadiusOfLeft, CutXOfLeft, CutZOfLeft, ref item1, ref item2, ref item3, ref item4, ref item5, ref item6, ref item7, ref item8, ref item9, ref zeroLengthOfLowerRight, ref zeroLengthOfUpperRight, ref zeroLengthOfLowerLeft, ref zeroLengthOfUpperLeft);
+			DuctPartsCreator.AddShadingItemsTjoint(shadingEntity, createSettings, mesh, false, true, true, TypeOfRight, TypeOfLeft, item1, item2, item3, item4, item5, item6, item7, item8, item9, zeroLengthOfLowerRight, zeroLengthOfUpperRight, zeroLengthOfLowerLeft, zeroLengthOfUpperLeft, shadingItem);
 			shadingItem.ReCalcNormal(true);
 			shadingEntity.Add(shadingItem);
 		}
@@ -869,41 +869,41 @@ public class DuctTseparater : Primitive
 	/// </summary>
 	public override void AddSearchPoints(ValleLia.Drawing.SearchPoints searchPoints, IDrawingSurface drawingSurface)
 	{
-		int num = 0;
+		int lowerEdge = 0;
 		do
 		{
-			Math.Point edge = ShapeOfLower.get_Edge(num);
+			Math.Point edge = ShapeOfLower.get_Edge(lowerEdge);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
-			num++;
+			lowerEdge++;
 		}
-		while (num < 4);
-		int num2 = 0;
+		while (lowerEdge < 4);
+		int upperEdge = 0;
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfUpper = ShapeOfUpper;
-			Math.Point edge = shapeOfUpper.get_Edge(num2);
+			Math.Point edge = shapeOfUpper.get_Edge(upperEdge);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
-			num2++;
+			upperEdge++;
 		}
-		while (num2 < 4);
-		int num3 = 0;
+		while (upperEdge < 4);
+		int rightEdge = 0;
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfRight = ShapeOfRight;
-			Math.Point edge = shapeOfRight.get_Edge(num3);
+			Math.Point edge = shapeOfRight.get_Edge(rightEdge);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
-			num3++;
+			rightEdge++;
 		}
-		while (num3 < 4);
-		int num4 = 0;
+		while (rightEdge < 4);
+		int leftEdge = 0;
 		do
 		{
 			ValleLia.Math.Rectangle shapeOfLeft = ShapeOfLeft;
-			Math.Point edge = shapeOfLeft.get_Edge(num4);
+			Math.Point edge = shapeOfLeft.get_Edge(leftEdge);
 			searchPoints.AddPrimitivePoint(edge, drawingSurface);
-			num4++;
+			leftEdge++;
 		}
-		while (num4 < 4);
+		while (leftEdge < 4);
 		double radiusOfRight = RadiusOfRight;
 		double cutXOfRight = CutXOfRight;
 		double cutZOfRight = CutZOfRight;
@@ -927,23 +927,23 @@ public class DuctTseparater : Primitive
 				cutZOfRight = radiusOfRight;
 			}
 			Math.Point value3 = CenterOfRight - corner;
-			// num5 is the fraction of the distance from corner to branch centre, along Vector,
+			// cutFractionR is the fraction of the distance from corner to branch centre, along Vector,
 			// that the cut covers. value7 and value11 narrow the top and bottom edges by that same
 			// fraction of the height difference between trunk and branch. Example: trunk height
 			// 200, branch height 100, fraction 0.5. Each side comes in by 25, so the points sit 75
 			// from the centre line.
-			double num5 = cutXOfRight / Math.Point.Valvavan(value3, ShapeOfLower.Vector);
+			double cutFractionR = cutXOfRight / Math.Point.Valvavan(value3, ShapeOfLower.Vector);
 			ValleLia.Math.Rectangle shapeOfLower = ShapeOfLower;
 			Math.Point yVector = shapeOfLower.YVector;
 			Math.Point value4 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
 			Math.Point value5 = corner - value4;
 			Math.Point value6 = ShapeOfLower.YVector * HeightOfRight * 0.5;
-			double value7 = Math.Point.Valvavan(CenterOfRight - value6 - value5, yVector) * num5;
+			double value7 = Math.Point.Valvavan(CenterOfRight - value6 - value5, yVector) * cutFractionR;
 			Math.Point yVector2 = -ShapeOfLower.YVector;
 			Math.Point value8 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
 			Math.Point value9 = corner + value8;
 			Math.Point value10 = ShapeOfLower.YVector * HeightOfRight * 0.5;
-			double value11 = Math.Point.Valvavan(CenterOfRight + value10 - value9, yVector2) * num5;
+			double value11 = Math.Point.Valvavan(CenterOfRight + value10 - value9, yVector2) * cutFractionR;
 			Math.Point value12 = ShapeOfLower.Vector * cutXOfRight;
 			Math.Point value13 = ShapeOfLower.Normal * cutZOfRight;
 			Math.Point c = corner + value13 + value12;
@@ -977,18 +977,18 @@ public class DuctTseparater : Primitive
 			// not added.
 			Math.Point vector = -ShapeOfLower.Vector;
 			Math.Point value18 = CenterOfLeft - corner2;
-			double num6 = cutXOfLeft / Math.Point.Valvavan(value18, vector);
+			double cutFractionL = cutXOfLeft / Math.Point.Valvavan(value18, vector);
 			ValleLia.Math.Rectangle shapeOfLower2 = ShapeOfLower;
 			Math.Point yVector3 = shapeOfLower2.YVector;
 			Math.Point value19 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
 			Math.Point value20 = corner2 - value19;
 			Math.Point value21 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
-			double value22 = Math.Point.Valvavan(CenterOfLeft - value21 - value20, yVector3) * num6;
+			double value22 = Math.Point.Valvavan(CenterOfLeft - value21 - value20, yVector3) * cutFractionL;
 			Math.Point yVector4 = -ShapeOfLower.YVector;
 			Math.Point value23 = ShapeOfLower.YVector * ShapeOfLower.Height * 0.5;
 			Math.Point value24 = corner2 + value23;
 			Math.Point value25 = ShapeOfLower.YVector * HeightOfLeft * 0.5;
-			double value26 = Math.Point.Valvavan(CenterOfLeft + value25 - value24, yVector4) * num6;
+			double value26 = Math.Point.Valvavan(CenterOfLeft + value25 - value24, yVector4) * cutFractionL;
 			Math.Point value27 = ShapeOfLower.Vector * cutXOfLeft;
 			Math.Point value28 = ShapeOfLower.Normal * cutZOfLeft;
 			Math.Point c2 = corner2 + value28 - value27;
@@ -1032,18 +1032,18 @@ public class DuctTseparater : Primitive
 		ValleLia.Math.Rectangle shapeOfLeft = DuctPartsCreator.GetShapeOfLeft(ShapeOfLower, CenterOfLeft, WidthOfLeft, HeightOfLeft, 90.0);
 		ValleLia.Math.Rectangle shapeOfRight = DuctPartsCreator.GetShapeOfRight(ShapeOfLower, CenterOfRight, WidthOfRight, HeightOfRight, 90.0);
 		ValleLia.Math.PointArray pointArray = new ValleLia.Math.PointArray();
-		int num = 0;
+		int edgeIndex = 0;
 		do
 		{
-			Math.Point edge = ShapeOfLower.get_Edge(num);
+			Math.Point edge = ShapeOfLower.get_Edge(edgeIndex);
 			pointArray.Add(edge);
-			Math.Point edge2 = shapeOfLeft.get_Edge(num);
+			Math.Point edge2 = shapeOfLeft.get_Edge(edgeIndex);
 			pointArray.Add(edge2);
-			Math.Point edge3 = shapeOfRight.get_Edge(num);
+			Math.Point edge3 = shapeOfRight.get_Edge(edgeIndex);
 			pointArray.Add(edge3);
-			num++;
+			edgeIndex++;
 		}
-		while (num < 4);
+		while (edgeIndex < 4);
 		Math.Point maxX = pointArray[0];
 		Math.Point minX = pointArray[0];
 		Math.Point maxY = pointArray[0];
