@@ -147,21 +147,21 @@ namespace ValleLia.Primitives
 			Math.Point point = this.BasePoint;
 			Math.Point point2 = this.Normal;
 			Math.Point point3 = this.Vector;
-			double num = this.Depth;
-			double num2 = this.ThicknessA;
-			double num3 = this.ThicknessB;
-			double num4 = this.HeightA;
-			double num5 = this.HeightB;
+			double depth = this.Depth;
+			double thicknessA = this.ThicknessA;
+			double thicknessB = this.ThicknessB;
+			double heightA = this.HeightA;
+			double heightB = this.HeightB;
 			SteelOfCType.CutTypeFlag cutTypeFlag = this.CutTypeOfLower;
-			double num6 = this.CutAngleOfLower;
-			double num7 = this.CutTopOfLower;
-			double num8 = this.CutCenterOfLower;
-			double num9 = this.CutBottomOfLower;
+			double cutAngleOfLower = this.CutAngleOfLower;
+			double cutTopOfLower = this.CutTopOfLower;
+			double cutMiddleOfLower = this.CutCenterOfLower;
+			double cutBottomOfLower = this.CutBottomOfLower;
 			SteelOfCType.CutTypeFlag cutTypeFlag2 = this.CutTypeOfUpper;
-			double num10 = this.CutAngleOfUpper;
-			double num11 = this.CutTopOfUpper;
-			double num12 = this.CutCenterOfUpper;
-			double num13 = this.CutBottomOfUpper;
+			double cutAngleOfUpper = this.CutAngleOfUpper;
+			double cutTopOfUpper = this.CutTopOfUpper;
+			double cutMiddleOfUpper = this.CutCenterOfUpper;
+			double cutBottomOfUpper = this.CutBottomOfUpper;
 			if (drawingSurface != null)
 			{
 				// The base point gets both the view matrix and the view scale. Normal and Vector
@@ -171,25 +171,25 @@ namespace ValleLia.Primitives
 				point *= drawingSurface.TransformScale;
 				point2 *= drawingSurface.TransformMatrix;
 				point3 *= drawingSurface.TransformMatrix;
-				// Lengths are scaled to match the base point. The cut angles (num6, num10) stay
+				// Lengths are scaled to match the base point. The cut angles (cutAngleOfLower, cutAngleOfUpper) stay
 				// unscaled because they are angles.
-				num = drawingSurface.TransformScale * num;
-				num2 = drawingSurface.TransformScale * num2;
-				num3 = drawingSurface.TransformScale * num3;
-				num4 = drawingSurface.TransformScale * num4;
-				num5 = drawingSurface.TransformScale * num5;
-				num7 = drawingSurface.TransformScale * num7;
-				num8 = drawingSurface.TransformScale * num8;
-				num9 = drawingSurface.TransformScale * num9;
-				num11 = drawingSurface.TransformScale * num11;
-				num12 = drawingSurface.TransformScale * num12;
-				num13 = drawingSurface.TransformScale * num13;
+				depth = drawingSurface.TransformScale * depth;
+				thicknessA = drawingSurface.TransformScale * thicknessA;
+				thicknessB = drawingSurface.TransformScale * thicknessB;
+				heightA = drawingSurface.TransformScale * heightA;
+				heightB = drawingSurface.TransformScale * heightB;
+				cutTopOfLower = drawingSurface.TransformScale * cutTopOfLower;
+				cutMiddleOfLower = drawingSurface.TransformScale * cutMiddleOfLower;
+				cutBottomOfLower = drawingSurface.TransformScale * cutBottomOfLower;
+				cutTopOfUpper = drawingSurface.TransformScale * cutTopOfUpper;
+				cutMiddleOfUpper = drawingSurface.TransformScale * cutMiddleOfUpper;
+				cutBottomOfUpper = drawingSurface.TransformScale * cutBottomOfUpper;
 			}
 			// The flag depends only on the transformed Normal and Vector. The bit tests below
 			// treat 4, 8 and 16 as which side the broken line runs on, and the listed values are
 			// those bits plus 0, 1 or 2.
 			byte directionFlag = GetDirectionFlag(point2, point3);
-			PointArray points = SteelOfCType.GetPoints(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13);
+			PointArray points = SteelOfCType.GetPoints(point, point2, point3, heightA, heightB, thicknessA, thicknessB, depth, cutTypeFlag, cutAngleOfLower, cutTopOfLower, cutMiddleOfLower, cutBottomOfLower, cutTypeFlag2, cutAngleOfUpper, cutTopOfUpper, cutMiddleOfUpper, cutBottomOfUpper);
 			if (cutTypeFlag == SteelOfCType.CutTypeFlag.None && cutTypeFlag2 == SteelOfCType.CutTypeFlag.None)
 			{
 				GdiItem gdiItem = null;
@@ -289,13 +289,13 @@ namespace ValleLia.Primitives
 				return;
 			}
 			List<PointFArray> list = new List<PointFArray>();
-			List<PointFArray> list2 = new List<PointFArray>();
+			List<PointFArray> hiddenLines = new List<PointFArray>();
 			// The trailing 0.0 is passed for every drawing call here.
-			Math.Mesh mesh = CreateMesh(point, point2, point3, num4, num5, num2, num3, num, cutTypeFlag, num6, num7, num8, num9, cutTypeFlag2, num10, num11, num12, num13, 0.0);
-			mesh.GetDrawLine(list, list2);
+			Math.Mesh mesh = CreateMesh(point, point2, point3, heightA, heightB, thicknessA, thicknessB, depth, cutTypeFlag, cutAngleOfLower, cutTopOfLower, cutMiddleOfLower, cutBottomOfLower, cutTypeFlag2, cutAngleOfUpper, cutTopOfUpper, cutMiddleOfUpper, cutBottomOfUpper, 0.0);
+			mesh.GetDrawLine(list, hiddenLines);
 			// Holds every line already emitted, in XY. It is used to skip later edges that would
 			// draw over an earlier one.
-			List<Math.Line> list3 = new List<Math.Line>();
+			List<Math.Line> drawnLines = new List<Math.Line>();
 			GdiItem gdiItem5 = null;
 			if (!this.NoneShowPart && (!drawEntity.FinishedHiddenLine || this.HL_NoneHiddenLine || this.HideShowPart))
 			{
@@ -339,7 +339,7 @@ namespace ValleLia.Primitives
 						// These broken lines are recorded first, so mesh edges lying on them are
 						// not drawn again as solid lines.
 						Math.Line item = new Math.Line(points[index], points[index2]);
-						list3.Add(item);
+						drawnLines.Add(item);
 					}
 					else if ((directionFlag & 8) != 0)
 					{
@@ -363,7 +363,7 @@ namespace ValleLia.Primitives
 						}
 						gdiItem6.AddLine(points[index3], points[index4]);
 						Math.Line item2 = new Math.Line(points[index3], points[index4]);
-						list3.Add(item2);
+						drawnLines.Add(item2);
 					}
 					else if ((directionFlag & 16) != 0)
 					{
@@ -407,10 +407,10 @@ namespace ValleLia.Primitives
 						}
 						gdiItem6.AddLine(points[index5], points[index7]);
 						Math.Line item3 = new Math.Line(points[index5], points[index7]);
-						list3.Add(item3);
+						drawnLines.Add(item3);
 						gdiItem6.AddLine(points[index6], points[index8]);
 						Math.Line item4 = new Math.Line(points[index6], points[index8]);
-						list3.Add(item4);
+						drawnLines.Add(item4);
 					}
 					drawEntity.AddGdiItem(gdiItem6);
 				}
@@ -434,7 +434,7 @@ namespace ValleLia.Primitives
 					{
 						Math.Line line2 = new Math.Line(list[i][j], list[i][j + 1]);
 						bool exists = false;
-						foreach (Math.Line added in list3)
+						foreach (Math.Line added in drawnLines)
 						{
 							// Two segments match when their ends are near in XY in either order,
 							// so reversed duplicates are also dropped.
@@ -447,7 +447,7 @@ namespace ValleLia.Primitives
 						if (!exists)
 						{
 							gdiItem5.AddLine(line2);
-							list3.Add(line2);
+							drawnLines.Add(line2);
 						}
 					}
 				}
@@ -458,13 +458,13 @@ namespace ValleLia.Primitives
 			// null, nothing visible is in the list to suppress them.
 			if (gdiItem7 != null)
 			{
-				for (int k = 0; k < list2.Count; k++)
+				for (int k = 0; k < hiddenLines.Count; k++)
 				{
-					for (int l = 0; l < list2[k].Count - 1; l++)
+					for (int l = 0; l < hiddenLines[k].Count - 1; l++)
 					{
-						Math.Line line3 = new Math.Line(list2[k][l], list2[k][l + 1]);
+						Math.Line line3 = new Math.Line(hiddenLines[k][l], hiddenLines[k][l + 1]);
 						bool exists2 = false;
-						foreach (Math.Line added2 in list3)
+						foreach (Math.Line added2 in drawnLines)
 						{
 							if ((line3.S.IsNearXY(added2.S) && line3.E.IsNearXY(added2.E)) || (line3.E.IsNearXY(added2.S) && line3.S.IsNearXY(added2.E)))
 							{
@@ -475,7 +475,7 @@ namespace ValleLia.Primitives
 						if (!exists2)
 						{
 							gdiItem7.AddLine(line3);
-							list3.Add(line3);
+							drawnLines.Add(line3);
 						}
 					}
 				}
