@@ -605,13 +605,13 @@ namespace ValleLia.Primitives
             PointArray left;
             PointArray right;
             int max;
-            int num1;
-            int num2;
+            int rightIndex;
+            int leftIndex;
             PointF leftPointf;
             PointF rightPointf;
-            Math.Mesh.FaceEdgeFlags flag1;
-            Math.Mesh.FaceEdgeFlags flag2;
-            short num4;
+            Math.Mesh.FaceEdgeFlags upperEdgeFlags;
+            Math.Mesh.FaceEdgeFlags lowerEdgeFlags;
+            short ringSize;
 
             mesh = new Math.Mesh();
 
@@ -634,47 +634,47 @@ namespace ValleLia.Primitives
 
             // Vertex order matters: the lower points take indices 0..max-1 and the upper points
             // max..2max-1, as AddLoopFace(0, max, max) expects.
-            for (num2 = 0; num2 < max; num2 = num2 + 1)
+            for (leftIndex = 0; leftIndex < max; leftIndex = leftIndex + 1)
             {
-                leftPointf = (PointF)left[num2];
+                leftPointf = (PointF)left[leftIndex];
                 mesh.AddVertex(leftPointf);
             }
 
-            for (num1 = 0; num1 < max; num1 = num1 + 1)
+            for (rightIndex = 0; rightIndex < max; rightIndex = rightIndex + 1)
             {
-                rightPointf = (PointF)right[num1];
+                rightPointf = (PointF)right[rightIndex];
                 mesh.AddVertex(rightPointf);
             }
 
-            flag2 = Math.Mesh.FaceEdgeFlags.None;
-            flag1 = Math.Mesh.FaceEdgeFlags.None;
+            lowerEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
+            upperEdgeFlags = Math.Mesh.FaceEdgeFlags.None;
             if (hideShapeOfLower == false)
             {
                 // The 0.001 tolerance treats nearly edge-on faces as not facing the viewer, which
                 // keeps noise from flipping the edge flag.
                 if (shapeOfLowerEllipse.Normal.Z <= -0.001)
                 {
-                    flag2 = Math.Mesh.FaceEdgeFlags.Hide;
+                    lowerEdgeFlags = Math.Mesh.FaceEdgeFlags.Hide;
                 }
                 else
                 {
-                    flag2 = Math.Mesh.FaceEdgeFlags.Crossline;
+                    lowerEdgeFlags = Math.Mesh.FaceEdgeFlags.Crossline;
                 }
             }
             if (hideShapeOfUpper == false)
             {
                 if (shapeOfUpperEllipse.Normal.Z >= 0.001)
                 {
-                    flag1 = Math.Mesh.FaceEdgeFlags.Hide;
+                    upperEdgeFlags = Math.Mesh.FaceEdgeFlags.Hide;
                 }
                 else
                 {
-                    flag1 = Math.Mesh.FaceEdgeFlags.Crossline;
+                    upperEdgeFlags = Math.Mesh.FaceEdgeFlags.Crossline;
                 }
             }
 
-            num4 = (short)max;
-            mesh.AddLoopFace(0, num4, num4, flag2, flag1);
+            ringSize = (short)max;
+            mesh.AddLoopFace(0, ringSize, ringSize, lowerEdgeFlags, upperEdgeFlags);
 
             return mesh;
         }
@@ -714,15 +714,15 @@ namespace ValleLia.Primitives
             PointArray left;
             PointArray right;
             int max;
-            int num1;
-            int num2;
+            int rightIndex;
+            int leftIndex;
             PointF leftPointf;
             PointF rightPointf;
             PointF apex;
             PointF bottom;
-            Math.Mesh.FaceEdgeFlags flag1;
-            Math.Mesh.FaceEdgeFlags flag2;
-            short num4;
+            Math.Mesh.FaceEdgeFlags lowerEdgeFlags;
+            Math.Mesh.FaceEdgeFlags upperEdgeFlags;
+            short ringSize;
             Math.Ellipse shapeOfLowerEllipse;
             Math.Ellipse shapeOfUpperEllipse;
             Math.Point vector;
@@ -803,15 +803,15 @@ namespace ValleLia.Primitives
 
             // Vertex layout: lower ring 0..max-1, upper ring max..2max-1, then the lower centre at
             // Count-2 and the upper centre at Count-1. The cap faces below index into this layout.
-            for (num2 = 0; num2 < max; num2 = num2 + 1)
+            for (leftIndex = 0; leftIndex < max; leftIndex = leftIndex + 1)
             {
-                leftPointf = (PointF)left[num2];
+                leftPointf = (PointF)left[leftIndex];
                 mesh.AddVertex(leftPointf);
             }
 
-            for (num1 = 0; num1 < max; num1 = num1 + 1)
+            for (rightIndex = 0; rightIndex < max; rightIndex = rightIndex + 1)
             {
-                rightPointf = (PointF)right[num1];
+                rightPointf = (PointF)right[rightIndex];
                 mesh.AddVertex(rightPointf);
             }
 
@@ -821,13 +821,13 @@ namespace ValleLia.Primitives
             apex = (PointF)shapeOfUpperEllipse.Center;
             mesh.AddVertex(apex);
 
-            flag1 = hideShapeOfLower == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
-            flag2 = hideShapeOfUpper == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
-            num4 = (short)max;
-            mesh.AddLoopFace(0, num4, num4, flag1, flag2);
+            lowerEdgeFlags = hideShapeOfLower == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
+            upperEdgeFlags = hideShapeOfUpper == false ? Math.Mesh.FaceEdgeFlags.Crossline : Math.Mesh.FaceEdgeFlags.None;
+            ringSize = (short)max;
+            mesh.AddLoopFace(0, ringSize, ringSize, lowerEdgeFlags, upperEdgeFlags);
             // The two caps use opposite winding flags (true/false) so both face outward.
-            mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, num4, true, flag1);
-            mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), num4, num4, false, flag2);
+            mesh.AddCircleFace((short)(mesh.Vertexs.Count - 2), 0, ringSize, true, lowerEdgeFlags);
+            mesh.AddCircleFace((short)(mesh.Vertexs.Count - 1), ringSize, ringSize, false, upperEdgeFlags);
 
             return mesh;
         }
@@ -1386,7 +1386,7 @@ namespace ValleLia.Primitives
                         Math.Point v11;
                         Math.Point v12;
 
-                        PointArray array3;
+                        PointArray upperNormals;
 
                         v11 = points2[end];
                         v12 = sc.Project(v11);
@@ -1399,8 +1399,8 @@ namespace ValleLia.Primitives
                         v2 = points2[end] - v8;
                         v2.Normalize();
 
-                        array3 = normals2;
-                        array3.Add(v2);
+                        upperNormals = normals2;
+                        upperNormals.Add(v2);
 
                         end = end + 1;
                     } while (end < point);
