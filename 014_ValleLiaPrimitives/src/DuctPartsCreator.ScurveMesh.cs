@@ -2084,9 +2084,9 @@ namespace ValleLia.Primitives
                 centerOfUpper = stackCenter;
             }
 
-            // num4 is the vertex count before this part is added. All face indices below are
+            // vertexBase is the vertex count before this part is added. All face indices below are
             // offsets from it, so this mesh can be appended after existing geometry.
-            int num4 = mesh.Vertexs.Count;
+            int vertexBase = mesh.Vertexs.Count;
             // The face loops assume each corner polyline has pointsLeftCount points; the right
             // side uses pointsRightCount (the arrayTR count).
             pointsLeftCount = arrayBR.Count;
@@ -2094,7 +2094,7 @@ namespace ValleLia.Primitives
             baseVertexBottomIndex = 0;
             // Vertex order is TL, BL, BR, TR. baseVertexBottomIndex is 0 (TL) and
             // baseVertexTopIndex is TL plus BL, which is where BR starts. Both are relative to
-            // num4.
+            // vertexBase.
             for (int i = 0; i < arrayTL.Count; i++)
             {
                 PointF po = (PointF)arrayTL[i];
@@ -2106,7 +2106,7 @@ namespace ValleLia.Primitives
                 mesh.AddVertex(po);
             }
 
-            baseVertexTopIndex = mesh.Vertexs.Count - num4;
+            baseVertexTopIndex = mesh.Vertexs.Count - vertexBase;
             for (int k = 0; k < arrayBR.Count; k++)
             {
                 PointF po = (PointF)arrayBR[k];
@@ -2127,23 +2127,23 @@ namespace ValleLia.Primitives
             Math.Point leftPoint1 = shapeOfLower.Bottom;
             bool leftFlag2 = (Math.Point.Valvavan(centerOfUpper - (yVector * heightOfUpper * .5) - leftPoint1, yVector) < -(0.001));
 
-            for (int num5 = 0; num5 < pointsLeftCount - 1; num5++)
+            for (int leftStripNo = 0; leftStripNo < pointsLeftCount - 1; leftStripNo++)
             {
                 // Flag 16 is put on the first or last edge strip only when the axis is level (Z
                 // near zero) and the upper opening sticks out past the lower one on that side. The
                 // tolerance is 0.001.
-                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num5 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag1 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션.
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(leftStripNo == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag1 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션.
 
-                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num5 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag2 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(leftStripNo == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && leftFlag2 ? 16 : 0);
 
 
-                int num6 = baseVertexBottomIndex;
-                // This face joins TL row num5 to the BL row pointsLeftCount entries later. Indices
+                int bottomBase = baseVertexBottomIndex;
+                // This face joins TL row leftStripNo to the BL row pointsLeftCount entries later. Indices
                 // are cast to short, so the mesh must stay below 32768 vertices.
-                int num7 = num5 + num6 + num4;
-                int num8 = pointsLeftCount + num5 + num6 + num4;
+                int tlVertex = leftStripNo + bottomBase + vertexBase;
+                int blVertex = pointsLeftCount + leftStripNo + bottomBase + vertexBase;
 
-                mesh.AddFace((short)num7, (short)num8, (short)(num8 + 1), (short)(num7 + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)tlVertex, (short)blVertex, (short)(blVertex + 1), (short)(tlVertex + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
             Math.Point rightPoint = shapeOfLower.Top;
@@ -2152,19 +2152,19 @@ namespace ValleLia.Primitives
             Math.Point rightPoint1 = shapeOfLower.Top;
             bool rightFlag2 = (Math.Point.Valvavan(centerOfUpper + (yVector * heightOfUpper * .5) - rightPoint1, yVector) < -(0.001));
 
-            for (int num9 = 0; num9 < pointsLeftCount - 1; num9++)
+            for (int stripNo = 0; stripNo < pointsLeftCount - 1; stripNo++)
             {
-                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag2 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(stripNo == 0 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag2 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag1 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(stripNo == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(yVector.Z) && rightFlag1 ? 16 : 0);
 
-                int num10 = baseVertexTopIndex;
-                int num11 = num9 + num10 + num4;
-                int num12 = pointsLeftCount + num9 + num10 + num4;
+                int topBase = baseVertexTopIndex;
+                int brVertex = stripNo + topBase + vertexBase;
+                int trVertex = pointsLeftCount + stripNo + topBase + vertexBase;
 
                 // The second side joins BR to TR. The vertex order is reversed compared with the
                 // first loop, and the edge flags are swapped to match.
-                mesh.AddFace((short)(num11 + 1), (short)(num12 + 1), (short)num12, (short)num11, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)(brVertex + 1), (short)(trVertex + 1), (short)trVertex, (short)brVertex, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
             Math.Point leftPoint2 = shapeOfLower.Left;
@@ -2174,19 +2174,19 @@ namespace ValleLia.Primitives
             bool leftFlag4 = (Math.Point.Valvavan(centerOfUpper - (vector * widthOfUpper * .5) - leftPoint3, vector) < -(0.001));
 
 
-            for (int num9 = 0; num9 < pointsLeftCount - 1; num9++)
+            for (int stripNo = 0; stripNo < pointsLeftCount - 1; stripNo++)
             {
-                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num9 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag3 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(stripNo == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag3 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num9 == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag4 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(stripNo == pointsLeftCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && leftFlag4 ? 16 : 0);
 
                 // This face spans TL (bottom base) and BR (top base) on the vector-axis side,
                 // using the widthOfUpper comparison for its flags.
-                int num6 = baseVertexTopIndex + num9 + num4;
-                int num7 = baseVertexBottomIndex + num9 + num4;
+                int sideTopVertex = baseVertexTopIndex + stripNo + vertexBase;
+                int sideBottomVertex = baseVertexBottomIndex + stripNo + vertexBase;
 
 
-                mesh.AddFace((short)num6, (short)num7, (short)(num7 + 1), (short)(num6 + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
+                mesh.AddFace((short)sideTopVertex, (short)sideBottomVertex, (short)(sideBottomVertex + 1), (short)(sideTopVertex + 1), e1Flags, (Math.Mesh.FaceEdgeFlags)1, e2Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
             Math.Point rightPoint2 = shapeOfLower.Right;
@@ -2196,18 +2196,18 @@ namespace ValleLia.Primitives
             bool rightFlag4 = (Math.Point.Valvavan(centerOfUpper + (vector * widthOfUpper * .5) - rightPoint3, vector) < -(0.001));
 
 
-            for (int num13 = 0; num13 < pointsRightCount - 1; num13++)
+            for (int rightStripNo = 0; rightStripNo < pointsRightCount - 1; rightStripNo++)
             {
-                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(num13 == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag4 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
+                Math.Mesh.FaceEdgeFlags e1Flags = (Math.Mesh.FaceEdgeFlags)(rightStripNo == 0 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag4 ? 16 : 0); //엣지의 최상단,최하단 그래픽 설정을 해당 보이게 하는 옵션
 
-                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(num13 == pointsRightCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag3 ? 16 : 0);
+                Math.Mesh.FaceEdgeFlags e2Flags = (Math.Mesh.FaceEdgeFlags)(rightStripNo == pointsRightCount - 2 && ValleLia.Math.Calc.IsNearZero(vector.Z) && rightFlag3 ? 16 : 0);
 
                 // The last side pairs BL with TR by adding pointsLeftCount to both bases. Its
                 // count is pointsRightCount, the length of arrayTR.
-                int num14 = pointsLeftCount;
-                int num15 = baseVertexTopIndex + num13 + num4 + num14;
-                int num16 = baseVertexBottomIndex + num13 + num4 + num14;
-                mesh.AddFace((short)(num15 + 1), (short)(num16 + 1), (short)num16, (short)num15, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
+                int leftCount = pointsLeftCount;
+                int trSideVertex = baseVertexTopIndex + rightStripNo + vertexBase + leftCount;
+                int blSideVertex = baseVertexBottomIndex + rightStripNo + vertexBase + leftCount;
+                mesh.AddFace((short)(trSideVertex + 1), (short)(blSideVertex + 1), (short)blSideVertex, (short)trSideVertex, e2Flags, (Math.Mesh.FaceEdgeFlags)1, e1Flags, (Math.Mesh.FaceEdgeFlags)1);
             }
 
             #endregion
