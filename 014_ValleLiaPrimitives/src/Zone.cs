@@ -377,29 +377,29 @@ namespace ValleLia.Primitives
                     // An edge flag is On only for an edge between outline neighbours, including
                     // the pair last/first. Diagonals created by triangulation stay Off, so they
                     // are not drawn.
-                    Math.Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 1]);
-                    Math.Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index - 2]);
-                    Math.Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index]);
+                    Math.Mesh.FaceEdgeFlags firstEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 1]);
+                    Math.Mesh.FaceEdgeFlags secondEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index - 2]);
+                    Math.Mesh.FaceEdgeFlags thirdEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index]);
                     // The triangle is passed as a quad whose last index repeats. The bottom face
                     // uses reversed index order so that its normal points down.
                     mesh.AddFace(faceIndices[index], faceIndices[index - 1], faceIndices[index - 2],
-                                       faceIndices[index - 2], flag, flag2, Math.Mesh.FaceEdgeFlags.Off, flag3);
+                                       faceIndices[index - 2], firstEdge, secondEdge, Math.Mesh.FaceEdgeFlags.Off, thirdEdge);
                 }
 
                 // 表向き
                 for (int index = 2; index < faceIndices.Count; index += 3)
                 {
                     int vertexCount = pointsOfLower.Count;
-                    Math.Mesh.FaceEdgeFlags flag = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index - 1]);
-                    Math.Mesh.FaceEdgeFlags flag2 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index]);
-                    Math.Mesh.FaceEdgeFlags flag3 = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 2]);
+                    Math.Mesh.FaceEdgeFlags firstEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 2], faceIndices[index - 1]);
+                    Math.Mesh.FaceEdgeFlags secondEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index - 1], faceIndices[index]);
+                    Math.Mesh.FaceEdgeFlags thirdEdge = CreateMesh_GetEdgeFlag(vertexCount, faceIndices[index], faceIndices[index - 2]);
 
                     // The top face uses the same triangulation shifted by the lower vertex count,
                     // because the upper vertices follow the lower ones in the mesh.
                     short index3 = (short)(faceIndices[index - 2] + pointOfLowerCount);
                     short index4 = (short)(faceIndices[index] + pointOfLowerCount);
                     short index5 = (short)(faceIndices[index - 1] + pointOfLowerCount);
-                    mesh.AddFace(index3, index5, index4, index4, flag, flag2, Math.Mesh.FaceEdgeFlags.Off, flag3);
+                    mesh.AddFace(index3, index5, index4, index4, firstEdge, secondEdge, Math.Mesh.FaceEdgeFlags.Off, thirdEdge);
                 }
 
                 // 側面
@@ -489,8 +489,8 @@ namespace ValleLia.Primitives
             mesh.AddVertex(pointsOfLower);
             mesh.AddVertex(pointsOfUpper);
 
-            Math.Mesh.FaceEdgeFlags flag2;
-            Math.Mesh.FaceEdgeFlags flag;
+            Math.Mesh.FaceEdgeFlags upperEdgeFlags;
+            Math.Mesh.FaceEdgeFlags lowerEdgeFlags;
 
             // bools receives one ridge flag per lower point. A ridge point's side edge gets its
             // vertical line switched Off.
@@ -502,22 +502,22 @@ namespace ValleLia.Primitives
             double normalZ = entityNormal.Z;
             if (normalZ <= -0.001)
             {
-                flag = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
+                lowerEdgeFlags = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
 
             }
             else
             {
-                flag = Math.Mesh.FaceEdgeFlags.On;
+                lowerEdgeFlags = Math.Mesh.FaceEdgeFlags.On;
 
             }
 
             if (normalZ >= 0.001)
             {
-                flag2 = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
+                upperEdgeFlags = Math.Mesh.FaceEdgeFlags.On_AllArcIsNotDrawPenPattern;
             }
             else
             {
-                flag2 = Math.Mesh.FaceEdgeFlags.On;
+                upperEdgeFlags = Math.Mesh.FaceEdgeFlags.On;
             }
 
             int vertexCount = pointsOfLower.Count;
@@ -534,19 +534,19 @@ namespace ValleLia.Primitives
                     {
                         Math.Mesh.FaceEdgeFlags edgeFlag4 = bools[index4] ? Math.Mesh.FaceEdgeFlags.Off : Math.Mesh.FaceEdgeFlags.On;
                         Math.Mesh.FaceEdgeFlags edgeFlag3 = bools[index4b] ? Math.Mesh.FaceEdgeFlags.Off : Math.Mesh.FaceEdgeFlags.On;
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, edgeFlag3, flag2, edgeFlag4);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), lowerEdgeFlags, edgeFlag3, upperEdgeFlags, edgeFlag4);
                     }
                     else if (!arcFlag[index4] && arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.Off, flag2, Math.Mesh.FaceEdgeFlags.On);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), lowerEdgeFlags, Math.Mesh.FaceEdgeFlags.Off, upperEdgeFlags, Math.Mesh.FaceEdgeFlags.On);
                     }
                     else if (arcFlag[index4] && !arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.On, flag2, Math.Mesh.FaceEdgeFlags.Off);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), lowerEdgeFlags, Math.Mesh.FaceEdgeFlags.On, upperEdgeFlags, Math.Mesh.FaceEdgeFlags.Off);
                     }
                     else if (arcFlag[index4] && arcFlag[index4b])
                     {
-                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), flag, Math.Mesh.FaceEdgeFlags.Off, flag2, Math.Mesh.FaceEdgeFlags.Off);
+                        mesh.AddFace(index4, index4b, (short)(index4b + vertexCount), (short)(index4 + vertexCount), lowerEdgeFlags, Math.Mesh.FaceEdgeFlags.Off, upperEdgeFlags, Math.Mesh.FaceEdgeFlags.Off);
                     }
                 }
             }
@@ -2003,15 +2003,15 @@ namespace ValleLia.Primitives
                                 }
                                 if (z >= 0.001)
                                 {
-                                    List<short> list2 = new Point2DArray(pointsOfUpper).DivideTriangle();
-                                    if (list2.Count > 2)
+                                    List<short> upperTriangles = new Point2DArray(pointsOfUpper).DivideTriangle();
+                                    if (upperTriangles.Count > 2)
                                     {
-                                        for (int j = 2; j < list2.Count; j += 3)
+                                        for (int j = 2; j < upperTriangles.Count; j += 3)
                                         {
-                                            Math.Point point7 = pointsOfUpper[list2[j]];
-                                            Math.Point point8 = pointsOfUpper[list2[j]];
-                                            Math.Point point9 = pointsOfUpper[list2[j - 1]];
-                                            Math.Point point10 = pointsOfUpper[list2[j - 2]];
+                                            Math.Point point7 = pointsOfUpper[upperTriangles[j]];
+                                            Math.Point point8 = pointsOfUpper[upperTriangles[j]];
+                                            Math.Point point9 = pointsOfUpper[upperTriangles[j - 1]];
+                                            Math.Point point10 = pointsOfUpper[upperTriangles[j - 2]];
                                             hatchCreator.AddHatch(point10, point9, point8, point7, hatchStyle2);
                                         }
                                     }
