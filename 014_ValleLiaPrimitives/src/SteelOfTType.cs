@@ -291,9 +291,9 @@ break;
 case 17:
 if (showItem != null)
 {
-for (int num = 0; num < 8; num++)
+for (int lowerIndex = 0; lowerIndex < 8; lowerIndex++)
 {
-showItem.AddLine(points[num], points[(num + 1 == 8) ? 0 : (num + 1)]);
+showItem.AddLine(points[lowerIndex], points[(lowerIndex + 1 == 8) ? 0 : (lowerIndex + 1)]);
 }
 showItem.AddLine(points[9], points[10]);
 showItem.AddLine(points[11], points[12]);
@@ -310,9 +310,9 @@ break;
 case 18:
 if (showItem != null)
 {
-for (int num2 = 8; num2 < 16; num2++)
+for (int upperIndex = 8; upperIndex < 16; upperIndex++)
 {
-showItem.AddLine(points[num2], points[(num2 + 1 == 16) ? 8 : (num2 + 1)]);
+showItem.AddLine(points[upperIndex], points[(upperIndex + 1 == 16) ? 8 : (upperIndex + 1)]);
 }
 showItem.AddLine(points[1], points[9]);
 showItem.AddLine(points[2], points[10]);
@@ -358,9 +358,9 @@ break;
 case 21:
 if (showItem != null)
 {
-for (int num3 = 0; num3 < 8; num3++)
+for (int lowerIndex2 = 0; lowerIndex2 < 8; lowerIndex2++)
 {
-showItem.AddLine(points[num3], points[(num3 + 1 == 8) ? 0 : (num3 + 1)]);
+showItem.AddLine(points[lowerIndex2], points[(lowerIndex2 + 1 == 8) ? 0 : (lowerIndex2 + 1)]);
 }
 showItem.AddLine(points[9], points[10]);
 showItem.AddLine(points[10], points[11]);
@@ -386,9 +386,9 @@ break;
 case 22:
 if (showItem != null)
 {
-for (int num4 = 8; num4 < 16; num4++)
+for (int upperIndex2 = 8; upperIndex2 < 16; upperIndex2++)
 {
-showItem.AddLine(points[num4], points[(num4 + 1 == 16) ? 8 : (num4 + 1)]);
+showItem.AddLine(points[upperIndex2], points[(upperIndex2 + 1 == 16) ? 8 : (upperIndex2 + 1)]);
 }
 showItem.AddLine(points[1], points[2]);
 showItem.AddLine(points[2], points[3]);
@@ -999,13 +999,13 @@ if (gap != 0.0)
 {
 ValleLia.Math.Point point = ValleLia.Math.Point.Cross(normal, vector) * gap;
 basePoint += point;
-double num;
-num = gap * 2.0;
-heightA = num + heightA;
-heightB = num + heightB;
-depth = num + depth;
-thicknessA = num + thicknessA;
-thicknessB = num + thicknessB;
+double growth;
+growth = gap * 2.0;
+heightA = growth + heightA;
+heightB = growth + heightB;
+depth = growth + depth;
+thicknessA = growth + thicknessA;
+thicknessB = growth + thicknessB;
 }
 points = SteelOfTType.GetPoints(basePoint, normal, vector, heightA, heightB, thicknessA, thicknessB, depth);
 mesh = new ValleLia.Math.Mesh();
@@ -1459,9 +1459,9 @@ shadingItem.AddVertex(point4, normal);
 // therefore have their own flat normals and do not share vertices with the caps.
 for (int k = 0; k < 8; k++)
 {
-int num = (k + 1 == 8) ? 0 : (k + 1);
-int num2 = k + 8;
-int index = num + 8;
+int nextCorner = (k + 1 == 8) ? 0 : (k + 1);
+int upperCorner = k + 8;
+int index = nextCorner + 8;
 if (k == 0)
 {
 normal = this.YVector;
@@ -1487,11 +1487,11 @@ break;
 }
 ValleLia.Math.Point point6 = points[k];
 shadingItem.AddVertex(point6, normal);
-ValleLia.Math.Point point7 = points[num];
+ValleLia.Math.Point point7 = points[nextCorner];
 shadingItem.AddVertex(point7, normal);
 ValleLia.Math.Point point8 = points[index];
 shadingItem.AddVertex(point8, normal);
-ValleLia.Math.Point point9 = points[num2];
+ValleLia.Math.Point point9 = points[upperCorner];
 shadingItem.AddVertex(point9, normal);
 }
 shadingItem.AddTriangle(0, 7, 2, 1);
@@ -1510,13 +1510,13 @@ if (createSettings.get_CreateEdgeLine(shadingEntity.MaterialType))
 {
 for (int m = 0; m < 8; m++)
 {
-Int32 num3;
-num3 = (m + 1 == 8) ? 0 : (m + 1);
-int num4 = m + 8;
-Int16 num5 = (short)m;
-shadingItem.AddLine(num5, (short)num4);
-shadingItem.AddLine(num5, (short)num3);
-shadingItem.AddLine((short)num4, (short)(num3 + 8));
+Int32 nextEdgeCorner;
+nextEdgeCorner = (m + 1 == 8) ? 0 : (m + 1);
+int upperEdgeCorner = m + 8;
+Int16 edgeCorner = (short)m;
+shadingItem.AddLine(edgeCorner, (short)upperEdgeCorner);
+shadingItem.AddLine(edgeCorner, (short)nextEdgeCorner);
+shadingItem.AddLine((short)upperEdgeCorner, (short)(nextEdgeCorner + 8));
 }
 }
 shadingEntity.Add(shadingItem);
