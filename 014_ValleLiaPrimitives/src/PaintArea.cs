@@ -346,11 +346,11 @@ namespace ValleLia.Primitives
                 {
                     var newPoint = points[i] - mp;
 
-                    var num4 = newPoint.Length();
-                    if (num4 > 0)
+                    var distance = newPoint.Length();
+                    if (distance > 0)
                     {
-                        var num3 = (num4 + gap) / num4;
-                        newPoint *= num3;
+                        var scale = (distance + gap) / distance;
+                        newPoint *= scale;
                     }
 
                     newPoint += mp;
@@ -2222,7 +2222,7 @@ namespace ValleLia.Primitives
                         }
                     }
 
-                    var list2 = new List<Polyface>();
+                    var clippedPieces = new List<Polyface>();
                     foreach (var openingVertexXYs in openingExplodePolyfaces)
                     foreach (Point2DArray v2DA1 in openingVertexXYs)
                     foreach (var polyface3 in list)
@@ -2233,7 +2233,7 @@ namespace ValleLia.Primitives
                         // outline itself is added as a polyface on the XY plane.
                         if (polyface3.Cliping(v2DA1, polyfaceArray2))
                         {
-                            list2.AddRange(polyfaceArray2);
+                            clippedPieces.AddRange(polyfaceArray2);
                         }
                         else
                         {
@@ -2242,11 +2242,11 @@ namespace ValleLia.Primitives
                             undividedPolyface2.Normal = Math.Point.ZVector;
                             undividedPolyface2.Vector = Math.Point.XVector;
                             undividedPolyface2.SetPoints(v2DA1.GetPointArray());
-                            list2.Add(undividedPolyface2);
+                            clippedPieces.Add(undividedPolyface2);
                         }
                     }
 
-                    list.AddRange(list2);
+                    list.AddRange(clippedPieces);
 
                     if (ShowPaint)
                     {
@@ -2265,35 +2265,35 @@ namespace ValleLia.Primitives
 
                                 for (var i2 = 0; i2 < list.Count; i2++)
                                 {
-                                    PaintArea obj0;
+                                    PaintArea pieceArea;
                                     // The first piece reuses the already prepared clone; later
                                     // pieces are cloned from it, so pen and hatch settings carry
                                     // over.
                                     if (i2 == 0)
-                                        obj0 = paintArea;
+                                        pieceArea = paintArea;
                                     else
-                                        obj0 = (PaintArea) paintArea.Clone();
+                                        pieceArea = (PaintArea) paintArea.Clone();
 
                                     if (openingVertexXYsCollection != null)
                                     {
                                         var polyfaceArray2 = list[i2].Opening(openingVertexXYsCollection, null);
                                         for (var i3 = 0; i3 < polyfaceArray2.Count; i3++)
                                         {
-                                            PaintArea obj1;
+                                            PaintArea openingPieceArea;
                                             if (i3 == 0)
-                                                obj1 = obj0;
+                                                openingPieceArea = pieceArea;
                                             else
-                                                obj1 = (PaintArea) obj0.Clone();
+                                                openingPieceArea = (PaintArea) pieceArea.Clone();
 
                                             var polyface2 = polyfaceArray2[i3];
-                                            obj1.SetPoints(polyface2.GetPoints());
-                                            result.Add(obj1);
+                                            openingPieceArea.SetPoints(polyface2.GetPoints());
+                                            result.Add(openingPieceArea);
                                         }
                                     }
                                     else
                                     {
-                                        obj0.SetPoints(list[i2].GetPoints());
-                                        result.Add(obj0);
+                                        pieceArea.SetPoints(list[i2].GetPoints());
+                                        result.Add(pieceArea);
                                     }
                                 }
                             }
