@@ -591,15 +591,15 @@ namespace ValleLia.Primitives
         {
             this.polyface.Copy(polyface);
             this.vertexTypeList.Clear();
-            int num = 0;
+            int addedCount = 0;
             if (0 < polyface.Vertexs.Count)
             {
                 do
                 {
                     this.vertexTypeList.Add(PolyfaceSolidVertexType.Edge);
-                    num++;
+                    addedCount++;
                 }
-                while (num < polyface.Vertexs.Count);
+                while (addedCount < polyface.Vertexs.Count);
             }
             GC.KeepAlive(this);
         }
@@ -616,15 +616,15 @@ namespace ValleLia.Primitives
             if (countChanged)
             {
                 this.vertexTypeList.Clear();
-                int num2 = 0;
+                int addedCount = 0;
                 if (0 < points.Count)
                 {
                     do
                     {
                         this.vertexTypeList.Add(PolyfaceSolidVertexType.Edge);
-                        num2++;
+                        addedCount++;
                     }
-                    while (num2 < points.Count);
+                    while (addedCount < points.Count);
                 }
             }
             else
@@ -720,15 +720,15 @@ namespace ValleLia.Primitives
         public void AddPoint(PointArray points)
         {
             this.polyface.AddPoint(points);
-            int num = 0;
+            int addedCount = 0;
             if (0 < points.Count)
             {
                 do
                 {
                     this.vertexTypeList.Add(PolyfaceSolidVertexType.Edge);
-                    num++;
+                    addedCount++;
                 }
-                while (num < points.Count);
+                while (addedCount < points.Count);
             }
             GC.KeepAlive(this);
         }
@@ -747,15 +747,15 @@ namespace ValleLia.Primitives
         public void InsertPoint(int index, PointArray points)
         {
             this.polyface.InsertPoint(index, points);
-            int num = 0;
+            int addedCount = 0;
             if (0 < points.Count)
             {
                 do
                 {
                     this.vertexTypeList.Insert(index, PolyfaceSolidVertexType.Edge);
-                    num++;
+                    addedCount++;
                 }
-                while (num < points.Count);
+                while (addedCount < points.Count);
             }
             GC.KeepAlive(this);
         }
@@ -770,15 +770,15 @@ namespace ValleLia.Primitives
         public void AddVertex(Point2DArray vertexs)
         {
             this.polyface.Vertexs.Add(vertexs);
-            int num = 0;
+            int addedCount = 0;
             if (0 < vertexs.Count)
             {
                 do
                 {
                     this.vertexTypeList.Add(PolyfaceSolidVertexType.Edge);
-                    num++;
+                    addedCount++;
                 }
-                while (num < vertexs.Count);
+                while (addedCount < vertexs.Count);
             }
             GC.KeepAlive(this);
         }
@@ -883,7 +883,7 @@ namespace ValleLia.Primitives
                 }
                 while (index < this.polyface.Vertexs.Count);
             }
-            bool flag = this.polyface.Normalize(isRemovePricklePoint);
+            bool reversed = this.polyface.Normalize(isRemovePricklePoint);
             List<PolyfaceSolidVertexType> list = new List<PolyfaceSolidVertexType>();
             foreach (Point2D vertex in this.polyface.Vertexs)
             {
@@ -898,7 +898,7 @@ namespace ValleLia.Primitives
                 }
             }
             this.vertexTypeList = list;
-            return flag;
+            return reversed;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -1020,23 +1020,23 @@ namespace ValleLia.Primitives
             mesh.Move((PointF)offset);
             // The fast path needs no openings, a single polygon, and no slit edges, meaning no
             // edge that runs back over an earlier one in the opposite direction.
-            bool flag = openingList.Count() == 0;
-            if (flag)
+            bool canUseFastPath = openingList.Count() == 0;
+            if (canUseFastPath)
             {
-                flag = dividedPolyfaces.Length == 1;
-                if (flag)
+                canUseFastPath = dividedPolyfaces.Length == 1;
+                if (canUseFastPath)
                 {
                     PointArray points = dividedPolyfaces[0].GetPoints();
                     HashSet<int> isOpeningGateIndexesOfLower = new HashSet<int>();
                     HashSet<int> isOpeningGateIndexesOfUpper = new HashSet<int>();
-                    flag = !PolyfaceSolid.CreateMesh_CreateIsOpeningGateIndexes(points, isOpeningGateIndexesOfLower, isOpeningGateIndexesOfUpper);
+                    canUseFastPath = !PolyfaceSolid.CreateMesh_CreateIsOpeningGateIndexes(points, isOpeningGateIndexesOfLower, isOpeningGateIndexesOfUpper);
                 }
             }
             bool isSameDirection = false;
             // Both planes must be parallel to the profile and the profile must face along Z. The
             // drawn face is the lower plane when the normal points along +Z and the upper plane
             // otherwise, so the face toward the viewer is used.
-            if (flag && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfLower.Normal) && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfUpper.Normal))
+            if (canUseFastPath && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfLower.Normal) && ValleLia.Math.Point.IsParallel(polyface.Normal, planeOfUpper.Normal))
             {
                 ValleLia.Math.Point z = ValleLia.Math.Point.ZVector;
                 if (z.IsParallel(polyface.Normal, ref isSameDirection))
