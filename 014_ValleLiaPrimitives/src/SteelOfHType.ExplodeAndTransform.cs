@@ -24,7 +24,7 @@ namespace ValleLia.Primitives
         /// <returns></returns>
         public override PrimitiveList Explode2D(Explode2DSettings explode2DSettings, EnvelopeData envelopeData)
         {
-            byte flag;
+            byte directionFlag;
             PointArray vertexes;
             PrimitiveList pl;
             PrimitiveCreator pc;
@@ -51,7 +51,7 @@ namespace ValleLia.Primitives
             {
                 // The direction flag picks which face layout is drawn; its 0x04 and 0x08 bits
                 // select the X and Y variants of the dashed auxiliary lines.
-                flag = GetDirectionFlag(Normal, Vector);
+                directionFlag = GetDirectionFlag(Normal, Vector);
 
                 // This vertex list is indexed by fixed positions below (0 to 31), so the order
                 // returned by GetPoints must stay in step with every index used in this file.
@@ -74,7 +74,7 @@ namespace ValleLia.Primitives
                             pc.PenColor = this.PenColor;
                             pc.PenWidth = this.PenWidth;
                             pc.PenPattern = this.PenPattern;
-                            AddDrawItemTo(pc, null, vertexes, flag, envelopeData);
+                            AddDrawItemTo(pc, null, vertexes, directionFlag, envelopeData);
                             foreach (Primitive p1 in pc.List)
                             {
                                 // Each created item carries this beam's hidden-line flag before
@@ -89,7 +89,7 @@ namespace ValleLia.Primitives
                             {
                                 // Only the listed flag values get auxiliary lines; any other
                                 // orientation silently draws none.
-                                switch (flag)
+                                switch (directionFlag)
                                 {
                                     case 0x04:
                                     case 0x05:
@@ -106,12 +106,12 @@ namespace ValleLia.Primitives
                                         // The X bit is tested first, so a flag with both bits set
                                         // would draw the X pair only; the listed cases never carry
                                         // both.
-                                        if ((flag & 0x04) != 0) //X
+                                        if ((directionFlag & 0x04) != 0) //X
                                         {
                                             pc.AddLine(vertexes[4], vertexes[16], envelopeData);
                                             pc.AddLine(vertexes[9], vertexes[21], envelopeData);
                                         }
-                                        else if ((flag & 0x08) != 0) //Y
+                                        else if ((directionFlag & 0x08) != 0) //Y
                                         {
                                             pc.AddLine(vertexes[3], vertexes[15], envelopeData);
                                             pc.AddLine(vertexes[10], vertexes[22], envelopeData);
@@ -140,7 +140,7 @@ namespace ValleLia.Primitives
                                     // is narrowed to short for the pen.
                                     hatchPC.PenWidth = (short)GetDrawingHatchPenWidth(hsKey, HatchWidth);
                                     hatchPC.PenPattern = 1;
-                                    AddHatchItemTo(hatchPC, hsKey, vertexes, flag);
+                                    AddHatchItemTo(hatchPC, hsKey, vertexes, directionFlag);
                                     foreach (Primitive p1 in hatchPC.List)
                                     {
                                         p1.HL_NoneHiddenLine = HL_NoneHiddenLine;
@@ -158,7 +158,7 @@ namespace ValleLia.Primitives
                         paintPC.PenColor = this.PenColor;
                         paintPC.AlphaPaint = this.AlphaPaint;
                         paintPC.AlwaysPaint = this.AlwaysPaint;
-                        AddPaintItemTo(paintPC, vertexes, flag);
+                        AddPaintItemTo(paintPC, vertexes, directionFlag);
                         foreach (Primitive p1 in paintPC.List)
                         {
                             pl.AddRange(p1.Explode2D(explode2DSettings, null));
@@ -194,7 +194,7 @@ namespace ValleLia.Primitives
                             //副線
                             if (HaveBrokenLine == true)
                             {
-                                switch (flag)
+                                switch (directionFlag)
                                 {
                                     case 0x04:
                                     case 0x05:
@@ -206,7 +206,7 @@ namespace ValleLia.Primitives
                                         pc.PenColor = this.PenColor;
                                         pc.PenWidth = this.PenWidth;
                                         pc.PenPattern = 2;
-                                        if ((flag & 0x04) != 0) //X
+                                        if ((directionFlag & 0x04) != 0) //X
                                         {
                                             int index1;
                                             int index2;
@@ -244,7 +244,7 @@ namespace ValleLia.Primitives
                                             pc.AddLine(vertexes[index1], vertexes[index3], envelopeData);
                                             pc.AddLine(vertexes[index2], vertexes[index4], envelopeData);
                                         }
-                                        else if ((flag & 0x08) != 0) //Y
+                                        else if ((directionFlag & 0x08) != 0) //Y
                                         {
                                             int index1;
                                             int index2;
@@ -415,7 +415,7 @@ namespace ValleLia.Primitives
         {
             // This builds drawing items in the surface's coordinates so the envelope data can be
             // checked against what would actually be drawn.
-            byte flag;
+            byte directionFlag;
             PointArray vertexes;
             List<PointFArray> a;
             List<PointFArray> e;
@@ -488,7 +488,7 @@ namespace ValleLia.Primitives
                 cw2 = drawingSurface.TransformScale * cw2;
             }
 
-            flag = GetDirectionFlag(nrml, vctr);
+            directionFlag = GetDirectionFlag(nrml, vctr);
 
             vertexes = GetPoints(bsePnt, nrml, vctr, h1, h2, tkn1, tkn2, dpth, ct, ctp, cl, cc, cw, ct2, ctp2, cl2, cc2, cw2);
 
@@ -505,7 +505,7 @@ namespace ValleLia.Primitives
                 //副線
                 if (HaveBrokenLine == true)
                 {
-                    switch (flag)
+                    switch (directionFlag)
                     {
                         case 0x04:
                         case 0x05:
@@ -518,14 +518,14 @@ namespace ValleLia.Primitives
                             gi2.PenColor = PenColor;
                             gi2.PenWidth = PenWidth;
                             gi2.PenPattern = 2;
-                            if ((flag & 0x04) != 0) //X
+                            if ((directionFlag & 0x04) != 0) //X
                             {
                                 // The auxiliary line pairs here are added in the reverse order of
                                 // Explode2D, which does not change the set of lines.
                                 gi2.AddLine(vertexes[9], vertexes[21], envelopeData);
                                 gi2.AddLine(vertexes[4], vertexes[16], envelopeData);
                             }
-                            else if ((flag & 0x08) != 0) //Y
+                            else if ((directionFlag & 0x08) != 0) //Y
                             {
                                 gi2.AddLine(vertexes[10], vertexes[22], envelopeData);
                                 gi2.AddLine(vertexes[3], vertexes[15], envelopeData);
@@ -535,7 +535,7 @@ namespace ValleLia.Primitives
 
                 }
 
-                AddDrawItemTo(gi, null, vertexes, flag, envelopeData);
+                AddDrawItemTo(gi, null, vertexes, directionFlag, envelopeData);
             }
             else
             {
@@ -557,7 +557,7 @@ namespace ValleLia.Primitives
                 //副線
                 if (HaveBrokenLine == true)
                 {
-                    switch (flag)
+                    switch (directionFlag)
                     {
                         case 0x04:
                         case 0x05:
@@ -570,7 +570,7 @@ namespace ValleLia.Primitives
                             gi2.PenColor = PenColor;
                             gi2.PenWidth = PenWidth;
                             gi2.PenPattern = 2;
-                            if ((flag & 0x04) != 0) //X
+                            if ((directionFlag & 0x04) != 0) //X
                             {
                                 int index1;
                                 int index2;
@@ -610,7 +610,7 @@ namespace ValleLia.Primitives
                                 gi2.AddLine(vertexes[index2], vertexes[index4], envelopeData);
                                 lines.Add(new Math.Line(vertexes[index2], vertexes[index4]));
                             }
-                            else if ((flag & 0x08) != 0) //Y
+                            else if ((directionFlag & 0x08) != 0) //Y
                             {
                                 int index1;
                                 int index2;
