@@ -737,10 +737,10 @@ namespace ValleLia.Primitives
                 // The bend radius is in model units and is converted to view units. A non-zero
                 // StandardScale multiplies it further, matching how mark sizes are scaled.
                 double xBendRadius = this.BendRadius * transformScale;
-                double num2 = StandardScale;
-                if (num2 != 0D)
+                double stdScale = StandardScale;
+                if (stdScale != 0D)
                 {
-                    xBendRadius = num2 * xBendRadius;
+                    xBendRadius = stdScale * xBendRadius;
                 }
 
                 int i1 = 0;
@@ -991,17 +991,17 @@ namespace ValleLia.Primitives
                 }
 
                 double xRatio, xMarkWidth2;
-                double num1 = StandardScale;
+                double markScale = StandardScale;
 
                 // When StandardScale is 0 the mark length is divided by transformScale; otherwise
                 // it is multiplied by StandardScale.
-                if (num1 == 0D)
+                if (markScale == 0D)
                 {
                     xMarkWidth2 = 1D / transformScale;
                 }
                 else
                 {
-                    xMarkWidth2 = num1;
+                    xMarkWidth2 = markScale;
                 }
 
                 if (isEnd)
@@ -1104,12 +1104,12 @@ namespace ValleLia.Primitives
             double xMarkLength2 = size.Length * transformScale;
             double xMarkWidth = size.Width * transformScale;
             double xMarkDiameter = size.Diameter * transformScale;
-            double num2 = StandardScale;
-            if (num2 != 0D)
+            double stdScale = StandardScale;
+            if (stdScale != 0D)
             {
-                xMarkLength2 = num2 * xMarkLength2;
-                xMarkWidth = num2 * xMarkWidth;
-                xMarkDiameter = num2 * xMarkDiameter;
+                xMarkLength2 = stdScale * xMarkLength2;
+                xMarkWidth = stdScale * xMarkWidth;
+                xMarkDiameter = stdScale * xMarkDiameter;
             }
             // Marks without a base point return 0 at the start and 1 at the end, which leaves the
             // line uncut.
@@ -1427,17 +1427,17 @@ namespace ValleLia.Primitives
                         }
                         else
                         {
-                            double num18 = xMarkLength2;
+                            double arcDepth = xMarkLength2;
                             double xHalfMarkWidth = xMarkWidth * 0.5D;
                             // The arc depth is capped at half the mark width. Example: length 8
                             // with width 10 gives depth 5.
                             if (xMarkLength2 > xHalfMarkWidth)
                             {
-                                num18 = xHalfMarkWidth;
+                                arcDepth = xHalfMarkWidth;
                             }
 
                             // Opening angle of the arc
-                            Math.Point xD2 = xDM2 * num18 / 2D;
+                            Math.Point xD2 = xDM2 * arcDepth / 2D;
                             // The opening angle is found in the model-space frame (xDM2, xDY,
                             // xDZ): a circle through the chord points at half and quarter width,
                             // with the centre on the connector axis. It is then rebuilt in view
@@ -1459,7 +1459,7 @@ namespace ValleLia.Primitives
                             double xAngle = System.Math.Abs(xP6.Angle(xP5));
 
                             // Arc in view coordinates
-                            Math.Point xP8 = xZX * num18 / 2D;
+                            Math.Point xP8 = xZX * arcDepth / 2D;
                             Math.Point xWP1 = -xZY * xMarkWidth / 4D + xP8 + xDFW;
                             Math.Point xWP2 = -xZY * xMarkWidth / 2D + xDFW;
                             Math.Point xP9 = (xWP1 + xWP2) / 2D;
@@ -2393,19 +2393,19 @@ namespace ValleLia.Primitives
                     PenPattern = 1
                 };
                 var matrix = new Matrix();
-                double num;
+                double viewScale;
                 if (drawingSurface != null)
                 {
                     matrix = drawingSurface.TransformMatrix;
-                    num = drawingSurface.TransformScale;
+                    viewScale = drawingSurface.TransformScale;
                 }
                 else
                 {
                     matrix = Matrix.Identity;
-                    num = 1.0;
+                    viewScale = 1.0;
                 }
                 Math.Point transformOffset = Math.Point.Empty;
-                this.CreateConnectorDrawingObjects(1, matrix, num, transformOffset, item, gdiMarkItem);
+                this.CreateConnectorDrawingObjects(1, matrix, viewScale, transformOffset, item, gdiMarkItem);
                 drawEntity.AddGdiItem(item);
                 drawEntity.AddGdiItem(gdiMarkItem);
             }
