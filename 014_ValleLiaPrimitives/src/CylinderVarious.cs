@@ -2154,8 +2154,8 @@ namespace ValleLia.Primitives
             // half is a quarter sine, and the two halves meet at offset / 2 at the midpoint.
             // Example with offset 10 and total 100: length 25 gives 5 - sin(45°) * 5 ≈ 1.46,
             // length 50 gives 5, and length 75 gives sin(45°) * 5 + 5 ≈ 8.54.
-            double num = totalLengtn * 0.5;
-            if (Calc.IsNearValue(length, num))
+            double halfLength = totalLengtn * 0.5;
+            if (Calc.IsNearValue(length, halfLength))
             {
                 result2 = offset * 0.5;
             }
@@ -2167,16 +2167,16 @@ namespace ValleLia.Primitives
             {
                 if (length * 2.0 < totalLengtn)
                 {
-                    double num2 = offset * 0.5;
-                    result2 = num2 - (System.Math.Sin(Angle.ToRadian(90.0 - length / num * 90.0)) * num2);
+                    double firstHalfOffset = offset * 0.5;
+                    result2 = firstHalfOffset - (System.Math.Sin(Angle.ToRadian(90.0 - length / halfLength * 90.0)) * firstHalfOffset);
                 }
                 else
                 {
                     // From here on totalLengtn holds the half length, so the second half measures
                     // its progress from the midpoint.
-                    totalLengtn = num;
-                    double num3 = offset * 0.5;
-                    result2 = (System.Math.Sin(Angle.ToRadian((length - totalLengtn) / totalLengtn * 90.0)) * num3) + num3;
+                    totalLengtn = halfLength;
+                    double secondHalfOffset = offset * 0.5;
+                    result2 = (System.Math.Sin(Angle.ToRadian((length - totalLengtn) / totalLengtn * 90.0)) * secondHalfOffset) + secondHalfOffset;
                 }
             }
             return result2;
@@ -2267,27 +2267,27 @@ namespace ValleLia.Primitives
 
         public static int GetDivCountXY(DivideSetting divideSetting, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfUpper)
         {
-            double num = shapeOfLower.YRadius;
+            double maxRadius = shapeOfLower.YRadius;
             double radius;
-            if (num < shapeOfLower.XRadius)
+            if (maxRadius < shapeOfLower.XRadius)
             {
-                num = shapeOfLower.XRadius;
+                maxRadius = shapeOfLower.XRadius;
             }
             radius = shapeOfUpper.XRadius;
-            if (num < radius)
+            if (maxRadius < radius)
             {
-                num = radius;
+                maxRadius = radius;
             }
             radius = shapeOfUpper.YRadius;
-            if (num < radius)
+            if (maxRadius < radius)
             {
-                num = radius;
+                maxRadius = radius;
             }
             // The largest of the four radii sets the division count, and it is rounded up to the
             // next multiple of 4. The result is never below 4. Example: a divide count of 30 gives
             // (7 + 1) * 4 = 32, and 32 gives (8 + 1) * 4 = 36. The multiple of 4 puts vertices on
             // the four ellipse edges and lets callers use divCountXY / 2 as the opposite point.
-            return (Calc.GetDivideCount(divideSetting, 360, num) / 4 + 1) * 4;
+            return (Calc.GetDivideCount(divideSetting, 360, maxRadius) / 4 + 1) * 4;
         }
 
         public static Math.Mesh CreateMeshSideFace(DivideSetting divideSetting, TypeFlag typeIn, TypeFlag typeOut, double theta, Math.Ellipse shapeOfLower, Math.Ellipse shapeOfPassLower, Math.Ellipse shapeOfBend, Math.Ellipse shapeOfPassUpper, Math.Ellipse shapeOfUpper, Boolean hideShapeOfLower, Boolean hideShapeOfUpper)
