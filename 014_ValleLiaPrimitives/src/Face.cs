@@ -293,11 +293,11 @@ namespace ValleLia.Primitives
 			// pen colour's palette entry, or 0 when that index is not enabled.
 			if (!reader.ReadUInt32(key + "CGColor", ref CGColor))
 			{
-				int num = PenColor;
-				if (Application.Colors.IsEnableIndex(num))
+				int penColor = PenColor;
+				if (Application.Colors.IsEnableIndex(penColor))
 				{
-					int num2 = PenColor;
-					CGColor = (uint)Application.Colors[num2].Color.ToArgb();
+					int colorIndex = PenColor;
+					CGColor = (uint)Application.Colors[colorIndex].Color.ToArgb();
 				}
 				else
 				{
@@ -909,19 +909,19 @@ namespace ValleLia.Primitives
 			Point1.Reverse(x, y, z);
 			Point2.Reverse(x, y, z);
 			Point3.Reverse(x, y, z);
-			bool flag = false;
+			bool isOddMirror = false;
 			// Mirroring an odd number of axes flips the winding. Mirroring none, two or all three
 			// keeps it.
-			flag = x;
+			isOddMirror = x;
 			if (y)
 			{
-				flag = !flag;
+				isOddMirror = !isOddMirror;
 			}
 			if (z)
 			{
-				flag = !flag;
+				isOddMirror = !isOddMirror;
 			}
-			if (flag)
+			if (isOddMirror)
 			{
 				// Swapping Point1 and Point3 reverses the winding while keeping Point0 as the
 				// first corner. The edges then map as follows: new edge 0 is old edge 3, 1 is 2, 2
@@ -930,14 +930,14 @@ namespace ValleLia.Primitives
 				// All four bits are read before any setter runs. Setting them one at a time from
 				// the live field would mix old and new values.
 				byte hideLine = HideLine;
-				int num = (int)(hideLine >> 3) & 1;
-				int num2 = (int)(hideLine >> 2) & 1;
-				int num3 = (int)(hideLine >> 1) & 1;
-				int num4 = hideLine & 1;
-				HideLine0 = num != 0;
-				HideLine1 = num2 != 0;
-				HideLine2 = num3 != 0;
-				HideLine3 = num4 != 0;
+				int oldBit3 = (int)(hideLine >> 3) & 1;
+				int oldBit2 = (int)(hideLine >> 2) & 1;
+				int oldBit1 = (int)(hideLine >> 1) & 1;
+				int oldBit0 = hideLine & 1;
+				HideLine0 = oldBit3 != 0;
+				HideLine1 = oldBit2 != 0;
+				HideLine2 = oldBit1 != 0;
+				HideLine3 = oldBit0 != 0;
 			}
 		}
 
