@@ -456,10 +456,10 @@ namespace ValleLia.Primitives
 					/* 表面タイプ */
 					Math.Point no_0 = points[indexStart + 8];
 					Math.Point point10 = points[indexStart + 7] - no_0;
-					Math.Point num3 = points[indexStart + 9] + point10;
+					Math.Point hingeRefA = points[indexStart + 9] + point10;
 					Math.Point no_2 = points[indexStart + 5];
 					Math.Point point11 = points[indexStart + 6] - no_2;
-					Math.Point num6 = points[indexStart + 4] + point11;
+					Math.Point hingeRefB = points[indexStart + 4] + point11;
 					// The Top cut tilts about the edge through corners 7 and 6. Each corner moves
 					// by its height distance from that edge times tan(cutAngle), so corners 7 and
 					// 6 stay in place.
@@ -472,10 +472,10 @@ namespace ValleLia.Primitives
 					Math.Point no3 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point2 = points[indexStart + 11];
 					points[indexStart + 11] = point2  + no3;
-					Math.Point no4 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no4 = (normal_work * hingeRefA.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point3 = points[indexStart + 10];
 					points[indexStart + 10] = point3 + no4;
-					Math.Point no5 = (normal_work * num6.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no5 = (normal_work * hingeRefB.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point4 = points[indexStart + 3];
 					points[indexStart + 3] = point4  + no5;
 					Math.Point no6 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
@@ -484,10 +484,10 @@ namespace ValleLia.Primitives
 					Math.Point no7 = (normal_work * points[indexStart + 7].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point6 = points[indexStart + 8];
 					points[indexStart + 8] = point6  + no7;
-					Math.Point no8 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no8 = (normal_work * hingeRefA.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point7 = points[indexStart + 9];
 					points[indexStart + 9] = point7 + no8;
-					Math.Point no9 = (normal_work * num6.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no9 = (normal_work * hingeRefB.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point8 = points[indexStart + 4];
 					points[indexStart + 4] = point8 + no9;
 					Math.Point no10 = (normal_work * points[indexStart + 6].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
@@ -497,10 +497,10 @@ namespace ValleLia.Primitives
 					/* 裏表面タイプ */
 					Math.Point no_0 = points[indexStart + 11];
 					Math.Point point10 = points[indexStart] - no_0;
-					Math.Point num3 = points[indexStart + 10] + point10;
-					Math.Point num4 = points[indexStart + 2];
-					Math.Point point11 = points[indexStart + 1] - num4;
-					Math.Point num5 = points[indexStart + 3] + point11;
+					Math.Point hingeRefA = points[indexStart + 10] + point10;
+					Math.Point corner2 = points[indexStart + 2];
+					Math.Point point11 = points[indexStart + 1] - corner2;
+					Math.Point hingeRefB2 = points[indexStart + 3] + point11;
 					Math.Point no1 = (normal_work * points[indexStart].Distance(points[indexStart + 7]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point0 = points[indexStart + 7];
 					points[indexStart + 7] = point0  + no1;
@@ -510,10 +510,10 @@ namespace ValleLia.Primitives
 					Math.Point no3 = (normal_work * points[indexStart].Distance(points[indexStart + 8]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point2 = points[indexStart + 8];
 					points[indexStart + 8] = point2  + no3;
-					Math.Point no4 = (normal_work * num3.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no4 = (normal_work * hingeRefA.Distance(points[indexStart + 9]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point3 = points[indexStart + 9];
 					points[indexStart + 9] = point3 + no4;
-					Math.Point no5 = (normal_work * num5.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no5 = (normal_work * hingeRefB2.Distance(points[indexStart + 4]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point4 = points[indexStart + 4];
 					points[indexStart + 4] = point4 + no5;
 					Math.Point no6 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 5]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
@@ -522,10 +522,10 @@ namespace ValleLia.Primitives
 					Math.Point no7 = (normal_work * points[indexStart].Distance(points[indexStart + 11]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point6 = points[indexStart + 11];
 					points[indexStart + 11] = point6  + no7;
-					Math.Point no8 = (normal_work * num3.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no8 = (normal_work * hingeRefA.Distance(points[indexStart + 10]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point7 = points[indexStart + 10];
 					points[indexStart + 10] = point7 + no8;
-					Math.Point no9 = (normal_work * num5.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
+					Math.Point no9 = (normal_work * hingeRefB2.Distance(points[indexStart + 3]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
 					Math.Point point8 = points[indexStart + 3];
 					points[indexStart + 3] = point8 + no9;
 					Math.Point no10 = (normal_work * points[indexStart + 1].Distance(points[indexStart + 2]) * System.Math.Tan(Angle.ToRadian(cutAngle)));
