@@ -217,13 +217,13 @@ namespace ValleLia.Primitives
 			{
 				// Consecutive crossing points bound the candidate pieces; with fewer than two
 				// points nothing is added.
-				int num = 1;
+				int pointIndex = 1;
 				if (1 < pointArray.Count)
 				{
 					do
 					{
-						Math.Point point = pointArray[num - 1];
-						Math.Point value = pointArray[num];
+						Math.Point point = pointArray[pointIndex - 1];
+						Math.Point value = pointArray[pointIndex];
 						Math.Point source = (point + value) * 0.5;
 						Math.Point normal = Math.Point.ZVector;
 						// The piece midpoint is projected onto the plane Z = 0 and rounded, then
@@ -240,9 +240,9 @@ namespace ValleLia.Primitives
 							line.Shape.E = value;
 							primitiveList.Add(line);
 						}
-						num++;
+						pointIndex++;
 					}
-					while (num < pointArray.Count);
+					while (pointIndex < pointArray.Count);
 				}
 			}
 			return primitiveList;
@@ -274,19 +274,19 @@ namespace ValleLia.Primitives
 			list.Add(1.0);
 			PrimitiveList value = new PrimitiveList();
 			Math.Point s2 = this.Shape.S;
-			double num = 0.0;
+			double prevCut = 0.0;
 			using (List<double>.Enumerator enumerator2 = list.GetEnumerator())
 			{
 				if (enumerator2.MoveNext())
 				{
 					do
 					{
-						double num2 = enumerator2.Current;
-						Math.Point point = this.Shape.Lerp(num2);
+						double cutParam = enumerator2.Current;
+						Math.Point point = this.Shape.Lerp(cutParam);
 						// A piece is classified by its midpoint, which lies strictly between two
 						// cuts and so cannot sit on the boundary unless the piece runs along it.
 						// For cuts at 0.25 and 0.75 the middle piece is tested at 0.5.
-						Math.Point source = this.Shape.Lerp((num2 + num) * 0.5);
+						Math.Point source = this.Shape.Lerp((cutParam + prevCut) * 0.5);
 						SpatialResult spatialResult = rangePoints.SpatialXY(source);
 						// A piece lying on the boundary is always kept, whichever side is being
 						// deleted.
@@ -306,7 +306,7 @@ namespace ValleLia.Primitives
 						// The next piece starts where this one ended, so kept pieces share their
 						// end points exactly.
 						s2 = point;
-						num = num2;
+						prevCut = cutParam;
 					}
 					while (enumerator2.MoveNext());
 				}
@@ -363,10 +363,10 @@ namespace ValleLia.Primitives
 			result.Width = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, result.Vector));
 			Math.Point yVector = result.YVector;
 			result.Height = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, yVector));
-			double num = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, result.Normal));
-			result.Depth = num;
+			double boxDepth = System.Math.Abs(Math.Point.Valvavan(this.Shape.E - this.Shape.S, result.Normal));
+			result.Depth = boxDepth;
 			// The center is moved back by half the depth along the normal.
-			Math.Point source = result.Normal * num * 0.5;
+			Math.Point source = result.Normal * boxDepth * 0.5;
 			Math.Point source2 = (this.Shape.S + this.Shape.E) * 0.5 - source;
 			result.Center = source2;
 			return result;
