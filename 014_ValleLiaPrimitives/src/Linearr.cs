@@ -631,19 +631,19 @@ namespace ValleLia.Primitives
 			// start point.
 			pVec.Reverse();
 			Math.Point vecPoint = temp.Point;
-			PrimitiveList list3 = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.Upper, MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
-			for (int j = 0; j < list3.Count; j++)
+			PrimitiveList startMarks = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.Upper, MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
+			for (int j = 0; j < startMarks.Count; j++)
 			{
-				list3[j].HL_NoneHiddenLine = true;
-				list.AddRange(list3[j].Explode2D(explode2DSettings, (EnvelopeData)null));
+				startMarks[j].HL_NoneHiddenLine = true;
+				list.AddRange(startMarks[j].Explode2D(explode2DSettings, (EnvelopeData)null));
 			}
 
 			Math.Point e = temp.EndPoint;
-			PrimitiveList list2 = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.Upper, MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
-			for (int i = 0; i < list2.Count; i++)
+			PrimitiveList endMarks = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.Upper, MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
+			for (int i = 0; i < endMarks.Count; i++)
 			{
-				list2[i].HL_NoneHiddenLine = true;
-				list.AddRange(list2[i].Explode2D(explode2DSettings, (EnvelopeData)null));
+				endMarks[i].HL_NoneHiddenLine = true;
+				list.AddRange(endMarks[i].Explode2D(explode2DSettings, (EnvelopeData)null));
 			}
 
 			return list;
@@ -687,17 +687,17 @@ namespace ValleLia.Primitives
 			Math.Point vecPoint = temp.Point;
 			// The start mark is placed with AlongVector and the end mark with VertVectorNormal.
 			// Both use the clone's Normal to orient them in the plane.
-			PrimitiveList list2 = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.AlongVector, temp.MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
-			for (int j = 0; j < list2.Count; j++)
+			PrimitiveList startMarks = ExplodeEdgeMark(MarkTypeS, EdgeMark.Direction.AlongVector, temp.MarkSize, vecPoint, pVec, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
+			for (int j = 0; j < startMarks.Count; j++)
 			{
-				list.Add(list2[j]);
+				list.Add(startMarks[j]);
 			}
 
 			Math.Point e = temp.EndPoint;
-			PrimitiveList list3 = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.VertVectorNormal, temp.MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
-			for (int i = 0; i < list3.Count; i++)
+			PrimitiveList endMarks = ExplodeEdgeMark(MarkTypeE, EdgeMark.Direction.VertVectorNormal, temp.MarkSize, e, temp.Vector, temp.Normal, temp.PenColor, temp.PenWidth, temp.PenPattern);
+			for (int i = 0; i < endMarks.Count; i++)
 			{
-				list.Add(list3[i]);
+				list.Add(endMarks[i]);
 			}
 
 			return list;
