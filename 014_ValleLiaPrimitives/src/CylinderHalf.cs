@@ -490,21 +490,21 @@ namespace ValleLia.Primitives
                 int j3 = i + 1;
                 if (j3 >= j0)
                     j3 = 0;
-                Math.Mesh.FaceEdgeFlags flag = j3 != 0 ? 0 : Math.Mesh.FaceEdgeFlags.Show;
+                Math.Mesh.FaceEdgeFlags seamFlags = j3 != 0 ? 0 : Math.Mesh.FaceEdgeFlags.Show;
                 // With the side hidden, the closing quad is left out, because the j3 != 0 test
                 // skips it. The first and last quads are kept, with their outer edge flags
                 // adjusted.
                 if (hideShapeOfSide)
                 {
                     if (i == 0)
-                        mesh.AddFace(0, (short)j3, (short)(j3 + j0), (short)j0, flagL, flag, flagU, 0);
+                        mesh.AddFace(0, (short)j3, (short)(j3 + j0), (short)j0, flagL, seamFlags, flagU, 0);
                     else if (j3 == j0 - 1)
-                        mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, 0, flagU, flag);
+                        mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, 0, flagU, seamFlags);
                     else if (j3 != 0)
-                        mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, flag, flagU, flag);
+                        mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, seamFlags, flagU, seamFlags);
                 }
                 else
-                    mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, flag, flagU, flag);
+                    mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(i + j0), flagL, seamFlags, flagU, seamFlags);
             }
             return mesh;
         }
@@ -572,16 +572,16 @@ namespace ValleLia.Primitives
                 int j3 = i + 1;
                 if (j3 >= j0)
                     j3 = 0;
-                Math.Mesh.FaceEdgeFlags flag2, flag3;
+                Math.Mesh.FaceEdgeFlags startSideFlags, endSideFlags;
                 if (i == 1 || i == j0 - 1)
-                    flag2 = flagS;
+                    startSideFlags = flagS;
                 else
-                    flag2 = 0;
+                    startSideFlags = 0;
                 if (i == 0 || i == j0 - 2)
-                    flag3 = flagS;
+                    endSideFlags = flagS;
                 else
-                    flag3 = 0;
-                mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(j0 - 1 + (i + 1)), flagCL, flag3, flagLU, flag2);
+                    endSideFlags = 0;
+                mesh.AddFace((short)i, (short)j3, (short)(j3 + j0), (short)(j0 - 1 + (i + 1)), flagCL, endSideFlags, flagLU, startSideFlags);
             }
             // Caps are filled with quads built around vertex 0 from two rim points at a time. When
             // an odd number of rim points is left, the last quad repeats j2 and becomes a
