@@ -941,10 +941,10 @@ namespace ValleLia.Primitives
 		{
 			if (Decoration == DecorationType.None)
 			{
-				bool flag = DecorationNoneIsBasedOnFirstLine;
-				if (setting.BasedOnFirstLine != flag)
+				bool basedOnFirstLine = DecorationNoneIsBasedOnFirstLine;
+				if (setting.BasedOnFirstLine != basedOnFirstLine)
 				{
-					setting.BasedOnFirstLine = flag;
+					setting.BasedOnFirstLine = basedOnFirstLine;
 					drawingData = null;
 				}
 			}
@@ -1773,8 +1773,8 @@ namespace ValleLia.Primitives
 					}
 					else
 					{
-						bool flag = polyline.Closed;
-						itemLine.AddPrimitive(polyline.Points, flag);
+						bool isClosed = polyline.Closed;
+						itemLine.AddPrimitive(polyline.Points, isClosed);
 					}
 				}
 			}
@@ -3550,28 +3550,28 @@ namespace ValleLia.Primitives
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool IsNear(Primitive primitive, double epsilonPoint, double epsilonAngle, double epsilonSize)
 		{
-			Text text1;
+			Text otherText;
 
-			text1 = primitive as Text;
-			if (text1 == null) return false;
+			otherText = primitive as Text;
+			if (otherText == null) return false;
 			// Texts are near only if the strings match exactly, the base points are close in XY,
 			// and both axes are parallel within the angle tolerance.
-			if (setting.String != text1.setting.String)
+			if (setting.String != otherText.setting.String)
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!Point.IsNearXY(text1.Point, epsilonPoint))
+			if (!Point.IsNearXY(otherText.Point, epsilonPoint))
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!ValleLia.Math.Point.IsParallel(Normal, text1.Normal, epsilonAngle))
+			if (!ValleLia.Math.Point.IsParallel(Normal, otherText.Normal, epsilonAngle))
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (!ValleLia.Math.Point.IsParallel(Vector, text1.Vector, epsilonAngle))
+			if (!ValleLia.Math.Point.IsParallel(Vector, otherText.Vector, epsilonAngle))
 			{
 				GC.KeepAlive(this);
 				return false;
