@@ -27,7 +27,7 @@ namespace ValleLia.Primitives
 			Matrix mat2;
 			bool blnLeftExtend;
 			Math.Point start;
-			double num3;
+			double startHeight;
 			Math.Point item5;
 			double value5;
 			Math.Point item3;
@@ -39,7 +39,7 @@ namespace ValleLia.Primitives
 			double value7;
 			Math.Point item24;
 			Math.Point item25;
-			bool flag;
+			bool upperSticksOut;
 			// Points toward the left, so a positive valvavan product means the point lies further left.
 			Math.Point rhs = -shapeOfLower.Vector;
 			Math.Point vector = shapeOfLower.Vector * z * 0.5;
@@ -48,7 +48,7 @@ namespace ValleLia.Primitives
 			// Horizontal offset of the upper-left corner from the lower-left corner. A positive
 			// value means the upper edge sticks out past the lower edge on the left side.
 			value5 = Math.Point.Valvavan(centerOfUpper - vector2 - a, rhs);
-			flag = value5 > 0.0;
+			upperSticksOut = value5 > 0.0;
 			rhs3 = default(Math.Point);
 			item7 = shapeOfLower.Normal * straightOfUpper;
 			start = centerOfUpper - item7;
@@ -65,7 +65,7 @@ namespace ValleLia.Primitives
 				// A slant around the left part is only needed when the upper edge sticks out to
 				// the left and a left part is attached. In every other case the side is treated as
 				// straight.
-				if (attachOfLeft && flag)
+				if (attachOfLeft && upperSticksOut)
 				{
 					if (blnLeftExtend)
 					{
@@ -102,12 +102,12 @@ namespace ValleLia.Primitives
 						if (!polarLineXY.S.IsNaN() && !polarLineXY.E.IsNaN())
 						{
 							Math.Point toArcStart = item25 - arcOfLeft.S;
-							double num = (item25 - polarLineXY.S).Angle(toArcStart);
-							double num4 = (item25 - polarLineXY.E).Angle(toArcStart);
+							double angleToS = (item25 - polarLineXY.S).Angle(toArcStart);
+							double angleToE = (item25 - polarLineXY.E).Angle(toArcStart);
 							ValleLia.Math.Matrix matrix = ValleLia.Math.Matrix.FromPlane(-shapeOfLower.YVector, shapeOfLower.Normal);
 							// Of the two tangent points, keeps the one whose direction from the
 							// upper corner is closer to the direction of the arc start.
-							if (num <= num4)
+							if (angleToS <= angleToE)
 							{
 								rhs3 = polarLineXY.S;
 								rhs3.op_MultiplicationAssignment(matrix);
@@ -198,7 +198,7 @@ namespace ValleLia.Primitives
 			{
 				if (!blnLeftExtend)
 				{
-					double num2 = Math.Point.Valvavan(rhs3 - point, shapeOfLower.Normal);
+					double tangentHeight = Math.Point.Valvavan(rhs3 - point, shapeOfLower.Normal);
 					i = 0;
 					// Adds ridge points in order until one goes above the tangent point's height.
 					// This assumes the points are sorted from low to high along Normal.
@@ -208,7 +208,7 @@ namespace ValleLia.Primitives
 						{
 							item = ridgeArcOutSideLeftPoints[i];
 							double value2 = Math.Point.Valvavan(item - point, shapeOfLower.Normal);
-							if (value2 > num2)
+							if (value2 > tangentHeight)
 							{
 								break;
 							}
@@ -239,8 +239,8 @@ namespace ValleLia.Primitives
 			}
 			// The end point is the lower-left corner raised to the height of the upper-left
 			// corner's start point.
-			num3 = Math.Point.Valvavan(start - shapeOfLower.Center, shapeOfLower.Normal);
-			Math.Point vector20 = shapeOfLower.Normal * num3;
+			startHeight = Math.Point.Valvavan(start - shapeOfLower.Center, shapeOfLower.Normal);
+			Math.Point vector20 = shapeOfLower.Normal * startHeight;
 			item4 = shapeOfLower.Left + vector20;
 			slantingEndPoint = item4;
 			return result;
