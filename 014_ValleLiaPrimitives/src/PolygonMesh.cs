@@ -382,9 +382,9 @@ namespace ValleLia.Primitives
             if (!(primitive is PolygonMesh))
                 return false;
 
-            bool flag = GetShape().IsNearStrict(((PolygonMesh)primitive).GetShape(), (float)epsilon);
+            bool isNear = GetShape().IsNearStrict(((PolygonMesh)primitive).GetShape(), (float)epsilon);
             GC.KeepAlive(this);
-            return flag;
+            return isNear;
         }
 
         public override Primitive Clone()
@@ -1760,17 +1760,17 @@ namespace ValleLia.Primitives
                     // on the moved geometry.
                     PointArray points = GetPoints();
 
-                    int num = 0;
+                    int pointIndex = 0;
 
                     {
                         Math.Point point = new Math.Point();
-                        while ((parameter.GetValue(targetName + "Point" + num.ToString(), ref point)))
+                        while ((parameter.GetValue(targetName + "Point" + pointIndex.ToString(), ref point)))
                         {
-                            if (num < points.Count)
+                            if (pointIndex < points.Count)
                             {
-                                points[num] = point;
+                                points[pointIndex] = point;
                             }
-                            num++;
+                            pointIndex++;
                         }
                     }
 
@@ -1904,9 +1904,9 @@ namespace ValleLia.Primitives
         {
             if (!(primitive is PolygonMesh))
                 return false;
-            bool flag = GetShape().IsNear(((PolygonMesh)primitive).GetShape(), (float)epsilon);
+            bool isNear = GetShape().IsNear(((PolygonMesh)primitive).GetShape(), (float)epsilon);
             GC.KeepAlive(this);
-            return flag;
+            return isNear;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
