@@ -220,8 +220,8 @@ public partial class ArchiBaseLine : Primitive
             result.Vertical = false;
             // A standard scale of zero means the text follows the view scale (Scaling true). Any
             // other value scales the size fixed by that factor instead.
-            double num = standardScale;
-            result.Scaling = num == 0.0;
+            double stdScale = standardScale;
+            result.Scaling = stdScale == 0.0;
             result.ScalingReviseNumber = 0;
             result.Size = textSize;
             result.Magnification = textMagnification;
@@ -229,9 +229,9 @@ public partial class ArchiBaseLine : Primitive
             result.LineSpace = 0.0;
             result.LeftRightMargin = 0.0;
             result.TopBottomMargin = 0.0;
-            if (num != 0.0)
+            if (stdScale != 0.0)
             {
-                result.Scale(num);
+                result.Scale(stdScale);
             }
             result.Position = Alignment.LeftBottom;
             result.Fitting = Alignment.LeftBottom;
@@ -1467,12 +1467,12 @@ public partial class ArchiBaseLine : Primitive
     {
         List<ValleLia.Math.Line> list = new List<ValleLia.Math.Line>();
         list.Add(baseLine);
-        List<HideArea> list2 = hideAreaList;
-        if (list2 == null)
+        List<HideArea> hideAreas = hideAreaList;
+        if (hideAreas == null)
         {
             return list;
         }
-        foreach (HideArea item in list2)
+        foreach (HideArea item in hideAreas)
         {
             ValleLia.Math.Line hideLine = item.GetLine(BasePoint, Vector);
             Math.Point vector = hideLine.Vector;
