@@ -627,16 +627,16 @@ namespace ValleLia.Primitives {
 			// The bit layout must match Write: HideShapeBits holds lower, upper, front, back, left
 			// and right in bits 0-5, and EdgeLineBits holds pass-lower, pass-upper and always in
 			// bits 0-2.
-			bool flag = ((b & 0x1) != 0), flag1 = ((b & 0x2) >> 1) != 0, flag2 = ((b & 0x4) >> 2) != 0, flag3 = ((b & 0x8) >> 3) != 0, flag4 = ((b & 0x10) >> 4) != 0, flag5 = ((b & 0x20) >> 5) != 0, flag6 = ((b1 & 0x1) != 0), flag7 = ((b1 & 0x2) >> 1) != 0, flag8 = ((b1 & 0x4) >> 2) != 0;
-			this.HideShapeOfLower = flag;
-			this.HideShapeOfUpper = flag1;
-			this.HideShapeOfFront = flag2;
-			this.HideShapeOfBack = flag3;
-			this.HideShapeOfLeft = flag4;
-			this.HideShapeOfRight = flag5;
-			this.HideEdgeLineOfPassLower = flag6;
-			this.HideEdgeLineOfPassUpper = flag7;
-			this.ShowEdgeLineOfPassAlways = flag8;
+			bool hideLower = ((b & 0x1) != 0), hideUpper = ((b & 0x2) >> 1) != 0, hideFront = ((b & 0x4) >> 2) != 0, hideBack = ((b & 0x8) >> 3) != 0, hideLeft = ((b & 0x10) >> 4) != 0, hideRight = ((b & 0x20) >> 5) != 0, hideEdgeOfPassLower = ((b1 & 0x1) != 0), hideEdgeOfPassUpper = ((b1 & 0x2) >> 1) != 0, showEdgeAlways = ((b1 & 0x4) >> 2) != 0;
+			this.HideShapeOfLower = hideLower;
+			this.HideShapeOfUpper = hideUpper;
+			this.HideShapeOfFront = hideFront;
+			this.HideShapeOfBack = hideBack;
+			this.HideShapeOfLeft = hideLeft;
+			this.HideShapeOfRight = hideRight;
+			this.HideEdgeLineOfPassLower = hideEdgeOfPassLower;
+			this.HideEdgeLineOfPassUpper = hideEdgeOfPassUpper;
+			this.ShowEdgeLineOfPassAlways = showEdgeAlways;
 		}
 
 		public override void Write(DictionaryWriter writer, string key) {
