@@ -324,20 +324,20 @@ namespace ValleLia.Primitives
             }
             // A list stays null when its item is null. This lets GetDrawLine skip collecting lines
             // that nobody will draw.
-            List<PointFArray> list1 = null;
-            List<PointFArray> list2 = null;
+            List<PointFArray> showLines = null;
+            List<PointFArray> hideLines = null;
             if (showItem != null)
             {
-                list1 = new List<PointFArray>();
+                showLines = new List<PointFArray>();
             }
             if (hideItem != null)
             {
-                list2 = new List<PointFArray>();
+                hideLines = new List<PointFArray>();
             }
-            sideFaceMesh.GetDrawLine(list1, list2);
+            sideFaceMesh.GetDrawLine(showLines, hideLines);
             if (showItem != null)
             {
-                showItem.AddPolyline(list1);
+                showItem.AddPolyline(showLines);
                 // The lower outline is drawn as visible only when the lower normal points down, Z
                 // at or below -0.001. The same tolerance is used in CreateMeshSideFace, hatching
                 // and fill, so all of them agree on which cap faces the viewer.
@@ -383,7 +383,7 @@ namespace ValleLia.Primitives
             }
             if (hideItem != null)
             {
-                hideItem.AddPolyline(list2);
+                hideItem.AddPolyline(hideLines);
                 // Hidden outlines are drawn only for caps the user has hidden. They are drawn
                 // whichever way the normal faces.
                 if (this.HideShapeOfLower)
