@@ -2404,10 +2404,10 @@ namespace ValleLia.Primitives{
     shadingItem.AddTriangle(14,15,20,21);
     shadingItem.AddTriangle(15,16,19,20);
     shadingItem.AddTriangle(16,17,18,19);
-    // num-2 steps from 24 to 68, one quad per side face.
-    for(int num=26;num<74;num+=4)
+    // sideVertex-2 steps from 24 to 68, one quad per side face.
+    for(int sideVertex=26;sideVertex<74;sideVertex+=4)
     {
-     shadingItem.AddTriangle((short)(num-2),(short)(num-1),(short)num,(short)(num+1));
+     shadingItem.AddTriangle((short)(sideVertex-2),(short)(sideVertex-1),(short)sideVertex,(short)(sideVertex+1));
     }
     bool isShadingEdgeLine;
     isShadingEdgeLine=createSettings.get_CreateEdgeLine(shadingEntity.MaterialType);
@@ -2992,27 +2992,27 @@ namespace ValleLia.Primitives{
    {
     return false;
    }
-   CutTypeFlag num;
-   num=this.CutTypeOfLower;
-   if(num!=primitiveSteelOfLipType.CutTypeOfLower)
+   CutTypeFlag cutType;
+   cutType=this.CutTypeOfLower;
+   if(cutType!=primitiveSteelOfLipType.CutTypeOfLower)
    {
     return false;
    }
    // Cut angles are compared only when a cut type is set, because GetPoints ignores the angle when
    // the type is None.
-   if(num!=CutTypeFlag.None)
+   if(cutType!=CutTypeFlag.None)
    {
     if(!Calc.IsNearValue(this.CutAngleOfLower,primitiveSteelOfLipType.CutAngleOfLower,epsilon))
     {
      return false;
     }
    }
-   num=this.CutTypeOfUpper;
-   if(num!=primitiveSteelOfLipType.CutTypeOfUpper)
+   cutType=this.CutTypeOfUpper;
+   if(cutType!=primitiveSteelOfLipType.CutTypeOfUpper)
    {
     return false;
    }
-   if(num!=CutTypeFlag.None)
+   if(cutType!=CutTypeFlag.None)
    {
     if (!Calc.IsNearValue(this.CutAngleOfUpper,primitiveSteelOfLipType.CutAngleOfUpper,epsilon))
     {
