@@ -1514,9 +1514,9 @@ namespace ValleLia.Primitives
             upLeft.Normal = shapeOfLower.Normal;
             upLeft.Vector = shapeOfLower.Vector;
 
-            foreach (Object obj2 in upLeft.Divide(divideSetting))
+            foreach (Object upLeftItem in upLeft.Divide(divideSetting))
             {
-                Math.Point p2 = (Math.Point)obj2;
+                Math.Point p2 = (Math.Point)upLeftItem;
                 points.Add(p2);
 
                 Math.Point inp2 = new Math.Point();
@@ -1537,9 +1537,9 @@ namespace ValleLia.Primitives
             downLeft.Normal = shapeOfLower.Normal;
             downLeft.Vector = shapeOfLower.Vector;
 
-            foreach (Object obj3 in downLeft.Divide(divideSetting))
+            foreach (Object downLeftItem in downLeft.Divide(divideSetting))
             {
-                Math.Point p3 = (Math.Point)obj3;
+                Math.Point p3 = (Math.Point)downLeftItem;
 
                 points.Add(p3);
 
@@ -1560,9 +1560,9 @@ namespace ValleLia.Primitives
             downRight.Normal = shapeOfLower.Normal;
             downRight.Vector = shapeOfLower.Vector;
 
-            foreach (Object obj4 in downRight.Divide(divideSetting))
+            foreach (Object downRightItem in downRight.Divide(divideSetting))
             {
-                Math.Point p4 = (Math.Point)obj4;
+                Math.Point p4 = (Math.Point)downRightItem;
 
                 points.Add(p4);
 
