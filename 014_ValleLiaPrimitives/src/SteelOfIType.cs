@@ -1632,15 +1632,15 @@ namespace ValleLia.Primitives
 		{
 			PrimitiveCreator creator;
 			PrimitiveCreator list;
-			PrimitiveList list2;
+			PrimitiveList explodedItems;
 			ushort direction;
 			PointArray points;
 
 			var box = GetBoundingBox();
-			list2 = new PrimitiveList();
+			explodedItems = new PrimitiveList();
 
 			// A solid wholly outside the range yields an empty list.
-			if (explode2DSettings.Range.Contains3D(box) == Math.Rectangle.ContainsRes.Out) return list2;
+			if (explode2DSettings.Range.Contains3D(box) == Math.Rectangle.ContainsRes.Out) return explodedItems;
 
 			Math.Point normal = Normal;
 			Math.Point vector = Vector;
@@ -1667,7 +1667,7 @@ namespace ValleLia.Primitives
 					foreach (Primitive primitive2 in list.List)
 					{
 						primitive2.HL_NoneHiddenLine = HL_NoneHiddenLine;
-						list2.AddRange(primitive2.Explode2D(explode2DSettings, (EnvelopeData)null));
+						explodedItems.AddRange(primitive2.Explode2D(explode2DSettings, (EnvelopeData)null));
 					}
 
 					uint dir = (uint)(direction & 0x00ff);
@@ -1707,7 +1707,7 @@ namespace ValleLia.Primitives
 									foreach (Primitive primitive3 in brokenLine.List)
 									{
 										primitive3.HL_NoneHiddenLine = HL_NoneHiddenLine;
-										list2.AddRange(primitive3.Explode2D(explode2DSettings, (EnvelopeData)null));
+										explodedItems.AddRange(primitive3.Explode2D(explode2DSettings, (EnvelopeData)null));
 									}
 								}
 								break;
@@ -1730,7 +1730,7 @@ namespace ValleLia.Primitives
 							foreach (Primitive primitive4 in creator.List)
 							{
 								primitive4.HL_NoneHiddenLine = HL_NoneHiddenLine;
-								list2.AddRange(primitive4.Explode2D(explode2DSettings, (EnvelopeData)null));
+								explodedItems.AddRange(primitive4.Explode2D(explode2DSettings, (EnvelopeData)null));
 							}
 						}
 					}
@@ -1749,11 +1749,11 @@ namespace ValleLia.Primitives
 					AddPaintItemTo(list, points, direction);
 					foreach (Primitive primitive in list.List)
 					{
-						list2.AddRange(primitive.Explode2D(explode2DSettings, (EnvelopeData)null));
+						explodedItems.AddRange(primitive.Explode2D(explode2DSettings, (EnvelopeData)null));
 					}
 				}
 			}
-			return list2;
+			return explodedItems;
 		}
 		/// <summary>
 		/// サーチポイント（マウスで吸着するポイント）を SearchPoints へ登録します
