@@ -897,21 +897,21 @@ namespace ValleLia.Primitives
 					//
 					// フェイスのコントロールフラグを作る
 					//
-					Math.Mesh.FaceEdgeFlags flag;
+					Math.Mesh.FaceEdgeFlags sideEdgeFlags;
 					if(old_i != 0)
-						flag = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
+						sideEdgeFlags = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					else
-						flag = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
-					Math.Mesh.FaceEdgeFlags flag2;
+						sideEdgeFlags = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
+					Math.Mesh.FaceEdgeFlags topEdgeFlags;
 
 					if(GrooveType != GrooveTypeFlag.None && GrooveComponentTop(baseLine[old_i]).Length() != 0)
 					{
 						// これから作った面の線分に左右からの溝をつける
-						flag2 = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
+						topEdgeFlags = Math.Mesh.FaceEdgeFlags.Edge2Overlap;
 					}
 					else
 					{
-						flag2 = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
+						topEdgeFlags = Math.Mesh.FaceEdgeFlags.Edge3Overlap;
 					}
 
 					// Same crossing test as the left half, with the comparisons reversed because
@@ -934,7 +934,7 @@ namespace ValleLia.Primitives
 						else
 						{
 							// 面を作る
-							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, flag2, flag, Math.Mesh.FaceEdgeFlags.Edge3Overlap, Math.Mesh.FaceEdgeFlags.Edge3Overlap);
+							polyMesh.AddFace(upperLeftVertex, upperRightVertex, lowerRightVertex, lowerLeftVertex, topEdgeFlags, sideEdgeFlags, Math.Mesh.FaceEdgeFlags.Edge3Overlap, Math.Mesh.FaceEdgeFlags.Edge3Overlap);
 						}
 					}
 
