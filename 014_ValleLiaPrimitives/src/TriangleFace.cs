@@ -684,19 +684,19 @@ namespace ValleLia.Primitives {
 		/// </summary>
 		public override void Reverse( bool x, bool y, bool z ) {
 			Shape.Reverse( x, y, z );
-			bool flag = false;
+			bool isOddMirror = false;
 
 			// The flag ends up true when one or all three axes are mirrored.
 			if ( x == true )
-				flag = true;
+				isOddMirror = true;
 
 			if ( y == true )
-				flag = !flag;
+				isOddMirror = !isOddMirror;
 
 			if ( z == true )
-				flag = !flag;
+				isOddMirror = !isOddMirror;
 
-			if ( flag == true ) {
+			if ( isOddMirror == true ) {
 				Calc.Swap( ref Shape.OffsetX2, ref Shape.OffsetX3 );
 				Calc.Swap( ref Shape.OffsetY2, ref Shape.OffsetY3 );
 				var temp = HideLine0;
