@@ -1053,9 +1053,9 @@ namespace ValleLia.Primitives
             double theta = this.Theta;
             double straightOfLower = this.StraightOfLower;
             double straightOfUpper = this.StraightOfUpper;
-            bool flag = (Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0)) && (straightOfUpper == 0.0);
+            bool isLoop = (Calc.IsNearValue(theta, 360.0) && (straightOfLower == 0.0)) && (straightOfUpper == 0.0);
             GC.KeepAlive(this);
-            return flag;
+            return isLoop;
         }
 
         public override Primitive Clone()
@@ -1127,10 +1127,10 @@ namespace ValleLia.Primitives
         {
             base.Write(writer, key);
             // Packs lower into bit 0 and upper into bit 1. Read depends on this layout.
-            byte num = !this.HideShapeOfLower ? (byte) 0 : ((byte) 1);
+            byte hideBits = !this.HideShapeOfLower ? (byte) 0 : ((byte) 1);
             if(this.HideShapeOfUpper)
             {
-                num = (byte) (num | 2);
+                hideBits = (byte) (hideBits | 2);
             }
             writer.WriteInt16(key + "PenColor", this.PenColor);
             writer.WriteInt16(key + "PenWidth", this.PenWidth);
@@ -1139,7 +1139,7 @@ namespace ValleLia.Primitives
             writer.WriteSingle(key + "HatchPitch", this.HatchPitch);
             writer.WriteInt16(key + "HatchWidth", this.HatchWidth);
             writer.WriteUInt32(key + "CGColor", this.CGColor);
-            writer.WriteByte(key + "HideShapeBits", num);
+            writer.WriteByte(key + "HideShapeBits", hideBits);
             writer.WriteVector(key + "Normal", this.ShapeOfLower.Normal);
             writer.WriteVector(key + "Vector", this.ShapeOfLower.Vector);
             writer.WritePoint(key + "Center", this.ShapeOfLower.Center);
