@@ -1194,14 +1194,14 @@ namespace ValleLia.Primitives
 		public override void Reverse([MarshalAs(UnmanagedType.U1)] bool x, [MarshalAs(UnmanagedType.U1)] bool y, [MarshalAs(UnmanagedType.U1)] bool z)
 		{
 			this.ShapeOfLower.Reverse(x, y, z);
-			bool flag = false;
+			bool isOddMirror = false;
 			if (x)
-				flag = true;
+				isOddMirror = true;
 			if (y)
-				flag = !flag;
+				isOddMirror = !isOddMirror;
 			if (z)
-				flag = !flag;
-			if (flag)
+				isOddMirror = !isOddMirror;
+			if (isOddMirror)
 			{
 				bool temp = this.HideShapeOfFront;
 				this.HideShapeOfFront = this.HideShapeOfBack;
