@@ -30,9 +30,9 @@ namespace ValleLia.Primitives
 		{
 			get
 			{
-				int num = pointArray.Count;
+				int pointCount = pointArray.Count;
 				GC.KeepAlive(this);
-				return num;
+				return pointCount;
 			}
 		}
 
@@ -41,9 +41,9 @@ namespace ValleLia.Primitives
 			get
 			{
 				ValleLia.Math.Point result = ValleLia.Math.Point.Empty;
-				int num = pointArray.Count;
+				int pointCount = pointArray.Count;
 				GC.KeepAlive(this);
-				if (num > 0)
+				if (pointCount > 0)
 				{
 					// When the list is not empty, index 0 is always in range, so GetPoint never
 					// returns to this property and there is no loop.
