@@ -35,10 +35,10 @@ public partial class ArchiBaseLine
 
         public void Write(DictionaryWriter writer, string key)
         {
-            double num = PointS;
-            writer.WriteDouble(key + "PointS", num);
-            double num2 = PointE;
-            writer.WriteDouble(key + "PointE", num2);
+            double pointS = PointS;
+            writer.WriteDouble(key + "PointS", pointS);
+            double pointE = PointE;
+            writer.WriteDouble(key + "PointE", pointE);
         }
 
         /// <summary>線分を得る</summary>
