@@ -571,10 +571,10 @@ public class CylinderSwell : Primitive {
 		reader.ReadDouble(key + "Radius", ref this.ShapeOfLower.Radius);
 		reader.ReadDouble(key + "RadiusOfUpper", ref this.RadiusOfUpper);
 		reader.ReadDouble(key + "Depth", ref this.Depth);
-		bool flag = (b & 1) != 0;
-		this.HideShapeOfLower = flag;
-		flag = ((b & 2) >> 1) != 0;
-		this.HideShapeOfUpper = flag;
+		bool isHidden = (b & 1) != 0;
+		this.HideShapeOfLower = isHidden;
+		isHidden = ((b & 2) >> 1) != 0;
+		this.HideShapeOfUpper = isHidden;
 	}
 
 	public override void Write(DictionaryWriter writer, string key) {
