@@ -2921,8 +2921,8 @@ namespace ValleLia.Primitives
                     }
                     else
                     {
-                        bool	flag = polyline.Closed;
-                        lineItem.AddPrimitive(polyline.Points, flag);
+                        bool	isClosed = polyline.Closed;
+                        lineItem.AddPrimitive(polyline.Points, isClosed);
                     }
                 }
             }
