@@ -855,11 +855,11 @@ namespace ValleLia.Primitives
         Math.Point ep = Math.Point.ZVector;
         pp = cuttingPoints[i] - this.Shape.Center;
         pp = plane.Project(pp, ep);
-        var num = this.Shape.Width;
-        p.X = Math.Point.Valvavan(pp, this.Shape.Vector) / num;
+        var shapeWidth = this.Shape.Width;
+        p.X = Math.Point.Valvavan(pp, this.Shape.Vector) / shapeWidth;
         ep = this.Shape.YVector;
-        var num2 = this.Shape.Height;
-        p.Y = Math.Point.Valvavan(pp, ep) / num2;
+        var shapeHeight = this.Shape.Height;
+        p.Y = Math.Point.Valvavan(pp, ep) / shapeHeight;
         var fp = new PointF();
         var value = baseBitmap.Width * p.X;
         fp.X = (float)(baseBitmap.Width * 0.5 + value);
