@@ -488,15 +488,15 @@ namespace ValleLia.Commands.IFCdirect
 			if (ifcShapeItems.ErrorShape)
 			{
 				string text = "";
-				int num = 0;
+				int joinedCount = 0;
 				foreach (string item2 in stringCollection)
 				{
-					if (num != 0)
+					if (joinedCount != 0)
 					{
 						text += ",";
 					}
 					text += item2;
-					num++;
+					joinedCount++;
 				}
 
 				importSettings.ExcelReport.AddEntity(this, ImportExcelReport.PolygonMeshByIfcEngineReason.DifficultShape, text);
@@ -519,25 +519,25 @@ namespace ValleLia.Commands.IFCdirect
 						}
 						if (!importSettings.DebugNotConvertFigureSweep)
 						{
-							bool flag = IsWall();
-							bool flag2 = IsColumn();
-							bool flag3 = IsBeam();
-							bool flag4 = IsFooting();
-							if (flag2)
+							bool isWall = IsWall();
+							bool isColumn = IsColumn();
+							bool isBeam = IsBeam();
+							bool isFooting = IsFooting();
+							if (isColumn)
 							{
 								current3.ConvertToOShapeSweep();
 							}
-							if (flag || flag2 || flag3 || flag4)
+							if (isWall || isColumn || isBeam || isFooting)
 							{
 								current3.ConvertToRectangleSweep();
-								if (flag)
+								if (isWall)
 								{
 									current3.ConvertToTrapezoidSweep();
 								}
-								if (flag2 || flag3 || flag4)
+								if (isColumn || isBeam || isFooting)
 								{
 									current3.ConvertToHShapeSweep();
-									if (flag2)
+									if (isColumn)
 									{
 										current3.ConvertToCircleSweep();
 									}
@@ -662,9 +662,9 @@ namespace ValleLia.Commands.IFCdirect
 			{
 				// Both loops walk backwards so that RemoveAt does not shift the indices still to
 				// be visited.
-				for (int num = ifcRelVoidsItems.Count - 1; num >= 0; num--)
+				for (int index = ifcRelVoidsItems.Count - 1; index >= 0; index--)
 				{
-					IfcRelVoidsItem ifcRelVoidsItem = ifcRelVoidsItems[num];
+					IfcRelVoidsItem ifcRelVoidsItem = ifcRelVoidsItems[index];
 					if (ifcRelVoidsItem != null && ifcRelVoidsItem.ifcOpeningEntity != null)
 					{
 						string p21id = ifcRelVoidsItem.ifcOpeningEntity.p21id;
@@ -678,16 +678,16 @@ namespace ValleLia.Commands.IFCdirect
 								global::Module1.sdaiDeleteInstance(ifcEntity.hEntity);
 								GC.KeepAlive(ifcEntity);
 							}
-							ifcRelVoidsItems.RemoveAt(num);
+							ifcRelVoidsItems.RemoveAt(index);
 						}
 					}
 				}
 			}
 			if (ifcRelVoidsItems != null && ifcRelVoidsItems.Count > 0)
 			{
-				for (int num2 = ifcRelVoidsItems.Count - 1; num2 >= 0; num2--)
+				for (int index = ifcRelVoidsItems.Count - 1; index >= 0; index--)
 				{
-					IfcRelVoidsItem ifcRelVoidsItem2 = ifcRelVoidsItems[num2];
+					IfcRelVoidsItem ifcRelVoidsItem2 = ifcRelVoidsItems[index];
 					if (ifcRelVoidsItem2 == null || ifcRelVoidsItem2.ifcOpeningEntity == null)
 					{
 						continue;
@@ -707,7 +707,7 @@ namespace ValleLia.Commands.IFCdirect
 							global::Module1.sdaiDeleteInstance(ifcEntity2.hEntity);
 							GC.KeepAlive(ifcEntity2);
 						}
-						ifcRelVoidsItems.RemoveAt(num2);
+						ifcRelVoidsItems.RemoveAt(index);
 					}
 				}
 			}
@@ -790,16 +790,16 @@ namespace ValleLia.Commands.IFCdirect
 					Encoding encoding = Encoding.GetEncoding(932);
 					for (int i = 0; i < value.Length; i++)
 					{
-						string text2 = value.Substring(i, 1);
-						if (!(text2 == "\\") && !(text2 == "'"))
+						string character = value.Substring(i, 1);
+						if (!(character == "\\") && !(character == "'"))
 						{
-							byte[] bytes = encoding.GetBytes(text2);
+							byte[] bytes = encoding.GetBytes(character);
 							if (bytes.Length == 1)
 							{
 								byte b = bytes[0];
 								if (b < 128)
 								{
-									text += text2;
+									text += character;
 								}
 								else
 								{
@@ -832,80 +832,80 @@ namespace ValleLia.Commands.IFCdirect
 						}
 						else
 						{
-							text = text + text2 + text2;
+							text = text + character + character;
 						}
 					}
 				}
 				else
 				{
-					// flag records whether an \X2\ ... \X0\ run is open. Consecutive non-ASCII
+					// inHexRun records whether an \X2\ ... \X0\ run is open. Consecutive non-ASCII
 					// characters share one run, and the run is closed before the next ASCII
 					// character or at the end of the string.
-					bool flag = false;
+					bool inHexRun = false;
 					_ = Encoding.Unicode;
 					Encoding uTF = Encoding.UTF8;
 					for (int j = 0; j < value.Length; j++)
 					{
-						string text3 = value.Substring(j, 1);
-						byte[] bytes2 = uTF.GetBytes(text3);
+						string character = value.Substring(j, 1);
+						byte[] bytes2 = uTF.GetBytes(character);
 						if (bytes2.Length == 1 && bytes2[0] < 128)
 						{
-							if (flag)
+							if (inHexRun)
 							{
 								text += "\\X0\\";
-								flag = false;
+								inHexRun = false;
 							}
-							if (!(text3 == "\\") && !(text3 == "'"))
+							if (!(character == "\\") && !(character == "'"))
 							{
-								text += text3;
+								text += character;
 							}
 							else
 							{
-								text = text + text3 + text3;
+								text = text + character + character;
 							}
 							continue;
 						}
-						if (!flag)
+						if (!inHexRun)
 						{
 							text += "\\X2\\";
-							flag = true;
+							inHexRun = true;
 						}
 						// Encoding.Unicode is UTF-16 little-endian, so the bytes are written high
 						// byte first (bytes[1], then bytes[0]). This gives the big-endian
 						// four-hex-digit form that \X2\ requires. For example, U+3042 becomes
 						// 3042.
-						byte[] bytes3 = Encoding.Unicode.GetBytes(text3);
+						byte[] bytes3 = Encoding.Unicode.GetBytes(character);
 						// A one-byte result is not produced by UTF-16 for a single char, so in
 						// practice every character reaches the two-byte path below.
 						if (bytes3.Length == 1)
 						{
 							byte b7 = bytes3[0];
-							string text4 = b7.ToString("X");
-							if (text4.Length == 1)
+							string lowByteHex = b7.ToString("X");
+							if (lowByteHex.Length == 1)
 							{
-								text4 = "0" + text4;
+								lowByteHex = "0" + lowByteHex;
 							}
-							text = text + "00" + text4;
+							text = text + "00" + lowByteHex;
 							continue;
 						}
 						byte b3 = bytes3[1];
-						string text5 = b3.ToString("X");
-						if (text5.Length == 1)
+						string hexDigits = b3.ToString("X");
+						if (hexDigits.Length == 1)
 						{
-							text5 = "0" + text5;
+							hexDigits = "0" + hexDigits;
 						}
-						text += text5;
+						text += hexDigits;
 						b3 = bytes3[0];
-						text5 = b3.ToString("X");
-						if (text5.Length == 1)
+						hexDigits = b3.ToString("X");
+						if (hexDigits.Length == 1)
 						{
-							text5 = "0" + text5;
+							hexDigits = "0" + hexDigits;
 						}
-						text += text5;
+						text += hexDigits;
 					}
 					// Closes a run that is still open when the string ends on a non-ASCII
 					// character.
-					if (flag)
+					if (inHexRun)
 					{
 						text += "\\X0\\";
 					}
@@ -945,10 +945,10 @@ namespace ValleLia.Commands.IFCdirect
 			{
 				if (range2.Width >= 1000f || range2.Height >= 1000f)
 				{
-					double num = (double)range2.Height * 0.5;
-					double num2 = (double)range2.Y + num;
-					double num3 = (double)range2.Width * 0.5;
-					Point2D p = new Point2D((double)range2.X + num3, num2);
+					double halfHeight = (double)range2.Height * 0.5;
+					double middleY = (double)range2.Y + halfHeight;
+					double halfWidth = (double)range2.Width * 0.5;
+					Point2D p = new Point2D((double)range2.X + halfWidth, middleY);
 					Plane plane = default(Plane);
 					Point p2 = clipPolyface.YVector * p.Y;
 					Point p3 = clipPolyface.Vector * p.X;
@@ -965,11 +965,11 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						plane.Normal = clipPolyface.YVector;
 					}
-					List<Line> list2 = new List<Line>();
-					List<Polyface> list3 = clipPolyface.Cliping(plane, list2);
+					List<Line> cutLines = new List<Line>();
+					List<Polyface> pieces = clipPolyface.Cliping(plane, cutLines);
 					plane.Normal.Reverse();
-					list3.AddRange(clipPolyface.Cliping(plane));
-					foreach (Polyface item2 in list3)
+					pieces.AddRange(clipPolyface.Cliping(plane));
+					foreach (Polyface item2 in pieces)
 					{
 						Dictionary<Polyface, Point2DArrayArray> dictionary2 = DividePolyface(item2, point2DArrayArray);
 						foreach (Polyface key in dictionary2.Keys)
@@ -1018,8 +1018,8 @@ namespace ValleLia.Commands.IFCdirect
 					Point p10 = p9 - p8;
 					Point p11 = p10.UnitVector();
 					Point point2 = points[i];
-					int num = i + 1;
-					Point p12 = points[num];
+					int nextIndex = i + 1;
+					Point p12 = points[nextIndex];
 					Point p13 = p12 - point2;
 					Point point3 = p13.UnitVector();
 					if (!p11.IsParallel(point3))
@@ -1028,7 +1028,7 @@ namespace ValleLia.Commands.IFCdirect
 						polyface.Normal = p14;
 						break;
 					}
-					i = num;
+					i = nextIndex;
 					// The loop stops once the last edge pair has been tried. If every edge is
 					// parallel, the fallback normal from the first two edges is kept.
 					if (i - 1 >= points.Count - 2)
@@ -1054,7 +1054,7 @@ namespace ValleLia.Commands.IFCdirect
 		public bool AppendMeshListFace(PolygonMeshList meshList, IfcShapeItem ifcShapeItem, IfcEntity ifcFace)
 		{
 			List<PointArray> list = new List<PointArray>();
-			List<PointArray> list2 = new List<PointArray>();
+			List<PointArray> outerBounds = new List<PointArray>();
 			foreach (IfcEntity item in ifcFace.GetEntities("Bounds"))
 			{
 				IfcEntity entity = item.GetEntity("Bound");
@@ -1084,13 +1084,13 @@ namespace ValleLia.Commands.IFCdirect
 				}
 				else if (item.entityClass == "IfcFaceOuterBound")
 				{
-					list2.Add(pointArray);
+					outerBounds.Add(pointArray);
 				}
 			}
 			// When no bound is tagged as outer, the first plain bound is treated as the outer one.
-			if (list2.Count == 0 && list.Count > 0)
+			if (outerBounds.Count == 0 && list.Count > 0)
 			{
-				list2.Add(list[0]);
+				outerBounds.Add(list[0]);
 				list.RemoveAt(0);
 			}
 			if (list.Count > 10)
@@ -1099,9 +1099,9 @@ namespace ValleLia.Commands.IFCdirect
 				GC.KeepAlive(this);
 				return false;
 			}
-			if (list2.Count == 1 && 0 < list.Count)
+			if (outerBounds.Count == 1 && 0 < list.Count)
 			{
-				PointArray points = list2[0];
+				PointArray points = outerBounds[0];
 				bool reverse = false;
 				Polyface polyface = CreatePolyface(points, ref reverse);
 				// When SetPoints reports the outline as reversed, the local frame is mirrored
@@ -1120,26 +1120,26 @@ namespace ValleLia.Commands.IFCdirect
 					polyface.Vertexs.Reverse();
 				}
 				Point2DArrayArray point2DArrayArray = new Point2DArrayArray();
-				for (int num = list.Count - 1; num >= 0; num--)
+				for (int index = list.Count - 1; index >= 0; index--)
 				{
-					Point2DArray point2DArray = polyface.CreateOpeningPoints(list[num]);
+					Point2DArray point2DArray = polyface.CreateOpeningPoints(list[index]);
 					point2DArrayArray.Add(point2DArray);
-					list.RemoveAt(num);
+					list.RemoveAt(index);
 				}
-				list2.Clear();
+				outerBounds.Clear();
 				Dictionary<Polyface, Point2DArrayArray> dictionary = DividePolyface(polyface, point2DArrayArray);
 				foreach (Polyface key in dictionary.Keys)
 				{
 					foreach (Polyface item2 in key.Opening(dictionary[key], null))
 					{
-						list2.Add(item2.GetPoints());
+						outerBounds.Add(item2.GetPoints());
 					}
 				}
 			}
 			// Outer bounds that are not cut, together with any leftover inner bounds, are meshed
 			// directly as faces.
-			list2.AddRange(list);
-			foreach (PointArray item3 in list2)
+			outerBounds.AddRange(list);
+			foreach (PointArray item3 in outerBounds)
 			{
 				AppendMeshListPoints(meshList, item3, reverse: false);
 			}
@@ -1329,27 +1329,27 @@ namespace ValleLia.Commands.IFCdirect
 				}
 				Point point = pointArray[0];
 				Point point2 = pointArray2[pointArray2.Count - 1];
-				double num = point2.Distance(point);
+				double startToEnd = point2.Distance(point);
 				Point point3 = pointArray[pointArray.Count - 1];
 				Point point4 = pointArray2[pointArray2.Count - 1];
-				double num2 = point4.Distance(point3);
+				double endToEnd = point4.Distance(point3);
 				Point point5 = pointArray[0];
 				Point point6 = pointArray2[0];
-				double num3 = point6.Distance(point5);
+				double startToStart = point6.Distance(point5);
 				Point point7 = pointArray[pointArray.Count - 1];
 				Point point8 = pointArray2[0];
-				double num4 = point8.Distance(point7);
+				double endToStart = point8.Distance(point7);
 				// The four distances are chain end to segment start, chain end to segment end,
 				// chain start to segment start, and chain start to segment end. On ties the later
 				// cases win.
-				if (num < num2 && num < num3 && num < num4)
+				if (startToEnd < endToEnd && startToEnd < startToStart && startToEnd < endToStart)
 				{
 					pointArray2.Add(pointArray);
-				} else if (num2 < num3 && num2 < num4)
+				} else if (endToEnd < startToStart && endToEnd < endToStart)
 				{
 					pointArray.Reverse();
 					pointArray2.Add(pointArray);
-				} else if (num3 < num4)
+				} else if (startToStart < endToStart)
 				{
 					pointArray2.Reverse();
 					pointArray2.Add(pointArray);
@@ -1465,19 +1465,19 @@ namespace ValleLia.Commands.IFCdirect
 			center.op_MultiplicationAssignment(matrix);
 			p7.op_MultiplicationAssignment(matrix);
 			Point basePoint = p7 - center;
-			double num = basePoint.AngleXY();
+			double baseAngle = basePoint.AngleXY();
 			GC.KeepAlive(this);
-			double startAngle = Angle.Revise360(num);
-			double num2 = Angle.Revise360(GetAngle(result.Normal, result.Vector, result.Center, point));
-			if (startAngle < num2)
+			double startAngle = Angle.Revise360(baseAngle);
+			double endAngle = Angle.Revise360(GetAngle(result.Normal, result.Vector, result.Center, point));
+			if (startAngle < endAngle)
 			{
 				result.StartAngle = startAngle;
-				result.SweepAngle = num2 - startAngle;
+				result.SweepAngle = endAngle - startAngle;
 			}
 			else
 			{
 				result.StartAngle = startAngle;
-				result.SweepAngle = num2 - startAngle + 360.0;
+				result.SweepAngle = endAngle - startAngle + 360.0;
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -1648,7 +1648,7 @@ namespace ValleLia.Commands.IFCdirect
 				importSettings.WriteLog(",,,CfsFaces");
 				polygonMeshList = new PolygonMeshList();
 				polygonMeshList.BeginCreate();
-				bool flag = true;
+				bool allAppended = true;
 				using (List<IfcEntity>.Enumerator enumerator = entities.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -1658,12 +1658,12 @@ namespace ValleLia.Commands.IFCdirect
 						{
 							continue;
 						}
-						flag = false;
+						allAppended = false;
 						break;
 					}
 				}
 				polygonMeshList.EndCreate();
-				if (!flag)
+				if (!allAppended)
 				{
 					GC.KeepAlive(this);
 					return null;
@@ -1755,9 +1755,9 @@ namespace ValleLia.Commands.IFCdirect
 				return false;
 			}
 			char[] array = value.ToCharArray();
-			for (int num = 0; num < array.Length; num++)
+			for (int index = 0; index < array.Length; index++)
 			{
-				char c = array[num];
+				char c = array[index];
 				if (c != '.' && (c < '0' || c > '9'))
 				{
 					GC.KeepAlive(this);
@@ -1781,32 +1781,32 @@ namespace ValleLia.Commands.IFCdirect
 				return false;
 			}
 			ifcShapeItem.IfcEntity.DebugShapeClass = ifcEntityItem.entityClass;
-			bool flag = false;
-			bool flag2 = false;
+			bool loaded = false;
+			bool operandTried = false;
 			if (ifcEntityItem.entityClass == "IfcExtrudedAreaSolid")
 			{
-				flag = LoadShapeExtrudedAndRevolvedAreaSolid(ifcEntityItem, ifcShapeItem, errorText);
+				loaded = LoadShapeExtrudedAndRevolvedAreaSolid(ifcEntityItem, ifcShapeItem, errorText);
 			}
 			else if (ifcEntityItem.entityClass == "IfcHalfSpaceSolid")
 			{
 				ifcShapeItem.ClippingHalf = true;
-				flag = LoadShapeHalfSpaceSolid(ifcEntityItem, ifcShapeItem);
+				loaded = LoadShapeHalfSpaceSolid(ifcEntityItem, ifcShapeItem);
 			}
 			else if (ifcEntityItem.entityClass == "IfcBoxedHalfSpace")
 			{
 				ifcShapeItem.ClippingBox = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcPolygonalBoundedHalfSpace")
 			{
 				ifcShapeItem.ClippingPolygonalBoundedHalf = true;
-				flag = LoadShapeHalfSpaceSolid(ifcEntityItem, ifcShapeItem);
+				loaded = LoadShapeHalfSpaceSolid(ifcEntityItem, ifcShapeItem);
 			}
 			else if (ifcEntityItem.entityClass == "IfcBooleanResult")
 			{
 				ifcShapeItem.Clipping = true;
 				ifcShapeItem.ClippingBooleanResult = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcBooleanClippingResult")
 			{
@@ -1816,38 +1816,38 @@ namespace ValleLia.Commands.IFCdirect
 				{
 					// A boolean clipping result loads both operands into the same shape item. The
 					// second operand is skipped once the first has failed.
-					flag = LoadShape(entity, ifcShapeItem, errorText);
-					flag2 = true;
+					loaded = LoadShape(entity, ifcShapeItem, errorText);
+					operandTried = true;
 				}
 				IfcEntity entity2 = ifcEntityItem.GetEntity("SecondOperand");
-				if (flag && entity2 != null)
+				if (loaded && entity2 != null)
 				{
-					flag = LoadShape(entity2, ifcShapeItem, errorText);
-					flag2 = true;
+					loaded = LoadShape(entity2, ifcShapeItem, errorText);
+					operandTried = true;
 				}
 			}
 			else if (ifcEntityItem.entityClass == "IfcFacetedBrep")
 			{
 				if (IsOpeningElement())
 				{
-					flag = LoadShapeFacetedBrep(ifcEntityItem, ifcShapeItem);
+					loaded = LoadShapeFacetedBrep(ifcEntityItem, ifcShapeItem);
 				}
 				else
 				{
 					ifcShapeItem.AutoCreateMesh = true;
-					flag = true;
+					loaded = true;
 				}
 			}
 			else if (ifcEntityItem.entityClass == "IfcShellBasedSurfaceModel")
 			{
 				if (IsOpeningElement())
 				{
-					flag = LoadShapeShellBasedSurfaceModel(ifcEntityItem, ifcShapeItem);
+					loaded = LoadShapeShellBasedSurfaceModel(ifcEntityItem, ifcShapeItem);
 				}
 				else
 				{
 					ifcShapeItem.AutoCreateMesh = true;
-					flag = true;
+					loaded = true;
 				}
 				ifcShapeItem.SurfaceModel = true;
 			}
@@ -1855,56 +1855,56 @@ namespace ValleLia.Commands.IFCdirect
 			{
 				if (IsOpeningElement())
 				{
-					flag = LoadShapeFaceBasedSurfaceModel(ifcEntityItem, ifcShapeItem);
+					loaded = LoadShapeFaceBasedSurfaceModel(ifcEntityItem, ifcShapeItem);
 				}
 				else
 				{
 					ifcShapeItem.AutoCreateMesh = true;
-					flag = true;
+					loaded = true;
 				}
 				ifcShapeItem.SurfaceModel = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcGeometricSet")
 			{
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcPolyline")
 			{
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcAdvancedBrep")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcFixedReferenceSweptAreaSolid")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcBSplineSurface")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcCurveBoundedSurface")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcPolygonalFaceSet")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
-				flag = true;
+				loaded = true;
 			}
 			else if (ifcEntityItem.entityClass == "IfcRevolvedAreaSolid")
 			{
 				ifcShapeItem.AutoCreateMesh = true;
 				ifcShapeItem.IsNeedAutoFaceDirectionFixForIfcEngine = true;
-				flag = true;
+				loaded = true;
 			}
 			ifcShapeItem.AddP21ID(ifcEntityItem.p21id);
-			if (!flag && !ifcShapeItem.AutoCreateMesh && !flag2)
+			if (!loaded && !ifcShapeItem.AutoCreateMesh && !operandTried)
 			{
 				string item = ifcEntityItem.entityClass;
 				if (!errorText.Contains(item))
@@ -1913,7 +1913,7 @@ namespace ValleLia.Commands.IFCdirect
 				}
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return loaded;
 		}
 
 		/// <summary>
@@ -1972,17 +1972,17 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key = "SemiAxis1";
 						double unitConvertLength = entity.importSettings.UnitConvertLength;
-						double num = entity.GetDouble(key) * unitConvertLength;
+						double xRadius = entity.GetDouble(key) * unitConvertLength;
 						string key2 = "SemiAxis2";
 						double unitConvertLength2 = entity.importSettings.UnitConvertLength;
-						double num2 = entity.GetDouble(key2) * unitConvertLength2;
+						double yRadius = entity.GetDouble(key2) * unitConvertLength2;
 						Ellipse ellipse = default(Ellipse);
 						Point normal = Point.ZVector;
 						ellipse.Normal = normal;
 						Point vector = p2;
 						ellipse.Vector = vector;
-						ellipse.XRadius = num;
-						ellipse.YRadius = num2;
+						ellipse.XRadius = xRadius;
+						ellipse.YRadius = yRadius;
 						ellipse.Center = p;
 						pointArray = ellipse.Divide(16);
 						Point item = pointArray[0];
@@ -1994,21 +1994,21 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key3 = "XDim";
 						double unitConvertLength3 = entity.importSettings.UnitConvertLength;
-						double num3 = entity.GetDouble(key3) * unitConvertLength3;
+						double xDim = entity.GetDouble(key3) * unitConvertLength3;
 						string key4 = "YDim";
 						double unitConvertLength4 = entity.importSettings.UnitConvertLength;
-						double num4 = entity.GetDouble(key4) * unitConvertLength4;
+						double yDim = entity.GetDouble(key4) * unitConvertLength4;
 						pointArray = new PointArray();
-						double d = num4 * 0.5;
+						double d = yDim * 0.5;
 						Point p4 = p3 * d;
-						double d2 = num3 * 0.5;
+						double d2 = xDim * 0.5;
 						Point p5 = p2 * d2 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d;
-						double d3 = num3 * -0.5;
+						double d3 = xDim * -0.5;
 						Point p7 = p2 * d3 + p6;
 						pointArray.Add(p7);
-						double d4 = num4 * -0.5;
+						double d4 = yDim * -0.5;
 						Point p8 = p3 * d4;
 						Point p9 = p2 * d3 + p8;
 						pointArray.Add(p9);
@@ -2016,8 +2016,8 @@ namespace ValleLia.Commands.IFCdirect
 						Point p11 = p2 * d2 + p10;
 						pointArray.Add(p11);
 						pointArray.Move(p);
-						ifcShapeItem.Width = num3;
-						ifcShapeItem.Height = num4;
+						ifcShapeItem.Width = xDim;
+						ifcShapeItem.Height = yDim;
 						ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
 						ifcShapeItem.SweepType = IfcShapeItem.SweepTypes.Rectangle;
 					}
@@ -2025,24 +2025,24 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key5 = "XDim";
 						double unitConvertLength5 = entity.importSettings.UnitConvertLength;
-						double num5 = entity.GetDouble(key5) * unitConvertLength5;
+						double xDim = entity.GetDouble(key5) * unitConvertLength5;
 						string key6 = "YDim";
 						double unitConvertLength6 = entity.importSettings.UnitConvertLength;
-						double num6 = entity.GetDouble(key6) * unitConvertLength6;
+						double yDim = entity.GetDouble(key6) * unitConvertLength6;
 						string key7 = "WallThickness";
 						double unitConvertLength7 = entity.importSettings.UnitConvertLength;
-						double num7 = entity.GetDouble(key7) * unitConvertLength7;
+						double wallThickness = entity.GetDouble(key7) * unitConvertLength7;
 						pointArray = new PointArray();
-						double d5 = num6 * 0.5;
+						double d5 = yDim * 0.5;
 						Point p4 = p3 * d5;
-						double d6 = num5 * 0.5;
+						double d6 = xDim * 0.5;
 						Point p5 = p2 * d6 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d5;
-						double d7 = num5 * -0.5;
+						double d7 = xDim * -0.5;
 						Point p7 = p2 * d7 + p6;
 						pointArray.Add(p7);
-						double d8 = num6 * -0.5;
+						double d8 = yDim * -0.5;
 						Point p8 = p3 * d8;
 						Point p9 = p2 * d7 + p8;
 						pointArray.Add(p9);
@@ -2051,16 +2051,16 @@ namespace ValleLia.Commands.IFCdirect
 						pointArray.Add(p11);
 						pointArray.Move(p);
 						PointArray pointArray2 = new PointArray();
-						double d9 = d5 - num7;
+						double d9 = d5 - wallThickness;
 						Point p12 = p3 * d9;
-						double d10 = d6 - num7;
+						double d10 = d6 - wallThickness;
 						Point p13 = p2 * d10 + p12;
 						pointArray2.Add(p13);
 						Point p14 = p3 * d9;
-						double d11 = num7 - d6;
+						double d11 = wallThickness - d6;
 						Point p15 = p2 * d11 + p14;
 						pointArray2.Add(p15);
-						double d12 = num7 - d5;
+						double d12 = wallThickness - d5;
 						Point p16 = p3 * d12;
 						Point p17 = p2 * d11 + p16;
 						pointArray2.Add(p17);
@@ -2069,9 +2069,9 @@ namespace ValleLia.Commands.IFCdirect
 						pointArray2.Add(p19);
 						pointArray2.Move(p);
 						ifcShapeItem.InnerLines.Add(pointArray2);
-						ifcShapeItem.Width = num5;
-						ifcShapeItem.Height = num6;
-						ifcShapeItem.FlangeWidth = num7;
+						ifcShapeItem.Width = xDim;
+						ifcShapeItem.Height = yDim;
+						ifcShapeItem.FlangeWidth = wallThickness;
 						ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
 						ifcShapeItem.SweepType = IfcShapeItem.SweepTypes.OShape;
 					}
@@ -2079,31 +2079,31 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key8 = "OverallDepth";
 						double unitConvertLength8 = entity.importSettings.UnitConvertLength;
-						double num8 = entity.GetDouble(key8) * unitConvertLength8;
+						double overallDepth = entity.GetDouble(key8) * unitConvertLength8;
 						string key9 = "OverallWidth";
 						double unitConvertLength9 = entity.importSettings.UnitConvertLength;
-						double num9 = entity.GetDouble(key9) * unitConvertLength9;
+						double overallWidth = entity.GetDouble(key9) * unitConvertLength9;
 						string key10 = "WebThickness";
 						double unitConvertLength10 = entity.importSettings.UnitConvertLength;
-						double num10 = entity.GetDouble(key10) * unitConvertLength10;
+						double webThickness = entity.GetDouble(key10) * unitConvertLength10;
 						string key11 = "FlangeThickness";
 						double unitConvertLength11 = entity.importSettings.UnitConvertLength;
-						double num11 = entity.GetDouble(key11) * unitConvertLength11;
+						double flangeThickness = entity.GetDouble(key11) * unitConvertLength11;
 						pointArray = new PointArray();
-						double d13 = num8 * 0.5;
+						double d13 = overallDepth * 0.5;
 						Point p4 = p3 * d13;
-						double d14 = num9 * 0.5;
+						double d14 = overallWidth * 0.5;
 						Point p5 = p2 * d14 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d13;
-						double d15 = num9 * -0.5;
+						double d15 = overallWidth * -0.5;
 						Point p7 = p2 * d15 + p6;
 						pointArray.Add(p7);
-						double d16 = d13 - num11;
+						double d16 = d13 - flangeThickness;
 						Point p20 = p3 * d16;
 						Point p21 = p2 * d15 + p20;
 						pointArray.Add(p21);
-						double d17 = num10 * -0.5;
+						double d17 = webThickness * -0.5;
 						Point p22 = p3 * d16;
 						Point p23 = p2 * d17 + p22;
 						pointArray.Add(p23);
@@ -2123,7 +2123,7 @@ namespace ValleLia.Commands.IFCdirect
 						Point p139 = p2 * d14 - p138;
 						pointArray.Add(p139);
 						Point p32 = p3 * d16;
-						double d18 = num10 * 0.5;
+						double d18 = webThickness * 0.5;
 						Point p33 = p2 * d18 - p32;
 						pointArray.Add(p33);
 						Point p34 = p3 * d16;
@@ -2133,10 +2133,10 @@ namespace ValleLia.Commands.IFCdirect
 						Point p37 = p2 * d14 + p36;
 						pointArray.Add(p37);
 						pointArray.Move(p);
-						ifcShapeItem.Height = num8;
-						ifcShapeItem.Width = num9;
-						ifcShapeItem.FlangeWidth = num10;
-						ifcShapeItem.FlangeHeight = num11;
+						ifcShapeItem.Height = overallDepth;
+						ifcShapeItem.Width = overallWidth;
+						ifcShapeItem.FlangeWidth = webThickness;
+						ifcShapeItem.FlangeHeight = flangeThickness;
 						ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
 						ifcShapeItem.SweepType = IfcShapeItem.SweepTypes.HShape;
 					}
@@ -2144,29 +2144,29 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key12 = "Depth";
 						double unitConvertLength12 = entity.importSettings.UnitConvertLength;
-						double num12 = entity.GetDouble(key12) * unitConvertLength12;
+						double depth = entity.GetDouble(key12) * unitConvertLength12;
 						string key13 = "Width";
 						double unitConvertLength13 = entity.importSettings.UnitConvertLength;
-						double num13 = entity.GetDouble(key13) * unitConvertLength13;
+						double width = entity.GetDouble(key13) * unitConvertLength13;
 						string key14 = "Girth";
 						double unitConvertLength14 = entity.importSettings.UnitConvertLength;
-						double num14 = entity.GetDouble(key14) * unitConvertLength14;
+						double girth = entity.GetDouble(key14) * unitConvertLength14;
 						string key15 = "WallThickness";
 						double unitConvertLength15 = entity.importSettings.UnitConvertLength;
-						double num15 = entity.GetDouble(key15) * unitConvertLength15;
+						double wallThickness = entity.GetDouble(key15) * unitConvertLength15;
 						pointArray = new PointArray();
 						// When the girth equals the wall thickness, the C profile has no lips and
 						// is laid out as an 8-point channel. Otherwise a 12-point outline with
 						// lips is built.
-						if (Calc.IsNearValue(num15, num14))
+						if (Calc.IsNearValue(wallThickness, girth))
 						{
-							double d19 = num12 * 0.5;
+							double d19 = depth * 0.5;
 							Point p4 = p3 * d19;
-							double d20 = num13 * 0.5;
+							double d20 = width * 0.5;
 							Point p5 = p2 * d20 + p4;
 							pointArray.Add(p5);
 							Point p6 = p3 * d19;
-							double d21 = num13 * -0.5;
+							double d21 = width * -0.5;
 							Point p7 = p2 * d21 + p6;
 							pointArray.Add(p7);
 							Point p38 = p3 * d19;
@@ -2175,12 +2175,12 @@ namespace ValleLia.Commands.IFCdirect
 							Point p40 = p3 * d19;
 							Point p41 = p2 * d20 - p40;
 							pointArray.Add(p41);
-							double d22 = d19 - num15;
+							double d22 = d19 - wallThickness;
 							Point p42 = p3 * d22;
 							Point p43 = p2 * d20 - p42;
 							pointArray.Add(p43);
 							Point p44 = p3 * d22;
-							double d23 = num15 - d20;
+							double d23 = wallThickness - d20;
 							Point p45 = p2 * d23 - p44;
 							pointArray.Add(p45);
 							Point p46 = p3 * d22;
@@ -2192,17 +2192,17 @@ namespace ValleLia.Commands.IFCdirect
 						}
 						else
 						{
-							double d24 = num12 * 0.5;
-							double num16 = d24 - num14;
-							Point p50 = p3 * num16;
-							double d25 = num13 * 0.5;
+							double d24 = depth * 0.5;
+							double lipEdge = d24 - girth;
+							Point p50 = p3 * lipEdge;
+							double d25 = width * 0.5;
 							Point p51 = p2 * d25 + p50;
 							pointArray.Add(p51);
 							Point p52 = p3 * d24;
 							Point p53 = p2 * d25 + p52;
 							pointArray.Add(p53);
 							Point p54 = p3 * d24;
-							double d26 = num13 * -0.5;
+							double d26 = width * -0.5;
 							Point p55 = p2 * d26 + p54;
 							pointArray.Add(p55);
 							Point p56 = p3 * d24;
@@ -2211,29 +2211,29 @@ namespace ValleLia.Commands.IFCdirect
 							Point p58 = p3 * d24;
 							Point p59 = p2 * d25 - p58;
 							pointArray.Add(p59);
-							Point p60 = p3 * num16;
+							Point p60 = p3 * lipEdge;
 							Point p61 = p2 * d25 - p60;
 							pointArray.Add(p61);
-							double num17 = d25 - num15;
-							Point p62 = p3 * num16;
-							Point p63 = p2 * num17 - p62;
+							double innerHalfWidth = d25 - wallThickness;
+							Point p62 = p3 * lipEdge;
+							Point p63 = p2 * innerHalfWidth - p62;
 							pointArray.Add(p63);
-							double num18 = d24 - num15;
-							Point p64 = p3 * num18;
-							Point p65 = p2 * num17 - p64;
+							double innerHalfDepth = d24 - wallThickness;
+							Point p64 = p3 * innerHalfDepth;
+							Point p65 = p2 * innerHalfWidth - p64;
 							pointArray.Add(p65);
-							double num19 = num15 - d25;
-							Point p66 = p3 * num18;
-							Point p67 = p2 * num19 - p66;
+							double minusInnerHalfWidth = wallThickness - d25;
+							Point p66 = p3 * innerHalfDepth;
+							Point p67 = p2 * minusInnerHalfWidth - p66;
 							pointArray.Add(p67);
-							Point p68 = p3 * num18;
-							Point p69 = p2 * num19 + p68;
+							Point p68 = p3 * innerHalfDepth;
+							Point p69 = p2 * minusInnerHalfWidth + p68;
 							pointArray.Add(p69);
-							Point p70 = p3 * num18;
-							Point p71 = p2 * num17 + p70;
+							Point p70 = p3 * innerHalfDepth;
+							Point p71 = p2 * innerHalfWidth + p70;
 							pointArray.Add(p71);
-							Point p72 = p3 * num16;
-							Point p73 = p2 * num17 + p72;
+							Point p72 = p3 * lipEdge;
+							Point p73 = p2 * innerHalfWidth + p72;
 							pointArray.Add(p73);
 						}
 						pointArray.Move(p);
@@ -2244,43 +2244,43 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key16 = "Depth";
 						double unitConvertLength16 = entity.importSettings.UnitConvertLength;
-						double num21 = entity.GetDouble(key16) * unitConvertLength16;
+						double depth = entity.GetDouble(key16) * unitConvertLength16;
 						string key17 = "Width";
 						double unitConvertLength17 = entity.importSettings.UnitConvertLength;
-						double num22 = entity.GetDouble(key17) * unitConvertLength17;
+						double width = entity.GetDouble(key17) * unitConvertLength17;
 						// A Width of zero is treated as an equal-leg angle. For example, a Depth
 						// of 100 gives a 100 × 100 L.
-						if (num22 == 0.0)
+						if (width == 0.0)
 						{
-							num22 = num21;
+							width = depth;
 						}
 						string key18 = "Thickness";
 						double unitConvertLength18 = entity.importSettings.UnitConvertLength;
-						double num23 = entity.GetDouble(key18) * unitConvertLength18;
+						double thickness = entity.GetDouble(key18) * unitConvertLength18;
 						pointArray = new PointArray();
-						double d27 = num21 * 0.5;
+						double d27 = depth * 0.5;
 						Point p4 = p3 * d27;
-						double d28 = num22 * 0.5;
-						double num24 = num23 - d28;
-						Point p5 = p2 * num24 + p4;
+						double d28 = width * 0.5;
+						double innerX = thickness - d28;
+						Point p5 = p2 * innerX + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d27;
-						double num25 = num22 * -0.5;
-						Point p7 = p2 * num25 + p6;
+						double minusHalfWidth = width * -0.5;
+						Point p7 = p2 * minusHalfWidth + p6;
 						pointArray.Add(p7);
-						double d29 = num21 * -0.5;
+						double d29 = depth * -0.5;
 						Point p82 = p3 * d29;
-						Point p83 = p2 * num25 + p82;
+						Point p83 = p2 * minusHalfWidth + p82;
 						pointArray.Add(p83);
 						Point p84 = p3 * d29;
 						Point p85 = p2 * d28 + p84;
 						pointArray.Add(p85);
-						double num26 = num23 - d27;
-						Point p86 = p3 * num26;
+						double innerY = thickness - d27;
+						Point p86 = p3 * innerY;
 						Point p87 = p2 * d28 + p86;
 						pointArray.Add(p87);
-						Point p88 = p3 * num26;
-						Point p89 = p2 * num24 + p88;
+						Point p88 = p3 * innerY;
+						Point p89 = p2 * innerX + p88;
 						pointArray.Add(p89);
 						pointArray.Move(p);
 						ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
@@ -2290,45 +2290,45 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key19 = "Depth";
 						double unitConvertLength19 = entity.importSettings.UnitConvertLength;
-						double num27 = entity.GetDouble(key19) * unitConvertLength19;
+						double depth = entity.GetDouble(key19) * unitConvertLength19;
 						string key20 = "FlangeWidth";
 						double unitConvertLength20 = entity.importSettings.UnitConvertLength;
-						double num28 = entity.GetDouble(key20) * unitConvertLength20;
+						double flangeWidth = entity.GetDouble(key20) * unitConvertLength20;
 						string key21 = "WebThickness";
 						double unitConvertLength21 = entity.importSettings.UnitConvertLength;
-						double num29 = entity.GetDouble(key21) * unitConvertLength21;
+						double webThickness = entity.GetDouble(key21) * unitConvertLength21;
 						string key22 = "FlangeThickness";
 						double unitConvertLength22 = entity.importSettings.UnitConvertLength;
-						double num30 = entity.GetDouble(key22) * unitConvertLength22;
+						double flangeThickness = entity.GetDouble(key22) * unitConvertLength22;
 						pointArray = new PointArray();
-						double d30 = num27 * 0.5;
+						double d30 = depth * 0.5;
 						Point p4 = p3 * d30;
-						double d31 = num28 * 0.5;
+						double d31 = flangeWidth * 0.5;
 						Point p5 = p2 * d31 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d30;
-						double d32 = num28 * -0.5;
+						double d32 = flangeWidth * -0.5;
 						Point p7 = p2 * d32 + p6;
 						pointArray.Add(p7);
-						double num31 = d30 - num30;
-						Point p90 = p3 * num31;
+						double flangeInner = d30 - flangeThickness;
+						Point p90 = p3 * flangeInner;
 						Point p91 = p2 * d32 + p90;
 						pointArray.Add(p91);
-						double d33 = num29 * -0.5;
-						Point p92 = p3 * num31;
+						double d33 = webThickness * -0.5;
+						Point p92 = p3 * flangeInner;
 						Point p93 = p2 * d33 + p92;
 						pointArray.Add(p93);
 						Point p94 = p3 * d30;
 						Point p95 = p2 * d33 - p94;
 						pointArray.Add(p95);
 						Point p96 = p3 * d30;
-						double d39 = num29 * 0.5;
+						double d39 = webThickness * 0.5;
 						Point p97 = p2 * d39 - p96;
 						pointArray.Add(p97);
-						Point p98 = p3 * num31;
+						Point p98 = p3 * flangeInner;
 						Point p99 = p2 * d39 + p98;
 						pointArray.Add(p99);
-						Point p100 = p3 * num31;
+						Point p100 = p3 * flangeInner;
 						Point p101 = p2 * d31 + p100;
 						pointArray.Add(p101);
 						pointArray.Move(p);
@@ -2339,24 +2339,24 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key23 = "Depth";
 						double unitConvertLength23 = entity.importSettings.UnitConvertLength;
-						double num32 = entity.GetDouble(key23) * unitConvertLength23;
+						double depth = entity.GetDouble(key23) * unitConvertLength23;
 						string key24 = "FlangeWidth";
 						double unitConvertLength24 = entity.importSettings.UnitConvertLength;
-						double num33 = entity.GetDouble(key24) * unitConvertLength24;
+						double flangeWidth = entity.GetDouble(key24) * unitConvertLength24;
 						string key25 = "WebThickness";
 						double unitConvertLength25 = entity.importSettings.UnitConvertLength;
-						double num34 = entity.GetDouble(key25) * unitConvertLength25;
+						double webThickness = entity.GetDouble(key25) * unitConvertLength25;
 						string key26 = "FlangeThickness";
 						double unitConvertLength26 = entity.importSettings.UnitConvertLength;
-						double num35 = entity.GetDouble(key26) * unitConvertLength26;
+						double flangeThickness = entity.GetDouble(key26) * unitConvertLength26;
 						pointArray = new PointArray();
-						double d34 = num32 * 0.5;
+						double d34 = depth * 0.5;
 						Point p4 = p3 * d34;
-						double d35 = num33 * 0.5;
+						double d35 = flangeWidth * 0.5;
 						Point p5 = p2 * d35 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d34;
-						double d36 = num33 * -0.5;
+						double d36 = flangeWidth * -0.5;
 						Point p7 = p2 * d36 + p6;
 						pointArray.Add(p7);
 						Point p102 = p3 * d34;
@@ -2365,18 +2365,18 @@ namespace ValleLia.Commands.IFCdirect
 						Point p104 = p3 * d34;
 						Point p105 = p2 * d35 - p104;
 						pointArray.Add(p105);
-						double num36 = d34 - num35;
-						Point p106 = p3 * num36;
+						double flangeInner = d34 - flangeThickness;
+						Point p106 = p3 * flangeInner;
 						Point p107 = p2 * d35 - p106;
 						pointArray.Add(p107);
-						Point p108 = p3 * num36;
-						double d37 = num34 - d35;
+						Point p108 = p3 * flangeInner;
+						double d37 = webThickness - d35;
 						Point p109 = p2 * d37 - p108;
 						pointArray.Add(p109);
-						Point p110 = p3 * num36;
+						Point p110 = p3 * flangeInner;
 						Point p111 = p2 * d37 + p110;
 						pointArray.Add(p111);
-						Point p112 = p3 * num36;
+						Point p112 = p3 * flangeInner;
 						Point p113 = p2 * d35 + p112;
 						pointArray.Add(p113);
 						pointArray.Move(p);
@@ -2387,44 +2387,44 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						string key27 = "Depth";
 						double unitConvertLength27 = entity.importSettings.UnitConvertLength;
-						double num37 = entity.GetDouble(key27) * unitConvertLength27;
-						double num43 = entity.GetDouble("FlangeWidth") * entity.importSettings.UnitConvertLength;
+						double depth = entity.GetDouble(key27) * unitConvertLength27;
+						double flangeWidth = entity.GetDouble("FlangeWidth") * entity.importSettings.UnitConvertLength;
 						string key28 = "WebThickness";
 						double unitConvertLength28 = entity.importSettings.UnitConvertLength;
-						double num38 = entity.GetDouble(key28) * unitConvertLength28 * 0.5;
+						double halfWebThickness = entity.GetDouble(key28) * unitConvertLength28 * 0.5;
 						string key29 = "FlangeThickness";
 						double unitConvertLength29 = entity.importSettings.UnitConvertLength;
-						double num39 = entity.GetDouble(key29) * unitConvertLength29;
+						double flangeThickness = entity.GetDouble(key29) * unitConvertLength29;
 						pointArray = new PointArray();
-						double d38 = num37 * 0.5;
+						double d38 = depth * 0.5;
 						Point p4 = p3 * d38;
-						double p114 = num38;
+						double p114 = halfWebThickness;
 						Point p5 = p2 * p114 + p4;
 						pointArray.Add(p5);
 						Point p6 = p3 * d38;
-						double p115 = num38 - num43;
+						double p115 = halfWebThickness - flangeWidth;
 						Point p7 = p2 * p115 + p6;
 						pointArray.Add(p7);
-						double num40 = d38 - num39;
-						Point p116 = p3 * num40;
+						double flangeInner = d38 - flangeThickness;
+						Point p116 = p3 * flangeInner;
 						Point p117 = p2 * p115 + p116;
 						pointArray.Add(p117);
-						Point p118 = p3 * num40;
-						double p119 = 0.0 - num38;
+						Point p118 = p3 * flangeInner;
+						double p119 = 0.0 - halfWebThickness;
 						Point p120 = p2 * p119 + p118;
 						pointArray.Add(p120);
 						Point p121 = p3 * d38;
 						Point p122 = p2 * p119 - p121;
 						pointArray.Add(p122);
 						Point p123 = p3 * d38;
-						double p124 = num43 - num38;
+						double p124 = flangeWidth - halfWebThickness;
 						Point p125 = p2 * p124 - p123;
 						pointArray.Add(p125);
-						Point p126 = p3 * num40;
+						Point p126 = p3 * flangeInner;
 						Point p127 = p2 * p124 - p126;
 						pointArray.Add(p127);
-						Point p128 = p3 * num40;
-						Point p129 = p2 * num38 - p128;
+						Point p128 = p3 * flangeInner;
+						Point p129 = p2 * halfWebThickness - p128;
 						pointArray.Add(p129);
 						pointArray.Move(p);
 						ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
@@ -2439,20 +2439,20 @@ namespace ValleLia.Commands.IFCdirect
 				{
 					string key30 = "Radius";
 					double unitConvertLength30 = entity.importSettings.UnitConvertLength;
-					double num41 = entity.GetDouble(key30) * unitConvertLength30;
+					double radius = entity.GetDouble(key30) * unitConvertLength30;
 					Circle circle = default(Circle);
 					Point normal2 = Point.ZVector;
 					circle.Normal = normal2;
 					Point vector2 = Point.XVector;
 					circle.Vector = vector2;
-					circle.Radius = num41;
+					circle.Radius = radius;
 					circle.Center = p;
 					// Circles are approximated by 16 segments, and the first point is repeated to
 					// close the ring.
 					pointArray = circle.Divide(16);
 					Point item2 = pointArray[0];
 					pointArray.Add(item2);
-					ifcShapeItem.Radius = num41;
+					ifcShapeItem.Radius = radius;
 					ifcShapeItem.ShapeType = IfcShapeItem.ShapeTypes.Sweep;
 					ifcShapeItem.SweepType = IfcShapeItem.SweepTypes.Circle;
 				}
@@ -2550,18 +2550,18 @@ namespace ValleLia.Commands.IFCdirect
 					Point p130 = p131;
 					string key31 = "Depth";
 					double unitConvertLength31 = ifcEntityItem.importSettings.UnitConvertLength;
-					double num42 = ifcEntityItem.GetDouble(key31) * unitConvertLength31;
+					double extrusionDepth = ifcEntityItem.GetDouble(key31) * unitConvertLength31;
 					// The top outline is the bottom outline moved by Depth along the unit
 					// extrusion direction. A zero or negative depth, or a near-zero direction,
 					// leaves the top equal to the bottom.
 					PointArray pointArray3 = pointArray.Clone();
-					if (num42 > 0.0 && !p130.IsNear())
+					if (extrusionDepth > 0.0 && !p130.IsNear())
 					{
-						Point offset = p130 * num42;
+						Point offset = p130 * extrusionDepth;
 						pointArray3.Move(offset);
 					}
 					ifcShapeItem.SweepVector = p130;
-					ifcShapeItem.SweepDepth = num42;
+					ifcShapeItem.SweepDepth = extrusionDepth;
 					ifcShapeItem.LinesBottom = pointArray;
 					ifcShapeItem.LinesTop = pointArray3;
 					Point p132 = Point.ZVector;
@@ -2695,20 +2695,20 @@ namespace ValleLia.Commands.IFCdirect
 					Point p3 = entity4.GetPoint("Axis3").UnitVector();
 					GC.KeepAlive(entity4);
 					Point point4 = p3;
-					bool num = !point2.IsEmpty();
-					bool flag = !point3.IsEmpty();
-					bool flag2 = !point4.IsEmpty();
-					if (num || flag || flag2)
+					bool hasAxis1 = !point2.IsEmpty();
+					bool hasAxis2 = !point3.IsEmpty();
+					bool hasAxis3 = !point4.IsEmpty();
+					if (hasAxis1 || hasAxis2 || hasAxis3)
 					{
 						ifcShapeItem.AutoCreateMesh = true;
 					}
 					// A scale is ignored when it is 0, meaning the attribute is unset, or when it
 					// is 1.
-					double num2 = Calc.Round(entity4.GetDouble("Scale"), 6);
-					double num3 = Calc.Round(entity4.GetDouble("Scale2"), 6);
-					double num4 = Calc.Round(entity4.GetDouble("Scale3"), 6);
+					double scaleX = Calc.Round(entity4.GetDouble("Scale"), 6);
+					double scaleY = Calc.Round(entity4.GetDouble("Scale2"), 6);
+					double scaleZ = Calc.Round(entity4.GetDouble("Scale3"), 6);
 					int num5;
-					if (!Calc.IsNearValue(num2, 0.0) && !Calc.IsNearValue(num2, 1.0))
+					if (!Calc.IsNearValue(scaleX, 0.0) && !Calc.IsNearValue(scaleX, 1.0))
 					{
 						num5 = 1;
 					}
@@ -2716,9 +2716,9 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						num5 = 0;
 					}
-					bool flag3 = (byte)num5 != 0;
+					bool isScaledX = (byte)num5 != 0;
 					int num6;
-					if (!Calc.IsNearValue(num3, 0.0) && !Calc.IsNearValue(num3, 1.0))
+					if (!Calc.IsNearValue(scaleY, 0.0) && !Calc.IsNearValue(scaleY, 1.0))
 					{
 						num6 = 1;
 					}
@@ -2726,9 +2726,9 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						num6 = 0;
 					}
-					bool flag4 = (byte)num6 != 0;
+					bool isScaledY = (byte)num6 != 0;
 					int num7;
-					if (!Calc.IsNearValue(num4, 0.0) && !Calc.IsNearValue(num4, 1.0))
+					if (!Calc.IsNearValue(scaleZ, 0.0) && !Calc.IsNearValue(scaleZ, 1.0))
 					{
 						num7 = 1;
 					}
@@ -2736,8 +2736,8 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						num7 = 0;
 					}
-					bool flag5 = (byte)num7 != 0;
-					if (flag3 || flag4 || flag5)
+					bool isScaledZ = (byte)num7 != 0;
+					if (isScaledX || isScaledY || isScaledZ)
 					{
 						ifcShapeItem.AutoCreateMesh = true;
 					}
@@ -2903,7 +2903,7 @@ namespace ValleLia.Commands.IFCdirect
 			}
 			if (ifcShapeItem != null && ifcShapeItem.ShapeType == IfcShapeItem.ShapeTypes.Sweep)
 			{
-				double num;
+				double thickness;
 				IfcShapeItem.SweepTypes sweepType = ifcShapeItem.SweepType;
 				if (IsWall())
 				{
@@ -2914,12 +2914,12 @@ namespace ValleLia.Commands.IFCdirect
 							GC.KeepAlive(this);
 							return false;
 						}
-						num = ifcShapeItem.Height;
+						thickness = ifcShapeItem.Height;
 					}
 					else
 					{
 						Rectangle bottomPlane = ifcShapeItem.GetBottomPlane();
-						num = bottomPlane.Height;
+						thickness = bottomPlane.Height;
 					}
 				}
 				else
@@ -2928,7 +2928,7 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						return false;
 					}
-					num = ifcShapeItem.SweepDepth;
+					thickness = ifcShapeItem.SweepDepth;
 				}
 				IfcEntity ifcOpeningEntity = ifcRelVoidsItem.ifcOpeningEntity;
 				if (ifcOpeningEntity == null)
@@ -2947,7 +2947,7 @@ namespace ValleLia.Commands.IFCdirect
 					GC.KeepAlive(this);
 					return false;
 				}
-				int num2 = 0;
+				int thinCount = 0;
 				foreach (IfcEntity item in entities)
 				{
 					string b = "SweptSolid";
@@ -2962,19 +2962,19 @@ namespace ValleLia.Commands.IFCdirect
 					}
 					foreach (IfcEntity item2 in entities2)
 					{
-						// Depth is converted to length units before it is compared against num,
+						// Depth is converted to length units before it is compared against thickness,
 						// which is already converted.
-						if (item2.GetLength("Depth") < num - 1.0)
+						if (item2.GetLength("Depth") < thickness - 1.0)
 						{
-							num2++;
+							thinCount++;
 						}
 					}
 				}
-				if (num2 > 10)
+				if (thinCount > 10)
 				{
 					string p21id = ifcRelVoidsItem.ifcRelVoidsElement.p21id;
 					string str = ",";
-					importSettings.WriteLog(",,,sdaiDeleteInstance - ThinThicknessOpening ItemCount=" + num2 + str + p21id);
+					importSettings.WriteLog(",,,sdaiDeleteInstance - ThinThicknessOpening ItemCount=" + thinCount + str + p21id);
 					IfcEntity ifcRelVoidsElement = ifcRelVoidsItem.ifcRelVoidsElement;
 					global::Module1.sdaiDeleteInstance(ifcRelVoidsElement.hEntity);
 					GC.KeepAlive(ifcRelVoidsElement);
@@ -3117,7 +3117,7 @@ namespace ValleLia.Commands.IFCdirect
 			{
 				return;
 			}
-			double num = sweepOffset * 2.0;
+			double depthReduction = sweepOffset * 2.0;
 			foreach (TagAlterationEntity alterationEntity in alterationEntityList)
 			{
 				// ResetEntity is used even for array alterations. The stored ResetEntities list is
@@ -3126,7 +3126,7 @@ namespace ValleLia.Commands.IFCdirect
 				string key = "Depth";
 				double @double = alterationEntity.Entity.GetDouble(key);
 				string key2 = "Depth";
-				double value = @double - num;
+				double value = @double - depthReduction;
 				alterationEntity.Entity.AddDouble(key2, value);
 				foreach (IfcEntity alterationEntity2 in alterationEntity.AlterationEntities)
 				{
@@ -3210,39 +3210,39 @@ namespace ValleLia.Commands.IFCdirect
 		/// </summary>
 		private string ReplaceStringUTF(string val)
 		{
-			int num = val.IndexOf("REP_UTF_S");
-			if (0 <= num)
+			int startIndex = val.IndexOf("REP_UTF_S");
+			if (0 <= startIndex)
 			{
 				// The end marker is searched for from the start marker's position. A string with
 				// REP_UTF_S but no later REP_UTF_E is returned unchanged.
-				int num2 = val.IndexOf("REP_UTF_E", num);
-				if (num < num2)
+				int endIndex = val.IndexOf("REP_UTF_E", startIndex);
+				if (startIndex < endIndex)
 				{
-					string text = val.Substring(0, num);
+					string text = val.Substring(0, startIndex);
 					// 9 is the length of both REP_UTF_S and REP_UTF_E, so this takes exactly the
 					// text between the two markers.
-					string text2 = val.Substring(num + 9, num2 - num - 9);
+					string hexText = val.Substring(startIndex + 9, endIndex - startIndex - 9);
 					_ = Encoding.Unicode;
-					string text3 = "";
+					string decoded = "";
 					// i points at the last digit of each 4-digit group. The two bytes are swapped
 					// into little-endian order for Encoding.Unicode. For example, the group "3042"
 					// gives bytes {42, 30}, which decode to U+3042. A group with bad hex is
 					// skipped silently, and trailing digits that do not fill a group of four are
 					// ignored.
-					for (int i = 3; i < text2.Length; i += 4)
+					for (int i = 3; i < hexText.Length; i += 4)
 					{
 						try
 						{
-							byte[] bytes = new byte[2] { byte.Parse(text2.Substring(i - 1, 2), NumberStyles.AllowHexSpecifier), byte.Parse(text2.Substring(i - 3, 2), NumberStyles.AllowHexSpecifier) };
+							byte[] bytes = new byte[2] { byte.Parse(hexText.Substring(i - 1, 2), NumberStyles.AllowHexSpecifier), byte.Parse(hexText.Substring(i - 3, 2), NumberStyles.AllowHexSpecifier) };
 							string @string = Encoding.Unicode.GetString(bytes);
-							text3 += @string;
+							decoded += @string;
 						}
 						catch (Exception)
 						{
 						}
 					}
-					string str = val.Substring(num2 + 9);
-					val = text + text3 + str;
+					string str = val.Substring(endIndex + 9);
+					val = text + decoded + str;
 					val = ReplaceStringUTF(val);
 				}
 			}
@@ -3362,9 +3362,9 @@ namespace ValleLia.Commands.IFCdirect
 		public unsafe void AddEntity(string key, IfcEntity ifcEntity)
 		{
 			IntPtr intPtr = Marshal.StringToHGlobalAnsi(key);
-			long num = ifcEntity.hEntity;
+			long entityHandle = ifcEntity.hEntity;
 			void* key2 = intPtr.ToPointer();
-			global::Module1.sdaiPutAttrBN(hEntity, (sbyte*)key2, 6L, num);
+			global::Module1.sdaiPutAttrBN(hEntity, (sbyte*)key2, 6L, entityHandle);
 			Marshal.FreeHGlobal(intPtr);
 			GC.KeepAlive(this);
 		}
