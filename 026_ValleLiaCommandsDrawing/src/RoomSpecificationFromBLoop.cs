@@ -61,7 +61,7 @@ namespace ValleLia.Commands.Drawing
     /// </summary>
     private bool CreateRoomSpecification(string classification, Dictionary<FloorAndRoomKeyPair, List<LoadedData>> loadedRoomDataDict, Dictionary<FloorAndRoomKeyPair, FloorAndRoomKeyPair> keyPairMapDict, bool isOverWrite)
     {
-      var num = 0;
+      var settingIndex = 0;
       var roomSpecificationEntity = GetRoomSpecificationEntity();
       var roomSpecificationSettings = roomSpecificationEntity.GetRoomSpecificationSettings();
       var roomSpecificationData = roomSpecificationEntity.GetRoomSpecificationData();
@@ -72,8 +72,8 @@ namespace ValleLia.Commands.Drawing
       // An existing classification with the same name is replaced only when overwrite is chosen.
       // Otherwise the new one is given a unique name, so repeated imports stack up as separate
       // classifications.
-      num = roomSpecificationSettings.IndexOf(roomSpecificationSetting.Classification);
-      if (num >= 0 && !isOverWrite)
+      settingIndex = roomSpecificationSettings.IndexOf(roomSpecificationSetting.Classification);
+      if (settingIndex >= 0 && !isOverWrite)
       {
         var stringCollection = new ValleLia.Tools.StringCollection();
         stringCollection.AddRange(roomSpecificationSettings.GetAllClassifications());
@@ -116,17 +116,17 @@ namespace ValleLia.Commands.Drawing
         }
       }
       // The settings list, data map, key list and parts-code list are parallel and indexed by
-      // position. Overwriting keeps index num, while adding appends to all four together so they
+      // position. Overwriting keeps index settingIndex, while adding appends to all four together so they
       // stay aligned.
-      if (num >= 0 && isOverWrite)
+      if (settingIndex >= 0 && isOverWrite)
       {
-        roomSpecificationSettings[num] = roomSpecificationSetting;
+        roomSpecificationSettings[settingIndex] = roomSpecificationSetting;
         // Data is keyed by classification name. Remove must come before Add, because Add on an
         // existing key would fail.
         roomSpecificationData.Remove(roomSpecificationSetting.Classification);
         roomSpecificationData.Add(roomSpecificationSetting.Classification, propertyData);
-        roomSpecificationEntity.SetFloorAndRoomKeyList(num, list);
-        roomSpecificationEntity.SetPartsCodes(num, new ValleLia.Tools.Lookup<FloorAndRoomKeyPair, string>());
+        roomSpecificationEntity.SetFloorAndRoomKeyList(settingIndex, list);
+        roomSpecificationEntity.SetPartsCodes(settingIndex, new ValleLia.Tools.Lookup<FloorAndRoomKeyPair, string>());
       }
       else
       {
@@ -308,8 +308,8 @@ namespace ValleLia.Commands.Drawing
       FlushUpdateEntities();
       // Selects the last classification in the panel, which is the most recently appended one.
       // After an overwrite, this may not be the one just replaced.
-      var num = GetRoomSpecificationEntity().GetRoomSpecificationSettings().Count - 1;
-      ((ValleLia.Drawing.Document)Document).RoomSpecificationPanel.Initialize(Document.GetAllRoomSpecificationClassificationsWithExternal(), num);
+      var lastIndex = GetRoomSpecificationEntity().GetRoomSpecificationSettings().Count - 1;
+      ((ValleLia.Drawing.Document)Document).RoomSpecificationPanel.Initialize(Document.GetAllRoomSpecificationClassificationsWithExternal(), lastIndex);
       return true;
     }
     private string SelectOpenFile()
@@ -416,38 +416,38 @@ namespace ValleLia.Commands.Drawing
             value = fileData.ConstantsMap.OriginalModel[roomData.OriginalModel.ToString()];
           }
           list.Add(new LoadedData(false, "連携元参照領域", value));
-          var text2 = "番号";
-          list.Add(new LoadedData(false, text2, roomData.RoomNumber));
+          var roomNumberTitle = "番号";
+          list.Add(new LoadedData(false, roomNumberTitle, roomData.RoomNumber));
           text = string.Empty;
           if (hasConstantsMap && fileData.ConstantsMap.UseRoomTypeId != null && fileData.ConstantsMap.UseRoomTypeId.ContainsKey(roomData.UseRoomTypeID.ToString()))
           {
             text = fileData.ConstantsMap.UseRoomTypeId[roomData.UseRoomTypeID.ToString()];
           }
           list.Add(new LoadedData(false, "室用途居室区分", text));
-          var num = roomData.CeilingHeight;
-          var text3 = "天井高[mm]";
+          var doubleValue = roomData.CeilingHeight;
+          var ceilingHeightTitle = "天井高[mm]";
           // Nullable numbers with no value format as an empty string, so absent fields come out as
           // blank cells.
-          list.Add(new LoadedData(false, text3, num.ToString()));
-          num = roomData.SlabToFloorHeight;
-          var text4 = "床高[mm]";
-          list.Add(new LoadedData(false, text4, num.ToString()));
-          num = roomData.Area;
-          var text5 = "床面積[㎡]";
-          list.Add(new LoadedData(false, text5, num.ToString()));
-          num = roomData.Volume;
-          var text6 = "容積[㎥]";
-          list.Add(new LoadedData(false, text6, num.ToString()));
-          string text7;
+          list.Add(new LoadedData(false, ceilingHeightTitle, doubleValue.ToString()));
+          doubleValue = roomData.SlabToFloorHeight;
+          var slabToFloorHeightTitle = "床高[mm]";
+          list.Add(new LoadedData(false, slabToFloorHeightTitle, doubleValue.ToString()));
+          doubleValue = roomData.Area;
+          var areaTitle = "床面積[㎡]";
+          list.Add(new LoadedData(false, areaTitle, doubleValue.ToString()));
+          doubleValue = roomData.Volume;
+          var volumeTitle = "容積[㎥]";
+          list.Add(new LoadedData(false, volumeTitle, doubleValue.ToString()));
+          string airConditionText;
           if (roomData.IsAirCondition)
           {
-            text7 = "空調";
+            airConditionText = "空調";
           }
           else
           {
-            text7 = "非空調(換気なし)";
+            airConditionText = "非空調(換気なし)";
           }
-          list.Add(new LoadedData(false, "空調非空調", text7));
+          list.Add(new LoadedData(false, "空調非空調", airConditionText));
           value = string.Empty;
           if (hasConstantsMap && fileData.ConstantsMap.AirType != null && fileData.ConstantsMap.AirType.ContainsKey(roomData.AirType.ToString()))
           {
@@ -476,77 +476,77 @@ namespace ValleLia.Commands.Drawing
           var list = new List<LoadedData>();
           hasConstantsMap = fileData.ConstantsMap != null;
           value = string.Empty;
-          var num = roomData.IndoorCondition.SummerDb;
+          var doubleValue = roomData.IndoorCondition.SummerDb;
           var text = "夏期 乾球温度[℃]";
-          list.Add(new LoadedData(false, text, num.ToString()));
-          num = roomData.IndoorCondition.SummerRh;
-          var text2 = "夏期 相対湿度[%]";
-          list.Add(new LoadedData(false, text2, num.ToString()));
-          num = roomData.IndoorCondition.WinterDb;
-          var text3 = "冬期 乾球温度[℃]";
-          list.Add(new LoadedData(false, text3, num.ToString()));
-          num = roomData.IndoorCondition.WinterRh;
-          var text4 = "冬期 相対湿度[%]";
-          list.Add(new LoadedData(false, text4, num.ToString()));
-          num = roomData.IndoorCondition.LightingLoadPerArea;
-          var text5 = "照明負荷[W/㎡]";
-          list.Add(new LoadedData(false, text5, num.ToString()));
-          num = roomData.IndoorCondition.LightingLoadPerRoom;
-          var text6 = "照明負荷[W/室]";
-          list.Add(new LoadedData(false, text6, num.ToString()));
-          num = roomData.IndoorCondition.HumanDensity;
-          var text7 = "人員密度[人/㎡]";
-          list.Add(new LoadedData(false, text7, num.ToString()));
-          var num2 = roomData.IndoorCondition.HumanCount;
-          var text8 = "人員[人/室]";
-          list.Add(new LoadedData(false, text8, num2.ToString()));
-          num2 = roomData.IndoorCondition.HumanLoadSh;
-          var text9 = "人体負荷 顕熱SH[W/人]";
-          list.Add(new LoadedData(false, text9, num2.ToString()));
-          num2 = roomData.IndoorCondition.HumanLoadLh;
-          var text10 = "人体負荷 潜熱LH[W/人]";
-          list.Add(new LoadedData(false, text10, num2.ToString()));
-          num2 = roomData.IndoorCondition.OtherInnerHeatOaPowerConsumptionPerArea;
-          var text11 = "事務OA機器 消費電力[W/㎡]";
-          list.Add(new LoadedData(false, text11, num2.ToString()));
-          num = roomData.IndoorCondition.OtherInnerHeatOaLoadRate;
-          var text12 = "事務OA機器 負荷率[%]";
-          list.Add(new LoadedData(false, text12, num.ToString()));
-          num2 = roomData.IndoorCondition.OtherInnerHeatLargePowerConsumptionPerArea;
-          var text13 = "複写機大型機器 消費電力[W]";
-          list.Add(new LoadedData(false, text13, num2.ToString()));
-          num = roomData.IndoorCondition.OtherInnerHeatLargeLoadRate;
-          var text14 = "複写機大型機器 負荷率[%]";
-          list.Add(new LoadedData(false, text14, num.ToString()));
-          num = roomData.IndoorCondition.OtherInnerHeatLoadSh;
-          var text15 = "その他 顕熱[W]";
-          list.Add(new LoadedData(false, text15, num.ToString()));
-          num = roomData.IndoorCondition.OtherInnerHeatLoadLh;
-          var text16 = "その他 潜熱[W]";
-          list.Add(new LoadedData(false, text16, num.ToString()));
-          num = roomData.IndoorCondition.OutdoorAirVolumePerPerson;
-          var text17 = "外気負荷 外気量[㎥/人]";
-          list.Add(new LoadedData(false, text17, num.ToString()));
+          list.Add(new LoadedData(false, text, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.SummerRh;
+          var summerRhTitle = "夏期 相対湿度[%]";
+          list.Add(new LoadedData(false, summerRhTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.WinterDb;
+          var winterDbTitle = "冬期 乾球温度[℃]";
+          list.Add(new LoadedData(false, winterDbTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.WinterRh;
+          var winterRhTitle = "冬期 相対湿度[%]";
+          list.Add(new LoadedData(false, winterRhTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.LightingLoadPerArea;
+          var lightingLoadPerAreaTitle = "照明負荷[W/㎡]";
+          list.Add(new LoadedData(false, lightingLoadPerAreaTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.LightingLoadPerRoom;
+          var lightingLoadPerRoomTitle = "照明負荷[W/室]";
+          list.Add(new LoadedData(false, lightingLoadPerRoomTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.HumanDensity;
+          var humanDensityTitle = "人員密度[人/㎡]";
+          list.Add(new LoadedData(false, humanDensityTitle, doubleValue.ToString()));
+          var intValue = roomData.IndoorCondition.HumanCount;
+          var humanCountTitle = "人員[人/室]";
+          list.Add(new LoadedData(false, humanCountTitle, intValue.ToString()));
+          intValue = roomData.IndoorCondition.HumanLoadSh;
+          var humanLoadShTitle = "人体負荷 顕熱SH[W/人]";
+          list.Add(new LoadedData(false, humanLoadShTitle, intValue.ToString()));
+          intValue = roomData.IndoorCondition.HumanLoadLh;
+          var humanLoadLhTitle = "人体負荷 潜熱LH[W/人]";
+          list.Add(new LoadedData(false, humanLoadLhTitle, intValue.ToString()));
+          intValue = roomData.IndoorCondition.OtherInnerHeatOaPowerConsumptionPerArea;
+          var otherInnerHeatOaPowerConsumptionPerAreaTitle = "事務OA機器 消費電力[W/㎡]";
+          list.Add(new LoadedData(false, otherInnerHeatOaPowerConsumptionPerAreaTitle, intValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OtherInnerHeatOaLoadRate;
+          var otherInnerHeatOaLoadRateTitle = "事務OA機器 負荷率[%]";
+          list.Add(new LoadedData(false, otherInnerHeatOaLoadRateTitle, doubleValue.ToString()));
+          intValue = roomData.IndoorCondition.OtherInnerHeatLargePowerConsumptionPerArea;
+          var otherInnerHeatLargePowerConsumptionPerAreaTitle = "複写機大型機器 消費電力[W]";
+          list.Add(new LoadedData(false, otherInnerHeatLargePowerConsumptionPerAreaTitle, intValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OtherInnerHeatLargeLoadRate;
+          var otherInnerHeatLargeLoadRateTitle = "複写機大型機器 負荷率[%]";
+          list.Add(new LoadedData(false, otherInnerHeatLargeLoadRateTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OtherInnerHeatLoadSh;
+          var otherInnerHeatLoadShTitle = "その他 顕熱[W]";
+          list.Add(new LoadedData(false, otherInnerHeatLoadShTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OtherInnerHeatLoadLh;
+          var otherInnerHeatLoadLhTitle = "その他 潜熱[W]";
+          list.Add(new LoadedData(false, otherInnerHeatLoadLhTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OutdoorAirVolumePerPerson;
+          var outdoorAirVolumePerPersonTitle = "外気負荷 外気量[㎥/人]";
+          list.Add(new LoadedData(false, outdoorAirVolumePerPersonTitle, doubleValue.ToString()));
           // Builds a formula cell, not a value: the per-room outdoor air volume is the per-person
           // volume times the head count of the same room, rounded to 0 decimals. The two Link
           // placeholders must name titles added earlier in this list exactly, or the reference
           // resolves to nothing.
-          var text18 = "Round({#Link#}:{#EntityID/#}:" + "外気負荷 外気量[㎥/人]" + "::{" + "外気負荷 外気量[㎥/人]" + "}{#/Link#}" + "*{#Link#}:{#EntityID/#}:" + "人員[人/室]" + "::{" + "人員[人/室]" + "}{#/Link#}" + ",0)";
+          var outdoorAirVolumePerRoomFormula = "Round({#Link#}:{#EntityID/#}:" + "外気負荷 外気量[㎥/人]" + "::{" + "外気負荷 外気量[㎥/人]" + "}{#/Link#}" + "*{#Link#}:{#EntityID/#}:" + "人員[人/室]" + "::{" + "人員[人/室]" + "}{#/Link#}" + ",0)";
           // The first argument true marks this entry as a formula. Formula entries become formula
           // columns in the setting and are never copied into the per-room property data.
-          list.Add(new LoadedData(true, "外気負荷 外気量[㎥/室]", text18));
-          num = roomData.IndoorCondition.OutdoorSummerHeatExchangeRate;
-          var text19 = "全熱交換効率 夏期[%]";
-          list.Add(new LoadedData(false, text19, num.ToString()));
-          num = roomData.IndoorCondition.OutdoorWinterHeatExchangeRate;
-          var text20 = "全熱交換効率 冬期[%]";
-          list.Add(new LoadedData(false, text20, num.ToString()));
-          num = roomData.IndoorCondition.VentilationCount;
-          var text21 = "換気回数[回/h]";
-          list.Add(new LoadedData(false, text21, num.ToString()));
-          num = roomData.IndoorCondition.DesignAirVolume;
-          var text22 = "必要換気量[㎥/h]";
-          list.Add(new LoadedData(false, text22, num.ToString()));
+          list.Add(new LoadedData(true, "外気負荷 外気量[㎥/室]", outdoorAirVolumePerRoomFormula));
+          doubleValue = roomData.IndoorCondition.OutdoorSummerHeatExchangeRate;
+          var outdoorSummerHeatExchangeRateTitle = "全熱交換効率 夏期[%]";
+          list.Add(new LoadedData(false, outdoorSummerHeatExchangeRateTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.OutdoorWinterHeatExchangeRate;
+          var outdoorWinterHeatExchangeRateTitle = "全熱交換効率 冬期[%]";
+          list.Add(new LoadedData(false, outdoorWinterHeatExchangeRateTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.VentilationCount;
+          var ventilationCountTitle = "換気回数[回/h]";
+          list.Add(new LoadedData(false, ventilationCountTitle, doubleValue.ToString()));
+          doubleValue = roomData.IndoorCondition.DesignAirVolume;
+          var designAirVolumeTitle = "必要換気量[㎥/h]";
+          list.Add(new LoadedData(false, designAirVolumeTitle, doubleValue.ToString()));
           // value is still empty from earlier unless the map matches, so an unknown ventilation
           // type gives a blank cell.
           if (hasConstantsMap && fileData.ConstantsMap.VentilationType != null && fileData.ConstantsMap.VentilationType.ContainsKey(roomData.IndoorCondition.VentilationType.ToString()))
@@ -603,96 +603,96 @@ namespace ValleLia.Commands.Drawing
           // Added first so the formula column comes before the value columns it refers to. The
           // referenced titles must match the text below character for character.
           list.Add(new LoadedData(true, "外皮＋内部＋外気", formula));
-          var num = roomData.MlitHeatLoad.IndoorCoolingShAt09;
-          var text2 = "夏期 室内顕熱負荷SH 09時[W]";
-          list.Add(new LoadedData(false, text2, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingShAt12;
-          var text3 = "夏期 室内顕熱負荷SH 12時[W]";
-          list.Add(new LoadedData(false, text3, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingShAt14;
-          var text4 = "夏期 室内顕熱負荷SH 14時[W]";
-          list.Add(new LoadedData(false, text4, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingShAt16;
-          var text5 = "夏期 室内顕熱負荷SH 16時[W]";
-          list.Add(new LoadedData(false, text5, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingLhAt09;
-          var text6 = "夏期 室内潜熱負荷LH 09時[W]";
-          list.Add(new LoadedData(false, text6, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingLhAt12;
-          var text7 = "夏期 室内潜熱負荷LH 12時[W]";
-          list.Add(new LoadedData(false, text7, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingLhAt14;
-          var text8 = "夏期 室内潜熱負荷LH 14時[W]";
-          list.Add(new LoadedData(false, text8, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingLhAt16;
-          var text9 = "夏期 室内潜熱負荷LH 16時[W]";
-          list.Add(new LoadedData(false, text9, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingThAt09;
-          var text10 = "夏期 室内全熱負荷TH 09時[W]";
-          list.Add(new LoadedData(false, text10, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingThAt12;
-          var text11 = "夏期 室内全熱負荷TH 12時[W]";
-          list.Add(new LoadedData(false, text11, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingThAt14;
-          var text12 = "夏期 室内全熱負荷TH 14時[W]";
-          list.Add(new LoadedData(false, text12, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorCoolingThAt16;
-          var text13 = "夏期 室内全熱負荷TH 16時[W]";
-          list.Add(new LoadedData(false, text13, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorHeatingSh;
-          var text14 = "冬期 室内顕熱負荷SH[W]";
-          list.Add(new LoadedData(false, text14, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorHeatingLh;
-          var text15 = "冬期 室内潜熱負荷LH[W]";
-          list.Add(new LoadedData(false, text15, num.ToString()));
-          num = roomData.MlitHeatLoad.IndoorHeatingTh;
-          var text16 = "冬期 室内全熱負荷TH[W]";
-          list.Add(new LoadedData(false, text16, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingShAt09;
-          var text17 = "夏期 外気顕熱負荷 09時[W]";
-          list.Add(new LoadedData(false, text17, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingShAt12;
-          var text18 = "夏期 外気顕熱負荷 12時[W]";
-          list.Add(new LoadedData(false, text18, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingShAt14;
-          var text19 = "夏期 外気顕熱負荷 14時[W]";
-          list.Add(new LoadedData(false, text19, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingShAt16;
-          var text20 = "夏期 外気顕熱負荷 16時[W]";
-          list.Add(new LoadedData(false, text20, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingLhAt09;
-          var text21 = "夏期 外気潜熱負荷 09時[W]";
-          list.Add(new LoadedData(false, text21, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingLhAt12;
-          var text22 = "夏期 外気潜熱負荷 12時[W]";
-          list.Add(new LoadedData(false, text22, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingLhAt14;
-          var text23 = "夏期 外気潜熱負荷 14時[W]";
-          list.Add(new LoadedData(false, text23, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingLhAt16;
-          var text24 = "夏期 外気潜熱負荷 16時[W]";
-          list.Add(new LoadedData(false, text24, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingThAt09;
-          var text25 = "夏期 外気全熱負荷 09時[W]";
-          list.Add(new LoadedData(false, text25, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingThAt12;
-          var text26 = "夏期 外気全熱負荷 12時[W]";
-          list.Add(new LoadedData(false, text26, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingThAt14;
-          var text27 = "夏期 外気全熱負荷 14時[W]";
-          list.Add(new LoadedData(false, text27, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorCoolingThAt16;
-          var text28 = "夏期 外気全熱負荷 16時[W]";
-          list.Add(new LoadedData(false, text28, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorHeatingSh;
-          var text29 = "冬期 外気顕熱負荷[W]";
-          list.Add(new LoadedData(false, text29, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorHeatingLh;
-          var text30 = "冬期 外気潜熱負荷[W]";
-          list.Add(new LoadedData(false, text30, num.ToString()));
-          num = roomData.MlitHeatLoad.OutdoorHeatingTh;
-          var text31 = "冬期 外気全熱負荷[W]";
-          list.Add(new LoadedData(false, text31, num.ToString()));
+          var doubleValue = roomData.MlitHeatLoad.IndoorCoolingShAt09;
+          var indoorCoolingShAt09Title = "夏期 室内顕熱負荷SH 09時[W]";
+          list.Add(new LoadedData(false, indoorCoolingShAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingShAt12;
+          var indoorCoolingShAt12Title = "夏期 室内顕熱負荷SH 12時[W]";
+          list.Add(new LoadedData(false, indoorCoolingShAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingShAt14;
+          var indoorCoolingShAt14Title = "夏期 室内顕熱負荷SH 14時[W]";
+          list.Add(new LoadedData(false, indoorCoolingShAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingShAt16;
+          var indoorCoolingShAt16Title = "夏期 室内顕熱負荷SH 16時[W]";
+          list.Add(new LoadedData(false, indoorCoolingShAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingLhAt09;
+          var indoorCoolingLhAt09Title = "夏期 室内潜熱負荷LH 09時[W]";
+          list.Add(new LoadedData(false, indoorCoolingLhAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingLhAt12;
+          var indoorCoolingLhAt12Title = "夏期 室内潜熱負荷LH 12時[W]";
+          list.Add(new LoadedData(false, indoorCoolingLhAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingLhAt14;
+          var indoorCoolingLhAt14Title = "夏期 室内潜熱負荷LH 14時[W]";
+          list.Add(new LoadedData(false, indoorCoolingLhAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingLhAt16;
+          var indoorCoolingLhAt16Title = "夏期 室内潜熱負荷LH 16時[W]";
+          list.Add(new LoadedData(false, indoorCoolingLhAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingThAt09;
+          var indoorCoolingThAt09Title = "夏期 室内全熱負荷TH 09時[W]";
+          list.Add(new LoadedData(false, indoorCoolingThAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingThAt12;
+          var indoorCoolingThAt12Title = "夏期 室内全熱負荷TH 12時[W]";
+          list.Add(new LoadedData(false, indoorCoolingThAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingThAt14;
+          var indoorCoolingThAt14Title = "夏期 室内全熱負荷TH 14時[W]";
+          list.Add(new LoadedData(false, indoorCoolingThAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorCoolingThAt16;
+          var indoorCoolingThAt16Title = "夏期 室内全熱負荷TH 16時[W]";
+          list.Add(new LoadedData(false, indoorCoolingThAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorHeatingSh;
+          var indoorHeatingShTitle = "冬期 室内顕熱負荷SH[W]";
+          list.Add(new LoadedData(false, indoorHeatingShTitle, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorHeatingLh;
+          var indoorHeatingLhTitle = "冬期 室内潜熱負荷LH[W]";
+          list.Add(new LoadedData(false, indoorHeatingLhTitle, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.IndoorHeatingTh;
+          var indoorHeatingThTitle = "冬期 室内全熱負荷TH[W]";
+          list.Add(new LoadedData(false, indoorHeatingThTitle, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingShAt09;
+          var outdoorCoolingShAt09Title = "夏期 外気顕熱負荷 09時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingShAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingShAt12;
+          var outdoorCoolingShAt12Title = "夏期 外気顕熱負荷 12時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingShAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingShAt14;
+          var outdoorCoolingShAt14Title = "夏期 外気顕熱負荷 14時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingShAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingShAt16;
+          var outdoorCoolingShAt16Title = "夏期 外気顕熱負荷 16時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingShAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingLhAt09;
+          var outdoorCoolingLhAt09Title = "夏期 外気潜熱負荷 09時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingLhAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingLhAt12;
+          var outdoorCoolingLhAt12Title = "夏期 外気潜熱負荷 12時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingLhAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingLhAt14;
+          var outdoorCoolingLhAt14Title = "夏期 外気潜熱負荷 14時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingLhAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingLhAt16;
+          var outdoorCoolingLhAt16Title = "夏期 外気潜熱負荷 16時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingLhAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingThAt09;
+          var outdoorCoolingThAt09Title = "夏期 外気全熱負荷 09時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingThAt09Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingThAt12;
+          var outdoorCoolingThAt12Title = "夏期 外気全熱負荷 12時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingThAt12Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingThAt14;
+          var outdoorCoolingThAt14Title = "夏期 外気全熱負荷 14時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingThAt14Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorCoolingThAt16;
+          var outdoorCoolingThAt16Title = "夏期 外気全熱負荷 16時[W]";
+          list.Add(new LoadedData(false, outdoorCoolingThAt16Title, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorHeatingSh;
+          var outdoorHeatingShTitle = "冬期 外気顕熱負荷[W]";
+          list.Add(new LoadedData(false, outdoorHeatingShTitle, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorHeatingLh;
+          var outdoorHeatingLhTitle = "冬期 外気潜熱負荷[W]";
+          list.Add(new LoadedData(false, outdoorHeatingLhTitle, doubleValue.ToString()));
+          doubleValue = roomData.MlitHeatLoad.OutdoorHeatingTh;
+          var outdoorHeatingThTitle = "冬期 外気全熱負荷[W]";
+          list.Add(new LoadedData(false, outdoorHeatingThTitle, doubleValue.ToString()));
           result[key] = list;
         }
       }
@@ -721,84 +721,84 @@ namespace ValleLia.Commands.Drawing
         text = fileData.ConstantsMap.WindDirection[fileData.OutdoorCondition.WinterWindDirection.ToString()];
       }
       list.Add(new LoadedData(false, "冬期 最多風向", text));
-      var num = fileData.OutdoorCondition.SummerDbHighest;
-      var text2 = "夏期 乾球温度 日最高[℃]";
-      list.Add(new LoadedData(false, text2, num.ToString()));
-      num = fileData.OutdoorCondition.SummerDbAt09;
-      var text3 = "夏期 乾球温度 09時[℃]";
-      list.Add(new LoadedData(false, text3, num.ToString()));
-      num = fileData.OutdoorCondition.SummerDbAt12;
-      var text4 = "夏期 乾球温度 12時[℃]";
-      list.Add(new LoadedData(false, text4, num.ToString()));
-      num = fileData.OutdoorCondition.SummerDbAt14;
-      var text5 = "夏期 乾球温度 14時[℃]";
-      list.Add(new LoadedData(false, text5, num.ToString()));
-      num = fileData.OutdoorCondition.SummerDbAt16;
-      var text6 = "夏期 乾球温度 16時[℃]";
-      list.Add(new LoadedData(false, text6, num.ToString()));
-      num = fileData.OutdoorCondition.SummerXAt09;
-      var text7 = "夏期 絶対湿度 09時[kg/kg(DA)]";
-      list.Add(new LoadedData(false, text7, num.ToString()));
-      num = fileData.OutdoorCondition.SummerXAt12;
-      var text8 = "夏期 絶対湿度 12時[kg/kg(DA)]";
-      list.Add(new LoadedData(false, text8, num.ToString()));
-      num = fileData.OutdoorCondition.SummerXAt14;
-      var text9 = "夏期 絶対湿度 14時[kg/kg(DA)]";
-      list.Add(new LoadedData(false, text9, num.ToString()));
-      num = fileData.OutdoorCondition.SummerXAt16;
-      var text10 = "夏期 絶対湿度 16時[kg/kg(DA)]";
-      list.Add(new LoadedData(false, text10, num.ToString()));
-      num = fileData.OutdoorCondition.SummerRhAt09;
-      var text11 = "夏期 相対湿度 09時[%]";
-      list.Add(new LoadedData(false, text11, num.ToString()));
-      num = fileData.OutdoorCondition.SummerRhAt12;
-      var text12 = "夏期 相対湿度 12時[%]";
-      list.Add(new LoadedData(false, text12, num.ToString()));
-      num = fileData.OutdoorCondition.SummerRhAt14;
-      var text13 = "夏期 相対湿度 14時[%]";
-      list.Add(new LoadedData(false, text13, num.ToString()));
-      num = fileData.OutdoorCondition.SummerRhAt16;
-      var text14 = "夏期 相対湿度 16時[%]";
-      list.Add(new LoadedData(false, text14, num.ToString()));
-      num = fileData.OutdoorCondition.SummerHAt09;
-      var text15 = "夏期 比エンタルピー 09時[kJ/kg(DA)]";
-      list.Add(new LoadedData(false, text15, num.ToString()));
-      num = fileData.OutdoorCondition.SummerHAt12;
-      var text16 = "夏期 比エンタルピー 12時[kJ/kg(DA)]";
-      list.Add(new LoadedData(false, text16, num.ToString()));
-      num = fileData.OutdoorCondition.SummerHAt14;
-      var text17 = "夏期 比エンタルピー 14時[kJ/kg(DA)]";
-      list.Add(new LoadedData(false, text17, num.ToString()));
-      num = fileData.OutdoorCondition.SummerHAt16;
-      var text18 = "夏期 比エンタルピー 16時[kJ/kg(DA)]";
-      list.Add(new LoadedData(false, text18, num.ToString()));
-      num = fileData.OutdoorCondition.SummerWbAt09;
-      var text19 = "夏期 湿球温度 09時[℃]";
-      list.Add(new LoadedData(false, text19, num.ToString()));
-      num = fileData.OutdoorCondition.SummerWbAt12;
-      var text20 = "夏期 湿球温度 12時[℃]";
-      list.Add(new LoadedData(false, text20, num.ToString()));
-      num = fileData.OutdoorCondition.SummerWbAt14;
-      var text21 = "夏期 湿球温度 14時[℃]";
-      list.Add(new LoadedData(false, text21, num.ToString()));
-      num = fileData.OutdoorCondition.SummerWbAt16;
-      var text22 = "夏期 湿球温度 16時[℃]";
-      list.Add(new LoadedData(false, text22, num.ToString()));
-      num = fileData.OutdoorCondition.WinterDb;
-      var text23 = "冬期 乾球温度[℃]";
-      list.Add(new LoadedData(false, text23, num.ToString()));
-      num = fileData.OutdoorCondition.WinterX;
-      var text24 = "冬期 絶対湿度[kg/kg(DA)]";
-      list.Add(new LoadedData(false, text24, num.ToString()));
-      num = fileData.OutdoorCondition.WinterRh;
-      var text25 = "冬期 相対湿度[%]";
-      list.Add(new LoadedData(false, text25, num.ToString()));
-      num = fileData.OutdoorCondition.WinterH;
-      var text26 = "冬期 比エンタルピー[kJ/kg(DA)]";
-      list.Add(new LoadedData(false, text26, num.ToString()));
-      num = fileData.OutdoorCondition.WinterWb;
-      var text27 = "冬期 湿球温度[℃]";
-      list.Add(new LoadedData(false, text27, num.ToString()));
+      var doubleValue = fileData.OutdoorCondition.SummerDbHighest;
+      var summerDbHighestTitle = "夏期 乾球温度 日最高[℃]";
+      list.Add(new LoadedData(false, summerDbHighestTitle, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerDbAt09;
+      var summerDbAt09Title = "夏期 乾球温度 09時[℃]";
+      list.Add(new LoadedData(false, summerDbAt09Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerDbAt12;
+      var summerDbAt12Title = "夏期 乾球温度 12時[℃]";
+      list.Add(new LoadedData(false, summerDbAt12Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerDbAt14;
+      var summerDbAt14Title = "夏期 乾球温度 14時[℃]";
+      list.Add(new LoadedData(false, summerDbAt14Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerDbAt16;
+      var summerDbAt16Title = "夏期 乾球温度 16時[℃]";
+      list.Add(new LoadedData(false, summerDbAt16Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerXAt09;
+      var summerXAt09Title = "夏期 絶対湿度 09時[kg/kg(DA)]";
+      list.Add(new LoadedData(false, summerXAt09Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerXAt12;
+      var summerXAt12Title = "夏期 絶対湿度 12時[kg/kg(DA)]";
+      list.Add(new LoadedData(false, summerXAt12Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerXAt14;
+      var summerXAt14Title = "夏期 絶対湿度 14時[kg/kg(DA)]";
+      list.Add(new LoadedData(false, summerXAt14Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerXAt16;
+      var summerXAt16Title = "夏期 絶対湿度 16時[kg/kg(DA)]";
+      list.Add(new LoadedData(false, summerXAt16Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerRhAt09;
+      var summerRhAt09Title = "夏期 相対湿度 09時[%]";
+      list.Add(new LoadedData(false, summerRhAt09Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerRhAt12;
+      var summerRhAt12Title = "夏期 相対湿度 12時[%]";
+      list.Add(new LoadedData(false, summerRhAt12Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerRhAt14;
+      var summerRhAt14Title = "夏期 相対湿度 14時[%]";
+      list.Add(new LoadedData(false, summerRhAt14Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerRhAt16;
+      var summerRhAt16Title = "夏期 相対湿度 16時[%]";
+      list.Add(new LoadedData(false, summerRhAt16Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerHAt09;
+      var summerHAt09Title = "夏期 比エンタルピー 09時[kJ/kg(DA)]";
+      list.Add(new LoadedData(false, summerHAt09Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerHAt12;
+      var summerHAt12Title = "夏期 比エンタルピー 12時[kJ/kg(DA)]";
+      list.Add(new LoadedData(false, summerHAt12Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerHAt14;
+      var summerHAt14Title = "夏期 比エンタルピー 14時[kJ/kg(DA)]";
+      list.Add(new LoadedData(false, summerHAt14Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerHAt16;
+      var summerHAt16Title = "夏期 比エンタルピー 16時[kJ/kg(DA)]";
+      list.Add(new LoadedData(false, summerHAt16Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerWbAt09;
+      var summerWbAt09Title = "夏期 湿球温度 09時[℃]";
+      list.Add(new LoadedData(false, summerWbAt09Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerWbAt12;
+      var summerWbAt12Title = "夏期 湿球温度 12時[℃]";
+      list.Add(new LoadedData(false, summerWbAt12Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerWbAt14;
+      var summerWbAt14Title = "夏期 湿球温度 14時[℃]";
+      list.Add(new LoadedData(false, summerWbAt14Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.SummerWbAt16;
+      var summerWbAt16Title = "夏期 湿球温度 16時[℃]";
+      list.Add(new LoadedData(false, summerWbAt16Title, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.WinterDb;
+      var winterDbTitle = "冬期 乾球温度[℃]";
+      list.Add(new LoadedData(false, winterDbTitle, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.WinterX;
+      var winterXTitle = "冬期 絶対湿度[kg/kg(DA)]";
+      list.Add(new LoadedData(false, winterXTitle, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.WinterRh;
+      var winterRhTitle = "冬期 相対湿度[%]";
+      list.Add(new LoadedData(false, winterRhTitle, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.WinterH;
+      var winterHTitle = "冬期 比エンタルピー[kJ/kg(DA)]";
+      list.Add(new LoadedData(false, winterHTitle, doubleValue.ToString()));
+      doubleValue = fileData.OutdoorCondition.WinterWb;
+      var winterWbTitle = "冬期 湿球温度[℃]";
+      list.Add(new LoadedData(false, winterWbTitle, doubleValue.ToString()));
       return list;
     }
 
@@ -814,13 +814,13 @@ namespace ValleLia.Commands.Drawing
       {
         return false;
       }
-      var num = 0;
+      var settingIndex = 0;
       var roomSpecificationEntity = GetRoomSpecificationEntity();
       var roomSpecificationSettings = roomSpecificationEntity.GetRoomSpecificationSettings();
       var roomSpecificationData = roomSpecificationEntity.GetRoomSpecificationData();
       var fileName = ((ValleLia.Tools.Document)document).FileName;
       var fileName2 = absoluteFilePath;
-      var flag = false;
+      var isRelativePath = false;
       var documentDirectoryPath = Path.GetDirectoryName(fileName);
 
       if (StringConvert.IsSameRoot(documentDirectoryPath, absoluteFilePath))
@@ -829,17 +829,17 @@ namespace ValleLia.Commands.Drawing
         if (!string.IsNullOrEmpty(text))
         {
           fileName2 = text;
-          flag = true;
+          isRelativePath = true;
         }
       }
       var roomSpecificationSetting = new ValleLia.Tools.RoomSpecificationSetting();
       roomSpecificationSetting.Classification = classification;
       roomSpecificationSetting.ReferenceFileName = fileName2;
-      roomSpecificationSetting.IsRelativePath = flag;
+      roomSpecificationSetting.IsRelativePath = isRelativePath;
       roomSpecificationSetting.AddKeyItems();
-      num = roomSpecificationSettings.IndexOf(roomSpecificationSetting.Classification);
+      settingIndex = roomSpecificationSettings.IndexOf(roomSpecificationSetting.Classification);
 
-      if (num >= 0 && !isOverWrite)
+      if (settingIndex >= 0 && !isOverWrite)
       {
       var stringCollection = new ValleLia.Tools.StringCollection();
       stringCollection.AddRange(roomSpecificationSettings.GetAllClassifications());
@@ -854,13 +854,13 @@ namespace ValleLia.Commands.Drawing
       // dialog is shown in reference mode.
       var list = new List<FloorAndRoomKeyPair>(roomSpecificationProperties.Keys);
 
-      if (num >= 0 && isOverWrite)
+      if (settingIndex >= 0 && isOverWrite)
       {
-      roomSpecificationSettings[num] = roomSpecificationSetting;
+      roomSpecificationSettings[settingIndex] = roomSpecificationSetting;
       roomSpecificationData.Remove(roomSpecificationSetting.Classification);
       roomSpecificationData.Add(roomSpecificationSetting.Classification, roomSpecificationProperties);
-      roomSpecificationEntity.SetFloorAndRoomKeyList(num, list);
-      roomSpecificationEntity.SetPartsCodes(num, new ValleLia.Tools.Lookup<FloorAndRoomKeyPair, string>());
+      roomSpecificationEntity.SetFloorAndRoomKeyList(settingIndex, list);
+      roomSpecificationEntity.SetPartsCodes(settingIndex, new ValleLia.Tools.Lookup<FloorAndRoomKeyPair, string>());
       }
       else
       {
@@ -1021,9 +1021,9 @@ namespace ValleLia.Commands.Drawing
           }
           // Floor height comes from the floor height setting for the base floor at the shape's Z.
           // If the floor is unknown, BaseFloorName keeps the zone's default value.
-          var num = FloorHeightSetting.GetHeight(zone.BaseFloorName, rectangles[0].Origin.Z);
-          zone.FloorHeight = num;
-          zone.Height = num;
+          var height = FloorHeightSetting.GetHeight(zone.BaseFloorName, rectangles[0].Origin.Z);
+          zone.FloorHeight = height;
+          zone.Height = height;
           // Vertices are relative to the shape origin, so the entity is moved by that origin plus
           // the file-wide offset. Example: origin (100,200) and offset (5000,0) move it by
           // (5100,200).
@@ -1054,7 +1054,7 @@ namespace ValleLia.Commands.Drawing
     private bool CreatePolyfaceSolid(FileData fileData, Dictionary<int, FloorData> floors, string layerName, bool addBLoopSuffix)
     {
       string text = "部屋名";
-      var text2 = "CustomProperty_" + text;
+      var parameterName = "CustomProperty_" + text;
       var customPropertySettingsEntity = GetCustomPropertySettingsEntity();
       var customPropertySettings = customPropertySettingsEntity.GetCustomPropertySettings();
       ValleLia.Tools.CustomTextPropertySetting customTextPropertySetting;
@@ -1086,12 +1086,12 @@ namespace ValleLia.Commands.Drawing
           polyfaceSolid.Vector = Point.XVector;
           polyfaceSolid.LayerID = GetLayerID(layerName, "汎用", 7, 22, 1);
           polyfaceSolid.HideRidgeline = true;
-          var text3 = string.Empty;
+          var floorName = string.Empty;
           if (floors.ContainsKey(fileData.Rooms[i].FloorID))
           {
-            text3 = floors[fileData.Rooms[i].FloorID].Name;
+            floorName = floors[fileData.Rooms[i].FloorID].Name;
           }
-          var height = FloorHeightSetting.GetHeight(text3, 0.0);
+          var height = FloorHeightSetting.GetHeight(floorName, 0.0);
           var pointArray = new PointArray();
           for (var j = 0; j < rectangles[0].Shape.Vertexes.Length; j++)
           {
@@ -1146,7 +1146,7 @@ namespace ValleLia.Commands.Drawing
             {
               value += "(B-LOOP)";
             }
-            polyfaceSolid.SetParameter(text2, value);
+            polyfaceSolid.SetParameter(parameterName, value);
           }
         }
       }
