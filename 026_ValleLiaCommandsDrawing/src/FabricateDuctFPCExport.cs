@@ -257,8 +257,8 @@ namespace ValleLia.Commands.Drawing
             XmlElement element3 = doc.CreateElement("Item", namespaceURI);
             element3.SetAttribute("Key", "番号");
             // The system number is a short, and the element ID is written as the raw unsigned ID.
-            short num = fEntity.SystematicNumber;
-            element3.SetAttribute("Value", num.ToString());
+            short systematicNumber = fEntity.SystematicNumber;
+            element3.SetAttribute("Value", systematicNumber.ToString());
             element.AppendChild(element3);
             XmlElement element4 = doc.CreateElement("Item", namespaceURI);
             element4.SetAttribute("Key", "要素ID");
@@ -278,16 +278,16 @@ namespace ValleLia.Commands.Drawing
             // Purpose Value is the list index plus 1, so 0 is kept for "none". For example, the
             // third entry is written as 3. A name missing from the list is written as 0 with the
             // note "无".
-            int num = list.get_IndexOfName(displayName) + 1;
+            int purposeIndex = list.get_IndexOfName(displayName) + 1;
             string name = displayName;
             if (!list.ContainsName(displayName))
             {
-                num = 0;
+                purposeIndex = 0;
                 name = "无";
             }
             XmlElement element2 = doc.CreateElement("Item", namespaceURI);
             element2.SetAttribute("Key", "用途");
-            element2.SetAttribute("Value", num.ToString());
+            element2.SetAttribute("Value", purposeIndex.ToString());
             element2.SetAttribute("Note", name);
             element.AppendChild(element2);
 
@@ -297,34 +297,34 @@ namespace ValleLia.Commands.Drawing
             {
                 str3 = fEntity.IsCubeCylinderBumpHopper() ? subset.GetFabricateDuctMaterial() : subset.GetDuctMaterial();
             }
-            ValueList list2 = ValleLia.Application.ValueLists["FabricateDuctMethodTargetMaterials"];
+            ValueList materials = ValleLia.Application.ValueLists["FabricateDuctMethodTargetMaterials"];
             // Material, pressure, method, reinforcing-rib and opening-method Values use the raw
             // list index. For these items the first list entry and "not found" are both written as
             // 0, and only the Note tells them apart.
-            int num2 = list2.get_IndexOfName(str3);
+            int materialIndex = materials.get_IndexOfName(str3);
             string str4 = str3;
-            if (!list2.ContainsName(str3))
+            if (!materials.ContainsName(str3))
             {
-                num2 = 0;
+                materialIndex = 0;
                 str4 = "无";
             }
             XmlElement element3 = doc.CreateElement("Item", namespaceURI);
             element3.SetAttribute("Key", "材料");
-            element3.SetAttribute("Value", num2.ToString());
+            element3.SetAttribute("Value", materialIndex.ToString());
             element3.SetAttribute("Note", str4);
             element.AppendChild(element3);
             string str5 = (subset != null) ? subset.GetDuctPressure() : "";
-            ValueList list3 = ValleLia.Application.ValueLists["FabricateDuctMethodTargetPressures"];
-            int num3 = list3.get_IndexOfName(str5);
+            ValueList pressures = ValleLia.Application.ValueLists["FabricateDuctMethodTargetPressures"];
+            int pressureIndex = pressures.get_IndexOfName(str5);
             string str6 = str5;
-            if (!list3.ContainsName(str5))
+            if (!pressures.ContainsName(str5))
             {
-                num3 = 0;
+                pressureIndex = 0;
                 str6 = "无";
             }
             XmlElement element4 = doc.CreateElement("Item", namespaceURI);
             element4.SetAttribute("Key", "仕様");
-            element4.SetAttribute("Value", num3.ToString());
+            element4.SetAttribute("Value", pressureIndex.ToString());
             element4.SetAttribute("Note", str6);
             element.AppendChild(element4);
             Dictionary<short, string> methods = fEntity.GetFabricateDuctMethodValues();
@@ -333,22 +333,22 @@ namespace ValleLia.Commands.Drawing
             // file expects.
             this.ExchangeChainedItemForCubeCylinderEntity(fEntity, methods);
             this.ExchangeChainedItemForDifferentPortNo(fEntity, methods);
-            ValueList list5 = ValleLia.Application.ValueLists["FabricateDuctMethodOutputMethodModes"];
+            ValueList methodModes = ValleLia.Application.ValueLists["FabricateDuctMethodOutputMethodModes"];
             // Always writes exactly four method slots, 工法1 to 工法4. A port that has no method, or
             // whose method is not in the list, is written as 0 with the note "无".
             for (int i = 1; i <= 4; i++)
             {
-                int num5 = 0;
+                int methodIndex = 0;
                 string methodName = "无";
                 short key = (short)i;
-                if (methods.ContainsKey(key) && list5.ContainsName(methods[key]))
+                if (methods.ContainsKey(key) && methodModes.ContainsName(methods[key]))
                 {
                     methodName = methods[key];
-                    num5 = list5.get_IndexOfName(methodName);
+                    methodIndex = methodModes.get_IndexOfName(methodName);
                 }
                 XmlElement element5 = doc.CreateElement("Item", namespaceURI);
                 element5.SetAttribute("Key", "工法" + i);
-                element5.SetAttribute("Value", num5.ToString());
+                element5.SetAttribute("Value", methodIndex.ToString());
                 element5.SetAttribute("Note", methodName);
                 element.AppendChild(element5);
             }
@@ -359,47 +359,47 @@ namespace ValleLia.Commands.Drawing
             element6.SetAttribute("Note", "");
             element.AppendChild(element6);
             string seam = fEntity.GetFabricateDuctSeamValue();
-            ValueList list6 = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeams"];
+            ValueList options = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeams"];
             // Seams and seals follow the purpose rule: index plus 1, with 0 meaning not in the
             // list.
-            int num6 = list6.get_IndexOfName(seam) + 1;
+            int optionIndex = options.get_IndexOfName(seam) + 1;
             string str8 = seam;
-            if (!list6.ContainsName(seam))
+            if (!options.ContainsName(seam))
             {
-                num6 = 0;
+                optionIndex = 0;
                 str8 = "无";
             }
             XmlElement element7 = doc.CreateElement("Item", namespaceURI);
             element7.SetAttribute("Key", "はぜ");
-            element7.SetAttribute("Value", num6.ToString());
+            element7.SetAttribute("Value", optionIndex.ToString());
             element7.SetAttribute("Note", str8);
             element.AppendChild(element7);
             string str9 = fEntity.GetFabricateDuctReinforcingRibValue();
-            ValueList list7 = ValleLia.Application.ValueLists["FabricateDuctMethodOutputReinforcingRibs"];
-            int num7 = list7.get_IndexOfName(str9);
+            ValueList reinforcingRibs = ValleLia.Application.ValueLists["FabricateDuctMethodOutputReinforcingRibs"];
+            int ribIndex = reinforcingRibs.get_IndexOfName(str9);
             string str10 = str9;
-            if (!list7.ContainsName(str9))
+            if (!reinforcingRibs.ContainsName(str9))
             {
-                num7 = 0;
+                ribIndex = 0;
                 str10 = "无";
             }
             XmlElement element8 = doc.CreateElement("Item", namespaceURI);
             element8.SetAttribute("Key", "補強リブ");
-            element8.SetAttribute("Value", num7.ToString());
+            element8.SetAttribute("Value", ribIndex.ToString());
             element8.SetAttribute("Note", str10);
             element.AppendChild(element8);
             string str11 = fEntity.GetFabricateDuctSealValue();
-            list6 = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeals"];
-            num6 = list6.get_IndexOfName(str11) + 1;
+            options = ValleLia.Application.ValueLists["FabricateDuctMethodOutputSeals"];
+            optionIndex = options.get_IndexOfName(str11) + 1;
             str8 = str11;
-            if (!list6.ContainsName(str11))
+            if (!options.ContainsName(str11))
             {
-                num6 = 0;
+                optionIndex = 0;
                 str8 = "无";
             }
             XmlElement element9 = doc.CreateElement("Item", namespaceURI);
             element9.SetAttribute("Key", "シール");
-            element9.SetAttribute("Value", num6.ToString());
+            element9.SetAttribute("Value", optionIndex.ToString());
             element9.SetAttribute("Note", str8);
             element.AppendChild(element9);
             // Horizontal and vertical reinforcement are written only for parts that enable them.
@@ -407,18 +407,18 @@ namespace ValleLia.Commands.Drawing
             if (fEntity.EnablePropertyDuctFabricateReinforcingHV)
             {
                 string str12 = fEntity.GetFabricateDuctReinforcingHorizontalValue();
-                int num8 = ValleLia.Application.ValueLists["BooleanFewOrNo2"].get_IndexOfName(str12);
+                int horizontalIndex = ValleLia.Application.ValueLists["BooleanFewOrNo2"].get_IndexOfName(str12);
                 XmlElement element10 = doc.CreateElement("Item", namespaceURI);
                 element10.SetAttribute("Key", "横補強");
-                element10.SetAttribute("Value", num8.ToString());
+                element10.SetAttribute("Value", horizontalIndex.ToString());
                 element10.SetAttribute("Note", str12);
                 element.AppendChild(element10);
                 string str13 = fEntity.GetFabricateDuctReinforcingVerticalValue();
-                list6 = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
-                num6 = list6.get_IndexOfName(str13);
+                options = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
+                optionIndex = options.get_IndexOfName(str13);
                 element9 = doc.CreateElement("Item", namespaceURI);
                 element9.SetAttribute("Key", "縦補強");
-                element9.SetAttribute("Value", num6.ToString());
+                element9.SetAttribute("Value", optionIndex.ToString());
                 element9.SetAttribute("Note", str13);
                 element.AppendChild(element9);
             }
@@ -426,9 +426,9 @@ namespace ValleLia.Commands.Drawing
             // carries the name mapped from that value.
             string parameter = null;
             fEntity.GetParameter("Insulation", ref parameter);
-            ValueList list4 = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
-            int index = list4.get_IndexOfValue(parameter);
-            string str15 = list4.get_NameOfValue(parameter);
+            ValueList insulationValues = ValleLia.Application.ValueLists["BooleanFewOrNo2"];
+            int index = insulationValues.get_IndexOfValue(parameter);
+            string str15 = insulationValues.get_NameOfValue(parameter);
             XmlElement element11 = doc.CreateElement("Item", namespaceURI);
             element11.SetAttribute("Key", "保温");
             element11.SetAttribute("Value", index.ToString());
@@ -479,21 +479,21 @@ namespace ValleLia.Commands.Drawing
         {
             XmlElement element = doc.CreateElement("Category", namespaceURI);
             element.SetAttribute("Key", "開口");
-            int num = 0;
+            int openingCount = 0;
             List<FabricateDuctOpening> openings = GetOpenings(fEntity);
             if (openings != null)
             {
                 foreach (FabricateDuctOpening opening in openings)
                 {
-                    XmlElement newChild = CreateXmlElement_Opening(opening, num + 1, doc, namespaceURI);
+                    XmlElement newChild = CreateXmlElement_Opening(opening, openingCount + 1, doc, namespaceURI);
                     element.AppendChild(newChild);
-                    num++;
+                    openingCount++;
                 }
             }
             // The Value attribute holds the opening count, and openings are numbered from 1 in
             // list order. It can be 0, because HaveOpening counts connections that GetOpening_Duct
             // may still return with Plane None.
-            element.SetAttribute("Value", num.ToString());
+            element.SetAttribute("Value", openingCount.ToString());
             return element;
         }
 
@@ -511,24 +511,24 @@ namespace ValleLia.Commands.Drawing
 
             ValueList list = ValleLia.Application.ValueLists["FabricateDuctOutputOpeningFaces"];
             string str2 = list.get_NameOfValue(opening.Plane.ToString());
-            int num = list.get_IndexOfName(str2);
+            int faceIndex = list.get_IndexOfName(str2);
             XmlElement element7 = doc.CreateElement("Item", namespaceURI);
             element7.SetAttribute("Key", "開口面");
-            element7.SetAttribute("Value", num.ToString());
+            element7.SetAttribute("Value", faceIndex.ToString());
             element7.SetAttribute("Note", str2);
             element.AppendChild(element7);
 
             list = ValleLia.Application.ValueLists["FabricateDuctMethodOutputMethodModes"];
             name = opening.Method;
-            int num2 = list.get_IndexOfName(name);
+            int methodIndex = list.get_IndexOfName(name);
             if (!list.ContainsName(name))
             {
                 name = "なし";
-                num2 = 0;
+                methodIndex = 0;
             }
             XmlElement element8 = doc.CreateElement("Item", namespaceURI);
             element8.SetAttribute("Key", "工法");
-            element8.SetAttribute("Value", num2.ToString());
+            element8.SetAttribute("Value", methodIndex.ToString());
             element8.SetAttribute("Note", name);
             element.AppendChild(element8);
 
@@ -657,24 +657,24 @@ namespace ValleLia.Commands.Drawing
         {
             if (fEntity.EntityType == "Facility.Duct.Duct")
             {
-                bool flag2 = FabricateDuctFPCExport.IsMaxLength(fEntity);
-                bool flag3 = FabricateDuctFPCExport.HaveOpening(fEntity);
+                bool isMaxLength = FabricateDuctFPCExport.IsMaxLength(fEntity);
+                bool hasOpening = FabricateDuctFPCExport.HaveOpening(fEntity);
                 // Straight ducts are classed by full stock length and by whether they have an
                 // opening. Each of the four combinations has its own dialog switch, and the
                 // thickness switches are applied after them.
-                if ((!this.dlg.OutputDuctMaxLengthNotHaveOpening && flag2) && !flag3)
+                if ((!this.dlg.OutputDuctMaxLengthNotHaveOpening && isMaxLength) && !hasOpening)
                 {
                     return false;
                 }
-                if ((!this.dlg.OutputDuctMaxLengthHaveOpening && flag2) && flag3)
+                if ((!this.dlg.OutputDuctMaxLengthHaveOpening && isMaxLength) && hasOpening)
                 {
                     return false;
                 }
-                if ((!this.dlg.OutputDuctNotMaxLengthNotHaveOpening && !flag2) && !flag3)
+                if ((!this.dlg.OutputDuctNotMaxLengthNotHaveOpening && !isMaxLength) && !hasOpening)
                 {
                     return false;
                 }
-                if ((!this.dlg.OutputDuctNotMaxLengthHaveOpening && !flag2) && flag3)
+                if ((!this.dlg.OutputDuctNotMaxLengthHaveOpening && !isMaxLength) && hasOpening)
                 {
                     return false;
                 }
@@ -720,35 +720,35 @@ namespace ValleLia.Commands.Drawing
         private static bool HaveOpening(ValleLia.Entities.Facility.FacilityEntity fEntity)
         {
             // An opening is counted only when both the port and its connected part are present.
-            int num = 0;
+            int openingCount = 0;
             ValleLia.Entities.Facility.Duct duct = fEntity as ValleLia.Entities.Facility.Duct;
             if (duct != null)
             {
                 List<ChainedItem> nos = new List<ChainedItem>();
-                List<ValleLia.Entities.Facility.FacilityEntity> list2 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                duct.GetWedgeEntities(nos, list2);
+                List<ValleLia.Entities.Facility.FacilityEntity> wedgeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                duct.GetWedgeEntities(nos, wedgeEntities);
                 // GetWedgeEntities fills two parallel lists, so the same index pairs a port with
                 // its connected part. Only pairs where both are non-null count as openings.
                 // Chambers count only route connections.
-                for (int num2 = 0; num2 < nos.Count; num2++)
+                for (int i = 0; i < nos.Count; i++)
                 {
-                    ChainedItem item = nos[num2];
-                    ValleLia.Entities.Facility.FacilityEntity entity = list2[num2];
+                    ChainedItem item = nos[i];
+                    ValleLia.Entities.Facility.FacilityEntity entity = wedgeEntities[i];
                     if ((item != null) && (entity != null))
                     {
-                        num++;
+                        openingCount++;
                     }
                 }
                 List<ChainedItem> items = new List<ChainedItem>();
-                List<ValleLia.Entities.Facility.FacilityEntity> list4 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                duct.GetWedgeRouteEntities(items, list4);
-                for (int num3 = 0; num3 < items.Count; num3++)
+                List<ValleLia.Entities.Facility.FacilityEntity> routeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                duct.GetWedgeRouteEntities(items, routeEntities);
+                for (int i = 0; i < items.Count; i++)
                 {
-                    ChainedItem item2 = items[num3];
-                    ValleLia.Entities.Facility.FacilityEntity entity2 = list4[num3];
+                    ChainedItem item2 = items[i];
+                    ValleLia.Entities.Facility.FacilityEntity entity2 = routeEntities[i];
                     if ((item2 != null) && (entity2 != null))
                     {
-                        num++;
+                        openingCount++;
                     }
                 }
             }
@@ -758,20 +758,20 @@ namespace ValleLia.Commands.Drawing
                 if (chamber != null)
                 {
                     List<ChainedItem> itemList = new List<ChainedItem>();
-                    List<ValleLia.Entities.Facility.FacilityEntity> list6 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                    chamber.GetWedgeRouteEntities(itemList, list6);
-                    for (int num4 = 0; num4 < itemList.Count; num4++)
+                    List<ValleLia.Entities.Facility.FacilityEntity> routeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                    chamber.GetWedgeRouteEntities(itemList, routeEntities);
+                    for (int i = 0; i < itemList.Count; i++)
                     {
-                        ChainedItem item3 = itemList[num4];
-                        ValleLia.Entities.Facility.FacilityEntity entity3 = list6[num4];
+                        ChainedItem item3 = itemList[i];
+                        ValleLia.Entities.Facility.FacilityEntity entity3 = routeEntities[i];
                         if ((item3 != null) && (entity3 != null))
                         {
-                            num++;
+                            openingCount++;
                         }
                     }
                 }
             }
-            if (num > 0)
+            if (openingCount > 0)
             {
                 return true;
             }
@@ -792,11 +792,11 @@ namespace ValleLia.Commands.Drawing
             if ((joint != null) && fEntity.IsElbow())
             {
                 joint.GetParameter("Angle", ref parameter);
-                double num = StringConvert.ToDouble(parameter);
+                double angle = StringConvert.ToDouble(parameter);
                 // Elbows above 90 degrees are rejected. The 0.01 tolerance keeps values such as
                 // 90.005 exportable. Any rejected part is also recorded for the message shown
                 // after the export.
-                if ((num > 90.0) && !Calc.IsNearValue(num, 90.0, 0.01))
+                if ((angle > 90.0) && !Calc.IsNearValue(angle, 90.0, 0.01))
                 {
                     this.unSupportedEntitySystematicName.Add(fEntity.SystematicName + "-" + fEntity.SystematicNumber);
                     return true;
@@ -808,18 +808,18 @@ namespace ValleLia.Commands.Drawing
         [return: MarshalAs(UnmanagedType.U1)]
         protected static bool IsMaxLength(ValleLia.Entities.Facility.FacilityEntity fEntity)
         {
-            double num;
-            double num3;
+            double standardLength;
+            double length;
             string str = null;
             string str2 = null;
             if (fEntity.GetParameter("Length", ref str) && fEntity.GetParameter("定尺長さ", ref str2))
             {
-                num3 = StringConvert.ToDouble(str);
-                num = StringConvert.ToDouble(str2);
+                length = StringConvert.ToDouble(str);
+                standardLength = StringConvert.ToDouble(str2);
                 // Full stock length means the part's length matches its stock-length parameter
                 // within Calc.IsNearValue's tolerance. A part missing either parameter is treated
                 // as not full length.
-                return Calc.IsNearValue(num3, num);
+                return Calc.IsNearValue(length, standardLength);
             }
             return false;
         }
@@ -832,12 +832,12 @@ namespace ValleLia.Commands.Drawing
             if (duct != null)
             {
                 List<ChainedItem> nos = new List<ChainedItem>();
-                List<ValleLia.Entities.Facility.FacilityEntity> list2 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                duct.GetWedgeEntities(nos, list2);
-                for (int num = 0; num < nos.Count; num++)
+                List<ValleLia.Entities.Facility.FacilityEntity> wedgeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                duct.GetWedgeEntities(nos, wedgeEntities);
+                for (int i = 0; i < nos.Count; i++)
                 {
-                    ChainedItem item = nos[num];
-                    ValleLia.Entities.Facility.FacilityEntity entity = list2[num];
+                    ChainedItem item = nos[i];
+                    ValleLia.Entities.Facility.FacilityEntity entity = wedgeEntities[i];
                     if ((item != null) && (entity != null))
                     {
                         FabricateDuctOpening opening = FabricateDuctFPCExport.GetOpening_Duct(duct, item, entity);
@@ -848,12 +848,12 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
                 List<ChainedItem> items = new List<ChainedItem>();
-                List<ValleLia.Entities.Facility.FacilityEntity> list4 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                duct.GetWedgeRouteEntities(items, list4);
-                for (int num2 = 0; num2 < items.Count; num2++)
+                List<ValleLia.Entities.Facility.FacilityEntity> routeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                duct.GetWedgeRouteEntities(items, routeEntities);
+                for (int i = 0; i < items.Count; i++)
                 {
-                    ChainedItem item2 = items[num2];
-                    ValleLia.Entities.Facility.FacilityEntity entity2 = list4[num2];
+                    ChainedItem item2 = items[i];
+                    ValleLia.Entities.Facility.FacilityEntity entity2 = routeEntities[i];
                     if ((item2 != null) && (entity2 != null))
                     {
                         FabricateDuctOpening opening2 = FabricateDuctFPCExport.GetOpening_Duct(duct, item2, entity2);
@@ -868,12 +868,12 @@ namespace ValleLia.Commands.Drawing
             if (chamber != null)
             {
                 List<ChainedItem> itemList = new List<ChainedItem>();
-                List<ValleLia.Entities.Facility.FacilityEntity> list6 = new List<ValleLia.Entities.Facility.FacilityEntity>();
-                chamber.GetWedgeRouteEntities(itemList, list6);
-                for (int num3 = 0; num3 < itemList.Count; num3++)
+                List<ValleLia.Entities.Facility.FacilityEntity> routeEntities = new List<ValleLia.Entities.Facility.FacilityEntity>();
+                chamber.GetWedgeRouteEntities(itemList, routeEntities);
+                for (int i = 0; i < itemList.Count; i++)
                 {
-                    ChainedItem item3 = itemList[num3];
-                    ValleLia.Entities.Facility.FacilityEntity entity3 = list6[num3];
+                    ChainedItem item3 = itemList[i];
+                    ValleLia.Entities.Facility.FacilityEntity entity3 = routeEntities[i];
                     if ((item3 != null) && (entity3 != null))
                     {
                         FabricateDuctOpening opening3;
@@ -914,9 +914,9 @@ namespace ValleLia.Commands.Drawing
                 // larger component along the duct vector.
                 if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector))
                 {
-                    double num = Math.Abs(item.Normal.ComponentsOfVector(duct.Vector));
-                    double num5 = Math.Abs(item.YVector.ComponentsOfVector(duct.Vector));
-                    if (num > num5)
+                    double normalComponent = Math.Abs(item.Normal.ComponentsOfVector(duct.Vector));
+                    double yComponent = Math.Abs(item.YVector.ComponentsOfVector(duct.Vector));
+                    if (normalComponent > yComponent)
                     {
                         opening.W = item.Size.Height;
                         opening.H = item.Size.Width;
@@ -959,85 +959,85 @@ namespace ValleLia.Commands.Drawing
             ValleLia.Math.Point point = new ValleLia.Math.Point();
             ValleLia.Math.Point point2 = new ValleLia.Math.Point();
             double x;
-            double num8;
+            double height;
             ValleLia.Math.Point point3 = new ValleLia.Math.Point();
             // Picks whichever local axis of end 1 (normal or Y vector) is closer to vertical as
             // the duct's "up" direction. The sign is forced positive so "up" never points down.
             // For example, normal·Z = 0.1 and Y·Z = -0.99 gives up = -YVector.
-            double num7 = item2.Normal.ComponentsOfVector(ValleLia.Math.Point.ZVector);
-            double num9 = item2.YVector.ComponentsOfVector(ValleLia.Math.Point.ZVector);
-            if (Math.Abs(num7) < Math.Abs(num9))
+            double normalZ = item2.Normal.ComponentsOfVector(ValleLia.Math.Point.ZVector);
+            double yVectorZ = item2.YVector.ComponentsOfVector(ValleLia.Math.Point.ZVector);
+            if (Math.Abs(normalZ) < Math.Abs(yVectorZ))
             {
-                double num6;
-                if (num9 < 0.0)
+                double sign;
+                if (yVectorZ < 0.0)
                 {
-                    num6 = -1.0;
+                    sign = -1.0;
                 }
                 else
                 {
-                    num6 = 1.0;
+                    sign = 1.0;
                 }
-                point = item2.YVector * num6;
-                // Side axis perpendicular to the run and "up". The height (num8) is taken along
+                point = item2.YVector * sign;
+                // Side axis perpendicular to the run and "up". The height (height) is taken along
                 // "up" and the width (x) along this axis, matching the axis chosen above.
                 point2 = ValleLia.Math.Point.Cross(-item2.Vector, point);
                 x = item2.Size.Value2;
-                num8 = item2.Size.Value1;
+                height = item2.Size.Value1;
             }
             else
             {
-                double num10;
-                if (num7 < 0.0)
+                double sign;
+                if (normalZ < 0.0)
                 {
-                    num10 = -1.0;
+                    sign = -1.0;
                 }
                 else
                 {
-                    num10 = 1.0;
+                    sign = 1.0;
                 }
-                point = item2.Normal * num10;
+                point = item2.Normal * sign;
                 point2 = ValleLia.Math.Point.Cross(-item2.Vector, point);
                 x = item2.Size.Value1;
-                num8 = item2.Size.Value2;
+                height = item2.Size.Value2;
             }
             // Face selection is by the port direction. Only a same-direction match counts, so a
             // port facing -point cannot land on Top. A port that matches none of the four faces is
             // given Plane None with X and Y left unset.
-            bool flag = false;
-            if (item.Vector.IsParallel(point, ref flag) && flag)
+            bool isSameDirection = false;
+            if (item.Vector.IsParallel(point, ref isSameDirection) && isSameDirection)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Top;
                 // The Top origin is end 1's centre moved half the height up and half the width
                 // along the side axis, giving a corner of the top face. X is the distance along
                 // the run and Y the distance across, taken in the face's own orientation.
-                point3 = item2.Point + ((point * num8) * 0.5) + ((point2 * x) * 0.5);
+                point3 = item2.Point + ((point * height) * 0.5) + ((point2 * x) * 0.5);
                 opening.X = Calc.Round((item.Point - point3).ComponentsOfVector(-item2.Vector));
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, -point)));
                 return opening;
             }
-            if (item.Vector.IsParallel(point2, ref flag) && flag)
+            if (item.Vector.IsParallel(point2, ref isSameDirection) && isSameDirection)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Front;
                 // The Front origin is the corner shifted down by half the height and along the
                 // side axis by half the width. The other faces use the remaining sign combinations
                 // of the same two half extents.
-                point3 = (item2.Point - ((point * num8) * 0.5)) + ((point2 * x) * 0.5);
+                point3 = (item2.Point - ((point * height) * 0.5)) + ((point2 * x) * 0.5);
                 opening.X = Calc.Round((item.Point - point3).ComponentsOfVector(-item2.Vector));
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, -point2)));
                 return opening;
             }
-            if (item.Vector.IsParallel(-point2, ref flag) && flag)
+            if (item.Vector.IsParallel(-point2, ref isSameDirection) && isSameDirection)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Back;
-                point3 = (item2.Point + ((point * num8) * 0.5)) - ((point2 * x) * 0.5);
+                point3 = (item2.Point + ((point * height) * 0.5)) - ((point2 * x) * 0.5);
                 opening.X = Calc.Round((item.Point - point3).ComponentsOfVector(-item2.Vector));
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, point2)));
                 return opening;
             }
-            if (item.Vector.IsParallel(-point, ref flag) && flag)
+            if (item.Vector.IsParallel(-point, ref isSameDirection) && isSameDirection)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Bottom;
-                point3 = (item2.Point - ((point * num8) * 0.5)) - ((point2 * x) * 0.5);
+                point3 = (item2.Point - ((point * height) * 0.5)) - ((point2 * x) * 0.5);
                 opening.X = Calc.Round((item.Point - point3).ComponentsOfVector(-item2.Vector));
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, point)));
                 return opening;
@@ -1048,8 +1048,8 @@ namespace ValleLia.Commands.Drawing
 
         private static FabricateDuctOpening GetOpening_Chamber(ValleLia.Entities.Facility.Chamber chamber, ChainedItem item, ValleLia.Entities.Facility.FacilityEntity connectEntity)
         {
-            double num4 = 0.0;
-            double num7 = 0.0;
+            double height = 0.0;
+            double width = 0.0;
             FabricateDuctOpening opening = new FabricateDuctOpening();
             Dictionary<short, string> dictionary = connectEntity.GetFabricateDuctMethodValues();
             opening.Method = dictionary[item.No];
@@ -1088,21 +1088,21 @@ namespace ValleLia.Commands.Drawing
             {
                 opening.Type = FabricateDuctOpeningTypes.None;
             }
-            bool flag = false;
+            bool isSameDirection = false;
             ValleLia.Math.Point point2 = new ValleLia.Math.Point();
             ValleLia.Math.Point point3 = new ValleLia.Math.Point();
             // The flag set by IsParallel tells same direction from opposite direction. On each
             // axis, same direction gives the first face (Top, Front, Left) and opposite gives the
             // paired face.
-            if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector, ref flag))
+            if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector, ref isSameDirection))
             {
                 ValleLia.Math.Box boundingBox = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle = boundingBox.GetRectangle(ValleLia.Math.Point.ZVector);
                 // Decides which side of the face rectangle lies along world X. Width and height
-                // are assigned so that num7 is always the extent along point2 and num4 the extent
+                // are assigned so that width is always the extent along point2 and height the extent
                 // along point3.
-                bool flag2 = Math.Abs(rectangle.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
-                if (flag)
+                bool isSwapped = Math.Abs(rectangle.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
+                if (isSameDirection)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Top;
                     point2 = ValleLia.Math.Point.XVector;
@@ -1114,29 +1114,29 @@ namespace ValleLia.Commands.Drawing
                     point2 = ValleLia.Math.Point.XVector;
                     point3 = -ValleLia.Math.Point.YVector;
                 }
-                if (flag2)
+                if (isSwapped)
                 {
-                    num7 = rectangle.Height;
+                    width = rectangle.Height;
                 }
                 else
                 {
-                    num7 = rectangle.Width;
+                    width = rectangle.Width;
                 }
-                if (flag2)
+                if (isSwapped)
                 {
-                    num4 = rectangle.Width;
+                    height = rectangle.Width;
                 }
                 else
                 {
-                    num4 = rectangle.Height;
+                    height = rectangle.Height;
                 }
             }
-            else if (item.Vector.IsParallel(-ValleLia.Math.Point.YVector, ref flag))
+            else if (item.Vector.IsParallel(-ValleLia.Math.Point.YVector, ref isSameDirection))
             {
                 ValleLia.Math.Box box2 = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle2 = box2.GetRectangle(-ValleLia.Math.Point.YVector);
-                bool flag3 = Math.Abs(rectangle2.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle2.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
-                if (flag)
+                bool isSwapped = Math.Abs(rectangle2.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle2.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
+                if (isSameDirection)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Front;
                     point2 = ValleLia.Math.Point.XVector;
@@ -1148,29 +1148,29 @@ namespace ValleLia.Commands.Drawing
                     point2 = ValleLia.Math.Point.XVector;
                     point3 = -ValleLia.Math.Point.ZVector;
                 }
-                if (flag3)
+                if (isSwapped)
                 {
-                    num7 = rectangle2.Height;
+                    width = rectangle2.Height;
                 }
                 else
                 {
-                    num7 = rectangle2.Width;
+                    width = rectangle2.Width;
                 }
-                if (flag3)
+                if (isSwapped)
                 {
-                    num4 = rectangle2.Width;
+                    height = rectangle2.Width;
                 }
                 else
                 {
-                    num4 = rectangle2.Height;
+                    height = rectangle2.Height;
                 }
             }
-            else if (item.Vector.IsParallel(-ValleLia.Math.Point.XVector, ref flag))
+            else if (item.Vector.IsParallel(-ValleLia.Math.Point.XVector, ref isSameDirection))
             {
                 ValleLia.Math.Box box3 = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle3 = box3.GetRectangle(-ValleLia.Math.Point.XVector);
-                bool flag4 = Math.Abs(rectangle3.Vector.ComponentsOfVector(ValleLia.Math.Point.YVector)) < Math.Abs(rectangle3.YVector.ComponentsOfVector(ValleLia.Math.Point.YVector));
-                if (flag)
+                bool isSwapped = Math.Abs(rectangle3.Vector.ComponentsOfVector(ValleLia.Math.Point.YVector)) < Math.Abs(rectangle3.YVector.ComponentsOfVector(ValleLia.Math.Point.YVector));
+                if (isSameDirection)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Left;
                     point2 = -ValleLia.Math.Point.YVector;
@@ -1182,21 +1182,21 @@ namespace ValleLia.Commands.Drawing
                     point2 = ValleLia.Math.Point.YVector;
                     point3 = ValleLia.Math.Point.ZVector;
                 }
-                if (flag4)
+                if (isSwapped)
                 {
-                    num7 = rectangle3.Height;
+                    width = rectangle3.Height;
                 }
                 else
                 {
-                    num7 = rectangle3.Width;
+                    width = rectangle3.Width;
                 }
-                if (flag4)
+                if (isSwapped)
                 {
-                    num4 = rectangle3.Width;
+                    height = rectangle3.Width;
                 }
                 else
                 {
-                    num4 = rectangle3.Height;
+                    height = rectangle3.Height;
                 }
             }
             else
@@ -1205,25 +1205,25 @@ namespace ValleLia.Commands.Drawing
             }
             if (opening.Plane != FabricateDuctOpeningPlanes.None)
             {
-                double num = (chamber.GetCenterPoint() - item.Point).ComponentsOfVector(point2);
-                double num2 = (chamber.GetCenterPoint() - item.Point).ComponentsOfVector(point3);
+                double centerOffsetX = (chamber.GetCenterPoint() - item.Point).ComponentsOfVector(point2);
+                double centerOffsetY = (chamber.GetCenterPoint() - item.Point).ComponentsOfVector(point3);
                 // Insulation thickness is removed from both sides, so the extents shrink by twice
                 // the thickness. For example, 800 x 500 with 50 insulation gives 700 x 400.
-                double num8 = chamber.InsulationThickness;
-                if ((chamber.InsulationType && (num8 > 0.0)) && (num8 > 0.0))
+                double insulationThickness = chamber.InsulationThickness;
+                if ((chamber.InsulationType && (insulationThickness > 0.0)) && (insulationThickness > 0.0))
                 {
-                    double num9 = num8 * 2.0;
-                    num4 -= num9;
-                    num7 -= num9;
+                    double insulationAllowance = insulationThickness * 2.0;
+                    height -= insulationAllowance;
+                    width -= insulationAllowance;
                 }
                 // Half-extent vector from the face centre to the corner used as the origin for X
                 // and Y.
-                ValleLia.Math.Point point4 = ((point3 * num4) * 0.5) + ((point2 * num7) * 0.5);
-                ValleLia.Math.Point point5 = point2 * num;
+                ValleLia.Math.Point point4 = ((point3 * height) * 0.5) + ((point2 * width) * 0.5);
+                ValleLia.Math.Point point5 = point2 * centerOffsetX;
                 // The opening point plus its offsets to the centre gives the centre projected on
                 // the face. Stepping back by the half extents gives the corner, so X and Y are
                 // measured from that corner along point2 and point3.
-                ValleLia.Math.Point point6 = ((item.Point + point5) + (point3 * num2)) - point4;
+                ValleLia.Math.Point point6 = ((item.Point + point5) + (point3 * centerOffsetY)) - point4;
                 opening.X = Calc.Round((item.Point - point6).ComponentsOfVector(point2));
                 opening.Y = Calc.Round((item.Point - point6).ComponentsOfVector(point3));
             }
@@ -1238,13 +1238,13 @@ namespace ValleLia.Commands.Drawing
             ChainedItem item2 = connectingDuct.ChainedItem1;
             ValleLia.Math.Point normal = new ValleLia.Math.Point();
             ValleLia.Math.Point point2 = new ValleLia.Math.Point();
-            double num6 = 0.0;
-            double num7 = 0.0;
+            double height = 0.0;
+            double width = 0.0;
             // Flips the first end's normal, if needed, so it points to the same side as the
             // connecting duct's own normal. The Top/Bottom split below and the in-plane axis built
             // from it rely on that direction.
-            double num8 = (item2.Normal.ComponentsOfVector(connectingDuct.Normal) < 0.0) ? -1.0 : 1.0;
-            normal = item2.Normal * num8;
+            double normalSign = (item2.Normal.ComponentsOfVector(connectingDuct.Normal) < 0.0) ? -1.0 : 1.0;
+            normal = item2.Normal * normalSign;
             point2 = ValleLia.Math.Point.Cross(-item2.Vector, normal);
             if (item.Size.IsRectDuctType())
             {
@@ -1258,9 +1258,9 @@ namespace ValleLia.Commands.Drawing
                 // normal does.
                 if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector))
                 {
-                    double num3 = Math.Abs(item.Normal.ComponentsOfVector(connectingDuct.Vector));
-                    double num4 = Math.Abs(item.YVector.ComponentsOfVector(connectingDuct.Vector));
-                    if (num3 < num4)
+                    double normalComponent = Math.Abs(item.Normal.ComponentsOfVector(connectingDuct.Vector));
+                    double yComponent = Math.Abs(item.YVector.ComponentsOfVector(connectingDuct.Vector));
+                    if (normalComponent < yComponent)
                     {
                         Calc.Swap<double>(ref opening.W, ref opening.H);
                     }
@@ -1287,14 +1287,14 @@ namespace ValleLia.Commands.Drawing
             {
                 opening.Type = FabricateDuctOpeningTypes.None;
             }
-            bool flag = false;
+            bool isSameDirection = false;
             ValleLia.Math.Point point3 = new ValleLia.Math.Point();
             ValleLia.Math.Point point4 = new ValleLia.Math.Point();
-            double num9 = 0.0;
-            if (item.Vector.IsParallel(normal, ref flag))
+            double baseOffset = 0.0;
+            if (item.Vector.IsParallel(normal, ref isSameDirection))
             {
                 point3 = point2;
-                if (flag)
+                if (isSameDirection)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Top;
                     point4 = -item2.Vector;
@@ -1304,12 +1304,12 @@ namespace ValleLia.Commands.Drawing
                     opening.Plane = FabricateDuctOpeningPlanes.Bottom;
                     point4 = item2.Vector;
                 }
-                num7 = connectingDuct.HeightSize;
-                num6 = connectingDuct.WidthSize;
+                width = connectingDuct.HeightSize;
+                height = connectingDuct.WidthSize;
             }
-            else if (item.Vector.IsParallel(point2, ref flag))
+            else if (item.Vector.IsParallel(point2, ref isSameDirection))
             {
-                if (flag)
+                if (isSameDirection)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Right;
                     point3 = -item2.Vector;
@@ -1321,10 +1321,10 @@ namespace ValleLia.Commands.Drawing
                     // negative leaves the offset at 0.
                     ValleLia.Math.Point point7 = ((connectingDuct.PartsAlignmentInfo).Normal * connectingDuct.get_ChainedItem(1).Size.Value2) * 0.5;
                     ValleLia.Math.Point point8 = connectingDuct.get_ChainedItem(1).Point - point7;
-                    double num13 = (connectingDuct.BasePoint - point8).ComponentsOfVector((connectingDuct.PartsAlignmentInfo).Normal);
-                    if (num13 > 0.0)
+                    double baseDistance = (connectingDuct.BasePoint - point8).ComponentsOfVector((connectingDuct.PartsAlignmentInfo).Normal);
+                    if (baseDistance > 0.0)
                     {
-                        num9 = num13;
+                        baseOffset = baseDistance;
                     }
                 }
                 else
@@ -1333,16 +1333,16 @@ namespace ValleLia.Commands.Drawing
                     point3 = item2.Vector;
                     point4 = ValleLia.Math.Point.Cross(point3, point2);
                 }
-                num7 = connectingDuct.WidthSize;
-                num6 = connectingDuct.DepthSize;
+                width = connectingDuct.WidthSize;
+                height = connectingDuct.DepthSize;
             }
-            else if (item.Vector.IsParallel(item2.Vector, ref flag) && !flag)
+            else if (item.Vector.IsParallel(item2.Vector, ref isSameDirection) && !isSameDirection)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Back;
                 point3 = point2;
                 point4 = -normal;
-                num7 = connectingDuct.HeightSize;
-                num6 = connectingDuct.DepthSize;
+                width = connectingDuct.HeightSize;
+                height = connectingDuct.DepthSize;
             }
             else
             {
@@ -1350,24 +1350,24 @@ namespace ValleLia.Commands.Drawing
             }
             if (opening.Plane != FabricateDuctOpeningPlanes.None)
             {
-                double num = (connectingDuct.GetCenterPoint() - item.Point).ComponentsOfVector(point3);
-                double num2 = (connectingDuct.GetCenterPoint() - item.Point).ComponentsOfVector(point4);
+                double centerOffsetX = (connectingDuct.GetCenterPoint() - item.Point).ComponentsOfVector(point3);
+                double centerOffsetY = (connectingDuct.GetCenterPoint() - item.Point).ComponentsOfVector(point4);
                 // With insulation on, both face extents shrink by twice the thickness. For
                 // example, a 600 x 400 face with 25 insulation becomes 550 x 350 before the origin
                 // corner is placed.
                 if ((connectingDuct.InsulationType && (connectingDuct.InsulationThickness > 0.0)) && (connectingDuct.InsulationThickness > 0.0))
                 {
-                    double num10 = connectingDuct.InsulationThickness * 2.0;
-                    num7 -= num10;
-                    num6 -= num10;
+                    double insulationAllowance = connectingDuct.InsulationThickness * 2.0;
+                    width -= insulationAllowance;
+                    height -= insulationAllowance;
                 }
                 // The origin corner sits half an extent back along each in-plane axis from the
                 // centre (plus the Right-face offset along the second axis). X and Y are then the
                 // opening point's distances from that corner.
-                ValleLia.Math.Point point9 = point4 * ((num6 * 0.5) + num9);
-                ValleLia.Math.Point point10 = point3 * num7 * 0.5;
-                ValleLia.Math.Point point11 = point4 * num2;
-                ValleLia.Math.Point point12 = point3 * num;
+                ValleLia.Math.Point point9 = point4 * ((height * 0.5) + baseOffset);
+                ValleLia.Math.Point point10 = point3 * width * 0.5;
+                ValleLia.Math.Point point11 = point4 * centerOffsetY;
+                ValleLia.Math.Point point12 = point3 * centerOffsetX;
                 // Adding the two centre offsets to the opening point puts it back on the centre's
                 // plane position, so the result equals the centre minus the half extents.
                 ValleLia.Math.Point point13 = ((item.Point + point12) + point11) - point10 - point9;
@@ -1383,11 +1383,11 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         private static string Round(string valueString)
         {
-            double num;
-            if (double.TryParse(valueString, out num))
+            double parsed;
+            if (double.TryParse(valueString, out parsed))
             {
-                double num2 = Calc.Round(num, 0);
-                valueString = num2.ToString();
+                double rounded = Calc.Round(parsed, 0);
+                valueString = rounded.ToString();
             }
             return valueString;
         }
