@@ -237,53 +237,53 @@ namespace ValleLia.Commands.Architecture {
             showFloatingState = CheckState.Unchecked;
             if ((entitiesDictionary != null) && (entitiesDictionary.Count != 0))
             {
-                bool flag1 = false;
-                bool flag2 = false;
-                foreach (uint num1 in entitiesDictionary.Keys)
+                bool shapeStateSet = false;
+                bool floatingStateSet = false;
+                foreach (uint referenceId in entitiesDictionary.Keys)
                 {
-                    foreach (DbEntity entity1 in entitiesDictionary[num1].Values)
+                    foreach (DbEntity entity1 in entitiesDictionary[referenceId].Values)
                     {
-                        bool flag3 = false;
-                        bool flag4 = false;
+                        bool showShape = false;
+                        bool showFloating = false;
                         // A false result means the entity is neither grid-line type, and its flags
                         // do not count toward the combined state.
-                        bool flag5 = this.GetShowShapeFlag(entity1, targetViewID, ref flag3, ref flag4);
+                        bool isBaseLine = this.GetShowShapeFlag(entity1, targetViewID, ref showShape, ref showFloating);
                         // The tri-state rule: the first line that reports sets Checked or
                         // Unchecked. Any later line that disagrees makes it Indeterminate, and
                         // from then on it stays fixed. Example: three lines reporting true, true,
                         // false give Checked, Checked, Indeterminate.
-                        if ((showShapeState != CheckState.Indeterminate) && flag5)
+                        if ((showShapeState != CheckState.Indeterminate) && isBaseLine)
                         {
-                            if (flag1)
+                            if (shapeStateSet)
                             {
-                                if ((flag3 && (showShapeState == CheckState.Unchecked)) || (!flag3 && (showShapeState == CheckState.Checked)))
+                                if ((showShape && (showShapeState == CheckState.Unchecked)) || (!showShape && (showShapeState == CheckState.Checked)))
                                 {
                                     showShapeState = CheckState.Indeterminate;
                                 }
                             }
                             else
                             {
-                                showShapeState = (flag3 ? CheckState.Checked : CheckState.Unchecked);
+                                showShapeState = (showShape ? CheckState.Checked : CheckState.Unchecked);
                             }
-                            // flag1 records that some entity has already set showShapeState.
+                            // shapeStateSet records that some entity has already set showShapeState.
                             // Without it, the first entity would be compared against the initial
                             // Unchecked and could wrongly turn the state Indeterminate.
-                            flag1 = true;
+                            shapeStateSet = true;
                         }
-                        if ((showFloatingState != CheckState.Indeterminate) && flag5)
+                        if ((showFloatingState != CheckState.Indeterminate) && isBaseLine)
                         {
-                            if (flag2)
+                            if (floatingStateSet)
                             {
-                                if ((flag4 && (showFloatingState == CheckState.Unchecked)) || (!flag4 && (showFloatingState == CheckState.Checked)))
+                                if ((showFloating && (showFloatingState == CheckState.Unchecked)) || (!showFloating && (showFloatingState == CheckState.Checked)))
                                 {
                                     showFloatingState = CheckState.Indeterminate;
                                 }
                             }
                             else
                             {
-                                showFloatingState = (flag4 ? CheckState.Checked : CheckState.Unchecked);
+                                showFloatingState = (showFloating ? CheckState.Checked : CheckState.Unchecked);
                             }
-                            flag2 = true;
+                            floatingStateSet = true;
                         }
                     }
                 }
@@ -364,9 +364,9 @@ namespace ValleLia.Commands.Architecture {
         {
             if ((entitiesDictionary != null) && (entitiesDictionary.Count != 0))
             {
-                foreach (uint num1 in entitiesDictionary.Keys)
+                foreach (uint referenceId in entitiesDictionary.Keys)
                 {
-                    foreach (DbEntity entity1 in entitiesDictionary[num1].Values)
+                    foreach (DbEntity entity1 in entitiesDictionary[referenceId].Values)
                     {
                         this.SetShowShapeFlag(entity1, targetViewID, showShapeState, showFloatingState);
                     }
@@ -510,87 +510,87 @@ namespace ValleLia.Commands.Architecture {
             showRightBalloonState = CheckState.Unchecked;
             if ((entitiesDictionary != null) && (entitiesDictionary.Count != 0))
             {
-                bool flag1 = false;
-                bool flag2 = false;
-                bool flag3 = false;
-                bool flag4 = false;
-                foreach (uint num1 in entitiesDictionary.Keys)
+                bool topStateSet = false;
+                bool bottomStateSet = false;
+                bool leftStateSet = false;
+                bool rightStateSet = false;
+                foreach (uint referenceId in entitiesDictionary.Keys)
                 {
-                    foreach (DbEntity entity1 in entitiesDictionary[num1].Values)
+                    foreach (DbEntity entity1 in entitiesDictionary[referenceId].Values)
                     {
-                        bool flag5 = false;
-                        bool flag6 = false;
-                        bool flag7 = false;
-                        bool flag8 = false;
-                        bool flag9 = false;
-                        bool flag10 = this.GetShowBalloonFlag(entity1, targetViewID, ref flag5, ref flag6, ref flag7, ref flag8, ref flag9);
+                        bool showTop = false;
+                        bool showBottom = false;
+                        bool showLeft = false;
+                        bool showRight = false;
+                        bool isTopBottom = false;
+                        bool isBaseLine = this.GetShowBalloonFlag(entity1, targetViewID, ref showTop, ref showBottom, ref showLeft, ref showRight, ref isTopBottom);
                         // Top/bottom lines affect only the top and bottom checkboxes, and the rest
                         // affect only left and right. A checkbox that no selected line feeds stays
                         // Unchecked.
-                        if (flag9)
+                        if (isTopBottom)
                         {
-                            if ((showTopBalloonState != CheckState.Indeterminate) && flag10)
+                            if ((showTopBalloonState != CheckState.Indeterminate) && isBaseLine)
                             {
-                                if (flag1)
+                                if (topStateSet)
                                 {
-                                    if ((flag5 && (showTopBalloonState == CheckState.Unchecked)) || (!flag5 && (showTopBalloonState == CheckState.Checked)))
+                                    if ((showTop && (showTopBalloonState == CheckState.Unchecked)) || (!showTop && (showTopBalloonState == CheckState.Checked)))
                                     {
                                         showTopBalloonState = CheckState.Indeterminate;
                                     }
                                 }
                                 else
                                 {
-                                    showTopBalloonState = (flag5 ? CheckState.Checked : CheckState.Unchecked);
+                                    showTopBalloonState = (showTop ? CheckState.Checked : CheckState.Unchecked);
                                 }
-                                flag1 = true;
+                                topStateSet = true;
                             }
-                            if ((showBottomBalloonState != CheckState.Indeterminate) && flag10)
+                            if ((showBottomBalloonState != CheckState.Indeterminate) && isBaseLine)
                             {
-                                if (flag2)
+                                if (bottomStateSet)
                                 {
-                                    if ((flag6 && (showBottomBalloonState == CheckState.Unchecked)) || (!flag6 && (showBottomBalloonState == CheckState.Checked)))
+                                    if ((showBottom && (showBottomBalloonState == CheckState.Unchecked)) || (!showBottom && (showBottomBalloonState == CheckState.Checked)))
                                     {
                                         showBottomBalloonState = CheckState.Indeterminate;
                                     }
                                 }
                                 else
                                 {
-                                    showBottomBalloonState = (flag6 ? CheckState.Checked : CheckState.Unchecked);
+                                    showBottomBalloonState = (showBottom ? CheckState.Checked : CheckState.Unchecked);
                                 }
-                                flag2 = true;
+                                bottomStateSet = true;
                             }
                         }
                         else
                         {
-                            if ((showLeftBalloonState != CheckState.Indeterminate) && flag10)
+                            if ((showLeftBalloonState != CheckState.Indeterminate) && isBaseLine)
                             {
-                                if (flag3)
+                                if (leftStateSet)
                                 {
-                                    if ((flag7 && (showLeftBalloonState == CheckState.Unchecked)) || (!flag7 && (showLeftBalloonState == CheckState.Checked)))
+                                    if ((showLeft && (showLeftBalloonState == CheckState.Unchecked)) || (!showLeft && (showLeftBalloonState == CheckState.Checked)))
                                     {
                                         showLeftBalloonState = CheckState.Indeterminate;
                                     }
                                 }
                                 else
                                 {
-                                    showLeftBalloonState = (flag7 ? CheckState.Checked : CheckState.Unchecked);
+                                    showLeftBalloonState = (showLeft ? CheckState.Checked : CheckState.Unchecked);
                                 }
-                                flag3 = true;
+                                leftStateSet = true;
                             }
-                            if ((showRightBalloonState != CheckState.Indeterminate) && flag10)
+                            if ((showRightBalloonState != CheckState.Indeterminate) && isBaseLine)
                             {
-                                if (flag4)
+                                if (rightStateSet)
                                 {
-                                    if ((flag8 && (showRightBalloonState == CheckState.Unchecked)) || (!flag8 && (showRightBalloonState == CheckState.Checked)))
+                                    if ((showRight && (showRightBalloonState == CheckState.Unchecked)) || (!showRight && (showRightBalloonState == CheckState.Checked)))
                                     {
                                         showRightBalloonState = CheckState.Indeterminate;
                                     }
                                 }
                                 else
                                 {
-                                    showRightBalloonState = (flag8 ? CheckState.Checked : CheckState.Unchecked);
+                                    showRightBalloonState = (showRight ? CheckState.Checked : CheckState.Unchecked);
                                 }
-                                flag4 = true;
+                                rightStateSet = true;
                             }
                         }
                     }
@@ -624,19 +624,19 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 item = ((ArchiBaseLine) entity).CreateDefautExternalArchiBaseLineSetting();
                             }
-                            bool flag1 = false;
-                            ((ArchiBaseLine) entity).GetShapeVector(viewport, ref flag1);
-                            bool flag2 = ((ArchiBaseLine) entity).IsTopBottom(viewport);
-                            isTopBottom = flag2;
-                            if (flag2)
+                            bool isReversed = false;
+                            ((ArchiBaseLine) entity).GetShapeVector(viewport, ref isReversed);
+                            bool topBottom = ((ArchiBaseLine) entity).IsTopBottom(viewport);
+                            isTopBottom = topBottom;
+                            if (topBottom)
                             {
                                 // When the GetShapeVector flag is set, the start and end of the
                                 // line are swapped relative to the screen. The end (E) balloon
                                 // then shows at top or left and the start (S) balloon at bottom or
                                 // right. SetShowBalloonFlag must use the same mapping, or a round
                                 // trip through the dialog swaps the ends.
-                                showTopBalloonState = flag1 ? item.ShowBalloonE : item.ShowBalloonS;
-                                showBottomBalloonState = flag1 ? item.ShowBalloonS : item.ShowBalloonE;
+                                showTopBalloonState = isReversed ? item.ShowBalloonE : item.ShowBalloonS;
+                                showBottomBalloonState = isReversed ? item.ShowBalloonS : item.ShowBalloonE;
                                 showLeftBalloonState = false;
                                 showRightBalloonState = false;
                             }
@@ -644,8 +644,8 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 showTopBalloonState = false;
                                 showBottomBalloonState = false;
-                                showLeftBalloonState = flag1 ? item.ShowBalloonE : item.ShowBalloonS;
-                                showRightBalloonState = flag1 ? item.ShowBalloonS : item.ShowBalloonE;
+                                showLeftBalloonState = isReversed ? item.ShowBalloonE : item.ShowBalloonS;
+                                showRightBalloonState = isReversed ? item.ShowBalloonS : item.ShowBalloonE;
                             }
                         }
                         else
@@ -658,9 +658,9 @@ namespace ValleLia.Commands.Architecture {
                     }
                     else
                     {
-                        bool flag3 = ((ArchiBaseLine) entity).IsTopBottom(viewport);
-                        isTopBottom = flag3;
-                        if (flag3)
+                        bool topBottom = ((ArchiBaseLine) entity).IsTopBottom(viewport);
+                        isTopBottom = topBottom;
+                        if (topBottom)
                         {
                             // A line in this drawing stores balloon 1 and balloon 2 per view.
                             // Balloon 1 is shown as top or left and balloon 2 as bottom or right,
@@ -694,14 +694,14 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 setting2 = ((ArchiBaseLineArc) entity).CreateDefautExternalArchiBaseLineSetting();
                             }
-                            bool flag4 = false;
-                            ((ArchiBaseLineArc) entity).GetShapeVector(viewport, ref flag4);
-                            bool flag5 = ((ArchiBaseLineArc) entity).IsTopBottom(viewport);
-                            isTopBottom = flag5;
-                            if (flag5)
+                            bool isReversed = false;
+                            ((ArchiBaseLineArc) entity).GetShapeVector(viewport, ref isReversed);
+                            bool topBottom = ((ArchiBaseLineArc) entity).IsTopBottom(viewport);
+                            isTopBottom = topBottom;
+                            if (topBottom)
                             {
-                                showTopBalloonState = flag4 ? setting2.ShowBalloonE : setting2.ShowBalloonS;
-                                showBottomBalloonState = flag4 ? setting2.ShowBalloonS : setting2.ShowBalloonE;
+                                showTopBalloonState = isReversed ? setting2.ShowBalloonE : setting2.ShowBalloonS;
+                                showBottomBalloonState = isReversed ? setting2.ShowBalloonS : setting2.ShowBalloonE;
                                 showLeftBalloonState = false;
                                 showRightBalloonState = false;
                             }
@@ -709,8 +709,8 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 showTopBalloonState = false;
                                 showBottomBalloonState = false;
-                                showLeftBalloonState = flag4 ? setting2.ShowBalloonE : setting2.ShowBalloonS;
-                                showRightBalloonState = flag4 ? setting2.ShowBalloonS : setting2.ShowBalloonE;
+                                showLeftBalloonState = isReversed ? setting2.ShowBalloonE : setting2.ShowBalloonS;
+                                showRightBalloonState = isReversed ? setting2.ShowBalloonS : setting2.ShowBalloonE;
                             }
                         }
                         else
@@ -723,9 +723,9 @@ namespace ValleLia.Commands.Architecture {
                     }
                     else
                     {
-                        bool flag6 = ((ArchiBaseLineArc) entity).IsTopBottom(viewport);
-                        isTopBottom = flag6;
-                        if (flag6)
+                        bool topBottom = ((ArchiBaseLineArc) entity).IsTopBottom(viewport);
+                        isTopBottom = topBottom;
+                        if (topBottom)
                         {
                             showTopBalloonState = ((ArchiBaseLineArc) entity).get_ShowBalloon1(targetViewID);
                             showBottomBalloonState = ((ArchiBaseLineArc) entity).get_ShowBalloon2(targetViewID);
@@ -750,9 +750,9 @@ namespace ValleLia.Commands.Architecture {
         {
             if ((entitiesDictionary != null) && (entitiesDictionary.Count != 0))
             {
-                foreach (uint num1 in entitiesDictionary.Keys)
+                foreach (uint referenceId in entitiesDictionary.Keys)
                 {
-                    foreach (DbEntity entity1 in entitiesDictionary[num1].Values)
+                    foreach (DbEntity entity1 in entitiesDictionary[referenceId].Values)
                     {
                         this.SetShowBalloonFlag(entity1, targetViewID, showTopBalloonState, showBottomBalloonState, showLeftBalloonState, showRightBalloonState);
                     }
@@ -785,8 +785,8 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 item = line.CreateDefautExternalArchiBaseLineSetting();
                             }
-                            bool flag1 = false;
-                            line.GetShapeVector(viewport, ref flag1);
+                            bool isReversed = false;
+                            line.GetShapeVector(viewport, ref isReversed);
                             // Orientation is recomputed per line, so in one mixed selection the
                             // top/bottom choices reach only top-bottom lines and the left/right
                             // choices reach only the rest.
@@ -794,7 +794,7 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 if (showTopBalloonState == CheckState.Checked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonE = true;
                                     }
@@ -805,7 +805,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 else if (showTopBalloonState == CheckState.Unchecked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonE = false;
                                     }
@@ -816,7 +816,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 if (showBottomBalloonState == CheckState.Checked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonS = true;
                                     }
@@ -827,7 +827,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 else if (showBottomBalloonState == CheckState.Unchecked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonS = false;
                                     }
@@ -841,7 +841,7 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 if (showLeftBalloonState == CheckState.Checked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonE = true;
                                     }
@@ -852,7 +852,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 else if (showLeftBalloonState == CheckState.Unchecked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonE = false;
                                     }
@@ -863,7 +863,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 if (showRightBalloonState == CheckState.Checked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonS = true;
                                     }
@@ -874,7 +874,7 @@ namespace ValleLia.Commands.Architecture {
                                 }
                                 else if (showRightBalloonState == CheckState.Unchecked)
                                 {
-                                    if (flag1)
+                                    if (isReversed)
                                     {
                                         item.ShowBalloonS = false;
                                     }
@@ -947,13 +947,13 @@ namespace ValleLia.Commands.Architecture {
                                 {
                                     setting2 = arc.CreateDefautExternalArchiBaseLineSetting();
                                 }
-                                bool flag2 = false;
-                                arc.GetShapeVector(viewport, ref flag2);
+                                bool isReversed = false;
+                                arc.GetShapeVector(viewport, ref isReversed);
                                 if (arc.IsTopBottom(viewport))
                                 {
                                     if (showTopBalloonState == CheckState.Checked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonE = true;
                                         }
@@ -964,7 +964,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     else if (showTopBalloonState == CheckState.Unchecked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonE = false;
                                         }
@@ -975,7 +975,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     if (showBottomBalloonState == CheckState.Checked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonS = true;
                                         }
@@ -986,7 +986,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     else if (showBottomBalloonState == CheckState.Unchecked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonS = false;
                                         }
@@ -1000,7 +1000,7 @@ namespace ValleLia.Commands.Architecture {
                                 {
                                     if (showLeftBalloonState == CheckState.Checked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonE = true;
                                         }
@@ -1011,7 +1011,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     else if (showLeftBalloonState == CheckState.Unchecked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonE = false;
                                         }
@@ -1022,7 +1022,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     if (showRightBalloonState == CheckState.Checked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonS = true;
                                         }
@@ -1033,7 +1033,7 @@ namespace ValleLia.Commands.Architecture {
                                     }
                                     else if (showRightBalloonState == CheckState.Unchecked)
                                     {
-                                        if (flag2)
+                                        if (isReversed)
                                         {
                                             setting2.ShowBalloonS = false;
                                         }
@@ -1099,23 +1099,23 @@ namespace ValleLia.Commands.Architecture {
         {
             DbEntitiesDictionary dictionary1 = new DbEntitiesDictionary();
             DbEntitiesDictionary totalEntities = this.selectEntity.GetTotalEntities();
-            foreach (uint num1 in totalEntities.Keys)
+            foreach (uint referenceId in totalEntities.Keys)
             {
                 // Dictionary key 0 holds the drawing's own entities; any other key is a referenced
                 // drawing. Those are skipped only when the panel exists and its IncludeExternal is
                 // off. Before the panel is created (panel is null), referenced entities are kept.
-                if ((num1 != 0) && (!(this.panel?.IncludeExternal ?? true)))
+                if ((referenceId != 0) && (!(this.panel?.IncludeExternal ?? true)))
                 {
                     continue;
                 }
-                foreach (DbEntity item in totalEntities[num1].Values)
+                foreach (DbEntity item in totalEntities[referenceId].Values)
                 {
                     // An exact type match, so subclasses of ArchiBaseLine or ArchiBaseLineArc are
                     // left out here. IsEnabledSelectingEntity uses "is" and "as" instead, so it
                     // also accepts subclasses.
                     if ((item.GetType() == typeof(ArchiBaseLine)) || (item.GetType() == typeof(ArchiBaseLineArc)))
                     {
-                        dictionary1.Add(num1, item);
+                        dictionary1.Add(referenceId, item);
                     }
                 }
             }
@@ -1151,9 +1151,9 @@ namespace ValleLia.Commands.Architecture {
                     {
                         if ((item.GetType() == typeof(ArchiBaseLine)) || (item.GetType() == typeof(ArchiBaseLineArc)))
                         {
-                            bool flag1 = false;
-                            bool flag2 = false;
-                            if (this.GetShowShapeFlag(item, surface.ID, ref flag1, ref flag2) && !flag1 && !flag2)
+                            bool showShape = false;
+                            bool showFloating = false;
+                            if (this.GetShowShapeFlag(item, surface.ID, ref showShape, ref showFloating) && !showShape && !showFloating)
                             {
                                 ArchiBaseLine entity1 = item as ArchiBaseLine;
                                 if (entity1 != null)
@@ -1191,9 +1191,9 @@ namespace ValleLia.Commands.Architecture {
                             {
                                 if ((item.GetType() == typeof(ArchiBaseLine)) || (item.GetType() == typeof(ArchiBaseLineArc)))
                                 {
-                                    bool flag3 = false;
-                                    bool flag4 = false;
-                                    if (this.GetShowShapeFlag(item, surface.ID, ref flag3, ref flag4) && !flag3 && !flag4)
+                                    bool showShape = false;
+                                    bool showFloating = false;
+                                    if (this.GetShowShapeFlag(item, surface.ID, ref showShape, ref showFloating) && !showShape && !showFloating)
                                     {
                                         EntityKey key1 = item.EntityKey;
                                         ExternalArchiBaseLineSetting setting2 = settings1[key1];
