@@ -92,7 +92,7 @@ namespace ValleLia.Commands.Drawing
             SpuitEnable = false;
             SpuitMultiple = false;
             spuitIndex = -1;
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -104,11 +104,11 @@ namespace ValleLia.Commands.Drawing
                 Size size = Size;
                 base.MinimumSize = size;
                 InitConditionControls();
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -234,12 +234,12 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         protected override void OnShown(EventArgs e)
         {
-            int num = spuitIndex;
-            if (num >= 0)
+            int pendingIndex = spuitIndex;
+            if (pendingIndex >= 0)
             {
-                int num2 = num;
+                int row = pendingIndex;
                 spuitIndex = -1;
-                ShowPropertySelectDialog(num2);
+                ShowPropertySelectDialog(row);
             }
         }
 
@@ -261,7 +261,7 @@ namespace ValleLia.Commands.Drawing
                     GC.KeepAlive(this);
                     return;
                 }
-                int num = 0;
+                int checkedCount = 0;
                 for (int i = 0; i < 20; i++)
                 {
                     if (!conditionCheckBoxes[i].Checked)
@@ -292,9 +292,9 @@ namespace ValleLia.Commands.Drawing
                             return;
                         }
                     }
-                    num++;
+                    checkedCount++;
                 }
-                if (num == 0)
+                if (checkedCount == 0)
                 {
                     ValleLia.Application.MessageBox.ShowError("条件が正しく設定されていません。");
                     e.Cancel = true;
@@ -313,8 +313,8 @@ namespace ValleLia.Commands.Drawing
         private void InitConditionControls()
         {
             panelCondition.SuspendLayout();
-            double num = DpiHelper.DeviceDpi;
-            float f = (float)(num / (double)(float)DpiHelper.LogicalDpi);
+            double deviceDpi = DpiHelper.DeviceDpi;
+            float f = (float)(deviceDpi / (double)(float)DpiHelper.LogicalDpi);
             SizeF factor = new SizeF(f, f);
             CheckBox[] array = (conditionCheckBoxes = new CheckBox[20]);
             conditionPropertyValueBoxes = new ValueBox[20];
@@ -342,75 +342,75 @@ namespace ValleLia.Commands.Drawing
             // OnLayout later reapplies this share when the dialog is resized. Free width is the
             // panel width minus the check box, the type box and a vertical scroll bar.
             int width = checkBoxCondition1.Width;
-            int num2 = panelCondition.Width - width - valueBoxConditionType1.Width - SystemInformation.VerticalScrollBarWidth;
-            conditionControlRatio = (float)valueBoxConditionProperty1.Width / (float)num2;
+            int availableWidth = panelCondition.Width - width - valueBoxConditionType1.Width - SystemInformation.VerticalScrollBarWidth;
+            conditionControlRatio = (float)valueBoxConditionProperty1.Width / (float)availableWidth;
             System.ComponentModel.ComponentResourceManager resourceManager = new System.ComponentModel.ComponentResourceManager(typeof(CustomExpressionsPropertyEditDialog));
-            int num3 = 1;
-            int num4 = 6;
-            int num5 = 44;
+            int row = 1;
+            int tabIndexOffset = 6;
+            int topOffset = 44;
             do
             {
-                conditionCheckBoxes[num3] = new CheckBox();
-                resourceManager.ApplyResources(conditionCheckBoxes[num3], "checkBoxCondition1");
+                conditionCheckBoxes[row] = new CheckBox();
+                resourceManager.ApplyResources(conditionCheckBoxes[row], "checkBoxCondition1");
                 // Resources hold the row-0 position and tab index, so the offset is added on top
                 // of them. Scale is applied afterwards, which makes the 44-pixel step grow with
                 // the DPI factor as well.
-                int num6 = (conditionCheckBoxes[num3].Top = conditionCheckBoxes[num3].Top + num5);
-                int num7 = (conditionCheckBoxes[num3].TabIndex = conditionCheckBoxes[num3].TabIndex + num4);
-                conditionCheckBoxes[num3].Scale(factor);
-                conditionCheckBoxes[num3].CheckedChanged += ConditionCheckBoxChanged;
-                panelCondition.Controls.Add(conditionCheckBoxes[num3]);
-                conditionPropertyValueBoxes[num3] = new ValueBox();
-                resourceManager.ApplyResources(conditionPropertyValueBoxes[num3], "valueBoxConditionProperty1");
-                conditionPropertyValueBoxes[num3].Style = ValueBoxStyle.DropDownNotUserModifies;
-                conditionPropertyValueBoxes[num3].OwnerDropDown = true;
-                int num8 = (conditionPropertyValueBoxes[num3].Top = conditionPropertyValueBoxes[num3].Top + num5);
-                int num9 = (conditionPropertyValueBoxes[num3].TabIndex = conditionPropertyValueBoxes[num3].TabIndex + num4);
-                conditionPropertyValueBoxes[num3].Scale(factor);
-                conditionPropertyValueBoxes[num3].DropDown += ConditionPropertyDropDown;
-                panelCondition.Controls.Add(conditionPropertyValueBoxes[num3]);
-                conditionTypeValueBoxes[num3] = new ValueBox();
-                resourceManager.ApplyResources(conditionTypeValueBoxes[num3], "valueBoxConditionType1");
+                int checkBoxTop = (conditionCheckBoxes[row].Top = conditionCheckBoxes[row].Top + topOffset);
+                int checkBoxTabIndex = (conditionCheckBoxes[row].TabIndex = conditionCheckBoxes[row].TabIndex + tabIndexOffset);
+                conditionCheckBoxes[row].Scale(factor);
+                conditionCheckBoxes[row].CheckedChanged += ConditionCheckBoxChanged;
+                panelCondition.Controls.Add(conditionCheckBoxes[row]);
+                conditionPropertyValueBoxes[row] = new ValueBox();
+                resourceManager.ApplyResources(conditionPropertyValueBoxes[row], "valueBoxConditionProperty1");
+                conditionPropertyValueBoxes[row].Style = ValueBoxStyle.DropDownNotUserModifies;
+                conditionPropertyValueBoxes[row].OwnerDropDown = true;
+                int propertyBoxTop = (conditionPropertyValueBoxes[row].Top = conditionPropertyValueBoxes[row].Top + topOffset);
+                int propertyBoxTabIndex = (conditionPropertyValueBoxes[row].TabIndex = conditionPropertyValueBoxes[row].TabIndex + tabIndexOffset);
+                conditionPropertyValueBoxes[row].Scale(factor);
+                conditionPropertyValueBoxes[row].DropDown += ConditionPropertyDropDown;
+                panelCondition.Controls.Add(conditionPropertyValueBoxes[row]);
+                conditionTypeValueBoxes[row] = new ValueBox();
+                resourceManager.ApplyResources(conditionTypeValueBoxes[row], "valueBoxConditionType1");
                 ValueBox valueBox = valueBoxConditionType1;
-                conditionTypeValueBoxes[num3].Items.AddRange(valueBox.Items);
-                conditionTypeValueBoxes[num3].SelectedIndex = 0;
-                conditionTypeValueBoxes[num3].Style = ValueBoxStyle.DropDownNotUserModifies;
-                int num10 = (conditionTypeValueBoxes[num3].Top = conditionTypeValueBoxes[num3].Top + num5);
-                int num11 = (conditionTypeValueBoxes[num3].TabIndex = conditionTypeValueBoxes[num3].TabIndex + num4);
-                conditionTypeValueBoxes[num3].Scale(factor);
-                conditionTypeValueBoxes[num3].SelectedIndexChanged += ConditionTypeSelectedIndexChanged;
-                panelCondition.Controls.Add(conditionTypeValueBoxes[num3]);
-                conditionValueValueBoxes[num3] = new ValueBox();
-                resourceManager.ApplyResources(conditionValueValueBoxes[num3], "valueBoxConditionValue1");
-                int num12 = (conditionValueValueBoxes[num3].Top = conditionValueValueBoxes[num3].Top + num5);
-                int num13 = (conditionValueValueBoxes[num3].TabIndex = conditionValueValueBoxes[num3].TabIndex + num4);
-                conditionValueValueBoxes[num3].Scale(factor);
-                panelCondition.Controls.Add(conditionValueValueBoxes[num3]);
-                conditionOrRadioButtons[num3] = new RadioButton();
-                resourceManager.ApplyResources(conditionOrRadioButtons[num3], "radioButtonConditionOr1");
+                conditionTypeValueBoxes[row].Items.AddRange(valueBox.Items);
+                conditionTypeValueBoxes[row].SelectedIndex = 0;
+                conditionTypeValueBoxes[row].Style = ValueBoxStyle.DropDownNotUserModifies;
+                int typeBoxTop = (conditionTypeValueBoxes[row].Top = conditionTypeValueBoxes[row].Top + topOffset);
+                int typeBoxTabIndex = (conditionTypeValueBoxes[row].TabIndex = conditionTypeValueBoxes[row].TabIndex + tabIndexOffset);
+                conditionTypeValueBoxes[row].Scale(factor);
+                conditionTypeValueBoxes[row].SelectedIndexChanged += ConditionTypeSelectedIndexChanged;
+                panelCondition.Controls.Add(conditionTypeValueBoxes[row]);
+                conditionValueValueBoxes[row] = new ValueBox();
+                resourceManager.ApplyResources(conditionValueValueBoxes[row], "valueBoxConditionValue1");
+                int valueBoxTop = (conditionValueValueBoxes[row].Top = conditionValueValueBoxes[row].Top + topOffset);
+                int valueBoxTabIndex = (conditionValueValueBoxes[row].TabIndex = conditionValueValueBoxes[row].TabIndex + tabIndexOffset);
+                conditionValueValueBoxes[row].Scale(factor);
+                panelCondition.Controls.Add(conditionValueValueBoxes[row]);
+                conditionOrRadioButtons[row] = new RadioButton();
+                resourceManager.ApplyResources(conditionOrRadioButtons[row], "radioButtonConditionOr1");
                 // New rows default to OR, so a row that is switched on without touching the radio
                 // buttons starts its own group.
-                conditionOrRadioButtons[num3].Checked = true;
-                conditionOrRadioButtons[num3].TabStop = true;
-                conditionOrRadioButtons[num3].Scale(factor);
-                conditionAndRadioButtons[num3] = new RadioButton();
-                resourceManager.ApplyResources(conditionAndRadioButtons[num3], "radioButtonConditionAnd1");
-                conditionAndRadioButtons[num3].Checked = false;
-                conditionAndRadioButtons[num3].TabStop = true;
-                conditionAndRadioButtons[num3].Scale(factor);
+                conditionOrRadioButtons[row].Checked = true;
+                conditionOrRadioButtons[row].TabStop = true;
+                conditionOrRadioButtons[row].Scale(factor);
+                conditionAndRadioButtons[row] = new RadioButton();
+                resourceManager.ApplyResources(conditionAndRadioButtons[row], "radioButtonConditionAnd1");
+                conditionAndRadioButtons[row].Checked = false;
+                conditionAndRadioButtons[row].TabStop = true;
+                conditionAndRadioButtons[row].Scale(factor);
                 Panel panel = new Panel();
                 resourceManager.ApplyResources(panel, "panelLogical");
-                panel.Top += num5;
-                panel.TabIndex += num4;
+                panel.Top += topOffset;
+                panel.TabIndex += tabIndexOffset;
                 panel.Scale(factor);
-                panel.Controls.Add(conditionOrRadioButtons[num3]);
-                panel.Controls.Add(conditionAndRadioButtons[num3]);
+                panel.Controls.Add(conditionOrRadioButtons[row]);
+                panel.Controls.Add(conditionAndRadioButtons[row]);
                 panelCondition.Controls.Add(panel);
-                num3++;
-                num5 += 44;
-                num4 += 6;
+                row++;
+                topOffset += 44;
+                tabIndexOffset += 6;
             }
-            while (num5 < CONDITION_COUNT * 44);
+            while (topOffset < CONDITION_COUNT * 44);
             panelCondition.ResumeLayout(performLayout: true);
             GC.KeepAlive(this);
         }
@@ -668,8 +668,8 @@ namespace ValleLia.Commands.Drawing
                     GC.KeepAlive(this);
                     return "";
                 }
-                int num = daysLaterExpression.Days;
-                string result = num.ToString();
+                int days = daysLaterExpression.Days;
+                string result = days.ToString();
                 GC.KeepAlive(this);
                 return result;
             }
@@ -677,8 +677,8 @@ namespace ValleLia.Commands.Drawing
             // number, including zero.
             if (expression is DaysMatchingExpression daysMatchingExpression)
             {
-                int num = daysMatchingExpression.Days;
-                string result2 = num.ToString();
+                int days = daysMatchingExpression.Days;
+                string result2 = days.ToString();
                 GC.KeepAlive(this);
                 return result2;
             }
@@ -696,7 +696,7 @@ namespace ValleLia.Commands.Drawing
         public void SetExpressions(System.Collections.Generic.List<CustomPropertyExpression> expressions)
         {
             valueBoxValueName.Value = expressions[0].Value;
-            int num = 0;
+            int row = 0;
             for (int i = 0; i < expressions.Count; i++)
             {
                 CustomPropertyExpression customPropertyExpression = expressions[i];
@@ -706,37 +706,37 @@ namespace ValleLia.Commands.Drawing
                 }
                 // The first expression with matchings decides the value name, overriding the name
                 // taken from expressions[0].
-                if (num == 0)
+                if (row == 0)
                 {
                     valueBoxValueName.Value = customPropertyExpression.Value;
                 }
                 if (!(customPropertyExpression.Value != valueBoxValueName.Value))
                 {
-                    conditionOrRadioButtons[num].Checked = true;
+                    conditionOrRadioButtons[row].Checked = true;
                     for (int j = 0; j < customPropertyExpression.Count; j++)
                     {
-                        conditionCheckBoxes[num].Checked = true;
-                        conditionPropertyValueBoxes[num].Items.Clear();
-                        conditionPropertyValueBoxes[num].Items.Add(customPropertyExpression.get_MatchingProperty(j));
-                        conditionPropertyValueBoxes[num].SelectedIndex = 0;
-                        conditionTypeValueBoxes[num].SelectedIndex = GetExpressionTypeIndex(customPropertyExpression[j]);
-                        conditionValueValueBoxes[num].Value = GetExpressionValue(customPropertyExpression[j]);
+                        conditionCheckBoxes[row].Checked = true;
+                        conditionPropertyValueBoxes[row].Items.Clear();
+                        conditionPropertyValueBoxes[row].Items.Add(customPropertyExpression.get_MatchingProperty(j));
+                        conditionPropertyValueBoxes[row].SelectedIndex = 0;
+                        conditionTypeValueBoxes[row].SelectedIndex = GetExpressionTypeIndex(customPropertyExpression[j]);
+                        conditionValueValueBoxes[row].Value = GetExpressionValue(customPropertyExpression[j]);
                         // When the property ID is not known to PropertyInfos, the row keeps
                         // showing its raw ID.
                         PropertyInfo propertyInfo = Application.PropertyInfos[customPropertyExpression.get_MatchingProperty(j)];
                         if (propertyInfo != null)
                         {
-                            conditionPropertyValueBoxes[num].DispleyTexts = new string[1] { $"{propertyInfo.Name}({propertyInfo.Category})" };
+                            conditionPropertyValueBoxes[row].DispleyTexts = new string[1] { $"{propertyInfo.Name}({propertyInfo.Category})" };
                         }
                         if (j == 0)
                         {
-                            conditionOrRadioButtons[num].Checked = true;
+                            conditionOrRadioButtons[row].Checked = true;
                         }
                         else
                         {
-                            conditionAndRadioButtons[num].Checked = true;
+                            conditionAndRadioButtons[row].Checked = true;
                         }
-                        num++;
+                        row++;
                     }
                 }
             }
@@ -813,17 +813,17 @@ namespace ValleLia.Commands.Drawing
             }
             panelCondition.SuspendLayout();
             int width = checkBoxCondition1.Width;
-            int num = panelCondition.Width - width - valueBoxConditionType1.Width - SystemInformation.VerticalScrollBarWidth;
-            int num2 = (int)(conditionControlRatio * (float)num);
+            int availableWidth = panelCondition.Width - width - valueBoxConditionType1.Width - SystemInformation.VerticalScrollBarWidth;
+            int propertyWidth = (int)(conditionControlRatio * (float)availableWidth);
             Size borderSize = SystemInformation.BorderSize;
-            int num3 = num - borderSize.Width * 2 - num2;
-            int num4 = num2 - conditionPropertyValueBoxes[0].Width;
+            int valueWidth = availableWidth - borderSize.Width * 2 - propertyWidth;
+            int shift = propertyWidth - conditionPropertyValueBoxes[0].Width;
             for (int i = 0; i < 20; i++)
             {
-                conditionPropertyValueBoxes[i].Width = num2;
-                conditionValueValueBoxes[i].Width = num3;
-                int num5 = (conditionTypeValueBoxes[i].Left = conditionTypeValueBoxes[i].Left + num4);
-                int num6 = (conditionValueValueBoxes[i].Left = conditionValueValueBoxes[i].Left + num4);
+                conditionPropertyValueBoxes[i].Width = propertyWidth;
+                conditionValueValueBoxes[i].Width = valueWidth;
+                int typeBoxLeft = (conditionTypeValueBoxes[i].Left = conditionTypeValueBoxes[i].Left + shift);
+                int valueBoxLeft = (conditionValueValueBoxes[i].Left = conditionValueValueBoxes[i].Left + shift);
             }
             panelCondition.ResumeLayout(performLayout: true);
             GC.KeepAlive(this);
@@ -839,17 +839,17 @@ namespace ValleLia.Commands.Drawing
             CheckBox checkBox = sender as CheckBox;
             if (checkBox != null)
             {
-                int num = Array.IndexOf(conditionCheckBoxes, checkBox);
-                if (num < 0)
+                int row = Array.IndexOf(conditionCheckBoxes, checkBox);
+                if (row < 0)
                 {
                     GC.KeepAlive(this);
                     return;
                 }
-                conditionPropertyValueBoxes[num].Enabled = checkBox.Checked;
-                conditionTypeValueBoxes[num].Enabled = checkBox.Checked;
-                conditionValueValueBoxes[num].Enabled = checkBox.Checked && conditionTypeValueBoxes[num].SelectedIndex != 8 && conditionTypeValueBoxes[num].SelectedIndex != 12;
-                conditionOrRadioButtons[num].Enabled = checkBox.Checked;
-                conditionAndRadioButtons[num].Enabled = checkBox.Checked;
+                conditionPropertyValueBoxes[row].Enabled = checkBox.Checked;
+                conditionTypeValueBoxes[row].Enabled = checkBox.Checked;
+                conditionValueValueBoxes[row].Enabled = checkBox.Checked && conditionTypeValueBoxes[row].SelectedIndex != 8 && conditionTypeValueBoxes[row].SelectedIndex != 12;
+                conditionOrRadioButtons[row].Enabled = checkBox.Checked;
+                conditionAndRadioButtons[row].Enabled = checkBox.Checked;
                 GC.KeepAlive(this);
             }
         }
@@ -863,14 +863,14 @@ namespace ValleLia.Commands.Drawing
             ValueBox valueBox = sender as ValueBox;
             if (valueBox != null)
             {
-                int num = Array.IndexOf(conditionPropertyValueBoxes, valueBox);
-                if (num < 0)
+                int row = Array.IndexOf(conditionPropertyValueBoxes, valueBox);
+                if (row < 0)
                 {
                     GC.KeepAlive(this);
                 }
                 else
                 {
-                    ShowPropertySelectDialog(num);
+                    ShowPropertySelectDialog(row);
                 }
             }
         }
@@ -884,14 +884,14 @@ namespace ValleLia.Commands.Drawing
             ValueBox valueBox = sender as ValueBox;
             if (valueBox != null)
             {
-                int num = Array.IndexOf(conditionTypeValueBoxes, valueBox);
-                if (num < 0)
+                int row = Array.IndexOf(conditionTypeValueBoxes, valueBox);
+                if (row < 0)
                 {
                     GC.KeepAlive(this);
                 }
                 else
                 {
-                    conditionValueValueBoxes[num].Enabled = conditionCheckBoxes[num].Checked && valueBox.SelectedIndex != 8 && valueBox.SelectedIndex != 12;
+                    conditionValueValueBoxes[row].Enabled = conditionCheckBoxes[row].Checked && valueBox.SelectedIndex != 8 && valueBox.SelectedIndex != 12;
                     GC.KeepAlive(this);
                 }
             }
