@@ -95,7 +95,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		public FabricateDuctExportDialog(SystematicsDuct systematics, Dictionary<string, List<string>> files, Dictionary<string, Dictionary<string, string>> systematicNames, FabricateDuctExportSettings.ExportModes mode)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -131,11 +131,11 @@ namespace ValleLia.Commands.Drawing
 				SetTemplate();
 				SetFiles();
 				SetDataGridSystematics();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -944,18 +944,18 @@ namespace ValleLia.Commands.Drawing
 			// first entry.
 			if (outputFilterSettings.Count > 0)
 			{
-				int num = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".OutputFilterSettings.SelectedIndex", 0);
-				int num2;
-				if (num < outputFilterSettings.Count)
+				int selectedIndex = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".OutputFilterSettings.SelectedIndex", 0);
+				int validIndex;
+				if (selectedIndex < outputFilterSettings.Count)
 				{
-					num2 = num;
+					validIndex = selectedIndex;
 				}
 				else
 				{
-					num2 = 0;
+					validIndex = 0;
 				}
-				num = num2;
-				SetOutputFilterSettings(outputFilterSettings[num]);
+				selectedIndex = validIndex;
+				SetOutputFilterSettings(outputFilterSettings[selectedIndex]);
 			}
 			SetEnabledToolStripMenuItem();
 			this.outputOrderSettings.OutputSystemOrder = ValleLia.Application.Parameters.GetBoolean(this.PreviousValueKey + ".OutputSystemOrder", true);
@@ -1064,25 +1064,25 @@ namespace ValleLia.Commands.Drawing
 				// num is the horizontal gap between the data grid and the arrow buttons. Once the
 				// data grid is hidden, the arrows move right by this gap so they stay beside the
 				// widened systematics grid.
-				int num = dataGridViewData.Right - upButton.Right;
-				int num2 = this.groupBox2.Top - this.radioButtonAdd.Top;
-				int num3 = this.label3.Height + num2;
+				int rightShift = dataGridViewData.Right - upButton.Right;
+				int groupBoxShift = this.groupBox2.Top - this.radioButtonAdd.Top;
+				int heightReduction = this.label3.Height + groupBoxShift;
 				Size pt = this.Size;
 				Size size4 = this.Size;
 				// The form loses the hidden radio row, the hidden method row and the Excel
 				// checkbox height, and the systematics grid grows to take the space back.
-				Size size5 = new Size(size4.Width, pt.Height - num3 - this.checkBoxExcel.Height);
+				Size size5 = new Size(size4.Width, pt.Height - heightReduction - this.checkBoxExcel.Height);
 				this.Size = size5;
 				this.dataGridViewSystematics.Width = this.groupBox2.Width;
-				upButton.Left = upButton.Left + num;
-				downButton.Left = downButton.Left + num;
-				this.groupBox2.Top = this.groupBox2.Top - num2;
-				this.dataGridViewSystematics.Top = this.dataGridViewSystematics.Top - num3;
-				this.dataGridViewSystematics.Height = this.dataGridViewSystematics.Height + this.checkBoxExcel.Height + num3;
+				upButton.Left = upButton.Left + rightShift;
+				downButton.Left = downButton.Left + rightShift;
+				this.groupBox2.Top = this.groupBox2.Top - groupBoxShift;
+				this.dataGridViewSystematics.Top = this.dataGridViewSystematics.Top - heightReduction;
+				this.dataGridViewSystematics.Height = this.dataGridViewSystematics.Height + this.checkBoxExcel.Height + heightReduction;
 				this.buttonSelect.Top = this.buttonSelect.Top + this.checkBoxExcel.Height;
 				this.buttonUnselect.Top = this.buttonUnselect.Top + this.checkBoxExcel.Height;
-				upButton.Top = upButton.Top - num3;
-				downButton.Top = downButton.Top - num3;
+				upButton.Top = upButton.Top - heightReduction;
+				downButton.Top = downButton.Top - heightReduction;
 				this.dataGridViewSystematics.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
 				upButton.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
 				downButton.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
@@ -1114,7 +1114,7 @@ namespace ValleLia.Commands.Drawing
 							// This keeps the original spacing between the order and material
 							// buttons after the order button moves into the hidden method label's
 							// place.
-							int num = location4.X - location5.X;
+							int buttonSpacing = location4.X - location5.X;
 							Point location6 = this.label3.Location;
 							Point location7 = this.label3.Location;
 							Padding padding2 = this.label3.Padding;
@@ -1122,7 +1122,7 @@ namespace ValleLia.Commands.Drawing
 							this.buttonOutputOrder.Location = location8;
 							Point location9 = this.label3.Location;
 							Point location10 = this.buttonOutputOrder.Location;
-							Point location11 = new Point(location10.X + num, location9.Y);
+							Point location11 = new Point(location10.X + buttonSpacing, location9.Y);
 							this.buttonSteelMaterial.Location = location11;
 						}
 						this.radioButtonAdd.Visible = false;
@@ -1134,17 +1134,17 @@ namespace ValleLia.Commands.Drawing
 						// their height, and the form shrinks by the same amount.
 						this.groupBox1.Top = this.groupBox1.Top - this.radioButtonAdd.Height;
 						this.groupBox2.Top = this.groupBox2.Top - this.radioButtonAdd.Height;
-						int num2 = this.radioButtonAdd.Height;
+						int radioHeight = this.radioButtonAdd.Height;
 						Size size6 = this.Size;
 						Size size7 = this.Size;
-						Size size8 = new Size(size7.Width, size6.Height - num2);
+						Size size8 = new Size(size7.Width, size6.Height - radioHeight);
 						this.Size = size8;
-						this.dataGridViewSystematics.Top = this.dataGridViewSystematics.Top - num2;
-						this.dataGridViewSystematics.Height = this.dataGridViewSystematics.Height + num2;
-						dataGridViewData.Top = dataGridViewData.Top - num2;
-						dataGridViewData.Height = dataGridViewData.Height + num2;
-						upButton.Top = upButton.Top - num2;
-						downButton.Top = downButton.Top - num2;
+						this.dataGridViewSystematics.Top = this.dataGridViewSystematics.Top - radioHeight;
+						this.dataGridViewSystematics.Height = this.dataGridViewSystematics.Height + radioHeight;
+						dataGridViewData.Top = dataGridViewData.Top - radioHeight;
+						dataGridViewData.Height = dataGridViewData.Height + radioHeight;
+						upButton.Top = upButton.Top - radioHeight;
+						downButton.Top = downButton.Top - radioHeight;
 						this.helpIconOutputMethodForOpening.Visible = false;
 					}
 				}
@@ -1215,10 +1215,10 @@ namespace ValleLia.Commands.Drawing
                 // Index 0 is the first system template. A remembered index of 0, a negative index,
                 // or one past the end (for example after a custom template was deleted) falls back
                 // to 0.
-                int num = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".TemplateNo", 0);
-                if (num > 0 && num < comboBoxWithHeadline1.Items.Count)
+                int templateIndex = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".TemplateNo", 0);
+                if (templateIndex > 0 && templateIndex < comboBoxWithHeadline1.Items.Count)
                 {
-                    comboBoxWithHeadline1.SelectedIndex = num;
+                    comboBoxWithHeadline1.SelectedIndex = templateIndex;
                 }
                 else
                 {
@@ -1226,12 +1226,12 @@ namespace ValleLia.Commands.Drawing
                 }
                 // A missing or out-of-range remembered index falls back to 1. For example, a
                 // stored index of 5 with three character sets becomes 1.
-                int num2 = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".CharSetIndex", 1);
-                if (num2 < 0 || comboBoxCharset.Items.Count <= num2)
+                int charsetIndex = ValleLia.Application.Parameters.GetInt32(PreviousValueKey + ".CharSetIndex", 1);
+                if (charsetIndex < 0 || comboBoxCharset.Items.Count <= charsetIndex)
                 {
-                    num2 = 1;
+                    charsetIndex = 1;
                 }
-                comboBoxCharset.SelectedIndex = num2;
+                comboBoxCharset.SelectedIndex = charsetIndex;
 			}
 		}
 
@@ -1304,10 +1304,10 @@ namespace ValleLia.Commands.Drawing
 					array = new object[2];
 					array[0] = true;
 					array[1] = systematicDuct.Name;
-					int num = this.dataGridViewSystematics.Rows.Add(array);
-					if (num >= 0)
+					int rowIndex = this.dataGridViewSystematics.Rows.Add(array);
+					if (rowIndex >= 0)
 					{
-						this.dataGridViewSystematics.Rows[num].Tag = systematicDuct;
+						this.dataGridViewSystematics.Rows[rowIndex].Tag = systematicDuct;
 					}
 				}
 				if (this.dataGridViewSystematics.Rows.Count > 0)
@@ -1415,11 +1415,11 @@ namespace ValleLia.Commands.Drawing
 				if (!string.IsNullOrEmpty(text) && this.files.ContainsKey(text))
 				{
 					object[] array;
-					foreach (string text2 in this.files[text])
+					foreach (string fileName in this.files[text])
 					{
 						array = new object[2];
-						array[0] = text2;
-						array[1] = ValleLia.Application.Settings.GetString("FabricateDuctChartSave." + text2, "");
+						array[0] = fileName;
+						array[1] = ValleLia.Application.Settings.GetString("FabricateDuctChartSave." + fileName, "");
 						this.dataGridViewData.Rows.Add(array);
 					}
 					UpdateSystematicVisible();
@@ -1434,17 +1434,17 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void ComboBoxWithHeadline1_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			bool flag;
+			bool editable;
 			FabricateTemplate currentTemplate = CurrentTemplate;
-			flag = true;
+			editable = true;
 			if (currentTemplate == null || currentTemplate.SystemTemplate)
 			{
-				flag = false;
+				editable = false;
 			}
-			buttonFileEdit.Enabled = flag;
-			buttonFileDel.Enabled = flag;
-			buttonFileExp.Enabled = flag;
-			buttonEdit.Enabled = flag;
+			buttonFileEdit.Enabled = editable;
+			buttonFileDel.Enabled = editable;
+			buttonFileExp.Enabled = editable;
+			buttonEdit.Enabled = editable;
 			if (!nameChanged)
 			{
                 raise_TemplateChanged(sender, e);
@@ -1490,20 +1490,20 @@ namespace ValleLia.Commands.Drawing
                     ValleLia.Application.MessageBox.ShowError("无法获取基本模版");
                     return;
                 }
-                bool flag = false;
+                bool created = false;
                 switch (exportMode)
                 {
                     case FabricateDuctExportSettings.ExportModes.FabricateDuctChart:
-                        flag = fabricateTemplate.CreateNewFabricateDuctTemplateFile(currentTemplate2.FullPath);
+                        created = fabricateTemplate.CreateNewFabricateDuctTemplateFile(currentTemplate2.FullPath);
                         break;
                     case FabricateDuctExportSettings.ExportModes.FabricateDuctStraightList:
-                        flag = fabricateTemplate.CreateNewFabricateDuctStraightListTemplateFile(currentTemplate2.FullPath);
+                        created = fabricateTemplate.CreateNewFabricateDuctStraightListTemplateFile(currentTemplate2.FullPath);
                         break;
                     case FabricateDuctExportSettings.ExportModes.FabricateDuctFlangeList:
-                        flag = fabricateTemplate.CreateNewFabricateDuctFlangeListTemplateFile(currentTemplate2.FullPath);
+                        created = fabricateTemplate.CreateNewFabricateDuctFlangeListTemplateFile(currentTemplate2.FullPath);
                         break;
                 }
-                if (flag)
+                if (created)
                 {
                     fabricateTemplate.Name = fabricateListupNewFileDialog.NewName;
                     this.customTemplates.Add(fabricateTemplate);
@@ -1641,26 +1641,26 @@ namespace ValleLia.Commands.Drawing
 				{
 					fabricateTemplate.Name = fabricateListupEditNameDialog.NewName;
 					exportModes = exportMode;
-					bool flag = false;
+					bool created = false;
 					if (exportModes != FabricateDuctExportSettings.ExportModes.FabricateDuctChart)
 					{
 						if (exportModes != FabricateDuctExportSettings.ExportModes.FabricateDuctStraightList)
 						{
 							if (exportModes == FabricateDuctExportSettings.ExportModes.FabricateDuctFlangeList)
 							{
-								flag = fabricateTemplate.CreateNewFabricateDuctFlangeListTemplateFile(openFileDialog.FileName);
+								created = fabricateTemplate.CreateNewFabricateDuctFlangeListTemplateFile(openFileDialog.FileName);
 							}
 						}
 						else
 						{
-							flag = fabricateTemplate.CreateNewFabricateDuctStraightListTemplateFile(openFileDialog.FileName);
+							created = fabricateTemplate.CreateNewFabricateDuctStraightListTemplateFile(openFileDialog.FileName);
 						}
 					}
 					else
 					{
-						flag = fabricateTemplate.CreateNewFabricateDuctTemplateFile(openFileDialog.FileName);
+						created = fabricateTemplate.CreateNewFabricateDuctTemplateFile(openFileDialog.FileName);
 					}
-					if (flag)
+					if (created)
 					{
 						this.customTemplates.Add(fabricateTemplate);
 						this.comboBoxWithHeadline1.Items.Add(fabricateTemplate);
@@ -1682,38 +1682,38 @@ namespace ValleLia.Commands.Drawing
 			if (currentTemplate != null && !currentTemplate.SystemTemplate)
 			{
 				string text = "";
-				string text3 = text;
-				string text4 = text;
+				string extension = text;
+				string filter = text;
 				FabricateDuctExportSettings.ExportModes exportModes = exportMode;
 				if (exportModes != FabricateDuctExportSettings.ExportModes.FabricateDuctChart)
 				{
 					if (exportModes == FabricateDuctExportSettings.ExportModes.FabricateDuctStraightList || exportModes == FabricateDuctExportSettings.ExportModes.FabricateDuctFlangeList)
 					{
-						text3 = "xlsx";
-						string text5;
+						extension = "xlsx";
+						string listName;
 						if (exportModes == FabricateDuctExportSettings.ExportModes.FabricateDuctStraightList)
 						{
-							text5 = "直管清单";
+							listName = "直管清单";
 						}
 						else
 						{
-							text5 = "法兰、加固、扁铁清单";
+							listName = "法兰、加固、扁铁清单";
 						}
-						text = text5;
-						text4 = "Microsoft Excel文件 (*.xlsx)|*.xlsx";
+						text = listName;
+						filter = "Microsoft Excel文件 (*.xlsx)|*.xlsx";
 					}
 				}
 				else
 				{
-					string text6 = "reb";
-					text3 = text6;
+					string rebExtension = "reb";
+					extension = rebExtension;
 					text = "风管单品图";
-					text4 = "Rebro图形(*.reb)|*.reb".Replace(text6, text3);
+					filter = "Rebro图形(*.reb)|*.reb".Replace(rebExtension, extension);
 				}
 				SaveFileDialog saveFileDialog = new SaveFileDialog();
 				saveFileDialog.InitialDirectory = ValleLia.Application.Parameters.GetDirectory("StaticSettings.Drawing.FabricateTemplate.OpenFolder");
-				saveFileDialog.DefaultExt = text3;
-				saveFileDialog.Filter = text4;
+				saveFileDialog.DefaultExt = extension;
+				saveFileDialog.Filter = filter;
 				saveFileDialog.RestoreDirectory = true;
 				saveFileDialog.FileName = currentTemplate.Name;
 				DateTime today = DateTime.Today;
@@ -1726,9 +1726,9 @@ namespace ValleLia.Commands.Drawing
 					string fileName = saveFileDialog.FileName;
 					// The .reb extension is added only in the chart mode. For the list modes, the
 					// dialog's DefaultExt is relied on instead.
-					if (exportMode == FabricateDuctExportSettings.ExportModes.FabricateDuctChart && !fileName.ToLowerInvariant().EndsWith("." + text3))
+					if (exportMode == FabricateDuctExportSettings.ExportModes.FabricateDuctChart && !fileName.ToLowerInvariant().EndsWith("." + extension))
 					{
-						fileName = fileName + "." + text3;
+						fileName = fileName + "." + extension;
 					}
 					try
 					{
@@ -1806,13 +1806,13 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void SetEnabledToolStripMenuItem()
 		{
-			bool flag = (byte)((this.valueBoxFilter.Items.Count > 0) ? 1 : 0) != 0;
-			bool flag2 = (byte)((this.valueBoxFilter.Items.Count > 1) ? 1 : 0) != 0;
-			this.valueBoxFilter.Enabled = flag;
-			this.splitFlatButtonEditFilter.ButtonEnabled = flag;
-			this.sortToolStripMenuItem.Enabled = flag2;
-			this.deleteToolStripMenuItem.Enabled = flag2;
-			this.saveToFileToolStripMenuItem.Enabled = flag;
+			bool hasFilters = (byte)((this.valueBoxFilter.Items.Count > 0) ? 1 : 0) != 0;
+			bool hasSeveralFilters = (byte)((this.valueBoxFilter.Items.Count > 1) ? 1 : 0) != 0;
+			this.valueBoxFilter.Enabled = hasFilters;
+			this.splitFlatButtonEditFilter.ButtonEnabled = hasFilters;
+			this.sortToolStripMenuItem.Enabled = hasSeveralFilters;
+			this.deleteToolStripMenuItem.Enabled = hasSeveralFilters;
+			this.saveToFileToolStripMenuItem.Enabled = hasFilters;
 		}
 
 		private void AddNewToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1894,14 +1894,14 @@ namespace ValleLia.Commands.Drawing
 				if (outputFilterSettings.Count == 1)
 				{
 					FabricateDuctExportSettings.OutputFilterSettings.Item item = outputFilterSettings[0];
-					int num = this.outputFilterSettings.IndexOf(item.Name);
-					if (num == -1)
+					int existingIndex = this.outputFilterSettings.IndexOf(item.Name);
+					if (existingIndex == -1)
 					{
 						this.outputFilterSettings.Add(item);
 					}
 					else
 					{
-						FabricateDuctExportSettings.OutputFilterSettings.Item item2 = this.outputFilterSettings[num];
+						FabricateDuctExportSettings.OutputFilterSettings.Item item2 = this.outputFilterSettings[existingIndex];
 						if (item2 != null)
 						{
 							item2.Copy(item);
@@ -1974,7 +1974,7 @@ namespace ValleLia.Commands.Drawing
 			int i;
 			if (this.AddOtherDB)
 			{
-				int num = 0;
+				int hiddenCount = 0;
 				if (this.systematics != null && this.systematicNames.ContainsKey(this.OtherDBFilename))
 				{
 					Dictionary<string, string> dictionary = this.systematicNames[this.OtherDBFilename];
@@ -1982,17 +1982,17 @@ namespace ValleLia.Commands.Drawing
 					{
 						// A row stays visible only if its name, in column 1, is not among the
 						// systems already in the chosen drawing.
-						bool flag = (byte)(!dictionary.ContainsKey(this.dataGridViewSystematics.Rows[i].Cells[1].Value.ToString()) ? 1 : 0) != 0;
-						this.dataGridViewSystematics.Rows[i].Visible = flag;
-						if (!flag)
+						bool isVisible = (byte)(!dictionary.ContainsKey(this.dataGridViewSystematics.Rows[i].Cells[1].Value.ToString()) ? 1 : 0) != 0;
+						this.dataGridViewSystematics.Rows[i].Visible = isVisible;
+						if (!isVisible)
 						{
-							num++;
+							hiddenCount++;
 						}
 					}
-					if (num > 0)
+					if (hiddenCount > 0)
 					{
 						label1.Visible = true;
-                        label1.Text = string.Format("在输出的単品图中，隐藏了{0}个已绘制的系统。要替换时需将単品图从系统中删除。", num);
+                        label1.Text = string.Format("在输出的単品图中，隐藏了{0}个已绘制的系统。要替换时需将単品图从系统中删除。", hiddenCount);
 						return;
 					}
 				}
@@ -2017,12 +2017,12 @@ namespace ValleLia.Commands.Drawing
 			if (!noEvent && e.RowIndex >= 0 && e.ColumnIndex == 0 && dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Selected)
 			{
 				noEvent = true;
-				bool flag = (bool)dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value;
+				bool isChecked = (bool)dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value;
                 for (int i = 0; i < dataGridViewSystematics.SelectedRows.Count; i++)
 				{
 					if (dataGridViewSystematics.SelectedRows[i].Index != e.RowIndex)
 					{
-						dataGridViewSystematics.SelectedRows[i].Cells[0].Value = flag;
+						dataGridViewSystematics.SelectedRows[i].Cells[0].Value = isChecked;
 					}
 				}
 				noEvent = false;
