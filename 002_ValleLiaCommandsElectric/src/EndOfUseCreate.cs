@@ -462,15 +462,15 @@ namespace ValleLia.Commands.Electric
             if (electricWire2.GetLinkSide(endOfUseEntity, ref point))
             {
               Point vector2 = endOfUseEntity.Vector;
-	            // flag is true when the wire leaves against the symbol's vector; it is combined
+	            // pointsBackward is true when the wire leaves against the symbol's vector; it is combined
 	            // with the old direction so grouping holds even after RotateEndOfUseByPanel
 	            // flipped the symbol.
-	            var flag = (byte)((point.ComponentsOfVector(vector2) < 0.0) ? 1 : 0) != 0;
+	            var pointsBackward = (byte)((point.ComponentsOfVector(vector2) < 0.0) ? 1 : 0) != 0;
 
               Point vector3 = endOfUseEntity.Vector;
               if (vector.ComponentsOfVector(vector3) > 0.0)
               {
-                if (flag)
+                if (pointsBackward)
                 {
                   electricWires2.Add(electricWire2);
                 }
@@ -479,7 +479,7 @@ namespace ValleLia.Commands.Electric
                   electricWires1.Add(electricWire2);
                 }
               }
-              else if (flag)
+              else if (pointsBackward)
               {
                 electricWires1.Add(electricWire2);
               }
@@ -528,8 +528,8 @@ namespace ValleLia.Commands.Electric
 
     private DbEntities GetInsertMultipleWires(SelectedPoint p, Machine endOfUseEntity)
     {
-      int num1 = default;
-      double num2 = default;
+      int segmentIndex = default;
+      double parameter = default;
 
       var selectionCount = selectEntity.GetEntities().Count;
       var result = new DbEntities();
@@ -554,23 +554,23 @@ namespace ValleLia.Commands.Electric
           if (electricWire == null)
 	          continue;
 
-          if (!electricWire.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref num2, false, false))
+          if (!electricWire.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref parameter, false, false))
 	          continue;
 
           Point point1;
           point1 = default(Point);
-          electricWire.PointsLerp(p.Viewport, num2, true, ref point1, ref num1);
+          electricWire.PointsLerp(p.Viewport, parameter, true, ref point1, ref segmentIndex);
           Point vector = endOfUseEntity.Vector;
           if (!point1.IsParallelXY(vector))
 	          continue;
 
           if (!electricWire.IsCurve)
           {
-            var line = electricWire.GetLine(num1);
-            double num3 = line.GetProjectInterpolater(p.Point);
+            var line = electricWire.GetLine(segmentIndex);
+            double lineParameter = line.GetProjectInterpolater(p.Point);
             // For straight wires the point must fall strictly inside the segment; 0 or 1 would be
             // an end point, where no split is possible.
-            if (num3 <= 0.0 || num3 >= 1.0)
+            if (lineParameter <= 0.0 || lineParameter >= 1.0)
               continue;
           }
 
@@ -594,8 +594,8 @@ namespace ValleLia.Commands.Electric
 
     private void SetBasePointOfEndOfUse(SelectedPoint p, Machine endOfUseEntity, DbEntities entities)
     {
-      double num = default;
-      int num5 = default;
+      double parameter = default;
+      int segmentIndex = default;
 
       // エンドオフユースが複数ワイヤからはみ出す場合の補正
 
@@ -608,18 +608,18 @@ namespace ValleLia.Commands.Electric
 	        continue;
         }
 
-        if (electricWire.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref num, false, false))
+        if (electricWire.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref parameter, false, false))
         {
           var intPoint = default(Point);
-          var point = electricWire.PointsLerp(p.Viewport, num, true, ref intPoint, ref num5);
+          var point = electricWire.PointsLerp(p.Viewport, parameter, true, ref intPoint, ref segmentIndex);
           pointArray.Add(point);
         }
       }
 
-      // num2 tracks the largest offset and num3 the smallest; both stay 0 when no wire projects,
+      // maxOffset tracks the largest offset and minOffset the smallest; both stay 0 when no wire projects,
       // so the base point then stays at the picked point.
-      double num2 = 0.0;
-      double num3 = 0.0;
+      double maxOffset = 0.0;
+      double minOffset = 0.0;
 
       var vector = endOfUseEntity.YVector;
       Point point1 = vector.UnitVectorXY();
@@ -634,22 +634,22 @@ namespace ValleLia.Commands.Electric
           // symbol's Y axis.
           var p2 = p.Point - point2;
 
-          var num4 = p2.ComponentsOfVector(point1);
+          var offset = p2.ComponentsOfVector(point1);
           if (index == 0)
           {
-            num2 = num4;
-            num3 = num4;
+            maxOffset = offset;
+            minOffset = offset;
           }
           else
           {
-            if (num4 < num3)
+            if (offset < minOffset)
             {
-              num3 = num4;
+              minOffset = offset;
             }
 
-            if (num4 > num2)
+            if (offset > maxOffset)
             {
-              num2 = num4;
+              maxOffset = offset;
             }
           }
           ++index;
@@ -660,7 +660,7 @@ namespace ValleLia.Commands.Electric
       // Centres the symbol across the wire spread: the base point moves by the midpoint of the min
       // and max offsets along the unit Y vector. Example: offsets of -2 and 6 give a shift of 2
       // along Y, so the symbol spans -4..4 around the wires.
-      var vector2 = point1 * (num3 + num2) * 0.5;
+      var vector2 = point1 * (minOffset + maxOffset) * 0.5;
       var intPoint2 = p.Point - vector2;
       endOfUseEntity.BasePoint = intPoint2;
 
@@ -745,8 +745,8 @@ namespace ValleLia.Commands.Electric
 
     private void AddLinkEndOfUseToWires(SelectedPoint p, Machine endOfUseEntity, DbEntities electricWires)
     {
-      int num3 = default;
-      double num4 = default;
+      int segmentIndex = default;
+      double parameter = default;
 
       foreach (var entity in electricWires)
       {
@@ -757,17 +757,17 @@ namespace ValleLia.Commands.Electric
           continue;
         }
 
-        if (!electricWire1.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref num4, false, false))
+        if (!electricWire1.GetPointsProjectInterpolater(p.Viewport, p.Point, true, ref parameter, false, false))
         {
           continue;
         }
 
         var pointCenter = default(Point);
-        var pointOnWire = electricWire1.PointsLerp(p.Viewport, num4, true, ref pointCenter, ref num3);
+        var pointOnWire = electricWire1.PointsLerp(p.Viewport, parameter, true, ref pointCenter, ref segmentIndex);
 
         // A projection at or before the start links the symbol to the wire's start without
         // splitting; a wire that already has a start symbol is left alone.
-        if (num4 <= 0.0)
+        if (parameter <= 0.0)
         {
           if (electricWire1.IsLinkedSymbolS)
           {
@@ -790,7 +790,7 @@ namespace ValleLia.Commands.Electric
             electricWire1.StartGaps = null;
           }
         }
-        else if (num4 >= 1.0)
+        else if (parameter >= 1.0)
         {
           if (electricWire1.IsLinkedSymbolE)
           {
@@ -814,8 +814,8 @@ namespace ValleLia.Commands.Electric
         {
           // Splits the wire at the point; electricWire1 keeps the part before it and electricWire2
           // gets the rest. When Divide returns null this wire is skipped.
-          var flag1 = (electricWire2 = electricWire1.Divide(num4, true)) is null;
-          if (flag1)
+          var divideFailed = (electricWire2 = electricWire1.Divide(parameter, true)) is null;
+          if (divideFailed)
           {
             continue;
           }
@@ -898,7 +898,7 @@ namespace ValleLia.Commands.Electric
     /// </summary>
     private void SetManualGapToWires(SelectedPoint p, Machine endOfUseEntity, ElectricWire electricWire1, ElectricWire electricWire2, Point basePoint, Point lineVector)
     {
-      double num1, num2, num3, num4;
+      double wire2StartGap, wire1EndGap, wire2Gap, wire1Gap;
       Point vector7;
       Point vector8;
       Point intPoint;
@@ -911,18 +911,18 @@ namespace ValleLia.Commands.Electric
         var offset = basePoint - startPoint;
         var vector2 = endOfUseEntity.YVector;
         var transformScale = p.Viewport.TransformScale;
-        num4 = offset.ComponentsOfVector(vector2) * transformScale;
-        var flag = false;
+        wire1Gap = offset.ComponentsOfVector(vector2) * transformScale;
+        var isSameDirection = false;
         var vector3 = lineVector.Vertical();
         var vector4 = -vector3.UnitVectorXY();
         var vector5 = endOfUseEntity.YVector;
-        if (vector5.IsParallelXY(vector4, ref flag) && !flag)
+        if (vector5.IsParallelXY(vector4, ref isSameDirection) && !isSameDirection)
         {
-          num4 *= -1.0;
+          wire1Gap *= -1.0;
         }
 
-        electricWire1.SetStartGap(0U, num4);
-        electricWire1.SetEndGap(0U, num4);
+        electricWire1.SetStartGap(0U, wire1Gap);
+        electricWire1.SetEndGap(0U, wire1Gap);
       }
       else
       {
@@ -931,7 +931,7 @@ namespace ValleLia.Commands.Electric
         var vector2 = lineVector.Vertical();
         var vector3 = -vector2.UnitVectorXY();
         var transformScale = p.Viewport.TransformScale;
-        num2 = offset.ComponentsOfVector(vector3) * transformScale;
+        wire1EndGap = offset.ComponentsOfVector(vector3) * transformScale;
         // On a bent wire the last-but-one segment tells which side the gap lies on; when it turns
         // right of the reversed wire direction, the sign flips.
         var flag = electricWire1.Points.Count > 2;
@@ -939,18 +939,18 @@ namespace ValleLia.Commands.Electric
         {
           var line = electricWire1.GetLine(electricWire1.GetLineCount() - 2);
           vector7 = line.Vector;
-          var num6 = -lineVector;
-          if (num6.IsRightVectorXY(vector7))
+          var reversedLine = -lineVector;
+          if (reversedLine.IsRightVectorXY(vector7))
           {
-            num2 *= -1.0;
+            wire1EndGap *= -1.0;
           }
         }
 
-        electricWire1.SetEndGap(0U, num2);
+        electricWire1.SetEndGap(0U, wire1EndGap);
         flag = electricWire1.Points.Count == 2;
         if (flag)
         {
-          electricWire1.SetStartGap(0U, num2);
+          electricWire1.SetStartGap(0U, wire1EndGap);
         }
       }
 
@@ -960,18 +960,18 @@ namespace ValleLia.Commands.Electric
         var offset = basePoint - vector7;
         var vector2 = endOfUseEntity.YVector;
         var transformScale = p.Viewport.TransformScale;
-        num3 = offset.ComponentsOfVector(vector2) * transformScale;
+        wire2Gap = offset.ComponentsOfVector(vector2) * transformScale;
         var isParallelXY = false;
         var vector3 = lineVector.Vertical();
         var vector4 = vector3.UnitVectorXY();
         var vector5 = endOfUseEntity.YVector;
         if (vector5.IsParallelXY(vector4, ref isParallelXY) && isParallelXY)
         {
-          num3 *= -1.0;
+          wire2Gap *= -1.0;
         }
 
-        electricWire2.SetStartGap(0U, num3);
-        electricWire2.SetEndGap(0U, num3);
+        electricWire2.SetStartGap(0U, wire2Gap);
+        electricWire2.SetEndGap(0U, wire2Gap);
       }
       else
       {
@@ -980,7 +980,7 @@ namespace ValleLia.Commands.Electric
         var vector2 = lineVector.Vertical();
         intPoint = vector2.UnitVectorXY();
         var transformScale = p.Viewport.TransformScale;
-        num1 = offset.ComponentsOfVector(intPoint) * transformScale;
+        wire2StartGap = offset.ComponentsOfVector(intPoint) * transformScale;
 
         var flag = electricWire2.Points.Count > 2;
         if (flag)
@@ -989,15 +989,15 @@ namespace ValleLia.Commands.Electric
           vector8 = line.Vector;
           if (lineVector.IsLeftVectorXY(vector8))
           {
-            num1 *= -1.0;
+            wire2StartGap *= -1.0;
           }
         }
-        electricWire2.SetStartGap(0U, num1);
+        electricWire2.SetStartGap(0U, wire2StartGap);
 
         flag = electricWire2.Points.Count == 2;
         if (flag)
         {
-          electricWire2.SetEndGap(0U, num1);
+          electricWire2.SetEndGap(0U, wire2StartGap);
         }
       }
 
@@ -1024,9 +1024,9 @@ namespace ValleLia.Commands.Electric
           if (!p4.IsParallelXY(vector6))
           {
             var vector10 = endOfUseEntity.YVector;
-            var num8 = p4.ComponentsOfVector(vector10);
+            var sideOffset = p4.ComponentsOfVector(vector10);
             var vector11 = endOfUseEntity.YVector;
-            var vector12 = vector11 * num8;
+            var vector12 = vector11 * sideOffset;
             var p9 = electricWire1.StartPoint - vector12;
             var planePoint8 = electricWire1.GetPlanePoint(p9);
             electricWire1.Points.Insert(1, planePoint8);
@@ -1043,14 +1043,14 @@ namespace ValleLia.Commands.Electric
               var p11 = p10 - basePoint7;
               var vector13 = endOfUseEntity.YVector;
               var scale5 = p.Viewport.TransformScale;
-              var num9 = p11.ComponentsOfVector(vector13) * scale5;
+              var gap = p11.ComponentsOfVector(vector13) * scale5;
               var vector14 = endOfUseEntity.Vector;
               var vector15 = p4.UnitVectorXY();
               if (vector15.IsLeftVectorXY(vector14))
               {
-                num9 *= -1d;
+                gap *= -1d;
               }
-              electricWire1.SetEndGap(0U, num9);
+              electricWire1.SetEndGap(0U, gap);
             }
           }
         }
@@ -1069,9 +1069,9 @@ namespace ValleLia.Commands.Electric
           if (!p5.IsParallelXY(vector7))
           {
             var vector10 = endOfUseEntity.YVector;
-            var num8 = p5.ComponentsOfVector(vector10);
+            var sideOffset = p5.ComponentsOfVector(vector10);
             var vector11 = endOfUseEntity.YVector;
-            var vector12 = vector11 * num8;
+            var vector12 = vector11 * sideOffset;
             var p8 = electricWire2.EndPoint - vector12;
             var planePoint7 = electricWire2.GetPlanePoint(p8);
             electricWire2.Points.Insert(1, planePoint7);
@@ -1086,14 +1086,14 @@ namespace ValleLia.Commands.Electric
               var p9 = basePoint - basePoint6;
               var vector13 = endOfUseEntity.YVector;
               var scale5 = p.Viewport.TransformScale;
-              var num9 = p9.ComponentsOfVector(vector13) * scale5;
+              var gap = p9.ComponentsOfVector(vector13) * scale5;
               var vector14 = endOfUseEntity.Vector;
               var vector15 = p5.UnitVectorXY();
               if (vector15.IsLeftVectorXY(vector14))
               {
-                num9 *= -1d;
+                gap *= -1d;
               }
-              electricWire2.SetStartGap(0U, num9);
+              electricWire2.SetStartGap(0U, gap);
             }
           }
         }
@@ -1298,19 +1298,19 @@ namespace ValleLia.Commands.Electric
         else
         {
           var vector3 = endOfUseEntity.Vector;
-          var num = lineVector.Angle(vector3);
-          if (num > 90.0)
+          var angle = lineVector.Angle(vector3);
+          if (angle > 90.0)
           {
-            num = 180.0 - num;
+            angle = 180.0 - angle;
           }
 
-          var matrix2 = Matrix.RotationZ(num);
+          var matrix2 = Matrix.RotationZ(angle);
           rotateArg.RotateMatrix = matrix2;
 
           var p = endOfUseEntity.Vector * rotateArg.RotateMatrix;
           if (!lineVector.IsParallel(p))
           {
-            var matrix = Matrix.RotationZ(-num);
+            var matrix = Matrix.RotationZ(-angle);
             rotateArg.RotateMatrix = matrix;
           }
         }
