@@ -20,7 +20,7 @@ namespace ValleLia.Commands.Architecture
 		/// </summary>
 		private void ReSetDataWithDataGridViewRefrigerantPipe()
 		{
-			int num = 0;
+			int row = 0;
 			SleeveSizeList sleeveSizeList = valueBoxRefrigerantPipeName.SelectedItem as SleeveSizeList;
 			if (sleeveSizeList == null)
 			{
@@ -30,22 +30,22 @@ namespace ValleLia.Commands.Architecture
 			// the classification, not kept with an old value.
 			sleeveSizeList.Clear();
 			int rowCount = dataGridViewRefrigerantPipe.RowCount;
-			num = 0;
+			row = 0;
 			if (0 < rowCount)
 			{
-				int num2;
+				int nextRow;
 				do
 				{
-					if (IsRowsNullOrEmpty(dataGridViewRefrigerantPipe.Rows[num]))
+					if (IsRowsNullOrEmpty(dataGridViewRefrigerantPipe.Rows[row]))
 					{
-						num2 = num + 1;
-						num = num2;
+						nextRow = row + 1;
+						row = nextRow;
 						continue;
 					}
 					SleeveSizeList.Item item = new SleeveSizeList.Item();
-					item.Size = StringConvert.ToDouble(dataGridViewRefrigerantPipe[0, num].Value.ToString());
-					item.Size2 = StringConvert.ToDouble(dataGridViewRefrigerantPipe[1, num].Value.ToString());
-					item.SleevSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, num].Value.ToString());
+					item.Size = StringConvert.ToDouble(dataGridViewRefrigerantPipe[0, row].Value.ToString());
+					item.Size2 = StringConvert.ToDouble(dataGridViewRefrigerantPipe[1, row].Value.ToString());
+					item.SleevSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, row].Value.ToString());
 					// Rows are kept only if Size and sleeve size are above zero and Size2 is not
 					// negative. Zero passes cell validation but is dropped here. Rows already in
 					// the list are skipped.
@@ -53,21 +53,21 @@ namespace ValleLia.Commands.Architecture
 					{
 						sleeveSizeList.Items.Add(item);
 					}
-					num2 = num + 1;
-					num = num2;
+					nextRow = row + 1;
+					row = nextRow;
 				}
-				while (num < rowCount);
+				while (row < rowCount);
 			}
-			int num3 = dataGridViewRefrigerantPipe.RowCount - 1;
+			int lastRow = dataGridViewRefrigerantPipe.RowCount - 1;
 			// If the offset row's label or offset cell is empty, the previous OffsetSize is kept.
-			if (IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[0, num3]) || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[2, num3]))
+			if (IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[0, lastRow]) || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[2, lastRow]))
 			{
 				return;
 			}
 			string b = "Over, more than";
-			if (dataGridViewRefrigerantPipe[0, num3].Value.ToString() == b)
+			if (dataGridViewRefrigerantPipe[0, lastRow].Value.ToString() == b)
 			{
-				string text = dataGridViewRefrigerantPipe[2, num3].Value.ToString();
+				string text = dataGridViewRefrigerantPipe[2, lastRow].Value.ToString();
 				// The "+" prefix is only for display and must be removed before parsing. For
 				// example, "+50" becomes 50.
 				text = text.Replace("+", "");
@@ -77,7 +77,7 @@ namespace ValleLia.Commands.Architecture
 
 		private void valueBoxRefrigerantPipeName_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			int num = 0;
+			int row = 0;
 			SleeveSizeList sleeveSizeList = valueBoxRefrigerantPipeName.SelectedItem as SleeveSizeList;
 			if (sleeveSizeList == null)
 			{
@@ -88,19 +88,19 @@ namespace ValleLia.Commands.Architecture
 			// The rows are passed through a second list's Add, and the grid is filled from that
 			// list, not from the stored one. The display order is whatever that Add produces.
 			SleeveSizeList sleeveSizeList2 = new SleeveSizeList();
-			num = 0;
+			row = 0;
 			if (0 < count)
 			{
-				int num2;
+				int nextRow;
 				do
 				{
-					double sleevSize = sleeveSizeList.Items[num].SleevSize;
-					double size = sleeveSizeList.Items[num].Size2;
-					sleeveSizeList2.Add(sleeveSizeList.Items[num].Size, size, sleevSize);
-					num2 = num + 1;
-					num = num2;
+					double sleevSize = sleeveSizeList.Items[row].SleevSize;
+					double size = sleeveSizeList.Items[row].Size2;
+					sleeveSizeList2.Add(sleeveSizeList.Items[row].Size, size, sleevSize);
+					nextRow = row + 1;
+					row = nextRow;
 				}
-				while (num < count);
+				while (row < count);
 			}
 			// Stops the cell checks from running while the grid is filled from code. It must be
 			// reset at the end, or later user edits would go unchecked.
@@ -109,22 +109,22 @@ namespace ValleLia.Commands.Architecture
 			if (count > 0)
 			{
 				dataGridViewRefrigerantPipe.Rows.Add(count);
-				num = 0;
+				row = 0;
 				if (0 < count)
 				{
-					int num2;
+					int nextRow;
 					do
 					{
-						double size = sleeveSizeList2.Items[num].Size;
-						dataGridViewRefrigerantPipe[0, num].Value = size;
-						double size2 = sleeveSizeList2.Items[num].Size2;
-						dataGridViewRefrigerantPipe[1, num].Value = size2;
-						double sleevSize2 = sleeveSizeList2.Items[num].SleevSize;
-						dataGridViewRefrigerantPipe[2, num].Value = sleevSize2;
-						num2 = num + 1;
-						num = num2;
+						double size = sleeveSizeList2.Items[row].Size;
+						dataGridViewRefrigerantPipe[0, row].Value = size;
+						double size2 = sleeveSizeList2.Items[row].Size2;
+						dataGridViewRefrigerantPipe[1, row].Value = size2;
+						double sleevSize2 = sleeveSizeList2.Items[row].SleevSize;
+						dataGridViewRefrigerantPipe[2, row].Value = sleevSize2;
+						nextRow = row + 1;
+						row = nextRow;
 					}
-					while (num < count);
+					while (row < count);
 				}
 			}
 			// The offset row is always added last, even when the list is empty. Other code finds
@@ -154,17 +154,17 @@ namespace ValleLia.Commands.Architecture
 		{
 			string text = null;
 			StringCollection stringCollection = new StringCollection();
-			int num = 0;
+			int index = 0;
 			if (0 < valueBoxRefrigerantPipeName.Items.Count)
 			{
-				int num2;
+				int nextIndex;
 				do
 				{
-					stringCollection.Add(valueBoxRefrigerantPipeName.Items[num].ToString());
-					num2 = num + 1;
-					num = num2;
+					stringCollection.Add(valueBoxRefrigerantPipeName.Items[index].ToString());
+					nextIndex = index + 1;
+					index = nextIndex;
 				}
-				while (num < valueBoxRefrigerantPipeName.Items.Count);
+				while (index < valueBoxRefrigerantPipeName.Items.Count);
 			}
 			text = null;
 			string caption = "Classification name";
@@ -193,32 +193,32 @@ namespace ValleLia.Commands.Architecture
 
 		private void menuItemCopyRefrigerantPipe_Click(object sender, EventArgs e)
 		{
-			int num = 0;
+			int row = 0;
 			string text = null;
 			string name = null;
 			StringCollection stringCollection = new StringCollection();
-			int num2 = 0;
+			int index = 0;
 			if (0 < valueBoxRefrigerantPipeName.Items.Count)
 			{
 				do
 				{
-					stringCollection.Add(valueBoxRefrigerantPipeName.Items[num2].ToString());
-					int num3 = num2 + 1;
-					num2 = num3;
+					stringCollection.Add(valueBoxRefrigerantPipeName.Items[index].ToString());
+					int next = index + 1;
+					index = next;
 				}
-				while (num2 < valueBoxRefrigerantPipeName.Items.Count);
+				while (index < valueBoxRefrigerantPipeName.Items.Count);
 			}
 			text = valueBoxRefrigerantPipeName.Text;
 			// Builds a unique default name by adding "(2)", "(3)" and so on. For example, if "A"
 			// and "A(2)" already exist, the suggestion is "A(3)".
-			int num4 = 2;
+			int copyNumber = 2;
 			if (stringCollection.Contains(text))
 			{
 				do
 				{
-					text = valueBoxRefrigerantPipeName.Text + "(" + num4 + ")";
-					int num3 = num4 + 1;
-					num4 = num3;
+					text = valueBoxRefrigerantPipeName.Text + "(" + copyNumber + ")";
+					int next = copyNumber + 1;
+					copyNumber = next;
 				}
 				while (stringCollection.Contains(text));
 			}
@@ -235,38 +235,38 @@ namespace ValleLia.Commands.Architecture
 			{
 				return;
 			}
-			num = 0;
+			row = 0;
 			if (0 < dataGridViewRefrigerantPipe.Rows.Count)
 			{
-				int num3;
+				int next;
 				do
 				{
-					if (!IsRowsNullOrEmpty(dataGridViewRefrigerantPipe.Rows[num]))
+					if (!IsRowsNullOrEmpty(dataGridViewRefrigerantPipe.Rows[row]))
 					{
 						// The last row is the offset row. Substring(1) drops the leading "+" of
 						// "+N".
-						if (num == dataGridViewRefrigerantPipe.Rows.Count - 1)
+						if (row == dataGridViewRefrigerantPipe.Rows.Count - 1)
 						{
-							sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, num].Value.ToString().Substring(1));
+							sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, row].Value.ToString().Substring(1));
 						}
 						else
 						{
 							SleeveSizeList.Item item = new SleeveSizeList.Item();
-							item.Size = StringConvert.ToDouble(dataGridViewRefrigerantPipe[0, num].Value.ToString());
-							item.Size2 = StringConvert.ToDouble(dataGridViewRefrigerantPipe[1, num].Value.ToString());
-							double num5 = (item.SleevSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, num].Value.ToString()));
+							item.Size = StringConvert.ToDouble(dataGridViewRefrigerantPipe[0, row].Value.ToString());
+							item.Size2 = StringConvert.ToDouble(dataGridViewRefrigerantPipe[1, row].Value.ToString());
+							double sleeveSize = (item.SleevSize = StringConvert.ToDouble(dataGridViewRefrigerantPipe[2, row].Value.ToString()));
 							// Unlike the rebuild, the copy does not check for duplicate rows or
 							// for a negative Size2.
-							if (item.Size > 0.0 && num5 > 0.0)
+							if (item.Size > 0.0 && sleeveSize > 0.0)
 							{
 								sleeveSizeList.Items.Add(item);
 							}
 						}
 					}
-					num3 = num + 1;
-					num = num3;
+					next = row + 1;
+					row = next;
 				}
-				while (num < dataGridViewRefrigerantPipe.Rows.Count);
+				while (row < dataGridViewRefrigerantPipe.Rows.Count);
 			}
 			sleeveSizeListSettings.PipeRefrigerantSleeveSizeLists.Add(sleeveSizeList);
 			valueBoxRefrigerantPipeName.Items.Add(sleeveSizeList);
@@ -294,9 +294,9 @@ namespace ValleLia.Commands.Architecture
 				sleeveSizeListSettings.PipeRefrigerantSleeveSizeListAllocation.DecrementIndex(selectedIndex);
 				valueBoxRefrigerantPipeName.Items.Remove(sleeveSizeList);
 				// Selects the previous entry, or the first one when the first entry was deleted.
-				int num = selectedIndex - 1;
-				int num2 = ((num >= 0) ? num : 0);
-				int selectedIndex2 = num2;
+				int previousIndex = selectedIndex - 1;
+				int newIndex = ((previousIndex >= 0) ? previousIndex : 0);
+				int selectedIndex2 = newIndex;
 				valueBoxRefrigerantPipeName.SelectedIndex = selectedIndex2;
 			}
 		}
@@ -398,7 +398,7 @@ namespace ValleLia.Commands.Architecture
 
 		private void dataGridViewRefrigerantPipe_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
 		{
-			int num = 0;
+			int otherColumn = 0;
 			string text = e.FormattedValue.ToString();
 			if (string.IsNullOrEmpty(text))
 			{
@@ -441,17 +441,17 @@ namespace ValleLia.Commands.Architecture
 			{
 				return;
 			}
-			double num2 = result;
+			double enteredValue = result;
 			// Both values are compared as double.ToString() text, so "1.50" and "1.5" count as the
 			// same size.
-			string target = num2.ToString();
+			string target = enteredValue.ToString();
 			// The size pair is checked together. The other size column is 1 when column 0 is
 			// edited, and 0 otherwise.
-			num = ((e.ColumnIndex == 0) ? 1 : 0);
+			otherColumn = ((e.ColumnIndex == 0) ? 1 : 0);
 			string target2 = null;
-			if (!IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[num, e.RowIndex]))
+			if (!IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[otherColumn, e.RowIndex]))
 			{
-				target2 = dataGridViewRefrigerantPipe[num, e.RowIndex].Value.ToString();
+				target2 = dataGridViewRefrigerantPipe[otherColumn, e.RowIndex].Value.ToString();
 			}
 			if (string.IsNullOrEmpty(target2))
 			{
@@ -464,19 +464,19 @@ namespace ValleLia.Commands.Architecture
 				e.Cancel = true;
 				return;
 			}
-			double num3 = result2;
-			string target3 = num3.ToString();
-			int num4 = 0;
+			double otherValue = result2;
+			string target3 = otherValue.ToString();
+			int row = 0;
 			if (0 < rowCount)
 			{
-				int num5;
+				int nextRow;
 				// The loop skips the edited row and rows with an empty cell. It stops at the first
 				// other row whose two size cells match the pair being entered.
-				while (num4 == e.RowIndex || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[e.ColumnIndex, num4]) || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[num, num4]) || !(dataGridViewRefrigerantPipe[e.ColumnIndex, num4].Value.ToString() == target) || !(dataGridViewRefrigerantPipe[num, num4].Value.ToString() == target3))
+				while (row == e.RowIndex || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[e.ColumnIndex, row]) || IsCellsNullOrEmpty(dataGridViewRefrigerantPipe[otherColumn, row]) || !(dataGridViewRefrigerantPipe[e.ColumnIndex, row].Value.ToString() == target) || !(dataGridViewRefrigerantPipe[otherColumn, row].Value.ToString() == target3))
 				{
-					num5 = num4 + 1;
-					num4 = num5;
-					if (num4 < rowCount)
+					nextRow = row + 1;
+					row = nextRow;
+					if (row < rowCount)
 					{
 						continue;
 					}
@@ -552,28 +552,28 @@ namespace ValleLia.Commands.Architecture
 			// it.
 			pipeFireproofSleeveSizeList.Clear();
 			int rowCount = dataGridViewTwoWallPipe.RowCount;
-			int num = 0;
+			int row = 0;
 			if (0 < rowCount)
 			{
-				int num2;
+				int nextRow;
 				do
 				{
-					if (!IsRowsNullOrEmpty(dataGridViewTwoWallPipe.Rows[num]))
+					if (!IsRowsNullOrEmpty(dataGridViewTwoWallPipe.Rows[row]))
 					{
 						string b = "Over, more than";
 						// Here the offset row is found by its label on any row, not only by being
 						// the last row.
-						if (dataGridViewTwoWallPipe[0, num].Value.ToString() == b)
+						if (dataGridViewTwoWallPipe[0, row].Value.ToString() == b)
 						{
-							string text = dataGridViewTwoWallPipe[1, num].Value.ToString();
+							string text = dataGridViewTwoWallPipe[1, row].Value.ToString();
 							text = text.Replace("+", "");
 							pipeFireproofSleeveSizeList.OffsetSize = StringConvert.ToDouble(text);
 						}
 						else
 						{
 							SleeveSizeList.Item item = new SleeveSizeList.Item();
-							item.Size = StringConvert.ToDouble(dataGridViewTwoWallPipe[0, num].Value.ToString());
-							item.SleevSize = StringConvert.ToDouble(dataGridViewTwoWallPipe[1, num].Value.ToString());
+							item.Size = StringConvert.ToDouble(dataGridViewTwoWallPipe[0, row].Value.ToString());
+							item.SleevSize = StringConvert.ToDouble(dataGridViewTwoWallPipe[1, row].Value.ToString());
 							// Two-wall rows need Size and sleeve size above zero. Duplicates are
 							// skipped.
 							if (!pipeFireproofSleeveSizeList.Items.Contains(item) && !(item.Size <= 0.0) && !(item.SleevSize <= 0.0))
@@ -582,10 +582,10 @@ namespace ValleLia.Commands.Architecture
 							}
 						}
 					}
-					num2 = num + 1;
-					num = num2;
+					nextRow = row + 1;
+					row = nextRow;
 				}
-				while (num < rowCount);
+				while (row < rowCount);
 			}
 		}
 
