@@ -33,10 +33,10 @@ namespace ValleLia.Commands.Architecture
 				dataGridViewTwoWallPipe[0, rowCount - 1].Value = text;
 				return;
 			}
-			string text2 = e.FormattedValue.ToString();
+			string input = e.FormattedValue.ToString();
 			// An empty cell passes, so a row can be left half-filled while the other column is
 			// entered.
-			if (string.IsNullOrEmpty(text2))
+			if (string.IsNullOrEmpty(input))
 			{
 				return;
 			}
@@ -44,14 +44,14 @@ namespace ValleLia.Commands.Architecture
 			// but only when something follows it, so "+" alone fails to parse and is rejected.
 			if (e.RowIndex == rowCount - 1)
 			{
-				int length = text2.Length;
-				if (length >= 2 && text2.StartsWith("+"))
+				int length = input.Length;
+				if (length >= 2 && input.StartsWith("+"))
 				{
-					text2 = text2.Substring(1);
+					input = input.Substring(1);
 				}
 			}
 			double result = 0.0;
-			if (double.TryParse(text2, out result))
+			if (double.TryParse(input, out result))
 			{
 				// Zero is accepted here although the message asks for values more than 0.
 				if (result >= 0.0)
@@ -63,37 +63,37 @@ namespace ValleLia.Commands.Architecture
 					{
 						return;
 					}
-					string text3 = result.ToString();
-					int num = 0;
-					// num is the index of the paired column. It is always 1 here, because column 1
+					string enteredText = result.ToString();
+					int otherColumn = 0;
+					// otherColumn is the index of the paired column. It is always 1 here, because column 1
 					// returned above.
-					num = ((e.ColumnIndex != 0) ? 0 : 1);
-					string text4 = null;
-					if (!IsCellsNullOrEmpty(dataGridViewTwoWallPipe[num, e.RowIndex]))
+					otherColumn = ((e.ColumnIndex != 0) ? 0 : 1);
+					string otherText = null;
+					if (!IsCellsNullOrEmpty(dataGridViewTwoWallPipe[otherColumn, e.RowIndex]))
 					{
-						text4 = dataGridViewTwoWallPipe[num, e.RowIndex].Value.ToString();
+						otherText = dataGridViewTwoWallPipe[otherColumn, e.RowIndex].Value.ToString();
 					}
 					// The duplicate check needs both values, so a row whose paired cell is empty
 					// is accepted as is.
-					if (string.IsNullOrEmpty(text4))
+					if (string.IsNullOrEmpty(otherText))
 					{
 						return;
 					}
 					double result2 = 0.0;
-					if (double.TryParse(text4, out result2))
+					if (double.TryParse(otherText, out result2))
 					{
 						if (!(result2 < 0.0))
 						{
 							// Both values are compared as the text of the parsed double, not as
 							// typed. For example, "100.0" typed becomes "100", which matches a
 							// cell holding 100.
-							string text5 = result2.ToString();
+							string otherValueText = result2.ToString();
 							for (int i = 0; i < rowCount; i++)
 							{
 								// A row is skipped when it is the row being edited or when either
 								// of its cells is empty. It is also skipped when either value
 								// differs.
-								if (i == e.RowIndex || (IsCellsNullOrEmpty(dataGridViewTwoWallPipe[e.ColumnIndex, i]) || IsCellsNullOrEmpty(dataGridViewTwoWallPipe[num, i])) || !(dataGridViewTwoWallPipe[e.ColumnIndex, i].Value.ToString() == text3) || !(dataGridViewTwoWallPipe[num, i].Value.ToString() == text5))
+								if (i == e.RowIndex || (IsCellsNullOrEmpty(dataGridViewTwoWallPipe[e.ColumnIndex, i]) || IsCellsNullOrEmpty(dataGridViewTwoWallPipe[otherColumn, i])) || !(dataGridViewTwoWallPipe[e.ColumnIndex, i].Value.ToString() == enteredText) || !(dataGridViewTwoWallPipe[otherColumn, i].Value.ToString() == otherValueText))
 								{
 									continue;
 								}
@@ -160,24 +160,24 @@ namespace ValleLia.Commands.Architecture
 		private void SetTabPage_Duct()
 		{
 			List<SleeveSizeList> ductSleeveSizeLists = sleeveSizeListSettings.DuctSleeveSizeLists;
-			int num;
+			int index;
 			if (ductSleeveSizeLists != null && ductSleeveSizeLists.Count >= 0)
 			{
 				valueBoxDuctName.Items.Clear();
-				num = 0;
+				index = 0;
 				if (0 < ductSleeveSizeLists.Count)
 				{
 					do
 					{
 						// Null entries are skipped. This makes combo indexes differ from list
 						// indexes, while allocations are moved by combo index on delete and sort.
-						if (ductSleeveSizeLists[num] != null)
+						if (ductSleeveSizeLists[index] != null)
 						{
-							valueBoxDuctName.Items.Add(ductSleeveSizeLists[num]);
+							valueBoxDuctName.Items.Add(ductSleeveSizeLists[index]);
 						}
-						num++;
+						index++;
 					}
-					while (num < ductSleeveSizeLists.Count);
+					while (index < ductSleeveSizeLists.Count);
 				}
 				// With an empty list, nothing is selected: ValueBox ignores an index out of range.
 				valueBoxDuctName.SelectedIndex = 0;
@@ -238,7 +238,7 @@ namespace ValleLia.Commands.Architecture
 			string name = null;
 			StringCollection stringCollection;
 			stringCollection = new StringCollection();
-			int num = 0;
+			int index = 0;
 			// valueBoxDuctName.Items is cast to ArrayList. This cast only succeeds if that
 			// control's Items really is an ArrayList.
 			if (0 < ((ArrayList)valueBoxDuctName.Items).Count)
@@ -247,10 +247,10 @@ namespace ValleLia.Commands.Architecture
 				{
 					// The existing names are passed to the dialog, presumably so it can refuse a
 					// duplicate name.
-					stringCollection.Add(((ArrayList)valueBoxDuctName.Items)[num].ToString());
-					num++;
+					stringCollection.Add(((ArrayList)valueBoxDuctName.Items)[index].ToString());
+					index++;
 				}
-				while (num < ((ArrayList)valueBoxDuctName.Items).Count);
+				while (index < ((ArrayList)valueBoxDuctName.Items).Count);
 			}
 			name = null;
 			string label = "Classification name";
@@ -275,7 +275,7 @@ namespace ValleLia.Commands.Architecture
 		/// </summary>
 		private void splitFlatButtonAddDuct_DropDownButtonClick(object sender, EventArgs e)
 		{
-			int num;
+			int index;
 
 			List<string> allocatedSleevePurpose = new List<string>();
 
@@ -293,9 +293,9 @@ namespace ValleLia.Commands.Architecture
 					{
 						continue;
 					}
-					for (num = 0; num < purposeCategory.Count; num++)
+					for (index = 0; index < purposeCategory.Count; index++)
 					{
-						allocatedSleevePurpose.Add(purposeCategory[num].Name);
+						allocatedSleevePurpose.Add(purposeCategory[index].Name);
 					}
 				}
 			}
@@ -317,26 +317,26 @@ namespace ValleLia.Commands.Architecture
 			string name = string.Empty;
 			StringCollection stringCollection;
 			stringCollection = new StringCollection();
-			int num = 0;
+			int index = 0;
 			if (0 < ((ArrayList)valueBoxDuctName.Items).Count)
 			{
 				do
 				{
-					stringCollection.Add(((ArrayList)valueBoxDuctName.Items)[num].ToString());
-					num++;
+					stringCollection.Add(((ArrayList)valueBoxDuctName.Items)[index].ToString());
+					index++;
 				}
-				while (num < ((ArrayList)valueBoxDuctName.Items).Count);
+				while (index < ((ArrayList)valueBoxDuctName.Items).Count);
 			}
 			name = valueBoxDuctName.Text;
 			// Suggests a free copy name by appending (2), (3) and so on. For example, "A" with "A"
 			// and "A(2)" taken gives "A(3)". Suffixes are added to the base text, never stacked.
-			int num2 = 2;
+			int copyNumber = 2;
 			if (stringCollection.Contains(name))
 			{
 				do
 				{
-					name = valueBoxDuctName.Text + "(" + num2 + ")";
-					num2++;
+					name = valueBoxDuctName.Text + "(" + copyNumber + ")";
+					copyNumber++;
 				}
 				while (stringCollection.Contains(name));
 			}
@@ -374,10 +374,10 @@ namespace ValleLia.Commands.Architecture
 				int selectedIndex = valueBoxDuctName.SelectedIndex;
 				sleeveSizeListSettings.DuctSleeveSizeListAllocation.DecrementIndex(selectedIndex);
 				valueBoxDuctName.Items.Remove(item);
-				int num = selectedIndex - 1;
+				int previousIndex = selectedIndex - 1;
 				// After deleting, the previous entry is selected, or the first one when index 0
 				// was deleted. If the list is now empty, nothing is selected.
-				int selectedIndex2 = ((num >= 0) ? num : 0);
+				int selectedIndex2 = ((previousIndex >= 0) ? previousIndex : 0);
 				valueBoxDuctName.SelectedIndex = selectedIndex2;
 			}
 		}
@@ -437,18 +437,18 @@ namespace ValleLia.Commands.Architecture
 			if (ductSpiralSleeveSizeLists != null && ductSpiralSleeveSizeLists.Count >= 0)
 			{
 				valueBoxSpiralDuctName.Items.Clear();
-				int num = 0;
+				int index = 0;
 				if (0 < ductSpiralSleeveSizeLists.Count)
 				{
 					do
 					{
-						if (ductSpiralSleeveSizeLists[num] != null)
+						if (ductSpiralSleeveSizeLists[index] != null)
 						{
-							valueBoxSpiralDuctName.Items.Add(ductSpiralSleeveSizeLists[num]);
+							valueBoxSpiralDuctName.Items.Add(ductSpiralSleeveSizeLists[index]);
 						}
-						num++;
+						index++;
 					}
-					while (num < ductSpiralSleeveSizeLists.Count);
+					while (index < ductSpiralSleeveSizeLists.Count);
 				}
 				valueBoxSpiralDuctName.SelectedIndex = 0;
 			}
@@ -469,26 +469,26 @@ namespace ValleLia.Commands.Architecture
 			// merely hidden.
 			item.Clear();
 			int rowCount = dataGridViewSpiralDuct.RowCount;
-			int num = 0;
+			int row = 0;
 			if (0 < rowCount)
 			{
 				do
 				{
-					if (!IsRowsNullOrEmpty(dataGridViewSpiralDuct.Rows[num]))
+					if (!IsRowsNullOrEmpty(dataGridViewSpiralDuct.Rows[row]))
 					{
 						string text = "Over, more than";
 						string value;
-						if (dataGridViewSpiralDuct[0, num].Value.ToString() == text)
+						if (dataGridViewSpiralDuct[0, row].Value.ToString() == text)
 						{
-							value = dataGridViewSpiralDuct[1, num].Value.ToString();
+							value = dataGridViewSpiralDuct[1, row].Value.ToString();
 							value = value.Replace("+", "");
 							item.OffsetSize = StringConvert.ToDouble(value);
 						}
 						else
 						{
 							SleeveSizeList.Item item2 = new SleeveSizeList.Item();
-							item2.Size = StringConvert.ToDouble(dataGridViewSpiralDuct[0, num].Value.ToString());
-							item2.SleevSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, num].Value.ToString());
+							item2.Size = StringConvert.ToDouble(dataGridViewSpiralDuct[0, row].Value.ToString());
+							item2.SleevSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, row].Value.ToString());
 							// A row is dropped if either value is <= 0, which also covers text
 							// StringConvert cannot parse if that yields 0. It is also dropped if
 							// Items.Contains matches it, which depends on Item equality.
@@ -498,9 +498,9 @@ namespace ValleLia.Commands.Architecture
 							}
 						}
 					}
-					num++;
+					row++;
 				}
-				while (num < rowCount);
+				while (row < rowCount);
 			}
 		}
 
@@ -530,23 +530,23 @@ namespace ValleLia.Commands.Architecture
 			if (count > 0)
 			{
 				dataGridViewSpiralDuct.Rows.Add(count);
-				for (int num = 0; num < count; num++)
+				for (int row = 0; row < count; row++)
 				{
-					double value = sleeveSizeList2.Items[num].Size;
-					dataGridViewSpiralDuct[0, num].Value = value;
-					value = sleeveSizeList2.Items[num].SleevSize;
-					dataGridViewSpiralDuct[1, num].Value = value;
+					double value = sleeveSizeList2.Items[row].Size;
+					dataGridViewSpiralDuct[0, row].Value = value;
+					value = sleeveSizeList2.Items[row].SleevSize;
+					dataGridViewSpiralDuct[1, row].Value = value;
 				}
 			}
 			// The grid always ends with the "Over, more than" row that holds "+offset". Other code
 			// treats the last row as this one.
 			dataGridViewSpiralDuct.Rows.Add(1);
-			int num2 = dataGridViewSpiralDuct.Rows.Count - 1;
+			int lastRow = dataGridViewSpiralDuct.Rows.Count - 1;
 			string value2 = "Over, more than";
-			dataGridViewSpiralDuct[0, num2].Value = value2;
+			dataGridViewSpiralDuct[0, lastRow].Value = value2;
 			double offsetSize = sleeveSizeList.OffsetSize;
 			string text = "+";
-			dataGridViewSpiralDuct[1, num2].Value = text + offsetSize.ToString();
+			dataGridViewSpiralDuct[1, lastRow].Value = text + offsetSize.ToString();
 			noCellValidating = false;
 		}
 
@@ -564,15 +564,15 @@ namespace ValleLia.Commands.Architecture
 			string name = null;
 			StringCollection stringCollection;
 			stringCollection = new StringCollection();
-			int num = 0;
+			int index = 0;
 			if (0 < ((ArrayList)valueBoxSpiralDuctName.Items).Count)
 			{
 				do
 				{
-					stringCollection.Add(((ArrayList)valueBoxSpiralDuctName.Items)[num].ToString());
-					num++;
+					stringCollection.Add(((ArrayList)valueBoxSpiralDuctName.Items)[index].ToString());
+					index++;
 				}
-				while (num < ((ArrayList)valueBoxSpiralDuctName.Items).Count);
+				while (index < ((ArrayList)valueBoxSpiralDuctName.Items).Count);
 			}
 			name = null;
 			string label = "Classification name";
@@ -590,7 +590,7 @@ namespace ValleLia.Commands.Architecture
 
 		private void splitFlatButtonAddSpiralDuct_DropDownButtonClick(object sender, EventArgs e)
 		{
-			int num;
+			int index;
 			List<string> allocatedSleevePurpose = new List<string>();
 			PurposeCategory purposeCategory;
 			IEnumerator enumerator = Application.PurposeList.GetEnumerator();
@@ -603,9 +603,9 @@ namespace ValleLia.Commands.Architecture
 					{
 						continue;
 					}
-					for (num = 0; num < purposeCategory.Count; num++)
+					for (index = 0; index < purposeCategory.Count; index++)
 					{
-						allocatedSleevePurpose.Add(purposeCategory[num].Name);
+						allocatedSleevePurpose.Add(purposeCategory[index].Name);
 					}
 				}
 			}
@@ -624,28 +624,28 @@ namespace ValleLia.Commands.Architecture
 
 		private void menuItemCopySpiralDuct_Click(object sender, EventArgs e)
 		{
-			int num = 0;
+			int copyNumber = 0;
 			string name = null;
 			StringCollection stringCollection;
 			stringCollection = new StringCollection();
-			int num2 = 0;
+			int index = 0;
 			if (0 < ((ArrayList)valueBoxSpiralDuctName.Items).Count)
 			{
 				do
 				{
-					stringCollection.Add(((ArrayList)valueBoxSpiralDuctName.Items)[num2].ToString());
-					num2++;
+					stringCollection.Add(((ArrayList)valueBoxSpiralDuctName.Items)[index].ToString());
+					index++;
 				}
-				while (num2 < ((ArrayList)valueBoxSpiralDuctName.Items).Count);
+				while (index < ((ArrayList)valueBoxSpiralDuctName.Items).Count);
 			}
 			name = valueBoxSpiralDuctName.Text;
-			num = 2;
+			copyNumber = 2;
 			if (stringCollection.Contains(name))
 			{
 				do
 				{
-					name = valueBoxSpiralDuctName.Text + "(" + num + ")";
-					num++;
+					name = valueBoxSpiralDuctName.Text + "(" + copyNumber + ")";
+					copyNumber++;
 				}
 				while (stringCollection.Contains(name));
 			}
@@ -655,35 +655,35 @@ namespace ValleLia.Commands.Architecture
 				SleeveSizeList sleeveSizeList = new SleeveSizeList();
 				sleeveSizeList.Name = newName;
 				sleeveSizeList.Remarks = valueBoxSpiralDuctRemarks.Text;
-				int num3 = 0;
+				int row = 0;
 				if (0 < dataGridViewSpiralDuct.Rows.Count)
 				{
 					do
 					{
-						if (!IsRowsNullOrEmpty(dataGridViewSpiralDuct.Rows[num3]))
+						if (!IsRowsNullOrEmpty(dataGridViewSpiralDuct.Rows[row]))
 						{
-							if (num3 == dataGridViewSpiralDuct.Rows.Count - 1)
+							if (row == dataGridViewSpiralDuct.Rows.Count - 1)
 							{
 								// The offset is taken from the last row with the "+" written on
 								// load removed.
-								sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, num3].Value.ToString().Replace("+", ""));
+								sleeveSizeList.OffsetSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, row].Value.ToString().Replace("+", ""));
 							}
 							else
 							{
 								SleeveSizeList.Item item = new SleeveSizeList.Item();
-								item.Size = StringConvert.ToDouble(dataGridViewSpiralDuct[0, num3].Value.ToString());
-								double num4 = (item.SleevSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, num3].Value.ToString()));
+								item.Size = StringConvert.ToDouble(dataGridViewSpiralDuct[0, row].Value.ToString());
+								double sleeveSize = (item.SleevSize = StringConvert.ToDouble(dataGridViewSpiralDuct[1, row].Value.ToString()));
 								// Rows where either value is <= 0 are skipped. Unlike the rebuild
 								// above, duplicates are kept here.
-								if (!(item.Size <= 0.0) && !(num4 <= 0.0))
+								if (!(item.Size <= 0.0) && !(sleeveSize <= 0.0))
 								{
 									sleeveSizeList.Items.Add(item);
 								}
 							}
 						}
-						num3++;
+						row++;
 					}
-					while (num3 < dataGridViewSpiralDuct.Rows.Count);
+					while (row < dataGridViewSpiralDuct.Rows.Count);
 				}
 				sleeveSizeListSettings.DuctSpiralSleeveSizeLists.Add(sleeveSizeList);
 				valueBoxSpiralDuctName.Items.Add(sleeveSizeList);
@@ -708,8 +708,8 @@ namespace ValleLia.Commands.Architecture
 				int selectedIndex = valueBoxSpiralDuctName.SelectedIndex;
 				sleeveSizeListSettings.DuctSpiralSleeveSizeListAllocation.DecrementIndex(selectedIndex);
 				valueBoxSpiralDuctName.Items.Remove(item);
-				int num = selectedIndex - 1;
-				int selectedIndex2 = ((num >= 0) ? num : 0);
+				int previousIndex = selectedIndex - 1;
+				int selectedIndex2 = ((previousIndex >= 0) ? previousIndex : 0);
 				valueBoxSpiralDuctName.SelectedIndex = selectedIndex2;
 			}
 		}
