@@ -29,13 +29,13 @@ namespace ValleLia.Commands.IFCdirect
             ValleLia.Math.Point point;
             ValleLia.Math.Point directionZ;
             ValleLia.Math.Point normal;
-            double num2;
-            double num3;
+            double widthScale;
+            double heightScale;
             ValleLia.Math.Point item;
             ValleLia.Math.Point point3;
             ValleLia.Math.Point point4;
             ValleLia.Math.Point point5;
-            double num5;
+            double frameLugSize;
             IfcShapeItem item2 = null;
             // Only the first shape item is used: it supplies the colours, floor name and layer.
             // With no items there is nothing to place, so null is returned before any fixture
@@ -77,12 +77,12 @@ namespace ValleLia.Commands.IFCdirect
             fixture = this.CreateFixtureEntity(ifcEntity, ref liningDepth);
             fixture.Normal = directionZ;
             fixture.Vector = normal;
-            num2 = this.importSettings.UnitConvertLength;
+            widthScale = this.importSettings.UnitConvertLength;
             // OverallWidth and OverallHeight are in file units and are scaled to model length. A
             // missing value gives 0, which SetFixtureLink treats as having no overall size.
-            fixture.BreadthIncludeFrame = ifcEntity.GetDouble("OverallWidth") * num2;
-            num3 = this.importSettings.UnitConvertLength;
-            fixture.DepthIncludeFrame = ifcEntity.GetDouble("OverallHeight") * num3;
+            fixture.BreadthIncludeFrame = ifcEntity.GetDouble("OverallWidth") * widthScale;
+            heightScale = this.importSettings.UnitConvertLength;
+            fixture.DepthIncludeFrame = ifcEntity.GetDouble("OverallHeight") * heightScale;
             // A fixed thickness of 10 overrides any PanelDepth set in CreateFixtureEntity. It has
             // to be set before the base point offset below, which uses it.
             fixture.Thickness = 10.0;
@@ -117,12 +117,12 @@ namespace ValleLia.Commands.IFCdirect
                 // The lug is half of whatever lining depth is left after the panel thickness,
                 // floored at zero. For example, a lining depth of 120 and thickness 10 give 55,
                 // while a depth of 8 gives 0.
-                num5 = (liningDepth - fixture.Thickness) * 0.5;
-                if (num5 < 0.0)
+                frameLugSize = (liningDepth - fixture.Thickness) * 0.5;
+                if (frameLugSize < 0.0)
                 {
-                    num5 = 0.0;
+                    frameLugSize = 0.0;
                 }
-                fixture.FrameLugSize = num5;
+                fixture.FrameLugSize = frameLugSize;
             }
             // The fixture is attached to the wall before it is returned. Callers that reject it
             // must delete it, as SetFixtureLink does.
@@ -207,14 +207,14 @@ namespace ValleLia.Commands.IFCdirect
                         str4 = "LiningProperties";
                         if (str == (ifcEntity.EntityClass + str4))
                         {
-                            double num = entity2.GetDouble("LiningThickness") * this.importSettings.UnitConvertLength;
+                            double liningThickness = entity2.GetDouble("LiningThickness") * this.importSettings.UnitConvertLength;
                             // A lining thickness of zero means no frame. FrameWidth is left
                             // unchanged in that case, but LiningDepth is still read.
-                            byte num3 = (num != 0.0) ? (byte)1 : (byte)0;
+                            byte num3 = (liningThickness != 0.0) ? (byte)1 : (byte)0;
                             fixture.HaveFrame = num3 != 0;
                             if (fixture.HaveFrame)
                             {
-                                fixture.FrameWidth = num;
+                                fixture.FrameWidth = liningThickness;
                             }
                             liningDepth = entity2.GetDouble("LiningDepth") * this.importSettings.UnitConvertLength;
                             continue;
@@ -223,8 +223,8 @@ namespace ValleLia.Commands.IFCdirect
                         str4 = "PanelProperties";
                         if (str2 == (ifcEntity.EntityClass + str4))
                         {
-                            double num4 = entity2.GetDouble("PanelDepth") * this.importSettings.UnitConvertLength;
-                            fixture.Thickness = num4;
+                            double panelDepth = entity2.GetDouble("PanelDepth") * this.importSettings.UnitConvertLength;
+                            fixture.Thickness = panelDepth;
                         }
                     }
                 }
@@ -293,13 +293,13 @@ namespace ValleLia.Commands.IFCdirect
         private ValleLia.Math.Box GetBoundingBox(List<Entity> sourceEntities, ValleLia.Math.Point normal, ValleLia.Math.Point vector)
         {
             double x;
-            bool flag;
-            double num2 = 0.0;
-            double num3 = 0.0;
-            double num4 = 0.0;
-            double num6 = 0.0;
-            double num7 = 0.0;
-            double num8 = 0.0;
+            bool hasPoint;
+            double maxX = 0.0;
+            double maxY = 0.0;
+            double maxZ = 0.0;
+            double minX = 0.0;
+            double minY = 0.0;
+            double minZ = 0.0;
             ValleLia.Math.Point point2;
             ValleLia.Math.Point point3;
             ValleLia.Math.Point point4;
@@ -311,7 +311,7 @@ namespace ValleLia.Commands.IFCdirect
             ValleLia.Math.Point point5 = point.UnitVector();
 
             Box empty = new Box();
-            flag = false;
+            hasPoint = false;
             foreach (Entity entity in sourceEntities)
             {
                 Box box = new Box();
@@ -337,41 +337,41 @@ namespace ValleLia.Commands.IFCdirect
                     // The first corner seeds both min and max. Because of the else-if, a value
                     // that lowers the min is never also checked against the max, which is fine
                     // only because of this seed.
-                    if (!flag)
+                    if (!hasPoint)
                     {
-                        num6 = x;
-                        num2 = x;
-                        num7 = y;
-                        num3 = y;
-                        num8 = z;
-                        num4 = z;
-                        flag = true;
+                        minX = x;
+                        maxX = x;
+                        minY = y;
+                        maxY = y;
+                        minZ = z;
+                        maxZ = z;
+                        hasPoint = true;
                     }
                     else
                     {
-                        if (x < num6)
+                        if (x < minX)
                         {
-                            num6 = x;
+                            minX = x;
                         }
-                        else if (x > num2)
+                        else if (x > maxX)
                         {
-                            num2 = x;
+                            maxX = x;
                         }
-                        if (y < num7)
+                        if (y < minY)
                         {
-                            num7 = y;
+                            minY = y;
                         }
-                        else if (y > num3)
+                        else if (y > maxY)
                         {
-                            num3 = y;
+                            maxY = y;
                         }
-                        if (z < num8)
+                        if (z < minZ)
                         {
-                            num8 = z;
+                            minZ = z;
                         }
-                        else if (z > num4)
+                        else if (z > maxZ)
                         {
-                            num4 = z;
+                            maxZ = z;
                         }
                     }
                     index++;
@@ -382,15 +382,15 @@ namespace ValleLia.Commands.IFCdirect
             // cross axis, but the minimum along normal. The returned Center is therefore on the
             // bottom face, not at mid-depth. With an empty list, every extent and the centre
             // offsets are 0.
-            point4 = normal * num8;
-            point3 = (point5 * (num3 + num7)) * 0.5;
-            point2 = (((vector * (num2 + num6)) * 0.5) + point3) + point4;
+            point4 = normal * minZ;
+            point3 = (point5 * (maxY + minY)) * 0.5;
+            point2 = (((vector * (maxX + minX)) * 0.5) + point3) + point4;
             empty.Center = point2;
             empty.Vector = vector;
             empty.Normal = normal;
-            empty.Width = num2 - num6;
-            empty.Height = num3 - num7;
-            empty.Depth = num4 - num8;
+            empty.Width = maxX - minX;
+            empty.Height = maxY - minY;
+            empty.Depth = maxZ - minZ;
             return empty;
         }
 
@@ -448,15 +448,15 @@ namespace ValleLia.Commands.IFCdirect
                         createFixtureEntity = true;
                         item2.isCreateOpening = false;
                         architectureEntity.ClearOpening();
-                        int num5 = 0;
+                        int restoreIndex = 0;
                         if (0 < list.Count)
                         {
                             do
                             {
-                                architectureEntity.AddOpening(list[num5]);
-                                num5++;
+                                architectureEntity.AddOpening(list[restoreIndex]);
+                                restoreIndex++;
                             }
-                            while (num5 < list.Count);
+                            while (restoreIndex < list.Count);
                         }
                     }
                     else
@@ -550,9 +550,9 @@ namespace ValleLia.Commands.IFCdirect
                 ValleLia.Math.PointArray openingPoints = entity.GetOpeningPoints(index);
                 openingPoints.Transform(tm);
                 bool hasOutsidePoint = false;
-                for (int num3 = 0; num3 < planeClone.Count; num3++)
+                for (int pointIndex = 0; pointIndex < planeClone.Count; pointIndex++)
                 {
-                    ValleLia.Math.Point pointXY = planeClone[num3];
+                    ValleLia.Math.Point pointXY = planeClone[pointIndex];
                     if ((openingPoints.SpatialXY(pointXY) & regionMask) == ValleLia.Math.SpatialResult.OutSide)
                     {
                         hasOutsidePoint = true;
@@ -599,49 +599,49 @@ namespace ValleLia.Commands.IFCdirect
                 ValleLia.Math.Point rightPointOfLower = wall.RightPointOfLower;
                 ValleLia.Math.Point centerPointOfLower = wall.CenterPointOfLower;
                 ValleLia.Math.Point centerPointOfUpper = wall.CenterPointOfUpper;
-                bool flag = true;
-                bool flag2 = true;
-                bool flag3 = true;
-                bool flag4 = true;
+                bool allBeforeStart = true;
+                bool allAfterEnd = true;
+                bool allBelow = true;
+                bool allAbove = true;
                 // Each flag stays true only while every outline point is on the outer side of one
                 // wall limit: before the left end, past the right end, or beyond either face along
                 // the normal. Any flag still true means the opening misses the wall.
                 foreach (ValleLia.Math.Point point7 in clone)
                 {
-                    if (flag)
+                    if (allBeforeStart)
                     {
                         point3 = wall.Vector;
                         if (ValleLia.Math.Point.Valvavan(point7 - leftPointOfLower, point3) > 0.0)
                         {
-                            flag = false;
+                            allBeforeStart = false;
                         }
                     }
-                    if (flag2)
+                    if (allAfterEnd)
                     {
                         point4 = wall.Vector;
                         if (ValleLia.Math.Point.Valvavan(point7 - rightPointOfLower, point4) < 0.0)
                         {
-                            flag2 = false;
+                            allAfterEnd = false;
                         }
                     }
-                    if (flag3)
+                    if (allBelow)
                     {
                         point5 = wall.Normal;
                         if (ValleLia.Math.Point.Valvavan(point7 - centerPointOfLower, point5) > 0.0)
                         {
-                            flag3 = false;
+                            allBelow = false;
                         }
                     }
-                    if (flag4)
+                    if (allAbove)
                     {
                         point6 = wall.Normal;
                         if (ValleLia.Math.Point.Valvavan(point7 - centerPointOfUpper, point6) < 0.0)
                         {
-                            flag4 = false;
+                            allAbove = false;
                         }
                     }
                 }
-                if (((flag || flag2) || flag3) || flag4)
+                if (((allBeforeStart || allAfterEnd) || allBelow) || allAbove)
                 {
                     // An opening that misses the wall, or has fewer than 3 corners left, is logged
                     // but returns true. Skipping it does not fail the whole host.
@@ -667,15 +667,15 @@ namespace ValleLia.Commands.IFCdirect
             // Existing openings fully inside or on the border of the new one are removed so the
             // new outline replaces them. The index only advances when an opening is kept, because
             // removal shifts the later ones down.
-            int num8 = 0;
-            while (num8 < entity.GetOpeningCount())
+            int openingIndex = 0;
+            while (openingIndex < entity.GetOpeningCount())
             {
-                ValleLia.Math.PointArray points2 = entity.GetOpeningPoints(num8);
+                ValleLia.Math.PointArray points2 = entity.GetOpeningPoints(openingIndex);
                 points2.Transform(tm);
                 bool keepOpening = false;
-                for (int num9 = 0; num9 < points2.Count; num9++)
+                for (int pointIndex = 0; pointIndex < points2.Count; pointIndex++)
                 {
-                    ValleLia.Math.Point existingPoint = points2[num9];
+                    ValleLia.Math.Point existingPoint = points2[pointIndex];
                     if ((planeClone.SpatialXY(existingPoint) & regionMask) == ValleLia.Math.SpatialResult.OutSide)
                     {
                         keepOpening = true;
@@ -684,11 +684,11 @@ namespace ValleLia.Commands.IFCdirect
                 }
                 if (keepOpening)
                 {
-                    num8++;
+                    openingIndex++;
                 }
                 else
                 {
-                    entity.RemoveOpeningAt(num8);
+                    entity.RemoveOpeningAt(openingIndex);
                 }
             }
             entity.AddOpening(clone);
@@ -790,16 +790,16 @@ namespace ValleLia.Commands.IFCdirect
                     str4 = this.ceqImportFile.IfcLayerNameExist[str];
                     if (!string.IsNullOrEmpty(str4))
                     {
-                        bool flag = false;
+                        bool layerExists = false;
                         foreach (string str2 in modelLayerGroupNameCollection)
                         {
                             if (base.Layers.FindLayer(str, str2) != null)
                             {
-                                flag = true;
+                                layerExists = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!layerExists)
                         {
                             int index = list.Count - 1;
                             if (index >= 0)
