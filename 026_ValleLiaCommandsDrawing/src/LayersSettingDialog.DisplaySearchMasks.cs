@@ -38,10 +38,10 @@ namespace ValleLia.Commands.Drawing
                 {
                     return 3;
                 }
-                int num = (currentMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0);
+                int state = (currentMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0);
                 // For any mask but a view mask, an off layer is 0 at once and child masks are not
                 // compared. Only an on value can turn mixed through a child that differs.
-                if (!this.IsViewMask(currentMask) && num == 0)
+                if (!this.IsViewMask(currentMask) && state == 0)
                 {
                     return 0;
                 }
@@ -51,26 +51,26 @@ namespace ValleLia.Commands.Drawing
                 {
                     foreach (MaskItem maskItem in this.layoutTabGroupMasks)
                     {
-                        if (num != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                        if (state != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
                     foreach (MaskItem maskItem in this.layoutMasks)
                     {
-                        if (num != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                        if (state != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
                     foreach (MaskItem maskItem in this.viewMasks)
                     {
-                        if (num != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                        if (state != (maskItem.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
-                    return num;
+                    return state;
                 }
                 // A group mask compares only the layouts whose Parent is this group, and the views
                 // under each of those layouts. The outer loop only finds the matching group, then
@@ -89,13 +89,13 @@ namespace ValleLia.Commands.Drawing
                             {
                                 continue;
                             }
-                            if (num != (layoutMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                            if (state != (layoutMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                             {
                                 return 1;
                             }
                             foreach (MaskItem viewMask in this.viewMasks)
                             {
-                                if (viewMask.Parent == layoutMask && num != (viewMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                                if (viewMask.Parent == layoutMask && state != (viewMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                                 {
                                     return 1;
                                 }
@@ -103,7 +103,7 @@ namespace ValleLia.Commands.Drawing
                         }
                         break;
                     }
-                    return num;
+                    return state;
                 }
                 // A layout mask compares only the view masks whose Parent is this layout.
                 if (this.IsLayoutMask(currentMask))
@@ -116,21 +116,21 @@ namespace ValleLia.Commands.Drawing
                         }
                         foreach (MaskItem viewMask in this.viewMasks)
                         {
-                            if (viewMask.Parent == layoutMask && num != (viewMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
+                            if (viewMask.Parent == layoutMask && state != (viewMask.GetMask(item.ExternalID).get_Display(item.ID) ? 2 : 0))
                             {
                                 return 1;
                             }
                         }
                         break;
                     }
-                    return num;
+                    return state;
                 }
                 // What is left is a view mask. Its parent layout must also show the layer, or the
                 // result is blocked (3) whatever the view's own flag says. A view mask with a null
                 // Parent would throw here.
                 if (currentMask.Parent.GetMask(item.ExternalID).get_Display(item.ID))
                 {
-                    return num;
+                    return state;
                 }
                 return 3;
             }
@@ -143,9 +143,9 @@ namespace ValleLia.Commands.Drawing
             // An internal folder (ExternalID 0) with no layers, under the AllExternal tab setting,
             // whose subfolders hold no children, is judged by its own group mask and not by its
             // contents.
-            bool flag = this.CurrentTabSetting.AllExternal && folderItem.ExternalID == 0;
-            bool flag2 = folderItem.Layers.Count == 0;
-            if (flag && flag2)
+            bool isAllExternalRoot = this.CurrentTabSetting.AllExternal && folderItem.ExternalID == 0;
+            bool hasNoLayers = folderItem.Layers.Count == 0;
+            if (isAllExternalRoot && hasNoLayers)
             {
                 bool hasChild = false;
                 foreach (FolderItem folderItem2 in folderItem.Folders)
@@ -171,12 +171,12 @@ namespace ValleLia.Commands.Drawing
                 // alone can still come out as a clean 2 or 0.
                 if (folderItem.Layers[i].CanOutputExcel(true))
                 {
-                    int num3 = this.Display(folderItem.Layers[i], currentMask);
+                    int childState = this.Display(folderItem.Layers[i], currentMask);
                     if (result == -1)
                     {
-                        result = num3;
+                        result = childState;
                     }
-                    else if (num3 != result)
+                    else if (childState != result)
                     {
                         return 1;
                     }
@@ -188,12 +188,12 @@ namespace ValleLia.Commands.Drawing
                 // decides.
                 if (!this.CurrentTabSetting.AllExternal || this.HaveFolderChild(folderItem.Folders[i]))
                 {
-                    int num3 = this.Display(folderItem.Folders[i], currentMask);
+                    int childState = this.Display(folderItem.Folders[i], currentMask);
                     if (result == -1)
                     {
-                        result = num3;
+                        result = childState;
                     }
-                    else if (num3 != result)
+                    else if (childState != result)
                     {
                         return 1;
                     }
@@ -227,26 +227,26 @@ namespace ValleLia.Commands.Drawing
                     return 3;
                 }
             }
-            int num4 = (currentMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0);
+            int state = (currentMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0);
             // The all mask compares against layout and view masks only; group masks are not
             // checked in this path.
             if (this.IsAllMask(currentMask))
             {
                 foreach (MaskItem maskItem in this.layoutMasks)
                 {
-                    if (num4 != (maskItem.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
+                    if (state != (maskItem.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
                 foreach (MaskItem maskItem in this.viewMasks)
                 {
-                    if (num4 != (maskItem.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
+                    if (state != (maskItem.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
-                return num4;
+                return state;
             }
             // A group mask checks its direct layouts and their views. Here Parent is compared with
             // currentMask directly, with no outer search over the groups.
@@ -258,19 +258,19 @@ namespace ValleLia.Commands.Drawing
                     {
                         continue;
                     }
-                    if (num4 != (layoutMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
+                    if (state != (layoutMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                     foreach (MaskItem viewMask in this.viewMasks)
                     {
-                        if (viewMask.Parent == layoutMask && num4 != (viewMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
+                        if (viewMask.Parent == layoutMask && state != (viewMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
                 }
-                return num4;
+                return state;
             }
             // A layout mask checks only its own views. A view mask falls through with its own
             // value, its parent having been checked above.
@@ -278,13 +278,13 @@ namespace ValleLia.Commands.Drawing
             {
                 foreach (MaskItem viewMask in this.viewMasks)
                 {
-                    if (viewMask.Parent == currentMask && num4 != (viewMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
+                    if (viewMask.Parent == currentMask && state != (viewMask.ExternalGroupMask.get_Display(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
             }
-            return num4;
+            return state;
         }
 
         /// <summary>
@@ -294,31 +294,31 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public int Display(Item item)
         {
-            int num = 0;
-            bool flag = true;
+            int state = 0;
+            bool isFirst = true;
             using (List<MaskItem>.Enumerator enumerator = this.selectedMasks.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     MaskItem maskItem = enumerator.Current;
                     // Once mixed, no later mask can change the result, so the loop stops early.
-                    if (num == 1)
+                    if (state == 1)
                     {
                         break;
                     }
-                    int num2 = this.Display(item, maskItem);
-                    if (flag)
+                    int maskState = this.Display(item, maskItem);
+                    if (isFirst)
                     {
-                        num = num2;
-                        flag = false;
+                        state = maskState;
+                        isFirst = false;
                     }
                     else
                     {
-                        num = ((num2 == num) ? num : 1);
+                        state = ((maskState == state) ? state : 1);
                     }
                 }
             }
-            return num;
+            return state;
         }
 
         /// <summary>
@@ -337,10 +337,10 @@ namespace ValleLia.Commands.Drawing
                 {
                     return 3;
                 }
-                int num = (currentMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0);
+                int state = (currentMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0);
                 // As in Display, an off value on any mask but a view mask returns 0 before child
                 // masks are compared.
-                if (!this.IsViewMask(currentMask) && num == 0)
+                if (!this.IsViewMask(currentMask) && state == 0)
                 {
                     return 0;
                 }
@@ -350,19 +350,19 @@ namespace ValleLia.Commands.Drawing
                 {
                     foreach (MaskItem maskItem in this.layoutMasks)
                     {
-                        if (num != (maskItem.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
+                        if (state != (maskItem.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
                     foreach (MaskItem maskItem in this.viewMasks)
                     {
-                        if (num != (maskItem.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
+                        if (state != (maskItem.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
-                    return num;
+                    return state;
                 }
                 if (this.IsLayoutTabGroupMask(currentMask))
                 {
@@ -378,13 +378,13 @@ namespace ValleLia.Commands.Drawing
                             {
                                 continue;
                             }
-                            if (num != (layoutMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
+                            if (state != (layoutMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
                             {
                                 return 1;
                             }
                             foreach (MaskItem viewMask in this.viewMasks)
                             {
-                                if (viewMask.Parent == layoutMask && num != (viewMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
+                                if (viewMask.Parent == layoutMask && state != (viewMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
                                 {
                                     return 1;
                                 }
@@ -392,7 +392,7 @@ namespace ValleLia.Commands.Drawing
                         }
                         break;
                     }
-                    return num;
+                    return state;
                 }
                 if (this.IsLayoutMask(currentMask))
                 {
@@ -404,20 +404,20 @@ namespace ValleLia.Commands.Drawing
                         }
                         foreach (MaskItem viewMask in this.viewMasks)
                         {
-                            if (viewMask.Parent == layoutMask && num != (viewMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
+                            if (viewMask.Parent == layoutMask && state != (viewMask.GetMask(item.ExternalID).get_Search(item.ID) ? 2 : 0))
                             {
                                 return 1;
                             }
                         }
                         break;
                     }
-                    return num;
+                    return state;
                 }
                 // This is the view mask case, and its parent layout must be searchable too, or the
                 // result is 3.
                 if (currentMask.Parent.GetMask(item.ExternalID).get_Search(item.ID))
                 {
-                    return num;
+                    return state;
                 }
                 return 3;
             }
@@ -428,9 +428,9 @@ namespace ValleLia.Commands.Drawing
             }
             // A childless internal folder under AllExternal uses its external group mask, the same
             // as the Display path.
-            bool flag = this.CurrentTabSetting.AllExternal && folderItem.ExternalID == 0;
-            bool flag2 = folderItem.Layers.Count == 0;
-            if (flag && flag2)
+            bool isAllExternalRoot = this.CurrentTabSetting.AllExternal && folderItem.ExternalID == 0;
+            bool hasNoLayers = folderItem.Layers.Count == 0;
+            if (isAllExternalRoot && hasNoLayers)
             {
                 bool hasChild = false;
                 foreach (FolderItem folderItem2 in folderItem.Folders)
@@ -453,12 +453,12 @@ namespace ValleLia.Commands.Drawing
             {
                 if (folderItem.Layers[i].CanOutputExcel(true))
                 {
-                    int num3 = this.Search(folderItem.Layers[i], currentMask);
+                    int childState = this.Search(folderItem.Layers[i], currentMask);
                     if (result == -1)
                     {
-                        result = num3;
+                        result = childState;
                     }
-                    else if (num3 != result)
+                    else if (childState != result)
                     {
                         return 1;
                     }
@@ -468,12 +468,12 @@ namespace ValleLia.Commands.Drawing
             {
                 if (!this.CurrentTabSetting.AllExternal || this.HaveFolderChild(folderItem.Folders[i]))
                 {
-                    int num3 = this.Search(folderItem.Folders[i], currentMask);
+                    int childState = this.Search(folderItem.Folders[i], currentMask);
                     if (result == -1)
                     {
-                        result = num3;
+                        result = childState;
                     }
-                    else if (num3 != result)
+                    else if (childState != result)
                     {
                         return 1;
                     }
@@ -503,24 +503,24 @@ namespace ValleLia.Commands.Drawing
                     return 3;
                 }
             }
-            int num4 = (currentMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0);
+            int state = (currentMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0);
             if (this.IsAllMask(currentMask))
             {
                 foreach (MaskItem maskItem in this.layoutMasks)
                 {
-                    if (num4 != (maskItem.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
+                    if (state != (maskItem.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
                 foreach (MaskItem maskItem in this.viewMasks)
                 {
-                    if (num4 != (maskItem.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
+                    if (state != (maskItem.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
-                return num4;
+                return state;
             }
             if (this.IsLayoutTabGroupMask(currentMask))
             {
@@ -530,31 +530,31 @@ namespace ValleLia.Commands.Drawing
                     {
                         continue;
                     }
-                    if (num4 != (layoutMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
+                    if (state != (layoutMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                     foreach (MaskItem viewMask in this.viewMasks)
                     {
-                        if (viewMask.Parent == layoutMask && num4 != (viewMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
+                        if (viewMask.Parent == layoutMask && state != (viewMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
                         {
                             return 1;
                         }
                     }
                 }
-                return num4;
+                return state;
             }
             if (this.IsLayoutMask(currentMask))
             {
                 foreach (MaskItem viewMask in this.viewMasks)
                 {
-                    if (viewMask.Parent == currentMask && num4 != (viewMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
+                    if (viewMask.Parent == currentMask && state != (viewMask.ExternalGroupMask.get_Search(folderItem.ID) ? 2 : 0))
                     {
                         return 1;
                     }
                 }
             }
-            return num4;
+            return state;
         }
 
         /// <summary>
@@ -563,30 +563,30 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public int Search(Item item)
         {
-            int num = 0;
-            bool flag = true;
+            int state = 0;
+            bool isFirst = true;
             using (List<MaskItem>.Enumerator enumerator = this.selectedMasks.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     MaskItem maskItem = enumerator.Current;
-                    if (num == 1)
+                    if (state == 1)
                     {
                         break;
                     }
-                    int num2 = this.Search(item, maskItem);
-                    if (flag)
+                    int maskState = this.Search(item, maskItem);
+                    if (isFirst)
                     {
-                        num = num2;
-                        flag = false;
+                        state = maskState;
+                        isFirst = false;
                     }
                     else
                     {
-                        num = ((num2 == num) ? num : 1);
+                        state = ((maskState == state) ? state : 1);
                     }
                 }
             }
-            return num;
+            return state;
         }
 
         #endregion
