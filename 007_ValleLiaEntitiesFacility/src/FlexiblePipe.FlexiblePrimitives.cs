@@ -44,60 +44,60 @@ namespace ValleLia.Entities.Facility
         /// <remarks>※Divide処理</remarks>
         private void CreatePrimitivesFlexiblePipe(double radius, Point s, double length, Point normal, Point vector, bool firstPipe, bool lastPipe, IDrawingSurface drawingSurface, string primKeyExt, HideAreaList areas, ref int areaNo, ref bool hideStart, ref Primitives primitives, ref int markNo)
         {
-            bool flag;
-            int num;
+            bool isLast;
+            int pieceIndex;
             List<Area> list;
             list = DividePipeArea(s, length, normal, areas, ref areaNo, ref hideStart);
             if (list != null && list.Count > 0)
             {
-                flag = false;
-                num = 0;
+                isLast = false;
+                pieceIndex = 0;
                 if (0 < list.Count)
                 {
                     do
                     {
                         Primitives primitives2;
-                        // flag stays false for every piece except the last, which takes the
+                        // isLast stays false for every piece except the last, which takes the
                         // caller's lastPipe, so only the final piece can get an end treatment.
-                        flag = ((num == list.Count - 1) ? lastPipe : flag);
+                        isLast = ((pieceIndex == list.Count - 1) ? lastPipe : isLast);
                         if (base.IsDuct() && InsulationThickness > 0.0)
                         {
-                            Point point6 = list[num].E - list[num].S;
-                            primitives2 = GetPrimitivesNewHopePipe(radius, list[num].S, point6.Length(), normal, vector, firstPipe, flag, drawingSurface, list[num].Hidden);
+                            Point point6 = list[pieceIndex].E - list[pieceIndex].S;
+                            primitives2 = GetPrimitivesNewHopePipe(radius, list[pieceIndex].S, point6.Length(), normal, vector, firstPipe, isLast, drawingSurface, list[pieceIndex].Hidden);
                         }
                         else
                         {
-                            Point point = list[num].E - list[num].S;
+                            Point point = list[pieceIndex].E - list[pieceIndex].S;
                             // This branch passes both flags negated, so a piece that is neither
                             // first nor last receives true for both. That matches the elbow code,
                             // where non-last pieces get lastPipe2 true.
-                            primitives2 = GetPrimitivesFlexiblePipe(radius, list[num].S, point.Length(), normal, vector, !firstPipe, !flag, drawingSurface, list[num].Hidden);
+                            primitives2 = GetPrimitivesFlexiblePipe(radius, list[pieceIndex].S, point.Length(), normal, vector, !firstPipe, !isLast, drawingSurface, list[pieceIndex].Hidden);
                         }
                         foreach (string current2 in primitives2.Keys)
                         {
                             // The piece index and primKeyExt are appended so keys from different
                             // pieces and segments stay distinct in the shared collection. Hide
                             // marks add "S" or "E" for the same reason.
-                            primitives.Add(current2 + num + primKeyExt, primitives2[current2]);
+                            primitives.Add(current2 + pieceIndex + primKeyExt, primitives2[current2]);
                         }
-                        if (list[num].Hidden)
+                        if (list[pieceIndex].Hidden)
                         {
-                            if (list[num].HideEdgeS)
+                            if (list[pieceIndex].HideEdgeS)
                             {
                                 Point startChainedItemPoint = StartChainedItemPoint;
                                 // No hide mark is drawn where the hidden edge coincides with the
                                 // chained item at the pipe start, but the hide area point is still
                                 // recorded and markNo still advances.
-                                if (!startChainedItemPoint.IsNear(list[num].S))
+                                if (!startChainedItemPoint.IsNear(list[pieceIndex].S))
                                 {
                                     // The start mark faces backwards along the pipe, the opposite
                                     // of the end mark.
-                                    Primitives primitives3 = GetPrimitivesHideMark(list[num].S, -normal, drawingSurface);
+                                    Primitives primitives3 = GetPrimitivesHideMark(list[pieceIndex].S, -normal, drawingSurface);
                                     if (primitives3 != null)
                                     {
                                         foreach (string current3 in primitives3.Keys)
                                         {
-                                            primitives.Add(current3 + "S" + num + primKeyExt, primitives3[current3]);
+                                            primitives.Add(current3 + "S" + pieceIndex + primKeyExt, primitives3[current3]);
                                         }
                                     }
                                 }
@@ -107,42 +107,42 @@ namespace ValleLia.Entities.Facility
                                 // so hide edges must arrive strictly in start, end order.
                                 if (markNo % 2 != 0)
                                 {
-                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedE = list[num].S;
+                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedE = list[pieceIndex].S;
                                 }
                                 else
                                 {
-                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedS = list[num].S;
+                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedS = list[pieceIndex].S;
                                 }
                                 markNo++;
                             }
-                            if (list[num].HideEdgeE)
+                            if (list[pieceIndex].HideEdgeE)
                             {
                                 Point endChainedItemPoint = EndChainedItemPoint;
-                                if (!endChainedItemPoint.IsNear(list[num].E))
+                                if (!endChainedItemPoint.IsNear(list[pieceIndex].E))
                                 {
-                                    Primitives primitives4 = GetPrimitivesHideMark(list[num].E, normal, drawingSurface);
+                                    Primitives primitives4 = GetPrimitivesHideMark(list[pieceIndex].E, normal, drawingSurface);
                                     if (primitives4 != null)
                                     {
                                         foreach (string current4 in primitives4.Keys)
                                         {
-                                            primitives.Add(current4 + "E" + num + primKeyExt, primitives4[current4]);
+                                            primitives.Add(current4 + "E" + pieceIndex + primKeyExt, primitives4[current4]);
                                         }
                                     }
                                 }
                                 if (markNo % 2 != 0)
                                 {
-                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedE = list[num].E;
+                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedE = list[pieceIndex].E;
                                 }
                                 else
                                 {
-                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedS = list[num].E;
+                                    hideAreas[drawingSurface.ViewportID][markNo / 2].RevicedS = list[pieceIndex].E;
                                 }
                                 markNo++;
                             }
                         }
                         firstPipe = false;
                     }
-                    while (++num < list.Count);
+                    while (++pieceIndex < list.Count);
                 }
             }
         }
@@ -181,60 +181,60 @@ namespace ValleLia.Entities.Facility
             List<Area> list = DividePipeArea(center, length, normal, areas, ref areaNo, ref hideStart);
             Point point2 = normal * length;
             Point val3 = center + point2;
-            List<Area> list2 = DividePipeArea(val3, length, normal2, areas, ref areaNo, ref hideStart);
-            if (list != null && list.Count != 0 && list2 != null && list2.Count != 0)
+            List<Area> secondLeg = DividePipeArea(val3, length, normal2, areas, ref areaNo, ref hideStart);
+            if (list != null && list.Count != 0 && secondLeg != null && secondLeg.Count != 0)
             {
                 // If the last range of the first leg and the first range of the second leg share a
                 // hidden state and meet at the corner, they are merged. That keeps one continuous
                 // piece through the bend and avoids a spurious hide edge there.
-                if (list[list.Count - 1].Hidden == list2[0].Hidden)
+                if (list[list.Count - 1].Hidden == secondLeg[0].Hidden)
                 {
-                    Point s = list2[0].S;
+                    Point s = secondLeg[0].S;
                     if (list[list.Count - 1].E.IsNear(s))
                     {
-                        list[list.Count - 1].E = list2[0].E;
-                        list[list.Count - 1].HideEdgeE = list2[0].HideEdgeE;
-                        list2.RemoveAt(0);
+                        list[list.Count - 1].E = secondLeg[0].E;
+                        list[list.Count - 1].HideEdgeE = secondLeg[0].HideEdgeE;
+                        secondLeg.RemoveAt(0);
                     }
                 }
-                int num = 0;
-                if (0 < list2.Count)
+                int index = 0;
+                if (0 < secondLeg.Count)
                 {
                     do
                     {
-                        list.Add(list2[num]);
+                        list.Add(secondLeg[index]);
                     }
-                    while (++num < list2.Count);
+                    while (++index < secondLeg.Count);
                 }
-                int num2 = 0;
+                int pieceIndex = 0;
                 if (0 < list.Count)
                 {
                     do
                     {
                         Point val4 = default(Point);
                         Point val5 = default(Point);
-                        double num3;
+                        double sweepAngle;
                         // With a near-zero radius there is no arc center to project onto. The
                         // whole bend is drawn as one piece with the given angle, and no hide marks
                         // are placed.
                         if (Calc.IsNearZero(r))
                         {
                             val4 = vector;
-                            num3 = angle;
+                            sweepAngle = angle;
                         }
                         else
                         {
-                            val4 = (list[num2].S - val2).UnitVector();
-                            val5 = (list[num2].E - val2).UnitVector();
+                            val4 = (list[pieceIndex].S - val2).UnitVector();
+                            val5 = (list[pieceIndex].E - val2).UnitVector();
                             // The sweep of each piece is 180 minus the angle between its two
                             // radial directions, as passed on to GetPrimitivesFlexibleElbow.
-                            num3 = 180.0 - Point.Angle(val4, val5);
-                            if (list[num2].Hidden)
+                            sweepAngle = 180.0 - Point.Angle(val4, val5);
+                            if (list[pieceIndex].Hidden)
                             {
-                                if (list[num2].HideEdgeS)
+                                if (list[pieceIndex].HideEdgeS)
                                 {
                                     Point startChainedItemPoint = StartChainedItemPoint;
-                                    if (!startChainedItemPoint.IsNear(list[num2].S))
+                                    if (!startChainedItemPoint.IsNear(list[pieceIndex].S))
                                     {
                                         // The hide mark direction is the radial direction turned
                                         // 90 degrees about the bend axis val, which gives the arc
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Facility
                                         {
                                             foreach (string current in primitives3.Keys)
                                             {
-                                                primitives.Add(current + "S" + num2 + primKeyExt, primitives3[current]);
+                                                primitives.Add(current + "S" + pieceIndex + primKeyExt, primitives3[current]);
                                             }
                                         }
                                         if (markNo % 2 != 0)
@@ -262,10 +262,10 @@ namespace ValleLia.Entities.Facility
                                         markNo++;
                                     }
                                 }
-                                if (list[num2].HideEdgeE)
+                                if (list[pieceIndex].HideEdgeE)
                                 {
                                     Point endChainedItemPoint = EndChainedItemPoint;
-                                    if (!endChainedItemPoint.IsNear(list[num2].E))
+                                    if (!endChainedItemPoint.IsNear(list[pieceIndex].E))
                                     {
                                         Matrix matrix = Matrix.RotationV(val, 90.0);
                                         Point point6 = val5 * matrix;
@@ -275,7 +275,7 @@ namespace ValleLia.Entities.Facility
                                         {
                                             foreach (string current2 in primitives4.Keys)
                                             {
-                                                primitives.Add(current2 + "E" + num2 + primKeyExt, primitives4[current2]);
+                                                primitives.Add(current2 + "E" + pieceIndex + primKeyExt, primitives4[current2]);
                                             }
                                         }
                                         if (markNo % 2 != 0)
@@ -295,7 +295,7 @@ namespace ValleLia.Entities.Facility
                         bool lastPipe2;
                         // Only the last piece uses the caller's lastPipe, negated; all other
                         // pieces pass true.
-                        if (num2 == list.Count - 1)
+                        if (pieceIndex == list.Count - 1)
                         {
                             lastPipe2 = !lastPipe;
                         }
@@ -305,14 +305,14 @@ namespace ValleLia.Entities.Facility
                         }
                         Matrix matrix3 = Matrix.RotationV(val, 90.0);
                         Point val6 = val4 * matrix3;
-                        Primitives primitives5 = GetPrimitivesFlexibleElbow(radius, num3, r, 0.0, 0.0, point4, val6, val4, !firstPipe, lastPipe2, drawingSurface, list[num2].Hidden);
+                        Primitives primitives5 = GetPrimitivesFlexibleElbow(radius, sweepAngle, r, 0.0, 0.0, point4, val6, val4, !firstPipe, lastPipe2, drawingSurface, list[pieceIndex].Hidden);
                         foreach (string current3 in primitives5.Keys)
                         {
-                            primitives.Add(current3 + num2 + primKeyExt, primitives5[current3]);
+                            primitives.Add(current3 + pieceIndex + primKeyExt, primitives5[current3]);
                         }
                         firstPipe = false;
                     }
-                    while (++num2 < list.Count);
+                    while (++pieceIndex < list.Count);
                 }
             }
         }
@@ -364,7 +364,7 @@ namespace ValleLia.Entities.Facility
             Point val2;
             Point val3;
             double value;
-            int num5;
+            int markIndex;
             transformReverseMatrix = drawingSurface.TransformReverseMatrix;
             // The mark lines run across the pipe, perpendicular to both the pipe and the view
             // direction.
@@ -380,7 +380,7 @@ namespace ValleLia.Entities.Facility
                 Point point = normal * NewHopeCollarLength;
                 val3 = item.Point - point;
             }
-            num5 = 0;
+            markIndex = 0;
             do
             {
                 value *= 0.8;
@@ -393,9 +393,9 @@ namespace ValleLia.Entities.Facility
                 Point b = val3 - point3;
                 val4.Shape.E = b;
                 val4.HL_NotHiddenInEntity = true;
-                result.Add("linemark" + num5, val4);
+                result.Add("linemark" + markIndex, val4);
             }
-            while (++num5 < 3);
+            while (++markIndex < 3);
             return result;
         }
 
@@ -496,31 +496,31 @@ namespace ValleLia.Entities.Facility
             }
             // Spacing and minimum length are paper distances, with defaults of 80 and 25 when
             // unset. Dividing by TransformScale converts them to model distances.
-            double num = SingleLineSetting.PurposeMarkDistance;
-            if (num < 0.001)
+            double spacing = SingleLineSetting.PurposeMarkDistance;
+            if (spacing < 0.001)
             {
-                num = 80.0;
+                spacing = 80.0;
             }
-            num /= drawingSurface.TransformScale;
-            double num2 = SingleLineSetting.PurposeMarkMinDistance;
-            if (num2 < 0.001)
+            spacing /= drawingSurface.TransformScale;
+            double minLength = SingleLineSetting.PurposeMarkMinDistance;
+            if (minLength < 0.001)
             {
-                num2 = 25.0;
+                minLength = 25.0;
             }
-            num2 /= drawingSurface.TransformScale;
+            minLength /= drawingSurface.TransformScale;
             if (!string.IsNullOrEmpty(Code))
             {
-                double num3;
-                double num4;
+                double startClearance;
+                double endClearance;
                 if (!CodePartsPathMode)
                 {
                     // The clearance from each end is half of the mark size plus 2 per code
                     // character, in paper units. For example, mark size 4 and a 3-character code
                     // give (4 + 6) / 2 = 5.
-                    double num5 = (double)Code.Length * 2.0;
-                    double num6 = (GetPaperMarkSize(drawingSurface) + num5) * 0.5;
-                    num3 = num6 / drawingSurface.TransformScale;
-                    num4 = num3;
+                    double codeWidth = (double)Code.Length * 2.0;
+                    double paperClearance = (GetPaperMarkSize(drawingSurface) + codeWidth) * 0.5;
+                    startClearance = paperClearance / drawingSurface.TransformScale;
+                    endClearance = startClearance;
                 }
                 else
                 {
@@ -531,19 +531,19 @@ namespace ValleLia.Entities.Facility
                     }
                     double purposeMarkRatio = GetPurposeMarkRatio(drawingSurface);
                     double transformScale = drawingSurface.TransformScale;
-                    num3 = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue("単線距離①")) * purposeMarkRatio / transformScale;
-                    num4 = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue("単線距離②")) * purposeMarkRatio / transformScale;
+                    startClearance = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue("単線距離①")) * purposeMarkRatio / transformScale;
+                    endClearance = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue("単線距離②")) * purposeMarkRatio / transformScale;
                 }
                 Matrix transformMatrix = drawingSurface.TransformMatrix;
                 Point val = (e - s) * transformMatrix;
                 double value = val.LengthXY();
                 // Segments shorter than the minimum get no mark. Segments shorter than one pitch
                 // get at most one mark.
-                if (value < num2)
+                if (value < minLength)
                 {
                     return false;
                 }
-                if (value < num)
+                if (value < spacing)
                 {
                     // A single mark goes at the midpoint when this[...] reports IsNear. Otherwise
                     // it goes at the projection of that point onto the segment, but only strictly
@@ -558,7 +558,7 @@ namespace ValleLia.Entities.Facility
                     if (projectInterpolater > 0.0 && projectInterpolater < 1.0)
                     {
                         Point val3 = Line.Lerp(s, e, projectInterpolater);
-                        if (val3.Distance(s) < num3 || val3.Distance(e) < num4)
+                        if (val3.Distance(s) < startClearance || val3.Distance(e) < endClearance)
                         {
                             return false;
                         }
@@ -575,11 +575,11 @@ namespace ValleLia.Entities.Facility
                     List<double> list;
                     if (sv.X < x)
                     {
-                        list = DividePitch(sv.X, x, num, this[drawingSurface.ViewportID].X);
+                        list = DividePitch(sv.X, x, spacing, this[drawingSurface.ViewportID].X);
                     }
                     else
                     {
-                        list = DividePitch(x, sv.X, num, this[drawingSurface.ViewportID].X);
+                        list = DividePitch(x, sv.X, spacing, this[drawingSurface.ViewportID].X);
                         // DividePitch needs ascending bounds, so the list is reversed afterwards
                         // to keep the points ordered from s to e.
                         list.Reverse();
@@ -589,36 +589,36 @@ namespace ValleLia.Entities.Facility
                         // The loop runs along the dominant screen axis so this divisor is the
                         // larger of the two coordinate spans and cannot be zero here, because the
                         // screen distance was checked to be non-zero.
-                        double num10 = (item - sv.X) / (x - sv.X);
-                        point = Line.Lerp(sv, ev, num10);
+                        double ratioX = (item - sv.X) / (x - sv.X);
+                        point = Line.Lerp(sv, ev, ratioX);
                         // End clearances are checked in screen space. Each point is then rebuilt
                         // in model space with the same interpolation factor.
-                        if (point.DistanceXY(sv) > num3 && point.DistanceXY(ev) > num4)
+                        if (point.DistanceXY(sv) > startClearance && point.DistanceXY(ev) > endClearance)
                         {
-                            Point val4 = Line.Lerp(s, e, num10);
+                            Point val4 = Line.Lerp(s, e, ratioX);
                             points.Add(val4);
                         }
                     }
                 }
                 else
                 {
-                    List<double> list2;
+                    List<double> positionsY;
                     if (sv.Y < y)
                     {
-                        list2 = DividePitch(sv.Y, y, num, this[drawingSurface.ViewportID].Y);
+                        positionsY = DividePitch(sv.Y, y, spacing, this[drawingSurface.ViewportID].Y);
                     }
                     else
                     {
-                        list2 = DividePitch(y, sv.Y, num, this[drawingSurface.ViewportID].Y);
-                        list2.Reverse();
+                        positionsY = DividePitch(y, sv.Y, spacing, this[drawingSurface.ViewportID].Y);
+                        positionsY.Reverse();
                     }
-                    foreach (double item2 in list2)
+                    foreach (double item2 in positionsY)
                     {
-                        double num16 = (item2 - sv.Y) / (y - sv.Y);
-                        point = Line.Lerp(sv, ev, num16);
-                        if (point.DistanceXY(sv) > num3 && point.DistanceXY(ev) > num4)
+                        double ratioY = (item2 - sv.Y) / (y - sv.Y);
+                        point = Line.Lerp(sv, ev, ratioY);
+                        if (point.DistanceXY(sv) > startClearance && point.DistanceXY(ev) > endClearance)
                         {
-                            Point val5 = Line.Lerp(s, e, num16);
+                            Point val5 = Line.Lerp(s, e, ratioY);
                             points.Add(val5);
                         }
                     }
@@ -659,16 +659,16 @@ namespace ValleLia.Entities.Facility
             // Finds the first multiple of pitch, after shifting by offset, that is not below s.
             // For s 10, e 250, pitch 80 and offset 20 it yields 0, and the list becomes 20, 100,
             // 180, with e itself excluded.
-            double num = System.Math.Ceiling((s - offset) / pitch) * pitch;
-            double num2 = e - offset;
-            if (num < num2)
+            double position = System.Math.Ceiling((s - offset) / pitch) * pitch;
+            double limit = e - offset;
+            if (position < limit)
             {
                 do
                 {
-                    list.Add(num + offset);
-                    num += pitch;
+                    list.Add(position + offset);
+                    position += pitch;
                 }
-                while (num < num2);
+                while (position < limit);
             }
             return list;
         }
@@ -695,8 +695,8 @@ namespace ValleLia.Entities.Facility
                 {
                     return null;
                 }
-                double num6 = GetPurposeMarkRatio(drawingSurface);
-                partsAlignmentInfo.Scale = num6 / drawingSurface.TransformScale;
+                double markRatio = GetPurposeMarkRatio(drawingSurface);
+                partsAlignmentInfo.Scale = markRatio / drawingSurface.TransformScale;
                 partsAlignmentInfo.Point = center;
                 Matrix matrix2 = drawingSurface.TransformMatrix;
                 Point point3 = markVector * matrix2;
@@ -739,26 +739,26 @@ namespace ValleLia.Entities.Facility
                 text.Vector = markVector;
                 Matrix transformMatrix3 = drawingSurface.TransformMatrix;
                 Point point2 = text.YVector * transformMatrix3;
-                double num5 = point2.X;
-                double num4 = point2.Y;
+                double yVectorX = point2.X;
+                double yVectorY = point2.Y;
                 // Text is flipped so it does not read upside down. Flipping happens when the
                 // screen Y vector of the text points right and down, or into the lower left within
                 // 75 degrees of the vertical, or into the upper right beyond 75 degrees from it.
-                double num2 = System.Math.Tan(ValleLia.Math.Angle.ToRadian(75.0));
-                if (num5 >= 0.0 && num4 <= 0.0)
+                double tan75 = System.Math.Tan(ValleLia.Math.Angle.ToRadian(75.0));
+                if (yVectorX >= 0.0 && yVectorY <= 0.0)
                 {
                     text.Vector *= -1.0;
                 }
-                else if (num5 > 0.0 && num4 > 0.0)
+                else if (yVectorX > 0.0 && yVectorY > 0.0)
                 {
-                    if (System.Math.Abs(num5) > System.Math.Abs(num4) * num2)
+                    if (System.Math.Abs(yVectorX) > System.Math.Abs(yVectorY) * tan75)
                     {
                         text.Vector *= -1.0;
                     }
                 }
-                else if (num5 < 0.0 && num4 < 0.0)
+                else if (yVectorX < 0.0 && yVectorY < 0.0)
                 {
-                    if (System.Math.Abs(num5) < System.Math.Abs(num4) * num2)
+                    if (System.Math.Abs(yVectorX) < System.Math.Abs(yVectorY) * tan75)
                     {
                         text.Vector *= -1.0;
                     }
