@@ -399,11 +399,11 @@ namespace ValleLia.Entities.Facility
 			for (i3 = 0; i3 < vertexs.Count; i3++)
 			{
 				list = vertexs;
-				Int32 num17 = vertexs[i3].No;
-				flexibleVertexs[num17].Radius = list[i3].Radius;
+				Int32 radiusNo = vertexs[i3].No;
+				flexibleVertexs[radiusNo].Radius = list[i3].Radius;
 				list2 = vertexs;
-				Int32 num18 = vertexs[i3].No;
-				flexibleVertexs[num18].SingleRadius = list2[i3].SingleRadius;
+				Int32 singleRadiusNo = vertexs[i3].No;
+				flexibleVertexs[singleRadiusNo].SingleRadius = list2[i3].SingleRadius;
 			}
 			vertexs.Clear();
 			foreach (FlexibleVertex item2 in flexibleVertexs)
@@ -415,13 +415,13 @@ namespace ValleLia.Entities.Facility
 		}
 		private void ReviceChainedItemVector()
 		{
-			Boolean flag;
+			Boolean isOpposite;
 			Int32 index;
 			Int32 i;
 			Int32 i2;
 			Boolean isBackword;
 			Point point;
-			flag = false;
+			isOpposite = false;
 			RemoveSamePoints();
 			i = 0;
 			i2 = 0;
@@ -436,12 +436,12 @@ namespace ValleLia.Entities.Facility
 					{
 						point = GetVertexPoint(index);
 						point = GetVertexPoint(0) - point;
-						isBackword = GetChainedItem(1).Vector.IsParallel(point, ref flag);
+						isBackword = GetChainedItem(1).Vector.IsParallel(point, ref isOpposite);
 						if (!isBackword)
 						{
 							break;
 						}
-						if (flag)
+						if (isOpposite)
 						{
 							GetChainedItem(1).Vector *= -1.0;
 							i = index;
@@ -455,12 +455,12 @@ namespace ValleLia.Entities.Facility
 					{
 						point = GetVertexPoint(index);
 						point = GetVertexPoint(VertexCount - 1) - point;
-						isBackword = GetChainedItem(2).Vector.IsParallel(point, ref flag);
+						isBackword = GetChainedItem(2).Vector.IsParallel(point, ref isOpposite);
 						if (!isBackword)
 						{
 							break;
 						}
-						if (flag)
+						if (isOpposite)
 						{
 							GetChainedItem(2).Vector *= -1.0;
 							i2 = VertexCount - index - 1;
@@ -499,31 +499,31 @@ namespace ValleLia.Entities.Facility
 		}
 		private void ReviceChainedItemVector(ref ChainedItem item)
 		{
-			Boolean flag;
-			Boolean flag2;
-			flag = false;
-			flag2 = false;
+			Boolean vectorMissing;
+			Boolean normalMissing;
+			vectorMissing = false;
+			normalMissing = false;
 			// A NaN or zero direction counts as missing; the normal is checked the same way. When
 			// both are missing they default to the X axis and the Z axis; when one is missing it
 			// is rebuilt at right angles to the other.
 			if (double.IsNaN(item.Vector.X) || double.IsNaN(item.Vector.Y) || double.IsNaN(item.Vector.Z) || item.Vector.IsNear())
 			{
-				flag = true;
+				vectorMissing = true;
 			}
 			if (!double.IsNaN(item.Normal.X) && !double.IsNaN(item.Normal.Y) && !double.IsNaN(item.Normal.Z) && !item.Normal.IsNear())
 			{
-				flag2 = false;
+				normalMissing = false;
 			}
 			else
 			{
-				flag2 = true;
+				normalMissing = true;
 			}
 			Point point;
 			Point point2;
 			Point point3;
-			if (flag)
+			if (vectorMissing)
 			{
-				if (flag2)
+				if (normalMissing)
 				{
 					point = Point.XVector;
 					item.Vector = point;
@@ -536,7 +536,7 @@ namespace ValleLia.Entities.Facility
 					item.Vector = point3;
 				}
 			}
-			else if (flag2)
+			else if (normalMissing)
 			{
 				point3 = item.Vector.Vertical();
 				item.Normal = point3;
@@ -553,7 +553,7 @@ namespace ValleLia.Entities.Facility
 			List<FlexibleVertex> list;
 			Point point2;
 			Point point;
-			List<Int32> list2;
+			List<Int32> matchedIndices;
 			if (vertexsBak != null)
 			{
 				if (vertexsBak.Count != 0)
@@ -564,41 +564,41 @@ namespace ValleLia.Entities.Facility
 						Backup();
 						if (VertexCount != vertexsBak.Count)
 						{
-							Double num;
-							Double num2;
-							Int32 num3;
-							Int32 num4;
+							Double commonMaxRadius;
+							Double commonMaxRadiusSingle;
+							Int32 bakIndex;
+							Int32 vertexIndex;
 							Dictionary<Int32, Int32> dictionary;
 							// When every backed-up vertex shares one MaxRadius, that value is
 							// later applied to all current vertices; a single mismatch sets it to
 							// zero, which means no common value. MaxRadiusSingle is handled the
 							// same way.
-							num = vertexsBak[0].MaxRadius;
-							num2 = vertexsBak[0].MaxRadiusSingle;
-							num3 = 1;
+							commonMaxRadius = vertexsBak[0].MaxRadius;
+							commonMaxRadiusSingle = vertexsBak[0].MaxRadiusSingle;
+							bakIndex = 1;
 							if (1 < vertexsBak.Count)
 							{
 								do
 								{
-									if (num != 0.0 && Calc.IsNearValue(num, vertexsBak[num3].MaxRadius) == false)
+									if (commonMaxRadius != 0.0 && Calc.IsNearValue(commonMaxRadius, vertexsBak[bakIndex].MaxRadius) == false)
 									{
-										num = 0.0;
+										commonMaxRadius = 0.0;
 									}
-									if (num2 != 0.0 && Calc.IsNearValue(num2, vertexsBak[num3].MaxRadiusSingle) == false)
+									if (commonMaxRadiusSingle != 0.0 && Calc.IsNearValue(commonMaxRadiusSingle, vertexsBak[bakIndex].MaxRadiusSingle) == false)
 									{
-										num2 = 0.0;
+										commonMaxRadiusSingle = 0.0;
 									}
-									num3++;
-								} while (num3 < vertexsBak.Count);
+									bakIndex++;
+								} while (bakIndex < vertexsBak.Count);
 							}
-							list2 = new List<Int32>();
+							matchedIndices = new List<Int32>();
 							// Limits move first to current vertices at the same position as a
 							// backed-up vertex that has a limit.
 							foreach (FlexibleVertex current in vertexsBak)
 							{
 								if (current.MaxRadius != 0.0 || current.MaxRadiusSingle != 0.0)
 								{
-									num4 = 0;
+									vertexIndex = 0;
 									foreach (FlexibleVertex current2 in vertexs)
 									{
 										Point point3 = current2.Point;
@@ -607,9 +607,9 @@ namespace ValleLia.Entities.Facility
 										{
 											current2.MaxRadius = current.MaxRadius;
 											current2.MaxRadiusSingle = current.MaxRadiusSingle;
-											list2.Add(num4);
+											matchedIndices.Add(vertexIndex);
 										}
-										num4++;
+										vertexIndex++;
 									}
 								}
 							}
@@ -619,7 +619,7 @@ namespace ValleLia.Entities.Facility
 							// that segment, which means the segment was moved sideways.
 							for (index = 0; index < VertexCount - 1; index++)
 							{
-								if (!list2.Contains(index))
+								if (!matchedIndices.Contains(index))
 								{
 									point2 = vertexs[index].Point;
 									point = vertexs[index + 1].Point - point2;
@@ -653,18 +653,18 @@ namespace ValleLia.Entities.Facility
 									vertexs[current3].MaxRadiusSingle = vertexsBak[dictionary[current3]].MaxRadiusSingle;
 								}
 							}
-							if (num != 0.0)
+							if (commonMaxRadius != 0.0)
 							{
 								foreach (FlexibleVertex current4 in vertexs)
 								{
-									current4.MaxRadius = num;
+									current4.MaxRadius = commonMaxRadius;
 								}
 							}
-							if (num2 != 0.0)
+							if (commonMaxRadiusSingle != 0.0)
 							{
 								foreach (FlexibleVertex current5 in vertexs)
 								{
-									current5.MaxRadiusSingle = num2;
+									current5.MaxRadiusSingle = commonMaxRadiusSingle;
 								}
 							}
 							GC.KeepAlive(this);
@@ -673,16 +673,16 @@ namespace ValleLia.Entities.Facility
 						{
 							// With an equal count the limits are copied index by index.
 							index = 0;
-							Int32 num5;
+							Int32 nextIndex;
 							if (0 < vertexsBak.Count)
 							{
 								do
 								{
 									index2 = index;
-									num5 = index2 + 1;
+									nextIndex = index2 + 1;
 									vertexs[index].MaxRadius = vertexsBak[index2].MaxRadius;
 									vertexs[index].MaxRadiusSingle = vertexsBak[index2].MaxRadiusSingle;
-									index2 = num5;
+									index2 = nextIndex;
 									index = index2;
 								} while (index2 < vertexsBak.Count);
 							}
@@ -698,7 +698,7 @@ namespace ValleLia.Entities.Facility
 		{
 			Int32 i;
 			Int32 i2;
-			Boolean flag;
+			Boolean anyRemoved;
 			// The first and last two vertices are never removed; fewer than five vertices leaves
 			// nothing inside to check.
 			if (VertexCount < 5)
@@ -717,7 +717,7 @@ namespace ValleLia.Entities.Facility
 				GC.KeepAlive(this);
 				return false;
 			}
-			flag = false;
+			anyRemoved = false;
 			for (i = 3; i < VertexCount - 1; i++)
 			{
 				point3 = vertexs[i].Point;
@@ -735,19 +735,19 @@ namespace ValleLia.Entities.Facility
 					vertexs.RemoveAt(i2);
 					i--;
 					i2--;
-					flag = true;
+					anyRemoved = true;
 				}
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return anyRemoved;
 		}
 		[return:MarshalAs(UnmanagedType.U1)]
 		private Boolean RemoveVertexByRadius()
 		{
 			Int32 i;
 			Int32 i2;
-			Boolean flag;
-			flag = false;
+			Boolean anyRemoved;
+			anyRemoved = false;
 			// Vertices that lie closer to a bend than its fillet tangent length, on the same
 			// straight line, would sit inside the arc, so they are removed on both sides. The
 			// outer two vertices at each end are kept.
@@ -790,7 +790,7 @@ namespace ValleLia.Entities.Facility
 							// Removing a vertex before the bend shifts the bend vertex down one
 							// index.
 							i--;
-							flag = true;
+							anyRemoved = true;
 							i2--;
 						}
 						i2 = i + 1;
@@ -811,20 +811,20 @@ namespace ValleLia.Entities.Facility
 								break;
 							}
 							vertexs.RemoveAt(i2);
-							flag = true;
+							anyRemoved = true;
 						}
 					}
 				}
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return anyRemoved;
 		}
 		private void ReplaceLinkageItemPoint(List<FlexibleVertex> begin)
 		{
 			List<FlexibleVertex> vertexsBak = begin;
 			Int32 i;
 			String str;
-			Double num;
+			Double interpolater;
 			Int32 item = 0;
 			LinkageItem linkageItem;
 			DbEntity dbEntity;
@@ -834,7 +834,7 @@ namespace ValleLia.Entities.Facility
 			Point point;
 			Double parameter = 0.0;
 			List<FlexibleVertex> list;
-			List<UInt32> list2;
+			List<UInt32> linkedIds;
 			if (vertexsBak != null)
 			{
 				if (vertexsBak.Count != 0)
@@ -842,10 +842,10 @@ namespace ValleLia.Entities.Facility
 					list = vertexs;
 					if (list != null && list.Count != 0)
 					{
-						list2 = GetLinkedList();
-						if (list2 != null && list2.Count != 0)
+						linkedIds = GetLinkedList();
+						if (linkedIds != null && linkedIds.Count != 0)
 						{
-							foreach (UInt32 current2 in list2)
+							foreach (UInt32 current2 in linkedIds)
 							{
 								dbEntity = FindEntity(current2);
 								if (dbEntity != null)
@@ -862,11 +862,11 @@ namespace ValleLia.Entities.Facility
 											// OnLine(index)[parameter].
 											if (GetOnLinePoint(vertexsBak, linkageItem.Parameter1, ref point) && GetOnLineInterpolater(point, ref item, ref parameter))
 											{
-												num = parameter;
+												interpolater = parameter;
 												str2 = "]";
 												str3 = ")[";
 												current = "(";
-												str = "OnLine" + current + item.ToString() + str3 + num.ToString() + str2;
+												str = "OnLine" + current + item.ToString() + str3 + interpolater.ToString() + str2;
 												linkageItem.Parameter1 = str;
 												dbEntity.AddLinkageItem(linkageItem.Name, this, str, linkageItem.Parameter2);
 											}
