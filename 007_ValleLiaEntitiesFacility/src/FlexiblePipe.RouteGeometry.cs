@@ -1091,7 +1091,7 @@ namespace ValleLia.Entities.Facility
 
               start = startIndex;
               var index1 = start;
-              var num = endIndex;
+              var seedEnd = endIndex;
               var index3 = -1;
               int index4 = -1;
               var computedVector = 0.0;
@@ -1176,16 +1176,16 @@ namespace ValleLia.Entities.Facility
               // start extension to 2 gives 2..3.
               if (startIndex != index1)
               {
-                  if (endIndex == num)
+                  if (endIndex == seedEnd)
                   {
                       endIndex = index1;
                   }
               }
               else
               {
-                  if (endIndex != num)
+                  if (endIndex != seedEnd)
                   {
-                      startIndex = num;
+                      startIndex = seedEnd;
                   }
               }
           }
@@ -1193,41 +1193,41 @@ namespace ValleLia.Entities.Facility
           {
               // A single-index seed grows both ways while the adjacent segments stay parallel to
               // the view Z axis.
-              var num1 = startIndex;
-              if (num1 > 0)
+              var walkStart = startIndex;
+              if (walkStart > 0)
               {
                   do
                   {
-                      var end = num1 - 1;
+                      var end = walkStart - 1;
                       Point p3 = points[index: end];
-                      Point point3 = points[index: num1] - p3;
+                      Point point3 = points[index: walkStart] - p3;
                       if (!point3.IsParallel(p1b))
                       {
                           break;
                       }
 
                       startIndex = end;
-                      num1--;
-                  } while (num1 > 0);
+                      walkStart--;
+                  } while (walkStart > 0);
               }
 
-              var num2 = endIndex;
-              if (num2 < points.Count - 1)
+              var walkEnd = endIndex;
+              if (walkEnd < points.Count - 1)
               {
                   int start;
                   do
                   {
-                      start = num2 + 1;
+                      start = walkEnd + 1;
                       Point p3 = points[index: start];
-                      Point point4 = points[index: num2] - p3;
+                      Point point4 = points[index: walkEnd] - p3;
                       if (!point4.IsParallel(p1b))
                       {
                           break;
                       }
 
                       endIndex = start;
-                      num2 = start;
-                  } while (num2 < points.Count - 1);
+                      walkEnd = start;
+                  } while (walkEnd < points.Count - 1);
               }
           }
       }
@@ -1286,16 +1286,16 @@ namespace ValleLia.Entities.Facility
               Point p2 = get_VertexPoint(index: i);
               buff = p2.Distance(p: p1) + buff;
           }
-          var num1 = buff * 0.5;
-          var num = 0.0;
+          var halfLength = buff * 0.5;
+          var runningLength = 0.0;
           for (i = 1; i < VertexCount; i++)
           {
               Point store = get_VertexPoint(index: (i - 1));
               Point p2 = get_VertexPoint(index: i);
-              num = p2.Distance(p: store) + num;
+              runningLength = p2.Distance(p: store) + runningLength;
               // The comparison is strict, so a halfway point lying exactly on a vertex is assigned
               // to the following segment.
-              if (num1 < num)
+              if (halfLength < runningLength)
               {
                   return i;
               }
@@ -1311,8 +1311,8 @@ namespace ValleLia.Entities.Facility
           {
               for (var i = 0; i < VertexCount - 1; i++)
               {
-                  var num = i + 1;
-                  Point p2 = get_VertexPoint(index: num);
+                  var next = i + 1;
+                  Point p2 = get_VertexPoint(index: next);
                   if (Line.IsOnLine(get_VertexPoint(index: i), p2, point))
                       return true;
               }
