@@ -336,14 +336,14 @@ namespace ValleLia.Entities.Facility
                 }
                 else
                 {
-                    int num = 0;
+                    int keyNo = 0;
                     Primitives.Primitives flexibleSingleLine = GetPrimitivesFlexibleSingleLine(s, length, normal, origin, drawingSurface, hidden);
                     if (flexibleSingleLine != null)
                     {
                         foreach (string key in flexibleSingleLine.Keys)
                         {
-                            primitives.Add(string.Concat(key, num), flexibleSingleLine[key]);
-                            num = num + 1;
+                            primitives.Add(string.Concat(key, keyNo), flexibleSingleLine[key]);
+                            keyNo = keyNo + 1;
                         }
                     }
                 }
@@ -366,20 +366,20 @@ namespace ValleLia.Entities.Facility
             {
                 JointLinesBuff();
                 AddVirticalMark(drawingSurface, ref primitives);
-                for (int num = 0; num < linesBuff.Count; num++)
+                for (int runIndex = 0; runIndex < linesBuff.Count; runIndex++)
                 {
-                    Line line = linesBuff[num];
+                    Line line = linesBuff[runIndex];
                     if (!line.S.IsNear(line.E))
                     {
                         Point unitVector = line.Vector.UnitVector();
                         // The run index is appended to every key, so shapes from different runs do
                         // not collide.
-                        Primitives.Primitives singleLines = GetPrimitivesFlexibleSingleLines(line.S, line.Length(), unitVector, drawingSurface, linesHiddenBuff[num]);
+                        Primitives.Primitives singleLines = GetPrimitivesFlexibleSingleLines(line.S, line.Length(), unitVector, drawingSurface, linesHiddenBuff[runIndex]);
                         if (singleLines != null)
                         {
                             foreach (string str1 in singleLines.Keys)
                             {
-                                primitives.Add(string.Concat(str1, num), singleLines[str1]);
+                                primitives.Add(string.Concat(str1, runIndex), singleLines[str1]);
                             }
                         }
                     }
@@ -404,7 +404,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// Merges neighbouring runs that are parallel, touch end to end and share the same hidden
         /// flag. Zero-length runs are removed along the way. b always indexes the entry right after
-        /// num.
+        /// index.
         /// </summary>
         private void JointLinesBuff()
         {
@@ -412,26 +412,26 @@ namespace ValleLia.Entities.Facility
             if (lines != null && lines.Count > 0)
             {
                 Line item;
-                bool flag = false;
+                bool isOpposite = false;
                 int b = 1;
-                // The loop stops two short of the end, so the last entry is never examined as num
+                // The loop stops two short of the end, so the last entry is never examined as index
                 // and the last pair is never merged.
-                for (int num = 0; num < linesBuff.Count - 2; num++, b++)
+                for (int index = 0; index < linesBuff.Count - 2; index++, b++)
                 {
-                    Line line = linesBuff[num];
+                    Line line = linesBuff[index];
                     if (line.S.IsNear(line.E))
                     {
-                        linesBuff.RemoveAt(num);
-                        linesHiddenBuff.RemoveAt(num);
-                        // After a removal, both indices step back so that the entry now at num is
+                        linesBuff.RemoveAt(index);
+                        linesHiddenBuff.RemoveAt(index);
+                        // After a removal, both indices step back so that the entry now at index is
                         // examined again.
-                        num = num - 1;
+                        index = index - 1;
                         b = b - 1;
                     }
-                    else if (linesHiddenBuff[num] == linesHiddenBuff[b])
+                    else if (linesHiddenBuff[index] == linesHiddenBuff[b])
                     {
                         Line next = linesBuff[b];
-                        if (line.Vector.IsParallel(next.Vector, ref flag))
+                        if (line.Vector.IsParallel(next.Vector, ref isOpposite))
                         {
                             item = line;
                             bool joined = true;
@@ -459,10 +459,10 @@ namespace ValleLia.Entities.Facility
                             }
                             if (joined)
                             {
-                                linesBuff[num] = item;
+                                linesBuff[index] = item;
                                 linesBuff.RemoveAt(b);
                                 linesHiddenBuff.RemoveAt(b);
-                                num = num - 1;
+                                index = index - 1;
                                 b = b - 1;
                             }
                         }
@@ -495,31 +495,31 @@ namespace ValleLia.Entities.Facility
             List<bool> lBreaks = new List<bool>();
             Point firstVector = new Point();
             PointArray vertexPoints = new PointArray();
-            for (int num = 0; num < VertexCount; num++)
+            for (int vertexIndex = 0; vertexIndex < VertexCount; vertexIndex++)
             {
-                vertexPoints.Add(get_VertexPoint(num));
+                vertexPoints.Add(get_VertexPoint(vertexIndex));
             }
             // Interior vertices between parallel segments are dropped, so that a straight run
             // split into pieces counts as one segment.
-            for (int num5 = 1; num5 < vertexPoints.Count - 1; num5++)
+            for (int interiorIndex = 1; interiorIndex < vertexPoints.Count - 1; interiorIndex++)
             {
-                Point nextVector = vertexPoints[num5] - vertexPoints[num5 + 1];
-                Point prevVector = vertexPoints[num5 - 1] - vertexPoints[num5];
+                Point nextVector = vertexPoints[interiorIndex] - vertexPoints[interiorIndex + 1];
+                Point prevVector = vertexPoints[interiorIndex - 1] - vertexPoints[interiorIndex];
                 if (prevVector.IsParallel(nextVector))
                 {
-                    vertexPoints.RemoveAt(num5);
-                    num5 = num5 - 1;
+                    vertexPoints.RemoveAt(interiorIndex);
+                    interiorIndex = interiorIndex - 1;
                 }
             }
-            for (int num6 = 0; num6 < vertexPoints.Count - 1; num6++)
+            for (int segmentIndex = 0; segmentIndex < vertexPoints.Count - 1; segmentIndex++)
             {
                 bool lLeader = false;
-                Point vector = vertexPoints[num6 + 1] - vertexPoints[num6];
+                Point vector = vertexPoints[segmentIndex + 1] - vertexPoints[segmentIndex];
                 if (vector.IsNear())
                 {
                     continue;
                 }
-                if (num6 == 0)
+                if (segmentIndex == 0)
                 {
                     firstVector = vector;
                 }
@@ -539,19 +539,19 @@ namespace ValleLia.Entities.Facility
                     {
                         // At an open route end with no chained item, the marker is only recorded
                         // as a break, and no circle or arc is drawn for it.
-                        if (num6 == 0 && GetSingleEdgeChainedItem(1, drawingSurface) == null)
+                        if (segmentIndex == 0 && GetSingleEdgeChainedItem(1, drawingSurface) == null)
                         {
                             lLeader = true;
                         }
-                        centerPoint = vertexPoints[num6];
+                        centerPoint = vertexPoints[segmentIndex];
                     }
                     else
                     {
-                        if (num6 == vertexPoints.Count - 2 && GetSingleEdgeChainedItem(2, drawingSurface) == null)
+                        if (segmentIndex == vertexPoints.Count - 2 && GetSingleEdgeChainedItem(2, drawingSurface) == null)
                         {
                             lLeader = true;
                         }
-                        centerPoint = vertexPoints[num6 + 1];
+                        centerPoint = vertexPoints[segmentIndex + 1];
                     }
                     centerPoints.Add(centerPoint);
                     Point centerActualPoint = centerPoint * drawingSurface.TransformMatrix;
@@ -567,23 +567,23 @@ namespace ValleLia.Entities.Facility
             // NaN means no visible run leaves the marker point, so a full circle is drawn.
             // Otherwise the direction of the run toward the marker sets where the arc opens.
             double[] angles = new double[centerPoints.Count];
-            for (int num = 0; num < angles.Length; num++)
+            for (int angleIndex = 0; angleIndex < angles.Length; angleIndex++)
             {
-                angles[num] = double.NaN;
+                angles[angleIndex] = double.NaN;
             }
-            for (int num3 = 0; num3 < linesBuff.Count; num3++)
+            for (int runIndex = 0; runIndex < linesBuff.Count; runIndex++)
             {
-                Point startPoint = linesBuff[num3].S * drawingSurface.TransformMatrix;
-                Point endPoint = linesBuff[num3].E * drawingSurface.TransformMatrix;
+                Point startPoint = linesBuff[runIndex].S * drawingSurface.TransformMatrix;
+                Point endPoint = linesBuff[runIndex].E * drawingSurface.TransformMatrix;
                 if (startPoint.IsNearXY(endPoint))
                 {
                     continue;
                 }
                 bool lBreakS = false;
                 bool lBreakE = false;
-                for (int num1 = 0; num1 < centerActualPoints.Count; num1++)
+                for (int markerIndex = 0; markerIndex < centerActualPoints.Count; markerIndex++)
                 {
-                    Point centerActualPoint = centerActualPoints[num1];
+                    Point centerActualPoint = centerActualPoints[markerIndex];
                     if (centerActualPoint.IsNearXY(startPoint))
                     {
                         // If the marker lies higher in Z than this run's end, the run is cut back
@@ -593,14 +593,14 @@ namespace ValleLia.Entities.Facility
                         {
                             if (!lBreakS)
                             {
-                                Line line = linesBuff[num3];
+                                Line line = linesBuff[runIndex];
                                 Point unitVector = line.Vector.UnitVector();
                                 // For example, a run that is 10 in view XY with vRadius 0.8 keeps
                                 // a ratio of 0.92. It is therefore shortened by 8% of its model
                                 // length at the marker end.
                                 double ratio = 1 - vRadius / startPoint.DistanceXY(endPoint);
                                 Point offset = unitVector * (line.Length() * ratio);
-                                linesBuff[num3] = new Line(line.E - offset, line.E);
+                                linesBuff[runIndex] = new Line(line.E - offset, line.E);
                                 lBreakS = true;
                             }
                         }
@@ -609,7 +609,7 @@ namespace ValleLia.Entities.Facility
                             // A run at or above the marker level records its view angle, measured
                             // from the marker outward.
                             Point direction = endPoint - startPoint;
-                            angles[num1] = direction.AngleXY();
+                            angles[markerIndex] = direction.AngleXY();
                         }
                     }
                     else if (centerActualPoint.IsNearXY(endPoint))
@@ -618,47 +618,47 @@ namespace ValleLia.Entities.Facility
                         {
                             if (!lBreakE)
                             {
-                                Line line = linesBuff[num3];
+                                Line line = linesBuff[runIndex];
                                 Point unitVector = line.Vector.UnitVector();
                                 double ratio = 1 - vRadius / startPoint.DistanceXY(endPoint);
                                 Point offset = unitVector * (line.Length() * ratio);
-                                linesBuff[num3] = new Line(line.S, line.S + offset);
+                                linesBuff[runIndex] = new Line(line.S, line.S + offset);
                                 lBreakE = true;
                             }
                         }
                         else
                         {
                             Point direction = startPoint - endPoint;
-                            angles[num1] = direction.AngleXY();
+                            angles[markerIndex] = direction.AngleXY();
                         }
                     }
                 }
             }
-            for (int num2 = 0; num2 < centerActualPoints.Count; num2++)
+            for (int drawIndex = 0; drawIndex < centerActualPoints.Count; drawIndex++)
             {
-                if (!lBreaks[num2])
+                if (!lBreaks[drawIndex])
                 {
-                    if (double.IsNaN(angles[num2]))
+                    if (double.IsNaN(angles[drawIndex]))
                     {
                         Primitives.Circle circle = new Primitives.Circle();
-                        circle.Shape.Center = centerPoints[num2];
+                        circle.Shape.Center = centerPoints[drawIndex];
                         circle.Shape.Radius = vRadius;
                         circle.Shape.Normal = zVector;
                         circle.Shape.Vector = xVector;
-                        primitives.Add("vcircle" + num2, circle);
+                        primitives.Add("vcircle" + drawIndex, circle);
                     }
                     else
                     {
                         Primitives.Arc arc = new Primitives.Arc();
-                        arc.Shape.Center = centerPoints[num2];
+                        arc.Shape.Center = centerPoints[drawIndex];
                         arc.Shape.Radius = vRadius;
                         arc.Shape.Normal = zVector;
                         arc.Shape.Vector = xVector;
                         arc.Shape.SweepAngle = 300;
                         // The 300-degree arc starts 30 degrees past the run angle. This leaves a
                         // 60-degree opening centred on the incoming run.
-                        arc.Shape.StartAngle = Angle.Revise(angles[num2] + 30);
-                        primitives.Add("varc" + num2, arc);
+                        arc.Shape.StartAngle = Angle.Revise(angles[drawIndex] + 30);
+                        primitives.Add("varc" + drawIndex, arc);
                     }
                 }
             }
@@ -673,9 +673,9 @@ namespace ValleLia.Entities.Facility
         {
             Primitives.Bezier bezier;
             Primitives.Line line;
-            int num;
-            double num1 = 0;
-            int num2;
+            int waveCount;
+            double waveLength = 0;
+            int waveIndex;
             Primitives.Primitives primitives = new Primitives.Primitives();
             double counts = 0;
             Point point;
@@ -690,33 +690,33 @@ namespace ValleLia.Entities.Facility
             Point vertexPoint;
             if (IsDuct())
             {
-                GetFlexibleSingleSize(drawingSurface.TransformScale, ref num1, ref counts);
+                GetFlexibleSingleSize(drawingSurface.TransformScale, ref waveLength, ref counts);
                 bezier = new Primitives.Bezier();
                 // The number of waves is the length divided by the nominal wave length, with a
                 // minimum of 1, rounded up to an even number so the wave ends on the same side it
                 // started. The actual wave length is then spread evenly; for example, a length of
                 // 250 with a nominal wave length of 100 gives 2 waves of 125.
-                num = (int)(length / num1);
-                int num3;
-                if (num != 0)
+                waveCount = (int)(length / waveLength);
+                int nonZeroCount;
+                if (waveCount != 0)
                 {
-                    num3 = num;
+                    nonZeroCount = waveCount;
                 }
                 else
                 {
-                    num3 = 1;
+                    nonZeroCount = 1;
                 }
-                num = num3;
-                if (num % 2 != 0)
+                waveCount = nonZeroCount;
+                if (waveCount % 2 != 0)
                 {
-                    num = num + 1;
+                    waveCount = waveCount + 1;
                 }
-                num1 = length / num;
+                waveLength = length / waveCount;
                 point5 = vector * counts;
-                point = normal * (num1 / 3);
+                point = normal * (waveLength / 3);
                 bezier.Points.Add(s);
-                num2 = 0;
-                if (0 < num)
+                waveIndex = 0;
+                if (0 < waveCount)
                 {
                     do
                     {
@@ -725,22 +725,22 @@ namespace ValleLia.Entities.Facility
                         // its end. The sign of direction flips after each wave so the bumps
                         // alternate.
                         point4 = point5 * direction;
-                        double num4 = num2;
-                        point2 = normal * (num4 * num1);
+                        double num4 = waveIndex;
+                        point2 = normal * (num4 * waveLength);
                         point7 = s + point2 + point + point4;
                         bezier.Points.Add(point7);
                         point6 = point5 * direction;
                         point3 = point * 2;
-                        point1 = normal * (num4 * num1);
+                        point1 = normal * (num4 * waveLength);
                         point7 = s + point1 + point3 + point6;
                         bezier.Points.Add(point7);
-                        vertexPoint = normal * ((num2 + 1) * num1);
+                        vertexPoint = normal * ((waveIndex + 1) * waveLength);
                         vertexPoint1 = s + vertexPoint;
                         bezier.Points.Add(vertexPoint1);
                         direction = direction * -1;
-                        num2 = num2 + 1;
+                        waveIndex = waveIndex + 1;
                     }
-                    while (num2 < num);
+                    while (waveIndex < waveCount);
                 }
                 point2 = normal * length;
                 point1 = s + point2;
