@@ -33,33 +33,33 @@ namespace ValleLia.Entities.Facility
             // The run indexes start at -1, meaning that end of the pipe has no chained item to
             // follow. They become non-negative only when the chained item at that end is present
             // and not connected.
-            int num7 = -1;
-            int num8 = -1;
+            int startRunIndex = -1;
+            int endRunIndex = -1;
             Matrix transformMatrix = drawingSurface.TransformMatrix;
             int nearLine = GetConnectNearLine(point, transformMatrix);
             List<Line> list = new List<Line>();
-            List<int> list2 = new List<int>();
+            List<int> runStartVertices = new List<int>();
             if (VertexCount > 1)
             {
                 if (get_ChainedItem(1) != null)
                 {
                     // When the first chained item is connected, the index keeps its value of -1;
                     // otherwise it becomes 0, the first run.
-                    num7 = get_ChainedItem(1).ConnectEnd ? num7 : 0;
+                    startRunIndex = get_ChainedItem(1).ConnectEnd ? startRunIndex : 0;
                 }
 
                 if (get_ChainedItem(2) != null && !get_ChainedItem(2).ConnectEnd)
                 {
                     // Index of the last segment's start vertex. The later run loop only tests it
                     // for being non-negative.
-                    num8 = VertexCount - 2;
+                    endRunIndex = VertexCount - 2;
                 }
 
                 Point point9 = get_VertexPoint(1);
                 Point vertexPoint = get_VertexPoint(0);
                 Line line = new Line(vertexPoint, point9);
                 // Start vertex index of the run being gathered. Runs of parallel segments are
-                // merged into one Line, so list2[i] holds the first vertex index of list[i].
+                // merged into one Line, so runStartVertices[i] holds the first vertex index of list[i].
                 int item = 0;
                 for (int k = 0; k < VertexCount; k++)
                 {
@@ -81,7 +81,7 @@ namespace ValleLia.Entities.Facility
                         {
                             // At a change of direction the finished run is stored, and a new run
                             // starts at vertex k.
-                            list2.Add(item);
+                            runStartVertices.Add(item);
                             list.Add(line);
                             item = k;
                             Point point1 = get_VertexPoint(k);
@@ -94,7 +94,7 @@ namespace ValleLia.Entities.Facility
                     {
                         // On the last vertex the run still open is always stored, so list is never
                         // empty when there are at least two vertices.
-                        list2.Add(item);
+                        runStartVertices.Add(item);
                         list.Add(line);
                     }
 
@@ -163,7 +163,7 @@ namespace ValleLia.Entities.Facility
                     if (!point11.IsParallelXY(point15))
                     {
                         Point point6;
-                        double num4;
+                        double handleRadius;
                         double singleRadius;
                         // The radius depends on whether the pipe is drawn as a single line on this
                         // surface.
@@ -176,12 +176,12 @@ namespace ValleLia.Entities.Facility
                             singleRadius = vertexs[j].Radius;
                         }
 
-                        num4 = singleRadius;
+                        handleRadius = singleRadius;
                         if (singleRadius <= 0.0)
                         {
                             // A zero or negative radius is raised to 0.01 so the handle still sits
                             // off the vertex.
-                            num4 = 0.01;
+                            handleRadius = 0.01;
                         }
 
                         Point point7 = unitVector + point10;
@@ -190,31 +190,31 @@ namespace ValleLia.Entities.Facility
                         Point point18 = point6 * drawingSurface.TransformMatrix;
                         if (!point18.IsNearXY())
                         {
-                            double num3;
+                            double halfAngleCos;
                             // Half of the supplement of the bend angle, measured in radians. For a
                             // 90 degree bend this gives cos(45°) ≈ 0.707, so the handle lies
                             // r/0.707 - r ≈ 0.414r from the vertex along the bisector, at the
                             // midpoint of the arc.
-                            num3 = Math.Cos(Angle.ToRadian(180.0 - Angle.ReviseHalf180(Point.Angle(unitVector, point10))) * 0.5);
+                            halfAngleCos = Math.Cos(Angle.ToRadian(180.0 - Angle.ReviseHalf180(Point.Angle(unitVector, point10))) * 0.5);
                             // A zero cosine would divide by zero, so the offset is cleared and the
                             // handle sits on the vertex itself.
-                            if (num3 == 0.0)
+                            if (halfAngleCos == 0.0)
                             {
                                 point6 = Point.Empty;
                             }
                             else
                             {
-                                point6.op_MultiplicationAssignment((num4 / num3) - num4);
+                                point6.op_MultiplicationAssignment((handleRadius / halfAngleCos) - handleRadius);
                             }
 
                             Point point21 = point6.UnitVector();
                             Point point20 = get_VertexPoint(j) + point6;
-                            int num5 = j;
+                            int bendIndex = j;
                             Tracker tracker5 = CreateBasicTracker(
                                 drawingSurface,
                                 get_VertexPoint(j) + point6,
                                 "Cmd.Common.ModifyRadius",
-                                num5 + "|" + point20 + "|" + point21 + "|" + canSingleDepiction(drawingSurface) + "|" + (num4 / num3 - num4));
+                                bendIndex + "|" + point20 + "|" + point21 + "|" + canSingleDepiction(drawingSurface) + "|" + (handleRadius / halfAngleCos - handleRadius));
                             if (tracker5 != null)
                             {
                                 tracker5.ClientColorNo = SystemColorNo.TrackerPipeDiameter;
@@ -237,14 +237,14 @@ namespace ValleLia.Entities.Facility
                 // Chained items are addressed from 1, so the loop runs over 1..Count.
                 while (index < ChainedItems.Count + 1)
                 {
-                    short num15 = (short)index;
-                    ChainedItem item2 = get_ChainedItem(num15);
+                    short itemNo = (short)index;
+                    ChainedItem item2 = get_ChainedItem(itemNo);
                     // item2.Point is read before the null test below, so a null item here fails at
                     // this line and not at the guarded check.
                     Point point19 = item2.Point;
                     if ((item2 != null) && (item2.ConnectEnd))
                     {
-                        tracker3 = CreatePipeCreateTracker(drawingSurface, num15, item2.Point, point19);
+                        tracker3 = CreatePipeCreateTracker(drawingSurface, itemNo, item2.Point, point19);
                         if (tracker3 != null)
                         {
                             Point point20 = item2.Vector * drawingSurface.TransformMatrix;
@@ -267,27 +267,27 @@ namespace ValleLia.Entities.Facility
 
             if (list.Count > 0)
             {
-                long num3 = num7;
-                long num4 = num8;
-                for (int num13 = 0; num13 < list.Count; num13++)
+                long startRun = startRunIndex;
+                long endRun = endRunIndex;
+                for (int runIndex = 0; runIndex < list.Count; runIndex++)
                 {
                     Tracker tracker4;
-                    uint num14 = 0;
-                    Line line2 = list[num13];
+                    uint moveNodeId = 0;
+                    Line line2 = list[runIndex];
                     Point middle = line2.Middle;
                     Point pointOffset = new Point(0.0, 0.0, 0.0);
                     // Only the run nearest the cursor, found by comparing against nearLine, has
                     // its handle moved onto the cursor's projection. Every other run keeps its
                     // handle at its midpoint.
-                    if (((num13 + 1 < list2.Count) && (list2[num13 + 1] >= nearLine)) || ((num13 + 1 >= list2.Count) && (num13 < list2.Count) && (list2[num13] < nearLine)))
+                    if (((runIndex + 1 < runStartVertices.Count) && (runStartVertices[runIndex + 1] >= nearLine)) || ((runIndex + 1 >= runStartVertices.Count) && (runIndex < runStartVertices.Count) && (runStartVertices[runIndex] < nearLine)))
                     {
-                        Point point29 = list[num13].Vector * drawingSurface.TransformMatrix;
+                        Point point29 = list[runIndex].Vector * drawingSurface.TransformMatrix;
                         Point zVector = Point.ZVector;
                         if (!point29.IsParallel(zVector))
                         {
                             Line line;
-                            double num2 = point29.AngleXY();
-                            line = list[num13];
+                            double screenAngle = point29.AngleXY();
+                            line = list[runIndex];
                             line.op_MultiplicationAssignment(drawingSurface.TransformMatrix);
                             Point point23 = line.ProjectXYOnSegment(point * drawingSurface.TransformMatrix);
                             middle = point23;
@@ -317,13 +317,13 @@ namespace ValleLia.Entities.Facility
                             if (((line.S - point24).LengthXY() < 1.0) && get_ChainedItem(1).ConnectEnd)
                             {
                                 pointOffset.X = 10.0;
-                                pointOffset.RotateZ(-num2);
+                                pointOffset.RotateZ(-screenAngle);
                             }
 
                             if (((line.E - point24).LengthXY() < 1.0) && get_ChainedItem(2).ConnectEnd)
                             {
                                 pointOffset.X = 10.0;
-                                pointOffset.RotateZ(-num2 - 180.0);
+                                pointOffset.RotateZ(-screenAngle - 180.0);
                             }
 
                             pointOffset.Round(0);
@@ -333,9 +333,9 @@ namespace ValleLia.Entities.Facility
                     // A pipe with a single straight run is moved as a whole, using its own ID.
                     if (list.Count - 1 == 0)
                     {
-                        num14 = this.ID;
+                        moveNodeId = this.ID;
                     }
-                    else if ((num13 == 0) && (num3 >= 0L))
+                    else if ((runIndex == 0) && (startRun >= 0L))
                     {
                         ContainerNode containerNode = GetContainerNode();
                         if (containerNode != null)
@@ -355,11 +355,11 @@ namespace ValleLia.Entities.Facility
                             mainNode = mainNode.GetParallelRouteNode(line3.Vector);
                             if (mainNode != null)
                             {
-                                num14 = mainNode.ID;
+                                moveNodeId = mainNode.ID;
                             }
                         }
                     }
-                    else if ((num13 == list.Count - 1) && (num4 >= 0L))
+                    else if ((runIndex == list.Count - 1) && (endRun >= 0L))
                     {
                         ContainerNode containerNode2 = GetContainerNode();
                         if (containerNode2 != null)
@@ -374,18 +374,18 @@ namespace ValleLia.Entities.Facility
 
                         if ((containerNode2 != null) && !containerNode2.Movement.IsJunction() && !containerNode2.IsSeparate())
                         {
-                            Line line4 = list[num13];
+                            Line line4 = list[runIndex];
                             containerNode2 = containerNode2.GetParallelRouteNode(line4.Vector);
                             if (containerNode2 != null)
                             {
-                                num14 = containerNode2.ID;
+                                moveNodeId = containerNode2.ID;
                             }
                         }
                     }
 
                     // A non-zero ID means a route node takes the move. Otherwise the handle falls
                     // through to a point-modify command on this run.
-                    if (num14 != 0)
+                    if (moveNodeId != 0)
                     {
                         tracker4 = CreateMoveTracker(drawingSurface, middle);
                         if (tracker4 == null)
@@ -396,36 +396,36 @@ namespace ValleLia.Entities.Facility
                         tracker4.Offset.Width = (int)pointOffset.X;
                         tracker4.Offset.Height = (int)pointOffset.Y;
                         string str2 = "|||";
-                        Point point25 = list[num13].Vector * drawingSurface.TransformMatrix;
-                        double num9 = point25.AngleXY();
+                        Point point25 = list[runIndex].Vector * drawingSurface.TransformMatrix;
+                        double runAngle = point25.AngleXY();
                         Point zVector2 = Point.ZVector;
                         if (!point25.IsParallel(zVector2))
                         {
                             Point pointDirection;
-                            double num10 = 180.0;
-                            Line line5 = list[num13];
+                            double angleRange = 180.0;
+                            Line line5 = list[runIndex];
                             Point vector = line5.Vector;
                             // When the run's direction changes under the view transform, the
                             // reported angle is fixed at -90 and the range at 90, in place of the
                             // screen angle and 180.
                             if (!vector.IsNear(point25))
                             {
-                                num9 = -90.0;
-                                num10 = 90.0;
+                                runAngle = -90.0;
+                                angleRange = 90.0;
                             }
 
                             pointDirection = Point.XVector * drawingSurface.TransformReverseMatrix;
                             Point zVector3 = Point.ZVector;
                             // The direction is the view's X axis turned about the view normal to
                             // lie perpendicular to the run, expressed in model space.
-                            pointDirection.RotateV(zVector3 * drawingSurface.TransformReverseMatrix, num9 + 90.0);
+                            pointDirection.RotateV(zVector3 * drawingSurface.TransformReverseMatrix, runAngle + 90.0);
                             string str3 = "|";
-                            str2 = "||" + "|" + num10 + str3 + pointDirection;
+                            str2 = "||" + "|" + angleRange + str3 + pointDirection;
                         }
 
-                        uint num12 = num14;
+                        uint nodeId = moveNodeId;
                         string str4 = "|";
-                        str2 = str2 + str4 + num12;
+                        str2 = str2 + str4 + nodeId;
                         // Ducts get a second handle at the run's start, drawn in the main pipe
                         // colour. The midpoint handle is added first in Cmd2 mode.
                         if (IsDuct())
@@ -433,7 +433,7 @@ namespace ValleLia.Entities.Facility
                             tracker4.Command = tracker4.Command + str2;
                             tracker4.Mode = TrackerMode.Cmd2;
                             trackers.Add(tracker4);
-                            Line line = list[num13];
+                            Line line = list[runIndex];
                             tracker4 = CreateMoveTracker(drawingSurface, line.S);
                             if (tracker4 == null)
                             {
@@ -450,28 +450,28 @@ namespace ValleLia.Entities.Facility
                         continue;
                     }
 
-                    string name = string.Format("TrackerInfo|{0}", PrmName.get_PassCenterPoints(list2[num13]));
+                    string name = string.Format("TrackerInfo|{0}", PrmName.get_PassCenterPoints(runStartVertices[runIndex]));
                     string str = string.Format("|{0}", middle);
                     string str6 = "";
-                    Point point26 = list[num13].Vector * drawingSurface.TransformMatrix;
-                    double num6 = point26.AngleXY();
+                    Point point26 = list[runIndex].Vector * drawingSurface.TransformMatrix;
+                    double modifyAngle = point26.AngleXY();
                     Point zVector4 = Point.ZVector;
                     if (!point26.IsParallel(zVector4))
                     {
                         Point point27;
-                        double num17 = 180.0;
-                        Line line6 = list[num13];
+                        double modifyRange = 180.0;
+                        Line line6 = list[runIndex];
                         Point point28 = line6.Vector;
                         if (!point28.IsNear(point26))
                         {
-                            num6 = -90.0;
-                            num17 = 90.0;
+                            modifyAngle = -90.0;
+                            modifyRange = 90.0;
                         }
 
                         point27 = Point.XVector * drawingSurface.TransformReverseMatrix;
                         Point zVector5 = Point.ZVector;
-                        point27.RotateV(zVector5 * drawingSurface.TransformReverseMatrix, num6 + 90.0);
-                        double num18 = num17;
+                        point27.RotateV(zVector5 * drawingSurface.TransformReverseMatrix, modifyAngle + 90.0);
+                        double num18 = modifyRange;
                         string str5 = "|";
                         str6 = "||" + "|" + num18 + str5 + point27;
                     }
@@ -491,12 +491,12 @@ namespace ValleLia.Entities.Facility
                     {
                         // For a duct, an end run whose far end is free also gets an extra handle
                         // at that free endpoint.
-                        if (((num13 == 0) && (num3 >= 0L)) || ((num13 == (list.Count - 1)) && (num4 >= 0L)))
+                        if (((runIndex == 0) && (startRun >= 0L)) || ((runIndex == (list.Count - 1)) && (endRun >= 0L)))
                         {
                             tracker4.Mode = TrackerMode.Cmd2;
-                            tracker4.ToolTipText = string.Format(tracker4.ToolTipText, Application.get_Names(PrmName.get_PassCenterPoints(list2[num13])));
+                            tracker4.ToolTipText = string.Format(tracker4.ToolTipText, Application.get_Names(PrmName.get_PassCenterPoints(runStartVertices[runIndex])));
                             trackers.Add(tracker4);
-                            if (num13 == 0)
+                            if (runIndex == 0)
                             {
                                 Line line7 = list[0];
                                 str = string.Format("|{0}", line7.S);
@@ -506,9 +506,9 @@ namespace ValleLia.Entities.Facility
                             }
                             else
                             {
-                                Line line9 = list[num13];
+                                Line line9 = list[runIndex];
                                 str = string.Format("|{0}", line9.E);
-                                Line line10 = list[num13];
+                                Line line10 = list[runIndex];
                                 command = "Cmd.Common.ModifyPoint";
                                 tracker4 = CreateBasicTracker(drawingSurface, line10.E, command, name + str + str6);
                             }
@@ -533,7 +533,7 @@ namespace ValleLia.Entities.Facility
                         tracker4.Mode = TrackerMode.ModifyPoint;
                     }
 
-                    tracker4.ToolTipText = string.Format(tracker4.ToolTipText, Application.get_Names(PrmName.get_PassCenterPoints(list2[num13])));
+                    tracker4.ToolTipText = string.Format(tracker4.ToolTipText, Application.get_Names(PrmName.get_PassCenterPoints(runStartVertices[runIndex])));
                     trackers.Add(tracker4);
                 }
             }
@@ -545,8 +545,8 @@ namespace ValleLia.Entities.Facility
                 index = 1;
                 while (index < ChainedItems.Count + 1)
                 {
-                    short num16 = (short)index;
-                    ChainedItem item3 = get_ChainedItem(num16);
+                    short ductItemNo = (short)index;
+                    ChainedItem item3 = get_ChainedItem(ductItemNo);
                     Point point30 = item3.Point;
                     if (index == 1)
                     {
@@ -562,7 +562,7 @@ namespace ValleLia.Entities.Facility
 
                     if ((item3 != null) && (item3.ConnectEnd))
                     {
-                        tracker3 = CreatePipeCreateTracker(drawingSurface, num16, item3.Point, point30);
+                        tracker3 = CreatePipeCreateTracker(drawingSurface, ductItemNo, item3.Point, point30);
                         if (tracker3 != null)
                         {
                             trackers.Add(tracker3);
@@ -702,13 +702,13 @@ namespace ValleLia.Entities.Facility
                     List<int> moveIndexRange = new List<int>();
                     Point point;
                     int parameterParenthesisToInt = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
-                    bool flag = false;
+                    bool skipCleanUp = false;
                     // A negative index marks a call whose clean-up is skipped: its duplicate
                     // points are not removed and its end vectors are not revised.
                     if (parameterParenthesisToInt < 0)
                     {
                         parameterParenthesisToInt = -parameterParenthesisToInt;
-                        flag = true;
+                        skipCleanUp = true;
                     }
 
                     int j = parameterParenthesisToInt;
@@ -755,7 +755,7 @@ namespace ValleLia.Entities.Facility
                         }
                     }
 
-                    if (!flag)
+                    if (!skipCleanUp)
                     {
                         RemoveSamePoints();
                         ReviceChainedItemVector();
@@ -770,20 +770,20 @@ namespace ValleLia.Entities.Facility
                 }
 
                 int index = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
-                int num2 = index + 1;
+                int endIndex = index + 1;
                 // A zero-length segment has no direction, so nothing is done.
-                if (get_VertexPoint(index).IsNear(get_VertexPoint(num2)))
+                if (get_VertexPoint(index).IsNear(get_VertexPoint(endIndex)))
                 {
                     GC.KeepAlive(this);
                     return;
                 }
 
-                // Widens index..num2 to cover the whole straight run before the run is shifted
+                // Widens index..endIndex to cover the whole straight run before the run is shifted
                 // sideways.
-                if (StraightPointIndex(ref index, ref num2))
+                if (StraightPointIndex(ref index, ref endIndex))
                 {
-                    ExpandVertical(ref index, ref num2, arg.Viewport, arg.Vector);
-                    if ((index < 0) || (index >= (VertexCount - 1)) || (num2 >= VertexCount) || (num2 <= 0))
+                    ExpandVertical(ref index, ref endIndex, arg.Viewport, arg.Vector);
+                    if ((index < 0) || (index >= (VertexCount - 1)) || (endIndex >= VertexCount) || (endIndex <= 0))
                     {
                         return;
                     }
@@ -814,33 +814,33 @@ namespace ValleLia.Entities.Facility
 
                     Point point = arg.Vector.UnitVector();
                     // vector2 is the direction in the drag plane perpendicular to the run, and
-                    // num3 is the part of the drag along it.
+                    // sideOffset is the part of the drag along it.
                     Matrix matrix2 = Matrix.RotationV(Point.Cross(point8, point), 90.0);
                     Point vector2 = point8 * matrix2;
                     vector2 = vector2.UnitVector();
-                    double num3 = arg.Vector.ComponentsOfVector(vector2);
+                    double sideOffset = arg.Vector.ComponentsOfVector(vector2);
                     ModifyPointArg arg2 = new ModifyPointArg();
                     Point unitVector = new Point();
                     Point point13 = new Point();
-                    bool flag2 = false;
-                    bool flag3 = false;
+                    bool startBordered = false;
+                    bool endBordered = false;
                     if (index > 0)
                     {
-                        int num = index;
-                        int num5 = index;
-                        ExpandVertical(ref num, ref num5, arg.Viewport, arg.Vector);
+                        int startRunStart = index;
+                        int startRunEnd = index;
+                        ExpandVertical(ref startRunStart, ref startRunEnd, arg.Viewport, arg.Vector);
                         // When a neighbouring run borders this one, its direction becomes the
                         // slide direction at that end, so the adjoining run changes length rather
                         // than angle.
-                        if ((num > 0) && ((num != index) || (num == num5)))
+                        if ((startRunStart > 0) && ((startRunStart != index) || (startRunStart == startRunEnd)))
                         {
-                            int indexS = num - 1;
-                            int num12 = num;
-                            StraightPointIndex(ref indexS, ref num12);
-                            Point point16 = get_VertexPoint(num - 1);
-                            Point point17 = get_VertexPoint(num) - point16;
+                            int indexS = startRunStart - 1;
+                            int prevRunEnd = startRunStart;
+                            StraightPointIndex(ref indexS, ref prevRunEnd);
+                            Point point16 = get_VertexPoint(startRunStart - 1);
+                            Point point17 = get_VertexPoint(startRunStart) - point16;
                             unitVector = point17.UnitVector();
-                            flag2 = true;
+                            startBordered = true;
                         }
                         else
                         {
@@ -852,20 +852,20 @@ namespace ValleLia.Entities.Facility
                         unitVector = vector2;
                     }
 
-                    if (num2 < (VertexCount - 1))
+                    if (endIndex < (VertexCount - 1))
                     {
-                        int num11 = num2;
-                        int num6 = num2;
-                        ExpandVertical(ref num11, ref num6, arg.Viewport, arg.Vector);
-                        if ((num6 < (VertexCount - 1)) && ((num6 != num2) || (num11 == num6)))
+                        int endRunStart = endIndex;
+                        int endRunEnd = endIndex;
+                        ExpandVertical(ref endRunStart, ref endRunEnd, arg.Viewport, arg.Vector);
+                        if ((endRunEnd < (VertexCount - 1)) && ((endRunEnd != endIndex) || (endRunStart == endRunEnd)))
                         {
-                            int num14 = num6;
-                            int num7 = num6 + 1;
-                            StraightPointIndex(ref num14, ref num7);
-                            Point point20 = get_VertexPoint(num6);
-                            Point point21 = get_VertexPoint(num6 + 1) - point20;
+                            int nextRunStart = endRunEnd;
+                            int nextRunEnd = endRunEnd + 1;
+                            StraightPointIndex(ref nextRunStart, ref nextRunEnd);
+                            Point point20 = get_VertexPoint(endRunEnd);
+                            Point point21 = get_VertexPoint(endRunEnd + 1) - point20;
                             point13 = point21.UnitVector();
-                            flag3 = true;
+                            endBordered = true;
                         }
                         else
                         {
@@ -877,54 +877,54 @@ namespace ValleLia.Entities.Facility
                         point13 = vector2;
                     }
 
-                    if (!flag2 && !flag3)
+                    if (!startBordered && !endBordered)
                     {
-                        Point point22 = get_VertexPoint(num2);
+                        Point point22 = get_VertexPoint(endIndex);
                         Point point23 = get_VertexPoint(index) - point22;
-                        Point point24 = (point13 * num3) / 1.0;
-                        Point point25 = (unitVector * num3) / 1.0;
-                        Point point26 = get_VertexPoint(index) + point25 - get_VertexPoint(num2) - point24;
+                        Point point24 = (point13 * sideOffset) / 1.0;
+                        Point point25 = (unitVector * sideOffset) / 1.0;
+                        Point point26 = get_VertexPoint(index) + point25 - get_VertexPoint(endIndex) - point24;
                         // When the two ends slide in different directions, the offset is limited
-                        // so the run's ends do not cross. num3 is set to half the projection of
+                        // so the run's ends do not cross. sideOffset is set to half the projection of
                         // the run's length onto the difference of the two slide directions.
                         if (point26.ComponentsOfVector(point23) < 0.0)
                         {
-                            if (num3 < 0.0)
+                            if (sideOffset < 0.0)
                             {
                                 point = point13 / 1.0;
                                 Point point28 = (unitVector / 1.0) - point;
                                 Point point29 = get_VertexPoint(index);
-                                Point point30 = get_VertexPoint(num2) - point29;
-                                num3 = -point30.ComponentsOfVector(point28) * 0.5;
+                                Point point30 = get_VertexPoint(endIndex) - point29;
+                                sideOffset = -point30.ComponentsOfVector(point28) * 0.5;
                             }
                             else
                             {
                                 Point point32 = point13 / 1.0;
                                 Point point33 = (unitVector / 1.0) - point32;
                                 Point point34 = get_VertexPoint(index);
-                                Point point35 = get_VertexPoint(num2) - point34;
-                                num3 = point35.ComponentsOfVector(point33) * 0.5;
+                                Point point35 = get_VertexPoint(endIndex) - point34;
+                                sideOffset = point35.ComponentsOfVector(point33) * 0.5;
                             }
                         }
                     }
 
                     // The run moves along the start-side slide direction when a neighbouring run
                     // borders its start side, and straight sideways otherwise. Along the slide
-                    // direction it goes as far as it takes to move num3 sideways, so a drag the
+                    // direction it goes as far as it takes to move sideOffset sideways, so a drag the
                     // other way than that direction moves it back along it.
                     double slide = unitVector.ComponentsOfVector(vector2);
-                    if (flag2 && !Calc.IsNearZero(slide))
+                    if (startBordered && !Calc.IsNearZero(slide))
                     {
-                        Point point42 = (unitVector * (num3 / slide)) / 1.0;
+                        Point point42 = (unitVector * (sideOffset / slide)) / 1.0;
                         arg2.Vector = point42;
                     }
                     else
                     {
-                        Point point43 = vector2 * num3;
+                        Point point43 = vector2 * sideOffset;
                         arg2.Vector = point43;
                     }
 
-                    MoveVertexPoint(index, num2, arg2.Vector);
+                    MoveVertexPoint(index, endIndex, arg2.Vector);
                     RemoveSamePoints();
                     ReviceChainedItemVector();
                 }
