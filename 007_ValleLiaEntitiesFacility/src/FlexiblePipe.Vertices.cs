@@ -226,20 +226,20 @@ namespace ValleLia.Entities.Facility
 				if (index > 0)
 				{
 					Point point1 = this.get_VertexPoint(index);
-					int num = index - 1;
-					Point vertexPoint1 = this.get_VertexPoint(num);
+					int prevIndex = index - 1;
+					Point vertexPoint1 = this.get_VertexPoint(prevIndex);
 					line1 = new global::ValleLia.Math.Line(vertexPoint1, point1);
 					Point vertexPoint2 = this.get_VertexPoint(index) + moveVector;
-					Point point2 = this.get_VertexPoint(num);
+					Point point2 = this.get_VertexPoint(prevIndex);
 					line2 = new global::ValleLia.Math.Line(point2, vertexPoint2);
 				}
 				if (index < this.VertexCount - 1)
 				{
-					int num = index + 1;
-					Point vertexPoint1 = this.get_VertexPoint(num);
+					int nextIndex = index + 1;
+					Point vertexPoint1 = this.get_VertexPoint(nextIndex);
 					Point vertexPoint2 = this.get_VertexPoint(index);
 					line3 = new global::ValleLia.Math.Line(vertexPoint2, vertexPoint1);
-					Point nextPoint = this.get_VertexPoint(num);
+					Point nextPoint = this.get_VertexPoint(nextIndex);
 					Point vertexPoint3 = this.get_VertexPoint(index) + moveVector;
 					line4 = new global::ValleLia.Math.Line(vertexPoint3, nextPoint);
 				}
@@ -333,38 +333,38 @@ namespace ValleLia.Entities.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		private Boolean IsAddOnePoint(PointArray newPoints)
 		{
-			int num = 0;
-			int num1 = 0;
+			int vertexIndex = 0;
+			int pointIndex = 0;
 			if (this.VertexCount <= 3 || this.VertexCount + 1 != newPoints.Count)
 			{
 				return false;
 			}
-			num1 = 0;
+			pointIndex = 0;
 			if (0 < newPoints.Count)
 			{
 				do
 				{
-					// num1 - num counts the new points passed that matched no vertex. Once it
+					// pointIndex - vertexIndex counts the new points passed that matched no vertex. Once it
 					// exceeds one, newPoints can't be a single insertion.
-					if (num1 - num > 1)
+					if (pointIndex - vertexIndex > 1)
 					{
 						GC.KeepAlive(this);
 						return false;
 					}
-					if (num >= this.VertexCount)
+					if (vertexIndex >= this.VertexCount)
 					{
 						break;
 					}
-					Point vertexPoint = this.get_VertexPoint(num);
-					Point item = newPoints[num1];
+					Point vertexPoint = this.get_VertexPoint(vertexIndex);
+					Point item = newPoints[pointIndex];
 					if (item.IsNear(vertexPoint))
 					{
-						num = num + 1;
+						vertexIndex = vertexIndex + 1;
 					}
-					num1 = num1 + 1;
-				} while (num1 < newPoints.Count);
+					pointIndex = pointIndex + 1;
+				} while (pointIndex < newPoints.Count);
 			}
-			if (num1 - num > 1)
+			if (pointIndex - vertexIndex > 1)
 			{
 				GC.KeepAlive(this);
 				return false;
@@ -592,9 +592,9 @@ namespace ValleLia.Entities.Facility
 		{
 			int index = 0;
 			Double num3;
-			Double num;
+			Double minDistance;
 			int no = 0;
-			num = Double.MaxValue;
+			minDistance = Double.MaxValue;
 			no = 0;
 			index = 1;
 			if (1 < this.VertexCount)
@@ -608,9 +608,9 @@ namespace ValleLia.Entities.Facility
 						Point point1 = this.get_VertexPoint(index);
 						Point point2 = Line.ProjectOnSegment(this.get_VertexPoint(index - 1), point1, point);
 						num3 = point2.Distance(point);
-						if (num3 < num)
+						if (num3 < minDistance)
 						{
-							num = num3;
+							minDistance = num3;
 							no = index;
 						}
 					}
@@ -700,23 +700,23 @@ namespace ValleLia.Entities.Facility
 		// 指定された点に近い配管線のインデックス番号を求める
 		public int GetConnectNearLine(global::ValleLia.Math.Point point, global::ValleLia.Math.Matrix toXYMatrix)
 		{
-			int num;
+			int no;
 			Double length;
 			Point toXyPointp = point * toXYMatrix;
-			Double num3 = toXyPointp.DistanceXY(this.get_VertexPoint(0) * toXYMatrix);
+			Double startDistance = toXyPointp.DistanceXY(this.get_VertexPoint(0) * toXYMatrix);
 			Point toXyPoint = this.get_VertexPoint(this.VertexCount - 1) * toXYMatrix;
-			Double num5 = toXyPointp.DistanceXY(toXyPoint);
-			if (num3 < num5)
+			Double endDistance = toXyPointp.DistanceXY(toXyPoint);
+			if (startDistance < endDistance)
 			{
-				length = num3;
-				num = 1;
+				length = startDistance;
+				no = 1;
 			}
 			else
 			{
-				length = num5;
-				num = this.VertexCount - 1;
+				length = endDistance;
+				no = this.VertexCount - 1;
 			}
-			return GetNearLine(point, length, num, toXYMatrix);
+			return GetNearLine(point, length, no, toXYMatrix);
 		}
 
 		// 指定された点に近い配管線のインデックス番号を求める
@@ -724,20 +724,20 @@ namespace ValleLia.Entities.Facility
 		{
 			int index = 0;
 			Double num5;
-			int num2;
+			int no;
 			Double length;
-			Double num3 = point.Distance(this.get_VertexPoint(0));
+			Double startDistance = point.Distance(this.get_VertexPoint(0));
 			Point vertexPoint = this.get_VertexPoint(this.VertexCount - 1);
-			Double num4 = point.Distance(vertexPoint);
-			if (num3 < num4)
+			Double endDistance = point.Distance(vertexPoint);
+			if (startDistance < endDistance)
 			{
-				length = num3;
-				num2 = 1;
+				length = startDistance;
+				no = 1;
 			}
 			else
 			{
-				length = num4;
-				num2 = this.VertexCount - 1;
+				length = endDistance;
+				no = this.VertexCount - 1;
 			}
 			index = 1;
 			if (1 < this.VertexCount)
@@ -754,14 +754,14 @@ namespace ValleLia.Entities.Facility
 						if (num5 < length)
 						{
 							length = num5;
-							num2 = index;
+							no = index;
 						}
 					}
 					index = index + 1;
 				} while (index < this.VertexCount);
 			}
 			GC.KeepAlive(this);
-			return num2;
+			return no;
 		}
 
 		// 配管線に、点を投影した座標を得る。また、成功したらTRUEを返し、失敗したらFALSEを返す
@@ -769,11 +769,11 @@ namespace ValleLia.Entities.Facility
 		public Boolean ProjectPoint(global::ValleLia.Math.Point s, global::ValleLia.Math.Point e, global::ValleLia.Drawing.IDrawingSurface drawingSurface, ref global::ValleLia.Math.Point crossPoint)
 		{
 			int index = 0;
-			Double num;
-			Double num1;
+			Double interpolater;
+			Double distance;
 			Point point, point1, point2, point3 = new Point();
-			Double num2 = Double.MaxValue;
-			bool flag = false;
+			Double minDistance = Double.MaxValue;
+			bool found = false;
 			if (drawingSurface == null)
 			{
 				return false;
@@ -790,18 +790,18 @@ namespace ValleLia.Entities.Facility
 					point2 = new Point();
 					if (Line.GetCrossPointXY(point4, vertexPoint, toXyPoints, toXYpoints, ref point2))
 					{
-						num = Line.GetProjectInterpolater(point4, vertexPoint, point2);
-						if (!(num < 0.0) && !(num > 1.0))
+						interpolater = Line.GetProjectInterpolater(point4, vertexPoint, point2);
+						if (!(interpolater < 0.0) && !(interpolater > 1.0))
 						{
-							num1 = point2.DistanceXY(toXyPoints);
-							if (num1 < num2)
+							distance = point2.DistanceXY(toXyPoints);
+							if (distance < minDistance)
 							{
-								num2 = num1;
+								minDistance = distance;
 								point = this.get_VertexPoint(index - 1);
-								point3 = (this.get_VertexPoint(index) - point) * num;
+								point3 = (this.get_VertexPoint(index) - point) * interpolater;
 								point1 = this.get_VertexPoint(index - 1) + point3;
 								crossPoint = point1;
-								flag = true;
+								found = true;
 							}
 						}
 					}
@@ -809,7 +809,7 @@ namespace ValleLia.Entities.Facility
 				} while (index < this.VertexCount);
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return found;
 		}
 		#endregion 頂点取得
 
@@ -818,13 +818,13 @@ namespace ValleLia.Entities.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public Boolean IsMarkHide(uint viewID)
 		{
-			bool flag = markHide;
+			bool hide = markHide;
 			if (markHideViewIDs != null && markHideViewIDs.Contains(viewID))
 			{
-				flag = !flag;
+				hide = !hide;
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return hide;
 		}
 
 		// 非表示マーク作図ビューを追加する
@@ -926,9 +926,9 @@ namespace ValleLia.Entities.Facility
 		{
 			if (this.Size != null)
 			{
-				Boolean flag = this.Size.IsRefrigerantPipeType();
+				Boolean isRefrigerant = this.Size.IsRefrigerantPipeType();
 				GC.KeepAlive(this);
-				return flag;
+				return isRefrigerant;
 			}
 			GC.KeepAlive(this);
 			return false;
@@ -948,10 +948,10 @@ namespace ValleLia.Entities.Facility
 			else
 			{
 				Point item1 = Point.Cross(item, point1).UnitVector();
-				Double num = 90.0 - item.Angle(point1);
-				if (num > 0.0)
+				Double angle = 90.0 - item.Angle(point1);
+				if (angle > 0.0)
 				{
-					Matrix matrix1 = Matrix.RotationV(item1, num);
+					Matrix matrix1 = Matrix.RotationV(item1, angle);
 					Point point2 = (movePoint - center) * matrix1 + center;
 					movePoint = point2;
 				}
