@@ -124,20 +124,20 @@ namespace ValleLia.Entities.Facility
                 }
                 string str2 = "";
                 sizeFormatName = Settings.GetString(sizeLists.SizeFormatName, str2);
-                int num = sizeFormatName.IndexOf("{#Link#}");
-                if (num >= 0)
+                int linkPos = sizeFormatName.IndexOf("{#Link#}");
+                if (linkPos >= 0)
                 {
                     // Each pass adds the literal text before a link tag, then the text of the
                     // linked property, then moves past the tag. When no tag is left, the rest is
                     // added as literal text.
                     do
                     {
-                        str = string.Concat(str, sizeFormatName.Substring(0, num));
+                        str = string.Concat(str, sizeFormatName.Substring(0, linkPos));
                         // The cut runs from the opening tag up to the closing tag, so the fields
                         // come from splitting the tag text on ':'. Field 2 names the property and
                         // field 3 is passed as its format. A tag like "{#Link#}:x:W:f" gives
                         // property "W" and format "f".
-                        string str3 = sizeFormatName.Substring(num, sizeFormatName.IndexOf("{#/Link#}") - num);
+                        string str3 = sizeFormatName.Substring(linkPos, sizeFormatName.IndexOf("{#/Link#}") - linkPos);
                         char[] chrArray = new char[] { ':' };
                         string[] strArrays = str3.Split(chrArray);
                         string str4 = strArrays[3];
@@ -146,9 +146,9 @@ namespace ValleLia.Entities.Facility
                         // The 9 skips the closing tag "{#/Link#}", so the next pass starts on the
                         // text after it.
                         sizeFormatName = sizeFormatName.Substring(sizeFormatName.IndexOf("{#/Link#}") + 9);
-                        num = sizeFormatName.IndexOf("{#Link#}");
+                        linkPos = sizeFormatName.IndexOf("{#Link#}");
                     }
-                    while (num >= 0);
+                    while (linkPos >= 0);
                 }
                 // The text after the last closing tag is kept as literal text, often a unit
                 // suffix.
@@ -888,7 +888,7 @@ namespace ValleLia.Entities.Facility
             double maxRadiusSingle = this.MaxRadiusSingle;
             this.Backup();
             this.ClearFabricate();
-            bool flag = false;
+            bool endsSwapped = false;
             // This detects a call that only swaps the ends, where the new start lies on the old
             // end and the new end on the old start. In that case the hide areas are left
             // untouched.
@@ -896,13 +896,13 @@ namespace ValleLia.Entities.Facility
             {
                 if ((itemS == null ? false : itemE != null ? this.get_ChainedItem(1).Point.IsNear(itemE.Point) : false))
                 {
-                    flag = (!this.get_ChainedItem(2).Point.IsNear(itemS.Point) ? false : true);
+                    endsSwapped = (!this.get_ChainedItem(2).Point.IsNear(itemS.Point) ? false : true);
                 }
             }
             // The item numbers must be fixed before the items are updated, because item 1 is the
             // start and item 2 is the end everywhere else.
             itemS.No = 1;
-            if (!flag)
+            if (!endsSwapped)
             {
                 this.UpdateHideArea(this.get_ChainedItem(1), itemS);
             }
@@ -915,7 +915,7 @@ namespace ValleLia.Entities.Facility
             }
             this.items.Update(itemS);
             itemE.No = 2;
-            if (!flag)
+            if (!endsSwapped)
             {
                 this.UpdateHideArea(this.get_ChainedItem(2), itemE);
             }
