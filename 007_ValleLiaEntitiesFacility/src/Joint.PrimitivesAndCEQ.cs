@@ -127,7 +127,7 @@ namespace ValleLia.Entities.Facility
                         // The view's Z axis is brought back into model space, so the free-joint
                         // elbow test is made against the viewing direction.
                         Point zvec = Point.ZVector * drawingSurfaceInv;
-                        bool flag2 = IsFleeJointElbow(zvec);
+                        bool isFreeJointElbow = IsFleeJointElbow(zvec);
                         string part3JointType = PartsShapeType;
                         // Port 2 is the default port whose barbs are moved to the Barb2_ keys. It
                         // is only replaced when a tee is chained to a cleanout elbow.
@@ -201,10 +201,10 @@ namespace ValleLia.Entities.Facility
                                     if ((partsItem2 != null) && partsItem2.Parts.Count > 0)
                                     {
                                         // The 45° elbow is drawn with the cleanout-elbow symbol
-                                        // and never as a free-joint elbow, because flag2 is
+                                        // and never as a free-joint elbow, because isFreeJointElbow is
                                         // cleared.
                                         partsItem = partsItem2;
-                                        flag2 = false;
+                                        isFreeJointElbow = false;
                                         if (isVerticalSide)
                                         {
                                             // On the vertical side the symbol direction becomes
@@ -227,8 +227,8 @@ namespace ValleLia.Entities.Facility
                         // The barb-deletion test uses the viewport scale times the interpolater,
                         // as a percentage. For example, a scale of 0.5 and an interpolater of 1.0
                         // give 50.
-                        double num9 = (get_SingleScale(drawingSurface.ViewportID) * interpolater) * 100.0;
-                        bool deleteBarbStraightPart = SingleLineSetting.IsDeleteBarb(num9);
+                        double barbScalePercent = (get_SingleScale(drawingSurface.ViewportID) * interpolater) * 100.0;
+                        bool deleteBarbStraightPart = SingleLineSetting.IsDeleteBarb(barbScalePercent);
                         // This is the default flange length, twice the interpolater.
                         // GetSingleLength replaces it when a flange length can be found.
                         double xLenght = interpolater * 2.0;
@@ -239,7 +239,7 @@ namespace ValleLia.Entities.Facility
                         // 1 give 0.5.
                         partsAlignmentInfo.Scale = GetMarkScale(drawingSurface) * interpolaterInv * interpolater;
 
-                        if (flag2)
+                        if (isFreeJointElbow)
                         {
                             bool isSewage = (GetSymbolScaleKey() == "汚水") ? true : false; //汚水(絞り弁)
                             bool isDuct = IsDuct(); //ダクトであれば破線に
@@ -260,9 +260,9 @@ namespace ValleLia.Entities.Facility
                         }
                         if (primitives != null)
                         {
-                            // flag3 forces every primitive to a solid pen. singleReducerAll forces
+                            // solidAll forces every primitive to a solid pen. singleReducerAll forces
                             // only polylines to a solid pen.
-                            bool flag3 = false;
+                            bool solidAll = false;
                             bool singleReducerAll = false; //C工事仕様(掃除管なし)の破線を黒に
                                                            //記号を取得
                             string jointSymbol = GetPropertyValue("記号");
@@ -273,12 +273,12 @@ namespace ValleLia.Entities.Facility
                                 if (IsPurposeJointMarkSewage())
                                 {
                                     //汚水記号の場合、継手線を実線で表記
-                                    flag3 = true;
+                                    solidAll = true;
                                 }
                                 //ダクト配管用のイメージ＆継手記号がレジューサではなかった場合
                                 else if (IsDuct() && jointSymbol != "レジューサ")
                                 {
-                                    flag3 = false;
+                                    solidAll = false;
                                 }
                                 //継手記号がレジューサだった場合
                                 else if (!string.IsNullOrEmpty(jointSymbol) && jointSymbol == "レジューサ")
@@ -292,14 +292,14 @@ namespace ValleLia.Entities.Facility
                                         case 2:
                                         case 3:
                                         case 4:
-                                            flag3 = false;
+                                            solidAll = false;
                                             break;
 
                                         default:
                                             //Jointの被覆を消去
                                             if (!IsHideBarb(drawingSurface.TransformScale) && !deleteBarbStraightPart)
                                             {
-                                                flag3 = true;
+                                                solidAll = true;
                                             }
                                             break;
                                     }
@@ -307,7 +307,7 @@ namespace ValleLia.Entities.Facility
                                 //ダクト配管用のイメージではない場合 かつ ダクト被覆を消去
                                 else if (!IsHideBarb(drawingSurface.TransformScale))
                                 {
-                                    flag3 = !deleteBarbStraightPart;
+                                    solidAll = !deleteBarbStraightPart;
                                 }
                             }
 
@@ -334,7 +334,7 @@ namespace ValleLia.Entities.Facility
                                 string keyName = Key;
                                 Primitive prim = primitives[Key];
                                 //フリージョイントまたは継手バーブを実線にした場合は、ポリラインを黒実線にする
-                                if (flag3 || (singleReducerAll && prim.GetType() == typeof(Polyline)))
+                                if (solidAll || (singleReducerAll && prim.GetType() == typeof(Polyline)))
                                 {
                                     prim.SetPenPattern(1);
                                 }
@@ -355,10 +355,10 @@ namespace ValleLia.Entities.Facility
                                     //単線表記かつ、フランジ表記がONのとき、
                                     if (flangeDisp)
                                     {
-                                        short num13 = GetBarbChainedItemNo(keyName);
+                                        short barbItemNo = GetBarbChainedItemNo(keyName);
                                         // listTubeEdgeMark is not null here because flangeDisp
                                         // stays true only when that list has items.
-                                        if (listTubeEdgeMark.Contains(num13)) //フランジ化
+                                        if (listTubeEdgeMark.Contains(barbItemNo)) //フランジ化
                                         {
                                             ExchangeBarbLineToFlangeLength(prim, xLenght);
                                         }
@@ -592,8 +592,8 @@ namespace ValleLia.Entities.Facility
         }
         public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
         {
-            ContainerNode.WorkFlag flag = base.GetContainerNodeWorkFlag(name);
-            if (flag == ContainerNode.WorkFlag.RemakeUnconditional)
+            ContainerNode.WorkFlag workFlag = base.GetContainerNodeWorkFlag(name);
+            if (workFlag == ContainerNode.WorkFlag.RemakeUnconditional)
             {
                 // For modules, a MutationLength change that would force an unconditional remake is
                 // reduced to a size remake.
@@ -603,7 +603,7 @@ namespace ValleLia.Entities.Facility
                     return ContainerNode.WorkFlag.RemakeSize;
                 }
             }
-            return flag;
+            return workFlag;
         }
         /// <summary>
         /// Chooses the CEQ record layout by port count, taken from the first letter of the shape
