@@ -768,11 +768,11 @@ namespace ValleLia.Entities.Facility
         /// <returns></returns>
         public bool IsDefaultLengthMutationJoint(ref short no, ref double max, ref double min)
         {
-            short num = GetMutationChainedItemNo(ref max, ref min);
-            no = num;
-            if (num > 0)
+            short mutationNo = GetMutationChainedItemNo(ref max, ref min);
+            no = mutationNo;
+            if (mutationNo > 0)
             {
-                ChainedItem chainedItem = GetChainedItem(num);
+                ChainedItem chainedItem = GetChainedItem(mutationNo);
                 if (chainedItem != null)
                 {
                     // A length the user has set explicitly never counts as the default, even when
@@ -849,8 +849,8 @@ namespace ValleLia.Entities.Facility
             {
                 Size size = item2B.Size;
                 Size size2 = item.Size.ExchangeSizeCategory(Size.GetSizeTable(base.DocumentSettings), size.Category);
-                double num3 = item2B.Size.Value1;
-                if (size2.Value1 != num3)
+                double item2BValue = item2B.Size.Value1;
+                if (size2.Value1 != item2BValue)
                 {
                     GC.KeepAlive(this);
                     return true;
@@ -860,8 +860,8 @@ namespace ValleLia.Entities.Facility
             {
                 Size size3 = item.Size;
                 Size size4 = item2B.Size.ExchangeSizeCategory(Size.GetSizeTable(base.DocumentSettings), size3.Category);
-                double num = item.Size.Value1;
-                if (size4.Value1 != num)
+                double itemValue = item.Size.Value1;
+                if (size4.Value1 != itemValue)
                 {
                     GC.KeepAlive(this);
                     return true;
