@@ -973,7 +973,7 @@ namespace ValleLia.Entities.Facility
 
             #region 可変長集計
 
-            List<AggregateDataElectric> list1 = new List<AggregateDataElectric>();
+            List<AggregateDataElectric> baseRows = new List<AggregateDataElectric>();
 
             // 指定区分集計を使わなかった場合(固定長集計)
             if(ReferenceEquals(aggregateFile, null) == true)
@@ -982,7 +982,7 @@ namespace ValleLia.Entities.Facility
                 // custom-property zone hook.
                 common.Value = 0;
                 this.SetAggregateCustomPropertyZoneData(arg, common);
-                list1.Add(common);
+                baseRows.Add(common);
             }
             else
             {
@@ -1030,7 +1030,7 @@ namespace ValleLia.Entities.Facility
                             }
 
                             data.Value = zone.Sum;
-                            list1.Add(data);
+                            baseRows.Add(data);
                         }
                     }
                     else
@@ -1042,7 +1042,7 @@ namespace ValleLia.Entities.Facility
                         }
 
                         common.Value = wiresLength;
-                        list1.Add(common);
+                        baseRows.Add(common);
                     }
                 }
             }
@@ -1052,16 +1052,16 @@ namespace ValleLia.Entities.Facility
             #region 配線資材集計
 
             string[] materials = this.GetWiringMaterials(this.ElectricWireSymbolArticleMarkInfoID);
-            List<AggregateData> list2 = new List<AggregateData>();
+            List<AggregateData> materialRows = new List<AggregateData>();
 
             // 固定長集計
             if(ReferenceEquals(aggregateFile, null) == true)
             {
-                foreach(AggregateDataElectric data in list1)
+                foreach(AggregateDataElectric data in baseRows)
                 {
                     // Fixed-length rows list every material in one joined cell.
                     data.WiringMaterial = String.Join("､ ", materials);
-                    list2.Add(data);
+                    materialRows.Add(data);
                 }
             }
             else
@@ -1072,19 +1072,19 @@ namespace ValleLia.Entities.Facility
                 for(int i = 0;i < materials.Length;i++)
                 {
                     string material = materials[i];
-                    foreach(AggregateDataElectric data in list1)
+                    foreach(AggregateDataElectric data in baseRows)
                     {
                         AggregateDataElectric range = new AggregateDataElectric();
                         range.Copy(data);
                         range.WiringMaterial = material;
-                        list2.Add(range);
+                        materialRows.Add(range);
                     }
                 }
             }
 
             #endregion
 
-            return list2.ToArray();
+            return materialRows.ToArray();
         }
 
         #endregion

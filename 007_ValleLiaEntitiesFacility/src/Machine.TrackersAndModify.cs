@@ -484,11 +484,11 @@ namespace ValleLia.Entities.Facility
             }
 
             #region 『機械設備図形データ』情報
-            FacilityEntity.CEQDataTypeFlag flag;
-            flag = GetCEQExportDataType(ceqFile.FileVersion);
+            FacilityEntity.CEQDataTypeFlag dataType;
+            dataType = GetCEQExportDataType(ceqFile.FileVersion);
             // The record type depends on the file version. Pipe-type items get the pipe box
             // layout, and all others get the machine layout.
-            if (flag == FacilityEntity.CEQDataTypeFlag.Pipe)
+            if (dataType == FacilityEntity.CEQDataTypeFlag.Pipe)
             {
                 GC.KeepAlive(this);
                 return this.GetCEQFormatPipe(ceqFile);
