@@ -626,12 +626,12 @@ namespace ValleLia.Entities.Facility
 										dbEntity.DeleteLinkageItem(itemWork.Name);
 										
 										if (funcName == "OnLine") {
-											int num = pointIndex + 1;
-											nameWork = funcName + "(" + num + ")[" + bracketNum + "]";
+											int newIndex = pointIndex + 1;
+											nameWork = funcName + "(" + newIndex + ")[" + bracketNum + "]";
 										}
 										else {
-											int num = pointIndex + 1;
-											nameWork = funcName + "(" + num + ")";
+											int shiftedIndex = pointIndex + 1;
+											nameWork = funcName + "(" + shiftedIndex + ")";
 										}
 										
 										newItem.Parameter1 = nameWork;
@@ -1399,12 +1399,12 @@ namespace ValleLia.Entities.Facility
 			tmp = PartsAlignmentInfo;
 			polyface.Point = tmp.Point;
 			
-			int num = 0;
+			int vertexCount = 0;
 			// Vertex keys "X.i" and "Y.i" must match the ones Write produces. If VertexCount is
 			// absent, no vertices are read.
-			if (reader.ReadInt32("VertexCount", ref num)) {
-				polyface.Vertexs.Capacity = num;
-				for (int i = 0; i < num; ++i) {
+			if (reader.ReadInt32("VertexCount", ref vertexCount)) {
+				polyface.Vertexs.Capacity = vertexCount;
+				for (int i = 0; i < vertexCount; ++i) {
 					Point2D p= new Point2D();
 					reader.ReadDouble("X." + i, ref p.X);
 					reader.ReadDouble("Y." + i, ref p.Y);
