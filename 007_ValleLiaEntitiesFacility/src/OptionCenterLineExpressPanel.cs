@@ -44,7 +44,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public OptionCenterLineExpressPanel ()
         {
-            bool flag = false;
+            bool succeeded = false;
             try
             {
                 this.InitializeComponent();
@@ -55,28 +55,28 @@ namespace ValleLia.Entities.Facility
                 this.patternComboBox1.Patterns = new PatternsEx(ValleLia.Application.Patterns);
                 // The protrusion presets run from 50 to 200 in steps of 10, as percentages (0.5 to
                 // 2.0 once stored). Both the start box and the end box get the same list.
-                for (int num = 50; num <= 200; num = num + 10)
+                for (int percent = 50; percent <= 200; percent = percent + 10)
                 {
-                    this.comboBoxProtrusionE.Items.Add(num);
-                    this.comboBoxProtrusionS.Items.Add(num);
+                    this.comboBoxProtrusionE.Items.Add(percent);
+                    this.comboBoxProtrusionS.Items.Add(percent);
                 }
                 // The pipe-size presets run from 100 to 1000 in steps of 100. The boxes are
                 // number-style, so values outside the list can still be typed in.
-                for (int num2 = 100; num2 <= 0x3e8; num2 = num2 + 100)
+                for (int pipeSize = 100; pipeSize <= 0x3e8; pipeSize = pipeSize + 100)
                 {
-                    this.comboBoxPipeSizeE.Items.Add(num2);
-                    this.comboBoxPipeSizeS.Items.Add(num2);
+                    this.comboBoxPipeSizeE.Items.Add(pipeSize);
+                    this.comboBoxPipeSizeS.Items.Add(pipeSize);
                 }
                 this.insulationWidthComboBox.Widths = ValleLia.Application.Widths;
                 this.insulationPatternComboBox.Patterns = new PatternsEx(ValleLia.Application.Patterns);
                 GC.KeepAlive(this);
                 // The flag is set only after every step above succeeds. Any exception leaves it
                 // false, so the finally block disposes the control.
-                flag = true;
+                succeeded = true;
             }
             finally
             {
-                if (!flag)
+                if (!succeeded)
                 {
                     // On a failed construction the base control is disposed at once, so its window
                     // handle and child controls are not left waiting for finalization.
