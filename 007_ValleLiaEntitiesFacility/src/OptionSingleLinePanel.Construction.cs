@@ -228,8 +228,8 @@ namespace ValleLia.Entities.Facility
 				// Image keys run 1 to 3 (HideMark1..HideMark3), but the item value is the
 				// zero-based i. A setting of 0 selects HideMark1, unlike the reducer and hopper
 				// lists, whose values start at 1.
-				int num = i + 1;
-				sCaption = "Facility.PurposeSymbol.HideMark" + num;
+				int markNo = i + 1;
+				sCaption = "Facility.PurposeSymbol.HideMark" + markNo;
 				this.imageComboBoxPipeHideMark.ImageList.Images.Add(sCaption, ValleLia.Application.Images.GetOther(sCaption));
 				this.imageComboBoxPipeHideMark.AddItem("", sCaption, i);
 				// Only the first duct hide mark uses its own image, under the key with "D"
@@ -265,8 +265,8 @@ namespace ValleLia.Entities.Facility
 			sCaption = "1/600";
 			this.comboBoxWithHeadlineBeard.Items.Add(sCaption);
 			// Index 4 is the fifth entry added above, so "1/60" is preselected.
-			int num2 = 4;
-			this.comboBoxWithHeadlineBeard.SelectedIndex = num2;
+			int defaultScaleIndex = 4;
+			this.comboBoxWithHeadlineBeard.SelectedIndex = defaultScaleIndex;
 			// ビヤ樽ハンドル％スケール
 			sCaption = "90";
 			this.comboBoxWithHeadlineBeardScale.Items.Add(sCaption);
