@@ -94,21 +94,21 @@ namespace ValleLia.Entities.Facility
 			// The saved factor defaults to 1.5 when none has been stored.
 			comboBoxWithHeadline1.ValueDouble = Settings.GetDouble(name, 1.5);
 			SetDataGridView();
-			int num = 0;
+			int widthChange = 0;
 			// Joint and Vertical modes shrink the name column and the form by the same amount, so
 			// the other columns keep their widths. Valve mode keeps the designer width.
 			switch (this.mode)
 			{
 			case Modes.Vertical:
-				num = DpiHelper.ToDevice(-100);
+				widthChange = DpiHelper.ToDevice(-100);
 				break;
 			case Modes.Joint:
-				num = DpiHelper.ToDevice(-80);
+				widthChange = DpiHelper.ToDevice(-80);
 				break;
 			}
-			int width = Column0.Width + num;
+			int width = Column0.Width + widthChange;
 			Column0.Width = width;
-			base.Width += num;
+			base.Width += widthChange;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -366,12 +366,12 @@ namespace ValleLia.Entities.Facility
 			{
 				return false;
 			}
-			bool flag = key.Contains("(竪)");
+			bool isVertical = key.Contains("(竪)");
 			if (mode == Modes.Vertical)
 			{
-				return flag;
+				return isVertical;
 			}
-			return !flag;
+			return !isVertical;
 		}
 
 		/// <summary>
@@ -417,8 +417,8 @@ namespace ValleLia.Entities.Facility
 				// turns 12.5 into 10 after rounding to two places.
 				if (selectedCell.ColumnIndex >= 1)
 				{
-					double num = StringConvert.ToDouble(selectedCell.Value.ToString()) * valueDouble;
-					selectedCell.Value = Calc.Round(num, 2);
+					double scaledValue = StringConvert.ToDouble(selectedCell.Value.ToString()) * valueDouble;
+					selectedCell.Value = Calc.Round(scaledValue, 2);
 				}
 			}
 		}
@@ -464,8 +464,8 @@ namespace ValleLia.Entities.Facility
 					// The icon is centred by assuming it is 16 pixels high, and right-aligned 1
 					// pixel inside the cell.
 					int y = e.CellBounds.Y + e.CellBounds.Height / 2 - 8;
-					int num2 = -1 - image.Width;
-					int x = e.CellBounds.Width + num2;
+					int iconOffset = -1 - image.Width;
+					int x = e.CellBounds.Width + iconOffset;
 					int x2 = e.CellBounds.X + x;
 					e.Graphics.DrawImage(image, x2, y, image.Width, image.Height);
 				}
