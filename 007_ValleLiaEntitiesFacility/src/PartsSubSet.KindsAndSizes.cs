@@ -768,8 +768,8 @@ namespace ValleLia.Entities.Facility
         return "";
       // Both flags build up across all matching joints and are never reset. Once one joint has
       // shown both "B" and "T" keys, no later joint can return anything, and the result is "".
-      bool flag1 = false;
-      bool flag2 = false;
+      bool hasB = false;
+      bool hasT = false;
       foreach (PartsSubSetJoint joint in joints)
       {
         // When items is null, every joint with type nodes takes part, with no size filter.
@@ -777,19 +777,19 @@ namespace ValleLia.Entities.Facility
         {
           foreach (string key in joint.JointTypeNodes.Keys)
           {
-            if (!flag1 && key.StartsWith("B"))
-              flag1 = true;
-            if (!flag2 && key.StartsWith("T"))
-              flag2 = true;
+            if (!hasB && key.StartsWith("B"))
+              hasB = true;
+            if (!hasT && key.StartsWith("T"))
+              hasT = true;
           }
           // Example: the first matching joint has only "T1", so the result is "T". If instead it
           // has "B1" and "T1", the loop goes on and ends with "".
-          if (flag1)
+          if (hasB)
           {
-            if (!flag2)
+            if (!hasT)
               return "B";
           }
-          else if (flag2)
+          else if (hasT)
             return "T";
         }
       }
