@@ -276,14 +276,14 @@ namespace ValleLia.Entities.Facility
     {
       partMatch = false;
 
-      bool flag = this.IsMatch(items);
+      bool fullMatch = this.IsMatch(items);
 
-      if (!flag)
+      if (!fullMatch)
       {
         partMatch = this.IsMatchMin(items);
       }
 
-      return flag;
+      return fullMatch;
     }
 
     /// <summary>
@@ -771,9 +771,9 @@ namespace ValleLia.Entities.Facility
             }
             string chainNumbers = "①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳";
 
-            string text1 = string.Concat("サイズ1", chainNumbers[index1]);
+            string size1Name = string.Concat("サイズ1", chainNumbers[index1]);
 
-            return text1;
+            return size1Name;
           }
         default:
           {
@@ -787,9 +787,9 @@ namespace ValleLia.Entities.Facility
               {
                 string chainNumbers2 = "①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳";
 
-                string text2 = string.Concat("サイズ2", chainNumbers2[index2]);
+                string size2Name = string.Concat("サイズ2", chainNumbers2[index2]);
 
-                return text2;
+                return size2Name;
               }
             }
 
