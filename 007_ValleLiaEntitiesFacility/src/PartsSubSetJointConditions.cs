@@ -88,9 +88,9 @@ namespace ValleLia.Entities.Facility
     {
       int i;
 
-      bool flag = this.andCondition;
+      bool isAnd = this.andCondition;
 
-      writer.WriteBoolean(key + ".And", flag);
+      writer.WriteBoolean(key + ".And", isAnd);
 
       List<PartsSubSetJointCondition> partsSubSetJointConditions = this.conditions;
 
@@ -171,7 +171,7 @@ namespace ValleLia.Entities.Facility
     [return: MarshalAs(UnmanagedType.U1)]
     public bool IsMatch(ChainedItems items, ref bool partMatch)
     {
-      bool flag;
+      bool matched;
 
       if (this.conditions == null || this.conditions.Count == 0)
       {
@@ -185,9 +185,9 @@ namespace ValleLia.Entities.Facility
         {
           partMatch = false;
 
-          flag = condition.IsMatch(items);
+          matched = condition.IsMatch(items);
 
-          if (flag)
+          if (matched)
           {
             continue;
           }
@@ -204,9 +204,9 @@ namespace ValleLia.Entities.Facility
       {
         partMatch = false;
 
-        flag = partsSubSetJointCondition.IsMatch(items);
+        matched = partsSubSetJointCondition.IsMatch(items);
 
-        if (!flag)
+        if (!matched)
         {
           partMatch = partsSubSetJointCondition.IsMatchMin(items);
         }
