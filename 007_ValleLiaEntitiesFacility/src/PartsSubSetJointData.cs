@@ -408,10 +408,10 @@ namespace ValleLia.Entities.Facility
             {
                 writer.WriteInt32(key + ".CoCount", junctionConditions.Count);
                 int num = 0;
-                foreach (short num2 in this.junctionConditions.Keys)
+                foreach (short pointNo in this.junctionConditions.Keys)
                 {
-                    writer.WriteInt16(key + ".Co." + num + ".Key", num2);
-                    this.junctionConditions[num2].Write(writer, key + ".Co." + num);
+                    writer.WriteInt16(key + ".Co." + num + ".Key", pointNo);
+                    this.junctionConditions[pointNo].Write(writer, key + ".Co." + num);
                     num++;
                 }
             }
