@@ -407,12 +407,12 @@ namespace ValleLia.Entities.Facility
             if (junctionConditions != null)
             {
                 writer.WriteInt32(key + ".CoCount", junctionConditions.Count);
-                int num = 0;
+                int slotIndex = 0;
                 foreach (short pointNo in this.junctionConditions.Keys)
                 {
-                    writer.WriteInt16(key + ".Co." + num + ".Key", pointNo);
-                    this.junctionConditions[pointNo].Write(writer, key + ".Co." + num);
-                    num++;
+                    writer.WriteInt16(key + ".Co." + slotIndex + ".Key", pointNo);
+                    this.junctionConditions[pointNo].Write(writer, key + ".Co." + slotIndex);
+                    slotIndex++;
                 }
             }
 
