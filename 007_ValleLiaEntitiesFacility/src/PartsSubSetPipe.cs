@@ -3312,19 +3312,19 @@ namespace ValleLia.Entities.Facility
 				string[] stringSeparators = { @"\" };
 				string[] keysJP = valuePathJP.Split(stringSeparators, StringSplitOptions.None);
 				string[] keys = valuePath.Split(stringSeparators, StringSplitOptions.None);
-				int num = keysJP.Length;
-				if (num > 0)
+				int depthJP = keysJP.Length;
+				if (depthJP > 0)
 				{
 					int nums = keys.Length;
 					// The last segment of the Japanese path is swapped for the localized one only
 					// when both paths have the same depth; otherwise defKey is returned.
-					if (num == nums)
+					if (depthJP == nums)
 					{
-						keysJP[num - 1] = keys[nums - 1];
+						keysJP[depthJP - 1] = keys[nums - 1];
 						string langValue = keysJP[0];
-						for (int num1 = 1; num1 < keysJP.Length; num1++)
+						for (int segmentIndex = 1; segmentIndex < keysJP.Length; segmentIndex++)
 						{
-							langValue += @"\" + keysJP[num1];
+							langValue += @"\" + keysJP[segmentIndex];
 						}
 						return langValue;
 					}
