@@ -929,8 +929,8 @@ namespace ValleLia.Entities.Facility
 			// set, that single value is recorded at the start point only.
 			if (string.IsNullOrEmpty(strDBFlare) == true)
 			{
-				List<double> list2 = pipe.GetAllDefaultMethodFlare(list);
-				if (list2.Count == 0)
+				List<double> defaultFlares = pipe.GetAllDefaultMethodFlare(list);
+				if (defaultFlares.Count == 0)
 				{
 					GC.KeepAlive(this);
 					return;
@@ -950,7 +950,7 @@ namespace ValleLia.Entities.Facility
 								&& centerZoneLine.E.IsNear(pipeP2) != true)
 								|| pipe.IsPointInZone(zone, pipeP2, true) == true)
 							{
-								propSvZoneData.AddMethodFlare(list2[k], false);
+								propSvZoneData.AddMethodFlare(defaultFlares[k], false);
 							}
 						}
 					}

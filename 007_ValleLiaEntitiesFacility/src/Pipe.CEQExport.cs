@@ -227,17 +227,17 @@ namespace ValleLia.Entities.Facility
                 // 折れ点情報
                 CEQExportItem ceqItem = ceqFile.EntityInfoDict[ExternalID].Items[ID];
                 int index = 0;
-                int num = (points.Count - 2) / 10;
-                int num2 = (points.Count - 2) % 10;
+                int perGroup = (points.Count - 2) / 10;
+                int remainder = (points.Count - 2) % 10;
                 int cpNo = 1;
                 int sumCnt = 1;
                 while (index < points.Count - 2)
                 {
                     string work = "";
-                    if (0 < num)
+                    if (0 < perGroup)
                     {
-                        index += num;
-                        for (int cnt = num; cnt > 0; cnt--)
+                        index += perGroup;
+                        for (int cnt = perGroup; cnt > 0; cnt--)
                         {
                             if (string.IsNullOrEmpty(work) == false)
                             {
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Facility
                             sumCnt++;
                         }
                     }
-                    if (cpNo <= num2)
+                    if (cpNo <= remainder)
                     {
                         if (string.IsNullOrEmpty(work) == false)
                         {
@@ -339,17 +339,17 @@ namespace ValleLia.Entities.Facility
             {
                 CEQExportItem ceqItem = ceqFile.EntityInfoDict[ExternalID].Items[ID];
                 int index = 0;
-                int num = (points.Count - 2) / 10;
-                int num2 = (points.Count - 2) % 10;
+                int perGroup = (points.Count - 2) / 10;
+                int remainder = (points.Count - 2) % 10;
                 int cpNo = 1;
                 int sumCnt = 1;
                 while (index < points.Count - 2)
                 {
                     string work = "";
-                    if (0 < num)
+                    if (0 < perGroup)
                     {
-                        index += num;
-                        for (int cnt = num; cnt > 0; cnt--)
+                        index += perGroup;
+                        for (int cnt = perGroup; cnt > 0; cnt--)
                         {
                             if (string.IsNullOrEmpty(work) == false)
                             {
@@ -360,7 +360,7 @@ namespace ValleLia.Entities.Facility
                             sumCnt++;
                         }
                     }
-                    if (cpNo <= num2)
+                    if (cpNo <= remainder)
                     {
                         if (string.IsNullOrEmpty(work) == false)
                         {
