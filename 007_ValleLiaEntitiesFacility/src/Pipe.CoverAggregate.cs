@@ -181,8 +181,8 @@ namespace ValleLia.Entities.Facility
                 // subtraction. Anything at or below 0.001 is treated as no sleeve, and in that
                 // case no option row is produced either. For example, 1500 − 200 = 1300 gives a
                 // 1300-long row.
-                double num1 = this.BendLengthRealLines - sayaSetting.Subtractions;
-                if (num1 > 1.0 / 1000.0)
+                double sleeveLength = this.BendLengthRealLines - sayaSetting.Subtractions;
+                if (sleeveLength > 1.0 / 1000.0)
                 {
                     aggregateDataPipeDuct = new AggregateDataPipeDuct();
                     result.Add(aggregateDataPipeDuct);
@@ -191,7 +191,7 @@ namespace ValleLia.Entities.Facility
                     aggregateDataPipeDuct.GroupKey = "FlexiblePipe";
                     aggregateDataPipeDuct.Item = name;
                     aggregateDataPipeDuct.Size = partsName;
-                    aggregateDataPipeDuct.Value = num1;
+                    aggregateDataPipeDuct.Value = sleeveLength;
                     // The option lookup reuses the same ref variables, so the sleeve row above has
                     // already copied its name and parts name before they are overwritten here.
                     if (this.GetExchangedName(sayaSetting.SayaOptionID, exNameSettings, ref name, ref popularName, ref partsName))
@@ -205,8 +205,8 @@ namespace ValleLia.Entities.Facility
                         aggregateDataPipeDuct.Size = partsName;
                         // If a poly-box end is detected, only one ceiling cap is counted;
                         // otherwise one is counted at each end of the sleeve.
-                        double num2 = this.IsSkipPolyCeilingCap() ? 1.0 : 2.0;
-                        aggregateDataPipeDuct.Value = num2;
+                        double capCount = this.IsSkipPolyCeilingCap() ? 1.0 : 2.0;
+                        aggregateDataPipeDuct.Value = capCount;
                     }
                 }
             }
@@ -228,8 +228,8 @@ namespace ValleLia.Entities.Facility
             // The two lists may have different lengths, so one row is made per index of the longer
             // one. A missing option name falls back to the generic accessory label, and a missing
             // option becomes an empty Size.
-            int num = System.Math.Max(optionNames.Count, options.Count);
-            if (num <= 0)
+            int rowCount = System.Math.Max(optionNames.Count, options.Count);
+            if (rowCount <= 0)
             {
                 GC.KeepAlive((object)this);
                 return result;
@@ -248,7 +248,7 @@ namespace ValleLia.Entities.Facility
             }
 
             string valueOfValue = Application.get_ValueLists(PartsID.GetPartsLanguage())["AggregateOptionName"].get_NameOfValue("配管付属品");
-            for (int index3 = 0; index3 < num; ++index3)
+            for (int index3 = 0; index3 < rowCount; ++index3)
             {
                 AggregateDataPipeDuct aggregateDataPipeDuct = new AggregateDataPipeDuct();
                 aggregateDataPipeDuct.Copy(baseAggregateData);

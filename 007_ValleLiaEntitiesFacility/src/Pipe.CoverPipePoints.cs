@@ -417,13 +417,13 @@ namespace ValleLia.Entities.Facility
         var            axis1         = this.Vector;
         var            axis2         = s - xyCenter;
         double backExtension = axis2.ComponentsOfVector(axis1) + this.CoverList[coverNo].Length * 0.5 + room;
-        int num = no - 1;
-        while (num >= 0 && backExtension > 0.0)
+        int runIndex = no - 1;
+        while (runIndex >= 0 && backExtension > 0.0)
         {
-          var beforeEnt = this.FindEntity(IDs[num]) as FacilityEntity;
+          var beforeEnt = this.FindEntity(IDs[runIndex]) as FacilityEntity;
           if (beforeEnt != null)
           {
-            bool isLast = num == 0;
+            bool isLast = runIndex == 0;
 
             s                       = this.GetCoverPipePoint(includingPipe, beforeEnt, all, ref backExtension, isLast, startIsBendAreaFlag, ref e);
             // The bend-area start flag applies only to the first neighbour visited.
@@ -431,7 +431,7 @@ namespace ValleLia.Entities.Facility
             includingPipe           = beforeEnt;
           }
 
-          --num;
+          --runIndex;
         }
 
         // A negative remainder means the last bend used more than was left. Subtracting it
