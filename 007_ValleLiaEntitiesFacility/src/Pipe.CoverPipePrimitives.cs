@@ -73,49 +73,49 @@ namespace ValleLia.Entities.Facility
                         nextPipe.GetPolypipeSingleLineEdge(ref point, ref point2, drawingSurface);
                     }
 
-                    double num = point.Distance(point2);
+                    double coverLength = point.Distance(point2);
                     PrimitiveList primitiveList;
 
                     // The leftover exactly matches this neighbour pipe, so the whole pipe is
                     // covered and nothing carries on past it.
-                    if (Calc.IsNearValue(num, length))
+                    if (Calc.IsNearValue(coverLength, length))
                     {
                         // Setting `length` to zero ends the caller's walk along the route.
                         length = 0.0;
                         if (isFirst)
                         {
-                            primitiveList = GetPrimitivesClipPipeOther(point, num, radius, nextPipe.Vector, false, false, drawingSurface, clipCheck, nextPipe);
+                            primitiveList = GetPrimitivesClipPipeOther(point, coverLength, radius, nextPipe.Vector, false, false, drawingSurface, clipCheck, nextPipe);
                         }
                         else
                         {
-                            bool flag;
-                            bool flag2;
+                            bool hideLower;
+                            bool hideUpper;
                             // Which end cap is hidden depends on the port the previous entity
                             // joins. Port 2 hides the lower end and port 1 hides the upper end.
                             if (portNo == 2)
                             {
-                                flag = true;
-                                flag2 = false;
+                                hideLower = true;
+                                hideUpper = false;
                             }
                             else
                             {
-                                flag = false;
-                                flag2 = portNo == 1;
+                                hideLower = false;
+                                hideUpper = portNo == 1;
                             }
-                            primitiveList = GetPrimitivesClipPipeOther(nextPipe.get_ChainedItem(1).Point, num, radius, nextPipe.Vector, flag2, flag, drawingSurface, clipCheck, nextPipe);
+                            primitiveList = GetPrimitivesClipPipeOther(nextPipe.get_ChainedItem(1).Point, coverLength, radius, nextPipe.Vector, hideUpper, hideLower, drawingSurface, clipCheck, nextPipe);
                         }
                     }
                     else
                     {               
                         if (!isLast)
                         {
-                            double num2 = length;
+                            double remaining = length;
                             // The leftover is longer than this pipe, so the whole pipe is covered
                             // and the remainder carries on. For example, 500 left on a 300 pipe
                             // draws 300 and passes 200 on.
-                            if (num2 > num)
+                            if (remaining > coverLength)
                             {
-                                length = num2 - num;
+                                length = remaining - coverLength;
                                 if (isFirst)
                                 {
                                     bool islowerHide;
@@ -133,13 +133,13 @@ namespace ValleLia.Entities.Facility
                                         // not at port 1.
                                         isuppperHide = portNo != 1;
                                     }
-                                    primitiveList = GetPrimitivesClipPipeOther(point, num, radius, nextPipe.Vector, isuppperHide, islowerHide, drawingSurface, clipCheck, nextPipe);
+                                    primitiveList = GetPrimitivesClipPipeOther(point, coverLength, radius, nextPipe.Vector, isuppperHide, islowerHide, drawingSurface, clipCheck, nextPipe);
                                 }
                                 else
                                 {
                                     // In the middle of a run the cover continues at both ends, so
                                     // both end caps are hidden.
-                                    primitiveList = GetPrimitivesClipPipeOther(point, num, radius, nextPipe.Vector, true, true, drawingSurface, clipCheck, nextPipe);
+                                    primitiveList = GetPrimitivesClipPipeOther(point, coverLength, radius, nextPipe.Vector, true, true, drawingSurface, clipCheck, nextPipe);
                                 }
                                 if (primitiveList != null)
                                 {
@@ -158,7 +158,7 @@ namespace ValleLia.Entities.Facility
                         }
                         // The leftover ends inside this pipe. Only `length` is drawn, starting
                         // from the end that meets the previous entity.
-                        num = length;
+                        coverLength = length;
                         length = 0.0;
                         // At port 1 the cover grows from chained item 1 along the pipe vector.
                         // Otherwise it grows from chained item 2 against the vector, so it always
@@ -167,13 +167,13 @@ namespace ValleLia.Entities.Facility
                         {
                             // The cap at the joint is hidden unless this is the first entity
                             // drawn, so a continued cover shows no seam.
-                            bool flag3 = !isFirst;
-                            primitiveList = GetPrimitivesClipPipeOther(point, num, radius, nextPipe.Vector, flag3, false, drawingSurface, clipCheck, nextPipe);
+                            bool hideStartCap = !isFirst;
+                            primitiveList = GetPrimitivesClipPipeOther(point, coverLength, radius, nextPipe.Vector, hideStartCap, false, drawingSurface, clipCheck, nextPipe);
                         }
                         else
                         {
-                            bool flag4 = !isFirst;
-                            primitiveList = GetPrimitivesClipPipeOther(point2, num, radius, -nextPipe.Vector, flag4, false, drawingSurface, clipCheck, nextPipe);
+                            bool hideEndCap = !isFirst;
+                            primitiveList = GetPrimitivesClipPipeOther(point2, coverLength, radius, -nextPipe.Vector, hideEndCap, false, drawingSurface, clipCheck, nextPipe);
                         }
                     }
                     if (primitiveList != null)
@@ -264,10 +264,10 @@ namespace ValleLia.Entities.Facility
                             }
                         else
                         {
-                            double num2 = length;
+                            double remainingOnBend = length;
                             // The leftover ends inside the bend, so the bend is drawn and the walk
                             // stops.
-                            if (num2 < arcLength)
+                            if (remainingOnBend < arcLength)
                             {
                                 length = 0.0;
                                 if (isFirst)
@@ -285,7 +285,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 // The leftover covers the whole bend and continues. For example,
                                 // 250 left on an arc of length 157 passes about 93 on.
-                                length = num2 - arcLength;
+                                length = remainingOnBend - arcLength;
                                 if (isFirst)
                                 {
                                     cylinderBend.HideShapeOfLower = (port == 1 ? false : true);
@@ -336,25 +336,25 @@ namespace ValleLia.Entities.Facility
             }
 
 
-            // `num` is this pipe's index in the route of IDs. The neighbour at `num - 1` or `num +
+            // `routeIndex` is this pipe's index in the route of IDs. The neighbour at `routeIndex - 1` or `routeIndex +
             // 1` is where a cover spills over past an end.
             List<uint> bendRouteIDs = GetBendRouteIDs();
-            int num= bendRouteIDs.IndexOf(ID);
+            int routeIndex= bendRouteIDs.IndexOf(ID);
             bool containsredirect = false;
-            if (num < bendRouteIDs.Count - 1)
+            if (routeIndex < bendRouteIDs.Count - 1)
             {
-                FacilityEntity facilityEntity = FindEntity(bendRouteIDs[num + 1]) as FacilityEntity;
+                FacilityEntity facilityEntity = FindEntity(bendRouteIDs[routeIndex + 1]) as FacilityEntity;
                 // If the next route entity sits at chained item 1, or the previous one at chained
-                // item 2, the list runs against this pipe's direction. Reversing it puts `num - 1`
+                // item 2, the list runs against this pipe's direction. Reversing it puts `routeIndex - 1`
                 // on the item 1 side, which the spill-over code below relies on.
                 if (facilityEntity != null && get_ChainedItem(1) != null && get_ChainedItem(1).Point.IsNear(facilityEntity.BasePoint))
                 {
                     containsredirect = true;
                 }
             }
-            if (num > 0)
+            if (routeIndex > 0)
             {
-                FacilityEntity facilityEntity = FindEntity(bendRouteIDs[num - 1]) as FacilityEntity;
+                FacilityEntity facilityEntity = FindEntity(bendRouteIDs[routeIndex - 1]) as FacilityEntity;
                 if (facilityEntity != null && get_ChainedItem(2) != null && get_ChainedItem(2).Point.IsNear(facilityEntity.BasePoint))
                 {
                     containsredirect = true;
@@ -363,7 +363,7 @@ namespace ValleLia.Entities.Facility
             if (containsredirect)
             {
                 bendRouteIDs.Reverse();
-                num = bendRouteIDs.IndexOf(ID);
+                routeIndex = bendRouteIDs.IndexOf(ID);
             }
             Point point = default(Point);
             Point point2 = default(Point);
@@ -387,19 +387,19 @@ namespace ValleLia.Entities.Facility
             }
 
 
-            double num2 = GetDrawOutSize();
+            double drawOutSize = GetDrawOutSize();
 
             int i = 0;
-            int num3 = CoverList.Count;
+            int coverEnd = CoverList.Count;
             if (coverNo >= 0 && coverNo < CoverList.Count)
             {
                 i = coverNo;
-                num3 = coverNo + 1;
+                coverEnd = coverNo + 1;
             }
             int j = i;
-            if (i < num3)
+            if (i < coverEnd)
             {
-                for (; j < num3; j++)
+                for (; j < coverEnd; j++)
                 {
                     Point point3 = CoverList[j].Point;
 
@@ -459,7 +459,7 @@ namespace ValleLia.Entities.Facility
                             continue;
                         }
 
-                        Primitive primitive = GetPrimitivesUBpenet(point, point2, point3, drawingSurface, results, bendRouteIDs, num);
+                        Primitive primitive = GetPrimitivesUBpenet(point, point2, point3, drawingSurface, results, bendRouteIDs, routeIndex);
 
                         primitives.Add("UBpenet" + j, primitive);
                     }
@@ -470,72 +470,72 @@ namespace ValleLia.Entities.Facility
                         {
                             continue;
                         }
-                        double num4 = 0.0;
-                        // `num4` shifts a cover whose centre lies in a neighbouring bend, by the
+                        double bendShift = 0.0;
+                        // `bendShift` shifts a cover whose centre lies in a neighbouring bend, by the
                         // part of the bend length not taken up by the straight distance.
                         if (IsBendCover(point3, point, point2) != 0)
                         {
                             Point p2 = point3 - point;
                             if (Vector.ComponentsOfVector(p2) > 0.0)
                             {
-                                if (num < bendRouteIDs.Count - 1)
+                                if (routeIndex < bendRouteIDs.Count - 1)
                                 {
-                                    num4 = GetBendLength(point2, point3, bendRouteIDs[num + 1]);
-                                    num4 = point2.Distance(point3) - num4;
+                                    bendShift = GetBendLength(point2, point3, bendRouteIDs[routeIndex + 1]);
+                                    bendShift = point2.Distance(point3) - bendShift;
                                 }
                             }
-                            else if (num > 0)
+                            else if (routeIndex > 0)
                             {
-                                num4 = GetBendLength(point, point3, bendRouteIDs[num - 1]);
-                                num4 = num4 - point.Distance(point3);
+                                bendShift = GetBendLength(point, point3, bendRouteIDs[routeIndex - 1]);
+                                bendShift = bendShift - point.Distance(point3);
                             }
                         }
 
-                        bool flag = false;
-                        bool flag2 = false;
+                        bool spillsStart = false;
+                        bool spillsEnd = false;
 
                         // The cover is centred on its point with half its length to each side,
-                        // moved by `num4`. For example, Length 400 with `num4` 0 gives ends 200
+                        // moved by `bendShift`. For example, Length 400 with `bendShift` 0 gives ends 200
                         // before and 200 after the point along `Vector`.
                         double drawLength = CoverList[j].Length * 0.5;
-                        Point pt1 = point3 - Vector * (drawLength + num4);
-                        Point pt2 = point3 + Vector * (drawLength - num4);
+                        Point pt1 = point3 - Vector * (drawLength + bendShift);
+                        Point pt2 = point3 + Vector * (drawLength - bendShift);
                         Point point4 = pt1;
                         Point point5 = pt2;
                         bool underLinedraw = false;
 
                         int isBend = IsBendCover(point4, point, point2);
-                        int num6 = IsBendCover(pt2, point, point2);
+                        int endBend = IsBendCover(pt2, point, point2);
                         // The start runs past chained item 1 and off the pipe, so it is cut back
-                        // to the pipe end and `flag` marks the remainder to be drawn on previous
+                        // to the pipe end and `spillsStart` marks the remainder to be drawn on previous
                         // entities. The first entity of the route has no predecessor, so its start
                         // is not cut.
                         if (isBend != 0 && !Line.IsOnLine(point, point2, pt1) 
                             && (point4 - point).ComponentsOfVector(Vector) <= 0.0)
                         {                       
-                            if (num != 0)
+                            if (routeIndex != 0)
                             {
                                 pt1 = point;
                             }
-                            flag = true;
+                            spillsStart = true;
                         }
 
                         // This is the same rule for the far end past chained item 2, continuing
                         // into following entities. The last entity of the route is not cut.
-                        if (num6 != 0 && !Line.IsOnLine(point, point2, pt2) 
+                        if (endBend != 0 && !Line.IsOnLine(point, point2, pt2) 
                             && (pt2 - point2).ComponentsOfVector(Vector) >= 0.0)
                         {                         
-                            if (num != bendRouteIDs.Count - 1)
+                            if (routeIndex != bendRouteIDs.Count - 1)
                             {
                                 pt2 = point2;
                             }
-                            flag2 = true;
+                            spillsEnd = true;
                         }
 
                         // Both ends lie off this pipe's line and the pipe start is not between
                         // them. The cover then belongs to neighbouring entities, so no straight
                         // part is drawn here and only the spill-over walks run.
-                        if (isBend != 0 && num6 != 0 && !Line.IsOnLine(point, point2, point4) 
+                        if (isBend != 0 && endBend != 0 && !Line.IsOnLine(point, point2, point4) 
                             && !Line.IsOnLine(point, point2, point5) 
                             && !Line.IsOnLine(point4, point5, point))
                         {
@@ -543,49 +543,49 @@ namespace ValleLia.Entities.Facility
                             if ((pt1 - point).ComponentsOfVector(Vector) > 0.0)
                             {
                                 pt1 = point;
-                                flag2 = true;
+                                spillsEnd = true;
                             }
                             else
                             {
                                 pt2 = point;
-                                flag = true;
+                                spillsStart = true;
                             }
                         }
 
-                        double num7 = num2;
+                        double coverSize = drawOutSize;
                         if (CoverList[j].type == CoverArea.CoverAreaType.Fireproof)
                         {
                             // A fireproof covering is drawn at 1.5 times the insulation size. For
                             // example, 20 becomes 30.
-                            num7 = num2 * 1.5;
+                            coverSize = drawOutSize * 1.5;
                         }
                         PrimitiveList primitiveList = null;
 
                         if (!underLinedraw)
                         {
-                            bool flag3;
-                            bool flag4;
+                            bool hideEnd;
+                            bool hideStart;
                             // The cap is hidden only at an end where the cover goes on into a
                             // neighbour that exists.
-                            if (num != bendRouteIDs.Count - 1 && flag2)
+                            if (routeIndex != bendRouteIDs.Count - 1 && spillsEnd)
                             {
-                                flag3 = true;
+                                hideEnd = true;
                             }
                             else
                             {
-                                flag3 = false;
+                                hideEnd = false;
                             }
-                            if (num != 0 && flag)
+                            if (routeIndex != 0 && spillsStart)
                             {
-                                flag4 = true;
+                                hideStart = true;
                             }
                             else
                             {
-                                flag4 = false;
+                                hideStart = false;
                             }
 
-                            primitiveList = GetPrimitivesClipPipe(pt1, pt1.Distance(pt2), num7, Vector,
-                                flag4, flag3, drawingSurface, clipCheck);
+                            primitiveList = GetPrimitivesClipPipe(pt1, pt1.Distance(pt2), coverSize, Vector,
+                                hideStart, hideEnd, drawingSurface, clipCheck);
                         }
 
                         // Covers are left out of hidden-line meshing so they do not hide or
@@ -610,38 +610,38 @@ namespace ValleLia.Entities.Facility
                             }
                         }
 
-                        if (flag)
+                        if (spillsStart)
                         {
                             FacilityEntity facilityEntity = this;
                             // The length still owed before the start is half the cover length plus
-                            // the signed offset of the cut start, plus `num4`. For example, Length
+                            // the signed offset of the cut start, plus `bendShift`. For example, Length
                             // 400 with the start cut 100 short of the centre (offset -100) leaves
                             // 200 - 100 = 100.
-                            double num10 = CoverList[j].Length * 0.5 + (pt1 - point3).ComponentsOfVector(Vector) + num4;
-                            int num11 = num - 1;
-                            if (num11 >= 0)
+                            double owedBefore = CoverList[j].Length * 0.5 + (pt1 - point3).ComponentsOfVector(Vector) + bendShift;
+                            int prevIndex = routeIndex - 1;
+                            if (prevIndex >= 0)
                             {
                                 // The walk goes backwards along the route until the length is used
                                 // up or the route begins. A missing entity is skipped, but the
                                 // index still moves on.
-                                while (num10 > 0.0)
+                                while (owedBefore > 0.0)
                                 {
-                                    FacilityEntity facilityEntity2 = FindEntity(bendRouteIDs[num11]) as FacilityEntity;
+                                    FacilityEntity facilityEntity2 = FindEntity(bendRouteIDs[prevIndex]) as FacilityEntity;
                                     if (facilityEntity2 != null && true)
                                     {
-                                        bool flag5;
-                                        if (num11 == 0)
+                                        bool atRouteStart;
+                                        if (prevIndex == 0)
                                         {
-                                            flag5 = true;
+                                            atRouteStart = true;
                                         }
                                         else
                                         {
-                                            flag5 = false;
+                                            atRouteStart = false;
                                         }
                                         // `underLinedraw` is passed as isFirst only for the first
                                         // neighbour. It is then cleared so later neighbours hide
                                         // their joint caps.
-                                        PrimitiveList primitiveList2 = GetPrimitivesCoverPipe(facilityEntity, facilityEntity2, num7, ref num10, flag5, underLinedraw, drawingSurface, clipCheck);
+                                        PrimitiveList primitiveList2 = GetPrimitivesCoverPipe(facilityEntity, facilityEntity2, coverSize, ref owedBefore, atRouteStart, underLinedraw, drawingSurface, clipCheck);
                                         underLinedraw = false;
                                         if (primitiveList2 != null)
                                         {
@@ -649,12 +649,12 @@ namespace ValleLia.Entities.Facility
                                             {
                                                 if (CoverList[j].type == CoverArea.CoverAreaType.Fireproof)
                                                 {
-                                                    primitives.Add("fireproofS" + j + "." + num11 + "." + l, primitiveList2[l]);
+                                                    primitives.Add("fireproofS" + j + "." + prevIndex + "." + l, primitiveList2[l]);
                                                     continue;
                                                    
                                                 }
                                                 {
-                                                    primitives.Add("coverS" + j + "." + num11 + "." + l, primitiveList2[l]);
+                                                    primitives.Add("coverS" + j + "." + prevIndex + "." + l, primitiveList2[l]);
                                                     continue;
                                                 }
 
@@ -662,40 +662,40 @@ namespace ValleLia.Entities.Facility
                                         }
                                         facilityEntity = facilityEntity2;
                                     }
-                                    num11--;
-                                    if (num11 < 0)
+                                    prevIndex--;
+                                    if (prevIndex < 0)
                                     {
                                         break;
                                     }
                                 }
                             }
                         }
-                        if (flag2)
+                        if (spillsEnd)
                         {
                             FacilityEntity facilityEntity3 = this;
                             // This mirrors the start side. The length owed past the end is half
-                            // the cover length minus the end's offset minus `num4`.
-                            double num12 = CoverList[j].Length * 0.5 - (pt2 - point3).ComponentsOfVector(Vector) - num4;
-                            int num13 = num + 1;
-                            if (num13 < bendRouteIDs.Count)
+                            // the cover length minus the end's offset minus `bendShift`.
+                            double owedAfter = CoverList[j].Length * 0.5 - (pt2 - point3).ComponentsOfVector(Vector) - bendShift;
+                            int nextIndex = routeIndex + 1;
+                            if (nextIndex < bendRouteIDs.Count)
                             {
                                 // The walk goes forward until the length is used up or the route
                                 // ends.
-                                while (num12 > 0.0)
+                                while (owedAfter > 0.0)
                                 {
-                                    FacilityEntity facilityEntity4 = FindEntity(bendRouteIDs[num13]) as FacilityEntity;
+                                    FacilityEntity facilityEntity4 = FindEntity(bendRouteIDs[nextIndex]) as FacilityEntity;
                                     if (facilityEntity4 != null && true)
                                     {
-                                        bool flag6;
-                                        if (num13 == bendRouteIDs.Count - 1)
+                                        bool atRouteEnd;
+                                        if (nextIndex == bendRouteIDs.Count - 1)
                                         {
-                                            flag6 = true;
+                                            atRouteEnd = true;
                                         }
                                         else
                                         {
-                                            flag6 = false;
+                                            atRouteEnd = false;
                                         }
-                                        PrimitiveList primitiveList3 = GetPrimitivesCoverPipe(facilityEntity3, facilityEntity4, num7, ref num12, flag6, underLinedraw, drawingSurface, clipCheck);
+                                        PrimitiveList primitiveList3 = GetPrimitivesCoverPipe(facilityEntity3, facilityEntity4, coverSize, ref owedAfter, atRouteEnd, underLinedraw, drawingSurface, clipCheck);
                                         underLinedraw = false;
                                         if (primitiveList3 != null)
                                         {
@@ -703,11 +703,11 @@ namespace ValleLia.Entities.Facility
                                             {
                                                 if (CoverList[j].type == CoverArea.CoverAreaType.Fireproof)
                                                 {
-                                                    primitives.Add("fireproofE" + j + "." + num13 + "." + m, primitiveList3[m]);
+                                                    primitives.Add("fireproofE" + j + "." + nextIndex + "." + m, primitiveList3[m]);
                                                     continue;
                                                 }
                                                 {
-                                                    primitives.Add("coverE" + j + "." + num13 + "." + m, primitiveList3[m]);
+                                                    primitives.Add("coverE" + j + "." + nextIndex + "." + m, primitiveList3[m]);
                                                     continue;
                                                 }
                                             }
@@ -715,8 +715,8 @@ namespace ValleLia.Entities.Facility
                                         }
                                         facilityEntity3 = facilityEntity4;
                                     }
-                                    num13++;
-                                    if (num13 >= bendRouteIDs.Count)
+                                    nextIndex++;
+                                    if (nextIndex >= bendRouteIDs.Count)
                                     {
                                         break;
                                     }
