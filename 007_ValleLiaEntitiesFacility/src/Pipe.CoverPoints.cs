@@ -127,7 +127,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public bool ContainsCoverListUBpenet(Point point, Point midPoint, IDrawingSurface drawingSurface)
 		{
-			bool flag = false;
+			bool onLine = false;
 			if (this.CoverList == null || this.CoverList.Count == 0)
 			{
 				GC.KeepAlive((object)this);
@@ -151,19 +151,19 @@ namespace ValleLia.Entities.Facility
 					}
 					if (Line.IsOnLine(point1, point2, point))
 					{
-						flag = true;
+						onLine = true;
 					}
 				}
 			}
-			bool flag1 = false;
-			if (flag)
+			bool found = false;
+			if (onLine)
 			{
 				foreach (CoverArea cover in this.CoverList.Covers)
 				{
 					Point point3 = cover.Point;
 					if (point.IsNear(point3) && cover.type == CoverArea.CoverAreaType.UBpenet)
 					{
-						flag1 = true;
+						found = true;
 						break;
 					}
 				}
@@ -179,14 +179,14 @@ namespace ValleLia.Entities.Facility
 						this.GetBendmidPoint(drawingSurface, point1, point2, ref point4);
 						if (midPoint.IsNear(point4))
 						{
-							flag1 = true;
+							found = true;
 							break;
 						}
 					}
 				}
 			}
 			GC.KeepAlive((object)this);
-			return flag1;
+			return found;
 		}
 
 		/// <summary>
@@ -195,7 +195,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public bool ContainsCoverListUBpenet(Point point, Point midPoint, double length, Tools.PartsID partsID, VecterMode mode, IDrawingSurface drawingSurface)
 		{
-			bool flag = false;
+			bool onLine = false;
 			if (this.CoverList == null || this.CoverList.Count == 0)
 			{
 				GC.KeepAlive((object)this);
@@ -215,18 +215,18 @@ namespace ValleLia.Entities.Facility
 					}
 					if (Line.IsOnLine(point1, point2, point))
 					{
-						flag = true;
+						onLine = true;
 					}
 				}
 			}
-			bool flag1 = false;
-			if (flag)
+			bool found = false;
+			if (onLine)
 			{
 				foreach (CoverArea cover in this.CoverList.Covers)
 				{
 					if (cover.IsEqual(new CoverArea(point, length, partsID, mode, CoverArea.CoverAreaType.UBpenet)))
 					{
-						flag1 = true;
+						found = true;
 						break;
 					}
 				}
@@ -244,14 +244,14 @@ namespace ValleLia.Entities.Facility
 						// line still matches when its bend middle equals midPoint.
 						if (midPoint.IsNear(point4) && cover.IsEqual(new CoverArea(point3, length, partsID, mode, CoverArea.CoverAreaType.UBpenet)))
 						{
-							flag1 = true;
+							found = true;
 							break;
 						}
 					}
 				}
 			}
 			GC.KeepAlive((object)this);
-			return flag1;
+			return found;
 		}
 
 		public PointArray GetCoverPoints()
@@ -351,7 +351,7 @@ namespace ValleLia.Entities.Facility
 		{
 			List<uint> bendRouteIDs = this.GetBendRouteIDs();
 			int index = bendRouteIDs.IndexOf(this.ID);
-			bool flag = false;
+			bool runsBackward = false;
 			// The next route entry should follow this pipe's end 2 side. If chained item 1 instead
 			// touches the next entity's base point, the list runs against this pipe's direction
 			// and must be reversed.
@@ -360,7 +360,7 @@ namespace ValleLia.Entities.Facility
 				FacilityEntity facilityEntity = this.FindEntity(bendRouteIDs[index + 1]) as FacilityEntity;
 				if (facilityEntity != null && this.get_ChainedItem(1) != null && this.get_ChainedItem(1).Point.IsNear(facilityEntity.BasePoint))
 				{
-					flag = true;
+					runsBackward = true;
 				}
 			}
 			if (index > 0)
@@ -368,12 +368,12 @@ namespace ValleLia.Entities.Facility
 				FacilityEntity facilityEntity = this.FindEntity(bendRouteIDs[index - 1]) as FacilityEntity;
 				if (facilityEntity != null && this.get_ChainedItem(2) != null && this.get_ChainedItem(2).Point.IsNear(facilityEntity.BasePoint))
 				{
-					flag = true;
+					runsBackward = true;
 				}
 			}
 			// After reversing, index must be looked up again, since the list positions have
 			// changed.
-			if (flag)
+			if (runsBackward)
 			{
 				bendRouteIDs.Reverse();
 				index = bendRouteIDs.IndexOf(this.ID);
@@ -493,8 +493,8 @@ namespace ValleLia.Entities.Facility
 			Point yvector = this.items[1].YVector;
 			// The angle is measured around item 1's vector from its Y vector, then rounded to 0 to
 			// 360 so the same ridge name is always produced.
-			double num = Plane.GetAngle(Point.Empty, this.items[1].Vector, yvector, unitVector);
-			double angle = Calc.Round(Angle.Revise360(num));
+			double rawAngle = Plane.GetAngle(Point.Empty, this.items[1].Vector, yvector, unitVector);
+			double angle = Calc.Round(Angle.Revise360(rawAngle));
 			Point onlineCircumOfLower = this.get_OnLineCircumOfLower(angle);
 			Point onlineCircumOfUpper = this.get_OnLineCircumOfUpper(angle);
 			Line line;
@@ -601,8 +601,8 @@ namespace ValleLia.Entities.Facility
 			vector *= transformMatrix;
 			if (!vector.IsParallel(Point.ZVector))
 			{
-				double num1 = vector.AngleXY();
-				double num2 = 180.0;
+				double baseAngle = vector.AngleXY();
+				double angleRange = 180.0;
 				if (zVector.IsParallel(Point.ZVector))
 				{
 					ContainerNode containerParentRouteNode = this.GetContainerParentRouteNode();
@@ -610,19 +610,19 @@ namespace ValleLia.Entities.Facility
 					{
 						Point point = containerParentRouteNode.Movement.Vector * transformMatrix;
 						if (!point.IsParallel(Point.ZVector) && !point.IsNear(vector))
-							num1 = point.AngleXY() - 90.0;
+							baseAngle = point.AngleXY() - 90.0;
 					}
 				}
 				else
 				{
 					// When the view's Z axis is not straight out of the screen, a fixed -90 offset
 					// with a 90 range is used.
-					num1 = -90.0;
-					num2 = 90.0;
+					baseAngle = -90.0;
+					angleRange = 90.0;
 				}
-				double num3 = num2;
-				double num4 = num1 + 90.0;
-				str = "||" + num4.ToString() + "|" + num3.ToString();
+				double num3 = angleRange;
+				double directionAngle = baseAngle + 90.0;
+				str = "||" + directionAngle.ToString() + "|" + num3.ToString();
 			}
 			else
 			{
@@ -648,9 +648,9 @@ namespace ValleLia.Entities.Facility
 					}
 					if (!point.IsNear())
 					{
-						double num = 90.0;
-						double num1 = point.AngleXY() + 90.0;
-						str = "||" + num1.ToString() + "|" + num.ToString();
+						double verticalRange = 90.0;
+						double verticalAngle = point.AngleXY() + 90.0;
+						str = "||" + verticalAngle.ToString() + "|" + verticalRange.ToString();
 					}
 				}
 			}
@@ -680,22 +680,22 @@ namespace ValleLia.Entities.Facility
 			{
 				if (this.Size != null && this.Size.Value1 <= 50.0)
 				{
-					double num1 = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeVelocityMax", 1.3);
-					double num2 = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeVelocityMin", 0.0);
+					double velocityMax = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeVelocityMax", 1.3);
+					double velocityMin = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeVelocityMin", 0.0);
 					double flowVelocity = this.FlowVelocity;
-					if (flowVelocity <= num2 || flowVelocity >= num1)
+					if (flowVelocity <= velocityMin || flowVelocity >= velocityMax)
 						return false;
 				}
 				else
 				{
-					double num = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeLossMax", 400.0);
+					double lossMax = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeLossMax", 400.0);
 					double v = Application.Settings.GetDouble("StaticSettings.Facility.Calculation.PipeLossMin", 0.0);
 					double pressureLossUnit;
 					if (Application.Settings.GetBoolean("StaticSettings.Facility.Calculation.Sizing.UseDW", true))
 						pressureLossUnit = this.PressureLossUnit;
 					else
 						pressureLossUnit = this.PressureLossUnitHW;
-					if (pressureLossUnit <= v || pressureLossUnit >= num)
+					if (pressureLossUnit <= v || pressureLossUnit >= lossMax)
 						return false;
 				}
 			}
