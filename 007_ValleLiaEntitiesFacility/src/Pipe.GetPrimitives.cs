@@ -28,8 +28,8 @@ namespace ValleLia.Entities.Facility
             // When single depiction applies and a double drawing is not forced, nothing is drawn.
             // The only exception is a neck in a section view, which gets a dummy point so it can
             // still be picked.
-            bool flag = canSingleDepiction(drawingSurface);
-            if (flag && !alwaysDouble)
+            bool isSingle = canSingleDepiction(drawingSurface);
+            if (isSingle && !alwaysDouble)
             {
                 ChainedItem itemSW1 = items[1];
                 if (drawingSurface.Type == DrawingSurfaceType.Section && IsNeck() && itemSW1 != null)
@@ -65,7 +65,7 @@ namespace ValleLia.Entities.Facility
                         if (itemSW1.ConnectEnd)
                         {
                             primitives.Add("point", GetDummyPointPrimitive(itemSW2.Point));
-                            if (!flag)
+                            if (!isSingle)
                             {
                                 primitives.Add("circle", GetDummyCirclePrimitive(itemSW2));
                             }
@@ -73,7 +73,7 @@ namespace ValleLia.Entities.Facility
                         else
                         {
                             primitives.Add("point", GetDummyPointPrimitive(itemSW1.Point));
-                            if (!flag)
+                            if (!isSingle)
                             {
                                 primitives.Add("circle", GetDummyCirclePrimitive(itemSW1));
                             }
@@ -120,19 +120,19 @@ namespace ValleLia.Entities.Facility
                         color = zoneLines.GetColor(itemSW2.Point, checkModeUnsetEntity2);
                     }
 
-                    // flag4 marks a degenerate segment: either zero length, or an inverted route
+                    // isDegenerate marks a degenerate segment: either zero length, or an inverted route
                     // where only one end is connected. Such a segment gets no flanges, body or
                     // flow arrow, only a dummy point when nothing else was drawn.
-                    bool flag4 = false;
+                    bool isDegenerate = false;
                     if (Calc.IsNearZero(line.Length()) || IsInversionRoute(itemSW1, itemSW2) && itemSW1.ConnectEnd != itemSW2.ConnectEnd)
                     {
-                        flag4 = true;
+                        isDegenerate = true;
                     }
 
                     // These branches run in order, and the weld case returns early. An overlap
                     // cross replaces the current primitives, so anything added before this point
                     // would be lost.
-                    if (IsInversionRoute(itemSW1, itemSW2) && !flag4 && !IsWeldConnect())
+                    if (IsInversionRoute(itemSW1, itemSW2) && !isDegenerate && !IsWeldConnect())
                     {
                         primitives = GetOverLapCrossPrimitives(drawingSurface);
                     }
@@ -152,7 +152,7 @@ namespace ValleLia.Entities.Facility
                     {
                         primitives = GetOverLapCrossPrimitives(drawingSurface);
                     }
-                    else if (!flag4 && drawingSurface.CreateDrawEntityMode != CreateDrawEntityMode.Single && !IsNeck() && (IsMinimumLengthCircleDuct(itemSW1, itemSW2) || IsMinimumLengthSpiralDuct(itemSW1, itemSW2)))
+                    else if (!isDegenerate && drawingSurface.CreateDrawEntityMode != CreateDrawEntityMode.Single && !IsNeck() && (IsMinimumLengthCircleDuct(itemSW1, itemSW2) || IsMinimumLengthSpiralDuct(itemSW1, itemSW2)))
                     {
                         primitives = GetOverLapCrossPrimitives(drawingSurface);
                     }
@@ -279,7 +279,7 @@ namespace ValleLia.Entities.Facility
                     }
                     bool flangeDoneSW1 = false;
                     bool flangeDoneSW2 = false;
-                    if (!flag4)
+                    if (!isDegenerate)
                     {
                         if (drawFlangeSW1)
                         {
@@ -315,11 +315,11 @@ namespace ValleLia.Entities.Facility
                                         // The colour is taken from the piece after the first SW2
                                         // zone boundary whose line holds the start point.
                                         // Otherwise the zone colour of the start point is kept.
-                                        for (int num2 = 0; num2 < clipLines.Count; num2++)
+                                        for (int clipIndexSW1 = 0; clipIndexSW1 < clipLines.Count; clipIndexSW1++)
                                         {
-                                            if (clipLines[num2].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW2 && num2 < clipLines.Count - 1 && Line.IsOnLine(clipLines[num2 + 1].S, clipLines[num2 + 1].E, itemSW1.Point))
+                                            if (clipLines[clipIndexSW1].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW2 && clipIndexSW1 < clipLines.Count - 1 && Line.IsOnLine(clipLines[clipIndexSW1 + 1].S, clipLines[clipIndexSW1 + 1].E, itemSW1.Point))
                                             {
-                                                flangeColor = cgColors[num2 + 1];
+                                                flangeColor = cgColors[clipIndexSW1 + 1];
                                                 break;
                                             }
                                         }
@@ -332,7 +332,7 @@ namespace ValleLia.Entities.Facility
                                     // hide marks still treat that end as open.
                                     if (hideAreaList != null && hideAreaList.IsHide(itemSW1.Point))
                                     {
-                                        int num3 = 0;
+                                        int hideKeyNoSW1 = 0;
                                         foreach (Primitive primitive in primitives2.Values)
                                         {
                                             if (!flangeColor.IsEmpty)
@@ -340,9 +340,9 @@ namespace ValleLia.Entities.Facility
                                                 primitive.SetPenColor(flangeColor);
                                                 primitive.SetCGColor(flangeColor);
                                             }
-                                            primitives.Add("S_Hide" + num3.ToString(), primitive);
+                                            primitives.Add("S_Hide" + hideKeyNoSW1.ToString(), primitive);
                                             SetHideAreaMode(primitive);
-                                            num3++;
+                                            hideKeyNoSW1++;
                                         }
                                     }
                                     else
@@ -380,11 +380,11 @@ namespace ValleLia.Entities.Facility
                                         Color partsColor = colorSW1;
                                         if (!partsColor.IsEmpty && cgColors != null)
                                         {
-                                            for (int num4 = 0; num4 < clipLines.Count; num4++)
+                                            for (int partsClipIndexSW1 = 0; partsClipIndexSW1 < clipLines.Count; partsClipIndexSW1++)
                                             {
-                                                if (clipLines[num4].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW2 && num4 < clipLines.Count - 1 && Line.IsOnLine(clipLines[num4 + 1].S, clipLines[num4 + 1].E, partsAlignmentInfo.Point))
+                                                if (clipLines[partsClipIndexSW1].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW2 && partsClipIndexSW1 < clipLines.Count - 1 && Line.IsOnLine(clipLines[partsClipIndexSW1 + 1].S, clipLines[partsClipIndexSW1 + 1].E, partsAlignmentInfo.Point))
                                                 {
-                                                    partsColor = cgColors[num4 + 1];
+                                                    partsColor = cgColors[partsClipIndexSW1 + 1];
                                                     break;
                                                 }
                                             }
@@ -392,7 +392,7 @@ namespace ValleLia.Entities.Facility
 
                                         if (hideAreaList != null && hideAreaList.IsHide(partsAlignmentInfo.Point))
                                         {
-                                            int num5 = 0;
+                                            int partsHideKeyNoSW1 = 0;
                                             foreach (Primitive primitive2 in primitives3.Values)
                                             {
                                                 if (!partsColor.IsEmpty)
@@ -400,14 +400,14 @@ namespace ValleLia.Entities.Facility
                                                     primitive2.SetPenColor(partsColor);
                                                     primitive2.SetCGColor(partsColor);
                                                 }
-                                                primitives.Add("S_Hide" + num5.ToString(), primitive2);
+                                                primitives.Add("S_Hide" + partsHideKeyNoSW1.ToString(), primitive2);
                                                 SetHideAreaMode(primitive2);
-                                                num5++;
+                                                partsHideKeyNoSW1++;
                                             }
                                         }
                                         else
                                         {
-                                            int num6 = 0;
+                                            int partsKeyNoSW1 = 0;
                                             foreach (Primitive primitive3 in primitives3.Values)
                                             {
                                                 if (!partsColor.IsEmpty)
@@ -415,8 +415,8 @@ namespace ValleLia.Entities.Facility
                                                     primitive3.SetPenColor(partsColor);
                                                     primitive3.SetCGColor(partsColor);
                                                 }
-                                                primitives.Add("S" + num6.ToString(), primitive3);
-                                                num6++;
+                                                primitives.Add("S" + partsKeyNoSW1.ToString(), primitive3);
+                                                partsKeyNoSW1++;
                                             }
                                             flangeDoneSW1 = true;
                                         }
@@ -460,11 +460,11 @@ namespace ValleLia.Entities.Facility
                                         // from the piece before an SW1 zone boundary that holds
                                         // the end point, which is why the index must be greater
                                         // than 0.
-                                        for (int num9 = 0; num9 < clipLines.Count; num9++)
+                                        for (int clipIndexSW2 = 0; clipIndexSW2 < clipLines.Count; clipIndexSW2++)
                                         {
-                                            if (clipLines[num9].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW1 && num9 > 0 && Line.IsOnLine(clipLines[num9 - 1].S, clipLines[num9 - 1].E, itemSW2.Point))
+                                            if (clipLines[clipIndexSW2].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW1 && clipIndexSW2 > 0 && Line.IsOnLine(clipLines[clipIndexSW2 - 1].S, clipLines[clipIndexSW2 - 1].E, itemSW2.Point))
                                             {
-                                                flangeColor2 = cgColors[num9 - 1];
+                                                flangeColor2 = cgColors[clipIndexSW2 - 1];
                                                 break;
                                             }
                                         }
@@ -474,7 +474,7 @@ namespace ValleLia.Entities.Facility
                                     Flange.Create(primitives4, "E", this, itemSW2, drawingSurface);
                                     if (hideAreaList != null && hideAreaList.IsHide(itemSW2.Point))
                                     {
-                                        int num10 = 0;
+                                        int hideKeyNoSW2 = 0;
                                         foreach (Primitive primitive4 in primitives4.Values)
                                         {
                                             if (!flangeColor2.IsEmpty)
@@ -482,21 +482,21 @@ namespace ValleLia.Entities.Facility
                                                 primitive4.SetPenColor(flangeColor2);
                                                 primitive4.SetCGColor(flangeColor2);
                                             }
-                                            primitives.Add("E_Hide" + num10.ToString(), primitive4);
+                                            primitives.Add("E_Hide" + hideKeyNoSW2.ToString(), primitive4);
                                             SetHideAreaMode(primitive4);
-                                            num10++;
+                                            hideKeyNoSW2++;
                                         }
                                     }
                                     else
                                     {
-                                        foreach (string text2 in primitives4.Keys)
+                                        foreach (string flangeKeySW2 in primitives4.Keys)
                                         {
                                             if (!flangeColor2.IsEmpty)
                                             {
-                                                primitives4[text2].SetPenColor(flangeColor2);
-                                                primitives4[text2].SetCGColor(flangeColor2);
+                                                primitives4[flangeKeySW2].SetPenColor(flangeColor2);
+                                                primitives4[flangeKeySW2].SetCGColor(flangeColor2);
                                             }
-                                            primitives.Add(text2, primitives4[text2]);
+                                            primitives.Add(flangeKeySW2, primitives4[flangeKeySW2]);
                                         }
                                         flangeDoneSW2 = true;
                                     }
@@ -519,18 +519,18 @@ namespace ValleLia.Entities.Facility
                                         Color partsColor2 = color;
                                         if (!partsColor2.IsEmpty && cgColors != null)
                                         {
-                                            for (int num11 = 0; num11 < clipLines.Count; num11++)
+                                            for (int partsClipIndexSW2 = 0; partsClipIndexSW2 < clipLines.Count; partsClipIndexSW2++)
                                             {
-                                                if (clipLines[num11].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW1 && num11 > 0 && Line.IsOnLine(clipLines[num11 - 1].S, clipLines[num11 - 1].E, partsAlignmentInfo2.Point))
+                                                if (clipLines[partsClipIndexSW2].IsZoneLineSW() == ViewportClipBox.ZoneLineSW.SW1 && partsClipIndexSW2 > 0 && Line.IsOnLine(clipLines[partsClipIndexSW2 - 1].S, clipLines[partsClipIndexSW2 - 1].E, partsAlignmentInfo2.Point))
                                                 {
-                                                    partsColor2 = cgColors[num11 - 1];
+                                                    partsColor2 = cgColors[partsClipIndexSW2 - 1];
                                                     break;
                                                 }
                                             }
                                         }
                                         if (hideAreaList != null && hideAreaList.IsHide(partsAlignmentInfo2.Point))
                                         {
-                                            int num12 = 0;
+                                            int partsHideKeyNoSW2 = 0;
                                             foreach (Primitive primitive5 in primitives5.Values)
                                             {
                                                 if (!partsColor2.IsEmpty)
@@ -538,14 +538,14 @@ namespace ValleLia.Entities.Facility
                                                     primitive5.SetPenColor(partsColor2);
                                                     primitive5.SetCGColor(partsColor2);
                                                 }
-                                                primitives.Add("E_Hide" + num12.ToString(), primitive5);
+                                                primitives.Add("E_Hide" + partsHideKeyNoSW2.ToString(), primitive5);
                                                 SetHideAreaMode(primitive5);
-                                                num12++;
+                                                partsHideKeyNoSW2++;
                                             }
                                         }
                                         else
                                         {
-                                            int num13 = 0;
+                                            int partsKeyNoSW2 = 0;
                                             foreach (Primitive primitive6 in primitives5.Values)
                                             {
                                                 if (!partsColor2.IsEmpty)
@@ -553,8 +553,8 @@ namespace ValleLia.Entities.Facility
                                                     primitive6.SetPenColor(partsColor2);
                                                     primitive6.SetCGColor(partsColor2);
                                                 }
-                                                primitives.Add("E" + num13.ToString(), primitive6);
-                                                num13++;
+                                                primitives.Add("E" + partsKeyNoSW2.ToString(), primitive6);
+                                                partsKeyNoSW2++;
                                             }
                                             flangeDoneSW2 = true;
                                         }
@@ -570,10 +570,10 @@ namespace ValleLia.Entities.Facility
 
                     // Centre lines are drawn only on section, both and plan surfaces, and never
                     // for necks.
-                    bool flag5 = true;
+                    bool drawCenterLine = true;
                     if (drawingSurface.Type != DrawingSurfaceType.Section && drawingSurface.Type != DrawingSurfaceType.Both && drawingSurface.Type != DrawingSurfaceType.Plan || IsNeck())
                     {
-                        flag5 = false;
+                        drawCenterLine = false;
                     }
                     short penWidth = base.Database.PipeCenterLine.PenWidth;
                     short penPattern = base.Database.PipeCenterLine.PenPattern;
@@ -599,49 +599,49 @@ namespace ValleLia.Entities.Facility
                         edgeHideSW1 = IsEdgeHide(1, containerNode2, drawingSurface);
                         edgeHideSW2 = IsEdgeHide(2, containerNode2, drawingSurface);
                     }
-                    // num20 is the drawn outer radius, half the outer size. num21 adds the
+                    // outerRadius is the drawn outer radius, half the outer size. insulationWidth adds the
                     // insulation thickness only when IsNewhope holds, so a 200 outer size gives
-                    // num20 = 100.
-                    double num20 = GetDrawOutSize() * 0.5;
-                    double num21 = 0.0;
-                    bool flag6 = base.IsNewhope();
-                    if (flag6)
+                    // outerRadius = 100.
+                    double outerRadius = GetDrawOutSize() * 0.5;
+                    double insulationWidth = 0.0;
+                    bool isNewhope = base.IsNewhope();
+                    if (isNewhope)
                     {
-                        num21 = InsulationThickness;
+                        insulationWidth = InsulationThickness;
                     }
                     if (!edgeHideSW1 || !edgeHideSW2)
                     {
-                        if (IsDuct() && IsShapeFlexible() && (!flag4 || !(edgeHideSW1 == edgeHideSW2)))
+                        if (IsDuct() && IsShapeFlexible() && (!isDegenerate || !(edgeHideSW1 == edgeHideSW2)))
                         {
-                            bool flag7 = false;
-                            bool flag8 = false;
-                            bool flag9 = false;
-                            bool flag10 = false;
-                            // Flex marks are suppressed at an end (flag7 to flag10 true) unless
+                            bool noMarkS = false;
+                            bool noMarkE = false;
+                            bool noCollarS = false;
+                            bool noCollarE = false;
+                            // Flex marks are suppressed at an end (noMarkS to noCollarE true) unless
                             // some clipped piece reaching that end is longer than 0.6 × size, plus
                             // the collar length when IsNewhope. For example, a size of 250 needs a
                             // piece over 150.
                             if (!clipLines.ContainsSW(ViewportClipBox.SWCrossPoint.SW0))
                             {
-                                double num22 = itemSW2.Size.Value1 * 0.6;
-                                if (flag6)
+                                double minPieceLength = itemSW2.Size.Value1 * 0.6;
+                                if (isNewhope)
                                 {
-                                    num22 += NewHopeCollarLength;
+                                    minPieceLength += NewHopeCollarLength;
                                 }
-                                flag7 = (flag8 = (flag9 = (flag10 = true)));
+                                noMarkS = (noMarkE = (noCollarS = (noCollarE = true)));
                                 foreach (ViewportClipBox.ClipLineResult r4 in clipLines)
                                 {
                                     Line line2 = r4.Line;
-                                    if (line2.Length() > num22)
+                                    if (line2.Length() > minPieceLength)
                                     {
                                         ViewportClipBox.SWCrossPoint swcrossPoint = r4.SW;
                                         if (swcrossPoint != ViewportClipBox.SWCrossPoint.SW1)
                                         {
                                             if (swcrossPoint == ViewportClipBox.SWCrossPoint.SW2)
                                             {
-                                                flag7 = false;
-                                                flag9 = false;
-                                                if (!flag8 && !flag10)
+                                                noMarkS = false;
+                                                noCollarS = false;
+                                                if (!noMarkE && !noCollarE)
                                                 {
                                                     break;
                                                 }
@@ -649,9 +649,9 @@ namespace ValleLia.Entities.Facility
                                         }
                                         else
                                         {
-                                            flag8 = false;
-                                            flag10 = false;
-                                            if (!flag7 && !flag9)
+                                            noMarkE = false;
+                                            noCollarE = false;
+                                            if (!noMarkS && !noCollarS)
                                             {
                                                 break;
                                             }
@@ -662,8 +662,8 @@ namespace ValleLia.Entities.Facility
 
                             if (hideAreaList != null)
                             {
-                                // An end lying in a hide area suppresses the marks there. flag7
-                                // and flag8 are set for a real hide span; flag9 and flag10 are set
+                                // An end lying in a hide area suppresses the marks there. noMarkS
+                                // and noMarkE are set for a real hide span; noCollarS and noCollarE are set
                                 // for a point-sized hide area.
                                 if (hideAreaList.IsHide(realLine.S))
                                 {
@@ -671,11 +671,11 @@ namespace ValleLia.Entities.Facility
                                     Point start = hideAreaList[0].S;
                                     if (!start.IsNear(end))
                                     {
-                                        flag7 = true;
+                                        noMarkS = true;
                                     }
                                     else
                                     {
-                                        flag9 = true;
+                                        noCollarS = true;
                                     }
                                 }
                                 if (hideAreaList.IsHide(realLine.E))
@@ -684,11 +684,11 @@ namespace ValleLia.Entities.Facility
                                     Point start2 = hideAreaList[hideAreaList.Count - 1].S;
                                     if (!start2.IsNear(end2))
                                     {
-                                        flag8 = true;
+                                        noMarkE = true;
                                     }
                                     else
                                     {
-                                        flag10 = true;
+                                        noCollarE = true;
                                     }
                                 }
                             }
@@ -696,42 +696,42 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (itemSW1.IsSeparatePointConnectType())
                                 {
-                                    flag7 = (!itemSW1.ConnectEnd || flag7);
+                                    noMarkS = (!itemSW1.ConnectEnd || noMarkS);
                                 }
                                 if (itemSW2.IsSeparatePointConnectType())
                                 {
-                                    flag8 = (!itemSW2.ConnectEnd || flag8);
+                                    noMarkE = (!itemSW2.ConnectEnd || noMarkE);
                                 }
                             }
 
-                            if (!edgeHideSW1 && !flag7)
+                            if (!edgeHideSW1 && !noMarkS)
                             {
                                 Matrix reverseMatrix = drawingSurface.TransformReverseMatrix;
                                 Point point15 = Point.ZVector * reverseMatrix;
                                 Point point16 = Point.Cross(point15, itemSW2.Vector);
-                                double num23 = itemSW1.Size.Value1 * 0.5;
-                                Point point17 = itemSW2.Vector * num23 * 0.4;
+                                double halfWidthS = itemSW1.Size.Value1 * 0.5;
+                                Point point17 = itemSW2.Vector * halfWidthS * 0.4;
                                 Point point18 = realLine.S;
                                 // Three short cross strokes are stepped in from the start, each
                                 // 0.4 × radius further along and each 0.8 times the previous
                                 // half-width. For a size of 200 the half-widths are 80, 64 and
                                 // 51.2, at offsets of 40, 80 and 120. When IsNewhope applies they
                                 // start past the collar.
-                                if (flag6 && !flag9)
+                                if (isNewhope && !noCollarS)
                                 {
                                     Point point19 = itemSW2.Vector * NewHopeCollarLength;
                                     point18 = realLine.S + point19;
                                 }
-                                int num24 = 0;
+                                int markNoS = 0;
                                 do
                                 {
-                                    num23 *= 0.8;
+                                    halfWidthS *= 0.8;
                                     point18 += point17;
                                     LinePrimitive line3 = new LinePrimitive();
-                                    Point point20 = point16 * num23;
+                                    Point point20 = point16 * halfWidthS;
                                     Point point21 = point18 + point20;
                                     line3.Shape.S = point21;
-                                    Point point22 = point16 * num23;
+                                    Point point22 = point16 * halfWidthS;
                                     Point point23 = point18 - point22;
                                     line3.Shape.E = point23;
                                     line3.HL_NotHiddenInEntity = true;
@@ -740,35 +740,35 @@ namespace ValleLia.Entities.Facility
                                         line3.SetPenColor(colorSW1);
                                         line3.SetCGColor(colorSW1);
                                     }
-                                    primitives.Add("linemarkS" + num24, line3);
-                                    num24++;
+                                    primitives.Add("linemarkS" + markNoS, line3);
+                                    markNoS++;
                                 }
-                                while (num24 < 3);
+                                while (markNoS < 3);
                             }
-                            if (!edgeHideSW2 && !flag8)
+                            if (!edgeHideSW2 && !noMarkE)
                             {
                                 Matrix reverseMatrix2 = drawingSurface.TransformReverseMatrix;
                                 Point point24 = Point.ZVector * reverseMatrix2;
                                 Point rePoint = -itemSW2.Vector;
                                 Point point25 = Point.Cross(point24, rePoint);
-                                double num25 = itemSW2.Size.Value1 * 0.5;
-                                Point point26 = -itemSW2.Vector * num25 * 0.4;
+                                double halfWidthE = itemSW2.Size.Value1 * 0.5;
+                                Point point26 = -itemSW2.Vector * halfWidthE * 0.4;
                                 Point point27 = realLine.E;
-                                if (flag6 && !flag10)
+                                if (isNewhope && !noCollarE)
                                 {
                                     Point point28 = itemSW2.Vector * NewHopeCollarLength;
                                     point27 = realLine.E - point28;
                                 }
-                                int num26 = 0;
+                                int markNoE = 0;
                                 do
                                 {
-                                    num25 *= 0.8;
+                                    halfWidthE *= 0.8;
                                     point27 += point26;
                                     LinePrimitive line4 = new LinePrimitive();
-                                    Point point29 = point25 * num25;
+                                    Point point29 = point25 * halfWidthE;
                                     Point point30 = point27 + point29;
                                     line4.Shape.S = point30;
-                                    Point point31 = point25 * num25;
+                                    Point point31 = point25 * halfWidthE;
                                     Point point32 = point27 - point31;
                                     line4.Shape.E = point32;
                                     line4.HL_NotHiddenInEntity = true;
@@ -777,32 +777,32 @@ namespace ValleLia.Entities.Facility
                                         line4.SetPenColor(color);
                                         line4.SetCGColor(color);
                                     }
-                                    primitives.Add("linemarkE" + num26, line4);
-                                    num26++;
+                                    primitives.Add("linemarkE" + markNoE, line4);
+                                    markNoE++;
                                 }
-                                while (num26 < 3);
+                                while (markNoE < 3);
                             }
                             // These end checks ignore the drawing surface, unlike the ones above.
                             // A collar and a swell are added only at ends that are neither hidden
                             // nor suppressed. realLine is then pulled inward by
                             // InsulationThickness + NewHopeCollarLength, and the end is marked
                             // edge-hidden so the body is not capped there again.
-                            if (flag6)
+                            if (isNewhope)
                             {
-                                bool flag11 = IsEdgeHide(1, containerNode2);
-                                bool flag12 = IsEdgeHide(2, containerNode2);
-                                if (!flag11 && !flag7 && !flag9)
+                                bool nodeEdgeHideSW1 = IsEdgeHide(1, containerNode2);
+                                bool nodeEdgeHideSW2 = IsEdgeHide(2, containerNode2);
+                                if (!nodeEdgeHideSW1 && !noMarkS && !noCollarS)
                                 {
                                     if (hideAreaList != null && hideAreaList.IsHide(realLine.S))
                                     {
-                                        primitives.Add("collarS", GetPrimitivesPipe(realLine.S, NewHopeCollarLength, num20, itemSW2.Vector, true, false, drawingSurface));
+                                        primitives.Add("collarS", GetPrimitivesPipe(realLine.S, NewHopeCollarLength, outerRadius, itemSW2.Vector, true, false, drawingSurface));
                                     }
                                     else
                                     {
-                                        primitives.Add("collarS", GetPrimitivesPipe(realLine.S, NewHopeCollarLength, num20, itemSW2.Vector, false, false, drawingSurface));
+                                        primitives.Add("collarS", GetPrimitivesPipe(realLine.S, NewHopeCollarLength, outerRadius, itemSW2.Vector, false, false, drawingSurface));
                                     }
                                     CylinderSwell cylinderSwell = new CylinderSwell();
-                                    cylinderSwell.ShapeOfLower.Radius = InsulationThickness + num20;
+                                    cylinderSwell.ShapeOfLower.Radius = InsulationThickness + outerRadius;
                                     double len = InsulationThickness + NewHopeCollarLength;
                                     Point point33 = itemSW2.Vector * len;
                                     Point point34 = realLine.S + point33;
@@ -812,7 +812,7 @@ namespace ValleLia.Entities.Facility
                                     Point point36 = -itemSW2.Vector.Vertical();
                                     cylinderSwell.ShapeOfLower.Vector = point36;
                                     cylinderSwell.Depth = InsulationThickness;
-                                    cylinderSwell.RadiusOfUpper = num20;
+                                    cylinderSwell.RadiusOfUpper = outerRadius;
                                     cylinderSwell.HideShapeOfLower = true;
                                     cylinderSwell.HideShapeOfUpper = false;
                                     cylinderSwell.HL_NoneCrossLineMeshInEntity = true;
@@ -827,20 +827,20 @@ namespace ValleLia.Entities.Facility
                                     realLine.S = cylinderSwell.ShapeOfLower.Center;
                                     edgeHideSW1 = true;
                                 }
-                                if (!flag12 && !flag8 && !flag10)
+                                if (!nodeEdgeHideSW2 && !noMarkE && !noCollarE)
                                 {
                                     if (hideAreaList != null && hideAreaList.IsHide(realLine.E))
                                     {
                                         Point rePoint2 = -itemSW2.Vector;
-                                        primitives.Add("collarE", GetPrimitivesPipe(realLine.E, NewHopeCollarLength, num20, rePoint2, true, false, drawingSurface));
+                                        primitives.Add("collarE", GetPrimitivesPipe(realLine.E, NewHopeCollarLength, outerRadius, rePoint2, true, false, drawingSurface));
                                     }
                                     else
                                     {
                                         Point rePoint3 = -itemSW2.Vector;
-                                        primitives.Add("collarE", GetPrimitivesPipe(realLine.E, NewHopeCollarLength, num20, rePoint3, false, false, drawingSurface));
+                                        primitives.Add("collarE", GetPrimitivesPipe(realLine.E, NewHopeCollarLength, outerRadius, rePoint3, false, false, drawingSurface));
                                     }
                                     CylinderSwell cylinderSwell2 = new CylinderSwell();
-                                    cylinderSwell2.ShapeOfLower.Radius = InsulationThickness + num20;
+                                    cylinderSwell2.ShapeOfLower.Radius = InsulationThickness + outerRadius;
                                     double len2 = InsulationThickness + NewHopeCollarLength;
                                     Point point37 = itemSW2.Vector * len2;
                                     Point point38 = realLine.E - point37;
@@ -849,7 +849,7 @@ namespace ValleLia.Entities.Facility
                                     Point point39 = itemSW2.Vector.Vertical();
                                     cylinderSwell2.ShapeOfLower.Vector = point39;
                                     cylinderSwell2.Depth = InsulationThickness;
-                                    cylinderSwell2.RadiusOfUpper = num20;
+                                    cylinderSwell2.RadiusOfUpper = outerRadius;
                                     cylinderSwell2.HideShapeOfLower = true;
                                     cylinderSwell2.HideShapeOfUpper = false;
                                     cylinderSwell2.HL_NoneCrossLineMeshInEntity = true;
@@ -867,7 +867,7 @@ namespace ValleLia.Entities.Facility
                             }
                         }
                     }
-                    if (flag4)
+                    if (isDegenerate)
                     {
                         if (primitives.Count == 0)
                         {
@@ -890,12 +890,12 @@ namespace ValleLia.Entities.Facility
                         if (clipLines.ContainsSW(ViewportClipBox.SWCrossPoint.SW0) && !this.CheckMode)
                         {
                             Line line5 = new Line(realLine.S, realLine.E);
-                            primitivesHideMarks = GetPrimitivesHideMarks(num20, num21, drawingSurface, flangeDoneSW1, flangeDoneSW2, line5);
+                            primitivesHideMarks = GetPrimitivesHideMarks(outerRadius, insulationWidth, drawingSurface, flangeDoneSW1, flangeDoneSW2, line5);
                         }
                         else
                         {
                             Line line6 = new Line(realLine.S, realLine.E);
-                            primitivesHideMarks = GetPrimitivesHideMarks(num20, num21, drawingSurface, clipLines, cgColors, hideAreaList, flangeDoneSW1, flangeDoneSW2, line6);
+                            primitivesHideMarks = GetPrimitivesHideMarks(outerRadius, insulationWidth, drawingSurface, clipLines, cgColors, hideAreaList, flangeDoneSW1, flangeDoneSW2, line6);
                         }
                         if (primitivesHideMarks != null)
                         {
@@ -905,7 +905,7 @@ namespace ValleLia.Entities.Facility
                             }
                         }
                         Line line7 = new Line(realLine.S, realLine.E);
-                        int num27 = 0;
+                        int clipSW = 0;
                         // When flanges have collapsed the line to a point, the end vector stands
                         // in for the body direction.
                         Point vector6 = line7.Vector;
@@ -913,38 +913,38 @@ namespace ValleLia.Entities.Facility
                         {
                             vector6 = itemSW2.Vector;
                         }
-                        int num28 = 0;
-                        for (int num29 = 0; num29 < clipLines.Count; num29++)
+                        int middleNo = 0;
+                        for (int clipNo = 0; clipNo < clipLines.Count; clipNo++)
                         {
-                            ViewportClipBox.ClipLineResult clipLineResult = clipLines[num29];
-                            bool flag14 = clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW0 || clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW2;
+                            ViewportClipBox.ClipLineResult clipLineResult = clipLines[clipNo];
+                            bool touchesStart = clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW0 || clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW2;
                             bool drawSmallterCenterlineSW = clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW0 || clipLineResult.SW == ViewportClipBox.SWCrossPoint.SW1;
-                            bool flag16 = flag14 && edgeHideSW1;
-                            bool flag17 = drawSmallterCenterlineSW && edgeHideSW2;
+                            bool sEdge = touchesStart && edgeHideSW1;
+                            bool eEdge = drawSmallterCenterlineSW && edgeHideSW2;
                             // When there is a hide area, caps are drawn per hide gap in the later
                             // loop. Here they are turned off so they are not drawn twice.
                             if (hideAreaList != null)
                             {
-                                flag16 = false;
-                                flag17 = false;
+                                sEdge = false;
+                                eEdge = false;
                             }
                             if (clipLineResult.DivS)
                             {
-                                flag16 = false;
+                                sEdge = false;
                             }
                             if (clipLineResult.DivE)
                             {
-                                flag17 = false;
+                                eEdge = false;
                             }
                             Line line8 = new Line(realLine.S, realLine.E);
                             line7 = line8;
                             if (clipLineResult.SW != ViewportClipBox.SWCrossPoint.SW0)
                             {
-                                bool flag18 = hideAreaList == null && isDivHideArea;
+                                bool clipMark = hideAreaList == null && isDivHideArea;
                                 Line line9 = clipLineResult.Line;
                                 // AddPrimitivesClipMarks may trim line7, change the cap flags and
-                                // set num27. A false result skips this piece entirely.
-                                if (!AddPrimitivesClipMarks(primitives, num20, num21, ref line7, line9, itemSW1, itemSW2, ref flag16, ref flag17, flag18, ref num27, num29, drawingSurface, reverseCross, cgColors, list))
+                                // set clipSW. A false result skips this piece entirely.
+                                if (!AddPrimitivesClipMarks(primitives, outerRadius, insulationWidth, ref line7, line9, itemSW1, itemSW2, ref sEdge, ref eEdge, clipMark, ref clipSW, clipNo, drawingSurface, reverseCross, cgColors, list))
                                 {
                                     continue;
                                 }
@@ -953,8 +953,8 @@ namespace ValleLia.Entities.Facility
                             // touching only the end, and a running number for middle pieces. A
                             // piece touching both ends keeps its index, so the keys stay unique
                             // across pieces.
-                            string arg = num29.ToString();
-                            if (flag14)
+                            string arg = clipNo.ToString();
+                            if (touchesStart)
                             {
                                 if (!drawSmallterCenterlineSW)
                                 {
@@ -967,15 +967,15 @@ namespace ValleLia.Entities.Facility
                             }
                             else
                             {
-                                num28++;
-                                arg = num28.ToString();
+                                middleNo++;
+                                arg = middleNo.ToString();
                             }
-                            Primitive primitivesPipe = base.GetPrimitivesPipe(line7.S, line7.Length(), num21 + num20, vector6, clipLineResult.DivS || flag16, clipLineResult.DivE || flag17, drawingSurface);
+                            Primitive primitivesPipe = base.GetPrimitivesPipe(line7.S, line7.Length(), insulationWidth + outerRadius, vector6, clipLineResult.DivS || sEdge, clipLineResult.DivE || eEdge, drawingSurface);
                             if (cgColors != null)
                             {
-                                Color color2 = cgColors[num29];
+                                Color color2 = cgColors[clipNo];
                                 primitivesPipe.SetPenColor(color2);
-                                Color color3 = cgColors[num29];
+                                Color color3 = cgColors[clipNo];
                                 primitivesPipe.SetCGColor(color3);
                             }
                             if (hideAreaList != null)
@@ -988,10 +988,10 @@ namespace ValleLia.Entities.Facility
                                 primitives.Add("pipe" + arg, primitivesPipe);
                             }
 
-                            if (flag5)
+                            if (drawCenterLine)
                             {
                                 double sidelength;
-                                if (flag14)
+                                if (touchesStart)
                                 {
                                     sidelength = sideLength1;
                                 }
@@ -1008,14 +1008,14 @@ namespace ValleLia.Entities.Facility
                                 {
                                     sidelength2 = length;
                                 }
-                                // num27 values 1 and 3 drop the start overrun, and values 2 and 3
+                                // clipSW values 1 and 3 drop the start overrun, and values 2 and 3
                                 // drop the end overrun. The overrun is dropped wherever a clip
                                 // mark cuts that end.
-                                if (num27 == 1 || num27 == 3)
+                                if (clipSW == 1 || clipSW == 3)
                                 {
                                     sidelength = 0.0;
                                 }
-                                if (num27 == 2 || num27 == 3)
+                                if (clipSW == 2 || clipSW == 3)
                                 {
                                     sidelength2 = 0.0;
                                 }
@@ -1032,9 +1032,9 @@ namespace ValleLia.Entities.Facility
                                 Primitive primitivesPipeCenterline = base.GetPrimitivesPipeCenterline(line7.S, line7.E, sidelength, sidelength2, penColor, penWidth, penPattern);
                                 if (cgColors != null)
                                 {
-                                    Color color4 = cgColors[num29];
+                                    Color color4 = cgColors[clipNo];
                                     primitivesPipeCenterline.SetPenColor(color4);
-                                    Color color5 = cgColors[num29];
+                                    Color color5 = cgColors[clipNo];
                                     primitivesPipeCenterline.SetCGColor(color5);
                                 }
                                 if (hideAreaList != null)
@@ -1066,15 +1066,15 @@ namespace ValleLia.Entities.Facility
                                 parallelMarkSW1 = false;
                                 parallelMarkSW2 = false;
                             }
-                            int num30 = 0;
-                            for (int num31 = 0; num31 < clipLines.Count; num31++)
+                            int hideMiddleNo = 0;
+                            for (int hideClipNo = 0; hideClipNo < clipLines.Count; hideClipNo++)
                             {
-                                ViewportClipBox.ClipLineResult clipLineResult2 = clipLines[num31];
+                                ViewportClipBox.ClipLineResult clipLineResult2 = clipLines[hideClipNo];
                                 Point start3 = hideAreaList[0].S;
-                                bool flag20 = start3.IsNear(realLine.S) ? parallelMarkSW1 : edgeHideSW1;
+                                bool startEdgeMark = start3.IsNear(realLine.S) ? parallelMarkSW1 : edgeHideSW1;
                                 int index = hideAreaList.Count - 1;
                                 Point end3 = hideAreaList[index].E;
-                                bool flag21 = end3.IsNear(realLine.E) ? parallelMarkSW2 : edgeHideSW2;
+                                bool endEdgeMark = end3.IsNear(realLine.E) ? parallelMarkSW2 : edgeHideSW2;
                                 for (int i = 0; i <= hideAreaList.Count; i++)
                                 {
                                     if (i == hideAreaList.Count)
@@ -1117,68 +1117,68 @@ namespace ValleLia.Entities.Facility
                                         continue;
                                     }
                                     ViewportClipBox.SWCrossPoint swcrossPoint2 = clipLineResult2.SW;
-                                    bool flag22;
+                                    bool gapAtStart;
                                     if (swcrossPoint2 != ViewportClipBox.SWCrossPoint.SW0)
                                     {
-                                        flag22 = (swcrossPoint2 == ViewportClipBox.SWCrossPoint.SW2 && line7.S.IsNear(realLine.S));
+                                        gapAtStart = (swcrossPoint2 == ViewportClipBox.SWCrossPoint.SW2 && line7.S.IsNear(realLine.S));
                                     }
                                     else
                                     {
-                                        flag22 = line7.S.IsNear(realLine.S);
+                                        gapAtStart = line7.S.IsNear(realLine.S);
                                     }
-                                    bool flag23 = flag22;
+                                    bool gapTouchesStart = gapAtStart;
                                     ViewportClipBox.SWCrossPoint swcrossPoint3 = clipLineResult2.SW;
-                                    bool flag24;
+                                    bool gapAtEnd;
                                     if (swcrossPoint3 != ViewportClipBox.SWCrossPoint.SW0)
                                     {
-                                        flag24 = (swcrossPoint3 == ViewportClipBox.SWCrossPoint.SW1 && line7.E.IsNear(realLine.E));
+                                        gapAtEnd = (swcrossPoint3 == ViewportClipBox.SWCrossPoint.SW1 && line7.E.IsNear(realLine.E));
                                     }
                                     else
                                     {
-                                        flag24 = line7.E.IsNear(realLine.E);
+                                        gapAtEnd = line7.E.IsNear(realLine.E);
                                     }
-                                    bool flag25 = flag24;
-                                    bool flag26 = flag23 ? flag20 : parallelMarkSW1;
-                                    bool flag27 = flag25 ? flag21 : parallelMarkSW2;
+                                    bool gapTouchesEnd = gapAtEnd;
+                                    bool gapSEdge = gapTouchesStart ? startEdgeMark : parallelMarkSW1;
+                                    bool gapEEdge = gapTouchesEnd ? endEdgeMark : parallelMarkSW2;
                                     if (clipLineResult2.SW != ViewportClipBox.SWCrossPoint.SW0)
                                     {
                                         Line line13 = clipLineResult2.Line;
-                                        if (!AddPrimitivesClipMarks(primitives, num20, num21, ref line7, line13, itemSW1, itemSW2, ref flag26, ref flag27, isDivHideArea, ref num27, num31, drawingSurface, reverseCross, cgColors, list))
+                                        if (!AddPrimitivesClipMarks(primitives, outerRadius, insulationWidth, ref line7, line13, itemSW1, itemSW2, ref gapSEdge, ref gapEEdge, isDivHideArea, ref clipSW, hideClipNo, drawingSurface, reverseCross, cgColors, list))
                                         {
                                             continue;
                                         }
                                     }
                                     string argNumber = "";
-                                    if (flag23)
+                                    if (gapTouchesStart)
                                     {
-                                        if (!flag25)
+                                        if (!gapTouchesEnd)
                                         {
                                             argNumber = "S";
                                         }
                                     }
-                                    else if (flag25)
+                                    else if (gapTouchesEnd)
                                     {
                                         argNumber = "E";
                                     }
                                     else
                                     {
-                                        num30++;
-                                        argNumber = num30.ToString();
+                                        hideMiddleNo++;
+                                        argNumber = hideMiddleNo.ToString();
                                     }
-                                    Primitive primitivesPipe2 = base.GetPrimitivesPipe(line7.S, line7.Length(), num21 + num20, vector6, clipLineResult2.DivS || flag26, clipLineResult2.DivE || flag27, drawingSurface);
+                                    Primitive primitivesPipe2 = base.GetPrimitivesPipe(line7.S, line7.Length(), insulationWidth + outerRadius, vector6, clipLineResult2.DivS || gapSEdge, clipLineResult2.DivE || gapEEdge, drawingSurface);
                                     if (cgColors != null)
                                     {
-                                        Color color6 = cgColors[num31];
+                                        Color color6 = cgColors[hideClipNo];
                                         primitivesPipe2.SetPenColor(color6);
-                                        Color color7 = cgColors[num31];
+                                        Color color7 = cgColors[hideClipNo];
                                         primitivesPipe2.SetCGColor(color7);
                                     }
                                     primitives.Add("pipe" + argNumber, primitivesPipe2);
 
-                                    if (flag5)
+                                    if (drawCenterLine)
                                     {
                                         double sidelength3;
-                                        if (flag23)
+                                        if (gapTouchesStart)
                                         {
                                             sidelength3 = sideLength1;
                                         }
@@ -1187,7 +1187,7 @@ namespace ValleLia.Entities.Facility
                                             sidelength3 = length;
                                         }
                                         double sidelength4;
-                                        if (flag25)
+                                        if (gapTouchesEnd)
                                         {
                                             sidelength4 = sideLength2;
                                         }
@@ -1195,11 +1195,11 @@ namespace ValleLia.Entities.Facility
                                         {
                                             sidelength4 = length;
                                         }
-                                        if (num27 == 1 || num27 == 3)
+                                        if (clipSW == 1 || clipSW == 3)
                                         {
                                             sidelength3 = 0.0;
                                         }
-                                        if (num27 == 2 || num27 == 3)
+                                        if (clipSW == 2 || clipSW == 3)
                                         {
                                             sidelength4 = 0.0;
                                         }
@@ -1214,9 +1214,9 @@ namespace ValleLia.Entities.Facility
                                         Primitive primitivesPipeCenterline2 = base.GetPrimitivesPipeCenterline(line7.S, line7.E, sidelength3, sidelength4, penColor, penWidth, penPattern);
                                         if (cgColors != null)
                                         {
-                                            Color color8 = cgColors[num31];
+                                            Color color8 = cgColors[hideClipNo];
                                             primitivesPipeCenterline2.SetPenColor(color8);
-                                            Color color9 = cgColors[num31];
+                                            Color color9 = cgColors[hideClipNo];
                                             primitivesPipeCenterline2.SetCGColor(color9);
                                         }
                                         primitives.Add("centerline" + argNumber, primitivesPipeCenterline2);
@@ -1272,20 +1272,20 @@ namespace ValleLia.Entities.Facility
                                             }
                                         }
                                     }
-                                    Primitives primitives8 = GetPrimitivesSectionMark(GetSectionMarkType(), num20, point46, !chainedItem.ConnectEnd && !leaveSizeDispError, drawingSurface);
+                                    Primitives primitives8 = GetPrimitivesSectionMark(GetSectionMarkType(), outerRadius, point46, !chainedItem.ConnectEnd && !leaveSizeDispError, drawingSurface);
                                     if (primitives8 != null)
                                     {
-                                        foreach (string text4 in primitives8.Keys)
+                                        foreach (string sectionKey in primitives8.Keys)
                                         {
                                             if (!color10.IsEmpty)
                                             {
-                                                primitives8[text4].SetPenColor(color10);
-                                                primitives8[text4].SetCGColor(color10);
+                                                primitives8[sectionKey].SetPenColor(color10);
+                                                primitives8[sectionKey].SetCGColor(color10);
                                             }
-                                            primitives.Add("SectionMark" + chainedItem.No + text4, primitives8[text4]);
+                                            primitives.Add("SectionMark" + chainedItem.No + sectionKey, primitives8[sectionKey]);
                                         }
                                     }
-                                    if (flag5)
+                                    if (drawCenterLine)
                                     {
                                         Point point47 = point44 * length;
                                         Point start7 = point46 + point47;
@@ -1344,7 +1344,7 @@ namespace ValleLia.Entities.Facility
                                                     point51 = clipLineResult3.E;
                                                 }
                                             }
-                                            bool flag28 = false;
+                                            bool alreadyMarked = false;
                                             foreach (Point rhs in pointArray)
                                             {
                                                 Point lhs = rhs;
@@ -1358,24 +1358,24 @@ namespace ValleLia.Entities.Facility
                                                 }
                                                 if (point52.IsNearXY(lhs))
                                                 {
-                                                    flag28 = true;
+                                                    alreadyMarked = true;
                                                     break;
                                                 }
                                             }
-                                            if (!flag28)
+                                            if (!alreadyMarked)
                                             {
                                                 bool leaveSizeDispError2 = !chainedItem2.ConnectEnd;
-                                                Primitives primitives9 = GetPrimitivesSectionMark(GetSectionMarkType(), num20, point51, leaveSizeDispError2, drawingSurface);
+                                                Primitives primitives9 = GetPrimitivesSectionMark(GetSectionMarkType(), outerRadius, point51, leaveSizeDispError2, drawingSurface);
                                                 if (primitives9 != null)
                                                 {
-                                                    foreach (string text5 in primitives9.Keys)
+                                                    foreach (string clipSectionKey in primitives9.Keys)
                                                     {
                                                         if (cgColors != null)
                                                         {
                                                             Color color11 = cgColors[index4];
-                                                            primitives9[text5].SetPenColor(color11);
+                                                            primitives9[clipSectionKey].SetPenColor(color11);
                                                             Color color12 = cgColors[index4];
-                                                            primitives9[text5].SetCGColor(color12);
+                                                            primitives9[clipSectionKey].SetCGColor(color12);
                                                         }
                                                         string delimiter = ".";
                                                         string value = string.Concat(new object[]
@@ -1384,15 +1384,15 @@ namespace ValleLia.Entities.Facility
                                                             chainedItem2.No,
                                                             delimiter,
                                                             index4,
-                                                            text5
+                                                            clipSectionKey
                                                         });
-                                                        primitives.Add(value, primitives9[text5]);
+                                                        primitives.Add(value, primitives9[clipSectionKey]);
                                                     }
                                                 }
                                                 pointArray.Add(point51);
                                             }
                                         }
-                                        if (flag5)
+                                        if (drawCenterLine)
                                         {
                                             Point point54 = chainedItem2.Point;
                                             if (clipLines != null && clipLines.Count > 0)
@@ -1442,40 +1442,40 @@ namespace ValleLia.Entities.Facility
                     // In single depiction a run seen end-on becomes a section mark and a circle of
                     // the outer radius at its connected end. When the run is reversed relative to
                     // the view only the start is tried, and the method returns early.
-                    if (flag)
+                    if (isSingle)
                     {
                         Point point59 = Point.ZVector;
                         Matrix reverseMatrix7 = drawingSurface.TransformReverseMatrix;
                         point59 *= reverseMatrix7;
                         Point vector9 = realLine.Vector;
-                        bool flag29 = false;
-                        if (vector9.IsParallel(point59, ref flag29))
+                        bool isReversed = false;
+                        if (vector9.IsParallel(point59, ref isReversed))
                         {
                             PartsAlignmentInfo partsAlignmentInfo4 = base.PartsAlignmentInfo;
                             Point yvector = partsAlignmentInfo4.YVector;
-                            if (flag29)
+                            if (isReversed)
                             {
                                 if (items[1].ConnectEnd)
                                 {
                                     Point point60 = items[1].Point;
-                                    Primitives primitivesSectionMark = GetPrimitivesSectionMark(GetSectionMarkType(), num20, point60, false, drawingSurface);
+                                    Primitives primitivesSectionMark = GetPrimitivesSectionMark(GetSectionMarkType(), outerRadius, point60, false, drawingSurface);
                                     if (primitivesSectionMark != null)
                                     {
-                                        foreach (string text6 in primitivesSectionMark.Keys)
+                                        foreach (string startMarkKey in primitivesSectionMark.Keys)
                                         {
                                             if (!colorSW1.IsEmpty)
                                             {
-                                                primitivesSectionMark[text6].SetPenColor(colorSW1);
-                                                primitivesSectionMark[text6].SetCGColor(colorSW1);
+                                                primitivesSectionMark[startMarkKey].SetPenColor(colorSW1);
+                                                primitivesSectionMark[startMarkKey].SetCGColor(colorSW1);
                                             }
-                                            string arg2 = string.Concat("SectionMark", text6);
-                                            primitives.Add(arg2, primitivesSectionMark[text6]);
+                                            string arg2 = string.Concat("SectionMark", startMarkKey);
+                                            primitives.Add(arg2, primitivesSectionMark[startMarkKey]);
                                         }
                                     }
                                     Circle circle = new Circle();
                                     Point point62 = items[1].Point;
                                     circle.Shape.Center = point62;
-                                    circle.Shape.Radius = num20;
+                                    circle.Shape.Radius = outerRadius;
                                     circle.Shape.Normal = vector7;
                                     circle.Shape.Vector = yvector;
                                     if (!colorSW1.IsEmpty)
@@ -1490,24 +1490,24 @@ namespace ValleLia.Entities.Facility
                             if (items[2].ConnectEnd)
                             {
                                 Point point63 = items[2].Point;
-                                Primitives primitivesSectionMark2 = GetPrimitivesSectionMark(GetSectionMarkType(), num20, point63, false, drawingSurface);
+                                Primitives primitivesSectionMark2 = GetPrimitivesSectionMark(GetSectionMarkType(), outerRadius, point63, false, drawingSurface);
                                 if (primitivesSectionMark2 != null)
                                 {
-                                    foreach (string text7 in primitivesSectionMark2.Keys)
+                                    foreach (string endMarkKey in primitivesSectionMark2.Keys)
                                     {
                                         if (!color.IsEmpty)
                                         {
-                                            primitivesSectionMark2[text7].SetPenColor(color);
-                                            primitivesSectionMark2[text7].SetCGColor(color);
+                                            primitivesSectionMark2[endMarkKey].SetPenColor(color);
+                                            primitivesSectionMark2[endMarkKey].SetCGColor(color);
                                         }
-                                        string arg3 = string.Concat("SectionMark", text7);
-                                        primitives.Add(arg3, primitivesSectionMark2[text7]);
+                                        string arg3 = string.Concat("SectionMark", endMarkKey);
+                                        primitives.Add(arg3, primitivesSectionMark2[endMarkKey]);
                                     }
                                 }
                                 Circle circle2 = new Circle();
                                 Point point65 = items[2].Point;
                                 circle2.Shape.Center = point65;
-                                circle2.Shape.Radius = num20;
+                                circle2.Shape.Radius = outerRadius;
                                 circle2.Shape.Normal = vector7;
                                 circle2.Shape.Vector = yvector;
                                 if (!color.IsEmpty)
@@ -1524,23 +1524,23 @@ namespace ValleLia.Entities.Facility
                         // Flow arrows are not drawn on flow, plan or facility surfaces. They are
                         // drawn only when the midpoint is visible, meaning it is not hidden and
                         // lies on a clipped piece.
-                        if (drawingSurface.IsNeedFlow && drawingSurface.Type != DrawingSurfaceType.Flow && drawingSurface.Type != DrawingSurfaceType.Plan && drawingSurface.Type != DrawingSurfaceType.Facility && IsFlowDisp() && !flag4)
+                        if (drawingSurface.IsNeedFlow && drawingSurface.Type != DrawingSurfaceType.Flow && drawingSurface.Type != DrawingSurfaceType.Plan && drawingSurface.Type != DrawingSurfaceType.Facility && IsFlowDisp() && !isDegenerate)
                         {
-                            bool flag30 = true;
+                            bool flowVisible = true;
                             if (hideAreaList != null)
                             {
                                 Point vector10 = realLine.Middle;
                                 if (hideAreaList.IsHide(vector10))
                                 {
-                                    flag30 = false;
+                                    flowVisible = false;
                                 }
                             }
-                            if (flag30 && !clipLines.ContainsSW(ViewportClipBox.SWCrossPoint.SW0))
+                            if (flowVisible && !clipLines.ContainsSW(ViewportClipBox.SWCrossPoint.SW0))
                             {
                                 Point middle = realLine.Middle;
-                                flag30 = clipLines.IsOnLine(middle);
+                                flowVisible = clipLines.IsOnLine(middle);
                             }
-                            if (flag30)
+                            if (flowVisible)
                             {
                                 ExpandRouteInfo expandRouteInfo = GetExpandRouteInfo();
                                 if (expandRouteInfo != null)
@@ -1560,14 +1560,14 @@ namespace ValleLia.Entities.Facility
                                             Color checkModeUnsetEntity3 = Application.SystemColors.CheckModeUnsetEntity;
                                             empty = zoneLines.GetColor(expandRouteInfo.Point, checkModeUnsetEntity3);
                                         }
-                                        foreach (string text8 in flowDispPrimitive.Keys)
+                                        foreach (string flowKey in flowDispPrimitive.Keys)
                                         {
                                             if (!empty.IsEmpty)
                                             {
-                                                flowDispPrimitive[text8].SetPenColor(empty);
-                                                flowDispPrimitive[text8].SetCGColor(empty);
+                                                flowDispPrimitive[flowKey].SetPenColor(empty);
+                                                flowDispPrimitive[flowKey].SetCGColor(empty);
                                             }
-                                            primitives.Add(text8, flowDispPrimitive[text8]);
+                                            primitives.Add(flowKey, flowDispPrimitive[flowKey]);
                                         }
                                     }
                                 }
