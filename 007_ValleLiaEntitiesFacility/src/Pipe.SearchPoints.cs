@@ -45,20 +45,20 @@ namespace ValleLia.Entities.Facility
 				Point ptFlowOutPoint = point2;
 				// True when the purpose reverses flow, so that FlowIn sits on the EndPoint and
 				// FlowOut on the StartPoint.
-				bool flag = false;
+				bool flowReversed = false;
 				Purpose purpose = FindEntity(base.PurposeID) as Purpose;
 				if (purpose != null && purpose.IsFlowReverse())
 				{
 					ptFlowInPoint = this.EndPoint;
 					ptFlowOutPoint = this.StartPoint;
-					flag = true;
+					flowReversed = true;
 				}
 				// When only the end is connected, the EndPoint's flow point is added first. In
 				// every other case the StartPoint's flow point is added first. The names always
 				// follow the flow direction, whatever the insertion order.
 				if (!chainedItem.ConnectEnd && chainedItem2.ConnectEnd)
 				{
-					if (!flag)
+					if (!flowReversed)
 					{
 						searchPoints.AddPoint("FlowOutPoint", ptFlowOutPoint, drawingSurface);
 						searchPoints.AddPoint("FlowInPoint", ptFlowInPoint, drawingSurface);
@@ -69,7 +69,7 @@ namespace ValleLia.Entities.Facility
 						searchPoints.AddPoint("FlowOutPoint", ptFlowOutPoint, drawingSurface);
 					}
 				}
-				else if (!flag)
+				else if (!flowReversed)
 				{
 					searchPoints.AddPoint("FlowInPoint", ptFlowInPoint, drawingSurface);
 					searchPoints.AddPoint("FlowOutPoint", ptFlowOutPoint, drawingSurface);
@@ -101,10 +101,10 @@ namespace ValleLia.Entities.Facility
 						{
 							Point ptCoverSideStart = default(Point);
 							Point ptCoverSideEnd = default(Point);
-							double num = 0.0;
+							double coverLength = 0.0;
 							// Side points are added only when the side-point lookup succeeds. A
 							// cover it cannot resolve adds nothing.
-							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart, ref ptCoverSideEnd, ref num))
+							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart, ref ptCoverSideEnd, ref coverLength))
 							{
 								searchPoints.AddPoint("CoverPointS[" + i + "]", ptCoverSideStart, drawingSurface);
 								searchPoints.AddPoint("CoverPointE[" + i + "]", ptCoverSideEnd, drawingSurface);
@@ -119,8 +119,8 @@ namespace ValleLia.Entities.Facility
 						{
 							Point ptCoverSideStart2 = default(Point);
 							Point ptCoverSideEnd2 = default(Point);
-							double num2 = 0.0;
-							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart2, ref ptCoverSideEnd2, ref num2))
+							double fireproofLength = 0.0;
+							if (this.GetCoverAreaSidePoint(i, ref ptCoverSideStart2, ref ptCoverSideEnd2, ref fireproofLength))
 							{
 								searchPoints.AddPoint("FireproofPointS[" + i + "]", ptCoverSideStart2, drawingSurface);
 								searchPoints.AddPoint("FireproofPointE[" + i + "]", ptCoverSideEnd2, drawingSurface);
@@ -380,32 +380,32 @@ namespace ValleLia.Entities.Facility
 					// The opposite ridge is 180 degrees further on, so 350 gives 170 after
 					// normalising. Both values are rounded, and the rounded angle feeds the ridge
 					// key names.
-					double num4 = Plane.GetAngle(Point.Empty, chainedItem.Vector, yVector11, point7);
-					num4 = Angle.Revise360(num4);
-					double num5 = Angle.Revise360(num4 + 180.0);
-					num4 = Calc.Round(num4);
-					num5 = Calc.Round(num5);
-					Point point9 = this.get_OnLineCircumOfUpper(num4);
-					Point point10 = this.get_OnLineCircumOfLower(num4);
+					double ridgeAngle = Plane.GetAngle(Point.Empty, chainedItem.Vector, yVector11, point7);
+					ridgeAngle = Angle.Revise360(ridgeAngle);
+					double oppositeAngle = Angle.Revise360(ridgeAngle + 180.0);
+					ridgeAngle = Calc.Round(ridgeAngle);
+					oppositeAngle = Calc.Round(oppositeAngle);
+					Point point9 = this.get_OnLineCircumOfUpper(ridgeAngle);
+					Point point10 = this.get_OnLineCircumOfLower(ridgeAngle);
 					Line line2 = new Line(point10, point9);
-					searchPoints.AddOnLine(PrmName.get_OnLineRidges(num4), line2, drawingSurface);
-					Point point11 = this.get_OnLineCircumOfUpper(num5);
-					Point point12 = this.get_OnLineCircumOfLower(num5);
+					searchPoints.AddOnLine(PrmName.get_OnLineRidges(ridgeAngle), line2, drawingSurface);
+					Point point11 = this.get_OnLineCircumOfUpper(oppositeAngle);
+					Point point12 = this.get_OnLineCircumOfLower(oppositeAngle);
 					Line line3 = new Line(point12, point11);
-					searchPoints.AddOnLine(PrmName.get_OnLineRidges(num5), line3, drawingSurface);
+					searchPoints.AddOnLine(PrmName.get_OnLineRidges(oppositeAngle), line3, drawingSurface);
 					// Insulation ridges are added only when insulation is shown on this surface,
 					// is enabled, and has a positive thickness. Their angles match the pipe
 					// ridges.
 					if (this.IsInsulationDisp(drawingSurface) && this.InsulationThickness > 0.0 && !this.canSingleDepiction(drawingSurface) && this.EnablePropertyInsulation)
 					{
-						Point point13 = this.get_OnLineCircumOfUpperInsulation(num4);
-						Point point14 = this.get_OnLineCircumOfLowerInsulation(num4);
+						Point point13 = this.get_OnLineCircumOfUpperInsulation(ridgeAngle);
+						Point point14 = this.get_OnLineCircumOfLowerInsulation(ridgeAngle);
 						Line line4 = new Line(point14, point13);
-						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(num4), line4, drawingSurface);
-						Point point15 = this.get_OnLineCircumOfUpperInsulation(num5);
-						Point point16 = this.get_OnLineCircumOfLowerInsulation(num5);
+						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(ridgeAngle), line4, drawingSurface);
+						Point point15 = this.get_OnLineCircumOfUpperInsulation(oppositeAngle);
+						Point point16 = this.get_OnLineCircumOfLowerInsulation(oppositeAngle);
 						Line line5 = new Line(point16, point15);
-						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(num5), line5, drawingSurface);
+						searchPoints.AddOnLine(PrmName.get_OnLineRidgesInsulation(oppositeAngle), line5, drawingSurface);
 					}
 				}
 				GC.KeepAlive(this);
