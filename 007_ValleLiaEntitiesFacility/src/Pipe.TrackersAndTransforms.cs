@@ -61,9 +61,9 @@ namespace ValleLia.Entities.Facility
 				line = containerNode.Movement.GetLine();
 				point2 = containerNode.Movement.Vector;
 			}
-			bool flag = IsDisplayPrimitive();
-			bool flag2 = !IsNeckCreateTracker();
-			bool flag3 = false;
+			bool isDisplayed = IsDisplayPrimitive();
+			bool notNeckCreate = !IsNeckCreateTracker();
+			bool nextToMeasurePort = false;
 			if (containerNode != null)
 			{
 				ContainerNode mainNodeOfParentSide = containerNode.GetMainNodeOfParentSide();
@@ -84,11 +84,11 @@ namespace ValleLia.Entities.Facility
 						}
 						else
 						{
-							bool flag4 = facilityEntity.IsAirVolumeMeasurementPort();
+							bool parentIsMeasurePort = facilityEntity.IsAirVolumeMeasurementPort();
 							// Any neighbour that is an air volume measurement port suppresses
 							// rotate, create and axis handles, leaving only the move and branch
 							// handles built after that block.
-							flag3 |= flag4;
+							nextToMeasurePort |= parentIsMeasurePort;
 						}
 					}
 				}
@@ -107,25 +107,25 @@ namespace ValleLia.Entities.Facility
 						}
 						else
 						{
-							bool flag5 = facilityEntity.IsAirVolumeMeasurementPort();
-							flag3 |= flag5;
+							bool branchIsMeasurePort = facilityEntity.IsAirVolumeMeasurementPort();
+							nextToMeasurePort |= branchIsMeasurePort;
 						}
 					}
 				}
 			}
 			Matrix transformMatrix = drawingSurface.TransformMatrix;
 			point2 *= transformMatrix;
-			bool flag6 = true;
+			bool isVertical = true;
 			Point zVector = Point.ZVector;
 			// A run whose transformed vector is parallel to Z is vertical in this view; route
 			// rotation and branching are skipped and created handles are hidden.
-			flag6 = ((!point2.IsParallel(zVector)) ? false : flag6);
+			isVertical = ((!point2.IsParallel(zVector)) ? false : isVertical);
 			double rotateAngle = point2.AngleXY();
-			if (!flag3)
+			if (!nextToMeasurePort)
 			{
-				if (flag2)
+				if (notNeckCreate)
 				{
-					if (!flag6)
+					if (!isVertical)
 					{
 						bool skipRouteRotate = false;
 						if (containerNode != null && containerNode.get_Node(0) != null && containerNode.get_Node(1) != null && containerNode.get_Node(0).GetMainNode() != null && containerNode.get_Node(1).GetMainNode() != null)
@@ -185,7 +185,7 @@ namespace ValleLia.Entities.Facility
 							trackers.Add(tracker);
 						}
 					}
-					if (flag)
+					if (isDisplayed)
 					{
 						AddModifyOnAxisTrackers(trackers, drawingSurface, containerNode);
 					}
@@ -193,14 +193,14 @@ namespace ValleLia.Entities.Facility
 				}
 				Tracker tracker2 = null;
 				short partNo = 0;
-				if (!flag)
+				if (!isDisplayed)
 				{
 					Point placePoint = default(Point);
 					if (GetPipeCreateTrackerPoint(ref partNo, ref placePoint))
 					{
 						tracker2 = CreatePipeCreateTracker(drawingSurface, partNo, placePoint);
 						// Mode is set only when a handle was created; vertical runs hide it.
-						if (flag6 && tracker2 != null)
+						if (isVertical && tracker2 != null)
 						{
 							tracker2.Mode = TrackerMode.Hidden;
 						}
@@ -212,8 +212,8 @@ namespace ValleLia.Entities.Facility
 				}
 				if (tracker2 == null)
 				{
-					bool flag7 = IsCreatePipingTracker(1);
-					bool flag8 = IsCreatePipingTracker(2);
+					bool createAtStart = IsCreatePipingTracker(1);
+					bool createAtEnd = IsCreatePipingTracker(2);
 					for (int i = 1; i <= ChainedItems.Count; i++)
 					{
 						partNo = (short)i;
@@ -227,7 +227,7 @@ namespace ValleLia.Entities.Facility
 							Tracker tracker3 = CreatePipeCreateTracker(drawingSurface, partNo, chainedItem3.Point);
 							if (tracker3 != null)
 							{
-								if (flag6)
+								if (isVertical)
 								{
 									tracker3.Mode = TrackerMode.Hidden;
 								}
@@ -236,11 +236,11 @@ namespace ValleLia.Entities.Facility
 							}
 							continue;
 						}
-						short num = chainedItem3.No;
-						if (((num == 1 && flag7) || (num == 2 && flag8)) && (tracker2 = CreatePipeCreateTracker(drawingSurface, partNo, chainedItem3.Point)) != null)
+						short itemNo = chainedItem3.No;
+						if (((itemNo == 1 && createAtStart) || (itemNo == 2 && createAtEnd)) && (tracker2 = CreatePipeCreateTracker(drawingSurface, partNo, chainedItem3.Point)) != null)
 						{
 							tracker2.ClientColorNo = SystemColorNo.ConveniencePartsAssistance;
-							if (flag6)
+							if (isVertical)
 							{
 								tracker2.Mode = TrackerMode.Hidden;
 							}
@@ -283,11 +283,11 @@ namespace ValleLia.Entities.Facility
 			point7 *= drawingSurface.TransformReverseMatrix;
 			bool connectEnd = chainedItem5.ConnectEnd;
 			bool connectEnd2 = chainedItem6.ConnectEnd;
-			if (flag2)
+			if (notNeckCreate)
 			{
 				string suffix = "";
 				Tracker tracker4;
-				if (flag6)
+				if (isVertical)
 				{
 					tracker4 = CreateMoveTracker(drawingSurface, point7);
 				}
@@ -303,7 +303,7 @@ namespace ValleLia.Entities.Facility
 					string command = tracker4.Command;
 					tracker4.Command = command + GetMoveTrackerCommand(drawingSurface) + suffix;
 					trackers.Add(tracker4);
-					if (!flag6)
+					if (!isVertical)
 					{
 						Line right = line2 * drawingSurface.TransformMatrix;
 						double startAngle = right.AngleXY();
@@ -314,7 +314,7 @@ namespace ValleLia.Entities.Facility
 						}
 					}
 				}
-				if (!flag6)
+				if (!isVertical)
 				{
 					if (IsPipe())
 					{
@@ -437,20 +437,20 @@ namespace ValleLia.Entities.Facility
 				GC.KeepAlive(this);
 				return;
 			}
-			double num = 0.0;
+			double moveLength = 0.0;
 			Point other;
-			bool flag = false;
+			bool centerBased = false;
 			// Center-based edits set the flag passed to the container for spiral handles always
 			// and for plain edge handles only on ducts.
 			if (arg.basePointIsCenter)
 			{
 				if (arg.Name == "SpiralEdgePointS" || arg.Name == "SpiralEdgePointE")
 				{
-					flag = true;
+					centerBased = true;
 				}
 				else if ((arg.Name == "EdgePointS" || arg.Name == "EdgePointE") && IsDuct())
 				{
-					flag = true;
+					centerBased = true;
 				}
 			}
 			// Unit charts move their own chained items directly; a center-based edit moves end 1
@@ -502,10 +502,10 @@ namespace ValleLia.Entities.Facility
 			}
 			else
 			{
-				bool flag3 = arg.Name != "EdgePointS" && arg.Name != "EdgePointE" && arg.Name != "SpiralEdgePointS" && arg.Name != "SpiralEdgePointE";
+				bool isSeparateOrDivide = arg.Name != "EdgePointS" && arg.Name != "EdgePointE" && arg.Name != "SpiralEdgePointS" && arg.Name != "SpiralEdgePointE";
 				// Shrinking below a small tolerance is ignored for plain edge handles; separate
 				// and divide handles accept negative values.
-				if (arg.Value < -0.001 && !flag3)
+				if (arg.Value < -0.001 && !isSeparateOrDivide)
 				{
 					GC.KeepAlive(this);
 					return;
@@ -513,24 +513,24 @@ namespace ValleLia.Entities.Facility
 				// Default split length 1820 applies when the container reports no duct maximum; it
 				// is then capped by the requested value, so a request of 1000 extends by 1000 and
 				// a request of 5000 extends by at most the maximum.
-				num = 1820.0;
+				moveLength = 1820.0;
 				Container container = FindEntity(ContainerID) as Container;
 				if (container != null)
 				{
 					string text = "StaticSettings.Facility.AutomaticDivisionDuct";
 					// Automatic duct division defaults to on when the setting is absent.
 					bool boolean = DrawingSettings.GetBoolean(text, true);
-					bool flag4 = arg.Name.EndsWith("S");
-					if (boolean && !flag3)
+					bool isStartEdit = arg.Name.EndsWith("S");
+					if (boolean && !isSeparateOrDivide)
 					{
 						double maximumLength = 0.0;
 						if (container.GetDuctMaximumLength(this, ref maximumLength))
 						{
-							num = maximumLength;
+							moveLength = maximumLength;
 						}
 						if (IsCardboardDuct())
 						{
-							ChainedItem chainedItem5 = ((!flag4) ? get_ChainedItem(1) : get_ChainedItem(2));
+							ChainedItem chainedItem5 = ((!isStartEdit) ? get_ChainedItem(1) : get_ChainedItem(2));
 							if (chainedItem5 != null)
 							{
 								double insertLength = chainedItem5.InsertLength;
@@ -539,31 +539,31 @@ namespace ValleLia.Entities.Facility
 									// For cardboard ducts the insert length of the far end is
 									// subtracted, so with a maximum of 1820 and an insert of 20
 									// the straight part may grow to 1800.
-									num -= insertLength;
+									moveLength -= insertLength;
 								}
 							}
 						}
-						if (num > arg.Value)
+						if (moveLength > arg.Value)
 						{
-							num = arg.Value;
+							moveLength = arg.Value;
 						}
 					}
 					else
 					{
-						num = arg.Value;
+						moveLength = arg.Value;
 					}
 					// The value so far is the target total length; subtracting the current chained
 					// length turns it into the distance to move, e.g. target 1800 with current
 					// 1500 moves 300.
-					num -= LengthChainedItems;
-					other = base.Vector * num;
+					moveLength -= LengthChainedItems;
+					other = base.Vector * moveLength;
 					// Edits at the start end move against the run vector, so the offset is negated
 					// to grow the run outward at that end.
-					if (flag4)
+					if (isStartEdit)
 					{
 						other = -other;
 					}
-					container.ModifyOnAxisMoveContainer(base.ID, flag4, other, flag);
+					container.ModifyOnAxisMoveContainer(base.ID, isStartEdit, other, centerBased);
 				}
 			}
 			GC.KeepAlive(this);
@@ -605,7 +605,7 @@ namespace ValleLia.Entities.Facility
 			}
 			List<string> list = new List<string>();
 			Dictionary<string, double> dictionary = new Dictionary<string, double>();
-			List<string> list2 = new List<string>();
+			List<string> resultNames = new List<string>();
 			foreach (DbEntity dbEntity in bendRouteEntities)
 			{
 				Pipe pipe = dbEntity as Pipe;
@@ -634,9 +634,9 @@ namespace ValleLia.Entities.Facility
 								}
 								else
 								{
-									double num = current.DistanceE - current.DistanceS;
-									double num2 = dictionary[current.ZoneName] + num;
-									dictionary[current.ZoneName] = num2;
+									double pieceLength = current.DistanceE - current.DistanceS;
+									double total = dictionary[current.ZoneName] + pieceLength;
+									dictionary[current.ZoneName] = total;
 								}
 							}
 							else
@@ -680,7 +680,7 @@ namespace ValleLia.Entities.Facility
 			if (list.Count == 0)
 			{
 				GC.KeepAlive(this);
-				return list2;
+				return resultNames;
 			}
 			if (list.Count > 1)
 			{
@@ -703,33 +703,33 @@ namespace ValleLia.Entities.Facility
 					// unset part exists, the first zone in order is kept.
 					if (!ValleLia.Math.Calc.IsNearZero(dictionary[current2]))
 					{
-						list2.Add(current2);
+						resultNames.Add(current2);
 					}
 				}
-				if (!existUnsetZone && list2.Count == 0 && list.Count != 0)
+				if (!existUnsetZone && resultNames.Count == 0 && list.Count != 0)
 				{
-					list2.Add(list[0]);
+					resultNames.Add(list[0]);
 				}
 			}
 			else
 			{
 				// Flexible pieces and necks report only the zone holding the longest length; a
 				// longer match by over 0.001 also clears the unset flag.
-				double num3 = 0.0;
+				double longestLength = 0.0;
 				string value = list[0];
 				foreach (string current3 in list)
 				{
-					if (num3 + 0.001 < dictionary[current3])
+					if (longestLength + 0.001 < dictionary[current3])
 					{
 						value = current3;
-						num3 = dictionary[current3];
+						longestLength = dictionary[current3];
 						existUnsetZone = false;
 					}
 				}
-				list2.Add(value);
+				resultNames.Add(value);
 			}
 			GC.KeepAlive(this);
-			return list2;
+			return resultNames;
 		}
 
 		/// <summary>
