@@ -3775,8 +3775,8 @@ namespace ValleLia.Entities.Facility
                     {
                         return GetPrimitivesDummyPoint();
                     }
-                    double num = GetVerticalPipeSingleSize(drawingSurface) * 0.5f;
-                    double singleSize = num / drawingSurface.TransformScale * takingInLogmark_A_Interpolater4;
+                    double halfPipeSize = GetVerticalPipeSingleSize(drawingSurface) * 0.5f;
+                    double singleSize = halfPipeSize / drawingSurface.TransformScale * takingInLogmark_A_Interpolater4;
                     var upArc = GetPrimitiveDnArc(drawingSurface, otherListItem, takingInLogmark_A_Interpolater4);
                     if (SingleRadiusMode == false)
                     {
@@ -3810,31 +3810,31 @@ namespace ValleLia.Entities.Facility
                     {
                         var takingInLogmark_Line = new ValleLia.Primitives.Line();
                         double bendSize = GetSingleLength((short)1, drawingSurface, true) * takingInLogmark_A_Interpolater4;
-                        double num3 = 0.0f;
+                        double trimOffset = 0.0f;
                         if (sUpDown != 0 && oUpDown != 0)
                         {
                             var otherViewVector = otherListItem.Vector * drawingSurface.TransformMatrix;
                             var otherCross = ValleLia.Math.Point.Cross(otherViewVector, ValleLia.Math.Point.ZVector);
                             var upOtherNormal = ValleLia.Math.Point.Cross(otherViewVector, otherCross);
                             upOtherNormal = upOtherNormal.UnitVector();
-                            double num4 = 1.0 / upOtherNormal.LengthXY();
-                            double num5;
+                            double xyFactor = 1.0 / upOtherNormal.LengthXY();
+                            double trimRadius;
                             if (SingleRadiusMode == true)
                             {
-                                num5 = GetSingleLength(0.8, drawingSurface) * takingInLogmark_A_Interpolater4 / num4;
+                                trimRadius = GetSingleLength(0.8, drawingSurface) * takingInLogmark_A_Interpolater4 / xyFactor;
                             }
                             else
                             {
-                                num5 = singleSize / num4;
+                                trimRadius = singleSize / xyFactor;
                             }
-                            num3 = 1.0 / otherViewVector.LengthXY() * num5;
+                            trimOffset = 1.0 / otherViewVector.LengthXY() * trimRadius;
                         }
                         // The leader line is drawn only when the trim offset leaves part of the
                         // bend length.
-                        if (num3 < bendSize)
+                        if (trimOffset < bendSize)
                         {
                             takingInLogmark_Line.Shape.S = PartsAlignmentInfo.Point;
-                            ValleLia.Math.Point lineVector = otherListItem.Vector * ( bendSize - num3 );
+                            ValleLia.Math.Point lineVector = otherListItem.Vector * ( bendSize - trimOffset );
                             takingInLogmark_Line.Shape.E = PartsAlignmentInfo.Point + lineVector;
                             primitives.Add("line", takingInLogmark_Line);
                         }
@@ -3899,21 +3899,21 @@ namespace ValleLia.Entities.Facility
                     {
                         var takingInLogmark_Line = new ValleLia.Primitives.Line();
                         var eVector = otherListItem.Vector * drawingSurface.TransformMatrix;
-                        double num6 = GetSingleLength((short)1, drawingSurface, true) * scaleInterpolater;
+                        double bendLength = GetSingleLength((short)1, drawingSurface, true) * scaleInterpolater;
                         var bendVSize = GetSingleLength(0.8, drawingSurface) * scaleInterpolater;
-                        double num7 = 1.0 / eVector.LengthXY() * bendVSize;
+                        double startOffset = 1.0 / eVector.LengthXY() * bendVSize;
                         if (SingleRadiusMode == false)
                         {
-                            var num = GetVerticalPipeSingleSize(drawingSurface) * 0.5f;
-                            double singleSizeV = num / drawingSurface.TransformScale * scaleInterpolater;
-                            num7 = 1.0 / eVector.LengthXY() * singleSizeV;
+                            var halfSizeV = GetVerticalPipeSingleSize(drawingSurface) * 0.5f;
+                            double singleSizeV = halfSizeV / drawingSurface.TransformScale * scaleInterpolater;
+                            startOffset = 1.0 / eVector.LengthXY() * singleSizeV;
                         }
-                        if (num7 < num6)
+                        if (startOffset < bendLength)
                         {
-                            var sV = otherListItem.Vector * num7;
+                            var sV = otherListItem.Vector * startOffset;
                             sV = PartsAlignmentInfo.Point + sV;
                             takingInLogmark_Line.Shape.S = sV;
-                            var eV = otherListItem.Vector * num6;
+                            var eV = otherListItem.Vector * bendLength;
                             eV = PartsAlignmentInfo.Point + eV;
                             takingInLogmark_Line.Shape.E = eV;
                             primitives.Add("line", takingInLogmark_Line);
@@ -3921,7 +3921,7 @@ namespace ValleLia.Entities.Facility
                         if (sUpDown != 0 && oUpDown != 0)
                         {
                             double takingInLogmark_C_Size1 = GetSingleLength(0.6, drawingSurface) * scaleInterpolater;
-                            var endV = otherListItem.Vector * num6;
+                            var endV = otherListItem.Vector * bendLength;
                             endV = PartsAlignmentInfo.Point + endV;
                             var sideCross = ValleLia.Math.Point.Cross(upVector, otherListItem.Vector);
                             ValleLia.Math.Point side = sideCross.UnitVector();
