@@ -494,12 +494,12 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				uint num = subSetID;
+				uint subsetId = subSetID;
 				// ID 0 means no subset is assigned. A nonzero ID whose entity is not a PartsSubSet
 				// also yields null.
-				if (num > 0)
+				if (subsetId > 0)
 				{
-					return FindEntity(num) as PartsSubSet;
+					return FindEntity(subsetId) as PartsSubSet;
 				}
 				return null;
 			}
@@ -1342,11 +1342,11 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		public bool IsRefrigerantPipe()
 		{
-			bool flag = false;
+			bool isRefrigerant = false;
 			string value = "冷媒";
-			flag = (PurposeType == value);
+			isRefrigerant = (PurposeType == value);
 			GC.KeepAlive(this);
-			return flag;
+			return isRefrigerant;
 		}
 
 		/// <summary>
@@ -1477,11 +1477,11 @@ namespace ValleLia.Entities.Facility
 		/// <returns></returns>
 		public bool IsJointMarkSewage()
 		{
-			bool flag = false;
+			bool isSewage = false;
 			string value = "汚水";
-			flag = (JointMarkSubSet == value);
+			isSewage = (JointMarkSubSet == value);
 			GC.KeepAlive(this);
-			return flag;
+			return isSewage;
 		}
 
 		/// <summary>
