@@ -64,7 +64,7 @@ namespace ValleLia.Entities.Facility
             ValleLia.Drawing.ShadingDrawingSurface drawingSurface = new ValleLia.Drawing.ShadingDrawingSurface();
             primitives1 = new Primitives.Primitives();
             String key;
-            String text2;
+            String symbolKey;
             Primitive primitive5;
             Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator;
             List<Primitive>.Enumerator enumerator3;
@@ -118,8 +118,8 @@ namespace ValleLia.Entities.Facility
                             {
                                 do
                                 {
-                                    text2 = enumerator2.Current;
-                                    primitives1.Add("__RSN_" + text2, primitives3[text2]);
+                                    symbolKey = enumerator2.Current;
+                                    primitives1.Add("__RSN_" + symbolKey, primitives3[symbolKey]);
                                 }
                                 while (enumerator2.MoveNext());
                             }
@@ -135,15 +135,15 @@ namespace ValleLia.Entities.Facility
                     primitiveList = createPrimitiveList.CreatePrimitiveList();
                     if (!(primitiveList == null))
                     {
-                        Int32 num9 = 0;
+                        Int32 genericNo = 0;
                         enumerator3 = primitiveList.GetEnumerator();
                         if (enumerator3.MoveNext())
                         {
                             do
                             {
                                 primitive5 = enumerator3.Current;
-                                primitives1.Add("__RGN_(" + num9 + ")", primitive5);
-                                num9 += 1;
+                                primitives1.Add("__RGN_(" + genericNo + ")", primitive5);
+                                genericNo += 1;
                             }
                             while (enumerator3.MoveNext());
                         }
@@ -790,14 +790,14 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return false;
             }
-            Int32 num2 = this.chainedItems.Count;
-            if (entityChainedItems.Count != num2)
+            Int32 chainedCount = this.chainedItems.Count;
+            if (entityChainedItems.Count != chainedCount)
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            Int32 num3 = this.propertyDictionary.Count;
-            if (entityPropertyDictionary.Count != num3)
+            Int32 propertyCount = this.propertyDictionary.Count;
+            if (entityPropertyDictionary.Count != propertyCount)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -847,25 +847,25 @@ namespace ValleLia.Entities.Facility
             }
             Dictionary<short, ChainedItem>.ValueCollection.Enumerator enumerator3 = entityChainedItems.Values.GetEnumerator();
             ChainedItem item;
-            Int32 num5;
+            Int32 cachedIndex;
             if (enumerator3.MoveNext())
             {
                 do
                 {
                     item = enumerator3.Current;
-                    num5 = 0;
-                    if (num5 < list.Count)
+                    cachedIndex = 0;
+                    if (cachedIndex < list.Count)
                     {
                         do
                         {
-                            if (list[num5].IsEquals(item, Size.GetSizeTable(entity.DocumentSettings)))
+                            if (list[cachedIndex].IsEquals(item, Size.GetSizeTable(entity.DocumentSettings)))
                             {
-                                list.RemoveAt(num5);
+                                list.RemoveAt(cachedIndex);
                                 break;
                             }
-                            num5 += 1;
+                            cachedIndex += 1;
                         }
-                        while (num5 < list.Count);
+                        while (cachedIndex < list.Count);
                     }
                 }
                 while (enumerator3.MoveNext());
@@ -889,9 +889,9 @@ namespace ValleLia.Entities.Facility
         /// <returns>指定エンティティが現在のキャシュと同じかどうか判定</returns>
         public Boolean IsSameParts(Entity entity, AggregateData aggregateData, Dictionary<String, String> propertyDictionary, Boolean containsSymbol, Double epsilon)
         {
-            Boolean flag2 = this.IsSameParts(entity, aggregateData, GetEntityPrimitives(entity, containsSymbol), GetEntityChainedItems(entity), propertyDictionary, epsilon);
+            Boolean isSame = this.IsSameParts(entity, aggregateData, GetEntityPrimitives(entity, containsSymbol), GetEntityChainedItems(entity), propertyDictionary, epsilon);
             GC.KeepAlive(this);
-            return flag2;
+            return isSame;
         }
 
         /// <summary>
@@ -1045,9 +1045,9 @@ namespace ValleLia.Entities.Facility
         /// <param name="reader">ファイルリーダー</param>
         public override void Read(DictionaryReader reader)
         {
-            Int32 num;
-            Int32 num2;
-            Int32 num3;
+            Int32 primIndex;
+            Int32 chainedIndex;
+            Int32 propertyIndex;
             Primitive primitive;
             String str;
             String key = null;
@@ -1058,17 +1058,17 @@ namespace ValleLia.Entities.Facility
             base.Read(reader);
             reader.ReadString("PartsFullID", ref this.partsFullID);
             reader.ReadString("BunruiGroupKey", ref this.bunruiGroupKey);
-            Int32 num7 = 0;
-            reader.ReadInt32("PrimCount", ref num7);
-            num = 0;
-            while (num < num7)
+            Int32 primCount = 0;
+            reader.ReadInt32("PrimCount", ref primCount);
+            primIndex = 0;
+            while (primIndex < primCount)
             {
-                str = "Prim(" + num + ").";
+                str = "Prim(" + primIndex + ").";
                 key = null;
                 if (!reader.ReadString(str + "Key", ref key))
                 {
                     // Older data without a key gets "Beta(n)" instead.
-                    key = "Beta(" + num + ")";
+                    key = "Beta(" + primIndex + ")";
                 }
                 str6 = null;
                 reader.ReadString(str + "ClassName", ref str6);
@@ -1089,32 +1089,32 @@ namespace ValleLia.Entities.Facility
                 {
                     this.primitives.Add(key, primitive);
                 }
-                num += 1;
+                primIndex += 1;
             }
-            Int32 num6 = 0;
-            reader.ReadInt32("ChainedCount", ref num6);
-            num2 = 0;
-            while (num2 < num6)
+            Int32 chainedCount = 0;
+            reader.ReadInt32("ChainedCount", ref chainedCount);
+            chainedIndex = 0;
+            while (chainedIndex < chainedCount)
             {
-                str5 = "Chained(" + num2 + ").";
+                str5 = "Chained(" + chainedIndex + ").";
                 item = new ChainedItem();
                 item.Read(reader, str5);
                 this.chainedItems.Add(item);
-                num2 += 1;
+                chainedIndex += 1;
             }
-            Int32 num8 = 0;
-            reader.ReadInt32("PropertyCount", ref num8);
-            num3 = 0;
-            while (num3 < num8)
+            Int32 propertyCount = 0;
+            reader.ReadInt32("PropertyCount", ref propertyCount);
+            propertyIndex = 0;
+            while (propertyIndex < propertyCount)
             {
-                str8 = "Property(" + num3 + ").";
+                str8 = "Property(" + propertyIndex + ").";
                 String str7 = null;
                 reader.ReadString(str8 + "ID", ref str7);
                 String str2 = null;
                 reader.ReadString(str8 + "Name", ref str2);
                 // Property IDs are the dictionary keys, so a repeated ID keeps the last name read.
                 this.propertyDictionary[str7] = str2;
-                num3 += 1;
+                propertyIndex += 1;
             }
             GC.KeepAlive(this);
         }
@@ -1130,7 +1130,7 @@ namespace ValleLia.Entities.Facility
             writer.WriteString("BunruiGroupKey", this.bunruiGroupKey);
             String str3 = "PrimCount";
             writer.WriteInt32(str3, this.primitives.Count);
-            Int32 num = 0;
+            Int32 primIndex = 0;
             Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator2 = this.primitives.Keys.GetEnumerator();
             if (enumerator2.MoveNext())
             {
@@ -1139,7 +1139,7 @@ namespace ValleLia.Entities.Facility
                 {
                     str = enumerator2.Current;
                     String str5 = ").";
-                    String str2 = "Prim(" + num + str5;
+                    String str2 = "Prim(" + primIndex + str5;
                     writer.WriteString(str2 + "Key", str);
                     Primitive primitive = this.primitives[str];
                     String className = primitive.ClassName;
@@ -1149,12 +1149,12 @@ namespace ValleLia.Entities.Facility
                     className = className.Substring(className.IndexOf('.') + 1);
                     writer.WriteString(str2 + "ClassName", className);
                     primitive.Write(writer, str2);
-                    num += 1;
+                    primIndex += 1;
                 }
                 while (enumerator2.MoveNext());
             }
             writer.WriteInt32("ChainedCount", this.chainedItems.Count);
-            Int32 num2 = 0;
+            Int32 chainedIndex = 0;
             Dictionary<short, ChainedItem>.KeyCollection.Enumerator enumerator3 = this.chainedItems.Keys.GetEnumerator();
             if (enumerator3.MoveNext())
             {
@@ -1162,15 +1162,15 @@ namespace ValleLia.Entities.Facility
                 do
                 {
                     textNo = enumerator3.Current;
-                    String str6 = "Chained(" + num2 + ").";
+                    String str6 = "Chained(" + chainedIndex + ").";
                     this.chainedItems[textNo].Write(writer, str6);
-                    num2 += 1;
+                    chainedIndex += 1;
                 }
                 while (enumerator3.MoveNext());
             }
             String str9 = "PropertyCount";
             writer.WriteInt32(str9, this.propertyDictionary.Count);
-            Int32 num3 = 0;
+            Int32 propertyIndex = 0;
             Dictionary<String, String>.KeyCollection.Enumerator enumerator = this.propertyDictionary.Keys.GetEnumerator();
             if (enumerator.MoveNext())
             {
@@ -1178,12 +1178,12 @@ namespace ValleLia.Entities.Facility
                 do
                 {
                     key = enumerator.Current;
-                    String str = "Property(" + num3 + ").";
+                    String str = "Property(" + propertyIndex + ").";
                     writer.WriteString(str + "ID", key);
                     Dictionary<string, String> dictionary = this.propertyDictionary;
                     String str7 = "Name";
                     writer.WriteString(str + str7, dictionary[key]);
-                    num3 += 1;
+                    propertyIndex += 1;
                 }
                 while (enumerator.MoveNext());
             }
@@ -1198,16 +1198,16 @@ namespace ValleLia.Entities.Facility
         /// <returns>プロパティの値を取得できたら真</returns>
         public override bool GetParameter(String name, ref String value)
         {
-            Int32 num;
+            Int32 result;
             if (!base.GetParameter(name, ref value))
             {
-                num = 0;
+                result = 0;
             }
             else
             {
-                num = 1;
+                result = 1;
             }
-            return num != 0;
+            return result != 0;
         }
 
         /// <summary>
@@ -1218,16 +1218,16 @@ namespace ValleLia.Entities.Facility
         /// <returns>プロパティの値を設定できたら真</returns>
         public override Boolean SetParameter(String name, String value)
         {
-            Int32 num;
+            Int32 result;
             if (!base.SetParameter(name, value))
             {
-                num = 0;
+                result = 0;
             }
             else
             {
-                num = 1;
+                result = 1;
             }
-            return num != 0;
+            return result != 0;
         }
 
         /// <summary>
