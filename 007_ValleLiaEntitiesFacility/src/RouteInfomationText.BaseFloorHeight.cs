@@ -303,18 +303,18 @@ namespace ValleLia.Entities.Facility
 				return GetTextWidth(primitive1);
 			}
 			Math.Rectangle circleRect = this.CreateTextPrimitiveWithRefrigerantSizeNameInCircle(viewport, primitive1, null);
-			double num = circleRect.Width;
+			double circleWidth = circleRect.Width;
 			// The circle width is divided by the standard scale. With a zero standard scale, the
 			// viewport scale is used instead.
 			if (this.StandardScale != 0) {
-				num = num / this.StandardScale;
+				circleWidth = circleWidth / this.StandardScale;
 			}
 			else {
-				num = viewport.TransformScale * num;
+				circleWidth = viewport.TransformScale * circleWidth;
 			}
 
 			GC.KeepAlive(this);
-			return num;
+			return circleWidth;
 		}
 
 		// BEGIN GetRefrigerantSizeNameInCircleRect

@@ -394,15 +394,15 @@ namespace ValleLia.Entities.Facility
                     subStringOffsets = new Dictionary<uint, Point>();
                     for (int i = 0; i < count4; i++)
                     {
-                        uint num = 0;
+                        uint subStringId = 0;
                         Point value3 = Point.Empty;
                         postfixSubStringOffset = ".ID";
-                        reader.ReadID(".SubStringOffsets" + i + postfixSubStringOffset, ref num);
+                        reader.ReadID(".SubStringOffsets" + i + postfixSubStringOffset, ref subStringId);
                         prefixSubStringOffset = ".Offset";
                         reader.ReadPoint(".SubStringOffsets" + i + prefixSubStringOffset, ref value3);
                         // The indexer is used rather than Add, so a duplicate ID in the file keeps
                         // the last offset instead of throwing.
-                        subStringOffsets[num] = value3;
+                        subStringOffsets[subStringId] = value3;
                     }
                 }
             }
@@ -421,13 +421,13 @@ namespace ValleLia.Entities.Facility
                     subString2Offsets = new Dictionary<uint, Point>();
                     for (int i = 0; i < count4; i++)
                     {
-                        uint num = 0;
+                        uint subString2Id = 0;
                         Point value3 = Point.Empty;
                         postfixSubString2Offset = ".ID";
-                        reader.ReadID(".SubString2Offsets" + i + postfixSubString2Offset, ref num);
+                        reader.ReadID(".SubString2Offsets" + i + postfixSubString2Offset, ref subString2Id);
                         prefixSubString2Offset = ".Offset";
                         reader.ReadPoint(".SubString2Offsets" + i + prefixSubString2Offset, ref value3);
-                        subString2Offsets[num] = value3;
+                        subString2Offsets[subString2Id] = value3;
                     }
                 }
             }
@@ -444,13 +444,13 @@ namespace ValleLia.Entities.Facility
                     subString3Offsets = new Dictionary<uint, Point>();
                     for (int i = 0; i < count4; i++)
                     {
-                        uint num = 0;
+                        uint subString3Id = 0;
                         Point value3 = Point.Empty;
                         postfixSubString3Offset = ".ID";
-                        reader.ReadID(".SubString3Offsets" + i + postfixSubString3Offset, ref num);
+                        reader.ReadID(".SubString3Offsets" + i + postfixSubString3Offset, ref subString3Id);
                         prefixSubString3Offset = ".Offset";
                         reader.ReadPoint(".SubString3Offsets" + i + prefixSubString3Offset, ref value3);
-                        subString3Offsets[num] = value3;
+                        subString3Offsets[subString3Id] = value3;
                     }
                 }
             }
