@@ -342,7 +342,7 @@ namespace ValleLia.Entities.Facility {
 		}
 
 		private ValleLia.Primitives.Text ReplaceEmptyTextToPropertyNameInBrackets(ValleLia.Primitives.Text orgText, string stringFormat) {
-			bool flag = false;
+			bool replaced = false;
 
 			StringCollection entityIDs = new StringCollection();
 			StringCollection propertyIDs = new StringCollection();
@@ -358,7 +358,7 @@ namespace ValleLia.Entities.Facility {
 				if(entityIDs[index] != null && string.IsNullOrEmpty(texts[index])) {
 					ValleLia.Tools.PropertyInfo info = ValleLia.Application.PropertyInfos.FindInfo(prefixStrings[index]);
 					if(info != null && IsReplaceEmptyTextToPropertyNameInBrackets(info)) {
-						flag = true;
+						replaced = true;
 						// External properties show their converted title. Other properties show
 						// their plain name, in braces.
 						if(info.ParameterName.StartsWith("ExternalProperty_")) {
@@ -371,7 +371,7 @@ namespace ValleLia.Entities.Facility {
 			}
 			// The original instance is returned when nothing was filled in. Otherwise a changed
 			// clone is returned and the original is left as it was.
-			if(flag) {
+			if(replaced) {
 				ValleLia.Primitives.Text result = orgText.Clone() as ValleLia.Primitives.Text;
 				if(result == null) {
 					return orgText;

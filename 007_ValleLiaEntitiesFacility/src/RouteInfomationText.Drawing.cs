@@ -26,23 +26,23 @@ namespace ValleLia.Entities.Facility
         {
             base.ReplacedEntityID(info);
 
-            StringCollection array01 = new StringCollection();
+            StringCollection linkNames = new StringCollection();
             StringCollection texts = new StringCollection();
-            StringCollection array02 = new StringCollection();
-            StringCollection array03 = new StringCollection();
+            StringCollection propertyIDs = new StringCollection();
+            StringCollection parameterTypes = new StringCollection();
 
-            StringCollection array04 = new StringCollection();
+            StringCollection values = new StringCollection();
 
             #region 1行目の書式の処理
 
             // The format is split into five parallel collections indexed alike. An entry in
-            // array01 that is null marks plain text with no link, so only non-null entries are
+            // linkNames that is null marks plain text with no link, so only non-null entries are
             // treated as links.
-            StringConvert.DivStringFormat(StringFormat, array01, texts, array02, array03, array04);
+            StringConvert.DivStringFormat(StringFormat, linkNames, texts, propertyIDs, parameterTypes, values);
 
-            for (int i = 0; i < array04.Count; i++)
+            for (int i = 0; i < values.Count; i++)
             {
-                if (array01[i] != null)
+                if (linkNames[i] != null)
                 {
                     // 係数文字列を変更
                     uint toEntityID = 0;
@@ -74,13 +74,13 @@ namespace ValleLia.Entities.Facility
             Backup();
 
             //表示文字列の書式を再登録する
-            stringFormat = StringConvert.JoinStringFormat(array01, texts, array02, array03, array04);
+            stringFormat = StringConvert.JoinStringFormat(linkNames, texts, propertyIDs, parameterTypes, values);
 
             //表示文字列を更新する
             ValleLia.Drawing.Text.Setting setting = primitive.Setting;
-            // The displayed string is rebuilt from array04 alone, while the stored format keeps
+            // The displayed string is rebuilt from values alone, while the stored format keeps
             // all five collections.
-            setting.String = ReviceString(StringConvert.JoinStringFormat(array04));
+            setting.String = ReviceString(StringConvert.JoinStringFormat(values));
             primitive.Setting = setting;
 
             #endregion
@@ -89,16 +89,16 @@ namespace ValleLia.Entities.Facility
 
             // The collections are reused for the second-line format, so they must be emptied
             // first; otherwise the entries of the first line would be joined into subStringFormat.
-            array01.Clear();
+            linkNames.Clear();
             texts.Clear();
-            array02.Clear();
-            array03.Clear();
-            array04.Clear();
-            StringConvert.DivStringFormat(SubStringFormat, array01, texts, array02, array03, array04);
+            propertyIDs.Clear();
+            parameterTypes.Clear();
+            values.Clear();
+            StringConvert.DivStringFormat(SubStringFormat, linkNames, texts, propertyIDs, parameterTypes, values);
 
-            for (int i = 0; i < array04.Count; i++)
+            for (int i = 0; i < values.Count; i++)
             {
-                if (array01[i] != null)
+                if (linkNames[i] != null)
                 {
                     // 係数文字列を変更
                     uint toEntityID = 0;
@@ -121,7 +121,7 @@ namespace ValleLia.Entities.Facility
                     }
                 }
             }
-            subStringFormat = StringConvert.JoinStringFormat(array01, texts, array02, array03, array04);
+            subStringFormat = StringConvert.JoinStringFormat(linkNames, texts, propertyIDs, parameterTypes, values);
 
             #endregion
 
@@ -476,28 +476,28 @@ namespace ValleLia.Entities.Facility
             // リンクを取得
             if (linkageName.StartsWith("TextLink"))
             {
-                StringCollection array01 = new StringCollection();
+                StringCollection linkNames = new StringCollection();
                 StringCollection texts = new StringCollection();
-                StringCollection array02 = new StringCollection();
-                StringCollection array03 = new StringCollection();
+                StringCollection propertyIDs = new StringCollection();
+                StringCollection parameterTypes = new StringCollection();
 
-                StringCollection array04 = new StringCollection();
+                StringCollection values = new StringCollection();
 
-                StringConvert.DivStringFormat(StringFormat, array01, texts, array02, array03, array04);
+                StringConvert.DivStringFormat(StringFormat, linkNames, texts, propertyIDs, parameterTypes, values);
 
                 // Only the first segment whose link name matches exactly is blanked. Its four link
                 // fields are set to null, which turns it into plain text while the displayed text
-                // in array04 is kept.
-                for (int i = 0; i < array01.Count; i++)
+                // in values is kept.
+                for (int i = 0; i < linkNames.Count; i++)
                 {
-                    string linkage = array01[i];
+                    string linkage = linkNames[i];
                     if (linkage != null && linkage == linkageName)
                     {
                         // リンクがあった個所を空白にする
-                        array01[i] = null;
+                        linkNames[i] = null;
                         texts[i] = null;
-                        array02[i] = null;
-                        array03[i] = null;
+                        propertyIDs[i] = null;
+                        parameterTypes[i] = null;
                         break;
                     }
                 }
@@ -506,11 +506,11 @@ namespace ValleLia.Entities.Facility
                 Backup();
 
                 //表示文字列の書式を再登録する
-                stringFormat = StringConvert.JoinStringFormat(array01, texts, array02, array03, array04);
+                stringFormat = StringConvert.JoinStringFormat(linkNames, texts, propertyIDs, parameterTypes, values);
 
                 //表示文字列を更新する
                 ValleLia.Drawing.Text.Setting setting = primitive.Setting;
-                setting.String = ReviceString(StringConvert.JoinStringFormat(array04));
+                setting.String = ReviceString(StringConvert.JoinStringFormat(values));
                 primitive.Setting = setting;
                 GC.KeepAlive(this);
                 return true;
