@@ -27,17 +27,17 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		// size value whatever it showed before.
 		string op = "{#Link#}:{#EntityID/#}:FormatedString.FormatedSizeNoUnit:a:" + "サイズ" + "{#/Link#}";
 		string originFormat;
-		bool flag = false;
+		bool anyChanged = false;
 		// The keys are copied to an array first because the loop writes into originFormats, and
 		// changing a dictionary while enumerating its Keys throws on .NET Framework.
 		uint[] array = new uint[OriginFormats.Keys.Count];
 		OriginFormats.Keys.CopyTo(array, 0);
-		int num2 = 0;
-		if (num2 < array.Length)
+		int index = 0;
+		if (index < array.Length)
 		{
 			do
 			{
-				uint lastID = array[num2];
+				uint lastID = array[index];
 				originFormat = GetOriginFormat(lastID);
 				if (originFormat.Contains(":Facility.DisplayVerticaliSize:") || originFormat.Contains(":Facility.Pipe_Gas:") || originFormat.Contains(":Facility.Pipe_InGas:") || originFormat.Contains(":Facility.PipeSize:"))
 				{
@@ -49,14 +49,14 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 					}
 					originFormats[lastID] = op;
 					CreateStringFormat();
-					flag = true;
+					anyChanged = true;
 				}
-				num2++;
+				index++;
 			}
-			while (num2 < array.Length);
+			while (index < array.Length);
 			// OriginFormat is set only when at least one entry matched. Otherwise the stored
 			// format is left untouched.
-			if (flag)
+			if (anyChanged)
 			{
 				OriginFormat = op;
 			}
@@ -68,7 +68,7 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 	{
 		// When linkID is set, only that entity is checked and the lead-line entities are ignored.
 		// The count is only tested against zero.
-		int num = 0;
+		int matchCount = 0;
 		if (linkID != 0)
 		{
 			DbEntity dbEntity = FindEntity(linkID);
@@ -78,7 +78,7 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 				FacilityEntity facilityEntity = dbEntity as FacilityEntity;
 				if ((diffuser != null && (diffuser.IsRegister2() || diffuser.IsSmoke2())) || (facilityEntity != null && (facilityEntity.IsDuctBox() || facilityEntity.IsConnectingDuct() || facilityEntity.IsChamber())))
 				{
-					num = 1;
+					matchCount = 1;
 				}
 			}
 		}
@@ -93,13 +93,13 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 					FacilityEntity facilityEntity2 = dbEntity2 as FacilityEntity;
 					if ((diffuser2 != null && (diffuser2.IsRegister2() || diffuser2.IsSmoke2())) || (facilityEntity2 != null && (facilityEntity2.IsDuctBox() || facilityEntity2.IsConnectingDuct() || facilityEntity2.IsChamber())))
 					{
-						num++;
+						matchCount++;
 					}
 				}
 			}
 		}
 		GC.KeepAlive(this);
-		return num != 0;
+		return matchCount != 0;
 	}
 
 	public void ConvertRefrigerantSizeName08010000()
@@ -150,31 +150,31 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 
 	public void ConvertOriginFormatTo2023()
 	{
-		bool flag = false;
+		bool anyChanged = false;
 		// The origin and drawn formats are split side by side and compared by index. The drawn
 		// format must yield at least as many components as the origin format.
 		List<StringConvert.FormatComponent> list = StringConvert.DivStringFormat(originFormat);
-		List<StringConvert.FormatComponent> list2 = StringConvert.DivStringFormat(stringFormat);
-		int num;
+		List<StringConvert.FormatComponent> drawnComponents = StringConvert.DivStringFormat(stringFormat);
+		int componentIndex;
 		if (0 < list.Count)
 		{
-			num = 0;
+			componentIndex = 0;
 			do
 			{
 				// A floor-height entry whose drawn counterpart is Route.Height becomes
 				// Route.Depth. ConvertOriginFormatFrom2023 reverses exactly this change.
-				if (list[num].PropertyID == "FloorAndHeight.FloorHeight" && list2[num].PropertyID == "Route.Height")
+				if (list[componentIndex].PropertyID == "FloorAndHeight.FloorHeight" && drawnComponents[componentIndex].PropertyID == "Route.Height")
 				{
 					string text = "Route.Depth";
-					list[num].PropertyID = text;
-					flag = true;
+					list[componentIndex].PropertyID = text;
+					anyChanged = true;
 				}
-				num++;
+				componentIndex++;
 			}
-			while (num < list.Count);
+			while (componentIndex < list.Count);
 			// Backup and the rejoin happen once, and only if something changed, so an unchanged
 			// text leaves no undo step.
-			if (flag)
+			if (anyChanged)
 			{
 				Backup();
 				originFormat = StringConvert.JoinStringFormat(list);
@@ -185,27 +185,27 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 
 	public void ConvertOriginFormatFrom2023()
 	{
-		bool flag = false;
+		bool changed = false;
 		List<StringConvert.FormatComponent> list = StringConvert.DivStringFormat(originFormat);
-		List<StringConvert.FormatComponent> list2 = StringConvert.DivStringFormat(stringFormat);
-		int num;
+		List<StringConvert.FormatComponent> drawnComponents = StringConvert.DivStringFormat(stringFormat);
+		int index;
 		if (0 < list.Count)
 		{
-			num = 0;
+			index = 0;
 			do
 			{
 				// This is the inverse of ConvertOriginFormatTo2023. Only Route.Depth entries drawn
 				// as Route.Height are reverted.
-				if (list[num].PropertyID == "Route.Depth" && list2[num].PropertyID == "Route.Height")
+				if (list[index].PropertyID == "Route.Depth" && drawnComponents[index].PropertyID == "Route.Height")
 				{
 					string text = "FloorAndHeight.FloorHeight";
-					list[num].PropertyID = text;
-					flag = true;
+					list[index].PropertyID = text;
+					changed = true;
 				}
-				num++;
+				index++;
 			}
-			while (num < list.Count);
-			if (flag)
+			while (index < list.Count);
+			if (changed)
 			{
 				Backup();
 				originFormat = StringConvert.JoinStringFormat(list);
@@ -283,22 +283,22 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 				if (LeadLineEntIDs != null && LeadLineEntIDs.Count > 0 && ExternalLeadLineEntIDs != null && LeadLineEntIDs.Count == ExternalLeadLineEntIDs.Count)
 				{
 					int count = LeadLineEntIDs.Count;
-					int num = 0;
+					int leadIndex = 0;
 					if (0 < count)
 					{
 						do
 						{
-							uint externalID = ExternalLeadLineEntIDs[num];
-							uint linkID = LeadLineEntIDs[num];
+							uint externalID = ExternalLeadLineEntIDs[leadIndex];
+							uint linkID = LeadLineEntIDs[leadIndex];
 							DbEntity dbEntity2 = FindEntity(externalID, linkID);
 							if (dbEntity2 != null && typeof(Duct) == dbEntity2.GetType())
 							{
 								GC.KeepAlive(this);
 								return true;
 							}
-							num++;
+							leadIndex++;
 						}
-						while (num < count);
+						while (leadIndex < count);
 					}
 				}
 			}
@@ -325,22 +325,22 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 				if (LeadLineEntIDs != null && LeadLineEntIDs.Count > 0 && ExternalLeadLineEntIDs != null && LeadLineEntIDs.Count == ExternalLeadLineEntIDs.Count)
 				{
 					int count = LeadLineEntIDs.Count;
-					int num = 0;
+					int leadIndex = 0;
 					if (0 < count)
 					{
 						do
 						{
-							uint externalID = ExternalLeadLineEntIDs[num];
-							uint linkID = LeadLineEntIDs[num];
+							uint externalID = ExternalLeadLineEntIDs[leadIndex];
+							uint linkID = LeadLineEntIDs[leadIndex];
 							DbEntity dbEntity2 = FindEntity(externalID, linkID);
 							if (dbEntity2 != null && typeof(Cell) == dbEntity2.GetType())
 							{
 								GC.KeepAlive(this);
 								return true;
 							}
-							num++;
+							leadIndex++;
 						}
-						while (num < count);
+						while (leadIndex < count);
 					}
 				}
 			}
@@ -359,22 +359,22 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		StringCollection stringCollection4 = new StringCollection();
 		StringCollection stringCollection5 = new StringCollection();
 		string text = null;
-		string text2 = null;
-		string text3 = null;
-		string text4 = null;
-		string text5 = null;
+		string entityIDText = null;
+		string propertyID = null;
+		string parameterType = null;
+		string displayValue = null;
 		StringConvert.DivStringFormat(format, stringCollection, stringCollection2, stringCollection3, stringCollection4, stringCollection5);
-		int num;
-		int num2;
+		int componentIndex;
+		int linkIndex;
 		if (0 < stringCollection.Count)
 		{
-			num = 0;
+			componentIndex = 0;
 			do
 			{
 				uint externalID = 0u;
 				uint entityID = 0u;
 				string entityIDString;
-				if (!string.IsNullOrEmpty(entityIDString = stringCollection2[num]) && TryParseEntityIDString(entityIDString, ref externalID, ref entityID))
+				if (!string.IsNullOrEmpty(entityIDString = stringCollection2[componentIndex]) && TryParseEntityIDString(entityIDString, ref externalID, ref entityID))
 				{
 					FindEntity(externalID, entityID);
 				}
@@ -384,52 +384,52 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 				// last and wins.
 				if (externalID == 0)
 				{
-					num2 = base.CountLinkageItem() - 1;
-					if (num2 >= 0)
+					linkIndex = base.CountLinkageItem() - 1;
+					if (linkIndex >= 0)
 					{
 						do
 						{
 							LinkageItem linkageItem;
-							if ((linkageItem = GetLinkageItem(num2)) != null && linkageItem.Name.StartsWith("TextLink") && linkageItem.ID == entityID)
+							if ((linkageItem = GetLinkageItem(linkIndex)) != null && linkageItem.Name.StartsWith("TextLink") && linkageItem.ID == entityID)
 							{
-								stringCollection[num] = linkageItem.Name;
+								stringCollection[componentIndex] = linkageItem.Name;
 							}
-							num2 += -1;
+							linkIndex += -1;
 						}
-						while (num2 >= 0);
+						while (linkIndex >= 0);
 					}
 				}
-				if ((text = stringCollection[num]) != null)
+				if ((text = stringCollection[componentIndex]) != null)
 				{
-					text2 = stringCollection2[num];
-					text3 = stringCollection3[num];
-					text4 = stringCollection4[num];
-					text5 = stringCollection5[num];
+					entityIDText = stringCollection2[componentIndex];
+					propertyID = stringCollection3[componentIndex];
+					parameterType = stringCollection4[componentIndex];
+					displayValue = stringCollection5[componentIndex];
 					// replacedIDs maps old property IDs to new ones. The display name is refreshed
 					// from the property registry when the new ID is known there.
-					if (replacedIDs.ContainsKey(text3))
+					if (replacedIDs.ContainsKey(propertyID))
 					{
-						stringCollection3[num] = replacedIDs[text3];
-						text3 = replacedIDs[text3];
-						if (ValleLia.Application.PropertyInfos.Contains(text3))
+						stringCollection3[componentIndex] = replacedIDs[propertyID];
+						propertyID = replacedIDs[propertyID];
+						if (ValleLia.Application.PropertyInfos.Contains(propertyID))
 						{
-							PropertyInfo propertyInfo = ValleLia.Application.PropertyInfos.FindInfo(text3);
+							PropertyInfo propertyInfo = ValleLia.Application.PropertyInfos.FindInfo(propertyID);
 							if (propertyInfo != null)
 							{
-								text5 = propertyInfo.Name;
+								displayValue = propertyInfo.Name;
 							}
 						}
 						// The stored value is updated only when IsChangeLinkageValue reports a
 						// change.
-						if (IsChangeLinkageValue(ref text, ref text2, ref text3, ref text4, ref text5))
+						if (IsChangeLinkageValue(ref text, ref entityIDText, ref propertyID, ref parameterType, ref displayValue))
 						{
-							stringCollection5[num] = text5;
+							stringCollection5[componentIndex] = displayValue;
 						}
 					}
 				}
-				num++;
+				componentIndex++;
 			}
-			while (num < stringCollection.Count);
+			while (componentIndex < stringCollection.Count);
 		}
 		string result = StringConvert.JoinStringFormat(stringCollection, stringCollection2, stringCollection3, stringCollection4, stringCollection5);
 		GC.KeepAlive(this);
@@ -448,66 +448,66 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		StringCollection stringCollection5 = new StringCollection();
 		StringConvert.DivStringFormat(format, stringCollection, stringCollection2, stringCollection3, stringCollection4, stringCollection5);
 		List<uint> list = new List<uint>();
-		int num;
-		int num2;
+		int componentIndex;
+		int linkIndex;
 		if (0 < stringCollection.Count)
 		{
-			num = 0;
+			componentIndex = 0;
 			do
 			{
 				uint externalID = 0u;
 				uint entityID = 0u;
 				string entityIDString;
-				if (!string.IsNullOrEmpty(entityIDString = stringCollection2[num]) && TryParseEntityIDString(entityIDString, ref externalID, ref entityID))
+				if (!string.IsNullOrEmpty(entityIDString = stringCollection2[componentIndex]) && TryParseEntityIDString(entityIDString, ref externalID, ref entityID))
 				{
 					FindEntity(externalID, entityID);
 				}
 				if (externalID == 0)
 				{
-					num2 = base.CountLinkageItem() - 1;
-					if (num2 >= 0)
+					linkIndex = base.CountLinkageItem() - 1;
+					if (linkIndex >= 0)
 					{
 						do
 						{
 							LinkageItem linkageItem;
-							if ((linkageItem = GetLinkageItem(num2)) != null && linkageItem.Name.StartsWith("TextLink") && linkageItem.ID == entityID)
+							if ((linkageItem = GetLinkageItem(linkIndex)) != null && linkageItem.Name.StartsWith("TextLink") && linkageItem.ID == entityID)
 							{
-								stringCollection[num] = linkageItem.Name;
+								stringCollection[componentIndex] = linkageItem.Name;
 							}
-							num2 += -1;
+							linkIndex += -1;
 						}
-						while (num2 >= 0);
+						while (linkIndex >= 0);
 					}
 				}
 				// Entries are only marked here. Removing them inside this loop would shift the
 				// indices still being visited.
-				if (stringCollection[num] != null)
+				if (stringCollection[componentIndex] != null)
 				{
-					string text = stringCollection3[num];
+					string text = stringCollection3[componentIndex];
 					if (deleteIDs.Contains(text))
 					{
-						list.Add((uint)num);
+						list.Add((uint)componentIndex);
 					}
 				}
-				num++;
+				componentIndex++;
 			}
-			while (num < stringCollection.Count);
+			while (componentIndex < stringCollection.Count);
 		}
 		// Entries are removed from the highest index down so the indices not yet removed stay
 		// valid. All five collections lose the same index to stay aligned.
-		num2 = list.Count - 1;
-		if (num2 >= 0)
+		linkIndex = list.Count - 1;
+		if (linkIndex >= 0)
 		{
 			do
 			{
-				stringCollection.RemoveAt((int)list[num2]);
-				stringCollection2.RemoveAt((int)list[num2]);
-				stringCollection3.RemoveAt((int)list[num2]);
-				stringCollection5.RemoveAt((int)list[num2]);
-				stringCollection4.RemoveAt((int)list[num2]);
-				num2 += -1;
+				stringCollection.RemoveAt((int)list[linkIndex]);
+				stringCollection2.RemoveAt((int)list[linkIndex]);
+				stringCollection3.RemoveAt((int)list[linkIndex]);
+				stringCollection5.RemoveAt((int)list[linkIndex]);
+				stringCollection4.RemoveAt((int)list[linkIndex]);
+				linkIndex += -1;
 			}
-			while (num2 >= 0);
+			while (linkIndex >= 0);
 		}
 		string result = StringConvert.JoinStringFormat(stringCollection, stringCollection2, stringCollection3, stringCollection4, stringCollection5);
 		GC.KeepAlive(this);
@@ -557,7 +557,7 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		{
 			return false;
 		}
-		int num;
+		int idIndex;
 		List<StringConvert.FormatComponent> list = StringConvert.DivStringFormat(stringFormat);
 		foreach (StringConvert.FormatComponent item in list)
 		{
@@ -581,7 +581,7 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 			{
 				continue;
 			}
-			num = 0;
+			idIndex = 0;
 			if (0 >= containsPropertyIDs.Length)
 			{
 				continue;
@@ -590,14 +590,14 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 			{
 				// The match is a prefix match. For example, "Purpose.SystemPurpose" also matches
 				// any longer ID that starts with it.
-				if (item.PropertyID.StartsWith(containsPropertyIDs[num]))
+				if (item.PropertyID.StartsWith(containsPropertyIDs[idIndex]))
 				{
 					GC.KeepAlive(this);
 					return true;
 				}
-				num++;
+				idIndex++;
 			}
-			while (num < containsPropertyIDs.Length);
+			while (idIndex < containsPropertyIDs.Length);
 		}
 		return false;
 	}
@@ -611,13 +611,13 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 	public int CountLinkageItemWithExternal()
 	{
 		// The total counts internal linkage items plus every item inside the external-ID groups.
-		int num = CountLinkageItem();
+		int count = CountLinkageItem();
 		if (externalLinkageItemDict != null)
 		{
-			num += externalLinkageItemDict.Values.Sum(list => list.Count);
+			count += externalLinkageItemDict.Values.Sum(list => list.Count);
 		}
 		GC.KeepAlive(this);
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -631,33 +631,33 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		{
 			return null;
 		}
-		int num = CountLinkageItem();
+		int internalCount = CountLinkageItem();
 		Dictionary<uint, List<LinkageItem>> dictionary;
-		if (index < num)
+		if (index < internalCount)
 		{
 			externalID = 0u;
 			return GetLinkageItem(index);
 		}
 		if ((dictionary = externalLinkageItemDict) != null)
 		{
-			index -= num;
-			List<uint> list2 = new List<uint>(dictionary.Keys);
-			list2.Sort();
-			int num2 = 0;
-			foreach (uint item in list2)
+			index -= internalCount;
+			List<uint> externalIds = new List<uint>(dictionary.Keys);
+			externalIds.Sort();
+			int groupStart = 0;
+			foreach (uint item in externalIds)
 			{
-				List<LinkageItem> list3 = externalLinkageItemDict[item];
-				int num3 = list3.Count + num2;
-				if (index < num3)
+				List<LinkageItem> groupItems = externalLinkageItemDict[item];
+				int groupEnd = groupItems.Count + groupStart;
+				if (index < groupEnd)
 				{
 					externalID = item;
 					// External items are returned as copies, so editing the result does not change
 					// the stored item.
-					LinkageItem result = new LinkageItem(list3[index - num2]);
+					LinkageItem result = new LinkageItem(groupItems[index - groupStart]);
 					GC.KeepAlive(this);
 					return result;
 				}
-				num2 = num3;
+				groupStart = groupEnd;
 			}
 		}
 		GC.KeepAlive(this);
@@ -732,22 +732,22 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 		if (parameterParenthesisToInt >= 0 && parameterParenthesisToInt < array.Length)
 		{
 			List<string> list = new List<string>();
-			int num = 0;
+			int lineIndex = 0;
 			if (0 < array.Length)
 			{
 				do
 				{
-					if (num == parameterParenthesisToInt)
+					if (lineIndex == parameterParenthesisToInt)
 					{
-						result = array[num];
+						result = array[lineIndex];
 					}
 					else
 					{
-						list.Add(array[num]);
+						list.Add(array[lineIndex]);
 					}
-					num++;
+					lineIndex++;
 				}
-				while (num < array.Length);
+				while (lineIndex < array.Length);
 			}
 			// If the format contained any CRLF, the lines are rejoined with CRLF; otherwise LF is
 			// used. An index outside the line range leaves the format unchanged and returns null.
@@ -791,10 +791,10 @@ public partial class RouteInfomationText : CommonEntity, IMove, IRotate, IScale,
 					}
 					// After a match the text is deleted, and break stops scanning its linkage
 					// items, so it is deleted at most once.
-					for (int num = routeInfomationText.CountLinkageItemWithExternal() - 1; num >= 0; num--)
+					for (int linkIndex = routeInfomationText.CountLinkageItemWithExternal() - 1; linkIndex >= 0; linkIndex--)
 					{
 						LinkageItem linkageItemWithExternal;
-						if ((linkageItemWithExternal = routeInfomationText.GetLinkageItemWithExternal(num, ref externalID)) != null && linkageItemWithExternal.Name.StartsWith("RouteInfomationLink"))
+						if ((linkageItemWithExternal = routeInfomationText.GetLinkageItemWithExternal(linkIndex, ref externalID)) != null && linkageItemWithExternal.Name.StartsWith("RouteInfomationLink"))
 						{
 							Point offset = Offset;
 							// A text is treated as a duplicate only if its offset, fabricate and
