@@ -634,7 +634,7 @@ namespace ValleLia.Entities.Facility
 			}
 
 			bool f = false;
-			double num = 0;
+			double nearestDistance = 0;
 			var result = new Point();
 			foreach(Point point in crossPoints)
 			{
@@ -645,11 +645,11 @@ namespace ValleLia.Entities.Facility
 				var valvavanAngle = Point.Valvavan(arrowVector, crossVector);
 
 				// 最近点＆かつ矢印方向の交点のみ残す
-				if(!f || leng < num)
+				if(!f || leng < nearestDistance)
 				{
 					if(valvavanAngle >= 0 || point.IsNearXY(drawBase))
 					{
-						num = leng;
+						nearestDistance = leng;
 						result = point;
 						f = true;
 					}

@@ -499,20 +499,20 @@ namespace ValleLia.Entities.Facility
             // Sub-strings are requested with indices 1 to 3 and stored in slots 0 to 2, so edges
             // must hold at least three slots. A missing sub-string leaves its slot untouched, and
             // the method always returns true.
-            int num = 0;
+            int subIndex = 0;
             do
             {
                 /* NOTE: ビューポートが変更されてるかもしれないからテキストプリミティブは現在の座標で作成する */
                 // テキストプリミティブから指定の枝番号文字のテキストプリミティブを取得する
-                Text circuitNumberSubTextPrimitive = GetCircuitNumberSubTextPrimitive(GetCircuitNumberTextPrimitive(drawingSurface), drawingSurface, null, num + 1);
+                Text circuitNumberSubTextPrimitive = GetCircuitNumberSubTextPrimitive(GetCircuitNumberTextPrimitive(drawingSurface), drawingSurface, null, subIndex + 1);
                 if (circuitNumberSubTextPrimitive != null)
                 {
                     Point[] array = circuitNumberSubTextPrimitive.GetEdge(drawingSurface);
-                    edges[num] = array;
+                    edges[subIndex] = array;
                 }
-                num++;
+                subIndex++;
             }
-            while (num < 3);
+            while (subIndex < 3);
 
             GC.KeepAlive(this);
             return true;
@@ -531,17 +531,17 @@ namespace ValleLia.Entities.Facility
             Point[][] array = new Point[3][];
             if (TryGetCircuitNumberSubStringEdge(drawingSurface, ref array))
             {
-                int num = 0;
+                int subIndex = 0;
                 do
                 {
                     // Only the first corner of each sub-string's edge is kept. A slot left
                     // unfilled makes the method return false.
-                    if (array[num] == null)
+                    if (array[subIndex] == null)
                         return false;
-                    points[num] = array[num][0];
-                    num++;
+                    points[subIndex] = array[subIndex][0];
+                    subIndex++;
                 }
-                while (num < 3);
+                while (subIndex < 3);
                 return true;
             }
             return false;
