@@ -93,21 +93,21 @@ namespace ValleLia.Entities.Facility
 					List<StringConvert.FormatComponent> list = StringConvert.DivStringFormat(this.StringFormat);
 					if (string.IsNullOrEmpty(text))
 					{
-						List<int> list2 = new List<int>();
+						List<int> separatorIndices = new List<int>();
 						// Separators sit after every group of count components, so a stride of
 						// count + 1 visits only separator slots; with count 2, indices 2, 5, 8 are
 						// checked.
-						for (int num = count; num < list.Count; num += count + 1)
+						for (int separatorIndex = count; separatorIndex < list.Count; separatorIndex += count + 1)
 						{
-							if (list[num].LinkName == null)
+							if (list[separatorIndex].LinkName == null)
 							{
-								list2.Add(num);
+								separatorIndices.Add(separatorIndex);
 							}
 						}
 						// Removal runs from the highest index down so earlier removals do not
 						// shift the indices still to be removed.
-						list2.Reverse();
-						foreach (int item2 in list2)
+						separatorIndices.Reverse();
+						foreach (int item2 in separatorIndices)
 						{
 							list.RemoveAt(item2);
 						}
@@ -116,27 +116,27 @@ namespace ValleLia.Entities.Facility
 					{
 						if (string.IsNullOrEmpty(@string))
 						{
-							List<int> list3 = new List<int>();
+							List<int> insertIndices = new List<int>();
 							// With no separator in the current format, groups are packed every
 							// count components, so slots for new separators fall at count,
 							// 2*count, and so on.
-							for (int num2 = count; num2 < list.Count; num2 += count)
+							for (int insertIndex = count; insertIndex < list.Count; insertIndex += count)
 							{
-								list3.Add(num2);
+								insertIndices.Add(insertIndex);
 							}
 							// Insertion runs from the highest index down so each insert leaves the
 							// lower positions unchanged.
-							list3.Reverse();
-							foreach (int item3 in list3)
+							insertIndices.Reverse();
+							foreach (int item3 in insertIndices)
 							{
 								list.Insert(item3, new StringConvert.FormatComponent());
 							}
 						}
 						// After any insertion the layout is count components plus one separator
 						// per group, which is why this loop steps by count + 1.
-						for (int num3 = count; num3 < list.Count; num3 += count + 1)
+						for (int separatorPos = count; separatorPos < list.Count; separatorPos += count + 1)
 						{
-							list[num3].Value = text;
+							list[separatorPos].Value = text;
 						}
 					}
 					this.StringFormat = StringConvert.JoinStringFormat(list);
@@ -265,9 +265,9 @@ namespace ValleLia.Entities.Facility
 					continue;
 				}
 				// Walks backwards because a match deletes the entity and the loop then breaks.
-				for (int num = routeInfomationText.CountLinkageItemWithExternal() - 1; num >= 0; num--)
+				for (int linkIndex = routeInfomationText.CountLinkageItemWithExternal() - 1; linkIndex >= 0; linkIndex--)
 				{
-					LinkageItem linkageItemWithExternal = routeInfomationText.GetLinkageItemWithExternal(num, ref externalID);
+					LinkageItem linkageItemWithExternal = routeInfomationText.GetLinkageItemWithExternal(linkIndex, ref externalID);
 					if (linkageItemWithExternal == null)
 					{
 						continue;
@@ -332,9 +332,9 @@ namespace ValleLia.Entities.Facility
 			{
 				this.DeleteStartsWithExternalLinkageItem("RouteInfomationLink", null);
 				// Counts down because DeleteLinkageItem shortens the list while iterating.
-				for (int num = base.CountLinkageItem() - 1; num >= 0; num--)
+				for (int linkIndex = base.CountLinkageItem() - 1; linkIndex >= 0; linkIndex--)
 				{
-					LinkageItem linkageItem = GetLinkageItem(num);
+					LinkageItem linkageItem = GetLinkageItem(linkIndex);
 					if (linkageItem != null && linkageItem.Name == "RouteInfomationLink")
 					{
 						DeleteLinkageItem(linkageItem.Name);
@@ -342,11 +342,11 @@ namespace ValleLia.Entities.Facility
 				}
 				Point empty = Point.Empty;
 				Offset = empty;
-				double num2 = GetRouteProjectInterpolater(drawingSurface, entity, realOffset);
+				double interpolater = GetRouteProjectInterpolater(drawingSurface, entity, realOffset);
 				string str = "]";
 				// The link parameter has the form OnLine[t], where t is the projected
 				// interpolation value along the route.
-				string parameter = "OnLine" + "[" + num2 + str;
+				string parameter = "OnLine" + "[" + interpolater + str;
 				AddLinkageItemWithExternal("RouteInfomationLink", entity, parameter, null);
 				positionLink = true;
 			}
@@ -382,7 +382,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		protected void SetMinimumOffset()
 		{
-			double num = 500.0;
+			double minOffset = 500.0;
 			IDrawingSurface ownerDrawingSurface = base.OwnerDrawingSurface;
 			Entity entity;
 			if (this.IsRouteLink())
@@ -400,10 +400,10 @@ namespace ValleLia.Entities.Facility
 					return;
 				}
 				int index = this.leadLineEntIDs.Count - 1;
-				List<uint> list2 = this.leadLineEntIDs;
+				List<uint> leadLineIds = this.leadLineEntIDs;
 				int index2 = this.externalLeadLineEntIDs.Count - 1;
-				List<uint> list3 = this.externalLeadLineEntIDs;
-				entity = (base.FindEntity(list3[index2], list2[index]) as Entity);
+				List<uint> externalIds = this.externalLeadLineEntIDs;
+				entity = (base.FindEntity(externalIds[index2], leadLineIds[index]) as Entity);
 			}
 			if (this.GetIRoute(entity) != null)
 			{
@@ -412,12 +412,12 @@ namespace ValleLia.Entities.Facility
 				{
 					if (!facilityEntity.get_ChainedItem(1).Size.IsRectDuctType() && !facilityEntity.get_ChainedItem(1).Size.IsRefrigerantPipeType())
 					{
-						num = facilityEntity.get_ChainedItem(1).Size.Width * 0.5 + 500.0;
+						minOffset = facilityEntity.get_ChainedItem(1).Size.Width * 0.5 + 500.0;
 					}
 					else
 					{
 						FacilityItems.Size size = facilityEntity.get_ChainedItem(1).Size;
-						num = System.Math.Max(facilityEntity.get_ChainedItem(1).Size.Width, size.Height) * 0.5 + 500.0;
+						minOffset = System.Math.Max(facilityEntity.get_ChainedItem(1).Size.Width, size.Height) * 0.5 + 500.0;
 					}
 				}
 				else
@@ -425,7 +425,7 @@ namespace ValleLia.Entities.Facility
 					IFrameRoute iFrameRoute = entity as IFrameRoute;
 					if (iFrameRoute != null)
 					{
-						num = iFrameRoute.GetFrameShapeWidth() * 0.5 + 500.0;
+						minOffset = iFrameRoute.GetFrameShapeWidth() * 0.5 + 500.0;
 					}
 				}
 				Point point = this.GetLinkedBasePoint(this.GetExternalIDOnDrawing(entity), entity.ID);
@@ -444,10 +444,10 @@ namespace ValleLia.Entities.Facility
 					Matrix transformReverseMatrix = ownerDrawingSurface.TransformReverseMatrix;
 					point2 *= transformReverseMatrix;
 				}
-				num = point2.Length() + num;
+				minOffset = point2.Length() + minOffset;
 			}
 			Point offset = this.Offset;
-			if (offset.Length() < num)
+			if (offset.Length() < minOffset)
 			{
 				Point point3 = this.primitive.Vector;
 				if (ownerDrawingSurface != null)
@@ -479,7 +479,7 @@ namespace ValleLia.Entities.Facility
 					Matrix transformReverseMatrix2 = ownerDrawingSurface.TransformReverseMatrix;
 					point3 = point3 * transformReverseMatrix2;
 				}
-				Offset = point3 * num;
+				Offset = point3 * minOffset;
 			}
 			GC.KeepAlive(this);
 		}
@@ -492,7 +492,7 @@ namespace ValleLia.Entities.Facility
 		public virtual bool SetBasePointNoTextMove(Point newPoint)
 		{
 			Point basePoint = this.BasePoint;
-			bool flag = false;
+			bool moved = false;
 			if (TextPositionLocked)
 			{
 				Point offset = this.Offset;
@@ -518,10 +518,10 @@ namespace ValleLia.Entities.Facility
 			Point basePoint2 = this.BasePoint;
 			if (!basePoint2.IsNear(basePoint))
 			{
-				flag = true;
+				moved = true;
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return moved;
 		}
 
 		/// <summary>
@@ -617,12 +617,12 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		protected bool UpdateAlignmentNoTextMove(bool positionLocked)
 		{
-			bool flag = false;
+			bool changed = false;
 			IDrawingSurface ownerDrawingSurface = base.OwnerDrawingSurface;
 			if (ownerDrawingSurface != null && positionLocked)
 			{
 				Point[] edge = GetEdge(ownerDrawingSurface);
-				flag = UpdateAlignment();
+				changed = UpdateAlignment();
 				Point[] edge2 = GetEdge(ownerDrawingSurface);
 				Point offset = this.Offset;
 				if (edge != null && edge2 != null && !edge[0].IsNear(edge2[0]))
@@ -633,20 +633,20 @@ namespace ValleLia.Entities.Facility
 				Point offset2 = this.Offset;
 				if (!offset2.IsNear(offset))
 				{
-					flag = true;
+					changed = true;
 				}
 			}
 			else
 			{
-				flag = UpdateAlignment();
+				changed = UpdateAlignment();
 			}
 			bool autoAdjustment = AutoAdjustment;
 			AutoAdjustment = true;
 			if (autoAdjustment != AutoAdjustment)
 			{
-				flag = true;
+				changed = true;
 			}
-			return flag;
+			return changed;
 		}
 
 		protected bool UpdateAlignmentNoTextMove()
@@ -811,14 +811,14 @@ namespace ValleLia.Entities.Facility
 			PointArray pointArray = leadLinePoints;
 			if (pointArray != null)
 			{
-				int num = 0;
-				while (num < pointArray.Count - 1)
+				int pointIndex = 0;
+				while (pointIndex < pointArray.Count - 1)
 				{
-					Point point = leadLinePoints[num + 1];
-					Point point2 = leadLinePoints[num];
+					Point point = leadLinePoints[pointIndex + 1];
+					Point point2 = leadLinePoints[pointIndex];
 					Line item = new Line(point2, point);
 					list.Add(item);
-					num++;
+					pointIndex++;
 				}
 				if (leadLinePoints.Count > 0)
 				{
