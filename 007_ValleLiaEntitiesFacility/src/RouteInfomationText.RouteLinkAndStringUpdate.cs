@@ -869,7 +869,7 @@ namespace ValleLia.Entities.Facility
 			StringCollection prompts1 = new StringCollection();
 			StringCollection suffixes1 = new StringCollection();
 			String str1 = null;
-			String text1 = null;
+			String entityID1 = null;
 			String prompt1 = null;
 			String suffix1 = null;
 			String output1 = null;
@@ -883,14 +883,14 @@ namespace ValleLia.Entities.Facility
 					if (str1 == linkageName
 						|| string.IsNullOrEmpty(linkageName) == true)
 					{
-						text1 = titles1[i];
+						entityID1 = titles1[i];
 						prompt1 = texts1[i];
 						suffix1 = prompts1[i];
 						output1 = suffixes1[i];
-						if (IsChangeLinkageValue(ref str1, ref text1, ref prompt1, ref suffix1, ref output1) == true)
+						if (IsChangeLinkageValue(ref str1, ref entityID1, ref prompt1, ref suffix1, ref output1) == true)
 						{
 							strings1[i] = str1;
-							titles1[i] = text1;
+							titles1[i] = entityID1;
 							texts1[i] = prompt1;
 							prompts1[i] = suffix1;
 							suffixes1[i] = output1;
@@ -908,7 +908,7 @@ namespace ValleLia.Entities.Facility
 			StringCollection prompts2 = new StringCollection();
 			StringCollection suffixes2 = new StringCollection();
 			String str2 = null;
-			String text2 = null;
+			String entityID2 = null;
 			String prompt2 = null;
 			String suffix2 = null;
 			String output2 = null;
@@ -922,14 +922,14 @@ namespace ValleLia.Entities.Facility
 					if (str2 == linkageName
 						|| string.IsNullOrEmpty(linkageName) == true)
 					{
-						text2 = titles2[i];
+						entityID2 = titles2[i];
 						prompt2 = texts2[i];
 						suffix2 = prompts2[i];
 						output2 = suffixes2[i];
-						if (IsChangeLinkageValue(ref str2, ref text2, ref prompt2, ref suffix2, ref output2) == true)
+						if (IsChangeLinkageValue(ref str2, ref entityID2, ref prompt2, ref suffix2, ref output2) == true)
 						{
 							strings2[i] = str2;
-							titles2[i] = text2;
+							titles2[i] = entityID2;
 							texts2[i] = prompt2;
 							prompts2[i] = suffix2;
 							suffixes2[i] = output2;
@@ -947,7 +947,7 @@ namespace ValleLia.Entities.Facility
 			StringCollection prompts3 = new StringCollection();
 			StringCollection suffixes3 = new StringCollection();
 			String str3 = null;
-			String text3 = null;
+			String entityID3 = null;
 			String prompt3 = null;
 			String suffix3 = null;
 			String output3 = null;
@@ -961,14 +961,14 @@ namespace ValleLia.Entities.Facility
 					if (str3 == linkageName
 						|| string.IsNullOrEmpty(linkageName) == true)
 					{
-						text3 = titles3[i];
+						entityID3 = titles3[i];
 						prompt3 = texts3[i];
 						suffix3 = prompts3[i];
 						output3 = suffixes3[i];
-						if (IsChangeLinkageValue(ref str3, ref text3, ref prompt3, ref suffix3, ref output3) == true)
+						if (IsChangeLinkageValue(ref str3, ref entityID3, ref prompt3, ref suffix3, ref output3) == true)
 						{
 							strings3[i] = str3;
-							titles3[i] = text3;
+							titles3[i] = entityID3;
 							texts3[i] = prompt3;
 							prompts3[i] = suffix3;
 							suffixes3[i] = output3;
