@@ -445,9 +445,9 @@ namespace ValleLia.Entities.Facility
 
 
                     // 文字列から制御用の文字を取り除く
-                    Text text1 = primitivePrimitive as Text;
+                    Text textPrimitive = primitivePrimitive as Text;
 
-                    if (text1 != null)
+                    if (textPrimitive != null)
                     {
                         // Text primitives carry private-use control characters; they are removed
                         // so shading output never contains them. If stripping leaves a primitive's
@@ -457,7 +457,7 @@ namespace ValleLia.Entities.Facility
                         str1 = '\uF8FF'.ToString();
                         str2 = '\uF8FE'.ToString();
 
-                        var s = text1.Setting;
+                        var s = textPrimitive.Setting;
                         str = s.String;
 
                         if (str.Contains(str1) || str.Contains(str2))
@@ -476,7 +476,7 @@ namespace ValleLia.Entities.Facility
                             }
                             else
                             {
-                                text1.Setting = s;
+                                textPrimitive.Setting = s;
                             }
                         }
                     }
@@ -556,24 +556,24 @@ namespace ValleLia.Entities.Facility
             else
             {
                 // Lead-line primitives are left out while the list is built, so the alignment box
-                // covers only the text. The flag is reset right after, and other callers of
+                // covers only the text. The isFirst is reset right after, and other callers of
                 // GetPrimitiveList see lead lines again. An exception inside GetPrimitiveList
-                // would leave the flag set.
+                // would leave the isFirst set.
                 skipLeadLinePrimitive = true;
                 var primitiveList = GetPrimitiveList(drawingSurface);
                 skipLeadLinePrimitive = false;
 
-                bool flag;
+                bool isFirst;
                 Box box = new Box();
 
                 // The first primitive's box replaces the default box rather than expanding it, so
                 // the origin is not pulled into the result. An empty list returns the default Box.
-                flag = true;
+                isFirst = true;
 
                 foreach (var primitivePrimitive in primitiveList)
                 {
                     Box item;
-                    if (flag)
+                    if (isFirst)
                     {
                         box=primitivePrimitive.GetBoundingBox();
                     }
@@ -582,7 +582,7 @@ namespace ValleLia.Entities.Facility
                         item = primitivePrimitive.GetBoundingBox();
                         box.ExpandArea(item);
                     }
-                    flag = false;
+                    isFirst = false;
                 }
 
                 return box;
