@@ -505,12 +505,12 @@ namespace ValleLia.Entities.Facility
 					}
 					else if (value != 0.0 && currentViewport != null)
 					{
-						double num = 1.0 / (currentViewport.TransformScale * value);
+						double markScale = 1.0 / (currentViewport.TransformScale * value);
 						ValleLia.Drawing.EdgeMark.Size markSize = primitive.MarkSize;
-						markSize.Scale((float)num);
+						markSize.Scale((float)markScale);
 						primitive.MarkSize = markSize;
 						Primitives.Text text = primitive;
-						text.DecorationSize *= num;
+						text.DecorationSize *= markScale;
 						setting = primitive.Setting;
 						setting.Scale(1.0 / value);
 						primitive.Setting = setting;
@@ -518,23 +518,23 @@ namespace ValleLia.Entities.Facility
 				}
 				else if (StandardScale != 0.0 && currentViewport != null)
 				{
-					double num2;
+					double textScale;
 					if (value == 0.0)
 					{
-						num2 = currentViewport.TransformScale * StandardScale;
+						textScale = currentViewport.TransformScale * StandardScale;
 					}
 					else
 					{
-						num2 = StandardScale / value;
+						textScale = StandardScale / value;
 					}
 					setting = primitive.Setting;
-					setting.Scale(num2);
+					setting.Scale(textScale);
 					primitive.Setting = setting;
 					ValleLia.Drawing.EdgeMark.Size markSize2 = primitive.MarkSize;
-					markSize2.Scale((float)num2);
+					markSize2.Scale((float)textScale);
 					primitive.MarkSize = markSize2;
 					Primitives.Text text2 = primitive;
-					text2.DecorationSize *= num2;
+					text2.DecorationSize *= textScale;
 				}
 				// The stored scale is written last because the ratios above read the old
 				// StandardScale.
@@ -631,16 +631,16 @@ namespace ValleLia.Entities.Facility
 				// deleting an item does not shift the indexes still to be visited.
 				if (!stopLinkUpdate)
 				{
-					for (int num = CountLinkageItem() - 1; num >= 0; num--)
+					for (int linkIndex = CountLinkageItem() - 1; linkIndex >= 0; linkIndex--)
 					{
-						LinkageItem linkageItem = GetLinkageItem(num);
+						LinkageItem linkageItem = GetLinkageItem(linkIndex);
 						if (linkageItem != null && linkageItem.Name.StartsWith("TextLink"))
 						{
 							DeleteLinkageItem(linkageItem.Name);
 						}
 					}
 				}
-				int num2 = 0;
+				int linkNo = 0;
 				int i = 0;
 				// The first token is handled before the loop with the same rules as the rest. An
 				// empty format skips straight to joining empty columns.
@@ -654,43 +654,43 @@ namespace ValleLia.Entities.Facility
 						dbEntity = FindEntity(pMasterID, pEntityID);
 					}
 					// On a normal update, each token that resolves to a non-external entity gets a
-					// new sequential link name, such as the 0th, 1st, and so on. num2 advances
+					// new sequential link name, such as the 0th, 1st, and so on. linkNo advances
 					// only for linked tokens, so unlinked tokens leave no gaps.
 					if (!stopLinkUpdate)
 					{
 						if (dbEntity != null && !dbEntity.IsExternal)
 						{
-							string text = PrmName.get_TextLinks(num2);
+							string text = PrmName.get_TextLinks(linkNo);
 							stringCollection[i] = text;
 							AddLinkageItem(text, dbEntity, null, null);
-							num2++;
+							linkNo++;
 						}
 					}
 					else if (pMasterID == 0)
 					{
-						for (int num3 = CountLinkageItem() - 1; num3 >= 0; num3--)
+						for (int firstLookupIndex = CountLinkageItem() - 1; firstLookupIndex >= 0; firstLookupIndex--)
 						{
-							LinkageItem linkageItem2 = GetLinkageItem(num3);
+							LinkageItem linkageItem2 = GetLinkageItem(firstLookupIndex);
 							if (linkageItem2 != null && linkageItem2.Name.StartsWith("TextLink") && linkageItem2.ID == pEntityID)
 							{
 								stringCollection[i] = linkageItem2.Name;
 							}
 						}
 					}
-					string text2 = stringCollection[i];
-					string text3;
+					string linkName = stringCollection[i];
+					string entityIDText;
 					string pNumber;
 					string pRepeatID;
 					string pDataIndex;
-					if (text2 != null)
+					if (linkName != null)
 					{
-						text3 = stringCollection2[i];
+						entityIDText = stringCollection2[i];
 						pNumber = stringCollection3[i];
 						pRepeatID = stringCollection4[i];
 						pDataIndex = stringCollection5[i];
 						// Only the data column is written back from IsChangeLinkageValue. The
 						// name, ID, number and repeat columns keep the values that were just set.
-						if (IsChangeLinkageValue(ref text2, ref text3, ref pNumber, ref pRepeatID, ref pDataIndex))
+						if (IsChangeLinkageValue(ref linkName, ref entityIDText, ref pNumber, ref pRepeatID, ref pDataIndex))
 						{
 							stringCollection5[i] = pDataIndex;
 						}
@@ -709,36 +709,36 @@ namespace ValleLia.Entities.Facility
 						{
 							if (dbEntity != null && !dbEntity.IsExternal)
 							{
-								string text4 = PrmName.get_TextLinks(num2);
-								stringCollection[i] = text4;
-								AddLinkageItem(text4, dbEntity, null, null);
-								num2++;
+								string newLinkName = PrmName.get_TextLinks(linkNo);
+								stringCollection[i] = newLinkName;
+								AddLinkageItem(newLinkName, dbEntity, null, null);
+								linkNo++;
 							}
 						}
 						else if (pMasterID == 0)
 						{
-							for (int num4 = CountLinkageItem() - 1; num4 >= 0; num4--)
+							for (int lookupIndex = CountLinkageItem() - 1; lookupIndex >= 0; lookupIndex--)
 							{
-								LinkageItem linkageItem3 = GetLinkageItem(num4);
+								LinkageItem linkageItem3 = GetLinkageItem(lookupIndex);
 								if (linkageItem3 != null && linkageItem3.Name.StartsWith("TextLink") && linkageItem3.ID == pEntityID)
 								{
 									stringCollection[i] = linkageItem3.Name;
 								}
 							}
 						}
-						text2 = stringCollection[i];
+						linkName = stringCollection[i];
 						// A token with no name carries no linkage, so its data value is left as
 						// parsed.
-						if (text2 == null)
+						if (linkName == null)
 						{
 							i++;
 							continue;
 						}
-						text3 = stringCollection2[i];
+						entityIDText = stringCollection2[i];
 						pNumber = stringCollection3[i];
 						pRepeatID = stringCollection4[i];
 						pDataIndex = stringCollection5[i];
-						if (IsChangeLinkageValue(ref text2, ref text3, ref pNumber, ref pRepeatID, ref pDataIndex))
+						if (IsChangeLinkageValue(ref linkName, ref entityIDText, ref pNumber, ref pRepeatID, ref pDataIndex))
 						{
 							stringCollection5[i] = pDataIndex;
 						}
@@ -1048,9 +1048,9 @@ namespace ValleLia.Entities.Facility
 					}
 					else
 					{
-						double num = value - Angle;
-						primitive.Vector.RotateZ(num);
-						primitive.Normal.RotateZ(num);
+						double deltaAngle = value - Angle;
+						primitive.Vector.RotateZ(deltaAngle);
+						primitive.Normal.RotateZ(deltaAngle);
 					}
 					GC.KeepAlive(this);
 				}
