@@ -773,8 +773,8 @@ namespace ValleLia.Entities.Facility {
             // Width and height add the outer-flange allowance on both sides. For example, 500×300
             // with 20 gives 540×340.
             shapeDef.ShapeOfLower.Width = width0 * 2.0 + size;
-            double num13 = this.get_ChainedItem(1).Size.Value2;
-            shapeDef.ShapeOfLower.Height = width0 * 2.0 + num13;
+            double sizeHeight = this.get_ChainedItem(1).Size.Value2;
+            shapeDef.ShapeOfLower.Height = width0 * 2.0 + sizeHeight;
             if (this.T16 && !t16) {
                 this.SetT16Hatch(shapeDef);
             }
@@ -792,7 +792,7 @@ namespace ValleLia.Entities.Facility {
             double width = 0.0;
             double flanTh = 0.0;
             Cylinder shapeDef;
-            double num6;
+            double cylinderRadius;
             Primitives.Primitives rt = new Primitives.Primitives();
             bool t16;
 
@@ -801,17 +801,17 @@ namespace ValleLia.Entities.Facility {
             // inner flange adds the flange offset to the radius.
             if (this.get_ChainedItem(1).Size.IsCircleDuctType()) {
                 if (this.InnerFlange) {
-                    num6 = this.get_ChainedItem(1).Size.Value1 * 0.5 + width0;
+                    cylinderRadius = this.get_ChainedItem(1).Size.Value1 * 0.5 + width0;
                 }
                 else {
-                    num6 = this.get_ChainedItem(1).Size.Value1 * 0.5;
+                    cylinderRadius = this.get_ChainedItem(1).Size.Value1 * 0.5;
                 }
             }
             else if (this.InnerFlange) {
-                num6 = this.get_ChainedItem(1).Size.Value2 * 0.5 + width0;
+                cylinderRadius = this.get_ChainedItem(1).Size.Value2 * 0.5 + width0;
             }
             else {
-                num6 = this.get_ChainedItem(1).Size.Value2 * 0.5;
+                cylinderRadius = this.get_ChainedItem(1).Size.Value2 * 0.5;
             }
 
             t16 = false;
@@ -843,7 +843,7 @@ namespace ValleLia.Entities.Facility {
             shapeDef.ShapeOfLower.Normal = vector;
             Point point1 = this.get_ChainedItem(1).YVector;
             shapeDef.ShapeOfLower.Vector = point1;
-            shapeDef.ShapeOfLower.Radius = num6;
+            shapeDef.ShapeOfLower.Radius = cylinderRadius;
             if (this.T16 && !t16) {
                 this.SetT16Hatch(shapeDef);
             }
@@ -871,10 +871,10 @@ namespace ValleLia.Entities.Facility {
             shapeDef.ShapeOfLower.Normal = vector;
             Point point2 = this.get_ChainedItem(1).YVector;
             shapeDef.ShapeOfLower.Vector = point2;
-            double num10 = this.get_ChainedItem(1).Size.Value1;
-            shapeDef.ShapeOfLower.Width = num10;
-            double num12 = this.get_ChainedItem(1).Size.Value2;
-            shapeDef.ShapeOfLower.Height = num12;
+            double width = this.get_ChainedItem(1).Size.Value1;
+            shapeDef.ShapeOfLower.Width = width;
+            double height = this.get_ChainedItem(1).Size.Value2;
+            shapeDef.ShapeOfLower.Height = height;
             int hatchStyle;
             // Single-line depiction uses hatch style 1 for plate-thickness marking and 0 for
             // everything else.
@@ -1229,17 +1229,17 @@ namespace ValleLia.Entities.Facility {
             }
             else if (isSetSize) {
                 if (s == "Rect") {
-                    double num1 = w;
+                    double widthValue = w;
                     string str1 = "Duct_W";
-                    this.SetParameter(str1, num1.ToString());
-                    double num2 = defaultValue;
+                    this.SetParameter(str1, widthValue.ToString());
+                    double heightValue = defaultValue;
                     string str2 = "Duct_H";
-                    this.SetParameter(str2, num2.ToString());
+                    this.SetParameter(str2, heightValue.ToString());
                 }
                 else if (s == "Circle") {
-                    double num3 = diameter;
+                    double diameterValue = diameter;
                     string str3 = "Duct_Phi";
-                    this.SetParameter(str3, num3.ToString());
+                    this.SetParameter(str3, diameterValue.ToString());
                 }
             }
 
@@ -1340,10 +1340,10 @@ namespace ValleLia.Entities.Facility {
             items[24] = "";
 
             uint gid = ceqFile.ViewportID;
-            string text14 = GetCEQSingleCode(ceqFile.FileVersion, gid);
+            string singleCode = GetCEQSingleCode(ceqFile.FileVersion, gid);
 
             //item25	始点座標用単線路フラグ (0または1)
-            items[25] = text14;
+            items[25] = singleCode;
 
             // Format version 2.0 takes the midpoint of the two ends as the base point. Other
             // versions take the start end.
@@ -1509,35 +1509,35 @@ namespace ValleLia.Entities.Facility {
             // Lengths are stored in millimetres and reported in metres. For example, 450 becomes
             // 0.45.
             item.Length = (this.Length * 0.001);
-            double num;
+            double roundSize;
             if (this.Size.IsRectDuctCategory()) {
                 item.W = this.Size.W;
                 item.H = this.Size.H;
                 var tb = Application.CalculationTables;
                 // Rectangular sections are converted to an equivalent round diameter for the
                 // round-area branch.
-                num = ValleLia.Tools.CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
+                roundSize = ValleLia.Tools.CalculationTables.GetCircleDuctSize(this.Size.Value1, this.Size.Value2);
             }
             else {
-                num = this.Size.Value1;
-                item.D = num;
+                roundSize = this.Size.Value1;
+                item.D = roundSize;
             }
             string path = "StaticSettings.Facility.Calculation.UseCircleSize";
-            double num4;
+            double sectionArea;
             // With the round-size setting on (the default), the area is πD²/4. For example, D 400
             // gives 0.4 m and about 0.1257 m², so 1800 per hour becomes 0.5 per second and about
             // 3.98 m/s. Otherwise the area is W×H, for example 500×300 gives 0.15 m².
             if (Settings.GetBoolean(path, true)) {
-                num = num * 0.001;
-                num4 = ((num * num) * 0.25) * 3.1415926535897931;
+                roundSize = roundSize * 0.001;
+                sectionArea = ((roundSize * roundSize) * 0.25) * 3.1415926535897931;
             }
             else {
-                double num3 = this.Size.W * 0.001;
-                num4 = ((this.Size.H * num3) * 0.001);
+                double widthM = this.Size.W * 0.001;
+                sectionArea = ((this.Size.H * widthM) * 0.001);
             }
             // Velocity is left unset for a zero area, which avoids a division by zero.
-            if (num4 > 0.0) {
-                item.Velocity = (((this.AirVolume / 3600.0) / num4));
+            if (sectionArea > 0.0) {
+                item.Velocity = (((this.AirVolume / 3600.0) / sectionArea));
             }
             results.Add(item);
             GC.KeepAlive(this);
@@ -1630,13 +1630,13 @@ namespace ValleLia.Entities.Facility {
             }
             str2 = "W";
             str6 = "";
-            double num1 = w;
-            str4 = num1.ToString();
+            double widthValue = w;
+            str4 = widthValue.ToString();
             rtnlist.Add(new System.Tuple<string, string, string>(str2, str4, str6));
             str2 = "H";
             str6 = "";
-            double num2 = h;
-            str4 = num2.ToString();
+            double heightValue = h;
+            str4 = heightValue.ToString();
             rtnlist.Add(new System.Tuple<string, string, string>(str2, str4, str6));
             str2 = "L";
             double length = this.Length;
@@ -1749,41 +1749,41 @@ namespace ValleLia.Entities.Facility {
 
             //レイヤ
             Layer layer0 = base.FindLayer(this.LayerID);
-            string text2 = "";
+            string layerName = "";
             if (layer0 != null) {
-                text2 = layer0.Name;
+                layerName = layer0.Name;
             }
-            aggregateDataPipeDuct0.Layer = text2;
+            aggregateDataPipeDuct0.Layer = layerName;
 
-            string text3 = BaseFloorAggregate;
-            aggregateDataPipeDuct0.Floor = text3;
+            string floor = BaseFloorAggregate;
+            aggregateDataPipeDuct0.Floor = floor;
 
             //系統、用途
-            string text4;
+            string systemPurpose;
 
             Purpose purpose0 = GetPurpose();
             if (purpose0 == null)
-                text4 = "未設定";
+                systemPurpose = "未設定";
             else
-                text4 = purpose0.DisplayPurposeType;
+                systemPurpose = purpose0.DisplayPurposeType;
 
-            aggregateDataPipeDuct0.SystemPurpose = text4;
+            aggregateDataPipeDuct0.SystemPurpose = systemPurpose;
 
-            string text5;
+            string purposeName;
             if (purpose0 == null)
-                text5 = "未設定";
+                purposeName = "未設定";
             else
-                text5 = purpose0.Name;
+                purposeName = purpose0.Name;
 
-            aggregateDataPipeDuct0.Purpose = text5;
+            aggregateDataPipeDuct0.Purpose = purposeName;
 
-            string text6;
+            string purposeKey;
             if (purpose0 == null)
-                text6 = "";
+                purposeKey = "";
             else
-                text6 = purpose0.Category + "|" + purpose0.PurposeType;
+                purposeKey = purpose0.Category + "|" + purpose0.PurposeType;
 
-            aggregateDataPipeDuct0.PurposeKey = text6;
+            aggregateDataPipeDuct0.PurposeKey = purposeKey;
 
             int purposeOrder;
             if (purpose0 == null)
@@ -1816,15 +1816,15 @@ namespace ValleLia.Entities.Facility {
             aggregateDataPipeDuct0.Item = item;
 
             //長さを集約用の寸法に設定
-            string text11 = null;
+            string lengthText = null;
             // The size column prefers the tooltip length and falls back to the length rounded to
             // whole units.
-            if (!GetParameter("ToolTipLength", ref text11)) {
-                double num9 = Calc.Round(Length, 0);
-                text11 = num9.ToString();
+            if (!GetParameter("ToolTipLength", ref lengthText)) {
+                double roundedLength = Calc.Round(Length, 0);
+                lengthText = roundedLength.ToString();
             }
 
-            aggregateDataPipeDuct0.Size = SizeToString + " " + text11 + "L";
+            aggregateDataPipeDuct0.Size = SizeToString + " " + lengthText + "L";
 
             //用途コード取得
             SetAggregateCustomPropertyZoneData(arg, aggregateDataPipeDuct0);
@@ -1880,15 +1880,15 @@ namespace ValleLia.Entities.Facility {
             object[] parameters = new object[] { 450.0, true };
 
             this.data = GetDataList(parameters);
-            bool flag0;
-            double num = 0.0;
-            flag0 = false;
-            if (reader.ReadDouble("Length", ref num)) {
-                this.data[0] = num;
+            bool innerFlange;
+            double length = 0.0;
+            innerFlange = false;
+            if (reader.ReadDouble("Length", ref length)) {
+                this.data[0] = length;
             }
 
-            if (reader.ReadBoolean("InnerFlange", ref flag0)) {
-                this.data[1] = flag0;
+            if (reader.ReadBoolean("InnerFlange", ref innerFlange)) {
+                this.data[1] = innerFlange;
             }
 
             GC.KeepAlive(this);
@@ -1913,8 +1913,8 @@ namespace ValleLia.Entities.Facility {
 
             if (this.data.Count > 1) {
                 if (this.data[1] != null) {
-                    bool flag = (bool)this.data[1];
-                    writer.WriteBoolean("InnerFlange", flag);
+                    bool innerFlange = (bool)this.data[1];
+                    writer.WriteBoolean("InnerFlange", innerFlange);
                 }
             }
 
@@ -1930,7 +1930,7 @@ namespace ValleLia.Entities.Facility {
         public override bool GetParameter(string name, ref string value)
         {
             Point point;
-            double num2;
+            double numericValue;
             bool rt = false;
 
             string linkedPointName = StringConvert.GetParameterName(name);
@@ -1946,8 +1946,8 @@ namespace ValleLia.Entities.Facility {
                 if (IsVerticalParts() && get_Height(1) > get_Height(2))
                     itemNo = 2;
                 double temp = get_Height((short)itemNo);
-                num2 = Calc.RoundEntity(temp);
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(temp);
+                value = numericValue.ToString();
             }
             else if (name == "OldFormatedSize") {
                 value = this.FormatedSize;
@@ -1964,76 +1964,76 @@ namespace ValleLia.Entities.Facility {
 
             if (name == "Length" || name == "Length_L") {
                 rt = true;
-                num2 = this.Length;
-                value = num2.ToString();
+                numericValue = this.Length;
+                value = numericValue.ToString();
             }
             else if (name == "ToolTipLength") {
                 rt = true;
 
-                num2 = Calc.Round(this.Length, 0);	//Calcクラス の Round は引数が小数点何桁か（以下）
+                numericValue = Calc.Round(this.Length, 0);	//Calcクラス の Round は引数が小数点何桁か（以下）
 
-                value = num2.ToString();
+                value = numericValue.ToString();
             }
             else if (name == "InnerFlange") {
                 rt = true;
-                bool flag = this.InnerFlange;
-                value = flag.ToString();
+                bool innerFlange = this.InnerFlange;
+                value = innerFlange.ToString();
             }
             else if (name == "T16") {
                 rt = true;
-                bool flag2 = this.T16;
-                value = flag2.ToString();
+                bool isT16 = this.T16;
+                value = isT16.ToString();
             }
 
             else if (name == "TopHeight") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeight(1));  //始端のトップ高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeight(1));  //始端のトップ高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeight") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeight(1));  //始端のボトム高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeight(1));  //始端のボトム高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "Height1") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_Height(1));  //始端のチャンバーの中心高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_Height(1));  //始端のチャンバーの中心高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "Height2") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_Height(2));  //終端のチャンバーの中心高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_Height(2));  //終端のチャンバーの中心高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "VerticalHeight1") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_Height(1));  //始端のチャンバーの中心高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_Height(1));  //始端のチャンバーの中心高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "VerticalHeight2") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_Height(2));  //終端のチャンバーの中心高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_Height(2));  //終端のチャンバーの中心高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "TopHeight1") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeight(1));  //始端のトップ高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeight(1));  //始端のトップ高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "TopHeight2") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeight(2));  //終端のトップ高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeight(2));  //終端のトップ高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeight1") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeight(1));  //始端のボトム高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeight(1));  //始端のボトム高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeight2") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeight(2));  //終端のボトム高さを取得する
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeight(2));  //終端のボトム高さを取得する
+                value = numericValue.ToString();
             }
             else if (name == "Duct_W") {
                 rt = true;
@@ -2059,33 +2059,33 @@ namespace ValleLia.Entities.Facility {
             }
             else if (name == "TopHeightWithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeightWithInsulation(1));  //始端のトップ保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeightWithInsulation(1));  //始端のトップ保温を含む高さ
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeightWithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeightWithInsulation(1));  //始端のボトム保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeightWithInsulation(1));  //始端のボトム保温を含む高さ
+                value = numericValue.ToString();
             }
             else if (name == "TopHeight1WithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeightWithInsulation(1));  //始端のトップ保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeightWithInsulation(1));  //始端のトップ保温を含む高さ
+                value = numericValue.ToString();
             }
             else if (name == "TopHeight2WithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_TopHeightWithInsulation(2));  //終端のトップ保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_TopHeightWithInsulation(2));  //終端のトップ保温を含む高さ
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeight1WithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeightWithInsulation(1));  //始端のボトム保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeightWithInsulation(1));  //始端のボトム保温を含む高さ
+                value = numericValue.ToString();
             }
             else if (name == "BottomHeight2WithInsulation") {
                 rt = true;
-                num2 = Calc.RoundEntity(get_BottomHeightWithInsulation(2));  //終端のボトム保温を含む高さ
-                value = num2.ToString();
+                numericValue = Calc.RoundEntity(get_BottomHeightWithInsulation(2));  //終端のボトム保温を含む高さ
+                value = numericValue.ToString();
             }
 
             else if (name == "BaseFloorName1") {
@@ -2293,17 +2293,17 @@ namespace ValleLia.Entities.Facility {
             else if (linkedPointName == "OnLineRidge") {
                 rt = true;
                 double num11 = StringConvert.GetParameterBracketToDouble(name, 0);
-                num2 = StringConvert.GetParameterBracketToDouble(name, 1);
+                numericValue = StringConvert.GetParameterBracketToDouble(name, 1);
 
-                point = get_OnLineRidge(num11, num2);
+                point = get_OnLineRidge(num11, numericValue);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineRidgeInnerFlange") {
                 rt = true;
                 double num12 = StringConvert.GetParameterBracketToDouble(name, 0);
-                num2 = StringConvert.GetParameterBracketToDouble(name, 1);
+                numericValue = StringConvert.GetParameterBracketToDouble(name, 1);
 
-                point = this[num12, num2];
+                point = this[num12, numericValue];
                 value = point.ToString();
             }
             else if (linkedPointName == "UpperPoint1") {
@@ -2428,16 +2428,16 @@ namespace ValleLia.Entities.Facility {
             }
             else if (name == "AddEdgeLength1") {
                 rt = true;
-                double num3 = StringConvert.ToDouble(value);
-                if (!Calc.IsNearZero(num3)) {
-                    this.Length = (this.Length + num3);
+                double startAddition = StringConvert.ToDouble(value);
+                if (!Calc.IsNearZero(startAddition)) {
+                    this.Length = (this.Length + startAddition);
                 }
             }
             else if (name == "AddEdgeLength2") {
                 rt = true;
-                double num4 = StringConvert.ToDouble(value);
-                if (!Calc.IsNearZero(num4)) {
-                    this.Length = (this.Length + num4);
+                double endAddition = StringConvert.ToDouble(value);
+                if (!Calc.IsNearZero(endAddition)) {
+                    this.Length = (this.Length + endAddition);
                 }
             }
 
@@ -2867,8 +2867,8 @@ namespace ValleLia.Entities.Facility {
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             ChainedItem item;
-            double num;
-            double num2;
+            double oppositeAngle;
+            double ridgeAngle;
             double f = 0.0;
             double depth = 0.0;
             double thickness = 0.0;
@@ -2904,29 +2904,29 @@ namespace ValleLia.Entities.Facility {
                         // The ridge angle is taken from the screen's perpendicular, so snapping
                         // follows the two visible silhouette edges: that angle and the angle 180°
                         // opposite.
-                        num2 = Plane.GetAngle(Point.Empty, item.Vector, yVector4, yVector3);
-                        num2 = Angle.Revise360(num2);
-                        num = Angle.Revise360(num2 + 180.0);
-                        num2 = Calc.Round(num2);
-                        num = Calc.Round(num);
-                        Point onLineCircumOfUpper = this.get_OnLineCircumOfUpper(num2);
-                        Point onLineCircumOfLower = this.get_OnLineCircumOfLower(num2);
+                        ridgeAngle = Plane.GetAngle(Point.Empty, item.Vector, yVector4, yVector3);
+                        ridgeAngle = Angle.Revise360(ridgeAngle);
+                        oppositeAngle = Angle.Revise360(ridgeAngle + 180.0);
+                        ridgeAngle = Calc.Round(ridgeAngle);
+                        oppositeAngle = Calc.Round(oppositeAngle);
+                        Point onLineCircumOfUpper = this.get_OnLineCircumOfUpper(ridgeAngle);
+                        Point onLineCircumOfLower = this.get_OnLineCircumOfLower(ridgeAngle);
                         Line line0 = new Line(onLineCircumOfLower, onLineCircumOfUpper);
-                        rt.AddOnLine(PrmName.get_OnLineRidges(num2), line0, drawingSurface);
-                        Point point = this.get_OnLineCircumOfUpper(num);
-                        Point point2 = this.get_OnLineCircumOfLower(num);
+                        rt.AddOnLine(PrmName.get_OnLineRidges(ridgeAngle), line0, drawingSurface);
+                        Point point = this.get_OnLineCircumOfUpper(oppositeAngle);
+                        Point point2 = this.get_OnLineCircumOfLower(oppositeAngle);
                         Line line = new Line(point2, point);
-                        rt.AddOnLine(PrmName.get_OnLineRidges(num), line, drawingSurface);
-                        point4 = this.get_OnLineCircumOfUpperInnerFlange(num2);
-                        point5 = this.get_OnLineCircumOfLowerInnerFlange(num2);
+                        rt.AddOnLine(PrmName.get_OnLineRidges(oppositeAngle), line, drawingSurface);
+                        point4 = this.get_OnLineCircumOfUpperInnerFlange(ridgeAngle);
+                        point5 = this.get_OnLineCircumOfLowerInnerFlange(ridgeAngle);
                         Line line2 = new Line(point5, point4);
-                        string text3 = "]";
-                        rt.AddOnLine(string.Concat("OnLineRidgeInnerFlange[", num2) + text3, line2, drawingSurface);
-                        Point point6 = this.get_OnLineCircumOfUpperInnerFlange(num);
-                        Point point7 = this.get_OnLineCircumOfLowerInnerFlange(num);
+                        string closeBracket = "]";
+                        rt.AddOnLine(string.Concat("OnLineRidgeInnerFlange[", ridgeAngle) + closeBracket, line2, drawingSurface);
+                        Point point6 = this.get_OnLineCircumOfUpperInnerFlange(oppositeAngle);
+                        Point point7 = this.get_OnLineCircumOfLowerInnerFlange(oppositeAngle);
                         Line line3 = new Line(point7, point6);
-                        string text5 = "]";
-                        rt.AddOnLine(string.Concat("OnLineRidgeInnerFlange[", num) + text5, line3, drawingSurface);
+                        string closeBracket2 = "]";
+                        rt.AddOnLine(string.Concat("OnLineRidgeInnerFlange[", oppositeAngle) + closeBracket2, line3, drawingSurface);
                         rt.AddOnLine("OnLine", item.Point, item2.Point, drawingSurface);
                     }
                     else {
@@ -3181,18 +3181,18 @@ namespace ValleLia.Entities.Facility {
                 return false;
             }
             base.Backup();
-            string text4 = null;
-            if (!GetParameter(arg.BasePointName, ref text4)) {
+            string pointText = null;
+            if (!GetParameter(arg.BasePointName, ref pointText)) {
                 GC.KeepAlive(this);
                 return false;
             }
-            Point point0 = Point.Parse(text4);
+            Point point0 = Point.Parse(pointText);
 
-            if (!GetParameter(arg.MovePointName, ref text4)) {
+            if (!GetParameter(arg.MovePointName, ref pointText)) {
                 GC.KeepAlive(this);
                 return false;
             }
-            Point text7 = Point.Parse(text4);
+            Point movePoint = Point.Parse(pointText);
 
             Point vector = base.Vector;
             Point normal = base.Normal;
@@ -3218,7 +3218,7 @@ namespace ValleLia.Entities.Facility {
             rectangle1.Normal = base.Normal;
             rectangle1.Vector = base.Vector;
 
-            if (arg.MeasureMoveRectangle( ref rectangle1, point0, text7))
+            if (arg.MeasureMoveRectangle( ref rectangle1, point0, movePoint))
             {
                 Point example1 = this.BasePoint;
                 Point example2 = base.Normal * this.get_ChainedItem(1).Size.Value1 * 0.5;
@@ -3261,11 +3261,11 @@ namespace ValleLia.Entities.Facility {
             double w1 = 0.0;
             double h1 = 0.0;
             double annotation;
-            double num2;
+            double otherSize;
             double size;
             Point point0;
             Point point1;
-            string text1 = null;
+            string pointText = null;
 
             if (this.IsShowCenterLine()) {
                 return false;
@@ -3287,7 +3287,7 @@ namespace ValleLia.Entities.Facility {
             if (vector.IsParallel(base.YVector))
             {
                 annotation = this.items[1].Size.Value1;
-                num2 = this.items[1].Size.Value2;
+                otherSize = this.items[1].Size.Value2;
                 size = annotation * 0.5;
                 plane.Normal = base.YVector;
                 plane.Point = this.items[1].Point + plane.Normal * size;
@@ -3299,7 +3299,7 @@ namespace ValleLia.Entities.Facility {
                 if (this.InnerFlange)
                 {
                     w1 = f * 2.0 + annotation;
-                    h1 = f * 2.0 + num2;
+                    h1 = f * 2.0 + otherSize;
                     plane3 = plane;
                     plane3.Move(plane.Normal * f);
                     plane4 = plane2;
@@ -3309,7 +3309,7 @@ namespace ValleLia.Entities.Facility {
             else if (vector.IsParallel(base.Normal))
             {
                 annotation = this.items[1].Size.Value2;
-                num2 = this.items[1].Size.Value1;
+                otherSize = this.items[1].Size.Value1;
                 size = annotation * 0.5;
                 plane.Normal = base.Normal;
                 plane.Point = this.items[1].Point + plane.Normal * size;
@@ -3321,7 +3321,7 @@ namespace ValleLia.Entities.Facility {
                 if (this.InnerFlange)
                 {
                     w1 = f * 2.0 + annotation;
-                    h1 = f * 2.0 + num2;
+                    h1 = f * 2.0 + otherSize;
                     plane3 = plane;
                     plane3.Move(plane.Normal * f);
                     plane4 = plane2;
@@ -3334,24 +3334,24 @@ namespace ValleLia.Entities.Facility {
                 return false;
             }
 
-            if (!this.GetParameter(linkedPointName0, ref text1))
+            if (!this.GetParameter(linkedPointName0, ref pointText))
             {
                 return false;
             }
-            point0 = Point.Parse(text1);
+            point0 = Point.Parse(pointText);
 
-            if (!this.GetParameter(linkedPointName1, ref text1))
+            if (!this.GetParameter(linkedPointName1, ref pointText))
             {
                 return false;
             }
-            point1 = Point.Parse(text1);
+            point1 = Point.Parse(pointText);
 
             // Points on the outer faces report the bare size. Points on the flange faces report
             // the size plus the offset on both sides. For example, 500 with 20 gives 540.
             if (plane.Contains(point0) && plane2.Contains(point1) || plane.Contains(point1) && plane2.Contains(point0))
             {
                 wLength = annotation;
-                hLength = num2;
+                hLength = otherSize;
                 GC.KeepAlive(this);
                 return true;
             }
@@ -3495,14 +3495,14 @@ namespace ValleLia.Entities.Facility {
                             rt.Center = box0.Center;
                             first = false;
                         }
-                        int num5 = 0;
+                        int cornerIndex = 0;
                         // Each solid box contributes its eight corners.
                         do {
-                            point0 = box0.get_Edge(num5);
+                            point0 = box0.get_Edge(cornerIndex);
                             rt.ExpandArea(point0);
-                            num5 = num5 + 1;
+                            cornerIndex = cornerIndex + 1;
                         }
-                        while (num5 < 8);
+                        while (cornerIndex < 8);
                     }
                 }
             }
