@@ -727,13 +727,13 @@ public class SilentElbow : DuctParts, IDordeNoExport
     /// <returns>作業フラグ</returns>
     public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
     {
-        var flag = base.GetContainerNodeWorkFlag(name);
-        if (flag == ContainerNode.WorkFlag.RemakeUnconditional)
+        var workFlag = base.GetContainerNodeWorkFlag(name);
+        if (workFlag == ContainerNode.WorkFlag.RemakeUnconditional)
         {
             GC.KeepAlive(this);
             return ContainerNode.WorkFlag.RemakeUnconditional;
         }
-        return flag;
+        return workFlag;
     }
 
 
