@@ -760,15 +760,15 @@ namespace ValleLia.Entities.Facility
                         bezier.Points[2] = ft.C2;
                         bezier.Points[3] = ft.E;
                     }
-                    // num is the index of the last cubic, and its first point lies at num * 3. For
-                    // example, 13 points hold 4 cubics, so num is 3 and the points used are 9 to
+                    // lastCubic is the index of the last cubic, and its first point lies at lastCubic * 3. For
+                    // example, 13 points hold 4 cubics, so lastCubic is 3 and the points used are 9 to
                     // 12.
-                    var num = bezier.Points.Count / 3 - 1;
-                    if (prgE >= 0 && prgE <= 1 && !Math.Calc.IsNearValue(prgS, 1) && bezier.GetBezier(num, ref ft))
+                    var lastCubic = bezier.Points.Count / 3 - 1;
+                    if (prgE >= 0 && prgE <= 1 && !Math.Calc.IsNearValue(prgS, 1) && bezier.GetBezier(lastCubic, ref ft))
                     {
                         ft = ft.Trim(prgE, false);
 
-                        var pos = num * 3;
+                        var pos = lastCubic * 3;
                         bezier.Points[pos] = ft.S;
                         bezier.Points[pos + 1] = ft.C1;
                         bezier.Points[pos + 2] = ft.C2;

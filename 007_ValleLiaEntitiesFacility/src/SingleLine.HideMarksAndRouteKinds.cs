@@ -876,7 +876,7 @@ namespace ValleLia.Entities.Facility
 
 					List<uint> ids = new List<uint>();
 
-					object num = null;
+					object routeId = null;
 
 					for (int i = 0; i < OnLineIDs.Count; i++)
 					{
@@ -885,23 +885,23 @@ namespace ValleLia.Entities.Facility
 						{
 							if (entity.IsRoute())
 							{
-								num = entity.ID;
+								routeId = entity.ID;
 							}
 
-							if (num != null)
+							if (routeId != null)
 							{
 								ids.Add(OnLineIDs[i]);
 							}
 						}
 					}
 
-					if (num != null)
+					if (routeId != null)
 					{
 						// Walk back from the end and drop IDs until the last route's ID is
 						// reached. That ID is kept.
 						for (int i = ids.Count - 1; i >= 0; i--)
 						{
-							if (ids[i] == (uint)num)
+							if (ids[i] == (uint)routeId)
 							{
 								break;
 							}

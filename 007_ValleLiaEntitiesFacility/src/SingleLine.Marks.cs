@@ -959,7 +959,7 @@ namespace ValleLia.Entities.Facility
 
             Primitives.Primitives primitives = new Primitives.Primitives();
 
-            int num = 0;
+            int keyNo = 0;
 
             FacilityEntity rootEntity = null;
 
@@ -1153,10 +1153,10 @@ namespace ValleLia.Entities.Facility
                                 skey = key;
                                 // A running suffix is added to the keys, so that primitives from
                                 // several areas do not collide in the combined set.
-                                primitives.Add(skey + num, primi[skey]);
+                                primitives.Add(skey + keyNo, primi[skey]);
                             }
 
-                            num = num + 1;
+                            keyNo = keyNo + 1;
                         }
 
 
@@ -1211,10 +1211,10 @@ namespace ValleLia.Entities.Facility
                                         foreach (string key1 in primi1.Keys)
                                         {
                                             key = key1;
-                                            primitives.Add(key + num, primi1[key]);
+                                            primitives.Add(key + keyNo, primi1[key]);
                                         }
 
-                                        num = num + 1;
+                                        keyNo = keyNo + 1;
                                     }
 
                                 }
@@ -1234,10 +1234,10 @@ namespace ValleLia.Entities.Facility
                                         foreach (string key1 in primi2.Keys)
                                         {
                                             key = key1;
-                                            primitives.Add(key + num, primi2[key]);
+                                            primitives.Add(key + keyNo, primi2[key]);
                                         }
 
-                                        num = num + 1;
+                                        keyNo = keyNo + 1;
                                     }
                                 }
                             }
