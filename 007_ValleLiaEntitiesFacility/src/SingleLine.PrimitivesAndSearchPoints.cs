@@ -61,12 +61,12 @@ public partial class SingleLine : FacilityEntity, IRoute
         // itself in the list before remapping.
         if (markHideViewIDs != null)
         {
-            bool flag = false;
+            bool sourceHidden = false;
             for (i = 0; i < markHideViewIDs.Count; i++)
             {
                 if (markHideViewIDs[i] == info.CopyViewportID)
                 {
-                    flag = true;
+                    sourceHidden = true;
                 }
                 if (info.Dictionary.ContainsKey(markHideViewIDs[i]))
                 {
@@ -80,7 +80,7 @@ public partial class SingleLine : FacilityEntity, IRoute
             // are added if the source hid marks and removed otherwise. A zero ID is ignored.
             if (info.CopyViewportID != 0)
             {
-                if (flag)
+                if (sourceHidden)
                 {
                     foreach (uint viewportSameNameID in info.ViewportSameNameIDs)
                     {
@@ -115,7 +115,7 @@ public partial class SingleLine : FacilityEntity, IRoute
         Dictionary<uint, Point> dictionary = new Dictionary<uint, Point>();
         if (singleMarkOffsets != null && singleMarkOffsets.Count > 0)
         {
-            bool flag2 = false;
+            bool hasCopiedOffset = false;
             Point point = default(Point);
             foreach (uint key in singleMarkOffsets.Keys)
             {
@@ -124,7 +124,7 @@ public partial class SingleLine : FacilityEntity, IRoute
                 if (singleMarkOffsets.ContainsKey(info.CopyViewportID))
                 {
                     point = singleMarkOffsets[info.CopyViewportID];
-                    flag2 = true;
+                    hasCopiedOffset = true;
                 }
                 if (info.Dictionary.ContainsKey(key))
                 {
@@ -136,7 +136,7 @@ public partial class SingleLine : FacilityEntity, IRoute
             // viewport had none.
             if (info.CopyViewportID != 0)
             {
-                if (flag2)
+                if (hasCopiedOffset)
                 {
                     foreach (uint viewportSameNameID3 in info.ViewportSameNameIDs)
                     {
@@ -256,10 +256,10 @@ public partial class SingleLine : FacilityEntity, IRoute
         }
         if (OnLineIDs != null && OnLineIDs.Count != 0)
         {
-            bool flag = false;
+            bool flowHidden = false;
             if (drawingSurface != null)
             {
-                flag = IsFlowDispHide(drawingSurface);
+                flowHidden = IsFlowDispHide(drawingSurface);
             }
             // A neck route draws through its own single-neck primitives. If those are empty, a
             // square-plus point at the start is drawn as a placeholder.
@@ -329,7 +329,7 @@ public partial class SingleLine : FacilityEntity, IRoute
                                         value.SetCGColor(displayCheckColor);
                                     }
                                 }
-                                if (flag)
+                                if (flowHidden)
                                 {
                                     SetHideAreaMode(flowDispPrimitive);
                                 }
@@ -358,10 +358,10 @@ public partial class SingleLine : FacilityEntity, IRoute
                 GetPrimitives_TrimmingCellExtraLine(isStartEdge: true, drawingSurface, ref list);
                 GetPrimitives_TrimmingCellExtraLine(isStartEdge: false, drawingSurface, ref list);
             }
-            bool flag2 = IsFlexibleDuct();
+            bool isFlexible = IsFlexibleDuct();
             Primitives.Primitives primitivesCutMark = GetPrimitivesCutMark(drawingSurface, list);
-            bool flag3 = true;
-            Primitives.Primitives primitives3 = (flag2 ? GetPrimitivesSingleLineFlexible(base.ID, list, drawingSurface, clipCheck, ref flag3) : GetPrimitivesSingleLineNormal(list, drawingSurface, ref flag3));
+            bool flowMarked = true;
+            Primitives.Primitives primitives3 = (isFlexible ? GetPrimitivesSingleLineFlexible(base.ID, list, drawingSurface, clipCheck, ref flowMarked) : GetPrimitivesSingleLineNormal(list, drawingSurface, ref flowMarked));
             if (primitivesCutMark != null)
             {
                 foreach (string key2 in primitivesCutMark.Keys)
@@ -370,8 +370,8 @@ public partial class SingleLine : FacilityEntity, IRoute
                 }
             }
             // The flow mark is added here only when the line primitives did not already report it,
-            // shown by flag3 staying false.
-            if (!flag3 && drawingSurface.IsNeedFlow && IsFlowDisp() && list.Count > 0)
+            // shown by flowMarked staying false.
+            if (!flowMarked && drawingSurface.IsNeedFlow && IsFlowDisp() && list.Count > 0)
             {
                 ExpandRouteInfo expandRouteInfo = GetExpandRouteInfo();
                 if (expandRouteInfo != null)
@@ -392,57 +392,57 @@ public partial class SingleLine : FacilityEntity, IRoute
                     // 10 are reduced by 10.
                     if (clipCheck && !clippedResult.ContainsSW(0))
                     {
-                        int num = 0;
+                        int runNo = 0;
                         int i = 0;
                         if (0 < list.Count)
                         {
                             do
                             {
-                                int num2 = i;
-                                int num3 = -1;
-                                int num4 = -1;
+                                int spanIndex = i;
+                                int firstSpan = -1;
+                                int lastSpan = -1;
                                 if (i < list.Count)
                                 {
-                                    int num5;
+                                    int clipFlag;
                                     do
                                     {
-                                        num5 = list[num2].ClipFlag;
-                                        if (num5 > 10)
+                                        clipFlag = list[spanIndex].ClipFlag;
+                                        if (clipFlag > 10)
                                         {
-                                            num5 -= 10;
+                                            clipFlag -= 10;
                                         }
                                         // Hide spans count inside a run only when they are neither
                                         // its first span nor the list's last span and are
                                         // unclipped.
-                                        if (list[num2].Type == LineArea.LineType.SingleLine || (list[num2].Type == LineArea.LineType.Hide && num2 != i && num2 != list.Count - 1 && num5 == 0))
+                                        if (list[spanIndex].Type == LineArea.LineType.SingleLine || (list[spanIndex].Type == LineArea.LineType.Hide && spanIndex != i && spanIndex != list.Count - 1 && clipFlag == 0))
                                         {
-                                            num3 = ((num3 >= 0) ? num3 : num2);
-                                            num4 = num2;
+                                            firstSpan = ((firstSpan >= 0) ? firstSpan : spanIndex);
+                                            lastSpan = spanIndex;
                                         }
-                                        num2++;
+                                        spanIndex++;
                                     }
-                                    while (num5 != 2 && num5 != 3 && num2 < list.Count);
+                                    while (clipFlag != 2 && clipFlag != 3 && spanIndex < list.Count);
                                 }
-                                i = num2;
+                                i = spanIndex;
                                 // If a run has no drawable span, hide spans at either list end
                                 // define the mark line instead.
-                                if (num3 < 0 && num4 < 0)
+                                if (firstSpan < 0 && lastSpan < 0)
                                 {
                                     if (list[0].Type == LineArea.LineType.Hide)
                                     {
-                                        num3 = 0;
-                                        num4 = (list[list.Count - 1].Type == LineArea.LineType.Hide) ? (list.Count - 1) : 0;
+                                        firstSpan = 0;
+                                        lastSpan = (list[list.Count - 1].Type == LineArea.LineType.Hide) ? (list.Count - 1) : 0;
                                     }
                                     else if (list[list.Count - 1].Type == LineArea.LineType.Hide)
                                     {
-                                        num3 = list.Count - 1;
-                                        num4 = list.Count - 1;
+                                        firstSpan = list.Count - 1;
+                                        lastSpan = list.Count - 1;
                                     }
                                 }
-                                if (num3 >= 0 && num4 >= 0)
+                                if (firstSpan >= 0 && lastSpan >= 0)
                                 {
-                                    line2.S = list[num3].S;
-                                    line2.E = list[num4].E;
+                                    line2.S = list[firstSpan].S;
+                                    line2.E = list[lastSpan].E;
                                 }
                                 Primitives.Primitives flowDispPrimitive2 = GetFlowDispPrimitive(line2, drawingSurface);
                                 if (flowDispPrimitive2 != null)
@@ -457,7 +457,7 @@ public partial class SingleLine : FacilityEntity, IRoute
                                             value2.SetCGColor(displayCheckColor2);
                                         }
                                     }
-                                    if (flag)
+                                    if (flowHidden)
                                     {
                                         SetHideAreaMode(flowDispPrimitive2);
                                     }
@@ -465,17 +465,17 @@ public partial class SingleLine : FacilityEntity, IRoute
                                     {
                                         // Keys after the first run get the run number added, so
                                         // marks from separate runs do not collide.
-                                        if (num == 0)
+                                        if (runNo == 0)
                                         {
                                             primitives3.Add(key3, flowDispPrimitive2[key3]);
                                         }
                                         else
                                         {
-                                            primitives3.Add(key3 + num, flowDispPrimitive2[key3]);
+                                            primitives3.Add(key3 + runNo, flowDispPrimitive2[key3]);
                                         }
                                     }
                                 }
-                                num++;
+                                runNo++;
                             }
                             while (i < list.Count);
                         }
@@ -495,7 +495,7 @@ public partial class SingleLine : FacilityEntity, IRoute
                                     value3.SetCGColor(displayCheckColor3);
                                 }
                             }
-                            if (flag)
+                            if (flowHidden)
                             {
                                 SetHideAreaMode(flowDispPrimitive3);
                             }
@@ -655,7 +655,7 @@ public partial class SingleLine : FacilityEntity, IRoute
             // entry.
             Point point2 = primitives_GetCellExtraLinePoints[0];
             int i = 0;
-            for (int num2 = areaList.Count - 1; i < num2; i++)
+            for (int lastIndex = areaList.Count - 1; i < lastIndex; i++)
             {
                 if (areaList[i].Type != LineArea.LineType.SingleLine)
                 {
@@ -821,16 +821,16 @@ public partial class SingleLine : FacilityEntity, IRoute
             if (pointArray != null && pointArray.Count >= 1)
             {
                 Point point2 = pointArray[0];
-                double num = Point.Valvavan(point2 - point, a);
+                double minProjection = Point.Valvavan(point2 - point, a);
                 int i = 1;
                 if (1 < pointArray.Count)
                 {
                     do
                     {
-                        double num2 = Point.Valvavan(pointArray[i] - point, a);
-                        if (num2 < num)
+                        double candidateProjection = Point.Valvavan(pointArray[i] - point, a);
+                        if (candidateProjection < minProjection)
                         {
-                            num = num2;
+                            minProjection = candidateProjection;
                             point2 = pointArray[i];
                         }
                         i++;
@@ -848,8 +848,8 @@ public partial class SingleLine : FacilityEntity, IRoute
                 Point normal = a3.UnitVector();
                 plane.Normal = normal;
                 // A crossing behind the route end, against the direction, sets isReverse.
-                int num3 = ((Point.Valvavan(point2 - point, p) < 0.0) ? 1 : 0);
-                isReverse = num3 != 0;
+                int isBehind = ((Point.Valvavan(point2 - point, p) < 0.0) ? 1 : 0);
+                isReverse = isBehind != 0;
                 ValleLia.Math.PointArray pointArray2 = new ValleLia.Math.PointArray();
                 Point zVector = Point.ZVector;
                 Point p6 = plane.Project(point, zVector);
