@@ -67,44 +67,44 @@ namespace ValleLia.Entities.Facility
                         // These defaults come from this line's own geometry. They are replaced
                         // when the route is a Duct, Pipe or ElRack, so those types decide for
                         // themselves whether they are flat or vertical.
-                        bool flag = Calc.IsNearValue(Height1, Height2);
-                        bool flag2 = StartPoint.IsNearXY(EndPoint);
+                        bool isFlat = Calc.IsNearValue(Height1, Height2);
+                        bool isVertical = StartPoint.IsNearXY(EndPoint);
                         if (facilityEntity is Duct)
                         {
                             Duct duct = (Duct)facilityEntity;
-                            flag = duct.IsFlatRoute();
-                            flag2 = duct.IsVerticalRoute();
+                            isFlat = duct.IsFlatRoute();
+                            isVertical = duct.IsVerticalRoute();
                         }
                         else if (facilityEntity is Pipe)
                         {
                             Pipe pipe = (Pipe)facilityEntity;
-                            flag = pipe.IsFlatRoute();
-                            flag2 = pipe.IsVerticalRoute();
+                            isFlat = pipe.IsFlatRoute();
+                            isVertical = pipe.IsVerticalRoute();
                         }
                         else if (facilityEntity is ElRack)
                         {
                             ElRack elRack = (ElRack)facilityEntity;
-                            flag = elRack.IsFlatRoute();
-                            flag2 = elRack.IsVerticalRoute();
+                            isFlat = elRack.IsFlatRoute();
+                            isVertical = elRack.IsVerticalRoute();
                         }
                         // A flat route shows one floor and height, for example "1FL+2500". A
                         // sloped or vertical route shows a range, for example "1FL+2500～2FL+3000".
-                        if (flag)
+                        if (isFlat)
                         {
                             PropertyInfo value3 = Application.PropertyInfos["Route.BaseFloorName"];
                             text += base.GetPropertyText(value3);
                             PropertyInfo value4 = Application.PropertyInfos["Route.Height"];
-                            string text2 = base.GetPropertyText(value4).Replace("mm", "");
+                            string heightText = base.GetPropertyText(value4).Replace("mm", "");
                             // A sign is added only for values that are not negative, because
                             // negative text already carries its own "-". Zero therefore shows as
                             // "+0".
-                            if (StringConvert.ToDouble(text2) >= 0.0)
+                            if (StringConvert.ToDouble(heightText) >= 0.0)
                             {
-                                text = text + "+" + text2;
+                                text = text + "+" + heightText;
                             }
                             else
                             {
-                                text += text2;
+                                text += heightText;
                             }
                         }
                         else
@@ -113,14 +113,14 @@ namespace ValleLia.Entities.Facility
                             string propertyText = base.GetPropertyText(value5);
                             text += propertyText;
                             PropertyInfo value6 = Application.PropertyInfos["Route.Height1"];
-                            string text2 = base.GetPropertyText(value6).Replace(" mm", "");
-                            if (StringConvert.ToDouble(text2) >= 0.0)
+                            string rangeHeightText = base.GetPropertyText(value6).Replace(" mm", "");
+                            if (StringConvert.ToDouble(rangeHeightText) >= 0.0)
                             {
-                                text = text + "+" + text2 + "～";
+                                text = text + "+" + rangeHeightText + "～";
                             }
                             else
                             {
-                                text = text + text2 + "～";
+                                text = text + rangeHeightText + "～";
                             }
                             PropertyInfo value7 = Application.PropertyInfos["Route.BaseFloorName2"];
                             string propertyText2 = base.GetPropertyText(value7);
@@ -131,19 +131,19 @@ namespace ValleLia.Entities.Facility
                                 text += propertyText2;
                             }
                             PropertyInfo value8 = Application.PropertyInfos["Route.Height2"];
-                            text2 = base.GetPropertyText(value8).Replace(" mm", "");
-                            if (StringConvert.ToDouble(text2) >= 0.0)
+                            rangeHeightText = base.GetPropertyText(value8).Replace(" mm", "");
+                            if (StringConvert.ToDouble(rangeHeightText) >= 0.0)
                             {
-                                text = text + "+" + text2;
+                                text = text + "+" + rangeHeightText;
                             }
                             else
                             {
-                                text += text2;
+                                text += rangeHeightText;
                             }
                             // A slope in brackets is added only for routes that are neither
                             // vertical nor electric. Every other case gets just a space before the
                             // length.
-                            if (!flag2 && !facilityEntity.IsElectric())
+                            if (!isVertical && !facilityEntity.IsElectric())
                             {
                                 PropertyInfo value9 = Application.PropertyInfos["Route.Slope"];
                                 if (string.IsNullOrEmpty(base.GetPropertyText(value9)))
@@ -291,14 +291,14 @@ namespace ValleLia.Entities.Facility
             FacilityEntity firstRoute = GetFirstRoute();
             if (firstRoute != null)
             {
-                bool flag = false;
+                bool addedHere = false;
                 // The route's ID is added to the selection only for this call, so that the route
                 // produces data. The flag records that it was added here, so the selection can be
                 // restored when nothing is returned.
                 if (!((KeyedCollection<uint, uint>)arg.SelectIDs).Contains(firstRoute.ID))
                 {
                     ((Collection<uint>)arg.SelectIDs).Add(firstRoute.ID);
-                    flag = true;
+                    addedHere = true;
                 }
                 AggregateData[] array = firstRoute.GetAggregateData(arg, aggregateFile, zones);
                 if (array == null)
@@ -326,7 +326,7 @@ namespace ValleLia.Entities.Facility
                 }
                 // When nothing usable was returned, the temporary ID is removed. When data is
                 // returned, the added ID stays in the selection.
-                if (flag)
+                if (addedHere)
                 {
                     ((KeyedCollection<uint, uint>)arg.SelectIDs).Remove(firstRoute.ID);
                 }
@@ -410,11 +410,11 @@ namespace ValleLia.Entities.Facility
         {
             base.Read(reader);
             reader.ReadVector("Vector", ref vector);
-            int num = 0;
-            if (reader.ReadInt32("OnLineIDsCount", ref num))
+            int itemCount = 0;
+            if (reader.ReadInt32("OnLineIDsCount", ref itemCount))
             {
                 onLineIDs = new List<uint>();
-                for (int i = 0; i < num; i = i + 1)
+                for (int i = 0; i < itemCount; i = i + 1)
                 {
                     uint value = 0;
                     // An ID that fails to read is skipped, so the list can end up shorter than the
@@ -428,10 +428,10 @@ namespace ValleLia.Entities.Facility
             reader.ReadBoolean("CodePartsPathMode", ref codePartsPathMode);
             reader.ReadString("Code", ref code);
             reader.ReadBoolean("CenterLineMode", ref centerLineMode);
-            if (reader.ReadInt32("SingleMarkOffsetsCount", ref num))
+            if (reader.ReadInt32("SingleMarkOffsetsCount", ref itemCount))
             {
                 singleMarkOffsets = new Dictionary<uint, ValleLia.Math.Point>();
-                for (int j = 0; j < num; j = j + 1)
+                for (int j = 0; j < itemCount; j = j + 1)
                 {
                     uint key = 0;
                     // A key that fails to read drops its offset as well. A duplicate key makes
@@ -445,10 +445,10 @@ namespace ValleLia.Entities.Facility
                 }
             }
             reader.ReadBoolean("MarkHide", ref markHide);
-            if (reader.ReadInt32("MarkHideViewIDsCount", ref num))
+            if (reader.ReadInt32("MarkHideViewIDsCount", ref itemCount))
             {
                 markHideViewIDs = new List<uint>();
-                for (int k = 0; k < num; k = k + 1)
+                for (int k = 0; k < itemCount; k = k + 1)
                 {
                     uint value3 = 0;
                     if (reader.ReadID("MarkHideViewID." + k, ref value3))
@@ -483,15 +483,15 @@ namespace ValleLia.Entities.Facility
             if (singleMarkOffsets != null)
             {
                 writer.WriteInt32("SingleMarkOffsetsCount", singleMarkOffsets.Count);
-                int num = 0;
+                int entryNo = 0;
                 // Entries are numbered in the order the keys are enumerated. Read only needs Key
                 // and Value to share the same index, not any particular order.
                 foreach (uint current in singleMarkOffsets.Keys)
                 {
-                    writer.WriteID("SingleMarkOffset." + num + ".Key", current);
+                    writer.WriteID("SingleMarkOffset." + entryNo + ".Key", current);
                     ValleLia.Math.Point value = singleMarkOffsets[current];
-                    writer.WritePoint("SingleMarkOffset." + num + ".Value", value);
-                    num++;
+                    writer.WritePoint("SingleMarkOffset." + entryNo + ".Value", value);
+                    entryNo++;
                 }
             }
             writer.WriteBoolean("MarkHide", markHide);
