@@ -341,7 +341,7 @@ namespace ValleLia.Entities.Facility
         {
             // A bend pipe decides the result on its own. Otherwise the answer comes from the first
             // pipe alone, and finding a second non-bend pipe before any bend returns false.
-            bool flag = false;
+            bool haveFaked = false;
             int okCount = 0;
             for (int i = 0; i < OnLineIDs.Count; ++i)
             {
@@ -362,12 +362,12 @@ namespace ValleLia.Entities.Facility
                 {
                     return false;
                 }
-                flag = p.HaveFakedLength();
+                haveFaked = p.HaveFakedLength();
                 ++okCount;
             }
 
             GC.KeepAlive(this);
-            return flag;
+            return haveFaked;
         }
 
         /// <summary>
