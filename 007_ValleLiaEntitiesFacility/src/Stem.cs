@@ -496,8 +496,8 @@ namespace ValleLia.Entities.Facility {
 					string codeData = "5005300";
 					// Substring needs at least 11 characters in stemCode, which the prefix check
 					// above guarantees here.
-					double num = StringConvert.ToDouble(stemCode.Substring(codeData.Length, 4));
-					if (num < 3000 || num > 5306) {
+					double codeNumber = StringConvert.ToDouble(stemCode.Substring(codeData.Length, 4));
+					if (codeNumber < 3000 || codeNumber > 5306) {
 						return null;
 					}
 				}
@@ -550,8 +550,8 @@ namespace ValleLia.Entities.Facility {
 					else {
 						//3000～5306
 						string codeData = "5005300";
-						double num = StringConvert.ToDouble(stemCode.Substring(codeData.Length, 4));
-						if (num >= 3000 && num <= 5306) {
+						double typeCodeNumber = StringConvert.ToDouble(stemCode.Substring(codeData.Length, 4));
+						if (typeCodeNumber >= 3000 && typeCodeNumber <= 5306) {
 							retVal[10] = "パッケージエアコン";
 						}
 					}
