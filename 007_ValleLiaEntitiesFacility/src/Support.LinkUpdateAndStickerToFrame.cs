@@ -577,7 +577,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="maxLength">最大寸法値。</param>
         private void StickerToFrameForHanger(short insertID, Point point, double maxLength)
         {
-            double num, distance;
+            double newParameter, distance;
             var info = this.GetSupportInsertItem(insertID);
             if (info != null)
             {
@@ -621,22 +621,22 @@ namespace ValleLia.Entities.Facility
                 {
                     if (this.IsHangerWithSteadyRest)
                     {
-                        num = p6 - distance;
-                        if (maxLength >= 0 && lengthH - num >= maxLength)
+                        newParameter = p6 - distance;
+                        if (maxLength >= 0 && lengthH - newParameter >= maxLength)
                         {
-                            num = lengthH - maxLength;
+                            newParameter = lengthH - maxLength;
                         }
-                        this.SetParameter("パラメータ⑥", num.ToString());
+                        this.SetParameter("パラメータ⑥", newParameter.ToString());
                     }
                 }
                 else if (info.Name == "b" && this.IsHangerWithSteadyRest)
                 {
-                    num = p7 - distance;
-                    if (maxLength >= 0 && lengthH - num >= maxLength)
+                    newParameter = p7 - distance;
+                    if (maxLength >= 0 && lengthH - newParameter >= maxLength)
                     {
-                        num = lengthH - maxLength;
+                        newParameter = lengthH - maxLength;
                     }
-                    this.SetParameter("パラメータ⑦", num.ToString());
+                    this.SetParameter("パラメータ⑦", newParameter.ToString());
                 }
                 GC.KeepAlive(this);
             }

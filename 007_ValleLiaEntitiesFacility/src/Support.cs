@@ -1278,11 +1278,11 @@ public partial class Support : SteelParts, IModifyOnAxis, IModifyOnPlane, IModif
                 }
                 else if (IsHanger || IsHangerWithSteadyRest)
                 {
-                    var num = GetParameterDouble("パラメータＺ") * 2.0;
+                    var twiceZ = GetParameterDouble("パラメータＺ") * 2.0;
                     // Evaluated left to right, so Y and 2·Z are added as numbers before "W" turns
                     // the result into a string. For example, Y = 300 and Z = 50 gives "400W", not
                     // "30050W".
-                    var parameterDouble3 = GetParameterDouble("パラメータＹ") + num + "W";
+                    var parameterDouble3 = GetParameterDouble("パラメータＹ") + twiceZ + "W";
                     text = parameterDouble3.ToString();
                 }
                 else if (IsSupportSteel)
