@@ -2759,10 +2759,10 @@ namespace ValleLia.Entities.Facility
                                         Point ext = this.ExternalBasePoint;
                                         prim10.Move(ext);
                                     }
-                                    PrimitiveList list10 = new PrimitiveList { };
+                                    PrimitiveList ownList = new PrimitiveList { };
                                     foreach (Primitive prim in prim10.Values)
                                     {
-                                        list10.Add(prim);
+                                        ownList.Add(prim);
                                     }
                                     Primitives.Primitives prim20 = user.GetPartsItem().GetPrimitives(Part.ViewMaskFlags.All);
                                     if (user.IsExternal)
@@ -2770,54 +2770,54 @@ namespace ValleLia.Entities.Facility
                                         Point ext = user.ExternalBasePoint;
                                         prim20.Move(ext);
                                     }
-                                    PrimitiveList list20 = new PrimitiveList { };
+                                    PrimitiveList userList = new PrimitiveList { };
                                     foreach (Primitive prim in prim20.Values)
                                     {
-                                        list20.Add(prim);
+                                        userList.Add(prim);
                                     }
                                     // Primitiveの並びが前後する場合があるので、
                                     // 前後しても判定可能にする
-                                    if (list10.Count != list20.Count)
+                                    if (ownList.Count != userList.Count)
                                     {
                                         GC.KeepAlive(this);
                                         return false;
                                     }
                                     // This is an order-independent match. The first remaining
-                                    // primitive of list10 is looked up in list20; on a match both
+                                    // primitive of ownList is looked up in userList; on a match both
                                     // are removed and the scan restarts. The loop stops at the
-                                    // first primitive without a partner, and then list10 is
+                                    // first primitive without a partner, and then ownList is
                                     // non-empty, so the result is false.
                                     int isContinue = 0;
-                                    if (list10.Count > 0)
+                                    if (ownList.Count > 0)
                                     {
                                         while (isContinue == 0)
                                         {
-                                            for (int i = 0; i < list20.Count; i++)
+                                            for (int i = 0; i < userList.Count; i++)
                                             {
                                                 bool near;
-                                                PolygonMesh p1 = list10[0] as PolygonMesh;
-                                                PolygonMesh p2 = list20[i] as PolygonMesh;
+                                                PolygonMesh p1 = ownList[0] as PolygonMesh;
+                                                PolygonMesh p2 = userList[i] as PolygonMesh;
                                                 if (p1 != null && p2 != null)
                                                 {
                                                     near = p1.IsNearStrict(p2, 2);
                                                 }
                                                 else
                                                 {
-                                                    near = list10[0].IsNear(list20[i], 0.001) || list10[0].IsNear(list20[i], 2, 1, 2);
+                                                    near = ownList[0].IsNear(userList[i], 0.001) || ownList[0].IsNear(userList[i], 2, 1, 2);
                                                 }
                                                 if (near)
                                                 {
-                                                    list10.RemoveAt(0);
-                                                    list20.RemoveAt(i);
+                                                    ownList.RemoveAt(0);
+                                                    userList.RemoveAt(i);
                                                     isContinue = -1;
                                                     break;
                                                 }
                                             }
                                             isContinue++;
-                                            if (isContinue >= list10.Count) break;
+                                            if (isContinue >= ownList.Count) break;
                                         }
                                     }
-                                    if (list10.Count != 0)
+                                    if (ownList.Count != 0)
                                     {
                                         GC.KeepAlive(this);
                                         return false;
@@ -2944,46 +2944,46 @@ namespace ValleLia.Entities.Facility
                     if ((string.IsNullOrEmpty(str1) && string.IsNullOrEmpty(str2)) || str1 == str2)
                     {
                         Primitives.Primitives prim10 = this.GetPartsItem().GetPrimitives(Part.ViewMaskFlags.All);
-                        PrimitiveList list10 = new PrimitiveList { };
+                        PrimitiveList ownList = new PrimitiveList { };
                         foreach (Primitive prim in prim10.Values)
                         {
-                            list10.Add(prim);
+                            ownList.Add(prim);
                         }
                         Primitives.Primitives prim20 = user.GetPartsItem().GetPrimitives(Part.ViewMaskFlags.All);
-                        PrimitiveList list20 = new PrimitiveList { };
+                        PrimitiveList userList = new PrimitiveList { };
                         foreach (Primitive prim in prim20.Values)
                         {
-                            list20.Add(prim);
+                            userList.Add(prim);
                         }
                         // Primitiveの並びが前後する場合があるので、
                         // 前後しても判定可能にする
-                        if (list10.Count != list20.Count)
+                        if (ownList.Count != userList.Count)
                         {
                             GC.KeepAlive(this);
                             return false;
                         }
                         int isContinue = 0;
-                        if (list10.Count > 0)
+                        if (ownList.Count > 0)
                         {
                             while (isContinue == 0)
                             {
-                                for (int i = 0; i < list20.Count; i++)
+                                for (int i = 0; i < userList.Count; i++)
                                 {
                                     bool near = false;
                                     // Tolerances are tried from strict to loose, with a
                                     // polygon-mesh comparison as the last option.
-                                    if (list10[0].IsNear(list20[i], 0.001, 1.523086712301197E-06, 0.001))
+                                    if (ownList[0].IsNear(userList[i], 0.001, 1.523086712301197E-06, 0.001))
                                     {
                                         near = true;
                                     }
-                                    else if (list10[0].IsNear(list20[i], 0.001))
+                                    else if (ownList[0].IsNear(userList[i], 0.001))
                                     {
                                         near = true;
                                     }
                                     else
                                     {
-                                        PolygonMesh p1 = list10[0] as PolygonMesh;
-                                        PolygonMesh p2 = list20[i] as PolygonMesh;
+                                        PolygonMesh p1 = ownList[0] as PolygonMesh;
+                                        PolygonMesh p2 = userList[i] as PolygonMesh;
                                         if (p1 != null && p2 != null)
                                         {
                                             near = p1.IsNearStrict(p2, 0.01);
@@ -2991,17 +2991,17 @@ namespace ValleLia.Entities.Facility
                                     }
                                     if (near)
                                     {
-                                        list10.RemoveAt(0);
-                                        list20.RemoveAt(i);
+                                        ownList.RemoveAt(0);
+                                        userList.RemoveAt(i);
                                         isContinue = -1;
                                         break;
                                     }
                                 }
                                 isContinue++;
-                                if (isContinue >= list10.Count) break;
+                                if (isContinue >= ownList.Count) break;
                             }
                         }
-                        if (list10.Count != 0)
+                        if (ownList.Count != 0)
                         {
                             GC.KeepAlive(this);
                             return false;
