@@ -127,11 +127,11 @@ namespace ValleLia.Entities.FacilityItems
 						foreach (object obj in xmlNode.ChildNodes)
 						{
 							XmlNode node = (XmlNode)obj;
-							bool flag = node.Name == "Item";
-							if (flag)
+							bool isItem = node.Name == "Item";
+							if (isItem)
 							{
-								bool flag2 = node.Attributes["BeBridgeCode"] != null;
-								if (flag2)
+								bool hasCode = node.Attributes["BeBridgeCode"] != null;
+								if (hasCode)
 								{
 									string beBridgeCode = node.Attributes["BeBridgeCode"].Value;
 									this.Constructions.Add(constructionPowerCode + node.InnerText, beBridgeCode);
@@ -242,11 +242,11 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public void CreateItems(uint externalID, DbEntities dbEntities)
 		{
-			bool flag = dbEntities == null;
-			if (!flag)
+			bool noEntities = dbEntities == null;
+			if (!noEntities)
 			{
-				bool flag2 = !this.EntityInfoDict.ContainsKey(externalID);
-				if (flag2)
+				bool unknownExternal = !this.EntityInfoDict.ContainsKey(externalID);
+				if (unknownExternal)
 				{
 					GC.KeepAlive(this);
 				}
@@ -256,35 +256,35 @@ namespace ValleLia.Entities.FacilityItems
 					foreach (DbEntity dbEntity in dbEntities.Values)
 					{
 						FacilityEntity facilityEntity = dbEntity as FacilityEntity;
-						bool flag3 = facilityEntity == null || facilityEntity.IsUnitChart();
-						if (!flag3)
+						bool skipEntity = facilityEntity == null || facilityEntity.IsUnitChart();
+						if (!skipEntity)
 						{
 							// Route entities that are not inside a container are skipped.
-							bool flag4 = facilityEntity.IsRoute() && facilityEntity.ContainerID == 0U;
-							if (!flag4)
+							bool uncontainedRoute = facilityEntity.IsRoute() && facilityEntity.ContainerID == 0U;
+							if (!uncontainedRoute)
 							{
 								// At file version 5.0 or lower, duct elements whose type is a duct
 								// or pipe neck are dropped.
-								bool flag5 = facilityEntity.IsDuct() && 5.0 >= this.fileVersion;
-								if (flag5)
+								bool oldVersionDuct = facilityEntity.IsDuct() && 5.0 >= this.fileVersion;
+								if (oldVersionDuct)
 								{
 									string entityType = facilityEntity.EntityType;
 									string text = "Facility.Duct.Neck";
-									bool flag6 = entityType == text;
-									if (flag6)
+									bool isDuctNeck = entityType == text;
+									if (isDuctNeck)
 									{
 										continue;
 									}
 									string entityType2 = facilityEntity.EntityType;
-									string text2 = "Facility.Pipe.Neck";
-									bool flag7 = entityType2 == text2;
-									if (flag7)
+									string pipeNeckType = "Facility.Pipe.Neck";
+									bool isPipeNeck = entityType2 == pipeNeckType;
+									if (isPipeNeck)
 									{
 										continue;
 									}
 								}
-								bool flag8 = facilityEntity.IsDuctNotDiffuser();
-								if (flag8)
+								bool isDuctNotDiffuser = facilityEntity.IsDuctNotDiffuser();
+								if (isDuctNotDiffuser)
 								{
 									fEntities[dbEntity.ID] = facilityEntity;
 								}
@@ -293,29 +293,29 @@ namespace ValleLia.Entities.FacilityItems
 									// Diffusers are exported only from version 6.0, electric and
 									// machine items from 5.0; pipes and non-diffuser ducts at
 									// every version.
-									bool flag9 = facilityEntity.IsDiffuser() && this.fileVersion >= 6.0;
-									if (flag9)
+									bool exportDiffuser = facilityEntity.IsDiffuser() && this.fileVersion >= 6.0;
+									if (exportDiffuser)
 									{
 										fEntities[dbEntity.ID] = facilityEntity;
 									}
 									else
 									{
-										bool flag10 = facilityEntity.IsPipe();
-										if (flag10)
+										bool isPipe = facilityEntity.IsPipe();
+										if (isPipe)
 										{
 											fEntities[dbEntity.ID] = facilityEntity;
 										}
 										else
 										{
-											bool flag11 = facilityEntity.IsElectric() && this.fileVersion >= 5.0;
-											if (flag11)
+											bool exportElectric = facilityEntity.IsElectric() && this.fileVersion >= 5.0;
+											if (exportElectric)
 											{
 												fEntities[dbEntity.ID] = facilityEntity;
 											}
 											else
 											{
-												bool flag12 = facilityEntity.IsMachine() && this.fileVersion >= 5.0;
-												if (flag12)
+												bool exportMachine = facilityEntity.IsMachine() && this.fileVersion >= 5.0;
+												if (exportMachine)
 												{
 													fEntities[dbEntity.ID] = facilityEntity;
 												}
@@ -328,16 +328,16 @@ namespace ValleLia.Entities.FacilityItems
 					}
 					foreach (FacilityEntity facilityEntity2 in fEntities.Values)
 					{
-						bool flag13 = !this.EntityInfoDict[externalID].Items.ContainsKey(facilityEntity2.ID);
-						if (flag13)
+						bool notCreated = !this.EntityInfoDict[externalID].Items.ContainsKey(facilityEntity2.ID);
+						if (notCreated)
 						{
 							ContainerNode node = facilityEntity2.ContainerNode;
-							bool flag15 = node != null;
-							if (flag15)
+							bool hasNode = node != null;
+							if (hasNode)
 							{
 								List<ContainerNode> nodes = node.GetAllNodes();
-								bool flag16 = nodes != null;
-								if (flag16)
+								bool hasNodes = nodes != null;
+								if (hasNodes)
 								{
 									this.CreateItems(externalID, fEntities, facilityEntity2, nodes);
 								}
@@ -345,9 +345,9 @@ namespace ValleLia.Entities.FacilityItems
 							// Flexible pipes and display primitives get an item even when no chain
 							// walk reached them; CreateItem skips any already made.
 							Pipe pipe = facilityEntity2 as Pipe;
-							bool flag14 = pipe != null && pipe.IsCEQFlexiblePipe();
-							bool flag17 = flag14 || facilityEntity2.IsDisplayPrimitive();
-							if (flag17)
+							bool isFlexible = pipe != null && pipe.IsCEQFlexiblePipe();
+							bool needsItem = isFlexible || facilityEntity2.IsDisplayPrimitive();
+							if (needsItem)
 							{
 								this.CreateItem(externalID, facilityEntity2, false);
 							}
@@ -364,8 +364,8 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		private void CreateItems(uint externalID, Dictionary<uint, FacilityEntity> fEntities, ContainerNode node, bool isParent, ContainerNode nodeBefore)
 		{
-			bool flag = !fEntities.ContainsKey(node.ID);
-			if (flag)
+			bool unknownNode = !fEntities.ContainsKey(node.ID);
+			if (unknownNode)
 			{
 				GC.KeepAlive(this);
 			}
@@ -375,14 +375,14 @@ namespace ValleLia.Entities.FacilityItems
 				bool reverse = false;
 				ContainerNode[] array = fEntity.GetCEQNodes(node, isParent, nodeBefore, ref reverse);
 				this.CreateItem(externalID, fEntity, reverse);
-				bool flag2 = array != null;
-				if (flag2)
+				bool hasNeighbours = array != null;
+				if (hasNeighbours)
 				{
 					for (int i = 0; i < array.Length; i++)
 					{
 						ContainerNode containerNode = array[i];
-						bool flag3 = containerNode != null && !this.EntityInfoDict[externalID].Items.ContainsKey(containerNode.ID) && fEntities.ContainsKey(array[i].ID) && !fEntities[array[i].ID].IsCEQJunction();
-						if (flag3)
+						bool follow = containerNode != null && !this.EntityInfoDict[externalID].Items.ContainsKey(containerNode.ID) && fEntities.ContainsKey(array[i].ID) && !fEntities[array[i].ID].IsCEQJunction();
+						if (follow)
 						{
 							byte b = (byte)((i == 0) ? 1 : 0);
 							this.CreateItems(externalID, fEntities, array[i], b > 0, node);
@@ -399,8 +399,8 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		private void CreateItems(uint externalID, Dictionary<uint, FacilityEntity> fEntities, FacilityEntity fEntity, List<ContainerNode> nodes)
 		{
-			bool flag = nodes == null;
-			if (flag)
+			bool noNodes = nodes == null;
+			if (noNodes)
 			{
 				this.CreateItem(externalID, fEntity, false);
 			}
@@ -411,26 +411,26 @@ namespace ValleLia.Entities.FacilityItems
 				for (int i = nodes.Count - 1; i >= 0; i--)
 				{
 					ContainerNode containerNode2 = nodes[i];
-					bool flag2 = containerNode2.ID != 0U && !this.EntityInfoDict[externalID].Items.ContainsKey(containerNode2.ID) && fEntities.ContainsKey(containerNode2.ID);
-					if (flag2)
+					bool candidate = containerNode2.ID != 0U && !this.EntityInfoDict[externalID].Items.ContainsKey(containerNode2.ID) && fEntities.ContainsKey(containerNode2.ID);
+					if (candidate)
 					{
 						FacilityEntity facilityEntity = fEntities[containerNode2.ID];
-						bool flag3 = facilityEntity == null || !facilityEntity.IsDisplayPrimitive();
-						if (flag3)
+						bool notDisplayed = facilityEntity == null || !facilityEntity.IsDisplayPrimitive();
+						if (notDisplayed)
 						{
 							nodes.RemoveAt(i);
 							continue;
 						}
-						bool flag4 = facilityEntity.IsCEQJunction();
-						if (flag4)
+						bool isJunction = facilityEntity.IsCEQJunction();
+						if (isJunction)
 						{
 							containerNode = containerNode2;
 							break;
 						}
 						// Prefers an end node (one parent or branch at most) as the start; a
 						// junction wins at once.
-						bool flag5 = containerNode == null || containerNode2.ParentNodeCount + containerNode2.BranchNodeCount <= 1;
-						if (flag5)
+						bool isBetterStart = containerNode == null || containerNode2.ParentNodeCount + containerNode2.BranchNodeCount <= 1;
+						if (isBetterStart)
 						{
 							containerNode = containerNode2;
 						}
@@ -440,13 +440,13 @@ namespace ValleLia.Entities.FacilityItems
 						nodes.RemoveAt(i);
 					}
 				}
-				bool flag6 = containerNode != null;
-				if (flag6)
+				bool hasStart = containerNode != null;
+				if (hasStart)
 				{
 					this.CreateItems(externalID, fEntities, containerNode, false, null);
 				}
-				bool flag7 = 0 < nodes.Count;
-				if (flag7)
+				bool nodesLeft = 0 < nodes.Count;
+				if (nodesLeft)
 				{
 					this.CreateItems(externalID, fEntities, fEntity, nodes);
 				}
@@ -459,15 +459,15 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		private void CreateItem(uint externalID, FacilityEntity fEntity, bool reverse)
 		{
-			bool flag = !this.EntityInfoDict[externalID].Items.ContainsKey(fEntity.ID);
-			if (flag)
+			bool notCreated = !this.EntityInfoDict[externalID].Items.ContainsKey(fEntity.ID);
+			if (notCreated)
 			{
 				CEQExportItem item = new CEQExportItem();
 				item.ID = fEntity.ID;
 				item.Reverse = reverse;
 				FacilityEntity.CEQDataTypeFlag CEQDataType = fEntity.GetCEQExportDataType(this.fileVersion);
-				bool flag2 = ValleLia.Application.Debug && ValleLia.Application.get_Debug("BE-Bridge出力で要素ＩＤ出力");
-				if (flag2)
+				bool debugIds = ValleLia.Application.Debug && ValleLia.Application.get_Debug("BE-Bridge出力で要素ＩＤ出力");
+				if (debugIds)
 				{
 					FacilityEntity.CEQDataTypeFlag ceqdataTypeFlag = CEQDataType;
 					FacilityEntity.CEQDataTypeFlag ceqdataTypeFlag2 = ceqdataTypeFlag;
@@ -547,8 +547,8 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public void ClearItems(uint externalID)
 		{
-			bool flag = this.EntityInfoDict.ContainsKey(externalID);
-			if (flag)
+			bool isRegistered = this.EntityInfoDict.ContainsKey(externalID);
+			if (isRegistered)
 			{
 				CEQExportEntityInfo ceqexportEntityInfo = this.EntityInfoDict[externalID];
 				Dictionary<uint, CEQExportItem> items = ceqexportEntityInfo.Items;
@@ -578,12 +578,12 @@ namespace ValleLia.Entities.FacilityItems
 		{
 			string blockNo = "0";
 			CEQExportItem item = null;
-			bool flag = this.EntityInfoDict[externalID].Items.TryGetValue(id, out item);
-			if (flag)
+			bool found = this.EntityInfoDict[externalID].Items.TryGetValue(id, out item);
+			if (found)
 			{
 				uint unionID = item.UnionID;
-				bool flag2 = unionID == 0U || this.EntityInfoDict[externalID].Items.TryGetValue(unionID, out item);
-				if (flag2)
+				bool unionFound = unionID == 0U || this.EntityInfoDict[externalID].Items.TryGetValue(unionID, out item);
+				if (unionFound)
 				{
 					blockNo = item.BlockNo;
 				}
@@ -604,12 +604,12 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public bool TryGetBeBridgeCode(PartsID partsID, ref string code)
 		{
-			bool flag = this.partsDict != null && this.partsDict.Count > 0 && partsID != null;
-			if (flag)
+			bool hasParts = this.partsDict != null && this.partsDict.Count > 0 && partsID != null;
+			if (hasParts)
 			{
 				string key = partsID.FolderFullID_Original;
-				bool flag2 = !this.partsDict.ContainsKey(key);
-				if (flag2)
+				bool unknownFolder = !this.partsDict.ContainsKey(key);
+				if (unknownFolder)
 				{
 					GC.KeepAlive(this);
 					return false;
@@ -618,12 +618,12 @@ namespace ValleLia.Entities.FacilityItems
 				List<double> localVerList = new List<double>(localDict.Keys);
 				localVerList.Sort();
 				localVerList.Reverse();
-				foreach (double num in localVerList)
+				foreach (double listedVersion in localVerList)
 				{
-					bool flag3 = this.fileVersion >= num;
-					if (flag3)
+					bool applies = this.fileVersion >= listedVersion;
+					if (applies)
 					{
-						code = localDict[num];
+						code = localDict[listedVersion];
 						GC.KeepAlive(this);
 						return true;
 					}
@@ -648,8 +648,8 @@ namespace ValleLia.Entities.FacilityItems
 			try
 			{
 				XmlDocument document = ValleLia.Tools.Xml.OpenXmlDocument(filename);
-				bool flag = document == null;
-				if (flag)
+				bool noDocument = document == null;
+				if (noDocument)
 				{
 					return false;
 				}
@@ -661,42 +661,42 @@ namespace ValleLia.Entities.FacilityItems
 				foreach (object obj in document.ChildNodes)
 				{
 					XmlNode child1 = (XmlNode)obj;
-					bool flag2 = child1.NodeType == XmlNodeType.Comment;
-					if (!flag2)
+					bool isComment1 = child1.NodeType == XmlNodeType.Comment;
+					if (!isComment1)
 					{
-						foreach (object obj2 in child1.ChildNodes)
+						foreach (object child2Object in child1.ChildNodes)
 						{
-							XmlNode child2 = (XmlNode)obj2;
-							bool flag3 = child2.NodeType == XmlNodeType.Comment;
-							if (!flag3)
+							XmlNode child2 = (XmlNode)child2Object;
+							bool isComment2 = child2.NodeType == XmlNodeType.Comment;
+							if (!isComment2)
 							{
 								// A missing Guid attribute throws and ends the load; guidTemp lets
 								// the error message name the last part read.
 								string guid = child2.Attributes["Guid"].InnerText;
 								guidTemp = guid;
 								Dictionary<double, string> localPartsDict = new Dictionary<double, string>();
-								foreach (object obj3 in child2.ChildNodes)
+								foreach (object child3Object in child2.ChildNodes)
 								{
-									XmlNode child3 = (XmlNode)obj3;
-									bool flag4 = child3.NodeType == XmlNodeType.Comment;
-									if (!flag4)
+									XmlNode child3 = (XmlNode)child3Object;
+									bool isComment3 = child3.NodeType == XmlNodeType.Comment;
+									if (!isComment3)
 									{
-										bool flag5 = child3.Name == "Ver1.0";
-										if (flag5)
+										bool isVer1 = child3.Name == "Ver1.0";
+										if (isVer1)
 										{
 											localPartsDict.Add(1.0, child3.InnerText);
 										}
 										else
 										{
-											bool flag6 = child3.Name == "Ver5.0";
-											if (flag6)
+											bool isVer5 = child3.Name == "Ver5.0";
+											if (isVer5)
 											{
 												localPartsDict.Add(5.0, child3.InnerText);
 											}
 											else
 											{
-												bool flag7 = child3.Name == "Ver7.0";
-												if (flag7)
+												bool isVer7 = child3.Name == "Ver7.0";
+												if (isVer7)
 												{
 													localPartsDict.Add(7.0, child3.InnerText);
 												}
@@ -705,11 +705,11 @@ namespace ValleLia.Entities.FacilityItems
 									}
 								}
 								// Parts with no recognised version child are not stored.
-								bool flag8 = localPartsDict.Count == 0;
-								if (!flag8)
+								bool noVersions = localPartsDict.Count == 0;
+								if (!noVersions)
 								{
-									bool flag9 = this.partsDict.ContainsKey(guid);
-									if (flag9)
+									bool alreadyLoaded = this.partsDict.ContainsKey(guid);
+									if (alreadyLoaded)
 									{
 										this.partsDict[guid] = localPartsDict;
 									}
@@ -726,8 +726,8 @@ namespace ValleLia.Entities.FacilityItems
 			catch (Exception ex)
 			{
 				string message = Path.GetFileName(filename) + "の読み込みに失敗しました。\n";
-				bool flag10 = !string.IsNullOrEmpty(guidTemp);
-				if (flag10)
+				bool hasGuid = !string.IsNullOrEmpty(guidTemp);
+				if (hasGuid)
 				{
 					message += string.Format("（GUID [{0}]の処理中）\n", guidTemp);
 				}
@@ -787,25 +787,25 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public virtual int Compare(uint x, uint y)
 		{
-			bool flag = !this.entities.Contains(x);
-			if (flag)
+			bool xMissing = !this.entities.Contains(x);
+			if (xMissing)
 			{
 				GC.KeepAlive(this);
 				return 1;
 			}
-			bool flag2 = !this.entities.Contains(y);
-			if (flag2)
+			bool yMissing = !this.entities.Contains(y);
+			if (yMissing)
 			{
 				GC.KeepAlive(this);
 				return -1;
 			}
-			bool flag3 = typeof(Pipe).IsInstanceOfType(this.entities[x]) || typeof(Duct).IsInstanceOfType(this.entities[x]) || typeof(ElRack).IsInstanceOfType(this.entities[x]);
-			bool flag4 = typeof(Pipe).IsInstanceOfType(this.entities[y]) || typeof(Duct).IsInstanceOfType(this.entities[y]) || typeof(ElRack).IsInstanceOfType(this.entities[y]);
-			bool flag5 = flag3;
+			bool xIsRoute = typeof(Pipe).IsInstanceOfType(this.entities[x]) || typeof(Duct).IsInstanceOfType(this.entities[x]) || typeof(ElRack).IsInstanceOfType(this.entities[x]);
+			bool yIsRoute = typeof(Pipe).IsInstanceOfType(this.entities[y]) || typeof(Duct).IsInstanceOfType(this.entities[y]) || typeof(ElRack).IsInstanceOfType(this.entities[y]);
+			bool flag5 = xIsRoute;
 			int result;
 			if (flag5)
 			{
-				bool flag6 = flag4;
+				bool flag6 = yIsRoute;
 				if (flag6)
 				{
 					result = 0;
@@ -818,7 +818,7 @@ namespace ValleLia.Entities.FacilityItems
 			}
 			else
 			{
-				bool flag7 = flag4;
+				bool flag7 = yIsRoute;
 				if (flag7)
 				{
 					result = 1;
