@@ -1307,14 +1307,14 @@ namespace ValleLia.Entities.FacilityItems
 			{
 				return false;
 			}
-			bool flag = false;
+			bool isOpposite = false;
 			// The ref flag comes back true when the vectors point in opposite directions; only
 			// same-direction normals and vectors count as equal.
-			if (Normal.IsParallel(item.Normal, ref flag) &&
-				!flag)
+			if (Normal.IsParallel(item.Normal, ref isOpposite) &&
+				!isOpposite)
 			{
-				if (Vector.IsParallel(item.Vector, ref flag) &&
-					!flag)
+				if (Vector.IsParallel(item.Vector, ref isOpposite) &&
+					!isOpposite)
 				{
 					if (!Calc.IsNearValue(this.InsertLength, item.InsertLength))
 					{
@@ -3944,7 +3944,7 @@ namespace ValleLia.Entities.FacilityItems
 		// 分岐箇所が垂直の矩形ダクトのポートとの部分が切り取られているかを判定する
 		public bool IsSideCrossPointOver(ChainedItem item)
 		{
-			bool flag = true;
+			bool isOver = true;
 			Point cenPoint = Point.Empty;
 			Line line = new Line();
 			if (GetSideCrossPoint(item, ref cenPoint, ref line))
@@ -3952,35 +3952,35 @@ namespace ValleLia.Entities.FacilityItems
 				Point result = line.S - cenPoint;
 				if(result.ComponentsOfVector(Vector) >= 0)
 				{
-					flag = false;
+					isOver = false;
 				}
 				else
 				{
 					result = line.E - cenPoint;
 					if(result.ComponentsOfVector(Vector) >= 0)
 					{
-						flag = false;
+						isOver = false;
 					}
 				}
 			}
-			return flag;
+			return isOver;
 		}
 
 		// チェーンアイテムの平面図が重なっているかどうかを返す
 		public bool IsOverChainedItem(ChainedItem baseItem)
 		{
-			bool flag = false;
+			bool isOpposite = false;
 			Rectangle rectangle = baseItem.GetRectangle(false);
 			Rectangle rectangle2 = this.GetRectangle(false);
 			Line line = new Line();
-			rectangle.Vector.IsParallel(rectangle2.Vector, ref flag);
+			rectangle.Vector.IsParallel(rectangle2.Vector, ref isOpposite);
 			Point tmp = rectangle.Vector * rectangle.Width * 0.5;
 			Point point = rectangle.Center - tmp;
 			tmp = rectangle.Vector * rectangle.Width * 0.5;
 			Point point2 = rectangle.Center + tmp;
 			Line line2 = new Line(point2, point);
 			line = line2;
-			if (flag)
+			if (isOpposite)
 			{
 				rectangle2.Vector.op_MultiplicationAssignment(-1);
 			}
