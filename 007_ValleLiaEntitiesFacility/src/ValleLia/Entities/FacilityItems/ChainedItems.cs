@@ -1487,14 +1487,14 @@ namespace ValleLia.Entities.FacilityItems
 				ChainedItem item2 = chainedItems[2];
 				if(item1 != null && item2 != null)
 				{
-					bool flag1 = item1.ConnectEnd;
-					bool flag2 = item2.ConnectEnd;
-					if(flag1 != flag2)
+					bool connect1 = item1.ConnectEnd;
+					bool connect2 = item2.ConnectEnd;
+					if(connect1 != connect2)
 					{
 						// With exactly two items, exactly one must be a connectable end, and no
 						// points to the other one. For example, item 1 connectable and item 2 not
 						// gives no = 2.
-						if(flag1)	no = 2;
+						if(connect1)	no = 2;
 						return true;
 					}
 				}
