@@ -137,24 +137,24 @@ namespace ValleLia.Entities.FacilityItems
 					this.jointType = jointTypes[0];
 					this.jointPath = texts[1];
 
-					int num = 0;
+					int materialIndex = 0;
 					// One node per material after the type, capped at four; materials without a
 					// matching '|' field get an empty path list.
-					while (num < jointTypes.Length - 1)
+					while (materialIndex < jointTypes.Length - 1)
 					{
-						if (num < texts.Length - 2)
+						if (materialIndex < texts.Length - 2)
 						{
-							int index = num + 1;
+							int index = materialIndex + 1;
 							this.nodes.Add(new ConnectionNode(jointTypes[index], texts[index + 1]));
 						}
 						else
 						{
-							int index = num + 1;
+							int index = materialIndex + 1;
 							this.nodes.Add(new ConnectionNode(jointTypes[index], ""));
 						}
 
-						num = num + 1;
-						if (num >= 4)
+						materialIndex = materialIndex + 1;
+						if (materialIndex >= 4)
 						{
 							break;
 						}
