@@ -175,12 +175,12 @@ namespace ValleLia.Entities.FacilityItems
 		/// <returns>常に true</returns>
 		public bool Import(SettingsProvider settingsImp, SettingsProvider settingsExp)
 		{
-			int num = 0;
+			int entryCount = 0;
 			// Reads the stored count when present; otherwise counts consecutive non-empty keys
 			// from 1 until the first gap.
 			if (settingsExp.ContainsKey(SettingPath + "Count"))
 			{
-				num = settingsExp.get_Int32(SettingPath + "Count");
+				entryCount = settingsExp.get_Int32(SettingPath + "Count");
 			}
 			else
 			{
@@ -188,15 +188,15 @@ namespace ValleLia.Entities.FacilityItems
 				{
 					do
 					{
-						num ++;
+						entryCount ++;
 					}
-					while (!string.IsNullOrEmpty(settingsExp.GetString(SettingPath + (num + 1), "")));
+					while (!string.IsNullOrEmpty(settingsExp.GetString(SettingPath + (entryCount + 1), "")));
 				}
 			}
 
-			// Empty slots inside the counted range are skipped, yet Count is written as num, so
+			// Empty slots inside the counted range are skipped, yet Count is written as entryCount, so
 			// the target may hold gaps.
-			for(int i = 1; i <= num; i ++)
+			for(int i = 1; i <= entryCount; i ++)
 			{
 				string text = settingsExp.GetString(SettingPath + i, "");
 				if (string.IsNullOrEmpty(text) == false)
@@ -205,7 +205,7 @@ namespace ValleLia.Entities.FacilityItems
 				}
 			}
 
-			settingsImp.set_Int32(SettingPath + "Count", num);
+			settingsImp.set_Int32(SettingPath + "Count", entryCount);
 			return true;
 		}
 
@@ -213,9 +213,9 @@ namespace ValleLia.Entities.FacilityItems
 		/// <param name="settings">設定</param>
 		public void Load(SettingsProvider settings)
 		{
-			// num starts at 1 and only advances on non-empty entries; in the Count branch it is
+			// nextNo starts at 1 and only advances on non-empty entries; in the Count branch it is
 			// not used after the loop.
-			int num = 1;
+			int nextNo = 1;
 			if (settings.ContainsKey(SettingPath + "Count"))
 			{
 				int count = settings.get_Int32(SettingPath + "Count");
@@ -225,7 +225,7 @@ namespace ValleLia.Entities.FacilityItems
 					if (string.IsNullOrEmpty(s) == false)
 					{
 						this.Add(s);
-						num++;
+						nextNo++;
 					}
 				}
 			}
@@ -236,9 +236,9 @@ namespace ValleLia.Entities.FacilityItems
 				while (string.IsNullOrEmpty(s) == false)
 				{
 					this.Add(s);
-					num++;
+					nextNo++;
 
-					s = settings.GetString(SettingPath + num, "");
+					s = settings.GetString(SettingPath + nextNo, "");
 				}
 			}
 
@@ -260,29 +260,29 @@ namespace ValleLia.Entities.FacilityItems
 		{
 			// Entries with an empty formatted string are not written and do not take a slot, so
 			// saved keys stay contiguous from 1.
-			int num = 1;
+			int keyNo = 1;
 
 			foreach (DifferentConnection item in this.connections)
 			{
 				string formatedString = item.GetFormatedString();
 				if (string.IsNullOrEmpty(formatedString) == false)
 				{
-					settings.set_String(SettingPath + num, formatedString);
-					num++;
+					settings.set_String(SettingPath + keyNo, formatedString);
+					keyNo++;
 				}
 			}
 
-			// num - 1 is the number of entries written; e.g. three written entries leave num at 4
+			// keyNo - 1 is the number of entries written; e.g. three written entries leave keyNo at 4
 			// and store 3.
-			settings.set_Int32(SettingPath + "Count", num - 1);
+			settings.set_Int32(SettingPath + "Count", keyNo - 1);
 			// Removes leftover numbered keys from a longer earlier save so a count-less reader
 			// does not pick them up.
-			if (settings.ContainsKey(SettingPath + num))
+			if (settings.ContainsKey(SettingPath + keyNo))
 			{
-				while (settings.ContainsKey(SettingPath + num))
+				while (settings.ContainsKey(SettingPath + keyNo))
 				{
-					settings.Remove(SettingPath + num);
-					num ++;
+					settings.Remove(SettingPath + keyNo);
+					keyNo ++;
 				}
 			}
 
