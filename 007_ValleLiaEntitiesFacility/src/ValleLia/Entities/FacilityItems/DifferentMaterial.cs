@@ -36,7 +36,7 @@ namespace ValleLia.Entities.FacilityItems
             int index;
             int classNo;
             int cols;
-            double num2;
+            double pipeValue1;
             string pipeTypeName;    //	管種類
             string pipeTypeName_2;  //	管種類
             string settingItem;
@@ -112,68 +112,68 @@ namespace ValleLia.Entities.FacilityItems
                     string[] array = string2.Split(separator);
                     // Each setting is split on '|'; field 0 holds the '$'-separated header whose
                     // first element is the shape type and whose rest are pipe type names.
-                    int num = array.Length;
-                    if (num > 1)
+                    int fieldCount = array.Length;
+                    if (fieldCount > 1)
                     {
                         char[] separator2 = { '$' };
-                        string[] array2 = array[0].Split(separator2);
-                        cols = array2.Length;
+                        string[] headerColumns = array[0].Split(separator2);
+                        cols = headerColumns.Length;
                         // When there are more fields than header columns plus one, the last field
                         // is dropped from the count, so it is never copied into the result even
                         // though the length is read from the raw array.
                         if (array.Length > cols + 1)
                         {
-                            num--;
+                            fieldCount--;
                         }
                         // An entry needs at least three '|' fields and at least three header
                         // columns, and it must be for the same shape type, with "S(S)" treated as
                         // "S".
-                        if (num > 2 && cols > 2 && (array2[0] == text))
+                        if (fieldCount > 2 && cols > 2 && (headerColumns[0] == text))
                         {
-                            string text2 = "";
+                            string headerPipeTypes = "";
                             index = 1;
-                            if (1 < array2.Length)
+                            if (1 < headerColumns.Length)
                             {
                                 do
                                 {
-                                    text2 += array2[index];
+                                    headerPipeTypes += headerColumns[index];
                                     index++;
                                 }
-                                while (index < array2.Length);
+                                while (index < headerColumns.Length);
                             }
-                            num2 = 0;
-                            string text3 = "";
+                            pipeValue1 = 0;
+                            string ruleText = "";
                             // If the concatenated pipe types match the forward chain, fields 2 and
                             // 3 are kept in order; a match on the reverse chain swaps them, so the
                             // result is oriented to the chain's own direction. For example,
                             // "A|B|C" comes back as "A|C|B" for a reverse match.
-                            if (text2 == pipeTypeName_2)
+                            if (headerPipeTypes == pipeTypeName_2)
                             {
-                                text3 = array[1];
-                                if (num > 3)
+                                ruleText = array[1];
+                                if (fieldCount > 3)
                                 {
-                                    string text4 = array[3];
-                                    text3 += "|" + array[2] + "|" + text4;
+                                    string field3 = array[3];
+                                    ruleText += "|" + array[2] + "|" + field3;
                                 }
-                                if (num > 4)
+                                if (fieldCount > 4)
                                 {
-                                    text3 += "|" + array[4];
+                                    ruleText += "|" + array[4];
                                 }
                             }
-                            else if (text2 == pipeTypeName)
+                            else if (headerPipeTypes == pipeTypeName)
                             {
-                                text3 = array[1];
-                                if (num > 3)
+                                ruleText = array[1];
+                                if (fieldCount > 3)
                                 {
-                                    string text5 = array[2];
-                                    text3 += "|" + array[3] + "|" + text5;
+                                    string field2 = array[2];
+                                    ruleText += "|" + array[3] + "|" + field2;
                                 }
-                                if (num > 4)
+                                if (fieldCount > 4)
                                 {
-                                    text3 += "|" + array[4];
+                                    ruleText += "|" + array[4];
                                 }
                             }
-                            if (!string.IsNullOrEmpty(text3))
+                            if (!string.IsNullOrEmpty(ruleText))
                             {
                                 // If a pipe-sized item has the category named in header column 1,
                                 // its Value1 is used and the search stops; otherwise the largest
@@ -183,35 +183,35 @@ namespace ValleLia.Entities.FacilityItems
                                     Size size = chainedItem.Size;
                                     if (size != null && size.IsPipeType())
                                     {
-                                        if (array2[1] == chainedItem.Size.Category)
+                                        if (headerColumns[1] == chainedItem.Size.Category)
                                         {
-                                            num2 = chainedItem.Size.Value1;
+                                            pipeValue1 = chainedItem.Size.Value1;
                                             break;
                                         }
 
-                                        if (num2 == 0 || num2 < chainedItem.Size.Value1)
+                                        if (pipeValue1 == 0 || pipeValue1 < chainedItem.Size.Value1)
                                         {
-                                            num2 = chainedItem.Size.Value1;
+                                            pipeValue1 = chainedItem.Size.Value1;
                                         }
                                     }
                                 }
                                 // A length of -1 means "no length limit given"; the length is read
                                 // only when a size was found and the field after the header
                                 // columns exists.
-                                double num3 = -1.0;
-                                if (num2 > 0)
+                                double lengthLimit = -1.0;
+                                if (pipeValue1 > 0)
                                 {
-                                    int num4 = array2.Length + 1;
-                                    if (array.Length > num4)
+                                    int lengthField = headerColumns.Length + 1;
+                                    if (array.Length > lengthField)
                                     {
-                                        num3 = StringConvert.ToDouble(array[num4]);
+                                        lengthLimit = StringConvert.ToDouble(array[lengthField]);
 
                                     }
                                 }
 
-                                shapeTypePipeTypeNames.Add(text3);
-                                value1s.Add(num2);
-                                length_cs.Add(num3);
+                                shapeTypePipeTypeNames.Add(ruleText);
+                                value1s.Add(pipeValue1);
+                                length_cs.Add(lengthLimit);
                             }
                         }
                     }
@@ -244,16 +244,16 @@ namespace ValleLia.Entities.FacilityItems
                     }
                     else
                     {
-                        int num5;
+                        int fallbackIndex;
                         if (index3 >= 0)
                         {
-                            num5 = index3;
+                            fallbackIndex = index3;
                         }
                         else
                         {
-                            num5 = i;
+                            fallbackIndex = i;
                         }
-                        index3 = num5;
+                        index3 = fallbackIndex;
                     }
                     i++;
                 }
