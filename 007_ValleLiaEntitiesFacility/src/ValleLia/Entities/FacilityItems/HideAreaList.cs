@@ -370,9 +370,9 @@ namespace ValleLia.Entities.FacilityItems
 			{
 				Add(area.s, area.e, points);
 			}
-			// num holds how far along the polyline the last kept stretch ends, so later stretches
+			// keptEnd holds how far along the polyline the last kept stretch ends, so later stretches
 			// that start before it are dropped.
-			var num = -1.0;
+			var keptEnd = -1.0;
 			for (int i = 0; i < areas.Count; i++)
 			{
 				// Point stretches at the first or last polyline point are skipped and kept.
@@ -388,14 +388,14 @@ namespace ValleLia.Entities.FacilityItems
 							areas.RemoveAt(i);
 							i--;
 						}
-						else if (flexibleLength < num)
+						else if (flexibleLength < keptEnd)
 						{
 							areas.RemoveAt(i);
 							i--;
 						}
 						else
 						{
-							num = flexibleLength2;
+							keptEnd = flexibleLength2;
 						}
 					}
 					else
@@ -415,20 +415,20 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public double GetFlexibleLength(PointArray points, Point point)
 		{
-			double num = 0.0;
+			double walked = 0.0;
 			for (int i = 0; i < points.Count - 1; i++)
 			{
-				int num2 = i + 1;
-				var e = points[num2];
+				int next = i + 1;
+				var e = points[next];
 				var s = points[i];
 				var line = new Line(s, e);
 				if (line.IsOnLine(point))
 				{
-					double value = points[i].Distance(point) + num;
+					double value = points[i].Distance(point) + walked;
 					GC.KeepAlive(this);
 					return value;
 				}
-				num = line.Length() + num;
+				walked = line.Length() + walked;
 			}
 			GC.KeepAlive(this);
 			return -1.0;
@@ -652,13 +652,13 @@ namespace ValleLia.Entities.FacilityItems
 		/// </summary>
 		public void Read(DictionaryReader reader, [MarshalAs(UnmanagedType.LPWStr)] string key)
 		{
-			// Reading always builds a fresh list, even when Count is missing and num stays 0.
+			// Reading always builds a fresh list, even when Count is missing and count stays 0.
 			areas = new List<HideArea>();
-			int num = 0;
-			reader.ReadInt32(key + "Count", ref num);
+			int count = 0;
+			reader.ReadInt32(key + "Count", ref count);
 
             // Loaded points fill the fields directly, so RevicedS and RevicedE are not set here.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 var area = new HideArea();
                 area.Read(reader, key + string.Format("Area.{0}.", i));
@@ -671,19 +671,19 @@ namespace ValleLia.Entities.FacilityItems
 
 		public void Write(DictionaryWriter writer, [MarshalAs(UnmanagedType.LPWStr)] string key)
 		{
-			int num = 0;
+			int areaNo = 0;
 			var list = areas;
 			if (list != null)
 			{
 				foreach (var area in list)
 				{
-					area.Write(writer, key + string.Format("Area.{0}.", num));
-					num++;
+					area.Write(writer, key + string.Format("Area.{0}.", areaNo));
+					areaNo++;
 				}
 			}
 			// Count is written after the items, so it is always the number actually written, and 0
 			// for a null list.
-			writer.WriteInt32(key + "Count", num);
+			writer.WriteInt32(key + "Count", areaNo);
 			GC.KeepAlive(this);
 		}
 
