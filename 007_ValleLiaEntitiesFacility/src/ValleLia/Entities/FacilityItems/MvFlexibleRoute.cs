@@ -652,7 +652,7 @@ namespace ValleLia.Entities.FacilityItems
                         this[0] += movePoint;
                         if (PassPointCount > 3 && (!movePoint.IsNear() || !point6.IsNear()))
                         {
-                            int num1 = 0;
+                            int lastMovedInner = 0;
                             // Inner points are moved by the same offset while each next point
                             // still lies on the line through the current one along vector, within
                             // 0.01; setting n to PassPointCount ends the loop at the first point
@@ -665,14 +665,14 @@ namespace ValleLia.Entities.FacilityItems
                                 first = Line.Project(this[n], ploint4, ploint2);
                                 this[n] = this[n] + movePoint;
                                 Point ploint5 = this[n + 1];
-                                if (first.IsNear(ploint5, 0.01)) num1 = n;
+                                if (first.IsNear(ploint5, 0.01)) lastMovedInner = n;
                                 else n = PassPointCount;
                             }
 
                             // When a run of inner points was moved and the end slid along its
                             // segment, the second point is pushed by that slide too, unless the
                             // slide runs along lowerVector.
-                            if ((num1 > 0) && !point6.IsNear())
+                            if ((lastMovedInner > 0) && !point6.IsNear())
                             {
                                 Point unitVector = point6.UnitVector();
                                 if (!unitVector.IsNear(lowerVector))
@@ -695,8 +695,8 @@ namespace ValleLia.Entities.FacilityItems
                         this[i5] += moveVector;
                         if (PassPointCount > 3)
                         {
-                            int num4 = PassPointCount - 2;
-                            this[num4] += moveVector;
+                            int beforeLast = PassPointCount - 2;
+                            this[beforeLast] += moveVector;
                         }
 
                         UpperVector = vector;
@@ -708,39 +708,39 @@ namespace ValleLia.Entities.FacilityItems
                         this[PassPointCount - 1] = Line.Project(this[PassPointCount - 1], this[PassPointCount - 2], movePoint);
                         movePoint -= this[PassPointCount - 1];
                         Point point11 = this[PassPointCount - 1] - last;
-                        int num5 = PassPointCount - 1;
-                        this[num5] += movePoint;
+                        int lastIndex = PassPointCount - 1;
+                        this[lastIndex] += movePoint;
                         if (PassPointCount > 3)
                         {
-                            int num6;
+                            int firstMovedInner;
                             if ((!movePoint.IsNear()) || (!point11.IsNear()))
                             {
-                                num6 = PassPointCount;
-                                // Setting num7 to 0 ends the loop at the first inner point that is
+                                firstMovedInner = PassPointCount;
+                                // Setting innerIndex to 0 ends the loop at the first inner point that is
                                 // off the line along vector.
-                                for (int num7 = PassPointCount - 2; num7 > 1; num7--)
+                                for (int innerIndex = PassPointCount - 2; innerIndex > 1; innerIndex--)
                                 {
-                                    Point ploint1 = this[num7 - 1];
+                                    Point ploint1 = this[innerIndex - 1];
                                     Point vertVector = vector * 100;
-                                    Point ploint2 = this[num7] + vertVector;
-                                    last = Line.Project(this[num7], ploint2, ploint1);
-                                    Point ploint4 = this[num7] + movePoint;
-                                    this[num7] = ploint4;
-                                    Point ploint5 = this[num7 - 1];
+                                    Point ploint2 = this[innerIndex] + vertVector;
+                                    last = Line.Project(this[innerIndex], ploint2, ploint1);
+                                    Point ploint4 = this[innerIndex] + movePoint;
+                                    this[innerIndex] = ploint4;
+                                    Point ploint5 = this[innerIndex - 1];
                                     if (last.IsNear(ploint5, 0.01))
-                                        num6 = num7;
+                                        firstMovedInner = innerIndex;
                                     else
-                                        num7 = 0;
+                                        innerIndex = 0;
                                 }
 
-                                if ((num6 < PassPointCount - 1) && !point11.IsNear())
+                                if ((firstMovedInner < PassPointCount - 1) && !point11.IsNear())
                                 {
                                     Point point18 = point11.UnitVector();
                                     // The slide is compared with UpperVector.
                                     if (!point18.IsNear(UpperVector))
                                     {
-                                        int num8 = PassPointCount - 2;
-                                        this[num8] += point11;
+                                        int secondLastIndex = PassPointCount - 2;
+                                        this[secondLastIndex] += point11;
                                     }
                                 }
                             }
@@ -869,8 +869,8 @@ namespace ValleLia.Entities.FacilityItems
                 if (PassPointCount > 3)
                     for (int n = PassPointCount - 2; n > 1; n--)
                     {
-                        int num3 = n - 1;
-                        Point ploint1 = passPoints[num3];
+                        int prevIndex = n - 1;
+                        Point ploint1 = passPoints[prevIndex];
                         Point point3 = passPoints[n] - ploint1;
                         Point unitVector2 = point3.UnitVector();
                         point3 = UpperVector;
@@ -898,8 +898,8 @@ namespace ValleLia.Entities.FacilityItems
                         unitVector = ploint7.UnitVector();
                     }
 
-                    int num5 = PassPointCount - 2;
-                    this.passPoints.RemoveAt(num5);
+                    int beforeLastIndex = PassPointCount - 2;
+                    this.passPoints.RemoveAt(beforeLastIndex);
                 }
                 else
                 {
@@ -913,8 +913,8 @@ namespace ValleLia.Entities.FacilityItems
                     }
                 }
 
-                int num7 = PassPointCount - 1;
-                passPoints[num7] = movePoint;
+                int lastIndex = PassPointCount - 1;
+                passPoints[lastIndex] = movePoint;
                 UpperVector = unitVector;
             }
 
@@ -986,10 +986,10 @@ namespace ValleLia.Entities.FacilityItems
 
             // Each end is raised only when its flag is set; inner points always move to height.
             int position2 = lowerVectorFlag ? 0 : 1;
-            var num = PassPointCount;
-            if (!upperVectorFlag) num--;
+            var endIndex = PassPointCount;
+            if (!upperVectorFlag) endIndex--;
 
-            for (int i = position2; i < num; i++)
+            for (int i = position2; i < endIndex; i++)
             {
                 Point ploint1 = this[i];
                 ploint1.Z = height;
@@ -1118,11 +1118,11 @@ namespace ValleLia.Entities.FacilityItems
                     if (line.IsOnLine(first))
                     {
                         Point ploint5 = pointArray[i + 1];
-                        var num3 = Line.GetProjectInterpolater(pointArray[i], ploint5, first);
-                        if (num3 <= 1 && num3 >= 0)
+                        var interpolater = Line.GetProjectInterpolater(pointArray[i], ploint5, first);
+                        if (interpolater <= 1 && interpolater >= 0)
                         {
                             Point ploint6 = pointArray[i + 1];
-                            dividePoint = Line.Lerp(pointArray[i], ploint6, num3);
+                            dividePoint = Line.Lerp(pointArray[i], ploint6, interpolater);
                             foundIndex = i;
                         }
                     }
