@@ -141,10 +141,10 @@ namespace ValleLia.Entities.FacilityItems
 
         public override void Write(DictionaryWriter writer, string key)
         {
-            bool flag;
+            bool isReverse;
             base.Write(writer, key);
-            flag = this.reverse;
-            writer.WriteBoolean(key + ".Reverse", flag);
+            isReverse = this.reverse;
+            writer.WriteBoolean(key + ".Reverse", isReverse);
             GC.KeepAlive(this);
         }
 
@@ -199,14 +199,14 @@ namespace ValleLia.Entities.FacilityItems
             string text;
             string value;
             Matrix matrix;
-            double num;
+            double bendAngle;
             Point v2;
             Point v3;
             Point v;
             Point v4;
             Point point;
             Point point2;
-            double num2;
+            double turnAngle;
             Point point3;
             point = vector;
             this.shapeType = Movement.GetPartsShapeName2(p0, v0, p1, v1, ref point);
@@ -219,19 +219,19 @@ namespace ValleLia.Entities.FacilityItems
                     text = this.shapeType.Replace("(U)", "");
                     text = text.Replace("(D)", "");
                     text = text.Substring(2, text.Length - 2);
-                    num = StringConvert.ToDouble(text);
+                    bendAngle = StringConvert.ToDouble(text);
                     point2 = Point.Cross(v0, point);
                     point3 = point2.UnitVector();
-                    matrix = Matrix.RotationV(point3, -num);
+                    matrix = Matrix.RotationV(point3, -bendAngle);
                     v = -v0 * matrix;
-                    num2 = Point.Angle(point, v);
-                    matrix = Matrix.RotationV(point3, num2);
+                    turnAngle = Point.Angle(point, v);
+                    matrix = Matrix.RotationV(point3, turnAngle);
                     v3 = v * matrix;
-                    // Rotating by +num2 did not reach the vector's direction, so the opposite
+                    // Rotating by +turnAngle did not reach the vector's direction, so the opposite
                     // sense is tried.
                     if (!point.IsSameDirection(v3))
                     {
-                        matrix = Matrix.RotationV(point3, -num2);
+                        matrix = Matrix.RotationV(point3, -turnAngle);
                     }
                     v2 = v * matrix;
                     // v0 is changed only when the chosen rotation really lands on the vector;
