@@ -2868,10 +2868,10 @@ namespace ValleLia.Entities.Facility
 			{
 				if (!string.IsNullOrEmpty(this.systematicNameValveJoint))
 				{
-					short num = this.systematicNumValveJoint;
-					if (num > 0)
+					short systematicNo = this.systematicNumValveJoint;
+					if (systematicNo > 0)
 					{
-						value = num.ToString();
+						value = systematicNo.ToString();
 						GC.KeepAlive(this);
 						return true;
 					}
