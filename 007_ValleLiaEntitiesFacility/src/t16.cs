@@ -117,16 +117,16 @@ namespace ValleLia.Entities.Facility
 				else if (IsSizeSwap())
 				{
 					text = "L";
-					string text2;
-					text2 = "×";
-					return "t1.6短管 " + get_DuctH(1) + text2 + get_DuctW(1) + " " + Calc.Round(Length, 2) + text;
+					string separator;
+					separator = "×";
+					return "t1.6短管 " + get_DuctH(1) + separator + get_DuctW(1) + " " + Calc.Round(Length, 2) + text;
 				}
 				else
 				{
 					text = "L";
-					string text2;
-					text2 = "×";
-					return "t1.6短管 " + get_DuctW(1) + text2 + get_DuctH(1) + " " + Calc.Round(Length, 2) + text;
+					string separator2;
+					separator2 = "×";
+					return "t1.6短管 " + get_DuctW(1) + separator2 + get_DuctH(1) + " " + Calc.Round(Length, 2) + text;
 				}
 			}
 		}
@@ -897,17 +897,17 @@ namespace ValleLia.Entities.Facility
 		/// <param name="name">QEST名称</param>
 		public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
 		{
-			ContainerNode.WorkFlag flag = base.GetContainerNodeWorkFlag(name);
+			ContainerNode.WorkFlag workFlag = base.GetContainerNodeWorkFlag(name);
 
-			if (flag == ContainerNode.WorkFlag.RemakeUnconditional)
+			if (workFlag == ContainerNode.WorkFlag.RemakeUnconditional)
 			{
 				if (name == PrmName.GetLength())
 				{
-					flag = ContainerNode.WorkFlag.RemakeMove;
+					workFlag = ContainerNode.WorkFlag.RemakeMove;
 				}
 			}
 
-			return flag;
+			return workFlag;
 		}
 
 		/// <summary>
@@ -1949,9 +1949,9 @@ namespace ValleLia.Entities.Facility
 			if (name == PrmName.GetHeight())
 			{
 				result = true;
-				double num = StringConvert.ToDouble(value);
-				double num2 = get_Height(1);
-				double value2 = num - num2;
+				double newHeight = StringConvert.ToDouble(value);
+				double currentHeight = get_Height(1);
+				double value2 = newHeight - currentHeight;
 				Point vector = new Point(0.0, 0.0, value2);
 				Point basePoint = BasePoint + vector;
 				BasePoint = basePoint;
