@@ -556,9 +556,9 @@ namespace ValleLia.Entities.Facility
             else
             {
                 // Lead-line primitives are left out while the list is built, so the alignment box
-                // covers only the text. The isFirst is reset right after, and other callers of
+                // covers only the text. The flag is reset right after, and other callers of
                 // GetPrimitiveList see lead lines again. An exception inside GetPrimitiveList
-                // would leave the isFirst set.
+                // would leave the flag set.
                 skipLeadLinePrimitive = true;
                 var primitiveList = GetPrimitiveList(drawingSurface);
                 skipLeadLinePrimitive = false;
