@@ -145,207 +145,207 @@ namespace ValleLia.Tools
 		{
 			get
 			{
-				bool flag = key == "一般";
+				bool isGeneral = key == "一般";
 				checked
 				{
 					SingleLinePurposeSymbolSize result;
-					if (flag)
+					if (isGeneral)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeGeneral;
 						return result;
 					}
-					bool flag2 = key == "排水";
-					if (flag2)
+					bool isDrain = key == "排水";
+					if (isDrain)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDrain;
 						return result;
 					}
-					bool flag3 = key == "排水2";
-					if (flag3)
+					bool isDrain2 = key == "排水2";
+					if (isDrain2)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDrain2;
 						return result;
 					}
-					bool flag4 = key == "排水3";
-					if (flag4)
+					bool isDrain3 = key == "排水3";
+					if (isDrain3)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDrain3;
 						return result;
 					}
-					bool flag5 = key == "汚水";
-					if (flag5)
+					bool isSewage = key == "汚水";
+					if (isSewage)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSewage;
 						return result;
 					}
-					bool flag6 = key == "冷媒";
-					if (flag6)
+					bool isRefrigerative = key == "冷媒";
+					if (isRefrigerative)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeRefrigerative;
 						return result;
 					}
-					bool flag7 = key == "スパイラル1";
-					if (flag7)
+					bool isSpiral1 = key == "スパイラル1";
+					if (isSpiral1)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSpiral1;
 						return result;
 					}
-					bool flag8 = key == "スパイラル3";
-					if (flag8)
+					bool isSpiral3 = key == "スパイラル3";
+					if (isSpiral3)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSpiral3;
 						return result;
 					}
-					bool flag9 = key == "スパイラル2";
-					if (flag9)
+					bool isSpiral2 = key == "スパイラル2";
+					if (isSpiral2)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSpiral2;
 						return result;
 					}
-					bool flag10 = key == "スパイラル";
-					if (flag10)
+					bool isSpiral = key == "スパイラル";
+					if (isSpiral)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSpiral;
 						return result;
 					}
-					bool flag11 = key == "弁類";
-					if (flag11)
+					bool isValves = key == "弁類";
+					if (isValves)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeValves;
 						return result;
 					}
-					bool flag12 = key == "ダンパー類";
-					if (flag12)
+					bool isDampers = key == "ダンパー類";
+					if (isDampers)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDampers;
 						return result;
 					}
-					bool flag13 = key == "キャンバス";
-					if (flag13)
+					bool isCanvas = key == "キャンバス";
+					if (isCanvas)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeCanvas;
 						return result;
 					}
-					bool flag14 = key == "VAV・CAV";
-					if (flag14)
+					bool isVavCav = key == "VAV・CAV";
+					if (isVavCav)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVAVCAV;
 						return result;
 					}
-					bool flag15 = key == "フランジ止め・金網 (間隔)";
-					if (flag15)
+					bool isFlangeDistance = key == "フランジ止め・金網 (間隔)";
+					if (isFlangeDistance)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDuctEdgeFlangeDistance;
 						return result;
 					}
-					bool flag16 = key == "フランジ止め・金網 (サイズ)";
-					if (flag16)
+					bool isFlangeSize = key == "フランジ止め・金網 (サイズ)";
+					if (isFlangeSize)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeDuctEdgeFlangeSize;
 						return result;
 					}
-					bool flag17 = key == "消音エルボ";
-					if (flag17)
+					bool isSilentElbow = key == "消音エルボ";
+					if (isSilentElbow)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeSilentElbow;
 						return result;
 					}
-					bool flag18 = key == "一般(竪)";
-					if (flag18)
+					bool isVerticalGeneral = key == "一般(竪)";
+					if (isVerticalGeneral)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialGeneral;
 						return result;
 					}
-					bool flag19 = key == "排水(竪)";
-					if (flag19)
+					bool isVerticalDrain = key == "排水(竪)";
+					if (isVerticalDrain)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialDrain;
 						return result;
 					}
-					bool flag20 = key == "排水2(竪)";
-					if (flag20)
+					bool isVerticalDrain2 = key == "排水2(竪)";
+					if (isVerticalDrain2)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialDrain2;
 						return result;
 					}
-					bool flag21 = key == "排水3(竪)";
-					if (flag21)
+					bool isVerticalDrain3 = key == "排水3(竪)";
+					if (isVerticalDrain3)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialDrain3;
 						return result;
 					}
-					bool flag22 = key == "汚水(竪)";
-					if (flag22)
+					bool isVerticalSewage = key == "汚水(竪)";
+					if (isVerticalSewage)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialSewage;
 						return result;
 					}
-					bool flag23 = key == "冷媒(竪)";
-					if (flag23)
+					bool isVerticalRefrigerative = key == "冷媒(竪)";
+					if (isVerticalRefrigerative)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialRefrigerative;
 						return result;
 					}
-					bool flag24 = key == "スパイラル(竪)";
-					if (flag24)
+					bool isVerticalSpiral = key == "スパイラル(竪)";
+					if (isVerticalSpiral)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialSpiral;
 						return result;
 					}
-					bool flag25 = key == "スパイラル1(竪)";
-					if (flag25)
+					bool isVerticalSpiral1 = key == "スパイラル1(竪)";
+					if (isVerticalSpiral1)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialSpiral1;
 						return result;
 					}
-					bool flag26 = key == "スパイラル2(竪)";
-					if (flag26)
+					bool isVerticalSpiral2 = key == "スパイラル2(竪)";
+					if (isVerticalSpiral2)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialSpiral2;
 						return result;
 					}
-					bool flag27 = key == "スパイラル3(竪)";
-					if (flag27)
+					bool isVerticalSpiral3 = key == "スパイラル3(竪)";
+					if (isVerticalSpiral3)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialSpiral3;
 						return result;
 					}
-					bool flag28 = key == "ダクトW(竪)";
-					if (flag28)
+					bool isVerticalDuctW = key == "ダクトW(竪)";
+					if (isVerticalDuctW)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialDuctW;
 						return result;
 					}
-					bool flag29 = key == "ダクトH(竪)";
-					if (flag29)
+					bool isVerticalDuctH = key == "ダクトH(竪)";
+					if (isVerticalDuctH)
 					{
 						GC.KeepAlive(this);
 						result = PurposeSymbolSizeVertialDuctH;
@@ -367,11 +367,11 @@ namespace ValleLia.Tools
 		/// </summary>
 		public static double[] GetSymbolSizeDefault(string key)
 		{
-			bool flag = key == "一般";
+			bool isGeneral = key == "一般";
 			checked
 			{
 				double[] result;
-				if (flag)
+				if (isGeneral)
 				{
 					result = new double[12]
 					{
@@ -391,8 +391,8 @@ namespace ValleLia.Tools
 				}
 				else
 				{
-					bool flag2 = key == "排水";
-					if (flag2)
+					bool isDrain = key == "排水";
+					if (isDrain)
 					{
 						result = new double[12]
 						{
@@ -412,8 +412,8 @@ namespace ValleLia.Tools
 					}
 					else
 					{
-						bool flag3 = key == "排水2";
-						if (flag3)
+						bool isDrain2 = key == "排水2";
+						if (isDrain2)
 						{
 							result = new double[12]
 							{
@@ -433,8 +433,8 @@ namespace ValleLia.Tools
 						}
 						else
 						{
-							bool flag4 = key == "排水3";
-							if (flag4)
+							bool isDrain3 = key == "排水3";
+							if (isDrain3)
 							{
 								result = new double[12]
 								{
@@ -454,8 +454,8 @@ namespace ValleLia.Tools
 							}
 							else
 							{
-								bool flag5 = key == "汚水";
-								if (flag5)
+								bool isSewage = key == "汚水";
+								if (isSewage)
 								{
 									result = new double[12]
 									{
@@ -475,8 +475,8 @@ namespace ValleLia.Tools
 								}
 								else
 								{
-									bool flag6 = key == "冷媒";
-									if (flag6)
+									bool isRefrigerative = key == "冷媒";
+									if (isRefrigerative)
 									{
 										result = new double[12]
 										{
@@ -496,8 +496,8 @@ namespace ValleLia.Tools
 									}
 									else
 									{
-										bool flag7 = key == "スパイラル1";
-										if (flag7)
+										bool isSpiral1 = key == "スパイラル1";
+										if (isSpiral1)
 										{
 											result = new double[12]
 											{
@@ -517,8 +517,8 @@ namespace ValleLia.Tools
 										}
 										else
 										{
-											bool flag8 = key == "スパイラル3";
-											if (flag8)
+											bool isSpiral3 = key == "スパイラル3";
+											if (isSpiral3)
 											{
 												result = new double[12]
 												{
@@ -538,8 +538,8 @@ namespace ValleLia.Tools
 											}
 											else
 											{
-												bool flag9 = key == "スパイラル2";
-												if (flag9)
+												bool isSpiral2 = key == "スパイラル2";
+												if (isSpiral2)
 												{
 													result = new double[12]
 													{
@@ -559,8 +559,8 @@ namespace ValleLia.Tools
 												}
 												else
 												{
-													bool flag10 = key == "スパイラル";
-													if (flag10)
+													bool isSpiral = key == "スパイラル";
+													if (isSpiral)
 													{
 														result = new double[12]
 														{
@@ -580,8 +580,8 @@ namespace ValleLia.Tools
 													}
 													else
 													{
-														bool flag11 = key == "弁類";
-														if (flag11)
+														bool isValves = key == "弁類";
+														if (isValves)
 														{
 															result = new double[12]
 															{
@@ -601,8 +601,8 @@ namespace ValleLia.Tools
 														}
 														else
 														{
-															bool flag12 = key == "ダンパー類";
-															if (flag12)
+															bool isDampers = key == "ダンパー類";
+															if (isDampers)
 															{
 																result = new double[12]
 																{
@@ -622,8 +622,8 @@ namespace ValleLia.Tools
 															}
 															else
 															{
-																bool flag13 = key == "キャンバス";
-																if (flag13)
+																bool isCanvas = key == "キャンバス";
+																if (isCanvas)
 																{
 																	result = new double[12]
 																	{
@@ -643,8 +643,8 @@ namespace ValleLia.Tools
 																}
 																else
 																{
-																	bool flag14 = key == "VAV・CAV";
-																	if (flag14)
+																	bool isVavCav = key == "VAV・CAV";
+																	if (isVavCav)
 																	{
 																		result = new double[12]
 																		{
@@ -664,8 +664,8 @@ namespace ValleLia.Tools
 																	}
 																	else
 																	{
-																		bool flag15 = key == "フランジ止め・金網 (間隔)";
-																		if (flag15)
+																		bool isFlangeDistance = key == "フランジ止め・金網 (間隔)";
+																		if (isFlangeDistance)
 																		{
 																			result = new double[12]
 																			{
@@ -685,8 +685,8 @@ namespace ValleLia.Tools
 																		}
 																		else
 																		{
-																			bool flag16 = key == "フランジ止め・金網 (サイズ)";
-																			if (flag16)
+																			bool isFlangeSize = key == "フランジ止め・金網 (サイズ)";
+																			if (isFlangeSize)
 																			{
 																				result = new double[12]
 																				{
@@ -706,8 +706,8 @@ namespace ValleLia.Tools
 																			}
 																			else
 																			{
-																				bool flag17 = key == "消音エルボ";
-																				if (flag17)
+																				bool isSilentElbow = key == "消音エルボ";
+																				if (isSilentElbow)
 																				{
 																					result = new double[12]
 																					{
@@ -727,8 +727,8 @@ namespace ValleLia.Tools
 																				}
 																				else
 																				{
-																					bool flag18 = key == "機器";
-																					if (flag18)
+																					bool isEquipment = key == "機器";
+																					if (isEquipment)
 																					{
 																						result = new double[12]
 																						{
@@ -750,11 +750,11 @@ namespace ValleLia.Tools
 																					{
 																						// The suffix test runs only after the exact matches,
 																						// so a listed name never reaches here.
-																						bool flag19 = key.Contains("(竪)");
-																						if (flag19)
+																						bool isVertical = key.Contains("(竪)");
+																						if (isVertical)
 																						{
-																							bool flag20 = key.StartsWith("ダクト");
-																							if (flag20)
+																							bool isDuct = key.StartsWith("ダクト");
+																							if (isDuct)
 																							{
 																								result = new double[12]
 																								{
@@ -990,10 +990,10 @@ namespace ValleLia.Tools
 			{
 				// Set when DisplayBarbScale is absent from the store; this marks it as an older
 				// store whose barb threshold must be derived from the pen widths further down.
-				bool flag = false;
+				bool migrateBarbScale = false;
 				if (!reader.ReadDouble(key + "DisplayBarbScale", ref DisplayBarbScale))
 				{
-					flag = true;
+					migrateBarbScale = true;
 				}
 				reader.ReadDouble(key + "DeleteBarbScale", ref DeleteBarbScale);
 				reader.ReadDouble(key + "MinValveScale", ref MinValveScale);
@@ -1029,34 +1029,34 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeMarkSize.20", ref PurposeMarkSize.Scale20);
 				reader.ReadDouble(key + "PurposeMarkSize.30", ref PurposeMarkSize.Scale30);
 				reader.ReadDouble(key + "PurposeMarkSize.50", ref PurposeMarkSize.Scale50);
-				bool flag2 = reader.ReadDouble(key + "PurposeMarkSize.60", ref PurposeMarkSize.Scale60);
-				bool flag3 = reader.ReadDouble(key + "PurposeMarkSize.300", ref PurposeMarkSize.Scale300);
-				bool flag4 = reader.ReadDouble(key + "PurposeMarkSize.400", ref PurposeMarkSize.Scale400);
-				bool flag5 = reader.ReadDouble(key + "PurposeMarkSize.500", ref PurposeMarkSize.Scale500);
-				bool flag6 = reader.ReadDouble(key + "PurposeMarkSize.600", ref PurposeMarkSize.Scale600);
+				bool hasMarkSizeScale60 = reader.ReadDouble(key + "PurposeMarkSize.60", ref PurposeMarkSize.Scale60);
+				bool hasMarkSizeScale300 = reader.ReadDouble(key + "PurposeMarkSize.300", ref PurposeMarkSize.Scale300);
+				bool hasMarkSizeScale400 = reader.ReadDouble(key + "PurposeMarkSize.400", ref PurposeMarkSize.Scale400);
+				bool hasMarkSizeScale500 = reader.ReadDouble(key + "PurposeMarkSize.500", ref PurposeMarkSize.Scale500);
+				bool hasMarkSizeScale600 = reader.ReadDouble(key + "PurposeMarkSize.600", ref PurposeMarkSize.Scale600);
 				reader.ReadDouble(key + "PurposeMarkSize.100", ref PurposeMarkSize.Scale100);
 				reader.ReadDouble(key + "PurposeMarkSize.200", ref PurposeMarkSize.Scale200);
 				reader.ReadDouble(key + "PurposeMarkSize.other", ref PurposeMarkSize.ScaleOther);
 				// When a .60 key is absent it takes the 1:100 value; when a .300 to .600 key is
 				// absent it takes the "other" value. So both fallbacks depend on .100 and .other
 				// having been read first.
-				if (!flag2)
+				if (!hasMarkSizeScale60)
 				{
 					PurposeMarkSize.Scale60 = PurposeMarkSize.Scale100;
 				}
-				if (!flag3)
+				if (!hasMarkSizeScale300)
 				{
 					PurposeMarkSize.Scale300 = PurposeMarkSize.ScaleOther;
 				}
-				if (!flag4)
+				if (!hasMarkSizeScale400)
 				{
 					PurposeMarkSize.Scale400 = PurposeMarkSize.ScaleOther;
 				}
-				if (!flag5)
+				if (!hasMarkSizeScale500)
 				{
 					PurposeMarkSize.Scale500 = PurposeMarkSize.ScaleOther;
 				}
-				if (!flag6)
+				if (!hasMarkSizeScale600)
 				{
 					PurposeMarkSize.Scale600 = PurposeMarkSize.ScaleOther;
 				}
@@ -1064,7 +1064,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.20", ref PurposeSymbolSizeGeneral.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.30", ref PurposeSymbolSizeGeneral.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.50", ref PurposeSymbolSizeGeneral.Scale50);
-				bool flag7 = reader.ReadDouble(key + "PurposeSymbolSizeGeneral.60", ref PurposeSymbolSizeGeneral.Scale60);
+				bool hasGeneralScale60 = reader.ReadDouble(key + "PurposeSymbolSizeGeneral.60", ref PurposeSymbolSizeGeneral.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.100", ref PurposeSymbolSizeGeneral.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.200", ref PurposeSymbolSizeGeneral.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.300", ref PurposeSymbolSizeGeneral.Scale300);
@@ -1074,7 +1074,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral.other", ref PurposeSymbolSizeGeneral.ScaleOther);
 				// The 1:60 slot falls back to the 1:100 value when its key is absent, so a store
 				// without this slot draws 1:60 like 1:100.
-				if (!flag7)
+				if (!hasGeneralScale60)
 				{
 					PurposeSymbolSizeGeneral.Scale60 = PurposeSymbolSizeGeneral.Scale100;
 				}
@@ -1082,7 +1082,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.20", ref PurposeSymbolSizeDrain.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.30", ref PurposeSymbolSizeDrain.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.50", ref PurposeSymbolSizeDrain.Scale50);
-				bool flag8 = reader.ReadDouble(key + "PurposeSymbolSizeDrain.60", ref PurposeSymbolSizeDrain.Scale60);
+				bool hasDrainScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain.60", ref PurposeSymbolSizeDrain.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.100", ref PurposeSymbolSizeDrain.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.200", ref PurposeSymbolSizeDrain.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.300", ref PurposeSymbolSizeDrain.Scale300);
@@ -1090,7 +1090,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.500", ref PurposeSymbolSizeDrain.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.600", ref PurposeSymbolSizeDrain.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain.other", ref PurposeSymbolSizeDrain.ScaleOther);
-				if (!flag8)
+				if (!hasDrainScale60)
 				{
 					PurposeSymbolSizeDrain.Scale60 = PurposeSymbolSizeDrain.Scale100;
 				}
@@ -1098,7 +1098,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.20", ref PurposeSymbolSizeDrain2.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.30", ref PurposeSymbolSizeDrain2.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.50", ref PurposeSymbolSizeDrain2.Scale50);
-				bool flag9 = reader.ReadDouble(key + "PurposeSymbolSizeDrain2.60", ref PurposeSymbolSizeDrain2.Scale60);
+				bool hasDrain2Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain2.60", ref PurposeSymbolSizeDrain2.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.100", ref PurposeSymbolSizeDrain2.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.200", ref PurposeSymbolSizeDrain2.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.300", ref PurposeSymbolSizeDrain2.Scale300);
@@ -1106,7 +1106,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.500", ref PurposeSymbolSizeDrain2.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.600", ref PurposeSymbolSizeDrain2.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2.other", ref PurposeSymbolSizeDrain2.ScaleOther);
-				if (!flag9)
+				if (!hasDrain2Scale60)
 				{
 					PurposeSymbolSizeDrain2.Scale60 = PurposeSymbolSizeDrain2.Scale100;
 				}
@@ -1114,7 +1114,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.20", ref PurposeSymbolSizeDrain3.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.30", ref PurposeSymbolSizeDrain3.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.50", ref PurposeSymbolSizeDrain3.Scale50);
-				bool flag10 = reader.ReadDouble(key + "PurposeSymbolSizeDrain3.60", ref PurposeSymbolSizeDrain3.Scale60);
+				bool hasDrain3Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain3.60", ref PurposeSymbolSizeDrain3.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.100", ref PurposeSymbolSizeDrain3.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.200", ref PurposeSymbolSizeDrain3.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.300", ref PurposeSymbolSizeDrain3.Scale300);
@@ -1122,7 +1122,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.500", ref PurposeSymbolSizeDrain3.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.600", ref PurposeSymbolSizeDrain3.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3.other", ref PurposeSymbolSizeDrain3.ScaleOther);
-				if (!flag10)
+				if (!hasDrain3Scale60)
 				{
 					PurposeSymbolSizeDrain3.Scale60 = PurposeSymbolSizeDrain3.Scale100;
 				}
@@ -1130,7 +1130,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.20", ref PurposeSymbolSizeSewage.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.30", ref PurposeSymbolSizeSewage.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.50", ref PurposeSymbolSizeSewage.Scale50);
-				bool flag11 = reader.ReadDouble(key + "PurposeSymbolSizeSewage.60", ref PurposeSymbolSizeSewage.Scale60);
+				bool hasSewageScale60 = reader.ReadDouble(key + "PurposeSymbolSizeSewage.60", ref PurposeSymbolSizeSewage.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.100", ref PurposeSymbolSizeSewage.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.200", ref PurposeSymbolSizeSewage.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.300", ref PurposeSymbolSizeSewage.Scale300);
@@ -1138,7 +1138,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.500", ref PurposeSymbolSizeSewage.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.600", ref PurposeSymbolSizeSewage.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage.other", ref PurposeSymbolSizeSewage.ScaleOther);
-				if (!flag11)
+				if (!hasSewageScale60)
 				{
 					PurposeSymbolSizeSewage.Scale60 = PurposeSymbolSizeSewage.Scale100;
 				}
@@ -1146,7 +1146,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.20", ref PurposeSymbolSizeRefrigerative.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.30", ref PurposeSymbolSizeRefrigerative.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.50", ref PurposeSymbolSizeRefrigerative.Scale50);
-				bool flag12 = reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.60", ref PurposeSymbolSizeRefrigerative.Scale60);
+				bool hasRefrigerativeScale60 = reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.60", ref PurposeSymbolSizeRefrigerative.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.100", ref PurposeSymbolSizeRefrigerative.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.200", ref PurposeSymbolSizeRefrigerative.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.300", ref PurposeSymbolSizeRefrigerative.Scale300);
@@ -1154,7 +1154,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.500", ref PurposeSymbolSizeRefrigerative.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.600", ref PurposeSymbolSizeRefrigerative.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative.other", ref PurposeSymbolSizeRefrigerative.ScaleOther);
-				if (!flag12)
+				if (!hasRefrigerativeScale60)
 				{
 					PurposeSymbolSizeRefrigerative.Scale60 = PurposeSymbolSizeRefrigerative.Scale100;
 				}
@@ -1162,7 +1162,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.20", ref PurposeSymbolSizeSpiral1.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.30", ref PurposeSymbolSizeSpiral1.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.50", ref PurposeSymbolSizeSpiral1.Scale50);
-				bool flag13 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.60", ref PurposeSymbolSizeSpiral1.Scale60);
+				bool hasSpiral1Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.60", ref PurposeSymbolSizeSpiral1.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.100", ref PurposeSymbolSizeSpiral1.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.200", ref PurposeSymbolSizeSpiral1.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.300", ref PurposeSymbolSizeSpiral1.Scale300);
@@ -1170,7 +1170,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.500", ref PurposeSymbolSizeSpiral1.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.600", ref PurposeSymbolSizeSpiral1.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1.other", ref PurposeSymbolSizeSpiral1.ScaleOther);
-				if (!flag13)
+				if (!hasSpiral1Scale60)
 				{
 					PurposeSymbolSizeSpiral1.Scale60 = PurposeSymbolSizeSpiral1.Scale100;
 				}
@@ -1178,7 +1178,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.20", ref PurposeSymbolSizeSpiral3.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.30", ref PurposeSymbolSizeSpiral3.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.50", ref PurposeSymbolSizeSpiral3.Scale50);
-				bool flag14 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.60", ref PurposeSymbolSizeSpiral3.Scale60);
+				bool hasSpiral3Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.60", ref PurposeSymbolSizeSpiral3.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.100", ref PurposeSymbolSizeSpiral3.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.200", ref PurposeSymbolSizeSpiral3.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.300", ref PurposeSymbolSizeSpiral3.Scale300);
@@ -1186,7 +1186,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.500", ref PurposeSymbolSizeSpiral3.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.600", ref PurposeSymbolSizeSpiral3.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3.other", ref PurposeSymbolSizeSpiral3.ScaleOther);
-				if (!flag14)
+				if (!hasSpiral3Scale60)
 				{
 					PurposeSymbolSizeSpiral3.Scale60 = PurposeSymbolSizeSpiral3.Scale100;
 				}
@@ -1194,7 +1194,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.20", ref PurposeSymbolSizeSpiral2.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.30", ref PurposeSymbolSizeSpiral2.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.50", ref PurposeSymbolSizeSpiral2.Scale50);
-				bool flag15 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.60", ref PurposeSymbolSizeSpiral2.Scale60);
+				bool hasSpiral2Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.60", ref PurposeSymbolSizeSpiral2.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.100", ref PurposeSymbolSizeSpiral2.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.200", ref PurposeSymbolSizeSpiral2.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.300", ref PurposeSymbolSizeSpiral2.Scale300);
@@ -1202,7 +1202,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.500", ref PurposeSymbolSizeSpiral2.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.600", ref PurposeSymbolSizeSpiral2.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2.other", ref PurposeSymbolSizeSpiral2.ScaleOther);
-				if (!flag15)
+				if (!hasSpiral2Scale60)
 				{
 					PurposeSymbolSizeSpiral2.Scale60 = PurposeSymbolSizeSpiral2.Scale100;
 				}
@@ -1210,7 +1210,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.20", ref PurposeSymbolSizeSpiral.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.30", ref PurposeSymbolSizeSpiral.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.50", ref PurposeSymbolSizeSpiral.Scale50);
-				bool flag16 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral.60", ref PurposeSymbolSizeSpiral.Scale60);
+				bool hasSpiralScale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral.60", ref PurposeSymbolSizeSpiral.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.100", ref PurposeSymbolSizeSpiral.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.200", ref PurposeSymbolSizeSpiral.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.300", ref PurposeSymbolSizeSpiral.Scale300);
@@ -1218,7 +1218,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.500", ref PurposeSymbolSizeSpiral.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.600", ref PurposeSymbolSizeSpiral.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral.other", ref PurposeSymbolSizeSpiral.ScaleOther);
-				if (!flag16)
+				if (!hasSpiralScale60)
 				{
 					PurposeSymbolSizeSpiral.Scale60 = PurposeSymbolSizeSpiral.Scale100;
 				}
@@ -1226,7 +1226,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.20", ref PurposeSymbolSizeValves.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.30", ref PurposeSymbolSizeValves.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.50", ref PurposeSymbolSizeValves.Scale50);
-				bool flag17 = reader.ReadDouble(key + "PurposeSymbolSizeValves.60", ref PurposeSymbolSizeValves.Scale60);
+				bool hasValvesScale60 = reader.ReadDouble(key + "PurposeSymbolSizeValves.60", ref PurposeSymbolSizeValves.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.100", ref PurposeSymbolSizeValves.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.200", ref PurposeSymbolSizeValves.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.300", ref PurposeSymbolSizeValves.Scale300);
@@ -1234,7 +1234,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.500", ref PurposeSymbolSizeValves.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.600", ref PurposeSymbolSizeValves.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeValves.other", ref PurposeSymbolSizeValves.ScaleOther);
-				if (!flag17)
+				if (!hasValvesScale60)
 				{
 					PurposeSymbolSizeValves.Scale60 = PurposeSymbolSizeValves.Scale100;
 				}
@@ -1242,7 +1242,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.20", ref PurposeSymbolSizeDampers.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.30", ref PurposeSymbolSizeDampers.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.50", ref PurposeSymbolSizeDampers.Scale50);
-				bool flag18 = reader.ReadDouble(key + "PurposeSymbolSizeDampers.60", ref PurposeSymbolSizeDampers.Scale60);
+				bool hasDampersScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDampers.60", ref PurposeSymbolSizeDampers.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.100", ref PurposeSymbolSizeDampers.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.200", ref PurposeSymbolSizeDampers.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.300", ref PurposeSymbolSizeDampers.Scale300);
@@ -1250,7 +1250,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.500", ref PurposeSymbolSizeDampers.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.600", ref PurposeSymbolSizeDampers.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDampers.other", ref PurposeSymbolSizeDampers.ScaleOther);
-				if (!flag18)
+				if (!hasDampersScale60)
 				{
 					PurposeSymbolSizeDampers.Scale60 = PurposeSymbolSizeDampers.Scale100;
 				}
@@ -1258,7 +1258,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.20", ref PurposeSymbolSizeCanvas.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.30", ref PurposeSymbolSizeCanvas.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.50", ref PurposeSymbolSizeCanvas.Scale50);
-				bool flag19 = reader.ReadDouble(key + "PurposeSymbolSizeCanvas.60", ref PurposeSymbolSizeCanvas.Scale60);
+				bool hasCanvasScale60 = reader.ReadDouble(key + "PurposeSymbolSizeCanvas.60", ref PurposeSymbolSizeCanvas.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.100", ref PurposeSymbolSizeCanvas.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.200", ref PurposeSymbolSizeCanvas.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.300", ref PurposeSymbolSizeCanvas.Scale300);
@@ -1266,21 +1266,21 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.500", ref PurposeSymbolSizeCanvas.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.600", ref PurposeSymbolSizeCanvas.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeCanvas.other", ref PurposeSymbolSizeCanvas.ScaleOther);
-				if (!flag19)
+				if (!hasCanvasScale60)
 				{
 					PurposeSymbolSizeCanvas.Scale60 = PurposeSymbolSizeCanvas.Scale100;
 				}
 				// Set when the first VAV/CAV size is absent, which means the whole group is
 				// derived from the dampers further down.
-				bool flag20 = false;
+				bool vavCavMissing = false;
 				if (!reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.10", ref PurposeSymbolSizeVAVCAV.Scale10))
 				{
-					flag20 = true;
+					vavCavMissing = true;
 				}
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.20", ref PurposeSymbolSizeVAVCAV.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.30", ref PurposeSymbolSizeVAVCAV.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.50", ref PurposeSymbolSizeVAVCAV.Scale50);
-				bool flag21 = reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.60", ref PurposeSymbolSizeVAVCAV.Scale60);
+				bool hasVavCavScale60 = reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.60", ref PurposeSymbolSizeVAVCAV.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.100", ref PurposeSymbolSizeVAVCAV.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.200", ref PurposeSymbolSizeVAVCAV.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.300", ref PurposeSymbolSizeVAVCAV.Scale300);
@@ -1288,7 +1288,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.500", ref PurposeSymbolSizeVAVCAV.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.600", ref PurposeSymbolSizeVAVCAV.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeVAVCAV.other", ref PurposeSymbolSizeVAVCAV.ScaleOther);
-				if (!flag21)
+				if (!hasVavCavScale60)
 				{
 					PurposeSymbolSizeVAVCAV.Scale60 = PurposeSymbolSizeVAVCAV.Scale100;
 				}
@@ -1296,7 +1296,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.20", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.30", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.50", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale50);
-				bool flag22 = reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.60", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale60);
+				bool hasFlangeDistanceScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.60", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.100", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.200", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.300", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale300);
@@ -1304,7 +1304,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.500", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.600", ref PurposeSymbolSizeDuctEdgeFlangeDistance.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeDistance.other", ref PurposeSymbolSizeDuctEdgeFlangeDistance.ScaleOther);
-				if (!flag22)
+				if (!hasFlangeDistanceScale60)
 				{
 					PurposeSymbolSizeDuctEdgeFlangeDistance.Scale60 = PurposeSymbolSizeDuctEdgeFlangeDistance.Scale100;
 				}
@@ -1312,7 +1312,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.20", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.30", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.50", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale50);
-				bool flag23 = reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.60", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale60);
+				bool hasFlangeSizeScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.60", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.100", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.200", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.300", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale300);
@@ -1320,7 +1320,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.500", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.600", ref PurposeSymbolSizeDuctEdgeFlangeSize.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctEdgeFlangeSize.other", ref PurposeSymbolSizeDuctEdgeFlangeSize.ScaleOther);
-				if (!flag23)
+				if (!hasFlangeSizeScale60)
 				{
 					PurposeSymbolSizeDuctEdgeFlangeSize.Scale60 = PurposeSymbolSizeDuctEdgeFlangeSize.Scale100;
 				}
@@ -1342,12 +1342,12 @@ namespace ValleLia.Tools
 				// are then no -1 markers to derive the threshold from.
 				if (!reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.10", ref PurposeSymbolPenWidthGeneral.Scale10))
 				{
-					flag = false;
+					migrateBarbScale = false;
 				}
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.20", ref PurposeSymbolPenWidthGeneral.Scale20);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.30", ref PurposeSymbolPenWidthGeneral.Scale30);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.50", ref PurposeSymbolPenWidthGeneral.Scale50);
-				bool flag24 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.60", ref PurposeSymbolPenWidthGeneral.Scale60);
+				bool hasPenWidthGeneralScale60 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.60", ref PurposeSymbolPenWidthGeneral.Scale60);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.100", ref PurposeSymbolPenWidthGeneral.Scale100);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.200", ref PurposeSymbolPenWidthGeneral.Scale200);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.300", ref PurposeSymbolPenWidthGeneral.Scale300);
@@ -1355,21 +1355,21 @@ namespace ValleLia.Tools
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.500", ref PurposeSymbolPenWidthGeneral.Scale500);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.600", ref PurposeSymbolPenWidthGeneral.Scale600);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneral.other", ref PurposeSymbolPenWidthGeneral.ScaleOther);
-				if (!flag24)
+				if (!hasPenWidthGeneralScale60)
 				{
 					PurposeSymbolPenWidthGeneral.Scale60 = PurposeSymbolPenWidthGeneral.Scale100;
 				}
 				// Set when the first vertical general size is absent, which means all vertical
 				// pipe sizes are derived from the horizontal ones further down.
-				bool flag25 = false;
+				bool verticalSizesMissing = false;
 				if (!reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.10", ref PurposeSymbolSizeVertialGeneral.Scale10))
 				{
-					flag25 = true;
+					verticalSizesMissing = true;
 				}
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.20", ref PurposeSymbolSizeVertialGeneral.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.30", ref PurposeSymbolSizeVertialGeneral.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.50", ref PurposeSymbolSizeVertialGeneral.Scale50);
-				bool flag26 = reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.60", ref PurposeSymbolSizeVertialGeneral.Scale60);
+				bool hasVerticalGeneralScale60 = reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.60", ref PurposeSymbolSizeVertialGeneral.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.100", ref PurposeSymbolSizeVertialGeneral.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.200", ref PurposeSymbolSizeVertialGeneral.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.300", ref PurposeSymbolSizeVertialGeneral.Scale300);
@@ -1377,7 +1377,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.500", ref PurposeSymbolSizeVertialGeneral.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.600", ref PurposeSymbolSizeVertialGeneral.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeGeneral_V.other", ref PurposeSymbolSizeVertialGeneral.ScaleOther);
-				if (!flag26)
+				if (!hasVerticalGeneralScale60)
 				{
 					PurposeSymbolSizeVertialGeneral.Scale60 = PurposeSymbolSizeVertialGeneral.Scale100;
 				}
@@ -1385,7 +1385,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.20", ref PurposeSymbolSizeVertialDrain.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.30", ref PurposeSymbolSizeVertialDrain.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.50", ref PurposeSymbolSizeVertialDrain.Scale50);
-				bool flag27 = reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.60", ref PurposeSymbolSizeVertialDrain.Scale60);
+				bool hasVerticalDrainScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.60", ref PurposeSymbolSizeVertialDrain.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.100", ref PurposeSymbolSizeVertialDrain.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.200", ref PurposeSymbolSizeVertialDrain.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.300", ref PurposeSymbolSizeVertialDrain.Scale300);
@@ -1393,7 +1393,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.500", ref PurposeSymbolSizeVertialDrain.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.600", ref PurposeSymbolSizeVertialDrain.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain_V.other", ref PurposeSymbolSizeVertialDrain.ScaleOther);
-				if (!flag27)
+				if (!hasVerticalDrainScale60)
 				{
 					PurposeSymbolSizeVertialDrain.Scale60 = PurposeSymbolSizeVertialDrain.Scale100;
 				}
@@ -1401,7 +1401,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.20", ref PurposeSymbolSizeVertialDrain2.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.30", ref PurposeSymbolSizeVertialDrain2.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.50", ref PurposeSymbolSizeVertialDrain2.Scale50);
-				bool flag28 = reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.60", ref PurposeSymbolSizeVertialDrain2.Scale60);
+				bool hasVerticalDrain2Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.60", ref PurposeSymbolSizeVertialDrain2.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.100", ref PurposeSymbolSizeVertialDrain2.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.200", ref PurposeSymbolSizeVertialDrain2.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.300", ref PurposeSymbolSizeVertialDrain2.Scale300);
@@ -1409,7 +1409,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.500", ref PurposeSymbolSizeVertialDrain2.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.600", ref PurposeSymbolSizeVertialDrain2.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain2_V.other", ref PurposeSymbolSizeVertialDrain2.ScaleOther);
-				if (!flag28)
+				if (!hasVerticalDrain2Scale60)
 				{
 					PurposeSymbolSizeVertialDrain2.Scale60 = PurposeSymbolSizeVertialDrain2.Scale100;
 				}
@@ -1417,7 +1417,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.20", ref PurposeSymbolSizeVertialDrain3.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.30", ref PurposeSymbolSizeVertialDrain3.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.50", ref PurposeSymbolSizeVertialDrain3.Scale50);
-				bool flag29 = reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.60", ref PurposeSymbolSizeVertialDrain3.Scale60);
+				bool hasVerticalDrain3Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.60", ref PurposeSymbolSizeVertialDrain3.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.100", ref PurposeSymbolSizeVertialDrain3.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.200", ref PurposeSymbolSizeVertialDrain3.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.300", ref PurposeSymbolSizeVertialDrain3.Scale300);
@@ -1425,7 +1425,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.500", ref PurposeSymbolSizeVertialDrain3.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.600", ref PurposeSymbolSizeVertialDrain3.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDrain3_V.other", ref PurposeSymbolSizeVertialDrain3.ScaleOther);
-				if (!flag29)
+				if (!hasVerticalDrain3Scale60)
 				{
 					PurposeSymbolSizeVertialDrain3.Scale60 = PurposeSymbolSizeVertialDrain3.Scale100;
 				}
@@ -1433,7 +1433,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.20", ref PurposeSymbolSizeVertialSewage.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.30", ref PurposeSymbolSizeVertialSewage.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.50", ref PurposeSymbolSizeVertialSewage.Scale50);
-				bool flag30 = reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.60", ref PurposeSymbolSizeVertialSewage.Scale60);
+				bool hasVerticalSewageScale60 = reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.60", ref PurposeSymbolSizeVertialSewage.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.100", ref PurposeSymbolSizeVertialSewage.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.200", ref PurposeSymbolSizeVertialSewage.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.300", ref PurposeSymbolSizeVertialSewage.Scale300);
@@ -1441,7 +1441,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.500", ref PurposeSymbolSizeVertialSewage.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.600", ref PurposeSymbolSizeVertialSewage.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSewage_V.other", ref PurposeSymbolSizeVertialSewage.ScaleOther);
-				if (!flag30)
+				if (!hasVerticalSewageScale60)
 				{
 					PurposeSymbolSizeVertialSewage.Scale60 = PurposeSymbolSizeVertialSewage.Scale100;
 				}
@@ -1449,7 +1449,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.20", ref PurposeSymbolSizeVertialRefrigerative.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.30", ref PurposeSymbolSizeVertialRefrigerative.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.50", ref PurposeSymbolSizeVertialRefrigerative.Scale50);
-				bool flag31 = reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.60", ref PurposeSymbolSizeVertialRefrigerative.Scale60);
+				bool hasVerticalRefrigerativeScale60 = reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.60", ref PurposeSymbolSizeVertialRefrigerative.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.100", ref PurposeSymbolSizeVertialRefrigerative.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.200", ref PurposeSymbolSizeVertialRefrigerative.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.300", ref PurposeSymbolSizeVertialRefrigerative.Scale300);
@@ -1457,7 +1457,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.500", ref PurposeSymbolSizeVertialRefrigerative.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.600", ref PurposeSymbolSizeVertialRefrigerative.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeRefrigerative_V.other", ref PurposeSymbolSizeVertialRefrigerative.ScaleOther);
-				if (!flag31)
+				if (!hasVerticalRefrigerativeScale60)
 				{
 					PurposeSymbolSizeVertialRefrigerative.Scale60 = PurposeSymbolSizeVertialRefrigerative.Scale100;
 				}
@@ -1465,7 +1465,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.20", ref PurposeSymbolSizeVertialSpiral.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.30", ref PurposeSymbolSizeVertialSpiral.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.50", ref PurposeSymbolSizeVertialSpiral.Scale50);
-				bool flag32 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.60", ref PurposeSymbolSizeVertialSpiral.Scale60);
+				bool hasVerticalSpiralScale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.60", ref PurposeSymbolSizeVertialSpiral.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.100", ref PurposeSymbolSizeVertialSpiral.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.200", ref PurposeSymbolSizeVertialSpiral.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.300", ref PurposeSymbolSizeVertialSpiral.Scale300);
@@ -1473,7 +1473,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.500", ref PurposeSymbolSizeVertialSpiral.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.600", ref PurposeSymbolSizeVertialSpiral.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral_V.other", ref PurposeSymbolSizeVertialSpiral.ScaleOther);
-				if (!flag32)
+				if (!hasVerticalSpiralScale60)
 				{
 					PurposeSymbolSizeVertialSpiral.Scale60 = PurposeSymbolSizeVertialSpiral.Scale100;
 				}
@@ -1481,7 +1481,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.20", ref PurposeSymbolSizeVertialSpiral1.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.30", ref PurposeSymbolSizeVertialSpiral1.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.50", ref PurposeSymbolSizeVertialSpiral1.Scale50);
-				bool flag33 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.60", ref PurposeSymbolSizeVertialSpiral1.Scale60);
+				bool hasVerticalSpiral1Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.60", ref PurposeSymbolSizeVertialSpiral1.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.100", ref PurposeSymbolSizeVertialSpiral1.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.200", ref PurposeSymbolSizeVertialSpiral1.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.300", ref PurposeSymbolSizeVertialSpiral1.Scale300);
@@ -1489,7 +1489,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.500", ref PurposeSymbolSizeVertialSpiral1.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.600", ref PurposeSymbolSizeVertialSpiral1.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral1_V.other", ref PurposeSymbolSizeVertialSpiral1.ScaleOther);
-				if (!flag33)
+				if (!hasVerticalSpiral1Scale60)
 				{
 					PurposeSymbolSizeVertialSpiral1.Scale60 = PurposeSymbolSizeVertialSpiral1.Scale100;
 				}
@@ -1497,7 +1497,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.20", ref PurposeSymbolSizeVertialSpiral2.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.30", ref PurposeSymbolSizeVertialSpiral2.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.50", ref PurposeSymbolSizeVertialSpiral2.Scale50);
-				bool flag34 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.60", ref PurposeSymbolSizeVertialSpiral2.Scale60);
+				bool hasVerticalSpiral2Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.60", ref PurposeSymbolSizeVertialSpiral2.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.100", ref PurposeSymbolSizeVertialSpiral2.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.200", ref PurposeSymbolSizeVertialSpiral2.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.300", ref PurposeSymbolSizeVertialSpiral2.Scale300);
@@ -1505,7 +1505,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.500", ref PurposeSymbolSizeVertialSpiral2.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.600", ref PurposeSymbolSizeVertialSpiral2.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral2_V.other", ref PurposeSymbolSizeVertialSpiral2.ScaleOther);
-				if (!flag34)
+				if (!hasVerticalSpiral2Scale60)
 				{
 					PurposeSymbolSizeVertialSpiral2.Scale60 = PurposeSymbolSizeVertialSpiral2.Scale100;
 				}
@@ -1513,7 +1513,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.20", ref PurposeSymbolSizeVertialSpiral3.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.30", ref PurposeSymbolSizeVertialSpiral3.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.50", ref PurposeSymbolSizeVertialSpiral3.Scale50);
-				bool flag35 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.60", ref PurposeSymbolSizeVertialSpiral3.Scale60);
+				bool hasVerticalSpiral3Scale60 = reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.60", ref PurposeSymbolSizeVertialSpiral3.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.100", ref PurposeSymbolSizeVertialSpiral3.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.200", ref PurposeSymbolSizeVertialSpiral3.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.300", ref PurposeSymbolSizeVertialSpiral3.Scale300);
@@ -1521,7 +1521,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.500", ref PurposeSymbolSizeVertialSpiral3.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.600", ref PurposeSymbolSizeVertialSpiral3.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeSpiral3_V.other", ref PurposeSymbolSizeVertialSpiral3.ScaleOther);
-				if (!flag35)
+				if (!hasVerticalSpiral3Scale60)
 				{
 					PurposeSymbolSizeVertialSpiral3.Scale60 = PurposeSymbolSizeVertialSpiral3.Scale100;
 				}
@@ -1529,7 +1529,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.20", ref PurposeSymbolSizeVertialDuctW.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.30", ref PurposeSymbolSizeVertialDuctW.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.50", ref PurposeSymbolSizeVertialDuctW.Scale50);
-				bool flag36 = reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.60", ref PurposeSymbolSizeVertialDuctW.Scale60);
+				bool hasVerticalDuctWScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.60", ref PurposeSymbolSizeVertialDuctW.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.100", ref PurposeSymbolSizeVertialDuctW.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.200", ref PurposeSymbolSizeVertialDuctW.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.300", ref PurposeSymbolSizeVertialDuctW.Scale300);
@@ -1537,7 +1537,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.500", ref PurposeSymbolSizeVertialDuctW.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.600", ref PurposeSymbolSizeVertialDuctW.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctW_V.other", ref PurposeSymbolSizeVertialDuctW.ScaleOther);
-				if (!flag36)
+				if (!hasVerticalDuctWScale60)
 				{
 					PurposeSymbolSizeVertialDuctW.Scale60 = PurposeSymbolSizeVertialDuctW.Scale100;
 				}
@@ -1545,7 +1545,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.20", ref PurposeSymbolSizeVertialDuctH.Scale20);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.30", ref PurposeSymbolSizeVertialDuctH.Scale30);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.50", ref PurposeSymbolSizeVertialDuctH.Scale50);
-				bool flag37 = reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.60", ref PurposeSymbolSizeVertialDuctH.Scale60);
+				bool hasVerticalDuctHScale60 = reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.60", ref PurposeSymbolSizeVertialDuctH.Scale60);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.100", ref PurposeSymbolSizeVertialDuctH.Scale100);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.200", ref PurposeSymbolSizeVertialDuctH.Scale200);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.300", ref PurposeSymbolSizeVertialDuctH.Scale300);
@@ -1553,7 +1553,7 @@ namespace ValleLia.Tools
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.500", ref PurposeSymbolSizeVertialDuctH.Scale500);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.600", ref PurposeSymbolSizeVertialDuctH.Scale600);
 				reader.ReadDouble(key + "PurposeSymbolSizeDuctH_V.other", ref PurposeSymbolSizeVertialDuctH.ScaleOther);
-				if (!flag37)
+				if (!hasVerticalDuctHScale60)
 				{
 					PurposeSymbolSizeVertialDuctH.Scale60 = PurposeSymbolSizeVertialDuctH.Scale100;
 				}
@@ -1563,7 +1563,7 @@ namespace ValleLia.Tools
 				// Example: Scale10 and Scale20 valid, Scale30 == -1 gives DisplayBarbScale = 20.
 				// If no slot is -1 the threshold stays -1, which IsDisplayBarb treats as always
 				// display.
-				if (flag)
+				if (migrateBarbScale)
 				{
 					DisplayBarbScale = -1.0;
 					if (PurposeSymbolPenWidthGeneral.Scale10 == -1)
@@ -1670,7 +1670,7 @@ namespace ValleLia.Tools
 				// from the horizontal ones. Example: general 2.1 * 1.142857 = 2.4, sewage 3.8 *
 				// 0.64 ≈ 2.4, refrigerant 3.0 * 0.8 = 2.4, which matches the vertical defaults in
 				// the constructor.
-				if (flag25)
+				if (verticalSizesMissing)
 				{
 					PurposeSymbolSizeVertialGeneral.Copy(PurposeSymbolSizeGeneral);
 					PurposeSymbolSizeVertialDrain.Copy(PurposeSymbolSizeDrain);
@@ -1695,7 +1695,7 @@ namespace ValleLia.Tools
 				}
 				// When the VAV/CAV size key is absent, the size is derived from the dampers.
 				// Example: damper 3.0 * 2.5 = 7.5, which matches the VAV/CAV default.
-				if (flag20)
+				if (vavCavMissing)
 				{
 					PurposeSymbolSizeVAVCAV.Copy(PurposeSymbolSizeDampers);
 					PurposeSymbolSizeVAVCAV.Scale(2.5);
@@ -1704,7 +1704,7 @@ namespace ValleLia.Tools
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.20", ref PurposeSymbolPenWidthGeneralR.Scale20);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.30", ref PurposeSymbolPenWidthGeneralR.Scale30);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.50", ref PurposeSymbolPenWidthGeneralR.Scale50);
-				bool flag38 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.60", ref PurposeSymbolPenWidthGeneralR.Scale60);
+				bool hasPenWidthGeneralRScale60 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.60", ref PurposeSymbolPenWidthGeneralR.Scale60);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.100", ref PurposeSymbolPenWidthGeneralR.Scale100);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.200", ref PurposeSymbolPenWidthGeneralR.Scale200);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.300", ref PurposeSymbolPenWidthGeneralR.Scale300);
@@ -1712,7 +1712,7 @@ namespace ValleLia.Tools
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.500", ref PurposeSymbolPenWidthGeneralR.Scale500);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.600", ref PurposeSymbolPenWidthGeneralR.Scale600);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralR.other", ref PurposeSymbolPenWidthGeneralR.ScaleOther);
-				if (!flag38)
+				if (!hasPenWidthGeneralRScale60)
 				{
 					PurposeSymbolPenWidthGeneralR.Scale60 = PurposeSymbolPenWidthGeneralR.Scale100;
 				}
@@ -1720,7 +1720,7 @@ namespace ValleLia.Tools
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.20", ref PurposeSymbolPenWidthGeneralV.Scale20);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.30", ref PurposeSymbolPenWidthGeneralV.Scale30);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.50", ref PurposeSymbolPenWidthGeneralV.Scale50);
-				bool flag39 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.60", ref PurposeSymbolPenWidthGeneralV.Scale60);
+				bool hasPenWidthGeneralVScale60 = reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.60", ref PurposeSymbolPenWidthGeneralV.Scale60);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.100", ref PurposeSymbolPenWidthGeneralV.Scale100);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.200", ref PurposeSymbolPenWidthGeneralV.Scale200);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.300", ref PurposeSymbolPenWidthGeneralV.Scale300);
@@ -1728,7 +1728,7 @@ namespace ValleLia.Tools
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.500", ref PurposeSymbolPenWidthGeneralV.Scale500);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.600", ref PurposeSymbolPenWidthGeneralV.Scale600);
 				reader.ReadInt16(key + "PurposeSymbolPenWidthGeneralV.other", ref PurposeSymbolPenWidthGeneralV.ScaleOther);
-				if (!flag39)
+				if (!hasPenWidthGeneralVScale60)
 				{
 					PurposeSymbolPenWidthGeneralV.Scale60 = PurposeSymbolPenWidthGeneralV.Scale100;
 				}
@@ -1788,7 +1788,7 @@ namespace ValleLia.Tools
 				".600",
 				".other"
 			};
-			string[] array2 = new string[12]
+			string[] scaleSuffixes = new string[12]
 			{
 				".10",
 				".20",
@@ -1805,14 +1805,14 @@ namespace ValleLia.Tools
 			};
 			checked
 			{
-				for (int i = 0; i < array2.Length; i++)
+				for (int i = 0; i < scaleSuffixes.Length; i++)
 				{
-					writer.WriteDouble(key + "PurposeMarkSize" + array2[i], PurposeMarkSize[i]);
+					writer.WriteDouble(key + "PurposeMarkSize" + scaleSuffixes[i], PurposeMarkSize[i]);
 				}
 				// The short names are paired by index with GetSymbolSubSetNames. The two lists
 				// must hold the same purposes in the same order, or sizes get written under the
 				// wrong key. The list names Spiral3 before Spiral1.
-				string[] array3 = new string[29]
+				string[] shortNames = new string[29]
 				{
 					"General",
 					"Drain",
@@ -1845,25 +1845,25 @@ namespace ValleLia.Tools
 					"DuctH_V"
 				};
 				string[] symbolSubSetNames = PurposeList.GetSymbolSubSetNames();
-				for (int i = 0; i < array3.Length; i++)
+				for (int i = 0; i < shortNames.Length; i++)
 				{
 					// This key selects the size object through the string indexer; an unmatched
 					// name gets a fresh default there, so nothing is stored under it.
 					string key2 = symbolSubSetNames[i];
-					int num = array.Length;
-					for (int j = 0; j < num; j++)
+					int suffixCount = array.Length;
+					for (int j = 0; j < suffixCount; j++)
 					{
 						string k = array[j];
-						string str = array3[i];
+						string str = shortNames[i];
 						string str2 = "PurposeSymbolSize";
 						writer.WriteDouble(key + str2 + str + k, this[key2][j]);
 					}
 				}
-				for (int l = 0; l < array2.Length; l++)
+				for (int l = 0; l < scaleSuffixes.Length; l++)
 				{
-					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneral" + array2[l], PurposeSymbolPenWidthGeneral[l]);
-					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneralR" + array2[l], PurposeSymbolPenWidthGeneralR[l]);
-					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneralV" + array2[l], PurposeSymbolPenWidthGeneralV[l]);
+					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneral" + scaleSuffixes[l], PurposeSymbolPenWidthGeneral[l]);
+					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneralR" + scaleSuffixes[l], PurposeSymbolPenWidthGeneralR[l]);
+					writer.WriteInt16(key + "PurposeSymbolPenWidthGeneralV" + scaleSuffixes[l], PurposeSymbolPenWidthGeneralV[l]);
 				}
 				bool socketDisplay = SocketDisplay;
 				writer.WriteBoolean(key + "SocketDisplay", socketDisplay);
@@ -1910,12 +1910,12 @@ namespace ValleLia.Tools
 
 		public void Load(SettingsProvider settings, string key)
 		{
-			bool flag = false;
+			bool migrateBarbScale = false;
 			// This is an older store, detected by having pen widths keyed by purpose but no barb
 			// threshold; the threshold is then taken from the first negative pen width below.
 			if (!settings.ContainsKey(key + "DisplayBarbScale") && settings.ContainsKey(key + "PurposeSymbolPenWidth.一般.10"))
 			{
-				flag = true;
+				migrateBarbScale = true;
 			}
 			string value = "ＭＳ ゴシック";
 			string key2 = key + "PurposeMarkFont";
@@ -1963,7 +1963,7 @@ namespace ValleLia.Tools
 			// "StaticSettings.Facility." prefix.
 			PipeHideMark = settings.GetEnum("PipeHideMark", HideMarkType.Wave);
 			DuctHideMark = settings.GetEnum("DuctHideMark", HideMarkType.Wave);
-			if (flag)
+			if (migrateBarbScale)
 			{
 				DisplayBarbScale = -1.0;
 			}
@@ -2009,7 +2009,7 @@ namespace ValleLia.Tools
 				".600",
 				".other"
 			};
-			double[] array2 = new double[12]
+			double[] markSizeDefaults = new double[12]
 			{
 				3.0,
 				3.0,
@@ -2029,15 +2029,15 @@ namespace ValleLia.Tools
 			double value15 = 1.6;
 			string key7 = key + "PurposeMarkSize.other";
 			settings.GetValue(key7, ref value15);
-			array2[checked(array2.Length - 1)] = value15;
-			int num = checked(array.Length - 1);
-			for (int i = 0; i <= num; i++)
+			markSizeDefaults[checked(markSizeDefaults.Length - 1)] = value15;
+			int lastMarkSlot = checked(array.Length - 1);
+			for (int i = 0; i <= lastMarkSlot; i++)
 			{
-				double value16 = array2[i];
+				double value16 = markSizeDefaults[i];
 				string key8 = array[i];
 				key8 = key + "PurposeMarkSize" + key8;
 				settings.GetValue(key8, ref value16);
-				double num2 = value16;
+				double markSize = value16;
 				string key9 = array[i];
 				// When a slot key is missing, .60 takes the next slot, which is .100, and any
 				// other slot takes "other"; a result below 0.001 reverts to the built-in default.
@@ -2045,27 +2045,27 @@ namespace ValleLia.Tools
 				{
 					if (array[i] == ".60")
 					{
-						double value17 = array2[checked(i + 1)];
+						double value17 = markSizeDefaults[checked(i + 1)];
 						key9 = array[checked(i + 1)];
 						key9 = key + "PurposeMarkSize" + key9;
 						settings.GetValue(key9, ref value17);
-						num2 = value17;
+						markSize = value17;
 					}
 					else
 					{
-						double value18 = array2[checked(array2.Length - 1)];
+						double value18 = markSizeDefaults[checked(markSizeDefaults.Length - 1)];
 						key9 = key + "PurposeMarkSize.other";
 						settings.GetValue(key9, ref value18);
-						num2 = value18;
+						markSize = value18;
 					}
 				}
-				if (num2 < 0.001)
+				if (markSize < 0.001)
 				{
-					num2 = array2[i];
+					markSize = markSizeDefaults[i];
 				}
-				PurposeMarkSize[i] = num2;
+				PurposeMarkSize[i] = markSize;
 			}
-			string[] array3 = new string[12]
+			string[] slotSuffixes = new string[12]
 			{
 				".10",
 				".20",
@@ -2083,7 +2083,7 @@ namespace ValleLia.Tools
 			// These are the scales paired with each slot for legacy barb migration: a negative pen
 			// width in slot n sets the threshold to the scale one slot lower. Example: slot 2
 			// (.30) gives 20.
-			int[] array4 = new int[12]
+			int[] slotScales = new int[12]
 			{
 				0,
 				10,
@@ -2101,53 +2101,53 @@ namespace ValleLia.Tools
 			string[] symbolSubSetNames = PurposeList.GetSymbolSubSetNames();
 			// One iteration runs per purpose name; the pen widths are only kept for the general
 			// purpose "一般".
-			int num3 = symbolSubSetNames.Length - 1;
-			for (int j = 0; j <= num3; j = checked(j + 1))
+			int lastNameIndex = symbolSubSetNames.Length - 1;
+			for (int j = 0; j <= lastNameIndex; j = checked(j + 1))
 			{
 				string text = symbolSubSetNames[j];
 				double[] symbolSizeDefault = GetSymbolSizeDefault(text);
-				double value19 = symbolSizeDefault[checked(array3.Length - 1)];
+				double value19 = symbolSizeDefault[checked(slotSuffixes.Length - 1)];
 				string key10 = ".other";
 				key10 = key + "PurposeSymbolSize." + text + key10;
 				settings.GetValue(key10, ref value19);
 				// The range from index 12 to Length-2 is empty for 12-element arrays, so this loop
 				// never runs; missing slots do not take the "other" value here.
-				int num4 = checked(symbolSizeDefault.Length - 2);
-				for (int k = 12; k <= num4; k++)
+				int sizeFillEnd = checked(symbolSizeDefault.Length - 2);
+				for (int k = 12; k <= sizeFillEnd; k++)
 				{
 					symbolSizeDefault[k] = value19;
 				}
-				int num5 = checked(array3.Length - 1);
-				for (int l = 0; l <= num5; l++)
+				int lastSizeSlot = checked(slotSuffixes.Length - 1);
+				for (int l = 0; l <= lastSizeSlot; l++)
 				{
 					double value20 = symbolSizeDefault[l];
-					string key11 = array3[l];
+					string key11 = slotSuffixes[l];
 					key11 = key + "PurposeSymbolSize." + text + key11;
 					settings.GetValue(key11, ref value20);
-					double num6 = value20;
-					if (array3[l] == ".60")
+					double symbolSize = value20;
+					if (slotSuffixes[l] == ".60")
 					{
-						string text2 = array3[l];
-						if (!settings.ContainsKey(key + "PurposeSymbolSize." + text + text2))
+						string sizeKey = slotSuffixes[l];
+						if (!settings.ContainsKey(key + "PurposeSymbolSize." + text + sizeKey))
 						{
 							double value21 = symbolSizeDefault[checked(l + 1)];
-							text2 = array3[checked(l + 1)];
-							text2 = key + "PurposeSymbolSize." + text + text2;
-							settings.GetValue(text2, ref value21);
-							num6 = value21;
+							sizeKey = slotSuffixes[checked(l + 1)];
+							sizeKey = key + "PurposeSymbolSize." + text + sizeKey;
+							settings.GetValue(sizeKey, ref value21);
+							symbolSize = value21;
 						}
 					}
-					if (num6 < 0.001)
+					if (symbolSize < 0.001)
 					{
-						num6 = symbolSizeDefault[l];
+						symbolSize = symbolSizeDefault[l];
 					}
 					// This writes through the string indexer. For a name that the indexer does not
 					// match, it changes a temporary default object and the value is lost.
-					this[text][l] = num6;
+					this[text][l] = symbolSize;
 				}
 				if (text == "一般")
 				{
-					short[] array5 = new short[12]
+					short[] penDefaults = new short[12]
 					{
 						0,
 						0,
@@ -2166,50 +2166,50 @@ namespace ValleLia.Tools
 					string key12 = ".other";
 					key12 = key + "PurposeSymbolPenWidth." + text + key12;
 					settings.GetValue(key12, ref value22);
-					int num7 = checked(array5.Length - 2);
-					for (int m = 12; m <= num7; m++)
+					int penFillEnd = checked(penDefaults.Length - 2);
+					for (int m = 12; m <= penFillEnd; m++)
 					{
-						array5[m] = value22;
+						penDefaults[m] = value22;
 					}
-					int num8 = checked(array3.Length - 1);
-					for (int n = 0; n <= num8; n++)
+					int lastPenSlot = checked(slotSuffixes.Length - 1);
+					for (int n = 0; n <= lastPenSlot; n++)
 					{
-						short value23 = array5[n];
-						string key13 = array3[n];
+						short value23 = penDefaults[n];
+						string key13 = slotSuffixes[n];
 						key13 = key + "PurposeSymbolPenWidth." + text + key13;
 						settings.GetValue(key13, ref value23);
-						short num9 = value23;
-						if (array3[n] == ".60")
+						short penWidth = value23;
+						if (slotSuffixes[n] == ".60")
 						{
-							string text3 = array3[n];
-							if (!settings.ContainsKey(key + "PurposeSymbolPenWidth." + text + text3))
+							string penKey = slotSuffixes[n];
+							if (!settings.ContainsKey(key + "PurposeSymbolPenWidth." + text + penKey))
 							{
-								short value24 = array5[checked(n + 1)];
-								text3 = array3[checked(n + 1)];
-								text3 = key + "PurposeSymbolPenWidth." + text + text3;
-								settings.GetValue(text3, ref value24);
-								num9 = value24;
+								short value24 = penDefaults[checked(n + 1)];
+								penKey = slotSuffixes[checked(n + 1)];
+								penKey = key + "PurposeSymbolPenWidth." + text + penKey;
+								settings.GetValue(penKey, ref value24);
+								penWidth = value24;
 							}
 						}
-						// Only the first negative pen width sets the threshold, because flag is
+						// Only the first negative pen width sets the threshold, because migrateBarbScale is
 						// then cleared.
-						if (flag)
+						if (migrateBarbScale)
 						{
-							if (num9 < 0)
+							if (penWidth < 0)
 							{
-								DisplayBarbScale = (double)array4[n];
-								flag = false;
+								DisplayBarbScale = (double)slotScales[n];
+								migrateBarbScale = false;
 							}
 						}
 						// Negative pen widths are markers, not widths, and are replaced by the
 						// default for that slot.
-						if (num9 < 0)
+						if (penWidth < 0)
 						{
-							num9 = array5[n];
+							penWidth = penDefaults[n];
 						}
-						PurposeSymbolPenWidthGeneral[n] = num9;
+						PurposeSymbolPenWidthGeneral[n] = penWidth;
 					}
-					short[] array6 = new short[12]
+					short[] penRDefaults = new short[12]
 					{
 						0,
 						0,
@@ -2228,36 +2228,36 @@ namespace ValleLia.Tools
 					key12 = ".other";
 					key12 = key + "PurposeSymbolPenWidthR." + text + key12;
 					settings.GetValue(key12, ref value25);
-					int num10 = checked(array6.Length - 2);
-					for (int num11 = 12; num11 <= num10; num11++)
+					int penRFillEnd = checked(penRDefaults.Length - 2);
+					for (int penRFillSlot = 12; penRFillSlot <= penRFillEnd; penRFillSlot++)
 					{
-						array6[num11] = value25;
+						penRDefaults[penRFillSlot] = value25;
 					}
-					int num12 = checked(array3.Length - 1);
-					for (int num13 = 0; num13 <= num12; num13++)
+					int lastPenRSlot = checked(slotSuffixes.Length - 1);
+					for (int penRSlot = 0; penRSlot <= lastPenRSlot; penRSlot++)
 					{
-						short value26 = array6[num13];
-						string key14 = array3[num13];
+						short value26 = penRDefaults[penRSlot];
+						string key14 = slotSuffixes[penRSlot];
 						key14 = key + "PurposeSymbolPenWidthR." + text + key14;
 						settings.GetValue(key14, ref value26);
-						short num14 = value26;
-						if (array3[num13] == ".60")
+						short penWidthR = value26;
+						if (slotSuffixes[penRSlot] == ".60")
 						{
-							string text4 = array3[num13];
-							if (!settings.ContainsKey(key + "PurposeSymbolPenWidthR." + text + text4))
+							string penRKey = slotSuffixes[penRSlot];
+							if (!settings.ContainsKey(key + "PurposeSymbolPenWidthR." + text + penRKey))
 							{
 								// The .60 fallback default for the R and V groups is taken from
 								// the general pen width array, not from their own arrays.
-								short value27 = array5[checked(num13 + 1)];
-								text4 = array3[checked(num13 + 1)];
-								text4 = key + "PurposeSymbolPenWidthR." + text + text4;
-								settings.GetValue(text4, ref value27);
-								num14 = value27;
+								short value27 = penDefaults[checked(penRSlot + 1)];
+								penRKey = slotSuffixes[checked(penRSlot + 1)];
+								penRKey = key + "PurposeSymbolPenWidthR." + text + penRKey;
+								settings.GetValue(penRKey, ref value27);
+								penWidthR = value27;
 							}
 						}
-						PurposeSymbolPenWidthGeneralR[num13] = num14;
+						PurposeSymbolPenWidthGeneralR[penRSlot] = penWidthR;
 					}
-					short[] array7 = new short[12]
+					short[] penVDefaults = new short[12]
 					{
 						15,
 						15,
@@ -2272,27 +2272,27 @@ namespace ValleLia.Tools
 						0,
 						0
 					};
-					int num15 = checked(array3.Length - 1);
-					for (int num16 = 0; num16 <= num15; num16++)
+					int lastPenVSlot = checked(slotSuffixes.Length - 1);
+					for (int penVSlot = 0; penVSlot <= lastPenVSlot; penVSlot++)
 					{
-						short value28 = array7[num16];
-						string key15 = array3[num16];
+						short value28 = penVDefaults[penVSlot];
+						string key15 = slotSuffixes[penVSlot];
 						key15 = key + "PurposeSymbolPenWidthV." + text + key15;
 						settings.GetValue(key15, ref value28);
-						short num17 = value28;
-						if (array3[num16] == ".60")
+						short penWidthV = value28;
+						if (slotSuffixes[penVSlot] == ".60")
 						{
-							string text5 = array3[num16];
-							if (!settings.ContainsKey(key + "PurposeSymbolPenWidthV." + text + text5))
+							string penVKey = slotSuffixes[penVSlot];
+							if (!settings.ContainsKey(key + "PurposeSymbolPenWidthV." + text + penVKey))
 							{
-								short value29 = array5[checked(num16 + 1)];
-								text5 = array3[checked(num16 + 1)];
-								text5 = key + "PurposeSymbolPenWidthV." + text + text5;
-								settings.GetValue(text5, ref value29);
-								num17 = value29;
+								short value29 = penDefaults[checked(penVSlot + 1)];
+								penVKey = slotSuffixes[checked(penVSlot + 1)];
+								penVKey = key + "PurposeSymbolPenWidthV." + text + penVKey;
+								settings.GetValue(penVKey, ref value29);
+								penWidthV = value29;
 							}
 						}
-						PurposeSymbolPenWidthGeneralV[num16] = num17;
+						PurposeSymbolPenWidthGeneralV[penVSlot] = penWidthV;
 					}
 				}
 			}
@@ -2450,7 +2450,7 @@ namespace ValleLia.Tools
 				".600",
 				".other"
 			};
-			double[] array2 = new double[12]
+			double[] markSizeDefaults = new double[12]
 			{
 				3.0,
 				3.0,
@@ -2467,20 +2467,20 @@ namespace ValleLia.Tools
 			};
 			checked
 			{
-				int num = array.Length - 1;
-				for (int i = 0; i <= num; i++)
+				int lastMarkSlot = array.Length - 1;
+				for (int i = 0; i <= lastMarkSlot; i++)
 				{
 					double value10 = PurposeMarkSize[i];
 					// Non-positive mark sizes are saved as their defaults, so a store never holds
 					// a zero size that Load would reject.
 					if (value10 < 0.001)
 					{
-						value10 = array2[i];
+						value10 = markSizeDefaults[i];
 					}
 					key2 = key + "PurposeMarkSize" + array[i];
 					settings.SetValue(key2, value10);
 				}
-				string[] array3 = new string[12]
+				string[] slotSuffixes = new string[12]
 				{
 					".10",
 					".20",
@@ -2496,29 +2496,29 @@ namespace ValleLia.Tools
 					".other"
 				};
 				string[] symbolSubSetNames = PurposeList.GetSymbolSubSetNames();
-				int num2 = symbolSubSetNames.Length - 1;
-				for (int j = 0; j <= num2; j++)
+				int lastNameIndex = symbolSubSetNames.Length - 1;
+				for (int j = 0; j <= lastNameIndex; j++)
 				{
 					string text = symbolSubSetNames[j];
 					double[] symbolSizeDefault = GetSymbolSizeDefault(text);
-					int num3 = checked(array3.Length - 1);
-					for (int k = 0; k <= num3; k++)
+					int lastSizeSlot = checked(slotSuffixes.Length - 1);
+					for (int k = 0; k <= lastSizeSlot; k++)
 					{
 						double value11 = this[text][k];
 						if (value11 < 0.001)
 						{
 							value11 = symbolSizeDefault[k];
 						}
-						key2 = array3[k];
+						key2 = slotSuffixes[k];
 						key2 = key + "PurposeSymbolSize." + text + key2;
 						settings.SetValue(key2, value11);
 					}
 					if (text == "一般")
 					{
-						int num4 = array3.Length - 1;
+						int lastPenSlot = slotSuffixes.Length - 1;
 						checked
 						{
-							for (int l = 0; l <= num4; l++)
+							for (int l = 0; l <= lastPenSlot; l++)
 							{
 								short value12 = PurposeSymbolPenWidthGeneral[l];
 								// Pen widths below -1 are saved as 0; -1 passes through unchanged,
@@ -2527,7 +2527,7 @@ namespace ValleLia.Tools
 								{
 									value12 = 0;
 								}
-								key2 = array3[l];
+								key2 = slotSuffixes[l];
 								key2 = key + "PurposeSymbolPenWidth." + text + key2;
 								settings.SetValue(key2, value12);
 								short value13 = PurposeSymbolPenWidthGeneralR[l];
@@ -2535,7 +2535,7 @@ namespace ValleLia.Tools
 								{
 									value13 = 0;
 								}
-								key2 = array3[l];
+								key2 = slotSuffixes[l];
 								key2 = key + "PurposeSymbolPenWidthR." + text + key2;
 								settings.SetValue(key2, value13);
 								short value14 = PurposeSymbolPenWidthGeneralV[l];
@@ -2543,7 +2543,7 @@ namespace ValleLia.Tools
 								{
 									value14 = 0;
 								}
-								key2 = array3[l];
+								key2 = slotSuffixes[l];
 								key2 = key + "PurposeSymbolPenWidthV." + text + key2;
 								settings.SetValue(key2, value14);
 							}
@@ -2609,16 +2609,16 @@ namespace ValleLia.Tools
 			}
 			else
 			{
-				int num;
+				int withinScale;
 				if (scale <= displayBarbScale)
 				{
-					num = 1;
+					withinScale = 1;
 				}
 				else
 				{
-					num = 0;
+					withinScale = 0;
 				}
-				result = ((byte)num != 0);
+				result = ((byte)withinScale != 0);
 			}
 			return result;
 		}
@@ -2638,16 +2638,16 @@ namespace ValleLia.Tools
 			}
 			else
 			{
-				int num;
+				int withinScale;
 				if (scale <= deleteBarbScale)
 				{
-					num = 1;
+					withinScale = 1;
 				}
 				else
 				{
-					num = 0;
+					withinScale = 0;
 				}
-				result = ((byte)num != 0);
+				result = ((byte)withinScale != 0);
 			}
 			return result;
 		}
@@ -2659,12 +2659,12 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool CanReduction(string key)
 		{
-			bool flag = key == "弁類" || key == "ダンパー類" || key == "キャンバス" || key == "VAV・CAV" || key == "消音エルボ";
+			bool isValveLike = key == "弁類" || key == "ダンパー類" || key == "キャンバス" || key == "VAV・CAV" || key == "消音エルボ";
 			bool result;
-			if (!flag)
+			if (!isValveLike)
 			{
-				bool flag2 = key == "機器" || string.IsNullOrEmpty(key);
-				if (!flag2)
+				bool isEquipmentOrEmpty = key == "機器" || string.IsNullOrEmpty(key);
+				if (!isEquipmentOrEmpty)
 				{
 					GC.KeepAlive(this);
 					result = JointMarkScaleFlag;
@@ -2685,14 +2685,14 @@ namespace ValleLia.Tools
 		/// </summary>
 		public double GetMinRate(string key)
 		{
-			bool flag = key == "弁類" || key == "ダンパー類" || key == "キャンバス" || key == "VAV・CAV" || key == "消音エルボ";
+			bool isValveLike = key == "弁類" || key == "ダンパー類" || key == "キャンバス" || key == "VAV・CAV" || key == "消音エルボ";
 			double result;
 			checked
 			{
-				if (!flag)
+				if (!isValveLike)
 				{
-					bool flag2 = key == "機器" || string.IsNullOrEmpty(key);
-					if (flag2)
+					bool isEquipmentOrEmpty = key == "機器" || string.IsNullOrEmpty(key);
+					if (isEquipmentOrEmpty)
 					{
 						result = 1.0;
 					}
