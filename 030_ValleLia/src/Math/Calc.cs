@@ -47,22 +47,22 @@ namespace ValleLia.Math
         /// </summary>
         public static double GetAboveMinimumValue(bool isExitZero, double baseVal, double inputVal)
         {
-            double num1;
+            double sum;
             if (isExitZero)
             {
                 double val2 = 0.0;
-                num1 = baseVal + inputVal;
-                if (num1 < val2)
-                    num1 = val2;
+                sum = baseVal + inputVal;
+                if (sum < val2)
+                    sum = val2;
             }
             else
             {
                 double minimumValue = Calc.MinimumValue;
-                num1 = baseVal + inputVal;
-                if (num1 < minimumValue)
-                    num1 = minimumValue;
+                sum = baseVal + inputVal;
+                if (sum < minimumValue)
+                    sum = minimumValue;
             }
-            return num1;
+            return sum;
         }
 
         public static double RoundEntity(double value) => Calc.Round(value, 3);
@@ -87,16 +87,16 @@ namespace ValleLia.Math
         public static double RoundUp(double value, int digits)
         {
             double scaled = System.Math.Pow(10.0, (double)digits) * value;
-            double num1 = System.Math.Ceiling(scaled);
-            double num2 = System.Math.Floor(scaled);
+            double rounded = System.Math.Ceiling(scaled);
+            double floor = System.Math.Floor(scaled);
             if (scaled >= 0.0)
             {
-                if (Calc.IsNearValue(scaled, num2))
-                    num1 = num2;
+                if (Calc.IsNearValue(scaled, floor))
+                    rounded = floor;
             }
-            else if (!Calc.IsNearValue(scaled, num1))
-                num1 = num2;
-            return num1 / System.Math.Pow(10.0, (double)digits);
+            else if (!Calc.IsNearValue(scaled, rounded))
+                rounded = floor;
+            return rounded / System.Math.Pow(10.0, (double)digits);
         }
 
         /// <summary>
@@ -106,16 +106,16 @@ namespace ValleLia.Math
         public static double RoundDown(double value, int digits)
         {
             double scaled = System.Math.Pow(10.0, (double)digits) * value;
-            double num1 = System.Math.Floor(scaled);
-            double num2 = System.Math.Ceiling(scaled);
+            double rounded = System.Math.Floor(scaled);
+            double ceiling = System.Math.Ceiling(scaled);
             if (scaled >= 0.0)
             {
-                if (Calc.IsNearValue(scaled, num2))
-                    num1 = num2;
+                if (Calc.IsNearValue(scaled, ceiling))
+                    rounded = ceiling;
             }
-            else if (!Calc.IsNearValue(scaled, num1))
-                num1 = num2;
-            return num1 / System.Math.Pow(10.0, (double)digits);
+            else if (!Calc.IsNearValue(scaled, rounded))
+                rounded = ceiling;
+            return rounded / System.Math.Pow(10.0, (double)digits);
         }
 
         /// <summary>
@@ -168,24 +168,24 @@ namespace ValleLia.Math
         /// </summary>
         public static double GetGCD(double value1, double value2)
         {
-            double num1 = System.Math.Abs(value1);
-            double num3 = System.Math.Abs(value2);
+            double abs1 = System.Math.Abs(value1);
+            double abs2 = System.Math.Abs(value2);
             // Equal values, or a value of about 1, short-cut the loop. When one value is about 1
             // and the other is about a whole number, the value of about 1 is returned.
-            if (Calc.IsNearValue(num1, num3))
-                return num1;
-            if (Calc.IsNearValue(num1, 1.0) && Calc.IsNearValue(num3, System.Math.Round(num3)))
-                return num1;
-            if (Calc.IsNearValue(num3, 1.0) && Calc.IsNearValue(num1, System.Math.Round(num1)))
-                return num3;
-            double num4 = System.Math.Max(num1, num3);
-            double val2 = System.Math.Min(num1, num3);
-            double num2;
-            for (double val1 = num4 - System.Math.Truncate(num4 / val2) * val2; val1 >= 0.001; val1 = num2 - System.Math.Truncate(num2 / val1) * val1)
+            if (Calc.IsNearValue(abs1, abs2))
+                return abs1;
+            if (Calc.IsNearValue(abs1, 1.0) && Calc.IsNearValue(abs2, System.Math.Round(abs2)))
+                return abs1;
+            if (Calc.IsNearValue(abs2, 1.0) && Calc.IsNearValue(abs1, System.Math.Round(abs1)))
+                return abs2;
+            double dividend = System.Math.Max(abs1, abs2);
+            double val2 = System.Math.Min(abs1, abs2);
+            double nextDividend;
+            for (double val1 = dividend - System.Math.Truncate(dividend / val2) * val2; val1 >= 0.001; val1 = nextDividend - System.Math.Truncate(nextDividend / val1) * val1)
             {
-                num4 = val2;
+                dividend = val2;
                 val2 = val1;
-                num2 = num4;
+                nextDividend = dividend;
             }
             return val2;
         }
@@ -316,7 +316,7 @@ namespace ValleLia.Math
         /// </summary>
         public static System.Drawing.RectangleF UnionRange(System.Drawing.RectangleF range, double angle, System.Drawing.RectangleF angleRange)
         {
-            double num = -angle;
+            double reverseAngle = -angle;
             Point point1_1 = new Point();
             point1_1.X = (double)angleRange.Left;
             point1_1.Y = (double)angleRange.Top;
@@ -333,10 +333,10 @@ namespace ValleLia.Math
             point2_2.X = (double)angleRange.Right;
             point2_2.Y = (double)angleRange.Bottom;
             point2_2.Z = 0.0;
-            point1_1.RotateZ(num);
-            point1_2.RotateZ(num);
-            point2_1.RotateZ(num);
-            point2_2.RotateZ(num);
+            point1_1.RotateZ(reverseAngle);
+            point1_2.RotateZ(reverseAngle);
+            point2_1.RotateZ(reverseAngle);
+            point2_2.RotateZ(reverseAngle);
             // A zero-size rectangle at each corner adds just that point to the union.
             range = System.Drawing.RectangleF.Union(range, new System.Drawing.RectangleF((float)point1_1.X, (float)point1_1.Y, 0.0f, 0.0f));
             range = System.Drawing.RectangleF.Union(range, new System.Drawing.RectangleF((float)point1_2.X, (float)point1_2.Y, 0.0f, 0.0f));
@@ -360,34 +360,34 @@ namespace ValleLia.Math
             System.Drawing.PointF point2_1 = new System.Drawing.PointF(point3.X - point2.X, point3.Y - point2.Y);
             System.Drawing.PointF point3_1 = new System.Drawing.PointF(point4.X - point3.X, point4.Y - point3.Y);
             System.Drawing.PointF point4_1 = new System.Drawing.PointF(point1.X - point4.X, point1.Y - point4.Y);
-            int num1 = 0;
-            int num2 = -1;
+            int negativeTurns = 0;
+            int corner = -1;
             if ((double)point.Y * (double)point2_1.X - (double)point.X * (double)point2_1.Y < 0.0)
             {
-                num2 = 1;
-                num1 = 1;
+                corner = 1;
+                negativeTurns = 1;
             }
             if ((double)point2_1.Y * (double)point3_1.X - (double)point2_1.X * (double)point3_1.Y < 0.0)
             {
-                num2 = num1 != 0 ? num2 : 2;
-                ++num1;
+                corner = negativeTurns != 0 ? corner : 2;
+                ++negativeTurns;
             }
             if ((double)point3_1.Y * (double)point4_1.X - (double)point3_1.X * (double)point4_1.Y < 0.0)
             {
-                num2 = num1 != 0 ? num2 : 3;
-                ++num1;
+                corner = negativeTurns != 0 ? corner : 3;
+                ++negativeTurns;
             }
             if ((double)point4_1.Y * (double)point.X - (double)point4_1.X * (double)point.Y < 0.0)
             {
                 // When the only earlier negative turn was at corner 1, the wrap-around pair of
                 // corners 4 and 1 is reported as 4.
-                if (num1 == 0 || num1 == 1 && num2 == 1)
-                    num2 = 4;
-                ++num1;
+                if (negativeTurns == 0 || negativeTurns == 1 && corner == 1)
+                    corner = 4;
+                ++negativeTurns;
             }
-            if (num1 == 2)
-                return num2;
-            return num1 < 2 ? 0 : -1;
+            if (negativeTurns == 2)
+                return corner;
+            return negativeTurns < 2 ? 0 : -1;
         }
 
         /// <summary>
@@ -424,16 +424,16 @@ namespace ValleLia.Math
                 return Calc.Contains(range[0], range[1], range[2], p);
             if (Calc.IsExistsSamePoint(range) || !Calc.IsClockwise(range, false, false))
                 return false;
-            int num1 = 1;
-            int num2 = count - 1;
-            while (num1 < num2)
+            int fanIndex = 1;
+            int lastIndex = count - 1;
+            while (fanIndex < lastIndex)
             {
-                int index = num1 + 1;
+                int index = fanIndex + 1;
                 System.Drawing.PointF trip3 = range[index];
-                System.Drawing.PointF trip2 = range[num1];
+                System.Drawing.PointF trip2 = range[fanIndex];
                 if (Calc.Contains(range[0], trip2, trip3, p))
                     return true;
-                num1 = index;
+                fanIndex = index;
             }
             return false;
         }
@@ -463,41 +463,41 @@ namespace ValleLia.Math
             if (range.Contains(sp) || range.Contains(ep))
                 return true;
             float left1 = range.X;
-            float num1 = range.Width + range.X;
+            float right = range.Width + range.X;
             float top = range.Y;
-            // num2 is Y+Height, the larger Y. top and top1 both hold range.Y.
-            float num2 = range.Height + range.Y;
+            // bottom is Y+Height, the larger Y. top and top1 both hold range.Y.
+            float bottom = range.Height + range.Y;
             float top1 = range.Y;
-            float num3 = ep.X - sp.X;
-            float num4 = ep.Y - sp.Y;
-            if ((double)num3 != 0.0)
+            float dx = ep.X - sp.X;
+            float dy = ep.Y - sp.Y;
+            if ((double)dx != 0.0)
             {
-                if ((double)num4 != 0.0)
+                if ((double)dy != 0.0)
                 {
-                    float num5 = num4 / num3;
-                    float num6 = (float)((double)sp.Y - (double)sp.X * (double)num5);
+                    float slope = dy / dx;
+                    float intercept = (float)((double)sp.Y - (double)sp.X * (double)slope);
                     if ((double)sp.X <= (double)left1 && (double)ep.X >= (double)left1 || (double)sp.X >= (double)left1 && (double)ep.X <= (double)left1)
                     {
-                        float num7 = (float)((double)num5 * (double)left1 + (double)num6);
-                        if ((double)num7 >= (double)top && (double)num7 <= (double)num2)
+                        float yAtLeft = (float)((double)slope * (double)left1 + (double)intercept);
+                        if ((double)yAtLeft >= (double)top && (double)yAtLeft <= (double)bottom)
                             return true;
                     }
-                    if ((double)sp.X <= (double)num1 && (double)ep.X >= (double)num1 || (double)sp.X >= (double)num1 && (double)ep.X <= (double)num1)
+                    if ((double)sp.X <= (double)right && (double)ep.X >= (double)right || (double)sp.X >= (double)right && (double)ep.X <= (double)right)
                     {
-                        float num8 = (float)((double)num5 * (double)num1 + (double)num6);
-                        if ((double)num8 >= (double)top && (double)num8 <= (double)num2)
+                        float yAtRight = (float)((double)slope * (double)right + (double)intercept);
+                        if ((double)yAtRight >= (double)top && (double)yAtRight <= (double)bottom)
                             return true;
                     }
-                    if ((double)sp.Y <= (double)num2 && (double)ep.Y >= (double)num2 || (double)sp.Y >= (double)num2 && (double)ep.Y <= (double)num2)
+                    if ((double)sp.Y <= (double)bottom && (double)ep.Y >= (double)bottom || (double)sp.Y >= (double)bottom && (double)ep.Y <= (double)bottom)
                     {
-                        float num9 = (float)(((double)num2 - (double)num6) / (double)num5);
-                        if ((double)num9 >= (double)left1 && (double)num9 <= (double)num1)
+                        float xAtBottom = (float)(((double)bottom - (double)intercept) / (double)slope);
+                        if ((double)xAtBottom >= (double)left1 && (double)xAtBottom <= (double)right)
                             return true;
                     }
                     if ((double)sp.Y <= (double)top1 && (double)ep.Y >= (double)top1 || (double)sp.Y >= (double)top1 && (double)ep.Y <= (double)top1)
                     {
-                        float num10 = (float)(((double)top1 - (double)num6) / (double)num5);
-                        if ((double)num10 >= (double)left1 && (double)num10 <= (double)num1)
+                        float xAtTop = (float)(((double)top1 - (double)intercept) / (double)slope);
+                        if ((double)xAtTop >= (double)left1 && (double)xAtTop <= (double)right)
                             return true;
                     }
                 }
@@ -505,23 +505,23 @@ namespace ValleLia.Math
                 {
                     if ((double)sp.X <= (double)left1 && (double)ep.X >= (double)left1 || (double)sp.X >= (double)left1 && (double)ep.X <= (double)left1)
                     {
-                        if ((double)sp.Y >= (double)top && (double)sp.Y <= (double)num2)
+                        if ((double)sp.Y >= (double)top && (double)sp.Y <= (double)bottom)
                             return true;
                     }
-                    if (((double)sp.X <= (double)num1 && (double)ep.X >= (double)num1 || (double)sp.X >= (double)num1 && (double)ep.X <= (double)num1) && ((double)sp.Y >= (double)top && (double)sp.Y <= (double)num2))
+                    if (((double)sp.X <= (double)right && (double)ep.X >= (double)right || (double)sp.X >= (double)right && (double)ep.X <= (double)right) && ((double)sp.Y >= (double)top && (double)sp.Y <= (double)bottom))
                         return true;
                 }
             }
-            else if ((double)num4 != 0.0)
+            else if ((double)dy != 0.0)
             {
-                if ((double)sp.Y <= (double)num2 && (double)ep.Y >= (double)num2 || (double)sp.Y >= (double)num2 && (double)ep.Y <= (double)num2)
+                if ((double)sp.Y <= (double)bottom && (double)ep.Y >= (double)bottom || (double)sp.Y >= (double)bottom && (double)ep.Y <= (double)bottom)
                 {
-                    if ((double)sp.X >= (double)left1 && (double)sp.X <= (double)num1)
+                    if ((double)sp.X >= (double)left1 && (double)sp.X <= (double)right)
                         return true;
                 }
                 if ((double)sp.Y <= (double)top && (double)ep.Y >= (double)top || (double)sp.Y >= (double)top && (double)ep.Y <= (double)top)
                 {
-                    if ((double)sp.X >= (double)left1 && (double)sp.X <= (double)num1)
+                    if ((double)sp.X >= (double)left1 && (double)sp.X <= (double)right)
                         return true;
                 }
             }
@@ -537,40 +537,40 @@ namespace ValleLia.Math
             if (range.Contains(p))
                 return true;
             float left1 = range.X;
-            float num1 = range.Width + range.X;
+            float right = range.Width + range.X;
             float top = range.Y;
-            float num2 = range.Height + range.Y;
+            float bottom = range.Height + range.Y;
             float top1 = range.Y;
-            float num3 = v.X;
-            float num4 = v.Y;
-            if ((double)num3 != 0.0)
+            float dx = v.X;
+            float dy = v.Y;
+            if ((double)dx != 0.0)
             {
-                if ((double)num4 != 0.0)
+                if ((double)dy != 0.0)
                 {
-                    float num5 = num4 / num3;
-                    float num6 = (float)((double)p.Y - (double)p.X * (double)num5);
+                    float slope = dy / dx;
+                    float intercept = (float)((double)p.Y - (double)p.X * (double)slope);
                     if ((double)p.X <= (double)left1 && (double)v.X > 0.0 || (double)p.X >= (double)left1 && (double)v.X < 0.0)
                     {
-                        float num7 = (float)((double)num5 * (double)left1 + (double)num6);
-                        if ((double)num7 >= (double)top && (double)num7 <= (double)num2)
+                        float yAtLeft = (float)((double)slope * (double)left1 + (double)intercept);
+                        if ((double)yAtLeft >= (double)top && (double)yAtLeft <= (double)bottom)
                             return true;
                     }
-                    if ((double)p.X <= (double)num1 && (double)v.X > 0.0 || (double)p.X >= (double)num1 && (double)v.X < 0.0)
+                    if ((double)p.X <= (double)right && (double)v.X > 0.0 || (double)p.X >= (double)right && (double)v.X < 0.0)
                     {
-                        float num8 = (float)((double)num5 * (double)num1 + (double)num6);
-                        if ((double)num8 >= (double)top && (double)num8 <= (double)num2)
+                        float yAtRight = (float)((double)slope * (double)right + (double)intercept);
+                        if ((double)yAtRight >= (double)top && (double)yAtRight <= (double)bottom)
                             return true;
                     }
-                    if ((double)p.Y <= (double)num2 && (double)v.Y > 0.0 || (double)p.Y >= (double)num2 && (double)v.Y < 0.0)
+                    if ((double)p.Y <= (double)bottom && (double)v.Y > 0.0 || (double)p.Y >= (double)bottom && (double)v.Y < 0.0)
                     {
-                        float num9 = (float)(((double)num2 - (double)num6) / (double)num5);
-                        if ((double)num9 >= (double)left1 && (double)num9 <= (double)num1)
+                        float xAtBottom = (float)(((double)bottom - (double)intercept) / (double)slope);
+                        if ((double)xAtBottom >= (double)left1 && (double)xAtBottom <= (double)right)
                             return true;
                     }
                     if ((double)p.Y <= (double)top1 && (double)v.Y > 0.0 || (double)p.Y >= (double)top1 && (double)v.Y < 0.0)
                     {
-                        float num10 = (float)(((double)top1 - (double)num6) / (double)num5);
-                        if ((double)num10 >= (double)left1 && (double)num10 <= (double)num1)
+                        float xAtTop = (float)(((double)top1 - (double)intercept) / (double)slope);
+                        if ((double)xAtTop >= (double)left1 && (double)xAtTop <= (double)right)
                             return true;
                     }
                 }
@@ -578,23 +578,23 @@ namespace ValleLia.Math
                 {
                     if ((double)p.X <= (double)left1 && (double)v.X > 0.0 || (double)p.X >= (double)left1 && (double)v.X < 0.0)
                     {
-                        if ((double)p.Y >= (double)top && (double)p.Y <= (double)num2)
+                        if ((double)p.Y >= (double)top && (double)p.Y <= (double)bottom)
                             return true;
                     }
-                    if (((double)p.X <= (double)num1 && (double)v.X > 0.0 || (double)p.X >= (double)num1 && (double)v.X < 0.0) && ((double)p.Y >= (double)top && (double)p.Y <= (double)num2))
+                    if (((double)p.X <= (double)right && (double)v.X > 0.0 || (double)p.X >= (double)right && (double)v.X < 0.0) && ((double)p.Y >= (double)top && (double)p.Y <= (double)bottom))
                         return true;
                 }
             }
-            else if ((double)num4 != 0.0)
+            else if ((double)dy != 0.0)
             {
-                if ((double)p.Y <= (double)num2 && (double)v.Y > 0.0 || (double)p.Y >= (double)num2 && (double)v.Y < 0.0)
+                if ((double)p.Y <= (double)bottom && (double)v.Y > 0.0 || (double)p.Y >= (double)bottom && (double)v.Y < 0.0)
                 {
-                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)num1)
+                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)right)
                         return true;
                 }
                 if ((double)p.Y <= (double)top && (double)v.Y > 0.0 || (double)p.Y >= (double)top && (double)v.Y < 0.0)
                 {
-                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)num1)
+                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)right)
                         return true;
                 }
             }
@@ -610,34 +610,34 @@ namespace ValleLia.Math
             if (range.Contains(p))
                 return true;
             float left1 = range.X;
-            float num1 = range.Width + range.X;
-            float num2 = range.Height + range.Y;
+            float right = range.Width + range.X;
+            float bottom = range.Height + range.Y;
             float top1 = range.Y;
-            float num3 = v.X;
-            float num4 = v.Y;
-            if ((double)num3 != 0.0)
+            float dx = v.X;
+            float dy = v.Y;
+            if ((double)dx != 0.0)
             {
-                if ((double)num4 != 0.0)
+                if ((double)dy != 0.0)
                 {
-                    float num5 = num4 / num3;
-                    float num6 = (float)((double)p.Y - (double)p.X * (double)num5);
-                    float num7 = (float)((double)num5 * (double)left1 + (double)num6);
-                    if ((double)num7 >= (double)top1 && (double)num7 <= (double)num2)
+                    float slope = dy / dx;
+                    float intercept = (float)((double)p.Y - (double)p.X * (double)slope);
+                    float yAtLeft = (float)((double)slope * (double)left1 + (double)intercept);
+                    if ((double)yAtLeft >= (double)top1 && (double)yAtLeft <= (double)bottom)
                         return true;
-                    float num8 = (float)((double)num5 * (double)num1 + (double)num6);
-                    if ((double)num8 >= (double)top1 && (double)num8 <= (double)num2)
+                    float yAtRight = (float)((double)slope * (double)right + (double)intercept);
+                    if ((double)yAtRight >= (double)top1 && (double)yAtRight <= (double)bottom)
                         return true;
-                    float num9 = (float)(((double)num2 - (double)num6) / (double)num5);
-                    if ((double)num9 >= (double)left1 && (double)num9 <= (double)num1)
+                    float xAtBottom = (float)(((double)bottom - (double)intercept) / (double)slope);
+                    if ((double)xAtBottom >= (double)left1 && (double)xAtBottom <= (double)right)
                         return true;
-                    float num10 = (float)(((double)top1 - (double)num6) / (double)num5);
-                    if ((double)num10 >= (double)left1 && (double)num10 <= (double)num1)
+                    float xAtTop = (float)(((double)top1 - (double)intercept) / (double)slope);
+                    if ((double)xAtTop >= (double)left1 && (double)xAtTop <= (double)right)
                         return true;
                 }
-                else if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)num2)
+                else if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)bottom)
                     return true;
             }
-            else if ((double)num4 != 0.0 && (double)p.X >= (double)left1 && (double)p.X <= (double)num1)
+            else if ((double)dy != 0.0 && (double)p.X >= (double)left1 && (double)p.X <= (double)right)
                 return true;
             return false;
         }
@@ -691,27 +691,27 @@ namespace ValleLia.Math
         /// </summary>
         public static bool IsClockwise(IList<System.Drawing.PointF> points, bool strict, bool anti)
         {
-            int num1 = points.Count;
+            int count = points.Count;
             bool? nullable = new bool?();
             // index1 runs from 2 to Count, so the turn at the first vertex (last -> 0 -> 1) is not
             // checked.
-            for (int index1 = 2; index1 - 2 < num1 - 1; ++index1)
+            for (int index1 = 2; index1 - 2 < count - 1; ++index1)
             {
                 System.Drawing.PointF point1 = points[index1 - 2];
                 System.Drawing.PointF point2 = points[index1 - 1];
                 System.Drawing.PointF point = new System.Drawing.PointF();
-                if (index1 < num1)
+                if (index1 < count)
                     point = points[index1];
-                else if (num1 > 0)
+                else if (count > 0)
                     point = points[0];
-                double num2 = (double)Calc.Cross(point1, point2, point2, point);
+                double cross = (double)Calc.Cross(point1, point2, point2, point);
                 if (nullable.HasValue)
                 {
-                    if (nullable.Value != num2 > 0.0)
+                    if (nullable.Value != cross > 0.0)
                         return false;
                 }
                 else
-                    nullable = new bool?(num2 > 0.0);
+                    nullable = new bool?(cross > 0.0);
             }
             return !nullable.HasValue ? nullable.HasValue : (!strict ? true : (!anti ? nullable.Value : !nullable.Value));
         }
@@ -725,14 +725,14 @@ namespace ValleLia.Math
         {
             if (sp == p || ep == p)
                 return true;
-            double num1 = Calc.Distance(sp, ep);
-            double num2 = Calc.Distance(sp, p);
-            if (!Calc.IsNearZero(num1))
+            double segmentLength = Calc.Distance(sp, ep);
+            double pointDistance = Calc.Distance(sp, p);
+            if (!Calc.IsNearZero(segmentLength))
             {
-                float num3 = Calc.Valvavan(sp, ep, sp, p);
+                float product = Calc.Valvavan(sp, ep, sp, p);
                 // The tolerance is very tight against float valvavan products, so points only slightly
                 // off the line are rejected.
-                if (Calc.IsNearValue(num3, (float)(num2 * num1), 1.5230867E-06f) && (Calc.IsNearValue(num1, num2) || num2 < num1))
+                if (Calc.IsNearValue(product, (float)(pointDistance * segmentLength), 1.5230867E-06f) && (Calc.IsNearValue(segmentLength, pointDistance) || pointDistance < segmentLength))
                     return true;
             }
             return false;
@@ -757,8 +757,8 @@ namespace ValleLia.Math
             // Each difference is rounded to float before squaring, to match the float precision of
             // Valvavan and Cross.
             double d = (double)(float)((double)p2.X - (double)p1.X);
-            double num = (double)(float)((double)p2.Y - (double)p1.Y);
-            return System.Math.Sqrt(d * d + num * num);
+            double dy = (double)(float)((double)p2.Y - (double)p1.Y);
+            return System.Math.Sqrt(d * d + dy * dy);
         }
 
         /// <summary>
@@ -773,14 +773,14 @@ namespace ValleLia.Math
           System.Drawing.PointF ep2,
           ref bool isInversion)
         {
-            float num1 = Calc.Valvavan(sp1, ep1, sp2, ep2);
-            float num2 = (float)((double)Calc.Distance(sp1, ep1) * (double)Calc.Distance(sp2, ep2));
-            if (Calc.IsNearValue(num1, num2, 1.5230867E-06f))
+            float product = Calc.Valvavan(sp1, ep1, sp2, ep2);
+            float lengthProduct = (float)((double)Calc.Distance(sp1, ep1) * (double)Calc.Distance(sp2, ep2));
+            if (Calc.IsNearValue(product, lengthProduct, 1.5230867E-06f))
             {
                 isInversion = false;
                 return true;
             }
-            if (Calc.IsNearValue(num1, -num2, 1.5230867E-06f))
+            if (Calc.IsNearValue(product, -lengthProduct, 1.5230867E-06f))
             {
                 isInversion = true;
                 return true;
@@ -800,41 +800,41 @@ namespace ValleLia.Math
           System.Drawing.PointF ep2,
           ref System.Drawing.PointF point)
         {
-            float num1 = ep1.X - sp1.X;
-            float num2 = ep1.Y - sp1.Y;
-            float num3 = ep2.X - sp2.X;
-            float num4 = ep2.Y - sp2.Y;
-            if ((double)num1 != 0.0)
+            float dx1 = ep1.X - sp1.X;
+            float dy1 = ep1.Y - sp1.Y;
+            float dx2 = ep2.X - sp2.X;
+            float dy2 = ep2.Y - sp2.Y;
+            if ((double)dx1 != 0.0)
             {
-                if ((double)num3 != 0.0)
+                if ((double)dx2 != 0.0)
                 {
-                    float num5 = num2 / num1;
-                    float num6 = num4 / num3;
+                    float slope1 = dy1 / dx1;
+                    float slope2 = dy2 / dx2;
                     // Exact float equality of slopes: nearly parallel lines still give a far-off
                     // point.
-                    if ((double)num5 == (double)num6)
+                    if ((double)slope1 == (double)slope2)
                         return false;
-                    float num7 = (float)((double)sp1.Y - (double)sp1.X * (double)num5);
-                    float num8 = (float)((double)sp2.Y - (double)sp2.X * (double)num6);
-                    point.X = (float)(((double)num8 - (double)num7) / ((double)num5 - (double)num6));
-                    point.Y = (float)((double)point.X * (double)num5 + (double)num7);
+                    float intercept1 = (float)((double)sp1.Y - (double)sp1.X * (double)slope1);
+                    float intercept2 = (float)((double)sp2.Y - (double)sp2.X * (double)slope2);
+                    point.X = (float)(((double)intercept2 - (double)intercept1) / ((double)slope1 - (double)slope2));
+                    point.Y = (float)((double)point.X * (double)slope1 + (double)intercept1);
                     return true;
                 }
-                if ((double)num4 != 0.0)
+                if ((double)dy2 != 0.0)
                 {
-                    float num9 = num2 / num1;
-                    float num10 = (float)((double)sp1.Y - (double)sp1.X * (double)num9);
+                    float slope1 = dy1 / dx1;
+                    float intercept1 = (float)((double)sp1.Y - (double)sp1.X * (double)slope1);
                     point.X = sp2.X;
-                    point.Y = (float)((double)point.X * (double)num9 + (double)num10);
+                    point.Y = (float)((double)point.X * (double)slope1 + (double)intercept1);
                     return true;
                 }
             }
-            else if ((double)num3 != 0.0 && (double)num2 != 0.0)
+            else if ((double)dx2 != 0.0 && (double)dy1 != 0.0)
             {
-                float num11 = num4 / num3;
-                float num12 = (float)((double)sp2.Y - (double)sp2.X * (double)num11);
+                float slope2 = dy2 / dx2;
+                float intercept2 = (float)((double)sp2.Y - (double)sp2.X * (double)slope2);
                 point.X = sp1.X;
-                point.Y = (float)((double)point.X * (double)num11 + (double)num12);
+                point.Y = (float)((double)point.X * (double)slope2 + (double)intercept2);
                 return true;
             }
             return false;
@@ -855,14 +855,14 @@ namespace ValleLia.Math
             // The sagitta rule: a chord spanning angle t on radius r lies r*(1-cos(t/2)) inside
             // the arc. So acos((r-e)/r) is half the largest allowed step. For example, r=100 and
             // e=1 give acos(0.99)=8.11 degrees, so the step is 16.2 degrees.
-            double num1 = radius - divideSetting.Epsilon;
+            double innerRadius = radius - divideSetting.Epsilon;
             double anglePitchMaximum;
             // When the radius is not larger than the epsilon, or the epsilon is zero or negative,
             // no sagitta step exists and the configured maximum pitch is used.
-            if (num1 < radius && num1 > 0.0)
+            if (innerRadius < radius && innerRadius > 0.0)
             {
-                double num2 = System.Math.Acos(num1 / radius);
-                anglePitchMaximum = num2 / System.Math.PI * 180.0 * 2.0;
+                double halfStep = System.Math.Acos(innerRadius / radius);
+                anglePitchMaximum = halfStep / System.Math.PI * 180.0 * 2.0;
             }
             else
                 anglePitchMaximum = divideSetting.AnglePitchMaximum;
@@ -871,33 +871,33 @@ namespace ValleLia.Math
                 anglePitchMaximum = pitchLimit;
             // This is a ceiling division. With the 16.2 degree step, 360/16.2=22.2 truncates to
             // 22, and 22*16.2 falls short of 360, so the count becomes 23.
-            int num3 = (int)(360.0 / anglePitchMaximum);
-            if ((double)num3 * anglePitchMaximum < 360.0)
-                ++num3;
+            int fullCount = (int)(360.0 / anglePitchMaximum);
+            if ((double)fullCount * anglePitchMaximum < 360.0)
+                ++fullCount;
             int minimum = divideSetting.Minimum;
-            if (num3 < minimum)
-                num3 = minimum;
-            else if (num3 > divideSetting.Maximum)
-                num3 = divideSetting.Maximum;
+            if (fullCount < minimum)
+                fullCount = minimum;
+            else if (fullCount > divideSetting.Maximum)
+                fullCount = divideSetting.Maximum;
             // Rounding up to a multiple of 4 puts vertices on the quadrant points. For example, 23
             // becomes 24. This runs after the Maximum clamp, so the full-circle count can exceed
             // Maximum by up to 3.
-            int num4 = num3 / 4 * 4;
-            if (num4 < num3)
-                num4 += 4;
-            int returnValue = num4;
+            int roundedCount = fullCount / 4 * 4;
+            if (roundedCount < fullCount)
+                roundedCount += 4;
+            int returnValue = roundedCount;
             // Only an exact 360 counts as a full circle; any other angle, including values above
             // 360, takes the partial-arc path.
             if (angle != 360.0)
             {
                 // The 0.1 bias stops a product such as 5.9999 from truncating to 5. For example, a
                 // 90 degree arc with 24 full-circle segments gives 6.1, which truncates to 6.
-                int num5 = (int)(angle / 360.0 * (double)num4 + Calc.SleeveEpsilon);
-                if (num5 < 3)
-                    num5 = 3;
-                else if (num5 > divideSetting.Maximum)
-                    num5 = divideSetting.Maximum;
-                returnValue = num5;
+                int partCount = (int)(angle / 360.0 * (double)roundedCount + Calc.SleeveEpsilon);
+                if (partCount < 3)
+                    partCount = 3;
+                else if (partCount > divideSetting.Maximum)
+                    partCount = divideSetting.Maximum;
+                returnValue = partCount;
             }
             return returnValue;
         }
@@ -920,8 +920,8 @@ namespace ValleLia.Math
           ref System.Drawing.PointF ep)
         {
             float left1 = range.X;
-            float num1 = range.Width + range.X;
-            float num2 = range.Height + range.Y;
+            float right = range.Width + range.X;
+            float bottom = range.Height + range.Y;
             float top1 = range.Y;
             float x = v.X;
             float y = v.Y;
@@ -931,79 +931,79 @@ namespace ValleLia.Math
             {
                 if ((double)y != 0.0)
                 {
-                    float num3 = y / x;
-                    float num4 = (float)((double)p.Y - (double)p.X * (double)num3);
+                    float slope = y / x;
+                    float intercept = (float)((double)p.Y - (double)p.X * (double)slope);
                     bool isStartFound = false;
                     // The entry is searched first on the side edge that v points into, and then on
                     // the horizontal edges only if no side entry was found.
                     if ((double)p.X <= (double)left1 && (double)v.X > 0.0)
                     {
-                        float num5 = (float)((double)num3 * (double)left1 + (double)num4);
-                        if ((double)num5 >= (double)top1 && (double)num5 <= (double)num2)
+                        float entryLeftY = (float)((double)slope * (double)left1 + (double)intercept);
+                        if ((double)entryLeftY >= (double)top1 && (double)entryLeftY <= (double)bottom)
                         {
-                            sp = new System.Drawing.PointF(left1, num5);
+                            sp = new System.Drawing.PointF(left1, entryLeftY);
                             isStartFound = true;
                         }
                     }
-                    else if ((double)p.X >= (double)num1 && (double)v.X < 0.0)
+                    else if ((double)p.X >= (double)right && (double)v.X < 0.0)
                     {
-                        float num6 = (float)((double)num3 * (double)num1 + (double)num4);
-                        if ((double)num6 >= (double)top1 && (double)num6 <= (double)num2)
+                        float entryRightY = (float)((double)slope * (double)right + (double)intercept);
+                        if ((double)entryRightY >= (double)top1 && (double)entryRightY <= (double)bottom)
                         {
-                            sp = new System.Drawing.PointF(num1, num6);
+                            sp = new System.Drawing.PointF(right, entryRightY);
                             isStartFound = true;
                         }
                     }
                     if (!isStartFound)
                     {
-                        if ((double)p.Y >= (double)num2 && (double)v.Y < 0.0)
+                        if ((double)p.Y >= (double)bottom && (double)v.Y < 0.0)
                         {
-                            float num15 = (float)(((double)num2 - (double)num4) / (double)num3);
-                            if ((double)num15 >= (double)left1 && (double)num15 <= (double)num1)
-                                sp = new System.Drawing.PointF(num15, num2);
+                            float entryBottomX = (float)(((double)bottom - (double)intercept) / (double)slope);
+                            if ((double)entryBottomX >= (double)left1 && (double)entryBottomX <= (double)right)
+                                sp = new System.Drawing.PointF(entryBottomX, bottom);
                         }
                         else if ((double)p.Y <= (double)top1 && (double)v.Y > 0.0)
                         {
-                            float num16 = (float)(((double)top1 - (double)num4) / (double)num3);
-                            if ((double)num16 >= (double)left1 && (double)num16 <= (double)num1)
-                                sp = new System.Drawing.PointF(num16, top1);
+                            float entryTopX = (float)(((double)top1 - (double)intercept) / (double)slope);
+                            if ((double)entryTopX >= (double)left1 && (double)entryTopX <= (double)right)
+                                sp = new System.Drawing.PointF(entryTopX, top1);
                         }
                     }
                     // The exit edge is the one v points toward, reached from p's side. An exit on
                     // a side edge wins over one on a horizontal edge.
                     if ((double)p.X >= (double)left1 && (double)v.X < 0.0)
                     {
-                        float num7 = (float)((double)num3 * (double)left1 + (double)num4);
-                        if ((double)num7 >= (double)top1 && (double)num7 <= (double)num2)
+                        float exitLeftY = (float)((double)slope * (double)left1 + (double)intercept);
+                        if ((double)exitLeftY >= (double)top1 && (double)exitLeftY <= (double)bottom)
                         {
-                            ep = new System.Drawing.PointF(left1, num7);
+                            ep = new System.Drawing.PointF(left1, exitLeftY);
                             return true;
                         }
                     }
-                    else if ((double)p.X <= (double)num1 && (double)v.X > 0.0)
+                    else if ((double)p.X <= (double)right && (double)v.X > 0.0)
                     {
-                        float num8 = (float)((double)num3 * (double)num1 + (double)num4);
-                        if ((double)num8 >= (double)top1 && (double)num8 <= (double)num2)
+                        float exitRightY = (float)((double)slope * (double)right + (double)intercept);
+                        if ((double)exitRightY >= (double)top1 && (double)exitRightY <= (double)bottom)
                         {
-                            ep = new System.Drawing.PointF(num1, num8);
+                            ep = new System.Drawing.PointF(right, exitRightY);
                             return true;
                         }
                     }
-                    if ((double)p.Y <= (double)num2 && (double)v.Y > 0.0)
+                    if ((double)p.Y <= (double)bottom && (double)v.Y > 0.0)
                     {
-                        float num11 = (float)(((double)num2 - (double)num4) / (double)num3);
-                        if ((double)num11 >= (double)left1 && (double)num11 <= (double)num1)
+                        float exitBottomX = (float)(((double)bottom - (double)intercept) / (double)slope);
+                        if ((double)exitBottomX >= (double)left1 && (double)exitBottomX <= (double)right)
                         {
-                            ep = new System.Drawing.PointF(num11, num2);
+                            ep = new System.Drawing.PointF(exitBottomX, bottom);
                             return true;
                         }
                     }
                     else if ((double)p.Y >= (double)top1 && (double)v.Y < 0.0)
                     {
-                        float num12 = (float)(((double)top1 - (double)num4) / (double)num3);
-                        if ((double)num12 >= (double)left1 && (double)num12 <= (double)num1)
+                        float exitTopX = (float)(((double)top1 - (double)intercept) / (double)slope);
+                        if ((double)exitTopX >= (double)left1 && (double)exitTopX <= (double)right)
                         {
-                            ep = new System.Drawing.PointF(num12, top1);
+                            ep = new System.Drawing.PointF(exitTopX, top1);
                             return true;
                         }
                     }
@@ -1011,43 +1011,43 @@ namespace ValleLia.Math
                 }
                 if ((double)p.X <= (double)left1 && (double)v.X > 0.0)
                 {
-                    if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)num2)
+                    if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)bottom)
                         sp = new System.Drawing.PointF(left1, p.Y);
                 }
-                else if ((double)p.X >= (double)num1 && (double)v.X < 0.0 && ((double)p.Y >= (double)top1 && (double)p.Y <= (double)num2))
-                    sp = new System.Drawing.PointF(num1, p.Y);
+                else if ((double)p.X >= (double)right && (double)v.X < 0.0 && ((double)p.Y >= (double)top1 && (double)p.Y <= (double)bottom))
+                    sp = new System.Drawing.PointF(right, p.Y);
                 if ((double)p.X >= (double)left1 && (double)v.X < 0.0)
                 {
-                    if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)num2)
+                    if ((double)p.Y >= (double)top1 && (double)p.Y <= (double)bottom)
                     {
                         ep = new System.Drawing.PointF(left1, p.Y);
                         return true;
                     }
                 }
-                else if ((double)p.X <= (double)num1 && (double)v.X > 0.0 && ((double)p.Y >= (double)top1 && (double)p.Y <= (double)num2))
+                else if ((double)p.X <= (double)right && (double)v.X > 0.0 && ((double)p.Y >= (double)top1 && (double)p.Y <= (double)bottom))
                 {
-                    ep = new System.Drawing.PointF(num1, p.Y);
+                    ep = new System.Drawing.PointF(right, p.Y);
                     return true;
                 }
             }
             else if ((double)y != 0.0)
             {
-                if ((double)p.Y >= (double)num2 && (double)v.Y < 0.0)
+                if ((double)p.Y >= (double)bottom && (double)v.Y < 0.0)
                 {
-                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)num1)
-                        sp = new System.Drawing.PointF(p.X, num2);
+                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)right)
+                        sp = new System.Drawing.PointF(p.X, bottom);
                 }
-                else if ((double)p.Y <= (double)top1 && (double)v.Y > 0.0 && ((double)p.X >= (double)left1 && (double)p.X <= (double)num1))
+                else if ((double)p.Y <= (double)top1 && (double)v.Y > 0.0 && ((double)p.X >= (double)left1 && (double)p.X <= (double)right))
                     sp = new System.Drawing.PointF(p.X, top1);
-                if ((double)p.Y <= (double)num2 && (double)v.Y > 0.0)
+                if ((double)p.Y <= (double)bottom && (double)v.Y > 0.0)
                 {
-                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)num1)
+                    if ((double)p.X >= (double)left1 && (double)p.X <= (double)right)
                     {
-                        ep = new System.Drawing.PointF(p.X, num2);
+                        ep = new System.Drawing.PointF(p.X, bottom);
                         return true;
                     }
                 }
-                else if ((double)p.Y >= (double)top1 && (double)v.Y < 0.0 && ((double)p.X >= (double)left1 && (double)p.X <= (double)num1))
+                else if ((double)p.Y >= (double)top1 && (double)v.Y < 0.0 && ((double)p.X >= (double)left1 && (double)p.X <= (double)right))
                 {
                     ep = new System.Drawing.PointF(p.X, top1);
                     return true;
@@ -1070,121 +1070,121 @@ namespace ValleLia.Math
         {
             const float tolerance = 0.05f;
             float left = range.X;
-            float num1 = range.Width + range.X;
-            float num2 = range.Height + range.Y;
+            float right = range.Width + range.X;
+            float bottom = range.Height + range.Y;
             float top1 = range.Y;
             float x = v.X;
             float y = v.Y;
-            bool flag1 = false;
-            bool flag2 = false;
-            bool flag3 = false;
-            bool flag4 = false;
+            bool hasStart = false;
+            bool hasEnd = false;
+            bool atBottomCorner = false;
+            bool atTopCorner = false;
             sp = p;
             ep = p;
             if ((double)x != 0.0)
             {
                 if ((double)y != 0.0)
                 {
-                    float num3 = y / x;
-                    float num4 = (float)((double)p.Y - (double)p.X * (double)num3);
-                    float num5 = (float)((double)num3 * (double)left + (double)num4);
-                    if ((double)num5 >= (double)top1 - (double)tolerance && (double)num5 <= (double)num2 + (double)tolerance)
+                    float slope = y / x;
+                    float intercept = (float)((double)p.Y - (double)p.X * (double)slope);
+                    float yAtLeft = (float)((double)slope * (double)left + (double)intercept);
+                    if ((double)yAtLeft >= (double)top1 - (double)tolerance && (double)yAtLeft <= (double)bottom + (double)tolerance)
                     {
-                        sp = new System.Drawing.PointF(left, num5);
-                        flag1 = true;
-                        // flag3 and flag4 record that a side-edge hit already lies at the bottom
+                        sp = new System.Drawing.PointF(left, yAtLeft);
+                        hasStart = true;
+                        // atBottomCorner and atTopCorner record that a side-edge hit already lies at the bottom
                         // or top corner. The matching horizontal-edge test is then skipped, so the
                         // same corner is not taken twice as both ends.
-                        if (System.Math.Abs(num5 - num2) <= tolerance)
-                            flag3 = true;
-                        if (System.Math.Abs(num5 - top1) <= tolerance)
-                            flag4 = true;
+                        if (System.Math.Abs(yAtLeft - bottom) <= tolerance)
+                            atBottomCorner = true;
+                        if (System.Math.Abs(yAtLeft - top1) <= tolerance)
+                            atTopCorner = true;
                     }
-                    float num6 = (float)((double)num3 * (double)num1 + (double)num4);
-                    if ((double)num6 >= (double)top1 - (double)tolerance && (double)num6 <= (double)num2 + (double)tolerance)
+                    float yAtRight = (float)((double)slope * (double)right + (double)intercept);
+                    if ((double)yAtRight >= (double)top1 - (double)tolerance && (double)yAtRight <= (double)bottom + (double)tolerance)
                     {
-                        if (!flag1)
+                        if (!hasStart)
                         {
-                            sp = new System.Drawing.PointF(num1, num6);
-                            flag1 = true;
+                            sp = new System.Drawing.PointF(right, yAtRight);
+                            hasStart = true;
                         }
                         else
                         {
-                            ep = new System.Drawing.PointF(num1, num6);
-                            flag2 = true;
+                            ep = new System.Drawing.PointF(right, yAtRight);
+                            hasEnd = true;
                         }
-                        if (System.Math.Abs(num6 - num2) <= tolerance)
-                            flag3 = true;
-                        if (System.Math.Abs(num6 - top1) <= tolerance)
-                            flag4 = true;
+                        if (System.Math.Abs(yAtRight - bottom) <= tolerance)
+                            atBottomCorner = true;
+                        if (System.Math.Abs(yAtRight - top1) <= tolerance)
+                            atTopCorner = true;
                     }
-                    if (!flag2 && !flag3)
+                    if (!hasEnd && !atBottomCorner)
                     {
-                        float num7 = (float)(((double)num2 - (double)num4) / (double)num3);
-                        if ((double)num7 >= (double)left - (double)tolerance && (double)num7 <= (double)num1 + (double)tolerance)
+                        float xAtBottom = (float)(((double)bottom - (double)intercept) / (double)slope);
+                        if ((double)xAtBottom >= (double)left - (double)tolerance && (double)xAtBottom <= (double)right + (double)tolerance)
                         {
-                            if (!flag1)
+                            if (!hasStart)
                             {
-                                sp = new System.Drawing.PointF(num7, num2);
-                                flag1 = true;
+                                sp = new System.Drawing.PointF(xAtBottom, bottom);
+                                hasStart = true;
                             }
                             else
                             {
-                                ep = new System.Drawing.PointF(num7, num2);
-                                flag2 = true;
+                                ep = new System.Drawing.PointF(xAtBottom, bottom);
+                                hasEnd = true;
                             }
                         }
                     }
-                    if (!flag2 && !flag4)
+                    if (!hasEnd && !atTopCorner)
                     {
-                        float num10 = (float)(((double)top1 - (double)num4) / (double)num3);
-                        if ((double)num10 >= (double)left - (double)tolerance && (double)num10 <= (double)num1 + (double)tolerance)
+                        float xAtTop = (float)(((double)top1 - (double)intercept) / (double)slope);
+                        if ((double)xAtTop >= (double)left - (double)tolerance && (double)xAtTop <= (double)right + (double)tolerance)
                         {
-                            if (!flag1)
+                            if (!hasStart)
                             {
-                                sp = new System.Drawing.PointF(num10, top1);
-                                flag1 = true;
+                                sp = new System.Drawing.PointF(xAtTop, top1);
+                                hasStart = true;
                             }
                             else
                             {
-                                ep = new System.Drawing.PointF(num10, top1);
-                                flag2 = true;
+                                ep = new System.Drawing.PointF(xAtTop, top1);
+                                hasEnd = true;
                             }
                         }
                     }
-                    if (!flag1)
+                    if (!hasStart)
                         return false;
                     // With only one hit, the line just touches a corner, and sp and ep collapse to
                     // that single point. A lone hit away from the corners is not a valid chord, so
                     // the method reports no clip.
-                    if (!flag2)
+                    if (!hasEnd)
                     {
-                        if (!flag3 && !flag4)
+                        if (!atBottomCorner && !atTopCorner)
                             return false;
                         ep = sp;
                     }
                 }
                 else
                 {
-                    if (!((double)p.Y >= (double)top1 - (double)tolerance) || !((double)p.Y <= (double)num2 + (double)tolerance))
+                    if (!((double)p.Y >= (double)top1 - (double)tolerance) || !((double)p.Y <= (double)bottom + (double)tolerance))
                         return false;
                     sp = new System.Drawing.PointF(left, p.Y);
-                    ep = new System.Drawing.PointF(num1, p.Y);
+                    ep = new System.Drawing.PointF(right, p.Y);
                 }
             }
             else
             {
-                if ((double)y == 0.0 || !((double)p.X >= (double)left - (double)tolerance) || !((double)p.X <= (double)num1 + (double)tolerance))
+                if ((double)y == 0.0 || !((double)p.X >= (double)left - (double)tolerance) || !((double)p.X <= (double)right + (double)tolerance))
                     return false;
-                sp = new System.Drawing.PointF(p.X, num2);
+                sp = new System.Drawing.PointF(p.X, bottom);
                 ep = new System.Drawing.PointF(p.X, top1);
             }
             // The hits are found in edge order, not along v. When v runs opposite to sp->ep, the
             // ends are swapped so that sp comes first along the direction of travel.
             bool isInversion = false;
-            float num12 = (float)((double)v.X + (double)p.X);
-            float num13 = (float)((double)v.Y + (double)p.Y);
-            System.Drawing.PointF point2 = new System.Drawing.PointF(num12, num13);
+            float aheadX = (float)((double)v.X + (double)p.X);
+            float aheadY = (float)((double)v.Y + (double)p.Y);
+            System.Drawing.PointF point2 = new System.Drawing.PointF(aheadX, aheadY);
             if (Calc.IsParallel(p, point2, sp, ep, ref isInversion) && isInversion)
                 Calc.Swap<System.Drawing.PointF>(ref sp, ref ep);
             return true;
