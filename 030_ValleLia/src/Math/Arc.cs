@@ -50,27 +50,27 @@ public struct Arc
 		// The raw sweep from sp to ep is taken first, and its sign is then corrected so the arc
 		// passes through tp.
 		SweepAngle = Angle.Revise(GetAngle(ep) - StartAngle);
-		double num = SweepAngle;
-		double num2 = Angle.Revise(GetAngle(tp) - StartAngle);
-		if (num > 0.0)
+		double sweep = SweepAngle;
+		double throughAngle = Angle.Revise(GetAngle(tp) - StartAngle);
+		if (sweep > 0.0)
 		{
 			// tp lies outside the positive sweep, so the arc must run the other way round the
 			// circle: 90° becomes -270°.
-			if (num2 > num || num2 < 0.0)
+			if (throughAngle > sweep || throughAngle < 0.0)
 			{
-				SweepAngle = num - 360.0;
+				SweepAngle = sweep - 360.0;
 			}
 		}
-		else if (num < 0.0)
+		else if (sweep < 0.0)
 		{
 			// Same as the positive case, mirrored: -90° becomes 270° when tp is not between 0 and
 			// the sweep.
-			if (num2 < num || num2 > 0.0)
+			if (throughAngle < sweep || throughAngle > 0.0)
 			{
-				SweepAngle = num + 360.0;
+				SweepAngle = sweep + 360.0;
 			}
 		}
-		else if (num2 != 0.0)
+		else if (throughAngle != 0.0)
 		{
 			SweepAngle = 360.0;
 		}
@@ -90,45 +90,45 @@ public struct Arc
 
 	public Point Project(Point point)
 	{
-		double num = GetAngle(point);
+		double angle = GetAngle(point);
 		// A negative sweep is handled as the mirror case: the window ends at StartAngle.
 		if (SweepAngle < 0.0)
 		{
-			if (num > StartAngle)
+			if (angle > StartAngle)
 			{
-				num -= 360.0;
+				angle -= 360.0;
 			}
-			if (num > StartAngle)
+			if (angle > StartAngle)
 			{
-				num = StartAngle;
+				angle = StartAngle;
 			}
-			else if (num < SweepAngle + StartAngle)
+			else if (angle < SweepAngle + StartAngle)
 			{
-				num = SweepAngle + StartAngle;
+				angle = SweepAngle + StartAngle;
 			}
-			return GetPointInCircumference(num);
+			return GetPointInCircumference(angle);
 		}
 		// The angle is moved into the window that begins at StartAngle, then clamped to the arc,
 		// so points off the arc project onto the nearer end only when they lie past an end in the
 		// positive direction.
-		if (num < StartAngle)
+		if (angle < StartAngle)
 		{
-			num += 360.0;
+			angle += 360.0;
 		}
 		// This test is still true only if the angle was more than 360° below StartAngle.
-		if (num < StartAngle)
+		if (angle < StartAngle)
 		{
-			num = StartAngle;
+			angle = StartAngle;
 		}
 		else
 		{
-			double num2 = SweepAngle + StartAngle;
-			if (num > num2)
+			double endAngle = SweepAngle + StartAngle;
+			if (angle > endAngle)
 			{
-				num = num2;
+				angle = endAngle;
 			}
 		}
-		return GetPointInCircumference(num);
+		return GetPointInCircumference(angle);
 	}
 
 	public Point GetPointInCircumference(double angle)
@@ -149,19 +149,19 @@ public struct Arc
 		{
 			return pointArray;
 		}
-		double num = Radius * PI * 2.0 * (SweepAngle / 360.0);
-		double num2 = Abs(num) / length;
+		double arcLength = Radius * PI * 2.0 * (SweepAngle / 360.0);
+		double stepCount = Abs(arcLength) / length;
 		// Each step rotates by an equal fraction of the sweep, but only whole steps are taken, so
 		// the last point falls short of E whenever the arc length is not a multiple of length.
-		Matrix mat = Matrix.RotationV(Normal, SweepAngle / num2);
-		double num3 = StartAngle / 180.0 * PI;
-		Point val = Vector * (Cos(num3) * Radius) + YVector * (Sin(num3) * Radius);
+		Matrix mat = Matrix.RotationV(Normal, SweepAngle / stepCount);
+		double startRadians = StartAngle / 180.0 * PI;
+		Point val = Vector * (Cos(startRadians) * Radius) + YVector * (Sin(startRadians) * Radius);
 		Point item = Center + val;
 		pointArray.Add(item);
 		// Truncation: an arc of length 10 split at 3 gives 3.33 steps, so 4 points in all, the
 		// last at 9 along the arc.
-		int num7 = (int)num2;
-		for (int i = 0; i < num7; i++)
+		int wholeSteps = (int)stepCount;
+		for (int i = 0; i < wholeSteps; i++)
 		{
 			val = mat.MultiplyTo(val);
 			Point item2 = Center + val;
@@ -185,8 +185,8 @@ public struct Arc
 		// count must be non-zero, because the step angle divides by it. The result always has
 		// count+1 points, running from S to E.
 		Matrix mat = Matrix.RotationV(Normal, SweepAngle / count);
-		double num = StartAngle / 180.0 * PI;
-		Point val = Vector * (Cos(num) * Radius) + YVector * (Sin(num) * Radius);
+		double startRadians = StartAngle / 180.0 * PI;
+		Point val = Vector * (Cos(startRadians) * Radius) + YVector * (Sin(startRadians) * Radius);
 		PointArray pointArray = new PointArray();
 		Point item = Center + val;
 		pointArray.Add(item);
@@ -212,13 +212,13 @@ public struct Arc
 
 	public double AreaOfChord()
 	{
-		double num = SweepAngle / 180.0 * PI;
+		double sweepRadians = SweepAngle / 180.0 * PI;
 		double radius = Radius;
 		// This is the triangle between the center and the chord ends, ½r²·sin θ. Past 180° the
 		// sine turns negative, so the triangle is added to the sector, which matches the larger
 		// segment.
-		double num2 = Sin(num) * (radius * radius) * 0.5;
-		return Area() - num2;
+		double triangleArea = Sin(sweepRadians) * (radius * radius) * 0.5;
+		return Area() - triangleArea;
 	}
 
 	public double GetAngle(Point point)
@@ -228,9 +228,9 @@ public struct Arc
 
 	public double GetHalfAngleTanLength()
 	{
-		double num = SweepAngle * 0.5 / 180.0 * PI;
+		double halfRadians = SweepAngle * 0.5 / 180.0 * PI;
 		double radius = Radius;
-		return Tan(num) * radius;
+		return Tan(halfRadians) * radius;
 	}
 
 	public double GetHalfAngleCosLength()
@@ -240,9 +240,9 @@ public struct Arc
 		{
 			return 0.0;
 		}
-		double num = SweepAngle * 0.5 / 180.0 * PI;
+		double halfRadians = SweepAngle * 0.5 / 180.0 * PI;
 		double radius = Radius;
-		return radius / Cos(num);
+		return radius / Cos(halfRadians);
 	}
 
 	public void Move(Point vector)
@@ -270,8 +270,8 @@ public struct Arc
 		Vector.Reverse(x, y, z);
 		// An odd number of mirrored axes flips the handedness, so the start is moved to where the
 		// old end lands and the arc keeps its sweep direction.
-		bool flag = x ^ y ^ z;
-		if (flag)
+		bool isMirrored = x ^ y ^ z;
+		if (isMirrored)
 		{
 			StartAngle = Angle.Revise(0.0 - SweepAngle - StartAngle);
 		}
@@ -282,43 +282,43 @@ public struct Arc
 		// The bounds are worked out in the arc's own plane (Vector as X, YVector as Y), starting
 		// from the two end points and then taking in every axis extreme the sweep crosses.
 		Point2D p = default(Point2D);
-		double num2 = StartAngle / 180.0 * PI;
-		p.X = Cos(num2) * Radius;
-		p.Y = Sin(num2) * Radius;
+		double radians = StartAngle / 180.0 * PI;
+		p.X = Cos(radians) * Radius;
+		p.Y = Sin(radians) * Radius;
 		Point2D p2 = p;
 		Point2D p3 = p;
-		num2 = (SweepAngle + StartAngle) / 180.0 * PI;
-		p.X = Cos(num2) * Radius;
-		p.Y = Sin(num2) * Radius;
+		radians = (SweepAngle + StartAngle) / 180.0 * PI;
+		p.X = Cos(radians) * Radius;
+		p.Y = Sin(radians) * Radius;
 		p2.Minimize(p);
 		p3.Maximize(p);
-		double num8 = Angle.Revise360(SweepAngle < 0.0 ? SweepAngle + StartAngle : StartAngle);
-		double num9 = Angle.Revise360(SweepAngle < 0.0 ? StartAngle : SweepAngle + StartAngle);
+		double startDegrees = Angle.Revise360(SweepAngle < 0.0 ? SweepAngle + StartAngle : StartAngle);
+		double endDegrees = Angle.Revise360(SweepAngle < 0.0 ? StartAngle : SweepAngle + StartAngle);
 		// The end is unwrapped past the start so the quadrant check can use a plain interval:
 		// start 300°, end 30° becomes 300°..390°.
-		if (num8 >= num9)
+		if (startDegrees >= endDegrees)
 		{
-			num9 += 360.0;
+			endDegrees += 360.0;
 		}
 		// The loop tries 90°, 180°, 270° and 360° in turn; the 0° extreme is reached as 360°.
-		for (int num = 1; num <= 4; num++)
+		for (int quadrant = 1; quadrant <= 4; quadrant++)
 		{
-			double num5 = num * 90.0;
+			double quadrantAngle = quadrant * 90.0;
 			// Quadrant angles at or below the start are shifted by 360° into the unwrapped
 			// interval, so 90° is tested as 450°.
-			if (num8 >= num5)
+			if (startDegrees >= quadrantAngle)
 			{
-				num5 += 360.0;
+				quadrantAngle += 360.0;
 			}
-			if (num8 <= num5 && num5 <= num9)
+			if (startDegrees <= quadrantAngle && quadrantAngle <= endDegrees)
 			{
-				p.X = num switch
+				p.X = quadrant switch
 				{
 					2 => -Radius, 
 					4 => Radius, 
 					_ => 0.0, 
 				};
-				p.Y = num switch
+				p.Y = quadrant switch
 				{
 					1 => Radius, 
 					3 => -Radius, 
@@ -376,36 +376,36 @@ public struct Arc
 		Point p = (ep - Center) * mat;
 		Point p2 = (sp - Center) * mat;
 		PointArray pointArray = Circle.GetCrossPoint(Radius, p2, p);
-		double num = Angle.Revise360(StartAngle);
-		int num2 = 0;
+		double start = Angle.Revise360(StartAngle);
+		int index = 0;
 		if (0 < pointArray.Count)
 		{
 			do
 			{
-				Point val = pointArray[num2];
-				double num3 = Angle.Revise360(val.AngleXY());
+				Point val = pointArray[index];
+				double hitAngle = Angle.Revise360(val.AngleXY());
 				// Angles just below the start within tolerance are left alone, so a hit on the
 				// start point is not pushed a full turn away.
-				if (!Angle.IsNear(num3, num, 0.001) && num3 < num)
+				if (!Angle.IsNear(hitAngle, start, 0.001) && hitAngle < start)
 				{
-					num3 += 360.0;
+					hitAngle += 360.0;
 				}
 				double sweepAngle = SweepAngle;
-				if (Angle.IsInRange(num, sweepAngle, num3, 0.001))
+				if (Angle.IsInRange(start, sweepAngle, hitAngle, 0.001))
 				{
-					Point val2 = pointArray[num2] * mat2 + Center;
-					pointArray[num2] = val2;
+					Point val2 = pointArray[index] * mat2 + Center;
+					pointArray[index] = val2;
 				}
 				else
 				{
-					pointArray.RemoveAt(num2);
+					pointArray.RemoveAt(index);
 					// After a removal the index is stepped back, so the element that moved into
 					// this slot is checked next.
-					num2--;
+					index--;
 				}
-				num2++;
+				index++;
 			}
-			while (num2 < pointArray.Count);
+			while (index < pointArray.Count);
 		}
 		return pointArray;
 	}
@@ -425,43 +425,43 @@ public struct Arc
 			Normal = arc.Normal,
 			Radius = arc.Radius
 		});
-		int num = 0;
+		int index = 0;
 		if (0 < pointArray.Count)
 		{
 			do
 			{
-				Point val = pointArray[num];
-				double num2 = GetAngle(val);
+				Point val = pointArray[index];
+				double angle = GetAngle(val);
 				double startAngle = StartAngle;
 				// The angle is unwrapped to StartAngle or above before the range test. Every hit
 				// must lie on both arcs to be kept.
-				while (num2 < startAngle)
+				while (angle < startAngle)
 				{
-					num2 += 360.0;
+					angle += 360.0;
 				}
-				if (!Angle.IsInRange(startAngle, SweepAngle, num2, 0.001))
+				if (!Angle.IsInRange(startAngle, SweepAngle, angle, 0.001))
 				{
-					pointArray.RemoveAt(num);
-					num--;
+					pointArray.RemoveAt(index);
+					index--;
 				}
 				else
 				{
-					Point p = pointArray[num];
-					double num5 = arc.GetAngle(p);
+					Point p = pointArray[index];
+					double otherAngle = arc.GetAngle(p);
 					double startAngle2 = arc.StartAngle;
-					while (num5 < startAngle2)
+					while (otherAngle < startAngle2)
 					{
-						num5 += 360.0;
+						otherAngle += 360.0;
 					}
-					if (!Angle.IsInRange(startAngle2, arc.SweepAngle, num5, 0.001))
+					if (!Angle.IsInRange(startAngle2, arc.SweepAngle, otherAngle, 0.001))
 					{
-						pointArray.RemoveAt(num);
-						num--;
+						pointArray.RemoveAt(index);
+						index--;
 					}
 				}
-				num++;
+				index++;
 			}
-			while (num < pointArray.Count);
+			while (index < pointArray.Count);
 		}
 		return pointArray;
 	}
@@ -482,28 +482,28 @@ public struct Arc
 		Point p = (ep - Center) * mat;
 		Point p2 = (sp - Center) * mat;
 		PointArray pointArray = Circle.GetCrossPoint(Radius, p2, p);
-		double num = Angle.Revise360(StartAngle);
-		int num2 = 0;
+		double start = Angle.Revise360(StartAngle);
+		int index = 0;
 		if (0 < pointArray.Count)
 		{
 			do
 			{
-				Point val = pointArray[num2];
-				double num3 = Angle.Revise360(val.AngleXY());
-				if (!Angle.IsNear(num3, num, 0.001) && num3 < num)
+				Point val = pointArray[index];
+				double hitAngle = Angle.Revise360(val.AngleXY());
+				if (!Angle.IsNear(hitAngle, start, 0.001) && hitAngle < start)
 				{
-					num3 += 360.0;
+					hitAngle += 360.0;
 				}
 				double sweepAngle = SweepAngle;
-				if (Angle.IsInRange(num, sweepAngle, num3, 0.001))
+				if (Angle.IsInRange(start, sweepAngle, hitAngle, 0.001))
 				{
 					// The angle is given in the caller's frame: the 360° normalising offset of
 					// StartAngle is added back.
-					list.Add(StartAngle - num + num3);
+					list.Add(StartAngle - start + hitAngle);
 				}
-				num2++;
+				index++;
 			}
-			while (num2 < pointArray.Count);
+			while (index < pointArray.Count);
 		}
 		return list;
 	}
@@ -519,28 +519,28 @@ public struct Arc
 
 	public static Arc GetArc(Point sp, Point ep, Point rp)
 	{
-		// val is the foot of rp on the chord sp-ep. num2 is the bulge height and num3 is half the
+		// val is the foot of rp on the chord sp-ep. bulge is the bulge height and halfChord is half the
 		// chord.
 		Point val = Line.Project(sp, ep, rp);
 		Point val1 = (rp - val).UnitVector();
 		Point normal = Point.Cross((sp - ep).UnitVector(), val1).UnitVector();
-		double num2 = (rp - val).Length();
-		double num3 = (sp - ep).Length() * 0.5;
-		// num4 is half the sweep: twice the angle that the half-chord makes with the bulge height,
+		double bulge = (rp - val).Length();
+		double halfChord = (sp - ep).Length() * 0.5;
+		// halfSweep is half the sweep: twice the angle that the half-chord makes with the bulge height,
 		// taken from 180°.
-		double num4 = PI - Atan2(num3, num2) * 2.0;
+		double halfSweep = PI - Atan2(halfChord, bulge) * 2.0;
 		// Radius = halfChord / sin(halfSweep); a half chord of 1 with a bulge of 1 gives a half
 		// sweep of 90° and a radius of 1.
-		double num5 = num3 / Sin(num4);
+		double radius = halfChord / Sin(halfSweep);
 		// StartAngle stays 0, because Vector points from the center to sp.
 		Arc result = default(Arc);
-		Point val2 = (sp + ep) * 0.5 - val1 * (num5 - num2);
+		Point val2 = (sp + ep) * 0.5 - val1 * (radius - bulge);
 		result.Center = val2;
 		result.Normal = normal;
 		Point val3 = sp - result.Center;
 		result.Vector = val3.UnitVector();
-		result.Radius = num5;
-		result.SweepAngle = num4 * 2.0 / PI * 180.0;
+		result.Radius = radius;
+		result.SweepAngle = halfSweep * 2.0 / PI * 180.0;
 		return result;
 	}
 
@@ -555,9 +555,9 @@ public struct Arc
 		result.Vector = val2;
 		// A fillet tangent to both directions: the tangent length from the corner divided by
 		// tan(half sweep) gives the radius.
-		double num = length / Tan(result.SweepAngle * 0.5 / 180.0 * PI);
-		result.Radius = num;
-		Point val3 = result.Vector * num;
+		double radius = length / Tan(result.SweepAngle * 0.5 / 180.0 * PI);
+		result.Radius = radius;
+		Point val3 = result.Vector * radius;
 		Point val4 = point + vector1 * length - val3;
 		result.Center = val4;
 		return result;
@@ -576,14 +576,14 @@ public struct Arc
 		result.StartAngle = arc.StartAngle;
 		double sweepAngle = arc.SweepAngle;
 		result.SweepAngle = sweepAngle;
-		// num is half the angle between the end tangents. With the sweep at or above about 180° no
+		// halfTangentAngle is half the angle between the end tangents. With the sweep at or above about 180° no
 		// fillet exists, so the copy comes back unchanged.
-		double num = 90.0 - sweepAngle * 0.5;
-		if (num < 0.001)
+		double halfTangentAngle = 90.0 - sweepAngle * 0.5;
+		if (halfTangentAngle < 0.001)
 		{
 			return result;
 		}
-		result.Radius = Tan(num / 180.0 * PI) * length;
+		result.Radius = Tan(halfTangentAngle / 180.0 * PI) * length;
 		Point point = default(Point);
 		Point middle = arc.Middle;
 		Point val = arc.Center;
@@ -618,53 +618,53 @@ public struct Arc
 
 	public Line GetSeemingLine(double angle)
 	{
-		double num = 0.0;
-		double num2 = 0.0;
+		double rangeStart = 0.0;
+		double rangeSweep = 0.0;
 		// The point is taken 90° before the viewing direction, so S to E spans the arc's width as
 		// seen along that direction.
 		angle -= 90.0;
-		double num3 = angle / 180.0 * PI;
-		Point val = Vector * (Cos(num3) * Radius) + YVector * (Sin(num3) * Radius);
+		double radians = angle / 180.0 * PI;
+		Point val = Vector * (Cos(radians) * Radius) + YVector * (Sin(radians) * Radius);
 		Line result = default(Line);
-		bool flag = false;
-		bool flag2 = false;
+		bool foundStart = false;
+		bool foundEnd = false;
 		// A negative sweep is turned into an equal positive range that starts at its end, so the
 		// range tests need only one direction.
 		if (SweepAngle < 0.0)
 		{
-			num = Angle.Revise360(StartAngle + SweepAngle);
-			num2 = 0.0 - SweepAngle;
+			rangeStart = Angle.Revise360(StartAngle + SweepAngle);
+			rangeSweep = 0.0 - SweepAngle;
 		}
 		else
 		{
-			num = Angle.Revise360(StartAngle);
-			num2 = SweepAngle;
+			rangeStart = Angle.Revise360(StartAngle);
+			rangeSweep = SweepAngle;
 		}
-		double num4 = Angle.Revise360(angle);
-		if (!Angle.IsNear(num4, num, 0.001) && num4 < num)
+		double viewAngle = Angle.Revise360(angle);
+		if (!Angle.IsNear(viewAngle, rangeStart, 0.001) && viewAngle < rangeStart)
 		{
-			num4 += 360.0;
+			viewAngle += 360.0;
 		}
-		if (Angle.IsInRange(num, num2, num4, 0.001))
+		if (Angle.IsInRange(rangeStart, rangeSweep, viewAngle, 0.001))
 		{
 			Point s = Center + val;
 			result.S = s;
-			flag = true;
+			foundStart = true;
 		}
-		num4 = Angle.Revise360(num4 + 180.0);
-		if (!Angle.IsNear(num4, num, 0.001) && num4 < num)
+		viewAngle = Angle.Revise360(viewAngle + 180.0);
+		if (!Angle.IsNear(viewAngle, rangeStart, 0.001) && viewAngle < rangeStart)
 		{
-			num4 += 360.0;
+			viewAngle += 360.0;
 		}
-		if (Angle.IsInRange(num, num2, num4, 0.001))
+		if (Angle.IsInRange(rangeStart, rangeSweep, viewAngle, 0.001))
 		{
 			Point s = Center - val;
 			result.E = s;
-			flag2 = true;
+			foundEnd = true;
 		}
-		if (!flag)
+		if (!foundStart)
 		{
-			if (!flag2)
+			if (!foundEnd)
 			{
 				Point s = GetPointInCircumference(StartAngle);
 				result.S = s;
@@ -675,7 +675,7 @@ public struct Arc
 			Point s3 = result.E;
 			result.S = s3;
 		}
-		else if (flag2)
+		else if (foundEnd)
 		{
 			return result;
 		}
@@ -703,10 +703,10 @@ public struct Arc
 		{
 			Point val = Point.ZVector;
 			Point val2 = Center + val;
-			double num = GetAngle(val2) - 90.0;
+			double diameterAngle = GetAngle(val2) - 90.0;
 			Line line = default(Line);
 			line.S = Center;
-			Point s = GetPointInCircumference(num);
+			Point s = GetPointInCircumference(diameterAngle);
 			line.E = s;
 			if (!line.IsSameBorderlineXY(deleteLine))
 			{
@@ -721,9 +721,9 @@ public struct Arc
 			}
 			if (projectInterpolaterXY > projectInterpolaterXY2)
 			{
-				double num2 = projectInterpolaterXY;
+				double swap = projectInterpolaterXY;
 				projectInterpolaterXY = projectInterpolaterXY2;
-				projectInterpolaterXY2 = num2;
+				projectInterpolaterXY2 = swap;
 			}
 			list = new List<Arc>();
 			if (projectInterpolaterXY2 < 1.0)
@@ -731,7 +731,7 @@ public struct Arc
 				// Acos turns the interval end on the diameter into the half-angle of the part left
 				// beyond it.
 				double val4 = Acos(projectInterpolaterXY2) / PI * 180.0;
-				foreach (Arc item2 in GetIntersect(Angle.Revise360(num - val4), val4 * 2.0))
+				foreach (Arc item2 in GetIntersect(Angle.Revise360(diameterAngle - val4), val4 * 2.0))
 				{
 					list.Add(item2);
 				}
@@ -739,7 +739,7 @@ public struct Arc
 			if (projectInterpolaterXY > -1.0)
 			{
 				double val5 = Acos(projectInterpolaterXY) / PI * 180.0;
-				foreach (Arc item3 in GetIntersect(Angle.Revise360(val5 + num), (180.0 - val5) * 2.0))
+				foreach (Arc item3 in GetIntersect(Angle.Revise360(val5 + diameterAngle), (180.0 - val5) * 2.0))
 				{
 					list.Add(item3);
 				}
@@ -749,70 +749,70 @@ public struct Arc
 		{
 			Point val3 = Point.ZVector;
 			Point val6 = Plane.Project(Center, Normal, deleteLine.S, val3);
-			double num3 = GetAngle(val6);
-			Point val7 = GetPointInCircumference(num3) - deleteLine.S;
+			double deleteStartAngle = GetAngle(val6);
+			Point val7 = GetPointInCircumference(deleteStartAngle) - deleteLine.S;
 			if (!val7.IsNearXY(0.001))
 			{
 				return null;
 			}
 			val3 = Point.ZVector;
 			Point val8 = Plane.Project(Center, Normal, deleteLine.E, val3);
-			double num4 = GetAngle(val8);
-			Point val9 = GetPointInCircumference(num4) - deleteLine.E;
+			double deleteEndAngle = GetAngle(val8);
+			Point val9 = GetPointInCircumference(deleteEndAngle) - deleteLine.E;
 			if (!val9.IsNearXY(0.001))
 			{
 				return null;
 			}
-			double num5 = Angle.Revise360(num4);
+			double keepStart = Angle.Revise360(deleteEndAngle);
 			// The piece that is kept starts at the end point and runs to the start point, taking
 			// the side of the circle that spans 180° or more.
-			double val10 = Angle.Revise360(num3 - num4);
+			double val10 = Angle.Revise360(deleteStartAngle - deleteEndAngle);
 			if (val10 < 180.0)
 			{
-				num5 = Angle.Revise360(num3);
+				keepStart = Angle.Revise360(deleteStartAngle);
 				val10 = 360.0 - val10;
 			}
-			list = GetIntersect(num5, val10);
+			list = GetIntersect(keepStart, val10);
 		}
 		return list;
 	}
 
 	public List<Arc> GetIntersect(double startAngle, double sweepAngle)
 	{
-		double num;
-		double num2;
+		double start1;
+		double sweep1;
 		if (SweepAngle < 0.0)
 		{
-			num = Angle.Revise360(StartAngle + SweepAngle);
-			num2 = -SweepAngle;
+			start1 = Angle.Revise360(StartAngle + SweepAngle);
+			sweep1 = -SweepAngle;
 		}
 		else
 		{
-			num = Angle.Revise360(StartAngle);
-			num2 = SweepAngle;
+			start1 = Angle.Revise360(StartAngle);
+			sweep1 = SweepAngle;
 		}
-		double num3;
-		double num4;
+		double start2;
+		double sweep2;
 		if (sweepAngle < 0.0)
 		{
-			num3 = Angle.Revise360(startAngle + sweepAngle);
-			num4 = -sweepAngle;
+			start2 = Angle.Revise360(startAngle + sweepAngle);
+			sweep2 = -sweepAngle;
 		}
 		else
 		{
-			num3 = Angle.Revise360(startAngle);
-			num4 = sweepAngle;
+			start2 = Angle.Revise360(startAngle);
+			sweep2 = sweepAngle;
 		}
 		// Both ranges are made positive and sorted by start, so overlaps are tested only forward
 		// and then once more with the lower range shifted by 360°.
-		if (num > num3)
+		if (start1 > start2)
 		{
-			double swap = num;
-			num = num3;
-			num3 = swap;
-			swap = num2;
-			num2 = num4;
-			num4 = swap;
+			double swap = start1;
+			start1 = start2;
+			start2 = swap;
+			swap = sweep1;
+			sweep1 = sweep2;
+			sweep2 = swap;
 		}
 		List<Arc> list = new List<Arc>();
 		Arc arc = new Arc
@@ -822,28 +822,28 @@ public struct Arc
 			Vector = Vector,
 			Radius = Radius
 		};
-		if (num3 < num2 + num)
+		if (start2 < sweep1 + start1)
 		{
-			arc.StartAngle = num3;
-			double num5 = num2 - (num3 - num);
-			arc.SweepAngle = num5;
-			if (num5 > num4)
+			arc.StartAngle = start2;
+			double overlapSweep = sweep1 - (start2 - start1);
+			arc.SweepAngle = overlapSweep;
+			if (overlapSweep > sweep2)
 			{
-				arc.SweepAngle = num4;
+				arc.SweepAngle = sweep2;
 			}
 			list.Add(arc);
 		}
 		// The wrap-around overlap: a range at 350°+20° can meet one at 5°+10° only after a shift
 		// of 360°.
-		num += 360.0;
-		if (num < num4 + num3)
+		start1 += 360.0;
+		if (start1 < sweep2 + start2)
 		{
-			arc.StartAngle = num;
-			double num6 = num4 - (num - num3);
-			arc.SweepAngle = num6;
-			if (num6 > num2)
+			arc.StartAngle = start1;
+			double wrapSweep = sweep2 - (start1 - start2);
+			arc.SweepAngle = wrapSweep;
+			if (wrapSweep > sweep1)
 			{
-				arc.SweepAngle = num2;
+				arc.SweepAngle = sweep1;
 			}
 			list.Add(arc);
 		}
@@ -864,8 +864,8 @@ public struct Arc
 			angle = Angle.Revise360(angle);
 			// The angle is unwrapped to no less than start-epsilon so a point just before the
 			// start still counts.
-			double num = startAngle - epsilon;
-			while (angle < num)
+			double lowerLimit = startAngle - epsilon;
+			while (angle < lowerLimit)
 			{
 				angle += 360.0;
 			}
@@ -892,8 +892,8 @@ public struct Arc
 		Point val2 = p - val;
 		// Only the XY distance is compared to Radius, so the test holds for arcs lying in a
 		// horizontal plane.
-		double num = val2.LengthXY();
-		if (!Calc.IsNearValue(num, Radius, epsilon))
+		double distanceXY = val2.LengthXY();
+		if (!Calc.IsNearValue(distanceXY, Radius, epsilon))
 		{
 			return false;
 		}
@@ -937,35 +937,35 @@ public struct Arc
 		arc3.Rotate(val7);
 		Point pointInCircumference = arc3.GetPointInCircumference(arc3.StartAngle);
 		Point val3 = arc2.GetPointInCircumference(arc2.StartAngle) - pointInCircumference;
-		bool flag = val3.IsNear(epsilon);
+		bool sameStart = val3.IsNear(epsilon);
 		Point e = arc3.E;
 		Point val4 = arc2.GetPointInCircumference(arc2.StartAngle) - e;
-		bool flag2 = val4.IsNear(epsilon);
+		bool startOnOtherEnd = val4.IsNear(epsilon);
 		Point pointInCircumference2 = arc3.GetPointInCircumference(arc3.StartAngle);
 		Point val5 = arc2.E - pointInCircumference2;
-		bool flag3 = val5.IsNear(epsilon);
+		bool endOnOtherStart = val5.IsNear(epsilon);
 		Point e2 = arc3.E;
 		Point val6 = arc2.E - e2;
-		bool flag4 = val6.IsNear(epsilon);
+		bool sameEnd = val6.IsNear(epsilon);
 		Point pointInCircumference3 = arc3.GetPointInCircumference(arc3.StartAngle);
 		// An overlap is reported only when an end of one arc lies inside the other and is not
 		// merely a shared end point, so arcs that only touch end to end do not count.
-		if (arc2.IsOnLineXY(pointInCircumference3) && !flag && !flag3)
+		if (arc2.IsOnLineXY(pointInCircumference3) && !sameStart && !endOnOtherStart)
 		{
 			return true;
 		}
 		Point e3 = arc3.E;
-		if (arc2.IsOnLineXY(e3) && !flag2 && !flag4)
+		if (arc2.IsOnLineXY(e3) && !startOnOtherEnd && !sameEnd)
 		{
 			return true;
 		}
 		Point pointInCircumference4 = arc2.GetPointInCircumference(arc2.StartAngle);
-		if (arc3.IsOnLineXY(pointInCircumference4) && !flag && !flag2)
+		if (arc3.IsOnLineXY(pointInCircumference4) && !sameStart && !startOnOtherEnd)
 		{
 			return true;
 		}
 		Point e4 = arc2.E;
-		return arc3.IsOnLineXY(e4) && !flag3 && !flag4;
+		return arc3.IsOnLineXY(e4) && !endOnOtherStart && !sameEnd;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -998,18 +998,18 @@ public struct Arc
 		{
 			result.Z = sp.Z;
 			Point val3 = sp - result;
-			double num = val3.AngleXY();
+			double spAngle = val3.AngleXY();
 			Point val4 = ep - result;
-			double num2 = val4.AngleXY();
+			double epAngle = val4.AngleXY();
 			Point val5 = tp - result;
-			double num3 = val5.AngleXY();
-			if (num2 < num)
+			double tpAngle = val5.AngleXY();
+			if (epAngle < spAngle)
 			{
-				num2 += 360.0;
+				epAngle += 360.0;
 			}
-			if (num3 < num)
+			if (tpAngle < spAngle)
 			{
-				num3 += 360.0;
+				tpAngle += 360.0;
 			}
 			Center = result;
 			Point normal = Point.ZVector;
@@ -1018,11 +1018,11 @@ public struct Arc
 			Vector = vector;
 			Point val6 = result - sp;
 			Radius = val6.LengthXY();
-			StartAngle = num;
-			SweepAngle = num2 - num;
+			StartAngle = spAngle;
+			SweepAngle = epAngle - spAngle;
 			// tp is not between sp and ep counter-clockwise, so the normal is flipped and the
 			// sweep measured the other way.
-			if (num3 > num2)
+			if (tpAngle > epAngle)
 			{
 				Normal.Reverse();
 				StartAngle = 0.0 - StartAngle;
@@ -1046,14 +1046,14 @@ public struct Arc
 			Vector.Reverse();
 		}
 		Normal = Point.Cross(Vector, val1).UnitVector();
-		double num = sweepAngle / 180.0 * PI * 0.5;
+		double halfSweepRadians = sweepAngle / 180.0 * PI * 0.5;
 		Point val4 = s - e;
-		double num2 = (Radius = val4.Length() * 0.5 / Sin(num));
+		double radius = (Radius = val4.Length() * 0.5 / Sin(halfSweepRadians));
 		// Start is set so the arc is symmetric about Vector, running from -half to +half.
 		StartAngle = 0.0 - sweepAngle * 0.5;
 		SweepAngle = sweepAngle;
-		double num3 = Cos(num) * num2;
-		Point val5 = Vector * num3;
+		double centerOffset = Cos(halfSweepRadians) * radius;
+		Point val5 = Vector * centerOffset;
 		Point val6 = (s + e) * 0.5 - val5;
 		Center = val6;
 	}
@@ -1066,14 +1066,14 @@ public struct Arc
 		Point val3 = val2.UnitVector();
 		Point val4 = -(val.UnitVector() + val3).UnitVector();
 		Point val5 = val2;
-		double num = Point.Angle(val, val5);
-		double num2 = num * 0.5;
-		double num3 = 180.0 - (num2 + 90.0);
+		double cornerAngle = Point.Angle(val, val5);
+		double halfCorner = cornerAngle * 0.5;
+		double halfSweep = 180.0 - (halfCorner + 90.0);
 		// The corner must not be a straight line, and the radius must not be zero.
-		if (!Calc.IsNearZero(num3) && !Calc.IsNearZero(radius))
+		if (!Calc.IsNearZero(halfSweep) && !Calc.IsNearZero(radius))
 		{
-			double num4 = radius / Sin(num2 / 180.0 * PI);
-			Point val6 = val4 * num4;
+			double centerDistance = radius / Sin(halfCorner / 180.0 * PI);
+			Point val6 = val4 * centerDistance;
 			Point val7 = (Center = p2 - val6);
 			Point normal = val2.UnitVector();
 			Normal = Point.Cross(val.UnitVector(), normal).UnitVector();
@@ -1084,7 +1084,7 @@ public struct Arc
 			StartAngle = 0.0;
 			// The sweep is negative, so the arc runs from the foot on p1-p2 toward p3-p2 around
 			// Normal.
-			SweepAngle = 0.0 - num3 * 2.0;
+			SweepAngle = 0.0 - halfSweep * 2.0;
 			return true;
 		}
 		return false;
@@ -1094,55 +1094,55 @@ public struct Arc
 	{
 		PointArray pointArray = new PointArray();
 		double sweepAngle = SweepAngle;
-		double num2 = sweepAngle;
-		if (num2 < 0.0)
+		double absSweep = sweepAngle;
+		if (absSweep < 0.0)
 		{
-			num2 = 0.0 - num2;
+			absSweep = 0.0 - absSweep;
 		}
 		// The sweep is split into the fewest segments of at most 90° each, rounding up: 100° gives
 		// 2 segments of 50°, 90° gives 1, and 0° gives an empty array.
-		int num = (int)(num2 / 90.0);
-		if (num * 90.0 < num2)
+		int segmentCount = (int)(absSweep / 90.0);
+		if (segmentCount * 90.0 < absSweep)
 		{
-			num++;
+			segmentCount++;
 		}
-		if (num == 0)
+		if (segmentCount == 0)
 		{
 			return pointArray;
 		}
 		// Signed, so a negative sweep yields segments that run clockwise from StartAngle.
-		double num3 = sweepAngle / num / 180.0 * PI;
-		double num5 = StartAngle / 180.0 * PI;
+		double segmentRadians = sweepAngle / segmentCount / 180.0 * PI;
+		double startRadians = StartAngle / 180.0 * PI;
 		Point val = Vector * Radius;
 		Point val2 = YVector * Radius;
-		double num9 = Cos(num3);
-		double num10 = Sin(num3);
-		double num11 = num3 * 0.5;
-		double num12 = Cos(num11);
-		// Handle length for one Bézier segment of sweep num3 radians, as a fraction of Radius; for
+		double cosStep = Cos(segmentRadians);
+		double sinStep = Sin(segmentRadians);
+		double halfStep = segmentRadians * 0.5;
+		double cosHalfStep = Cos(halfStep);
+		// Handle length for one Bézier segment of sweep segmentRadians radians, as a fraction of Radius; for
 		// a 90° segment it comes to about 0.5523, close to the usual 4/3·tan(θ/4).
-		double num13 = (Sin(num11) * 2.0 - num10) * 4.0 / 3.0 - (num9 + 1.0 - num12 * 2.0) * (num9 * 4.0) / num10 / 3.0;
+		double handleLength = (Sin(halfStep) * 2.0 - sinStep) * 4.0 / 3.0 - (cosStep + 1.0 - cosHalfStep * 2.0) * (cosStep * 4.0) / sinStep / 3.0;
 		Point point = Center;
-		point += val * Cos(num5);
-		point += val2 * Sin(num5);
-		for (int i = 0; i < num; i++)
+		point += val * Cos(startRadians);
+		point += val2 * Sin(startRadians);
+		for (int i = 0; i < segmentCount; i++)
 		{
 			// The control vectors run along the tangent, +90° at the segment start and -90° at its
 			// end, so each handle points into the segment.
-			double num6 = num5 + PI * 0.5;
-			Point point2 = (val * Cos(num6) + val2 * Sin(num6)) * num13;
-			double num4 = num5 + num3;
-			double num7 = num4 - PI * 0.5;
-			Point point3 = (val * Cos(num7) + val2 * Sin(num7)) * num13;
+			double startTangent = startRadians + PI * 0.5;
+			Point point2 = (val * Cos(startTangent) + val2 * Sin(startTangent)) * handleLength;
+			double endRadians = startRadians + segmentRadians;
+			double endTangent = endRadians - PI * 0.5;
+			Point point3 = (val * Cos(endTangent) + val2 * Sin(endTangent)) * handleLength;
 			Point point4 = Center;
-			point4 += val * Cos(num4);
-			point4 += val2 * Sin(num4);
+			point4 += val * Cos(endRadians);
+			point4 += val2 * Sin(endRadians);
 			// Each segment adds its start point and its two control points, and the end point is
 			// added once after the loop, so the result holds 3·count+1 points with shared joins.
 			pointArray.Add(point);
 			pointArray.Add(point2 + point);
 			pointArray.Add(point3 + point4);
-			num5 = num4;
+			startRadians = endRadians;
 			point = point4;
 		}
 		pointArray.Add(point);
