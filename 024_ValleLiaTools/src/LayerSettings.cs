@@ -29,25 +29,25 @@ public class LayerGroups : List<LayerGroup>
 		}
 		int value = 0;
 		setting.GetValue("LayerGroupNames." + layerType + ".Count", ref value);
-		int num2 = 0;
-		if (num2 < value)
+		int i = 0;
+		if (i < value)
 		{
 			do
 			{
 				// A missing Visible key leaves the default true, and a missing Name key leaves an
 				// empty string, which Add then drops.
 				bool value2 = true;
-				string name = "LayerGroupNames." + layerType + ".Visible" + num2;
+				string name = "LayerGroupNames." + layerType + ".Visible" + i;
 				setting.GetValue(name, ref value2);
 				empty = "";
-				string name2 = "LayerGroupNames." + layerType + ".Name" + num2;
+				string name2 = "LayerGroupNames." + layerType + ".Name" + i;
 				setting.GetValue(name2, ref empty);
 				// Entries dropped by Add are not counted, so the loaded list can be shorter than
 				// the stored Count.
 				Add(empty, value2);
-				num2++;
+				i++;
 			}
-			while (num2 < value);
+			while (i < value);
 		}
 		return true;
 	}
@@ -61,49 +61,49 @@ public class LayerGroups : List<LayerGroup>
 		{
 			return false;
 		}
-		int num2;
+		int count;
 		// Index 0 uses the bare "LayerGroupNames." keys and any other index uses the "Item{n}."
 		// prefix, so set 0 reads the same keys as the single-set layout that Load_OldGroups reads.
 		if (index == 0)
 		{
 			int value = 0;
 			setting.GetValue("LayerGroupNames.Count", ref value);
-			num2 = value;
+			count = value;
 		}
 		else
 		{
 			int value2 = 0;
 			setting.GetValue("Item" + index + ".LayerGroupNames.Count", ref value2);
-			num2 = value2;
+			count = value2;
 		}
-		int num3 = 0;
-		if (num3 < num2)
+		int i = 0;
+		if (i < count)
 		{
 			do
 			{
 				if (index == 0)
 				{
 					bool value3 = true;
-					string name = "LayerGroupNames.Visible" + num3;
+					string name = "LayerGroupNames.Visible" + i;
 					setting.GetValue(name, ref value3);
 					empty = "";
-					string name2 = "LayerGroupNames.Name" + num3;
+					string name2 = "LayerGroupNames.Name" + i;
 					setting.GetValue(name2, ref empty);
 					Add(empty, value3);
 				}
 				else
 				{
 					bool value4 = true;
-					string name3 = "Item" + index + ".LayerGroupNames.Visible" + num3;
+					string name3 = "Item" + index + ".LayerGroupNames.Visible" + i;
 					setting.GetValue(name3, ref value4);
 					empty2 = "";
-					string name4 = "Item" + index + ".LayerGroupNames.Name" + num3;
+					string name4 = "Item" + index + ".LayerGroupNames.Name" + i;
 					setting.GetValue(name4, ref empty2);
 					Add(empty2, value4);
 				}
-				num3++;
+				i++;
 			}
-			while (num3 < num2);
+			while (i < count);
 		}
 		return true;
 	}
@@ -125,19 +125,19 @@ public class LayerGroups : List<LayerGroup>
 		}
 		int count = base.Count;
 		setting.SetValue("LayerGroupNames." + layerType + ".Count", count);
-		int num = 0;
-		if (num < base.Count)
+		int i = 0;
+		if (i < base.Count)
 		{
 			do
 			{
-				string value = this[num].Name;
-				setting.SetValue("LayerGroupNames." + layerType + ".Name" + num, value);
-				bool value2 = this[num].Visible;
-				string name = "LayerGroupNames." + layerType + ".Visible" + num;
+				string value = this[i].Name;
+				setting.SetValue("LayerGroupNames." + layerType + ".Name" + i, value);
+				bool value2 = this[i].Visible;
+				string name = "LayerGroupNames." + layerType + ".Visible" + i;
 				setting.SetValue(name, value2);
-				num++;
+				i++;
 			}
-			while (num < base.Count);
+			while (i < base.Count);
 		}
 		return true;
 	}
@@ -160,32 +160,32 @@ public class LayerGroups : List<LayerGroup>
 			int value2 = base.Count;
 			setting.SetValue("Item" + index + ".LayerGroupNames.Count", value2);
 		}
-		int num = 0;
-		if (num < base.Count)
+		int i = 0;
+		if (i < base.Count)
 		{
 			do
 			{
 				if (index == 0)
 				{
-					string value3 = this[num].Name;
-					string name = "LayerGroupNames.Name" + num;
+					string value3 = this[i].Name;
+					string name = "LayerGroupNames.Name" + i;
 					setting.SetValue(name, value3);
-					bool value4 = this[num].Visible;
-					string name2 = "LayerGroupNames.Visible" + num;
+					bool value4 = this[i].Visible;
+					string name2 = "LayerGroupNames.Visible" + i;
 					setting.SetValue(name2, value4);
 				}
 				else
 				{
-					string value5 = this[num].Name;
-					string name3 = "Item" + index + ".LayerGroupNames.Name" + num;
+					string value5 = this[i].Name;
+					string name3 = "Item" + index + ".LayerGroupNames.Name" + i;
 					setting.SetValue(name3, value5);
-					bool value6 = this[num].Visible;
-					string name4 = "Item" + index + ".LayerGroupNames.Visible" + num;
+					bool value6 = this[i].Visible;
+					string name4 = "Item" + index + ".LayerGroupNames.Visible" + i;
 					setting.SetValue(name4, value6);
 				}
-				num++;
+				i++;
 			}
-			while (num < base.Count);
+			while (i < base.Count);
 		}
 		return true;
 	}
@@ -216,18 +216,18 @@ public class LayerGroups : List<LayerGroup>
 		{
 			return true;
 		}
-		int num = 0;
-		if (num < base.Count)
+		int i = 0;
+		if (i < base.Count)
 		{
 			do
 			{
-				if (this[num].Name == groupName)
+				if (this[i].Name == groupName)
 				{
 					return true;
 				}
-				num++;
+				i++;
 			}
-			while (num < base.Count);
+			while (i < base.Count);
 		}
 		return false;
 	}
@@ -240,18 +240,18 @@ public class LayerGroups : List<LayerGroup>
 		{
 			return 65535;
 		}
-		int num = 0;
-		if (num < base.Count)
+		int i = 0;
+		if (i < base.Count)
 		{
 			do
 			{
-				if (this[num].Name == groupName)
+				if (this[i].Name == groupName)
 				{
-					return num;
+					return i;
 				}
-				num++;
+				i++;
 			}
-			while (num < base.Count);
+			while (i < base.Count);
 		}
 		return -1;
 	}
@@ -264,12 +264,12 @@ public class LayerGroups : List<LayerGroup>
 		{
 			return true;
 		}
-		int num = IndexOf(groupName);
-		if (num == -1)
+		int index = IndexOf(groupName);
+		if (index == -1)
 		{
 			return true;
 		}
-		return this[num].Visible;
+		return this[index].Visible;
 	}
 
 	public void SetVisible(string groupName, bool visible)
@@ -278,26 +278,26 @@ public class LayerGroups : List<LayerGroup>
 		// names are ignored as well.
 		if (!(groupName == "グループ未設定"))
 		{
-			int num = IndexOf(groupName);
-			if (num != -1)
+			int index = IndexOf(groupName);
+			if (index != -1)
 			{
-				this[num].Visible = visible;
+				this[index].Visible = visible;
 			}
 		}
 	}
 
 	public List<string> GetGroupNameList()
 	{
-		int num = 0;
+		int i = 0;
 		List<string> list = new List<string>();
-		if (num < base.Count)
+		if (i < base.Count)
 		{
 			do
 			{
-				list.Add(this[num].Name);
-				num++;
+				list.Add(this[i].Name);
+				i++;
 			}
-			while (num < base.Count);
+			while (i < base.Count);
 		}
 		return list;
 	}
@@ -308,19 +308,19 @@ public class LayerGroups : List<LayerGroup>
 		// distinct.
 		if (!(groupName == "グループ未設定"))
 		{
-			int num = 0;
-			if (num < base.Count)
+			int i = 0;
+			if (i < base.Count)
 			{
 				do
 				{
-					if (this[num].Name == groupName)
+					if (this[i].Name == groupName)
 					{
-						RemoveAt(num);
+						RemoveAt(i);
 						break;
 					}
-					num++;
+					i++;
 				}
-				while (num < base.Count);
+				while (i < base.Count);
 			}
 		}
 	}
@@ -341,37 +341,37 @@ public class LayerGroups : List<LayerGroup>
 	/// </summary>
 	public void Add2015LayerGroups(LayerGroups layerGroups)
 	{
-		int num = 0;
-		if (num < layerGroups.Count)
+		int i = 0;
+		if (i < layerGroups.Count)
 		{
 			do
 			{
-				if (IndexOf(layerGroups[num].Name) < 0)
+				if (IndexOf(layerGroups[i].Name) < 0)
 				{
-					bool visible = layerGroups[num].Visible;
-					Add(layerGroups[num].Name, visible);
+					bool visible = layerGroups[i].Visible;
+					Add(layerGroups[i].Name, visible);
 				}
-				num++;
+				i++;
 			}
-			while (num < layerGroups.Count);
+			while (i < layerGroups.Count);
 		}
 	}
 
 	public void Add2016LayerGroups(LayerGroups layerGroups)
 	{
-		int num = 0;
-		if (num < layerGroups.Count)
+		int i = 0;
+		if (i < layerGroups.Count)
 		{
 			do
 			{
-				if (IndexOf(layerGroups[num].Name) < 0)
+				if (IndexOf(layerGroups[i].Name) < 0)
 				{
-					bool visible = layerGroups[num].Visible;
-					Add(layerGroups[num].Name, visible);
+					bool visible = layerGroups[i].Visible;
+					Add(layerGroups[i].Name, visible);
 				}
-				num++;
+				i++;
 			}
-			while (num < layerGroups.Count);
+			while (i < layerGroups.Count);
 		}
 	}
 }
@@ -494,23 +494,23 @@ public class LayerCreateItems
 		{
 			int value2 = 0;
 			setting.GetValue("Count", ref value2);
-			int num2 = 0;
+			int i = 0;
 			// A missing Count gives 0, so the list stays empty and only SelectedIndex is read.
-			if (num2 < value2)
+			if (i < value2)
 			{
 				do
 				{
 					LayerCreateItem layerCreateItem2 = new LayerCreateItem();
 					empty = "";
-					string name = "Item" + num2 + ".Name";
+					string name = "Item" + i + ".Name";
 					setting.GetValue(name, ref empty);
 					layerCreateItem2.Name = empty;
-					layerCreateItem2.InfosLoad(setting, num2);
-					layerCreateItem2.GroupsLoad(setting, num2);
+					layerCreateItem2.InfosLoad(setting, i);
+					layerCreateItem2.GroupsLoad(setting, i);
 					Items.Add(layerCreateItem2);
-					num2++;
+					i++;
 				}
-				while (num2 < value2);
+				while (i < value2);
 			}
 			int value3 = 0;
 			// SelectedIndex is taken as stored and is not checked against the number of loaded
@@ -552,23 +552,23 @@ public class LayerCreateItems
 		setting.SetValue("Version", 2);
 		int count = Items.Count;
 		setting.SetValue("Count", count);
-		int num2 = 0;
-		if (num2 < Items.Count)
+		int i = 0;
+		if (i < Items.Count)
 		{
 			do
 			{
 				// An empty name is not written, and on load it reads back as an empty string.
-				if (!string.IsNullOrEmpty(Items[num2].Name))
+				if (!string.IsNullOrEmpty(Items[i].Name))
 				{
-					string value = Items[num2].Name;
-					string name = "Item" + num2 + ".Name";
+					string value = Items[i].Name;
+					string name = "Item" + i + ".Name";
 					setting.SetValue(name, value);
 				}
-				Items[num2].InfosSave(setting, num2);
-				Items[num2].GroupsSave(setting, num2);
-				num2++;
+				Items[i].InfosSave(setting, i);
+				Items[i].GroupsSave(setting, i);
+				i++;
 			}
-			while (num2 < Items.Count);
+			while (i < Items.Count);
 		}
 		setting.SetValue("SelectedIndex", SelectedIndex);
 		return true;
@@ -604,9 +604,9 @@ public class LayerCreateItems
 	{
 		SettingsProvider settingsProvider = new SettingsProvider();
 		// The store is written to the stream even when Save reports failure.
-		bool flag = Save(settingsProvider);
+		bool saved = Save(settingsProvider);
 		settingsProvider.Write(stream);
-		return flag;
+		return saved;
 	}
 
 	/// <summary>
@@ -666,33 +666,33 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2015Layers(layerInfos, purposeCreateItem2013, purposeCreateItem2015, partsSubSetCreateItem2013, partsSubSetCreateItem2015);
+			Items[i].LayerInfos.Add2015Layers(layerInfos, purposeCreateItem2013, purposeCreateItem2015, partsSubSetCreateItem2013, partsSubSetCreateItem2015);
 			LayerGroups layerGroups = layerCreateItems.Items[0].LayerGroups;
-			Items[num].LayerGroups.Add2015LayerGroups(layerGroups);
-			num++;
+			Items[i].LayerGroups.Add2015LayerGroups(layerGroups);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2015Layers(string subSetName0, string subSetName1)
 	{
-		int num = 0;
-		if (num < Items.Count)
+		int i = 0;
+		if (i < Items.Count)
 		{
 			do
 			{
-				Items[num].LayerInfos.Add2015Layers(subSetName0, subSetName1);
-				num++;
+				Items[i].LayerInfos.Add2015Layers(subSetName0, subSetName1);
+				i++;
 			}
-			while (num < Items.Count);
+			while (i < Items.Count);
 		}
 	}
 
@@ -702,20 +702,20 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2016Layers(layerInfos, purposeCreateItem2015, purposeCreateItem2016, partsSubSetCreateItem2015, partsSubSetCreateItem2016);
+			Items[i].LayerInfos.Add2016Layers(layerInfos, purposeCreateItem2015, purposeCreateItem2016, partsSubSetCreateItem2015, partsSubSetCreateItem2016);
 			LayerGroups layerGroups = layerCreateItems.Items[0].LayerGroups;
-			Items[num].LayerGroups.Add2016LayerGroups(layerGroups);
-			num++;
+			Items[i].LayerGroups.Add2016LayerGroups(layerGroups);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	/// <summary>
@@ -727,18 +727,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2017Layers(layerInfos, purposeCreateItem2016, purposeCreateItem2017, partsSubSetCreateItem2016, partsSubSetCreateItem2017);
-			num++;
+			Items[i].LayerInfos.Add2017Layers(layerInfos, purposeCreateItem2016, purposeCreateItem2017, partsSubSetCreateItem2016, partsSubSetCreateItem2017);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2018Layers(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItem2017, PurposeCreateItem purposeCreateItem2018, PartsSubSetCreateItem partsSubSetCreateItem2017, PartsSubSetCreateItem partsSubSetCreateItem2018)
@@ -747,18 +747,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2018Layers(layerInfos, purposeCreateItem2017, purposeCreateItem2018, partsSubSetCreateItem2017, partsSubSetCreateItem2018);
-			num++;
+			Items[i].LayerInfos.Add2018Layers(layerInfos, purposeCreateItem2017, purposeCreateItem2018, partsSubSetCreateItem2017, partsSubSetCreateItem2018);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2020Layers(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItem2018, PurposeCreateItem purposeCreateItem2020, PartsSubSetCreateItem partsSubSetCreateItem2018, PartsSubSetCreateItem partsSubSetCreateItem2020)
@@ -767,18 +767,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2020Layers(layerInfos, purposeCreateItem2018, purposeCreateItem2020, partsSubSetCreateItem2018, partsSubSetCreateItem2020);
-			num++;
+			Items[i].LayerInfos.Add2020Layers(layerInfos, purposeCreateItem2018, purposeCreateItem2020, partsSubSetCreateItem2018, partsSubSetCreateItem2020);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2021Layers(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItem2018, PurposeCreateItem purposeCreateItem2020, PartsSubSetCreateItem partsSubSetCreateItem2020, PartsSubSetCreateItem partsSubSetCreateItem2021)
@@ -787,18 +787,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2021Layers(layerInfos, purposeCreateItem2018, purposeCreateItem2020, partsSubSetCreateItem2020, partsSubSetCreateItem2021);
-			num++;
+			Items[i].LayerInfos.Add2021Layers(layerInfos, purposeCreateItem2018, purposeCreateItem2020, partsSubSetCreateItem2020, partsSubSetCreateItem2021);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2022Layers(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItem2021, PurposeCreateItem purposeCreateItem2022, PartsSubSetCreateItem partsSubSetCreateItem2021, PartsSubSetCreateItem partsSubSetCreateItem2022)
@@ -807,18 +807,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2022Layers(layerInfos, purposeCreateItem2021, purposeCreateItem2022, partsSubSetCreateItem2021, partsSubSetCreateItem2022);
-			num++;
+			Items[i].LayerInfos.Add2022Layers(layerInfos, purposeCreateItem2021, purposeCreateItem2022, partsSubSetCreateItem2021, partsSubSetCreateItem2022);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void Add2020SP1Layers(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItem2020, PurposeCreateItem purposeCreateItem2020SP1, PartsSubSetCreateItem partsSubSetCreateItem2020, PartsSubSetCreateItem partsSubSetCreateItem2020SP1)
@@ -827,18 +827,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.Add2020SP1Layers(layerInfos, purposeCreateItem2020, purposeCreateItem2020SP1, partsSubSetCreateItem2020, partsSubSetCreateItem2020SP1);
-			num++;
+			Items[i].LayerInfos.Add2020SP1Layers(layerInfos, purposeCreateItem2020, purposeCreateItem2020SP1, partsSubSetCreateItem2020, partsSubSetCreateItem2020SP1);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	/// <summary>
@@ -852,8 +852,8 @@ public class LayerCreateItems
 			return;
 		}
 		List<string> list = new List<string>();
-		List<string> list2 = new List<string>();
-		List<string> list3 = new List<string>();
+		List<string> renameNames = new List<string>();
+		List<string> updateNames = new List<string>();
 		foreach (string key in layerDic.Keys)
 		{
 			switch (layerDic[key])
@@ -862,10 +862,10 @@ public class LayerCreateItems
 				list.Add(key);
 				break;
 			case PartsSubSetCreateItem.ConvertTypes.Rename:
-				list2.Add(key);
+				renameNames.Add(key);
 				break;
 			case PartsSubSetCreateItem.ConvertTypes.Update:
-				list3.Add(key);
+				updateNames.Add(key);
 				break;
 			}
 		}
@@ -873,13 +873,13 @@ public class LayerCreateItems
 		{
 			AddLayersConvert(layerCreateItems, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, list);
 		}
-		if (list2.Count > 0)
+		if (renameNames.Count > 0)
 		{
-			RenameLayersConvert(layerCreateItems, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, list2);
+			RenameLayersConvert(layerCreateItems, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, renameNames);
 		}
-		if (list3.Count > 0)
+		if (updateNames.Count > 0)
 		{
-			UpdateLayersConvert(layerCreateItems, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, list3);
+			UpdateLayersConvert(layerCreateItems, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, updateNames);
 		}
 	}
 
@@ -893,18 +893,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.AddLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
-			num++;
+			Items[i].LayerInfos.AddLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void RenameLayersConvert(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItemOld, PurposeCreateItem purposeCreateItemNew, PartsSubSetCreateItem partsSubSetCreateItemOld, PartsSubSetCreateItem partsSubSetCreateItemNew, List<string> addLayerNames)
@@ -913,18 +913,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.RenameLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
-			num++;
+			Items[i].LayerInfos.RenameLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	public void UpdateLayersConvert(LayerCreateItems layerCreateItems, PurposeCreateItem purposeCreateItemOld, PurposeCreateItem purposeCreateItemNew, PartsSubSetCreateItem partsSubSetCreateItemOld, PartsSubSetCreateItem partsSubSetCreateItemNew, List<string> addLayerNames)
@@ -933,18 +933,18 @@ public class LayerCreateItems
 		{
 			return;
 		}
-		int num = 0;
-		if (num >= Items.Count)
+		int i = 0;
+		if (i >= Items.Count)
 		{
 			return;
 		}
 		do
 		{
 			LayerInfos layerInfos = layerCreateItems.Items[0].LayerInfos;
-			Items[num].LayerInfos.UpdateLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
-			num++;
+			Items[i].LayerInfos.UpdateLayersConvert(layerInfos, purposeCreateItemOld, purposeCreateItemNew, partsSubSetCreateItemOld, partsSubSetCreateItemNew, addLayerNames);
+			i++;
 		}
-		while (num < Items.Count);
+		while (i < Items.Count);
 	}
 
 	/// <summary>
@@ -953,15 +953,15 @@ public class LayerCreateItems
 	/// </summary>
 	public void ConvertNonSearchColor2016(bool isUseNonSearchColor, short nonSearchColor)
 	{
-		int num = 0;
-		if (num < Items.Count)
+		int i = 0;
+		if (i < Items.Count)
 		{
 			do
 			{
-				Items[num].LayerInfos.ConvertNonSearchColor2016(isUseNonSearchColor, nonSearchColor);
-				num++;
+				Items[i].LayerInfos.ConvertNonSearchColor2016(isUseNonSearchColor, nonSearchColor);
+				i++;
 			}
-			while (num < Items.Count);
+			while (i < Items.Count);
 		}
 	}
 }
