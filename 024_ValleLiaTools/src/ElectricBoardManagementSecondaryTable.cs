@@ -72,30 +72,30 @@ namespace ValleLia.Tools
 			}
 			uint id = 0u;
 			uint boardID = 0u;
-			int num = -1;
+			int mainLineRow = -1;
 			for (int i = 0; i < boardTableRows.Count; i++)
 			{
 				if (boardTableRows[i].TryGetMainLineID(ref id))
 				{
 					if (id == mainLineID)
 					{
-						num = i;
+						mainLineRow = i;
 					}
-					else if (num >= 0)
+					else if (mainLineRow >= 0)
 					{
 						return i;
 					}
 				}
-				if (boardTableRows[i].TryGetBoardID(ref boardID) && num >= 0)
+				if (boardTableRows[i].TryGetBoardID(ref boardID) && mainLineRow >= 0)
 				{
-					int num2 = ++boardCount;
-					if (boardInsertIndex >= 0 && boardInsertIndex < num2)
+					int boardsSoFar = ++boardCount;
+					if (boardInsertIndex >= 0 && boardInsertIndex < boardsSoFar)
 					{
 						return i;
 					}
 				}
 			}
-			if (num != -1)
+			if (mainLineRow != -1)
 			{
 				return boardTableRows.Count;
 			}
@@ -127,25 +127,25 @@ namespace ValleLia.Tools
 				return -1;
 			}
 			uint mainLineID = 0u;
-			int num = 0;
+			int row = 0;
 			while (true)
 			{
-				if (num < boardTableRows.Count)
+				if (row < boardTableRows.Count)
 				{
-					if (boardTableRows[num].TryGetMainLineID(ref mainLineID))
+					if (boardTableRows[row].TryGetMainLineID(ref mainLineID))
 					{
-						int num2 = ++mainLineCount;
-						if (mainLineInsertIndex >= 0 && mainLineInsertIndex < num2)
+						int mainLinesSoFar = ++mainLineCount;
+						if (mainLineInsertIndex >= 0 && mainLineInsertIndex < mainLinesSoFar)
 						{
 							break;
 						}
 					}
-					num++;
+					row++;
 					continue;
 				}
 				return boardTableRows.Count;
 			}
-			return num;
+			return row;
 		}
 
 		private int GetRowInsertIndexByMainLineInsertIndex(int mainLineInsertIndex)
@@ -171,25 +171,25 @@ namespace ValleLia.Tools
 				return -1;
 			}
 			uint circuitID = 0u;
-			int num = 0;
+			int row = 0;
 			while (true)
 			{
-				if (num < boardTableRows.Count)
+				if (row < boardTableRows.Count)
 				{
-					if (boardTableRows[num].TryGetCircuitID(ref circuitID))
+					if (boardTableRows[row].TryGetCircuitID(ref circuitID))
 					{
-						int num2 = ++circuitCount;
-						if (circuitInsertIndex >= 0 && circuitInsertIndex < num2)
+						int circuitsSoFar = ++circuitCount;
+						if (circuitInsertIndex >= 0 && circuitInsertIndex < circuitsSoFar)
 						{
 							break;
 						}
 					}
-					num++;
+					row++;
 					continue;
 				}
 				return boardTableRows.Count;
 			}
-			return num;
+			return row;
 		}
 
 		private int GetRowInsertIndexByCircuitInsertIndex(int circuitInsertIndex)
@@ -258,7 +258,7 @@ namespace ValleLia.Tools
 		/// </summary>
 		internal void UpdateParentItemID()
 		{
-			uint num = boardManagementInfo.ActiveMainLineID;
+			uint parentMainLineID = boardManagementInfo.ActiveMainLineID;
 			uint mainLineID = 0u;
 			uint boardID = 0u;
 			uint circuitID = 0u;
@@ -271,14 +271,14 @@ namespace ValleLia.Tools
 					{
 						mainLineItem.ParentBoardID = boardItem.ID;
 					}
-					num = mainLineID;
+					parentMainLineID = mainLineID;
 				}
 				if (boardTableRow.TryGetBoardID(ref boardID))
 				{
 					ElectricBoardManagementInfoBoardItem childBoardItem = boardManagementInfo.get_BoardItem(boardID);
 					if (childBoardItem != null)
 					{
-						childBoardItem.ParentMainLineID = num;
+						childBoardItem.ParentMainLineID = parentMainLineID;
 					}
 				}
 				if (boardTableRow.TryGetCircuitID(ref circuitID))
@@ -305,12 +305,12 @@ namespace ValleLia.Tools
 			int count2 = boardTableRows.Count;
 			if (count > 0)
 			{
-				int num = count;
+				int remaining = count;
 				do
 				{
 					boardTableRows.Add(new ElectricBoardManagementSecondaryTableRow(boardManagementInfo, boardItem));
 				}
-				while (--num > 0);
+				while (--remaining > 0);
 			}
 			return count2;
 		}
@@ -323,12 +323,12 @@ namespace ValleLia.Tools
 		{
 			if (count > 0)
 			{
-				int num = count;
+				int remaining = count;
 				do
 				{
 					boardTableRows.Insert(index, new ElectricBoardManagementSecondaryTableRow(boardManagementInfo, boardItem));
 				}
-				while (--num > 0);
+				while (--remaining > 0);
 			}
 		}
 
@@ -348,25 +348,25 @@ namespace ValleLia.Tools
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
 			for (int i = 0; i < indexes.Length; i++)
 			{
-				int num = indexes[i];
-				if (num >= 0 && num < boardTableRows.Count)
+				int index = indexes[i];
+				if (index >= 0 && index < boardTableRows.Count)
 				{
-					list.Add(boardTableRows[num]);
+					list.Add(boardTableRows[index]);
 				}
 			}
 			// Each moved row that sat before insertIndex shifts the target up by one. For example,
 			// with 6 rows, indexes {1,2} and insertIndex 5, both rows lie before it, so they go
 			// back in at 3 of the 4 remaining rows.
-			int num2 = 0;
-			for (int num3 = indexes.Length - 1; num3 >= 0; num3--)
+			int shift = 0;
+			for (int j = indexes.Length - 1; j >= 0; j--)
 			{
-				boardTableRows.RemoveAt(indexes[num3]);
-				if (indexes[num3] < insertIndex)
+				boardTableRows.RemoveAt(indexes[j]);
+				if (indexes[j] < insertIndex)
 				{
-					num2--;
+					shift--;
 				}
 			}
-			boardTableRows.InsertRange(num2 + insertIndex, list);
+			boardTableRows.InsertRange(shift + insertIndex, list);
 			// After the move every board row is re-parented to the nearest main line row above it.
 			// Rows above the first main line row get ActiveMainLineID. The running ID changes only
 			// when a row yields a parent main line ID.
@@ -396,32 +396,32 @@ namespace ValleLia.Tools
 		{
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
 			list.AddRange(boardTableRows);
-			List<ElectricBoardManagementSecondaryTableRow> list2 = new List<ElectricBoardManagementSecondaryTableRow>();
+			List<ElectricBoardManagementSecondaryTableRow> movedRows = new List<ElectricBoardManagementSecondaryTableRow>();
 			for (int i = 0; i < indexes.Length; i++)
 			{
-				int num = indexes[i];
-				if (num >= 0 && num < list.Count)
+				int index = indexes[i];
+				if (index >= 0 && index < list.Count)
 				{
-					list2.Add(list[num]);
+					movedRows.Add(list[index]);
 				}
 			}
-			int num2 = 0;
-			for (int num3 = indexes.Length - 1; num3 >= 0; num3--)
+			int shift = 0;
+			for (int j = indexes.Length - 1; j >= 0; j--)
 			{
-				int num4 = indexes[num3];
-				if (num4 >= 0 && num4 < list.Count)
+				int index = indexes[j];
+				if (index >= 0 && index < list.Count)
 				{
-					list.RemoveAt(num4);
-					if (num4 < insertIndex)
+					list.RemoveAt(index);
+					if (index < insertIndex)
 					{
-						num2--;
+						shift--;
 					}
 				}
 			}
-			insertIndex += num2;
+			insertIndex += shift;
 			if (insertIndex >= 0 && insertIndex <= list.Count)
 			{
-				list.InsertRange(insertIndex, list2);
+				list.InsertRange(insertIndex, movedRows);
 			}
 			uint mainLineID = 0u;
 			uint boardID = 0u;
@@ -462,7 +462,7 @@ namespace ValleLia.Tools
 			foreach (int item in list)
 			{
 				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[item];
-				List<uint> list2 = new List<uint>();
+				List<uint> otherCellKeys = new List<uint>();
 				uint key = 0u;
 				foreach (uint key2 in electricBoardManagementSecondaryTableRow.Cells.Keys)
 				{
@@ -473,10 +473,10 @@ namespace ValleLia.Tools
 					}
 					else
 					{
-						list2.Add(key2);
+						otherCellKeys.Add(key2);
 					}
 				}
-				foreach (uint item2 in list2)
+				foreach (uint item2 in otherCellKeys)
 				{
 					electricBoardManagementSecondaryTableRow.RemoveCell(item2, removeItem);
 				}
@@ -503,15 +503,15 @@ namespace ValleLia.Tools
 			}
 			list.Sort();
 			list.Reverse();
-			List<ElectricBoardManagementSecondaryTableRow> list2 = new List<ElectricBoardManagementSecondaryTableRow>();
-			list2.AddRange(boardTableRows);
+			List<ElectricBoardManagementSecondaryTableRow> remainingRows = new List<ElectricBoardManagementSecondaryTableRow>();
+			remainingRows.AddRange(boardTableRows);
 			foreach (int item in list)
 			{
-				list2.RemoveAt(item);
+				remainingRows.RemoveAt(item);
 			}
 			uint mainLineID = 0u;
 			uint boardID = 0u;
-			foreach (ElectricBoardManagementSecondaryTableRow item2 in list2)
+			foreach (ElectricBoardManagementSecondaryTableRow item2 in remainingRows)
 			{
 				if (!item2.TryGetMainLineID(ref mainLineID))
 				{
@@ -566,16 +566,16 @@ namespace ValleLia.Tools
 				list.Add(indexes[i]);
 			}
 			list.Sort();
-			List<ElectricBoardManagementSecondaryTableRow> list2 = new List<ElectricBoardManagementSecondaryTableRow>();
+			List<ElectricBoardManagementSecondaryTableRow> movedRows = new List<ElectricBoardManagementSecondaryTableRow>();
 			// The rows are taken from the bottom so the indexes stay valid, then reversed to
 			// restore top-to-bottom order.
-			for (int num = list.Count - 1; num >= 0; num--)
+			for (int j = list.Count - 1; j >= 0; j--)
 			{
-				list2.Add(boardTableRows[list[num]]);
-				boardTableRows.RemoveAt(list[num]);
+				movedRows.Add(boardTableRows[list[j]]);
+				boardTableRows.RemoveAt(list[j]);
 			}
-			list2.Reverse();
-			foreach (ElectricBoardManagementSecondaryTableRow item in list2)
+			movedRows.Reverse();
+			foreach (ElectricBoardManagementSecondaryTableRow item in movedRows)
 			{
 				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = item.CloneForOtherBoard(boardID);
 				if (electricBoardManagementSecondaryTableRow != null)
@@ -624,15 +624,15 @@ namespace ValleLia.Tools
 				list.Add(indexes[i]);
 			}
 			list.Sort();
-			List<ElectricBoardManagementSecondaryTableRow> list2 = new List<ElectricBoardManagementSecondaryTableRow>();
-			list2.AddRange(boardItem.BoardManagementSecondaryTable.boardTableRows);
+			List<ElectricBoardManagementSecondaryTableRow> combinedRows = new List<ElectricBoardManagementSecondaryTableRow>();
+			combinedRows.AddRange(boardItem.BoardManagementSecondaryTable.boardTableRows);
 			foreach (int item in list)
 			{
-				list2.Add(boardTableRows[item]);
+				combinedRows.Add(boardTableRows[item]);
 			}
 			uint mainLineID = 0u;
 			uint childBoardID = 0u;
-			foreach (ElectricBoardManagementSecondaryTableRow item2 in list2)
+			foreach (ElectricBoardManagementSecondaryTableRow item2 in combinedRows)
 			{
 				if (!item2.TryGetMainLineID(ref mainLineID))
 				{
@@ -659,19 +659,19 @@ namespace ValleLia.Tools
 			{
 				return list;
 			}
-			bool flag = false;
+			bool inSegment = false;
 			uint mainLineID2 = 0u;
 			uint mainLineID3 = 0u;
 			uint boardID = 0u;
 			foreach (ElectricBoardManagementSecondaryTableRow boardTableRow in boardTableRows)
 			{
-				if (!flag)
+				if (!inSegment)
 				{
 					if (!boardTableRow.TryGetMainLineID(ref mainLineID2) || mainLineID2 != mainLineID)
 					{
 						continue;
 					}
-					flag = true;
+					inSegment = true;
 				}
 				if (boardTableRow.TryGetMainLineID(ref mainLineID3) && mainLineID3 != mainLineID)
 				{
@@ -773,11 +773,11 @@ namespace ValleLia.Tools
 		public List<ElectricBoardManagementSecondaryTableRow> RemoveChildBoard(uint boardID, bool notDeleteRow)
 		{
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
-			int num = IndexOfBoardRow(boardID);
+			int rowIndex = IndexOfBoardRow(boardID);
 			uint mainLineID = 0u;
-			if (num != -1)
+			if (rowIndex != -1)
 			{
-				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[num];
+				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[rowIndex];
 				if (notDeleteRow || electricBoardManagementSecondaryTableRow.TryGetMainLineID(ref mainLineID))
 				{
 					ElectricBoardTypeSettingSecondaryItemInfo itemInfo = null;
@@ -795,8 +795,8 @@ namespace ValleLia.Tools
 				}
 				else
 				{
-					list.Add(boardTableRows[num]);
-					boardTableRows.RemoveAt(num);
+					list.Add(boardTableRows[rowIndex]);
+					boardTableRows.RemoveAt(rowIndex);
 				}
 			}
 			return list;
@@ -810,21 +810,21 @@ namespace ValleLia.Tools
 		public int IndexOfBoardRow(uint boardID)
 		{
 			uint boardID2 = 0u;
-			int num = 0;
+			int index = 0;
 			while (true)
 			{
-				if (num < boardTableRows.Count)
+				if (index < boardTableRows.Count)
 				{
-					if (!boardTableRows[num].TryGetBoardID(ref boardID2) || boardID2 != boardID)
+					if (!boardTableRows[index].TryGetBoardID(ref boardID2) || boardID2 != boardID)
 					{
-						num++;
+						index++;
 						continue;
 					}
 					break;
 				}
 				return -1;
 			}
-			return num;
+			return index;
 		}
 
 		public bool ContainsBoardRow(uint boardID)
@@ -929,13 +929,13 @@ namespace ValleLia.Tools
 
 		public bool HasBoard(uint mainLineID)
 		{
-			int num = IndexOfMainLineRow(mainLineID);
-			if (num == -1)
+			int rowIndex = IndexOfMainLineRow(mainLineID);
+			if (rowIndex == -1)
 			{
 				return false;
 			}
 			uint boardID = 0u;
-			if (boardTableRows[num].TryGetBoardID(ref boardID))
+			if (boardTableRows[rowIndex].TryGetBoardID(ref boardID))
 			{
 				return true;
 			}
@@ -951,35 +951,35 @@ namespace ValleLia.Tools
 		/// </summary>
 		public bool CombineBoardRow(uint mainLineID, uint boardID, ElectricMainLineManagementInfo mainLineManagementInfo)
 		{
-			int num = IndexOfMainLineRow(mainLineID);
-			if (num == -1)
+			int mainLineRow = IndexOfMainLineRow(mainLineID);
+			if (mainLineRow == -1)
 			{
 				return false;
 			}
-			int num2 = IndexOfBoardRow(boardID);
-			if (num2 == -1)
+			int boardRow = IndexOfBoardRow(boardID);
+			if (boardRow == -1)
 			{
 				return false;
 			}
 			uint id = boardItem.ID;
-			bool flag = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id, mainLineID, 0, isIgnoreStartEntityID: true);
+			bool firstBranchEmpty = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id, mainLineID, 0, isIgnoreStartEntityID: true);
 			uint id2 = boardItem.ID;
-			int branchIndex = num2 - num;
-			bool flag2 = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id2, mainLineID, branchIndex, isIgnoreStartEntityID: false);
-			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[num];
-			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[num2];
+			int branchIndex = boardRow - mainLineRow;
+			bool boardBranchEmpty = mainLineManagementInfo.IsEmptyBranchForCombineBoardRow(id2, mainLineID, branchIndex, isIgnoreStartEntityID: false);
+			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[mainLineRow];
+			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[boardRow];
 			ElectricBoardTypeSettingSecondaryItemInfo itemInfo = null;
 			if (!boardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.LoadName, ref itemInfo))
 			{
 				return false;
 			}
-			if (!electricBoardManagementSecondaryTableRow2.BoardRowIsEmpty() || !flag2)
+			if (!electricBoardManagementSecondaryTableRow2.BoardRowIsEmpty() || !boardBranchEmpty)
 			{
-				if (!electricBoardManagementSecondaryTableRow.MainLineRowIsEmpty() || !flag)
+				if (!electricBoardManagementSecondaryTableRow.MainLineRowIsEmpty() || !firstBranchEmpty)
 				{
 					return false;
 				}
-				if (!flag2)
+				if (!boardBranchEmpty)
 				{
 					uint id3 = boardItem.ID;
 					ElectricMainLineManagementInfoMainLineItem mainLine = mainLineManagementInfo.GetMainLine(id3, mainLineID);
@@ -1000,7 +1000,7 @@ namespace ValleLia.Tools
 			// moved when only the first branch was empty; otherwise the board's branch is removed.
 			if (boardItem.IsSwitchBoardType && !boardItem.IsRootBoard)
 			{
-				if (flag && !flag2)
+				if (firstBranchEmpty && !boardBranchEmpty)
 				{
 					uint id4 = boardItem.ID;
 					mainLineManagementInfo.MoveBranchOnMainLineForCombineBoardManagementSecondaryTableRows(id4, mainLineID, branchIndex, id4, mainLineID);
@@ -1019,12 +1019,12 @@ namespace ValleLia.Tools
 		/// </summary>
 		public bool SeparateBoardRow(uint mainLineID, ElectricMainLineManagementInfo mainLineManagementInfo)
 		{
-			int num = IndexOfMainLineRow(mainLineID);
-			if (num == -1)
+			int rowIndex = IndexOfMainLineRow(mainLineID);
+			if (rowIndex == -1)
 			{
 				return false;
 			}
-			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[num];
+			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[rowIndex];
 			ElectricBoardTypeSettingSecondaryItemInfo itemInfo = null;
 			if (!boardItem.BoardTypeSettingTypeInfo.TryGetSecondaryItemInfo(ElectricBoardTypeSettingSecondaryItemType.LoadName, ref itemInfo))
 			{
@@ -1035,8 +1035,8 @@ namespace ValleLia.Tools
 			{
 				return false;
 			}
-			InsertNewBoardRow(num + 1, boardID);
-			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[num + 1];
+			InsertNewBoardRow(rowIndex + 1, boardID);
+			ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[rowIndex + 1];
 			electricBoardManagementSecondaryTableRow.MoveCellValueToBoardRow(electricBoardManagementSecondaryTableRow2);
 			if (boardItem.IsSwitchBoardType && !boardItem.IsRootBoard)
 			{
@@ -1053,20 +1053,20 @@ namespace ValleLia.Tools
 		private List<ElectricBoardManagementSecondaryTableRow> RemoveChildMainLine_WithChildBoards(int rowIndex)
 		{
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
-			int num = 0;
+			int removedCount = 0;
 			uint mainLineID = 0u;
 			if (boardTableRows.Count > rowIndex)
 			{
 				do
 				{
 					ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[rowIndex];
-					if (num != 0 && electricBoardManagementSecondaryTableRow.TryGetMainLineID(ref mainLineID))
+					if (removedCount != 0 && electricBoardManagementSecondaryTableRow.TryGetMainLineID(ref mainLineID))
 					{
 						break;
 					}
 					list.Add(electricBoardManagementSecondaryTableRow);
 					boardTableRows.RemoveAt(rowIndex);
-					num++;
+					removedCount++;
 				}
 				while (boardTableRows.Count > rowIndex);
 			}
@@ -1108,21 +1108,21 @@ namespace ValleLia.Tools
 			// The boards that followed are re-parented to the main line above, or to
 			// ActiveMainLineID when there is none. In that second case they are also removed and
 			// returned with the main line.
-			uint num = boardManagementInfo.ActiveMainLineID;
-			for (int num2 = rowIndex - 1; num2 >= 0; num2--)
+			uint parentMainLineID = boardManagementInfo.ActiveMainLineID;
+			for (int prevIndex = rowIndex - 1; prevIndex >= 0; prevIndex--)
 			{
-				if (boardTableRows[num2].TryGetMainLineID(ref mainLineID))
+				if (boardTableRows[prevIndex].TryGetMainLineID(ref mainLineID))
 				{
-					num = mainLineID;
+					parentMainLineID = mainLineID;
 					break;
 				}
 			}
-			int num3 = rowIndex;
+			int index = rowIndex;
 			if (rowIndex < boardTableRows.Count)
 			{
 				do
 				{
-					ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[num3];
+					ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow2 = boardTableRows[index];
 					if (electricBoardManagementSecondaryTableRow2.TryGetMainLineID(ref nextMainLineID))
 					{
 						break;
@@ -1132,33 +1132,33 @@ namespace ValleLia.Tools
 						ElectricBoardManagementInfoBoardItem childBoardItem = boardManagementInfo.get_BoardItem(boardID);
 						if (childBoardItem != null)
 						{
-							childBoardItem.ParentMainLineID = num;
+							childBoardItem.ParentMainLineID = parentMainLineID;
 						}
-						if (num == boardManagementInfo.ActiveMainLineID)
+						if (parentMainLineID == boardManagementInfo.ActiveMainLineID)
 						{
-							list.Add(boardTableRows[num3]);
-							boardTableRows.RemoveAt(num3);
-							// Stepping back keeps num3 on the row that slid into the removed slot.
-							num3--;
+							list.Add(boardTableRows[index]);
+							boardTableRows.RemoveAt(index);
+							// Stepping back keeps index on the row that slid into the removed slot.
+							index--;
 						}
 					}
-					num3++;
+					index++;
 				}
-				while (num3 < boardTableRows.Count);
+				while (index < boardTableRows.Count);
 			}
 			return list;
 		}
 
 		public List<ElectricBoardManagementSecondaryTableRow> RemoveChildMainLine(uint mainLineID, bool withChildBoards, bool notDeleteRow)
 		{
-			int num = IndexOfMainLineRow(mainLineID);
-			if (num != -1)
+			int rowIndex = IndexOfMainLineRow(mainLineID);
+			if (rowIndex != -1)
 			{
 				if (withChildBoards)
 				{
-					return RemoveChildMainLine_WithChildBoards(num);
+					return RemoveChildMainLine_WithChildBoards(rowIndex);
 				}
-				return RemoveChildMainLine_TargetOnly(num, notDeleteRow);
+				return RemoveChildMainLine_TargetOnly(rowIndex, notDeleteRow);
 			}
 			return new List<ElectricBoardManagementSecondaryTableRow>();
 		}
@@ -1181,21 +1181,21 @@ namespace ValleLia.Tools
 		public int IndexOfMainLineRow(uint mainLineID)
 		{
 			uint mainLineID2 = 0u;
-			int num = 0;
+			int index = 0;
 			while (true)
 			{
-				if (num < boardTableRows.Count)
+				if (index < boardTableRows.Count)
 				{
-					if (!boardTableRows[num].TryGetMainLineID(ref mainLineID2) || mainLineID2 != mainLineID)
+					if (!boardTableRows[index].TryGetMainLineID(ref mainLineID2) || mainLineID2 != mainLineID)
 					{
-						num++;
+						index++;
 						continue;
 					}
 					break;
 				}
 				return -1;
 			}
-			return num;
+			return index;
 		}
 
 		public bool ContainsMainLineRow(uint mainLineID)
@@ -1272,10 +1272,10 @@ namespace ValleLia.Tools
 		public List<ElectricBoardManagementSecondaryTableRow> RemoveChildCircuit(uint circuitID, bool notDeleteRow)
 		{
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
-			int num = IndexOfCircuitRow(circuitID);
-			if (num != -1)
+			int rowIndex = IndexOfCircuitRow(circuitID);
+			if (rowIndex != -1)
 			{
-				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[num];
+				ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = boardTableRows[rowIndex];
 				if (notDeleteRow)
 				{
 					ElectricBoardTypeSettingSecondaryItemInfo itemInfo = null;
@@ -1293,8 +1293,8 @@ namespace ValleLia.Tools
 				}
 				else
 				{
-					list.Add(boardTableRows[num]);
-					boardTableRows.RemoveAt(num);
+					list.Add(boardTableRows[rowIndex]);
+					boardTableRows.RemoveAt(rowIndex);
 				}
 			}
 			return list;
@@ -1308,21 +1308,21 @@ namespace ValleLia.Tools
 		public int IndexOfCircuitRow(uint circuitID)
 		{
 			uint circuitID2 = 0u;
-			int num = 0;
+			int index = 0;
 			while (true)
 			{
-				if (num < boardTableRows.Count)
+				if (index < boardTableRows.Count)
 				{
-					if (!boardTableRows[num].TryGetCircuitID(ref circuitID2) || circuitID2 != circuitID)
+					if (!boardTableRows[index].TryGetCircuitID(ref circuitID2) || circuitID2 != circuitID)
 					{
-						num++;
+						index++;
 						continue;
 					}
 					break;
 				}
 				return -1;
 			}
-			return num;
+			return index;
 		}
 
 		public bool ContainsCircuitRow(uint circuitID)
@@ -1341,7 +1341,7 @@ namespace ValleLia.Tools
 			{
 				return;
 			}
-			bool flag = (byte)((beforeBoardTypeInfo.TypeId == afterBoardTypeInfo.TypeId) ? 1 : 0) != 0;
+			bool sameType = (byte)((beforeBoardTypeInfo.TypeId == afterBoardTypeInfo.TypeId) ? 1 : 0) != 0;
 			List<ElectricBoardManagementSecondaryTableRow> list = new List<ElectricBoardManagementSecondaryTableRow>();
 			foreach (ElectricBoardManagementSecondaryTableRow boardTableRow in boardItem.BoardManagementSecondaryTable.boardTableRows)
 			{
@@ -1353,7 +1353,7 @@ namespace ValleLia.Tools
 					{
 						continue;
 					}
-					if (flag)
+					if (sameType)
 					{
 						electricBoardManagementSecondaryTableRow.SetCell(itemInfo.ItemId, value);
 						continue;
@@ -1425,12 +1425,12 @@ namespace ValleLia.Tools
 		/// </summary>
 		public int CountExtraRows()
 		{
-			int num = 0;
-			for (int num2 = boardTableRows.Count - 1; num2 >= 0 && boardTableRows[num2].IsEmpty(); num2--)
+			int count = 0;
+			for (int index = boardTableRows.Count - 1; index >= 0 && boardTableRows[index].IsEmpty(); index--)
 			{
-				num++;
+				count++;
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -1452,11 +1452,11 @@ namespace ValleLia.Tools
 		public void Write(DictionaryWriter writer, string key)
 		{
 			writer.WriteInt32(key + "RowCount", boardTableRows.Count);
-			int num = 0;
+			int index = 0;
 			foreach (ElectricBoardManagementSecondaryTableRow boardTableRow in boardTableRows)
 			{
-				boardTableRow.Write(writer, key + "Row." + num + ".");
-				num++;
+				boardTableRow.Write(writer, key + "Row." + index + ".");
+				index++;
 			}
 		}
 
