@@ -105,20 +105,20 @@ namespace ValleLia.Math
 		/// lies on the arc; one added 360 lets an angle just before the start wrap forward.
 		/// </summary>
 		public Point Project(Point point) {
-			double num = this.GetAngle(point);
+			double angle = this.GetAngle(point);
 			double startAngle = this.StartAngle;
-			if (num < startAngle) {
-				num += 360.0;
+			if (angle < startAngle) {
+				angle += 360.0;
 			}
-			if (num < startAngle) {
-				num = startAngle;
+			if (angle < startAngle) {
+				angle = startAngle;
 			} else {
-				double num2 = this.SweepAngle + startAngle;
-				if (num > num2) {
-					num = num2;
+				double endAngle = this.SweepAngle + startAngle;
+				if (angle > endAngle) {
+					angle = endAngle;
 				}
 			}
-			return this.GetPointInCircumference(num);
+			return this.GetPointInCircumference(angle);
 		}
 
 		/// <summary>
@@ -127,11 +127,11 @@ namespace ValleLia.Math
 		/// </summary>
 		public Point GetPointInCircumferenceInEccentric(double eccentricAngle) {
 			eccentricAngle = eccentricAngle / 180.0 * 3.141592653589793;
-			double num = System.Math.Cos(eccentricAngle) * this.XRadius;
-			double num2 = System.Math.Sin(eccentricAngle) * this.YRadius;
+			double xOffset = System.Math.Cos(eccentricAngle) * this.XRadius;
+			double yOffset = System.Math.Sin(eccentricAngle) * this.YRadius;
 			Point result = this.Center;
-			result += this.Vector * num;
-			result += this.YVector * num2;
+			result += this.Vector * xOffset;
+			result += this.YVector * yOffset;
 			return result;
 		}
 
@@ -140,15 +140,15 @@ namespace ValleLia.Math
 		}
 
 		public PointArray Divide(DivideSetting divideSetting) {
-			double num = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
-			double num2 = Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - num;
-			return this.Divide(Calc.GetDivideCount(divideSetting, num2, System.Math.Max(this.XRadius, this.YRadius)));
+			double startEccentric = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
+			double sweepEccentric = Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - startEccentric;
+			return this.Divide(Calc.GetDivideCount(divideSetting, sweepEccentric, System.Math.Max(this.XRadius, this.YRadius)));
 		}
 
 		public PointArray Divide() {
-			double num = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
-			double num2 = Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - num;
-			return this.Divide(Calc.GetDivideCount(num2, System.Math.Max(this.XRadius, this.YRadius)));
+			double startEccentric = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
+			double sweepEccentric = Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - startEccentric;
+			return this.Divide(Calc.GetDivideCount(sweepEccentric, System.Math.Max(this.XRadius, this.YRadius)));
 		}
 
 		/// <summary>
@@ -156,14 +156,14 @@ namespace ValleLia.Math
 		/// than along the arc length. Example: count 4 over a 0..90 eccentric span steps by 22.5.
 		/// </summary>
 		public PointArray Divide(int count) {
-			double num = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
-			double num2 = num;
-			double num3 = (Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - num) / ((double)count);
+			double startEccentric = Angle.ToEccentric(this.XRadius, this.YRadius, this.StartAngle);
+			double eccentric = startEccentric;
+			double step = (Angle.ToEccentric(this.XRadius, this.YRadius, this.SweepAngle + this.StartAngle) - startEccentric) / ((double)count);
 			PointArray result = new PointArray();
 			for (int i = 0; i <= count; i++) {
-				Point pointInCircumferenceInEccentric = this.GetPointInCircumferenceInEccentric(num2);
+				Point pointInCircumferenceInEccentric = this.GetPointInCircumferenceInEccentric(eccentric);
 				result.Add(pointInCircumferenceInEccentric);
-				num2 += num3;
+				eccentric += step;
 			}
 			return result;
 		}
@@ -196,17 +196,17 @@ namespace ValleLia.Math
 			this.Center.Reverse(x, y, z);
 			this.Normal.Reverse(x, y, z);
 			this.Vector.Reverse(x, y, z);
-			bool flag = false;
+			bool isMirrored = false;
 			if (x) {
-				flag = true;
+				isMirrored = true;
 			}
 			if (y) {
-				flag = !flag;
+				isMirrored = !isMirrored;
 			}
 			if (z) {
-				flag = !flag;
+				isMirrored = !isMirrored;
 			}
-			if (flag) {
+			if (isMirrored) {
 				this.StartAngle = Angle.Revise(-this.SweepAngle - this.StartAngle);
 			}
 		}
@@ -227,24 +227,24 @@ namespace ValleLia.Math
 		public PointArray GetCrossPoint(Point sp, Point ep) {
 			Matrix mat = Matrix.ToPlane(this.Normal, this.Vector);
 			Matrix m2 = Matrix.FromPlane(this.Normal, this.Vector);
-			double num = this.YRadius / this.XRadius;
+			double yScale = this.YRadius / this.XRadius;
 			sp = (sp - this.Center) * mat;
 			ep = (ep - this.Center) * mat;
-			sp.Y /= num;
-			ep.Y /= num;
+			sp.Y /= yScale;
+			ep.Y /= yScale;
 			PointArray crossPoint = Circle.GetCrossPoint(this.XRadius, sp, ep);
-			double num2 = Angle.Revise360(this.StartAngle);
+			double start = Angle.Revise360(this.StartAngle);
 			for (int i = 0; i < crossPoint.Count; i++) {
 				Point value = crossPoint[i];
-				value.Y *= num;
-				double num3 = Angle.Revise360(value.AngleXY());
+				value.Y *= yScale;
+				double hitAngle = Angle.Revise360(value.AngleXY());
 				// Angles just below the start are moved up by 360 so the range test works across
 				// the 0/360 seam; one within 0.001 of the start stays as is.
-				if (!Angle.IsNear(num3, num2, 0.001) && num3 < num2) {
-					num3 += 360.0;
+				if (!Angle.IsNear(hitAngle, start, 0.001) && hitAngle < start) {
+					hitAngle += 360.0;
 				}
 				double sweepAngle = this.SweepAngle;
-				if (Angle.IsInRange(num2, sweepAngle, num3, 0.001)) {
+				if (Angle.IsInRange(start, sweepAngle, hitAngle, 0.001)) {
 					Point value2 = value * m2 + this.Center;
 					crossPoint[i] = value2;
 				} else {
@@ -275,51 +275,51 @@ namespace ValleLia.Math
 		/// </summary>
 		public Line GetSeemingLine(double angle) {
 			angle = angle / 180.0 * 3.141592653589793;
-			double num = System.Math.Atan2(System.Math.Sin(angle) * this.XRadius, System.Math.Cos(angle) * this.YRadius);
-			double num2 = System.Math.Cos(num) * this.XRadius;
-			double num3 = System.Math.Sin(num) * this.YRadius;
-			double num4 = System.Math.Atan2(-(this.YRadius * this.YRadius * num2), this.XRadius * this.XRadius * num3);
-			double num5 = System.Math.Atan2(System.Math.Sin(num4) * this.XRadius, System.Math.Cos(num4) * this.YRadius);
-			num2 = System.Math.Cos(num5) * this.XRadius;
-			num3 = System.Math.Sin(num5) * this.YRadius;
-			Point p2 = this.Vector * num2 + this.YVector * num3;
+			double viewEccentric = System.Math.Atan2(System.Math.Sin(angle) * this.XRadius, System.Math.Cos(angle) * this.YRadius);
+			double xOffset = System.Math.Cos(viewEccentric) * this.XRadius;
+			double yOffset = System.Math.Sin(viewEccentric) * this.YRadius;
+			double tangentAngle = System.Math.Atan2(-(this.YRadius * this.YRadius * xOffset), this.XRadius * this.XRadius * yOffset);
+			double tangentEccentric = System.Math.Atan2(System.Math.Sin(tangentAngle) * this.XRadius, System.Math.Cos(tangentAngle) * this.YRadius);
+			xOffset = System.Math.Cos(tangentEccentric) * this.XRadius;
+			yOffset = System.Math.Sin(tangentEccentric) * this.YRadius;
+			Point p2 = this.Vector * xOffset + this.YVector * yOffset;
 			Line result = default(Line);
-			bool flag = false;
-			bool flag2 = false;
-			double num7;
-			double num8;
+			bool foundStart = false;
+			bool foundEnd = false;
+			double rangeStart;
+			double rangeSweep;
 			// The range is normalised to a positive sweep starting at the lower end, so a reversed
 			// arc is tested the same way.
 			if (this.SweepAngle < 0.0) {
-				num7 = Angle.Revise360(this.StartAngle + this.SweepAngle);
-				num8 = -this.SweepAngle;
+				rangeStart = Angle.Revise360(this.StartAngle + this.SweepAngle);
+				rangeSweep = -this.SweepAngle;
 			} else {
-				num7 = Angle.Revise360(this.StartAngle);
-				num8 = this.SweepAngle;
+				rangeStart = Angle.Revise360(this.StartAngle);
+				rangeSweep = this.SweepAngle;
 			}
-			double angle2 = System.Math.Atan2(num3, num2) / 3.141592653589793 * 180.0;
-			double num9 = Angle.Revise360(angle2);
-			if (!Angle.IsNear(num9, num7, 0.001) && num9 < num7) {
-				num9 += 360.0;
+			double angle2 = System.Math.Atan2(yOffset, xOffset) / 3.141592653589793 * 180.0;
+			double pointAngle = Angle.Revise360(angle2);
+			if (!Angle.IsNear(pointAngle, rangeStart, 0.001) && pointAngle < rangeStart) {
+				pointAngle += 360.0;
 			}
-			if (Angle.IsInRange(num7, num8, num9, 0.001)) {
+			if (Angle.IsInRange(rangeStart, rangeSweep, pointAngle, 0.001)) {
 				Point s = this.Center + p2;
 				result.S = s;
-				flag = true;
+				foundStart = true;
 			}
-			num9 = Angle.Revise360(num9 + 180.0);
-			if (!Angle.IsNear(num9, num7, 0.001) && num9 < num7) {
-				num9 += 360.0;
+			pointAngle = Angle.Revise360(pointAngle + 180.0);
+			if (!Angle.IsNear(pointAngle, rangeStart, 0.001) && pointAngle < rangeStart) {
+				pointAngle += 360.0;
 			}
-			if (Angle.IsInRange(num7, num8, num9, 0.001)) {
+			if (Angle.IsInRange(rangeStart, rangeSweep, pointAngle, 0.001)) {
 				Point e = this.Center - p2;
 				result.E = e;
-				flag2 = true;
+				foundEnd = true;
 			}
-			if (flag && flag2) {
+			if (foundStart && foundEnd) {
 				return result;
 			}
-			if (!flag && !flag2) {
+			if (!foundStart && !foundEnd) {
 				Point s2 = this.GetPointInCircumference(this.StartAngle);
 				result.S = s2;
 				Point e2 = this.E;
@@ -328,14 +328,14 @@ namespace ValleLia.Math
 			}
 			// Only one silhouette point is on the arc; the other end becomes whichever arc end is
 			// farthest along the axis perpendicular to angle.
-			if (!flag) {
+			if (!foundStart) {
 				result.S = result.E;
 			}
-			double num10 = angle + 1.5707963267948966;
-			double num11 = System.Math.Cos(num10);
-			double num12 = System.Math.Sin(num10);
-			Point vector = this.YVector * num12;
-			Point v = this.Vector * num11 + vector;
+			double axisAngle = angle + 1.5707963267948966;
+			double axisCos = System.Math.Cos(axisAngle);
+			double axisSin = System.Math.Sin(axisAngle);
+			Point vector = this.YVector * axisSin;
+			Point v = this.Vector * axisCos + vector;
 			Point ar = this.E;
 			Point ar2 = this.GetPointInCircumference(this.StartAngle);
 			Point b = result.S.GetFarPointOnAxis(v, ar2, ar);
@@ -350,14 +350,14 @@ namespace ValleLia.Math
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool IsInAngleRange(double angle, double epsilon) {
-			double num = Angle.Revise360(this.StartAngle);
-			double num2 = Angle.Revise360(angle);
-			if (num2 < num) {
-				while (num2 < num) {
-					num2 += 360.0;
+			double start = Angle.Revise360(this.StartAngle);
+			double revisedAngle = Angle.Revise360(angle);
+			if (revisedAngle < start) {
+				while (revisedAngle < start) {
+					revisedAngle += 360.0;
 				}
 			}
-			return Angle.IsInRange(num, this.SweepAngle, num2, epsilon);
+			return Angle.IsInRange(start, this.SweepAngle, revisedAngle, epsilon);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -375,10 +375,10 @@ namespace ValleLia.Math
 			// ends.
 			if (Calc.IsNearZero(this.Normal.Z)) {
 				Point top = this.Center + Point.ZVector;
-				double num = this.GetAngle(top) / 180.0 * 3.141592653589793;
-				double num5 = System.Math.Atan2(System.Math.Sin(num) * this.XRadius, System.Math.Cos(num) * this.YRadius) - 1.5707963267948966;
-				double axisX = System.Math.Cos(num5) * this.XRadius;
-				double axisY = System.Math.Sin(num5) * this.XRadius;
+				double topRadians = this.GetAngle(top) / 180.0 * 3.141592653589793;
+				double axisEccentric = System.Math.Atan2(System.Math.Sin(topRadians) * this.XRadius, System.Math.Cos(topRadians) * this.YRadius) - 1.5707963267948966;
+				double axisX = System.Math.Cos(axisEccentric) * this.XRadius;
+				double axisY = System.Math.Sin(axisEccentric) * this.XRadius;
 				Point h = this.YVector;
 				Point axis = this.Vector * axisX + h * axisY;
 				Line line = default(Line);
@@ -388,48 +388,48 @@ namespace ValleLia.Math
 					return null;
 				}
 				Point vector3 = deleteLine.S - this.Center;
-				double num7 = Point.Valvavan(this.Vector, vector3);
+				double alongVector = Point.Valvavan(this.Vector, vector3);
 				// Stretching the YVector part by XRadius/YRadius puts the cut ends on the circle
 				// of XRadius, so Acos of the interpolater gives the angle on that circle.
-				double num8 = this.XRadius / this.YRadius;
-				Point vector4 = h * (Point.Valvavan(h, vector3) * num8);
-				Point s = this.Vector * num7 + vector4 + this.Center;
+				double stretch = this.XRadius / this.YRadius;
+				Point vector4 = h * (Point.Valvavan(h, vector3) * stretch);
+				Point s = this.Vector * alongVector + vector4 + this.Center;
 				deleteLine.S = s;
 				vector3 = deleteLine.E - this.Center;
-				num7 = Point.Valvavan(this.Vector, vector3);
-				double num9 = this.XRadius / this.YRadius;
-				Point vector5 = h * (Point.Valvavan(h, vector3) * num9);
-				Point e = this.Vector * num7 + vector5 + this.Center;
+				alongVector = Point.Valvavan(this.Vector, vector3);
+				double stretch2 = this.XRadius / this.YRadius;
+				Point vector5 = h * (Point.Valvavan(h, vector3) * stretch2);
+				Point e = this.Vector * alongVector + vector5 + this.Center;
 				deleteLine.E = e;
-				double num10 = line.GetProjectInterpolater(deleteLine.S);
-				double num11 = line.GetProjectInterpolater(deleteLine.E);
-				if (num10 <= -1.0 && num11 <= -1.0 || (num10 >= 1.0 && num11 >= 1.0)) {
+				double t1 = line.GetProjectInterpolater(deleteLine.S);
+				double t2 = line.GetProjectInterpolater(deleteLine.E);
+				if (t1 <= -1.0 && t2 <= -1.0 || (t1 >= 1.0 && t2 >= 1.0)) {
 					return null;
 				}
-				if (num10 > num11) {
-					double num12 = num10;
-					num10 = num11;
-					num11 = num12;
+				if (t1 > t2) {
+					double swap = t1;
+					t1 = t2;
+					t2 = swap;
 				}
 				System.Collections.Generic.List<EllipseArc> list = new System.Collections.Generic.List<EllipseArc>();
-				double num2 = num5 / 3.141592653589793 * 180.0;
-				if (num11 < 1.0) {
-					double num13 = System.Math.Acos(num11) / 3.141592653589793 * 180.0;
-					double num3 = Angle.Revise360(num2 - num13);
-					double num15 = num13 * 2.0 + num3;
-					num3 = Angle.ToPolarc(this.XRadius, this.YRadius, num3);
-					double num14 = Angle.ToPolarc(this.XRadius, this.YRadius, num15) - num3;
-					foreach (EllipseArc item in this.GetIntersect(num3, num14)) {
+				double axisAngle = axisEccentric / 3.141592653589793 * 180.0;
+				if (t2 < 1.0) {
+					double halfGap = System.Math.Acos(t2) / 3.141592653589793 * 180.0;
+					double pieceStart = Angle.Revise360(axisAngle - halfGap);
+					double pieceEnd = halfGap * 2.0 + pieceStart;
+					pieceStart = Angle.ToPolarc(this.XRadius, this.YRadius, pieceStart);
+					double pieceSweep = Angle.ToPolarc(this.XRadius, this.YRadius, pieceEnd) - pieceStart;
+					foreach (EllipseArc item in this.GetIntersect(pieceStart, pieceSweep)) {
 						list.Add(item);
 					}
 				}
-				if (num10 > -1.0) {
-					double num16 = System.Math.Acos(num10) / 3.141592653589793 * 180.0;
-					double num3 = Angle.Revise360(num16 + num2);
-					double num17 = (180.0 - num16) * 2.0 + num3;
-					num3 = Angle.ToPolarc(this.XRadius, this.YRadius, num3);
-					double num18 = Angle.ToPolarc(this.XRadius, this.YRadius, num17) - num3;
-					foreach (EllipseArc item2 in this.GetIntersect(num3, num18)) {
+				if (t1 > -1.0) {
+					double halfGap = System.Math.Acos(t1) / 3.141592653589793 * 180.0;
+					double pieceStart = Angle.Revise360(halfGap + axisAngle);
+					double pieceEnd = (180.0 - halfGap) * 2.0 + pieceStart;
+					pieceStart = Angle.ToPolarc(this.XRadius, this.YRadius, pieceStart);
+					double pieceSweep = Angle.ToPolarc(this.XRadius, this.YRadius, pieceEnd) - pieceStart;
+					foreach (EllipseArc item2 in this.GetIntersect(pieceStart, pieceSweep)) {
 						list.Add(item2);
 					}
 				}
@@ -437,16 +437,16 @@ namespace ValleLia.Math
 			}
 			Point ex = Point.ZVector;
 			Point ey = Plane.Project(this.Center, this.Normal, deleteLine.S, ex);
-			double num19 = this.GetAngle(ey);
-			Point point = this.GetPointInCircumference(num19);
+			double deleteStartAngle = this.GetAngle(ey);
+			Point point = this.GetPointInCircumference(deleteStartAngle);
 			Point vector6 = point - deleteLine.S;
 			if (!vector6.IsNearXY(0.001)) {
 				return null;
 			}
 			Point ez = Point.ZVector;
 			Point point2 = Plane.Project(this.Center, this.Normal, deleteLine.E, ez);
-			double num20 = this.GetAngle(point2);
-			Point point3 = this.GetPointInCircumference(num20);
+			double deleteEndAngle = this.GetAngle(point2);
+			Point point3 = this.GetPointInCircumference(deleteEndAngle);
 			Point ex2 = deleteLine.E;
 			Point vector7 = point3 - ex2;
 			if (!vector7.IsNearXY(0.001)) {
@@ -454,10 +454,10 @@ namespace ValleLia.Math
 			}
 			// For a tilted plane both ends must lie on the ellipse within 0.001 in XY; the kept
 			// part is the longer way round, always at least 180 degrees of sweep.
-			double start = Angle.Revise360(num20);
-			double sweep = Angle.Revise360(num19 - num20);
+			double start = Angle.Revise360(deleteEndAngle);
+			double sweep = Angle.Revise360(deleteStartAngle - deleteEndAngle);
 			if (sweep < 180.0) {
-				start = Angle.Revise360(num19);
+				start = Angle.Revise360(deleteStartAngle);
 				sweep = 360.0 - sweep;
 			}
 			return this.GetIntersect(start, sweep);
@@ -470,13 +470,13 @@ namespace ValleLia.Math
 		/// </summary>
 		public System.Collections.Generic.List<EllipseArc> GetIntersect(double startAngle, double sweepAngle) {
 			double angle;
-			double num;
+			double sweep;
 			if (this.SweepAngle < 0.0) {
 				angle = Angle.Revise360(this.StartAngle + this.SweepAngle);
-				num = -this.SweepAngle;
+				sweep = -this.SweepAngle;
 			} else {
 				angle = Angle.Revise360(this.StartAngle);
-				num = this.SweepAngle;
+				sweep = this.SweepAngle;
 			}
 			if (sweepAngle < 0.0) {
 				startAngle = Angle.Revise360(startAngle + sweepAngle);
@@ -485,12 +485,12 @@ namespace ValleLia.Math
 				startAngle = Angle.Revise360(startAngle);
 			}
 			if (angle > startAngle) {
-				double num2 = angle;
+				double swap = angle;
 				angle = startAngle;
-				startAngle = num2;
-				num2 = num;
-				num = sweepAngle;
-				sweepAngle = num2;
+				startAngle = swap;
+				swap = sweep;
+				sweep = sweepAngle;
+				sweepAngle = swap;
 			}
 			System.Collections.Generic.List<EllipseArc> list = new System.Collections.Generic.List<EllipseArc>();
 			EllipseArc item = default(EllipseArc);
@@ -499,11 +499,11 @@ namespace ValleLia.Math
 			item.Vector = this.Vector;
 			item.XRadius = this.XRadius;
 			item.YRadius = this.YRadius;
-			if (startAngle < num + angle) {
+			if (startAngle < sweep + angle) {
 				item.StartAngle = startAngle;
-				double num3 = num - (startAngle - angle);
-				item.SweepAngle = num3;
-				if (num3 > sweepAngle) {
+				double overlapSweep = sweep - (startAngle - angle);
+				item.SweepAngle = overlapSweep;
+				if (overlapSweep > sweepAngle) {
 					item.SweepAngle = sweepAngle;
 				}
 				list.Add(item);
@@ -511,10 +511,10 @@ namespace ValleLia.Math
 			angle += 360.0;
 			if (angle < sweepAngle + startAngle) {
 				item.StartAngle = angle;
-				double num4 = sweepAngle - (angle - startAngle);
-				item.SweepAngle = num4;
-				if (num4 > num) {
-					item.SweepAngle = num;
+				double wrapSweep = sweepAngle - (angle - startAngle);
+				item.SweepAngle = wrapSweep;
+				if (wrapSweep > sweep) {
+					item.SweepAngle = sweep;
 				}
 				list.Add(item);
 			}
