@@ -126,15 +126,15 @@ namespace ValleLia.Tools
 
             if (dictionary.ContainsKey(newID))
             {
-                uint num;
+                uint nextID;
                 // Steps forward until a free key is found. With newID 3 and keys 3 and 4 taken, it
                 // lands on 5.
                 do
                 {
-                    num = newID + 1;
-                    newID = num;
+                    nextID = newID + 1;
+                    newID = nextID;
                 }
-                while (dictionary.ContainsKey(num));
+                while (dictionary.ContainsKey(nextID));
             }
 
             ConstructDivisionInfo constructDivisionInfo = new ConstructDivisionInfo(newID);
@@ -187,31 +187,31 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            int num = 0;
+            int count = 0;
 
             ConstructDivisionInfo info;
 
             string key4 = key + nameof(Count);
-            setting.GetValue(key4, ref num);
+            setting.GetValue(key4, ref count);
 
             string key5;
 
-            if (num > 0)
+            if (count > 0)
             {
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < count; i++)
                 {
                     string text = ".";
                     key5 = key + "Info" + i + text;
                     uint iD = 0u;
-                    string text2 = key5 + "ID";
-                    setting.GetValue(text2, ref iD);
+                    string idKey = key5 + "ID";
+                    setting.GetValue(idKey, ref iD);
                     id = "";
                     string key6 = key5 + "Name";
                     setting.GetValue(key6, ref id);
-                    string text3 = id;
+                    string name = id;
                     // Matching is by name, so a loaded entry with the same name as an existing one
                     // reuses that entry's ID instead of adding a duplicate.
-                    ConstructDivisionInfo constructDivisionInfo = this[text3];
+                    ConstructDivisionInfo constructDivisionInfo = this[name];
                     if (constructDivisionInfo != null)
                     {
                         // Only existing keys are remapped; no new key is added to usedNameIDs
@@ -232,24 +232,24 @@ namespace ValleLia.Tools
 
                     // Finds the largest key in use so Add starts its search from there. With keys
                     // {1, 5, 3}, newID becomes 5, and Add steps it to 6 because 5 is taken.
-                    uint num2 = 0u;
+                    uint maxID = 0u;
                     foreach (uint key7 in Keys)
                     {
-                        if (num2 == 0 || num2 < key7)
+                        if (maxID == 0 || maxID < key7)
                         {
-                            num2 = key7;
+                            maxID = key7;
                         }
                     }
 
                     // With an empty set the maximum stays 0 and newID is left as it is; Add raises
                     // it to at least 1.
-                    if (num2 != 0)
+                    if (maxID != 0)
                     {
-                        newID = num2;
+                        newID = maxID;
                     }
 
                     info = new ConstructDivisionInfo();
-                    info.Name = text3;
+                    info.Name = name;
 
                     short item4 = 0;
 
@@ -281,7 +281,7 @@ namespace ValleLia.Tools
                     {
                         if (patterns != null)
                         {
-                            string text4 = null;
+                            string patternName = null;
                             float[] array = null;
                             // When a separate pattern collection is supplied, definitions come
                             // from it; otherwise they are read from the CustomPattern keys of the
@@ -291,20 +291,20 @@ namespace ValleLia.Tools
                             {
                                 if (patternsFromFile.Contains(info.PatternID))
                                 {
-                                    text4 = patternsFromFile[info.PatternID].Name;
+                                    patternName = patternsFromFile[info.PatternID].Name;
                                     array = patternsFromFile[info.PatternID].Pattern;
                                 }
                             }
                             else
                             {
-                                string text5 = ".";
-                                string text6 = key + "CustomPattern" + info.PatternID + text5;
+                                string dot = ".";
+                                string patternKey = key + "CustomPattern" + info.PatternID + dot;
                                 arrayString = "";
-                                string key13 = text6 + "Name";
+                                string key13 = patternKey + "Name";
                                 setting.GetValue(key13, ref arrayString);
-                                text4 = arrayString;
+                                patternName = arrayString;
                                 int item9 = 0;
-                                string key14 = text6 + nameof(Count);
+                                string key14 = patternKey + nameof(Count);
                                 setting.GetValue(key14, ref item9);
                                 // A missing Count key leaves item9 at 0, giving an empty pattern
                                 // array rather than null, so matching still runs.
@@ -312,7 +312,7 @@ namespace ValleLia.Tools
                                 for (int j = 0; j < item9; j++)
                                 {
                                     float item10 = 0f;
-                                    string key15 = text6 + j;
+                                    string key15 = patternKey + j;
                                     setting.GetValue(key15, ref item10);
                                     array[j] = item10;
                                 }
@@ -322,45 +322,45 @@ namespace ValleLia.Tools
                             {
                                 // First looks for a pattern with the same name and the same
                                 // values; a hit is reused as is.
-                                short num3 = patterns.Find(text4, array);
-                                if (num3 == 0)
+                                short patternID = patterns.Find(patternName, array);
+                                if (patternID == 0)
                                 {
-                                    string text7 = text4;
+                                    string candidateName = patternName;
                                     int j = 2;
                                     // The name is taken but with other values, so it tries
                                     // "Name(2)", "Name(3)" and so on. A suffixed name with equal
                                     // values is reused. The first free suffix ends the loop and
                                     // becomes the name of the new pattern.
-                                    if (patterns.Find(text4) != 0)
+                                    if (patterns.Find(patternName) != 0)
                                     {
                                         while (true)
                                         {
-                                            string text8 = ")";
-                                            text7 = text4 + "(" + j + text8;
+                                            string closeParen = ")";
+                                            candidateName = patternName + "(" + j + closeParen;
                                             j++;
-                                            short num4 = patterns.Find(text7);
-                                            if (num4 == 0)
+                                            short foundID = patterns.Find(candidateName);
+                                            if (foundID == 0)
                                             {
                                                 break;
                                             }
-                                            float[] pattern = patterns[num4].Pattern;
-                                            int num5 = array.Length;
+                                            float[] pattern = patterns[foundID].Pattern;
+                                            int length = array.Length;
                                             // Patterns of different length can never match; only
                                             // element-by-element equal arrays are reused.
-                                            if (num5 != pattern.Length)
+                                            if (length != pattern.Length)
                                             {
                                                 continue;
                                             }
 
-                                            int num6 = 0;
-                                            while (num6 < num5 && array[num6] == pattern[num6])
+                                            int matchCount = 0;
+                                            while (matchCount < length && array[matchCount] == pattern[matchCount])
                                             {
-                                                num6++;
+                                                matchCount++;
                                             }
 
-                                            if (num6 >= num5)
+                                            if (matchCount >= length)
                                             {
-                                                num3 = num4;
+                                                patternID = foundID;
                                                 break;
                                             }
                                         }
@@ -368,12 +368,12 @@ namespace ValleLia.Tools
 
                                     // No reusable pattern was found, so the definition is added
                                     // under the plain name, or under the first free suffixed name.
-                                    if (num3 == 0)
+                                    if (patternID == 0)
                                     {
-                                        num3 = patterns.Add(text7, array);
+                                        patternID = patterns.Add(candidateName, array);
                                     }
                                 }
-                                info.PatternID = num3;
+                                info.PatternID = patternID;
                             }
                             else
                             {
@@ -390,9 +390,9 @@ namespace ValleLia.Tools
 
                     // Add assigns the next free ID, so the stored iD is not kept; callers must use
                     // usedNameIDs to translate old IDs to new ones.
-                    uint num8 = Add(info.Name, info.PatternID, info.Height, info.LinesFlag, info.Width, info.Type, info.FloorHeight);
-                    usedNameIDs[iD] = num8;
-                    setIDs.Add(num8);
+                    uint addedID = Add(info.Name, info.PatternID, info.Height, info.LinesFlag, info.Width, info.Type, info.FloorHeight);
+                    usedNameIDs[iD] = addedID;
+                    setIDs.Add(addedID);
                 }
             }
 
@@ -432,42 +432,42 @@ namespace ValleLia.Tools
                 for (int i = 0; i < item2; i++)
                 {
                     string text = ".";
-                    string text2 = key + "Info" + i + text;
+                    string prefix = key + "Info" + i + text;
 
                     uint iD = 0u;
-                    string key4 = text2 + "ID";
+                    string key4 = prefix + "ID";
                     setting.GetValue(key4, ref iD);
 
                     ConstructDivisionInfo constructDivisionInfo = new ConstructDivisionInfo(iD);
                     arrayString = "";
-                    string key5 = text2 + "Name";
+                    string key5 = prefix + "Name";
                     setting.GetValue(key5, ref arrayString);
                     constructDivisionInfo.Name = arrayString;
 
                     short item3 = 0;
-                    string key6 = text2 + "PatternID";
+                    string key6 = prefix + "PatternID";
                     setting.GetValue(key6, ref item3);
                     constructDivisionInfo.PatternID = item3;
 
-                    constructDivisionInfo.Type = setting.GetEnum<ConstructDivisionInfo.HeightType>(text2 + nameof(ConstructDivisionInfo.HeightType), ConstructDivisionInfo.HeightType.Room);
+                    constructDivisionInfo.Type = setting.GetEnum<ConstructDivisionInfo.HeightType>(prefix + nameof(ConstructDivisionInfo.HeightType), ConstructDivisionInfo.HeightType.Room);
 
                     double item4 = 0.0;
-                    string key7 = text2 + "Height";
+                    string key7 = prefix + "Height";
                     setting.GetValue(key7, ref item4);
                     constructDivisionInfo.Height = item4;
 
                     double item5 = 0.0;
-                    string key8 = text2 + "FloorHeight";
+                    string key8 = prefix + "FloorHeight";
                     setting.GetValue(key8, ref item5);
                     constructDivisionInfo.FloorHeight = item5;
 
                     bool item6 = false;
-                    string key9 = text2 + "LinesFlag";
+                    string key9 = prefix + "LinesFlag";
                     setting.GetValue(key9, ref item6);
                     constructDivisionInfo.LinesFlag = item6;
 
                     double item7 = 0.0;
-                    string key10 = text2 + "Width";
+                    string key10 = prefix + "Width";
                     setting.GetValue(key10, ref item7);
                     constructDivisionInfo.Width = item7;
 
@@ -478,34 +478,34 @@ namespace ValleLia.Tools
                     {
                         if (patterns != null)
                         {
-                            string text3 = null;
+                            string patternName = null;
                             float[] array = null;
 
                             if (patternsFromFile != null)
                             {
                                 if (patternsFromFile.Contains(constructDivisionInfo.PatternID))
                                 {
-                                    text3 = patternsFromFile[constructDivisionInfo.PatternID].Name;
+                                    patternName = patternsFromFile[constructDivisionInfo.PatternID].Name;
                                     array = patternsFromFile[constructDivisionInfo.PatternID].Pattern;
                                 }
                             }
                             else
                             {
-                                string text4 = ".";
-                                string text5 = key + "CustomPattern" + constructDivisionInfo.PatternID + text4;
+                                string dot = ".";
+                                string patternKey = key + "CustomPattern" + constructDivisionInfo.PatternID + dot;
                                 id = "";
-                                string key11 = text5 + "Name";
+                                string key11 = patternKey + "Name";
                                 setting.GetValue(key11, ref id);
-                                text3 = id;
+                                patternName = id;
                                 int item8 = 0;
-                                string key12 = text5 + nameof(Count);
+                                string key12 = patternKey + nameof(Count);
                                 setting.GetValue(key12, ref item8);
                                 array = new float[item8];
 
                                 for (int j = 0; j < item8; j++)
                                 {
                                     float item9 = 0f;
-                                    string key13 = text5 + j;
+                                    string key13 = patternKey + j;
                                     setting.GetValue(key13, ref item9);
                                     array[j] = item9;
                                 }
@@ -513,52 +513,52 @@ namespace ValleLia.Tools
 
                             if (array != null)
                             {
-                                short num = patterns.Find(text3, array);
-                                if (num == 0)
+                                short patternID = patterns.Find(patternName, array);
+                                if (patternID == 0)
                                 {
-                                    string text6 = text3;
+                                    string candidateName = patternName;
                                     int j = 2;
-                                    if (patterns.Find(text3) != 0)
+                                    if (patterns.Find(patternName) != 0)
                                     {
                                         while (true)
                                         {
-                                            string text7 = ")";
-                                            text6 = text3 + "(" + j + text7;
+                                            string closeParen = ")";
+                                            candidateName = patternName + "(" + j + closeParen;
                                             j++;
-                                            short num2 = patterns.Find(text6);
-                                            if (num2 == 0)
+                                            short foundID = patterns.Find(candidateName);
+                                            if (foundID == 0)
                                             {
                                                 break;
                                             }
 
-                                            float[] pattern = patterns[num2].Pattern;
-                                            int num3 = array.Length;
-                                            if (num3 != pattern.Length)
+                                            float[] pattern = patterns[foundID].Pattern;
+                                            int length = array.Length;
+                                            if (length != pattern.Length)
                                             {
                                                 continue;
                                             }
 
-                                            int num4 = 0;
-                                            while (num4 < num3 && array[num4] == pattern[num4])
+                                            int matchCount = 0;
+                                            while (matchCount < length && array[matchCount] == pattern[matchCount])
                                             {
-                                                num4++;
+                                                matchCount++;
                                             }
 
-                                            if (num4 >= num3)
+                                            if (matchCount >= length)
                                             {
-                                                num = num2;
+                                                patternID = foundID;
                                                 break;
                                             }
                                         }
                                     }
 
-                                    if (num == 0)
+                                    if (patternID == 0)
                                     {
-                                        num = patterns.Add(text6, array);
+                                        patternID = patterns.Add(candidateName, array);
                                     }
                                 }
 
-                                constructDivisionInfo.PatternID = num;
+                                constructDivisionInfo.PatternID = patternID;
                             }
                             else
                             {
@@ -599,38 +599,38 @@ namespace ValleLia.Tools
 
             List<short> list = new List<short>();
 
-            int num = 0;
+            int entryIndex = 0;
             foreach (ConstructDivisionInfo value in dictionary.Values)
             {
                 string text = ".";
-                string text2 = key + "Info" + num + text;
+                string prefix = key + "Info" + entryIndex + text;
 
                 uint iD = value.ID;
-                string key4 = text2 + "ID";
+                string key4 = prefix + "ID";
                 setting.SetValue(key4, iD);
 
                 string name = value.Name;
-                string key5 = text2 + "Name";
+                string key5 = prefix + "Name";
                 setting.SetValue(key5, name);
 
                 ConstructDivisionInfo.HeightType type = value.Type;
-                string key6 = text2 + nameof(ConstructDivisionInfo.HeightType);
+                string key6 = prefix + nameof(ConstructDivisionInfo.HeightType);
                 setting.SetValue(key6, type);
 
                 double height = value.Height;
-                string key7 = text2 + "Height";
+                string key7 = prefix + "Height";
                 setting.SetValue(key7, height);
 
                 double floorHeight = value.FloorHeight;
-                string key8 = text2 + "FloorHeight";
+                string key8 = prefix + "FloorHeight";
                 setting.SetValue(key8, floorHeight);
 
                 bool linesFlag = value.LinesFlag;
-                string key9 = text2 + "LinesFlag";
+                string key9 = prefix + "LinesFlag";
                 setting.SetValue(key9, linesFlag);
 
                 double width = value.Width;
-                string key10 = text2 + "Width";
+                string key10 = prefix + "Width";
                 setting.SetValue(key10, width);
 
                 // A custom pattern ID not present in patterns is written as 0, which matches how
@@ -647,24 +647,24 @@ namespace ValleLia.Tools
                         }
 
                         short item3 = value.PatternID;
-                        string key11 = text2 + "PatternID";
+                        string key11 = prefix + "PatternID";
                         setting.SetValue(key11, item3);
                     }
                     else
                     {
                         short item4 = 0;
-                        string key12 = text2 + "PatternID";
+                        string key12 = prefix + "PatternID";
                         setting.SetValue(key12, item4);
                     }
                 }
                 else
                 {
                     short item5 = value.PatternID;
-                    string key13 = text2 + "PatternID";
+                    string key13 = prefix + "PatternID";
                     setting.SetValue(key13, item5);
                 }
 
-                num++;
+                entryIndex++;
             }
 
             // Second pass: each used pattern is merged into patternsToFile, reusing an equal
@@ -676,37 +676,37 @@ namespace ValleLia.Tools
                 foreach (short item6 in list)
                 {
                     CustomPatterns.Item customPattern = patterns[item6];
-                    string text3 = customPattern.Name;
+                    string patternName = customPattern.Name;
                     int i = 2;
-                    short num2 = patternsToFile.Find(text3, customPattern.Pattern);
+                    short newPatternID = patternsToFile.Find(patternName, customPattern.Pattern);
                     // Unlike Load, a suffixed name is reused only when both name and values match;
                     // a suffixed name with other values just moves on to the next suffix.
-                    while (num2 == 0 && patternsToFile.Find(text3) != 0)
+                    while (newPatternID == 0 && patternsToFile.Find(patternName) != 0)
                     {
-                        string text4 = ")";
-                        text3 = customPattern.Name + "(" + i + text4;
+                        string closeParen = ")";
+                        patternName = customPattern.Name + "(" + i + closeParen;
                         i++;
-                        num2 = patternsToFile.Find(text3, customPattern.Pattern);
+                        newPatternID = patternsToFile.Find(patternName, customPattern.Pattern);
                     }
 
-                    if (num2 == 0)
+                    if (newPatternID == 0)
                     {
-                        num2 = patternsToFile.Add(text3, customPattern.Pattern);
+                        newPatternID = patternsToFile.Add(patternName, customPattern.Pattern);
                     }
 
-                    patternIDMap[item6] = num2;
+                    patternIDMap[item6] = newPatternID;
                 }
 
-                int num3 = 0;
+                int rereadIndex = 0;
                 foreach (ConstructDivisionInfo value2 in dictionary.Values)
                 {
-                    string text5 = ".";
-                    string text6 = key + "Info" + num3 + text5;
+                    string dot = ".";
+                    string prefix = key + "Info" + rereadIndex + dot;
 
                     // Must use the same Info<i>. numbering as the first pass; both loops walk
                     // dictionary.Values in the same order with no change to the set in between.
                     short item7 = 1;
-                    string key14 = text6 + "PatternID";
+                    string key14 = prefix + "PatternID";
                     setting.GetValue(key14, ref item7);
 
                     // IDs that are not custom patterns have no entry in the map and are left as
@@ -714,11 +714,11 @@ namespace ValleLia.Tools
                     if (patternIDMap.TryGetValue(item7, out short value3))
                     {
                         short item8 = value3;
-                        string key15 = text6 + "PatternID";
+                        string key15 = prefix + "PatternID";
                         setting.SetValue(key15, item8);
                     }
 
-                    num3++;
+                    rereadIndex++;
                 }
 
                 GC.KeepAlive(this);
@@ -730,21 +730,21 @@ namespace ValleLia.Tools
             foreach (short item9 in list)
             {
                 CustomPatterns.Item customPattern2 = patterns[item9];
-                string text7 = ".";
-                string text8 = key + "CustomPattern" + item9 + text7;
+                string dot = ".";
+                string patternKey = key + "CustomPattern" + item9 + dot;
 
                 int i = customPattern2.Pattern.Length;
                 string name2 = customPattern2.Name;
-                string key16 = text8 + "Name";
+                string key16 = patternKey + "Name";
                 setting.SetValue(key16, name2);
 
-                string key17 = text8 + nameof(Count);
+                string key17 = patternKey + nameof(Count);
                 setting.SetValue(key17, i);
 
                 for (int j = 0; j < i; j++)
                 {
                     float item10 = customPattern2.Pattern[j];
-                    string key18 = text8 + j;
+                    string key18 = patternKey + j;
                     setting.SetValue(key18, item10);
                 }
             }
@@ -774,8 +774,8 @@ namespace ValleLia.Tools
             {
                 for (var j = 0; j < i; j++)
                 {
-                    string text2 = ".";
-                    var str = key + j + text2;
+                    string dot = ".";
+                    var str = key + j + dot;
 
                     // iD is not reset between entries, so a missing ID key repeats the previous
                     // entry's ID and overwrites that entry.
@@ -794,21 +794,21 @@ namespace ValleLia.Tools
                     reader.ReadEnum(str + nameof(ConstructDivisionInfo.HeightType), ref constructDivisionInfo2);
                     constructDivisionInfo.Type = constructDivisionInfo2;
 
-                    var num = 0.0;
-                    reader.ReadDouble(str + "Height", ref num);
-                    constructDivisionInfo.Height = num;
+                    var height = 0.0;
+                    reader.ReadDouble(str + "Height", ref height);
+                    constructDivisionInfo.Height = height;
 
-                    var num2 = 0.0;
-                    reader.ReadDouble(str + "FloorHeight", ref num2);
-                    constructDivisionInfo.FloorHeight = num2;
+                    var floorHeight = 0.0;
+                    reader.ReadDouble(str + "FloorHeight", ref floorHeight);
+                    constructDivisionInfo.FloorHeight = floorHeight;
 
                     var arg2 = false;
                     reader.ReadBoolean(str + "LinesFlag", ref arg2);
                     constructDivisionInfo.LinesFlag = arg2;
 
-                    var num3 = 0.0;
-                    reader.ReadDouble(str + "Width", ref num3);
-                    constructDivisionInfo.Width = num3;
+                    var width = 0.0;
+                    reader.ReadDouble(str + "Width", ref width);
+                    constructDivisionInfo.Width = width;
 
                     dictionary[iD] = constructDivisionInfo;
                 }
@@ -826,14 +826,14 @@ namespace ValleLia.Tools
             uint newID = this.newID;
             writer.WriteUInt32(key + "NewID", newID);
 
-            var num = Count;
-            writer.WriteInt32(key + "Count", num);
+            var count = Count;
+            writer.WriteInt32(key + "Count", count);
 
-            var num2 = 0;
+            var index = 0;
             foreach (var value in dictionary.Values)
             {
-                string text2 = ".";
-                text = key + num2 + text2;
+                string dot = ".";
+                text = key + index + dot;
 
                 writer.WriteUInt32(text + "ID", value.ID);
                 writer.WriteString(text + "Name", value.Name);
@@ -844,7 +844,7 @@ namespace ValleLia.Tools
                 writer.WriteBoolean(text + "LinesFlag", value.LinesFlag);
                 writer.WriteDouble(text + "Width", value.Width);
 
-                num2++;
+                index++;
             }
 
             GC.KeepAlive(this);
