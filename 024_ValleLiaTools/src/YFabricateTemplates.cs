@@ -43,9 +43,9 @@ namespace ValleLia.Tools
 					return true;
 				}
 				this.CreateTemplateXMLFromOld(userSettingsFolder);
-				bool flag = this.parameters.Load(userSettingsFolder + "FabricateTemplate\\Template2.xml");
+				bool loaded = this.parameters.Load(userSettingsFolder + "FabricateTemplate\\Template2.xml");
 				GC.KeepAlive(this);
-				return flag;
+				return loaded;
 			}
 			catch (Exception)
 			{
@@ -77,45 +77,45 @@ namespace ValleLia.Tools
 		/// </summary>
 		public void LoadOldVersion(SettingsProvider optionSettings)
 		{
-			int num = 0;
-			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateCount", ref num);
-			this.parameters.SetValue<int>("FabricateListup.TemplateCount", num);
-			int num2 = 0;
-			if (0 < num)
+			int listupCount = 0;
+			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateCount", ref listupCount);
+			this.parameters.SetValue<int>("FabricateListup.TemplateCount", listupCount);
+			int listupIndex = 0;
+			if (0 < listupCount)
 			{
 				do
 				{
 					string text = "";
-					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateName" + num2.ToString(), ref text);
-					string text2 = text;
-					this.parameters.SetValue("FabricateListup.TemplateName" + num2.ToString(), text2);
+					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateName" + listupIndex.ToString(), ref text);
+					string value = text;
+					this.parameters.SetValue("FabricateListup.TemplateName" + listupIndex.ToString(), value);
 					text = "";
-					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplatePath" + num2.ToString(), ref text);
-					text2 = text;
-					this.parameters.SetValue("FabricateListup.TemplatePath" + num2.ToString(), text2);
-					num2++;
+					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplatePath" + listupIndex.ToString(), ref text);
+					value = text;
+					this.parameters.SetValue("FabricateListup.TemplatePath" + listupIndex.ToString(), value);
+					listupIndex++;
 				}
-				while (num2 < num);
+				while (listupIndex < listupCount);
 			}
-			int num3 = 0;
-			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitCount", ref num3);
-			this.parameters.SetValue<int>("FabricateUnit.TemplateCount", num3);
-			int num4 = 0;
-			if (0 < num3)
+			int unitCount = 0;
+			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitCount", ref unitCount);
+			this.parameters.SetValue<int>("FabricateUnit.TemplateCount", unitCount);
+			int unitIndex = 0;
+			if (0 < unitCount)
 			{
 				do
 				{
-					string text3 = "";
-					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitName" + num4.ToString(), ref text3);
-					string text4 = text3;
-					this.parameters.SetValue("FabricateUnit.TemplateName" + num4.ToString(), text4);
-					text3 = "";
-					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitPath" + num4.ToString(), ref text3);
-					text4 = text3;
-					this.parameters.SetValue("FabricateUnit.TemplatePath" + num4.ToString(), text4);
-					num4++;
+					string unitText = "";
+					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitName" + unitIndex.ToString(), ref unitText);
+					string unitValue = unitText;
+					this.parameters.SetValue("FabricateUnit.TemplateName" + unitIndex.ToString(), unitValue);
+					unitText = "";
+					optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitPath" + unitIndex.ToString(), ref unitText);
+					unitValue = unitText;
+					this.parameters.SetValue("FabricateUnit.TemplatePath" + unitIndex.ToString(), unitValue);
+					unitIndex++;
 				}
-				while (num4 < num3);
+				while (unitIndex < unitCount);
 			}
 			GC.KeepAlive(this);
 		}
@@ -128,105 +128,105 @@ namespace ValleLia.Tools
 		public void ReadOldVersion(Stream stream, string folder)
 		{
 			BinaryReader binaryReader = new BinaryReader(stream);
-			int num = binaryReader.ReadInt32();
-			this.parameters.SetValue<int>("FabricateListup.TemplateCount", num);
-			int num2 = 0;
-			if (0 < num)
+			int listupCount = binaryReader.ReadInt32();
+			this.parameters.SetValue<int>("FabricateListup.TemplateCount", listupCount);
+			int listupIndex = 0;
+			if (0 < listupCount)
 			{
 				do
 				{
 					string text = binaryReader.ReadString();
-					this.parameters.SetValue("FabricateListup.TemplateName" + num2.ToString(), text);
-					string text2 = binaryReader.ReadString();
-					this.parameters.SetValue("FabricateListup.TemplatePath" + num2.ToString(), text2);
-					num2++;
+					this.parameters.SetValue("FabricateListup.TemplateName" + listupIndex.ToString(), text);
+					string path = binaryReader.ReadString();
+					this.parameters.SetValue("FabricateListup.TemplatePath" + listupIndex.ToString(), path);
+					listupIndex++;
 				}
-				while (num2 < num);
+				while (listupIndex < listupCount);
 			}
 			SectionFileReader.ReadFiles(stream, folder);
 			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
-			int num3 = 0;
-			this.parameters.GetValue("FabricateUnit.TemplateCount", ref num3);
-			int num4 = 0;
-			if (0 < num3)
+			List<string> unitPaths = new List<string>();
+			int unitCount = 0;
+			this.parameters.GetValue("FabricateUnit.TemplateCount", ref unitCount);
+			int unitIndex = 0;
+			if (0 < unitCount)
 			{
 				do
 				{
-					list.Add(this.parameters.get_String("FabricateUnit.TemplateName" + num4.ToString()));
-					list2.Add(this.parameters.get_String("FabricateUnit.TemplatePath" + num4.ToString()));
-					num4++;
+					list.Add(this.parameters.get_String("FabricateUnit.TemplateName" + unitIndex.ToString()));
+					unitPaths.Add(this.parameters.get_String("FabricateUnit.TemplatePath" + unitIndex.ToString()));
+					unitIndex++;
 				}
-				while (num4 < num3);
+				while (unitIndex < unitCount);
 			}
 			// Every Template*.reb file in folder whose name is not already a unit path, compared
 			// case-insensitively, is registered under the first generated name not yet in use,
 			// counting up from 1.
 			string[] files = Directory.GetFiles(folder, "Template*.reb");
-			int num5 = 0;
+			int fileIndex = 0;
 			if (0 < files.Length)
 			{
 				do
 				{
-					string text3 = Path.GetFileName(files[num5]);
-					string text4 = text3.ToLowerInvariant();
-					bool flag = false;
-					using (List<string>.Enumerator enumerator = list2.GetEnumerator())
+					string fileName = Path.GetFileName(files[fileIndex]);
+					string lowerName = fileName.ToLowerInvariant();
+					bool found = false;
+					using (List<string>.Enumerator enumerator = unitPaths.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
-							if (enumerator.Current.ToLowerInvariant() == text4)
+							if (enumerator.Current.ToLowerInvariant() == lowerName)
 							{
-								flag = true;
+								found = true;
 								break;
 							}
 						}
 					}
-					if (!flag)
+					if (!found)
 					{
-						int num6 = 0;
-						string text5;
+						int suffix = 0;
+						string newName;
 						do
 						{
-							num6++;
-							text5 = string.Format("テンプレート({0})", num6);
-							flag = false;
+							suffix++;
+							newName = string.Format("テンプレート({0})", suffix);
+							found = false;
 							using (List<string>.Enumerator enumerator2 = list.GetEnumerator())
 							{
 								while (enumerator2.MoveNext())
 								{
-									if (enumerator2.Current == text5)
+									if (enumerator2.Current == newName)
 									{
-										flag = true;
+										found = true;
 										break;
 									}
 								}
 							}
 						}
-						while (flag);
-						list.Add(text5);
-						list2.Add(text3);
+						while (found);
+						list.Add(newName);
+						unitPaths.Add(fileName);
 					}
-					num5++;
+					fileIndex++;
 				}
-				while (num5 < files.Length);
+				while (fileIndex < files.Length);
 			}
 			// The unit count and entries are rewritten in full, so the existing entries keep their
 			// indexes and the new files follow them.
 			int count = list.Count;
 			this.parameters.SetValue<int>("FabricateUnit.TemplateCount", count);
-			int num7 = 0;
+			int writeIndex = 0;
 			if (0 < list.Count)
 			{
 				do
 				{
-					string text6 = list[num7];
-					this.parameters.SetValue("FabricateUnit.TemplateName" + num7.ToString(), text6);
-					string text7 = list2[num7];
-					this.parameters.SetValue("FabricateUnit.TemplatePath" + num7.ToString(), text7);
-					num7++;
+					string name = list[writeIndex];
+					this.parameters.SetValue("FabricateUnit.TemplateName" + writeIndex.ToString(), name);
+					string path = unitPaths[writeIndex];
+					this.parameters.SetValue("FabricateUnit.TemplatePath" + writeIndex.ToString(), path);
+					writeIndex++;
 				}
-				while (num7 < list.Count);
+				while (writeIndex < list.Count);
 			}
 			GC.KeepAlive(this);
 		}
@@ -251,44 +251,44 @@ namespace ValleLia.Tools
 			try
 			{
 				string text = userSettingsFolder + "FabricateTemplate";
-				string text6 = text + "_import";
-				if (Directory.Exists(text6))
+				string importFolder = text + "_import";
+				if (Directory.Exists(importFolder))
 				{
-					Directory.Delete(text6, true);
+					Directory.Delete(importFolder, true);
 				}
-				Directory.CreateDirectory(text6);
-				sreader.ReadFiles(text6);
+				Directory.CreateDirectory(importFolder);
+				sreader.ReadFiles(importFolder);
 				if (Directory.Exists(text))
 				{
-					string text2 = "Template*.xls";
-					string[] files = Directory.GetFiles(userSettingsFolder + "FabricateTemplate", text2);
-					foreach (string text3 in files)
+					string xlsPattern = "Template*.xls";
+					string[] files = Directory.GetFiles(userSettingsFolder + "FabricateTemplate", xlsPattern);
+					foreach (string xlsFile in files)
 					{
-						if ((File.GetAttributes(text3) & FileAttributes.ReadOnly) != 0)
+						if ((File.GetAttributes(xlsFile) & FileAttributes.ReadOnly) != 0)
 						{
-							File.SetAttributes(text3, File.GetAttributes(text3) ^ FileAttributes.ReadOnly);
+							File.SetAttributes(xlsFile, File.GetAttributes(xlsFile) ^ FileAttributes.ReadOnly);
 						}
-						File.Delete(text3);
+						File.Delete(xlsFile);
 					}
-					string text4 = "Template*.xlsx";
-					files = Directory.GetFiles(userSettingsFolder + "FabricateTemplate", text4);
-					string[] array2 = files;
-					for (int i = 0; i < array2.Length; i++)
+					string xlsxPattern = "Template*.xlsx";
+					files = Directory.GetFiles(userSettingsFolder + "FabricateTemplate", xlsxPattern);
+					string[] xlsxFiles = files;
+					for (int i = 0; i < xlsxFiles.Length; i++)
 					{
-						string text5 = array2[i];
-						if ((File.GetAttributes(text5) & FileAttributes.ReadOnly) != 0)
+						string xlsxFile = xlsxFiles[i];
+						if ((File.GetAttributes(xlsxFile) & FileAttributes.ReadOnly) != 0)
 						{
-							File.SetAttributes(text5, File.GetAttributes(text5) ^ FileAttributes.ReadOnly);
+							File.SetAttributes(xlsxFile, File.GetAttributes(xlsxFile) ^ FileAttributes.ReadOnly);
 						}
-						File.Delete(text5);
+						File.Delete(xlsxFile);
 					}
-					foreach (string text7 in Directory.GetFiles(text, "*", SearchOption.AllDirectories))
+					foreach (string file in Directory.GetFiles(text, "*", SearchOption.AllDirectories))
 					{
-						File.SetAttributes(text7, FileAttributes.Normal);
+						File.SetAttributes(file, FileAttributes.Normal);
 					}
 					Directory.Delete(text, true);
 				}
-				Directory.Move(text6, text);
+				Directory.Move(importFolder, text);
 			}
 			catch (Exception)
 			{
@@ -305,27 +305,27 @@ namespace ValleLia.Tools
 		private void CreateTemplateXMLFromOld(string userSettingsFolder)
 		{
 			string text = userSettingsFolder + "FabricateTemplate\\";
-			string text2 = "Template.xml";
-			string text3 = "Template2.xml";
-			if (File.Exists(text + text3))
+			string oldFileName = "Template.xml";
+			string newFileName = "Template2.xml";
+			if (File.Exists(text + newFileName))
 			{
 				GC.KeepAlive(this);
 				return;
 			}
-			if (!File.Exists(text + text2))
+			if (!File.Exists(text + oldFileName))
 			{
 				GC.KeepAlive(this);
 				return;
 			}
 			try
 			{
-				File.Copy(text + text2, text + text3);
+				File.Copy(text + oldFileName, text + newFileName);
 			}
 			catch (Exception)
 			{
 				return;
 			}
-			XmlDocument xmlDocument = Xml.OpenXmlDocument(text + text3);
+			XmlDocument xmlDocument = Xml.OpenXmlDocument(text + newFileName);
 			if (xmlDocument == null)
 			{
 				GC.KeepAlive(this);
@@ -334,10 +334,10 @@ namespace ValleLia.Tools
 			XmlElement documentElement = xmlDocument.DocumentElement;
 			if (documentElement != null && documentElement.Name == "root" && documentElement.ChildNodes.Count != 0)
 			{
-				string text4 = "FabricateListup.TemplateName";
-				string text5 = "FabricateListupSpiralDuct.TemplateName";
+				string listupKey = "FabricateListup.TemplateName";
+				string spiralDuctKey = "FabricateListupSpiralDuct.TemplateName";
 				List<string> list = new List<string>();
-				List<string> list2 = new List<string>();
+				List<string> spiralDuctNames = new List<string>();
 				foreach (object obj in documentElement.ChildNodes)
 				{
 					XmlElement xmlElement = obj as XmlElement;
@@ -346,62 +346,62 @@ namespace ValleLia.Tools
 						string attribute = xmlElement.GetAttribute("Key");
 						if (!string.IsNullOrEmpty(attribute))
 						{
-							if (attribute.StartsWith(text4))
+							if (attribute.StartsWith(listupKey))
 							{
 								list.Add(xmlElement.InnerText);
 							}
-							else if (attribute.StartsWith(text5))
+							else if (attribute.StartsWith(spiralDuctKey))
 							{
-								list2.Add(xmlElement.InnerText);
+								spiralDuctNames.Add(xmlElement.InnerText);
 							}
 						}
 					}
 				}
 				// If there are no template name entries, the copied file is left exactly as it
 				// was.
-				if (list.Count == 0 && list2.Count == 0)
+				if (list.Count == 0 && spiralDuctNames.Count == 0)
 				{
 					GC.KeepAlive(this);
 					return;
 				}
-				foreach (object obj2 in documentElement.ChildNodes)
+				foreach (object childNode in documentElement.ChildNodes)
 				{
-					XmlElement xmlElement2 = obj2 as XmlElement;
+					XmlElement xmlElement2 = childNode as XmlElement;
 					if (xmlElement2 != null)
 					{
 						string attribute2 = xmlElement2.GetAttribute("Key");
 						if (!string.IsNullOrEmpty(attribute2))
 						{
-							if (attribute2.StartsWith(text4))
+							if (attribute2.StartsWith(listupKey))
 							{
-								string text6 = xmlElement2.InnerText + "(xls)";
-								string text7 = text6;
-								int num = 2;
-								while (list.Contains(text6))
+								string newName = xmlElement2.InnerText + "(xls)";
+								string baseName = newName;
+								int suffix = 2;
+								while (list.Contains(newName))
 								{
-									text6 = text7 + "(" + num.ToString() + ")";
-									num++;
+									newName = baseName + "(" + suffix.ToString() + ")";
+									suffix++;
 								}
-								xmlElement2.InnerText = text6;
+								xmlElement2.InnerText = newName;
 							}
-							else if (attribute2.StartsWith(text5))
+							else if (attribute2.StartsWith(spiralDuctKey))
 							{
-								string text6 = xmlElement2.InnerText + "(xls)";
-								string text8 = text6;
-								int num2 = 2;
-								while (list2.Contains(text6))
+								string newName = xmlElement2.InnerText + "(xls)";
+								string baseName = newName;
+								int suffix = 2;
+								while (spiralDuctNames.Contains(newName))
 								{
-									text6 = text8 + "(" + num2.ToString() + ")";
-									num2++;
+									newName = baseName + "(" + suffix.ToString() + ")";
+									suffix++;
 								}
-								xmlElement2.InnerText = text6;
+								xmlElement2.InnerText = newName;
 							}
 						}
 					}
 				}
 				try
 				{
-					xmlDocument.Save(text + text3);
+					xmlDocument.Save(text + newFileName);
 					return;
 				}
 				catch (Exception)
