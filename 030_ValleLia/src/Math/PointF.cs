@@ -90,15 +90,15 @@ namespace ValleLia.Math
 		public static PointF Cross(PointF xv, PointF yv)
 		{
 			PointF result = default(PointF);
-			float num = yv.Z;
-			float num2 = xv.Y;
-			float num3 = xv.Z;
-			float num4 = yv.Y;
-			result.X = (float)((double)num2 * (double)num - (double)num4 * (double)num3);
-			float num5 = yv.X;
-			float num6 = xv.X;
-			result.Y = (float)((double)num5 * (double)num3 - (double)num6 * (double)num);
-			result.Z = (float)((double)num6 * (double)num4 - (double)num5 * (double)num2);
+			float yvZ = yv.Z;
+			float xvY = xv.Y;
+			float xvZ = xv.Z;
+			float yvY = yv.Y;
+			result.X = (float)((double)xvY * (double)yvZ - (double)yvY * (double)xvZ);
+			float yvX = yv.X;
+			float xvX = xv.X;
+			result.Y = (float)((double)yvX * (double)xvZ - (double)xvX * (double)yvZ);
+			result.Z = (float)((double)xvX * (double)yvY - (double)yvX * (double)xvY);
 			return result;
 		}
 
@@ -237,35 +237,35 @@ namespace ValleLia.Math
 
 		public float Length()
 		{
-			double num = Y;
-			double num2 = X;
-			double num3 = Z;
-			float result = (float)System.Math.Sqrt(num2 * num2 + num * num + num3 * num3);
+			double y = Y;
+			double x = X;
+			double z = Z;
+			float result = (float)System.Math.Sqrt(x * x + y * y + z * z);
 			return result;
 		}
 
 		public float LengthXY()
 		{
-			double num = Y;
-			double num2 = X;
-			float result = (float)System.Math.Sqrt(num2 * num2 + num * num);
+			double y = Y;
+			double x = X;
+			float result = (float)System.Math.Sqrt(x * x + y * y);
 			return result;
 		}
 
 		public float LengthSq()
 		{
-			double num = Y;
-			double num2 = X;
-			double num3 = Z;
-			float result = (float)(num2 * num2 + num * num + num3 * num3);
+			double y = Y;
+			double x = X;
+			double z = Z;
+			float result = (float)(x * x + y * y + z * z);
 			return result;
 		}
 
 		public float LengthSqXY()
 		{
-			double num = Y;
-			double num2 = X;
-			float result = (float)(num2 * num2 + num * num);
+			double y = Y;
+			double x = X;
+			float result = (float)(x * x + y * y);
 			return result;
 		}
 
@@ -276,26 +276,26 @@ namespace ValleLia.Math
 		/// </summary>
 		public float Distance(PointF s, PointF e)
 		{
-			float num = s.X;
-			double num2 = e.X - num;
-			float num3 = s.Y;
-			double num4 = e.Y - num3;
-			float num5 = s.Z;
-			double num6 = e.Z - num5;
+			float sx = s.X;
+			double dx = e.X - sx;
+			float sy = s.Y;
+			double dy = e.Y - sy;
+			float sz = s.Z;
+			double dz = e.Z - sz;
 			PointF v = default(PointF);
-			v = new PointF(X - num, Y - num3, Z - num5);
+			v = new PointF(X - sx, Y - sy, Z - sz);
 			PointF pointF = default(PointF);
-			pointF = new PointF((float)num2, (float)num4, (float)num6);
+			pointF = new PointF((float)dx, (float)dy, (float)dz);
 			pointF.Normalize();
-			double num7 = v.Length();
-			if (num7 <= 0.0)
+			double length = v.Length();
+			if (length <= 0.0)
 			{
 				return 0f;
 			}
-			double num8 = Valvavan(pointF, v);
+			double projection = Valvavan(pointF, v);
 			// Rounding can make d slightly negative for points on the line, and then Sqrt returns
 			// NaN.
-			double d = num7 * num7 - num8 * num8;
+			double d = length * length - projection * projection;
 			return (float)System.Math.Sqrt(d);
 		}
 
@@ -623,59 +623,59 @@ namespace ValleLia.Math
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetCrossPointXY(PointF s1, PointF e1, PointF s2, PointF e2, ref PointF crossPoint)
 		{
-			float num = s1.X;
-			double num2 = (double)e1.X - (double)num;
-			float num3 = s1.Y;
-			double num4 = (double)e1.Y - (double)num3;
-			float num5 = s2.X;
-			double num6 = (double)e2.X - (double)num5;
-			float num7 = s2.Y;
-			double num8 = (double)e2.Y - (double)num7;
-			if (!Calc.IsNearZero(num2, 0.0001) && !Calc.IsNearZero(num6, 0.0001))
+			float sx1 = s1.X;
+			double dx1 = (double)e1.X - (double)sx1;
+			float sy1 = s1.Y;
+			double dy1 = (double)e1.Y - (double)sy1;
+			float sx2 = s2.X;
+			double dx2 = (double)e2.X - (double)sx2;
+			float sy2 = s2.Y;
+			double dy2 = (double)e2.Y - (double)sy2;
+			if (!Calc.IsNearZero(dx1, 0.0001) && !Calc.IsNearZero(dx2, 0.0001))
 			{
-				double num9 = num4 / num2;
-				double num10 = num8 / num6;
+				double slope1 = dy1 / dx1;
+				double slope2 = dy2 / dx2;
 				// Exact comparison of slopes, so nearly parallel lines still pass and can yield a
 				// very distant point.
-				if (num9 == num10)
+				if (slope1 == slope2)
 				{
 					return false;
 				}
-				double num11 = (double)num3 - (double)num * num9;
-				double num12 = ((double)num7 - (double)num5 * num10 - num11) / (num9 - num10);
-				double d = num12 * num9 + num11;
-				double num13 = (num12 - (double)num) / num2;
-				crossPoint.X = (float)num12;
+				double intercept1 = (double)sy1 - (double)sx1 * slope1;
+				double x = ((double)sy2 - (double)sx2 * slope2 - intercept1) / (slope1 - slope2);
+				double d = x * slope1 + intercept1;
+				double t = (x - (double)sx1) / dx1;
+				crossPoint.X = (float)x;
 				crossPoint.Y = (float)d;
-				float num14 = s1.Z;
-				crossPoint.Z = (float)(((double)e1.Z - (double)num14) * num13 + (double)num14);
+				float sz = s1.Z;
+				crossPoint.Z = (float)(((double)e1.Z - (double)sz) * t + (double)sz);
 				return true;
 			}
 			// Second line near vertical: x is fixed at s2.X and y is taken from the first line.
-			if (!Calc.IsNearZero(num2, 0.0001) && !Calc.IsNearZero(num8, 0.0001))
+			if (!Calc.IsNearZero(dx1, 0.0001) && !Calc.IsNearZero(dy2, 0.0001))
 			{
-				double num15 = num4 / num2;
-				double num16 = num5;
-				double d2 = (double)num3 - (double)num * num15 + num15 * num16;
-				double num17 = (num16 - (double)num) / num2;
-				crossPoint.X = (float)num16;
+				double slope1 = dy1 / dx1;
+				double x = sx2;
+				double d2 = (double)sy1 - (double)sx1 * slope1 + slope1 * x;
+				double t = (x - (double)sx1) / dx1;
+				crossPoint.X = (float)x;
 				crossPoint.Y = (float)d2;
-				float num18 = s1.Z;
-				crossPoint.Z = (float)(((double)e1.Z - (double)num18) * num17 + (double)num18);
+				float sz = s1.Z;
+				crossPoint.Z = (float)(((double)e1.Z - (double)sz) * t + (double)sz);
 				return true;
 			}
 			// First line near vertical: x is fixed at s1.X. Its parameter comes from Y because dx
 			// is near zero.
-			if (!Calc.IsNearZero(num6, 0.0001) && !Calc.IsNearZero(num4, 0.0001))
+			if (!Calc.IsNearZero(dx2, 0.0001) && !Calc.IsNearZero(dy1, 0.0001))
 			{
-				double num19 = num8 / num6;
-				double num20 = num;
-				double num21 = (double)num7 - (double)num5 * num19 + num19 * num20;
-				double num22 = (num21 - (double)num3) / num4;
-				crossPoint.X = (float)num20;
-				crossPoint.Y = (float)num21;
-				float num23 = s1.Z;
-				crossPoint.Z = (float)(((double)e1.Z - (double)num23) * num22 + (double)num23);
+				double slope2 = dy2 / dx2;
+				double x = sx1;
+				double y = (double)sy2 - (double)sx2 * slope2 + slope2 * x;
+				double t = (y - (double)sy1) / dy1;
+				crossPoint.X = (float)x;
+				crossPoint.Y = (float)y;
+				float sz = s1.Z;
+				crossPoint.Z = (float)(((double)e1.Z - (double)sz) * t + (double)sz);
 				return true;
 			}
 			return false;
@@ -690,53 +690,53 @@ namespace ValleLia.Math
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool GetCrossPointXYOnSegment(PointF s1, PointF e1, PointF s2, PointF e2, ref PointF crossPoint)
 		{
-			float num = s1.X;
-			double num2 = (double)e1.X - (double)num;
-			float num3 = s1.Y;
-			double num4 = (double)e1.Y - (double)num3;
-			float num5 = s2.X;
-			double num6 = (double)e2.X - (double)num5;
-			float num7 = s2.Y;
-			double num8 = (double)e2.Y - (double)num7;
-			double num12;
+			float sx1 = s1.X;
+			double dx1 = (double)e1.X - (double)sx1;
+			float sy1 = s1.Y;
+			double dy1 = (double)e1.Y - (double)sy1;
+			float sx2 = s2.X;
+			double dx2 = (double)e2.X - (double)sx2;
+			float sy2 = s2.Y;
+			double dy2 = (double)e2.Y - (double)sy2;
+			double x;
 			double d;
-			double num13;
-			if (!Calc.IsNearZero(num2) && !Calc.IsNearZero(num6))
+			double t;
+			if (!Calc.IsNearZero(dx1) && !Calc.IsNearZero(dx2))
 			{
-				double num9 = num4 / num2;
-				double num10 = num8 / num6;
-				if (num9 == num10)
+				double slope1 = dy1 / dx1;
+				double slope2 = dy2 / dx2;
+				if (slope1 == slope2)
 				{
 					return false;
 				}
-				double num11 = (double)num3 - (double)num * num9;
-				num12 = ((double)num7 - (double)num5 * num10 - num11) / (num9 - num10);
-				d = num12 * num9 + num11;
-				num13 = (num12 - (double)num) / num2;
+				double intercept1 = (double)sy1 - (double)sx1 * slope1;
+				x = ((double)sy2 - (double)sx2 * slope2 - intercept1) / (slope1 - slope2);
+				d = x * slope1 + intercept1;
+				t = (x - (double)sx1) / dx1;
 			}
-			else if (!Calc.IsNearZero(num2) && !Calc.IsNearZero(num8))
+			else if (!Calc.IsNearZero(dx1) && !Calc.IsNearZero(dy2))
 			{
-				double num15 = num4 / num2;
-				num12 = num5;
-				d = (double)num3 - (double)num * num15 + num15 * num12;
-				num13 = (num12 - (double)num) / num2;
+				double slope1 = dy1 / dx1;
+				x = sx2;
+				d = (double)sy1 - (double)sx1 * slope1 + slope1 * x;
+				t = (x - (double)sx1) / dx1;
 			}
-			else if (!Calc.IsNearZero(num6) && !Calc.IsNearZero(num4))
+			else if (!Calc.IsNearZero(dx2) && !Calc.IsNearZero(dy1))
 			{
-				double num19 = num8 / num6;
-				num12 = num;
-				d = (double)num7 - (double)num5 * num19 + num19 * num12;
-				num13 = (d - (double)num3) / num4;
+				double slope2 = dy2 / dx2;
+				x = sx1;
+				d = (double)sy2 - (double)sx2 * slope2 + slope2 * x;
+				t = (d - (double)sy1) / dy1;
 			}
 			else
 			{
 				return false;
 			}
-			crossPoint.X = (float)num12;
+			crossPoint.X = (float)x;
 			crossPoint.Y = (float)d;
-			float num14 = s1.Z;
-			crossPoint.Z = (float)(((double)e1.Z - (double)num14) * num13 + (double)num14);
-			if (num13 < 0.0)
+			float sz = s1.Z;
+			crossPoint.Z = (float)(((double)e1.Z - (double)sz) * t + (double)sz);
+			if (t < 0.0)
 			{
 				PointF b = s1 - crossPoint;
 				if (!b.IsNearXY())
@@ -744,7 +744,7 @@ namespace ValleLia.Math
 					return false;
 				}
 			}
-			else if (num13 > 1.0)
+			else if (t > 1.0)
 			{
 				PointF b2 = e1 - crossPoint;
 				if (!b2.IsNearXY())
@@ -814,14 +814,14 @@ namespace ValleLia.Math
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsParallel(PointF v1, PointF v2, ref bool IsInversion)
 		{
-			double num = Valvavan(v1, v2);
-			double num2 = v1.Length() * v2.Length();
-			if (Calc.IsNearValue(num, num2))
+			double product = Valvavan(v1, v2);
+			double lengthProduct = v1.Length() * v2.Length();
+			if (Calc.IsNearValue(product, lengthProduct))
 			{
 				IsInversion = false;
 				return true;
 			}
-			if (Calc.IsNearValue(num, 0.0 - num2))
+			if (Calc.IsNearValue(product, 0.0 - lengthProduct))
 			{
 				IsInversion = true;
 				return true;
@@ -832,10 +832,10 @@ namespace ValleLia.Math
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsParallel(PointF v1, PointF v2)
 		{
-			double num = Valvavan(v1, v2);
-			double num2 = v1.Length() * v2.Length();
+			double product = Valvavan(v1, v2);
+			double lengthProduct = v1.Length() * v2.Length();
 			int result;
-			if (!Calc.IsNearValue(System.Math.Abs(num), num2))
+			if (!Calc.IsNearValue(System.Math.Abs(product), lengthProduct))
 			{
 				result = 0;
 			}
@@ -884,13 +884,13 @@ namespace ValleLia.Math
 		{
 			vector.op_DivisionAssignment(vector.Length());
 			PointF b = planePoint - point;
-			float num = Valvavan(planeNormal, b);
-			float num2 = Valvavan(planeNormal, vector);
-			if (Calc.IsNearZero(num2))
+			float numerator = Valvavan(planeNormal, b);
+			float denominator = Valvavan(planeNormal, vector);
+			if (Calc.IsNearZero(denominator))
 			{
 				return point;
 			}
-			return vector * (float)((double)num / (double)num2) + point;
+			return vector * (float)((double)numerator / (double)denominator) + point;
 		}
 
 		public override string ToString()
@@ -933,12 +933,12 @@ namespace ValleLia.Math
 		/// </summary>
 		public static float ComponentsOfVector(PointF vector, PointF axisVector)
 		{
-			float num = axisVector.Length();
-			if (num == 0f)
+			float axisLength = axisVector.Length();
+			if (axisLength == 0f)
 			{
 				return 0f;
 			}
-			return (float)((double)Valvavan(vector, axisVector) / (double)num);
+			return (float)((double)Valvavan(vector, axisVector) / (double)axisLength);
 		}
 
 		public float ComponentsOfVector(PointF axisVector)
@@ -946,10 +946,10 @@ namespace ValleLia.Math
 			float result = 0f;
 			PointF vector = this;
 			PointF axisVector2 = axisVector;
-			float num = axisVector2.Length();
-			if (num != 0f)
+			float axisLength = axisVector2.Length();
+			if (axisLength != 0f)
 			{
-				result = (float)((double)Valvavan(vector, axisVector2) / (double)num);
+				result = (float)((double)Valvavan(vector, axisVector2) / (double)axisLength);
 			}
 			return result;
 		}
