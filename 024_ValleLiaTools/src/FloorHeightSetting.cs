@@ -122,7 +122,7 @@ namespace ValleLia.Tools
 		{
 			get
 			{
-				int num = -1;
+				int floorNo = -1;
 				int i = 0;
 				if (0 < this.floorDatas.Count)
 				{
@@ -130,23 +130,23 @@ namespace ValleLia.Tools
 					{
 						if (Calc.IsNearZero(this.floorDatas[i].Height))
 						{
-							if (num < 0)
+							if (floorNo < 0)
 							{
-								num = i;
+								floorNo = i;
 							}
 							else
 							{
 								string temporaryCurrentFloorName = this.TemporaryCurrentFloorName;
-								int num2;
+								int chosen;
 								if (this.floorDatas[i].Name == temporaryCurrentFloorName)
 								{
-									num2 = i;
+									chosen = i;
 								}
 								else
 								{
-									num2 = num;
+									chosen = floorNo;
 								}
-								num = num2;
+								floorNo = chosen;
 							}
 						}
 						i++;
@@ -155,9 +155,9 @@ namespace ValleLia.Tools
 				}
 				GC.KeepAlive(this);
 				int result;
-				if (num >= 0)
+				if (floorNo >= 0)
 				{
-					result = num;
+					result = floorNo;
 				}
 				else
 				{
@@ -272,15 +272,15 @@ namespace ValleLia.Tools
 		public int GetReviceHeight(double height, ref string floorNameAndHeight)
 		{
 			string text = null;
-			double num = 0.0;
-			int reviceHeight = this.GetReviceHeight(FloorHeightSetting.LookUp, height, ref text, ref num);
-			if (num < 0.0)
+			double relativeHeight = 0.0;
+			int reviceHeight = this.GetReviceHeight(FloorHeightSetting.LookUp, height, ref text, ref relativeHeight);
+			if (relativeHeight < 0.0)
 			{
-				floorNameAndHeight = text + num;
+				floorNameAndHeight = text + relativeHeight;
 			}
 			else
 			{
-				floorNameAndHeight = text + "+" + num;
+				floorNameAndHeight = text + "+" + relativeHeight;
 			}
 			GC.KeepAlive(this);
 			return reviceHeight;
@@ -305,38 +305,38 @@ namespace ValleLia.Tools
 			}
 			else
 			{
-				int num;
+				int floorIndex;
 				if (lookup)
 				{
-					num = 0;
+					floorIndex = 0;
 					for (int i = 0; i < floorCount; i++)
 					{
 						if (height < this[i])
 						{
 							break;
 						}
-						num = i;
+						floorIndex = i;
 					}
-					floorName = this.get_FloorName(num);
-					reviceHeight = height - this[num];
-					result = num;
+					floorName = this.get_FloorName(floorIndex);
+					reviceHeight = height - this[floorIndex];
+					result = floorIndex;
 				}
 				else
 				{
 					int j = 0;
-					num = 0;
+					floorIndex = 0;
 					while (j < floorCount)
 					{
-						num = j;
+						floorIndex = j;
 						if (height <= this[j])
 						{
 							break;
 						}
 						j++;
 					}
-					floorName = this.get_FloorName(num);
-					reviceHeight = height - this[num];
-					result = num;
+					floorName = this.get_FloorName(floorIndex);
+					reviceHeight = height - this[floorIndex];
+					result = floorIndex;
 				}
 			}
 			return result;
@@ -353,31 +353,31 @@ namespace ValleLia.Tools
 		/// </summary>
 		public double GetReviceHeightFromFloor(double height, string floorName)
 		{
-			double num = this.ExternalOffset + height;
-			double num2 = 0.0;
-			if (this.GetFloorLevel(floorName, ref num2) >= 0)
+			double revised = this.ExternalOffset + height;
+			double floorLevel = 0.0;
+			if (this.GetFloorLevel(floorName, ref floorLevel) >= 0)
 			{
-				num -= num2;
+				revised -= floorLevel;
 			}
-			return num;
+			return revised;
 		}
 
 		public string GetHeightString(double height, string baseFloor)
 		{
-			double num = this.ExternalOffset + height;
-			double num2 = 0.0;
-			if (this.GetFloorLevel(baseFloor, ref num2) >= 0)
+			double revised = this.ExternalOffset + height;
+			double floorLevel = 0.0;
+			if (this.GetFloorLevel(baseFloor, ref floorLevel) >= 0)
 			{
-				num -= num2;
+				revised -= floorLevel;
 			}
 			string result;
-			if (num < 0.0)
+			if (revised < 0.0)
 			{
-				result = baseFloor + num;
+				result = baseFloor + revised;
 			}
 			else
 			{
-				result = baseFloor + "+" + num;
+				result = baseFloor + "+" + revised;
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -403,13 +403,13 @@ namespace ValleLia.Tools
 		/// </summary>
 		public double GetHeight(string floorName, double reviceHeight)
 		{
-			double num = 0.0;
-			if (this.GetFloorLevel(floorName, ref num) < 0)
+			double level = 0.0;
+			if (this.GetFloorLevel(floorName, ref level) < 0)
 			{
-				num = 0.0;
+				level = 0.0;
 			}
-			num += reviceHeight;
-			return num;
+			level += reviceHeight;
+			return level;
 		}
 
 		/// <summary>
@@ -420,39 +420,39 @@ namespace ValleLia.Tools
 		public double GetHeight(string floorNameAndHeight)
 		{
 			string text = "";
-			bool flag = false;
-			int num = floorNameAndHeight.IndexOf('+');
-			if (num == -1)
+			bool isNegative = false;
+			int signIndex = floorNameAndHeight.IndexOf('+');
+			if (signIndex == -1)
 			{
-				num = floorNameAndHeight.IndexOf('-');
-				if (num >= 0)
+				signIndex = floorNameAndHeight.IndexOf('-');
+				if (signIndex >= 0)
 				{
-					flag = true;
+					isNegative = true;
 				}
 			}
-			double num2;
-			if (num >= 0)
+			double value;
+			if (signIndex >= 0)
 			{
-				text = floorNameAndHeight.Substring(0, num);
-				num2 = StringConvert.ToDouble(floorNameAndHeight.Substring(num + 1));
-				if (flag)
+				text = floorNameAndHeight.Substring(0, signIndex);
+				value = StringConvert.ToDouble(floorNameAndHeight.Substring(signIndex + 1));
+				if (isNegative)
 				{
-					num2 *= -1.0;
+					value *= -1.0;
 				}
 			}
 			else
 			{
-				num2 = StringConvert.ToDouble(floorNameAndHeight);
+				value = StringConvert.ToDouble(floorNameAndHeight);
 			}
 			if (!string.IsNullOrEmpty(text))
 			{
-				double num3 = 0.0;
-				if (this.GetFloorLevel(text, ref num3) >= 0)
+				double floorLevel = 0.0;
+				if (this.GetFloorLevel(text, ref floorLevel) >= 0)
 				{
-					num2 = num3 + num2;
+					value = floorLevel + value;
 				}
 			}
-			return num2;
+			return value;
 		}
 
 		public int GetFloorLevel(string floorName, ref double height)
@@ -713,17 +713,17 @@ namespace ValleLia.Tools
 		/// </summary>
 		public int GetOffset(string baseFloorName, string floorName)
 		{
-			int num = this.Find(baseFloorName);
-			if (num < 0)
+			int baseIndex = this.Find(baseFloorName);
+			if (baseIndex < 0)
 			{
-				num = this.CurrentFloorNo;
+				baseIndex = this.CurrentFloorNo;
 			}
-			int num2 = this.Find(floorName);
-			if (num2 < 0)
+			int floorIndex = this.Find(floorName);
+			if (floorIndex < 0)
 			{
-				num2 = this.CurrentFloorNo;
+				floorIndex = this.CurrentFloorNo;
 			}
-			return num2 - num;
+			return floorIndex - baseIndex;
 		}
 
 		/// <summary>
@@ -732,21 +732,21 @@ namespace ValleLia.Tools
 		/// </summary>
 		public string GetFloorName(string baseFloorName, int offset)
 		{
-			int num = this.Find(baseFloorName);
-			if (num < 0)
+			int index = this.Find(baseFloorName);
+			if (index < 0)
 			{
-				num = this.CurrentFloorNo;
+				index = this.CurrentFloorNo;
 			}
-			num += offset;
-			if (num < 0)
+			index += offset;
+			if (index < 0)
 			{
-				num = 0;
+				index = 0;
 			}
-			if (num >= this.FloorCount)
+			if (index >= this.FloorCount)
 			{
-				num = this.FloorCount - 1;
+				index = this.FloorCount - 1;
 			}
-			return this.get_FloorName(num);
+			return this.get_FloorName(index);
 		}
 
 		/// <summary>
@@ -755,37 +755,37 @@ namespace ValleLia.Tools
 		/// </summary>
 		public string GetZPositionText(Point point)
 		{
-			double num = 0.0;
+			double relativeHeight = 0.0;
 			string text = null;
 			text = null;
 			double z = point.Z;
 			double reviceHeight = z;
 			string result2;
-			if (this.GetReviceHeight(FloorHeightSetting.LookUp, reviceHeight, ref text, ref num) < 0)
+			if (this.GetReviceHeight(FloorHeightSetting.LookUp, reviceHeight, ref text, ref relativeHeight) < 0)
 			{
-				double num2 = Calc.Round(z, 0);
-				result2 = num2.ToString();
+				double roundedZ = Calc.Round(z, 0);
+				result2 = roundedZ.ToString();
 			}
 			else
 			{
-				num = Calc.Round(num, 0);
+				relativeHeight = Calc.Round(relativeHeight, 0);
 				if (!string.IsNullOrEmpty(text))
 				{
-					if (num < 0.0)
+					if (relativeHeight < 0.0)
 					{
-						double num3 = num;
-						result2 = text + num3.ToString();
+						double value = relativeHeight;
+						result2 = text + value.ToString();
 					}
 					else
 					{
-						double num4 = num;
-						result2 = text + "+" + num4.ToString();
+						double value = relativeHeight;
+						result2 = text + "+" + value.ToString();
 					}
 				}
 				else
 				{
-					double num5 = num;
-					result2 = num5.ToString();
+					double value = relativeHeight;
+					result2 = value.ToString();
 				}
 			}
 			GC.KeepAlive(this);
@@ -796,13 +796,13 @@ namespace ValleLia.Tools
 		{
 			if (!string.IsNullOrEmpty(floorName))
 			{
-				double num = this.ExternalOffset + z;
-				double num2 = 0.0;
-				if (this.GetFloorLevel(floorName, ref num2) >= 0)
+				double revised = this.ExternalOffset + z;
+				double floorLevel = 0.0;
+				if (this.GetFloorLevel(floorName, ref floorLevel) >= 0)
 				{
-					num -= num2;
+					revised -= floorLevel;
 				}
-				z = num;
+				z = revised;
 			}
 			string result = StringConvert.ToStringFromHeight(floorName, z);
 			GC.KeepAlive(this);
@@ -865,7 +865,7 @@ namespace ValleLia.Tools
 		public List<string> GetMoveFloorToEntitiesList()
 		{
 			List<string> list = new List<string>();
-			List<FloorHeightSetting.FloorData> list2 = this.GetList();
+			List<FloorHeightSetting.FloorData> floors = this.GetList();
 			List<FloorHeightSetting.FloorData> reverseList = this.GetReverseList();
 			for (int i = 0; i < reverseList.Count; i++)
 			{
@@ -875,13 +875,13 @@ namespace ValleLia.Tools
 					break;
 				}
 			}
-			for (int j = 0; j < list2.Count; j++)
+			for (int j = 0; j < floors.Count; j++)
 			{
-				if (list2[j].Height == 0.0)
+				if (floors[j].Height == 0.0)
 				{
 					break;
 				}
-				list.Add(list2[j].Name);
+				list.Add(floors[j].Name);
 			}
 			GC.KeepAlive(this);
 			return list;
@@ -896,8 +896,8 @@ namespace ValleLia.Tools
 			List<double> list = new List<double>();
 			for (int i = this.floorDatas.Count - 1; i > 0; i--)
 			{
-				int num = i - 1;
-				double height = this.floorDatas[num].Height;
+				int lowerIndex = i - 1;
+				double height = this.floorDatas[lowerIndex].Height;
 				double height2 = this.floorDatas[i].Height;
 				list.Add((height2 + height) * 0.5);
 			}
@@ -919,25 +919,25 @@ namespace ValleLia.Tools
 		public bool Load(SettingsProvider reader, string key)
 		{
 			string text = null;
-			string text2 = null;
+			string currentFloorName = null;
 			this.floorDatas.Clear();
-			int num = 0;
-			reader.GetValue(key + "Count", ref num);
-			for (int i = 0; i < num; i++)
+			int count = 0;
+			reader.GetValue(key + "Count", ref count);
+			for (int i = 0; i < count; i++)
 			{
-				string text3 = key + i + ".";
+				string prefix = key + i + ".";
 				FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
 				text = "";
-				reader.GetValue(text3 + "Name", ref text);
+				reader.GetValue(prefix + "Name", ref text);
 				floorData.Name = text;
-				double num2 = 0.0;
-				reader.GetValue(text3 + "Height", ref num2);
-				floorData.Height = num2;
+				double height = 0.0;
+				reader.GetValue(prefix + "Height", ref height);
+				floorData.Height = height;
 				this.floorDatas.Add(floorData);
 			}
-			text2 = null;
-			reader.GetValue(key + "TemporaryCurrentFloorName", ref text2);
-			this.TemporaryCurrentFloorName = text2;
+			currentFloorName = null;
+			reader.GetValue(key + "TemporaryCurrentFloorName", ref currentFloorName);
+			this.TemporaryCurrentFloorName = currentFloorName;
 			GC.KeepAlive(this);
 			return true;
 		}
@@ -1002,9 +1002,9 @@ namespace ValleLia.Tools
 		public void Read(DictionaryReader reader, string key)
 		{
 			this.floorDatas.Clear();
-			int num = 0;
-			reader.ReadInt32(key + "Count", ref num);
-			for (int i = 0; i < num; i++)
+			int count = 0;
+			reader.ReadInt32(key + "Count", ref count);
+			for (int i = 0; i < count; i++)
 			{
 				string text = key + i + ".";
 				FloorHeightSetting.FloorData floorData = new FloorHeightSetting.FloorData();
