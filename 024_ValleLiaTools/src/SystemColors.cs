@@ -153,13 +153,13 @@ namespace ValleLia.Tools
             SystemColorNo index;
             XmlElement item;
             Color color;
-            int num;
-            int num2;
-            int num3;
+            int blue;
+            int green;
+            int red;
             Color color2;
-            int num4;
-            int num5;
-            int num6;
+            int backBlue;
+            int backGreen;
+            int backRed;
             var xmlDocument = Xml.OpenXmlDocument(filename);
             if (xmlDocument == null)
             {
@@ -194,23 +194,23 @@ namespace ValleLia.Tools
                         itemElement = xmlElement["BlackBackColor"];
                         if (itemElement != null)
                         {
-                            num6 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
-                            num5 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
-                            num4 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
+                            backRed = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
+                            backGreen = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
+                            backBlue = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
                             // Alpha is always forced to 255, so colours read from the file are
                             // always opaque. Color.FromArgb throws if any component is outside 0
                             // to 255.
-                            color2 = Color.FromArgb(255, num6, num5, num4);
+                            color2 = Color.FromArgb(255, backRed, backGreen, backBlue);
                             this.items[(int)index].BlackBackColor = color2;
                         }
 
                         item = xmlElement["NormalColor"];
                         if (item != null)
                         {
-                            num3 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
-                            num2 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
-                            num = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
-                            color = Color.FromArgb(255, num3, num2, num);
+                            red = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
+                            green = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
+                            blue = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
+                            color = Color.FromArgb(255, red, green, blue);
                             this.items[(int)index].NormalColor = color;
                         }
                     }
@@ -230,13 +230,13 @@ namespace ValleLia.Tools
             SystemColorNo index;
             XmlElement itemElement;
             Color color;
-            int num;
-            int num2;
-            int num3;
+            int blue;
+            int green;
+            int red;
             Color color2;
-            int num4;
-            int num5;
-            int num6;
+            int backBlue;
+            int backGreen;
+            int backRed;
             XmlDocument xmlDocument = Xml.OpenXmlDocument(filename);
             if (xmlDocument == null)
             {
@@ -261,20 +261,20 @@ namespace ValleLia.Tools
                             itemElement = xmlElement["BlackBackColor"];
                             if (itemElement != null)
                             {
-                                num6 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
-                                num5 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
-                                num4 = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
-                                color2 = Color.FromArgb(255, num6, num5, num4);
+                                backRed = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Red"));
+                                backGreen = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Green"));
+                                backBlue = ValleLia.Math.StringConvert.ToInt32(itemElement.GetAttribute("Blue"));
+                                color2 = Color.FromArgb(255, backRed, backGreen, backBlue);
                                 this.items[(int)index].BlackBackColor = color2;
                             }
 
                             item = xmlElement["NormalColor"];
                             if (item != null)
                             {
-                                num3 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
-                                num2 = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
-                                num = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
-                                color = Color.FromArgb(255, num3, num2, num);
+                                red = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Red"));
+                                green = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Green"));
+                                blue = ValleLia.Math.StringConvert.ToInt32(item.GetAttribute("Blue"));
+                                color = Color.FromArgb(255, red, green, blue);
                                 this.items[(int)index].NormalColor = color;
                             }
                         }
@@ -290,7 +290,7 @@ namespace ValleLia.Tools
         /// </summary>
         public bool Save(string filename)
         {
-            short num;
+            short slot;
             XmlElement itemElement;
             XmlElement item;
             string namespaceURI;
@@ -308,10 +308,10 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            num = 0;
+            slot = 0;
             do
             {
-                if (this.items[num].Category != SystemColorCategory.Fix)
+                if (this.items[slot].Category != SystemColorCategory.Fix)
                 {
                     namespaceURI = documentElement.NamespaceURI;
                     itemElement = xmlDocument.CreateElement("SystemColor", namespaceURI);
@@ -320,26 +320,26 @@ namespace ValleLia.Tools
                     documentElement.AppendChild(itemElement);
                     itemElement.AppendChild(item);
                     itemElement.AppendChild(xmlElement);
-                    itemElement.SetAttribute("ID", ((SystemColorNo)num).ToString());
+                    itemElement.SetAttribute("ID", ((SystemColorNo)slot).ToString());
                     // Name is written only when it is non-empty. Load ignores it in any case.
-                    if (!string.IsNullOrEmpty(this.items[num].Name))
+                    if (!string.IsNullOrEmpty(this.items[slot].Name))
                     {
-                        itemElement.SetAttribute("Name", this.items[num].Name);
+                        itemElement.SetAttribute("Name", this.items[slot].Name);
                     }
 
                     // Only R, G and B are stored. Alpha is not kept, and readers restore it as
                     // 255.
-                    item.SetAttribute("Red", this.items[num].NormalColor.R.ToString());
-                    item.SetAttribute("Green", this.items[num].NormalColor.G.ToString());
-                    item.SetAttribute("Blue", this.items[num].NormalColor.B.ToString());
-                    xmlElement.SetAttribute("Red", this.items[num].BlackBackColor.R.ToString());
-                    xmlElement.SetAttribute("Green", this.items[num].BlackBackColor.G.ToString());
-                    xmlElement.SetAttribute("Blue", this.items[num].BlackBackColor.B.ToString());
+                    item.SetAttribute("Red", this.items[slot].NormalColor.R.ToString());
+                    item.SetAttribute("Green", this.items[slot].NormalColor.G.ToString());
+                    item.SetAttribute("Blue", this.items[slot].NormalColor.B.ToString());
+                    xmlElement.SetAttribute("Red", this.items[slot].BlackBackColor.R.ToString());
+                    xmlElement.SetAttribute("Green", this.items[slot].BlackBackColor.G.ToString());
+                    xmlElement.SetAttribute("Blue", this.items[slot].BlackBackColor.B.ToString());
                 }
 
-                num++;
+                slot++;
             }
-            while (num < 72);
+            while (slot < 72);
             xmlDocument.Save(filename);
             return true;
         }
@@ -351,53 +351,53 @@ namespace ValleLia.Tools
         /// </summary>
         public void Read(Stream stream)
         {
-            short num;
+            short slot;
             Color color;
             Color color2;
-            int num2;
-            int num3;
-            int num4;
-            int num5;
-            int num6;
-            int num7;
+            int backBlue;
+            int backGreen;
+            int backRed;
+            int blue;
+            int green;
+            int red;
             BinaryReader binaryReader = new BinaryReader(stream);
             // A count of zero or less reads nothing more.
-            int num8 = binaryReader.ReadInt32();
+            int count = binaryReader.ReadInt32();
 
-            if (0 < num8)
+            if (0 < count)
             {
                 var items = this.items;
-                int num9 = num8;
+                int remaining = count;
                 do
                 {
                     // All six values are read even for Fix entries, so the stream stays aligned
                     // for the next record.
-                    num = (short)ValleLia.Math.StringConvert.ToEnum<SystemColorNo>(binaryReader.ReadString());
-                    num7 = binaryReader.ReadInt32();
-                    num6 = binaryReader.ReadInt32();
-                    num5 = binaryReader.ReadInt32();
-                    num4 = binaryReader.ReadInt32();
-                    num3 = binaryReader.ReadInt32();
-                    num2 = binaryReader.ReadInt32();
-                    if (items[num].Category != SystemColorCategory.Fix)
+                    slot = (short)ValleLia.Math.StringConvert.ToEnum<SystemColorNo>(binaryReader.ReadString());
+                    red = binaryReader.ReadInt32();
+                    green = binaryReader.ReadInt32();
+                    blue = binaryReader.ReadInt32();
+                    backRed = binaryReader.ReadInt32();
+                    backGreen = binaryReader.ReadInt32();
+                    backBlue = binaryReader.ReadInt32();
+                    if (items[slot].Category != SystemColorCategory.Fix)
                     {
-                        color = Color.FromArgb(255, num7, num6, num5);
-                        items[num].NormalColor = color;
-                        color2 = System.Drawing.Color.FromArgb(255, num4, num3, num2);
-                        items[num].BlackBackColor = color2;
+                        color = Color.FromArgb(255, red, green, blue);
+                        items[slot].NormalColor = color;
+                        color2 = System.Drawing.Color.FromArgb(255, backRed, backGreen, backBlue);
+                        items[slot].BlackBackColor = color2;
                     }
-                    num9--;
+                    remaining--;
                 }
-                while (num9 > 0);
+                while (remaining > 0);
             }
         }
 
         public void Write(Stream stream)
         {
-            short num;
+            short slot;
 
             BinaryWriter binaryWriter = new BinaryWriter(stream);
-            int num2 = 0;
+            int count = 0;
 
             // The count has to be written first so that Read knows how many records follow. It
             // counts only non-Fix entries, the same ones written below.
@@ -405,27 +405,27 @@ namespace ValleLia.Tools
             {
                 if (this.items[i].Category != SystemColorCategory.Fix)
                 {
-                    num2++;
+                    count++;
                 }
             }
 
-            binaryWriter.Write(num2);
-            num = 0;
+            binaryWriter.Write(count);
+            slot = 0;
             do
             {
-                if (this.items[num].Category != SystemColorCategory.Fix)
+                if (this.items[slot].Category != SystemColorCategory.Fix)
                 {
-                    binaryWriter.Write(((SystemColorNo)num).ToString());
-                    binaryWriter.Write((int)this.items[num].NormalColor.R);
-                    binaryWriter.Write((int)this.items[num].NormalColor.G);
-                    binaryWriter.Write((int)this.items[num].NormalColor.B);
-                    binaryWriter.Write((int)this.items[num].BlackBackColor.R);
-                    binaryWriter.Write((int)this.items[num].BlackBackColor.G);
-                    binaryWriter.Write((int)this.items[num].BlackBackColor.B);
+                    binaryWriter.Write(((SystemColorNo)slot).ToString());
+                    binaryWriter.Write((int)this.items[slot].NormalColor.R);
+                    binaryWriter.Write((int)this.items[slot].NormalColor.G);
+                    binaryWriter.Write((int)this.items[slot].NormalColor.B);
+                    binaryWriter.Write((int)this.items[slot].BlackBackColor.R);
+                    binaryWriter.Write((int)this.items[slot].BlackBackColor.G);
+                    binaryWriter.Write((int)this.items[slot].BlackBackColor.B);
                 }
-                num++;
+                slot++;
             }
-            while (num < 72);
+            while (slot < 72);
             // Only flushed, not disposed, so the caller's stream stays open.
             binaryWriter.Flush();
         }
