@@ -21,94 +21,94 @@ namespace ValleLia.Math
 		public Range(PointF point1,PointF point2,PointF point3,PointF point4)
 		{
 			float point_X = point1.X;
-			float num = point2.X;
-			if (point_X < num)
+			float x = point2.X;
+			if (point_X < x)
 			{
 				Min.X = point_X;
-				Max.X = num;
+				Max.X = x;
 			}
 			else
 			{
-				Min.X = num;
+				Min.X = x;
 				Max.X = point_X;
 			}
 			float point_Y = point1.Y;
-			float num2 = point2.Y;
-			if (point_Y < num2)
+			float y = point2.Y;
+			if (point_Y < y)
 			{
 				Min.Y = point_Y;
-				Max.Y = num2;
+				Max.Y = y;
 			}
 			else
 			{
-				Min.Y = num2;
+				Min.Y = y;
 				Max.Y = point_Y;
 			}
 			float point_Z = point1.Z;
-			float num3 = point2.Z;
-			if (point_Z < num3)
+			float z = point2.Z;
+			if (point_Z < z)
 			{
 				Min.Z = point_Z;
-				Max.Z = num3;
+				Max.Z = z;
 			}
 			else
 			{
-				Min.Z = num3;
+				Min.Z = z;
 				Max.Z = point_Z;
 			}
-			num = point3.X;
-			if (num > Max.X)
+			x = point3.X;
+			if (x > Max.X)
 			{
-				Max.X = num;
+				Max.X = x;
 			}
-			else if (num < Min.X)
+			else if (x < Min.X)
 			{
-				Min.X = num;
+				Min.X = x;
 			}
-			num2 = point3.Y;
-			if (num2 > Max.Y)
+			y = point3.Y;
+			if (y > Max.Y)
 			{
-				Max.Y = num2;
+				Max.Y = y;
 			}
-			else if (num2 < Min.Y)
+			else if (y < Min.Y)
 			{
-				Min.Y = num2;
+				Min.Y = y;
 			}
-			num3 = point3.Z;
-			if (num3 > Max.Z)
+			z = point3.Z;
+			if (z > Max.Z)
 			{
-				Max.Z = num3;
+				Max.Z = z;
 			}
-			else if (num3 < Min.Z)
+			else if (z < Min.Z)
 			{
-				Min.Z = num3;
+				Min.Z = z;
 			}
-			num = point4.X;
-			if (num > Max.X)
+			x = point4.X;
+			if (x > Max.X)
 			{
-				Max.X = num;
+				Max.X = x;
 			}
-			else if (num < Min.X)
+			else if (x < Min.X)
 			{
-				Min.X = num;
+				Min.X = x;
 			}
-			num2 = point4.Y;
-			if (num2 > Max.Y)
+			y = point4.Y;
+			if (y > Max.Y)
 			{
-				Max.Y = num2;
+				Max.Y = y;
 			}
-			else if (num2 < Min.Y)
+			else if (y < Min.Y)
 			{
-				Min.Y = num2;
+				Min.Y = y;
 			}
-			num3 = point4.Z;
-			if (num3 > Max.Z)
+			z = point4.Z;
+			if (z > Max.Z)
 			{
-				Max.Z = num3;
+				Max.Z = z;
 			}
-			else if (num3 < Min.Z)
+			else if (z < Min.Z)
 			{
-				Min.Z = num3;
+				Min.Z = z;
 			}
 		}
 		#endregion
@@ -116,41 +116,41 @@ namespace ValleLia.Math
 		#region	public Range(PointF point1, PointF point2)
 		public Range(PointF point1,PointF point2)
 		{
-			float num = point1.X;
-			float num3 = point2.X;
-			if (num < num3)
+			float x1 = point1.X;
+			float x2 = point2.X;
+			if (x1 < x2)
 			{
-				Min.X = num;
-				Max.X = num3;
+				Min.X = x1;
+				Max.X = x2;
 			}
 			else
 			{
-				Min.X = num3;
-				Max.X = num;
+				Min.X = x2;
+				Max.X = x1;
 			}
-			float num4 = point1.Y;
-			float num2 = point2.Y;
-			if (num4 < num2)
+			float y1 = point1.Y;
+			float y2 = point2.Y;
+			if (y1 < y2)
 			{
-				Min.Y = num4;
-				Max.Y = num2;
-			}
-			else
-			{
-				Min.Y = num2;
-				Max.Y = num4;
-			}
-			float num5 = point1.Z;
-			float num6 = point2.Z;
-			if (num5 < num6)
-			{
-				Min.Z = num5;
-				Max.Z = num6;
+				Min.Y = y1;
+				Max.Y = y2;
 			}
 			else
 			{
-				Min.Z = num6;
-				Max.Z = num5;
+				Min.Y = y2;
+				Max.Y = y1;
+			}
+			float z1 = point1.Z;
+			float z2 = point2.Z;
+			if (z1 < z2)
+			{
+				Min.Z = z1;
+				Max.Z = z2;
+			}
+			else
+			{
+				Min.Z = z2;
+				Max.Z = z1;
 			}
 		}
 		#endregion	
@@ -234,33 +234,33 @@ namespace ValleLia.Math
 		#region public void Include(Range range)
 		public void Include(Range range)
 		{
-			double num = Max.X;
-			if (num < range.Max.X)
+			double current = Max.X;
+			if (current < range.Max.X)
 			{
 				Max.X = range.Max.X;
 			}
-			num = Max.Y;
-			if (num < range.Max.Y)
+			current = Max.Y;
+			if (current < range.Max.Y)
 			{
 				Max.Y = range.Max.Y;
 			}
-			num = Max.Z;
-			if (num < range.Max.Z)
+			current = Max.Z;
+			if (current < range.Max.Z)
 			{
 				Max.Z = range.Max.Z;
 			}
-			num = Min.X;
-			if (num > range.Min.X)
+			current = Min.X;
+			if (current > range.Min.X)
 			{
 				Min.X = range.Min.X;
 			}
-			num = Min.Y;
-			if (num > range.Min.Y)
+			current = Min.Y;
+			if (current > range.Min.Y)
 			{
 				Min.Y = range.Min.Y;
 			}
-			num = Min.Z;
-			if (num > range.Min.Z)
+			current = Min.Z;
+			if (current > range.Min.Z)
 			{
 				Min.Z = range.Min.Z;
 			}
