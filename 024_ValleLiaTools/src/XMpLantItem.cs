@@ -112,10 +112,10 @@ namespace ValleLia.Tools
         /// </summary>
         protected double GetLength(string units, string value)
         {
-            var num = StringConvert.ToDouble(value);
+            var length = StringConvert.ToDouble(value);
             if (units == "Micron")
             {
-                num *= 0.001;
+                length *= 0.001;
             }
             else if (!(units == "Centimetre") && !(units == "cm"))
             {
@@ -131,53 +131,53 @@ namespace ValleLia.Tools
                                 {
                                     if (units == "Mile")
                                     {
-                                        num *= 1609344.0;
+                                        length *= 1609344.0;
                                     }
                                 }
                                 else
                                 {
-                                    num *= 914.4;
+                                    length *= 914.4;
                                 }
                             }
                             else
                             {
-                                num *= 304.8;
+                                length *= 304.8;
                             }
                         }
                         else
                         {
-                            num *= 25.4;
+                            length *= 25.4;
                         }
                     }
                     else
                     {
-                        num *= 1000000.0;
+                        length *= 1000000.0;
                     }
                 }
                 else
                 {
-                    num *= 1000.0;
+                    length *= 1000.0;
                 }
             }
             else
             {
-                num *= 10.0;
+                length *= 10.0;
             }
             GC.KeepAlive(this);
-            return num;
+            return length;
         }
         /// <summary>
         /// Radians are converted to degrees; any other unit is taken to be degrees already.
         /// </summary>
         protected double GetAngle(string units, string value)
         {
-            var num = StringConvert.ToDouble(value);
+            var angle = StringConvert.ToDouble(value);
             if (units == "rad" || units == "Radian")
             {
-                num = Angle.ToDegree(num);
+                angle = Angle.ToDegree(angle);
             }
             GC.KeepAlive(this);
-            return num;
+            return angle;
         }
         /// <summary>
         /// Expects sizeArray in ascending order. Scans to the first entry not below size, then
@@ -187,29 +187,29 @@ namespace ValleLia.Tools
         /// </summary>
         protected int GetNearValueIndex(double[] sizeArray, double size)
         {
-            var num = 0;
-            var num2 = sizeArray.Length - 1;
-            if (0 < num2)
+            var index = 0;
+            var lastIndex = sizeArray.Length - 1;
+            if (0 < lastIndex)
             {
-                while (size > sizeArray[num])
+                while (size > sizeArray[index])
                 {
-                    num++;
-                    if (num >= num2)
+                    index++;
+                    if (index >= lastIndex)
                     {
                         break;
                     }
                 }
-                if (num > 0)
+                if (index > 0)
                 {
-                    var num3 = System.Math.Abs(size - sizeArray[num - 1]);
-                    if (num3 < System.Math.Abs(size - sizeArray[num]))
+                    var lowerDistance = System.Math.Abs(size - sizeArray[index - 1]);
+                    if (lowerDistance < System.Math.Abs(size - sizeArray[index]))
                     {
-                        num--;
+                        index--;
                     }
                 }
             }
             GC.KeepAlive(this);
-            return num;
+            return index;
         }
         /// <summary>
         /// Rotates vector in plan so it meets baseVector at angle, on the side vector already lies,
@@ -227,16 +227,16 @@ namespace ValleLia.Tools
                 var matrix = Matrix.ToPlane(Point.ZVector, baseVector);
                 var matrix2 = Matrix.FromPlane(Point.ZVector, baseVector);
                 vector *= matrix;
-                double num;
+                double rotation;
                 if (vector.Y >= 0.0)
                 {
-                    num = angle;
+                    rotation = angle;
                 }
                 else
                 {
-                    num = -angle;
+                    rotation = -angle;
                 }
-                var matrix3 = Matrix.RotationZ(num);
+                var matrix3 = Matrix.RotationZ(rotation);
                 vector = Point.XVector * length * matrix3;
                 vector *= matrix2;
                 vector.Z = z;
@@ -274,9 +274,9 @@ namespace ValleLia.Tools
                         name = "GenericAttributes";
                         if (childElement.Name == name)
                         {
-                            foreach (var obj2 in childElement.ChildNodes)
+                            foreach (var attributeNode in childElement.ChildNodes)
                             {
-                                var xmlElement2 = obj2 as XmlElement;
+                                var xmlElement2 = attributeNode as XmlElement;
                                 if (xmlElement2 != null)
                                 {
                                     var attribute2 = xmlElement2.GetAttribute("Name");
@@ -298,28 +298,28 @@ namespace ValleLia.Tools
                                     }
                                     else if (attribute2 != "ConnectionSize" && attribute2.StartsWith("Connection"))
                                     {
-                                        var num = StringConvert.ToInt32(attribute2.Substring(10));
+                                        var slot = StringConvert.ToInt32(attribute2.Substring(10));
                                         if (XMpLantItemType != XMpLantItemTypes.Block)
                                         {
-                                            num--;
+                                            slot--;
                                         }
                                         // The bound is the attribute count, which limits how far
                                         // the list can be padded with zeros.
-                                        if (num >= 0 && num < childElement.ChildNodes.Count)
+                                        if (slot >= 0 && slot < childElement.ChildNodes.Count)
                                         {
-                                            while (num >= connections.Count)
+                                            while (slot >= connections.Count)
                                             {
                                                 connections.Add(0);
                                             }
-                                            connections[num] = StringConvert.ToInt32(xmlElement2.GetAttribute("Value"));
+                                            connections[slot] = StringConvert.ToInt32(xmlElement2.GetAttribute("Value"));
                                         }
                                     }
                                     else if (attribute2 == "PipingInfoID")
                                     {
-                                        var text2 = xmlElement2.GetAttribute("Value");
-                                        if (!string.IsNullOrEmpty(text2))
+                                        var valueText = xmlElement2.GetAttribute("Value");
+                                        if (!string.IsNullOrEmpty(valueText))
                                         {
-                                            PipingInfoID = StringConvert.ToInt32(text2);
+                                            PipingInfoID = StringConvert.ToInt32(valueText);
                                         }
                                     }
                                 }
@@ -336,19 +336,19 @@ namespace ValleLia.Tools
         /// </summary>
         public virtual void ReplaceID(int oldID, int newID)
         {
-            var num = 0;
+            var index = 0;
             var count = connections.Count;
             if (0 < count)
             {
                 do
                 {
-                    if (connections[num] == oldID)
+                    if (connections[index] == oldID)
                     {
-                        connections[num] = newID;
+                        connections[index] = newID;
                     }
-                    num++;
+                    index++;
                     count = connections.Count;
-                } while (num < count);
+                } while (index < count);
             }
             GC.KeepAlive(this);
         }
@@ -357,19 +357,19 @@ namespace ValleLia.Tools
         }
         public int GetConnetNo(int id)
         {
-            var num = 0;
+            var index = 0;
             var count = connections.Count;
             if (0 < count)
             {
                 do
                 {
-                    if (connections[num] == id)
+                    if (connections[index] == id)
                     {
-                        return num;
+                        return index;
                     }
-                    num++;
+                    index++;
                     count = connections.Count;
-                } while (num < count);
+                } while (index < count);
             }
             GC.KeepAlive(this);
             return -1;
@@ -432,50 +432,50 @@ namespace ValleLia.Tools
                     2.86,
                     5.71
                 };
-                var num = 5.71;
-                var num2 = vector.Tilt();
-                num2 = System.Math.Abs(num2);
+                var slope = 5.71;
+                var tilt = vector.Tilt();
+                tilt = System.Math.Abs(tilt);
                 var count = list.Length;
                 // Only tilts up to 5.71° plus tolerance are snapped to a slope; steeper tilts keep
                 // their angle.
-                if (correctTilt && num2 <= list[count - 1] + epsAngle + 0.001)
+                if (correctTilt && tilt <= list[count - 1] + epsAngle + 0.001)
                 {
-                    var num3 = 90.0;
-                    var num4 = 0.0;
-                    var num5 = 0;
+                    var bestDistance = 90.0;
+                    var bestSlope = 0.0;
+                    var index = 0;
                     do
                     {
-                        var num6 = list[num5];
-                        var num7 = System.Math.Abs(num6 - num2);
-                        if (num7 > num3)
+                        var candidate = list[index];
+                        var distance = System.Math.Abs(candidate - tilt);
+                        if (distance > bestDistance)
                         {
-                            num = num4;
+                            slope = bestSlope;
                             break;
                         }
-                        num3 = num7;
-                        num4 = num6;
-                        num5++;
-                    } while (num5 < list.Length);
-                    var flag = false;
+                        bestDistance = distance;
+                        bestSlope = candidate;
+                        index++;
+                    } while (index < list.Length);
+                    var downward = false;
                     if (vector.Z < 0.0)
                     {
-                        flag = true;
+                        downward = true;
                     }
                     // The slope is applied as Z on a unit XY vector; the final normalisation makes
                     // it a true direction.
                     vector = vector.UnitVectorXY();
                     double z;
-                    if (flag)
+                    if (downward)
                     {
-                        z = -System.Math.Tan(num * System.Math.PI / 180.0);
+                        z = -System.Math.Tan(slope * System.Math.PI / 180.0);
                     }
                     else
                     {
-                        z = System.Math.Tan(num * System.Math.PI / 180.0);
+                        z = System.Math.Tan(slope * System.Math.PI / 180.0);
                     }
                     vector.Z = z;
                 }
-                else if (num2 <= epsAngle + 0.001)
+                else if (tilt <= epsAngle + 0.001)
                 {
                     vector.Z = 0.0;
                 }
@@ -503,7 +503,7 @@ namespace ValleLia.Tools
         /// </summary>
         public bool IsEdgeItem()
         {
-            var num = 0;
+            var usedCount = 0;
             var enumerator = connections.GetEnumerator();
             if (enumerator.MoveNext())
             {
@@ -511,10 +511,10 @@ namespace ValleLia.Tools
                 {
                     if (enumerator.Current >= 0)
                     {
-                        num++;
+                        usedCount++;
                     }
                 } while (enumerator.MoveNext());
-                if (num > 1)
+                if (usedCount > 1)
                 {
                     GC.KeepAlive(this);
                     return false;
