@@ -630,18 +630,18 @@ namespace ValleLia.Tools
 
 		public bool ContainsGroup(string groupName)
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < this.groupList.Count)
 			{
 				do
 				{
-					if (groupName == this.groupList[num])
+					if (groupName == this.groupList[i])
 					{
 						return true;
 					}
-					num = checked(num + 1);
+					i = checked(i + 1);
 				}
-				while (num < this.groupList.Count);
+				while (i < this.groupList.Count);
 			}
 			GC.KeepAlive(this);
 			return false;
@@ -670,18 +670,18 @@ namespace ValleLia.Tools
 
 		public int IndexOfGroup(string groupName)
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < this.groupList.Count)
 			{
 				do
 				{
-					if (groupName == this.groupList[num])
+					if (groupName == this.groupList[i])
 					{
-						return num;
+						return i;
 					}
-					num = checked(num + 1);
+					i = checked(i + 1);
 				}
-				while (num < this.groupList.Count);
+				while (i < this.groupList.Count);
 			}
 			GC.KeepAlive(this);
 			return -1;
@@ -697,17 +697,17 @@ namespace ValleLia.Tools
 				this.dictionary = new Dictionary<string, int>();
 			}
 			else this.dictionary.Clear();
-			int num = 0;
+			int i = 0;
 			checked
 			{
 				if (0 < this.list.Count)
 				{
 					do
 					{
-						this.dictionary[this.list[num]] = num;
-						num = checked(num + 1);
+						this.dictionary[this.list[i]] = i;
+						i = checked(i + 1);
 					}
-					while (num < this.list.Count);
+					while (i < this.list.Count);
 				}
 				GC.KeepAlive(this);
 			}
@@ -723,17 +723,17 @@ namespace ValleLia.Tools
 			list.AddRange(this.GetDefaultPipeGroups());
 			list.AddRange(this.GetDefaultDuctGroups());
 			list.AddRange(this.GetDefaultElectricGroups());
-			int num = 0;
+			int i = 0;
 			checked
 			{
 				if (0 < list.Count)
 				{
 					do
 					{
-						this.AddGroup(list[num]);
-						num = checked(num + 1);
+						this.AddGroup(list[i]);
+						i = checked(i + 1);
 					}
-					while (num < list.Count);
+					while (i < list.Count);
 				}
 				GC.KeepAlive(this);
 			}
@@ -747,71 +747,71 @@ namespace ValleLia.Tools
 		public void ReplacementPipeGroup(PartsSubSetOrder order)
 		{
 			List<string> list = this.GetDefaultPipeGroups();
-			int num = 0;
+			int removeIndex = 0;
 			checked
 			{
 				if (0 < list.Count)
 				{
 					do
 					{
-						this.RemoveGroupName(list[num]);
-						num = checked(num + 1);
+						this.RemoveGroupName(list[removeIndex]);
+						removeIndex = checked(removeIndex + 1);
 					}
-					while (num < list.Count);
+					while (removeIndex < list.Count);
 				}
-				List<string> list2 = new List<string>();
-				int num2 = 0;
+				List<string> orderedGroups = new List<string>();
+				int orderIndex = 0;
 				if (0 < order.GroupCount)
 				{
 					do
 					{
-						string item = order.groupList[num2];
+						string item = order.groupList[orderIndex];
 						GC.KeepAlive(order);
 						if (list.Contains(item))
 						{
-							item = order.groupList[num2];
+							item = order.groupList[orderIndex];
 							GC.KeepAlive(order);
-							list2.Add(item);
+							orderedGroups.Add(item);
 						}
-						num2 = checked(num2 + 1);
+						orderIndex = checked(orderIndex + 1);
 					}
-					while (num2 < order.GroupCount);
+					while (orderIndex < order.GroupCount);
 				}
-				int num3 = 0;
+				int insertIndex = 0;
 				// If order has the first pipe group first, the groups go back at position 0;
 				// otherwise they go just before the first electric default group, or at the end
 				// when that group is absent.
 				if (order.IndexOfGroup(list[0]) != 0)
 				{
-					num3 = this.IndexOfGroup(this.GetDefaultElectricGroups()[0]);
-					if (num3 < 0)
+					insertIndex = this.IndexOfGroup(this.GetDefaultElectricGroups()[0]);
+					if (insertIndex < 0)
 					{
-						int num4 = 0;
-						if (0 < list2.Count)
+						int addIndex = 0;
+						if (0 < orderedGroups.Count)
 						{
 							do
 							{
-								this.AddGroup(list2[num4]);
-								num4 = checked(num4 + 1);
+								this.AddGroup(orderedGroups[addIndex]);
+								addIndex = checked(addIndex + 1);
 							}
-							while (num4 < list2.Count);
+							while (addIndex < orderedGroups.Count);
 						}
 						GC.KeepAlive(this);
 						return;
 					}
 				}
-				int num5 = 0;
-				if (0 < list2.Count)
+				int groupIndex = 0;
+				if (0 < orderedGroups.Count)
 				{
 					do
 					{
 						// Each insert moves the insertion point on by one, so the groups keep
 						// their relative order, e.g. positions 5, 6, 7 for three groups.
-						this.InsertGroup(num3, list2[num5]);
-						num3 = checked(num3 + 1);
-						num5 = checked(num5 + 1);
+						this.InsertGroup(insertIndex, orderedGroups[groupIndex]);
+						insertIndex = checked(insertIndex + 1);
+						groupIndex = checked(groupIndex + 1);
 					}
-					while (num5 < list2.Count);
+					while (groupIndex < orderedGroups.Count);
 				}
 				GC.KeepAlive(this);
 			}
@@ -823,66 +823,66 @@ namespace ValleLia.Tools
 		public void ReplacementDuctGroup(PartsSubSetOrder order)
 		{
 			List<string> list = this.GetDefaultDuctGroups();
-			int num = 0;
+			int removeIndex = 0;
 			checked
 			{
 				if (0 < list.Count)
 				{
 					do
 					{
-						this.RemoveGroupName(list[num]);
-						num = checked(num + 1);
+						this.RemoveGroupName(list[removeIndex]);
+						removeIndex = checked(removeIndex + 1);
 					}
-					while (num < list.Count);
+					while (removeIndex < list.Count);
 				}
-				List<string> list2 = new List<string>();
-				int num2 = 0;
+				List<string> orderedGroups = new List<string>();
+				int orderIndex = 0;
 				if (0 < order.GroupCount)
 				{
 					do
 					{
-						string item = order.groupList[num2];
+						string item = order.groupList[orderIndex];
 						GC.KeepAlive(order);
 						if (list.Contains(item))
 						{
-							item = order.groupList[num2];
+							item = order.groupList[orderIndex];
 							GC.KeepAlive(order);
-							list2.Add(item);
+							orderedGroups.Add(item);
 						}
-						num2 = checked(num2 + 1);
+						orderIndex = checked(orderIndex + 1);
 					}
-					while (num2 < order.GroupCount);
+					while (orderIndex < order.GroupCount);
 				}
-				int num3 = 0;
+				int insertIndex = 0;
 				if (order.IndexOfGroup(list[0]) != 0)
 				{
-					num3 = this.IndexOfGroup(this.GetDefaultElectricGroups()[0]);
-					if (num3 < 0)
+					insertIndex = this.IndexOfGroup(this.GetDefaultElectricGroups()[0]);
+					if (insertIndex < 0)
 					{
-						int num4 = 0;
-						if (0 < list2.Count)
+						int addIndex = 0;
+						if (0 < orderedGroups.Count)
 						{
 							do
 							{
-								this.AddGroup(list2[num4]);
-								num4 = checked(num4 + 1);
+								this.AddGroup(orderedGroups[addIndex]);
+								addIndex = checked(addIndex + 1);
 							}
-							while (num4 < list2.Count);
+							while (addIndex < orderedGroups.Count);
 						}
 						GC.KeepAlive(this);
 						return;
 					}
 				}
-				int num5 = 0;
-				if (0 < list2.Count)
+				int groupIndex = 0;
+				if (0 < orderedGroups.Count)
 				{
 					do
 					{
-						this.InsertGroup(num3, list2[num5]);
-						num3 = checked(num3 + 1);
-						num5 = checked(num5 + 1);
+						this.InsertGroup(insertIndex, orderedGroups[groupIndex]);
+						insertIndex = checked(insertIndex + 1);
+						groupIndex = checked(groupIndex + 1);
 					}
-					while (num5 < list2.Count);
+					while (groupIndex < orderedGroups.Count);
 				}
 				GC.KeepAlive(this);
 			}
@@ -922,17 +922,17 @@ namespace ValleLia.Tools
 		/// </summary>
 		public void DebugConvertPlusToWideChar()
 		{
-			int num = 0;
+			int i = 0;
 			if (0 < this.list.Count)
 			{
 				do
 				{
 					string newValue = "＋";
 					string oldValue = " + ";
-					this.list[num] = this.list[num].Replace(oldValue, newValue);
-					num = checked(num + 1);
+					this.list[i] = this.list[i].Replace(oldValue, newValue);
+					i = checked(i + 1);
 				}
-				while (num < this.list.Count);
+				while (i < this.list.Count);
 			}
 			this.UpdateDictionary();
 		}
