@@ -411,7 +411,7 @@ namespace ValleLia.Tools
         /// </summary>
         public short GetAlpha(short opacity, AlphaTypes alphaType, [MarshalAs(UnmanagedType.U1)] bool fixColorMode)
         {
-            short num = 100;
+            short alpha = 100;
             // Zero or negative opacity always returns 0 at once, before any mode or type rule is
             // checked, so an invisible object stays invisible even when a mode is Solid.
             if (opacity <= 0)
@@ -422,7 +422,7 @@ namespace ValleLia.Tools
             // objects are only changed by the per-type rules below.
             if (opacity < 100)
             {
-                // Solid is left out of this switch on purpose: it keeps num at 100, so translucent
+                // Solid is left out of this switch on purpose: it keeps alpha at 100, so translucent
                 // objects are drawn as opaque.
                 switch (this.AlphaMode)
                 {
@@ -436,24 +436,24 @@ namespace ValleLia.Tools
                             // most transparent objects.
                             if (opacity <= 25)
                             {
-                                num = this.Alpha3;
+                                alpha = this.Alpha3;
                             }
                             else if (opacity <= 50)
                             {
-                                num = this.Alpha2;
+                                alpha = this.Alpha2;
                             }
                             else
                             {
-                                num = this.Alpha1;
+                                alpha = this.Alpha1;
                             }
                         }
                         else
                         {
-                            num = 50;
+                            alpha = 50;
                         }
                         break;
                     case AlphaModes.Hide:
-                        num = 0;
+                        alpha = 0;
                         break;
                 }
             }
@@ -466,21 +466,21 @@ namespace ValleLia.Tools
                 case AlphaTypes.InsulationWrap:
                 {
                     AlphaModes alphaModes = this.AlphaOfInsulationWrapMode;
-                    // Solid falls through both branches and leaves num unchanged, so a Solid type
+                    // Solid falls through both branches and leaves alpha unchanged, so a Solid type
                     // mode keeps whatever the global step produced; it does not force 100.
                     if (alphaModes != AlphaModes.Alpha)
                     {
                         if (alphaModes == AlphaModes.Hide)
                         {
-                            num = 0;
+                            alpha = 0;
                         }
                     }
                     else
                     {
                         short alphaOfInsulationWrap = this.AlphaOfInsulationWrap;
-                        if (num > alphaOfInsulationWrap)
+                        if (alpha > alphaOfInsulationWrap)
                         {
-                            num = alphaOfInsulationWrap;
+                            alpha = alphaOfInsulationWrap;
                         }
                     }
                     break;
@@ -492,15 +492,15 @@ namespace ValleLia.Tools
                     {
                         if (alphaModes == AlphaModes.Hide)
                         {
-                            num = 0;
+                            alpha = 0;
                         }
                     }
                     else
                     {
                         short alphaOfResistCover = this.AlphaOfResistCover;
-                        if (num > alphaOfResistCover)
+                        if (alpha > alphaOfResistCover)
                         {
-                            num = alphaOfResistCover;
+                            alpha = alphaOfResistCover;
                         }
                     }
                     break;
@@ -512,15 +512,15 @@ namespace ValleLia.Tools
                     {
                         if (alphaModes == AlphaModes.Hide)
                         {
-                            num = 0;
+                            alpha = 0;
                         }
                     }
                     else
                     {
                         short alphaOfCover = this.AlphaOfCover;
-                        if (num > alphaOfCover)
+                        if (alpha > alphaOfCover)
                         {
-                            num = alphaOfCover;
+                            alpha = alphaOfCover;
                         }
                     }
                     break;
@@ -529,9 +529,9 @@ namespace ValleLia.Tools
                 // some see-through. A lower value from the global step is kept as is.
                 case AlphaTypes.Temporary:
                 {
-                    if (num > 70)
+                    if (alpha > 70)
                     {
-                        num = 70;
+                        alpha = 70;
                     }
                     break;
                 }
@@ -539,15 +539,15 @@ namespace ValleLia.Tools
             // The final clamp is needed because the Alpha and per-type limits are user-loaded
             // shorts that are not range-checked on load. A stored 150 would be cut to 100 here,
             // and a negative value would be raised to 0.
-            if (num < 0)
+            if (alpha < 0)
             {
-                num = 0;
+                alpha = 0;
             }
-            else if (num > 100)
+            else if (alpha > 100)
             {
-                num = 100;
+                alpha = 100;
             }
-            return num;
+            return alpha;
         }
 
         /// <summary>
@@ -558,7 +558,7 @@ namespace ValleLia.Tools
         /// </summary>
         public short GetAlphaForHitTest(short opacity, AlphaTypes alphaType, [MarshalAs(UnmanagedType.U1)] bool fixColorMode)
         {
-            short num = 100;
+            short alpha = 100;
             if (opacity <= 0)
             {
                 return 0;
@@ -572,24 +572,24 @@ namespace ValleLia.Tools
                         {
                             if (opacity <= 25)
                             {
-                                num = this.Alpha3;
+                                alpha = this.Alpha3;
                             }
                             else if (opacity <= 50)
                             {
-                                num = this.Alpha2;
+                                alpha = this.Alpha2;
                             }
                             else
                             {
-                                num = this.Alpha1;
+                                alpha = this.Alpha1;
                             }
                         }
                         else
                         {
-                            num = 50;
+                            alpha = 50;
                         }
                         break;
                     case AlphaModes.Hide:
-                        num = 0;
+                        alpha = 0;
                         break;
                 }
             }
@@ -598,33 +598,33 @@ namespace ValleLia.Tools
                 case AlphaTypes.InsulationWrap:
                     if (this.AlphaOfInsulationWrapMode == AlphaModes.Hide)
                     {
-                        num = 0;
+                        alpha = 0;
                     }
                     break;
                 case AlphaTypes.ResistCover:
                     if (this.AlphaOfResistCoverMode == AlphaModes.Hide)
                     {
-                        num = 0;
+                        alpha = 0;
                     }
                     break;
                 case AlphaTypes.Cover:
                     if (this.AlphaOfCoverMode == AlphaModes.Hide)
                     {
-                        num = 0;
+                        alpha = 0;
                     }
                     break;
             }
             // The clamp covers out-of-range band values, because the user bands reach this point
             // unchecked.
-            if (num < 0)
+            if (alpha < 0)
             {
-                num = 0;
+                alpha = 0;
             }
-            else if (num > 100)
+            else if (alpha > 100)
             {
-                num = 100;
+                alpha = 100;
             }
-            return num;
+            return alpha;
         }
 
         /// <summary>
@@ -742,18 +742,18 @@ namespace ValleLia.Tools
             // The shared Ambient, Diffuse, Specular and SpecularSharpness keys are read as
             // unsigned and then cast to short. They only serve as fallbacks for the per-material
             // keys, so a store that holds only the old shared keys still fills both materials.
-            ushort num = 70;
-            settingsProvider.GetValue("Shading.Ambient", ref num);
-            short num2 = (short)num;
-            ushort num3 = 50;
-            settingsProvider.GetValue("Shading.Diffuse", ref num3);
-            short num4 = (short)num3;
-            ushort num5 = 50;
-            settingsProvider.GetValue("Shading.Specular", ref num5);
-            short num6 = (short)num5;
-            ushort num7 = 30;
-            settingsProvider.GetValue("Shading.SpecularSharpness", ref num7);
-            short num8 = (short)num7;
+            ushort storedAmbient = 70;
+            settingsProvider.GetValue("Shading.Ambient", ref storedAmbient);
+            short ambient = (short)storedAmbient;
+            ushort storedDiffuse = 50;
+            settingsProvider.GetValue("Shading.Diffuse", ref storedDiffuse);
+            short diffuse = (short)storedDiffuse;
+            ushort storedSpecular = 50;
+            settingsProvider.GetValue("Shading.Specular", ref storedSpecular);
+            short specular = (short)storedSpecular;
+            ushort storedSharpness = 30;
+            settingsProvider.GetValue("Shading.SpecularSharpness", ref storedSharpness);
+            short sharpness = (short)storedSharpness;
             // UseEdgeLineColor likewise only picks the default edge-line brightness: 50 when it is
             // true and 0 when it is false.
             bool value26 = true;
@@ -766,16 +766,16 @@ namespace ValleLia.Tools
             bool value28 = false;
             settingsProvider.GetValue("Shading.OtherLineLight", ref value28);
             this.otherMaterial.LineLight = value28;
-            short value29 = num2;
+            short value29 = ambient;
             settingsProvider.GetValue("Shading.OtherAmbient", ref value29);
             this.otherMaterial.Ambient = value29;
-            short value30 = num4;
+            short value30 = diffuse;
             settingsProvider.GetValue("Shading.OtherDiffuse", ref value30);
             this.otherMaterial.Diffuse = value30;
-            short value31 = num6;
+            short value31 = specular;
             settingsProvider.GetValue("Shading.OtherSpecular", ref value31);
             this.otherMaterial.Specular = value31;
-            short value32 = num8;
+            short value32 = sharpness;
             settingsProvider.GetValue("Shading.OtherSpecularSharpness", ref value32);
             this.otherMaterial.SpecularSharpness = value32;
             bool value33 = true;
@@ -795,16 +795,16 @@ namespace ValleLia.Tools
             bool lineLight = false;
             settingsProvider.GetValue("Shading.ArchitectureLineLight", ref lineLight);
             this.architectureMaterial.LineLight = lineLight;
-            short value37 = num2;
+            short value37 = ambient;
             settingsProvider.GetValue("Shading.ArchitectureAmbient", ref value37);
             this.architectureMaterial.Ambient = value37;
-            short value38 = num4;
+            short value38 = diffuse;
             settingsProvider.GetValue("Shading.ArchitectureDiffuse", ref value38);
             this.architectureMaterial.Diffuse = value38;
-            short value39 = num6;
+            short value39 = specular;
             settingsProvider.GetValue("Shading.ArchitectureSpecular", ref value39);
             this.architectureMaterial.Specular = value39;
-            short value40 = num8;
+            short value40 = sharpness;
             settingsProvider.GetValue("Shading.ArchitectureSpecularSharpness", ref value40);
             this.architectureMaterial.SpecularSharpness = value40;
             bool value41 = true;
@@ -934,12 +934,12 @@ namespace ValleLia.Tools
             this.InterruptTime = value75;
             // UseVertexBuffer and MeasureOnePointMode fall back to their current values, like the
             // controller settings.
-            bool flag = this.UseVertexBuffer;
-            settingsProvider.GetValue("Shading.UseVertexBuffer", ref flag);
-            this.UseVertexBuffer = flag;
-            bool flag2 = this.MeasureOnePointMode;
-            settingsProvider.GetValue("Shading.MeasureOnePointMode", ref flag2);
-            this.MeasureOnePointMode = flag2;
+            bool useVertexBuffer = this.UseVertexBuffer;
+            settingsProvider.GetValue("Shading.UseVertexBuffer", ref useVertexBuffer);
+            this.UseVertexBuffer = useVertexBuffer;
+            bool measureOnePointMode = this.MeasureOnePointMode;
+            settingsProvider.GetValue("Shading.MeasureOnePointMode", ref measureOnePointMode);
+            this.MeasureOnePointMode = measureOnePointMode;
             double moveEntityDistance = 500.0;
             settingsProvider.GetValue("Shading.MoveEntityDistance", ref moveEntityDistance);
             this.MoveEntityDistance = moveEntityDistance;
