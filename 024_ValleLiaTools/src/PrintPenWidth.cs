@@ -59,8 +59,8 @@ namespace ValleLia.Tools
             {
                 return false;
             }
-            int num;
-            int num2;
+            int index;
+            int count;
             string text = "";
             string key2 = key + "SetName";
             setting.GetValue(key2, ref text);
@@ -72,34 +72,34 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return false;
             }
-            num2 = 0;
+            count = 0;
             string key3 = key + "Count";
-            setting.GetValue(key3, ref num2);
+            setting.GetValue(key3, ref count);
             // A count of 0 means the set is empty or missing.
-            if (num2 == 0)
+            if (count == 0)
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            num = 0;
+            index = 0;
             // More than 32 stored mappings would index past the array and throw. The throw is
             // caught only when Load is called through Read.
-            if (0 < num2)
+            if (0 < count)
             {
                 do
                 {
-                    string text2 = ".";
+                    string dot = ".";
                     // Each mapping's keys are nested under the prefix key + "Map" + n + ".". For
                     // example, "Map3.Width0".
-                    if (!this.mapping[num].Load(setting, key + "Map" + num.ToString() + text2))
+                    if (!this.mapping[index].Load(setting, key + "Map" + index.ToString() + dot))
                     {
                         // Stops at the first mapping that fails. Mappings loaded before that point
                         // keep their new values.
                         return false;
                     }
-                    num++;
+                    index++;
                 }
-                while (num < num2);
+                while (index < count);
             }
 
             GC.KeepAlive(this);
@@ -113,22 +113,22 @@ namespace ValleLia.Tools
         public bool Load(string filename)
         {
             FileStream fileStream;
-            bool flag = false;
+            bool loaded = false;
             try
             {
                 fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 // Reads with an empty key prefix, matching Save(string), which writes with an
                 // empty key prefix.
-                flag = this.Read(fileStream, "");
+                loaded = this.Read(fileStream, "");
                 fileStream.Close();
             }
             catch (Exception)
             {
 
-                flag = false;
+                loaded = false;
             }
             GC.KeepAlive(this);
-            return flag;
+            return loaded;
         }
         /// <summary>
         ///  ValleLia.Tools.PrintPenWidth クラスの Save メソッド
@@ -141,7 +141,7 @@ namespace ValleLia.Tools
             {
                 return false;
             }
-            int num;
+            int index;
             int key2;
             PrintPenScaleMapping[] array;
             string key3;
@@ -152,17 +152,17 @@ namespace ValleLia.Tools
             key3 = key + "Count";
             setting.SetValue(key3, key2);
 
-            array = this.mapping; num = 0;
+            array = this.mapping; index = 0;
             if (0 < (ushort)array.Count())
             {
                 do
                 {
-                    PrintPenScaleMapping printPenScaleMapping = (array[num]);
-                    string text2 = ".";
-                    printPenScaleMapping.Save(setting, key + "Map" + num.ToString() + text2);
-                    num++;
+                    PrintPenScaleMapping printPenScaleMapping = (array[index]);
+                    string dot = ".";
+                    printPenScaleMapping.Save(setting, key + "Map" + index.ToString() + dot);
+                    index++;
                 }
-                while (num < (ushort)array.Count());
+                while (index < (ushort)array.Count());
             }
             GC.KeepAlive(this);
             return true;
@@ -174,19 +174,19 @@ namespace ValleLia.Tools
         public bool Save(string filename)
         {
             FileStream fileStream;
-            bool flag = false;
+            bool saved = false;
             try
             {
                 fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write);
-                flag = this.Write(fileStream, "");
+                saved = this.Write(fileStream, "");
                 fileStream.Close();
             }
             catch (Exception)
             {
-                flag = false;
+                saved = false;
             }
             GC.KeepAlive(this);
-            return flag;
+            return saved;
         }
         /// <summary>
         ///  ValleLia.Tools.PrintPenWidth クラスの Read メソッド
@@ -197,18 +197,18 @@ namespace ValleLia.Tools
         public bool Read(Stream stream, string key)
         {
             SettingsProvider setting;
-            bool flag = false;
+            bool loaded = false;
             setting = new SettingsProvider();
             try
             {
                 setting.Read(stream);
-                flag = this.Load(setting, key);
+                loaded = this.Load(setting, key);
             }
             catch (Exception)
             {
-                flag = false;
+                loaded = false;
             }
-            return flag;
+            return loaded;
         }
 
         /// <summary>
@@ -219,7 +219,7 @@ namespace ValleLia.Tools
         public bool Write(Stream stream, string key)
         {
             SettingsProvider setting;
-            bool flag = false;
+            bool written = false;
             try
             {
                 setting = new SettingsProvider();
@@ -228,14 +228,14 @@ namespace ValleLia.Tools
                     return false;
                 }
                 setting.Write(stream);
-                flag = true;
+                written = true;
             }
             catch (Exception)
             {
-                flag = false;
+                written = false;
             }
             GC.KeepAlive(this);
-            return flag;
+            return written;
         }
 
         /// <summary>
@@ -244,32 +244,32 @@ namespace ValleLia.Tools
         /// <param name="source">[in] コピー元の印刷時の線幅</param>
         public void Copy(PrintPenWidth source)
         {
-            int num;
-            int num2;
+            int index;
+            int count;
             PrintPenScaleMapping[] array;
             PrintPenScaleMapping printPenScaleMapping;
             PrintPenScaleMapping printPenScaleMapping2;
             this.SetName = source.SetName;
-            num2 = source.mapping.Count();
-            if (this.mapping.Count() != num2)
+            count = source.mapping.Count();
+            if (this.mapping.Count() != count)
             {
                 // The array is only resized here. Every slot is filled with a fresh copy below, so
                 // no mapping is shared with the source.
-                this.mapping = new PrintPenScaleMapping[num2];
+                this.mapping = new PrintPenScaleMapping[count];
             }
             array = source.mapping;
-            num = 0;
+            index = 0;
             if (0 < (ushort)array.Count())
             {
                 do
                 {
-                    printPenScaleMapping2 = array[num];
+                    printPenScaleMapping2 = array[index];
                     printPenScaleMapping = new PrintPenScaleMapping();
                     printPenScaleMapping.Copy(printPenScaleMapping2);
-                    this.mapping[num] = printPenScaleMapping;
-                    num++;
+                    this.mapping[index] = printPenScaleMapping;
+                    index++;
                 }
-                while (num < (ushort)array.Count());
+                while (index < (ushort)array.Count());
             }
             GC.KeepAlive(this);
         }
@@ -294,26 +294,26 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return false;
             }
-            int num;
+            int index;
             PrintPenScaleMapping[] array;
-            array = this.mapping; int num2 = array.Count();
-            if (num2 != obj.mapping.Count())
+            array = this.mapping; int count = array.Count();
+            if (count != obj.mapping.Count())
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            num = 0;
-            if (0 < num2)
+            index = 0;
+            if (0 < count)
             {
                 do
                 {
-                    if (!array[num].Equals(obj.mapping[num]))
+                    if (!array[index].Equals(obj.mapping[index]))
                     {
                         return false;
                     }
-                    num++;
+                    index++;
                 }
-                while (num < (ushort)this.mapping.Count());
+                while (index < (ushort)this.mapping.Count());
             }
 
             GC.KeepAlive(this);
@@ -390,22 +390,22 @@ namespace ValleLia.Tools
             if (widths != null)
             {
                 this.SetName = "標準";
-                int num = 1;
+                int widthsIndex = 1;
                 PrintPenScaleMapping[] array = this.mapping;
                 if (0 < array.Count())
                 {
                     do
                     {
-                        PrintPenScaleMapping printPenScaleMapping = array[num - 1];
-                        if (!widths.IsEnableIndex(num))
+                        PrintPenScaleMapping printPenScaleMapping = array[widthsIndex - 1];
+                        if (!widths.IsEnableIndex(widthsIndex))
                         {
                             break;
                         }
-                        float width = widths[num].Width;
+                        float width = widths[widthsIndex].Width;
                         printPenScaleMapping.FillWidth(width);
-                        num++;
+                        widthsIndex++;
                     }
-                    while (num - 1 < array.Count());
+                    while (widthsIndex - 1 < array.Count());
                 }
                 GC.KeepAlive(this);
             }
