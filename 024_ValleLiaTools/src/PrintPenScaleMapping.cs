@@ -36,36 +36,36 @@ namespace ValleLia.Tools
         {
             int index;
             float[] array;
-            int num;
+            int count;
             string text;
-            float num2;
+            float width;
 
             // Keys are formed as key + "Note", key + "Count" and key + "Width" + n, the same names
             // Save writes.
-            string text2 = "";
+            string note = "";
             string key2 = key + "Note";
-            setting.GetValue(key2, ref text2);
-            this.Note = text2;
-            num = 0;
+            setting.GetValue(key2, ref note);
+            this.Note = note;
+            count = 0;
             string key3 = key + "Count";
-            setting.GetValue(key3, ref num);
+            setting.GetValue(key3, ref count);
             index = 0;
 
             // Reads at most the stored count and at most 11 values. If the count is missing or 0,
             // the existing widths stay as they are.
-            if (index < num)
+            if (index < count)
             {
                 array = this.newWidths;
                 while (index < (ushort)array.Count())
                 {
                     // A missing WidthN key is treated as 0, not as -1.
-                    num2 = 0.0f;
+                    width = 0.0f;
                     text = key + "Width" + index.ToString();
-                    setting.GetValue(text, ref num2);
+                    setting.GetValue(text, ref width);
                     array = this.newWidths;
-                    array[index] = num2;
+                    array[index] = width;
                     index++;
-                    if (index >= num)
+                    if (index >= count)
                     {
                         break;
                     }
@@ -79,9 +79,9 @@ namespace ValleLia.Tools
 
         public bool Save(SettingsProvider setting, string key)
         {
-            int num;
+            int index;
             float[] array;
-            float num2;
+            float width;
             string key2;
             int value;
             string key3;
@@ -94,17 +94,17 @@ namespace ValleLia.Tools
             key2 = key + "Count";
             setting.SetValue(key2, value);
 
-            array = this.newWidths; num = 0;
-            if (num < (ushort)array.Count())
+            array = this.newWidths; index = 0;
+            if (index < (ushort)array.Count())
             {
                 do
                 {
-                    num2 = array[num];
-                    key3 = key + "Width" + num.ToString();
-                    setting.SetValue(key3, num2);
-                    num++;
+                    width = array[index];
+                    key3 = key + "Width" + index.ToString();
+                    setting.SetValue(key3, width);
+                    index++;
                 }
-                while (num < (ushort)array.Count());
+                while (index < (ushort)array.Count());
             }
             GC.KeepAlive(this);
             return true;
@@ -131,11 +131,11 @@ namespace ValleLia.Tools
         public bool Equals(PrintPenScaleMapping obj)
         {
             float[] array;
-            float[] array2;
-            int num;
-            int num2;
-            int num3;
-            int num4;
+            float[] otherWidths;
+            int end;
+            int total;
+            int index;
+            int length;
             // Widths are compared with exact float equality.
             if (this.Note != obj.Note)
             {
@@ -143,31 +143,31 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            array2 = obj.newWidths;
+            otherWidths = obj.newWidths;
             array = this.newWidths;
-            num4 = array.Count();
+            length = array.Count();
 
 
-            if (num4 != array2.Count())
+            if (length != otherWidths.Count())
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            num3 = 0;
-            num2 = num4;
+            index = 0;
+            total = length;
 
-            if (0 < num2)
+            if (0 < total)
             {
-                num = num2;
+                end = total;
                 do
                 {
-                    if (array[num3] != array2[num3])
+                    if (array[index] != otherWidths[index])
                     {
                         return false;
                     }
-                    num3++;
+                    index++;
                 }
-                while (num3 < num);
+                while (index < end);
             }
 
             return true;
@@ -187,75 +187,75 @@ namespace ValleLia.Tools
         ///<summary>変数の幅を変更</summary>
         public void FillWidth(float width)
         {
-            int num2;
-            int num;
+            int index;
+            int length;
             float[] array = this.newWidths;
-            num2 = 0;
-            num = array.Length;
+            index = 0;
+            length = array.Length;
 
-            if (0 < num)
+            if (0 < length)
             {
                 do
                 {
-                    array[num2] = width;
-                    num2 = checked(num2 + 1);
+                    array[index] = width;
+                    index = checked(index + 1);
                 }
-                while (num2 < num);
+                while (index < length);
             }
         }
 
         ///<summary>ScaleをIndexへ変換する</summary>
         private int ScaleToIndex(float scale)
         {
-            double num;
-            num = ValleLia.Math.Calc.Round(scale, 0);
-            if (num <= 10.0)
+            double roundedScale;
+            roundedScale = ValleLia.Math.Calc.Round(scale, 0);
+            if (roundedScale <= 10.0)
             {
                 GC.KeepAlive(this);
                 return 0;
             }
 
-            if (num <= 20.0)
+            if (roundedScale <= 20.0)
             {
                 return 1;
             }
 
-            if (num <= 30.0)
+            if (roundedScale <= 30.0)
             {
                 return 2;
             }
 
-            if (num <= 50.0)
+            if (roundedScale <= 50.0)
             {
                 return 3;
             }
 
-            if (num <= 100.0)
+            if (roundedScale <= 100.0)
             {
                 return 4;
             }
 
-            if (num <= 200.0)
+            if (roundedScale <= 200.0)
             {
                 return 5;
             }
 
-            if (num <= 300.0)
+            if (roundedScale <= 300.0)
             {
                 return 6;
             }
 
-            if (num <= 400.0)
+            if (roundedScale <= 400.0)
             {
                 return 7;
             }
 
-            if (num <= 500.0)
+            if (roundedScale <= 500.0)
             {
                 return 8;
             }
 
-            if (num <= 600.0)
+            if (roundedScale <= 600.0)
             {
                 return 9;
             }
