@@ -117,9 +117,9 @@ namespace ValleLia.Tools
                 {
                     var endPoint = EndPoint;
                     var location = Position.Location;
-                    var num = location.Distance(endPoint);
+                    var distance = location.Distance(endPoint);
                     GC.KeepAlive(this);
-                    return num;
+                    return distance;
                 }
                 GC.KeepAlive(this);
                 return length;
@@ -158,9 +158,9 @@ namespace ValleLia.Tools
                             name = "GenericAttributes";
                             if (childElement.Name == name)
                             {
-                                foreach (object obj2 in childElement.ChildNodes)
+                                foreach (object attributeNode in childElement.ChildNodes)
                                 {
-                                    var xmlElement2 = obj2 as XmlElement;
+                                    var xmlElement2 = attributeNode as XmlElement;
                                     if (xmlElement2 != null && xmlElement2.GetAttribute("Name") == "Complement")
                                     {
                                         Complement = StringConvert.ToBoolean(xmlElement2.GetAttribute("Value"));
@@ -210,12 +210,12 @@ namespace ValleLia.Tools
         public void Connect(XMpLantPipe pipe)
         {
             var connections = Connections[0];
-            var num = pipe.ID;
-            if (connections == num)
+            var pipeID = pipe.ID;
+            if (connections == pipeID)
             {
-                var num2 = ID;
+                var ownID = ID;
                 connections = pipe.Connections[0];
-                if (connections == num2)
+                if (connections == ownID)
                 {
                     var pipeEndPoint = pipe.EndPoint;
                     var a = EndPoint - pipeEndPoint;
@@ -227,9 +227,9 @@ namespace ValleLia.Tools
                 }
                 else
                 {
-                    var num3 = ID;
+                    var ownID2 = ID;
                     connections = pipe.Connections[1];
-                    if (connections == num3)
+                    if (connections == ownID2)
                     {
                         var location = pipe.Position.Location;
                         var b = EndPoint - location;
@@ -244,12 +244,12 @@ namespace ValleLia.Tools
             else
             {
                 var connections2 = Connections[1];
-                var num4 = pipe.ID;
-                if (connections2 == num4)
+                var otherID = pipe.ID;
+                if (connections2 == otherID)
                 {
-                    var num5 = ID;
+                    var ownID = ID;
                     connections2 = pipe.Connections[0];
-                    if (connections2 == num5)
+                    if (connections2 == ownID)
                     {
                         var location3 = Position.Location;
                         var b2 = pipe.EndPoint - location3;
@@ -262,9 +262,9 @@ namespace ValleLia.Tools
                     }
                     else
                     {
-                        var num6 = ID;
+                        var ownID2 = ID;
                         connections2 = pipe.Connections[1];
-                        if (connections2 == num6)
+                        if (connections2 == ownID2)
                         {
                             var location4 = Position.Location;
                             var b3 = pipe.Position.Location - location4;
@@ -280,8 +280,8 @@ namespace ValleLia.Tools
             }
             // The stored length is summed even when no branch matched, and it is only read while
             // setEndPoint is false.
-            var num7 = length;
-            length = pipe.Length + num7;
+            var oldLength = length;
+            length = pipe.Length + oldLength;
             GC.KeepAlive(this);
         }
         /// <summary>
@@ -300,37 +300,37 @@ namespace ValleLia.Tools
             }
             else
             {
-                var num = outsideSizeTable.GetOutsideSizeIndex(NominalDiameter, 2.0);
+                var sizeIndex = outsideSizeTable.GetOutsideSizeIndex(NominalDiameter, 2.0);
                 // Outside the table's tolerance the size is zeroed, marking it unresolved.
-                if (num < 0)
+                if (sizeIndex < 0)
                 {
                     this.size = 0.0;
                     return;
                 }
                 // Steps down to the largest table entry whose outside size lies below the nominal
                 // diameter, so the excess can be read as insulation.
-                if (useInsulationThickness && num > 0)
+                if (useInsulationThickness && sizeIndex > 0)
                 {
                     do
                     {
-                        var num2 = outsideSizeTable[num].OutsideSize;
-                        if (!(NominalDiameter - num2 < 0.001))
+                        var outsideSize = outsideSizeTable[sizeIndex].OutsideSize;
+                        if (!(NominalDiameter - outsideSize < 0.001))
                         {
                             break;
                         }
-                        num--;
-                    } while (num > 0);
+                        sizeIndex--;
+                    } while (sizeIndex > 0);
                 }
-                var size = outsideSizeTable[num].Size;
+                var size = outsideSizeTable[sizeIndex].Size;
                 this.size = size;
                 if (useInsulationThickness)
                 {
                     if (size < NominalDiameter)
                     {
-                        var num2 = outsideSizeTable[num].OutsideSize;
+                        var outsideSize = outsideSizeTable[sizeIndex].OutsideSize;
                         // The insulation is half the diametral excess, rounded; e.g. nominal 60
                         // with outside 48.6 gives 6.
-                        InsulationThickness = Calc.Round((NominalDiameter - num2) * 0.5, 0);
+                        InsulationThickness = Calc.Round((NominalDiameter - outsideSize) * 0.5, 0);
                         return;
                     }
                     InsulationThickness = 0.0;
@@ -370,49 +370,49 @@ namespace ValleLia.Tools
                 5.71
             };
             var tileAngle = 5.71;
-            var num2 = vector.Tilt();
-            num2 = System.Math.Abs(num2);
+            var tilt = vector.Tilt();
+            tilt = System.Math.Abs(tilt);
             var count = list.Length;
-            if (correctTilt && num2 <= list[count - 1] + epsAngle + 0.001)
+            if (correctTilt && tilt <= list[count - 1] + epsAngle + 0.001)
             {
-                var num3 = 90.0;
-                var num4 = 0.0;
-                var num5 = 0;
+                var bestDistance = 90.0;
+                var bestSlope = 0.0;
+                var index = 0;
                 do
                 {
-                    var num6 = list[num5];
-                    var num7 = System.Math.Abs(num6 - num2);
-                    if (num7 > num3)
+                    var candidate = list[index];
+                    var distance = System.Math.Abs(candidate - tilt);
+                    if (distance > bestDistance)
                     {
-                        tileAngle = num4;
+                        tileAngle = bestSlope;
                         break;
                     }
-                    num3 = num7;
-                    num4 = num6;
-                    num5++;
-                } while (num5 < list.Length);
+                    bestDistance = distance;
+                    bestSlope = candidate;
+                    index++;
+                } while (index < list.Length);
                 var end = EndPoint;
                 var location2 = Position.Location;
                 // The height difference is the slope tangent times the plan length, split evenly
                 // about the centre Z; e.g. 1.15° over 1000 gives about 20 mm. The higher end stays
                 // higher.
-                var num8 = System.Math.Tan(Angle.ToRadian(tileAngle)) * location2.DistanceXY(end);
+                var rise = System.Math.Tan(Angle.ToRadian(tileAngle)) * location2.DistanceXY(end);
                 var location3 = Position.Location;
                 var endPoint2 = EndPoint;
-                var num9 = num8 * 0.5;
+                var halfRise = rise * 0.5;
                 var z = center.Z;
                 if (location3.Z > endPoint2.Z)
                 {
-                    Position.Location.Z = z + num9;
-                    endPoint.Z = z - num9;
+                    Position.Location.Z = z + halfRise;
+                    endPoint.Z = z - halfRise;
                 }
                 else
                 {
-                    Position.Location.Z = z - num9;
-                    endPoint.Z = z + num9;
+                    Position.Location.Z = z - halfRise;
+                    endPoint.Z = z + halfRise;
                 }
             }
-            else if (num2 <= epsAngle + 0.001)
+            else if (tilt <= epsAngle + 0.001)
             {
                 var z3 = center.Z;
                 Position.Location.Z = z3;
@@ -448,12 +448,12 @@ namespace ValleLia.Tools
         /// </summary>
         public override Point GetConnetPoint(int id)
         {
-            var num = GetConnetNo(id);
-            if (num == 0)
+            var slot = GetConnetNo(id);
+            if (slot == 0)
             {
                 return Position.Location;
             }
-            if (num == 1)
+            if (slot == 1)
             {
                 return EndPoint;
             }
@@ -463,15 +463,15 @@ namespace ValleLia.Tools
         }
         public override Point GetConnetVector(int id)
         {
-            var num = GetConnetNo(id);
-            if (num == 0)
+            var slot = GetConnetNo(id);
+            if (slot == 0)
             {
                 // The outward direction at the start is the reverse of the pipe direction.
                 var result = -Vector;
                 GC.KeepAlive(this);
                 return result;
             }
-            if (num == 1)
+            if (slot == 1)
             {
                 GC.KeepAlive(this);
                 return Vector;
