@@ -235,9 +235,9 @@ namespace ValleLia.Tools {
             }
 
             DisableLayerName.Clear();
-            int num = 0;
-            settingsProvider.GetValue(str + "Count", ref num);
-            for (int j = 0; j < num; j++) {
+            int layerNameCount = 0;
+            settingsProvider.GetValue(str + "Count", ref layerNameCount);
+            for (int j = 0; j < layerNameCount; j++) {
                 String valueName = str + j + ".";
                 tempString = "";
                 settingsProvider.GetValue(valueName + "Filename", ref tempString);
@@ -260,10 +260,10 @@ namespace ValleLia.Tools {
             // The floor-tagged layer list wins over the plain one. The plain "Layer." keys are
             // read only when the stored "Layername." count is zero, which matches Write, where
             // they are written only when there are no floor-tagged entries.
-            if (num == 0) {
-                int num2 = 0;
-                settingsProvider.GetValue(str0 + "Count", ref num2);
-                for (int count3 = 0; count3 < num2; count3++) {
+            if (layerNameCount == 0) {
+                int layerCount = 0;
+                settingsProvider.GetValue(str0 + "Count", ref layerCount);
+                for (int count3 = 0; count3 < layerCount; count3++) {
                     tempString = "";
                     settingsProvider.GetValue(str0 + "Checked." + count3, ref tempString);
                     if (!string.IsNullOrEmpty(tempString)) {
@@ -272,11 +272,11 @@ namespace ValleLia.Tools {
                 }
             }
 
-            int num3 = 0;
-            settingsProvider.GetValue(str1 + "Count", ref num3);
-            for (int num4 = 0; num4 < num3; num4++) {
+            int entityCount = 0;
+            settingsProvider.GetValue(str1 + "Count", ref entityCount);
+            for (int entityIndex = 0; entityIndex < entityCount; entityIndex++) {
                 tempString = "";
-                settingsProvider.GetValue(str1 + "Checked." + num4, ref tempString);
+                settingsProvider.GetValue(str1 + "Checked." + entityIndex, ref tempString);
                 if (!string.IsNullOrEmpty(tempString)) {
                     disableEntity.Add(tempString);
                 }
@@ -303,30 +303,30 @@ namespace ValleLia.Tools {
             disableLayer.Clear();
             disableEntity.Clear();
 
-            int num4 = 0;
+            int floorCount = 0;
             String key2 = key + "Floor.";
-            reader.ReadInt32(key2 + "Count", ref num4);
-            for (int num = 0; num < num4; num++) {
+            reader.ReadInt32(key2 + "Count", ref floorCount);
+            for (int floorIndex = 0; floorIndex < floorCount; floorIndex++) {
                 value3 = "";
-                if (reader.ReadString(key2 + "Checked." + num, ref value3)) {
+                if (reader.ReadString(key2 + "Checked." + floorIndex, ref value3)) {
                     disableFloor.Add(value3);
                 }
             }
 
-            int num3 = 0;
+            int layerCount = 0;
             key2 = key + "Layer.";
-            reader.ReadInt32(key2 + "Count", ref num3);
-            for (int i = 0; i < num3; i++) {
+            reader.ReadInt32(key2 + "Count", ref layerCount);
+            for (int i = 0; i < layerCount; i++) {
                 value3 = "";
                 if (reader.ReadString(key2 + "Checked." + i, ref value3)) {
                     disableLayer.Add(value3);
                 }
             }
 
-            int num2 = 0;
+            int entityCount = 0;
             key2 = key + "Entity.";
-            reader.ReadInt32(key2 + "Count", ref num2);
-            for (int j = 0; j < num2; j++) {
+            reader.ReadInt32(key2 + "Count", ref entityCount);
+            for (int j = 0; j < entityCount; j++) {
                 value3 = "";
                 if (reader.ReadString(key2 + "Checked." + j, ref value3)) {
                     disableEntity.Add(value3);
@@ -382,10 +382,10 @@ namespace ValleLia.Tools {
             settingsProvider.SetValue(key3, count);
             foreach (string str in DisableLayerName.Keys) {
                 String valueName;
-                int num;
+                int checkedIndex;
                 String key4;
                 String str4;
-                num = 0;
+                checkedIndex = 0;
                 // Entries are numbered 0..Count-1 in dictionary order. The numbers only link a
                 // "Filename" to its own "Count" and "Checked.N" values. They do not keep any
                 // meaning across saves.
@@ -393,40 +393,40 @@ namespace ValleLia.Tools {
                 value = valueName + "Filename";
                 settingsProvider.SetValue(value, str);
                 foreach (string str5 in DisableLayerName[str]) {
-                    str4 = valueName + "Checked." + num;
+                    str4 = valueName + "Checked." + checkedIndex;
                     settingsProvider.SetValue(str4, str5);
-                    num++;
+                    checkedIndex++;
                 }
                 // The count is written after the items, but it always equals the number of
                 // "Checked.N" keys written for this entry.
                 key4 = valueName + "Count";
-                settingsProvider.SetValue(key4, num);
+                settingsProvider.SetValue(key4, checkedIndex);
                 tempCount++;
             }
 
             // This matches Read: the plain layer list is saved only when there are no floor-tagged
             // layer lists. Otherwise it is dropped, and a reload leaves it empty.
             if (DisableLayerName.Count == 0) {
-                int num2;
-                int num3;
+                int layerCount;
+                int layerIndex;
                 String key5;
                 String valueChecked2;
-                num2 = disableLayer.Count;
+                layerCount = disableLayer.Count;
                 key5 = str1 + "Count";
-                settingsProvider.SetValue(key5, num2);
-                num3 = 0;
+                settingsProvider.SetValue(key5, layerCount);
+                layerIndex = 0;
                 foreach (string str6 in this.disableLayer) {
-                    valueChecked2 = str1 + "Checked." + num3;
+                    valueChecked2 = str1 + "Checked." + layerIndex;
                     settingsProvider.SetValue(valueChecked2, str6);
-                    num3++;
+                    layerIndex++;
                 }
             }
 
-            int num4, j;
-            num4 = disableEntity.Count;
+            int entityCount, j;
+            entityCount = disableEntity.Count;
             String key6 = entityKey + "Count";
             String valueChecked3;
-            settingsProvider.SetValue(key6, num4);
+            settingsProvider.SetValue(key6, entityCount);
             j = 0;
             foreach (string str7 in this.disableEntity) {
                 valueChecked3 = entityKey + "Checked." + j;
@@ -448,31 +448,31 @@ namespace ValleLia.Tools {
         public void Write(string key, DictionaryWriter writer) {
             // Floor-tagged layer names are not written in this format. Only the plain layer list
             // is written, which is what Read(String, DictionaryReader) reads back.
-            int num, num2, num3;
+            int layerIndex, floorIndex, entityIndex;
             String key3;
             bool value = this.IsExternal;
             key3 = key + "Floor.";
             String key4 = key + "Layer.";
             String key5 = key + "Entity.";
             writer.WriteInt32(key3 + "Count", this.disableFloor.Count);
-            num2 = 0;
+            floorIndex = 0;
             foreach (string value2 in this.disableFloor) {
-                writer.WriteString(key3 + "Checked." + num2, value2);
-                num2++;
+                writer.WriteString(key3 + "Checked." + floorIndex, value2);
+                floorIndex++;
             }
 
             writer.WriteInt32(key4 + "Count", this.disableLayer.Count);
-            num = 0;
+            layerIndex = 0;
             foreach (string value3 in this.disableLayer) {
-                writer.WriteString(key4 + "Checked." + num, value3);
-                num++;
+                writer.WriteString(key4 + "Checked." + layerIndex, value3);
+                layerIndex++;
             }
 
             writer.WriteInt32(key5 + "Count", this.disableEntity.Count);
-            num3 = 0;
+            entityIndex = 0;
             foreach (string value4 in this.disableEntity) {
-                writer.WriteString(key5 + "Checked." + num3, value4);
-                num3++;
+                writer.WriteString(key5 + "Checked." + entityIndex, value4);
+                entityIndex++;
             }
 
             writer.WriteBoolean(key + "OnExternal", value);
@@ -494,9 +494,9 @@ namespace ValleLia.Tools {
             List<String> switchboardIdList = new List<String>();
             foreach (string key in entityInfos.Keys) {
                 String[] strArray = key.Split('.');
-                int num = strArray.Length;
-                if (num > 0)
-                    if (strArray[num - 1] == "Switchboard") {
+                int partCount = strArray.Length;
+                if (partCount > 0)
+                    if (strArray[partCount - 1] == "Switchboard") {
                         switchboardIdList.Add(key);
                     }
             }
@@ -550,8 +550,8 @@ namespace ValleLia.Tools {
                     if (keys.Length > 1 && !(keys[0] + "." + keys[1]).StartsWith("機器・器具")) {
                         if (!defaultTarget.disableEntity.Contains(keys[0] + "." + keys[1])
                          && !thru.Contains(keys[0] + "." + keys[1])) {
-                            String text2 = keys[0] + "." + keys[1];
-                            defaultTarget.disableEntity.Add(text2);
+                            String secondLevelKey = keys[0] + "." + keys[1];
+                            defaultTarget.disableEntity.Add(secondLevelKey);
                         }
                     }
                 }
@@ -587,8 +587,8 @@ namespace ValleLia.Tools {
                         // skipped entirely.
                         if (keys[0] == "機器・器具") {
                             String[] str2 = entityInfo.ID.Split('.');
-                            int num = str2.Length;
-                            if (num > 0 && str2[num - 1] == "Switchboard") {
+                            int partCount = str2.Length;
+                            if (partCount > 0 && str2[partCount - 1] == "Switchboard") {
                                 continue;
                             }
                         } else {
