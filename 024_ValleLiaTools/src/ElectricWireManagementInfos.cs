@@ -126,20 +126,20 @@ namespace ValleLia.Tools
             // A new list is returned on every call, and it is empty when no record holds the
             // route. Changing it does not change this collection.
             List<ElectricWireManagementInfo> list = new List<ElectricWireManagementInfo>();
-            int num = 0;
+            int index = 0;
             if (0 < this.items.Count)
             {
                 do
                 {
                     // IndexOfRoute returns a negative value when the route is absent, so only
                     // records that already hold the route are collected.
-                    if (this.items[num].IndexOfRoute(0, routeID) >= 0)
+                    if (this.items[index].IndexOfRoute(0, routeID) >= 0)
                     {
-                        list.Add(this.items[num]);
+                        list.Add(this.items[index]);
                     }
-                    num = num + 1;
+                    index = index + 1;
                 }
-                while (num < this.items.Count);
+                while (index < this.items.Count);
             }
             GC.KeepAlive(this);
             return list;
@@ -182,13 +182,13 @@ namespace ValleLia.Tools
             // to count matching records are used first, and new records are then created for the
             // shortfall.
             ElectricWireManagementInfo electricWireManagementInfo;
-            int num = 0;
-            int num1 = 0;
+            int matched = 0;
+            int index = 0;
             if (0 < this.items.Count)
             {
                 do
                 {
-                    ElectricWireManagementInfo electricWireManagementInfo1 = this.items[num1];
+                    ElectricWireManagementInfo electricWireManagementInfo1 = this.items[index];
                     if (electricWireManagementInfo1.LayerID == layerID && electricWireManagementInfo1.MaterialID == materialID && !(electricWireManagementInfo1.BaseFloorName != baseFloorName) && !(electricWireManagementInfo1.CircuitNumber != circuitNumber))
                     {
                         // A matching record that already holds the route is left unchanged, but it
@@ -200,24 +200,24 @@ namespace ValleLia.Tools
                             electricWireManagementInfo1.AddRoute(0, 0, routeID);
                             electricWireManagementInfo1.AddRoute();
                         }
-                        num = num + 1;
+                        matched = matched + 1;
                         // The method returns as soon as count records have been matched, so later
                         // matching records are not touched. With count 0 or less, the first match
                         // returns at once, and if nothing matches, no record is created.
-                        if (num >= count)
+                        if (matched >= count)
                         {
                             return;
                         }
                     }
-                    num1 = num1 + 1;
+                    index = index + 1;
                 }
-                while (num1 < this.items.Count);
+                while (index < this.items.Count);
             }
-            if (num < count)
+            if (matched < count)
             {
                 // Example: with count 3 and one matching record, two new records are created, each
                 // holding the route.
-                int num3 = count - num;
+                int remaining = count - matched;
                 do
                 {
                     electricWireManagementInfo = new ElectricWireManagementInfo()
@@ -234,9 +234,9 @@ namespace ValleLia.Tools
                     electricWireManagementInfo.AddRoute(0, 0, routeID);
                     electricWireManagementInfo.AddRoute();
                     this.items.Add(electricWireManagementInfo);
-                    num3 = num3 - 1;
+                    remaining = remaining - 1;
                 }
-                while (num3 > 0);
+                while (remaining > 0);
             }
             GC.KeepAlive(this);
         }
@@ -247,7 +247,7 @@ namespace ValleLia.Tools
         /// <returns>使用されている回路番号</returns>
         public HashSet<string> GetUsedCircuitNumbers()
         {
-            int num = 0;
+            int index = 0;
             HashSet<string> strs = new HashSet<string>();
             if (0 < this.items.Count)
             {
@@ -255,10 +255,10 @@ namespace ValleLia.Tools
                 {
                     // Duplicate circuit numbers collapse in the set. A null circuit number would
                     // make HashSet.Add store null.
-                    strs.Add(this.items[num].CircuitNumber);
-                    num = num + 1;
+                    strs.Add(this.items[index].CircuitNumber);
+                    index = index + 1;
                 }
-                while (num < this.items.Count);
+                while (index < this.items.Count);
             }
             GC.KeepAlive(this);
             return strs;
@@ -270,23 +270,23 @@ namespace ValleLia.Tools
         /// <returns>回路番号</returns>
         public string GetNewNotSetCircuitNumber()
         {
-            int num;
+            int number;
             string str;
             // The candidates are 未0001 through 未9999. The zero-padded four-digit format keeps them
             // at a fixed width.
             HashSet<string> usedCircuitNumbers = this.GetUsedCircuitNumbers();
-            num = 1;
+            number = 1;
             do
             {
                 // Example: if 未0001 and 未0002 are in use, 未0003 is returned.
-                str = string.Format("未{0:0000}", num);
+                str = string.Format("未{0:0000}", number);
                 if (!usedCircuitNumbers.Contains(str))
                 {
                     return str;
                 }
-                num = num + 1;
+                number = number + 1;
             }
-            while (num < 10000);
+            while (number < 10000);
             GC.KeepAlive(this);
             return "";
         }
@@ -302,21 +302,21 @@ namespace ValleLia.Tools
             List<ElectricWireManagementInfo> list = this.items;
             // Capacity only grows, so a larger existing buffer is kept.
             this.items.Capacity = System.Math.Max(source.Count, list.Capacity);
-            int num = 0;
+            int index = 0;
             if (0 < source.Count)
             {
                 do
                 {
-                    ElectricWireManagementInfo electricWireManagementInfo = source.items[num];
+                    ElectricWireManagementInfo electricWireManagementInfo = source.items[index];
                     GC.KeepAlive(source);
                     // Each element is copied into a new instance, so later edits to the source
                     // elements do not show up in this collection.
                     ElectricWireManagementInfo electricWireManagementInfo1 = new ElectricWireManagementInfo();
                     electricWireManagementInfo1.Copy(electricWireManagementInfo);
                     this.items.Add(electricWireManagementInfo1);
-                    num = num + 1;
+                    index = index + 1;
                 }
-                while (num < source.Count);
+                while (index < source.Count);
             }
             GC.KeepAlive(this);
         }
@@ -340,7 +340,7 @@ namespace ValleLia.Tools
         /// <returns>指定したオブジェクトが現在のオブジェクトと等しい場合はtrue、等しくない場合はfalse</returns>
         public bool Equals(ElectricWireManagementInfos other)
         {
-            int num;
+            int index;
             // The comparison is by position. The same records in a different order are not equal.
             if (other == null)
             {
@@ -353,14 +353,14 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return false;
             }
-            num = 0;
+            index = 0;
             if (0 < this.Count)
             {
                 do
                 {
-                    ElectricWireManagementInfo electricWireManagementInfo = other.items[num];
+                    ElectricWireManagementInfo electricWireManagementInfo = other.items[index];
                     GC.KeepAlive(other);
-                    ElectricWireManagementInfo electricWireManagementInfo1 = this.items[num];
+                    ElectricWireManagementInfo electricWireManagementInfo1 = this.items[index];
                     GC.KeepAlive(this);
                     // The comparison uses the element's own Equals and stops at the first element
                     // that differs.
@@ -368,9 +368,9 @@ namespace ValleLia.Tools
                     {
                         return false;
                     }
-                    num = num + 1;
+                    index = index + 1;
                 }
-                while (num < this.Count);
+                while (index < this.Count);
             }
             GC.KeepAlive(this);
             return true;
@@ -384,9 +384,9 @@ namespace ValleLia.Tools
         public sealed override bool Equals(object obj)
         {
             // An object that is not this type becomes null through as, so this returns false.
-            bool flag = this.Equals(obj as ElectricWireManagementInfos);
+            bool equal = this.Equals(obj as ElectricWireManagementInfos);
             GC.KeepAlive(this);
-            return flag;
+            return equal;
         }
 
         /// <summary>
@@ -396,15 +396,15 @@ namespace ValleLia.Tools
         /// <param name="key">辞書のキー</param>
         public void Read(DictionaryReader reader, string key)
         {
-            int num;
+            int index;
             // Items are cleared first, so the result reflects only the dictionary contents.
             this.items.Clear();
-            int num1 = 0;
-            // If ReadInt32 leaves num1 unchanged, the count stays 0 and nothing is read.
-            reader.ReadInt32(key + "Count", ref num1);
-            this.items.Capacity = System.Math.Max(num1, this.items.Capacity);
-            num = 0;
-            if (0 < num1)
+            int count = 0;
+            // If ReadInt32 leaves count unchanged, the count stays 0 and nothing is read.
+            reader.ReadInt32(key + "Count", ref count);
+            this.items.Capacity = System.Math.Max(count, this.items.Capacity);
+            index = 0;
+            if (0 < count)
             {
                 do
                 {
@@ -412,11 +412,11 @@ namespace ValleLia.Tools
                     string str = ".";
                     // Example: with key "W", the count is read from "WCount" and the elements from
                     // the prefixes "W0.", "W1." and so on. This must match Write.
-                    electricWireManagementInfo.Read(reader, key + num + str);
+                    electricWireManagementInfo.Read(reader, key + index + str);
                     this.items.Add(electricWireManagementInfo);
-                    num = num + 1;
+                    index = index + 1;
                 }
-                while (num < num1);
+                while (index < count);
             }
             GC.KeepAlive(this);
         }
@@ -428,23 +428,23 @@ namespace ValleLia.Tools
         /// <param name="key">辞書のキー</param>
         public void Write(DictionaryWriter writer, string key)
         {
-            int num;
+            int index;
             string str;
             List<ElectricWireManagementInfo> list = this.items;
             string str1 = "Count";
             // The count is written under key + "Count", and each element is written under key +
             // index + ".". Read depends on this layout.
             writer.WriteInt32(key + str1, list.Count);
-            num = 0;
+            index = 0;
             if (0 < this.items.Count)
             {
                 do
                 {
                     str = ".";
-                    this.items[num].Write(writer, key + num + str);
-                    num = num + 1;
+                    this.items[index].Write(writer, key + index + str);
+                    index = index + 1;
                 }
-                while (num < this.items.Count);
+                while (index < this.items.Count);
             }
             GC.KeepAlive(this);
         }
