@@ -144,7 +144,7 @@ namespace ValleLia.Tools
 			int value7 = 0;
 			settings.GetValue(baseKey + ".ConditionsCount", ref value7);
 			this.JunctionConditions = new Dictionary<short, JunctionConditionInfo>();
-			int num4 = 0;
+			int index = 0;
 			if (0 < value7)
 			{
 				do
@@ -154,17 +154,17 @@ namespace ValleLia.Tools
 					// Entries are stored by position, with ".ConditionKey{i}" holding the
 					// dictionary key and ".Condition{i}" holding the record. For base key "J" and
 					// index 2 these are "J.ConditionKey2" and "J.Condition2".
-					string argName = baseKey + ".ConditionKey" + num4;
+					string argName = baseKey + ".ConditionKey" + index;
 					// If the key entry is missing, the key stays 0. If several entries read the
 					// same key, the later one overwrites the earlier.
 					settings.GetValue(argName, ref value8);
-					if (junctionConditionInfo.Load(baseKey + ".Condition" + num4, settings))
+					if (junctionConditionInfo.Load(baseKey + ".Condition" + index, settings))
 					{
 						this.JunctionConditions[value8] = junctionConditionInfo;
 					}
-					num4++;
+					index++;
 				}
-				while (num4 < value7);
+				while (index < value7);
 			}
 			// If the key is absent, RootNo keeps its current value; the local default of 1 is not
 			// assigned.
@@ -210,7 +210,7 @@ namespace ValleLia.Tools
 				int count = this.JunctionConditions.Count;
 				string key = baseKey + ".ConditionsCount";
 				settings.SetValue<int>(key, count);
-				int num2 = 0;
+				int index = 0;
 				// Positions follow the dictionary's enumeration order, so the index numbers can
 				// shift between saves. Only the stored key, not the position, identifies a
 				// condition.
@@ -221,10 +221,10 @@ namespace ValleLia.Tools
 					{
 						KeyValuePair<short, JunctionConditionInfo> current = new KeyValuePair<short, JunctionConditionInfo>(enumerator.Current, JunctionConditions[enumerator.Current]);
 						short key2 = current.Key;
-						string baseKey2 = baseKey + ".ConditionKey" + num2;
+						string baseKey2 = baseKey + ".ConditionKey" + index;
 						settings.SetValue<short>(baseKey2, key2);
 						string str = ".Condition";
-						string localBaseKey = baseKey + str + num2;
+						string localBaseKey = baseKey + str + index;
 						JunctionConditionInfo value2 = current.Value;
 						// A null record still takes up a position and its key is written. Its
 						// sub-keys are not written, so Load yields an empty condition for it.
@@ -232,7 +232,7 @@ namespace ValleLia.Tools
 						{
 							value2.Save(localBaseKey, settings);
 						}
-						num2++;
+						index++;
 					}
 					while (enumerator.MoveNext());
 				}
@@ -567,8 +567,8 @@ namespace ValleLia.Tools
 			int value27 = 0;
 			settings.GetValue(baseKey + ".NodesCount", ref value27);
 			this.Nodes = new Dictionary<string, List<PartsSubSetJointTypeNodeInfo>>();
-			bool flag = false;
-			int num4 = 0;
+			bool languageSet = false;
+			int nodeIndex = 0;
 			if (0 < value27)
 			{
 				do
@@ -577,44 +577,44 @@ namespace ValleLia.Tools
 					// Node lists are stored by position: ".NodeKey{i}" holds the dictionary key,
 					// ".NodeCount{i}" the list length, and ".Node{i}.{j}" each entry. For base key
 					// "A" this gives "A.Node1.0".
-					string argName = baseKey + ".NodeKey" + num4;
+					string argName = baseKey + ".NodeKey" + nodeIndex;
 					settings.GetValue(argName, ref value28);
 					string key = value28;
 					List<PartsSubSetJointTypeNodeInfo> list = new List<PartsSubSetJointTypeNodeInfo>();
 					int value29 = 0;
-					string argName1 = baseKey + ".NodeCount" + num4;
+					string argName1 = baseKey + ".NodeCount" + nodeIndex;
 					settings.GetValue(argName1, ref value29);
-					int num5 = 0;
+					int entryIndex = 0;
 					if (0 < value29)
 					{
 						do
 						{
 							PartsSubSetJointTypeNodeInfo partsSubSetJointTypeNodeInfo = new PartsSubSetJointTypeNodeInfo();
 							string str = ".";
-							string localBaseKey = baseKey + ".Node" + num4 + str + num5;
+							string localBaseKey = baseKey + ".Node" + nodeIndex + str + entryIndex;
 							if (partsSubSetJointTypeNodeInfo.Load(localBaseKey, settings))
 							{
 								PartsSubSetJointDataInfo jointData = partsSubSetJointTypeNodeInfo.JointData;
-								// num5 + num4 is zero only for the first entry of the first list,
+								// entryIndex + nodeIndex is zero only for the first entry of the first list,
 								// so only that node sets the language.
-								if (jointData != null && num5 + num4 == 0)
+								if (jointData != null && entryIndex + nodeIndex == 0)
 								{
 									this.language = PartsID.GetPartsLanguage(jointData.SheetID);
-									flag = true;
+									languageSet = true;
 								}
 								list.Add(partsSubSetJointTypeNodeInfo);
 							}
-							num5++;
+							entryIndex++;
 						}
-						while (num5 < value29);
+						while (entryIndex < value29);
 					}
 					// A repeated node key overwrites the earlier list.
 					this.Nodes[key] = list;
-					num4++;
+					nodeIndex++;
 				}
-				while (num4 < value27);
+				while (nodeIndex < value27);
 			}
-			if (!flag)
+			if (!languageSet)
 			{
 				char[] separator = new char[]
 				{
@@ -661,32 +661,32 @@ namespace ValleLia.Tools
 				int count = this.Nodes.Count;
 				string key = baseKey + ".NodesCount";
 				settings.SetValue<int>(key, count);
-				int num4 = 0;
+				int nodeIndex = 0;
 				Dictionary<string, List<PartsSubSetJointTypeNodeInfo>>.KeyCollection.Enumerator enumerator = this.Nodes.Keys.GetEnumerator();
 				if (enumerator.MoveNext())
 				{
 					do
 					{
 						string current = enumerator.Current;
-						string baseKey2 = baseKey + ".NodeKey" + num4;
+						string baseKey2 = baseKey + ".NodeKey" + nodeIndex;
 						settings.SetValue(baseKey2, current);
 						int count2 = this.Nodes[current].Count;
-						string key2 = baseKey + ".NodeCount" + num4;
+						string key2 = baseKey + ".NodeCount" + nodeIndex;
 						settings.SetValue<int>(key2, count2);
-						int num5 = 0;
+						int entryIndex = 0;
 						if (0 < this.Nodes[current].Count)
 						{
 							do
 							{
 								string str = ".";
 								string str2 = ".Node";
-								string localBaseKey = baseKey + str2 + num4 + str + num5;
-								this.Nodes[current][num5].Save(localBaseKey, settings);
-								num5++;
+								string localBaseKey = baseKey + str2 + nodeIndex + str + entryIndex;
+								this.Nodes[current][entryIndex].Save(localBaseKey, settings);
+								entryIndex++;
 							}
-							while (num5 < this.Nodes[current].Count);
+							while (entryIndex < this.Nodes[current].Count);
 						}
-						num4++;
+						nodeIndex++;
 					}
 					while (enumerator.MoveNext());
 				}
@@ -731,12 +731,12 @@ namespace ValleLia.Tools
 					{
 						string current = enumerator.Current;
 						List<PartsSubSetJointTypeNodeInfo> list = new List<PartsSubSetJointTypeNodeInfo>();
-						int num2 = 0;
+						int index = 0;
 						if (0 < source.Nodes[current].Count)
 						{
 							do
 							{
-								PartsSubSetJointTypeNodeInfo partsSubSetJointTypeNodeInfo = source.Nodes[current][num2];
+								PartsSubSetJointTypeNodeInfo partsSubSetJointTypeNodeInfo = source.Nodes[current][index];
 								PartsSubSetJointTypeNodeInfo partsSubSetJointTypeNodeInfo2 = new PartsSubSetJointTypeNodeInfo();
 								// A null node in the source becomes a new default node in the
 								// copy, keeping the list length.
@@ -746,9 +746,9 @@ namespace ValleLia.Tools
 									partsSubSetJointTypeNodeInfo2.Copy(source2);
 								}
 								list.Add(partsSubSetJointTypeNodeInfo2);
-								num2++;
+								index++;
 							}
-							while (num2 < source.Nodes[current].Count);
+							while (index < source.Nodes[current].Count);
 						}
 						this.Nodes[current] = list;
 					}
@@ -780,10 +780,10 @@ namespace ValleLia.Tools
 			string path = this.Path;
 			// With language JP and path "X/Y" the text looked up is "JPX/Y".
 			string text = spotPartsTreeLanguage.ToString() + path;
-			string text2 = convertInfos.Convert(text);
-			if (text2 != text)
+			string converted = convertInfos.Convert(text);
+			if (converted != text)
 			{
-				this.Path = text2;
+				this.Path = converted;
 			}
 			Dictionary<string, List<PartsSubSetJointTypeNodeInfo>> nodes = this.Nodes;
 			if (nodes != null && nodes.Count > 0)
@@ -794,15 +794,15 @@ namespace ValleLia.Tools
 					do
 					{
 						string current = enumerator.Current;
-						int num = 0;
+						int index = 0;
 						if (0 < this.Nodes[current].Count)
 						{
 							do
 							{
-								this.Nodes[current][num].ConvertJointPartsID(convertInfos);
-								num++;
+								this.Nodes[current][index].ConvertJointPartsID(convertInfos);
+								index++;
 							}
-							while (num < this.Nodes[current].Count);
+							while (index < this.Nodes[current].Count);
 						}
 					}
 					while (enumerator.MoveNext());
@@ -822,15 +822,15 @@ namespace ValleLia.Tools
 					do
 					{
 						string current = enumerator.Current;
-						int num = 0;
+						int index = 0;
 						if (0 < this.Nodes[current].Count)
 						{
 							do
 							{
-								this.Nodes[current][num].SheetIDByLanguage();
-								num++;
+								this.Nodes[current][index].SheetIDByLanguage();
+								index++;
 							}
-							while (num < this.Nodes[current].Count);
+							while (index < this.Nodes[current].Count);
 						}
 					}
 					while (enumerator.MoveNext());
@@ -899,20 +899,20 @@ namespace ValleLia.Tools
 					return false;
 				}
 				List<PartsSubSetJointTypeNodeInfo> list = this.Nodes[current];
-				List<PartsSubSetJointTypeNodeInfo> list2 = partsSubSetJointInfo.Nodes[current];
-				int num2 = 0;
+				List<PartsSubSetJointTypeNodeInfo> otherList = partsSubSetJointInfo.Nodes[current];
+				int index = 0;
 				if (0 < list.Count)
 				{
 					do
 					{
-						if (!list[num2].IsEqualsForObjectCompare(list2[num2]))
+						if (!list[index].IsEqualsForObjectCompare(otherList[index]))
 						{
 							GC.KeepAlive(this);
 							return false;
 						}
-						num2++;
+						index++;
 					}
-					while (num2 < list.Count);
+					while (index < list.Count);
 				}
 			}
 			// Two null CustomData values count as equal, but null and non-null do not.
