@@ -143,16 +143,16 @@ namespace ValleLia.Tools
         /// </summary>
         public int IndexOf(FireCompartmentDivisionType type, string name)
         {
-            int num = fireCompartmentTypes.IndexOf(GetFireCompartmentType(type, name));
+            int index = fireCompartmentTypes.IndexOf(GetFireCompartmentType(type, name));
             GC.KeepAlive(this);
-            return num;
+            return index;
         }
 
         public int IndexOf(FireCompartmentType fireCompartmentType)
         {
-            int num = fireCompartmentTypes.IndexOf(fireCompartmentType);
+            int index = fireCompartmentTypes.IndexOf(fireCompartmentType);
             GC.KeepAlive(this);
-            return num;
+            return index;
         }
 
         /// <summary>
@@ -163,29 +163,29 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Load(ValueList fireCpmpartmentValueList, SettingsProvider settingsProvider, string key)
         {
-            int num;
+            int index;
             string str;
             FireCompartmentDivisionType divisionType;
             string name;
-            int num2;
+            int count;
             string item;
             string str1 = null;
             item = null;
             fireCompartmentTypes.Clear();
-            num2 = 0;
+            count = 0;
             string[] strArrays = new string[] { key, ".Count" };
             string str2 = string.Concat(strArrays);
-            settingsProvider.GetValue(str2, ref num2);
-            num = 0;
-            if (0 < num2)
+            settingsProvider.GetValue(str2, ref count);
+            index = 0;
+            if (0 < count)
             {
                 do
                 {
-                    int num3;
-                    int num4 = num;
+                    int nameIndex;
+                    int typeIndex = index;
                     str1 = "";
                     strArrays = new string[] { key, ".FireCompartmentDivisionType.", null, null };
-                    strArrays[2] = num4.ToString();
+                    strArrays[2] = typeIndex.ToString();
                     string generatedNameSlashed = string.Concat(strArrays);
                     settingsProvider.GetValue(generatedNameSlashed, ref str1);
                     str = str1;
@@ -196,10 +196,10 @@ namespace ValleLia.Tools
                     }
                     else
                     {
-                        num3 = num;
+                        nameIndex = index;
                         item = "";
                         strArrays = new string[] { key, ".FireCompartmentDivisionName.", null, null };
-                        strArrays[2] = num3.ToString();
+                        strArrays[2] = nameIndex.ToString();
                         generatedNameSlashed = string.Concat(strArrays);
                         settingsProvider.GetValue(generatedNameSlashed, ref item);
                         name = item;
@@ -209,8 +209,8 @@ namespace ValleLia.Tools
                         }
                     }
                     fireCompartmentTypes.Add(new FireCompartmentType(divisionType, name));
-                    num++;
-                } while (num < num2);
+                    index++;
+                } while (index < count);
             }
             GC.KeepAlive(this);
             return true;
@@ -249,44 +249,44 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Save(SettingsProvider settingsProvider, string key)
         {
-            int num;
+            int index;
             FireCompartmentDivisionType type;
             string str1;
-            int num1;
+            int count;
             string str2, str3, str4;
             string str5 = null;
             str3 = null;
             // Only keys starting with key.FireCompartmentDivision are cleared. The Count key is
             // overwritten directly.
             settingsProvider.RemoveStartsWith(string.Concat(key, ".FireCompartmentDivision"));
-            num1 = fireCompartmentTypes.Count;
+            count = fireCompartmentTypes.Count;
             string[] strArrays = new string[] { key, ".Count" };
             str2 = string.Concat(strArrays);
-            settingsProvider.SetValue(str2, num1);
-            num = 0;
-            if (0 < num1)
+            settingsProvider.SetValue(str2, count);
+            index = 0;
+            if (0 < count)
             {
                 do
                 {
-                    int num2;
-                    int num3 = num;
-                    type = fireCompartmentTypes[num].Type;
+                    int nameIndex;
+                    int typeIndex = index;
+                    type = fireCompartmentTypes[index].Type;
                     str5 = type.ToString();
                     strArrays = new string[] { key, ".FireCompartmentDivisionType.", null, null };
-                    strArrays[2] = num3.ToString();
+                    strArrays[2] = typeIndex.ToString();
                     str4 = string.Concat(strArrays);
                     settingsProvider.SetValue(str4, str5);
-                    if (fireCompartmentTypes[num].Type == FireCompartmentDivisionType.Other)
+                    if (fireCompartmentTypes[index].Type == FireCompartmentDivisionType.Other)
                     {
-                        num2 = num;
-                        str3 = fireCompartmentTypes[num].Name;
+                        nameIndex = index;
+                        str3 = fireCompartmentTypes[index].Name;
                         strArrays = new string[] { key, ".FireCompartmentDivisionName.", null, null };
-                        strArrays[2] = num2.ToString();
+                        strArrays[2] = nameIndex.ToString();
                         str1 = string.Concat(strArrays);
                         settingsProvider.SetValue(str1, str3);
                     }
-                    num++;
-                } while (num < num1);
+                    index++;
+                } while (index < count);
             }
             GC.KeepAlive(this);
             return true;
@@ -295,7 +295,7 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Save(SettingsProvider settingsProvider)
         {
-            int num;
+            int index;
             string str = "FireCompartmentTypes";
             settingsProvider.RemoveStartsWith(string.Concat(str, "."));
             // Only the entries after the first DEFAULT_TYPE_NUM are saved. For example, with 11
@@ -307,23 +307,23 @@ namespace ValleLia.Tools
             // A zero or negative count writes no names, though that count is still stored.
             if (count > 0)
             {
-                num = FireCompartmentTypes.DEFAULT_TYPE_NUM;
+                index = FireCompartmentTypes.DEFAULT_TYPE_NUM;
                 if (FireCompartmentTypes.DEFAULT_TYPE_NUM < fireCompartmentTypes.Count)
                 {
                     do
                     {
                         // Entries past the built-in block that are not Other are skipped, which
                         // leaves gaps in the Name.N indexes.
-                        if (fireCompartmentTypes[num].Type == FireCompartmentDivisionType.Other)
+                        if (fireCompartmentTypes[index].Type == FireCompartmentDivisionType.Other)
                         {
-                            int num1 = num - FireCompartmentTypes.DEFAULT_TYPE_NUM;
-                            str3 = fireCompartmentTypes[num].Name;
+                            int nameIndex = index - FireCompartmentTypes.DEFAULT_TYPE_NUM;
+                            str3 = fireCompartmentTypes[index].Name;
                             str2 = ".Name.";
-                            str1 = string.Concat(string.Concat(str, str2), num1.ToString());
+                            str1 = string.Concat(string.Concat(str, str2), nameIndex.ToString());
                             settingsProvider.SetValue(str1, str3);
                         }
-                        num++;
-                    } while (num < fireCompartmentTypes.Count);
+                        index++;
+                    } while (index < fireCompartmentTypes.Count);
                 }
             }
             GC.KeepAlive(this);
@@ -333,30 +333,30 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         private bool LoadUserAdded(SettingsProvider settingsProvider, string key)
         {
-            int num, num1;
+            int index, count;
             string str1 = null;
             if (settingsProvider != null && !string.IsNullOrEmpty(key))
             {
-                num1 = 0;
+                count = 0;
                 string str2;
                 string str = string.Concat(key, ".Count");
-                settingsProvider.GetValue(str, ref num1);
-                num = 0;
+                settingsProvider.GetValue(str, ref count);
+                index = 0;
                 // Every stored name is added as an Other type. Missing entries come back as empty
                 // names.
-                if (0 < num1)
+                if (0 < count)
                 {
                     do
                     {
-                        int num2 = num;
+                        int nameIndex = index;
                         str1 = "";
                         str2 = ".Name.";
-                        str = string.Concat(string.Concat(key, str2), num2.ToString());
+                        str = string.Concat(string.Concat(key, str2), nameIndex.ToString());
                         settingsProvider.GetValue(str, ref str1);
                         string str3 = str1;
                         fireCompartmentTypes.Add(new FireCompartmentType(FireCompartmentDivisionType.Other, str3));
-                        num++;
-                    } while (num < num1);
+                        index++;
+                    } while (index < count);
                 }
                 GC.KeepAlive(this);
                 return true;
