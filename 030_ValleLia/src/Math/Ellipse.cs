@@ -102,12 +102,12 @@ namespace ValleLia.Math
             Point vt;
             Point vt2;
             eccentricAngle = eccentricAngle / 180.0 * System.Math.PI;
-            double num2 = System.Math.Cos(eccentricAngle) * this.XRadius;
-            double num3 = System.Math.Sin(eccentricAngle) * this.YRadius;
+            double xOffset = System.Math.Cos(eccentricAngle) * this.XRadius;
+            double yOffset = System.Math.Sin(eccentricAngle) * this.YRadius;
             pt = this.Center;
-            vt = this.Vector * num2;
+            vt = this.Vector * xOffset;
             pt += vt;
-            vt2 = this.YVector * num3;
+            vt2 = this.YVector * yOffset;
             pt += vt2;
             return pt;
         }
@@ -139,14 +139,14 @@ namespace ValleLia.Math
         /// </summary>
         public PointArray Divide(int count)
         {
-            double num = 360.0 / (double)count;
+            double step = 360.0 / (double)count;
             PointArray array = new PointArray();
-            double num2 = 0.0;
+            double eccentric = 0.0;
             for (int i = 0; i < count; i++)
             {
-                Point points = this.GetPointInCircumferenceInEccentric(num2);
+                Point points = this.GetPointInCircumferenceInEccentric(eccentric);
                 array.Add(points);
-                num2 += num;
+                eccentric += step;
             }
             return array;
         }
@@ -235,15 +235,15 @@ namespace ValleLia.Math
         public Line GetSeemingLine(double angle)
         {
             angle = angle / 180.0 * System.Math.PI;
-            double num2 = System.Math.Sin(angle) * this.XRadius;
-            double num3 = System.Math.Cos(angle) * this.YRadius;
+            double scaledSin = System.Math.Sin(angle) * this.XRadius;
+            double scaledCos = System.Math.Cos(angle) * this.YRadius;
             // Subtracting pi/2 turns the direction into the parameter of the outline's turning
             // point.
-            double num4 = System.Math.Atan2(num2, num3) + -1.5707963267948966;
-            double num5 = System.Math.Cos(num4) * this.XRadius;
-            double num6 = System.Math.Sin(num4) * this.YRadius;
-            Point p = this.YVector * num6;
-            Point vt = (this.Vector * num5) + p;
+            double turnEccentric = System.Math.Atan2(scaledSin, scaledCos) + -1.5707963267948966;
+            double xOffset = System.Math.Cos(turnEccentric) * this.XRadius;
+            double yOffset = System.Math.Sin(turnEccentric) * this.YRadius;
+            Point p = this.YVector * yOffset;
+            Point vt = (this.Vector * xOffset) + p;
             Line line = default(Line);
             Point pt2 = this.Center + vt;
             line.S = pt2;
@@ -265,24 +265,24 @@ namespace ValleLia.Math
         public EllipseArc GetSeemingEllipseArcXY()
         {
             Point vt = this.Center + Point.ZVector;
-            double num4 = this.GetAngle(vt) / 180.0 * System.Math.PI;
-            double A = System.Math.Sin(num4) * this.XRadius;
-            double B = System.Math.Cos(num4) * this.YRadius;
-            double num = System.Math.Atan2(A, B);
-            double num5 = System.Math.Cos(num) * XRadius;
-            double num6 = System.Math.Sin(num) * YRadius;
+            double viewRadians = this.GetAngle(vt) / 180.0 * System.Math.PI;
+            double A = System.Math.Sin(viewRadians) * this.XRadius;
+            double B = System.Math.Cos(viewRadians) * this.YRadius;
+            double viewEccentric = System.Math.Atan2(A, B);
+            double xOffset = System.Math.Cos(viewEccentric) * XRadius;
+            double yOffset = System.Math.Sin(viewEccentric) * YRadius;
             double d = YRadius * YRadius;
-            double num2 = XRadius * XRadius;
+            double xRadiusSq = XRadius * XRadius;
             // This is the eccentric parameter turned into a polar angle by weighting with the
             // squared radii, since tan(polar) = (b/a)·tan(eccentric).
-            double num3 = System.Math.Atan2(-(d * num5), num2 * num6);
+            double startRadians = System.Math.Atan2(-(d * xOffset), xRadiusSq * yOffset);
             EllipseArc arc = new EllipseArc();
             arc.Center = this.Center;
             arc.Normal = this.Normal;
             arc.Vector = this.Vector;
             arc.XRadius = this.XRadius;
             arc.YRadius = this.YRadius;
-            arc.StartAngle = num3 / 3.1415926535897931 * 180.0;
+            arc.StartAngle = startRadians / 3.1415926535897931 * 180.0;
             arc.SweepAngle = 180.0;
             return arc;
         }
@@ -299,11 +299,11 @@ namespace ValleLia.Math
 				double angle = this.GetAngle(point) / 180.0 * System.Math.PI;
 				double a = System.Math.Cos(angle) * this.YRadius;
 				double c = System.Math.Sin(angle) * this.XRadius;
-				double num3 = System.Math.Atan2(c, a) - 1.5707963267948966;
-				double value = System.Math.Cos(num3) * this.XRadius;
+				double axisEccentric = System.Math.Atan2(c, a) - 1.5707963267948966;
+				double value = System.Math.Cos(axisEccentric) * this.XRadius;
 				// value2 uses XRadius, not YRadius, so line2 is measured on the circle of radius
 				// XRadius, and the deleteLine ends are stretched onto the same circle below.
-				double value2 = System.Math.Sin(num3) * this.XRadius;
+				double value2 = System.Math.Sin(axisEccentric) * this.XRadius;
 				Point yVector = this.YVector;
 				Point point2 = yVector * value2;
 				Point vector = this.Vector;
@@ -319,19 +319,19 @@ namespace ValleLia.Math
 					return null;
 				}
 				Point point3 = deleteLine.S - this.Center;
-				double num4 = Point.Valvavan(this.Vector, point3);
+				double alongVector = Point.Valvavan(this.Vector, point3);
 				double scale = this.XRadius / this.YRadius;
-				double num5 = Point.Valvavan(yVector, point3) * scale;
-				point2 = yVector * num5;
-				Point vt = this.Vector * num4;
+				double alongYVector = Point.Valvavan(yVector, point3) * scale;
+				point2 = yVector * alongYVector;
+				Point vt = this.Vector * alongVector;
 				point3 = vt + point2 + this.Center;
 				deleteLine.S=point3;
 				point3 = deleteLine.E - this.Center;
-				num4 = Point.Valvavan(this.Vector, point3);
+				alongVector = Point.Valvavan(this.Vector, point3);
 				scale = this.XRadius / this.YRadius;
-				num5 = Point.Valvavan(yVector, point3) * scale;
-				point2 = yVector * num5;
-				vt = this.Vector * num4;
+				alongYVector = Point.Valvavan(yVector, point3) * scale;
+				point2 = yVector * alongYVector;
+				vt = this.Vector * alongVector;
 				point3 = vt + point2 + this.Center;
 				deleteLine.E=point3;
 				double projectInterpolater = line2.GetProjectInterpolater(deleteLine.S);
@@ -344,9 +344,9 @@ namespace ValleLia.Math
 				}
 				if (projectInterpolater > projectInterpolater2)
 				{
-					double num6 = projectInterpolater;
+					double swap = projectInterpolater;
 					projectInterpolater = projectInterpolater2;
-					projectInterpolater2 = num6;
+					projectInterpolater2 = swap;
 				}
 				List<EllipseArc> list = new List<EllipseArc>();
 				EllipseArc arc = new EllipseArc();
@@ -355,18 +355,18 @@ namespace ValleLia.Math
 				arc.Vector = this.Vector;
 				arc.XRadius = this.XRadius;
 				arc.YRadius = this.YRadius;
-				angle = num3 / 3.1415926535897931 * 180.0;
+				angle = axisEccentric / 3.1415926535897931 * 180.0;
 				// The part beyond the far end of the cut is kept. Acos turns the position along
 				// the segment into a half-angle about the segment direction, and ToPolarc brings
 				// the bounds back to polar angles of the real ellipse.
 				if (projectInterpolater2 < 1.0)
 				{
 					double bpint2Velocity = System.Math.Acos(projectInterpolater2) / 3.1415926535897931 * 180.0;
-					double num7 = Angle.Revise360(angle - bpint2Velocity);
-					double num8 = Angle.ToPolarc(this.XRadius, this.YRadius, num7);
-					arc.StartAngle = num8;
-					double num9 = Angle.ToPolarc(this.XRadius, this.YRadius, (bpint2Velocity * 2.0) + num7);
-					arc.SweepAngle = num9 - num8;
+					double pieceStart = Angle.Revise360(angle - bpint2Velocity);
+					double startPolar = Angle.ToPolarc(this.XRadius, this.YRadius, pieceStart);
+					arc.StartAngle = startPolar;
+					double endPolar = Angle.ToPolarc(this.XRadius, this.YRadius, (bpint2Velocity * 2.0) + pieceStart);
+					arc.SweepAngle = endPolar - startPolar;
 					list.Add(arc);
 				}
 				// The part beyond the near end of the cut is kept as a second arc. The same arc
@@ -374,12 +374,12 @@ namespace ValleLia.Math
 				// values.
 				if (projectInterpolater > -1.0)
 				{
-					double num10 = System.Math.Acos(projectInterpolater) / 3.1415926535897931 * 180.0;
-					double num11 = Angle.Revise360(num10 + angle);
-					double num12 = Angle.ToPolarc(this.XRadius, this.YRadius, num11);
-					arc.StartAngle = num12;
-					double num13 = Angle.ToPolarc(this.XRadius, this.YRadius, ((180.0 - num10) * 2.0) + num11);
-					arc.SweepAngle = num13 - num12;
+					double halfGap = System.Math.Acos(projectInterpolater) / 3.1415926535897931 * 180.0;
+					double pieceStart = Angle.Revise360(halfGap + angle);
+					double startPolar = Angle.ToPolarc(this.XRadius, this.YRadius, pieceStart);
+					arc.StartAngle = startPolar;
+					double endPolar = Angle.ToPolarc(this.XRadius, this.YRadius, ((180.0 - halfGap) * 2.0) + pieceStart);
+					arc.SweepAngle = endPolar - startPolar;
 					list.Add(arc);
 				}
 				return list;
