@@ -220,18 +220,18 @@ namespace ValleLia.Tools
 						if ((data = l.Pattern) != null) {
 							int length;
 							if ((length = pattern.Length) == data.Length) {
-								bool flag = true;
-								int num = 0;
-								int num2;
-								if (0 < (num2 = length))
+								bool same = true;
+								int i = 0;
+								int end;
+								if (0 < (end = length))
 									do {
-										if (!flag)
+										if (!same)
 											break;
 										else
-											flag = (double)pattern[num] == (double)data[num];
-										++num;
-									} while (num < num2);
-								if (flag) {
+											same = (double)pattern[i] == (double)data[i];
+										++i;
+									} while (i < end);
+								if (same) {
 									GC.KeepAlive(this);
 									return l.ID;
 								}
@@ -263,18 +263,18 @@ namespace ValleLia.Tools
 					if ((data = l.Pattern) != null) {
 						int length;
 						if ((length = pattern.Length) == data.Length) {
-							bool flag = true;
-							int num = 0;
-							int num2;
-							if (0 < (num2 = length))
+							bool same = true;
+							int i = 0;
+							int end;
+							if (0 < (end = length))
 								do {
-									if (!flag)
+									if (!same)
 										break;
 									else
-										flag = (double)pattern[num] == (double)data[num];
-									++num;
-								} while (num < num2);
-							if (flag) {
+										same = (double)pattern[i] == (double)data[i];
+									++i;
+								} while (i < end);
+							if (same) {
 								GC.KeepAlive(this);
 								return l.ID;
 							}
@@ -321,19 +321,19 @@ namespace ValleLia.Tools
 			int length;
 			if ((length = pattern.Length) != pattern2.Length)
 				return false;
-			bool flag = true;
+			bool same = true;
 			int i = 0;
-			int num;
-			if (0 < (num = length)) {
+			int end;
+			if (0 < (end = length)) {
 				do {
-					if (!flag)
+					if (!same)
 						break;
 					else
-						flag = (double)pattern[i] == (double)pattern2[i];
+						same = (double)pattern[i] == (double)pattern2[i];
 					++i;
-				} while (i < num);
+				} while (i < end);
 			}
-			return flag;
+			return same;
 		}
 
 		/// <summary>
@@ -378,29 +378,29 @@ namespace ValleLia.Tools
 			settingsProvider.SetValue(key + "NewID", value);
 			int value2 = this.dictionary.Count;
 			settingsProvider.SetValue(key + "Count", value2);
-			int num = 0;
+			int entryIndex = 0;
 			foreach (CustomPatterns.Item l in this.dictionary.Values) {
 				// n is the position in the enumeration, not the ID, so entries can be read back by
 				// index 0..Count-1.
-				string text = key + num + ".";
+				string text = key + entryIndex + ".";
 				short value3 = l.ID;
 				settingsProvider.SetValue(text + "ID", value3);
 				string value4 = l.Name;
 				settingsProvider.SetValue(text + "Name", value4);
 				float[] pattern;
 				if ((pattern = l.Pattern) != null) {
-					int num2 = pattern.Length;
-					settingsProvider.SetValue(text + "Count", num2);
+					int pitchCount = pattern.Length;
+					settingsProvider.SetValue(text + "Count", pitchCount);
 					int i = 0;
-					if (0 < num2) {
+					if (0 < pitchCount) {
 						do {
 							float value5 = l.Pattern[i];
 							settingsProvider.SetValue(text + i, value5);
-						} while (++i < num2);
+						} while (++i < pitchCount);
 					}
 				} else
 					settingsProvider.SetValue(text + "Count", 0);
-				++num;
+				++entryIndex;
 			}
 			GC.KeepAlive(this);
 		}
@@ -432,14 +432,14 @@ namespace ValleLia.Tools
 					float[] pattern;
 					if ((pattern = l.Pattern) != null) {
 						for (int i = 0; i < pattern.Length; ++i) {
-							float num = pattern[i];
+							float pitch = pattern[i];
 							XmlElement xmlElement2;
 							if ((xmlElement2 = xmlDocument.CreateElement("Pitch", documentElement.NamespaceURI)) != null) {
 								xmlElement.AppendChild(xmlElement2);
-								float num2 = num;
+								float pitchValue = pitch;
 								// Uses the current culture's number format, which must agree with
 								// the StringConvert.ToSingle used by Load.
-								xmlElement2.SetAttribute("Value", num2.ToString());
+								xmlElement2.SetAttribute("Value", pitchValue.ToString());
 							}
 						}
 					}
@@ -616,27 +616,27 @@ namespace ValleLia.Tools
 			short value = this.newID;
 			writer.WriteInt16(key + "NewID", value);
 			writer.WriteInt32(key + "Count", this.dictionary.Count);
-			int num = 0;
+			int entryIndex = 0;
 			foreach (CustomPatterns.Item l in this.dictionary.Values) {
-				string text = key + num + ".";
+				string text = key + entryIndex + ".";
 				short value2 = l.ID;
 				writer.WriteInt16(text + "ID", value2);
 				string value3 = l.Name;
 				writer.WriteString(text + "Name", value3);
 				float[] pattern;
 				if ((pattern = l.Pattern) != null) {
-					int num2 = pattern.Length;
-					writer.WriteInt32(text + "Count", num2);
+					int pitchCount = pattern.Length;
+					writer.WriteInt32(text + "Count", pitchCount);
 					int i = 0;
-					if (0 < num2) {
+					if (0 < pitchCount) {
 						do {
 							float value4 = l.Pattern[i];
 							writer.WriteSingle(text + i, value4);
-						} while (++i < num2);
+						} while (++i < pitchCount);
 					}
 				} else
 					writer.WriteInt32(text + "Count", 0);
-				++num;
+				++entryIndex;
 			}
 			GC.KeepAlive(this);
 		}
@@ -657,17 +657,17 @@ namespace ValleLia.Tools
 			}
 			Dictionary<short, CustomPatterns.Item>.KeyCollection keys = this.dictionary.Keys;
 			GC.KeepAlive(this);
-			foreach (short num3 in keys) {
-				CustomPatterns.Item l = this[num3];
-				bool flag = customPatterns.dictionary.ContainsKey(num3);
+			foreach (short id in keys) {
+				CustomPatterns.Item l = this[id];
+				bool found = customPatterns.dictionary.ContainsKey(id);
 				GC.KeepAlive(customPatterns);
-				if (!flag) {
+				if (!found) {
 					GC.KeepAlive(this);
 					return false;
 				}
-				CustomPatterns.Item l2 = customPatterns[num3];
+				CustomPatterns.Item l2 = customPatterns[id];
 				// Compares this set's entry for the id with the other set's pattern.
-				if (!IsEqualPattern(num3, l2.Pattern)) {
+				if (!IsEqualPattern(id, l2.Pattern)) {
 					GC.KeepAlive(this);
 					return false;
 				}
