@@ -61,25 +61,25 @@ namespace ValleLia.Tools
 			{
 				return false;
 			}
-			int num = 0;
-			while (num < array.Length && !array[num].StartsWith("RoomData"))
+			int index = 0;
+			while (index < array.Length && !array[index].StartsWith("RoomData"))
 			{
-				num++;
+				index++;
 			}
-			if (num >= array.Length)
+			if (index >= array.Length)
 			{
 				return false;
 			}
-			string[] array2 = array[num].Split(new char[] { ',' });
+			string[] fields = array[index].Split(new char[] { ',' });
 			// Only an entry with exactly three comma fields counts; any second field other than
 			// "Ceiling" is read as floor.
-			if (array2 != null && array2.Length == 3)
+			if (fields != null && fields.Length == 3)
 			{
-				if (array2[1] == "Ceiling")
+				if (fields[1] == "Ceiling")
 				{
 					isCeiling = true;
 				}
-				offsetHeight = StringConvert.ToDouble(array2[2]);
+				offsetHeight = StringConvert.ToDouble(fields[2]);
 				return true;
 			}
 			return false;
@@ -112,22 +112,22 @@ namespace ValleLia.Tools
 			}
 			if (isRoomData)
 			{
-				string text2 = "RoomData,";
+				string roomEntry = "RoomData,";
 				if (isCeiling)
 				{
-					text2 += "Ceiling";
+					roomEntry += "Ceiling";
 				}
 				else
 				{
-					text2 += "Floor";
+					roomEntry += "Floor";
 				}
 				// The offset is written with the current culture's ToString, so the decimal
 				// separator depends on the machine's locale.
-				text2 = text2 + "," + offsetHeight.ToString();
+				roomEntry = roomEntry + "," + offsetHeight.ToString();
 				if (array != null)
 				{
-					int num = array.Length;
-					if (0 < num)
+					int count = array.Length;
+					if (0 < count)
 					{
 						int i = 0;
 						if (0 < array.Length)
@@ -136,10 +136,10 @@ namespace ValleLia.Tools
 							{
 								if (array[i].StartsWith("RoomData"))
 								{
-									array[i] = text2;
-									// Clearing text2 marks the entry as placed, which stops the
+									array[i] = roomEntry;
+									// Clearing roomEntry marks the entry as placed, which stops the
 									// append below.
-									text2 = "";
+									roomEntry = "";
 								}
 								if (!string.IsNullOrEmpty(text))
 								{
@@ -152,7 +152,7 @@ namespace ValleLia.Tools
 						}
 					}
 				}
-				if (string.IsNullOrEmpty(text2))
+				if (string.IsNullOrEmpty(roomEntry))
 				{
 					return text;
 				}
@@ -160,12 +160,12 @@ namespace ValleLia.Tools
 				{
 					text += "|";
 				}
-				text += text2;
+				text += roomEntry;
 			}
 			else if (array != null)
 			{
-				int num2 = array.Length;
-				if (0 < num2)
+				int count = array.Length;
+				if (0 < count)
 				{
 					int j = 0;
 					if (0 < array.Length)
@@ -277,16 +277,16 @@ namespace ValleLia.Tools
 				GC.KeepAlive(this);
 				return 0;
 			}
-			int num = 0;
+			int count = 0;
 			foreach (ShortcutInfo shortcutInfo in this.shortcutInfos)
 			{
 				if (shortcutInfo.GroupName == groupName && shortcutInfo.Name == name)
 				{
-					num++;
+					count++;
 				}
 			}
 			GC.KeepAlive(this);
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -300,7 +300,7 @@ namespace ValleLia.Tools
 				GC.KeepAlive(this);
 				return -1;
 			}
-			int num = -1;
+			int firstIndex = -1;
 			int i = 0;
 			if (0 < this.shortcutInfos.Count)
 			{
@@ -309,7 +309,7 @@ namespace ValleLia.Tools
 					if (this.shortcutInfos[i].GroupName == groupName && this.shortcutInfos[i].Name == name)
 					{
 						this.shortcutInfos.RemoveAt(i);
-						num = ((num < 0) ? i : num);
+						firstIndex = ((firstIndex < 0) ? i : firstIndex);
 						// Stepping back after RemoveAt rechecks the element that has shifted into
 						// slot i, so adjacent duplicates are all removed.
 						i--;
@@ -319,7 +319,7 @@ namespace ValleLia.Tools
 				while (i < this.shortcutInfos.Count);
 			}
 			GC.KeepAlive(this);
-			return num;
+			return firstIndex;
 		}
 
 		public ShortcutInfo GetShortcutInfo(string groupName, string name)
@@ -344,11 +344,11 @@ namespace ValleLia.Tools
 			}
 			else
 			{
-				for (int num = 0; num < this.shortcutInfos.Count; num++)
+				for (int index = 0; index < this.shortcutInfos.Count; index++)
 				{
-					if (this.shortcutInfos[num].GroupName == groupName && this.shortcutInfos[num].Name == name)
+					if (this.shortcutInfos[index].GroupName == groupName && this.shortcutInfos[index].Name == name)
 					{
-						ShortcutInfo shortcutInfo2 = this.shortcutInfos[num];
+						ShortcutInfo shortcutInfo2 = this.shortcutInfos[index];
 						GC.KeepAlive(this);
 						return shortcutInfo2;
 					}
@@ -452,13 +452,13 @@ namespace ValleLia.Tools
 			string[] array = path.Split(new char[] { '\\' });
 			if (array != null)
 			{
-				int num = array.Length;
-				if (num > 2)
+				int partCount = array.Length;
+				if (partCount > 2)
 				{
 					GC.KeepAlive(this);
 					return this.GetShortcutInfo(array[0], array[1], array[2]);
 				}
-				if (num > 1)
+				if (partCount > 1)
 				{
 					return this.GetShortcutInfo(array[0], "*", array[1]);
 				}
@@ -527,17 +527,17 @@ namespace ValleLia.Tools
 		/// </summary>
 		public uint GetNewSheetID()
 		{
-			uint num = 0U;
+			uint maxID = 0U;
 			using (List<ShortcutSheetInfo>.Enumerator enumerator = this.shortcutSheetInfos.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					uint id = enumerator.Current.ID;
-					num = ((id > num) ? id : num);
+					maxID = ((id > maxID) ? id : maxID);
 				}
 			}
 			GC.KeepAlive(this);
-			return num + 1U;
+			return maxID + 1U;
 		}
 
 		public uint[] GetSheetOrder()
@@ -572,13 +572,13 @@ namespace ValleLia.Tools
 			{
 				do
 				{
-					uint num = order[i];
+					uint sheetID = order[i];
 					using (List<ShortcutSheetInfo>.Enumerator enumerator = this.shortcutSheetInfos.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
 							ShortcutSheetInfo shortcutSheetInfo = enumerator.Current;
-							if (shortcutSheetInfo.ID == num)
+							if (shortcutSheetInfo.ID == sheetID)
 							{
 								this.shortcutSheetInfos.Remove(shortcutSheetInfo);
 								shortcutSheetInfos.Add(shortcutSheetInfo);
@@ -636,8 +636,8 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool ContainsUserImageKey(string userImageKey)
 		{
-			bool flag = true;
-			return this.ContainsUserImageKey(userImageKey, ref flag);
+			bool nullImageKey = true;
+			return this.ContainsUserImageKey(userImageKey, ref nullImageKey);
 		}
 
 		/// <summary>
@@ -673,7 +673,7 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool Load(string filename)
 		{
-			bool flag = false;
+			bool loaded = false;
 			try
 			{
 				System.IO.FileStream fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -683,7 +683,7 @@ namespace ValleLia.Tools
 					this.shortcutSheetInfos = (ShortcutSheetInfos)obj;
 				}
 				fileStream.Close();
-				flag = true;
+				loaded = true;
 			}
 			catch (Exception)
 			{
@@ -692,7 +692,7 @@ namespace ValleLia.Tools
 			{
 				this.shortcutSheetInfos = new ShortcutSheetInfos();
 			}
-			return flag;
+			return loaded;
 		}
 
 		/// <summary>
@@ -701,20 +701,20 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool Save(string filename)
 		{
-			bool flag = false;
+			bool saved = false;
 			try
 			{
 				this.shortcutSheetInfos.ConvertVersion = 1;
 				System.IO.FileStream fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 				new BinaryFormatter().Serialize(fileStream, this.shortcutSheetInfos);
 				fileStream.Close();
-				flag = true;
+				saved = true;
 			}
 			catch (Exception)
 			{
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return saved;
 		}
 
 		public void ConvertFromVer0()
