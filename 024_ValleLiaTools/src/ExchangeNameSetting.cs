@@ -513,13 +513,13 @@ namespace ValleLia.Tools
 
 		/// <summary>
 		/// The columns depend on type. Cells 0 and 1 are never read. Name and part columns start at
-		/// index 2, and options follow from num2.
+		/// index 2, and options follow from optionStart.
 		/// </summary>
 		public void SetCSV(string[] arr, bool isDrawingNote)
 		{
 			if (arr != null)
 			{
-				int num2;
+				int optionStart;
 				SettingType type = this.type;
 				if (type == SettingType.Pipe)
 				{
@@ -542,7 +542,7 @@ namespace ValleLia.Tools
 							this.drawingNote = TrimCSV(arr[length - 1]);
 						}
 					}
-					num2 = 4;
+					optionStart = 4;
 				}
 				else if (type == SettingType.Valve)
 				{
@@ -558,7 +558,7 @@ namespace ValleLia.Tools
 					{
 						this.partsName = TrimCSV(arr[4]);
 					}
-					num2 = 5;
+					optionStart = 5;
 				}
 				else if ((type == SettingType.SayaKan) || (type == SettingType.Fireproof))
 				{
@@ -570,7 +570,7 @@ namespace ValleLia.Tools
 					{
 						this.partsName = TrimCSV(arr[3]);
 					}
-					num2 = 4;
+					optionStart = 4;
 				}
 				else
 				{
@@ -586,7 +586,7 @@ namespace ValleLia.Tools
 					{
 						this.partsName = TrimCSV(arr[4]);
 					}
-					num2 = 5;
+					optionStart = 5;
 				}
 				if (this.options == null)
 				{
@@ -595,7 +595,7 @@ namespace ValleLia.Tools
 				this.options.Clear();
 				// Empty cells are dropped instead of kept as blank options, so option positions
 				// after a gap shift left.
-				for (int index = num2; index < arr.Length; index++)
+				for (int index = optionStart; index < arr.Length; index++)
 				{
 					string str = TrimCSV(arr[index]);
 					if (!string.IsNullOrEmpty(str))
@@ -629,7 +629,7 @@ namespace ValleLia.Tools
 		/// </summary>
 		public void SetJointCSV(int maxNameOfOption, List<int> nameOfOptionList, int maxPartsNameOfOption, List<int> partsNameOfOptionList, string[] arr)
 		{
-			int num3;
+			int cell;
 			if (this.type != SettingType.Joint)
 			{
 				this.SetCSV(arr, false);
@@ -667,92 +667,92 @@ namespace ValleLia.Tools
 					this.namesOfOption.Clear();
 					if (0 < maxNameOfOption)
 					{
-						int num = maxNameOfOption;
+						int remaining = maxNameOfOption;
 						do
 						{
 							this.namesOfOption.Add("");
-							num--;
+							remaining--;
 						}
-						while (num > 0);
+						while (remaining > 0);
 					}
 					this.options.Clear();
 					if (0 < maxPartsNameOfOption)
 					{
-						int num = maxPartsNameOfOption;
+						int remaining = maxPartsNameOfOption;
 						do
 						{
 							this.options.Add("");
-							num--;
+							remaining--;
 						}
-						while (num > 0);
+						while (remaining > 0);
 					}
-					int num2 = nameOfOptionList.Count;
-					int num4 = partsNameOfOptionList.Count;
+					int nameSlotsLeft = nameOfOptionList.Count;
+					int partsSlotsLeft = partsNameOfOptionList.Count;
 					int index = 0;
-					int num5 = 0;
-					num3 = 5;
-					if (num3 < arr.Length)
+					int partsIndex = 0;
+					cell = 5;
+					if (cell < arr.Length)
 					{
 						do
 						{
-							string data = TrimCSV(arr[num3]);
+							string data = TrimCSV(arr[cell]);
 							// Option-name cells come first in the row; once both slot lists are
 							// used up, any remaining cells are ignored.
-							if (num2 > 0)
+							if (nameSlotsLeft > 0)
 							{
 								// Slot numbers are 1-based; a slot of 0 or above maxNameOfOption
 								// throws ArgumentOutOfRangeException.
-								int num7 = nameOfOptionList[index] - 1;
-								this.namesOfOption[num7] = data;
+								int slot = nameOfOptionList[index] - 1;
+								this.namesOfOption[slot] = data;
 								index++;
-								num2--;
+								nameSlotsLeft--;
 							}
-							else if (num4 > 0)
+							else if (partsSlotsLeft > 0)
 							{
-								int num8 = partsNameOfOptionList[num5] - 1;
-								this.options[num8] = data;
-								num5++;
-								num4--;
+								int slot = partsNameOfOptionList[partsIndex] - 1;
+								this.options[slot] = data;
+								partsIndex++;
+								partsSlotsLeft--;
 							}
-							num3++;
+							cell++;
 						}
-						while (num3 < arr.Length);
+						while (cell < arr.Length);
 					}
 					// Walks back from the last slot to the last non-empty one. Example: max 4 with
-					// slots {"a","","b",""} leaves num10 at 2, and one entry is removed.
-					int num10 = maxNameOfOption - 1;
-					if (num10 >= 0)
+					// slots {"a","","b",""} leaves lastName at 2, and one entry is removed.
+					int lastName = maxNameOfOption - 1;
+					if (lastName >= 0)
 					{
 						// This guard only protects an empty list; a negative max skips the loop
 						// and leaves count at zero.
-						while (string.IsNullOrEmpty(this.namesOfOption[num10]))
+						while (string.IsNullOrEmpty(this.namesOfOption[lastName]))
 						{
-							if (--num10 < 0)
+							if (--lastName < 0)
 							{
 								break;
 							}
 						}
 					}
-					int count = maxNameOfOption - num10 - 1;
+					int count = maxNameOfOption - lastName - 1;
 					if (count > 0)
 					{
-						this.namesOfOption.RemoveRange(num10 + 1, count);
+						this.namesOfOption.RemoveRange(lastName + 1, count);
 					}
-					int num12 = maxPartsNameOfOption - 1;
-					if (num12 >= 0)
+					int lastPartsName = maxPartsNameOfOption - 1;
+					if (lastPartsName >= 0)
 					{
-						while (string.IsNullOrEmpty(this.options[num12]))
+						while (string.IsNullOrEmpty(this.options[lastPartsName]))
 						{
-							if (--num12 < 0)
+							if (--lastPartsName < 0)
 							{
 								break;
 							}
 						}
 					}
-					int num13 = maxPartsNameOfOption - num12 - 1;
-					if (num13 > 0)
+					int partsRemoveCount = maxPartsNameOfOption - lastPartsName - 1;
+					if (partsRemoveCount > 0)
 					{
-						this.options.RemoveRange(num12 + 1, num13);
+						this.options.RemoveRange(lastPartsName + 1, partsRemoveCount);
 					}
 					GC.KeepAlive(this);
 				}
