@@ -39,19 +39,19 @@ namespace ValleLia.Tools
 
                 var compareInfo = CultureInfo.CurrentCulture.CompareInfo;
                 string additionalCondition;
-                var num = 0;
+                var index = 0;
 
                 // Each word may sit anywhere in the value and in any order. The first missing word
                 // ends the test with false.
                 foreach (string erc in pieces)
                 {
-                    additionalCondition = pieces[num];
+                    additionalCondition = pieces[index];
                     additionalCondition = StringConvert.ToFullKana(additionalCondition);
                     if (compareInfo.IndexOf(value, additionalCondition, CompareOptions.IgnoreCase | CompareOptions.IgnoreWidth) < 0)
                     {
                         return false;
                     }
-                    num++;
+                    index++;
                 }
                 return true;
             }
@@ -75,18 +75,18 @@ namespace ValleLia.Tools
         {
             this.settings = settings;
             prefixKey = savePrefixKey;
-            int num;
+            int itemCount;
             // A max item count of zero or less falls back to 20 entries.
             if (maxItemCount <= 0)
             {
-                num = 20;
+                itemCount = 20;
             }
             else
             {
-                num = maxItemCount;
+                itemCount = maxItemCount;
             }
-            int num1 = num;
-            maxCount = num1;
+            int limit = itemCount;
+            maxCount = limit;
         }
 
         public void Add(string text)
@@ -95,22 +95,22 @@ namespace ValleLia.Tools
             if (!string.IsNullOrEmpty(text))
             {
                 List<string> strs = AcquireParameters();
-                int num;
-                int num1 = strs.IndexOf(text);
+                int keep;
+                int oldIndex = strs.IndexOf(text);
                 // A repeated text is removed from its old position so that it appears once, at the
                 // front.
-                if (num1 >= 0)
+                if (oldIndex >= 0)
                 {
-                    strs.RemoveAt(num1);
+                    strs.RemoveAt(oldIndex);
                 }
                 strs.Insert(0, text);
-                int num2 = maxCount;
+                int limit = maxCount;
                 // Once the list grows past maxCount, the oldest entries at the tail are dropped.
                 // For example, with a max of 20 and 21 items, index 20 is removed.
-                if (strs.Count > num2)
+                if (strs.Count > limit)
                 {
-                    num = maxCount;
-                    strs.RemoveRange(num, strs.Count - num);
+                    keep = maxCount;
+                    strs.RemoveRange(keep, strs.Count - keep);
                 }
                 UpdateParameters(strs);
             }
@@ -120,8 +120,8 @@ namespace ValleLia.Tools
         {
             string[] item;
             List<string> strs = AcquireParameters();
-            int num = maxCount;
-            item = new string[System.Math.Min(strs.Count, num)];
+            int limit = maxCount;
+            item = new string[System.Math.Min(strs.Count, limit)];
             strs.CopyTo(0, item, 0, item.Length);
             GC.KeepAlive(this);
             return item;
@@ -129,33 +129,33 @@ namespace ValleLia.Tools
 
         private List<string> AcquireParameters()
         {
-            int num;
+            int index;
             List<string> strs;
             string item;
-            int num1;
+            int storedCount;
             string item1 = null;
             strs = new List<string>();
-            num1 = 0;
+            storedCount = 0;
             string str;
-            int num2;
+            int limit;
             string[] strArrays = new string[] { prefixKey, ".History.Count" };
             string str1 = string.Concat(strArrays);
-            settings.GetValue(str1, ref num1);
-            num = 0;
+            settings.GetValue(str1, ref storedCount);
+            index = 0;
             // Empty stored items are skipped. They do not count toward maxCount, and reading stops
             // after maxCount non-empty items.
-            if (0 < num1)
+            if (0 < storedCount)
             {
                 do
                 {
-                    num2 = maxCount;
-                    if (strs.Count >= num2)
+                    limit = maxCount;
+                    if (strs.Count >= limit)
                     {
                         break;
                     }
                     item1 = "";
                     strArrays = new string[] { prefixKey, ".History.Item", null, null };
-                    strArrays[2] = num.ToString();
+                    strArrays[2] = index.ToString();
                     str = string.Concat(strArrays);
                     settings.GetValue(str, ref item1);
                     item = item1;
@@ -163,8 +163,8 @@ namespace ValleLia.Tools
                     {
                         strs.Add(item);
                     }
-                    num++;
-                } while (num < num1);
+                    index++;
+                } while (index < storedCount);
             }
             GC.KeepAlive(this);
             return strs;
@@ -172,28 +172,28 @@ namespace ValleLia.Tools
 
         private void UpdateParameters(List<string> items)
         {
-            int num, num1;
+            int index, count;
             string str, str1, str2;
-            int num2 = maxCount;
-            num1 = System.Math.Min(items.Count, num2);
-            num = 0;
+            int limit = maxCount;
+            count = System.Math.Min(items.Count, limit);
+            index = 0;
             // Item keys past the new count are not removed. Readers rely on the Count key to
             // ignore them.
-            if (0 < num1)
+            if (0 < count)
             {
                 do
                 {
-                    str2 = items[num];
+                    str2 = items[index];
                     string[] strArrays = new string[] { prefixKey, ".History.Item", null, null };
-                    strArrays[2] = num.ToString();
+                    strArrays[2] = index.ToString();
                     str1 = string.Concat(strArrays);
                     settings.SetValue(str1, str2);
-                    num++;
-                } while (num < num1);
+                    index++;
+                } while (index < count);
             }
             string[] strArrays1 = new string[] { prefixKey, ".History.Count" };
             str = string.Concat(strArrays1);
-            settings.SetValue(str, num1);
+            settings.SetValue(str, count);
             GC.KeepAlive(this);
         }
     }
