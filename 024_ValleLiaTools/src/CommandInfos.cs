@@ -304,45 +304,45 @@ namespace ValleLia.Tools
 						// Flags are rebuilt in the order Recent, Library, ShortcutKey,
 						// ContextMenu, joined by commas, with no leading comma; for example
 						// "Recent,ShortcutKey".
-						string text2 = "";
+						string flags = "";
 						if (commandInfo.Recent != null)
 						{
-							text2 += "Recent";
+							flags += "Recent";
 						}
 						if (commandInfo.Library)
 						{
-							if (!string.IsNullOrEmpty(text2))
+							if (!string.IsNullOrEmpty(flags))
 							{
-								text2 += ",";
+								flags += ",";
 							}
-							text2 += "Library";
+							flags += "Library";
 						}
 						if (commandInfo.ShortcutKey)
 						{
-							if (!string.IsNullOrEmpty(text2))
+							if (!string.IsNullOrEmpty(flags))
 							{
-								text2 += ",";
+								flags += ",";
 							}
-							text2 += "ShortcutKey";
+							flags += "ShortcutKey";
 						}
 						if (commandInfo.ContextMenu)
 						{
-							if (!string.IsNullOrEmpty(text2))
+							if (!string.IsNullOrEmpty(flags))
 							{
-								text2 += ",";
+								flags += ",";
 							}
-							text2 += "ContextMenu";
+							flags += "ContextMenu";
 						}
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(flags))
 						{
-							xmlElement3.SetAttribute("Flags", text2);
+							xmlElement3.SetAttribute("Flags", flags);
 						}
 
 
-						string text3 = null;
-						if (xmlOptions.TryGetValue(commandInfo.ID, out text3))
+						string options = null;
+						if (xmlOptions.TryGetValue(commandInfo.ID, out options))
 						{
-							xmlElement3.SetAttribute("Options", text3);
+							xmlElement3.SetAttribute("Options", options);
 						}
 
 						if (!string.IsNullOrEmpty(commandInfo.Explanation))
@@ -424,8 +424,8 @@ namespace ValleLia.Tools
 				commandInfo.Category = text;
 
 
-				string text2 = null;
-				if (!words.TryGetValue(commandInfo.Name, out text2))
+				string translatedName = null;
+				if (!words.TryGetValue(commandInfo.Name, out translatedName))
 				{
 					if (!stringCollection.Contains(commandInfo.Name))
 					{
@@ -434,15 +434,15 @@ namespace ValleLia.Tools
 
 
 					const string plusplus = "++";
-					text2 = plusplus + commandInfo.Name + plusplus;
+					translatedName = plusplus + commandInfo.Name + plusplus;
 				}
-				commandInfo.Name = text2;
+				commandInfo.Name = translatedName;
 
 
 				if (!string.IsNullOrEmpty(commandInfo.Explanation))
 				{
-					string text3 = null;
-					if (!words.TryGetValue(commandInfo.Explanation, out text3))
+					string translatedExplanation = null;
+					if (!words.TryGetValue(commandInfo.Explanation, out translatedExplanation))
 					{
 						if (!stringCollection.Contains(commandInfo.Explanation))
 						{
@@ -451,9 +451,9 @@ namespace ValleLia.Tools
 
 
 						const string plusplus = "++";
-						text3 = plusplus + commandInfo.Explanation + plusplus;
+						translatedExplanation = plusplus + commandInfo.Explanation + plusplus;
 					}
-					commandInfo.Explanation = text3;
+					commandInfo.Explanation = translatedExplanation;
 				}
 			}
 
@@ -512,7 +512,7 @@ namespace ValleLia.Tools
 			commandInfo.Name = xmlElement.GetAttribute("Name");
 			commandInfo.Explanation = string.Empty;
 			commandInfo.DisableExternalProperty = false;
-			bool flag = false;
+			bool hasRecentFlag = false;
 			commandInfo.Library = false;
 			commandInfo.ShortcutKey = false;
 			commandInfo.ContextMenu = false;
@@ -525,17 +525,17 @@ namespace ValleLia.Tools
 				string[] array = attribute.Split(',');
 				for (int i = 0; i < array.Length; i++)
 				{
-					string text2 = array[i];
-					if (!string.IsNullOrEmpty(text2))
+					string option = array[i];
+					if (!string.IsNullOrEmpty(option))
 					{
-						if (text2.StartsWith("!"))
+						if (option.StartsWith("!"))
 						{
-							if (appOptions.Contains(text2.Remove(0, 1)))
+							if (appOptions.Contains(option.Remove(0, 1)))
 							{
 								commandInfo.Disabled = true;
 							}
 						}
-						else if (!appOptions.Contains(text2))
+						else if (!appOptions.Contains(option))
 						{
 							commandInfo.Disabled = true;
 						}
@@ -555,13 +555,13 @@ namespace ValleLia.Tools
 				if (attribute2 != null)
 				{
 					char[] separator = new char[] { ',' };
-					string[] array2 = attribute2.Split(separator);
-					for (int num = 0; num < array2.Length; num++)
+					string[] flagNames = attribute2.Split(separator);
+					for (int flagIndex = 0; flagIndex < flagNames.Length; flagIndex++)
 					{
-						string a = array2[num];
+						string a = flagNames[flagIndex];
 						if (a == "Recent")
 						{
-							flag = true;
+							hasRecentFlag = true;
 						}
 						else if (a == "Library")
 						{
@@ -582,11 +582,11 @@ namespace ValleLia.Tools
 			XmlElement xmlElement2 = xmlElement[nameof(commandInfo.Explanation)];
 			if (xmlElement2 != null)
 			{
-				const string text7 = "\n";
+				const string newLine = "\n";
 
-				const string text8 = "\\n";
+				const string escapedNewLine = "\\n";
 				// Turns the escaped "\n" pairs written by Save back into line breaks.
-				commandInfo.Explanation = xmlElement2.InnerText.Replace(text8, text7);
+				commandInfo.Explanation = xmlElement2.InnerText.Replace(escapedNewLine, newLine);
 			}
 
 
@@ -608,7 +608,7 @@ namespace ValleLia.Tools
 			}
 
 
-			if (flag)
+			if (hasRecentFlag)
 			{
 				xmlElement2 = xmlElement[nameof(commandInfo.Recent)];
 				if (xmlElement2 != null)
