@@ -111,21 +111,21 @@ namespace ValleLia.Tools
         }
         existsSetting = true;
         EntityTreeInfo val;
-        int num = 0;
+        int count = 0;
         string key3;
         key3 = key2 + ".Count";
-        settings.GetValue(key3, ref num);
-        int num2 = 0;
-        if (0 < num)
+        settings.GetValue(key3, ref count);
+        int index = 0;
+        if (0 < count)
         {
           do
           {
             val = new EntityTreeInfo();
-            val.Load(settings, string.Format("{0}.{1}.", key2, num2));
+            val.Load(settings, string.Format("{0}.{1}.", key2, index));
             list.Add(val);
-            num2++;
+            index++;
           }
-          while (num2 < num);
+          while (index < count);
         }
         GC.KeepAlive(this);
       }
@@ -138,17 +138,17 @@ namespace ValleLia.Tools
         string key3;
         key3 = key2 + ".Count";
         settings.SetValue(key3, count);
-        int num = 0;
+        int index = 0;
         if (0 < count)
         {
           string format;
           format = "{0}.{1}.";
           do
           {
-            list[num].Save(settings, string.Format(format, key2, num));
-            num++;
+            list[index].Save(settings, string.Format(format, key2, index));
+            index++;
           }
-          while (num < count);
+          while (index < count);
         }
         existsSetting = true;
       }
@@ -448,17 +448,17 @@ namespace ValleLia.Tools
     /// </summary>
     public static string ReplaceDisabledCharsOnServer(string filename)
     {
-      int num2 = 0;
+      int index = 0;
       char[] array = DisabledChars.ToCharArray();
       if (0 < array.Length)
       {
         do
         {
-          char oldChar = array[num2];
+          char oldChar = array[index];
           filename = filename.Replace(oldChar, '_');
-          num2++;
+          index++;
         }
-        while (num2 < array.Length);
+        while (index < array.Length);
       }
       return filename;
     }
@@ -577,29 +577,29 @@ namespace ValleLia.Tools
     {
       SkipLayoutIDs = new UInt32Collection();
 
-      uint num;
+      uint layoutID;
       int count = 0;
 
       string text = key + "SkipLayoutID.Count";
       settings.GetValue(text, ref count);
-      int num2 = 0;
+      int index = 0;
       if (0 < count)
       {
         do
         {
-          int num3 = num2;
-          num = 0;
-          string text2 = "SkipLayoutID.";
+          int itemIndex = index;
+          layoutID = 0;
+          string prefix = "SkipLayoutID.";
           string key3;
-          key3 = key + text2 + num3.ToString();
-          settings.GetValue(key3, ref num);
-          if (num != 0)
+          key3 = key + prefix + itemIndex.ToString();
+          settings.GetValue(key3, ref layoutID);
+          if (layoutID != 0)
           {
-            this.SkipLayoutIDs.Add(num);
+            this.SkipLayoutIDs.Add(layoutID);
           }
-          num2++;
+          index++;
         }
-        while (num2 < count);
+        while (index < count);
       }
       GC.KeepAlive(this);
     }
@@ -609,27 +609,27 @@ namespace ValleLia.Tools
     private void SaveSkipLayoutIDs(SettingsProvider settings, string key)
     {
       settings.RemoveStartsWith(key + "SkipLayoutID.");
-      int num;
-      int num2;
+      int index;
+      int count;
       uint[] array = this.SkipLayoutIDs.ToArray();
-      num2 = array.Length;
+      count = array.Length;
       uint value;
       string key3 = key + "SkipLayoutID.Count";
-      settings.SetValue(key3, num2);
-      num = 0;
-      if (0 < num2)
+      settings.SetValue(key3, count);
+      index = 0;
+      if (0 < count)
       {
         do
         {
-          int num3 = num;
-          value = array[num];
+          int itemIndex = index;
+          value = array[index];
           string text = "SkipLayoutID.";
           string key4;
-          key4 = key + text + num3.ToString();
+          key4 = key + text + itemIndex.ToString();
           settings.SetValue(key4, value);
-          num++;
+          index++;
         }
-        while (num < num2);
+        while (index < count);
       }
       GC.KeepAlive(this);
     }
