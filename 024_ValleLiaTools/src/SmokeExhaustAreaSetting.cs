@@ -212,11 +212,11 @@ namespace ValleLia.Tools
 		public string GetEnabledNewAreaGroupName(string name)
 		{
 			string text = name;
-			int num = 2;
+			int suffix = 2;
 			while (this.ContainsAreaGroup(text))
 			{
-				text = name + " (" + num + ")";
-				num++;
+				text = name + " (" + suffix + ")";
+				suffix++;
 			}
 			GC.KeepAlive(this);
 			return text;
@@ -229,11 +229,11 @@ namespace ValleLia.Tools
 		{
 			List<SmokeExhaustArea> areasOfFloor = this.GetAreasByBaseFloorName(baseFloorName);
 			string text = name;
-			int num = 2;
+			int suffix = 2;
 			while (areasOfFloor.Exists(area => area.Name == text))
 			{
-				text = name + " (" + num + ")";
-				num++;
+				text = name + " (" + suffix + ")";
+				suffix++;
 			}
 			GC.KeepAlive(this);
 			return text;
@@ -426,40 +426,40 @@ namespace ValleLia.Tools
 		{
 			this.areas.Clear();
 			this.areaOrder.Clear();
-			int num = 0;
-			reader.ReadInt32(key + "AreaCount", ref num);
-			uint num2 = 0U;
-			for (int i = 0; i < num; i++)
+			int areaCount = 0;
+			reader.ReadInt32(key + "AreaCount", ref areaCount);
+			uint maxAreaId = 0U;
+			for (int i = 0; i < areaCount; i++)
 			{
 				string key2 = key + "Area." + i + ".";
 				SmokeExhaustArea smokeExhaustArea = new SmokeExhaustArea(this);
 				smokeExhaustArea.Read(reader, key2);
 				this.areas[smokeExhaustArea.ID] = smokeExhaustArea;
 				this.areaOrder.Add(smokeExhaustArea.ID);
-				if (smokeExhaustArea.ID > num2)
+				if (smokeExhaustArea.ID > maxAreaId)
 				{
-					num2 = smokeExhaustArea.ID;
+					maxAreaId = smokeExhaustArea.ID;
 				}
 			}
-			this.lastAreaId = num2;
+			this.lastAreaId = maxAreaId;
 			this.areaGroups.Clear();
 			this.areaGroupOrder.Clear();
-			int num3 = 0;
-			reader.ReadInt32(key + "AreaGroupCount", ref num3);
-			uint num4 = 0U;
-			for (int j = 0; j < num3; j++)
+			int groupCount = 0;
+			reader.ReadInt32(key + "AreaGroupCount", ref groupCount);
+			uint maxGroupId = 0U;
+			for (int j = 0; j < groupCount; j++)
 			{
 				string key3 = key + "AreaGroup." + j + ".";
 				SmokeExhaustAreaGroup smokeExhaustAreaGroup = new SmokeExhaustAreaGroup(this);
 				smokeExhaustAreaGroup.Read(reader, key3);
 				this.areaGroups[smokeExhaustAreaGroup.ID] = smokeExhaustAreaGroup;
 				this.areaGroupOrder.Add(smokeExhaustAreaGroup.ID);
-				if (smokeExhaustAreaGroup.ID > num4)
+				if (smokeExhaustAreaGroup.ID > maxGroupId)
 				{
-					num4 = smokeExhaustAreaGroup.ID;
+					maxGroupId = smokeExhaustAreaGroup.ID;
 				}
 			}
-			this.lastAreaGroupId = num4;
+			this.lastAreaGroupId = maxGroupId;
 			reader.ReadString(key + "FanCodeOfDefaultGroup", ref this.fanCodeOfDefaultGroup);
 			GC.KeepAlive(this);
 		}
@@ -469,22 +469,22 @@ namespace ValleLia.Tools
 			// Entries are numbered 0..n-1 by display order; Read relies on these indices and on
 			// the count written first.
 			writer.WriteInt32(key + "AreaCount", this.areas.Count);
-			int num = 0;
+			int areaIndex = 0;
 			foreach (uint key2 in this.areaOrder)
 			{
 				SmokeExhaustArea smokeExhaustArea = this.areas[key2];
-				string key3 = key + "Area." + num + ".";
+				string key3 = key + "Area." + areaIndex + ".";
 				smokeExhaustArea.Write(writer, key3);
-				num++;
+				areaIndex++;
 			}
 			writer.WriteInt32(key + "AreaGroupCount", this.areaGroups.Count);
-			int num2 = 0;
+			int groupIndex = 0;
 			foreach (uint key4 in this.areaGroupOrder)
 			{
 				SmokeExhaustAreaGroup smokeExhaustAreaGroup = this.areaGroups[key4];
-				string key5 = key + "AreaGroup." + num2 + ".";
+				string key5 = key + "AreaGroup." + groupIndex + ".";
 				smokeExhaustAreaGroup.Write(writer, key5);
-				num2++;
+				groupIndex++;
 			}
 			writer.WriteString(key + "FanCodeOfDefaultGroup", this.fanCodeOfDefaultGroup);
 			GC.KeepAlive(this);
@@ -567,21 +567,21 @@ namespace ValleLia.Tools
 			}
 			for (int i = 0; i < this.areaOrder.Count; i++)
 			{
-				uint num = setting.areaOrder[i];
-				if (this.areaOrder[i] != num)
+				uint otherId = setting.areaOrder[i];
+				if (this.areaOrder[i] != otherId)
 				{
 					return false;
 				}
 			}
-			foreach (uint num2 in this.areas.Keys)
+			foreach (uint id in this.areas.Keys)
 			{
-				if (!setting.areas.ContainsKey(num2))
+				if (!setting.areas.ContainsKey(id))
 				{
 					GC.KeepAlive(this);
 					return false;
 				}
 				Dictionary<uint, SmokeExhaustArea> dictionary = setting.areas;
-				if (!this.areas[num2].IsEquals(dictionary[num2]))
+				if (!this.areas[id].IsEquals(dictionary[id]))
 				{
 					GC.KeepAlive(this);
 					return false;
@@ -601,21 +601,21 @@ namespace ValleLia.Tools
 			}
 			for (int j = 0; j < this.areaGroupOrder.Count; j++)
 			{
-				uint num3 = setting.areaGroupOrder[j];
-				if (this.areaGroupOrder[j] != num3)
+				uint otherId = setting.areaGroupOrder[j];
+				if (this.areaGroupOrder[j] != otherId)
 				{
 					return false;
 				}
 			}
-			foreach (uint num4 in this.areaGroups.Keys)
+			foreach (uint id in this.areaGroups.Keys)
 			{
-				if (!setting.areaGroups.ContainsKey(num4))
+				if (!setting.areaGroups.ContainsKey(id))
 				{
 					GC.KeepAlive(this);
 					return false;
 				}
 				Dictionary<uint, SmokeExhaustAreaGroup> dictionary2 = setting.areaGroups;
-				if (!this.areaGroups[num4].IsEquals(dictionary2[num4]))
+				if (!this.areaGroups[id].IsEquals(dictionary2[id]))
 				{
 					GC.KeepAlive(this);
 					return false;
