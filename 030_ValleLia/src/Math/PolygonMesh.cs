@@ -988,26 +988,26 @@ public class PolygonMesh
 		Mesh.FaceEdgeFlags edge1, Mesh.FaceEdgeFlags edge2, Mesh.FaceEdgeFlags edge3)
 	{
 		List<Vertex> list = new List<Vertex>();
-		List<Mesh.FaceEdgeFlags> list2 = new List<Mesh.FaceEdgeFlags>();
+		List<Mesh.FaceEdgeFlags> edgeFlags = new List<Mesh.FaceEdgeFlags>();
 		if (vertex0 != null)
 		{
 			list.Add(vertex0);
-			list2.Add(edge0);
+			edgeFlags.Add(edge0);
 		}
 		if (vertex1 != null)
 		{
 			list.Add(vertex1);
-			list2.Add(edge1);
+			edgeFlags.Add(edge1);
 		}
 		if (vertex2 != null)
 		{
 			list.Add(vertex2);
-			list2.Add(edge2);
+			edgeFlags.Add(edge2);
 		}
 		if (vertex3 != null)
 		{
 			list.Add(vertex3);
-			list2.Add(edge3);
+			edgeFlags.Add(edge3);
 		}
 		if (list.Count == 0)
 		{
@@ -1016,7 +1016,7 @@ public class PolygonMesh
 		while (list.Count < 4)
 		{
 			list.Add(list[list.Count - 1]);
-			list2.Add(list2[list2.Count - 1]);
+			edgeFlags.Add(edgeFlags[edgeFlags.Count - 1]);
 		}
 		var face = new Face();
 		face.Index = FaceCount;
@@ -1024,10 +1024,10 @@ public class PolygonMesh
 		face.Vertexs[1] = list[1];
 		face.Vertexs[2] = list[2];
 		face.Vertexs[3] = list[3];
-		face.Flags[0] = list2[0];
-		face.Flags[1] = list2[1];
-		face.Flags[2] = list2[2];
-		face.Flags[3] = list2[3];
+		face.Flags[0] = edgeFlags[0];
+		face.Flags[1] = edgeFlags[1];
+		face.Flags[2] = edgeFlags[2];
+		face.Flags[3] = edgeFlags[3];
 		faces.Add(face);
 		list[0].Faces.Add(face);
 		list[1].Faces.Add(face);
@@ -1383,8 +1383,8 @@ public class PolygonMesh
 		{
 			Vertex vertex = (i < otherVertexs.Count) ? otherVertexs[i] : otherVertexs[0];
 			sharedVertexs.Add(vertex);
-			Mesh.FaceEdgeFlags flag = (i < otherFlags.Count) ? otherFlags[i] : otherFlags[0];
-			otherFlags.Add(flag);
+			Mesh.FaceEdgeFlags edgeFlag = (i < otherFlags.Count) ? otherFlags[i] : otherFlags[0];
+			otherFlags.Add(edgeFlag);
 		}
 		// Reorders the new quad so no edge runs the same way as an edge of either source face,
 		// which keeps the winding. The loop is capped at 100 passes in case the swaps never
@@ -1407,9 +1407,9 @@ public class PolygonMesh
 							Vertex vertex = sharedVertexs[i];
 							sharedVertexs[i] = sharedVertexs[next];
 							sharedVertexs[next] = vertex;
-							Mesh.FaceEdgeFlags flag = otherFlags[i];
+							Mesh.FaceEdgeFlags edgeFlag = otherFlags[i];
 							otherFlags[i] = otherFlags[next];
-							otherFlags[next] = flag;
+							otherFlags[next] = edgeFlag;
 							swapped = true;
 						}
 						if (sharedVertexs[i].Index != sharedVertexs[next].Index && face2.Vertexs[j].Index != face2.Vertexs[faceNext].Index
@@ -1419,9 +1419,9 @@ public class PolygonMesh
 							Vertex vertex = sharedVertexs[i];
 							sharedVertexs[i] = sharedVertexs[next];
 							sharedVertexs[next] = vertex;
-							Mesh.FaceEdgeFlags flag = otherFlags[i];
+							Mesh.FaceEdgeFlags edgeFlag = otherFlags[i];
 							otherFlags[i] = otherFlags[next];
-							otherFlags[next] = flag;
+							otherFlags[next] = edgeFlag;
 							swapped = true;
 						}
 					}
@@ -1946,15 +1946,15 @@ public class PolygonMesh
 			return null;
 		}
 		var list = new List<PolygonMesh>();
-		var list2 = new List<Face>();
-		var list3 = new List<FacesObject>();
-		list2.AddRange(faces);
+		var remainingFaces = new List<Face>();
+		var facesObjects = new List<FacesObject>();
+		remainingFaces.AddRange(faces);
 		PointF centerPoint = CenterPoint;
-		while (list2.Count > 0)
+		while (remainingFaces.Count > 0)
 		{
 			var polygonMesh = new PolygonMesh();
-			list3.Add(FaceDirectionFixToVertex(centerPoint, list2[0], list2, directionFix: false));
-			foreach (Face face in list3[list3.Count - 1].Faces)
+			facesObjects.Add(FaceDirectionFixToVertex(centerPoint, remainingFaces[0], remainingFaces, directionFix: false));
+			foreach (Face face in facesObjects[facesObjects.Count - 1].Faces)
 			{
 				Vertex vertex0 = polygonMesh.AddVertex(face.Vertexs[0].Point, isSort: true);
 				Vertex vertex1 = polygonMesh.AddVertex(face.Vertexs[1].Point, isSort: true);
@@ -2107,15 +2107,15 @@ public class PolygonMesh
 		}
 		List<Face> list = new List<Face>();
 		list.AddRange(faces);
-		List<Face> list2 = new List<Face>();
-		list2.AddRange(polygonMesh.faces);
+		List<Face> otherFaces = new List<Face>();
+		otherFaces.AddRange(polygonMesh.faces);
 		while (list.Count > 0)
 		{
 			Face baseFace = list[0];
 			int matchIndex = -1;
-			for (int i = 0; i < list2.Count; i++)
+			for (int i = 0; i < otherFaces.Count; i++)
 			{
-				Face face = list2[i];
+				Face face = otherFaces[i];
 				bool isTriangle = baseFace.IsTriangle();
 				if (isTriangle != face.IsTriangle())
 				{
@@ -2162,9 +2162,9 @@ public class PolygonMesh
 				break;
 			}
 			list.RemoveAt(0);
-			list2.RemoveAt(matchIndex);
+			otherFaces.RemoveAt(matchIndex);
 		}
-		return list.Count == 0 && list2.Count == 0;
+		return list.Count == 0 && otherFaces.Count == 0;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
