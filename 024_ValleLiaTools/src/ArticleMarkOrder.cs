@@ -59,39 +59,39 @@ namespace ValleLia.Tools
         /// </summary>
         public void InsertOrders(UInt32Collection ids, Int32 index)
         {
-            Int32 num;
-            Int32 num2;
-            UInt32Collection num3 = new UInt32Collection();
-            num2 = index;
-            num = 0;
+            Int32 position;
+            Int32 target;
+            UInt32Collection movedIds = new UInt32Collection();
+            target = index;
+            position = 0;
             if (0 < this.Count)
             {
                 do
                 {
-                    if (ids.Contains(this[num]))
+                    if (ids.Contains(this[position]))
                     {
-                        num3.Add(this[num]);
+                        movedIds.Add(this[position]);
                         // Each removal before the target shifts the target left by one. Example:
                         // [5,6,7,8] with ids {5,7} and index 3 gives target 1 and the result
                         // [6,5,7,8].
-                        if (num2 > num)
+                        if (target > position)
                         {
-                            num2--;
+                            target--;
                         }
-                        this.RemoveAt(num);
+                        this.RemoveAt(position);
                         // Steps back so that the element shifted into this slot is examined next.
-                        num--;
+                        position--;
                     }
-                    num++;
+                    position++;
                 }
-                while (num < this.Count);
+                while (position < this.Count);
             }
-            foreach (UInt32 num4 in num3)
+            foreach (UInt32 id in movedIds)
             {
                 // A target past the end is not clamped, so an index larger than the remaining
                 // Count makes Insert throw.
-                this.Insert(num2, num4);
-                num2++;
+                this.Insert(target, id);
+                target++;
             }
         }
 
@@ -106,20 +106,20 @@ namespace ValleLia.Tools
             {
                 return false;
             }
-            Int32 num3 = 0;
-            setting.GetValue(key + "OrderCount", ref num3);
+            Int32 count = 0;
+            setting.GetValue(key + "OrderCount", ref count);
             Int32 index = 0;
-            if (0 < num3)
+            if (0 < count)
             {
                 do
                 {
-                    UInt32 num = 0;
+                    UInt32 id = 0;
                     String name = (key + "Order") + index;
-                    setting.GetValue(name, ref num);
-                    this.Add(num);
+                    setting.GetValue(name, ref id);
+                    this.Add(id);
                     index++;
                 }
-                while (index < num3);
+                while (index < count);
             }
             return true;
         }
@@ -130,17 +130,17 @@ namespace ValleLia.Tools
             {
                 return false;
             }
-            Int32 num2 = this.Count;
+            Int32 count = this.Count;
             String str = key + "OrderCount";
-            setting.SetValue<Int32>(str, num2);
+            setting.SetValue<Int32>(str, count);
             Int32 index = 0;
             if (0 < this.Count)
             {
                 do
                 {
-                    UInt32 num = this[index];
+                    UInt32 id = this[index];
                     String name = (key + "Order") + index;
-                    setting.SetValue<UInt32>(name, num);
+                    setting.SetValue<UInt32>(name, id);
                     index++;
                 }
                 while (index < this.Count);
@@ -155,11 +155,11 @@ namespace ValleLia.Tools
         public void Read(DictionaryReader reader, String key)
         {
             this.Clear();
-            Int32 num3 = 0;
-            reader.ReadInt32(key + "OrderCount", ref num3);
+            Int32 count = 0;
+            reader.ReadInt32(key + "OrderCount", ref count);
             Int32 index = 0;
             UInt32 key2 = 0;
-            if (0 < num3) 
+            if (0 < count) 
             {
                 do
                 {
@@ -167,22 +167,22 @@ namespace ValleLia.Tools
                     this.Add(key2);
                     index++;
                 }
-                while (index < num3);
+                while (index < count);
             }
         }
 
         public void Write(DictionaryWriter writer, String key)
         {
-            Int32 num2 = this.Count;
-            writer.WriteInt32(key + "OrderCount", num2);
+            Int32 count = this.Count;
+            writer.WriteInt32(key + "OrderCount", count);
             Int32 index = 0;
             if (0 < this.Count)
             {
                 do
                 {
                     String name2 = "Order";
-                    UInt32 num = this[index];
-                    writer.WriteUInt32((key + name2) + index, num);
+                    UInt32 id = this[index];
+                    writer.WriteUInt32((key + name2) + index, id);
                     index++;
                 }
                 while (index < this.Count);
