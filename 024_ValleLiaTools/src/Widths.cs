@@ -39,17 +39,17 @@ namespace ValleLia.Tools
             {
                 // The sign of the index is ignored, so -3 and 3 both map to items[2]. An index of
                 // 0 becomes -1 and throws.
-                int num = System.Math.Abs(index);
-                num = num - 1;
-                ab result = this.items[num];
+                int slot = System.Math.Abs(index);
+                slot = slot - 1;
+                ab result = this.items[slot];
                 GC.KeepAlive(this);
                 return result;
             }
             set
             {
-                int num = System.Math.Abs(index);
-                num = num - 1;
-                this.items[num] = value;
+                int slot = System.Math.Abs(index);
+                slot = slot - 1;
+                this.items[slot] = value;
             }
         }
         #endregion
@@ -63,8 +63,8 @@ namespace ValleLia.Tools
         public bool IsEnableIndex(int index)
         {
             // Valid indexes are ±1 to ±32. Zero is never valid, which fits the 1-based indexer.
-            bool flag = index != 0 && System.Math.Abs(index) <= this.items.Count<ab>();
-            return flag;
+            bool isValid = index != 0 && System.Math.Abs(index) <= this.items.Count<ab>();
+            return isValid;
         }
 
         /// <summary>
@@ -74,14 +74,14 @@ namespace ValleLia.Tools
         /// <returns></returns>
         public int IndexOf(float width)
         {
-            int num = 0;
+            int index = 0;
             foreach (var item2 in this.items)
             {
                 if (item2.Width == width)
                 {
-                    return num + 1;
+                    return index + 1;
                 }
-                num++;
+                index++;
             }
             return 0;
         }
@@ -92,25 +92,25 @@ namespace ValleLia.Tools
         /// <returns></returns>
         public int NearIndexOf(float width)
         {
-            int num;
-            float num2;
-            float num3;
-            int num4;
-            num4 = 0;
-            num3 = System.Math.Abs(width - this.items[0].Width);
-            num = 1;
+            int index;
+            float difference;
+            float bestDifference;
+            int bestIndex;
+            bestIndex = 0;
+            bestDifference = System.Math.Abs(width - this.items[0].Width);
+            index = 1;
             do
             {
-                num2 = System.Math.Abs(width - this.items[num].Width);
-                if (num2 < num3)
+                difference = System.Math.Abs(width - this.items[index].Width);
+                if (difference < bestDifference)
                 {
-                    num4 = num;
-                    num3 = num2;
+                    bestIndex = index;
+                    bestDifference = difference;
                 }
-                num++;
+                index++;
             }
-            while (num < (ushort)this.items.Count());
-            return num4 + 1;
+            while (index < (ushort)this.items.Count());
+            return bestIndex + 1;
         }
 
         public bool Save(string filename)
@@ -148,8 +148,8 @@ namespace ValleLia.Tools
         }
         public bool Load(string filename)
         {
-            int num;
-            float num2;
+            int id;
+            float width;
             XmlDocument xmlDocument = Xml.OpenXmlDocument(filename);
             if (xmlDocument == null)
             {
@@ -162,8 +162,8 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            num2 = 0f;
-            num = 0;
+            width = 0f;
+            id = 0;
             foreach (var childNode in documentElement.ChildNodes)
             {
                 if (childNode is XmlElement xmlElement)
@@ -172,18 +172,18 @@ namespace ValleLia.Tools
                     {
                         // Elements with an ID that cannot be parsed or is out of range are skipped
                         // silently.
-                        if (int.TryParse(xmlElement.GetAttribute("ID"), out num))
+                        if (int.TryParse(xmlElement.GetAttribute("ID"), out id))
                         {
-                            if (this.IsEnableIndex(num))
+                            if (this.IsEnableIndex(id))
                             {
-                                this.items[num - 1].Name = xmlElement.GetAttribute("Name");
+                                this.items[id - 1].Name = xmlElement.GetAttribute("Name");
                                 // A missing or invalid Thick value stores a width of 0.
-                                if (!float.TryParse(xmlElement.GetAttribute("Thick"), out num2))
+                                if (!float.TryParse(xmlElement.GetAttribute("Thick"), out width))
                                 {
-                                    num2 = 0f;
+                                    width = 0f;
                                 }
 
-                                this.items[num - 1].Width = num2;
+                                this.items[id - 1].Width = width;
                             }
                         }
                     }
