@@ -206,21 +206,21 @@ namespace ValleLia.Math
         //     指定された平面に対して、指定された点を、指定されたベクトルを使用して投影して取得する点。
         public static Point Project(Point planePoint, Point planeNormal, Point point, Point vector)
         {
-            double num = 0.0;
+            double numerator = 0.0;
             Point pt = planePoint - point;
-            num = Point.Valvavan(planeNormal, pt);
-            double num2 = 0.0;
+            numerator = Point.Valvavan(planeNormal, pt);
+            double denominator = 0.0;
             // The direction is normalized here, so its length has no effect. When it is parallel
             // to the plane no intersection exists, and the point comes back unmoved.
             vector.Normalize();
-            num2 = Point.Valvavan(planeNormal, vector);
-            if (Calc.IsNearZero(num2))
+            denominator = Point.Valvavan(planeNormal, vector);
+            if (Calc.IsNearZero(denominator))
             {
                 return point;
             }
-            // num/num2 is the signed distance along the direction to the plane. With a unit Z
-            // normal and a point 5 above the plane, num is -5, num2 is -1 and the move is +5.
-            return vector * (num / num2) + point;
+            // numerator/denominator is the signed distance along the direction to the plane. With a unit Z
+            // normal and a point 5 above the plane, numerator is -5, denominator is -1 and the move is +5.
+            return vector * (numerator / denominator) + point;
         }
         // Summary:
         //     この平面に指定された点を投影します。
@@ -297,12 +297,12 @@ namespace ValleLia.Math
         //     指定された平面に対して、指定された点を垂直に投影して取得する点。
         public static Point Project(Point planePoint, Point planeNormal, Point point)
         {
-            double num;
+            double distance;
             Point vt = planePoint - point;
-            num = Point.Valvavan(planeNormal, vt);
+            distance = Point.Valvavan(planeNormal, vt);
             // This is exact only for a unit normal, because otherwise the offset is scaled by the
             // square of the normal's length.
-            Point vt2 = planeNormal * num;
+            Point vt2 = planeNormal * distance;
             return vt2 + point;
         }
         // Summary:
@@ -341,12 +341,12 @@ namespace ValleLia.Math
             // point is a copy passed by value, so the subtraction does not change the caller's
             // point.
             point.op_SubtractionAssignment(planePoint);
-            double num;
-            double num2 = Point.Valvavan(planeVector, point);
-            num = Point.Valvavan(pt, point);
+            double y;
+            double x = Point.Valvavan(planeVector, point);
+            y = Point.Valvavan(pt, point);
             // The result is in degrees within (-180, 180], measured from planeVector toward
             // Normal×planeVector.
-            return System.Math.Atan2(num, num2) / 3.1415926535897931 * 180.0;
+            return System.Math.Atan2(y, x) / 3.1415926535897931 * 180.0;
         }
         // Summary:
         //     この平面の法線ベクトルの点周りの角度を符号付きで求めます。
@@ -459,17 +459,17 @@ namespace ValleLia.Math
         //     回転角。
         public static double GetRotateAngle(Point normal, Point vector1, Point vector2)
         {
-            double num = Point.Angle(vector1, vector2);
-            Matrix ma = Matrix.RotationV(normal, num);
+            double angle = Point.Angle(vector1, vector2);
+            Matrix ma = Matrix.RotationV(normal, angle);
             // RotationV is assumed to turn by a positive angle in one fixed sense about normal.
-            // When turning by +num does not line vector1 up with vector2, the opposite sign is the
+            // When turning by +angle does not line vector1 up with vector2, the opposite sign is the
             // one needed.
             double tmpAngle = Point.Angle(vector1 * ma, vector2);
             if (!Angle.IsNear(tmpAngle, 0.0, 0.001))
             {
-                num = -num;
+                angle = -angle;
             }
-            return num;
+            return angle;
         }
 
         // Summary:
@@ -508,31 +508,31 @@ namespace ValleLia.Math
             // Each plane is written as n·p = d. One coordinate of the point is set to 0, the one
             // whose cross component is largest, and the 2x2 system in the other two is solved by
             // dividing by that largest component to keep the division well conditioned.
-            double num = Point.Valvavan(planePoint1, planeNormal1);
-            double num2 = Point.Valvavan(planePoint2, planeNormal2);
-            double num3 = System.Math.Abs(crossVector.X);
-            double num5 = System.Math.Abs(crossVector.Y);
-            double num6 = System.Math.Abs(crossVector.Z);
-            if (num6 >= num3 && num6 >= num5)
+            double d1 = Point.Valvavan(planePoint1, planeNormal1);
+            double d2 = Point.Valvavan(planePoint2, planeNormal2);
+            double absX = System.Math.Abs(crossVector.X);
+            double absY = System.Math.Abs(crossVector.Y);
+            double absZ = System.Math.Abs(crossVector.Z);
+            if (absZ >= absX && absZ >= absY)
             {
-                crossPoint.X = (planeNormal2.Y * num - planeNormal1.Y * num2) / crossVector.Z;
-                crossPoint.Y = (planeNormal2.X * num - planeNormal1.X * num2) / -crossVector.Z;
+                crossPoint.X = (planeNormal2.Y * d1 - planeNormal1.Y * d2) / crossVector.Z;
+                crossPoint.Y = (planeNormal2.X * d1 - planeNormal1.X * d2) / -crossVector.Z;
                 crossPoint.Z = 0;
 
                 crossVector = crossVector.UnitVector();
                 return true;
             }
-            if (num5 >= num3 && num5 >= num6)
+            if (absY >= absX && absY >= absZ)
             {
-                crossPoint.X = (planeNormal2.Z * num - planeNormal1.Z * num2) / -crossVector.Y;
+                crossPoint.X = (planeNormal2.Z * d1 - planeNormal1.Z * d2) / -crossVector.Y;
                 crossPoint.Y = 0;
-                crossPoint.Z = (planeNormal2.X * num - planeNormal1.X * num2) / crossVector.Y;
+                crossPoint.Z = (planeNormal2.X * d1 - planeNormal1.X * d2) / crossVector.Y;
                 crossVector = crossVector.UnitVector();
                 return true;
             }
             crossPoint.X = 0;
-            crossPoint.Y = (planeNormal2.Z * num - planeNormal1.Z * num2) / crossVector.X;
-            crossPoint.Z = (planeNormal2.Y * num - planeNormal1.Y * num2) / -crossVector.X;
+            crossPoint.Y = (planeNormal2.Z * d1 - planeNormal1.Z * d2) / crossVector.X;
+            crossPoint.Z = (planeNormal2.Y * d1 - planeNormal1.Y * d2) / -crossVector.X;
             crossVector = crossVector.UnitVector();
             return true;
         }
@@ -619,8 +619,8 @@ namespace ValleLia.Math
         public static bool Contains(Point planePoint, Point planeNormal, Point point)
         {
             Point pt = planePoint - point;
-            double num = System.Math.Abs(Point.Valvavan(planeNormal, pt));
-            return Calc.IsNearZero(num);
+            double distance = System.Math.Abs(Point.Valvavan(planeNormal, pt));
+            return Calc.IsNearZero(distance);
         }
         // Summary:
         //     平面が点を含んでいるか調べます。
