@@ -163,44 +163,44 @@ namespace ValleLia.Tools
                 public void Save(SettingsProvider settingsProvider, string key, ExportModes exportMode, List<string> entityTypeList)
                 {
                     //[フィルタ名]
-                    var num = this.Name;
-                    settingsProvider.SetValue(key + ".Name", num);
+                    var name = this.Name;
+                    settingsProvider.SetValue(key + ".Name", name);
 
-                    var num2 = this.OutputDuctMaxLengthNotHaveOpening;
-                    settingsProvider.SetValue(key + ".OutputDuctMaxLengthNotHaveOpening", num2);
-                    var num3 = this.OutputDuctMaxLengthHaveOpening;
-                    settingsProvider.SetValue(key + ".OutputDuctMaxLengthHaveOpening", num3);
-                    var num4 = this.OutputDuctNotMaxLengthNotHaveOpening;
-                    settingsProvider.SetValue(key + ".OutputDuctNotMaxLengthNotHaveOpening", num4);
-                    var num5 = this.OutputDuctNotMaxLengthHaveOpening;
-                    settingsProvider.SetValue(key + ".OutputDuctNotMaxLengthHaveOpening", num5);
-                    var num6 = this.OutputDuctThicknessNormal;
-                    settingsProvider.SetValue(key + ".OutputDuctThicknessNormal", num6);
-                    var num7 = this.OutputDuctT16;
-                    settingsProvider.SetValue(key + ".OutputDuctT16", num7);
+                    var outputDuctMaxLengthNotHaveOpening = this.OutputDuctMaxLengthNotHaveOpening;
+                    settingsProvider.SetValue(key + ".OutputDuctMaxLengthNotHaveOpening", outputDuctMaxLengthNotHaveOpening);
+                    var outputDuctMaxLengthHaveOpening = this.OutputDuctMaxLengthHaveOpening;
+                    settingsProvider.SetValue(key + ".OutputDuctMaxLengthHaveOpening", outputDuctMaxLengthHaveOpening);
+                    var outputDuctNotMaxLengthNotHaveOpening = this.OutputDuctNotMaxLengthNotHaveOpening;
+                    settingsProvider.SetValue(key + ".OutputDuctNotMaxLengthNotHaveOpening", outputDuctNotMaxLengthNotHaveOpening);
+                    var outputDuctNotMaxLengthHaveOpening = this.OutputDuctNotMaxLengthHaveOpening;
+                    settingsProvider.SetValue(key + ".OutputDuctNotMaxLengthHaveOpening", outputDuctNotMaxLengthHaveOpening);
+                    var outputDuctThicknessNormal = this.OutputDuctThicknessNormal;
+                    settingsProvider.SetValue(key + ".OutputDuctThicknessNormal", outputDuctThicknessNormal);
+                    var outputDuctT16 = this.OutputDuctT16;
+                    settingsProvider.SetValue(key + ".OutputDuctT16", outputDuctT16);
 
                     // Only the types in entityTypeList, plus the fixed type below, are written.
                     // Load needs the same list to read them back.
                     foreach (var entityName in entityTypeList)
                     {
-                        var num8 = this.OutputPartsTargetEntities.Contains(entityName);
-                        settingsProvider.SetValue(key + "." + entityName, num8);
+                        var isTarget = this.OutputPartsTargetEntities.Contains(entityName);
+                        settingsProvider.SetValue(key + "." + entityName, isTarget);
                     }
                     {
-                        var num1 = this.OutputPartsTargetEntities.Contains("Facility.Canvas.CubeCylinderCanvas");
-                        settingsProvider.SetValue(key + ".Facility.Canvas.CubeCylinderCanvas", num1);
+                        var isCanvasTarget = this.OutputPartsTargetEntities.Contains("Facility.Canvas.CubeCylinderCanvas");
+                        settingsProvider.SetValue(key + ".Facility.Canvas.CubeCylinderCanvas", isCanvasTarget);
                     }
 
                     //短管も出力する
-                    var num17 = this.OutputShortPipe;
-                    settingsProvider.SetValue(key + ".OutputShortPipe", num17);
+                    var outputShortPipe = this.OutputShortPipe;
+                    settingsProvider.SetValue(key + ".OutputShortPipe", outputShortPipe);
 
                     //厚物を付ける
-                    var num18 = this.OutputPartsThicknessNormal;
-                    settingsProvider.SetValue(key + ".OutputPartsThicknessNormal", num18);
+                    var outputPartsThicknessNormal = this.OutputPartsThicknessNormal;
+                    settingsProvider.SetValue(key + ".OutputPartsThicknessNormal", outputPartsThicknessNormal);
                     //t1.6はそのまま出力する
-                    var num19 = this.OutputPartsT16;
-                    settingsProvider.SetValue(key + ".OutputPartsT16", num19);
+                    var outputPartsT16 = this.OutputPartsT16;
+                    settingsProvider.SetValue(key + ".OutputPartsT16", outputPartsT16);
                 }
 
                 public void Copy(Item source)
@@ -325,14 +325,14 @@ namespace ValleLia.Tools
                 // A new list replaces the old one. A missing Count reads as 0 and gives an empty
                 // list.
                 this.itemList = new List<Item>();
-                int num;
+                int index;
                 int defaultValue = 0;
                 settingsProvider.GetValue(key + ".Count", ref defaultValue);
-                for (int i = 0; i < defaultValue; i = num + 1)
+                for (int i = 0; i < defaultValue; i = index + 1)
                 {
                     Item item = new Item();
-                    num = i;
-                    item.Load(settingsProvider, key + "." + num.ToString(), exportMode, entityTypeList);
+                    index = i;
+                    item.Load(settingsProvider, key + "." + index.ToString(), exportMode, entityTypeList);
                     this.itemList.Add(item);
                 }
             }
@@ -347,8 +347,8 @@ namespace ValleLia.Tools
                 settingsProvider.SetValue(key + ".Count", count);
                 for (int i = 0; i < count; i++)
                 {
-                    int num = i;
-                    this.itemList[i].Save(settingsProvider, key + "." + num.ToString(), exportMode, entityTypeList);
+                    int index = i;
+                    this.itemList[i].Save(settingsProvider, key + "." + index.ToString(), exportMode, entityTypeList);
                 }
             }
 
