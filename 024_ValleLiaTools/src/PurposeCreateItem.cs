@@ -197,10 +197,10 @@ public class PurposeCreateItem
 		SettingsProvider settingsProvider = new SettingsProvider();
 		// The provider is written to the stream even if Save returned false, in which case the
 		// output is empty.
-		bool flag = Save(settingsProvider);
+		bool saved = Save(settingsProvider);
 		settingsProvider.Write(stream);
 		GC.KeepAlive(this);
-		return flag;
+		return saved;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -281,12 +281,12 @@ public class PurposeCreateItem
 					partsSubSetInfos.Infos[subSetName] = partsSubSetInfo.Clone();
 					string subSetName2 = purposeInfo.SubSetName;
 					loadPartsSubSet.PartsSubSetInfos.Infos[subSetName2] = partsSubSetInfo.Clone();
-					int num = defaultPartsSubSet.PartsSubSetOrder.IndexOf(purposeInfo.SubSetName);
+					int defaultIndex = defaultPartsSubSet.PartsSubSetOrder.IndexOf(purposeInfo.SubSetName);
 					// Insert accepts an index equal to Count, so the >= test admits appending at
 					// the end. For example, with index 5 and Count 5 the subset goes last.
-					if (num != -1 && loadPartsSubSet.PartsSubSetOrder.Count >= num)
+					if (defaultIndex != -1 && loadPartsSubSet.PartsSubSetOrder.Count >= defaultIndex)
 					{
-						loadPartsSubSet.PartsSubSetOrder.Insert(num, purposeInfo.SubSetName);
+						loadPartsSubSet.PartsSubSetOrder.Insert(defaultIndex, purposeInfo.SubSetName);
 					}
 					else
 					{
@@ -425,10 +425,10 @@ public class PurposeCreateItem
 			// The key's predecessor in the source order becomes the anchor. A key that is first or
 			// missing in the source gets an empty anchor, which falls back to positional
 			// placement.
-			int num = source.PurposeOrder.IndexOf(key) - 1;
-			if (num >= 0)
+			int beforeIndex = source.PurposeOrder.IndexOf(key) - 1;
+			if (beforeIndex >= 0)
 			{
-				text = source.PurposeOrder[num];
+				text = source.PurposeOrder[beforeIndex];
 			}
 			if (purposeDic[key] == PartsSubSetCreateItem.ConvertTypes.NotUpdate)
 			{
@@ -452,17 +452,17 @@ public class PurposeCreateItem
 	private void AddPurpose(PurposeCreateItem source, string strKey, string beforeKey)
 	{
 		string text = strKey;
-		int num = source.PurposeOrder.IndexOf(strKey);
-		int num2 = 1;
+		int sourceIndex = source.PurposeOrder.IndexOf(strKey);
+		int suffix = 1;
 		if (PurposeInfos.Infos.ContainsKey(strKey))
 		{
 			do
 			{
-				num2++;
-				if (num2 <= 9)
+				suffix++;
+				if (suffix <= 9)
 				{
 					string value = ")";
-					text = strKey + "(" + num2 + value;
+					text = strKey + "(" + suffix + value;
 					continue;
 				}
 				GC.KeepAlive(this);
@@ -478,14 +478,14 @@ public class PurposeCreateItem
 			PurposeInfos.Infos.Add(text, value2);
 			// Order placement: right after beforeKey if it exists here, otherwise at the key's
 			// index in the source order when in range, otherwise at the end.
-			int num3 = PurposeOrder.IndexOf(beforeKey);
-			if (num3 >= 0)
+			int beforeIndex = PurposeOrder.IndexOf(beforeKey);
+			if (beforeIndex >= 0)
 			{
-				PurposeOrder.Insert(num3 + 1, text);
+				PurposeOrder.Insert(beforeIndex + 1, text);
 			}
-			else if (num >= 0 && num < PurposeOrder.Count)
+			else if (sourceIndex >= 0 && sourceIndex < PurposeOrder.Count)
 			{
-				PurposeOrder.Insert(num, text);
+				PurposeOrder.Insert(sourceIndex, text);
 			}
 			else
 			{
@@ -501,7 +501,7 @@ public class PurposeCreateItem
 	/// </summary>
 	private void UpdatePurpose(PurposeCreateItem source, string strKey, string beforeKey)
 	{
-		int num = source.PurposeOrder.IndexOf(strKey);
+		int sourceIndex = source.PurposeOrder.IndexOf(strKey);
 		PurposeInfo value = null;
 		if (!source.PurposeInfos.Infos.TryGetValue(strKey, out value))
 		{
@@ -515,14 +515,14 @@ public class PurposeCreateItem
 		else
 		{
 			PurposeInfos.Infos.Add(strKey, value2);
-			int num2 = PurposeOrder.IndexOf(beforeKey);
-			if (num2 >= 0)
+			int beforeIndex = PurposeOrder.IndexOf(beforeKey);
+			if (beforeIndex >= 0)
 			{
-				PurposeOrder.Insert(num2 + 1, strKey);
+				PurposeOrder.Insert(beforeIndex + 1, strKey);
 			}
-			else if (num >= 0 && num < PurposeOrder.Count)
+			else if (sourceIndex >= 0 && sourceIndex < PurposeOrder.Count)
 			{
-				PurposeOrder.Insert(num, strKey);
+				PurposeOrder.Insert(sourceIndex, strKey);
 			}
 			else
 			{
@@ -542,20 +542,20 @@ public class PurposeCreateItem
 			GC.KeepAlive(this);
 			return;
 		}
-		int num = source.PurposeOrder.IndexOf(strKey);
+		int sourceIndex = source.PurposeOrder.IndexOf(strKey);
 		PurposeInfo value = null;
 		if (source.PurposeInfos.Infos.TryGetValue(strKey, out value))
 		{
 			PurposeInfo value2 = value.Clone();
 			PurposeInfos.Infos.Add(strKey, value2);
-			int num2 = PurposeOrder.IndexOf(beforeKey);
-			if (num2 >= 0)
+			int beforeIndex = PurposeOrder.IndexOf(beforeKey);
+			if (beforeIndex >= 0)
 			{
-				PurposeOrder.Insert(num2 + 1, strKey);
+				PurposeOrder.Insert(beforeIndex + 1, strKey);
 			}
-			else if (num >= 0 && num < PurposeOrder.Count)
+			else if (sourceIndex >= 0 && sourceIndex < PurposeOrder.Count)
 			{
-				PurposeOrder.Insert(num, strKey);
+				PurposeOrder.Insert(sourceIndex, strKey);
 			}
 			else
 			{
@@ -575,10 +575,10 @@ public class PurposeCreateItem
 				// The source subset object is shared, not cloned, so changes to it show up in both
 				// items.
 				currentSubSet.PartsSubSetInfos.Infos.Add(strKey, value);
-				int num = currentSubSet.PartsSubSetOrder.IndexOf(beforeKey);
-				if (num >= 0)
+				int beforeIndex = currentSubSet.PartsSubSetOrder.IndexOf(beforeKey);
+				if (beforeIndex >= 0)
 				{
-					currentSubSet.PartsSubSetOrder.Insert(num + 1, strKey);
+					currentSubSet.PartsSubSetOrder.Insert(beforeIndex + 1, strKey);
 				}
 				else
 				{
