@@ -141,13 +141,13 @@ namespace ValleLia.Tools
               // or at a name whose info already equals the incoming one, so merging the same set
               // twice adds no duplicates. Example: with "Wall" and "Wall(2)" both taken by other
               // infos, the new entry becomes "Wall(3)".
-              int num1 = 1;
+              int suffix = 1;
               string name;
               UInt32 id;
               while (true)
               {
-                ++num1;
-                name = constructDivisionInfo1.Name + "(" + num1 + ")";
+                ++suffix;
+                name = constructDivisionInfo1.Name + "(" + suffix + ")";
                 id = infos.Find(name);
                 if (id == 0U || infos[id].EqualsInfo(constructDivisionInfo1))
                   break;
@@ -256,13 +256,13 @@ namespace ValleLia.Tools
     public bool Load(string filename)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool loaded = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
         Read((Stream) fileStream);
         fileStream.Close();
-        flag = true;
+        loaded = true;
       }
       catch (Exception)
       {
@@ -272,7 +272,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return loaded;
     }
 
     /// <summary>
@@ -297,13 +297,13 @@ namespace ValleLia.Tools
     public bool Load(string filename, CustomPatterns patterns, string saveKey, Dictionary<UInt32, UInt32> usedNameIDs)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool loaded = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
         Read((Stream) fileStream, patterns, saveKey, usedNameIDs);
         fileStream.Close();
-        flag = true;
+        loaded = true;
       }
       catch (Exception)
       {
@@ -313,7 +313,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return loaded;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -332,13 +332,13 @@ namespace ValleLia.Tools
     public bool Load(string filename, CustomPatterns patterns)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool loaded = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
         Read((Stream) fileStream, patterns);
         fileStream.Close();
-        flag = true;
+        loaded = true;
       }
       catch (Exception)
       {
@@ -348,7 +348,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return loaded;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -367,13 +367,13 @@ namespace ValleLia.Tools
     public bool Load(string filename, CustomPatterns patterns, CustomPatterns patternsFromFile)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool loaded = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read);
         Read((Stream) fileStream, patterns, patternsFromFile);
         fileStream.Close();
-        flag = true;
+        loaded = true;
       }
       catch (Exception)
       {
@@ -383,7 +383,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return loaded;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -401,13 +401,13 @@ namespace ValleLia.Tools
     public bool Save(string filename)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool saved = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write);
         Write((Stream) fileStream);
         fileStream.Close();
-        flag = true;
+        saved = true;
       }
       catch (Exception)
       {
@@ -417,7 +417,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -445,13 +445,13 @@ namespace ValleLia.Tools
     public bool Save(string filename, CustomPatterns patterns)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool saved = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write);
         Write((Stream) fileStream, patterns);
         fileStream.Close();
-        flag = true;
+        saved = true;
       }
       catch (Exception)
       {
@@ -461,7 +461,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -478,13 +478,13 @@ namespace ValleLia.Tools
     public bool Save(string filename, CustomPatterns patterns, CustomPatterns patternsToFile)
     {
       FileStream fileStream = (FileStream) null;
-      bool flag = false;
+      bool saved = false;
       try
       {
         fileStream = new FileStream(filename, FileMode.Create, FileAccess.Write);
         Write((Stream) fileStream, patterns, patternsToFile);
         fileStream.Close();
-        flag = true;
+        saved = true;
       }
       catch (Exception)
       {
@@ -494,7 +494,7 @@ namespace ValleLia.Tools
         fileStream?.Close();
       }
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     /// <summary>
@@ -554,30 +554,30 @@ namespace ValleLia.Tools
     public bool Write(Stream stream)
     {
       SettingsProvider setting = new SettingsProvider();
-      bool flag = Save(setting);
+      bool saved = Save(setting);
       setting.Write(stream);
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public bool Write(Stream stream, CustomPatterns patterns)
     {
       SettingsProvider setting = new SettingsProvider();
-      bool flag = Save(setting, patterns);
+      bool saved = Save(setting, patterns);
       setting.Write(stream);
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public bool Write(Stream stream, CustomPatterns patterns, CustomPatterns patternsToFile)
     {
       SettingsProvider setting = new SettingsProvider();
-      bool flag = Save(setting, patterns, patternsToFile);
+      bool saved = Save(setting, patterns, patternsToFile);
       setting.Write(stream);
       GC.KeepAlive(this);
-      return flag;
+      return saved;
     }
 
     public void Copy(ConstructDivisionSetting source)
@@ -714,9 +714,9 @@ namespace ValleLia.Tools
     [return: MarshalAs(UnmanagedType.U1)]
     public bool Contains(UInt32 id)
     {
-      bool flag = infos.Contains(id);
+      bool contains = infos.Contains(id);
       GC.KeepAlive(this);
-      return flag;
+      return contains;
     }
 
     /// <summary>
