@@ -63,8 +63,8 @@ namespace ValleLia.Tools
 			{
 				do
 				{
-					int num = i;
-					string text = key + ".Item" + num;
+					int itemIndex = i;
+					string text = key + ".Item" + itemIndex;
 					Item item = new Item();
 					double lpValue3 = 0.0;
 					string key6 = text + ".Size";
@@ -109,8 +109,8 @@ namespace ValleLia.Tools
 			{
 				do
 				{
-					int num = i;
-					string text = key + ".Item" + num;
+					int itemIndex = i;
+					string text = key + ".Item" + itemIndex;
 					double size = items[i].Size;
 					string key6 = text + ".Size";
 					settingsProvider.SetValue(key6, size);
@@ -138,23 +138,23 @@ namespace ValleLia.Tools
 			item.Size = size;
 			item.Size2 = size2;
 			item.SleevSize = sleevSize;
-			int num = 0;
-			if (num < items.Count)
+			int index = 0;
+			if (index < items.Count)
 			{
 				while (true)
 				{
-					if (items[num].Size > item.Size || (items[num].Size == item.Size && items[num].Size2 > item.Size2))
+					if (items[index].Size > item.Size || (items[index].Size == item.Size && items[index].Size2 > item.Size2))
 					{
-						items.Insert(num, item);
+						items.Insert(index, item);
 						break;
 					}
-					if (items[num].Size == item.Size && items[num].Size2 == item.Size2)
+					if (items[index].Size == item.Size && items[index].Size2 == item.Size2)
 					{
-						items[num].SleevSize = item.SleevSize;
+						items[index].SleevSize = item.SleevSize;
 						break;
 					}
-					num++;
-					if (num >= items.Count)
+					index++;
+					if (index >= items.Count)
 					{
 						items.Add(item);
 						break;
@@ -181,15 +181,15 @@ namespace ValleLia.Tools
 		/// </summary>
 		public double GetSleeveSize(double size1, double size2, double outSize, double pitch)
 		{
-			double num = 0.0;
+			double chosenSize = 0.0;
 			foreach (Item item in items)
 			{
-				if (num == 0.0)
+				if (chosenSize == 0.0)
 				{
 					double size3 = item.Size;
 					if (size3 >= size1)
 					{
-						num = size3;
+						chosenSize = size3;
 						if (item.Size2 >= size2)
 						{
 							GC.KeepAlive(this);
@@ -202,7 +202,7 @@ namespace ValleLia.Tools
 					// Once the Size group has been chosen, entries with the next Size are not
 					// checked. If no Size2 in the group is large enough, the method falls through
 					// to the computed size.
-					if (num != item.Size)
+					if (chosenSize != item.Size)
 					{
 						break;
 					}
@@ -213,22 +213,22 @@ namespace ValleLia.Tools
 					}
 				}
 			}
-			double num2;
+			double sleeveSize;
 			// When no entry fits, the sleeve size is computed. If outSize is nonzero, the result
 			// is OffsetSize + outSize. Otherwise it is OffsetSize plus the larger of size1 and
 			// size2.
 			if (outSize != 0.0)
 			{
-				num2 = OffsetSize + outSize;
+				sleeveSize = OffsetSize + outSize;
 			}
 			else
 			{
-				double num3 = OffsetSize;
-				num2 = num3 + size1;
-				double num4 = num3 + size2;
-				if (num2 < num4)
+				double offsetSize = OffsetSize;
+				sleeveSize = offsetSize + size1;
+				double bySize2 = offsetSize + size2;
+				if (sleeveSize < bySize2)
 				{
-					num2 = num4;
+					sleeveSize = bySize2;
 				}
 			}
 			if (pitch != 0.0)
@@ -236,15 +236,15 @@ namespace ValleLia.Tools
 				// Rounds up to a multiple of pitch. For example, 112 with a pitch of 25 rounds to
 				// 100, which is below 112, so 25 is added to give 125. A pitch of 0 leaves the
 				// value unrounded.
-				double num5 = Calc.Round(num2 / pitch, 0) * pitch;
-				if (num5 < num2)
+				double rounded = Calc.Round(sleeveSize / pitch, 0) * pitch;
+				if (rounded < sleeveSize)
 				{
-					num5 += pitch;
+					rounded += pitch;
 				}
 				GC.KeepAlive(this);
-				num2 = num5;
+				sleeveSize = rounded;
 			}
-			return num2;
+			return sleeveSize;
 		}
 
 		public override string ToString()
@@ -254,13 +254,13 @@ namespace ValleLia.Tools
 
 		private double Round(double sleevSize, double pitch)
 		{
-			double num = Calc.Round(sleevSize / pitch, 0) * pitch;
-			if (num < sleevSize)
+			double rounded = Calc.Round(sleevSize / pitch, 0) * pitch;
+			if (rounded < sleevSize)
 			{
-				num += pitch;
+				rounded += pitch;
 			}
 			GC.KeepAlive(this);
-			return num;
+			return rounded;
 		}
 	}
 }
