@@ -119,11 +119,11 @@ namespace ValleLia.Tools
                 while (true)
                 {
                     line = "";
-                    bool flag = ReadLine(reader, removeCRLF, ref line);
+                    bool hasMore = ReadLine(reader, removeCRLF, ref line);
                     // A false return with an empty line means end of input; a blank line inside
                     // the file still counts as a row because ReadLine returned true for it.
-                    bool flag2 = string.IsNullOrEmpty(line) && !flag;
-                    if (flag2)
+                    bool atEnd = string.IsNullOrEmpty(line) && !hasMore;
+                    if (atEnd)
                     {
                         break;
                     }
@@ -143,8 +143,8 @@ namespace ValleLia.Tools
 
         public bool Load(string filename, bool removeCRLF, Encoding requestEncording)
         {
-            bool flag = !System.IO.File.Exists(filename);
-            if (flag)
+            bool missing = !System.IO.File.Exists(filename);
+            if (missing)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -153,16 +153,16 @@ namespace ValleLia.Tools
             System.IO.FileStream fileStream = null;
             try
             {
-                bool flag2 = false;
+                bool errorResult = false;
                 try
                 {
                     // FileShare.ReadWrite lets the file be read while another program still has it
                     // open for writing.
                     fileStream = new System.IO.FileInfo(filename).Open(System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
                     reader = new System.IO.StreamReader(fileStream, requestEncording);
-                    bool flag3 = Load(reader, removeCRLF);
+                    bool loaded = Load(reader, removeCRLF);
                     bool result;
-                    if (!flag3)
+                    if (!loaded)
                     {
                         result = false;
                         return result;
@@ -170,20 +170,20 @@ namespace ValleLia.Tools
                 }
                 catch (Exception)
                 {
-                    bool result = flag2;
+                    bool result = errorResult;
                     return result;
                 }
             }
             finally
             {
-                bool flag4 = reader != null;
-                if (flag4)
+                bool hasReader = reader != null;
+                if (hasReader)
                 {
                     reader.Close();
                     reader.Dispose();
                 }
-                bool flag5 = fileStream != null;
-                if (flag5)
+                bool hasStream = fileStream != null;
+                if (hasStream)
                 {
                     fileStream.Close();
                 }
@@ -260,14 +260,14 @@ namespace ValleLia.Tools
             System.IO.StreamWriter writer = null;
             try
             {
-                bool flag = false;
+                bool errorResult = false;
                 try
                 {
                     // false means overwrite, not append.
                     writer = new System.IO.StreamWriter(filename, false, encoding);
-                    bool flag2 = Save(writer, isTab, killException);
+                    bool saved = Save(writer, isTab, killException);
                     bool result;
-                    if (!flag2)
+                    if (!saved)
                     {
                         result = false;
                         return result;
@@ -279,14 +279,14 @@ namespace ValleLia.Tools
                     {
                         throw;
                     }
-                    bool result = flag;
+                    bool result = errorResult;
                     return result;
                 }
             }
             finally
             {
-                bool flag3 = writer != null;
-                if (flag3)
+                bool hasWriter = writer != null;
+                if (hasWriter)
                 {
                     writer.Close();
                     writer.Dispose();
@@ -417,19 +417,19 @@ namespace ValleLia.Tools
 
         private int CountDoubleQuote(string line)
         {
-            int num = 0;
-            int num2 = line.IndexOf('"');
-            if (num2 >= 0)
+            int count = 0;
+            int position = line.IndexOf('"');
+            if (position >= 0)
             {
                 do
                 {
-                    num++;
-                    num2 = line.IndexOf('"', num2 + 1);
+                    count++;
+                    position = line.IndexOf('"', position + 1);
                 }
-                while (num2 >= 0);
+                while (position >= 0);
             }
             GC.KeepAlive(this);
-            return num;
+            return count;
         }
 
         /// <summary>
@@ -444,7 +444,7 @@ namespace ValleLia.Tools
             string text = reader.ReadLine();
             if (!(text == null))
             {
-                int num = 0;
+                int quoteCount = 0;
                 do
                 {
                     if (!removeCRLF && !string.IsNullOrEmpty(line))
@@ -452,10 +452,10 @@ namespace ValleLia.Tools
                         line += "\n";
                     }
                     line += text;
-                    num += CountDoubleQuote(text);
+                    quoteCount += CountDoubleQuote(text);
                     // Example: a line with one quote gives 1, odd, so the next line is appended;
                     // if it holds one quote the total is 2 and the record ends.
-                    if (num % 2 == 0)
+                    if (quoteCount % 2 == 0)
                     {
                         return true;
                     }
