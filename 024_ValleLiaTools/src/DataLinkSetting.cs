@@ -383,16 +383,16 @@ namespace ValleLia.Tools
             writer.WriteString(key + "ExcelFileName", this.excelFilePath);
             bool isRelative = isExcelRelativePath;
             writer.WriteBoolean(key + "IsExcelRelativePath", isRelative);
-            int num = this.saveFilterIndex;
-            writer.WriteInt32(key + "SaveFilterIndex", num);
+            int filterIndex = this.saveFilterIndex;
+            writer.WriteInt32(key + "SaveFilterIndex", filterIndex);
             rebroSearchSetting.Write(key + "Rebro.", writer);
             bool usedSameExcel;
             usedSameExcel = this.isUsedSameExcel;
             writer.WriteBoolean(key + "IsUsedSameExcel", usedSameExcel);
-            bool flag;
+            bool saveAll;
 
-            flag = this.isSaveAll;
-            writer.WriteBoolean(key + "IsSaveAll", flag);
+            saveAll = this.isSaveAll;
+            writer.WriteBoolean(key + "IsSaveAll", saveAll);
 
             valueOrder.Write(key + "ValueOrder.", writer);
             if (drawingMarkerOrder != null)
@@ -669,9 +669,9 @@ namespace ValleLia.Tools
         }
         public int Count()
         {
-            int num = this.dataLinkSetting.Count;
+            int count = this.dataLinkSetting.Count;
 
-            return num;
+            return count;
         }
         public void Clear()
         {
@@ -704,10 +704,10 @@ namespace ValleLia.Tools
         }
         public bool Contains(string typeName)
         {
-            bool flag;
+            bool contains;
 
-            flag = dataLinkSetting.ContainsKey(typeName);
-            return flag;
+            contains = dataLinkSetting.ContainsKey(typeName);
+            return contains;
         }
         /// <summary>
         /// Returns the keys actually used, in enumeration order. With isOverWrite, an existing key
@@ -730,16 +730,16 @@ namespace ValleLia.Tools
                     // The first attempt is the bare name. After that suffixes are added: when "A"
                     // and "A(2)" exist, the new key is "A(3)". Name inside the copy is left as
                     // copied.
-                    int num = 1;
+                    int suffix = 1;
                     while (true)
                     {
                         key = sourceKey;
-                        if (num > 1)
+                        if (suffix > 1)
                         {
                             string closing = ")";
-                            key = sourceKey + ("(" + num) + closing;
+                            key = sourceKey + ("(" + suffix) + closing;
                         }
-                        num = num + 1;
+                        suffix = suffix + 1;
                         bool exists = dataLinkSetting.ContainsKey(key);
 
                         if (!exists)
@@ -878,7 +878,7 @@ namespace ValleLia.Tools
         public bool Read(SettingsProvider settingsProvider, string key)
         {
             string localKey;
-            int num, i;
+            int typeCount, i;
             DataLinkSetting setting;
             string value = null;
             float version = 0F;
@@ -889,12 +889,12 @@ namespace ValleLia.Tools
             settingsProvider.GetValue(key + "LoadedShippingVer", ref shippingVersion);
             this.loadedShippingVersion = shippingVersion;
 
-            num = 0;
-            settingsProvider.GetValue(key + "TypeCount", ref num);
-            if (0 < num)
+            typeCount = 0;
+            settingsProvider.GetValue(key + "TypeCount", ref typeCount);
+            if (0 < typeCount)
             {
                 i = 0;
-                if (0 < num)
+                if (0 < typeCount)
                 {
                     do
                     {
@@ -911,7 +911,7 @@ namespace ValleLia.Tools
                             dataLinkSetting[localKey] = setting;
                         }
                         ++i;
-                    } while (i < num);
+                    } while (i < typeCount);
                 }
             }
             return true;
@@ -928,13 +928,13 @@ namespace ValleLia.Tools
             this.loadedShippingVersion = null;
 
             reader.ReadString(key + "LoadedShippingVer", ref this.loadedShippingVersion);
-            int num = 0;
+            int typeCount = 0;
 
-            reader.ReadInt32(key + "TypeCount", ref num);
-            if (0 < num)
+            reader.ReadInt32(key + "TypeCount", ref typeCount);
+            if (0 < typeCount)
             {
                 int i = 0;
-                if (0 < num)
+                if (0 < typeCount)
                 {
                     do
                     {
@@ -952,7 +952,7 @@ namespace ValleLia.Tools
                             dataLinkSetting[local_key] = setting;
                         }
                         ++i;
-                    } while (i < num);
+                    } while (i < typeCount);
                 }
             }
             return true;
@@ -982,8 +982,8 @@ namespace ValleLia.Tools
                 settingsProvider.SetValue(key + "LoadedShippingVer", this.loadedShippingVersion);
             }
 
-            int num = dataLinkSetting.Count;
-            settingsProvider.SetValue(key + "TypeCount", num);
+            int typeCount = dataLinkSetting.Count;
+            settingsProvider.SetValue(key + "TypeCount", typeCount);
 
             int i = 0;
             foreach (string s in dataLinkSetting.Keys)
