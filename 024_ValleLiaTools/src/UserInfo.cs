@@ -279,22 +279,22 @@ namespace ValleLia.Tools
     private byte[] EncryptUserInfo()
     {
       string text;
-      string text2;
+      string mailText;
       byte[] bytes;
-      string text3 = this.commandDispName;
+      string commandDispNameText = this.commandDispName;
       text = "\t";
-      text2 = this.mail;
-      string text4 = this.tel;
-      string text5 = this.dep;
-      string text6 = this.point;
-      string text7 = this.company;
-      string text8 = this.name;
-      string text9 = this.registUserName;
-      string text10 = this.registPCName + text + text9 + text + text8 + text + text7 + text + text6 + text + text5 + text + text4 + text + text2 + text + text3;
-      bytes = Encoding.UTF8.GetBytes(text10);
+      mailText = this.mail;
+      string telText = this.tel;
+      string depText = this.dep;
+      string pointText = this.point;
+      string companyText = this.company;
+      string nameText = this.name;
+      string registUserNameText = this.registUserName;
+      string joined = this.registPCName + text + registUserNameText + text + nameText + text + companyText + text + pointText + text + depText + text + telText + text + mailText + text + commandDispNameText;
+      bytes = Encoding.UTF8.GetBytes(joined);
       RijndaelManaged rijndaelManaged = this.GetRijndaelManaged();
-      int num = bytes.Length;
-      byte[] result = rijndaelManaged.CreateEncryptor().TransformFinalBlock(bytes, 0, num);
+      int length = bytes.Length;
+      byte[] result = rijndaelManaged.CreateEncryptor().TransformFinalBlock(bytes, 0, length);
       GC.KeepAlive(this);
       return result;
     }
@@ -304,28 +304,28 @@ namespace ValleLia.Tools
       byte[] bytes = default;
 
       RijndaelManaged rijndaelManaged = this.GetRijndaelManaged();
-      int num2 = encryptedTextByte.Length;
-      bytes = rijndaelManaged.CreateDecryptor().TransformFinalBlock(encryptedTextByte, 0, num2);
+      int length = encryptedTextByte.Length;
+      bytes = rijndaelManaged.CreateDecryptor().TransformFinalBlock(encryptedTextByte, 0, length);
       string text = Encoding.UTF8.GetString(bytes);
       array = new char[]
       {
       '\t'
       };
-      string[] array2 = text.Split(array);
-      if (array2.Length >= 8)
+      string[] fields = text.Split(array);
+      if (fields.Length >= 8)
       {
-        this.registPCName = array2[0];
-        this.registUserName = array2[1];
-        this.name = array2[2];
-        this.company = array2[3];
-        this.point = array2[4];
-        this.dep = array2[5];
-        this.tel = array2[6];
-        this.mail = array2[7];
+        this.registPCName = fields[0];
+        this.registUserName = fields[1];
+        this.name = fields[2];
+        this.company = fields[3];
+        this.point = fields[4];
+        this.dep = fields[5];
+        this.tel = fields[6];
+        this.mail = fields[7];
       }
-      if (array2.Length >= 9)
+      if (fields.Length >= 9)
       {
-        this.commandDispName = array2[8];
+        this.commandDispName = fields[8];
       }
     }
     private RijndaelManaged GetRijndaelManaged()
