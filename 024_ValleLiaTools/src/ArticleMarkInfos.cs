@@ -181,10 +181,10 @@ namespace ValleLia.Tools
             UInt32 value = 1;
             setting.GetValue(key + "NewID", ref value);
             this.newID = value;
-            Int32 num7 = 0;
-            setting.GetValue(key + "Count", ref num7);
+            Int32 count = 0;
+            setting.GetValue(key + "Count", ref count);
             index = 0;
-            if (0 < num7)
+            if (0 < count)
             {
                 do
                 {
@@ -262,7 +262,7 @@ namespace ValleLia.Tools
                     // The indexer overwrites rather than throwing if an ID repeats.
                     this.dictionary[id] = info;
                     index++;
-                } while (index < num7);
+                } while (index < count);
             }
             return true;
         }
@@ -273,21 +273,21 @@ namespace ValleLia.Tools
         /// </summary>
         public Boolean Load(String filename)
         {
-            Boolean flag;
+            Boolean loaded;
             System.IO.FileStream fileStream;
-            flag = false;
+            loaded = false;
             try
             {
                 using (fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read))
                 {
-                    flag = this.Read(fileStream, "");
+                    loaded = this.Read(fileStream, "");
                     fileStream.Close();
                 }
             }
             catch (Exception)
             {
             }
-            return flag;
+            return loaded;
         }
 
         /// <summary>
@@ -401,21 +401,21 @@ namespace ValleLia.Tools
         /// </summary>
         public Boolean Save(String filename)
         {
-            Boolean flag;
+            Boolean saved;
             System.IO.FileStream fileStream;
-            flag = false;
+            saved = false;
             try
             {
                 using (fileStream = new System.IO.FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.Write))
                 {
-                    flag = this.Write(fileStream, "");
+                    saved = this.Write(fileStream, "");
                     fileStream.Close();
                 }
             }
             catch (Exception)
             {
             }
-            return flag;
+            return saved;
         }
 
         /// <summary>
@@ -442,13 +442,13 @@ namespace ValleLia.Tools
             this.dictionary.Clear();
             // newID is read straight into the field.
             reader.ReadUInt32(key + "NewID", ref this.newID);
-            Int32 num7 = 0;
-            reader.ReadInt32(key + "Count", ref num7);
+            Int32 count = 0;
+            reader.ReadInt32(key + "Count", ref count);
             index = 0;
             // id and groupID are declared outside the loop, so their starting value for each entry
             // is the value left by the previous one.
             UInt32 groupID = 0;
-            if (0 < num7)
+            if (0 < count)
             {
                 do
                 {
@@ -501,7 +501,7 @@ namespace ValleLia.Tools
                     }
                     this.dictionary[id] = info;
                     index++;
-                } while (index < num7);
+                } while (index < count);
             }
         }
 
@@ -513,20 +513,20 @@ namespace ValleLia.Tools
         public Boolean Read(System.IO.Stream stream, String key)
         {
             SettingsProvider provider;
-            Boolean flag;
+            Boolean loaded;
             this.dictionary.Clear();
-            flag = false;
+            loaded = false;
             provider = new SettingsProvider();
             try
             {
                 provider.Read(stream);
                 this.Load(provider, key);
-                flag = true;
+                loaded = true;
             }
             catch (Exception)
             {
             }
-            return flag;
+            return loaded;
         }
 
         /// <summary>
@@ -551,8 +551,8 @@ namespace ValleLia.Tools
             String name10;
             String name11;
             String name12;
-            UInt32 num4 = this.newID;
-            writer.WriteUInt32(key + "NewID", num4);
+            UInt32 newIDValue = this.newID;
+            writer.WriteUInt32(key + "NewID", newIDValue);
             name11 = "Count";
             writer.WriteInt32(key + name11, this.Count);
             index = 0;
@@ -609,20 +609,20 @@ namespace ValleLia.Tools
         public Boolean Write(System.IO.Stream stream, String key)
         {
             SettingsProvider provider;
-            Boolean flag;
+            Boolean written;
             provider = null;
-            flag = false;
+            written = false;
             try
             {
                 provider = new SettingsProvider();
                 this.Save(provider, key);
                 provider.Write(stream);
-                flag = true;
+                written = true;
             }
             catch (Exception)
             {
             }
-            return flag;
+            return written;
         }
 
         /// <summary>
