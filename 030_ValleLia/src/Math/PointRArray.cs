@@ -94,37 +94,37 @@ namespace ValleLia.Math
 		/// </summary>
 		public void RemoveNearPoint(double epsilon)
 		{
-			int num = 1;
+			int current = 1;
 			if (1 < points.Count)
 			{
-				int num2 = 0;
+				int previous = 0;
 				do
 				{
 					Point point = default(Point);
-					point = points[num];
+					point = points[current];
 					Point point2 = default(Point);
-					point2 = points[num2] - point;
+					point2 = points[previous] - point;
 					if (point2.IsNear(epsilon))
 					{
-						if (radiusList[num] > 0.0)
+						if (radiusList[current] > 0.0)
 						{
-							points.RemoveAt(num2);
-							radiusList.RemoveAt(num2);
+							points.RemoveAt(previous);
+							radiusList.RemoveAt(previous);
 						}
 						else
 						{
-							points.RemoveAt(num);
-							radiusList.RemoveAt(num);
+							points.RemoveAt(current);
+							radiusList.RemoveAt(current);
 						}
 						// Stepping both indices back cancels the increment below, so the new
 						// neighbour at this position is compared before moving on.
-						num--;
-						num2--;
+						current--;
+						previous--;
 					}
-					num++;
-					num2++;
+					current++;
+					previous++;
 				}
-				while (num < points.Count);
+				while (current < points.Count);
 			}
 			GC.KeepAlive(this);
 		}
@@ -141,29 +141,29 @@ namespace ValleLia.Math
 		public void RemoveOnLinePoint(double epsilon)
 		{
 			RemoveNearPoint(epsilon);
-			int num = 2;
+			int last = 2;
 			if (2 < points.Count)
 			{
-				int num2 = 1;
+				int middle = 1;
 				do
 				{
-					Point p = points[num - 2];
+					Point p = points[last - 2];
 					Point p2 = default(Point);
-					Point pIn = points[num2];
-					p2 = points[num];
+					Point pIn = points[middle];
+					p2 = points[last];
 					if (Line.IsOnLine(p, p2, pIn, epsilon))
 					{
 						// Only the middle point is removed. Its radius goes with it, and the next
 						// triple is then checked against the same first point.
-						points.RemoveAt(num2);
-						radiusList.RemoveAt(num2);
-						num--;
-						num2--;
+						points.RemoveAt(middle);
+						radiusList.RemoveAt(middle);
+						last--;
+						middle--;
 					}
-					num++;
-					num2++;
+					last++;
+					middle++;
 				}
-				while (num < points.Count);
+				while (last < points.Count);
 			}
 			GC.KeepAlive(this);
 		}
