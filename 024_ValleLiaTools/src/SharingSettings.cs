@@ -1131,37 +1131,37 @@ namespace ValleLia.Tools
 
         public bool ReadStartDocument()
         {
-            bool flag;
+            bool started;
             // Retries ReadStart, each call up to about sleepNum × 0.25 s, until it succeeds or the
             // user picks Cancel. Returns false only on Cancel.
             do
             {
-                flag = this.ReadStart(this.keyDocument);
+                started = this.ReadStart(this.keyDocument);
             }
-            while (!flag && MessageBox.Show("他のユーザーが設定(図面の初期値)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
-            return flag;
+            while (!started && MessageBox.Show("他のユーザーが設定(図面の初期値)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
+            return started;
         }
 
         public bool ReadStartLibrary()
         {
-            bool flag;
+            bool started;
             do
             {
-                flag = this.ReadStart(this.keyLibrary);
+                started = this.ReadStart(this.keyLibrary);
             }
-            while (!flag && MessageBox.Show("他のユーザーが設定(ライブラリ)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
-            return flag;
+            while (!started && MessageBox.Show("他のユーザーが設定(ライブラリ)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
+            return started;
         }
 
         public bool ReadStartParts()
         {
-            bool flag;
+            bool started;
             do
             {
-                flag = this.ReadStart(this.keyParts);
+                started = this.ReadStart(this.keyParts);
             }
-            while (!flag && MessageBox.Show("他のユーザーが設定(ユーザー部材)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
-            return flag;
+            while (!started && MessageBox.Show("他のユーザーが設定(ユーザー部材)を書込み中のため、\n読込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
+            return started;
         }
         #endregion
 
@@ -1250,14 +1250,14 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            bool flag;
+            bool started;
             do
             {
                 // Loops until WriteStart succeeds or the user cancels the retry prompt.
-                flag = WriteStart(keyDocument);
+                started = WriteStart(keyDocument);
             }
-            while (!flag && MessageBox.Show("他のユーザーが設定(図面の初期値)を読込み中のため、\n書込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
-            return flag;
+            while (!started && MessageBox.Show("他のユーザーが設定(図面の初期値)を読込み中のため、\n書込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
+            return started;
         }
 
         //
@@ -1278,13 +1278,13 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            bool flag;
+            bool started;
             do
             {
-                flag = WriteStart(keyLibrary);
+                started = WriteStart(keyLibrary);
             }
-            while (!flag && MessageBox.Show("他のユーザーが設定(ライブラリ)を読込み中のため、\n書込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
-            return flag;
+            while (!started && MessageBox.Show("他のユーザーが設定(ライブラリ)を読込み中のため、\n書込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
+            return started;
         }
 
         //
@@ -1305,18 +1305,18 @@ namespace ValleLia.Tools
                 return false;
             }
 
-            bool flag;
+            bool started;
             do
             {
-                flag = WriteStart(keyParts);
-                if (flag)
+                started = WriteStart(keyParts);
+                if (started)
                 {
                     break;
                 }
             }
             while (MessageBox.Show("他のユーザーが設定(ユーザー部材)を読込み中のため、\n書込みに失敗しました。", "共有の設定", MessageBoxButtons.RetryCancel, MessageBoxIcon.Exclamation) == DialogResult.Retry);
             // The Parts subfolders are created only after the write handle is held.
-            if (flag)
+            if (started)
             {
                 if (!Directory.Exists(FullPathMakerPartsSheet))
                 {
@@ -1335,7 +1335,7 @@ namespace ValleLia.Tools
                     Directory.CreateDirectory(FullPathDesignSymbolIcon);
                 }
             }
-            return flag;
+            return started;
         } 
         #endregion
 
