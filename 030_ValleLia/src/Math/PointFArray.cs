@@ -57,8 +57,8 @@ namespace ValleLia.Math
 					PointF point = this.points[i];
 					pointF += point;
 				}
-				float num = (float)this.Count;
-				PointF result2 = pointF / num;
+				float count = (float)this.Count;
+				PointF result2 = pointF / count;
 				GC.KeepAlive(this);
 				return result2;
 			}
@@ -151,10 +151,10 @@ namespace ValleLia.Math
 		public void RemoveContinueSamePoint() {
 			for (int i = 1; i < this.points.Count; i++) {
 				PointF b = this.points[i];
-				int num = i - 1;
-				if (this.points[num] == b) {
+				int previous = i - 1;
+				if (this.points[previous] == b) {
 					this.points.RemoveAt(i);
-					i = num;
+					i = previous;
 				}
 			}
 			GC.KeepAlive(this);
@@ -163,11 +163,11 @@ namespace ValleLia.Math
 		public void RemoveContinueSamePointXY() {
 			for (int i = 1; i < this.points.Count; i++) {
 				PointF p = this.points[i];
-				int num = i - 1;
-				PointF p2 = this.points[num];
+				int previous = i - 1;
+				PointF p2 = this.points[previous];
 				if (p2.IsEqualXY(p)) {
 					this.points.RemoveAt(i);
-					i = num;
+					i = previous;
 				}
 			}
 			GC.KeepAlive(this);
@@ -182,15 +182,15 @@ namespace ValleLia.Math
 			int i = 0;
 			while (i < this.points.Count) {
 				int j = i + 1;
-				int num = j;
-				while (num < this.points.Count) {
-					PointF pointF = this.points[num];
+				int k = j;
+				while (k < this.points.Count) {
+					PointF pointF = this.points[k];
 					PointF pointF2 = this.points[i] - pointF;
 					if (pointF2.IsNear(0.001f)) {
-						this.points.RemoveAt(num);
-						num--;
+						this.points.RemoveAt(k);
+						k--;
 					}
-					num++;
+					k++;
 				}
 				i = j;
 			}
@@ -217,20 +217,20 @@ namespace ValleLia.Math
 				array[i] = PointF.Valvavan(vector, b);
 			}
 			for (int j = 0; j < this.points.Count; j++) {
-				int num = j + 1;
-				while (num < this.points.Count) {
-					float num2 = array[j];
-					float num3 = array[num];
-					if (num2 > (double)num3) {
-						float num4 = num2;
-						array[j] = num3;
-						array[num] = num4;
+				int k = j + 1;
+				while (k < this.points.Count) {
+					float keyJ = array[j];
+					float keyK = array[k];
+					if (keyJ > (double)keyK) {
+						float swap = keyJ;
+						array[j] = keyK;
+						array[k] = swap;
 						PointF value = this.points[j];
-						PointF value2 = this.points[num];
+						PointF value2 = this.points[k];
 						this.points[j] = value2;
-						this.points[num] = value;
+						this.points[k] = value;
 					}
-					num++;
+					k++;
 				}
 			}
 			GC.KeepAlive(this);
