@@ -194,22 +194,22 @@ namespace ValleLia.Tools {
         /// Write: a type count, then per type its name, an item count and size/length double pairs.
         /// </summary>
         public void Read(System.IO.BinaryReader reader) {
-            int num5 = reader.ReadInt32();
+            int typeCount = reader.ReadInt32();
             // A zero or negative count reads nothing, which the do-while alone would not guard
             // against.
-            if ((0 < num5)) {
-                int i1 = num5;
+            if ((0 < typeCount)) {
+                int i1 = typeCount;
                 do {
                     string key = reader.ReadString();
                     Dictionary<double, double> dictionary = new Dictionary<double, double>();
                     this.lengthTypes[key] = dictionary;
-                    int num4 = reader.ReadInt32();
-                    if ((0 < num4)) {
-                        int i2 = num4;
+                    int itemCount = reader.ReadInt32();
+                    if ((0 < itemCount)) {
+                        int i2 = itemCount;
                         do {
-                            double num = reader.ReadDouble();
-                            double num2 = reader.ReadDouble();
-                            dictionary[num] = num2;
+                            double size = reader.ReadDouble();
+                            double length = reader.ReadDouble();
+                            dictionary[size] = length;
                             i2 = (i2 - 1);
                         }
                         while ((i2 > 0));
@@ -227,11 +227,11 @@ namespace ValleLia.Tools {
             foreach (string text in this.lengthTypes.Keys) {
                 writer.Write(text);
                 Dictionary<double, double> dictionary = this.lengthTypes[text];
-                int num2 = dictionary.Count;
-                writer.Write(num2);
-                foreach (double num in dictionary.Keys) {
-                    writer.Write(num);
-                    writer.Write(dictionary[num]);
+                int itemCount = dictionary.Count;
+                writer.Write(itemCount);
+                foreach (double size in dictionary.Keys) {
+                    writer.Write(size);
+                    writer.Write(dictionary[size]);
                 }
             }
             GC.KeepAlive(this);
@@ -246,8 +246,8 @@ namespace ValleLia.Tools {
                 Dictionary<double, double> dictionry = new Dictionary<double, double>();
                 result.lengthTypes[text] = dictionry;
                 Dictionary<double, double> dictionary2 = this.lengthTypes[text];
-                foreach (double num in dictionary2.Keys) {
-                    dictionry[num] = dictionary2[num];
+                foreach (double size in dictionary2.Keys) {
+                    dictionry[size] = dictionary2[size];
                 }
             }
             GC.KeepAlive(this);
@@ -266,25 +266,25 @@ namespace ValleLia.Tools {
                 GC.KeepAlive(this);
                 return true;
             }
-            foreach (string text2 in this.lengthTypes.Keys) {
-                if ((newPipeInsertLengthPipeSettings.lengthTypes.ContainsKey(text2) == false)) {
+            foreach (string typeName in this.lengthTypes.Keys) {
+                if ((newPipeInsertLengthPipeSettings.lengthTypes.ContainsKey(typeName) == false)) {
                     GC.KeepAlive(this);
                     return true;
                 }
             }
-            foreach (string text2 in this.lengthTypes.Keys) {
-                Dictionary<double, double> dictionary = this.lengthTypes[text2];
-                Dictionary<double, double> dictionary2 = newPipeInsertLengthPipeSettings.lengthTypes[text2];
+            foreach (string typeName in this.lengthTypes.Keys) {
+                Dictionary<double, double> dictionary = this.lengthTypes[typeName];
+                Dictionary<double, double> dictionary2 = newPipeInsertLengthPipeSettings.lengthTypes[typeName];
                 if ((dictionary.Count != dictionary2.Count)) {
                     GC.KeepAlive(this);
                     return true;
                 }
-                foreach (double num in dictionary.Keys) {
-                    if ((newPipeInsertLengthPipeSettings.lengthTypes[text2].ContainsKey(num) == false)) {
+                foreach (double size in dictionary.Keys) {
+                    if ((newPipeInsertLengthPipeSettings.lengthTypes[typeName].ContainsKey(size) == false)) {
                         GC.KeepAlive(this);
                         return true;
                     }
-                    if ((this.lengthTypes[text2][num] != newPipeInsertLengthPipeSettings.lengthTypes[text2][num])) {
+                    if ((this.lengthTypes[typeName][size] != newPipeInsertLengthPipeSettings.lengthTypes[typeName][size])) {
                         GC.KeepAlive(this);
                         return true;
                     }
