@@ -88,37 +88,37 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Load(SettingsProvider settingsProvider)
         {
-            int num, num1, num2;
+            int index, count, storedCount;
             FireCompartmentPartsInfo fireCompartmentPartsInfo;
             List<FireCompartmentPartsInfo> fireCompartmentPartsInfos;
-            int num3 = 0;
-            num2 = 0;
-            settingsProvider.GetValue("FireCompartmentPartsInfos.Count", ref num2);
-            num1 = num2;
+            int recordVersion = 0;
+            storedCount = 0;
+            settingsProvider.GetValue("FireCompartmentPartsInfos.Count", ref storedCount);
+            count = storedCount;
             // A negative Count marks the newer layout. In that case the real count is in
             // InfoCount, and the negated Count is passed to each record as its version, so -1
             // gives version 1 with certification numbers.
-            if (num2 < 0)
+            if (storedCount < 0)
             {
-                num3 = -num2;
-                int num4 = 0;
-                settingsProvider.GetValue("FireCompartmentPartsInfos.InfoCount", ref num4);
-                num1 = num4;
+                recordVersion = -storedCount;
+                int infoCount = 0;
+                settingsProvider.GetValue("FireCompartmentPartsInfos.InfoCount", ref infoCount);
+                count = infoCount;
             }
             fireCompartmentPartsInfos = new List<FireCompartmentPartsInfo>();
-            num = 0;
+            index = 0;
             // With the older layout, a positive Count is the item count and the version is 0.
-            if (0 < num1)
+            if (0 < count)
             {
                 do
                 {
                     fireCompartmentPartsInfo = new FireCompartmentPartsInfo();
-                    int num5 = num;
+                    int keyIndex = index;
                     string str = "FireCompartmentPartsInfos.";
-                    fireCompartmentPartsInfo.Load(settingsProvider, num3, string.Concat(str, num5.ToString()));
+                    fireCompartmentPartsInfo.Load(settingsProvider, recordVersion, string.Concat(str, keyIndex.ToString()));
                     fireCompartmentPartsInfos.Add(fireCompartmentPartsInfo);
-                    num++;
-                } while (num < num1);
+                    index++;
+                } while (index < count);
             }
             partsInfos = fireCompartmentPartsInfos;
             return true;
@@ -127,7 +127,7 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Save(SettingsProvider settingsProvider)
         {
-            int num;
+            int index;
             string str;
             // Old keys are removed first so that leftover indexes from a longer list do not
             // remain. Count is always written as -1 so that Load reads InfoCount at version 1.
@@ -135,16 +135,16 @@ namespace ValleLia.Tools
             settingsProvider.SetValue("FireCompartmentPartsInfos.Count", -1);
             int count = partsInfos.Count;
             settingsProvider.SetValue("FireCompartmentPartsInfos.InfoCount", count);
-            num = 0;
+            index = 0;
             if (0 < partsInfos.Count)
             {
                 do
                 {
-                    int num1 = num;
+                    int keyIndex = index;
                     str = "FireCompartmentPartsInfos.";
-                    partsInfos[num].Save(settingsProvider, string.Concat(str, num1.ToString()));
-                    num++;
-                } while (num < partsInfos.Count);
+                    partsInfos[index].Save(settingsProvider, string.Concat(str, keyIndex.ToString()));
+                    index++;
+                } while (index < partsInfos.Count);
             }
             GC.KeepAlive(this);
             return true;
