@@ -193,9 +193,9 @@ namespace ValleLia.Tools
 		{
 			// Purposes in the set are excluded, so an empty set enables every purpose. The
 			// comparison uses the HashSet's default ordinal string comparer.
-			bool flag = !this.avoidingRouteUncheckPurposes.Contains(purposeName);
+			bool enabled = !this.avoidingRouteUncheckPurposes.Contains(purposeName);
 			GC.KeepAlive(this);
-			return flag;
+			return enabled;
 		}
 		/// <summary>
 		/// 回避経路で除外経路1で除外覧される物性が
@@ -212,14 +212,14 @@ namespace ValleLia.Tools
 		{
 			// A lower index in the priority list means a higher priority. IndexOf uses ordinal
 			// string equality, and a material that is not in the list gets -1.
-			int num = this.avoidingRouteMaterialPriorityOrder.IndexOf(route1Material);
-			int num2 = this.avoidingRouteMaterialPriorityOrder.IndexOf(route2Material);
+			int route1Priority = this.avoidingRouteMaterialPriorityOrder.IndexOf(route1Material);
+			int route2Priority = this.avoidingRouteMaterialPriorityOrder.IndexOf(route2Material);
 			// Route 1 is not listed. It wins only if route 2 is also unlisted, so two unknown
 			// materials are both treated as the main route. A listed material always beats an
 			// unlisted one.
-			if (num < 0)
+			if (route1Priority < 0)
 			{
-				if (num2 < 0)
+				if (route2Priority < 0)
 				{
 					GC.KeepAlive(this);
 					return true;
@@ -229,18 +229,18 @@ namespace ValleLia.Tools
 			else
 			{
 				// Route 1 is listed and route 2 is not, so route 1 wins.
-				if (num2 < 0)
+				if (route2Priority < 0)
 				{
 					return true;
 				}
 				// On a tie, route 1 wins. Swapping the arguments therefore gives true both ways.
 				// For example, the indices (2, 2) give true, (1, 3) gives true and (3, 1) gives
 				// false.
-				if (num == num2)
+				if (route1Priority == route2Priority)
 				{
 					return true;
 				}
-				if (num < num2)
+				if (route1Priority < route2Priority)
 				{
 					return true;
 				}
@@ -1357,27 +1357,27 @@ namespace ValleLia.Tools
 			// The count is written before the items, and the items use keys 0 to count-1. This
 			// matches the loop in Load. HashSet enumeration order is not defined, so the numbering
 			// can change between saves. That is harmless for a set.
-			int num = this.avoidingRouteUncheckPurposes.Count;
-			settingsProvider.SetValue("Interference.AvoidingRouteUncheckPurposeCount", num);
-			int num2 = 0;
+			int purposeCount = this.avoidingRouteUncheckPurposes.Count;
+			settingsProvider.SetValue("Interference.AvoidingRouteUncheckPurposeCount", purposeCount);
+			int purposeIndex = 0;
 			foreach (string current in this.avoidingRouteUncheckPurposes)
 			{
-				string key = "Interference.AvoidingRouteUncheckPurposeName." + num2.ToString();
+				string key = "Interference.AvoidingRouteUncheckPurposeName." + purposeIndex.ToString();
 				settingsProvider.SetValue(key, current);
-				num2++;
+				purposeIndex++;
 			}
 
 			// The list order is the priority order, so it has to be saved exactly as it is. A key
 			// left over from a longer earlier save is not removed, but Load stops at the new
 			// count.
-			int num3 = this.avoidingRouteMaterialPriorityOrder.Count;
-			settingsProvider.SetValue("Interference.AvoidingRouteMaterialPriorityOrderCount", num3);
-			int num4 = 0;
+			int materialCount = this.avoidingRouteMaterialPriorityOrder.Count;
+			settingsProvider.SetValue("Interference.AvoidingRouteMaterialPriorityOrderCount", materialCount);
+			int materialIndex = 0;
 			foreach (string current2 in this.avoidingRouteMaterialPriorityOrder)
 			{
-				string key = "Interference.AvoidingRouteMaterialPriorityOrder." + num4.ToString();
+				string key = "Interference.AvoidingRouteMaterialPriorityOrder." + materialIndex.ToString();
 				settingsProvider.SetValue(key, current2);
-				num4++;
+				materialIndex++;
 			}
 			GC.KeepAlive(this);
 		}
