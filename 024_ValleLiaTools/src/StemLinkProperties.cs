@@ -21,17 +21,17 @@ namespace ValleLia.Tools
             }
             string[] strArrays = stemCode.Split(new char[] { '@' })[0].Split(new char[] { '&' });
             bool isMax = false;
-            int num = 1;
+            int index = 1;
             if (1 < strArrays.Length)
             {
                 do
                 {
                     if (!isMax)
                     {
-                        isMax = strArrays[num] == "MAX";
+                        isMax = strArrays[index] == "MAX";
                     }
-                    num++;
-                } while (num < strArrays.Length);
+                    index++;
+                } while (index < strArrays.Length);
             }
             // Unknown codes, and the MAX flag on codes other than OPE_A, give None.
             switch (strArrays[0])
@@ -113,22 +113,22 @@ namespace ValleLia.Tools
         /// </summary>
         public static string GetNormalizeValue(string value, StemLinkUnit_SIPrefix prefix)
         {
-            double num = 0;
-            if (!double.TryParse(value, out num))
+            double number = 0;
+            if (!double.TryParse(value, out number))
             {
                 return null;
             }
             if (prefix == StemLinkUnit_SIPrefix.m)
             {
-                num = num / 1000;
-                double num1 = num;
-                value = num1.ToString();
+                number = number / 1000;
+                double scaled = number;
+                value = scaled.ToString();
             }
             else if (prefix == StemLinkUnit_SIPrefix.k)
             {
-                num = num * 1000;
-                double num2 = num;
-                value = num2.ToString();
+                number = number * 1000;
+                double scaled = number;
+                value = scaled.ToString();
             }
             return value;
         }
@@ -139,22 +139,22 @@ namespace ValleLia.Tools
         /// </summary>
         public static string GetMultipliedValue(string value, StemLinkUnit_SIPrefix prefix)
         {
-            double num = 0;
-            if (!double.TryParse(value, out num))
+            double number = 0;
+            if (!double.TryParse(value, out number))
             {
                 return value;
             }
             if (prefix == StemLinkUnit_SIPrefix.m)
             {
-                num = num * 1000;
-                double num1 = num;
-                value = num1.ToString();
+                number = number * 1000;
+                double scaled = number;
+                value = scaled.ToString();
             }
             else if (prefix == StemLinkUnit_SIPrefix.k)
             {
-                num = num / 1000;
-                double num2 = num;
-                value = num2.ToString();
+                number = number / 1000;
+                double scaled = number;
+                value = scaled.ToString();
             }
             return value;
         }
