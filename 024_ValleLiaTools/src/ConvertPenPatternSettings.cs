@@ -19,46 +19,46 @@ namespace ValleLia.Tools
 
         public void Load(SettingsProvider settingsProvider, string key)
         {
-            int num;
+            int index;
             string exPatternName;
-            int num2;
+            int count;
             string exPatternName2 = null;
             // Named entries are cleared before loading so names missing from the store do not
             // survive from an earlier load.
             dictionary.Clear();
             penPatterns.Load(settingsProvider, key);
-            num2 = 0;
+            count = 0;
             string key2 = key + ".ExCount";
-            // num2 stays 0 when the count key is absent, so the loop below reads no named entries.
-            settingsProvider.GetValue(key2, ref num2);
-            num = 0;
-            if (0 < num2)
+            // count stays 0 when the count key is absent, so the loop below reads no named entries.
+            settingsProvider.GetValue(key2, ref count);
+            index = 0;
+            if (0 < count)
             {
                 do
                 {
-                    int num3 = num;
+                    int keyIndex = index;
                     exPatternName2 = "";
-                    string key3 = key + ".ExKey." + num3.ToString();
+                    string key3 = key + ".ExKey." + keyIndex.ToString();
                     settingsProvider.GetValue(key3, ref exPatternName2);
                     exPatternName = exPatternName2;
                     // Empty or missing names are skipped, yet their index still advances, so the
                     // stored slots need not be contiguous in content.
                     if (!string.IsNullOrEmpty(exPatternName))
                     {
-                        int num4 = num;
+                        int valueIndex = index;
                         // Read the default after penPatterns.Load so a missing value falls back to
                         // the freshly loaded default, not an earlier one.
                         short no = penPatterns.DefaultNo;
                         short no2 = no;
-                        string key4 = key + ".ExValue." + num4.ToString();
+                        string key4 = key + ".ExValue." + valueIndex.ToString();
                         settingsProvider.GetValue(key4, ref no2);
                         // Indexer assignment lets a repeated name overwrite the earlier one
                         // instead of throwing.
                         dictionary[exPatternName] = no2;
                     }
-                    num++;
+                    index++;
                 }
-                while (num < num2);
+                while (index < count);
             }
             GC.KeepAlive(this);
         }
@@ -66,23 +66,23 @@ namespace ValleLia.Tools
         public void Save(SettingsProvider settingsProvider, string key)
         {
             penPatterns.Save(settingsProvider, key);
-            int num = 0;
+            int index = 0;
             // Slots are written as 0..n-1 in dictionary order; stale ExKey/ExValue slots above n
             // from a larger earlier save are left in the store but ignored on load because ExCount
             // bounds the read.
             foreach (string item in dictionary.Keys)
             {
-                int num2 = num;
-                string name = key + ".ExKey." + num2.ToString();
+                int keyIndex = index;
+                string name = key + ".ExKey." + keyIndex.ToString();
                 settingsProvider.SetValue(name, item);
-                int num3 = num;
-                string name2 = key + ".ExValue." + num3.ToString();
+                int valueIndex = index;
+                string name2 = key + ".ExValue." + valueIndex.ToString();
                 settingsProvider.SetValue(name2, dictionary[item]);
-                num++;
+                index++;
             }
             // Count is written last, after every slot it covers.
             string name3 = key + ".ExCount";
-            settingsProvider.SetValue(name3, num);
+            settingsProvider.SetValue(name3, index);
             GC.KeepAlive(this);
         }
 
