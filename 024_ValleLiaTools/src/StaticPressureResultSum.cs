@@ -447,21 +447,21 @@ public class StaticPressureResultSum
 	/// </summary>
 	public void OverwriteLength(double length)
 	{
-		double num = Calc.Round(length, 3);
+		double target = Calc.Round(length, 3);
 		if (IsDuct())
 		{
-			double num2 = 0.0;
+			double total = 0.0;
 			using (List<StaticPressureResult>.Enumerator enumerator = results.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					num2 = enumerator.Current.Length + num2;
+					total = enumerator.Current.Length + total;
 				}
 			}
 			// The total is rounded to 3 places, the same as GetAllLength, so the adjusted sum
 			// matches what is displayed.
-			double num3 = Calc.Round(num2, 3);
-			double length2 = results[0].Length + (num - num3);
+			double roundedTotal = Calc.Round(total, 3);
+			double length2 = results[0].Length + (target - roundedTotal);
 			results[0].OverwriteLength(length2);
 		}
 		GC.KeepAlive(this);
@@ -535,15 +535,15 @@ public class StaticPressureResultSum
 	{
 		if (IsDuct())
 		{
-			double num = 0.0;
+			double total = 0.0;
 			using (List<StaticPressureResult>.Enumerator enumerator = results.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current.Length + num;
+					total = enumerator.Current.Length + total;
 				}
 			}
-			double result = Calc.Round(num, 3);
+			double result = Calc.Round(total, 3);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -556,15 +556,15 @@ public class StaticPressureResultSum
 	{
 		if (IsDuct())
 		{
-			double num = 0.0;
+			double total = 0.0;
 			using (List<StaticPressureResult>.Enumerator enumerator = results.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					num = enumerator.Current.DefaultLength + num;
+					total = enumerator.Current.DefaultLength + total;
 				}
 			}
-			double result = Calc.Round(num, 3);
+			double result = Calc.Round(total, 3);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -582,14 +582,14 @@ public class StaticPressureResultSum
 	{
 		if (IsDuct())
 		{
-			double num = GetAllLength();
-			double result = Calc.Round(results[0].PressureLossUnit * num, 2);
+			double allLength = GetAllLength();
+			double result = Calc.Round(results[0].PressureLossUnit * allLength, 2);
 			GC.KeepAlive(this);
 			return result;
 		}
 		List<StaticPressureResult> list = results;
-		double num2 = results.Count;
-		double result2 = list[0].GetPressure() * num2;
+		double itemCount = results.Count;
+		double result2 = list[0].GetPressure() * itemCount;
 		GC.KeepAlive(this);
 		return result2;
 	}
@@ -634,8 +634,8 @@ public class StaticPressureResultSum
 			GC.KeepAlive(this);
 			return text;
 		}
-		string text2 = ")";
-		string result = "(" + text + text2;
+		string closeParen = ")";
+		string result = "(" + text + closeParen;
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -665,8 +665,8 @@ public class StaticPressureResultSum
 			GC.KeepAlive(this);
 			return text;
 		}
-		string text2 = ")";
-		string result = "(" + text + text2;
+		string closeParen = ")";
+		string result = "(" + text + closeParen;
 		GC.KeepAlive(this);
 		return result;
 	}
