@@ -41,10 +41,10 @@ namespace ValleLia.Tools
 		internal void Remove(uint id)
 		{
 			WiringMaterialInfo wiringMaterialInfo = GetWiringMaterialInfo(id);
-			int num = materialInfos.IndexOf(wiringMaterialInfo);
-			if (num >= 0)
+			int index = materialInfos.IndexOf(wiringMaterialInfo);
+			if (index >= 0)
 			{
-				materialInfos.RemoveAt(num);
+				materialInfos.RemoveAt(index);
 			}
 		}
 
@@ -213,10 +213,10 @@ namespace ValleLia.Tools
 			}
 			// The comparison depends on order. The same entries in a different order are not
 			// equal.
-			for (int num = 0; num < Count; num++)
+			for (int i = 0; i < Count; i++)
 			{
 				List<WiringMaterialInfo> list = wiringMaterialInfos.materialInfos;
-				if (!materialInfos[num].Equals(list[num]))
+				if (!materialInfos[i].Equals(list[i]))
 				{
 					return false;
 				}
@@ -257,15 +257,15 @@ namespace ValleLia.Tools
 			// Returns the highest existing id plus one, so an empty catalogue starts at 1. For
 			// example, ids 3, 7 and 5 give 8. Ids freed by Remove are not reused unless they were
 			// the highest.
-			uint num = 0u;
+			uint maxID = 0u;
 			foreach (WiringMaterialInfo materialInfo in materialInfos)
 			{
-				if (num == 0 || num < materialInfo.ID)
+				if (maxID == 0 || maxID < materialInfo.ID)
 				{
-					num = materialInfo.ID;
+					maxID = materialInfo.ID;
 				}
 			}
-			return num + 1;
+			return maxID + 1;
 		}
 
 		public int IndexOf(string groupName, string materialName)
@@ -369,14 +369,14 @@ namespace ValleLia.Tools
 		/// </summary>
 		public bool Save(SettingsProvider setting, string key)
 		{
-			int num = Count;
+			int count = Count;
 			string key2 = key + "InfoCount";
-			setting.SetValue(key2, num);
-			int num2 = 0;
+			setting.SetValue(key2, count);
+			int index = 0;
 			foreach (WiringMaterialInfo materialInfo in materialInfos)
 			{
-				materialInfo.Save(setting, key, num2);
-				num2++;
+				materialInfo.Save(setting, key, index);
+				index++;
 			}
 			return true;
 		}
@@ -402,11 +402,11 @@ namespace ValleLia.Tools
 		{
 			string str = "InfoCount";
 			writer.WriteInt32(key + str, Count);
-			int num = 0;
+			int index = 0;
 			foreach (WiringMaterialInfo materialInfo in materialInfos)
 			{
-				materialInfo.Write(writer, key, num);
-				num++;
+				materialInfo.Write(writer, key, index);
+				index++;
 			}
 		}
 
@@ -615,16 +615,16 @@ namespace ValleLia.Tools
 				// A material whose name is already in the folder is skipped, so with duplicate
 				// names only the first entry appears. A skipped entry can never be returned as the
 				// selection.
-				bool flag = true;
+				bool isNewName = true;
 				foreach (TreeNode item in treeNodeCollection)
 				{
 					if (item.Text == materialInfo.MaterialName)
 					{
-						flag = false;
+						isNewName = false;
 						break;
 					}
 				}
-				if (!flag)
+				if (!isNewName)
 				{
 					continue;
 				}
