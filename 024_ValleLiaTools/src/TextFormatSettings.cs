@@ -236,17 +236,17 @@ public class TextFormatSettings {
             text = "コピー";
         }
         StringCollection names = this.GetNames();
-        int num = 0;
+        int suffix = 0;
         string str;
         string str2;
         do {
             str = text;
-            if (0 < num) {
+            if (0 < suffix) {
                 str2 = ")";
-                str = text + ("(" + num) + str2;
+                str = text + ("(" + suffix) + str2;
             }
             str += baseName;
-            num++;
+            suffix++;
         }
         while (names.Contains(str));
         GC.KeepAlive(this);
@@ -338,34 +338,34 @@ public class TextFormatSettings {
     /// the list, that other instance is removed instead.
     /// </summary>
     public void SetSetting(TextFormatSetting setSetting) {
-        int num = -1;
-        int num2 = -1;
+        int sameNameIndex = -1;
+        int selfIndex = -1;
         int i = 0;
         while (i < this.list.Count) {
             TextFormatSetting textFormatSetting = this.list[i];
             if (setSetting.FormatName == textFormatSetting.FormatName) {
                 // Keeps the last same-named entry that is a different instance. The instance
                 // itself is taken only when nothing else has the name.
-                if (num == -1 || setSetting != textFormatSetting) {
-                    num = i;
+                if (sameNameIndex == -1 || setSetting != textFormatSetting) {
+                    sameNameIndex = i;
                 }
             }
             if (setSetting == textFormatSetting) {
-                num2 = i;
+                selfIndex = i;
             }
             i++;
         }
-        if (num == -1) {
-            if (num2 == -1) {
+        if (sameNameIndex == -1) {
+            if (selfIndex == -1) {
                 this.list.Add(setSetting);
             }
         }
-        else if (num != num2) {
-            if (num2 == -1) {
-                this.list[num].Copy(setSetting);
+        else if (sameNameIndex != selfIndex) {
+            if (selfIndex == -1) {
+                this.list[sameNameIndex].Copy(setSetting);
             }
             else {
-                this.list.RemoveAt(num);
+                this.list.RemoveAt(sameNameIndex);
             }
         }
         GC.KeepAlive(this);
@@ -382,16 +382,16 @@ public class TextFormatSettings {
         int defaultValue = -1;
         string key = text + ".Count";
         settingsProvider.GetValue(key, ref defaultValue);
-        int num = defaultValue;
+        int count = defaultValue;
         if (defaultValue < 0) {
             text = "Default.TextFormatSettings";
             int defaultValue2 = 0;
             key = text + ".Count";
             settingsProvider.GetValue(key, ref defaultValue2);
-            num = defaultValue2;
+            count = defaultValue2;
         }
         int i = 0;
-        if (0 < num) {
+        if (0 < count) {
             do {
                 TextFormatSetting textFormatSetting = new TextFormatSetting();
                 textFormatSetting.Load(string.Concat(new object[] {
@@ -405,7 +405,7 @@ public class TextFormatSettings {
                 }
                 i++;
             }
-            while (i < num);
+            while (i < count);
         }
     }
 
