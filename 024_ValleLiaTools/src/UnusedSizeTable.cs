@@ -53,10 +53,10 @@ namespace ValleLia.Tools
             // Existing entries are dropped, so a load replaces the table rather than merging into
             // it.
             Clear();
-            var num = 0;
-            setting.GetValue("UnusedSizeTable.Count", ref num);
+            var groupCount = 0;
+            setting.GetValue("UnusedSizeTable.Count", ref groupCount);
             var j = 0;
-            if (0 < num)
+            if (0 < groupCount)
             {
                 do
                 {
@@ -72,29 +72,29 @@ namespace ValleLia.Tools
                         var list = new List<double>();
                         // A repeated name overwrites the earlier group's list.
                         this[text] = list;
-                        var num2 = 0;
+                        var sizeCount = 0;
                         var key2 = section + "Count";
-                        setting.GetValue(key2, ref num2);
+                        setting.GetValue(key2, ref sizeCount);
                         var k = 0;
-                        if (0 < num2)
+                        if (0 < sizeCount)
                         {
                             do
                             {
-                                var num3 = 0.0;
+                                var size = 0.0;
                                 var key3 = section + k;
-                                setting.GetValue(key3, ref num3);
+                                setting.GetValue(key3, ref size);
                                 // Zero or negative values, including missing keys left at 0.0, are
                                 // not stored.
-                                if (num3 > 0.0)
+                                if (size > 0.0)
                                 {
-                                    list.Add(num3);
+                                    list.Add(size);
                                 }
                                 k++;
-                            } while (k < num2);
+                            } while (k < sizeCount);
                         }
                     }
                     j++;
-                } while (j < num);
+                } while (j < groupCount);
             }
         }
         public void Save(SettingsProvider setting)
@@ -102,20 +102,20 @@ namespace ValleLia.Tools
             // All old keys go first so groups removed since the last save leave no stale numbered
             // entries behind.
             setting.RemoveStartsWith("UnusedSizeTable.");
-            var num = 0;
+            var groupIndex = 0;
             foreach (var text in Keys)
             {
                 var list = this[text];
-                // Empty lists are not written, and the numbering stays dense because num only
+                // Empty lists are not written, and the numbering stays dense because groupIndex only
                 // advances for written groups.
                 if (list.Count > 0)
                 {
-                    var section = "UnusedSizeTable." + num + ".";
+                    var section = "UnusedSizeTable." + groupIndex + ".";
                     var key = section + "Name";
                     setting.SetValue(key, text);
-                    var num2 = list.Count;
+                    var sizeCount = list.Count;
                     var key2 = section + "Count";
-                    setting.SetValue(key2, num2);
+                    setting.SetValue(key2, sizeCount);
                     var i = 0;
                     if (0 < list.Count)
                     {
@@ -127,10 +127,10 @@ namespace ValleLia.Tools
                             i++;
                         } while (i < list.Count);
                     }
-                    num++;
+                    groupIndex++;
                 }
             }
-            setting.SetValue("UnusedSizeTable.Count", num);
+            setting.SetValue("UnusedSizeTable.Count", groupIndex);
         }
     }
 }
