@@ -30,7 +30,7 @@ namespace ValleLia.Tools
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool Load(string userSettingsFolder)
 		{
-			bool flag;
+			bool loaded;
 			try
 			{
 				// The current file is tried first; only when it fails to load is Template2.xml
@@ -40,13 +40,13 @@ namespace ValleLia.Tools
 					return true;
 				}
 				this.CreateTemplateXMLFromOld(userSettingsFolder);
-				flag = this._parameters.Load(string.Concat(userSettingsFolder, "FabricateTemplate\\Template2.xml"));
+				loaded = this._parameters.Load(string.Concat(userSettingsFolder, "FabricateTemplate\\Template2.xml"));
 			}
 			catch (Exception)
 			{
 				return false;
 			}
-			return flag;
+			return loaded;
 		}
 
 		public void Save(string userSettingsFolder)
@@ -73,10 +73,10 @@ namespace ValleLia.Tools
 		public void LoadOldVersion(SettingsProvider optionSettings)
 		{
 			int i;
-			int num = 0;
-			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateCount", ref num);
-			this._parameters.SetValue<int>("FabricateListup.TemplateCount", num);
-			for (i = 0; i < num; i++)
+			int listupCount = 0;
+			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateCount", ref listupCount);
+			this._parameters.SetValue<int>("FabricateListup.TemplateCount", listupCount);
+			for (i = 0; i < listupCount; i++)
 			{
 				string str = "";
 				optionSettings.GetValue(string.Concat("StaticSettings.Drawing.FabricateListupDialog.TemplateName", i), ref str);
@@ -85,10 +85,10 @@ namespace ValleLia.Tools
 				optionSettings.GetValue(string.Concat("StaticSettings.Drawing.FabricateListupDialog.TemplatePath", i), ref str1);
 				this._parameters.SetValue(string.Concat("FabricateListup.TemplatePath", i), str1);
 			}
-			int num1 = 0;
-			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitCount", ref num1);
-			this._parameters.SetValue<int>("FabricateUnit.TemplateCount", num1);
-			for (i = 0; i < num1; i++)
+			int unitCount = 0;
+			optionSettings.GetValue("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitCount", ref unitCount);
+			this._parameters.SetValue<int>("FabricateUnit.TemplateCount", unitCount);
+			for (i = 0; i < unitCount; i++)
 			{
 				string str2 = "";
 				optionSettings.GetValue(string.Concat("StaticSettings.Drawing.FabricateListupDialog.TemplateUnitName", i), ref str2);
@@ -312,13 +312,13 @@ namespace ValleLia.Tools
 								{
 									item = string.Concat(xmlElement1.InnerText, "(xls)");
 									string str6 = item;
-									int num1 = 2;
+									int suffix = 2;
 									// On a clash a counter from 2 is added, e.g. "A(xls)" taken
 									// gives "A(xls)(2)", then "A(xls)(3)".
 									while (strs.Contains(item))
 									{
-										item = string.Concat(string.Concat(str6, "("), num1, ")");
-										num1++;
+										item = string.Concat(string.Concat(str6, "("), suffix, ")");
+										suffix++;
 									}
 									xmlElement1.InnerText = item;
 								}
@@ -326,11 +326,11 @@ namespace ValleLia.Tools
 								{
 									item = string.Concat(xmlElement1.InnerText, "(xls)");
 									string str7 = item;
-									int num2 = 2;
+									int suffix = 2;
 									while (strs1.Contains(item))
 									{
-										item = string.Concat(string.Concat(str7, "("), num2, ")");
-										num2++;
+										item = string.Concat(string.Concat(str7, "("), suffix, ")");
+										suffix++;
 									}
 									xmlElement1.InnerText = item;
 								}
