@@ -233,8 +233,8 @@ namespace ValleLia.Tools
             string str = text.ReadLine(), str2, paramid, paramvalue;
             while (str != null)
             {
-                string text1 = str.ToLower();
-                if (text1.StartsWith("command"))
+                string lowerLine = str.ToLower();
+                if (lowerLine.StartsWith("command"))
                 {
                     // The offset is one past "command" so it also drops the separator; a bare
                     // "command" line with nothing after it throws here.
@@ -252,7 +252,7 @@ namespace ValleLia.Tools
                         GC.KeepAlive(this);
                     }
                 }
-                else if (text1.StartsWith("operation"))
+                else if (lowerLine.StartsWith("operation"))
                 {
                     str2 = str.Substring(10);
                     str2 = str2.TrimStart(new char[0]);
@@ -266,7 +266,7 @@ namespace ValleLia.Tools
                         GC.KeepAlive(this);
                     }
                 }
-                else if (text1.StartsWith("parameter"))
+                else if (lowerLine.StartsWith("parameter"))
                 {
                     str2 = str.Substring(9);
                     str2 = str2.TrimStart(new char[0]);
@@ -293,7 +293,7 @@ namespace ValleLia.Tools
                         GC.KeepAlive(this);
                     }
                 }
-                else if (text1.StartsWith("point"))
+                else if (lowerLine.StartsWith("point"))
                 {
                     str2 = str.Substring(5);
                     str2 = str2.TrimStart(new char[0]);
@@ -334,22 +334,22 @@ namespace ValleLia.Tools
             {
                 do
                 {
-                    string num2;
+                    string separator;
                     string str = "";
                     switch (this[i].CommandType)
                     {
                         case ScriptInfo.Type.Command:
-                            num2 = " ";
-                            str = string.Concat("Command", num2, this[i].ParamID);
+                            separator = " ";
+                            str = string.Concat("Command", separator, this[i].ParamID);
                             break;
                         case ScriptInfo.Type.Operation:
-                            num2 = " ";
-                            str = string.Concat("Operation", num2, this[i].ParamID);
+                            separator = " ";
+                            str = string.Concat("Operation", separator, this[i].ParamID);
                             break;
                         case ScriptInfo.Type.Parameter:
-                            num2 = " ";
-                            string num = " ";
-                            str = string.Concat("Parameter", num, this[i].ParamID, num2, this[i].ParamValue);
+                            separator = " ";
+                            string idSeparator = " ";
+                            str = string.Concat("Parameter", idSeparator, this[i].ParamID, separator, this[i].ParamValue);
                             break;
                         case ScriptInfo.Type.Point:
                             {
@@ -359,14 +359,14 @@ namespace ValleLia.Tools
                                 Array.Resize(ref values, 3);
                                 Point point = new Point(Convert.ToDouble(values[0]), Convert.ToDouble(values[1]), Convert.ToDouble(values[2]));
                                 point.Round(2);
-                                double num3 = point.Z;
-                                string num4 = " ";
-                                double num5 = point.Y;
-                                double num6 = point.X;
+                                double z = point.Z;
+                                string gap = " ";
+                                double y = point.Y;
+                                double x = point.X;
                                 // Coordinates go out in X, Y, Z order, separated by spaces, as
                                 // Read expects, and the numbers are formatted with the invariant
                                 // culture.
-                                str = string.Concat("Point", num4, num6.ToString(CultureInfo.InvariantCulture), num4, num5.ToString(CultureInfo.InvariantCulture), num4, num3.ToString(CultureInfo.InvariantCulture));
+                                str = string.Concat("Point", gap, x.ToString(CultureInfo.InvariantCulture), gap, y.ToString(CultureInfo.InvariantCulture), gap, z.ToString(CultureInfo.InvariantCulture));
                                 break;
                             }
                     }
