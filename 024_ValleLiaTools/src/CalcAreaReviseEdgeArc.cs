@@ -100,12 +100,12 @@ namespace ValleLia.Tools
                     }
                 }
             }
-            double num = 0.0;
+            double total = 0.0;
             foreach (ArcEdgeInfo item3 in list)
             {
-                num = item3.GetGap(pointXYs) + num;
+                total = item3.GetGap(pointXYs) + total;
             }
-            return num;
+            return total;
         }
 
         private class ArcEdgeInfo
@@ -142,12 +142,12 @@ namespace ValleLia.Tools
             /// </summary>
             public double GetGap(Point2DArray pointXYs)
             {
-                double num = 0;
+                double total = 0;
                 // The stored arc is a copy, so flattening Z only affects this instance.
                 arc.Center.Z = 0.0;
-                int num2 = 0;
-                int num3;
-                double num4;
+                int index = 0;
+                int next;
+                double sweep;
                 Point point;
                 Arc edgeArc;
                 Point2D point2D;
@@ -156,27 +156,27 @@ namespace ValleLia.Tools
               {
                 do
                 {
-                  point2D = pointXYs[indexList[num2]];
-                  num3 = num2 + 1;
-                  point2D2 = pointXYs[indexList[num3]];
+                  point2D = pointXYs[indexList[index]];
+                  next = index + 1;
+                  point2D2 = pointXYs[indexList[next]];
                   // Arc is a value type, so edgeArc is an independent copy and changing its angles
                   // does not touch the stored arc.
                   edgeArc = this.arc;
                   point = (Point)point2D;
                   edgeArc.StartAngle = this.arc.GetAngle(point);
                   point = (Point)point2D2 - this.arc.Center;
-                  num4 = Point.Angle((Point)point2D - this.arc.Center, point);
-                  edgeArc.SweepAngle = num4;
-                  if (!Calc.IsNearZero(num4))
+                  sweep = Point.Angle((Point)point2D - this.arc.Center, point);
+                  edgeArc.SweepAngle = sweep;
+                  if (!Calc.IsNearZero(sweep))
                   {
-                    num = System.Math.Abs(edgeArc.AreaOfChord()) + num;
+                    total = System.Math.Abs(edgeArc.AreaOfChord()) + total;
                   }
-                  num2 = num3;
+                  index = next;
                 }
-                while (num2 < indexList.Count - 1);
+                while (index < indexList.Count - 1);
               }
 
-              return num;
+              return total;
             }
         }
     }
