@@ -120,12 +120,12 @@ namespace ValleLia.Tools
                     list.Add(circlePointsInfo);
                 }
             }
-            double num = 0.0;
+            double total = 0.0;
             foreach (CirclePointsInfo item3 in list)
             {
-                num = item3.GetGap(boundary) + num;
+                total = item3.GetGap(boundary) + total;
             }
-            return num;
+            return total;
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace ValleLia.Tools
 
             public double GetGap(Point2DArray boundary)
             {
-                double num = 0;
+                double total = 0;
                 // Arc is a value type, so each segment only changes this local copy and never the
                 // stored opening circle.
                 Arc arc = default(Arc);
@@ -175,9 +175,9 @@ namespace ValleLia.Tools
                 Point xVector = Point.XVector;
                 arc.Vector = xVector;
                 arc.Radius = circle.GetRadius();
-                int num2 = 0;
-                int num3;
-                double num4;
+                int index = 0;
+                int next;
+                double sweep;
                 Point point;
                 Point point2;
                 Point2D point2D;
@@ -188,26 +188,26 @@ namespace ValleLia.Tools
                 {
                     do
                     {
-                        point2D = boundary[indexList[num2]];
-                        num3 = num2 + 1;
-                        point2D2 = boundary[indexList[num3]];
+                        point2D = boundary[indexList[index]];
+                        next = index + 1;
+                        point2D2 = boundary[indexList[next]];
                         point2 = (Point)point2D;
                         arc.StartAngle = Plane.GetAngle(arc.Center, arc.Normal, arc.Vector, point2);
                         point = (Point)point2D2 - arc.Center;
-                        num4 = Point.Angle((Point)point2D - arc.Center, point);
-                        arc.SweepAngle = num4;
+                        sweep = Point.Angle((Point)point2D - arc.Center, point);
+                        arc.SweepAngle = sweep;
                         // Neighbouring points at the same angle give no segment and are skipped.
-                        if (!Calc.IsNearZero(num4))
+                        if (!Calc.IsNearZero(sweep))
                         {
                             // The absolute value makes the result the same for both turning
                             // directions.
-                            num = System.Math.Abs(arc.AreaOfChord()) + num;
+                            total = System.Math.Abs(arc.AreaOfChord()) + total;
                         }
-                        num2 = num3;
+                        index = next;
                     }
-                    while (num2 < indexList.Count - 1);
+                    while (index < indexList.Count - 1);
                 }
-                return num;
+                return total;
             }
         }
     }
