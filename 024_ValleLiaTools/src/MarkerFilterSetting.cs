@@ -1235,7 +1235,7 @@ namespace ValleLia.Tools
             string prefixKey;
 
             // 数
-            string text2 = null;
+            string storedText = null;
             int count = -1;
             // -1 stays when no count is stored. The type dictionary then becomes null.
             settingsProvider.GetValue(key + "Count", ref count);
@@ -1254,10 +1254,10 @@ namespace ValleLia.Tools
                     prefixKey = key + i;
                     {
                         // テキスト
-                        text2 = "";
+                        storedText = "";
                         // Entries with an empty or missing text are skipped.
-                        settingsProvider.GetValue(prefixKey + ".Text", ref text2);
-                        text = text2;
+                        settingsProvider.GetValue(prefixKey + ".Text", ref storedText);
+                        text = storedText;
 
                         // テキストが有りの場合
                         if (!(string.IsNullOrEmpty(text)))
