@@ -109,9 +109,9 @@ namespace ValleLia.Tools
             {
                 // Empty only when both the range and the attribute list are empty; a board link or
                 // parameters do not count.
-                int num = this.cellRange.Count == 0 && this.attrItemList.Count == 0 ? 1 : 0;
+                int isEmpty = this.cellRange.Count == 0 && this.attrItemList.Count == 0 ? 1 : 0;
                 GC.KeepAlive((object)this);
-                return num != 0;
+                return isEmpty != 0;
             }
         }
         #endregion // プロパティー
@@ -435,9 +435,9 @@ namespace ValleLia.Tools
                 {
                     // Only the first non-static item with this property ID is asked; later items
                     // with the same ID are never consulted.
-                    bool num = dataLinkAttrItem.TryGetValuesForExcel(rebroValue, ref excelValueList);
+                    bool found = dataLinkAttrItem.TryGetValuesForExcel(rebroValue, ref excelValueList);
                     GC.KeepAlive((object)this);
-                    return num;
+                    return found;
                 }
             }
             GC.KeepAlive((object)this);
@@ -688,12 +688,12 @@ namespace ValleLia.Tools
         {
             cellRange.Read(key + ".CellRange", reader);
             attrItemList.Clear();
-            int num1 = 0;
-            reader.ReadInt32(key + ".AttrItemCount", ref num1);
+            int itemCount = 0;
+            reader.ReadInt32(key + ".AttrItemCount", ref itemCount);
             // Items are read under ".AttrItem" plus a zero-based index, the same keys Write
             // produces; a count of zero or less reads none.
             int index1 = 0;
-            if (index1 < num1)
+            if (index1 < itemCount)
             {
                 do
                 {
@@ -702,18 +702,18 @@ namespace ValleLia.Tools
                     attrItemList.Add(attrItem);
                     ++index1;
                 }
-                while (index1 < num1);
+                while (index1 < itemCount);
             }
 
             reader.ReadBoolean(key + ".IsDirLeftRight", ref IsDirLeftRight);
             reader.ReadBoolean(key + ".IsUseFloor", ref IsUseFloor);
             reader.ReadBoolean(key + ".IsRoomFloorFromDrawing", ref IsRoomFloorFromDrawing);
 
-            bool flag = false;
+            bool haveElBoardLink = false;
             // A missing or false flag leaves the board link null, matching Write, which stores the
             // flag before the link body.
-            reader.ReadBoolean(key + ".HaveElBoardLink", ref flag);
-            if (flag)
+            reader.ReadBoolean(key + ".HaveElBoardLink", ref haveElBoardLink);
+            if (haveElBoardLink)
             {
                 elBoardLink = new DataLinkElBoardLink();
                 elBoardLink.Read(key + ".ElBoard", reader);
@@ -783,9 +783,9 @@ namespace ValleLia.Tools
             settings.GetValue(key + ".IsDirLeftRight", ref IsDirLeftRight);
             settings.GetValue(key + ".IsUseFloor", ref IsUseFloor);
             settings.GetValue(key + ".IsRoomFloorFromDrawing", ref IsRoomFloorFromDrawing);
-            bool flag = false;
-            settings.GetValue(key + ".HaveElBoardLink", ref flag);
-            if (flag)
+            bool haveElBoardLink = false;
+            settings.GetValue(key + ".HaveElBoardLink", ref haveElBoardLink);
+            if (haveElBoardLink)
             {
                 elBoardLink = new DataLinkElBoardLink();
                 elBoardLink.Read(settings, key + ".ElBoard", version);
