@@ -118,8 +118,8 @@ namespace ValleLia.Math
         public static double ToEccentric(double xRadius, double yRadius, double degree)
         {
             double c = degree / 180 * Calc.PI;
-            double num = System.Math.Cos(c) * yRadius;
-            c = System.Math.Atan2(System.Math.Sin(c) * xRadius, num) / Calc.PI * 180;
+            double scaledCos = System.Math.Cos(c) * yRadius;
+            c = System.Math.Atan2(System.Math.Sin(c) * xRadius, scaledCos) / Calc.PI * 180;
             if (degree > 0)
             {
                 if (c < 0)
@@ -128,10 +128,10 @@ namespace ValleLia.Math
                 }
                 // This counts the whole turns in degree. Example: 400 gives 1, so 360 is added to
                 // the principal value.
-                int num2 = -1 - (int)(degree / (-360));
-                if (num2 > 0)
+                int turns = -1 - (int)(degree / (-360));
+                if (turns > 0)
                 {
-                    c = (double)num2 * 360 + c;
+                    c = (double)turns * 360 + c;
                 }
                 // This catches the case where the rebuilt angle still trails degree by more than
                 // half a turn, and moves it up one turn at a time until it comes within 180.
@@ -152,10 +152,10 @@ namespace ValleLia.Math
                 }
                 // This is the mirror of the positive case. Example: -400 gives -1, so 360 is
                 // subtracted.
-                int num3 = 1 - (int)(degree / (-360));
-                if (num3 < 0)
+                int turns = 1 - (int)(degree / (-360));
+                if (turns < 0)
                 {
-                    c = (double)num3 * 360 + c;
+                    c = (double)turns * 360 + c;
                 }
                 if (degree - c <= -180)
                 {
@@ -176,18 +176,18 @@ namespace ValleLia.Math
         public static double ToPolarc(double xRadius, double yRadius, double degree)
         {
             double c = degree / 180 * Calc.PI;
-            double num = System.Math.Cos(c) * xRadius;
-            c = System.Math.Atan2(System.Math.Sin(c) * yRadius, num) / Calc.PI * 180;
+            double scaledCos = System.Math.Cos(c) * xRadius;
+            c = System.Math.Atan2(System.Math.Sin(c) * yRadius, scaledCos) / Calc.PI * 180;
             if (degree > 0)
             {
                 if (c < 0)
                 {
                     c += 360;
                 }
-                int num2 = -1 - (int)(degree / (-360));
-                if (num2 > 0)
+                int turns = -1 - (int)(degree / (-360));
+                if (turns > 0)
                 {
-                    c = (double)num2 * 360 + c;
+                    c = (double)turns * 360 + c;
                 }
                 if (degree - c > 180)
                 {
@@ -204,10 +204,10 @@ namespace ValleLia.Math
                 {
                     c -= 360;
                 }
-                int num3 = 1 - (int)(degree / (-360));
-                if (num3 < 0)
+                int turns = 1 - (int)(degree / (-360));
+                if (turns < 0)
                 {
-                    c = (double)num3 * 360 + c;
+                    c = (double)turns * 360 + c;
                 }
                 if (degree - c <= -180)
                 {
