@@ -497,48 +497,48 @@ namespace ValleLia.Tools
         /// </summary>
         public DestinationData Find(string destination, StringCollection jointPartsID)
         {
-            List<DestinationData> list1 = new List<DestinationData>();
+            List<DestinationData> matches = new List<DestinationData>();
             for (int i = 0; i < Count; i++)
             {
                 if (list[i].Destination == destination)
                 {
-                    list1.Add(list[i]);
+                    matches.Add(list[i]);
                 }
             }
 
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < matches.Count; i++)
             {
-                if (string.IsNullOrEmpty(list1[i].Path))
+                if (string.IsNullOrEmpty(matches[i].Path))
                 {
                     continue;
                 }
                 
-                if (jointPartsID.Contains(list1[i].Path))
+                if (jointPartsID.Contains(matches[i].Path))
                 {
-                    return list1[i];
+                    return matches[i];
                 }
             }
 
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < matches.Count; i++)
             {
-                if (jointPartsID.Contains(list1[i].Path))
+                if (jointPartsID.Contains(matches[i].Path))
                 {
-                    return list1[i];
+                    return matches[i];
                 }
             }
 
-            for (int i = 0; i < list1.Count; i++)
+            for (int i = 0; i < matches.Count; i++)
             {
-                if (string.IsNullOrEmpty(list1[i].OptionNamesString) &&
-                    string.IsNullOrEmpty(list1[i].OptionsString))
+                if (string.IsNullOrEmpty(matches[i].OptionNamesString) &&
+                    string.IsNullOrEmpty(matches[i].OptionsString))
                 {
-                    return list1[i];
+                    return matches[i];
                 }
             }
 
-            if (list1.Count > 0)
+            if (matches.Count > 0)
             {
-                return list1[0];
+                return matches[0];
             }
             return null;
         }
