@@ -247,17 +247,17 @@ namespace ValleLia.Tools
         public void Load(SettingsProvider settingsProvider, string key)
         {
             string text = string.Empty;
-            string text2 = key + "ItemTitle";
-            settingsProvider.GetValue(text2, ref text);
+            string titleKey = key + "ItemTitle";
+            settingsProvider.GetValue(titleKey, ref text);
             this.itemTitle = text;
             SystemItem systemItem = SystemItem.Free;
-            string text3 = key + "ItemType";
-            settingsProvider.GetValue(text3, ref systemItem);
+            string typeKey = key + "ItemType";
+            settingsProvider.GetValue(typeKey, ref systemItem);
             this.itemType = systemItem;
-            uint num = 0u;
-            string text4 = key + "ItemId";
-            settingsProvider.GetValue(text4, ref num);
-            this.itemId = num;
+            uint id = 0u;
+            string idKey = key + "ItemId";
+            settingsProvider.GetValue(idKey, ref id);
+            this.itemId = id;
         }
 
         /// <summary>
@@ -266,14 +266,14 @@ namespace ValleLia.Tools
         public void Save(SettingsProvider settingsProvider, string key)
         {
             string text = this.itemTitle;
-            string text2 = key + "ItemTitle";
-            settingsProvider.SetValue(text2, text);
+            string titleKey = key + "ItemTitle";
+            settingsProvider.SetValue(titleKey, text);
             SystemItem systemItem = this.itemType;
-            string text3 = key + "ItemType";
-            settingsProvider.SetValue(text3, systemItem);
-            uint num = this.itemId;
-            string text4 = key + "ItemId";
-            settingsProvider.SetValue(text4, num);
+            string typeKey = key + "ItemType";
+            settingsProvider.SetValue(typeKey, systemItem);
+            uint id = this.itemId;
+            string idKey = key + "ItemId";
+            settingsProvider.SetValue(idKey, id);
         }
 
         /// <summary>
