@@ -77,9 +77,9 @@ namespace ValleLia.Tools
 
     public bool Contains(string id)
     {
-      bool flag = this.dictionary.ContainsKey(id);
+      bool contains = this.dictionary.ContainsKey(id);
       GC.KeepAlive(this);
-      return flag;
+      return contains;
     }
 
     /// <summary>
@@ -120,9 +120,9 @@ namespace ValleLia.Tools
     /// </summary>
     public bool Load(string fileName)
     {
-      int num = this.Load(fileName, false) ? 1 : 0;
+      int loaded = this.Load(fileName, false) ? 1 : 0;
       GC.KeepAlive((object) this);
-      return num != 0;
+      return loaded != 0;
     }
 
     /// <summary>
@@ -176,11 +176,11 @@ namespace ValleLia.Tools
           if (key1 == "LaunguageType")
           {
             ValueList valueList1 = new ValueList();
-            int num = valueList[language.ToString()];
-            valueList1.Add(valueList[num].Name, valueList[num].Value);
+            int languageIndex = valueList[language.ToString()];
+            valueList1.Add(valueList[languageIndex].Name, valueList[languageIndex].Value);
             for (int index = 0; index < valueList.Count; ++index)
             {
-              if (index != num)
+              if (index != languageIndex)
                 valueList1.Add(valueList[index].Name, valueList[index].Value);
             }
             valueList = valueList1;
@@ -208,9 +208,9 @@ namespace ValleLia.Tools
     /// </summary>
     public bool Save(string fileName)
     {
-      int num = this.Save(fileName, SpotPartsTreeLanguage.JP) ? 1 : 0;
+      int saved = this.Save(fileName, SpotPartsTreeLanguage.JP) ? 1 : 0;
       GC.KeepAlive((object) this);
-      return num != 0;
+      return saved != 0;
     }
 
     /// <summary>
@@ -309,9 +309,9 @@ namespace ValleLia.Tools
     {
       if (this.translateOp == null)
         this.translateOp = new Dictionary<string, string>();
-      bool flag = this.dictionary.ContainsKey(id);
+      bool known = this.dictionary.ContainsKey(id);
       GC.KeepAlive((object) this);
-      if (!flag)
+      if (!known)
         return false;
       this.translateOp.Add(id, translate);
       GC.KeepAlive((object) this);
@@ -334,9 +334,9 @@ namespace ValleLia.Tools
       GC.KeepAlive((object) this);
       foreach (string key in keys1)
       {
-        bool flag = infos.dictionary.ContainsKey(key);
+        bool inOther = infos.dictionary.ContainsKey(key);
         GC.KeepAlive((object) infos);
-        if (!flag)
+        if (!inOther)
         {
           noContains.Add(key);
         }
@@ -352,9 +352,9 @@ namespace ValleLia.Tools
       GC.KeepAlive((object) infos);
       foreach (string str in keys2)
       {
-        bool flag = this.dictionary.ContainsKey(str);
+        bool inThis = this.dictionary.ContainsKey(str);
         GC.KeepAlive((object) this);
-        if (!flag)
+        if (!inThis)
           extra.Add(str);
       }
       GC.KeepAlive((object) this);
