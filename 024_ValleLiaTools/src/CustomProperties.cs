@@ -260,16 +260,16 @@ namespace ValleLia.Tools
 					customPropertiesKey = enumerator.Current;
 					if (customPropertiesKey.CategoryName == "UnCategorizedKey")
 					{
-						int num = 2;
+						int suffix = 2;
 						string text = customPropertiesKey.PropertyName;
 						if (list.Contains(text))
 						{
 							do
 							{
-								string text2 = ")";
+								string closeParen = ")";
 								string propertyName = customPropertiesKey.PropertyName;
-								text = propertyName + "(" + num + text2;
-								num++;
+								text = propertyName + "(" + suffix + closeParen;
+								suffix++;
 							}
 							while (list.Contains(text));
 						}
@@ -281,21 +281,21 @@ namespace ValleLia.Tools
 					{
 						// Categorized names go through ToUniqueKey first, so they share one
 						// uniqueness list with uncategorized names.
-						string text3 = CustomPropertySetting.ToUniqueKey(customPropertiesKey.CategoryName, customPropertiesKey.PropertyName);
-						int num2 = 2;
-						if (list.Contains(text3))
+						string uniqueKey = CustomPropertySetting.ToUniqueKey(customPropertiesKey.CategoryName, customPropertiesKey.PropertyName);
+						int suffix = 2;
+						if (list.Contains(uniqueKey))
 						{
 							do
 							{
-								string text4 = ")";
-								string text5 = "(";
-								text3 = CustomPropertySetting.ToUniqueKey(customPropertiesKey.CategoryName, customPropertiesKey.PropertyName) + text5 + num2 + text4;
-								num2++;
+								string closeParen = ")";
+								string openParen = "(";
+								uniqueKey = CustomPropertySetting.ToUniqueKey(customPropertiesKey.CategoryName, customPropertiesKey.PropertyName) + openParen + suffix + closeParen;
+								suffix++;
 							}
-							while (list.Contains(text3));
+							while (list.Contains(uniqueKey));
 						}
-						list.Add(text3);
-						CustomPropertiesKey key2 = new CustomPropertiesKey(customPropertiesKey.CategoryName, text3);
+						list.Add(uniqueKey);
+						CustomPropertiesKey key2 = new CustomPropertiesKey(customPropertiesKey.CategoryName, uniqueKey);
 						dictionary.Add(key2, this.propertiesDic[customPropertiesKey]);
 					}
 				}
