@@ -87,17 +87,17 @@ namespace ValleLia.Tools
             settings.GetValue(key1, ref value1);
             RegisterDate = value1;
             
-            byte flag = 0;
+            byte offBits = 0;
             String key2 = baseKey + ".SF";
-            settings.GetValue(key2, ref flag);
+            settings.GetValue(key2, ref offBits);
 
             // Stored bits are inverted, so an absent ".SF" key reads as 0 and every flag comes out
             // true. Bit 0 is Display, bit 1 Search, bit 2 Print and bit 3 Paint; a stored 0x05
             // gives Display and Print false and Search and Paint true.
-            Display = (~flag & 0x01) != 0;
-            Search = ((~flag >> 1) & 0x01) != 0;
-            Print = ((~flag >> 2) & 0x01) != 0;
-            Paint = ((~flag >> 3) & 0x01) != 0;
+            Display = (~offBits & 0x01) != 0;
+            Search = ((~offBits >> 1) & 0x01) != 0;
+            Print = ((~offBits >> 2) & 0x01) != 0;
+            Paint = ((~offBits >> 3) & 0x01) != 0;
 
             bool value6 = true;
             String key6 = baseKey + ".D";
@@ -133,15 +133,15 @@ namespace ValleLia.Tools
             
             // A set bit means the state is off, matching Load. When all four are on, no key is
             // written, and Load's default of 0 restores them as true.
-            byte flag = 0;
-            if (!Display) flag |= 0x01;
-            if (!Search) flag |= 0x02;
-            if (!Print) flag |= 0x04;
-            if (!Paint) flag |= 0x08;
-            if (flag != 0)
+            byte offBits = 0;
+            if (!Display) offBits |= 0x01;
+            if (!Search) offBits |= 0x02;
+            if (!Print) offBits |= 0x04;
+            if (!Paint) offBits |= 0x08;
+            if (offBits != 0)
             {
                 String key2 = baseKey + ".SF";
-                settings.SetValue(key2, flag);
+                settings.SetValue(key2, offBits);
             }
 
             // Only a false value is written because Load defaults to true. A key left over from an
