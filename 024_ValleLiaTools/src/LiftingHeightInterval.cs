@@ -1038,23 +1038,23 @@ namespace ValleLia.Tools
                     dictionary3[value.ObjectName] = true;
                 }
             }
-            int num = 0;
+            int lengthIndex = 0;
             setting.SetValue<int>($"{baseKey}OwLenCount", dictionary.Count);
             foreach (string key in dictionary.Keys)
             {
-                setting.SetValue(string.Format($"{baseKey}OwLen.{{0}}.Key", num), key);
-                setting.SetValue<double>(string.Format($"{baseKey}OwLen.{{0}}.Len", num), dictionary[key]);
-                num++;
+                setting.SetValue(string.Format($"{baseKey}OwLen.{{0}}.Key", lengthIndex), key);
+                setting.SetValue<double>(string.Format($"{baseKey}OwLen.{{0}}.Len", lengthIndex), dictionary[key]);
+                lengthIndex++;
             }
-            int num2 = 0;
+            int nameIndex = 0;
             setting.SetValue<int>($"{baseKey}OwNameCount", dictionary2.Count);
             foreach (string key2 in dictionary2.Keys)
             {
-                setting.SetValue(string.Format($"{baseKey}OwName.{{0}}.Key", num2), key2);
-                setting.SetValue(string.Format($"{baseKey}OwName.{{0}}.Name", num2), dictionary2[key2]);
-                num2++;
+                setting.SetValue(string.Format($"{baseKey}OwName.{{0}}.Key", nameIndex), key2);
+                setting.SetValue(string.Format($"{baseKey}OwName.{{0}}.Name", nameIndex), dictionary2[key2]);
+                nameIndex++;
             }
-            int num3 = 0;
+            int hideIndex = 0;
             setting.SetValue<int>($"{baseKey}OwHideCount", dictionary3.Count);
             // Only names marked true are written, so the stored count can exceed the keys written
             // if a false entry were present.
@@ -1062,8 +1062,8 @@ namespace ValleLia.Tools
             {
                 if (dictionary3[key3])
                 {
-                    setting.SetValue(string.Format($"{baseKey}OwHide.{{0}}.Key", num3), key3);
-                    num3++;
+                    setting.SetValue(string.Format($"{baseKey}OwHide.{{0}}.Key", hideIndex), key3);
+                    hideIndex++;
                 }
             }
             GC.KeepAlive(this);
