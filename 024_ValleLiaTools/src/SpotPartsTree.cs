@@ -178,12 +178,12 @@ namespace ValleLia.Tools
             get
             {
                 SpotPartsTree[] arrayTree = GetTreeArray();
-                int num = arrayTree.Length;
-                if (num >= 5)
+                int depth = arrayTree.Length;
+                if (depth >= 5)
                 {
                     return arrayTree[4];
                 }
-                if (num >= 4)
+                if (depth >= 4)
                 {
                     return arrayTree[3];
                 }
@@ -255,13 +255,13 @@ namespace ValleLia.Tools
 
                 string path = "";
                 // Starts at 3 to skip the dialog, tab and list entries.
-                for (int num = 3; num < pathList.Count; num++)
+                for (int index = 3; index < pathList.Count; index++)
                 {
                     if (!string.IsNullOrEmpty(path))
                     {
                         path += "\\";
                     }
-                    path += pathList[num];
+                    path += pathList[index];
                 }
 
                 return path;
@@ -376,16 +376,16 @@ namespace ValleLia.Tools
                 // The children are copied to an array first, because each Append removes the child
                 // from tree.nodes.
                 SpotPartsTree[] treeArray = tree.nodes.ToArray();
-                for (int num = 0; num < treeArray.Length; ++num)
+                for (int childIndex = 0; childIndex < treeArray.Length; ++childIndex)
                 {
-                    SpotPartsTree tree2 = treeArray[num];
+                    SpotPartsTree tree2 = treeArray[childIndex];
 
                     item.Append(tree2);
                 }
 
-                for (int num = 0; num < tree.TreeItemCount; ++num)
+                for (int itemIndex = 0; itemIndex < tree.TreeItemCount; ++itemIndex)
                 {
-                    SpotPartsTreeItem treeItem = tree.treeItems[num];
+                    SpotPartsTreeItem treeItem = tree.treeItems[itemIndex];
 
                     item.treeItems.Add(treeItem);
                     treeItem.Parent = item;
@@ -517,13 +517,13 @@ namespace ValleLia.Tools
             {
                 return null;
             }
-            int num = findNames.Length;
-            if ( num == 0 )
+            int nameCount = findNames.Length;
+            if ( nameCount == 0 )
             {
                 return null;
             }
             SpotPartsTree tree = this;
-            for ( int i = 0; i < num; i++ )
+            for ( int i = 0; i < nameCount; i++ )
             {
                 tree = tree.FindTreeByName(findNames[i]);
                 if ( tree == null )
@@ -1469,9 +1469,9 @@ namespace ValleLia.Tools
 
             for ( int i = 0; i < this.TreeItemCount; i++ )
             {
-                string text2 = "SpotPartsTreeItem";
+                string elementName = "SpotPartsTreeItem";
 
-                XmlElement xmlElement = doc.CreateElement(text2, xml.NamespaceURI);
+                XmlElement xmlElement = doc.CreateElement(elementName, xml.NamespaceURI);
 
                 xml.AppendChild(xmlElement);
 
