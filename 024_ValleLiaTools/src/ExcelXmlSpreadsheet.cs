@@ -162,9 +162,9 @@ namespace ValleLia.Tools
         public void Load(XmlElement xmlElement)
         {
             XmlElement element;
-            int num;
+            int mergedIndex;
             ExcelXmlCell cell;
-            int num1;
+            int cellIndex;
             System.Collections.IEnumerator enumerator;
             System.IDisposable disposable;
 
@@ -187,24 +187,24 @@ namespace ValleLia.Tools
                             string str3 = "Index";
                             // Index is 1-based, and 0 means the attribute is absent, so the cell
                             // follows the previous one.
-                            num1 = StringConvert.ToInt32(element.GetAttribute(str3, element.NamespaceURI));
+                            cellIndex = StringConvert.ToInt32(element.GetAttribute(str3, element.NamespaceURI));
                             // Nulls pad the skipped columns so the cell lands at list position
                             // Index-1. Example: with 1 cell present and Index 4, two nulls are
                             // added, and the cell goes at position 3.
-                            while (num1 != 0 && num1 - 1 > this.Cells.Count)
+                            while (cellIndex != 0 && cellIndex - 1 > this.Cells.Count)
                             {
                                 this.Cells.Add(null);
                             }
                             cell = new ExcelXmlCell();
                             cell.Load(element);
                             this.Cells.Add(cell);
-                            num = 0;
+                            mergedIndex = 0;
                             // One null follows the cell for each merged column, so the next cell's
                             // position stays aligned with its column.
-                            while (num < cell.MergeAcross)
+                            while (mergedIndex < cell.MergeAcross)
                             {
                                 this.Cells.Add(null);
-                                num = num + 1;
+                                mergedIndex = mergedIndex + 1;
                             }
                         }
                     }
@@ -549,9 +549,9 @@ namespace ValleLia.Tools
         public Boolean IsDistributedHorizontal()
         {
             // Both Distributed and JustifyDistributed count as distributed.
-            Boolean flag = this.Horizontal == "Distributed" || this.Horizontal == "JustifyDistributed";
+            Boolean distributed = this.Horizontal == "Distributed" || this.Horizontal == "JustifyDistributed";
             GC.KeepAlive(this);
-            return flag;
+            return distributed;
         }
 
         /// <summary>
@@ -560,9 +560,9 @@ namespace ValleLia.Tools
         /// <returns>垂直方向に等間隔か</returns>
         public Boolean IsDistributedVertical()
         {
-            Boolean flag = this.Vertical == "Distributed" || this.Vertical == "JustifyDistributed";
+            Boolean distributed = this.Vertical == "Distributed" || this.Vertical == "JustifyDistributed";
             GC.KeepAlive(this);
-            return flag;
+            return distributed;
         }
 
         /// <summary>
@@ -571,9 +571,9 @@ namespace ValleLia.Tools
         /// <returns>選択範囲の中央か</returns>
         public Boolean IsCenterAcrossSelection()
         {
-            Boolean flag = this.Horizontal == "CenterAcrossSelection";
+            Boolean centerAcross = this.Horizontal == "CenterAcrossSelection";
             GC.KeepAlive(this);
-            return flag;
+            return centerAcross;
         }
     }
 
