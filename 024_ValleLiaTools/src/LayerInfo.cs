@@ -176,28 +176,28 @@ public class LayerInfo
 		// The dictionary is replaced rather than cleared, so a map shared with another LayerInfo
 		// is left alone.
 		GroupNames = new Dictionary<string, string>();
-		int num = 0;
+		int index = 0;
 		if (0 < value10)
 		{
 			do
 			{
 				string value11 = "";
-				string key11 = baseKey + ".GroupNameKey." + num;
+				string key11 = baseKey + ".GroupNameKey." + index;
 				settings.GetValue(key11, ref value11);
 				string text = value11;
 				string value12 = "";
-				string key12 = baseKey + ".GroupNameValue." + num;
+				string key12 = baseKey + ".GroupNameValue." + index;
 				settings.GetValue(key12, ref value12);
-				string text2 = value12;
+				string groupName = value12;
 				// Drops the "unset" placeholder in each of its three language forms, so an unset
 				// group is stored as a missing entry.
-				if (text2 != "グループ未設定" && text2 != "组群未设置" && text2 != "A group is unestablished")
+				if (groupName != "グループ未設定" && groupName != "组群未设置" && groupName != "A group is unestablished")
 				{
-					GroupNames[text] = text2;
+					GroupNames[text] = groupName;
 				}
-				num++;
+				index++;
 			}
-			while (num < value10);
+			while (index < value10);
 		}
 		string value13 = "";
 		string key13 = baseKey + ".Filename";
@@ -266,25 +266,25 @@ public class LayerInfo
 			int count = GroupNames.Count;
 			string key10 = baseKey + ".GroupNameCount";
 			settings.SetValue(key10, count);
-			int num = 0;
+			int index = 0;
 			foreach (string groupKey in GroupNames.Keys)
 			{
-				string key11 = baseKey + ".GroupNameKey." + num;
+				string key11 = baseKey + ".GroupNameKey." + index;
 				settings.SetValue(key11, groupKey);
 				string a = "グループ未設定";
 				if (GroupNames[groupKey] == a)
 				{
 					string value = "";
-					string key12 = baseKey + ".GroupNameValue." + num;
+					string key12 = baseKey + ".GroupNameValue." + index;
 					settings.SetValue(key12, value);
 				}
 				else
 				{
 					string value2 = GroupNames[groupKey];
-					string key13 = baseKey + ".GroupNameValue." + num;
+					string key13 = baseKey + ".GroupNameValue." + index;
 					settings.SetValue(key13, value2);
 				}
-				num++;
+				index++;
 			}
 		}
 		else
