@@ -113,24 +113,24 @@ public class TiltValueListComparer : IComparer
         {
             var text = dataGridViewRow.Cells[0].Value.ToString();
             text = text.Replace("以下", "");
-            var text2 = dataGridViewRow2.Cells[0].Value.ToString();
-            text2 = text2.Replace("以下", "");
+            var yText = dataGridViewRow2.Cells[0].Value.ToString();
+            yText = yText.Replace("以下", "");
             // When both rows hold this text, the result is 1 rather than 0.
             if (text == "それより大きい")
             {
                 return 1;
             }
-            if (text2 == "それより大きい")
+            if (yText == "それより大きい")
             {
                 return -1;
             }
             var value = StringConvert.ToDouble(text);
-            var num = StringConvert.ToDouble(text2);
-            if (value == num)
+            var yValue = StringConvert.ToDouble(yText);
+            if (value == yValue)
             {
                 return 0;
             }
-            if (value < num)
+            if (value < yValue)
             {
                 return -1;
             }
@@ -162,19 +162,19 @@ public class UBoltValueListComparer : IComparer
         if (dataGridViewRow != null && dataGridViewRow2 != null)
         {
             var text = dataGridViewRow.Cells[0].Value.ToString();
-            var text2 = dataGridViewRow2.Cells[0].Value.ToString();
-            if (text != strTop && text2 != strBtm)
+            var yText = dataGridViewRow2.Cells[0].Value.ToString();
+            if (text != strTop && yText != strBtm)
             {
-                if (text != strBtm && text2 != strTop)
+                if (text != strBtm && yText != strTop)
                 {
                     var value = StringConvert.ToDouble(text);
-                    var num = StringConvert.ToDouble(text2);
-                    if (value == num)
+                    var yValue = StringConvert.ToDouble(yText);
+                    if (value == yValue)
                     {
                         GC.KeepAlive(this);
                         return 0;
                     }
-                    if (value < num)
+                    if (value < yValue)
                     {
                         return -1;
                     }
