@@ -31,9 +31,9 @@ namespace ValleLia.Tools {
 				OrderedCustomProperties firstProperties = this.GetFirstProperties();
 				bool result;
 				if (firstProperties != null) {
-					bool flag = firstProperties.Count > 0;
+					bool hasValues = firstProperties.Count > 0;
 					GC.KeepAlive(this);
-					result = flag;
+					result = hasValues;
 				} else {
 					GC.KeepAlive(this);
 					result = false;
@@ -193,31 +193,31 @@ namespace ValleLia.Tools {
 				return result;
 			}
 			OrderedCustomProperties result2 = null;
-			int num = 2147483647;
+			int bestOrder = 2147483647;
 			result2 = null;
 			string text = "";
 			ExternalDocumentPropertyLayout externalDocumentPropertyLayout = new ExternalDocumentPropertyLayout(info.Group, text);
 			if (this.properties.ContainsKey(externalDocumentPropertyLayout)) {
-				int num2 = this.order.IndexOf(externalDocumentPropertyLayout);
+				int groupOrder = this.order.IndexOf(externalDocumentPropertyLayout);
 				// IndexOf returns -1 if a key is missing from the order list, which would then win
 				// the comparison.
-				if (num2 < 2147483647) {
-					num = num2;
+				if (groupOrder < 2147483647) {
+					bestOrder = groupOrder;
 					result2 = this.properties[externalDocumentPropertyLayout];
 				}
 			}
 			ExternalDocumentPropertyLayout externalDocumentPropertyLayout2 = new ExternalDocumentPropertyLayout("", info.Name);
 			if (this.properties.ContainsKey(externalDocumentPropertyLayout2)) {
-				int num3 = this.order.IndexOf(externalDocumentPropertyLayout2);
-				if (num3 < num) {
-					num = num3;
+				int nameOrder = this.order.IndexOf(externalDocumentPropertyLayout2);
+				if (nameOrder < bestOrder) {
+					bestOrder = nameOrder;
 					result2 = this.properties[externalDocumentPropertyLayout2];
 				}
 			}
 			ExternalDocumentPropertyLayout externalDocumentPropertyLayout3 = new ExternalDocumentPropertyLayout("", "");
 			if (this.properties.ContainsKey(externalDocumentPropertyLayout3)) {
-				int num4 = this.order.IndexOf(externalDocumentPropertyLayout3);
-				if (num4 < num) {
+				int defaultOrder = this.order.IndexOf(externalDocumentPropertyLayout3);
+				if (defaultOrder < bestOrder) {
 					result2 = this.properties[externalDocumentPropertyLayout3];
 				}
 			}
