@@ -151,21 +151,21 @@ public class PropertyImportSettings {
         if (setting == null) {
             return false;
         }
-        int num = LatestVersion;
-        setting.GetValue("Version", ref num);
-        this.version = num;
+        int storedVersion = LatestVersion;
+        setting.GetValue("Version", ref storedVersion);
+        this.version = storedVersion;
         this.infos.Clear();
-        int num2 = 0;
-        setting.GetValue("InfosCount", ref num2);
+        int count = 0;
+        setting.GetValue("InfosCount", ref count);
         fInd = 0;
-        if (0 < num2) {
+        if (0 < count) {
             do {
                 propertyImportSetting = new PropertyImportSetting();
                 propertyImportSetting.Load(string.Concat("Info", fInd), setting);
                 this.infos.Add(propertyImportSetting);
                 fInd++;
             }
-            while (fInd < num2);
+            while (fInd < count);
         }
         // Runs only after all entries are read, because it rewrites their read infos. The stored
         // version is left as loaded.
@@ -297,11 +297,11 @@ public class PropertyImportSettings {
     /// setting is left untouched when the name is not found.
     /// </summary>
     public bool TryGetSetting(string settingName, ref PropertyImportSetting setting) {
-        int num = this.IndexOf(settingName);
-        if (num == -1) {
+        int index = this.IndexOf(settingName);
+        if (index == -1) {
             return false;
         }
-        PropertyImportSetting propertyImportSetting = this.infos[num];
+        PropertyImportSetting propertyImportSetting = this.infos[index];
         GC.KeepAlive(this);
         setting = propertyImportSetting;
         return true;
