@@ -26,26 +26,26 @@ namespace ValleLia.Tools
     // cleaned point list.
     pointXYs.RemoveContinueNearPoint(true);
     List<short> list = pointXYs.DivideTriangle();
-    double num = 0.0;
-    int num2 = 0;
+    double area = 0.0;
+    int index = 0;
     PointArray pointArray;
     // Indices come in groups of three; a trailing group of fewer than three is ignored, and an
     // empty list gives an area of zero.
-    if (num2 < list.Count - 2)
+    if (index < list.Count - 2)
     {
         do
         {
             pointArray = new PointArray();
-            pointArray.Add((Point)pointXYs[list[num2]]);
-            pointArray.Add((Point)pointXYs[list[num2 + 1]]);
-            pointArray.Add((Point)pointXYs[list[num2 + 2]]);
-            num = pointArray.AreaXY() + num;
-            num2 += 3;
+            pointArray.Add((Point)pointXYs[list[index]]);
+            pointArray.Add((Point)pointXYs[list[index + 1]]);
+            pointArray.Add((Point)pointXYs[list[index + 2]]);
+            area = pointArray.AreaXY() + area;
+            index += 3;
         }
-        while (num2 < list.Count - 2);
+        while (index < list.Count - 2);
     }
 
-    return num;
+    return area;
 }
 
     }
