@@ -78,21 +78,21 @@ namespace ValleLia.Tools
 
 			// ドミノ式配置無効化フラグ
 
-			bool flag = false;
-			if( !bool.TryParse( tokens[ 4 ], out flag ) ) 
+			bool parsedValue = false;
+			if( !bool.TryParse( tokens[ 4 ], out parsedValue ) ) 
 			{
 				return null;
 			}
-			item.Disable = flag;
+			item.Disable = parsedValue;
 
 			// 計算対象外のとき on
 
-			flag = false;
-			if( !bool.TryParse( tokens[ 5 ], out flag ) ) 
+			parsedValue = false;
+			if( !bool.TryParse( tokens[ 5 ], out parsedValue ) ) 
 			{
 				return null;
 			}
-			item.Unset = flag;
+			item.Unset = parsedValue;
 
 			return item;
 		}
@@ -330,14 +330,14 @@ namespace ValleLia.Tools
 				rank = 44;
 				tag = type.Substring( 2 );
 			}
-			// An unknown prefix or a non-numeric tag leaves num at 0. An unknown Type gets key 0
+			// An unknown prefix or a non-numeric tag leaves tagNumber at 0. An unknown Type gets key 0
 			// and sorts before every known type.
-			int num = 0;
+			int tagNumber = 0;
 			if( !string.IsNullOrEmpty( tag ) ) 
 			{
-				int.TryParse( tag, out num );
+				int.TryParse( tag, out tagNumber );
 			}
-			return num * 100 + rank;
+			return tagNumber * 100 + rank;
 		}
 	}
 }
