@@ -72,16 +72,16 @@ namespace ValleLia.Tools
 
         public bool IsValid()
         {
-            int num;
+            int valid;
             if (!string.IsNullOrEmpty(this.Floor))
             {
                 string room = this.Room;
-                num = !string.IsNullOrEmpty(room) ? 1 : 0;
+                valid = !string.IsNullOrEmpty(room) ? 1 : 0;
             }
             else
-                num = 0;
+                valid = 0;
             GC.KeepAlive(this);
-            return num != 0;
+            return valid != 0;
         }
 
         public override int GetHashCode()
@@ -97,9 +97,9 @@ namespace ValleLia.Tools
             else
                 str2 = "";
             int hashCode = str2.GetHashCode();
-            int num = FloorAndRoomKeyPair.CombineHashCodes(str1.GetHashCode(), hashCode);
+            int hash = FloorAndRoomKeyPair.CombineHashCodes(str1.GetHashCode(), hashCode);
             GC.KeepAlive(this);
-            return num;
+            return hash;
         }
 
         public override bool Equals(object o)
@@ -107,17 +107,17 @@ namespace ValleLia.Tools
             FloorAndRoomKeyPair andRoomKeyPair = o as FloorAndRoomKeyPair;
             if (andRoomKeyPair == null)
                 return false;
-            int num;
+            int equal;
             if (this.Floor == andRoomKeyPair.Floor)
             {
                 string room = this.Room;
                 string str = andRoomKeyPair.Room;
-                num = !(room != str) ? 1 : 0;
+                equal = !(room != str) ? 1 : 0;
             }
             else
-                num = 0;
+                equal = 0;
             GC.KeepAlive(this);
-            return num != 0;
+            return equal != 0;
         }
 
         private static int CombineHashCodes(int h1, int h2)
