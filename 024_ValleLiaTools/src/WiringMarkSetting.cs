@@ -988,9 +988,9 @@ namespace ValleLia.Tools
                 // A ratio is written for every scale in this list, so data saved here never needs
                 // the next-scale fallback on reading.
                 string[] denominators = new string[] { "10", "20", "30", "50", "60", "100", "200", "300", "400", "500", "600", "Other" };
-                for (int num = 0; num < denominators.Length; num++)
+                for (int denominatorIndex = 0; denominatorIndex < denominators.Length; denominatorIndex++)
                 {
-                    string denominator = denominators[num];
+                    string denominator = denominators[denominatorIndex];
                     string ratioKey = markNumKey + "Denominator" + denominator + ".";
                     float ratio;
                     if (denominator == "Other")
@@ -1024,19 +1024,19 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Load(string filename)
         {
-            bool flag = false;
+            bool loaded = false;
             try
             {
                 var stream = new FileStream(filename, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 this.Read(stream);
                 stream.Close();
-                flag = true;
+                loaded = true;
             }
             catch (Exception)
             {
             }
             GC.KeepAlive(this);
-            return flag;
+            return loaded;
         }
 
         /// <summary>
@@ -1264,19 +1264,19 @@ namespace ValleLia.Tools
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Save(string filename)
         {
-            bool flag = false;
+            bool saved = false;
             try
             {
                 var stream = new FileStream(filename, System.IO.FileMode.Create, System.IO.FileAccess.Write);
                 this.Write(stream);
                 stream.Close();
-                flag = true;
+                saved = true;
             }
             catch (Exception)
             {
             }
             GC.KeepAlive(this);
-            return flag;
+            return saved;
         }
 
         /// <summary>
@@ -1326,9 +1326,9 @@ namespace ValleLia.Tools
                     settings.SetValue<float>(markNumKey + "Diameter", sizes.Diameter);
                 }
                 string[] denominators = new string[] { "10", "20", "30", "50", "60", "100", "200", "300", "400", "500", "600", "Other" };
-                for (int num = 0; num < denominators.Length; num++)
+                for (int denominatorIndex = 0; denominatorIndex < denominators.Length; denominatorIndex++)
                 {
-                    string denominator = denominators[num];
+                    string denominator = denominators[denominatorIndex];
                     string ratioKey = markNumKey + "Denominator" + denominator + ".";
                     float ratio;
                     if (denominator == "Other")
