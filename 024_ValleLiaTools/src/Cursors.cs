@@ -25,16 +25,16 @@ namespace ValleLia.Tools
 
         public void Load(string folderName)
         {
-            int num;
+            int fileIndex;
             // Every file in the folder is tried; files that fail to load as cursors are skipped
             // silently.
             string[] files = Directory.GetFiles(folderName, "*.*");
-            num = 0;
+            fileIndex = 0;
             if (0 < files.Length)
             {
                 do
                 {
-                    string text = files[num];
+                    string text = files[fileIndex];
                     // The native path buffer is freed after each call whether or not the load
                     // succeeded.
                     IntPtr intPtr = Marshal.StringToHGlobalAuto(text);
@@ -55,9 +55,9 @@ namespace ValleLia.Tools
                         dictionary[key] = cursor;
                     }
                     Marshal.FreeHGlobal(intPtr);
-                    num++;
+                    fileIndex++;
                 }
-                while (num < files.Length);
+                while (fileIndex < files.Length);
             }
             GC.KeepAlive(this);
         }
@@ -234,15 +234,15 @@ namespace ValleLia.Tools
             Size result = size;
             if (scaleFactor.Width > 1.1 && size.Width == 32)
             {
-                double num = (double)scaleFactor.Width;
-                result.Width = (int)Calc.Round((double)size.Width * num, 0);
+                double scaleX = (double)scaleFactor.Width;
+                result.Width = (int)Calc.Round((double)size.Width * scaleX, 0);
                 result.Width /= 16;
                 result.Width *= 16;
             }
             if (scaleFactor.Height > 1.1 && size.Height == 32)
             {
-                double num2 = (double)scaleFactor.Height;
-                result.Height = (int)Calc.Round((double)size.Height * num2, 0);
+                double scaleY = (double)scaleFactor.Height;
+                result.Height = (int)Calc.Round((double)size.Height * scaleY, 0);
                 result.Height /= 16;
                 result.Height *= 16;
             }
