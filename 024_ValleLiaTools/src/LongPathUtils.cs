@@ -287,7 +287,7 @@ namespace ValleLia.Tools
                 unsafe
                 {
                     int result;
-                    uint flag;
+                    uint copyFlags;
                     char* sourceAbsolutePath = ToAbsolutePath(true, sourceFileName);
                     if (sourceAbsolutePath == null)
                     {
@@ -302,13 +302,13 @@ namespace ValleLia.Tools
 
                     // CopyFileExW fails when the target exists only if COPY_FILE_FAIL_IF_EXISTS is
                     // set, so overwrite maps to a flag of zero.
-                    flag = 0;
+                    copyFlags = 0;
                     if (!overwrite)
                     {
-                        flag = COPY_FILE_FAIL_IF_EXISTS;
+                        copyFlags = COPY_FILE_FAIL_IF_EXISTS;
                     }
 
-                    result = CopyFileExW(sourceAbsolutePath, destAbsolutePath, 0, 0, 0, flag);
+                    result = CopyFileExW(sourceAbsolutePath, destAbsolutePath, 0, 0, 0, copyFlags);
 
                     LongPathUtils.delete(sourceAbsolutePath);
                     LongPathUtils.delete(destAbsolutePath);
@@ -340,7 +340,7 @@ namespace ValleLia.Tools
                 unsafe
                 {
                     int result;
-                    uint flag;
+                    uint moveFlags;
                     char* sourceAbsolutePath = ToAbsolutePath(true, sourceFileName);
                     if (sourceAbsolutePath == null)
                     {
@@ -353,16 +353,16 @@ namespace ValleLia.Tools
                         throw new ArgumentException();
                     }
 
-                    flag = 0;
+                    moveFlags = 0;
                     // MoveFileExW replaces an existing target only with
                     // MOVE_FILE_REPLACE_EXISTING; without it, an existing destination makes the
                     // move fail.
                     if (overwrite)
                     {
-                        flag = MOVE_FILE_REPLACE_EXISTING;
+                        moveFlags = MOVE_FILE_REPLACE_EXISTING;
                     }
 
-                    result = MoveFileExW(sourceAbsolutePath, destAbsolutePath, flag);
+                    result = MoveFileExW(sourceAbsolutePath, destAbsolutePath, moveFlags);
 
                     LongPathUtils.delete(sourceAbsolutePath);
                     LongPathUtils.delete(destAbsolutePath);
