@@ -176,8 +176,8 @@ public class ToolTipInfos
                 }
                 if (!string.IsNullOrEmpty(info.Text))
                 {
-                    var text2 = "Text";
-                    var xmlElement4 = xmlDocument.CreateElement(text2, toolTipInfo.NamespaceURI);
+                    var elementName = "Text";
+                    var xmlElement4 = xmlDocument.CreateElement(elementName, toolTipInfo.NamespaceURI);
                     if (xmlElement4 != null)
                     {
                         // Create turns this escape back into newlines when the file is read again.
@@ -200,11 +200,11 @@ public class ToolTipInfos
     public StringCollection Translation(Dictionary<string, string> words)
     {
         string text = null;
-        string text2 = null;
+        string translatedText = null;
         var list = new StringCollection();
-        foreach (string text3 in dictionary.Keys)
+        foreach (string key in dictionary.Keys)
         {
-            var tips = dictionary[text3];
+            var tips = dictionary[key];
             if (!string.IsNullOrEmpty(tips.Title))
             {
                 text = null;
@@ -220,16 +220,16 @@ public class ToolTipInfos
             }
             if (!string.IsNullOrEmpty(tips.Text))
             {
-                text2 = null;
-                if (!words.TryGetValue(tips.Text, out text2))
+                translatedText = null;
+                if (!words.TryGetValue(tips.Text, out translatedText))
                 {
                     if (!list.Contains(tips.Text))
                     {
                         list.Add(tips.Text);
                     }
-                    text2 = "++" + tips.Text + "++";
+                    translatedText = "++" + tips.Text + "++";
                 }
-                tips.Text = text2;
+                tips.Text = translatedText;
             }
         }
         GC.KeepAlive(this);
