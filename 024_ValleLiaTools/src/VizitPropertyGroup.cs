@@ -23,10 +23,10 @@ namespace ValleLia.Tools
 
       vizitPropertyList.Clear();
 
-      int num = reader.ReadInt32();
-      if (0 < num)
+      int count = reader.ReadInt32();
+      if (0 < count)
       {
-        int num1 = num;
+        int remaining = count;
         do
         {
           VizitProperty local;
@@ -34,9 +34,9 @@ namespace ValleLia.Tools
           local = new VizitProperty();
           local.Read(reader);
           vizitPropertyList.Add(local);
-          num1--;
+          remaining--;
         }
-        while (num1 > 0);
+        while (remaining > 0);
       }
       GC.KeepAlive(this);
     }
@@ -45,14 +45,14 @@ namespace ValleLia.Tools
     {
       writer.Write(GroupName);
       writer.Write(vizitPropertyList.Count);
-      int num = 0;
+      int index = 0;
       if (0 < vizitPropertyList.Count)
       {
         do
         {
-          vizitPropertyList[num].Write(writer);
-          num++;
-        } while (num < vizitPropertyList.Count);
+          vizitPropertyList[index].Write(writer);
+          index++;
+        } while (index < vizitPropertyList.Count);
       }
       GC.KeepAlive(this);
     }
