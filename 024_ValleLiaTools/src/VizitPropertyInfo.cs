@@ -58,19 +58,19 @@ namespace ValleLia.Tools
       this.Layer = reader.ReadString();
       this.InstanceID = reader.ReadString();
       this.vizitPropertyGroupList.Clear();
-      int num = reader.ReadInt32();
-      if (0 < num)
+      int count = reader.ReadInt32();
+      if (0 < count)
       {
-        int num1 = num;
+        int remaining = count;
         do
         {
           VizitPropertyGroup local;
           local = new VizitPropertyGroup();
           local.Read(reader);
           this.vizitPropertyGroupList.Add(local);
-          num1--;
+          remaining--;
         }
-        while (num1 > 0);
+        while (remaining > 0);
       }
       GC.KeepAlive(this);
     }
@@ -85,14 +85,14 @@ namespace ValleLia.Tools
       writer.Write(InstanceID);
       writer.Write(vizitPropertyGroupList.Count);
 
-      int num = 0;
+      int index = 0;
       if (0 < vizitPropertyGroupList.Count)
       {
         do
         {
-          vizitPropertyGroupList[num].Write(writer);
-          num++;
-        } while (num < vizitPropertyGroupList.Count);
+          vizitPropertyGroupList[index].Write(writer);
+          index++;
+        } while (index < vizitPropertyGroupList.Count);
       }
       GC.KeepAlive(this);
     }
