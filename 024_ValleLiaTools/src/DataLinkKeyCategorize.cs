@@ -132,17 +132,17 @@ namespace ValleLia.Tools
         {
             if (this.GetIndexByKeyWord(keys) < 0)
                 return false;
-            bool flag = false;
+            bool found = false;
             List<DataLinkKeyEntity> dataLinkKeyEntityList = this.dataLinkKeyWord[this.GetIndexByKeyWord(keys)].DataLinkEntities;
             for (int index = 0; index < dataLinkKeyEntityList.Count; ++index)
             {
                 if (dataLinkKeyEntityList[index].ExternalID == externID && dataLinkKeyEntityList[index].ID == entityID)
                 {
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
 
         public void Union(DataLinkKeyCategorize value)
@@ -214,7 +214,7 @@ namespace ValleLia.Tools
 
         public int GetIndexByKeyWord(List<string> keys)
         {
-            int num = -1;
+            int foundIndex = -1;
             for (int index1 = 0; index1 < this.dataLinkKeyWord.Count; ++index1)
             {
                 List<string> keyCategories = this.dataLinkKeyWord[index1].KeyCategories;
@@ -235,12 +235,12 @@ namespace ValleLia.Tools
                     }
                     if (index2 == keyCategories.Count)
                     {
-                        num = index1;
+                        foundIndex = index1;
                         break;
                     }
                 }
             }
-            return num;
+            return foundIndex;
         }
 
         public int GetIndexByID(uint externID, uint entityID)
@@ -327,8 +327,8 @@ namespace ValleLia.Tools
             List<object> objectList2 = StringConvert.DivideStringToDecimal(key2);
             // Only the shorter part list is checked, so a key that is a prefix of the other in
             // parts counts as equal.
-            int num1 = System.Math.Min(objectList1.Count, objectList2.Count);
-            for (int index = 0; index < num1; ++index)
+            int partCount = System.Math.Min(objectList1.Count, objectList2.Count);
+            for (int index = 0; index < partCount; ++index)
             {
                 if (objectList1[index].GetType() == objectList2[index].GetType() && !(objectList1[index] is string))
                 {
