@@ -1018,9 +1018,9 @@ namespace ValleLia.Tools
 			reader.ReadString(key + "LP_Key", ref this.lp_Key);
 			// The utilization factor follows only when this flag was written as true. It is read
 			// with the "LP_" prefix, the same prefix Write uses.
-			bool flag = false;
-			reader.ReadBoolean(key + "LP_UtilExists", ref flag);
-			if (flag)
+			bool utilExists = false;
+			reader.ReadBoolean(key + "LP_UtilExists", ref utilExists);
+			if (utilExists)
 			{
 				this.lp_UtilFactor = new UtilizationFactor();
 				this.lp_UtilFactor.Read(reader, key + "LP_");
@@ -1032,9 +1032,9 @@ namespace ValleLia.Tools
 			reader.ReadDouble(key + "AttachmentAngle", ref this.attachmentAngle);
 			// Write stores -1 for a null list. Any count of zero or more means a list was saved,
 			// and the list reads its own entries under the "LP_" prefix.
-			int num = 0;
-			reader.ReadInt32(key + "LP_EmergencyLighting.Count", ref num);
-			if (num >= 0)
+			int emergencyCount = 0;
+			reader.ReadInt32(key + "LP_EmergencyLighting.Count", ref emergencyCount);
+			if (emergencyCount >= 0)
 			{
 				this.lp_EmergencyLightingData = new EmergencyLightingItemList();
 				this.lp_EmergencyLightingData.ReadForConvert(reader, key + "LP_");
