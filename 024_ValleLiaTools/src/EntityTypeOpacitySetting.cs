@@ -76,10 +76,10 @@ namespace ValleLia.Tools
     public void Load(SettingsProvider settingsProvider)
     {
       this.entityTypeDictionary.Clear();
-      int num1 = 0;
-      settingsProvider.GetValue("EntityTypeOpacitySetting.Count", ref num1);
+      int typeCount = 0;
+      settingsProvider.GetValue("EntityTypeOpacitySetting.Count", ref typeCount);
       int index1 = 0;
-      if (0 < num1)
+      if (0 < typeCount)
       {
         do
         {
@@ -92,13 +92,13 @@ namespace ValleLia.Tools
           this.entityTypeDictionary.Add(id, res);
           ++index1;
         }
-        while (index1 < num1);
+        while (index1 < typeCount);
       }
       this.entityCategoryDictionary.Clear();
-      int num2 = 0;
-      settingsProvider.GetValue("EntityTypeOpacitySetting.EntityCategoryDictionary.Count", ref num2);
+      int categoryCount = 0;
+      settingsProvider.GetValue("EntityTypeOpacitySetting.EntityCategoryDictionary.Count", ref categoryCount);
       int index4 = 0;
-      if (0 < num2)
+      if (0 < categoryCount)
       {
         do
         {
@@ -110,7 +110,7 @@ namespace ValleLia.Tools
           this.entityCategoryDictionary.Add(category, isExpand);
           ++index4;
         }
-        while (index4 < num2);
+        while (index4 < categoryCount);
       }
       GC.KeepAlive(this);
     }
