@@ -56,10 +56,10 @@ namespace ValleLia.Tools
 		public int Count
 		{
 			get {
-				int num = this.list.Count;
+				int count = this.list.Count;
 				// KeepAlive holds this instance until the list access has finished.
 				GC.KeepAlive(this);
-				return num;
+				return count;
 			}
 		}
 		/// <summary>系列index番目の避難用照明アイテムオブジェクトを取得。</summary>
@@ -146,8 +146,8 @@ namespace ValleLia.Tools
 			itemList.list.Sort();
 			GC.KeepAlive( itemList );
 
-			Int32 num2 = this.Count;
-			for( Int32 i = 0; i < num2; i++ ){
+			Int32 itemCount = this.Count;
+			for( Int32 i = 0; i < itemCount; i++ ){
 				if( !this.list[i].IsEqual( itemList.list[i] ) )
 					return( false );
 			}
@@ -472,12 +472,12 @@ namespace ValleLia.Tools
 			// 条件を満たすデータが見つからない、かつ、
 			// 未設定(ダミー)なデータが最高高さ以下にある場合、
 			// ダミーから最も近い高さのデータを使用する。
-			Int32 num = this.Count;
+			Int32 count = this.Count;
 			// If no item lies at or below the query, the last usable brightest-clause item in the
 			// list is used instead. The call recurses with that item's height and marks the result risky.
-			if( !isDecide && num > 0){
+			if( !isDecide && count > 0){
 				EmergencyLightingItem last = null;
-				for( Int32 i = num - 1; i >= 0; i-- ){
+				for( Int32 i = count - 1; i >= 0; i-- ){
 					EmergencyLightingItem workItem = this.list[i];
 					if( workItem.Disable || workItem.Unset || !this.IsBrightestSingleType( workItem.Type, ref lx ) )continue;
 					last = workItem;
