@@ -172,9 +172,9 @@ namespace ValleLia.Tools
             // Load replaces everything. Entries with an empty name are skipped, and a repeated
             // name keeps the last entry.
             dic.Clear();
-            int num = 0;
-            settingsProvider.GetValue("HiddenLinePurposeOrder.Count", ref num);
-            for (int i = 0; i < num; i++)
+            int count = 0;
+            settingsProvider.GetValue("HiddenLinePurposeOrder.Count", ref count);
+            for (int i = 0; i < count; i++)
             {
                 string value = "";
                 settingsProvider.GetValue($"HiddenLinePurposeOrder.{i}.Name", ref value);
@@ -203,17 +203,17 @@ namespace ValleLia.Tools
         {
             int count = dic.Count;
             settingsProvider.SetValue("HiddenLinePurposeOrder.Count", count);
-            int num = 0;
+            int index = 0;
             // The order of stored entries follows dictionary enumeration. Load does not depend on
             // it, because names are the keys.
             foreach (HiddenLinePurposeItem item in dic.Values)
             {
                 string purposeName = item.PurposeName;
-                settingsProvider.SetValue($"HiddenLinePurposeOrder.{num}.Name", purposeName);
+                settingsProvider.SetValue($"HiddenLinePurposeOrder.{index}.Name", purposeName);
                 int priority = item.Priority;
-                settingsProvider.SetValue($"HiddenLinePurposeOrder.{num}.Priority", priority);
-                settingsProvider.SetValue($"HiddenLinePurposeOrder.{num}.RoutePriority", item.RoutePriority);
-                num++;
+                settingsProvider.SetValue($"HiddenLinePurposeOrder.{index}.Priority", priority);
+                settingsProvider.SetValue($"HiddenLinePurposeOrder.{index}.RoutePriority", item.RoutePriority);
+                index++;
             }
             GC.KeepAlive(this);
         }
