@@ -167,19 +167,19 @@ namespace ValleLia.Tools
                     setting.SetValue("Item" + index + ".LayerCount", Count);
                 }
 
-                int num = 0;
+                int layerIndex = 0;
                 foreach (LayerInfo info in Infos.Values)
                 {
                     if (index == 0)
                     {
-                        info.Save("Layer" + num, setting);
+                        info.Save("Layer" + layerIndex, setting);
                     }
                     else
                     {
-                        info.Save("Item" + index + ".Layer" + num, setting);
+                        info.Save("Item" + index + ".Layer" + layerIndex, setting);
                     }
 
-                    num++;
+                    layerIndex++;
                 }
             }
             else
@@ -212,11 +212,11 @@ namespace ValleLia.Tools
             {
                 int Count = Infos.Count;
                 setting.SetValue("LayerCount", Count);
-                int num = 0;
+                int layerIndex = 0;
                 foreach (LayerInfo info in Infos.Values)
                 {
-                    info.Save("Layer" + num, setting);
-                    num++;
+                    info.Save("Layer" + layerIndex, setting);
+                    layerIndex++;
                 }
             }
             else
