@@ -48,12 +48,12 @@ namespace ValleLia.Tools
             {
                 // Defaults to true, so a flag absent from the provider loads as on, assuming
                 // GetValue leaves it untouched.
-                bool flag = true;
+                bool enabled = true;
                 // The key uses the enum name, so renaming an OSnapType member changes where its
                 // flag is stored.
                 string section = "OSnapSettings.Flags." + ((OSnapType)index).ToString();
-                settingsProvider.GetValue(section, ref flag);
-                this.flags[index] = flag;
+                settingsProvider.GetValue(section, ref enabled);
+                this.flags[index] = enabled;
                 ++index;
             }
             while (index < 16);
@@ -64,9 +64,9 @@ namespace ValleLia.Tools
             int index = 0;
             do
             {
-                bool flag = this.flags[index];
+                bool enabled = this.flags[index];
                 string section = "OSnapSettings.Flags." + ((OSnapType)index).ToString();
-                settingsProvider.SetValue<bool>(section, flag);
+                settingsProvider.SetValue<bool>(section, enabled);
                 ++index;
             }
             while (index < 16);
