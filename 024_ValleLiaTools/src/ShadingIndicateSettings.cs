@@ -525,17 +525,17 @@ namespace ValleLia.Tools
             string result = name;
             // Suffixes start at 2: "A" becomes "A(2)", then "A(3)", and so on, so the bare name
             // counts as the first.
-            int num = 2;
+            int suffix = 2;
             bool contans = dict.ContainsKey(name);
             GC.KeepAlive(this);
 
             while (contans)
             {
-                result = name + "(" + num + ")";
-                num++;
-                // Once num passes 1000, meaning "(2)" through "(999)" are all taken, this gives up
+                result = name + "(" + suffix + ")";
+                suffix++;
+                // Once suffix passes 1000, meaning "(2)" through "(999)" are all taken, this gives up
                 // and returns null.
-                if (num > 1000)
+                if (suffix > 1000)
                 {
                     GC.KeepAlive(this);
                     return null;
