@@ -216,31 +216,31 @@ namespace ValleLia.Tools
 
 		public bool IsElbow90()
 		{
-			bool flag = Calc.IsNearValue(this.Angle, 90, 5);
+			bool isElbow90 = Calc.IsNearValue(this.Angle, 90, 5);
 			GC.KeepAlive(this);
-			return flag;
+			return isElbow90;
 		}
 
 		public bool IsElbow45()
 		{
-			bool flag = Calc.IsNearValue(this.Angle, 45, 5);
+			bool isElbow45 = Calc.IsNearValue(this.Angle, 45, 5);
 			GC.KeepAlive(this);
-			return flag;
+			return isElbow45;
 		}
 
 		public bool IsFlexibleElbow()
 		{
-			bool flag;
+			bool isFlexible;
 			if (!Calc.IsNearValue(this.Angle, 90, 5))
 			{
-				flag = (!Calc.IsNearValue(this.Angle, 45, 5) ? false : true);
+				isFlexible = (!Calc.IsNearValue(this.Angle, 45, 5) ? false : true);
 			}
 			else
 			{
-				flag = false;
+				isFlexible = false;
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return isFlexible;
 		}
 
 		public override Point GetConnetPoint(int id)
