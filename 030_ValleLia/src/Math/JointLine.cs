@@ -27,29 +27,29 @@ namespace ValleLia.Math
 		/// </summary>
 		public void AddLine(PointF p1, PointF p2) {
 			PointFArray pointFArray = null;
-			int num = 0;
+			int grownEnd = 0;
 			foreach (PointFArray pointFArray2 in this.items) {
 				PointF first = pointFArray2[0];
 				PointF last = pointFArray2[pointFArray2.Count - 1];
-				if (num == 0) {
+				if (grownEnd == 0) {
 					if ((p1 - first).IsNear(0.001f)) {
 						pointFArray2.Insert(0, p2);
 						pointFArray = pointFArray2;
-						num = 1;
+						grownEnd = 1;
 					} else if ((p2 - first).IsNear(0.001f)) {
 						pointFArray2.Insert(0, p1);
 						pointFArray = pointFArray2;
-						num = 1;
+						grownEnd = 1;
 					} else if ((p1 - last).IsNear(0.001f)) {
 						pointFArray2.Add(p2);
 						pointFArray = pointFArray2;
-						num = 2;
+						grownEnd = 2;
 					} else if ((p2 - last).IsNear(0.001f)) {
 						pointFArray2.Add(p1);
 						pointFArray = pointFArray2;
-						num = 2;
+						grownEnd = 2;
 					}
-				} else if (num == 1) {
+				} else if (grownEnd == 1) {
 					// The shared point is skipped (loop starts at 1, or at Count-2 when walking
 					// back) so the joint is not duplicated; the absorbed chain is removed and the
 					// loop exits at once, since the list changed under foreach.
@@ -89,7 +89,7 @@ namespace ValleLia.Math
 				}
 			}
 			// No chain touched either end, so the segment starts a new two-point chain.
-			if (num == 0) {
+			if (grownEnd == 0) {
 				PointFArray pointFArray3 = new PointFArray();
 				pointFArray3.Add(p1);
 				pointFArray3.Add(p2);
