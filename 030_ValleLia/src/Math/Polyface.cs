@@ -177,10 +177,10 @@ namespace ValleLia.Math
 
 			// Projection runs along the face's Normal, not the target plane's normal; the cosine
 			// between the two normals is the divisor.
-			double num = Point.Valvavan(plane.Normal, this.Normal);
+			double denominator = Point.Valvavan(plane.Normal, this.Normal);
 			// When the face is edge-on to the plane the normal line never meets it, so an empty
 			// array is returned instead of dividing by zero.
-			if (Calc.IsNearZero(num))
+			if (Calc.IsNearZero(denominator))
 			{
 				return pointArray2;
 			}
@@ -191,11 +191,11 @@ namespace ValleLia.Math
 				vector2 = vector * pt2D.X;
 				point = this.Point + vector2 + point1;
 				vector3 = plane.Point - point;
-				double num2 = Point.Valvavan(plane.Normal, vector3);
+				double numerator = Point.Valvavan(plane.Normal, vector3);
 				// Solves n·(point + t·Normal − plane.Point) = 0 for t = n·(plane.Point − point) /
 				// n·Normal. Example: plane z = 5 with normal (0,0,1), face normal (0,0,1) and
 				// point z = 2 give t = 3, landing at z = 5.
-				intersection = this.Normal * (num2 / num) + point;
+				intersection = this.Normal * (numerator / denominator) + point;
 				pointArray2.Add(intersection);
 			}
 			return pointArray2;
@@ -222,8 +222,8 @@ namespace ValleLia.Math
 
 			// Same edge-on guard as the overload above: an empty result means the face is
 			// perpendicular to the plane.
-			double num = Point.Valvavan(plane.Normal, this.Normal);
-			if (Calc.IsNearZero(num))
+			double denominator = Point.Valvavan(plane.Normal, this.Normal);
+			if (Calc.IsNearZero(denominator))
 			{
 				return pointArray;
 			}
@@ -234,8 +234,8 @@ namespace ValleLia.Math
 				vector2 = vector * pt2D.X;
 				point = this.Point + vector2 + point1;
 				vector3 = plane.Point - point;
-				double num2 = Point.Valvavan(plane.Normal, vector3);
-				intersection = this.Normal * (num2 / num) + point;
+				double numerator = Point.Valvavan(plane.Normal, vector3);
+				intersection = this.Normal * (numerator / denominator) + point;
 				pointArray.Add(intersection);
 			}
 			return pointArray;
