@@ -21,7 +21,7 @@ namespace ValleLia.Math
 		}
 
 		/// <summary>
-		/// num records which end of the chain grew: 0 none yet, 1 the front, 2 the back. While num
+		/// grownEnd records which end of the chain grew: 0 none yet, 1 the front, 2 the back. While grownEnd
 		/// is 0 the first matching chain is extended; once set, the rest of the loop looks for
 		/// another chain touching the new end.
 		/// </summary>
