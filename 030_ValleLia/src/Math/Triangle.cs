@@ -303,22 +303,22 @@ namespace ValleLia.Math
 			this.BasePoint.Reverse(x, y, z);
 			this.Normal.Reverse(x, y, z);
 			this.Vector.Reverse(x, y, z);
-			// Flag is set when an odd number of axes is mirrored; an odd mirror flips handedness,
+			// isMirrored is set when an odd number of axes is mirrored; an odd mirror flips handedness,
 			// so the Y offsets change sign to keep the corners in place.
-			Boolean flag = false;
+			Boolean isMirrored = false;
 			if (x)
 			{
-				flag = true;
+				isMirrored = true;
 			}
 			if (y)
 			{
-				flag = !flag;
+				isMirrored = !isMirrored;
 			}
 			if (z)
 			{
-				flag = !flag;
+				isMirrored = !isMirrored;
 			}
-			if (flag)
+			if (isMirrored)
 			{
 				this.OffsetY2 *= (-1.0);
 				this.OffsetY3 *= (-1.0);
@@ -410,12 +410,12 @@ namespace ValleLia.Math
 				do
 				{
 					Point point = default(Point);
-					Int32 num = i + 1;
-					if (Line.GetCrossPointOnSegmentXY(array[i], array[num], sp, ep, ref point, true))
+					Int32 next = i + 1;
+					if (Line.GetCrossPointOnSegmentXY(array[i], array[next], sp, ep, ref point, true))
 					{
 						result.Add(point);
 					}
-					i = num;
+					i = next;
 				}
 				while (i < array.Length - 1);
 			}
