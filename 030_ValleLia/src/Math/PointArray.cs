@@ -134,24 +134,24 @@ namespace ValleLia.Math
         {
             get
             {
-                int num = this.Count;
-                if (num <= 0)
+                int count = this.Count;
+                if (count <= 0)
                 {
                     Point empty = Point.Empty;
                     System.GC.KeepAlive(this);
                     return empty;
                 }
-                Point last = this.points[num - 1];
+                Point last = this.points[count - 1];
                 System.GC.KeepAlive(this);
                 return last;
             }
             set
             {
-                int num = this.Count;
+                int count = this.Count;
                 // On an empty list the setter adds the point instead of replacing one.
-                if (num > 0)
+                if (count > 0)
                 {
-                    this.points[num - 1] = value;
+                    this.points[count - 1] = value;
                 }
                 else
                 {
