@@ -2337,12 +2337,12 @@ namespace ValleLia.Tools
 					{
 						//名前をかぶらないようにリネーム
 						string newPropertyName = settings[i].PropertyName;
-						int num = 2;
+						int suffix = 2;
 						if(existNameList.Contains(newPropertyName))
 						{
 							do
 							{
-								newPropertyName = settings[i].PropertyName + "(" + num++ + ")";
+								newPropertyName = settings[i].PropertyName + "(" + suffix++ + ")";
 							}
 							while(existNameList.Contains(newPropertyName));
 						}
@@ -2354,12 +2354,12 @@ namespace ValleLia.Tools
 					{
 						//名前をかぶらないようにリネーム
 						string newUnicKey = settings[i].UniqueKey;
-						int num = 2;
+						int suffix = 2;
 						if(existNameList.Contains(newUnicKey))
 						{
 							do
 							{
-								newUnicKey = settings[i].UniqueKey + "(" + num++ + ")";
+								newUnicKey = settings[i].UniqueKey + "(" + suffix++ + ")";
 							}
 							while(existNameList.Contains(newUnicKey));
 						}
