@@ -23,15 +23,15 @@ namespace ValleLia.Tools
             // is raised so the caller can tell the sort result is not meaningful.
             if (boardOrder != null && firstBoapelreBexID1 != null && firstBoapelreBexID2 != null)
             {
-                int num1 = boardOrder.IndexOf(firstBoapelreBexID1.BoardID);
-                int num2 = this.BoardOrder.IndexOf(firstBoapelreBexID2.BoardID);
+                int xOrder = boardOrder.IndexOf(firstBoapelreBexID1.BoardID);
+                int yOrder = this.BoardOrder.IndexOf(firstBoapelreBexID2.BoardID);
                 // Boards absent from BoardOrder go after listed ones, by board ID; 10000 assumes
                 // fewer listed boards than that, e.g. board 7 unlisted gives 10007.
-                if (num1 < 0)
-                    num1 = (int)firstBoapelreBexID1.BoardID + 10000;
-                if (num2 < 0)
-                    num2 = (int)firstBoapelreBexID2.BoardID + 10000;
-                return num1 - num2;
+                if (xOrder < 0)
+                    xOrder = (int)firstBoapelreBexID1.BoardID + 10000;
+                if (yOrder < 0)
+                    yOrder = (int)firstBoapelreBexID2.BoardID + 10000;
+                return xOrder - yOrder;
             }
             this.SortFailed = true;
             return 0;
