@@ -13,20 +13,20 @@ namespace ValleLia.Tools
       float val = default;
       float val2 = default;
       float val3 = default;
-      float num4 = default;
-      float num3 = default;
-      float num2 = reader.ReadSingle() * 1000f;
+      float normalX = default;
+      float normalY = default;
+      float x = reader.ReadSingle() * 1000f;
       val = reader.ReadSingle() * 1000f;
       val2 = reader.ReadSingle() * 1000f;
       PointSingle pointSingle;
-      pointSingle = new PointSingle(num2, val, val2);
+      pointSingle = new PointSingle(x, val, val2);
       this.Point = pointSingle;
 
-      num4 = reader.ReadSingle();
-      num3 = reader.ReadSingle();
+      normalX = reader.ReadSingle();
+      normalY = reader.ReadSingle();
       val3 = reader.ReadSingle();
       PointSingle pointSingle2;
-      pointSingle2 = new PointSingle(num4, num3, val3);
+      pointSingle2 = new PointSingle(normalX, normalY, val3);
       this.Normal = pointSingle2;
     }
     public void Write(System.IO.BinaryWriter writer)
