@@ -71,19 +71,19 @@ namespace ValleLia.Tools
         /// </summary>
         public override Boolean Equals(Object obj)
         {
-            UInt32 num2;
+            UInt32 otherOrderID;
             Int32 count;
             ArticleMarkGroup group = obj as ArticleMarkGroup;
             if (group == null)
             {
                 return false;
             }
-            UInt32 num = this.id;
-            if (num != group.id)
+            UInt32 ownID = this.id;
+            if (ownID != group.id)
             {
                 return false;
             }
-            if ((num != 0) && (this.Name != group.Name))
+            if ((ownID != 0) && (this.Name != group.Name))
             {
                 return false;
             }
@@ -94,8 +94,8 @@ namespace ValleLia.Tools
             count = this.order.Count;
             for (Int32 index = 0; index < count; index++)
             {
-                num2 = group.order[index];
-                if (this.order[index] != num2)
+                otherOrderID = group.order[index];
+                if (this.order[index] != otherOrderID)
                 {
                     return false;
                 }
