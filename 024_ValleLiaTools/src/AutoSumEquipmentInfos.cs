@@ -15,9 +15,9 @@ namespace ValleLia.Tools
 		{
 			// Existing entries are dropped, so reading replaces rather than merges.
 			base.Clear();
-			int num = 0;
-			reader.ReadInt32(string.Concat(key, "InfoCount"), ref num);
-			for (int i = 0; i < num; i++)
+			int count = 0;
+			reader.ReadInt32(string.Concat(key, "InfoCount"), ref count);
+			for (int i = 0; i < count; i++)
 			{
 				string str = string.Concat(key, "Info.", i, ".");
 				AutoSumEquipmentInfo autoSumEquipmentInfo = new AutoSumEquipmentInfo();
@@ -33,15 +33,15 @@ namespace ValleLia.Tools
 		public void Write(DictionaryWriter writer, string key)
 		{
 			writer.WriteInt32(string.Concat(key, "InfoCount"), base.Count);
-			int num = 0;
+			int index = 0;
 			foreach (ElectricCircuitNumberInfo key1 in base.Keys)
 			{
 				// Value and key share one "Info.n." prefix, so Read must use the same order of
 				// indices and prefix.
-				string str = string.Concat(key, "Info.", num, ".");
+				string str = string.Concat(key, "Info.", index, ".");
 				this[key1].Write(writer, str);
 				key1.Write(writer, str);
-				num++;
+				index++;
 			}
 		}
 	}
