@@ -30,8 +30,8 @@ namespace ValleLia.Tools
 		{
 			// Must stay consistent with Equals: both fields feed the hash, and a null field throws
 			// here.
-			int num = this.CategoryName.GetHashCode();
-			int result = this.PropertyName.GetHashCode() ^ num;
+			int categoryHash = this.CategoryName.GetHashCode();
+			int result = this.PropertyName.GetHashCode() ^ categoryHash;
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -64,17 +64,17 @@ namespace ValleLia.Tools
 			}
 			else
 			{
-				int num;
+				int equal;
 				if (customPropertiesKey.CategoryName == this.CategoryName && customPropertiesKey.PropertyName == this.PropertyName)
 				{
-					num = 1;
+					equal = 1;
 				}
 				else
 				{
-					num = 0;
+					equal = 0;
 				}
 				GC.KeepAlive(this);
-				result = ((byte)num != 0);
+				result = ((byte)equal != 0);
 			}
 			return result;
 		}
