@@ -61,15 +61,15 @@ namespace ValleLia.Tools
                     DataLinkValueOrder.Type type = this.ValueOrder[key];
                     if (type == DataLinkValueOrder.Type.Ascending)
                     {
-                        int num1 = StringConvert.CompareDivideNumber(str2, str1);
-                        if (num1 != 0)
-                            return num1;
+                        int comparison = StringConvert.CompareDivideNumber(str2, str1);
+                        if (comparison != 0)
+                            return comparison;
                     }
                     else if (type == DataLinkValueOrder.Type.Desending)
                     {
-                        int num2 = StringConvert.CompareDivideNumber(str1, str2);
-                        if (num2 != 0)
-                            return num2;
+                        int comparison = StringConvert.CompareDivideNumber(str1, str2);
+                        if (comparison != 0)
+                            return comparison;
                     }
                     else
                     {
