@@ -79,9 +79,9 @@ namespace ValleLia.Tools
       string empty = string.Empty;
       settingsProvider.GetValue(key + nameof (ItemTitle), ref empty);
       this.itemTitle = empty;
-      uint num = 0;
-      settingsProvider.GetValue(key + "ItemId", ref num);
-      this.itemId = num;
+      uint id = 0;
+      settingsProvider.GetValue(key + "ItemId", ref id);
+      this.itemId = id;
       GC.KeepAlive((object) this);
     }
 
@@ -255,9 +255,9 @@ namespace ValleLia.Tools
           str2 = "CircuitNumberSubscriptKey";
       }
       this.itemType = StringConvert.ToEnum<ElectricBoardTypeSettingSecondaryItemType>(str2);
-      uint num = 0;
-      settingsProvider.GetValue(key + "ItemId", ref num);
-      this.itemId = num;
+      uint id = 0;
+      settingsProvider.GetValue(key + "ItemId", ref id);
+      this.itemId = id;
       GC.KeepAlive((object) this);
     }
 
