@@ -295,10 +295,10 @@ namespace ValleLia.Tools
 
             var prefix = key + "PrevPropertyItems" + ".";
             
-            int num = 0;
-            settingsProvider.GetValue (prefix + "Count", ref num);
+            int itemCount = 0;
+            settingsProvider.GetValue (prefix + "Count", ref itemCount);
             
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < itemCount; i++) {
                 string s2 = null;
                 var prefix2 = prefix + i + ".";
                 
@@ -357,11 +357,11 @@ namespace ValleLia.Tools
 
             PrevPropertyItems.Clear();
             
-            int num = 0;
+            int itemCount = 0;
             var prefix = key + "PrevPropertyItems" + ".";
-            reader.ReadInt32 (prefix + "Count", ref num);
+            reader.ReadInt32 (prefix + "Count", ref itemCount);
             {
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < itemCount; i++) {
                     var prefix2 = prefix + i + ".";
                     var item = new PropertyItem();
                     item.Category = "";
