@@ -1145,7 +1145,7 @@ namespace ValleLia.Tools
         /// </summary>
         public uint AddNewItem(Item item)
         {
-            uint num;
+            uint previousMaxID;
             var m = this.maxID;
             this.maxID = m + 1u;
             // The check for a value below the minimum catches a maxID of 0 after a reset or load.
@@ -1159,8 +1159,8 @@ namespace ValleLia.Tools
             {
                 do
                 {
-                    num = this.maxID;
-                    this.maxID = num + 1u;
+                    previousMaxID = this.maxID;
+                    this.maxID = previousMaxID + 1u;
                     if (this.maxID > MaxExternalID || this.maxID < MinExternalID)
                     {
                         this.maxID = MinExternalID;
