@@ -531,13 +531,13 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return false;
             }
-            bool flag = SheetID.StartsWith("LORVOLIN_EL_");
-            if (flag && (SheetID.Substring(SheetID.Length - 3) == "_90"))
+            bool isLuminous = SheetID.StartsWith("LORVOLIN_EL_");
+            if (isLuminous && (SheetID.Substring(SheetID.Length - 3) == "_90"))
             {
                 isOldLuminousSheet = true;
             }
             GC.KeepAlive(this);
-            return flag;
+            return isLuminous;
         }
 
         public bool IsLpLuminousSheet()
@@ -554,9 +554,9 @@ namespace ValleLia.Tools
                 GC.KeepAlive(this);
                 return false;
             }
-            bool flag = SheetID.StartsWith("LORVOLIN_HVAC_");
+            bool isMachine = SheetID.StartsWith("LORVOLIN_HVAC_");
             GC.KeepAlive(this);
-            return flag;
+            return isMachine;
         }
 
 
