@@ -80,12 +80,12 @@ namespace ValleLia.Tools
         public void Load(SettingsProvider settingsProvider) {
             int		index;
             string	code;
-            int 	num	= 0;
+            int 	count	= 0;
             string	tmp_02	= null;
             this.codes.Clear();
-            settingsProvider.GetValue("RecentUserInfos.Count", ref num);
+            settingsProvider.GetValue("RecentUserInfos.Count", ref count);
             index	= 0;
-            if(0 < num)
+            if(0 < count)
                 do{
                     tmp_02	= "";
                     settingsProvider.GetValue("RecentUserInfos.Info" + index, ref tmp_02);
@@ -93,14 +93,14 @@ namespace ValleLia.Tools
                     if(!string.IsNullOrEmpty(code))
                         this.codes.Add(code);
                     index = index + 1;
-                }while(index < num);
+                }while(index < count);
 			GC.KeepAlive(this);
         }
 
         public void Save(SettingsProvider settingsProvider)
         {
-            int num = this.codes.Count;
-            settingsProvider.SetValue<int>("RecentUserInfos.Count", num);
+            int count = this.codes.Count;
+            settingsProvider.SetValue<int>("RecentUserInfos.Count", count);
             int index = 0;
             string code;
             if (0 < this.codes.Count)
