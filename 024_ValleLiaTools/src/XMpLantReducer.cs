@@ -86,12 +86,12 @@ namespace ValleLia.Tools
 		}
 		public override void CorrectSize(OutsideSizeTable outsideSizeTable, SizeTable sizeTable, bool useInsulationThickness, bool isPipingInfo)
 		{
-			double num = Calc.Round(this.Radius2);
-			this.Radius2 = num;
-			this.Radius2 = outsideSizeTable.GetSize(num * 2, 2) * 0.5;
-			double num1 = Calc.Round(this.ReducerDiameter);
-			this.ReducerDiameter = num1;
-			this.ReducerDiameter = outsideSizeTable.GetSize(num1, 2);
+			double radius2 = Calc.Round(this.Radius2);
+			this.Radius2 = radius2;
+			this.Radius2 = outsideSizeTable.GetSize(radius2 * 2, 2) * 0.5;
+			double reducerDiameter = Calc.Round(this.ReducerDiameter);
+			this.ReducerDiameter = reducerDiameter;
+			this.ReducerDiameter = outsideSizeTable.GetSize(reducerDiameter, 2);
 			GC.KeepAlive(this);
 		}
 
