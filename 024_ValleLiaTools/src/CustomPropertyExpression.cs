@@ -66,9 +66,9 @@ namespace ValleLia.Tools
     {
       get
       {
-        int num = this.matchingProperties.Count;
+        int count = this.matchingProperties.Count;
         GC.KeepAlive((object) this);
-        return num;
+        return count;
       }
     }
 
@@ -178,10 +178,10 @@ namespace ValleLia.Tools
       // were read.
       this.matchingProperties.Clear();
       this.matchingExpressions.Clear();
-      int num = 0;
+      int count = 0;
       string str2 = key + "Count";
-      settings.GetValue(str2, ref num);
-      for (int index = 0; index < num; ++index)
+      settings.GetValue(str2, ref count);
+      for (int index = 0; index < count; ++index)
       {
         string str3 = "";
         settings.GetValue(key + "Prop" + index.ToString(), ref str3);
