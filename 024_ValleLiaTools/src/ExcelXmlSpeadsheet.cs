@@ -167,16 +167,16 @@ namespace ValleLia.Tools {
 										}
 										var col = new ExcelXmlColumn();
 										col.StyleID = xnleaf1.GetAttribute( "StyleID", xnleaf0.NamespaceURI );
-										double num = ValleLia.Math.StringConvert.ToDouble( xnleaf1.GetAttribute( "Width", xnleaf0.NamespaceURI ) );
-										col.Width = num;
-										if ( num == 0.0 ) {
+										double width = ValleLia.Math.StringConvert.ToDouble( xnleaf1.GetAttribute( "Width", xnleaf0.NamespaceURI ) );
+										col.Width = width;
+										if ( width == 0.0 ) {
 											col.Width = this.DefaultColumnWidth;
 										}
 										this.Columns.Add( col );
 										// Span counts extra columns beyond this one, so Span 2
 										// adds three columns in total, all with the same width.
-										int num2 = ValleLia.Math.StringConvert.ToInt32( xnleaf1.GetAttribute( "Span", xnleaf0.NamespaceURI ) );
-										for ( int i = 0; i < num2; i++ ) {
+										int span = ValleLia.Math.StringConvert.ToInt32( xnleaf1.GetAttribute( "Span", xnleaf0.NamespaceURI ) );
+										for ( int i = 0; i < span; i++ ) {
 											var up2 = new ExcelXmlColumn();
 											up2.Width = col.Width;
 											this.Columns.Add( up2 );
