@@ -27,8 +27,8 @@ namespace ValleLia.Tools
 			{
 				do
 				{
-					int num = i;
-					string text = key + ".Item" + num;
+					int itemIndex = i;
+					string text = key + ".Item" + itemIndex;
 					string value2 = "";
 					string key3 = text + ".Key";
 					settingsProvider.GetValue(key3, ref value2);
@@ -91,10 +91,10 @@ namespace ValleLia.Tools
 			{
 				foreach (string item in new List<string>(dictionary.Keys))
 				{
-					int num = dictionary[item];
-					if (chenageIndexDic.ContainsKey(num))
+					int oldIndex = dictionary[item];
+					if (chenageIndexDic.ContainsKey(oldIndex))
 					{
-						dictionary[item] = chenageIndexDic[num];
+						dictionary[item] = chenageIndexDic[oldIndex];
 					}
 				}
 				GC.KeepAlive(this);
