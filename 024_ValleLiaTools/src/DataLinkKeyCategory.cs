@@ -74,16 +74,16 @@ namespace ValleLia.Tools
                 return -1;
             if (this.keyCategories.Count != obj.keyCategories.Count)
                 return this.keyCategories.Count.CompareTo(obj.keyCategories.Count);
-            int num1 = 0;
+            int result = 0;
             for (int index = 0; index < this.keyCategories.Count; ++index)
             {
                 if (this.keyCategories[index] != obj.keyCategories[index])
                 {
-                    num1 = StringConvert.CompareDivideNumber(this.keyCategories[index], obj.keyCategories[index]);
+                    result = StringConvert.CompareDivideNumber(this.keyCategories[index], obj.keyCategories[index]);
                     break;
                 }
             }
-            return num1;
+            return result;
         }
 
         public virtual int CompareTo(object obj)
