@@ -566,24 +566,24 @@ namespace ValleLia.Tools
         public  void Write(DictionaryWriter writer, string key)
         {
             KeyValuePair<PropertyKeyInfo, ExternalProperties> pair;
-            int num = 0;
+            int index = 0;
             Dictionary<PropertyKeyInfo, ExternalProperties>.Enumerator enumerator = this.csvDataDict.GetEnumerator();
             while (enumerator.MoveNext() == true)
             {
                 pair = enumerator.Current;
                 string k1, keyItem;
-                keyItem = string.Format("{0}item{1}.", key, num);
+                keyItem = string.Format("{0}item{1}.", key, index);
                 k1 = "k.";
                 pair.Key.Write(writer, keyItem + k1);
                 string v1;
                 v1 = "v.";
                 pair.Value.Write(writer, keyItem + v1);
-                ++num;
+                ++index;
             }
            
             // The count is written last, from the number of entries actually written; Read depends
             // on this entry to know how many to load.
-            writer.WriteInt32(key + "Count", num);
+            writer.WriteInt32(key + "Count", index);
             GC.KeepAlive(this);
         }
     }
