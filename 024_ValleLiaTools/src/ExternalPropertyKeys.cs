@@ -265,17 +265,17 @@ namespace ValleLia.Tools
             var ids = new List<string>();
             foreach (ExternalPropertyKey key in this)
             {
-                bool flag;
+                bool taken;
                 var id = key.PropertyID;
                 int i = 2;
-                flag = ids.Contains(id);
-                while (flag)
+                taken = ids.Contains(id);
+                while (taken)
                 {
                     // Later duplicates get "(2)", "(3)", ...; e.g. three keys with path "A" become
                     // "A", "A(2)", "A(3)". A suffixed name already in use is skipped.
                     id = string.Concat(key.PropertyID, "(", i, ")");
                     ++i;
-                    flag = ids.Contains(id);
+                    taken = ids.Contains(id);
                 }
                 ids.Add(id);
                 key.PropertyID = id;
