@@ -41,7 +41,7 @@ namespace ValleLia.Tools
         {
             // Stays true when the file is missing, so a first run creates the file with default
             // values.
-            bool flag = true;
+            bool needsSave = true;
             if (File.Exists(path))
             {
                 try
@@ -102,15 +102,15 @@ namespace ValleLia.Tools
                     sr = null;
                     // A missing or empty GUID counts as a failed load, so the file is rewritten
                     // below with a fresh GUID.
-                    flag = string.IsNullOrEmpty(GUID);
+                    needsSave = string.IsNullOrEmpty(GUID);
                 }
                 catch (Exception ex)
                 {
                     string message = ex.Message;
                 }
                 // Returning here skips the rewrite only when the file existed, read without an
-                // exception and held a GUID; any exception leaves flag true and forces a save.
-                if (!flag) return;
+                // exception and held a GUID; any exception leaves needsSave true and forces a save.
+                if (!needsSave) return;
             }
 
             Save();
