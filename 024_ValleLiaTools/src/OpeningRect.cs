@@ -286,10 +286,10 @@ namespace ValleLia.Tools
 				if(point2DArray2.Count >= 3)
 				{
 					Point2DArray point2DArray3 = new Point2DArray();
-					Point2D[] array2 = new Point2D[2];
-					array2[0] = sp;
-					array2[1] = ep;
-					point2DArray3.Add(array2);
+					Point2D[] segment = new Point2D[2];
+					segment[0] = sp;
+					segment[1] = ep;
+					point2DArray3.Add(segment);
 					point2DArrayArray.Add(point2DArray3);
 					// Twisted outlines are split into simple areas, and every piece so far is cut
 					// by each area in turn.
