@@ -284,9 +284,9 @@ namespace ValleLia.Tools
                 }
             // Tries タブ(1), タブ(2), and so on; if all up to 999 are taken the title stays at タブ(999)
             // even though it repeats.
-            for (int num = 1; num < 1000; num++)
+            for (int suffix = 1; suffix < 1000; suffix++)
             {
-                string title = "タブ" + "(" + num + ")";
+                string title = "タブ" + "(" + suffix + ")";
                 dset.TabTitle = title;
                 if (!tabtitles.Contains(title)) break;
             }
@@ -313,9 +313,9 @@ namespace ValleLia.Tools
                 }
             // Same numbering as for tabs: the first free リスト(n) for n from 1 to 999, otherwise
             // リスト(999).
-            for (int num = 1; num < 1000; num++)
+            for (int suffix = 1; suffix < 1000; suffix++)
             {
-                string title = "リスト" + "(" + num + ")";
+                string title = "リスト" + "(" + suffix + ")";
                 info.Title = title;
                 if (!titles.Contains(title)) break;
             }
