@@ -61,9 +61,9 @@ namespace ValleLia.Tools {
 
     [return: MarshalAs(UnmanagedType.U1)]
     public bool ContainsConstructDivisionLevel(UInt32 constructDivisionID) {
-      bool flag = this.constructDivisionLevels.ContainsKey(constructDivisionID);
+      bool contains = this.constructDivisionLevels.ContainsKey(constructDivisionID);
       GC.KeepAlive(this);
-      return flag;
+      return contains;
     }
 
     /// <summary>
