@@ -206,9 +206,9 @@ namespace ValleLia.Tools
         {
             ZoneCategory zoneCategory = this[categoryName];
             if (zoneCategory == null) return false;
-            Boolean flag = zoneCategory.Contains(name);
+            Boolean contains = zoneCategory.Contains(name);
             GC.KeepAlive(this);
-            return flag;
+            return contains;
         }
 
         /// <summary>
@@ -504,9 +504,9 @@ namespace ValleLia.Tools
         {
             ZoneCategory category = this["___ROOM___"];
             if (category == null) return false;
-            Boolean flag = category.Contains(roomName);
+            Boolean contains = category.Contains(roomName);
             GC.KeepAlive(this);
-            return flag;
+            return contains;
         }
 
         /// <summary>
