@@ -58,14 +58,14 @@ namespace ValleLia.Tools
 			writer.Write(this.version);
 			writer.Write(symbolItems.Count);
 
-			int num = 0;
+			int index = 0;
 			foreach (DesignSymbolItem current in symbolItems)
 			{
 				// Items are keyed by their index, so item 0 writes entries such as "0.Name".
-				string key = string.Format("{0}.", num);
+				string key = string.Format("{0}.", index);
 				current.Write(this, key);
 				this.WriteValues(writer);
-				num++;
+				index++;
 			}
 			this.End();
 		}
