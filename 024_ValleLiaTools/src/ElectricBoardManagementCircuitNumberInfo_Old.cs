@@ -340,10 +340,10 @@ namespace ValleLia.Tools
 			{
 				foreach (string text in extensionColumnDatas.Keys) {
 					if (!string.IsNullOrEmpty(text)) {
-						string text2 = extensionColumnDatas[text];
-						if (!string.IsNullOrEmpty(text2)) {
+						string value = extensionColumnDatas[text];
+						if (!string.IsNullOrEmpty(value)) {
 							writer.WriteString((key + "Extension." + i + "." + "TypeName"), text);
-							writer.WriteString((key + "Extension." + i + "." + "Value"), text2);
+							writer.WriteString((key + "Extension." + i + "." + "Value"), value);
 							i = i + 1;
 						}
 					}
