@@ -34,9 +34,9 @@ namespace ValleLia.Tools {
 		public static ExternalDocumentPropertyLayout Read(DictionaryReader reader, string key) {
 			string text = "";
 			reader.ReadString(key + "g", ref text);
-			string text2 = "";
-			reader.ReadString(key + "n", ref text2);
-			return new ExternalDocumentPropertyLayout(text, text2);
+			string name = "";
+			reader.ReadString(key + "n", ref name);
+			return new ExternalDocumentPropertyLayout(text, name);
 		}
 
 		public void Write(DictionaryWriter writer, string key) {
