@@ -384,7 +384,7 @@ namespace ValleLia.Tools
             ItemEntry entry;
             int i;
             int j;
-            int num = 0;
+            int count = 0;
             string str = null;
 
             items.Clear();
@@ -392,8 +392,8 @@ namespace ValleLia.Tools
             // upgrade step in Convert.
             version = 1;
             settings.GetValue(key + "Version", ref version);
-            settings.GetValue(key + "Count", ref num);
-            for (i = 0; i < num; i++)
+            settings.GetValue(key + "Count", ref count);
+            for (i = 0; i < count; i++)
             {
                 entry = new ItemEntry();
                 entry.Items = new ExternalPropertyItems();
