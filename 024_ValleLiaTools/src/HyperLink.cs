@@ -112,7 +112,7 @@ namespace ValleLia.Tools
         {
             string path = Path;
             string relative;
-            bool flag = false;
+            bool isRelative = false;
             // A relative path is written only when asked for, with no cloud service and a
             // successful conversion. Otherwise the path is written as is, with Relative set to
             // false.
@@ -122,7 +122,7 @@ namespace ValleLia.Tools
                 if (relative != null)
                 {
                     path = relative;
-                    flag = true;
+                    isRelative = true;
                 }
             }
             string name = Name;
@@ -130,7 +130,7 @@ namespace ValleLia.Tools
             writer.WriteString(key + "Path", path);
             bool relativePath = RelativePath;
             writer.WriteBoolean(key + "RelativePath", relativePath);
-            writer.WriteBoolean(key + "Relative", flag);
+            writer.WriteBoolean(key + "Relative", isRelative);
             GC.KeepAlive(this);
         }
     }
