@@ -156,12 +156,12 @@ namespace ValleLia.Tools
             {
                 throw new ApplicationException("Rebroの自動接続の設定でないファイルが指定されました。");
             }
-            List<AutomaticConnectionSetting> list2 = new List<AutomaticConnectionSetting>();
+            List<AutomaticConnectionSetting> settings = new List<AutomaticConnectionSetting>();
             foreach (AutomaticConnectionData item in list)
             {
-                list2.Add(item.CreateConvertedSetting());
+                settings.Add(item.CreateConvertedSetting());
             }
-            return list2;
+            return settings;
         }
 
         /// <summary>
