@@ -256,9 +256,9 @@ namespace ValleLia.Tools
 			for (i = 0; i < this.ascOrderFlags.Length; ++i)
 			{
 				// 昇順フラグを保存しておく
-				bool flag = this.ascOrderFlags[i];
+				bool ascending = this.ascOrderFlags[i];
 				string flag_key = baseKey + ".AscOrderFlag." + i;
-				settings.SetValue(flag_key, flag);
+				settings.SetValue(flag_key, ascending);
 			}	// for (i = 0; i < this.ascOrderFlags.Length; ++i)
 		}	//  public void Save(string baseKey, SettingsProvider settings)
 
