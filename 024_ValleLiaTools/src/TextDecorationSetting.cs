@@ -86,10 +86,10 @@ public class TextDecorationSetting {
         key2 = key + "FixPos";
         settingsProvider.GetValue(key2, ref defaultValue3);
         this.IsFixPos = defaultValue3;
-        string text2 = "Common";
+        string viewType = "Common";
         key2 = key + "ViewType";
-        settingsProvider.GetValue(key2, ref text2);
-        this.ViewType = text2;
+        settingsProvider.GetValue(key2, ref viewType);
+        this.ViewType = viewType;
         GC.KeepAlive(this);
     }
 
