@@ -635,13 +635,13 @@ namespace ValleLia.Tools
                         }
                     }
 
-                    foreach (int num2 in item.Connections)
+                    foreach (int connectionID in item.Connections)
                     {
                         // Negative IDs mean "unconnected", the same -1 that BlockToSocket leaves
                         // behind, so they are not followed.
-                        if ((exists.Contains(num2) == false) && (num2 >= 0))
+                        if ((exists.Contains(connectionID) == false) && (connectionID >= 0))
                         {
-                            list.Add(num2);
+                            list.Add(connectionID);
                         }
                     }
                 }
