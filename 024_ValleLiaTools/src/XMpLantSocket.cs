@@ -32,9 +32,9 @@ namespace ValleLia.Tools
 		}
 		public override void CorrectSize(OutsideSizeTable outsideSizeTable, SizeTable sizeTable, bool useInsulationThickness, bool isPipingInfo)
 		{
-			double num = Calc.Round(this.size);
-			this.size = num;
-			this.size = outsideSizeTable.GetSize(num * 2, 2);
+			double roundedSize = Calc.Round(this.size);
+			this.size = roundedSize;
+			this.size = outsideSizeTable.GetSize(roundedSize * 2, 2);
 			GC.KeepAlive(this);
 		}
 
