@@ -153,8 +153,8 @@ namespace ValleLia.Tools {
             }
 
             {
-                int num = items.Count;
-                writer.WriteInt32(key + "Count", num);
+                int count = items.Count;
+                writer.WriteInt32(key + "Count", count);
             }
             for ( int i = 0; i < items.Count; i++ ) {
                 string delimiter = ".";
