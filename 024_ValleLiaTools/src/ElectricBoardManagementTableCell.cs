@@ -33,12 +33,12 @@ namespace ValleLia.Tools
             }
             string text = "ValleLia.Tools";
             // Renaming a cell class or an enum member breaks this lookup with no compile error.
-            string text2 = text + ".ElectricBoardManagementTable" + cellType.ToString() + "Cell";
+            string typeName = text + ".ElectricBoardManagementTable" + cellType.ToString() + "Cell";
             ElectricBoardManagementTableCell electricBoardManagementTableCell = null;
             try
             {
                 object[] args = new object[1] { boardManagementInfo };
-                return AppDomain.CurrentDomain.CreateInstanceAndUnwrap(text, text2, false, System.Reflection.BindingFlags.Default, null, args, null, null) as ElectricBoardManagementTableCell;
+                return AppDomain.CurrentDomain.CreateInstanceAndUnwrap(text, typeName, false, System.Reflection.BindingFlags.Default, null, args, null, null) as ElectricBoardManagementTableCell;
             }
             catch (Exception ex)
             {
