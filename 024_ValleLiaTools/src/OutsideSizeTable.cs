@@ -78,10 +78,10 @@ namespace ValleLia.Tools
                 GC.KeepAlive((object)this);
                 return 0.0;
             }
-            double num = 0.0;
+            double lastSize = 0.0;
             foreach (OutsideSizeData outsideSizeData in sizes)
             {
-                num = outsideSizeData.Size;
+                lastSize = outsideSizeData.Size;
                 if (outsideSizeData.OutsideSize + epsilon >= sizeValue)
                 {
                     GC.KeepAlive((object)this);
@@ -89,7 +89,7 @@ namespace ValleLia.Tools
                 }
             }
             GC.KeepAlive((object)this);
-            return num;
+            return lastSize;
         }
 
         /// <summary>
