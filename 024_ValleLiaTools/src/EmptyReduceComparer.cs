@@ -55,9 +55,9 @@ namespace ValleLia.Tools
             }
             // Both are non-null and non-empty here, so the wrapped comparer never sees null or
             // empty input.
-            int num = this.comparer.Compare(x, y);
+            int comparison = this.comparer.Compare(x, y);
             GC.KeepAlive((object)this);
-            return num;
+            return comparison;
         }
     }
 }
