@@ -99,8 +99,8 @@ namespace ValleLia.Tools
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool IsEqual(HyperLinks source)
         {
-            int num = source.items.Count;
-            if (items.Count != num)
+            int sourceCount = source.items.Count;
+            if (items.Count != sourceCount)
             {
                 GC.KeepAlive(this);
                 return false;
