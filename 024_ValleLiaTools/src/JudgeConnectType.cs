@@ -28,9 +28,9 @@ namespace ValleLia.Tools
                 return false;
             }
             // Only the key set matters; each value is stored as both key and value.
-            bool flag = this.judgeDic[key].ContainsKey(value);
+            bool contains = this.judgeDic[key].ContainsKey(value);
             GC.KeepAlive((object)this);
-            return flag;
+            return contains;
         }
 
         public bool IsRectDuctFlangeConnectType(string value)
