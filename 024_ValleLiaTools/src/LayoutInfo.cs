@@ -229,9 +229,9 @@ namespace ValleLia.Tools
             // notice.
             string[] files = System.IO.Directory.GetFiles(folderName, "*.dat");
 
-            for (int num = 0; num < files.Length; ++num)
+            for (int fileIndex = 0; fileIndex < files.Length; ++fileIndex)
             {
-                LayoutInfo layoutInfo = LayoutInfo.Create(files[num]);
+                LayoutInfo layoutInfo = LayoutInfo.Create(files[fileIndex]);
                 if (layoutInfo != null)
                 {
                     Add(layoutInfo);
