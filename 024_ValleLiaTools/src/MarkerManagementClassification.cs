@@ -268,8 +268,8 @@ namespace ValleLia.Tools
 				GC.KeepAlive(this);
 				return false;
 			}
-			int num = source.tabs.Count;
-			if (tabs.Count != num) {
+			int sourceTabCount = source.tabs.Count;
+			if (tabs.Count != sourceTabCount) {
 				GC.KeepAlive(this);
 				return false;
 			}
