@@ -263,8 +263,8 @@ namespace ValleLia.Tools
 				GC.KeepAlive(this);
 				return false;
 			}
-			int num = source.markers.Count;
-			if (markers.Count != num) {
+			int sourceMarkerCount = source.markers.Count;
+			if (markers.Count != sourceMarkerCount) {
 				GC.KeepAlive(this);
 				return false;
 			}
