@@ -174,8 +174,8 @@ namespace ValleLia.Tools
                 PropertyInfo info = (PropertyInfo)obj;
                 // Lower SortNo sorts first; equal SortNo returns 0, and their relative order then
                 // depends on the sort algorithm.
-                int num = this.SortNo;
-                return num.CompareTo(info.SortNo);
+                int sortNo = this.SortNo;
+                return sortNo.CompareTo(info.SortNo);
             }
             // Returning -1 for other types means this instance always claims to come first, so
             // mixed lists may not sort consistently.
