@@ -590,7 +590,7 @@ namespace ValleLia.Tools
       try
       {
         if (type.IsEnum) return (T)Enum.Parse(type, data);
-        if (type == typeof(bool)) { bool flag = false; GetValue(key, ref flag); return (T)(object)flag; }
+        if (type == typeof(bool)) { bool boolValue = false; GetValue(key, ref boolValue); return (T)(object)boolValue; }
         return (T)Convert.ChangeType(data, type, System.Globalization.CultureInfo.InvariantCulture);
       }
       catch (Exception) { return default(T); }
