@@ -20,8 +20,8 @@ namespace ValleLia.Drawing
 		public void AddEdgeMark(EdgeMark.Type markType, EdgeMark.Direction direction, EdgeMark.Size size, Point point, Point vector, Point normal)
 		{
 			// markType is one-based. The value 1 maps to case 0, and unknown values draw nothing.
-			int num = (int)markType - 1;
-			switch (num)
+			int markIndex = (int)markType - 1;
+			switch (markIndex)
 			{
 			default:
 				return;
@@ -32,12 +32,12 @@ namespace ValleLia.Drawing
 				// Width split half to each side.
 				Point w_YVector = Point.Cross(normal, vector);
 				PointArray pointArray = new PointArray();
-				double num2 = size.Width * 0.5;
-				double num3 = -size.Length;
-				Point point2 = vector * num3 + w_YVector * num2 + point;
+				double halfWidth = size.Width * 0.5;
+				double backLength = -size.Length;
+				Point point2 = vector * backLength + w_YVector * halfWidth + point;
 				pointArray.Add(point2);
 				pointArray.Add(point);
-				Point point3 = vector * num3 + w_YVector * -num2 + point;
+				Point point3 = vector * backLength + w_YVector * -halfWidth + point;
 				pointArray.Add(point3);
 				AddPolyline(pointArray, false);
 				return;
@@ -47,14 +47,14 @@ namespace ValleLia.Drawing
 			case 1:
 			{
 				Point w_YVector2 = Point.Cross(normal, vector);
-				double num4 = size.Width * 0.5;
-				Point point4 = w_YVector2 * num4;
+				double halfWidth2 = size.Width * 0.5;
+				Point point4 = w_YVector2 * halfWidth2;
 				float length = size.Length;
-				double num5 = length;
-				Point point5 = vector * num5 + point4 + point;
+				double markLength = length;
+				Point point5 = vector * markLength + point4 + point;
 				AddLine(point, point5);
-				Point point6 = w_YVector2 * -num4;
-				Point point7 = vector * num5 + point6 + point;
+				Point point6 = w_YVector2 * -halfWidth2;
+				Point point7 = vector * markLength + point6 + point;
 				AddLine(point, point7);
 				Point point8 = vector * (length * 2.0) + point;
 				AddLine(point, point8);
@@ -88,13 +88,13 @@ namespace ValleLia.Drawing
 				Point w_YVector3 = Point.Cross(normal, vector);
 				PointArray pointArray2 = new PointArray();
 				pointArray2.Add(point);
-				double num6 = size.Width * 0.5;
-				Point point9 = w_YVector3 * num6;
-				double num7 = -size.Length;
-				Point point10 = vector * num7 + point9 + point;
+				double halfWidth3 = size.Width * 0.5;
+				Point point9 = w_YVector3 * halfWidth3;
+				double backLength2 = -size.Length;
+				Point point10 = vector * backLength2 + point9 + point;
 				pointArray2.Add(point10);
-				Point point11 = w_YVector3 * -num6;
-				Point point12 = vector * num7 + point11 + point;
+				Point point11 = w_YVector3 * -halfWidth3;
+				Point point12 = vector * backLength2 + point11 + point;
 				pointArray2.Add(point12);
 				AddPolyline(pointArray2, true);
 				return;
@@ -104,13 +104,13 @@ namespace ValleLia.Drawing
 				Point w_YVector4 = Point.Cross(normal, vector);
 				PointArray pointArray3 = new PointArray();
 				pointArray3.Add(point);
-				double num8 = size.Width * 0.5;
-				Point point13 = w_YVector4 * num8;
-				double num9 = -size.Length;
-				Point point14 = vector * num9 + point13 + point;
+				double halfWidth4 = size.Width * 0.5;
+				Point point13 = w_YVector4 * halfWidth4;
+				double backLength3 = -size.Length;
+				Point point14 = vector * backLength3 + point13 + point;
 				pointArray3.Add(point14);
-				Point point15 = w_YVector4 * -num8;
-				Point point16 = vector * num9 + point15 + point;
+				Point point15 = w_YVector4 * -halfWidth4;
+				Point point16 = vector * backLength3 + point15 + point;
 				pointArray3.Add(point16);
 				AddFillPolygon(pointArray3);
 				return;
@@ -120,24 +120,24 @@ namespace ValleLia.Drawing
 				// For this mark only Width is used. It sets both the along and across offsets, so
 				// the stroke is a diagonal of a Width-by-Width square centred on the point.
 				Point w_XVector = Point.Cross(normal, vector);
-				double num10 = size.Width * 0.5;
-				Point point17 = w_XVector * num10;
-				Point point18 = vector * num10 + point17 + point;
-				double num11 = -num10;
-				Point point19 = w_XVector * num11;
-				Point point20 = vector * num11 + point19 + point;
+				double halfWidth5 = size.Width * 0.5;
+				Point point17 = w_XVector * halfWidth5;
+				Point point18 = vector * halfWidth5 + point17 + point;
+				double negHalfWidth = -halfWidth5;
+				Point point19 = w_XVector * negHalfWidth;
+				Point point20 = vector * negHalfWidth + point19 + point;
 				AddLine(point20, point18);
 				return;
 			}
 			case 7:
 			{
 				Point w_XVector2 = Point.Cross(normal, vector);
-				double num12 = size.Width * 0.5;
-				double num13 = -num12;
-				Point point21 = w_XVector2 * num13;
-				Point point22 = vector * num12 + point21 + point;
-				Point point23 = w_XVector2 * num12;
-				Point point24 = vector * num13 + point23 + point;
+				double halfWidth6 = size.Width * 0.5;
+				double negHalfWidth2 = -halfWidth6;
+				Point point21 = w_XVector2 * negHalfWidth2;
+				Point point22 = vector * halfWidth6 + point21 + point;
+				Point point23 = w_XVector2 * halfWidth6;
+				Point point24 = vector * negHalfWidth2 + point23 + point;
 				AddLine(point24, point22);
 				return;
 			}
@@ -145,17 +145,17 @@ namespace ValleLia.Drawing
 			{
 				// The two crossing diagonals form an X centred on the point.
 				Point w_XVector3 = Point.Cross(normal, vector);
-				double num14 = size.Width * 0.5;
-				Point point25 = w_XVector3 * num14;
-				Point point26 = vector * num14 + point25 + point;
-				double num15 = -num14;
-				Point point27 = w_XVector3 * num15;
-				Point point28 = vector * num15 + point27 + point;
+				double halfWidth7 = size.Width * 0.5;
+				Point point25 = w_XVector3 * halfWidth7;
+				Point point26 = vector * halfWidth7 + point25 + point;
+				double negHalfWidth3 = -halfWidth7;
+				Point point27 = w_XVector3 * negHalfWidth3;
+				Point point28 = vector * negHalfWidth3 + point27 + point;
 				AddLine(point28, point26);
-				Point point29 = w_XVector3 * num15;
-				Point point30 = vector * num14 + point29 + point;
-				Point point31 = w_XVector3 * num14;
-				Point point32 = vector * num15 + point31 + point;
+				Point point29 = w_XVector3 * negHalfWidth3;
+				Point point30 = vector * halfWidth7 + point29 + point;
+				Point point31 = w_XVector3 * halfWidth7;
+				Point point32 = vector * negHalfWidth3 + point31 + point;
 				AddLine(point32, point30);
 				return;
 			}
@@ -200,10 +200,10 @@ namespace ValleLia.Drawing
 				PointArray pointArray5 = new PointArray();
 				pointArray5.Add(point);
 				Point point34 = w_p2 * (size.Width * 0.5);
-				double num16 = -size.Length;
-				Point point35 = vector * num16 + point34 + point;
+				double backLength4 = -size.Length;
+				Point point35 = vector * backLength4 + point34 + point;
 				pointArray5.Add(point35);
-				Point pt2 = vector * num16 + point;
+				Point pt2 = vector * backLength4 + point;
 				pointArray5.Add(pt2);
 				AddPolyline(pointArray5, false);
 				return;
@@ -261,12 +261,12 @@ namespace ValleLia.Drawing
 
 			// The differences are taken in double, so the length test is not done in single
 			// precision.
-			double num = (double)e.X - (double)s.X;
-			double num2 = (double)e.Y - (double)s.Y;
-			double num3 = System.Math.Sqrt(num2 * num2 + num * num);
+			double dx = (double)e.X - (double)s.X;
+			double dy = (double)e.Y - (double)s.Y;
+			double lineLength = System.Math.Sqrt(dy * dy + dx * dx);
 			
 			// Lines over 1e8 units are not drawn. Only their end points are kept as dummy points.
-			if (num3 > 1E+08)
+			if (lineLength > 1E+08)
 			{
 				this.AddDummyPoint(s.Cast);
 				this.AddDummyPoint(e.Cast);
@@ -288,24 +288,24 @@ namespace ValleLia.Drawing
 
 
 			var point = new System.Drawing.PointF();
-			double num4 = 0.0;
+			double cutDistance = 0.0;
 			// Lines longer than 1000 units are cut into 1000-unit two-point segments. Each cut
 			// point is added twice, as the end of one segment and the start of the next. Example:
 			// a 2500-unit line gives 3 segments and 6 points, with one count of 2 per segment.
-			if (num3 - 0.0 > 1000.0)
+			if (lineLength - 0.0 > 1000.0)
 			{
 				do
 				{
-					num4 += 1000.0;
-					double num5 = num4 / num3;
+					cutDistance += 1000.0;
+					double ratio = cutDistance / lineLength;
 					
-					point.X = (float)((double)(float)s.X + (double)((float)(num5 * num)));
-					point.Y = (float)((double)(float)s.Y + (double)((float)(num5 * num2)));
+					point.X = (float)((double)(float)s.X + (double)((float)(ratio * dx)));
+					point.Y = (float)((double)(float)s.Y + (double)((float)(ratio * dy)));
 					polylinePoints.Add(point);
 					polylineCounts.Add(2);
 					polylinePoints.Add(point);
 				}
-				while (num3 - num4 > 1000.0);
+				while (lineLength - cutDistance > 1000.0);
 			}
 			polylinePoints.Add( e.Cast);
 			polylineCounts.Add(2);
@@ -322,11 +322,11 @@ namespace ValleLia.Drawing
 				return;
 			}
 
-			double num = e.X - s.X;
-			double num2 = e.Y - s.Y;
-			double num3 = System.Math.Sqrt(num2 * num2 + num * num);
+			double dx = e.X - s.X;
+			double dy = e.Y - s.Y;
+			double length = System.Math.Sqrt(dy * dy + dx * dx);
 			
-			if (num3 > 1E+08)
+			if (length > 1E+08)
 			{
 				AddDummyPoint(s.Cast);
 				AddDummyPoint(e.Cast);
@@ -348,20 +348,20 @@ namespace ValleLia.Drawing
 
 
 			var point = new System.Drawing.PointF();
-			double num4 = 0.0;
-			if (num3 - 0.0 > 1000.0)
+			double cutDistance = 0.0;
+			if (length - 0.0 > 1000.0)
 			{
 				do
 				{
-					num4 += 1000.0;
-					double num5 = num4 / num3;
-					point.X = (float)((double)(float)s.X + (double)((float)(num5 * num)));
-					point.Y = (float)((double)(float)s.Y + (double)((float)(num5 * num2)));
+					cutDistance += 1000.0;
+					double ratio = cutDistance / length;
+					point.X = (float)((double)(float)s.X + (double)((float)(ratio * dx)));
+					point.Y = (float)((double)(float)s.Y + (double)((float)(ratio * dy)));
 					polylinePoints.Add(point);
 					polylineCounts.Add(2);
 					polylinePoints.Add(point);
 				}
-				while (num3 - num4 > 1000.0);
+				while (length - cutDistance > 1000.0);
 			}
 			polylinePoints.Add( e.Cast);
 			polylineCounts.Add(2);
@@ -601,24 +601,24 @@ namespace ValleLia.Drawing
 			
 			List<System.Drawing.PointF> list = new List<System.Drawing.PointF>();
 			
-			double num = arc.SweepAngle;
-			double num2 = num;
-			if (num2 < 0.0)
+			double totalSweep = arc.SweepAngle;
+			double absSweep = totalSweep;
+			if (absSweep < 0.0)
 			{
-				num2 = - num2;
+				absSweep = - absSweep;
 			}
 			// The sweep is split into ceil(|sweep| / 90) segments so that no cubic Bezier spans
 			// more than a quarter turn. Example: a sweep of 200 degrees gives 3 segments of 66.67
 			// degrees each, and a sweep of -90 gives 1 segment.
-			int num3 = (int)(num2 / 90.0);
-			if (((double)num3) * 90.0 < num2)
+			int segmentCount = (int)(absSweep / 90.0);
+			if (((double)segmentCount) * 90.0 < absSweep)
 			{
-				num3++;
+				segmentCount++;
 			}
 			
 			// Only a sweep of exactly zero reaches here with no segments. It would leave an empty
 			// spline, so the start point is recorded as a dummy point instead.
-			if (num3 == 0)
+			if (segmentCount == 0)
 			{
 				AddDummyPoint(arc.S.Cast);
 				GC.KeepAlive(this);
@@ -627,21 +627,21 @@ namespace ValleLia.Drawing
 
 			// The signed segment angle is kept, so a negative sweep walks backwards from the start
 			// angle.
-			double num4 = Angle.ToRadian(num / ((double)num3));
-			double num5 = Angle.ToRadian(arc.StartAngle);
+			double segmentAngle = Angle.ToRadian(totalSweep / ((double)segmentCount));
+			double currentAngle = Angle.ToRadian(arc.StartAngle);
 			
 			Point point3 = arc.Vector * arc.Radius;
 			Point point2 = arc.YVector * arc.Radius;
 			
-			double num11 = System.Math.Cos(num4);
-			double num12 = System.Math.Sin(num4);
-			double num13 = num4 * 0.5;
-			double num14 = System.Math.Cos(num13);
+			double cosSegment = System.Math.Cos(segmentAngle);
+			double sinSegment = System.Math.Sin(segmentAngle);
+			double halfSegment = segmentAngle * 0.5;
+			double cosHalf = System.Math.Cos(halfSegment);
 			
-			// Magnitude of the Bezier control handles for one segment of `num4` radians, as a
+			// Magnitude of the Bezier control handles for one segment of `segmentAngle` radians, as a
 			// fraction of the radius. For a 90 degree segment this gives about 0.5523, the same
 			// factor AddCircle hard-codes as 0.552284749.
-			double num15 = (System.Math.Sin(num13) * 2.0 - num12) * 4.0 / 3.0 - (num11 + 1.0 - num14 * 2.0) * (num11 * 4.0) / num12 / 3.0;
+			double handleLength = (System.Math.Sin(halfSegment) * 2.0 - sinSegment) * 4.0 / 3.0 - (cosSegment + 1.0 - cosHalf * 2.0) * (cosSegment * 4.0) / sinSegment / 3.0;
 			
 			Point wPoint = new Point();
 			Point wPoint4 = new Point();
@@ -649,42 +649,42 @@ namespace ValleLia.Drawing
 			Point wPoint2 = new Point();
 			
 			wPoint = arc.Center;
-			Point point4 = point3 * System.Math.Cos(num5);
+			Point point4 = point3 * System.Math.Cos(currentAngle);
 			wPoint.op_AdditionAssignment(point4);
-			Point point5 = point2 * System.Math.Sin(num5);
+			Point point5 = point2 * System.Math.Sin(currentAngle);
 			wPoint.op_AdditionAssignment(point5);
 			
 			// Each pass adds the segment start, the start plus its tangent handle, and the end
 			// plus its tangent handle. The shared end point is added only as the next segment's
 			// start. The list therefore always holds 3 * segments + 1 points, the layout
 			// AddSplinePoints' consumer reads as chained cubic Beziers.
-			if (0 < num3)
+			if (0 < segmentCount)
 			{
-				int num16 = num3;
+				int remaining = segmentCount;
 				do
 				{
 					// The tangent at the start lies a quarter turn ahead of the radius direction.
 					// At the segment end it lies a quarter turn behind, so that handle points back
 					// along the curve.
-					double num17 = num5 + 1.5707963267948966;
-					double num18 = System.Math.Cos(num17);
-					double num19 = System.Math.Sin(num17);
-					Point point6 = point2 * num19;
-					wPoint4 = point3 * num18 + point6;
-					wPoint4.op_MultiplicationAssignment(num15);
+					double startTangentAngle = currentAngle + 1.5707963267948966;
+					double tangentCos = System.Math.Cos(startTangentAngle);
+					double tangentSin = System.Math.Sin(startTangentAngle);
+					Point point6 = point2 * tangentSin;
+					wPoint4 = point3 * tangentCos + point6;
+					wPoint4.op_MultiplicationAssignment(handleLength);
 
-					double num20 = num5 + num4;
-					double num21 = num20 - 1.5707963267948966;
-					num18 = System.Math.Cos(num21);
-					num19 = System.Math.Sin(num21);
-					Point point7 = point2 * num19;
-					wPoint3 = point3 * num18 + point7;
-					wPoint3.op_MultiplicationAssignment(num15);
+					double endAngle = currentAngle + segmentAngle;
+					double endTangentAngle = endAngle - 1.5707963267948966;
+					tangentCos = System.Math.Cos(endTangentAngle);
+					tangentSin = System.Math.Sin(endTangentAngle);
+					Point point7 = point2 * tangentSin;
+					wPoint3 = point3 * tangentCos + point7;
+					wPoint3.op_MultiplicationAssignment(handleLength);
 
 					wPoint2 = arc.Center;
-					Point point8 = point3 * System.Math.Cos(num20);
+					Point point8 = point3 * System.Math.Cos(endAngle);
 					wPoint2.op_AdditionAssignment(point8);
-					Point point9 = point2 * System.Math.Sin(num20);
+					Point point9 = point2 * System.Math.Sin(endAngle);
 					wPoint2.op_AdditionAssignment(point9);
 					
 					list.Add(wPoint.Cast);
@@ -693,11 +693,11 @@ namespace ValleLia.Drawing
 					Point wPoint6 = wPoint3 + wPoint2;
 					list.Add(wPoint6.Cast);
 
-					num5 = num20;
+					currentAngle = endAngle;
 					wPoint = wPoint2;
-					num16 += -1;
+					remaining += -1;
 				}
-				while (num16 != 0);
+				while (remaining != 0);
 			}
 			list.Add(wPoint.Cast);
 
@@ -761,39 +761,39 @@ namespace ValleLia.Drawing
 			// Angles are converted to eccentric (parametric) angles, because the Bezier
 			// construction below works on the parameter of Vector*XRadius*cos +
 			// YVector*YRadius*sin and not on the true polar angle.
-			double num = Angle.ToEccentric(ellipseArc.XRadius, ellipseArc.YRadius, ellipseArc.StartAngle);
-			double num2 = Angle.ToEccentric(ellipseArc.XRadius, ellipseArc.YRadius, ellipseArc.SweepAngle + ellipseArc.StartAngle) - num;
+			double eccentricStart = Angle.ToEccentric(ellipseArc.XRadius, ellipseArc.YRadius, ellipseArc.StartAngle);
+			double eccentricSweep = Angle.ToEccentric(ellipseArc.XRadius, ellipseArc.YRadius, ellipseArc.SweepAngle + ellipseArc.StartAngle) - eccentricStart;
 			
-			double num3 = num2;
-			if (num2 < 0.0)
+			double absSweep = eccentricSweep;
+			if (eccentricSweep < 0.0)
 			{
-				num3 = -num2;
+				absSweep = -eccentricSweep;
 			}
 			// The same quarter-turn segment rule as AddArc, applied to the eccentric sweep, so one
 			// segment never exceeds 90 parametric degrees.
-			int num4 = (int)(num3 / 90.0);
-			if (((double)num4) * 90.0 < num3)
+			int segmentCount = (int)(absSweep / 90.0);
+			if (((double)segmentCount) * 90.0 < absSweep)
 			{
-				num4++;
+				segmentCount++;
 			}
 			
-			if (num4 == 0)
+			if (segmentCount == 0)
 			{
 				AddDummyPoint(ellipseArc.S.Cast);
 				GC.KeepAlive(this);
 				return;
 			}
 			
-			double num5 = Angle.ToRadian(num2 / ((double)num4));
-			double num6 = Angle.ToRadian(num);
+			double segmentAngle = Angle.ToRadian(eccentricSweep / ((double)segmentCount));
+			double currentAngle = Angle.ToRadian(eccentricStart);
 			Point point3 = ellipseArc.Vector * ellipseArc.XRadius;
 			Point point2 = ellipseArc.YVector * ellipseArc.YRadius;
 			
-			double num13 = System.Math.Cos(num5);
-			double num14 = System.Math.Sin(num5);
-			double num15 = num5 * 0.5;
-			double num16 = System.Math.Cos(num15);
-			double num17 = (System.Math.Sin(num15) * 2.0 - num14) * 4.0 / 3.0 - (num13 + 1.0 - num16 * 2.0) * (num13 * 4.0) / num14 / 3.0;
+			double cosSegment = System.Math.Cos(segmentAngle);
+			double sinSegment = System.Math.Sin(segmentAngle);
+			double halfSegment = segmentAngle * 0.5;
+			double cosHalf = System.Math.Cos(halfSegment);
+			double handleLength = (System.Math.Sin(halfSegment) * 2.0 - sinSegment) * 4.0 / 3.0 - (cosSegment + 1.0 - cosHalf * 2.0) * (cosSegment * 4.0) / sinSegment / 3.0;
 			
 			Point wPoint = new Point();
 			Point wPoint5 = new Point();
@@ -801,36 +801,36 @@ namespace ValleLia.Drawing
 			Point wPoint3 = new Point();
 			
 			wPoint = ellipseArc.Center;
-			Point point4 = point3 * System.Math.Cos(num6);
+			Point point4 = point3 * System.Math.Cos(currentAngle);
 			wPoint.op_AdditionAssignment(point4);
-			Point point5 = point2 * System.Math.Sin(num6);
+			Point point5 = point2 * System.Math.Sin(currentAngle);
 			wPoint.op_AdditionAssignment(point5);
 			
-			if (0 < num4)
+			if (0 < segmentCount)
 			{
-				int num18 = num4;
+				int remaining = segmentCount;
 				do
 				{
-					double num19 = num6 + 1.5707963267948966;
-					double num20 = System.Math.Cos(num19);
-					double num21 = System.Math.Sin(num19);
-					Point point6 = point2 * num21;
-					wPoint5 = point3 * num20 + point6;
-					wPoint5.op_MultiplicationAssignment(num17);
+					double startTangentAngle = currentAngle + 1.5707963267948966;
+					double tangentCos = System.Math.Cos(startTangentAngle);
+					double tangentSin = System.Math.Sin(startTangentAngle);
+					Point point6 = point2 * tangentSin;
+					wPoint5 = point3 * tangentCos + point6;
+					wPoint5.op_MultiplicationAssignment(handleLength);
 					
-					double num22 = num6 + num5;
-					double num23 = num22 - 1.5707963267948966;
-					num20 = System.Math.Cos(num23);
-					num21 = System.Math.Sin(num23);
+					double endAngle = currentAngle + segmentAngle;
+					double endTangentAngle = endAngle - 1.5707963267948966;
+					tangentCos = System.Math.Cos(endTangentAngle);
+					tangentSin = System.Math.Sin(endTangentAngle);
 					
-					Point point7 = point2 * num21;
-					wPoint4 = point3 * num20 + point7;
-					wPoint4.op_MultiplicationAssignment(num17);
+					Point point7 = point2 * tangentSin;
+					wPoint4 = point3 * tangentCos + point7;
+					wPoint4.op_MultiplicationAssignment(handleLength);
 					
 					wPoint3 = ellipseArc.Center;
-					Point point8 = point3 * System.Math.Cos(num22);
+					Point point8 = point3 * System.Math.Cos(endAngle);
 					wPoint3.op_AdditionAssignment(point8);
-					Point point9 = point2 * System.Math.Sin(num22);
+					Point point9 = point2 * System.Math.Sin(endAngle);
 					wPoint3.op_AdditionAssignment(point9);
 					
 					list.Add(wPoint.Cast);
@@ -838,11 +838,11 @@ namespace ValleLia.Drawing
 					list.Add(wPoint6.Cast);
 					Point wPoint7 = wPoint4 + wPoint3;
 					list.Add(wPoint7.Cast);
-					num6 = num22;
+					currentAngle = endAngle;
 					wPoint = wPoint3;
-					num18 += -1;
+					remaining += -1;
 				}
-				while (num18 != 0);
+				while (remaining != 0);
 			}
 			list.Add(wPoint.Cast);
 
@@ -982,9 +982,9 @@ namespace ValleLia.Drawing
 				return;
 			}
 
-			int num = points.Count;
+			int pointCount = points.Count;
 			// An open outline whose last point coincides with its first is treated as closed. The
-			// duplicate end point is dropped (num is reduced by 1), so the closing edge is not
+			// duplicate end point is dropped (pointCount is reduced by 1), so the closing edge is not
 			// emitted twice.
 			if (!closed)
 			{
@@ -993,7 +993,7 @@ namespace ValleLia.Drawing
 				if (pointF.IsNearXY(_s))
 				{
 					closed = true;
-					num += -1;
+					pointCount += -1;
 				}
 			}
 
@@ -1001,28 +1001,28 @@ namespace ValleLia.Drawing
 			Point _s2 = (Point)points[0];
 			Point w_S = _s2;
 			
-			int num2;
+			int stopIndex;
 			// A closed outline has one extra edge, from the last point back to points[0].
 			if (closed)
 			{
-				num2 = num + 1;
+				stopIndex = pointCount + 1;
 			}
 			else
 			{
-				num2 = num;
+				stopIndex = pointCount;
 			}
 
-			int num3 = 1;
-			if (1 >= num2)
+			int index = 1;
+			if (1 >= stopIndex)
 			{
 				GC.KeepAlive(this);
 				return;
 			}
 			do
 			{
-				if (num3 < num)
+				if (index < pointCount)
 				{
-					Point pointF2 = (Point)points[num3];
+					Point pointF2 = (Point)points[index];
 					w_E = pointF2;
 				}
 				else
@@ -1044,9 +1044,9 @@ namespace ValleLia.Drawing
 					this.AddLine(w_S, w_E);
 				}
 				w_S = w_E;
-				num3++;
+				index++;
 			}
-			while (num3 < num2);
+			while (index < stopIndex);
 		}
 
 		public virtual void AddPolyline(PointArray points, bool closed, EnvelopeData envelopeData)
@@ -1070,7 +1070,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 
-			int num = points.Count;
+			int pointCount = points.Count;
 			if (!closed)
 			{
 				Point point = points[points.Count - 1];
@@ -1078,30 +1078,30 @@ namespace ValleLia.Drawing
 				if (point2.IsNearXY(point))
 				{
 					closed = true;
-					num += -1;
+					pointCount += -1;
 				}
 			}
 			PointF w_S = (PointF)points[0];
 			PointF w_E = new PointF();
-			int num2;
+			int stopIndex;
 			if (closed)
 			{
-				num2 = num + 1;
+				stopIndex = pointCount + 1;
 			}
 			else
 			{
-				num2 = num;
+				stopIndex = pointCount;
 			}
-			int num3 = 1;
-			if (1 >= num2)
+			int index = 1;
+			if (1 >= stopIndex)
 			{
 				return;
 			}
 			do
 			{
-				if (num3 < num)
+				if (index < pointCount)
 				{
-					w_E = (PointF)points[num3];
+					w_E = (PointF)points[index];
 				}
 				else
 				{
@@ -1120,24 +1120,24 @@ namespace ValleLia.Drawing
 					this.AddLine(w_S, w_E);
 				}
 				w_S = w_E;
-				num3++;
+				index++;
 			}
-			while (num3 < num2);
+			while (index < stopIndex);
 
 		}
 
 		public virtual void AddPolyline(JointLine[] jointLines)
 		{
-			int num = 0;
+			int index = 0;
 			if (0 < jointLines.Length)
 			{
 				do
 				{
-					JointLine jointLine = jointLines[num];
+					JointLine jointLine = jointLines[index];
 					AddPolyline(jointLine.Items);
-					num++;
+					index++;
 				}
-				while (num < jointLines.Length);
+				while (index < jointLines.Length);
 			}
 			GC.KeepAlive(this);
 		}
@@ -1161,19 +1161,19 @@ namespace ValleLia.Drawing
 
 		public virtual void AddPolyline(PointFArray[] pointsArray)
 		{
-			int num = 0;
+			int index = 0;
 			if (0 < pointsArray.Length)
 			{
 				do
 				{
-					PointFArray points = pointsArray[num];
+					PointFArray points = pointsArray[index];
 					if (points.Count > 1)
 					{
 						AddPolyline(points, false);
 					}
-					num++;
+					index++;
 				} 
-				while (num < pointsArray.Length);
+				while (index < pointsArray.Length);
 			}
 		}
 		
@@ -1192,7 +1192,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 
-			int num = points.Count;
+			int pointCount = points.Count;
 			if (!closed)
 			{
 				PointF cached = points[points.Count - 1];
@@ -1200,7 +1200,7 @@ namespace ValleLia.Drawing
 				if (pointF.IsNearXY(cached))
 				{
 					closed = true;
-					num += -1;
+					pointCount += -1;
 				}
 			}
 
@@ -1213,26 +1213,26 @@ namespace ValleLia.Drawing
 			System.Drawing.PointF point4 = (System.Drawing.PointF)pointF2.Cast;
 			list.Add(point4);
 			
-			double num2 = 0.0;
+			double carriedLength = 0.0;
 
-			int num3;
+			int stopIndex;
 			if (closed)
 			{
-				num3 = num + 1;
+				stopIndex = pointCount + 1;
 			}
 			else
 			{
-				num3 = num;
+				stopIndex = pointCount;
 			}
 
-			int num4 = 1;
-			if (1 < num3)
+			int index = 1;
+			if (1 < stopIndex)
 			{
 				do
 				{
-					if (num4 < num)
+					if (index < pointCount)
 					{
-						PointF pointF3 = points[num4];
+						PointF pointF3 = points[index];
 						point2 = (System.Drawing.PointF)pointF3.Cast;
 					}
 					else
@@ -1246,15 +1246,15 @@ namespace ValleLia.Drawing
 					float x2 = (float)(x - singlePoint.X);
 					double y = point2.Y;
 					singlePoint = point4; 
-					float num5 = (float)(y - singlePoint.Y);
-					float w_sy = num5;
+					float dy = (float)(y - singlePoint.Y);
+					float w_sy = dy;
 					float w_sx = x2;
-					double num6 = System.Math.Sqrt((double)w_sx * w_sx + (double)w_sy * w_sy);
+					double edgeLength = System.Math.Sqrt((double)w_sx * w_sx + (double)w_sy * w_sy);
 					
 					// One edge longer than 1e8 units ends the whole polyline. What has been
 					// collected so far is flushed, the far point is kept only as a dummy point,
 					// and any remaining edges are dropped.
-					if (num6 > 1E+08)
+					if (edgeLength > 1E+08)
 					{
 						if (list.Count > 1)
 						{
@@ -1271,41 +1271,41 @@ namespace ValleLia.Drawing
 					
 					// Zero-length edges are skipped, so coincident consecutive points never reach
 					// the output.
-					if (num6 > 0.0)
+					if (edgeLength > 0.0)
 					{
-						double num7 = 0.0;
-						// `num2` carries the length already emitted since the last cut over into
+						double cutOffset = 0.0;
+						// `carriedLength` carries the length already emitted since the last cut over into
 						// the next edge. Cuts then fall every 1000 units along the whole polyline,
 						// not per edge. Example: after a 600-unit edge, a 900-unit edge is cut 400
 						// units in.
-						if (num6 - 0.0 + num2 > 1000.0)
+						if (edgeLength - 0.0 + carriedLength > 1000.0)
 						{
 							// Once a closed outline is cut into pieces, it can no longer be
 							// emitted as one polygon, so the rest is treated as open.
 							closed = false;
 							do
 							{
-								num7 = 1000.0 - num2 + num7;
-								double num8 = num7 / num6;
-								point3.X = (float)((double)point4.X + (double)(float)(x2 * num8));
-								point3.Y = (float)((double)point4.Y + (double)(float)(num5 * num8));
+								cutOffset = 1000.0 - carriedLength + cutOffset;
+								double ratio = cutOffset / edgeLength;
+								point3.X = (float)((double)point4.X + (double)(float)(x2 * ratio));
+								point3.Y = (float)((double)point4.Y + (double)(float)(dy * ratio));
 								list.Add(point3);
 								// Each 1000-unit piece is flushed as its own polyline. The cut
 								// point starts the next piece, so the pieces stay continuous.
 								AddPolylinePoints(list);
 								list.Clear();
 								list.Add(point3);
-								num2 = 0.0;
+								carriedLength = 0.0;
 							}
-							while (num6 - num7 + 0.0 > 1000.0);
+							while (edgeLength - cutOffset + 0.0 > 1000.0);
 						}
-						num2 = num6 - num7 + num2;
+						carriedLength = edgeLength - cutOffset + carriedLength;
 						list.Add( point2);
 						point4 = point2;
 					}
-					num4++;
+					index++;
 				}
-				while (num4 < num3);
+				while (index < stopIndex);
 			}
 
 			// Every edge was zero length, so only the start point is left. It is kept as a dummy
@@ -1352,7 +1352,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 
-			int num = points.Count;
+			int pointCount = points.Count;
 			if (!closed)
 			{
 				Point value = points[points.Count - 1];
@@ -1360,7 +1360,7 @@ namespace ValleLia.Drawing
 				if (value2.IsNearXY(value))
 				{
 					closed = true;
-					num += -1;
+					pointCount += -1;
 				}
 			}
 			List<System.Drawing.PointF> list = new List<System.Drawing.PointF>();
@@ -1372,25 +1372,25 @@ namespace ValleLia.Drawing
 			System.Drawing.PointF point4 = value3.Cast;
 			list.Add(point4);
 			
-			double num2 = 0.0;
-			int num3;
+			double carriedLength = 0.0;
+			int stopIndex;
 			if (closed)
 			{
-				num3 = num + 1;
+				stopIndex = pointCount + 1;
 			}
 			else
 			{
-				num3 = num;
+				stopIndex = pointCount;
 			}
 
-			int num4 = 1;
-			if (1 < num3)
+			int index = 1;
+			if (1 < stopIndex)
 			{
 				do
 				{
-					if (num4 < num)
+					if (index < pointCount)
 					{
-						Point value4 = points[num4];
+						Point value4 = points[index];
 						point2 = value4.Cast;
 					}
 					else
@@ -1398,14 +1398,14 @@ namespace ValleLia.Drawing
 						Point value5 = points[0];
 						point2 = value5.Cast;
 					}
-					float num7 = (float)((double)point2.X - point4.X);
+					float dx = (float)((double)point2.X - point4.X);
 					float _sy = (float)((double)point2.Y - point4.Y);
 					
-					float num6 = _sy;
-					float sx = num7;
+					float dy = _sy;
+					float sx = dx;
 					
-					double num5 = System.Math.Sqrt((double)sx * sx + (double)num6 * num6);
-					if (num5 > 1E+08)
+					double edgeLength = System.Math.Sqrt((double)sx * sx + (double)dy * dy);
+					if (edgeLength > 1E+08)
 					{
 						if (list.Count > 1)
 						{
@@ -1420,33 +1420,33 @@ namespace ValleLia.Drawing
 						return;
 					}
 
-					if (num5 > 0.0)
+					if (edgeLength > 0.0)
 					{
-						double num8 = 0.0;
-						if (num5 - 0.0 + num2 > 1000.0)
+						double cutOffset = 0.0;
+						if (edgeLength - 0.0 + carriedLength > 1000.0)
 						{
 							closed = false;
 							do
 							{
-								num8 = 1000.0 - num2 + num8;
-								double num9 = num8 / num5;
-								point3.X = (float)((double)point4.X + (double)(float)(num7 * num9));
-								point3.Y = (float)((double)point4.Y + (double)(float)(_sy * num9));
+								cutOffset = 1000.0 - carriedLength + cutOffset;
+								double ratio = cutOffset / edgeLength;
+								point3.X = (float)((double)point4.X + (double)(float)(dx * ratio));
+								point3.Y = (float)((double)point4.Y + (double)(float)(_sy * ratio));
 								list.Add(point3);
 								AddPolylinePoints(list);
 								list.Clear();
 								list.Add(point3);
-								num2 = 0.0;
+								carriedLength = 0.0;
 							}
-							while (num5 - num8 + 0.0 > 1000.0);
+							while (edgeLength - cutOffset + 0.0 > 1000.0);
 						}
-						num2 = num5 - num8 + num2;
+						carriedLength = edgeLength - cutOffset + carriedLength;
 						list.Add(point2);
 						point4 = point2;
 					}
-					num4++;
+					index++;
 				}
-				while (num4 < num3);
+				while (index < stopIndex);
 			}
 
 			if (list.Count == 1)
@@ -1479,16 +1479,16 @@ namespace ValleLia.Drawing
 						list.Add(cached);
 						closed = false;
 					}
-					List<System.Drawing.PointF> list2 = new List<System.Drawing.PointF>();
-					int num10 = 0;
+					List<System.Drawing.PointF> chunkPoints = new List<System.Drawing.PointF>();
+					int chunkIndex = 0;
 					do
 					{
-						System.Drawing.PointF item = list[num10];
-						list2.Add(item);
-						num10++;
+						System.Drawing.PointF item = list[chunkIndex];
+						chunkPoints.Add(item);
+						chunkIndex++;
 					}
-					while (num10 < 1000);
-					AddPolylinePoints(list2);
+					while (chunkIndex < 1000);
+					AddPolylinePoints(chunkPoints);
 					list.RemoveRange(0, 999);
 				}
 				while (list.Count > 1000);
@@ -1558,13 +1558,13 @@ namespace ValleLia.Drawing
 			}
 
 			List<System.Drawing.PointF> list = new List<System.Drawing.PointF>();
-			int num = 0;
+			int index = 0;
 
 			if (0 < points.Count)
 			{
 				do
 				{
-					Point _point = points[num];
+					Point _point = points[index];
 					var point = (System.Drawing.PointF)_point.Cast;
 					list.Add(point);
 					// Output is flushed every 100 points. The flushed point is added again as the
@@ -1574,13 +1574,13 @@ namespace ValleLia.Drawing
 					{
 						AddSplinePoints(list);
 						list.Clear();
-						Point _point2 = points[num];
+						Point _point2 = points[index];
 						var point2 =  (System.Drawing.PointF)_point2.Cast;
 						list.Add(point2);
 					}
-					num++;
+					index++;
 				}
-				while (num < points.Count);
+				while (index < points.Count);
 			}
 
 			if (closed)
@@ -1593,16 +1593,16 @@ namespace ValleLia.Drawing
 			// Spline lists must hold 3n + 1 points. A remainder of 1 is padded with two copies of
 			// the last point, and a remainder of 2 with one copy. Example: 5 points gives (5-1)%3
 			// = 1 and becomes 7.
-			int num2 = (list.Count - 1) % 3;
+			int excess = (list.Count - 1) % 3;
 			
-			if (num2 == 1)
+			if (excess == 1)
 			{
 				System.Drawing.PointF point = list[list.Count - 1];
 				list.Add(point);
 				System.Drawing.PointF point2 = list[list.Count - 1];
 				list.Add(point2);
 			}
-			else if (num2 == 2)
+			else if (excess == 2)
 			{
 				System.Drawing.PointF point3 = list[list.Count - 1];
 				list.Add(point3);
