@@ -223,25 +223,25 @@ namespace ValleLia.Drawing
 				// The value grows one third as fast as Ratio and is held between 1 and 2. For
 				// example, Ratio 4 gives 2. The setting then adds 20% per positive step and 5% per
 				// negative step; a setting of -20 or below makes the result zero or negative.
-				float num = (float)(((double)this.Ratio - 1.0) / 3.0 + 1.0);
-				if (num < 1f)
+				float baseScale = (float)(((double)this.Ratio - 1.0) / 3.0 + 1.0);
+				if (baseScale < 1f)
 				{
-					num = 1f;
+					baseScale = 1f;
 				}
-				else if (num > 2f)
+				else if (baseScale > 2f)
 				{
-					num = 2f;
+					baseScale = 2f;
 				}
-				float num2;
+				float settingStep;
 				if (Application.DrawingSettings.RubberTextScale >= 0f)
 				{
-					num2 = Application.DrawingSettings.RubberTextScale * 0.2f;
+					settingStep = Application.DrawingSettings.RubberTextScale * 0.2f;
 				}
 				else
 				{
-					num2 = Application.DrawingSettings.RubberTextScale * 0.05f;
+					settingStep = Application.DrawingSettings.RubberTextScale * 0.05f;
 				}
-				return (float)(((double)num2 + 1.0) * (double)num);
+				return (float)(((double)settingStep + 1.0) * (double)baseScale);
 			}
 		}
 
@@ -431,59 +431,59 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public void GetDrawRange(RectangleF paperRange, Rectangle winRange, bool outside, ref float scale, ref PointF offset)
 		{
-			float num = 0f;
+			float heightScale = 0f;
 			if (paperRange.Width > 0f && winRange.Width > 0)
 			{
-				double num2 = (double)winRange.Width;
-				scale = (float)(num2 / (double)paperRange.Width);
+				double winWidth = (double)winRange.Width;
+				scale = (float)(winWidth / (double)paperRange.Width);
 				if (paperRange.Height > 0f && winRange.Height > 0)
 				{
-					double num3 = (double)winRange.Height;
-					num = (float)(num3 / (double)paperRange.Height);
+					double windowHeight = (double)winRange.Height;
+					heightScale = (float)(windowHeight / (double)paperRange.Height);
 					if (outside)
 					{
-						if ((double)scale < (double)num)
+						if ((double)scale < (double)heightScale)
 						{
-							scale = num;
+							scale = heightScale;
 						}
 					}
-					else if ((double)scale > (double)num)
+					else if ((double)scale > (double)heightScale)
 					{
-						scale = num;
+						scale = heightScale;
 					}
 				}
 			}
 			else if (paperRange.Height > 0f && winRange.Height > 0)
 			{
-				double num4 = (double)winRange.Height;
-				scale = (float)(num4 / (double)paperRange.Height);
+				double winHeight = (double)winRange.Height;
+				scale = (float)(winHeight / (double)paperRange.Height);
 			}
 			else
 			{
 				scale = 1f;
 			}
-			float num5 = this.dpm;
-			float num6 = (float)((double)scale / (double)num5);
-			if (num6 > 999.99f)
+			float dotsPerMm = this.dpm;
+			float zoomRatio = (float)((double)scale / (double)dotsPerMm);
+			if (zoomRatio > 999.99f)
 			{
-				num6 = 999.99f;
+				zoomRatio = 999.99f;
 			}
-			else if (num6 < 0.0001f)
+			else if (zoomRatio < 0.0001f)
 			{
-				num6 = 0.0001f;
+				zoomRatio = 0.0001f;
 			}
-			scale = (float)((double)num5 * (double)num6);
+			scale = (float)((double)dotsPerMm * (double)zoomRatio);
 			// Integer halving puts the centre on the left/top pixel of an even-sized window.
-			int num7 = winRange.Width / 2;
-			double num8 = (double)(winRange.X + num7);
-			double num9 = (double)paperRange.Width * 0.5;
-			double xc = (double)paperRange.X + num9;
-			offset.X = (float)(num8 - (double)scale * xc);
-			int num10 = winRange.Height / 2;
-			double num11 = (double)(winRange.Y + num10);
-			double num12 = (double)paperRange.Height * 0.5;
-			double num13 = -((double)paperRange.Y + num12);
-			offset.Y = (float)(num11 - (double)scale * num13);
+			int halfWidth = winRange.Width / 2;
+			double centerX = (double)(winRange.X + halfWidth);
+			double halfPaperWidth = (double)paperRange.Width * 0.5;
+			double xc = (double)paperRange.X + halfPaperWidth;
+			offset.X = (float)(centerX - (double)scale * xc);
+			int halfHeight = winRange.Height / 2;
+			double centerY = (double)(winRange.Y + halfHeight);
+			double halfPaperHeight = (double)paperRange.Height * 0.5;
+			double yc = -((double)paperRange.Y + halfPaperHeight);
+			offset.Y = (float)(centerY - (double)scale * yc);
 		}
 
 		public RectangleF GetDrawRange()
@@ -515,10 +515,10 @@ namespace ValleLia.Drawing
 
 		public void GetFullDrawRange(bool outside, ref float scale, ref PointF offset)
 		{
-			uint num = this.layoutID;
-			if (num != 0u)
+			uint id = this.layoutID;
+			if (id != 0u)
 			{
-				Layout layout = this.document.get_Layout(num);
+				Layout layout = this.document.get_Layout(id);
                 if (layout == null)
                 {
                     return;
@@ -551,24 +551,24 @@ namespace ValleLia.Drawing
 
 		public void Scroll(PointF center)
 		{
-			double num = (double)((float)(base.Width / 2));
-			double num2 = (double)(-(double)center.Y);
-			double num3 = (double)((float)(base.Height / 2));
-			double num4 = (double)center.X;
-			this.offset.X = (float)(num - (double)this.scale * num4);
-			this.offset.Y = (float)(num3 - (double)this.scale * num2);
+			double centerX = (double)((float)(base.Width / 2));
+			double paperY = (double)(-(double)center.Y);
+			double centerY = (double)((float)(base.Height / 2));
+			double paperX = (double)center.X;
+			this.offset.X = (float)(centerX - (double)this.scale * paperX);
+			this.offset.Y = (float)(centerY - (double)this.scale * paperY);
 			this.OnChangedDrawRange(true);
 		}
 
 		public PointF GetScrollOffset(Point winPoint, PointF paperPoint)
 		{
 			PointF result = default(PointF);
-			double num = (double)((float)winPoint.X);
-			double num2 = (double)paperPoint.X;
-			result.X = (float)(num - (double)this.scale * num2);
-			double num3 = (double)((float)winPoint.Y);
-			double num4 = (double)(-(double)paperPoint.Y);
-			result.Y = (float)(num3 - (double)this.scale * num4);
+			double winX = (double)((float)winPoint.X);
+			double paperX = (double)paperPoint.X;
+			result.X = (float)(winX - (double)this.scale * paperX);
+			double winY = (double)((float)winPoint.Y);
+			double paperY = (double)(-(double)paperPoint.Y);
+			result.Y = (float)(winY - (double)this.scale * paperY);
 			return result;
 		}
 
@@ -619,12 +619,12 @@ namespace ValleLia.Drawing
 			PointF paperPoint = this.PointToPaper(point);
 			paperPoint.X = (float)((double)paperPoint.X - (double)paperPointF.X);
 			paperPoint.Y = (float)((double)paperPoint.Y - (double)paperPointF.Y);
-			double num = (double)this.offset.X;
-			double num2 = (double)paperPoint.X;
-			this.offset.X = (float)((double)this.scale * num2 + num);
-			double num3 = (double)this.offset.Y;
-			double num4 = (double)paperPoint.Y;
-			this.offset.Y = (float)(num3 - (double)this.scale * num4);
+			double offsetX = (double)this.offset.X;
+			double driftX = (double)paperPoint.X;
+			this.offset.X = (float)((double)this.scale * driftX + offsetX);
+			double offsetY = (double)this.offset.Y;
+			double driftY = (double)paperPoint.Y;
+			this.offset.Y = (float)(offsetY - (double)this.scale * driftY);
 			this.OnChangedDrawRange(true);
 		}
 
@@ -655,8 +655,8 @@ namespace ValleLia.Drawing
 				winRange.Y = point2.Y;
 				winRange.Height = point1.Y - point2.Y;
 			}
-			int num = DpiHelper.ToDevice(8);
-			if ((winRange.Height >= num) || (winRange.Width >= num))
+			int minSize = DpiHelper.ToDevice(8);
+			if ((winRange.Height >= minSize) || (winRange.Width >= minSize))
 			{
 				this.BackupDrawRange();
 				RectangleF paperRange = this.RectangleToPaper(winRange);
@@ -672,35 +672,35 @@ namespace ValleLia.Drawing
 		{
 			PointF paperPointF = this.PointToPaper(point);
 			this.scale = (float)((double)this.scale * (double)magnification);
-			float num = this.dpm;
-			float num2 = (float)((double)this.scale / (double)num);
-			if (num2 > 999.99f)
+			float dotsPerMm = this.dpm;
+			float zoomRatio = (float)((double)this.scale / (double)dotsPerMm);
+			if (zoomRatio > 999.99f)
 			{
-				num2 = 999.99f;
+				zoomRatio = 999.99f;
 			}
-			else if (num2 < 0.0001f)
+			else if (zoomRatio < 0.0001f)
 			{
-				num2 = 0.0001f;
+				zoomRatio = 0.0001f;
 			}
-			this.scale = (float)((double)num * (double)num2);
+			this.scale = (float)((double)dotsPerMm * (double)zoomRatio);
 			PointF paperPoint = this.PointToPaper(point);
 			paperPoint.X = (float)((double)paperPoint.X - (double)paperPointF.X);
 			paperPoint.Y = (float)((double)paperPoint.Y - (double)paperPointF.Y);
-			double num3 = (double)this.offset.X;
-			double num4 = (double)paperPoint.X;
-			this.offset.X = (float)((double)this.scale * num4 + num3);
-			double num5 = (double)this.offset.Y;
-			double num6 = (double)paperPoint.Y;
-			this.offset.Y = (float)(num5 - (double)this.scale * num6);
+			double offsetX = (double)this.offset.X;
+			double driftX = (double)paperPoint.X;
+			this.offset.X = (float)((double)this.scale * driftX + offsetX);
+			double offsetY = (double)this.offset.Y;
+			double driftY = (double)paperPoint.Y;
+			this.offset.Y = (float)(offsetY - (double)this.scale * driftY);
 			this.OnChangedDrawRange(true);
 		}
 
 		public void Full(bool outside)
 		{
-			uint num = this.layoutID;
-			if (num != 0u)
+			uint id = this.layoutID;
+			if (id != 0u)
 			{
-				Layout layout = this.document.get_Layout(num);
+				Layout layout = this.document.get_Layout(id);
 				if (layout != null)
 				{
 					RectangleF paperRange = new RectangleF(0f, 0f, layout.Size.Width, layout.Size.Height);
@@ -717,40 +717,40 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public void FullByEntities(bool outside)
 		{
-			uint num = this.layoutID;
-			if (num != 0u)
+			uint id = this.layoutID;
+			if (id != 0u)
 			{
-				Layout layout = this.document.get_Layout(num);
+				Layout layout = this.document.get_Layout(id);
                 if (layout == null)
                 {
                     return;
                 }
 				RectangleF paperRange = default(RectangleF);
-				bool flag = layout.DrawEntities.GetFitRange(1f, ref paperRange);
-				if (flag)
+				bool hasRange = layout.DrawEntities.GetFitRange(1f, ref paperRange);
+				if (hasRange)
 				{
 					paperRange.Y = (float)(-(float)(paperRange.Height + paperRange.Y));
 				}
 				foreach (Viewport current in layout.ViewportList.List)
 				{
-					if (flag)
+					if (hasRange)
 					{
 						paperRange = RectangleF.Union(paperRange, current.Range);
 					}
 					else
 					{
 						paperRange = current.Range;
-						flag = true;
+						hasRange = true;
 					}
 				}
-				if (flag)
+				if (hasRange)
 				{
-					float num2 = paperRange.Width * 0.01f;
-					float num3 = paperRange.Height * 0.01f;
-					paperRange.X = (float)((double)paperRange.X - (double)num2 * 0.5);
-					paperRange.Y = (float)((double)paperRange.Y - (double)num3 * 0.5);
-					paperRange.Width = (float)((double)paperRange.Width + (double)num2);
-					paperRange.Height = (float)((double)paperRange.Height + (double)num3);
+					float padX = paperRange.Width * 0.01f;
+					float padY = paperRange.Height * 0.01f;
+					paperRange.X = (float)((double)paperRange.X - (double)padX * 0.5);
+					paperRange.Y = (float)((double)paperRange.Y - (double)padY * 0.5);
+					paperRange.Width = (float)((double)paperRange.Width + (double)padX);
+					paperRange.Height = (float)((double)paperRange.Height + (double)padY);
 					this.SetDrawRange(paperRange, outside);
 				}
 				else
@@ -895,10 +895,10 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public PointF PointToPaperF(PointF point)
 		{
-			double num = (double)point.Y - (double)this.offset.Y;
-			float y = (float)(-(float)(num / (double)this.scale));
-			double num2 = (double)point.X - (double)this.offset.X;
-			return new PointF((float)(num2 / (double)this.scale), y);
+			double dy = (double)point.Y - (double)this.offset.Y;
+			float y = (float)(-(float)(dy / (double)this.scale));
+			double dx = (double)point.X - (double)this.offset.X;
+			return new PointF((float)(dx / (double)this.scale), y);
 		}
 
 		public Point PointToWindow(PointF point)
@@ -908,10 +908,10 @@ namespace ValleLia.Drawing
 
 		public PointF PointToWindowF(PointF point)
 		{
-			double num = (double)this.offset.Y - (double)this.scale * (double)point.Y;
-			double num2 = (double)this.offset.X;
-			double num3 = (double)point.X;
-			return new PointF((float)((double)this.scale * num3 + num2), (float)num);
+			double winY = (double)this.offset.Y - (double)this.scale * (double)point.Y;
+			double offsetX = (double)this.offset.X;
+			double paperX = (double)point.X;
+			return new PointF((float)((double)this.scale * paperX + offsetX), (float)winY);
 		}
 
 		public RectangleF RectangleToPaper(Rectangle rectangle)
@@ -930,12 +930,12 @@ namespace ValleLia.Drawing
 			PointF location = rectangle.Location;
 			PointF location2 = this.PointToPaperF(location);
 			result.Location = location2;
-			double num = (double)rectangle.Width;
-			result.Width = (float)(num / (double)this.scale);
-			double num2 = (double)rectangle.Height;
-			result.Height = (float)(num2 / (double)this.scale);
-			double num3 = (double)result.Y;
-			result.Y = (float)(num3 - (double)result.Height);
+			double width = (double)rectangle.Width;
+			result.Width = (float)(width / (double)this.scale);
+			double rectHeight = (double)rectangle.Height;
+			result.Height = (float)(rectHeight / (double)this.scale);
+			double topY = (double)result.Y;
+			result.Y = (float)(topY - (double)result.Height);
 			return result;
 		}
 
@@ -951,17 +951,17 @@ namespace ValleLia.Drawing
 		public RectangleF RectangleToWindowF(RectangleF rectangle)
 		{
 			RectangleF result = default(RectangleF);
-			double num = (double)this.offset.Y - (double)this.scale * (double)rectangle.Y;
-			double num2 = (double)this.offset.X;
-			double num3 = (double)rectangle.X;
-			PointF location = new PointF((float)((double)this.scale * num3 + num2), (float)num);
+			double winY = (double)this.offset.Y - (double)this.scale * (double)rectangle.Y;
+			double offsetX = (double)this.offset.X;
+			double paperX = (double)rectangle.X;
+			PointF location = new PointF((float)((double)this.scale * paperX + offsetX), (float)winY);
 			result.Location = location;
-			double num4 = (double)rectangle.Width;
-			result.Width = (float)((double)this.scale * num4);
-			double num5 = (double)rectangle.Height;
-			result.Height = (float)((double)this.scale * num5);
-			double num6 = (double)result.Y;
-			result.Y = (float)(num6 - (double)result.Height);
+			double width = (double)rectangle.Width;
+			result.Width = (float)((double)this.scale * width);
+			double rectHeight = (double)rectangle.Height;
+			result.Height = (float)((double)this.scale * rectHeight);
+			double bottomY = (double)result.Y;
+			result.Y = (float)(bottomY - (double)result.Height);
 			return result;
 		}
 
@@ -1061,21 +1061,21 @@ namespace ValleLia.Drawing
 				{
 					TimeSpan t = DateTime.Now - this.blinkTime;
 					float single4 = (float)t.TotalSeconds;
-					float num = (float)((double)single4 / (double)single);
-					if (num > 1f)
+					float opacity = (float)((double)single4 / (double)single);
+					if (opacity > 1f)
 					{
-						num = 1f;
+						opacity = 1f;
 					}
 					if (!this.blinkStateIsLighting)
 					{
-						num = (float)(1.0 - (double)num);
+						opacity = (float)(1.0 - (double)opacity);
 					}
 					if ((double)single4 >= (double)single2 + (double)single)
 					{
 						this.blinkTime = DateTime.Now;
 						this.blinkStateIsLighting = !this.blinkStateIsLighting;
 					}
-					if (num != 0f)
+					if (opacity != 0f)
 					{
 						using (ImageAttributes imageAttributes = new ImageAttributes())
 						{
@@ -1083,17 +1083,17 @@ namespace ValleLia.Drawing
 							colorMatrix.Matrix00 = 1f;
 							colorMatrix.Matrix11 = 1f;
 							colorMatrix.Matrix22 = 1f;
-							colorMatrix.Matrix33 = num * 0.5f;
+							colorMatrix.Matrix33 = opacity * 0.5f;
 							colorMatrix.Matrix44 = 1f;
 							Rectangle clientRectangle = base.ClientRectangle;
 							imageAttributes.SetColorMatrix(colorMatrix);
 							graphics.DrawImage(this.blinkBitmapOfPaint, clientRectangle, 0, 0, this.blinkBitmapOfLine.Width, this.blinkBitmapOfLine.Height, GraphicsUnit.Pixel, imageAttributes);
-							colorMatrix.Matrix33 = num;
+							colorMatrix.Matrix33 = opacity;
 							imageAttributes.SetColorMatrix(colorMatrix);
 							graphics.DrawImage(this.blinkBitmapOfLine, clientRectangle, 0, 0, this.blinkBitmapOfLine.Width, this.blinkBitmapOfLine.Height, GraphicsUnit.Pixel, imageAttributes);
 							if (single3 > 0f)
 							{
-								colorMatrix.Matrix33 = (float)((double)num * (double)single3);
+								colorMatrix.Matrix33 = (float)((double)opacity * (double)single3);
 								imageAttributes.SetColorMatrix(colorMatrix);
 								clientRectangle.X++;
 								graphics.DrawImage(this.blinkBitmapOfLine, clientRectangle, 0, 0, this.blinkBitmapOfLine.Width, this.blinkBitmapOfLine.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -1142,44 +1142,44 @@ namespace ValleLia.Drawing
 
 		private void SetCursor(Point point, SetCursorMouseEvent mouseEvent)
 		{
-			DrawingPanel.MiddleButtonFlag flag = this.middleButtonFlag;
-			if (flag == DrawingPanel.MiddleButtonFlag.Scroll)
+			DrawingPanel.MiddleButtonFlag middleMode = this.middleButtonFlag;
+			if (middleMode == DrawingPanel.MiddleButtonFlag.Scroll)
 			{
 				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
-			if (flag == DrawingPanel.MiddleButtonFlag.ViewScroll)
+			if (middleMode == DrawingPanel.MiddleButtonFlag.ViewScroll)
 			{
 				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
-			if (flag == DrawingPanel.MiddleButtonFlag.Range)
+			if (middleMode == DrawingPanel.MiddleButtonFlag.Range)
 			{
 				this.Cursor = Application.Cursors["Cross"];
 				return;
 			}
-			DrawingPanel.RightButtonFlag flag2 = this.rightButtonFlag;
-			if (flag2 == DrawingPanel.RightButtonFlag.Scroll)
+			DrawingPanel.RightButtonFlag rightMode = this.rightButtonFlag;
+			if (rightMode == DrawingPanel.RightButtonFlag.Scroll)
 			{
 				this.Cursor = Application.Cursors["NoMove2D"];
 				return;
 			}
-			if (flag2 == DrawingPanel.RightButtonFlag.Range)
+			if (rightMode == DrawingPanel.RightButtonFlag.Range)
 			{
 				this.Cursor = Application.Cursors["Cross"];
 				return;
 			}
-			if (flag2 == DrawingPanel.RightButtonFlag.Zoom)
+			if (rightMode == DrawingPanel.RightButtonFlag.Zoom)
 			{
 				this.Cursor = Application.Cursors["SizeNS"];
 				return;
 			}
-			if (flag2 == DrawingPanel.RightButtonFlag.Context)
+			if (rightMode == DrawingPanel.RightButtonFlag.Context)
 			{
 				this.Cursor = Application.Cursors["Default"];
 				return;
 			}
-			if (flag2 == DrawingPanel.RightButtonFlag.Orbit)
+			if (rightMode == DrawingPanel.RightButtonFlag.Orbit)
 			{
 				this.Cursor = Application.Cursors["Orbit"];
 				return;
@@ -1219,8 +1219,8 @@ namespace ValleLia.Drawing
 				this.zoomRange.Y = point2.Y;
 				this.zoomRange.Height = point1.Y - point2.Y;
 			}
-			int num = DpiHelper.ToDevice(8);
-			if (this.zoomRange.Height < num && this.zoomRange.Width < num)
+			int minSize = DpiHelper.ToDevice(8);
+			if (this.zoomRange.Height < minSize && this.zoomRange.Width < minSize)
 			{
 				this.zoomRange = Rectangle.Empty;
 			}
@@ -1861,20 +1861,20 @@ namespace ValleLia.Drawing
 					}
 					else if (mouseButtons == MouseButtons.Right)
 					{
-						DrawingPanel.RightButtonFlag flag = this.rightButtonFlag;
-						if (flag != DrawingPanel.RightButtonFlag.Scroll)
+						DrawingPanel.RightButtonFlag rightMode = this.rightButtonFlag;
+						if (rightMode != DrawingPanel.RightButtonFlag.Scroll)
 						{
-							if (flag != DrawingPanel.RightButtonFlag.Range)
+							if (rightMode != DrawingPanel.RightButtonFlag.Range)
 							{
-								if (flag != DrawingPanel.RightButtonFlag.Zoom)
+								if (rightMode != DrawingPanel.RightButtonFlag.Zoom)
 								{
-									if (flag == DrawingPanel.RightButtonFlag.Context)
+									if (rightMode == DrawingPanel.RightButtonFlag.Context)
 									{
 										this.HideToolTip();
 										Point point = e.Location;
 										this.document.ContextMenu(this, point);
 									}
-									else if (flag == DrawingPanel.RightButtonFlag.Orbit)
+									else if (rightMode == DrawingPanel.RightButtonFlag.Orbit)
 									{
 										this.document.OrbitEnd(this);
 									}
@@ -1891,14 +1891,14 @@ namespace ValleLia.Drawing
 					}
 					else if (mouseButtons == MouseButtons.Middle)
 					{
-						DrawingPanel.MiddleButtonFlag flag2 = this.middleButtonFlag;
-						if (flag2 != DrawingPanel.MiddleButtonFlag.Scroll)
+						DrawingPanel.MiddleButtonFlag middleMode = this.middleButtonFlag;
+						if (middleMode != DrawingPanel.MiddleButtonFlag.Scroll)
 						{
-							if (flag2 == DrawingPanel.MiddleButtonFlag.ViewScroll)
+							if (middleMode == DrawingPanel.MiddleButtonFlag.ViewScroll)
 							{
 								this.document.EndViewportScroll(this);
 							}
-							else if (flag2 == DrawingPanel.MiddleButtonFlag.Range)
+							else if (middleMode == DrawingPanel.MiddleButtonFlag.Range)
 							{
 								this.ResetZoomRange();
 								Point location4 = e.Location;
@@ -1976,15 +1976,15 @@ namespace ValleLia.Drawing
 							}
 							else if (this.dragMouseButton == MouseButtons.Right)
 							{
-								DrawingPanel.RightButtonFlag flag = this.rightButtonFlag;
-								if (flag == DrawingPanel.RightButtonFlag.Scroll)
+								DrawingPanel.RightButtonFlag rightMode = this.rightButtonFlag;
+								if (rightMode == DrawingPanel.RightButtonFlag.Scroll)
 								{
 									Size downPoint = new Size(point);
 									Point location3 = this.mouseMovePoint;
 									Point vector = location3 - downPoint;
 									this.Scroll(vector);
 								}
-								else if (flag == DrawingPanel.RightButtonFlag.Range)
+								else if (rightMode == DrawingPanel.RightButtonFlag.Range)
 								{
 									Point location4 = e.Location;
 									this.SetZoomRange(this.mouseDownPoint, location4);
@@ -1995,22 +1995,22 @@ namespace ValleLia.Drawing
 										this.mouseHoverTimer.Start();
 									}
 								}
-								else if (flag == DrawingPanel.RightButtonFlag.Zoom)
+								else if (rightMode == DrawingPanel.RightButtonFlag.Zoom)
 								{
 									// Upward movement zooms in by 1% per pixel, for example 10 px
 									// gives ×1.10. Downward uses the reciprocal, so moving back
 									// the same distance undoes it.
-									int num = point.Y - this.mouseMovePoint.Y;
-									if (num > 0)
+									int rise = point.Y - this.mouseMovePoint.Y;
+									if (rise > 0)
 									{
-										this.Zoom(this.mouseDownPoint, (float)((float)num * 0.0099999997764825821 + 1.0));
+										this.Zoom(this.mouseDownPoint, (float)((float)rise * 0.0099999997764825821 + 1.0));
 									}
-									else if (num < 0)
+									else if (rise < 0)
 									{
-										this.Zoom(this.mouseDownPoint, (float)(1.0 / (1.0 - (float)num * 0.0099999997764825821)));
+										this.Zoom(this.mouseDownPoint, (float)(1.0 / (1.0 - (float)rise * 0.0099999997764825821)));
 									}
 								}
-								else if (flag == DrawingPanel.RightButtonFlag.Context)
+								else if (rightMode == DrawingPanel.RightButtonFlag.Context)
 								{
 									// A right drag that starts as a context click changes mode
 									// after moving 8 logical pixels (orbit, in the viewport bar)
@@ -2018,8 +2018,8 @@ namespace ValleLia.Drawing
 									// menu.
 									if (this.IsViewportBar && Application.StaticSettings.OrbitModeOfViewportBar)
 									{
-										int num2 = DpiHelper.ToDevice(8);
-										if (System.Math.Abs(this.mouseDownPoint.X - this.mouseMovePoint.X) >= num2 || System.Math.Abs(this.mouseDownPoint.Y - this.mouseMovePoint.Y) >= num2)
+										int orbitThreshold = DpiHelper.ToDevice(8);
+										if (System.Math.Abs(this.mouseDownPoint.X - this.mouseMovePoint.X) >= orbitThreshold || System.Math.Abs(this.mouseDownPoint.Y - this.mouseMovePoint.Y) >= orbitThreshold)
 										{
 											this.document.MouseLeave(this);
 											this.rightButtonFlag = DrawingPanel.RightButtonFlag.Orbit;
@@ -2029,8 +2029,8 @@ namespace ValleLia.Drawing
 									}
 									else
 									{
-										int num3 = DpiHelper.ToDevice(32);
-										if (System.Math.Abs(this.mouseDownPoint.X - this.mouseMovePoint.X) >= num3 || System.Math.Abs(this.mouseDownPoint.Y - this.mouseMovePoint.Y) >= num3)
+										int rangeThreshold = DpiHelper.ToDevice(32);
+										if (System.Math.Abs(this.mouseDownPoint.X - this.mouseMovePoint.X) >= rangeThreshold || System.Math.Abs(this.mouseDownPoint.Y - this.mouseMovePoint.Y) >= rangeThreshold)
 										{
 											this.document.MouseLeave(this);
 											this.rightButtonFlag = DrawingPanel.RightButtonFlag.Range;
@@ -2039,7 +2039,7 @@ namespace ValleLia.Drawing
 										}
 									}
 								}
-								else if (flag == DrawingPanel.RightButtonFlag.Orbit)
+								else if (rightMode == DrawingPanel.RightButtonFlag.Orbit)
 								{
 									Point location7 = e.Location;
 									this.document.Orbit(this, location7);
@@ -2047,19 +2047,19 @@ namespace ValleLia.Drawing
 							}
 							else if (this.dragMouseButton == MouseButtons.Middle)
 							{
-								DrawingPanel.MiddleButtonFlag flag2 = this.middleButtonFlag;
-								if (flag2 == DrawingPanel.MiddleButtonFlag.Scroll)
+								DrawingPanel.MiddleButtonFlag middleMode = this.middleButtonFlag;
+								if (middleMode == DrawingPanel.MiddleButtonFlag.Scroll)
 								{
 									Size downPoint2 = new Size(point);
 									Point location8 = this.mouseMovePoint;
 									Point vector2 = location8 - downPoint2;
 									this.Scroll(vector2);
 								}
-								else if (flag2 == DrawingPanel.MiddleButtonFlag.ViewScroll)
+								else if (middleMode == DrawingPanel.MiddleButtonFlag.ViewScroll)
 								{
 									this.document.ViewportScroll(this, point, this.mouseMovePoint);
 								}
-								else if (flag2 == DrawingPanel.MiddleButtonFlag.Range)
+								else if (middleMode == DrawingPanel.MiddleButtonFlag.Range)
 								{
 									Point location9 = e.Location;
 									this.SetZoomRange(this.mouseDownPoint, location9);
@@ -2127,12 +2127,12 @@ namespace ValleLia.Drawing
 					}
 					else if (button == MouseButtons.Right)
 					{
-						DrawingPanel.RightButtonFlag flag = this.rightButtonFlag;
-						if (flag != DrawingPanel.RightButtonFlag.Scroll)
+						DrawingPanel.RightButtonFlag rightMode = this.rightButtonFlag;
+						if (rightMode != DrawingPanel.RightButtonFlag.Scroll)
 						{
-							if (flag != DrawingPanel.RightButtonFlag.Range)
+							if (rightMode != DrawingPanel.RightButtonFlag.Range)
 							{
-								if (flag != DrawingPanel.RightButtonFlag.Zoom && flag != DrawingPanel.RightButtonFlag.Context && flag == DrawingPanel.RightButtonFlag.Orbit)
+								if (rightMode != DrawingPanel.RightButtonFlag.Zoom && rightMode != DrawingPanel.RightButtonFlag.Context && rightMode == DrawingPanel.RightButtonFlag.Orbit)
 								{
 									this.document.OrbitEnd(this);
 								}
@@ -2146,14 +2146,14 @@ namespace ValleLia.Drawing
 					}
 					else if (button == MouseButtons.Middle)
 					{
-						DrawingPanel.MiddleButtonFlag flag2 = this.middleButtonFlag;
-						if (flag2 != DrawingPanel.MiddleButtonFlag.Scroll)
+						DrawingPanel.MiddleButtonFlag middleMode = this.middleButtonFlag;
+						if (middleMode != DrawingPanel.MiddleButtonFlag.Scroll)
 						{
-							if (flag2 == DrawingPanel.MiddleButtonFlag.ViewScroll)
+							if (middleMode == DrawingPanel.MiddleButtonFlag.ViewScroll)
 							{
 								this.document.EndViewportScroll(this);
 							}
-							else if (flag2 == DrawingPanel.MiddleButtonFlag.Range)
+							else if (middleMode == DrawingPanel.MiddleButtonFlag.Range)
 							{
 								this.ResetZoomRange();
 							}
@@ -2178,26 +2178,26 @@ namespace ValleLia.Drawing
 					// One wheel notch gives 0.2, or ×1.2 when zooming in. Shift halves it,
 					// Shift+Ctrl quarters it, and Ctrl doubles it. Zooming out uses the
 					// reciprocal, so one notch in and one notch out cancel exactly.
-					float num = (float)((double)((float)System.Math.Abs(delta)) / (double)((float)SystemInformation.MouseWheelScrollDelta) * 0.20000000298023224);
+					float step = (float)((double)((float)System.Math.Abs(delta)) / (double)((float)SystemInformation.MouseWheelScrollDelta) * 0.20000000298023224);
 					if (Application.ModifierKeys.Shift)
 					{
-						num *= 0.5f;
+						step *= 0.5f;
 						if (Application.ModifierKeys.Ctrl)
 						{
-							num *= 0.5f;
+							step *= 0.5f;
 						}
 					}
 					else if (Application.ModifierKeys.Ctrl)
 					{
-						num *= 2f;
+						step *= 2f;
 					}
 					if (delta > 0)
 					{
-						this.Zoom(location, num + 1f);
+						this.Zoom(location, step + 1f);
 					}
 					else if (delta < 0)
 					{
-						this.Zoom(location, (float)(1.0 / ((double)num + 1.0)));
+						this.Zoom(location, (float)(1.0 / ((double)step + 1.0)));
 					}
 				}
 				if (this.ParentForm != null && this.ParentForm.IsMdiChild)
