@@ -258,8 +258,8 @@ namespace ValleLia.Entities.Architecture
 					{
 						// Each zero end is filled in turn. End 1 is set first, so end 2's check
 						// already sees the new end 1.
-						double num = this.Length * 0.75;
-						if (this.HaunchLength2 <= num)
+						double limit1 = this.Length * 0.75;
+						if (this.HaunchLength2 <= limit1)
 						{
 							this.HaunchLength1 = this.Length * 0.25;
 						}
@@ -270,8 +270,8 @@ namespace ValleLia.Entities.Architecture
 					}
 					if (this.HaunchLength2 == 0.0)
 					{
-						double num = this.Length * 0.75;
-						if (this.HaunchLength1 <= num)
+						double limit2 = this.Length * 0.75;
+						if (this.HaunchLength1 <= limit2)
 						{
 							this.HaunchLength2 = this.Length * 0.25;
 						}
@@ -411,9 +411,9 @@ namespace ValleLia.Entities.Architecture
 				this.Backup();
 				// The change is worked out against the current floor-relative top height. The
 				// floor correction itself stays outside the delta, so only the raw Z moves.
-				double num = value - this.IntervalFromTop;
+				double deltaZ = value - this.IntervalFromTop;
 				Cube cube = this.primitiveCube;
-				cube.ShapeOfLower.Center.Z = cube.ShapeOfLower.Center.Z + num;
+				cube.ShapeOfLower.Center.Z = cube.ShapeOfLower.Center.Z + deltaZ;
 			}
 		}
 
@@ -429,9 +429,9 @@ namespace ValleLia.Entities.Architecture
 			set
 			{
 				this.Backup();
-				double num = value - this.IntervalFromBottom;
+				double delta = value - this.IntervalFromBottom;
 				Cube cube = this.primitiveCube;
-				cube.ShapeOfLower.Center.Z = cube.ShapeOfLower.Center.Z + num;
+				cube.ShapeOfLower.Center.Z = cube.ShapeOfLower.Center.Z + delta;
 			}
 		}
 
@@ -453,8 +453,8 @@ namespace ValleLia.Entities.Architecture
 				{
 					return;
 				}
-				double num = (value - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(this.OffsetOfBreadth1) > num)
+				double maxOffset = (value - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(this.OffsetOfBreadth1) > maxOffset)
 				{
 					return;
 				}
@@ -478,8 +478,8 @@ namespace ValleLia.Entities.Architecture
 				{
 					return;
 				}
-				double num = (value - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(this.OffsetOfBreadth2) > num)
+				double maxOffset = (value - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(this.OffsetOfBreadth2) > maxOffset)
 				{
 					return;
 				}
@@ -502,8 +502,8 @@ namespace ValleLia.Entities.Architecture
 				// The allowed offset comes from the current Breadth1. Narrow the breadth only
 				// after the offset fits the new, smaller range, or the breadth setter refuses the
 				// value.
-				double num = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(value) > num)
+				double maxOffset = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(value) > maxOffset)
 				{
 					return;
 				}
@@ -523,8 +523,8 @@ namespace ValleLia.Entities.Architecture
 			}
 			set
 			{
-				double num = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(value) > num)
+				double maxOffset = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(value) > maxOffset)
 				{
 					return;
 				}
@@ -594,8 +594,8 @@ namespace ValleLia.Entities.Architecture
 					{
 					case Beam.StyleFlags.Haunch:
 					{
-						double num = this.haunchLength2 + value;
-						if (num > this.Length)
+						double totalLength = this.haunchLength2 + value;
+						if (totalLength > this.Length)
 						{
 							return;
 						}
@@ -628,8 +628,8 @@ namespace ValleLia.Entities.Architecture
 				if (this.haunchLength2 != value)
 				{
 					// End 2 is always checked against end 1 plus itself, whatever the style.
-					double num = this.haunchLength1 + value;
-					if (num > this.Length)
+					double totalLength = this.haunchLength1 + value;
+					if (totalLength > this.Length)
 					{
 						return;
 					}
@@ -702,23 +702,23 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				double num = 0.0;
-				double num2 = 0.0;
+				double drop = 0.0;
+				double shift = 0.0;
 				Beam.StyleFlags styleFlags = this.style;
 				// Every style other than Normal deepens end 1 below the lower face by haunchBack1.
 				// Only LevelHaunch also widens it, sideways by half the extra width, moved by the
 				// offset.
 				if (styleFlags != Beam.StyleFlags.Normal)
 				{
-					num = this.haunchBack1;
+					drop = this.haunchBack1;
 				}
 				if (styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
 					double value = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
-					num2 = value - this.OffsetOfBreadth1;
+					shift = value - this.OffsetOfBreadth1;
 				}
-				ValleLia.Math.Point value2 = this.YVector * num2;
-				ValleLia.Math.Point value3 = this.Normal * num;
+				ValleLia.Math.Point value2 = this.YVector * shift;
+				ValleLia.Math.Point value3 = this.Normal * drop;
 				ValleLia.Math.Point result = this.primitiveCube.ShapeOfLower.get_Edge(2) - value3 - value2;
 				GC.KeepAlive(this);
 				return result;
@@ -732,20 +732,20 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				double num = 0.0;
-				double num2 = 0.0;
+				double drop = 0.0;
+				double shift = 0.0;
 				Beam.StyleFlags styleFlags = this.style;
 				if (styleFlags != Beam.StyleFlags.Normal)
 				{
-					num = this.haunchBack1;
+					drop = this.haunchBack1;
 				}
 				if (styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
-					double num3 = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
-					num2 = this.OffsetOfBreadth1 + num3;
+					double halfExtra = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
+					shift = this.OffsetOfBreadth1 + halfExtra;
 				}
-				ValleLia.Math.Point value = this.YVector * num2;
-				ValleLia.Math.Point value2 = this.Normal * num;
+				ValleLia.Math.Point value = this.YVector * shift;
+				ValleLia.Math.Point value2 = this.Normal * drop;
 				ValleLia.Math.Point result = this.primitiveCube.ShapeOfLower.get_Edge(1) - value2 + value;
 				GC.KeepAlive(this);
 				return result;
@@ -759,22 +759,22 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				double num = 0.0;
-				double num2 = 0.0;
+				double drop = 0.0;
+				double shift = 0.0;
 				Beam.StyleFlags styleFlags = this.style;
 				// End 2 is deepened only for Haunch and LevelHaunch; OneSideHaunch has no second
 				// end.
 				if (styleFlags == Beam.StyleFlags.Haunch || styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
-					num = this.haunchBack2;
+					drop = this.haunchBack2;
 				}
 				if (styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
 					double value = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
-					num2 = value - this.OffsetOfBreadth2;
+					shift = value - this.OffsetOfBreadth2;
 				}
-				ValleLia.Math.Point value2 = this.YVector * num2;
-				ValleLia.Math.Point value3 = this.Normal * num;
+				ValleLia.Math.Point value2 = this.YVector * shift;
+				ValleLia.Math.Point value3 = this.Normal * drop;
 				ValleLia.Math.Point result = this.primitiveCube.ShapeOfLower.get_Edge(3) - value3 - value2;
 				GC.KeepAlive(this);
 				return result;
@@ -788,20 +788,20 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				double num = 0.0;
-				double num2 = 0.0;
+				double drop = 0.0;
+				double shift = 0.0;
 				Beam.StyleFlags styleFlags = this.style;
 				if (styleFlags == Beam.StyleFlags.Haunch || styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
-					num = this.haunchBack2;
+					drop = this.haunchBack2;
 				}
 				if (styleFlags == Beam.StyleFlags.LevelHaunch)
 				{
-					double num3 = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
-					num2 = this.OffsetOfBreadth2 + num3;
+					double halfExtra = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
+					shift = this.OffsetOfBreadth2 + halfExtra;
 				}
-				ValleLia.Math.Point value = this.YVector * num2;
-				ValleLia.Math.Point value2 = this.Normal * num;
+				ValleLia.Math.Point value = this.YVector * shift;
+				ValleLia.Math.Point value2 = this.Normal * drop;
 				ValleLia.Math.Point result = this.primitiveCube.ShapeOfLower.get_Edge(0) - value2 + value;
 				GC.KeepAlive(this);
 				return result;
@@ -845,8 +845,8 @@ namespace ValleLia.Entities.Architecture
 				double value = 0.0;
 				if (this.style == Beam.StyleFlags.LevelHaunch)
 				{
-					double num = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
-					value = num - this.OffsetOfBreadth1;
+					double halfExtra = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
+					value = halfExtra - this.OffsetOfBreadth1;
 				}
 				ValleLia.Math.Point value2 = this.YVector * value;
 				ValleLia.Math.Rectangle shapeOfUpper = this.primitiveCube.ShapeOfUpper;
@@ -866,8 +866,8 @@ namespace ValleLia.Entities.Architecture
 				double value = 0.0;
 				if (this.style == Beam.StyleFlags.LevelHaunch)
 				{
-					double num = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
-					value = this.OffsetOfBreadth1 + num;
+					double halfExtra = (this.Breadth1 - this.BreadthOfBeam) * 0.5;
+					value = this.OffsetOfBreadth1 + halfExtra;
 				}
 				ValleLia.Math.Point value2 = this.YVector * value;
 				ValleLia.Math.Rectangle shapeOfUpper = this.primitiveCube.ShapeOfUpper;
@@ -887,8 +887,8 @@ namespace ValleLia.Entities.Architecture
 				double value = 0.0;
 				if (this.style == Beam.StyleFlags.LevelHaunch)
 				{
-					double num = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
-					value = num - this.OffsetOfBreadth2;
+					double halfExtra = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
+					value = halfExtra - this.OffsetOfBreadth2;
 				}
 				ValleLia.Math.Point value2 = this.YVector * value;
 				ValleLia.Math.Rectangle shapeOfUpper = this.primitiveCube.ShapeOfUpper;
@@ -908,8 +908,8 @@ namespace ValleLia.Entities.Architecture
 				double value = 0.0;
 				if (this.style == Beam.StyleFlags.LevelHaunch)
 				{
-					double num = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
-					value = this.OffsetOfBreadth2 + num;
+					double halfExtra = (this.Breadth2 - this.BreadthOfBeam) * 0.5;
+					value = this.OffsetOfBreadth2 + halfExtra;
 				}
 				ValleLia.Math.Point value2 = this.YVector * value;
 				ValleLia.Math.Rectangle shapeOfUpper = this.primitiveCube.ShapeOfUpper;
@@ -1544,11 +1544,11 @@ namespace ValleLia.Entities.Architecture
 		{
 			CubeLean result = new CubeLean();
 			double height;
-			double num = 0.0;
+			double sideOffset = 0.0;
 			if (this.style == Beam.StyleFlags.LevelHaunch)
 			{
 				height = this.Breadth1;
-				num = this.offsetOfBreadth1;
+				sideOffset = this.offsetOfBreadth1;
 			}
 			else
 			{
@@ -1573,7 +1573,7 @@ namespace ValleLia.Entities.Architecture
 			// The end piece narrows from Back1 to BackOfBeam. The half-difference lines up the top
 			// faces, because the extra depth hangs below.
 			result.OffsetOfYVector = (this.BackOfBeam - this.Back1) * 0.5;
-			result.OffsetOfXVector = num;
+			result.OffsetOfXVector = sideOffset;
 			result.HideShapeOfUpper = true;
 			return result;
 		}
@@ -1586,13 +1586,13 @@ namespace ValleLia.Entities.Architecture
 		{
 			CubeLean result = new CubeLean();
 			double height;
-			double num = 0.0;
+			double sideOffset = 0.0;
 			if (this.style == Beam.StyleFlags.LevelHaunch)
 			{
 				height = this.Breadth2;
 				// The offset is negated because end 2 faces the other way (Normal -Vector, Vector
 				// YVector).
-				num = -this.offsetOfBreadth2;
+				sideOffset = -this.offsetOfBreadth2;
 			}
 			else
 			{
@@ -1615,7 +1615,7 @@ namespace ValleLia.Entities.Architecture
 			result.WidthOfUpper = this.BreadthOfBeam;
 			result.HeightOfUpper = this.BackOfBeam;
 			result.OffsetOfYVector = (this.BackOfBeam - this.Back2) * 0.5;
-			result.OffsetOfXVector = num;
+			result.OffsetOfXVector = sideOffset;
 			result.HideShapeOfUpper = true;
 			return result;
 		}
@@ -1731,41 +1731,41 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				string text = this.GetPropertyText(ValleLia.Application.PropertyInfos["Route.BaseFloorName"]);
-				string text2 = "";
+				string noUnit = "";
 				string oldValue = "mm";
 				string propertyText = this.GetPropertyText(ValleLia.Application.PropertyInfos["Route.TopHeight"]);
-				string text3 = propertyText.Replace(oldValue, text2);
+				string topHeightText = propertyText.Replace(oldValue, noUnit);
 				// A non-negative height gets an explicit "+" so the text reads as floor name plus
 				// offset.
-				if (StringConvert.ToDouble(text3) >= 0.0)
+				if (StringConvert.ToDouble(topHeightText) >= 0.0)
 				{
-					text = text + "+" + text3;
+					text = text + "+" + topHeightText;
 				}
 				else
 				{
-					text += text3;
+					text += topHeightText;
 				}
 				text += "(梁下";
-				string text4 = "";
+				string noUnit2 = "";
 				string oldValue2 = "mm";
-				string text5 = this.GetPropertyText(ValleLia.Application.PropertyInfos["Route.BackOfBeam"]).Replace(oldValue2, text4);
+				string depthText = this.GetPropertyText(ValleLia.Application.PropertyInfos["Route.BackOfBeam"]).Replace(oldValue2, noUnit2);
 				ValleLia.Math.Point basePoint = this.BasePoint;
 				// The bottom height is BasePoint.Z minus the beam depth read back from property
 				// text. The "mm" is removed first so the text parses as a number.
-				double value = basePoint.Z - StringConvert.ToDouble(text5);
-				string text6 = null;
-				double num = 0.0;
-				this.FloorHeightSetting.GetReviceHeight(value, ref text6, ref num);
-				num = System.Math.Round(num, 2);
-				text += text6;
-				if (num >= 0.0)
+				double value = basePoint.Z - StringConvert.ToDouble(depthText);
+				string floorName = null;
+				double heightFromFloor = 0.0;
+				this.FloorHeightSetting.GetReviceHeight(value, ref floorName, ref heightFromFloor);
+				heightFromFloor = System.Math.Round(heightFromFloor, 2);
+				text += floorName;
+				if (heightFromFloor >= 0.0)
 				{
-					string text7 = ")";
-					text = text + "+" + num + text7;
+					string closeParen = ")";
+					text = text + "+" + heightFromFloor + closeParen;
 				}
 				else
 				{
-					text = text + num + ")";
+					text = text + heightFromFloor + ")";
 				}
 				GC.KeepAlive(this);
 				return text;
@@ -2424,8 +2424,8 @@ namespace ValleLia.Entities.Architecture
 					}
 				}
 				{
-					double num = this.HaunchLength1 + this.HaunchLength2;
-					if (this.Length < num)
+					double endsLength = this.HaunchLength1 + this.HaunchLength2;
+					if (this.Length < endsLength)
 					{
 						result = false;
 						if (errs != null)
@@ -3025,9 +3025,9 @@ namespace ValleLia.Entities.Architecture
 			ValleLia.Math.Point p = this.LeftPointOfUpper - this.Normal * this.BackOfBeam * 0.5;
 			ValleLia.Math.Point p2 = this.RightPointOfUpper - this.Normal * this.BackOfBeam * 0.5;
 			ValleLia.Math.Line line = new ValleLia.Math.Line(p2, p);
-			bool flag = viewport.ClipBox.Intersects(line);
+			bool visible = viewport.ClipBox.Intersects(line);
 			GC.KeepAlive(this);
-			return flag;
+			return visible;
 		}
 
 		/// <summary>
@@ -3222,8 +3222,8 @@ namespace ValleLia.Entities.Architecture
 				case Beam.StyleFlags.Haunch:
 				case Beam.StyleFlags.LevelHaunch:
 				{
-					double num = 0.0;
-					if (!arg.MeasureMoveDepth(this.primitiveCube.ShapeOfLower, ref num, pt, pt2, false))
+					double measuredDepth = 0.0;
+					if (!arg.MeasureMoveDepth(this.primitiveCube.ShapeOfLower, ref measuredDepth, pt, pt2, false))
 					{
 						GC.KeepAlive(this);
 						return false;
@@ -3232,22 +3232,22 @@ namespace ValleLia.Entities.Architecture
 					// value becomes BackOfBeam as it is.
 					if ((arg.BasePointLabel.EndsWith("Upper") && arg.MovePointLabel.EndsWith("Bend")) || (arg.BasePointLabel.EndsWith("Bend") && arg.MovePointLabel.EndsWith("Upper")))
 					{
-						if (num < 0.0)
+						if (measuredDepth < 0.0)
 						{
 							// A negative measured depth is raised to 0.01, the smallest value
 							// CheckParameters accepts.
-							num = 0.01;
+							measuredDepth = 0.01;
 						}
 						// When the upper point moves, the base point shifts along Normal by the
 						// change in depth. This keeps the bottom face where it is instead of the
 						// top.
 						if (arg.MovePointLabel.EndsWith("OfUpper"))
 						{
-							ValleLia.Math.Point value4 = this.Normal * (this.BackOfBeam - num);
+							ValleLia.Math.Point value4 = this.Normal * (this.BackOfBeam - measuredDepth);
 							ValleLia.Math.Point basePoint3 = this.BasePoint - value4;
 							this.BasePoint = basePoint3;
 						}
-						this.BackOfBeam = num;
+						this.BackOfBeam = measuredDepth;
 					}
 					else if ((arg.BasePointLabel.EndsWith("Upper") && arg.MovePointLabel.EndsWith("Lower")) || (arg.BasePointLabel.EndsWith("Lower") && arg.MovePointLabel.EndsWith("Upper")))
 					{
@@ -3256,86 +3256,86 @@ namespace ValleLia.Entities.Architecture
 						// BackOfBeam 600.
 						if (arg.BasePointLabel.EndsWith("LeftOfLower") || arg.MovePointLabel.EndsWith("LeftOfLower") || arg.BasePointLabel.StartsWith("Left") || arg.MovePointLabel.StartsWith("Left"))
 						{
-							num -= this.haunchBack1;
+							measuredDepth -= this.haunchBack1;
 						}
 						else if (arg.BasePointLabel.EndsWith("RightOfLower") || arg.MovePointLabel.EndsWith("RightOfLower") || arg.BasePointLabel.StartsWith("Right") || arg.MovePointLabel.StartsWith("Right"))
 						{
-							num -= this.haunchBack2;
+							measuredDepth -= this.haunchBack2;
 						}
-						if (num < 0.0)
+						if (measuredDepth < 0.0)
 						{
-							num = 0.01;
+							measuredDepth = 0.01;
 						}
 						if (arg.MovePointLabel.EndsWith("OfUpper"))
 						{
-							ValleLia.Math.Point value5 = this.Normal * (this.BackOfBeam - num);
+							ValleLia.Math.Point value5 = this.Normal * (this.BackOfBeam - measuredDepth);
 							ValleLia.Math.Point basePoint4 = this.BasePoint - value5;
 							this.BasePoint = basePoint4;
 						}
-						this.BackOfBeam = num;
+						this.BackOfBeam = measuredDepth;
 					}
 					break;
 				}
 				case Beam.StyleFlags.Normal:
 				{
 					ValleLia.Math.Rectangle shapeOfLower2 = this.primitiveCube.ShapeOfLower;
-					double num2 = 0.0;
-					if (arg.MeasureMoveDepth(shapeOfLower2, ref num2, pt, pt2, false))
+					double measuredDepth2 = 0.0;
+					if (arg.MeasureMoveDepth(shapeOfLower2, ref measuredDepth2, pt, pt2, false))
 					{
-						if (num2 < 0.0)
+						if (measuredDepth2 < 0.0)
 						{
-							num2 = 0.01;
+							measuredDepth2 = 0.01;
 						}
 						if (arg.MovePointLabel.EndsWith("OfUpper"))
 						{
-							ValleLia.Math.Point value6 = this.Normal * (this.BackOfBeam - num2);
+							ValleLia.Math.Point value6 = this.Normal * (this.BackOfBeam - measuredDepth2);
 							ValleLia.Math.Point basePoint5 = this.BasePoint - value6;
 							this.BasePoint = basePoint5;
 						}
-						this.BackOfBeam = num2;
+						this.BackOfBeam = measuredDepth2;
 					}
 					break;
 				}
 				case Beam.StyleFlags.OneSideHaunch:
 				{
 					ValleLia.Math.Rectangle shapeOfLower3 = this.primitiveCube.ShapeOfLower;
-					double num3 = 0.0;
-					if (!arg.MeasureMoveDepth(shapeOfLower3, ref num3, pt, pt2, false))
+					double measuredDepth3 = 0.0;
+					if (!arg.MeasureMoveDepth(shapeOfLower3, ref measuredDepth3, pt, pt2, false))
 					{
 						GC.KeepAlive(this);
 						return false;
 					}
 					if ((arg.BasePointLabel.EndsWith("Upper") && arg.MovePointLabel.EndsWith("Bend")) || (arg.BasePointLabel.EndsWith("Bend") && arg.MovePointLabel.EndsWith("Upper")))
 					{
-						if (num3 < 0.0)
+						if (measuredDepth3 < 0.0)
 						{
-							num3 = 0.01;
+							measuredDepth3 = 0.01;
 						}
 						if (arg.MovePointLabel.EndsWith("OfUpper"))
 						{
-							ValleLia.Math.Point value7 = this.Normal * (this.BackOfBeam - num3);
+							ValleLia.Math.Point value7 = this.Normal * (this.BackOfBeam - measuredDepth3);
 							ValleLia.Math.Point basePoint6 = this.BasePoint - value7;
 							this.BasePoint = basePoint6;
 						}
-						this.BackOfBeam = num3;
+						this.BackOfBeam = measuredDepth3;
 					}
 					else if ((arg.BasePointLabel.EndsWith("Upper") && arg.MovePointLabel.EndsWith("Lower")) || (arg.BasePointLabel.EndsWith("Lower") && arg.MovePointLabel.EndsWith("Upper")))
 					{
 						if (arg.BasePointLabel.EndsWith("LeftOfLower") || arg.MovePointLabel.EndsWith("LeftOfLower") || arg.BasePointLabel.StartsWith("Left") || arg.MovePointLabel.StartsWith("Left"))
 						{
-							num3 -= this.haunchBack1;
+							measuredDepth3 -= this.haunchBack1;
 						}
-						if (num3 < 0.0)
+						if (measuredDepth3 < 0.0)
 						{
-							num3 = 0.01;
+							measuredDepth3 = 0.01;
 						}
 						if (arg.MovePointLabel.EndsWith("OfUpper"))
 						{
-							ValleLia.Math.Point value8 = this.Normal * (this.BackOfBeam - num3);
+							ValleLia.Math.Point value8 = this.Normal * (this.BackOfBeam - measuredDepth3);
 							ValleLia.Math.Point basePoint7 = this.BasePoint - value8;
 							this.BasePoint = basePoint7;
 						}
-						this.BackOfBeam = num3;
+						this.BackOfBeam = measuredDepth3;
 					}
 					break;
 				}
@@ -3403,10 +3403,10 @@ namespace ValleLia.Entities.Architecture
 				// Widened end breadths grow with the beam so the offsets stay valid. This runs
 				// after BreadthOfBeam changes, since the Breadth setters check against the new
 				// breadth.
-				double num = this.BreadthOfBeam - breadthOfBeam;
-				this.Breadth1 += num;
-				double num2 = this.BreadthOfBeam - breadthOfBeam;
-				this.Breadth2 += num2;
+				double breadthChange = this.BreadthOfBeam - breadthOfBeam;
+				this.Breadth1 += breadthChange;
+				double breadthChange2 = this.BreadthOfBeam - breadthOfBeam;
+				this.Breadth2 += breadthChange2;
 			}
 			else if (arg.Name == "RightPointOfUpper" || arg.Name == "LeftPointOfUpper")
 			{
@@ -3459,135 +3459,135 @@ namespace ValleLia.Entities.Architecture
 				if (arg.basePointIsCenter)
 				{
 					double value9 = arg.Value * 2.0;
-					double num3 = Calc.GetAboveMinimumValue(false, this.BackOfBeam, value9);
-					ValleLia.Math.Point value10 = this.Normal * ((this.BackOfBeam - num3) * 0.5);
+					double newDepth = Calc.GetAboveMinimumValue(false, this.BackOfBeam, value9);
+					ValleLia.Math.Point value10 = this.Normal * ((this.BackOfBeam - newDepth) * 0.5);
 					ValleLia.Math.Point basePoint5 = this.BasePoint - value10;
 					this.BasePoint = basePoint5;
-					this.BackOfBeam = num3;
+					this.BackOfBeam = newDepth;
 				}
 				else
 				{
 					double value11 = arg.Value;
-					double num4 = Calc.GetAboveMinimumValue(false, this.BackOfBeam, value11);
+					double newDepth2 = Calc.GetAboveMinimumValue(false, this.BackOfBeam, value11);
 					if (arg.Name == "CenterPointOfUpper")
 					{
-						ValleLia.Math.Point value12 = this.Normal * (this.BackOfBeam - num4);
+						ValleLia.Math.Point value12 = this.Normal * (this.BackOfBeam - newDepth2);
 						ValleLia.Math.Point basePoint6 = this.BasePoint - value12;
 						this.BasePoint = basePoint6;
 					}
-					this.BackOfBeam = num4;
+					this.BackOfBeam = newDepth2;
 				}
 			}
 			else if (arg.Name == "LeftPointOfLower")
 			{
 				double value13 = arg.Value;
-				double num5 = Calc.GetAboveMinimumValue(false, this.Back1, value13);
+				double newBack1 = Calc.GetAboveMinimumValue(false, this.Back1, value13);
 				// An end can be no shallower than the plain beam.
-				if (num5 < this.BackOfBeam)
+				if (newBack1 < this.BackOfBeam)
 				{
-					num5 = this.BackOfBeam;
+					newBack1 = this.BackOfBeam;
 				}
-				this.Back1 = num5;
+				this.Back1 = newBack1;
 			}
 			else if (arg.Name == "RightPointOfLower")
 			{
 				double value14 = arg.Value;
-				double num6 = Calc.GetAboveMinimumValue(false, this.Back2, value14);
-				if (num6 < this.BackOfBeam)
+				double newBack2 = Calc.GetAboveMinimumValue(false, this.Back2, value14);
+				if (newBack2 < this.BackOfBeam)
 				{
-					num6 = this.BackOfBeam;
+					newBack2 = this.BackOfBeam;
 				}
-				this.Back2 = num6;
+				this.Back2 = newBack2;
 			}
 			else if (arg.Name == "LeftPointOfBend")
 			{
-				double num7 = arg.Value;
-				double num8 = Calc.GetAboveMinimumValue(false, this.HaunchLength1, num7);
-				double num9 = 0.0;
+				double handleValue = arg.Value;
+				double newLength1 = Calc.GetAboveMinimumValue(false, this.HaunchLength1, handleValue);
+				double otherEnd = 0.0;
 				Beam.StyleFlags styleFlags3 = this.style;
 				if (styleFlags3 == Beam.StyleFlags.Haunch || styleFlags3 == Beam.StyleFlags.LevelHaunch)
 				{
-					num9 = this.HaunchLength2;
+					otherEnd = this.HaunchLength2;
 				}
-				if (num9 + num8 > this.Length)
+				if (otherEnd + newLength1 > this.Length)
 				{
-					num8 = this.Length - num9;
+					newLength1 = this.Length - otherEnd;
 				}
 				// The fields are written directly. The clamp above already keeps both ends within
 				// Length, so the property's style checks are bypassed.
-				this.haunchLength1 = num8;
+				this.haunchLength1 = newLength1;
 			}
 			else if (arg.Name == "RightPointOfBend")
 			{
-				double num10 = arg.Value;
-				double num11 = Calc.GetAboveMinimumValue(false, this.HaunchLength2, num10);
-				if (this.HaunchLength1 + num11 > this.Length)
+				double handleValue2 = arg.Value;
+				double newLength2 = Calc.GetAboveMinimumValue(false, this.HaunchLength2, handleValue2);
+				if (this.HaunchLength1 + newLength2 > this.Length)
 				{
-					num11 = this.Length - this.HaunchLength1;
+					newLength2 = this.Length - this.HaunchLength1;
 				}
-				this.haunchLength2 = num11;
+				this.haunchLength2 = newLength2;
 			}
 			else if (arg.Name == "LeftBottomPointOfUpper")
 			{
-				double num12 = arg.Value;
+				double handleValue3 = arg.Value;
 				// Dragging one side edge changes the breadth by the handle value, and half that
 				// moves the offset, keeping the other edge still. If the offset then falls outside
 				// the range, the breadth is reset so the fixed edge stays and the offset sits at
 				// its limit.
-				double num13 = this.OffsetOfBreadth1 - num12 * 0.5;
-				double num14 = Calc.GetAboveMinimumValue(false, this.Breadth1, num12);
-				double num15 = (num14 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(num13) > num15)
+				double newOffset = this.OffsetOfBreadth1 - handleValue3 * 0.5;
+				double newBreadth = Calc.GetAboveMinimumValue(false, this.Breadth1, handleValue3);
+				double maxOffset = (newBreadth - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(newOffset) > maxOffset)
 				{
-					num14 = (this.BreadthOfBeam + this.Breadth1) * 0.5 + this.OffsetOfBreadth1;
-					num13 = (num14 - this.BreadthOfBeam) * 0.5;
+					newBreadth = (this.BreadthOfBeam + this.Breadth1) * 0.5 + this.OffsetOfBreadth1;
+					newOffset = (newBreadth - this.BreadthOfBeam) * 0.5;
 				}
-				this.breadth1 = num14;
-				this.offsetOfBreadth1 = num13;
+				this.breadth1 = newBreadth;
+				this.offsetOfBreadth1 = newOffset;
 			}
 			else if (arg.Name == "LeftTopPointOfUpper")
 			{
-				double num16 = arg.Value;
+				double handleValue4 = arg.Value;
 				// The mirror of the case above for the opposite edge: the offset moves the other
 				// way, and a clamp pins it at the negative limit.
-				double num17 = this.OffsetOfBreadth1 + num16 * 0.5;
-				double num18 = Calc.GetAboveMinimumValue(false, this.Breadth1, num16);
-				double num19 = (num18 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(num17) > num19)
+				double newOffset2 = this.OffsetOfBreadth1 + handleValue4 * 0.5;
+				double newBreadth2 = Calc.GetAboveMinimumValue(false, this.Breadth1, handleValue4);
+				double maxOffset2 = (newBreadth2 - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(newOffset2) > maxOffset2)
 				{
-					num18 = (this.BreadthOfBeam + this.Breadth1) * 0.5 - this.OffsetOfBreadth1;
-					num17 = -(num18 - this.BreadthOfBeam) * 0.5;
+					newBreadth2 = (this.BreadthOfBeam + this.Breadth1) * 0.5 - this.OffsetOfBreadth1;
+					newOffset2 = -(newBreadth2 - this.BreadthOfBeam) * 0.5;
 				}
-				this.breadth1 = num18;
-				this.offsetOfBreadth1 = num17;
+				this.breadth1 = newBreadth2;
+				this.offsetOfBreadth1 = newOffset2;
 			}
 			else if (arg.Name == "RightBottomPointOfUpper")
 			{
-				double num20 = arg.Value;
-				double num21 = this.OffsetOfBreadth2 - num20 * 0.5;
-				double num22 = Calc.GetAboveMinimumValue(false, this.Breadth2, num20);
-				double num23 = (num22 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(num21) > num23)
+				double handleValue5 = arg.Value;
+				double newOffset3 = this.OffsetOfBreadth2 - handleValue5 * 0.5;
+				double newBreadth3 = Calc.GetAboveMinimumValue(false, this.Breadth2, handleValue5);
+				double maxOffset3 = (newBreadth3 - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(newOffset3) > maxOffset3)
 				{
-					num22 = (this.BreadthOfBeam + this.Breadth2) * 0.5 + this.OffsetOfBreadth2;
-					num21 = (num22 - this.BreadthOfBeam) * 0.5;
+					newBreadth3 = (this.BreadthOfBeam + this.Breadth2) * 0.5 + this.OffsetOfBreadth2;
+					newOffset3 = (newBreadth3 - this.BreadthOfBeam) * 0.5;
 				}
-				this.breadth2 = num22;
-				this.offsetOfBreadth2 = num21;
+				this.breadth2 = newBreadth3;
+				this.offsetOfBreadth2 = newOffset3;
 			}
 			else if (arg.Name == "RightTopPointOfUpper")
 			{
-				double num24 = arg.Value;
-				double num25 = this.OffsetOfBreadth2 + num24 * 0.5;
-				double num26 = Calc.GetAboveMinimumValue(false, this.Breadth2, num24);
-				double num27 = (num26 - this.BreadthOfBeam) * 0.5;
-				if (System.Math.Abs(num25) > num27)
+				double handleValue6 = arg.Value;
+				double newOffset4 = this.OffsetOfBreadth2 + handleValue6 * 0.5;
+				double newBreadth4 = Calc.GetAboveMinimumValue(false, this.Breadth2, handleValue6);
+				double maxOffset4 = (newBreadth4 - this.BreadthOfBeam) * 0.5;
+				if (System.Math.Abs(newOffset4) > maxOffset4)
 				{
-					num26 = (this.BreadthOfBeam + this.Breadth2) * 0.5 - this.OffsetOfBreadth2;
-					num25 = -(num26 - this.BreadthOfBeam) * 0.5;
+					newBreadth4 = (this.BreadthOfBeam + this.Breadth2) * 0.5 - this.OffsetOfBreadth2;
+					newOffset4 = -(newBreadth4 - this.BreadthOfBeam) * 0.5;
 				}
-				this.breadth2 = num26;
-				this.offsetOfBreadth2 = num25;
+				this.breadth2 = newBreadth4;
+				this.offsetOfBreadth2 = newOffset4;
 			}
 			GC.KeepAlive(this);
 		}
