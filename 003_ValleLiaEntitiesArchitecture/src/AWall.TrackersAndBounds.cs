@@ -26,39 +26,39 @@ namespace ValleLia.Entities.Architecture
 		public override Trackers CreateTrackers(IDrawingSurface drawingSurface)
 		{
 			Trackers trackers = new Trackers();
-			bool flag = this.Type != WallType.ArcType;
-			if (flag)
+			bool isStraight = this.Type != WallType.ArcType;
+			if (isStraight)
 			{
 				Tracker tracker = base.CreateModifyNoMenuOnAxisTracker(drawingSurface, "LeftHeightPointOfUpper", this.LeftPointOfUpper, this.LeftPointOfUpper, this.Normal);
-				bool flag2 = tracker != null;
-				if (flag2)
+				bool hasTracker = tracker != null;
+				if (hasTracker)
 				{
 					tracker.ClientColorNo = NoMenuTrackerColorNo;
 					tracker.Type = TrackerType.Arrow;
 					trackers.Add(tracker);
 				}
 				Tracker tracker2 = base.CreateModifyNoMenuOnAxisTracker(drawingSurface, "RightHeightPointOfUpper", this.RightPointOfUpper, this.RightPointOfUpper, this.Normal);
-				bool flag3 = tracker2 != null;
-				if (flag3)
+				bool hasTracker2 = tracker2 != null;
+				if (hasTracker2)
 				{
 					tracker2.ClientColorNo = NoMenuTrackerColorNo;
 					tracker2.Type = TrackerType.Arrow;
 					trackers.Add(tracker2);
 				}
 			}
-			bool flag4 = this.Type == WallType.ArcType;
-			if (flag4)
+			bool isArc = this.Type == WallType.ArcType;
+			if (isArc)
 			{
 				Tracker tracker3 = base.CreateModifyNoMenuOnAxisTracker(drawingSurface, "CenterPointOfArc", this.CenterPoint, this.CenterPoint, this.YVector);
-				bool flag5 = tracker3 != null;
-				if (flag5)
+				bool hasTracker3 = tracker3 != null;
+				if (hasTracker3)
 				{
 					tracker3.ClientColorNo = NoMenuTrackerColorNo;
 					tracker3.Mode = TrackerMode.Eyebrow;
 					trackers.Add(tracker3);
 				}
-				bool flag6 = this.IsShapeArc();
-				if (flag6)
+				bool shapeIsArc = this.IsShapeArc();
+				if (shapeIsArc)
 				{
 					CubeBend cubeBend = this.GetPrimitives(drawingSurface)[0] as CubeBend;
 					Arc arc = default(Arc);
@@ -67,92 +67,92 @@ namespace ValleLia.Entities.Architecture
 					arc.Vector = cubeBend.ShapeOfLower.Vector;
 					arc.Vector.RotateV(-cubeBend.ShapeOfLower.YVector, cubeBend.Theta);
 					arc.Normal = cubeBend.ShapeOfLower.YVector;
-					double num = 0.5 * this.ThicknessOfWall;
-					arc.Radius = cubeBend.Deflection + num;
+					double halfThickness = 0.5 * this.ThicknessOfWall;
+					arc.Radius = cubeBend.Deflection + halfThickness;
 					Point v = cubeBend.ShapeOfLower.YVector * this.Depth / 2.0;
 					Point v2 = cubeBend.ShapeOfLower.Vector * cubeBend.Deflection;
 					Point point = cubeBend.ShapeOfLower.Center - v2 - v;
 					arc.Center = point;
 					Point zero = default(Point);
 					Point zero2 = default(Point);
-					bool flag7 = this.OffsetOfArc > 0.0;
+					bool offsetPositive = this.OffsetOfArc > 0.0;
 					string text;
-					string text2;
-					string text3;
-					string text4;
-					string text5;
-					string text6;
+					string leftAngleName;
+					string rightTopName;
+					string rightBottomName;
+					string leftTopName;
+					string leftBottomName;
 					// The sign of OffsetOfArc decides which end turns which way, so names and
 					// rotation axes swap together. The handle positions stay fixed while their
 					// parameter names swap.
-					if (flag7)
+					if (offsetPositive)
 					{
 						text = "RightPointOfLower";
 						zero = -this.Normal;
-						text2 = "LeftPointOfLower";
+						leftAngleName = "LeftPointOfLower";
 						zero2 = this.Normal;
-						text3 = "RightTopPointOfLower";
-						text4 = "RightBottomPointOfLower";
-						text5 = "LeftTopPointOfLower";
-						text6 = "LeftBottomPointOfLower";
+						rightTopName = "RightTopPointOfLower";
+						rightBottomName = "RightBottomPointOfLower";
+						leftTopName = "LeftTopPointOfLower";
+						leftBottomName = "LeftBottomPointOfLower";
 					}
 					else
 					{
 						text = "LeftPointOfLower";
 						zero = this.Normal;
-						text2 = "RightPointOfLower";
+						leftAngleName = "RightPointOfLower";
 						zero2 = -this.Normal;
-						text3 = "LeftBottomPointOfLower";
-						text4 = "LeftTopPointOfLower";
-						text5 = "RightBottomPointOfLower";
-						text6 = "RightTopPointOfLower";
+						rightTopName = "LeftBottomPointOfLower";
+						rightBottomName = "LeftTopPointOfLower";
+						leftTopName = "RightBottomPointOfLower";
+						leftBottomName = "RightTopPointOfLower";
 					}
 					Point yvector = this.YVector;
 					// The corner handle axes are the wall YVector tilted by half the bend angle,
 					// which bisects the bend.
 					yvector.RotateV(zero, cubeBend.Theta * 0.5);
-					Tracker tracker4 = base.CreateModifyOnAxisTracker(drawingSurface, text3, this.RightTopPointOfLower, this.RightTopPointOfLower, yvector);
-					bool flag8 = tracker4 != null;
-					if (flag8)
+					Tracker tracker4 = base.CreateModifyOnAxisTracker(drawingSurface, rightTopName, this.RightTopPointOfLower, this.RightTopPointOfLower, yvector);
+					bool hasTracker4 = tracker4 != null;
+					if (hasTracker4)
 					{
 						tracker4.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker4);
 					}
-					Tracker tracker5 = base.CreateModifyOnAxisTracker(drawingSurface, text4, this.RightBottomPointOfLower, this.RightBottomPointOfLower, -yvector);
-					bool flag9 = tracker5 != null;
-					if (flag9)
+					Tracker tracker5 = base.CreateModifyOnAxisTracker(drawingSurface, rightBottomName, this.RightBottomPointOfLower, this.RightBottomPointOfLower, -yvector);
+					bool hasTracker5 = tracker5 != null;
+					if (hasTracker5)
 					{
 						tracker5.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker5);
 					}
 					Point yvector2 = this.YVector;
 					yvector2.RotateV(zero2, cubeBend.Theta * 0.5);
-					Tracker tracker6 = base.CreateModifyOnAxisTracker(drawingSurface, text5, this.LeftTopPointOfLower, this.LeftTopPointOfLower, yvector2);
-					bool flag10 = tracker6 != null;
-					if (flag10)
+					Tracker tracker6 = base.CreateModifyOnAxisTracker(drawingSurface, leftTopName, this.LeftTopPointOfLower, this.LeftTopPointOfLower, yvector2);
+					bool hasTracker6 = tracker6 != null;
+					if (hasTracker6)
 					{
 						tracker6.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker6);
 					}
-					Tracker tracker7 = base.CreateModifyOnAxisTracker(drawingSurface, text6, this.LeftBottomPointOfLower, this.LeftBottomPointOfLower, -yvector2);
-					bool flag11 = tracker7 != null;
-					if (flag11)
+					Tracker tracker7 = base.CreateModifyOnAxisTracker(drawingSurface, leftBottomName, this.LeftBottomPointOfLower, this.LeftBottomPointOfLower, -yvector2);
+					bool hasTracker7 = tracker7 != null;
+					if (hasTracker7)
 					{
 						tracker7.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker7);
 					}
 					Line line = new Line(arc.Center, this.RightPointOfLower);
 					Tracker tracker8 = base.CreateModifyAngleTracker(drawingSurface, text, this.RightPointOfLower, arc.Center, zero, line.Vector, 0.0);
-					bool flag12 = tracker8 != null;
-					if (flag12)
+					bool hasTracker8 = tracker8 != null;
+					if (hasTracker8)
 					{
 						tracker8.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker8);
 					}
 					Line line2 = new Line(arc.Center, this.LeftPointOfLower);
-					Tracker tracker9 = base.CreateModifyAngleTracker(drawingSurface, text2, this.LeftPointOfLower, arc.Center, zero2, line2.Vector, 0.0);
-					bool flag13 = tracker9 != null;
-					if (flag13)
+					Tracker tracker9 = base.CreateModifyAngleTracker(drawingSurface, leftAngleName, this.LeftPointOfLower, arc.Center, zero2, line2.Vector, 0.0);
+					bool hasTracker9 = tracker9 != null;
+					if (hasTracker9)
 					{
 						tracker9.Mode = TrackerMode.Semicircle;
 						trackers.Add(tracker9);
@@ -162,8 +162,8 @@ namespace ValleLia.Entities.Architecture
 			else
 			{
 				Tracker tracker10 = base.CreateModifyNoMenuOnAxisTracker(drawingSurface, "CenterOffsetPointOfUpper", this.CenterPointOfUpper, this.CenterPointOfUpper, this.YVector);
-				bool flag14 = tracker10 != null;
-				if (flag14)
+				bool hasTracker10 = tracker10 != null;
+				if (hasTracker10)
 				{
 					tracker10.ClientColorNo = NoMenuTrackerColorNo;
 					tracker10.Type = TrackerType.Arrow;
@@ -173,40 +173,40 @@ namespace ValleLia.Entities.Architecture
 			}
 			// End-cut angle handles appear only on straight walls with no depth or thickness
 			// offset and no openings.
-			bool flag15 = this.Type != WallType.ArcType && this.OffsetOfDepth == 0.0 && this.OffsetOfThickness == 0.0 && this.openingList.Count() == 0;
-			if (flag15)
+			bool showCutAngles = this.Type != WallType.ArcType && this.OffsetOfDepth == 0.0 && this.OffsetOfThickness == 0.0 && this.openingList.Count() == 0;
+			if (showCutAngles)
 			{
 				// Each handle sits a quarter thickness in from the corner and slides along Vector
 				// by tan(CutAngle) to stay on the cut face. For thickness 200 at 45 degrees, that
 				// is 50 in and 50 along.
-				double num2 = this.ThicknessOfWall * 0.25;
-				Tracker tracker11 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftBottom", this.LeftBottomPointOfLower - this.YVector * num2 + this.Vector * num2 * System.Math.Tan(Angle.ToRadian(this.CutAngle1)), this.LeftTopPointOfLower, this.Normal, -this.YVector, 0.0);
-				bool flag16 = tracker11 != null;
-				if (flag16)
+				double quarterThickness = this.ThicknessOfWall * 0.25;
+				Tracker tracker11 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftBottom", this.LeftBottomPointOfLower - this.YVector * quarterThickness + this.Vector * quarterThickness * System.Math.Tan(Angle.ToRadian(this.CutAngle1)), this.LeftTopPointOfLower, this.Normal, -this.YVector, 0.0);
+				bool hasTracker11 = tracker11 != null;
+				if (hasTracker11)
 				{
 					tracker11.ToolTipText = "端部の角度を変更します。";
 					tracker11.Mode = TrackerMode.Eyebrow;
 					trackers.Add(tracker11);
 				}
-				Tracker tracker12 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftTop", this.LeftTopPointOfLower + this.YVector * num2 - this.Vector * num2 * System.Math.Tan(Angle.ToRadian(this.CutAngle1)), this.LeftBottomPointOfLower, -this.Normal, this.YVector, 0.0);
-				bool flag17 = tracker12 != null;
-				if (flag17)
+				Tracker tracker12 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleLeftTop", this.LeftTopPointOfLower + this.YVector * quarterThickness - this.Vector * quarterThickness * System.Math.Tan(Angle.ToRadian(this.CutAngle1)), this.LeftBottomPointOfLower, -this.Normal, this.YVector, 0.0);
+				bool hasTracker12 = tracker12 != null;
+				if (hasTracker12)
 				{
 					tracker12.ToolTipText = "端部の角度を変更します。";
 					tracker12.Mode = TrackerMode.Eyebrow;
 					trackers.Add(tracker12);
 				}
-				Tracker tracker13 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleRightBottom", this.RightBottomPointOfLower - this.YVector * num2 + this.Vector * num2 * System.Math.Tan(Angle.ToRadian(this.CutAngle2)), this.RightTopPointOfLower, -this.Normal, -this.YVector, 0.0);
-				bool flag18 = tracker13 != null;
-				if (flag18)
+				Tracker tracker13 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleRightBottom", this.RightBottomPointOfLower - this.YVector * quarterThickness + this.Vector * quarterThickness * System.Math.Tan(Angle.ToRadian(this.CutAngle2)), this.RightTopPointOfLower, -this.Normal, -this.YVector, 0.0);
+				bool hasTracker13 = tracker13 != null;
+				if (hasTracker13)
 				{
 					tracker13.ToolTipText = "端部の角度を変更します。";
 					tracker13.Mode = TrackerMode.Eyebrow;
 					trackers.Add(tracker13);
 				}
-				Tracker tracker14 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleRightTop", this.RightTopPointOfLower + this.YVector * num2 - this.Vector * num2 * System.Math.Tan(Angle.ToRadian(this.CutAngle2)), this.RightBottomPointOfLower, this.Normal, this.YVector, 0.0);
-				bool flag19 = tracker14 != null;
-				if (flag19)
+				Tracker tracker14 = base.CreateModifyAngleTracker(drawingSurface, "CutAngleRightTop", this.RightTopPointOfLower + this.YVector * quarterThickness - this.Vector * quarterThickness * System.Math.Tan(Angle.ToRadian(this.CutAngle2)), this.RightBottomPointOfLower, this.Normal, this.YVector, 0.0);
+				bool hasTracker14 = tracker14 != null;
+				if (hasTracker14)
 				{
 					tracker14.ToolTipText = "端部の角度を変更します。";
 					tracker14.Mode = TrackerMode.Eyebrow;
@@ -214,66 +214,66 @@ namespace ValleLia.Entities.Architecture
 				}
 			}
 			Tracker tracker15 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfUpper", this.CenterPointOfUpper, this.CenterPointOfUpper, this.Normal);
-			bool flag20 = tracker15 != null;
-			if (flag20)
+			bool hasTracker15 = tracker15 != null;
+			if (hasTracker15)
 			{
 				tracker15.Mode = TrackerMode.Semicircle;
 				trackers.Add(tracker15);
 			}
 			Tracker tracker16 = base.CreateModifyOnAxisTracker(drawingSurface, "CenterPointOfLower", this.CenterPointOfLower, this.CenterPointOfLower, -this.Normal);
-			bool flag21 = tracker16 != null;
-			if (flag21)
+			bool hasTracker16 = tracker16 != null;
+			if (hasTracker16)
 			{
 				trackers.Add(tracker16);
 			}
 			Tracker tracker17 = base.CreateModifyOnAxisTracker(drawingSurface, "RightPointOfLower", this.RightPointOfLower, this.RightPointOfLower, this.Vector);
-			bool flag22 = tracker17 != null;
-			if (flag22)
+			bool hasTracker17 = tracker17 != null;
+			if (hasTracker17)
 			{
-				bool flag23 = this.IsShapeArc();
-				if (flag23)
+				bool shapeIsArc2 = this.IsShapeArc();
+				if (shapeIsArc2)
 				{
 					tracker17.Mode = TrackerMode.Eyebrow;
 				}
 				trackers.Add(tracker17);
 			}
 			Tracker tracker18 = base.CreateModifyOnAxisTracker(drawingSurface, "LeftPointOfLower", this.LeftPointOfLower, this.LeftPointOfLower, -this.Vector);
-			bool flag24 = tracker18 != null;
-			if (flag24)
+			bool hasTracker18 = tracker18 != null;
+			if (hasTracker18)
 			{
-				bool flag25 = this.IsShapeArc();
-				if (flag25)
+				bool shapeIsArc3 = this.IsShapeArc();
+				if (shapeIsArc3)
 				{
 					tracker18.Mode = TrackerMode.Eyebrow;
 				}
 				trackers.Add(tracker18);
 			}
-			bool flag26 = !this.IsShapeArc();
-			if (flag26)
+			bool isNotShapeArc = !this.IsShapeArc();
+			if (isNotShapeArc)
 			{
 				Tracker tracker19 = base.CreateModifyOnAxisTracker(drawingSurface, "TopPointOfLower", this.TopPointOfLower, this.TopPointOfLower, this.YVector);
-				bool flag27 = tracker19 != null;
-				if (flag27)
+				bool hasTracker19 = tracker19 != null;
+				if (hasTracker19)
 				{
 					trackers.Add(tracker19);
 				}
 				Tracker tracker20 = base.CreateModifyOnAxisTracker(drawingSurface, "BottomPointOfLower", this.BottomPointOfLower, this.BottomPointOfLower, -this.YVector);
-				bool flag28 = tracker20 != null;
-				if (flag28)
+				bool hasTracker20 = tracker20 != null;
+				if (hasTracker20)
 				{
 					trackers.Add(tracker20);
 				}
 			}
 			Tracker tracker21 = base.CreateMoveTracker(drawingSurface, this.BasePoint);
-			bool flag29 = tracker21 != null;
-			if (flag29)
+			bool hasTracker21 = tracker21 != null;
+			if (hasTracker21)
 			{
 				tracker21.Mode = TrackerMode.Semicircle;
 				trackers.Add(tracker21);
 			}
 			Tracker tracker22 = base.CreateRotateTracker(drawingSurface, this.BasePoint, base.GetRotateTrackerAngle(this.Normal, this.Vector, null));
-			bool flag30 = tracker22 != null;
-			if (flag30)
+			bool hasTracker22 = tracker22 != null;
+			if (hasTracker22)
 			{
 				tracker22.Mode = TrackerMode.Semicircle;
 				trackers.Add(tracker22);
@@ -290,27 +290,27 @@ namespace ValleLia.Entities.Architecture
 		public override HiddenEntity CreateHiddenEntity(IDrawingSurface drawingSurface, float gap)
 		{
 			HiddenEntity hiddenEntity = base.CreateBasicHiddenEntity(drawingSurface, gap);
-			bool flag = hiddenEntity == null;
+			bool noHiddenEntity = hiddenEntity == null;
 			HiddenEntity result;
-			if (flag)
+			if (noHiddenEntity)
 			{
 				result = null;
 			}
 			else
 			{
 				EnvelopeData envelopeData = base.GetEnvelopeData(drawingSurface);
-				bool flag2 = envelopeData != null;
-				if (flag2)
+				bool hasEnvelope = envelopeData != null;
+				if (hasEnvelope)
 				{
 					envelopeData.Transform(drawingSurface, false);
 				}
 				List<Line> list = new List<Line>();
 				PrimitiveList primitives = this.GetPrimitives(drawingSurface, true, list);
-				bool flag3 = list.Count != 0;
-				if (flag3)
+				bool hasLines = list.Count != 0;
+				if (hasLines)
 				{
-					bool flag4 = envelopeData == null;
-					if (flag4)
+					bool noEnvelope = envelopeData == null;
+					if (noEnvelope)
 					{
 						// An envelope is created only when there are extra lines and the base
 						// supplied none.
@@ -342,9 +342,9 @@ namespace ValleLia.Entities.Architecture
 		public override ShadingEntity CreateShadingEntity(ShadingDocument shadingDocument)
 		{
 			ShadingEntity shadingEntity = base.CreateBasicShadingEntity(shadingDocument);
-			bool flag = shadingEntity == null;
+			bool noShadingEntity = shadingEntity == null;
 			ShadingEntity result;
-			if (flag)
+			if (noShadingEntity)
 			{
 				result = null;
 			}
@@ -366,8 +366,8 @@ namespace ValleLia.Entities.Architecture
 					primitive.AddShadingItemsToShadingEntity(shadingEntity, shadingDocument.Settings);
 				}
 				ShadingSettings settings = shadingDocument.Settings;
-				bool flag2 = settings.CreatePerforateSleeve;
-				if (flag2)
+				bool addSleeve = settings.CreatePerforateSleeve;
+				if (addSleeve)
 				{
 					base.AddDrillToShadingEntity(shadingEntity, settings);
 				}
@@ -392,9 +392,9 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		public override Box GetBoundingBox()
 		{
-			bool flag = this.IsShapeArc();
+			bool isArc = this.IsShapeArc();
 			Box result;
-			if (flag)
+			if (isArc)
 			{
 				Box boundingBox = this.GetBasePrimitiveForNoClip_TypeArc().GetBoundingBox();
 				GC.KeepAlive(this);
@@ -430,9 +430,9 @@ namespace ValleLia.Entities.Architecture
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool IntersectsViewportClipBox(Viewport viewport)
 		{
-			bool flag = this.IsShapeArc();
+			bool isArc = this.IsShapeArc();
 			bool result;
-			if (flag)
+			if (isArc)
 			{
 				CubeBend cubeBend = this.GetPrimitives(null)[0] as CubeBend;
 				Arc arc = default(Arc);
@@ -446,24 +446,24 @@ namespace ValleLia.Entities.Architecture
 				// The division assumes a negative sweep: -180 gives 1 + 6 = 7 segments. A positive
 				// sweep yields at most 1, so it falls to 3.
 				int val = 1 - (int)(arc.SweepAngle / -360.0 * 12.0);
-				int num;
+				int segmentCount;
 				if (val < 3)
 				{
-					num = 3;
+					segmentCount = 3;
 				}
 				else
 				{
-					bool flag2 = val <= 12;
-					if (flag2)
+					bool withinMax = val <= 12;
+					if (withinMax)
 					{
-						num = val;
+						segmentCount = val;
 					}
 					else
 					{
-						num = 12;
+						segmentCount = 12;
 					}
 				}
-				int val2 = num;
+				int val2 = segmentCount;
 				Point v = cubeBend.ShapeOfLower.YVector * this.Depth * 0.5;
 				Point v2 = cubeBend.ShapeOfLower.Vector * cubeBend.Deflection;
 				// The two point arrays trace the centre arc at +Depth/2 and -Depth/2 along the
@@ -477,42 +477,42 @@ namespace ValleLia.Entities.Architecture
 				Point point2 = cubeBend.ShapeOfLower.Center - v4 - v3;
 				arc.Center = point2;
 				PointArray pointArray2 = arc.Divide(val2);
-				bool flag3 = false;
+				bool anyHit = false;
 				Rectangle rectangle = default(Rectangle);
 				rectangle.Height = this.Depth;
 				// The loop stops at the first chord that intersects, so the result is true if any
 				// segment touches the viewport.
-				for (int num2 = 0; num2 < pointArray.Count - 1; num2++)
+				for (int index = 0; index < pointArray.Count - 1; index++)
 				{
-					Point point3 = pointArray2[num2 + 1];
-					Point point4 = pointArray[num2];
+					Point point3 = pointArray2[index + 1];
+					Point point4 = pointArray[index];
 					Point point5 = (point4 + point3) * 0.5;
 					rectangle.Center = point5;
-					Point b = pointArray[num2];
-					Point a = pointArray[num2 + 1] - b;
+					Point b = pointArray[index];
+					Point a = pointArray[index + 1] - b;
 					Point point6 = a.UnitVector();
 					rectangle.Vector = point6;
 					Point normal = Point.Cross(this.Normal, rectangle.Vector);
 					rectangle.Normal = normal;
-					Point point8 = pointArray[num2];
-					Point a2 = pointArray[num2 + 1] - point8;
+					Point point8 = pointArray[index];
+					Point a2 = pointArray[index + 1] - point8;
 					rectangle.Width = a2.Length();
-					flag3 = viewport.ClipBox.Intersects(rectangle, true);
-					bool flag5 = flag3;
-					if (flag5)
+					anyHit = viewport.ClipBox.Intersects(rectangle, true);
+					bool found = anyHit;
+					if (found)
 					{
 						break;
 					}
 				}
 				GC.KeepAlive(this);
-				result = flag3;
+				result = anyHit;
 			}
 			else
 			{
 				// With no thickness offset, a single rectangle centred half the Depth above
 				// BasePoint along Normal covers the wall.
-				bool flag7 = this.OffsetOfThickness == 0.0;
-				if (flag7)
+				bool noThicknessOffset = this.OffsetOfThickness == 0.0;
+				if (noThicknessOffset)
 				{
 					Rectangle box = default(Rectangle);
 					Point v5 = this.Normal * this.Depth * 0.5;
@@ -524,9 +524,9 @@ namespace ValleLia.Entities.Architecture
 					box.Vector = vector;
 					box.Width = this.BreadthOfWall;
 					box.Height = this.Depth;
-					bool flag8 = viewport.ClipBox.Intersects(box, true);
+					bool intersects2 = viewport.ClipBox.Intersects(box, true);
 					GC.KeepAlive(this);
-					result = flag8;
+					result = intersects2;
 				}
 				else
 				{
@@ -558,9 +558,9 @@ namespace ValleLia.Entities.Architecture
 					Point point20 = point11 - point10;
 					Point point21 = point20;
 					rectangle2.Height = point21.Length();
-					bool flag9 = viewport.ClipBox.Intersects(rectangle2, true);
+					bool intersects3 = viewport.ClipBox.Intersects(rectangle2, true);
 					GC.KeepAlive(this);
-					result = flag9;
+					result = intersects3;
 				}
 			}
 			return result;
@@ -573,9 +573,9 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		public override Box GetSleeveBoundingBox(Point routeVector, Point routePoint, [MarshalAs(UnmanagedType.U1)] bool isMaxBox)
 		{
-			bool flag = this.IsShapeArc();
+			bool isArc = this.IsShapeArc();
 			Box result;
-			if (flag)
+			if (isArc)
 			{
 				CubeBend cubeBend = this.GetPrimitives(null)[0] as CubeBend;
 				Arc arc = default(Arc);
@@ -594,15 +594,15 @@ namespace ValleLia.Entities.Architecture
 				Point point2;
 				// A single crossing is used as is. With no crossing, or more than two, the result
 				// is an empty default box.
-				bool flag2 = crossPoint.Count == 1;
-				if (flag2)
+				bool singleCross = crossPoint.Count == 1;
+				if (singleCross)
 				{
 					point2 = crossPoint[0];
 				}
 				else
 				{
-					bool flag3 = crossPoint.Count != 2;
-					if (flag3)
+					bool notTwoCrosses = crossPoint.Count != 2;
+					if (notTwoCrosses)
 					{
 						GC.KeepAlive(this);
 						return default(Box);
@@ -610,23 +610,23 @@ namespace ValleLia.Entities.Architecture
 					Point point3 = crossPoint[0];
 					Line line = new Line(p, point3);
 					Point vector = line.Vector;
-					double num = (-routeVector).Angle(vector);
+					double angle1 = (-routeVector).Angle(vector);
 					Point s = crossPoint[0];
-					double num2 = p.Distance(s);
+					double distance1 = p.Distance(s);
 					Point point4 = crossPoint[1];
 					Line line2 = new Line(p, point4);
 					Point vector2 = line2.Vector;
-					double num3 = (-routeVector).Angle(vector2);
+					double angle2 = (-routeVector).Angle(vector2);
 					Point point5 = crossPoint[1];
-					double num4 = p.Distance(point5);
+					double distance2 = p.Distance(point5);
 					// With two crossings, if the directions from routePoint to them differ by more
 					// than 45 degrees, the one closest in direction to -routeVector wins.
 					// Otherwise the nearer point wins.
-					bool flag4 = System.Math.Abs(num - num3) > 45.0;
-					if (flag4)
+					bool anglesDiffer = System.Math.Abs(angle1 - angle2) > 45.0;
+					if (anglesDiffer)
 					{
-						bool flag5 = num < num3;
-						if (flag5)
+						bool firstCloserInAngle = angle1 < angle2;
+						if (firstCloserInAngle)
 						{
 							point2 = crossPoint[0];
 						}
@@ -637,8 +637,8 @@ namespace ValleLia.Entities.Architecture
 					}
 					else
 					{
-						bool flag6 = num2 < num4;
-						if (flag6)
+						bool firstNearer = distance1 < distance2;
+						if (firstNearer)
 						{
 							point2 = crossPoint[0];
 						}
@@ -661,8 +661,8 @@ namespace ValleLia.Entities.Architecture
 				// The centre moves inward by half the thickness plus 10, and Depth is the
 				// thickness plus 20, giving 10 of clearance on each face. For example, a thickness
 				// of 200 gives an offset of 110 and a Depth of 220.
-				double num5 = this.ThicknessOfWall * 0.5 + 10.0;
-				Point v3 = result2.Normal * num5;
+				double inset = this.ThicknessOfWall * 0.5 + 10.0;
+				Point v3 = result2.Normal * inset;
 				Point point7 = point2 - v3;
 				result2.Center = point7;
 				result2.Depth = this.ThicknessOfWall + 20.0;
@@ -674,18 +674,18 @@ namespace ValleLia.Entities.Architecture
 				Point v4 = arc.Center - s2;
 				Point point8 = v4.UnitVector();
 				// The arc ends are pulled toward the centre by the same half thickness plus 10.
-				// num6 and num7 are then their tangential offsets from the crossing point.
+				// startOffset and endOffset are then their tangential offsets from the crossing point.
 				Point point9 = point8 * (this.ThicknessOfWall * 0.5 + 10.0);
 				Point a = arc.E;
 				Point v5 = arc.Center - a;
 				Point point10 = v5.UnitVector();
 				Point point11 = point10 * (this.ThicknessOfWall * 0.5 + 10.0);
-				double num6 = Point.Valvavan(arc.S + point9 - point2, result2.Vector);
-				double num7 = Point.Valvavan(arc.E + point11 - point2, result2.Vector);
+				double startOffset = Point.Valvavan(arc.S + point9 - point2, result2.Vector);
+				double endOffset = Point.Valvavan(arc.E + point11 - point2, result2.Vector);
 				// A tangent line through the centre that cuts the arc twice means the arc spans
 				// both sides. The width is then twice the half-chord along Vector.
-				bool flag7 = crossPoint2.Count == 2;
-				if (flag7)
+				bool twoCuts = crossPoint2.Count == 2;
+				if (twoCuts)
 				{
 					Point a2 = crossPoint2[0];
 					double val = System.Math.Abs(Point.Valvavan(a2 - arc.Center, result2.Vector));
@@ -693,49 +693,49 @@ namespace ValleLia.Entities.Architecture
 				}
 				else
 				{
-					bool flag8 = crossPoint2.Count == 1;
+					bool oneCut = crossPoint2.Count == 1;
 					// With one cut, the width runs from that cut to whichever arc end lies on the
 					// opposite side along Vector. The centre then shifts to the midpoint of that
 					// span.
-					if (flag8)
+					if (oneCut)
 					{
 						Point v6 = crossPoint2[0] - result2.Center;
-						double num8 = Point.Valvavan(v6, result2.Vector);
-						double num9;
-						if (num8 > 0.0)
+						double cutOffset = Point.Valvavan(v6, result2.Vector);
+						double oppositeEnd;
+						if (cutOffset > 0.0)
 						{
-							bool flag9 = num6 < 0.0;
-							if (flag9)
+							bool startBehind = startOffset < 0.0;
+							if (startBehind)
 							{
-								num9 = num6;
+								oppositeEnd = startOffset;
 							}
 							else
 							{
-								num9 = num7;
+								oppositeEnd = endOffset;
 							}
 						}
 						else
 						{
-							bool flag10 = num6 >= 0.0;
-							if (flag10)
+							bool startAhead = startOffset >= 0.0;
+							if (startAhead)
 							{
-								num9 = num6;
+								oppositeEnd = startOffset;
 							}
 							else
 							{
-								num9 = num7;
+								oppositeEnd = endOffset;
 							}
 						}
-						result2.Width = System.Math.Abs(num9) + System.Math.Abs(num8);
-						Point v7 = result2.Vector * ((num9 + num8) * 0.5);
+						result2.Width = System.Math.Abs(oppositeEnd) + System.Math.Abs(cutOffset);
+						Point v7 = result2.Vector * ((oppositeEnd + cutOffset) * 0.5);
 						result2.Center += v7;
 					}
 					else
 					{
 						// With no cut, the width spans the two pulled-in arc ends, and the centre
 						// moves to their midpoint.
-						result2.Width = System.Math.Abs(num7) + System.Math.Abs(num6);
-						Point v8 = result2.Vector * ((num7 + num6) * 0.5);
+						result2.Width = System.Math.Abs(endOffset) + System.Math.Abs(startOffset);
+						Point v8 = result2.Vector * ((endOffset + startOffset) * 0.5);
 						result2.Center += v8;
 					}
 				}
@@ -778,8 +778,8 @@ namespace ValleLia.Entities.Architecture
 		public override string GetExpSelItem()
 		{
 			string text = "\\";
-			string text2 = this.EntityType + "\\" + this.Type.ToString();
-			string result = text2 + text + this.ThicknessOfWall;
+			string typePath = this.EntityType + "\\" + this.Type.ToString();
+			string result = typePath + text + this.ThicknessOfWall;
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -795,16 +795,16 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		public override EnvelopeData GetNormalizedEnvelopeData(IDrawingSurface drawingSurface, EnvelopeData envelopeData)
 		{
-			bool flag = envelopeData != null && !envelopeData.IsEmpty;
+			bool hasEnvelope = envelopeData != null && !envelopeData.IsEmpty;
 			EnvelopeData result;
-			if (flag)
+			if (hasEnvelope)
 			{
 				EnvelopeData envelopeData2 = envelopeData.Clone();
 				envelopeData2.Transform(drawingSurface, false);
 				envelopeData2.StartCheck();
 				PrimitiveList primitives = this.GetPrimitives(drawingSurface, true);
-				bool flag2 = primitives != null && primitives.Count > 0;
-				if (flag2)
+				bool hasPrimitives = primitives != null && primitives.Count > 0;
+				if (hasPrimitives)
 				{
 					foreach (Primitive primitive in primitives)
 					{
