@@ -156,12 +156,12 @@ namespace ValleLia.Entities.General
                 {
                     this.Backup();
                     this.primitive.HatchStyle = value;
-                    float num;
+                    float defaultPitch;
                     short hatchStyle = this.primitive.HatchStyle;
                     // Choosing a new hatch style also resets the pitch to that style's default,
                     // which replaces any pitch set earlier.
-                    num = ValleLia.Application.HatchStyles.GetHatchPitch(hatchStyle);
-                    this.primitive.HatchPitch = num;
+                    defaultPitch = ValleLia.Application.HatchStyles.GetHatchPitch(hatchStyle);
+                    this.primitive.HatchPitch = defaultPitch;
                     GC.KeepAlive(this);
                 }
             }
@@ -179,7 +179,7 @@ namespace ValleLia.Entities.General
             }
             set
             {
-                short num;
+                short newStyle;
                 ValleLia.Primitives.CylinderPenne cylinderPenne;
                 // The style type is turned into a concrete style ID by picking the ID nearest to
                 // the requested type at the current pitch. If that ID is already in use, nothing
@@ -190,13 +190,13 @@ namespace ValleLia.Entities.General
                     this.Backup();
                     this.primitive.HatchStyle = nearID;
                     cylinderPenne = this.primitive;
-                    num = cylinderPenne.HatchStyle;
+                    newStyle = cylinderPenne.HatchStyle;
                     // The default pitch for the style is filled in only when a hatch style is set
                     // and the stored pitch is below 0.1, which counts as unset. An explicit pitch
                     // is kept.
-                    if ((num > 0) && (cylinderPenne.HatchPitch < 0.1f))
+                    if ((newStyle > 0) && (cylinderPenne.HatchPitch < 0.1f))
                     {
-                        float hatchPitch = ValleLia.Application.HatchStyles.GetHatchPitch(num);
+                        float hatchPitch = ValleLia.Application.HatchStyles.GetHatchPitch(newStyle);
                         this.primitive.HatchPitch = hatchPitch;
                     }
                     GC.KeepAlive(this);
@@ -369,11 +369,11 @@ namespace ValleLia.Entities.General
                 value = ValleLia.Math.Calc.RoundEntity(value);
                 // Only the radius is stored. The diameter is halved after rounding, so a diameter
                 // of 10.0 is stored as radius 5.0.
-                double num = value * 0.5;
-                if (this.primitive.ShapeOfLower.Radius != num)
+                double newRadius = value * 0.5;
+                if (this.primitive.ShapeOfLower.Radius != newRadius)
                 {
                     this.Backup();
-                    this.primitive.ShapeOfLower.Radius = num;
+                    this.primitive.ShapeOfLower.Radius = newRadius;
                 }
             }
         }
@@ -958,9 +958,9 @@ namespace ValleLia.Entities.General
             {
                 ValleLia.Math.Point normal = this.Normal;
                 ValleLia.Math.Point dir = viewport.Normal;
-                double num = 90.0 - dir.Angle(normal);
+                double angleToScreen = 90.0 - dir.Angle(normal);
                 double num2 = ValleLia.Math.Point.Valvavan(this.Normal, viewport.Normal);
-                if ((num > -45.0) && (num < 45.0))
+                if ((angleToScreen > -45.0) && (angleToScreen < 45.0))
                 {
                     if (cornerFlag[0] && cornerFlag[4])
                     {
@@ -992,18 +992,18 @@ namespace ValleLia.Entities.General
         /// </summary>
         private void CylinderPenneStretch(StretchArg arg, PointArray solid, Int32Collection stretchTypes)
         {
-            double num;
-            double num2;
-            double num3;
-            double num4;
-            double num5;
+            double faceReach;
+            double newDepth;
+            double newRadius;
+            double upperAngle;
+            double lowerAngle;
             double num6;
             ValleLia.Math.Point point6;
             ValleLia.Math.Point vector = ValleLia.Math.Point.Empty;
             ValleLia.Math.Point normal = ValleLia.Math.Point.Empty;
-            foreach (int num7 in stretchTypes)
+            foreach (int stretchType in stretchTypes)
             {
-                switch (num7)
+                switch (stretchType)
                 {
                     case 0:
                         {
@@ -1042,32 +1042,32 @@ namespace ValleLia.Entities.General
                 // place. Example: dragging 4 grows the radius by 2 and moves the center 2 toward
                 // the drag.
                 num6 = arg.GetStretchValue(point5) * 0.5;
-                num3 = this.primitive.ShapeOfLower.Radius + num6;
+                newRadius = this.primitive.ShapeOfLower.Radius + num6;
                 // A radius below 0.01 deletes the entity and returns, so no other step of the
                 // stretch runs.
-                if (num3 < 0.01)
+                if (newRadius < 0.01)
                 {
                     this.Delete();
                     return;
                 }
-                num5 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
-                num4 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
+                lowerAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
+                upperAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
                 // The largest radius the current depth allows for these face angles. This is the
                 // same rule as in CheckParameters, solved for the radius. Example: depth 20 with
                 // angles 30 and -30 gives 20 / 1.155 = 17.32.
-                num = Math.Tan(num4) + Math.Tan(num5);
-                double num8 = this.Depth / num;
+                faceReach = Math.Tan(upperAngle) + Math.Tan(lowerAngle);
+                double maxRadius = this.Depth / faceReach;
                 if (((Math.Abs(this.AngleOfLower) != this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) != this.AngleOfUpper)) || ((Math.Abs(this.AngleOfLower) == this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) == this.AngleOfUpper)))
                 {
-                    double num9 = Math.Tan(num5) - Math.Tan(num4);
-                    num8 = this.Depth / num9;
+                    double tanDiff = Math.Tan(lowerAngle) - Math.Tan(upperAngle);
+                    maxRadius = this.Depth / tanDiff;
                 }
-                num8 = ValleLia.Math.Calc.RoundEntity(Math.Abs(num8));
-                if (num3 > num8)
+                maxRadius = ValleLia.Math.Calc.RoundEntity(Math.Abs(maxRadius));
+                if (newRadius > maxRadius)
                 {
-                    num3 = num8;
+                    newRadius = maxRadius;
                 }
-                ValleLia.Math.Point right = point5 * (num3 - this.primitive.ShapeOfLower.Radius);
+                ValleLia.Math.Point right = point5 * (newRadius - this.primitive.ShapeOfLower.Radius);
                 // Only the part of the shift that lies in the face plane is kept. A drag direction
                 // that leans along the axis would otherwise tilt the body along it.
                 ValleLia.Math.Point point7 = this.primitive.ShapeOfLower.Normal * ValleLia.Math.Point.Valvavan(this.primitive.ShapeOfLower.Normal, right);
@@ -1076,31 +1076,31 @@ namespace ValleLia.Entities.General
                 // stored coordinates.
                 right.Round();
                 this.primitive.ShapeOfLower.Center += right;
-                num3 = ValleLia.Math.Calc.Round(num3);
-                this.primitive.ShapeOfLower.Radius = num3;
+                newRadius = ValleLia.Math.Calc.Round(newRadius);
+                this.primitive.ShapeOfLower.Radius = newRadius;
             }
             if (stretchTypes.Contains(4) || stretchTypes.Contains(5))
             {
                 point6 = normal.UnitVector();
-                num2 = arg.GetStretchValue(point6);
-                num5 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
-                num4 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
-                num6 = Math.Tan(num4) * this.Radius;
-                num = (Math.Tan(num5) * this.Radius) + num6;
+                newDepth = arg.GetStretchValue(point6);
+                lowerAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
+                upperAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
+                num6 = Math.Tan(upperAngle) * this.Radius;
+                faceReach = (Math.Tan(lowerAngle) * this.Radius) + num6;
                 if (((Math.Abs(this.AngleOfLower) != this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) != this.AngleOfUpper)) || ((Math.Abs(this.AngleOfLower) == this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) == this.AngleOfUpper)))
                 {
-                    double num11 = Math.Tan(num5) * this.Radius;
-                    num = num11 - (Math.Tan(num4) * this.Radius);
+                    double lowerReach = Math.Tan(lowerAngle) * this.Radius;
+                    faceReach = lowerReach - (Math.Tan(upperAngle) * this.Radius);
                 }
-                num = Math.Abs(num);
-                num2 = this.Depth + num2;
+                faceReach = Math.Abs(faceReach);
+                newDepth = this.Depth + newDepth;
                 // A depth smaller than the faces' axial reach, or smaller than 0.01, is clamped up
                 // to that reach. The entity is deleted only when even the reach is below 0.01,
                 // which happens with parallel faces.
-                if ((num2 < num) || (num2 < 0.01))
+                if ((newDepth < faceReach) || (newDepth < 0.01))
                 {
-                    num2 = num;
-                    if (num < 0.01)
+                    newDepth = faceReach;
+                    if (faceReach < 0.01)
                     {
                         this.Delete();
                         return;
@@ -1111,12 +1111,12 @@ namespace ValleLia.Entities.General
                 // place.
                 if (stretchTypes.Contains(4))
                 {
-                    ValleLia.Math.Point point10 = this.Normal * (this.Depth - num2);
+                    ValleLia.Math.Point point10 = this.Normal * (this.Depth - newDepth);
                     point10.Round();
                     this.primitive.ShapeOfLower.Center += point10;
                 }
-                num2 = ValleLia.Math.Calc.Round(num2);
-                this.primitive.Depth = num2;
+                newDepth = ValleLia.Math.Calc.Round(newDepth);
+                this.primitive.Depth = newDepth;
             }
         }
 
@@ -1176,7 +1176,7 @@ namespace ValleLia.Entities.General
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool GetParameter(string name, ref string value)
         {
-            double num;
+            double angleOnFace;
             double num2;
             ValleLia.Math.Point point35;
             ValleLia.Math.Point point37;
@@ -1460,16 +1460,16 @@ namespace ValleLia.Entities.General
             {
                 // Bracket 0 is the angle on the face. Bracket 1 is used only by OnLineRidge, as
                 // the fraction between the lower face (0) and the upper face (1).
-                num = ValleLia.Math.StringConvert.GetParameterBracketToDouble(name, 0);
+                angleOnFace = ValleLia.Math.StringConvert.GetParameterBracketToDouble(name, 0);
                 num2 = ValleLia.Math.StringConvert.GetParameterBracketToDouble(name, 1);
                 if (parameterName == "OnLineOfLower")
                 {
-                    ValleLia.Math.Point point36 = this.get_OnLineCircumOfLower(num);
+                    ValleLia.Math.Point point36 = this.get_OnLineCircumOfLower(angleOnFace);
                     value = point36.ToString();
                 }
                 else if (parameterName == "OnLineOfUpper")
                 {
-                    ValleLia.Math.Point point34 = this.get_OnLineCircumOfUpper(num);
+                    ValleLia.Math.Point point34 = this.get_OnLineCircumOfUpper(angleOnFace);
                     value = point34.ToString();
                 }
                 else
@@ -1479,7 +1479,7 @@ namespace ValleLia.Entities.General
                         GC.KeepAlive(this);
                         return false;
                     }
-                    ValleLia.Math.Point point33 = this[num, num2];
+                    ValleLia.Math.Point point33 = this[angleOnFace, num2];
                     value = point33.ToString();
                 }
             }
@@ -1591,13 +1591,13 @@ namespace ValleLia.Entities.General
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool CheckParameters(StringCollection errs)
         {
-            double num4;
-            bool flag = true;
+            double lowerReach;
+            bool valid = true;
             // Radius and depth must each be at least 0.01, and each face angle must be at most 60
             // degrees either way. The stretch and handle code keep to the same limits.
             if (this.Radius < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("直径、もしくは半径に0以下の数値は指定できません");
@@ -1605,7 +1605,7 @@ namespace ValleLia.Entities.General
             }
             if (this.Depth < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("高さに0以下の数値は指定できません");
@@ -1613,7 +1613,7 @@ namespace ValleLia.Entities.General
             }
             if (Math.Abs(this.AngleOfLower) > 60.0)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("傾き角度に60より大きい数値は指定できません");
@@ -1621,20 +1621,20 @@ namespace ValleLia.Entities.General
             }
             if (Math.Abs(this.AngleOfUpper) > 60.0)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("傾き角度に60より大きい数値は指定できません");
                 }
             }
-            double num = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
-            double num2 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
-            double num3 = Math.Tan(num2) * this.Radius;
-            double d = (Math.Tan(num) * this.Radius) + num3;
+            double lowerAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
+            double upperAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
+            double upperReach = Math.Tan(upperAngle) * this.Radius;
+            double d = (Math.Tan(lowerAngle) * this.Radius) + upperReach;
             if (((Math.Abs(this.AngleOfLower) != this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) != this.AngleOfUpper)) || ((Math.Abs(this.AngleOfLower) == this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) == this.AngleOfUpper)))
             {
-                num4 = Math.Tan(num) * this.Radius;
-                d = num4 - (Math.Tan(num2) * this.Radius);
+                lowerReach = Math.Tan(lowerAngle) * this.Radius;
+                d = lowerReach - (Math.Tan(upperAngle) * this.Radius);
             }
             d = Math.Abs(d);
             // IsNearValue lets a depth that only rounding puts below the faces' reach still pass.
@@ -1642,7 +1642,7 @@ namespace ValleLia.Entities.General
             // rejected.
             if ((d > this.Depth) && !ValleLia.Math.Calc.IsNearValue(d, this.Depth))
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("傾斜角度に比べて、高さの値が小さすぎます");
@@ -1651,13 +1651,13 @@ namespace ValleLia.Entities.General
             // In debug mode with the pass switch on, a failed check is reported as passed. The
             // entity's pen color is then set to 1 as a visible marker, and this change goes
             // through the normal setter with an undo step.
-            if ((ValleLia.Application.Debug && ValleLia.Application.get_Debug("CheckParametersPass")) && !flag)
+            if ((ValleLia.Application.Debug && ValleLia.Application.get_Debug("CheckParametersPass")) && !valid)
             {
                 ValleLia.Application.Message.Debug("CheckParametersPass", "CheckParametersErr:CylinderPenne");
                 this.PenColor = 1;
-                flag = true;
+                valid = true;
             }
-            return flag;
+            return valid;
         }
 
         public override StringCollection GetParameterNamesOfParameterLink()
@@ -1828,12 +1828,12 @@ namespace ValleLia.Entities.General
                 return null;
             }
             primitive = this.primitive;
-            bool flag = false;
+            bool isCopy = false;
             // In comparison display an unpainted body is drawn filled. A clone is used so that the
             // stored paint setting is never changed.
             if (this.DrawingsComparison && (primitive.Paint == ValleLia.Drawing.PaintFlags.None))
             {
-                flag = true;
+                isCopy = true;
                 primitive = primitive.Clone();
                 primitive.Paint = ValleLia.Drawing.PaintFlags.Fill;
             }
@@ -1842,7 +1842,7 @@ namespace ValleLia.Entities.General
                 // If the comparison branch has already cloned the primitive, that clone is reused.
                 // The check color is always set on a copy, so the stored pen color is not
                 // overwritten.
-                if (!flag)
+                if (!isCopy)
                 {
                     primitive = primitive.Clone();
                 }
@@ -1904,25 +1904,25 @@ namespace ValleLia.Entities.General
             // Angles are brought into 0..360, and the opposite outline lies 180 degrees further.
             // Example: 350 gives 170.
             angleOfLower = ValleLia.Math.Angle.Revise360(angleOfLower);
-            double num5 = ValleLia.Math.Angle.Revise360(angleOfLower + 180.0);
+            double oppositeLowerAngle = ValleLia.Math.Angle.Revise360(angleOfLower + 180.0);
             ValleLia.Math.Ellipse local5 = this.primitive.ShapeOfUpperEllipse;
             ValleLia.Math.Point point2 = reflectVector + local5.Center;
             ValleLia.Math.Ellipse local6 = this.primitive.ShapeOfUpperEllipse;
-            double num = local6.GetAngle(point2);
-            num = ValleLia.Math.Angle.Revise360(num);
-            double num4 = ValleLia.Math.Angle.Revise360(num + 180.0);
+            double upperAngle = local6.GetAngle(point2);
+            upperAngle = ValleLia.Math.Angle.Revise360(upperAngle);
+            double oppositeUpperAngle = ValleLia.Math.Angle.Revise360(upperAngle + 180.0);
             // Only the lower angles are rounded, because they become part of the snap names. The
             // upper angles are used as they are, so each line still ends on the real upper edge.
             angleOfLower = ValleLia.Math.Calc.Round(angleOfLower);
-            num5 = ValleLia.Math.Calc.Round(num5);
-            ValleLia.Math.Point point3 = this.get_OnLineCircumOfUpper(num);
+            oppositeLowerAngle = ValleLia.Math.Calc.Round(oppositeLowerAngle);
+            ValleLia.Math.Point point3 = this.get_OnLineCircumOfUpper(upperAngle);
             ValleLia.Math.Point point4 = this.get_OnLineCircumOfLower(angleOfLower);
             ValleLia.Math.Line line = new ValleLia.Math.Line(point4, point3);
             searchPoints.AddOnLine(PrmName.get_OnLineRidges(angleOfLower), line, drawingSurface);
-            ValleLia.Math.Point point5 = this.get_OnLineCircumOfUpper(num4);
-            ValleLia.Math.Point point6 = this.get_OnLineCircumOfLower(num5);
+            ValleLia.Math.Point point5 = this.get_OnLineCircumOfUpper(oppositeUpperAngle);
+            ValleLia.Math.Point point6 = this.get_OnLineCircumOfLower(oppositeLowerAngle);
             ValleLia.Math.Line line2 = new ValleLia.Math.Line(point6, point5);
-            searchPoints.AddOnLine(PrmName.get_OnLineRidges(num5), line2, drawingSurface);
+            searchPoints.AddOnLine(PrmName.get_OnLineRidges(oppositeLowerAngle), line2, drawingSurface);
             GC.KeepAlive(this);
             return searchPoints;
         }
@@ -2093,9 +2093,9 @@ namespace ValleLia.Entities.General
             // Only the base point is tested, so a body that crosses the clip box while its base
             // point lies outside counts as not intersecting.
             ValleLia.Math.Point basePoint = this.BasePoint;
-            bool flag = clipBox.Intersects(basePoint);
+            bool intersects = clipBox.Intersects(basePoint);
             GC.KeepAlive(this);
-            return flag;
+            return intersects;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -2238,13 +2238,13 @@ namespace ValleLia.Entities.General
 
         public virtual void ModifyOnAxis(ModifyOnAxisArg arg)
         {
-            double num2;
-            double num3;
-            double num4;
-            double num5;
+            double faceReach;
+            double handleValue;
+            double lowerReach;
+            double newDepth;
             this.Backup();
-            double num = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
-            double num6 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
+            double lowerAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
+            double upperAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
             // Only the two face-center handles change the depth; other handle names return at
             // once. Backup has already run at that point, so an undo step is recorded even when
             // nothing changes.
@@ -2252,33 +2252,33 @@ namespace ValleLia.Entities.General
             {
                 return;
             }
-            double num7 = Math.Tan(num6) * this.Radius;
-            num2 = (Math.Tan(num) * this.Radius) + num7;
+            double upperReach = Math.Tan(upperAngle) * this.Radius;
+            faceReach = (Math.Tan(lowerAngle) * this.Radius) + upperReach;
             if (((Math.Abs(this.AngleOfLower) != this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) != this.AngleOfUpper)) || ((Math.Abs(this.AngleOfLower) == this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) == this.AngleOfUpper)))
             {
-                num4 = Math.Tan(num) * this.Radius;
-                num2 = num4 - (Math.Tan(num6) * this.Radius);
+                lowerReach = Math.Tan(lowerAngle) * this.Radius;
+                faceReach = lowerReach - (Math.Tan(upperAngle) * this.Radius);
             }
-            num2 = Math.Abs(num2);
+            faceReach = Math.Abs(faceReach);
             if (!arg.basePointIsCenter)
             {
-                num3 = arg.Value;
+                handleValue = arg.Value;
                 // The dragged depth is kept above the minimum given by GetAboveMinimumValue and is
                 // then clamped up to the faces' reach. This way the cut faces never cross inside
                 // the body.
-                num5 = ValleLia.Math.Calc.GetAboveMinimumValue(false, this.Depth, num3);
-                if (num5 < num2)
+                newDepth = ValleLia.Math.Calc.GetAboveMinimumValue(false, this.Depth, handleValue);
+                if (newDepth < faceReach)
                 {
-                    num5 = num2;
+                    newDepth = faceReach;
                 }
                 // Dragging the lower handle moves the lower center by the change in depth, so the
                 // upper face stays in place. Dragging the upper handle only changes the depth.
                 if (arg.Name == "CenterPointOfLower")
                 {
-                    ValleLia.Math.Point center = this.Normal * (this.Depth - num5);
+                    ValleLia.Math.Point center = this.Normal * (this.Depth - newDepth);
                     this.primitive.ShapeOfLower.Center += center;
                 }
-                this.primitive.Depth = num5;
+                this.primitive.Depth = newDepth;
             }
             else
             {
@@ -2286,11 +2286,11 @@ namespace ValleLia.Entities.General
                 // get the full depth. Both faces then move by half the change. Example: a value of
                 // 12 gives depth 24. From a depth of 20 the lower center moves 2 against the
                 // normal.
-                num3 = arg.Value * 2.0;
-                double num3p = ValleLia.Math.Calc.GetAboveMinimumValue(false, this.Depth, num3);
-                if (num3p < num2)
+                handleValue = arg.Value * 2.0;
+                double num3p = ValleLia.Math.Calc.GetAboveMinimumValue(false, this.Depth, handleValue);
+                if (num3p < faceReach)
                 {
-                    num3p = num2;
+                    num3p = faceReach;
                 }
                 ValleLia.Math.Point point2 = this.Normal * ((this.Depth - num3p) * 0.5);
                 this.primitive.ShapeOfLower.Center += point2;
@@ -2300,7 +2300,7 @@ namespace ValleLia.Entities.General
 
         public virtual void ModifyRadiusOfCircle(ModifyRadiusOfCircleArg arg)
         {
-            double num;
+            double maxRadius;
             this.Backup();
             double radius = ValleLia.Math.Calc.RoundEntity(arg.Radius);
             // Only the four handles on the middle circle change the radius. The radius is capped
@@ -2311,18 +2311,18 @@ namespace ValleLia.Entities.General
                 ValleLia.Math.Point point;
                 ValleLia.Math.Point point2;
                 double angle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfLower));
-                double num2 = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
-                double num9 = Math.Tan(num2) + Math.Tan(angle);
-                num = this.Depth / num9;
+                double upperAngle = ValleLia.Math.Angle.ToRadian(Math.Abs(this.AngleOfUpper));
+                double tanSum = Math.Tan(upperAngle) + Math.Tan(angle);
+                maxRadius = this.Depth / tanSum;
                 if (((Math.Abs(this.AngleOfLower) != this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) != this.AngleOfUpper)) || ((Math.Abs(this.AngleOfLower) == this.AngleOfLower) && (Math.Abs(this.AngleOfUpper) == this.AngleOfUpper)))
                 {
-                    double num10 = Math.Tan(angle) - Math.Tan(num2);
-                    num = this.Depth / num10;
+                    double tanDiff = Math.Tan(angle) - Math.Tan(upperAngle);
+                    maxRadius = this.Depth / tanDiff;
                 }
-                num = ValleLia.Math.Calc.RoundEntity(Math.Abs(num));
-                if (radius > num)
+                maxRadius = ValleLia.Math.Calc.RoundEntity(Math.Abs(maxRadius));
+                if (radius > maxRadius)
                 {
-                    radius = num;
+                    radius = maxRadius;
                 }
                 // When the opposite point is used as the base, the center moves by the change in
                 // radius within the face plane, so the opposite side stays in place.
@@ -2351,24 +2351,24 @@ namespace ValleLia.Entities.General
             if (arg.Name.EndsWith("Upper"))
             {
                 angle += arg.Angle;
-                double num7 = Math.Tan(ValleLia.Math.Angle.ToRadian(angleOfLower)) * radius;
-                double num8 = ValleLia.Math.Angle.ToDegree(Math.Atan(-(depth - num7) / radius));
+                double lowerReach = Math.Tan(ValleLia.Math.Angle.ToRadian(angleOfLower)) * radius;
+                double minAngle = ValleLia.Math.Angle.ToDegree(Math.Atan(-(depth - lowerReach) / radius));
                 // The lower limit is rounded up and the upper limit rounded down to 0.1 degree.
                 // Both rounded limits then lie inside the exact range.
-                num8 = Math.Ceiling((double)(num8 * 10.0)) / 10.0;
-                double num5 = ValleLia.Math.Angle.ToDegree(Math.Atan((num7 + depth) / radius));
-                num5 = Math.Floor((double)(num5 * 10.0)) / 10.0;
-                if (angle < num8)
+                minAngle = Math.Ceiling((double)(minAngle * 10.0)) / 10.0;
+                double maxAngle = ValleLia.Math.Angle.ToDegree(Math.Atan((lowerReach + depth) / radius));
+                maxAngle = Math.Floor((double)(maxAngle * 10.0)) / 10.0;
+                if (angle < minAngle)
                 {
-                    angle = num8;
+                    angle = minAngle;
                 }
                 if (angle < -60.0)
                 {
                     angle = -60.0;
                 }
-                if (angle > num5)
+                if (angle > maxAngle)
                 {
-                    angle = num5;
+                    angle = maxAngle;
                 }
                 if (angle > 60.0)
                 {
@@ -2378,22 +2378,22 @@ namespace ValleLia.Entities.General
             else if (arg.Name.EndsWith("Lower"))
             {
                 angleOfLower += arg.Angle;
-                double num = Math.Tan(ValleLia.Math.Angle.ToRadian(angle)) * radius;
-                double num2 = ValleLia.Math.Angle.ToDegree(Math.Atan(-(depth - num) / radius));
-                num2 = Math.Ceiling((double)(num2 * 10.0)) / 10.0;
-                double num3 = ValleLia.Math.Angle.ToDegree(Math.Atan((num + depth) / radius));
-                num3 = Math.Floor((double)(num3 * 10.0)) / 10.0;
-                if (angleOfLower < num2)
+                double upperReach = Math.Tan(ValleLia.Math.Angle.ToRadian(angle)) * radius;
+                double minAngle2 = ValleLia.Math.Angle.ToDegree(Math.Atan(-(depth - upperReach) / radius));
+                minAngle2 = Math.Ceiling((double)(minAngle2 * 10.0)) / 10.0;
+                double maxAngle2 = ValleLia.Math.Angle.ToDegree(Math.Atan((upperReach + depth) / radius));
+                maxAngle2 = Math.Floor((double)(maxAngle2 * 10.0)) / 10.0;
+                if (angleOfLower < minAngle2)
                 {
-                    angleOfLower = num2;
+                    angleOfLower = minAngle2;
                 }
                 if (angleOfLower < -60.0)
                 {
                     angleOfLower = -60.0;
                 }
-                if (angleOfLower > num3)
+                if (angleOfLower > maxAngle2)
                 {
-                    angleOfLower = num3;
+                    angleOfLower = maxAngle2;
                 }
                 if (angleOfLower > 60.0)
                 {
