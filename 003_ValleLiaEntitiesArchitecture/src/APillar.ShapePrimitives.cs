@@ -17,23 +17,23 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		protected void GetPrimitives_Cylinder_OffsetOfWidth(PrimitiveList prims, ViewportClipBox.ClipLineResult clipLineResult, Point clipBasePoint, Line clipDispLine, Point primNormal, Point primVector, double length, double clipDepth, double clipOffsetOfWidth, double theta, bool noCutFlag)
 		{
-			// num is the extra tilt of the upper end in degrees; zero means both ends are parallel
+			// upperTilt is the extra tilt of the upper end in degrees; zero means both ends are parallel
 			// and no length correction is applied below.
-			double num = this.CutAngle;
+			double upperTilt = this.CutAngle;
 			if (noCutFlag)
 			{
-				num = 0.0;
+				upperTilt = 0.0;
 			}
 			// theta arrives in radians while CylinderPenne takes its end angles in degrees.
-			double num2 = Angle.ToDegree(theta);
+			double lowerAngle = Angle.ToDegree(theta);
 			CylinderPenne cylinderPenne = new CylinderPenne();
 			cylinderPenne.ShapeOfLower.Center = clipBasePoint;
 			cylinderPenne.ShapeOfLower.Radius = this.Width * 0.5;
 			cylinderPenne.Depth = length;
 			cylinderPenne.ShapeOfLower.Vector = primVector;
 			cylinderPenne.ShapeOfLower.Normal = primNormal;
-			cylinderPenne.AngleOfLower = num2;
-			cylinderPenne.AngleOfUpper = num2 + num;
+			cylinderPenne.AngleOfLower = lowerAngle;
+			cylinderPenne.AngleOfUpper = lowerAngle + upperTilt;
 			cylinderPenne.PenColor = this.PenColor;
 			cylinderPenne.PenPattern = this.PenPattern;
 			cylinderPenne.PenWidth = this.PenWidth;
@@ -45,17 +45,17 @@ namespace ValleLia.Entities.Architecture
 			// When the ends are not parallel, the slanted upper ellipse lengthens the longest
 			// generator line beyond length; that excess is measured on the side the cut leans
 			// toward.
-			bool flag = num != 0.0;
-			if (flag)
+			bool hasCut = upperTilt != 0.0;
+			if (hasCut)
 			{
-				double num3;
-				if (num > 0.0)
+				double longSideExcess;
+				if (upperTilt > 0.0)
 				{
 					// Points at the end of each ellipse's X radius along +Vector: for a positive
 					// cut this is the long side, so their distance minus length is the overshoot.
 					Point point = cylinderPenne.ShapeOfUpperEllipse.Center + cylinderPenne.ShapeOfUpperEllipse.Vector * cylinderPenne.ShapeOfUpperEllipse.XRadius;
 					Point point2 = cylinderPenne.ShapeOfLowerEllipse.Center + cylinderPenne.ShapeOfLowerEllipse.Vector * cylinderPenne.ShapeOfLowerEllipse.XRadius;
-					num3 = point.Distance(point2) - length;
+					longSideExcess = point.Distance(point2) - length;
 				}
 				else
 				{
@@ -63,20 +63,20 @@ namespace ValleLia.Entities.Architecture
 					// the ellipses are compared.
 					Point point = cylinderPenne.ShapeOfUpperEllipse.Center + -cylinderPenne.ShapeOfUpperEllipse.Vector * cylinderPenne.ShapeOfUpperEllipse.XRadius;
 					Point point2 = cylinderPenne.ShapeOfLowerEllipse.Center + -cylinderPenne.ShapeOfLowerEllipse.Vector * cylinderPenne.ShapeOfLowerEllipse.XRadius;
-					num3 = point.Distance(point2) - length;
+					longSideExcess = point.Distance(point2) - length;
 				}
 				// If the clip line's end point was kept, the upper end is real and the depth is
 				// shortened by the overshoot so the slanted face stays within length; if it was
 				// clipped, the cut face is off-view and the upper end is made parallel to the
 				// lower instead.
-				bool flag2 = clipLineResult.IsNotChangeE();
-				if (flag2)
+				bool endKept = clipLineResult.IsNotChangeE();
+				if (endKept)
 				{
-					cylinderPenne.Depth -= num3;
+					cylinderPenne.Depth -= longSideExcess;
 				}
 				else
 				{
-					cylinderPenne.AngleOfUpper -= num;
+					cylinderPenne.AngleOfUpper -= upperTilt;
 				}
 			}
 			prims.Add(cylinderPenne);
@@ -84,17 +84,17 @@ namespace ValleLia.Entities.Architecture
 		}
 
 		/// <summary>
-		/// Builds an H-shaped steel section for a width-wise cut. num is the lower end's angle in
-		/// degrees, num2 the upper end's angle including the cut angle unless noCutFlag is set.
+		/// Builds an H-shaped steel section for a width-wise cut. lowerAngle is the lower end's angle in
+		/// degrees, upperAngle the upper end's angle including the cut angle unless noCutFlag is set.
 		/// </summary>
 		protected void GetPrimitives_HType_OffsetOfWidth(PrimitiveList prims, ViewportClipBox.ClipLineResult clipLineResult, Point clipBasePoint, Line clipDispLine, Point primNormal, Point primVector, double length, double clipDepth, double clipOffsetOfWidth, double theta, bool noCutFlag)
 		{
-			double num = Angle.ToDegree(theta);
-			double num2 = num;
-			bool flag = !noCutFlag;
-			if (flag)
+			double lowerAngle = Angle.ToDegree(theta);
+			double upperAngle = lowerAngle;
+			bool applyCut = !noCutFlag;
+			if (applyCut)
 			{
-				num2 = this.CutAngle + num;
+				upperAngle = this.CutAngle + lowerAngle;
 			}
 			SteelOfHType steelOfHType = new SteelOfHType();
 			Point point = this.Normal * clipDepth / 2.0;
@@ -125,70 +125,70 @@ namespace ValleLia.Entities.Architecture
 			steelOfHType.HaveBrokenLine = this.HaveBrokenLine;
 			// The lower cut uses the Bottom corner flags, and the side follows the sign of the
 			// angle: negative is LeftBottom, positive RightBottom.
-			bool flag2 = num == 0.0;
-			if (flag2)
+			bool lowerFlat = lowerAngle == 0.0;
+			if (lowerFlat)
 			{
 				steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.None;
 			}
 			else
 			{
-				bool flag3 = num < 0.0;
-				if (flag3)
+				bool lowerNegative = lowerAngle < 0.0;
+				if (lowerNegative)
 				{
-					steelOfHType.CutAngleOfLower = -num;
+					steelOfHType.CutAngleOfLower = -lowerAngle;
 					steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.LeftBottom;
 				}
 				else
 				{
-					steelOfHType.CutAngleOfLower = num;
+					steelOfHType.CutAngleOfLower = lowerAngle;
 					steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.RightBottom;
 				}
 			}
 			// Edges is read here so the trimming below still has points when the upper end is not
 			// cut; it is read again after the upper cut is set.
 			PointArray edges = steelOfHType.Edges;
-			bool flag4 = num2 == 0.0;
-			if (flag4)
+			bool upperFlat = upperAngle == 0.0;
+			if (upperFlat)
 			{
 				steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.None;
 			}
 			else
 			{
-				bool flag5 = num2 < 0.0;
-				if (flag5)
+				bool upperNegative = upperAngle < 0.0;
+				if (upperNegative)
 				{
-					steelOfHType.CutAngleOfUpper = -num2;
+					steelOfHType.CutAngleOfUpper = -upperAngle;
 					// The upper end takes the opposite side flags of the lower end for the same
 					// sign, so that both ends slant the same way.
 					steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.RightBottom;
 				}
 				else
 				{
-					steelOfHType.CutAngleOfUpper = num2;
+					steelOfHType.CutAngleOfUpper = upperAngle;
 					steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.LeftBottom;
 				}
 				// When the clip line's end point was moved, the pillar's own cut is not visible
 				// and the upper end copies the lower end's angle, which makes the ends parallel.
-				bool flag6 = this.CutAngle != 0.0 && clipLineResult.IsChangeE();
-				if (flag6)
+				bool endMoved = this.CutAngle != 0.0 && clipLineResult.IsChangeE();
+				if (endMoved)
 				{
-					bool flag7 = num == 0.0;
-					if (flag7)
+					bool lowerFlat2 = lowerAngle == 0.0;
+					if (lowerFlat2)
 					{
-						steelOfHType.CutAngleOfUpper = num;
+						steelOfHType.CutAngleOfUpper = lowerAngle;
 						steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.None;
 					}
 					else
 					{
-						bool flag8 = num < 0.0;
-						if (flag8)
+						bool lowerNegative2 = lowerAngle < 0.0;
+						if (lowerNegative2)
 						{
-							steelOfHType.CutAngleOfUpper = -num;
+							steelOfHType.CutAngleOfUpper = -lowerAngle;
 							steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.RightBottom;
 						}
 						else
 						{
-							steelOfHType.CutAngleOfUpper = num;
+							steelOfHType.CutAngleOfUpper = lowerAngle;
 							steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.LeftBottom;
 						}
 					}
@@ -200,24 +200,24 @@ namespace ValleLia.Entities.Architecture
 			// excess along Normal so the centre stays in place.
 			Point point3 = edges[18];
 			Point point4 = edges[6];
-			double num3 = point4.Distance(point3);
-			bool flag9 = num3 > length;
-			if (flag9)
+			double edgeLength = point4.Distance(point3);
+			bool tooLong = edgeLength > length;
+			if (tooLong)
 			{
-				double num4 = num3 - length;
-				steelOfHType.Depth -= num4;
-				Point point5 = steelOfHType.Normal * num4 / 2.0;
+				double extra = edgeLength - length;
+				steelOfHType.Depth -= extra;
+				Point point5 = steelOfHType.Normal * extra / 2.0;
 				steelOfHType.BasePoint -= point5;
 			}
 			Point point6 = edges[19];
 			Point point7 = edges[7];
-			num3 = point7.Distance(point6);
-			bool flag10 = num3 > length;
-			if (flag10)
+			edgeLength = point7.Distance(point6);
+			bool tooLong2 = edgeLength > length;
+			if (tooLong2)
 			{
-				double num4 = num3 - length;
-				steelOfHType.Depth -= num4;
-				Point point8 = steelOfHType.Normal * num4 / 2.0;
+				double excess2 = edgeLength - length;
+				steelOfHType.Depth -= excess2;
+				Point point8 = steelOfHType.Normal * excess2 / 2.0;
 				steelOfHType.BasePoint -= point8;
 			}
 			prims.Add(steelOfHType);
@@ -231,10 +231,10 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		protected void GetPrimitives_Cube_OffsetOfHeight(PrimitiveList prims, ViewportClipBox.ClipLineResult clipLineResult, Point clipBasePoint, Line clipDispLine, Point primNormal, Point primVector, double length, double clipDepth, double clipOffsetOfHeight, double theta, bool noCutFlag)
 		{
-			double num = this.CutAngle;
+			double upperTilt = this.CutAngle;
 			if (noCutFlag)
 			{
-				num = 0.0;
+				upperTilt = 0.0;
 			}
 			CubeLean cubeLean = new CubeLean();
 			Point point = this.Normal * clipDepth / 2.0;
@@ -258,31 +258,31 @@ namespace ValleLia.Entities.Architecture
 			cubeLean.HatchWidth = this.HatchWidth;
 			((Primitive)cubeLean).Paint = this.Paint;
 			cubeLean.CGColor = this.CGColor;
-			double num2 = -this.Height;
-			cubeLean.OffsetOfXVector = System.Math.Sin(theta) * num2;
+			double negHeight = -this.Height;
+			cubeLean.OffsetOfXVector = System.Math.Sin(theta) * negHeight;
 			cubeLean.OffsetOfYVector = 0.0;
-			bool flag = num != 0.0;
-			if (flag)
+			bool hasCut = upperTilt != 0.0;
+			if (hasCut)
 			{
-				bool flag2 = num > 0.0;
-				if (flag2)
+				bool positiveCut = upperTilt > 0.0;
+				if (positiveCut)
 				{
 					// For a positive cut with the clip end kept, the point on the upper plane is
 					// found by projecting along -YVector rotated by the cut angle; the distance to
 					// the upper edge is taken off the upper width and half of it off the sideways
 					// offset, so the upper face stays lined up.
-					bool flag3 = clipLineResult.IsNotChangeE();
-					if (flag3)
+					bool endKept = clipLineResult.IsNotChangeE();
+					if (endKept)
 					{
 						Point point3 = -this.YVector;
 						Point vector = this.Vector;
-						point3.RotateV(vector, num);
+						point3.RotateV(vector, upperTilt);
 						Point edge = cubeLean.ShapeOfLower.get_Edge(1);
 						Point point4 = Plane.Project(cubeLean.ShapeOfUpper.Center, cubeLean.ShapeOfLower.Normal, edge, point3);
 						Point edge2 = cubeLean.ShapeOfUpper.get_Edge(1);
-						double num3 = point4.Distance(edge2);
-						cubeLean.WidthOfUpper -= num3;
-						cubeLean.OffsetOfXVector -= num3 * 0.5;
+						double trim = point4.Distance(edge2);
+						cubeLean.WidthOfUpper -= trim;
+						cubeLean.OffsetOfXVector -= trim * 0.5;
 					}
 				}
 				else
@@ -290,20 +290,20 @@ namespace ValleLia.Entities.Architecture
 					// For a negative cut the lower face is trimmed instead: its width is reduced,
 					// its centre moved back by half the reduction along Vector, and the offset
 					// adjusted the other way.
-					bool flag4 = clipLineResult.IsNotChangeE();
-					if (flag4)
+					bool endKept2 = clipLineResult.IsNotChangeE();
+					if (endKept2)
 					{
 						Point point5 = -this.YVector;
 						Point vector2 = this.Vector;
-						point5.RotateV(vector2, num);
+						point5.RotateV(vector2, upperTilt);
 						Point edge3 = cubeLean.ShapeOfUpper.get_Edge(1);
 						Point point6 = Plane.Project(cubeLean.ShapeOfLower.Center, cubeLean.ShapeOfLower.Normal, edge3, point5);
 						Point edge4 = cubeLean.ShapeOfLower.get_Edge(1);
-						double num3 = point6.Distance(edge4);
-						cubeLean.ShapeOfLower.Width -= num3;
-						Point second = cubeLean.ShapeOfLower.Vector * num3 / 2.0;
+						double trim2 = point6.Distance(edge4);
+						cubeLean.ShapeOfLower.Width -= trim2;
+						Point second = cubeLean.ShapeOfLower.Vector * trim2 / 2.0;
 						cubeLean.ShapeOfLower.Center -= second;
-						cubeLean.OffsetOfXVector += num3 * 0.5;
+						cubeLean.OffsetOfXVector += trim2 * 0.5;
 					}
 				}
 			}
@@ -318,22 +318,22 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		protected void GetPrimitives_Cylinder_OffsetOfHeight(PrimitiveList prims, ViewportClipBox.ClipLineResult clipLineResult, Point clipBasePoint, Line clipDispLine, Point primNormal, Point primVector, double length, double clipDepth, double clipOffsetOfHeight, double theta, bool noCutFlag)
 		{
-			double num = this.CutAngle;
+			double upperTilt = this.CutAngle;
 			if (noCutFlag)
 			{
-				num = 0.0;
+				upperTilt = 0.0;
 			}
-			double num3;
-			double num2 = Angle.ToDegree(theta);
+			double lowerAngle;
+			double thetaDegrees = Angle.ToDegree(theta);
 			CylinderPenne cylinderPenne = new CylinderPenne();
 			cylinderPenne.ShapeOfLower.Center = clipBasePoint;
 			cylinderPenne.ShapeOfLower.Radius = this.Width * 0.5;
 			cylinderPenne.Depth = length;
 			cylinderPenne.ShapeOfLower.Vector = primVector;
 			cylinderPenne.ShapeOfLower.Normal = primNormal;
-			num3 = -num2;
-			cylinderPenne.AngleOfLower = num3;
-			cylinderPenne.AngleOfUpper = num3 - num;
+			lowerAngle = -thetaDegrees;
+			cylinderPenne.AngleOfLower = lowerAngle;
+			cylinderPenne.AngleOfUpper = lowerAngle - upperTilt;
 			cylinderPenne.PenColor = this.PenColor;
 			cylinderPenne.PenPattern = this.PenPattern;
 			cylinderPenne.PenWidth = this.PenWidth;
@@ -342,30 +342,30 @@ namespace ValleLia.Entities.Architecture
 			cylinderPenne.HatchWidth = this.HatchWidth;
 			((Primitive)cylinderPenne).Paint = this.Paint;
 			cylinderPenne.CGColor = this.CGColor;
-			bool flag = num != 0.0;
-			if (flag)
+			bool hasCut = upperTilt != 0.0;
+			if (hasCut)
 			{
-				double num4;
-				if (num > 0.0)
+				double overshoot;
+				if (upperTilt > 0.0)
 				{
 					Point point = cylinderPenne.ShapeOfUpperEllipse.Center + -cylinderPenne.ShapeOfUpperEllipse.Vector * cylinderPenne.ShapeOfUpperEllipse.XRadius;
 					Point point2 = cylinderPenne.ShapeOfLowerEllipse.Center + -cylinderPenne.ShapeOfLowerEllipse.Vector * cylinderPenne.ShapeOfLowerEllipse.XRadius;
-					num4 = point.Distance(point2) - length;
+					overshoot = point.Distance(point2) - length;
 				}
 				else
 				{
 					Point point = cylinderPenne.ShapeOfUpperEllipse.Center + cylinderPenne.ShapeOfUpperEllipse.Vector * cylinderPenne.ShapeOfUpperEllipse.XRadius;
 					Point point2 = cylinderPenne.ShapeOfLowerEllipse.Center + cylinderPenne.ShapeOfLowerEllipse.Vector * cylinderPenne.ShapeOfLowerEllipse.XRadius;
-					num4 = point.Distance(point2) - length;
+					overshoot = point.Distance(point2) - length;
 				}
-				bool flag2 = clipLineResult.IsNotChangeE();
-				if (flag2)
+				bool endKept = clipLineResult.IsNotChangeE();
+				if (endKept)
 				{
-					cylinderPenne.Depth -= num4;
+					cylinderPenne.Depth -= overshoot;
 				}
 				else
 				{
-					cylinderPenne.AngleOfUpper += num;
+					cylinderPenne.AngleOfUpper += upperTilt;
 				}
 			}
 			prims.Add(cylinderPenne);
@@ -379,22 +379,22 @@ namespace ValleLia.Entities.Architecture
 		/// </summary>
 		protected void GetPrimitives_HType_OffsetOfHeight(PrimitiveList prims, ViewportClipBox.ClipLineResult clipLineResult, Point clipBasePoint, Line clipDispLine, Point primNormal, Point primVector, double length, double clipDepth, double clipOffsetOfHeight, double theta, bool noCutFlag)
 		{
-			double num = Angle.ToDegree(theta);
-			double num2 = num;
-			bool flag = !noCutFlag;
-			if (flag)
+			double lowerAngle = Angle.ToDegree(theta);
+			double upperAngle = lowerAngle;
+			bool applyCut = !noCutFlag;
+			if (applyCut)
 			{
-				num2 = this.CutAngle + num;
+				upperAngle = this.CutAngle + lowerAngle;
 			}
 			SteelOfHType steelOfHType = new SteelOfHType();
 			Point normal = this.Normal;
-			double num3 = System.Math.Cos(theta) * this.Height;
+			double projectedHeight = System.Math.Cos(theta) * this.Height;
 			// The base point is pulled back along Normal by sin theta times the projected height,
 			// so that the tilted section stays centred on the clip depth.
-			Point point = normal * (clipDepth - System.Math.Sin(theta) * num3) / 2.0;
+			Point point = normal * (clipDepth - System.Math.Sin(theta) * projectedHeight) / 2.0;
 			Point yVector = this.YVector;
-			double num4 = System.Math.Cos(theta) * this.Height;
-			Point point2 = yVector * (System.Math.Cos(theta) * num4 + clipOffsetOfHeight) / 2.0;
+			double projectedHeight2 = System.Math.Cos(theta) * this.Height;
+			Point point2 = yVector * (System.Math.Cos(theta) * projectedHeight2 + clipOffsetOfHeight) / 2.0;
 			Point basePoint = clipBasePoint + point2 + point;
 			steelOfHType.BasePoint = basePoint;
 			steelOfHType.HeightA = System.Math.Cos(theta) * this.Height;
@@ -414,64 +414,64 @@ namespace ValleLia.Entities.Architecture
 			((Primitive)steelOfHType).Paint = this.Paint;
 			steelOfHType.CGColor = this.CGColor;
 			steelOfHType.HaveBrokenLine = this.HaveBrokenLine;
-			bool flag2 = num == 0.0;
-			if (flag2)
+			bool lowerFlat = lowerAngle == 0.0;
+			if (lowerFlat)
 			{
 				steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.None;
 			}
 			else
 			{
-				bool flag3 = num < 0.0;
-				if (flag3)
+				bool lowerNegative = lowerAngle < 0.0;
+				if (lowerNegative)
 				{
-					steelOfHType.CutAngleOfLower = -num;
+					steelOfHType.CutAngleOfLower = -lowerAngle;
 					steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.RightTop;
 				}
 				else
 				{
-					steelOfHType.CutAngleOfLower = num;
+					steelOfHType.CutAngleOfLower = lowerAngle;
 					steelOfHType.CutTypeOfLower = SteelOfHType.CutTypeFlag.LeftTop;
 				}
 			}
 			PointArray edges = steelOfHType.Edges;
-			bool flag4 = num2 == 0.0;
-			if (flag4)
+			bool upperFlat = upperAngle == 0.0;
+			if (upperFlat)
 			{
 				steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.None;
 			}
 			else
 			{
-				bool flag5 = num2 < 0.0;
-				if (flag5)
+				bool upperNegative = upperAngle < 0.0;
+				if (upperNegative)
 				{
-					steelOfHType.CutAngleOfUpper = -num2;
+					steelOfHType.CutAngleOfUpper = -upperAngle;
 					steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.LeftTop;
 				}
 				else
 				{
-					steelOfHType.CutAngleOfUpper = num2;
+					steelOfHType.CutAngleOfUpper = upperAngle;
 					steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.RightTop;
 				}
-				bool flag6 = this.CutAngle != 0.0 && clipLineResult.IsChangeE();
-				if (flag6)
+				bool endMoved = this.CutAngle != 0.0 && clipLineResult.IsChangeE();
+				if (endMoved)
 				{
-					bool flag7 = num == 0.0;
-					if (flag7)
+					bool lowerFlat2 = lowerAngle == 0.0;
+					if (lowerFlat2)
 					{
-						steelOfHType.CutAngleOfUpper = num;
+						steelOfHType.CutAngleOfUpper = lowerAngle;
 						steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.None;
 					}
 					else
 					{
-						bool flag8 = num < 0.0;
-						if (flag8)
+						bool lowerNegative2 = lowerAngle < 0.0;
+						if (lowerNegative2)
 						{
-							steelOfHType.CutAngleOfUpper = -num;
+							steelOfHType.CutAngleOfUpper = -lowerAngle;
 							steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.LeftTop;
 						}
 						else
 						{
-							steelOfHType.CutAngleOfUpper = num;
+							steelOfHType.CutAngleOfUpper = lowerAngle;
 							steelOfHType.CutTypeOfUpper = SteelOfHType.CutTypeFlag.RightTop;
 						}
 					}
@@ -482,24 +482,24 @@ namespace ValleLia.Entities.Architecture
 			// falls on the top corners.
 			Point point3 = edges[13];
 			Point point4 = edges[1];
-			double num5 = point4.Distance(point3);
-			bool flag9 = num5 > length;
-			if (flag9)
+			double edgeLength = point4.Distance(point3);
+			bool tooLong = edgeLength > length;
+			if (tooLong)
 			{
-				double num6 = num5 - length;
-				steelOfHType.Depth -= num6;
-				Point point5 = steelOfHType.Normal * num6 / 2.0;
+				double excess = edgeLength - length;
+				steelOfHType.Depth -= excess;
+				Point point5 = steelOfHType.Normal * excess / 2.0;
 				steelOfHType.BasePoint -= point5;
 			}
 			Point point6 = edges[18];
 			Point point7 = edges[6];
-			num5 = point7.Distance(point6);
-			bool flag10 = num5 > length;
-			if (flag10)
+			edgeLength = point7.Distance(point6);
+			bool tooLong2 = edgeLength > length;
+			if (tooLong2)
 			{
-				double num6 = num5 - length;
-				steelOfHType.Depth -= num6;
-				Point point8 = steelOfHType.Normal * num6 / 2.0;
+				double excess2 = edgeLength - length;
+				steelOfHType.Depth -= excess2;
+				Point point8 = steelOfHType.Normal * excess2 / 2.0;
 				steelOfHType.BasePoint -= point8;
 			}
 			prims.Add(steelOfHType);
