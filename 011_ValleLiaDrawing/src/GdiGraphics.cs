@@ -153,11 +153,11 @@ namespace ValleLia.Drawing
 			}
 			// dpm is pixels per millimetre. The point mark half-size is this value rounded, with a
 			// minimum of 1. For example, 96 dpi gives 3.78, which rounds to 4.
-			float num2 = drawingResource.Graphics.DpiX/ 25.4f;
-			dpm = num2;
-			int num1 = (int)(num2 + 0.5);
-			pointMarkSize = num1;
-			if (num1 <= 0)
+			float dotsPerMm = drawingResource.Graphics.DpiX/ 25.4f;
+			dpm = dotsPerMm;
+			int markSize = (int)(dotsPerMm + 0.5);
+			pointMarkSize = markSize;
+			if (markSize <= 0)
 			{
 				pointMarkSize = 1;
 			}
@@ -334,42 +334,42 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public unsafe void BeginBackgroundPen(short widthNo, short patternNo, bool endCapRound)
 		{
-			bool flag2;
-			float num;
+			bool capChanged;
+			float lineWidth;
 			void* oldPen;
-			short num2;
+			short patternIndex;
 			void* pen;
 			// backgroundPenEndCapRound is never updated, so a round cap request recreates the pen
 			// on every call.
 			if (backgroundPenEndCapRound == endCapRound)
 			{
-				flag2 = false;
+				capChanged = false;
 			}
 			else
 			{
-				flag2 = true;
+				capChanged = true;
 			}
-			bool num4 = flag2;
-			num = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
-			if (backgroundPenWidth != num)
+			bool needNewPen = capChanged;
+			lineWidth = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
+			if (backgroundPenWidth != lineWidth)
 			{
-				backgroundPenWidth = num;
-				num4 = true;
+				backgroundPenWidth = lineWidth;
+				needNewPen = true;
 			}
-			num2=drawingResource.GetPatternNo(patternNo);
-			if (backgroundPenPatternNo != num2)
+			patternIndex=drawingResource.GetPatternNo(patternNo);
+			if (backgroundPenPatternNo != patternIndex)
 			{
-				backgroundPenPatternNo = num2;
-				num4 = true;
+				backgroundPenPatternNo = patternIndex;
+				needNewPen = true;
 			}
 			oldPen = null;
-			if (num4 || (this.hBackgroundPen == null))
+			if (needNewPen || (this.hBackgroundPen == null))
 			{
 				DrawingResource resource = this.drawingResource;
 				Color color = resource.BackgroundColor;
 				float[] v = resource.GetPattern(backgroundPenPatternNo);
 				oldPen = hBackgroundPen;
-				hBackgroundPen = CreatePen(color, num, v, endCapRound);
+				hBackgroundPen = CreatePen(color, lineWidth, v, endCapRound);
 			}
 			pen = this.hBackgroundPen;
 			if (pen != null)
@@ -432,21 +432,21 @@ namespace ValleLia.Drawing
 			}
 			else
 			{
-				bool flag2;
+				bool capChanged;
 				Color fixColor;
 				Color tmpp;
-				float num;
+				float lineWidth;
 				// endCapRoundPen is never assigned, so it stays false and every round-cap request
 				// rebuilds the pen.
 				if (endCapRoundPen == endCapRound)
 				{
-					flag2 = false;
+					capChanged = false;
 				}
 				else
 				{
-					flag2 = true;
+					capChanged = true;
 				}
-				bool num5 = flag2;
+				bool needNewPen = capChanged;
 				// Colour number 999 keeps its own colour when FixColorFlagIsKeepPaperColor is set,
 				// even in fixed-colour mode.
 				if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || colorNo != 999))
@@ -456,7 +456,7 @@ namespace ValleLia.Drawing
 						penFixColorMode = true;
 						fixColor = drawingResource.FixColor;
 						penFixColor = fixColor;
-						num5 = true;
+						needNewPen = true;
 					}
 				}
 				else
@@ -466,14 +466,14 @@ namespace ValleLia.Drawing
 					{
 						penFixColorMode = false;
 						penColorNo = colorNo;
-						num5 = true;
+						needNewPen = true;
 					}
 				}
-				num = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
-				if (penWidth != num)
+				lineWidth = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
+				if (penWidth != lineWidth)
 				{
-					penWidth = num;
-					num5 = true;
+					penWidth = lineWidth;
+					needNewPen = true;
 				}
 				if (drawingResource.FixSolidPattern)
 				{
@@ -489,7 +489,7 @@ namespace ValleLia.Drawing
 				{
 					penPatternNo = patternNo;
 				}
-				else if (!num5 && hPen != null)
+				else if (!needNewPen && hPen != null)
 				{
 					return;
 				}
@@ -505,7 +505,7 @@ namespace ValleLia.Drawing
 				float[] v = drawingResource.GetPattern(penPatternNo);
 				if (hPen == null)
 				{
-					void* pen = CreatePen(fixColor, num, v, endCapRound);
+					void* pen = CreatePen(fixColor, lineWidth, v, endCapRound);
 					this.hPen = pen;
 					if (pen != null)
 					{
@@ -515,7 +515,7 @@ namespace ValleLia.Drawing
 				else
 				{
 					void* oldPen = hPen;
-					void* pen = CreatePen(fixColor, num, v, endCapRound);
+					void* pen = CreatePen(fixColor, lineWidth, v, endCapRound);
 					this.hPen = pen;
 					if (pen != null)
 					{
@@ -538,8 +538,8 @@ namespace ValleLia.Drawing
 		{
 			Color fixColor;
 			Color tmpp;
-			float num;
-			bool flag = false;
+			float width;
+			bool changed = false;
 			if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || colorNo != 999))
 			{
 				if (!penFixColorMode || penFixColor != drawingResource.FixColor)
@@ -547,7 +547,7 @@ namespace ValleLia.Drawing
 					penFixColorMode = true;
 					fixColor = drawingResource.FixColor;
 					penFixColor = fixColor;
-					flag = true;
+					changed = true;
 				}
 			}
 			else
@@ -557,20 +557,20 @@ namespace ValleLia.Drawing
 				{
 					penFixColorMode = false;
 					penColorNo = colorNo;
-					flag = true;
+					changed = true;
 				}
 			}
-			num = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
-			if (penWidth != num)
+			width = drawingResource.GetWidth(drawingResource.GetWidthNo(widthNo));
+			if (penWidth != width)
 			{
-				penWidth = num;
-				flag = true;
+				penWidth = width;
+				changed = true;
 			}
 			if (penPatternNo != -2)
 			{
 				penPatternNo = -2;
 			}
-			else if (!flag && hPen != null)
+			else if (!changed && hPen != null)
 			{
 				return;
 			}
@@ -585,7 +585,7 @@ namespace ValleLia.Drawing
 
 			if (hPen == null)
 			{
-				void* pen = CreateValvavanPen(tmpp, num);
+				void* pen = CreateValvavanPen(tmpp, width);
 				hPen = pen;
 				if (pen != null)
 				{
@@ -595,7 +595,7 @@ namespace ValleLia.Drawing
 			else
 			{
 				void* oldPen = hPen;
-				void* pen = CreateValvavanPen(tmpp, num);
+				void* pen = CreateValvavanPen(tmpp, width);
 				hPen = pen;
 				if (pen != null)
 				{
@@ -611,7 +611,7 @@ namespace ValleLia.Drawing
 		{
 			Color fixColor;
 			Color tmpp;
-			bool flag = false;
+			bool changed = false;
 			void* pen;
 			if (drawingResource.FixColorMode && (!drawingResource.FixColorFlagIsKeepPaperColor || colorNo != 999))
 			{
@@ -620,7 +620,7 @@ namespace ValleLia.Drawing
 					penFixColorMode = true;
 					fixColor = drawingResource.FixColor;
 					penFixColor = fixColor;
-					flag = true;
+					changed = true;
 				}
 			}
 			else
@@ -630,14 +630,14 @@ namespace ValleLia.Drawing
 				{
 					penFixColorMode = false;
 					penColorNo = colorNo;
-					flag = true;
+					changed = true;
 				}
 			}
 			if (penPatternNo != -1)
 			{
 				penPatternNo = -1;
 			}
-			else if (!flag && hPen != null)
+			else if (!changed && hPen != null)
 			{
 				return;
 			}
@@ -849,19 +849,19 @@ namespace ValleLia.Drawing
 				}
 				else
 				{
-					double num1 = 1.0 - drawingResource.FillAlpha / 100.0;
-					double num3 = drawingResource.BackgroundColor.R;
-					double num4 = drawingResource.BackgroundColor.G;
-					double num5 = drawingResource.BackgroundColor.B;
-					num3 = num3 - color.R;
-					num4 = num4 - color.G;
-					num5 = (num5 - color.B) * num1;
+					double blendRatio = 1.0 - drawingResource.FillAlpha / 100.0;
+					double diffR = drawingResource.BackgroundColor.R;
+					double diffG = drawingResource.BackgroundColor.G;
+					double diffB = drawingResource.BackgroundColor.B;
+					diffR = diffR - color.R;
+					diffG = diffG - color.G;
+					diffB = (diffB - color.B) * blendRatio;
 					uint backup = drawingResource.BackgroundColor.R;
-					byte v8 = (byte)(color.R + ((uint)(num3 * num1 + 0.5) & 0xff) ^ backup);
+					byte v8 = (byte)(color.R + ((uint)(diffR * blendRatio + 0.5) & 0xff) ^ backup);
 					uint v9 = drawingResource.BackgroundColor.G;
-					byte v10 = (byte)(color.G + ((uint)(num4 * num1 + 0.5) & 0xff) ^ v9);
+					byte v10 = (byte)(color.G + ((uint)(diffG * blendRatio + 0.5) & 0xff) ^ v9);
 					uint v11 = drawingResource.BackgroundColor.B;
-					byte v12 = (byte)(color.B + ((uint)(num5 + 0.5) & 0xff) ^ v11);
+					byte v12 = (byte)(color.B + ((uint)(diffB + 0.5) & 0xff) ^ v11);
 					if (drawingResource.Mode == DrawingResource.ModeFlags.Blink)
 					{
 						fillMode = 13;
@@ -984,12 +984,12 @@ namespace ValleLia.Drawing
 				fixColor = drawingResource.GetColor(colorNo);
 			}
 			Point pointToDevice = PointToDevice(point);
-			int num = pointToDevice.X;
+			int x = pointToDevice.X;
 			int y = pointToDevice.Y;
 			uint g = (uint)fixColor.G << 8;
 			uint b = (uint)fixColor.B << 16;
 			uint colorRef = fixColor.R | g | b;
-			GdiNative.SetPixel((HDC__*)hDC, num, y, colorRef);
+			GdiNative.SetPixel((HDC__*)hDC, x, y, colorRef);
 			GC.KeepAlive(this);
 			return;
 		}
@@ -1103,7 +1103,7 @@ namespace ValleLia.Drawing
 			else
 			{
 				 void * pen1 = GdiNative.SelectObject((HDC__*) hDC,hFillBrush2);
-				int num1 = GdiNative.SetROP2((HDC__*) hDC, 7);
+				int savedRop = GdiNative.SetROP2((HDC__*) hDC, 7);
 				if (GdiNative.BeginPath((HDC__*)hDC) != 0)
 				{
 					GdiNative.PolyDraw((HDC__*) hDC, GdiNative.pointBuffer, GdiNative.pathTypeBuffer, pathPoints.Count);
@@ -1128,7 +1128,7 @@ namespace ValleLia.Drawing
 					GdiNative.SetROP2((HDC__*) hDC, 7);
 					GdiNative.FillPath((HDC__*) hDC);
 				}
-				GdiNative.SetROP2((HDC__*) hDC, num1);
+				GdiNative.SetROP2((HDC__*) hDC, savedRop);
 				GdiNative.SelectObject((HDC__*)hDC, pen1);
 			}
 			GC.KeepAlive(this);
@@ -1175,32 +1175,32 @@ namespace ValleLia.Drawing
 		Point PointToDevice(PointF point)
 		{
 			Point point1;
-			float num;
-			float num1;
-			double num2;
-			double num3;
+			float currentScale;
+			float axisOffset;
+			double worldX;
+			double worldY;
 			point1 = default(Point);
 			if (drawingResource.Mode == DrawingResource.ModeFlags.Print)
 			{
-				num = scale;
-				num1 = xOffset;
-				num2 = point.X;
-				point1.X = (int)((num * num2 + num1) * dpiXScale + 0.5);
-				num = scale;
-				num1 = yOffset;
-				num3 = point.Y;
-				point1.Y = (int)((num * num3 + num1) * dpiYScale + 0.5);
+				currentScale = scale;
+				axisOffset = xOffset;
+				worldX = point.X;
+				point1.X = (int)((currentScale * worldX + axisOffset) * dpiXScale + 0.5);
+				currentScale = scale;
+				axisOffset = yOffset;
+				worldY = point.Y;
+				point1.Y = (int)((currentScale * worldY + axisOffset) * dpiYScale + 0.5);
 			}
 			else
 			{
-				num = scale;
-				num1 = xOffset;
-				num2 = point.X;
-				point1.X = (int)(num * num2 + num1 + 0.5);
-				num = scale;
-				num1 = yOffset;
-				num3 = point.Y;
-				point1.Y = (int)(num * num3 + num1 + 0.5);
+				currentScale = scale;
+				axisOffset = xOffset;
+				worldX = point.X;
+				point1.X = (int)(currentScale * worldX + axisOffset + 0.5);
+				currentScale = scale;
+				axisOffset = yOffset;
+				worldY = point.Y;
+				point1.Y = (int)(currentScale * worldY + axisOffset + 0.5);
 			}
 			GC.KeepAlive(this);
 			return point1;
@@ -1213,56 +1213,56 @@ namespace ValleLia.Drawing
 		Rectangle RectangleToDevice(RectangleF rectangle)
 		{
 			Rectangle rectangle1;
-			float num;
-			float num1;
-			double num2;
-			double num3;
-			double num4;
-			double num5;
-			double num6;
-			double num7;
-			double num8;
-			double num9;
+			float currentScale;
+			float axisOffset;
+			double x;
+			double y;
+			double rectWidth;
+			double rectHeight;
+			double x2;
+			double y2;
+			double rectWidth2;
+			double rectHeight2;
 			rectangle1 = default(Rectangle);
 			if (drawingResource.Mode == DrawingResource.ModeFlags.Print)
 			{
-				num = scale;
-				num1 = xOffset;
-				num2 = rectangle.X;
-				rectangle1.X = (int)((num * num2 + num1) * dpiXScale + 0.5);
+				currentScale = scale;
+				axisOffset = xOffset;
+				x = rectangle.X;
+				rectangle1.X = (int)((currentScale * x + axisOffset) * dpiXScale + 0.5);
 				
-				num = scale;
-				num1 = yOffset;
-				num3 = rectangle.Y;
-				rectangle1.Y = (int)((num * num3 + num1) * dpiYScale + 0.5);
+				currentScale = scale;
+				axisOffset = yOffset;
+				y = rectangle.Y;
+				rectangle1.Y = (int)((currentScale * y + axisOffset) * dpiYScale + 0.5);
 				
-				num = scale;
-				num4 = rectangle.Width;
-				rectangle1.Width = (int)(num * num4 * dpiXScale + 0.5);
+				currentScale = scale;
+				rectWidth = rectangle.Width;
+				rectangle1.Width = (int)(currentScale * rectWidth * dpiXScale + 0.5);
 				
-				num = scale;
-				num5 = rectangle.Height;
-				rectangle1.Height = (int)(num * num5 * dpiYScale + 0.5);
+				currentScale = scale;
+				rectHeight = rectangle.Height;
+				rectangle1.Height = (int)(currentScale * rectHeight * dpiYScale + 0.5);
 			}
 			else
 			{
-				num = scale;
-				num1 = xOffset;
-				num6 = rectangle.X;
-				rectangle1.X = (int)(num * num6 + num1 + 0.5);
+				currentScale = scale;
+				axisOffset = xOffset;
+				x2 = rectangle.X;
+				rectangle1.X = (int)(currentScale * x2 + axisOffset + 0.5);
 				
-				num = scale;
-				num1 = yOffset;
-				num7 = rectangle.Y;
-				rectangle1.Y = (int)(num * num7 + num1 + 0.5);
+				currentScale = scale;
+				axisOffset = yOffset;
+				y2 = rectangle.Y;
+				rectangle1.Y = (int)(currentScale * y2 + axisOffset + 0.5);
 				
-				num = scale;
-				num8 = rectangle.Width;
-				rectangle1.Width = (int)(num * num8 + 0.5);
+				currentScale = scale;
+				rectWidth2 = rectangle.Width;
+				rectangle1.Width = (int)(currentScale * rectWidth2 + 0.5);
 				
-				num = scale;
-				num9 = rectangle.Height;
-				rectangle1.Height = (int)(num * num9 + 0.5);
+				currentScale = scale;
+				rectHeight2 = rectangle.Height;
+				rectangle1.Height = (int)(currentScale * rectHeight2 + 0.5);
 			}
 			GC.KeepAlive(this);
 			return rectangle1;
