@@ -1795,8 +1795,8 @@ namespace ValleLia.Entities.General
 				return;
 			}
 			// ■変数宣言
-			int num5, num6;
-			double num8;
+			int glyphIndex, remaining;
+			double glyphWidthSum;
 			ValleLia.Drawing.Text.LineWidth lineWidth;
 			ValleLia.Drawing.Text.LineWidth numLineWidth;
 			ValleLia.Drawing.Text.LineWidth lineWidth1;
@@ -1824,54 +1824,54 @@ namespace ValleLia.Entities.General
 			}
 
 			// ■最大文字数の行を取得
-			var num = 0;
-			var num1 = 1;
+			var widestLine = 0;
+			var lineIndex = 1;
 			if (1 < primitive.DrawingData.LineWidths.Count)
 			{
 				do
 				{
-					lineWidth = primitive.DrawingData.LineWidths[num1];
-					numLineWidth = primitive.DrawingData.LineWidths[num];
+					lineWidth = primitive.DrawingData.LineWidths[lineIndex];
+					numLineWidth = primitive.DrawingData.LineWidths[widestLine];
 					if ((double)lineWidth.Width > (double)numLineWidth.Width)
 					{
-						num = num1;
+						widestLine = lineIndex;
 					}
-					num1 = num1 + 1;
-				} while (num1 < primitive.DrawingData.LineWidths.Count);
+					lineIndex = lineIndex + 1;
+				} while (lineIndex < primitive.DrawingData.LineWidths.Count);
 			}
 			// ■文字列の横幅を求める
-			lineWidth1 = primitive.DrawingData.LineWidths[num];
+			lineWidth1 = primitive.DrawingData.LineWidths[widestLine];
 
 			int startIndex = lineWidth1.StartIndex;
 
-			lineWidth = primitive.DrawingData.LineWidths[num];
+			lineWidth = primitive.DrawingData.LineWidths[widestLine];
 			int count = lineWidth.Count;
-			num8 = 0;
+			glyphWidthSum = 0;
 			if (0 < count)
 			{
-				num5 = startIndex;
-				num6 = count;
+				glyphIndex = startIndex;
+				remaining = count;
 				do
 				{
 					if (Lateral)
 					{
-						num8 = primitive.DrawingData.Ranges[num5].Height * ratio + num8;
+						glyphWidthSum = primitive.DrawingData.Ranges[glyphIndex].Height * ratio + glyphWidthSum;
 					}
 					else
 					{
-						num8 = primitive.DrawingData.Ranges[num5].Width * ratio + num8;
+						glyphWidthSum = primitive.DrawingData.Ranges[glyphIndex].Width * ratio + glyphWidthSum;
 
 					}
-					num5 = num5 + 1;
-					num6 = num6 - 1;
-				} while ((uint)num6 > 0u);
+					glyphIndex = glyphIndex + 1;
+					remaining = remaining - 1;
+				} while ((uint)remaining > 0u);
 
-				if (num8 != 0)
+				if (glyphWidthSum != 0)
 				{
-					// Only the glyph widths of the widest line (num8) are stretched. Example:
+					// Only the glyph widths of the widest line (glyphWidthSum) are stretched. Example:
 					// target 20, text 15, glyphs 10 give (20 - 15 + 10) / 10 = 1.5. A ratio of
 					// zero or less is ignored.
-					double magnification = (totalWidth - stringWidth + num8) / num8;
+					double magnification = (totalWidth - stringWidth + glyphWidthSum) / glyphWidthSum;
 					if (magnification <= 0d)
 					{
 						return;
@@ -2425,31 +2425,31 @@ namespace ValleLia.Entities.General
 			StringCollection propertyIDs = new StringCollection();
 			StringCollection propertyParameters = new StringCollection();
 			StringCollection strings = new StringCollection();
-			int num;
+			int index;
 			string str, linkName = null, entityID = null, propertyID = null, propertyParameter = null, value = null;
 
 			// ■文字位置情報の作成とリンク生成
 			StringConvert.DivStringFormat(stringFormat, linkNames, entityIDs, propertyIDs, propertyParameters, strings);
-			num = 0;
+			index = 0;
 			if (0 < strings.Count)
 			{
 				do
 				{
-					linkName = linkNames[num];
-					entityID = entityIDs[num];
-					propertyID = propertyIDs[num];
-					propertyParameter = propertyParameters[num];
-					value = strings[num];
+					linkName = linkNames[index];
+					entityID = entityIDs[index];
+					propertyID = propertyIDs[index];
+					propertyParameter = propertyParameters[index];
+					value = strings[index];
 					if (SetChangeLinkageValue(ref linkName, ref entityID, ref propertyID, ref propertyParameter, ref value) == true)
 					{
-						linkNames[num] = linkName;
-						entityIDs[num] = entityID;
-						propertyIDs[num] = propertyID;
-						propertyParameters[num] = propertyParameter;
-						strings[num] = value;
+						linkNames[index] = linkName;
+						entityIDs[index] = entityID;
+						propertyIDs[index] = propertyID;
+						propertyParameters[index] = propertyParameter;
+						strings[index] = value;
 					}
-					num = num + 1;
-				} while (num < strings.Count);
+					index = index + 1;
+				} while (index < strings.Count);
 			}
 
 			// ■設定
@@ -2548,27 +2548,27 @@ namespace ValleLia.Entities.General
 
 			// ■文字位置情報の作成
 			StringConvert.DivStringFormat(stringFormat, linkNames, entityIDs, propertyIDs, propertyParameters, strings);
-			var num = 0;
+			var index = 0;
 			if (0 < linkNames.Count)
 			{
 				do
 				{
 					// A link whose value is empty shows "{property name}" instead. The work is
 					// done on a clone so the stored primitive is not changed.
-					if (linkNames[num] != null && string.IsNullOrEmpty(strings[num]))
+					if (linkNames[index] != null && string.IsNullOrEmpty(strings[index]))
 					{
 						ret = true;
 						// 値が無いためプロパティ名を表示する
-						var propertyInfo = ValleLia.Application.PropertyInfos.FindInfo(propertyIDs[num]);
+						var propertyInfo = ValleLia.Application.PropertyInfos.FindInfo(propertyIDs[index]);
 						if (propertyInfo != null)
 						{
 							string str = "{" + propertyInfo.Name;
 							var bracket = "}";
-							strings[num] = str + bracket;
+							strings[index] = str + bracket;
 						}
 					}
-					num = num + 1;
-				} while (num < linkNames.Count);
+					index = index + 1;
+				} while (index < linkNames.Count);
 			}
 
 			var printerSource = textPrim.Clone() as ValleLia.Primitives.Text;
@@ -2796,8 +2796,8 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "Angle")
 			{
-				double num = this.Angle;
-				value = num.ToString();
+				double textAngle = this.Angle;
+				value = textAngle.ToString();
 			}
 			else if (name == "Lateral")
 			{
@@ -2806,23 +2806,23 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "CharVacancy")
 			{
-				double num = this.CharVacancy;
-				value = num.ToString();
+				double charVacancy = this.CharVacancy;
+				value = charVacancy.ToString();
 			}
 			else if (name == "LineVacancy")
 			{
-				double num = this.LineVacancy;
-				value = num.ToString();
+				double lineVacancy = this.LineVacancy;
+				value = lineVacancy.ToString();
 			}
 			else if (name == "HorizontalMargin")
 			{
-				double num = this.HorizontalMargin;
-				value = num.ToString();
+				double horizontalMargin = this.HorizontalMargin;
+				value = horizontalMargin.ToString();
 			}
 			else if (name == "VerticalMargin")
 			{
-				double num = this.VerticalMargin;
-				value = num.ToString();
+				double verticalMargin = this.VerticalMargin;
+				value = verticalMargin.ToString();
 			}
 			else if (name == "BaseAlignment")
 			{
@@ -3218,7 +3218,7 @@ namespace ValleLia.Entities.General
 		{
 			base.ReplacedEntityID(info);
 			// ■変数宣言
-			int num;
+			int index;
 			uint id;
 			StringCollection linkNames = new StringCollection();
 			StringCollection entityIDs = new StringCollection();
@@ -3230,11 +3230,11 @@ namespace ValleLia.Entities.General
 			StringConvert.DivStringFormat(StringFormat, linkNames, entityIDs, propertyIDs, propertyParameters, strings);
 			bool isReplaced = false;
 			var count = 0;
-			for (num = 0; num < strings.Count; num++)
+			for (index = 0; index < strings.Count; index++)
 			{
-				if (linkNames[num] == null) continue;
+				if (linkNames[index] == null) continue;
 
-				id = StringConvert.ToUInt32(entityIDs[num]);
+				id = StringConvert.ToUInt32(entityIDs[index]);
 				// For each link, ID replacement has three cases. Drawing-info links on paper go to
 				// the mapped layout or the default one. Document-info links go to the mapped
 				// settings or the default one. Other links are either remapped or turned into
@@ -3243,7 +3243,7 @@ namespace ValleLia.Entities.General
 
 				var drawInfoHeader = "DrawingInfo.";
 				// 図面情報参照で、用紙に属する場合
-				if (propertyIDs[num].StartsWith(drawInfoHeader) == true && PaperModel == true)
+				if (propertyIDs[index].StartsWith(drawInfoHeader) == true && PaperModel == true)
 				{
 					// If this kind of replacement is turned off, the link is left alone.
 					if (info.ReplaceLayout == false) continue;
@@ -3252,12 +3252,12 @@ namespace ValleLia.Entities.General
 					if (info.Dictionary.ContainsKey(id) == true)
 					{
 						sourceID = info.Dictionary[id];
-						entityIDs[num] = sourceID.ToString();
+						entityIDs[index] = sourceID.ToString();
 					}
 					else
 					{
 						sourceID = info.DefaultLayout;
-						entityIDs[num] = sourceID.ToString();
+						entityIDs[index] = sourceID.ToString();
 					}
 					isReplaced = true;
 				}
@@ -3266,7 +3266,7 @@ namespace ValleLia.Entities.General
 					var drawingConfig = "DocumentInfo.";
 					var systemConfig = "DocumentSystemInfo.";
 					// 設定情報参照
-					if (propertyIDs[num].StartsWith(drawingConfig) || propertyIDs[num].StartsWith(systemConfig))
+					if (propertyIDs[index].StartsWith(drawingConfig) || propertyIDs[index].StartsWith(systemConfig))
 					{
 						if (info.ReplaceDocumentSettings == false) continue;
 
@@ -3274,12 +3274,12 @@ namespace ValleLia.Entities.General
 						if (info.Dictionary.ContainsKey(id) == true)
 						{
 							sourceID = info.Dictionary[id];
-							entityIDs[num] = sourceID.ToString();
+							entityIDs[index] = sourceID.ToString();
 						}
 						else
 						{
 							sourceID = info.DefaultDocumentSettings;
-							entityIDs[num] = sourceID.ToString();
+							entityIDs[index] = sourceID.ToString();
 						}
 
 						isReplaced = true;
@@ -3289,33 +3289,33 @@ namespace ValleLia.Entities.General
 						if (info.Dictionary.ContainsKey(id) == true)
 						{
 							var sourceID = info.Dictionary[id];
-							entityIDs[num] = sourceID.ToString();
+							entityIDs[index] = sourceID.ToString();
 						}
 						else
 						{
-							linkNames[num] = null;
+							linkNames[index] = null;
 						}
 						isReplaced = true;
 						continue;
 					}
 				}
 
-				var propertyInfo = ValleLia.Application.PropertyInfos[propertyIDs[num]];
-				var entity = FindEntity(StringConvert.ToUInt32(entityIDs[num]));
+				var propertyInfo = ValleLia.Application.PropertyInfos[propertyIDs[index]];
+				var entity = FindEntity(StringConvert.ToUInt32(entityIDs[index]));
 				var @string = "";
 
 				if (entity != null)
 				{
-					@string = entity.GetPropertyText(propertyInfo, propertyParameters[num]);
+					@string = entity.GetPropertyText(propertyInfo, propertyParameters[index]);
 				}
 
-				strings[num] = @string;
+				strings[index] = @string;
 
 				if (entity != null)
 				{
 					// ■リンク生成
 					string linkName = PrmName.get_TextLinks(count);
-					linkNames[num] = linkName;
+					linkNames[index] = linkName;
 					AddLinkageItem(linkName, entity, null, null);
 					count++;
 				}
@@ -3648,23 +3648,23 @@ namespace ValleLia.Entities.General
 
 			// 引出し線の検出
 			ValleLia.Math.PointArray offsets = primitive.GetLinePoints(drawingSurface);
-			int num2 = 1;
+			int segmentIndex = 1;
 			// For each leader segment from index 1, a tip snap is added at its end point and an
 			// on-line snap along the segment.
 			if (1 < offsets.Count)
 			{
 				do
 				{
-					var point = offsets[num2];
-					ret.AddPoint(ValleLia.Tools.OSnapType.Tip, PrmName.get_PassPoints(num2), point, drawingSurface);
-					var point1 = offsets[num2 - 1];
-					var point2 = offsets[num2];
+					var point = offsets[segmentIndex];
+					ret.AddPoint(ValleLia.Tools.OSnapType.Tip, PrmName.get_PassPoints(segmentIndex), point, drawingSurface);
+					var point1 = offsets[segmentIndex - 1];
+					var point2 = offsets[segmentIndex];
 					var line = new ValleLia.Math.Line(point2, point1);
 
-					ret.AddOnLine(PrmName.get_OnLines(num2), line, drawingSurface);
+					ret.AddOnLine(PrmName.get_OnLines(segmentIndex), line, drawingSurface);
 
-					num2 = num2 + 1;
-				} while (num2 < offsets.Count);
+					segmentIndex = segmentIndex + 1;
+				} while (segmentIndex < offsets.Count);
 			}
 			var basePoint = BasePoint;
 			ret.AddPoint(ValleLia.Tools.OSnapType.Tip, "BasePoint", basePoint, drawingSurface);
@@ -4680,7 +4680,7 @@ namespace ValleLia.Entities.General
 			// ■変数宣言
 			System.Drawing.Color nextColor = new System.Drawing.Color();
 			ValleLia.Primitives.Primitive checkPrimitive;
-			ValleLia.Primitives.Text text2;
+			ValleLia.Primitives.Text frameText;
 
 			if (CheckMode == true)
 			{
@@ -4707,11 +4707,11 @@ namespace ValleLia.Entities.General
 				{
 					if (this.IsFrameExternal)
 					{
-						text2 = GetFrameExternalPrimitive(drawingSurface);
-						var setting = text2.Setting;
+						frameText = GetFrameExternalPrimitive(drawingSurface);
+						var setting = frameText.Setting;
 						if (!string.IsNullOrEmpty(setting.String))
 						{
-							export.Add(text2);
+							export.Add(frameText);
 						}
 					}
 					else
@@ -4955,10 +4955,10 @@ namespace ValleLia.Entities.General
 						int index = theOffsets.Count - 1;
 						Math.Point point = theOffsets[index] + moveVector;
 						theOffsets[index] = point;
-						int num2 = theOffsets.Count - 2;
+						int prevIndex = theOffsets.Count - 2;
 						Math.Point d = position * moveVector.ComponentsOfVector(position);
-						Math.Point point3 = theOffsets[num2] + d;
-						theOffsets[num2] = point3;
+						Math.Point point3 = theOffsets[prevIndex] + d;
+						theOffsets[prevIndex] = point3;
 					}
 					else
 					{
@@ -4971,53 +4971,53 @@ namespace ValleLia.Entities.General
 				}
 				else if (command == "PassPoint")
 				{
-					int num4 = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
+					int passIndex = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
 					// Index 0 is the tip and has its own grip, so only indices 1 to Count-1 are
 					// accepted. The new point is the previous point plus moveVector, so the vector
 					// is taken as the wanted segment, not as a shift.
-					if (num4 >= 1 && num4 < theOffsets.Count)
+					if (passIndex >= 1 && passIndex < theOffsets.Count)
 					{
-						Math.Point point4 = theOffsets[num4 - 1];
-						Math.Point point5 = theOffsets[num4] - point4;
+						Math.Point point4 = theOffsets[passIndex - 1];
+						Math.Point point5 = theOffsets[passIndex] - point4;
 						Math.Point point6 = moveVector - point5;
-						Math.Point point7 = theOffsets[num4] + point6;
-						theOffsets[num4] = point7;
+						Math.Point point7 = theOffsets[passIndex] + point6;
+						theOffsets[passIndex] = point7;
 					}
 				}
 				else if (command == "PassCenterPoint")
 				{
-					int num3 = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
+					int segmentIndex = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
 					// Dragging a segment middle shifts both of its ends. Each end is then moved
 					// onto where the shifted segment crosses the neighbouring segment, when one
 					// exists and the lines meet, so the joints stay on the adjacent lines.
-					if (num3 < theOffsets.Count && num3 > 0)
+					if (segmentIndex < theOffsets.Count && segmentIndex > 0)
 					{
-						Math.Point point8 = theOffsets[num3];
-						int num2 = num3 - 1;
-						Math.Point point3 = theOffsets[num2];
-						Math.Point point9 = theOffsets[num3] + moveVector;
-						theOffsets[num3] = point9;
-						Math.Point point10 = theOffsets[num2] + moveVector;
-						theOffsets[num2] = point10;
-						Math.Point point11 = theOffsets[num3];
-						Math.Point point12 = theOffsets[num2];
+						Math.Point point8 = theOffsets[segmentIndex];
+						int prevIndex2 = segmentIndex - 1;
+						Math.Point point3 = theOffsets[prevIndex2];
+						Math.Point point9 = theOffsets[segmentIndex] + moveVector;
+						theOffsets[segmentIndex] = point9;
+						Math.Point point10 = theOffsets[prevIndex2] + moveVector;
+						theOffsets[prevIndex2] = point10;
+						Math.Point point11 = theOffsets[segmentIndex];
+						Math.Point point12 = theOffsets[prevIndex2];
 						ValleLia.Math.Line line = new ValleLia.Math.Line(point12, point11);
-						if (num3 > 1)
+						if (segmentIndex > 1)
 						{
-							Math.Point point13 = theOffsets[num3 - 2];
+							Math.Point point13 = theOffsets[segmentIndex - 2];
 							ValleLia.Math.Line line3 = new ValleLia.Math.Line();
 							if (line.GetCrossPoint(point13, point3, ref line3))
 							{
-								theOffsets[num2] = line3.S;
+								theOffsets[prevIndex2] = line3.S;
 							}
 						}
-						if (num3 < theOffsets.Count - 1)
+						if (segmentIndex < theOffsets.Count - 1)
 						{
 							ValleLia.Math.Line line2 = new ValleLia.Math.Line();
-							Math.Point point14 = theOffsets[num3 + 1];
+							Math.Point point14 = theOffsets[segmentIndex + 1];
 							if (line.GetCrossPoint(point8, point14, ref line2))
 							{
-								theOffsets[num3] = line2.S;
+								theOffsets[segmentIndex] = line2.S;
 							}
 						}
 					}
@@ -5360,29 +5360,29 @@ namespace ValleLia.Entities.General
 				{
 					// The loop runs from the last point down to index 1 and turns absolute points
 					// into differences from the previous point. It must run backwards: each step
-					// reads offsetPoints[num - 1], which must still be absolute. Example: points
+					// reads offsetPoints[pointIndex - 1], which must still be absolute. Example: points
 					// (0,0), (10,0), (10,5) become (0,0), (10,0), (0,5).
-					var num = offsetPoints.Count - 1;
-					if (0 < num)
+					var pointIndex = offsetPoints.Count - 1;
+					if (0 < pointIndex)
 					{
 						do
 						{
-							var point = offsetPoints[num - 1];
-							var offsetPoint = offsetPoints[num] - point;
+							var point = offsetPoints[pointIndex - 1];
+							var offsetPoint = offsetPoints[pointIndex] - point;
 
-							offsetPoints[num] = offsetPoint;
+							offsetPoints[pointIndex] = offsetPoint;
 
 							// With auto-resize on, stored offsets are held multiplied by the
 							// surface scale. At scale 2 a difference of (0,5) is stored as (0,10).
 							// Readers such as ModifyPoint divide by the scale again.
 							if (this.AutoResizeOfOffset == true)
 							{
-								var point1 = offsetPoints[num] * drawingSurface.TransformScale;
+								var point1 = offsetPoints[pointIndex] * drawingSurface.TransformScale;
 
-								offsetPoints[num] = point1;
+								offsetPoints[pointIndex] = point1;
 							}
-							num = num - 1;
-						} while (num > 0);
+							pointIndex = pointIndex - 1;
+						} while (pointIndex > 0);
 					}
 
 					// The last difference runs from the last bend to the text, so it decides which
@@ -5398,18 +5398,18 @@ namespace ValleLia.Entities.General
 				// skipped because it becomes the base point, not an offset.
 				if (TextType == DrawingType.Flat)
 				{
-					var num2 = 1;
+					var flatIndex = 1;
 					if (1 < offsetPoints.Count)
 					{
 						do
 						{
 							var matrix = drawingSurface.TransformMatrix;
 
-							var point1 = offsetPoints[num2] * matrix;
+							var point1 = offsetPoints[flatIndex] * matrix;
 
-							offsetPoints[num2] = point1;
-							num2 = num2 + 1;
-						} while (num2 < offsetPoints.Count);
+							offsetPoints[flatIndex] = point1;
+							flatIndex = flatIndex + 1;
+						} while (flatIndex < offsetPoints.Count);
 					}
 				}
 				// The first point is the leader tip. It becomes the base point, and only the
