@@ -257,19 +257,19 @@ namespace ValleLia.Entities.General
             get
             {
                 short hatchWidth = this.primitive.HatchWidth;
-                int num;
+                int shownWidth;
                 // A stored width of 0 is read as 1, and the setter refuses 0, so the width
                 // reported is always at least 1.
                 if (hatchWidth == (short)0)
                 {
-                    num = 1;
+                    shownWidth = 1;
                 }
                 else
                 {
-                    num = (int)hatchWidth;
+                    shownWidth = (int)hatchWidth;
                 }
 
-                return (short)num;
+                return (short)shownWidth;
             }
             set
             {
@@ -472,8 +472,8 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                bool num = this.IsIfcBeam() || this.IsIfcColumn();
-                return num;
+                bool isBeamOrColumn = this.IsIfcBeam() || this.IsIfcColumn();
+                return isBeamOrColumn;
             }
         }
 
@@ -765,9 +765,9 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                double num = Calc.RoundEntity(this.primitive.Width);
+                double rounded = Calc.RoundEntity(this.primitive.Width);
                 System.GC.KeepAlive(this);
-                return num;
+                return rounded;
             }
             set
             {
@@ -787,9 +787,9 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                double num = Calc.RoundEntity(this.primitive.Height);
+                double rounded = Calc.RoundEntity(this.primitive.Height);
                 System.GC.KeepAlive(this);
-                return num;
+                return rounded;
             }
             set
             {
@@ -950,23 +950,23 @@ namespace ValleLia.Entities.General
             }
 
             PointArray points = this.primitive.GetPoints();
-            Math.Line obj2;
+            Math.Line edgeLine;
             if (index < points.Count - 1)
             {
                 Math.Point wkposition2 = points[index + 1];
                 Math.Point wkposition3 = points[index];
                 Math.Line item = new Math.Line(wkposition3, wkposition2);
-                obj2 = item;
+                edgeLine = item;
             }
             else
             {
                 Math.Point wkposition4 = points[0];
                 Math.Point wkposition5 = points[points.Count - 1];
                 Math.Line closingLine = new Math.Line(wkposition5, wkposition4);
-                obj2 = closingLine;
+                edgeLine = closingLine;
             }
 
-            Math.Point wkposition6 = obj2.Lerp(interpolater);
+            Math.Point wkposition6 = edgeLine.Lerp(interpolater);
             System.GC.KeepAlive(this);
             return wkposition6;
         }
@@ -1141,11 +1141,11 @@ namespace ValleLia.Entities.General
             Math.Point yvector = this.YVector;
             Math.Point wkposition3 = default(Math.Point);
             Math.Point wkposition4 = this.Normal;
-            // num is the cosine between the target plane normal and the extrusion direction. Near
+            // cosAngle is the cosine between the target plane normal and the extrusion direction. Near
             // zero, the extrusion runs parallel to the plane and has no intersection, so an empty
             // array is returned rather than dividing by zero.
-            double num = Math.Point.Valvavan(normal, wkposition4);
-            if (Calc.IsNearZero(num))
+            double cosAngle = Math.Point.Valvavan(normal, wkposition4);
+            if (Calc.IsNearZero(cosAngle))
             {
                 System.GC.KeepAlive(this);
                 return pointArray;
@@ -1159,9 +1159,9 @@ namespace ValleLia.Entities.General
                 wkposition3 = point + wkposition7 + wkposition;
                 Math.Point offset = point - wkposition3;
                 double distance = Math.Point.Valvavan(normal, offset);
-                // The slide along Normal is distance / num. For a plane tilted so that num = 0.5
+                // The slide along Normal is distance / cosAngle. For a plane tilted so that cosAngle = 0.5
                 // and a perpendicular offset of 100, the point moves 200 along the extrusion.
-                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point wkposition8 = this.Normal * (distance / cosAngle) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1174,7 +1174,7 @@ namespace ValleLia.Entities.General
                     wkposition3 = point + wkposition6 + wkposition5;
                     Math.Point offset = point - wkposition3;
                     double distance = Math.Point.Valvavan(normal, offset);
-                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point wkposition9 = this.Normal * (distance / cosAngle) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1198,8 +1198,8 @@ namespace ValleLia.Entities.General
             Math.Point wkposition4 = this.Normal;
             // Same projection as GetOpeningPoints, but it starts from the lower base point and
             // lands on the lower plane. The result is the opening outline on the bottom face.
-            double num = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, wkposition4);
-            if (Calc.IsNearZero(num))
+            double cosine = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, wkposition4);
+            if (Calc.IsNearZero(cosine))
             {
                 System.GC.KeepAlive(this);
                 return pointArray;
@@ -1213,7 +1213,7 @@ namespace ValleLia.Entities.General
                 wkposition3 = this.BasePointOfLower + wkposition7 + wkposition;
                 Math.Point offset = this.BasePointOfLower - wkposition3;
                 double distance = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
-                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point wkposition8 = this.Normal * (distance / cosine) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1226,7 +1226,7 @@ namespace ValleLia.Entities.General
                     wkposition3 = this.BasePointOfLower + wkposition6 + wkposition5;
                     Math.Point offset = this.BasePointOfLower - wkposition3;
                     double distance = Math.Point.Valvavan(this.primitive.PlaneOfLower.Normal, offset);
-                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point wkposition9 = this.Normal * (distance / cosine) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1249,8 +1249,8 @@ namespace ValleLia.Entities.General
             Math.Point wkposition3 = default(Math.Point);
             Math.Point wkposition4 = this.Normal;
             // Same projection onto the upper face, starting from the upper base point.
-            double num = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, wkposition4);
-            if (Calc.IsNearZero(num))
+            double cosine = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, wkposition4);
+            if (Calc.IsNearZero(cosine))
             {
                 System.GC.KeepAlive(this);
                 return pointArray;
@@ -1264,7 +1264,7 @@ namespace ValleLia.Entities.General
                 wkposition3 = this.BasePointOfUpper + wkposition7 + wkposition;
                 Math.Point offset = this.BasePointOfUpper - wkposition3;
                 double distance = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
-                Math.Point wkposition8 = this.Normal * (distance / num) + wkposition3;
+                Math.Point wkposition8 = this.Normal * (distance / cosine) + wkposition3;
                 pointArray.Add(wkposition8);
             }
             else
@@ -1277,7 +1277,7 @@ namespace ValleLia.Entities.General
                     wkposition3 = this.BasePointOfUpper + wkposition6 + wkposition5;
                     Math.Point offset = this.BasePointOfUpper - wkposition3;
                     double distance = Math.Point.Valvavan(this.primitive.PlaneOfUpper.Normal, offset);
-                    Math.Point wkposition9 = this.Normal * (distance / num) + wkposition3;
+                    Math.Point wkposition9 = this.Normal * (distance / cosine) + wkposition3;
                     pointArray.Add(wkposition9);
                 }
             }
@@ -1309,9 +1309,9 @@ namespace ValleLia.Entities.General
                 return 0;
             }
 
-            int num = this.primitive.OpeningList.Count();
+            int openingCount = this.primitive.OpeningList.Count();
             System.GC.KeepAlive(this);
-            return num;
+            return openingCount;
         }
 
         /// <summary>
@@ -1378,16 +1378,16 @@ namespace ValleLia.Entities.General
                 this.primitive.OpeningList.SetOpeningPoints(list[i], (Point2DArray)null);
             }
 
-            int num = this.primitive.OpeningList.Count();
+            int openingCount = this.primitive.OpeningList.Count();
             // Compaction pass: after each RemoveAt, the loop bound shrinks and i steps back, so
             // the entry that slides into slot i is checked too. For example, with marks at [1,2]
             // of 4, slot 1 is removed, then the old slot 2 (now 1) is removed, leaving 2 openings.
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < openingCount; i++)
             {
                 if (this.primitive.OpeningList.GetOpeningPoints2D(i) == null)
                 {
                     this.primitive.OpeningList.RemoveAt(i);
-                    num--;
+                    openingCount--;
                     i--;
                 }
             }
@@ -1606,7 +1606,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         private Int32Collection GetStretchType(bool[] upCornerFlag, bool[] lwCornerFlag)
         {
-            Boolean flag = true;
+            Boolean isSelected = true;
             Int32Collection int32Collection = new Int32Collection();
             Int32 count = this.Polyface.Vertexs.Count;
             // Corner arrays shorter than the vertex count give an empty result, which makes
@@ -1646,7 +1646,7 @@ namespace ValleLia.Entities.General
                 {
                     for (int i = 0; i < count; i++)
                     {
-                        if (upCornerFlag[i] == flag && lwCornerFlag[i] == flag)
+                        if (upCornerFlag[i] == isSelected && lwCornerFlag[i] == isSelected)
                         {
                             int32Collection.Add(i + 2);
                         }
@@ -1673,16 +1673,16 @@ namespace ValleLia.Entities.General
                     // Vertex stretch: the drag is split into its components along the profile's X
                     // (Vector) and Y (YVector) axes. Any movement along Normal is ignored, so the
                     // vertex stays in the profile plane.
-                    int num = stretchType - 2;
+                    int vertexIndex = stretchType - 2;
                     Math.Point vector3 = this.primitive.Vector;
                     Math.Point wkposition = this.primitive.Vector * (double)arg.GetStretchValue(vector3);
-                    Math.Point item = points[num] + wkposition;
-                    points[num] = item;
+                    Math.Point item = points[vertexIndex] + wkposition;
+                    points[vertexIndex] = item;
                     Math.Point yvector = this.primitive.YVector;
                     Math.Point wkposition2 = this.primitive.YVector * (double)arg.GetStretchValue(yvector);
-                    Math.Point item2 = points[num] + wkposition2;
-                    points[num] = item2;
-                    Math.Point orgpoints = points[num];
+                    Math.Point item2 = points[vertexIndex] + wkposition2;
+                    points[vertexIndex] = item2;
+                    Math.Point orgpoints = points[vertexIndex];
                     orgpoints.Round();
                 }
                 else if (stretchType == 0 || stretchType == 1)
@@ -1733,7 +1733,7 @@ namespace ValleLia.Entities.General
             // After the stretch, the solid is kept only if at least one pair of consecutive
             // outline points (wrapping last to first) is apart. If every vertex has merged into
             // one point, the entity is deleted below.
-            bool flag = true;
+            bool allMerged = true;
             for (int i = 0; i < points.Count; i++)
             {
                 Int32 nextIndex;
@@ -1749,12 +1749,12 @@ namespace ValleLia.Entities.General
                 Math.Point nextPoint = points[nextIndex];
                 if (points[i].IsNear(nextPoint) == false)
                 {
-                    flag = false;
+                    allMerged = false;
                     break;
                 }
             }
 
-            if (flag == false)
+            if (allMerged == false)
             {
                 // The local origin is reset to the centre of the axis-aligned extent of the new
                 // outline. For example, x from 0 to 400 and y from 0 to 200 gives (200,100,z).
@@ -1957,8 +1957,8 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                bool num = this.IsIfcBeam() || this.IsIfcWall() || this.IsIfcSlab();
-                return num;
+                bool isBeamWallOrSlab = this.IsIfcBeam() || this.IsIfcWall() || this.IsIfcSlab();
+                return isBeamWallOrSlab;
             }
         }
 
@@ -2246,22 +2246,22 @@ namespace ValleLia.Entities.General
 
             if (parameterName == "Width")
             {
-                double num4 = Calc.RoundEntity(this.Width);
-                value = num4.ToString();
+                double roundedWidth = Calc.RoundEntity(this.Width);
+                value = roundedWidth.ToString();
                 return true;
             }
 
             if (parameterName == "Height")
             {
-                double num5 = Calc.RoundEntity(this.Height);
-                value = num5.ToString();
+                double roundedHeight = Calc.RoundEntity(this.Height);
+                value = roundedHeight.ToString();
                 return true;
             }
 
             if (parameterName == "Depth")
             {
-                double num6 = Calc.RoundEntity(this.Depth);
-                value = num6.ToString();
+                double roundedDepth = Calc.RoundEntity(this.Depth);
+                value = roundedDepth.ToString();
                 return true;
             }
 
@@ -2295,8 +2295,8 @@ namespace ValleLia.Entities.General
 
             if (parameterName == "DistanceUnderBeam")
             {
-                double num7 = Calc.RoundEntity(this.UserInputDistance);
-                value = num7.ToString();
+                double roundedDistance = Calc.RoundEntity(this.UserInputDistance);
+                value = roundedDistance.ToString();
                 return true;
             }
 
@@ -2436,10 +2436,10 @@ namespace ValleLia.Entities.General
                 array[j] = this.GetOpeningLowerPoints(j);
             }
 
-            PointArray[] array2 = new PointArray[this.GetOpeningCount()];
+            PointArray[] upperPoints = new PointArray[this.GetOpeningCount()];
             for (int j = 0; j < this.GetOpeningCount(); j++)
             {
-                array2[j] = this.GetOpeningUpperPoints(j);
+                upperPoints[j] = this.GetOpeningUpperPoints(j);
             }
 
             if (parameterParenthesisToInt2 < 0 || parameterParenthesisToInt2 >= array.Length)
@@ -2456,7 +2456,7 @@ namespace ValleLia.Entities.General
 
             // Index of the next point, wrapping from the last point back to 0, so that on-line
             // ratios run along the closing edge too.
-            int num = (parameterParenthesisToInt3 >= array[parameterParenthesisToInt2].Count - 1) ? 0 : (parameterParenthesisToInt3 + 1);
+            int nextIndex = (parameterParenthesisToInt3 >= array[parameterParenthesisToInt2].Count - 1) ? 0 : (parameterParenthesisToInt3 + 1);
             if (this.primitive.OpeningList.IsCircle(parameterParenthesisToInt2))
             {
                 Math.Circle lowerCircle = this.GetOpeningEditCircle(parameterParenthesisToInt2);
@@ -2464,7 +2464,7 @@ namespace ValleLia.Entities.General
                 // gets its own centre below.
                 Math.Circle upperCircle = lowerCircle;
                 lowerCircle.Center = array[parameterParenthesisToInt2][0];
-                upperCircle.Center = array2[parameterParenthesisToInt2][0];
+                upperCircle.Center = upperPoints[parameterParenthesisToInt2][0];
                 // Circles expose exactly four edge points, so point indices 0 to 3 are the only
                 // valid ones.
                 if (parameterName == "OpeningCenterPointOfLower" && parameterParenthesisToInt3 < 4)
@@ -2500,7 +2500,7 @@ namespace ValleLia.Entities.General
 
                 if (parameterName == "OpeningCenterOfUpper")
                 {
-                    Math.Point wkposition3 = array2[parameterParenthesisToInt2][0];
+                    Math.Point wkposition3 = upperPoints[parameterParenthesisToInt2][0];
                     value = wkposition3.ToString();
                     return true;
                 }
@@ -2514,21 +2514,21 @@ namespace ValleLia.Entities.General
                 Math.Point wkposition3 = array[parameterParenthesisToInt2][parameterParenthesisToInt3];
                 value = wkposition3.ToString();
             }
-            else if (parameterName == "OpeningPassPointOfUpper" && parameterParenthesisToInt3 < array2[parameterParenthesisToInt2].Count)
+            else if (parameterName == "OpeningPassPointOfUpper" && parameterParenthesisToInt3 < upperPoints[parameterParenthesisToInt2].Count)
             {
-                Math.Point wkposition3 = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
+                Math.Point wkposition3 = upperPoints[parameterParenthesisToInt2][parameterParenthesisToInt3];
                 value = wkposition3.ToString();
             }
             else if (parameterName == "OnLineOpeningOfLower" && parameterParenthesisToInt3 < array[parameterParenthesisToInt2].Count)
             {
-                Math.Point wkposition = array[parameterParenthesisToInt2][num];
+                Math.Point wkposition = array[parameterParenthesisToInt2][nextIndex];
                 Math.Point wkposition4 = Math.Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition4.ToString();
             }
-            else if (parameterName == "OnLineOpeningOfUpper" && parameterParenthesisToInt3 < array2[parameterParenthesisToInt2].Count)
+            else if (parameterName == "OnLineOpeningOfUpper" && parameterParenthesisToInt3 < upperPoints[parameterParenthesisToInt2].Count)
             {
-                Math.Point wkposition = array2[parameterParenthesisToInt2][num];
-                Math.Point wkposition5 = Math.Line.Lerp(array2[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
+                Math.Point wkposition = upperPoints[parameterParenthesisToInt2][nextIndex];
+                Math.Point wkposition5 = Math.Line.Lerp(upperPoints[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition5.ToString();
             }
             else
@@ -2541,7 +2541,7 @@ namespace ValleLia.Entities.General
                     return false;
                 }
 
-                Math.Point wkposition = array2[parameterParenthesisToInt2][parameterParenthesisToInt3];
+                Math.Point wkposition = upperPoints[parameterParenthesisToInt2][parameterParenthesisToInt3];
                 Math.Point wkposition6 = Math.Line.Lerp(array[parameterParenthesisToInt2][parameterParenthesisToInt3], wkposition, parameterBracketToDouble2);
                 value = wkposition6.ToString();
             }
@@ -2688,10 +2688,10 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override bool CheckParameters(StringCollection errs)
         {
-            bool flag = true;
+            bool valid = true;
             if (this.Width < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("横に0以下の数値は指定できません");
@@ -2700,7 +2700,7 @@ namespace ValleLia.Entities.General
 
             if (this.Height < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("縦に0以下の数値は指定できません");
@@ -2709,7 +2709,7 @@ namespace ValleLia.Entities.General
 
             if (this.Depth < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null)
                 {
                     errs.Add("高さに0以下の数値は指定できません");
@@ -2717,7 +2717,7 @@ namespace ValleLia.Entities.General
             }
 
             System.GC.KeepAlive(this);
-            return flag;
+            return valid;
         }
 
         public override StringCollection GetParameterNamesOfParameterLink()
@@ -2920,17 +2920,17 @@ namespace ValleLia.Entities.General
                         {
                             Math.Point wkposition25 = array[j][i];
                             searchPoints.AddPoint(PrmName.get_OpeningPassPointsOfLower(j, i), wkposition25, drawingSurface);
-                            int num92;
+                            int nextIndex;
                             if (i == array[j].Count - 1)
                             {
-                                num92 = 0;
+                                nextIndex = 0;
                             }
                             else
                             {
-                                num92 = i + 1;
+                                nextIndex = i + 1;
                             }
 
-                            Math.Point wkposition26 = array[j][num92];
+                            Math.Point wkposition26 = array[j][nextIndex];
                             Math.Point wkposition27 = array[j][i];
                             Math.Line item3 = new Math.Line(wkposition27, wkposition26);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfLower(j, i), item3, drawingSurface);
@@ -2938,14 +2938,14 @@ namespace ValleLia.Entities.General
                     }
                 }
 
-                PointArray[] array2 = new PointArray[this.GetOpeningCount()];
+                PointArray[] upperPoints = new PointArray[this.GetOpeningCount()];
                 for (int j = 0; j < this.GetOpeningCount(); j++)
                 {
-                    array2[j] = this.GetOpeningUpperPoints(j);
+                    upperPoints[j] = this.GetOpeningUpperPoints(j);
                     if (this.primitive.OpeningList.IsCircle(j))
                     {
                         Math.Circle openingEditCircle2 = this.GetOpeningEditCircle(j);
-                        openingEditCircle2.Center = array2[j][0];
+                        openingEditCircle2.Center = upperPoints[j][0];
                         searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(j, 0), openingEditCircle2, drawingSurface);
                         Math.Point wkposition28 = openingEditCircle2.Edges[0];
                         searchPoints.AddPoint(PrmName.get_OpeningCenterPointsOfUpper(j, 0), wkposition28, drawingSurface);
@@ -2959,28 +2959,28 @@ namespace ValleLia.Entities.General
                     }
                     else
                     {
-                        for (int i = 0; i < array2[j].Count; i++)
+                        for (int i = 0; i < upperPoints[j].Count; i++)
                         {
-                            Math.Point wkposition32 = array2[j][i];
+                            Math.Point wkposition32 = upperPoints[j][i];
                             searchPoints.AddPoint(PrmName.get_OpeningPassPointsOfUpper(j, i), wkposition32, drawingSurface);
-                            int num93;
-                            if (i == array2[j].Count - 1)
+                            int nextIndex2;
+                            if (i == upperPoints[j].Count - 1)
                             {
-                                num93 = 0;
+                                nextIndex2 = 0;
                             }
                             else
                             {
-                                num93 = i + 1;
+                                nextIndex2 = i + 1;
                             }
 
-                            Math.Point wkposition33 = array2[j][num93];
-                            Math.Point wkposition34 = array2[j][i];
+                            Math.Point wkposition33 = upperPoints[j][nextIndex2];
+                            Math.Point wkposition34 = upperPoints[j][i];
                             Math.Line item4 = new Math.Line(wkposition34, wkposition33);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpeningOfUpper(j, i), item4, drawingSurface);
                             // The vertical on-line segments are built from the lower outlines
                             // gathered in the first loop. Both loops must therefore have run for
                             // every opening.
-                            Math.Point wkposition35 = array2[j][i];
+                            Math.Point wkposition35 = upperPoints[j][i];
                             Math.Point wkposition36 = array[j][i];
                             Math.Line item5 = new Math.Line(wkposition36, wkposition35);
                             searchPoints.AddOnLine(PrmName.get_OnLinesOpening(j, i), item5, drawingSurface);
@@ -3117,17 +3117,17 @@ namespace ValleLia.Entities.General
             {
                 for (int i = 0; i < vertexCount; i++)
                 {
-                    Int32 num37;
+                    Int32 followingIndex;
                     if (i == vertexCount - 1)
                     {
-                        num37 = 0;
+                        followingIndex = 0;
                     }
                     else
                     {
-                        num37 = i + 1;
+                        followingIndex = i + 1;
                     }
 
-                    if (this.primitive[i] == PolyfaceSolidVertexType.Normal && this.primitive[num37] == PolyfaceSolidVertexType.Normal)
+                    if (this.primitive[i] == PolyfaceSolidVertexType.Normal && this.primitive[followingIndex] == PolyfaceSolidVertexType.Normal)
                     {
                         Tracker tracker = this.CreateMoveLineOfPolyfaceSolidTracker(drawingSurface, i);
                         trackers.Add(tracker);
@@ -3211,7 +3211,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override Box GetSleeveBoundingBox(Math.Point routeVector, Math.Point routePoint, bool isMaxBox)
         {
-            double num18 = 0.0;
+            double longestLength = 0.0;
             Math.Point normal = this.Normal;
             Math.Point vector = this.Vector;
             PointArray wkposition2 = this.primitive.GetPolyface().GetPoints(new Plane
@@ -3234,13 +3234,13 @@ namespace ValleLia.Entities.General
                     nextIndex = i + 1;
                 }
 
-                int num2 = nextIndex;
+                int endIndex = nextIndex;
                 Math.Point item = wkposition2[i];
-                Math.Point item2 = wkposition2[num2];
-                double num = item.DistanceXY(item2);
-                if (num18 < num)
+                Math.Point item2 = wkposition2[endIndex];
+                double edgeLength = item.DistanceXY(item2);
+                if (longestLength < edgeLength)
                 {
-                    num18 = num;
+                    longestLength = edgeLength;
                     Math.Line wkposition5 = new Math.Line(item, item2);
                     wkposition4 = wkposition5;
                 }
@@ -3248,7 +3248,7 @@ namespace ValleLia.Entities.General
 
             // A longest edge of length 0 means a degenerate outline, and the plain bounding box is
             // used instead.
-            if (num18 != 0.0)
+            if (longestLength != 0.0)
             {
                 Math.Point vector2 = this.Vector;
                 Matrix wkposition6 = Matrix.FromPlane(this.Normal, vector2);
@@ -3299,9 +3299,9 @@ namespace ValleLia.Entities.General
         {
             if (clipBox.IsCheckClipByBasePoint)
             {
-                bool flag2 = clipBox.Intersects(this.BasePoint);
+                bool intersects = clipBox.Intersects(this.BasePoint);
                 System.GC.KeepAlive(this);
-                return flag2;
+                return intersects;
             }
 
             bool intersect = false;
@@ -3310,9 +3310,9 @@ namespace ValleLia.Entities.General
                 return intersect;
             }
 
-            bool flag3 = clipBox.Intersects(this.BasePoint);
+            bool intersects2 = clipBox.Intersects(this.BasePoint);
             System.GC.KeepAlive(this);
-            return flag3;
+            return intersects2;
         }
 
         public override bool IsNearShape(Entity entity)
@@ -3350,8 +3350,8 @@ namespace ValleLia.Entities.General
 
             // Shapes count as near when the primitives agree within 0.001. Opening lists must
             // match first.
-            bool num4 = polyfaceSolid3.IsNear(polyfaceSolid4, 0.001);
-            if (num4 == false)
+            bool isNear = polyfaceSolid3.IsNear(polyfaceSolid4, 0.001);
+            if (isNear == false)
             {
                 System.GC.KeepAlive(this);
                 return false;
@@ -3378,17 +3378,17 @@ namespace ValleLia.Entities.General
                 double x = StringConvert.GetParameterBracketToDouble(item.Parameter1, 0);
                 for (int j = 0; j < 2; j++)
                 {
-                    double num;
+                    double fraction;
                     if (j == 0)
                     {
-                        num = x;
+                        fraction = x;
                     }
                     else
                     {
-                        num = 1.0 - x;
+                        fraction = 1.0 - x;
                     }
 
-                    x = num;
+                    x = fraction;
                     for (int i = 0; i < this.Polyface.Vertexs.Count; i++)
                     {
                         string name;
@@ -4025,8 +4025,8 @@ namespace ValleLia.Entities.General
             }
 
             Math.Point normal = viewport.Normal;
-            double num25 = Math.Point.Valvavan(this.Normal, normal);
-            if (Calc.IsNearZero(num25) == false)
+            double cosine = Math.Point.Valvavan(this.Normal, normal);
+            if (Calc.IsNearZero(cosine) == false)
             {
                 System.GC.KeepAlive(this);
                 return true;
