@@ -723,9 +723,9 @@ namespace ValleLia.Entities.General
                     // This is the distance back along the lower vector from the lower pass centre
                     // to the bend centre. For example, a deflection of 100 at Theta 90 gives 100 /
                     // tan 45° = 100. At Theta 30 it gives 100 / tan 15° ≈ 373.2.
-                    double num3 = deflectionOfLower / System.Math.Tan(Angle.ToRadian(cylinderVarious.Theta * 0.5));
+                    double backDistance = deflectionOfLower / System.Math.Tan(Angle.ToRadian(cylinderVarious.Theta * 0.5));
                     Math.Point vector = this.primitive.ShapeOfLower.Vector;
-                    Math.Point vector2 = vector * num3;
+                    Math.Point vector2 = vector * backDistance;
                     point = centerOfPassLower - vector2;
                 }
                 else
@@ -1303,10 +1303,10 @@ namespace ValleLia.Entities.General
                             {
                                 stretchValue = -stretchValue;
                             }
-                            bool flag = this.LowerVectorStretch(stretchType, vector, stretchValue, planeFlag);
+                            bool kept = this.LowerVectorStretch(stretchType, vector, stretchValue, planeFlag);
                             // A false result means the entity was deleted, so no further codes may
                             // touch it.
-                            if (!flag)
+                            if (!kept)
                             {
                                 GC.KeepAlive(this);
                                 return;
@@ -1322,8 +1322,8 @@ namespace ValleLia.Entities.General
                             {
                                 stretchValue2 = -stretchValue2;
                             }
-                            bool flag2 = this.UpperVectorStretch(stretchType, vector2, stretchValue2, planeFlag);
-                            if (!flag2)
+                            bool kept2 = this.UpperVectorStretch(stretchType, vector2, stretchValue2, planeFlag);
+                            if (!kept2)
                             {
                                 GC.KeepAlive(this);
                                 return;
@@ -1346,8 +1346,8 @@ namespace ValleLia.Entities.General
                                 planeNormal = this.primitive.ShapeOfUpper.Normal;
                             }
                             double stretchValue3 = arg.GetStretchValue(planeNormal);
-                            bool flag3 = this.StraightStretch(stretchType, planeNormal, stretchValue3);
-                            if (!flag3)
+                            bool kept3 = this.StraightStretch(stretchType, planeNormal, stretchValue3);
+                            if (!kept3)
                             {
                                 GC.KeepAlive(this);
                                 return;
@@ -1423,8 +1423,8 @@ namespace ValleLia.Entities.General
                 {
                     if (stretchType == 1)
                     {
-                        double num = this.DeflectionOfUpper + this.StraightOfUpper;
-                        if (Calc.IsNearValue(this.RadiusOfLower, num) && radiusOfLower < 0.01)
+                        double upperReach = this.DeflectionOfUpper + this.StraightOfUpper;
+                        if (Calc.IsNearValue(this.RadiusOfLower, upperReach) && radiusOfLower < 0.01)
                         {
                             this.Delete();
                             return false;
@@ -1438,41 +1438,41 @@ namespace ValleLia.Entities.General
                 }
                 radiusOfLower = Calc.GetAboveMinimumValue(false, this.RadiusOfLower, movement);
             }
-            double num2 = Angle.ToRadian(this.Theta);
+            double thetaRad = Angle.ToRadian(this.Theta);
             // tan·cos equals sin(Theta) wherever cos is not zero. The deflection therefore changes
             // by the radius change times sin(Theta). For example, at Theta 30 a radius growth of
             // 10 shifts DeflectionOfUpper by 5.
-            double num3 = System.Math.Tan(num2) * System.Math.Cos(num2);
-            double num4 = (radiusOfLower - this.RadiusOfLower) * num3;
-            double num5 = this.DeflectionOfUpper;
+            double sinTheta = System.Math.Tan(thetaRad) * System.Math.Cos(thetaRad);
+            double deflectionChange = (radiusOfLower - this.RadiusOfLower) * sinTheta;
+            double newDeflection = this.DeflectionOfUpper;
             if (stretchType == 1)
             {
-                num5 += num4;
+                newDeflection += deflectionChange;
             }
             else
             {
-                num5 -= num4;
+                newDeflection -= deflectionChange;
             }
             if (planeFlag)
             {
                 // The radius may not exceed the straight length plus the new deflection. In that
                 // case the radius is solved for the point where the two would meet, and the
                 // deflection is set equal to the radius.
-                if (radiusOfLower > this.StraightOfUpper + num5)
+                if (radiusOfLower > this.StraightOfUpper + newDeflection)
                 {
                     if (stretchType == 1)
                     {
-                        double num6 = this.RadiusOfLower - this.DeflectionOfUpper;
-                        double num7 = num6 / (num3 - 1.0);
-                        radiusOfLower = this.RadiusOfLower + num7;
+                        double overlap = this.RadiusOfLower - this.DeflectionOfUpper;
+                        double radiusGrowth = overlap / (sinTheta - 1.0);
+                        radiusOfLower = this.RadiusOfLower + radiusGrowth;
                     }
                     else
                     {
-                        double num8 = this.RadiusOfLower - this.DeflectionOfUpper;
-                        double num9 = num8 / (num3 + 1.0);
-                        radiusOfLower = this.RadiusOfLower - num9;
+                        double overlap2 = this.RadiusOfLower - this.DeflectionOfUpper;
+                        double shrink = overlap2 / (sinTheta + 1.0);
+                        radiusOfLower = this.RadiusOfLower - shrink;
                     }
-                    num5 = radiusOfLower;
+                    newDeflection = radiusOfLower;
                 }
                 if (stretchType == 1)
                 {
@@ -1486,41 +1486,41 @@ namespace ValleLia.Entities.General
                     Math.Point point2 = moveVector * (this.RadiusOfLower - radiusOfLower);
                     this.primitive.ShapeOfLower.Center += point2;
                 }
-                num5 = Calc.Round(num5);
+                newDeflection = Calc.Round(newDeflection);
                 radiusOfLower = Calc.Round(radiusOfLower);
-                this.primitive.DeflectionOfUpper = num5;
+                this.primitive.DeflectionOfUpper = newDeflection;
                 this.primitive.ShapeOfLower.XRadius = radiusOfLower;
                 this.primitive.ShapeOfLower.YRadius = radiusOfLower;
             }
             else
             {
-                double num10 = this.RadiusOfLower - radiusOfLower;
+                double centerShift = this.RadiusOfLower - radiusOfLower;
                 // Without planeFlag only the centre and deflection change. The deflection is kept
                 // at or above the lower radius, the rule that CheckParameters enforces.
-                if (num5 < this.RadiusOfLower)
+                if (newDeflection < this.RadiusOfLower)
                 {
                     if (stretchType == 1)
                     {
-                        num10 = this.DeflectionOfUpper - this.RadiusOfLower;
+                        centerShift = this.DeflectionOfUpper - this.RadiusOfLower;
                     }
                     else
                     {
-                        num10 = -(this.DeflectionOfUpper - this.RadiusOfLower);
+                        centerShift = -(this.DeflectionOfUpper - this.RadiusOfLower);
                     }
-                    num5 = this.RadiusOfLower;
+                    newDeflection = this.RadiusOfLower;
                 }
                 if (stretchType == 1)
                 {
-                    Math.Point point3 = moveVector * num10;
+                    Math.Point point3 = moveVector * centerShift;
                     this.primitive.ShapeOfLower.Center -= point3;
                 }
                 else
                 {
-                    Math.Point point4 = moveVector * num10;
+                    Math.Point point4 = moveVector * centerShift;
                     this.primitive.ShapeOfLower.Center += point4;
                 }
-                num5 = Calc.Round(num5);
-                this.primitive.DeflectionOfUpper = num5;
+                newDeflection = Calc.Round(newDeflection);
+                this.primitive.DeflectionOfUpper = newDeflection;
             }
             return true;
         }
@@ -1543,8 +1543,8 @@ namespace ValleLia.Entities.General
                 {
                     if (stretchType == 3)
                     {
-                        double num = this.DeflectionOfLower + this.StraightOfLower;
-                        if (Calc.IsNearValue(this.RadiusOfUpper, num) && radiusOfUpper < 0.01)
+                        double lowerReach = this.DeflectionOfLower + this.StraightOfLower;
+                        if (Calc.IsNearValue(this.RadiusOfUpper, lowerReach) && radiusOfUpper < 0.01)
                         {
                             this.Delete();
                             return false;
@@ -1558,92 +1558,92 @@ namespace ValleLia.Entities.General
                 }
                 radiusOfUpper = Calc.GetAboveMinimumValue(false, this.RadiusOfUpper, movement);
             }
-            double num2 = Angle.ToRadian(this.Theta);
-            double num3 = System.Math.Tan(num2) * System.Math.Cos(num2);
-            double num4 = (radiusOfUpper - this.RadiusOfUpper) * num3;
-            double num5 = this.DeflectionOfLower;
+            double thetaRad = Angle.ToRadian(this.Theta);
+            double sinTheta = System.Math.Tan(thetaRad) * System.Math.Cos(thetaRad);
+            double deflectionChange = (radiusOfUpper - this.RadiusOfUpper) * sinTheta;
+            double newDeflection = this.DeflectionOfLower;
             if (stretchType == 3)
             {
-                num5 += num4;
+                newDeflection += deflectionChange;
             }
             else
             {
-                num5 -= num4;
+                newDeflection -= deflectionChange;
             }
             if (planeFlag)
             {
-                if (radiusOfUpper > this.StraightOfLower + num5)
+                if (radiusOfUpper > this.StraightOfLower + newDeflection)
                 {
                     if (stretchType == 3)
                     {
-                        double num6 = this.RadiusOfUpper - this.DeflectionOfLower;
-                        double num7 = num6 / (num3 - 1.0);
-                        radiusOfUpper = this.RadiusOfUpper + num7;
+                        double overlap = this.RadiusOfUpper - this.DeflectionOfLower;
+                        double growth = overlap / (sinTheta - 1.0);
+                        radiusOfUpper = this.RadiusOfUpper + growth;
                     }
                     else
                     {
-                        double num8 = this.RadiusOfUpper - this.DeflectionOfLower;
-                        double num9 = num8 / (num3 + 1.0);
-                        radiusOfUpper = this.RadiusOfUpper - num9;
+                        double overlap2 = this.RadiusOfUpper - this.DeflectionOfLower;
+                        double shrink = overlap2 / (sinTheta + 1.0);
+                        radiusOfUpper = this.RadiusOfUpper - shrink;
                     }
-                    num5 = radiusOfUpper;
+                    newDeflection = radiusOfUpper;
                 }
                 if (stretchType == 3)
                 {
                     Math.Point point = moveVector * (this.RadiusOfUpper - radiusOfUpper);
                     this.primitive.ShapeOfLower.Center -= point;
-                    Math.Point point2 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
+                    Math.Point point2 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(thetaRad);
                     this.primitive.ShapeOfLower.Center += point2;
                 }
                 else
                 {
                     Math.Point point3 = moveVector * (this.RadiusOfUpper - radiusOfUpper);
                     this.primitive.ShapeOfLower.Center += point3;
-                    Math.Point point4 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(num2);
+                    Math.Point point4 = this.Normal * (this.RadiusOfUpper - radiusOfUpper) * System.Math.Sin(thetaRad);
                     this.primitive.ShapeOfLower.Center -= point4;
                 }
-                num5 = Calc.Round(num5);
+                newDeflection = Calc.Round(newDeflection);
                 radiusOfUpper = Calc.Round(radiusOfUpper);
-                this.primitive.DeflectionOfLower = num5;
+                this.primitive.DeflectionOfLower = newDeflection;
                 this.primitive.XRadiusOfUpper = radiusOfUpper;
                 this.primitive.YRadiusOfUpper = radiusOfUpper;
             }
             else
             {
-                double num10 = this.RadiusOfUpper - radiusOfUpper;
-                if (num5 < this.RadiusOfUpper)
+                double centerShift = this.RadiusOfUpper - radiusOfUpper;
+                if (newDeflection < this.RadiusOfUpper)
                 {
                     if (stretchType == 3)
                     {
-                        num10 = this.DeflectionOfLower - this.RadiusOfUpper;
+                        centerShift = this.DeflectionOfLower - this.RadiusOfUpper;
                     }
                     else
                     {
-                        num10 = -(this.DeflectionOfLower - this.RadiusOfUpper);
+                        centerShift = -(this.DeflectionOfLower - this.RadiusOfUpper);
                     }
-                    num5 = this.RadiusOfUpper;
+                    newDeflection = this.RadiusOfUpper;
                 }
                 Math.Point point5 = Math.Point.Empty;
                 if (stretchType == 3)
                 {
-                    Math.Point other = moveVector * num10;
+                    Math.Point other = moveVector * centerShift;
                     point5 -= other;
-                    Math.Point other2 = this.Normal * num10 * System.Math.Sin(num2);
+                    Math.Point other2 = this.Normal * centerShift * System.Math.Sin(thetaRad);
                     point5 += other2;
                 }
                 else
                 {
-                    Math.Point other3 = moveVector * num10;
+                    Math.Point other3 = moveVector * centerShift;
                     point5 += other3;
-                    Math.Point other4 = this.Normal * num10 * System.Math.Sin(num2);
+                    Math.Point other4 = this.Normal * centerShift * System.Math.Sin(thetaRad);
                     point5 -= other4;
                 }
                 // The shift is rounded before it is applied, so repeated stretches do not gather
                 // floating-point drift.
                 point5.Round();
                 this.primitive.ShapeOfLower.Center += point5;
-                num5 = Calc.Round(num5);
-                this.primitive.DeflectionOfLower = num5;
+                newDeflection = Calc.Round(newDeflection);
+                this.primitive.DeflectionOfLower = newDeflection;
             }
             return true;
         }
@@ -1771,26 +1771,26 @@ namespace ValleLia.Entities.General
             {
                 yvector = -yvector;
             }
-            double num = arg.GetStretchValue(yvector) * 0.5;
-            double num2 = this.RadiusOfLower + num;
-            double num3 = this.RadiusOfUpper + num;
-            if (num2 < 0.01 && num3 < 0.01)
+            double halfStretch = arg.GetStretchValue(yvector) * 0.5;
+            double newLowerRadius = this.RadiusOfLower + halfStretch;
+            double newUpperRadius = this.RadiusOfUpper + halfStretch;
+            if (newLowerRadius < 0.01 && newUpperRadius < 0.01)
             {
                 this.Delete();
                 return false;
             }
-            num2 = Calc.GetAboveMinimumValue(false, this.RadiusOfLower, num);
-            num3 = Calc.GetAboveMinimumValue(false, this.RadiusOfUpper, num);
-            if (num2 > this.DeflectionOfUpper)
+            newLowerRadius = Calc.GetAboveMinimumValue(false, this.RadiusOfLower, halfStretch);
+            newUpperRadius = Calc.GetAboveMinimumValue(false, this.RadiusOfUpper, halfStretch);
+            if (newLowerRadius > this.DeflectionOfUpper)
             {
-                num2 = this.DeflectionOfUpper;
+                newLowerRadius = this.DeflectionOfUpper;
             }
-            if (num3 > this.DeflectionOfLower)
+            if (newUpperRadius > this.DeflectionOfLower)
             {
-                num3 = this.DeflectionOfLower;
+                newUpperRadius = this.DeflectionOfLower;
             }
-            Math.Point point = yvector * (num2 - this.RadiusOfLower);
-            Math.Point point2 = yvector * (num3 - this.RadiusOfUpper);
+            Math.Point point = yvector * (newLowerRadius - this.RadiusOfLower);
+            Math.Point point2 = yvector * (newUpperRadius - this.RadiusOfUpper);
             // Each radius change is halved in the centre shift. The centre moves by half the sum,
             // which keeps the piece centred between the dragged and the fixed sides.
             Math.Point other = point / 2.0;
@@ -1798,10 +1798,10 @@ namespace ValleLia.Entities.General
             Math.Point other2 = point2 / 2.0;
             this.primitive.ShapeOfLower.Center += other2;
             this.primitive.ShapeOfLower.Center.Round();
-            this.primitive.ShapeOfLower.XRadius = num2;
-            this.primitive.ShapeOfLower.YRadius = num2;
-            this.primitive.XRadiusOfUpper = num3;
-            this.primitive.YRadiusOfUpper = num3;
+            this.primitive.ShapeOfLower.XRadius = newLowerRadius;
+            this.primitive.ShapeOfLower.YRadius = newLowerRadius;
+            this.primitive.XRadiusOfUpper = newUpperRadius;
+            this.primitive.YRadiusOfUpper = newUpperRadius;
             return true;
         }
         #endregion
@@ -3483,29 +3483,29 @@ namespace ValleLia.Entities.General
                     // deflection rule and clamp as LowerVectorStretch. See the worked example
                     // there.
                     double d = Angle.ToRadian(this.Theta);
-                    double num = System.Math.Tan(d) * System.Math.Cos(d);
-                    double num2 = (radius - this.RadiusOfLower) * num;
+                    double sinTheta = System.Math.Tan(d) * System.Math.Cos(d);
+                    double deflectionChange = (radius - this.RadiusOfLower) * sinTheta;
                     if (arg.Name == "RightPointOfLower")
                     {
-                        deflectionOfUpper += num2;
+                        deflectionOfUpper += deflectionChange;
                     }
                     else
                     {
-                        deflectionOfUpper -= num2;
+                        deflectionOfUpper -= deflectionChange;
                     }
                     if (radius > deflectionOfUpper)
                     {
                         if (arg.Name == "RightPointOfLower")
                         {
-                            double num3 = this.RadiusOfLower - this.DeflectionOfUpper;
-                            double num4 = num3 / (num - 1.0);
-                            radius = this.RadiusOfLower + num4;
+                            double overlap = this.RadiusOfLower - this.DeflectionOfUpper;
+                            double growth = overlap / (sinTheta - 1.0);
+                            radius = this.RadiusOfLower + growth;
                         }
                         else
                         {
-                            double num5 = this.RadiusOfLower - this.DeflectionOfUpper;
-                            double num6 = num5 / (num + 1.0);
-                            radius = this.RadiusOfLower - num6;
+                            double overlap2 = this.RadiusOfLower - this.DeflectionOfUpper;
+                            double shrink = overlap2 / (sinTheta + 1.0);
+                            radius = this.RadiusOfLower - shrink;
                         }
                         deflectionOfUpper = radius;
                     }
@@ -3563,29 +3563,29 @@ namespace ValleLia.Entities.General
                 {
                     radius = Calc.RoundEntity(arg.Radius);
                     double d = Angle.ToRadian(this.Theta);
-                    double num = System.Math.Tan(d) * System.Math.Cos(d);
-                    double num2 = (radius - this.RadiusOfUpper) * num;
+                    double sinTheta2 = System.Math.Tan(d) * System.Math.Cos(d);
+                    double deflectionChange2 = (radius - this.RadiusOfUpper) * sinTheta2;
                     if (arg.Name == "RightPointOfUpper")
                     {
-                        deflectionOfLower += num2;
+                        deflectionOfLower += deflectionChange2;
                     }
                     else
                     {
-                        deflectionOfLower -= num2;
+                        deflectionOfLower -= deflectionChange2;
                     }
                     if (radius > deflectionOfLower)
                     {
                         if (arg.Name == "RightPointOfUpper")
                         {
-                            double num3 = this.RadiusOfUpper - this.DeflectionOfLower;
-                            double num4 = num3 / (num - 1.0);
-                            radius = this.RadiusOfUpper + num4;
+                            double overlap3 = this.RadiusOfUpper - this.DeflectionOfLower;
+                            double growth2 = overlap3 / (sinTheta2 - 1.0);
+                            radius = this.RadiusOfUpper + growth2;
                         }
                         else
                         {
-                            double num5 = this.RadiusOfUpper - this.DeflectionOfLower;
-                            double num6 = num5 / (num + 1.0);
-                            radius = this.RadiusOfUpper - num6;
+                            double overlap4 = this.RadiusOfUpper - this.DeflectionOfLower;
+                            double shrink2 = overlap4 / (sinTheta2 + 1.0);
+                            radius = this.RadiusOfUpper - shrink2;
                         }
                         deflectionOfLower = radius;
                     }
