@@ -495,8 +495,8 @@ namespace ValleLia.Entities.Architecture
                 // The base point is shifted by the difference, so the measured height becomes the
                 // requested value. For example, 2400 requested while reading 2350 raises the base
                 // point Z by 50.
-                double num = value - Interval;
-                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + num;
+                double deltaZ = value - Interval;
+                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + deltaZ;
             }
         }
 
@@ -511,16 +511,16 @@ namespace ValleLia.Entities.Architecture
                 // highest Z. The loop starts at 1 because index 0 seeds the result.
                 Point point = PointArray[0];
                 PointArray pointArray = this.PointArray;
-                int num = 1;
+                int cornerIndex = 1;
                 do
                 {
-                    Point point2 = pointArray[num];
+                    Point point2 = pointArray[cornerIndex];
                     if (point.Z < point2.Z)
                     {
-                        point = pointArray[num];
+                        point = pointArray[cornerIndex];
                     }
-                    num++;
-                } while (num < 8);
+                    cornerIndex++;
+                } while (cornerIndex < 8);
                 double value = FloorHeightSetting.GetReviceHeightFromFloor(point.Z, BaseFloorName);
                 GC.KeepAlive(this);
                 return value;
@@ -532,8 +532,8 @@ namespace ValleLia.Entities.Architecture
                 // body moves in Z by the gap.
                 Backup();
                 SteelOfCType steelOfCType = primitive;
-                double num = value - IntervalFromTop;
-                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + num;
+                double deltaZ = value - IntervalFromTop;
+                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + deltaZ;
             }
         }
 
@@ -548,16 +548,16 @@ namespace ValleLia.Entities.Architecture
                 // corners.
                 Point point = PointArray[0];
                 PointArray pointArray = this.PointArray;
-                int num = 1;
+                int cornerIndex = 1;
                 do
                 {
-                    Point point2 = pointArray[num];
+                    Point point2 = pointArray[cornerIndex];
                     if (point.Z > point2.Z)
                     {
-                        point = pointArray[num];
+                        point = pointArray[cornerIndex];
                     }
-                    num++;
-                } while (num < 8);
+                    cornerIndex++;
+                } while (cornerIndex < 8);
                 double value = FloorHeightSetting.GetReviceHeightFromFloor(point.Z, BaseFloorName);
                 GC.KeepAlive(this);
                 return value;
@@ -567,8 +567,8 @@ namespace ValleLia.Entities.Architecture
                 value = Calc.RoundEntity(value);
                 Backup();
                 SteelOfCType steelOfCType = primitive;
-                double num = value - IntervalFromBottom;
-                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + num;
+                double deltaZ = value - IntervalFromBottom;
+                primitive.BasePoint.Z = steelOfCType.BasePoint.Z + deltaZ;
             }
         }
 
@@ -585,8 +585,8 @@ namespace ValleLia.Entities.Architecture
                 if (string.IsNullOrEmpty(text))
                 {
                     Point basePoint = BasePoint;
-                    double num = 0.0;
-                    FloorHeightSetting.GetReviceHeight(basePoint.Z, ref text, ref num);
+                    double heightFromFloor = 0.0;
+                    FloorHeightSetting.GetReviceHeight(basePoint.Z, ref text, ref heightFromFloor);
                 }
                 GC.KeepAlive(this);
                 return text;
@@ -1200,7 +1200,7 @@ namespace ValleLia.Entities.Architecture
         /// </summary>
         protected double GetMinSteelLength()
         {
-            // These two arrays pair up: edge array[i] runs to edge array2[i]. Each pair is
+            // These two arrays pair up: edge array[i] runs to edge endIndexes[i]. Each pair is
             // measured as a length signed by whether it points along Vector.
             int[] array = new int[16];
             array[0] = 8;
@@ -1219,27 +1219,27 @@ namespace ValleLia.Entities.Architecture
             array[13] = 18;
             array[14] = 13;
             array[15] = 19;
-            int[] array2 = new int[16];
-            array2[0] = 0;
-            array2[1] = 1;
-            array2[2] = 2;
-            array2[3] = 3;
-            array2[4] = 23;
-            array2[5] = 20;
-            array2[6] = 22;
-            array2[7] = 21;
-            array2[8] = 6;
-            array2[9] = 16;
-            array2[10] = 5;
-            array2[11] = 17;
-            array2[12] = 23;
-            array2[13] = 20;
-            array2[14] = 21;
-            array2[15] = 22;
+            int[] endIndexes = new int[16];
+            endIndexes[0] = 0;
+            endIndexes[1] = 1;
+            endIndexes[2] = 2;
+            endIndexes[3] = 3;
+            endIndexes[4] = 23;
+            endIndexes[5] = 20;
+            endIndexes[6] = 22;
+            endIndexes[7] = 21;
+            endIndexes[8] = 6;
+            endIndexes[9] = 16;
+            endIndexes[10] = 5;
+            endIndexes[11] = 17;
+            endIndexes[12] = 23;
+            endIndexes[13] = 20;
+            endIndexes[14] = 21;
+            endIndexes[15] = 22;
             // Starts at MaxValue so the first pair always replaces it. The result is the smallest
             // signed length, and it is negative when any paired edge runs against Vector by more
             // than 90°.
-            double num = double.MaxValue;
+            double minLength = double.MaxValue;
             PointArray edges = primitive.Edges;
             Line line = default(Line);
             int i = 0;
@@ -1249,27 +1249,27 @@ namespace ValleLia.Entities.Architecture
                 {
                     Point point = edges[array[i]];
                     line.S = point;
-                    Point point2 = edges[array2[i]];
+                    Point point2 = edges[endIndexes[i]];
                     line.E = point2;
                     Point vector = line.Vector;
                     Point vector2 = Vector;
                     double value = vector2.Angle(vector);
                     if (value > 90.0)
                     {
-                        if (num > -line.Length())
+                        if (minLength > -line.Length())
                         {
-                            num = -line.Length();
+                            minLength = -line.Length();
                         }
                     }
-                    else if (num > line.Length())
+                    else if (minLength > line.Length())
                     {
-                        num = line.Length();
+                        minLength = line.Length();
                     }
                     i++;
                 } while (i < array.Length);
             }
             GC.KeepAlive(this);
-            return num;
+            return minLength;
         }
 
         /// <summary>
@@ -1376,8 +1376,8 @@ namespace ValleLia.Entities.Architecture
                 // SW 1 or 3 means the start of the segment was cut.
                 if (sW == 1 || sW == 3)
                 {
-                    bool flag = true;
-                    for (int j = 0; j < upperIndexes.Length && flag; j++)
+                    bool newStartCut = true;
+                    for (int j = 0; j < upperIndexes.Length && newStartCut; j++)
                     {
                         int index = upperIndexes[j];
                         if (index >= 0 && index < edges.Count)
@@ -1388,10 +1388,10 @@ namespace ValleLia.Entities.Architecture
                             // If any upper-end point projects behind the start along the axis, the
                             // start is put back at the body's original end and its end cut is
                             // kept.
-                            double num = -primitive.Normal.ComponentsOfVector(v);
-                            if (num < 0.0)
+                            double startOffset = -primitive.Normal.ComponentsOfVector(v);
+                            if (startOffset < 0.0)
                             {
-                                flag = false;
+                                newStartCut = false;
                                 SteelOfCType source = primitive;
                                 Point normal = source.Normal * (source.Depth * 0.5);
                                 line.S = primitive.BasePoint - normal;
@@ -1400,7 +1400,7 @@ namespace ValleLia.Entities.Architecture
                     }
                     // Otherwise the start is a new cut face: the lower-end cut data is cleared and
                     // S is pulled out to the furthest lower-end point.
-                    if (flag)
+                    if (newStartCut)
                     {
                         steelOfCType.CutTypeOfLower = SteelOfCType.CutTypeFlag.None;
                         steelOfCType.CutTopOfLower = 0.0;
@@ -1415,8 +1415,8 @@ namespace ValleLia.Entities.Architecture
                                 Point point2 = edges[index];
                                 Point point3 = line.Project(point2);
                                 Point v2 = point3 - line.S;
-                                double num2 = primitive.Normal.ComponentsOfVector(v2);
-                                if (num2 < 0.0)
+                                double lowerOffset = primitive.Normal.ComponentsOfVector(v2);
+                                if (lowerOffset < 0.0)
                                 {
                                     line.S = point3;
                                 }
@@ -1429,8 +1429,8 @@ namespace ValleLia.Entities.Architecture
                 // lower roles swapped.
                 if (sW2 == 2 || sW2 == 3)
                 {
-                    bool flag2 = true;
-                    for (int k = 0; k < lowerIndexes.Length && flag2; k++)
+                    bool newEndCut = true;
+                    for (int k = 0; k < lowerIndexes.Length && newEndCut; k++)
                     {
                         int index = lowerIndexes[k];
                         if (index >= 0 && index < edges.Count)
@@ -1438,17 +1438,17 @@ namespace ValleLia.Entities.Architecture
                             Point point4 = edges[index];
                             Point s2 = line.Project(point4);
                             Point v3 = s2 - line.E;
-                            double num3 = primitive.Normal.ComponentsOfVector(v3);
-                            if (num3 < 0.0)
+                            double endOffset = primitive.Normal.ComponentsOfVector(v3);
+                            if (endOffset < 0.0)
                             {
-                                flag2 = false;
+                                newEndCut = false;
                                 SteelOfCType source = primitive;
                                 Point normal = source.Normal * (source.Depth * 0.5);
                                 line.E = primitive.BasePoint + normal;
                             }
                         }
                     }
-                    if (flag2)
+                    if (newEndCut)
                     {
                         steelOfCType.CutTypeOfUpper = SteelOfCType.CutTypeFlag.None;
                         steelOfCType.CutTopOfUpper = 0.0;
@@ -1465,8 +1465,8 @@ namespace ValleLia.Entities.Architecture
                                 Point v6 = v5 - line.E;
                                 // The sign is flipped so that this test measures along the same
                                 // direction as the end test above.
-                                double num4 = -primitive.Normal.ComponentsOfVector(v6);
-                                if (num4 < 0.0)
+                                double upperOffset = -primitive.Normal.ComponentsOfVector(v6);
+                                if (upperOffset < 0.0)
                                 {
                                     line.E = v5;
                                 }
@@ -1498,8 +1498,8 @@ namespace ValleLia.Entities.Architecture
         /// <param name="clipCheck">切断チェックFLG</param>
         private PrimitiveList GetPrimitives(IDrawingSurface drawingSurface, bool clipCheck)
         {
-            bool flag = false;
-            return GetPrimitives(drawingSurface, clipCheck, ref flag);
+            bool wasClipped = false;
+            return GetPrimitives(drawingSurface, clipCheck, ref wasClipped);
         }
 
         /// <summary>
@@ -1704,8 +1704,8 @@ namespace ValleLia.Entities.Architecture
             }
             else if (parameterName == "Paint")
             {
-                int num = (int)Paint;
-                value = ((PaintFlags)num).ToString();
+                int paintValue = (int)Paint;
+                value = ((PaintFlags)paintValue).ToString();
             }
             else if (parameterName == "CGColor")
             {
@@ -1739,23 +1739,23 @@ namespace ValleLia.Entities.Architecture
             {
                 // Height and Height_NoCommand give the same value; only the property lists tell
                 // them apart.
-                double num2 = Calc.RoundEntity(Interval);
-                value = num2.ToString();
+                double roundedHeight = Calc.RoundEntity(Interval);
+                value = roundedHeight.ToString();
             }
             else if (parameterName == "Height_NoCommand")
             {
-                double num3 = Calc.RoundEntity(Interval);
-                value = num3.ToString();
+                double roundedHeight2 = Calc.RoundEntity(Interval);
+                value = roundedHeight2.ToString();
             }
             else if (parameterName == "TopHeight")
             {
-                double num4 = Calc.RoundEntity(IntervalFromTop);
-                value = num4.ToString();
+                double roundedTop = Calc.RoundEntity(IntervalFromTop);
+                value = roundedTop.ToString();
             }
             else if (parameterName == "BottomHeight")
             {
-                double num5 = Calc.RoundEntity(IntervalFromBottom);
-                value = num5.ToString();
+                double roundedBottom = Calc.RoundEntity(IntervalFromBottom);
+                value = roundedBottom.ToString();
             }
             else if (parameterName == "Height_Meter")
             {
@@ -1780,8 +1780,8 @@ namespace ValleLia.Entities.Architecture
             }
             else if (parameterName == "HaveBrokenLine")
             {
-                bool flag = HaveBrokenLine;
-                value = flag.ToString();
+                bool hasBrokenLine = HaveBrokenLine;
+                value = hasBrokenLine.ToString();
             }
             else if (parameterName == "OldFormatedSize")
             {
@@ -2281,8 +2281,8 @@ namespace ValleLia.Entities.Architecture
             }
             // The web must hold both flanges. For example, a thickness of 0.8 needs HeightA of at
             // least 1.6, and HeightB of at least 0.8.
-            double num = Thickness * 2.0;
-            if (HeightA < num)
+            double minHeightA = Thickness * 2.0;
+            if (HeightA < minHeightA)
             {
                 result = false;
                 if (errs != null)
@@ -2507,15 +2507,15 @@ namespace ValleLia.Entities.Architecture
                 Point basePoint = BasePoint;
                 color = base.GetDisplayCheckColor(basePoint);
             }
-            bool flag = false;
+            bool wasClipped = false;
             // Clipping is checked only for normal drawing; a temporary-color draw (for example a
             // preview) skips the clip check.
             byte b = (byte)(!drawEntity.TemporaryColor ? 1 : 0);
-            PrimitiveList primitives = GetPrimitives(drawingSurface, b != 0, ref flag);
+            PrimitiveList primitives = GetPrimitives(drawingSurface, b != 0, ref wasClipped);
             // When the drawing is clipped and the view asks for it, the whole unclipped body is
             // drawn first as a ghost, with pen color 1000 and hidden lines off. The clipped pieces
             // are drawn over it.
-            if (flag && base.IsShowClipped(drawingSurface))
+            if (wasClipped && base.IsShowClipped(drawingSurface))
             {
                 foreach (Primitive primitive in GetPrimitives(drawingSurface, false))
                 {
@@ -3069,14 +3069,14 @@ namespace ValleLia.Entities.Architecture
             // names not listed only record an empty backup.
             if (!(arg.Name == "LeftPoint") && !(arg.Name == "RightPoint"))
             {
-                double num;
+                double minHeightA;
                 if (arg.Name == "TopPointOfLower")
                 {
                     double value = arg.Value;
                     // HeightA is kept at or above twice the thickness, matching CheckParameters.
                     HeightA = Calc.GetAboveMinimumValue(false, HeightA, value);
-                    num = Thickness * 2.0;
-                    if (HeightA < num)
+                    minHeightA = Thickness * 2.0;
+                    if (HeightA < minHeightA)
                     {
                         HeightA = Thickness * 2.0;
                     }
@@ -3095,46 +3095,46 @@ namespace ValleLia.Entities.Architecture
             {
                 // With a centered base both ends move, so the change is doubled. For example, a
                 // value of 50 on a depth of 1000 gives 1100.
-                double num2 = arg.Value * 2.0;
-                double num3 = Depth + num2;
+                double depthChange = arg.Value * 2.0;
+                double newDepth = Depth + depthChange;
                 // The depth is applied early so GetMinSteelLength measures the new shape. A
                 // negative result is then added back so that backward-running edges do not shorten
                 // the body.
-                primitive.Depth = num3;
+                primitive.Depth = newDepth;
                 double minSteelLength = GetMinSteelLength();
                 if (minSteelLength < 0.0)
                 {
-                    num3 -= minSteelLength;
+                    newDepth -= minSteelLength;
                 }
-                Depth = num3;
+                Depth = newDepth;
             }
             else
             {
                 double depth = Depth;
                 double value = arg.Value;
-                double num = Depth + value;
-                primitive.Depth = num;
+                double newDepth2 = Depth + value;
+                primitive.Depth = newDepth2;
                 double minSteelLength2 = GetMinSteelLength();
                 if (minSteelLength2 < 0.0)
                 {
-                    num -= minSteelLength2;
+                    newDepth2 -= minSteelLength2;
                 }
                 if (arg.Name == "RightPoint")
                 {
                     // Only one end moves, so the base shifts by half the change toward that end.
                     // For example, going from 1000 to 1050 at RightPoint moves the base 25 along
                     // Vector.
-                    Point v = Vector * ((depth - num) * 0.5);
+                    Point v = Vector * ((depth - newDepth2) * 0.5);
                     Point basePoint = BasePoint - v;
                     BasePoint = basePoint;
                 }
                 else
                 {
-                    Point v = Vector * ((depth - num) * 0.5);
+                    Point v = Vector * ((depth - newDepth2) * 0.5);
                     Point basePoint = BasePoint + v;
                     BasePoint = basePoint;
                 }
-                Depth = num;
+                Depth = newDepth2;
             }
         }
         #endregion
@@ -3219,34 +3219,34 @@ namespace ValleLia.Entities.Architecture
                 Point point = v.UnitVector();
                 // The move is projected onto the route direction. invertValue flips it when the
                 // selection grabbed the start end.
-                double num = arg.MoveVector.ComponentsOfVector(point);
+                double moveAlong = arg.MoveVector.ComponentsOfVector(point);
                 double value;
                 if (invertValue)
                 {
-                    value = -num;
+                    value = -moveAlong;
                 }
                 else
                 {
-                    value = num;
+                    value = moveAlong;
                 }
-                double num2 = Depth + value;
+                double newDepth = Depth + value;
                 double edgeLength = GetEdgeLength();
                 // The length is not allowed to go below the edge length, so cut end faces are not
                 // turned inside out.
-                if (num2 < edgeLength)
+                if (newDepth < edgeLength)
                 {
-                    num2 = edgeLength;
+                    newDepth = edgeLength;
                 }
                 // A runner stretched to under 0.01 is deleted instead of being kept with zero
                 // length.
-                if (num2 < 0.01)
+                if (newDepth < 0.01)
                 {
                     Delete();
                     return;
                 }
                 // The base moves by half the change toward the stretched end, so the far end stays
                 // where it is.
-                Point v2 = Vector * ((Depth - num2) * 0.5);
+                Point v2 = Vector * ((Depth - newDepth) * 0.5);
                 Point v3;
                 if (invertValue)
                 {
@@ -3258,7 +3258,7 @@ namespace ValleLia.Entities.Architecture
                 }
                 Point basePoint = BasePoint + v3;
                 BasePoint = basePoint;
-                Depth = num2;
+                Depth = newDepth;
             }
         }
         #endregion
