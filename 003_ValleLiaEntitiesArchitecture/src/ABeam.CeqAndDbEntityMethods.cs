@@ -119,8 +119,8 @@ namespace ValleLia.Entities.Architecture
 			array[2] = "2";
 			string text = "W=" + this.BreadthOfBeam;
 			array[4] = text;
-			string text2 = "H=" + this.BackOfBeam;
-			array[5] = text2;
+			string heightField = "H=" + this.BackOfBeam;
+			array[5] = heightField;
 			array[6] = "0";
 			array[7] = "0";
 			array[8] = "0";
@@ -131,20 +131,20 @@ namespace ValleLia.Entities.Architecture
 			if (this.IsShapeHType())
 			{
 				array[3] = "7";
-				string text3 = "T1=" + this.WebThickness;
-				array[6] = text3;
-				string text4 = "T2=" + this.FlangeThickness;
-				array[7] = text4;
+				string webField = "T1=" + this.WebThickness;
+				array[6] = webField;
+				string flangeField = "T2=" + this.FlangeThickness;
+				array[7] = flangeField;
 			}
 			else
 			{
-				double num = 0.0;
-				double num2 = 0.0;
-				double num6 = 0.0;
-				double num7 = 0.0;
-				double num3 = 0.0;
-				double num4 = 0.0;
-				double num5 = 0.0;
+				double endLength1 = 0.0;
+				double endLength2 = 0.0;
+				double endBack1 = 0.0;
+				double endBack2 = 0.0;
+				double offset11 = 0.0;
+				double offset21 = 0.0;
+				double offset12 = 0.0;
 				double value = 0.0;
 				// Any haunch style turns field 3 into a haunch shape code. Without one, a
 				// rectangular beam gets code 1, and an H type gets code 7 with its web and flange
@@ -155,7 +155,7 @@ namespace ValleLia.Entities.Architecture
 					if (this.IsShapeLeftHaunch())
 					{
 						HaunchValues haunchValues = this.haunch1;
-						num = haunchValues.length;
+						endLength1 = haunchValues.length;
 						// Level styles widen the beam and Haunch or Drop styles deepen it. An end
 						// that is not actually wider or deeper than the beam gets its length set
 						// to 0, so it exports as having no thickening.
@@ -164,93 +164,93 @@ namespace ValleLia.Entities.Architecture
 							if (haunchValues.breadth > this.BreadthOfBeam)
 							{
 								HaunchValues haunchValues2 = this.haunch1;
-								double num8 = haunchValues2.breadth;
-								double num9 = this.breadthOfBeam;
+								double haunchBreadth = haunchValues2.breadth;
+								double beamBreadth = this.breadthOfBeam;
 								// The two side offsets add up to the extra breadth. For example, a
 								// haunch breadth of 600, a beam breadth of 400 and an
 								// offsetOfBreadth of 50 give O11 = 300 - 50 - 200 = 50 and O12 =
 								// 600 - 400 - 50 = 150, and 50 + 150 = 200.
-								num3 = num8 * 0.5 - haunchValues2.offsetOfBreadth - num9 * 0.5;
-								num5 = num8 - num9 - num3;
+								offset11 = haunchBreadth * 0.5 - haunchValues2.offsetOfBreadth - beamBreadth * 0.5;
+								offset12 = haunchBreadth - beamBreadth - offset11;
 							}
 							else
 							{
-								num = 0.0;
+								endLength1 = 0.0;
 							}
 						}
 						else if (haunchValues.back > this.BackOfBeam)
 						{
-							num6 = this.haunch1.back;
+							endBack1 = this.haunch1.back;
 						}
 						else
 						{
-							num = 0.0;
+							endLength1 = 0.0;
 						}
 					}
 					if (this.IsShapeRightHaunch())
 					{
 						HaunchValues haunchValues3 = this.haunch2;
-						num2 = haunchValues3.length;
+						endLength2 = haunchValues3.length;
 						if (haunchStyle != HaunchStyle.Drop && haunchStyle != HaunchStyle.Haunch)
 						{
 							if (haunchValues3.breadth > this.BreadthOfBeam)
 							{
 								HaunchValues haunchValues4 = this.haunch2;
-								double num10 = haunchValues4.breadth;
-								double num11 = this.breadthOfBeam;
-								num4 = num10 * 0.5 - haunchValues4.offsetOfBreadth - num11 * 0.5;
-								value = num10 - num11 - num4;
+								double haunchBreadth2 = haunchValues4.breadth;
+								double beamBreadth2 = this.breadthOfBeam;
+								offset21 = haunchBreadth2 * 0.5 - haunchValues4.offsetOfBreadth - beamBreadth2 * 0.5;
+								value = haunchBreadth2 - beamBreadth2 - offset21;
 							}
 							else
 							{
-								num2 = 0.0;
+								endLength2 = 0.0;
 							}
 						}
 						else if (haunchValues3.back > this.BackOfBeam)
 						{
-							num7 = this.haunch2.back;
+							endBack2 = this.haunch2.back;
 						}
 						else
 						{
-							num2 = 0.0;
+							endLength2 = 0.0;
 						}
 					}
-					string[] array2 = array;
+					string[] columns = array;
 					if (haunchStyle == HaunchStyle.Haunch)
 					{
-						array2[3] = "2";
-						array2[6] = "L1=" + num;
-						array2[7] = "H1=" + num6;
-						array2[8] = "L2=" + num2;
-						array2[9] = "H2=" + num7;
+						columns[3] = "2";
+						columns[6] = "L1=" + endLength1;
+						columns[7] = "H1=" + endBack1;
+						columns[8] = "L2=" + endLength2;
+						columns[9] = "H2=" + endBack2;
 					}
 					else if (haunchStyle == HaunchStyle.Drop)
 					{
-						array2[3] = "4";
-						array2[6] = "L1=" + num;
-						array2[7] = "H1=" + num6;
-						array2[8] = "L2=" + num2;
-						array2[9] = "H2=" + num7;
+						columns[3] = "4";
+						columns[6] = "L1=" + endLength1;
+						columns[7] = "H1=" + endBack1;
+						columns[8] = "L2=" + endLength2;
+						columns[9] = "H2=" + endBack2;
 					}
 					else if (haunchStyle == HaunchStyle.LevelHaunch)
 					{
-						array2[3] = "3";
-						array2[6] = "L1=" + num;
-						array2[7] = "L2=" + num2;
-						array2[8] = "O11=" + num3;
-						array2[9] = "O12=" + num5;
-						array2[10] = "O21=" + num4;
-						array2[11] = "O22=" + value;
+						columns[3] = "3";
+						columns[6] = "L1=" + endLength1;
+						columns[7] = "L2=" + endLength2;
+						columns[8] = "O11=" + offset11;
+						columns[9] = "O12=" + offset12;
+						columns[10] = "O21=" + offset21;
+						columns[11] = "O22=" + value;
 					}
 					else if (haunchStyle == HaunchStyle.LevelDrop)
 					{
-						array2[3] = "5";
-						array2[6] = "L1=" + num;
-						array2[7] = "L2=" + num2;
-						array2[8] = "O11=" + num3;
-						array2[9] = "O12=" + num5;
-						array2[10] = "O21=" + num4;
-						array2[11] = "O22=" + value;
+						columns[3] = "5";
+						columns[6] = "L1=" + endLength1;
+						columns[7] = "L2=" + endLength2;
+						columns[8] = "O11=" + offset11;
+						columns[9] = "O12=" + offset12;
+						columns[10] = "O21=" + offset21;
+						columns[11] = "O22=" + value;
 					}
 				}
 				else
@@ -320,34 +320,34 @@ namespace ValleLia.Entities.Architecture
 		public List<string[]> GetArchitectureArcCEQFormatList(double fileVersion, Viewport activeViewport, [MarshalAs(UnmanagedType.U1)] bool isIfcLoad)
 		{
 			List<string[]> list = new List<string[]>();
-			List<Arc> list2 = new List<Arc>();
-			List<Point> list3 = new List<Point>();
+			List<Arc> arcs = new List<Arc>();
+			List<Point> directions = new List<Point>();
 			Arc arc = this.GetArc();
 			Point point = default(Point);
 			Point point2 = default(Point);
-			bool flag;
+			bool offsetNegative;
 			if (this.offsetOfArc < -0.001)
 			{
-				flag = true;
+				offsetNegative = true;
 			}
 			else
 			{
-				flag = false;
+				offsetNegative = false;
 			}
 			Point normal = this.Normal;
-			bool flag2;
+			bool reverseArc;
 			if (normal.Z < -0.001)
 			{
-				flag2 = !flag;
+				reverseArc = !offsetNegative;
 			}
 			else
 			{
-				flag2 = flag;
+				reverseArc = offsetNegative;
 			}
 			// The arc's direction is reversed when exactly one of these holds: the arc offset is
 			// negative, or the normal points down. Its Vector then points at the old end point and
 			// its Normal is flipped, so the arc runs the other way.
-			if (flag2)
+			if (reverseArc)
 			{
 				Point point3 = arc.E - arc.Center;
 				Point point4 = point3.UnitVector();
@@ -372,7 +372,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				point2.Reverse();
 			}
-			list3.Add(point2);
+			directions.Add(point2);
 			Point zVector = Point.ZVector;
 			Point normal2 = this.Normal;
 			// A downward normal lowers the arc by BackOfBeam, the same as for straight beams.
@@ -384,37 +384,37 @@ namespace ValleLia.Entities.Architecture
 			double sweepAngle = arc.SweepAngle;
 			// Sweeps over 180 degrees are split into two equal halves. For example, 240 degrees
 			// gives a first half starting at 120 and sweeping 120, and a second half starting at 0
-			// and sweeping 120. Each half gets its own direction in list3, so list3 always has the
-			// same count as list2.
+			// and sweeping 120. Each half gets its own direction in directions, so directions always has the
+			// same count as arcs.
 			if (sweepAngle > 180.0)
 			{
-				double num = sweepAngle * 0.5;
-				arc.StartAngle = num;
-				arc.SweepAngle = num;
+				double halfSweep = sweepAngle * 0.5;
+				arc.StartAngle = halfSweep;
+				arc.SweepAngle = halfSweep;
 				Arc arc2 = default(Arc);
 				arc2.Center = arc.Center;
 				arc2.Vector = arc.Vector;
 				arc2.Normal = arc.Normal;
 				arc2.Radius = arc.Radius;
 				arc2.StartAngle = 0.0;
-				arc2.SweepAngle = num;
-				list2.Add(arc);
-				list2.Add(arc2);
+				arc2.SweepAngle = halfSweep;
+				arcs.Add(arc);
+				arcs.Add(arc2);
 				point2 = this.Vector;
-				if (flag2)
+				if (reverseArc)
 				{
 					point2 = -this.Vector;
 				}
-				list3.Add(point2);
+				directions.Add(point2);
 			}
 			else
 			{
-				list2.Add(arc);
+				arcs.Add(arc);
 			}
-			int num2 = 0;
-			// list2 always holds at least one arc here. The guard only keeps the do-while loop
+			int arcIndex = 0;
+			// arcs always holds at least one arc here. The guard only keeps the do-while loop
 			// from running on an empty list.
-			if (0 < list2.Count)
+			if (0 < arcs.Count)
 			{
 				do
 				{
@@ -423,9 +423,9 @@ namespace ValleLia.Entities.Architecture
 					array[3] = "6";
 					string text = "W=" + this.BreadthOfBeam;
 					array[4] = text;
-					string text2 = "H=" + this.BackOfBeam;
-					array[5] = text2;
-					array[6] = "R=" + list2[num2].Radius;
+					string heightField = "H=" + this.BackOfBeam;
+					array[5] = heightField;
+					array[6] = "R=" + arcs[arcIndex].Radius;
 					array[7] = "0";
 					array[8] = "0";
 					array[9] = "0";
@@ -443,16 +443,16 @@ namespace ValleLia.Entities.Architecture
 					array[21] = "0";
 					array[22] = "0";
 					array[23] = "0";
-					array[24] = list2[num2].E.ToCEQString();
-					array[25] = list2[num2].E.ToCEQString();
-					array[26] = list2[num2].S.ToCEQString();
+					array[24] = arcs[arcIndex].E.ToCEQString();
+					array[25] = arcs[arcIndex].E.ToCEQString();
+					array[26] = arcs[arcIndex].S.ToCEQString();
 					array[27] = "0";
 					array[28] = "0";
 					// The radial direction is recomputed for each half, because each half has a
 					// different end point.
-					point6 = list2[num2].Center - list2[num2].E;
+					point6 = arcs[arcIndex].Center - arcs[arcIndex].E;
 					point = point6.UnitVector();
-					array[29] = list3[num2].ToCEQString();
+					array[29] = directions[arcIndex].ToCEQString();
 					array[30] = point.ToCEQString();
 					array[31] = "0";
 					array[32] = "0";
@@ -469,9 +469,9 @@ namespace ValleLia.Entities.Architecture
 						array[36] = "";
 					}
 					list.Add(array);
-					num2++;
+					arcIndex++;
 				}
-				while (num2 < list2.Count);
+				while (arcIndex < arcs.Count);
 			}
 			System.GC.KeepAlive(this);
 			return list;
@@ -597,11 +597,11 @@ namespace ValleLia.Entities.Architecture
 			// is valid, and 0 otherwise.
 			if (!reader.ReadUInt32("CGColor", ref this.cgColor))
 			{
-				short num = this.penColor;
-				if (ValleLia.Application.Colors.IsEnableIndex((int)num))
+				short colorIndex = this.penColor;
+				if (ValleLia.Application.Colors.IsEnableIndex((int)colorIndex))
 				{
-					int num2 = (int)this.penColor;
-					this.cgColor = (uint)ValleLia.Application.Colors[num2].Color.ToArgb();
+					int colorIndex2 = (int)this.penColor;
+					this.cgColor = (uint)ValleLia.Application.Colors[colorIndex2].Color.ToArgb();
 				}
 				else
 				{
