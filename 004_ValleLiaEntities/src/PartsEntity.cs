@@ -329,15 +329,15 @@ public abstract class PartsEntity : Entity
 	{
 		get
 		{
-			float num = hatchPitch;
+			float storedPitch = hatchPitch;
 			// Values under 0.1 are treated as unset and resolved from the style table on each
 			// read.
-			if (num < 0.1f)
+			if (storedPitch < 0.1f)
 			{
-				num = Application.HatchStyles.GetHatchPitch(hatchStyle);
+				storedPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 			}
 			GC.KeepAlive(this);
-			return num;
+			return storedPitch;
 		}
 		set
 		{
@@ -359,12 +359,12 @@ public abstract class PartsEntity : Entity
 	{
 		get
 		{
-			short num = hatchWidth;
+			short storedWidth = hatchWidth;
 			// A stored 0 means "unset" and reads as width 1. The setter rejects 0 for the same
 			// reason.
-			if (num != 0)
+			if (storedWidth != 0)
 			{
-				return num;
+				return storedWidth;
 			}
 			return 1;
 		}
@@ -413,12 +413,12 @@ public abstract class PartsEntity : Entity
 				Backup();
 				// IsInitializeData is asked before partsID changes, so an override can compare
 				// against the old ID still held in the field.
-				bool num = IsInitializeData(value.Clone());
+				bool shouldInitialize = IsInitializeData(value.Clone());
 				partsID = value.Clone();
 				// The parameter cache belongs to the old item and must be dropped before
 				// InitializeData reads GetPartsItem().
 				cacheValueParameter = null;
-				if (num)
+				if (shouldInitialize)
 				{
 					InitializeData();
 				}
@@ -1048,9 +1048,9 @@ public abstract class PartsEntity : Entity
 		{
 			ValleLia.Databases.Document currentDocument = GetCurrentDocument();
 			ExternalPropertySetting[] settings = ExternalPropertySettings.GetSettings((ValleLia.Tools.Document)currentDocument);
-			for (int num = 0; num < settings.Length; num++)
+			for (int settingIndex = 0; settingIndex < settings.Length; settingIndex++)
 			{
-				ExternalPropertySetting externalPropertySetting = settings[num];
+				ExternalPropertySetting externalPropertySetting = settings[settingIndex];
 				if (externalPropertySetting.Status != ExternalPropertySetting.ReferenceStatus.Reference || externalPropertySetting.CategoryType != ExternalPropertyCategoryType.PartsInfomation)
 				{
 					continue;
@@ -1065,11 +1065,11 @@ public abstract class PartsEntity : Entity
 					if (!string.IsNullOrEmpty(propertyUnit))
 					{
 						string text = "]";
-						string text2 = "[";
+						string openBracket = "[";
 						// For example, item "Flow" with unit "m3/h" gives
 						// "Parts.ParameterWithUnit_Flow[m3/h]".
-						string text3 = "Parts.ParameterWithUnit_" + item.Name + text2 + propertyUnit + text;
-						if (id == text3)
+						string unitParameterId = "Parts.ParameterWithUnit_" + item.Name + openBracket + propertyUnit + text;
+						if (id == unitParameterId)
 						{
 							GC.KeepAlive(this);
 							return true;
@@ -1136,7 +1136,7 @@ public abstract class PartsEntity : Entity
 			ValleLia.Tools.StringCollection parameterNames = new ValleLia.Tools.StringCollection();
 			for (int i = names.Count - 1; i >= 0; i--)
 			{
-				bool? flag = null;
+				bool? keep = null;
 				if (names[i].StartsWith("Parts."))
 				{
 					string text = names[i].Substring("Parts.".Length);
@@ -1147,7 +1147,7 @@ public abstract class PartsEntity : Entity
 					{
 						if (parameterNames.Contains(parameterNameWithoutUnit))
 						{
-							flag = false;
+							keep = false;
 						}
 						else
 						{
@@ -1158,7 +1158,7 @@ public abstract class PartsEntity : Entity
 					{
 						if (stringCollection.Contains(names[i]))
 						{
-							flag = false;
+							keep = false;
 						}
 						if (!parameterNames.Contains(parameterNameWithoutUnit))
 						{
@@ -1167,7 +1167,7 @@ public abstract class PartsEntity : Entity
 					}
 					// Equivalent IDs (FindSameIDs) already kept also cause this entry to be
 					// dropped.
-					if (!flag.HasValue && stringCollection.Count > 0)
+					if (!keep.HasValue && stringCollection.Count > 0)
 					{
 						var sameIDs = Application.PropertyInfos.FindSameIDs(names[i]);
 						if (sameIDs != null)
@@ -1176,22 +1176,22 @@ public abstract class PartsEntity : Entity
 							{
 								if (stringCollection.Contains(sameID))
 								{
-									flag = false;
+									keep = false;
 									break;
 								}
 							}
 						}
 					}
-					if (!flag.HasValue)
+					if (!keep.HasValue)
 					{
-						flag = true;
+						keep = true;
 					}
 				}
 				else
 				{
-					flag = true;
+					keep = true;
 				}
-				if (flag.Value)
+				if (keep.Value)
 				{
 					if (stringCollection.Count == 0)
 					{
@@ -1242,9 +1242,9 @@ public abstract class PartsEntity : Entity
 			List<ExternalPropertySetting> list = new List<ExternalPropertySetting>();
 			ValleLia.Databases.Document currentDocument = GetCurrentDocument();
 			ExternalPropertySetting[] settings = ExternalPropertySettings.GetSettings((ValleLia.Tools.Document)currentDocument);
-			for (int num = 0; num < settings.Length; num++)
+			for (int settingIndex = 0; settingIndex < settings.Length; settingIndex++)
 			{
-				ExternalPropertySetting externalPropertySetting = settings[num];
+				ExternalPropertySetting externalPropertySetting = settings[settingIndex];
 				if (externalPropertySetting.Status == ExternalPropertySetting.ReferenceStatus.Reference && externalPropertySetting.CategoryType == ExternalPropertyCategoryType.PartsInfomation)
 				{
 					list.Add(externalPropertySetting);
@@ -1574,13 +1574,13 @@ public abstract class PartsEntity : Entity
 	public void AddPropertyStemInfoCode(string key, string code)
 	{
 		string text = null;
-		string text2 = null;
-		string text3 = "";
-		string text4 = text3;
-		string text5 = text3;
-		if (PropertyInfos.SplitPartsParameterWithUnit("Parts." + key, ref text4, ref text5))
+		string storedUnit = null;
+		string blank = "";
+		string bareName = blank;
+		string unitName = blank;
+		if (PropertyInfos.SplitPartsParameterWithUnit("Parts." + key, ref bareName, ref unitName))
 		{
-			key = text4;
+			key = bareName;
 		}
 		text = null;
 		if (TryGetPropertyStemInfoCode(key, ignoreExternalProperty: true, ref text) && text == code)
@@ -1596,10 +1596,10 @@ public abstract class PartsEntity : Entity
 			if (!string.IsNullOrEmpty(code))
 			{
 				string propertyValue = GetPropertyValue(key);
-				text2 = "";
-				if (TryGetPropertyUnit(key, ref text2))
+				storedUnit = "";
+				if (TryGetPropertyUnit(key, ref storedUnit))
 				{
-					text5 = text2;
+					unitName = storedUnit;
 				}
 				Backup();
 				partsData?.Dictionary.Remove(key);
@@ -1607,7 +1607,7 @@ public abstract class PartsEntity : Entity
 				{
 					propertyDatas = new PartsDatas();
 				}
-				propertyDatas.SetData(key, propertyValue, text5, PartsDataTypes.ReadWrite, code);
+				propertyDatas.SetData(key, propertyValue, unitName, PartsDataTypes.ReadWrite, code);
 			}
 			GC.KeepAlive(this);
 		}
@@ -1636,9 +1636,9 @@ public abstract class PartsEntity : Entity
 			List<ExternalPropertySetting> list = new List<ExternalPropertySetting>();
 			ValleLia.Databases.Document currentDocument = GetCurrentDocument();
 			ExternalPropertySetting[] settings = ExternalPropertySettings.GetSettings((ValleLia.Tools.Document)currentDocument);
-			for (int num = 0; num < settings.Length; num++)
+			for (int settingIndex = 0; settingIndex < settings.Length; settingIndex++)
 			{
-				ExternalPropertySetting externalPropertySetting = settings[num];
+				ExternalPropertySetting externalPropertySetting = settings[settingIndex];
 				if (externalPropertySetting.Status == ExternalPropertySetting.ReferenceStatus.Reference && externalPropertySetting.CategoryType == ExternalPropertyCategoryType.PartsInfomation)
 				{
 					list.Add(externalPropertySetting);
@@ -1899,10 +1899,10 @@ public abstract class PartsEntity : Entity
 					string[] pkeys = partsItem.GetPropertyKeys().ToArray();
 					for (int i = 0; i < pkeys.Length; i++)
 					{
-						string text2 = pkeys[i];
-						if (!stringCollection.Contains(text2))
+						string pkey = pkeys[i];
+						if (!stringCollection.Contains(pkey))
 						{
-							stringCollection.Add(text2);
+							stringCollection.Add(pkey);
 						}
 					}
 				}
@@ -1950,9 +1950,9 @@ public abstract class PartsEntity : Entity
 		{
 			ValleLia.Databases.Document currentDocument = GetCurrentDocument();
 			ExternalPropertySetting[] settings = ExternalPropertySettings.GetSettings((ValleLia.Tools.Document)currentDocument);
-			for (int num = 0; num < settings.Length; num++)
+			for (int settingIndex = 0; settingIndex < settings.Length; settingIndex++)
 			{
-				ExternalPropertySetting externalPropertySetting = settings[num];
+				ExternalPropertySetting externalPropertySetting = settings[settingIndex];
 				if (externalPropertySetting.Status == ExternalPropertySetting.ReferenceStatus.Reference && externalPropertySetting.CategoryType == ExternalPropertyCategoryType.PartsInfomation)
 				{
 					foreach (ExternalPropertyItem item in externalPropertySetting.Items)
@@ -1979,9 +1979,9 @@ public abstract class PartsEntity : Entity
 		}
 		ValleLia.Databases.Document currentDocument = GetCurrentDocument();
 		ExternalPropertySetting[] settings = ExternalPropertySettings.GetSettings((ValleLia.Tools.Document)currentDocument);
-		for (int num = 0; num < settings.Length; num++)
+		for (int settingIndex = 0; settingIndex < settings.Length; settingIndex++)
 		{
-			ExternalPropertySetting externalPropertySetting = settings[num];
+			ExternalPropertySetting externalPropertySetting = settings[settingIndex];
 			if (externalPropertySetting.Status != ExternalPropertySetting.ReferenceStatus.Reference || externalPropertySetting.CategoryType != ExternalPropertyCategoryType.PartsInfomation)
 			{
 				continue;
@@ -2096,8 +2096,8 @@ public abstract class PartsEntity : Entity
 				{
 					// The value is normalised through a double, so text such as "100.0" is stored
 					// in ToString's format ("100").
-					double num = StringConvert.ToDouble(value);
-					valueParameter.set_Item(text, num.ToString());
+					double numericValue = StringConvert.ToDouble(value);
+					valueParameter.set_Item(text, numericValue.ToString());
 					cacheValueParameter = null;
 					ParametricMoveChainedItems();
 					CreateSearchDatas();
@@ -2326,10 +2326,10 @@ public abstract class PartsEntity : Entity
 		if (name.StartsWith("ParameterWithUnit_"))
 		{
 			string text = name.Substring(18);
-			int num = text.LastIndexOf("[");
-			if (num >= 0)
+			int bracketIndex = text.LastIndexOf("[");
+			if (bracketIndex >= 0)
 			{
-				text = text.Remove(num);
+				text = text.Remove(bracketIndex);
 			}
 			return text;
 		}
@@ -2466,7 +2466,7 @@ public abstract class PartsEntity : Entity
 	private string[] GetPartsInformationPropertyIDs(PartsItem partsItem, ValleLia.Tools.StringCollection propertyKeys, [MarshalAs(UnmanagedType.U1)] bool debug)
 	{
 		List<string> list = new List<string>();
-		int num = 0;
+		int insertIndex = 0;
 		foreach (string propertyKey in propertyKeys)
 		{
 			PartsDataTypes propertyType = GetPropertyType(propertyKey);
@@ -2480,7 +2480,7 @@ public abstract class PartsEntity : Entity
 			}
 			if (propertyKey == "PartsCode" || propertyKey == "PartsSubCode" || ((propertyKey == "名称" || propertyKey == "型番") && (partsItem.ParentFolder.ClassName == "Machine" || partsItem.ParentFolder.ClassName == "UserPart" || partsItem.ParentFolder.ClassName == "MachineFoundation" || partsItem.ParentFolder.ClassName == "UBolt" || partsItem.ParentFolder.ClassName == "Support")))
 			{
-				list.Insert(num++, "Parts." + propertyKey);
+				list.Insert(insertIndex++, "Parts." + propertyKey);
 				continue;
 			}
 			string id = propertyKey;
@@ -2488,8 +2488,8 @@ public abstract class PartsEntity : Entity
 			if (!string.IsNullOrEmpty(propertyUnit))
 			{
 				string text = "]";
-				string text2 = "[";
-				id = "ParameterWithUnit_" + propertyKey + text2 + propertyUnit + text;
+				string openBracket = "[";
+				id = "ParameterWithUnit_" + propertyKey + openBracket + propertyUnit + text;
 			}
 			list.Add("Parts." + id);
 		}
@@ -2550,8 +2550,8 @@ public abstract class PartsEntity : Entity
 		}
 		if (setting != null)
 		{
-			string text2 = setting.Name;
-			cacheExternalPartsProperties.set_String(itemName + ".SettingName", text2);
+			string settingName = setting.Name;
+			cacheExternalPartsProperties.set_String(itemName + ".SettingName", settingName);
 		}
 		else
 		{
@@ -3362,16 +3362,16 @@ public abstract class PartsEntity : Entity
 			list.Add(SpotPartsTreeLanguage.JP);
 			list.Add(SpotPartsTreeLanguage.EN);
 			list.Add(SpotPartsTreeLanguage.CN);
-			for (int num = 0; num < list.Count; num++)
+			for (int languageIndex = 0; languageIndex < list.Count; languageIndex++)
 			{
-				string text2 = "AggregateGroupKeyName";
-				ValueList valueList = Application.get_ValueLists(list[num])[text2];
+				string listName = "AggregateGroupKeyName";
+				ValueList valueList = Application.get_ValueLists(list[languageIndex])[listName];
 				if (valueList != null)
 				{
-					string text3 = valueList.get_NameOfValue(value);
-					if (!string.IsNullOrEmpty(text3))
+					string groupName = valueList.get_NameOfValue(value);
+					if (!string.IsNullOrEmpty(groupName))
 					{
-						text = Application.AggregateInfos.GetGroupKeyByGroupName(text3);
+						text = Application.AggregateInfos.GetGroupKeyByGroupName(groupName);
 						if (!string.IsNullOrEmpty(text))
 						{
 							break;
@@ -3396,19 +3396,19 @@ public abstract class PartsEntity : Entity
 				// in the stem table.
 				return false;
 			}
-			string text4 = "StemValue_";
-			string text5 = parameterNameWithoutUnit.Substring(text4.Length);
+			string stemValuePrefix = "StemValue_";
+			string stemKey = parameterNameWithoutUnit.Substring(stemValuePrefix.Length);
 			if (!string.IsNullOrEmpty(value))
 			{
 				if (!Application.StemTable.IsValidFullItemID(value))
 				{
 					return false;
 				}
-				AddPropertyStemInfoCode(text5, value);
+				AddPropertyStemInfoCode(stemKey, value);
 			}
 			else
 			{
-				AddPropertyStemInfoCode(text5, "");
+				AddPropertyStemInfoCode(stemKey, "");
 			}
 		}
 		else if (name.StartsWith("StemItem_"))
@@ -3417,21 +3417,21 @@ public abstract class PartsEntity : Entity
 			{
 				return false;
 			}
-			string text6 = "StemItem_";
-			string code = name.Substring(text6.Length);
+			string stemItemPrefix = "StemItem_";
+			string code = name.Substring(stemItemPrefix.Length);
 			// Writes the value to every local property linked to this code. It succeeds when at
 			// least one write succeeds.
 			StringCollection stringCollection = LookupKeysByPropertyStemInfoCode(code, ignoreExternalProperty: true);
-			bool flag = false;
+			bool anySet = false;
 			foreach (string item in stringCollection)
 			{
 				if (SetParameter(item, value))
 				{
-					flag = true;
+					anySet = true;
 				}
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return anySet;
 		}
 		else if (ContainsProperty(parameterNameWithoutUnit))
 		{
@@ -3509,25 +3509,25 @@ public abstract class PartsEntity : Entity
 						continue;
 					}
 					string propertyUnit = GetPropertyUnit(current4);
-					string text2;
+					string stemName;
 					if (!string.IsNullOrEmpty(propertyUnit))
 					{
-						string text3 = "]";
-						string text4 = "[";
-						text2 = "ParameterWithUnit_" + current4 + text4 + propertyUnit + text3;
+						string closeBracket = "]";
+						string openBracket = "[";
+						stemName = "ParameterWithUnit_" + current4 + openBracket + propertyUnit + closeBracket;
 					}
 					else
 					{
-						text2 = current4;
+						stemName = current4;
 					}
-					propertyIDs.Add("PartsStemValue.StemValue_" + text2);
+					propertyIDs.Add("PartsStemValue.StemValue_" + stemName);
 					string propertyStemInfoCode = GetPropertyStemInfoCode(current4);
 					if (!string.IsNullOrEmpty(propertyStemInfoCode))
 					{
-						string text5 = "PartsStemItem.StemItem_" + propertyStemInfoCode;
-						if (!list.Contains(text5))
+						string stemItemId = "PartsStemItem.StemItem_" + propertyStemInfoCode;
+						if (!list.Contains(stemItemId))
 						{
-							list.Add(text5);
+							list.Add(stemItemId);
 						}
 					}
 				}
@@ -3537,12 +3537,12 @@ public abstract class PartsEntity : Entity
 		// Lists AggregateSubItem1 upwards and stops at the first gap or after item 5.
 		if ((!NonAggregate || arg.IgnoreNonAggregate) && !NonAggregateOption)
 		{
-			int num = 1;
-			while (ContainsProperty("AggregateSubItem" + num))
+			int subItemNo = 1;
+			while (ContainsProperty("AggregateSubItem" + subItemNo))
 			{
-				propertyIDs.Add("Aggregate.AggregateSubItem" + num);
-				num++;
-				if (num > 5)
+				propertyIDs.Add("Aggregate.AggregateSubItem" + subItemNo);
+				subItemNo++;
+				if (subItemNo > 5)
 				{
 					break;
 				}
@@ -3615,15 +3615,15 @@ public abstract class PartsEntity : Entity
 				if (EnablePropertyPartsStemInfo())
 				{
 					string text = "PartsStemValue.StemValue_";
-					string text2 = propertyID.Substring(text.Length);
-					text2 = GetParameterNameWithoutUnit(text2);
+					string stemKey = propertyID.Substring(text.Length);
+					stemKey = GetParameterNameWithoutUnit(stemKey);
 					string code = null;
 					// A stem link supplied by an external column is read-only.
-					if (TryGetExternalPropertyStemInfoCode(text2, ref code))
+					if (TryGetExternalPropertyStemInfoCode(stemKey, ref code))
 					{
 						result = DbEntity.PropertyState.ReadOnly;
 					}
-					else if (TryGetPropertyStemInfoCode(text2, ignoreExternalProperty: true, ref code))
+					else if (TryGetPropertyStemInfoCode(stemKey, ignoreExternalProperty: true, ref code))
 					{
 						result = DbEntity.PropertyState.Normal;
 					}
@@ -3633,8 +3633,8 @@ public abstract class PartsEntity : Entity
 			{
 				if (EnablePropertyPartsStemInfo())
 				{
-					string text3 = "PartsStemItem.StemItem_";
-					string code = propertyID.Substring(text3.Length);
+					string stemItemPrefix = "PartsStemItem.StemItem_";
+					string code = propertyID.Substring(stemItemPrefix.Length);
 					if (LookupKeysByExternalPropertyStemInfoCode(code).Count > 0)
 					{
 						result = DbEntity.PropertyState.ReadOnly;
