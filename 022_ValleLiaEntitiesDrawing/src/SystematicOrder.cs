@@ -293,40 +293,40 @@ namespace ValleLia.Entities.Drawing
                     ductOrder = null;
                 }
 
-                string[] array2 = sourceSystematicOrder.spiralDuctOrderForPrefabList;
-                if (array2 != null)
+                string[] prefabOrder = sourceSystematicOrder.spiralDuctOrderForPrefabList;
+                if (prefabOrder != null)
                 {
-                    spiralDuctOrderForPrefabList = (string[])array2.Clone();
+                    spiralDuctOrderForPrefabList = (string[])prefabOrder.Clone();
                 }
                 else
                 {
                     spiralDuctOrderForPrefabList = null;
                 }
 
-                string[] array3 = sourceSystematicOrder.spiralDuctOrderForStraightList;
-                if (array3 != null)
+                string[] straightOrder = sourceSystematicOrder.spiralDuctOrderForStraightList;
+                if (straightOrder != null)
                 {
-                    spiralDuctOrderForStraightList = (string[])array3.Clone();
+                    spiralDuctOrderForStraightList = (string[])straightOrder.Clone();
                 }
                 else
                 {
                     spiralDuctOrderForStraightList = null;
                 }
 
-                string[] array4 = sourceSystematicOrder.spiralDuctOrderForJointList;
-                if (array4 != null)
+                string[] jointOrder = sourceSystematicOrder.spiralDuctOrderForJointList;
+                if (jointOrder != null)
                 {
-                    spiralDuctOrderForJointList = (string[])array4.Clone();
+                    spiralDuctOrderForJointList = (string[])jointOrder.Clone();
                 }
                 else
                 {
                     spiralDuctOrderForJointList = null;
                 }
 
-                string[] array5 = sourceSystematicOrder.spiralDuctOrderForFlexibleDuctList;
-                if (array5 != null)
+                string[] flexibleOrder = sourceSystematicOrder.spiralDuctOrderForFlexibleDuctList;
+                if (flexibleOrder != null)
                 {
-                    spiralDuctOrderForFlexibleDuctList = (string[])array5.Clone();
+                    spiralDuctOrderForFlexibleDuctList = (string[])flexibleOrder.Clone();
                 }
                 else
                 {
@@ -355,7 +355,7 @@ namespace ValleLia.Entities.Drawing
             // and so on. These prefixes and the order of the sections must match Write exactly.
             reader.ReadInt32(itemKeyName + "Count", ref index);
             order = new string[index];
-            int num14 = 0;
+            int itemIndex = 0;
             if (0 < index)
             {
                 do
@@ -363,11 +363,11 @@ namespace ValleLia.Entities.Drawing
                     // The temporary is reset to "" before each read, so the value read for one
                     // element never leaks into the next.
                     temp_Order = "";
-                    reader.ReadString(itemKeyName + num14, ref temp_Order);
-                    order[num14] = temp_Order;
-                    num14++;
+                    reader.ReadString(itemKeyName + itemIndex, ref temp_Order);
+                    order[itemIndex] = temp_Order;
+                    itemIndex++;
                 }
-                while (num14 < index);
+                while (itemIndex < index);
             }
 
             string ductItemKeyName = "DuctItem.";
@@ -376,85 +376,85 @@ namespace ValleLia.Entities.Drawing
             index = 0;
             reader.ReadInt32(ductItemKeyName + "Count", ref index);
             ductOrder = new string[index];
-            int num17 = 0;
+            int ductIndex = 0;
             if (0 < index)
             {
                 do
                 {
                     temp_DuctOrder = "";
-                    reader.ReadString(ductItemKeyName + num17, ref temp_DuctOrder);
-                    ductOrder[num17] = temp_DuctOrder;
-                    num17++;
+                    reader.ReadString(ductItemKeyName + ductIndex, ref temp_DuctOrder);
+                    ductOrder[ductIndex] = temp_DuctOrder;
+                    ductIndex++;
                 }
-                while (num17 < index);
+                while (ductIndex < index);
             }
 
             string spiralDuctItemKeyNameForPrefabList = "SpiralDuctForPrefabListItem.";
             index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForPrefabList + "Count", ref index);
             spiralDuctOrderForPrefabList = new string[index];
-            int num20 = 0;
+            int prefabIndex = 0;
             if (0 < index)
             {
                 do
                 {
                     temp_SpiralDuctOrderForPrefabList = "";
-                    reader.ReadString(spiralDuctItemKeyNameForPrefabList + num20, ref temp_SpiralDuctOrderForPrefabList);
-                    spiralDuctOrderForPrefabList[num20] = temp_SpiralDuctOrderForPrefabList;
-                    num20++;
+                    reader.ReadString(spiralDuctItemKeyNameForPrefabList + prefabIndex, ref temp_SpiralDuctOrderForPrefabList);
+                    spiralDuctOrderForPrefabList[prefabIndex] = temp_SpiralDuctOrderForPrefabList;
+                    prefabIndex++;
                 }
-                while (num20 < index);
+                while (prefabIndex < index);
             }
 
             string spiralDuctItemKeyNameForStraightList = "SpiralDuctForStraightListItem.";
             index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForStraightList + "Count", ref index);
             spiralDuctOrderForStraightList = new string[index];
-            int num23 = 0;
+            int straightIndex = 0;
             if (0 < index)
             {
                 do
                 {
                     temp_SpiralDuctOrderForStraightList = "";
-                    reader.ReadString(spiralDuctItemKeyNameForStraightList + num23, ref temp_SpiralDuctOrderForStraightList);
-                    spiralDuctOrderForStraightList[num23] = temp_SpiralDuctOrderForStraightList;
-                    num23++;
+                    reader.ReadString(spiralDuctItemKeyNameForStraightList + straightIndex, ref temp_SpiralDuctOrderForStraightList);
+                    spiralDuctOrderForStraightList[straightIndex] = temp_SpiralDuctOrderForStraightList;
+                    straightIndex++;
                 }
-                while (num23 < index);
+                while (straightIndex < index);
             }
 
             string spiralDuctItemKeyNameForJointList = "SpiralDuctForJointListItem.";
             index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForJointList + "Count", ref index);
             spiralDuctOrderForJointList = new string[index];
-            int num26 = 0;
+            int jointIndex = 0;
             if (0 < index)
             {
                 do
                 {
                     temp_SpiralDuctOrderForJointList = "";
-                    reader.ReadString(spiralDuctItemKeyNameForJointList + num26, ref temp_SpiralDuctOrderForJointList);
-                    spiralDuctOrderForJointList[num26] = temp_SpiralDuctOrderForJointList;
-                    num26++;
+                    reader.ReadString(spiralDuctItemKeyNameForJointList + jointIndex, ref temp_SpiralDuctOrderForJointList);
+                    spiralDuctOrderForJointList[jointIndex] = temp_SpiralDuctOrderForJointList;
+                    jointIndex++;
                 }
-                while (num26 < index);
+                while (jointIndex < index);
             }
 
             string spiralDuctItemKeyNameForFlexibleDuctList = "SpiralDuctForFlexibleDuctListItem.";
             index = 0;
             reader.ReadInt32(spiralDuctItemKeyNameForFlexibleDuctList + "Count", ref index);
             spiralDuctOrderForFlexibleDuctList = new string[index];
-            int num29 = 0;
+            int flexibleIndex = 0;
             if (0 < index)
             {
                 do
                 {
                     temp_SpiralDuctOrderForFlexibleDuctList = "";
-                    reader.ReadString(spiralDuctItemKeyNameForFlexibleDuctList + num29, ref temp_SpiralDuctOrderForFlexibleDuctList);
-                    spiralDuctOrderForFlexibleDuctList[num29] = temp_SpiralDuctOrderForFlexibleDuctList;
-                    num29++;
+                    reader.ReadString(spiralDuctItemKeyNameForFlexibleDuctList + flexibleIndex, ref temp_SpiralDuctOrderForFlexibleDuctList);
+                    spiralDuctOrderForFlexibleDuctList[flexibleIndex] = temp_SpiralDuctOrderForFlexibleDuctList;
+                    flexibleIndex++;
                 }
-                while (num29 < index);
+                while (flexibleIndex < index);
             }
         }
 
@@ -463,54 +463,54 @@ namespace ValleLia.Entities.Drawing
             // The base entity data is written first, to match the order in Read.
             base.Write(writer);
             string[] array;
-            int num3;
+            int itemIndex;
             string[] temp_order;
-            int num6;
+            int ductIndex;
             string orderDuctItemValue;
-            int num9;
+            int prefabIndex;
             string[] ductOrderArray;
             int index5;
             string orderSpiralDuctOrderForPrefabListItemValue;
             int num12;
             string[] spiralDuctOrderForPrefabListArray;
             string orderSpiralDuctOrderForStraightItemValue;
-            int num15;
+            int jointCount;
             string[] spiralDuctOrderForStraightListArray;
             string orderSpiralDuctOrderForJointItemValue;
-            int num18;
+            int jointIndex;
             string[] spiralDuctOrderForJointListArray;
             string orderSpiralDuctOrderForFlexibleDuctItemValue;
-            int num21;
+            int flexibleIndex;
             string[] spiralDuctOrderForFlexibleDuctListArray;
 
             string itemKeyName = "Item.";
             array = order;
-            int num2;
+            int itemCount;
             // A null list writes neither its count nor its items. A list with no items writes only
             // a count of zero.
             if (array != null)
             {
                 string temp_item;
-                num2 = array.Length;
+                itemCount = array.Length;
                 // The count is written before the items because Read sizes the array from it
                 // before it reads any item.
-                writer.WriteInt32(itemKeyName + "Count", num2);
-                num3 = 0;
+                writer.WriteInt32(itemKeyName + "Count", itemCount);
+                itemIndex = 0;
                 temp_order = order;
                 if (0 < temp_order.Length)
                 {
                     do
                     {
-                        temp_item = temp_order[num3];
+                        temp_item = temp_order[itemIndex];
                         // Each key is the prefix followed by the zero-based index, for example
                         // "Item.0" and "Item.1".
-                        writer.WriteString(itemKeyName + num3, temp_item);
-                        num3++;
+                        writer.WriteString(itemKeyName + itemIndex, temp_item);
+                        itemIndex++;
                         // The field is read again on every pass, so the loop condition always uses
                         // the current length of the stored array.
                         temp_order = order;
                     }
-                    while (num3 < temp_order.Length);
+                    while (itemIndex < temp_order.Length);
                 }
             }
 
@@ -518,45 +518,45 @@ namespace ValleLia.Entities.Drawing
             // The local variable names in the sections below do not match the lists they hold; go
             // by the field each one is assigned from.
             spiralDuctOrderForJointListArray = ductOrder;
-            int num5;
+            int ductCount;
             if (spiralDuctOrderForJointListArray != null)
             {
-                num5 = spiralDuctOrderForJointListArray.Length;
-                writer.WriteInt32(ductItemKeyName + "Count", num5);
-                num6 = 0;
+                ductCount = spiralDuctOrderForJointListArray.Length;
+                writer.WriteInt32(ductItemKeyName + "Count", ductCount);
+                ductIndex = 0;
                 ductOrderArray = ductOrder;
                 if (0 < ductOrderArray.Length)
                 {
                     do
                     {
-                        orderDuctItemValue = ductOrderArray[num6];
-                        writer.WriteString(ductItemKeyName + num6, orderDuctItemValue);
-                        num6++;
+                        orderDuctItemValue = ductOrderArray[ductIndex];
+                        writer.WriteString(ductItemKeyName + ductIndex, orderDuctItemValue);
+                        ductIndex++;
                         ductOrderArray = ductOrder;
                     }
-                    while (num6 < ductOrderArray.Length);
+                    while (ductIndex < ductOrderArray.Length);
                 }
             }
 
             string spiralDuctItemKeyNameForPrefabList = "SpiralDuctForPrefabListItem.";
             spiralDuctOrderForFlexibleDuctListArray = spiralDuctOrderForPrefabList;
-            int num8;
+            int prefabCount;
             if (spiralDuctOrderForFlexibleDuctListArray != null)
             {
-                num8 = spiralDuctOrderForFlexibleDuctListArray.Length;
-                writer.WriteInt32(spiralDuctItemKeyNameForPrefabList + "Count", num8);
-                num9 = 0;
+                prefabCount = spiralDuctOrderForFlexibleDuctListArray.Length;
+                writer.WriteInt32(spiralDuctItemKeyNameForPrefabList + "Count", prefabCount);
+                prefabIndex = 0;
                 spiralDuctOrderForPrefabListArray = spiralDuctOrderForPrefabList;
                 if (0 < spiralDuctOrderForPrefabListArray.Length)
                 {
                     do
                     {
-                        orderSpiralDuctOrderForPrefabListItemValue = spiralDuctOrderForPrefabListArray[num9];
-                        writer.WriteString(spiralDuctItemKeyNameForPrefabList + num9, orderSpiralDuctOrderForPrefabListItemValue);
-                        num9++;
+                        orderSpiralDuctOrderForPrefabListItemValue = spiralDuctOrderForPrefabListArray[prefabIndex];
+                        writer.WriteString(spiralDuctItemKeyNameForPrefabList + prefabIndex, orderSpiralDuctOrderForPrefabListItemValue);
+                        prefabIndex++;
                         spiralDuctOrderForPrefabListArray = spiralDuctOrderForPrefabList;
                     }
-                    while (num9 < spiralDuctOrderForPrefabListArray.Length);
+                    while (prefabIndex < spiralDuctOrderForPrefabListArray.Length);
                 }
             }
 
@@ -585,20 +585,20 @@ namespace ValleLia.Entities.Drawing
             spiralDuctOrderForStraightListArray = spiralDuctOrderForJointList;
             if (spiralDuctOrderForStraightListArray != null)
             {
-                num15 = spiralDuctOrderForStraightListArray.Length;
-                writer.WriteInt32(spiralDuctItemKeyNameForJointList + "Count", num15);
-                num18 = 0;
+                jointCount = spiralDuctOrderForStraightListArray.Length;
+                writer.WriteInt32(spiralDuctItemKeyNameForJointList + "Count", jointCount);
+                jointIndex = 0;
                 spiralDuctOrderForJointListArray = spiralDuctOrderForJointList;
                 if (0 < spiralDuctOrderForJointListArray.Length)
                 {
                     do
                     {
-                        orderSpiralDuctOrderForJointItemValue = spiralDuctOrderForJointListArray[num18];
-                        writer.WriteString(spiralDuctItemKeyNameForJointList + num18, orderSpiralDuctOrderForJointItemValue);
-                        num18++;
+                        orderSpiralDuctOrderForJointItemValue = spiralDuctOrderForJointListArray[jointIndex];
+                        writer.WriteString(spiralDuctItemKeyNameForJointList + jointIndex, orderSpiralDuctOrderForJointItemValue);
+                        jointIndex++;
                         spiralDuctOrderForJointListArray = spiralDuctOrderForJointList;
                     }
-                    while (num18 < spiralDuctOrderForJointListArray.Length);
+                    while (jointIndex < spiralDuctOrderForJointListArray.Length);
                 }
             }
 
@@ -608,18 +608,18 @@ namespace ValleLia.Entities.Drawing
             {
                 num12 = spiralDuctOrderForPrefabListArray.Length;
                 writer.WriteInt32(spiralDuctItemKeyNameForFlexibleDuctList + "Count", num12);
-                num21 = 0;
+                flexibleIndex = 0;
                 spiralDuctOrderForFlexibleDuctListArray = spiralDuctOrderForFlexibleDuctList;
                 if (0 < spiralDuctOrderForFlexibleDuctListArray.Length)
                 {
                     do
                     {
-                        orderSpiralDuctOrderForFlexibleDuctItemValue = spiralDuctOrderForFlexibleDuctListArray[num21];
-                        writer.WriteString(spiralDuctItemKeyNameForFlexibleDuctList + num21, orderSpiralDuctOrderForFlexibleDuctItemValue);
-                        num21++;
+                        orderSpiralDuctOrderForFlexibleDuctItemValue = spiralDuctOrderForFlexibleDuctListArray[flexibleIndex];
+                        writer.WriteString(spiralDuctItemKeyNameForFlexibleDuctList + flexibleIndex, orderSpiralDuctOrderForFlexibleDuctItemValue);
+                        flexibleIndex++;
                         spiralDuctOrderForFlexibleDuctListArray = spiralDuctOrderForFlexibleDuctList;
                     }
-                    while (num21 < spiralDuctOrderForFlexibleDuctListArray.Length);
+                    while (flexibleIndex < spiralDuctOrderForFlexibleDuctListArray.Length);
                 }
             }
 
