@@ -473,9 +473,9 @@ namespace ValleLia.Entities.Drawing
                         var entity = this.FindEntity(this.PurposeID);
                         if (entity is IPurpose lineInfo)
                         {
-                            bool flag = lineInfo.UseSingle;
+                            bool useSingle = lineInfo.UseSingle;
                             GC.KeepAlive(this);
-                            return flag;
+                            return useSingle;
                         }
                     }
                 }
@@ -1207,7 +1207,7 @@ namespace ValleLia.Entities.Drawing
         /// </exception>
         public override void Read(DictionaryReader reader)
         {
-            int num;
+            int entryIndex;
             string key;
             int count;
 
@@ -1230,7 +1230,7 @@ namespace ValleLia.Entities.Drawing
             groupNames.Clear();
             count = 0;
             reader.ReadInt32("GroupNames.Count", ref count);
-            num = 0;
+            entryIndex = 0;
             if (0 < count)
             {
                 // Entries are read by index from 0 to count-1 under the keys "GroupNames.Key"+n
@@ -1243,12 +1243,12 @@ namespace ValleLia.Entities.Drawing
                     string keyString = "";
                     string stringData = keyString;
                     key = keyString;
-                    reader.ReadString("GroupNames.Key" + num, ref stringData);
-                    reader.ReadString("GroupNames.Value" + num, ref key);
+                    reader.ReadString("GroupNames.Key" + entryIndex, ref stringData);
+                    reader.ReadString("GroupNames.Value" + entryIndex, ref key);
 
                     groupNames[stringData] = key;
-                    num++;
-                } while (num < count);
+                    entryIndex++;
+                } while (entryIndex < count);
             }
 
             // 用途が設定されていない標準レイヤは汎用として扱う
@@ -1348,149 +1348,149 @@ namespace ValleLia.Entities.Drawing
             // A name that the base class did not handle and that is not listed here returns false,
             // leaving value unchanged. Values are formatted with the property getters, so the
             // single-pen width and pattern come back as 0 on non-standard layers.
-            bool flag = false;
+            bool handled = false;
             if (name == "Name")
             {
-                flag = true;
+                handled = true;
                 value = this.Name;
-                return flag;
+                return handled;
             }
             else
             {
                 if (name == "PenColor")
                 {
-                    flag = true;
-                    short num5 = this.PenColor;
-                    value = num5.ToString();
-                    return flag;
+                    handled = true;
+                    short penColorValue = this.PenColor;
+                    value = penColorValue.ToString();
+                    return handled;
                 }
                 else
                 {
                     if (name == "PenWidth")
                     {
-                        flag = true;
-                        short num4 = this.PenWidth;
-                        value = num4.ToString();
-                        return flag;
+                        handled = true;
+                        short penWidthValue = this.PenWidth;
+                        value = penWidthValue.ToString();
+                        return handled;
                     }
                     else
                     {
                         if (name == "PenPattern")
                         {
-                            flag = true;
-                            short num3 = this.PenPattern;
-                            value = num3.ToString();
-                            return flag;
+                            handled = true;
+                            short penPatternValue = this.PenPattern;
+                            value = penPatternValue.ToString();
+                            return handled;
                         }
                         else
                         {
                             if (name == "CGColor")
                             {
-                                flag = true;
-                                var num2 = this.CGColor;
-                                value = num2.ToString();
-                                return flag;
+                                handled = true;
+                                var cgColorValue = this.CGColor;
+                                value = cgColorValue.ToString();
+                                return handled;
                             }
                             else
                             {
                                 if (name == "PurposeID")
                                 {
-                                    flag = true;
-                                    var num = this.PurposeID;
-                                    value = num.ToString();
-                                    return flag;
+                                    handled = true;
+                                    var purposeIdValue = this.PurposeID;
+                                    value = purposeIdValue.ToString();
+                                    return handled;
                                 }
                                 else
                                 {
                                     if (name == "PartsSubSetID")
                                     {
-                                        flag = true;
-                                        var num = this.PartsSubSetID;
-                                        value = num.ToString();
-                                        return flag;
+                                        handled = true;
+                                        var subSetIdValue = this.PartsSubSetID;
+                                        value = subSetIdValue.ToString();
+                                        return handled;
                                     }
                                     else
                                     {
                                         if (name == "SinglePenWidth")
                                         {
-                                            flag = true;
-                                            var num = this.SinglePenWidth;
-                                            value = num.ToString();
-                                            return flag;
+                                            handled = true;
+                                            var singleWidthValue = this.SinglePenWidth;
+                                            value = singleWidthValue.ToString();
+                                            return handled;
                                         }
                                         else
                                         {
                                             if (name == "SinglePenPattern")
                                             {
-                                                flag = true;
-                                                var num = this.SinglePenPattern;
-                                                value = num.ToString();
-                                                return flag;
+                                                handled = true;
+                                                var singlePatternValue = this.SinglePenPattern;
+                                                value = singlePatternValue.ToString();
+                                                return handled;
                                             }
                                             else
                                             {
                                                 if (name == "Filename")
                                                 {
-                                                    flag = true;
+                                                    handled = true;
                                                     value = this.Filename;
-                                                    return flag;
+                                                    return handled;
                                                 }
                                                 else
                                                 {
                                                     if (name == "Category")
                                                     {
-                                                        flag = true;
-                                                        var num = (int)this.Category;
-                                                        value = ((ValleLia.Drawing.Layer.LayerCategory)num).ToString();
-                                                        return flag;
+                                                        handled = true;
+                                                        var categoryValue = (int)this.Category;
+                                                        value = ((ValleLia.Drawing.Layer.LayerCategory)categoryValue).ToString();
+                                                        return handled;
                                                     }
                                                     else
                                                     {
                                                         if (name == "OldName")
                                                         {
-                                                            flag = true;
+                                                            handled = true;
                                                             value = this.OldName;
-                                                            return flag;
+                                                            return handled;
                                                         }
                                                         else
                                                         {
                                                             if (name == "SearchPoint")
                                                             {
-                                                                flag = true;
-                                                                var num = this.SearchPoint;
-                                                                value = num.ToString();
-                                                                return flag;
+                                                                handled = true;
+                                                                var searchPointValue = this.SearchPoint;
+                                                                value = searchPointValue.ToString();
+                                                                return handled;
                                                             }
                                                             else
                                                             {
                                                                 if (name == "HideOfCreateLayout")
                                                                 {
-                                                                    flag = true;
-                                                                    var num = this.HideOfCreateLayout;
-                                                                    value = num.ToString();
-                                                                    return flag;
+                                                                    handled = true;
+                                                                    var hideValue = this.HideOfCreateLayout;
+                                                                    value = hideValue.ToString();
+                                                                    return handled;
                                                                 }
                                                                 else
                                                                 {
                                                                     if (name == "UseNotSearchColor")
                                                                     {
-                                                                        flag = true;
-                                                                        var num = this.UseNotSearchColor;
-                                                                        value = num.ToString();
-                                                                        return flag;
+                                                                        handled = true;
+                                                                        var useNotSearchValue = this.UseNotSearchColor;
+                                                                        value = useNotSearchValue.ToString();
+                                                                        return handled;
                                                                     }
                                                                     else
                                                                     {
                                                                         if (name == "NotSearchColor")
                                                                         {
-                                                                            flag = true;
-                                                                            var num = this.NotSearchColor;
-                                                                            value = num.ToString();
-                                                                            return flag;
+                                                                            handled = true;
+                                                                            var notSearchColorValue = this.NotSearchColor;
+                                                                            value = notSearchColorValue.ToString();
+                                                                            return handled;
                                                                         }
                                                                         else
                                                                         {
-                                                                            return flag;
+                                                                            return handled;
                                                                         }
 
                                                                     }
@@ -1542,7 +1542,7 @@ namespace ValleLia.Entities.Drawing
             // Each value is assigned through the property setter, so it is backed up, mirrored and
             // redrawn as an ordinary edit. A value that StringConvert cannot parse is handled as
             // StringConvert handles it. An unknown name returns false.
-            bool flag = false;
+            bool known = false;
             if (name != "Name")
             {
                 if (name != "PenColor")
@@ -1575,101 +1575,101 @@ namespace ValleLia.Entities.Drawing
                                                                     {
                                                                         if (name == "NotSearchColor")
                                                                         {
-                                                                            flag = true;
+                                                                            known = true;
                                                                             this.NotSearchColor = StringConvert.ToInt16(value);
                                                                         }
                                                                     }
                                                                     else
                                                                     {
-                                                                        flag = true;
+                                                                        known = true;
                                                                         this.UseNotSearchColor = StringConvert.ToBoolean(value);
                                                                     }
                                                                 }
                                                                 else
                                                                 {
-                                                                    flag = true;
+                                                                    known = true;
                                                                     this.HideOfCreateLayout = StringConvert.ToBoolean(value);
                                                                 }
                                                             }
                                                             else
                                                             {
-                                                                flag = true;
+                                                                known = true;
                                                                 this.SearchPoint = StringConvert.ToBoolean(value);
                                                             }
                                                         }
                                                         else
                                                         {
-                                                            flag = true;
+                                                            known = true;
                                                             this.OldName = value;
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        flag = true;
+                                                        known = true;
                                                         this.Category = StringConvert.ToEnum<ValleLia.Drawing.Layer.LayerCategory>(value);
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    flag = true;
+                                                    known = true;
                                                     this.Filename = value;
                                                 }
                                             }
                                             else
                                             {
-                                                flag = true;
+                                                known = true;
                                                 this.SinglePenPattern = StringConvert.ToInt16(value);
                                             }
                                         }
                                         else
                                         {
-                                            flag = true;
+                                            known = true;
                                             this.SinglePenWidth = StringConvert.ToInt16(value);
                                         }
                                     }
                                     else
                                     {
-                                        flag = true;
+                                        known = true;
                                         this.PartsSubSetID = StringConvert.ToUInt32(value);
                                     }
                                 }
                                 else
                                 {
-                                    flag = true;
+                                    known = true;
                                     this.PurposeID = StringConvert.ToUInt32(value);
                                 }
                             }
                             else
                             {
-                                flag = true;
+                                known = true;
                                 this.CGColor = StringConvert.ToUInt32(value);
                             }
                         }
                         else
                         {
-                            flag = true;
+                            known = true;
                             this.PenPattern = StringConvert.ToInt16(value);
                         }
                     }
                     else
                     {
-                        flag = true;
+                        known = true;
                         this.PenWidth = StringConvert.ToInt16(value);
                     }
                 }
                 else
                 {
-                    flag = true;
+                    known = true;
                     this.PenColor = StringConvert.ToInt16(value);
                 }
             }
             else
             {
-                flag = true;
+                known = true;
                 this.Name = value;
             }
 
-            return flag;
+            return known;
         }
         #endregion
 
