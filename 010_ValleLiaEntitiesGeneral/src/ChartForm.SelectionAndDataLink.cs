@@ -25,29 +25,29 @@ namespace ValleLia.Entities.General
       // Converts cell sizes into drawing units. For example, a transform scale of 2 halves every
       // width and height. A nonzero shading scale takes precedence over the surface's transform
       // scale. A zero scale leaves the factor at 1.
-      double num = 1.0;
+      double unitScale = 1.0;
       if (scaling)
       {
         if (drawingSurface != null && drawingSurface.TransformScale != 0.0)
         {
-          num = 1.0 / drawingSurface.TransformScale;
+          unitScale = 1.0 / drawingSurface.TransformScale;
         }
         double scale = 0.0;
         if (drawingSurface != null && drawingSurface.Type == DrawingSurfaceType.Shading && TryGetShadingScale(drawingSurface as ShadingDrawingSurface, ref scale))
         {
-          num = 1.0 / scale;
+          unitScale = 1.0 / scale;
         }
       }
-      bool flag = false;
+      bool inRun = false;
       // Rows advance against YVector, so each further row lies lower from basePoint.
       Math.Point value = -YVector;
-      // num2 is the running x offset and num3 the running y offset of the current grid line. Both
-      // are scaled by num.
-      double num2 = 0.0;
-      double num3 = 0.0;
+      // offsetX is the running x offset and offsetY the running y offset of the current grid line. Both
+      // are scaled by unitScale.
+      double offsetX = 0.0;
+      double offsetY = 0.0;
       int row = 0;
       Math.Point[] array;
-      Math.Point[] array2;
+      Math.Point[] bottomSegment;
       Math.Point startPoint = default(Math.Point);
       Math.Point endPoint = default(Math.Point);
       while (true)
@@ -60,102 +60,102 @@ namespace ValleLia.Entities.General
           {
             if (row == 0)
             {
-              if (flag)
+              if (inRun)
               {
                 if (this[0, i].SelectingAll)
                 {
-                  endPoint += vector * columns.get_Width(i) * num;
+                  endPoint += vector * columns.get_Width(i) * unitScale;
                 }
                 else
                 {
                   Math.Point[] points = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(points);
-                  flag = false;
+                  inRun = false;
                 }
               }
               else if (this[0, i].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * (columns.get_Width(i) * num + num2) + value * num3;
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * (columns.get_Width(i) * unitScale + offsetX) + value * offsetY;
               }
             }
             else if (row == rows.Count)
             {
-              if (flag)
+              if (inRun)
               {
                 if (this[row - 1, i].SelectingAll)
                 {
-                  endPoint += vector * columns.get_Width(i) * num;
+                  endPoint += vector * columns.get_Width(i) * unitScale;
                 }
                 else
                 {
-                  array2 = new Math.Point[2] { startPoint, endPoint };
-                  pointsList.Add(array2);
-                  flag = false;
+                  bottomSegment = new Math.Point[2] { startPoint, endPoint };
+                  pointsList.Add(bottomSegment);
+                  inRun = false;
                 }
               }
               else if (this[row - 1, i].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * (columns.get_Width(i) * num + num2) + value * num3;
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * (columns.get_Width(i) * unitScale + offsetX) + value * offsetY;
               }
             }
-            else if (flag)
+            else if (inRun)
             {
               // An inner grid line lies between two cells, and it is part of the outline only
               // where exactly one of them has SelectingAll set. Consecutive boundary columns are
               // merged into one segment. The first non-boundary column closes the run.
               if ((this[row, i].SelectingAll && row > 0 && !this[row - 1, i].SelectingAll) || (!this[row, i].SelectingAll && row > 0 && this[row - 1, i].SelectingAll))
               {
-                endPoint += vector * columns.get_Width(i) * num;
+                endPoint += vector * columns.get_Width(i) * unitScale;
               }
               else
               {
                 array = new Math.Point[2] { startPoint, endPoint };
                 pointsList.Add(array);
-                flag = false;
+                inRun = false;
               }
             }
             else if (this[row, i].SelectingAll)
             {
               if (row > 0 && !this[row - 1, i].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * (columns.get_Width(i) * num + num2) + value * num3;
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * (columns.get_Width(i) * unitScale + offsetX) + value * offsetY;
               }
             }
             else if (row > 0 && this[row - 1, i].SelectingAll)
             {
-              flag = true;
-              startPoint = basePoint + vector * num2 + value * num3;
-              endPoint = basePoint + vector * (columns.get_Width(i) * num + num2) + value * num3;
+              inRun = true;
+              startPoint = basePoint + vector * offsetX + value * offsetY;
+              endPoint = basePoint + vector * (columns.get_Width(i) * unitScale + offsetX) + value * offsetY;
             }
-            num2 = columns.get_Width(i) * num + num2;
+            offsetX = columns.get_Width(i) * unitScale + offsetX;
           }
           // A run that reaches the last column has nothing after it to close it, so it is flushed
           // here. Otherwise it would merge into the next grid line.
-          if (flag)
+          if (inRun)
           {
             array = new Math.Point[2] { startPoint, endPoint };
             pointsList.Add(array);
-            flag = false;
+            inRun = false;
           }
           // The x offset restarts for each horizontal line, and the y offset only grows while a
           // next row exists.
-          num2 = 0.0;
+          offsetX = 0.0;
           if (row < rows.Count)
           {
-            num3 = rows.get_Height(row) * num + num3;
+            offsetY = rows.get_Height(row) * unitScale + offsetY;
           }
           row++;
           continue;
         }
-        flag = false;
-        num2 = 0.0;
-        num3 = 0.0;
+        inRun = false;
+        offsetX = 0.0;
+        offsetY = 0.0;
         int column = 0;
         // Loops over columns.Count + 1 vertical grid lines, mirroring the row pass. Line 0 checks
         // only column 0, and line columns.Count checks only the last column.
@@ -165,91 +165,91 @@ namespace ValleLia.Entities.General
           {
             if (column == 0)
             {
-              if (flag)
+              if (inRun)
               {
                 if (this[j, 0].SelectingAll)
                 {
-                  endPoint += value * rows.get_Height(j) * num;
+                  endPoint += value * rows.get_Height(j) * unitScale;
                 }
                 else
                 {
                   Math.Point[] points = new Math.Point[2] { startPoint, endPoint };
                   pointsList.Add(points);
-                  flag = false;
+                  inRun = false;
                 }
               }
               else if (this[j, 0].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * num2 + value * (rows.get_Height(j) * num + num3);
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * offsetX + value * (rows.get_Height(j) * unitScale + offsetY);
               }
             }
             else if (column == columns.Count)
             {
-              if (flag)
+              if (inRun)
               {
                 if (this[j, column - 1].SelectingAll)
                 {
-                  endPoint += value * rows.get_Height(j) * num;
+                  endPoint += value * rows.get_Height(j) * unitScale;
                 }
                 else
                 {
-                  array2 = new Math.Point[2] { startPoint, endPoint };
-                  pointsList.Add(array2);
-                  flag = false;
+                  bottomSegment = new Math.Point[2] { startPoint, endPoint };
+                  pointsList.Add(bottomSegment);
+                  inRun = false;
                 }
               }
               else if (this[j, column - 1].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * num2 + value * (rows.get_Height(j) * num + num3);
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * offsetX + value * (rows.get_Height(j) * unitScale + offsetY);
               }
             }
-            else if (flag)
+            else if (inRun)
             {
               if ((this[j, column].SelectingAll && column > 0 && !this[j, column - 1].SelectingAll) || (!this[j, column].SelectingAll && column > 0 && this[j, column - 1].SelectingAll))
               {
-                endPoint += value * rows.get_Height(j) * num;
+                endPoint += value * rows.get_Height(j) * unitScale;
               }
               else
               {
                 array = new Math.Point[2] { startPoint, endPoint };
                 pointsList.Add(array);
-                flag = false;
+                inRun = false;
               }
             }
             else if (this[j, column].SelectingAll)
             {
               if (column > 0 && !this[j, column - 1].SelectingAll)
               {
-                flag = true;
-                startPoint = basePoint + vector * num2 + value * num3;
-                endPoint = basePoint + vector * num2 + value * (rows.get_Height(j) * num + num3);
+                inRun = true;
+                startPoint = basePoint + vector * offsetX + value * offsetY;
+                endPoint = basePoint + vector * offsetX + value * (rows.get_Height(j) * unitScale + offsetY);
               }
             }
             else if (column > 0 && this[j, column - 1].SelectingAll)
             {
-              flag = true;
-              startPoint = basePoint + vector * num2 + value * num3;
-              endPoint = basePoint + vector * num2 + value * (rows.get_Height(j) * num + num3);
+              inRun = true;
+              startPoint = basePoint + vector * offsetX + value * offsetY;
+              endPoint = basePoint + vector * offsetX + value * (rows.get_Height(j) * unitScale + offsetY);
             }
-            num3 = rows.get_Height(j) * num + num3;
+            offsetY = rows.get_Height(j) * unitScale + offsetY;
           }
           // Same flush for a run that reaches the last row.
-          if (flag)
+          if (inRun)
           {
             array = new Math.Point[2] { startPoint, endPoint };
             pointsList.Add(array);
-            flag = false;
+            inRun = false;
           }
           // The y offset restarts for each vertical line, and the x offset only grows while a next
           // column exists.
-          num3 = 0.0;
+          offsetY = 0.0;
           if (column < columns.Count)
           {
-            num2 = columns.get_Width(column) * num + num2;
+            offsetX = columns.get_Width(column) * unitScale + offsetX;
           }
           column++;
         }
@@ -264,7 +264,7 @@ namespace ValleLia.Entities.General
     /// </summary>
     public bool IsSelecting(bool selectAll)
     {
-      bool flag = false;
+      bool found = false;
       for (int i = 0; i < rows.Count; i++)
       {
         for (int j = 0; j < columns.Count; j++)
@@ -273,19 +273,19 @@ namespace ValleLia.Entities.General
           {
             if (this[i, j].SelectingAll)
             {
-              flag = true;
+              found = true;
               break;
             }
           }
           else if (this[i, j].Selecting)
           {
-            flag = true;
+            found = true;
             break;
           }
         }
       }
       GC.KeepAlive(this);
-      return flag;
+      return found;
     }
 
     /// <summary>
@@ -359,20 +359,20 @@ namespace ValleLia.Entities.General
           {
             break;
           }
-          bool flag = false;
+          bool anyEditable = false;
           foreach (string current in attrItemsInRange.Keys)
           {
             if (my_col.Contains(current) || (!Chart.IsEditablePropertyID(current) && !Chart.IsEditableElBoardPropertyID(current)))
             {
               continue;
             }
-            flag = true;
+            anyEditable = true;
             if (CanEditPropertyCell(database, current, attrItemsInRange[current], address, isDirLeftRight))
             {
               return true;
             }
           }
-          if (!flag)
+          if (!anyEditable)
           {
             break;
           }
@@ -665,9 +665,9 @@ namespace ValleLia.Entities.General
     public ChartDataLinkBoardData ChangeToElBoardRow(int cellRangeIndex, int rangeRowCount, int rowIndex)
     {
       ChartDataLinkElBoardsInfo chartDataLinkElBoardsInfo = null;
-      // num holds the rows accumulated along a chain of entries flagged Continue. A non-continuing
+      // chainRows holds the rows accumulated along a chain of entries flagged Continue. A non-continuing
       // entry restarts the count with its own rows.
-      int num = 0;
+      int chainRows = 0;
       int count = ElBoardsInfoList.Count;
       for (int i = 0; i < count; i++)
       {
@@ -684,7 +684,7 @@ namespace ValleLia.Entities.General
           // StartRow 4 and rowIndex 6 give 2.
           if (chartDataLinkElBoardsInfo != null && chartDataLinkElBoardsInfo2.Continue)
           {
-            result.RowIndex = num + rowIndex;
+            result.RowIndex = chainRows + rowIndex;
           }
           else
           {
@@ -702,10 +702,10 @@ namespace ValleLia.Entities.General
           {
             // Adds the rows of earlier entries back through the Continue chain. i - 2 starts one
             // entry before the previous one.
-            for (int num2 = i - 2; num2 >= 0; num2--)
+            for (int earlierIndex = i - 2; earlierIndex >= 0; earlierIndex--)
             {
-              rowIndex += ElBoardsInfoList[num2].Rows;
-              if (!ElBoardsInfoList[num2].Continue)
+              rowIndex += ElBoardsInfoList[earlierIndex].Rows;
+              if (!ElBoardsInfoList[earlierIndex].Continue)
               {
                 break;
               }
@@ -728,11 +728,11 @@ namespace ValleLia.Entities.General
         }
         if (chartDataLinkElBoardsInfo2.Continue)
         {
-          num += chartDataLinkElBoardsInfo2.Rows;
+          chainRows += chartDataLinkElBoardsInfo2.Rows;
         }
         else
         {
-          num = chartDataLinkElBoardsInfo2.Rows;
+          chainRows = chartDataLinkElBoardsInfo2.Rows;
         }
         chartDataLinkElBoardsInfo = chartDataLinkElBoardsInfo2;
       }
