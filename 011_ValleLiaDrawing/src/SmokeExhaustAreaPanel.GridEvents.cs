@@ -29,12 +29,12 @@ namespace ValleLia.Drawing
 			SmokeExhaustArea smokeExhaustArea = (SmokeExhaustArea)dataGridViewCell.OwningRow.Tag;
 			SmokeExhaustAreaDiffuserSelectionDialog smokeExhaustAreaDiffuserSelectionDialog = new SmokeExhaustAreaDiffuserSelectionDialog(false, smokeExhaustArea);
 			smokeExhaustAreaDiffuserSelectionDialog.AutoSelectionRange = Application.Parameters.GetInt32("Cmd.Facility.AutoSelectionRange", 0);
-			double num = (double)dataGridViewCell.OwningRow.Cells[9].Value;
-			smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed = num;
+			double airSpeed = (double)dataGridViewCell.OwningRow.Cells[9].Value;
+			smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed = airSpeed;
 			bool isAuto = false;
-			int num2 = DiffuserCountCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount], out isAuto);
+			int diffuserCount = DiffuserCountCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount], out isAuto);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserCount = isAuto;
-			smokeExhaustAreaDiffuserSelectionDialog.DiffuserCount = num2;
+			smokeExhaustAreaDiffuserSelectionDialog.DiffuserCount = diffuserCount;
 			bool value = false;
 			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexDiffuserSize], out value);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserWidth = value;
@@ -65,13 +65,13 @@ namespace ValleLia.Drawing
 			smokeExhaustAreaDiffuserSelectionDialog.DiffuserWidth = diffuserWidth;
 			smokeExhaustAreaDiffuserSelectionDialog.DiffuserHeight = diffuserHeight;
 			bool isAuto2 = false;
-			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexApertureRatio], out isAuto2);
+			List<double> apertureRatios = ApertureRatioCell_GetCellDisplayValue(dataGridViewCell.OwningRow.Cells[colIndexApertureRatio], out isAuto2);
 			smokeExhaustAreaDiffuserSelectionDialog.IsAutoApertureRatio = isAuto2;
 			// Several aperture ratios (or none) are passed as -1, matching the width and height
 			// convention above.
-			if (list2.Count == 1)
+			if (apertureRatios.Count == 1)
 			{
-				smokeExhaustAreaDiffuserSelectionDialog.ApertureRatio = list2[0];
+				smokeExhaustAreaDiffuserSelectionDialog.ApertureRatio = apertureRatios[0];
 			}
 			else
 			{
@@ -83,80 +83,80 @@ namespace ValleLia.Drawing
 				GC.KeepAlive(this);
 				return;
 			}
-			bool flag = false;
+			bool sizeChanged = false;
 			// Size is written back only when both width and height are manual, because the cell
 			// stores one width-height pair.
 			if (!smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserWidth && !smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserHeight)
 			{
 				dataGridViewCell.OwningRow.Cells[colIndexDiffuserSize].Value = new Tuple<double, double>(smokeExhaustAreaDiffuserSelectionDialog.DiffuserWidth, smokeExhaustAreaDiffuserSelectionDialog.DiffuserHeight);
-				flag = true;
+				sizeChanged = true;
 			}
-			bool flag2 = false;
+			bool ratioChanged = false;
 			if (!smokeExhaustAreaDiffuserSelectionDialog.IsAutoApertureRatio)
 			{
 				dataGridViewCell.OwningRow.Cells[colIndexApertureRatio].Value = smokeExhaustAreaDiffuserSelectionDialog.ApertureRatio;
-				flag2 = true;
+				ratioChanged = true;
 			}
-			bool flag3 = false;
+			bool countChanged = false;
 			if (!smokeExhaustAreaDiffuserSelectionDialog.IsAutoDiffuserCount)
 			{
 				dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount].Value = smokeExhaustAreaDiffuserSelectionDialog.DiffuserCount;
-				flag3 = true;
+				countChanged = true;
 			}
-			bool flag4 = false;
+			bool speedChanged = false;
 			// Column 9 holds the passing air speed read before the dialog opened; it is written
 			// back and sent only when the dialog changed it by more than 1e-05.
-			double num3 = (double)dataGridViewCell.OwningRow.Cells[9].Value;
-			if (!Calc.IsNearValue(num3, smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed, 1e-05))
+			double oldAirSpeed = (double)dataGridViewCell.OwningRow.Cells[9].Value;
+			if (!Calc.IsNearValue(oldAirSpeed, smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed, 1e-05))
 			{
 				dataGridViewCell.OwningRow.Cells[9].Value = smokeExhaustAreaDiffuserSelectionDialog.PassingAirSpeed;
-				flag4 = true;
+				speedChanged = true;
 			}
 			areaDataGridView.InvalidateRow(dataGridViewCell.RowIndex);
 			string value2 = "";
-			string text3 = value2;
+			string commandText = value2;
 			// A changed diffuser count is sent by itself; size and ratio changes are then skipped,
 			// even if they were also made.
-			if (flag3)
+			if (countChanged)
 			{
 				string value3 = value2;
 				if (AddUpdateCommandLine(dataGridViewCell.OwningRow.Cells[colIndexDiffuserCount], ref value3))
 				{
-					text3 = value3;
+					commandText = value3;
 				}
 			}
 			else
 			{
-				if (flag)
+				if (sizeChanged)
 				{
 					value2 = "";
 					if (AddUpdateCommandLine(dataGridViewCell.OwningRow.Cells[colIndexDiffuserSize], ref value2))
 					{
-						text3 = value2;
+						commandText = value2;
 					}
 				}
-				if (flag2)
+				if (ratioChanged)
 				{
 					string value4 = "";
 					if (AddUpdateCommandLine(dataGridViewCell.OwningRow.Cells[colIndexApertureRatio], ref value4))
 					{
 						// Appended after any size line, so size and ratio go out in one command
 						// string.
-						text3 = text3 + value4;
+						commandText = commandText + value4;
 					}
 				}
 			}
-			if (flag4)
+			if (speedChanged)
 			{
 				string value5 = "";
 				if (AddUpdateCommandLine(dataGridViewCell.OwningRow.Cells[9], ref value5))
 				{
-					text3 = text3 + value5;
+					commandText = commandText + value5;
 				}
 			}
-			if (!string.IsNullOrEmpty(text3))
+			if (!string.IsNullOrEmpty(commandText))
 			{
-				OnCommand(text3);
+				OnCommand(commandText);
 			}
 		}
 
@@ -199,23 +199,23 @@ namespace ValleLia.Drawing
 			bool isAutoSize = false;
 			List<Tuple<double, double>> list = DiffuserSizeCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserSize], out isAutoSize);
 			bool isAutoRatio = false;
-			List<double> list2 = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], out isAutoRatio);
+			List<double> ratioValues = ApertureRatioCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexApertureRatio], out isAutoRatio);
 			// With no size or no ratio there is nothing to multiply, so the area is 0.
-			if (list.Count == 0 || list2.Count == 0)
+			if (list.Count == 0 || ratioValues.Count == 0)
 			{
 				GC.KeepAlive(this);
 				return 0.0;
 			}
-			if (list.Count == 1 && list2.Count == 1)
+			if (list.Count == 1 && ratioValues.Count == 1)
 			{
 				bool isAutoCount = false;
 				int count = DiffuserCountCell_GetCellDisplayValue(cell.OwningRow.Cells[colIndexDiffuserCount], out isAutoCount);
 				double item = list[0].Item1;
 				double item2 = list[0].Item2;
-				double num = item * item2 / 1000000.0;
-				double num2 = list2[0] * num * (double)count;
+				double diffuserArea = item * item2 / 1000000.0;
+				double apertureArea = ratioValues[0] * diffuserArea * (double)count;
 				GC.KeepAlive(this);
-				return num2;
+				return apertureArea;
 			}
 			// With several sizes or ratios, only automatic selection can be totalled, by summing
 			// each cached diffuser's area times its own ratio; for manual values the area is 0.
@@ -247,10 +247,10 @@ namespace ValleLia.Drawing
 			}
 			// Bit 5 of the paint state is DataGridViewElementStates.Selected; selected cells keep
 			// the selection colours and never turn red.
-			int num = ((int)e.State >> 5) & 1;
+			int selectedBit = ((int)e.State >> 5) & 1;
 			Color foreColor = default(Color);
 			Color backColor = default(Color);
-			if ((byte)num == 0)
+			if ((byte)selectedBit == 0)
 			{
 				// Outlet area is rounded down and the required area rounded up to 3 decimals,
 				// matching the shown text, so a cell turns red whenever its displayed outlet value
@@ -371,7 +371,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 			bool isAutoCount = false;
-			int num = DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], out isAutoCount);
+			int diffuserCount = DiffuserCountCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[colIndexDiffuserCount], out isAutoCount);
 			if (e.ColumnIndex == 0)
 			{
 				e.Value = "";
@@ -383,11 +383,11 @@ namespace ValleLia.Drawing
 				// values shows only once at its first row.
 				if (e.RowIndex > 0)
 				{
-					int num2 = e.RowIndex - 1;
-					object value = areaDataGridView.Rows[num2].Cells[1].Value;
+					int previousRow = e.RowIndex - 1;
+					object value = areaDataGridView.Rows[previousRow].Cells[1].Value;
 					string text = ((value == null) ? "" : value.ToString());
-					string text2 = ((e.Value == null) ? "" : e.Value.ToString());
-					if (text == text2)
+					string currentText = ((e.Value == null) ? "" : e.Value.ToString());
+					if (text == currentText)
 					{
 						e.Value = "";
 						e.FormattingApplied = true;
@@ -416,15 +416,15 @@ namespace ValleLia.Drawing
 			else if (e.ColumnIndex == 6)
 			{
 				bool isAutoSize = false;
-				double num3 = AreaSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[6], out isAutoSize);
-				e.Value = num3.ToString("F2");
+				double areaSize = AreaSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[6], out isAutoSize);
+				e.Value = areaSize.ToString("F2");
 				e.FormattingApplied = true;
 			}
 			else if (e.ColumnIndex == 7)
 			{
 				// Required air volume is rounded up to the next hundred before display.
-				double num4 = Calc.RoundUp(RequiredAirVolumeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]), -2);
-				string value5 = num4.ToString("F0");
+				double airVolume = Calc.RoundUp(RequiredAirVolumeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]), -2);
+				string value5 = airVolume.ToString("F0");
 				e.Value = value5;
 				e.FormattingApplied = true;
 			}
@@ -432,11 +432,11 @@ namespace ValleLia.Drawing
 			{
 				// The required and outlet aperture areas, ratios and sizes are all shown blank
 				// when the diffuser count is 0.
-				if (num != 0)
+				if (diffuserCount != 0)
 				{
-					double num6 = RequiredApertureAreaCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]);
-					num6 = Calc.RoundUp(num6, 3);
-					string value7 = num6.ToString("F3");
+					double requiredArea = RequiredApertureAreaCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]);
+					requiredArea = Calc.RoundUp(requiredArea, 3);
+					string value7 = requiredArea.ToString("F3");
 					e.Value = value7;
 				}
 				else
@@ -452,17 +452,17 @@ namespace ValleLia.Drawing
 				{
 					bool isAuto2 = false;
 					List<double> list = ApertureRatioCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], out isAuto2);
-					string text3 = "";
+					string ratiosText = "";
 					foreach (double item in list)
 					{
-						if (!string.IsNullOrEmpty(text3))
+						if (!string.IsNullOrEmpty(ratiosText))
 						{
-							text3 += " , ";
+							ratiosText += " , ";
 						}
-						double num7 = item;
-						text3 = text3 + num7.ToString("F2");
+						double ratio = item;
+						ratiosText = ratiosText + ratio.ToString("F2");
 					}
-					e.Value = text3;
+					e.Value = ratiosText;
 				}
 				else
 				{
@@ -472,9 +472,9 @@ namespace ValleLia.Drawing
 			}
 			else if (e.ColumnIndex == colIndexDiffuserCount)
 			{
-				if (num != 0)
+				if (diffuserCount != 0)
 				{
-					string value8 = num + " 個";
+					string value8 = diffuserCount + " 個";
 					e.Value = value8;
 				}
 				else
@@ -485,7 +485,7 @@ namespace ValleLia.Drawing
 			}
 			else if (e.ColumnIndex == 8)
 			{
-				if (num != 0)
+				if (diffuserCount != 0)
 				{
 					e.Value = "する";
 				}
@@ -497,24 +497,24 @@ namespace ValleLia.Drawing
 			}
 			else if (e.ColumnIndex == colIndexDiffuserSize)
 			{
-				if (num != 0)
+				if (diffuserCount != 0)
 				{
 					bool isAuto3 = false;
-					List<Tuple<double, double>> list2 = DiffuserSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], out isAuto3);
-					string text4 = "";
-					foreach (Tuple<double, double> item2 in list2)
+					List<Tuple<double, double>> diffuserSizes = DiffuserSizeCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex], out isAuto3);
+					string sizesText = "";
+					foreach (Tuple<double, double> item2 in diffuserSizes)
 					{
-						if (!string.IsNullOrEmpty(text4))
+						if (!string.IsNullOrEmpty(sizesText))
 						{
-							text4 += " , ";
+							sizesText += " , ";
 						}
 						double item3 = item2.Item2;
 						double item4 = item2.Item1;
 						// Shown as Item1×Item2, that is width×height, matching the order the
 						// dialog reads them.
-						text4 = text4 + item4 + "×" + item3;
+						sizesText = sizesText + item4 + "×" + item3;
 					}
-					e.Value = text4;
+					e.Value = sizesText;
 				}
 				else
 				{
@@ -524,11 +524,11 @@ namespace ValleLia.Drawing
 			}
 			else if (e.ColumnIndex == colIndexOutletApertureArea)
 			{
-				if (num != 0)
+				if (diffuserCount != 0)
 				{
-					double num9 = OutletApertureAreaCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]);
-					num9 = Calc.RoundDown(num9, 3);
-					string value9 = num9.ToString("F3");
+					double outletArea = OutletApertureAreaCell_GetCellDisplayValue(areaDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex]);
+					outletArea = Calc.RoundDown(outletArea, 3);
+					string value9 = outletArea.ToString("F3");
 					e.Value = value9;
 				}
 				else
@@ -559,34 +559,34 @@ namespace ValleLia.Drawing
 				GC.KeepAlive(this);
 				return;
 			}
-			int num = e.TargetRowIndex;
-			int num2 = e.RowIndexes[0];
+			int targetRow = e.TargetRowIndex;
+			int sourceRow = e.RowIndexes[0];
 			// When moving down, the target index is reduced by one to account for the removed
 			// source row.
-			if (e.TargetRowIndex > num2)
+			if (e.TargetRowIndex > sourceRow)
 			{
-				num--;
+				targetRow--;
 			}
-			if (num >= areaDataGridView.Rows.Count)
+			if (targetRow >= areaDataGridView.Rows.Count)
 			{
-				num = areaDataGridView.Rows.Count - 1;
+				targetRow = areaDataGridView.Rows.Count - 1;
 			}
 			// The move is refused if column 0 or 1 of the source and target rows hold different
 			// non-null values, so zones stay within their own group.
 			for (int i = 0; i < 2; i++)
 			{
-				int num3 = e.RowIndexes[0];
-				DataGridViewCell dataGridViewCell = areaDataGridView.Rows[num3].Cells[i];
+				int movedRow = e.RowIndexes[0];
+				DataGridViewCell dataGridViewCell = areaDataGridView.Rows[movedRow].Cells[i];
 				if (dataGridViewCell.Value == null)
 				{
 					continue;
 				}
-				DataGridViewCell dataGridViewCell2 = areaDataGridView.Rows[num].Cells[i];
+				DataGridViewCell dataGridViewCell2 = areaDataGridView.Rows[targetRow].Cells[i];
 				if (dataGridViewCell2.Value != null)
 				{
 					string text = dataGridViewCell.Value.ToString();
-					string text2 = dataGridViewCell2.Value.ToString();
-					if (text != text2)
+					string targetText = dataGridViewCell2.Value.ToString();
+					if (text != targetText)
 					{
 						e.RowsMove = false;
 						GC.KeepAlive(this);
