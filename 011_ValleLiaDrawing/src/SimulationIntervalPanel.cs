@@ -26,7 +26,7 @@ namespace ValleLia.Drawing
 		{
 			// Stays false until every step below succeeds, so the finally block disposes the
 			// half-built control if any step throws.
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				// While init is set, CellEnter does not switch the IME mode or raise CellEnter,
@@ -47,11 +47,11 @@ namespace ValleLia.Drawing
 				// list must already exist when it runs.
 				this.StaticPressureInterval = interval;
 				this.init = false;
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
@@ -64,7 +64,7 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public SimulationIntervalPanel(LiftingHeightInterval interval, bool sumUp)
 		{
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				this.init = true;
@@ -79,11 +79,11 @@ namespace ValleLia.Drawing
 				// Builds the two pipe columns and fills the rows from the interval.
 				this.LiftingHeightInterval = interval;
 				this.init = false;
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
@@ -229,15 +229,15 @@ namespace ValleLia.Drawing
 					// Only IDs that have an entry in the interval's result map are returned. Other
 					// IDs on the row are skipped.
 					Dictionary<uint, StaticPressureResults> results = interval.Results;
-					foreach (uint num in resultSum.Ids)
+					foreach (uint entityId in resultSum.Ids)
 					{
-						if (results.ContainsKey(num) && !entityInfos.ContainsKey(num))
+						if (results.ContainsKey(entityId) && !entityInfos.ContainsKey(entityId))
 						{
-							StaticPressureResults results2 = results[num];
+							StaticPressureResults results2 = results[entityId];
 							EntityInfo item = new EntityInfo();
 							item.IsRoute = results2.IsDuct();
 							item.BoundingBox = results2.BoundingBox;
-							entityInfos.Add(num, item);
+							entityInfos.Add(entityId, item);
 						}
 					}
 				}
@@ -496,45 +496,45 @@ namespace ValleLia.Drawing
 							// The length is written only to the edited row's item. The other
 							// matching rows are relabelled and recoloured from their own values.
 							tag.OverwriteLength(dialog2.Length);
-							foreach (int num4 in dictionary2.Keys)
+							foreach (int matchRow in dictionary2.Keys)
 							{
-								double num5 = dictionary2[num4].GetAllLength();
+								double totalLength = dictionary2[matchRow].GetAllLength();
 								if (this.pipeInterval.UnfixedSize)
 								{
 									string str4 = "管径 (サイズ未定)";
 									string str5 = "    ";
-									this.dataGridView[0, num4].Value = str5 + str4;
+									this.dataGridView[0, matchRow].Value = str5 + str4;
 								}
 								else
 								{
 									string str3 = "管径 ";
 									string str = "    ";
-									this.dataGridView[0, num4].Value = str + str3 + tag.ObjectName;
+									this.dataGridView[0, matchRow].Value = str + str3 + tag.ObjectName;
 								}
-								this.dataGridView[1, num4].Value = num5;
+								this.dataGridView[1, matchRow].Value = totalLength;
 								// A pipe row is blue when either its length or the interval's loss
 								// rate is overwritten.
-								if ((!dictionary2[num4].IsOverwritedLength() && !this.pipeInterval.OverwritedPressureLossUnit))
+								if ((!dictionary2[matchRow].IsOverwritedLength() && !this.pipeInterval.OverwritedPressureLossUnit))
 								{
-									if (num5 == 0.0)
+									if (totalLength == 0.0)
 									{
 										Color color5 = Color.Red;
-										this.dataGridView.Rows[num4].DefaultCellStyle.ForeColor = color5;
+										this.dataGridView.Rows[matchRow].DefaultCellStyle.ForeColor = color5;
 										Color color6 = Color.Red;
-										this.dataGridView.Rows[num4].DefaultCellStyle.SelectionForeColor = color6;
+										this.dataGridView.Rows[matchRow].DefaultCellStyle.SelectionForeColor = color6;
 									}
 									else
 									{
-										this.dataGridView.Rows[num4].DefaultCellStyle.ForeColor = Color.Empty;
-										this.dataGridView.Rows[num4].DefaultCellStyle.SelectionForeColor = Color.Empty;
+										this.dataGridView.Rows[matchRow].DefaultCellStyle.ForeColor = Color.Empty;
+										this.dataGridView.Rows[matchRow].DefaultCellStyle.SelectionForeColor = Color.Empty;
 									}
 								}
 								else
 								{
 									Color color7 = Color.Blue;
-									this.dataGridView.Rows[num4].DefaultCellStyle.ForeColor = color7;
+									this.dataGridView.Rows[matchRow].DefaultCellStyle.ForeColor = color7;
 									Color color8 = Color.Blue;
-									this.dataGridView.Rows[num4].DefaultCellStyle.SelectionForeColor = color8;
+									this.dataGridView.Rows[matchRow].DefaultCellStyle.SelectionForeColor = color8;
 								}
 							}
 							this.raise_ValueOverwrited(this, null);
@@ -570,32 +570,32 @@ namespace ValleLia.Drawing
 									}
 								}
 							}
-							foreach (int num7 in dictionary3.Keys)
+							foreach (int matchRow2 in dictionary3.Keys)
 							{
-								dictionary3[num7].OverwritePressure(dialog3.Pressure);
-								dictionary3[num7].OverwriteName(dialog3.DisplayName);
-								double pressure = dictionary3[num7].GetPressure();
-								this.dataGridView[2, num7].Value = pressure;
+								dictionary3[matchRow2].OverwritePressure(dialog3.Pressure);
+								dictionary3[matchRow2].OverwriteName(dialog3.DisplayName);
+								double pressure = dictionary3[matchRow2].GetPressure();
+								this.dataGridView[2, matchRow2].Value = pressure;
 								string str6 = "    ";
-								this.dataGridView[0, num7].Value = str6 + dictionary3[num7].ToString();
-								if (dictionary3[num7].IsOverwritedPressure())
+								this.dataGridView[0, matchRow2].Value = str6 + dictionary3[matchRow2].ToString();
+								if (dictionary3[matchRow2].IsOverwritedPressure())
 								{
 									Color color9 = Color.Blue;
-									this.dataGridView.Rows[num7].DefaultCellStyle.ForeColor = color9;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.ForeColor = color9;
 									Color color10 = Color.Blue;
-									this.dataGridView.Rows[num7].DefaultCellStyle.SelectionForeColor = color10;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.SelectionForeColor = color10;
 								}
 								else if (pressure == 0.0)
 								{
 									Color color11 = Color.Red;
-									this.dataGridView.Rows[num7].DefaultCellStyle.ForeColor = color11;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.ForeColor = color11;
 									Color color12 = Color.Red;
-									this.dataGridView.Rows[num7].DefaultCellStyle.SelectionForeColor = color12;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.SelectionForeColor = color12;
 								}
 								else
 								{
-									this.dataGridView.Rows[num7].DefaultCellStyle.ForeColor = Color.Empty;
-									this.dataGridView.Rows[num7].DefaultCellStyle.SelectionForeColor = Color.Empty;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.ForeColor = Color.Empty;
+									this.dataGridView.Rows[matchRow2].DefaultCellStyle.SelectionForeColor = Color.Empty;
 								}
 							}
 							this.raise_ValueOverwrited(this, null);
@@ -626,32 +626,32 @@ namespace ValleLia.Drawing
 							// The length goes only to the edited item, while the pressure-loss
 							// rate goes to every matching row.
 							resultSum.OverwriteLength(dialog4.Length);
-							foreach (int num10 in dictionary4.Keys)
+							foreach (int matchRow3 in dictionary4.Keys)
 							{
-								dictionary4[num10].OverwritePressure(dialog4.PressureUnit);
-								double num11 = dictionary4[num10].GetPressure();
-								this.dataGridView[2, num10].Value = num11;
-								if ((!dictionary4[num10].IsOverwritedPressure() && !dictionary4[num10].IsOverwritedLength()))
+								dictionary4[matchRow3].OverwritePressure(dialog4.PressureUnit);
+								double lossRate = dictionary4[matchRow3].GetPressure();
+								this.dataGridView[2, matchRow3].Value = lossRate;
+								if ((!dictionary4[matchRow3].IsOverwritedPressure() && !dictionary4[matchRow3].IsOverwritedLength()))
 								{
-									if (num11 == 0.0)
+									if (lossRate == 0.0)
 									{
 										Color color13 = Color.Red;
-										this.dataGridView.Rows[num10].DefaultCellStyle.ForeColor = color13;
+										this.dataGridView.Rows[matchRow3].DefaultCellStyle.ForeColor = color13;
 										Color color14 = Color.Red;
-										this.dataGridView.Rows[num10].DefaultCellStyle.SelectionForeColor = color14;
+										this.dataGridView.Rows[matchRow3].DefaultCellStyle.SelectionForeColor = color14;
 									}
 									else
 									{
-										this.dataGridView.Rows[num10].DefaultCellStyle.ForeColor = Color.Empty;
-										this.dataGridView.Rows[num10].DefaultCellStyle.SelectionForeColor = Color.Empty;
+										this.dataGridView.Rows[matchRow3].DefaultCellStyle.ForeColor = Color.Empty;
+										this.dataGridView.Rows[matchRow3].DefaultCellStyle.SelectionForeColor = Color.Empty;
 									}
 								}
 								else
 								{
 									Color color15 = Color.Blue;
-									this.dataGridView.Rows[num10].DefaultCellStyle.ForeColor = color15;
+									this.dataGridView.Rows[matchRow3].DefaultCellStyle.ForeColor = color15;
 									Color color16 = Color.Blue;
-									this.dataGridView.Rows[num10].DefaultCellStyle.SelectionForeColor = color16;
+									this.dataGridView.Rows[matchRow3].DefaultCellStyle.SelectionForeColor = color16;
 								}
 							}
 							this.raise_ValueOverwrited(this, null);
@@ -772,8 +772,8 @@ namespace ValleLia.Drawing
 			{
 				int rowCount = this.dataGridView.RowCount;
 				int height = this.dataGridView[0, 0].Size.Height;
-				int num3 = Application.DpiHelper.ToDevice(10) + (height * rowCount);
-				this.dataGridView.Height = num3;
+				int gridHeight = Application.DpiHelper.ToDevice(10) + (height * rowCount);
+				this.dataGridView.Height = gridHeight;
 			}
 			else
 			{
@@ -797,24 +797,24 @@ namespace ValleLia.Drawing
 					Point location = this.label2.Location;
 					int height = this.dataGridView[0, 0].Size.Height;
 					int rowCount = this.dataGridView.RowCount;
-					int num3 = height * rowCount;
-					int num4 = this.label2.Height + num3;
-					int num5 = location.Y + num4;
-					this.Height = Application.DpiHelper.ToDevice(10) + num5;
+					int rowsHeight = height * rowCount;
+					int bottomOffset = this.label2.Height + rowsHeight;
+					int gridBottom = location.Y + bottomOffset;
+					this.Height = Application.DpiHelper.ToDevice(10) + gridBottom;
 				}
 				else
 				{
 					Point point2 = this.label2.Location;
-					int num = this.label2.Height;
-					int num2 = point2.Y + num;
-					this.Height = Application.DpiHelper.ToDevice(10) + num2;
+					int labelHeight = this.label2.Height;
+					int labelBottom = point2.Y + labelHeight;
+					this.Height = Application.DpiHelper.ToDevice(10) + labelBottom;
 				}
 			}
 			else
 			{
 				Point point3 = this.label2.Location;
-				int num = this.label2.Height;
-				this.Height = point3.Y + num;
+				int labelHeight2 = this.label2.Height;
+				this.Height = point3.Y + labelHeight2;
 			}
 		}
 
@@ -887,16 +887,16 @@ namespace ValleLia.Drawing
 			}
 			if (this.ductInterval != null)
 			{
-				double num2 = 0.0;
+				double maxVelocity = 0.0;
 				foreach (DataGridViewRow row2 in this.dataGridView.Rows)
 				{
 					StaticPressureResultSum sum2 = row2.Tag as StaticPressureResultSum;
 					if (sum2 != null)
 					{
-						if ((targetRow == null) || (num2 < sum2.Velocity))
+						if ((targetRow == null) || (maxVelocity < sum2.Velocity))
 						{
 							targetRow = row2;
-							num2 = sum2.Velocity;
+							maxVelocity = sum2.Velocity;
 						}
 					}
 				}
@@ -918,8 +918,8 @@ namespace ValleLia.Drawing
 		{
 			if (this.pipeInterval != null)
 			{
-				byte num = (byte)(this.checkBox.Checked ? 1 : 0);
-				if ((this.pipeInterval.DisplayRubber ? 1 : 0) == num)
+				byte checkedValue = (byte)(this.checkBox.Checked ? 1 : 0);
+				if ((this.pipeInterval.DisplayRubber ? 1 : 0) == checkedValue)
 				{
 					return;
 				}
@@ -928,8 +928,8 @@ namespace ValleLia.Drawing
 			StaticPressureInterval ductInterval = this.ductInterval;
 			if (ductInterval != null)
 			{
-				byte num2 = (byte)(ductInterval.DisplayRubber ? 1 : 0);
-				if (num2 == (this.checkBox.Checked ? 1 : 0))
+				byte rubberValue = (byte)(ductInterval.DisplayRubber ? 1 : 0);
+				if (rubberValue == (this.checkBox.Checked ? 1 : 0))
 				{
 					return;
 				}
@@ -986,11 +986,11 @@ namespace ValleLia.Drawing
 				// that is set.
 				if (Application.Debug)
 				{
-					bool flag2 = (this.pipeInterval != null);
-					bool flag = this.ductInterval != null;
-					this.debugToolStripSeparator.Visible = (flag2 || flag) ? true : false;
-					this.debugToolStripMenuItemPipeInterval.Visible = flag2;
-					this.debugToolStripMenuItemDuctInterval.Visible = flag;
+					bool hasPipe = (this.pipeInterval != null);
+					bool hasDuct = this.ductInterval != null;
+					this.debugToolStripSeparator.Visible = (hasPipe || hasDuct) ? true : false;
+					this.debugToolStripMenuItemPipeInterval.Visible = hasPipe;
+					this.debugToolStripMenuItemDuctInterval.Visible = hasDuct;
 				}
 				else
 				{
@@ -1304,8 +1304,8 @@ namespace ValleLia.Drawing
 			if (((this.calculateCell != null) && !string.IsNullOrEmpty(value)) && (this.calculateCell.DataGridView != null))
 			{
 				this.calculateCell.Value = value;
-				int num = this.calculateCell.DataGridView.Rows.Count - 1;
-				if (this.calculateCell.RowIndex == num)
+				int lastRow = this.calculateCell.DataGridView.Rows.Count - 1;
+				if (this.calculateCell.RowIndex == lastRow)
 				{   
 					this.calculateCell.DataGridView.Focus();
 				}
