@@ -433,17 +433,17 @@ namespace ValleLia.Drawing
             DrawEntity drawEntity;
             DrawEntity drawEntity2;
             Color color;
-            int num;
+            int listIndex;
             if (BeginDraw(drawingResource, true) == true)
             {
                 if (externalID != 0u)
                 {
-                    num = externalDrawEntitiesList.Count - 1;
-                    if (num >= 0)
+                    listIndex = externalDrawEntitiesList.Count - 1;
+                    if (listIndex >= 0)
                     {
                         do
                         {
-                            externalDrawEntities = externalDrawEntitiesList[num];
+                            externalDrawEntities = externalDrawEntitiesList[listIndex];
                             if (externalDrawEntities.SettingItem.ID == externalID)
                             {
                                 drawingResource.BeginFixColor(Application.SystemColors.SearchExternalEntity, DrawingResource.FixColorFlags.Search);
@@ -456,9 +456,9 @@ namespace ValleLia.Drawing
                                 EndExternalDraw(drawingResource, externalDrawEntities);
                                 drawingResource.EndFixColor();
                             }
-                            num = num - 1;
+                            listIndex = listIndex - 1;
                         }
-                        while (num >= 0);
+                        while (listIndex >= 0);
                     }
                 }
                 else
@@ -482,13 +482,13 @@ namespace ValleLia.Drawing
             DrawEntity drawEntity;
             DrawEntity drawEntity2;
             Color color;
-            int num;
+            int listIndex;
             if (BeginDraw(drawingResource, true) == true)
             {
-                num = externalDrawEntitiesList.Count - 1;
-                while (num >= 0)
+                listIndex = externalDrawEntitiesList.Count - 1;
+                while (listIndex >= 0)
                 {
-                    externalDrawEntities = externalDrawEntitiesList[num];
+                    externalDrawEntities = externalDrawEntitiesList[listIndex];
                     if (externalIDs.ContainsKey(externalDrawEntities.SettingItem.ID) == true)
                     {
                         drawingResource.BeginFixColor(Application.SystemColors.SearchExternalEntity, DrawingResource.FixColorFlags.Search);
@@ -515,7 +515,7 @@ namespace ValleLia.Drawing
                             break;
                         }
                     }
-                    num = num - 1;
+                    listIndex = listIndex - 1;
                 }
                 // The sheet's own matches are drawn last, on top of the reference drawings, and
                 // only when nothing was cancelled.
@@ -548,15 +548,15 @@ namespace ValleLia.Drawing
         public void DrawSelect(DrawingResource drawingResource)
         {
             ExternalDrawEntities externalDrawEntities;
-            int num;
+            int listIndex;
             if (BeginDraw(drawingResource, false) == true)
             {
-                num = externalDrawEntitiesList.Count - 1;
-                if (num >= 0)
+                listIndex = externalDrawEntitiesList.Count - 1;
+                if (listIndex >= 0)
                 {
                     do
                     {
-                        externalDrawEntities = externalDrawEntitiesList[num];
+                        externalDrawEntities = externalDrawEntitiesList[listIndex];
                         BeginExternalDraw(drawingResource, externalDrawEntities);
                         externalDrawEntities.DrawEntities.DrawSelect(drawingResource, true);
                         EndExternalDraw(drawingResource, externalDrawEntities);
@@ -564,9 +564,9 @@ namespace ValleLia.Drawing
                         {
                             break;
                         }
-                        num = num - 1;
+                        listIndex = listIndex - 1;
                     }
-                    while (num >= 0);
+                    while (listIndex >= 0);
                 }
                 if (drawingResource.Cancel == false)
                 {
@@ -580,15 +580,15 @@ namespace ValleLia.Drawing
         public void DrawBlink(DrawingResource drawingResource, UInt32CollectionDictionary idsDictionary)
         {
             ExternalDrawEntities externalDrawEntities;
-            int num;
+            int listIndex;
             if (BeginDraw(drawingResource, false) == true)
             {
-                num = externalDrawEntitiesList.Count - 1;
-                if (num >= 0)
+                listIndex = externalDrawEntitiesList.Count - 1;
+                if (listIndex >= 0)
                 {
                     do
                     {
-                        externalDrawEntities = externalDrawEntitiesList[num];
+                        externalDrawEntities = externalDrawEntitiesList[listIndex];
                         if (idsDictionary.ContainsKey(externalDrawEntities.SettingItem.ID) == true)
                         {
                             BeginExternalDraw(drawingResource, externalDrawEntities);
@@ -599,9 +599,9 @@ namespace ValleLia.Drawing
                                 break;
                             }
                         }
-                        num = num - 1;
+                        listIndex = listIndex - 1;
                     }
-                    while (num >= 0);
+                    while (listIndex >= 0);
                 }
                 // Key 0 in the dictionary stands for the sheet's own entities.
                 if ((idsDictionary.ContainsKey(0) == true) && (drawingResource.Cancel == false))
@@ -623,18 +623,18 @@ namespace ValleLia.Drawing
         {
             ExternalDrawEntities externalDrawEntities;
             ExternalDrawEntities externalDrawEntities2;
-            int num;
-            int num2;
+            int listIndex;
+            int shadingIndex;
             if (drawingResource.Shading == true)
             {
                 if (BeginDraw(drawingResource, true) == true)
                 {
-                    num2 = externalDrawEntitiesList.Count - 1;
-                    if (num2 >= 0)
+                    shadingIndex = externalDrawEntitiesList.Count - 1;
+                    if (shadingIndex >= 0)
                     {
                         do
                         {
-                            externalDrawEntities2 = externalDrawEntitiesList[num2];
+                            externalDrawEntities2 = externalDrawEntitiesList[shadingIndex];
                             BeginExternalDraw(drawingResource, externalDrawEntities2);
                             externalDrawEntities2.DrawEntities.DrawArchiBaseLine(drawingResource);
                             EndExternalDraw(drawingResource, externalDrawEntities2);
@@ -642,9 +642,9 @@ namespace ValleLia.Drawing
                             {
                                 break;
                             }
-                            num2 = num2 - 1;
+                            shadingIndex = shadingIndex - 1;
                         }
-                        while (num2 >= 0);
+                        while (shadingIndex >= 0);
                     }
                     // Grid, floor lines and axis ignore the paper margins and may extend into
                     // them.
@@ -682,12 +682,12 @@ namespace ValleLia.Drawing
                 {
                     this.entities.DrawBehindExternal(drawingResource);
                 }
-                num = externalDrawEntitiesList.Count - 1;
-                if (num >= 0)
+                listIndex = externalDrawEntitiesList.Count - 1;
+                if (listIndex >= 0)
                 {
                     do
                     {
-                        externalDrawEntities = externalDrawEntitiesList[num];
+                        externalDrawEntities = externalDrawEntitiesList[listIndex];
                         BeginExternalDraw(drawingResource, externalDrawEntities);
                         externalDrawEntities.DrawEntities.Draw(drawingResource);
                         EndExternalDraw(drawingResource, externalDrawEntities);
@@ -695,9 +695,9 @@ namespace ValleLia.Drawing
                         {
                             break;
                         }
-                        num = num - 1;
+                        listIndex = listIndex - 1;
                     }
-                    while (num >= 0);
+                    while (listIndex >= 0);
                 }
                 if (drawingResource.Cancel == false)
                 {
@@ -764,15 +764,15 @@ namespace ValleLia.Drawing
         {
             ExternalDrawEntities externalDrawEntities;
             DrawEntity drawEntity;
-            int num;
+            int listIndex;
             if (BeginDraw(drawingResource, true) == true)
             {
-                num = externalDrawEntitiesList.Count - 1;
-                if (num >= 0)
+                listIndex = externalDrawEntitiesList.Count - 1;
+                if (listIndex >= 0)
                 {
                     do
                     {
-                        externalDrawEntities = externalDrawEntitiesList[num];
+                        externalDrawEntities = externalDrawEntitiesList[listIndex];
                         if (externalDrawEntities.SettingItem.ID == externalID)
                         {
                             drawEntity = externalDrawEntities.DrawEntities.Find(entityID);
@@ -783,9 +783,9 @@ namespace ValleLia.Drawing
                                 EndExternalDraw(drawingResource, externalDrawEntities);
                             }
                         }
-                        num = num - 1;
+                        listIndex = listIndex - 1;
                     }
-                    while (num >= 0);
+                    while (listIndex >= 0);
                 }
                 EndDraw(drawingResource);
             }
@@ -799,7 +799,7 @@ namespace ValleLia.Drawing
         public void DrawLayerThumbnail(DrawingResource drawingResource, uint externalID, UInt32Collection layerIDs)
         {
             ExternalDrawEntities externalDrawEntities;
-            int num;
+            int listIndex;
             bool result;
             if (CanBeginDraw(drawingResource) == true)
             {
@@ -810,21 +810,21 @@ namespace ValleLia.Drawing
             {
                 if (externalID != 0u)
                 {
-                    num = externalDrawEntitiesList.Count - 1;
-                    if (num >= 0)
+                    listIndex = externalDrawEntitiesList.Count - 1;
+                    if (listIndex >= 0)
                     {
                         do
                         {
-                            externalDrawEntities = externalDrawEntitiesList[num];
+                            externalDrawEntities = externalDrawEntitiesList[listIndex];
                             if (externalDrawEntities.SettingItem.ID == externalID)
                             {
                                 BeginExternalDraw(drawingResource, externalDrawEntities);
                                 externalDrawEntities.DrawEntities.DrawLayerThumbnail(drawingResource, layerIDs);
                                 EndExternalDraw(drawingResource, externalDrawEntities);
                             }
-                            num = num - 1;
+                            listIndex = listIndex - 1;
                         }
-                        while (num >= 0);
+                        while (listIndex >= 0);
                     }
                 }
                 else
@@ -927,8 +927,8 @@ namespace ValleLia.Drawing
         /// </summary>
         public bool BeginDraw(DrawingResource drawingResource, bool enablePoligonClip)
         {
-            int num;
-            int num2;
+            int pointCount;
+            int pointIndex;
             float left;
             float top;
             float right;
@@ -941,12 +941,12 @@ namespace ValleLia.Drawing
             {
                 RectangleF clipBound;
                 Region region3;
-                float num6;
-                float num9;
-                double num10;
-                double num11;
-                double num12;
-                double num13;
+                float clipY;
+                float clipX;
+                double relY;
+                double scaledX;
+                double scaledY;
+                double relX;
                 // Range is held with Y upward. The GDI+ rectangle's top is -(Y + Height). For
                 // example, a range with Y=10 and Height=50 becomes top -60, covering -60..-10.
                 rectangle = new RectangleF(Range.X, (float)(-(double)Range.Y - Range.Height), Range.Width, Range.Height);
@@ -967,26 +967,26 @@ namespace ValleLia.Drawing
                         polygonClip = this.PolygonClip;
                         if (polygonClip != null)
                         {
-                            num = polygonClip.Length;
-                            if (num >= 3)
+                            pointCount = polygonClip.Length;
+                            if (pointCount >= 3)
                             {
-                                PointF[] points = new PointF[num];
-                                num2 = 0;
-                                if (0 < num)
+                                PointF[] points = new PointF[pointCount];
+                                pointIndex = 0;
+                                if (0 < pointCount)
                                 {
                                     do
                                     {
-                                        num13 = PolygonClip[num2].X;
-                                        num11 = Range.Width * num13;
-                                        num9 = (float)(Range.X + num11);
-                                        points[num2].X = num9;
-                                        num10 = PolygonClip[num2].Y;
-                                        num12 = Range.Height * num10;
-                                        num6 = (float)(-(Range.Y + num12));
-                                        points[num2].Y = num6;
-                                        num2 = num2 + 1;
+                                        relX = PolygonClip[pointIndex].X;
+                                        scaledX = Range.Width * relX;
+                                        clipX = (float)(Range.X + scaledX);
+                                        points[pointIndex].X = clipX;
+                                        relY = PolygonClip[pointIndex].Y;
+                                        scaledY = Range.Height * relY;
+                                        clipY = (float)(-(Range.Y + scaledY));
+                                        points[pointIndex].Y = clipY;
+                                        pointIndex = pointIndex + 1;
                                     }
-                                    while (num2 < PolygonClip.Length);
+                                    while (pointIndex < PolygonClip.Length);
                                 }
                                 graphicsPath = new GraphicsPath();
                                 graphicsPath.AddPolygon(points);
