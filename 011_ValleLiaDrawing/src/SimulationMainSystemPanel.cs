@@ -106,7 +106,7 @@ namespace ValleLia.Drawing
 
 		public SimulationMainSystemPanel(Document document, SimulationDocument simulationDocument, UserControl parentSimulationPanel)
 		{
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				InitializeComponent();
@@ -130,11 +130,11 @@ namespace ValleLia.Drawing
 					flatButtonTemperature.Visible = false;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
@@ -370,9 +370,9 @@ namespace ValleLia.Drawing
 		public void UpdateParameters()
 		{
 			string text = ".IsSumSameParts";
-			short num = (short)simulationDocument.Classification;
-			string text2 = "SimulationMainSystemPanel.";
-			Application.Parameters.set_Boolean(text2 + ((SimulationClassification)num).ToString() + text, IsSumSameParts);
+			short classNo = (short)simulationDocument.Classification;
+			string keyPrefix = "SimulationMainSystemPanel.";
+			Application.Parameters.set_Boolean(keyPrefix + ((SimulationClassification)classNo).ToString() + text, IsSumSameParts);
 			GC.KeepAlive(this);
 		}
 
@@ -383,7 +383,7 @@ namespace ValleLia.Drawing
 			ClearSegments();
 			this.targetSystemId = targetSystemId;
 			string key = "SimulationPanel.ShowRubberAll";
-			bool flag = Application.Parameters.get_Boolean(key);
+			bool showAll = Application.Parameters.get_Boolean(key);
             if (!(this.TargetSystem is SimulationSystemSmokeExhaust) && !(this.TargetSystem is SimulationSystemStaticPressure))
             {
 				var lhSet = ((SimulationSystemLiftingHeight)this.TargetSystem).GetLiftingHeightSet();
@@ -416,7 +416,7 @@ namespace ValleLia.Drawing
 						// When "show rubber on all" is set, every interval is marked for display
 						// as the system is loaded, before its panel is created, so each panel
 						// starts out checked.
-						if (flag)
+						if (showAll)
 						{
 							lhSet.get_Interval(i).DisplayRubber = true;
 						}
@@ -449,19 +449,19 @@ namespace ValleLia.Drawing
 				// This loop runs from last to first, like the pipe branch, so segmentPanelList
 				// holds the intervals in reverse and the docked layout shows interval 0 at the
 				// top.
-				int num = sp.IntervalCount - 1;
-				if (num >= 0)
+				int intervalNo = sp.IntervalCount - 1;
+				if (intervalNo >= 0)
 				{
 					do
 					{
-						if (flag)
+						if (showAll)
 						{
-							sp.get_Interval(num)!.DisplayRubber = true;
+							sp.get_Interval(intervalNo)!.DisplayRubber = true;
 						}
-						this.AddSegmentDuct(sp.get_Interval(num)!);
-						num--;
+						this.AddSegmentDuct(sp.get_Interval(intervalNo)!);
+						intervalNo--;
 					}
-					while (num >= 0);
+					while (intervalNo >= 0);
 				}
 			}
 			UpdateIntervalPanelExpand();
@@ -503,22 +503,22 @@ namespace ValleLia.Drawing
 
 		private void ClearSegments()
 		{
-			int num = 0;
+			int panelIndex = 0;
 			if (0 < segmentPanelList.Count)
 			{
 				do
 				{
 					Panel panel = segmentsPanel;
 					List<SimulationIntervalPanel> list = segmentPanelList;
-					panel.Controls.Remove(list[num]);
-					SimulationIntervalPanel simulationIntervalPanel = segmentPanelList[num];
+					panel.Controls.Remove(list[panelIndex]);
+					SimulationIntervalPanel simulationIntervalPanel = segmentPanelList[panelIndex];
 					if (simulationIntervalPanel != null)
 					{
 						((IDisposable)simulationIntervalPanel).Dispose();
 					}
-					num++;
+					panelIndex++;
 				}
-				while (num < segmentPanelList.Count);
+				while (panelIndex < segmentPanelList.Count);
 			}
 			segmentPanelList.Clear();
 			SimulationDuctSumPanel simulationDuctSumPanel = ductSumPanel;
@@ -592,7 +592,7 @@ namespace ValleLia.Drawing
 			// With no intervals the header box stays Checked. Mixed display flags make it
 			// Indeterminate, and the scan stops at the first mismatch.
 			CheckState checkState = CheckState.Checked;
-			bool flag = false;
+			bool hasFirst = false;
 			if (!(this.TargetSystem is SimulationSystemSmokeExhaust) && !(this.TargetSystem is SimulationSystemStaticPressure))
 			{
 				SimulationSystemLiftingHeight simulationSystemLiftingHeight = this.TargetSystem as SimulationSystemLiftingHeight;
@@ -604,10 +604,10 @@ namespace ValleLia.Drawing
 				for (int i = 0; i < liftingHeightSet.IntervalCount; i++)
 				{
 					LiftingHeightInterval interval = liftingHeightSet.get_Interval(i);
-					if (!flag)
+					if (!hasFirst)
 					{
 						checkState = (interval.DisplayRubber ? CheckState.Checked : CheckState.Unchecked);
-						flag = true;
+						hasFirst = true;
 					}
 					else if ((interval.DisplayRubber && checkState == CheckState.Unchecked) || (!interval.DisplayRubber && checkState == CheckState.Checked))
 					{
@@ -626,10 +626,10 @@ namespace ValleLia.Drawing
 				for (int j = 0; j < staticPressureSet.IntervalCount; j++)
 				{
 					StaticPressureInterval interval2 = staticPressureSet.get_Interval(j);
-					if (!flag)
+					if (!hasFirst)
 					{
 						checkState = (interval2.DisplayRubber ? CheckState.Checked : CheckState.Unchecked);
-						flag = true;
+						hasFirst = true;
 					}
 					else if ((interval2.DisplayRubber && checkState == CheckState.Unchecked) || (!interval2.DisplayRubber && checkState == CheckState.Checked))
 					{
@@ -786,7 +786,7 @@ namespace ValleLia.Drawing
 			{
 				return new List<RubberOfRouteText>();
 			}
-			List<RubberOfRouteText> list2 = new List<RubberOfRouteText>();
+			List<RubberOfRouteText> rubberTexts = new List<RubberOfRouteText>();
 			StaticPressureSet staticPressureSet = simulationSystemDuct.GetStaticPressureSet();
 			if (staticPressureSet.IntervalCount > 0)
 			{
@@ -827,7 +827,7 @@ namespace ValleLia.Drawing
 								RubberOfRouteText rubberOfRouteText2 = CreateIntervalNameRubberItem(document, ip2.ExternalID, ip2.ID, ip2.Point, LiftingHeightInterval.NumberToAlphabet(j));
 								if (rubberOfRouteText2 != null)
 								{
-									list2.Add(rubberOfRouteText2);
+									rubberTexts.Add(rubberOfRouteText2);
 								}
 							}
 							continue;
@@ -836,7 +836,7 @@ namespace ValleLia.Drawing
 
 				}
 			}
-			return list2;
+			return rubberTexts;
 		}
 
 		private static RubberOfRouteText CreateIntervalNameRubberItem(Document document, uint externalID, uint id, ValleLia.Math.Point point, string name)
@@ -894,9 +894,9 @@ namespace ValleLia.Drawing
             StaticPressureSet staticPressureSet;
 			// Systems that are neither smoke-exhaust nor static-pressure are handled as
 			// lifting-height (pipe) systems. Every other branch in this class uses the same split.
-			bool flag = !(system is SimulationSystemSmokeExhaust) && !(system is SimulationSystemStaticPressure);
+			bool isPipe = !(system is SimulationSystemSmokeExhaust) && !(system is SimulationSystemStaticPressure);
 			Dictionary<uint, Dictionary<uint, bool>> result;
-			if (flag)
+			if (isPipe)
 			{
 				result = new Dictionary<uint, Dictionary<uint, bool>>();
 				SimulationSystemLiftingHeight simulationSystemLiftingHeight = system as SimulationSystemLiftingHeight;
@@ -1120,17 +1120,17 @@ namespace ValleLia.Drawing
 				IEnumerator enumerator = infos.Keys.GetEnumerator();
 				while (enumerator.MoveNext())
 				{
-					uint num = (uint)enumerator.Current;
+					uint entityId = (uint)enumerator.Current;
 					// When there is no current viewport, every entity gets a circle with no
 					// visibility check.
-					if (viewport != null && !document.IsDrawEntity(externalID, num, viewport))
+					if (viewport != null && !document.IsDrawEntity(externalID, entityId, viewport))
 					{
 						continue;
 					}
-					SimulationIntervalPanel.EntityInfo entityInfo = infos[num];
+					SimulationIntervalPanel.EntityInfo entityInfo = infos[entityId];
 					RubberOfCircleByBox rubberOfCircleByBox = new RubberOfCircleByBox();
 					rubberOfCircleByBox.ExternalID = externalID;
-					rubberOfCircleByBox.ID = num;
+					rubberOfCircleByBox.ID = entityId;
 					rubberOfCircleByBox.IsRoute = entityInfo.IsRoute;
 					if (viewport != null)
 					{
@@ -1328,8 +1328,8 @@ namespace ValleLia.Drawing
 				}
 				else
 				{
-					List<SimulationIntervalPanel> list2 = segmentPanelList;
-					IEnumerator enumerator = ((IEnumerable)list2).GetEnumerator();
+					List<SimulationIntervalPanel> panels = segmentPanelList;
+					IEnumerator enumerator = ((IEnumerable)panels).GetEnumerator();
 					while (enumerator.MoveNext())
 					{
 						SimulationIntervalPanel targetPanel2 = (SimulationIntervalPanel)enumerator.Current;
@@ -1668,18 +1668,18 @@ namespace ValleLia.Drawing
 				if (Application.Parameters.GetBoolean(key, false))
 				{
 					string text = "|SingleAuto";
-					short num = (short)simulationDocument.Classification;
-					string text2 = "Cmd.Facility.SimulationSystemAdd|";
+					short classNo = (short)simulationDocument.Classification;
+					string commandPrefix = "Cmd.Facility.SimulationSystemAdd|";
 					// The command string is "Cmd.Facility.SimulationSystemAdd|" followed by the
 					// classification name and "|SingleAuto" or "|Single".
-					document.OnCommand(text2 + ((SimulationClassification)num).ToString() + text);
+					document.OnCommand(commandPrefix + ((SimulationClassification)classNo).ToString() + text);
 				}
 				else
 				{
-					string text3 = "|Single";
-					short num2 = (short)simulationDocument.Classification;
-					string text4 = "Cmd.Facility.SimulationSystemAdd|";
-					document.OnCommand(text4 + ((SimulationClassification)num2).ToString() + text3);
+					string singleSuffix = "|Single";
+					short classNo2 = (short)simulationDocument.Classification;
+					string commandPrefix2 = "Cmd.Facility.SimulationSystemAdd|";
+					document.OnCommand(commandPrefix2 + ((SimulationClassification)classNo2).ToString() + singleSuffix);
 				}
 			}
 			GC.KeepAlive(this);
@@ -1733,8 +1733,8 @@ namespace ValleLia.Drawing
 			}
 			else
 			{
-				List<SimulationIntervalPanel> list2 = segmentPanelList;
-				IEnumerator enumerator = ((IEnumerable)list2).GetEnumerator();
+				List<SimulationIntervalPanel> panelList = segmentPanelList;
+				IEnumerator enumerator = ((IEnumerable)panelList).GetEnumerator();
 				while (enumerator.MoveNext())
 				{
 					SimulationIntervalPanel targetPanel2 = (SimulationIntervalPanel)enumerator.Current;
@@ -1949,41 +1949,41 @@ namespace ValleLia.Drawing
 				return;
 			}
 			StaticPressureSet staticPressureSet = SystemDuct.GetStaticPressureSet();
-			List<StaticPressureInterval> list2 = new List<StaticPressureInterval>();
+			List<StaticPressureInterval> checkedIntervals = new List<StaticPressureInterval>();
 			for (int j = 0; j < staticPressureSet.IntervalCount; j++)
 			{
 				StaticPressureInterval staticPressureInterval = staticPressureSet.get_Interval(j);
 				if (staticPressureInterval.DisplayRubber)
 				{
-					list2.Add(staticPressureInterval);
+					checkedIntervals.Add(staticPressureInterval);
 				}
 			}
-			if (list2.Count == 0)
+			if (checkedIntervals.Count == 0)
 			{
 				Application.MessageBox.ShowWarning("削除する区間が選択されていません。削除する区間にチェックを入れてから削除を選択してください。", intervalDeleteToolStripMenuItem.Text);
 				return;
 			}
-			string text2 = "";
+			string intervalNames = "";
 			{
-				var enumer = list2.GetEnumerator();
+				var enumer = checkedIntervals.GetEnumerator();
 				if (enumer.MoveNext())
 				{
 					do
 					{
 						var staticPressureInterval3 = enumer.Current;
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(intervalNames))
 						{
-							text2 += ",";
+							intervalNames += ",";
 						}
-						text2 += staticPressureInterval3.Name;
+						intervalNames += staticPressureInterval3.Name;
 					} while (enumer.MoveNext());
 				}
 			}
-			if (Application.MessageBox.ShowInformationYesNo(string.Format("チェックの入った区間({0})を削除します。よろしいですか。\r\n※削除後、区間名は新たに付け直されます。", text2), intervalDeleteToolStripMenuItem.Text) == DialogResult.Yes)
+			if (Application.MessageBox.ShowInformationYesNo(string.Format("チェックの入った区間({0})を削除します。よろしいですか。\r\n※削除後、区間名は新たに付け直されます。", intervalNames), intervalDeleteToolStripMenuItem.Text) == DialogResult.Yes)
 			{
 				ClearRubbers();
                 {
-					var enumer = list2.GetEnumerator();
+					var enumer = checkedIntervals.GetEnumerator();
 					if (enumer.MoveNext())
 					{
 						do
@@ -2057,41 +2057,41 @@ namespace ValleLia.Drawing
 				return;
 			}
 			StaticPressureSet staticPressureSet = SystemDuct.GetStaticPressureSet();
-			List<StaticPressureInterval> list2 = new List<StaticPressureInterval>();
+			List<StaticPressureInterval> checkedIntervals = new List<StaticPressureInterval>();
 			for (int j = 0; j < staticPressureSet.IntervalCount; j++)
 			{
 				StaticPressureInterval staticPressureInterval = staticPressureSet.get_Interval(j);
 				if (staticPressureInterval.DisplayRubber)
 				{
-					list2.Add(staticPressureInterval);
+					checkedIntervals.Add(staticPressureInterval);
 				}
 			}
-			if (list2.Count == 0)
+			if (checkedIntervals.Count == 0)
 			{
 				Application.MessageBox.ShowWarning("リセットする区間が選択されていません。リセットする区間にチェックを入れてからリセットを選択してください。", intervalResetToolStripMenuItem.Text);
 				return;
 			}
-			string text2 = "";
+			string intervalNames = "";
             {
-				var enumer = list2.GetEnumerator();
+				var enumer = checkedIntervals.GetEnumerator();
 				if (enumer.MoveNext())
                 {
                     do
                     {
 						var staticPressureInterval3 = enumer.Current;
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(intervalNames))
 						{
-							text2 += ",";
+							intervalNames += ",";
 						}
-						text2 += staticPressureInterval3.Name;
+						intervalNames += staticPressureInterval3.Name;
                     }while (enumer.MoveNext()); 
                 }
             }
-			if (Application.MessageBox.ShowInformationYesNo(string.Format("チェックの入った区間({0})の設定をリセットします。よろしいですか。", text2), intervalResetToolStripMenuItem.Text) == DialogResult.Yes)
+			if (Application.MessageBox.ShowInformationYesNo(string.Format("チェックの入った区間({0})の設定をリセットします。よろしいですか。", intervalNames), intervalResetToolStripMenuItem.Text) == DialogResult.Yes)
 			{
 				ClearRubbers();
 				{
-					var enumer = list2.GetEnumerator();
+					var enumer = checkedIntervals.GetEnumerator();
 					if (enumer.MoveNext())
 					{
 						do
