@@ -562,15 +562,15 @@ public class ChartCellStyle
 		string[] names = Enum.GetNames(typeof(ChartBorderType));
 		for (int i = 0; i < names.Length; i++)
 		{
-			string text2 = names[i];
+			string borderName = names[i];
 			short sourve = 0;
 			// A border is only present in the stored data if its Color key exists. Absent border
 			// types leave any existing entry untouched.
-			if (reader.ReadInt16(key + "LineStyle." + text2 + ".Color", ref sourve))
+			if (reader.ReadInt16(key + "LineStyle." + borderName + ".Color", ref sourve))
 			{
 				ChartLineStyle chartLineStyle = new ChartLineStyle();
-				chartLineStyle.Read(key + "LineStyle." + text2 + ".", reader);
-				borders[StringConvert.ToEnum<ChartBorderType>(text2)] = chartLineStyle;
+				chartLineStyle.Read(key + "LineStyle." + borderName + ".", reader);
+				borders[StringConvert.ToEnum<ChartBorderType>(borderName)] = chartLineStyle;
 			}
 		}
 		bool sourve2 = false;
@@ -656,12 +656,12 @@ public class ChartCellStyle
 		writer.WriteInt32(key + "Flag.Count", flags.Count);
 		if (flags.Count > 0)
 		{
-			int num = 0;
+			int flagIndex = 0;
 			foreach (string key3 in flags.Keys)
 			{
-				writer.WriteString(key + "Flag.k." + num, key3);
-				writer.WriteBoolean(key + "Flag.v." + num, flags[key3]);
-				num++;
+				writer.WriteString(key + "Flag.k." + flagIndex, key3);
+				writer.WriteBoolean(key + "Flag.v." + flagIndex, flags[key3]);
+				flagIndex++;
 			}
 		}
 		writer.WriteEnum(key + "Decoration", decoration);
@@ -724,7 +724,7 @@ public class ChartCellStyle
 		string[] names = Enum.GetNames(typeof(ChartBorderType));
 		for (int i = 0; i < names.Length; i++)
 		{
-			string text2 = names[i];
+			string borderName = names[i];
 			// Border fields start at index 3, three per border type (colour, pattern, width). An
 			// empty colour field means that border is absent.
 			if (!string.IsNullOrEmpty(list[i * 3 + 3]))
@@ -733,7 +733,7 @@ public class ChartCellStyle
 				chartLineStyle.PenColorNo = StringConvert.ToInt16(list[i * 3 + 3]);
 				chartLineStyle.PenPatternNo = StringConvert.ToInt16(list[i * 3 + 4]);
 				chartLineStyle.PenWidthNo = StringConvert.ToInt16(list[i * 3 + 5]);
-				borders[StringConvert.ToEnum<ChartBorderType>(text2)] = chartLineStyle;
+				borders[StringConvert.ToEnum<ChartBorderType>(borderName)] = chartLineStyle;
 			}
 		}
 		// Index 21 follows directly after the border fields. This holds only while there are six
@@ -778,18 +778,18 @@ public class ChartCellStyle
 		}
 		// Index 45 holds the flag count. Pairs follow from index 46, key first then value, so the
 		// first pair sits at 46 and 47.
-		int num = StringConvert.ToInt32(list[45]);
-		if (0 < num)
+		int flagCount = StringConvert.ToInt32(list[45]);
+		if (0 < flagCount)
 		{
 			int i2 = 47;
-			int num2 = num;
-			while (num2 > 0)
+			int remaining = flagCount;
+			while (remaining > 0)
 			{
-				string text3 = list[i2 - 1];
-				bool flag = StringConvert.ToBoolean(list[i2]);
-				flags[text3] = flag;
+				string flagKey = list[i2 - 1];
+				bool flagValue = StringConvert.ToBoolean(list[i2]);
+				flags[flagKey] = flagValue;
 				i2 += 2;
-				num2--;
+				remaining--;
 			}
 		}
 	}
@@ -799,8 +799,8 @@ public class ChartCellStyle
 		List<string> list = new List<string>();
 		short num = backgroundColorNo;
 		list.Add(num.ToString());
-		uint num2 = backgroundCustomColor;
-		list.Add(num2.ToString());
+		uint customColor = backgroundCustomColor;
+		list.Add(customColor.ToString());
 		num = textColorNo;
 		list.Add(num.ToString());
 		foreach (ChartBorderType value in Enum.GetValues(typeof(ChartBorderType)))
@@ -831,23 +831,23 @@ public class ChartCellStyle
 		list.Add(AlignmentHorizontal.ToString());
 		list.Add(alignmentVertical.ToString());
 		list.Add(decoration.ToString());
-		double num4 = decorationsize;
-		list.Add(num4.ToString());
+		double decorationSizeValue = decorationsize;
+		list.Add(decorationSizeValue.ToString());
 		list.Add(textSetting.FamilyName);
 		int num3 = textSetting.ScalingReviseNumber;
 		list.Add(num3.ToString());
-		double num5 = textSetting.Size;
-		list.Add(num5.ToString());
-		double num6 = textSetting.Magnification;
-		list.Add(num6.ToString());
-		double num7 = textSetting.Space;
-		list.Add(num7.ToString());
-		double num8 = textSetting.LineSpace;
-		list.Add(num8.ToString());
-		double num9 = textSetting.LeftRightMargin;
-		list.Add(num9.ToString());
-		double num10 = textSetting.TopBottomMargin;
-		list.Add(num10.ToString());
+		double textSize = textSetting.Size;
+		list.Add(textSize.ToString());
+		double magnification = textSetting.Magnification;
+		list.Add(magnification.ToString());
+		double charSpace = textSetting.Space;
+		list.Add(charSpace.ToString());
+		double lineSpace = textSetting.LineSpace;
+		list.Add(lineSpace.ToString());
+		double leftRightMargin = textSetting.LeftRightMargin;
+		list.Add(leftRightMargin.ToString());
+		double topBottomMargin = textSetting.TopBottomMargin;
+		list.Add(topBottomMargin.ToString());
 		list.Add(textSetting.Position.ToString());
 		list.Add(textSetting.Fitting.ToString());
 		list.Add(textSetting.String);
@@ -885,7 +885,7 @@ public class ChartCellStyle
 		{
 			list.Add("False");
 			// Four empty fields keep the flag count at index 45 when there is no margin.
-			for (uint num11 = 4u; num11 > 0; num11--)
+			for (uint blankCount = 4u; blankCount > 0; blankCount--)
 			{
 				list.Add("");
 			}
