@@ -217,10 +217,10 @@ namespace ValleLia.Drawing
 			// One device unit in drawing units. For example, Scale 4 gives 0.25, so a fill is
 			// skipped only when both its width and its height are under 0.25. A thin but long
 			// outline is still drawn.
-			float num = (float)(1.0 / (double)drawingResource.Scale);
+			float deviceUnit = (float)(1.0 / (double)drawingResource.Scale);
 			// FillRange is only as current as the last UpdateFillRange call. Points added after
 			// that call are not counted in this size check.
-			if ((double)FillRange.Width < (double)num && (double)FillRange.Height < (double)num)
+			if ((double)FillRange.Width < (double)deviceUnit && (double)FillRange.Height < (double)deviceUnit)
 			{
 				GC.KeepAlive(this);
 				return;
@@ -246,8 +246,8 @@ namespace ValleLia.Drawing
 				GC.KeepAlive(this);
 				return;
 			}
-			float num = (float)(1.0 / (double)drawingResource.Scale);
-			if ((double)FillRange.Width < (double)num && (double)FillRange.Height < (double)num)
+			float deviceUnit = (float)(1.0 / (double)drawingResource.Scale);
+			if ((double)FillRange.Width < (double)deviceUnit && (double)FillRange.Height < (double)deviceUnit)
 			{
 				GC.KeepAlive(this);
 				return;
@@ -285,8 +285,8 @@ namespace ValleLia.Drawing
 				return;
 			}
 			// Unlike Fill, the Alpha bit is passed here as it stands, not inverted.
-			int num = flag & 1;
-			exportResource.SetBrush(PenColor, (byte)num != 0);
+			int alphaBit = flag & 1;
+			exportResource.SetBrush(PenColor, (byte)alphaBit != 0);
 			exportResource.Exporter.ExportFill(pathPoints, pathTypes);
 			GC.KeepAlive(this);
 		}
@@ -382,13 +382,13 @@ namespace ValleLia.Drawing
 				// A negative result skips the face. Results 1 to 4 each swap one pair of
 				// neighbouring corners so that the four points form a simple, non-crossing quad
 				// before they are stored.
-				int num = Calc.IsClockwiseSquareTwisted(pointF, pointF2, pointF3, pointF4);
-				if (num < 0)
+				int twistCase = Calc.IsClockwiseSquareTwisted(pointF, pointF2, pointF3, pointF4);
+				if (twistCase < 0)
 				{
 					GC.KeepAlive(this);
 					return;
 				}
-				switch (num)
+				switch (twistCase)
 				{
 				case 1:
 					Calc.Swap(ref pointF2, ref pointF3);
@@ -536,8 +536,8 @@ namespace ValleLia.Drawing
 					// Twice the signed area of p0, p1, p2 in the unflipped input. A negative value
 					// keeps the input order and zero or positive reverses it, so that after the Y
 					// flip every shape is stored with the same winding.
-					float num = (x - x2) * (y - y2) - (x3 - x2) * (y3 - y2);
-					if (num < 0f)
+					float doubleArea = (x - x2) * (y - y2) - (x3 - x2) * (y3 - y2);
+					if (doubleArea < 0f)
 					{
 						PointF item = new PointF(x2, 0f - y2);
 						pathPoints.Add(item);
@@ -767,9 +767,9 @@ namespace ValleLia.Drawing
 		/// <param name="autoReverse">判断是否自动反向</param>
 		public void AddPolyline(ValleLia.Math.PointF[] points, [MarshalAs(UnmanagedType.U1)] bool autoReverse)
 		{
-			int num = points.Length;
+			int pointCount = points.Length;
 			// Two or fewer points cannot enclose an area, so they add nothing.
-			if (num <= 2)
+			if (pointCount <= 2)
 			{
 				GC.KeepAlive(this);
 				return;
@@ -788,15 +788,15 @@ namespace ValleLia.Drawing
 			{
 				PointF item = new PointF
 				{
-					X = points[num - 1].X,
+					X = points[pointCount - 1].X,
 					Y = 0f - points[points.Length - 1].Y
 				};
 				pathPoints.Add(item);
 				pathTypes.Add(6);
-				for (int num2 = points.Length - 2; num2 >= 0; num2--)
+				for (int index = points.Length - 2; index >= 0; index--)
 				{
-					item.X = points[num2].X;
-					item.Y = 0f - points[num2].Y;
+					item.X = points[index].X;
+					item.Y = 0f - points[index].Y;
 					pathPoints.Add(item);
 					pathTypes.Add(2);
 				}
@@ -831,8 +831,8 @@ namespace ValleLia.Drawing
 		/// <param name="autoReverse">判断是否自动反向</param>
 		public void AddPolyline(Point[] points, [MarshalAs(UnmanagedType.U1)] bool autoReverse)
 		{
-			int num = points.Length;
-			if (num <= 2)
+			int pointCount = points.Length;
+			if (pointCount <= 2)
 			{
 				GC.KeepAlive(this);
 				return;
@@ -848,15 +848,15 @@ namespace ValleLia.Drawing
 			{
 				PointF item = new PointF
 				{
-					X = (float)points[num - 1].X,
+					X = (float)points[pointCount - 1].X,
 					Y = (float)(0.0 - points[points.Length - 1].Y)
 				};
 				pathPoints.Add(item);
 				pathTypes.Add(6);
-				for (int num2 = points.Length - 2; num2 >= 0; num2--)
+				for (int index = points.Length - 2; index >= 0; index--)
 				{
-					item.X = (float)points[num2].X;
-					item.Y = (float)(0.0 - points[num2].Y);
+					item.X = (float)points[index].X;
+					item.Y = (float)(0.0 - points[index].Y);
 					pathPoints.Add(item);
 					pathTypes.Add(2);
 				}
@@ -914,10 +914,10 @@ namespace ValleLia.Drawing
 				};
 				pathPoints.Add(item);
 				pathTypes.Add(6);
-				for (int num = points.Count - 2; num >= 0; num--)
+				for (int index = points.Count - 2; index >= 0; index--)
 				{
-					item.X = points[num].X;
-					item.Y = 0f - points[num].Y;
+					item.X = points[index].X;
+					item.Y = 0f - points[index].Y;
 					pathPoints.Add(item);
 					pathTypes.Add(2);
 				}
@@ -975,10 +975,10 @@ namespace ValleLia.Drawing
 				};
 				pathPoints.Add(item);
 				pathTypes.Add(6);
-				for (int num = points.Count - 2; num >= 0; num--)
+				for (int index = points.Count - 2; index >= 0; index--)
 				{
-					item.X = (float)points[num].X;
-					item.Y = (float)(0.0 - points[num].Y);
+					item.X = (float)points[index].X;
+					item.Y = (float)(0.0 - points[index].Y);
 					pathPoints.Add(item);
 					pathTypes.Add(2);
 				}
@@ -1071,7 +1071,7 @@ namespace ValleLia.Drawing
 				return;
 			}
 			PointF item = default(PointF);
-			int num;
+			int padCount;
 			// The padding count makes the appended point count a multiple of three plus one.
 			// Remainder 1 needs no extra point, remainder 0 needs one and remainder 2 needs two.
 			// For example, 6 input points give 1 + 1 + 5 = 7 points, 5 give 1 + 1 + 1 + 4 = 7, and
@@ -1079,19 +1079,19 @@ namespace ValleLia.Drawing
 			switch (points.Count % 3)
 			{
 			case 1:
-				num = 0;
+				padCount = 0;
 				break;
 			default:
-				num = 1;
+				padCount = 1;
 				break;
 			case 2:
-				num = 2;
+				padCount = 2;
 				break;
 			}
 			// When padding is needed, the first point opens the figure. It is repeated once more
-			// when num is 2, and then the last point follows it. The reversed walk that comes
+			// when padCount is 2, and then the last point follows it. The reversed walk that comes
 			// after then runs back down to index 0.
-			if (num != 0)
+			if (padCount != 0)
 			{
 				Point point = points[0];
 				item.X = (float)point.X;
@@ -1099,7 +1099,7 @@ namespace ValleLia.Drawing
 				item.Y = (float)(0.0 - point.Y);
 				pathPoints.Add(item);
 				pathTypes.Add(6);
-				if (num > 1)
+				if (padCount > 1)
 				{
 					pathPoints.Add(item);
 					pathTypes.Add(4);
@@ -1122,11 +1122,11 @@ namespace ValleLia.Drawing
 			}
 			// The points are appended in reverse, from the second to last down to the first, so a
 			// closed curve is added in the opposite direction to its input.
-			for (int num2 = points.Count - 2; num2 >= 0; num2--)
+			for (int pointIndex = points.Count - 2; pointIndex >= 0; pointIndex--)
 			{
-				Point point = points[num2];
+				Point point = points[pointIndex];
 				item.X = (float)point.X;
-				point = points[num2];
+				point = points[pointIndex];
 				item.Y = (float)(0.0 - point.Y);
 				pathPoints.Add(item);
 				pathTypes.Add(4);
@@ -1234,19 +1234,19 @@ namespace ValleLia.Drawing
 				return;
 			}
 			PointF item = default(PointF);
-			int num;
-			// Same padding rule as AddBezier. Here the last point is repeated num times after the
+			int padCount;
+			// Same padding rule as AddBezier. Here the last point is repeated padCount times after the
 			// walk instead of being inserted near the start.
 			switch (points.Count % 3)
 			{
 			case 1:
-				num = 0;
+				padCount = 0;
 				break;
 			default:
-				num = 1;
+				padCount = 1;
 				break;
 			case 2:
-				num = 2;
+				padCount = 2;
 				break;
 			}
 			Point point = points[0];
@@ -1275,17 +1275,17 @@ namespace ValleLia.Drawing
 				pathPoints.Add(item);
 				pathTypes.Add(4);
 			}
-			// Runs num times, and num is never more than 2.
-			if (0 < num)
+			// Runs padCount times, and padCount is never more than 2.
+			if (0 < padCount)
 			{
-				int num2 = num;
+				int remaining = padCount;
 				do
 				{
 					pathPoints.Add(item);
 					pathTypes.Add(4);
-					num2--;
+					remaining--;
 				}
-				while (num2 > 0);
+				while (remaining > 0);
 			}
 			GC.KeepAlive(this);
 		}
