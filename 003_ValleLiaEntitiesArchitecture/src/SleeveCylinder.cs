@@ -282,14 +282,14 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Cylinder cylinder = primitive;
-				float num = cylinder.HatchPitch;
-				if (num < 0.1f)
+				float storedPitch = cylinder.HatchPitch;
+				if (storedPitch < 0.1f)
 				{
 					short hatchStyle = cylinder.HatchStyle;
-					num = Application.HatchStyles.GetHatchPitch(hatchStyle);
+					storedPitch = Application.HatchStyles.GetHatchPitch(hatchStyle);
 				}
 				GC.KeepAlive(this);
-				return num;
+				return storedPitch;
 			}
 			set
 			{
@@ -312,12 +312,12 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				short num = primitive.HatchWidth;
-				if (num == 0)
+				short storedWidth = primitive.HatchWidth;
+				if (storedWidth == 0)
 				{
-					num = 1;
+					storedWidth = 1;
 				}
-				return num;
+				return storedWidth;
 			}
 			set
 			{
@@ -463,8 +463,8 @@ namespace ValleLia.Entities.Architecture
 				Cylinder cylinder = primitive;
 				// The floor-relative difference is added to the absolute lower centre Z, so the
 				// sleeve moves vertically by the same amount whichever floor it belongs to.
-				double num = value - Height;
-				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + num;
+				double deltaZ = value - Height;
+				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + deltaZ;
 			}
 		}
 
@@ -473,12 +473,12 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Circle shapeOfUpper = primitive.ShapeOfUpper;
-				double num = System.Math.Max(primitive.ShapeOfLower.Center.Z, shapeOfUpper.Center.Z);
-				double num2 = DiameterOutSide * 0.5;
+				double topZ = System.Math.Max(primitive.ShapeOfLower.Center.Z, shapeOfUpper.Center.Z);
+				double outerRadius = DiameterOutSide * 0.5;
 				// The upper end is raised by |cos(Angle)| × radius. Example: horizontal axis,
 				// Angle 0, radius 50, centre z 3000 gives a top of 3050 before the floor offset.
-				double offset = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(Angle))) * num2;
-				double result = FloorHeightSetting.GetReviceHeightFromFloor(offset + num, BaseFloorName);
+				double offset = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(Angle))) * outerRadius;
+				double result = FloorHeightSetting.GetReviceHeightFromFloor(offset + topZ, BaseFloorName);
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -490,8 +490,8 @@ namespace ValleLia.Entities.Architecture
 				Cylinder cylinder = primitive;
 				// The current value is read after Backup but before moving. The shift is the
 				// difference, so the sleeve moves rigidly and keeps its length.
-				double num = value - IntervalFromTop;
-				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + num;
+				double deltaZ = value - IntervalFromTop;
+				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + deltaZ;
 			}
 		}
 
@@ -500,12 +500,12 @@ namespace ValleLia.Entities.Architecture
 			get
 			{
 				Circle shapeOfUpper = primitive.ShapeOfUpper;
-				double num = System.Math.Min(primitive.ShapeOfLower.Center.Z, shapeOfUpper.Center.Z);
-				double num2 = DiameterOutSide * 0.5;
+				double bottomZ = System.Math.Min(primitive.ShapeOfLower.Center.Z, shapeOfUpper.Center.Z);
+				double outerRadius = DiameterOutSide * 0.5;
 				// This mirrors IntervalFromTop: the lower end minus |cos(Angle)| × radius, taken
 				// as floor-relative height.
-				double num3 = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(Angle))) * num2;
-				double result = FloorHeightSetting.GetReviceHeightFromFloor(num - num3, BaseFloorName);
+				double drop = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(Angle))) * outerRadius;
+				double result = FloorHeightSetting.GetReviceHeightFromFloor(bottomZ - drop, BaseFloorName);
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -515,8 +515,8 @@ namespace ValleLia.Entities.Architecture
 				ClearCachePurposeData();
 				Backup();
 				Cylinder cylinder = primitive;
-				double num = value - IntervalFromBottom;
-				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + num;
+				double deltaZ = value - IntervalFromBottom;
+				primitive.ShapeOfLower.Center.Z = cylinder.ShapeOfLower.Center.Z + deltaZ;
 			}
 		}
 
@@ -649,9 +649,9 @@ namespace ValleLia.Entities.Architecture
 		{
 			get
 			{
-				double num = SleeveNominalDiameterSize;
+				double nominalSize = SleeveNominalDiameterSize;
 				string text = "φ";
-				string result = num + text;
+				string result = nominalSize + text;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -2607,12 +2607,12 @@ namespace ValleLia.Entities.Architecture
 				return null;
 			}
 			Primitive primitive = this.primitive;
-			bool flag = false;
-			// The stored primitive is cloned before any change. The flag avoids cloning twice when
+			bool isCopy = false;
+			// The stored primitive is cloned before any change. The isCopy avoids cloning twice when
 			// the comparison and check modes both apply.
 			if (DrawingsComparison && primitive.Paint == PaintFlags.None)
 			{
-				flag = true;
+				isCopy = true;
 				primitive = primitive.Clone();
 				primitive.Paint = PaintFlags.Draw;
 			}
@@ -2621,7 +2621,7 @@ namespace ValleLia.Entities.Architecture
 			{
 				Point basePoint = BasePoint;
 				empty = GetDisplayCheckColor(basePoint);
-				if (!flag)
+				if (!isCopy)
 				{
 					primitive = primitive.Clone();
 				}
@@ -2747,21 +2747,21 @@ namespace ValleLia.Entities.Architecture
 				vector *= transformReverseMatrix;
 			}
 			Point anglePoint = vector + primitive.ShapeOfLower.Center;
-			double num = primitive.ShapeOfLower.GetAngle(anglePoint);
-			num = ValleLia.Math.Angle.Revise360(num);
-			double num2 = ValleLia.Math.Angle.Revise360(num + 180.0);
+			double ridgeAngle = primitive.ShapeOfLower.GetAngle(anglePoint);
+			ridgeAngle = ValleLia.Math.Angle.Revise360(ridgeAngle);
+			double oppositeAngle = ValleLia.Math.Angle.Revise360(ridgeAngle + 180.0);
 			// The angles are rounded because they become part of the search-point names through
 			// get_OnLineRidges.
-			num = Calc.Round(num);
-			num2 = Calc.Round(num2);
-			Point upperPoint = get_OnLineCircumOfUpper(num);
-			Point lowerPoint = get_OnLineCircumOfLower(num);
+			ridgeAngle = Calc.Round(ridgeAngle);
+			oppositeAngle = Calc.Round(oppositeAngle);
+			Point upperPoint = get_OnLineCircumOfUpper(ridgeAngle);
+			Point lowerPoint = get_OnLineCircumOfLower(ridgeAngle);
 			ValleLia.Math.Line ridge = new ValleLia.Math.Line(lowerPoint, upperPoint);
-			searchPoints.AddOnLine(PrmName.get_OnLineRidges(num), ridge, drawingSurface);
-			Point upperPoint2 = get_OnLineCircumOfUpper(num2);
-			Point lowerPoint2 = get_OnLineCircumOfLower(num2);
+			searchPoints.AddOnLine(PrmName.get_OnLineRidges(ridgeAngle), ridge, drawingSurface);
+			Point upperPoint2 = get_OnLineCircumOfUpper(oppositeAngle);
+			Point lowerPoint2 = get_OnLineCircumOfLower(oppositeAngle);
 			ValleLia.Math.Line ridge2 = new ValleLia.Math.Line(lowerPoint2, upperPoint2);
-			searchPoints.AddOnLine(PrmName.get_OnLineRidges(num2), ridge2, drawingSurface);
+			searchPoints.AddOnLine(PrmName.get_OnLineRidges(oppositeAngle), ridge2, drawingSurface);
 			GC.KeepAlive(this);
 			return searchPoints;
 		}
@@ -3114,20 +3114,20 @@ namespace ValleLia.Entities.Architecture
 			Box boundingBox = primitive.GetBoundingBox();
 			PointArray edges = boundingBox.GetEdges();
 			Point result = default(Point);
-			int num = 0;
+			int edgeIndex = 0;
 			if (0 < edges.Count)
 			{
 				do
 				{
-					Point edge = edges[num];
+					Point edge = edges[edgeIndex];
 					Point point = viewport.PointToPaper(edge);
-					if (num == 0 || result.Z < point.Z)
+					if (edgeIndex == 0 || result.Z < point.Z)
 					{
 						result = point;
 					}
-					num++;
+					edgeIndex++;
 				}
-				while (num < edges.Count);
+				while (edgeIndex < edges.Count);
 			}
 			GC.KeepAlive(this);
 			return result.Z;
@@ -3277,9 +3277,9 @@ namespace ValleLia.Entities.Architecture
 				{
 					// With the centre as anchor the drag value is half the length, so it is
 					// doubled. Each end then moves by half the change.
-					double num = arg.Value * 2.0;
+					double dragLength = arg.Value * 2.0;
 					double length = Length;
-					double aboveMinimumValue2 = Calc.GetAboveMinimumValue(false, length, num);
+					double aboveMinimumValue2 = Calc.GetAboveMinimumValue(false, length, dragLength);
 					if (IsVertical)
 					{
 						Point offset = Normal * ((aboveMinimumValue2 - Length) * 0.5);
@@ -3357,9 +3357,9 @@ namespace ValleLia.Entities.Architecture
 			// The loop runs from the end so RemoveAt does not shift indices not yet visited.
 			// Contained points are removed as they are checked. On the first point outside it
 			// returns false, and the points already checked stay removed.
-			for (int num = points.Count - 1; num >= 0; num--)
+			for (int pointIndex = points.Count - 1; pointIndex >= 0; pointIndex--)
 			{
-				Point point2 = points[num] * lineMatrix;
+				Point point2 = points[pointIndex] * lineMatrix;
 				double z = point2.Z;
 				if (shapeOfLower.Center.Z > z + epsilonEnvAuto || z - epsilonEnvAuto > Length + shapeOfLower.Center.Z)
 				{
@@ -3371,7 +3371,7 @@ namespace ValleLia.Entities.Architecture
 					GC.KeepAlive(this);
 					return false;
 				}
-				points.RemoveAt(num);
+				points.RemoveAt(pointIndex);
 			}
 			GC.KeepAlive(this);
 			return true;
@@ -3424,17 +3424,17 @@ namespace ValleLia.Entities.Architecture
 				Point externalBasePoint3 = ExternalBasePoint;
 				endPoint += externalBasePoint3;
 			}
-			int num;
+			int hit;
 			if (!box.Contains(point) && !box.Contains(startPoint) && !box.Contains(endPoint))
 			{
-				num = 0;
+				hit = 0;
 			}
 			else
 			{
-				num = 1;
+				hit = 1;
 			}
 			GC.KeepAlive(this);
-			return num != 0;
+			return hit != 0;
 		}
 
 		/// <summary>
@@ -3459,15 +3459,15 @@ namespace ValleLia.Entities.Architecture
 					circle.Move(externalBasePoint);
 				}
 				ValleLia.Math.Line line = new ValleLia.Math.Line(s, e);
-				double num = line.Distance(circle.Center);
-				if (!(num > circle.Radius))
+				double distance = line.Distance(circle.Center);
+				if (!(distance > circle.Radius))
 				{
 					Point routeVector = e - s;
 					Point point = routeVector.UnitVector();
-					double num2 = ValleLia.Math.Angle.ReviseHalf(circle.Normal.Angle(point));
+					double axisAngle = ValleLia.Math.Angle.ReviseHalf(circle.Normal.Angle(point));
 					// ReviseHalf folds the angle so a route running either way along the axis is
 					// accepted.
-					if (!(System.Math.Abs(num2) > 60.1))
+					if (!(System.Math.Abs(axisAngle) > 60.1))
 					{
 						Point point2 = Plane.Project(circle.Center, circle.Normal, s, point);
 						if (ValleLia.Math.Line.IsOnLine(s, e, point2))
@@ -3585,9 +3585,9 @@ namespace ValleLia.Entities.Architecture
 		public override string GetExpSelItem()
 		{
 			string text = "\\";
-			string text2 = EntityType + "\\" + SleeveType.ToString() + text + SleeveNominalDiameterSize;
+			string item = EntityType + "\\" + SleeveType.ToString() + text + SleeveNominalDiameterSize;
 			GC.KeepAlive(this);
-			return text2;
+			return item;
 		}
 
 		public override string GetExpSelItemPurposeKind()
@@ -3795,8 +3795,8 @@ namespace ValleLia.Entities.Architecture
 
 		private void UpdateSleeveNominalDiameterSize(SleeveTypeCylinder type)
 		{
-			double num = sleeveNominalDiameterSize;
-			SleeveNominalDiameterSize = Application.SleeveOuterDiameterSettings.GetNominalDiameter(type, num);
+			double currentSize = sleeveNominalDiameterSize;
+			SleeveNominalDiameterSize = Application.SleeveOuterDiameterSettings.GetNominalDiameter(type, currentSize);
 			GC.KeepAlive(this);
 		}
 
