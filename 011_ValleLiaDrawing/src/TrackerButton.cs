@@ -79,8 +79,8 @@ namespace ValleLia.Drawing
 			}
 
 			var location = GetLocation(drawingPanel);
-			double num = point.Y - location.Y;
-			var vector = new ValleLia.Math.Point(point.X - location.X, num, 0);
+			double dy = point.Y - location.Y;
+			var vector = new ValleLia.Math.Point(point.X - location.X, dy, 0);
 			// The mouse offset is turned by Angle, undoing the -Angle turn in Draw, so the test
 			// runs against the unrotated rectangle.
 			vector.RotateZ(this.Angle);
@@ -89,17 +89,17 @@ namespace ValleLia.Drawing
 			var rectangle = GetRectangle(drawingPanel);
 			rectangle.X -= location.X;
 			rectangle.Y -= location.Y;
-			bool flag2 = rectangle.Contains(point);
-			return flag2;
+			bool inside = rectangle.Contains(point);
+			return inside;
 		}
 
 		public override void MouseMove(DrawingPanel drawingPanel, Point mousePoint)
 		{
-			bool flag = Contains(drawingPanel, mousePoint);
+			bool hover = Contains(drawingPanel, mousePoint);
 
-			if (this.highlight != flag)
+			if (this.highlight != hover)
 			{
-				this.highlight = flag;
+				this.highlight = hover;
 				drawingPanel.Invalidate();
 			}
 
@@ -166,38 +166,38 @@ namespace ValleLia.Drawing
 			// The button is drawn around its location in local coordinates, and the caller's
 			// transform is restored at the end.
 			var matrix = new Matrix();
-			float num = location.Y;
-			matrix.Translate(location.X, num);
+			float locationY = location.Y;
+			matrix.Translate(location.X, locationY);
 			matrix.Rotate((float)(-this.Angle));
 			var transform = graphics.Transform.Clone();
 			graphics.MultiplyTransform(matrix);
 			Image highlightImage;
 			Image image;
 			Image image2;
-			int num2;
-			int num3;
-			int num4;
-			int num5;
-			int num6;
-			int num7;
-			int num8;
-			int num9;
-			int num10;
-			int num11;
-			int num12;
-			int num13;
-			int num14;
-			int num15;
-			int num16;
-			int num17;
-			int num18;
-			int num19;
-			int num20;
-			int num21;
-			int num22;
-			int num23;
-			int num24;
-			int num25;
+			int highlightX;
+			int imageX2;
+			int frameLeftPad;
+			int frameY;
+			int frameTopPad;
+			int highlightLeftPad;
+			int highlightWidth;
+			int highlightY;
+			int highlightTopPad;
+			int highlightHeight;
+			int imageX;
+			int imageLeftPad;
+			int imageWidth;
+			int imageY;
+			int imageTopPad;
+			int imageHeight;
+			int imageLeftPad2;
+			int frameLeftPad2;
+			int frameY2;
+			int frameTopPad2;
+			int imageWidth2;
+			int imageY2;
+			int imageTopPad2;
+			int imageHeight2;
 
 			if (this.highlight)
 			{
@@ -206,36 +206,36 @@ namespace ValleLia.Drawing
 				if (this.buttonType != ButtonType.None)
 				{
 					image2 = TrackerButton.GetButtonImage(this.buttonSize, true, graphics);
-					num6 = (rectangle.Height - image2.Height) / 2;
-					num5 = rectangle.Y + num6;
-					num4 = (rectangle.Width - image2.Width) / 2;
-					graphics.DrawImage(image2, rectangle.X + num4, num5);
+					frameTopPad = (rectangle.Height - image2.Height) / 2;
+					frameY = rectangle.Y + frameTopPad;
+					frameLeftPad = (rectangle.Width - image2.Width) / 2;
+					graphics.DrawImage(image2, rectangle.X + frameLeftPad, frameY);
 				}
 
 				// With no HighlightImage, the normal icon is used while hovering.
 				highlightImage = this.HighlightImage;
 				if (highlightImage != null)
 				{
-					num11 = highlightImage.Height;
-					num10 = (rectangle.Height - num11) / 2;
-					num9 = rectangle.Y + num10;
-					num8 = this.HighlightImage.Width;
-					num7 = (rectangle.Width - num8) / 2;
-					num2 = rectangle.X + num7;
-					graphics.DrawImage(this.HighlightImage, num2, num9);
+					highlightHeight = highlightImage.Height;
+					highlightTopPad = (rectangle.Height - highlightHeight) / 2;
+					highlightY = rectangle.Y + highlightTopPad;
+					highlightWidth = this.HighlightImage.Width;
+					highlightLeftPad = (rectangle.Width - highlightWidth) / 2;
+					highlightX = rectangle.X + highlightLeftPad;
+					graphics.DrawImage(this.HighlightImage, highlightX, highlightY);
 				}
 				else
 				{
 					image = this.image;
 					if (image != null)
 					{
-						num17 = image.Height;
-						num16 = (rectangle.Height - num17) / 2;
-						num15 = rectangle.Y + num16;
-						num14 = this.image.Width;
-						num13 = (rectangle.Width - num14) / 2;
-						num12 = rectangle.X + num13;
-						graphics.DrawImage(this.image, num12, num15);
+						imageHeight = image.Height;
+						imageTopPad = (rectangle.Height - imageHeight) / 2;
+						imageY = rectangle.Y + imageTopPad;
+						imageWidth = this.image.Width;
+						imageLeftPad = (rectangle.Width - imageWidth) / 2;
+						imageX = rectangle.X + imageLeftPad;
+						graphics.DrawImage(this.image, imageX, imageY);
 					}
 				}
 			}
@@ -244,22 +244,22 @@ namespace ValleLia.Drawing
 				if (this.buttonType == ButtonType.Normal)
 				{
 					var image3 = TrackerButton.GetButtonImage(this.buttonSize, false, graphics);
-					num21 = (rectangle.Height - image3.Height) / 2;
-					num20 = rectangle.Y + num21;
-					num19 = (rectangle.Width - image3.Width) / 2;
-					graphics.DrawImage(image3, rectangle.X + num19, num20);
+					frameTopPad2 = (rectangle.Height - image3.Height) / 2;
+					frameY2 = rectangle.Y + frameTopPad2;
+					frameLeftPad2 = (rectangle.Width - image3.Width) / 2;
+					graphics.DrawImage(image3, rectangle.X + frameLeftPad2, frameY2);
 				}
 
 				image = this.image;
 				if (image != null)
 				{
-					num25 = image.Height;
-					num24 = (rectangle.Height - num25) / 2;
-					num23 = rectangle.Y + num24;
-					num22 = this.image.Width;
-					num18 = (rectangle.Width - num22) / 2;
-					num3 = rectangle.X + num18;
-					graphics.DrawImage(this.image, num3, num23);
+					imageHeight2 = image.Height;
+					imageTopPad2 = (rectangle.Height - imageHeight2) / 2;
+					imageY2 = rectangle.Y + imageTopPad2;
+					imageWidth2 = this.image.Width;
+					imageLeftPad2 = (rectangle.Width - imageWidth2) / 2;
+					imageX2 = rectangle.X + imageLeftPad2;
+					graphics.DrawImage(this.image, imageX2, imageY2);
 				}
 			}
 
