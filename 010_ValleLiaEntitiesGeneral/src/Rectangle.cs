@@ -237,8 +237,8 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				primitive.HatchStyle = value;
 				// Choosing a new style resets the pitch to that style's own pitch, discarding any
 				// custom pitch.
-				float num = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
-				primitive.HatchPitch = num;
+				float stylePitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
+				primitive.HatchPitch = stylePitch;
 				GC.KeepAlive(this);
 			}
 		}
@@ -323,8 +323,8 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 			}
 			else
 			{
-				int num = 1;
-				result = num;
+				int defaultWidth = 1;
+				result = defaultWidth;
 			}
 			return (short)result;
 		}
@@ -471,9 +471,9 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		{
 			// Both sides are divided by 1000 before multiplying. Example: 2000 by 3000 gives 2 * 3
 			// = 6.
-			double num = Height / 1000.0;
-			double num2 = Width / 1000.0;
-			return num2 * num;
+			double heightM = Height / 1000.0;
+			double widthM = Width / 1000.0;
+			return widthM * heightM;
 		}
 	}
 
@@ -752,45 +752,45 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				stringCollection2.Add("MiddlePoint");
 				stringCollection2.Add("EndPoint");
 				string parameterName = StringConvert.GetParameterName(text);
-				double num;
-				double num2;
+				double startRatio;
+				double endRatio;
 				if (parameterName == "OnLineTop" || parameterName == "OnLineBottom")
 				{
-					num = StringConvert.GetParameterBracketToDouble(text, 0);
-					num2 = 1.0 - num;
+					startRatio = StringConvert.GetParameterBracketToDouble(text, 0);
+					endRatio = 1.0 - startRatio;
 					Math.Point vector = line.Vector;
 					Math.Point vector3 = Vector;
 					// When the piece is shorter than the edge, t is rescaled for the two ends the
-					// piece could sit at. Example: Width 100, piece length 60, t 0.5 gives num3 =
-					// 50, so num = 50/60 ≈ 0.833 if the piece starts at the edge start. num4 = 50
-					// - 40 = 10, so num2 = 10/60 ≈ 0.167 if the piece ends at the edge end.
+					// piece could sit at. Example: Width 100, piece length 60, t 0.5 gives startOffset =
+					// 50, so startRatio = 50/60 ≈ 0.833 if the piece starts at the edge start. endOffset = 50
+					// - 40 = 10, so endRatio = 10/60 ≈ 0.167 if the piece ends at the edge end.
 					if (vector3.IsParallel(vector) && !Calc.IsNearValue(Width, line.Length, 0.0001))
 					{
-						double num3 = Width * num;
-						num = num3 / line.Length;
-						double num4 = num3 - (Width - line.Length);
-						num2 = num4 / line.Length;
+						double startOffset = Width * startRatio;
+						startRatio = startOffset / line.Length;
+						double endOffset = startOffset - (Width - line.Length);
+						endRatio = endOffset / line.Length;
 					}
-					stringCollection2.Add($"OnLine{'['}{num}{']'}");
-					stringCollection2.Add($"OnLine{'['}{num2}{']'}");
+					stringCollection2.Add($"OnLine{'['}{startRatio}{']'}");
+					stringCollection2.Add($"OnLine{'['}{endRatio}{']'}");
 				}
 				else if (parameterName == "OnLineRight" || parameterName == "OnLineLeft")
 				{
-					num = StringConvert.GetParameterBracketToDouble(text, 0);
-					num2 = 1.0 - num;
+					startRatio = StringConvert.GetParameterBracketToDouble(text, 0);
+					endRatio = 1.0 - startRatio;
 					Math.Point vector2 = line.Vector;
 					Math.Point yVector = YVector;
 					// The same remapping as above, done against the short side (YVector and
 					// Height) for the left and right edges.
 					if (yVector.IsParallel(vector2) && !Calc.IsNearValue(Height, line.Length, 0.0001))
 					{
-						double num3 = Height * num;
-						num = num3 / line.Length;
-						double num4 = num3 - (Height - line.Length);
-						num2 = num4 / line.Length;
+						double startOffset2 = Height * startRatio;
+						startRatio = startOffset2 / line.Length;
+						double endOffset2 = startOffset2 - (Height - line.Length);
+						endRatio = endOffset2 / line.Length;
 					}
-					stringCollection2.Add($"OnLine{'['}{num}{']'}");
-					stringCollection2.Add($"OnLine{'['}{num2}{']'}");
+					stringCollection2.Add($"OnLine{'['}{startRatio}{']'}");
+					stringCollection2.Add($"OnLine{'['}{endRatio}{']'}");
 				}
 				foreach (string item in stringCollection2)
 				{
@@ -1031,13 +1031,13 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 		{
 			// Height and Width are reported rounded, matching the rounding applied when they are
 			// set.
-			double num = Calc.RoundEntity(Height);
-			value = num.ToString();
+			double roundedHeight = Calc.RoundEntity(Height);
+			value = roundedHeight.ToString();
 		}
 		else if (parameterName == "Width")
 		{
-			double num2 = Calc.RoundEntity(Width);
-			value = num2.ToString();
+			double roundedWidth = Calc.RoundEntity(Width);
+			value = roundedWidth.ToString();
 		}
 		else if (parameterName == "Area")
 		{
@@ -1750,20 +1750,20 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				// (-20), so BasePoint moves +20 along YVector and the bottom edge does not move.
 				// The centre shift uses the old Height, so it has to happen before Height is
 				// assigned.
-				double num = Calc.GetAboveMinimumValue(false, Height, value2);
+				double newHeight = Calc.GetAboveMinimumValue(false, Height, value2);
 				if (arg.Name == "TopPoint")
 				{
-					Math.Point vector3 = YVector * ((Height - num) * 0.5);
+					Math.Point vector3 = YVector * ((Height - newHeight) * 0.5);
 					Math.Point pt3 = BasePoint - vector3;
 					BasePoint = pt3;
 				}
 				else
 				{
-					Math.Point vector4 = YVector * ((Height - num) * 0.5);
+					Math.Point vector4 = YVector * ((Height - newHeight) * 0.5);
 					Math.Point pt4 = BasePoint + vector4;
 					BasePoint = pt4;
 				}
-				Height = num;
+				Height = newHeight;
 			}
 		}
 		else
@@ -1829,25 +1829,25 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 	/// <param name="arg">どの頂点を、何ミリメートル移動させるか情報が含まれます。</param>
 	public virtual void ModifyRectangleEdge(ModifyRectangleEdgeArg arg)
 	{
-		// The two sign factors give the dragged corner's direction along Vector (num2) and YVector
-		// (num). The opposite corner stays fixed while the dragged corner follows the handle; any
+		// The two sign factors give the dragged corner's direction along Vector (xSign) and YVector
+		// (ySign). The opposite corner stays fixed while the dragged corner follows the handle; any
 		// name other than the four corners returns without a backup.
-		double num;
-		double num2;
+		double ySign;
+		double xSign;
 		if (arg.Name == "LeftTopPoint")
 		{
-			num2 = -1.0;
-			num = 1.0;
+			xSign = -1.0;
+			ySign = 1.0;
 		}
 		else if (arg.Name == "LeftBottomPoint")
 		{
-			num2 = -1.0;
-			num = -1.0;
+			xSign = -1.0;
+			ySign = -1.0;
 		}
 		else if (arg.Name == "RightTopPoint")
 		{
-			num2 = 1.0;
-			num = 1.0;
+			xSign = 1.0;
+			ySign = 1.0;
 		}
 		else
 		{
@@ -1856,26 +1856,26 @@ public class Rectangle : CommonEntity, IMove, IRotate, IScale, IReverse, ICreate
 				GC.KeepAlive(this);
 				return;
 			}
-			num2 = 1.0;
-			num = -1.0;
+			xSign = 1.0;
+			ySign = -1.0;
 		}
 		Backup();
 		// XValue and YValue are signed offsets from the fixed corner. Multiplying by the sign
 		// makes them positive sizes when the drag stays on its own side. The 0.01 floor keeps a
 		// drag past the fixed corner from producing a zero or mirrored rectangle.
-		double value = arg.XValue * num2;
-		double value2 = arg.YValue * num;
+		double value = arg.XValue * xSign;
+		double value2 = arg.YValue * ySign;
 		value = System.Math.Max(value, 0.01);
 		value2 = System.Math.Max(value2, 0.01);
 		// The centre moves by half the size change, toward the dragged corner. Example:
-		// RightTopPoint, XValue 120, Width 100 gives num3 = (120 - 100) * 0.5 * 1 = 10, so the
+		// RightTopPoint, XValue 120, Width 100 gives shiftX = (120 - 100) * 0.5 * 1 = 10, so the
 		// centre moves 10 along Vector and the left edge stays put. For LeftTopPoint with XValue
-		// -120, value becomes 120 and num3 = -10, so the right edge stays put.
-		double num3 = (value - Width) * 0.5 * num2;
-		double num4 = (value2 - Height) * 0.5 * num;
-		Math.Point pt = YVector * num4 + Vector * num3;
+		// -120, value becomes 120 and shiftX = -10, so the right edge stays put.
+		double shiftX = (value - Width) * 0.5 * xSign;
+		double shiftY = (value2 - Height) * 0.5 * ySign;
+		Math.Point pt = YVector * shiftY + Vector * shiftX;
 		Math.Point pt2 = BasePoint + pt;
-		// The centre must be moved before Width and Height are set, because num3 and num4 were
+		// The centre must be moved before Width and Height are set, because shiftX and shiftY were
 		// computed from the old sizes.
 		BasePoint = pt2;
 		Width = value;
