@@ -633,19 +633,19 @@ namespace ValleLia.Entities.Architecture {
 				// SW 1 or 3 means the start end (S) is cut. First, any start-side vertex
 				// projecting behind S along −Normal resets S to the member's own start end.
 				if (sw == 1 || sw == 3) {
-					var flag = true;
+					var newStartCut = true;
 					var sideIndexList = this.primitive.GetSideIndexList(true);
 					for (int i = 0; i < sideIndexList.Length; i = i + 1) {
-						if (!flag)
+						if (!newStartCut)
 							break;
 						if (sideIndexList[i] >= 0) {
-							var num2 = sideIndexList[i];
-							if (num2 < edges.Count) {
-								var point = edges[num2];
-								var num3 = line.Project(point) - line.S;
-								var num4 = -this.primitive.Normal.ComponentsOfVector(num3);
-								if (num4 < 0.0) {
-									flag = false;
+							var edgeIndex = sideIndexList[i];
+							if (edgeIndex < edges.Count) {
+								var point = edges[edgeIndex];
+								var offset = line.Project(point) - line.S;
+								var axial = -this.primitive.Normal.ComponentsOfVector(offset);
+								if (axial < 0.0) {
+									newStartCut = false;
 									var priminative2 = this.primitive;
 									var vector = priminative2.Normal * (priminative2.Depth * 0.5);
 									var s = this.primitive.BasePoint - vector;
@@ -658,19 +658,19 @@ namespace ValleLia.Entities.Architecture {
 					// When no vertex lies behind the cut, the clone loses its start-end cut type
 					// and angle, and S is pulled back to cover the end-side vertices that project
 					// behind it.
-					if (flag) {
+					if (newStartCut) {
 						priminative.CutTypeOfLower = PIT.None;
 						priminative.CutAngleOfLower = 0.0;
 						var sideIndexList2 = this.primitive.GetSideIndexList(false);
 						for (int j = 0; j < sideIndexList2.Length; j = j + 1) {
 							if (sideIndexList2[j] >= 0) {
-								var num5 = sideIndexList2[j];
-								if (num5 < edges.Count) {
-									var point2 = edges[num5];
+								var edgeIndex2 = sideIndexList2[j];
+								if (edgeIndex2 < edges.Count) {
+									var point2 = edges[edgeIndex2];
 									var point3 = line.Project(point2);
-									var num6 = point3 - line.S;
-									var num7 = this.primitive.Normal.ComponentsOfVector(num6);
-									if (num7 < 0.0) {
+									var offset2 = point3 - line.S;
+									var axial2 = this.primitive.Normal.ComponentsOfVector(offset2);
+									if (axial2 < 0.0) {
 										line.S = point3;
 									}
 								}
@@ -682,19 +682,19 @@ namespace ValleLia.Entities.Architecture {
 				// SW 2 or 3 means the end (E) is cut. The same two passes are mirrored using
 				// +Normal and the other side-index list.
 				if (sw2 == 2 || sw2 == 3) {
-					var flag2 = true;
+					var newEndCut = true;
 					var sideIndexList3 = this.primitive.GetSideIndexList(false);
 					for (int l = 0; l < sideIndexList3.Length; l = l + 1) {
-						if (!flag2)
+						if (!newEndCut)
 							break;
 						if (sideIndexList3[l] >= 0) {
-							var num9 = sideIndexList3[l];
-							if (num9 < edges.Count) {
-								var point4 = edges[num9];
-								var num10 = line.Project(point4) - line.E;
-								var num11 = this.primitive.Normal.ComponentsOfVector(num10);
-								if (num11 < 0.0) {
-									flag2 = false;
+							var edgeIndex3 = sideIndexList3[l];
+							if (edgeIndex3 < edges.Count) {
+								var point4 = edges[edgeIndex3];
+								var offset3 = line.Project(point4) - line.E;
+								var axial3 = this.primitive.Normal.ComponentsOfVector(offset3);
+								if (axial3 < 0.0) {
+									newEndCut = false;
 									var priminative3 = this.primitive;
 									var vector2 = priminative3.Normal * (priminative3.Depth * 0.5);
 									var e = this.primitive.BasePoint + vector2;
@@ -704,19 +704,19 @@ namespace ValleLia.Entities.Architecture {
 							}
 						}
 					}
-					if (flag2) {
+					if (newEndCut) {
 						priminative.CutTypeOfUpper = PIT.None;
 						priminative.CutAngleOfUpper = 0.0;
 						var sideIndexList4 = this.primitive.GetSideIndexList(true);
 						for (int m = 0; m < sideIndexList4.Length; m = m + 1) {
 							if (sideIndexList4[m] >= 0) {
-								var num12 = sideIndexList4[m];
-								if (num12 < edges.Count) {
-									var point5 = edges[num12];
+								var edgeIndex4 = sideIndexList4[m];
+								if (edgeIndex4 < edges.Count) {
+									var point5 = edges[edgeIndex4];
 									var point6 = line.Project(point5);
-									var num13 = point6 - line.E;
-									var num14 = -this.primitive.Normal.ComponentsOfVector(num13);
-									if (num14 < 0.0) {
+									var offset4 = point6 - line.E;
+									var axial4 = -this.primitive.Normal.ComponentsOfVector(offset4);
+									if (axial4 < 0.0) {
 										line.E = point6;
 									}
 								}
@@ -1647,16 +1647,16 @@ namespace ValleLia.Entities.Architecture {
 				}
 			}
 			// HeightA must be at least twice the lip. Example: lip 10 requires HeightA ≥ 20.
-			double num = this.HeightLip * 2;
-			if (this.HeightA < num) {
+			double minHeightA = this.HeightLip * 2;
+			if (this.HeightA < minHeightA) {
 				result = false;
 				if (errs != null) {
 					errs.Add("サイズHとサイズCの関係は、サイズHがサイズCの二倍以上である必要があります");
 				}
 			}
 			// HeightB must be at least twice the thickness. Example: t 0.5 requires HeightB ≥ 1.0.
-			double num2 = this.Thickness * 2.0;
-			if (this.HeightB < num2) {
+			double minHeightB = this.Thickness * 2.0;
+			if (this.HeightB < minHeightB) {
 				result = false;
 				if (errs != null) {
 					errs.Add("サイズAとサイズtの関係は、サイズAがサイズtの二倍以上である必要があります");
@@ -2147,10 +2147,10 @@ namespace ValleLia.Entities.Architecture {
 			if (!arg.MeasureMoveRectangle(ref rectangle, point, point2))
 				return false;
 			var thickness = Thickness;
-			var num = thickness * 2.0;
+			var minHeight = thickness * 2.0;
 			// The height is kept at no less than twice the thickness, the same rule as
 			// CheckParameters.
-			if (rectangle.Height < num)
+			if (rectangle.Height < minHeight)
 				rectangle.Height = Thickness * 2.0;
 			Depth = rectangle.Width;
 			HeightB = rectangle.Height;
@@ -2175,8 +2175,8 @@ namespace ValleLia.Entities.Architecture {
 				// A center-based drag grows both ends, so the length changes by twice the value.
 				// Example: 50 adds 100.
 				if (arg.basePointIsCenter) {
-					var num = arg.Value * 2.0;
-					var depth = this.Depth + num;
+					var lengthChange = arg.Value * 2.0;
+					var depth = this.Depth + lengthChange;
 					// The primitive's length is set first so that GetMinSteelLength measures the
 					// new shape. A negative minimum is then added back to the length.
 					primitive.Depth = depth;
@@ -2265,12 +2265,12 @@ namespace ValleLia.Entities.Architecture {
 			// Only the move component along the member's axis counts. It is negated for the start
 			// end so that dragging outward lengthens the member.
 			var value = arg.MoveVector.ComponentsOfVector(vector2);
-			double num;
+			double moveAlong;
 			if (startPointFlag)
-				num = -value;
+				moveAlong = -value;
 			else
-				num = value;
-			var depth = Depth + num;
+				moveAlong = value;
+			var depth = Depth + moveAlong;
 			var edgeLength = this.GetEdgeLength();
 			// The length never drops below GetEdgeLength, the length the end cuts take up.
 			if (depth < edgeLength) {
