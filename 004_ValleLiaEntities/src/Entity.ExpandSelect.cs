@@ -38,8 +38,8 @@ public abstract partial class Entity : DbEntity
             {
                 return false;
             }
-            string[] array2 = info.SharedViewportNames;
-            if (array2 == null || array2.Length == 0)
+            string[] infoNames = info.SharedViewportNames;
+            if (infoNames == null || infoNames.Length == 0)
             {
                 return false;
             }
@@ -50,10 +50,10 @@ public abstract partial class Entity : DbEntity
             {
                 string text = array[i];
                 string[] sharedViewportNames = info.SharedViewportNames;
-                for (int num = 0; num < sharedViewportNames.Length; num++)
+                for (int nameIndex = 0; nameIndex < sharedViewportNames.Length; nameIndex++)
                 {
-                    string text2 = sharedViewportNames[num];
-                    if (text == text2)
+                    string sharedName = sharedViewportNames[nameIndex];
+                    if (text == sharedName)
                     {
                         found = true;
                         break;
@@ -77,9 +77,9 @@ public abstract partial class Entity : DbEntity
         }
         if (info.EnableColor)
         {
-            short num2 = info.Color;
+            short keyColor = info.Color;
             bool isByLayer = false;
-            if (num2 != GetExpSelPenColor(ref isByLayer))
+            if (keyColor != GetExpSelPenColor(ref isByLayer))
             {
                 return false;
             }
@@ -187,11 +187,11 @@ public abstract partial class Entity : DbEntity
             Colors.ToLab(red, green, blue, ref LStar, ref aStar, ref bStar);
             // This is the Euclidean distance in L*a*b* space from the key colour. For example, a
             // difference of (3, 4, 0) gives a distance of 5.
-            double num3 = System.Math.Pow(LStar - info.NearBaseCGColor_L, 2.0) + System.Math.Pow(aStar - info.NearBaseCGColor_a, 2.0) + System.Math.Pow(bStar - info.NearBaseCGColor_b, 2.0);
-            num3 = System.Math.Sqrt(num3);
+            double colorDistance = System.Math.Pow(LStar - info.NearBaseCGColor_L, 2.0) + System.Math.Pow(aStar - info.NearBaseCGColor_a, 2.0) + System.Math.Pow(bStar - info.NearBaseCGColor_b, 2.0);
+            colorDistance = System.Math.Sqrt(colorDistance);
             // A distance of 200 or more is a mismatch, and exactly 200 already fails. The same 200
             // limit is passed to GetNearIndexes for indexed pen colours.
-            if (num3 >= 200.0)
+            if (colorDistance >= 200.0)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -250,14 +250,14 @@ public abstract partial class Entity : DbEntity
             {
                 list.Add("未設定");
             }
-            bool flag = false;
+            bool roomMatch = false;
             foreach (string item in list)
             {
-                // The entity matches if any of its rooms is in the key list. The flag never resets
+                // The entity matches if any of its rooms is in the key list. The roomMatch never resets
                 // once set.
-                flag = (info.RoomNameList.Contains(item) ? true : flag);
+                roomMatch = (info.RoomNameList.Contains(item) ? true : roomMatch);
             }
-            if (!flag)
+            if (!roomMatch)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -268,25 +268,25 @@ public abstract partial class Entity : DbEntity
             bool noneContinue4 = false;
             // Zones follow the same rule as rooms, with the zone type chosen by the caller instead
             // of the fixed room key.
-            List<string> list2 = GetDependOnZoneList(info.ZoneType, true, ref noneContinue4);
-            if (list2 == null)
+            List<string> zones = GetDependOnZoneList(info.ZoneType, true, ref noneContinue4);
+            if (zones == null)
             {
                 if (!noneContinue4)
                 {
                     return false;
                 }
-                list2 = new List<string>();
+                zones = new List<string>();
             }
             if (noneContinue4)
             {
-                list2.Add("未設定");
+                zones.Add("未設定");
             }
-            bool flag2 = false;
-            foreach (string item2 in list2)
+            bool zoneMatch = false;
+            foreach (string item2 in zones)
             {
-                flag2 = (info.ZoneValueList.Contains(item2) ? true : flag2);
+                zoneMatch = (info.ZoneValueList.Contains(item2) ? true : zoneMatch);
             }
-            if (!flag2)
+            if (!zoneMatch)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -294,29 +294,29 @@ public abstract partial class Entity : DbEntity
         }
         if (info.EnableEntityTree)
         {
-            List<string> list2;
+            List<string> folderPath;
             // An entity inside an external reference is looked up in the parent document's entity
             // tree, keyed by the reference ID. A local entity uses its own document with ID 0.
             if (ExternalID != 0)
             {
-                list2 = base.Database.ParentDatabase.Document.GetEntityTreeFolderPathByEntityID((int)ExternalID, (int)base.ID);
+                folderPath = base.Database.ParentDatabase.Document.GetEntityTreeFolderPathByEntityID((int)ExternalID, (int)base.ID);
             }
             else
             {
-                list2 = base.Database.Document.GetEntityTreeFolderPathByEntityID(0, (int)base.ID) ?? new List<string>();
+                folderPath = base.Database.Document.GetEntityTreeFolderPathByEntityID(0, (int)base.ID) ?? new List<string>();
             }
             // An entity that is in no tree folder never matches, whichever folders are selected.
-            if (list2 == null || list2.Count == 0)
+            if (folderPath == null || folderPath.Count == 0)
             {
                 GC.KeepAlive(this);
                 return false;
             }
-            bool flag3 = false;
-            foreach (string item3 in list2)
+            bool folderMatch = false;
+            foreach (string item3 in folderPath)
             {
-                flag3 = (info.EntityTreeNameList.Contains(item3) ? true : flag3);
+                folderMatch = (info.EntityTreeNameList.Contains(item3) ? true : folderMatch);
             }
-            if (!flag3)
+            if (!folderMatch)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -356,9 +356,9 @@ public abstract partial class Entity : DbEntity
         {
             // Measure entities never match non-measure entities on text size, because they are
             // compared only with each other.
-            int num4 = ((info.EntityType == "General.Measure.Measure" || info.EntityType == "General.AngleMeasure.AngleMeasure") ? 1 : 0);
-            int num5 = ((EntityType == "General.Measure.Measure" || EntityType == "General.AngleMeasure.AngleMeasure") ? 1 : 0);
-            if (num4 != num5)
+            int keyIsMeasure = ((info.EntityType == "General.Measure.Measure" || info.EntityType == "General.AngleMeasure.AngleMeasure") ? 1 : 0);
+            int isMeasure = ((EntityType == "General.Measure.Measure" || EntityType == "General.AngleMeasure.AngleMeasure") ? 1 : 0);
+            if (keyIsMeasure != isMeasure)
             {
                 GC.KeepAlive(this);
                 return false;
@@ -893,8 +893,8 @@ public abstract partial class Entity : DbEntity
         string parameter = null;
         if (GetParameter("PenColor", ref parameter))
         {
-            short num = StringConvert.ToInt16(parameter);
-            if (num == 0)
+            short colorNo = StringConvert.ToInt16(parameter);
+            if (colorNo == 0)
             {
                 Layer layer = base.Database.Layers.FindLayer(LayerID);
                 if (layer == null)
@@ -902,16 +902,16 @@ public abstract partial class Entity : DbEntity
                     GC.KeepAlive(this);
                     return result;
                 }
-                num = layer.PenColor;
+                colorNo = layer.PenColor;
                 isByLayer = true;
-                if (num == 0)
+                if (colorNo == 0)
                 {
                     GC.KeepAlive(this);
                     return result;
                 }
             }
-            result.Add(num);
-            foreach (int nearIndex in base.Database.Colors.GetNearIndexes(num, 200.0))
+            result.Add(colorNo);
+            foreach (int nearIndex in base.Database.Colors.GetNearIndexes(colorNo, 200.0))
             {
                 short item = (short)nearIndex;
                 if (!result.Contains(item))
@@ -931,33 +931,33 @@ public abstract partial class Entity : DbEntity
     /// </summary>
     public virtual uint GetExpSelCGColor(ref bool isByLayer)
     {
-        uint num = 0u;
+        uint color = 0u;
         isByLayer = false;
         string parameter = null;
         if (GetParameter("CGColor", ref parameter))
         {
-            num = StringConvert.ToUInt32(parameter);
-            if (num == 0)
+            color = StringConvert.ToUInt32(parameter);
+            if (color == 0)
             {
                 Layer layer = base.Database.Layers.FindLayer(LayerID);
                 if (layer != null)
                 {
                     isByLayer = true;
-                    uint num2 = layer.CGColor;
-                    if (num2 == 0)
+                    uint layerColor = layer.CGColor;
+                    if (layerColor == 0)
                     {
                         int penColor = layer.PenColor;
-                        num = ((!Application.ColorSettings.ShadingColors.IsEnableIndex(penColor)) ? ((uint)Application.ColorSettings.ShadingColors[1].Color.ToArgb()) : ((uint)Application.ColorSettings.ShadingColors[layer.PenColor].Color.ToArgb()));
+                        color = ((!Application.ColorSettings.ShadingColors.IsEnableIndex(penColor)) ? ((uint)Application.ColorSettings.ShadingColors[1].Color.ToArgb()) : ((uint)Application.ColorSettings.ShadingColors[layer.PenColor].Color.ToArgb()));
                     }
                     else
                     {
-                        num = num2;
+                        color = layerColor;
                     }
                 }
             }
         }
         GC.KeepAlive(this);
-        return num;
+        return color;
     }
 
     /// <summary>
@@ -1212,8 +1212,8 @@ public abstract partial class Entity : DbEntity
         // An entity without an enabled, non-empty base floor is drawn on every floor.
         if (EnabledBaseFloor && !string.IsNullOrEmpty(BaseFloor))
         {
-            uint num = layerID;
-            if (!viewport.IsDisplayFloor(ExternalID, num, BaseFloor))
+            uint currentLayerId = layerID;
+            if (!viewport.IsDisplayFloor(ExternalID, currentLayerId, BaseFloor))
             {
                 GC.KeepAlive(this);
                 return false;
