@@ -46,8 +46,8 @@ namespace ValleLia.Entities.General
 			set
 			{
 				ValleLia.Primitives.Points points = this.primitive;
-				short num = points.PenColor;
-				if (num != value)
+				short oldPenColor = points.PenColor;
+				if (oldPenColor != value)
 				{
 					base.Backup();
 					points.PenColor = value;
@@ -64,8 +64,8 @@ namespace ValleLia.Entities.General
 			set
 			{
 				ValleLia.Primitives.Points points = this.primitive;
-				short num = points.PenWidth;
-				if (num != value)
+				short oldPenWidth = points.PenWidth;
+				if (oldPenWidth != value)
 				{
 					base.Backup();
 					points.PenWidth = value;
@@ -82,8 +82,8 @@ namespace ValleLia.Entities.General
 			set
 			{
 				ValleLia.Primitives.Points points = this.primitive;
-				short num = points.PenPattern;
-				if (num != value)
+				short oldPenPattern = points.PenPattern;
+				if (oldPenPattern != value)
 				{
 					base.Backup();
 					points.PenPattern = value;
@@ -99,8 +99,8 @@ namespace ValleLia.Entities.General
 			}
 			set
 			{
-				uint num = this.cgColor;
-				if (num != value)
+				uint oldCgColor = this.cgColor;
+				if (oldCgColor != value)
 				{
 					base.Backup();
 					this.cgColor = value;
@@ -181,44 +181,44 @@ namespace ValleLia.Entities.General
 			ValleLia.Math.Point point = range.get_Edge(0) * matrix;
 			ValleLia.Math.Point point2 = range.get_Edge(2) * matrix;
 			List<ValleLia.Math.Point> list = new List<ValleLia.Math.Point>();
-			bool flag = false;
+			bool anyDropped = false;
 			// The loop walks backwards from the last index, so the kept list holds the points in
 			// reverse order.
-			int num = this.Count - 1;
-			if (num >= 0)
+			int pointIndex = this.Count - 1;
+			if (pointIndex >= 0)
 			{
 				double x = point.X;
 				do
 				{
 					ValleLia.Primitives.Points points = this.primitive;
-					ValleLia.Math.Point point3 = points.GetPoint(num);
+					ValleLia.Math.Point point3 = points.GetPoint(pointIndex);
 					ValleLia.Math.Point point4 = point3 * matrix;
 					// With inside true, points outside the range are kept; with inside false,
 					// points inside are kept. Every other point is dropped and sets the flag.
-					bool flag2 = !inside;
+					bool keepIfInside = !inside;
 					double x2 = point4.X;
-					int num2 = 0;
+					int insideRange = 0;
 					if (x > x2)
 					{
 						double y = point4.Y;
 						if (point.Y > y && point2.X < x2 && point2.Y < y)
 						{
-							num2 = 1;
+							insideRange = 1;
 						}
 					}
-					// Keeps the point when its inside state matches flag2, e.g. inside=true and
+					// Keeps the point when its inside state matches keepIfInside, e.g. inside=true and
 					// the point is outside, so both sides are false.
-					if (flag2 == (num2 != 0))
+					if (keepIfInside == (insideRange != 0))
 					{
 						list.Add(point3);
 					}
 					else
 					{
-						flag = true;
+						anyDropped = true;
 					}
-					num--;
+					pointIndex--;
 				}
-				while (num >= 0);
+				while (pointIndex >= 0);
 			}
 			// Nothing survives, so the whole entity counts as removed and no copy is made.
 			if (list.Count == 0)
@@ -227,7 +227,7 @@ namespace ValleLia.Entities.General
 				return true;
 			}
 			// The copy is made only when some points are kept and some dropped.
-			if (list.Count > 0 && flag)
+			if (list.Count > 0 && anyDropped)
 			{
 				// The copy starts as a clone of this entity, keeping its pens and settings; only
 				// its point list is swapped for the kept points.
@@ -258,8 +258,8 @@ namespace ValleLia.Entities.General
 		private ValleLia.Math.Rectangle.ContainsRes ContainRange(ValleLia.Math.Rectangle rect)
 		{
 			ValleLia.Math.Rectangle.ContainsRes result = ValleLia.Math.Rectangle.ContainsRes.NonIntersect;
-			int num = 0;
-			int num2 = 0;
+			int containedCount = 0;
+			int touchingCount = 0;
 			int i = 0;
 			if (0 < this.Count)
 			{
@@ -271,13 +271,13 @@ namespace ValleLia.Entities.General
 					ValleLia.Math.Rectangle.ContainsRes containsRes = rect.Intersect3D(point, passPoints);
 					if (containsRes == ValleLia.Math.Rectangle.ContainsRes.Intersect)
 					{
-						num2++;
+						touchingCount++;
 					}
 					else
 					{
 						if (containsRes == ValleLia.Math.Rectangle.ContainsRes.Contains)
 						{
-							num++;
+							containedCount++;
 						}
 					}
 					i++;
@@ -286,15 +286,15 @@ namespace ValleLia.Entities.General
 			}
 			// The Count > 0 check keeps an empty entity from counting as contained, since 0 == 0
 			// would otherwise be true.
-			if (this.Count > 0 && num == this.Count)
+			if (this.Count > 0 && containedCount == this.Count)
 			{
 				result = ValleLia.Math.Rectangle.ContainsRes.Contains;
 			}
 			else
 			{
-				if (num2 <= 0 && num <= 0)
+				if (touchingCount <= 0 && containedCount <= 0)
 				{
-					if (num == 0 && num2 == 0)
+					if (containedCount == 0 && touchingCount == 0)
 					{
 						result = ValleLia.Math.Rectangle.ContainsRes.NonIntersect;
 					}
@@ -488,23 +488,23 @@ namespace ValleLia.Entities.General
 			}
 			else if (name == "PenColor")
 			{
-				short num4 = this.PenColor;
-				value = num4.ToString();
+				short colorValue = this.PenColor;
+				value = colorValue.ToString();
 			}
 			else if (name == "PenWidth")
 			{
-				short num3 = this.PenWidth;
-				value = num3.ToString();
+				short widthValue = this.PenWidth;
+				value = widthValue.ToString();
 			}
 			else if (name == "PenPattern")
 			{
-				short num2 = this.PenPattern;
-				value = num2.ToString();
+				short patternValue = this.PenPattern;
+				value = patternValue.ToString();
 			}
 			else if (name == "CGColor")
 			{
-				uint num = this.CGColor;
-				value = num.ToString();
+				uint cgColorValue = this.CGColor;
+				value = cgColorValue.ToString();
 			}
 			else if (name == "BasePoint")
 			{
@@ -551,20 +551,20 @@ namespace ValleLia.Entities.General
 			{
 				// The value is parsed as unsigned 16-bit and then cast, so inputs from 32768 to
 				// 65535 wrap to negative shorts; for example, 65535 becomes -1.
-				ushort num3 = StringConvert.ToUInt16(value);
-				short penColor = (short)num3;
+				ushort rawColor = StringConvert.ToUInt16(value);
+				short penColor = (short)rawColor;
 				this.PenColor = penColor;
 			}
 			else if (name == "PenWidth")
 			{
-				ushort num2 = StringConvert.ToUInt16(value);
-				short penWidth = (short)num2;
+				ushort rawWidth = StringConvert.ToUInt16(value);
+				short penWidth = (short)rawWidth;
 				this.PenWidth = penWidth;
 			}
 			else if (name == "PenPattern")
 			{
-				ushort num = StringConvert.ToUInt16(value);
-				short penPattern = (short)num;
+				ushort rawPattern = StringConvert.ToUInt16(value);
+				short penPattern = (short)rawPattern;
 				this.PenPattern = penPattern;
 			}
 			else if (name == "CGColor")
@@ -700,9 +700,9 @@ namespace ValleLia.Entities.General
 		public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
 		{
 			SearchPoints searchPoints = new SearchPoints();
-			int num = this.Count;
+			int pointCount = this.Count;
 			int i = 0;
-			if (0 < num)
+			if (0 < pointCount)
 			{
 				do
 				{
@@ -710,7 +710,7 @@ namespace ValleLia.Entities.General
 					searchPoints.AddPoint(PrmName.get_PassPoints(i), point, drawingSurface);
 					i++;
 				}
-				while (i < num);
+				while (i < pointCount);
 			}
 			GC.KeepAlive(this);
 			return searchPoints;
@@ -820,9 +820,9 @@ namespace ValleLia.Entities.General
 				GC.KeepAlive(this);
 				return false;
 			}
-			uint num = this.cgColor;
-			uint num2 = points.cgColor;
-			if (num != num2)
+			uint thisColor = this.cgColor;
+			uint otherColor = points.cgColor;
+			if (thisColor != otherColor)
 			{
 				return false;
 			}
