@@ -2608,7 +2608,7 @@ namespace ValleLia.Entities.Architecture
 			}
 			Primitive primitive = this.primitive;
 			bool isCopy = false;
-			// The stored primitive is cloned before any change. The isCopy avoids cloning twice when
+			// The stored primitive is cloned before any change. The flag avoids cloning twice when
 			// the comparison and check modes both apply.
 			if (DrawingsComparison && primitive.Paint == PaintFlags.None)
 			{

@@ -253,7 +253,7 @@ public abstract partial class Entity : DbEntity
             bool roomMatch = false;
             foreach (string item in list)
             {
-                // The entity matches if any of its rooms is in the key list. The roomMatch never resets
+                // The entity matches if any of its rooms is in the key list. The flag never resets
                 // once set.
                 roomMatch = (info.RoomNameList.Contains(item) ? true : roomMatch);
             }
