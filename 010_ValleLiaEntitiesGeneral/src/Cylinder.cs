@@ -189,8 +189,8 @@ namespace ValleLia.Entities.General
                 {
                     Backup();
                     primitive.HatchStyle = value;
-                    float num = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
-                    primitive.HatchPitch = num;
+                    float stylePitch = Application.HatchStyles.GetHatchPitch(primitive.HatchStyle);
+                    primitive.HatchPitch = stylePitch;
                     GC.KeepAlive(this);
                 }
             }
@@ -200,20 +200,20 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                short num = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
+                short styleType = Application.HatchStyles.GetHatchStyleType(primitive.HatchStyle);
                 GC.KeepAlive(this);
-                return num;
+                return styleType;
             }
             // The requested type is mapped to the nearest style ID for the current pitch. The
             // pitch is reset to the default only when a real style is set and the stored pitch is
             // below the 0.1 minimum.
             set
             {
-                short num = Application.HatchStyles.GetNearID(value, HatchPitch);
-                if (primitive.HatchStyle != num)
+                short nearId = Application.HatchStyles.GetNearID(value, HatchPitch);
+                if (primitive.HatchStyle != nearId)
                 {
                     Backup();
-                    primitive.HatchStyle = num;
+                    primitive.HatchStyle = nearId;
                     Primitives.Cylinder obj = primitive;
                     short hatchStyle = obj.HatchStyle;
                     if ((hatchStyle > 0) && (obj.HatchPitch < 0.1f))
@@ -263,8 +263,8 @@ namespace ValleLia.Entities.General
                 short hatchWidth = primitive.HatchWidth;
                 // A stored width of 0 is reported as 1, and the setter refuses 0, so 1 is the
                 // effective minimum.
-                int num = hatchWidth == 0 ? 1 : hatchWidth;
-                return (short)num;
+                int shownWidth = hatchWidth == 0 ? 1 : hatchWidth;
+                return (short)shownWidth;
             }
             set
             {
@@ -495,8 +495,8 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                double num = Radius / 1000.0;
-                return num * num * System.Math.PI;
+                double radiusM = Radius / 1000.0;
+                return radiusM * radiusM * System.Math.PI;
             }
         }
 
@@ -508,8 +508,8 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                double num = Depth / 1000.0;
-                return Area * num;
+                double depthM = Depth / 1000.0;
+                return Area * depthM;
             }
         }
 
@@ -929,8 +929,8 @@ namespace ValleLia.Entities.General
                     // so a value near 0 means the axis lies in the screen plane and the silhouette
                     // sides can be seen. A cylinder viewed end-on, with a value beyond plus or
                     // minus 45, takes no radius stretch.
-                    double num = (90.0 - normal.Angle(point));
-                    if ((num > -45.0) && (num < 45.0))
+                    double angleToScreen = (90.0 - normal.Angle(point));
+                    if ((angleToScreen > -45.0) && (angleToScreen < 45.0))
                     {
                         // Both ends of one ridge line, the lower and upper points on the same
                         // side, must be inside for that side to be dragged.
@@ -979,12 +979,12 @@ namespace ValleLia.Entities.General
                                 Math.Point point = solid[3];
                                 Math.Point point2 = solid[1] - point;
                                 Math.Point unitVector = point2.UnitVector();
-                                double num = arg.GetStretchValue(unitVector) * 0.5;
+                                double radiusChange = arg.GetStretchValue(unitVector) * 0.5;
                                 if (current == 1)
                                 {
-                                    num = (0.0 - num);
+                                    radiusChange = (0.0 - radiusChange);
                                 }
-                                double radius = Radius + num;
+                                double radius = Radius + radiusChange;
                                 // A radius that would fall below 0.01 deletes the entity instead
                                 // of storing a degenerate circle. The loop then returns, so any
                                 // remaining types are not applied.
@@ -1021,10 +1021,10 @@ namespace ValleLia.Entities.General
                                 {
                                     value = (0.0 - value);
                                 }
-                                double num2 = Depth + value;
+                                double newDepth = Depth + value;
                                 // As with the radius, a depth below 0.01 deletes the entity and
                                 // stops processing the remaining types.
-                                if (num2 < 0.01)
+                                if (newDepth < 0.01)
                                 {
                                     Delete();
                                     GC.KeepAlive(this);
@@ -1035,12 +1035,12 @@ namespace ValleLia.Entities.General
                                 // setting the depth alone moves it.
                                 if (current == 2)
                                 {
-                                    Math.Point point4 = Normal * (Depth - num2);
+                                    Math.Point point4 = Normal * (Depth - newDepth);
                                     point4.Round();
                                     primitive.ShapeOfLower.Center += point4;
                                 }
-                                num2 = Calc.Round(num2);
-                                primitive.Depth = num2;
+                                newDepth = Calc.Round(newDepth);
+                                primitive.Depth = newDepth;
                                 break;
                             }
                     }
@@ -1528,16 +1528,16 @@ namespace ValleLia.Entities.General
                 return null;
             }
             Primitives.Primitive primitive = this.primitive;
-            bool flag = false;
+            bool isCopy = false;
             if (DrawingsComparison && (primitive.Paint == PaintFlags.None))
             {
-                flag = true;
+                isCopy = true;
                 primitive = primitive.Clone();
                 primitive.Paint = PaintFlags.EdgeLine;
             }
             if (CheckMode)
             {
-                if (!flag)
+                if (!isCopy)
                 {
                     primitive = primitive.Clone();
                 }
@@ -1608,19 +1608,19 @@ namespace ValleLia.Entities.General
             Math.Point point3 = point + primitive.ShapeOfLower.Center;
             // The two ridge angles are 180 degrees apart and are rounded so that the generated
             // OnLineRidge names are stable. For example, 30 gives 30 and 210.
-            double num = primitive.ShapeOfLower.GetAngle(point3);
-            num = Angle.Revise360(num);
-            double num2 = Angle.Revise360(num + 180.0);
-            num = Calc.Round(num);
-            num2 = Calc.Round(num2);
-            Math.Point onLineCircumOfUpper = get_OnLineCircumOfUpper(num);
-            Math.Point onLineCircumOfLower = get_OnLineCircumOfLower(num);
+            double ridgeAngle = primitive.ShapeOfLower.GetAngle(point3);
+            ridgeAngle = Angle.Revise360(ridgeAngle);
+            double oppositeAngle = Angle.Revise360(ridgeAngle + 180.0);
+            ridgeAngle = Calc.Round(ridgeAngle);
+            oppositeAngle = Calc.Round(oppositeAngle);
+            Math.Point onLineCircumOfUpper = get_OnLineCircumOfUpper(ridgeAngle);
+            Math.Point onLineCircumOfLower = get_OnLineCircumOfLower(ridgeAngle);
             Math.Line line = new Math.Line(onLineCircumOfLower, onLineCircumOfUpper);
-            searchPoints.AddOnLine(PrmName.get_OnLineRidges(num), line, drawingSurface);
-            Math.Point onLineCircumOfUpper2 = get_OnLineCircumOfUpper(num2);
-            Math.Point onLineCircumOfLower2 = get_OnLineCircumOfLower(num2);
+            searchPoints.AddOnLine(PrmName.get_OnLineRidges(ridgeAngle), line, drawingSurface);
+            Math.Point onLineCircumOfUpper2 = get_OnLineCircumOfUpper(oppositeAngle);
+            Math.Point onLineCircumOfLower2 = get_OnLineCircumOfLower(oppositeAngle);
             Math.Line line2 = new Math.Line(onLineCircumOfLower2, onLineCircumOfUpper2);
-            searchPoints.AddOnLine(PrmName.get_OnLineRidges(num2), line2, drawingSurface);
+            searchPoints.AddOnLine(PrmName.get_OnLineRidges(oppositeAngle), line2, drawingSurface);
             GC.KeepAlive(this);
             return searchPoints;
         }
@@ -1955,19 +1955,19 @@ namespace ValleLia.Entities.General
             // the depth change.
             if (!arg.basePointIsCenter)
             {
-                double num = Depth + arg.Value;
-                if (num >= 0.0)
+                double newDepth = Depth + arg.Value;
+                if (newDepth >= 0.0)
                 {
-                    num = System.Math.Max(num, 0.01);
+                    newDepth = System.Math.Max(newDepth, 0.01);
                     if (arg.Name == "CenterPointOfLower")
                     {
-                        Math.Point normal = Normal * (Depth - num);
+                        Math.Point normal = Normal * (Depth - newDepth);
                         primitive.ShapeOfLower.Center += normal;
                     }
                 }
                 else
                 {
-                    num = System.Math.Max(System.Math.Abs(num), 0.01);
+                    newDepth = System.Math.Max(System.Math.Abs(newDepth), 0.01);
                     if (arg.Name == "CenterPointOfLower")
                     {
                         Math.Point normal2 = Normal * Depth;
@@ -1975,11 +1975,11 @@ namespace ValleLia.Entities.General
                     }
                     else if (arg.Name == "CenterPointOfUpper")
                     {
-                        Math.Point normal3 = Normal * num;
+                        Math.Point normal3 = Normal * newDepth;
                         primitive.ShapeOfLower.Center -= normal3;
                     }
                 }
-                primitive.Depth = num;
+                primitive.Depth = newDepth;
                 return;
             }
             // For a drag about the center, both ends move symmetrically, so the change is doubled
@@ -2000,12 +2000,12 @@ namespace ValleLia.Entities.General
         public virtual void ModifyRadiusOfCircle(ModifyRadiusOfCircleArg arg)
         {
             Backup();
-            double num = Calc.RoundEntity(arg.Radius);
+            double newRadius = Calc.RoundEntity(arg.Radius);
             if (arg.Name.EndsWith("Lower"))
             {
                 if (arg.IsBaseOppositePoint)
                 {
-                    Math.Point vector2 = arg.Vector * (num - primitive.ShapeOfLower.Radius);
+                    Math.Point vector2 = arg.Vector * (newRadius - primitive.ShapeOfLower.Radius);
                     // Removes the part of the shift that runs along the normal, so the center
                     // stays in the circle's plane even when the handle vector is not perpendicular
                     // to the axis.
@@ -2013,7 +2013,7 @@ namespace ValleLia.Entities.General
                     vector2 -= point;
                     primitive.ShapeOfLower.Center += vector2;
                 }
-                primitive.ShapeOfLower.Radius = num;
+                primitive.ShapeOfLower.Radius = newRadius;
             }
         }
 
