@@ -360,8 +360,8 @@ namespace ValleLia.Entities.General
             for (int i = 0; i < diffuserIDsTemp.Count; i++)
             {
                 int index;
-                string text, text4;
-                string text3 = "";
+                string text, countText;
+                string subText = "";
                 bool hasBoxName = false;
 
                 ValleLia.Databases.DbEntity entity = this.FindEntity(diffuserIDsTemp[i]);
@@ -449,7 +449,7 @@ namespace ValleLia.Entities.General
                             if (this.noBox == true)
                             {
                                 text = typeText;
-                                text3 = string.Format("{0} {1:#,##0} m³/h", purposeName, airVolumeValue);
+                                subText = string.Format("{0} {1:#,##0} m³/h", purposeName, airVolumeValue);
                             }
                             else
                             {
@@ -461,7 +461,7 @@ namespace ValleLia.Entities.General
                             if (this.noBox == true)
                             {
                                 text = typeText;
-                                text3 = string.Format("{0}", purposeName);
+                                subText = string.Format("{0}", purposeName);
                             }
                             else
                             {
@@ -478,7 +478,7 @@ namespace ValleLia.Entities.General
                             if (this.noBox == true)
                             {
                                 text = typeText;
-                                text3 = string.Format("{0:#,##0} m³/h", airVolumeValue);
+                                subText = string.Format("{0:#,##0} m³/h", airVolumeValue);
                             }
                             else
                             {
@@ -533,7 +533,7 @@ namespace ValleLia.Entities.General
                                 continue;
                             }
                             //記入不要
-                            text3 = "";
+                            subText = "";
                         }
                         else
                         {
@@ -546,11 +546,11 @@ namespace ValleLia.Entities.General
                                 // box, is treated as outer insulation (外貼り).
                                 if (this.GetInsulationType(entity, isBuiltInBox) == "False")
                                 {
-                                    text3 = string.Format("{0} (内貼り {1}mm)", boxName, insulationText);
+                                    subText = string.Format("{0} (内貼り {1}mm)", boxName, insulationText);
                                 }
                                 else
                                 {
-                                    text3 = string.Format("{0} (外貼り {1}mm)", boxName, insulationText);
+                                    subText = string.Format("{0} (外貼り {1}mm)", boxName, insulationText);
                                 }
                             }
                             else
@@ -559,20 +559,20 @@ namespace ValleLia.Entities.General
                                 if(hasBoxName == false &&
                                    isBuiltInBox == false)
                                 {
-                                    text3 = "";
+                                    subText = "";
                                 }
                                 else
                                 {
-                                    text3 = string.Format("{0} (保温なし)", boxName);
+                                    subText = string.Format("{0} (保温なし)", boxName);
                                 }
                             }
                         }
                     }
-                    this.chartForm[dataIndex + 1, 0].Text = text3;
+                    this.chartForm[dataIndex + 1, 0].Text = subText;
 
                     //台数
-                    text4 = "1";
-                    this.chartForm[dataIndex, 1].Text = text4;
+                    countText = "1";
+                    this.chartForm[dataIndex, 1].Text = countText;
                 }
             }
 
@@ -764,20 +764,20 @@ namespace ValleLia.Entities.General
                             {
                                 string insulationName;
                                 string insulationName2;
-                                bool flag4;
-                                bool flag5;
+                                bool hasInsulation1;
+                                bool hasInsulation2;
                                 //保温厚さの確認
                                 insulationName = this.GetInsulation(entity1, isBuiltInBox_1);
                                 insulationName2 = this.GetInsulation(entity2, isBuiltInBox_2);
-                                flag4 = (!string.IsNullOrEmpty(insulationName) && insulationName != "0");
-                                flag5 = (!string.IsNullOrEmpty(insulationName2) && insulationName2 != "0");
+                                hasInsulation1 = (!string.IsNullOrEmpty(insulationName) && insulationName != "0");
+                                hasInsulation2 = (!string.IsNullOrEmpty(insulationName2) && insulationName2 != "0");
                                 // The insulation thickness and the mounting type are compared only
                                 // when both outlets have a non-zero thickness. Two outlets without
                                 // insulation match no matter what type is set.
-                                if (flag4 == flag5)
+                                if (hasInsulation1 == hasInsulation2)
                                 {
                                     //保温厚さ有りの場合のみ
-                                    if (flag4 == true)
+                                    if (hasInsulation1 == true)
                                     {
                                         //保温厚さの設置方法の確認
                                         if (insulationName == insulationName2 && this.GetInsulationType(entity1, isBuiltInBox_1) == this.GetInsulationType(entity2, isBuiltInBox_2))
@@ -1364,20 +1364,20 @@ namespace ValleLia.Entities.General
         public override void Read(ValleLia.Tools.DictionaryReader reader)
         {
             base.Read(reader);
-            int num = 0;
+            int idCount = 0;
             // The count defaults to 0 when the key is absent. The IDs are appended, so reading
             // relies on empty lists from the constructor.
-            reader.ReadInt32("DiffuserCount", ref num);
+            reader.ReadInt32("DiffuserCount", ref idCount);
             uint item = 0u;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < idCount; i++)
             {
                 reader.ReadID("DiffuserID." + i, ref item);
                 this.diffuserIDs.Add(item);
             }
-            // num is reused. If "ChamberCount" is missing, the diffuser count is kept and used for
+            // idCount is reused. If "ChamberCount" is missing, the diffuser count is kept and used for
             // the chamber loop.
-            reader.ReadInt32("ChamberCount", ref num);
-            for (int j = 0; j < num; j++)
+            reader.ReadInt32("ChamberCount", ref idCount);
+            for (int j = 0; j < idCount; j++)
             {
                 reader.ReadID("ChamberID." + j, ref item);
                 this.chamberIDs.Add(item);
@@ -1423,7 +1423,7 @@ namespace ValleLia.Entities.General
             //自分専用
             if (linkageName.StartsWith(LinkageName))
             {
-                bool flag = false;
+                bool updated = false;
                 // ID 0 marks an ID that was cleared by ReplacedEntityID, so it never matches a
                 // sender.
                 for (int i = 0; i < this.diffuserIDs.Count; i++)
@@ -1431,13 +1431,13 @@ namespace ValleLia.Entities.General
                     if (this.diffuserIDs[i] != 0u && this.diffuserIDs[i] == senderEntity.ID)
                     {
                         this.UpdateText();
-                        flag = true;
+                        updated = true;
                         break;
                     }
                 }
                 // The chamber list is scanned only when no outlet matched. The text is rebuilt at
                 // most once per notification.
-                if (this.noBox == false && flag == false)
+                if (this.noBox == false && updated == false)
                 {
                     for (int j = 0; j < this.chamberIDs.Count; j++)
                     {
@@ -1474,14 +1474,14 @@ namespace ValleLia.Entities.General
             //自分専用
             if (linkageName.StartsWith(LinkageName))
             {
-                bool flag = false;
+                bool removed = false;
                 for (int i = 0; i < this.diffuserIDs.Count; i++)
                 {
                     if (this.diffuserIDs[i] != 0u && 
                         this.diffuserIDs[i] == senderEntity.ID)
                     {
                         //1個消しても大丈夫
-                        flag = true;
+                        removed = true;
                         this.Backup();
                         this.diffuserIDs.RemoveAt(i);
                         // Stepping back after RemoveAt keeps duplicate IDs from being skipped.
@@ -1505,7 +1505,7 @@ namespace ValleLia.Entities.General
                 
                 // A deleted chamber on its own removes its ID but leaves the text as it is. Only
                 // the loss of an outlet rebuilds the table or deletes it.
-                if(flag == true)
+                if(removed == true)
                 {
                     //最後の一個になったらやめる
                     if (this.diffuserIDs.Count == 0)
@@ -1665,12 +1665,12 @@ namespace ValleLia.Entities.General
         /// <returns></returns>
         public static int CompareList(ValleLia.Databases.DbEntity output1, ValleLia.Databases.DbEntity output2)
         {
-            bool flag2 = output1 == null;
-            bool flag3 = output2 == null;
-            if (flag2)
+            bool firstNull = output1 == null;
+            bool secondNull = output2 == null;
+            if (firstNull)
             {
                 int result = 0;
-                if (!flag3)
+                if (!secondNull)
                 {
                     // ~0 is -1, so a null entity sorts before a non-null one. Two nulls compare
                     // equal.
@@ -1678,7 +1678,7 @@ namespace ValleLia.Entities.General
                 }
                 return result;
             }
-            if (flag3)
+            if (secondNull)
             {
                 return 1;
             }
@@ -1699,12 +1699,12 @@ namespace ValleLia.Entities.General
             }
 
             //区分の比較
-            bool flag4 = !string.IsNullOrEmpty(purpose) && purpose != "?";
-            bool flag5 = !string.IsNullOrEmpty(purpose2) && purpose2 != "?";
+            bool hasPurpose1 = !string.IsNullOrEmpty(purpose) && purpose != "?";
+            bool hasPurpose2 = !string.IsNullOrEmpty(purpose2) && purpose2 != "?";
             // Outlets that have a purpose come before outlets without one.
-            if (flag4 != flag5)
+            if (hasPurpose1 != hasPurpose2)
             {
-                if (flag4 == true)
+                if (hasPurpose1 == true)
                 {
                     //output1を前に
                     return -1;
@@ -1717,7 +1717,7 @@ namespace ValleLia.Entities.General
             }
             else
             {
-                if (flag4 == true)
+                if (hasPurpose1 == true)
                 {
                     string purposeType = list.GetPurposeType(output1);
                     string purposeType2 = list.GetPurposeType(output2);
@@ -2092,8 +2092,8 @@ namespace ValleLia.Entities.General
             // order is treated as not near.
             for (int i = 0; i < this.diffuserIDs.Count; i++)
             {
-                uint num2 = list.diffuserIDs[i];
-                if (this.diffuserIDs[i] != num2)
+                uint otherId = list.diffuserIDs[i];
+                if (this.diffuserIDs[i] != otherId)
                 {
                     return false;
                 }
@@ -2106,8 +2106,8 @@ namespace ValleLia.Entities.General
             }
             for (int j = 0; j < this.chamberIDs.Count; j++)
             {
-                uint num4 = list.chamberIDs[j];
-                if (this.chamberIDs[j] != num4)
+                uint otherChamberId = list.chamberIDs[j];
+                if (this.chamberIDs[j] != otherChamberId)
                 {
                     return false;
                 }
