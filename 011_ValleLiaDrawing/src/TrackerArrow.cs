@@ -101,8 +101,8 @@ namespace ValleLia.Drawing
 				var item = this.items[i];
 				var point = item.Point;
 				var vector2 = item.Vector;
-				int num = 0;
-				int num2 = 1;
+				int sameBefore = 0;
+				int sameCount = 1;
 
 				if (this.Viewport != null)
 				{
@@ -118,8 +118,8 @@ namespace ValleLia.Drawing
 					{
 						if (vector[j].IsNearXY() && point2[j].IsNearXY(point))
 						{
-							num++;
-							num2++;
+							sameBefore++;
+							sameCount++;
 							// Earlier arrows at this anchor also learn of the new one, so every
 							// member ends with the same group size.
 							samePointsCount[j]++;
@@ -129,8 +129,8 @@ namespace ValleLia.Drawing
 
 				point2[i] = point;
 				vector[i] = vector2;
-				samePointsBeforeCount[i] = num;
-				samePointsCount[i] = num2;
+				samePointsBeforeCount[i] = sameBefore;
+				samePointsCount[i] = sameCount;
 			}
 
 			int size = Application.DpiHelper.ToDevice(16);
@@ -139,8 +139,8 @@ namespace ValleLia.Drawing
 			{
 				var point3 = point2[i];
 				var vector2 = vector[i];
-				int num = samePointsBeforeCount[i];
-				int num3 = samePointsCount[i];
+				int indexInGroup = samePointsBeforeCount[i];
+				int groupSize = samePointsCount[i];
 				ValleLia.Math.Point point;
 				ValleLia.Math.Point point4;
 				ValleLia.Math.Point point7;
@@ -193,10 +193,10 @@ namespace ValleLia.Drawing
 					image = (this.hotIndex != i && (!(this.Both) || (this.hotIndex < 0))) ?
 						Application.Images.GetOther("TrackerDirection0") : Application.Images.GetOther("TrackerDirection1");
 
-					double num5 = -size * 2;
-					point = new ValleLia.Math.Point(num5, -size, 0);
+					double tailX = -size * 2;
+					point = new ValleLia.Math.Point(tailX, -size, 0);
 					point4 = new ValleLia.Math.Point(0.0, -size, 0);
-					point7 = new ValleLia.Math.Point(num5, size, 0);
+					point7 = new ValleLia.Math.Point(tailX, size, 0);
 					double angle = 180.0 - vector2.AngleXY();
 					point.RotateZ(angle);
 					point4.RotateZ(angle);
@@ -206,20 +206,20 @@ namespace ValleLia.Drawing
 				// Groups are laid out in a near-square grid centred on the anchor, one cell of
 				// 2*size per arrow. Example: 5 arrows give 3 columns and 2 rows; the arrow with 4
 				// before it goes to column 1, row 1, offset (0, +size).
-				if (num3 >= 2)
+				if (groupSize >= 2)
 				{
-					double num9 = num3;
-					int num10 = (int)Math.Ceiling(Math.Sqrt(num9));
-					double num11 = num10;
-					double num12 = size * 2;
-					double num8 = (num / num10 - (Math.Ceiling(num9 / num11) - 1.0) * 0.5) * num12;
-					double num7 = (num % num10 - (num11 - 1.0) * 0.5) * num12;
-					point.X += num7;
-					point.Y += num8;
-					point4.X += num7;
-					point4.Y += num8;
-					point7.X += num7;
-					point7.Y += num8;
+					double members = groupSize;
+					int gridColumns = (int)Math.Ceiling(Math.Sqrt(members));
+					double columnCount = gridColumns;
+					double cellSize = size * 2;
+					double offsetY = (indexInGroup / gridColumns - (Math.Ceiling(members / columnCount) - 1.0) * 0.5) * cellSize;
+					double offsetX = (indexInGroup % gridColumns - (columnCount - 1.0) * 0.5) * cellSize;
+					point.X += offsetX;
+					point.Y += offsetY;
+					point4.X += offsetX;
+					point4.Y += offsetY;
+					point7.X += offsetX;
+					point7.Y += offsetY;
 				}
 
 				PointF point5 = (PointF)point3;
@@ -254,12 +254,12 @@ namespace ValleLia.Drawing
 		{
 			if (this.hotIndex >= 0)
 			{
-				int num = this.hotIndex;
+				int hot = this.hotIndex;
 				Item item;
 				
-				if (num < this.items.Count)
+				if (hot < this.items.Count)
 				{
-					item = this.items[num];
+					item = this.items[hot];
 
 					if (!string.IsNullOrEmpty(item.ToolTipText))
 					{
@@ -333,8 +333,8 @@ namespace ValleLia.Drawing
 				var item = this.items[i];
 				var point3 = item.Point;
 				var vector = item.Vector;
-				int num = 0;
-				int num2 = 1;
+				int sameBefore = 0;
+				int sameCount = 1;
 
 				if (this.Viewport != null)
 				{
@@ -348,8 +348,8 @@ namespace ValleLia.Drawing
 					{
 						if (point[j].IsNearXY() && point2[j].IsNearXY(point3))
 						{
-							num++;
-							num2++;
+							sameBefore++;
+							sameCount++;
 							samePointsCount[j]++;
 						}
 					}
@@ -357,8 +357,8 @@ namespace ValleLia.Drawing
 
 				point2[i] = point3;
 				point[i] = vector;
-				samePointsBeforeCount[i] = num;
-				samePointsCount[i] = num2;
+				samePointsBeforeCount[i] = sameBefore;
+				samePointsCount[i] = sameCount;
 			}
 
 			int size = Application.DpiHelper.ToDevice(16);
@@ -367,8 +367,8 @@ namespace ValleLia.Drawing
 			{
 				var point3 = point2[i];
 				var vector = point[i];
-				int num = samePointsBeforeCount[i];
-				int num3 = samePointsCount[i];
+				int indexInGroup = samePointsBeforeCount[i];
+				int groupSize = samePointsCount[i];
 				PointF location = (PointF)point3;
 				PointF windowPoint = drawingPanel.PointToWindowF(location);
 				// The hit box is a 2*size square pushed size along the vector; window Y grows
@@ -376,14 +376,14 @@ namespace ValleLia.Drawing
 				System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF((float)(windowPoint.X + (vector.X * size) - size),
 											   (float)(windowPoint.Y - (vector.Y * size) - size), size * 2f, size * 2f);
 
-				if (num3 >= 2)
+				if (groupSize >= 2)
 				{
-					int num8 = (int)Math.Ceiling(Math.Sqrt(num3));
-					double num9 = num8;
-					double num10 = size * 2;
-					double num7 = (num / num8 - (Math.Ceiling(num3 / num9) - 1.0) * 0.5) * num10;
-					double num7x = (num % num8 - (num9 - 1.0) * 0.5) * num10;
-					rectangle.Offset((float)num7x, (float)num7);
+					int gridColumns = (int)Math.Ceiling(Math.Sqrt(groupSize));
+					double columnCount = gridColumns;
+					double cellSize = size * 2;
+					double offsetY = (indexInGroup / gridColumns - (Math.Ceiling(groupSize / columnCount) - 1.0) * 0.5) * cellSize;
+					double num7x = (indexInGroup % gridColumns - (columnCount - 1.0) * 0.5) * cellSize;
+					rectangle.Offset((float)num7x, (float)offsetY);
 				}
 
 				// The first matching arrow in list order wins where boxes overlap.
