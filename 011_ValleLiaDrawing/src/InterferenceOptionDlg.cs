@@ -248,9 +248,9 @@ namespace ValleLia.Drawing
 		public InterferenceOptionDlg()
 		{
 			// If construction throws after the controls are created, the finally block disposes
-			// the form so its handles are not left behind; flag is set only once all arrays are
+			// the form so its handles are not left behind; succeeded is set only once all arrays are
 			// built.
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				this.InitializeComponent();
@@ -337,11 +337,11 @@ namespace ValleLia.Drawing
 						this.valueBoxElectricRootFooting
 					}
 				};
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
@@ -1023,32 +1023,32 @@ namespace ValleLia.Drawing
 			global::System.Array values = global::System.Enum.GetValues(typeof(global::ValleLia.Tools.InterferenceSettings.ClearanceType));
 			foreach (global::ValleLia.Tools.InterferenceSettings.ClearanceType clearanceType in values)
 			{
-				int num = (int)clearanceType;
-				if (num >= 0)
+				int baseIndex = (int)clearanceType;
+				if (baseIndex >= 0)
 				{
-					if (num < this.clearanceEnableBaseCheckBoxes.Length)
+					if (baseIndex < this.clearanceEnableBaseCheckBoxes.Length)
 					{
 						// Only the first three ClearanceType values have a base check box; for
 						// example a value of 3 has a target check box and a grid column but no
 						// row.
-						this.clearanceEnableBaseCheckBoxes[num].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceBase(clearanceType);
+						this.clearanceEnableBaseCheckBoxes[baseIndex].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceBase(clearanceType);
 					}
-					if (num < this.clearanceEnableTargetCheckBoxes.Length)
+					if (baseIndex < this.clearanceEnableTargetCheckBoxes.Length)
 					{
-						this.clearanceEnableTargetCheckBoxes[num].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceTarget(clearanceType);
+						this.clearanceEnableTargetCheckBoxes[baseIndex].Checked = global::ValleLia.Application.InterferenceSettings.get_EnableClearanceTarget(clearanceType);
 					}
-					if (num < this.clearanceValueBoxes.Length)
+					if (baseIndex < this.clearanceValueBoxes.Length)
 					{
 						foreach (global::ValleLia.Tools.InterferenceSettings.ClearanceType clearanceType2 in values)
 						{
-							int num2 = (int)clearanceType2;
-							if (num2 >= 0)
+							int targetIndex = (int)clearanceType2;
+							if (targetIndex >= 0)
 							{
-								if (num2 < this.clearanceValueBoxes[num].Length)
+								if (targetIndex < this.clearanceValueBoxes[baseIndex].Length)
 								{
 									// Example: base 1 (duct) and target 4 (beam) load into
 									// clearanceValueBoxes[1][4], which is valueBoxDuctRootBeam.
-									this.clearanceValueBoxes[num][num2].ValueDouble = global::ValleLia.Application.InterferenceSettings.get_Clearance(clearanceType, clearanceType2);
+									this.clearanceValueBoxes[baseIndex][targetIndex].ValueDouble = global::ValleLia.Application.InterferenceSettings.get_Clearance(clearanceType, clearanceType2);
 								}
 							}
 						}
@@ -1123,32 +1123,32 @@ namespace ValleLia.Drawing
 			global::System.Array values = global::System.Enum.GetValues(typeof(global::ValleLia.Tools.InterferenceSettings.ClearanceType));
 			foreach (global::ValleLia.Tools.InterferenceSettings.ClearanceType clearanceType in values)
 			{
-				int num = (int)clearanceType;
-				if (num >= 0)
+				int baseIndex = (int)clearanceType;
+				if (baseIndex >= 0)
 				{
 					global::System.Windows.Forms.CheckBox[] baseCheckBoxes = this.clearanceEnableBaseCheckBoxes;
-					if (num < baseCheckBoxes.Length)
+					if (baseIndex < baseCheckBoxes.Length)
 					{
-						global::System.Windows.Forms.CheckBox checkBox = baseCheckBoxes[num];
+						global::System.Windows.Forms.CheckBox checkBox = baseCheckBoxes[baseIndex];
 						global::ValleLia.Application.InterferenceSettings.set_EnableClearanceBase(clearanceType, checkBox.Checked);
 					}
 					global::System.Windows.Forms.CheckBox[] targetCheckBoxes = this.clearanceEnableTargetCheckBoxes;
-					if (num < targetCheckBoxes.Length)
+					if (baseIndex < targetCheckBoxes.Length)
 					{
-						global::System.Windows.Forms.CheckBox checkBox2 = targetCheckBoxes[num];
+						global::System.Windows.Forms.CheckBox checkBox2 = targetCheckBoxes[baseIndex];
 						global::ValleLia.Application.InterferenceSettings.set_EnableClearanceTarget(clearanceType, checkBox2.Checked);
 					}
-					if (num < this.clearanceValueBoxes.Length)
+					if (baseIndex < this.clearanceValueBoxes.Length)
 					{
 						foreach (global::ValleLia.Tools.InterferenceSettings.ClearanceType clearanceType2 in values)
 						{
-							int num2 = (int)clearanceType2;
-							if (num2 >= 0)
+							int targetIndex = (int)clearanceType2;
+							if (targetIndex >= 0)
 							{
-								global::ValleLia.Forms.Controls.ValueBox[] array = this.clearanceValueBoxes[num];
-								if (num2 < array.Length)
+								global::ValleLia.Forms.Controls.ValueBox[] array = this.clearanceValueBoxes[baseIndex];
+								if (targetIndex < array.Length)
 								{
-									global::ValleLia.Forms.Controls.ValueBox valueBox = array[num2];
+									global::ValleLia.Forms.Controls.ValueBox valueBox = array[targetIndex];
 									global::ValleLia.Application.InterferenceSettings.set_Clearance(clearanceType, clearanceType2, valueBox.ValueDouble);
 								}
 							}
@@ -1177,16 +1177,16 @@ namespace ValleLia.Drawing
 		/// </summary>
 		private void checkBoxArchitecture_CheckedChanged(object sender, global::System.EventArgs e)
 		{
-			bool flag = this.checkBoxArchitecture.Checked;
-			this.checkBoxBeam.Enabled = flag;
-			this.checkBoxPillar.Enabled = flag;
-			this.checkBoxFloor.Enabled = flag;
-			this.checkBoxWall.Enabled = flag;
-			this.checkBoxFooting.Enabled = flag;
-			this.checkBoxCeiling.Enabled = flag;
-			this.checkBoxRoof.Enabled = flag;
-			this.checkBoxFixture.Enabled = flag;
-			this.checkBoxLightGaugeSteel.Enabled = flag;
+			bool enabled = this.checkBoxArchitecture.Checked;
+			this.checkBoxBeam.Enabled = enabled;
+			this.checkBoxPillar.Enabled = enabled;
+			this.checkBoxFloor.Enabled = enabled;
+			this.checkBoxWall.Enabled = enabled;
+			this.checkBoxFooting.Enabled = enabled;
+			this.checkBoxCeiling.Enabled = enabled;
+			this.checkBoxRoof.Enabled = enabled;
+			this.checkBoxFixture.Enabled = enabled;
+			this.checkBoxLightGaugeSteel.Enabled = enabled;
 		}
 
 		private void checkBoxDuct_CheckedChanged(object sender, global::System.EventArgs e)
