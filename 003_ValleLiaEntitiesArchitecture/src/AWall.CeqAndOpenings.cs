@@ -215,16 +215,16 @@ namespace ValleLia.Entities.Architecture
                 return null;
             }
 
-            List<string[]> list2;
+            List<string[]> rowList;
             if (this.IsShapeArc())
             {
-                list2 = this.GetArchitectureArcCEQFormatList(fileVersion, activeViewport);
+                rowList = this.GetArchitectureArcCEQFormatList(fileVersion, activeViewport);
             }
             else
             {
-                list2 = this.GetArchitectureCubeCEQFormatList(fileVersion, activeViewport);
+                rowList = this.GetArchitectureCubeCEQFormatList(fileVersion, activeViewport);
             }
-            return list2;
+            return rowList;
         }
 
         #region GetArchitectureCEQFormatList
@@ -354,8 +354,8 @@ namespace ValleLia.Entities.Architecture
         public List<string[]> GetArchitectureArcCEQFormatList(double fileVersion, Viewport activeViewport)
         {
             List<string[]> list = new List<string[]>();
-            var list2 = new List<Arc>();
-            var list3 = new List<Point>();
+            var arcs = new List<Arc>();
+            var directions = new List<Point>();
 
             string[] item;
             //寸法
@@ -368,18 +368,18 @@ namespace ValleLia.Entities.Architecture
             Point point2;
 
             //回転角度と描画向き
-            bool flag;
+            bool offsetNegative;
             // A negative arc offset beyond the 0.001 tolerance flips the arc side. Combined with a
             // downward normal by XOR, it decides whether the arc direction is reversed.
             if (this.offsetOfArc < -0.001)
             {
-                flag = true;
+                offsetNegative = true;
             }
             else
             {
-                flag = false;
+                offsetNegative = false;
             }
-            bool isReversed = ((this.Normal.Z < -0.001) && !flag) || (!(this.Normal.Z < -0.001) && flag);
+            bool isReversed = ((this.Normal.Z < -0.001) && !offsetNegative) || (!(this.Normal.Z < -0.001) && offsetNegative);
             if (isReversed)
             {
                 var temp1 = arc.E - arc.Center;
@@ -405,7 +405,7 @@ namespace ValleLia.Entities.Architecture
                 startPoint.Reverse();
             }
 
-            list3.Add(startPoint);
+            directions.Add(startPoint);
 
             // When the normal does not point down, the arc is lifted to the top of the wall, so
             // rows describe the upper edge.
@@ -417,7 +417,7 @@ namespace ValleLia.Entities.Architecture
 
             var sweepAngle = arc.SweepAngle;
             // An arc sweeping more than 180 degrees is written as two equal halves, each with its
-            // own start direction in list3. For example, 240 degrees gives two 120-degree rows.
+            // own start direction in directions. For example, 240 degrees gives two 120-degree rows.
             if (sweepAngle > 180)
             {
                 var temp = sweepAngle * 0.5;
@@ -434,8 +434,8 @@ namespace ValleLia.Entities.Architecture
                 arc2.StartAngle = 0;
                 arc2.SweepAngle = temp;
 
-                list2.Add(arc);
-                list2.Add(arc2);
+                arcs.Add(arc);
+                arcs.Add(arc2);
 
                 startPoint = this.Vector;
                 if (isReversed)
@@ -443,21 +443,21 @@ namespace ValleLia.Entities.Architecture
                     startPoint = -this.Vector;
                 }
 
-                list3.Add(startPoint);
+                directions.Add(startPoint);
             }
             else
             {
-                list2.Add(arc);
+                arcs.Add(arc);
             }
 
-            for (int i = 0; i < list2.Count; i++)
+            for (int i = 0; i < arcs.Count; i++)
             {
                 item = new string[0x25];
                 item[2] = "3";
                 item[3] = "2";
                 item[4] = "W=" + thickness;
                 item[5] = "H=" + height;
-                item[6] = "R=" + list2[i].Radius;
+                item[6] = "R=" + arcs[i].Radius;
                 item[7] = "0";
                 item[8] = "0";
                 item[9] = "0";
@@ -476,21 +476,21 @@ namespace ValleLia.Entities.Architecture
                 item[0x16] = "0";
                 item[0x17] = "0";
 
-                point2 = list2[i].E;
+                point2 = arcs[i].E;
                 item[0x18] = point2.ToCEQString();
 
-                point2 = list2[i].E;
+                point2 = arcs[i].E;
                 item[0x19] = point2.ToCEQString();
 
-                point2 = list2[i].S;
+                point2 = arcs[i].S;
                 item[0x1a] = point2.ToCEQString();
                 item[0x1b] = "0";
                 item[0x1c] = "0";
 
-                point2 = list2[i].E;
-                temp3 = list2[i].Center - point2;
+                point2 = arcs[i].E;
+                temp3 = arcs[i].Center - point2;
                 temp5 = (temp3).UnitVector();
-                item[0x1d] = list3[i].ToCEQString();
+                item[0x1d] = directions[i].ToCEQString();
                 item[0x1e] = temp5.ToCEQString();
                 item[0x1f] = "0";
                 item[0x20] = "0";
@@ -604,19 +604,19 @@ namespace ValleLia.Entities.Architecture
         {
             var array = this.openingList.GetOpeningPoints2D(index);
 
-            var array2 = new PointArray(array.Count);
+            var projected = new PointArray(array.Count);
             Point vector = this.Vector;
             Point normal = this.Normal;
             Point item;
             var yVector = this.YVector;
-            var num = Point.Valvavan(plane.Normal, yVector);
+            var cosine = Point.Valvavan(plane.Normal, yVector);
 
             // When the plane normal is perpendicular to YVector the projection along YVector has
             // no solution, so an empty array is returned; callers that index [0] must not reach
             // this case.
-            if (Calc.IsNearZero(num))
+            if (Calc.IsNearZero(cosine))
             {
-                return array2;
+                return projected;
             }
 
             for (int i = 0; i < array.Count; i++)
@@ -625,16 +625,16 @@ namespace ValleLia.Entities.Architecture
                 var temp = normal * item2.Y;
                 var temp2 = vector * item2.X;
                 item = plane.Point + temp2 + temp;
-                // Projects each stored 2D vertex onto the plane along YVector: num3/num is the
+                // Projects each stored 2D vertex onto the plane along YVector: planeOffset/cosine is the
                 // distance along YVector from the in-wall point to the plane. Example: plane
-                // normal equal to YVector (num = 1) and the point 50 behind the plane give a shift
+                // normal equal to YVector (cosine = 1) and the point 50 behind the plane give a shift
                 // of 50 along YVector.
                 var temp3 = plane.Point - item;
-                var num3 = Point.Valvavan(plane.Normal, temp3);
-                var temp4 = yVector * (num3 / num) + item;
-                array2.Add(temp4);
+                var planeOffset = Point.Valvavan(plane.Normal, temp3);
+                var temp4 = yVector * (planeOffset / cosine) + item;
+                projected.Add(temp4);
             }
-            return array2;
+            return projected;
         }
 
         /// <summary>
