@@ -410,12 +410,12 @@ namespace ValleLia.Drawing
                             return false;
                         }
                     }
-                    float num = range.Y;
+                    float originalY = range.Y;
                     // The query rectangle is mirrored on the Y axis before it is tested against
                     // the draw range, because the stored ranges use the opposite Y direction. For
                     // example, Y = 10 with Height = 5 becomes Y = -15, so the band 10..15 maps to
                     // -15..-10. The change is made to the by-value copy only.
-                    range.Y = -(range.Height + num);
+                    range.Y = -(range.Height + originalY);
                     if ((flags & enableDrawRange) != 0 && range.IntersectsWith(this.drawRange))
                     {
                         return true;
@@ -474,8 +474,8 @@ namespace ValleLia.Drawing
                     // The unflipped rectangle is kept because Intersects flips Y itself; passing
                     // the flipped one would flip it twice.
                     var orgRange = range;
-                    float num = range.Y;
-                    range.Y = -(range.Height + num);
+                    float originalY = range.Y;
+                    range.Y = -(range.Height + originalY);
                     if ((flags & enableDrawRange) != 0 && range.IntersectsWith(this.drawRange))
                     {
                         // With this option set, a hit on the rough draw range is confirmed against
@@ -824,8 +824,8 @@ namespace ValleLia.Drawing
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool Intersects(double angle, RectangleF range, float scale)
         {
-            float num = range.Y;
-            range.Y = -(range.Height + num);
+            float originalY = range.Y;
+            range.Y = -(range.Height + originalY);
             if (this.gdiItems is GdiItems gdiItems && gdiItems.Intersects(angle, range))
             {
                 return true;
@@ -851,8 +851,8 @@ namespace ValleLia.Drawing
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool Intersects(RectangleF range, float scale)
         {
-            float num = range.Y;
-            range.Y = -(range.Height + num);
+            float originalY = range.Y;
+            range.Y = -(range.Height + originalY);
             if (this.gdiItems is GdiItems gdiItems && gdiItems.Intersects(range))
             {
                 return true;
@@ -878,14 +878,14 @@ namespace ValleLia.Drawing
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool Contains(double angle, RectangleF range, float scale)
         {
-            float num = range.Y;
-            range.Y = -(range.Height + num);
+            float originalY = range.Y;
+            range.Y = -(range.Height + originalY);
             // Containment requires every existing collection to lie inside the range. An entity
             // with no collections returns false instead of being vacuously contained.
-            bool flag = false;
+            bool anyItems = false;
             if (this.gdiItems is GdiItems gdiItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!gdiItems.Contains(angle, range))
                 {
                     return false;
@@ -893,7 +893,7 @@ namespace ValleLia.Drawing
             }
             if (this.textItems is TextItems textItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!textItems.Contains(angle, range))
                 {
                     return false;
@@ -901,7 +901,7 @@ namespace ValleLia.Drawing
             }
             if (this.frontImageItems is ImageItems frontImageItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!frontImageItems.Contains(angle, range))
                 {
                     return false;
@@ -909,7 +909,7 @@ namespace ValleLia.Drawing
             }
             if (this.backImageItems is ImageItems backImageItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!backImageItems.Contains(angle, range))
                 {
                     return false;
@@ -917,23 +917,23 @@ namespace ValleLia.Drawing
             }
             if (this.markItems is MarkItems markItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!markItems.Contains(angle, range, scale))
                 {
                     return false;
                 }
             }
-            return flag;
+            return anyItems;
         }
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public bool Contains(RectangleF range, float scale)
         {
-            float num = range.Y;
-            range.Y = -(range.Height + num);
-            bool flag = false;
+            float originalY = range.Y;
+            range.Y = -(range.Height + originalY);
+            bool anyItems = false;
             if (this.gdiItems is GdiItems gdiItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!gdiItems.Contains(range))
                 {
                     return false;
@@ -941,7 +941,7 @@ namespace ValleLia.Drawing
             }
             if (this.textItems is TextItems textItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!textItems.Contains(range))
                 {
                     return false;
@@ -949,7 +949,7 @@ namespace ValleLia.Drawing
             }
             if (this.frontImageItems is ImageItems frontImageItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!frontImageItems.Contains(range))
                 {
                     return false;
@@ -957,7 +957,7 @@ namespace ValleLia.Drawing
             }
             if (this.backImageItems is ImageItems backImageItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!backImageItems.Contains(range))
                 {
                     return false;
@@ -965,13 +965,13 @@ namespace ValleLia.Drawing
             }
             if (this.markItems is MarkItems markItems)
             {
-                flag = true;
+                anyItems = true;
                 if (!markItems.Contains(range, scale))
                 {
                     return false;
                 }
             }
-            return flag;
+            return anyItems;
         }
         /// <summary>
         /// Paint order: back images, fills, lines, text, front images, marks. Fills come before
@@ -1701,7 +1701,7 @@ namespace ValleLia.Drawing
             {
                 range = this.drawRange;
             }
-            bool flag = (flags & enableDrawRange) != 0;
+            bool hasRange = (flags & enableDrawRange) != 0;
             if (this.markItems is MarkItems markItems)
             {
                 foreach (var item in markItems.List)
@@ -1711,7 +1711,7 @@ namespace ValleLia.Drawing
                     // invisible.
                     if (item.EnableDrawRange)
                     {
-                        if (flag)
+                        if (hasRange)
                         {
                             var r = item.GetDrawRange(scale);
                             var range2 = RectangleF.Union(range, r);
@@ -1721,12 +1721,12 @@ namespace ValleLia.Drawing
                         {
                             var range2 = item.GetDrawRange(scale);
                             range = range2;
-                            flag = true;
+                            hasRange = true;
                         }
                     }
                 }
             }
-            return flag;
+            return hasRange;
         }
         public void GetSearchPoint(IDrawingSurface drawingSurface, SearchPoints searchPoints)
         {
