@@ -303,7 +303,7 @@ namespace ValleLia.Drawing {
 		/// lookups rely on this. If construction throws, the form is disposed.
 		/// </summary>
 		public SimulationMainSystemEditDialog(ValleLia.Tools.SimulationDocument simulationDocument) {
-			bool flag = false;
+			bool succeeded = false;
 			try {
 				this.InitializeComponent();
 				Application.DpiHelper.SetupDefaultFont(this);
@@ -326,8 +326,8 @@ namespace ValleLia.Drawing {
 					treeNode.Tag = simulationSystemGroup;
 					foreach (SimulationSystem simulationSystem in this.edittedSimulationDocument.GetSystemsInGroup(simulationSystemGroup.ID)) {
 						uint id2 = simulationSystem.ID;
-						string text2 = this.systemImageKey;
-						treeNode.Nodes.Add(id2.ToString(), simulationSystem.Name, text2, text2).Tag = simulationSystem;
+						string systemKey = this.systemImageKey;
+						treeNode.Nodes.Add(id2.ToString(), simulationSystem.Name, systemKey, systemKey).Tag = simulationSystem;
 					}
 				}
 				System.Windows.Forms.TreeNode treeNode2 = null;
@@ -340,10 +340,10 @@ namespace ValleLia.Drawing {
 					this.systemTreeView.SelectedNode = treeNode2;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				succeeded = true;
 			}
 			finally {
-				if (!flag) {
+				if (!succeeded) {
 					base.Dispose(true);
 				}
 			}
@@ -474,21 +474,21 @@ namespace ValleLia.Drawing {
 					}
 					treeNode2 = null;
 					if (!this.TryGetTreeNode(simulationSystemGroup.ID, ref treeNode2)) {
-						int num = this.systemTreeView.Nodes.Count - 1;
+						int lastIndex = this.systemTreeView.Nodes.Count - 1;
 						uint id = simulationSystemGroup.ID;
 						string text = this.systemGroupImageKey;
-						treeNode2 = this.systemTreeView.Nodes.Insert(num, id.ToString(), simulationSystemGroup.Name, text, text);
+						treeNode2 = this.systemTreeView.Nodes.Insert(lastIndex, id.ToString(), simulationSystemGroup.Name, text, text);
 						treeNode2.Tag = simulationSystemGroup;
 					}
 					List<ValleLia.Tools.SimulationSystem> list = new List<ValleLia.Tools.SimulationSystem>();
-					List<ValleLia.Tools.SimulationSystem> list2 = new List<ValleLia.Tools.SimulationSystem>();
+					List<ValleLia.Tools.SimulationSystem> movable = new List<ValleLia.Tools.SimulationSystem>();
 					// Systems that would clash by name in the target group are split out. Systems
 					// already in that group never count as clashes.
 					foreach (SimulationSystem simulationSystem in selectedSystems) {
 						if (simulationSystem.GroupID != simulationSystemGroup.ID && this.edittedSimulationDocument.ContainsSystem(simulationSystemGroup.ID, simulationSystem.Name)) {
 							list.Add(simulationSystem);
 						} else {
-							list2.Add(simulationSystem);
+							movable.Add(simulationSystem);
 						}
 					}
 					if (list.Count != 0) {
@@ -498,14 +498,14 @@ namespace ValleLia.Drawing {
 						System.Windows.Forms.DialogResult dialogResult = Application.ModalDialog.Show(new SimulationMainSystemEditOverlapDialog(simulationSystemGroup.Name, list));
 						if (dialogResult != System.Windows.Forms.DialogResult.Abort) {
 							if (dialogResult == System.Windows.Forms.DialogResult.Retry) {
-								foreach (SimulationSystem targetSystem in list2) {
+								foreach (SimulationSystem targetSystem in movable) {
 									this.ExchangeOverlapSystemToGroup(targetSystem, treeNode2, false);
 								}
 								foreach (SimulationSystem targetSystem2 in list) {
 									this.ExchangeOverlapSystemToGroup(targetSystem2, treeNode2, false);
 								}
 							} else if (dialogResult == System.Windows.Forms.DialogResult.Ignore) {
-								foreach (SimulationSystem targetSystem3 in list2) {
+								foreach (SimulationSystem targetSystem3 in movable) {
 									this.ExchangeOverlapSystemToGroup(targetSystem3, treeNode2, false);
 								}
 							}
@@ -513,26 +513,26 @@ namespace ValleLia.Drawing {
 							foreach (SimulationSystem targetSystem4 in list) {
 								this.ExchangeOverlapSystemToGroup(targetSystem4, treeNode2, true);
 							}
-							foreach (SimulationSystem targetSystem5 in list2) {
+							foreach (SimulationSystem targetSystem5 in movable) {
 								this.ExchangeOverlapSystemToGroup(targetSystem5, treeNode2, false);
 							}
 						}
 					} else {
-						foreach (SimulationSystem targetSystem6 in list2) {
+						foreach (SimulationSystem targetSystem6 in movable) {
 							this.ExchangeOverlapSystemToGroup(targetSystem6, treeNode2, false);
 						}
 					}
 					// The moved systems are selected again by ID, because their tree nodes were
 					// replaced. The first one found becomes the focused node.
-					bool flag = false;
+					bool focusSet = false;
 					this.manualSelectedNodes.Clear();
 					foreach (SimulationSystem simulationSystem2 in selectedSystems) {
 						treeNode = null;
 						if (this.TryGetTreeNode(simulationSystem2.ID, ref treeNode)) {
 							this.manualSelectedNodes.Add(treeNode);
-							if (!flag) {
+							if (!focusSet) {
 								this.systemTreeView.SelectedNode = treeNode;
-								flag = true;
+								focusSet = true;
 							}
 						}
 					}
@@ -602,10 +602,10 @@ namespace ValleLia.Drawing {
 				simulationSystemGroup = null;
 				if (!this.edittedSimulationDocument.TryGetSystemGroup(simulationMainSystemNameDialog.SystemGroupName, ref simulationSystemGroup)) {
 					simulationSystemGroup = this.edittedSimulationDocument.AddSystemGroup(simulationMainSystemNameDialog.SystemGroupName);
-					int num = this.systemTreeView.Nodes.Count - 1;
+					int lastIndex = this.systemTreeView.Nodes.Count - 1;
 					uint id = simulationSystemGroup.ID;
 					string text = this.systemGroupImageKey;
-					treeNode = this.systemTreeView.Nodes.Insert(num, id.ToString(), simulationSystemGroup.Name, text, text);
+					treeNode = this.systemTreeView.Nodes.Insert(lastIndex, id.ToString(), simulationSystemGroup.Name, text, text);
 					treeNode.Tag = simulationSystemGroup;
 				} else if (!this.TryGetTreeNode(simulationSystemGroup.ID, ref treeNode)) {
 					uint id2 = simulationSystemGroup.ID;
@@ -614,8 +614,8 @@ namespace ValleLia.Drawing {
 				}
 				ValleLia.Tools.SimulationSystem simulationSystem = this.edittedSimulationDocument.AddSystem(simulationMainSystemNameDialog.SystemName, simulationSystemGroup.ID);
 				uint id3 = simulationSystem.ID;
-				string text2 = this.systemImageKey;
-				System.Windows.Forms.TreeNode treeNode2 = treeNode.Nodes.Add(id3.ToString(), simulationSystem.Name, text2, text2);
+				string systemKey = this.systemImageKey;
+				System.Windows.Forms.TreeNode treeNode2 = treeNode.Nodes.Add(id3.ToString(), simulationSystem.Name, systemKey, systemKey);
 				treeNode2.Tag = simulationSystem;
 				this.systemTreeView.SelectedNode = treeNode2;
 				GC.KeepAlive(this);
@@ -678,10 +678,10 @@ namespace ValleLia.Drawing {
 		/// highlight, since the tree itself marks only one.
 		/// </summary>
 		private void SystemTreeView_DrawNode(object sender, System.Windows.Forms.DrawTreeNodeEventArgs e) {
-			bool flag = e.Node.IsSelected || this.manualSelectedNodes.Contains(e.Node);
+			bool highlighted = e.Node.IsSelected || this.manualSelectedNodes.Contains(e.Node);
 			System.Drawing.Color color;
 			System.Drawing.Color color2;
-			if (flag) {
+			if (highlighted) {
 				color = System.Drawing.SystemColors.HighlightText;
 				color2 = System.Drawing.SystemColors.Highlight;
 			} else {
@@ -710,7 +710,7 @@ namespace ValleLia.Drawing {
 			if (this.skipUpdateSelectTreeNode) {
 				this.skipUpdateSelectTreeNode = false;
 			} else {
-				bool flag = false;
+				bool needsRedraw = false;
 				// Ctrl plus a system node keeps the previous system node in the multi-selection.
 				// The newly selected node itself is drawn as selected through IsSelected.
 				if (System.Windows.Forms.Control.ModifierKeys.HasFlag(System.Windows.Forms.Keys.Control) && this.prevSelectedNode != null && typeof(ValleLia.Tools.SimulationSystem).IsInstanceOfType(this.prevSelectedNode.Tag) && typeof(ValleLia.Tools.SimulationSystem).IsInstanceOfType(e.Node.Tag)) {
@@ -731,13 +731,13 @@ namespace ValleLia.Drawing {
 							}
 						}
 					}
-					flag = true;
+					needsRedraw = true;
 				} else if (this.manualSelectedNodes.Count != 0) {
 					this.manualSelectedNodes.Clear();
-					flag = true;
+					needsRedraw = true;
 				}
 				this.prevSelectedNode = e.Node;
-				if (flag) {
+				if (needsRedraw) {
 					this.systemTreeView.Invalidate();
 				}
 				if (this.SelectedSystemGroup != null && this.SelectedSystemGroup.IsDefaultGroup) {
@@ -768,7 +768,7 @@ namespace ValleLia.Drawing {
 		/// </summary>
 		private void SimulationMainSystemEditDialog_FormClosed(object sender, System.Windows.Forms.FormClosedEventArgs e) {
 			List<uint> list = new List<uint>();
-			List<uint> list2 = new List<uint>();
+			List<uint> systemIds = new List<uint>();
 			foreach (object obj in this.systemTreeView.Nodes) {
 				System.Windows.Forms.TreeNode treeNode = (System.Windows.Forms.TreeNode)obj;
 				ValleLia.Tools.SimulationSystemGroup simulationSystemGroup = treeNode.Tag as ValleLia.Tools.SimulationSystemGroup;
@@ -777,16 +777,16 @@ namespace ValleLia.Drawing {
 				}
 				// Systems are collected group by group, so the system order follows the groups
 				// from top to bottom.
-				foreach (object obj2 in treeNode.Nodes) {
-					System.Windows.Forms.TreeNode treeNode2 = (System.Windows.Forms.TreeNode)obj2;
+				foreach (object childNode in treeNode.Nodes) {
+					System.Windows.Forms.TreeNode treeNode2 = (System.Windows.Forms.TreeNode)childNode;
 					ValleLia.Tools.SimulationSystem simulationSystem = treeNode2.Tag as ValleLia.Tools.SimulationSystem;
 					if (simulationSystem != null) {
-						list2.Add(simulationSystem.ID);
+						systemIds.Add(simulationSystem.ID);
 					}
 				}
 			}
 			this.edittedSimulationDocument.SetSystemGroupOrder(list.ToArray());
-			this.edittedSimulationDocument.SetSystemOrder(list2.ToArray());
+			this.edittedSimulationDocument.SetSystemOrder(systemIds.ToArray());
 			if (this.SelectedSystem != null) {
 				this.edittedSimulationDocument.SelectedSystem = this.SelectedSystem;
 				GC.KeepAlive(this);
