@@ -619,7 +619,7 @@ namespace ValleLia.Entities.General
         /// </summary>
         Int32Collection GetStretchType(bool[] upCornerFlag, bool[] lwCornerFlag)
         {
-            bool flag = true;
+            bool isSelected = true;
             var coll = new Int32Collection();
             if (upCornerFlag.Length >= this.Corners &&
                 lwCornerFlag.Length >= this.Corners)
@@ -652,7 +652,7 @@ namespace ValleLia.Entities.General
                 {
                     for (int i = 0; i < this.Corners; i++)
                     {
-                        if (upCornerFlag[i] == flag && lwCornerFlag[i] == flag)
+                        if (upCornerFlag[i] == isSelected && lwCornerFlag[i] == isSelected)
                         {
                             coll.Add(i + 2);
                         }
@@ -722,8 +722,8 @@ namespace ValleLia.Entities.General
                         }
                         // The radius is checked against the 0.01 minimum before anything is
                         // written.
-                        var obj0 = primitive.ShapeOfLower.Radius + dif / angle;
-                        if (obj0 >= 0.01)
+                        var newRadius = primitive.ShapeOfLower.Radius + dif / angle;
+                        if (newRadius >= 0.01)
                         {
                             Math.Point vct = Math.Point.Zero;
                             if (cnts[0] % 2 == 0)
@@ -741,8 +741,8 @@ namespace ValleLia.Entities.General
                                 vct.Round();
                                 this.primitive.ShapeOfLower.Center += vct;
                             }
-                            obj0 = ValleLia.Math.Calc.Round(obj0);
-                            primitive.ShapeOfLower.Radius = obj0;
+                            newRadius = ValleLia.Math.Calc.Round(newRadius);
+                            primitive.ShapeOfLower.Radius = newRadius;
                         }
                         else
                         {
@@ -756,18 +756,18 @@ namespace ValleLia.Entities.General
                         {
                             angle = 1.0;
                         }
-                        var obj0 = Radius + (dif / (angle + 1.0));
-                        if (obj0 >= 0.01)
+                        var newRadius2 = Radius + (dif / (angle + 1.0));
+                        if (newRadius2 >= 0.01)
                         {
                             // The center moves opposite to the grown radius, scaled by the factor,
                             // so the side facing away from the selection stays in place. Example:
                             // n = 6, Radius 10, dif 4 gives a new radius of 12 and moves the
                             // center 2 toward the selection.
-                            Math.Point vct = vecs[0] * ((Radius - obj0) * angle);
+                            Math.Point vct = vecs[0] * ((Radius - newRadius2) * angle);
                             vct.Round();
                             this.primitive.ShapeOfLower.Center -= vct;
-                            obj0 = ValleLia.Math.Calc.Round(obj0);
-                            primitive.ShapeOfLower.Radius = obj0;
+                            newRadius2 = ValleLia.Math.Calc.Round(newRadius2);
+                            primitive.ShapeOfLower.Radius = newRadius2;
                         }
                         else
                         {
@@ -785,19 +785,19 @@ namespace ValleLia.Entities.General
                     {
                         dif = -dif;
                     }
-                    var obj0 = Depth + dif;
-                    if (obj0 >= 0.01)
+                    var newDepth = Depth + dif;
+                    if (newDepth >= 0.01)
                     {
                         // When the lower face is stretched, the lower center shifts by the depth
                         // change along Normal. This keeps the upper face where it was.
                         if (stretchTypes.Contains(0))
                         {
-                            Math.Point vt0 = this.Normal * (Depth - obj0);
+                            Math.Point vt0 = this.Normal * (Depth - newDepth);
                             vt0.Round();
                             this.primitive.ShapeOfLower.Center += vt0;
                         }
-                        obj0 = ValleLia.Math.Calc.Round(obj0);
-                        this.primitive.Depth = obj0;
+                        newDepth = ValleLia.Math.Calc.Round(newDepth);
+                        this.primitive.Depth = newDepth;
                     }
                     else
                     {
@@ -1163,29 +1163,29 @@ namespace ValleLia.Entities.General
         /// </summary>
         public override bool CheckParameters(StringCollection errs)
         {
-            bool flag = true;
+            bool valid = true;
             if (this.Depth < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null) errs.Add("高さに0以下の数値は指定できません");
             }
             if (this.Radius < 0.01)
             {
-                flag = false;
+                valid = false;
                 if (errs != null) errs.Add("直径、もしくは半径に0以下の数値は指定できません");
             }
             
             if (this.Corners <= 2)
             {
-                flag = false;
+                valid = false;
                 if (errs != null) errs.Add("角数に3未満の数値は指定できません");
             }
             if (this.Corners > 16)
             {
-                flag = false;
+                valid = false;
                 if (errs != null) errs.Add("角数に16より大きな数値は指定できません");
             }
-            return flag;
+            return valid;
         }
 
         public override StringCollection GetParameterNamesOfParameterLink()
@@ -1336,19 +1336,19 @@ namespace ValleLia.Entities.General
             if (drawingEntity == null)
                 return null;
             ValleLia.Primitives.Primitive prm = this.primitive;
-            bool flag = false;
+            bool isCopy = false;
             // The stored primitive is never changed for display. A clone is made before the paint
             // or colour is overridden, and the flag stops a second clone when both overrides
             // apply.
             if (this.DrawingsComparison && prm.Paint == ValleLia.Drawing.PaintFlags.none)
             {
-                flag = true;
+                isCopy = true;
                 prm = prm.Clone();
                 prm.Paint = ValleLia.Drawing.PaintFlags.outline;
             }
             if (this.CheckMode)
             {
-                if (!flag)
+                if (!isCopy)
                     prm = prm.Clone();
                 var color = base.GetDisplayCheckColor();
                 prm.SetPenColor(color);
@@ -1516,8 +1516,8 @@ namespace ValleLia.Entities.General
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
             var cpt = this.BasePoint;
-            var flag = clipBox.Intersects(cpt);
-            return flag;
+            var intersects = clipBox.Intersects(cpt);
+            return intersects;
         }
 
         /// <summary>
