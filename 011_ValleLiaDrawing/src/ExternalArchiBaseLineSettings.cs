@@ -87,11 +87,11 @@ namespace ValleLia.Drawing
         public EntityKey[] GetKeyArray()
         {
             EntityKey[] result = new EntityKey[settings.Count];
-            int num = 0;
+            int index = 0;
             foreach (EntityKey key in settings.Keys)
             {
-                result[num] = key;
-                num++;
+                result[index] = key;
+                index++;
             }
 
             GC.KeepAlive(this);
@@ -217,28 +217,28 @@ namespace ValleLia.Drawing
         public void Read(DictionaryReader reader, string key)
         {
             ulong[] array = null;
-            ushort[] array2 = null;
-            double[] array3 = null;
-            double[] array4 = null;
+            ushort[] flagsColumn = null;
+            double[] value1Column = null;
+            double[] value2Column = null;
             settings.Clear();
             array = null;
-            array2 = null;
-            array3 = null;
-            array4 = null;
+            flagsColumn = null;
+            value1Column = null;
+            value2Column = null;
             // The four arrays are read as parallel columns under the same key prefix; entries load
             // only if all four reads succeed, otherwise the collection stays empty. The loop
             // assumes the other arrays are at least as long as the key array.
-            if (reader.ReadUInt64Array(key + "Key", ref array) && reader.ReadUInt16Array(key + "Flags", ref array2) &&
-                reader.ReadDoubleArray(key + "Value1", ref array3) &&
-                reader.ReadDoubleArray(key + "Value2", ref array4))
+            if (reader.ReadUInt64Array(key + "Key", ref array) && reader.ReadUInt16Array(key + "Flags", ref flagsColumn) &&
+                reader.ReadDoubleArray(key + "Value1", ref value1Column) &&
+                reader.ReadDoubleArray(key + "Value2", ref value2Column))
             {
                 for (int i = 0; i < array.Length; i++)
                 {
                     EntityKey key2 = new EntityKey(array[i]);
                     ExternalArchiBaseLineSetting externalArchiBaseLineSetting = new ExternalArchiBaseLineSetting();
-                    externalArchiBaseLineSetting.Flags = array2[i];
-                    externalArchiBaseLineSetting.Value1 = array3[i];
-                    externalArchiBaseLineSetting.Value2 = array4[i];
+                    externalArchiBaseLineSetting.Flags = flagsColumn[i];
+                    externalArchiBaseLineSetting.Value1 = value1Column[i];
+                    externalArchiBaseLineSetting.Value2 = value2Column[i];
                     settings.Add(key2, externalArchiBaseLineSetting);
                 }
             }
@@ -249,34 +249,34 @@ namespace ValleLia.Drawing
         public void Write(DictionaryWriter writer, string key)
         {
             ulong[] array = new ulong[settings.Count];
-            int num = 0;
+            int position = 0;
             foreach (EntityKey key2 in settings.Keys)
             {
-                array[num] = key2.FullID;
-                num++;
+                array[position] = key2.FullID;
+                position++;
             }
 
-            ushort[] array2 = new ushort[settings.Count];
-            double[] array3 = new double[settings.Count];
-            double[] array4 = new double[settings.Count];
-            num = 0;
+            ushort[] flagsColumn = new ushort[settings.Count];
+            double[] value1Column = new double[settings.Count];
+            double[] value2Column = new double[settings.Count];
+            position = 0;
             // This second pass over the keys relies on the dictionary enumerating in the same
             // order as the first pass, so that index i in every column refers to the same entry.
             foreach (EntityKey key3 in settings.Keys)
             {
                 ExternalArchiBaseLineSetting externalArchiBaseLineSetting = settings[key3];
-                array2[num] = externalArchiBaseLineSetting.Flags;
-                array3[num] = externalArchiBaseLineSetting.Value1;
-                array4[num] = externalArchiBaseLineSetting.Value2;
-                num++;
+                flagsColumn[position] = externalArchiBaseLineSetting.Flags;
+                value1Column[position] = externalArchiBaseLineSetting.Value1;
+                value2Column[position] = externalArchiBaseLineSetting.Value2;
+                position++;
             }
 
             // TentativeDisplay is not part of the stored columns, so a write followed by a read
             // yields entries whose TentativeDisplay is the default of a newly constructed setting.
             writer.WriteUInt64Array(key + "Key", array);
-            writer.WriteUInt16Array(key + "Flags", array2);
-            writer.WriteDoubleArray(key + "Value1", array3);
-            writer.WriteDoubleArray(key + "Value2", array4);
+            writer.WriteUInt16Array(key + "Flags", flagsColumn);
+            writer.WriteDoubleArray(key + "Value1", value1Column);
+            writer.WriteDoubleArray(key + "Value2", value2Column);
             GC.KeepAlive(this);
         }
     }
