@@ -588,33 +588,33 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         }
         else if (parameterName == "PenColor")
         {
-            short num = PenColor;
-            value = num.ToString();
+            short penColorValue = PenColor;
+            value = penColorValue.ToString();
         }
         else if (parameterName == "PenWidth")
         {
-            short num = PenWidth;
-            value = num.ToString();
+            short penWidthValue = PenWidth;
+            value = penWidthValue.ToString();
         }
         else if (parameterName == "PenPattern")
         {
-            short num = PenPattern;
-            value = num.ToString();
+            short penPatternValue = PenPattern;
+            value = penPatternValue.ToString();
         }
         else if (parameterName == "HatchStyleType")
         {
-            short num = HatchStyleType;
-            value = num.ToString();
+            short styleTypeValue = HatchStyleType;
+            value = styleTypeValue.ToString();
         }
         else if (parameterName == "HatchPitch")
         {
-            float num = HatchPitch;
-            value = num.ToString();
+            float pitchValue = HatchPitch;
+            value = pitchValue.ToString();
         }
         else if (parameterName == "HatchWidth")
         {
-            short num = HatchWidth;
-            value = num.ToString();
+            short hatchWidthValue = HatchWidth;
+            value = hatchWidthValue.ToString();
         }
         else if (parameterName == "Paint")
         {
@@ -623,19 +623,19 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         }
         else if (parameterName == "CGColor")
         {
-            uint num = CGColor;
-            value = num.ToString();
+            uint cgColorValue = CGColor;
+            value = cgColorValue.ToString();
         }
         else if (parameterName == "Diameter")
         {
             // Diameter and Radius are reported rounded, matching the rounding their setters apply.
-            double num = Calc.RoundEntity(Diameter);
-            value = num.ToString();
+            double roundedDiameter = Calc.RoundEntity(Diameter);
+            value = roundedDiameter.ToString();
         }
         else if (parameterName == "Radius")
         {
-            double num = Calc.RoundEntity(Radius);
-            value = num.ToString();
+            double roundedRadius = Calc.RoundEntity(Radius);
+            value = roundedRadius.ToString();
         }
         else if (parameterName == "CenterPoint")
         {
@@ -783,14 +783,14 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
     /// </summary>
     public override bool CheckParameters(StringCollection errs)
     {
-        bool flag = true;
+        bool valid = true;
         if (Radius < 0.01)
         {
-            flag = false;
+            valid = false;
             errs?.Add("直径、もしくは半径に0以下の数値は指定できません");
         }
 
-        return flag;
+        return valid;
     }
 
     /// <summary>
@@ -932,12 +932,12 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         // The stored primitive is drawn directly unless a display change is needed; any change is
         // made on a clone so the entity's own styles stay untouched.
         ValleLia.Primitives.Primitive primitive = this.primitive;
-        bool flag = false;
+        bool isCopy = false;
         // In drawing comparison an unpainted sphere is painted with GDI so it can be seen; the
         // flag records that a clone already exists.
         if (DrawingsComparison && primitive.Paint == PaintFlags.None)
         {
-            flag = true;
+            isCopy = true;
             primitive = primitive.Clone();
             primitive.Paint = PaintFlags.Gdi;
         }
@@ -945,7 +945,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         if (CheckMode)
         {
             // A second clone is skipped when the comparison branch already made one.
-            if (!flag)
+            if (!isCopy)
             {
                 primitive = primitive.Clone();
             }
@@ -1235,7 +1235,7 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         // Backup is taken even when the name does not match and nothing changes.
         Backup();
         // The radius is rounded the same way as the Radius and Diameter setters.
-        double num = Calc.RoundEntity(arg.Radius);
+        double newRadius = Calc.RoundEntity(arg.Radius);
         if (!(arg.Name == "TopPoint") && !(arg.Name == "BottomPoint") && !(arg.Name == "LeftPoint") && !(arg.Name == "RightPoint"))
         {
             return;
@@ -1246,11 +1246,11 @@ public class Sphere : CommonEntity, IMove, IRotate, IScale, IReverse, IMeasure, 
         // in place.
         if (arg.IsBaseOppositePoint)
         {
-            ValleLia.Math.Point point = arg.Vector * (num - primitive.Shape.Radius);
+            ValleLia.Math.Point point = arg.Vector * (newRadius - primitive.Shape.Radius);
             primitive.Shape.Center += point;
         }
 
-        primitive.Shape.Radius = num;
+        primitive.Shape.Radius = newRadius;
     }
 
     public virtual ushort PrimitiveHL_Flags
