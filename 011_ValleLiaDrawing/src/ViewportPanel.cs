@@ -346,12 +346,12 @@ namespace ValleLia.Drawing
             this.viewport.Layout = this.layout;
             string text = "ViewportBar.EnabledFloorHeightLine";
             this.viewport.EnabledFloorHeightLine = Application.Parameters.GetBoolean(text, true);
-            string text2 = "ViewportBar.EnabledPlanBasePoint";
-            this.viewport.EnabledPlanBasePoint = Application.Parameters.GetBoolean(text2, false);
-            string text3 = "ViewportBar.EnabledGrid";
-            this.viewport.EnabledGrid = Application.Parameters.GetBoolean(text3, false);
-            string text4 = "ViewportBar.GridPitch";
-            double @double = Application.Parameters.GetDouble(text4, 100.0);
+            string basePointKey = "ViewportBar.EnabledPlanBasePoint";
+            this.viewport.EnabledPlanBasePoint = Application.Parameters.GetBoolean(basePointKey, false);
+            string gridKey = "ViewportBar.EnabledGrid";
+            this.viewport.EnabledGrid = Application.Parameters.GetBoolean(gridKey, false);
+            string gridPitchKey = "ViewportBar.GridPitch";
+            double @double = Application.Parameters.GetDouble(gridPitchKey, 100.0);
             this.viewport.GridPitch = @double;
             // Every bar starts from the same fixed view. The grid, floor line and base point
             // settings are read from shared parameters, so all bars share them.
@@ -454,8 +454,8 @@ namespace ValleLia.Drawing
                 return;
             }
             System.Drawing.Point location = control.Location;
-            int num = this.panel.Location.Y + location.Y;
-            System.Drawing.Point point = new System.Drawing.Point(this.panel.Location.X + control.Location.X, num);
+            int controlY = this.panel.Location.Y + location.Y;
+            System.Drawing.Point point = new System.Drawing.Point(this.panel.Location.X + control.Location.X, controlY);
             this.panel.Controls.Remove(control);
             base.Controls.Add(control);
             // Without BringToFront, the docked drawing panel added earlier would cover the moved
@@ -539,10 +539,10 @@ namespace ValleLia.Drawing
             string text = "ViewportBar.EnabledGrid";
             viewportPanelShowEntitiesDropDown.CheckedGrid = Application.Parameters.GetBoolean(text, false);
             viewportPanelShowEntitiesDropDown.CheckedArch = Application.StaticSettings.ShowViewportBarArchiBaseLine;
-            string text2 = "ViewportBar.EnabledFloorHeightLine";
-            viewportPanelShowEntitiesDropDown.CheckedFloor = Application.Parameters.GetBoolean(text2, true);
-            string text3 = "ViewportBar.EnabledPlanBasePoint";
-            viewportPanelShowEntitiesDropDown.CheckedPlaneBasePoint = Application.Parameters.GetBoolean(text3, false);
+            string floorLineKey = "ViewportBar.EnabledFloorHeightLine";
+            viewportPanelShowEntitiesDropDown.CheckedFloor = Application.Parameters.GetBoolean(floorLineKey, true);
+            string basePointKey = "ViewportBar.EnabledPlanBasePoint";
+            viewportPanelShowEntitiesDropDown.CheckedPlaneBasePoint = Application.Parameters.GetBoolean(basePointKey, false);
             // Exactly one radio button is checked. Any value other than Double or Single selects
             // Base.
             if (Application.StaticSettings.DoubleSingleOfViewportBar == Application.StaticSettings.DoubleSingleFlags.Double)
@@ -670,22 +670,22 @@ namespace ValleLia.Drawing
             }
             // The cast is not checked, so this handler must only be attached to a
             // ViewportPanelViewDropDown.
-            string text2 = valueList.get_NameOfIndex(((ViewportPanelViewDropDown)sender).ValueListsIndex);
-            double num = 0.0;
-            double num2 = 0.0;
-            if (Application.ViewSettings.TryGetViewInfo(text2, Application.StaticSettings.IsLookupInViewportBar, ref num, ref num2))
+            string viewName = valueList.get_NameOfIndex(((ViewportPanelViewDropDown)sender).ValueListsIndex);
+            double viewDirection = 0.0;
+            double viewElevation = 0.0;
+            if (Application.ViewSettings.TryGetViewInfo(viewName, Application.StaticSettings.IsLookupInViewportBar, ref viewDirection, ref viewElevation))
             {
                 // When the base angle is on, it is added to the direction only; elevation is
                 // unchanged. With a base of 30 and a view direction of 90, the command gets 120.
                 if (this.viewport.EnabledViewportBarBaseAngle)
                 {
-                    num = this.viewport.ViewportBarBaseAngle + num;
+                    viewDirection = this.viewport.ViewportBarBaseAngle + viewDirection;
                 }
                 int viewportBarNo = this.viewport.ViewportBarNo;
                 string format = "Doc.ViewportBar.UpdateViewport|{0}|{1}|{2}";
                 // The numbers are formatted with the current culture. The command side has to
                 // parse them with the same culture.
-                this.document.OnCommand(string.Format(format, viewportBarNo.ToString(), num, num2));
+                this.document.OnCommand(string.Format(format, viewportBarNo.ToString(), viewDirection, viewElevation));
             }
             GC.KeepAlive(this);
         }
@@ -700,8 +700,8 @@ namespace ValleLia.Drawing
             ViewportAngleDialog viewportAngleDialog = new ViewportAngleDialog();
             string text = "ViewportBar.Direction";
             viewportAngleDialog.Direction = Application.Parameters.GetDouble(text, 0.0);
-            string text2 = "ViewportBar.Elevation";
-            viewportAngleDialog.Elevation = Application.Parameters.GetDouble(text2, 0.0);
+            string elevationKey = "ViewportBar.Elevation";
+            viewportAngleDialog.Elevation = Application.Parameters.GetDouble(elevationKey, 0.0);
             viewportAngleDialog.StartPosition = FormStartPosition.Manual;
             Rectangle viewportBarPositionButtonBounds = this.viewport.GetViewportBarPositionButtonBounds(this.drawingPanel);
             Rectangle rectangle = this.drawingPanel.RectangleToScreen(viewportBarPositionButtonBounds);
@@ -710,19 +710,19 @@ namespace ValleLia.Drawing
             viewportAngleDialog.Bounds = dropDownBounds;
             if (Application.ModalDialog.Show(viewportAngleDialog, this) == DialogResult.OK)
             {
-                string text3 = "ViewportBar.Direction";
-                Application.Parameters.set_Double(text3, viewportAngleDialog.Direction);
-                string text4 = "ViewportBar.Elevation";
-                Application.Parameters.set_Double(text4, viewportAngleDialog.Elevation);
-                double num = viewportAngleDialog.Direction;
-                double num2 = viewportAngleDialog.Elevation;
+                string directionKey2 = "ViewportBar.Direction";
+                Application.Parameters.set_Double(directionKey2, viewportAngleDialog.Direction);
+                string elevationKey2 = "ViewportBar.Elevation";
+                Application.Parameters.set_Double(elevationKey2, viewportAngleDialog.Elevation);
+                double viewDirection = viewportAngleDialog.Direction;
+                double viewElevation = viewportAngleDialog.Elevation;
                 if (this.viewport.EnabledViewportBarBaseAngle)
                 {
-                    num = this.viewport.ViewportBarBaseAngle + num;
+                    viewDirection = this.viewport.ViewportBarBaseAngle + viewDirection;
                 }
                 int viewportBarNo = this.viewport.ViewportBarNo;
                 string format = "Doc.ViewportBar.UpdateViewport|{0}|{1}|{2}";
-                this.document.OnCommand(string.Format(format, viewportBarNo.ToString(), num, num2));
+                this.document.OnCommand(string.Format(format, viewportBarNo.ToString(), viewDirection, viewElevation));
             }
             GC.KeepAlive(this);
         }
