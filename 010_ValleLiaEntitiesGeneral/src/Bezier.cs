@@ -705,9 +705,9 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		// base+1 or base-1.
 		for (int i = startCount; i <= maxCount; i++)
 		{
-			var array2 = this[i] - basePoint;
+			var offset = this[i] - basePoint;
 
-			double length = array2.Length();
+			double length = offset.Length();
 			// A point on top of the base point has no direction, so it is skipped rather than
 			// given a unit vector of a zero length.
 			if (Calc.IsNearZero(length))
@@ -763,20 +763,20 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 						var ent = entities[i];
 						StringCollection prmnames = new();
 						prmnames.Add("StartPoint");
-						int num = 1;
+						int passIndex = 1;
 						// The names listed are StartPoint, the pass points from 1 up to Count-2,
 						// and EndPoint. They are built from this curve's count, not from the
 						// piece's.
-						while (num < Count - 1)
+						while (passIndex < Count - 1)
 						{
-							prmnames.Add(PrmName.get_PassPoints(num));
-							num++;
+							prmnames.Add(PrmName.get_PassPoints(passIndex));
+							passIndex++;
 						}
 						prmnames.Add("EndPoint");
 						foreach (var lineName in prmnames)
 						{
-							bool flag2 = ent.GetParameter(lineName, ref text);
-							if (flag2 == false)
+							bool hasParameter = ent.GetParameter(lineName, ref text);
+							if (hasParameter == false)
 							{
 								continue;
 							}
@@ -810,7 +810,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	{
 		Bezier? bezier = null;
 		Box box = GetBoundingBox();
-		Math.Rectangle.ContainsRes flag4 = range.Contains3D(box);
+		Math.Rectangle.ContainsRes boxState = range.Contains3D(box);
 		PointArray points = Points.Clone();
 		// For a closed curve, the first point is appended again so that the closing segment is cut
 		// as well. This affects only the local copy.
@@ -819,11 +819,11 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 			Math.Point closePoint = points[0];
 			points.Add(closePoint);
 		}
-		if (flag4 == Math.Rectangle.ContainsRes.allin)
+		if (boxState == Math.Rectangle.ContainsRes.allin)
 		{
 			PointArray intersectArry = new();
-			Math.Rectangle.ContainsRes flag3 = range.Intersect3D(points, intersectArry);
-			if (flag3 == Math.Rectangle.ContainsRes.allin)
+			Math.Rectangle.ContainsRes crossState = range.Intersect3D(points, intersectArry);
+			if (crossState == Math.Rectangle.ContainsRes.allin)
 			{
 				// 切断分離する
 				List<Bezier> entities = new();
@@ -847,18 +847,18 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 					double maxPointX = maxPoint.X;
 					double maxPointY = maxPoint.Y;
 
-					int flag = inside ? 1 : 0;
-					int num2;
+					int wantInside = inside ? 1 : 0;
+					int midInside;
 					if (minPointX > centerPoint2Plane.X &&
 						minPointY > centerPoint2Plane.Y &&
 						maxPointX < centerPoint2Plane.X &&
 						maxPointY < centerPoint2Plane.Y)
 					{
-						num2 = 1;
+						midInside = 1;
 					}
 					else
 					{
-						num2 = 0;
+						midInside = 0;
 					}
 
 					// i)線分の中点から矩形のXY平面へ垂線をおろして、その点が矩形の内側にあるかを判定する(XY平面での判定)
@@ -866,7 +866,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 					// ii)vecの外側の場合のみ切る設定の場合(inside=flase)、矩形の線分が(i)の条件を満たすとき切る 
 					// iii)vecの内側の場合のみ切る設定の場合(inside=true)、矩形の線分が(i)の条件を満たさないとき切る
 					// 上記のif文の中がiiとiiiの条件を判定
-					if (flag != num2)
+					if (wantInside != midInside)
 					{
 						// A kept span that begins where the previous piece ended extends that
 						// piece. Otherwise a new open Bezier is started as a copy of this one's
@@ -1194,13 +1194,13 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	/// <param name="errs">エラー</param>
 	public override bool CheckParameters(StringCollection errs)
 	{
-		bool flag = true;
+		bool isValid = true;
 
 		// A valid curve needs at least two points and a length greater than zero. Every failure is
 		// reported, not just the first.
 		if (this.Count <= 1)
 		{
-			flag = false;
+			isValid = false;
 			if (errs != null)
 			{
 				errs.Add(@"通過する位置が2点以上指定されていません");
@@ -1208,7 +1208,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		}
 		if (this.Length <= 0.0)
 		{
-			flag = false;
+			isValid = false;
 			if (errs != null)
 			{
 				errs.Add(@"長さに0以下の数値は指定できません");
@@ -1216,7 +1216,7 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		}
 
 		GC.KeepAlive(this);
-		return flag;
+		return isValid;
 	}
 
 	/// <summary>
@@ -1377,9 +1377,9 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 		{
 			Math.Point defPoint37 = this[index];
 			Math.Point point = this[index];
-			string text2 = @"制御点({0})";
+			string controlName = @"制御点({0})";
 			Tracker tracker2 = CreateModifyOffsetTracker(drawingSurface, PrmName.get_PassPoints(index),
-				point, defPoint37, string.Format(text2, index), SystemColorNo.Red);
+				point, defPoint37, string.Format(controlName, index), SystemColorNo.Red);
 			if (tracker2 != null)
 			{
 				tracker2.Mode = TrackerMode.Start;
@@ -1500,8 +1500,8 @@ public class Bezier : CommonEntity, IMove, IRotate, IScale, IReverse,
 	public override bool IntersectsViewportClipBox(ValleLia.Drawing.ViewportClipBox clipBox)
 	{
 		var pri = primitive;
-		var flag = pri.Closed;
-		bool res = clipBox.Intersects(pri.Points.BezierToMinPolyline(flag), flag);
+		var closed = pri.Closed;
+		bool res = clipBox.Intersects(pri.Points.BezierToMinPolyline(closed), closed);
 
 		GC.KeepAlive(this);
 		return res;
