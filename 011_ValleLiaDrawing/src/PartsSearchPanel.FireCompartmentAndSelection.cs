@@ -61,7 +61,7 @@ namespace ValleLia.Drawing
 			uint text;
 			SearchItemOfFireCompartmentCheck item;
 			// Computed once before the loop because every external row needs the same answer.
-			bool flag = this.PartsSearchPanelDatabase.IncludingDocumentSettingsEntity(ids);
+			bool includesSettings = this.PartsSearchPanelDatabase.IncludingDocumentSettingsEntity(ids);
 			for (int i = 0; i < this.dataTable.Rows.Count; i++)
 			{
 				DataRow dataRow = this.dataTable.Rows[i];
@@ -89,7 +89,7 @@ namespace ValleLia.Drawing
 									// document settings entity, are re-checked. Such a row is
 									// marked only when the stored Comfirmed state differs from the
 									// freshly queried one.
-									if ((text = item.ExternalID) != 0u && flag)
+									if ((text = item.ExternalID) != 0u && includesSettings)
 									{
 										EntityKey key = new EntityKey(text, item.ID);
 										byte confirmed = (byte)(this.PartsSearchPanelDatabase.InIdleByExternalFirePenetrationComfirmed(key, item.FireCompartmentID) ? 1 : 0);
@@ -203,12 +203,12 @@ namespace ValleLia.Drawing
 				// History is most-recent-first. Index 0 means the key is already on top and
 				// nothing moves. A positive index moves it to the top, and -1 (not found) inserts
 				// it.
-				int num = this.valueBoxKey.IndexOfValue(text);
-				if (num > 0)
+				int historyIndex = this.valueBoxKey.IndexOfValue(text);
+				if (historyIndex > 0)
 				{
-					this.valueBoxKey.Items.RemoveAt(num);
+					this.valueBoxKey.Items.RemoveAt(historyIndex);
 				}
-				if (num != 0)
+				if (historyIndex != 0)
 				{
 					this.valueBoxKey.Items.Insert(0, text);
 					// The history is capped at 20 entries; with 21, one item is removed starting
@@ -296,34 +296,34 @@ namespace ValleLia.Drawing
 				PartsSearchPanel.SearchItemOfDrawingsComparison searchItemOfDrawingsComparison = (PartsSearchPanel.SearchItemOfDrawingsComparison)((object)item);
 				if (searchItemOfDrawingsComparison != null)
 				{
-					int num;
+					int showBefore;
 					if (sel && (this.visibleComparisonType == SearchItemOfDrawingsComparison.ComparisonTypes.Before || this.visibleComparisonType == SearchItemOfDrawingsComparison.ComparisonTypes.Both))
 					{
-						num = 1;
+						showBefore = 1;
 					}
 					else
 					{
-						num = 0;
+						showBefore = 0;
 					}
-					bool flag = (byte)num != 0;
+					bool highlightBefore = (byte)showBefore != 0;
 					foreach (UInt32PairList.Item entity in searchItemOfDrawingsComparison.BeforeEntityIDs.List)
 					{
-						int beforeColor = flag ? 1005 : 0;
+						int beforeColor = highlightBefore ? 1005 : 0;
 						this.Document.SetEntityFixColor(entity.Key, entity.Value, (short)beforeColor, true, false, true);
 					}
-					int num3;
+					int showAfter;
 					if (sel && (this.visibleComparisonType == SearchItemOfDrawingsComparison.ComparisonTypes.After || this.visibleComparisonType == SearchItemOfDrawingsComparison.ComparisonTypes.Both))
 					{
-						num3 = 1;
+						showAfter = 1;
 					}
 					else
 					{
-						num3 = 0;
+						showAfter = 0;
 					}
-					bool flag2 = (byte)num3 != 0;
+					bool highlightAfter = (byte)showAfter != 0;
 					foreach (UInt32PairList.Item entity in searchItemOfDrawingsComparison.AfterEntityIDs.List)
 					{
-						int afterColor = flag2 ? 1004 : 0;
+						int afterColor = highlightAfter ? 1004 : 0;
 						this.Document.SetEntityFixColor(entity.Key, entity.Value, (short)afterColor, true, false, true);
 					}
 				}
@@ -387,7 +387,7 @@ namespace ValleLia.Drawing
 			{
 				deselected = false;
 			}
-			bool flag = deselected;
+			bool wasDeselected = deselected;
 			// Collects the entities whose drawn state must be refreshed in comparison mode.
 			UInt32CollectionDictionary entityIDs = new UInt32CollectionDictionary();
 			List<PartsSearchPanel.SearchItem> list = new List<PartsSearchPanel.SearchItem>();
@@ -465,8 +465,8 @@ namespace ValleLia.Drawing
 				}
 			}
 			this.SetRubber(list.ToArray());
-			bool flag2 = this.IsShadingSceneMode();
-			bool flag3 = this.IsShadingPartsOutlineMode();
+			bool sceneMode = this.IsShadingSceneMode();
+			bool outlineMode = this.IsShadingPartsOutlineMode();
 			string text = "Cmd.Drawing.PartsSearch.Select";
 			// Outside the check modes, the view follows only a single model-space part, and only
 			// when no shading scene or outline mode is on. In the check modes, the settings apply
@@ -486,7 +486,7 @@ namespace ValleLia.Drawing
 					}
 					if ((byte)onLayout == 0)
 					{
-						if (!flag2 && !flag3)
+						if (!sceneMode && !outlineMode)
 						{
 							if (Application.PartsSearchSettings.OnViewport)
 							{
@@ -505,7 +505,7 @@ namespace ValleLia.Drawing
 				if (Application.PartsSearchSettings.OnViewport)
 				{
 					text += "|Viewport";
-					if (!flag)
+					if (!wasDeselected)
 					{
 						text += "|ViewportChengeDirection";
 					}
@@ -513,7 +513,7 @@ namespace ValleLia.Drawing
 				if (Application.PartsSearchSettings.OnCG)
 				{
 					text += "|Shading";
-					if (flag)
+					if (wasDeselected)
 					{
 						text += "|ShadingNonChengeDirection";
 					}
@@ -530,9 +530,9 @@ namespace ValleLia.Drawing
 			{
 				if (Application.PartsSearchSettings.DebugOpacityEntity)
 				{
-					string text2 = "ValleLia.Drawing.PartsSearchPanel.DebugCG";
+					string debugFlagName = "ValleLia.Drawing.PartsSearchPanel.DebugCG";
 					// The debug flag is set only around this one shading update.
-					Application.DebugFlags.set_Flag(text2, true);
+					Application.DebugFlags.set_Flag(debugFlagName, true);
 					this.Document.UpdateShadingEntity();
 					string key = "ValleLia.Drawing.PartsSearchPanel.DebugCG";
 					Application.DebugFlags.Remove(key);
