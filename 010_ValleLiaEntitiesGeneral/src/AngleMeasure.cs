@@ -1897,32 +1897,32 @@ namespace ValleLia.Entities.General
 				// billboard text is laid on the XY plane.
 				if (Billboard == true && drawingSurface.Type == DrawingSurfaceType.PaperLayout)
 				{
-					Primitives.Text text1 = (primitiveText.Clone() as Primitives.Text);
-					text1.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
+					Primitives.Text surfaceText = (primitiveText.Clone() as Primitives.Text);
+					surfaceText.TypeOfText = Primitives.Text.DrawingType.BillboardSurface;
 					if (CheckMode == true)
-						text1.SetPenColor(checkColor);
-					text1.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+						surfaceText.SetPenColor(checkColor);
+					surfaceText.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 				}
 				else if (Billboard == true)
 				{
-					Primitives.Text text2 = (primitiveText.Clone() as Primitives.Text);
+					Primitives.Text billboardText = (primitiveText.Clone() as Primitives.Text);
 					Math.Point   point1 = Math.Point.XVector;
-					text2.Vector = point1;
+					billboardText.Vector = point1;
 					Math.Point   point2 = Math.Point.ZVector;
-					text2.Normal = point2;
+					billboardText.Normal = point2;
 					if (CheckMode == true)
-						text2.SetPenColor(checkColor);
-					text2.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+						billboardText.SetPenColor(checkColor);
+					billboardText.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 				}
 				else
 				{
-					Primitives.Text text2 = primitiveText;
+					Primitives.Text plainText = primitiveText;
 					if (CheckMode == true)
 					{
-						text2 = (primitiveText.Clone() as Primitives.Text);
-						text2.SetPenColor(checkColor);
+						plainText = (primitiveText.Clone() as Primitives.Text);
+						plainText.SetPenColor(checkColor);
 					}
-					text2.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
+					plainText.AddDrawItemsToDrawEntity(drawEntity, drawingSurface);
 				}
 			}
 
@@ -2004,12 +2004,12 @@ namespace ValleLia.Entities.General
 				Math.Point[] point;
 				if (Billboard == true)
 				{
-					Primitives.Text text1 = (primitiveText.Clone() as Primitives.Text);
+					Primitives.Text billboardText = (primitiveText.Clone() as Primitives.Text);
 					Math.Point   point2 = Math.Point.XVector;
-					text1.Vector = point2;
+					billboardText.Vector = point2;
 					Math.Point   point3 = Math.Point.ZVector;
-					text1.Normal = point3;
-					point = text1.GetEdge(drawingSurface);
+					billboardText.Normal = point3;
+					point = billboardText.GetEdge(drawingSurface);
 				}
 				else
 					point = primitiveText.GetEdge(drawingSurface);
@@ -2565,9 +2565,9 @@ namespace ValleLia.Entities.General
 					sweepAngle = EndAngle - StartAngle;
 				else
 				{
-					double num = EndAngle + 360;
-					double num1 = num - StartAngle;
-					sweepAngle = num1;
+					double wrappedEnd = EndAngle + 360;
+					double wrappedSweep = wrappedEnd - StartAngle;
+					sweepAngle = wrappedSweep;
 				}
 				if (sweepAngle <= 0.01)
 					StartAngle = EndAngle - 0.01;
@@ -2581,9 +2581,9 @@ namespace ValleLia.Entities.General
 					sweepAngle = EndAngle - StartAngle;
 				else
 				{
-					double num = EndAngle + 360;
-					double num1 = num - StartAngle;
-					sweepAngle = num1;
+					double wrappedEnd2 = EndAngle + 360;
+					double wrappedSweep2 = wrappedEnd2 - StartAngle;
+					sweepAngle = wrappedSweep2;
 				}
 				if (sweepAngle <= 0.01)
 					EndAngle = StartAngle + 0.01;
