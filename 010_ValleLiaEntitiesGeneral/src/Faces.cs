@@ -240,15 +240,15 @@ namespace ValleLia.Entities.General
       Primitives.Face polyline;
       // The low two bits of the index pick the corner and index/4 picks the face, e.g. index 9 is
       // face 2, corner 1 (Point1).
-      int num = index % 4;
+      int cornerIndex = index % 4;
       polyline = primitive.GetFacePrimitive((int)((double)index * 0.25)); 
-      if (num == 0)
+      if (cornerIndex == 0)
         point = polyline.Point0;
-      else if (num == 1)
+      else if (cornerIndex == 1)
         point = polyline.Point1;
-      else if (num == 2)
+      else if (cornerIndex == 2)
         point = polyline.Point2;
-      else if (num == 3)
+      else if (cornerIndex == 3)
         point = polyline.Point3;
       return point; 
     }
@@ -273,16 +273,16 @@ namespace ValleLia.Entities.General
       // The incoming index counts faces, while link names count corners, so it is scaled by four
       // to compare against PassPoint/OnLine indices, e.g. face 3 starts at corner 12.
       index *= 4;
-      int num2;
+      int linkIndex;
       string referredParameterName;
       int referredIndex;
       List<uint> linkedItemIDs = new List<uint>();
       StringCollection linkedItemParameters = new StringCollection();
       this.GetLinkedItemParameters(linkedItemIDs, linkedItemParameters);
-      for (num2 = 0; num2 < linkedItemIDs.Count; num2++)
+      for (linkIndex = 0; linkIndex < linkedItemIDs.Count; linkIndex++)
       {
-        uint linkedItem = linkedItemIDs[num2];
-        referredParameterName = linkedItemParameters[num2];
+        uint linkedItem = linkedItemIDs[linkIndex];
+        referredParameterName = linkedItemParameters[linkIndex];
         string parameter = StringConvert.GetParameterName(referredParameterName);
         referredIndex = StringConvert.GetParameterParenthesisToInt(referredParameterName, 0);
         string value;
@@ -328,7 +328,7 @@ namespace ValleLia.Entities.General
       {
         int j;
         List<Primitives.Face> primitives = new List<Primitives.Face>();
-        bool flag = false;
+        bool anyDropped = false;
         // Faces are walked from the last to the first, so the kept list ends up in reverse order
         // and the new entity's faces are reversed relative to this one.
         for (j = this.Count - 1; j >= 0; j--)
@@ -346,7 +346,7 @@ namespace ValleLia.Entities.General
           }
           else
           {
-            flag = true;
+            anyDropped = true;
           }
         }
         // If no face survives, true is returned without creating anything, which tells the caller
@@ -354,7 +354,7 @@ namespace ValleLia.Entities.General
         if (primitives.Count == 0)
           return true;
 
-        if (primitives.Count > 0 && flag)
+        if (primitives.Count > 0 && anyDropped)
         {
           // The surviving faces go into a new entity created through CreateEntity; this entity's
           // own primitive is not changed here. Copy brings over pen, hatch and base-floor settings
@@ -374,8 +374,8 @@ namespace ValleLia.Entities.General
     private Math.Rectangle.ContainsRes ContainRange(Math.Rectangle rect)
     {
       Math.Rectangle.ContainsRes res = Math.Rectangle.ContainsRes.Outside;
-      int num = 0;
-      int num3 = 0;
+      int insideCount = 0;
+      int partCount = 0;
       int index = 0;
       while (index < this.Count)
       {
@@ -385,23 +385,23 @@ namespace ValleLia.Entities.General
         res2 = rect.Contains3D(boundingBox);
         if (res2 == Math.Rectangle.ContainsRes.Part)
         {
-          num3++;
+          partCount++;
         }
         else if (res2 == Math.Rectangle.ContainsRes.Inside)
         {
-          num++;
+          insideCount++;
         }
         index++;
       }
       // Inside requires every face to be inside, and Count > 0 keeps an empty set from counting as
       // Inside. Any face inside or partly inside without all being inside gives Part; no hits at
       // all gives Outside.
-      if ((this.Count > 0) && (num == this.Count))
+      if ((this.Count > 0) && (insideCount == this.Count))
         res = Math.Rectangle.ContainsRes.Inside;
 
-      else if ((num3 <= 0) && (num <= 0))
+      else if ((partCount <= 0) && (insideCount <= 0))
       {
-        if ((num == 0) && (num3 == 0))
+        if ((insideCount == 0) && (partCount == 0))
           res = Math.Rectangle.ContainsRes.Outside;
       }
       else
@@ -766,9 +766,9 @@ namespace ValleLia.Entities.General
 
     public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
     {
-      for (int num = 0; num < Count; num++)
+      for (int faceIndex = 0; faceIndex < Count; faceIndex++)
       {
-        Primitives.Face faceAtIndex = primitive.GetFacePrimitive(num);
+        Primitives.Face faceAtIndex = primitive.GetFacePrimitive(faceIndex);
         if (clipBox.Intersects(faceAtIndex.Point0, faceAtIndex.Point1, faceAtIndex.Point2, faceAtIndex.Point3))
         {
           return true;
