@@ -140,8 +140,8 @@ namespace ValleLia.Drawing
 				// Circle size comes from 2.5 mm at the device DPI, divided by the drawing scale.
 				// At 96 DPI and scale 1, that is about 9.45 units, and the circle diameter
 				// (arrowSize) is three times that, about 28.3.
-				double num = drawingResource.Graphics.DpiX / (double)25.4f * 2.5;
-				float drawSize = (float)( num / drawingResource.Scale );
+				double markUnit = drawingResource.Graphics.DpiX / (double)25.4f * 2.5;
+				float drawSize = (float)( markUnit / drawingResource.Scale );
 				float arrowSize = drawSize * 3f;
 				// A zero or negative scale result means nothing can be drawn, so nothing is.
 				if ( drawSize <= 0f )
@@ -205,9 +205,9 @@ namespace ValleLia.Drawing
 						// For a slanted line, the range is first shrunk by half a diameter on
 						// every side, so the clipped end points are already valid circle centres.
 						RectangleF range = drawRange;
-						double num2 = (double)arrowSize * 0.5;
-						range.X += (float)num2;
-						range.Y += (float)num2;
+						double halfSize = (double)arrowSize * 0.5;
+						range.X += (float)halfSize;
+						range.Y += (float)halfSize;
 						range.Width -= arrowSize;
 						range.Height -= arrowSize;
 
@@ -285,15 +285,15 @@ namespace ValleLia.Drawing
 
 						if ( topExist )
 						{
-							double num3 = (double)arrowSize * 0.5;
+							double halfSize2 = (double)arrowSize * 0.5;
 							// The Y value is negated when drawing, because the model Y axis points
 							// the opposite way from GDI+ device Y.
-							float num4 = (float)( -( (double)topPoint.Y + num3 ) );
-							float x = (float)( (double)topPoint.X - num3 );
-							drawingResource.Graphics.FillEllipse( brush2, x, num4, arrowSize, arrowSize );
-							float num5 = (float)( -( (double)topPoint.Y + num3 ) );
-							float x2 = (float)( (double)topPoint.X - num3 );
-							drawingResource.Graphics.DrawEllipse( pen, x2, num5, arrowSize, arrowSize );
+							float fillY = (float)( -( (double)topPoint.Y + halfSize2 ) );
+							float x = (float)( (double)topPoint.X - halfSize2 );
+							drawingResource.Graphics.FillEllipse( brush2, x, fillY, arrowSize, arrowSize );
+							float outlineY = (float)( -( (double)topPoint.Y + halfSize2 ) );
+							float x2 = (float)( (double)topPoint.X - halfSize2 );
+							drawingResource.Graphics.DrawEllipse( pen, x2, outlineY, arrowSize, arrowSize );
 							// The longest label that fits inside is 2.82 times drawSize, just
 							// under the 3x diameter. Wider text is squeezed only horizontally to
 							// that width, and height is kept.
@@ -320,13 +320,13 @@ namespace ValleLia.Drawing
 						}
 						if ( bottomExist )
 						{
-							double num6 = (double)arrowSize * 0.5;
-							float num7 = (float)( -( (double)bottomPoint.Y + num6 ) );
-							float x3 = (float)( (double)bottomPoint.X - num6 );
-							drawingResource.Graphics.FillEllipse( brush2, x3, num7, arrowSize, arrowSize );
-							float num8 = (float)( -( (double)bottomPoint.Y + num6 ) );
-							float x4 = (float)( (double)bottomPoint.X - num6 );
-							drawingResource.Graphics.DrawEllipse( pen, x4, num8, arrowSize, arrowSize );
+							double halfSize3 = (double)arrowSize * 0.5;
+							float fillY2 = (float)( -( (double)bottomPoint.Y + halfSize3 ) );
+							float x3 = (float)( (double)bottomPoint.X - halfSize3 );
+							drawingResource.Graphics.FillEllipse( brush2, x3, fillY2, arrowSize, arrowSize );
+							float outlineY2 = (float)( -( (double)bottomPoint.Y + halfSize3 ) );
+							float x4 = (float)( (double)bottomPoint.X - halfSize3 );
+							drawingResource.Graphics.DrawEllipse( pen, x4, outlineY2, arrowSize, arrowSize );
 							double value2 = drawSize * (double)2.82f;
 							if ( sizeF.Width > value2 )
 							{
@@ -341,8 +341,8 @@ namespace ValleLia.Drawing
 							else
 							{
 								float y4 = -bottomPoint.Y;
-								string text2 = Name;
-								drawingResource.Graphics.DrawString( text2, font, brush, bottomPoint.X, y4, format );
+								string bottomLabel = Name;
+								drawingResource.Graphics.DrawString( bottomLabel, font, brush, bottomPoint.X, y4, format );
 							}
 						}
 						font.Dispose();
