@@ -132,8 +132,8 @@ namespace ValleLia.Drawing
 					drawRange.Offset( -drawingResource.ExternalOffset.X, y );
 				}
 
-				double num = drawingResource.Graphics.DpiX / (double)25.4f * 2.5;
-				float drawSize = (float)( num / drawingResource.Scale );
+				double markUnit = drawingResource.Graphics.DpiX / (double)25.4f * 2.5;
+				float drawSize = (float)( markUnit / drawingResource.Scale );
 				float arrowSize = drawSize * 3f;
 				if ( drawSize <= 0f )
 				{
@@ -142,9 +142,9 @@ namespace ValleLia.Drawing
 				else
 				{
 					RectangleF range = drawRange;
-					double num2 = (double)arrowSize * 0.5;
-					range.X += (float)num2;
-					range.Y += (float)num2;
+					double halfSize = (double)arrowSize * 0.5;
+					range.X += (float)halfSize;
+					range.Y += (float)halfSize;
 					range.Width -= arrowSize;
 					range.Height -= arrowSize;
 
@@ -219,25 +219,25 @@ namespace ValleLia.Drawing
 						// (end side). GetPoints returns at most two points.
 						for ( int i = 0; i < points.Count; i++ )
 						{
-							bool flag;
+							bool drawEnd;
 							if ( (i & 1) != 0 )
 							{
-								flag = bottomDraw2;
+								drawEnd = bottomDraw2;
 							}
 							else
 							{
-								flag = topDraw2;
+								drawEnd = topDraw2;
 							}
-							if ( flag )
+							if ( drawEnd )
 							{
 								PointF pointF = points[ i ].op_Implicit();
-								double num3 = (double)arrowSize * 0.5;
-								float num4 = (float)( -( (double)pointF.Y + num3 ) );
-								float x = (float)( (double)pointF.X - num3 );
-								drawingResource.Graphics.FillEllipse( brush2, x, num4, arrowSize, arrowSize );
-								float num5 = (float)( -( (double)pointF.Y + num3 ) );
-								float x2 = (float)( (double)pointF.X - num3 );
-								drawingResource.Graphics.DrawEllipse( pen, x2, num5, arrowSize, arrowSize );
+								double halfSize2 = (double)arrowSize * 0.5;
+								float fillY = (float)( -( (double)pointF.Y + halfSize2 ) );
+								float x = (float)( (double)pointF.X - halfSize2 );
+								drawingResource.Graphics.FillEllipse( brush2, x, fillY, arrowSize, arrowSize );
+								float outlineY = (float)( -( (double)pointF.Y + halfSize2 ) );
+								float x2 = (float)( (double)pointF.X - halfSize2 );
+								drawingResource.Graphics.DrawEllipse( pen, x2, outlineY, arrowSize, arrowSize );
 								double value = drawSize * (double)2.82f;
 								if ( sizeF.Width > value )
 								{

@@ -39,7 +39,7 @@ namespace ValleLia.Drawing
         {
             // Set only after the whole constructor succeeds. If any step throws, the finally block
             // disposes the half-built form.
-            bool flag = false;
+            bool succeeded = false;
             try
             {
                 this.InitializeComponent();
@@ -60,11 +60,11 @@ namespace ValleLia.Drawing
                 // GC.KeepAlive keeps the form reachable until this point. The same call appears
                 // throughout the class with the same effect.
                 GC.KeepAlive((object)this);
-                flag = true;
+                succeeded = true;
             }
             finally
             {
-                if (!flag)
+                if (!succeeded)
                     base.Dispose(true);
             }
         }
@@ -283,15 +283,15 @@ namespace ValleLia.Drawing
                 // A null or unrecognised expression gets index -1. That unchecks the filter and
                 // selects type 0, so the type box never holds a negative index.
                 int filterIndex = this.GetFilterIndex(value);
-                byte num1;
+                byte hasFilter;
                 int index;
                 if (0 > filterIndex)
-                    num1 = (byte)0;
+                    hasFilter = (byte)0;
                 else
-                    num1 = (byte)1;
-                byte num2 = num1;
+                    hasFilter = (byte)1;
+                byte filterOn = hasFilter;
                 string filterArgument = this.GetFilterArgument(value);
-                this.filterCheckBox.Checked = (uint)num2 > 0U;
+                this.filterCheckBox.Checked = (uint)filterOn > 0U;
                 if (0 > filterIndex)
                     index = 0;
                 else
@@ -306,15 +306,15 @@ namespace ValleLia.Drawing
         {
             get
             {
-                int num;
+                int anyEnabled;
                 // True if any of the four selection controls is enabled. The setter always
                 // switches all four together.
                 if (!this.categoryValueBox.Enabled && !this.propertyValueBox.Enabled && !this.propertySpuitButton.Enabled && !this.historyButton.Enabled)
-                    num = 0;
+                    anyEnabled = 0;
                 else
-                    num = 1;
+                    anyEnabled = 1;
                 GC.KeepAlive((object)this);
-                return (uint)(byte)num > 0U;
+                return (uint)(byte)anyEnabled > 0U;
             }
             set
             {
@@ -438,15 +438,15 @@ namespace ValleLia.Drawing
                     GC.KeepAlive((object)this);
                     return "";
                 }
-                int num = ((DaysMatchingExpression)daysLaterExpression).Days;
-                string str = num.ToString();
+                int dayCount = ((DaysMatchingExpression)daysLaterExpression).Days;
+                string str = dayCount.ToString();
                 GC.KeepAlive((object)this);
                 return str;
             }
             if (filter is DaysMatchingExpression matchingExpression1)
             {
-                int num = matchingExpression1.Days;
-                string str = num.ToString();
+                int dayCount2 = matchingExpression1.Days;
+                string str = dayCount2.ToString();
                 GC.KeepAlive((object)this);
                 return str;
             }
@@ -474,11 +474,11 @@ namespace ValleLia.Drawing
                     }
                 }
             }
-            int num;
+            int parsed;
             // Only indices 9 and above take an integer argument. Cases 9 to 11 convert it with
             // StringConvert.ToInt32, so anything int.TryParse rejects is refused here. Index 12 is
             // never checked because its argument box is disabled.
-            if (this.filterArgumentValueBox.Enabled && 9 <= this.filterTypeValueBox.SelectedIndex && !int.TryParse(this.filterArgumentValueBox.Value, out num))
+            if (this.filterArgumentValueBox.Enabled && 9 <= this.filterTypeValueBox.SelectedIndex && !int.TryParse(this.filterArgumentValueBox.Value, out parsed))
             {
                 Application.MessageBox.ShowError("条件が正しく設定されていません。", this.Text);
                 GC.KeepAlive((object)this);
