@@ -188,10 +188,10 @@ namespace ValleLia.Entities.General
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IsZone(string categoryName)
         {
-            bool flag;
-            flag = (categoryName == this.ZoneCategory);
+            bool matches;
+            matches = (categoryName == this.ZoneCategory);
             GC.KeepAlive(this);
-            return flag;
+            return matches;
         }
 
         /// <summary>
@@ -620,11 +620,11 @@ namespace ValleLia.Entities.General
             }
             // The zone category is written into arg.CategoryName.
             arg.CategoryName = this.ZoneCategory;
-            bool flag;
+            bool inside;
             ValleLia.Math.Point point = arg.Point - basePoint;
-            flag = this.IsInSidePoint(point);
+            inside = this.IsInSidePoint(point);
             GC.KeepAlive(this);
-            return flag;
+            return inside;
         }
 
         #region IOpeningEdit メンバ
@@ -859,18 +859,18 @@ namespace ValleLia.Entities.General
             [return: MarshalAs(UnmanagedType.U1)]
             public virtual bool Equals(double x, double y)
             {
-                bool flag;
-                flag = Calc.IsNearValue(x, y);
+                bool near;
+                near = Calc.IsNearValue(x, y);
                 GC.KeepAlive(this);
-                return flag;
+                return near;
             }
 
             public virtual int GetHashCode(double value)
             {
-                double num;
+                double valueCopy;
                 int initHash;
-                num = value;
-                initHash = num.GetHashCode();
+                valueCopy = value;
+                initHash = valueCopy.GetHashCode();
                 GC.KeepAlive(this);
                 return initHash;
             }
@@ -982,9 +982,9 @@ namespace ValleLia.Entities.General
                 this.vector = zone.Vector;
                 if (zone.openingList != null)
                 {
-                    OpeningList list2 = new OpeningList();
-                    this.openingList = list2;
-                    list2.Copy(zone.openingList);
+                    OpeningList openingsCopy = new OpeningList();
+                    this.openingList = openingsCopy;
+                    openingsCopy.Copy(zone.openingList);
                 }
                 this.divideCount = divideCount;
                 if (divideSetting != null)
