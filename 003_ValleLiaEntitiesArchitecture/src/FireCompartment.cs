@@ -1739,8 +1739,8 @@ namespace ValleLia.Entities.Architecture
                 //面
                 for (short cIdx = 0; cIdx < vertexCount - 1; cIdx++)
                 {
-                    short num = (short)(cIdx + 1);
-                    short sIdx = num;
+                    short nextIdx = (short)(cIdx + 1);
+                    short sIdx = nextIdx;
                     if (cIdx == 0)
                     {
                         int v = sIdx + vertexCount;
@@ -1789,8 +1789,8 @@ namespace ValleLia.Entities.Architecture
                 //エッジ
                 for (short cIdx = (short)twoTime; cIdx < vertexCount * 3 - 1; cIdx++)
                 {
-                    int num = cIdx + 1;
-                    int sIdx = num;
+                    int nextIdx2 = cIdx + 1;
+                    int sIdx = nextIdx2;
                     if (cIdx == 0)
                     {
                         polygonMeshShape.AddFace(sIdx, 0, vertexCount, -1,
@@ -1806,14 +1806,14 @@ namespace ValleLia.Entities.Architecture
                     }
                     else if (cIdx == twoTime - 2)
                     {
-                        int num2 = cIdx + vertexCount;
+                        int upperIdx = cIdx + vertexCount;
 
-                        polygonMeshShape.AddFace(sIdx, cIdx, num2, -1,
+                        polygonMeshShape.AddFace(sIdx, cIdx, upperIdx, -1,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default);
-                        polygonMeshShape.AddFace(num2, sIdx + vertexCount, sIdx, -1,
+                        polygonMeshShape.AddFace(upperIdx, sIdx + vertexCount, sIdx, -1,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default,
                           Mesh.FaceEdgeFlags.Edge,
@@ -1821,13 +1821,13 @@ namespace ValleLia.Entities.Architecture
                     }
                     else
                     {
-                        int num2 = cIdx + vertexCount;
-                        polygonMeshShape.AddFace(sIdx, cIdx, num2, -1,
+                        int upperIdx2 = cIdx + vertexCount;
+                        polygonMeshShape.AddFace(sIdx, cIdx, upperIdx2, -1,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default);
-                        polygonMeshShape.AddFace(num2, sIdx + vertexCount, sIdx, -1,
+                        polygonMeshShape.AddFace(upperIdx2, sIdx + vertexCount, sIdx, -1,
                           Mesh.FaceEdgeFlags.Edge,
                           Mesh.FaceEdgeFlags.Default,
                           Mesh.FaceEdgeFlags.Edge,
@@ -2183,8 +2183,8 @@ namespace ValleLia.Entities.Architecture
                     //面
                     for (short i = 0; i < vertexCount - 1; i++)
                     {
-                        short num = (short)(i + 1);
-                        short s = num;
+                        short nextIndex = (short)(i + 1);
+                        short s = nextIndex;
                         if (this.Type == FireRetardingType.ArcType)
                         {
                             if (i == 0)
@@ -2250,8 +2250,8 @@ namespace ValleLia.Entities.Architecture
                     //エッジ
                     for (short i = (short)twoTime; i < vertexCount * 3 - 1; i++)
                     {
-                        int num = i + 1;
-                        int s = num;
+                        int nextIndex2 = i + 1;
+                        int s = nextIndex2;
                         if (this.Type == FireRetardingType.ArcType)
                         {
                             if (i == 0)
