@@ -671,12 +671,12 @@ namespace ValleLia.Drawing
 				double height2 = (double)range.Height * offsetRatio;
 				range.Height = (float)(range.Height + height2);
 				double x = range.X;
-				double num3 = offsetRatio * 0.5;
+				double halfRatio = offsetRatio * 0.5;
 				// The shift is half of the growth, so the enlarged range stays centred on the
 				// original one.
 				range.X = (float)(x - height * 0.5);
-				double num = range.Y;
-				range.Y = (float)(num - height2 * 0.5);
+				double flippedY = range.Y;
+				range.Y = (float)(flippedY - height2 * 0.5);
 			}
 			GC.KeepAlive(this);
 			return result;
@@ -730,10 +730,10 @@ namespace ValleLia.Drawing
 				double height2 = (double)range.Height * offsetRatio;
 				range.Height = (float)(range.Height + height2);
 				double x = range.X;
-				double num3 = offsetRatio * 0.5;
+				double halfRatio = offsetRatio * 0.5;
 				range.X = (float)(x - height * 0.5);
-				double num = range.Y;
-				range.Y = (float)(num - height2 * 0.5);
+				double flippedY = range.Y;
+				range.Y = (float)(flippedY - height2 * 0.5);
 			}
 			else
 			{
@@ -746,13 +746,13 @@ namespace ValleLia.Drawing
 
 		public int GetDrawEntityCount()
 		{
-			int num = entities.Count;
+			int entityCount = entities.Count;
 			foreach (ExternalDrawEntities externalDrawEntities in externalDrawEntitiesList)
 			{
-				num += externalDrawEntities.DrawEntities.Count;
+				entityCount += externalDrawEntities.DrawEntities.Count;
 			}
 			GC.KeepAlive(this);
-			return num;
+			return entityCount;
 		}
 
 		public Point PointToModel(Point point)
@@ -924,7 +924,7 @@ namespace ValleLia.Drawing
 				return 0d;
 			}
 
-			double num2;
+			double otherDistance;
 			// Z is dropped so that the spacing is measured in the plane of the paper; each
 			// distance is from the origin to the line through the two pitch vectors, and the
 			// smaller one is used.
@@ -934,10 +934,10 @@ namespace ValleLia.Drawing
 			p2.Z = 0d;
 
 			double val = Line.Distance(Point.Empty, p, p2);
-			num2 = Line.Distance(Point.Empty, p2, p);
-			if (num2 < val)
+			otherDistance = Line.Distance(Point.Empty, p2, p);
+			if (otherDistance < val)
 			{
-				val = num2;
+				val = otherDistance;
 			}
 
 			// A zero spacing, which means degenerate axis vectors, returns 0 instead of looping
