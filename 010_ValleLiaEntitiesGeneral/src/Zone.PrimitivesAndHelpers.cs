@@ -247,10 +247,10 @@ namespace ValleLia.Entities.General {
 
                 // Iterates backwards because RemoveOpeningAt shifts later indices down.
                 for(int i = this.openingList.Count() - 1;i >= 0;i -= 1) {
-                    Point2DArray array2 = this.openingList[i].GetClockwisePoints(null);
+                    Point2DArray openingPoints = this.openingList[i].GetClockwisePoints(null);
                     // Only openings wholly outside the outline are removed; openings crossing the
                     // edge are kept.
-                    if(polyface2.Vertexs.Spatial(array2) == SpatialResult.Outer) {
+                    if(polyface2.Vertexs.Spatial(openingPoints) == SpatialResult.Outer) {
                         this.RemoveOpeningAt(i);
                     }
                 }
@@ -268,8 +268,8 @@ namespace ValleLia.Entities.General {
             else if(drawingSurface.CreateDrawEntityMode == CreateDrawEntityMode.CreateFileMode) {
                 result = Calc.DefaultDivideSetting.Clone();
                 ValleLia.Tools.ShadingSettings.SetDivideSetting(0,result);
-                double num = result.Epsilon;
-                result.Epsilon = num / drawingSurface.TransformScale;
+                double epsilon = result.Epsilon;
+                result.Epsilon = epsilon / drawingSurface.TransformScale;
             }
             else {
                 result = Calc.GetModelDivideSetting(drawingSurface.TransformScale);
@@ -290,15 +290,15 @@ namespace ValleLia.Entities.General {
                 ValleLia.Math.Point normal = Vector;
                 ValleLia.Math.Point vector = Normal;
                 ValleLia.Math.Point point = BasePoint;
-                Point2DArray array2 = Polyface.CreateOpeningPoints(points,point,vector,normal);
+                Point2DArray outlinePoints = Polyface.CreateOpeningPoints(points,point,vector,normal);
 
                 // Spikes are removed and the outline forced counter-clockwise before openings are
                 // cut, since the opening routine receives this orientation.
-                array2.RemovePricklePoint(true);
-                if(array2.IsClockwise()) {
-                    array2.Reverse();
+                outlinePoints.RemovePricklePoint(true);
+                if(outlinePoints.IsClockwise()) {
+                    outlinePoints.Reverse();
                 }
-                var list = this.openingList.GetOpenedPoints2DArrayArray(array2,divideSetting,null);
+                var list = this.openingList.GetOpenedPoints2DArrayArray(outlinePoints,divideSetting,null);
                 var polyface = new Polyface();
                 polyface.Point = BasePoint;
                 polyface.Normal = Normal;
@@ -341,16 +341,16 @@ namespace ValleLia.Entities.General {
                 ValleLia.Math.Point normal2 = this.Vector;
                 ValleLia.Math.Point vector2 = this.Normal;
                 ValleLia.Math.Point point2 = this.BasePoint;
-                Point2DArray array2 = Polyface.CreateOpeningPoints(points2,point2,vector2,normal2);
-                array2.RemovePricklePoint(true);
-                if(array2.IsClockwise()) {
-                    array2.Reverse();
+                Point2DArray outlinePoints2 = Polyface.CreateOpeningPoints(points2,point2,vector2,normal2);
+                outlinePoints2.RemovePricklePoint(true);
+                if(outlinePoints2.IsClockwise()) {
+                    outlinePoints2.Reverse();
                 }
                 var polyface = new Polyface();
                 polyface.Point = BasePoint;
                 polyface.Normal = Normal;
                 polyface.Vector = Vector;
-                polyface.Vertexs.Copy(array2);
+                polyface.Vertexs.Copy(outlinePoints2);
                 var solid = new ValleLia.Primitives.PolyfaceSolid();
                 solid.SetPolyface(polyface);
                 var planeLower = ValleLia.Math.Point.ZVector;
