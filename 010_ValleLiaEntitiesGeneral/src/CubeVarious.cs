@@ -1416,8 +1416,8 @@ namespace ValleLia.Entities.General
                             if (stretchType == 0) movement = -movement;
 
                             // 下面の厚み変更
-                            bool flag = LowerVectorStretch(stretchType, vector, movement, planeFlag);
-                            if (!flag) return;
+                            bool kept = LowerVectorStretch(stretchType, vector, movement, planeFlag);
+                            if (!kept) return;
                         }
                         break;
                     case 2:
@@ -1436,8 +1436,8 @@ namespace ValleLia.Entities.General
                             if (stretchType == 2) movement = -movement;
 
                             // 上面の厚み変更
-                            bool flag = UpperVectorStretch(stretchType, vector, movement, planeFlag);
-                            if (!flag) return;
+                            bool kept2 = UpperVectorStretch(stretchType, vector, movement, planeFlag);
+                            if (!kept2) return;
                         }
                         break;
                     case 4:
@@ -1457,8 +1457,8 @@ namespace ValleLia.Entities.General
                             double movement = arg.GetStretchValue(vector);
 
                             // 直線部の伸縮
-                            bool flag = StraightStretch(stretchType, vector, movement);
-                            if (!flag) return;
+                            bool kept3 = StraightStretch(stretchType, vector, movement);
+                            if (!kept3) return;
                         }
                         break;
                 }
@@ -1468,14 +1468,14 @@ namespace ValleLia.Entities.General
             if ((stretchTypes.Contains(6) && stretchTypes.Contains(8)) ||
                 (stretchTypes.Contains(7) && stretchTypes.Contains(9)))
             {
-                bool flag;
+                bool forward;
                 if (stretchTypes.Contains(6) && stretchTypes.Contains(8))
-                    flag = true;
+                    forward = true;
                 else
-                    flag = false;
+                    forward = false;
 
                 // 正面方向伸縮
-                _ = PlaneYVectorStretch(arg, flag);
+                _ = PlaneYVectorStretch(arg, forward);
             }
             else if (stretchTypes.Contains(6) || stretchTypes.Contains(7) ||
                      stretchTypes.Contains(8) || stretchTypes.Contains(9))
@@ -2608,12 +2608,12 @@ namespace ValleLia.Entities.General
             // 基本図形の取得
             // 図形比較の場合は輪郭線無しと分かる状態の専用図形を作成します
             Primitives.Primitive primitive = this.primitive;
-            bool flag = false;
+            bool isCopy = false;
             // For drawing comparison, an entity with no paint is drawn on a clone in line mode, so
             // it stays visible without changing the stored primitive.
             if (DrawingsComparison && primitive.Paint == PaintFlags.Null)
             {
-                flag = true;
+                isCopy = true;
                 primitive = primitive.Clone();
                 primitive.Paint = PaintFlags.Line;
             }
@@ -2621,7 +2621,7 @@ namespace ValleLia.Entities.General
             if (CheckMode)
             {
                 // 専用図形ではない場合は新規に作成
-                if (!flag) primitive = primitive.Clone();
+                if (!isCopy) primitive = primitive.Clone();
                 System.Drawing.Color checkColor = GetDisplayCheckColor();
                 primitive.SetPenColor(checkColor);
             }
