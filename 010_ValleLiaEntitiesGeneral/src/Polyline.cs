@@ -1129,9 +1129,9 @@ namespace ValleLia.Entities.General
               {
                 int lineCount =
                 this.Closed ? this.Count : this.Count - 1;
-                for(int num = 0; num < lineCount; num++)
+                for(int lineNo = 0; lineNo < lineCount; lineNo++)
                 {
-                  Math.Line line1 = this[num];
+                  Math.Line line1 = this[lineNo];
                   int plineCount =
                   pline.Closed ? pline.Count : pline.Count - 1;
                   for(int l0 = 0; l0 < plineCount; l0++)
@@ -1879,19 +1879,19 @@ namespace ValleLia.Entities.General
           PrmName.get_PassPoints(i),
           passPoint, drawingSurface);
         }
-        int num = 0;
+        int edgeIndex = 0;
         Math.Line edgeLine = new Math.Line();
         // Edges are listed until GetLine fails, so a closed polyline also gets its closing edge.
         if(this.primitive.GetLine(0, ref edgeLine))
         {
           do
           {
-            points.AddOnLine(PrmName.get_OnLines(num),
+            points.AddOnLine(PrmName.get_OnLines(edgeIndex),
             edgeLine, drawingSurface);
-            ++num;
+            ++edgeIndex;
           }
           while(this.primitive.GetLine(
-          num, ref edgeLine));
+          edgeIndex, ref edgeLine));
         }
       }
       GC.KeepAlive(this);
@@ -2067,26 +2067,26 @@ namespace ValleLia.Entities.General
         StringConvert.GetParameterBracketToDouble(
         item.Parameter1, 0);
         int i;
-        double num2;
+        double ratio;
         // Tries the stored fraction and then its complement, so links still match after the edge
         // direction is reversed.
         for(i = 0; i < 2; i++)
         {
           if(i == 0)
           {
-            num2 = bracket;
+            ratio = bracket;
           }
           else
           {
-            num2 = 1.0 - bracket;
+            ratio = 1.0 - bracket;
           }
-          bracket = num2;
+          bracket = ratio;
           int index;
           for(index = 0; index < this.Count; ++index)
           {
             string onLine =
             PrmName.get_OnLines(index) +
-            "[" + num2 + "]";
+            "[" + ratio + "]";
             name = null;
             if(this.GetParameter(
             onLine, ref name))
