@@ -121,16 +121,16 @@ namespace ValleLia.Drawing
 							nwft = new Font(ft.FontFamily, ft.Size + 1, fs);
 							color = Color.Blue;
 							{
-								string text2 = item.Name1;
+								string name1 = item.Name1;
 
-								ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text2, nwft, rect, color, bkcolor);
+								ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, name1, nwft, rect, color, bkcolor);
 							}
 							rect.Y += rect.Height;
 							{
 								Color color2 = Color.Blue;
-								string text3 = item.Name2;
+								string name2 = item.Name2;
 
-								ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text3, nwft, rect, color2, bkcolor);
+								ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, name2, nwft, rect, color2, bkcolor);
 							}
 							rect.Y += rect.Height;
 							nwft.Dispose();
@@ -146,14 +146,14 @@ namespace ValleLia.Drawing
 							// drawn.
 							Font nwft = new Font(ft.FontFamily, ft.Size, fs);
 							Color color = Color.Green;
-							string text4 = item.ContentText;
+							string contentText = item.ContentText;
 
-							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text4, nwft, rect, color, bkcolor);
+							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, contentText, nwft, rect, color, bkcolor);
 							rect.Y += rect.Height;
 							Color color5 = Color.Green;
-							string text5 = item.PositionText;
+							string positionText = item.PositionText;
 
-							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text5, nwft, rect, color5, bkcolor);
+							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, positionText, nwft, rect, color5, bkcolor);
 							rect.Y += rect.Height;
 							nwft.Dispose();
 						}
@@ -172,15 +172,15 @@ namespace ValleLia.Drawing
 							ft2 = new Font(ft.FontFamily, ft.Size, fs);
 						}
 						{
-							string text6 = item.Property1;
+							string property1 = item.Property1;
 
-							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text6, ft2, rect, color3, bkcolor);
+							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, property1, ft2, rect, color3, bkcolor);
 							rect.Y += rect.Height;
 						}
 						{
-							string text7 = item.Property2;
+							string property2 = item.Property2;
 
-							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text7, ft2, rect, color3, bkcolor);
+							ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, property2, ft2, rect, color3, bkcolor);
 							rect.Y += rect.Height;
 						}
 
