@@ -232,11 +232,11 @@ namespace ValleLia.Entities.Architecture
         {
             get
             {
-                short num;
-                short num1 = this.hatchStyle;
-                num = Application.HatchStyles.GetHatchStyleType(num1);
+                short styleType;
+                short styleId = this.hatchStyle;
+                styleType = Application.HatchStyles.GetHatchStyleType(styleId);
                 GC.KeepAlive(this);
-                return num;
+                return styleType;
             }
             set
             {
@@ -298,18 +298,18 @@ namespace ValleLia.Entities.Architecture
         {
             get
             {
-                short num = this.hatchWidth;
-                int num1;
+                short storedWidth = this.hatchWidth;
+                int shownWidth;
                 // A stored width of 0 reads as 1.
-                if (num == 0)
+                if (storedWidth == 0)
                 {
-                    num1 = 1;
+                    shownWidth = 1;
                 }
                 else
                 {
-                    num1 = num;
+                    shownWidth = storedWidth;
                 }
-                return (short)num1;
+                return (short)shownWidth;
             }
             set
             {
