@@ -134,9 +134,9 @@ namespace ValleLia.Drawing
                     RectangleF rectangle = clientRectangle;
                     rectangle.X += margin;
                     rectangle.Y += margin;
-                    float num = margin * 2f;
-                    rectangle.Width -= num;
-                    rectangle.Height -= num;
+                    float doubleMargin = margin * 2f;
+                    rectangle.Width -= doubleMargin;
+                    rectangle.Height -= doubleMargin;
                     float centerX = (float)(((point20.X + point21.X) * 0.5));
                     float centerY = (float)(((point20.Y + point21.Y) * 0.5));
                     Math.Point2D center = new Math.Point2D(centerX, centerY);
@@ -196,10 +196,10 @@ namespace ValleLia.Drawing
                 // to the point where the line leaves the box at the far end from the start. This
                 // keeps it clear of the end handle.
                 float shikii = (float)Application.DpiHelper.ToDevice(20d);
-                float num = shikii * 2;
+                float boxSize = shikii * 2;
                 float left1 = startWindowF.X - shikii;
                 float top1 = startWindowF.Y - shikii;
-                RectangleF rectangle = new RectangleF(left1, top1, num, num);
+                RectangleF rectangle = new RectangleF(left1, top1, boxSize, boxSize);
                 if (rectangle.Contains(oLP))
                 {
                     PointF point20 = PointF.Empty, point21 = PointF.Empty;
@@ -213,10 +213,10 @@ namespace ValleLia.Drawing
                 // The same 20 px push-away rule is applied around the end point. It runs after the
                 // start check, so it can override the start adjustment.
                 float shikii = (float)Application.DpiHelper.ToDevice(20d);
-                float num = shikii * 2;
+                float boxSize2 = shikii * 2;
                 float left1 = endWindowF.X - shikii;
                 float top1 = endWindowF.Y - shikii;
-                RectangleF rectangle = new RectangleF(left1, top1, num, num);
+                RectangleF rectangle = new RectangleF(left1, top1, boxSize2, boxSize2);
                 if (rectangle.Contains(oLP))
                 {
                     PointF point20 = PointF.Empty, point21 = PointF.Empty;
@@ -233,9 +233,9 @@ namespace ValleLia.Drawing
                 RectangleF rectangle = clientRectangle;
                 rectangle.X += shikii;
                 rectangle.Y += shikii;
-                float num = shikii * 2f;
-                rectangle.Width -= num;
-                rectangle.Height -= num;
+                float doubleInset = shikii * 2f;
+                rectangle.Width -= doubleInset;
+                rectangle.Height -= doubleInset;
                 if (!rectangle.Contains(oLP))
                 {
                     PointF startPointf = PointF.Empty, endPointf = PointF.Empty;
