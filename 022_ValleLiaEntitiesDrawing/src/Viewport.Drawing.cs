@@ -402,11 +402,11 @@ namespace ValleLia.Entities.Drawing
             // number.
             this.SortNo = vports.Length;
 
-            int num = vports.Length;
-            int sortNo = num - 1;
+            int viewportCount = vports.Length;
+            int sortNo = viewportCount - 1;
             int index = 0;
 
-            if (0 < num)
+            if (0 < viewportCount)
             {
                 do
                 {
@@ -432,7 +432,7 @@ namespace ValleLia.Entities.Drawing
         /// </summary>
         public void ToBack()
         {
-            int num;
+            int viewportCount;
             ValleLia.Drawing.Layout layout = this.Database.Layouts[this.LayoutID];
 
             if (layout == null)
@@ -442,15 +442,15 @@ namespace ValleLia.Entities.Drawing
             }
 
             ValleLia.Drawing.Viewport[] vports = layout.ViewportList.List.ToArray();
-            num = vports.Length;
+            viewportCount = vports.Length;
 
-            if (num < 2)
+            if (viewportCount < 2)
             {
                 GC.KeepAlive(this);
                 return;
             }
 
-            if (vports[num - 1].ID == this.ID)
+            if (vports[viewportCount - 1].ID == this.ID)
             {
                 GC.KeepAlive(this);
                 return;
@@ -460,12 +460,12 @@ namespace ValleLia.Entities.Drawing
             // their current list order.
             this.SortNo = 1;
 
-            num = vports.Length;
+            viewportCount = vports.Length;
 
-            int sortNo = num;
+            int sortNo = viewportCount;
             int index = 0;
 
-            if (0 < num)
+            if (0 < viewportCount)
             {
                 do
                 {
