@@ -1524,7 +1524,7 @@ namespace ValleLia.Entities.Architecture
                     // 右で切られた
                     if (result.SW == 1 || result.SW == 3)
                     {
-                        bool flag = true;
+                        bool newStartCut = true;
                         double length = l.Length();
 
                         int[] indexes = new int[]
@@ -1553,7 +1553,7 @@ namespace ValleLia.Entities.Architecture
                         // keeps the lower cut.
                         for (int j = 0; j < indexes.Length; j++)
                         {
-                            if (!flag)
+                            if (!newStartCut)
                             {
                                 break;
                             }
@@ -1567,7 +1567,7 @@ namespace ValleLia.Entities.Architecture
                                     Point d = l.Project(end) - l.S;
                                     if (-this.primitive.Normal.ComponentsOfVector(d) < 0.0)
                                     {
-                                        flag = false;
+                                        newStartCut = false;
                                         SteelOfCType sp = this.primitive;
 
                                         Point offset = (sp.Normal * (sp.Depth * 0.5));
@@ -1578,7 +1578,7 @@ namespace ValleLia.Entities.Architecture
                         }
                         // The cut fell inside the member, so the lower end cut is cleared and S
                         // moves to the furthest lower-side point that projects behind it.
-                        if (flag)
+                        if (newStartCut)
                         {
                             cp.CutTypeOfLower = SteelOfCType.CutTypeFlag.None;
                             cp.CutTopOfLower = 0.0;
@@ -1630,7 +1630,7 @@ namespace ValleLia.Entities.Architecture
                     // 左側につきぬけているか
                     if (result.SW == 2 || result.SW == 3)
                     {
-                        bool flag = true;
+                        bool newEndCut = true;
                         double length = l.Length();
 
                         int[] indexes2 = new int[]
@@ -1656,7 +1656,7 @@ namespace ValleLia.Entities.Architecture
 
                         for (int j = 0; j < indexes2.Length; j++)
                         {
-                            if (!flag)
+                            if (!newEndCut)
                             {
                                 break;
                             }
@@ -1672,7 +1672,7 @@ namespace ValleLia.Entities.Architecture
                                     // at the other end of the line.
                                     if (this.primitive.Normal.ComponentsOfVector(d) < 0.0)
                                     {
-                                        flag = false;
+                                        newEndCut = false;
                                         SteelOfCType sp = this.primitive;
 
                                         Point offset = (sp.Normal * (sp.Depth * 0.5));
@@ -1681,7 +1681,7 @@ namespace ValleLia.Entities.Architecture
                                 }
                             }
                         }
-                        if (flag)
+                        if (newEndCut)
                         {
                             cp.CutTypeOfUpper = SteelOfCType.CutTypeFlag.None;
                             cp.CutTopOfUpper = 0.0;
