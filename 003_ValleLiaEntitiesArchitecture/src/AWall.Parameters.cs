@@ -694,17 +694,17 @@ namespace ValleLia.Entities.Architecture
 							ValleLia.Math.Point pp = dpaa[k][j2];
 							sps.AddPoint(PrmName.get_OpeningPassPointsOfTopFace(k, j2), pp, drawingSurface);
 
-							int num;
+							int nextIndex;
 							// Wrapping the last vertex back to index 0 closes the opening outline.
 							if (j2 == dpaa[k].Count - 1)
 							{
-								num = 0;
+								nextIndex = 0;
 							}
 							else
 							{
-								num = j2 + 1;
+								nextIndex = j2 + 1;
 							}
-							ValleLia.Math.Point st = dpaa[k][num];
+							ValleLia.Math.Point st = dpaa[k][nextIndex];
 							ValleLia.Math.Point ed = dpaa[k][j2];
 							ValleLia.Math.Line buf20 = new ValleLia.Math.Line(ed, st);
 							sps.AddOnLine(PrmName.get_OnLinesOpeningOfTopFace(k, j2), buf20, drawingSurface);
@@ -747,16 +747,16 @@ namespace ValleLia.Entities.Architecture
 							ValleLia.Math.Point pp = dpaa2[s][ss];
 							sps.AddPoint(PrmName.get_OpeningPassPointsOfBottomFace(s, ss), pp, drawingSurface);
 
-							int num2;
+							int nextIndex2;
 							if (ss == dpaa2[s].Count - 1)
 							{
-								num2 = 0;
+								nextIndex2 = 0;
 							}
 							else
 							{
-								num2 = ss + 1;
+								nextIndex2 = ss + 1;
 							}
-							ValleLia.Math.Point s2 = dpaa2[s][num2];
+							ValleLia.Math.Point s2 = dpaa2[s][nextIndex2];
 							ValleLia.Math.Point s3 = dpaa2[s][ss];
 							ValleLia.Math.Line buf21 = new ValleLia.Math.Line(s3, s2);
 							sps.AddOnLine(PrmName.get_OnLinesOpeningOfBottomFace(s, ss), buf21, drawingSurface);
