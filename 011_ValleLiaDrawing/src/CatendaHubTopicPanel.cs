@@ -655,9 +655,9 @@ namespace ValleLia.Drawing
 					GC.KeepAlive(this);
 					return text;
 				}
-				string text2 = (elapsed.Hours + 1).ToString() + "時間前";
+				string hoursAgo = (elapsed.Hours + 1).ToString() + "時間前";
 				GC.KeepAlive(this);
-				return text2;
+				return hoursAgo;
 			}
 			else if (elapsed.Days > 31) {
 				var dat = DateTimeOffset.UtcNow;
@@ -667,14 +667,14 @@ namespace ValleLia.Drawing
 				int months = (point.Year - offset.Year) * 12;
 				months -= offset.Month;
 				months += dat.Month;
-				string text4 = months.ToString() + "ヶ月前";
+				string monthsAgo = months.ToString() + "ヶ月前";
 				GC.KeepAlive(this);
-				return text4;
+				return monthsAgo;
 			}
 			else {
-				string text3 = (elapsed.Days + 1).ToString() + "日前";
+				string daysAgo = (elapsed.Days + 1).ToString() + "日前";
 				GC.KeepAlive(this);
-				return text3;
+				return daysAgo;
 			}
 		}
 		
