@@ -61,14 +61,14 @@ namespace ValleLia.Drawing
 					string[] array = value.Category.Split('.');
 					TreeNodeCollection nodes = entityMaskTreeView.Nodes;
 					TreeNode treeNode = null;
-					int num = 0;
-					while (num < array.Length)
+					int partIndex = 0;
+					while (partIndex < array.Length)
 					{
-						string text = array[num];
-						TreeNode[] array2 = nodes.Find(text, false);
-						if (array2.Length != 0)
+						string text = array[partIndex];
+						TreeNode[] found = nodes.Find(text, false);
+						if (found.Length != 0)
 						{
-							treeNode = array2[0];
+							treeNode = found[0];
 						}
 						else
 						{
@@ -77,7 +77,7 @@ namespace ValleLia.Drawing
 							treeNode.SelectedImageKey = treeNode.ImageKey;
 						}
 						nodes = treeNode.Nodes;
-						num++;
+						partIndex++;
 					}
 					if (treeNode != null)
 					{
@@ -351,8 +351,8 @@ namespace ValleLia.Drawing
 					{
 						continue;
 					}
-					int num = array.Length;
-					if (num != 0)
+					int nodeCount = array.Length;
+					if (nodeCount != 0)
 					{
 						for (int i = 0; i < array.Length; i++)
 						{
