@@ -118,23 +118,23 @@ namespace ValleLia.Drawing {
 
       val2 = System.Math.Max(val2, 5d);
 
-      float num2 = (float)(center.X - val2);
+      float boxLeft = (float)(center.X - val2);
       // Y is negated here to convert paper coordinates to GDI; the ellipse bounding box starts one
       // radius up and to the left of the centre.
-      float num3 = (float)(-center.Y - val2);
-      float num4 = (float)val2 * 2f;
+      float boxTop = (float)(-center.Y - val2);
+      float diameter = (float)val2 * 2f;
 
       //---------------------------------------------
       //
       // 最初にｷｬﾝﾊﾞｽの背景色で描いて、その上にラバー色で描いて表示する
       //
-      double num = ((float)Application.DpiHelper.ToDevice(5));
+      double penWidth = ((float)Application.DpiHelper.ToDevice(5));
       // The wider background-colour ring, about 5 px, is drawn first so the 3 px rubber ring on
       // top stands out from the drawing beneath it.
       Pen pen = new Pen(drawingResource.BackgroundColor,
-                        (float)(num / drawingResource.Scale));
+                        (float)(penWidth / drawingResource.Scale));
 
-      drawingResource.Graphics.DrawEllipse(pen, num2, num3, num4, num4);
+      drawingResource.Graphics.DrawEllipse(pen, boxLeft, boxTop, diameter, diameter);
       pen.Dispose();
 
       //---------------------------------------------
@@ -142,10 +142,10 @@ namespace ValleLia.Drawing {
       // ラバー色で描画
       //
       Color c = Application.SystemColors.Rubber;
-      num = ((float)Application.DpiHelper.ToDevice(3));
-      pen = new Pen(c, (float)(num / drawingResource.Scale));
+      penWidth = ((float)Application.DpiHelper.ToDevice(3));
+      pen = new Pen(c, (float)(penWidth / drawingResource.Scale));
 
-      drawingResource.Graphics.DrawEllipse(pen, num2, num3, num4, num4);
+      drawingResource.Graphics.DrawEllipse(pen, boxLeft, boxTop, diameter, diameter);
       pen.Dispose();
 
       GC.KeepAlive(this);
