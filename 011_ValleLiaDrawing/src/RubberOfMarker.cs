@@ -147,9 +147,9 @@ namespace ValleLia.Drawing {
             isInsideView = viewport.Range.Contains(center2.op_Implicit());
           }
 
-          float num8 = (float)Application.DpiHelper.ToDevice(5);
+          float penWidth = (float)Application.DpiHelper.ToDevice(5);
           Pen pen = new Pen(drawingResource.BackgroundColor,
-                            (float)(num8 / drawingResource.Scale));
+                            (float)(penWidth / drawingResource.Scale));
           //---------------------------------------------------------
           // 線と球を背景色で最初に描画する。
           //
@@ -180,27 +180,27 @@ namespace ValleLia.Drawing {
           // その上に印を付ける
           //
           Color c = Application.SystemColors.Rubber;
-          num8 = (float)Application.DpiHelper.ToDevice(3);
-          pen = new Pen(c, (float)(num8 / drawingResource.Scale));
+          penWidth = (float)Application.DpiHelper.ToDevice(3);
+          pen = new Pen(c, (float)(penWidth / drawingResource.Scale));
           try {
             if (drawLine) {
-              double num9 = textSize.Height - (float)numberPos.Y;
+              double lineEndY = textSize.Height - (float)numberPos.Y;
               drawingResource.Graphics.DrawLine(pen, 
                                                 (float)pos.X, 
                                                 (float)-pos.Y,
                                                 (float) numberPos.X, 
-                                                (float)num9);
+                                                (float)lineEndY);
             }
 
             if (isInsideView) {
-              float num10 = allowance * 2f;
+              float ringDiameter = allowance * 2f;
 
               drawingResource.Graphics.DrawEllipse(
                     pen,
                     (float)((float)center2.X - allowance),
                     (float)((float)(-center2.Y) - allowance),
-                    num10, 
-                    num10);
+                    ringDiameter, 
+                    ringDiameter);
             }
           }
           catch (Exception exc) {
