@@ -663,33 +663,33 @@ namespace ValleLia.Entities.General
                 }
                 for (int i = 0; i < points.Count; i++)
                 {
-                    int num;
+                    int nextIndex;
                     // The last edge wraps around to point 0, so the outline is treated as closed.
                     if (i == points.Count - 1)
                     {
-                        num = 0;
+                        nextIndex = 0;
                     }
                     else
                     {
-                        num = i + 1;
+                        nextIndex = i + 1;
                     }
-                    Math.Point point7 = points[num];
+                    Math.Point point7 = points[nextIndex];
                     Math.Point point6 = points[i];
                     Tracker tracker7 = CreateZoneMoveLineTracker(drawingSurface, PrmName.get_PassCenterPoints(i), point6, point7, i);
                     trackers.Add(tracker7);
                 }
                 for (int i = 0; i < points.Count; i++)
                 {
-                    int num;
+                    int nextIndex2;
                     if (i == points.Count - 1)
                     {
-                        num = 0;
+                        nextIndex2 = 0;
                     }
                     else
                     {
-                        num = i + 1;
+                        nextIndex2 = i + 1;
                     }
-                    Math.Point point5 = points[num];
+                    Math.Point point5 = points[nextIndex2];
                     Math.Point point4 = points[i];
                     string str = ")";
                     Tracker tracker6 = CreateZoneDivideMoveTracker(drawingSurface, "OnSideLine(" + i + str, point4, point5, i);
