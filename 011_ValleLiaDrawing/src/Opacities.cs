@@ -87,18 +87,18 @@ namespace ValleLia.Drawing
 			// Values read from the store are stored directly, bypassing the indexer's clamping and
 			// removal of 100.
 			this.dictionary.Clear();
-			int num = 0;
+			int count = 0;
 			string arg;
-			reader.ReadInt32(key + "Count", ref num);
-			for (int i = 0; i < num; i++)
+			reader.ReadInt32(key + "Count", ref count);
+			for (int i = 0; i < count; i++)
 			{
 				// Entry keys nest under the prefix, e.g. key "X" gives "X0.ID" and "X0.Opacity".
 				arg = key + i.ToString() + ".";
-				uint num2 = 0U;
-				short num3 = 0;
-				reader.ReadID(arg + "ID", ref num2);
-				reader.ReadInt16(arg + "Opacity", ref num3);
-				this.dictionary[num2] = num3;
+				uint entityId = 0U;
+				short storedOpacity = 0;
+				reader.ReadID(arg + "ID", ref entityId);
+				reader.ReadInt16(arg + "Opacity", ref storedOpacity);
+				this.dictionary[entityId] = storedOpacity;
 			}
 		}
 	}
