@@ -345,11 +345,11 @@ namespace ValleLia.Entities.General
 			set
 			{
 				value = ValleLia.Math.Calc.RoundEntity(value);
-				double num = value * 0.5;
-				if (this.primitive.RadiusOfUpper != num)
+				double newRadius = value * 0.5;
+				if (this.primitive.RadiusOfUpper != newRadius)
 				{
 					base.Backup();
-					this.primitive.RadiusOfUpper = num;
+					this.primitive.RadiusOfUpper = newRadius;
 				}
 			}
 		}
@@ -363,13 +363,13 @@ namespace ValleLia.Entities.General
 			set
 			{
 				value = ValleLia.Math.Calc.RoundEntity(value);
-				double num = value * 0.5;
+				double newRadius = value * 0.5;
 				// This goes through the RadiusOfLower setter, which rounds again and records its
 				// own undo, in addition to the Backup above.
-				if (this.RadiusOfLower != num)
+				if (this.RadiusOfLower != newRadius)
 				{
 					base.Backup();
-					this.RadiusOfLower = num;
+					this.RadiusOfLower = newRadius;
 				}
 			}
 		}
