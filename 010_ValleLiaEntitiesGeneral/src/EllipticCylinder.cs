@@ -1013,13 +1013,13 @@ namespace ValleLia.Entities.General
       }
       else if (prmName == "HideShapeOfUpper")
       {
-        bool flag = HideShapeOfUpper;
-        value = flag.ToString();
+        bool hideUpper = HideShapeOfUpper;
+        value = hideUpper.ToString();
       }
       else if (prmName == "HideShapeOfLower")
       {
-        bool flag = HideShapeOfLower;
-        value = flag.ToString();
+        bool hideLower = HideShapeOfLower;
+        value = hideLower.ToString();
       }
       else if (prmName == "ArrangeBaseOfCylinder")
       {
@@ -2088,8 +2088,8 @@ namespace ValleLia.Entities.General
       // it.
       Viewport viewport = arg.DrawingSurface as Viewport;
       PointArray solid = GetEllipticCylinderEdgePoints(viewport);
-      bool[] flag = arg.SelectRange.GetIndexOfInsideEdgePoints(solid);
-      Int32Collection stretchTypes = GetStretchType(viewport, flag);
+      bool[] insideFlags = arg.SelectRange.GetIndexOfInsideEdgePoints(solid);
+      Int32Collection stretchTypes = GetStretchType(viewport, insideFlags);
       // Backup is only taken when there is something to stretch, so a plain move selection records
       // no undo step.
       if (stretchTypes.Count > 0)
