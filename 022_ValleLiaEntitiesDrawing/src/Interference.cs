@@ -1872,13 +1872,13 @@ namespace ValleLia.Entities.Drawing
                         ValleLia.Drawing.Layer layer;
                         if (this.IsLackOfSeparation)
                         {
-                            string text3 = "干渉位置(離隔距離)";
-                            layer = this.Database.Layers.FindLayer(text3);
+                            string separationLayerName = "干渉位置(離隔距離)";
+                            layer = this.Database.Layers.FindLayer(separationLayerName);
                         }
                         else
                         {
-                            string text4 = "干渉位置";
-                            layer = this.Database.Layers.FindLayer(text4);
+                            string layerName = "干渉位置";
+                            layer = this.Database.Layers.FindLayer(layerName);
                         }
                         if (layer != null)
                         {
@@ -1970,7 +1970,7 @@ namespace ValleLia.Entities.Drawing
             {
                 float max = 0;
                 float min = 0;
-                bool flag = false;
+                bool seeded = false;
                 for (int i = 0; i < meshs.Length; i++)
                 {
                     Mesh mesh = meshs[i];
@@ -1978,9 +1978,9 @@ namespace ValleLia.Entities.Drawing
                     {
                         // The first non-null mesh seeds min and max. Starting from 0 would wrongly
                         // stretch the range for geometry that lies entirely above or below zero.
-                        if (flag == false)
+                        if (seeded == false)
                         {
-                            flag = true;
+                            seeded = true;
                             max = (float)mesh.Vertexs[0].Point.Z;
                             min = (float)mesh.Vertexs[0].Point.Z;
                         }
