@@ -2853,11 +2853,11 @@ namespace ValleLia.Entities.Architecture
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
-            bool flag;
+            bool intersects;
             Line l = GetClipBaseLine();
-            flag = clipBox.Intersects(l);
+            intersects = clipBox.Intersects(l);
             GC.KeepAlive(this);
-            return flag;
+            return intersects;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
