@@ -244,7 +244,7 @@ namespace ValleLia.Drawing
 		{
 			double verticalX;
 			double verticalY;
-			bool flag;
+			bool reversed;
 			double upperLimit;
 			double lowerLimit;
 			ValleLia.Math.Point vectorToPaper = this.e - this.s;
@@ -273,11 +273,11 @@ namespace ValleLia.Drawing
 			// Directions near the flip boundary are judged against 75 degrees (tan ≈ 3.73), so
 			// text is not flipped for lines that are almost vertical.
 			double tangent = System.Math.Tan(Angle.ToRadian(75));
-			flag = false;
+			reversed = false;
 			if (verticalX >= 0 && verticalY <= 0)
 			{
 				vectorToPaper *= -1;
-				flag = true;
+				reversed = true;
 			}
 			else if (verticalX > 0 && verticalY > 0)
 			{
@@ -285,7 +285,7 @@ namespace ValleLia.Drawing
 				if (System.Math.Abs(verticalX) > lowerLimit)
 				{
 					vectorToPaper *= -1;
-					flag = true;
+					reversed = true;
 				}
 			}
 			else if (verticalX < 0 && verticalY < 0)
@@ -294,7 +294,7 @@ namespace ValleLia.Drawing
 				if (System.Math.Abs(verticalX) < upperLimit)
 				{
 					vectorToPaper *= -1;
-					flag = true;
+					reversed = true;
 				}
 			}
 			angle = (float)vectorToPaper.AngleXY();
@@ -306,7 +306,7 @@ namespace ValleLia.Drawing
 				minimumLength = 1;
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return reversed;
 		}
 
 		/// <summary>

@@ -536,18 +536,18 @@ namespace ValleLia.Drawing
             }
             else
             {
-                var flag = false;
+                var wasNegative = false;
                 if (widthNo < 0)
                 {
                     widthNo = (short)-widthNo;
-                    flag = true;
+                    wasNegative = true;
                 }
 
                 if (Widths.IsEnableIndex(widthNo))
                 {
                     if (Widths.IsEnableIndex(OverrideWidthNo))
                     {
-                        if (!flag || widthNo > OverrideWidthNo)
+                        if (!wasNegative || widthNo > OverrideWidthNo)
                         {
                             widthNo = OverrideWidthNo;
                         }
