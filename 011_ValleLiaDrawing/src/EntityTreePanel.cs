@@ -306,9 +306,9 @@ namespace ValleLia.Drawing {
 			string splitterDistanceRatioName = "Cmd.EntityTreePanel.SplitterDistanceRatio";
 			Application.Parameters.Remove(splitterDistanceRatioName);
 			// Example: a height of 500 gives a splitter distance of 400.
-			int num = (int)(splitContainer.Size.Height * 0.8);
-			if (splitContainer.Panel1MinSize < num && splitContainer.Panel2MinSize <= splitContainer.Size.Height - num - splitContainer.SplitterWidth) {
-				splitContainer.SplitterDistance = num;
+			int splitterDistance = (int)(splitContainer.Size.Height * 0.8);
+			if (splitContainer.Panel1MinSize < splitterDistance && splitContainer.Panel2MinSize <= splitContainer.Size.Height - splitterDistance - splitContainer.SplitterWidth) {
+				splitContainer.SplitterDistance = splitterDistance;
 			}
 			GC.KeepAlive(this);
 		}
@@ -603,9 +603,9 @@ namespace ValleLia.Drawing {
 			// A scroll position saved earlier is restored once after layout and then reset to -1
 			// so it is not applied again.
 			if (dataGridView.FirstDisplayedScrollingRowIndex >= 0) {
-				int num = dataGridViewFirstDisplayedScrollingRowIndex;
-				if (num >= 0) {
-					dataGridView.SetFirstDisplayedScrollingRowIndex(num);
+				int savedRowIndex = dataGridViewFirstDisplayedScrollingRowIndex;
+				if (savedRowIndex >= 0) {
+					dataGridView.SetFirstDisplayedScrollingRowIndex(savedRowIndex);
 					dataGridViewFirstDisplayedScrollingRowIndex = -1;
 				}
 			}
