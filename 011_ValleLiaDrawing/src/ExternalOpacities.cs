@@ -58,15 +58,15 @@ namespace ValleLia.Drawing
 		{
 			get
 			{
-				int num = 0;
+				int nonEmptyCount = 0;
 				foreach (ExternalOpacities.Item opacity in this.items)
 				{
 					if (!opacity.Opacities.IsEmpty)
 					{
-						num++;
+						nonEmptyCount++;
 					}
 				}
-				return num;
+				return nonEmptyCount;
 			}
 		}
 
@@ -256,10 +256,10 @@ namespace ValleLia.Drawing
 		public void Read(DictionaryReader reader, string key)
 		{
 			this.items.Clear();
-			int num = 0;
+			int itemCount = 0;
 			string arg;
-			reader.ReadInt32(key + "Count", ref num);
-			for (int i = 0; i < num; i++)
+			reader.ReadInt32(key + "Count", ref itemCount);
+			for (int i = 0; i < itemCount; i++)
 			{
 				arg = key + i.ToString() + ".";
 				ExternalOpacities.Item opacity = new ExternalOpacities.Item();
