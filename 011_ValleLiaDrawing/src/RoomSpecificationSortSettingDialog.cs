@@ -170,7 +170,7 @@ namespace ValleLia.Drawing
                 ValueBox[] keyValueBox = GetAllKeyValueBox();
                 ValueBox[] orderValueBox = GetAllOrderByValueBox();
                 List<string> keyList = new List<string>();
-                int num = 0;
+                int slot = 0;
                 for (int i=0; i<keyValueBox.Length; i++)
                 {
                     // Index 0 is "なし", so unchosen boxes are skipped, and a key already taken by
@@ -178,17 +178,17 @@ namespace ValleLia.Drawing
                     // and 1, each with its own box's order.
                     if(keyValueBox[i].SelectedIndex != 0 && !keyList.Contains(keyValueBox[i].Value))
                     {
-                        dataGridViewSetting.set_Key(num, keyValueBox[i].Value);
-                        dataGridViewSetting.set_AscOrder(num, ValleLia.Math.StringConvert.ToBoolean(orderValueBox[i].Value));
-                        num++;
+                        dataGridViewSetting.set_Key(slot, keyValueBox[i].Value);
+                        dataGridViewSetting.set_AscOrder(slot, ValleLia.Math.StringConvert.ToBoolean(orderValueBox[i].Value));
+                        slot++;
                         keyList.Add(keyValueBox[i].Value);
                     }
                 }
                 // Slots after the last kept key are reset to "なし" ascending, so keys saved by an
                 // earlier run cannot linger behind a shorter list.
-                if(num < keyValueBox.Length)
+                if(slot < keyValueBox.Length)
                 {
-                    for (int i=num; i<keyValueBox.Length; i++)
+                    for (int i=slot; i<keyValueBox.Length; i++)
                     {
                         dataGridViewSetting.set_Key(i, "なし");
                         dataGridViewSetting.set_AscOrder(i, true);
