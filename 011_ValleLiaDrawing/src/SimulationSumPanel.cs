@@ -401,9 +401,9 @@ namespace ValleLia.Drawing {
             // The result is ignored if it is empty or the target cell is no longer in a grid.
             if (calculateCell != null && !string.IsNullOrEmpty(e.Value) && calculateCell.DataGridView != null) {
                 calculateCell.Value = e.Value;
-                int num = calculateCell.DataGridView.Rows.Count - 1;
+                int lastRow = calculateCell.DataGridView.Rows.Count - 1;
                 // After a value is set in the last row, the grid takes focus back from the dialog.
-                if (calculateCell.RowIndex == num) {
+                if (calculateCell.RowIndex == lastRow) {
                     calculateCell.DataGridView.Focus();
                 }
                 this.UpdateSum();
@@ -609,10 +609,10 @@ namespace ValleLia.Drawing {
         private void dataGridView1_CellMouseMove(object sender, DataGridViewCellMouseEventArgs e) {
             if (e.ColumnIndex == 0 && e.RowIndex >= 0 && dataGridView1[e.ColumnIndex, e.RowIndex].Selected == true) {
                 //セルの右上
-                int num = this.dataGridView1[e.ColumnIndex, e.RowIndex].Size.Width - this.dataGridView1[e.ColumnIndex, e.RowIndex].Size.Height;
+                int buttonLeft = this.dataGridView1[e.ColumnIndex, e.RowIndex].Size.Width - this.dataGridView1[e.ColumnIndex, e.RowIndex].Size.Height;
                 // The cell is repainted only when the pointer crosses the button's left edge, not
                 // on every move.
-                if (e.Location.X > num != onButton) {
+                if (e.Location.X > buttonLeft != onButton) {
                     //移動したか
                     this.dataGridView1.InvalidateCell(this.dataGridView1[e.ColumnIndex, e.RowIndex]);
                 }
