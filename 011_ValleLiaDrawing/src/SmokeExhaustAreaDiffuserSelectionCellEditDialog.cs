@@ -148,12 +148,12 @@ namespace ValleLia.Drawing
 
 		private void SmokeExhaustAreaDiffuserSelectionCellEditDialog_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			double num;
+			double ratio;
 			// Only an OK close is checked, so Cancel always closes. This check covers parsing
 			// only; the 0 to 1 range is kept by the OK button state.
 			if ( DialogResult.OK == DialogResult )
 			{
-				if ( !double.TryParse( this.ratioValueBox.Value, out num ) )
+				if ( !double.TryParse( this.ratioValueBox.Value, out ratio ) )
 				{
 					e.Cancel = true;
 				}
@@ -162,13 +162,13 @@ namespace ValleLia.Drawing
 
 		private void RatioValueBox_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double ratio;
 			// OK is enabled only for a number from 0 to 1 inclusive. For example, 0.5 enables it,
 			// while 1.2 or non-numeric text disables it.
 			this.okButton.Enabled
-				=	double.TryParse( this.ratioValueBox.Value, out num )
-					&& num >= 0.0
-					&&  num  <= 1.0;
+				=	double.TryParse( this.ratioValueBox.Value, out ratio )
+					&& ratio >= 0.0
+					&&  ratio  <= 1.0;
 		}
 	}
 }
