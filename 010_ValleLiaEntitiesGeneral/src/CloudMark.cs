@@ -1152,8 +1152,8 @@ namespace ValleLia.Entities.General
 			}
 			else if (filterName == "HatchWidth")
 			{
-				short num = HatchWidth;
-				value = num.ToString();
+				short hatchWidthValue = HatchWidth;
+				value = hatchWidthValue.ToString();
 			}
 			else if (filterName == "Paint")
 			{
@@ -1192,9 +1192,9 @@ namespace ValleLia.Entities.General
 			{
 				if (MarkerNo != -1)
 				{
-					int num;
-					num = MarkerNo;
-					value = num.ToString();
+					int markerNo;
+					markerNo = MarkerNo;
+					value = markerNo.ToString();
 				}
 				else
 				{
