@@ -79,19 +79,19 @@ namespace ValleLia.Drawing
             get
             {
                 // 総数
-                int num1 = 0;
+                int blinkCount = 0;
 
                 // Counts only the items that draw in Blink mode.
                 this.list.ForEach(delegate(IRubberItem item) {
                     if (item.IsBlink())
                     {
-                        num1++;
+                        blinkCount++;
                     }
                 });
 
                 GC.KeepAlive(this);
 
-                return num1;
+                return blinkCount;
             }
         }
 
@@ -100,11 +100,11 @@ namespace ValleLia.Drawing
             get
             {
                 // 総数
-                int num1 = this.list.Count;
+                int count = this.list.Count;
 
                 GC.KeepAlive(this);
 
-                return num1;
+                return count;
             }
         }
 
