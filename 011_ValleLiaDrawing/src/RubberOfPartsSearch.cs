@@ -251,8 +251,8 @@ namespace ValleLia.Drawing
               {
                 // The line ends at the bottom left of the caption box, which is where the
                 // underline is drawn later.
-                float num1 = (float)((double)stringSize.Height - (float)basePointOnPaper.Y);
-                drawingResource.Graphics.DrawLine(pBack, (float)end.X, (float)(-end.Y), (float)basePointOnPaper.X, num1);
+                float captionBottom = (float)((double)stringSize.Height - (float)basePointOnPaper.Y);
+                drawingResource.Graphics.DrawLine(pBack, (float)end.X, (float)(-end.Y), (float)basePointOnPaper.X, captionBottom);
               }
               if (isDrawRing)
               {
@@ -274,8 +274,8 @@ namespace ValleLia.Drawing
             if (isDrawLine)
             {
               //ビューポートバー以外
-              float num1 = (float)((double)stringSize.Height - (float)basePointOnPaper.Y);
-              drawingResource.Graphics.DrawLine(pen, (float)end.X, (float)(-end.Y), (float)basePointOnPaper.X, num1);
+              float captionBottom2 = (float)((double)stringSize.Height - (float)basePointOnPaper.Y);
+              drawingResource.Graphics.DrawLine(pen, (float)end.X, (float)(-end.Y), (float)basePointOnPaper.X, captionBottom2);
             }
             if (isDrawRing)
             {
