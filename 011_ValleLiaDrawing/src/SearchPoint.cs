@@ -151,12 +151,12 @@ namespace ValleLia.Drawing
                 Point e = CircleForSearch.Center + p;
                 Point d = CircleForSearch.Center - p;
                 pointForSearch = Line.ProjectXYOnSegment(e, d, point);
-                double num = CircleForSearch.Center.DistanceXY(pointForSearch);
+                double distanceXY = CircleForSearch.Center.DistanceXY(pointForSearch);
                 double radius = CircleForSearch.Radius;
                 // Height above the center follows from the circle equation: with radius 5 and XY
                 // distance 3 from center, Z offset is sqrt(25 - 9) = 4. At or beyond the radius
                 // the offset is 0.
-                pointForSearch.Z = ((!(radius > num)) ? 0.0 : System.Math.Sqrt(System.Math.Pow(radius, 2.0) - System.Math.Pow(num, 2.0)));
+                pointForSearch.Z = ((!(radius > distanceXY)) ? 0.0 : System.Math.Sqrt(System.Math.Pow(radius, 2.0) - System.Math.Pow(distanceXY, 2.0)));
                 pointForSearch.Z = CircleForSearch.Center.Z + pointForSearch.Z;
             }
             else
@@ -214,7 +214,7 @@ namespace ValleLia.Drawing
                 Point e = ArcForSearch.Center + p;
                 Point d = ArcForSearch.Center - p;
                 pointForSearch = Line.ProjectXYOnSegment(e, d, point);
-                double num = ArcForSearch.Center.DistanceXY(pointForSearch);
+                double distanceXY = ArcForSearch.Center.DistanceXY(pointForSearch);
                 // For an edge-on arc a vertical segment through the projected point, reaching one
                 // radius up and down, is intersected with the arc to recover the missing Z.
                 Point point2 = Point.ZVector * ArcForSearch.Radius;
@@ -285,7 +285,7 @@ namespace ValleLia.Drawing
                 Point e = EllipseForSearch.Center + p;
                 Point d = EllipseForSearch.Center - p;
                 pointForSearch = Line.ProjectXYOnSegment(e, d, point);
-                double num = EllipseForSearch.Center.DistanceXY(pointForSearch);
+                double distanceXY = EllipseForSearch.Center.DistanceXY(pointForSearch);
                 // Adds the center's height to the Z left by the XY projection before probing
                 // vertically.
                 pointForSearch.Z = EllipseForSearch.Center.Z + pointForSearch.Z;
@@ -358,7 +358,7 @@ namespace ValleLia.Drawing
                 Point e = EllipseArcForSearch.Center + p;
                 Point d = EllipseArcForSearch.Center - p;
                 pointForSearch = Line.ProjectXYOnSegment(e, d, point);
-                double num = EllipseArcForSearch.Center.DistanceXY(pointForSearch);
+                double distanceXY = EllipseArcForSearch.Center.DistanceXY(pointForSearch);
                 pointForSearch.Z = EllipseArcForSearch.Center.Z + pointForSearch.Z;
                 Point point2 = Point.ZVector * System.Math.Max(EllipseArcForSearch.XRadius, EllipseArcForSearch.YRadius);
                 Point p2 = pointForSearch + point2;
