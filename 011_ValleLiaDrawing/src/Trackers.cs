@@ -229,11 +229,11 @@ namespace ValleLia.Drawing
             // Trackers hidden by the space key become visible again only when they do not touch a
             // 100×100 logical-pixel box around the mouse. This keeps the handle the user just hid
             // from coming back under the cursor.
-            int num = Application.DpiHelper.ToDevice(50);
-            var x = point.X - num;
-            var y = point.Y - num;
-            int num2 = num * 2;
-            Rectangle A = new Rectangle(x, y, num2, num2);
+            int halfBox = Application.DpiHelper.ToDevice(50);
+            var x = point.X - halfBox;
+            var y = point.Y - halfBox;
+            int boxSize = halfBox * 2;
+            Rectangle A = new Rectangle(x, y, boxSize, boxSize);
             foreach (Tracker tracker in list)
             {
                 if (tracker.HiddenBySpaceKey)
