@@ -3973,14 +3973,14 @@ namespace ValleLia.Entities.Architecture
             PrimitiveList prims = this.GetPrimitives(drawingSurface);
             if (prims != null)
             {
-                bool flag = true;
+                bool isFirst = true;
                 foreach (Primitive prim in prims)
                 {
                     Box test = prim.GetBoundingBox(n, v);
-                    if (flag)
+                    if (isFirst)
                     {
                         retVal.Center = test.Center;
-                        flag = false;
+                        isFirst = false;
                     }
                     for (int i = 0; i < 8; i++)
                     {
