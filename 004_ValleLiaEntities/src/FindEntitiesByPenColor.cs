@@ -27,18 +27,18 @@ namespace ValleLia.Entities
 				string textData = null;
 				// Entities without a PenColor parameter never match, not even through their layer.
 				if ( entity2.GetParameter("PenColor", ref textData) ) {
-					short num = StringConvert.ToInt16(textData);
+					short entityColorNo = StringConvert.ToInt16(textData);
 					// A value of 0 takes the layer's pen color. If the layer is not found or
 					// Layers is null, 0 is compared as it is.
-					if ( num == 0 ) {
+					if ( entityColorNo == 0 ) {
 						if ( this.Layers != null ) {
 							Layer layer = this.Layers.FindLayer(entity2.LayerID);
 							if ( layer != null ) {
-								num = layer.PenColor;
+								entityColorNo = layer.PenColor;
 							}
 						}
 					}
-					if ( num == this.ColorNo ) {
+					if ( entityColorNo == this.ColorNo ) {
 						return true;
 					}
 				}
