@@ -29,18 +29,18 @@ namespace ValleLia.Entities
 				// Entities without a PenPattern parameter never match, not even through their
 				// layer.
 				if ( entity2.GetParameter("PenPattern", ref textData) ) {
-					Int16 num = StringConvert.ToInt16(textData);
+					Int16 entityPatternNo = StringConvert.ToInt16(textData);
 					// A value of 0 takes the layer's pattern. If the layer is not found or Layers
 					// is null, 0 is compared as it is.
-					if ( num == 0 ) {
+					if ( entityPatternNo == 0 ) {
 						if ( this.Layers != null ) {
 							Layer layer = this.Layers.FindLayer(entity2.LayerID);
 							if ( layer != null ) {
-								num = layer.PenPattern;
+								entityPatternNo = layer.PenPattern;
 							}
 						}
 					}
-					if ( num == this.PatternNo ) {
+					if ( entityPatternNo == this.PatternNo ) {
 						return true;
 					}
 				}
