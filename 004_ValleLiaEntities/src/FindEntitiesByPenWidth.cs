@@ -28,18 +28,18 @@ namespace ValleLia.Entities
 				string textData = null;
 				// Entities without a PenWidth parameter never match, not even through their layer.
 				if ( entity2.GetParameter("PenWidth", ref textData) ) {
-					Int16 num = StringConvert.ToInt16(textData);
+					Int16 entityWidthNo = StringConvert.ToInt16(textData);
 					// A value of 0 takes the layer's width. If the layer is not found or Layers is
 					// null, 0 is compared as it is.
-					if ( num == 0 ) {
+					if ( entityWidthNo == 0 ) {
 						if ( this.Layers != null ) {
 							Layer layer = this.Layers.FindLayer(entity2.LayerID);
 							if ( layer != null ) {
-								num = layer.PenWidth;
+								entityWidthNo = layer.PenWidth;
 							}
 						}
 					}
-					if ( num == this.WidthNo ) {
+					if ( entityWidthNo == this.WidthNo ) {
 						return true;
 					}
 				}
