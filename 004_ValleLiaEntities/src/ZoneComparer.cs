@@ -25,14 +25,14 @@ namespace ValleLia.Entities {
         // Without a configured category, names of the same category fall back to ordinal-culture
         // string comparison.
         if ((object)zoneCategory != null) {
-          int num = zoneCategory.IndexOf(xNam);
-          return num.CompareTo(zoneCategory.IndexOf(t));
+          int categoryIndex = zoneCategory.IndexOf(xNam);
+          return categoryIndex.CompareTo(zoneCategory.IndexOf(t));
         }
         return xNam.CompareTo(t);
       }
       // Different categories compare only by their index in the setting.
-      int num2 = setting.IndexOf(s);
-      return num2.CompareTo(setting.IndexOf(y2));
+      int settingIndex = setting.IndexOf(s);
+      return settingIndex.CompareTo(setting.IndexOf(y2));
     }
   }
 }
