@@ -832,14 +832,14 @@ namespace ValleLia.Entities.General
 
         public override bool IntersectsViewportClipBox(ViewportClipBox clipBox)
         {
-            bool flag;
+            bool intersects;
             // Only the base point is tested, so a table whose corner lies outside the clip box
             // counts as not intersecting even if part of it lies inside.
             Math.Point point=BasePoint;
-            flag = clipBox.Intersects(point);
+            intersects = clipBox.Intersects(point);
 
             GC.KeepAlive(this);
-            return flag;
+            return intersects;
         }
     }
 }
