@@ -1952,11 +1952,11 @@ namespace ValleLia.Entities.General
 			if (arg.Name == "CenterPointOfUpper")
 			{
 				double val;
-				double num = arg.Value;
+				double dragValue = arg.Value;
 				{
 					// The new depth is kept above a minimum, then capped at the radius. For
 					// example, Radius 5 with a requested depth of 8 gives 5.
-					val = Calc.GetAboveMinimumValue(false, this.Depth, num);
+					val = Calc.GetAboveMinimumValue(false, this.Depth, dragValue);
 
 					// 高さが半径以上になることはできない
 					if (val > this.Radius)
