@@ -52,17 +52,17 @@ namespace ValleLia.Entities.General
                 // each zone and floor gets its own value.
                 string key = "RoomSpecification_" + string.Join("\u001F",
                     new string[] { categoryName, BaseFloorName, ZoneName, nameName });
-                bool flag = ((Document)Database.Document).SetRoomSpecificationProperty(key, value);
+                bool savedToDocument = ((Document)Database.Document).SetRoomSpecificationProperty(key, value);
                 GC.KeepAlive(this);
-                return flag;
+                return savedToDocument;
             }
             else
             {
                 // An item with a value names a parameter of this zone, so the new value goes to
                 // that parameter instead of to the document.
-                bool flag = SetParameter(item.Value, value);
+                bool savedToParameter = SetParameter(item.Value, value);
                 GC.KeepAlive(this);
-                return flag;
+                return savedToParameter;
             }
         }
 
