@@ -37,9 +37,9 @@ namespace ValleLia.Drawing
 			// A topic with no due date matches only NoDueDate, and never a range filter.
 			if (topic.DueDate == null)
 			{
-				bool flag = this.type == CatendaHubTopicDueDateFilterType.NoDueDate;
+				bool wantsNoDueDate = this.type == CatendaHubTopicDueDateFilterType.NoDueDate;
 				GC.KeepAlive(this);
-				return flag;
+				return wantsNoDueDate;
 			}
 			// AllDueDate matches every topic that has a due date, overdue ones included.
 			if (this.type == CatendaHubTopicDueDateFilterType.AllDueDate)
@@ -52,9 +52,9 @@ namespace ValleLia.Drawing
 			// alone.
 			if (value.Ticks < (long)0)
 			{
-				bool flag1 = this.type == CatendaHubTopicDueDateFilterType.Overdue;
+				bool wantsOverdue = this.type == CatendaHubTopicDueDateFilterType.Overdue;
 				GC.KeepAlive(this);
-				return flag1;
+				return wantsOverdue;
 			}
 			catendaHubTopicDueDateFilterType = this.type;
 			if (catendaHubTopicDueDateFilterType == CatendaHubTopicDueDateFilterType.OneDay)
