@@ -888,10 +888,10 @@ namespace ValleLia.Drawing
                             continue;
                         }
 
-                        int num = 0;
-                        // Negative values fail the num >= 0 test and are placed with the
+                        int folderNo = 0;
+                        // Negative values fail the folderNo >= 0 test and are placed with the
                         // non-numeric names.
-                        if (int.TryParse(name, out num) && num >= 0)
+                        if (int.TryParse(name, out folderNo) && folderNo >= 0)
                         {
                             //半角数字
                             if (!numberOtherList.Contains(name))
