@@ -879,10 +879,10 @@ namespace ValleLia.Drawing
 
                 // 設置箇所数
                 bool isSl = false;
-                int num = DiffuserCountCell_GetCellDisplayValue(rowInner.Cells[colIndexDiffuserCount], out isSl);
+                int diffuserCount = DiffuserCountCell_GetCellDisplayValue(rowInner.Cells[colIndexDiffuserCount], out isSl);
                 // A count of 0 is raised to 1 before auto selection, so the selection has at least
                 // one fixture to size.
-                if (num == 0)
+                if (diffuserCount == 0)
                 {
                     dfuNum = 1;
                     rowInner.Cells[colIndexDiffuserCount].Value = 1; // 設置箇所数1（手動）
@@ -891,7 +891,7 @@ namespace ValleLia.Drawing
                 // picks depend on the count.
                 AutoSelectionDiffuserRow(rowInner);    // 設置箇所数1以上同士のとき
                                                        // 開口サイズの更新対象
-                if (num == 0)
+                if (diffuserCount == 0)
                 {
                     // 設置箇所数
                     columnRow = rowInner.Cells[colIndexDiffuserCount];
