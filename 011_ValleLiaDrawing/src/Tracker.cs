@@ -370,14 +370,14 @@ namespace ValleLia.Drawing
             // of 9 shifts X left by 4.
             if (Alignment == TrackerAlignment.Center || Alignment == TrackerAlignment.Top || Alignment == TrackerAlignment.Bottom)
             {
-                int num = size.Width / 2;
-                location.X -= num;
+                int halfWidth = size.Width / 2;
+                location.X -= halfWidth;
             }
             // Centre, Left and Right put the anchor at the vertical middle.
             if (Alignment == TrackerAlignment.Center || Alignment == TrackerAlignment.Left || Alignment == TrackerAlignment.Right)
             {
-                int num = size.Height / 2;
-                location.Y -= num;
+                int halfHeight = size.Height / 2;
+                location.Y -= halfHeight;
             }
             // Right-side alignments put the anchor on the right edge, so X moves left by the full
             // width.
