@@ -49,14 +49,14 @@ namespace ValleLia.Entities.Drawing
         public void SetSetting(FloorHeightSetting setting)
         {
             // Null and zero floors both mean clear the setting.
-            Boolean flag = false;
+            Boolean isEmpty = false;
             if ((setting == null))
-                flag = true;
+                isEmpty = true;
             else
             if (setting.FloorCount == 0)
-                flag = true;
+                isEmpty = true;
 
-            if (flag)
+            if (isEmpty)
             {
                 // Clearing an already empty setting does nothing and takes no undo backup.
                 if (this.setting != null)
