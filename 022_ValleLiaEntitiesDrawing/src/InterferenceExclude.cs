@@ -508,7 +508,7 @@ namespace ValleLia.Entities.Drawing
                 newTarget2ID = info.GetNewID(Target2EntityID);
             }
 
-            bool flag = false;
+            bool relinked = false;
 
             if (newTarget1ID != target1EntityID)
             {
@@ -520,7 +520,7 @@ namespace ValleLia.Entities.Drawing
                 if (TargetEntity1 != null)
                 {
                     AddLinkageItem(PrmName.InterferenceTagets((int)newTarget1ID), TargetEntity1);
-                    flag = true;
+                    relinked = true;
                 }
             }
 
@@ -531,12 +531,12 @@ namespace ValleLia.Entities.Drawing
                 if (TargetEntity2 != null)
                 {
                     AddLinkageItem(PrmName.InterferenceTagets((int)newTarget2ID), TargetEntity2);
-                    flag = true;
+                    relinked = true;
                 }
             }
 
             // The panel row is refreshed once, and only when at least one linkage was re-added.
-            if (flag)
+            if (relinked)
             {
                 SetList(false);
             }
