@@ -515,8 +515,8 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 				return new PointF[0];
 			}
 
-			int num = polygonClip.Length;
-			PointF[] points = new PointF[num];
+			int pointCount = polygonClip.Length;
+			PointF[] points = new PointF[pointCount];
 
 			for(int i = 0; i < polygonClip.Length; ++i)
 			{
@@ -533,8 +533,8 @@ public partial class Viewport : SystemEntity, ILinkExternalEntity
 			PointF[]? points = null; 
 			if(value != null)
 			{
-				int num = value.Length;
-				points = new PointF[num];
+				int pointCount2 = value.Length;
+				points = new PointF[pointCount2];
 
 				for(int i = 0; i < value.Length; ++i)
 				{
