@@ -2483,9 +2483,9 @@ namespace ValleLia.Entities.Architecture
         {
             // Only the base point is tested, so a rectangle whose centre is outside the clip box
             // is not included even if its edges cross it.
-            Boolean flag = viewport.ClipBox.Intersects(this.BasePoint);
+            Boolean intersects = viewport.ClipBox.Intersects(this.BasePoint);
             GC.KeepAlive(this);
-            return flag;
+            return intersects;
         }
         /// <summary>
         /// 左パネルの項目に相当する場合真を返す。
