@@ -844,8 +844,8 @@ namespace ValleLia.Entities.General
 			}
 			else if(realName == "PaperModel")
 			{
-				bool flag = this.PaperModel;
-				value = flag.ToString();
+				bool isPaper = this.PaperModel;
+				value = isPaper.ToString();
 			}
 			else if(realName == "PenColor")
 			{
