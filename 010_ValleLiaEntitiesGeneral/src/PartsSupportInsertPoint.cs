@@ -424,9 +424,9 @@ namespace ValleLia.Entities.General
         {
             // Visibility depends on the base point only, so the axis lines alone do not make it
             // visible.
-            bool flag = clipBox.Intersects(this.BasePoint);
+            bool intersects = clipBox.Intersects(this.BasePoint);
             GC.KeepAlive(this);
-            return flag;
+            return intersects;
         }
 
 
