@@ -1335,9 +1335,9 @@ namespace ValleLia.Entities.General
         {
             get
             {
-                ushort flag = this.primitive.HL_Flags;
+                ushort hlFlags = this.primitive.HL_Flags;
                 GC.KeepAlive(this);
-                return flag;
+                return hlFlags;
             }
             set
             {
