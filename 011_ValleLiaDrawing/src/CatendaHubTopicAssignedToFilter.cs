@@ -39,14 +39,14 @@ namespace ValleLia.Drawing
 
 		public override bool IsMatch(CatendaHubTopic topic)
 		{
-			bool flag;
+			bool noAssignee;
 			if (this.assignedTo == null)
 			{
 				// A topic counts as unassigned when it has no assignment at all or when the
 				// assignment has neither a user nor a team.
-				flag = (topic.AssignedTo == null ? true : (topic.AssignedTo.User != null ? false : topic.AssignedTo.Team == null));
+				noAssignee = (topic.AssignedTo == null ? true : (topic.AssignedTo.User != null ? false : topic.AssignedTo.Team == null));
 				GC.KeepAlive(this);
-				return flag;
+				return noAssignee;
 			}
 			if (topic.AssignedTo == null)
 			{
