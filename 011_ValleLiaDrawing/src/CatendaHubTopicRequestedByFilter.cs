@@ -39,14 +39,14 @@ namespace ValleLia.Drawing
 
 		public override bool IsMatch(CatendaHubTopic topic)
 		{
-			bool flag;
+			bool noRequester;
 			if (this.requestedBy == null)
 			{
 				// No requester, or a requester with neither a user nor a team, counts as
 				// unrequested.
-				flag = (topic.RequestedBy == null ? true : (topic.RequestedBy.User != null ? false : topic.RequestedBy.Team == null));
+				noRequester = (topic.RequestedBy == null ? true : (topic.RequestedBy.User != null ? false : topic.RequestedBy.Team == null));
 				GC.KeepAlive(this);
-				return flag;
+				return noRequester;
 			}
 			if (topic.RequestedBy == null)
 			{
