@@ -980,16 +980,16 @@ public class HiddenLine : IAddDrawItem
 	{
 		PointF empty = (PointF)Point.Empty;
 		Range.Reset(empty);
-		bool flag = false;
+		bool hasRange = false;
 		foreach (Vertexs item in items)
 		{
-			if (flag)
+			if (hasRange)
 			{
 				Range.Include(item.Range);
 				continue;
 			}
 			Range = item.Range;
-			flag = true;
+			hasRange = true;
 		}
 	}
 
