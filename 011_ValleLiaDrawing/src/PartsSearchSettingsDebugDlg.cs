@@ -24,7 +24,7 @@ namespace ValleLia.Drawing
         /// </summary>
         public PartsSearchSettingsDebugDlg()
         {
-            bool flag = false;
+            bool succeeded = false;
 
             try
             {
@@ -32,13 +32,13 @@ namespace ValleLia.Drawing
 
                 Application.DpiHelper.SetupDefaultFont(this);
 
-                flag = true;
+                succeeded = true;
             }
             finally
             {
                 // If InitializeComponent or the font setup throws, the half-built form is disposed
                 // before the exception leaves the constructor.
-                if (flag == false)
+                if (succeeded == false)
                 {
                     base.Dispose(true);
                 }
