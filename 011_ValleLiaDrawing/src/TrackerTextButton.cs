@@ -76,11 +76,11 @@ namespace ValleLia.Drawing
 
 		public override void MouseMove(DrawingPanel drawingPanel, System.Drawing.Point mousePoint)
 		{
-			bool flag = Contains(drawingPanel, mousePoint);
+			bool hover = Contains(drawingPanel, mousePoint);
 			
-			if (highlight != flag)
+			if (highlight != hover)
 			{
-				highlight = flag;
+				highlight = hover;
 				drawingPanel.Invalidate();
 			}
 			
