@@ -215,7 +215,7 @@ namespace ValleLia.Drawing
 		/// </summary>
 		public ViewportPanelShowEntitiesDropDown()
 		{
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				InitializeComponent();
@@ -223,11 +223,11 @@ namespace ValleLia.Drawing
 				// Overrides the borderless style set by InitializeComponent, so the drop-down
 				// shows a single fixed border.
 				FormBorderStyle = FormBorderStyle.FixedSingle;
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
