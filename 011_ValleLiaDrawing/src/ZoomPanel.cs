@@ -25,15 +25,15 @@ namespace ValleLia.Drawing
 
 		public ZoomPanel()
 		{
-			bool flag = false;
+			bool succeeded = false;
 			try
 			{
 				InitializeComponent();
-				flag = true;
+				succeeded = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!succeeded)
 				{
 					base.Dispose(true);
 				}
