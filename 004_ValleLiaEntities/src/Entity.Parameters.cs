@@ -532,8 +532,8 @@ namespace ValleLia.Entities
 					int index = this.imageProperties.Find(key);
 					if (0 <= index)
 					{
-						Boolean flag = this.imageProperties[index].Embedded;
-						value = flag.ToString();
+						Boolean embedded = this.imageProperties[index].Embedded;
+						value = embedded.ToString();
 
 						ret = true;
 					}
