@@ -182,8 +182,8 @@ public class IfcEntityClass
 		dicTypeClassKey.Clear();
 		foreach (string key2 in source.dicTypeClassKey.Keys)
 		{
-			string text2 = key2;
-			dicTypeClassKey.Add(text2, source.dicTypeClassKey[text2]);
+			string typeKey = key2;
+			dicTypeClassKey.Add(typeKey, source.dicTypeClassKey[typeKey]);
 		}
 	}
 
