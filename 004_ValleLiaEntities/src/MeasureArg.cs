@@ -250,9 +250,9 @@ public class MeasureArg
 	/// <summary>名称の数値部分を取得する</summary>
 	public double GetNumber(string name)
 	{
-		var num = StringConvert.GetParameterBracketToDouble(name, 0);
+		var number = StringConvert.GetParameterBracketToDouble(name, 0);
 		GC.KeepAlive(this);
-		return num;
+		return number;
 	}
 
 	/// <summary>測定移動処理を行う</summary>
