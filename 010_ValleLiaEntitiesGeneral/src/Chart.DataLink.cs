@@ -308,10 +308,10 @@ namespace ValleLia.Entities.General
 		/// <returns></returns>
 		public int GetRowCountForMergeCell(DataLinkCellRange cellRange, int rowCount)
 		{
-			int num = GetRowCountForMergeCell(chartForm.WorkBook, cellRange, rowCount);
+			int mergedRowCount = GetRowCountForMergeCell(chartForm.WorkBook, cellRange, rowCount);
 			// Keeps this object alive until the workbook call has finished.
 			GC.KeepAlive(this);
-			return num;
+			return mergedRowCount;
 		}
 
 		/// <summary>
