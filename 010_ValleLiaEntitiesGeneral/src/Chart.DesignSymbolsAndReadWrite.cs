@@ -232,8 +232,8 @@ namespace ValleLia.Entities.General
 							}
 						}
 						if (cellEntities.Count > 0) {
-							foreach (object obj2 in cellEntities) {
-								DbEntity dbEntity = (DbEntity)obj2;
+							foreach (object cellEntity in cellEntities) {
+								DbEntity dbEntity = (DbEntity)cellEntity;
 								centers.Remove(dbEntity.ID);
 							}
 							SymbolListEditCellData symbolListEditCellData = new SymbolListEditCellData();
