@@ -530,9 +530,9 @@ namespace ValleLia.Entities.General
             // empty arrays.
             foreach (string val in entityIDText.Split(','))
             {
-                if (uint.TryParse(val, out uint num))
+                if (uint.TryParse(val, out uint parsedId))
                 {
-                    ids.Add(num);
+                    ids.Add(parsedId);
                 }
             }
 
