@@ -578,9 +578,9 @@ public void GetRubberOfCellLine(IDrawingSurface drawingSurface,
     // handle revers cellIndex1&2
     if (cellIndex1 != cellIndex2 && cellIndex1 > cellIndex2)
     {
-        int flag = cellIndex1;
+        int swap = cellIndex1;
         cellIndex1 = cellIndex2;
-        cellIndex2 = flag;
+        cellIndex2 = swap;
     }
 
     // Rows run along the negative Y vector, starting from the base point.
