@@ -561,8 +561,8 @@ namespace ValleLia.Entities.General
 				{
 					// Rows beyond the old count copy the last old height. The list always holds at
 					// least the title row's height, because row 0 is never removed.
-					int num = rowHeights.Count - 1;
-					this.chartForm.Rows.set_Height(n, rowHeights[num]);
+					int lastOldRow = rowHeights.Count - 1;
+					this.chartForm.Rows.set_Height(n, rowHeights[lastOldRow]);
 				}
 
 				for (int j = 0; j < this.chartForm.Columns.Count; j++)
