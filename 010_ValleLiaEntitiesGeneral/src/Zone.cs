@@ -1272,8 +1272,8 @@ namespace ValleLia.Entities.General
             int index2 = this.VertexCount - 1;
             Point2D point2d_3 = this.Vertex[index2];
             Point2D point2d_4 = this.Vertex[0];
-            int num = point2d_4.IsNear(point2d_3) ? 1 : 0;
-            if (num == 0)
+            int closesOnFirst = point2d_4.IsNear(point2d_3) ? 1 : 0;
+            if (closesOnFirst == 0)
                 return;
             this.DeletePoint(this.VertexCount - 1);
         }
