@@ -46,9 +46,9 @@ namespace ValleLia.Drawing
 			CatendaHubLabel catendaHubLabel = this.label;
 			// Labels are compared by name, with ordinal comparison, against the topic's label
 			// strings.
-			bool flag = topic.Labels.Contains(catendaHubLabel.Name);
+			bool hasLabel = topic.Labels.Contains(catendaHubLabel.Name);
 			GC.KeepAlive(this);
-			return flag;
+			return hasLabel;
 		}
 	}
 }
