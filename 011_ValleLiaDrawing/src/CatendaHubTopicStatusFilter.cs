@@ -38,9 +38,9 @@ namespace ValleLia.Drawing
 		{
 			CatendaHubIssueStatus catendaHubIssueStatus = this.status;
 			// The comparison is an ordinal, case-sensitive string equality.
-			bool flag = topic.Status == catendaHubIssueStatus.Name;
+			bool statusMatches = topic.Status == catendaHubIssueStatus.Name;
 			GC.KeepAlive(this);
-			return flag;
+			return statusMatches;
 		}
 	}
 }
