@@ -38,9 +38,9 @@ namespace ValleLia.Drawing
 		public override bool IsMatch(CatendaHubTopic topic)
 		{
 			CatendaHubIssueType catendaHubIssueType = this.type;
-			bool flag = topic.Type == catendaHubIssueType.Name;
+			bool typeMatches = topic.Type == catendaHubIssueType.Name;
 			GC.KeepAlive(this);
-			return flag;
+			return typeMatches;
 		}
 	}
 }
