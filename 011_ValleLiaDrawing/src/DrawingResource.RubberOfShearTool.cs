@@ -48,8 +48,8 @@ namespace ValleLia.Drawing
 			try
 			{
 				Color rubber = ValleLia.Application.SystemColors.Rubber;
-				double num = (float)DpiHelper.ToDevice(3);
-				Pen pen = new Pen(rubber, (float)(num / drawingResource.Scale));
+				double penWidth = (float)DpiHelper.ToDevice(3);
+				Pen pen = new Pen(rubber, (float)(penWidth / drawingResource.Scale));
 				for (int i = 0; i < this.points.Count; i++)
 				{
 					ValleLia.Math.Point[] item = this.points[i];
