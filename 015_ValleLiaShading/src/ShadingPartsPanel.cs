@@ -540,11 +540,11 @@ namespace ValleLia.Shading
                             property.Name,
                             property.Value
                         };
-                        int num = propertyDataGridView.Rows.Add(values);
-                        propertyDataGridView.Rows[num].Tag = property;
+                        int rowIndex = propertyDataGridView.Rows.Add(values);
+                        propertyDataGridView.Rows[rowIndex].Tag = property;
                         // Rows are added read-only, so adding them never reaches CellValueChanged
                         // as a user edit.
-                        propertyDataGridView.Rows[num].ReadOnly = true;
+                        propertyDataGridView.Rows[rowIndex].ReadOnly = true;
                         propertySortOrder.Add(property.Key);
                     }
                     while (enumerator.MoveNext());
@@ -606,8 +606,8 @@ namespace ValleLia.Shading
                 return;
             }
             Dictionary<string, ShadingPartsPanel.TagItemOfFloor> dictionary = new Dictionary<string, ShadingPartsPanel.TagItemOfFloor>();
-            int num = 0;
-            int num2 = 0;
+            int itemCount = 0;
+            int drawCount = 0;
             using (List<PartsOutlineItem>.Enumerator enumerator = code.PartsOutlineItems.GetEnumerator())
             {
                 PartsOutlineItem item;
@@ -625,16 +625,16 @@ namespace ValleLia.Shading
                             // have no PartsSubCode. For example, items A, A-sub and B on the same
                             // floor give BaseCount 0; a later floor starting at the fourth item
                             // gets BaseCount 3.
-                            tagItemOfFloor.BaseCount = num;
-                            tagItemOfFloor.BaseDrawNo = num2;
+                            tagItemOfFloor.BaseCount = itemCount;
+                            tagItemOfFloor.BaseDrawNo = drawCount;
                             dictionary[item.BaseFloorName] = tagItemOfFloor;
                         }
                         tagItemOfFloor.Items.Add(item);
                         if (string.IsNullOrEmpty(item.PartsSubCode))
                         {
-                            num2 = num2 + 1;
+                            drawCount = drawCount + 1;
                         }
-                        num = num + 1;
+                        itemCount = itemCount + 1;
                     }
                     while (enumerator.MoveNext());
                 }
@@ -643,10 +643,10 @@ namespace ValleLia.Shading
             // Slot width and line count come from the same measure text and font that the painter
             // uses.
             Size size = ValleLia.Forms.ControlPaint.MeasureTextItem(partsOfFloorsMeasureText, Column2.DefaultCellStyle.Font);
-            int num3 = size.Width;
-            int num4 = pointDataGridView.RowTemplate.Height;
-            int num5 = pointDataGridView.Columns[1].Width - num3 / 4;
-            int num6 = 0;
+            int slotWidth = size.Width;
+            int rowHeight = pointDataGridView.RowTemplate.Height;
+            int usableWidth = pointDataGridView.Columns[1].Width - slotWidth / 4;
+            int totalCount = 0;
             using (Dictionary<string, ShadingPartsPanel.TagItemOfFloor>.KeyCollection.Enumerator enumerator2 = dictionary.Keys.GetEnumerator())
             {
                 string floor;
@@ -656,7 +656,7 @@ namespace ValleLia.Shading
                     // the width of partsOfFloorsMeasureText, and a quarter slot is kept free on
                     // the right, the same margin the painter wraps at. If it is zero, every row
                     // gets a single template height.
-                    int num7 = num5 / num3;
+                    int slotsPerLine = usableWidth / slotWidth;
                     do
                     {
                         floor = enumerator2.Current;
@@ -667,12 +667,12 @@ namespace ValleLia.Shading
                             "",
                             tagItemOfFloor.Items.Count.ToString()
                         };
-                        int num8 = pointDataGridView.Rows.Add(values);
-                        pointDataGridView.Rows[num8].Tag = tagItemOfFloor;
+                        int rowIndex = pointDataGridView.Rows.Add(values);
+                        pointDataGridView.Rows[rowIndex].Tag = tagItemOfFloor;
                         int height;
-                        if (num7 == 0)
+                        if (slotsPerLine == 0)
                         {
-                            height = num4;
+                            height = rowHeight;
                         }
                         else
                         {
@@ -681,20 +681,20 @@ namespace ValleLia.Shading
                             // example, with a column 200 px wide and "00000" measuring 40 px: (200
                             // - 10) / 40 = 4 per line. Ten items need 3 lines, so the row is 3
                             // times the template height.
-                            int num9 = (dictionary[floor].Items.Count + num7 - 1) / num7;
-                            int num10;
-                            if (num9 < 4)
+                            int lineCount = (dictionary[floor].Items.Count + slotsPerLine - 1) / slotsPerLine;
+                            int cappedLineCount;
+                            if (lineCount < 4)
                             {
-                                num10 = num9;
+                                cappedLineCount = lineCount;
                             }
                             else
                             {
-                                num10 = 4;
+                                cappedLineCount = 4;
                             }
-                            height = num10 * num4;
+                            height = cappedLineCount * rowHeight;
                         }
-                        pointDataGridView.Rows[num8].Height = height;
-                        num6 = num6 + tagItemOfFloor.Items.Count;
+                        pointDataGridView.Rows[rowIndex].Height = height;
+                        totalCount = totalCount + tagItemOfFloor.Items.Count;
                     }
                     while (enumerator2.MoveNext());
                 }
@@ -703,7 +703,7 @@ namespace ValleLia.Shading
             {
                 "合計 ",
                 "合計 ",
-                num6.ToString()
+                totalCount.ToString()
             };
             pointDataGridView.Rows.Add(values2);
             DataGridViewColumn sortedColumn = pointDataGridView.SortedColumn;
@@ -826,20 +826,20 @@ namespace ValleLia.Shading
             if (!string.IsNullOrEmpty(firstNodeKey))
             {
                 string key2 = firstNodeKey;
-                TreeNode[] array2 = treeView.Nodes.Find(key2, true);
-                if (array2 != null && array2.Length > 0)
+                TreeNode[] firstNodeMatches = treeView.Nodes.Find(key2, true);
+                if (firstNodeMatches != null && firstNodeMatches.Length > 0)
                 {
-                    array2[0].EnsureVisible();
+                    firstNodeMatches[0].EnsureVisible();
                 }
             }
             string selectedNodeKey = partsOutlineSettings.SelectedNodeKey;
             if (!string.IsNullOrEmpty(selectedNodeKey))
             {
                 string key4 = selectedNodeKey;
-                TreeNode[] array3 = treeView.Nodes.Find(key4, true);
-                if (array3 != null && array3.Length > 0)
+                TreeNode[] selectedNodeMatches = treeView.Nodes.Find(key4, true);
+                if (selectedNodeMatches != null && selectedNodeMatches.Length > 0)
                 {
-                    treeView.SelectedNode = array3[0];
+                    treeView.SelectedNode = selectedNodeMatches[0];
                     SetSelectedParts(treeView.SelectedNode, false);
                 }
             }
@@ -922,16 +922,16 @@ namespace ValleLia.Shading
                 string data = "Doc.ShadingPartsOutlineSelectChanged.OnlyProperty";
                 using (Dictionary<uint, List<uint>>.KeyCollection.Enumerator enumerator2 = dictionary.Keys.GetEnumerator())
                 {
-                    uint num;
+                    uint externalKey;
                     if (enumerator2.MoveNext())
                     {
                         do
                         {
-                            num = enumerator2.Current;
-                            uint num2 = num;
+                            externalKey = enumerator2.Current;
+                            uint externalKeyCopy = externalKey;
                             string text = "|";
-                            string text2 = "|";
-                            data = data + text2 + num2.ToString() + text + StringConvert.ToString(dictionary[num].ToArray());
+                            string leadSeparator = "|";
+                            data = data + leadSeparator + externalKeyCopy.ToString() + text + StringConvert.ToString(dictionary[externalKey].ToArray());
                         }
                         while (enumerator2.MoveNext());
                     }
@@ -964,10 +964,10 @@ namespace ValleLia.Shading
                     }
                 }
                 uint entityID = item.EntityID;
-                string text3 = "|";
+                string separator = "|";
                 uint externalID = item.ExternalID;
                 // The item command sends "|<ExternalID>|<EntityID>" for the single entity.
-                Application.MainForm.OnCommand(data2 + externalID + text3 + entityID);
+                Application.MainForm.OnCommand(data2 + externalID + separator + entityID);
                 if (partsSearch)
                 {
                     EntityKeys entityKeys = new EntityKeys();
@@ -1122,7 +1122,7 @@ namespace ValleLia.Shading
             if (node.Tag is PartsOutlineGroup1)
             {
                 PartsOutlineGroup1 group = node.Tag as PartsOutlineGroup1;
-                int num = 0;
+                int itemCount = 0;
                 using (List<PartsOutlineGroup2>.Enumerator enumerator = group.PartsOutlineGroups.GetEnumerator())
                 {
                     while (enumerator.MoveNext())
@@ -1132,7 +1132,7 @@ namespace ValleLia.Shading
                             while (enumerator2.MoveNext())
                             {
                                 PartsOutlineCode code = enumerator2.Current;
-                                num = num + code.PartsOutlineItems.Count;
+                                itemCount = itemCount + code.PartsOutlineItems.Count;
                             }
                         }
                     }
@@ -1142,38 +1142,38 @@ namespace ValleLia.Shading
                 floorRoomLabel1.Text = "";
                 partsCodeLabel2.Text = "";
                 string text = "合計 ";
-                string text2 = text;
-                int num2 = num;
-                partsIndexLabel.Text = text2 + num2.ToString();
+                string totalLabel = text;
+                int totalCount = itemCount;
+                partsIndexLabel.Text = totalLabel + totalCount.ToString();
                 prevButton.Visible = false;
                 nextButton.Visible = false;
             }
             else if (node.Tag is PartsOutlineGroup2)
             {
                 PartsOutlineGroup2 group2 = node.Tag as PartsOutlineGroup2;
-                int num3 = 0;
+                int group2ItemCount = 0;
                 using (List<PartsOutlineCode>.Enumerator enumerator3 = group2.PartsOutlineCodes.GetEnumerator())
                 {
                     while (enumerator3.MoveNext())
                     {
                         PartsOutlineCode code2 = enumerator3.Current;
-                        num3 = num3 + code2.PartsOutlineItems.Count;
+                        group2ItemCount = group2ItemCount + code2.PartsOutlineItems.Count;
                     }
                 }
-                string text3 = "";
+                string groupNames = "";
                 if (node.Parent != null && node.Parent.Tag is PartsOutlineGroup1)
                 {
                     PartsOutlineGroup1 group3 = node.Parent.Tag as PartsOutlineGroup1;
-                    text3 = text3 + group3.Name + "    ";
+                    groupNames = groupNames + group3.Name + "    ";
                 }
-                text3 += group2.Name;
-                partsGroupLabel1.Text = text3;
-                partsGroupLabel2.Text = text3;
+                groupNames += group2.Name;
+                partsGroupLabel1.Text = groupNames;
+                partsGroupLabel2.Text = groupNames;
                 floorRoomLabel1.Text = "";
                 partsCodeLabel2.Text = "";
-                string text4 = "合計 ";
-                int num4 = num3;
-                partsIndexLabel.Text = text4 + num4.ToString();
+                string group2TotalLabel = "合計 ";
+                int group2TotalCount = group2ItemCount;
+                partsIndexLabel.Text = group2TotalLabel + group2TotalCount.ToString();
                 prevButton.Visible = false;
                 nextButton.Visible = false;
             }
@@ -1195,10 +1195,10 @@ namespace ValleLia.Shading
                 partsGroupLabel2.Text = str3;
                 floorRoomLabel1.Text = code3.GetFloorRoomText();
                 partsCodeLabel2.Text = code3.Name;
-                int num5 = code3.PartsOutlineItems.Count;
-                string text7 = "合計 ";
-                int num6 = num5;
-                partsIndexLabel.Text = text7 + num6.ToString();
+                int codeItemCount = code3.PartsOutlineItems.Count;
+                string codeTotalLabel = "合計 ";
+                int codeTotalCount = codeItemCount;
+                partsIndexLabel.Text = codeTotalLabel + codeTotalCount.ToString();
                 prevButton.Visible = false;
                 nextButton.Visible = false;
             }
@@ -1230,10 +1230,10 @@ namespace ValleLia.Shading
                     // otherwise the item's name stays.
                     if (node.Text.IndexOf(' ') != -1)
                     {
-                        int num7 = code4.PartsOutlineItems.Count;
-                        int num8 = item.ItemIndex;
-                        string text10 = " / ";
-                        partsIndexLabel.Text = num8.ToString() + text10 + num7.ToString();
+                        int codeItemTotal = code4.PartsOutlineItems.Count;
+                        int itemIndex = item.ItemIndex;
+                        string indexSeparator = " / ";
+                        partsIndexLabel.Text = itemIndex.ToString() + indexSeparator + codeItemTotal.ToString();
                     }
                 }
                 // 前後ボタンを表示する
@@ -1259,18 +1259,18 @@ namespace ValleLia.Shading
                 treeNode = treeView.Nodes[0];
             }
             PartsOutlineCode partsOutlineCode;
-            bool flag = false;
-            // When the start is a group, its first code is itself a candidate, which flag records.
+            bool startIsCandidate = false;
+            // When the start is a group, its first code is itself a candidate, which startIsCandidate records.
             // The loop below only ever looks at the nodes after the current one.
             if (treeNode.Tag is PartsOutlineGroup1 && treeNode.Nodes.Count > 0)
             {
                 treeNode = treeNode.Nodes[0];
-                flag = true;
+                startIsCandidate = true;
             }
             if (treeNode.Tag is PartsOutlineGroup2 && treeNode.Nodes.Count > 0)
             {
                 treeNode = treeNode.Nodes[0];
-                flag = true;
+                startIsCandidate = true;
             }
             else
             {
@@ -1282,7 +1282,7 @@ namespace ValleLia.Shading
                     treeNode = treeNode.Parent;
                 }
             }
-            if (flag)
+            if (startIsCandidate)
             {
                 partsOutlineCode = (treeNode.Tag as PartsOutlineCode);
                 if (partsOutlineCode == null)
@@ -1347,20 +1347,20 @@ namespace ValleLia.Shading
 
         private void AddPartsNumberLinkLabels(int index, ShadingPartsPanel.TagItemOfFloor tagItemOfFloor, ShadingPartsPanelDropDown shadingPartsDropDown)
         {
-            int num = index;
+            int itemIndex = index;
             if (index < tagItemOfFloor.Items.Count)
             {
-                // num2 is -index, so num2 + num is the item's position inside the drop-down,
+                // positionOffset is -index, so positionOffset + itemIndex is the item's position inside the drop-down,
                 // starting at 0. For example, with index 9, items 9, 10 and 11 are added at
                 // positions 0, 1 and 2. If index is at or past the item count, nothing is added.
-                int num2 = -index;
+                int positionOffset = -index;
                 do
                 {
-                    PartsOutlineItem item = tagItemOfFloor.Items[num];
-                    shadingPartsDropDown.AddLinkLabel(item, item.ItemNumberShowName, num2 + num, 0);
-                    num = num + 1;
+                    PartsOutlineItem item = tagItemOfFloor.Items[itemIndex];
+                    shadingPartsDropDown.AddLinkLabel(item, item.ItemNumberShowName, positionOffset + itemIndex, 0);
+                    itemIndex = itemIndex + 1;
                 }
-                while (num < tagItemOfFloor.Items.Count);
+                while (itemIndex < tagItemOfFloor.Items.Count);
             }
         }
 
@@ -1380,27 +1380,27 @@ namespace ValleLia.Shading
             while (index < count)
             {
                 string text = partsOutlineSettings.CustomOrderKeyList[index];
-                int num;
-                int num2;
+                int group1Depth;
+                int group2Depth;
                 string value = "\\Group1:";
                 if (!text.Contains(value))
                 {
-                    num = 0;
+                    group1Depth = 0;
                 }
                 else
                 {
-                    num = 1;
+                    group1Depth = 1;
                 }
                 string value2 = "\\Group2:";
                 if (!text.Contains(value2))
                 {
-                    num2 = 0;
+                    group2Depth = 0;
                 }
                 else
                 {
-                    num2 = 1;
+                    group2Depth = 1;
                 }
-                int level = num2 + num;
+                int level = group2Depth + group1Depth;
                 if (level != lv)
                 {
                     if (treeNode == null)
@@ -1435,37 +1435,37 @@ namespace ValleLia.Shading
             }
             // Nodes that no key names keep their relative order. They go after the ordered ones:
             // named groups first, then the rest, such as code nodes.
-            List<TreeNode> list2 = new List<TreeNode>();
-            List<TreeNode> list3 = new List<TreeNode>();
+            List<TreeNode> groupNodes = new List<TreeNode>();
+            List<TreeNode> otherNodes = new List<TreeNode>();
             foreach (TreeNode treeNode2 in treeNodes)
             {
-                string text3 = null;
+                string groupName = null;
                 PartsOutlineGroup1 partsOutlineGroup = treeNode2.Tag as PartsOutlineGroup1;
                 if (partsOutlineGroup != null)
                 {
-                    text3 = partsOutlineGroup.Name;
+                    groupName = partsOutlineGroup.Name;
                 }
                 else
                 {
                     PartsOutlineGroup2 partsOutlineGroup2 = treeNode2.Tag as PartsOutlineGroup2;
                     if (partsOutlineGroup2 != null)
                     {
-                        text3 = partsOutlineGroup2.Name;
+                        groupName = partsOutlineGroup2.Name;
                     }
                 }
-                if (!string.IsNullOrEmpty(text3))
+                if (!string.IsNullOrEmpty(groupName))
                 {
-                    list2.Add(treeNode2);
+                    groupNodes.Add(treeNode2);
                 }
                 else
                 {
-                    list3.Add(treeNode2);
+                    otherNodes.Add(treeNode2);
                 }
             }
             treeNodes.Clear();
             treeNodes.AddRange(list.ToArray());
-            treeNodes.AddRange(list2.ToArray());
-            treeNodes.AddRange(list3.ToArray());
+            treeNodes.AddRange(groupNodes.ToArray());
+            treeNodes.AddRange(otherNodes.ToArray());
             return true;
         }
 
@@ -1500,7 +1500,7 @@ namespace ValleLia.Shading
                 return;
             }
             List<PartsOutlineGroup2> list = new List<PartsOutlineGroup2>();
-            List<PartsOutlineGroup1> list2 = null;
+            List<PartsOutlineGroup1> categoryGroups = null;
             TreeNode treeNode;
             PartsOutlineGroup2 partsOutlineGroup;
             using (List<string>.Enumerator enumerator = this.ShadingForm.ShadingPanel.ShadingDocument.Document.PartsOutlineSettings.CategoryOrders.GetEnumerator())
@@ -1512,10 +1512,10 @@ namespace ValleLia.Shading
                     do
                     {
                         category = enumerator.Current;
-                        list2 = null;
-                        if (partsOutlines.PartsOutlineCategories.TryGetValue(category, out list2))
+                        categoryGroups = null;
+                        if (partsOutlines.PartsOutlineCategories.TryGetValue(category, out categoryGroups))
                         {
-                            using (List<PartsOutlineGroup1>.Enumerator enumerator2 = list2.GetEnumerator())
+                            using (List<PartsOutlineGroup1>.Enumerator enumerator2 = categoryGroups.GetEnumerator())
                             {
                                 string nodeKey = null;
                                 string name;
@@ -1624,17 +1624,17 @@ namespace ValleLia.Shading
                                     PartsOutlineItem item = enumerator2.Current;
                                     uint entityID = item.EntityID;
                                     uint externalID = item.ExternalID;
-                                    string text3 = "-";
+                                    string keySeparator = "-";
                                     // Item node names have the form
                                     // "Item:<ExternalID>-<EntityID>", for example "Item:0-42".
                                     // Tree lookups from the drawing, from the floor grid and from
                                     // the link labels build the same form.
-                                    string text4 = "Item:" + externalID.ToString() + text3 + entityID.ToString();
-                                    nodeKey = text4;
-                                    string text5 = ")";
-                                    string text6 = item.Name;
-                                    string text7 = " (";
-                                    TreeNode itemNode = node.Nodes.Add(nodeKey, item.ItemNumberShowName + text7 + text6 + text5);
+                                    string itemKey = "Item:" + externalID.ToString() + keySeparator + entityID.ToString();
+                                    nodeKey = itemKey;
+                                    string closeParen = ")";
+                                    string itemName = item.Name;
+                                    string openParen = " (";
+                                    TreeNode itemNode = node.Nodes.Add(nodeKey, item.ItemNumberShowName + openParen + itemName + closeParen);
                                     itemNode.Name = nodeKey;
                                     itemNode.Tag = item;
                                 }
@@ -1737,9 +1737,9 @@ namespace ValleLia.Shading
             // category prefix.
             string str = "\\Group2:" + "未設定";
             string text = ")";
-            string text2 = " (";
+            string openParen = " (";
             string str2 = "未設定";
-            TreeNode treeNode = treeView.Nodes.Add(str, str2 + text2 + partsOutlineGroup.Count + text);
+            TreeNode treeNode = treeView.Nodes.Add(str, str2 + openParen + partsOutlineGroup.Count + text);
             treeNode.Name = str;
             treeNode.Tag = partsOutlineGroup;
             AddCodesToNodes(partsOutlineGroup, str, treeNode.Nodes);
@@ -1782,16 +1782,16 @@ namespace ValleLia.Shading
         {
             Dictionary<uint, List<uint>> selectedEntityIDs = this.GetSelectedEntityIDs(node);
             HyperLinks hyperLinks = new HyperLinks();
-            bool flag = false;
+            bool firstCopied = false;
             foreach (uint key in selectedEntityIDs.Keys)
             {
                 using (List<uint>.Enumerator enumerator = selectedEntityIDs[key].GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
-                        uint num = enumerator.Current;
+                        uint entityID = enumerator.Current;
                         HyperLinks hyperLinks2 = null;
-                        ShadingEntity shadingEntity = this.ShadingForm.ShadingPanel.ShadingDocument.FindShadingEntity(key, num);
+                        ShadingEntity shadingEntity = this.ShadingForm.ShadingPanel.ShadingDocument.FindShadingEntity(key, entityID);
                         if (shadingEntity != null)
                         {
                             IEntity entity = shadingEntity.Entity;
@@ -1805,10 +1805,10 @@ namespace ValleLia.Shading
                             hyperLinks.Clear();
                             return hyperLinks;
                         }
-                        if (!flag)
+                        if (!firstCopied)
                         {
                             hyperLinks.Copy(hyperLinks2);
-                            flag = true;
+                            firstCopied = true;
                         }
                         else
                         {
@@ -1841,7 +1841,7 @@ namespace ValleLia.Shading
             {
                 return;
             }
-            int num = StringConvert.ToInt32(linkLabel.Name);
+            int labelNumber = StringConvert.ToInt32(linkLabel.Name);
             PartsOutlineItem partsOutlineItem = linkLabel.Tag as PartsOutlineItem;
             if (partsOutlineItem == null)
             {
@@ -1984,8 +1984,8 @@ namespace ValleLia.Shading
             {
                 return;
             }
-            int num = pointDataGridView.RowCount - 1;
-            if (e.RowIndex == num)
+            int totalRowIndex = pointDataGridView.RowCount - 1;
+            if (e.RowIndex == totalRowIndex)
             {
                 Rectangle cellBounds = e.CellBounds;
                 int x = cellBounds.X + 1;
@@ -2048,47 +2048,47 @@ namespace ValleLia.Shading
                 Rectangle bounds2 = e.CellBounds;
                 // This centres the text vertically within one template-height line rather than
                 // within the whole, possibly taller, row.
-                int num3 = pointDataGridView.RowTemplate.Height - height2;
-                int num4 = num3 / 2;
-                int y = cellBounds2.Y + num4;
+                int spareHeight = pointDataGridView.RowTemplate.Height - height2;
+                int topMargin = spareHeight / 2;
+                int y = cellBounds2.Y + topMargin;
                 Rectangle layout = new Rectangle(bounds2.X, y, width, height2);
                 List<Rectangle> list = new List<Rectangle>();
-                int num5 = 0;
-                bool flag = false;
-                List<string> list2 = new List<string>();
+                int wrapCount = 0;
+                bool cutOff = false;
+                List<string> drawnNames = new List<string>();
                 int i = 0;
                 if (0 < tagItemOfFloor.Items.Count)
                 {
-                    int num8 = width / 4;
+                    int rightMargin = width / 4;
                     do
                     {
                         PartsOutlineItem partsOutlineItem = tagItemOfFloor.Items[i];
-                        int num9 = layout.X; // ' このアイテムの開始位置
+                        int slotLeft = layout.X; // ' このアイテムの開始位置
                         string itemNumberShowName = partsOutlineItem.ItemNumberShowName;
                         // ' テキスト出力
                         Size size3 = ValleLia.Forms.ControlPaint.MeasureTextItem(itemNumberShowName, e.CellStyle.Font);
                         layout.Width = size3.Width;
                         // Each number is right-aligned inside a fixed-width slot, so numbers of
-                        // different lengths line up in columns. num9 keeps the slot's left edge so
+                        // different lengths line up in columns. slotLeft keeps the slot's left edge so
                         // the next slot starts exactly one slot width later.
-                        int num11 = width - layout.Width; // ' 横の余白
-                        layout.X = layout.X + num11;
+                        int slotPadding = width - layout.Width; // ' 横の余白
+                        layout.X = layout.X + slotPadding;
                         // ' 改行
-                        if (layout.Right > cellBounds2.Right - num8)
+                        if (layout.Right > cellBounds2.Right - rightMargin)
                         {
                             layout.X = cellBounds2.X;
                             layout.Y = pointDataGridView.RowTemplate.Height + layout.Y;
-                            num9 = layout.X;
-                            int num12 = width - layout.Width;
-                            layout.X = layout.X + num12;
-                            num5++;
+                            slotLeft = layout.X;
+                            int wrappedPadding = width - layout.Width;
+                            layout.X = layout.X + wrappedPadding;
+                            wrapCount++;
                         }
                         else
                         {
-                            if (num5 >= 3)
+                            if (wrapCount >= 3)
                             {
                                 PartsOutlineItem partsOutlineItem2 = null;
-                                // Only from the fourth drawn line on (num5 counts wraps, so 3
+                                // Only from the fourth drawn line on (wrapCount counts wraps, so 3
                                 // means the last of the at most four lines) is it checked whether
                                 // the next number would still fit. If it would not, this slot
                                 // shows "..." instead, and drawing stops after it. That way the
@@ -2098,25 +2098,25 @@ namespace ValleLia.Shading
                                     partsOutlineItem2 = tagItemOfFloor.Items[i + 1];
                                 }
                                 Rectangle nextLayout = layout;
-                                string text3;
+                                string nextName;
                                 if (partsOutlineItem2 != null)
                                 {
-                                    text3 = partsOutlineItem2.ItemNumberShowName;
+                                    nextName = partsOutlineItem2.ItemNumberShowName;
                                 }
                                 else
                                 {
-                                    text3 = "_";
+                                    nextName = "_";
                                 }
-                                nextLayout.X = num9 + width;
-                                size3 = ValleLia.Forms.ControlPaint.MeasureTextItem(text3, e.CellStyle.Font);
+                                nextLayout.X = slotLeft + width;
+                                size3 = ValleLia.Forms.ControlPaint.MeasureTextItem(nextName, e.CellStyle.Font);
                                 nextLayout.Width = size3.Width;
-                                int num13 = width - nextLayout.Width;
-                                nextLayout.X = nextLayout.X + num13;
-                                int num14 = cellBounds2.Right - num8;
-                                if (nextLayout.Right > num14)
+                                int nextPadding = width - nextLayout.Width;
+                                nextLayout.X = nextLayout.X + nextPadding;
+                                int wrapLimit = cellBounds2.Right - rightMargin;
+                                if (nextLayout.Right > wrapLimit)
                                 {
                                     itemNumberShowName = "...";
-                                    flag = true;
+                                    cutOff = true;
                                 }
                             }
                         }
@@ -2132,9 +2132,9 @@ namespace ValleLia.Shading
                         Color backColor2 = e.CellStyle.BackColor;
                         Color foreColor2 = e.CellStyle.ForeColor;
                         ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, itemNumberShowName, e.CellStyle.Font, layout, foreColor2, backColor2);
-                        layout.X = num9 + width;
-                        list2.Add(itemNumberShowName);
-                        if (flag)
+                        layout.X = slotLeft + width;
+                        drawnNames.Add(itemNumberShowName);
+                        if (cutOff)
                         {
                             break;
                         }
@@ -2147,7 +2147,7 @@ namespace ValleLia.Shading
                 // index can never be hit. When the list was cut off, the last box is the "..."
                 // slot. CellMouseDown relies on this: a hit on the last index means "...", and any
                 // other index is the item with the same index.
-                if (!flag)
+                if (!cutOff)
                 {
                     list.Add(Rectangle.Empty);
                 }
@@ -2167,8 +2167,8 @@ namespace ValleLia.Shading
             }
             if (e.ColumnIndex == 1)
             {
-                int num = pointDataGridView.RowCount - 1;
-                if (e.RowIndex != num)
+                int totalRowIndex = pointDataGridView.RowCount - 1;
+                if (e.RowIndex != totalRowIndex)
                 {
                     List<Rectangle> list = pointDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Tag as List<Rectangle>;
                     if (list == null)
@@ -2210,8 +2210,8 @@ namespace ValleLia.Shading
             }
             if (e.ColumnIndex == 1)
             {
-                int num = pointDataGridView.RowCount - 1;
-                if (e.RowIndex != num)
+                int totalRowIndex = pointDataGridView.RowCount - 1;
+                if (e.RowIndex != totalRowIndex)
                 {
                     List<Rectangle> list = (List<Rectangle>)this.pointDataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Tag;
                     if (list == null)
@@ -2224,31 +2224,31 @@ namespace ValleLia.Shading
                         return;
                     }
                     Point location = e.Location;
-                    int num2 = 0;
+                    int hitIndex = 0;
                     if (0 >= list.Count)
                     {
                         return;
                     }
                     for (; ; )
                     {
-                        Rectangle rectangle = list[num2];
+                        Rectangle rectangle = list[hitIndex];
                         if (location.X >= rectangle.X && location.X < rectangle.Right && location.Y >= rectangle.Y && location.Y < rectangle.Bottom)
                         {
                             break;
                         }
-                        num2++;
-                        if (num2 >= list.Count)
+                        hitIndex++;
+                        if (hitIndex >= list.Count)
                         {
                             return;
                         }
                     }
-                    if (num2 != -1)
+                    if (hitIndex != -1)
                     {
                         // A hit on the last box can only be the "..." slot, because otherwise the
                         // last box is empty. So the drop-down is opened listing every item from
                         // that index to the end. For example, with 12 items on the floor and "..."
                         // drawn in slot 9, items 9 to 11 are listed.
-                        if (list.Count == num2 + 1)
+                        if (list.Count == hitIndex + 1)
                         {
                             // The drop-down opens at the top right of the cell and is moved to
                             // stay within the screen's working area.
@@ -2259,12 +2259,12 @@ namespace ValleLia.Shading
                             shadingPartsPanelDropDown.Location = location3;
                             Rectangle workingArea = ValleLia.Forms.ControlPaint.BoundsInWorkingArea(shadingPartsPanelDropDown.Bounds);
                             shadingPartsPanelDropDown.Bounds = workingArea;
-                            AddPartsNumberLinkLabels(num2, tagItemOfFloor, shadingPartsPanelDropDown);
+                            AddPartsNumberLinkLabels(hitIndex, tagItemOfFloor, shadingPartsPanelDropDown);
                             shadingPartsPanelDropDown.LinkClicked += new EventHandler(this.LinkLabel_LinkClicked);
                             shadingPartsPanelDropDown.Show(this);
                             return;
                         }
-                        PartsOutlineItem partsOutlineItem = tagItemOfFloor.Items[num2];
+                        PartsOutlineItem partsOutlineItem = tagItemOfFloor.Items[hitIndex];
                         uint entityID = partsOutlineItem.EntityID;
                         uint externalID = partsOutlineItem.ExternalID;
                         string text = "-";
@@ -2289,30 +2289,30 @@ namespace ValleLia.Shading
             // This must match the sizing in UpdatePointDataGridView, so that a resized column
             // gives the same line counts, capped at 4, as a fresh fill. Rows without a
             // TagItemOfFloor, such as the total row, keep their height.
-            int num = (pointDataGridView.Columns[1].Width - width / 4) / width;
+            int slotsPerLine = (pointDataGridView.Columns[1].Width - width / 4) / width;
             for (int i = 0; i < pointDataGridView.RowCount; i++)
             {
                 TagItemOfFloor tagItemOfFloor = pointDataGridView.Rows[i].Tag as TagItemOfFloor;
                 if (tagItemOfFloor != null)
                 {
                     int height2;
-                    if (num == 0)
+                    if (slotsPerLine == 0)
                     {
                         height2 = height;
                     }
                     else
                     {
-                        int num2 = (tagItemOfFloor.Items.Count + num - 1) / num;
-                        int num3;
-                        if (num2 < 4)
+                        int lineCount = (tagItemOfFloor.Items.Count + slotsPerLine - 1) / slotsPerLine;
+                        int cappedLineCount;
+                        if (lineCount < 4)
                         {
-                            num3 = num2;
+                            cappedLineCount = lineCount;
                         }
                         else
                         {
-                            num3 = 4;
+                            cappedLineCount = 4;
                         }
-                        height2 = num3 * height;
+                        height2 = cappedLineCount * height;
                     }
                     pointDataGridView.Rows[i].Height = height2;
                 }
@@ -2324,11 +2324,11 @@ namespace ValleLia.Shading
             // The total row is the last row and is added after all floor rows. Any comparison
             // involving the last row index is reported as equal and is not left to the default
             // comparison.
-            int num = pointDataGridView.RowCount - 1;
-            if (e.RowIndex1 != num)
+            int totalRowIndex = pointDataGridView.RowCount - 1;
+            if (e.RowIndex1 != totalRowIndex)
             {
-                int num2 = pointDataGridView.RowCount - 1;
-                if (e.RowIndex2 != num2)
+                int lastRowIndex = pointDataGridView.RowCount - 1;
+                if (e.RowIndex2 != lastRowIndex)
                 {
                     if (e.Column.Index == 0)
                     {
@@ -2340,11 +2340,11 @@ namespace ValleLia.Shading
                             // Floors are ordered by their level from FloorHeightSetting. When
                             // either name has no level (-1), the comparison is left unhandled, and
                             // the grid falls back to its default comparison of the cell values.
-                            int num3 = floorHeightSetting.GetFloorLevel((string)e.CellValue1, ref value1);
-                            int num4 = floorHeightSetting.GetFloorLevel((string)e.CellValue2, ref value2);
-                            if (num3 != -1 && num4 != -1)
+                            int floorLevel1 = floorHeightSetting.GetFloorLevel((string)e.CellValue1, ref value1);
+                            int floorLevel2 = floorHeightSetting.GetFloorLevel((string)e.CellValue2, ref value2);
+                            if (floorLevel1 != -1 && floorLevel2 != -1)
                             {
-                                e.SortResult = num3 - num4;
+                                e.SortResult = floorLevel1 - floorLevel2;
                                 e.Handled = true;
                             }
                         }
@@ -2365,11 +2365,11 @@ namespace ValleLia.Shading
             // In the name column, rows are ranked by their position in propertySortOrder, which is
             // filled in the order the properties arrived. Values not in the list go after listed
             // ones. When both are unlisted, the grid's default comparison is used.
-            int num = propertySortOrder.IndexOf((string)e.CellValue1);
-            int num2 = propertySortOrder.IndexOf((string)e.CellValue2);
-            if (num == -1)
+            int orderIndex1 = propertySortOrder.IndexOf((string)e.CellValue1);
+            int orderIndex2 = propertySortOrder.IndexOf((string)e.CellValue2);
+            if (orderIndex1 == -1)
             {
-                if (num2 == -1)
+                if (orderIndex2 == -1)
                 {
                     return;
                 }
@@ -2377,13 +2377,13 @@ namespace ValleLia.Shading
             }
             else
             {
-                if (num2 == -1)
+                if (orderIndex2 == -1)
                 {
                     e.SortResult = -1;
                 }
                 else
                 {
-                    e.SortResult = num - num2;
+                    e.SortResult = orderIndex1 - orderIndex2;
                 }
             }
             e.Handled = true;
@@ -2411,14 +2411,14 @@ namespace ValleLia.Shading
             {
                 text = "";
             }
-            string text2;
+            string newValue;
             if (propertyDataGridView.Rows[e.RowIndex].Cells[2].Value != null)
             {
-                text2 = this.propertyDataGridView.Rows[e.RowIndex].Cells[2].Value.ToString();
+                newValue = this.propertyDataGridView.Rows[e.RowIndex].Cells[2].Value.ToString();
             }
             else
             {
-                text2 = "";
+                newValue = "";
             }
             TreeNode treeNode = treeView.SelectedNode;
             if (treeNode == null)
@@ -2426,42 +2426,42 @@ namespace ValleLia.Shading
                 return;
             }
             Dictionary<uint, List<uint>> selectedEntityIDs = this.GetSelectedEntityIDs(treeNode);
-            string text3 = "|";
-            string text4 = "";
-            int num2 = 0;
+            string entityIDList = "|";
+            string refreshArgs = "";
+            int externalCount = 0;
             using (Dictionary<uint, List<uint>>.KeyCollection.Enumerator enumerator = selectedEntityIDs.Keys.GetEnumerator())
             {
-                uint num;
+                uint externalKey;
                 if (enumerator.MoveNext())
                 {
                     do
                     {
-                        num = enumerator.Current;
-                        if (num2 > 0)
+                        externalKey = enumerator.Current;
+                        if (externalCount > 0)
                         {
-                            text3 += ",";
+                            entityIDList += ",";
                         }
-                        // text3 joins the entity lists of all external IDs with commas, after one
-                        // leading "|". text4 repeats them as "|<external>|<list>" pairs for the
+                        // entityIDList joins the entity lists of all external IDs with commas, after one
+                        // leading "|". refreshArgs repeats them as "|<external>|<list>" pairs for the
                         // refresh command below.
-                        text3 += StringConvert.ToString(selectedEntityIDs[num].ToArray());
-                        uint num3 = num;
-                        string text5 = "|";
-                        string text6 = "|";
-                        string str = text4;
-                        text4 = str + text6 + num3.ToString() + text5 + StringConvert.ToString(selectedEntityIDs[num].ToArray());
-                        num2 = num2 + 1;
+                        entityIDList += StringConvert.ToString(selectedEntityIDs[externalKey].ToArray());
+                        uint externalKeyCopy = externalKey;
+                        string separator = "|";
+                        string leadSeparator = "|";
+                        string str = refreshArgs;
+                        refreshArgs = str + leadSeparator + externalKeyCopy.ToString() + separator + StringConvert.ToString(selectedEntityIDs[externalKey].ToArray());
+                        externalCount = externalCount + 1;
                     }
                     while (enumerator.MoveNext());
                 }
             }
-            string str2 = "Cmd.Common.ParameterChange|IDs" + text3;
-            string text7 = "||";
-            string text8 = "|";
+            string str2 = "Cmd.Common.ParameterChange|IDs" + entityIDList;
+            string idsSeparator = "||";
+            string nameSeparator = "|";
             // This applies the value to every selected entity first, then asks for the properties
             // to be shown again for the same selection.
-            Application.MainForm.OnCommand(str2 + text7 + text + text8 + text2);
-            string cmd = "Doc.ShadingPartsOutlineSelectChanged.OnlyProperty" + text4;
+            Application.MainForm.OnCommand(str2 + idsSeparator + text + nameSeparator + newValue);
+            string cmd = "Doc.ShadingPartsOutlineSelectChanged.OnlyProperty" + refreshArgs;
             Application.MainForm.OnCommand(cmd);
         }
 
@@ -2608,16 +2608,16 @@ namespace ValleLia.Shading
             shadingPartsPanelCategorySortDialog.CreateTree(treeView);
             // The dialog preselects the selected node only if its key contains a path separator. A
             // top-level node without one uses its parent's key instead.
-            int num = text.IndexOf("\\");
-            if (num < 0)
+            int separatorIndex = text.IndexOf("\\");
+            if (separatorIndex < 0)
             {
                 if (treeView.SelectedNode != null && treeView.SelectedNode.Parent != null)
                 {
                     nodeKey = treeView.SelectedNode.Parent.Name;
-                    num = nodeKey.IndexOf("\\");
+                    separatorIndex = nodeKey.IndexOf("\\");
                 }
             }
-            if (num >= 0)
+            if (separatorIndex >= 0)
             {
                 shadingPartsPanelCategorySortDialog.SelectNode(nodeKey);
             }
