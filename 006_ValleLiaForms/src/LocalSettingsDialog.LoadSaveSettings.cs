@@ -17,7 +17,7 @@ namespace ValleLia.Forms
 	{
 		private bool UpdateLayoutsAndFrames()
 		{
-			bool flag = false;
+			bool documentOpened = false;
 			// In sharing mode the shared document must be opened first. If that fails, nothing is
 			// reloaded and the existing layout and frame lists stay as they were.
 			if (this.SharingModeChecked && !Application.SharingSettings.ReadStartDocument())
@@ -27,7 +27,7 @@ namespace ValleLia.Forms
 			}
 			if (this.SharingModeChecked)
 			{
-				flag = true;
+				documentOpened = true;
 			}
 			string fullPathDocument;
 			if (this.SharingModeChecked)
@@ -52,7 +52,7 @@ namespace ValleLia.Forms
 			this.frameInfos.Sort(frameOrder);
 			// ReadEndDocument is paired only with a successful ReadStartDocument, so it runs only
 			// when sharing mode opened the document above.
-			if (flag)
+			if (documentOpened)
 			{
 				Application.SharingSettings.ReadEndDocument();
 			}
@@ -75,25 +75,25 @@ namespace ValleLia.Forms
 				"Sleeve"
 			})
 			{
-				string text2;
-				string text3;
+				string legacyPrefix;
+				string panelName;
 				if (text == "Sleeve")
 				{
-					text2 = "Sleeve";
-					text3 = "SleeveAutoCreatePanel";
+					legacyPrefix = "Sleeve";
+					panelName = "SleeveAutoCreatePanel";
 				}
 				else
 				{
-					text2 = "RouteInfomation";
-					text3 = "RouteInfomationTextCreatePanel";
+					legacyPrefix = "RouteInfomation";
+					panelName = "RouteInfomationTextCreatePanel";
 				}
-				string text4 = "FormatCount";
-				int num = localSettings.GetInt32(string.Concat(new string[] { "StaticSettings.Facility.", text2, text4 }), 0);
+				string countSuffix = "FormatCount";
+				int legacyCount = localSettings.GetInt32(string.Concat(new string[] { "StaticSettings.Facility.", legacyPrefix, countSuffix }), 0);
 				// A missing or zero legacy count leaves this category untouched, and no new count
 				// key is written for it.
-				if (num != 0)
+				if (legacyCount != 0)
 				{
-					int num2 = 0;
+					int writtenCount = 0;
 					StringCollection stringCollection = new StringCollection();
 					RouteInfomationFormatList routeInfomationFormatList = null;
 					if (ValleLia.Application.RouteInfomationFormats != null)
@@ -107,58 +107,58 @@ namespace ValleLia.Forms
 							stringCollection.Add(routeInfomationFormat.Format);
 						}
 					}
-					int num3 = 0;
-					if (0 < num)
+					int legacyIndex = 0;
+					if (0 < legacyCount)
 					{
 						for (;;)
 						{
 							// Each legacy format is read with a placeholder default, so a slot
 							// that was never written still goes through ToLegitimateFormat like a
 							// stored value.
-							string text5 = "未設定";
-							string text6 = "FormatFormat";
-							string text7 = localSettings.GetString("StaticSettings.Facility." + text2 + text6 + num3, text5);
-							text7 = ValleLia.Application.RouteInfomationFormats.ToLegitimateFormat(text, text7);
-							if (!(text7 == null))
+							string placeholder = "未設定";
+							string formatSuffix = "FormatFormat";
+							string legacyFormat = localSettings.GetString("StaticSettings.Facility." + legacyPrefix + formatSuffix + legacyIndex, placeholder);
+							legacyFormat = ValleLia.Application.RouteInfomationFormats.ToLegitimateFormat(text, legacyFormat);
+							if (!(legacyFormat == null))
 							{
 								// Formats already present in the current list, or already copied
 								// in this pass, are skipped, so a duplicate never gets its own
-								// slot and num2 counts only the ones written.
-								if (!stringCollection.Contains(text7))
+								// slot and writtenCount counts only the ones written.
+								if (!stringCollection.Contains(legacyFormat))
 								{
-									string text8 = "FormatFormat";
+									string newFormatSuffix = "FormatFormat";
 									// The target key always uses the RouteInfomation prefix plus
 									// the category name, even for Sleeve, whose legacy entries are
 									// read from the Sleeve prefix. This keeps the four categories
 									// apart under one prefix.
-									localSettings.set_String("StaticSettings.Facility.RouteInfomation" + text + text8 + num2, text7);
-									string text9 = "LeftTop";
-									string text10 = ".Placement.";
-									string text11 = "CmdPanel.";
-									string text12 = ".Placement.";
-									string text13 = "CmdPanel.RouteInfomationTextCreatePanel.";
-									// The legacy placement key is read at num3 + 1 and written at
-									// num2, so the old placement slots are one-based while the new
+									localSettings.set_String("StaticSettings.Facility.RouteInfomation" + text + newFormatSuffix + writtenCount, legacyFormat);
+									string defaultPlacement = "LeftTop";
+									string placementSuffix = ".Placement.";
+									string panelPrefix = "CmdPanel.";
+									string newPlacementSuffix = ".Placement.";
+									string newPanelPrefix = "CmdPanel.RouteInfomationTextCreatePanel.";
+									// The legacy placement key is read at legacyIndex + 1 and written at
+									// writtenCount, so the old placement slots are one-based while the new
 									// ones are zero-based and compacted. For example, legacy slot
 									// 0 takes its placement from index 1 and, if kept, lands at
 									// new index 0.
-									localSettings.SetValue(text13 + text + text12 + num2, localSettings.GetString(text11 + text3 + text10 + (num3 + 1), text9));
-									stringCollection.Add(text7);
-									num2++;
+									localSettings.SetValue(newPanelPrefix + text + newPlacementSuffix + writtenCount, localSettings.GetString(panelPrefix + panelName + placementSuffix + (legacyIndex + 1), defaultPlacement));
+									stringCollection.Add(legacyFormat);
+									writtenCount++;
 								}
 							}
-							num3++;
-							if (num3 >= num)
+							legacyIndex++;
+							if (legacyIndex >= legacyCount)
 							{
 								break;
 							}
 						}
 					}
-					string text14 = "FormatCount";
-					// The new count is num2, the number of entries actually written, not the
+					string newCountSuffix = "FormatCount";
+					// The new count is writtenCount, the number of entries actually written, not the
 					// legacy count. If every legacy format was null or a duplicate, it is stored
 					// as 0.
-					localSettings.set_Int32("StaticSettings.Facility.RouteInfomation" + text + text14, num2);
+					localSettings.set_Int32("StaticSettings.Facility.RouteInfomation" + text + newCountSuffix, writtenCount);
 				}
 			}
 			GC.KeepAlive(this);
@@ -252,22 +252,22 @@ namespace ValleLia.Forms
 		/// </summary>
 		private void LoadExcludeRoomSettings(LocalSettingsData data)
 		{
-			int num = data.LocalSettings.GetInt32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", 0);
-			this.data.LocalSettings.set_Int32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", num);
-			int num2 = 0;
-			if (0 < num)
+			int roomCount = data.LocalSettings.GetInt32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", 0);
+			this.data.LocalSettings.set_Int32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", roomCount);
+			int roomIndex = 0;
+			if (0 < roomCount)
 			{
 				do
 				{
 					string text = "";
-					string @string = data.LocalSettings.GetString("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + num2, text);
+					string @string = data.LocalSettings.GetString("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + roomIndex, text);
 					if (!string.IsNullOrEmpty(@string))
 					{
-						this.data.LocalSettings.set_String("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + num2, @string);
+						this.data.LocalSettings.set_String("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + roomIndex, @string);
 					}
-					num2++;
+					roomIndex++;
 				}
-				while (num2 < num);
+				while (roomIndex < roomCount);
 			}
 			GC.KeepAlive(this);
 		}
@@ -278,22 +278,22 @@ namespace ValleLia.Forms
 		/// </summary>
 		private void SaveExcludeRoomSettings(LocalSettingsData data)
 		{
-			int num = this.data.LocalSettings.GetInt32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", 0);
-			data.LocalSettings.set_Int32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", num);
-			int num2 = 0;
-			if (0 < num)
+			int roomCount = this.data.LocalSettings.GetInt32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", 0);
+			data.LocalSettings.set_Int32("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.Count", roomCount);
+			int roomIndex = 0;
+			if (0 < roomCount)
 			{
 				do
 				{
 					string text = "";
-					string @string = this.data.LocalSettings.GetString("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + num2, text);
+					string @string = this.data.LocalSettings.GetString("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + roomIndex, text);
 					if (!string.IsNullOrEmpty(@string))
 					{
-						data.LocalSettings.set_String("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + num2, @string);
+						data.LocalSettings.set_String("Cmd.Architecture.FireCompartmentExcludeRoomListDialog.RoomName." + roomIndex, @string);
 					}
-					num2++;
+					roomIndex++;
 				}
-				while (num2 < num);
+				while (roomIndex < roomCount);
 			}
 			GC.KeepAlive(this);
 		}
@@ -317,79 +317,79 @@ namespace ValleLia.Forms
 			text = "CmdPanel.RebroLink.RevitImportSettingsDialog.";
 			// Each of the four lists is copied as a count followed by indexed fields. Unlike the
 			// room list, empty values are copied too, so every index up to the count is written.
-			int num = data.LocalSettings.GetInt32(text + "FireProofStructure.Count", 0);
-			this.data.LocalSettings.set_Int32(text + "FireProofStructure.Count", num);
-			int num2 = 0;
-			if (0 < num)
+			int structureCount = data.LocalSettings.GetInt32(text + "FireProofStructure.Count", 0);
+			this.data.LocalSettings.set_Int32(text + "FireProofStructure.Count", structureCount);
+			int structureIndex = 0;
+			if (0 < structureCount)
 			{
 				do
 				{
-					string text2 = "";
-					this.data.LocalSettings.set_String(text + "FireProofStructure.Group." + num2, data.LocalSettings.GetString(text + "FireProofStructure.Group." + num2, text2));
-					text2 = "";
-					this.data.LocalSettings.set_String(text + "FireProofStructure.Name." + num2, data.LocalSettings.GetString(text + "FireProofStructure.Name." + num2, text2));
-					text2 = "";
-					this.data.LocalSettings.set_String(text + "FireProofStructure.Value." + num2, data.LocalSettings.GetString(text + "FireProofStructure.Value." + num2, text2));
-					text2 = "";
-					this.data.LocalSettings.set_String(text + "FireProofStructure.FireProofStructure." + num2, data.LocalSettings.GetString(text + "FireProofStructure.FireProofStructure." + num2, text2));
-					num2++;
+					string structureDefault = "";
+					this.data.LocalSettings.set_String(text + "FireProofStructure.Group." + structureIndex, data.LocalSettings.GetString(text + "FireProofStructure.Group." + structureIndex, structureDefault));
+					structureDefault = "";
+					this.data.LocalSettings.set_String(text + "FireProofStructure.Name." + structureIndex, data.LocalSettings.GetString(text + "FireProofStructure.Name." + structureIndex, structureDefault));
+					structureDefault = "";
+					this.data.LocalSettings.set_String(text + "FireProofStructure.Value." + structureIndex, data.LocalSettings.GetString(text + "FireProofStructure.Value." + structureIndex, structureDefault));
+					structureDefault = "";
+					this.data.LocalSettings.set_String(text + "FireProofStructure.FireProofStructure." + structureIndex, data.LocalSettings.GetString(text + "FireProofStructure.FireProofStructure." + structureIndex, structureDefault));
+					structureIndex++;
 				}
-				while (num2 < num);
+				while (structureIndex < structureCount);
 			}
-			int num3 = data.LocalSettings.GetInt32(text + "FireCompartment.Count", 0);
-			this.data.LocalSettings.set_Int32(text + "FireCompartment.Count", num3);
-			int num4 = 0;
-			if (0 < num3)
+			int compartmentCount = data.LocalSettings.GetInt32(text + "FireCompartment.Count", 0);
+			this.data.LocalSettings.set_Int32(text + "FireCompartment.Count", compartmentCount);
+			int compartmentIndex = 0;
+			if (0 < compartmentCount)
 			{
 				do
 				{
-					string text3 = "";
-					this.data.LocalSettings.set_String(text + "FireCompartment.Group." + num4, data.LocalSettings.GetString(text + "FireCompartment.Group." + num4, text3));
-					text3 = "";
-					this.data.LocalSettings.set_String(text + "FireCompartment.Name." + num4, data.LocalSettings.GetString(text + "FireCompartment.Name." + num4, text3));
-					text3 = "";
-					this.data.LocalSettings.set_String(text + "FireCompartment.Value." + num4, data.LocalSettings.GetString(text + "FireCompartment.Value." + num4, text3));
-					num4++;
+					string compartmentDefault = "";
+					this.data.LocalSettings.set_String(text + "FireCompartment.Group." + compartmentIndex, data.LocalSettings.GetString(text + "FireCompartment.Group." + compartmentIndex, compartmentDefault));
+					compartmentDefault = "";
+					this.data.LocalSettings.set_String(text + "FireCompartment.Name." + compartmentIndex, data.LocalSettings.GetString(text + "FireCompartment.Name." + compartmentIndex, compartmentDefault));
+					compartmentDefault = "";
+					this.data.LocalSettings.set_String(text + "FireCompartment.Value." + compartmentIndex, data.LocalSettings.GetString(text + "FireCompartment.Value." + compartmentIndex, compartmentDefault));
+					compartmentIndex++;
 				}
-				while (num4 < num3);
+				while (compartmentIndex < compartmentCount);
 			}
-			int num5 = data.LocalSettings.GetInt32(text + "WallInfo.Count", 0);
-			this.data.LocalSettings.set_Int32(text + "WallInfo.Count", num5);
-			int num6 = 0;
-			if (0 < num5)
+			int wallCount = data.LocalSettings.GetInt32(text + "WallInfo.Count", 0);
+			this.data.LocalSettings.set_Int32(text + "WallInfo.Count", wallCount);
+			int wallIndex = 0;
+			if (0 < wallCount)
 			{
 				do
 				{
-					string text4 = "";
-					this.data.LocalSettings.set_String(text + "WallInfo.Group." + num6, data.LocalSettings.GetString(text + "WallInfo.Group." + num6, text4));
-					text4 = "";
-					this.data.LocalSettings.set_String(text + "WallInfo.Name." + num6, data.LocalSettings.GetString(text + "WallInfo.Name." + num6, text4));
-					text4 = "";
-					this.data.LocalSettings.set_String(text + "WallInfo.Value." + num6, data.LocalSettings.GetString(text + "WallInfo.Value." + num6, text4));
-					text4 = "";
-					this.data.LocalSettings.set_String(text + "WallInfo.WallMaterialName." + num6, data.LocalSettings.GetString(text + "WallInfo.WallMaterialName." + num6, text4));
-					num6++;
+					string wallDefault = "";
+					this.data.LocalSettings.set_String(text + "WallInfo.Group." + wallIndex, data.LocalSettings.GetString(text + "WallInfo.Group." + wallIndex, wallDefault));
+					wallDefault = "";
+					this.data.LocalSettings.set_String(text + "WallInfo.Name." + wallIndex, data.LocalSettings.GetString(text + "WallInfo.Name." + wallIndex, wallDefault));
+					wallDefault = "";
+					this.data.LocalSettings.set_String(text + "WallInfo.Value." + wallIndex, data.LocalSettings.GetString(text + "WallInfo.Value." + wallIndex, wallDefault));
+					wallDefault = "";
+					this.data.LocalSettings.set_String(text + "WallInfo.WallMaterialName." + wallIndex, data.LocalSettings.GetString(text + "WallInfo.WallMaterialName." + wallIndex, wallDefault));
+					wallIndex++;
 				}
-				while (num6 < num5);
+				while (wallIndex < wallCount);
 			}
-			int num7 = data.LocalSettings.GetInt32(text + "FloorMaterialInfo.Count", 0);
-			this.data.LocalSettings.set_Int32(text + "FloorMaterialInfo.Count", num7);
-			int num8 = 0;
-			if (0 < num7)
+			int floorMaterialCount = data.LocalSettings.GetInt32(text + "FloorMaterialInfo.Count", 0);
+			this.data.LocalSettings.set_Int32(text + "FloorMaterialInfo.Count", floorMaterialCount);
+			int floorMaterialIndex = 0;
+			if (0 < floorMaterialCount)
 			{
 				do
 				{
-					string text5 = "";
-					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Group." + num8, data.LocalSettings.GetString(text + "FloorMaterialInfo.Group." + num8, text5));
-					text5 = "";
-					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Name." + num8, data.LocalSettings.GetString(text + "FloorMaterialInfo.Name." + num8, text5));
-					text5 = "";
-					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Value." + num8, data.LocalSettings.GetString(text + "FloorMaterialInfo.Value." + num8, text5));
-					text5 = "";
-					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.FloorMaterialName." + num8, data.LocalSettings.GetString(text + "FloorMaterialInfo.FloorMaterialName." + num8, text5));
-					num8++;
+					string floorMaterialDefault = "";
+					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Group." + floorMaterialIndex, data.LocalSettings.GetString(text + "FloorMaterialInfo.Group." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Name." + floorMaterialIndex, data.LocalSettings.GetString(text + "FloorMaterialInfo.Name." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.Value." + floorMaterialIndex, data.LocalSettings.GetString(text + "FloorMaterialInfo.Value." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					this.data.LocalSettings.set_String(text + "FloorMaterialInfo.FloorMaterialName." + floorMaterialIndex, data.LocalSettings.GetString(text + "FloorMaterialInfo.FloorMaterialName." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialIndex++;
 				}
-				while (num8 < num7);
+				while (floorMaterialIndex < floorMaterialCount);
 			}
 			GC.KeepAlive(this);
 		}
@@ -402,79 +402,79 @@ namespace ValleLia.Forms
 			string text = "RevitMEPMappings.xml";
 			SectionFileWriter.WriteFile(data.RevitMEPMappingsStream, ValleLia.Application.Directories.LocalDataFiles + text);
 			text = "CmdPanel.RebroLink.RevitImportSettingsDialog.";
-			int num = this.data.LocalSettings.GetInt32(text + "FireProofStructure.Count", 0);
-			data.LocalSettings.set_Int32(text + "FireProofStructure.Count", num);
-			int num2 = 0;
-			if (0 < num)
+			int structureCount = this.data.LocalSettings.GetInt32(text + "FireProofStructure.Count", 0);
+			data.LocalSettings.set_Int32(text + "FireProofStructure.Count", structureCount);
+			int structureIndex = 0;
+			if (0 < structureCount)
 			{
 				do
 				{
-					string text2 = "";
-					data.LocalSettings.set_String(text + "FireProofStructure.Group." + num2, this.data.LocalSettings.GetString(text + "FireProofStructure.Group." + num2, text2));
-					text2 = "";
-					data.LocalSettings.set_String(text + "FireProofStructure.Name." + num2, this.data.LocalSettings.GetString(text + "FireProofStructure.Name." + num2, text2));
-					text2 = "";
-					data.LocalSettings.set_String(text + "FireProofStructure.Value." + num2, this.data.LocalSettings.GetString(text + "FireProofStructure.Value." + num2, text2));
-					text2 = "";
-					data.LocalSettings.set_String(text + "FireProofStructure.FireProofStructure." + num2, this.data.LocalSettings.GetString(text + "FireProofStructure.FireProofStructure." + num2, text2));
-					num2++;
+					string structureDefault = "";
+					data.LocalSettings.set_String(text + "FireProofStructure.Group." + structureIndex, this.data.LocalSettings.GetString(text + "FireProofStructure.Group." + structureIndex, structureDefault));
+					structureDefault = "";
+					data.LocalSettings.set_String(text + "FireProofStructure.Name." + structureIndex, this.data.LocalSettings.GetString(text + "FireProofStructure.Name." + structureIndex, structureDefault));
+					structureDefault = "";
+					data.LocalSettings.set_String(text + "FireProofStructure.Value." + structureIndex, this.data.LocalSettings.GetString(text + "FireProofStructure.Value." + structureIndex, structureDefault));
+					structureDefault = "";
+					data.LocalSettings.set_String(text + "FireProofStructure.FireProofStructure." + structureIndex, this.data.LocalSettings.GetString(text + "FireProofStructure.FireProofStructure." + structureIndex, structureDefault));
+					structureIndex++;
 				}
-				while (num2 < num);
+				while (structureIndex < structureCount);
 			}
-			int num3 = this.data.LocalSettings.GetInt32(text + "FireCompartment.Count", 0);
-			data.LocalSettings.set_Int32(text + "FireCompartment.Count", num3);
-			int num4 = 0;
-			if (0 < num3)
+			int compartmentCount = this.data.LocalSettings.GetInt32(text + "FireCompartment.Count", 0);
+			data.LocalSettings.set_Int32(text + "FireCompartment.Count", compartmentCount);
+			int compartmentIndex = 0;
+			if (0 < compartmentCount)
 			{
 				do
 				{
-					string text3 = "";
-					data.LocalSettings.set_String(text + "FireCompartment.Group." + num4, this.data.LocalSettings.GetString(text + "FireCompartment.Group." + num4, text3));
-					text3 = "";
-					data.LocalSettings.set_String(text + "FireCompartment.Name." + num4, this.data.LocalSettings.GetString(text + "FireCompartment.Name." + num4, text3));
-					text3 = "";
-					data.LocalSettings.set_String(text + "FireCompartment.Value." + num4, this.data.LocalSettings.GetString(text + "FireCompartment.Value." + num4, text3));
-					num4++;
+					string compartmentDefault = "";
+					data.LocalSettings.set_String(text + "FireCompartment.Group." + compartmentIndex, this.data.LocalSettings.GetString(text + "FireCompartment.Group." + compartmentIndex, compartmentDefault));
+					compartmentDefault = "";
+					data.LocalSettings.set_String(text + "FireCompartment.Name." + compartmentIndex, this.data.LocalSettings.GetString(text + "FireCompartment.Name." + compartmentIndex, compartmentDefault));
+					compartmentDefault = "";
+					data.LocalSettings.set_String(text + "FireCompartment.Value." + compartmentIndex, this.data.LocalSettings.GetString(text + "FireCompartment.Value." + compartmentIndex, compartmentDefault));
+					compartmentIndex++;
 				}
-				while (num4 < num3);
+				while (compartmentIndex < compartmentCount);
 			}
-			int num5 = this.data.LocalSettings.GetInt32(text + "WallInfo.Count", 0);
-			data.LocalSettings.set_Int32(text + "WallInfo.Count", num5);
-			int num6 = 0;
-			if (0 < num5)
+			int wallCount = this.data.LocalSettings.GetInt32(text + "WallInfo.Count", 0);
+			data.LocalSettings.set_Int32(text + "WallInfo.Count", wallCount);
+			int wallIndex = 0;
+			if (0 < wallCount)
 			{
 				do
 				{
-					string text4 = "";
-					data.LocalSettings.set_String(text + "WallInfo.Group." + num6, this.data.LocalSettings.GetString(text + "WallInfo.Group." + num6, text4));
-					text4 = "";
-					data.LocalSettings.set_String(text + "WallInfo.Name." + num6, this.data.LocalSettings.GetString(text + "WallInfo.Name." + num6, text4));
-					text4 = "";
-					data.LocalSettings.set_String(text + "WallInfo.Value." + num6, this.data.LocalSettings.GetString(text + "WallInfo.Value." + num6, text4));
-					text4 = "";
-					data.LocalSettings.set_String(text + "WallInfo.WallMaterialName." + num6, this.data.LocalSettings.GetString(text + "WallInfo.WallMaterialName." + num6, text4));
-					num6++;
+					string wallDefault = "";
+					data.LocalSettings.set_String(text + "WallInfo.Group." + wallIndex, this.data.LocalSettings.GetString(text + "WallInfo.Group." + wallIndex, wallDefault));
+					wallDefault = "";
+					data.LocalSettings.set_String(text + "WallInfo.Name." + wallIndex, this.data.LocalSettings.GetString(text + "WallInfo.Name." + wallIndex, wallDefault));
+					wallDefault = "";
+					data.LocalSettings.set_String(text + "WallInfo.Value." + wallIndex, this.data.LocalSettings.GetString(text + "WallInfo.Value." + wallIndex, wallDefault));
+					wallDefault = "";
+					data.LocalSettings.set_String(text + "WallInfo.WallMaterialName." + wallIndex, this.data.LocalSettings.GetString(text + "WallInfo.WallMaterialName." + wallIndex, wallDefault));
+					wallIndex++;
 				}
-				while (num6 < num5);
+				while (wallIndex < wallCount);
 			}
-			int num7 = this.data.LocalSettings.GetInt32(text + "FloorMaterialInfo.Count", 0);
-			data.LocalSettings.set_Int32(text + "FloorMaterialInfo.Count", num7);
-			int num8 = 0;
-			if (0 < num7)
+			int floorMaterialCount = this.data.LocalSettings.GetInt32(text + "FloorMaterialInfo.Count", 0);
+			data.LocalSettings.set_Int32(text + "FloorMaterialInfo.Count", floorMaterialCount);
+			int floorMaterialIndex = 0;
+			if (0 < floorMaterialCount)
 			{
 				do
 				{
-					string text5 = "";
-					data.LocalSettings.set_String(text + "FloorMaterialInfo.Group." + num8, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Group." + num8, text5));
-					text5 = "";
-					data.LocalSettings.set_String(text + "FloorMaterialInfo.Name." + num8, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Name." + num8, text5));
-					text5 = "";
-					data.LocalSettings.set_String(text + "FloorMaterialInfo.Value." + num8, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Value." + num8, text5));
-					text5 = "";
-					data.LocalSettings.set_String(text + "FloorMaterialInfo.FloorMaterialName." + num8, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.FloorMaterialName." + num8, text5));
-					num8++;
+					string floorMaterialDefault = "";
+					data.LocalSettings.set_String(text + "FloorMaterialInfo.Group." + floorMaterialIndex, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Group." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					data.LocalSettings.set_String(text + "FloorMaterialInfo.Name." + floorMaterialIndex, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Name." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					data.LocalSettings.set_String(text + "FloorMaterialInfo.Value." + floorMaterialIndex, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.Value." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialDefault = "";
+					data.LocalSettings.set_String(text + "FloorMaterialInfo.FloorMaterialName." + floorMaterialIndex, this.data.LocalSettings.GetString(text + "FloorMaterialInfo.FloorMaterialName." + floorMaterialIndex, floorMaterialDefault));
+					floorMaterialIndex++;
 				}
-				while (num8 < num7);
+				while (floorMaterialIndex < floorMaterialCount);
 			}
 			GC.KeepAlive(this);
 		}
