@@ -261,16 +261,16 @@ namespace ValleLia.Commands.Parts
 			isSymbolSizeWH = designSymbolSizeWH != 0;
 			if (designSymbolSizeWH == 0)
 			{
-				double num = symbolSize;
-				symbolSizeW = num;
-				symbolSizeH = num;
+				double squareSize = symbolSize;
+				symbolSizeW = squareSize;
+				symbolSizeH = squareSize;
 			}
 			else
 			{
 				symbolSize = symbolSizeW;
 			}
-			int num1 = (!editSymbolPartsItem.SinglePaperMode ? 1 : 0);
-			isModelMode = num1 != 0;
+			int modelModeValue = (!editSymbolPartsItem.SinglePaperMode ? 1 : 0);
+			isModelMode = modelModeValue != 0;
 			electricLength = StringConvert.ToDouble(editSymbolPartsItem.GetPropertyValue("ElExtraLength"));
 			electricKW = StringConvert.ToDouble(editSymbolPartsItem.GetPropertyValue("ElLoadCapacityKW"));
 			electricVA = StringConvert.ToDouble(editSymbolPartsItem.GetPropertyValue("ElLoadCapacityVA"));
@@ -491,22 +491,22 @@ namespace ValleLia.Commands.Parts
 
         public override bool OnSelectingEntity(DbEntity entity)
 		{
-			bool flag;
+			bool selectable;
 			DesignSymbolCreate.RegistEntityType registEntityType = this.registEntityType;
 			if (registEntityType == DesignSymbolCreate.RegistEntityType.DesignSymbol || registEntityType == DesignSymbolCreate.RegistEntityType.DesignSymbolNotRotate)
 			{
-				flag = IsRegistSymbolOK(entity);
+				selectable = IsRegistSymbolOK(entity);
 			}
 			else if (registEntityType == DesignSymbolCreate.RegistEntityType.DesignSymbolHiddenLine)
 			{
-				flag = FacilityEntity.IsEnableElectricDesignSymbolHiddenLine(entity, base.CurrentViewport);
+				selectable = FacilityEntity.IsEnableElectricDesignSymbolHiddenLine(entity, base.CurrentViewport);
 			}
 			else
 			{
 				FacilityEntity facilityEntity = entity as FacilityEntity;
-				flag = IsRegistOK(facilityEntity);
+				selectable = IsRegistOK(facilityEntity);
 			}
-			return flag;
+			return selectable;
 		}
 
         public override void OnSelectChangedEntity()
@@ -653,29 +653,29 @@ namespace ValleLia.Commands.Parts
 			{
 				symbolSelectedViewScale = editSymbolPartsItem.SingleBaseScale;
 				double symbolMultiply = GetSymbolMultiply(editSymbolPartsItem, oldAggregateGroupKey);
-				double num1 = GetSymbolMultiply(editSymbolPartsItem, editSymbolPartsItem.GetPropertyValue("AggregateGroupKey"));
-				if (!Calc.IsNearValue(num1, symbolMultiply))
+				double newMultiply = GetSymbolMultiply(editSymbolPartsItem, editSymbolPartsItem.GetPropertyValue("AggregateGroupKey"));
+				if (!Calc.IsNearValue(newMultiply, symbolMultiply))
 				{
 					// This is the ratio between the new and old multipliers. An old 1.0 and a new
 					// 1.3 scale every primitive by 1.3.
-					double num2 = num1 / symbolMultiply;
-					MultiplySymbol(editSymbolPartsItem, num2);
+					double multiplyRatio = newMultiply / symbolMultiply;
+					MultiplySymbol(editSymbolPartsItem, multiplyRatio);
 					if (noSizeEdit)
 					{
 						// Sizes shown in the dialog follow the rescale only while they still come
 						// from the measured figure and the user has not edited them.
-						propertyDlg.SymbolSizeW = Calc.Round(propertyDlg.SymbolSizeW * num2, 1);
-						propertyDlg.SymbolSizeH = Calc.Round(propertyDlg.SymbolSizeH * num2, 1);
-						propertyDlg.SymbolSize = Calc.Round(propertyDlg.SymbolSize * num2, 1);
+						propertyDlg.SymbolSizeW = Calc.Round(propertyDlg.SymbolSizeW * multiplyRatio, 1);
+						propertyDlg.SymbolSizeH = Calc.Round(propertyDlg.SymbolSizeH * multiplyRatio, 1);
+						propertyDlg.SymbolSize = Calc.Round(propertyDlg.SymbolSize * multiplyRatio, 1);
 					}
 				}
 			}
-			bool flag = false;
+			bool scaleModeChanged = false;
 			if (propertyDlg.IsModelMode)
 			{
 				if (editSymbolPartsItem.GetPropertyValue("記号縮尺") != "実寸")
 				{
-					flag = true;
+					scaleModeChanged = true;
 				}
 				editSymbolPartsItem.PropertyDatasReferrer.SetData("記号縮尺", "実寸", null, PartsDataTypes.Parts);
 			}
@@ -683,23 +683,23 @@ namespace ValleLia.Commands.Parts
 			{
 				if (editSymbolPartsItem.GetPropertyValue("記号縮尺") != "用紙")
 				{
-					flag = true;
+					scaleModeChanged = true;
 				}
 				editSymbolPartsItem.PropertyDatasReferrer.SetData("記号縮尺", "用紙", null, PartsDataTypes.Parts);
 			}
 			// Switching between real size and paper size rescales the primitives by view scale
 			// times multiplier. Going to model mode divides by it, going to paper mode multiplies
 			// by it. A zero base scale skips this.
-			if (flag && !returnValue && editSymbolPartsItem.SingleBaseScale != 0)
+			if (scaleModeChanged && !returnValue && editSymbolPartsItem.SingleBaseScale != 0)
 			{
-				double num3 = symbolSelectedViewScale * GetSymbolMultiply(editSymbolPartsItem, editSymbolPartsItem.GetPropertyValue("AggregateGroupKey"));
+				double scaleFactor = symbolSelectedViewScale * GetSymbolMultiply(editSymbolPartsItem, editSymbolPartsItem.GetPropertyValue("AggregateGroupKey"));
 				if (propertyDlg.IsModelMode)
 				{
-					MultiplySymbol(editSymbolPartsItem, 1 / num3);
+					MultiplySymbol(editSymbolPartsItem, 1 / scaleFactor);
 				}
 				else
 				{
-					MultiplySymbol(editSymbolPartsItem, num3);
+					MultiplySymbol(editSymbolPartsItem, scaleFactor);
 				}
 			}
 			if (!propertyDlg.IsSymbolSizeWH)
@@ -734,8 +734,8 @@ namespace ValleLia.Commands.Parts
 				}
 				else if (Point.IsParallel(point, Point.ZVector))
 				{
-					double num4 = propertyDlg.SymbolSizeW;
-					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeZ", num4.ToString(), null, PartsDataTypes.Parts);
+					double sizeZ = propertyDlg.SymbolSizeW;
+					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeZ", sizeZ.ToString(), null, PartsDataTypes.Parts);
 				}
 				else
 				{
@@ -745,8 +745,8 @@ namespace ValleLia.Commands.Parts
 				point1 = Point.YVector * matrix;
 				if (Point.IsParallel(point1, Point.XVector))
 				{
-					double num5 = propertyDlg.SymbolSizeH;
-					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeX", num5.ToString(), null, PartsDataTypes.Parts);
+					double sizeX = propertyDlg.SymbolSizeH;
+					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeX", sizeX.ToString(), null, PartsDataTypes.Parts);
 				}
 				else if (Point.IsParallel(point1, Point.ZVector))
 				{
@@ -755,8 +755,8 @@ namespace ValleLia.Commands.Parts
 				}
 				else
 				{
-					double num6 = propertyDlg.SymbolSizeH;
-					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeY", num6.ToString(), null, PartsDataTypes.Parts);
+					double sizeY = propertyDlg.SymbolSizeH;
+					editSymbolPartsItem.PropertyDatasReferrer.SetData("SymbolSizeY", sizeY.ToString(), null, PartsDataTypes.Parts);
 				}
 				// Single size and W/H sizes exclude each other, so the key of the other mode is
 				// removed.
@@ -782,7 +782,7 @@ namespace ValleLia.Commands.Parts
                     // check above keeps the index inside the 21 characters.
                     string str = string.Format("単線距離{0}", "0①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳"[no]);
                     string str1 = null;
-                    bool flag1 = false;
+                    bool valueBorrowed = false;
                     if (previousSymbolID != null)
                     {
                         str1 = editSymbolPartsItem.GetPropertyValue(str);
@@ -796,7 +796,7 @@ namespace ValleLia.Commands.Parts
                             {
                                 str1 = partsItem.GetPropertyValue(str);
                             }
-                            flag1 = true;
+                            valueBorrowed = true;
                         }
                     }
 					double a = StringConvert.ToDouble(str1);
@@ -848,7 +848,7 @@ namespace ValleLia.Commands.Parts
 					// A value is written only when it was recomputed, or when it was borrowed from
 					// the reference or previous item. Otherwise the item keeps its own stored
 					// value.
-					if (!isNewValue && !flag1)
+					if (!isNewValue && !valueBorrowed)
 					{
 						continue;
 					}
@@ -862,7 +862,7 @@ namespace ValleLia.Commands.Parts
 				{
 					string str2 = (i == 0 ? "単線距離①" : "単線距離②");
 					string propertyValue = null;
-					bool flag2 = false;
+					bool valueBorrowed1 = false;
 					if (previousSymbolID != null)
 					{
 						propertyValue = editSymbolPartsItem.GetPropertyValue(str2);
@@ -876,18 +876,18 @@ namespace ValleLia.Commands.Parts
 							{
 								propertyValue = partsItem.GetPropertyValue(str2);
 							}
-							flag2 = true;
+							valueBorrowed1 = true;
 						}
 					}
-					double num7 = StringConvert.ToDouble(propertyValue);
+					double distance = StringConvert.ToDouble(propertyValue);
 					bool isNewValue1 = false;
-					if (previousSymbolID == null || string.IsNullOrEmpty(propertyValue) || !Calc.IsNearZero(num7))
+					if (previousSymbolID == null || string.IsNullOrEmpty(propertyValue) || !Calc.IsNearZero(distance))
 					{
 						if (!propertyDlg.IsSymbolSizeWH)
 						{
 							if (previousSymbolID == null || !Calc.IsNearValue(symbolSize, propertyDlg.SymbolSize))
 							{
-								num7 = Calc.Round(propertyDlg.SymbolSize * 0.5, 1);
+								distance = Calc.Round(propertyDlg.SymbolSize * 0.5, 1);
 								isNewValue1 = true;
 							}
 						}
@@ -901,22 +901,22 @@ namespace ValleLia.Commands.Parts
 							{
 								if (previousSymbolID == null || !Calc.IsNearValue(symbolSizeH, propertyDlg.SymbolSizeH))
 								{
-									num7 = Calc.Round(propertyDlg.SymbolSizeH * 0.5, 1);
+									distance = Calc.Round(propertyDlg.SymbolSizeH * 0.5, 1);
 									isNewValue1 = true;
 								}
 							}
 							else if (previousSymbolID == null || !Calc.IsNearValue(symbolSizeW, propertyDlg.SymbolSizeW))
 							{
-								num7 = Calc.Round(propertyDlg.SymbolSizeW * 0.5, 1);
+								distance = Calc.Round(propertyDlg.SymbolSizeW * 0.5, 1);
 								isNewValue1 = true;
 							}
 						}
 					}
-					if (!isNewValue1 && !flag2)
+					if (!isNewValue1 && !valueBorrowed1)
 					{
 						continue;
 					}
-					editSymbolPartsItem.PropertyDatasReferrer.SetData(str2, num7.ToString(), null, PartsDataTypes.Parts);
+					editSymbolPartsItem.PropertyDatasReferrer.SetData(str2, distance.ToString(), null, PartsDataTypes.Parts);
 				}
 			}
 			editSymbolPartsItem.ItemName = propertyDlg.ItemName;
@@ -1367,9 +1367,9 @@ namespace ValleLia.Commands.Parts
                             if (!partsID.IsEmpty() && !partsID.IsEmptyItemID())
                             {
                                 partsEntity.SetPropertyValue("PartsIDParametric", partsID.FullID, "", PartsDataTypes.Parts);
-                                int num = arg.GetParametricValue(partsID.FolderFullID, "Count", 0);
+                                int parametricCount = arg.GetParametricValue(partsID.FolderFullID, "Count", 0);
                                 int n = 0;
-                                if (0 < num)
+                                if (0 < parametricCount)
                                 {
                                     do
                                     {
@@ -1386,24 +1386,24 @@ namespace ValleLia.Commands.Parts
                                         }
                                         n++;
                                     }
-                                    while (n < num);
+                                    while (n < parametricCount);
                                 }
                             }
                         }
                     }
 				}
-				bool flag = false;
+				bool registered = false;
 				if (partsEntity != null)
 				{
 					FacilityEntity facilityEntity = partsEntity as FacilityEntity;
 					if (facilityEntity != null && IsRegistOK(facilityEntity))
 					{
 						RegistParts(facilityEntity, null);
-						flag = true;
+						registered = true;
 					}
 				}
 				base.CancelUpdateEntities();
-				if (flag)
+				if (registered)
 				{
 					// The choice is remembered only when it could be registered, so the dialog
 					// reopens there next time.
@@ -1573,10 +1573,10 @@ namespace ValleLia.Commands.Parts
 
 		private bool RegistSymbol()
 		{
-			bool flag;
+			bool registered;
 			if (editSymbolPartsItem == null || figureEntities == null || figureViewport == null)
 			{
-				flag = false;
+				registered = false;
 			}
 			else
 			{
@@ -1608,7 +1608,7 @@ namespace ValleLia.Commands.Parts
                 Dictionary<string, Part> dictionary = new Dictionary<string, Part>();
 				PartsItem partsItem = arg.FindDesignSymbolRefPartsItem(editSymbolPartsItem);
 				double symbolMultiply = GetSymbolMultiply(partsItem, editSymbolPartsItem.GetPropertyValue("AggregateGroupKey"));
-				int num = 0;
+				int primIndex = 0;
 				foreach (DbEntity dbEntity in figureEntities.Values)
 				{
 					// Connecting ports of parts and entities that fail the symbol check are
@@ -1617,7 +1617,7 @@ namespace ValleLia.Commands.Parts
 					{
 						continue;
 					}
-					PrimitiveRegist(dictionary, ref num, dbEntity, figureViewport, figurePoint, matrix, symbolMultiply, ref box, hideAreaEntities.Contains(dbEntity.ID), notRotateEntities.Contains(dbEntity.ID));
+					PrimitiveRegist(dictionary, ref primIndex, dbEntity, figureViewport, figurePoint, matrix, symbolMultiply, ref box, hideAreaEntities.Contains(dbEntity.ID), notRotateEntities.Contains(dbEntity.ID));
 				}
 				editSymbolPartsItem.Parts = dictionary;
 				string str = "記号縮尺";
@@ -1631,10 +1631,10 @@ namespace ValleLia.Commands.Parts
 					Point point = (notRotatePoint - figurePoint) * matrix;
 					point.Z = 0;
 					double scale = 1;
-					double num1 = symbolMultiply;
+					double multiplier = symbolMultiply;
 					if (isModelMode)
 					{
-						num1 = 1;
+						multiplier = 1;
 					}
 					else
 					{
@@ -1644,18 +1644,18 @@ namespace ValleLia.Commands.Parts
 							scale = viewport.Scale;
 						}
 					}
-					Point point1 = point * scale * num1;
+					Point point1 = point * scale * multiplier;
 					editSymbolPartsItem.NotRotatePoint = point1;
 					Matrix designSymbolDefaultMatrix = editSymbolPartsItem.GetDesignSymbolDefaultMatrix();
 					editSymbolPartsItem.NotRotateMatrix = designSymbolDefaultMatrix;
 				}
 				// The symbol size is the rounded extent of all non-text primitives. This marks the
 				// size as measured rather than user-edited.
-				double num2 = Calc.Round(box.Width, 1);
-				double num3 = Calc.Round(box.Height, 1);
-				symbolSizeW = num2;
-				symbolSizeH = num3;
-				symbolSize = num2;
+				double measuredWidth = Calc.Round(box.Width, 1);
+				double measuredHeight = Calc.Round(box.Height, 1);
+				symbolSizeW = measuredWidth;
+				symbolSizeH = measuredHeight;
+				symbolSize = measuredWidth;
 				noSizeEdit = true;
 				editSymbolPartsItem.SingleBaseScale = symbolSelectedViewScale;
 				editSymbolPartsItem.SingleBaseScale = symbolSelectedViewScale;
@@ -1687,15 +1687,15 @@ namespace ValleLia.Commands.Parts
 				// The figure selection is consumed, so a second call returns false until a new
 				// figure is picked.
 				figureEntities = null;
-				flag = true;
+				registered = true;
 			}
-			return flag;
+			return registered;
 		}
 
  		private bool PrimitiveRegist(Dictionary<string, Part> parts, ref int primIndex, DbEntity dbEntity, Viewport viewport, Point offset, Matrix mat, double mul, ref Box box, bool hide, bool notRotate)
 		{
 			string str;
-			double num;
+			double multiplier;
 			ICreatePrimitiveList primitiveLists = dbEntity as ICreatePrimitiveList;
 			Entity entity = dbEntity as Entity;
 			PrimitiveList primitiveLists1 = null;
@@ -1719,8 +1719,8 @@ namespace ValleLia.Commands.Parts
 					// Texts named NotSubScriptText are numbered from 7 upward. Subscript texts
 					// without a parsable number get -1, -2, and so on, so they sort before all
 					// numbered ones.
-					int num2 = 7;
-					int num3 = -1;
+					int nextPlainNumber = 7;
+					int nextUnparsedNumber = -1;
 					foreach (string key in primitives.Keys)
 					{
 						Primitive item1 = primitives[key];
@@ -1757,21 +1757,21 @@ namespace ValleLia.Commands.Parts
 							if (!key.StartsWith("NotSubScriptText"))
 							{
 								string str1 = key.Replace("symbol_subscript_", "");
-								int num4 = 0;
-								if (int.TryParse(str1, out num4))
+								int subscriptNumber = 0;
+								if (int.TryParse(str1, out subscriptNumber))
 								{
-									nums1.Add(num4);
+									nums1.Add(subscriptNumber);
 								}
 								else
 								{
-									nums1.Add(num3);
-									num3--;
+									nums1.Add(nextUnparsedNumber);
+									nextUnparsedNumber--;
 								}
 							}
                             else
                             {
-								nums1.Add(num2);
-								num2++;
+								nums1.Add(nextPlainNumber);
+								nextPlainNumber++;
 							}
 						}
 						primitiveLists1.Add(item1);
@@ -1781,16 +1781,16 @@ namespace ValleLia.Commands.Parts
 			if (entity != null && primitiveLists1 != null && primitiveLists1.Count != 0)
 			{
 				int count = 0;
-				int num5 = 0;
-				double num6 = 1;
-				num = mul;
+				int textIndex = 0;
+				double viewScale = 1;
+				multiplier = mul;
 				if (isModelMode)
 				{
-					num = 1;
+					multiplier = 1;
 				}
 				else if (viewport != null)
 				{
-					num6 = viewport.Scale;
+					viewScale = viewport.Scale;
 				}
 				for (int i = 0; i < primitiveLists1.Count; i++)
 				{
@@ -1830,13 +1830,13 @@ namespace ValleLia.Commands.Parts
 					}
 					// The view scale is applied first, then the multiplier. Model mode uses a
 					// multiplier of 1, and a missing viewport uses a view scale of 1.
-					item2.Scale(num6);
-					item2.Scale(num);
+					item2.Scale(viewScale);
+					item2.Scale(multiplier);
 					Box boundingBox = item2.GetBoundingBox();
-					double num7 = boundingBox.Center.Length();
+					double centreDistance = boundingBox.Center.Length();
 					// A primitive whose box centre lies more than 1,000,000 from the base point is
 					// dropped. It takes no index.
-					if (num7 > 1000000)
+					if (centreDistance > 1000000)
 					{
 						continue;
 					}
@@ -2020,17 +2020,17 @@ namespace ValleLia.Commands.Parts
 					}
 					// Numbered texts are held in a sorted list and inserted after the loop, in
 					// ascending number. For duplicate numbers only the first text is kept.
-					if (!(item2.GetType() == typeof(Text)) || nums1 == null || nums1.Count <= num5)
+					if (!(item2.GetType() == typeof(Text)) || nums1 == null || nums1.Count <= textIndex)
 					{
 						parts[str] = part;
 					}
 					else {
-						int item4 = nums1[num5];
+						int item4 = nums1[textIndex];
 						if (!nums2.ContainsKey(item4))
 						{
 							nums2.Add(item4, new Tuple<string, Part>(str, part));
 						}
-						num5++;
+						textIndex++;
 					}
 				}
 				IEnumerator<Tuple<string, Part>> enumerator = nums2.Values.GetEnumerator();
@@ -2076,9 +2076,9 @@ namespace ValleLia.Commands.Parts
 				}
 				else
 				{
-					bool flag = parts[key].ViewMask.HasFlag(Part.ViewMaskFlags.NotRotate);
+					bool wasNotRotate = parts[key].ViewMask.HasFlag(Part.ViewMaskFlags.NotRotate);
 					parts[key].ViewMask = AllViewsMask;
-					if (flag)
+					if (wasNotRotate)
 					{
 						parts[key].ViewMask = parts[key].ViewMask | Part.ViewMaskFlags.NotRotate;
 					}
@@ -2099,7 +2099,7 @@ namespace ValleLia.Commands.Parts
 
 		private bool IsRegistOK(FacilityEntity fent)
 		{
-			bool flag = false;
+			bool accepted = false;
 			if (fent != null)
 			{
 				// Steel parts are never accepted.
@@ -2107,7 +2107,7 @@ namespace ValleLia.Commands.Parts
 				{
 					if (fent.GetType() == typeof(UserPart))
 					{
-						flag = true;
+						accepted = true;
 					}
 					else if ((fent.IsMachine() && fent.GetType() != typeof(Stem) && fent.EntityType != "Facility.MachineFoundation")
 						|| fent.GetType() == typeof(Valve)
@@ -2119,7 +2119,7 @@ namespace ValleLia.Commands.Parts
 						|| fent.GetType() == typeof(ValleLia.Entities.Facility.Silencer)
 						|| fent.EntityType == "Facility.DuctJoint.EdgeWovenWire")
 					{
-						flag = true;
+						accepted = true;
 					}
 					else if (!editSymbolPartsItem.IsDesignSymbolExistPrimitive())
 					{
@@ -2127,11 +2127,11 @@ namespace ValleLia.Commands.Parts
 						// no primitives yet.
 						if (fent.GetType() == typeof(Joint) && (fent.PartsShapeType == "S" || fent.PartsShapeType == "S(H)" || fent.PartsShapeType == "C") && !fent.IsElectric())
 						{
-							flag = true;
+							accepted = true;
 						}
 						else if (fent.GetType() == typeof(Canvas) || fent.EntityType == "Facility.DuctJoint.EdgeFlange")
 						{
-							flag = true;
+							accepted = true;
 						}
 					}
 				}
@@ -2139,47 +2139,47 @@ namespace ValleLia.Commands.Parts
 				// overriding the checks above.
 				if (fent.PartsID != null && (fent.PartsID.IsLpMachineSheet() || fent.PartsID.IsLpLuminousSheet()))
 				{
-					flag = false;
+					accepted = false;
 				}
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return accepted;
 		}
 
 		private bool IsCacheUserParts(FacilityEntity fent)
 		{
-			bool flag;
+			bool isCached;
 			if (fent == null)
 			{
-				flag = false;
+				isCached = false;
 			}
 			else if (fent.GetType() != typeof(UserPart))
 			{
 				GC.KeepAlive(this);
-				flag = false;
+				isCached = false;
 			}
 			else if (ValleLia.Application.SpotPartsTreeItemsUserLocal.FindParts(fent.PartsFolderFullID) != null)
 			{
 				GC.KeepAlive(this);
-				flag = false;
+				isCached = false;
 			}
 			else if (ValleLia.Application.SpotPartsTreeItemsMakerLocal.FindParts(fent.PartsFolderFullID) != null)
 			{
 				GC.KeepAlive(this);
-				flag = false;
+				isCached = false;
 			}
 			else if (!ValleLia.Application.SharingSettings.EnabledSharingParts || ValleLia.Application.SpotPartsTreeItemsUserSharing.FindParts(fent.PartsFolderFullID) == null)
 			{
 				// A user part counts as cached only when its folder is in no local tree, and, when
 				// sharing is enabled, in no shared tree either.
-				flag = (!ValleLia.Application.SharingSettings.EnabledSharingParts ? true : ValleLia.Application.SpotPartsTreeItemsMakerSharing.FindParts(fent.PartsFolderFullID) == null);
+				isCached = (!ValleLia.Application.SharingSettings.EnabledSharingParts ? true : ValleLia.Application.SpotPartsTreeItemsMakerSharing.FindParts(fent.PartsFolderFullID) == null);
 			}
 			else
 			{
 				GC.KeepAlive(this);
-				flag = false;
+				isCached = false;
 			}
-			return flag;
+			return isCached;
 		}
 
 		private bool RegistParts(FacilityEntity fent, Viewport viewport)
@@ -2291,13 +2291,13 @@ namespace ValleLia.Commands.Parts
 				// The symbol is rescaled by the ratio of the new part's multiplier to the old one.
 				// If the new multiplier is 0.8 and the old one is 1.0, the primitives shrink to 80
 				// %.
-				double num1 = symbolMultiply1 / symbolMultiply;
-				MultiplySymbol(editSymbolPartsItem, num1);
+				double multiplyRatio = symbolMultiply1 / symbolMultiply;
+				MultiplySymbol(editSymbolPartsItem, multiplyRatio);
 				if (noSizeEdit)
 				{
-					symbolSizeW = Calc.Round(symbolSizeW * num1, 1);
-					symbolSizeH = Calc.Round(symbolSizeH * num1, 1);
-					symbolSize = Calc.Round(symbolSize * num1, 1);
+					symbolSizeW = Calc.Round(symbolSizeW * multiplyRatio, 1);
+					symbolSizeH = Calc.Round(symbolSizeH * multiplyRatio, 1);
+					symbolSize = Calc.Round(symbolSize * multiplyRatio, 1);
 				}
 			}
             GC.KeepAlive(this);
@@ -2318,9 +2318,9 @@ namespace ValleLia.Commands.Parts
 				GC.KeepAlive(this);
 				return false;
 			}
-			bool flag = RegistParts(entity, cmdSelectEntityMachine[0].Viewport);
+			bool registered = RegistParts(entity, cmdSelectEntityMachine[0].Viewport);
 			GC.KeepAlive(this);
-			return flag;
+			return registered;
 		}
 
 		private static ViewMaskFlags GetViewMaskFlagsFromMatrix(Matrix mat)
@@ -2377,7 +2377,7 @@ namespace ValleLia.Commands.Parts
 
         private double GetSymbolMultiply(PartsItem partsItem, string aggregateGroupKey)
 		{
-			double num = 1;
+			double multiply = 1;
 			if (partsItem != null)
 			{
 				if (partsItem.ParentFolder.ClassName == "Valve")
@@ -2385,22 +2385,22 @@ namespace ValleLia.Commands.Parts
 					// Valves, dampers and VAV/CAV units are sized relative to the configured
 					// symbol size at 1 / view scale. If the valve size there is 5.2, the
 					// multiplier is 2.6 / 5.2 = 0.5. All other classes use 1.
-					double num1 = 1 / symbolSelectedViewScale;
-					num = 2.6 / base.SingleLineSetting.PurposeSymbolSizeValves.GetSymbolSize(num1);
+					double valveScale = 1 / symbolSelectedViewScale;
+					multiply = 2.6 / base.SingleLineSetting.PurposeSymbolSizeValves.GetSymbolSize(valveScale);
 				}
 				else if (partsItem.ParentFolder.ClassName == "Damper")
 				{
-					double num2 = 1 / symbolSelectedViewScale;
-					num = 2.0 / base.SingleLineSetting.PurposeSymbolSizeDampers.GetSymbolSize(num2);
+					double damperScale = 1 / symbolSelectedViewScale;
+					multiply = 2.0 / base.SingleLineSetting.PurposeSymbolSizeDampers.GetSymbolSize(damperScale);
 				}
 				else if (partsItem.ParentFolder.ClassName == "AirVolume")
 				{
-					double num3 = 1 / symbolSelectedViewScale;
-					num = 5.0 / base.SingleLineSetting.PurposeSymbolSizeVAVCAV.GetSymbolSize(num3);
+					double vavScale = 1 / symbolSelectedViewScale;
+					multiply = 5.0 / base.SingleLineSetting.PurposeSymbolSizeVAVCAV.GetSymbolSize(vavScale);
 				}
 			}
 			GC.KeepAlive(this);
-			return num;
+			return multiply;
 		}
 
 		private bool MultiplySymbol(PartsItem symbolItem, double mul)
@@ -2459,16 +2459,16 @@ namespace ValleLia.Commands.Parts
 				double symbolMultiply = GetSymbolMultiply(editSymbolPartsItem, propertyValue);
 				// A null item yields a multiplier of 1, so removing the part undoes its
 				// multiplier.
-				double num = GetSymbolMultiply(null, propertyValue);
-				if (!Calc.IsNearValue(symbolMultiply, num))
+				double newMultiply = GetSymbolMultiply(null, propertyValue);
+				if (!Calc.IsNearValue(symbolMultiply, newMultiply))
 				{
-					double num1 = num / symbolMultiply;
-					MultiplySymbol(editSymbolPartsItem, num1);
+					double multiplyRatio = newMultiply / symbolMultiply;
+					MultiplySymbol(editSymbolPartsItem, multiplyRatio);
 					if (noSizeEdit)
 					{
-						symbolSizeW = Calc.Round(symbolSizeW * num1, 1);
-						symbolSizeH = Calc.Round(symbolSizeH * num1, 1);
-						symbolSize = Calc.Round(symbolSize * num1, 1);
+						symbolSizeW = Calc.Round(symbolSizeW * multiplyRatio, 1);
+						symbolSizeH = Calc.Round(symbolSizeH * multiplyRatio, 1);
+						symbolSize = Calc.Round(symbolSize * multiplyRatio, 1);
 						designSymbolCreateDialog = sender as DesignSymbolCreateDialog;
 						if (designSymbolCreateDialog != null)
 						{
@@ -2584,10 +2584,10 @@ namespace ValleLia.Commands.Parts
 			}
 			// The distribution data is saved to the library folder even when its values are not
 			// used.
-			bool flag = base.LpLightDistributionDatas.SetLightDistributionDataToFile(lightDistributionDataPath, lightDistributionDatum);
+			bool dataSaved = base.LpLightDistributionDatas.SetLightDistributionDataToFile(lightDistributionDataPath, lightDistributionDatum);
 			if (designSymbolCreateLorvolinSelectDialog.UseLpData)
 			{
-				if (flag)
+				if (dataSaved)
 				{
 					lp_Key = lightDistributionDatum.UniqueKey;
 					lp_H_Name = lightDistributionDatum.H_Name;
@@ -2641,8 +2641,8 @@ namespace ValleLia.Commands.Parts
 			}
 			if (designSymbolCreateLorvolinSelectDialog.Use3D)
 			{
-				bool flag1 = SetLorvolinParts(str, lightDistributionDatum);
-				if (!flag1)
+				bool partsSet = SetLorvolinParts(str, lightDistributionDatum);
+				if (!partsSet)
 				{
 					ValleLia.Application.MessageBox.ShowError("ご指定の品番の形状データが生成できませんでした。再度品番をご指定ください。", "パナソニック製品の選択");
 					SelectLorvolin();
