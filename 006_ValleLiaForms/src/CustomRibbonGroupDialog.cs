@@ -386,13 +386,13 @@ namespace ValleLia.Forms
             {
                 return false;
             }
-            for (int num = index + 1; num < this.dataGridView.Rows.Count; num++)
+            for (int rowIndex = index + 1; rowIndex < this.dataGridView.Rows.Count; rowIndex++)
             {
-                if (this.dataGridView.Rows[num].Cells[0].Value is ValleLia.Tools.RibbonInfo.Button)
+                if (this.dataGridView.Rows[rowIndex].Cells[0].Value is ValleLia.Tools.RibbonInfo.Button)
                 {
                     return false;
                 }
-                if (this.dataGridView.Rows[num].Cells[0].Value is ValleLia.Tools.RibbonInfo.MenuItem)
+                if (this.dataGridView.Rows[rowIndex].Cells[0].Value is ValleLia.Tools.RibbonInfo.MenuItem)
                 {
                     return true;
                 }
@@ -410,11 +410,11 @@ namespace ValleLia.Forms
             {
                 if (upper)
                 {
-                    for (int num = index; num >= 0; num--)
+                    for (int rowIndex = index; rowIndex >= 0; rowIndex--)
                     {
-                        if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                        if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[rowIndex].Cells[0].Value))
                         {
-                            return num;
+                            return rowIndex;
                         }
                     }
                     return -1;
@@ -509,41 +509,41 @@ namespace ValleLia.Forms
         {
             if (index >= 0 && index < this.dataGridView.Rows.Count)
             {
-                int num = index;
+                int lastIndex = index;
                 if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[index].Cells[0].Value))
                 {
-                    int num2 = -1;
-                    int num3 = index + 1;
-                    if (num3 < this.dataGridView.Rows.Count)
+                    int trailingSeparatorIndex = -1;
+                    int rowIndex = index + 1;
+                    if (rowIndex < this.dataGridView.Rows.Count)
                     {
-                        for (; num3 < this.dataGridView.Rows.Count; num3++)
+                        for (; rowIndex < this.dataGridView.Rows.Count; rowIndex++)
                         {
-                            if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num3].Cells[0].Value))
+                            if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[rowIndex].Cells[0].Value))
                             {
                                 break;
                             }
-                            if (this.dataGridView.Rows[num3].Cells[0].Value == null)
+                            if (this.dataGridView.Rows[rowIndex].Cells[0].Value == null)
                             {
-                                if (num2 < 0)
+                                if (trailingSeparatorIndex < 0)
                                 {
-                                    num2 = num3;
+                                    trailingSeparatorIndex = rowIndex;
                                 }
                             }
                             else
                             {
-                                num2 = -1;
+                                trailingSeparatorIndex = -1;
                             }
-                            num = num3;
+                            lastIndex = rowIndex;
                         }
-                        if (num2 >= 0)
+                        if (trailingSeparatorIndex >= 0)
                         {
                             // The trailing separators are kept so they stay between this button's
                             // block and the next one.
-                            num = num2 - 1;
+                            lastIndex = trailingSeparatorIndex - 1;
                         }
                     }
                 }
-                return num;
+                return lastIndex;
             }
             return -1;
         }
@@ -580,12 +580,12 @@ namespace ValleLia.Forms
         /// </summary>
         private void CanMoveRowByButton(DataGridViewRowsMoveEventArgs e)
         {
-            int num = e.RowIndexes[0];
-            if (e.TargetRowIndex < num)
+            int movingIndex = e.RowIndexes[0];
+            if (e.TargetRowIndex < movingIndex)
             {
-                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    List<int> familyIndexes = this.GetFamilyIndexes(num - 1);
+                    List<int> familyIndexes = this.GetFamilyIndexes(movingIndex - 1);
                     if (familyIndexes.Count > 0)
                     {
                         e.TargetRowIndex = familyIndexes[0];
@@ -595,13 +595,13 @@ namespace ValleLia.Forms
                         e.RowsMove = false;
                     }
                 }
-                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(num, true);
-                    int num2 = num - 1;
-                    if (siblingsSubMenuIndexes.Contains(num2))
+                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(movingIndex, true);
+                    int previousIndex = movingIndex - 1;
+                    if (siblingsSubMenuIndexes.Contains(previousIndex))
                     {
-                        e.TargetRowIndex = num2;
+                        e.TargetRowIndex = previousIndex;
                     }
                     else
                     {
@@ -609,11 +609,11 @@ namespace ValleLia.Forms
                     }
                 }
             }
-            else if (e.TargetRowIndex > num)
+            else if (e.TargetRowIndex > movingIndex)
             {
-                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    List<int> familyIndexes2 = this.GetFamilyIndexes(num);
+                    List<int> familyIndexes2 = this.GetFamilyIndexes(movingIndex);
                     if (familyIndexes2.Count > 0)
                     {
                         // The family that starts right after this one is the one to jump over. Its
@@ -634,13 +634,13 @@ namespace ValleLia.Forms
                         e.RowsMove = false;
                     }
                 }
-                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    if (this.GetSiblingsSubMenuIndexes(num, false).Contains(num + 1))
+                    if (this.GetSiblingsSubMenuIndexes(movingIndex, false).Contains(movingIndex + 1))
                     {
-                        // The target is num + 2 because it is an insert-before index. Inserting
-                        // before row num+2 puts this item just after its next sibling.
-                        e.TargetRowIndex = num + 2;
+                        // The target is movingIndex + 2 because it is an insert-before index. Inserting
+                        // before row movingIndex+2 puts this item just after its next sibling.
+                        e.TargetRowIndex = movingIndex + 2;
                     }
                     else
                     {
@@ -660,10 +660,10 @@ namespace ValleLia.Forms
         /// </summary>
         private void CanMoveRowByDrag(DataGridViewRowsMoveEventArgs e)
         {
-            int num = e.RowIndexes[0];
-            if (e.TargetRowIndex < num)
+            int movingIndex = e.RowIndexes[0];
+            if (e.TargetRowIndex < movingIndex)
             {
-                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
                     if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[e.TargetRowIndex].Cells[0].Value))
                     {
@@ -678,23 +678,23 @@ namespace ValleLia.Forms
                         e.RowsMove = false;
                     }
                 }
-                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(num, true);
+                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(movingIndex, true);
                     e.RowsMove = siblingsSubMenuIndexes.Contains(e.TargetRowIndex);
                 }
             }
-            else if (e.TargetRowIndex > num)
+            else if (e.TargetRowIndex > movingIndex)
             {
                 int rowCount;
-                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
                     rowCount = this.dataGridView.Rows.Count;
                     // A target equal to Count means a drop past the last row. It passes this
                     // check, and RowsMove keeps whatever value it already had.
                     if (e.TargetRowIndex <= rowCount)
                     {
-                        List<int> familyIndexes = this.GetFamilyIndexes(num);
+                        List<int> familyIndexes = this.GetFamilyIndexes(movingIndex);
                         if (familyIndexes.Count > 0)
                         {
                             // The slot right after the family is added, because dropping there
@@ -726,9 +726,9 @@ namespace ValleLia.Forms
                         }
                     }
                 }
-                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+                else if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
                 {
-                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(num, false);
+                    List<int> siblingsSubMenuIndexes = this.GetSiblingsSubMenuIndexes(movingIndex, false);
                     rowCount = this.dataGridView.Rows.Count;
                     if (e.TargetRowIndex < rowCount)
                     {
@@ -761,23 +761,23 @@ namespace ValleLia.Forms
         {
             List<DataGridViewRow> list = new List<DataGridViewRow>();
             list.Add(this.dataGridView.Rows[startIndex]);
-            List<DataGridViewRow> list2 = new List<DataGridViewRow>();
-            bool flag = false;
+            List<DataGridViewRow> trailingRows = new List<DataGridViewRow>();
+            bool hasMenuItem = false;
             for (int i = startIndex + 1; i < this.dataGridView.Rows.Count; i++)
             {
                 if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[i].Cells[0].Value) || (this.IsSeparator(i) && !this.IsMenuSeparator(i)))
                 {
                     break;
                 }
-                list2.Add(this.dataGridView.Rows[i]);
+                trailingRows.Add(this.dataGridView.Rows[i]);
                 if (typeof(ValleLia.Tools.RibbonInfo.MenuItem).IsInstanceOfType(this.dataGridView.Rows[i].Cells[0].Value))
                 {
-                    flag = true;
+                    hasMenuItem = true;
                 }
             }
-            if (flag)
+            if (hasMenuItem)
             {
-                list.AddRange(list2);
+                list.AddRange(trailingRows);
             }
             DataGridViewRow[] result = list.ToArray();
             return result;
@@ -825,16 +825,16 @@ namespace ValleLia.Forms
 
         protected void AddButton_ButtonClick(object sender, EventArgs e)
         {
-            int num = this.dataGridView.SelectedRowIndex;
-            if (num >= 0)
+            int insertIndex = this.dataGridView.SelectedRowIndex;
+            if (insertIndex >= 0)
             {
                 // A new button goes in before the next Button below the selection, so it never
                 // splits the selected button's menu rows. It is appended when no Button follows.
-                num = this.FindButtonMenu(num + 1, false);
+                insertIndex = this.FindButtonMenu(insertIndex + 1, false);
             }
-            if (num < 0)
+            if (insertIndex < 0)
             {
-                num = this.dataGridView.Rows.Count;
+                insertIndex = this.dataGridView.Rows.Count;
             }
             CustomRibbonButtonDialog dialog = new CustomRibbonButtonDialog(this.electricMode);
             dialog.Text = "コマンドボタンの追加";
@@ -858,23 +858,23 @@ namespace ValleLia.Forms
                 this.GetSizeText(button.Size),
                 this.GetCommandText(button.ID)
             };
-            rows.Insert(num, values);
-            this.dataGridView.SelectedRowIndex = num;
-            this.dataGridView.SetDisplayedScrollingRowIndex(num);
+            rows.Insert(insertIndex, values);
+            this.dataGridView.SelectedRowIndex = insertIndex;
+            this.dataGridView.SetDisplayedScrollingRowIndex(insertIndex);
             this.UpdateSizeColumnOfSeparator();
             this.UpdatePreview();
         }
 
         protected void AddMenuButton_ButtonClick(object sender, EventArgs e)
         {
-            int num = this.dataGridView.SelectedRowIndex;
-            if (num >= 0)
+            int insertIndex = this.dataGridView.SelectedRowIndex;
+            if (insertIndex >= 0)
             {
-                num = this.FindButtonMenu(num + 1, false);
+                insertIndex = this.FindButtonMenu(insertIndex + 1, false);
             }
-            if (num < 0)
+            if (insertIndex < 0)
             {
-                num = this.dataGridView.Rows.Count;
+                insertIndex = this.dataGridView.Rows.Count;
             }
             CustomRibbonMenuButtonDialog dialog = new CustomRibbonMenuButtonDialog();
             dialog.Text = "メニューボタンの追加";
@@ -899,23 +899,23 @@ namespace ValleLia.Forms
                 this.GetSizeText(button.Size),
                 this.GetCommandText(button.ID)
             };
-            rows.Insert(num, values);
-            this.dataGridView.SelectedRowIndex = num;
-            this.dataGridView.SetDisplayedScrollingRowIndex(num);
+            rows.Insert(insertIndex, values);
+            this.dataGridView.SelectedRowIndex = insertIndex;
+            this.dataGridView.SetDisplayedScrollingRowIndex(insertIndex);
             this.UpdateSizeColumnOfSeparator();
             this.UpdatePreview();
         }
 
         protected void AddMenuItem_ButtonClick(object sender, EventArgs e)
         {
-            int num = this.dataGridView.SelectedRowIndex;
-            if (num < 0)
+            int insertIndex = this.dataGridView.SelectedRowIndex;
+            if (insertIndex < 0)
             {
-                num = this.dataGridView.Rows.Count;
+                insertIndex = this.dataGridView.Rows.Count;
             }
             else
             {
-                num++;
+                insertIndex++;
             }
             CustomRibbonMenuItemDialog dialog = new CustomRibbonMenuItemDialog(this.electricMode);
             dialog.Text = "サブメニューの追加";
@@ -930,9 +930,9 @@ namespace ValleLia.Forms
                 previousMenuItem = menuItem.Clone();
                 DataGridViewRowCollection rows = this.dataGridView.Rows;
                 object[] values = new object[3] { menuItem, "メニュー", this.GetCommandText(menuItem.ID) };
-                rows.Insert(num, values);
-                this.dataGridView.SelectedRowIndex = num;
-                this.dataGridView.SetDisplayedScrollingRowIndex(num);
+                rows.Insert(insertIndex, values);
+                this.dataGridView.SelectedRowIndex = insertIndex;
+                this.dataGridView.SetDisplayedScrollingRowIndex(insertIndex);
                 this.UpdateSizeColumnOfSeparator();
                 this.UpdatePreview();
             }
@@ -940,20 +940,20 @@ namespace ValleLia.Forms
 
         protected void AddSeparator_ButtonClick(object sender, EventArgs e)
         {
-            int num = this.dataGridView.SelectedRowIndex;
-            if (num >= 0)
+            int insertIndex = this.dataGridView.SelectedRowIndex;
+            if (insertIndex >= 0)
             {
-                num++;
+                insertIndex++;
             }
             else
             {
-                num = this.dataGridView.Rows.Count;
+                insertIndex = this.dataGridView.Rows.Count;
             }
             DataGridViewRowCollection rows = this.dataGridView.Rows;
             object[] values = new object[3] { null, "", "" };
-            rows.Insert(num, values);
-            this.dataGridView.SelectedRowIndex = num;
-            this.dataGridView.SetDisplayedScrollingRowIndex(num);
+            rows.Insert(insertIndex, values);
+            this.dataGridView.SelectedRowIndex = insertIndex;
+            this.dataGridView.SetDisplayedScrollingRowIndex(insertIndex);
             this.UpdateSizeColumnOfSeparator();
             this.UpdatePreview();
         }
@@ -969,11 +969,11 @@ namespace ValleLia.Forms
                 {
                     return;
                 }
-                int num = deletableLastRowIndex - index + 1;
-                for (int i = 0; i < num; i++)
+                int removeCount = deletableLastRowIndex - index + 1;
+                for (int i = 0; i < removeCount; i++)
                 {
                     // Each removal shifts the next row up into index, so the same index is removed
-                    // num times.
+                    // removeCount times.
                     this.dataGridView.Rows.RemoveAt(index);
                 }
                 if (this.dataGridView.Rows.Count > 0)
@@ -1025,10 +1025,10 @@ namespace ValleLia.Forms
                 e.Paint(cellBounds3, DataGridViewPaintParts.Border);
                 Rectangle bounds = e.CellBounds;
                 Padding padding = e.CellStyle.Padding;
-                int num = DpiHelper.ToDevice(3);
-                bounds.X = padding.Left + bounds.X + num;
+                int leftMargin = DpiHelper.ToDevice(3);
+                bounds.X = padding.Left + bounds.X + leftMargin;
                 bounds.Y = padding.Top + bounds.Y;
-                bounds.Width = bounds.Width - num - padding.Right - padding.Left;
+                bounds.Width = bounds.Width - leftMargin - padding.Right - padding.Left;
                 bounds.Height = bounds.Height - padding.Bottom - padding.Top;
                 ValleLia.Tools.RibbonInfo.Button button = e.Value as ValleLia.Tools.RibbonInfo.Button;
                 ValleLia.Tools.RibbonInfo.MenuItem menuItem = e.Value as ValleLia.Tools.RibbonInfo.MenuItem;
@@ -1062,12 +1062,12 @@ namespace ValleLia.Forms
                     {
                         // A button with no command ID is drawn as a menu button, with a drop-down
                         // arrow at the right edge of the cell.
-                        string text2 = button.Text;
-                        ControlPaint.DrawTextItem(e.Graphics, text2, e.CellStyle.Font, bounds, color);
-                        int num2 = DpiHelper.ToDevice(11);
-                        int x = bounds.X - num2 + bounds.Width;
-                        int y = bounds.Y + (bounds.Height - num2) / 2;
-                        ControlPaint.DrawDropDownIcon(e.Graphics, color, x, y, num2);
+                        string menuText = button.Text;
+                        ControlPaint.DrawTextItem(e.Graphics, menuText, e.CellStyle.Font, bounds, color);
+                        int arrowSize = DpiHelper.ToDevice(11);
+                        int x = bounds.X - arrowSize + bounds.Width;
+                        int y = bounds.Y + (bounds.Height - arrowSize) / 2;
+                        ControlPaint.DrawDropDownIcon(e.Graphics, color, x, y, arrowSize);
                     }
                 }
                 else if (menuItem != null)
@@ -1078,16 +1078,16 @@ namespace ValleLia.Forms
                     bounds.Width = bounds.Width - bounds.Height;
                     if (!string.IsNullOrEmpty(menuItem.ID))
                     {
-                        string text3 = menuItem.Text;
-                        if (string.IsNullOrEmpty(text3))
+                        string itemText = menuItem.Text;
+                        if (string.IsNullOrEmpty(itemText))
                         {
                             CommandInfo commandInfo2 = Application.CommandInfos[menuItem.ID];
                             if (commandInfo2 != null)
                             {
-                                text3 = commandInfo2.Name;
+                                itemText = commandInfo2.Name;
                             }
                         }
-                        ControlPaint.DrawImageItem(e.Graphics, menuItem.ID, text3, e.CellStyle.Font, bounds, color);
+                        ControlPaint.DrawImageItem(e.Graphics, menuItem.ID, itemText, e.CellStyle.Font, bounds, color);
                     }
                 }
                 else
@@ -1097,15 +1097,15 @@ namespace ValleLia.Forms
                         bounds.X = bounds.X + bounds.Height;
                         bounds.Width = bounds.Width - bounds.Height;
                     }
-                    int num3 = DpiHelper.ToDevice(1);
-                    int num4 = bounds.Height / 2;
-                    bounds.X = bounds.X + num4;
+                    int lineThickness = DpiHelper.ToDevice(1);
+                    int halfHeight = bounds.Height / 2;
+                    bounds.X = bounds.X + halfHeight;
                     // The line is inset by half a row height on each side and centred vertically,
                     // using a thickness of 1 device pixel.
                     bounds.Width = bounds.Width - bounds.Height;
-                    int num5 = bounds.Height / 2 - (num3 + 1) / 2;
-                    bounds.Y = bounds.Y + num5;
-                    bounds.Height = num3;
+                    int lineOffset = bounds.Height / 2 - (lineThickness + 1) / 2;
+                    bounds.Y = bounds.Y + lineOffset;
+                    bounds.Height = lineThickness;
                     ControlPaint.FillRectangle(e.Graphics, bounds, color);
                 }
                 e.Handled = true;
@@ -1147,36 +1147,36 @@ namespace ValleLia.Forms
         /// </summary>
         protected void DataGridView_RowsMoveInsert(object sender, DataGridViewRowsMoveInsertEventArgs e)
         {
-            int num = e.RowIndexes[0];
-            if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[num].Cells[0].Value))
+            int movingIndex = e.RowIndexes[0];
+            if (typeof(ValleLia.Tools.RibbonInfo.Button).IsInstanceOfType(this.dataGridView.Rows[movingIndex].Cells[0].Value))
             {
-                DataGridViewRow[] dependentsRows = this.GetDependentsRows(num);
+                DataGridViewRow[] dependentsRows = this.GetDependentsRows(movingIndex);
                 if (dependentsRows.Length >= 2)
                 {
-                    if (e.TargetRowIndex < num)
+                    if (e.TargetRowIndex < movingIndex)
                     {
                         e.Manually = true;
                         for (int i = 0; i < dependentsRows.Length; i++)
                         {
-                            this.dataGridView.Rows.RemoveAt(num);
+                            this.dataGridView.Rows.RemoveAt(movingIndex);
                         }
                         this.dataGridView.Rows.InsertRange(e.TargetRowIndex, dependentsRows);
                         this.dataGridView.Rows[e.TargetRowIndex].Selected = true;
                     }
-                    else if (e.TargetRowIndex > num)
+                    else if (e.TargetRowIndex > movingIndex)
                     {
                         e.Manually = true;
                         for (int i = 0; i < dependentsRows.Length; i++)
                         {
-                            this.dataGridView.Rows.RemoveAt(num);
+                            this.dataGridView.Rows.RemoveAt(movingIndex);
                         }
                         int count = dependentsRows.Length;
                         // Once the block has been removed, the rows below it shift up by its
                         // length. The target is adjusted by that amount. Example: a block of 3 at
                         // row 2 with target 8 is inserted at 5.
-                        int num2 = e.TargetRowIndex - count;
-                        this.dataGridView.Rows.InsertRange(num2, dependentsRows);
-                        this.dataGridView.Rows[num2].Selected = true;
+                        int targetIndex = e.TargetRowIndex - count;
+                        this.dataGridView.Rows.InsertRange(targetIndex, dependentsRows);
+                        this.dataGridView.Rows[targetIndex].Selected = true;
                     }
                 }
             }
@@ -1202,39 +1202,39 @@ namespace ValleLia.Forms
         /// </summary>
         protected void CustomPanel_ButtonClick(object sender, RibbonCustomPanel.ButtonClickEventArgs e)
         {
-            for (int num = 0; num < this.dataGridView.Rows.Count; num++)
+            for (int rowIndex = 0; rowIndex < this.dataGridView.Rows.Count; rowIndex++)
             {
                 bool found;
                 if (e.Menu != null)
                 {
-                    found = this.dataGridView.Rows[num].Cells[0].Tag == (object)e.Menu;
+                    found = this.dataGridView.Rows[rowIndex].Cells[0].Tag == (object)e.Menu;
                 }
                 else
                 {
-                    found = this.dataGridView.Rows[num].Cells[0].Tag == (object)e.Button;
+                    found = this.dataGridView.Rows[rowIndex].Cells[0].Tag == (object)e.Button;
                 }
                 if (!found)
                 {
                     continue;
                 }
-                if (!this.dataGridView.Rows[num].Selected)
+                if (!this.dataGridView.Rows[rowIndex].Selected)
                 {
                     // Scrolls only as much as needed to bring the row into view. Example: first
                     // visible row 4, 5 rows shown (so visible up to row 8), row 10 gives a new
                     // first row of 6.
-                    int num2 = this.dataGridView.FirstDisplayedScrollingRowIndex;
-                    int num3 = this.dataGridView.DisplayedRowCount(false) + num2;
-                    if (num < num2)
+                    int firstShownIndex = this.dataGridView.FirstDisplayedScrollingRowIndex;
+                    int endShownIndex = this.dataGridView.DisplayedRowCount(false) + firstShownIndex;
+                    if (rowIndex < firstShownIndex)
                     {
-                        this.dataGridView.FirstDisplayedScrollingRowIndex = num;
+                        this.dataGridView.FirstDisplayedScrollingRowIndex = rowIndex;
                     }
-                    else if (num >= num3)
+                    else if (rowIndex >= endShownIndex)
                     {
-                        // This works out to num - DisplayedRowCount + 1, which puts the row at the
+                        // This works out to rowIndex - DisplayedRowCount + 1, which puts the row at the
                         // bottom of the view.
-                        this.dataGridView.FirstDisplayedScrollingRowIndex = num2 - num3 + num + 1;
+                        this.dataGridView.FirstDisplayedScrollingRowIndex = firstShownIndex - endShownIndex + rowIndex + 1;
                     }
-                    this.dataGridView.Rows[num].Selected = true;
+                    this.dataGridView.Rows[rowIndex].Selected = true;
                 }
                 break;
             }
