@@ -168,11 +168,11 @@ namespace ValleLia.Commands.Common
 			double angle = Point.Angle((point1 - point).UnitVector(), (point2 - point).UnitVector());
 			if (!(this.seidoLineAngle > angle))
 			{
-				double num = this.seidoLineLength;
-				if (!(num > line.Length))
+				double minLength = this.seidoLineLength;
+				if (!(minLength > line.Length))
 				{
-					num = this.seidoLineLength;
-					if (!(num > line1.Length))
+					minLength = this.seidoLineLength;
+					if (!(minLength > line1.Length))
 					{
 						return false;
 					}
@@ -200,30 +200,30 @@ namespace ValleLia.Commands.Common
 			int count = polyline.Count;
 			if (2 < polyline.Count)
 			{
-				int num = 1;
+				int vertexIndex = 1;
 				do
 				{
 					Point passPoint1 = new Point();
 					Point passPoint2 = new Point();
 					Point point3 = new Point();
-					passPoint2 = polyline.get_PassPoint(num - 1);
-					passPoint1 = polyline.get_PassPoint(num);
-					point3 = polyline.get_PassPoint(num + 1);
+					passPoint2 = polyline.get_PassPoint(vertexIndex - 1);
+					passPoint1 = polyline.get_PassPoint(vertexIndex);
+					point3 = polyline.get_PassPoint(vertexIndex + 1);
 					endPoint0 = point3 - passPoint1;
 					point = endPoint0.UnitVector();
 					endPoint0 = passPoint2 - passPoint1;
-					double num1 = Point.Angle(endPoint0.UnitVector(), point);
-					if (this.seidoLineAngle > num1 || this.seidoLineLength > passPoint2.Distance(passPoint1))
+					double cornerAngle = Point.Angle(endPoint0.UnitVector(), point);
+					if (this.seidoLineAngle > cornerAngle || this.seidoLineLength > passPoint2.Distance(passPoint1))
 					{
 						DbEntity dbEntity = polyline;
 						dbEntity.Backup();
 						// After a removal the index still advances. The vertex that moved into
-						// slot num is therefore not tested again in this pass.
-						polyline.Points.RemoveAt(num);
+						// slot vertexIndex is therefore not tested again in this pass.
+						polyline.Points.RemoveAt(vertexIndex);
 					}
-					num = num + 1;
+					vertexIndex = vertexIndex + 1;
 				}
-				while (num + 1 < polyline.Count);
+				while (vertexIndex + 1 < polyline.Count);
 			}
 			return count != polyline.Count;
 		}
@@ -235,7 +235,7 @@ namespace ValleLia.Commands.Common
 		/// </summary>
 		private bool AdjustConnectPolyline(DbEntity entity0, DbEntity entity1)
 		{
-			int num;
+			int pointIndex;
 			Point point1;
 			Point point;
 			Point point2;
@@ -260,58 +260,58 @@ namespace ValleLia.Commands.Common
 				// end becomes the new start.
 				if (1 < polyline1.Count)
 				{
-					num = 1;
+					pointIndex = 1;
 					do
 					{
-						Point passPoint = polyline1.get_PassPoint(num);
+						Point passPoint = polyline1.get_PassPoint(pointIndex);
 						polyline.Points.Insert(0, passPoint);
-						num = num + 1;
+						pointIndex = pointIndex + 1;
 					}
-					while (num < polyline1.Count);
+					while (pointIndex < polyline1.Count);
 				}
 			}
 			else if (polyline.StartPoint.IsNear(polyline1.EndPoint, this.seidoLineEpsilon))
 			{
 				// Walking from the last point down while inserting at the front keeps polyline1 in
 				// its own order ahead of polyline.
-				num = polyline1.Count - 1;
-				if (num >= 0)
+				pointIndex = polyline1.Count - 1;
+				if (pointIndex >= 0)
 				{
 					do
 					{
 						point1 = new Point();
-						point1 = polyline1.get_PassPoint(num);
+						point1 = polyline1.get_PassPoint(pointIndex);
 						polyline.Points.Insert(0, point1);
-						num = num - 1;
+						pointIndex = pointIndex - 1;
 					}
-					while (num >= 0);
+					while (pointIndex >= 0);
 				}
 			}
 			else if (polyline.EndPoint.IsNear(polyline1.StartPoint, this.seidoLineEpsilon))
 			{
 				if (1 < polyline1.Count)
 				{
-					num = 1;
+					pointIndex = 1;
 					do
 					{
 						point = new Point();
-						point = polyline1.get_PassPoint(num);
+						point = polyline1.get_PassPoint(pointIndex);
 						polyline.Points.Add(point);
-						num = num + 1;
+						pointIndex = pointIndex + 1;
 					}
-					while (num < polyline1.Count);
+					while (pointIndex < polyline1.Count);
 				}
 			}
-			else if (polyline.EndPoint.IsNear(polyline1.EndPoint, this.seidoLineEpsilon) && (num = polyline1.Count - 1) >= 0)
+			else if (polyline.EndPoint.IsNear(polyline1.EndPoint, this.seidoLineEpsilon) && (pointIndex = polyline1.Count - 1) >= 0)
 			{
 				do
 				{
 					point2 = new Point();
-					point2 = polyline1.get_PassPoint(num);
+					point2 = polyline1.get_PassPoint(pointIndex);
 					polyline.Points.Add(point2);
-					num = num - 1;
+					pointIndex = pointIndex - 1;
 				}
-				while (num >= 0);
+				while (pointIndex >= 0);
 			}
 			// polyline1 is emptied rather than deleted, so the caller decides what happens to it.
 			polyline1.ClearPoints();
@@ -330,45 +330,45 @@ namespace ValleLia.Commands.Common
 			Point point2;
 			Polyline polyline = (Polyline)entity0;
 			int count = polyline.Count;
-			int num = 2;
+			int farIndex = 2;
 			if (2 < polyline.Count)
 			{
-				int num1 = 1;
+				int cornerIndex = 1;
 				do
 				{
 					Point pass = new Point();
 					Point point3 = new Point();
 					Point pass0 = new Point();
-					pass0 = polyline.get_PassPoint(num - 2);
-					pass = polyline.get_PassPoint(num1);
-					point3 = polyline.get_PassPoint(num);
+					pass0 = polyline.get_PassPoint(farIndex - 2);
+					pass = polyline.get_PassPoint(cornerIndex);
+					point3 = polyline.get_PassPoint(farIndex);
 					point = (point3 - pass).UnitVector();
 					Point.Angle((pass0 - pass).UnitVector(), point);
-					double num2 = pass0.Distance(pass);
-					double num3 = (double)point3.Distance(pass);
-					double num4 = this.seidoLineLength;
-					if (num4 > num2 || num4 > num3)
+					double prevLength = pass0.Distance(pass);
+					double nextLength = (double)point3.Distance(pass);
+					double minLength = this.seidoLineLength;
+					if (minLength > prevLength || minLength > nextLength)
 					{
 						DbEntity dbEntity = polyline;
 						dbEntity.Backup();
-						polyline.Points.RemoveAt(num1);
+						polyline.Points.RemoveAt(cornerIndex);
 						// Both indexes step back so that the same window slides over the point
 						// that moved into the removed slot.
-						num = num - 1;
-						num1 = num1 - 1;
+						farIndex = farIndex - 1;
+						cornerIndex = cornerIndex - 1;
 					}
-					num = num + 1;
-					num1 = num1 + 1;
+					farIndex = farIndex + 1;
+					cornerIndex = cornerIndex + 1;
 				}
-				while (num < polyline.Count);
+				while (farIndex < polyline.Count);
 			}
 			if (count != polyline.Count)
 			{
 				return true;
 			}
-			// Second pass: num is the far point of a three-point window ending at num-1 as the
-			// corner. A parallel or sharply folded corner marks the point at num for removal.
-			num = 2;
+			// Second pass: farIndex is the far point of a three-point window ending at farIndex-1 as the
+			// corner. A parallel or sharply folded corner marks the point at farIndex for removal.
+			farIndex = 2;
 			if (2 < polyline.Count)
 			{
 				do
@@ -376,76 +376,76 @@ namespace ValleLia.Commands.Common
 					Point point3 = new Point();
 					Point pass = new Point();
 					Point pass1 = new Point();
-					pass = polyline.get_PassPoint(num - 2);
-					int num1 = num - 1;
-					point3 = polyline.get_PassPoint(num1);
-					pass1 = polyline.get_PassPoint(num);
+					pass = polyline.get_PassPoint(farIndex - 2);
+					int cornerIndex = farIndex - 1;
+					point3 = polyline.get_PassPoint(cornerIndex);
+					pass1 = polyline.get_PassPoint(farIndex);
 					point1 = pass1 - point3;
-					bool flag = (pass - point3).IsParallel(point1);
+					bool cornerParallel = (pass - point3).IsParallel(point1);
 					point2 = (pass1 - point3).UnitVector();
-					double num2 = Point.Angle((pass - point3).UnitVector(), point2);
-					double num3 = (double)pass.Distance(point3);
-					double num4 = (double)pass1.Distance(point3);
-					if (flag || this.seidoLineAngle > num2)
+					double cornerAngle = Point.Angle((pass - point3).UnitVector(), point2);
+					double cornerToPrev = (double)pass.Distance(point3);
+					double cornerToFar = (double)pass1.Distance(point3);
+					if (cornerParallel || this.seidoLineAngle > cornerAngle)
 					{
-						if (num + 1 < polyline.Count)
+						if (farIndex + 1 < polyline.Count)
 						{
-							Point pass2 = polyline.get_PassPoint(num + 1);
+							Point pass2 = polyline.get_PassPoint(farIndex + 1);
 							point1 = pass2 - pass1;
-							bool flag1 = (point3 - pass1).IsParallel(point1);
+							bool nextParallel = (point3 - pass1).IsParallel(point1);
 							point2 = (pass2 - pass1).UnitVector();
-							double num5 = Point.Angle((point3 - pass1).UnitVector(), point2);
-							if (!flag1)
+							double nextAngle = Point.Angle((point3 - pass1).UnitVector(), point2);
+							if (!nextParallel)
 							{
-								double num6 = this.seidoLineAngle;
+								double angleLimit = this.seidoLineAngle;
 								// When the next corner is neither near 0 nor near 180 degrees, a
 								// point is dropped only at the ends of the polyline. The shorter
-								// side is the one removed: the first point when num is 2, the last
-								// point when num is the final index.
-								if (!(num6 > num5) && !(num5 > 180 - num6))
+								// side is the one removed: the first point when farIndex is 2, the last
+								// point when farIndex is the final index.
+								if (!(angleLimit > nextAngle) && !(nextAngle > 180 - angleLimit))
 								{
-									if (num4 >= num3 && num == 2)
+									if (cornerToFar >= cornerToPrev && farIndex == 2)
 									{
 										DbEntity dbEntity = polyline;
 										dbEntity.Backup();
 										polyline.Points.RemoveAt(0);
-										num = 1;
+										farIndex = 1;
 									}
-									else if (num3 >= num4 && num == polyline.Count - 1)
+									else if (cornerToPrev >= cornerToFar && farIndex == polyline.Count - 1)
 									{
 										DbEntity dbEntity1 = polyline;
 										dbEntity1.Backup();
-										polyline.Points.RemoveAt(num);
-										num = num1;
+										polyline.Points.RemoveAt(farIndex);
+										farIndex = cornerIndex;
 									}
 								}
 								else
 								{
 									DbEntity dbEntity2 = polyline;
 									dbEntity2.Backup();
-									polyline.Points.RemoveAt(num);
-									num = num1;
+									polyline.Points.RemoveAt(farIndex);
+									farIndex = cornerIndex;
 								}
 							}
 							else
 							{
 								DbEntity dbEntity3 = polyline;
 								dbEntity3.Backup();
-								polyline.Points.RemoveAt(num);
-								num = num1;
+								polyline.Points.RemoveAt(farIndex);
+								farIndex = cornerIndex;
 							}
 						}
 						else
 						{
 							DbEntity dbEntity4 = polyline;
 							dbEntity4.Backup();
-							polyline.Points.RemoveAt(num);
-							num = num1;
+							polyline.Points.RemoveAt(farIndex);
+							farIndex = cornerIndex;
 						}
 					}
-					num = num + 1;
+					farIndex = farIndex + 1;
 				}
-				while (num < polyline.Count);
+				while (farIndex < polyline.Count);
 			}
 			if (count != polyline.Count)
 			{
@@ -481,19 +481,19 @@ namespace ValleLia.Commands.Common
 				Circle circle = (Circle)entity;
 				// A closed shape gets N points at 360*i/N degrees, with no repeated closing point.
 				// For example, N=4 gives points at 0, 90, 180 and 270 degrees.
-				double num14 = Calc.GetDivideCount(this.seidoArcDivide, circle.Radius, 360);
-				int num13 = 0;
-				if (0 < num14)
+				double divideCount = Calc.GetDivideCount(this.seidoArcDivide, circle.Radius, 360);
+				int pointIndex = 0;
+				if (0 < divideCount)
 				{
-					double num10 = 0;
+					double step = 0;
 					do
 					{
-						Point point = circle[num10 / num14 * 360];
+						Point point = circle[step / divideCount * 360];
 						polyline.Add(point);
-						num13 = num13 + 1;
-						num10 = num13;
+						pointIndex = pointIndex + 1;
+						step = pointIndex;
 					}
-					while (num10 < num14);
+					while (step < divideCount);
 				}
 				polyline.ViewportName = circle.ViewportName;
 				polyline.LayoutID = circle.LayoutID;
@@ -509,20 +509,20 @@ namespace ValleLia.Commands.Common
 				Arc arc = (Arc)entity;
 				// An open arc gets N+1 points, with both ends included. For example, a 90 degree
 				// sweep with N=3 gives points at start+0, 30, 60 and 90 degrees.
-				double num4 = Calc.GetDivideCount(this.seidoArcDivide, arc.Radius, arc.SweepAngle);
-				int num3 = 0;
-				if (0 <= num4)
+				double divideCount = Calc.GetDivideCount(this.seidoArcDivide, arc.Radius, arc.SweepAngle);
+				int pointIndex = 0;
+				if (0 <= divideCount)
 				{
-					double num8 = 0;
+					double step = 0;
 					do
 					{
-						double sweep = arc.SweepAngle * (num8 / num4);
+						double sweep = arc.SweepAngle * (step / divideCount);
 						Point point = arc[arc.StartAngle + sweep];
 						polyline.Add(point);
-						num3 = num3 + 1;
-						num8 = num3;
+						pointIndex = pointIndex + 1;
+						step = pointIndex;
 					}
-					while (num8 <= num4);
+					while (step <= divideCount);
 				}
 				polyline.ViewportName = arc.ViewportName;
 				polyline.LayoutID = arc.LayoutID;
@@ -537,20 +537,20 @@ namespace ValleLia.Commands.Common
 			{
 				Ellipse ellipse = (Ellipse)entity;
 				// For an ellipse, RadiusX+RadiusY stands in as the radius for the divide count.
-				double num11 = (double)ellipse.RadiusX + (double)ellipse.RadiusY;
-				double num14 = Calc.GetDivideCount(this.seidoArcDivide, num11, 360);
-				int num12 = 0;
-				if (0 < num14)
+				double radiusSum = (double)ellipse.RadiusX + (double)ellipse.RadiusY;
+				double divideCount = Calc.GetDivideCount(this.seidoArcDivide, radiusSum, 360);
+				int pointIndex = 0;
+				if (0 < divideCount)
 				{
-					double num15 = 0;
+					double step = 0;
 					do
 					{
-						Point point = ellipse.get_OnLineCircumPoint(num15 / num14 * 360);
+						Point point = ellipse.get_OnLineCircumPoint(step / divideCount * 360);
 						polyline.Add(point);
-						num12 = num12 + 1;
-						num15 = num12;
+						pointIndex = pointIndex + 1;
+						step = pointIndex;
 					}
-					while (num15 < num14);
+					while (step < divideCount);
 				}
 				polyline.ViewportName = ellipse.ViewportName;
 				polyline.LayoutID = ellipse.LayoutID;
@@ -564,21 +564,21 @@ namespace ValleLia.Commands.Common
 			else if (entity.EntityName == "楕円弧")
 			{
 				EllipseArc ellipseArc = (EllipseArc)entity;
-				double num6 = ellipseArc.RadiusX + (double)ellipseArc.RadiusY;
-				double num14 = Calc.GetDivideCount(this.seidoArcDivide, num6, ellipseArc.SweepAngle);
-				int num9 = 0;
-				if (0 <= num14)
+				double radiusSum = ellipseArc.RadiusX + (double)ellipseArc.RadiusY;
+				double divideCount = Calc.GetDivideCount(this.seidoArcDivide, radiusSum, ellipseArc.SweepAngle);
+				int pointIndex = 0;
+				if (0 <= divideCount)
 				{
-					double num2 = 0;
+					double step = 0;
 					do
 					{
-						double sweep = ellipseArc.SweepAngle * (num2 / num14);
+						double sweep = ellipseArc.SweepAngle * (step / divideCount);
 						Point point = ellipseArc[ellipseArc.StartAngle + sweep];
 						polyline.Add(point);
-						num9 = num9 + 1;
-						num2 = num9;
+						pointIndex = pointIndex + 1;
+						step = pointIndex;
 					}
-					while (num2 <= num14);
+					while (step <= divideCount);
 				}
 				polyline.ViewportName = ellipseArc.ViewportName;
 				polyline.LayoutID = ellipseArc.LayoutID;
@@ -595,19 +595,19 @@ namespace ValleLia.Commands.Common
 
 		private bool IsSelectingEntity(DbEntity entity)
 		{
-			bool flag;
+			bool kindAccepted;
 			string parameter = "";
 			if (!this.panel.LineOnly)
 			{
-				flag = (entity.EntityName == "線" || entity.EntityName == "円" || entity.EntityName == "円弧" || entity.EntityName == "楕円" || entity.EntityName == "楕円弧" ? true : entity.EntityName == "ポリライン");
+				kindAccepted = (entity.EntityName == "線" || entity.EntityName == "円" || entity.EntityName == "円弧" || entity.EntityName == "楕円" || entity.EntityName == "楕円弧" ? true : entity.EntityName == "ポリライン");
 			}
 			else
 			{
-				flag = (entity.EntityName == "線" ? true : entity.EntityName == "ポリライン");
+				kindAccepted = (entity.EntityName == "線" ? true : entity.EntityName == "ポリライン");
 			}
 			// Only zero pen width entities are candidates. The LineOnly option narrows the
 			// accepted kinds to lines and polylines.
-			if (flag && entity.GetParameter("PenWidth", ref parameter) && parameter == "0")
+			if (kindAccepted && entity.GetParameter("PenWidth", ref parameter) && parameter == "0")
 			{
 				return true;
 			}
