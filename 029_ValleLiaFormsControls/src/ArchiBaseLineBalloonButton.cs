@@ -474,17 +474,17 @@ namespace ValleLia.Forms.Controls
             float width = 0.0f;     //直径
             float widthGap = 0.0f;  //間隔
             float startX = 0.0f;    //開始位置
-            // num1 is the number of numbered balloons along the horizontal axis, 3 normally and 0
-            // in two-balloon mode. num2 is the number of lettered balloons along the vertical
+            // columnCount is the number of numbered balloons along the horizontal axis, 3 normally and 0
+            // in two-balloon mode. rowCount is the number of lettered balloons along the vertical
             // axis.
-            int num1 = 3;
+            int columnCount = 3;
             if (this.twoBalloonMode)
             {
                 // Two-balloon mode uses one balloon a quarter of the width across. At 66 px:
                 // diameter 16.5 and gap about 2.06.
                 width = (clientRectangle.Width * 0.25f);  //直径
                 widthGap = width * 0.125f;
-                num1 = 0;
+                columnCount = 0;
             }
             else
             {
@@ -493,11 +493,11 @@ namespace ValleLia.Forms.Controls
                 // at about 24.75, 33 and 41.25, centred on the middle one.
                 width = (float)(clientRectangle.Width / 3d / 3d);  //直径
                 widthGap = width * 0.125f;
-                var num0 = clientRectangle.Width * 0.5;
-                startX = (float)(clientRectangle.X + num0 - (((double)widthGap + width) * 2 * 0.5));
+                var centreX = clientRectangle.Width * 0.5;
+                startX = (float)(clientRectangle.X + centreX - (((double)widthGap + width) * 2 * 0.5));
             }
 
-            int num2 = 3;
+            int rowCount = 3;
             float height = 0.0f;    //直径
             float heightGap = 0.0f; //間隔
             float startY = 0.0f;    //開始位置
@@ -505,20 +505,20 @@ namespace ValleLia.Forms.Controls
             {
                 height = width;
                 heightGap = widthGap;
-                num2 = 1;
+                rowCount = 1;
                 // With a single row, the row is placed at 37.5% of the height. At 66 px that is Y
                 // ≈ 24.75.
-                var num3 = clientRectangle.Height * 0.75 * 0.5;
-                startY = (float)(clientRectangle.Y + num3);
+                var rowOffsetY = clientRectangle.Height * 0.75 * 0.5;
+                startY = (float)(clientRectangle.Y + rowOffsetY);
             }
             else
             {
                 height = (float)(clientRectangle.Height / 3d / 3d);   //直径
                 heightGap = height * 0.125f;
-                var num3 = clientRectangle.Height * 0.5;
+                var rowOffsetY = clientRectangle.Height * 0.5;
                 // Rows are counted upward from startY, so the first row, letter A, is the lowest.
                 // At 66 px startY ≈ 41.25 and the rows sit at about 41.25, 33 and 24.75.
-                startY = (float)(clientRectangle.Y + num3 + (((double)heightGap + height) * 2 * 0.5));
+                startY = (float)(clientRectangle.Y + rowOffsetY + (((double)heightGap + height) * 2 * 0.5));
             }
 
             Color color = new Color();
@@ -563,32 +563,32 @@ namespace ValleLia.Forms.Controls
             //ツインボタンでない場合
             if (!this.twoBalloonMode)
             {
-                float num5 = topButtonBounds.Height * 0.5f; //半径
-                float top = (topButtonBounds.Y + num5); //Y位置
+                float topRadius = topButtonBounds.Height * 0.5f; //半径
+                float top = (topButtonBounds.Y + topRadius); //Y位置
 
-                float num4 = bottomButtonBounds.Height * 0.5f; //半径
-                float bottom = (bottomButtonBounds.Y + num4); //Y位置
+                float bottomRadius = bottomButtonBounds.Height * 0.5f; //半径
+                float bottom = (bottomButtonBounds.Y + bottomRadius); //Y位置
      
                 // Each line runs between the centres of the top and bottom buttons. When a side
                 // has balloons the line is shortened by one radius so it starts at the balloon's
                 // edge. The dash offset keeps the dash pattern aligned with that shifted start.
-                float num6 = top;
+                float lineTop = top;
                 if (this.TopChecked)
                 {
-                    num6 = (float)((height * 0.5) + top);
+                    lineTop = (float)((height * 0.5) + top);
                     borderPen.DashOffset = height * 0.5f;
                 }
 
-                float num7 = bottom;
+                float lineBottom = bottom;
                 if (this.BottomChecked)
                 {
-                    num7 = (float)(bottom - (height * 0.5));
+                    lineBottom = (float)(bottom - (height * 0.5));
                 }
 
                 //明示範囲描写
-                for (int k = 0; k < num1; k++)
+                for (int k = 0; k < columnCount; k++)
                 {
-                    float num8 = (float)((k * ((double)widthGap + width)) + startX);
+                    float columnX = (float)((k * ((double)widthGap + width)) + startX);
                     // Columns are numbered 1, 2, 3 from left to right. The same label is drawn in
                     // the top and bottom balloons of a column.
                     string str2 = (k + 1).ToString();
@@ -601,9 +601,9 @@ namespace ValleLia.Forms.Controls
                     //上風船が描写されるかどうか
                     if (this.TopChecked)
                     {
-                        int num9 = (int)width;
+                        int diameter = (int)width;
 
-                        rectangle = new Rectangle((int)(num8 - (width * 0.5)), (int)(top - (width * 0.5)), num9, num9);
+                        rectangle = new Rectangle((int)(columnX - (width * 0.5)), (int)(top - (width * 0.5)), diameter, diameter);
 
                         Pen pen01 = pen00;
                         if (this.topCheckState == CheckState.Checked)
@@ -615,10 +615,10 @@ namespace ValleLia.Forms.Controls
 
                         // The label rectangle is first centred inside the circle and then shrunk
                         // to the measured text size before drawing.
-                        var num10 = (rectangle.Width - size.Width) / 2;
-                        rectangle.X += (num10 + dpi1);
-                        var num11 = (rectangle.Height - size.Height) / 2;
-                        rectangle.Y += num11;
+                        var topTextOffsetX = (rectangle.Width - size.Width) / 2;
+                        rectangle.X += (topTextOffsetX + dpi1);
+                        var topTextOffsetY = (rectangle.Height - size.Height) / 2;
+                        rectangle.Y += topTextOffsetY;
                         rectangle.Size = size;
 
                         var c = pen01.Color;
@@ -629,9 +629,9 @@ namespace ValleLia.Forms.Controls
                     //下風船が描写されるかどうか
                     if (this.BottomChecked)
                     {
-                        int num9 = (int)width;
+                        int diameter = (int)width;
 
-                        rectangle3 = new Rectangle((int)(num8 - (width * 0.5)), (int)(bottom - (width * 0.5)), num9, num9);
+                        rectangle3 = new Rectangle((int)(columnX - (width * 0.5)), (int)(bottom - (width * 0.5)), diameter, diameter);
                         Pen pen03 = pen00;
                         if (this.bottomCheckState == CheckState.Checked)
                         {
@@ -640,10 +640,10 @@ namespace ValleLia.Forms.Controls
                         }
                         e.Graphics.DrawEllipse(pen03, rectangle3);
 
-                        int num13 = (rectangle3.Width - size.Width) / 2;
-                        rectangle3.X += (num13 + dpi1);
-                        int num14 = (rectangle3.Height - size.Height) / 2;
-                        rectangle3.Y += num14;
+                        int bottomTextOffsetX = (rectangle3.Width - size.Width) / 2;
+                        rectangle3.X += (bottomTextOffsetX + dpi1);
+                        int bottomTextOffsetY = (rectangle3.Height - size.Height) / 2;
+                        rectangle3.Y += bottomTextOffsetY;
                         rectangle3.Size = size;
 
                         var c = pen03.Color;
@@ -651,40 +651,40 @@ namespace ValleLia.Forms.Controls
                     }
 
                     //レ点を上から下へ打つ
-                    e.Graphics.DrawLine(borderPen, num8, num6, num8, num7);
+                    e.Graphics.DrawLine(borderPen, columnX, lineTop, columnX, lineBottom);
                 }
             }
             //------------------------------
 
             //左右レ点のX位置決め
-            float num18 = leftButtonBounds.Width * 0.5f;
-            float left = leftButtonBounds.X + num18;
+            float leftRadius = leftButtonBounds.Width * 0.5f;
+            float left = leftButtonBounds.X + leftRadius;
 
-            float num17 = rightButtonBounds.Width * 0.5f;
-            float right = rightButtonBounds.X + num17;
+            float rightRadius = rightButtonBounds.Width * 0.5f;
+            float right = rightButtonBounds.X + rightRadius;
 
             // Horizontal lines run between the centres of the left and right buttons and are
             // trimmed by one radius at any side that shows balloons. The radius comes from width,
             // which equals height in two-balloon mode; in normal mode it is the horizontal
             // diameter.
-            float num19 = left;
+            float lineLeft = left;
             if (this.LeftChecked)
             {
-                num19 = (float)((width * 0.5) + left);
+                lineLeft = (float)((width * 0.5) + left);
                 borderPen2.DashOffset = width * 0.5f;
             }
 
-            float num20 = right;
+            float lineRight = right;
             if (this.RightChecked)
             {
-                num20 = (float)(right - (width * 0.5));
+                lineRight = (float)(right - (width * 0.5));
             }
 
             //明示範囲描写
-            for (int k = 0; k < num2; k++)
+            for (int k = 0; k < rowCount; k++)
             {
-                float num21 = (float)(startY - (k * ((double)heightGap + height)));
-                // Rows take letters from A upward. Only the first num2 letters are used (at most
+                float rowY = (float)(startY - (k * ((double)heightGap + height)));
+                // Rows take letters from A upward. Only the first rowCount letters are used (at most
                 // 3), so the 26-letter string is never exceeded.
                 string str3 = "" + s[k];
 
@@ -695,9 +695,9 @@ namespace ValleLia.Forms.Controls
 
                 if (this.LeftChecked)
                 {
-                    var num22 = (int)width;
+                    var leftDiameter = (int)width;
                     double a = (width * 0.5);
-                    rectangle2 = new Rectangle((int)(left - a), (int)(num21 - a), num22, num22);
+                    rectangle2 = new Rectangle((int)(left - a), (int)(rowY - a), leftDiameter, leftDiameter);
 
                     Pen pen04 = pen00;
                     if (this.leftCheckState == CheckState.Checked)
@@ -707,10 +707,10 @@ namespace ValleLia.Forms.Controls
                     }
                     e.Graphics.DrawEllipse(pen04, rectangle2);
 
-                    int num23 = (rectangle2.Width - size3.Width) / 2;
-                    rectangle2.X += (num23 + dpi1);
-                    int num24 = (rectangle2.Height - size3.Height) / 2;
-                    rectangle2.Y += num24;
+                    int leftTextOffsetX = (rectangle2.Width - size3.Width) / 2;
+                    rectangle2.X += (leftTextOffsetX + dpi1);
+                    int leftTextOffsetY = (rectangle2.Height - size3.Height) / 2;
+                    rectangle2.Y += leftTextOffsetY;
                     rectangle2.Size = size3;
 
                     var c = pen04.Color;
@@ -719,9 +719,9 @@ namespace ValleLia.Forms.Controls
 
                 if (this.RightChecked)
                 {
-                    int num25 = (int)width;
+                    int rightDiameter = (int)width;
                     double a = (width * 0.5);
-                    rectangle4 = new Rectangle((int)(right - a), (int)(num21 - a), num25, num25);
+                    rectangle4 = new Rectangle((int)(right - a), (int)(rowY - a), rightDiameter, rightDiameter);
 
                     Pen pen05 = pen00;
                     if (this.rightCheckState == CheckState.Checked)
@@ -731,10 +731,10 @@ namespace ValleLia.Forms.Controls
                     }
                     e.Graphics.DrawEllipse(pen05, rectangle4);
 
-                    int num28 = (rectangle4.Width - size3.Width) / 2;
-                    rectangle4.X += (num28 + dpi1);
-                    int num29 = (rectangle4.Height - size3.Height) / 2;
-                    rectangle4.Y += num29;
+                    int rightTextOffsetX = (rectangle4.Width - size3.Width) / 2;
+                    rectangle4.X += (rightTextOffsetX + dpi1);
+                    int rightTextOffsetY = (rectangle4.Height - size3.Height) / 2;
+                    rectangle4.Y += rightTextOffsetY;
                     rectangle4.Size = size3;
 
                     var c = pen05.Color;
@@ -742,7 +742,7 @@ namespace ValleLia.Forms.Controls
                 }
 
                 //レ点を左右に引く
-                e.Graphics.DrawLine(borderPen2, num19, num21, num20, num21);
+                e.Graphics.DrawLine(borderPen2, lineLeft, rowY, lineRight, rowY);
             }
 
             if (this.twoBalloonMode)
@@ -750,7 +750,7 @@ namespace ValleLia.Forms.Controls
 
                 // Captions sit 4 device pixels above the bottom of the left and right halves,
                 // centred horizontally in each half.
-                int num30 = ValleLia.Application.DpiHelper.ToDevice(4);
+                int captionMargin = ValleLia.Application.DpiHelper.ToDevice(4);
 
                 string str10 = "始点";
                 string str11 = "終点";
@@ -763,16 +763,16 @@ namespace ValleLia.Forms.Controls
                 rect09.Size = size10;
                 rect10.Size = size5;
 
-                var num31 = (leftButtonBounds.Width - rect09.Width) / 2;
-                rect09.X = leftButtonBounds.X + num31;
-                var num32 = leftButtonBounds.Bottom - num30;
-                rect09.Y = (num32) - rect09.Height;
+                var startCaptionOffsetX = (leftButtonBounds.Width - rect09.Width) / 2;
+                rect09.X = leftButtonBounds.X + startCaptionOffsetX;
+                var startCaptionBottom = leftButtonBounds.Bottom - captionMargin;
+                rect09.Y = (startCaptionBottom) - rect09.Height;
 
-                var num33 = rect10.Width / 2;
-                num33 = rightButtonBounds.Width / 2 - num33;
-                rect10.X = rightButtonBounds.X + num33;
-                var num34 = rightButtonBounds.Bottom - num30;
-                rect10.Y = num34 - rect10.Height;
+                var endCaptionOffsetX = rect10.Width / 2;
+                endCaptionOffsetX = rightButtonBounds.Width / 2 - endCaptionOffsetX;
+                rect10.X = rightButtonBounds.X + endCaptionOffsetX;
+                var endCaptionBottom = rightButtonBounds.Bottom - captionMargin;
+                rect10.Y = endCaptionBottom - rect10.Height;
 
                 Color color2 = this.ForeColor;
                 ControlPaint.DrawTextItem(e.Graphics, str10, this.Font, rect09, color2);
@@ -946,10 +946,10 @@ namespace ValleLia.Forms.Controls
         {
             base.OnMouseUp(e);
 
-            bool flag1;
-            bool flag2;
-            bool flag3;
-            bool flag4;
+            bool wasTopHot;
+            bool wasRightHot;
+            bool wasBottomHot;
+            bool wasLeftHot;
 
             if (e.Button == MouseButtons.Left)
             {
@@ -959,11 +959,11 @@ namespace ValleLia.Forms.Controls
                     // A side toggles only if it was pressed and the cursor is still over it on
                     // release, and the control is enabled. Hot is cleared as well, so the
                     // highlight returns on the next mouse move.
-                    flag1 = this.topHot;
+                    wasTopHot = this.topHot;
                     this.topPush = false;
                     this.topHot = false;
 
-                    if (flag1 && this.Enabled)
+                    if (wasTopHot && this.Enabled)
                     {
                         // The property setter runs before the event, so in select mode the partner
                         // side has already been forced on when handlers read the state. The event
@@ -976,11 +976,11 @@ namespace ValleLia.Forms.Controls
 
                 if (this.leftPush)
                 {
-                    flag4 = this.leftHot;
+                    wasLeftHot = this.leftHot;
                     this.leftPush = false;
                     this.leftHot = false;
 
-                    if (flag4 && this.Enabled)
+                    if (wasLeftHot && this.Enabled)
                     {
                         this.LeftChecked = !this.LeftChecked;
                         this.raise_CheckedChanged(this, null);
@@ -990,11 +990,11 @@ namespace ValleLia.Forms.Controls
 
                 if (this.bottomPush)
                 {
-                    flag3 = this.bottomHot;
+                    wasBottomHot = this.bottomHot;
                     this.bottomPush = false;
                     this.bottomHot = false;
 
-                    if (flag3 && this.Enabled)
+                    if (wasBottomHot && this.Enabled)
                     {
                         this.BottomChecked = !this.BottomChecked;
                         this.raise_CheckedChanged(this, null);
@@ -1004,11 +1004,11 @@ namespace ValleLia.Forms.Controls
 
                 if (this.rightPush)
                 {
-                    flag2 = this.rightHot;
+                    wasRightHot = this.rightHot;
                     this.rightPush = false;
                     this.rightHot = false;
 
-                    if (flag2 && this.Enabled)
+                    if (wasRightHot && this.Enabled)
                     {
                         this.RightChecked = !this.RightChecked;
                         this.raise_CheckedChanged(this, null);
@@ -1093,12 +1093,12 @@ namespace ValleLia.Forms.Controls
                 return rr;
             }
 
-            int num = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
-            int num2 = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
-            int num3 = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
-            int x = clientRectangle.X + num3;
+            int buttonHeight = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
+            int buttonWidth = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
+            int leftMargin = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
+            int x = clientRectangle.X + leftMargin;
 
-            return new Rectangle(x, clientRectangle.Y, num2, num);
+            return new Rectangle(x, clientRectangle.Y, buttonWidth, buttonHeight);
         }
 
         /// <summary>
@@ -1111,18 +1111,18 @@ namespace ValleLia.Forms.Controls
 
             if (twoBalloonMode)
             {
-                int num0 = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
+                int halfWidth = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
 
-                Rectangle rr = new Rectangle(clientRectangle.X, clientRectangle.Y, num0, clientRectangle.Height);
+                Rectangle rr = new Rectangle(clientRectangle.X, clientRectangle.Y, halfWidth, clientRectangle.Height);
                 return rr;
             }
 
-            int num = (int)Calc.Round(clientRectangle.Height * 0.5, 0);
-            int num2 = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
-            int num3 = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
-            int y = clientRectangle.Y + num3;
+            int buttonHeight = (int)Calc.Round(clientRectangle.Height * 0.5, 0);
+            int buttonWidth = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
+            int topMargin = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
+            int y = clientRectangle.Y + topMargin;
 
-            return new Rectangle(clientRectangle.X, y, num2, num);
+            return new Rectangle(clientRectangle.X, y, buttonWidth, buttonHeight);
         }
 
         /// <summary>
@@ -1135,27 +1135,27 @@ namespace ValleLia.Forms.Controls
 
             if (twoBalloonMode)
             {
-                int num0 = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
-                int num1 = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
+                int halfWidth = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
+                int offsetHalfWidth = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
 
                 // In two-balloon mode the left and right halves both start from the rounded half
                 // width. With an odd width they overlap by one pixel.
-                int leftPos = clientRectangle.Right - num1;
+                int leftPos = clientRectangle.Right - offsetHalfWidth;
 
-                Rectangle rr = new Rectangle(leftPos, clientRectangle.Y, num0, clientRectangle.Height);
+                Rectangle rr = new Rectangle(leftPos, clientRectangle.Y, halfWidth, clientRectangle.Height);
                 return rr;
             }
-            int num = (int)Calc.Round(clientRectangle.Height * 0.5, 0);
-            int num2 = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
-            int num3 = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
-            int y = clientRectangle.Y + num3;
+            int buttonHeight = (int)Calc.Round(clientRectangle.Height * 0.5, 0);
+            int buttonWidth = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
+            int topMargin = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
+            int y = clientRectangle.Y + topMargin;
 
-            int num4 = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
-            int x = clientRectangle.X - num4;
+            int quarterWidth = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
+            int x = clientRectangle.X - quarterWidth;
 
             // X = Width + X − quarter width. This puts the right button in the last quarter of the
             // client area. At 66 px it is at 49 with width 17.
-            return new Rectangle(clientRectangle.Width + x, y, num2, num);
+            return new Rectangle(clientRectangle.Width + x, y, buttonWidth, buttonHeight);
         }
 
         /// <summary>
@@ -1172,16 +1172,16 @@ namespace ValleLia.Forms.Controls
                 return rr;
             }
 
-            int num = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
-            int num2 = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
-            int num3 = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
-            int num4 = clientRectangle.Y - num3;
+            int buttonHeight = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
+            int buttonWidth = (int)Calc.Round(clientRectangle.Width * 0.5, 0);
+            int quarterHeight = (int)Calc.Round(clientRectangle.Height * 0.25, 0);
+            int raisedY = clientRectangle.Y - quarterHeight;
             // Y = Height + Y − quarter height, the last quarter. At 66 px it is at 49 with height
             // 17.
-            int num5 = clientRectangle.Height + num4;
-            int num6 = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
+            int buttonY = clientRectangle.Height + raisedY;
+            int leftMargin = (int)Calc.Round(clientRectangle.Width * 0.25, 0);
 
-            return new Rectangle(clientRectangle.X + num6, num5, num2, num);
+            return new Rectangle(clientRectangle.X + leftMargin, buttonY, buttonWidth, buttonHeight);
         }
         #endregion
 
