@@ -121,7 +121,7 @@ namespace ValleLia.Commands.Parts
                                          double symbolSizeW,
                                          double symbolSizeH)
     {
-      bool flag = false;
+      bool constructed = false;
       try
       {
         this.InitializeComponent();
@@ -164,13 +164,13 @@ namespace ValleLia.Commands.Parts
         this.symbolSizeW = symbolSizeW;
         this.symbolSizeH = symbolSizeH;
         this.isEnterFocusRight = isEnterFocusRight;
-        flag = true;
+        constructed = true;
       }
       finally
       {
         // If anything above throws, the partly built control is disposed before the exception
         // leaves the constructor, so its child controls are not left alive.
-        if (!flag)
+        if (!constructed)
           base.Dispose(true);
       }
     }
@@ -796,11 +796,11 @@ namespace ValleLia.Commands.Parts
       this.skipEvent = true;
       foreach (int key in dictionary.Keys)
       {
-        double num = dictionary[key];
-        if (num >= 0.0)
+        double size = dictionary[key];
+        if (size >= 0.0)
         {
-          this.set_SizeW(key, num);
-          this.set_ManualSizeW(key, num);
+          this.set_SizeW(key, size);
+          this.set_ManualSizeW(key, size);
         }
       }
       this.skipEvent = false;
@@ -815,11 +815,11 @@ namespace ValleLia.Commands.Parts
       this.skipEvent = true;
       foreach (int key in dictionary.Keys)
       {
-        double num = dictionary[key];
-        if (num >= 0.0)
+        double size = dictionary[key];
+        if (size >= 0.0)
         {
-          this.set_SizeH(key, num);
-          this.set_ManualSizeH(key, num);
+          this.set_SizeH(key, size);
+          this.set_ManualSizeH(key, size);
         }
       }
       this.skipEvent = false;
@@ -1324,9 +1324,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW10ValueBox.Value) ? -1.0 : this.sizeW10ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW10ValueBox.Value) ? -1.0 : this.sizeW10ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1339,9 +1339,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW20ValueBox.Value) ? -1.0 : this.sizeW20ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW20ValueBox.Value) ? -1.0 : this.sizeW20ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1354,9 +1354,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW30ValueBox.Value) ? -1.0 : this.sizeW30ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW30ValueBox.Value) ? -1.0 : this.sizeW30ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1369,9 +1369,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW50ValueBox.Value) ? -1.0 : this.sizeW50ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW50ValueBox.Value) ? -1.0 : this.sizeW50ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1384,9 +1384,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW60ValueBox.Value) ? -1.0 : this.sizeW60ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW60ValueBox.Value) ? -1.0 : this.sizeW60ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1399,9 +1399,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW100ValueBox.Value) ? -1.0 : this.sizeW100ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW100ValueBox.Value) ? -1.0 : this.sizeW100ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1414,9 +1414,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW200ValueBox.Value) ? -1.0 : this.sizeW200ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW200ValueBox.Value) ? -1.0 : this.sizeW200ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1429,9 +1429,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW300ValueBox.Value) ? -1.0 : this.sizeW300ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW300ValueBox.Value) ? -1.0 : this.sizeW300ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1444,9 +1444,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW400ValueBox.Value) ? -1.0 : this.sizeW400ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW400ValueBox.Value) ? -1.0 : this.sizeW400ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1459,9 +1459,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW500ValueBox.Value) ? -1.0 : this.sizeW500ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW500ValueBox.Value) ? -1.0 : this.sizeW500ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1474,9 +1474,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW600ValueBox.Value) ? -1.0 : this.sizeW600ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW600ValueBox.Value) ? -1.0 : this.sizeW600ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1489,9 +1489,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeW601ValueBox.Value) ? -1.0 : this.sizeW601ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeW601ValueBox.Value) ? -1.0 : this.sizeW601ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1504,9 +1504,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH10ValueBox.Value) ? -1.0 : this.sizeH10ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH10ValueBox.Value) ? -1.0 : this.sizeH10ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1519,9 +1519,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH20ValueBox.Value) ? -1.0 : this.sizeH20ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH20ValueBox.Value) ? -1.0 : this.sizeH20ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1534,9 +1534,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH30ValueBox.Value) ? -1.0 : this.sizeH30ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH30ValueBox.Value) ? -1.0 : this.sizeH30ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1549,9 +1549,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH50ValueBox.Value) ? -1.0 : this.sizeH50ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH50ValueBox.Value) ? -1.0 : this.sizeH50ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1564,9 +1564,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH60ValueBox.Value) ? -1.0 : this.sizeH60ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH60ValueBox.Value) ? -1.0 : this.sizeH60ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1579,9 +1579,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH100ValueBox.Value) ? -1.0 : this.sizeH100ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH100ValueBox.Value) ? -1.0 : this.sizeH100ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1594,9 +1594,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH200ValueBox.Value) ? -1.0 : this.sizeH200ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH200ValueBox.Value) ? -1.0 : this.sizeH200ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1609,9 +1609,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH300ValueBox.Value) ? -1.0 : this.sizeH300ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH300ValueBox.Value) ? -1.0 : this.sizeH300ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1624,9 +1624,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH400ValueBox.Value) ? -1.0 : this.sizeH400ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH400ValueBox.Value) ? -1.0 : this.sizeH400ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1639,9 +1639,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH500ValueBox.Value) ? -1.0 : this.sizeH500ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH500ValueBox.Value) ? -1.0 : this.sizeH500ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1654,9 +1654,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH600ValueBox.Value) ? -1.0 : this.sizeH600ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH600ValueBox.Value) ? -1.0 : this.sizeH600ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1669,9 +1669,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.sizeH601ValueBox.Value) ? -1.0 : this.sizeH601ValueBox.ValueDouble;
+        double size = string.IsNullOrEmpty(this.sizeH601ValueBox.Value) ? -1.0 : this.sizeH601ValueBox.ValueDouble;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1689,9 +1689,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW10ValueBox.Value) ? -1.0 : this.ratioW10ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW10ValueBox.Value) ? -1.0 : this.ratioW10ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1704,9 +1704,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW20ValueBox.Value) ? -1.0 : this.ratioW20ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW20ValueBox.Value) ? -1.0 : this.ratioW20ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1719,9 +1719,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW30ValueBox.Value) ? -1.0 : this.ratioW30ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW30ValueBox.Value) ? -1.0 : this.ratioW30ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1734,9 +1734,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW50ValueBox.Value) ? -1.0 : this.ratioW50ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW50ValueBox.Value) ? -1.0 : this.ratioW50ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1749,9 +1749,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW60ValueBox.Value) ? -1.0 : this.ratioW60ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW60ValueBox.Value) ? -1.0 : this.ratioW60ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1764,9 +1764,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW100ValueBox.Value) ? -1.0 : this.ratioW100ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW100ValueBox.Value) ? -1.0 : this.ratioW100ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1779,9 +1779,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW200ValueBox.Value) ? -1.0 : this.ratioW200ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW200ValueBox.Value) ? -1.0 : this.ratioW200ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1794,9 +1794,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW300ValueBox.Value) ? -1.0 : this.ratioW300ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW300ValueBox.Value) ? -1.0 : this.ratioW300ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1809,9 +1809,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW400ValueBox.Value) ? -1.0 : this.ratioW400ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW400ValueBox.Value) ? -1.0 : this.ratioW400ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1824,9 +1824,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW500ValueBox.Value) ? -1.0 : this.ratioW500ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW500ValueBox.Value) ? -1.0 : this.ratioW500ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1839,9 +1839,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW600ValueBox.Value) ? -1.0 : this.ratioW600ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW600ValueBox.Value) ? -1.0 : this.ratioW600ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1854,9 +1854,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioW601ValueBox.Value) ? -1.0 : this.ratioW601ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioW601ValueBox.Value) ? -1.0 : this.ratioW601ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1869,9 +1869,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH10ValueBox.Value) ? -1.0 : this.ratioH10ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH10ValueBox.Value) ? -1.0 : this.ratioH10ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1884,9 +1884,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH20ValueBox.Value) ? -1.0 : this.ratioH20ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH20ValueBox.Value) ? -1.0 : this.ratioH20ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1899,9 +1899,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH30ValueBox.Value) ? -1.0 : this.ratioH30ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH30ValueBox.Value) ? -1.0 : this.ratioH30ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1914,9 +1914,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH50ValueBox.Value) ? -1.0 : this.ratioH50ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH50ValueBox.Value) ? -1.0 : this.ratioH50ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1929,9 +1929,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH60ValueBox.Value) ? -1.0 : this.ratioH60ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH60ValueBox.Value) ? -1.0 : this.ratioH60ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1944,9 +1944,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH100ValueBox.Value) ? -1.0 : this.ratioH100ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH100ValueBox.Value) ? -1.0 : this.ratioH100ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1959,9 +1959,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH200ValueBox.Value) ? -1.0 : this.ratioH200ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH200ValueBox.Value) ? -1.0 : this.ratioH200ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1974,9 +1974,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH300ValueBox.Value) ? -1.0 : this.ratioH300ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH300ValueBox.Value) ? -1.0 : this.ratioH300ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -1989,9 +1989,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH400ValueBox.Value) ? -1.0 : this.ratioH400ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH400ValueBox.Value) ? -1.0 : this.ratioH400ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -2004,9 +2004,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH500ValueBox.Value) ? -1.0 : this.ratioH500ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH500ValueBox.Value) ? -1.0 : this.ratioH500ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -2019,9 +2019,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH600ValueBox.Value) ? -1.0 : this.ratioH600ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH600ValueBox.Value) ? -1.0 : this.ratioH600ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
@@ -2034,9 +2034,9 @@ namespace ValleLia.Commands.Parts
     {
       get
       {
-        double num = string.IsNullOrEmpty(this.ratioH601ValueBox.Value) ? -1.0 : this.ratioH601ValueBox.ValueDouble * 0.01;
+        double size = string.IsNullOrEmpty(this.ratioH601ValueBox.Value) ? -1.0 : this.ratioH601ValueBox.ValueDouble * 0.01;
         GC.KeepAlive((object) this);
-        return num;
+        return size;
       }
       set
       {
