@@ -47,9 +47,9 @@ namespace ValleLia.Commands.Parts
 		{
 			get
 			{
-				bool flag = this.flatComboBoxUseElLoadCapacityW.Selected == 0;
+				bool isWatts = this.flatComboBoxUseElLoadCapacityW.Selected == 0;
 				GC.KeepAlive( this );
-				return flag;
+				return isWatts;
 			}
 			set
 			{
@@ -64,9 +64,9 @@ namespace ValleLia.Commands.Parts
 				{
 					value2 = 1;
 				}
-				int num = value2;
-				this.flatComboBoxUseElLoadCapacityW.Selected = num;
-				this.flatComboBoxUseElLoadCapacityW_Selected = num;
+				int selectedIndex = value2;
+				this.flatComboBoxUseElLoadCapacityW.Selected = selectedIndex;
+				this.flatComboBoxUseElLoadCapacityW_Selected = selectedIndex;
 			}
 		}
 
@@ -78,16 +78,16 @@ namespace ValleLia.Commands.Parts
 		{
 			get
 			{
-				double num = this.valueBoxElLoadCapacityKW.ValueDouble;
-				if( num <= 0.0 )
+				double capacity = this.valueBoxElLoadCapacityKW.ValueDouble;
+				if( capacity <= 0.0 )
 				{
-					num = 0.0;
+					capacity = 0.0;
 				}
 				if( this.UseElLoadCapacityW )
 				{
-					num /= 1000.0;
+					capacity /= 1000.0;
 				}
-				return num;
+				return capacity;
 			}
 			set
 			{
@@ -111,9 +111,9 @@ namespace ValleLia.Commands.Parts
 		{
 			get
 			{
-				bool flag = this.flatComboBoxUseElLoadCapacityKVA.Selected == 1;
+				bool isKVA = this.flatComboBoxUseElLoadCapacityKVA.Selected == 1;
 				GC.KeepAlive( this );
-				return flag;
+				return isKVA;
 			}
 			set
 			{
@@ -128,9 +128,9 @@ namespace ValleLia.Commands.Parts
 				{
 					value2 = 0;
 				}
-				int num = value2;
-				this.flatComboBoxUseElLoadCapacityKVA.Selected = num;
-				this.flatComboBoxUseElLoadCapacityKVA_Selected = num;
+				int selectedIndex = value2;
+				this.flatComboBoxUseElLoadCapacityKVA.Selected = selectedIndex;
+				this.flatComboBoxUseElLoadCapacityKVA_Selected = selectedIndex;
 			}
 		}
 
@@ -142,16 +142,16 @@ namespace ValleLia.Commands.Parts
 		{
 			get
 			{
-				double num = this.valueBoxElLoadCapacityVA.ValueDouble;
-				if( num <= 0.0 )
+				double capacity = this.valueBoxElLoadCapacityVA.ValueDouble;
+				if( capacity <= 0.0 )
 				{
-					num = 0.0;
+					capacity = 0.0;
 				}
 				if( this.UseElLoadCapacityKVA )
 				{
-					num *= 1000.0;
+					capacity *= 1000.0;
 				}
-				return num;
+				return capacity;
 			}
 			set
 			{
@@ -345,19 +345,19 @@ namespace ValleLia.Commands.Parts
 		/// </summary>
 		private StringCollection GetPropertyKeys()
 		{
-			int num = 0;
+			int rowIndex = 0;
 			StringCollection stringCollection = new StringCollection();
 			if( 0 < this.dataGridViewProperty.RowCount )
 			{
 				do
 				{
-					string text = this.dataGridViewProperty[ 0, num ].Value as string;
+					string text = this.dataGridViewProperty[ 0, rowIndex ].Value as string;
 					if( !stringCollection.Contains( text ) )
 					{
 						stringCollection.Add( text );
 					}
-					num++;
-				} while( num < this.dataGridViewProperty.RowCount );
+					rowIndex++;
+				} while( rowIndex < this.dataGridViewProperty.RowCount );
 			}
 			GC.KeepAlive( this );
 			return stringCollection;
@@ -398,16 +398,16 @@ namespace ValleLia.Commands.Parts
 		{
 			this.arg.DataChangeing = true;
 			StemLinkProperties.PropertyLinkStemCode linkStemCode = StemLinkProperties.GetLinkStemCode( propertyKey );
-			int num = 0;
+			int rowIndex = 0;
 			if( 0 < this.dataGridViewProperty.Rows.Count )
 			{
 				do
 				{
 					// A row is updated only when its code tag and title are set, and its title is
 					// linked to this stem code.
-					if( this.dataGridViewProperty.Rows[ num ].Cells[ 2 ].Tag != null && this.dataGridViewProperty.Rows[ num ].Cells[ 0 ].Value != null && this.arg.StemLinkProperties.ContainsKey( this.dataGridViewProperty.Rows[ num ].Cells[ 0 ].Value.ToString() ) && this.arg.StemLinkProperties[ this.dataGridViewProperty.Rows[ num ].Cells[ 0 ].Value.ToString() ] == linkStemCode )
+					if( this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 2 ].Tag != null && this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 0 ].Value != null && this.arg.StemLinkProperties.ContainsKey( this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 0 ].Value.ToString() ) && this.arg.StemLinkProperties[ this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 0 ].Value.ToString() ] == linkStemCode )
 					{
-						string text = this.dataGridViewProperty.Rows[ num ].Cells[ 2 ].Tag.ToString();
+						string text = this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 2 ].Tag.ToString();
 						// The row's own tag must also parse to the same code, so a stale link on a
 						// retitled row is not written.
 						if( linkStemCode == StemLinkProperties.Parse( text ) )
@@ -416,11 +416,11 @@ namespace ValleLia.Commands.Parts
 							// with no '@' uses the whole tag as the prefix code.
 							string[] array = text.Split(new char[]{ '@' });
 							string SIPrefixCode = array[ array.Length - 1 ];
-							this.dataGridViewProperty.Rows[ num ].Cells[ 1 ].Value = StemLinkProperties.GetMultipliedValue( value, StemLinkProperties.GetSIPrefix( SIPrefixCode ) );
+							this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 1 ].Value = StemLinkProperties.GetMultipliedValue( value, StemLinkProperties.GetSIPrefix( SIPrefixCode ) );
 						}
 					}
-					num++;
-				} while( num < this.dataGridViewProperty.Rows.Count );
+					rowIndex++;
+				} while( rowIndex < this.dataGridViewProperty.Rows.Count );
 			}
 			this.arg.DataChangeing = false;
 		}
@@ -432,30 +432,30 @@ namespace ValleLia.Commands.Parts
 		/// </summary>
 		private void UpdateElTab( StemLinkProperties.PropertyLinkStemCode stemCode, string value )
 		{
-			double num = 0.0;
-			double.TryParse( value, out num );
+			double numericValue = 0.0;
+			double.TryParse( value, out numericValue );
 			switch( ( int )( stemCode - 1 ) )
 			{
 			// This value is normalized to watts while the property expects kilowatts. For example,
 			// 1500 becomes 1.5.
 			case 0:
-				num /= 1000.0;
-				this.ElLoadCapacityKW = num;
+				numericValue /= 1000.0;
+				this.ElLoadCapacityKW = numericValue;
 				break;
 			case 1:
-				this.ElLoadCapacityVA = num;
+				this.ElLoadCapacityVA = numericValue;
 				break;
 			case 2:
 				this.ElPhase = value;
 				break;
 			case 3:
-				this.ElVoltage = num;
+				this.ElVoltage = numericValue;
 				break;
 			case 4:
-				this.ElOpeRatedCurrent = num;
+				this.ElOpeRatedCurrent = numericValue;
 				break;
 			case 5:
-				this.ElOpeMaxCurrent = num;
+				this.ElOpeMaxCurrent = numericValue;
 				break;
 			case 6:
 				this.ElStartMethod = value;
@@ -473,33 +473,33 @@ namespace ValleLia.Commands.Parts
 		{
 			if( this.editPartsItem != null )
 			{
-				bool flag = ( ( Part.ViewMaskFlags )this.GetViewType() ).HasFlag( ( Part.ViewMaskFlags )64 );
+				bool hasSingleView = ( ( Part.ViewMaskFlags )this.GetViewType() ).HasFlag( ( Part.ViewMaskFlags )64 );
 				bool singlePaperModeImp = this.editPartsItem.SinglePaperModeImp;
-				int num;
-				if( flag && this.radioButtonPaperSize.Checked )
+				int singlePaperValue;
+				if( hasSingleView && this.radioButtonPaperSize.Checked )
 				{
-					num = 1;
+					singlePaperValue = 1;
 				}
 				else
 				{
-					num = 0;
+					singlePaperValue = 0;
 				}
-				bool flag2 = ( byte )num != 0;
-				if( singlePaperModeImp != flag2 )
+				bool newSinglePaperMode = ( byte )singlePaperValue != 0;
+				if( singlePaperModeImp != newSinglePaperMode )
 				{
-					this.editPartsItem.SinglePaperMode = flag2;
+					this.editPartsItem.SinglePaperMode = newSinglePaperMode;
 					bool result = false;
-					int num2 = 0;
+					int itemIndex = 0;
 					if( 0 < this.editPartsItem.ChainedItems.Count )
 					{
 						do
 						{
-							PartsChainedItem partsChainedItem = this.editPartsItem.ChainedItems[ num2 ];
+							PartsChainedItem partsChainedItem = this.editPartsItem.ChainedItems[ itemIndex ];
 							double singleBaseScale = this.editPartsItem.SingleBaseScale;
 							// The length is the projection of the connection point onto its
 							// direction, scaled by the single base scale.
-							double num3 = partsChainedItem.Point.ComponentsOfVector( partsChainedItem.Vector ) * singleBaseScale;
-							if( flag2 )
+							double singleLength = partsChainedItem.Point.ComponentsOfVector( partsChainedItem.Vector ) * singleBaseScale;
+							if( newSinglePaperMode )
 							{
 								// When entering the mode, a nonzero prior length counts as a
 								// change. When leaving it, a length that differs from the computed
@@ -508,18 +508,18 @@ namespace ValleLia.Commands.Parts
 								{
 									result = true;
 								}
-								partsChainedItem.SingleLength = num3;
+								partsChainedItem.SingleLength = singleLength;
 							}
 							else
 							{
-								if( !Calc.IsNearValue( partsChainedItem.SingleLength, num3 ) )
+								if( !Calc.IsNearValue( partsChainedItem.SingleLength, singleLength ) )
 								{
 									result = true;
 								}
 								partsChainedItem.SingleLength = 0.0;
 							}
-							num2++;
-						} while( num2 < this.editPartsItem.ChainedItems.Count );
+							itemIndex++;
+						} while( itemIndex < this.editPartsItem.ChainedItems.Count );
 					}
 					GC.KeepAlive( this );
 					return result;
@@ -549,9 +549,9 @@ namespace ValleLia.Commands.Parts
 			{
 				return false;
 			}
-			bool flag = partsItem.GetBooleanPropertyValue( key, false );
+			bool isChecked = partsItem.GetBooleanPropertyValue( key, false );
 			GC.KeepAlive( this );
-			return flag;
+			return isChecked;
 		}
 
 		private void UpdateIfc4EntityInformation()
@@ -610,34 +610,34 @@ namespace ValleLia.Commands.Parts
 		{
 			EmergencyLightingItemList emergencyLightingItemList = new EmergencyLightingItemList();
 			string key = "Lp_EmergencyLighting.Illuminance";
-			float num;
-			if( float.TryParse( partsItem.GetPropertyValue( key, "" ), out num ) && 0f < num )
+			float illuminance;
+			if( float.TryParse( partsItem.GetPropertyValue( key, "" ), out illuminance ) && 0f < illuminance )
 			{
-				emergencyLightingItemList.Illuminance = num;
+				emergencyLightingItemList.Illuminance = illuminance;
 			}
 			string key2 = "Lp_EmergencyLighting.Count";
 			string propertyValue = partsItem.GetPropertyValue( key2, "" );
-			int num2 = 0;
-			if( !string.IsNullOrEmpty( propertyValue ) && int.TryParse( propertyValue, out num2 ) )
+			int itemCount = 0;
+			if( !string.IsNullOrEmpty( propertyValue ) && int.TryParse( propertyValue, out itemCount ) )
 			{
-				if( num2 < 0 )
+				if( itemCount < 0 )
 				{
 					return null;
 				}
-				int num3 = 0;
-				if( 0 < num2 )
+				int itemIndex = 0;
+				if( 0 < itemCount )
 				{
 					do
 					{
-						int num4 = num3;
-						string key3 = "Lp_EmergencyLighting" + num4.ToString();
+						int keyIndex = itemIndex;
+						string key3 = "Lp_EmergencyLighting" + keyIndex.ToString();
 						EmergencyLightingItem emergencyLightingItem = EmergencyLightingItem.Parse( partsItem.GetPropertyValue( key3, "" ) );
 						if( emergencyLightingItem != null )
 						{
 							emergencyLightingItemList.Add( emergencyLightingItem );
 						}
-						num3++;
-					} while( num3 < num2 );
+						itemIndex++;
+					} while( itemIndex < itemCount );
 				}
 				GC.KeepAlive( this );
 				return emergencyLightingItemList;
@@ -660,34 +660,34 @@ namespace ValleLia.Commands.Parts
 		{
 			EmergencyLightingItemList emergencyLightingItemList = new EmergencyLightingItemList();
 			string key = "Lp_EmergencyLighting.Illuminance";
-			float num;
-			if( float.TryParse( fEntity.GetPropertyValue( key, "" ), out num ) && 0f < num )
+			float illuminance;
+			if( float.TryParse( fEntity.GetPropertyValue( key, "" ), out illuminance ) && 0f < illuminance )
 			{
-				emergencyLightingItemList.Illuminance = num;
+				emergencyLightingItemList.Illuminance = illuminance;
 			}
 			string key2 = "Lp_EmergencyLighting.Count";
 			string propertyValue = fEntity.GetPropertyValue( key2, "" );
-			int num2 = 0;
-			if( !string.IsNullOrEmpty( propertyValue ) && int.TryParse( propertyValue, out num2 ) )
+			int itemCount = 0;
+			if( !string.IsNullOrEmpty( propertyValue ) && int.TryParse( propertyValue, out itemCount ) )
 			{
-				if( num2 < 0 )
+				if( itemCount < 0 )
 				{
 					return null;
 				}
-				int num3 = 0;
-				if( 0 < num2 )
+				int itemIndex = 0;
+				if( 0 < itemCount )
 				{
 					do
 					{
-						int num4 = num3;
-						string key3 = "Lp_EmergencyLighting" + num4.ToString();
+						int keyIndex = itemIndex;
+						string key3 = "Lp_EmergencyLighting" + keyIndex.ToString();
 						EmergencyLightingItem emergencyLightingItem = EmergencyLightingItem.Parse( fEntity.GetPropertyValue( key3, "" ) );
 						if( emergencyLightingItem != null )
 						{
 							emergencyLightingItemList.Add( emergencyLightingItem );
 						}
-						num3++;
-					} while( num3 < num2 );
+						itemIndex++;
+					} while( itemIndex < itemCount );
 				}
 				GC.KeepAlive( this );
 				return emergencyLightingItemList;
@@ -774,20 +774,20 @@ namespace ValleLia.Commands.Parts
 					this.AddStemLinkProperties( userPartsCreateItemPropertyDialog.PropertyTitle, StemLinkProperties.Parse( userPartsCreateItemPropertyDialog.PropertyStemInfoCode ) );
 					string[] array = userPartsCreateItemPropertyDialog.PropertyStemInfoCode.Split(new char[]{ '@' });
 					string SIPrefixCode = array[ array.Length - 1 ];
-					string text2 = StemLinkProperties.GetNormalizeValue( userPartsCreateItemPropertyDialog.PropertyValue, StemLinkProperties.GetSIPrefix( SIPrefixCode ) );
-					if( text2 == null )
+					string normalizedValue = StemLinkProperties.GetNormalizeValue( userPartsCreateItemPropertyDialog.PropertyValue, StemLinkProperties.GetSIPrefix( SIPrefixCode ) );
+					if( normalizedValue == null )
 					{
-						text2 = userPartsCreateItemPropertyDialog.PropertyValue;
+						normalizedValue = userPartsCreateItemPropertyDialog.PropertyValue;
 					}
-					this.UpdateElTab( StemLinkProperties.Parse( userPartsCreateItemPropertyDialog.PropertyStemInfoCode ), text2 );
+					this.UpdateElTab( StemLinkProperties.Parse( userPartsCreateItemPropertyDialog.PropertyStemInfoCode ), normalizedValue );
 				}
 				// Values that start with a web or mail scheme make the cell read-only, so in-place
 				// editing cannot alter the link text.
-				string text3 = this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 1 ].Value as string;
-				if( !string.IsNullOrEmpty( text3 ) )
+				string cellValue = this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 1 ].Value as string;
+				if( !string.IsNullOrEmpty( cellValue ) )
 				{
-					string text4 = text3.ToLowerInvariant();
-					if( text4.StartsWith( "http://" ) || text4.StartsWith( "https://" ) || text4.StartsWith( "mailto:" ) )
+					string lowerValue = cellValue.ToLowerInvariant();
+					if( lowerValue.StartsWith( "http://" ) || lowerValue.StartsWith( "https://" ) || lowerValue.StartsWith( "mailto:" ) )
 					{
 						this.dataGridViewProperty.SelectedRows[ 0 ].Cells[ 1 ].ReadOnly = true;
 					}
@@ -812,18 +812,18 @@ namespace ValleLia.Commands.Parts
 			// The scroll position and index are captured before removal so the view and selection
 			// can be restored onto the nearest remaining row.
 			int firstDisplayedScrollingRowIndex = this.dataGridViewProperty.FirstDisplayedScrollingRowIndex;
-			int num = selectedRows[ 0 ].Index;
-			this.RemoveStemLinkProperties( this.dataGridViewProperty.Rows[ num ].Cells[ 0 ].Value.ToString() );
-			this.dataGridViewProperty.Rows.RemoveAt( num );
+			int rowIndex = selectedRows[ 0 ].Index;
+			this.RemoveStemLinkProperties( this.dataGridViewProperty.Rows[ rowIndex ].Cells[ 0 ].Value.ToString() );
+			this.dataGridViewProperty.Rows.RemoveAt( rowIndex );
 			this.dataGridViewProperty.SetFirstDisplayedScrollingRowIndex( firstDisplayedScrollingRowIndex );
-			if( num < this.dataGridViewProperty.RowCount )
+			if( rowIndex < this.dataGridViewProperty.RowCount )
 			{
-				this.dataGridViewProperty[ 0, num ].Selected = true;
+				this.dataGridViewProperty[ 0, rowIndex ].Selected = true;
 			}
 			else if( 1 <= this.dataGridViewProperty.RowCount )
 			{
-				int num2 = this.dataGridViewProperty.RowCount - 1;
-				this.dataGridViewProperty[ 0, num2 ].Selected = true;
+				int lastRowIndex = this.dataGridViewProperty.RowCount - 1;
+				this.dataGridViewProperty[ 0, lastRowIndex ].Selected = true;
 			}
 			this.UpdatePropertyButtons();
 		}
@@ -869,8 +869,8 @@ namespace ValleLia.Commands.Parts
 			if( this.dataGridViewProperty.SelectedRows.Count != 0 )
 			{
 				ValleLia.Forms.Controls.DataGridView dataGridViewProperty = this.dataGridViewProperty;
-				int num = this.dataGridViewProperty.RowCount - 1;
-				if( dataGridViewProperty.SelectedRows[ 0 ].Index < num )
+				int lastRowIndex = this.dataGridViewProperty.RowCount - 1;
+				if( dataGridViewProperty.SelectedRows[ 0 ].Index < lastRowIndex )
 				{
 					b7 = 1;
 				}
@@ -917,10 +917,10 @@ namespace ValleLia.Commands.Parts
 			userPartsCreateItemChainDialog.PipeType = partsChainedItem.PipeTypeName;
 			// The stored connect type combines a connection and a canvas type. It is split into
 			// the two fields for the dialog here and recombined when saved.
-			string text2 = partsChainedItem.ConnectTypeName;
-			userPartsCreateItemChainDialog.ConnectType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify( text2 );
-			string text3 = partsChainedItem.ConnectTypeName;
-			userPartsCreateItemChainDialog.CanvasType = Application.PartAttributeJudgeTable.GetCanvasTypeName( text3 );
+			string connectTypeName = partsChainedItem.ConnectTypeName;
+			userPartsCreateItemChainDialog.ConnectType = Application.PartAttributeJudgeTable.GetConnectTypeNameWithoutCanvasModify( connectTypeName );
+			string canvasConnectTypeName = partsChainedItem.ConnectTypeName;
+			userPartsCreateItemChainDialog.CanvasType = Application.PartAttributeJudgeTable.GetCanvasTypeName( canvasConnectTypeName );
 			userPartsCreateItemChainDialog.Length = partsChainedItem.Length;
 			if( ModalDialog.Show( ( Form )userPartsCreateItemChainDialog ) != DialogResult.OK )
 			{
@@ -936,14 +936,14 @@ namespace ValleLia.Commands.Parts
 			partsChainedItem.ConnectTypeName = Application.PartAttributeJudgeTable.GetConnectTypeNameByCanvasTypeName( userPartsCreateItemChainDialog.ConnectType, userPartsCreateItemChainDialog.CanvasType );
 			partsChainedItem.Length = userPartsCreateItemChainDialog.Length;
 			int firstDisplayedScrollingRowIndex = this.dataGridViewChain.FirstDisplayedScrollingRowIndex;
-			int num = selectedRows[ 0 ].Index;
+			int rowIndex = selectedRows[ 0 ].Index;
 			// Reloading rebuilds the chain grid, so the scroll position and selected index
 			// captured before the reload are reapplied if that row still exists.
 			this.LoadPartsChainedItem();
 			this.dataGridViewChain.SetFirstDisplayedScrollingRowIndex( firstDisplayedScrollingRowIndex );
-			if( num < this.dataGridViewChain.RowCount )
+			if( rowIndex < this.dataGridViewChain.RowCount )
 			{
-				this.dataGridViewChain.Rows[ num ].Selected = true;
+				this.dataGridViewChain.Rows[ rowIndex ].Selected = true;
 			}
 			GC.KeepAlive( this );
 		}
