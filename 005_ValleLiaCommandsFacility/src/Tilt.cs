@@ -505,8 +505,8 @@ namespace ValleLia.Commands.Facility
                             SelectEntity temp2 = this.selectEntity;
                             if (this.SelectItem == temp2 && temp2.Count > 0)
                             {
-                                string text1 = "基準点の変更";
-                                panel.AddButton(text1, new EventHandler(this.ClickAboutChangeSelectedPoint));
+                                string changePointLabel = "基準点の変更";
+                                panel.AddButton(changePointLabel, new EventHandler(this.ClickAboutChangeSelectedPoint));
                                 panel.AddSeparator();
                             }
                         }
@@ -517,20 +517,20 @@ namespace ValleLia.Commands.Facility
                             string key = "MoveSleeveWithRoute";
                             TiltDeletePanel panel2 = this.deletePanel;
                             string fieldName = "ChangeSleeveExpand";
-                            string text4 = "スリーブとルートを連動する";
-                            panel.AddCheckBox(text4, fieldName, panel2.IsSleeveExpand, new EventHandler(this.ClickAboutChangeDeleteSleeveExpand), key);
+                            string linkSleeveLabel = "スリーブとルートを連動する";
+                            panel.AddCheckBox(linkSleeveLabel, fieldName, panel2.IsSleeveExpand, new EventHandler(this.ClickAboutChangeDeleteSleeveExpand), key);
 
                             SelectFacilityModePanel modePanel = fModepanel;
                             string fieldName2 = "ChangeSelectedOnly";
-                            string text3 = "選択した部分だけを変更する";
+                            string selectedOnlyLabel = "選択した部分だけを変更する";
                             bool expandEntity = modePanel.ExpandEntity;
-                            panel.AddCheckBox(text3, fieldName2, expandEntity, new EventHandler(this.ClickAboutChangeSelectedOnly));
+                            panel.AddCheckBox(selectedOnlyLabel, fieldName2, expandEntity, new EventHandler(this.ClickAboutChangeSelectedOnly));
 
                             SelectFacilityModePanel modePanel2 = fModepanel;
                             string fieldName3 = "ChangeMachineSeparate";
-                            string text2 = "機器とルートの接続を外す";
+                            string separateMachineLabel = "機器とルートの接続を外す";
                             bool machineSeparate = modePanel2.MachineSeparate;
-                            panel.AddCheckBox(text2, fieldName3, machineSeparate, new EventHandler(this.ClickAboutChangeMachineSeparate));
+                            panel.AddCheckBox(separateMachineLabel, fieldName3, machineSeparate, new EventHandler(this.ClickAboutChangeMachineSeparate));
                         }
                     }
                 }
@@ -1087,10 +1087,10 @@ namespace ValleLia.Commands.Facility
                     // flipping index 0, here and in ExpandRouteEvent, acts on that group.
                     if (this.entitiesMainIDsList != null && this.entitiesMainIDsList.Count > 0 && facilityEntity != null && this.entitiesGradeList.ContainsKey(facilityEntity.ID))
                     {
-                        double num = 1;
+                        double gradeSign = 1;
                         if (tilt < 0)
                         {
-                            num = -1;
+                            gradeSign = -1;
                         }
                         for (int i = 0; i < this.trackerButtonlist.Count; i++)
                         {
@@ -1112,7 +1112,7 @@ namespace ValleLia.Commands.Facility
                         // If the group's stored direction disagrees with the sign from the
                         // heights, the group is flipped so the route rises toward the higher
                         // height.
-                        if (this.entitiesGradeList[facilityEntity.ID] != num)
+                        if (this.entitiesGradeList[facilityEntity.ID] != gradeSign)
                         {
                             this.ReverseTrackerButton(0);
                         }
@@ -1124,8 +1124,8 @@ namespace ValleLia.Commands.Facility
                 }
                 else
                 {
-                    int num1 = this.selectPoint.Count - 1;
-                    SelectedPoint selectedPoint = this.selectPoint[num1];
+                    int lastIndex = this.selectPoint.Count - 1;
+                    SelectedPoint selectedPoint = this.selectPoint[lastIndex];
                     if (selectedPoint == null)
                     {
                         selectedPoint = tempItem;
@@ -1223,9 +1223,9 @@ namespace ValleLia.Commands.Facility
                             // size height is added or removed to get the route center, plus
                             // insulation where needed. For example, bottom 2000 with height 100
                             // gives center 2050.
-                            double num = this.panel.Height1 + this.panel.FloorLevel;
+                            double centerHeight = this.panel.Height1 + this.panel.FloorLevel;
                             if (heightReverse)
-                                num = (this.panel.Height2 + this.panel.FloorLevel);
+                                centerHeight = (this.panel.Height2 + this.panel.FloorLevel);
                             SelectedPoint selectedPoint = this.selectPoint[0];
 
                             DbEntity entity = selectedPoint.Entity;
@@ -1243,38 +1243,38 @@ namespace ValleLia.Commands.Facility
                                             // only rectangular duct is shifted.
                                             if (facilityEntity.get_ChainedItem(1).Size.IsRectDuctType())
                                             {
-                                                num = height * 0.5 + num;
+                                                centerHeight = height * 0.5 + centerHeight;
                                             }
                                             break;
 
                                         case HeightTypeBottom:
 
-                                            num -= height * 0.5;
+                                            centerHeight -= height * 0.5;
                                             break;
 
                                         case HeightTypeTop:
-                                            num += height * 0.5;
+                                            centerHeight += height * 0.5;
 
                                             break;
 
                                         case HeightTypeInsulationBottom:
-                                            num -= (facilityEntity.InsulationThickness + height * 0.5);
+                                            centerHeight -= (facilityEntity.InsulationThickness + height * 0.5);
                                             break;
 
                                         case HeightTypeInsulationTop:
-                                            num = facilityEntity.InsulationThickness + height * 0.5 + num;
+                                            centerHeight = facilityEntity.InsulationThickness + height * 0.5 + centerHeight;
 
                                             break;
 
                                     }
                                 }
                             }
-                            container.TiltContainer(dbEntities, 0, point, num, gradeList, fModepanel.MachineSeparate);
+                            container.TiltContainer(dbEntities, 0, point, centerHeight, gradeList, fModepanel.MachineSeparate);
                         }
                         else if (panel.GradeHeightMode)
                         {
-                            double num = this.panel.GradeHeight + this.panel.GradeFloorLevel;
-                            container.TiltContainer(dbEntities, 0, point, num, gradeList, fModepanel.MachineSeparate);
+                            double gradeHeight = this.panel.GradeHeight + this.panel.GradeFloorLevel;
+                            container.TiltContainer(dbEntities, 0, point, gradeHeight, gradeList, fModepanel.MachineSeparate);
                         }
                         else
                         {
@@ -1553,10 +1553,10 @@ namespace ValleLia.Commands.Facility
                         }
                         if (facilityEntity != null)
                         {
-                            double num = 1;
+                            double gradeSign = 1;
                             if (this.entitiesGradeList.ContainsKey(facilityEntity.ID))
                             {
-                                num = this.entitiesGradeList[facilityEntity.ID];
+                                gradeSign = this.entitiesGradeList[facilityEntity.ID];
                             }
                             if (expandRouteInfo != null)
                             {
@@ -1569,7 +1569,7 @@ namespace ValleLia.Commands.Facility
                                 trackerButton.Clicked += this.ExpandRouteEvent;
                                 trackerButton.LayoutID = this.selectEntity[0].Layout.ID;
                                 trackerButton.Viewport = this.selectEntity[0].Viewport;
-                                if (num > 0)
+                                if (gradeSign > 0)
                                 {
                                     Math.Point point = this.selectEntity[0].Viewport.VectorToPaper(expandRouteInfo.UpperVector);
                                     trackerButton.Angle = point.AngleXY();
@@ -1740,7 +1740,7 @@ namespace ValleLia.Commands.Facility
                             {
                                 if (!this.entitiesGradeList.ContainsKey(current4))
                                 {
-                                    double num = 1;
+                                    double gradeSign = 1;
                                     if (list != null && list.Count > 0)
                                     {
                                         foreach (List<uint> current5 in list)
@@ -1756,7 +1756,7 @@ namespace ValleLia.Commands.Facility
                                                             value = this.GetDefaultReverse(dbEntities, current6) * value;   //変更する場合は正、切り替えを行わない場合はオリジナル
                                                         if (this.entitiesGradeList[current6] != value)
                                                         {
-                                                            num = -1;
+                                                            gradeSign = -1;
                                                         }
                                                         break;
                                                     }
@@ -1765,7 +1765,7 @@ namespace ValleLia.Commands.Facility
                                             }
                                         }
                                     }
-                                    double value2 = tiltGradeList[current4] * num;
+                                    double value2 = tiltGradeList[current4] * gradeSign;
                                     this.entitiesGradeList.Add(current4, value2);
                                     // Grade and edit modes apply the default flow direction from
                                     // GetDefaultReverse.
@@ -1783,8 +1783,8 @@ namespace ValleLia.Commands.Facility
                         {
                             foreach (List<uint> current7 in list)
                             {
-                                bool flag2 = true;
-                                for (int j = 0; j < current7.Count && flag2; j++)
+                                bool isNewGroup = true;
+                                for (int j = 0; j < current7.Count && isNewGroup; j++)
                                 {
                                     for (int k = 0; k < this.entitiesMainIDsList.Count; k++)
                                     {
@@ -1793,12 +1793,12 @@ namespace ValleLia.Commands.Facility
                                             // A group that overlaps an existing one replaces it in
                                             // place; this keeps the button index where it is.
                                             this.entitiesMainIDsList[k] = current7;
-                                            flag2 = false;
+                                            isNewGroup = false;
                                             break;
                                         }
                                     }
                                 }
-                                if (flag2)
+                                if (isNewGroup)
                                 {
                                     this.entitiesMainIDsList.Add(current7);
                                 }
@@ -1808,12 +1808,12 @@ namespace ValleLia.Commands.Facility
                 }
                 // IDs are copied first so the dictionary can be changed while pruning routes that
                 // are no longer selected.
-                List<uint> list2 = new List<uint>();
+                List<uint> gradeIDs = new List<uint>();
                 foreach (uint current8 in this.entitiesGradeList.Keys)
                 {
-                    list2.Add(current8);
+                    gradeIDs.Add(current8);
                 }
-                foreach (uint current9 in list2)
+                foreach (uint current9 in gradeIDs)
                 {
                     if (!this.entities.Contains(current9))
                     {
@@ -1822,12 +1822,12 @@ namespace ValleLia.Commands.Facility
                 }
                 for (int i = 0; i < this.entitiesMainIDsList.Count; i++)
                 {
-                    bool flag3 = true;
+                    bool noneSelected = true;
                     for (int j = 0; j < this.entitiesMainIDsList[i].Count; j++)
                     {
-                        flag3 = (flag3 && !this.entities.Contains(this.entitiesMainIDsList[i][j]));
+                        noneSelected = (noneSelected && !this.entities.Contains(this.entitiesMainIDsList[i][j]));
                     }
-                    if (flag3)
+                    if (noneSelected)
                     {
                         this.entitiesMainIDsList.RemoveAt(i);
                         --i;
@@ -1927,7 +1927,7 @@ namespace ValleLia.Commands.Facility
             facilityEntity = null;
             if (selectEntity != null && selectEntity.Count != 0)
             {
-                bool flag = false;
+                bool isPlanView = false;
                 Math.Matrix matrix = Math.Matrix.Identity;
                 Math.Point tiltpoint = this.tiltpoint;
                 if (selectedPoint == null)
@@ -1937,10 +1937,10 @@ namespace ValleLia.Commands.Facility
                         Math.Point baseAxis = Math.Point.ZVector;
                         if(this.selectEntity[0].Viewport.BasePlaneNormal.IsParallel(baseAxis))
                         {
-                            flag = true;
+                            isPlanView = true;
                         }
                     }
-                    if (!flag)
+                    if (!isPlanView)
                     {
                         matrix = (this.selectEntity[0].Viewport.TransformMatrix);
                     }
@@ -1953,16 +1953,16 @@ namespace ValleLia.Commands.Facility
                         Math.Point baseAxis = Math.Point.ZVector;
                         if (selectedPoint.Viewport.BasePlaneNormal.IsParallel(baseAxis))
                         {
-                            flag = true;
+                            isPlanView = true;
                         }
                     }
-                    if (!flag)
+                    if (!isPlanView)
                     {
                         matrix =  (selectedPoint.Viewport.TransformMatrix);
                     }
                 }
 
-                double num = -1;
+                double nearestDistance = -1;
                 DbEntities dbEntities = new DbEntities();
                 DbEntity nearestEntity = null;
                 double d = 0;
@@ -1989,7 +1989,7 @@ namespace ValleLia.Commands.Facility
                         Math.Line line = containerNode.Movement.GetLine();   //mm座標(工事始点側
                         double endDistance = 0;
                         double distance;
-                        if (flag)
+                        if (isPlanView)
                         {
                             if (containerNode.Movement.IsVertical())
                             {
@@ -2027,14 +2027,14 @@ namespace ValleLia.Commands.Facility
                         }
                         // A route wins only when it is clearly nearer. Near-equal distances are
                         // collected as ties and settled below.
-                        if (num < 0 || (num > distance && !Math.Calc.IsNearValue(num, distance)))
+                        if (nearestDistance < 0 || (nearestDistance > distance && !Math.Calc.IsNearValue(nearestDistance, distance)))
                         {
-                            num = distance;
+                            nearestDistance = distance;
                             nearestEntity = dbEntity;
                             d = endDistance;
                             dbEntities.Clear();
                         }
-                        else if (Math.Calc.IsNearValue(num, distance))
+                        else if (Math.Calc.IsNearValue(nearestDistance, distance))
                         {
                             dbEntities.Add(dbEntity);
                         }
@@ -2063,8 +2063,8 @@ namespace ValleLia.Commands.Facility
                             }
 
                             Math.Line line = containerNode.Movement.GetLine();   //mm座標(工事始点側
-                            double num2;
-                            if (flag)
+                            double nearerEndDistance;
+                            if (isPlanView)
                             {
                                 Math.Point point7 = line.ProjectXY(tiltpoint);   //mm座標(工事始点側
                                 if (line.IsOnLineXY(point7))
@@ -2076,9 +2076,9 @@ namespace ValleLia.Commands.Facility
                                 double d3 = line.S.Distance(point7);
                                 double d4 = line.E.Distance(point7);
                                 if (d3 < d4)
-                                    num2 = d3;
+                                    nearerEndDistance = d3;
                                 else
-                                    num2 = d4;
+                                    nearerEndDistance = d4;
                             }
                             else
                             {
@@ -2095,21 +2095,21 @@ namespace ValleLia.Commands.Facility
                                 double d3 = line2.S.Distance(point3);
                                 double d4 = line2.E.Distance(point3);
                                 if (d3 < d4)
-                                    num2 = d3;
+                                    nearerEndDistance = d3;
                                 else
-                                    num2 = d4;
+                                    nearerEndDistance = d4;
                             }
 
-                            if (d > num2)
+                            if (d > nearerEndDistance)
                             {
-                                if (Math.Calc.IsNearValue(d, num2))
+                                if (Math.Calc.IsNearValue(d, nearerEndDistance))
                                 {
                                     Math.Point v5 = line.S - line.E;
                                     double z = line.S.Z - line.E.Z;
                                     if (!ValleLia.Entities.FacilityItems.Movement.CanTilt(z / v5.LengthXY()))
                                         continue;//垂直管の場合は、勾配入力しないものとして計算しない。
                                 }
-                                d = num2;
+                                d = nearerEndDistance;
                                 nearestEntity = current2;
                             }
                         }
@@ -2127,7 +2127,7 @@ namespace ValleLia.Commands.Facility
                     }
                     Math.Line line = containerNode.Movement.GetLine();   //mm座標(工事始点側
                     double no;
-                    if (flag)
+                    if (isPlanView)
                     {
                         no = line.GetProjectInterpolaterXY(tiltpoint);
                     }
@@ -2175,10 +2175,10 @@ namespace ValleLia.Commands.Facility
                     Math.Point point = plane.Project(selPoint1.Point);
                     Math.Point point2 = plane.Project(selPoint2.Point);
 
-                    int num = -2;
-                    int num2 = -1;
-                    double num3 = 0;
-                    double num4 = 0;
+                    int nearestIndex = -2;
+                    int entityIndex = -1;
+                    double nearestDistance1 = 0;
+                    double nearestDistance2 = 0;
                     DbEntity dbEntity = null;
 
 
@@ -2204,26 +2204,26 @@ namespace ValleLia.Commands.Facility
                                 Math.Point v5 = v4 - point2;
                                 double d2 = v5.Length();
                                 // The -2 start marks that no candidate has been stored yet.
-                                if (num < -1)
+                                if (nearestIndex < -1)
                                 {
-                                    num3 = d;
-                                    num4 = d2;
-                                    num = num2;
+                                    nearestDistance1 = d;
+                                    nearestDistance2 = d2;
+                                    nearestIndex = entityIndex;
                                     dbEntity = dbEntity2;
                                 }
-                                else if(!Math.Calc.IsNearValue(num3, d) && num3 > d || (Math.Calc.IsNearValue(num3, d) || Math.Calc.IsNearZero(d)) && num4 > d2)
+                                else if(!Math.Calc.IsNearValue(nearestDistance1, d) && nearestDistance1 > d || (Math.Calc.IsNearValue(nearestDistance1, d) || Math.Calc.IsNearZero(d)) && nearestDistance2 > d2)
                                 {
-                                    num3 = d;
-                                    num4 = d2;
-                                    num = num2;
+                                    nearestDistance1 = d;
+                                    nearestDistance2 = d2;
+                                    nearestIndex = entityIndex;
                                     dbEntity = dbEntity2;
                                 }
                             }
                         }
-                        num2++;
+                        entityIndex++;
                     }
 
-                    if (num >= -1)
+                    if (nearestIndex >= -1)
                     {
                         if(dbEntity == null)
                         {
@@ -2325,8 +2325,8 @@ namespace ValleLia.Commands.Facility
                 List<TrackerButton> list = this.trackerButtonlist;
                 if (list != null && idx < list.Count)
                 {
-                    List<List<uint>> list2 = this.entitiesMainIDsList;
-                    if (list2 != null && idx < list2.Count && this.entitiesGradeList != null)
+                    List<List<uint>> mainIDsList = this.entitiesMainIDsList;
+                    if (mainIDsList != null && idx < mainIDsList.Count && this.entitiesGradeList != null)
                     {
                         FacilityEntity facilityEntity = null;
                         ExpandRouteInfo expandRouteInfo = null;
@@ -2556,13 +2556,13 @@ namespace ValleLia.Commands.Facility
         {
             RubberOfVectorText tiltText;
             string text = null;
-            string text2 = null;
+            string lowFloorName = null;
             if (nodes != null && nodes.Count != 0)
             {
                 Math.Point point = default(Math.Point);
                 uint routeID = 0;
                 Math.Point point2 = default(Math.Point);
-                uint num = 0;
+                uint lowRouteID = 0;
                 foreach (ContainerNode current in nodes)
                 {
                     if (current.IsRoute())
@@ -2583,27 +2583,27 @@ namespace ValleLia.Commands.Facility
                                     point = (line.E);
                                     routeID = current.ID;
                                 }
-                                if (num == 0 || point2.Z > line.S.Z)
+                                if (lowRouteID == 0 || point2.Z > line.S.Z)
                                 {
                                     point2 = (line.S);
-                                    num = current.ID;
+                                    lowRouteID = current.ID;
                                 }
                             }
                         }
                     }
                 }
                 FacilityEntity facilityEntity2 = (this.FindEntity(routeID) as FacilityEntity);
-                FacilityEntity facilityEntity3 = (this.FindEntity(num) as FacilityEntity);
+                FacilityEntity facilityEntity3 = (this.FindEntity(lowRouteID) as FacilityEntity);
                 if (facilityEntity2 != null && facilityEntity3 != null)
                 {
                     text = null;
-                    text2 = null;
-                    if (facilityEntity2.GetParameter("BaseFloorName", ref text) && facilityEntity3.GetParameter("BaseFloorName", ref text2))
+                    lowFloorName = null;
+                    if (facilityEntity2.GetParameter("BaseFloorName", ref text) && facilityEntity3.GetParameter("BaseFloorName", ref lowFloorName))
                     {
-                        double num2 = this.FloorHeightSetting.GetReviceHeightFromFloor(point.Z, text);
-                        double num3 = this.FloorHeightSetting.GetReviceHeightFromFloor(point2.Z, text2);
-                        num2 = System.Math.Round(num2, 3);
-                        num3 = System.Math.Round(num3, 3);
+                        double topHeight = this.FloorHeightSetting.GetReviceHeightFromFloor(point.Z, text);
+                        double lowHeight = this.FloorHeightSetting.GetReviceHeightFromFloor(point2.Z, lowFloorName);
+                        topHeight = System.Math.Round(topHeight, 3);
+                        lowHeight = System.Math.Round(lowHeight, 3);
                         tiltText = new RubberOfVectorText();
                         Math.Point offset = (point + point2) / 2;
                         tiltText.Point = (offset);
@@ -2611,15 +2611,15 @@ namespace ValleLia.Commands.Facility
                         tiltText.Vector = (vector);
                         Math.Point yVector = Math.Point.ZVector;
                         tiltText.YVector = (yVector);
-                        double height = num2;
-                        double height2 = num3;
+                        double height = topHeight;
+                        double height2 = lowHeight;
                         // Formats always show a sign, for example +1,250 or -30.5, and zero as +0.
                         string format = "+#,##0.##;-#,##0.##;+0";
                         string str = " ";
                         string str2 = "～";
                         string format2 = "+#,##0.##;-#,##0.##;+0";
                         string str3 = " ";
-                        tiltText.Text = text2 + str3 + height2.ToString(format2) + str2 + text + str + height.ToString(format);
+                        tiltText.Text = lowFloorName + str3 + height2.ToString(format2) + str2 + text + str + height.ToString(format);
                         tiltText.Viewport = viewport;
                         GC.KeepAlive(this);
                         return tiltText;
@@ -2642,8 +2642,8 @@ namespace ValleLia.Commands.Facility
                 return null;
             }
             string text = null;
-            string text2 = null;
-            if (part.GetParameter("Height", ref text) && part.GetParameter("BaseFloorName", ref text2))
+            string floorName = null;
+            if (part.GetParameter("Height", ref text) && part.GetParameter("BaseFloorName", ref floorName))
             {
                 double d = System.Math.Round(Math.StringConvert.ToDouble(text), 3);
                 tiltText = new RubberOfVectorText();
@@ -2653,10 +2653,10 @@ namespace ValleLia.Commands.Facility
                 tiltText.Vector = (vector);
                 Math.Point yVector = part.YVector;
                 tiltText.YVector = (yVector);
-                double num = d;
+                double shownHeight = d;
                 string format = "+#,##0.##;-#,##0.##;+0";
                 string str = " ";
-                tiltText.Text = text2 + str + num.ToString(format);
+                tiltText.Text = floorName + str + shownHeight.ToString(format);
                 tiltText.Viewport = viewport;
                 GC.KeepAlive(this);
                 return tiltText;
@@ -2727,21 +2727,21 @@ namespace ValleLia.Commands.Facility
         {
             this.ClearRubberItem();
             this.rubberOfPrimitiveRubberItem = null;
-            double num = 0;
+            double routeLength = 0;
             FacilityEntity facilityEntity = null;
             Math.Point outPoint = default(Math.Point);
             Math.Point outPoint2 = default(Math.Point);
 
-            bool flag;
+            bool found;
             if (this.selectPoint[0] != null)
             {
-                flag = this.GetRouteLength(this.selectPoint[0], tempItem, ref outPoint, ref outPoint2, ref num, ref facilityEntity);
+                found = this.GetRouteLength(this.selectPoint[0], tempItem, ref outPoint, ref outPoint2, ref routeLength, ref facilityEntity);
             }
             else
             {
-                flag = this.GetRouteLength(tempItem, tempItem, ref outPoint, ref outPoint2, ref num, ref facilityEntity);
+                found = this.GetRouteLength(tempItem, tempItem, ref outPoint, ref outPoint2, ref routeLength, ref facilityEntity);
             }
-            if (flag)
+            if (found)
             {
                 this.rubberOfPrimitiveRubberItem = new ValleLia.Drawing.RubberOfPrimitive();
                 System.Drawing.Color color = Application.SystemColors.Rubber;
