@@ -18,7 +18,7 @@ namespace ValleLia.Commands
     {
         public SaveFrameDialog()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
@@ -29,8 +29,8 @@ namespace ValleLia.Commands
                 if (!selectedSharingDocument)
                 {
                     this.splitContainerSharing.Panel1Collapsed = true;
-                    int num = base.Height - this.splitContainerSharing.Panel1MinSize;
-                    base.Height = num - this.splitContainerSharing.SplitterWidth;
+                    int heightWithoutPanel = base.Height - this.splitContainerSharing.Panel1MinSize;
+                    base.Height = heightWithoutPanel - this.splitContainerSharing.SplitterWidth;
                 }
                 this.labelSharingPath.PathEllipsis = true;
                 this.labelSharingPath.Text = Application.SharingSettings.PathDocument;
@@ -41,13 +41,13 @@ namespace ValleLia.Commands
                 bool sharingModeDocument = Application.SharingSettings.SharingModeDocument;
                 this.sharingModeNewDocument = sharingModeDocument;
                 this.SharingModeChecked = sharingModeDocument;
-                flag = true;
+                constructed = true;
             }
             finally
             {
                 // If construction throws partway, the form is disposed so the handle and
                 // components created so far are released.
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -110,24 +110,24 @@ namespace ValleLia.Commands
             componentResourceManager.ApplyResources(panel, "splitContainerSharing.Panel1");
             Control obj = this.labelSharingPath;
             panel.Controls.Add(obj);
-            Control obj2 = this.pictureBox1;
-            panel.Controls.Add(obj2);
-            Control obj3 = this.radioButtonDataLocal;
-            panel.Controls.Add(obj3);
-            Control obj4 = this.radioButtonDataSharing;
-            panel.Controls.Add(obj4);
+            Control pictureBoxControl = this.pictureBox1;
+            panel.Controls.Add(pictureBoxControl);
+            Control localRadioControl = this.radioButtonDataLocal;
+            panel.Controls.Add(localRadioControl);
+            Control sharingRadioControl = this.radioButtonDataSharing;
+            panel.Controls.Add(sharingRadioControl);
             panel = this.splitContainerSharing.Panel2;
             componentResourceManager.ApplyResources(panel, "splitContainerSharing.Panel2");
-            Control obj5 = this.stringReplaceButton;
-            panel.Controls.Add(obj5);
-            Control obj6 = this.nameTextBox;
-            panel.Controls.Add(obj6);
-            Control obj7 = this.paperTextBox;
-            panel.Controls.Add(obj7);
-            Control obj8 = this.groupBox1;
-            panel.Controls.Add(obj8);
-            Control obj9 = this.label2;
-            panel.Controls.Add(obj9);
+            Control replaceButtonControl = this.stringReplaceButton;
+            panel.Controls.Add(replaceButtonControl);
+            Control nameBoxControl = this.nameTextBox;
+            panel.Controls.Add(nameBoxControl);
+            Control paperBoxControl = this.paperTextBox;
+            panel.Controls.Add(paperBoxControl);
+            Control groupBoxControl = this.groupBox1;
+            panel.Controls.Add(groupBoxControl);
+            Control labelControl = this.label2;
+            panel.Controls.Add(labelControl);
             componentResourceManager.ApplyResources(this.labelSharingPath, "labelSharingPath");
             this.labelSharingPath.Name = "labelSharingPath";
             componentResourceManager.ApplyResources(this.pictureBox1, "pictureBox1");
@@ -279,11 +279,11 @@ namespace ValleLia.Commands
             List<FrameInfo.TextInfo> list = new List<FrameInfo.TextInfo>();
             foreach (FrameInfo.TextInfo textInfo in this.textInfos)
             {
-                bool flag = string.IsNullOrEmpty(textInfo.Title);
-                if (!flag)
+                bool noTitle = string.IsNullOrEmpty(textInfo.Title);
+                if (!noTitle)
                 {
-                    bool flag2 = this.AllSave || this.ids.Contains(textInfo.ID);
-                    if (flag2)
+                    bool included = this.AllSave || this.ids.Contains(textInfo.ID);
+                    if (included)
                     {
                         list.Add(textInfo);
                     }
@@ -320,15 +320,15 @@ namespace ValleLia.Commands
             }
             set
             {
-                bool flag = value != null;
-                if (flag)
+                bool hasValue = value != null;
+                if (hasValue)
                 {
                     this.layerComboBox.SelectedLayer = value;
                 }
                 else
                 {
-                    bool flag2 = this.layerComboBox.Layers != null && this.layerComboBox.Layers.Count > 0;
-                    if (flag2)
+                    bool hasLayers = this.layerComboBox.Layers != null && this.layerComboBox.Layers.Count > 0;
+                    if (hasLayers)
                     {
                         this.layerComboBox.SelectedLayer = this.layerComboBox.Layers[0];
                     }
@@ -353,11 +353,11 @@ namespace ValleLia.Commands
             base.OnFormClosing(e);
             // Validation runs only for OK; Cancel and the close box close without checks. Setting
             // e.Cancel keeps the dialog open so the user can correct the input.
-            bool flag = base.DialogResult == DialogResult.OK;
-            if (flag)
+            bool isOK = base.DialogResult == DialogResult.OK;
+            if (isOK)
             {
-                bool flag2 = string.IsNullOrEmpty(this.nameTextBox.Text);
-                if (flag2)
+                bool nameEmpty = string.IsNullOrEmpty(this.nameTextBox.Text);
+                if (nameEmpty)
                 {
                     Application.MessageBox.ShowError("名前が入力されていません。", this.Text);
                     e.Cancel = true;
@@ -366,8 +366,8 @@ namespace ValleLia.Commands
                 {
                     // These two names are reserved and rejected before any folder is read or
                     // locked.
-                    bool flag3 = this.nameTextBox.Text == "なし" || this.nameTextBox.Text == "レイアウトに登録された図枠を使う";
-                    if (flag3)
+                    bool reservedName = this.nameTextBox.Text == "なし" || this.nameTextBox.Text == "レイアウトに登録された図枠を使う";
+                    if (reservedName)
                     {
                         Application.MessageBox.ShowError("名前に\"" + this.nameTextBox.Text + "\"は使用できません。", this.Text);
                         e.Cancel = true;
@@ -381,8 +381,8 @@ namespace ValleLia.Commands
                             // name check and the save below see the same folder contents; every
                             // cancelling branch after this point releases the lock again.
                             SharingLockInfo sharingLockInfo = Application.SharingSettings.LockDocument();
-                            bool flag4 = !sharingLockInfo.Success;
-                            if (flag4)
+                            bool lockFailed = !sharingLockInfo.Success;
+                            if (lockFailed)
                             {
                                 Application.MessageBox.ShowError(sharingLockInfo.MsgLockInfo, "共有の設定");
                                 e.Cancel = true;
@@ -390,16 +390,16 @@ namespace ValleLia.Commands
                             }
                             // A failed read switches the dialog back to local mode, so pressing OK
                             // again retries against the local folder rather than the shared one.
-                            bool flag5 = !this.LoadFile();
-                            if (flag5)
+                            bool loadFailed = !this.LoadFile();
+                            if (loadFailed)
                             {
                                 Application.SharingSettings.UnlockDocument();
                                 this.SharingModeChecked = false;
                                 e.Cancel = true;
                                 return;
                             }
-                            bool flag6 = !this.IsTrueName();
-                            if (flag6)
+                            bool nameRejected = !this.IsTrueName();
+                            if (nameRejected)
                             {
                                 Application.SharingSettings.UnlockDocument();
                                 this.nameTextBox.Select();
@@ -407,8 +407,8 @@ namespace ValleLia.Commands
                                 return;
                             }
                             DialogResult dialogResult = Application.MessageBox.ShowInformationYesNo("共有している設定(図面の初期値)の編集をします。", "共有の設定");
-                            bool flag7 = dialogResult != DialogResult.Yes;
-                            if (flag7)
+                            bool declined = dialogResult != DialogResult.Yes;
+                            if (declined)
                             {
                                 Application.SharingSettings.UnlockDocument();
                                 e.Cancel = true;
@@ -417,16 +417,16 @@ namespace ValleLia.Commands
                         }
                         else
                         {
-                            bool flag8 = !this.LoadFile();
-                            if (flag8)
+                            bool localLoadFailed = !this.LoadFile();
+                            if (localLoadFailed)
                             {
                                 Application.SharingSettings.UnlockDocument();
                                 this.SharingModeChecked = false;
                                 e.Cancel = true;
                                 return;
                             }
-                            bool flag9 = !this.IsTrueName();
-                            if (flag9)
+                            bool localNameRejected = !this.IsTrueName();
+                            if (localNameRejected)
                             {
                                 this.nameTextBox.Select();
                                 e.Cancel = true;
@@ -436,8 +436,8 @@ namespace ValleLia.Commands
                         // Writing to the shared folder is opened only after the name check and the
                         // user's confirmation, and WriteEndDocument plus UnlockDocument at the end
                         // close it in the reverse order.
-                        bool flag10 = this.SharingModeChecked && !Application.SharingSettings.WriteStartDocument();
-                        if (flag10)
+                        bool writeFailed = this.SharingModeChecked && !Application.SharingSettings.WriteStartDocument();
+                        if (writeFailed)
                         {
                             Application.SharingSettings.UnlockDocument();
                             e.Cancel = true;
@@ -464,14 +464,14 @@ namespace ValleLia.Commands
                             // whole-layout mode the collection passed in through SetEntitiesAll
                             // loses its marker entities as well.
                             this.RemoveMarkerShapeEntities(entitiesAll);
-                            bool flag11 = entitiesAll != null && entitiesAll.Count > 0;
-                            if (flag11)
+                            bool hasEntities = entitiesAll != null && entitiesAll.Count > 0;
+                            if (hasEntities)
                             {
                                 // IsTrueName sets fileName only when the user agrees to replace an
                                 // existing frame, so a set fileName means overwrite and an empty
                                 // one means a new numbered file.
-                                bool flag12 = !string.IsNullOrEmpty(this.fileName);
-                                if (flag12)
+                                bool overwrite = !string.IsNullOrEmpty(this.fileName);
+                                if (overwrite)
                                 {
                                     this.SaveFrame(this.fileName, info, entitiesAll);
                                 }
@@ -516,8 +516,8 @@ namespace ValleLia.Commands
             if (sharingModeChecked)
             {
                 text = Application.SharingSettings.FullPathDocument;
-                bool flag = !Application.SharingSettings.ReadStartDocument();
-                if (flag)
+                bool readFailed = !Application.SharingSettings.ReadStartDocument();
+                if (readFailed)
                 {
                     return false;
                 }
@@ -557,8 +557,8 @@ namespace ValleLia.Commands
             List<Layer> list = new List<Layer>();
             foreach (Layer layer in layers.LayerCollection)
             {
-                bool flag = layer.Category == Layer.LayerCategory.Default && entityCounter.ContainsKey(layer.ID) && entityCounter[layer.ID] > 0;
-                if (flag)
+                bool layerInUse = layer.Category == Layer.LayerCategory.Default && entityCounter.ContainsKey(layer.ID) && entityCounter[layer.ID] > 0;
+                if (layerInUse)
                 {
                     list.Add(layer);
                 }
@@ -582,12 +582,12 @@ namespace ValleLia.Commands
         {
             this.fileName = null;
             FrameInfo frameInfo = this.frameInfos.FindByName(this.nameTextBox.Text);
-            bool flag = frameInfo != null;
+            bool exists = frameInfo != null;
             bool result;
-            if (flag)
+            if (exists)
             {
-                bool flag2 = Application.MessageBox.Show("‘" + this.nameTextBox.Text + "’は既に存在します。\n置き換えますか？", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
-                if (flag2)
+                bool replace = Application.MessageBox.Show("‘" + this.nameTextBox.Text + "’は既に存在します。\n置き換えますか？", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2) == DialogResult.Yes;
+                if (replace)
                 {
                     this.fileName = frameInfo.FileName;
                     result = true;
@@ -658,12 +658,12 @@ namespace ValleLia.Commands
             }
             // Probes frame1.dat, frame2.dat, and so on, and takes the first name not on disk; with
             // frame1 and frame2 present the new file is frame3.dat.
-            int num = 0;
+            int fileNumber = 0;
             string path;
             do
             {
-                num++;
-                path = text + "Frames\\" + "frame" + num.ToString() + ".dat";
+                fileNumber++;
+                path = text + "Frames\\" + "frame" + fileNumber.ToString() + ".dat";
             }
             while (File.Exists(path));
             return this.SaveFrame(path, info, entities);
@@ -677,8 +677,8 @@ namespace ValleLia.Commands
                 IMarker marker = dbEntity as IMarker;
                 // Matching entities are collected first and removed afterwards, because removing
                 // inside the foreach would change the collection during enumeration.
-                bool flag = marker != null && marker.IsMarkerShape;
-                if (flag)
+                bool isMarker = marker != null && marker.IsMarkerShape;
+                if (isMarker)
                 {
                     dbEntities.Add(dbEntity);
                 }
@@ -699,8 +699,8 @@ namespace ValleLia.Commands
         /// </summary>
         private void layerComboBox_SelectedChanged(object sender, EventArgs e)
         {
-            bool flag = this.database.Entities == null;
-            if (!flag)
+            bool noEntities = this.database.Entities == null;
+            if (!noEntities)
             {
                 Layer layer = this.Layer;
                 this.frameEntities.Clear();
@@ -711,28 +711,28 @@ namespace ValleLia.Commands
                 foreach (DbEntity dbEntity in this.database.Entities)
                 {
                     CommonEntity commonEntity = dbEntity as CommonEntity;
-                    bool flag2 = commonEntity == null;
-                    if (!flag2)
+                    bool notCommon = commonEntity == null;
+                    if (!notCommon)
                     {
-                        bool flag3 = commonEntity.LayoutID != this.layoutID;
-                        if (!flag3)
+                        bool otherLayout = commonEntity.LayoutID != this.layoutID;
+                        if (!otherLayout)
                         {
                             // counter2 counts group members across the whole layout but is never
                             // read afterwards.
-                            bool flag4 = commonEntity.GroupID > 0U;
-                            if (flag4)
+                            bool inGroup = commonEntity.GroupID > 0U;
+                            if (inGroup)
                             {
                                 counter2.Increment(commonEntity.GroupID);
                             }
-                            bool flag5 = layer != null;
-                            if (flag5)
+                            bool hasLayer = layer != null;
+                            if (hasLayer)
                             {
-                                bool flag6 = commonEntity.LayerID == layer.ID;
-                                if (flag6)
+                                bool onLayer = commonEntity.LayerID == layer.ID;
+                                if (onLayer)
                                 {
                                     this.frameEntities.Add(dbEntity);
-                                    bool flag7 = commonEntity.GroupID > 0U;
-                                    if (flag7)
+                                    bool inGroupOnLayer = commonEntity.GroupID > 0U;
+                                    if (inGroupOnLayer)
                                     {
                                         counter.Increment(commonEntity.GroupID);
                                     }
@@ -742,18 +742,18 @@ namespace ValleLia.Commands
                             // every layer of the layout are listed, while ids keeps just those on
                             // the selected layer.
                             Text text = dbEntity as Text;
-                            bool flag8 = text != null && text.GetLinkageItems().Count == 0;
-                            if (flag8)
+                            bool isPlainText = text != null && text.GetLinkageItems().Count == 0;
+                            if (isPlainText)
                             {
                                 FrameInfo.TextInfo textInfo = new FrameInfo.TextInfo();
                                 textInfo.ID = text.ID;
                                 textInfo.Text = text.String;
                                 list.Add(textInfo);
-                                bool flag9 = layer != null;
-                                if (flag9)
+                                bool hasLayerForText = layer != null;
+                                if (hasLayerForText)
                                 {
-                                    bool flag10 = commonEntity.LayerID == layer.ID;
-                                    if (flag10)
+                                    bool textOnLayer = commonEntity.LayerID == layer.ID;
+                                    if (textOnLayer)
                                     {
                                         uint32Collection.Add(text.ID);
                                     }
@@ -767,24 +767,24 @@ namespace ValleLia.Commands
                 // saved alone.
                 foreach (uint index in counter.Keys)
                 {
-                    bool flag11 = counter.GetCount(index) > 1U;
-                    if (flag11)
+                    bool severalMembers = counter.GetCount(index) > 1U;
+                    if (severalMembers)
                     {
                         DbEntity dbEntity2 = null;
                         // Looks up the group entity by its ID with a linear scan, so each
                         // qualifying group costs one pass over the database.
                         foreach (DbEntity dbEntity3 in this.database.Entities)
                         {
-                            bool flag12 = dbEntity3.ID != index;
-                            if (!flag12)
+                            bool otherID = dbEntity3.ID != index;
+                            if (!otherID)
                             {
                                 dbEntity2 = dbEntity3;
                                 break;
                             }
                         }
                         Group group = dbEntity2 as Group;
-                        bool flag13 = group != null;
-                        if (flag13)
+                        bool isGroup = group != null;
+                        if (isGroup)
                         {
                             this.frameEntities.Add(group);
                         }
@@ -807,8 +807,8 @@ namespace ValleLia.Commands
             bool sharingModeChecked = this.SharingModeChecked;
             if (sharingModeChecked)
             {
-                bool flag = !Application.SharingSettings.EnabledSharingDocument;
-                if (flag)
+                bool sharingUnavailable = !Application.SharingSettings.EnabledSharingDocument;
+                if (sharingUnavailable)
                 {
                     Application.MessageBox.ShowError("共有の設定で指定したフォルダがみつかりません。\nローカルに切り替わります。", "共有の設定");
                     this.SharingModeChecked = false;
@@ -816,8 +816,8 @@ namespace ValleLia.Commands
             }
             // sharingModeNewDocument records the last mode shown, so the path label is toggled
             // only on a real change, even though both radio buttons raise this event.
-            bool flag2 = this.sharingModeNewDocument != this.SharingModeChecked;
-            if (flag2)
+            bool modeChanged = this.sharingModeNewDocument != this.SharingModeChecked;
+            if (modeChanged)
             {
                 this.labelSharingPath.Visible = this.SharingModeChecked;
                 this.sharingModeNewDocument = this.SharingModeChecked;
@@ -835,8 +835,8 @@ namespace ValleLia.Commands
             Application.Parameters.GetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
             DialogResult dialogResult = Application.ModalDialog.Show(loadFrameTextReplaceDialog);
             Application.Parameters.SetWindowSize("LoadFrameTextReplaceDialog.Size", loadFrameTextReplaceDialog);
-            bool flag = dialogResult == DialogResult.OK;
-            if (flag)
+            bool isOK = dialogResult == DialogResult.OK;
+            if (isOK)
             {
                 this.textInfos = loadFrameTextReplaceDialog.TextInfos;
             }
