@@ -184,54 +184,54 @@ namespace ValleLia.Commands.RebroLink
 				list.AddRange(partsFolder.ItemIDs);
 				// Iterates the original folder IDs while removing from the copy, so items marked
 				// hidden in parts placement are excluded without changing the list being iterated.
-				foreach (string text2 in partsFolder.ItemIDs)
+				foreach (string itemID in partsFolder.ItemIDs)
 				{
-					PartsItem partsItem = partsFolder.GetPartsItem(text2);
+					PartsItem partsItem = partsFolder.GetPartsItem(itemID);
 					if (partsItem != null)
 					{
 						string value = "TRUE";
 						if (partsItem.GetPropertyValue("部材配置の非表示") == value)
 						{
-							list.Remove(text2);
+							list.Remove(itemID);
 						}
 					}
 				}
-				List<double[]> list2 = new List<double[]>();
+				List<double[]> sizePairs = new List<double[]>();
 				try
 				{
-					foreach (string text3 in list)
+					foreach (string sizeID in list)
 					{
 						double[] array = new double[2];
 						// Item IDs have the form "gas×liquid", e.g. "9.5×6.4". An ID without "×"
 						// makes IndexOf return -1, Substring throws, and parsing stops with the
 						// sizes read so far.
-						array[0] = StringConvert.ToDouble(text3.Substring(0, text3.IndexOf("×")));
-						int index = text3.IndexOf("×") + 1;
-						array[1] = StringConvert.ToDouble(text3.Substring(index));
-						list2.Add(array);
+						array[0] = StringConvert.ToDouble(sizeID.Substring(0, sizeID.IndexOf("×")));
+						int index = sizeID.IndexOf("×") + 1;
+						array[1] = StringConvert.ToDouble(sizeID.Substring(index));
+						sizePairs.Add(array);
 					}
 				}
 				catch (Exception ex)
 				{
 					Application.Message.Debug("冷媒の全サイズ取得に失敗しました。（ PartsSubSet.cpp:PartsSubSetPipe::GetSizeAllRefrigerantPipe() ）" + ex.Message);
 				}
-				double num2 = double.MaxValue;
-				foreach (double[] array3 in list2)
+				double bestScore = double.MaxValue;
+				foreach (double[] sizePair in sizePairs)
 				{
 					// The nearest item has the smallest sum of gas and liquid inner-diameter
 					// differences. With inside sizes 9.5 and 6.4, the item "9.5×6.4" scores 0, and
 					// the search stops early.
-					double num3 = Math.Abs(array3[1] - size.LiquidInside);
-					double num4 = Math.Abs(array3[0] - size.GasInside) + num3;
-					if (num4 < num2)
+					double liquidDiff = Math.Abs(sizePair[1] - size.LiquidInside);
+					double score = Math.Abs(sizePair[0] - size.GasInside) + liquidDiff;
+					if (score < bestScore)
 					{
-						num2 = num4;
+						bestScore = score;
 						// The chosen ID is rebuilt with one decimal place and must match the
 						// stored item ID exactly, otherwise GetPartsItem returns null and the
 						// method returns 0.
-						text = string.Format("{0:0.0}×{1:0.0}", array3[0], array3[1]);
+						text = string.Format("{0:0.0}×{1:0.0}", sizePair[0], sizePair[1]);
 					}
-					if (Calc.IsNearZero(num2))
+					if (Calc.IsNearZero(bestScore))
 					{
 						break;
 					}
@@ -260,43 +260,43 @@ namespace ValleLia.Commands.RebroLink
 		{
 			PrintDesignEx printDesignEx = new PrintDesignEx();
 			entity.Database.GetPrintDesign(entity.LayerID, CurrentViewport, printDesignEx);
-			short num = entity.PenColor;
-			if (num == 0)
+			short resolvedPen = entity.PenColor;
+			if (resolvedPen == 0)
 			{
 				short penColor = printDesignEx.PenColor;
 				if (penColor > 0)
 				{
-					num = penColor;
+					resolvedPen = penColor;
 				}
 				else
 				{
 					Layer layer = entity.Database.Layers.FindLayer(entity.LayerID);
 					if (layer != null)
 					{
-						num = layer.PenColor;
+						resolvedPen = layer.PenColor;
 					}
 				}
 			}
-			else if (num != 999)
+			else if (resolvedPen != 999)
 			{
 				short overridePenColor = printDesignEx.OverridePenColor;
-				short num2;
+				short overriddenColor;
 				if (overridePenColor <= 0)
 				{
-					num2 = num;
+					overriddenColor = resolvedPen;
 				}
 				else
 				{
-					num2 = overridePenColor;
+					overriddenColor = overridePenColor;
 				}
-				num = num2;
+				resolvedPen = overriddenColor;
 			}
 			bool isExternal = entity.IsExternal;
-			if (!Application.Colors.IsEnableIndex((int)num))
+			if (!Application.Colors.IsEnableIndex((int)resolvedPen))
 			{
 				// Pen 999 has no palette entry and maps to white. Any other index without a
 				// palette entry gives 0.
-				if (num == 999)
+				if (resolvedPen == 999)
 				{
 					System.Drawing.Color white = System.Drawing.Color.White;
 					int result = white.ToArgb();
@@ -304,7 +304,7 @@ namespace ValleLia.Commands.RebroLink
 				}
 				return 0u;
 			}
-			int argb = Application.Colors[(int)num].Color.ToArgb();
+			int argb = Application.Colors[(int)resolvedPen].Color.ToArgb();
 			return (uint)argb;
 		}
 
@@ -313,12 +313,12 @@ namespace ValleLia.Commands.RebroLink
 		/// </summary>
 		public uint GetEntityMaterialColor(Entity entity)
 		{
-			uint num = entity.CGColor;
-			if (num == 0u)
+			uint cgColor = entity.CGColor;
+			if (cgColor == 0u)
 			{
-				num = entity.LayerCGColor;
+				cgColor = entity.LayerCGColor;
 			}
-			return num;
+			return cgColor;
 		}
 
 		public Layer FindLayer(DbEntity ent)
@@ -596,16 +596,16 @@ namespace ValleLia.Commands.RebroLink
 			{
 				FacilityEntity facilityEntity = (FacilityEntity)entity;
 				string partsSheetID = facilityEntity.PartsSheetID;
-				string text2 = "_";
+				string sheetSeparator = "_";
 				string partsFolderID = facilityEntity.PartsFolderID;
-				string text3 = "_";
+				string folderSeparator = "_";
 				string partsItemID = facilityEntity.PartsItemID;
 				text = string.Concat(new string[]
 				{
 					partsSheetID,
-					text2,
+					sheetSeparator,
 					partsFolderID,
-					text3,
+					folderSeparator,
 					partsItemID
 				});
 			}
@@ -922,16 +922,16 @@ namespace ValleLia.Commands.RebroLink
 					disposable2.Dispose();
 				}
 			}
-			double num = 0.0;
-			double num2 = 0.0;
-			double num3 = 0.0;
-			double num4 = 0.0;
-			double num5 = 0.0;
-			double num6 = 0.0;
-			bool flag = false;
-			foreach (uint num7 in dictionary.Keys)
+			double minX = 0.0;
+			double minY = 0.0;
+			double maxX = 0.0;
+			double minZ = 0.0;
+			double maxY = 0.0;
+			double maxZ = 0.0;
+			bool hasBounds = false;
+			foreach (uint externalID in dictionary.Keys)
 			{
-				foreach (DbEntity dbEntity in dictionary[num7])
+				foreach (DbEntity dbEntity in dictionary[externalID])
 				{
 					revitExportContents.AddMEPFamily(dbEntity);
 					Entity entity = dbEntity as Entity;
@@ -939,42 +939,42 @@ namespace ValleLia.Commands.RebroLink
 					// architecture base lines, over the main drawing and all references.
 					if (entity != null && !typeof(ArchiBaseLine).IsInstanceOfType(dbEntity) && !typeof(ArchiBaseLineArc).IsInstanceOfType(dbEntity))
 					{
-						if (flag)
+						if (hasBounds)
 						{
-							if (num > entity.BasePoint.X)
+							if (minX > entity.BasePoint.X)
 							{
-								num = entity.BasePoint.X;
+								minX = entity.BasePoint.X;
 							}
-							if (num3 < entity.BasePoint.X)
+							if (maxX < entity.BasePoint.X)
 							{
-								num3 = entity.BasePoint.X;
+								maxX = entity.BasePoint.X;
 							}
-							if (num2 > entity.BasePoint.Y)
+							if (minY > entity.BasePoint.Y)
 							{
-								num2 = entity.BasePoint.Y;
+								minY = entity.BasePoint.Y;
 							}
-							if (num5 < entity.BasePoint.Y)
+							if (maxY < entity.BasePoint.Y)
 							{
-								num5 = entity.BasePoint.Y;
+								maxY = entity.BasePoint.Y;
 							}
-							if (num4 > entity.BasePoint.Z)
+							if (minZ > entity.BasePoint.Z)
 							{
-								num4 = entity.BasePoint.Z;
+								minZ = entity.BasePoint.Z;
 							}
-							if (num6 < entity.BasePoint.Z)
+							if (maxZ < entity.BasePoint.Z)
 							{
-								num6 = entity.BasePoint.Z;
+								maxZ = entity.BasePoint.Z;
 							}
 						}
 						else
 						{
-							num = entity.BasePoint.X;
-							num3 = entity.BasePoint.X;
-							num2 = entity.BasePoint.Y;
-							num5 = entity.BasePoint.Y;
-							num4 = entity.BasePoint.Z;
-							num6 = entity.BasePoint.Z;
-							flag = true;
+							minX = entity.BasePoint.X;
+							maxX = entity.BasePoint.X;
+							minY = entity.BasePoint.Y;
+							maxY = entity.BasePoint.Y;
+							minZ = entity.BasePoint.Z;
+							maxZ = entity.BasePoint.Z;
+							hasBounds = true;
 						}
 					}
 				}
@@ -982,37 +982,37 @@ namespace ValleLia.Commands.RebroLink
 			// Calc.RoundUp is applied to every bound after dividing by 1000 and multiplying back,
 			// so each bound lands on a 1000 step, e.g. 1234.5 becomes 2000. The box centre sits at
 			// the rounded minimum Z.
-			double num8 = Calc.RoundUp(num / 1000.0, 0) * 1000.0;
-			double num9 = Calc.RoundUp(num2 / 1000.0, 0) * 1000.0;
-			double num10 = Calc.RoundUp(num4 / 1000.0, 0) * 1000.0;
-			double num11 = Calc.RoundUp(num3 / 1000.0, 0) * 1000.0;
-			double num12 = Calc.RoundUp(num5 / 1000.0, 0) * 1000.0;
-			double num13 = Calc.RoundUp(num6 / 1000.0, 0) * 1000.0;
+			double roundedMinX = Calc.RoundUp(minX / 1000.0, 0) * 1000.0;
+			double roundedMinY = Calc.RoundUp(minY / 1000.0, 0) * 1000.0;
+			double roundedMinZ = Calc.RoundUp(minZ / 1000.0, 0) * 1000.0;
+			double roundedMaxX = Calc.RoundUp(maxX / 1000.0, 0) * 1000.0;
+			double roundedMaxY = Calc.RoundUp(maxY / 1000.0, 0) * 1000.0;
+			double roundedMaxZ = Calc.RoundUp(maxZ / 1000.0, 0) * 1000.0;
 			Box box = default(Box);
-			Point center = new Point((num11 + num8) * 0.5, (num12 + num9) * 0.5, num10);
+			Point center = new Point((roundedMaxX + roundedMinX) * 0.5, (roundedMaxY + roundedMinY) * 0.5, roundedMinZ);
 			box.Center = center;
-			box.Width = num11 - num8;
-			box.Height = num12 - num9;
-			box.Depth = num13 - num10;
+			box.Width = roundedMaxX - roundedMinX;
+			box.Height = roundedMaxY - roundedMinY;
+			box.Depth = roundedMaxZ - roundedMinZ;
 			Point xVector = Point.XVector;
 			box.Vector = xVector;
 			Point zVector = Point.ZVector;
 			box.Normal = zVector;
-			foreach (uint num14 in dictionary.Keys)
+			foreach (uint exportExternalID in dictionary.Keys)
 			{
 				Point empty = Point.Empty;
-				ExternalReferenceDatabases.Item item2 = base.ExternalReferenceDatabases.Find(num14);
+				ExternalReferenceDatabases.Item item2 = base.ExternalReferenceDatabases.Find(exportExternalID);
 				if (item2 != null && !item2.SettingItem.BasePoint.IsEmpty())
 				{
 					empty = item2.SettingItem.BasePoint;
 				}
-				DbEntities dbEntities = dictionary[num14];
+				DbEntities dbEntities = dictionary[exportExternalID];
 				using (List<uint>.Enumerator enumerator3 = this.CreateExportOrder(dbEntities).GetEnumerator())
 				{
 					while (enumerator3.MoveNext())
 					{
-						uint num15 = enumerator3.Current;
-						DbEntity dbEntity2 = dbEntities[num15];
+						uint entityID = enumerator3.Current;
+						DbEntity dbEntity2 = dbEntities[entityID];
 						if (Application.ProgressBar.PerformStep())
 						{
 							canceled = true;
@@ -1021,7 +1021,7 @@ namespace ValleLia.Commands.RebroLink
 						RevitElement revitElement = revitExportContents.AddElement(dbEntity2, box);
 						// Only elements from external references are moved by their reference base
 						// point; the main drawing, key 0, is never moved.
-						if (revitElement != null && num14 != 0u && !empty.IsEmpty())
+						if (revitElement != null && exportExternalID != 0u && !empty.IsEmpty())
 						{
 							revitElement.Move(empty);
 						}
@@ -1063,10 +1063,10 @@ namespace ValleLia.Commands.RebroLink
 			int value = 0;
 			string text = Application.Temporary.CreateFolder();
 			RevitExportFile revitExportFile = new RevitExportFile(text);
-			bool flag = false;
+			bool canceled = false;
 			// Nothing is written when the dialog is cancelled or collection is stopped, and the
 			// temporary folder is removed in every case.
-			if (CreateExportFile(revitExportFile, ref flag, ref value) && !flag)
+			if (CreateExportFile(revitExportFile, ref canceled, ref value) && !canceled)
 			{
 				revitExportFile.Save(filename, (uint)exportSettings.FileFormatVersion);
 				if (value == 0)
@@ -1105,17 +1105,17 @@ namespace ValleLia.Commands.RebroLink
 					// A port whose neighbour node has no ID, or whose neighbour is an ElRack joint
 					// that is not drawn, is linked through that node to the element beyond it, so
 					// the link skips the undrawn node.
-					bool flag = nodeOfPortNoSide.ID == 0u;
-					if (!flag)
+					bool linkBeyond = nodeOfPortNoSide.ID == 0u;
+					if (!linkBeyond)
 					{
 						FacilityEntity facilityEntity2 = FindEntity(ent.ExternalID, nodeOfPortNoSide.ID) as FacilityEntity;
 						if (facilityEntity2 != null)
 						{
-							flag = (flag || facilityEntity2.PartsID.IsElRackJointNoDrawSType());
+							linkBeyond = (linkBeyond || facilityEntity2.PartsID.IsElRackJointNoDrawSType());
 						}
 					}
 					ContainerNode containerNode2 = containerNode;
-					if (flag)
+					if (linkBeyond)
 					{
 						containerNode2 = nodeOfPortNoSide;
 						// Skipping through the node is only possible when it has exactly one
@@ -1181,17 +1181,17 @@ namespace ValleLia.Commands.RebroLink
 									continue;
 								}
 								List<ChainedItem> list = new List<ChainedItem>();
-								List<FacilityEntity> list2 = new List<FacilityEntity>();
-								int wedgeEntities = GetWedgeEntities(facilityEntity3, list, list2);
-								int num = -1;
+								List<FacilityEntity> wedgeEntityList = new List<FacilityEntity>();
+								int wedgeEntities = GetWedgeEntities(facilityEntity3, list, wedgeEntityList);
+								int wedgePortNo = -1;
 								for (int i = 0; i < wedgeEntities; i++)
 								{
-									if (list2[i] == facilityEntity)
+									if (wedgeEntityList[i] == facilityEntity)
 									{
-										nextPortNo = (short)num;
+										nextPortNo = (short)wedgePortNo;
 										break;
 									}
-									num--;
+									wedgePortNo--;
 								}
 								if (nextPortNo == 0)
 								{
