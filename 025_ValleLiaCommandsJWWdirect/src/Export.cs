@@ -326,9 +326,9 @@ namespace ValleLia.Commands.JWWdirect
 
 								int v = exportItem.Paint == ExportList.PaintFlag.PaintOnly ? 1 : 0;
 								export2DSettings.PaintOnly = v != 0;
-								PrimitiveList list2 = entity.GetExport2DPrimitiveList(viewport, export2DSettings, cuttingLayoutInfo);
-								if (list2 != null)
-									CreatePrimitive(jwwEntities, list2, layer);
+								PrimitiveList primitives = entity.GetExport2DPrimitiveList(viewport, export2DSettings, cuttingLayoutInfo);
+								if (primitives != null)
+									CreatePrimitive(jwwEntities, primitives, layer);
 							}
 						}
 						ValleLia.Application.ProgressBar.PerformStep();
@@ -385,9 +385,9 @@ namespace ValleLia.Commands.JWWdirect
 						export2DSettings.NonePaint = val != 0;
 						int v = exportItem.Paint == ExportList.PaintFlag.PaintOnly ? 1 : 0;
 						export2DSettings.PaintOnly = v != 0;
-						PrimitiveList list2 = entity.GetExport2DPrimitiveList(viewport, export2DSettings, cuttingLayoutInfo);
-						if (list2 != null)
-							CreatePrimitive(jwwEntities, list2, layer);
+						PrimitiveList primitives = entity.GetExport2DPrimitiveList(viewport, export2DSettings, cuttingLayoutInfo);
+						if (primitives != null)
+							CreatePrimitive(jwwEntities, primitives, layer);
 					}
 				}
 				ValleLia.Application.ProgressBar.PerformStep();
@@ -442,9 +442,9 @@ namespace ValleLia.Commands.JWWdirect
 									export2DSettings.NonePaint = v != 0;
 									int val = exportItem.Paint == ExportList.PaintFlag.PaintOnly ? 1 : 0;
 									export2DSettings.PaintOnly = val != 0;
-									PrimitiveList list2 = entity.GetExport2DPrimitiveList(layout, export2DSettings, cuttingLayoutInfo);
-									if (list2 != null)
-										CreatePrimitive(jwwEntities, list2, layer);
+									PrimitiveList primitives = entity.GetExport2DPrimitiveList(layout, export2DSettings, cuttingLayoutInfo);
+									if (primitives != null)
+										CreatePrimitive(jwwEntities, primitives, layer);
 								}
 							}
 							ValleLia.Application.ProgressBar.PerformStep();
@@ -462,10 +462,10 @@ namespace ValleLia.Commands.JWWdirect
 			patterns = Patterns;
 			export2DSettings.ExternalColorId = 0;
 			export2DSettings.ExternalBasePoint = Point.Empty;
-			ExportList list3 = GetEntityListForExport2D(null, export2DSettings.Paint);
+			ExportList exportList = GetEntityListForExport2D(null, export2DSettings.Paint);
 			AddViewFrameInExportLayers();
 
-			foreach (ExportList.Item exportItem in list3.Items)
+			foreach (ExportList.Item exportItem in exportList.Items)
 			{
 				DbEntity dbEntity = exportItem.Entity;
 
@@ -480,9 +480,9 @@ namespace ValleLia.Commands.JWWdirect
 						export2DSettings.NonePaint = val != 0;
 						int v = exportItem.Paint == ExportList.PaintFlag.PaintOnly ? 1 : 0;
 						export2DSettings.PaintOnly = v != 0;
-						PrimitiveList list4 = entity.GetExport2DPrimitiveList(layout, export2DSettings, cuttingLayoutInfo);
-						if (list4 != null)
-							CreatePrimitive(jwwEntities, list4, layer);
+						PrimitiveList layoutPrimitives = entity.GetExport2DPrimitiveList(layout, export2DSettings, cuttingLayoutInfo);
+						if (layoutPrimitives != null)
+							CreatePrimitive(jwwEntities, layoutPrimitives, layer);
 					}
 				}
 				else
@@ -495,7 +495,7 @@ namespace ValleLia.Commands.JWWdirect
 							uint layoutID = layout.ID;
 							if (viewport.LayoutID == layoutID)
 							{
-								PrimitiveList list5 = viewport.GetFramePrimitives();
+								PrimitiveList framePrimitives = viewport.GetFramePrimitives();
 								Layer viewLayer = new Layer();
 								viewLayer.ID = 0;
 								viewLayer.Name = "ビュー";
@@ -512,11 +512,11 @@ namespace ValleLia.Commands.JWWdirect
 
 								// Viewport frames are exploded against a very wide range, 1e7 /
 								// export scale, so no frame line is clipped.
-								double num = 10000000 / exportScale;
+								double rangeSize = 10000000 / exportScale;
 								Explode2DSettings setting = new Explode2DSettings();
 								setting.Range = export2DSettings.Range;
-								setting.Range.Width = num;
-								setting.Range.Height = num;
+								setting.Range.Width = rangeSize;
+								setting.Range.Height = rangeSize;
 
 								int v2 = exportItem.Paint == ExportList.PaintFlag.None ? 1 : 0;
 								setting.NonePaint = v2 != 0;
@@ -524,11 +524,11 @@ namespace ValleLia.Commands.JWWdirect
 								setting.PaintOnly = val2 != 0;
 								setting.NotExplodeMeasure = export2DSettings.NotExplodeMeasure;
 
-								foreach (Primitive primitive in list5)
+								foreach (Primitive primitive in framePrimitives)
 								{
-									PrimitiveList list6 = primitive.Explode2D(setting, layout, null);
-									if (list6 != null)
-										CreatePrimitive(jwwEntities, list6, viewLayer);
+									PrimitiveList explodedPrimitives = primitive.Explode2D(setting, layout, null);
+									if (explodedPrimitives != null)
+										CreatePrimitive(jwwEntities, explodedPrimitives, viewLayer);
 								}
 							}
 						}
@@ -748,12 +748,12 @@ namespace ValleLia.Commands.JWWdirect
 						paintColor = Colors[layerColor].Color;
 					}
 				}
-				double num10 = (255 - paintColor.R) * 0.8;
-				double num11 = (255 - paintColor.G) * 0.8;
-				double num12 = (255 - paintColor.B) * 0.8;
-				byte b4 = (byte)(paintColor.R + (uint)(num10 + 0.5));
-				byte b5 = (byte)(paintColor.G + (uint)(num11 + 0.5));
-				byte b6 = (byte)(paintColor.B + (uint)(num12 + 0.5));
+				double redLift = (255 - paintColor.R) * 0.8;
+				double greenLift = (255 - paintColor.G) * 0.8;
+				double blueLift = (255 - paintColor.B) * 0.8;
+				byte b4 = (byte)(paintColor.R + (uint)(redLift + 0.5));
+				byte b5 = (byte)(paintColor.G + (uint)(greenLift + 0.5));
+				byte b6 = (byte)(paintColor.B + (uint)(blueLift + 0.5));
 				color = b4 + 256 * b5 + 65536 * b6;
 				penColor = 10;
 			}
@@ -968,13 +968,13 @@ namespace ValleLia.Commands.JWWdirect
 			else
 			{
 				jWWArc.StartAngle = JWWEllipseArcAngle(ellipse, ellipseArc.Shape.StartAngle);
-				double num4 = JWWEllipseArcAngle(ellipse, ellipseArc.Shape.StartAngle + ellipseArc.Shape.SweepAngle);
-				jWWArc.SweepAngle = GetSweepAngle(jWWArc.StartAngle, num4);
+				double endAngle = JWWEllipseArcAngle(ellipse, ellipseArc.Shape.StartAngle + ellipseArc.Shape.SweepAngle);
+				jWWArc.SweepAngle = GetSweepAngle(jWWArc.StartAngle, endAngle);
 				// For a mirrored arc (normal Z not positive) the direction is reversed: the start
 				// is measured from the end point, so the arc covers the same span drawn the other
 				// way.
 				if (!(ellipseArc.Shape.Normal.Z > 0.0))
-					jWWArc.StartAngle = Angle.ToRadian(360.0) - num4;
+					jWWArc.StartAngle = Angle.ToRadian(360.0) - endAngle;
 				jWWArc.CircleFlag = 0;
 			}
 			jWWArc.obliqueAngle = Angle.ToRadian(ellipseArc.Shape.Vector.AngleXY());
@@ -1250,9 +1250,9 @@ namespace ValleLia.Commands.JWWdirect
 			circle.Radius = ellipse.XRadius;
 
 			Point p = ellipse.Center + ellipse.Vector;
-			double num = ValleLia.Math.Line.Distance(ellipse.Center, p, point);
+			double axisDistance = ValleLia.Math.Line.Distance(ellipse.Center, p, point);
 
-			double num2 = ellipse.XRadius / ellipse.YRadius * num;
+			double circleDistance = ellipse.XRadius / ellipse.YRadius * axisDistance;
 
 			Point p2 = ellipse.Center + ellipse.Vector;
 			Point project = ValleLia.Math.Line.Project(ellipse.Center, p2, point);
@@ -1265,7 +1265,7 @@ namespace ValleLia.Commands.JWWdirect
 			else
 			{
 				Point vector = point - project;
-				vector = vector.UnitVector() * (num2 - num);
+				vector = vector.UnitVector() * (circleDistance - axisDistance);
 				point2 = point + vector;
 			}
 			double result = ValleLia.Math.Angle.ToRadian(ValleLia.Math.Angle.Revise360(circle.GetAngle(point2)));
@@ -1384,21 +1384,21 @@ namespace ValleLia.Commands.JWWdirect
 				rGB += color.B * 65536;
 				// Colours 101 to 116 are searched first, so a colour that is already in the table
 				// is reused before a new user slot is used.
-				int num = 101;
-				while (num <= 116 && jss.PrintColors[num].PenColor != rGB)
-					num++;
+				int printColorIndex = 101;
+				while (printColorIndex <= 116 && jss.PrintColors[printColorIndex].PenColor != rGB)
+					printColorIndex++;
 
-				if (num <= 116)
+				if (printColorIndex <= 116)
 				{
-					colorID2 = num;
+					colorID2 = printColorIndex;
 				}
 				else if (userColorID <= 356)
 				{
 					colorID2 = userColorID;
 					jss.DisplayColors[userColorID].PenColor = rGB;
 					jss.PrintColors[userColorID].PenColor = rGB;
-					int num2 = userColorID - 100;
-					jss.UDColorNames[num2] = "Color_" + (userColorID - 100);
+					int nameIndex = userColorID - 100;
+					jss.UDColorNames[nameIndex] = "Color_" + (userColorID - 100);
 					userColorID++;
 				}
 				else
@@ -1426,12 +1426,12 @@ namespace ValleLia.Commands.JWWdirect
 				lineWidth = 1;
 			// The width in mm is rounded to two places and multiplied by 100. For example 0.35
 			// becomes 35. A zero or negative result is raised to 1.
-			int num = (int)(System.Math.Round((double)Widths[(int)lineWidth].Width, 2) * 100);
-			if (num > 0)
-				num = num;
+			int jwwWidth = (int)(System.Math.Round((double)Widths[(int)lineWidth].Width, 2) * 100);
+			if (jwwWidth > 0)
+				jwwWidth = jwwWidth;
 			else
-				num = 1;
-			return num;
+				jwwWidth = 1;
+			return jwwWidth;
 		}
 
 		private int ConvertPattern(short patternNo, Layer layer)
@@ -1514,14 +1514,14 @@ namespace ValleLia.Commands.JWWdirect
 										jss.PatternParameters[userPatternID - 30].UDLTypeName = type;
 
 										int segment = pattern.Length;
-										double num = 0;
-										for (int num3 = 0; num3 < segment; ++num3)
+										double pitchSum = 0;
+										for (int pitchIndex = 0; pitchIndex < segment; ++pitchIndex)
 										{
-											double number = pattern[num3];
-											jss.PatternParameters[userPatternID - 30].UDLTypePitchs[num3 + 1] = number;
-											num += pattern[num3];
+											double number = pattern[pitchIndex];
+											jss.PatternParameters[userPatternID - 30].UDLTypePitchs[pitchIndex + 1] = number;
+											pitchSum += pattern[pitchIndex];
 										}
-										int i = (int)Calc.Round(num, 0);
+										int i = (int)Calc.Round(pitchSum, 0);
 										// Patterns with only two pitches are written twice into
 										// slots 3 and 4, giving four segments. The print pitch and
 										// the unit valvavan count are scaled to 8 so the repeat stays
@@ -1577,17 +1577,17 @@ namespace ValleLia.Commands.JWWdirect
 
 			LayerComparer comparer = null;
 			var dictionary2 = new Dictionary<string, Layer>();
-			var list1 = new List<Layer>();
+			var sortedLayers = new List<Layer>();
 			foreach (Layer layer in Layers.LayerCollection)
-				list1.Add(layer);
+				sortedLayers.Add(layer);
 
 			comparer = GetLayerComparer((int)LayerItemType.Type.use);
 			if (comparer != null)
-				list1.Sort(comparer);
+				sortedLayers.Sort(comparer);
 
 			UInt32Counter entityCountEveryLayer = GetEntityCountEveryLayer();
-			int num = 0;
-			foreach (Layer layer2 in list1)
+			int usedLayerCount = 0;
+			foreach (Layer layer2 in sortedLayers)
 			{
 				if (entityCountEveryLayer.GetCount(layer2.ID) > 0)
 				{
@@ -1600,7 +1600,7 @@ namespace ValleLia.Commands.JWWdirect
 						dictionary1.Add(str2, str3);
 					}
 
-					++num;
+					++usedLayerCount;
 				}
 			}
 
@@ -1614,11 +1614,11 @@ namespace ValleLia.Commands.JWWdirect
 			{
 				Layers layers = externalItem.Database.Layers;
 				UInt32Counter entityCountEveryLayer2 = GetModelEntityCountEveryLayer(externalItem.Database);
-				list1.Clear();
+				sortedLayers.Clear();
 				foreach (Layer layer in layers.LayerCollection)
 				{
 					if (entityCountEveryLayer2.GetCount(layer.ID) > 0)
-						list1.Add(layer);
+						sortedLayers.Add(layer);
 				}
 
 				if (comparer != null)
@@ -1627,10 +1627,10 @@ namespace ValleLia.Commands.JWWdirect
 					DbEntities entities = externalItem.Database.FindEntities(typeof(Purpose));
 					comparer.PurposeCategories = GetPurposeCategories(entities);
 					comparer.PurposeOrder = GetPurposeOrders(externalItem.Database.DocumentSettings, entities);
-					list1.Sort(comparer);
+					sortedLayers.Sort(comparer);
 				}
 
-				foreach (Layer layer2 in list1)
+				foreach (Layer layer2 in sortedLayers)
 				{
 					if (entityCountEveryLayer2.GetCount(layer2.ID) > 0)
 					{
@@ -1643,7 +1643,7 @@ namespace ValleLia.Commands.JWWdirect
 							dictionary1.Add(str2, str3);
 						}
 
-						++num;
+						++usedLayerCount;
 					}
 				}
 
@@ -1659,11 +1659,11 @@ namespace ValleLia.Commands.JWWdirect
 				var name = Path.GetFileName(FrameExternalReferenceSetting.FileName);
 				Layers layers = FrameExternalReferenceDatabase.Layers;
 				UInt32Counter entityCountEveryLayer2 = GetPaperEntityCountEveryLayer(FrameExternalReferenceDatabase);
-				list1.Clear();
+				sortedLayers.Clear();
 				foreach (Layer layer in layers.LayerCollection)
 				{
 					if (entityCountEveryLayer2.GetCount(layer.ID) > 0)
-						list1.Add(layer);
+						sortedLayers.Add(layer);
 				}
 
 				if (comparer != null)
@@ -1672,10 +1672,10 @@ namespace ValleLia.Commands.JWWdirect
 					DbEntities entities = FrameExternalReferenceDatabase.FindEntities(typeof(Purpose));
 					comparer.PurposeCategories = GetPurposeCategories(entities);
 					comparer.PurposeOrder = GetPurposeOrders(FrameExternalReferenceDatabase.DocumentSettings, entities);
-					list1.Sort(comparer);
+					sortedLayers.Sort(comparer);
 				}
 
-				foreach (Layer layer2 in list1)
+				foreach (Layer layer2 in sortedLayers)
 				{
 					if (entityCountEveryLayer2.GetCount(layer2.ID) > 0)
 					{
@@ -1962,29 +1962,29 @@ namespace ValleLia.Commands.JWWdirect
 			int count = drawingData.LineWidths.Count;
 			Setting setting = text.Setting;
 			double multiple = exportScale;
-			double num = (setting.LineSpace * multiple + setting.Size) * count - setting.LineSpace * multiple;
-			double num2 = drawingData.CharacterHeight / 1000.0;
-			double num3 = drawingData.Range.Height * num2;
+			double linesExtent = (setting.LineSpace * multiple + setting.Size) * count - setting.LineSpace * multiple;
+			double charScale = drawingData.CharacterHeight / 1000.0;
+			double textExtent = drawingData.Range.Height * charScale;
 			Point point = text.BasePoint + text.Offset;
 
 			if (setting.Position == Alignment.LeftBottom)
-				result = point + text.Vector * (num - setting.Size);
+				result = point + text.Vector * (linesExtent - setting.Size);
 			else if (setting.Position == Alignment.Bottom)
-				result = point + text.Vector * (num * 0.5 - setting.Size);
+				result = point + text.Vector * (linesExtent * 0.5 - setting.Size);
 			else if (setting.Position == Alignment.RightBottom)
 				result = point - text.Vector * setting.Size;
 			else if (setting.Position == Alignment.Left)
-				result = point + text.Vector * (num - setting.Size) - text.YVector * num3 / 2.0;
+				result = point + text.Vector * (linesExtent - setting.Size) - text.YVector * textExtent / 2.0;
 			else if (setting.Position == Alignment.Center)
-				result = point + text.Vector * (num * 0.5 - setting.Size) - text.YVector * num3 / 2.0;
+				result = point + text.Vector * (linesExtent * 0.5 - setting.Size) - text.YVector * textExtent / 2.0;
 			else if (setting.Position == Alignment.Right)
-				result = point - text.Vector * setting.Size - text.YVector * num3 / 2.0;
+				result = point - text.Vector * setting.Size - text.YVector * textExtent / 2.0;
 			else if (setting.Position == Alignment.LeftTop)
-				result = point + text.Vector * (num - setting.Size) - text.YVector * num3;
+				result = point + text.Vector * (linesExtent - setting.Size) - text.YVector * textExtent;
 			else if (setting.Position == Alignment.Top)
-				result = point + text.Vector * (num * 0.5 - setting.Size) - text.YVector * num3;
+				result = point + text.Vector * (linesExtent * 0.5 - setting.Size) - text.YVector * textExtent;
 			else if (setting.Position == Alignment.RightTop)
-				result = point - text.Vector * setting.Size - text.YVector * num3;
+				result = point - text.Vector * setting.Size - text.YVector * textExtent;
 
 			return result;
 		}
@@ -1996,29 +1996,29 @@ namespace ValleLia.Commands.JWWdirect
 			int count = drawingData.LineWidths.Count;
 			Setting setting = text.Setting;
 			double multiple = exportScale;
-			double num = (setting.LineSpace * multiple + setting.Size) * count - setting.LineSpace * multiple;
-			double num2 = drawingData.CharacterWidth / 1000.0;
-			double num3 = drawingData.Range.Width * num2;
+			double linesExtent = (setting.LineSpace * multiple + setting.Size) * count - setting.LineSpace * multiple;
+			double charScale = drawingData.CharacterWidth / 1000.0;
+			double textExtent = drawingData.Range.Width * charScale;
 			Point point = text.BasePoint + text.Offset;
 
 			if (setting.Position == Alignment.LeftBottom)
-				result = point + text.YVector * (num - setting.Size);
+				result = point + text.YVector * (linesExtent - setting.Size);
 			else if (setting.Position == Alignment.Bottom)
-				result = point + text.YVector * (num - setting.Size) - text.Vector * num3 / 2.0;
+				result = point + text.YVector * (linesExtent - setting.Size) - text.Vector * textExtent / 2.0;
 			else if (setting.Position == Alignment.RightBottom)
-				result = point + text.YVector * (num - setting.Size) - text.Vector * num3;
+				result = point + text.YVector * (linesExtent - setting.Size) - text.Vector * textExtent;
 			else if (setting.Position == Alignment.Left)
-				result = point + text.YVector * (num * 0.5 - setting.Size);
+				result = point + text.YVector * (linesExtent * 0.5 - setting.Size);
 			else if (setting.Position == Alignment.Center)
-				result = point + text.YVector * (num * 0.5 - setting.Size) - text.Vector * num3 / 2.0;
+				result = point + text.YVector * (linesExtent * 0.5 - setting.Size) - text.Vector * textExtent / 2.0;
 			else if (setting.Position == Alignment.Right)
-				result = point + text.YVector * (num * 0.5 - setting.Size) - text.Vector * num3;
+				result = point + text.YVector * (linesExtent * 0.5 - setting.Size) - text.Vector * textExtent;
 			else if (setting.Position == Alignment.LeftTop)
 				result = point - text.YVector * setting.Size;
 			else if (setting.Position == Alignment.Top)
-				result = point - text.YVector * setting.Size - text.Vector * num3 / 2.0;
+				result = point - text.YVector * setting.Size - text.Vector * textExtent / 2.0;
 			else if (setting.Position == Alignment.RightTop)
-				result = point - text.YVector * setting.Size - text.Vector * num3;
+				result = point - text.YVector * setting.Size - text.Vector * textExtent;
 
 			return result;
 		}
@@ -2026,20 +2026,20 @@ namespace ValleLia.Commands.JWWdirect
 		private double StringLength(string str)
 		{
 			double result = 0.0;
-			int num = 0;
+			int charIndex = 0;
 			if (0 < str.Length)
 			{
 				do
 				{
 					// Characters whose high byte is zero count as half width and all others as
 					// full width. For example "Aあ" gives 1.5.
-					if ((ushort)(str[num] & '\uff00') == 0)
+					if ((ushort)(str[charIndex] & '\uff00') == 0)
 						result += 0.5;
 					else
 						result += 1.0;
-					++num;
+					++charIndex;
 				}
-				while (num < str.Length);
+				while (charIndex < str.Length);
 			}
 			return result;
 		}
