@@ -253,7 +253,7 @@ namespace ValleLia.Commands.Facility
             ContainerNode node;
             ContainerNode node2;
             RouteEdgeItem item;
-            int num;
+            int branchIndex;
             bool ret = false;
             list = this.GetNodeList(false, routenode);
             new ContainerNode();
@@ -293,15 +293,15 @@ namespace ValleLia.Commands.Facility
                 }
                 if (node2.BranchNodeCount > 0)
                 {
-                    num = 0;
-                    while (num < node2.BranchNodeCount)
+                    branchIndex = 0;
+                    while (branchIndex < node2.BranchNodeCount)
                     {
-                        if (node2.get_Branch(num).Movement.IsJunction())
+                        if (node2.get_Branch(branchIndex).Movement.IsJunction())
                         {
                             GC.KeepAlive(this);
                             return false;
                         }
-                        num++;
+                        branchIndex++;
                     }
                 }
                 item = new RouteEdgeItem();
@@ -316,9 +316,9 @@ namespace ValleLia.Commands.Facility
                 {
                     dicRouteEdgeItem.Clear();
                 }
-                uint num2 = item.Node.ID;
-                key = num2;
-                dicRouteEdgeItem.Add(num2, item);
+                uint nodeID = item.Node.ID;
+                key = nodeID;
+                dicRouteEdgeItem.Add(nodeID, item);
             }
             GC.KeepAlive(this);
             return ret;
@@ -345,37 +345,37 @@ namespace ValleLia.Commands.Facility
         }
         private int GetNearCount(PointArray passPoints, Point point)
         {
-            int num;
-            double num2;
-            int num3;
-            double num4;
+            int pointIndex;
+            double distance;
+            int nearestNo;
+            double nearestDistance;
             Point point2;
             if ((passPoints != null) && (passPoints.Count >= 2))
             {
                 // GetNearCount returns 1 when the first pass point is nearest to the pick and 2
                 // when any later point is nearer; 0 means fewer than two points were given.
                 Point point3 = passPoints[0] - point;
-                num4 = point3.LengthXY();
-                num3 = 1;
-                num = 1;
-                while (num < passPoints.Count)
+                nearestDistance = point3.LengthXY();
+                nearestNo = 1;
+                pointIndex = 1;
+                while (pointIndex < passPoints.Count)
                 {
-                    point2 = passPoints[num] - point;
-                    num2 = point2.LengthXY();
+                    point2 = passPoints[pointIndex] - point;
+                    distance = point2.LengthXY();
                     // A strict comparison keeps the earlier point on a tie, so equal distances to
                     // both ends resolve to 1 (the start end).
-                    if (num4 > num2)
+                    if (nearestDistance > distance)
                     {
                         // The result is index + 1, so for a two-point pass list the values are 1
                         // for the start and 2 for the end; with more points any later index yields
                         // a value above 2, which callers treat like 1.
-                        num3 = num + 1;
-                        num4 = num2;
+                        nearestNo = pointIndex + 1;
+                        nearestDistance = distance;
                     }
-                    num++;
+                    pointIndex++;
                 }
                 GC.KeepAlive(this);
-                return num3;
+                return nearestNo;
             }
             GC.KeepAlive(this);
             return 0;
@@ -419,11 +419,11 @@ namespace ValleLia.Commands.Facility
                         List<uint> singleLineIDs = ((SingleLine)entity.Entity).GetSingleLineIDs(entity.Viewport.ID);
                         if (singleLineIDs != null)
                         {
-                            foreach (uint num in singleLineIDs)
+                            foreach (uint lineID in singleLineIDs)
                             {
-                                if (!this.entities.Contains(num))
+                                if (!this.entities.Contains(lineID))
                                 {
-                                    DbEntity ent = base.FindEntity(num);
+                                    DbEntity ent = base.FindEntity(lineID);
                                     if (ent != null)
                                     {
                                         this.entities.Add(ent);
@@ -446,10 +446,10 @@ namespace ValleLia.Commands.Facility
         {
             PointArray passPoint;
             RouteEdgeItem item;
-            int num;
-            short num2 = 0;
+            int pointIndex;
+            short endNo = 0;
             Point point = new Point();
-            if (node.Movement.IsRoute() && node.IsEdgeRouteNode(ref num2))
+            if (node.Movement.IsRoute() && node.IsEdgeRouteNode(ref endNo))
             {
                 passPoint = node.Movement.GetPassPoint();
                 // Pass points are converted to paper space so they can be compared with the
@@ -457,19 +457,19 @@ namespace ValleLia.Commands.Facility
                 // units.
                 if (selectEntity[0].Viewport != null)
                 {
-                    num = 0;
-                    while (num < passPoint.Count)
+                    pointIndex = 0;
+                    while (pointIndex < passPoint.Count)
                     {
-                        Point point2 = passPoint[num];
+                        Point point2 = passPoint[pointIndex];
                         Point point3 = selectEntity[0].Viewport.PointToPaper(point2);
-                        passPoint[num] = point3;
-                        num++;
+                        passPoint[pointIndex] = point3;
+                        pointIndex++;
                     }
                 }
                 // A nonzero end number from IsEdgeRouteNode fixes the end outright; only 0 falls
                 // back to the nearest-to-pick test in paper coordinates.
-                int nearCount = num2;
-                if (num2 == 0)
+                int nearCount = endNo;
+                if (endNo == 0)
                 {
                     nearCount = this.GetNearCount(passPoint, basePaperPoint);
                 }
@@ -477,12 +477,12 @@ namespace ValleLia.Commands.Facility
                 // pass list, selects the first.
                 if (nearCount == 2)
                 {
-                    num2 = 2;
+                    endNo = 2;
                     point = passPoint[passPoint.Count - 1];
                 }
                 else
                 {
-                    num2 = 1;
+                    endNo = 1;
                     point = passPoint[0];
                 }
                 if (dicRouteEdgeItem.ContainsKey(node.ID))
@@ -495,7 +495,7 @@ namespace ValleLia.Commands.Facility
                 // PaperPoint's setter converts back to model space through the item viewport, so
                 // Point ends up in model coordinates.
                 item.PaperPoint = point;
-                item.No = num2;
+                item.No = endNo;
                 item.IsVertical = this.IsOnVerticalRoute(node);
                 dicRouteEdgeItem.Add(node.ID, item);
             }
@@ -507,7 +507,7 @@ namespace ValleLia.Commands.Facility
         {
             new List<ContainerNode>();
             List<ContainerNode> nodes = new List<ContainerNode>();
-            List<ContainerNode> list2 = this.GetNodeList(false, dicRouteEdgeItem[key].Node);
+            List<ContainerNode> runNodes = this.GetNodeList(false, dicRouteEdgeItem[key].Node);
             foreach (ContainerNode node in nodeList)
             {
                 nodes.Add(node);
@@ -515,17 +515,17 @@ namespace ValleLia.Commands.Facility
             // The two node lists are aligned so they run the same direction before nodes are
             // compared; each branch reverses whichever list must be flipped so the shared end
             // lines up.
-            if (object.ReferenceEquals(list2[0], nodes[nodes.Count - 1]))
+            if (object.ReferenceEquals(runNodes[0], nodes[nodes.Count - 1]))
             {
                 nodes.Reverse();
             }
-            else if (object.ReferenceEquals(list2[list2.Count - 1], nodes[0]))
+            else if (object.ReferenceEquals(runNodes[runNodes.Count - 1], nodes[0]))
             {
-                list2.Reverse();
+                runNodes.Reverse();
             }
-            else if (object.ReferenceEquals(list2[list2.Count - 1], nodes[nodes.Count - 1]))
+            else if (object.ReferenceEquals(runNodes[runNodes.Count - 1], nodes[nodes.Count - 1]))
             {
-                list2.Reverse();
+                runNodes.Reverse();
                 nodes.Reverse();
             }
             RouteEdgeItem item = new RouteEdgeItem();
@@ -535,9 +535,9 @@ namespace ValleLia.Commands.Facility
             if (index < nodes.Count)
             {
                 bool found = true;
-                // This loop advances index until it passes list2.Count; if the walk runs off the
+                // This loop advances index until it passes runNodes.Count; if the walk runs off the
                 // end of nodes, no replacement node is found and found is false.
-                while ((index == 0) || (index < list2.Count))
+                while ((index == 0) || (index < runNodes.Count))
                 {
                     index++;
                     if (index >= nodes.Count)
@@ -549,17 +549,17 @@ namespace ValleLia.Commands.Facility
                 if (found)
                 {
                     ContainerNode node3 = nodes[index];
-                    int num2 = index - 1;
-                    node2 = nodes[num2];
+                    int previousIndex = index - 1;
+                    node2 = nodes[previousIndex];
                     // When the node at index is not a route, the route beside the previous node is
                     // used instead, and node2 becomes the node on its side.
                     if (!nodes[index].Movement.IsRoute())
                     {
-                        node3 = nodes[num2].GetRouteNodeOfNodeSide(nodes[num2]);
+                        node3 = nodes[previousIndex].GetRouteNodeOfNodeSide(nodes[previousIndex]);
                         node2 = node3.GetNodeOfNodeSide(nodes[index]);
                     }
                     item.Node = node3;
-                    list2.Remove(nodes[num2]);
+                    runNodes.Remove(nodes[previousIndex]);
                     Line line = node3.Movement.GetLine();
                     if (!line.IsEmpty)
                     {
@@ -580,7 +580,7 @@ namespace ValleLia.Commands.Facility
             }
             // Nodes of the old vertical run are removed, and the dictionary is rekeyed to the
             // replacement route so later steps use its ID.
-            container.RemoveNodeOfList(node2, list2);
+            container.RemoveNodeOfList(node2, runNodes);
             dicRouteEdgeItem.Remove(key);
             uint id = item.Node.ID;
             key = id;
@@ -638,14 +638,14 @@ namespace ValleLia.Commands.Facility
             Point point;
             FacilityEntity outpipe;
             DbEntity entity2;
-            double num2;
-            int num3;
+            double topHeight;
+            int entityIndex;
             List<ContainerNode> list;
-            double num4;
-            bool flag3;
-            uint num5;
-            double num7;
-            double num8;
+            double floorLevel;
+            bool allHaveDestination;
+            uint connectID;
+            double bestDistance;
+            double distance;
             DbEntities entities;
             CreateContainerArg arg = null;
             List<uint> insullids;
@@ -654,17 +654,17 @@ namespace ValleLia.Commands.Facility
             Point point4;
             Point point5;
             Point point6;
-            bool flag5 = false;
+            bool addRoute = false;
             ContainerNode node3 = null;
             entities = new DbEntities();
             list = new List<ContainerNode>();
-            flag3 = true;
-            num3 = -1;
-            // num3 counts entities in the same order SetStartUpEntities filled
-            // selectPaperPointArr, so selectPaperPointArr[num3] is the pick point for this entity.
+            allHaveDestination = true;
+            entityIndex = -1;
+            // entityIndex counts entities in the same order SetStartUpEntities filled
+            // selectPaperPointArr, so selectPaperPointArr[entityIndex] is the pick point for this entity.
             foreach (DbEntity item2 in this.entities.Values)
             {
-                num3++;
+                entityIndex++;
                 outpipe = (FacilityEntity)item2;
                 container = null;
                 selectNode = null;
@@ -708,17 +708,17 @@ namespace ValleLia.Commands.Facility
                     {
                         foreach (ContainerNode node2 in list)
                         {
-                            point3 = this.selectPaperPointArr[num3];
+                            point3 = this.selectPaperPointArr[entityIndex];
                             this.SetRouteEdgeParameter(node2, point3, ref dicRouteEdgeItem);
                         }
                         if (dicRouteEdgeItem.Count == 0)
                         {
                             continue;
                         }
-                        num7 = -1.0;
-                        foreach (uint num10 in dicRouteEdgeItem.Keys)
+                        bestDistance = -1.0;
+                        foreach (uint edgeID in dicRouteEdgeItem.Keys)
                         {
-                            point4 = dicRouteEdgeItem[num10].Point;
+                            point4 = dicRouteEdgeItem[edgeID].Point;
                             // The candidate end is projected onto the horizontal plane through the
                             // pipe base point before conversion, so only plan distance to the pick
                             // decides the end.
@@ -728,30 +728,30 @@ namespace ValleLia.Commands.Facility
                                 point = Plane.Project(outpipe.BasePoint, point5, point4);
                                 point4 = this.viewport.PointToPaper(point);
                             }
-                            point6 = this.selectPaperPointArr[num3];
-                            num8 = point6.DistanceXY(point4);
-                            // The first candidate always seeds the best distance, because num7
+                            point6 = this.selectPaperPointArr[entityIndex];
+                            distance = point6.DistanceXY(point4);
+                            // The first candidate always seeds the best distance, because bestDistance
                             // starts at -1; after that, a strictly closer end replaces it.
-                            if ((standupPoints.Count == 0) || (num8 < num7))
+                            if ((standupPoints.Count == 0) || (distance < bestDistance))
                             {
                                 if (standupPoints.Count > 0)
                                 {
                                     standupPoints.Clear();
                                 }
-                                num7 = num8;
-                                key = num10;
-                                point = dicRouteEdgeItem[num10].Point;
+                                bestDistance = distance;
+                                key = edgeID;
+                                point = dicRouteEdgeItem[edgeID].Point;
                                 standupPoints.Add(point);
                             }
                         }
                         // Only one non-selected entry is removed, with a break straight after,
                         // because removing while enumerating would make the enumerator fail on its
                         // next step.
-                        foreach (uint num11 in dicRouteEdgeItem.Keys)
+                        foreach (uint otherID in dicRouteEdgeItem.Keys)
                         {
-                            if (num11 != key)
+                            if (otherID != key)
                             {
-                                dicRouteEdgeItem.Remove(num11);
+                                dicRouteEdgeItem.Remove(otherID);
                                 break;
                             }
                         }
@@ -768,23 +768,23 @@ namespace ValleLia.Commands.Facility
                     ent = (FacilityEntity)base.FindEntity(key);
                     if (ent != null)
                     {
-                        num2 = 0.0;
+                        topHeight = 0.0;
                         // An empty destination height counts as 0, so the riser top is the floor
                         // level alone.
                         if (!string.IsNullOrEmpty(this.panel.DestinationHeight))
                         {
-                            num2 = Convert.ToDouble(this.panel.DestinationHeight);
+                            topHeight = Convert.ToDouble(this.panel.DestinationHeight);
                         }
-                        num4 = 0.0;
+                        floorLevel = 0.0;
                         // The floor level of the pipe's base floor is added, making the height
                         // absolute; for example a height of 1200 on a floor at 3000 gives a riser
                         // top at Z 4200.
-                        base.FloorHeightSetting.GetFloorLevel(ent.BaseFloorName, ref num4);
-                        num2 += num4;
+                        base.FloorHeightSetting.GetFloorLevel(ent.BaseFloorName, ref floorLevel);
+                        topHeight += floorLevel;
                         point = standupPoints[0];
                         // The top point keeps the X and Y of the base point and changes only Z, so
                         // the riser is vertical.
-                        Point point2 = Point.ZVector * (num2 - point.Z);
+                        Point point2 = Point.ZVector * (topHeight - point.Z);
                         point = standupPoints[0];
                         Point point7 = point + point2;
                         standupPoints.Add(point7);
@@ -802,28 +802,28 @@ namespace ValleLia.Commands.Facility
                         container.CommonAttribute.BaseFloorName = ent.BaseFloorName;
                         container.CommandName = "Cmd.Facility.BranchPointCreate";
                         arg = new CreateContainerArg();
-                        // flag3 stays true only while every pipe so far had a usable destination;
+                        // allHaveDestination stays true only while every pipe so far had a usable destination;
                         // one failure keeps it false for the rest of the run.
-                        if (this.GetCreateContainerArg(ref arg, ent) && flag3)
+                        if (this.GetCreateContainerArg(ref arg, ent) && allHaveDestination)
                         {
-                            flag3 = true;
+                            allHaveDestination = true;
                         }
                         else
                         {
-                            flag3 = false;
+                            allHaveDestination = false;
                         }
                         insullids = new List<uint>();
-                        num5 = key;
+                        connectID = key;
                         short no = dicRouteEdgeItem[key].No;
                         node3 = null;
                         retpipeids = new List<uint>();
-                        container.CreateContainer(arg, standupPoints, ref num5, ref no, 0, 0, insullids, ref node3, ref flag5, retpipeids);
+                        container.CreateContainer(arg, standupPoints, ref connectID, ref no, 0, 0, insullids, ref node3, ref addRoute, retpipeids);
                     }
                 }
             }
             // If any pipe lacked a destination, all pending updates are cancelled and the
             // missing-destination error is shown.
-            if (!flag3)
+            if (!allHaveDestination)
             {
                 base.CancelUpdateEntities();
                 Application.Message.Error(this.noDestinationErrorMessage);
