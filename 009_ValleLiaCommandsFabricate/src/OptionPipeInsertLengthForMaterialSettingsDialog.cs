@@ -394,7 +394,7 @@ namespace ValleLia.Commands.Fabricate
 		{
 			// Set only after every step succeeds; if any step throws, the finally block disposes
 			// the form before the exception leaves the constructor.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
@@ -426,11 +426,11 @@ namespace ValleLia.Commands.Fabricate
 				// Stored after SetPartsTree; OnShown uses it to scroll the restored tree, then
 				// clears it.
 				treeViewPipeTopNodePath = topnodePath;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -773,35 +773,35 @@ namespace ValleLia.Commands.Fabricate
 				{
 					continue;
 				}
-				bool flag = false;
+				bool makesNode = false;
 				if (item.Count > 0)
 				{
 					// levels holds the depths at which folders get nodes, as cumulative sums. For
 					// example {1,2} makes nodes at depth 1 and 3. A folder at any other depth is
 					// flattened: its name is prefixed to its children's text through topname.
-					int num = levels.Length;
-					if ((num != 1 || levels[0] != 0) )
+					int levelCount = levels.Length;
+					if ((levelCount != 1 || levels[0] != 0) )
 					{
 						int i = 0;
-						int num2 = 0;
-						for (; num2 < num && levels[num2] != 0; num2++)
+						int levelIndex = 0;
+						for (; levelIndex < levelCount && levels[levelIndex] != 0; levelIndex++)
 						{
-							i += levels[num2];
+							i += levels[levelIndex];
 							if (i == level)
 							{
-								flag = true;
+								makesNode = true;
 								break;
 							}
 						}
 					}
 					else
 					{
-						flag = true;
+						makesNode = true;
 					}
 				}
 				else
 				{
-					flag = true;
+					makesNode = true;
 				}
 				TreeNodeCollection treeNodeCollection = nodes;
 				string text = item.Name;
@@ -811,7 +811,7 @@ namespace ValleLia.Commands.Fabricate
 					// to empty once a real node is made, so the prefix never carries past it.
 					text = topname + " " + text;
 				}
-				if (flag)
+				if (makesNode)
 				{
 					TreeNode treeNode = new TreeNode();
 					string name3 = item.Name;
@@ -941,9 +941,9 @@ namespace ValleLia.Commands.Fabricate
 										}
 										continue;
 									}
-									List<double> list2 = new List<double>();
-									list2.Add(key2);
-									dictionary[item] = list2;
+									List<double> newSizes = new List<double>();
+									newSizes.Add(key2);
+									dictionary[item] = newSizes;
 								}
 							}
 						}
@@ -969,21 +969,21 @@ namespace ValleLia.Commands.Fabricate
 							}
 							foreach (string key3 in dictionary.Keys)
 							{
-								List<double> list3 = dictionary[key3];
-								for (int i = 0; i < list3.Count; i++)
+								List<double> sizes = dictionary[key3];
+								for (int i = 0; i < sizes.Count; i++)
 								{
-									double num = list3[i];
+									double size = sizes[i];
 									Dictionary<double, double> dictionary2 = pipeInsertLengthPipeSettings2[key3];
-									if (dictionary2 != null && dictionary2.ContainsKey(list3[i]))
+									if (dictionary2 != null && dictionary2.ContainsKey(sizes[i]))
 									{
-										insertLengthItems3.SetCustomData(key3, num, (dictionary2)[num]);
+										insertLengthItems3.SetCustomData(key3, size, (dictionary2)[size]);
 									}
 									else
 									{
-										InsertLengthItem insertLengthItem = insertLengthItems2[key3, num];
+										InsertLengthItem insertLengthItem = insertLengthItems2[key3, size];
 										if (insertLengthItem != null)
 										{
-											insertLengthItems3.SetCustomData(key3, num, (insertLengthItem).Length);
+											insertLengthItems3.SetCustomData(key3, size, (insertLengthItem).Length);
 										}
 									}
 								}
@@ -1008,9 +1008,9 @@ namespace ValleLia.Commands.Fabricate
 				{
 					if (IsShowConnect(connectName2))
 					{
-						int num2 = dataGridView1.Columns.Add(connectName2.Replace("()", ""), GetDisplayConnectName(connectName2).Replace("()", ""));
-						dataGridView1.Columns[num2].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-						dataGridView1.Columns[num2].SortMode = DataGridViewColumnSortMode.NotSortable;
+						int columnIndex = dataGridView1.Columns.Add(connectName2.Replace("()", ""), GetDisplayConnectName(connectName2).Replace("()", ""));
+						dataGridView1.Columns[columnIndex].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+						dataGridView1.Columns[columnIndex].SortMode = DataGridViewColumnSortMode.NotSortable;
 						foreach (InsertLengthItem outputList in items.GetOutputList(connectName2))
 						{
 							if (!dictionary3.ContainsKey(outputList.Size))
@@ -1035,16 +1035,16 @@ namespace ValleLia.Commands.Fabricate
 				}
 				foreach (double key4 in dictionary3.Keys)
 				{
-					int num3 = dataGridView1.Rows.Add(dictionary3[key4]);
+					int rowIndex = dataGridView1.Rows.Add(dictionary3[key4]);
 					for (int l = 1; l < 5; l++)
 					{
-						if (l < dataGridView1.Rows[num3].Cells.Count && dataGridView1.Rows[num3].Cells[l].Value != null)
+						if (l < dataGridView1.Rows[rowIndex].Cells.Count && dataGridView1.Rows[rowIndex].Cells[l].Value != null)
 						{
-							string text2 = "-";
+							string noValueMark = "-";
 							// "-" cells are made read-only, so only existing sizes can be edited.
-							if (dataGridView1.Rows[num3].Cells[l].Value.ToString() == text2)
+							if (dataGridView1.Rows[rowIndex].Cells[l].Value.ToString() == noValueMark)
 							{
-								dataGridView1.Rows[num3].Cells[l].ReadOnly = true;
+								dataGridView1.Rows[rowIndex].Cells[l].ReadOnly = true;
 							}
 						}
 					}
@@ -1134,21 +1134,21 @@ namespace ValleLia.Commands.Fabricate
 				if (node.Nodes[0].Name == pathSel)
 				{
 					int[] array = new int[1];
-					int num = node.Level + 1;
+					int depth = node.Level + 1;
 					if (array.Length != 1 || array[0] != 0)
 					{
-						int num3 = 0;
-						for (int i = 0; i < num && i < array.Length; i++)
+						int levelSum = 0;
+						for (int i = 0; i < depth && i < array.Length; i++)
 						{
-							num3 += array[i];
+							levelSum += array[i];
 						}
-						num = num3;
+						depth = levelSum;
 					}
 					node.Nodes.Clear();
 					if (!string.IsNullOrEmpty(node.Name))
 					{
 						string topname = "";
-						SetTreeNodes(node.Name, topname, num + 1, array, topname, node.Nodes);
+						SetTreeNodes(node.Name, topname, depth + 1, array, topname, node.Nodes);
 					}
 				}
 			}
@@ -1191,10 +1191,10 @@ namespace ValleLia.Commands.Fabricate
 			// suffixes are translated separately, and "()" is dropped. A name missing from the
 			// list is returned unchanged.
 			string text = connectName.Replace("(オス)", "").Replace("(メス)", "").Replace("()", "");
-			string text2 = connectTypeNameValueList.get_NameOfValue(text);
-			if (text2 != null)
+			string translatedName = connectTypeNameValueList.get_NameOfValue(text);
+			if (translatedName != null)
 			{
-				return connectName.Replace(text, text2).Replace("(オス)", "(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")").Replace("(メス)", "(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")");
+				return connectName.Replace(text, translatedName).Replace("(オス)", "(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")").Replace("(メス)", "(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")");
 			}
 			return connectName;
 		}
@@ -1210,10 +1210,10 @@ namespace ValleLia.Commands.Fabricate
 				return connectName;
 			}
 			string text = connectName.Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", "").Replace("()", "");
-			string text2 = connectTypeNameValueList.get_ValueOfName(text);
-			if (text2 != null)
+			string baseName = connectTypeNameValueList.get_ValueOfName(text);
+			if (baseName != null)
 			{
-				return connectName.Replace(text, text2).Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "(オス)").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", "(メス)");
+				return connectName.Replace(text, baseName).Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "(オス)").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", "(メス)");
 			}
 			return connectName;
 		}
@@ -1233,7 +1233,7 @@ namespace ValleLia.Commands.Fabricate
 				{
 					// Starts at 0, so the first listed language is selected when the current tree
 					// language is not among the enabled ones.
-					int num = 0;
+					int selectIndex = 0;
 					ValleLia.Tools.ValueList valueList = ValleLia.Application.ValueLists["LaunguageType"];
 					for (int i = 0; i < valueList.Count; i++)
 					{
@@ -1241,14 +1241,14 @@ namespace ValleLia.Commands.Fabricate
 						{
 							if (valueList[i].Value == ValleLia.Application.SpotPartsTreeLanguage.ToString())
 							{
-								num = languageComboBox.Items.Count;
+								selectIndex = languageComboBox.Items.Count;
 							}
 							languageComboBox.Items.Add(valueList[i]);
 						}
 					}
-					if (num >= 0 && num < languageComboBox.Items.Count)
+					if (selectIndex >= 0 && selectIndex < languageComboBox.Items.Count)
 					{
-						languageComboBox.SelectedIndex = num;
+						languageComboBox.SelectedIndex = selectIndex;
 					}
 				}
 				else
@@ -1302,25 +1302,25 @@ namespace ValleLia.Commands.Fabricate
 			TreeNode treeNode = node;
 			while (treeNode.Parent != null && treeNode.Parent.Level > 0)
 			{
-				int num = 0;
-				int num2 = 0;
+				int checkedCount = 0;
+				int uncheckedCount = 0;
 				foreach (TreeNode node2 in treeNode.Parent.Nodes)
 				{
 					ThreeStateCheckTreeView.CheckBoxState checkBoxState = treeViewPipe.GetCheckBoxState(node2);
 					if (checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked)
 					{
-						num++;
+						checkedCount++;
 					}
 					else if (checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Unchecked)
 					{
-						num2++;
+						uncheckedCount++;
 					}
 				}
-				if (num2 == treeNode.Parent.Nodes.Count)
+				if (uncheckedCount == treeNode.Parent.Nodes.Count)
 				{
 					treeViewPipe.SetCheckBoxState(treeNode.Parent, ThreeStateCheckTreeView.CheckBoxState.Unchecked);
 				}
-				else if (num == treeNode.Parent.Nodes.Count)
+				else if (checkedCount == treeNode.Parent.Nodes.Count)
 				{
 					treeViewPipe.SetCheckBoxState(treeNode.Parent, ThreeStateCheckTreeView.CheckBoxState.Checked);
 				}
@@ -1335,7 +1335,7 @@ namespace ValleLia.Commands.Fabricate
 
 		private void ChangeCheckBoxState(TreeNode node, TreeNodeCollection nodes)
 		{
-			bool flag = treeViewPipe.IsCheckBoxChecked(node);
+			bool isChecked = treeViewPipe.IsCheckBoxChecked(node);
 			ThreeStateCheckTreeView.CheckBoxState checkBoxState = treeViewPipe.GetCheckBoxState(node);
 			if (node.ImageKey == "Folder")
 			{
@@ -1355,12 +1355,12 @@ namespace ValleLia.Commands.Fabricate
 					noCheckEvent = false;
 				}
 				multiSel = true;
-				if (flag)
+				if (isChecked)
 				{
 					SetChildNodesPipe(node);
 				}
-				CheckTreeNodes(nodes, flag);
-				if (flag)
+				CheckTreeNodes(nodes, isChecked);
+				if (isChecked)
 				{
 					// Only direct children's pipe IDs are collected here; deeper leaves are
 					// handled by CheckTreeNodes.
@@ -1393,7 +1393,7 @@ namespace ValleLia.Commands.Fabricate
 				}
 				multiSel = false;
 			}
-			else if (flag)
+			else if (isChecked)
 			{
 				noCheckEvent = true;
 				if (!multiSel && !checkBoxMul.Checked)
@@ -1424,12 +1424,12 @@ namespace ValleLia.Commands.Fabricate
 				{
 					ChangeCheckBoxState(node, ThreeStateCheckTreeView.CheckBoxState.Unchecked);
 				}
-				List<ValleLia.Tools.SpotPartsTreeItem> list2 = node.Tag as List<ValleLia.Tools.SpotPartsTreeItem>;
-				if (list2 != null && list2.Count > 0)
+				List<ValleLia.Tools.SpotPartsTreeItem> treeItems = node.Tag as List<ValleLia.Tools.SpotPartsTreeItem>;
+				if (treeItems != null && treeItems.Count > 0)
 				{
-					for (int m = 0; m < list2.Count; m++)
+					for (int m = 0; m < treeItems.Count; m++)
 					{
-						checkedPipes.Remove(list2[m].FolderFullID);
+						checkedPipes.Remove(treeItems[m].FolderFullID);
 					}
 				}
 			}
@@ -1542,16 +1542,16 @@ namespace ValleLia.Commands.Fabricate
 						{
 							continue;
 						}
-						bool flag = true;
+						bool allSiblingsChecked = true;
 						foreach (TreeNode node2 in treeNode.Parent.Nodes)
 						{
 							if (treeViewPipe.GetCheckBoxState(node2) != ThreeStateCheckTreeView.CheckBoxState.Checked)
 							{
-								flag = false;
+								allSiblingsChecked = false;
 								break;
 							}
 						}
-						if (flag)
+						if (allSiblingsChecked)
 						{
 							treeViewPipe.SetCheckBoxState(treeNode.Parent, ThreeStateCheckTreeView.CheckBoxState.Checked);
 						}
@@ -1708,18 +1708,18 @@ namespace ValleLia.Commands.Fabricate
 				if (selectedCell.ColumnIndex == 0)
 				{
 					// The size is read as a double for the settings call.
-					double num7 = StringConvert.ToDouble(selectedCell.Value.ToString());
+					double size = StringConvert.ToDouble(selectedCell.Value.ToString());
 					for (int j = 1; j < dataGridView1.ColumnCount; j++)
 					{
 						string text = dataGridView1.Columns[j].HeaderText;
 						text = GetReverseDisplayConnectName(text);
-						int num3 = ((!string.IsNullOrEmpty(text) && Settings.IsFlare(text) && Settings.OtherMachine) ? 1 : 0);
-						bool flag = num3 != 0;
+						int flareValue = ((!string.IsNullOrEmpty(text) && Settings.IsFlare(text) && Settings.OtherMachine) ? 1 : 0);
+						bool isFlare = flareValue != 0;
 						foreach (string checkedJoint in checkedJoints)
 						{
 							foreach (string checkedPipe in checkedPipes)
 							{
-								Settings.ClearInsertLength(checkedJoint, checkedPipe, num7, flag);
+								Settings.ClearInsertLength(checkedJoint, checkedPipe, size, isFlare);
 							}
 						}
 					}
@@ -1728,14 +1728,14 @@ namespace ValleLia.Commands.Fabricate
 				DataGridViewRow dataGridViewRow = dataGridView1.Rows[selectedCell.RowIndex];
 				if (dataGridViewRow.Cells.Count > 0)
 				{
-					double num8 = StringConvert.ToDouble(dataGridViewRow.Cells[0].Value.ToString());
-					string text2 = dataGridView1.Columns[selectedCell.ColumnIndex].HeaderText;
-					text2 = GetReverseDisplayConnectName(text2);
+					double rowSize = StringConvert.ToDouble(dataGridViewRow.Cells[0].Value.ToString());
+					string connectName = dataGridView1.Columns[selectedCell.ColumnIndex].HeaderText;
+					connectName = GetReverseDisplayConnectName(connectName);
 					foreach (string checkedJoint2 in checkedJoints)
 					{
 						foreach (string checkedPipe2 in checkedPipes)
 						{
-							Settings.ClearInsertLength(checkedJoint2, checkedPipe2, text2, num8);
+							Settings.ClearInsertLength(checkedJoint2, checkedPipe2, connectName, rowSize);
 						}
 					}
 				}
@@ -1752,10 +1752,10 @@ namespace ValleLia.Commands.Fabricate
 				}
 			}
 			// The scroll position is kept by row index for the same reason.
-			int num9 = -1;
+			int firstRowIndex = -1;
 			if (dataGridView1.FirstDisplayedCell != null)
 			{
-				num9 = dataGridView1.FirstDisplayedCell.RowIndex;
+				firstRowIndex = dataGridView1.FirstDisplayedCell.RowIndex;
 			}
 			SetList();
 			foreach (DataGridViewCell selectedCell3 in dataGridView1.SelectedCells)
@@ -1764,20 +1764,20 @@ namespace ValleLia.Commands.Fabricate
 			}
 			for (int k = 0; k < arrayList.Count; k++)
 			{
-				int num4 = (int)((Tuple<uint, uint>)arrayList[k]).Item1;
-				if (num4 < dataGridView1.RowCount)
+				int rowIndex = (int)((Tuple<uint, uint>)arrayList[k]).Item1;
+				if (rowIndex < dataGridView1.RowCount)
 				{
-					DataGridViewRow dataGridViewRow2 = dataGridView1.Rows[num4];
-					int num5 = (int)((Tuple<uint, uint>)arrayList[k]).Item2;
-					if (num5 < dataGridViewRow2.Cells.Count)
+					DataGridViewRow dataGridViewRow2 = dataGridView1.Rows[rowIndex];
+					int columnIndex = (int)((Tuple<uint, uint>)arrayList[k]).Item2;
+					if (columnIndex < dataGridViewRow2.Cells.Count)
 					{
-						dataGridViewRow2.Cells[num5].Selected = true;
+						dataGridViewRow2.Cells[columnIndex].Selected = true;
 					}
 				}
 			}
-			if (num9 != -1 && num9 < dataGridView1.RowCount && dataGridView1.Rows[num9].Cells.Count > 0)
+			if (firstRowIndex != -1 && firstRowIndex < dataGridView1.RowCount && dataGridView1.Rows[firstRowIndex].Cells.Count > 0)
 			{
-				dataGridView1.FirstDisplayedCell = dataGridView1.Rows[num9].Cells[0];
+				dataGridView1.FirstDisplayedCell = dataGridView1.Rows[firstRowIndex].Cells[0];
 			}
 		}
 
@@ -1785,21 +1785,21 @@ namespace ValleLia.Commands.Fabricate
 		{
 			// For every checked leaf whose pipes are among the checked ones, its level-1 ancestor
 			// and the whole subtree under it get checked. The grid is rebuilt once afterwards.
-			for (int num = 0; num < treeViewPipe.Nodes.Count; num++)
+			for (int rootIndex = 0; rootIndex < treeViewPipe.Nodes.Count; rootIndex++)
 			{
-				TreeNode treeNode = treeViewPipe.Nodes[num];
+				TreeNode treeNode = treeViewPipe.Nodes[rootIndex];
 				List<TreeNode> checkedFileKeyTreeNode = GetCheckedFileKeyTreeNode(treeNode);
-				for (int num2 = 0; num2 < checkedFileKeyTreeNode.Count; num2++)
+				for (int leafIndex = 0; leafIndex < checkedFileKeyTreeNode.Count; leafIndex++)
 				{
-					List<ValleLia.Tools.SpotPartsTreeItem> list = checkedFileKeyTreeNode[num2].Tag as List<ValleLia.Tools.SpotPartsTreeItem>;
+					List<ValleLia.Tools.SpotPartsTreeItem> list = checkedFileKeyTreeNode[leafIndex].Tag as List<ValleLia.Tools.SpotPartsTreeItem>;
 					if (list == null || list.Count <= 0)
 					{
 						continue;
 					}
 					bool found = false;
-					for (int num3 = 0; num3 < list.Count; num3++)
+					for (int itemIndex = 0; itemIndex < list.Count; itemIndex++)
 					{
-						if (checkedPipes.Contains(list[num3].FolderFullID))
+						if (checkedPipes.Contains(list[itemIndex].FolderFullID))
 						{
 							found = true;
 							break;
@@ -1809,7 +1809,7 @@ namespace ValleLia.Commands.Fabricate
 					{
 						continue;
 					}
-					TreeNode treeNode2 = checkedFileKeyTreeNode[num2];
+					TreeNode treeNode2 = checkedFileKeyTreeNode[leafIndex];
 					if (treeNode2.Parent != null)
 					{
 						// Climbs to level 1, stopping early if it reaches the root.
