@@ -183,100 +183,100 @@ namespace ValleLia.Commands.Facility
 				Point basePoint = this.verticalRoute.BasePoint;
 				if (!list.Contains(current2))
 				{
-					bool flag = false;
-					double num = 0.0;
-					current2.GetDistanceMainLineToTrunkConnectPoint(basePoint, attribute, ref flag, ref num);
+					bool selfInverted = false;
+					double selfSubDistance = 0.0;
+					current2.GetDistanceMainLineToTrunkConnectPoint(basePoint, attribute, ref selfInverted, ref selfSubDistance);
 					AutomaticConnectionToiletCreateEquipmentGroup automaticConnectionToiletCreateEquipmentGroup = null;
-					double num2 = 0.0;
-					double num3 = 0.0;
-					bool flag2 = true;
-					bool flag3 = true;
+					double bestSubDistance = 0.0;
+					double bestDistance = 0.0;
+					bool bestInverted = true;
+					bool bestOvershoots = true;
 					foreach (AutomaticConnectionToiletCreateEquipmentGroup current3 in list)
 					{
 						Line virtualMainLine = current3.GetVirtualMainLine(attribute);
 						Point virtualMainLinePoint2 = current3.GetVirtualMainLinePoint(attribute);
 						Point baseVector = current3.GetBaseVector(attribute);
-						bool flag4 = false;
-						double num4 = 0.0;
-						double num5 = current2.GetDistanceMainLineToTrunkConnectPoint(virtualMainLinePoint2, attribute, ref flag4, ref num4);
-						bool flag5 = false;
+						bool inverted = false;
+						double subDistance = 0.0;
+						double distance = current2.GetDistanceMainLineToTrunkConnectPoint(virtualMainLinePoint2, attribute, ref inverted, ref subDistance);
+						bool overshoots = false;
 						Point virtualMainLinePoint3 = current2.GetVirtualMainLinePoint(attribute);
 						// These are the target line's ends and the stack, each measured from this
 						// group's point along the target's base vector.
-						double num6 = Point.Valvavan(virtualMainLine.S - virtualMainLinePoint3, baseVector);
-						double num7 = Point.Valvavan(virtualMainLine.E - virtualMainLinePoint3, baseVector);
-						double num8 = Point.Valvavan(this.verticalRoute.BasePoint - virtualMainLinePoint3, baseVector);
-						// The target is marked as overshooting (flag5) when its line reaches at
+						double startOffset = Point.Valvavan(virtualMainLine.S - virtualMainLinePoint3, baseVector);
+						double endOffset = Point.Valvavan(virtualMainLine.E - virtualMainLinePoint3, baseVector);
+						double stackOffset = Point.Valvavan(this.verticalRoute.BasePoint - virtualMainLinePoint3, baseVector);
+						// The target is marked as overshooting (overshoots) when its line reaches at
 						// least as far as the stack, on the side where the stack lies.
-						if (num8 < 0.0)
+						if (stackOffset < 0.0)
 						{
-							double num9 = System.Math.Min(num6, num7);
-							if (num9 < 0.0 && num9 < num8)
+							double nearOffset = System.Math.Min(startOffset, endOffset);
+							if (nearOffset < 0.0 && nearOffset < stackOffset)
 							{
-								flag5 = true;
+								overshoots = true;
 							}
 						}
 						else
 						{
-							double num10 = System.Math.Max(num6, num7);
-							if (num10 >= 0.0 && num10 >= num8)
+							double farOffset = System.Math.Max(startOffset, endOffset);
+							if (farOffset >= 0.0 && farOffset >= stackOffset)
 							{
-								flag5 = true;
+								overshoots = true;
 							}
 						}
 						// When this group itself is measured on the other side of the stack, the
 						// side flag is inverted, so false always means the preferred side.
-						if (flag)
+						if (selfInverted)
 						{
-							flag4 = !flag4;
+							inverted = !inverted;
 						}
-						bool flag6;
-						if (num5 < num3)
+						bool shorter;
+						if (distance < bestDistance)
 						{
-							flag6 = true;
-						}
-						else
-						{
-							flag6 = false;
-						}
-						bool flag7 = flag6;
-						if (!flag7 && Calc.IsNearValue(num5, num3) && num4 < num2)
-						{
-							flag7 = true;
-						}
-						bool flag8;
-						if (flag2 && !flag4)
-						{
-							flag8 = true;
+							shorter = true;
 						}
 						else
 						{
-							flag8 = false;
+							shorter = false;
 						}
-						bool flag9 = flag8;
-						bool flag10 = flag2 == flag4;
-						bool flag11;
-						if (flag3 && !flag5)
+						bool closer = shorter;
+						if (!closer && Calc.IsNearValue(distance, bestDistance) && subDistance < bestSubDistance)
 						{
-							flag11 = true;
+							closer = true;
+						}
+						bool onBetterSide;
+						if (bestInverted && !inverted)
+						{
+							onBetterSide = true;
 						}
 						else
 						{
-							flag11 = false;
+							onBetterSide = false;
 						}
-						bool flag12 = flag11;
-						bool flag13 = flag3 == flag5;
+						bool betterSide = onBetterSide;
+						bool sameSide = bestInverted == inverted;
+						bool fixesOvershoot;
+						if (bestOvershoots && !overshoots)
+						{
+							fixesOvershoot = true;
+						}
+						else
+						{
+							fixesOvershoot = false;
+						}
+						bool beatsOvershoot = fixesOvershoot;
+						bool sameOvershoot = bestOvershoots == overshoots;
 						// Priority when choosing a target: a target that does not overshoot beats
 						// one that does. Next, the preferred side beats the other side. Last, a
 						// shorter distance wins, and on a near tie the smaller second distance
 						// wins. The first target is always taken.
-						if (automaticConnectionToiletCreateEquipmentGroup == null || (flag12 || (flag13 && (flag9 || (flag10 && flag7)))))
+						if (automaticConnectionToiletCreateEquipmentGroup == null || (beatsOvershoot || (sameOvershoot && (betterSide || (sameSide && closer)))))
 						{
 							automaticConnectionToiletCreateEquipmentGroup = current3;
-							num3 = num5;
-							num2 = num4;
-							flag2 = flag4;
-							flag3 = flag5;
+							bestDistance = distance;
+							bestSubDistance = subDistance;
+							bestInverted = inverted;
+							bestOvershoots = overshoots;
 						}
 					}
 					if (automaticConnectionToiletCreateEquipmentGroup != null)
@@ -318,13 +318,13 @@ namespace ValleLia.Commands.Facility
 					// The signed gap along the second group's offset vector. Adding it moves that
 					// line onto the first one. For example, points 5 apart along the offset vector
 					// with a range of 10 give an offset of 5.
-					double num = Point.Valvavan(virtualMainLinePoint - virtualMainLinePoint2, virtualMainLineOffsetVector);
-					double num2 = System.Math.Abs(num);
+					double offset = Point.Valvavan(virtualMainLinePoint - virtualMainLinePoint2, virtualMainLineOffsetVector);
+					double gap = System.Math.Abs(offset);
 					double combineMainLineRange = attribute.CombineMainLineRange;
 					// Stops the inner loop because the sort is by distance from the stack, so
 					// later groups are expected to lie further away. A gap equal to the range
 					// within tolerance still merges.
-					if (num2 > combineMainLineRange && !Calc.IsNearValue(num2, combineMainLineRange))
+					if (gap > combineMainLineRange && !Calc.IsNearValue(gap, combineMainLineRange))
 					{
 						break;
 					}
@@ -361,7 +361,7 @@ namespace ValleLia.Commands.Facility
 					}
 					if (isOnLine)
 					{
-						automaticConnectionToiletCreateEquipmentGroup2.AddAdjustVirtualMainLineOffset(num);
+						automaticConnectionToiletCreateEquipmentGroup2.AddAdjustVirtualMainLineOffset(offset);
 					}
 				}
 			}
@@ -389,8 +389,8 @@ namespace ValleLia.Commands.Facility
 					Point virtualMainLinePoint = automaticConnectionToiletCreateEquipmentGroup.GetVirtualMainLinePoint(attribute);
 					Point virtualMainLinePoint2 = automaticConnectionToiletCreateEquipmentGroup2.GetVirtualMainLinePoint(attribute);
 					Point virtualMainLineOffsetVector = automaticConnectionToiletCreateEquipmentGroup2.GetVirtualMainLineOffsetVector(attribute);
-					double num = Point.Valvavan(virtualMainLinePoint - virtualMainLinePoint2, virtualMainLineOffsetVector);
-					if (!Calc.IsNearZero(num) || automaticConnectionToiletCreateEquipmentGroup.NextGroupItem != automaticConnectionToiletCreateEquipmentGroup2.NextGroupItem)
+					double offset = Point.Valvavan(virtualMainLinePoint - virtualMainLinePoint2, virtualMainLineOffsetVector);
+					if (!Calc.IsNearZero(offset) || automaticConnectionToiletCreateEquipmentGroup.NextGroupItem != automaticConnectionToiletCreateEquipmentGroup2.NextGroupItem)
 					{
 						break;
 					}
@@ -400,30 +400,30 @@ namespace ValleLia.Commands.Facility
 						end = automaticConnectionToiletCreateEquipmentGroup.NextGroupItem.GetVirtualMainLinePoint(attribute);
 					}
 					Point baseVector3 = automaticConnectionToiletCreateEquipmentGroup.GetBaseVector(attribute);
-					double num2 = Point.Valvavan(end - virtualMainLinePoint, baseVector3);
-					double num3 = Point.Valvavan(end - virtualMainLinePoint2, baseVector3);
-					bool flag;
-					if (num2 < 0.0)
+					double firstAlong = Point.Valvavan(end - virtualMainLinePoint, baseVector3);
+					double secondAlong = Point.Valvavan(end - virtualMainLinePoint2, baseVector3);
+					bool isFirstNegative;
+					if (firstAlong < 0.0)
 					{
-						flag = true;
+						isFirstNegative = true;
 					}
 					else
 					{
-						flag = false;
+						isFirstNegative = false;
 					}
-					bool flag2 = flag;
-					int num4;
-					if (num3 < 0.0)
+					bool firstSide = isFirstNegative;
+					int secondSide;
+					if (secondAlong < 0.0)
 					{
-						num4 = 1;
+						secondSide = 1;
 					}
 					else
 					{
-						num4 = 0;
+						secondSide = 0;
 					}
 					// Both points on the same side of the shared end means no crossing, so no
 					// offset is applied.
-					if (flag2 == (num4 != 0))
+					if (firstSide == (secondSide != 0))
 					{
 						break;
 					}
@@ -446,10 +446,10 @@ namespace ValleLia.Commands.Facility
 				{
 					Point virtualMainLinePoint = current.GetVirtualMainLinePoint(attribute);
 					Point virtualMainLineOffsetVector = current.GetVirtualMainLineOffsetVector(attribute);
-					double num = Point.Valvavan(minDistanceMetalFittingItem.EntityBasePoint - virtualMainLinePoint, virtualMainLineOffsetVector);
-					if (System.Math.Abs(num) < adjustToMetalFittingDistance + 0.001)
+					double offset = Point.Valvavan(minDistanceMetalFittingItem.EntityBasePoint - virtualMainLinePoint, virtualMainLineOffsetVector);
+					if (System.Math.Abs(offset) < adjustToMetalFittingDistance + 0.001)
 					{
-						current.AddAdjustVirtualMainLineOffset(num);
+						current.AddAdjustVirtualMainLineOffset(offset);
 					}
 				}
 			}
@@ -469,41 +469,41 @@ namespace ValleLia.Commands.Facility
 		public bool IsTrunkVectorIsBaseVector(AutomaticConnectionToiletCreatePipingAttribute attribute)
 		{
 			AutomaticConnectionToiletCreateEquipmentGroup automaticConnectionToiletCreateEquipmentGroup = null;
-			double num = 0.0;
-			bool flag = true;
+			double nearestDistance = 0.0;
+			bool nearestIsCross = true;
 			foreach (AutomaticConnectionToiletCreateEquipmentGroup current in this.equipmentGroupList)
 			{
 				if (current.IsActivatedVirtualMainLinePoint)
 				{
 					Point crossVector = current.GetCrossVector(attribute);
 					Point basePoint = this.verticalRoute.BasePoint;
-					double num2 = Point.Valvavan(current.GetVirtualMainLinePoint(attribute) - basePoint, crossVector);
-					double num3 = System.Math.Abs(num2);
+					double signedDistance = Point.Valvavan(current.GetVirtualMainLinePoint(attribute) - basePoint, crossVector);
+					double distance = System.Math.Abs(signedDistance);
 					bool isCrossVector = current.IsCrossVector;
-					bool flag2 = Calc.IsNearValue(num, num3);
+					bool tie = Calc.IsNearValue(nearestDistance, distance);
 					if (automaticConnectionToiletCreateEquipmentGroup != null)
 					{
-						if (!flag2)
+						if (!tie)
 						{
-							if (num3 >= num)
+							if (distance >= nearestDistance)
 							{
 								continue;
 							}
 						}
 						else
 						{
-							if (isCrossVector || !flag)
+							if (isCrossVector || !nearestIsCross)
 							{
 								continue;
 							}
 						}
 					}
 					automaticConnectionToiletCreateEquipmentGroup = current;
-					num = num3;
-					flag = isCrossVector;
+					nearestDistance = distance;
+					nearestIsCross = isCrossVector;
 				}
 			}
-			return flag;
+			return nearestIsCross;
 		}
 		/// <summary>
 		/// Ordering: groups whose cross-vector flag matches the trunk orientation come first. Then
@@ -546,10 +546,10 @@ namespace ValleLia.Commands.Facility
 				Point virtualMainLinePoint = x.GetVirtualMainLinePoint(this.attribute);
 				Point virtualMainLinePoint2 = y.GetVirtualMainLinePoint(this.attribute);
 				Point crossVector = x.GetCrossVector(this.attribute);
-				double num = System.Math.Abs(Point.Valvavan(virtualMainLinePoint - this.verticalRoutePoint, crossVector));
+				double crossDistanceX = System.Math.Abs(Point.Valvavan(virtualMainLinePoint - this.verticalRoutePoint, crossVector));
 				Point crossVector2 = y.GetCrossVector(this.attribute);
-				double num2 = System.Math.Abs(Point.Valvavan(virtualMainLinePoint2 - this.verticalRoutePoint, crossVector2));
-				if (Calc.IsNearValue(num, num2))
+				double crossDistanceY = System.Math.Abs(Point.Valvavan(virtualMainLinePoint2 - this.verticalRoutePoint, crossVector2));
+				if (Calc.IsNearValue(crossDistanceX, crossDistanceY))
 				{
 					Point baseVector = x.GetBaseVector(this.attribute);
 					double val = System.Math.Abs(Point.Valvavan(virtualMainLinePoint - this.verticalRoutePoint, baseVector));
@@ -557,7 +557,7 @@ namespace ValleLia.Commands.Facility
 					double val2 = System.Math.Abs(Point.Valvavan(virtualMainLinePoint2 - this.verticalRoutePoint, baseVector2));
 					return val.CompareTo(val2);
 				}
-				return num.CompareTo(num2);
+				return crossDistanceX.CompareTo(crossDistanceY);
 			}
 		}
 	}
