@@ -159,8 +159,8 @@ namespace ValleLia.Commands
             destination.CopyNoIntervals(staticPressureSet);
             Command.Calc_CheckAndDivideStaticPressureSet(database, staticPressureSet);
             List<List<ContainerNode>> list = new List<List<ContainerNode>>();
-            List<bool> list2 = new List<bool>();
-            List<ValleLia.Databases.Database> list3 = new List<ValleLia.Databases.Database>();
+            List<bool> rubberFlags = new List<bool>();
+            List<ValleLia.Databases.Database> segmentDatabases = new List<ValleLia.Databases.Database>();
             for (int i = 0; i < staticPressureSet.IntervalCount; i++)
             {
                 StaticPressureInterval staticPressureInterval = staticPressureSet.get_Interval(i);
@@ -214,12 +214,12 @@ namespace ValleLia.Commands
                     {
                         // The three lists stay parallel by index: nodes, rubber flag and source
                         // database. Every add and remove below must touch all three together.
-                        List<ContainerNode> list4 = containerNode.GetBetweenNodesWithBox(database2, containerNode2, staticPressureInterval.IDs);
-                        if (list4 != null)
+                        List<ContainerNode> segmentNodes = containerNode.GetBetweenNodesWithBox(database2, containerNode2, staticPressureInterval.IDs);
+                        if (segmentNodes != null)
                         {
-                            list.Add(list4);
-                            list2.Add(staticPressureInterval.DisplayRubber);
-                            list3.Add(database2);
+                            list.Add(segmentNodes);
+                            rubberFlags.Add(staticPressureInterval.DisplayRubber);
+                            segmentDatabases.Add(database2);
                         }
                     }
                 }
@@ -234,7 +234,7 @@ namespace ValleLia.Commands
                 {
                     if (list[l][m].ID != 0U)
                     {
-                        EntityKey key = new EntityKey(list3[l].ExternalID, list[l][m].ID);
+                        EntityKey key = new EntityKey(segmentDatabases[l].ExternalID, list[l][m].ID);
                         dictionary[key] = true;
                     }
                 }
@@ -243,82 +243,82 @@ namespace ValleLia.Commands
             // each call checks against all segments and not just its own.
             for (int n = 0; n < list.Count; n++)
             {
-                Calc_ExpandNodes(list3[n], list[n], dictionary);
+                Calc_ExpandNodes(segmentDatabases[n], list[n], dictionary);
             }
             // Unregistered port nodes at the segment ends are appended after expansion, so they
             // lie at the final ends of each segment.
-            Command.Calc_UpdateStaticPressure_GetNewPressureSet_ExpandNodesAfterFollow(list3, list);
-            for (int num = 0; num < list.Count - 1; num++)
+            Command.Calc_UpdateStaticPressure_GetNewPressureSet_ExpandNodesAfterFollow(segmentDatabases, list);
+            for (int segmentIndex = 0; segmentIndex < list.Count - 1; segmentIndex++)
             {
-                ContainerNode lastNode = list[num][list[num].Count - 1];
+                ContainerNode lastNode = list[segmentIndex][list[segmentIndex].Count - 1];
                 // A junction at the facing end blocks a merge unless it is a Chamber with
                 // DivideSimulation off. A junction that is not a Chamber is also left unmerged.
                 if (lastNode.Movement.IsJunction())
                 {
-                    Chamber chamber = list3[num].FindEntity(lastNode.ID) as Chamber;
+                    Chamber chamber = segmentDatabases[segmentIndex].FindEntity(lastNode.ID) as Chamber;
                     if (chamber == null || chamber.DivideSimulation)
                     {continue;}
                 }
-                ContainerNode firstNode = list[num + 1][0];
+                ContainerNode firstNode = list[segmentIndex + 1][0];
                 if (firstNode.Movement.IsJunction())
                 {
-                    // The chamber is looked up in the database of segment num, not num + 1. This
+                    // The chamber is looked up in the database of segment segmentIndex, not segmentIndex + 1. This
                     // only matters when the two segments come from different referenced databases.
-                    Chamber chamber2 = list3[num].FindEntity(firstNode.ID) as Chamber;
+                    Chamber chamber2 = segmentDatabases[segmentIndex].FindEntity(firstNode.ID) as Chamber;
                     if (chamber2 == null || chamber2.DivideSimulation)
                     {continue;}
                 }
                 // Adjacent segments are merged only when their facing ends connect directly. The
-                // num-- step re-tests the merged segment against the segment that now follows it,
+                // segmentIndex-- step re-tests the merged segment against the segment that now follows it,
                 // so a run of connected segments collapses into one in a single pass.
                 if (lastNode.IsBranchOrParentSide(firstNode))
                 {
-                    list[num].AddRange(list[num + 1]);
-                    list.RemoveAt(num + 1);
+                    list[segmentIndex].AddRange(list[segmentIndex + 1]);
+                    list.RemoveAt(segmentIndex + 1);
                     // The merged segment shows its rubber band if either of its parts did.
-                    if (list2[num] || list2[num + 1])
-                    {list2[num] = true;}
-                    list2.RemoveAt(num + 1);
-                    list3.RemoveAt(num + 1);
-                    num--;
+                    if (rubberFlags[segmentIndex] || rubberFlags[segmentIndex + 1])
+                    {rubberFlags[segmentIndex] = true;}
+                    rubberFlags.RemoveAt(segmentIndex + 1);
+                    segmentDatabases.RemoveAt(segmentIndex + 1);
+                    segmentIndex--;
                 }
                 else if (object.ReferenceEquals(lastNode, firstNode))
                 {
-                    list[num + 1].RemoveAt(0);
-                    list[num].AddRange(list[num + 1]);
-                    list.RemoveAt(num + 1);
-                    if (list2[num] || list2[num + 1])
-                    {list2[num] = true;}
-                    list2.RemoveAt(num + 1);
-                    list3.RemoveAt(num + 1);
-                    num--;
+                    list[segmentIndex + 1].RemoveAt(0);
+                    list[segmentIndex].AddRange(list[segmentIndex + 1]);
+                    list.RemoveAt(segmentIndex + 1);
+                    if (rubberFlags[segmentIndex] || rubberFlags[segmentIndex + 1])
+                    {rubberFlags[segmentIndex] = true;}
+                    rubberFlags.RemoveAt(segmentIndex + 1);
+                    segmentDatabases.RemoveAt(segmentIndex + 1);
+                    segmentIndex--;
                 }
-                else if (list[num].Count >= 3 && list[num + 1].Count >= 3 && list[num][list[num].Count - 2].ID == list[num + 1][1].ID)
+                else if (list[segmentIndex].Count >= 3 && list[segmentIndex + 1].Count >= 3 && list[segmentIndex][list[segmentIndex].Count - 2].ID == list[segmentIndex + 1][1].ID)
                 {
                     // Both segments hold the same three-node overlap around the shared joint, so
                     // the first three nodes of the next segment are dropped before joining.
                     // Example: [A,B,X,J] and [J,X,C,D] share X at positions Count-2 and 1, which
                     // gives [A,B,X,J,D].
-                    list[num + 1].RemoveRange(0, 3);
-                    list[num].AddRange(list[num + 1]);
-                    list.RemoveAt(num + 1);
-                    if (list2[num] || list2[num + 1])
-                    {list2[num] = true;}
-                    list2.RemoveAt(num + 1);
-                    list3.RemoveAt(num + 1);
-                    num--;
+                    list[segmentIndex + 1].RemoveRange(0, 3);
+                    list[segmentIndex].AddRange(list[segmentIndex + 1]);
+                    list.RemoveAt(segmentIndex + 1);
+                    if (rubberFlags[segmentIndex] || rubberFlags[segmentIndex + 1])
+                    {rubberFlags[segmentIndex] = true;}
+                    rubberFlags.RemoveAt(segmentIndex + 1);
+                    segmentDatabases.RemoveAt(segmentIndex + 1);
+                    segmentIndex--;
                 }
             }
             // The combined node list from all segments is passed to every interval build, so each
             // interval can see the nodes that belong to the others.
-            List<ContainerNode> list5 = new List<ContainerNode>();
+            List<ContainerNode> allNodes = new List<ContainerNode>();
             foreach (List<ContainerNode> collection in list)
             {
-                list5.AddRange(collection);
+                allNodes.AddRange(collection);
             }
-            for (int num3 = 0; num3 < list.Count; num3++)
+            for (int intervalIndex = 0; intervalIndex < list.Count; intervalIndex++)
             {
-                Calc_SetStaticPressureInterval(destination, list3[num3], list[num3], list5, list2[num3]);
+                Calc_SetStaticPressureInterval(destination, segmentDatabases[intervalIndex], list[intervalIndex], allNodes, rubberFlags[intervalIndex]);
             }
             // User-entered values are carried over from the divided set. This happens after the
             // intervals are rebuilt, because the rebuild replaces them.
@@ -328,10 +328,10 @@ namespace ValleLia.Commands
             // longer line up, and the rebuilt defaults are kept.
             if (origin.IntervalCount == destination.IntervalCount)
             {
-                for (int num4 = 0; num4 < origin.IntervalCount; num4++)
+                for (int originIndex = 0; originIndex < origin.IntervalCount; originIndex++)
                 {
-                    StaticPressureInterval interval = origin.get_Interval(num4);
-                    StaticPressureInterval interval2 = destination.get_Interval(num4);
+                    StaticPressureInterval interval = origin.get_Interval(originIndex);
+                    StaticPressureInterval interval2 = destination.get_Interval(originIndex);
                     interval2.PanelCollapse = interval.PanelCollapse;
                     interval2.DisplayRubber = interval.DisplayRubber;
                 }
@@ -350,19 +350,19 @@ namespace ValleLia.Commands
                     // instead of port 1. The last-node branch below mirrors this choice.
                     if (list[0].IsRoute())
                     {
-                        bool flag = false;
+                        bool firstReversed = false;
                         if (list[0].PurposeID != 0U)
                         {
                             Purpose purpose = databaseList[i].FindEntity(list[0].PurposeID) as Purpose;
                             if (purpose != null)
                             {
-                                flag = purpose.IsFlowReverse();
+                                firstReversed = purpose.IsFlowReverse();
                             }
                         }
                         // This assumes that a route node's ID always resolves to a FacilityEntity.
                         FacilityEntity facilityEntity = databaseList[i].FindEntity(list[0].ID) as FacilityEntity;
                         ContainerNode containerNode;
-                        if (flag)
+                        if (firstReversed)
                         {
                             containerNode = facilityEntity.GetPortNode(2);
                         }
@@ -384,18 +384,18 @@ namespace ValleLia.Commands
                     ContainerNode containerNode2 = list[list.Count - 1];
                     if (containerNode2.IsRoute())
                     {
-                        bool flag2 = false;
+                        bool lastReversed = false;
                         if (containerNode2.PurposeID != 0U)
                         {
                             Purpose purpose2 = databaseList[i].FindEntity(containerNode2.PurposeID) as Purpose;
                             if (purpose2 != null)
                             {
-                                flag2 = purpose2.IsFlowReverse();
+                                lastReversed = purpose2.IsFlowReverse();
                             }
                         }
                         FacilityEntity facilityEntity2 = databaseList[i].FindEntity(containerNode2.ID) as FacilityEntity;
                         ContainerNode containerNode3;
-                        if (flag2)
+                        if (lastReversed)
                         {
                             containerNode3 = facilityEntity2.GetPortNode(1);
                         }
@@ -424,8 +424,8 @@ namespace ValleLia.Commands
             destination.CopyNoIntervals(liftingHeightSet);
             Command.Calc_CheckAndDivideLiftionHeightSet(database, liftingHeightSet);
             List<List<ContainerNode>> list = new List<List<ContainerNode>>();
-            List<bool> list2 = new List<bool>();
-            List<ValleLia.Databases.Database> list3 = new List<ValleLia.Databases.Database>();
+            List<bool> rubberFlags = new List<bool>();
+            List<ValleLia.Databases.Database> segmentDatabases = new List<ValleLia.Databases.Database>();
             for (int i = 0; i < liftingHeightSet.IntervalCount; i++)
             {
                 LiftingHeightInterval liftingHeightInterval = liftingHeightSet.get_Interval(i);
@@ -471,12 +471,12 @@ namespace ValleLia.Commands
                     ContainerNode containerNode2 = facilityEntity2.ContainerNode;
                     if (containerNode != null && containerNode2 != null)
                     {
-                        List<ContainerNode> list4 = containerNode.GetBetweenNodes(containerNode2, liftingHeightInterval.IDs);
-                        if (list4 != null)
+                        List<ContainerNode> segmentNodes = containerNode.GetBetweenNodes(containerNode2, liftingHeightInterval.IDs);
+                        if (segmentNodes != null)
                         {
-                            list.Add(list4);
-                            list2.Add(liftingHeightInterval.DisplayRubber);
-                            list3.Add(database2);
+                            list.Add(segmentNodes);
+                            rubberFlags.Add(liftingHeightInterval.DisplayRubber);
+                            segmentDatabases.Add(database2);
                         }
                     }
                 }
@@ -488,55 +488,55 @@ namespace ValleLia.Commands
                 {
                     if (list[l][m].ID != 0U)
                     {
-                        EntityKey key = new EntityKey(list3[l].ExternalID, list[l][m].ID);
+                        EntityKey key = new EntityKey(segmentDatabases[l].ExternalID, list[l][m].ID);
                         dictionary[key] = true;
                     }
                 }
             }
             for (int n = 0; n < list.Count; n++)
             {
-                Calc_ExpandNodes(list3[n], list[n], dictionary);
+                Calc_ExpandNodes(segmentDatabases[n], list[n], dictionary);
             }
             // Lifting-height segments merge only when neither facing end is a junction. Unlike
             // static pressure, there is no chamber exception and no three-node overlap case.
-            for (int num = 0; num < list.Count - 1; num++)
+            for (int segmentIndex = 0; segmentIndex < list.Count - 1; segmentIndex++)
             {
-                if (!list[num][list[num].Count - 1].Movement.IsJunction() && !list[num + 1][0].Movement.IsJunction())
+                if (!list[segmentIndex][list[segmentIndex].Count - 1].Movement.IsJunction() && !list[segmentIndex + 1][0].Movement.IsJunction())
                 {
-                    if (list[num][list[num].Count - 1].IsBranchOrParentSide(list[num + 1][0]))
+                    if (list[segmentIndex][list[segmentIndex].Count - 1].IsBranchOrParentSide(list[segmentIndex + 1][0]))
                     {
-                        list[num].AddRange(list[num + 1]);
-                        list.RemoveAt(num + 1);
-                        if (list2[num] || list2[num + 1])
-                        {list2[num] = true;}
-                        list2.RemoveAt(num + 1);
-                        list3.RemoveAt(num + 1);
-                        num--;
+                        list[segmentIndex].AddRange(list[segmentIndex + 1]);
+                        list.RemoveAt(segmentIndex + 1);
+                        if (rubberFlags[segmentIndex] || rubberFlags[segmentIndex + 1])
+                        {rubberFlags[segmentIndex] = true;}
+                        rubberFlags.RemoveAt(segmentIndex + 1);
+                        segmentDatabases.RemoveAt(segmentIndex + 1);
+                        segmentIndex--;
                     }
-                    else if (object.ReferenceEquals(list[num][list[num].Count - 1], list[num + 1][0]))
+                    else if (object.ReferenceEquals(list[segmentIndex][list[segmentIndex].Count - 1], list[segmentIndex + 1][0]))
                     {
-                        list[num + 1].RemoveAt(0);
-                        list[num].AddRange(list[num + 1]);
-                        list.RemoveAt(num + 1);
-                        if (list2[num] || list2[num + 1])
-                        {list2[num] = true;}
-                        list2.RemoveAt(num + 1);
-                        list3.RemoveAt(num + 1);
-                        num--;
+                        list[segmentIndex + 1].RemoveAt(0);
+                        list[segmentIndex].AddRange(list[segmentIndex + 1]);
+                        list.RemoveAt(segmentIndex + 1);
+                        if (rubberFlags[segmentIndex] || rubberFlags[segmentIndex + 1])
+                        {rubberFlags[segmentIndex] = true;}
+                        rubberFlags.RemoveAt(segmentIndex + 1);
+                        segmentDatabases.RemoveAt(segmentIndex + 1);
+                        segmentIndex--;
                     }
                 }
             }
-            for (int num3 = 0; num3 < list.Count; num3++)
+            for (int intervalIndex = 0; intervalIndex < list.Count; intervalIndex++)
             {
-                Calc_SetLiftingHeightInterval(destination, list3[num3], list[num3], list2[num3]);
+                Calc_SetLiftingHeightInterval(destination, segmentDatabases[intervalIndex], list[intervalIndex], rubberFlags[intervalIndex]);
             }
             destination.KeepUserInput(liftingHeightSet);
             if (origin.IntervalCount == destination.IntervalCount)
             {
-                for (int num4 = 0; num4 < origin.IntervalCount; num4++)
+                for (int originIndex = 0; originIndex < origin.IntervalCount; originIndex++)
                 {
-                    ValleLia.Tools.LiftingHeightInterval liftingHeightInterval2 = origin.get_Interval(num4);
-                    ValleLia.Tools.LiftingHeightInterval interval = destination.get_Interval(num4);
+                    ValleLia.Tools.LiftingHeightInterval liftingHeightInterval2 = origin.get_Interval(originIndex);
+                    ValleLia.Tools.LiftingHeightInterval interval = destination.get_Interval(originIndex);
                     interval.PanelCollapse = liftingHeightInterval2.PanelCollapse;
                     interval.DisplayRubber = liftingHeightInterval2.DisplayRubber;
                 }
