@@ -55,7 +55,7 @@ namespace ValleLia.Forms
 
 		public FontScaleDialog()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
@@ -64,13 +64,13 @@ namespace ValleLia.Forms
 				// to make the dialog resizable.
 				FormBorderStyle = FormBorderStyle.Sizable;
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
 				// If setup throws, the partly built form is disposed before the exception leaves
 				// the constructor.
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -276,11 +276,11 @@ namespace ValleLia.Forms
 					object[] objArray = new object[] { fontName, str, null };
 					double scale = setting.get_Scale(fontName);
 					object[] objArray1 = objArray;
-					int num = 2;
+					int scaleColumn = 2;
 					// Settings hold a fraction and the grid shows percent, for example 1.25
 					// becomes "125".
 					scale = scale * 100;
-					objArray1[num] = scale.ToString();
+					objArray1[scaleColumn] = scale.ToString();
 					int rows = this.dataGridView.Rows.Add(objArray);
 				}
 				else
@@ -303,11 +303,11 @@ namespace ValleLia.Forms
 						}
 					}
 					object[] objArray2 = new object[] { fontName, str, null };
-					double num1 = setting.get_Scale(fontName);
+					double percentScale = setting.get_Scale(fontName);
 					object[] objArray3 = objArray2;
-					int num2 = 2;
-					num1 = num1 * 100;
-					objArray3[num2] = num1.ToString();
+					int scaleColumn = 2;
+					percentScale = percentScale * 100;
+					objArray3[scaleColumn] = percentScale.ToString();
 					int rows1 = this.dataGridView.Rows.Add(objArray2);
 					this.dataGridView.Rows[rows1].Cells[1].Tag = str2;
 				}
@@ -317,9 +317,9 @@ namespace ValleLia.Forms
 				object[] objArray4 = new object[] { FontScaleDialog.OtherFont, setting.OthersReplaceFontName, null };
 				double othersScale = setting.OthersScale;
 				object[] objArray5 = objArray4;
-				int num3 = 2;
+				int scaleColumn = 2;
 				othersScale = othersScale * 100;
-				objArray5[num3] = othersScale.ToString();
+				objArray5[scaleColumn] = othersScale.ToString();
 				int rows2 = this.dataGridView.Rows.Add(objArray4);
 			}
 			else
@@ -332,9 +332,9 @@ namespace ValleLia.Forms
 					object[] othersReplaceFontName = new object[] { FontScaleDialog.OtherFont, FontScaleDialog.DefaltFont, null };
 					double othersScale1 = setting.OthersScale;
 					object[] objArray6 = othersReplaceFontName;
-					int num4 = 2;
+					int scaleColumn = 2;
 					othersScale1 = othersScale1 * 100;
-					objArray6[num4] = othersScale1.ToString();
+					objArray6[scaleColumn] = othersScale1.ToString();
 					rows3 = this.dataGridView.Rows.Add(othersReplaceFontName);
 				}
 				else
@@ -342,9 +342,9 @@ namespace ValleLia.Forms
 					object[] linearTemplate = new object[] { FontScaleDialog.OtherFont, setting.OthersReplaceFontName, null };
 					double othersScale2 = setting.OthersScale;
 					object[] objArray7 = linearTemplate;
-					int num5 = 2;
+					int scaleColumn = 2;
 					othersScale2 = othersScale2 * 100;
-					objArray7[num5] = othersScale2.ToString();
+					objArray7[scaleColumn] = othersScale2.ToString();
 					rows3 = this.dataGridView.Rows.Add(linearTemplate);
 				}
 				str = setting.OthersReplaceFontName;
@@ -354,9 +354,9 @@ namespace ValleLia.Forms
 					object[] othersShxReplaceFontName = new object[] { FontScaleDialog.OtherShxFont, FontScaleDialog.DefaultShxFont, null };
 					double othersShxScale = setting.OthersShxScale;
 					object[] objArray8 = othersShxReplaceFontName;
-					int num6 = 2;
+					int scaleColumn = 2;
 					othersShxScale = othersShxScale * 100;
-					objArray8[num6] = othersShxScale.ToString();
+					objArray8[scaleColumn] = othersShxScale.ToString();
 					rows3 = this.dataGridView.Rows.Add(othersShxReplaceFontName);
 				}
 				else
@@ -364,9 +364,9 @@ namespace ValleLia.Forms
 					object[] objArray9 = new object[] { FontScaleDialog.OtherShxFont, setting.OthersShxReplaceFontName, null };
 					double othersShxScale1 = setting.OthersShxScale;
 					object[] objArray10 = objArray9;
-					int num7 = 2;
+					int scaleColumn = 2;
 					othersShxScale1 = othersShxScale1 * 100;
-					objArray10[num7] = othersShxScale1.ToString();
+					objArray10[scaleColumn] = othersShxScale1.ToString();
 					rows3 = this.dataGridView.Rows.Add(objArray9);
 				}
 				str = setting.OthersShxReplaceFontName;
@@ -414,8 +414,8 @@ namespace ValleLia.Forms
 				// Rows with an empty name or a ratio of 0 or less are dropped without a message.
 				if (!string.IsNullOrEmpty(str1))
 				{
-					double num = valueAsDouble;
-					if (num > 0)
+					double ratio = valueAsDouble;
+					if (ratio > 0)
 					{
                         fontScaleSetting.Add(str1, str, valueAsDouble);
 					}
@@ -425,8 +425,8 @@ namespace ValleLia.Forms
 			{
 				DataGridViewRowCollection rows = this.dataGridView.Rows;
 				int index = rows.Count - 1;
-				double num1 = StringConvert.ToDouble(rows[index].Cells[2].Value.ToString()) / 100;
-				fontScaleSetting.OthersScale = num1;
+				double othersRatio = StringConvert.ToDouble(rows[index].Cells[2].Value.ToString()) / 100;
+				fontScaleSetting.OthersScale = othersRatio;
 			}
 			else
 			{
@@ -434,12 +434,12 @@ namespace ValleLia.Forms
 				// In import mode OtherFont is second to last and OtherShxFont is last.
 				int index1 = rows1.Count - 2;
 				fontScaleSetting.OthersReplaceFontName = rows1[index1].Cells[1].Tag.ToString();
-				double num4 = StringConvert.ToDouble(rows1[index1].Cells[2].Value.ToString()) / 100;
-				fontScaleSetting.OthersScale = num4;
+				double othersFontRatio = StringConvert.ToDouble(rows1[index1].Cells[2].Value.ToString()) / 100;
+				fontScaleSetting.OthersScale = othersFontRatio;
 				int index2 = rows1.Count - 1;
 				fontScaleSetting.OthersShxReplaceFontName = rows1[index2].Cells[1].Tag.ToString();
-				double num6 = StringConvert.ToDouble(rows1[index2].Cells[2].Value.ToString()) / 100;
-				fontScaleSetting.OthersShxScale = num6;
+				double othersShxRatio = StringConvert.ToDouble(rows1[index2].Cells[2].Value.ToString()) / 100;
+				fontScaleSetting.OthersShxScale = othersShxRatio;
 			}
 			GC.KeepAlive(this);
 			return fontScaleSetting;
@@ -454,12 +454,12 @@ namespace ValleLia.Forms
 			base.OnFormClosing(e);
 			if (base.DialogResult == DialogResult.OK)
 			{
-				int num = 0;
+				int rowIndex = 0;
 				if (0 < this.dataGridView.Rows.Count)
 				{
 					while (true)
 					{
-						if (this.dataGridView.Rows[num].Cells[2].Value == null)
+						if (this.dataGridView.Rows[rowIndex].Cells[2].Value == null)
 						{
 							e.Cancel = true;
 							ValleLia.Application.MessageBox.ShowError("倍率に０以下の値は指定できません。", this.Text);
@@ -467,8 +467,8 @@ namespace ValleLia.Forms
 						}
 						else
 						{
-							double num1 = StringConvert.ToDouble(this.dataGridView.Rows[num].Cells[2].Value.ToString()) / 100;
-							if (num1 <= 0)
+							double ratio = StringConvert.ToDouble(this.dataGridView.Rows[rowIndex].Cells[2].Value.ToString()) / 100;
+							if (ratio <= 0)
 							{
 								e.Cancel = true;
 								ValleLia.Application.MessageBox.ShowError("倍率に０以下の値は指定できません。", this.Text);
@@ -477,8 +477,8 @@ namespace ValleLia.Forms
 							else if (this.import)
 							{
 								// Reads the displayed replacement text, not the Tag.
-								string str = this.dataGridView.Rows[num].Cells[0].Value.ToString();
-								string str1 = this.dataGridView.Rows[num].Cells[1].Value.ToString();
+								string str = this.dataGridView.Rows[rowIndex].Cells[0].Value.ToString();
+								string str1 = this.dataGridView.Rows[rowIndex].Cells[1].Value.ToString();
 								string str2 = ".shx";
 								// A shape font, whether by extension or the OtherShxFont row, may
 								// not keep the "no replacement" text.
@@ -489,8 +489,8 @@ namespace ValleLia.Forms
 									break;
 								}
 							}
-							num++;
-							if (num >= this.dataGridView.Rows.Count)
+							rowIndex++;
+							if (rowIndex >= this.dataGridView.Rows.Count)
 							{
 								break;
 							}
@@ -507,12 +507,12 @@ namespace ValleLia.Forms
 			string fontName;
 			string replaceFontName;
 			double scale;
-			double num;
+			double scaleValue;
 			using (FontScaleAddDialog fontScaleAddDialog = new FontScaleAddDialog())
 			{
-				bool flag=import;
+				bool importMode=import;
 				// Passes the current entries so the add dialog can see them.
-				fontScaleAddDialog.Initialize(this.GetSettings(), flag);
+				fontScaleAddDialog.Initialize(this.GetSettings(), importMode);
 				if (ValleLia.Application.ModalDialog.Show(fontScaleAddDialog) != System.Windows.Forms.DialogResult.OK)
 				{
 					GC.KeepAlive(this);
@@ -537,66 +537,66 @@ namespace ValleLia.Forms
 						{
 							i = this.dataGridView.Rows.Count - 2;
 						}
-						int num2 = 0;
-						while (num2 < i)
+						int rowIndex = 0;
+						while (rowIndex < i)
 						{
 							// Inserts before the first row whose name compares greater, using
 							// culture-sensitive string.Compare. An equal name goes after the
 							// existing row. The order holds only if the rows were already sorted.
-							if (string.Compare(this.dataGridView.Rows[num2].Cells[0].Value.ToString(), fontName) > 0)
+							if (string.Compare(this.dataGridView.Rows[rowIndex].Cells[0].Value.ToString(), fontName) > 0)
 							{
-								num = scale;
+								scaleValue = scale;
 								DataGridViewRowCollection rows = this.dataGridView.Rows;
-								int num1 = num2;
+								int insertIndex = rowIndex;
 								if (this.import)
 								{
 									object[] linearTemplate = new object[] { fontName, replaceFontName, null };
-									num = scale;
+									scaleValue = scale;
 									object[] objArray = linearTemplate;
-									int num3 = 2;
-									objArray[num3] = num.ToString();
-									rows.Insert(num1, linearTemplate);
+									int scaleColumn = 2;
+									objArray[scaleColumn] = scaleValue.ToString();
+									rows.Insert(insertIndex, linearTemplate);
 									// Maps the "no replacement" text to an empty Tag, so it is
 									// saved as no replacement.
 									if (replaceFontName == FontScaleDialog.DefaltFont)
 									{
 										string str = "";
-										this.dataGridView.Rows[num2].Cells[1].Tag = str;
+										this.dataGridView.Rows[rowIndex].Cells[1].Tag = str;
 									}
 									else
 									{
-										this.dataGridView.Rows[num2].Cells[1].Tag = replaceFontName;
+										this.dataGridView.Rows[rowIndex].Cells[1].Tag = replaceFontName;
 									}
 								}
 								else
 								{
 									object[] objArray1 = new object[] { fontName, "", null };
-									num = scale;
+									scaleValue = scale;
 									object[] objArray2 = objArray1;
-									int num4 = 2;
-									objArray2[num4] = num.ToString();
-									rows.Insert(num1, objArray1);
+									int scaleColumn = 2;
+									objArray2[scaleColumn] = scaleValue.ToString();
+									rows.Insert(insertIndex, objArray1);
 								}
 								GC.KeepAlive(this);
 								return;
 							}
 							else
 							{
-								num2++;
+								rowIndex++;
 							}
 						}
 						// No greater name was found, so the row goes directly above the catch-all
 						// rows.
 						DataGridViewRowCollection dataGridViewRowCollection = this.dataGridView.Rows;
-						int num5 = i;
+						int endIndex = i;
 						if (this.import)
 						{
 							object[] objArray3 = new object[] { fontName, replaceFontName, null };
-							double num6 = scale;
+							double endScale = scale;
 							object[] objArray4 = objArray3;
-							int num7 = 2;
-							objArray4[num7] = num6.ToString();
-							dataGridViewRowCollection.Insert(num5, objArray3);
+							int scaleColumn = 2;
+							objArray4[scaleColumn] = endScale.ToString();
+							dataGridViewRowCollection.Insert(endIndex, objArray3);
 							if (replaceFontName == FontScaleDialog.DefaltFont)
 							{
 								string str1 = "";
@@ -610,11 +610,11 @@ namespace ValleLia.Forms
 						else
 						{
 							object[] objArray5 = new object[] { fontName, "", null };
-							double num8 = scale;
+							double endScale = scale;
 							object[] objArray6 = objArray5;
-							int num9 = 2;
-							objArray6[num9] = num8.ToString();
-							dataGridViewRowCollection.Insert(num5, objArray5);
+							int scaleColumn = 2;
+							objArray6[scaleColumn] = endScale.ToString();
+							dataGridViewRowCollection.Insert(endIndex, objArray5);
 						}
 						GC.KeepAlive(this);
 					}
@@ -752,11 +752,11 @@ namespace ValleLia.Forms
 				// The cell's percent value is passed to the dialog unchanged.
 				double valueAsDouble = StringConvert.ToDouble(this.dataGridView[2, index].Value.ToString());
 				string str2 = "";
-				double num;
+				double scaleValue;
 				using (FontScaleAddDialog fontScaleAddDialog = new FontScaleAddDialog())
 				{
-					bool flag=import;
-					fontScaleAddDialog.Initialize(this.GetSettings(), flag, str, str1, valueAsDouble);
+					bool importMode=import;
+					fontScaleAddDialog.Initialize(this.GetSettings(), importMode, str, str1, valueAsDouble);
 					if (ValleLia.Application.ModalDialog.Show(fontScaleAddDialog) != System.Windows.Forms.DialogResult.OK)
 					{
 						GC.KeepAlive(this);
@@ -788,7 +788,7 @@ namespace ValleLia.Forms
 								{
 									ValleLia.Forms.Controls.DataGridView dataGridView = this.dataGridView;
 									this.dataGridView.Rows.Remove(dataGridView.Rows[index]);
-									int num1 = 0;
+									int rowIndex = 0;
 									int tos;
 									if (!this.import)
 									{
@@ -802,38 +802,38 @@ namespace ValleLia.Forms
 									{
 										// The scan stops at tos, so the row never lands below the
 										// catch-all rows.
-										while (num1 != tos && (string.Compare(this.dataGridView.Rows[num1].Cells[0].Value.ToString(), fontName) <= 0))
+										while (rowIndex != tos && (string.Compare(this.dataGridView.Rows[rowIndex].Cells[0].Value.ToString(), fontName) <= 0))
 										{
-											num1++;
+											rowIndex++;
 										}
 										DataGridViewRowCollection rows = this.dataGridView.Rows;
-										int num2 = num1;
+										int insertIndex = rowIndex;
 										if (this.import)
 										{
 											object[] template = new object[] { fontName, str2, null };
-											num = scale;
+											scaleValue = scale;
 											object[] objArray = template;
-											int num3 = 2;
-											objArray[num3] = num.ToString();
-											rows.Insert(num2, template);
+											int scaleColumn = 2;
+											objArray[scaleColumn] = scaleValue.ToString();
+											rows.Insert(insertIndex, template);
 											if (str2 == FontScaleDialog.DefaltFont)
 											{
 												string str3 = "";
-												this.dataGridView.Rows[num1].Cells[1].Tag = str3;
+												this.dataGridView.Rows[rowIndex].Cells[1].Tag = str3;
 											}
 											else
 											{
-												this.dataGridView.Rows[num1].Cells[1].Tag = str2;
+												this.dataGridView.Rows[rowIndex].Cells[1].Tag = str2;
 											}
 										}
 										else
 										{
 											object[] objArray1 = new object[] { fontName, "", null };
-											num = scale;
+											scaleValue = scale;
 											object[] objArray2 = objArray1;
-											int num4 = 2;
-											objArray2[num4] = num.ToString();
-											rows.Insert(num2, objArray1);
+											int scaleColumn = 2;
+											objArray2[scaleColumn] = scaleValue.ToString();
+											rows.Insert(insertIndex, objArray1);
 										}
 									}
 								}
@@ -854,8 +854,8 @@ namespace ValleLia.Forms
 										// validation and saving read different ones.
 										this.dataGridView[1, index].Value = str2;
 									}
-									num = scale;
-									this.dataGridView[2, index].Value = num.ToString();
+									scaleValue = scale;
+									this.dataGridView[2, index].Value = scaleValue.ToString();
 								}
 								GC.KeepAlive(this);
 							}
