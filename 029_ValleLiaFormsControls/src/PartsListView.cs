@@ -38,7 +38,7 @@ namespace ValleLia.Forms.Controls
     {
       // The flag stays false if any setup step throws, so the finally block disposes the
       // half-built control instead of leaking its handles.
-      bool flag1 = false;
+      bool constructed = false;
       try
       {
         this.childControls = new List<PartsListViewItem>();
@@ -60,11 +60,11 @@ namespace ValleLia.Forms.Controls
         this.UpdateChildControls();
         this.UpdateChildControlSize();
         this.UpdateValues();
-        flag1 = true;
+        constructed = true;
       }
       finally
       {
-        if (!flag1)
+        if (!constructed)
           base.Dispose(true);
       }
     }
@@ -225,9 +225,9 @@ namespace ValleLia.Forms.Controls
           // e.g. row 4 with 3 columns is item 12.
           return this.vScrollBar.Value * columnCount;
         }
-        int num = this.hScrollBar.Value;
+        int scrollValue = this.hScrollBar.Value;
         GC.KeepAlive((object) this);
-        return num;
+        return scrollValue;
       }
     }
 
@@ -426,9 +426,9 @@ namespace ValleLia.Forms.Controls
     {
       // A null partsID throws here, unlike Remove and SetImage, which throw ArgumentNullException
       // explicitly.
-      bool flag = this.partsDataCollection.Contains(partsID.FullID);
+      bool found = this.partsDataCollection.Contains(partsID.FullID);
       GC.KeepAlive((object) this);
-      return flag;
+      return found;
     }
 
     public void SetImage(PartsID partsID, Image image)
@@ -442,24 +442,24 @@ namespace ValleLia.Forms.Controls
       int firstDisplayedIndex = this.FirstDisplayedIndex;
       // Only the slot currently showing this part is refreshed; if the part is scrolled out of
       // view, nothing is redrawn now.
-      int num1 = 0;
+      int slotIndex = 0;
       int count = this.childControls.Count;
       if (0 >= count)
         return;
-      int num2 = firstDisplayedIndex;
+      int partIndex = firstDisplayedIndex;
       do
       {
-        if (this.partsDataCollection.Count <= num2)
+        if (this.partsDataCollection.Count <= partIndex)
           break;
-        if (((Collection<PartsData>) this.partsDataCollection)[num2] == partsData)
+        if (((Collection<PartsData>) this.partsDataCollection)[partIndex] == partsData)
         {
-          this.UpdateValues(num1);
+          this.UpdateValues(slotIndex);
           break;
         }
-        ++num1;
-        ++num2;
+        ++slotIndex;
+        ++partIndex;
       }
-      while (num1 < count);
+      while (slotIndex < count);
     }
 
     private void UpdateRowCount()
@@ -484,22 +484,22 @@ namespace ValleLia.Forms.Controls
     private void UpdateChildControls()
     {
       int count1 = this.columnCount;
-      int num1 = count1;
+      int slotCount = count1;
       if (this.tableMode)
       {
         // Table mode needs columns times rows slots, plus an extra row of slots for a partial row.
-        num1 *= this.rowCount;
+        slotCount *= this.rowCount;
         if (this.displayedPartialRow)
-          num1 += count1;
+          slotCount += count1;
       }
-      if (this.childControls.Count != num1)
+      if (this.childControls.Count != slotCount)
       {
         int count2 = this.childControls.Count;
-        if (count2 < num1)
+        if (count2 < slotCount)
         {
           // New items inherit the current context menu and forward clicks and width changes to
           // this control.
-          for (int index = num1 - count2; index > 0; --index)
+          for (int index = slotCount - count2; index > 0; --index)
           {
             PartsListViewItem partsListViewItem1 = new PartsListViewItem();
             partsListViewItem1.PropertyContextMenuStrip = this.propertyContextMenuStrip;
@@ -513,7 +513,7 @@ namespace ValleLia.Forms.Controls
         }
         // Surplus items are removed from the end and disposed, so earlier slots keep their
         // position.
-        for (int index = this.childControls.Count - 1; index >= num1; --index)
+        for (int index = this.childControls.Count - 1; index >= slotCount; --index)
         {
           PartsListViewItem childControl = this.childControls[index];
           this.childControls.RemoveAt(index);
@@ -521,7 +521,7 @@ namespace ValleLia.Forms.Controls
           childControl?.Dispose();
         }
       }
-      for (int index = 0; index < num1; ++index)
+      for (int index = 0; index < slotCount; ++index)
       {
         bool tableMode = this.tableMode;
         this.childControls[index].TableMode = tableMode;
@@ -532,29 +532,29 @@ namespace ValleLia.Forms.Controls
     private void UpdateChildControlSize()
     {
       Size clientSize = this.ClientSize;
-      int num1;
-      int num2;
+      int itemWidth;
+      int extraPixels;
       int tableModeHeight;
       if (this.tableMode)
       {
         // Table mode reserves room for the vertical bar; strip mode below leaves the height for
         // the horizontal bar instead.
-        num1 = (clientSize.Width - this.vScrollBar.Width) / this.columnCount;
-        num2 = (clientSize.Width - this.vScrollBar.Width) % this.columnCount;
+        itemWidth = (clientSize.Width - this.vScrollBar.Width) / this.columnCount;
+        extraPixels = (clientSize.Width - this.vScrollBar.Width) % this.columnCount;
         tableModeHeight = PartsListViewItem.TableModeHeight;
       }
       else
       {
-        num1 = clientSize.Width / this.columnCount;
-        num2 = clientSize.Width % this.columnCount;
+        itemWidth = clientSize.Width / this.columnCount;
+        extraPixels = clientSize.Width % this.columnCount;
         tableModeHeight = clientSize.Height - this.hScrollBar.Height;
       }
-      int num3 = this.rowCount;
+      int shownRows = this.rowCount;
       int columnCount = this.columnCount;
       if (this.displayedPartialRow)
-        ++num3;
+        ++shownRows;
       int index1 = 0;
-      if (0 >= num3)
+      if (0 >= shownRows)
         return;
       int y = 0;
       do
@@ -565,35 +565,35 @@ namespace ValleLia.Forms.Controls
           int x = 0;
           do
           {
-            int num4 = num1;
-            int num5;
+            int slotWidth = itemWidth;
+            int slotX;
             // The division remainder is spread one pixel each over the first columns; e.g. width
             // 302 over 3 columns gives 101, 101, 100, with each later column shifted right by the
             // extra pixels before it.
-            if (index2 < num2)
+            if (index2 < extraPixels)
             {
-              num5 = x + index2;
-              num4 = num1 + 1;
+              slotX = x + index2;
+              slotWidth = itemWidth + 1;
             }
             else
-              num5 = x + num2;
+              slotX = x + extraPixels;
             PartsListViewItem childControl = this.childControls[this.columnCount * index1 + index2];
             childControl.SuspendLayout();
-            Point point = new Point(num5, y);
+            Point point = new Point(slotX, y);
             childControl.Location = point;
-            Size size = new Size(num4, tableModeHeight);
+            Size size = new Size(slotWidth, tableModeHeight);
             childControl.Size = size;
             childControl.UpdateChildControlSize();
             childControl.ResumeLayout();
             ++index2;
-            x += num1;
+            x += itemWidth;
           }
           while (index2 < columnCount);
         }
         ++index1;
         y += tableModeHeight;
       }
-      while (index1 < num3);
+      while (index1 < shownRows);
     }
 
     private void UpdateScrollBar()
@@ -603,10 +603,10 @@ namespace ValleLia.Forms.Controls
         this.hScrollBar.Visible = false;
         this.vScrollBar.Visible = true;
         this.vScrollBar.Minimum = 0;
-        double num = (double) this.partsDataCollection.Count;
+        double partCount = (double) this.partsDataCollection.Count;
         // The vertical bar counts rows, so the maximum is the last row index; e.g. 7 parts over 3
         // columns gives rows 0 to 2.
-        int val1 = (int) System.Math.Ceiling(num / (double) this.columnCount) - 1;
+        int val1 = (int) System.Math.Ceiling(partCount / (double) this.columnCount) - 1;
         // Clamped to zero so an empty list still yields a valid range.
         this.vScrollBar.Maximum = System.Math.Max(val1, 0);
         this.vScrollBar.SmallChange = 1;
@@ -632,10 +632,10 @@ namespace ValleLia.Forms.Controls
     {
       if (this.tableMode)
       {
-        int num = index / this.columnCount;
+        int scrollRow = index / this.columnCount;
         // Clamped because the previous position may lie past the end after the mode or column
         // count changes.
-        this.vScrollBar.Value = System.Math.Min(num, this.vScrollBar.Maximum);
+        this.vScrollBar.Value = System.Math.Min(scrollRow, this.vScrollBar.Maximum);
       }
       else
         this.hScrollBar.Value = System.Math.Min(index, this.hScrollBar.Maximum);
@@ -703,15 +703,15 @@ namespace ValleLia.Forms.Controls
     {
       // Position of the selection relative to the first visible slot; selections scrolled out of
       // view or set to -1 match no slot.
-      int num1 = this.selectedIndex - this.FirstDisplayedIndex;
+      int selectedSlot = this.selectedIndex - this.FirstDisplayedIndex;
       int index = 0;
       int count = this.childControls.Count;
       if (0 < count)
       {
         do
         {
-          byte num2 = (byte) (index == num1 ? 1 : 0);
-          this.childControls[index].Selected = num2 != (byte) 0;
+          byte isSelected = (byte) (index == selectedSlot ? 1 : 0);
+          this.childControls[index].Selected = isSelected != (byte) 0;
           ++index;
         }
         while (index < count);
@@ -750,12 +750,12 @@ namespace ValleLia.Forms.Controls
           PropertyData propertyData = new PropertyData();
           propertyData.Name = current.Key;
           propertyData.Value = current.Value;
-          byte num1 = highlightNames != null ? (byte) (highlightNames.Contains(current.Key) ? 1 : 0) : (byte) 0;
-          propertyData.HighlightName = ((num1 != (byte) 0 ? 0 : 1) == 0);
+          byte nameHighlighted = highlightNames != null ? (byte) (highlightNames.Contains(current.Key) ? 1 : 0) : (byte) 0;
+          propertyData.HighlightName = ((nameHighlighted != (byte) 0 ? 0 : 1) == 0);
           // Values are highlighted by property name, not by value text: highlightValues is checked
           // against the key.
-          byte num2 = highlightValues != null ? (byte) (highlightValues.Contains(current.Key) ? 1 : 0) : (byte) 0;
-          propertyData.HighlightValue = ((num2 != (byte) 0 ? 0 : 1) == 0);
+          byte valueHighlighted = highlightValues != null ? (byte) (highlightValues.Contains(current.Key) ? 1 : 0) : (byte) 0;
+          propertyData.HighlightValue = ((valueHighlighted != (byte) 0 ? 0 : 1) == 0);
           propertyDataList.Add(propertyData);
         }
       }
@@ -780,10 +780,10 @@ namespace ValleLia.Forms.Controls
           PropertyData propertyData = new PropertyData();
           propertyData.Name = keyValuePair.Key;
           propertyData.Value = keyValuePair.Value;
-          byte num1 = highlightNames != null ? (byte) (highlightNames.Contains(keyValuePair.Key) ? 1 : 0) : (byte) 0;
-          propertyData.HighlightName = ((num1 != (byte) 0 ? 0 : 1) == 0);
-          byte num2 = highlightValues != null ? (byte) (highlightValues.Contains(keyValuePair.Key) ? 1 : 0) : (byte) 0;
-          propertyData.HighlightValue = ((num2 != (byte) 0 ? 0 : 1) == 0);
+          byte nameHighlighted = highlightNames != null ? (byte) (highlightNames.Contains(keyValuePair.Key) ? 1 : 0) : (byte) 0;
+          propertyData.HighlightName = ((nameHighlighted != (byte) 0 ? 0 : 1) == 0);
+          byte valueHighlighted = highlightValues != null ? (byte) (highlightValues.Contains(keyValuePair.Key) ? 1 : 0) : (byte) 0;
+          propertyData.HighlightValue = ((valueHighlighted != (byte) 0 ? 0 : 1) == 0);
           propertyDataList.Add(propertyData);
           ++index;
         }
@@ -797,16 +797,16 @@ namespace ValleLia.Forms.Controls
     {
       // The capacity of 3 sets how many properties table mode shows.
       List<PropertyData> propertyDataList = new List<PropertyData>(3);
-      int num1 = System.Math.Min(properties.Count, propertyDataList.Capacity);
+      int shownCount = System.Math.Min(properties.Count, propertyDataList.Capacity);
       int index = 0;
-      if (0 < num1)
+      if (0 < shownCount)
       {
         do
         {
           propertyDataList.Add(properties[index]);
           ++index;
         }
-        while (index < num1);
+        while (index < shownCount);
       }
       GC.KeepAlive((object) this);
       return propertyDataList;
@@ -842,13 +842,13 @@ namespace ValleLia.Forms.Controls
       // Wheel notches are converted to steps; a positive delta (wheel away from the user) scrolls
       // back toward the start.
       int val1 = (int) System.Math.Round((double) e.Delta / (double) SystemInformation.MouseWheelScrollDelta);
-      int num1 = scrollBar.Value - scrollBar.SmallChange * val1;
-      int num2 = System.Math.Max(num1, scrollBar.Minimum);
-      int num3 = 1 - scrollBar.LargeChange;
+      int newValue = scrollBar.Value - scrollBar.SmallChange * val1;
+      int atLeastMin = System.Math.Max(newValue, scrollBar.Minimum);
+      int maxOffset = 1 - scrollBar.LargeChange;
       // Stops at Maximum - LargeChange + 1, the highest value user scrolling can reach, so the
       // wheel can't go further than the bar allows.
-      int num4 = System.Math.Min(num2, scrollBar.Maximum + num3);
-      scrollBar.Value = num4;
+      int clampedValue = System.Math.Min(atLeastMin, scrollBar.Maximum + maxOffset);
+      scrollBar.Value = clampedValue;
       HandledMouseEventArgs mouseEventArgs = e as HandledMouseEventArgs;
       if (mouseEventArgs != null)
         mouseEventArgs.Handled = true;
@@ -862,10 +862,10 @@ namespace ValleLia.Forms.Controls
         PartsListViewItem partsListViewItem = sender as PartsListViewItem;
         if (partsListViewItem == null)
           return;
-        int num = this.childControls.IndexOf(partsListViewItem);
+        int slotIndex = this.childControls.IndexOf(partsListViewItem);
         // Selection takes the clicked slot's index plus the scroll offset, so it follows the part
         // rather than the slot.
-        this.SelectedIndex = this.FirstDisplayedIndex + num;
+        this.SelectedIndex = this.FirstDisplayedIndex + slotIndex;
       }
       // All clicks, including non-left ones, are raised again on this control so that users of the
       // control can respond.
@@ -882,8 +882,8 @@ namespace ValleLia.Forms.Controls
       PartsListViewItem partsListViewItem = sender as PartsListViewItem;
       if (partsListViewItem == null)
         return;
-      int num = this.childControls.IndexOf(partsListViewItem);
-      int index = this.FirstDisplayedIndex + num;
+      int slotIndex = this.childControls.IndexOf(partsListViewItem);
+      int index = this.FirstDisplayedIndex + slotIndex;
       // Records the weight stored on the part the resized item shows, so the next parts can be
       // created with the same split.
       this.lastUpdatePropertyNameFillWeight = ((Collection<PartsData>) this.partsDataCollection)[index].PropertyNameFillWeight;
