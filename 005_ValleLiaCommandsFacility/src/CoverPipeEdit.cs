@@ -484,7 +484,7 @@ namespace ValleLia.Commands.Facility
 					}
 					for (int i = 0; i < pipe.CoverListCount(); i++)
 					{
-						bool flag = false;
+						bool alreadyClicked = false;
 						foreach (string clickedTrackerArg in clickedTrackerArgs)
 						{
 							uint id = 0u;
@@ -495,10 +495,10 @@ namespace ValleLia.Commands.Facility
 							// matches this pipe ID and index. A clicked cover gets no new handle.
 							if (GetTrackerArg(clickedTrackerArg, ref id, ref index, ref command, ref trPoint) && pipe.ID == id && i == index)
 							{
-								flag = true;
+								alreadyClicked = true;
 							}
 						}
-						if (flag)
+						if (alreadyClicked)
 						{
 							continue;
 						}
@@ -552,13 +552,13 @@ namespace ValleLia.Commands.Facility
 								tracker = null;
 							}
 						}
-						string text2 = "";
+						string pointSuffix = "";
 						if (tracker != null)
 						{
 							// The point suffix makes the handle string carry four fields.
 							// GetTrackerArg rejects strings with fewer than four.
-							text2 = "|" + tracker.Point.ToString();
-							tracker.CursorName += text2;
+							pointSuffix = "|" + tracker.Point.ToString();
+							tracker.CursorName += pointSuffix;
 							tracker.ToolTipText = text;
 							tracker.Clicked += TrackerClickedEvent;
 							tracker.LayoutID = this.selectEntityLayoutID;
@@ -571,7 +571,7 @@ namespace ValleLia.Commands.Facility
 							// Edge handles reuse the main handle's point suffix. When the main
 							// handle is null this suffix is empty, and the edge handle then fails
 							// parsing.
-							tracker2.CursorName += text2;
+							tracker2.CursorName += pointSuffix;
 							tracker2.ToolTipText = text;
 							tracker2.Clicked += TrackerClickedEvent;
 							tracker2.LayoutID = this.selectEntityLayoutID;
@@ -580,7 +580,7 @@ namespace ValleLia.Commands.Facility
 						}
 						if (tracker3 != null)
 						{
-							tracker3.CursorName += text2;
+							tracker3.CursorName += pointSuffix;
 							tracker3.ToolTipText = text;
 							tracker3.Clicked += TrackerClickedEvent;
 							tracker3.LayoutID = this.selectEntityLayoutID;
@@ -656,8 +656,8 @@ namespace ValleLia.Commands.Facility
 			}
 			if (panel.Move)
 			{
-				SelectPoint obj2 = selectPoint;
-				if (object.Equals(base.SelectItem, obj2))
+				SelectPoint pointSelect = selectPoint;
+				if (object.Equals(base.SelectItem, pointSelect))
 				{
 					return "移動先の位置を指定します。";
 				}
@@ -728,16 +728,16 @@ namespace ValleLia.Commands.Facility
 					{
 						continue;
 					}
-					bool flag = false;
+					bool alreadyListed = false;
 					foreach (DbEntities item in list)
 					{
 						if (item.Contains(pipe.ID))
 						{
-							flag = true;
+							alreadyListed = true;
 							break;
 						}
 					}
-					if (flag)
+					if (alreadyListed)
 					{
 						continue;
 					}
@@ -761,10 +761,10 @@ namespace ValleLia.Commands.Facility
 			{
 				return list;
 			}
-			List<DbEntities> list2 = GetPipeEntities(dbEntity);
-			if (list2 != null && list2.Count > 0)
+			List<DbEntities> bendGroups = GetPipeEntities(dbEntity);
+			if (bendGroups != null && bendGroups.Count > 0)
 			{
-				list.AddRange(list2);
+				list.AddRange(bendGroups);
 			}
 			ExpandPipeEntities(ref list);
 			return list;
@@ -929,14 +929,14 @@ namespace ValleLia.Commands.Facility
 				}
 			}
 
-			bool flag2;
+			bool replaced;
 			// If the cover stays on the same pipe, it is replaced in place. Otherwise it is added
 			// to the target pipe first and removed from the source only when the add succeeds, so
 			// a failed add never loses the cover.
 			if (pipe2.ID == pipe.ID)
 			{
-				flag2 = ((!IsUBpenet) ? pipe2.ReplaceCoverList(index, outPoint, CoverType, true) : pipe2.ReplaceCoverListUBpenet(index, outPoint, bendmidPoint, true, viewport));
-				if (flag2)
+				replaced = ((!IsUBpenet) ? pipe2.ReplaceCoverList(index, outPoint, CoverType, true) : pipe2.ReplaceCoverListUBpenet(index, outPoint, bendmidPoint, true, viewport));
+				if (replaced)
 				{
 					// Linked single lines are backed up after every cover change so the edit can
 					// be undone alongside the pipe.
@@ -950,8 +950,8 @@ namespace ValleLia.Commands.Facility
 				CoverArea coverArea = pipe.GetCoverArea(index);
 				if (coverArea != null)
 				{
-					flag2 = ((!IsUBpenet) ? pipe2.AddCoverList(outPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, coverArea.Type, true) : pipe2.AddCoverListUBpenet(outPoint, bendmidPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, true, viewport));
-					if (flag2)
+					replaced = ((!IsUBpenet) ? pipe2.AddCoverList(outPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, coverArea.Type, true) : pipe2.AddCoverListUBpenet(outPoint, bendmidPoint, coverArea.Length, coverArea.PartsID, coverArea.Mode, true, viewport));
+					if (replaced)
 					{
 						BackUpSingleLine(pipe2);
 						if (pipe.RemoveCoverList(index))
@@ -1157,9 +1157,9 @@ namespace ValleLia.Commands.Facility
 				return null;
 			}
 
-			bool flag = false;
+			bool collecting = false;
 			List<DbEntity> list = new List<DbEntity>();
-			bool flag2 = false;
+			bool pipe2First = false;
 			foreach (DbEntity value in ents.Values)
 			{
 				// Collects entities from whichever of pipe1 or pipe2 appears first, through the
@@ -1167,30 +1167,30 @@ namespace ValleLia.Commands.Facility
 				if (value.ID == pipe1.ID)
 				{
 					list.Add(value);
-					if (flag)
+					if (collecting)
 					{
 						break;
 					}
-					flag = true;
+					collecting = true;
 				}
 				else if (value.ID == pipe2.ID)
 				{
 					list.Add(value);
-					if (flag)
+					if (collecting)
 					{
 						break;
 					}
-					flag2 = true;
-					flag = true;
+					pipe2First = true;
+					collecting = true;
 				}
-				else if (flag)
+				else if (collecting)
 				{
 					list.Add(value);
 				}
 			}
 			// When pipe2 comes before pipe1 in route order, the two points are swapped so that
 			// point1 always belongs to the first pipe in the collected list.
-			if (flag2)
+			if (pipe2First)
 			{
 				Point point3 = point1;
 				point1 = point2;
@@ -1203,7 +1203,7 @@ namespace ValleLia.Commands.Facility
 				return null;
 			}
 
-			List<double> list2 = new List<double>();
+			List<double> segmentLengths = new List<double>();
 			Pipe firstPipe = list[0] as Pipe;
 			PipeBend firstBend = list[1] as PipeBend;
 			if (firstPipe != null && firstBend != null && firstPipe.get_ChainedItem(1) != null && firstPipe.get_ChainedItem(2) != null)
@@ -1213,11 +1213,11 @@ namespace ValleLia.Commands.Facility
 				// from the bend to point1.
 				if (firstPipe.get_ChainedItem(1).Point.Distance(basePoint) < firstPipe.get_ChainedItem(2).Point.Distance(basePoint))
 				{
-					list2.Add(GetArcLineLength(new Math.Line(firstPipe.get_ChainedItem(1).Point, firstPipe.get_ChainedItem(2).Point), point1));
+					segmentLengths.Add(GetArcLineLength(new Math.Line(firstPipe.get_ChainedItem(1).Point, firstPipe.get_ChainedItem(2).Point), point1));
 				}
 				else
 				{
-					list2.Add(GetArcLineLength(new Math.Line(firstPipe.get_ChainedItem(2).Point, firstPipe.get_ChainedItem(1).Point), point1));
+					segmentLengths.Add(GetArcLineLength(new Math.Line(firstPipe.get_ChainedItem(2).Point, firstPipe.get_ChainedItem(1).Point), point1));
 				}
 			}
 
@@ -1227,11 +1227,11 @@ namespace ValleLia.Commands.Facility
 			{
 				if (list[i] is Pipe pipe4)
 				{
-					list2.Add(pipe4.LengthRealLines_NoFake);
+					segmentLengths.Add(pipe4.LengthRealLines_NoFake);
 				}
 				if (list[i] is PipeBend pipeBend2)
 				{
-					list2.Add(pipeBend2.Length);
+					segmentLengths.Add(pipeBend2.Length);
 				}
 			}
 
@@ -1242,36 +1242,36 @@ namespace ValleLia.Commands.Facility
 				Point basePoint2 = pipeBend.BasePoint;
 				if (lastPipe.get_ChainedItem(1).Point.Distance(basePoint2) < lastPipe.get_ChainedItem(2).Point.Distance(basePoint2))
 				{
-					list2.Add(GetArcLineLength(new Math.Line(lastPipe.get_ChainedItem(1).Point, lastPipe.get_ChainedItem(2).Point), point2));
+					segmentLengths.Add(GetArcLineLength(new Math.Line(lastPipe.get_ChainedItem(1).Point, lastPipe.get_ChainedItem(2).Point), point2));
 				}
 				else
 				{
-					list2.Add(GetArcLineLength(new Math.Line(lastPipe.get_ChainedItem(2).Point, lastPipe.get_ChainedItem(1).Point), point2));
+					segmentLengths.Add(GetArcLineLength(new Math.Line(lastPipe.get_ChainedItem(2).Point, lastPipe.get_ChainedItem(1).Point), point2));
 				}
 			}
 
-			double num3 = 0.0;
-			for (int j = 0; j < list2.Count; j++)
+			double remaining = 0.0;
+			for (int j = 0; j < segmentLengths.Count; j++)
 			{
-				num3 = list2[j] + num3;
+				remaining = segmentLengths[j] + remaining;
 			}
 			// Total length is rounded to the nearest 10 before halving, so the midpoint lies on
 			// the rounded length. For example, parts of 1234 and 567 sum to 1801, round to 1800,
 			// and give a midpoint distance of 900.
-			num3 = Calc.Round(num3 / 10.0, 0) * 10.0;
-			outLength = num3;
-			num3 *= 0.5;
+			remaining = Calc.Round(remaining / 10.0, 0) * 10.0;
+			outLength = remaining;
+			remaining *= 0.5;
 
 			// Walks the segment lengths, subtracting each until the remainder fits inside one.
 			// With segments 300, 500 and 1000 and a midpoint of 900, k ends at 2 with 100 left
 			// over.
 			int k = 0;
-			while (k < list2.Count && num3 > list2[k])
+			while (k < segmentLengths.Count && remaining > segmentLengths[k])
 			{
-				num3 -= list2[k];
+				remaining -= segmentLengths[k];
 				k++;
 			}
-			if (k >= list2.Count)
+			if (k >= segmentLengths.Count)
 			{
 				return null;
 			}
@@ -1284,7 +1284,7 @@ namespace ValleLia.Commands.Facility
 					pipeBend = list[1] as PipeBend;
 					// On the first pipe the measure is taken from the picked point toward the
 					// bend, so the remainder is turned into a distance back from the bend end.
-					num3 = list2[0] - num3;
+					remaining = segmentLengths[0] - remaining;
 				}
 				else
 				{
@@ -1297,11 +1297,11 @@ namespace ValleLia.Commands.Facility
 				Point basePoint3 = pipeBend.BasePoint;
 				if (pipe.get_ChainedItem(1).Point.Distance(basePoint3) < pipe.get_ChainedItem(2).Point.Distance(basePoint3))
 				{
-					onPoint = pipe.get_ChainedItem(1).Point - pipe.get_ChainedItem(1).Vector * num3;
+					onPoint = pipe.get_ChainedItem(1).Point - pipe.get_ChainedItem(1).Vector * remaining;
 				}
 				else
 				{
-					onPoint = pipe.get_ChainedItem(2).Point - pipe.get_ChainedItem(2).Vector * num3;
+					onPoint = pipe.get_ChainedItem(2).Point - pipe.get_ChainedItem(2).Vector * remaining;
 				}
 				GC.KeepAlive((object)this);
 				return pipe;
@@ -1314,7 +1314,7 @@ namespace ValleLia.Commands.Facility
 			}
 			// If the midpoint falls on a bend, it is pinned to whichever neighbouring pipe is
 			// nearer. Past half the bend, the distance is mirrored so it counts from the far side.
-			if (num3 <= list2[k] * 0.5)
+			if (remaining <= segmentLengths[k] * 0.5)
 			{
 				if (k - 1 >= 0)
 				{
@@ -1323,7 +1323,7 @@ namespace ValleLia.Commands.Facility
 			}
 			else
 			{
-				num3 = list2[k] - num3;
+				remaining = segmentLengths[k] - remaining;
 				if (k + 1 < list.Count)
 				{
 					pipe = list[k + 1] as Pipe;
@@ -1360,7 +1360,7 @@ namespace ValleLia.Commands.Facility
 					line = new Math.Line(pipe.get_ChainedItem(2).Point, pipe.get_ChainedItem(1).Point);
 				}
 			}
-			if (!GetArcLineCrossPoint(line, pipeBend4.BendArc, num3, ref onPoint))
+			if (!GetArcLineCrossPoint(line, pipeBend4.BendArc, remaining, ref onPoint))
 			{
 				return null;
 			}
@@ -1424,12 +1424,12 @@ namespace ValleLia.Commands.Facility
 				Point outPoint = default;
 				if (GetProjectPoint(value, viewport, point, ref outPoint))
 				{
-					double num = point.Distance(outPoint);
+					double distance = point.Distance(outPoint);
 					// The first projectable entity always sets the minimum. After that only a
 					// strictly closer one replaces it, so ties keep the earlier entity.
-					if (dbEntity is null || minLength > num)
+					if (dbEntity is null || minLength > distance)
 					{
-						minLength = num;
+						minLength = distance;
 						dbEntity = value;
 						onPoint = outPoint;
 					}
@@ -1453,9 +1453,9 @@ namespace ValleLia.Commands.Facility
 				Point outPoint = default;
 				if (GetProjectPoint(value, viewport, point, ref outPoint))
 				{
-					double num = point.Distance(outPoint);
+					double distance = point.Distance(outPoint);
 					// Fix mode accepts only a point that lies on the entity within tolerance.
-					if (Calc.IsNearZero(num))
+					if (Calc.IsNearZero(distance))
 					{
 						dbEntity = value;
 						onPoint = outPoint;
@@ -1510,8 +1510,8 @@ namespace ValleLia.Commands.Facility
 			if (pipe != null && pipeBend != null && pipe.get_ChainedItem(1) != null && pipe.get_ChainedItem(2) != null)
 			{
 				Point basePoint = pipeBend.BasePoint;
-				double num = pipe.get_ChainedItem(1).Point.Distance(basePoint);
-				if (num < pipe.get_ChainedItem(2).Point.Distance(basePoint))
+				double startToBend = pipe.get_ChainedItem(1).Point.Distance(basePoint);
+				if (startToBend < pipe.get_ChainedItem(2).Point.Distance(basePoint))
 				{
 					onPoint = pipe.get_ChainedItem(2).Point;
 				}
@@ -1623,16 +1623,16 @@ namespace ValleLia.Commands.Facility
 		private double GetArcLineLength(Math.Line line, Point point)
 		{
 			Point point2 = point;
-			double num = line.Length();
-			double num2 = line.S.Distance(point);
-			double num3 = line.E.Distance(point);
+			double lineLength = line.Length();
+			double startDistance = line.S.Distance(point);
+			double endDistance = line.E.Distance(point);
 			// A point beyond either end of the line is clamped to the opposite endpoint before
 			// measuring from S. The result never exceeds the line length.
-			if (num < num2)
+			if (lineLength < startDistance)
 			{
 				point2 = line.E;
 			}
-			if (num < num3)
+			if (lineLength < endDistance)
 			{
 				point2 = line.S;
 			}
@@ -1643,17 +1643,17 @@ namespace ValleLia.Commands.Facility
 
 		private bool GetArcLineCrossPoint(Math.Line line, Math.Arc shape, double length, ref Point outPoint)
 		{
-			double num = shape.Length();
+			double arcLength = shape.Length();
 			Point s = shape.S;
 			Point e = shape.E;
 			// The sweep is split in proportion to the requested arc length. If the arc starts
 			// nearer the far end of the line, the angle is measured from the other side.
-			double num2 = shape.SweepAngle * (length / num);
+			double angle = shape.SweepAngle * (length / arcLength);
 			if (s.Distance(line.S) > e.Distance(line.S))
 			{
-				num2 = shape.SweepAngle - num2;
+				angle = shape.SweepAngle - angle;
 			}
-			Point pointInCircumference = shape.GetPointInCircumference(shape.StartAngle + num2);
+			Point pointInCircumference = shape.GetPointInCircumference(shape.StartAngle + angle);
 			Math.Line crossLine = default;
 			// The arc point is projected onto the line through the centre, so the result lies on
 			// the pipe's line and not on the bend itself.
