@@ -684,10 +684,10 @@ namespace ValleLia.Commands.Parts
 
         #region 割付パラメータ
 
-        const int num = 0;
+        const int areaRatioCode = 0;
         // The stored code is 0 for the area ratio and 2 for the actual size, not the combo index.
         // SetSpotPartsParameters maps any nonzero code back to index 1.
-        int value = this.comboBoxSplitType.SelectedIndex != 0 ? 2 : num;
+        int value = this.comboBoxSplitType.SelectedIndex != 0 ? 2 : areaRatioCode;
         setting.set_Int32("Distribution", value);
         // Only the Split2 share is stored. Split3 is always rebuilt as the main size minus Split2.
         const string string50 =  "DistributeSize"; setting.set_Double(string50, this.comboBoxSplit2.ValueDouble);
@@ -707,8 +707,8 @@ namespace ValleLia.Commands.Parts
                 {
             setting.set_String("角度", "270.0");
                         double valueDouble = this.comboBoxW3.ValueDouble;
-                        double num5 = valueDouble - this.comboBoxW1.ValueDouble;
-                        double value2 = num5 - this.comboBoxSideY3.ValueDouble;
+                        double widthDifference = valueDouble - this.comboBoxW1.ValueDouble;
+                        double value2 = widthDifference - this.comboBoxSideY3.ValueDouble;
             setting.set_Double("Y3(ずれ)", value2);
                 }
                 break;
@@ -768,7 +768,7 @@ namespace ValleLia.Commands.Parts
         // The branch angle and the part's normal together choose the button. A normal with
         // positive Z gives TL for angle 0, otherwise TR. A non-positive Z gives BR for angle 0,
         // otherwise BL.
-        int num = @params.GetInt32("枝角度", 0);
+        int branchAngle = @params.GetInt32("枝角度", 0);
         this.widthDistribution = @params.GetBoolean("WidthDistribution", false);
 
         #region 挿入点
@@ -776,7 +776,7 @@ namespace ValleLia.Commands.Parts
         Point normal = ((ValleLia.Entities.PartsEntity)this.Arg.EditSelectEntityBase).Normal;
         if (normal.Z > 0.0)
         {
-            if (num == 0)
+            if (branchAngle == 0)
             {
                 SetFlatButton(ButtonSeparater2.ButtonTL);
             }
@@ -785,7 +785,7 @@ namespace ValleLia.Commands.Parts
                 SetFlatButton(ButtonSeparater2.ButtonTR);
             }
         }
-        else if (num == 0)
+        else if (branchAngle == 0)
         {
             SetFlatButton(ButtonSeparater2.ButtonBR);
         }
@@ -830,10 +830,10 @@ namespace ValleLia.Commands.Parts
         if (comboBoxRadius2.ValueDouble == comboBoxLengthX2.ValueDouble 
             && comboBoxRadius2.ValueDouble == comboBoxLengthY2.ValueDouble)
         {
-            double num3 = this.comboBoxW2.ValueDouble * 0.5;
-            double num4 = this.comboBoxLengthX2.ValueDouble + num3;
-            double num2 = num4 / ((ValleLia.Forms.Controls.ValueBox)comboBoxW2).ValueDouble;
-            ((ValleLia.Forms.Controls.ValueBox)comboBoxR2).ValueDouble = ValleLia.Math.Calc.Round(num2);
+            double halfWidth2 = this.comboBoxW2.ValueDouble * 0.5;
+            double centreRadius2 = this.comboBoxLengthX2.ValueDouble + halfWidth2;
+            double radiusRatio2 = centreRadius2 / ((ValleLia.Forms.Controls.ValueBox)comboBoxW2).ValueDouble;
+            ((ValleLia.Forms.Controls.ValueBox)comboBoxR2).ValueDouble = ValleLia.Math.Calc.Round(radiusRatio2);
             radioButtonR2.Checked = true;
         }
         else
@@ -864,10 +864,10 @@ namespace ValleLia.Commands.Parts
         if (comboBoxRadius3.ValueDouble == comboBoxLengthX3.ValueDouble 
             && comboBoxRadius3.ValueDouble == comboBoxLengthZ3.ValueDouble)
         {
-            double num5 = this.comboBoxH3.ValueDouble * 0.5;
-            double num6 = this.comboBoxLengthX3.ValueDouble + num5;
-            double num7 = num6 / this.comboBoxH3.ValueDouble;
-            ((ValleLia.Forms.Controls.ValueBox)comboBoxR3).ValueDouble = ValleLia.Math.Calc.Round(num7);
+            double halfHeight3 = this.comboBoxH3.ValueDouble * 0.5;
+            double centreRadius3 = this.comboBoxLengthX3.ValueDouble + halfHeight3;
+            double radiusRatio3 = centreRadius3 / this.comboBoxH3.ValueDouble;
+            ((ValleLia.Forms.Controls.ValueBox)comboBoxR3).ValueDouble = ValleLia.Math.Calc.Round(radiusRatio3);
             radioButtonR3.Checked = true;
         }
         else
@@ -899,14 +899,14 @@ namespace ValleLia.Commands.Parts
             if (widthDistribution)
             {
                 double valueDouble = this.comboBoxH1.ValueDouble;
-                double num9 = valueDouble - this.comboBoxSplit2.ValueDouble;
-                this.comboBoxSplit3.ValueDouble = num9;
+                double remainderH = valueDouble - this.comboBoxSplit2.ValueDouble;
+                this.comboBoxSplit3.ValueDouble = remainderH;
             }
             else
             {
                 double valueDouble2 = this.comboBoxW1.ValueDouble;
-                double num10 = valueDouble2 - this.comboBoxSplit2.ValueDouble;
-                this.comboBoxSplit3.ValueDouble = num10;
+                double remainderW = valueDouble2 - this.comboBoxSplit2.ValueDouble;
+                this.comboBoxSplit3.ValueDouble = remainderW;
             }
         }
         else
@@ -1041,8 +1041,8 @@ namespace ValleLia.Commands.Parts
         const string string35 =  "Split2"; this.comboBoxSplit2.ValueDouble = Parameters.GetDouble(prmKey + string35, Calc.Round(val7, 0));
 
         double valueDouble = this.comboBoxW1.ValueDouble;
-        double num = valueDouble - this.comboBoxSplit2.ValueDouble;
-        this.comboBoxSplit3.ValueDouble = num;
+        double remainder = valueDouble - this.comboBoxSplit2.ValueDouble;
+        this.comboBoxSplit3.ValueDouble = remainder;
 
         const string string43 =  "T16"; checkBoxT16.Checked = Parameters.GetBoolean(prmKey + string43, checkBoxT16.Checked);
 
@@ -1365,8 +1365,8 @@ namespace ValleLia.Commands.Parts
         double height2 = ductParam.GetDouble("Duct_H2", comboBoxH2.ValueDouble);
         bool connected2 = ductParam.GetBoolean("Connected2", false);
         bool connected3 = ductParam.GetBoolean("Connected3", false);
-        double num = 90.0;
-        bool flag = false;
+        double sideAngle = 90.0;
+        bool flipped = false;
         // "right" is the horizontal direction at right angles to the main duct.
         Point right = -Point.Cross(Point.ZVector, baseVector);
         // If the second point lies on the other side, the side vector is flipped and the branch
@@ -1377,18 +1377,18 @@ namespace ValleLia.Commands.Parts
             Point a = points[1] - vector;
             if (a.ComponentsOfVector(-right) < 0.0)
             {
-                flag = true;
+                flipped = true;
                 right *= -1.0;
-                num = 270.0;
+                sideAngle = 270.0;
             }
         }
         // An angle already set from a picked duct in SelectedEntity takes priority over the side
         // test.
         if (!ductParam.ContainsKey("角度"))
         {
-            ductParam.set_Double("角度", num);
+            ductParam.set_Double("角度", sideAngle);
         }
-        double angle = ductParam.GetDouble("角度", num);
+        double angle = ductParam.GetDouble("角度", sideAngle);
         double @double = ductParam.GetDouble("角度2", 90.0);
         Matrix val = Matrix.RotationZ(angle);
         Point val2 = baseVector * val;
@@ -1418,8 +1418,8 @@ namespace ValleLia.Commands.Parts
                 }
                 // Duct_H3 and Duct_W3 fall back to the W3 and H3 boxes crosswise, matching the
                 // swap applied when no duct is picked for point 2.
-                double num2 = ductParam.GetDouble("Duct_H3", comboBoxW3.ValueDouble);
-                double num3 = ductParam.GetDouble("Duct_W3", comboBoxH3.ValueDouble);
+                double height3 = ductParam.GetDouble("Duct_H3", comboBoxW3.ValueDouble);
+                double width3 = ductParam.GetDouble("Duct_W3", comboBoxH3.ValueDouble);
                 // For points at equal height, X3 is the run along the main duct, less half the
                 // branch size, less the horizontal part of any rise at angle 角度2. A zero tangent
                 // skips that division.
@@ -1428,32 +1428,32 @@ namespace ValleLia.Commands.Parts
                     double p5 = System.Math.Tan(Angle.ToRadian(@double));
                     if (p5 != 0.0)
                     {
-                        double value = a2.ComponentsOfVector(baseVector) - num2 * 0.5 - (points[2].Z - points[0].Z) / p5;
+                        double value = a2.ComponentsOfVector(baseVector) - height3 * 0.5 - (points[2].Z - points[0].Z) / p5;
                         ductParam.set_Double("LengthX2", value);
                     }
                     else
                     {
-                        double value2 = a2.ComponentsOfVector(baseVector) - num2 * 0.5;
+                        double value2 = a2.ComponentsOfVector(baseVector) - height3 * 0.5;
                         ductParam.set_Double("LengthX2", value2);
                     }
                 }
                 else
                 {
                     Point point = points[0] * context;
-                    double value3 = item.DistanceXY(point) - num2 * 0.5;
+                    double value3 = item.DistanceXY(point) - height3 * 0.5;
                     ductParam.set_Double("LengthX2", value3);
                 }
                 // The Y3 offset is measured along whichever side the branch was found on,
                 // corrected from centre lines to duct edges: component − W1/2 + W3/2.
-                if (flag)
+                if (flipped)
                 {
                     Point point2 = -right;
-                    double value4 = a2.ComponentsOfVector(point2) - width1 * 0.5 + num3 * 0.5;
+                    double value4 = a2.ComponentsOfVector(point2) - width1 * 0.5 + width3 * 0.5;
                     ductParam.set_Double("Y3(ずれ)", value4);
                 }
                 else
                 {
-                    double value5 = a2.ComponentsOfVector(right) - width1 * 0.5 + num3 * 0.5;
+                    double value5 = a2.ComponentsOfVector(right) - width1 * 0.5 + width3 * 0.5;
                     ductParam.set_Double("Y3(ずれ)", value5);
                 }
                 // With no duct picked for branch 3 and no height difference, the current Z3 box
@@ -1465,13 +1465,13 @@ namespace ValleLia.Commands.Parts
                 else
                 {
                     Point p6 = points[2] * context;
-                    double num4 = item.DistanceXY(p6) - height1 * 0.5;
+                    double lengthZ2 = item.DistanceXY(p6) - height1 * 0.5;
                     // Z3 is negative when branch 3 lies below the main duct.
                     if (points[2].Z < points[0].Z)
                     {
-                        num4 *= -1.0;
+                        lengthZ2 *= -1.0;
                     }
-                    ductParam.set_Double("LengthZ2", num4);
+                    ductParam.set_Double("LengthZ2", lengthZ2);
                 }
                 item *= val5;
             }
@@ -1484,9 +1484,9 @@ namespace ValleLia.Commands.Parts
             // branch 2's direction. X2 and Y2 are the distances from that corner, each less half a
             // duct size.
             Line.GetCrossPointXY(points[0], p8, origin, destination, ref face);
-            double num5 = ductParam.GetDouble("Duct_W2", comboBoxW3.ValueDouble);
+            double width2 = ductParam.GetDouble("Duct_W2", comboBoxW3.ValueDouble);
             Point p9 = points[0];
-            double value6 = face.DistanceXY(p9) - num5 * 0.5;
+            double value6 = face.DistanceXY(p9) - width2 * 0.5;
             ductParam.set_Double("LengthX1", value6);
             Point p10 = points[1];
             double value7 = face.DistanceXY(p10) - width1 * 0.5;
@@ -1606,16 +1606,16 @@ namespace ValleLia.Commands.Parts
         {
             // The deflection is 180 minus the angle between the main and branch vectors. For
             // branch 2 its sign follows which side the branch turns to.
-            double num = 180 - item1.AngleXY(item2);
+            double deflection = 180 - item1.AngleXY(item2);
             if (no == 1)
             {
                 if (item1.IsRightVectorXY(item2))
                 {
-                    ductParam.set_Double("角度", num);
+                    ductParam.set_Double("角度", deflection);
                 }
                 else
                 {
-                    ductParam.set_Double("角度", -num);
+                    ductParam.set_Double("角度", -deflection);
                 }
             }
             else if (no == 2)
@@ -1627,8 +1627,8 @@ namespace ValleLia.Commands.Parts
                 mat = Matrix.ToPlane(p, baseVector);
                 item1 = baseVector * mat;
                 item2 = item.Vector * mat;
-                num = 180 - item1.AngleXY(item2);
-                ductParam.set_Double("角度2", num);
+                deflection = 180 - item1.AngleXY(item2);
+                ductParam.set_Double("角度2", deflection);
             }
         }
         #endregion 角度設定
@@ -1881,19 +1881,19 @@ namespace ValleLia.Commands.Parts
     /// </summary>
     private void UpdateEnabled()
     {
-        bool flag;
+        bool ratioMode;
 
-        flag = radioButtonR2.Checked;
-        comboBoxR2.Enabled = flag;
-        comboBoxRadius2.Enabled = !flag;
-        this.comboBoxLengthX2.Enabled = !flag;
-        this.comboBoxLengthY2.Enabled = !flag;
+        ratioMode = radioButtonR2.Checked;
+        comboBoxR2.Enabled = ratioMode;
+        comboBoxRadius2.Enabled = !ratioMode;
+        this.comboBoxLengthX2.Enabled = !ratioMode;
+        this.comboBoxLengthY2.Enabled = !ratioMode;
 
-        flag = radioButtonR3.Checked;
-        comboBoxR3.Enabled = flag;
-        comboBoxRadius3.Enabled = !flag;
-        this.comboBoxLengthX3.Enabled = !flag;
-        this.comboBoxLengthZ3.Enabled = !flag;
+        ratioMode = radioButtonR3.Checked;
+        comboBoxR3.Enabled = ratioMode;
+        comboBoxRadius3.Enabled = !ratioMode;
+        this.comboBoxLengthX3.Enabled = !ratioMode;
+        this.comboBoxLengthZ3.Enabled = !ratioMode;
 
         if (this.comboBoxSplitType.SelectedIndex == 0)
         {
@@ -2040,12 +2040,12 @@ namespace ValleLia.Commands.Parts
     private void radioButtonR2_CheckedChanged(object sender, EventArgs e)
     {
 
-        bool flag = radioButtonR2.Checked;
+        bool ratioMode = radioButtonR2.Checked;
 
-        comboBoxR2.Enabled = flag;
-        comboBoxRadius2.Enabled = !flag;
-        comboBoxLengthX2.Enabled = !flag;
-        comboBoxLengthY2.Enabled = !flag;
+        comboBoxR2.Enabled = ratioMode;
+        comboBoxRadius2.Enabled = !ratioMode;
+        comboBoxLengthX2.Enabled = !ratioMode;
+        comboBoxLengthY2.Enabled = !ratioMode;
         // In connect mode X2/Y2 stay locked even in inner-radius mode.
         if (IsConnectMode())
         {
@@ -2061,12 +2061,12 @@ namespace ValleLia.Commands.Parts
     /// </summary>
     private void radioButtonR3_CheckedChanged(object sender, EventArgs e)
     {
-        bool flag = radioButtonR3.Checked;
+        bool ratioMode = radioButtonR3.Checked;
 
-        comboBoxR3.Enabled = flag;
-        comboBoxRadius3.Enabled = !flag;
-        comboBoxLengthX3.Enabled = !flag;
-        comboBoxLengthZ3.Enabled = !flag;
+        comboBoxR3.Enabled = ratioMode;
+        comboBoxRadius3.Enabled = !ratioMode;
+        comboBoxLengthX3.Enabled = !ratioMode;
+        comboBoxLengthZ3.Enabled = !ratioMode;
         if ( IsConnectMode())
         {
             comboBoxLengthX3.Enabled = false;
