@@ -693,8 +693,8 @@ namespace ValleLia.Shading
                 this.measureItems[lastIndex] = measureItem2;
                 this.tempMeasureItem = measureItem;
                 int active = this.activeTempMeasureItem ? 1 : 0;
-                bool flag = active == 0;
-                this.activeTempMeasureItem = flag;
+                bool newActive = active == 0;
+                this.activeTempMeasureItem = newActive;
                 return true;
             }
             return false;
@@ -774,9 +774,9 @@ namespace ValleLia.Shading
                         Point b = measurePointInfo.Rectangle.Center + measurePointInfo.Rectangle.Normal;
                         Point projected = ValleLia.Math.Line.Project(info.MeasurePointInfo.Rectangle.Center, b, a);
                         Point b2 = info.CrossFaceNormal.op_Implicit();
-                        double num = ValleLia.Math.Point.Valvavan(info.MeasurePointInfo.Rectangle.Vector, b2);
+                        double xAlignment = ValleLia.Math.Point.Valvavan(info.MeasurePointInfo.Rectangle.Vector, b2);
                         Point b3 = info.CrossFaceNormal.op_Implicit();
-                        double num2 = ValleLia.Math.Point.Valvavan(info.MeasurePointInfo.Rectangle.YVector, b3);
+                        double yAlignment = ValleLia.Math.Point.Valvavan(info.MeasurePointInfo.Rectangle.YVector, b3);
                         MeasureBasePoint measureBasePoint = new MeasureBasePoint();
                         MeasureBasePoint measureBasePoint2 = new MeasureBasePoint();
                         MeasureBasePoint measureBasePoint3 = new MeasureBasePoint();
@@ -838,47 +838,47 @@ namespace ValleLia.Shading
                         measureBasePoint4.Faces.Add((PointF)info.MeasurePointInfo.Rectangle.get_Edge(2));
                         measureBasePoint4.Faces.Add(measureBasePoint4.Faces[0]);
                         this.measureBasePoints.Points = new MeasureBasePoint[4];
-                        int num3 = 0;
-                        int num4 = 1;
+                        int xSlot = 0;
+                        int ySlot = 1;
                         // The in-plane axis that is more aligned with the clicked face normal goes
                         // into slot 0 and the other into slot 1. Their opposite directions go into
                         // slots 2 and 3, so slots i and i + 2 always point opposite ways. Within
                         // each pair, the direction with a positive valvavan product against the face
                         // normal comes first, so the first candidate offered points the same way
                         // as the clicked face.
-                        if (System.Math.Abs(num) < System.Math.Abs(num2))
+                        if (System.Math.Abs(xAlignment) < System.Math.Abs(yAlignment))
                         {
-                            num3 = 1;
-                            num4 = 0;
+                            xSlot = 1;
+                            ySlot = 0;
                         }
-                        if (num > 0.0)
+                        if (xAlignment > 0.0)
                         {
-                            this.measureBasePoints.Points[num3] = measureBasePoint;
-                            this.measureBasePoints.Points[num3 + 2] = measureBasePoint3;
-                        }
-                        else
-                        {
-                            this.measureBasePoints.Points[num3] = measureBasePoint3;
-                            this.measureBasePoints.Points[num3 + 2] = measureBasePoint;
-                        }
-                        if (num2 > 0.0)
-                        {
-                            this.measureBasePoints.Points[num4] = measureBasePoint2;
-                            this.measureBasePoints.Points[num4 + 2] = measureBasePoint4;
+                            this.measureBasePoints.Points[xSlot] = measureBasePoint;
+                            this.measureBasePoints.Points[xSlot + 2] = measureBasePoint3;
                         }
                         else
                         {
-                            this.measureBasePoints.Points[num4] = measureBasePoint4;
-                            this.measureBasePoints.Points[num4 + 2] = measureBasePoint2;
+                            this.measureBasePoints.Points[xSlot] = measureBasePoint3;
+                            this.measureBasePoints.Points[xSlot + 2] = measureBasePoint;
+                        }
+                        if (yAlignment > 0.0)
+                        {
+                            this.measureBasePoints.Points[ySlot] = measureBasePoint2;
+                            this.measureBasePoints.Points[ySlot + 2] = measureBasePoint4;
+                        }
+                        else
+                        {
+                            this.measureBasePoints.Points[ySlot] = measureBasePoint4;
+                            this.measureBasePoints.Points[ySlot + 2] = measureBasePoint2;
                         }
                         // Each direction is snapped to a principal direction. If |Z| > 0.866,
                         // which is within about 30° of vertical, it becomes straight up or down.
                         // Otherwise its Z is dropped and it is renormalised to a horizontal
                         // direction. Measurements are therefore always vertical or level.
-                        int num5 = 0;
+                        int slotIndex = 0;
                         do
                         {
-                            PointF vector = this.measureBasePoints.Points[num5].Vector;
+                            PointF vector = this.measureBasePoints.Points[slotIndex].Vector;
                             if (System.Math.Abs((double)vector.Z) > 0.866)
                             {
                                 vector.X = 0f;
@@ -897,10 +897,10 @@ namespace ValleLia.Shading
                                 vector.Z = 0f;
                                 vector.Normalize();
                             }
-                            this.measureBasePoints.Points[num5].Vector = vector;
-                            num5++;
+                            this.measureBasePoints.Points[slotIndex].Vector = vector;
+                            slotIndex++;
                         }
-                        while (num5 < 4);
+                        while (slotIndex < 4);
                     }
                     // Points is still null when MeasurePointInfo was absent or the face was not a
                     // side face. In that case the base falls back to three candidates, all at the
@@ -908,16 +908,16 @@ namespace ValleLia.Shading
                     if (this.measureBasePoints.Points == null)
                     {
                         this.measureBasePoints.Points = new MeasureBasePoint[3];
-                        int num6 = 0;
+                        int pointIndex = 0;
                         do
                         {
-                            this.measureBasePoints.Points[num6] = new MeasureBasePoint();
-                            this.measureBasePoints.Points[num6].Point = info.CrossPoint;
-                            this.measureBasePoints.Points[num6].Both = true;
-                            this.measureBasePoints.Points[num6].Faces = info.CrossFaces;
-                            num6++;
+                            this.measureBasePoints.Points[pointIndex] = new MeasureBasePoint();
+                            this.measureBasePoints.Points[pointIndex].Point = info.CrossPoint;
+                            this.measureBasePoints.Points[pointIndex].Both = true;
+                            this.measureBasePoints.Points[pointIndex].Faces = info.CrossFaces;
+                            pointIndex++;
                         }
-                        while (num6 < 3);
+                        while (pointIndex < 3);
                         // When the face normal is near the XY plane, the candidates are Z, X and Y
                         // in that order. Otherwise the first candidate is the horizontal part of
                         // the normal, the second is perpendicular to it in plan (Z × n), and the
@@ -1035,8 +1035,8 @@ namespace ValleLia.Shading
                 item.Point = point;
                 item.Vector = vector;
                 item.Normal = normal;
-                bool flag = Application.get_Debug("ＣＧ選択で自動カット");
-                if (flag)
+                bool autoCut = Application.get_Debug("ＣＧ選択で自動カット");
+                if (autoCut)
                 {
                     this.cutPlanes.Clear();
                     this.cutPlanes.Add(point, normal);
@@ -1092,21 +1092,21 @@ namespace ValleLia.Shading
                     ShadingItem shadingItem = new ShadingItem();
                     System.Drawing.Color shadingMeasure = Application.SystemColors.ShadingMeasure;
                     shadingItem.Color = (uint)shadingMeasure.ToArgb();
-                    int num = 2;
-                    if (num < points.Count)
+                    int pointIndex = 2;
+                    if (pointIndex < points.Count)
                     {
                         do
                         {
-                            Point point4 = points[num];
-                            if (points[num - 2] != point4)
+                            Point point4 = points[pointIndex];
+                            if (points[pointIndex - 2] != point4)
                             {
-                                Point point5 = points[num];
-                                Point point6 = points[num - 2];
+                                Point point5 = points[pointIndex];
+                                Point point6 = points[pointIndex - 2];
                                 shadingItem.AddPrimitiveCylinder(point6, point5, measureItem.Size / 40.0, false);
                             }
-                            num++;
+                            pointIndex++;
                         }
-                        while (num < points.Count);
+                        while (pointIndex < points.Count);
                     }
                     if (shadingItem.TriangleCount > 0)
                     {
@@ -1127,8 +1127,8 @@ namespace ValleLia.Shading
         {
             if (this.infomationItem != null)
             {
-                bool flag = Application.get_Debug("ＣＧ選択で自動カット");
-                if (flag)
+                bool autoCut = Application.get_Debug("ＣＧ選択で自動カット");
+                if (autoCut)
                 {
                     this.cutPlanes.Clear();
                     this.UpdateCutPlaneFlag();
@@ -1371,7 +1371,7 @@ namespace ValleLia.Shading
                 PointF nearOffset = point * hitTestInfo.NearDist;
                 PointF point4 = mbp.Point + nearOffset;
                 PointF point5 = point4;
-                bool flag = true;
+                bool hiddenEnd = true;
                 PointFArray samePlaneTriangle = shadingEntity.GetSamePlaneTriangle(hitTestInfo.NearItemIndex, hitTestInfo.NearTriangleIndex);
                 samePlaneTriangle.Move(offset);
                 if (hitTestInfo.MeasurePointInfo != null)
@@ -1387,7 +1387,7 @@ namespace ValleLia.Shading
                         Point b = measurePointInfo.Rectangle.Center + measurePointInfo.Rectangle.Normal;
                         Point projected = ValleLia.Math.Line.Project(measurePointInfo.Rectangle.Center, b, a);
                         PointF zero = default(PointF);
-                        float num = 0f;
+                        float minProjection = 0f;
                         for (int i = 0; i < 4; i++)
                         {
                             if (i == 0)
@@ -1411,11 +1411,11 @@ namespace ValleLia.Shading
                                 zero = (PointF)(projected - b5);
                             }
                             PointF b6 = zero - mbp.Point;
-                            float num2 = PointF.Valvavan(point, b6);
-                            if (i == 0 || num2 < num)
+                            float projection = PointF.Valvavan(point, b6);
+                            if (i == 0 || projection < minProjection)
                             {
-                                num = num2;
-                                point4 = point * num2 + mbp.Point;
+                                minProjection = projection;
+                                point4 = point * projection + mbp.Point;
                                 point5 = zero;
                                 int startEdge = 0;
                                 int endEdge = 0;
@@ -1439,7 +1439,7 @@ namespace ValleLia.Shading
                                     startEdge = 3;
                                     endEdge = 2;
                                 }
-                                flag = false;
+                                hiddenEnd = false;
                                 samePlaneTriangle = new PointFArray();
                                 samePlaneTriangle.Add((PointF)measurePointInfo.Rectangle.get_Edge(startEdge));
                                 Point b7 = measurePointInfo.Rectangle.Normal * measurePointInfo.Depth;
@@ -1453,8 +1453,8 @@ namespace ValleLia.Shading
                         }
                     }
                 }
-                float num3 = point3.Distance(point4);
-                if (num3 < 0.001f)
+                float measureLength = point3.Distance(point4);
+                if (measureLength < 0.001f)
                 {
                     GC.KeepAlive(this);
                     return null;
@@ -1463,13 +1463,13 @@ namespace ValleLia.Shading
                 measureItem.S = point3;
                 measureItem.E = point4;
                 measureItem.Leader = point5;
-                measureItem.Size = this.GetMeasureItemSize(num3);
-                string text = this.GetMeasureItemText(num3);
+                measureItem.Size = this.GetMeasureItemSize(measureLength);
+                string text = this.GetMeasureItemText(measureLength);
                 GC.KeepAlive(this);
                 measureItem.Text = text;
                 measureItem.HiddenS = mbp.Both;
                 measureItem.SFaces = mbp.Faces;
-                measureItem.HiddenE = flag;
+                measureItem.HiddenE = hiddenEnd;
                 measureItem.EFaces = samePlaneTriangle;
                 return measureItem;
             }
@@ -1495,7 +1495,7 @@ namespace ValleLia.Shading
                 PointF point3 = mbp.Vector * PointF.Valvavan(mbp.Vector, point2);
                 PointF point4 = mbp.Point + point3;
                 PointF point5 = info.CrossPoint;
-                bool flag = true;
+                bool hiddenEnd = true;
                 PointFArray pointFArray = info.CrossFaces;
                 ShadingMeasurePointInfo measurePointInfo = info.MeasurePointInfo;
 
@@ -1505,7 +1505,7 @@ namespace ValleLia.Shading
                     Point b = measurePointInfo.Rectangle.Center + measurePointInfo.Rectangle.Normal;
                     Point projected = ValleLia.Math.Line.Project(info.MeasurePointInfo.Rectangle.Center, b, a2);
                     PointF zero = default(PointF);
-                    float num = 0f;
+                    float minDistance = 0f;
                     for (int i = 0; i < 4; i++)
                     {
                         if (i == 0)
@@ -1529,15 +1529,15 @@ namespace ValleLia.Shading
                             zero = (PointF)(projected - b5);
                         }
                         PointF b6 = zero - mbp.Point;
-                        float num2 = PointF.Valvavan(mbp.Vector, b6);
+                        float projection = PointF.Valvavan(mbp.Vector, b6);
                         // Unlike the hit-point variant, this compares absolute projections. The
                         // midpoint closest to the base along the axis wins, whichever side it lies
                         // on.
-                        float num3 = System.Math.Abs(num2);
-                        if (i == 0 || num3 < num)
+                        float distance = System.Math.Abs(projection);
+                        if (i == 0 || distance < minDistance)
                         {
-                            num = num3;
-                            point4 = mbp.Vector * num2 + mbp.Point;
+                            minDistance = distance;
+                            point4 = mbp.Vector * projection + mbp.Point;
                             point5 = zero;
                             int startEdge = 0;
                             int endEdge = 0;
@@ -1561,7 +1561,7 @@ namespace ValleLia.Shading
                                 startEdge = 3;
                                 endEdge = 2;
                             }
-                            flag = false;
+                            hiddenEnd = false;
                             pointFArray = new PointFArray();
                             pointFArray.Add((PointF)info.MeasurePointInfo.Rectangle.get_Edge(startEdge));
                             Point b7 = measurePointInfo.Rectangle.Normal * measurePointInfo.Depth;
@@ -1576,8 +1576,8 @@ namespace ValleLia.Shading
                 }
                 // Distances under 0.001 give no item, which avoids zero-length markers and a "0"
                 // label.
-                float num4 = point.Distance(point4);
-                if (num4 < 0.001f)
+                float measureLength = point.Distance(point4);
+                if (measureLength < 0.001f)
                 {
                     GC.KeepAlive(this);
                     return null;
@@ -1586,13 +1586,13 @@ namespace ValleLia.Shading
                 measureItem.S = point;
                 measureItem.E = point4;
                 measureItem.Leader = point5;
-                measureItem.Size = this.GetMeasureItemSize(num4);
-                string text = this.GetMeasureItemText(num4);
+                measureItem.Size = this.GetMeasureItemSize(measureLength);
+                string text = this.GetMeasureItemText(measureLength);
                 GC.KeepAlive(this);
                 measureItem.Text = text;
                 measureItem.HiddenS = mbp.Both;
                 measureItem.SFaces = mbp.Faces;
-                measureItem.HiddenE = flag;
+                measureItem.HiddenE = hiddenEnd;
                 measureItem.EFaces = pointFArray;
                 return measureItem;
             }
