@@ -66,54 +66,54 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 		get
 		{
 			List<int> list = new List<int>();
-			int num;
+			int partSize;
 			int height;
 			// Parts are stacked by row unless the view runs left to right, in which case they are
 			// stacked by column.
 			if (!base.View.IsDirLeftRight)
 			{
 				list.Add(base.Row);
-				num = PartsHeight;
+				partSize = PartsHeight;
 				// A zero part size yields only the start position, so no division by zero is
 				// attempted.
-				if (num != 0)
+				if (partSize != 0)
 				{
 					// Number of dividers is one less than the number of whole parts; e.g. Height
 					// 10, PartsHeight 3 gives 3 parts and extra rows 13 and 16, plus the start
 					// row.
-					int num2 = base.Height / num - 1;
-					height = base.Row + num;
-					if (0 < num2)
+					int rowDividerCount = base.Height / partSize - 1;
+					height = base.Row + partSize;
+					if (0 < rowDividerCount)
 					{
-						int num3 = num2;
+						int rowsLeft = rowDividerCount;
 						do
 						{
 							list.Add(height);
 							height += PartsHeight;
-							num3--;
+							rowsLeft--;
 						}
-						while (num3 > 0);
+						while (rowsLeft > 0);
 					}
 				}
 			}
 			else
 			{
 				list.Add(base.Column);
-				num = PartsWidth;
-				if (num != 0)
+				partSize = PartsWidth;
+				if (partSize != 0)
 				{
-					int num4 = base.Width / num - 1;
-					int num5 = base.Column + num;
-					if (0 < num4)
+					int columnDividerCount = base.Width / partSize - 1;
+					int column = base.Column + partSize;
+					if (0 < columnDividerCount)
 					{
-						int num6 = num4;
+						int columnsLeft = columnDividerCount;
 						do
 						{
-							list.Add(num5);
-							num5 += PartsWidth;
-							num6--;
+							list.Add(column);
+							column += PartsWidth;
+							columnsLeft--;
 						}
-						while (num6 > 0);
+						while (columnsLeft > 0);
 					}
 				}
 			}
@@ -255,21 +255,21 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 		}
 		double y = rect.Y;
 		double x = rect.X;
-		double num;
-		double num2;
-		base.View.LocationToRange(x, y, out num, out num2);
+		double topRow;
+		double leftColumn;
+		base.View.LocationToRange(x, y, out topRow, out leftColumn);
 		double bottom = rect.Bottom;
 		double right = rect.Right;
-		double num3;
-		double num4;
-		base.View.LocationToRange(right, bottom, out num3, out num4);
+		double bottomRow;
+		double rightColumn;
+		base.View.LocationToRange(right, bottom, out bottomRow, out rightColumn);
 		// Bottom-right is rounded up so a button that only partly covers a cell still takes that
 		// whole cell; the top-left is truncated by the int cast.
-		num3 = System.Math.Ceiling(num3);
-		num4 = System.Math.Ceiling(num4);
+		bottomRow = System.Math.Ceiling(bottomRow);
+		rightColumn = System.Math.Ceiling(rightColumn);
 		// LocationToRange returns row first then column, so the results are swapped back into x
 		// (column) and y (row) here.
-		Rectangle result = Rectangle.FromLTRB((int)num2, (int)num, (int)num4, (int)num3);
+		Rectangle result = Rectangle.FromLTRB((int)leftColumn, (int)topRow, (int)rightColumn, (int)bottomRow);
 		GC.KeepAlive(this);
 		return result;
 	}
@@ -372,15 +372,15 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 		// Static items inside the main range are added after the attribute items, so the list
 		// order is base, partner range, attribute items, static items.
 		DataLinkFrameData[] staticItemsInMainRangeFrame = base.View.GetStaticItemsInMainRangeFrame();
-		int num = 0;
+		int itemIndex = 0;
 		if (0 < staticItemsInMainRangeFrame.Length)
 		{
 			do
 			{
-				frameIDsMoveWith.Add(staticItemsInMainRangeFrame[num].ID);
-				num++;
+				frameIDsMoveWith.Add(staticItemsInMainRangeFrame[itemIndex].ID);
+				itemIndex++;
 			}
-			while (num < staticItemsInMainRangeFrame.Length);
+			while (itemIndex < staticItemsInMainRangeFrame.Length);
 		}
 		GC.KeepAlive(this);
 		return frameIDsMoveWith;
@@ -433,13 +433,13 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 					Point2D pt = point;
 					Point2D pt2 = point;
 					pt2.X = point2.X;
-					int num = base.Height / partsHeight - 1;
-					int num2 = 0;
-					while (num2 < num)
+					int rowDividerCount = base.Height / partsHeight - 1;
+					int rowDivider = 0;
+					while (rowDivider < rowDividerCount)
 				{
-					int num3 = num2 + 1;
-					double num4;
-					base.View.RangeToLocation(PartsHeight * num3 + base.Row, base.Column, out num4, out var y, paneFlag);
+					int nextRowDivider = rowDivider + 1;
+					double lineX;
+					base.View.RangeToLocation(PartsHeight * nextRowDivider + base.Row, base.Column, out lineX, out var y, paneFlag);
 					// A negative location means the divider is not visible in this pane, so it is
 					// skipped.
 					if (!(0.0 > y))
@@ -448,7 +448,7 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 						pt2.Y = y;
 						graphics.DrawLine(pen, pt, pt2);
 					}
-					num2 = num3;
+					rowDivider = nextRowDivider;
 				}
 			}
 		}
@@ -460,19 +460,19 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 					Point2D pt3 = point;
 					Point2D pt4 = point;
 					pt4.Y = point2.Y;
-					int num5 = base.Width / partsWidth - 1;
-					int num6 = 0;
-					while (num6 < num5)
+					int columnDividerCount = base.Width / partsWidth - 1;
+					int columnDivider = 0;
+					while (columnDivider < columnDividerCount)
 				{
-					int num7 = num6 + 1;
-					base.View.RangeToLocation(base.Row, PartsWidth * num7 + base.Column, out var x, out var y2, paneFlag);
+					int nextColumnDivider = columnDivider + 1;
+					base.View.RangeToLocation(base.Row, PartsWidth * nextColumnDivider + base.Column, out var x, out var y2, paneFlag);
 					if (!(0.0 > x))
 					{
 						pt3.X = x;
 						pt4.X = x;
 						graphics.DrawLine(pen, pt3, pt4);
 					}
-					num6 = num7;
+					columnDivider = nextColumnDivider;
 				}
 			}
 		}
@@ -511,17 +511,17 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 				if (base.View.IsDirLeftRight)
 				{
 					double y6 = (float)point2.Y;
-					float num8 = (float)(y6 - delAreaSize.Height);
+					float buttonY = (float)(y6 - delAreaSize.Height);
 					float x6 = (float)point2.X;
-					RectangleF rectangleF6 = new RectangleF(x6, num8, delAreaSize.Width, delAreaSize.Height);
+					RectangleF rectangleF6 = new RectangleF(x6, buttonY, delAreaSize.Width, delAreaSize.Height);
 					rectangleF4 = rectangleF6;
 				}
 				// Applies the same offset as hit testing so the drawn button and its clickable
 				// area match.
 				OffsetDelAreaRect(ref rectangleF4);
 				graphics.FillRectangle(solidBrush2, rectangleF4);
-				string text2 = "－";
-				graphics.DrawString(text2, FontInArea, solidBrush, rectangleF4, stringFormat);
+				string minusMark = "－";
+				graphics.DrawString(minusMark, FontInArea, solidBrush, rectangleF4, stringFormat);
 			}
 		}
 		catch (Exception)
@@ -605,9 +605,9 @@ public class DataLinkCellRangeFrame : DataLinkFrameData
 		if (base.View.IsDirLeftRight)
 		{
 			double y2 = (float)point2.Y;
-			float num = (float)(y2 - delAreaSize.Height);
+			float buttonY = (float)(y2 - delAreaSize.Height);
 			float x3 = (float)point2.X;
-			RectangleF rectangleF2 = new RectangleF(x3, num, delAreaSize.Width, delAreaSize.Height);
+			RectangleF rectangleF2 = new RectangleF(x3, buttonY, delAreaSize.Width, delAreaSize.Height);
 			result = rectangleF2;
 		}
 		OffsetDelAreaRect(ref result);
@@ -820,30 +820,30 @@ public class DataLinkAttrItemFrame : DataLinkFrameData
 		}
 		// The count is the merged length along whichever side is longer than one; a 1x1 cell gives
 		// one entry.
-		int num = ((CellSizeInMerge.Width <= 1) ? CellSizeInMerge.Height : CellSizeInMerge.Width);
-		Size[] array = new Size[num];
-		int num2 = base.Row;
-		int num3 = base.Column;
-		int num4 = 0;
-		if (0 < num)
+		int cellCount = ((CellSizeInMerge.Width <= 1) ? CellSizeInMerge.Height : CellSizeInMerge.Width);
+		Size[] array = new Size[cellCount];
+		int row = base.Row;
+		int column = base.Column;
+		int cellIndex = 0;
+		if (0 < cellCount)
 		{
 			do
 			{
-				Size cellSize = base.View.GetCellSize(base.SheetIndex, num2, num3);
-				array[num4] = cellSize;
+				Size cellSize = base.View.GetCellSize(base.SheetIndex, row, column);
+				array[cellIndex] = cellSize;
 				if (!base.View.IsDirLeftRight)
 				{
 					// Steps to the next merged cell by the size of the current one, so merged
 					// cells are not counted twice.
-					num3 += cellSize.Width;
+					column += cellSize.Width;
 				}
 				else
 				{
-					num2 += cellSize.Height;
+					row += cellSize.Height;
 				}
-				num4++;
+				cellIndex++;
 			}
-			while (num4 < num);
+			while (cellIndex < cellCount);
 		}
 		GC.KeepAlive(this);
 		return array;
