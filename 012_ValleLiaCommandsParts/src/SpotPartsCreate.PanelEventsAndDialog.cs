@@ -101,7 +101,7 @@ namespace ValleLia.Commands.Parts
             string text;
             int alignmentIndex;
             SpotPartsCreateArg spotPartsCreateArg2;
-            string text2;
+            string keySuffix;
             int alignmentIndex2;
             // The tracker's cursor name carries its index in parentheses (see get_PassPoints in
             // OnBasePointChanged). If it cannot be read, 0 is used.
@@ -120,9 +120,9 @@ namespace ValleLia.Commands.Parts
             {
                 spotPartsCreateArg2 = this.createArg;
                 alignmentIndex2 = spotPartsCreateArg2.AlignmentIndex;
-                text2 = ".AlignmentIndex";
+                keySuffix = ".AlignmentIndex";
                 partsItem = spotPartsCreateArg2.PartsItem;
-                ValleLia.Application.Parameters.set_Int32(partsItem.FolderFullID + text2, alignmentIndex2);
+                ValleLia.Application.Parameters.set_Int32(partsItem.FolderFullID + keySuffix, alignmentIndex2);
             }
             // Once a handle is picked, the handles are removed and point selection goes on.
             // Multi-point and multi-line modes go back to picking the base point instead.
@@ -222,12 +222,12 @@ namespace ValleLia.Commands.Parts
                     Trackers trackers = new Trackers();
                     // Each handle's cursor name encodes its position in alignmentItems. That same
                     // number becomes AlignmentIndex when the handle is clicked.
-                    int num = 0;
-                    if (num < alignmentItems.Length)
+                    int itemIndex = 0;
+                    if (itemIndex < alignmentItems.Length)
                     {
                         do
                         {
-                            SpotCreateAlignmentItem spotCreateAlignmentItem = alignmentItems[num];
+                            SpotCreateAlignmentItem spotCreateAlignmentItem = alignmentItems[itemIndex];
                             Tracker tracker = new Tracker();
                             tracker.LayoutID = base.CurrentLayout.LayoutID;
                             SelectedPoint selectedPoint = this.cmdSelectedPoint;
@@ -237,7 +237,7 @@ namespace ValleLia.Commands.Parts
                                 // handles appear on the sheet where the point was picked.
                                 tracker.LayoutID = selectedPoint.Layout.ID;
                             }
-                            tracker.CursorName = PrmName.get_PassPoints(num);
+                            tracker.CursorName = PrmName.get_PassPoints(itemIndex);
                             tracker.Clicked += new TrackerEventHandler(this.OnTrackerClicked);
                             tracker.ToolTipText = "";
                             if (ValleLia.Application.Debug && ValleLia.Application.get_Debug("SpotCreate作成作業"))
@@ -247,16 +247,16 @@ namespace ValleLia.Commands.Parts
                                 int chainedItemNo = spotCreateAlignmentItem.ChainedItemNo;
                                 string chainedItemNoLabel = "ChainedItemNo[";
                                 string text = "Index[";
-                                int num2 = num;
-                                tracker.ToolTipText = text + num2 + closeBracket + separator + chainedItemNoLabel + chainedItemNo + closeBracket;
+                                int shownIndex = itemIndex;
+                                tracker.ToolTipText = text + shownIndex + closeBracket + separator + chainedItemNoLabel + chainedItemNo + closeBracket;
                             }
                             tracker.ClientColorNo = SystemColorNo.AltWireframe;
                             tracker.Viewport = this.cmdSelectedPoint.Viewport;
                             tracker.Point = spotCreateAlignmentItem.Point;
                             trackers.Add(tracker);
-                            num++;
+                            itemIndex++;
                         }
-                        while (num < alignmentItems.Length);
+                        while (itemIndex < alignmentItems.Length);
                     }
                     if (this.IsSprinklerAlignmentPanel)
                     {
@@ -267,8 +267,8 @@ namespace ValleLia.Commands.Parts
                         // starts with "InRange", and only when the pitch check returns nonzero.
                         if (panelSpotTypeName.StartsWith(inRangePrefix))
                         {
-                            int num3 = this.CheckSprinklerPitchOverwise();
-                            if (num3 != 0)
+                            int pitchCheck = this.CheckSprinklerPitchOverwise();
+                            if (pitchCheck != 0)
                             {
                                 // Trims the list down to the first handle, so the sprinkler points
                                 // follow it. With at most one handle nothing is removed.
@@ -287,7 +287,7 @@ namespace ValleLia.Commands.Parts
                                 // one kept handle, sprinkler point 0 becomes index 1, so no two
                                 // handles share an index.
                                 int count = trackers.Count;
-                                int num4 = 0;
+                                int pointIndex = 0;
                                 if (0 < sprinklerAlignmentPoints.Count)
                                 {
                                     do
@@ -295,8 +295,8 @@ namespace ValleLia.Commands.Parts
                                         Point basePoint2 = this.fEntity.BasePoint;
                                         // A sprinkler point at the entity's base point gets no
                                         // handle but still uses up an index. Later handles keep
-                                        // index num4 + count, so the numbering can have gaps.
-                                        if (!(sprinklerAlignmentPoints[num4] == basePoint2))
+                                        // index pointIndex + count, so the numbering can have gaps.
+                                        if (!(sprinklerAlignmentPoints[pointIndex] == basePoint2))
                                         {
                                             Tracker tracker2 = new Tracker();
                                             tracker2.LayoutID = base.CurrentLayout.LayoutID;
@@ -305,17 +305,17 @@ namespace ValleLia.Commands.Parts
                                             {
                                                 tracker2.LayoutID = selectedPoint.Layout.ID;
                                             }
-                                            tracker2.CursorName = PrmName.get_PassPoints(num4 + count);
+                                            tracker2.CursorName = PrmName.get_PassPoints(pointIndex + count);
                                             tracker2.Clicked += new TrackerEventHandler(this.OnTrackerClicked);
                                             tracker2.ToolTipText = "";
                                             tracker2.ClientColorNo = SystemColorNo.AltWireframe;
                                             tracker2.Viewport = this.cmdSelectedPoint.Viewport;
-                                            tracker2.Point = sprinklerAlignmentPoints[num4];
+                                            tracker2.Point = sprinklerAlignmentPoints[pointIndex];
                                             trackers.Add(tracker2);
                                         }
-                                        num4++;
+                                        pointIndex++;
                                     }
-                                    while (num4 < sprinklerAlignmentPoints.Count);
+                                    while (pointIndex < sprinklerAlignmentPoints.Count);
                                 }
                             }
                         }
@@ -363,8 +363,8 @@ namespace ValleLia.Commands.Parts
         {
             SpotPartsCreateArg spotPartsCreateArg = this.createArg;
             // Flips the X mirror flag, then repeats the temporary preview so the change shows.
-            int num = (!spotPartsCreateArg.IsXReverse) ? 1 : 0;
-            spotPartsCreateArg.IsXReverse = (num != 0);
+            int reversed = (!spotPartsCreateArg.IsXReverse) ? 1 : 0;
+            spotPartsCreateArg.IsXReverse = (reversed != 0);
             base.RepeatTemp();
         }
 
@@ -399,7 +399,7 @@ namespace ValleLia.Commands.Parts
             SpotPartsAlignmentPanel.SpotTypes spotTypes;
             byte b;
             SpotPartsCreateSprinklerDesignPanel spotPartsCreateSprinklerDesignPanel;
-            int num;
+            int topPlaneOnly;
             SpotPartsAlignmentPanel.SpotTypes spotType;
             PartsConnectPanel partsConnectPanel;
             SelectPoint selectPoint;
@@ -458,13 +458,13 @@ namespace ValleLia.Commands.Parts
                     // the rubber preview follows. Other types use any viewport.
                     if (spotType != SpotPartsAlignmentPanel.SpotTypes.MultiPoints && spotType != SpotPartsAlignmentPanel.SpotTypes.TypicalPoint)
                     {
-                        num = 0;
+                        topPlaneOnly = 0;
                     }
                     else
                     {
-                        num = 1;
+                        topPlaneOnly = 1;
                     }
-                    this.cmdSelectPoint.CommonTopPlaneOnly = (num != 0);
+                    this.cmdSelectPoint.CommonTopPlaneOnly = (topPlaneOnly != 0);
                     if (this.cmdSelectPoint.CommonTopPlaneOnly)
                     {
                         this.rubberItem.ViewportName = "#####_CommonTopPlane_$$$$$";
@@ -558,8 +558,8 @@ namespace ValleLia.Commands.Parts
                 DesignSymbolAddMarkPanel designSymbolAddMarkPanel2 = this.designSymbolAddMarkPanel;
                 if (designSymbolAddMarkPanel2 != null)
                 {
-                    int num = ((!designSymbolAddMarkPanel2.IsAddMark) ? 1 : 0);
-                    createArg.AddRouteInfomationText = (num != 0);
+                    int addText = ((!designSymbolAddMarkPanel2.IsAddMark) ? 1 : 0);
+                    createArg.AddRouteInfomationText = (addText != 0);
                     this.designSymbolAddMarkPanel.IsAddMark = createArg.AddRouteInfomationText;
                 }
             }
@@ -569,31 +569,31 @@ namespace ValleLia.Commands.Parts
         [return: MarshalAs(UnmanagedType.U1)]
         protected bool IsSymbolMode()
         {
-            int num;
+            int symbolMode;
             if (this.symbolPanel == null)
             {
-                num = 0;
+                symbolMode = 0;
             }
             else
             {
-                num = 1;
+                symbolMode = 1;
             }
-            return num != 0;
+            return symbolMode != 0;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         protected virtual bool IsDesignSymbolMode()
         {
-            int num;
+            int designSymbolMode;
             if (this.designSymbolPanel == null)
             {
-                num = 0;
+                designSymbolMode = 0;
             }
             else
             {
-                num = 1;
+                designSymbolMode = 1;
             }
-            return num != 0;
+            return designSymbolMode != 0;
         }
 
         /// <summary>
@@ -737,8 +737,8 @@ namespace ValleLia.Commands.Parts
                 {
                     createArg.PartsItem.ParentSheet.SetCacheData(true);
                     PartsItem revisionItem2 = createArg.PartsItem;
-                    string text2 = "\\";
-                    base.AddPartsItemToTemporary(createArg.PartsItem.FullID + text2 + revisionItem2.SheetRevisionID);
+                    string pathSeparator = "\\";
+                    base.AddPartsItemToTemporary(createArg.PartsItem.FullID + pathSeparator + revisionItem2.SheetRevisionID);
                     base.CachePartsSheets.Add(createArg.PartsItem.ParentSheet, true);
                 }
             }
@@ -751,8 +751,8 @@ namespace ValleLia.Commands.Parts
                 {
                     createArg.DesignSymbolPartsItem.ParentSheet.SetCacheData(true);
                     PartsItem designRevisionItem2 = createArg.DesignSymbolPartsItem;
-                    string text3 = "\\";
-                    base.AddPartsItemToTemporary(createArg.DesignSymbolPartsItem.FullID + text3 + designRevisionItem2.SheetRevisionID);
+                    string designPathSeparator = "\\";
+                    base.AddPartsItemToTemporary(createArg.DesignSymbolPartsItem.FullID + designPathSeparator + designRevisionItem2.SheetRevisionID);
                     base.CachePartsSheets.Add(createArg.DesignSymbolPartsItem.ParentSheet, true);
                 }
             }
@@ -912,7 +912,7 @@ namespace ValleLia.Commands.Parts
                         dialog.GetSpotPartsCreateArg(spotPartsCreateArg);
                         SpotPartsCreateDialog spotPartsCreateDialog = dialog;
                         var action = spotPartsCreateDialog.DialogCloseAction;
-                        string[] array2;
+                        string[] editCommandParts;
                         switch (action)
                         {
                             case SpotPartsCreateDialog.DialogCloseActions.UserPartsAdd:
@@ -933,7 +933,7 @@ namespace ValleLia.Commands.Parts
                                     // and no command is sent.
                                     if (partsItem != null && partsItem.IsUserParts())
                                     {
-                                        array2 = new string[5]
+                                        editCommandParts = new string[5]
                                         {
                                             "Cmd.Parts.UserPartsCreate.UserPartsEdit",
                                             "|",
@@ -941,7 +941,7 @@ namespace ValleLia.Commands.Parts
                                             "|",
                                             partsItem.FullID
                                         };
-                                        ValleLia.Application.MainForm.OnCommand(string.Concat(array2));
+                                        ValleLia.Application.MainForm.OnCommand(string.Concat(editCommandParts));
                                         break;
                                     }
                                     GC.KeepAlive(this);
@@ -949,14 +949,14 @@ namespace ValleLia.Commands.Parts
                                 }
                             case SpotPartsCreateDialog.DialogCloseActions.DesignSymbolAddNew:
                                 {
-                                    string text2 = "Cmd.Parts.DesignSymbolCreate.DesignSymbolAdd";
-                                    string[] array3 = new string[3]
+                                    string addCommand = "Cmd.Parts.DesignSymbolCreate.DesignSymbolAdd";
+                                    string[] addCommandParts = new string[3]
                                     {
-                                        text2,
+                                        addCommand,
                                         "|",
                                         treeFolderFullPath
                                     };
-                                    ValleLia.Application.MainForm.OnCommand(string.Concat(array3));
+                                    ValleLia.Application.MainForm.OnCommand(string.Concat(addCommandParts));
                                     break;
                                 }
                             case SpotPartsCreateDialog.DialogCloseActions.DesignSymbolAddCopy:
@@ -965,21 +965,21 @@ namespace ValleLia.Commands.Parts
                                     // The copy argument is used once and cleared, so a later close
                                     // does not use it again.
                                     spotPartsCreateDialog.DesignSymbolCopyAddArg = null;
-                                    string text2 = ((PartsSheetFileTypes)designSymbolCopyAddArg.SrcDlgType).ToString();
+                                    string srcDialogType = ((PartsSheetFileTypes)designSymbolCopyAddArg.SrcDlgType).ToString();
                                     PartsID srcPartsID = designSymbolCopyAddArg.SrcPartsID;
                                     string dstTreePath = designSymbolCopyAddArg.DstTreePath;
-                                    string text3 = "Cmd.Parts.DesignSymbolCreate.DesignSymbolAdd";
-                                    string[] array4 = new string[7]
+                                    string addCopyCommand = "Cmd.Parts.DesignSymbolCreate.DesignSymbolAdd";
+                                    string[] addCopyCommandParts = new string[7]
                                     {
-                                        text3,
+                                        addCopyCommand,
                                         "|",
                                         dstTreePath,
                                         "|",
                                         srcPartsID.FullID,
                                         "|",
-                                        text2
+                                        srcDialogType
                                     };
-                                    ValleLia.Application.MainForm.OnCommand(string.Concat(array4));
+                                    ValleLia.Application.MainForm.OnCommand(string.Concat(addCopyCommandParts));
                                     break;
                                 }
                             case SpotPartsCreateDialog.DialogCloseActions.DesignSymbolEdit:
@@ -988,17 +988,17 @@ namespace ValleLia.Commands.Parts
                                 if (!(createArg.DesignSymbolItemID == null) && !createArg.DesignSymbolItemID.IsEmpty())
                                 {
                                     PartsID designSymbolItemID = createArg.DesignSymbolItemID;
-                                    string text4 = "|";
-                                    string text5 = "Cmd.Parts.DesignSymbolCreate.DesignSymbolEdit";
-                                    string[] array5 = new string[5]
+                                    string separator = "|";
+                                    string editSymbolCommand = "Cmd.Parts.DesignSymbolCreate.DesignSymbolEdit";
+                                    string[] editSymbolCommandParts = new string[5]
                                     {
-                                        text5,
+                                        editSymbolCommand,
                                         "|",
                                         treeFolderFullPath,
-                                        text4,
+                                        separator,
                                         designSymbolItemID.FullID
                                     };
-                                    ValleLia.Application.MainForm.OnCommand(string.Concat(array5));
+                                    ValleLia.Application.MainForm.OnCommand(string.Concat(editSymbolCommandParts));
                                     break;
                                 }
                                 GC.KeepAlive(this);
