@@ -365,7 +365,7 @@ namespace ValleLia.Commands
 
 		public LoadFrameDialog()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
@@ -418,11 +418,11 @@ namespace ValleLia.Commands
 					buttonSelectFile.DropDownButtonEnabled = false;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -826,49 +826,49 @@ namespace ValleLia.Commands
 				string theName3 = "LoadFrameDialog.Embed";
 				Application.Parameters.set_Boolean(theName3, checkBox.Checked);
 			}
-			// num counts only non-empty entries, so the saved indices stay contiguous from 0.
-			int num = 0;
-			int num2 = 0;
+			// savedCount counts only non-empty entries, so the saved indices stay contiguous from 0.
+			int savedCount = 0;
+			int itemIndex = 0;
 			if (0 < comboBoxReferenceFilePath.Items.Count)
 			{
 				do
 				{
-					string text2 = comboBoxReferenceFilePath.Items[num2].ToString();
-					if (!string.IsNullOrEmpty(text2))
+					string filePath = comboBoxReferenceFilePath.Items[itemIndex].ToString();
+					if (!string.IsNullOrEmpty(filePath))
 					{
-						string theName4 = text + "FilePath" + num;
-						Application.Parameters.set_String(theName4, text2);
-						num++;
+						string theName4 = text + "FilePath" + savedCount;
+						Application.Parameters.set_String(theName4, filePath);
+						savedCount++;
 					}
-					num2++;
+					itemIndex++;
 				}
-				while (num2 < comboBoxReferenceFilePath.Items.Count);
+				while (itemIndex < comboBoxReferenceFilePath.Items.Count);
 			}
 			string theName5 = text + "FilePathCount";
-			Application.Parameters.set_Int32(theName5, num);
+			Application.Parameters.set_Int32(theName5, savedCount);
 			if (SharingModeChecked)
 			{
 				if (selectedIndex >= 0 && selectedIndex < frameComboBox.Items.Count)
 				{
-					string text3 = ((TagFramePack)frameComboBox.Items[selectedIndex]).FrameInfo.Name;
+					string sharingFrameName = ((TagFramePack)frameComboBox.Items[selectedIndex]).FrameInfo.Name;
 					string theName6 = text + "SelectedFrameNameSharing";
-					Application.Parameters.set_String(theName6, text3);
+					Application.Parameters.set_String(theName6, sharingFrameName);
 				}
 				else
 				{
 					string theName7 = text + "SelectedFrameNameSharing";
 					Application.Parameters.set_String(theName7, "");
 				}
-				string text4 = text + "SelectedFrameName";
-				Application.Parameters.set_String(text4, backSelectedName);
+				string localNameKey = text + "SelectedFrameName";
+				Application.Parameters.set_String(localNameKey, backSelectedName);
 			}
 			else
 			{
 				if (selectedIndex >= 0 && selectedIndex < frameComboBox.Items.Count)
 				{
-					string text5 = ((TagFramePack)frameComboBox.Items[selectedIndex]).FrameInfo.Name;
+					string localFrameName = ((TagFramePack)frameComboBox.Items[selectedIndex]).FrameInfo.Name;
 					string theName8 = text + "SelectedFrameName";
-					Application.Parameters.set_String(theName8, text5);
+					Application.Parameters.set_String(theName8, localFrameName);
 				}
 				else
 				{
@@ -879,9 +879,9 @@ namespace ValleLia.Commands
 				// sharing mode the local name is always written back.
 				if (!string.IsNullOrEmpty(backSelectedName))
 				{
-					string text6 = backSelectedName;
+					string sharingName = backSelectedName;
 					string theName10 = text + "SelectedFrameNameSharing";
-					Application.Parameters.set_String(theName10, text6);
+					Application.Parameters.set_String(theName10, sharingName);
 				}
 			}
 			GC.KeepAlive(this);
@@ -903,17 +903,17 @@ namespace ValleLia.Commands
 			dataGridViewTextBoxCell3.Value = (frame ? "あり" : "なし");
 			dataGridViewRow.Cells.Add(dataGridViewTextBoxCell3);
 			dataGridViewRow.Height = dataGridViewLayout.RowHeightTemplate;
-			int num = dataGridViewLayout.Rows.Add(dataGridViewRow);
-			dataGridViewLayout.Rows[num].Tag = layout;
+			int rowIndex = dataGridViewLayout.Rows.Add(dataGridViewRow);
+			dataGridViewLayout.Rows[rowIndex].Tag = layout;
 			if (load)
 			{
-				currentLayoutIndex = num;
+				currentLayoutIndex = rowIndex;
 			}
 		}
 
 		public UInt32Collection GetLoadLayoutIDs()
 		{
-			bool flag = true;
+			bool loadMark = true;
 			UInt32Collection uInt32Collection = new UInt32Collection();
 			if (ReferenceFile)
 			{
@@ -934,7 +934,7 @@ namespace ValleLia.Commands
 				{
 					// Cell Tag holds a boxed bool. Every row gets one in AddLayout, so the cast
 					// does not fail.
-					if ((bool)row.Cells[0].Tag != flag)
+					if ((bool)row.Cells[0].Tag != loadMark)
 					{
 						continue;
 					}
@@ -1222,12 +1222,12 @@ namespace ValleLia.Commands
 				noEvent = true;
 				dataGridViewReferenceLayout.Rows.Clear();
 				uint[] layoutOrder = frameExternalReferenceDatabase.LayoutOrder;
-				int num = 0;
+				int orderIndex = 0;
 				if (0 < layoutOrder.Length)
 				{
 					do
 					{
-						uint key = layoutOrder[num];
+						uint key = layoutOrder[orderIndex];
 						Layout layout = frameExternalReferenceDatabase.Layouts[key];
 						// Viewport-bar and hidden-tab layouts are not offered as sources.
 						if (layout != null && !layout.IsViewportBar && !layout.TabHide)
@@ -1243,9 +1243,9 @@ namespace ValleLia.Commands
 							int index = dataGridViewReferenceLayout.Rows.Add(values);
 							dataGridViewReferenceLayout.Rows[index].Tag = referenceLayout;
 						}
-						num++;
+						orderIndex++;
 					}
-					while (num < layoutOrder.Length);
+					while (orderIndex < layoutOrder.Length);
 				}
 				if (dataGridViewReferenceLayout.Rows.Count > 0)
 				{
@@ -1310,22 +1310,22 @@ namespace ValleLia.Commands
 			frameExternalReferenceSetting.Embed = checkBoxEmbedFile.Checked;
 			dataGridViewReferenceLayout.Rows.Clear();
 			List<Layout> list = new List<Layout>();
-			int num = 0;
+			int layoutIndex = 0;
 			if (0 < @int)
 			{
 				do
 				{
 					Layout layout = new Layout();
-					layout.ID = databaseFile.Settings.GetUInt32("PrintLayout." + num + ".ID", 0u);
-					layout.PrintMark = databaseFile.Settings.GetInt32("PrintLayout." + num + ".PrintMark", 0);
-					string name = databaseFile.Settings.GetString("PrintLayout." + num + ".Name", "");
+					layout.ID = databaseFile.Settings.GetUInt32("PrintLayout." + layoutIndex + ".ID", 0u);
+					layout.PrintMark = databaseFile.Settings.GetInt32("PrintLayout." + layoutIndex + ".PrintMark", 0);
+					string name = databaseFile.Settings.GetString("PrintLayout." + layoutIndex + ".Name", "");
 					layout.Name = name;
-					string paperName = databaseFile.Settings.GetString("PrintLayout." + num + ".PaperName", "");
+					string paperName = databaseFile.Settings.GetString("PrintLayout." + layoutIndex + ".PaperName", "");
 					layout.PaperName = paperName;
-					layout.Size.Width = (float)databaseFile.Settings.GetDouble("PrintLayout." + num + ".Size.Width", 0.0);
-					layout.Size.Height = (float)databaseFile.Settings.GetDouble("PrintLayout." + num + ".Size.Height", 0.0);
-					layout.TabColor = databaseFile.Settings.GetUInt32("PrintLayout." + num + ".TabColor", 0u);
-					string tabGroup = databaseFile.Settings.GetString("PrintLayout." + num + ".TabGroup", "");
+					layout.Size.Width = (float)databaseFile.Settings.GetDouble("PrintLayout." + layoutIndex + ".Size.Width", 0.0);
+					layout.Size.Height = (float)databaseFile.Settings.GetDouble("PrintLayout." + layoutIndex + ".Size.Height", 0.0);
+					layout.TabColor = databaseFile.Settings.GetUInt32("PrintLayout." + layoutIndex + ".TabColor", 0u);
+					string tabGroup = databaseFile.Settings.GetString("PrintLayout." + layoutIndex + ".TabGroup", "");
 					layout.TabGroup = tabGroup;
 					list.Add(layout);
 					object[] values = new object[1]
@@ -1337,9 +1337,9 @@ namespace ValleLia.Commands
 					referenceLayout.ID = layout.ID;
 					referenceLayout.FullName = layout.FullName;
 					dataGridViewReferenceLayout.Rows[index].Tag = referenceLayout;
-					num++;
+					layoutIndex++;
 				}
-				while (num < @int);
+				while (layoutIndex < @int);
 			}
 			// Saved mappings whose ID or name no longer match the reloaded file are re-bound by
 			// full name alone. Mappings with no name match get ID 0 and are later dropped by
@@ -1500,15 +1500,15 @@ namespace ValleLia.Commands
 				return;
 			}
 			path = GetAbsolutePath(path, null);
-			int num = 0;
-			while (num < comboBoxReferenceFilePath.Items.Count)
+			int itemIndex = 0;
+			while (itemIndex < comboBoxReferenceFilePath.Items.Count)
 			{
-				if (comboBoxReferenceFilePath.Items[num].ToString() == path)
+				if (comboBoxReferenceFilePath.Items[itemIndex].ToString() == path)
 				{
-					comboBoxReferenceFilePath.Items.RemoveAt(num);
+					comboBoxReferenceFilePath.Items.RemoveAt(itemIndex);
 					break;
 				}
-				num++;
+				itemIndex++;
 			}
 			if (comboBoxReferenceFilePath.Items.Count >= 10)
 			{
@@ -1605,7 +1605,7 @@ namespace ValleLia.Commands
 
 		private void SetReferenceLayout([MarshalAs(UnmanagedType.U1)] bool value, List<int> indexList)
 		{
-			bool flag = true;
+			bool loadMark = true;
 			if (dataGridViewLayout.RowCount <= 0)
 			{
 				GC.KeepAlive(this);
@@ -1642,7 +1642,7 @@ namespace ValleLia.Commands
 						}
 						uint iD = layout.ID;
 						frameExternalReferenceSetting.ReferenceLayouts.Remove(iD);
-						if (value == flag)
+						if (value == loadMark)
 						{
 							FrameExternalReferenceSetting.ReferenceLayout referenceLayout2 = new FrameExternalReferenceSetting.ReferenceLayout();
 							referenceLayout2.ID = referenceLayout.ID;
@@ -1968,8 +1968,8 @@ namespace ValleLia.Commands
 				if (frameExternalReferenceSetting.FileName != comboBoxReferenceFilePath.Value || frameExternalReferenceSetting.CloudStorageService != cloudStorageService)
 				{
 					string text = "";
-					string text2 = cloudStorageService;
-					ReloadReferenceFile(comboBoxReferenceFilePath.Value, text2, text);
+					string cloudService = cloudStorageService;
+					ReloadReferenceFile(comboBoxReferenceFilePath.Value, cloudService, text);
 				}
 				// Picking a new file resets all mappings and then maps only the current layout
 				// (the one added with load = true) to the selected reference layout.
@@ -2177,7 +2177,7 @@ namespace ValleLia.Commands
 					return;
 				}
 				// Bit 5 of DataGridViewElementStates is Selected (value 32).
-				bool flag = (((uint)e.State >> 5) & 1u) != 0;
+				bool selected = (((uint)e.State >> 5) & 1u) != 0;
 				if (e.ColumnIndex == 0)
 				{
 					System.Windows.Forms.VisualStyles.CheckBoxState checkBoxState = ((!(bool)dataGridViewLayout.Rows[e.RowIndex].Cells[0].Tag) ? System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal : System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal);
@@ -2185,7 +2185,7 @@ namespace ValleLia.Commands
 					Point location = new Point(y: e.CellBounds.Y + e.CellBounds.Height / 2, x: e.CellBounds.X + e.CellBounds.Width / 2);
 					location.X -= glyphSize.Width / 2;
 					location.Y -= glyphSize.Height / 2;
-					if (flag)
+					if (selected)
 					{
 						Color selectionBackColor = e.CellStyle.SelectionBackColor;
 						Rectangle cellBounds = e.CellBounds;
@@ -2203,7 +2203,7 @@ namespace ValleLia.Commands
 				{
 					Layout layout = (Layout)dataGridViewLayout.Rows[e.RowIndex].Cells[1].Value;
 					string value = dataGridViewLayout.Rows[e.RowIndex].Cells[4].Value.ToString();
-					if (flag)
+					if (selected)
 					{
 						Color selectionBackColor = e.CellStyle.SelectionBackColor;
 						Color selectionForeColor = e.CellStyle.SelectionForeColor;
@@ -2264,25 +2264,25 @@ namespace ValleLia.Commands
 				}
 				while (enumerator.MoveNext());
 			}
-			int num = 0;
+			int rowIndex = 0;
 			if (0 < dataGridViewLayout.RowCount)
 			{
 				do
 				{
-					if (dataGridViewLayout.Rows[num].Tag is Layout layout)
+					if (dataGridViewLayout.Rows[rowIndex].Tag is Layout layout)
 					{
 						if (!uInt32Collection.Contains(layout.ID) && (frameExternalReferenceSetting == null || !frameExternalReferenceSetting.IsReference(layout.ID)))
 						{
-							dataGridViewLayout[3, num].Value = "なし";
+							dataGridViewLayout[3, rowIndex].Value = "なし";
 						}
 						else
 						{
-							dataGridViewLayout[3, num].Value = "あり";
+							dataGridViewLayout[3, rowIndex].Value = "あり";
 						}
 					}
-					num++;
+					rowIndex++;
 				}
-				while (num < dataGridViewLayout.RowCount);
+				while (rowIndex < dataGridViewLayout.RowCount);
 			}
 			GC.KeepAlive(this);
 		}
