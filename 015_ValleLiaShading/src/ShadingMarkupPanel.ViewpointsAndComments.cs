@@ -63,7 +63,7 @@ namespace ValleLia.Shading
         /// </summary>
         public List<int> GetCheckedTargets()
         {
-            List<int> num = new List<int>();
+            List<int> rowIndexes = new List<int>();
             IEnumerator enumerator = ((IEnumerable)dataGridViewTargetEntity.Rows).GetEnumerator();
             try
             {
@@ -72,7 +72,7 @@ namespace ValleLia.Shading
                     System.Windows.Forms.DataGridViewRow dataGridViewRow = (System.Windows.Forms.DataGridViewRow)enumerator.Current;
                     if ((bool)dataGridViewRow.Cells[0].Value)
                     {
-                        num.Add(dataGridViewRow.Index);
+                        rowIndexes.Add(dataGridViewRow.Index);
                     }
                 }
             }
@@ -85,7 +85,7 @@ namespace ValleLia.Shading
                 }
             }
             GC.KeepAlive(this);
-            return num;
+            return rowIndexes;
         }
 
 
@@ -243,10 +243,10 @@ namespace ValleLia.Shading
             flatButtonVpAdd.Enabled = sceneViewpoints.Count < 9;
             flatButtonVpDel.Enabled = sceneViewpoints.Count >= 2;
             viewpointIndexList = new List<int>();
-            int num = checked(sceneViewpoints.Count - 1);
+            int lastIndex = checked(sceneViewpoints.Count - 1);
             checked
             {
-                for (int i = 0; i <= num; i++)
+                for (int i = 0; i <= lastIndex; i++)
                 {
                     viewpointIndexList.Add(i);
                 }
@@ -272,23 +272,23 @@ namespace ValleLia.Shading
                 value = Calc.Round(value, 2);
                 double value2 = StringConvert.ToDouble(comboBoxWithHeadlineY.Text);
                 value2 = Calc.Round(value2, 2);
-                double num = StringConvert.ToDouble(comboBoxWithHeadlineHeight.Text);
-                num = Calc.Round(num, 2);
+                double height = StringConvert.ToDouble(comboBoxWithHeadlineHeight.Text);
+                height = Calc.Round(height, 2);
                 float x = (float)value;
                 float y = (float)value2;
-                ValleLia.Math.PointF point2 = new ValleLia.Math.PointF(x, y, (float)num);
+                ValleLia.Math.PointF point2 = new ValleLia.Math.PointF(x, y, (float)height);
                 point = point2;
                 FloorHeightSetting floorHeightSetting = ShadingForm.ShadingPanel.ShadingDocument.Document.FloorHeightSetting;
                 if (floorHeightSetting != null && floorHeightSetting.FloorCount > 0)
                 {
                     double level = 0.0;
                     floorHeightSetting.GetFloorLevel(comboBoxWithHeadlineFloor.Text, ref level);
-                    // num is absolute here but is not used again after this block; point carries
+                    // height is absolute here but is not used again after this block; point carries
                     // the result.
-                    num += level;
+                    height += level;
                     double reviseHeight = 0.0;
-                    floorHeightSetting.GetReviceHeight(num, ref floorName, ref reviseHeight);
-                    num = reviseHeight;
+                    floorHeightSetting.GetReviceHeight(height, ref floorName, ref reviseHeight);
+                    height = reviseHeight;
                     ValleLia.Math.PointF point3 = new ValleLia.Math.PointF(x, y, (float)reviseHeight);
                     point = point3;
                     comboBoxWithHeadlineFloor.Text = floorName;
@@ -366,11 +366,11 @@ namespace ValleLia.Shading
             }
             checked
             {
-                int num = panel1.Width - subPanel.Size.Width;
-                int width = size.Width + num;
+                int extraWidth = panel1.Width - subPanel.Size.Width;
+                int width = size.Width + extraWidth;
                 panel1.Width = width;
-                int num2 = panel1.Height - subPanel.Size.Height;
-                int height = size.Height + num2;
+                int extraHeight = panel1.Height - subPanel.Size.Height;
+                int height = size.Height + extraHeight;
                 panel1.Height = height;
                 // The Bottom and Right anchors are dropped while AutoScrollMinSize is set, then
                 // restored. This keeps the anchoring from resizing panel1 while the scroll size
@@ -410,10 +410,10 @@ namespace ValleLia.Shading
             ViewPointChange = backup;
             checked
             {
-                int num = countTempViewPointChange;
-                if (num > 0)
+                int pendingCount = countTempViewPointChange;
+                if (pendingCount > 0)
                 {
-                    countTempViewPointChange = num - 1;
+                    countTempViewPointChange = pendingCount - 1;
                 }
             }
         }
@@ -430,13 +430,13 @@ namespace ValleLia.Shading
         {
             checked
             {
-                int num = bcfGroupHeight - flatButtonBCF.Height;
+                int heightChange = bcfGroupHeight - flatButtonBCF.Height;
                 if (expand)
                 {
-                    groupBoxViewPoint.Top += num;
-                    tabControl.Top += num;
-                    tabControl.Height -= num;
-                    groupBox2.Height += num;
+                    groupBoxViewPoint.Top += heightChange;
+                    tabControl.Top += heightChange;
+                    tabControl.Height -= heightChange;
+                    groupBox2.Height += heightChange;
                     IEnumerator enumerator = groupBox2.Controls.GetEnumerator();
                     try
                     {
@@ -482,10 +482,10 @@ namespace ValleLia.Shading
                             disposable2.Dispose();
                         }
                     }
-                    groupBox2.Height -= num;
-                    groupBoxViewPoint.Top -= num;
-                    tabControl.Top -= num;
-                    tabControl.Height += num;
+                    groupBox2.Height -= heightChange;
+                    groupBoxViewPoint.Top -= heightChange;
+                    tabControl.Top -= heightChange;
+                    tabControl.Height += heightChange;
                     flatButtonBCF.ButtonImageKey = "ExpandPanel";
                     flatButtonBCF.Checked = false;
                 }
@@ -503,14 +503,14 @@ namespace ValleLia.Shading
         {
             checked
             {
-                int num = viewpointGroupHeight - flatButtonViewpoint.Height - viewpointsBar.Height - viewpointsBar.Top - flatButtonChangeViewpoint.Top;
-                int num2 = viewpointsBar.Bottom + num;
-                int num3 = flatButtonViewpoint.Bottom + num2;
+                int spareHeight = viewpointGroupHeight - flatButtonViewpoint.Height - viewpointsBar.Height - viewpointsBar.Top - flatButtonChangeViewpoint.Top;
+                int barBottom = viewpointsBar.Bottom + spareHeight;
+                int heightChange = flatButtonViewpoint.Bottom + barBottom;
                 if (expand)
                 {
-                    tabControl.Top += num3;
-                    tabControl.Height -= num3;
-                    groupBoxViewPoint.Height += num3;
+                    tabControl.Top += heightChange;
+                    tabControl.Height -= heightChange;
+                    groupBoxViewPoint.Height += heightChange;
                     IEnumerator enumerator = groupBoxViewPoint.Controls.GetEnumerator();
                     try
                     {
@@ -571,9 +571,9 @@ namespace ValleLia.Shading
                             disposable2.Dispose();
                         }
                     }
-                    groupBoxViewPoint.Height -= num3;
-                    tabControl.Top -= num3;
-                    tabControl.Height += num3;
+                    groupBoxViewPoint.Height -= heightChange;
+                    tabControl.Top -= heightChange;
+                    tabControl.Height += heightChange;
                     flatButtonViewpoint.ButtonImageKey = "ExpandPanel";
                     flatButtonViewpoint.Checked = false;
                 }
@@ -784,14 +784,14 @@ namespace ValleLia.Shading
                 sceneCommentEditDialog.UpdateThumnailButtonClick += new EventHandler(UpdateThumnailButtonClick);
                 sceneCommentEditDialog.SetSceneComment(sceneCommentClone.Clone());
                 sceneCommentEditDialog.ViewpointIndexValue = 0;
-                int num = 0;
+                int viewpointNo = 0;
                 int index = dataGridViewComments.SelectedRows[0].Index;
                 object value = dataGridViewComments["ColumnViewpoint", index].Value;
                 // The viewpoint column holds either a number or an empty string, so anything that
                 // fails to parse counts as "no viewpoint" (0).
-                if (value != null && int.TryParse(value.ToString(), out num))
+                if (value != null && int.TryParse(value.ToString(), out viewpointNo))
                 {
-                    sceneCommentEditDialog.ViewpointIndexValue = num;
+                    sceneCommentEditDialog.ViewpointIndexValue = viewpointNo;
                 }
                 if (Application.ModalDialog.Show(sceneCommentEditDialog, this, "SceneCommentEditDialog.Size") == System.Windows.Forms.DialogResult.OK)
                 {
@@ -814,12 +814,12 @@ namespace ValleLia.Shading
                     // If the viewpoint link changed, the comment's Guid is removed from the old
                     // viewpoint before being set on the new one. This keeps the Guid in at most
                     // one viewpoint. The bar then scrolls to the linked viewpoint.
-                    if (num > 0)
+                    if (viewpointNo > 0)
                     {
-                        if (sceneCommentEditDialog.ViewpointIndexValue != num)
+                        if (sceneCommentEditDialog.ViewpointIndexValue != viewpointNo)
                         {
                             string guid = sceneCommentClone.Guid;
-                            int index2 = checked(num - 1);
+                            int index2 = checked(viewpointNo - 1);
                             ShadingForm.MarkupScene.Viewpoints.RemoveCommentGuid(index2, guid);
                             int viewpointIndexValue2 = sceneCommentEditDialog.ViewpointIndexValue;
                             if (viewpointIndexValue2 > 0)
@@ -830,10 +830,10 @@ namespace ValleLia.Shading
                         }
                         if (sceneCommentEditDialog.ViewpointIndexValue > 0)
                         {
-                            int num2 = checked(sceneCommentEditDialog.ViewpointIndexValue - 1);
-                            if (viewpointsBar.SelectedButtonIndex != num2)
+                            int newButtonIndex = checked(sceneCommentEditDialog.ViewpointIndexValue - 1);
+                            if (viewpointsBar.SelectedButtonIndex != newButtonIndex)
                             {
-                                viewpointsBar.ScrollSelectButtonVisible(num2);
+                                viewpointsBar.ScrollSelectButtonVisible(newButtonIndex);
                             }
                         }
                     }
@@ -844,10 +844,10 @@ namespace ValleLia.Shading
                         {
                             string guid3 = sceneCommentClone.Guid;
                             ShadingForm.MarkupScene.Viewpoints.SetCommentGuid(checked(viewpointIndexValue3 - 1), guid3);
-                            int num3 = checked(sceneCommentEditDialog.ViewpointIndexValue - 1);
-                            if (viewpointsBar.SelectedButtonIndex != num3)
+                            int buttonIndex = checked(sceneCommentEditDialog.ViewpointIndexValue - 1);
+                            if (viewpointsBar.SelectedButtonIndex != buttonIndex)
                             {
-                                viewpointsBar.ScrollSelectButtonVisible(num3);
+                                viewpointsBar.ScrollSelectButtonVisible(buttonIndex);
                             }
                         }
                     }
@@ -941,10 +941,10 @@ namespace ValleLia.Shading
         private void RotateViewPoint()
         {
             ShadingView view = ShadingForm.ShadingPanel.View;
-            double num = StringConvert.ToDouble(comboBoxWithHeadlineDirection.Text);
-            view.Direction = (float)ShadingView.GetReviseAngle(num);
-            double num2 = StringConvert.ToDouble(comboBoxWithHeadlineElevation.Text);
-            view.Elevation = (float)ShadingView.GetReviseHalf180Angle(num2);
+            double direction = StringConvert.ToDouble(comboBoxWithHeadlineDirection.Text);
+            view.Direction = (float)ShadingView.GetReviseAngle(direction);
+            double elevation = StringConvert.ToDouble(comboBoxWithHeadlineElevation.Text);
+            view.Elevation = (float)ShadingView.GetReviseHalf180Angle(elevation);
             ShadingForm.ShadingPanel.View = view;
             GC.KeepAlive(this);
         }
