@@ -358,18 +358,18 @@ namespace ValleLia.Commands
 						}
 						if (this.joint[innerText] != null)
 						{
-							// num counts every node, including those without JointData, so Number
+							// nodeNumber counts every node, including those without JointData, so Number
 							// matches the position in the model.
-							int num = 0;
+							int nodeNumber = 0;
 							foreach (PartsSubSetJointTypeNode partsSubSetJointTypeNode in this.joint[innerText])
 							{
 								if (partsSubSetJointTypeNode.JointData != null)
 								{
 									ListViewItem listViewItem2 = this.listView.Items.Add("<link>" + partsSubSetJointTypeNode.JointData.GetDisplayName() + "</link>");
-									listViewItem2.Tag = new PartsSubsetBranchJointDialog.TagData(innerText, groupName, partsSubSetJointTypeNode, num);
+									listViewItem2.Tag = new PartsSubsetBranchJointDialog.TagData(innerText, groupName, partsSubSetJointTypeNode, nodeNumber);
 									listViewItem2.IndentCount = 1;
 								}
-								num++;
+								nodeNumber++;
 							}
 						}
 						string text = " ";
@@ -429,8 +429,8 @@ namespace ValleLia.Commands
 								listViewItem2.SubItems.Add(innerText);
 							}
 						}
-						string text2 = " ";
-						this.listView.Items.Add(text2);
+						string blankText = " ";
+						this.listView.Items.Add(blankText);
 					}
 				}
 			}
@@ -517,9 +517,9 @@ namespace ValleLia.Commands
 				currentTag.Node.JointData = partsSubsetBranchNodeDialog.JointData;
 				// The selected index is read before SetList clears the list and loses the
 				// selection.
-				int num = this.listView.SelectedIndices[0];
+				int selectedIndex = this.listView.SelectedIndices[0];
 				this.SetList();
-				this.SetSelectItem(num);
+				this.SetSelectItem(selectedIndex);
 			}
 		}
 
@@ -551,9 +551,9 @@ namespace ValleLia.Commands
 					// the header is selected. The row to reselect is one below the current
 					// selection.
 					this.joint.InsertNode(currentTag.JointType, currentTag.Number + 1, partsSubsetBranchNode);
-					int num = this.listView.SelectedIndices[0] + 1;
+					int nextIndex = this.listView.SelectedIndices[0] + 1;
 					this.SetList();
-					this.SetSelectItem(num);
+					this.SetSelectItem(nextIndex);
 				}
 				else
 				{
@@ -562,8 +562,8 @@ namespace ValleLia.Commands
 			}
 			// The node dialog's size is stored for next time. A cancelled dialog also reaches this
 			// line.
-			string text2 = "Cmd.PartsSubsetBranchJointDialog.PartsSubsetBranchNodeDialog.DialogSize";
-			Application.Parameters.SetWindowSize(text2, partsSubsetBranchNodeDialog);
+			string sizeKey = "Cmd.PartsSubsetBranchJointDialog.PartsSubsetBranchNodeDialog.DialogSize";
+			Application.Parameters.SetWindowSize(sizeKey, partsSubsetBranchNodeDialog);
 		}
 
 		private void DeleteNode()
@@ -580,9 +580,9 @@ namespace ValleLia.Commands
 			}
 			this.joint.RemoveAtNode(currentTag.JointType, number);
 			// SetSelectItem clamps this index, so deleting the last row selects the new last row.
-			int num = this.listView.SelectedIndices[0];
+			int selectedIndex = this.listView.SelectedIndices[0];
 			this.SetList();
-			this.SetSelectItem(num);
+			this.SetSelectItem(selectedIndex);
 		}
 
 		private void SetExplanation()
@@ -623,12 +623,12 @@ namespace ValleLia.Commands
 				PartsSubsetBranchJointDialog.TagData currentTag = this.GetCurrentTag();
 				// Down is allowed only when Number is below the last index of the type. For
 				// example, with 3 joints, positions 0 and 1 can move down.
-				int num = currentTag.Number;
+				int lastIndex = currentTag.Number;
 				if (this.joint[currentTag.JointType] != null)
 				{
-					num = this.joint[currentTag.JointType].Count - 1;
+					lastIndex = this.joint[currentTag.JointType].Count - 1;
 				}
-				if (currentTag != null && currentTag.Number >= 0 && currentTag.Number < num)
+				if (currentTag != null && currentTag.Number >= 0 && currentTag.Number < lastIndex)
 				{
 					this.buttonDown.Enabled = true;
 				}
@@ -659,16 +659,16 @@ namespace ValleLia.Commands
 		/// </summary>
 		private void SetSelectItem(int id)
 		{
-			int num;
+			int clampedID;
 			if (id >= 0)
 			{
-				num = id;
+				clampedID = id;
 			}
 			else
 			{
-				num = 0;
+				clampedID = 0;
 			}
-			id = num;
+			id = clampedID;
 			if (id >= this.listView.Items.Count)
 			{
 				id = this.listView.Items.Count - 1;
@@ -683,14 +683,14 @@ namespace ValleLia.Commands
 		/// </summary>
 		private void UpdateListViewTag(string jointType)
 		{
-			int num = 0;
+			int number = 0;
 			for (int i = 0; i < this.listView.Items.Count; i++)
 			{
 				PartsSubsetBranchJointDialog.TagData tagData = this.listView.Items[i].Tag as PartsSubsetBranchJointDialog.TagData;
 				if (tagData != null && tagData.Node != null && tagData.JointType == jointType)
 				{
-					(this.listView.Items[i].Tag as PartsSubsetBranchJointDialog.TagData).Number = num;
-					num++;
+					(this.listView.Items[i].Tag as PartsSubsetBranchJointDialog.TagData).Number = number;
+					number++;
 				}
 			}
 		}
@@ -820,31 +820,31 @@ namespace ValleLia.Commands
 			int[] array = new int[e.RowIndexes.Length];
 			for (int i = 0; i < array.Length; i++)
 			{
-				int num = e.RowIndexes[i];
-				array[i] = num;
+				int rowIndex = e.RowIndexes[i];
+				array[i] = rowIndex;
 			}
-			int num2 = array[0];
-			PartsSubsetBranchJointDialog.TagData tagData = this.listView.Items[num2].Tag as PartsSubsetBranchJointDialog.TagData;
+			int firstRowIndex = array[0];
+			PartsSubsetBranchJointDialog.TagData tagData = this.listView.Items[firstRowIndex].Tag as PartsSubsetBranchJointDialog.TagData;
 			PartsSubsetBranchJointDialog.TagData tagData2 = this.listView.Items[index].Tag as PartsSubsetBranchJointDialog.TagData;
 			string text = "";
 			if (tagData != null)
 			{
 				text = tagData.JointType;
 			}
-			int num3 = 0;
-			int num4 = 0;
-			this.GetGroupHeaderIndexLength(text, ref num3, ref num4);
+			int headerIndex = 0;
+			int groupLength = 0;
+			this.GetGroupHeaderIndexLength(text, ref headerIndex, ref groupLength);
 			// Same list-row to group-position conversion as in RowsMoveInsert. A drop on the
 			// header or above gives a negative index, and a drop past the group's last joint gives
-			// an index of at least num4. Both are rejected.
-			index += -1 - num3;
+			// an index of at least groupLength. Both are rejected.
+			index += -1 - headerIndex;
 			for (int i = 0; i < array.Length; i++)
 			{
-				array[i] = array[i] - num3 - 1;
+				array[i] = array[i] - headerIndex - 1;
 			}
 			// The upper bound here is exclusive, while RowsMoveInsert accepts an index equal to
-			// num4, which means a drop just after the last joint.
-			if ((tagData == null && tagData2 == null) || index < 0 || index >= num4 || array[0] < 0)
+			// groupLength, which means a drop just after the last joint.
+			if ((tagData == null && tagData2 == null) || index < 0 || index >= groupLength || array[0] < 0)
 			{
 				e.RowsMove = false;
 				return;
@@ -857,31 +857,31 @@ namespace ValleLia.Commands
 			int[] array = new int[e.RowIndexes.Length];
 			for (int i = 0; i < array.Length; i++)
 			{
-				int num = e.RowIndexes[i];
-				array[i] = num;
+				int rowIndex = e.RowIndexes[i];
+				array[i] = rowIndex;
 			}
-			int num2 = array[0];
-			PartsSubsetBranchJointDialog.TagData tagData = this.listView.Items[num2].Tag as PartsSubsetBranchJointDialog.TagData;
+			int firstRowIndex = array[0];
+			PartsSubsetBranchJointDialog.TagData tagData = this.listView.Items[firstRowIndex].Tag as PartsSubsetBranchJointDialog.TagData;
 			PartsSubsetBranchJointDialog.TagData tagData2 = this.listView.Items[targetRowIndex].Tag as PartsSubsetBranchJointDialog.TagData;
 			string text = "";
 			if (tagData != null)
 			{
 				text = tagData.JointType;
 			}
-			int num3 = 0;
-			int num4 = 0;
-			this.GetGroupHeaderIndexLength(text, ref num3, ref num4);
+			int headerIndex = 0;
+			int groupLength = 0;
+			this.GetGroupHeaderIndexLength(text, ref headerIndex, ref groupLength);
 			// Converts the list row index into a position inside the group by skipping the header
 			// row. For example, with the header at row 4, target row 8 becomes position 3 and
 			// dragged row 6 becomes position 1.
-			targetRowIndex += -1 - num3;
+			targetRowIndex += -1 - headerIndex;
 			for (int i = 0; i < array.Length; i++)
 			{
-				array[i] = array[i] - num3 - 1;
+				array[i] = array[i] - headerIndex - 1;
 			}
 			// Only moves inside the dragged row's own group are applied here. Anything else sets
 			// Manually so that the joint model is left untouched.
-			if ((tagData != null || tagData2 != null) && targetRowIndex >= 0 && targetRowIndex <= num4 && array[0] >= 0)
+			if ((tagData != null || tagData2 != null) && targetRowIndex >= 0 && targetRowIndex <= groupLength && array[0] >= 0)
 			{
 				string jointType = tagData.JointType;
 				// The node is removed before it is inserted again, so the insert index is counted
@@ -928,11 +928,11 @@ namespace ValleLia.Commands
 			}
 			string jointType = tagData.JointType;
 			e.LimitScroll = true;
-			int num = 0;
-			int num2 = 0;
-			this.GetGroupHeaderIndexLength(jointType, ref num, ref num2);
-			e.StartGroupIndex = num;
-			e.EndGroupIndex = num2 + num;
+			int headerIndex = 0;
+			int groupLength = 0;
+			this.GetGroupHeaderIndexLength(jointType, ref headerIndex, ref groupLength);
+			e.StartGroupIndex = headerIndex;
+			e.EndGroupIndex = groupLength + headerIndex;
 		}
 
 		private class TagData
