@@ -265,8 +265,8 @@ namespace ValleLia.Shading.DirectX9
                 ValleLia.Math.Point point = drillItem.CenterPoint + basePoint - position;
                 // This is the projection of the centre offset onto vector. It equals a length
                 // along the ray only when vector has unit length.
-                double num = ValleLia.Math.Point.Valvavan(vector, point);
-                if (num >= 0.0 && (num <= distance || distance == 0.0))
+                double projection = ValleLia.Math.Point.Valvavan(vector, point);
+                if (projection >= 0.0 && (projection <= distance || distance == 0.0))
                     return true;
             }
             return false;
@@ -552,29 +552,29 @@ namespace ValleLia.Shading.DirectX9
                 font = new System.Drawing.Font(str + "Microsoft Sans Serif", 1000f, fontStyle, System.Drawing.GraphicsUnit.World);
             }
             int fontHeight = font.FontFamily.GetCellAscent(font.Style);
-            int num1 = font.FontFamily.GetCellDescent(font.Style);
+            int descent = font.FontFamily.GetCellDescent(font.Style);
             int emHeight = font.FontFamily.GetEmHeight(font.Style);
-            float num2 = 0.0f;
+            float baselineShift = 0.0f;
             // When ascent plus descent differs from the em height, half the difference, as a share
             // of the em, shifts the glyphs. For example, ascent 1854, descent 434 and em 2048 give
             // (434 - 2048 + 1854) * 0.5 / 2048, which is about 0.0586.
-            if (emHeight != num1 + fontHeight)
-                num2 = (float)((double)(num1 - emHeight + fontHeight) * 0.5 / (double)emHeight);
+            if (emHeight != descent + fontHeight)
+                baselineShift = (float)((double)(descent - emHeight + fontHeight) * 0.5 / (double)emHeight);
             DrawingData drawingData3 = shadingTextItem.DrawingData;
-            float num3;
-            float num4;
+            float charWidth;
+            float charHeight;
             // With Scaling on, the character size is divided by the item's Scale. The caller must
             // therefore not pass a Scale of 0 here.
             if (drawingData3.Scaling)
             {
                 float scale = shadingTextItem.Scale;
-                num3 = (float)((double)drawingData3.CharacterWidth / (double)scale);
-                num4 = (float)((double)drawingData3.CharacterHeight / (double)scale);
+                charWidth = (float)((double)drawingData3.CharacterWidth / (double)scale);
+                charHeight = (float)((double)drawingData3.CharacterHeight / (double)scale);
             }
             else
             {
-                num3 = drawingData3.CharacterWidth;
-                num4 = drawingData3.CharacterHeight;
+                charWidth = drawingData3.CharacterWidth;
+                charHeight = drawingData3.CharacterHeight;
             }
             ShadingFaceItem shadingFaceItem = (ShadingFaceItem)null;
             for (int index = 0; index < shadingTextItem.DrawingData.String.Length; ++index)
@@ -599,21 +599,21 @@ namespace ValleLia.Shading.DirectX9
                             shadingFaceItem.AlphaType = shadingTextItem.AlphaType;
                             shadingFaceItemList.Add(shadingFaceItem);
                         }
-                        float num5 = shadingTextItem.DrawingData.Points[index].X / 1000f;
+                        float glyphX = shadingTextItem.DrawingData.Points[index].X / 1000f;
                         // The Y value is divided by -1000 because layout Y grows downward, while
                         // YVector points up in the text plane.
-                        float num6 = shadingTextItem.DrawingData.Points[index].Y / -1000f;
+                        float glyphY = shadingTextItem.DrawingData.Points[index].Y / -1000f;
                         // Fixed fractions of the cell move the glyph from its layout point onto
                         // the baseline. Vertical text swaps the roles of X and Y.
                         if (shadingTextItem.Vertical)
                         {
-                            num5 = (float)((double)num2 + 0.25999999046325684 + (double)num5);
-                            num6 -= 0.17f;
+                            glyphX = (float)((double)baselineShift + 0.25999999046325684 + (double)glyphX);
+                            glyphY -= 0.17f;
                         }
                         else
                         {
-                            num5 += 0.15f;
-                            num6 = (float)((double)num6 - ((double)num2 + 0.8500000238418579));
+                            glyphX += 0.15f;
+                            glyphY = (float)((double)glyphY - ((double)baselineShift + 0.8500000238418579));
                         }
                         // The glyph indices count from 0, so they are shifted by the vertex count
                         // the batch had before these vertices were added.
@@ -626,16 +626,16 @@ namespace ValleLia.Shading.DirectX9
                                 // In vertical text, the glyph's Y runs along XVector and its
                                 // negated X runs along YVector, which turns the glyph a quarter
                                 // turn.
-                                ValleLia.Math.Point point1 = shadingTextItem.XVector * (((double)point.Y + (double)num5) * (double)num3);
+                                ValleLia.Math.Point point1 = shadingTextItem.XVector * (((double)point.Y + (double)glyphX) * (double)charWidth);
                                 position += point1;
-                                ValleLia.Math.Point point2 = shadingTextItem.YVector * (((double)num6 - (double)point.X) * (double)num4);
+                                ValleLia.Math.Point point2 = shadingTextItem.YVector * (((double)glyphY - (double)point.X) * (double)charHeight);
                                 position += point2;
                             }
                             else
                             {
-                                ValleLia.Math.Point point3 = shadingTextItem.XVector * (((double)point.X + (double)num5) * (double)num3);
+                                ValleLia.Math.Point point3 = shadingTextItem.XVector * (((double)point.X + (double)glyphX) * (double)charWidth);
                                 position += point3;
-                                ValleLia.Math.Point point4 = shadingTextItem.YVector * (((double)point.Y + (double)num6) * (double)num4);
+                                ValleLia.Math.Point point4 = shadingTextItem.YVector * (((double)point.Y + (double)glyphY) * (double)charHeight);
                                 position += point4;
                             }
                             shadingFaceItem.AddVertex(position);
@@ -665,12 +665,12 @@ namespace ValleLia.Shading.DirectX9
                     // The marker triangle fills a cell of 1600 by 600 in the same thousandths
                     // units as the glyphs, centred on the middle of the character's range.
                     System.Drawing.SizeF CellSize = new System.Drawing.SizeF(1600f, 600f);
-                    float num5 = 0.0f;
+                    float italicLean = 0.0f;
                     // Italic text leans the tip by a third of the cell height, which is 200 units.
                     if (shadingTextItem.DrawingData.FontStyle.HasFlag(System.Drawing.FontStyle.Italic))
-                        num5 = CellSize.Height / 3f;
-                    float num6 = (float)((double)shadingTextItem.DrawingData.Points[index].X + (double)shadingTextItem.DrawingData.Ranges[index].Width * 0.5);
-                    float num7 = (float)((double)shadingTextItem.DrawingData.Points[index].Y + (double)shadingTextItem.DrawingData.Ranges[index].Height * 0.5);
+                        italicLean = CellSize.Height / 3f;
+                    float centreX = (float)((double)shadingTextItem.DrawingData.Points[index].X + (double)shadingTextItem.DrawingData.Ranges[index].Width * 0.5);
+                    float centreY = (float)((double)shadingTextItem.DrawingData.Points[index].Y + (double)shadingTextItem.DrawingData.Ranges[index].Height * 0.5);
                     System.Drawing.PointF[] pointFArray = new System.Drawing.PointF[3];
                     if (shadingTextItem.Vertical)
                     {
@@ -678,40 +678,40 @@ namespace ValleLia.Shading.DirectX9
                         // vertical case swaps the cell's width and height.
                         if (shadingTextItem.DrawingData.String[index] == '\uF8FF')
                         {
-                            float num8 = (float)((double)CellSize.Width * 0.5 + (double)num7 + (double)num5);
-                            pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Height * 0.5 + (double)num6), num8);
-                            float num9 = (float)((double)CellSize.Width * 0.5 + (double)num7);
-                            pointFArray[1] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Height * 0.5), num9);
-                            float num10 = (float)((double)num7 - (double)CellSize.Width * 0.5);
-                            pointFArray[2] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Height * 0.5), num10);
+                            float corner0Y = (float)((double)CellSize.Width * 0.5 + (double)centreY + (double)italicLean);
+                            pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Height * 0.5 + (double)centreX), corner0Y);
+                            float corner1Y = (float)((double)CellSize.Width * 0.5 + (double)centreY);
+                            pointFArray[1] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Height * 0.5), corner1Y);
+                            float corner2Y = (float)((double)centreY - (double)CellSize.Width * 0.5);
+                            pointFArray[2] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Height * 0.5), corner2Y);
                         }
                         else
                         {
-                            float num8 = (float)((double)num7 - (double)CellSize.Width * 0.5 + (double)num5);
-                            pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Height * 0.5 + (double)num6), num8);
-                            float num9 = (float)((double)num7 - (double)CellSize.Width * 0.5);
-                            pointFArray[1] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Height * 0.5), num9);
-                            float num10 = (float)((double)CellSize.Width * 0.5 + (double)num7);
-                            pointFArray[2] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Height * 0.5), num10);
+                            float corner0Y = (float)((double)centreY - (double)CellSize.Width * 0.5 + (double)italicLean);
+                            pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Height * 0.5 + (double)centreX), corner0Y);
+                            float corner1Y = (float)((double)centreY - (double)CellSize.Width * 0.5);
+                            pointFArray[1] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Height * 0.5), corner1Y);
+                            float corner2Y = (float)((double)CellSize.Width * 0.5 + (double)centreY);
+                            pointFArray[2] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Height * 0.5), corner2Y);
                         }
                     }
                     else if (shadingTextItem.DrawingData.String[index] == '\uF8FF')
                     {
-                        float num8 = (float)((double)CellSize.Height * 0.5 + (double)num7);
-                        pointFArray[0] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Width * 0.5), num8);
-                        float num9 = (float)((double)CellSize.Height * 0.5 + (double)num7);
-                        pointFArray[1] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)num6), num9);
-                        float num10 = (float)((double)num7 - (double)CellSize.Height * 0.5);
-                        pointFArray[2] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)num6 + (double)num5), num10);
+                        float corner0Y = (float)((double)CellSize.Height * 0.5 + (double)centreY);
+                        pointFArray[0] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Width * 0.5), corner0Y);
+                        float corner1Y = (float)((double)CellSize.Height * 0.5 + (double)centreY);
+                        pointFArray[1] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)centreX), corner1Y);
+                        float corner2Y = (float)((double)centreY - (double)CellSize.Height * 0.5);
+                        pointFArray[2] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)centreX + (double)italicLean), corner2Y);
                     }
                     else
                     {
-                        float num8 = (float)((double)CellSize.Height * 0.5 + (double)num7);
-                        pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)num6), num8);
-                        float num9 = (float)((double)CellSize.Height * 0.5 + (double)num7);
-                        pointFArray[1] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Width * 0.5), num9);
-                        float num10 = (float)((double)num7 - (double)CellSize.Height * 0.5);
-                        pointFArray[2] = new System.Drawing.PointF((float)((double)num6 - (double)CellSize.Width * 0.5 + (double)num5), num10);
+                        float corner0Y = (float)((double)CellSize.Height * 0.5 + (double)centreY);
+                        pointFArray[0] = new System.Drawing.PointF((float)((double)CellSize.Width * 0.5 + (double)centreX), corner0Y);
+                        float corner1Y = (float)((double)CellSize.Height * 0.5 + (double)centreY);
+                        pointFArray[1] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Width * 0.5), corner1Y);
+                        float corner2Y = (float)((double)centreY - (double)CellSize.Height * 0.5);
+                        pointFArray[2] = new System.Drawing.PointF((float)((double)centreX - (double)CellSize.Width * 0.5 + (double)italicLean), corner2Y);
                     }
                     // The three corners are appended as new vertices, so the triangle indexes them
                     // from the current vertex count.
@@ -719,10 +719,10 @@ namespace ValleLia.Shading.DirectX9
                     for (int index1 = 0; index1 < 3; ++index1)
                     {
                         ValleLia.Math.Point position = shadingTextItem.Point;
-                        ValleLia.Math.Point point1 = shadingTextItem.XVector * ((double)pointFArray[index1].X / 1000.0 * (double)num3);
+                        ValleLia.Math.Point point1 = shadingTextItem.XVector * ((double)pointFArray[index1].X / 1000.0 * (double)charWidth);
                         position += point1;
                         // The same / -1000 scaling and Y flip used for glyph points apply here.
-                        ValleLia.Math.Point point2 = shadingTextItem.YVector * ((double)pointFArray[index1].Y / -1000.0 * (double)num4);
+                        ValleLia.Math.Point point2 = shadingTextItem.YVector * ((double)pointFArray[index1].Y / -1000.0 * (double)charHeight);
                         position += point2;
                         shadingFaceItem.AddVertex(position);
                     }
