@@ -140,20 +140,20 @@ namespace ValleLia.Commands.RebroLink
 		{
 			dataCount = 0;
 			SettingColumn settingColumn;
-			int num1;
+			int row;
 			
 
 			string text;
-			int num = 0;
+			int emptyRowCount = 0;
 			bool isTypeEmpty = false;
-			num1 = dataStart;
-			// num counts rows in a row with no non-empty checked cell, and any filled cell resets
+			row = dataStart;
+			// emptyRowCount counts rows in a row with no non-empty checked cell, and any filled cell resets
 			// it. After 100 such rows the scan stops and the trailing blank rows are left out of
 			// dataCount. For example, if the scan starts at row 10 and stops at 110 after the last
 			// filled row 9 + 1, the count is 110 - 100 - 10 = 0 and the method returns false.
-			while (num < 100)
+			while (emptyRowCount < 100)
 			{
-				num++;
+				emptyRowCount++;
 				foreach (object value in Enum.GetValues(typeof(SettingColumn)))
 				{
 					settingColumn = (SettingColumn)value;
@@ -164,7 +164,7 @@ namespace ValleLia.Commands.RebroLink
 							// カテゴリーとグループは調べない
 							continue;
 						default:
-							text = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[settingColumn]);
+							text = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[settingColumn]);
 							if (string.IsNullOrEmpty(text))
 							{
 								if (settingColumn == SettingColumn.FamilyType)
@@ -176,7 +176,7 @@ namespace ValleLia.Commands.RebroLink
 								}
 								continue;
 							}
-							num = 0;
+							emptyRowCount = 0;
 							if (settingColumn == SettingColumn.FamilyName)
 							{
 								if (familyName == text)
@@ -203,20 +203,20 @@ namespace ValleLia.Commands.RebroLink
 								}
 							}
 							// dataCount excludes the current row, which belongs to the next block.
-							dataCount = num1 - dataStart;
+							dataCount = row - dataStart;
 							return true;	// 終了
 					}
 					isTypeEmpty = false;
 				}
-				num1++;
+				row++;
 			}
-			dataCount = num1 - num - dataStart;
+			dataCount = row - emptyRowCount - dataStart;
 			return dataCount >= 1;
 		}
 
 		private void LoadXlsx_ReadSheet_ReadMappingData_GetConnectorMapping(IWorksheet workSheet, Dictionary<SettingColumn, int> columns, SettingsProvider mappingSettings, string connectorType, int dataStart, int dataCount)
 		{
-			int num0, num1;
+			int dataEnd, row;
 			int connectorIDColumn = 0, connectorNameColumn = 0;
 			string purpose = "";
 			if (connectorType== "RectDuct")
@@ -244,17 +244,17 @@ namespace ValleLia.Commands.RebroLink
 			string connectorDiameter;
 			string purposeStr;
 			Point point;
-			num0 = dataStart + dataCount;
+			dataEnd = dataStart + dataCount;
 			text = "";
-			for (num1 = dataStart; num1 < num0; num1++)
+			for (row = dataStart; row < dataEnd; row++)
 			{
-				connectorID = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, connectorIDColumn);
+				connectorID = LoadXlsx_ReadSheet_GetCellString(workSheet, row, connectorIDColumn);
 				if (!string.IsNullOrEmpty(connectorID))
 				{
 					int result;
 					if (!int.TryParse(connectorID, out result))
 					{
-						connectorName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, connectorNameColumn);
+						connectorName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, connectorNameColumn);
 						if (!string.IsNullOrEmpty(connectorName))
 						{
 							// "〃" repeats the value of the previous accepted connector row in this
@@ -269,7 +269,7 @@ namespace ValleLia.Commands.RebroLink
 							var chainNumber = connectorID.Substring(0, 1);
 							if (chainNumbers.IndexOf(chainNumber) <= 0)
 							{
-								point = new Point(connectorIDColumn, num1);
+								point = new Point(connectorIDColumn, row);
 								debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "接続口番号が入力されていない"));
 								continue;
 							}
@@ -290,12 +290,12 @@ namespace ValleLia.Commands.RebroLink
 							{
 								if (purposeStr.IndexOf('　') >= 0)
 								{
-									point = new Point(connectorIDColumn, num1);
+									point = new Point(connectorIDColumn, row);
 									debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "全角スペースが指定されている"));
 								}
 								else
 								{
-									point = new Point(connectorIDColumn, num1);
+									point = new Point(connectorIDColumn, row);
 									debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "未定義の用途"));
 								}
 								continue;
@@ -305,7 +305,7 @@ namespace ValleLia.Commands.RebroLink
 							{
 								if (!string.IsNullOrEmpty(connectorDiameter))
 								{ // 未定義
-									point = new Point(connectorIDColumn, num1);
+									point = new Point(connectorIDColumn, row);
 									var option = "\"";
 									debugLoadedErrorCells.Add(new Tuple<Point, string>(point, $"未定義のオプション \"{connectorDiameter}{option}"));
 									continue;
@@ -315,7 +315,7 @@ namespace ValleLia.Commands.RebroLink
 							{
 								if (connectorType != "RectDuct")
 								{ // 角ダクト接続口以外
-									point = new Point(connectorIDColumn, num1);
+									point = new Point(connectorIDColumn, row);
 									debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "ＷＨは角ダクト以外の接続口には設定できない"));
 									continue;
 								}
@@ -324,7 +324,7 @@ namespace ValleLia.Commands.RebroLink
 							{
 								if (connectorType != "Pipe" || purposeStr != "冷媒")
 								{ // 配管の冷媒以外
-									point = new Point(connectorIDColumn, num1);
+									point = new Point(connectorIDColumn, row);
 									debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "ガス・液は冷媒管以外の接続口には設定できない"));
 									continue;
 								}
@@ -356,7 +356,7 @@ namespace ValleLia.Commands.RebroLink
 				PartsFolder partsFolder)
 		{
 			RevitMEPFamilyMapping mapping;
-			int num0, num1;
+			int dataEnd, row;
 			// One settings set is built from all rows of the block and shared by every mapping
 			// created below. Rows differ only in type name and property key.
 			SettingsProvider mappingSettings = new SettingsProvider();
@@ -365,15 +365,15 @@ namespace ValleLia.Commands.RebroLink
 			int propertyKeyValueColumn = columns[SettingColumn.PropertyKeyValue];
 			int partsItemIDColumn = columns[SettingColumn.PartsItemID];
 
-			num0 = dataStart + dataCount;
+			dataEnd = dataStart + dataCount;
 			string paramName;
 			string paramValue;
-			for(num1 = dataStart; num1 < num0; num1++)
+			for(row = dataStart; row < dataEnd; row++)
 			{
-				paramName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingParamName]);
+				paramName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingParamName]);
 				if (!string.IsNullOrEmpty(paramName))
 				{
-					paramValue = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingParamData]);
+					paramValue = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingParamData]);
 					if ( !string.IsNullOrEmpty(paramValue))
 					{
 						mappingSettings["Parametric." + paramName] = paramValue;
@@ -383,18 +383,18 @@ namespace ValleLia.Commands.RebroLink
 
 			string pointName;
 			string pointData;
-			for (num1 = dataStart; num1 < num0; num1++)
+			for (row = dataStart; row < dataEnd; row++)
 			{
-				pointName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingPointName]);
+				pointName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingPointName]);
 				if (!string.IsNullOrEmpty(pointName))
 				{
 					if (pointName != "X" && pointName != "Y" && pointName != "Z")
 					{
-						Point point = new Point(columns[SettingColumn.MappingPointName], num1);
+						Point point = new Point(columns[SettingColumn.MappingPointName], row);
 						debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "未定義の設定項目"));
 						continue;
 					}
-					pointData = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingPointData]);
+					pointData = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingPointData]);
 					if (!string.IsNullOrEmpty(pointData))
 					{
 						mappingSettings["Point." + pointName] = pointData;
@@ -403,18 +403,18 @@ namespace ValleLia.Commands.RebroLink
 			}
 			string axisName;
 			string axisData;
-			for (num1 = dataStart; num1 < num0; num1++)
+			for (row = dataStart; row < dataEnd; row++)
 			{
-				axisName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingAxisName]);
+				axisName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingAxisName]);
 				if (!string.IsNullOrEmpty(axisName))
 				{
 					if (axisName != "Z軸" && axisName != "X軸" && axisName != "Y軸")
 					{
-						Point point = new Point(columns[SettingColumn.MappingAxisName], num1);
+						Point point = new Point(columns[SettingColumn.MappingAxisName], row);
 						debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "未定義の設定項目"));
 						continue;
 					}
-					axisData = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, columns[SettingColumn.MappingAxisData]);
+					axisData = LoadXlsx_ReadSheet_GetCellString(workSheet, row, columns[SettingColumn.MappingAxisData]);
 					if (!string.IsNullOrEmpty(axisData))
 					{
 						mappingSettings["Axis." + axisName] = axisData;
@@ -444,16 +444,16 @@ namespace ValleLia.Commands.RebroLink
 			BuiltInCategory builtIn = LoadXlsx_GetBuiltInCategory(categoryName);
 			var partsFolderIDFullPath = partsFolder.FolderFullID;
 			string lastTypeName = "";
-			for (num1 = dataStart; num1 < num0; num1++)
+			for (row = dataStart; row < dataEnd; row++)
 			{
-				var partsItemID = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, partsItemIDColumn);
+				var partsItemID = LoadXlsx_ReadSheet_GetCellString(workSheet, row, partsItemIDColumn);
 				if (string.IsNullOrEmpty(partsItemID))
 				{
 					continue;
 				}
-				var typeName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, familyTypeColumn);
-				var propertyKeyName = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, propertyKeyNameColumn);
-				var propertyKeyValue = LoadXlsx_ReadSheet_GetCellString(workSheet, num1, propertyKeyValueColumn);
+				var typeName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, familyTypeColumn);
+				var propertyKeyName = LoadXlsx_ReadSheet_GetCellString(workSheet, row, propertyKeyNameColumn);
+				var propertyKeyValue = LoadXlsx_ReadSheet_GetCellString(workSheet, row, propertyKeyValueColumn);
 				// A blank type name is allowed only when both property key cells are filled. The
 				// row then reuses the type name of the nearest earlier row that had one.
 				if (string.IsNullOrEmpty(typeName))
@@ -475,7 +475,7 @@ namespace ValleLia.Commands.RebroLink
 					i = partsFolder.ItemIDs.IndexOf(partsItemID);
 					if (i < 0)
 					{
-						Point point = new Point(partsItemIDColumn, num1);
+						Point point = new Point(partsItemIDColumn, row);
 						debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "ItemIDが見つからない"));
 						continue;
 					}
@@ -484,7 +484,7 @@ namespace ValleLia.Commands.RebroLink
 				var partsItem = partsFolder.GetPartsItem(itemID);
 				if (partsItem == null)
 				{
-					Point point = new Point(partsItemIDColumn, num1);
+					Point point = new Point(partsItemIDColumn, row);
 					debugLoadedErrorCells.Add(new Tuple<Point, string>(point, "パーツアイテムが見つからない"));
 					continue;
 				}
@@ -700,19 +700,19 @@ namespace ValleLia.Commands.RebroLink
 			// be on that same row.
 			beginDataRow = headerCategory.Row + 1;
 			_ = columns[SettingColumn.PartsFolderFullID];
-			int num0 = 0;
+			int emptyRowCount = 0;
 
 			string familyName;
 			string familyIDFull;
 			string category = "";
 			rowNo = beginDataRow;
-			// num0 counts consecutive rows without a family name or parts folder ID. It is reset
+			// emptyRowCount counts consecutive rows without a family name or parts folder ID. It is reset
 			// after any row that has one, so parsing stops after 100 blank rows.
 			do
 			{
 				partsFolder = null;
 				familyIDFull = "";
-				num0++;
+				emptyRowCount++;
 				var cat = LoadXlsx_ReadSheet_GetCellString(workSheet, rowNo, columns[SettingColumn.FamilyCategory]);
 				// カテゴリーは省略されることが多いので、空でない場合にだけ保管しておく
 				if (!string.IsNullOrEmpty(cat))
@@ -745,7 +745,7 @@ namespace ValleLia.Commands.RebroLink
 				}
 
 				// 解析開始
-				num0 = 0;
+				emptyRowCount = 0;
 				if (partsFolder != null)
 				{
 					int dataCount = 0;
@@ -753,15 +753,15 @@ namespace ValleLia.Commands.RebroLink
 					{
 						var tmpDebugKey = $"{sheetName} ⇒ {familyIDFull}";
 						var debugKey = tmpDebugKey;
-						int num = 2;
+						int duplicateNumber = 2;
 						// Repeated family and folder pairs get keys with " (2)", " (3)" and so on,
 						// so earlier rectangles are not overwritten.
 						if (debugLoadedMappingRects.ContainsKey(tmpDebugKey))
 						{
 							do
 							{
-								debugKey = tmpDebugKey + $" ({num})";
-								num++;
+								debugKey = tmpDebugKey + $" ({duplicateNumber})";
+								duplicateNumber++;
 							}
 							while (debugLoadedMappingRects.ContainsKey(debugKey));
 						}
@@ -779,7 +779,7 @@ namespace ValleLia.Commands.RebroLink
 				}
 				rowNo += 1;
 			}
-			while (num0 < 100);
+			while (emptyRowCount < 100);
 
 			return true;
 		}
