@@ -55,7 +55,7 @@ namespace ValleLia.Commands.Facility
 		{
 			// The flag is set only after every step succeeds, so if any step throws, the finally
 			// block disposes the partly built control.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
@@ -66,8 +66,8 @@ namespace ValleLia.Commands.Facility
 				this.radioButtonGrade.Text = "勾配値";
 				this.comboBoxWithUnitGrade.ValueType = ValleLia.Forms.Controls.ValueType.None;
 				ValueList valueList = global::ValleLia.Application.ValueLists["Slope"];
-				bool flag2 = valueList != null;
-				if (flag2)
+				bool hasSlopes = valueList != null;
+				if (hasSlopes)
 				{
 					this.comboBoxWithUnitGrade.Items.AddRange(valueList.GetValueArray());
 				}
@@ -92,19 +92,19 @@ namespace ValleLia.Commands.Facility
 				this.commandKey = key;
 				// Manual tilt editing is offered only for the "Pipe" key; for any other key both
 				// its radio button and its button are hidden.
-				bool flag3 = key != "Pipe";
-				if (flag3)
+				bool notPipe = key != "Pipe";
+				if (notPipe)
 				{
 					this.radioButtonTlitEdit.Visible = false;
 					this.flatButtonTiltEdit.Visible = false;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				bool flag4 = !flag;
-				if (flag4)
+				bool failed = !constructed;
+				if (failed)
 				{
 					base.Dispose(true);
 				}
@@ -338,12 +338,12 @@ namespace ValleLia.Commands.Facility
 				double result = 0.0;
 				// This returns 0 when there is no floor setting, no valid selection, or the name
 				// lookup returns -1, so callers cannot tell "no floor" from a floor at level 0.
-				bool flag = this.floorSetting != null && this.flatComboBoxGradeBaseFloor.Selected >= 0 && this.flatComboBoxGradeBaseFloor.Selected < this.flatComboBoxGradeBaseFloor.Items.Count;
-				if (flag)
+				bool validFloor = this.floorSetting != null && this.flatComboBoxGradeBaseFloor.Selected >= 0 && this.flatComboBoxGradeBaseFloor.Selected < this.flatComboBoxGradeBaseFloor.Items.Count;
+				if (validFloor)
 				{
-					int num = this.floorSetting.GetFloorLevel(this.flatComboBoxGradeBaseFloor.Items[this.flatComboBoxGradeBaseFloor.Selected].ToString(), ref result);
-					bool flag2 = num != -1;
-					if (flag2)
+					int floorIndex = this.floorSetting.GetFloorLevel(this.flatComboBoxGradeBaseFloor.Items[this.flatComboBoxGradeBaseFloor.Selected].ToString(), ref result);
+					bool found = floorIndex != -1;
+					if (found)
 					{
 						GC.KeepAlive(this);
 						return result;
@@ -390,12 +390,12 @@ namespace ValleLia.Commands.Facility
 				double result = 0.0;
 				// This follows the same rules as GradeFloorLevel but for the height-mode base
 				// floor; the result is 0 when the level cannot be resolved.
-				bool flag = this.floorSetting != null && this.flatComboBoxBaseFloor.Selected >= 0 && this.flatComboBoxBaseFloor.Selected < this.flatComboBoxBaseFloor.Items.Count;
-				if (flag)
+				bool validFloor = this.floorSetting != null && this.flatComboBoxBaseFloor.Selected >= 0 && this.flatComboBoxBaseFloor.Selected < this.flatComboBoxBaseFloor.Items.Count;
+				if (validFloor)
 				{
-					int num = this.floorSetting.GetFloorLevel(this.flatComboBoxBaseFloor.Items[this.flatComboBoxBaseFloor.Selected].ToString(), ref result);
-					bool flag2 = num != -1;
-					if (flag2)
+					int floorIndex = this.floorSetting.GetFloorLevel(this.flatComboBoxBaseFloor.Items[this.flatComboBoxBaseFloor.Selected].ToString(), ref result);
+					bool found = floorIndex != -1;
+					if (found)
 					{
 						GC.KeepAlive(this);
 						return result;
@@ -513,8 +513,8 @@ namespace ValleLia.Commands.Facility
 			this.flatComboBoxGradeBaseFloor.Enabled = ((this.GradeMode || this.EditMode) && this.checkBoxGradeHeight.Checked);
 			// Reversing is offered in edit mode, or in grade mode only when the grade is non-zero,
 			// since a zero grade has no direction to reverse.
-			bool flag = (this.GradeMode && this.Grade != 0.0) || this.EditMode;
-			if (flag)
+			bool canReverse = (this.GradeMode && this.Grade != 0.0) || this.EditMode;
+			if (canReverse)
 			{
 				this.flatButtonReverseTilt.Enabled = true;
 			}
@@ -537,14 +537,14 @@ namespace ValleLia.Commands.Facility
 			this.flatComboBoxGradeBaseFloor.Items.Clear();
 			// Both floor lists stay empty without a floor setting or with zero floors, and the
 			// floor-level properties then return 0.
-			bool flag = this.floorSetting != null && this.floorSetting.FloorCount > 0;
-			if (flag)
+			bool hasFloors = this.floorSetting != null && this.floorSetting.FloorCount > 0;
+			if (hasFloors)
 			{
 				this.flatComboBoxBaseFloor.Items.AddRange(this.floorSetting.GetNamesArray());
 				this.flatComboBoxGradeBaseFloor.Items.AddRange(this.floorSetting.GetNamesArray());
 				int currentFloorNo = this.floorSetting.CurrentFloorNo;
-				bool flag2 = currentFloorNo >= 0;
-				if (flag2)
+				bool hasCurrent = currentFloorNo >= 0;
+				if (hasCurrent)
 				{
 					// The floor names are listed in reverse order of floor number, so the current
 					// floor's index is mirrored. For example, with 5 floors and CurrentFloorNo 1,
@@ -561,15 +561,15 @@ namespace ValleLia.Commands.Facility
 			// GradeMode defaults to true, and HeightMode is only read when GradeMode is false.
 			// Edit mode is never stored on its own: it is restored when both saved flags are
 			// false.
-			bool flag = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, true);
-			if (flag)
+			bool gradeMode = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.GradeMode" + this.commandKey, true);
+			if (gradeMode)
 			{
 				this.GradeMode = true;
 			}
 			else
 			{
-				bool flag2 = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, false);
-				if (flag2)
+				bool heightMode = global::ValleLia.Application.Parameters.GetBoolean("CmdPanel.Facility.TiltPanel.HeightMode" + this.commandKey, false);
+				if (heightMode)
 				{
 					this.HeightMode = true;
 				}
@@ -583,8 +583,8 @@ namespace ValleLia.Commands.Facility
 			this.GradeHeight = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.GradeHeight" + this.commandKey, 0.0);
 			// A stored height whose magnitude is 1,000,000 or more is replaced with 0, so an
 			// out-of-range saved value never reaches the text box.
-			bool flag3 = System.Math.Abs(this.GradeHeight) >= 1000000.0;
-			if (flag3)
+			bool gradeHeightTooLarge = System.Math.Abs(this.GradeHeight) >= 1000000.0;
+			if (gradeHeightTooLarge)
 			{
 				this.GradeHeight = 0.0;
 			}
@@ -592,11 +592,11 @@ namespace ValleLia.Commands.Facility
 			// index, so it still matches if floors are added or removed. An unknown name leaves
 			// Selected below 0, which triggers the fallbacks below.
 			this.flatComboBoxGradeBaseFloor.SelectedText = this.documentSettings.GetString("CmdPanel.GradeBaseFloorName" + this.commandKey, string.Empty);
-			bool flag4 = this.flatComboBoxGradeBaseFloor.Selected < 0;
-			if (flag4)
+			bool noGradeFloor = this.flatComboBoxGradeBaseFloor.Selected < 0;
+			if (noGradeFloor)
 			{
-				bool flag5 = this.floorSetting != null;
-				if (flag5)
+				bool hasFloorSetting = this.floorSetting != null;
+				if (hasFloorSetting)
 				{
 					// This falls back to the document's current floor. Only without a floor
 					// setting does it take the first listed floor, and only if the list is not
@@ -605,22 +605,22 @@ namespace ValleLia.Commands.Facility
 				}
 				else
 				{
-					bool flag6 = this.flatComboBoxGradeBaseFloor.Items.Count > 0;
-					if (flag6)
+					bool hasFloorItems = this.flatComboBoxGradeBaseFloor.Items.Count > 0;
+					if (hasFloorItems)
 					{
 						this.flatComboBoxGradeBaseFloor.Selected = 0;
 					}
 				}
 			}
 			this.Height1 = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height1" + this.commandKey, 0.0);
-			bool flag7 = System.Math.Abs(this.Height1) >= 1000000.0;
-			if (flag7)
+			bool height1TooLarge = System.Math.Abs(this.Height1) >= 1000000.0;
+			if (height1TooLarge)
 			{
 				this.Height1 = 0.0;
 			}
 			this.Height2 = global::ValleLia.Application.Parameters.GetDouble("CmdPanel.Facility.TiltPanel.Height2" + this.commandKey, 0.0);
-			bool flag8 = System.Math.Abs(this.Height2) >= 1000000.0;
-			if (flag8)
+			bool height2TooLarge = System.Math.Abs(this.Height2) >= 1000000.0;
+			if (height2TooLarge)
 			{
 				this.Height2 = 0.0;
 			}
@@ -732,8 +732,8 @@ namespace ValleLia.Commands.Facility
 		{
 			// Enter in the grade combo box raises this panel's Enter event, but the key is still
 			// passed to the base handler afterwards.
-			bool flag = keyData == Keys.Return && this.ContainsFocus && this.comboBoxWithUnitGrade.Focused;
-			if (flag)
+			bool enterInGrade = keyData == Keys.Return && this.ContainsFocus && this.comboBoxWithUnitGrade.Focused;
+			if (enterInGrade)
 			{
 				this.raise_Enter(this, null);
 			}
@@ -772,8 +772,8 @@ namespace ValleLia.Commands.Facility
 		{
 			// The two floor combo boxes mirror each other. The inequality check stops each
 			// SelectedChanged handler from re-triggering the other endlessly.
-			bool flag = this.flatComboBoxGradeBaseFloor.SelectedText != this.flatComboBoxBaseFloor.SelectedText;
-			if (flag)
+			bool differs = this.flatComboBoxGradeBaseFloor.SelectedText != this.flatComboBoxBaseFloor.SelectedText;
+			if (differs)
 			{
 				this.flatComboBoxGradeBaseFloor.SelectedText = this.flatComboBoxBaseFloor.SelectedText;
 			}
@@ -784,8 +784,8 @@ namespace ValleLia.Commands.Facility
 		{
 			// This is the mirror of FlatComboBoxBaseFloor_SelectedChanged; both checks are needed
 			// to end the round trip after one copy.
-			bool flag = this.flatComboBoxBaseFloor.SelectedText != this.flatComboBoxGradeBaseFloor.SelectedText;
-			if (flag)
+			bool differs = this.flatComboBoxBaseFloor.SelectedText != this.flatComboBoxGradeBaseFloor.SelectedText;
+			if (differs)
 			{
 				this.flatComboBoxBaseFloor.SelectedText = this.flatComboBoxGradeBaseFloor.SelectedText;
 			}
@@ -850,8 +850,8 @@ namespace ValleLia.Commands.Facility
 				try
 				{
 					System.ComponentModel.IContainer container = this.components;
-					bool flag = container != null;
-					if (flag)
+					bool hasComponents = container != null;
+					if (hasComponents)
 					{
 						container.Dispose();
 					}
