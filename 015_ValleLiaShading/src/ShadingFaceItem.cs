@@ -42,9 +42,9 @@ namespace ValleLia.Shading
 		{
 			get
 			{
-				int num = this.vertices.Count;
+				int vertexCount = this.vertices.Count;
 				GC.KeepAlive(this);
-				return num;
+				return vertexCount;
 			}
 		}
 
@@ -53,9 +53,9 @@ namespace ValleLia.Shading
 			get
 			{
 				// Three indices make one triangle, so this returns the triangle count.
-				int num = this.indices.Count / 3;
+				int triangleCount = this.indices.Count / 3;
 				GC.KeepAlive(this);
-				return num;
+				return triangleCount;
 			}
 		}
 
@@ -103,22 +103,22 @@ namespace ValleLia.Shading
 		public void AddTriangleStrip(short startIndex0, short startIndex1, short count)
 		{
 			short index1 = startIndex0;
-			short num1;
-			short num2;
-			int num3 = count - 1;
-			if (0 < num3)
+			short nextIndex2;
+			short nextIndex1;
+			int stepCount = count - 1;
+			if (0 < stepCount)
 			{
 				short index2 = startIndex1;
-				int num4 = num3;
+				int stepsLeft = stepCount;
 				do {
-					num1 = (short)((int)index2 + 1);
-					num2 = (short)((int)index1 + 1);
-					this.AddTriangle(index1, num2, num1);
-					this.AddTriangle(num1, index2, index1);
-					index1 = num2;
-					index2 = num1;
-					--num4;
-				} while (num4 != 0);
+					nextIndex2 = (short)((int)index2 + 1);
+					nextIndex1 = (short)((int)index1 + 1);
+					this.AddTriangle(index1, nextIndex1, nextIndex2);
+					this.AddTriangle(nextIndex2, index2, index1);
+					index1 = nextIndex1;
+					index2 = nextIndex2;
+					--stepsLeft;
+				} while (stepsLeft != 0);
 			}
 		}
 
@@ -129,10 +129,10 @@ namespace ValleLia.Shading
 		public void AddTriangleLoop(short startIndex0, short startIndex1, short count)
 		{
 			this.AddTriangleStrip(startIndex0, startIndex1, count);
-			int num = count - 1;
-			int index = (int)startIndex0 + num;
+			int lastOffset = count - 1;
+			int index = (int)startIndex0 + lastOffset;
 			this.AddTriangle((short)index, startIndex0, startIndex1);
-			this.AddTriangle(startIndex1, (short)((int)startIndex1 + num), (short)index);
+			this.AddTriangle(startIndex1, (short)((int)startIndex1 + lastOffset), (short)index);
 		}
 
 		/// <summary>
@@ -140,18 +140,18 @@ namespace ValleLia.Shading
 		/// </summary>
 		public void AddTriangleFan(short centerIndex, short startIndex, short count)
 		{
-			int num1 = count - 1;
-			if (0 < num1)
+			int stepCount = count - 1;
+			if (0 < stepCount)
 			{
 				short index = startIndex;
-				short num2;
-				int num3 = num1;
+				short nextIndex;
+				int stepsLeft = stepCount;
 				do {
-					num2 = (short)((int)index + 1);
-					this.AddTriangle(centerIndex, index, num2);
-					index = num2;
-					--num3;
-				} while (num3 != 0);
+					nextIndex = (short)((int)index + 1);
+					this.AddTriangle(centerIndex, index, nextIndex);
+					index = nextIndex;
+					--stepsLeft;
+				} while (stepsLeft != 0);
 			}
 		}
 
@@ -161,18 +161,18 @@ namespace ValleLia.Shading
 		/// </summary>
 		public void AddTriangleCircle(short centerIndex, short startIndex, short count)
 		{
-			int num1 = count - 1;
-			if (0 < num1)
+			int stepCount = count - 1;
+			if (0 < stepCount)
 			{
 				short index = startIndex;
-				short num2;
-				int num3 = num1;
+				short nextIndex;
+				int stepsLeft = stepCount;
 				do {
-					num2 = (short)((int)index + 1);
-					this.AddTriangle(centerIndex, index, num2);
-					index = num2;
-					--num3;
-				} while (num3 != 0);
+					nextIndex = (short)((int)index + 1);
+					this.AddTriangle(centerIndex, index, nextIndex);
+					index = nextIndex;
+					--stepsLeft;
+				} while (stepsLeft != 0);
 			}
 			this.AddTriangle(centerIndex, (short)((int)startIndex + (int)count - 1), startIndex);
 		}
@@ -199,10 +199,10 @@ namespace ValleLia.Shading
 				this.AddTriangle((short)vertexCount, (short)(vertexCount + 1), (short)(vertexCount + 2));
 				break;
 			case 4:
-				int num1 = vertexCount + 2;
+				int corner2Index = vertexCount + 2;
 				short index2 = (short)vertexCount;
-				this.AddTriangle(index2, (short)(vertexCount + 1), (short)num1);
-				this.AddTriangle((short)num1, (short)(vertexCount + 3), index2);
+				this.AddTriangle(index2, (short)(vertexCount + 1), (short)corner2Index);
+				this.AddTriangle((short)corner2Index, (short)(vertexCount + 3), index2);
 				break;
 			default:
 				if (5 <= polygon.Corners)
@@ -230,10 +230,10 @@ namespace ValleLia.Shading
 			Point vector4 = rectangle.get_Edge(3);
 			this.AddVertex(vector4);
 			// The quad is split along the 0-2 diagonal into 0-1-2 and 2-3-0.
-			int num = vertexCount + 2;
+			int corner2Index = vertexCount + 2;
 			short index = (short)vertexCount;
-			this.AddTriangle(index, (short)(vertexCount + 1), (short)num);
-			this.AddTriangle((short)num, (short)(vertexCount + 3), index);
+			this.AddTriangle(index, (short)(vertexCount + 1), (short)corner2Index);
+			this.AddTriangle((short)corner2Index, (short)(vertexCount + 3), index);
 		}
 
 		public void AddPrimitive(Ellipse ellipse)
@@ -282,21 +282,21 @@ namespace ValleLia.Shading
 
 		public void Rotate(Matrix mat)
 		{
-			int num1 = 0;
+			int vertexIndex = 0;
 			if (0 < this.vertices.Count)
 			{
 				do
 				{
-					POSITION_ONLY vertex = this.vertices[num1];
+					POSITION_ONLY vertex = this.vertices[vertexIndex];
 					PointF pointF = new PointF(vertex.x, vertex.y, vertex.z);
 					pointF *= mat;
 					vertex.x = pointF.X;
 					vertex.y = pointF.Y;
 					vertex.z = pointF.Z;
-					this.vertices[num1] = vertex;
-					num1 = num1 + 1;
+					this.vertices[vertexIndex] = vertex;
+					vertexIndex = vertexIndex + 1;
 				}
-				while (num1 < this.vertices.Count);
+				while (vertexIndex < this.vertices.Count);
 			}
 			GC.KeepAlive(this);
 		}
