@@ -759,7 +759,7 @@ namespace ValleLia.Commands.Facility
                 machineNumberLinkedList = new List<uint>();
             }
 
-            bool flag = false;
+            bool finished = false;
             // One pick ends the gesture only in single-spot mode. Otherwise it becomes the base
             // point for a line or rectangle, and a second pick places the layout. More than two
             // picks are ignored.
@@ -775,9 +775,9 @@ namespace ValleLia.Commands.Facility
                     return;
                 case 1:
                     CreateEntityBase(selectPoint[0], selectPoint[0]);
-                    // The |= never has anything to combine with, since flag is always false before
+                    // The |= never has anything to combine with, since finished is always false before
                     // this line.
-                    flag |= spotType == SpotPartsAlignmentPanel.SpotTypes.Single;
+                    finished |= spotType == SpotPartsAlignmentPanel.SpotTypes.Single;
                     if (alignmentPanel != null)
                     {
                         ref readonly Point point = ref selectPoint[0].Point;
@@ -789,7 +789,7 @@ namespace ValleLia.Commands.Facility
                         machineNumberSelectedPoint = selectPoint[0];
                     }
 
-                    if (!flag)
+                    if (!finished)
                     {
                         return;
                     }
@@ -960,16 +960,16 @@ namespace ValleLia.Commands.Facility
         public override void OnSpuitedLine(string key, SelectedLine item)
         {
             Line li = item.Line;
-            double num = GetRotateAngleWithEntityToLine(stemEntity, li, item.Viewport);
+            double angle = GetRotateAngleWithEntityToLine(stemEntity, li, item.Viewport);
             // An angle of exactly zero means no rotation is needed, so the matrix is left as it
             // is.
-            if (num == 0.0)
+            if (angle == 0.0)
             {
                 GC.KeepAlive(this);
                 return;
             }
 
-            Matrix mtx = Matrix.RotationZ(num);
+            Matrix mtx = Matrix.RotationZ(angle);
             // Running the click handler copies the rotated matrix back into the command and
             // refreshes the preview.
             contextControlRotate.MultipleMatrix(mtx);
@@ -1066,7 +1066,7 @@ namespace ValleLia.Commands.Facility
             // their geometry as drawn.
             Matrix[] rotLayout = new Matrix[7];
             Matrix[] rotArg = new Matrix[7];
-            int num;
+            int viewIndex;
             rotLayout[0] = Matrix.Identity;
             rotLayout[1] = (rotLayout[2] = (rotLayout[3] = (rotLayout[4] = Matrix.RotationX(90.0))));
             rotLayout[5] = Matrix.Identity;
@@ -1081,30 +1081,30 @@ namespace ValleLia.Commands.Facility
 
             bool ret;
             ret = false;
-            num = 0;
+            viewIndex = 0;
             do
             {
-                if (!string.IsNullOrEmpty(dxfFiles[num]))
+                if (!string.IsNullOrEmpty(dxfFiles[viewIndex]))
                 {
-                    string file = dxfFiles[num];
+                    string file = dxfFiles[viewIndex];
                     if (File.Exists(stemParts.BasePath + file))
                     {
                         ServicesInit();
                         // Only the arrange slot (6) asks the loader to merge bitmaps.
-                        bool indexZeroMargeBitmap = num == 6;
-                        Databases.DbEntities entities = LoadStemDxf(stemParts.BasePath + dxfFiles[num], indexZeroMargeBitmap, false);
+                        bool indexZeroMargeBitmap = viewIndex == 6;
+                        Databases.DbEntities entities = LoadStemDxf(stemParts.BasePath + dxfFiles[viewIndex], indexZeroMargeBitmap, false);
                         ServicesUninit();
                         if (entities != null)
                         {
                             ret = true;
                             // Slot 6 is the arrange drawing. It is loaded with the bitmap-merge
                             // flag and is never rotated.
-                            if (num != 6)
+                            if (viewIndex != 6)
                             {
                                 RotateArg rotArg2 = new RotateArg();
                                 RotateArg rotArg1 = new RotateArg();
-                                rotArg2.RotateMatrix = rotLayout[num];
-                                rotArg1.RotateMatrix = rotArg[num];
+                                rotArg2.RotateMatrix = rotLayout[viewIndex];
+                                rotArg1.RotateMatrix = rotArg[viewIndex];
                                 foreach (Databases.DbEntity dbEntity in entities.Values)
                                 {
                                     if (!dbEntity.IsStatusEnable)
@@ -1124,7 +1124,7 @@ namespace ValleLia.Commands.Facility
                                 }
                             }
 
-                            int num2 = 0;
+                            int entityIndex = 0;
                             foreach (Databases.DbEntity entity in entities.Values)
                             {
                                 if (!entity.IsStatusEnable)
@@ -1136,7 +1136,7 @@ namespace ValleLia.Commands.Facility
                                 // For the view slots, any entity on a recognised layer is kept,
                                 // including SYMBOLLINE (type 0). For slot 6, only DETAIL-layer
                                 // entities (type 2) are taken.
-                                if (num != 6)
+                                if (viewIndex != 6)
                                 {
                                     if (layerType < 0)
                                     {
@@ -1156,35 +1156,35 @@ namespace ValleLia.Commands.Facility
                                         continue;
                                     }
 
-                                    int num3 = 0;
+                                    int primitiveIndex = 0;
                                     if (0 < primitiveList.Count)
                                     {
                                         do
                                         {
                                             Databases.Part part = new Databases.Part();
-                                            primitiveList[num3].SetPenColor(0);
-                                            part.Primitive = primitiveList[num3];
-                                            part.ViewMask = viewMasks[num];
-                                            if (num == 6)
+                                            primitiveList[primitiveIndex].SetPenColor(0);
+                                            part.Primitive = primitiveList[primitiveIndex];
+                                            part.ViewMask = viewMasks[viewIndex];
+                                            if (viewIndex == 6)
                                             {
                                                 // Arrange-file primitives go in under the fixed key
                                                 // prefix "_.6." rather than a layer type, and skip
                                                 // the not-hidden flag set on every other view's
                                                 // primitives. The continue inside do-while still
-                                                // reaches the ++num3 condition, so the loop
+                                                // reaches the ++primitiveIndex condition, so the loop
                                                 // advances.
-                                                partsItem.Parts.Add("_." + 6 + "." + num2 + "." + num3, part);
+                                                partsItem.Parts.Add("_." + 6 + "." + entityIndex + "." + primitiveIndex, part);
                                                 continue;
                                             }
 
-                                            primitiveList[num3].HL_NotHiddenInEntity = true;
-                                            partsItem.Parts.Add(layerType + "." + num + "." + num2 + "." + num3, part);
+                                            primitiveList[primitiveIndex].HL_NotHiddenInEntity = true;
+                                            partsItem.Parts.Add(layerType + "." + viewIndex + "." + entityIndex + "." + primitiveIndex, part);
                                         }
-                                        while (++num3 < primitiveList.Count);
+                                        while (++primitiveIndex < primitiveList.Count);
                                     }
                                 }
 
-                                num2++;
+                                entityIndex++;
                             }
                         }
 
@@ -1195,9 +1195,9 @@ namespace ValleLia.Commands.Facility
                     }
                 }
 
-                num++;
+                viewIndex++;
             }
-            while (num < 7);
+            while (viewIndex < 7);
             return ret;
         }
 
@@ -1416,12 +1416,12 @@ namespace ValleLia.Commands.Facility
         /// <returns></returns>
         public int GetLayerType(Databases.DbEntity entity)
         {
-            int num = -1;
+            int layerType = -1;
             // The return value is -1 for entities without a layer or on an unknown layer, and such
             // entities are skipped. Layer "0" counts as DETAIL only in debug mode.
             if (!(entity is CommonEntity commonEntity))
             {
-                return num;
+                return layerType;
             }
 
             ValleLia.Drawing.Layer layer = base.Layers.FindLayer(commonEntity.LayerID);
@@ -1434,41 +1434,41 @@ namespace ValleLia.Commands.Facility
             switch (layer.Name)
             {
                 case "OUTLINE":
-                    num = 1;
+                    layerType = 1;
                     break;
                 case "DETAIL":
-                    num = 2;
+                    layerType = 2;
                     break;
                 case "BASIS":
-                    num = 3;
+                    layerType = 3;
                     break;
                 case "SIZE":
-                    num = 4;
+                    layerType = 4;
                     break;
                 case "NOTE":
-                    num = 5;
+                    layerType = 5;
                     break;
                 case "ARRANGE":
-                    num = 6;
+                    layerType = 6;
                     break;
                 case "FIX":
-                    num = 7;
+                    layerType = 7;
                     break;
                 case "SERVICESPACE":
-                    num = 8;
+                    layerType = 8;
                     break;
                 case "ETC":
-                    num = 9;
+                    layerType = 9;
                     break;
                 case "SYMBOLLINE":
-                    num = 0;
+                    layerType = 0;
                     break;
                 default:
                     if (Application.Debug)
                     {
                         if (layer.Name == "0")
                         {
-                            num = 2;
+                            layerType = 2;
                         }
                     }
 
@@ -1476,7 +1476,7 @@ namespace ValleLia.Commands.Facility
             }
 
             GC.KeepAlive(this);
-            return num;
+            return layerType;
         }
 
         /// <summary>
