@@ -39,41 +39,41 @@ namespace ValleLia.Commands.Parts
 				string elExtraLengthKey = "電気_配線余長";
 				// Numeric properties default to 0 and flags default to false when absent. Only the
 				// auto-offset flag defaults to true.
-				int num = 0;
-				ElExtraLength = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elExtraLengthKey, num.ToString()));
+				int defaultNumber = 0;
+				ElExtraLength = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elExtraLengthKey, defaultNumber.ToString()));
 				string useElLoadCapacityWKey = "UseElLoadCapacityW";
-				bool flag = false;
-				UseElLoadCapacityW = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(useElLoadCapacityWKey, flag.ToString()));
+				bool defaultFlag = false;
+				UseElLoadCapacityW = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(useElLoadCapacityWKey, defaultFlag.ToString()));
 				string elLoadCapacityKWKey = "電気_負荷容量[kW]";
-				num = 0;
-				ElLoadCapacityKW = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elLoadCapacityKWKey, num.ToString()));
+				defaultNumber = 0;
+				ElLoadCapacityKW = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elLoadCapacityKWKey, defaultNumber.ToString()));
 				string useElLoadCapacityKVAKey = "UseElLoadCapacityKVA";
-				flag = false;
-				UseElLoadCapacityKVA = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(useElLoadCapacityKVAKey, flag.ToString()));
+				defaultFlag = false;
+				UseElLoadCapacityKVA = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(useElLoadCapacityKVAKey, defaultFlag.ToString()));
 				string elLoadCapacityVAKey = "電気_負荷容量[VA]";
-				num = 0;
-				ElLoadCapacityVA = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elLoadCapacityVAKey, num.ToString()));
+				defaultNumber = 0;
+				ElLoadCapacityVA = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elLoadCapacityVAKey, defaultNumber.ToString()));
 				elPhaseKey = "電気_相";
 				ElPhase = editPartsItem.GetPropertyValue(elPhaseKey, "");
 				elVoltageKey = "電気_電圧[V]";
-				num = 0;
-				ElVoltage = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elVoltageKey, num.ToString()));
+				defaultNumber = 0;
+				ElVoltage = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elVoltageKey, defaultNumber.ToString()));
 				elOpeRatedCurrentKey = "電気_運転時の定格電流[A]";
-				num = 0;
-				ElOpeRatedCurrent = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elOpeRatedCurrentKey, num.ToString()));
+				defaultNumber = 0;
+				ElOpeRatedCurrent = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elOpeRatedCurrentKey, defaultNumber.ToString()));
 				elOpeMaxCurrentKey = "電気_運転時の最大電流[A]";
-				num = 0;
-				ElOpeMaxCurrent = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elOpeMaxCurrentKey, num.ToString()));
+				defaultNumber = 0;
+				ElOpeMaxCurrent = StringConvert.ToDouble(editPartsItem.GetPropertyValue(elOpeMaxCurrentKey, defaultNumber.ToString()));
 				elConstructionSectionKey = "電気_始動方式_工事区分";
 				ElConstructionSection = editPartsItem.GetPropertyValue(elConstructionSectionKey, "");
 				elStartMethodKey = "電気_始動方式";
 				ElStartMethod = editPartsItem.GetPropertyValue(elStartMethodKey, "");
 				isMoveWithElWireKey = "電気_移動方法";
-				bool flag2 = false;
-				IsMoveWithElWire = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(isMoveWithElWireKey, flag2.ToString()));
+				bool defaultMoveWithWire = false;
+				IsMoveWithElWire = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(isMoveWithElWireKey, defaultMoveWithWire.ToString()));
 				isElWireAutoOffsetKey = "電気_自動オフセット";
-				flag = true;
-				IsElWireAutoOffset = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(isElWireAutoOffsetKey, flag.ToString()));
+				defaultFlag = true;
+				IsElWireAutoOffset = StringConvert.ToBoolean(editPartsItem.GetPropertyValue(isElWireAutoOffsetKey, defaultFlag.ToString()));
 				// The electrical values above are read before the branch. In the spuit path,
 				// UpdateElTab can then overwrite them from stem-linked properties, so that path's
 				// values win.
@@ -295,14 +295,14 @@ namespace ValleLia.Commands.Parts
 						if(editPartsItem.GetPropertyType(text) == PartsDataTypes.Text)
 						{
 							stringCollection.Add(text);
-							int num3 = dataGridViewProperty.Rows.Add();
-							dataGridViewProperty[ 0, num3 ].Value = text;
-							dataGridViewProperty[ 1, num3 ].Value = editPartsItem.GetPropertyValue(text);
+							int rowIndex = dataGridViewProperty.Rows.Add();
+							dataGridViewProperty[ 0, rowIndex ].Value = text;
+							dataGridViewProperty[ 1, rowIndex ].Value = editPartsItem.GetPropertyValue(text);
 							string propertyStemInfoCode = editPartsItem.GetPropertyStemInfoCode(text);
 							// The raw stem info code is kept in Tag, and the cell shows its
 							// readable name.
-							dataGridViewProperty[ 2, num3 ].Tag = propertyStemInfoCode;
-							dataGridViewProperty[ 2, num3 ].Value = Application.StemTable.GetInfoName(propertyStemInfoCode);
+							dataGridViewProperty[ 2, rowIndex ].Tag = propertyStemInfoCode;
+							dataGridViewProperty[ 2, rowIndex ].Value = Application.StemTable.GetInfoName(propertyStemInfoCode);
 							if(editPartsItem.GetPropertyIsStemLinkProperties(text))
 							{
 								AddStemLinkProperties(text, StemLinkProperties.Parse(propertyStemInfoCode));
@@ -348,28 +348,28 @@ namespace ValleLia.Commands.Parts
 			if(editPartsItem.GetPropertyValue("Disp.Aggregate") == "true")
 			{
 				string bunruiKeyName = editPartsItem.GetPropertyValue("AggregateBunruiKeyName");
-				int num = 0;
-				int num2 = -1;
+				int itemIndex = 0;
+				int foundIndex = -1;
 				// Unlike LoadPartsItemData_Normal, this search stops at the first group whose name
 				// matches.
-				if(num < comboBoxGroupType.Items.Count)
+				if(itemIndex < comboBoxGroupType.Items.Count)
 				{
 					do
 					{
-						AggregateInfosGroup aggregateInfosGroup = comboBoxGroupType.Items[num] as AggregateInfosGroup;
+						AggregateInfosGroup aggregateInfosGroup = comboBoxGroupType.Items[itemIndex] as AggregateInfosGroup;
 						if(aggregateInfosGroup != null && aggregateInfosGroup.Name == bunruiKeyName)
 						{
-							num2 = num;
+							foundIndex = itemIndex;
 							break;
 						}
-						num++;
+						itemIndex++;
 					}
-					while(num < comboBoxGroupType.Items.Count);
+					while(itemIndex < comboBoxGroupType.Items.Count);
 					// With no match, the last group is selected. With an empty list, the index
 					// becomes -1, which means no selection.
-					if(num2 >= 0)
+					if(foundIndex >= 0)
 					{
-						comboBoxGroupType.SelectedIndex = num2;
+						comboBoxGroupType.SelectedIndex = foundIndex;
 					}
 					else
 					{
@@ -453,13 +453,13 @@ namespace ValleLia.Commands.Parts
 							if(editPartsItem.GetPropertyType(text) == PartsDataTypes.Text)
 							{
 								stringCollection.Add(text);
-								int num3 = dataGridViewProperty.Rows.Add();
-								dataGridViewProperty[ 0, num3 ].Value = text;
+								int rowIndex = dataGridViewProperty.Rows.Add();
+								dataGridViewProperty[ 0, rowIndex ].Value = text;
 								string propertyValue = editPartsItem.GetPropertyValue(text);
-								dataGridViewProperty[ 1, num3 ].Value = propertyValue;
+								dataGridViewProperty[ 1, rowIndex ].Value = propertyValue;
 								string propertyStemInfoCode = editPartsItem.GetPropertyStemInfoCode(text);
-								dataGridViewProperty[ 2, num3 ].Tag = propertyStemInfoCode;
-								dataGridViewProperty[ 2, num3 ].Value = Application.StemTable.GetInfoName(propertyStemInfoCode);
+								dataGridViewProperty[ 2, rowIndex ].Tag = propertyStemInfoCode;
+								dataGridViewProperty[ 2, rowIndex ].Value = Application.StemTable.GetInfoName(propertyStemInfoCode);
 								if(editPartsItem.GetPropertyIsStemLinkProperties(text))
 								{
 									AddStemLinkProperties(text, StemLinkProperties.Parse(propertyStemInfoCode));
@@ -468,12 +468,12 @@ namespace ValleLia.Commands.Parts
 									// normalization returns null, the raw property value is passed
 									// to the El tab instead.
 									string[] array = propertyStemInfoCode.Split('@');
-									string text2 = StemLinkProperties.GetNormalizeValue(propertyValue, StemLinkProperties.GetSIPrefix(array[ array.Length - 1 ]));
-									if(text2 == null)
+									string normalizedValue = StemLinkProperties.GetNormalizeValue(propertyValue, StemLinkProperties.GetSIPrefix(array[ array.Length - 1 ]));
+									if(normalizedValue == null)
 									{
-										text2 = propertyValue;
+										normalizedValue = propertyValue;
 									}
-									UpdateElTab(StemLinkProperties.Parse(propertyStemInfoCode), text2);
+									UpdateElTab(StemLinkProperties.Parse(propertyStemInfoCode), normalizedValue);
 								}
 							}
 						}
