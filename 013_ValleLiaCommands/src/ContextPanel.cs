@@ -35,16 +35,16 @@ namespace ValleLia.Commands
 
         public ContextPanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 Application.DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -97,7 +97,7 @@ namespace ValleLia.Commands
             }
             SizeF tf2 = this.scaleFactor;
             // Row height: 22 design pixels times the vertical scale, e.g. 33 at a scale of 1.5.
-            int num = (int) Calc.Round((double) (tf2.Height * 22.0));
+            int rowHeight = (int) Calc.Round((double) (tf2.Height * 22.0));
             if (!string.IsNullOrEmpty(imageKey))
             {
                 button.ButtonImageKey = imageKey;
@@ -108,7 +108,7 @@ namespace ValleLia.Commands
             button.Checked = @checked;
             button.Location = new Point(0, this.pos);
             Size clientSize = this.ClientSize;
-            button.Size = new Size(clientSize.Width, num);
+            button.Size = new Size(clientSize.Width, rowHeight);
             // The internal handler is attached first, so the hosting form is closed before the
             // caller's handler runs.
             button.ButtonClick += new EventHandler(this.ButtonClick);
@@ -119,17 +119,17 @@ namespace ValleLia.Commands
             SizeF tf3 = this.scaleFactor;
             // Extra width beyond the button's own text area plus a small margin; the panel widens
             // to fit the measured text but never shrinks.
-            int num2 = ((int) Calc.Round((double) (tf3.Width * 2.0))) - textBounds.Width;
-            int num3 = (button.Width + num2) + size.Width;
+            int extraWidth = ((int) Calc.Round((double) (tf3.Width * 2.0))) - textBounds.Width;
+            int neededWidth = (button.Width + extraWidth) + size.Width;
             clientSize = this.ClientSize;
-            clientSize.Height += num;
+            clientSize.Height += rowHeight;
             Size size4 = this.ClientSize;
-            if (num3 > size4.Width)
+            if (neededWidth > size4.Width)
             {
-                clientSize.Width = num3;
+                clientSize.Width = neededWidth;
             }
             this.ClientSize = clientSize;
-            this.pos += num;
+            this.pos += rowHeight;
         }
 
         public void AddButton(string text, string imageKey, EventHandler eventHandler)
@@ -157,11 +157,11 @@ namespace ValleLia.Commands
             }
             scaleFactor = this.scaleFactor;
             // Check box is inset 3 scaled pixels from the left and from the top of its row.
-            int num = (int) Calc.Round((double) (scaleFactor.Width * 3.0));
+            int leftInset = (int) Calc.Round((double) (scaleFactor.Width * 3.0));
             scaleFactor = this.scaleFactor;
-            int num2 = (int) Calc.Round((double) (scaleFactor.Height * 3.0));
+            int topInset = (int) Calc.Round((double) (scaleFactor.Height * 3.0));
             box.AutoSize = true;
-            box.Location = new Point(num, this.pos + num2);
+            box.Location = new Point(leftInset, this.pos + topInset);
             box.Text = text;
             box.Checked = @checked;
             box.UseVisualStyleBackColor = true;
@@ -180,25 +180,25 @@ namespace ValleLia.Commands
                 };
                 Point location = box.Location;
                 Size size = box.Size;
-                int num4 = size.Width + location.X;
-                icon.Location = new Point(num4, box.Location.Y);
+                int iconX = size.Width + location.X;
+                icon.Location = new Point(iconX, box.Location.Y);
                 this.Controls.Add(icon);
             }
             scaleFactor = this.scaleFactor;
             // Each check box row takes 22 scaled pixels of height, and the panel keeps 6 scaled
             // pixels to the right of the box.
-            int num5 = (int) Calc.Round((double) (scaleFactor.Height * 22.0));
+            int rowHeight = (int) Calc.Round((double) (scaleFactor.Height * 22.0));
             scaleFactor = this.scaleFactor;
-            int num6 = (int) Calc.Round((double) (scaleFactor.Width * 6.0));
+            int rightMargin = (int) Calc.Round((double) (scaleFactor.Width * 6.0));
             Size clientSize = this.ClientSize;
-            clientSize.Height += num5;
+            clientSize.Height += rowHeight;
             Size size7 = this.ClientSize;
-            if ((box.Width + num6) > size7.Width)
+            if ((box.Width + rightMargin) > size7.Width)
             {
-                clientSize.Width = box.Width + num6;
+                clientSize.Width = box.Width + rightMargin;
             }
             this.ClientSize = clientSize;
-            this.pos += num5;
+            this.pos += rowHeight;
         }
 
         public void AddCheckBox(string text, string name, [MarshalAs(UnmanagedType.U1)] bool @checked, EventHandler eventHandler)
@@ -232,8 +232,8 @@ namespace ValleLia.Commands
                 clientSize.Width = control.Width;
             }
             this.ClientSize = clientSize;
-            int num2 = this.pos;
-            this.pos = control.Height + num2;
+            int oldPos = this.pos;
+            this.pos = control.Height + oldPos;
             GC.KeepAlive(this);
         }
 
@@ -248,14 +248,14 @@ namespace ValleLia.Commands
             if (this.Controls.ContainsKey(str))
             {
                 panel = this.Controls[str] as Panel;
-                int num7 = 2;
+                int suffixNumber = 2;
                 // If the base name is taken by a non-Panel control, tries suffixes 2, 3 and so on
                 // until a free name or a Panel is found.
                 while (panel == null)
                 {
-                    int id = num7;
+                    int id = suffixNumber;
                     str = "ContextRadioPanel_" + groupKey + id.ToString();
-                    num7++;
+                    suffixNumber++;
                     if (!this.Controls.ContainsKey(str))
                     {
                         break;
@@ -281,14 +281,14 @@ namespace ValleLia.Commands
                 button.Name = name;
             }
             scaleFactor = this.scaleFactor;
-            int num = (int) Calc.Round((double) (scaleFactor.Width * 3.0));
+            int leftInset = (int) Calc.Round((double) (scaleFactor.Width * 3.0));
             scaleFactor = this.scaleFactor;
-            int num3 = (int) Calc.Round((double) (scaleFactor.Height * 3.0));
+            int topInset = (int) Calc.Round((double) (scaleFactor.Height * 3.0));
             Size size = panel.Size;
-            int num5 = size.Height;
+            int groupHeight = size.Height;
             button.AutoSize = true;
             // New button goes below those already in the group panel, offset by 3 scaled pixels.
-            button.Location = new Point(num, num5 + num3);
+            button.Location = new Point(leftInset, groupHeight + topInset);
             button.Text = text;
             button.Checked = @checked;
             button.UseVisualStyleBackColor = true;
@@ -298,24 +298,24 @@ namespace ValleLia.Commands
             }
             panel.Controls.Add(button);
             scaleFactor = this.scaleFactor;
-            int num8 = (int) Calc.Round((double) (scaleFactor.Height * 22.0));
+            int rowHeight = (int) Calc.Round((double) (scaleFactor.Height * 22.0));
             scaleFactor = this.scaleFactor;
-            int num9 = (int) Calc.Round((double) (scaleFactor.Width * 6.0));
+            int rightMargin = (int) Calc.Round((double) (scaleFactor.Width * 6.0));
             Size clientSize = this.ClientSize;
             size2 = panel.Size;
-            clientSize.Height += num8;
-            size2.Height += num8;
+            clientSize.Height += rowHeight;
+            size2.Height += rowHeight;
             Size size5 = this.ClientSize;
-            if ((button.Width + num9) > size5.Width)
+            if ((button.Width + rightMargin) > size5.Width)
             {
-                clientSize.Width = button.Width + num9;
-                size2.Width = button.Width + num9;
+                clientSize.Width = button.Width + rightMargin;
+                size2.Width = button.Width + rightMargin;
             }
             this.ClientSize = clientSize;
             panel.Size = size2;
             // Adding to an earlier group still advances pos, though that group's panel grows in
             // place rather than at pos.
-            this.pos += num8;
+            this.pos += rowHeight;
         }
 
         public void AddRadioButton(string text, string groupKey, [MarshalAs(UnmanagedType.U1)] bool @checked, EventHandler eventHandler)
@@ -341,17 +341,17 @@ namespace ValleLia.Commands
                 Label label = new Label();
                 label.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 // Line thickness is one design pixel scaled, e.g. 2 at a scale of 1.5.
-                int num = (int) Calc.Round((double) this.scaleFactor.Height);
+                int lineThickness = (int) Calc.Round((double) this.scaleFactor.Height);
                 Color windowText = SystemColors.WindowText;
                 label.BackColor = windowText;
                 label.Location = new Point(0, this.pos);
                 Size clientSize = this.ClientSize;
-                label.Size = new Size(clientSize.Width, num);
+                label.Size = new Size(clientSize.Width, lineThickness);
                 this.Controls.Add(label);
                 clientSize = this.ClientSize;
-                clientSize.Height += num;
+                clientSize.Height += lineThickness;
                 this.ClientSize = clientSize;
-                this.pos += num;
+                this.pos += lineThickness;
             }
         }
 
@@ -368,8 +368,8 @@ namespace ValleLia.Commands
             this.Controls.Clear();
             this.pos = 0;
             // Resets to the default width of 100 scaled pixels and zero height.
-            int num = (int) Calc.Round((double) (this.scaleFactor.Width * 100.0));
-            this.Size = new Size(num, 0);
+            int defaultWidth = (int) Calc.Round((double) (this.scaleFactor.Width * 100.0));
+            this.Size = new Size(defaultWidth, 0);
             GC.KeepAlive(this);
         }
 
