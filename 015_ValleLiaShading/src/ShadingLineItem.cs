@@ -43,9 +43,9 @@ namespace ValleLia.Shading
 		{
 			get
 			{
-				int num = this.vertices.Count;
+				int vertexCount = this.vertices.Count;
 				GC.KeepAlive(this);
-				return num;
+				return vertexCount;
 			}
 		}
 
@@ -55,9 +55,9 @@ namespace ValleLia.Shading
 			{
 				// Each segment occupies two indices, so this is the number of segments, not the
 				// number of indices.
-				int num = this.indices.Count / 2;
+				int lineCount = this.indices.Count / 2;
 				GC.KeepAlive(this);
-				return num;
+				return lineCount;
 			}
 		}
 
@@ -101,18 +101,18 @@ namespace ValleLia.Shading
 		/// </summary>
 		public void AddLineStrip(short startIndex, short count)
 		{
-			int num1 = count - 1;
-			if (0 < num1)
+			int segmentCount = count - 1;
+			if (0 < segmentCount)
 			{
 				short index = startIndex;
-				short num2;
-				int num3 = num1;
+				short nextIndex;
+				int segmentsLeft = segmentCount;
 				do {
-					num2 = (short)((int)index + 1);
-					this.AddLine(index, num2);
-					index = num2;
-					--num3;
-				} while (num3 != 0);
+					nextIndex = (short)((int)index + 1);
+					this.AddLine(index, nextIndex);
+					index = nextIndex;
+					--segmentsLeft;
+				} while (segmentsLeft != 0);
 			}
 		}
 
@@ -122,18 +122,18 @@ namespace ValleLia.Shading
 		/// </summary>
 		public void AddLineLoop(short startIndex, short count)
 		{
-			int num1 = count - 1;
-			if (0 < num1)
+			int segmentCount = count - 1;
+			if (0 < segmentCount)
 			{
 				short index = startIndex;
-				short num2;
-				int num3 = num1;
+				short nextIndex;
+				int segmentsLeft = segmentCount;
 				do {
-					num2 = (short)((int)index + 1);
-					this.AddLine(index, num2);
-					index = num2;
-					--num3;
-				} while (num3 != 0);
+					nextIndex = (short)((int)index + 1);
+					this.AddLine(index, nextIndex);
+					index = nextIndex;
+					--segmentsLeft;
+				} while (segmentsLeft != 0);
 			}
 			// Closing segment, e.g. startIndex 10 and count 4 adds 13 to 10.
 			this.AddLine((short)((int)startIndex + (int)count - 1), startIndex);
@@ -145,22 +145,22 @@ namespace ValleLia.Shading
 		/// </summary>
 		public void AddPrimitive(Polygon polygon)
 		{
-			int num1 = polygon.Corners;
-			int edge = num1 - 1;
-			int num2 = 0;
-			if (0 < num1)
+			int cornerCount = polygon.Corners;
+			int edge = cornerCount - 1;
+			int corner = 0;
+			if (0 < cornerCount)
 			{
 				do
 				{
-					Point point1 = polygon.get_Edge(num2);
+					Point point1 = polygon.get_Edge(corner);
 					Point point2 = polygon.get_Edge(edge);
 					int vertexCount = this.VertexCount;
 					this.AddVertex(point2);
 					this.AddVertex(point1);
 					this.AddLine((short)vertexCount, (short)(vertexCount + 1));
-					edge = num2;
-					num2 = num2 + 1;
-				}while (num2 < polygon.Corners);
+					edge = corner;
+					corner = corner + 1;
+				}while (corner < polygon.Corners);
 			}
 			GC.KeepAlive(this);
 		}
@@ -179,22 +179,22 @@ namespace ValleLia.Shading
 			this.AddLine((short)vertexCount, (short)(vertexCount + 1));
 			Point vector3 = rectangle.get_Edge(2);
 			Point vector4 = rectangle.get_Edge(1);
-			int num1 = this.VertexCount;
+			int secondStart = this.VertexCount;
 			this.AddVertex(vector4);
 			this.AddVertex(vector3);
-			this.AddLine((short)num1, (short)(num1 + 1));
+			this.AddLine((short)secondStart, (short)(secondStart + 1));
 			Point vector5 = rectangle.get_Edge(3);
 			Point vector6 = rectangle.get_Edge(2);
-			int num2 = this.VertexCount;
+			int thirdStart = this.VertexCount;
 			this.AddVertex(vector6);
 			this.AddVertex(vector5);
-			this.AddLine((short)num2, (short)(num2 + 1));
+			this.AddLine((short)thirdStart, (short)(thirdStart + 1));
 			Point vector7 = rectangle.get_Edge(0);
 			Point vector8 = rectangle.get_Edge(3);
-			int num3 = this.VertexCount;
+			int fourthStart = this.VertexCount;
 			this.AddVertex(vector8);
 			this.AddVertex(vector7);
-			this.AddLine((short)num3, (short)(num3 + 1));
+			this.AddLine((short)fourthStart, (short)(fourthStart + 1));
 			GC.KeepAlive(this);
 		}
 
@@ -252,16 +252,16 @@ namespace ValleLia.Shading
 				short index = (short)vertexCount;
 				// Open runs draw count-1 segments; a single point or an empty array adds vertices
 				// but no segment.
-				int num = (short)points.Count - 1;
-				if (0 < num)
+				int segmentCount = (short)points.Count - 1;
+				if (0 < segmentCount)
 				{
-					int num1 = num;
+					int segmentsLeft = segmentCount;
 					do {
-						short num2 = (short)((int)index + 1);
-						this.AddLine(index, num2);
-						index = num2;
-						--num1;
-					} while (num1 != 0);
+						short nextIndex = (short)((int)index + 1);
+						this.AddLine(index, nextIndex);
+						index = nextIndex;
+						--segmentsLeft;
+					} while (segmentsLeft != 0);
 				}
 			}
 			GC.KeepAlive(this);
