@@ -49,16 +49,16 @@ namespace ValleLia.Commands.RebroLink
 			int s;
 			RebroLinkForRevit.Geometries.RevitPolygonMesh.Mesh mesh;
 			FaceItem faceItem;
-			int num;
+			int vertexIndex;
 			Point point;
 			RebroLinkForRevit.Geometries.RevitPolygonMesh.Mesh.Face face;
-			int num2;
+			int nextVertexIndex;
 			RebroLinkForRevit.Geometries.RevitPolygonMesh revitPolygonMesh;
 			Dictionary<Point, int> vertexIndexDictionary = new Dictionary<Point, int>();
 			revitPolygonMesh = new RebroLinkForRevit.Geometries.RevitPolygonMesh();
 			mesh = new RebroLinkForRevit.Geometries.RevitPolygonMesh.Mesh();
-			num2 = 0;
-			// num2 is the next free vertex index, so each new point's index equals its position in
+			nextVertexIndex = 0;
+			// nextVertexIndex is the next free vertex index, so each new point's index equals its position in
 			// mesh.Vertexs.
 			foreach (FaceItem item in faceItemList)
 			{
@@ -70,17 +70,17 @@ namespace ValleLia.Commands.RebroLink
 					do
 					{
 						point = faceItem.Points[s];
-						num = -1;
+						vertexIndex = -1;
 						// A point already seen reuses its index; otherwise it is appended and
 						// recorded, keeping the dictionary and vertex list in step.
-						if (!vertexIndexDictionary.TryGetValue(point, out num))
+						if (!vertexIndexDictionary.TryGetValue(point, out vertexIndex))
 						{
-							num = num2;
+							vertexIndex = nextVertexIndex;
 							mesh.Vertexs.Add(point);
-							vertexIndexDictionary[point] = num;
-							++num2;
+							vertexIndexDictionary[point] = vertexIndex;
+							++nextVertexIndex;
 						}
-						face.Add(num);
+						face.Add(vertexIndex);
 						// EdgeFlags must hold one entry per point; a shorter list throws here.
 						face.AddEdgeFlag(faceItem.EdgeFlags[s]);
 						++s;
@@ -213,13 +213,13 @@ namespace ValleLia.Commands.RebroLink
 				sourceRoundedRectangleSolid.StraightOfUpper = 1.0;
 			}
 			// Distance from the lower profile to the upper, measured along the lower normal.
-			double num = Point.Valvavan(sourceRoundedRectangleSolid.ShapeOfUpper.Center - sourceRoundedRectangleSolid.ShapeOfLower.Center, sourceRoundedRectangleSolid.ShapeOfLower.Normal);
+			double gap = Point.Valvavan(sourceRoundedRectangleSolid.ShapeOfUpper.Center - sourceRoundedRectangleSolid.ShapeOfLower.Center, sourceRoundedRectangleSolid.ShapeOfLower.Normal);
 			// If the upper profile is less than 1 above the lower one, it is moved along the
 			// normal until the gap is exactly 1. Example: a gap of 0.3 moves the upper center by
 			// 0.7.
-			if (num < 1.0)
+			if (gap < 1.0)
 			{
-				Point point = sourceRoundedRectangleSolid.ShapeOfLower.Normal * (1.0 - num);
+				Point point = sourceRoundedRectangleSolid.ShapeOfLower.Normal * (1.0 - gap);
 				sourceRoundedRectangleSolid.ShapeOfUpper.Center += point;
 			}
 			// Polygon-type solids are exported as a blend; all others as a sweep.
@@ -314,9 +314,9 @@ namespace ValleLia.Commands.RebroLink
 		private static RevitGeometries Create(ValleLia.Primitives.Polyline sourcePolyline)
 		{
 			int s;
-			int num;
+			int segmentCount;
 			RebroLinkForRevit.Geometries.RevitLine revitLine;
-			int num2;
+			int endIndex;
 			RevitGeometries revitGeometries = new RevitGeometries();
 			Point point;
 			Point vector;
@@ -325,25 +325,25 @@ namespace ValleLia.Commands.RebroLink
 			Point e;
 			bool closed = sourcePolyline.Closed;
 			sourcePolyline.Points.RemoveOnLinePoint(closed, 0.001);
-			// num is the segment count: Count-1 when open and Count when closed. With no segments
+			// segmentCount is the segment count: Count-1 when open and Count when closed. With no segments
 			// the result is empty.
-			num = sourcePolyline.Points.Count - 1;
+			segmentCount = sourcePolyline.Points.Count - 1;
 			if (sourcePolyline.Closed)
 			{
-				num++;
+				segmentCount++;
 			}
-			if (0 < num)
+			if (0 < segmentCount)
 			{
 				s = 1;
 				do
 				{
-					num2 = s;
+					endIndex = s;
 					// Wraps the end index to 0 for the closing segment of a closed polyline.
 					if (s >= sourcePolyline.Points.Count)
 					{
-						num2 = s - sourcePolyline.Points.Count;
+						endIndex = s - sourcePolyline.Points.Count;
 					}
-					e = sourcePolyline.Points[num2];
+					e = sourcePolyline.Points[endIndex];
 					s2 = sourcePolyline.Points[s - 1];
 					line = new ValleLia.Math.Line(s2, e);
 					// Segments shorter than 1 are stretched to length 1 along their direction,
@@ -359,7 +359,7 @@ namespace ValleLia.Commands.RebroLink
 					revitGeometries.Add(revitLine);
 					s++;
 				}
-				while (s - 1 < num);
+				while (s - 1 < segmentCount);
 			}
 			return revitGeometries;
 		}
@@ -739,35 +739,35 @@ namespace ValleLia.Commands.RebroLink
 			Point point17;
 			Point point18;
 			bool isMicroFace;
-			int num = 0;
+			int pointIndex = 0;
 			if (0 < originalFacePoints.Count)
 			{
-				// num is the current point and num2 the next one; when num2 reaches Count it wraps
+				// pointIndex is the current point and nextIndex the next one; when nextIndex reaches Count it wraps
 				// to 0 so the closing edge is also checked.
-				int num2 = 1;
+				int nextIndex = 1;
 				do
 				{
-					int num3 = num2;
-					if (num2 == originalFacePoints.Count)
+					int wrappedIndex = nextIndex;
+					if (nextIndex == originalFacePoints.Count)
 					{
-						num3 = 0;
+						wrappedIndex = 0;
 					}
-					point14 = originalFacePoints[num3];
-					Point other = originalFacePoints[num];
+					point14 = originalFacePoints[wrappedIndex];
+					Point other = originalFacePoints[pointIndex];
 					// On a duplicate the next point is removed and both indices step back, so the
 					// same current point is compared against the new neighbour. Example: points
 					// A,A,B,C become A,B,C.
 					if (other.IsNear(point14))
 					{
-						originalFacePoints.RemoveAt(num3);
-						originalFaceEdgeFlags.RemoveAt(num3);
-						num--;
-						num2--;
+						originalFacePoints.RemoveAt(wrappedIndex);
+						originalFaceEdgeFlags.RemoveAt(wrappedIndex);
+						pointIndex--;
+						nextIndex--;
 					}
-					num++;
-					num2++;
+					pointIndex++;
+					nextIndex++;
 				}
-				while (num < originalFacePoints.Count);
+				while (pointIndex < originalFacePoints.Count);
 			}
 			// Fewer than three distinct points cannot form a triangle, so the face is dropped
 			// without any output.
