@@ -86,90 +86,90 @@ namespace ValleLia.Commands.Facility
 					{
 						if (dbentity.GetType() == typeof(ValleLia.Entities.General.Circle))
 						{
-							ValleLia.Entities.General.Circle obj5 = dbentity as ValleLia.Entities.General.Circle;
-							obj5.PenColor = 3;
-							obj5.PenWidth = 2;
+							ValleLia.Entities.General.Circle curve = dbentity as ValleLia.Entities.General.Circle;
+							curve.PenColor = 3;
+							curve.PenWidth = 2;
 						}
 						else if (dbentity.GetType() == typeof(ValleLia.Entities.General.Arc))
 						{
-							ValleLia.Entities.General.Arc obj5 = dbentity as ValleLia.Entities.General.Arc;
-							obj5.PenColor = 3;
+							ValleLia.Entities.General.Arc curve = dbentity as ValleLia.Entities.General.Arc;
+							curve.PenColor = 3;
 							// Type 0 gives circles width 2 and arcs width 0 with the same colour.
-							obj5.PenWidth = 0;
+							curve.PenWidth = 0;
 						}
 					}
 					else if (1 <= panel.Type && panel.Type<= 4)
 					{
 						if (dbentity.GetType() == typeof(ValleLia.Entities.General.Line))
 						{
-							ValleLia.Entities.General.Line obj3 = dbentity as ValleLia.Entities.General.Line;
-							obj3.PenColor = 1;
+							ValleLia.Entities.General.Line line = dbentity as ValleLia.Entities.General.Line;
+							line.PenColor = 1;
 							if (panel.Type == 1)
 							{
 								// The four widths per group are 22, 27, 29 and 30, for example 14
 								// * 2 - 1 = 27.
-								obj3.PenWidth = (short)(11 * 2);
+								line.PenWidth = (short)(11 * 2);
 							}
 							else if (panel.Type == 2)
 							{
-								obj3.PenWidth = (short)(14 * 2 - 1);
+								line.PenWidth = (short)(14 * 2 - 1);
 							}
 							else if (panel.Type == 3)
 							{
-								obj3.PenWidth = (short)(15 * 2 - 1);
+								line.PenWidth = (short)(15 * 2 - 1);
 							}
 							else if (panel.Type == 4)
 							{
-								obj3.PenWidth = (short)(15 * 2);
+								line.PenWidth = (short)(15 * 2);
 							}
 						}
 						else if (dbentity.GetType() == typeof(ValleLia.Entities.General.Arc))
 						{
-							ValleLia.Entities.General.Arc obj5 = dbentity as ValleLia.Entities.General.Arc;
-							obj5.PenColor = 1;
-							obj5.PenWidth = 2;
+							ValleLia.Entities.General.Arc curve = dbentity as ValleLia.Entities.General.Arc;
+							curve.PenColor = 1;
+							curve.PenWidth = 2;
 						}
 						else if (dbentity.GetType() == typeof(ValleLia.Entities.General.EllipseArc))
 						{
-							ValleLia.Entities.General.EllipseArc obj5 = dbentity as ValleLia.Entities.General.EllipseArc;
-							obj5.PenColor = 1;
-							obj5.PenWidth = 2;
+							ValleLia.Entities.General.EllipseArc curve = dbentity as ValleLia.Entities.General.EllipseArc;
+							curve.PenColor = 1;
+							curve.PenWidth = 2;
 						}
 					}
 					else if (5 <= panel.Type && panel.Type <= 8)
 					{
 						if (dbentity.GetType() == typeof(ValleLia.Entities.General.Line))
 						{
-							ValleLia.Entities.General.Line obj3 = dbentity as ValleLia.Entities.General.Line;
-							obj3.PenColor = 4;
+							ValleLia.Entities.General.Line line = dbentity as ValleLia.Entities.General.Line;
+							line.PenColor = 4;
 							if (panel.Type == 5)
 							{
-								obj3.PenWidth = (short)(11 * 2);
+								line.PenWidth = (short)(11 * 2);
 							}
 							else if (panel.Type == 6)
 							{
-								obj3.PenWidth = (short)(14 * 2 - 1);
+								line.PenWidth = (short)(14 * 2 - 1);
 							}
 							else if (panel.Type == 7)
 							{
-								obj3.PenWidth = (short)(15 * 2 - 1);
+								line.PenWidth = (short)(15 * 2 - 1);
 							}
 							else if (panel.Type == 8)
 							{
-								obj3.PenWidth = (short)(15 * 2);
+								line.PenWidth = (short)(15 * 2);
 							}
 						}
 						else if (dbentity.GetType() == typeof(ValleLia.Entities.General.Arc))
 						{
-							ValleLia.Entities.General.Arc obj5 = dbentity as ValleLia.Entities.General.Arc;
-							obj5.PenColor = 4;
-							obj5.PenWidth = 2;
+							ValleLia.Entities.General.Arc curve = dbentity as ValleLia.Entities.General.Arc;
+							curve.PenColor = 4;
+							curve.PenWidth = 2;
 						}
 						else if (dbentity.GetType() == typeof(ValleLia.Entities.General.EllipseArc))
 						{
-							ValleLia.Entities.General.EllipseArc obj5 = dbentity as ValleLia.Entities.General.EllipseArc;
-							obj5.PenColor = 4;
-							obj5.PenWidth = 2;
+							ValleLia.Entities.General.EllipseArc curve = dbentity as ValleLia.Entities.General.EllipseArc;
+							curve.PenColor = 4;
+							curve.PenWidth = 2;
 						}
 					}
 					else if (9 <= panel.Type && panel.Type <= 12)
@@ -177,40 +177,40 @@ namespace ValleLia.Commands.Facility
 						// Types 9 to 12 change lines only; arcs and ellipse arcs keep their pens.
 						if (dbentity.GetType() == typeof(ValleLia.Entities.General.Line))
 						{
-							ValleLia.Entities.General.Line obj3 = dbentity as ValleLia.Entities.General.Line;
-							obj3.PenColor = 30;
+							ValleLia.Entities.General.Line line = dbentity as ValleLia.Entities.General.Line;
+							line.PenColor = 30;
 							if (panel.Type == 9)
 							{
-								obj3.PenWidth = (short)(11 * 2);
+								line.PenWidth = (short)(11 * 2);
 							}
 							else if (panel.Type == 10)
 							{
-								obj3.PenWidth = (short)(14 * 2 - 1);
+								line.PenWidth = (short)(14 * 2 - 1);
 							}
 							else if (panel.Type == 11)
 							{
-								obj3.PenWidth = (short)(15 * 2 - 1);
+								line.PenWidth = (short)(15 * 2 - 1);
 							}
 							else if (panel.Type == 12)
 							{
-								obj3.PenWidth = (short)(15 * 2);
+								line.PenWidth = (short)(15 * 2);
 							}
 						}
 					}
 					else if (panel.Type == 13)
 					{
-						ValleLia.Entities.Entity obj4 = dbentity as ValleLia.Entities.Entity;
-						if (obj4 != null)
+						ValleLia.Entities.Entity entity = dbentity as ValleLia.Entities.Entity;
+						if (entity != null)
 						{
-							obj4.PenColor = 6;
+							entity.PenColor = 6;
 						}
 					}
 					else if (panel.Type == 14)
 					{
-						ValleLia.Entities.Entity obj4 = dbentity as ValleLia.Entities.Entity;
-						if (obj4 != null)
+						ValleLia.Entities.Entity entity = dbentity as ValleLia.Entities.Entity;
+						if (entity != null)
 						{
-							obj4.PenColor = 5;
+							entity.PenColor = 5;
 						}
 					}
 				}
