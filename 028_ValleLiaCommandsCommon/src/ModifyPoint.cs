@@ -100,14 +100,14 @@ namespace ValleLia.Commands.Common
                         // Without an explicit direction, the X axis is rotated by the angle in
                         // args[5], and a viewport replaces this with its own vector rotated about
                         // its normal by the same angle.
-                        double num0 = StringConvert.ToDouble(args[5]);
-                        this.baseVector.RotateZ(num0);
+                        double angle = StringConvert.ToDouble(args[5]);
+                        this.baseVector.RotateZ(angle);
                         if (this.CurrentViewport != null)
                         {
                             ValleLia.Math.Point vector0 = this.CurrentViewport.Vector;
                             this.baseVector = vector0;
                             ValleLia.Math.Point normal0 = this.CurrentViewport.Normal;
-                            this.baseVector.RotateV(normal0, num0);
+                            this.baseVector.RotateV(normal0, angle);
                         }
                     }
                 }
@@ -140,8 +140,8 @@ namespace ValleLia.Commands.Common
             {
                 this.selectVector.SetBasePoint(base.DrawingMode, this.basePoint, this.baseVector);
                 base.SelectItem = this.selectVector;
-                string text0 = this.baseAnglePitch;
-                this.selectVector.Panel.AnglePitch = text0;
+                string anglePitch = this.baseAnglePitch;
+                this.selectVector.Panel.AnglePitch = anglePitch;
                 return;
             }
             else
@@ -164,8 +164,8 @@ namespace ValleLia.Commands.Common
         /// </summary>
         public override void OnEnterStatus(CommandStatus status)
         {
-            bool flag0 = false;
-            status.Enabled = flag0;
+            bool enabled = false;
+            status.Enabled = enabled;
         }
         
         /// <summary>
@@ -179,8 +179,8 @@ namespace ValleLia.Commands.Common
         
         public override void OnBackStatus(CommandStatus status)
         {
-            bool flag0 = true;
-            status.Enabled = flag0;
+            bool enabled = true;
+            status.Enabled = enabled;
         }
         
         /// <summary>
@@ -269,18 +269,18 @@ namespace ValleLia.Commands.Common
             Dictionary <uint, DbEntities> dictionary0 = Container.GetContainerEntities(entities);
             ValleLia.Math.Point point0;
             
-            int num1;
+            int lineNo;
             ValleLia.Math.Point position0;
             // Selected entities held in containers are separated out first, so the point edit
             // applies to them directly.
             if (dictionary0 != null && dictionary0.Count > 0)
             {
-                foreach (uint num0 in dictionary0.Keys)
+                foreach (uint containerID in dictionary0.Keys)
                 {
-                    Container container0 = this.FindEntity(num0) as Container;
+                    Container container0 = this.FindEntity(containerID) as Container;
                     if (container0 != null)
                     {
-                        container0.SeparateContainer(dictionary0[num0]);
+                        container0.SeparateContainer(dictionary0[containerID]);
                     }
                 }
             }
@@ -297,11 +297,11 @@ namespace ValleLia.Commands.Common
                     int index0 = 0;
                     while (index0 < idx0.Length)
                     {
-                        short num2 = idx0[index0];
+                        short markID = idx0[index0];
                         TagArticleMarkPoint point2 = new TagArticleMarkPoint();
                         position0 = default(ValleLia.Math.Point);
-                        point2.Point = wire0.Lerp(wire0.OwnerDrawingSurface, wire0.get_ArticleMarkPosition(num2), ref position0, ref point2.LineNo);
-                        dictionary1[wire0.ID][num2] = point2;
+                        point2.Point = wire0.Lerp(wire0.OwnerDrawingSurface, wire0.get_ArticleMarkPosition(markID), ref position0, ref point2.LineNo);
+                        dictionary1[wire0.ID][markID] = point2;
                         index0++;
                     }
                 }
@@ -333,21 +333,21 @@ namespace ValleLia.Commands.Common
                     int index0 = 0;
                     while (index0 < idx1.Length)
                     {
-                        short num3 = idx1[index0];
-                        num1 = dictionary1[wire0.ID][num3].LineNo;
-                        ValleLia.Math.Line line0 = wire0.GetLine(wire0.OwnerDrawingSurface, num1);
-                        ref ValleLia.Math.Point ptr0 = ref dictionary1[wire0.ID][num3].Point;
-                        double num4 = line0.GetProjectInterpolater(ptr0);
+                        short markNo = idx1[index0];
+                        lineNo = dictionary1[wire0.ID][markNo].LineNo;
+                        ValleLia.Math.Line line0 = wire0.GetLine(wire0.OwnerDrawingSurface, lineNo);
+                        ref ValleLia.Math.Point ptr0 = ref dictionary1[wire0.ID][markNo].Point;
+                        double ratio = line0.GetProjectInterpolater(ptr0);
                         // A mark that projects before the first segment or beyond the last is
                         // removed; a mark in between is clamped onto its segment by interpolation.
-                        if (num4 < 0.0 && dictionary1[wire0.ID][num3].LineNo == 0 || num4 > 1.0 && dictionary1[wire0.ID][num3].LineNo == wire0.GetLineCount() - 1)
+                        if (ratio < 0.0 && dictionary1[wire0.ID][markNo].LineNo == 0 || ratio > 1.0 && dictionary1[wire0.ID][markNo].LineNo == wire0.GetLineCount() - 1)
                         {
-                            wire0.RemoveArticleMark(num3);
+                            wire0.RemoveArticleMark(markNo);
                         }
                         else
                         {
-                            point0 = line0.Lerp(num4);
-                            wire0.SetArticleMarkPoint(wire0.OwnerDrawingSurface, num3, point0);
+                            point0 = line0.Lerp(ratio);
+                            wire0.SetArticleMarkPoint(wire0.OwnerDrawingSurface, markNo, point0);
                         }
                         index0++;
                     }
@@ -377,7 +377,7 @@ namespace ValleLia.Commands.Common
         private void ArrangePoints(DbEntity entity, Dictionary <short, TagArticleMarkPoint> backupArticleMarkPoints)
         {
             int index0;
-            string text0 = null;
+            string pointText = null;
             IPolygon polygon0 = entity as IPolygon;
             if (polygon0 != null)
             {
@@ -401,17 +401,17 @@ namespace ValleLia.Commands.Common
                                 }
                                 index2 = 0;
                             }
-                            text0 = null;
-                            if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index0 + ")", ref text0))
+                            pointText = null;
+                            if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index0 + ")", ref pointText))
                             {
                                 break;
                             }
-                            ValleLia.Math.Point point0 = ValleLia.Math.Point.Parse(text0);
-                            if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index2 + ")", ref text0))
+                            ValleLia.Math.Point point0 = ValleLia.Math.Point.Parse(pointText);
+                            if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index2 + ")", ref pointText))
                             {
                                 break;
                             }
-                            ValleLia.Math.Point point1 = ValleLia.Math.Point.Parse(text0);
+                            ValleLia.Math.Point point1 = ValleLia.Math.Point.Parse(pointText);
                             if (point0.IsNear(point1))
                             {
                                 DeletePointArg deletePointArg0 = new DeletePointArg();
@@ -419,13 +419,13 @@ namespace ValleLia.Commands.Common
                                 iDeletePoint0.DeletePoint(deletePointArg0);
                                 if (backupArticleMarkPoints != null)
                                 {
-                                    foreach (short num0 in backupArticleMarkPoints.Keys)
+                                    foreach (short markID in backupArticleMarkPoints.Keys)
                                     {
                                         // Marks on or after the deleted point move back one
                                         // segment, but segment 0 never goes negative.
-                                        if (backupArticleMarkPoints[num0].LineNo >= index0 && backupArticleMarkPoints[num0].LineNo > 0)
+                                        if (backupArticleMarkPoints[markID].LineNo >= index0 && backupArticleMarkPoints[markID].LineNo > 0)
                                         {
-                                            ref int ptr0 = ref backupArticleMarkPoints[num0].LineNo;
+                                            ref int ptr0 = ref backupArticleMarkPoints[markID].LineNo;
                                             ptr0 = ptr0 - 1;
                                         }
                                     }
@@ -445,29 +445,29 @@ namespace ValleLia.Commands.Common
                                 {
                                     index4 = polygon0.GetPointCount() - 1;
                                 }
-                                if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index4 + ")", ref text0))
+                                if (!entity.GetParameter(polygon0.GetPointBaseName() + "(" + index4 + ")", ref pointText))
                                 {
                                     break;
                                 }
-                                ValleLia.Math.Point point2 = ValleLia.Math.Point.Parse(text0);
+                                ValleLia.Math.Point point2 = ValleLia.Math.Point.Parse(pointText);
                                 ValleLia.Math.Point point3 = point1 - point0;
                                 ValleLia.Math.Point point4 = point0 - point2;
-                                bool flag0 = false;
+                                bool isInversion = false;
                                 // Deletes the middle point when the incoming and outgoing
                                 // directions are parallel, so collinear runs merge into one
                                 // segment.
-                                if (point4.IsParallel(point3, ref flag0))
+                                if (point4.IsParallel(point3, ref isInversion))
                                 {
                                     DeletePointArg deletePointArg1 = new DeletePointArg();
                                     deletePointArg1.Name = polygon0.GetPointBaseName() + "(" + index0 + ")";
                                     iDeletePoint0.DeletePoint(deletePointArg1);
                                     if (backupArticleMarkPoints != null)
                                     {
-                                        foreach (short num0 in backupArticleMarkPoints.Keys)
+                                        foreach (short markID in backupArticleMarkPoints.Keys)
                                         {
-                                            if (backupArticleMarkPoints[num0].LineNo >= index0 && backupArticleMarkPoints[num0].LineNo > 0)
+                                            if (backupArticleMarkPoints[markID].LineNo >= index0 && backupArticleMarkPoints[markID].LineNo > 0)
                                             {
-                                                ref int ptr1 = ref backupArticleMarkPoints[num0].LineNo;
+                                                ref int ptr1 = ref backupArticleMarkPoints[markID].LineNo;
                                                 ptr1 = ptr1 - 1;
                                             }
                                         }
