@@ -70,7 +70,7 @@ namespace ValleLia.Forms
     /// </summary>
     public CloudSaveFileDialog(ICloudStorageService service)
     {
-      bool flag = false;
+      bool constructed = false;
       try
       {
         this.InitializeComponent();
@@ -97,11 +97,11 @@ namespace ValleLia.Forms
         this.currentDirectoryEntries = new IEntry[0];
         this.currentDirectoryDisplayEntries = new IEntry[0];
         this.fileTypes = new CloudSaveFileDialog.FileTypeCollection(this);
-        flag = true;
+        constructed = true;
       }
       finally
       {
-        if (!flag)
+        if (!constructed)
           base.Dispose(true);
       }
     }
@@ -843,27 +843,27 @@ namespace ValleLia.Forms
         this.firstLevelContainerValueBox.Title = storageLayeredService.CloudStoragePrimaryContainerName;
       if (this.CloudStorageService is ICloudStorageDoubleLayeredService storageDoubleLayeredService)
         this.secondLevelContainerValueBox.Title = storageDoubleLayeredService.CloudStorageSecondaryContainerName;
-      // num is the net height freed by hiding container boxes; it is negative when boxes appear.
-      // For example, hiding one 24-pixel box that was shown gives num = 24. The form then shrinks
+      // freedHeight is the net height freed by hiding container boxes; it is negative when boxes appear.
+      // For example, hiding one 24-pixel box that was shown gives freedHeight = 24. The form then shrinks
       // by 24, and the folder row, buttons and grid move up by 24. The grid grows by 24 to keep
       // its bottom edge in place.
-      int num = 0;
+      int freedHeight = 0;
       if (!this.firstLevelContainerValueBox.Visible && visible1)
-        num = this.firstLevelContainerValueBox.Height;
+        freedHeight = this.firstLevelContainerValueBox.Height;
       else if (this.firstLevelContainerValueBox.Visible && !visible1)
-        num = -this.firstLevelContainerValueBox.Height;
+        freedHeight = -this.firstLevelContainerValueBox.Height;
       if (!this.secondLevelContainerValueBox.Visible && visible2)
-        num += this.secondLevelContainerValueBox.Height;
+        freedHeight += this.secondLevelContainerValueBox.Height;
       else if (this.secondLevelContainerValueBox.Visible && !visible2)
-        num -= this.secondLevelContainerValueBox.Height;
-      if (num != 0)
+        freedHeight -= this.secondLevelContainerValueBox.Height;
+      if (freedHeight != 0)
       {
-        this.Size = new System.Drawing.Size(this.Size.Width, this.Size.Height - num);
-        this.folderValueBox.Location = new System.Drawing.Point(this.folderValueBox.Location.X, this.folderValueBox.Location.Y - num);
-        this.parentButton.Location = new System.Drawing.Point(this.parentButton.Location.X, this.parentButton.Location.Y - num);
-        this.optionButton.Location = new System.Drawing.Point(this.optionButton.Location.X, this.optionButton.Location.Y - num);
-        this.entriesDataGridView.Location = new System.Drawing.Point(this.entriesDataGridView.Location.X, this.entriesDataGridView.Location.Y - num);
-        this.entriesDataGridView.Size = new System.Drawing.Size(this.entriesDataGridView.Size.Width, this.entriesDataGridView.Size.Height + num);
+        this.Size = new System.Drawing.Size(this.Size.Width, this.Size.Height - freedHeight);
+        this.folderValueBox.Location = new System.Drawing.Point(this.folderValueBox.Location.X, this.folderValueBox.Location.Y - freedHeight);
+        this.parentButton.Location = new System.Drawing.Point(this.parentButton.Location.X, this.parentButton.Location.Y - freedHeight);
+        this.optionButton.Location = new System.Drawing.Point(this.optionButton.Location.X, this.optionButton.Location.Y - freedHeight);
+        this.entriesDataGridView.Location = new System.Drawing.Point(this.entriesDataGridView.Location.X, this.entriesDataGridView.Location.Y - freedHeight);
+        this.entriesDataGridView.Size = new System.Drawing.Size(this.entriesDataGridView.Size.Width, this.entriesDataGridView.Size.Height + freedHeight);
       }
       GC.KeepAlive((object) this);
     }
@@ -1048,9 +1048,9 @@ namespace ValleLia.Forms
     [return: MarshalAs(UnmanagedType.U1)]
     private bool ShowRetryDialog(Exception e)
     {
-      int num = Application.MessageBox.ShowWarningRetryCancel(e.ToDisplayMessage(), this.Text) == DialogResult.Retry ? 1 : 0;
+      int retry = Application.MessageBox.ShowWarningRetryCancel(e.ToDisplayMessage(), this.Text) == DialogResult.Retry ? 1 : 0;
       GC.KeepAlive((object) this);
-      return num != 0;
+      return retry != 0;
     }
 
     private void Close(DialogResult dialogResult)
@@ -1157,9 +1157,9 @@ namespace ValleLia.Forms
         return -1;
       if (x is IFile)
       {
-        int num = Nullable.Compare(((IFile) x).ModifiedAt, ((IFile) y).ModifiedAt);
-        if (num != 0)
-          return num;
+        int comparison = Nullable.Compare(((IFile) x).ModifiedAt, ((IFile) y).ModifiedAt);
+        if (comparison != 0)
+          return comparison;
       }
       return string.Compare(x.Name, y.Name);
     }
@@ -1172,9 +1172,9 @@ namespace ValleLia.Forms
         return 1;
       if (x is IFile)
       {
-        int num = Nullable.Compare(((IFile) y).ModifiedAt, ((IFile) x).ModifiedAt);
-        if (num != 0)
-          return num;
+        int comparison = Nullable.Compare(((IFile) y).ModifiedAt, ((IFile) x).ModifiedAt);
+        if (comparison != 0)
+          return comparison;
       }
       return string.Compare(y.Name, x.Name);
     }
@@ -1191,9 +1191,9 @@ namespace ValleLia.Forms
         return -1;
       if (x is IFile)
       {
-        int num = Nullable.Compare(((IFile) x).Size, ((IFile) y).Size);
-        if (num != 0)
-          return num;
+        int comparison = Nullable.Compare(((IFile) x).Size, ((IFile) y).Size);
+        if (comparison != 0)
+          return comparison;
       }
       return string.Compare(x.Name, y.Name);
     }
@@ -1206,9 +1206,9 @@ namespace ValleLia.Forms
         return 1;
       if (x is IFile)
       {
-        int num = Nullable.Compare(((IFile) y).Size, ((IFile) x).Size);
-        if (num != 0)
-          return num;
+        int comparison = Nullable.Compare(((IFile) y).Size, ((IFile) x).Size);
+        if (comparison != 0)
+          return comparison;
       }
       return string.Compare(y.Name, x.Name);
     }
@@ -1430,13 +1430,13 @@ namespace ValleLia.Forms
                 // A size that is not a whole multiple of 1024 rounds up to the next kilobyte, so a
                 // nonzero file never shows as 0 KB. For example, 1 byte shows as 1 KB, 1025 bytes
                 // as 2 KB, and 2048 bytes as exactly 2 KB.
-                ulong num = (file2.Size.Value >> 10) + 1UL;
-                e.Value = (object) string.Format("{0:N0} KB", (object) num);
+                ulong sizeKB = (file2.Size.Value >> 10) + 1UL;
+                e.Value = (object) string.Format("{0:N0} KB", (object) sizeKB);
               }
               else
               {
-                ulong num = file2.Size.Value >> 10;
-                e.Value = (object) string.Format("{0:N0} KB", (object) num);
+                ulong sizeKB = file2.Size.Value >> 10;
+                e.Value = (object) string.Format("{0:N0} KB", (object) sizeKB);
               }
             }
           }
@@ -1582,20 +1582,20 @@ namespace ValleLia.Forms
       if (currentDirectory != null)
       {
         string path = currentDirectory.Path;
-        int num1 = 1;
+        int segmentStart = 1;
         // Each backslash after the first character ends one ancestor folder. The menu text is the
         // segment name, and the Tag is the full path up to that backslash. For example, "\a\b\c"
         // gives items "a" with tag "\a" and "b" with tag "\a\b". The last segment has no trailing
         // backslash, so the current folder itself gets no item. Starting the search at index 1
         // skips a leading separator.
-        for (int num2 = path.IndexOf('\\', 1); num2 >= 0; num2 = path.IndexOf('\\', num1))
+        for (int separatorIndex = path.IndexOf('\\', 1); separatorIndex >= 0; separatorIndex = path.IndexOf('\\', segmentStart))
         {
           ToolStripMenuItem toolStripMenuItem4 = new ToolStripMenuItem();
-          toolStripMenuItem4.Text = path.Substring(num1, num2 - num1);
-          toolStripMenuItem4.Tag = (object) path.Substring(0, num2);
+          toolStripMenuItem4.Text = path.Substring(segmentStart, separatorIndex - segmentStart);
+          toolStripMenuItem4.Tag = (object) path.Substring(0, separatorIndex);
           toolStripMenuItem4.Click += new EventHandler(this.MenuItemSelectFolder_Click);
           toolStripMenuItem2.DropDownItems.Add((ToolStripItem) toolStripMenuItem4);
-          num1 = num2 + 1;
+          segmentStart = separatorIndex + 1;
         }
       }
       ToolStripMenuItem toolStripMenuItem5 = new ToolStripMenuItem();
