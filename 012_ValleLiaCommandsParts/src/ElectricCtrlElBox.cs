@@ -39,17 +39,17 @@ namespace ValleLia.Commands.Parts
         {
             // If InitializeComponent or the font setup throws, the half-built control is disposed
             // before the exception leaves the constructor.
-            bool flag = false;
+            bool constructed = false;
 
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont((ContainerControl)this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                     base.Dispose(true);
             }
         }
@@ -128,30 +128,30 @@ namespace ValleLia.Commands.Parts
         public override SettingsProvider GetSpotPartsParameters()
         {
             var settings = new SettingsProvider();
-            string text1 = "WidthSize";
-            settings.set_Double(text1, this.comboBoxWidth.ValueDouble);
-            string text2 = "HeightSize";
-            settings.set_Double(text2, this.comboBoxHeight.ValueDouble);
-            string text3 = "DepthSize";
-            settings.set_Double(text3, this.comboBoxDepth.ValueDouble);
-            string text4 = "BoxName";
-            settings.set_String(text4, this.textBoxWithHeadlineName.Text);
+            string widthKey = "WidthSize";
+            settings.set_Double(widthKey, this.comboBoxWidth.ValueDouble);
+            string heightKey = "HeightSize";
+            settings.set_Double(heightKey, this.comboBoxHeight.ValueDouble);
+            string depthKey = "DepthSize";
+            settings.set_Double(depthKey, this.comboBoxDepth.ValueDouble);
+            string nameKey = "BoxName";
+            settings.set_String(nameKey, this.textBoxWithHeadlineName.Text);
             GC.KeepAlive((object)this);
             return settings;
         }
 
         public override void SetSpotPartsParameters(SettingsProvider @params)
         {
-            string text1 = "WidthSize";
+            string widthKey = "WidthSize";
             // Each value falls back to what the control already shows, so a key missing from the
             // settings leaves that field as it is.
-            this.comboBoxWidth.ValueDouble = @params.GetDouble(text1, this.comboBoxWidth.ValueDouble);
-            string text2 = "HeightSize";
-            this.comboBoxHeight.ValueDouble = @params.GetDouble(text2, this.comboBoxHeight.ValueDouble);
-            string text3 = "DepthSize";
-            this.comboBoxDepth.ValueDouble = @params.GetDouble(text3, this.comboBoxDepth.ValueDouble);
-            string text4 = "BoxName";
-            this.textBoxWithHeadlineName.Text = @params.GetString(text4, this.textBoxWithHeadlineName.Text);
+            this.comboBoxWidth.ValueDouble = @params.GetDouble(widthKey, this.comboBoxWidth.ValueDouble);
+            string heightKey = "HeightSize";
+            this.comboBoxHeight.ValueDouble = @params.GetDouble(heightKey, this.comboBoxHeight.ValueDouble);
+            string depthKey = "DepthSize";
+            this.comboBoxDepth.ValueDouble = @params.GetDouble(depthKey, this.comboBoxDepth.ValueDouble);
+            string nameKey = "BoxName";
+            this.textBoxWithHeadlineName.Text = @params.GetString(nameKey, this.textBoxWithHeadlineName.Text);
 
             GC.KeepAlive((object)this);
         }
@@ -220,30 +220,30 @@ namespace ValleLia.Commands.Parts
             this.comboBoxWidth.Items.Clear();
             this.comboBoxHeight.Items.Clear();
             this.comboBoxDepth.Items.Clear();
-            foreach (double num in sizeList)
+            foreach (double size in sizeList)
             {
-                this.comboBoxWidth.Items.Add((object)num);
-                this.comboBoxHeight.Items.Add((object)num);
-                this.comboBoxDepth.Items.Add((object)num);
+                this.comboBoxWidth.Items.Add((object)size);
+                this.comboBoxHeight.Items.Add((object)size);
+                this.comboBoxDepth.Items.Add((object)size);
             }
 
             // Only the pull box gets an extra depth choice of 50 at the top of the list, so its
             // depth can go below the 100 that starts the shared size list.
             if (Arg.SelectTreeList.Name == "プルボックス")
                 this.comboBoxDepth.Items.Insert(0, (object)50);
-            string text2 = "Width";
-            this.comboBoxWidth.ValueDouble = Parameters.GetDouble(prmKey + text2, sizeW);
-            string text3 = "Height";
+            string widthKey = "Width";
+            this.comboBoxWidth.ValueDouble = Parameters.GetDouble(prmKey + widthKey, sizeW);
+            string heightKey = "Height";
             // The stored height falls back to sizeD and the stored depth to sizeH, so for a joint
             // box with nothing stored the height shows 50 and the depth 70, the reverse of the
             // variable names.
-            this.comboBoxHeight.ValueDouble = Parameters.GetDouble(prmKey + text3, sizeD);
-            string text4 = "Depth";
-            this.comboBoxDepth.ValueDouble = Parameters.GetDouble(prmKey + text4, sizeH);
-            string text5 = Arg.SelectTreeList.Name;
-            string text6 = "BoxName";
+            this.comboBoxHeight.ValueDouble = Parameters.GetDouble(prmKey + heightKey, sizeD);
+            string depthKey = "Depth";
+            this.comboBoxDepth.ValueDouble = Parameters.GetDouble(prmKey + depthKey, sizeH);
+            string treeItemName = Arg.SelectTreeList.Name;
+            string nameKey = "BoxName";
             // With no stored name, the box is named after the selected tree item.
-            this.textBoxWithHeadlineName.Text = Parameters.GetString(prmKey + text6, text5);
+            this.textBoxWithHeadlineName.Text = Parameters.GetString(prmKey + nameKey, treeItemName);
 
             GC.KeepAlive((object)this);
         }
@@ -254,14 +254,14 @@ namespace ValleLia.Commands.Parts
             // the next placement.
             if (Arg.IsEdit)
                 return;
-            string text1 = "Height";
-            Parameters.set_Double(prmKey + text1, this.comboBoxHeight.ValueDouble);
-            string text2 = "Width";
-            Parameters.set_Double(prmKey + text2, this.comboBoxWidth.ValueDouble);
-            string text3 = "Depth";
-            Parameters.set_Double(prmKey + text3, this.comboBoxDepth.ValueDouble);
-            string text4 = "BoxName";
-            Parameters.set_String(prmKey + text4, this.textBoxWithHeadlineName.Text);
+            string heightKey = "Height";
+            Parameters.set_Double(prmKey + heightKey, this.comboBoxHeight.ValueDouble);
+            string widthKey = "Width";
+            Parameters.set_Double(prmKey + widthKey, this.comboBoxWidth.ValueDouble);
+            string depthKey = "Depth";
+            Parameters.set_Double(prmKey + depthKey, this.comboBoxDepth.ValueDouble);
+            string nameKey = "BoxName";
+            Parameters.set_String(prmKey + nameKey, this.textBoxWithHeadlineName.Text);
 
             GC.KeepAlive((object)this);
         }
