@@ -29,8 +29,8 @@ namespace ValleLia.Commands.Parts
         {
             if (this.SelectItem == this.cmdSelectRangePoint)
                 return true;
-            bool flag1 = this.SelectItem == this.cmdSelectPartsCodePoint ? true : false;
-            if (flag1)
+            bool pickingPartsCode = this.SelectItem == this.cmdSelectPartsCodePoint ? true : false;
+            if (pickingPartsCode)
                 return true;
             // With no entity placed yet, any panel value that fails its check keeps the pick
             // pending, so nothing is created from invalid input.
@@ -98,8 +98,8 @@ namespace ValleLia.Commands.Parts
             {
                 if (this.SelectItem != this.cmdSelectPoint)
                 {
-                    bool flag = this.SelectItem == this.cmdSelectBasePoint ? true : false;
-                    if (!flag)
+                    bool pickingBasePoint = this.SelectItem == this.cmdSelectBasePoint ? true : false;
+                    if (!pickingBasePoint)
                     {
                         if (this.SelectItem != this.cmdSelectPartsCodePoint)
                             return;
@@ -147,10 +147,10 @@ namespace ValleLia.Commands.Parts
             // be linked to one equipment number afterwards.
             if (this.IsPartsCodeLinked(this.createArg))
                 this.machineNumberLinkedList = new List<uint>();
-            bool flag1;
+            bool created;
             if (this.createArg.IsConnectMode)
             {
-                flag1 = this.CreateSpotPartsIsDuctConnectMode();
+                created = this.CreateSpotPartsIsDuctConnectMode();
             }
             else
             {
@@ -161,19 +161,19 @@ namespace ValleLia.Commands.Parts
                 switch (this.spotType)
                 {
                     case SpotPartsAlignmentPanel.SpotTypes.RectangleRange:
-                        flag1 = this.CreateSpotPartsInRangeRectangle();
+                        created = this.CreateSpotPartsInRangeRectangle();
                         break;
                     case SpotPartsAlignmentPanel.SpotTypes.Library:
                     case SpotPartsAlignmentPanel.SpotTypes.AttachedChart:
-                        flag1 = this.CreateSpotPartsInRangePoligon();
+                        created = this.CreateSpotPartsInRangePoligon();
                         break;
                     default:
-                        flag1 = this.CreateSpotPartsOther();
+                        created = this.CreateSpotPartsOther();
                         break;
                 }
                 this.createArg.Parameter = parameter;
             }
-            if (flag1)
+            if (created)
             {
                 this.ResetRotateMatrix();
                 // A single placed design symbol is offset when others share the same XY.
@@ -274,7 +274,7 @@ namespace ValleLia.Commands.Parts
 
         private bool CreateSpotPartsIsDuctConnectMode()
         {
-            bool flag = false;
+            bool complete = false;
             if (this.cmdSelectPoint.Count > 0)
             {
                 int index = this.cmdSelectPoint.Count - 1;
@@ -286,7 +286,7 @@ namespace ValleLia.Commands.Parts
                 // Completion is reached only when the number of connection points picked so far
                 // equals ConnectItemCount; earlier picks only record a route and return false so
                 // the command keeps collecting points.
-                flag = this.createArg.ConnectItemCount == index + 1;
+                complete = this.createArg.ConnectItemCount == index + 1;
                 FacilityEntity route = (FacilityEntity)null;
                 // With exactly two points and no chained item at the first pick, the second point
                 // only sets the direction, so no chained item is looked up for it.
@@ -327,12 +327,12 @@ namespace ValleLia.Commands.Parts
                 this.ConnectRoute((SelectedPoint)null);
                 this.cmdSelectPoint.SetBasePoint();
             }
-            return flag;
+            return complete;
         }
 
         private bool CreateSpotPartsInRangePoligon()
         {
-            bool flag1 = false;
+            bool created = false;
             // While the polygon is still open each pick adds a vertex and the rubber polygon
             // follows the last point; the polygon is drawn only from the second vertex on.
             if (!this.setRangePolygon)
@@ -351,24 +351,24 @@ namespace ValleLia.Commands.Parts
             }
             else if (this.SelectItem == this.cmdSelectBasePoint)
             {
-                bool flag2 = false;
+                bool invalidValue = false;
                 // All value checks run so each bad value gets its own message; the diffuser check
                 // fails on its own and skips creation.
                 if (!this.CheckAlignmentPanelSprayWaterCircleRadiusValue())
                 {
-                    flag2 = true;
+                    invalidValue = true;
                     Message.Error("放水半径に0未満の数値は指定できません。");
                 }
                 if (!this.CheckAlignmentPanelSprinklerPitchValue())
                 {
-                    flag2 = true;
+                    invalidValue = true;
                     Message.Error("ピッチに100未満の数値は指定できません。");
                 }
                 if (!this.CheckSimulationDiffuserPanelValue())
                     Message.Error("0未満の数値は指定できません。");
-                else if (!flag2)
+                else if (!invalidValue)
                 {
-                    bool flag3 = false;
+                    bool placed = false;
                     // Attached-chart ranges take the polygon outline from the picked entities, and
                     // creation waits for a base point; other types use the picked vertices.
                     if (this.spotType == SpotPartsAlignmentPanel.SpotTypes.AttachedChart)
@@ -379,19 +379,19 @@ namespace ValleLia.Commands.Parts
                             this.cmdSelectedPoint = new SelectedPoint();
                             this.cmdSelectedPoint.Copy(this.cmdSelectBasePoint[0]);
                             this.CreateEntityBaseSelectBasePoint(this.cmdSelectBasePoint[0], this.rubberPolygon.Points);
-                            flag3 = true;
+                            placed = true;
                         }
                     }
                     else
                     {
                         this.AddRubberPolygonForSelectPoint(this.cmdSelectPoint[this.cmdSelectPoint.Count - 1], this.cmdSelectPoint.Count);
                         this.CreateEntityBaseSelectBasePoint(this.cmdSelectBasePoint[0], this.rubberPolygon.Points);
-                        flag3 = true;
+                        placed = true;
                     }
                     SpotPartsCreateSprinklerDesignPanel sprinklerDesignPanel = this.sprinklerDesignPanel;
                     // The optional area outline is a closed polyline on the panel's area layer,
                     // made only when entities were actually placed.
-                    if (sprinklerDesignPanel != null && sprinklerDesignPanel.AreaCreate & flag3)
+                    if (sprinklerDesignPanel != null && sprinklerDesignPanel.AreaCreate & placed)
                     {
                         Polyline entity = (Polyline)this.CreateEntity(typeof(Polyline));
                         Viewport viewport = this.cmdSelectBasePoint[0].Viewport;
@@ -402,7 +402,7 @@ namespace ValleLia.Commands.Parts
                         entity.Points.Add(this.rubberPolygon.Points);
                     }
                     // Success is judged before the base-point picks are cleared.
-                    flag1 = this.cmdSelectBasePoint.Count > 0;
+                    created = this.cmdSelectBasePoint.Count > 0;
                     this.cmdSelectBasePoint.Clear();
                     this.cmdSelectPoint.SetBasePoint();
                 }
@@ -417,12 +417,12 @@ namespace ValleLia.Commands.Parts
                 this.CreateEntityBase(this.cmdSelectPoint[0], this.cmdSelectPoint[this.cmdSelectPoint.Count - 1]);
                 this.setRangePolygon = false;
             }
-            return flag1;
+            return created;
         }
 
         private bool CreateSpotPartsInRangeRectangle()
         {
-            bool flag = false;
+            bool created = false;
             // The first pick places a preview, the second fixes the rectangle corners, and the
             // third gives the base point that fills the rectangle.
             switch (this.cmdSelectPoint.Count)
@@ -441,15 +441,15 @@ namespace ValleLia.Commands.Parts
                     this.cmdSelectPoint.SetBasePoint();
                     break;
                 case 3:
-                    bool flag1 = false;
+                    bool invalidValue = false;
                     if (!this.CheckAlignmentPanelSprayWaterCircleRadiusValue())
                     {
-                        flag1 = true;
+                        invalidValue = true;
                         Message.Error("放水半径に0未満の数値は指定できません。");
                     }
                     if (!this.CheckAlignmentPanelSprinklerPitchValue())
                     {
-                        flag1 = true;
+                        invalidValue = true;
                         Message.Error("ピッチに100未満の数値は指定できません。");
                     }
                     if (!this.CheckSimulationDiffuserPanelValue())
@@ -459,7 +459,7 @@ namespace ValleLia.Commands.Parts
                     }
                     // On invalid values the preview is cancelled and the third pick is undone, so
                     // the user can pick the base point again after fixing the value.
-                    if (!flag1)
+                    if (!invalidValue)
                     {
                         this.rubberItem.Clear();
                         PointArray pointArray = new PointArray();
@@ -476,19 +476,19 @@ namespace ValleLia.Commands.Parts
                             entity.Closed = true;
                             entity.Points.Add(pointArray);
                         }
-                        flag = true;
+                        created = true;
                         break;
                     }
                     this.CancelUpdateEntities();
                     this.cmdSelectPoint.Back();
                     break;
             }
-            return flag;
+            return created;
         }
 
         private bool CreateSpotPartsOther()
         {
-            bool flag1 = false;
+            bool complete = false;
             // The first pick places the fixture; the second, when requested, sets its direction.
             switch (this.cmdSelectPoint.Count)
             {
@@ -510,7 +510,7 @@ namespace ValleLia.Commands.Parts
                         case SpotPartsAlignmentPanel.SpotTypes.EmergencyLightFeedBattry:
                             if (this.cmdSelectPoint.Count > 0)
                             {
-                                flag1 = true;
+                                complete = true;
                                 break;
                             }
                             break;
@@ -563,14 +563,14 @@ namespace ValleLia.Commands.Parts
                     }
                     break;
                 case 2:
-                    flag1 = true;
+                    complete = true;
                     this.CreateEntityBase(this.cmdSelectPoint[0], this.cmdSelectPoint[1]);
                     if (this.IsSprinklerAlignmentPanel)
                     {
                         if (!this.CheckAlignmentPanelSprayWaterCircleRadiusValue())
                         {
                             Message.Error("放水半径に0未満の数値は指定できません。");
-                            flag1 = false;
+                            complete = false;
                             this.CancelUpdateEntities();
                             this.cmdSelectPoint.Clear();
                             this.rubberItem.Clear();
@@ -582,7 +582,7 @@ namespace ValleLia.Commands.Parts
                         if (!this.IsValidForSpeakerRangeCircleRadius())
                         {
                             Message.Error("スピーカーの円の半径に0未満の数値は指定できません。");
-                            flag1 = false;
+                            complete = false;
                             this.CancelUpdateEntities();
                             this.cmdSelectPoint.Clear();
                             this.rubberItem.Clear();
@@ -592,7 +592,7 @@ namespace ValleLia.Commands.Parts
                     else if (this.simulationDiffuserPanel != null && !this.CheckSimulationDiffuserPanelValue())
                     {
                         Message.Error("0未満の数値は指定できません。");
-                        flag1 = false;
+                        complete = false;
                         this.CancelUpdateEntities();
                         this.cmdSelectPoint.Clear();
                         this.rubberItem.Clear();
@@ -601,7 +601,7 @@ namespace ValleLia.Commands.Parts
                     this.cmdSelectPoint.SetBasePoint();
                     break;
             }
-            return flag1;
+            return complete;
         }
 
         private void ResetRotateMatrix()
