@@ -313,14 +313,14 @@ namespace ValleLia.Commands.Parts
 			SettingsProvider settingsProvider = new SettingsProvider();
 			string text = "Duct_D1";
 			settingsProvider.set_String(text, comboBoxD1.Text);
-			string text2 = "Length";
-			settingsProvider.set_String(text2, comboBoxLength.Text);
-			string text3 = "StraightLength1";
-			settingsProvider.set_String(text3, comboBoxL1.Text);
-			string text4 = "Duct_D2";
-			settingsProvider.set_String(text4, comboBoxD2.Text);
-			string text5 = "StraightLength2";
-			settingsProvider.set_String(text5, comboBoxL2.Text);
+			string lengthKey = "Length";
+			settingsProvider.set_String(lengthKey, comboBoxLength.Text);
+			string straightLength1Key = "StraightLength1";
+			settingsProvider.set_String(straightLength1Key, comboBoxL1.Text);
+			string d2Key = "Duct_D2";
+			settingsProvider.set_String(d2Key, comboBoxD2.Text);
+			string straightLength2Key = "StraightLength2";
+			settingsProvider.set_String(straightLength2Key, comboBoxL2.Text);
 			// Side and angle are sent only for new placement. When editing they come from the
 			// existing entity and cannot be changed.
 			if (!Arg.IsEdit)
@@ -333,11 +333,11 @@ namespace ValleLia.Commands.Parts
 				{
 					settingsProvider.set_String("向き", "左");
 				}
-				string text6 = "Angle";
-				settingsProvider.set_String(text6, comboBoxAngle.Text);
+				string angleKey = "Angle";
+				settingsProvider.set_String(angleKey, comboBoxAngle.Text);
 			}
-			string text7 = "T16";
-			settingsProvider.set_Boolean(text7, checkBoxT16.Checked);
+			string t16Key = "T16";
+			settingsProvider.set_Boolean(t16Key, checkBoxT16.Checked);
 			return settingsProvider;
 		}
 
@@ -505,9 +505,9 @@ namespace ValleLia.Commands.Parts
 		public override StringCollection IsValid()
 		{
 			StringCollection stringCollection = new StringCollection();
-			double num = 0.0;
-			double num2 = 0.0;
-			double num3 = 0.0;
+			double minLength = 0.0;
+			double minL2 = 0.0;
+			double minL1 = 0.0;
 			double spigot = 0.0;
 			if (string.IsNullOrEmpty(this.comboBoxD1.Text) || this.comboBoxD1.ValueDouble <= 0.0)
 			{
@@ -551,27 +551,27 @@ namespace ValleLia.Commands.Parts
 			ComboBoxWithHeadline comboBoxWithHeadline3 = this.comboBoxL1;
 			ComboBoxWithHeadline comboBoxWithHeadline4 = this.comboBoxLength;
 			ComboBoxWithHeadline comboBoxWithHeadline5 = this.comboBoxD2;
-			// Fills the minimums for L1 (num3), L2 (num2) and L (num), plus the spigot, from both
+			// Fills the minimums for L1 (minL1), L2 (minL2) and L (minLength), plus the spigot, from both
 			// diameters, the lengths and the angle.
-			DuctJoint.GetLimitValueCircleBranch(this.comboBoxD1.ValueDouble, comboBoxWithHeadline5.ValueDouble, comboBoxWithHeadline4.ValueDouble, comboBoxWithHeadline3.ValueDouble, comboBoxWithHeadline2.ValueDouble, comboBoxWithHeadline.ValueDouble, ref num3, ref num2, ref num, ref spigot, 0);
-			if (!IsConnectMode() && this.comboBoxL2.ValueDouble < num2)
+			DuctJoint.GetLimitValueCircleBranch(this.comboBoxD1.ValueDouble, comboBoxWithHeadline5.ValueDouble, comboBoxWithHeadline4.ValueDouble, comboBoxWithHeadline3.ValueDouble, comboBoxWithHeadline2.ValueDouble, comboBoxWithHeadline.ValueDouble, ref minL1, ref minL2, ref minLength, ref spigot, 0);
+			if (!IsConnectMode() && this.comboBoxL2.ValueDouble < minL2)
 			{
 				// The minimum is rounded up for the message, so entering the shown value passes.
 				// For example, 212.3 is shown as 213.
-				string item = "L2(長さ):最小 " + System.Math.Ceiling(num2);
+				string item = "L2(長さ):最小 " + System.Math.Ceiling(minL2);
 				stringCollection.Add(item);
 			}
 			// An L1 failure returns at once, so an L error is not listed with it. An L2 error
 			// found earlier is kept.
-			if (this.comboBoxL1.ValueDouble < num3)
+			if (this.comboBoxL1.ValueDouble < minL1)
 			{
-				string item2 = "L1(長さ):最小 " + System.Math.Ceiling(num3);
+				string item2 = "L1(長さ):最小 " + System.Math.Ceiling(minL1);
 				stringCollection.Add(item2);
 				return stringCollection;
 			}
-			if (!IsConnectMode() && this.comboBoxLength.ValueDouble < num)
+			if (!IsConnectMode() && this.comboBoxLength.ValueDouble < minLength)
 			{
-				string item3 = "L(長さ):最小 " + System.Math.Ceiling(num);
+				string item3 = "L(長さ):最小 " + System.Math.Ceiling(minLength);
 				stringCollection.Add(item3);
 				return stringCollection;
 			}
@@ -629,7 +629,7 @@ namespace ValleLia.Commands.Parts
             // Reads the branch angle from ductParam, not the combo box, so an angle taken from a
             // connected branch duct in SelectedEntity drives the point fit. Revise360 brings it
             // into one turn before the sign is applied.
-            double num = Angle.Revise360(ductParam.GetDouble("Angle", 90.0));
+            double angle = Angle.Revise360(ductParam.GetDouble("Angle", 90.0));
             // Three picks are needed for the branch lengths: points[0] on the main run, points[1]
             // at the main end, and points[2] at the branch end. With fewer picks those lengths
             // keep their previous values.
@@ -642,9 +642,9 @@ namespace ValleLia.Commands.Parts
                 // lies, so the branch is rotated toward the picked side.
                 if (baseVector.IsLeftVectorXY(val4))
                 {
-                    num *= -1.0;
+                    angle *= -1.0;
                 }
-                Matrix val5 = Matrix.RotationV(Point.ZVector, 0.0 - num);
+                Matrix val5 = Matrix.RotationV(Point.ZVector, 0.0 - angle);
                 Point val6 = baseVector * val5;
                 Point val7 = points[2] + val6;
                 Point val8 = points[2];
@@ -696,12 +696,12 @@ namespace ValleLia.Commands.Parts
             if (item != null && item.Size.IsCircleDuctCategory())
             {
                 Size val = item.Size;
-                int num = no;
-                if (num != 0)
+                int portNo = no;
+                if (portNo != 0)
                 {
-                    if (num != 1)
+                    if (portNo != 1)
                     {
-                        if (num == 2)
+                        if (portNo == 2)
                         {
                             string key2 = "Duct_D2";
                             ductParam.set_Double(key2, val.Value1);
@@ -711,8 +711,8 @@ namespace ValleLia.Commands.Parts
                             // vectors at 60° give a branch angle of 120°. point2 stays default
                             // when item is null, but this branch is only reached when item is not
                             // null.
-                            double num2 = 180.0 - point.AngleXY(point2);
-                            ductParam.set_Double("Angle", num2);
+                            double angle = 180.0 - point.AngleXY(point2);
+                            ductParam.set_Double("Angle", angle);
                         }
                     }
                     else
@@ -773,17 +773,17 @@ namespace ValleLia.Commands.Parts
                     case 2:
                         {
                             string key8 = "Duct_D1";
-                            double num3 = ductParam.GetDouble(key8, this.comboBoxD1.ValueDouble);
-                            double num4 = (double)this.comboBoxD2.ValueDouble;
+                            double d1 = ductParam.GetDouble(key8, this.comboBoxD1.ValueDouble);
+                            double d2 = (double)this.comboBoxD2.ValueDouble;
                             // Applies the same D2 ≤ D1 clamp against whichever D1 is now in
                             // effect, whether it came from a connection or the box.
-                            if (num3 < num4)
+                            if (d1 < d2)
                             {
-                                ductParam.set_Double("Duct_D2", num3);
+                                ductParam.set_Double("Duct_D2", d1);
                             }
                             else
                             {
-                                ductParam.set_Double("Duct_D2", num4);
+                                ductParam.set_Double("Duct_D2", d2);
                             }
                             ductParam.set_Boolean("Connected3", false);
                             break;
