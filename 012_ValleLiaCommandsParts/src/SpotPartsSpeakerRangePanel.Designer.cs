@@ -79,17 +79,17 @@ namespace ValleLia.Commands.Parts
 
         public SpotPartsSpeakerRangePanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
                 base.Text = "スピーカー範囲";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -152,11 +152,11 @@ namespace ValleLia.Commands.Parts
         {
             get
             {
-                double num = 0.0;
-                if (double.TryParse(this.comboBoxRadius.Text, out num))
+                double shownRadius = 0.0;
+                if (double.TryParse(this.comboBoxRadius.Text, out shownRadius))
                 {
                     GC.KeepAlive(this);
-                    return (num * 1000.0);
+                    return (shownRadius * 1000.0);
                 }
                 return 0.0;
             }
@@ -169,26 +169,26 @@ namespace ValleLia.Commands.Parts
 
         public virtual void AcquireParameters()
         {
-            int num2;
+            int radiusIndex;
             string prefix = "CmdPanel.Parts.SpotPartsSpeakerRangePanel.";
             this.ShowSpeakerRange = Parameters.GetBoolean(prefix + "Show", true);
-            int num = Parameters.GetInt32(prefix + "Radius.Count", 0);
-            if (num > 0)
+            int radiusCount = Parameters.GetInt32(prefix + "Radius.Count", 0);
+            if (radiusCount > 0)
             {
-                num2 = 0;
+                radiusIndex = 0;
                 do
                 {
-                    double num4;
+                    double radius;
                     string str2 = string.Empty;
-                    string str = Parameters.GetString(prefix + "Radius." + num2, str2);
-                    if (!string.IsNullOrEmpty(str) && (double.TryParse(str, out num4) && (num4 >= 0.0)))
+                    string str = Parameters.GetString(prefix + "Radius." + radiusIndex, str2);
+                    if (!string.IsNullOrEmpty(str) && (double.TryParse(str, out radius) && (radius >= 0.0)))
                     {
-                        this.comboBoxRadius.Items.Add(num4);
+                        this.comboBoxRadius.Items.Add(radius);
                     }
-                    num2++;
+                    radiusIndex++;
                 }
-                while (num2 < num);
-                if (num > 0)
+                while (radiusIndex < radiusCount);
+                if (radiusCount > 0)
                 {
                     this.comboBoxRadius.ValueDouble = (double) this.comboBoxRadius.Items[0];
                 }
@@ -201,23 +201,23 @@ namespace ValleLia.Commands.Parts
             string prefix = "CmdPanel.Parts.SpotPartsSpeakerRangePanel.";
             Parameters.set_Boolean(prefix + "Show", this.ShowSpeakerRange);
             int count = this.comboBoxRadius.Items.Count;
-            int num2 = 0;
-            int num = 0;
-            if (num < count)
+            int savedCount = 0;
+            int itemIndex = 0;
+            if (itemIndex < count)
             {
                 do
                 {
-                    double num4 = (double) this.comboBoxRadius.Items[num];
-                    if (num4 >= 0.0)
+                    double radius = (double) this.comboBoxRadius.Items[itemIndex];
+                    if (radius >= 0.0)
                     {
-                        Parameters.set_String(prefix + "Radius." + num2, num4.ToString());
-                        num2++;
+                        Parameters.set_String(prefix + "Radius." + savedCount, radius.ToString());
+                        savedCount++;
                     }
-                    num++;
+                    itemIndex++;
                 }
-                while (num < count);
+                while (itemIndex < count);
             }
-            Parameters.set_Int32(prefix + "Radius.Count", num2);
+            Parameters.set_Int32(prefix + "Radius.Count", savedCount);
             GC.KeepAlive(this);
         }
 
@@ -229,30 +229,30 @@ namespace ValleLia.Commands.Parts
                 object[] array = new object[this.comboBoxRadius.Items.Count];
                 this.comboBoxRadius.Items.CopyTo(array, 0);
                 List<double> list = new List<double>();
-                int num3 = 0;
-                if (num3 < array.Length)
+                int itemIndex = 0;
+                if (itemIndex < array.Length)
                 {
                     do
                     {
-                        object item = array[num3];
+                        object item = array[itemIndex];
                         list.Add((double) item);
-                        num3++;
+                        itemIndex++;
                     }
-                    while (num3 < array.Length);
+                    while (itemIndex < array.Length);
                 }
                 list.Remove(valueDouble);
                 list.Insert(0, valueDouble);
                 this.comboBoxRadius.Items.Clear();
-                int num2 = System.Math.Min(10, list.Count);
-                int num = 0;
-                if (num < num2)
+                int keptCount = System.Math.Min(10, list.Count);
+                int historyIndex = 0;
+                if (historyIndex < keptCount)
                 {
                     do
                     {
-                        this.comboBoxRadius.Items.Add(list[num]);
-                        num++;
+                        this.comboBoxRadius.Items.Add(list[historyIndex]);
+                        historyIndex++;
                     }
-                    while (num < num2);
+                    while (historyIndex < keptCount);
                 }
                 this.comboBoxRadius.ValueDouble = valueDouble;
                 GC.KeepAlive(this);
