@@ -130,8 +130,8 @@ namespace ValleLia.Commands
                 string text = "グループ未設定";
                 if (!comboBoxWithHeadlineGroup.Items.Contains(text))
                 {
-                    string text2 = "グループ未設定";
-                    comboBoxWithHeadlineGroup.Items.Add(text2);
+                    string noGroupText = "グループ未設定";
+                    comboBoxWithHeadlineGroup.Items.Add(noGroupText);
                 }
             }
         }
@@ -1019,7 +1019,7 @@ namespace ValleLia.Commands
 
         public LayerSettingDialog()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
@@ -1034,13 +1034,13 @@ namespace ValleLia.Commands
                 // The handler is called once by hand so the CG colour combo gets the layer colour
                 // for the initial pen before any colour change event has fired.
                 colorComboBox_SelectedColorChanged(null, null);
-                flag = true;
+                constructed = true;
             }
             finally
             {
                 // If construction throws part-way, the half-built form is disposed before the
                 // exception propagates.
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -1303,14 +1303,14 @@ namespace ValleLia.Commands
             // Each candidate is tried as base, then base(2), base(3) and so on until one is not in
             // UsedNames. For example, base taken and base(2) taken gives base(3). Without
             // UsedNames the base is used as is.
-            int num;
+            int suffixNumber;
             if (UsedNames != null)
             {
-                num = 2;
+                suffixNumber = 2;
                 while (UsedNames.Contains(text))
                 {
-                    text = baseName + $"({num})";
-                    num++;
+                    text = baseName + $"({suffixNumber})";
+                    suffixNumber++;
                 }
             }
             layerNameTextBox.Text = text;
@@ -1329,12 +1329,12 @@ namespace ValleLia.Commands
                     string text = purpose.Name;
                     if (UsedNames != null)
                     {
-                        int num = 2;
+                        int suffixNumber = 2;
                         while (UsedNames.Contains(text))
                         {
-                            string text2 = "({0})";
-                            text = purpose.Name + string.Format(text2, num);
-                            num++;
+                            string suffixFormat = "({0})";
+                            text = purpose.Name + string.Format(suffixFormat, suffixNumber);
+                            suffixNumber++;
                         }
                     }
                     layerNameTextBox.Text = text;
@@ -1345,11 +1345,11 @@ namespace ValleLia.Commands
             string name = "新しいレイヤー";
             if (UsedNames != null)
             {
-                int num2 = 2;
+                int nameSuffixNumber = 2;
                 while (UsedNames.Contains(name))
                 {
-                    name = $"新しいレイヤー({num2})";
-                    num2++;
+                    name = $"新しいレイヤー({nameSuffixNumber})";
+                    nameSuffixNumber++;
                 }
             }
             layerNameTextBox.Text = name;
@@ -1428,23 +1428,23 @@ namespace ValleLia.Commands
             colorComboBoxNonSearch.Visible = false;
             // The non-search row is hidden and the rows below it move up by one row pitch. The
             // form shrinks by the same amount.
-            int num = labelHideLayout.Location.Y - checkBoxHideLayout.Location.Y;
+            int rowPitch = labelHideLayout.Location.Y - checkBoxHideLayout.Location.Y;
             Point location = labelHideLayout.Location;
-            location.Y -= num;
+            location.Y -= rowPitch;
             labelHideLayout.Location = location;
             location = checkBoxHideLayout.Location;
-            // location was just copied from this control, so num2 is always 0 and the box takes
+            // location was just copied from this control, so hideLayoutOffset is always 0 and the box takes
             // the search point's old Y.
-            int num2 = checkBoxHideLayout.Location.Y - location.Y;
-            location.Y = checkBoxSearchPoint.Location.Y + num2;
+            int hideLayoutOffset = checkBoxHideLayout.Location.Y - location.Y;
+            location.Y = checkBoxSearchPoint.Location.Y + hideLayoutOffset;
             checkBoxHideLayout.Location = location;
             location = checkBoxSearchPoint.Location;
-            // As above, num3 is 0, so the search-point box takes the hidden non-search box's Y.
-            int num3 = checkBoxSearchPoint.Location.Y - location.Y;
-            location.Y = checkBoxNonSearch.Location.Y + num3;
+            // As above, searchPointOffset is 0, so the search-point box takes the hidden non-search box's Y.
+            int searchPointOffset = checkBoxSearchPoint.Location.Y - location.Y;
+            location.Y = checkBoxNonSearch.Location.Y + searchPointOffset;
             checkBoxSearchPoint.Location = location;
             Size size = base.Size;
-            size.Height -= num;
+            size.Height -= rowPitch;
             base.Size = size;
         }
 
@@ -1540,12 +1540,12 @@ namespace ValleLia.Commands
                     {
                         if (UsedNames != null)
                         {
-                            int num = 2;
+                            int suffixNumber = 2;
                             while (UsedNames.Contains(text))
                             {
-                                string text2 = "({0})";
-                                text = purpose.Name + string.Format(text2, num);
-                                num++;
+                                string suffixFormat = "({0})";
+                                text = purpose.Name + string.Format(suffixFormat, suffixNumber);
+                                suffixNumber++;
                             }
                         }
                         layerNameTextBox.Text = text;
@@ -1554,7 +1554,7 @@ namespace ValleLia.Commands
                 }
                 // The parts-subset box stays usable for non-electric purposes and for electric
                 // pipe, busduct and rack purposes. Every other electric purpose disables it.
-                bool flag = purpose.IsElectric() && !purpose.IsElPipe() && !purpose.IsElBusduct() && !purpose.IsElRack();
+                bool isElectricWire = purpose.IsElectric() && !purpose.IsElPipe() && !purpose.IsElBusduct() && !purpose.IsElRack();
                 // Single-line width and pattern apply to every non-electric purpose, and among
                 // electric purposes only to pipe and cable-pipe.
                 bool useSingle = !purpose.IsElectric() || purpose.IsElPipe() || purpose.IsElCablePipe();
@@ -1567,7 +1567,7 @@ namespace ValleLia.Commands
                 pdWidthComboBox.WidthNo = purpose.PenWidth;
                 pdWidthComboBoxSingle.WidthNo = purpose.SinglePenWidth;
                 pdPatternComboBoxSingle.PatternNo = purpose.SinglePenPattern;
-                comboBoxWithHeadlinePartsSubSet.Enabled = !flag;
+                comboBoxWithHeadlinePartsSubSet.Enabled = !isElectricWire;
                 // The subset list is rebuilt before the purpose's subset is selected, so the
                 // subset ID can be found among the fresh items.
                 SetPartsSubSetComboBox();
@@ -1597,20 +1597,20 @@ namespace ValleLia.Commands
                     }
                     // Duplicate subset keys get a suffix starting at (0). After 100 collisions the
                     // subset is dropped from the list rather than shown.
-                    int num = 0;
-                    while (dictionary.ContainsKey(subsetKey + "(" + num + ")"))
+                    int duplicateNumber = 0;
+                    while (dictionary.ContainsKey(subsetKey + "(" + duplicateNumber + ")"))
                     {
-                        num++;
-                        if (num >= 100)
+                        duplicateNumber++;
+                        if (duplicateNumber >= 100)
                         {
                             break;
                         }
                     }
-                    if (num >= 100)
+                    if (duplicateNumber >= 100)
                     {
                         continue;
                     }
-                    dictionary[subsetKey + "(" + num + ")"] = value;
+                    dictionary[subsetKey + "(" + duplicateNumber + ")"] = value;
                 }
                 // The combo receives the whole rebuilt map. Subsets whose keys collide are told
                 // apart only by that suffix.
