@@ -877,19 +877,19 @@ namespace ValleLia.Forms.ShortcutPanel
                         // to the same file.
                         if (tag.ID == "Cmd.Common.Paste.LoadToLibrary")
                         {
-                            bool flag = true;
+                            bool notRegistered = true;
                             foreach (ShortcutSheetInfo info2 in this.ShortcutPanelInfo.ShortcutSheetInfos)
                             {
                                 foreach (ShortcutInfo info3 in info2.ShortcutInfos)
                                 {
                                     if ((info3.ID == tag.ID) && (info3.Arg == tag.Arg))
                                     {
-                                        flag = false;
+                                        notRegistered = false;
                                         break;
                                     }
                                 }
                             }
-                            if (flag)
+                            if (notRegistered)
                             {
                                 string path = tag.Arg;
                                 File.Delete((ShortcutPanel.LibraryPath + @"LibraryFiles\") + path);
@@ -917,9 +917,9 @@ namespace ValleLia.Forms.ShortcutPanel
             for (int i = 0; i < 14; i++)
             {
                 string str = "tempimage" + i.ToString();
-                foreach (int num2 in numArray)
+                foreach (int keySize in numArray)
                 {
-                    string userImagekeyforSize = this.GetUserImagekeyforSize(str, num2);
+                    string userImagekeyforSize = this.GetUserImagekeyforSize(str, keySize);
                     System.Drawing.Image image = this.UserImages[userImagekeyforSize];
                     this.UserImages.Remove(userImagekeyforSize);
                     if (image != null)
@@ -969,15 +969,15 @@ namespace ValleLia.Forms.ShortcutPanel
             {
                 return 0x20;
             }
-            int num = image.Width;
-            if (num < image.Height)
+            int largerSide = image.Width;
+            if (largerSide < image.Height)
             {
-                num = image.Height;
+                largerSide = image.Height;
             }
             // Images of 32 px or less, and key sizes of 32 or less, always map to 32.
-            if ((num > 0x20) && (keySize > 0x20))
+            if ((largerSide > 0x20) && (keySize > 0x20))
             {
-                while (num <= (keySize - 0x10))
+                while (largerSide <= (keySize - 0x10))
                 {
                     keySize -= 0x20;
                     if (keySize <= 0x20)
@@ -1036,17 +1036,17 @@ namespace ValleLia.Forms.ShortcutPanel
             // The drop target is kept locally because the field is cleared below, before the move
             // is carried out.
             ListViewItem insertItem = this.dragInsertItem;
-            int num = DpiHelper.ToDevice(4);
+            int margin = DpiHelper.ToDevice(4);
             if (this.dragInsertItem != null)
             {
                 // Invalidates the insert-line area, which reaches 4 device pixels outside the item
                 // on every side.
                 Rectangle bounds = this.dragInsertItem.Bounds;
-                bounds.X -= num;
-                bounds.Y -= num;
-                int num2 = num * 2;
-                bounds.Width += num2;
-                bounds.Height += num2;
+                bounds.X -= margin;
+                bounds.Y -= margin;
+                int doubleMargin = margin * 2;
+                bounds.Width += doubleMargin;
+                bounds.Height += doubleMargin;
                 base.Invalidate(bounds);
                 this.dragInsertItem = null;
                 if (!e.Data.GetDataPresent(typeof(ListViewItem)))
@@ -1154,16 +1154,16 @@ namespace ValleLia.Forms.ShortcutPanel
             // Only one of this list's own shortcut items can be dropped. Any other data shows
             // no-drop.
             e.Effect = System.Windows.Forms.DragDropEffects.None;
-            int num = DpiHelper.ToDevice(4);
+            int margin = DpiHelper.ToDevice(4);
             // Clears the previous target's insert line before a new target is found.
             if (this.dragInsertItem != null)
             {
                 Rectangle bounds = this.dragInsertItem.Bounds;
-                bounds.X -= num;
-                bounds.Y -= num;
-                int num2 = num * 2;
-                bounds.Width += num2;
-                bounds.Height += num2;
+                bounds.X -= margin;
+                bounds.Y -= margin;
+                int doubleMargin = margin * 2;
+                bounds.Width += doubleMargin;
+                bounds.Height += doubleMargin;
                 base.Invalidate(bounds);
                 this.dragInsertItem = null;
             }
@@ -1212,11 +1212,11 @@ namespace ValleLia.Forms.ShortcutPanel
                     }
                     e.Effect = System.Windows.Forms.DragDropEffects.Move;
                     Rectangle rectangle2 = this.dragInsertItem.Bounds;
-                    rectangle2.X -= num;
-                    rectangle2.Y -= num;
-                    int num3 = num * 2;
-                    rectangle2.Width += num3;
-                    rectangle2.Height += num3;
+                    rectangle2.X -= margin;
+                    rectangle2.Y -= margin;
+                    int textDoubleMargin = margin * 2;
+                    rectangle2.Width += textDoubleMargin;
+                    rectangle2.Height += textDoubleMargin;
                     base.Invalidate(rectangle2);
                 }
             }
@@ -1282,23 +1282,23 @@ namespace ValleLia.Forms.ShortcutPanel
                         largeIconSize = 0x20;
                         image = LargeImages[tag.ImageKey];
                     }
-                    int num3 = DpiHelper.ToDevice(1);
+                    int spacing = DpiHelper.ToDevice(1);
                     largeIconSize = DpiHelper.ToDevice(largeIconSize);
                     destRect.X = e.Bounds.X + ((e.Bounds.Width - largeIconSize) / 2);
                     // The image is centred vertically within a slot of full LargeIconSize, so the
                     // text line stays level across tiles.
-                    destRect.Y = e.Bounds.Y + (num3 * 2) + ((DpiHelper.ToDevice(this.LargeIconSize) - largeIconSize) / 2);
+                    destRect.Y = e.Bounds.Y + (spacing * 2) + ((DpiHelper.ToDevice(this.LargeIconSize) - largeIconSize) / 2);
                     destRect.Width = largeIconSize;
                     destRect.Height = largeIconSize;
                     rectangle3.X = e.Bounds.X;
-                    rectangle3.Y = (DpiHelper.ToDevice(this.LargeIconSize) + e.Bounds.Y) + (num3 * 3);
+                    rectangle3.Y = (DpiHelper.ToDevice(this.LargeIconSize) + e.Bounds.Y) + (spacing * 3);
                     rectangle3.Width = e.Bounds.Width;
                     rectangle3.Height = e.Bounds.Bottom - rectangle3.Y;
                 }
                 else
                 {
-                    int num4 = DpiHelper.ToDevice(1);
-                    int num5 = DpiHelper.ToDevice(0x10);
+                    int smallSpacing = DpiHelper.ToDevice(1);
+                    int smallIconSize = DpiHelper.ToDevice(0x10);
                     if (!string.IsNullOrEmpty(tag.UserImageKey))
                     {
                         image = this.UserImages[tag.UserImageKey];
@@ -1307,11 +1307,11 @@ namespace ValleLia.Forms.ShortcutPanel
                     {
                         image = SmallImages[tag.ImageKey];
                     }
-                    destRect.X = e.Bounds.X + (num4 * 2);
-                    destRect.Y = e.Bounds.Y + ((e.Bounds.Height - num5) / 2);
-                    destRect.Width = num5;
-                    destRect.Height = num5;
-                    rectangle3.X = destRect.Right + num4;
+                    destRect.X = e.Bounds.X + (smallSpacing * 2);
+                    destRect.Y = e.Bounds.Y + ((e.Bounds.Height - smallIconSize) / 2);
+                    destRect.Width = smallIconSize;
+                    destRect.Height = smallIconSize;
+                    rectangle3.X = destRect.Right + smallSpacing;
                     rectangle3.Y = e.Bounds.Y;
                     rectangle3.Width = e.Bounds.Right - rectangle3.X;
                     rectangle3.Height = e.Bounds.Height;
