@@ -195,7 +195,7 @@ namespace ValleLia.Commands.Facility
             /// </summary>
             public static void GetDistanceInfos(AutomaticConnectionToiletCreateAttribute attribute, AutomaticConnectionToiletCreateEquipmentGroupForOnlyOne baseGroupItem, AutomaticConnectionToiletCreateEquipmentGroup groupItem, ref bool isPassOverVerticalPipe, ref bool isSameRoom, ref double distance, ref double subDistance)
             {
-                double num;
+                double stackOffset;
                 AutomaticConnectionToiletCreatePipingAttribute attribute2 = new AutomaticConnectionToiletCreatePipingAttribute(attribute, groupItem.ParentSystem.UseType);
                 Point takeoutEdgePoint = baseGroupItem.EquipmentItemForOnlyOne.GetTakeoutEdgePoint(attribute2);
                 Line virtualMainLine = groupItem.GetVirtualMainLine(attribute2);
@@ -204,28 +204,28 @@ namespace ValleLia.Commands.Facility
                 Point throughPoint = virtualMainLinePoint + baseVector;
                 Line line3 = new Line(virtualMainLinePoint, throughPoint);
                 distance = line3.DistanceXY(takeoutEdgePoint);
-                double num4 = Point.Valvavan(virtualMainLine.S - takeoutEdgePoint, baseVector);
-                double num3 = Point.Valvavan(virtualMainLine.E - takeoutEdgePoint, baseVector);
-                num = Point.Valvavan(groupItem.ParentSystem.VerticalRoute.BasePoint - takeoutEdgePoint, baseVector);
-                subDistance = System.Math.Min(System.Math.Abs(num4), System.Math.Abs(num3));
+                double startOffset = Point.Valvavan(virtualMainLine.S - takeoutEdgePoint, baseVector);
+                double endOffset = Point.Valvavan(virtualMainLine.E - takeoutEdgePoint, baseVector);
+                stackOffset = Point.Valvavan(groupItem.ParentSystem.VerticalRoute.BasePoint - takeoutEdgePoint, baseVector);
+                subDistance = System.Math.Min(System.Math.Abs(startOffset), System.Math.Abs(endOffset));
                 isPassOverVerticalPipe = false;
                 // The pass-over test is skipped when the stack lies level with the takeout along
                 // the base vector, or when the group's axis differs from the system's trunk
                 // direction.
-                if (!Calc.IsNearZero(num) && (groupItem.ParentSystem.IsTrunkVectorIsBaseVector(attribute2) == groupItem.IsCrossVector))
+                if (!Calc.IsNearZero(stackOffset) && (groupItem.ParentSystem.IsTrunkVectorIsBaseVector(attribute2) == groupItem.IsCrossVector))
                 {
-                    if (num < 0.0)
+                    if (stackOffset < 0.0)
                     {
-                        double num2 = System.Math.Max(num4, num3);
-                        if (!Calc.IsNearValue(num2, num) && (num2 < num))
+                        double farOffset = System.Math.Max(startOffset, endOffset);
+                        if (!Calc.IsNearValue(farOffset, stackOffset) && (farOffset < stackOffset))
                         {
                             isPassOverVerticalPipe = true;
                         }
                     }
                     else
                     {
-                        double num5 = System.Math.Min(num4, num3);
-                        if (!Calc.IsNearValue(num5, num) && (num5 > num))
+                        double nearOffset = System.Math.Min(startOffset, endOffset);
+                        if (!Calc.IsNearValue(nearOffset, stackOffset) && (nearOffset > stackOffset))
                         {
                             isPassOverVerticalPipe = true;
                         }
@@ -258,40 +258,40 @@ namespace ValleLia.Commands.Facility
 
             public virtual int Compare(AutomaticConnectionToiletCreateEquipmentGroup x, AutomaticConnectionToiletCreateEquipmentGroup y)
             {
-                double num = 0.0;
-                double num2 = 0.0;
-                double num3 = 0.0;
-                double num4 = 0.0;
-                bool flag = false;
-                bool flag2 = false;
-                bool flag3 = false;
-                bool flag4 = false;
-                GetDistanceInfos(this.attribute, this.mainGroupItem, x, ref flag2, ref flag, ref num2, ref num4);
-                GetDistanceInfos(this.attribute, this.mainGroupItem, y, ref flag4, ref flag3, ref num, ref num3);
+                double yDistance = 0.0;
+                double xDistance = 0.0;
+                double ySubDistance = 0.0;
+                double xSubDistance = 0.0;
+                bool xSameRoom = false;
+                bool xPassesOver = false;
+                bool ySameRoom = false;
+                bool yPassesOver = false;
+                GetDistanceInfos(this.attribute, this.mainGroupItem, x, ref xPassesOver, ref xSameRoom, ref xDistance, ref xSubDistance);
+                GetDistanceInfos(this.attribute, this.mainGroupItem, y, ref yPassesOver, ref ySameRoom, ref yDistance, ref ySubDistance);
                 // A candidate that would cross the stack sorts after one that would not.
-                if (flag2 != flag4)
+                if (xPassesOver != yPassesOver)
                 {
-                    if (flag2)
+                    if (xPassesOver)
                     {
                         return 1;
                     }
                     return -1;
                 }
-                if (flag != flag3)
+                if (xSameRoom != ySameRoom)
                 {
                     // The same-room candidate sorts first.
-                    int num5 = -1;
-                    if (!flag)
+                    int order = -1;
+                    if (!xSameRoom)
                     {
-                        num5 = -num5;
+                        order = -order;
                     }
-                    return num5;
+                    return order;
                 }
-                if (Calc.IsNearValue(num2, num))
+                if (Calc.IsNearValue(xDistance, yDistance))
                 {
-                    return num4.CompareTo(num3);
+                    return xSubDistance.CompareTo(ySubDistance);
                 }
-                return num2.CompareTo(num);
+                return xDistance.CompareTo(yDistance);
             }
         }
 
@@ -316,14 +316,14 @@ namespace ValleLia.Commands.Facility
                 Size partsSubSetSize = AutomaticConnectionToiletCreateEquipmentItem.GetPartsSubSetSize(this.documentSettings, x.ParentSystem.VerticalRoute, this.mainGroupItem.EquipmentItemForOnlyOne.GetChainedSize(), this.mainGroupItem.EquipmentItemForOnlyOne.GetChainedSizeCategory());
                 double mainRouteSize = attribute.MainRouteSize;
                 Size partsSubSetSize2 = AutomaticConnectionToiletCreateEquipmentItem.GetPartsSubSetSize(this.documentSettings, x.ParentSystem.VerticalRoute, mainRouteSize, "");
-                bool flag = Calc.IsNearValue(partsSubSetSize.Value1, partsSubSetSize2.Value1);
+                bool xSizeMatches = Calc.IsNearValue(partsSubSetSize.Value1, partsSubSetSize2.Value1);
                 AutomaticConnectionToiletCreatePipingAttribute attribute2 = new AutomaticConnectionToiletCreatePipingAttribute(this.attribute, y.ParentSystem.UseType);
                 Size size = AutomaticConnectionToiletCreateEquipmentItem.GetPartsSubSetSize(this.documentSettings, y.ParentSystem.VerticalRoute, this.mainGroupItem.EquipmentItemForOnlyOne.GetChainedSize(), this.mainGroupItem.EquipmentItemForOnlyOne.GetChainedSizeCategory());
-                double num = attribute2.MainRouteSize;
-                Size size2 = AutomaticConnectionToiletCreateEquipmentItem.GetPartsSubSetSize(this.documentSettings, y.ParentSystem.VerticalRoute, num, "");
-                if (flag != Calc.IsNearValue(size.Value1, size2.Value1))
+                double yMainRouteSize = attribute2.MainRouteSize;
+                Size size2 = AutomaticConnectionToiletCreateEquipmentItem.GetPartsSubSetSize(this.documentSettings, y.ParentSystem.VerticalRoute, yMainRouteSize, "");
+                if (xSizeMatches != Calc.IsNearValue(size.Value1, size2.Value1))
                 {
-                    if (flag)
+                    if (xSizeMatches)
                     {
                         return -1;
                     }
