@@ -77,8 +77,8 @@ namespace ValleLia
             }
             // Ribbon redraw is suspended only while the ribbon is shown. The same flag decides
             // whether it is resumed.
-            bool flag = !this.mainForm.Ribbon.Minimize;
-            if (flag) Application.Windows.SuspendDrawing(this.mainForm.Ribbon.RibbonPanel);
+            bool ribbonShown = !this.mainForm.Ribbon.Minimize;
+            if (ribbonShown) Application.Windows.SuspendDrawing(this.mainForm.Ribbon.RibbonPanel);
             command.IsScriptCommand = Application.Script.Start;
             // A sub-command only ends the running sub-command, or stops the main command, so the
             // main command can be restarted later. A normal command ends both and clears the
@@ -119,7 +119,7 @@ namespace ValleLia
             this.mainForm.Ribbon.Remove(text);
             if (command.IsSubCommand) { this.subCommand = command; this.activeCommand = command; }
             else { this.command = command; this.activeCommand = command; }
-            if (flag) Application.Windows.ResumeDrawing(this.mainForm.Ribbon.RibbonPanel, false);
+            if (ribbonShown) Application.Windows.ResumeDrawing(this.mainForm.Ribbon.RibbonPanel, false);
             SelectEntity selectEntity;
             // A sub-command nested under a main command gets no selection. The property command's
             // selection belongs to the main command.
@@ -145,14 +145,14 @@ namespace ValleLia
                     {
                         // Focus moves to the drawing panel only when neither the zoom panel nor
                         // any viewport bar holds it.
-                        bool flag2 = !this.zoomPanel.ContainsFocus;
-                        int num = 0;
+                        bool noPanelFocused = !this.zoomPanel.ContainsFocus;
+                        int panelIndex = 0;
                         if (0 < this.viewportPanels.Length)
                         {
-                            do { if (!flag2) break; flag2 = !this.viewportPanels[num].ContainsFocus; ++num; }
-                            while (num < this.viewportPanels.Length);
+                            do { if (!noPanelFocused) break; noPanelFocused = !this.viewportPanels[panelIndex].ContainsFocus; ++panelIndex; }
+                            while (panelIndex < this.viewportPanels.Length);
                         }
-                        if (flag2) this.ActiveChildForm.DrawingPanel.Select();
+                        if (noPanelFocused) this.ActiveChildForm.DrawingPanel.Select();
                     }
                     if (command.ObjectStart)
                     {
@@ -223,8 +223,8 @@ namespace ValleLia
                         if (this.mainForm.Ribbon.SelectedName == text) this.RestoreSelectedRibbonPage(this.subCommand.ID);
                         this.subCommand.End();
                         this.subCommand = null;
-                        string text2 = "Command";
-                        this.mainForm.Ribbon.Remove(text2);
+                        string commandPage = "Command";
+                        this.mainForm.Ribbon.Remove(commandPage);
                         if (this.command != null)
                         {
                             // With reselect, ending a sub-command also ends the parent command.
@@ -250,30 +250,30 @@ namespace ValleLia
                     }
                     else if (this.command != null)
                     {
-                        string text3 = "Command";
-                        if (this.mainForm.Ribbon.SelectedName == text3) this.RestoreSelectedRibbonPage(this.command.ID);
+                        string commandPageName = "Command";
+                        if (this.mainForm.Ribbon.SelectedName == commandPageName) this.RestoreSelectedRibbonPage(this.command.ID);
                         this.command.End();
                         this.command = null;
-                        string text4 = "Command";
-                        this.mainForm.Ribbon.Remove(text4);
+                        string commandPageToRemove = "Command";
+                        this.mainForm.Ribbon.Remove(commandPageToRemove);
                         if (!IsWorksharing) AppendTemporary(); else AppendTemporaryWorksharing();
                         RestartPropertyCommand(!reselect && oldReSelectOnEnd);
                     }
                 }
                 // Focus goes back to the drawing only when no docking panel, hover bar or viewport
                 // bar holds it, so typing into those panels is not interrupted.
-                bool flag = !this.mainForm.IsHoverShowDockingBar && 
+                bool restoreFocus = !this.mainForm.IsHoverShowDockingBar && 
                     !this.zoomPanel.ContainsFocus && !this.partsSearchPanel.ContainsFocus && !this.layersPanel.ContainsFocus && !this.markerPanel.ContainsFocus && 
                     !this.smokeExhaustAreaPanel.ContainsFocus;
                 // The room specification panel is checked only outside the academic option.
-                if (!Application.Info.AcademicOption) flag &= !this.roomSpecificationPanel.ContainsFocus;
-                int num = 0;
+                if (!Application.Info.AcademicOption) restoreFocus &= !this.roomSpecificationPanel.ContainsFocus;
+                int panelIndex = 0;
                 if (0 < this.viewportPanels.Length)
                 {
-                    do { if (!flag) break; flag = !this.viewportPanels[num].ContainsFocus; ++num; }
-                    while (num < this.viewportPanels.Length);
+                    do { if (!restoreFocus) break; restoreFocus = !this.viewportPanels[panelIndex].ContainsFocus; ++panelIndex; }
+                    while (panelIndex < this.viewportPanels.Length);
                 }
-                if (flag)
+                if (restoreFocus)
                 {
                     if (!this.propertyCommand.IsSelectNextRowOfPropertyPanel())
                     {
@@ -326,7 +326,7 @@ namespace ValleLia
                 GC.KeepAlive(this);
                 return;
             }
-            bool flag = (this.activeViewport != null);
+            bool hadViewport = (this.activeViewport != null);
             Viewport viewport = null;
             Viewport.HotButtonFlags flags = 0;
             // Viewport buttons are not hot while a tracker is active, so trackers take the mouse
@@ -375,12 +375,12 @@ namespace ValleLia
                 drawingPanel.ShowToolTip(viewport3.GetToolTipText());
                 // The active command gets MouseLeave only when the mouse first enters a button on
                 // a layout panel (LayoutID not zero).
-                if (!flag && drawingPanel.LayoutID != 0)
+                if (!hadViewport && drawingPanel.LayoutID != 0)
                 {
                     if (this.activeCommand != null) this.activeCommand.MouseLeave(drawingPanel);
                 }
             }
-            else if (flag) drawingPanel.HideToolTip();
+            else if (hadViewport) drawingPanel.HideToolTip();
             GC.KeepAlive(this);
         }
 
@@ -447,17 +447,17 @@ namespace ValleLia
                 Line line2 = new Line(startPosition, vector2);
                 Point project = line.ProjectXY(view.Position, activeShadingPositionViewport.ToPaperMatrix);
                 Point project2 = line2.ProjectXY(view.Position, activeShadingPositionViewport.ToPaperMatrix);
-                double num = project.DistanceXY(view.Position, activeShadingPositionViewport.ToPaperMatrix);
+                double axisDistance = project.DistanceXY(view.Position, activeShadingPositionViewport.ToPaperMatrix);
                 double distanceXY = project2.DistanceXY(view.Position, activeShadingPositionViewport.ToPaperMatrix);
                 // The 16.0 threshold is in screen units: model distance times viewport scale times
                 // panel scale. Unless Ctrl is held, the position snaps to whichever axis line
                 // through the drag start lies within that distance, and to the nearer one when
                 // both do.
-                if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * num) < 16.0)
+                if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * axisDistance) < 16.0)
                 {
                     if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * distanceXY) < 16.0)
                     {
-                        if (num < distanceXY) view.Position = (PointF)project;
+                        if (axisDistance < distanceXY) view.Position = (PointF)project;
                         else view.Position = (PointF)project2;
                     }
                     else view.Position = (PointF)project;
@@ -508,23 +508,23 @@ namespace ValleLia
                 Line line2 = new Line(view.Position, vector2);
                 Point point3 = line.ProjectXY(point2, activeShadingPositionViewport.ToPaperMatrix);
                 Point point4 = line2.ProjectXY(point2, activeShadingPositionViewport.ToPaperMatrix);
-                double num = point3.DistanceXY(point2, activeShadingPositionViewport.ToPaperMatrix);
-                double num2 = point4.DistanceXY(point2, activeShadingPositionViewport.ToPaperMatrix);
+                double xAxisDistance = point3.DistanceXY(point2, activeShadingPositionViewport.ToPaperMatrix);
+                double yAxisDistance = point4.DistanceXY(point2, activeShadingPositionViewport.ToPaperMatrix);
                 // Same snap rule as the move handler, but the axes pass through the current view
                 // position, so the turn locks to the drawing plane's X or Y direction while Ctrl
                 // is up.
-                if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * num) < 16.0)
+                if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * xAxisDistance) < 16.0)
                 {
-                    if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * num2) < 16.0)
+                    if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * yAxisDistance) < 16.0)
                     {
-                        if (num < num2) point2 = point3;
+                        if (xAxisDistance < yAxisDistance) point2 = point3;
                         else point2 = point4;
                     }
                     else point2 = point3;
                 }
                 else
                 {
-                    if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * num2) < 16.0)
+                    if (drawingPanel.Scale * (activeShadingPositionViewport.Scale * yAxisDistance) < 16.0)
                         point2 = point4;
                 }
             }
@@ -534,12 +534,12 @@ namespace ValleLia
             Point point5 = view.Position;
             point2 -= point5;
             point2 *= matrix;
-            double num3 = point2.AngleXY();
+            double turnAngle = point2.AngleXY();
             Point point6 = view.ViewVector * matrix;
-            num3 -= point6.AngleXY();
+            turnAngle -= point6.AngleXY();
             PointF viewVector = view.ViewVector;
             Point point7 = viewVector;
-            point7.RotateV(drawingPlaneNormal, num3);
+            point7.RotateV(drawingPlaneNormal, turnAngle);
             viewVector = (PointF)point7;
             view.ViewVector = viewVector;
             database.ShadingDocument.ShadingPanel.SetView(view, false);
