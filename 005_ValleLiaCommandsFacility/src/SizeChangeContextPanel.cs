@@ -67,7 +67,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="panel"></param>
         public SizeChangeContextPanel(SizeChangePanel panel,SelectFacilityModePanel panel1,[MarshalAs(UnmanagedType.U1)] bool isUsedRefrigerantSize,Tools.RefrigerantSizeSetting setting)
         {
-            bool flag = false;
+            bool constructed = false;
             checked
             {
                 try
@@ -120,11 +120,11 @@ namespace ValleLia.Commands.Facility
                     this.baseComboBox.SelectedIndex = panel.BaseHeight;
                     // サイズ選択を反映
                     this.InitParam(isUsedRefrigerantSize);
-                    flag = true;
+                    constructed = true;
                 }
                 finally
                 {
-                    if (!flag)
+                    if (!constructed)
                     {
                         base.Dispose(true);
                     }
@@ -384,55 +384,55 @@ namespace ValleLia.Commands.Facility
                             this.ductulatorButton.Visible = false;
                         }
                         // 変更前のサイズを割出
-                        double num = -1.0;
-                        double num2 = -1.0;
-                        double num3 = -1.0;
+                        double inGasSize = -1.0;
+                        double outGasSize = -1.0;
+                        double liquidSize = -1.0;
                         RefrigerantSizeInfo refrigerantSizeInfo = this.sizePanel.GetChangeToRefrigerantSizeInfo();
                         if (refrigerantSizeInfo != null)
                         {
-                            num = refrigerantSizeInfo.InGasSize;
-                            num2 = refrigerantSizeInfo.OutGasSize;
-                            num3 = refrigerantSizeInfo.LiquidSize;
+                            inGasSize = refrigerantSizeInfo.InGasSize;
+                            outGasSize = refrigerantSizeInfo.OutGasSize;
+                            liquidSize = refrigerantSizeInfo.LiquidSize;
                         }
                         // サイズ設定からリストアイテムを作り、現在と一致する物を選択
-                        bool flag = false;
+                        bool found = false;
                         RefrigerantSizeInfo refrigerantSizeInfo2 = default;
                         // The do-while runs at least once, so this Count check keeps it from
                         // reading index 0 of an empty setting.
                         if (0 < this.refrigerantSizeSetting.Count)
                         {
-                            int num8 = 0;
-                            int num10 = default;
+                            int sizeIndex = 0;
+                            int nextIndex = default;
                             do
                             {
                                 RefrigerantSizeSettingItem refrigerantSizeSettingItem = new RefrigerantSizeSettingItem();
-                                refrigerantSizeSettingItem.Name = this.refrigerantSizeSetting.get_NameTextWithParenthesis(num8) + " " + this.refrigerantSizeSetting.get_SizeText(num8);
-                                refrigerantSizeSettingItem.SizeInfo = this.refrigerantSizeSetting.get_Item(num8);
+                                refrigerantSizeSettingItem.Name = this.refrigerantSizeSetting.get_NameTextWithParenthesis(sizeIndex) + " " + this.refrigerantSizeSetting.get_SizeText(sizeIndex);
+                                refrigerantSizeSettingItem.SizeInfo = this.refrigerantSizeSetting.get_Item(sizeIndex);
                                 this.sizeRefrigerantPipeComboBox.Items.Add(refrigerantSizeSettingItem);
-                                RefrigerantSizeInfo refrigerantSizeInfo3 = this.refrigerantSizeSetting.get_Item(num8);
+                                RefrigerantSizeInfo refrigerantSizeInfo3 = this.refrigerantSizeSetting.get_Item(sizeIndex);
                                 // A triple set is matched on in-gas, out-gas and liquid sizes. A
                                 // pair is matched on GasSize against the current in-gas size and
                                 // on the liquid size. If several entries match, the last one ends
                                 // up selected.
                                 if (refrigerantSizeInfo3.IsTriple)
                                 {
-                                    if (Calc.IsNearValue(refrigerantSizeInfo3.InGasSize, num) && Calc.IsNearValue(refrigerantSizeInfo3.OutGasSize, num2) && Calc.IsNearValue(refrigerantSizeInfo3.LiquidSize, num3))
+                                    if (Calc.IsNearValue(refrigerantSizeInfo3.InGasSize, inGasSize) && Calc.IsNearValue(refrigerantSizeInfo3.OutGasSize, outGasSize) && Calc.IsNearValue(refrigerantSizeInfo3.LiquidSize, liquidSize))
                                     {
-                                        this.sizeRefrigerantPipeComboBox.SelectedIndex = num8;
-                                        flag = true;
+                                        this.sizeRefrigerantPipeComboBox.SelectedIndex = sizeIndex;
+                                        found = true;
                                     }
                                 }
                                 else
                                 {
-                                    if (Calc.IsNearValue(refrigerantSizeInfo3.GasSize, num) && Calc.IsNearValue(refrigerantSizeInfo3.LiquidSize, num3))
+                                    if (Calc.IsNearValue(refrigerantSizeInfo3.GasSize, inGasSize) && Calc.IsNearValue(refrigerantSizeInfo3.LiquidSize, liquidSize))
                                     {
-                                        this.sizeRefrigerantPipeComboBox.SelectedIndex = num8;
-                                        flag = true;
+                                        this.sizeRefrigerantPipeComboBox.SelectedIndex = sizeIndex;
+                                        found = true;
                                     }
                                 }
-                                num10 = num8 + 1;
-                                num8 = num10;
-                            } while (num10 < this.refrigerantSizeSetting.Count);
+                                nextIndex = sizeIndex + 1;
+                                sizeIndex = nextIndex;
+                            } while (nextIndex < this.refrigerantSizeSetting.Count);
                         }
                         // In plan mode an undecided entry with a null SizeInfo is appended. It is
                         // selected when there is no current size, and choosing it passes null to
@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Facility
                             {
                                 int selectedIndex = this.sizeRefrigerantPipeComboBox.Items.Count - 1;
                                 this.sizeRefrigerantPipeComboBox.SelectedIndex = selectedIndex;
-                                flag = true;
+                                found = true;
                             }
                         }
                         // When the current size matches no setting and is not near zero, it is
@@ -456,17 +456,17 @@ namespace ValleLia.Commands.Facility
                         // not near zero, so this also runs when there is no current size and no
                         // entry was selected. This insert shifts every index built above by one.
                         // The leading spaces set the entry apart from the named entries.
-                        if (!flag && !Calc.IsNearZero(num))
+                        if (!found && !Calc.IsNearZero(inGasSize))
                         {
                             // A non-zero liquid size builds the three-argument
                             // RefrigerantSizeInfo, otherwise the two-argument one is used.
-                            if (!Calc.IsNearZero(num3))
+                            if (!Calc.IsNearZero(liquidSize))
                             {
-                                refrigerantSizeInfo2 = new RefrigerantSizeInfo(num, num2, num3);
+                                refrigerantSizeInfo2 = new RefrigerantSizeInfo(inGasSize, outGasSize, liquidSize);
                             }
                             else
                             {
-                                refrigerantSizeInfo2 = new RefrigerantSizeInfo(num, num2);
+                                refrigerantSizeInfo2 = new RefrigerantSizeInfo(inGasSize, outGasSize);
                             }
                             RefrigerantSizeSettingItem refrigerantSizeSettingItem3 = new RefrigerantSizeSettingItem();
                             refrigerantSizeSettingItem3.Name = "    " + this.refrigerantSizeSetting.get_SizeText(refrigerantSizeInfo2);
@@ -573,8 +573,8 @@ namespace ValleLia.Commands.Facility
                                 this.comboBoxWithUnitSize1.SelectedIndex = -1;
                                 if (this.sizePanel.Size1 > 0.0)
                                 {
-                                    double num11 = this.sizePanel.Size1;
-                                    this.comboBoxWithUnitSize1.Text = num11.ToString();
+                                    double size1 = this.sizePanel.Size1;
+                                    this.comboBoxWithUnitSize1.Text = size1.ToString();
                                 }
                             }
                             else
@@ -587,8 +587,8 @@ namespace ValleLia.Commands.Facility
                                 this.comboBoxWithUnitSize2.SelectedIndex = -1;
                                 if (this.sizePanel.Size2 > 0.0)
                                 {
-                                    double num12 = this.sizePanel.Size2;
-                                    this.comboBoxWithUnitSize2.Text = num12.ToString();
+                                    double size2 = this.sizePanel.Size2;
+                                    this.comboBoxWithUnitSize2.Text = size2.ToString();
                                 }
                             }
                             else
@@ -602,8 +602,8 @@ namespace ValleLia.Commands.Facility
                                 this.comboBoxWithUnitSize3.SelectedIndex = -1;
                                 if (this.sizePanel.Size3 > 0.0)
                                 {
-                                    double num13 = this.sizePanel.Size3;
-                                    this.comboBoxWithUnitSize3.Text = num13.ToString();
+                                    double size3 = this.sizePanel.Size3;
+                                    this.comboBoxWithUnitSize3.Text = size3.ToString();
                                 }
                             }
                             else
