@@ -507,17 +507,17 @@ public class TreeView : System.Windows.Forms.TreeView
             e.Graphics.DrawLine(pen, x1, y, x2, y);
         }
         Point[] array;
-        Point[] array2;
+        Point[] leftTriangle;
         if (triangleTop)
         {
-            array2 = new Point[3];
+            leftTriangle = new Point[3];
             Point point = new(x1, y - 1);
-            array2[0] = point;
+            leftTriangle[0] = point;
             point = new(x1 + 3, y - 1);
-            array2[1] = point;
+            leftTriangle[1] = point;
             point = new(x1, y - 2);
-            array2[2] = point;
-            e.Graphics.FillPolygon(SystemBrushes.ControlText, array2);
+            leftTriangle[2] = point;
+            e.Graphics.FillPolygon(SystemBrushes.ControlText, leftTriangle);
             array = new Point[3];
             point = new(x2, y - 1);
             array[0] = point;
@@ -529,14 +529,14 @@ public class TreeView : System.Windows.Forms.TreeView
         }
         if (triangleBottom)
         {
-            array2 = new Point[3];
+            leftTriangle = new Point[3];
             Point point = new(x1, y);
-            array2[0] = point;
+            leftTriangle[0] = point;
             point = new(x1 + 3, y);
-            array2[1] = point;
+            leftTriangle[1] = point;
             point = new(x1, y + 1);
-            array2[2] = point;
-            e.Graphics.FillPolygon(SystemBrushes.ControlText, array2);
+            leftTriangle[2] = point;
+            e.Graphics.FillPolygon(SystemBrushes.ControlText, leftTriangle);
             array = new Point[3];
             point = new(x2, y);
             array[0] = point;
@@ -688,9 +688,9 @@ public class TreeView : System.Windows.Forms.TreeView
             else
             {
                 Rectangle rectangle = treeNode.Bounds;
-                double num = point3.Y - rectangle.Top;
-                float num2 = (float)((double)rectangle.Height * 0.5);
-                dropToUpper = num < (double)num2;
+                double offsetInRow = point3.Y - rectangle.Top;
+                float halfHeight = (float)((double)rectangle.Height * 0.5);
+                dropToUpper = offsetInRow < (double)halfHeight;
                 // The lower half of a row counts as the top of the next sibling, so each gap has a
                 // single target, "above X". Only the gap after the last sibling uses the below
                 // position. With a 16-pixel row, a pointer 9 pixels down selects the next sibling.
@@ -714,18 +714,18 @@ public class TreeView : System.Windows.Forms.TreeView
             {
                 // This is the insertion index among siblings before removal: above row 3 gives 3,
                 // below the last of 5 rows gives 5.
-                int num3 = treeNode.Index;
+                int targetIndex = treeNode.Index;
                 if (!dropToUpper)
                 {
-                    num3++;
+                    targetIndex++;
                 }
-                TreeViewRowsMovingEventArgs treeViewRowsMovingEventArgs = new(selectedNode, num3);
+                TreeViewRowsMovingEventArgs treeViewRowsMovingEventArgs = new(selectedNode, targetIndex);
                 RowsMoving?.Invoke(this, treeViewRowsMovingEventArgs);
                 if (treeViewRowsMovingEventArgs.Cancel)
                 {
                     treeNode = null;
                 }
-                else if (treeViewRowsMovingEventArgs.TargetRowIndex != num3)
+                else if (treeViewRowsMovingEventArgs.TargetRowIndex != targetIndex)
                 {
                     if (treeViewRowsMovingEventArgs.TargetRowIndex < 0)
                     {
@@ -734,18 +734,18 @@ public class TreeView : System.Windows.Forms.TreeView
                     }
                     else
                     {
-                        bool flag = false;
+                        bool foundSibling = false;
                         foreach (TreeNode treeNode2 in brotherNodes)
                         {
                             if (treeNode2.Index == treeViewRowsMovingEventArgs.TargetRowIndex)
                             {
                                 treeNode = treeNode2;
                                 dropToUpper = true;
-                                flag = true;
+                                foundSibling = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!foundSibling)
                         {
                             treeNode = brotherNodes[brotherNodes.Count - 1];
                             dropToUpper = false;
@@ -781,7 +781,7 @@ public class TreeView : System.Windows.Forms.TreeView
         SetDropTreeNode(null);
         if (dragDropRowsMoving)
         {
-            bool flag = false;
+            bool handled = false;
             TreeNode? treeNode = dropRowsMoveInsertTargetNode;
             dropRowsMoveInsertTargetNode = null;
             dragDropRowsMoving = false;
@@ -791,26 +791,26 @@ public class TreeView : System.Windows.Forms.TreeView
                 // state.
                 if (drgevent.Data.GetDataPresent(typeof(TreeNode)) && drgevent.Data.GetData(typeof(TreeNode)) is TreeNode treeNode3)
                 {
-                    int num = treeNode.Index;
+                    int insertIndex = treeNode.Index;
                     // One is added to the event index only for a drop below the last sibling.
                     // InsertOrders receives the raw target index and adjusts it itself.
                     if (!dropToUpper && treeNode.NextNode is null)
                     {
-                        num++;
+                        insertIndex++;
                     }
-                    TreeViewRowsMoveInsertEventArgs treeViewRowsMoveInsertEventArgs = new(treeNode3, num);
+                    TreeViewRowsMoveInsertEventArgs treeViewRowsMoveInsertEventArgs = new(treeNode3, insertIndex);
                     RowsMoveInsert?.Invoke(this, treeViewRowsMoveInsertEventArgs);
                     if (!treeViewRowsMoveInsertEventArgs.Manually)
                     {
                         InsertOrders(treeNode3, treeNode.Index);
                     }
                     RowsMoveInserted?.Invoke(this, treeViewRowsMoveInsertEventArgs);
-                    flag = true;
+                    handled = true;
                 }
                 InvalidateDragDropTargetRows(treeNode);
             }
             dragTimer.Stop();
-            if (!flag)
+            if (!handled)
             {
                 base.OnDragDrop(drgevent);
             }
@@ -848,7 +848,7 @@ public class TreeView : System.Windows.Forms.TreeView
                 }
                 return;
             }
-            bool flag = false;
+            bool isHot = false;
             Color foreColor = treeView.ForeColor;
             Color backColor = treeView.BackColor;
             // A disabled control uses grey text. NoSelected suppresses hot and selected colouring.
@@ -861,7 +861,7 @@ public class TreeView : System.Windows.Forms.TreeView
                 if ((e.State & TreeNodeStates.Hot) != 0)
                 {
                     foreColor = SystemColors.HotTrack;
-                    flag = true;
+                    isHot = true;
                 }
                 if ((e.State & TreeNodeStates.Selected) != 0)
                 {
@@ -871,7 +871,7 @@ public class TreeView : System.Windows.Forms.TreeView
             }
             Font? font = Font;
             // Hot rows are underlined, except while a drag hovers over a node.
-            if (flag && dropTreeNode is null)
+            if (isHot && dropTreeNode is null)
             {
                 font = new Font(font, font.Style | FontStyle.Underline);
             }
@@ -880,7 +880,7 @@ public class TreeView : System.Windows.Forms.TreeView
             Rectangle bounds2 = e.Node.Bounds;
             TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds2, foreColor, TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform);
             // Only the underline font created above is disposed; the control's own Font is kept.
-            if (flag && font is not null && font != Font)
+            if (isHot && font is not null && font != Font)
             {
                 font.Dispose();
             }
@@ -1054,9 +1054,9 @@ public class TreeView : System.Windows.Forms.TreeView
         // Releasing the button outside the control cancels the move.
         if ((MouseButtons & MouseButtons.Left) == 0)
         {
-            TreeNode? obj2 = dropRowsMoveInsertTargetNode;
+            TreeNode? oldTargetNode = dropRowsMoveInsertTargetNode;
             dropRowsMoveInsertTargetNode = null;
-            InvalidateDragDropTargetRows(obj2!);
+            InvalidateDragDropTargetRows(oldTargetNode!);
             dragDropRowsMoving = false;
             dragTimer.Stop();
             qcdevent.Action = DragAction.Cancel;
@@ -1101,8 +1101,8 @@ public class TreeView : System.Windows.Forms.TreeView
             // factor too.
             itemHeight *= factor.Height;
             base.ItemHeight = ItemHeight;
-            double num = Indent;
-            Indent = (int)System.Math.Round(factor.Height * num);
+            double oldIndent = Indent;
+            Indent = (int)System.Math.Round(factor.Height * oldIndent);
         }
     }
 
