@@ -101,7 +101,7 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
     /// </summary>
     public SharingSettingsDialog()
     {
-        var flag = false;
+        var constructed = false;
         try
         {
             this.InitializeComponent();
@@ -111,11 +111,11 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             this.MinimumSize = this.Size;
             this.MaximumSize = new Size(DpiHelper.ToDevice(1280), this.Height);
             GC.KeepAlive(this);
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 base.Dispose(true);
             }
@@ -247,24 +247,24 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
         if (!string.IsNullOrEmpty(value) && 
             value.EndsWith(Application.SharingSettings.DirDocument))
         {
-            var num = Application.SharingSettings.DirDocument.Length;
+            var documentDirLength = Application.SharingSettings.DirDocument.Length;
             // The extra -1 also removes the separator before the subfolder name. This assumes the
             // character before the match is a separator, but the match is a plain suffix check.
-            value = value.Substring(0, value.Length - num - 1);
+            value = value.Substring(0, value.Length - documentDirLength - 1);
         }
 
         if (!string.IsNullOrEmpty(value) && 
             value.EndsWith(Application.SharingSettings.DirLibrary))
         {
-            var num2 = Application.SharingSettings.DirLibrary.Length;
-            value = value.Substring(0, value.Length - num2 - 1);
+            var libraryDirLength = Application.SharingSettings.DirLibrary.Length;
+            value = value.Substring(0, value.Length - libraryDirLength - 1);
         }
 
         if (!string.IsNullOrEmpty(value) && 
             value.EndsWith(Application.SharingSettings.DirParts))
         {
-            var num3 = Application.SharingSettings.DirParts.Length;
-            value = value.Substring(0, value.Length - num3 - 1);
+            var partsDirLength = Application.SharingSettings.DirParts.Length;
+            value = value.Substring(0, value.Length - partsDirLength - 1);
         }
 
         GC.KeepAlive(this);
@@ -348,13 +348,13 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
                                 "CustomPatterns.xml",
                                 "DifferentConnections.xml"
                             };
-                        foreach (string text2 in stringCollection)
+                        foreach (string fileName in stringCollection)
                         {
                             // Files are copied with overwrite. The read-only flag is cleared
                             // because the defaults may be read-only, and the shared copies must
                             // stay writable.
-                            File.Copy(defaultLocalDataFiles + text2, text + "\\" + text2, true);
-                            var fileInfo = new FileInfo(text + "\\" + text2);
+                            File.Copy(defaultLocalDataFiles + fileName, text + "\\" + fileName, true);
+                            var fileInfo = new FileInfo(text + "\\" + fileName);
                             if (fileInfo != null)
                             {
                                 fileInfo.IsReadOnly = false;
@@ -389,9 +389,9 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             catch (Exception ex)
             {
                 var caption3 = "共有の設定";
-                var text3 = "共有フォルダの作成に失敗しました。\n" + this.textBoxDocument.Text + "\n\n" +
+                var documentMessage = "共有フォルダの作成に失敗しました。\n" + this.textBoxDocument.Text + "\n\n" +
                             ex.Message;
-                MessageBox.ShowError(text3, caption3);
+                MessageBox.ShowError(documentMessage, caption3);
                 e.Cancel = true;
                 return;
             }
@@ -400,19 +400,19 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             {
                 if (Directory.Exists(this.PathLibrary))
                 {
-                    var text4 = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
-                    if (!Directory.Exists(text4))
+                    var libraryPath = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
+                    if (!Directory.Exists(libraryPath))
                     {
-                        text4 = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
+                        libraryPath = this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary;
                         Directory.CreateDirectory(this.PathLibrary + "\\" + Application.SharingSettings.DirLibrary);
                         var defaultLocalDataFiles2 = Directories.DefaultLocalDataFiles;
                         Directories.DirectoryCopy(defaultLocalDataFiles2 + "LibraryFiles",
-                            text4 + "\\LibraryFiles", true);
+                            libraryPath + "\\LibraryFiles", true);
                         Directories.DirectoryCopy(defaultLocalDataFiles2 + "LibraryImages",
-                            text4 + "\\LibraryImages", true);
+                            libraryPath + "\\LibraryImages", true);
                         File.Copy(defaultLocalDataFiles2 + "LibraryPanel.dat",
-                            text4 + "\\LibraryPanel.dat", true);
-                        var fileInfo2 = new FileInfo(text4 + "\\LibraryPanel.dat");
+                            libraryPath + "\\LibraryPanel.dat", true);
+                        var fileInfo2 = new FileInfo(libraryPath + "\\LibraryPanel.dat");
                         if (fileInfo2 != null)
                         {
                             fileInfo2.IsReadOnly = false;
@@ -420,8 +420,8 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
 
                         // The subfolder must pass the read/write check and hold at least one .dat
                         // file, such as LibraryPanel.dat, before it is accepted.
-                        var files2 = Directory.GetFiles(text4, "*.dat");
-                        if (!Application.SharingSettings.CheckReadWriteDirectory(text4) ||
+                        var files2 = Directory.GetFiles(libraryPath, "*.dat");
+                        if (!Application.SharingSettings.CheckReadWriteDirectory(libraryPath) ||
                             files2 == null ||
                             files2.Length == 0)
                         {
@@ -448,9 +448,9 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             catch (Exception ex2)
             {
                 var caption6 = "共有の設定";
-                var text5 = "共有フォルダの作成に失敗しました。\n" + this.textBoxLibrary.Text +
+                var libraryMessage = "共有フォルダの作成に失敗しました。\n" + this.textBoxLibrary.Text +
                             "\n\n" + ex2.Message;
-                MessageBox.ShowError(text5, caption6);
+                MessageBox.ShowError(libraryMessage, caption6);
                 e.Cancel = true;
                 GC.KeepAlive(this);
                 return;
@@ -460,16 +460,16 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             {
                 if (Directory.Exists(this.PathParts))
                 {
-                    var text6 = this.PathParts + "\\" + Application.SharingSettings.DirParts;
-                    if (!Directory.Exists(text6))
+                    var partsPath = this.PathParts + "\\" + Application.SharingSettings.DirParts;
+                    if (!Directory.Exists(partsPath))
                     {
-                        text6 = this.PathParts + "\\" + Application.SharingSettings.DirParts;
+                        partsPath = this.PathParts + "\\" + Application.SharingSettings.DirParts;
                         Directory.CreateDirectory(this.PathParts + "\\" + Application.SharingSettings.DirParts);
                         // The parts folder is seeded from the whole program-default parts
                         // directory and is later validated by its .xml files, not by .dat files.
-                        Directories.DirectoryCopy(Directories.Parts.ProgramDefault, text6, true);
-                        var files3 = Directory.GetFiles(text6, "*.xml");
-                        if (!Application.SharingSettings.CheckReadWriteDirectory(text6) ||
+                        Directories.DirectoryCopy(Directories.Parts.ProgramDefault, partsPath, true);
+                        var files3 = Directory.GetFiles(partsPath, "*.xml");
+                        if (!Application.SharingSettings.CheckReadWriteDirectory(partsPath) ||
                             files3 == null ||
                             files3.Length == 0)
                         {
@@ -494,9 +494,9 @@ public class SharingSettingsDialog : Form, IMoveFocusByEnterKey, IHelpTopic
             catch (Exception ex3)
             {
                 var caption9 = "共有の設定";
-                var text7 = "共有フォルダの作成に失敗しました。\n" + this.textBoxParts.Text + "\n\n" +
+                var partsMessage = "共有フォルダの作成に失敗しました。\n" + this.textBoxParts.Text + "\n\n" +
                             ex3.Message;
-                MessageBox.ShowError(text7, caption9);
+                MessageBox.ShowError(partsMessage, caption9);
                 e.Cancel = true;
                 return;
             }
