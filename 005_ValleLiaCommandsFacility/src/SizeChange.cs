@@ -1650,10 +1650,10 @@ namespace ValleLia.Commands.Facility
 
             // 材料パスを設定したかどうか
             bool set = false;
-            List<string> list1 = null;
+            List<string> sizeList = null;
             List<string> widthList = null;
-            List<string> list2 = null;
-            List<string> list3 = null;
+            List<string> heightList = null;
+            List<string> subsetSizes = null;
 
             if (this.subsetList != null && this.subsetList.Count > 0)
             {
@@ -1685,7 +1685,7 @@ namespace ValleLia.Commands.Facility
                             }
                         }
 
-                        // Duct and refrigerant subsets add nothing to list1; their sizes come from
+                        // Duct and refrigerant subsets add nothing to sizeList; their sizes come from
                         // the category size list.
                         if (subset.Pipes[0].IsRectDuct() || subset.Pipes[0].IsCircleDuct() || subset.Pipes[0].IsRefrigerantPipe())
                         {
@@ -1723,12 +1723,12 @@ namespace ValleLia.Commands.Facility
                                         widthList.Add(item.Name);
                                     }
                                 }
-                                list2 = new List<string>();
+                                heightList = new List<string>();
                                 if (height.Count > 0)
                                 {
                                     foreach (var item in height)
                                     {
-                                        list2.Add(item.Name);
+                                        heightList.Add(item.Name);
                                     }
                                 }
                             }
@@ -1738,26 +1738,26 @@ namespace ValleLia.Commands.Facility
                                 continue;
                             }
 
-                            list3 = subset.Pipes[0].GetElPipeSizeList();
+                            subsetSizes = subset.Pipes[0].GetElPipeSizeList();
 
                         }
                         else
                         {
-                            list3 = subset.GetSizeAll();
+                            subsetSizes = subset.GetSizeAll();
                         }
 
-                        if (list1 == null)
+                        if (sizeList == null)
                         {
-                            list1 = list3;
+                            sizeList = subsetSizes;
                         }
-                        else if (list3 != null && list3.Count > 0)
+                        else if (subsetSizes != null && subsetSizes.Count > 0)
                         {
                             // 含まれていないサイズを追加する
-                            foreach (String size in list3)
+                            foreach (String size in subsetSizes)
                             {
-                                if (!list1.Contains(size))
+                                if (!sizeList.Contains(size))
                                 {
-                                    list1.Add(size);
+                                    sizeList.Add(size);
                                     needSort = true;
                                 }
                             }
@@ -1772,25 +1772,25 @@ namespace ValleLia.Commands.Facility
                 {
                     // サイズリストにある配管サイズをソートして昇順にしておく
                     List<double> dbllist = new List<double>();
-                    foreach (String size in list1)
+                    foreach (String size in sizeList)
                     {
                         double d = StringConvert.ToDouble(size);
                         if (d != 0 && !dbllist.Contains(d)) dbllist.Add(d);
                     }
                     dbllist.Sort();
-                    list1.Clear();
+                    sizeList.Clear();
                     foreach (double d in dbllist)
                     {
-                        list1.Add(d.ToString());
+                        sizeList.Add(d.ToString());
                     }
                 }
             }
 
             // 材料に紐づくサイズが取得できない場合に利用する。
-            if (list1 == null)
+            if (sizeList == null)
             {
                 // コンボボックスのサイズ
-                list1 = list.GetSizeList();
+                sizeList = list.GetSizeList();
             }
 
             PartsSubSet partsSubSet1 = null;
@@ -1804,52 +1804,52 @@ namespace ValleLia.Commands.Facility
             if (partsSubSet1 != null && partsSubSet1.IsElFixSizeBusduct())
             {
                 string label = "";
-                panel.SetBusductSizeList(list1, list1, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label, partsSubSet1);
+                panel.SetBusductSizeList(sizeList, sizeList, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label, partsSubSet1);
             }
             else if (string.IsNullOrEmpty(list.Label2))
             {
                 string label = "";
-                panel.SetSizeList(list1, null, null, this.baseSize.Category, this.baseSize.Value1, tag, this.baseSize.Value2, list.PropertyName2, 0, label);
+                panel.SetSizeList(sizeList, null, null, this.baseSize.Category, this.baseSize.Value1, tag, this.baseSize.Value2, list.PropertyName2, 0, label);
             }
             else if (string.IsNullOrEmpty(list.Label3))
             {
-                if (widthList != null && list2 != null)
+                if (widthList != null && heightList != null)
                 {
                     string label = "";
-                    panel.SetSizeList(widthList, list2, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label);
+                    panel.SetSizeList(widthList, heightList, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label);
                 }
                 else
                 {
                     string label = "";
-                    panel.SetSizeList(list1, list1, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label);
+                    panel.SetSizeList(sizeList, sizeList, null, this.baseSize.Category, this.baseSize.W, tag, this.baseSize.H, list.PropertyName2, 0, label);
                 }
             }
             else if (string.IsNullOrEmpty(list.Label5))
             {
                 // 寸法１／２
                 string label = "";
-                panel.SetSizeList(list1, list1, null, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.LiquidInside, list.PropertyName2, 0, label);
+                panel.SetSizeList(sizeList, sizeList, null, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.LiquidInside, list.PropertyName2, 0, label);
                 // 冷媒寸法のサイズのセット
                 {
                     // Size lists get a different mode when the command was started with tracker
-                    // info; the flag is 1 only in that case.
-                    byte flag = (byte)(trackerInfo == null ? 0 : 1);
+                    // info; hasTrackerInfo is 1 only in that case.
+                    byte hasTrackerInfo = (byte)(trackerInfo == null ? 0 : 1);
                     bool sizeFlag = isUnfixedSize;
 
                     label = "";
-                    panel.SetRefrigerantSizeList(Database.RefrigerantSizeSetting, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.LiquidInside, list.PropertyName2, 0, label, sizeFlag, flag == 1);
+                    panel.SetRefrigerantSizeList(Database.RefrigerantSizeSetting, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.LiquidInside, list.PropertyName2, 0, label, sizeFlag, hasTrackerInfo == 1);
                 }
 
             }
             else
             {
                 // 寸法１／２／３
-                panel.SetSizeList(list1, list1, list1, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.Gas2Inside, list.PropertyName2, this.baseSize.LiquidInside, list.PropertyName3);
+                panel.SetSizeList(sizeList, sizeList, sizeList, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.Gas2Inside, list.PropertyName2, this.baseSize.LiquidInside, list.PropertyName3);
 
-                byte flag = (byte)(trackerInfo == null ? 0 : 1);
+                byte hasTrackerInfo = (byte)(trackerInfo == null ? 0 : 1);
                 bool sizeFlag = isUnfixedSize;
 
-                panel.SetRefrigerantSizeList(Database.RefrigerantSizeSetting, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.Gas2Inside, list.PropertyName2, this.baseSize.LiquidInside, list.PropertyName3, sizeFlag, flag == 1);
+                panel.SetRefrigerantSizeList(Database.RefrigerantSizeSetting, this.baseSize.Category, this.baseSize.GasInside, tag, this.baseSize.Gas2Inside, list.PropertyName2, this.baseSize.LiquidInside, list.PropertyName3, sizeFlag, hasTrackerInfo == 1);
             }
 
             this.facilityModePanel.VisibleKeepSize = this.baseSize.IsRectDuctCategory();
