@@ -1464,22 +1464,22 @@ namespace ValleLia.Commands.Facility
                     do
                     {
                         index = 0;
-                        for (int num = 0; num < containerEntCounts.Count; num++)
+                        for (int containerIndex = 0; containerIndex < containerEntCounts.Count; containerIndex++)
                         {
                             if (hPoints.Count > yCount)
                             {
-                                int removeIndex = containerEntCounts[num];
+                                int removeIndex = containerEntCounts[containerIndex];
                                 if (removeIndex >= index)
                                 {
                                     hLineEnts.RemoveAt(removeIndex);
                                     hPoints.RemoveAt(removeIndex);
                                     hIDs.RemoveAt(removeIndex);
-                                    for (int k = num; k < containerEntCounts.Count; k++)
+                                    for (int k = containerIndex; k < containerEntCounts.Count; k++)
                                     {
                                         containerEntCounts[k]--;
                                     }
                                 }
-                                index = containerEntCounts[num] + 1;
+                                index = containerEntCounts[containerIndex] + 1;
                             }
                         }
                         for (int j = 0; j < containerEntCounts.Count; j++)
@@ -1500,22 +1500,22 @@ namespace ValleLia.Commands.Facility
                     do
                     {
                         index = 0;
-                        for (int num = 0; num < containerEntCounts.Count; num++)
+                        for (int containerIndex = 0; containerIndex < containerEntCounts.Count; containerIndex++)
                         {
                             if (hPoints.Count < yCount)
                             {
-                                int num2 = containerEntCounts[num];
-                                if (hIDs[num2] != 0u)
+                                int lineIndex = containerEntCounts[containerIndex];
+                                if (hIDs[lineIndex] != 0u)
                                 {
-                                    hLineEnts.Insert(num2, new DbEntities());
-                                    Point yobj = hPoints[num2];
-                                    hPoints.Insert(num2, yobj);
-                                    hIDs.Insert(num2, hIDs[num2]);
-                                    for (int m = num; m < containerEntCounts.Count; m++)
+                                    hLineEnts.Insert(lineIndex, new DbEntities());
+                                    Point yobj = hPoints[lineIndex];
+                                    hPoints.Insert(lineIndex, yobj);
+                                    hIDs.Insert(lineIndex, hIDs[lineIndex]);
+                                    for (int m = containerIndex; m < containerEntCounts.Count; m++)
                                     {
                                         containerEntCounts[m]++;
                                     }
-                                    index = containerEntCounts[num] + 1;
+                                    index = containerEntCounts[containerIndex] + 1;
                                 }
                             }
                         }
@@ -1765,22 +1765,22 @@ namespace ValleLia.Commands.Facility
                     do
                     {
                         index = 0;
-                        for (int num = 0; num < containerEntCounts.Count; num++)
+                        for (int containerIndex = 0; containerIndex < containerEntCounts.Count; containerIndex++)
                         {
                             if (wPoints.Count > xCount)
                             {
-                                int num2 = containerEntCounts[num];
-                                if (num2 >= index)
+                                int lineIndex = containerEntCounts[containerIndex];
+                                if (lineIndex >= index)
                                 {
-                                    wLineEnts.RemoveAt(num2);
-                                    wPoints.RemoveAt(num2);
-                                    wIDs.RemoveAt(num2);
-                                    for (int k = num; k < containerEntCounts.Count; k++)
+                                    wLineEnts.RemoveAt(lineIndex);
+                                    wPoints.RemoveAt(lineIndex);
+                                    wIDs.RemoveAt(lineIndex);
+                                    for (int k = containerIndex; k < containerEntCounts.Count; k++)
                                     {
                                         containerEntCounts[k]--;
                                     }
                                 }
-                                index = containerEntCounts[num] + 1;
+                                index = containerEntCounts[containerIndex] + 1;
                             }
                         }
                         for (int j = 0; j < containerEntCounts.Count; j++)
@@ -1798,22 +1798,22 @@ namespace ValleLia.Commands.Facility
                     do
                     {
                         index = 0;
-                        for (int num = 0; num < containerEntCounts.Count; num++)
+                        for (int containerIndex = 0; containerIndex < containerEntCounts.Count; containerIndex++)
                         {
                             if (wPoints.Count < xCount)
                             {
-                                int num2 = containerEntCounts[num];
-                                if (wIDs[num2] != 0)
+                                int lineIndex = containerEntCounts[containerIndex];
+                                if (wIDs[lineIndex] != 0)
                                 {
-                                    wLineEnts.Insert(num2, new DbEntities());
-                                    Point yobj2 = wPoints[num2];
-                                    wPoints.Insert(num2, yobj2);
-                                    wIDs.Insert(num2, wIDs[num2]);
-                                    for (int m = num; m < containerEntCounts.Count; m++)
+                                    wLineEnts.Insert(lineIndex, new DbEntities());
+                                    Point yobj2 = wPoints[lineIndex];
+                                    wPoints.Insert(lineIndex, yobj2);
+                                    wIDs.Insert(lineIndex, wIDs[lineIndex]);
+                                    for (int m = containerIndex; m < containerEntCounts.Count; m++)
                                     {
                                         containerEntCounts[m]++;
                                     }
-                                    index = containerEntCounts[num] + 1;
+                                    index = containerEntCounts[containerIndex] + 1;
                                 }
                             }
                         }
