@@ -458,18 +458,18 @@ namespace ValleLia.Commands.Facility
                 SetListView();
                 string name1 = parts.Name1;
                 string name2 = parts.Name2;
-                int num = 0;
+                int itemIndex = 0;
                 // The part is found again by its two names, because list positions change when the
                 // list is rebuilt.
-                while (num < partsListView.Items.Count && (partsListView.Items[num].SubItems[0].Text != name1 || partsListView.Items[num].SubItems[1].Text != name2))
+                while (itemIndex < partsListView.Items.Count && (partsListView.Items[itemIndex].SubItems[0].Text != name1 || partsListView.Items[itemIndex].SubItems[1].Text != name2))
                 {
-                    num++;
+                    itemIndex++;
                 }
-                if (num < partsListView.Items.Count)
+                if (itemIndex < partsListView.Items.Count)
                 {
                     partsListView.SelectedIndices.Clear();
-                    partsListView.EnsureVisible(num);
-                    partsListView.Items[num].Selected = true;
+                    partsListView.EnsureVisible(itemIndex);
+                    partsListView.Items[itemIndex].Selected = true;
                 }
                 UpdateOkEnable();
             }
@@ -608,7 +608,7 @@ namespace ValleLia.Commands.Facility
 
         protected void SetListView()
         {
-            bool flag = false;
+            bool indexLoaded = false;
             string nodePath = GetNodePath(treeView.SelectedNode);
             if (indexFile != null)
             {
@@ -618,14 +618,14 @@ namespace ValleLia.Commands.Facility
                 // the category is also unchanged keeps the current list and its selection.
                 if (Path.GetDirectoryName(indexFile.Path) + "\\" == nodePath)
                 {
-                    flag = true;
+                    indexLoaded = true;
                     if (currentCgry == treeView.SelectedNode.Name)
                     {
                         return;
                     }
                 }
             }
-            if (!flag)
+            if (!indexLoaded)
             {
                 // Any other folder gets a fresh index; if it cannot be loaded, indexFile stays
                 // null and the parts list is left empty.
@@ -636,12 +636,12 @@ namespace ValleLia.Commands.Facility
                 }
                 else
                 {
-                    flag = true;
+                    indexLoaded = true;
                 }
             }
             this.infoTitles = null;
             this.partsListView.Items.Clear();
-            if (flag)
+            if (indexLoaded)
             {
                 List<string> strs = null;
                 List<string> strs1 = null;
@@ -651,19 +651,19 @@ namespace ValleLia.Commands.Facility
                     this.currentCgry = treeView.SelectedNode.Name;
                     for (int i = 0; i < strs.Count; i++)
                     {
-                        bool flag1 = false;
+                        bool drawable = false;
                         StemParts stemPart = this.indexFile.GetStemParts(nums[i]);
                         string[] dxfFiles = stemPart.GetDxfFiles();
                         if (dxfFiles != null)
                         {
-                            for (int num = 0; num < dxfFiles.Length; num++)
+                            for (int dxfIndex = 0; dxfIndex < dxfFiles.Length; dxfIndex++)
                             {
-                                string str = dxfFiles[num];
+                                string str = dxfFiles[dxfIndex];
                                 // A part counts as drawable when at least one non-empty DXF name
                                 // exists under its BasePath; the first hit ends the search.
                                 if (!string.IsNullOrEmpty(str) && File.Exists(string.Concat(stemPart.BasePath, str)))
                                 {
-                                    flag1 = true;
+                                    drawable = true;
                                     break;
                                 }
                             }
@@ -673,7 +673,7 @@ namespace ValleLia.Commands.Facility
                         // Parts with no DXF file still appear, but in GrayText; UpdateOkEnable
                         // reads that colour to disable OK and show the warning, so the colour acts
                         // as the drawable flag.
-                        if (!flag1)
+                        if (!drawable)
                         {
                             Color grayText = SystemColors.GrayText;
                             listViewItem.ForeColor = grayText;
@@ -693,16 +693,16 @@ namespace ValleLia.Commands.Facility
                 // "50ヘルツ電源" sets the third argument, "60ヘルツ電源" sets the second, and any other
                 // value, such as the default "条件なし", leaves both false.
                 string str1 = this.StemElec;
-                bool flag2 = false;
-                bool flag3 = false;
+                bool hide50hz = false;
+                bool hide60hz = false;
                 if (str1 == "50ヘルツ電源")
                 {
-                    flag3 = true;
+                    hide60hz = true;
                 }
                 else
                 {
-                    bool flag4 = (str1 != "60ヘルツ電源" ? flag2 : true);
-                    flag2 = flag4;
+                    bool is60Hz = (str1 != "60ヘルツ電源" ? hide50hz : true);
+                    hide50hz = is60Hz;
                 }
                 // infoTitles is rebuilt in the same order as indexFile.Titles, so entry i names
                 // column i of a part's data row in partsListView_SelectedIndexChanged.
@@ -712,7 +712,7 @@ namespace ValleLia.Commands.Facility
                 {
                     for (int j = 0; j < this.indexFile.Titles.Count; j++)
                     {
-                        string infoName = this.table.GetInfoName(this.indexFile.Titles[j], flag2, flag3, false);
+                        string infoName = this.table.GetInfoName(this.indexFile.Titles[j], hide50hz, hide60hz, false);
                         this.infoTitles.Add(infoName);
                     }
                 }
@@ -782,10 +782,10 @@ namespace ValleLia.Commands.Facility
                             {
                                 node.Nodes.Add(str2, item, "StemCgrySmall").SelectedImageKey = "StemCgrySmall";
                             }
-                            int num = node.Nodes.IndexOfKey(str2);
-                            if (num >= 0)
+                            int childIndex = node.Nodes.IndexOfKey(str2);
+                            if (childIndex >= 0)
                             {
-                                TreeNode treeNode = node.Nodes[num];
+                                TreeNode treeNode = node.Nodes[childIndex];
                                 if (treeNode != null)
                                 {
                                     treeNode.Nodes.Add(str1, str, "StemCgryDetail").SelectedImageKey = "StemCgryDetail";
@@ -984,21 +984,21 @@ namespace ValleLia.Commands.Facility
                         this.listViewData.Items.Clear();
 
                         string str = this.StemElec;
-                        bool flag4 = false;
-                        bool flag5 = false;
+                        bool hide50hz = false;
+                        bool hide60hz = false;
                         if (str == "50ヘルツ電源")
                         {
-                            flag5 = true;
+                            hide60hz = true;
                         }
                         else
                         {
-                            bool flag6 = (str != "60ヘルツ電源" ? flag4 : true);
-                            flag4 = flag6;
+                            bool is60Hz = (str != "60ヘルツ電源" ? hide50hz : true);
+                            hide50hz = is60Hz;
                         }
 
                         for (int i = 0; i < this.indexFile.Titles.Count; i++)
                         {
-                            string infoName = this.table.GetInfoName(this.indexFile.Titles[i], flag4, flag5, false);
+                            string infoName = this.table.GetInfoName(this.indexFile.Titles[i], hide50hz, hide60hz, false);
                             this.infoTitles.Add(infoName);
                         }
 
