@@ -162,12 +162,12 @@ namespace ValleLia.Commands {
             // why every value and button rectangle is shrunk by one.
             int y = cellBounds.Bottom - 1;
             int right = cellBounds.Right - 1;
-            int num4 = cellBounds.Bottom - 1;
-            graphics.DrawLine(SystemPens.Control, cellBounds.Left, num4, right, y);
+            int lineY = cellBounds.Bottom - 1;
+            graphics.DrawLine(SystemPens.Control, cellBounds.Left, lineY, right, y);
             int bottom = cellBounds.Bottom - 1;
-            int num6 = cellBounds.Right - 1;
-            int num7 = cellBounds.Right - 1;
-            graphics.DrawLine(SystemPens.Control, num7, cellBounds.Top, num6, bottom);
+            int lineEndX = cellBounds.Right - 1;
+            int lineX = cellBounds.Right - 1;
+            graphics.DrawLine(SystemPens.Control, lineX, cellBounds.Top, lineEndX, bottom);
         }
 
         protected override void OnMouseDown(DataGridViewCellMouseEventArgs e) {
@@ -327,8 +327,8 @@ namespace ValleLia.Commands {
             cellBounds.Width--;
             cellBounds.Height--;
             if (base.Selected && !base.ReadOnly) {
-                int num = this.ButtonCount * cellBounds.Height;
-                cellBounds.Width -= num;
+                int buttonsWidth = this.ButtonCount * cellBounds.Height;
+                cellBounds.Width -= buttonsWidth;
             }
             if (cellBounds.Width < 0) {
                 cellBounds.Width = 0;
@@ -348,8 +348,8 @@ namespace ValleLia.Commands {
             if ((buttonNo >= 0) && (buttonNo < this.ButtonCount)) {
                 Rectangle buttonsBounds = this.GetButtonsBounds();
                 buttonsBounds.Width = buttonsBounds.Height;
-                int num = buttonsBounds.Height * buttonNo;
-                buttonsBounds.X += num;
+                int offsetX = buttonsBounds.Height * buttonNo;
+                buttonsBounds.X += offsetX;
                 return buttonsBounds;
             }
             return new Rectangle(0, 0, 0, 0);
@@ -371,8 +371,8 @@ namespace ValleLia.Commands {
                 rectangle.X = cellBounds.X;
             }
             if (rectangle.Right > cellBounds.Right) {
-                int num = rectangle.Width - rectangle.Right;
-                rectangle.Width = cellBounds.Right + num;
+                int overflow = rectangle.Width - rectangle.Right;
+                rectangle.Width = cellBounds.Right + overflow;
             }
             if (rectangle.Width < 0) {
                 rectangle.Width = 0;
@@ -408,12 +408,12 @@ namespace ValleLia.Commands {
         /// </summary>
         public Rectangle GetTextBoxBounds(int textBoxHeight) {
             Rectangle valueBounds = this.GetValueBounds();
-            int num = (valueBounds.Height - textBoxHeight) / 2;
-            int num2 = ValleLia.Application.DpiHelper.ToDevice(1) + num;
-            int num3 = ValleLia.Application.DpiHelper.ToDevice(3);
-            valueBounds.X += num3;
-            valueBounds.Y += num2;
-            valueBounds.Width -= num3;
+            int centreOffset = (valueBounds.Height - textBoxHeight) / 2;
+            int topOffset = ValleLia.Application.DpiHelper.ToDevice(1) + centreOffset;
+            int leftInset = ValleLia.Application.DpiHelper.ToDevice(3);
+            valueBounds.X += leftInset;
+            valueBounds.Y += topOffset;
+            valueBounds.Width -= leftInset;
             valueBounds.Height = textBoxHeight;
             return valueBounds;
         }
@@ -448,8 +448,8 @@ namespace ValleLia.Commands {
         /// instance.
         /// </summary>
         public override object Clone() {
-            object obj2 = base.Clone();
-            PropertyDataGridViewValueCell cell = obj2 as PropertyDataGridViewValueCell;
+            object clone = base.Clone();
+            PropertyDataGridViewValueCell cell = clone as PropertyDataGridViewValueCell;
             if (cell != null) {
                 cell.ID = this.ID;
                 cell.ParameterName = this.ParameterName;
@@ -458,7 +458,7 @@ namespace ValleLia.Commands {
                 cell.UpdateAutoWiringHiddenLine = this.UpdateAutoWiringHiddenLine;
                 cell.PropertyInfoPerEntityKey = this.PropertyInfoPerEntityKey;
             }
-            return obj2;
+            return clone;
         }
     }
 
@@ -516,14 +516,14 @@ namespace ValleLia.Commands {
 
         public override int ButtonCount {
             get {
-                int num = 0;
+                int count = 0;
                 // One button is shown if any editing or link source is set. DrawButton checks the
                 // same sources in a fixed order: Command first, then ValueEditor, then ValueList,
                 // then hyperlink.
                 if ((((this.Command != null) || (this.ValueEditor != null)) || (this.ValueList != null)) || this.IsHyperLinkDisplay) {
-                    num = 1;
+                    count = 1;
                 }
-                return num;
+                return count;
             }
         }
 
@@ -617,8 +617,8 @@ namespace ValleLia.Commands {
         /// here sets the same field. CategoryID reads the base field.
         /// </summary>
         public override object Clone() {
-            object obj2 = base.Clone();
-            PropertyDataGridViewTextValueCell cell = obj2 as PropertyDataGridViewTextValueCell;
+            object clone = base.Clone();
+            PropertyDataGridViewTextValueCell cell = clone as PropertyDataGridViewTextValueCell;
             if (cell != null) {
                 cell.value = this.value;
                 cell.CellType = this.CellType;
@@ -628,7 +628,7 @@ namespace ValleLia.Commands {
                 cell.Command = this.Command;
                 cell.ID = this.ID;
             }
-            return obj2;
+            return clone;
         }
     }
 
@@ -714,12 +714,12 @@ namespace ValleLia.Commands {
         }
 
         public override object Clone() {
-            object obj2 = base.Clone();
-            PropertyDataGridViewPointValueCell cell = obj2 as PropertyDataGridViewPointValueCell;
+            object clone = base.Clone();
+            PropertyDataGridViewPointValueCell cell = clone as PropertyDataGridViewPointValueCell;
             if (cell != null) {
                 cell.value = this.value;
             }
-            return obj2;
+            return clone;
         }
     }
 
@@ -798,12 +798,12 @@ namespace ValleLia.Commands {
         }
 
         public override object Clone() {
-            object obj2 = base.Clone();
-            PropertyDataGridViewPointNoRoundValueCell cell = obj2 as PropertyDataGridViewPointNoRoundValueCell;
+            object clone = base.Clone();
+            PropertyDataGridViewPointNoRoundValueCell cell = clone as PropertyDataGridViewPointNoRoundValueCell;
             if (cell != null) {
                 cell.value = this.value;
             }
-            return obj2;
+            return clone;
         }
     }
 }
