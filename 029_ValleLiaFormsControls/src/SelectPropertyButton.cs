@@ -401,8 +401,8 @@ namespace ValleLia.Forms.Controls
                     string text = "カスタム[";
                     if (!this.comboBoxCategoryName.Value.StartsWith(text))
                     {
-                        string text2 = this.comboBoxCategoryName.Value;
-                        string value = text + text2 + "]";
+                        string categoryName = this.comboBoxCategoryName.Value;
+                        string value = text + categoryName + "]";
                         GC.KeepAlive(this);
                         return value;
                     }
@@ -514,7 +514,7 @@ namespace ValleLia.Forms.Controls
         /// </summary>
         public SelectPropertyButton()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 SuspendLayout();
@@ -563,11 +563,11 @@ namespace ValleLia.Forms.Controls
                 ResumeLayout(false);
                 helpTopic = "";
                 historyKey = "";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(disposing: true);
                 }
@@ -751,19 +751,19 @@ namespace ValleLia.Forms.Controls
                 LoadedExternalPropertyNames loadedExternalPropertyNames = this.LoadedExternalPropertyNames;
                 CustomPropertySettings customPropertySettings = this.CustomPropertySettings;
                 var categoryList = Application.PropertyInfos.GetCategoryList(loadedExternalPropertyNames, customPropertySettings);
-                int num = categoryList.IndexOf(categoryName);
-                if (num >= 0)
+                int categoryIndex = categoryList.IndexOf(categoryName);
+                if (categoryIndex >= 0)
                 {
                     int count = this.CategoryItems.Count;
                     for (int i = 0; i < count; i++)
                     {
                         string text = this.CategoryItems[i].ToString();
-                        int num2 = categoryList.IndexOf(text);
-                        if (num2 >= 0 && num < num2)
+                        int otherIndex = categoryList.IndexOf(text);
+                        if (otherIndex >= 0 && categoryIndex < otherIndex)
                         {
                             // The insert index comes from categoryList, the master list, not from
                             // the position of the item in CategoryItems.
-                            this.CategoryItems.Insert(num2 - 1, categoryName);
+                            this.CategoryItems.Insert(otherIndex - 1, categoryName);
                             GC.KeepAlive(this);
                             return;
                         }
@@ -799,11 +799,11 @@ namespace ValleLia.Forms.Controls
                 // Assumes the leading '[' and trailing ']' are present, as AddHistory always
                 // writes them. A part of length 1 yields an empty string and the result is false.
                 category = array[0].Substring(1);
-                int num = array[1].Length - 1;
-                name = array[1].Substring(0, num);
-                bool flag = !string.IsNullOrEmpty(category) && !string.IsNullOrEmpty(name);
+                int nameLength = array[1].Length - 1;
+                name = array[1].Substring(0, nameLength);
+                bool valid = !string.IsNullOrEmpty(category) && !string.IsNullOrEmpty(name);
                 GC.KeepAlive(this);
-                result = flag;
+                result = valid;
             }
             else
             {
@@ -859,18 +859,18 @@ namespace ValleLia.Forms.Controls
             SuspendLayout();
             Size size = new Size(22, 44);
             this.dropDownButtonHistory.Size = Application.DpiHelper.ToDevice(size);
-            int num = this.dropDownButtonHistory.Width;
-            int num2 = this.Width - num;
-            Point location = new Point(num2, 0);
+            int historyWidth = this.dropDownButtonHistory.Width;
+            int leftWidth = this.Width - historyWidth;
+            Point location = new Point(leftWidth, 0);
             this.dropDownButtonHistory.Location = location;
             Point point = new Point(0, 0);
             this.comboBoxCategoryName.Location = point;
-            Size size2 = new Size(num2, Application.DpiHelper.ToDevice(22));
+            Size size2 = new Size(leftWidth, Application.DpiHelper.ToDevice(22));
             this.comboBoxCategoryName.Size = size2;
             Size size3 = new Size(22, 22);
             size = Application.DpiHelper.ToDevice(size3);
             this.propertySpuitButton.Size = size;
-            int x = num2 - this.propertySpuitButton.Width;
+            int x = leftWidth - this.propertySpuitButton.Width;
             Point location2 = new Point(x, Application.DpiHelper.ToDevice(22));
             this.propertySpuitButton.Location = location2;
             // Converted as a whole point so that the y offset of the second row follows the DPI
@@ -882,13 +882,13 @@ namespace ValleLia.Forms.Controls
             // stored flag before that.
             if (this.ShowSpuitButton)
             {
-                int width = num2 - this.propertySpuitButton.Width;
+                int width = leftWidth - this.propertySpuitButton.Width;
                 Size size4 = new Size(width, Application.DpiHelper.ToDevice(22));
                 this.comboBoxPropertyName.Size = size4;
             }
             else
             {
-                Size size5 = new Size(num2, Application.DpiHelper.ToDevice(22));
+                Size size5 = new Size(leftWidth, Application.DpiHelper.ToDevice(22));
                 this.comboBoxPropertyName.Size = size5;
             }
             ResumeLayout(false);
@@ -955,10 +955,10 @@ namespace ValleLia.Forms.Controls
                 }
                 else if (categoryName == "盤情報 (1次側)")
                 {
-                    string[] array2 = this.elBoardManagementPrimaryTableItemTitles;
-                    if (array2 != null)
+                    string[] primaryTitles = this.elBoardManagementPrimaryTableItemTitles;
+                    if (primaryTitles != null)
                     {
-                        list = new List<string>(array2);
+                        list = new List<string>(primaryTitles);
                     }
                 }
                 else
@@ -1031,12 +1031,12 @@ namespace ValleLia.Forms.Controls
                 if (!this.comboBoxCategoryName.Focused && !string.IsNullOrEmpty(this.comboBoxCategoryName.Text) && !this.IsExistCategoryInDropDown(this.comboBoxCategoryName.Value))
                 {
                     string text = this.comboBoxCategoryName.Value;
-                    string text2 = "カスタム[";
-                    if (!text.StartsWith(text2))
+                    string customPrefix = "カスタム[";
+                    if (!text.StartsWith(customPrefix))
                     {
-                        string text3 = this.comboBoxCategoryName.Text;
+                        string categoryName = this.comboBoxCategoryName.Text;
                         string value = "]";
-                        text = text2 + text3 + value;
+                        text = customPrefix + categoryName + value;
                     }
                     Color backColor = e.BackColor;
                     Color foreColor = e.ForeColor;
