@@ -888,7 +888,7 @@ namespace ValleLia.Databases
                                 }
                                 // システムパーツは順番を決めて追加
                                 int order = propertyPartsOrder[key3];
-                                int num = order;
+                                int keyOrder = order;
                                 // A negative order appends the key at the end without adding an
                                 // entry to propertyOrders.
                                 if (order < 0)
@@ -899,14 +899,14 @@ namespace ValleLia.Databases
                                 int index = propertyOrders.Count;
                                 for (int propertyIndex = 0; propertyIndex < propertyOrders.Count; propertyIndex++)
                                 {
-                                    if (num < propertyOrders[propertyIndex])
+                                    if (keyOrder < propertyOrders[propertyIndex])
                                     {
                                         index = propertyIndex;
                                         break;
                                     }
                                 }
                                 propertys.Insert(index, key3);
-                                propertyOrders.Insert(index, num);
+                                propertyOrders.Insert(index, keyOrder);
                             }
                             // プロパティーを順番に取得
                             foreach (string key4 in propertys)
@@ -1181,9 +1181,9 @@ namespace ValleLia.Databases
             if (fileStream != null)
             {
                 reader = new PartsSheetReader(fileStream);
-                long num = 0L;
-                reader.ReadSeek(ref num);
-                if (num > 0 && reader.Seek(num))
+                long seekOffset = 0L;
+                reader.ReadSeek(ref seekOffset);
+                if (seekOffset > 0 && reader.Seek(seekOffset))
                 {
                     long seek = 0L;
                     reader.Begin();
@@ -1251,11 +1251,11 @@ namespace ValleLia.Databases
             sheetReader.ReadFlush();
             ReadSheetInfo(sheetReader);
             sheetReader.ReadFlush();
-            int num = 0;
-            sheetReader.ReadInt32("Count", ref num);
+            int folderCount = 0;
+            sheetReader.ReadInt32("Count", ref folderCount);
             // A count of zero or less leaves the folders unchanged. LoadFileSheet does the same,
             // apart from the new empty dictionary it creates first.
-            if (0 < num)
+            if (0 < folderCount)
             {
                 do
                 {
@@ -1272,7 +1272,7 @@ namespace ValleLia.Databases
                     }
                     i++;
                 }
-                while (i < num);
+                while (i < folderCount);
             }
         }
 
@@ -1334,9 +1334,9 @@ namespace ValleLia.Databases
             // "listed but not loaded yet" and loads it on first access. A repeated folder name
             // makes Dictionary.Add throw.
             folders = new Dictionary<string, PartsFolder>();
-            int num = 0;
-            sheetReader.ReadInt32("Count", ref num);
-            if (0 < num)
+            int folderCount = 0;
+            sheetReader.ReadInt32("Count", ref folderCount);
+            if (0 < folderCount)
             {
                 do
                 {
@@ -1345,7 +1345,7 @@ namespace ValleLia.Databases
                     folders.Add(key, null);
                     i++;
                 }
-                while (i < num);
+                while (i < folderCount);
             }
         }
 
@@ -1399,7 +1399,7 @@ namespace ValleLia.Databases
         {
             PartsFolder folder = null;
             PartsSheetWriter sheetWriter;
-            int num;
+            int folderNumber;
             folder = null;
             // The stream position is recorded under SheetID before anything is written, so the
             // index written later can point back at this header block. Each folder then adds its
@@ -1409,7 +1409,7 @@ namespace ValleLia.Databases
             sheetWriter.Begin();
             WriteSheetInfo(sheetWriter);
             sheetWriter.WriteFlush();
-            num = 0;
+            folderNumber = 0;
             sheetWriter.WriteInt32("Count", folders.Values.Count(f => f != null));
             // Folder names are numbered only over non-null entries, so "Folder.N" keys are written
             // as 0, 1, 2 and so on, with no gaps.
@@ -1419,8 +1419,8 @@ namespace ValleLia.Databases
                 folders.TryGetValue(key, out folder);
                 if (folder != null)
                 {
-                    sheetWriter.WriteString("Folder." + num, key);
-                    num++;
+                    sheetWriter.WriteString("Folder." + folderNumber, key);
+                    folderNumber++;
                 }
             }
             sheetWriter.WriteFlush();
@@ -1489,7 +1489,7 @@ namespace ValleLia.Databases
         /// </summary>
         public bool ReadSheetOld(Stream stream)
         {
-            bool flag = false;
+            bool loaded = false;
             PartsSheetReader reader = new PartsSheetReader(stream);
             // The seek index is rebuilt from scratch for each old-format read. The header's
             // key/value pairs fill it in ReadSheetIndexOld.
@@ -1498,10 +1498,10 @@ namespace ValleLia.Databases
             reader.ReadSeek(ref seek);
             if (reader.Seek(seek))
             {
-                flag = reader.ReadOld();
+                loaded = reader.ReadOld();
                 ReadSheetIndexOld(reader);
             }
-            return flag;
+            return loaded;
         }
         /// <summary>
         /// シート情報を古い形式で読み込み
@@ -1510,7 +1510,7 @@ namespace ValleLia.Databases
         {
             int count = 0;
             string key = null;
-            int num = 0;
+            int entryCount = 0;
             string folderID = null;
             reader.ReadString("SheetID", ref SheetID);
             reader.ReadString("FileName", ref FileName);
@@ -1521,9 +1521,9 @@ namespace ValleLia.Databases
             reader.ReadString("RebroVersion", ref RebroVersion);
             reader.ReadString("RebroVersionSP", ref RebroVersionSP);
             reader.ReadString("RebroOption", ref RebroOption);
-            num = 0;
-            reader.ReadInt32("Seek.Count", ref num);
-            if (0 < num)
+            entryCount = 0;
+            reader.ReadInt32("Seek.Count", ref entryCount);
+            if (0 < entryCount)
             {
                 do
                 {
@@ -1539,12 +1539,12 @@ namespace ValleLia.Databases
                     }
                     count++;
                 }
-                while (count < num);
+                while (count < entryCount);
             }
-            num = 0;
-            reader.ReadInt32("Folders.Count", ref num);
+            entryCount = 0;
+            reader.ReadInt32("Folders.Count", ref entryCount);
             count = 0;
-            if (0 < num)
+            if (0 < entryCount)
             {
                 do
                 {
@@ -1555,7 +1555,7 @@ namespace ValleLia.Databases
                     Add(folderID, null);
                     count++;
                 }
-                while (count < num);
+                while (count < entryCount);
             }
             if (!string.IsNullOrEmpty(SheetID) && Application.Debug)
             {
