@@ -596,9 +596,9 @@ namespace ValleLia.Commands.Parts
 			// which falls back to 0 when missing or too large.
 			this.comboBoxPithType.SelectedIndex = Application.Parameters.GetInt32(str4, 0);
 			string str5 = prmKey + "list";
-			int num = Application.Parameters.GetInt32(str5, -1);
-			if ((num != -1) && (num < listBox1.Items.Count)) {
-				this.listBox1.SelectedIndex = num;
+			int savedIndex = Application.Parameters.GetInt32(str5, -1);
+			if ((savedIndex != -1) && (savedIndex < listBox1.Items.Count)) {
+				this.listBox1.SelectedIndex = savedIndex;
 				
 			} else {
 				this.listBox1.SelectedIndex = 0;
@@ -1099,22 +1099,22 @@ namespace ValleLia.Commands.Parts
 		
 		private void ComboBoxFrameWidth_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double frameWidth;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "FrameWidth";
-				num = this.comboBoxFrameWidth.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				frameWidth = this.comboBoxFrameWidth.ValueDouble;
+				Application.Parameters.set_Double(str, frameWidth);
 				this.SetSurfaceArea();
 			}
 		}
 		
 		private void ComboBoxFrameHeight_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double frameHeight;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "FrameHeight";
-				num = this.comboBoxFrameHeight.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				frameHeight = this.comboBoxFrameHeight.ValueDouble;
+				Application.Parameters.set_Double(str, frameHeight);
 				this.SetSurfaceArea();
 			}
 		}
@@ -1122,64 +1122,64 @@ namespace ValleLia.Commands.Parts
 		
 		private void ComboBoxFrameCircleDiameter_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double diameter;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "CircleDiameter";
-				num = this.comboBoxFrameCircleDiameter.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				diameter = this.comboBoxFrameCircleDiameter.ValueDouble;
+				Application.Parameters.set_Double(str, diameter);
 				this.SetSurfaceArea();
 			}
 		}
 		
 		private void ComboBoxWithHeadlineMaterial_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			bool flag = checkBoxBox.Checked && comboBoxWithHeadlineMaterial.SelectedIndex == 0;
-			checkBoxInsulation.Enabled = flag;
-			comboBoxInsulationType.Enabled = flag;
-			comboBoxInsulationThickness.Enabled = flag;
+			bool insulationEnabled = checkBoxBox.Checked && comboBoxWithHeadlineMaterial.SelectedIndex == 0;
+			checkBoxInsulation.Enabled = insulationEnabled;
+			comboBoxInsulationType.Enabled = insulationEnabled;
+			comboBoxInsulationThickness.Enabled = insulationEnabled;
 			GC.KeepAlive(this);
 		}
 		
 		private void ComboBoxWidth_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double boxWidth;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "BoxWidth";
-				num = this.comboBoxWidth.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				boxWidth = this.comboBoxWidth.ValueDouble;
+				Application.Parameters.set_Double(str, boxWidth);
 				GC.KeepAlive(this);
 			}
 		}
 		
 		private void ComboBoxHeight_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double boxHeight;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "BoxHeight";
-				num = this.comboBoxHeight.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				boxHeight = this.comboBoxHeight.ValueDouble;
+				Application.Parameters.set_Double(str, boxHeight);
 				GC.KeepAlive(this);
 			}
 		}
 		
 		private void ComboBoxDepth_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double boxDepth;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "BoxDepth";
-				num = this.comboBoxDepth.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				boxDepth = this.comboBoxDepth.ValueDouble;
+				Application.Parameters.set_Double(str, boxDepth);
 				GC.KeepAlive(this);
 			}
 		}
 		
 		private void ComboBoxWithHeadlineBoxHeight_ValueChanged(object sender, EventArgs e)
 		{
-			double num;
+			double boxElevation;
 			if (!this.skipEvent) {
 				string str = this.PreviousKeyEachItem + "BoxElevation";
-				num = this.comboBoxWithHeadlineBoxHeight.ValueDouble;
-				Application.Parameters.set_Double(str, num);
+				boxElevation = this.comboBoxWithHeadlineBoxHeight.ValueDouble;
+				Application.Parameters.set_Double(str, boxElevation);
 				GC.KeepAlive(this);
 			}
 		}
