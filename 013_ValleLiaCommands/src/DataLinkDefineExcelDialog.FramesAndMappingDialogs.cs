@@ -44,8 +44,8 @@ namespace ValleLia.Commands
           // Integer division drops any remainder, so trailing rows that do not fill a whole part
           // get no sub-range. Example: Height 10 with PartsHeight 3 gives 3 parts at row offsets
           // 0, 3 and 6, and row 9 is left out.
-          int num = frame.Height / partsHeight;
-          if (0 < num)
+          int rowPartCount = frame.Height / partsHeight;
+          if (0 < rowPartCount)
           {
             int index = 0;
             do
@@ -63,7 +63,7 @@ namespace ValleLia.Commands
               local += frame.PartsHeight;
               ++index;
             }
-            while (index < num);
+            while (index < rowPartCount);
           }
         }
       }
@@ -78,8 +78,8 @@ namespace ValleLia.Commands
         {
           // Same split across columns. Example: Width 7 with PartsWidth 2 gives 3 parts at column
           // offsets 0, 2 and 4, and the last column is dropped.
-          int num = frame.Width / partsWidth;
-          if (0 < num)
+          int columnPartCount = frame.Width / partsWidth;
+          if (0 < columnPartCount)
           {
             int index = 0;
             do
@@ -93,7 +93,7 @@ namespace ValleLia.Commands
               local += frame.PartsWidth;
               ++index;
             }
-            while (index < num);
+            while (index < columnPartCount);
           }
         }
       }
@@ -166,27 +166,27 @@ namespace ValleLia.Commands
         this.EnableSearchParts(mode != DataLinkDefineExcelDialog.DialogMode.ElBoardToCell && this.elBoardLink == null);
       else
         this.EnableSearchParts(false);
-      bool flag = false;
+      bool canFlush = false;
       if (!isSelectedBlank && !isSelectedAll)
       {
         if (mode == DataLinkDefineExcelDialog.DialogMode.StaticTextToCell)
-          flag = this.spreadsheetGearView.ContainsMainRangeMulti(range) && !this.spreadsheetGearView.IsExistSelectCellAttrItemInMainRangeFrame();
+          canFlush = this.spreadsheetGearView.ContainsMainRangeMulti(range) && !this.spreadsheetGearView.IsExistSelectCellAttrItemInMainRangeFrame();
         else if (mode == DataLinkDefineExcelDialog.DialogMode.PartsCountToCell)
         {
           // Count mode always maps the count property, so the grid selection is moved to it unless
           // the caller asked not to.
           if (isChangeAlsoPropertySel)
             this.dgvResultManager?.SelectPropertyInfo("DataLink.Count");
-          flag = this.CheckCreatableMultiCountRangeFrames(range);
+          canFlush = this.CheckCreatableMultiCountRangeFrames(range);
         }
         else if (mode == DataLinkDefineExcelDialog.DialogMode.PropertyIDToCellWithMapping)
         {
           // Mapping mode allows only one selected property and no image-type properties.
           if (this.dgvResultManager != null && this.dgvResultManager.SelectedCount == 1)
-            flag = this.CheckCreatableMultiCountRangeFrames(range) && !this.dgvResultManager.ContainsSelectedPropertyIDsStartsWith(this.GetImageTypePropertyPrefix());
+            canFlush = this.CheckCreatableMultiCountRangeFrames(range) && !this.dgvResultManager.ContainsSelectedPropertyIDsStartsWith(this.GetImageTypePropertyPrefix());
         }
         else if (mode == DataLinkDefineExcelDialog.DialogMode.ElBoardToCell)
-          flag = this.spreadsheetGearView.ContainsMainRangeMulti(range);
+          canFlush = this.spreadsheetGearView.ContainsMainRangeMulti(range);
         else if (this.dgvResultManager != null)
         {
           // For plain property mode the flush button needs one or two selected properties, a
@@ -204,7 +204,7 @@ namespace ValleLia.Commands
               string str2 = str1;
               if (!string.IsNullOrEmpty(str2) && this.spreadsheetGearView.ContainsMainRangeSingle(range))
               {
-                flag = this.spreadsheetGearView.IsSingleCell(range);
+                canFlush = this.spreadsheetGearView.IsSingleCell(range);
                 break;
               }
               break;
@@ -216,14 +216,14 @@ namespace ValleLia.Commands
               string mainRangeAttrItemName = selectedPropertyInfoList[0].ID;
               if (this.spreadsheetGearView.CanCoexistPropertyIDs(mainRangeAttrItemName, id) && this.spreadsheetGearView.ContainsMainRangeSingle(range))
               {
-                flag = this.spreadsheetGearView.IsSingleCell(range);
+                canFlush = this.spreadsheetGearView.IsSingleCell(range);
                 break;
               }
               break;
           }
         }
       }
-      this.buttonFlushCellRange.Enabled = flag;
+      this.buttonFlushCellRange.Enabled = canFlush;
       bool isSelectedOutOfCell = false;
       // With null lists the lookup stops at the first hit, so this only tests whether any frame
       // touches the selection.
@@ -364,8 +364,8 @@ namespace ValleLia.Commands
       IList<int> rowIndexList = this.dgvResultManager.GetSelectedRowIndexList();
       if (rowIndexList.Count != 0)
       {
-        int num = rowIndexList[rowIndexList.Count - 1];
-        this.dgvResultManager.SelectPropertyInfo(num + 1);
+        int lastRowIndex = rowIndexList[rowIndexList.Count - 1];
+        this.dgvResultManager.SelectPropertyInfo(lastRowIndex + 1);
       }
     }
 
@@ -382,32 +382,32 @@ namespace ValleLia.Commands
       if (attrItemFrame == null)
         return;
       List<string> stringList = new List<string>();
-      int num1 = 0;
+      int offset = 0;
       if (!this.IsDirLeftRight)
       {
         if (0 < attrItemFrame.Width)
         {
           do
           {
-            SortedList<int, string> columnNamesA1 = this.spreadsheetGearView.GetColumnNameByReferenceStyleA1(attrItemFrame.SheetIndex, attrItemFrame.Row, attrItemFrame.Column + num1);
-            string str = columnNamesA1[attrItemFrame.Column + num1];
+            SortedList<int, string> columnNamesA1 = this.spreadsheetGearView.GetColumnNameByReferenceStyleA1(attrItemFrame.SheetIndex, attrItemFrame.Row, attrItemFrame.Column + offset);
+            string str = columnNamesA1[attrItemFrame.Column + offset];
             stringList.Add(str);
-            num1 += columnNamesA1.Count;
+            offset += columnNamesA1.Count;
           }
-          while (num1 < attrItemFrame.Width);
+          while (offset < attrItemFrame.Width);
         }
       }
       else if (0 < attrItemFrame.Height)
       {
         do
         {
-          IRange cell = this.spreadsheetGearView.GetCell(attrItemFrame.SheetIndex, attrItemFrame.Row + num1, attrItemFrame.Column, true);
+          IRange cell = this.spreadsheetGearView.GetCell(attrItemFrame.SheetIndex, attrItemFrame.Row + offset, attrItemFrame.Column, true);
           // Row numbers shown to the user are 1-based, while the range row is 0-based.
           string str = (cell.Row + 1).ToString();
           stringList.Add(str);
-          num1 += cell.RowCount;
+          offset += cell.RowCount;
         }
-        while (num1 < attrItemFrame.Height);
+        while (offset < attrItemFrame.Height);
       }
       DataLinkDefineExcelDialog.PropertyIDItem propertyInfo = this.dgvResultManager.GetPropertyInfo(propertyID);
       if (propertyInfo == null)
@@ -607,7 +607,7 @@ namespace ValleLia.Commands
     {
       if (range == null)
         return false;
-      bool flag1 = false;
+      bool intersects = false;
       int areaCount = range.AreaCount;
       for (int index = 0; index < areaCount; ++index)
       {
@@ -617,31 +617,31 @@ namespace ValleLia.Commands
           string propertyId = attrItemFrame.PropertyID;
           if (attrItemFrame.Intersected(area.Row, area.Column, area.ColumnCount, area.RowCount))
           {
-            flag1 = true;
+            intersects = true;
             if (removePropertyIDList == null)
               break;
             if (!removePropertyIDList.Contains(propertyId))
               removePropertyIDList.Add(propertyId);
           }
         }
-        if (flag1 && removeStaticItemIndexList == null)
+        if (intersects && removeStaticItemIndexList == null)
           return true;
         foreach (DataLinkStaticItemFrame staticItemFrame in this.spreadsheetGearView.FrameList.StaticItemFrames)
         {
           int textIndex = staticItemFrame.TextIndex;
           if (staticItemFrame.Intersected(area.Row, area.Column, area.ColumnCount, area.RowCount))
           {
-            flag1 = true;
+            intersects = true;
             if (removeStaticItemIndexList == null)
               break;
             if (!removeStaticItemIndexList.Contains(textIndex))
               removeStaticItemIndexList.Add(textIndex);
           }
         }
-        if (flag1 && removePropertyIDList == null && removeStaticItemIndexList == null)
+        if (intersects && removePropertyIDList == null && removeStaticItemIndexList == null)
           return true;
       }
-      return flag1;
+      return intersects;
     }
   }
 }
