@@ -43,7 +43,7 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		public NumberingCreateEditModePanelTargetDialog(string cmdKind, NumberingClassification classification)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
@@ -54,11 +54,11 @@ namespace ValleLia.Commands.Fabricate
 				StringCollection onNames = this.AcquireParameters();
 				this.SetCheckeON(this.treeView.Nodes, onNames);
 				GC.KeepAlive(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -432,35 +432,35 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		private TreeNodeCollection GetCategoryNodes(TreeNodeCollection nodes, string category)
 		{
-			bool flag;
+			bool createNode;
 			string[] strArrays = category.Split(new char[] { '.' });
-			flag = false;
+			createNode = false;
 			string str = string.Empty;
-			int num = 0;
-			while (num < strArrays.Length)
+			int levelIndex = 0;
+			while (levelIndex < strArrays.Length)
 			{
-				str = string.Concat(str, strArrays[num]);
-				if (!flag)
+				str = string.Concat(str, strArrays[levelIndex]);
+				if (!createNode)
 				{
-					flag = true;
+					createNode = true;
 					// Only category nodes match. A type node whose text equals a category level is
 					// never reused as a parent.
 					foreach (TreeNode node in nodes)
 					{
-						if (node.ImageKey != "EntityCategory" || !(node.Text == strArrays[num]))
+						if (node.ImageKey != "EntityCategory" || !(node.Text == strArrays[levelIndex]))
 						{
 							continue;
 						}
 						nodes = node.Nodes;
-						flag = false;
+						createNode = false;
 						break;
 					}
 				}
-				if (flag)
+				if (createNode)
 				{
 					TreeNode treeNode = new TreeNode()
 					{
-						Text = strArrays[num],
+						Text = strArrays[levelIndex],
 						Name = str,
 						ImageKey = "EntityCategory"
 					};
@@ -470,7 +470,7 @@ namespace ValleLia.Commands.Fabricate
 					nodes = treeNode.Nodes;
 				}
 				str = string.Concat(str, ".");
-				num++;
+				levelIndex++;
 			}
 			GC.KeepAlive(this);
 			return nodes;
@@ -498,13 +498,13 @@ namespace ValleLia.Commands.Fabricate
 				else
 				{
 					strArrays = node.Name.Split(new char[] { '|' });
-					int num = 0;
-					while (num < strArrays.Length)
+					int idIndex = 0;
+					while (idIndex < strArrays.Length)
 					{
-						string str = strArrays[num];
+						string str = strArrays[idIndex];
 						if (!onNames.Contains(str))
 						{
-							num++;
+							idIndex++;
 						}
 						else
 						{
@@ -568,7 +568,7 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		private void GetCheckNodes(TreeNodeCollection nodes, StringCollection returnStrCollection)
 		{
-			int num;
+			int idIndex;
 			foreach (TreeNode node in nodes)
 			{
 				if (node.Nodes.Count == 0)
@@ -577,11 +577,11 @@ namespace ValleLia.Commands.Fabricate
 					{
 						continue;
 					}
-					num = 0;
-					while (num < node.Name.Split('|').Length)
+					idIndex = 0;
+					while (idIndex < node.Name.Split('|').Length)
 					{
-						returnStrCollection.Add(node.Name.Split('|')[num]);
-						num++;
+						returnStrCollection.Add(node.Name.Split('|')[idIndex]);
+						idIndex++;
 					}
 				}
 				else
@@ -665,12 +665,12 @@ namespace ValleLia.Commands.Fabricate
 			base.OnFormClosing(e);
 			if (base.DialogResult == DialogResult.OK)
 			{
-				int num = 0;
-				while (num < this.treeView.Nodes.Count)
+				int nodeIndex = 0;
+				while (nodeIndex < this.treeView.Nodes.Count)
 				{
-					if (!this.IsNodeChecked(this.treeView.Nodes[num]))
+					if (!this.IsNodeChecked(this.treeView.Nodes[nodeIndex]))
 					{
-						num++;
+						nodeIndex++;
 					}
 					else
 					{
