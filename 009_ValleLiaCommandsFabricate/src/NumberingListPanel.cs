@@ -369,11 +369,11 @@ namespace ValleLia.Commands.Fabricate
 			}
 			// The name box and the edit and delete buttons are usable only while at least one
 			// group exists.
-			bool flag = this.nameValueBox.Items.Count > 0;
-			this.nameValueBox.Enabled = flag;
-			this.editNameButton.Enabled = flag;
-			this.deleteNameButton.Enabled = flag;
-			if (flag)
+			bool hasNames = this.nameValueBox.Items.Count > 0;
+			this.nameValueBox.Enabled = hasNames;
+			this.editNameButton.Enabled = hasNames;
+			this.deleteNameButton.Enabled = hasNames;
+			if (hasNames)
 			{
 				int selectedIndex = 0;
 				if (!string.IsNullOrEmpty(selectedName))
@@ -437,13 +437,13 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		private void NameValueBox_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			bool flag = this.skipEvent;
+			bool oldSkipEvent = this.skipEvent;
 			this.skipEvent = true;
 			this.dataGridView.Rows.Clear();
 			NumberingListGroup numberingListGroup = this.nameValueBox.SelectedItem as NumberingListGroup;
 			if (numberingListGroup == null)
 			{
-				this.skipEvent = flag;
+				this.skipEvent = oldSkipEvent;
 				return;
 			}
 			NumberingListRow[] rowDatas = numberingListGroup.GetRowDatas();
@@ -463,8 +463,8 @@ namespace ValleLia.Commands.Fabricate
 					dataGridViewRow.Cells[j].Value = value;
 				}
 			}
-			this.skipEvent = flag;
-			if (!flag)
+			this.skipEvent = oldSkipEvent;
+			if (!oldSkipEvent)
 			{
 				this.raise_SelectionChanged(this, null);
 			}
@@ -513,21 +513,21 @@ namespace ValleLia.Commands.Fabricate
 			}
 			if (numberingListEditNameDialog.ShowDialog(this) == DialogResult.OK)
 			{
-				bool flag;
+				bool edited;
 				if (numberingListUnitPrefabGroup2 != null)
 				{
 					// StringConvert.ToInt32 turns the text typed in the dialog back into the
 					// number part of the key.
 					NumberingKey newNumberingKey = new NumberingKey(numberingListEditNameDialog.EditName, StringConvert.ToInt32(numberingListEditNameDialog.EditNumber));
-					flag = NumberingUtility.EditNumberingName(this.commandDatabase, this.Kind, this.Classification, numberingListUnitPrefabGroup2.NumberingGroupKey, newNumberingKey);
+					edited = NumberingUtility.EditNumberingName(this.commandDatabase, this.Kind, this.Classification, numberingListUnitPrefabGroup2.NumberingGroupKey, newNumberingKey);
 				}
 				else
 				{
-					flag = NumberingUtility.EditNumberingName(this.commandDatabase, this.Kind, this.Classification, this.nameValueBox.Text, numberingListEditNameDialog.EditName);
+					edited = NumberingUtility.EditNumberingName(this.commandDatabase, this.Kind, this.Classification, this.nameValueBox.Text, numberingListEditNameDialog.EditName);
 				}
 				// The panel is reloaded only when the rename reports success; otherwise the
 				// current view is kept.
-				if (flag)
+				if (edited)
 				{
 					this.UpdateNumberingPanel(numberingListEditNameDialog.EditName);
 					string b = numberingListEditNameDialog.EditName;
@@ -565,18 +565,18 @@ namespace ValleLia.Commands.Fabricate
 				GC.KeepAlive(this);
 				return;
 			}
-			bool flag;
+			bool deleted;
 			// Unit groups are deleted by their key; the other groups are deleted by display name.
 			if (this.nameValueBox.SelectedItem is NumberingListPipeUnitGroup || this.nameValueBox.SelectedItem is NumberingListSpiralDuctUnitGroup)
 			{
 				NumberingListUnitPrefabGroup numberingListUnitPrefabGroup = (NumberingListUnitPrefabGroup)this.nameValueBox.SelectedItem;
-				flag = NumberingUtility.DeleteNumberingName(this.commandDatabase, this.Kind, this.Classification, numberingListUnitPrefabGroup.NumberingGroupKey);
+				deleted = NumberingUtility.DeleteNumberingName(this.commandDatabase, this.Kind, this.Classification, numberingListUnitPrefabGroup.NumberingGroupKey);
 			}
 			else
 			{
-				flag = NumberingUtility.DeleteNumberingName(this.commandDatabase, this.Kind, this.Classification, this.nameValueBox.Text);
+				deleted = NumberingUtility.DeleteNumberingName(this.commandDatabase, this.Kind, this.Classification, this.nameValueBox.Text);
 			}
-			if (flag)
+			if (deleted)
 			{
 				this.UpdateNumberingPanel(false);
 			}
@@ -626,15 +626,15 @@ namespace ValleLia.Commands.Fabricate
 					// empty set becomes an empty string.
 					EntityKeySet entityKeySet = (EntityKeySet)e.Value;
 					string text = "";
-					int num = 0;
+					int keyIndex = 0;
 					foreach (EntityKey entityKey in entityKeySet)
 					{
-						if (num != 0)
+						if (keyIndex != 0)
 						{
 							text += " , ";
 						}
 						text = text + "#" + entityKey.EntityID;
-						num++;
+						keyIndex++;
 					}
 					e.Value = text;
 					e.FormattingApplied = true;
@@ -654,15 +654,15 @@ namespace ValleLia.Commands.Fabricate
 				{
 					// The value must be a boxed double. Individual rows store 0.0 when an item has
 					// no length, so those cells show blank; 1234.567 is shown as "1234.57 mm".
-					double num2 = (double)e.Value;
-					if (num2 == 0.0)
+					double length = (double)e.Value;
+					if (length == 0.0)
 					{
 						e.Value = "";
 					}
 					else
 					{
-						double num3 = Calc.Round(num2, 2);
-						e.Value = num3.ToString() + " mm";
+						double roundedLength = Calc.Round(length, 2);
+						e.Value = roundedLength.ToString() + " mm";
 					}
 					e.FormattingApplied = true;
 					break;
@@ -817,11 +817,11 @@ namespace ValleLia.Commands.Fabricate
 			{
 				List<NumberingListPanel.NumberingListRow> list = new List<NumberingListPanel.NumberingListRow>();
 				// Rows are numbered from 1 in the block's sorted order.
-				int num = 1;
+				int rowNumber = 1;
 				foreach (NumberingItem numberingItem in this.numberingBlock.GetSortedNumberingItems())
 				{
-					list.Add(new NumberingListPanel.DebugNumberingListRow(num, numberingItem));
-					num++;
+					list.Add(new NumberingListPanel.DebugNumberingListRow(rowNumber, numberingItem));
+					rowNumber++;
 				}
 				NumberingListPanel.NumberingListRow[] result = list.ToArray();
 				GC.KeepAlive(this);
