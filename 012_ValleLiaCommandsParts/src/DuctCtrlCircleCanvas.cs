@@ -274,16 +274,16 @@ namespace ValleLia.Commands.Parts
 		{
 			// If initialisation throws, the partly built control is disposed before the exception
 			// propagates.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -320,18 +320,18 @@ namespace ValleLia.Commands.Parts
 				// Image keys are built from the control name, for example
 				// "Cmd.Parts.DuctCtrlCircleCanvas.ArrangePlaneLeft".
 				string text = "Cmd.Parts." + this.Name + ".";
-				string text2 = "ArrangePlaneCenter";
-				this.radioButtonArrangePlaneCenter.Image = ValleLia.Application.SmallImages[text + text2];
-				string text3 = "ArrangePlaneLeft";
-				this.radioButtonArrangePlaneLeft.Image = ValleLia.Application.SmallImages[text + text3];
-				string text4 = "ArrangePlaneRight";
-				this.radioButtonArrangePlaneRight.Image = ValleLia.Application.SmallImages[text + text4];
-				string text5 = "ArrangeSectionCenter";
-				this.radioButtonArrangeSectionCenter.Image = ValleLia.Application.SmallImages[text + text5];
-				string text6 = "ArrangeSectionUpper";
-				this.radioButtonArrangeSectionUpper.Image = ValleLia.Application.SmallImages[text + text6];
-				string text7 = "ArrangeSectionLower";
-				this.radioButtonArrangeSectionLower.Image = ValleLia.Application.SmallImages[text + text7];
+				string planeCenterImage = "ArrangePlaneCenter";
+				this.radioButtonArrangePlaneCenter.Image = ValleLia.Application.SmallImages[text + planeCenterImage];
+				string planeLeftImage = "ArrangePlaneLeft";
+				this.radioButtonArrangePlaneLeft.Image = ValleLia.Application.SmallImages[text + planeLeftImage];
+				string planeRightImage = "ArrangePlaneRight";
+				this.radioButtonArrangePlaneRight.Image = ValleLia.Application.SmallImages[text + planeRightImage];
+				string sectionCenterImage = "ArrangeSectionCenter";
+				this.radioButtonArrangeSectionCenter.Image = ValleLia.Application.SmallImages[text + sectionCenterImage];
+				string sectionUpperImage = "ArrangeSectionUpper";
+				this.radioButtonArrangeSectionUpper.Image = ValleLia.Application.SmallImages[text + sectionUpperImage];
+				string sectionLowerImage = "ArrangeSectionLower";
+				this.radioButtonArrangeSectionLower.Image = ValleLia.Application.SmallImages[text + sectionLowerImage];
 			}
 			catch (Exception)
 			{
@@ -394,7 +394,7 @@ namespace ValleLia.Commands.Parts
 					settingsProvider.set_String("揃え(高さ)", "中心");
 				}
 			}
-			double num;
+			double negatedOffset;
 			// With centre alignment the offset is always 0. Otherwise the entered value is stored
 			// negated, for example 50 becomes -50.
 			if (!this.radioButtonArrangeSectionLower.Checked && !this.radioButtonArrangeSectionUpper.Checked)
@@ -403,8 +403,8 @@ namespace ValleLia.Commands.Parts
 			}
 			else
 			{
-				num = -this.comboBoxOffsetZ.ValueDouble;
-				settingsProvider.set_Double("ズレ幅(高さ)", num);
+				negatedOffset = -this.comboBoxOffsetZ.ValueDouble;
+				settingsProvider.set_Double("ズレ幅(高さ)", negatedOffset);
 			}
 			if (!this.radioButtonArrangePlaneLeft.Checked && !this.radioButtonArrangePlaneRight.Checked)
 			{
@@ -412,8 +412,8 @@ namespace ValleLia.Commands.Parts
 			}
 			else
 			{
-				num = -this.comboBoxOffsetY.ValueDouble;
-				settingsProvider.set_Double("ズレ幅(平面)", num);
+				negatedOffset = -this.comboBoxOffsetY.ValueDouble;
+				settingsProvider.set_Double("ズレ幅(平面)", negatedOffset);
 			}
 			GC.KeepAlive(this);
 			return settingsProvider;
