@@ -196,97 +196,97 @@ namespace ValleLia.Commands
                 foreach (ValleLia.Databases.DbEntity e in database.FindEntities(typeof(ValleLia.Entities.Facility.Purpose)).Values)
                 {
                     ValleLia.Entities.Facility.Purpose purpose = (ValleLia.Entities.Facility.Purpose)e;
-                    bool flag;
+                    bool purposeMatches;
                     // Each purpose is tested by the predicate for its mode. Modes 9 to 17, 21, 23
                     // and unknown values fall back to IsPipe. Mode 7 uses IsEl3D only for the
                     // ElBox sub mode, and IsElectric otherwise.
                     switch (materialMode)
                     {
                         case 0:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 1:
-                            flag = purpose.IsDuct();
+                            purposeMatches = purpose.IsDuct();
                             break;
                         case 2:
-                            flag = purpose.IsElRack();
+                            purposeMatches = purpose.IsElRack();
                             break;
                         case 3:
-                            flag = purpose.IsElDuct();
+                            purposeMatches = purpose.IsElDuct();
                             break;
                         case 4:
-                            flag = purpose.IsElLaceway();
+                            purposeMatches = purpose.IsElLaceway();
                             break;
                         case 5:
-                            flag = purpose.IsElBusduct();
+                            purposeMatches = purpose.IsElBusduct();
                             break;
                         case 6:
-                            flag = purpose.IsElPipe();
+                            purposeMatches = purpose.IsElPipe();
                             break;
                         case 7:
                             if (subMaterialMode == SubMaterialMode.ElBox)
                             {
-                                flag = purpose.IsEl3D();
+                                purposeMatches = purpose.IsEl3D();
                             }
                             else
                             {
-                                flag = purpose.IsElectric();
+                                purposeMatches = purpose.IsElectric();
                             }
                             break;
                         case 8:
-                            flag = purpose.IsElCablePipe();
+                            purposeMatches = purpose.IsElCablePipe();
                             break;
                         case 9:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 10:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 11:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 12:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 13:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 14:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 15:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 16:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 17:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 18:
-                            flag = purpose.IsElWire();
+                            purposeMatches = purpose.IsElWire();
                             break;
                         case 19:
-                            flag = purpose.IsElMachine();
+                            purposeMatches = purpose.IsElMachine();
                             break;
                         case 20:
-                            flag = purpose.IsElectric();
+                            purposeMatches = purpose.IsElectric();
                             break;
                         case 21:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                         case 22:
-                            flag = purpose.IsSmokeExhaust();
+                            purposeMatches = purpose.IsSmokeExhaust();
                             break;
                         case 23:
-                            flag =  purpose.IsPipe();
+                            purposeMatches =  purpose.IsPipe();
                             break;
                         default:
-                            flag = purpose.IsPipe();
+                            purposeMatches = purpose.IsPipe();
                             break;
                     }
                     // If no purpose passes, the mask is empty.
-                    if (flag)
+                    if (purposeMatches)
                     {
                         purposeMask.Add(e);
                     }
