@@ -123,19 +123,19 @@ namespace ValleLia.Forms.Controls
                     }
                     // Widths are indexed from 1 to Count, so that loop reads every entry; a Count
                     // of 0 adds no width names.
-                    int num = 1;
+                    int widthNo = 1;
                     Widths widths = value;
                     int count = widths.Count;
-                    if (num <= count)
+                    if (widthNo <= count)
                     {
                         do
                         {
                             widths = this.widths;
-                            string name = widths[num].Name;
+                            string name = widths[widthNo].Name;
                             this.Items.Add(name);
-                            num++;
+                            widthNo++;
                         }
-                        while (num <= count);
+                        while (widthNo <= count);
                     }
                     GC.KeepAlive(this);
                 }
@@ -325,27 +325,27 @@ namespace ValleLia.Forms.Controls
             {
                 // Uses the same index-to-number mapping as WidthNo: 0 is the by-layer entry and -1
                 // is "no barb", which falls through to the ordinary branch.
-                int num = e.Index + 1;
+                int widthNo = e.Index + 1;
                 if (this.byBarb)
                 {
-                    num--;
+                    widthNo--;
                 }
-                bool flag = this.byLayer;
-                if (flag)
+                bool showsByLayer = this.byLayer;
+                if (showsByLayer)
                 {
-                    num--;
+                    widthNo--;
                 }
                 // The by-layer caption is used only when ByLayer is on and the text is non-empty;
                 // otherwise 0 is measured as an ordinary width.
-                if (num == 0 && flag && !string.IsNullOrEmpty(this.byLayerText))
+                if (widthNo == 0 && showsByLayer && !string.IsNullOrEmpty(this.byLayerText))
                 {
                     // A positive layer width number adds a preview of that width beside the
                     // caption; 0 or less measures the caption alone.
                     if (this.layerWidthNo > 0)
                     {
                         string byLayerText = this.byLayerText;
-                        int num2 = this.layerWidthNo;
-                        System.Drawing.Size size = ControlPaint.MeasureWidthItem(this.widths, 0, num2, base.Font, byLayerText);
+                        int layerWidth = this.layerWidthNo;
+                        System.Drawing.Size size = ControlPaint.MeasureWidthItem(this.widths, 0, layerWidth, base.Font, byLayerText);
                         e.ItemWidth = size.Width;
                     }
                     else
@@ -356,8 +356,8 @@ namespace ValleLia.Forms.Controls
                 }
                 else
                 {
-                    int num3 = this.layerWidthNo;
-                    System.Drawing.Size size = ControlPaint.MeasureWidthItem(this.widths, num, num3, base.Font);
+                    int itemLayerWidth = this.layerWidthNo;
+                    System.Drawing.Size size = ControlPaint.MeasureWidthItem(this.widths, widthNo, itemLayerWidth, base.Font);
                     e.ItemWidth = size.Width;
                 }
                 GC.KeepAlive(this);
@@ -374,37 +374,37 @@ namespace ValleLia.Forms.Controls
             // and the branches must stay the same as in OnMeasureItem.
             if (this.widths != null && e.Index >= 0)
             {
-                int num = e.Index + 1;
+                int widthNo = e.Index + 1;
                 if (this.byBarb)
                 {
-                    num--;
+                    widthNo--;
                 }
-                bool flag = this.byLayer;
-                if (flag)
+                bool showsByLayer = this.byLayer;
+                if (showsByLayer)
                 {
-                    num--;
+                    widthNo--;
                 }
-                if (num == 0 && flag && !string.IsNullOrEmpty(this.byLayerText))
+                if (widthNo == 0 && showsByLayer && !string.IsNullOrEmpty(this.byLayerText))
                 {
                     if (this.layerWidthNo > 0)
                     {
                         Widths widths = this.widths;
-                        int num2 = this.layerWidthNo;
+                        int layerWidth = this.layerWidthNo;
                         string text = this.byLayerText;
                         System.Drawing.Rectangle bounds = e.Bounds;
                         System.Drawing.Color foreColor = e.ForeColor;
                         System.Drawing.Color backColor = e.BackColor;
-                        ControlPaint.DrawWidthItem(e.Graphics, widths, 0, num2, e.Font, bounds, foreColor, backColor, text);
+                        ControlPaint.DrawWidthItem(e.Graphics, widths, 0, layerWidth, e.Font, bounds, foreColor, backColor, text);
                     }
                     else
                     {
                         System.Drawing.Color backColor2 = e.BackColor;
                         System.Drawing.Color foreColor2 = e.ForeColor;
                         System.Drawing.Rectangle bounds2 = e.Bounds;
-                        string text2 = this.byLayerText;
+                        string byLayerLabel = this.byLayerText;
                         // A width of 0 together with the caption draws the by-layer entry with no
                         // line preview.
-                        ControlPaint.DrawWidthItem(e.Graphics, 0.0f, text2, true, e.Font, bounds2, foreColor2, backColor2);
+                        ControlPaint.DrawWidthItem(e.Graphics, 0.0f, byLayerLabel, true, e.Font, bounds2, foreColor2, backColor2);
                     }
                 }
                 else
@@ -412,9 +412,9 @@ namespace ValleLia.Forms.Controls
                     System.Drawing.Color backColor3 = e.BackColor;
                     System.Drawing.Color foreColor3 = e.ForeColor;
                     System.Drawing.Rectangle bounds3 = e.Bounds;
-                    int num3 = this.layerWidthNo;
+                    int itemLayerWidth = this.layerWidthNo;
                     Widths widths2 = this.widths;
-                    ControlPaint.DrawWidthItem(e.Graphics, widths2, num, num3, e.Font, bounds3, foreColor3, backColor3);
+                    ControlPaint.DrawWidthItem(e.Graphics, widths2, widthNo, itemLayerWidth, e.Font, bounds3, foreColor3, backColor3);
                 }
             }
             else
