@@ -26,36 +26,36 @@ namespace ValleLia.Commands.Facility
             // The moved controls take over the tab control's tab index and the next three, so Tab
             // order runs right, middle, left, reverse where the hidden tab control used to be.
             this.rightAlignmentRadioButton.TabIndex = this.tabControl.TabIndex;
-            int num = this.rightAlignmentRadioButton.TabIndex + 1;
-            this.middleAlignmentRadioButton.TabIndex = num;
+            int middleTabIndex = this.rightAlignmentRadioButton.TabIndex + 1;
+            this.middleAlignmentRadioButton.TabIndex = middleTabIndex;
             int tabIndex = this.middleAlignmentRadioButton.TabIndex + 1;
             this.leftAlignmentRadioButton.TabIndex = tabIndex;
-            int num2 = this.leftAlignmentRadioButton.TabIndex + 1;
-            this.reverseCheckBox.TabIndex = num2;
+            int reverseTabIndex = this.leftAlignmentRadioButton.TabIndex + 1;
+            this.reverseCheckBox.TabIndex = reverseTabIndex;
             System.Drawing.Point location = this.routeBaseCheckBox.Location;
             System.Drawing.Point location2 = this.noConnectCheckBox.Location;
             // The vertical distance between the no-connect and route-base check boxes is reused as
             // the row step, so the moved controls keep the same row spacing as panel3.
-            int num3 = location.Y - location2.Y;
+            int rowStep = location.Y - location2.Y;
             System.Drawing.Point location3 = this.panel3.Location;
             System.Drawing.Point location4 = this.routeBaseCheckBox.Location;
             int x = location4.X + location3.X;
             System.Drawing.Point location5 = this.panel3.Location;
             int height = this.panel3.Height;
-            int num4 = location5.Y + height;
+            int panelBottom = location5.Y + height;
             // The reverse check box goes one row step below the bottom of panel3, at the same X as
             // the route-base check box measured in this control's coordinates.
-            System.Drawing.Point location6 = new System.Drawing.Point(x, num4 + num3);
+            System.Drawing.Point location6 = new System.Drawing.Point(x, panelBottom + rowStep);
             this.reverseCheckBox.Location = location6;
             int width = this.leftAlignmentRadioButton.Width;
             // The radio buttons are laid out left, middle, right from x, each starting where the
             // previous one ends. With widths of 60 and 70 and x=10, middle starts at 70 and right
             // at 140.
-            System.Drawing.Point location7 = new System.Drawing.Point(this.middleAlignmentRadioButton.Width + width + x, num4);
+            System.Drawing.Point location7 = new System.Drawing.Point(this.middleAlignmentRadioButton.Width + width + x, panelBottom);
             this.rightAlignmentRadioButton.Location = location7;
-            System.Drawing.Point location8 = new System.Drawing.Point(this.leftAlignmentRadioButton.Width + x, num4);
+            System.Drawing.Point location8 = new System.Drawing.Point(this.leftAlignmentRadioButton.Width + x, panelBottom);
             this.middleAlignmentRadioButton.Location = location8;
-            System.Drawing.Point location9 = new System.Drawing.Point(x, num4);
+            System.Drawing.Point location9 = new System.Drawing.Point(x, panelBottom);
             this.leftAlignmentRadioButton.Location = location9;
             this.leftAlignmentRadioButton.Enabled = this.conditionPanel.EnabledAlignment;
             this.middleAlignmentRadioButton.Enabled = this.conditionPanel.EnabledAlignment;
@@ -63,7 +63,7 @@ namespace ValleLia.Commands.Facility
             System.Drawing.Point location10 = this.reverseCheckBox.Location;
             // Height ends one row-step plus a tenth of that step below the reverse check box, e.g.
             // a step of 20 with the box at Y=100 gives 100 + 2 + 20 = 122.
-            this.Height = location10.Y + num3 / 10 + num3;
+            this.Height = location10.Y + rowStep / 10 + rowStep;
             // Must run after the controls are taken out of tabPage1, or hiding the tab control
             // would hide them as well.
             this.tabControl.Visible = false;
@@ -76,26 +76,26 @@ namespace ValleLia.Commands.Facility
         public void ResizeWidth()
         {
             int width = this.typeListBox.Width;
-            int num = 0;
-            // In plan mode the list box keeps its current width, num stays 0, and neither this
+            int extraWidth = 0;
+            // In plan mode the list box keeps its current width, extraWidth stays 0, and neither this
             // control nor the parent form changes width.
             if (!this.planMode)
             {
                 // Growth is the list box's measured maximum width minus its current width, and it
                 // can be negative, which shrinks the box.
-                num = this.typeListBox.GetMaxWidth(width) - width;
+                extraWidth = this.typeListBox.GetMaxWidth(width) - width;
             }
-            int num2 = this.typeListBox.Width + num;
-            this.typeListBox.Width = num2;
+            int listWidth = this.typeListBox.Width + extraWidth;
+            this.typeListBox.Width = listWidth;
             // This control and the parent form grow by the same amount as the list box, so the
             // other controls keep their distance from the right edge.
-            this.Width += num;
+            this.Width += extraWidth;
             // Must run after the widths change, so the setting controls are set up against the new
             // width.
             this.SetupSettingControls();
             if (this.ParentForm != null)
             {
-                this.ParentForm.Width += num;
+                this.ParentForm.Width += extraWidth;
             }
             System.GC.KeepAlive(this);
         }
@@ -128,11 +128,11 @@ namespace ValleLia.Commands.Facility
             string[] values = path.Split(separator);
             if (values != null)
             {
-                int num4 = values.Length;
-                if (num4 > 0)
+                int valueCount = values.Length;
+                if (valueCount > 0)
                 {
                     str = values[0];
-                    if (num4 > 1)
+                    if (valueCount > 1)
                     {
                         // The bar is put back so the stored type below keeps the "shape|used"
                         // form, for example "T" + "|DnL" gives "T|DnL".
@@ -236,12 +236,12 @@ namespace ValleLia.Commands.Facility
         /// <summary> 竪配管系の場合の角度を設定 </summary>
         public void SetupAngleComboBox()
         {
-            int num = this.pipekind;
+            int currentPipeKind = this.pipekind;
             // A pipekind of 0 means vertical pipe, 1 to 3 vertical duct, and above 3 vertical
             // route. Negative values also take the duct label.
-            if (num != 0)
+            if (currentPipeKind != 0)
             {
-                if (num > 3)
+                if (currentPipeKind > 3)
                 {
                     this.bendComboBox.LabelText = "竪ルートの角度";//"竪ルートの角度" 
                 }
@@ -638,8 +638,8 @@ namespace ValleLia.Commands.Facility
             // "15" twice.
             string text = "30";
             this.hopperAngleComboBox.Items.Add(text);
-            string text2 = "15";
-            this.hopperAngleComboBox.Items.Add(text2);
+            string secondAngle = "15";
+            this.hopperAngleComboBox.Items.Add(secondAngle);
             this.scurveLengthTextBox.ValueDouble = DuctJoint.DefaultScurveLength;
             this.scurve2LengthTextBox.ValueDouble = DuctJoint.DefaultScurve2Length;
             this.hopperLengthTextBox.ValueDouble = DuctJoint.DefaultHopperLength;
