@@ -43,10 +43,10 @@ namespace ValleLia.Commands.Parts
 				string text = "サイズ";
 				SettingsProvider parameter = createArg.Parameter;
 				PartsItem partsItem = createArg.PartsItem;
-				string text2 = "Cmd.Parts.SpotPartsCreate.SymbolSize.";
+				string sizeKeyPrefix = "Cmd.Parts.SpotPartsCreate.SymbolSize.";
 				// A size saved per part ID wins. Otherwise the part's own "サイズ" parameter is used,
 				// and failing that, 10.0.
-				symbolPanel.SymbolSize = Application.Settings.GetDouble(text2 + partsItem.PartsID.FullID, parameter.GetDouble(text, 10.0));
+				symbolPanel.SymbolSize = Application.Settings.GetDouble(sizeKeyPrefix + partsItem.PartsID.FullID, parameter.GetDouble(text, 10.0));
 				AddPanel(symbolPanel, 10);
 				visibleDesignPanelModelMode = true;
 				visibleDesignPanelPaint = false;
@@ -89,7 +89,7 @@ namespace ValleLia.Commands.Parts
 					}
 					bool boolean = Application.Parameters.GetBoolean("Cmd.Parts.SpotPartsCreate.UserSizeMode." + createArg.DesignSymbolPartsID, false);
 					designSymbolPanel.UserSizeMode = boolean;
-					double num = 0.0;
+					double baseSize = 0.0;
 					double displaySizeW = 0.0;
 					double displaySizeH = 0.0;
 					// Every size below divides by the viewport scale, so a missing viewport or a
@@ -111,9 +111,9 @@ namespace ValleLia.Commands.Parts
 								// Valve display size is point size times the scale-dependent valve
 								// symbol size divided by 2.6. For example, a symbol size of 5.2
 								// and a point Y of 1 gives a height of 2.0.
-								double num6 = symbolSize / 2.6;
-								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * num6, 2));
-								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * num6, 2));
+								double valveScale = symbolSize / 2.6;
+								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * valveScale, 2));
+								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * valveScale, 2));
 								// The base sizes keep the unscaled values rounded to two places,
 								// so the panel can compare a user edit against the untransformed
 								// size.
@@ -124,9 +124,9 @@ namespace ValleLia.Commands.Parts
 							{
 								double viewScale2 = 1.0 / base.CurrentViewport.Scale;
 								double symbolSize2 = base.SingleLineSetting.PurposeSymbolSizeDampers.GetSymbolSize(viewScale2);
-								double num2 = symbolSize2 * 0.5;
-								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * num2, 2));
-								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * num2, 2));
+								double halfSize = symbolSize2 * 0.5;
+								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * halfSize, 2));
+								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * halfSize, 2));
 								displaySizeH = System.Math.Abs(Calc.Round(point.Y, 2));
 								displaySizeW = System.Math.Abs(Calc.Round(point.X, 2));
 							}
@@ -135,21 +135,21 @@ namespace ValleLia.Commands.Parts
 								// Each ratio defaults to 1.0 when the part has no ratio table,
 								// which leaves the display size equal to the transformed point.
 								// Height and width use separate tables.
-								double num3 = 1.0;
+								double ratioH = 1.0;
 								if (createArg.SymbolRatioByViewScaleH != null)
 								{
 									double viewScale3 = 1.0 / base.CurrentViewport.Scale;
-									num3 = createArg.SymbolRatioByViewScaleH.GetSymbolRatio(viewScale3);
+									ratioH = createArg.SymbolRatioByViewScaleH.GetSymbolRatio(viewScale3);
 								}
-								double num4 = 1.0;
+								double ratioW = 1.0;
 								if (createArg.SymbolRatioByViewScale != null)
 								{
-									num4 = createArg.SymbolRatioByViewScale.GetSymbolRatio(1.0 / base.CurrentViewport.Scale);
+									ratioW = createArg.SymbolRatioByViewScale.GetSymbolRatio(1.0 / base.CurrentViewport.Scale);
 								}
 								double current = 1.0 / base.CurrentViewport.Scale;
 								designSymbolPanel.ViewScale = current;
-								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * num3, 2));
-								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * num4, 2));
+								designSymbolPanel.DisplaySizeH = System.Math.Abs(Calc.Round(point.Y * ratioH, 2));
+								designSymbolPanel.DisplaySizeW = System.Math.Abs(Calc.Round(point.X * ratioW, 2));
 								displaySizeH = System.Math.Abs(Calc.Round(point.Y, 2));
 								displaySizeW = System.Math.Abs(Calc.Round(point.X, 2));
 							}
@@ -165,7 +165,7 @@ namespace ValleLia.Commands.Parts
 								// part size divided by 2.6. For example, 5.2 × 3 / 2.6 gives 6.0.
 								double current2 = symbolSize4 * symbolSize3 / 2.6;
 								designSymbolPanel.DisplaySize = System.Math.Abs(Calc.Round(current2, 2));
-								num = symbolSize3;
+								baseSize = symbolSize3;
 							}
 							else if (createArg.PartsItem.ParentFolder.ClassName == "Damper" || createArg.PartsItem.ParentFolder.ClassName == "AirVolume")
 							{
@@ -175,20 +175,20 @@ namespace ValleLia.Commands.Parts
 								// times the part size. For example, 4 × 3 × 0.5 gives 6.0.
 								double current3 = symbolSize5 * symbolSize3 * 0.5;
 								designSymbolPanel.DisplaySize = System.Math.Abs(Calc.Round(current3, 2));
-								num = symbolSize3;
+								baseSize = symbolSize3;
 							}
 							else
 							{
-								double num5 = 1.0;
+								double ratio = 1.0;
 								if (createArg.SymbolRatioByViewScale != null)
 								{
 									double viewScale6 = 1.0 / base.CurrentViewport.Scale;
-									num5 = createArg.SymbolRatioByViewScale.GetSymbolRatio(viewScale6);
+									ratio = createArg.SymbolRatioByViewScale.GetSymbolRatio(viewScale6);
 								}
 								double current4 = 1.0 / base.CurrentViewport.Scale;
 								designSymbolPanel.ViewScale = current4;
-								designSymbolPanel.DisplaySize = System.Math.Abs(Calc.Round(num5 * symbolSize3, 2));
-								num = symbolSize3;
+								designSymbolPanel.DisplaySize = System.Math.Abs(Calc.Round(ratio * symbolSize3, 2));
+								baseSize = symbolSize3;
 							}
 						}
 						// Symbols that are not paper symbols have their displayed sizes converted
@@ -204,7 +204,7 @@ namespace ValleLia.Commands.Parts
 						// display size. That display size serves only as the fallback, so it has
 						// to be set before this line.
 						designSymbolPanel.SymbolSize = Application.Parameters.GetDouble(string.Concat("Cmd.Parts.SpotPartsCreate.DesignSymbolSize.", createArg.DesignSymbolItemID.FullID), designSymbolPanel.DisplaySize);
-						designSymbolPanel.BaseSize = num;
+						designSymbolPanel.BaseSize = baseSize;
 					}
 					else
 					{
@@ -506,7 +506,7 @@ namespace ValleLia.Commands.Parts
 			alignmentPanel.SetSymbolSubscriptVisible(IsSubScriptEnabled());
 			if (IsSubScriptEnabled())
 			{
-				bool flag = IsDesignSymbolMode();
+				bool fromSymbol = IsDesignSymbolMode();
 				PartsItem partsItem;
 				if (IsDesignSymbolMode())
 				{
@@ -515,7 +515,7 @@ namespace ValleLia.Commands.Parts
 				else
 				{
 					// When there is no design symbol, the part's own symbol item is preferred. If
-					// one is found, the flag is set so that the subscript primitives are taken
+					// one is found, fromSymbol is set so that the subscript primitives are taken
 					// from the symbol. Otherwise the part itself is used.
 					partsItem = GetSymbolPartsItem(createArg.PartsItem);
 					if (partsItem == null)
@@ -524,13 +524,13 @@ namespace ValleLia.Commands.Parts
 					}
 					else
 					{
-						flag = true;
+						fromSymbol = true;
 					}
 				}
 				if (partsItem != null)
 				{
 					List<string> subscriptTextList = GetSubscriptTextList(IsDesignSymbolMode());
-					alignmentPanel.SetSubscriptList(subscriptTextList, partsItem.GetSubscriptPrimitives(flag));
+					alignmentPanel.SetSubscriptList(subscriptTextList, partsItem.GetSubscriptPrimitives(fromSymbol));
 					alignmentPanel.SubscriptDialogChanged += OnSpotPartsAlignmentSubscriptSettingDialogChanged;
 					// The subscript is enabled only when at least one text exists, and the first
 					// text becomes the default.
