@@ -857,9 +857,9 @@ namespace ValleLia.Commands.Parts
             }
 
             // A saved alignment index for this folder overrides the one from the spot info.
-            int num = Application.Parameters.GetInt32(partsItem.FolderFullID + ".AlignmentIndex", (int)info.AlignmentIndex);
+            int alignmentIndex = Application.Parameters.GetInt32(partsItem.FolderFullID + ".AlignmentIndex", (int)info.AlignmentIndex);
             // The saved index.
-            createArg.AlignmentIndex = num;
+            createArg.AlignmentIndex = alignmentIndex;
 
             // The hit point takes its viewport axes from the edited drawing.
             SelectedPoint hitPoint = new SelectedPoint();
@@ -889,9 +889,9 @@ namespace ValleLia.Commands.Parts
                     string objPartsCode;
                     string objPartsSubCode;
                     // Wire links are read before any change, while the old ports exist.
-                    System.Collections.Generic.List<ElConnectData> list1 = this.ChangeParts_GetElConnects(edit);
+                    System.Collections.Generic.List<ElConnectData> elConnects = this.ChangeParts_GetElConnects(edit);
                     // Link removal happens before the change, for both kinds of items.
-                    System.Collections.Generic.List<uint> list2 = this.DeleteLinkFromMachineNumberLinked(edit);
+                    System.Collections.Generic.List<uint> linkedMachineIDs = this.DeleteLinkFromMachineNumberLinked(edit);
                     // An empty part code or sub code from the dialog means each item keeps its own
                     // codes.
                     if (string.IsNullOrEmpty(pPartsCode))
@@ -951,7 +951,7 @@ namespace ValleLia.Commands.Parts
                         // The in-place path.
                         this.ChangeParts(edit);
                         // Links go to the edited entity.
-                        this.SetElConnects(list1, edit);
+                        this.SetElConnects(elConnects, edit);
                         if (edit.IsElectricDesignSymbol() == true || edit.IsBlinkPartitionEntity() == true)
                         {
                             foreach (string propertyName in properties.Keys)
@@ -965,7 +965,7 @@ namespace ValleLia.Commands.Parts
                         }
 
                         // In-place edits keep their ID for the link rebuild.
-                        this.SetMachineNumberLinkedList(mnlLinkList, list2, edit.ID);
+                        this.SetMachineNumberLinkedList(mnlLinkList, linkedMachineIDs, edit.ID);
                     }
                     else
                     {
@@ -1034,9 +1034,9 @@ namespace ValleLia.Commands.Parts
                         // read from the item's container node. CreateEntity later uses it to
                         // re-extend routes to the new symbol.
                         connectDatas = this.GetConnectDatas(edit);
-                        System.Collections.Generic.List<RouteInfomationTextLinkData> list4 = new System.Collections.Generic.List<RouteInfomationTextLinkData>();
+                        System.Collections.Generic.List<RouteInfomationTextLinkData> textLinks = new System.Collections.Generic.List<RouteInfomationTextLinkData>();
                         // Route text links are removed before deletion.
-                        this.ChangeParts_RemoveRouteInfomationTextLink(list4, edit);
+                        this.ChangeParts_RemoveRouteInfomationTextLink(textLinks, edit);
                         // The distribution board ID and zone data are read before deletion,
                         // because afterwards only the new entity, fEntity, is available.
                         uint distributionBoardId = edit.ElParentMainLineNumberID;
@@ -1071,12 +1071,12 @@ namespace ValleLia.Commands.Parts
                         // Recreated from the old entity.
                         this.CreateEntityBase(hitPoint, edit);
                         // Links go to the new entity, fEntity.
-                        this.SetElConnects(list1, fEntity);
-                        this.SetMachineNumberLinkedList(mnlLinkList, list2, fEntity.ID);
+                        this.SetElConnects(elConnects, fEntity);
+                        this.SetMachineNumberLinkedList(mnlLinkList, linkedMachineIDs, fEntity.ID);
                         // Subscripts are reset after the links are restored.
                         fEntity.ResetSymbolSubScript();
                         // Route text links are restored to the new entity.
-                        this.ChangeParts_SetRouteInfomationTextLink(list4, fEntity);
+                        this.ChangeParts_SetRouteInfomationTextLink(textLinks, fEntity);
                         // Zone data goes to the new entity.
                         fEntity.SetZoneProperties(zoneProperties);
                         // A recreated distribution board gets its parent main-line number back
@@ -2166,12 +2166,12 @@ namespace ValleLia.Commands.Parts
         private List<uint> DeleteLinkFromMachineNumberLinked(FacilityEntity fent)
         {
             // Empty when nothing is linked.
-            var num = new List<uint>();
+            var linkedMachineIDs = new List<uint>();
             var linkedList = fent.GetLinkedList();
             if (linkedList == null)
             {
                 // Nothing linked gives an empty list.
-                return num;
+                return linkedMachineIDs;
             }
 
             foreach (var item in linkedList)
@@ -2187,7 +2187,7 @@ namespace ValleLia.Commands.Parts
                         // entity.
                         if (linkItem.ID == fent.ID)
                         {
-                            num.Add(entity.ID);
+                            linkedMachineIDs.Add(entity.ID);
                             // Removed by name.
                             entity.DeleteLinkageItem(linkItem.Name);
                             break;
@@ -2196,7 +2196,7 @@ namespace ValleLia.Commands.Parts
                 }
             }
 
-            return num;
+            return linkedMachineIDs;
         }
 
         /// <summary>
@@ -2218,9 +2218,9 @@ namespace ValleLia.Commands.Parts
                 else
                 {
                     // First link for this key.
-                    var list1 = new List<uint>();
-                    list1.Add(fentID);
-                    mnlLinkList.Add(item, list1);
+                    var entityIDs = new List<uint>();
+                    entityIDs.Add(fentID);
+                    mnlLinkList.Add(item, entityIDs);
                 }
             }
         }
