@@ -55,20 +55,20 @@ namespace ValleLia.Commands
             // The result is a bit mask: 1 means a hidden layer, 2 a hidden floor, and 3 (1|2)
             // both. The mask picks one of the three warnings. 0 means drawing may go ahead and no
             // message is shown.
-            int num = 0;
+            int warningMask = 0;
             if (this.warningLayer)
             {
-                num |= 1;
+                warningMask |= 1;
             }
             if (this.warningLayerFloor)
             {
-                num |= 2;
+                warningMask |= 2;
             }
 
-            if (num != 0)
+            if (warningMask != 0)
             {
                 string message = "";
-                switch (num)
+                switch (warningMask)
                 {
                     case 1:
                         message = "非表示のレイヤーに作図することはできません。" +
@@ -91,7 +91,7 @@ namespace ValleLia.Commands
             // panel reads throughout the class.
             GC.KeepAlive(this);
 
-            return num;
+            return warningMask;
         }
 
         /// <summary>
@@ -121,20 +121,20 @@ namespace ValleLia.Commands
             this.warningLayerCheckMode = false;
 
 
-            int num = 0;
+            int warningMask = 0;
             if (this.warningLayer)
             {
-                num |= 1;
+                warningMask |= 1;
             }
             if (this.warningLayerFloor)
             {
-                num |= 2;
+                warningMask |= 2;
             }
 
-            if (num != 0)
+            if (warningMask != 0)
             {
                 string message = "";
-                switch (num)
+                switch (warningMask)
                 {
                     case 1:
                         message = "非表示のレイヤーに作図することはできません。" +
@@ -155,7 +155,7 @@ namespace ValleLia.Commands
 
             GC.KeepAlive(this);
 
-            return num;
+            return warningMask;
         }
 
         protected Layer GetLayerFromPurposeID(uint purposeID)
@@ -714,16 +714,16 @@ namespace ValleLia.Commands
                 item.GetDispVector(viewport, ref vector, ref vector2);
                 GC.KeepAlive(this);
 
-                double num2 = 0;
+                double angle = 0;
                 Point unitVector = Point.Cross(vector, vector2);
                 Point point3 = unitVector.UnitVector();
                 // The display vector is tried first. If it gives no angle, the unit cross product
                 // of the two display vectors is tried instead. If both fail, 0 is returned.
-                if (!this.CalcAngle(vector, line, viewport, ref num2))
+                if (!this.CalcAngle(vector, line, viewport, ref angle))
                 {
-                    this.CalcAngle(point3, line, viewport, ref num2);
+                    this.CalcAngle(point3, line, viewport, ref angle);
                 }
-                return num2;
+                return angle;
             }
             else
             {
@@ -748,14 +748,14 @@ namespace ValleLia.Commands
                 }
                 GC.KeepAlive(this);
 
-                double num = 0;
+                double parameterAngle = 0;
                 Point unitVector2 = Point.Cross(point, normal);
                 Point point2 = unitVector2.UnitVector();
-                if (!this.CalcAngle(point, line, viewport, ref num))
+                if (!this.CalcAngle(point, line, viewport, ref parameterAngle))
                 {
-                    this.CalcAngle(point2, line, viewport, ref num);
+                    this.CalcAngle(point2, line, viewport, ref parameterAngle);
                 }
-                return num;
+                return parameterAngle;
             }
         }
 
@@ -765,14 +765,14 @@ namespace ValleLia.Commands
         /// </summary>
         public double GetRotateAngleWithVectorToLine(Point vector, Point normal, Line line, Viewport viewport)
         {
-            double num = 0;
+            double angle = 0;
             Point unitVector2 = Point.Cross(vector, normal);
             Point point = unitVector2.UnitVector();
-            if (!this.CalcAngle(vector, line, viewport, ref num))
+            if (!this.CalcAngle(vector, line, viewport, ref angle))
             {
-                this.CalcAngle(point, line, viewport, ref num);
+                this.CalcAngle(point, line, viewport, ref angle);
             }
-            return num;
+            return angle;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -847,8 +847,8 @@ namespace ValleLia.Commands
                 // vector is 30 against its reverse, so the reverse's value is used. At equal
                 // magnitudes, such as 90 and 90, the forward angle stays because the test is
                 // strict.
-                double num = Abs(angle);
-                if (num > Abs(reverse))
+                double magnitude = Abs(angle);
+                if (magnitude > Abs(reverse))
                 {
                     angle = reverse;
                 }
