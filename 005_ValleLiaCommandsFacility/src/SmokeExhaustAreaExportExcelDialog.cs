@@ -42,30 +42,30 @@ namespace ValleLia.Commands.Facility
 
         private void AllReleaseFlatButton_ButtonClick(object sender, EventArgs e)
         {
-            int num = 0;
+            int rowIndex = 0;
             // Guarded do-while: with zero rows the body never runs.
-            if (num < this.dataGridView.RowCount)
+            if (rowIndex < this.dataGridView.RowCount)
             {
                 do
                 {
-                    this.dataGridView.Rows[num].Cells[0].Value = false;
-                    num++;
+                    this.dataGridView.Rows[rowIndex].Cells[0].Value = false;
+                    rowIndex++;
                 }
-                while (num < this.dataGridView.RowCount);
+                while (rowIndex < this.dataGridView.RowCount);
             }
         }
 
         private void AllSelectFlatButton_ButtonClick(object sender, EventArgs e)
         {
-            int num = 0;
-            if (num < this.dataGridView.RowCount)
+            int rowIndex = 0;
+            if (rowIndex < this.dataGridView.RowCount)
             {
                 do
                 {
-                    this.dataGridView.Rows[num].Cells[0].Value = true;
-                    num++;
+                    this.dataGridView.Rows[rowIndex].Cells[0].Value = true;
+                    rowIndex++;
                 }
-                while (num < this.dataGridView.RowCount);
+                while (rowIndex < this.dataGridView.RowCount);
             }
         }
 
@@ -86,21 +86,21 @@ namespace ValleLia.Commands.Facility
         public List<uint> GetSelectedAreaGroupIDs()
         {
             List<uint> list = new List<uint>();
-            int num = 0;
-            if (num < this.dataGridView.RowCount)
+            int rowIndex = 0;
+            if (rowIndex < this.dataGridView.RowCount)
             {
                 do
                 {
                     // Each row's check cell holds a bool, set to false in SetDataGridView, so the
                     // cast does not fail.
-                    if ((bool) this.dataGridView.Rows[num].Cells[0].Value)
+                    if ((bool) this.dataGridView.Rows[rowIndex].Cells[0].Value)
                     {
                         // Tag holds the group ID set in SetDataGridView.
-                        list.Add((uint) this.dataGridView.Rows[num].Tag);
+                        list.Add((uint) this.dataGridView.Rows[rowIndex].Tag);
                     }
-                    num++;
+                    rowIndex++;
                 }
-                while (num < this.dataGridView.RowCount);
+                while (rowIndex < this.dataGridView.RowCount);
             }
             return list;
         }
@@ -219,23 +219,23 @@ namespace ValleLia.Commands.Facility
 
         private void SmokeExhaustAreaExportExcelDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
-            bool flag = true;
+            bool checkedValue = true;
             // Only OK is checked; Cancel always closes.
             if (base.DialogResult == DialogResult.OK)
             {
-                int num = 0;
-                if (num < this.dataGridView.RowCount)
+                int rowIndex = 0;
+                if (rowIndex < this.dataGridView.RowCount)
                 {
                     do
                     {
                         // Any checked row lets the dialog close.
-                        if (((bool) this.dataGridView.Rows[num].Cells[0].Value) == flag)
+                        if (((bool) this.dataGridView.Rows[rowIndex].Cells[0].Value) == checkedValue)
                         {
                             return;
                         }
-                        num++;
+                        rowIndex++;
                     }
-                    while (num < this.dataGridView.RowCount);
+                    while (rowIndex < this.dataGridView.RowCount);
                 }
                 ValleLia.Application.MessageBox.ShowError("出力対象を選択してください。");
                 // OK with nothing checked shows an error and keeps the dialog open.
@@ -251,26 +251,26 @@ namespace ValleLia.Commands.Facility
             if (e.RowIndex >= 0)
             {
                 DataGridViewCell cell;
-                bool flag;
+                bool newChecked;
                 if ((e.RowIndex < this.dataGridView.Rows.Count) && (e.Button == MouseButtons.Left))
                 {
                     cell = this.dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex];
                     // The clicked cell's new state is applied to every target row, so mixed rows
                     // become uniform.
-                    flag = !((bool) cell.Value);
+                    newChecked = !((bool) cell.Value);
                     // Clicking inside a multi-row selection toggles every selected row and keeps
                     // the selection.
                     if ((this.dataGridView.SelectedRows.Count >= 2) && this.dataGridView.SelectedRows.Contains(cell.OwningRow))
                     {
                         foreach (DataGridViewRow row in this.dataGridView.SelectedRows)
                         {
-                            row.Cells[0].Value = flag;
+                            row.Cells[0].Value = newChecked;
                         }
                         return;
                     }
                     // Otherwise only the clicked row toggles and becomes the sole selection.
                     this.dataGridView.ClearSelection();
-                    cell.Value = flag;
+                    cell.Value = newChecked;
                     cell.OwningRow.Selected = true;
                 }
             }
