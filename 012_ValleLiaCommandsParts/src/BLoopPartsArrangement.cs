@@ -1131,9 +1131,9 @@ namespace ValleLia.Commands.Parts
 						uint layerID = this.GetLayerID(data.SearchPartsData.TreeItem);
 
 						// プロパティを取得
-						var flag = dialog.GetCheckBoxState();
+						var checkState = dialog.GetCheckBoxState();
 
-						PartsDatas properties = this.GetProperties(partsItem, data.SpecData, data.SearchPartsData.Type, data.Kind, data.SystemName, flag);
+						PartsDatas properties = this.GetProperties(partsItem, data.SpecData, data.SearchPartsData.Type, data.Kind, data.SystemName, checkState);
 
 						// 高さの補正
 						double z = 0.0;
