@@ -330,25 +330,25 @@ namespace ValleLia.Commands.Facility
 		{
             RouteInfomationTextCreateDuctLeadDropDown ductLeadDropDown; 
             string string1;
-			int num1;
-			int num2;
-			int num3;
-			int num4;
-			int num5;
+			int pipeLeadValue;
+			int ductLeadValue;
+			int spiralLeadValue;
+			int cablerackLeadValue;
+			int tubeLeadValue;
 			Rectangle rectangle1 = this.buttonDuctLead.ClientRectangle;
 			rectangle1.Width = rectangle1.Width - 1;
 			rectangle1.Height = rectangle1.Height - 1;
 			ductLeadDropDown = new RouteInfomationTextCreateDuctLeadDropDown();
 			Rectangle rectangle2 = this.buttonDuctLead.RectangleToScreen(rectangle1);
-			num5 = (int)this.TubeLead;
-			num4 = (int)this.CablerackLead;
-			num3 = (int)this.SpiralLead;
-			num2 = (int)this.DuctLead;
-			num1 = (int)this.PipeLead;
+			tubeLeadValue = (int)this.TubeLead;
+			cablerackLeadValue = (int)this.CablerackLead;
+			spiralLeadValue = (int)this.SpiralLead;
+			ductLeadValue = (int)this.DuctLead;
+			pipeLeadValue = (int)this.PipeLead;
 			string1 = "Pipe";
 			// The "Pipe" argument is passed along with the current lead types, and the handler
 			// receives all five values together.
-			ductLeadDropDown.SetCellData(rectangle2, string1, ((DuctLeadType)num1).ToString(), ((DuctLeadType)num2).ToString(), ((DuctLeadType)num3).ToString(), ((DuctLeadType)num4).ToString(), ((DuctLeadType)num5).ToString(), new RouteInfomationTextCreateDuctLeadDropDown.EventHandler(this.OnDuctLeadDropChanged));
+			ductLeadDropDown.SetCellData(rectangle2, string1, ((DuctLeadType)pipeLeadValue).ToString(), ((DuctLeadType)ductLeadValue).ToString(), ((DuctLeadType)spiralLeadValue).ToString(), ((DuctLeadType)cablerackLeadValue).ToString(), ((DuctLeadType)tubeLeadValue).ToString(), new RouteInfomationTextCreateDuctLeadDropDown.EventHandler(this.OnDuctLeadDropChanged));
 			ductLeadDropDown.Show(this);
 		}
 
@@ -637,10 +637,10 @@ namespace ValleLia.Commands.Facility
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag1;
-				flag1 = this.checkBoxMultiSelect.Checked;
+				bool multiSelect;
+				multiSelect = this.checkBoxMultiSelect.Checked;
 				GC.KeepAlive((object)this);
-				return flag1;
+				return multiSelect;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -731,10 +731,10 @@ namespace ValleLia.Commands.Facility
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag1;
-				flag1 = this.valueBoxPosition.SelectedIndex == 0;
+				bool isLeft;
+				isLeft = this.valueBoxPosition.SelectedIndex == 0;
 				GC.KeepAlive((object)this);
-				return flag1;
+				return isLeft;
 			}
 		}
 
@@ -815,7 +815,7 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void valueBoxDecorationOfLeadLine_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			bool flag1;
+			bool sizeEnabled;
 			DecorationType decorationType2;
 			decorationType2 = this.DecorationOfLeadLine;
 			// The lead-line decoration is tested first. When it already matches, the free
@@ -823,31 +823,31 @@ namespace ValleLia.Commands.Facility
 			if ((int)decorationType2 != 8)
 			{
 				decorationType2 = this.DecorationOfFree;
-				flag1 = (int)decorationType2 == 8;
+				sizeEnabled = (int)decorationType2 == 8;
 			}
 			else
 			{
-				flag1 = true;
+				sizeEnabled = true;
 			}
-			this.valueBoxDecorationSize.Enabled = flag1;
+			this.valueBoxDecorationSize.Enabled = sizeEnabled;
 			GC.KeepAlive((object)this);
 		}
 
 		private void valueBoxDecorationOfFree_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			DecorationType decorationType2;
-			bool flag1;
+			bool sizeEnabled;
 			decorationType2 = this.DecorationOfLeadLine;
 			if ((int)decorationType2 != 8)
 			{
 				decorationType2 = this.DecorationOfFree;
-				flag1 = (int)decorationType2 == 8;
+				sizeEnabled = (int)decorationType2 == 8;
 			}
 			else
 			{
-				flag1 = true;
+				sizeEnabled = true;
 			}
-			this.valueBoxDecorationSize.Enabled = flag1;
+			this.valueBoxDecorationSize.Enabled = sizeEnabled;
 			GC.KeepAlive((object)this);
 		}
 
