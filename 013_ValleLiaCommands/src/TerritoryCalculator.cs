@@ -159,7 +159,7 @@ namespace ValleLia.Commands
                 // This records whether the picked point lies to the right of the element's
                 // direction, taken as the vector from the element toward its projection of the
                 // point.
-                bool flag = point0.IsRightVectorXY(point1);
+                bool aIsRight = point0.IsRightVectorXY(point1);
 
                 if (b.ListPage == 1)
                 {
@@ -199,13 +199,13 @@ namespace ValleLia.Commands
                     point18 = point30.UnitVectorXY();
                 }
 
-                bool flag0 = point17.IsRightVectorXY(point18);
+                bool bIsRight = point17.IsRightVectorXY(point18);
 
                 // When distances tie, the element with the point on its right sorts first. For
-                // example, flag=true and flag0=false give 0-1=-1, so a comes first.
-                if (flag != flag0)
+                // example, aIsRight=true and bIsRight=false give 0-1=-1, so a comes first.
+                if (aIsRight != bIsRight)
                 {
-                    return (flag0 ? 1 : 0) - (flag ? 1 : 0);
+                    return (bIsRight ? 1 : 0) - (aIsRight ? 1 : 0);
                 }
 
                 return 0;
@@ -420,27 +420,27 @@ System.GC.KeepAlive(this);
                     {
                         if (entity.IsDraw(viewport))
                         {
-                            bool flag = false;
+                            bool added = false;
 
                             if (this.EnabledWall && entity as AWall != null)
                             {
-                                flag = this.CreateArchiFrameList_Add(false, entity as AWall, isPlaneViewport, viewport, list, null, null, isEnvelopeFixture);
+                                added = this.CreateArchiFrameList_Add(false, entity as AWall, isPlaneViewport, viewport, list, null, null, isEnvelopeFixture);
                             }
                             else if (this.EnabledPillar && entity as APillar != null)
                             {
-                                flag = this.CreateArchiFrameList_Add(false, entity as APillar, isPlaneViewport, viewport, list, null, null);
+                                added = this.CreateArchiFrameList_Add(false, entity as APillar, isPlaneViewport, viewport, list, null, null);
                             }
                             else if (this.EnabledBeam && entity as ABeam != null)
                             {
-                                flag = this.CreateArchiFrameList_Add(false, entity as ABeam, isPlaneViewport, viewport, list, null, null);
+                                added = this.CreateArchiFrameList_Add(false, entity as ABeam, isPlaneViewport, viewport, list, null, null);
                             }
                             else if (this.EnabledFloor && entity as AFloor != null)
                             {
-                                flag = this.CreateArchiFrameList_Add(false, entity as AFloor, isPlaneViewport, viewport, list, null, null);
+                                added = this.CreateArchiFrameList_Add(false, entity as AFloor, isPlaneViewport, viewport, list, null, null);
                             }
                             else if (EnabledMachineFoundation && entity as MachineFoundation != null)
                             {
-                                flag = this.CreateArchiFrameList_Add(false, entity as MachineFoundation, isPlaneViewport, viewport, list, null, null);
+                                added = this.CreateArchiFrameList_Add(false, entity as MachineFoundation, isPlaneViewport, viewport, list, null, null);
                             }
                             else
                             {
@@ -450,7 +450,7 @@ System.GC.KeepAlive(this);
                             // When the exact builder returns false, because the shape or
                             // orientation is not supported, the member can still be added from its
                             // mesh, but only when 3D is enabled.
-                            if (!flag && this.Enabled3DViewport)
+                            if (!added && this.Enabled3DViewport)
                             {
                                 ArchitectureEntity architectureEntity = entity as ArchitectureEntity;
 
@@ -652,17 +652,17 @@ System.GC.KeepAlive(this);
 
                                         if (Calc.IsNearZero(l0.DistanceXY(point), epsilonDivision))
                                         {
-                                            bool flag0 = l1.IsOnLineXY(l0.S, epsilonDivision);
-                                            bool flag1 = l1.IsOnLineXY(l0.E, epsilonDivision);
+                                            bool startOnLine = l1.IsOnLineXY(l0.S, epsilonDivision);
+                                            bool endOnLine = l1.IsOnLineXY(l0.E, epsilonDivision);
 
-                                            if (flag0)
+                                            if (startOnLine)
                                             {
                                                 // When both ends of l0 lie on l1, l0 is covered
                                                 // completely and is removed. When only one end lies
                                                 // on l1, l0 is cut back to the end of l1 nearest the
                                                 // other end of l0, so that only the part outside the
                                                 // overlap is kept.
-                                                if (flag1)
+                                                if (endOnLine)
                                                 {
                                                     list[index3].LineList1.RemoveAt(index5);
                                                     index5--;
@@ -690,7 +690,7 @@ System.GC.KeepAlive(this);
                                                 // this frame stops.
                                                 break;
                                             }
-                                            else if (flag1)
+                                            else if (endOnLine)
                                             {
                                                 Point pEnd; // 終点側の点を整理
 
@@ -727,14 +727,14 @@ System.GC.KeepAlive(this);
                                         && Calc.IsNearValue(a0.Radius, a1.Radius, epsilonDivision))
                                     {
                                         Point pS = a0.S;
-                                        bool flag0 = a1.IsOnLineXY(pS, epsilonDivision);
+                                        bool startOnLine = a1.IsOnLineXY(pS, epsilonDivision);
                                         Point pE = a0.E;
-                                        bool flag1 = a1.IsOnLineXY(pE, epsilonDivision);
+                                        bool endOnLine = a1.IsOnLineXY(pE, epsilonDivision);
 
                                         // An arc is removed only when both its ends lie on a
                                         // concentric arc of equal radius in another frame. Partial
                                         // overlaps are kept.
-                                        if (flag0 && flag1)
+                                        if (startOnLine && endOnLine)
                                         {
                                             list[index3].ArcList1.RemoveAt(index7);
                                             index7--;
@@ -1294,7 +1294,7 @@ System.GC.KeepAlive(this);
 					Point vector0 = wall.Vector * transformMatrix;
 					Matrix transformMatrix0 = viewport.TransformMatrix;
 					Point normal0 = Point.ZVector * transformMatrix0;
-					bool flag = false;
+					bool wallAdded = false;
 
 					if (wall.Type == AWall.WallType.Arc && wall.OffsetOfArc != 0d)
 					{
@@ -1311,7 +1311,7 @@ System.GC.KeepAlive(this);
                         {
                             archiFrameList.Add(new TerritoryInfoBend(wall.ID, vector0, normal0, wall.CreateAutoEnvelopeRangeInfo(), arc, wall.ThicknessOfWall));
                             archiFrameList[archiFrameList.Count - 1].IsWall = true;
-                            flag = true;
+                            wallAdded = true;
                         }
 
                         isSuccess = true;
@@ -1331,16 +1331,16 @@ System.GC.KeepAlive(this);
                         {
                             archiFrameList.Add(new TerritoryInfoPolygon(wall.ID, vector0, normal0, wall.CreateAutoEnvelopeRangeInfo(), points0));
                             archiFrameList[archiFrameList.Count - 1].IsWall = true;
-                            flag = true;
+                            wallAdded = true;
                         }
 
                         isSuccess = true;
 					}
 
 					// Fixture outlines are attached only to a wall that was just added to the
-					// list. flag is false in envelope mode, so archiFrameList[Count-1] is that
+					// list. wallAdded is false in envelope mode, so archiFrameList[Count-1] is that
 					// wall.
-					if (isEnvelopeFixture && flag) // ここから LinkageItem の包絡図形処理
+					if (isEnvelopeFixture && wallAdded) // ここから LinkageItem の包絡図形処理
 					{
 						List<LinkageItem> linkageItems = wall.GetLinkageItems();
 
