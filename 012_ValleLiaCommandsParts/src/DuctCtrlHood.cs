@@ -347,18 +347,18 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
             SetComboBoxItem(comboBoxOffsetY, "Hood.Offset");
 
             string text = "Cmd.Parts." + Name + ".";
-            string text2 = "ArrangeHorizonLeft";
-            radioButtonArrangeHorizonLeft.Image = global::ValleLia.Application.SmallImages[text + text2];
-            string text3 = "ArrangeHorizonCenter";
-            radioButtonArrangeHorizonCenter.Image = global::ValleLia.Application.SmallImages[text + text3];
-            string text4 = "ArrangeHorizonRight";
-            radioButtonArrangeHorizonRight.Image = global::ValleLia.Application.SmallImages[text + text4];
-            string text5 = "ArrangeVerticalLeft";
-            radioButtonArrangeVerticalLeft.Image = global::ValleLia.Application.SmallImages[text + text5];
-            string text6 = "ArrangeVerticalCenter";
-            radioButtonArrangeVerticalCenter.Image = global::ValleLia.Application.SmallImages[text + text6];
-            string text7 = "ArrangeVerticalRight";
-            radioButtonArrangeVerticalRight.Image = global::ValleLia.Application.SmallImages[text + text7];
+            string horizonLeftImage = "ArrangeHorizonLeft";
+            radioButtonArrangeHorizonLeft.Image = global::ValleLia.Application.SmallImages[text + horizonLeftImage];
+            string horizonCenterImage = "ArrangeHorizonCenter";
+            radioButtonArrangeHorizonCenter.Image = global::ValleLia.Application.SmallImages[text + horizonCenterImage];
+            string horizonRightImage = "ArrangeHorizonRight";
+            radioButtonArrangeHorizonRight.Image = global::ValleLia.Application.SmallImages[text + horizonRightImage];
+            string verticalLeftImage = "ArrangeVerticalLeft";
+            radioButtonArrangeVerticalLeft.Image = global::ValleLia.Application.SmallImages[text + verticalLeftImage];
+            string verticalCenterImage = "ArrangeVerticalCenter";
+            radioButtonArrangeVerticalCenter.Image = global::ValleLia.Application.SmallImages[text + verticalCenterImage];
+            string verticalRightImage = "ArrangeVerticalRight";
+            radioButtonArrangeVerticalRight.Image = global::ValleLia.Application.SmallImages[text + verticalRightImage];
             return;
         } catch (Exception) {
             return;
@@ -404,7 +404,7 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
 
     public override void SetSpotPartsParameters(SettingsProvider @params) {
         string text = null;
-        string text2 = null;
+        string verticalAlignment = null;
         radioButtonSingle.Checked = (Arg.SingleType == SpotPartsCommandArg.SingleTypes.Single);
         radioButtonDouble.Checked = !radioButtonSingle.Checked;
         textBoxPartsSubSetCode.Text = @params.GetString("略号", textBoxPartsSubSetCode.Text);
@@ -420,8 +420,8 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
             text = @params.GetString("揃え(横)", text);
             ButtonArrangeHorizon selectButton = ((text == "左端") ? ButtonArrangeHorizon.Left : ((!(text == "右端")) ? ButtonArrangeHorizon.Center : ButtonArrangeHorizon.Right));
             SetRadioButtonArrangeHorizon(selectButton);
-            text2 = @params.GetString("揃え(縦)", text2);
-            ButtonArrangeVertical selectButton2 = ((text2 == "左端") ? ButtonArrangeVertical.Left : ((!(text2 == "右端")) ? ButtonArrangeVertical.Center : ButtonArrangeVertical.Right));
+            verticalAlignment = @params.GetString("揃え(縦)", verticalAlignment);
+            ButtonArrangeVertical selectButton2 = ((verticalAlignment == "左端") ? ButtonArrangeVertical.Left : ((!(verticalAlignment == "右端")) ? ButtonArrangeVertical.Center : ButtonArrangeVertical.Right));
             SetRadioButtonArrangeVertical(selectButton2);
             comboBoxOffsetX.ValueDouble = @params.GetDouble("OffsetX", comboBoxOffsetX.ValueDouble);
             comboBoxOffsetY.ValueDouble = @params.GetDouble("OffsetY", comboBoxOffsetY.ValueDouble);
@@ -442,27 +442,27 @@ public class DuctCtrlHood : SpotPartsControl, IMoveFocusByEnterKey {
             return false;
         }
         if (paramID == "w") {
-            double num = Calc.Round(StringConvert.ToDouble(value), 0);
-            if (num < 0.001) {
+            double width = Calc.Round(StringConvert.ToDouble(value), 0);
+            if (width < 0.001) {
                 return false;
             }
-            comboBoxWidth.ValueDouble = num;
+            comboBoxWidth.ValueDouble = width;
             return true;
         }
         if (paramID == "h") {
-            double num2 = Calc.Round(StringConvert.ToDouble(value), 0);
-            if (num2 < 0.001) {
+            double height = Calc.Round(StringConvert.ToDouble(value), 0);
+            if (height < 0.001) {
                 return false;
             }
-            comboBoxHeight.ValueDouble = num2;
+            comboBoxHeight.ValueDouble = height;
             return true;
         }
         if (paramID == "d") {
-            double num3 = Calc.Round(StringConvert.ToDouble(value), 0);
-            if (num3 < 0.001) {
+            double depth = Calc.Round(StringConvert.ToDouble(value), 0);
+            if (depth < 0.001) {
                 return false;
             }
-            comboBoxDepth.ValueDouble = num3;
+            comboBoxDepth.ValueDouble = depth;
             return true;
         }
         return base.SetRebroScriptParameter(paramID, value);
