@@ -416,14 +416,14 @@ namespace ValleLia.Commands
                 {
                     if (subSet.Pipes[0] != null)
                     {
-                        int num = -1;
+                        int itemCount = -1;
                         if (subSet.Pipes[0].CustomData != null)
                         {
-                            num = subSet.Pipes[0].CustomData.GetInt32("DuctCutLength.Count", -1);
+                            itemCount = subSet.Pipes[0].CustomData.GetInt32("DuctCutLength.Count", -1);
                         }
-                        if (num != -1)
+                        if (itemCount != -1)
                         {
-                            for (int i = 0; i < num; i++)
+                            for (int i = 0; i < itemCount; i++)
                             {
                                 var item = new DuctThicknessItem();
                                 item.DuctSize = subSet.Pipes[0].CustomData.GetDouble("DuctCutLength.Size." + i, 0.0);
@@ -490,14 +490,14 @@ namespace ValleLia.Commands
                 {
                     if (subSet.Pipes[0] != null)
                     {
-                        int num = -1;
+                        int itemCount = -1;
                         if (subSet.Pipes[0].CustomData != null)
                         {
-                            num = subSet.Pipes[0].CustomData.GetInt32("DuctThickness.Count", -1);
+                            itemCount = subSet.Pipes[0].CustomData.GetInt32("DuctThickness.Count", -1);
                         }
-                        if (num != -1)
+                        if (itemCount != -1)
                         {
-                            for (int i = 0; i < num; i++)
+                            for (int i = 0; i < itemCount; i++)
                             {
                                 var item = new DuctThicknessItem();
                                 item.DuctSize = subSet.Pipes[0].CustomData.GetDouble("DuctThickness.Size." + i, 0.0);
@@ -641,14 +641,14 @@ namespace ValleLia.Commands
                 {
                     if (subSet.Pipes[0] != null)
                     {
-                        int num = -1;
+                        int itemCount = -1;
                         if (subSet.Pipes[0].CustomData != null)
                         {
-                            num = subSet.Pipes[0].CustomData.GetInt32("RefrigerantPipeOutSize.Count", -1);
+                            itemCount = subSet.Pipes[0].CustomData.GetInt32("RefrigerantPipeOutSize.Count", -1);
                         }
-                        if (num != -1)
+                        if (itemCount != -1)
                         {
-                            for (int i = 0; i < num; i++)
+                            for (int i = 0; i < itemCount; i++)
                             {
                                 var item = new DuctThicknessItem();
                                 item.DuctSize = subSet.Pipes[0].CustomData.GetDouble("RefrigerantPipeOutSize.Size." + i, 0.0);
