@@ -49,9 +49,9 @@ namespace ValleLia.Shading
         {
             get
             {
-                bool flag = this.moveInfos.Count == 0;
+                bool isEmpty = this.moveInfos.Count == 0;
                 GC.KeepAlive(this);
-                return flag;
+                return isEmpty;
             }
         }
 
@@ -126,13 +126,13 @@ namespace ValleLia.Shading
         {
             ShadingEntities.FindInfo info2 = null;
             HitTestInfo info3;
-            ValleLia.Math.PointF num2;
+            ValleLia.Math.PointF totalVector;
             int index;
 
-            num2 = (ValleLia.Math.PointF)this.GetTotalVector();
+            totalVector = (ValleLia.Math.PointF)this.GetTotalVector();
             // The arrows are built at the entity's start position. Shifting the ray origin back by
             // the pending total lets hits land on arrows drawn at the moved position.
-            point -= num2;
+            point -= totalVector;
             index = 0;
             do
             {
@@ -174,22 +174,22 @@ namespace ValleLia.Shading
         {
             ValleLia.Math.Point point;
             MoveInfo info2;
-            int num;
+            int axisNo;
             double distance;
 
             // An arrow ID is turned into an axis index: 0 is Vector, 1 is Normal crossed with
             // Vector, and 2 is Normal. Any other ID is ignored.
             if ((arrowID == 0x80000003) || (arrowID == 0x80000005))
             {
-                num = 0;
+                axisNo = 0;
             }
             else if ((arrowID == 0x80000002) || (arrowID == 0x80000004))
             {
-                num =  1;
+                axisNo =  1;
             }
             else if ((arrowID == 0x80000000) || (arrowID == 0x80000001))
             {
-                num =  2;
+                axisNo =  2;
             }
             else
             {
@@ -214,22 +214,22 @@ namespace ValleLia.Shading
                 // A step on the same axis as the last entry is merged into it. If the merged
                 // distance comes back to zero, the entry is dropped. For example, +5 then -5 on X
                 // removes the X entry, so no zero-length moves are replayed.
-                if ((this.moveInfos.Count > 0) && (this.moveInfos[this.moveInfos.Count - 1].Axis == num))
+                if ((this.moveInfos.Count > 0) && (this.moveInfos[this.moveInfos.Count - 1].Axis == axisNo))
                 {
                     int index = this.moveInfos.Count - 1;
                     MoveInfo info = this.moveInfos[index];
-                    double num5 = info.Distance + distance;
-                    info.Distance = num5;
-                    if (num5 == 0d)
+                    double newDistance = info.Distance + distance;
+                    info.Distance = newDistance;
+                    if (newDistance == 0d)
                     {
-                        int num6 = this.moveInfos.Count - 1;
-                        this.moveInfos.RemoveAt(num6);
+                        int lastIndex = this.moveInfos.Count - 1;
+                        this.moveInfos.RemoveAt(lastIndex);
                     }
                 }
                 else
                 {
                     info2 = new MoveInfo();
-                    info2.Axis = num;
+                    info2.Axis = axisNo;
                     info2.Distance = distance;
                     this.moveInfos.Add(info2);
                 }
@@ -293,7 +293,7 @@ namespace ValleLia.Shading
         {
             ValleLia.Math.Point point;
             MoveEntityInfo info;
-            int num;
+            int axisNo;
             MoveInfo info2;
             ValleLia.Math.Point point3;
             ValleLia.Math.Point point2;
@@ -306,12 +306,12 @@ namespace ValleLia.Shading
                 {
                     info2 = enumerator.Current;
                     point = new ValleLia.Math.Point();
-                    num = info2.Axis;
-                    if (num == 0)
+                    axisNo = info2.Axis;
+                    if (axisNo == 0)
                     {
                         point = this.info.Vector;
                     }
-                    else if (num == 1)
+                    else if (axisNo == 1)
                     {
                         info = this.info;
                         point = ValleLia.Math.Point.Cross(info.Normal, info.Vector);
@@ -339,7 +339,7 @@ namespace ValleLia.Shading
         {
             ShadingEntity entity;
             ShadingItem item;
-            double num;
+            double diameter;
             ValleLia.Math.Point point2;
             ValleLia.Math.Point point3, point5, point6;
             ValleLia.Math.Point point7;
@@ -347,13 +347,13 @@ namespace ValleLia.Shading
             entity = this.shadingPanel.CreateShadingEntity();
             item = new ShadingItem();
             item.Color = (uint) Application.SystemColors.ShadingMeasure.ToArgb();
-            num = radius * 2d;
-            point7 = vector * num;
+            diameter = radius * 2d;
+            point7 = vector * diameter;
             point6 = point + point7;
             item.AddPrimitiveCylinder(point, point6, radius * 0.5, true);
             point5 = vector * (radius * 4d);
             point3 = point + point5;
-            point2 = vector * num;
+            point2 = vector * diameter;
             // The base point is reassigned here to the shaft end, so the cone starts where the
             // cylinder stops.
             point = point + point2;
