@@ -787,9 +787,9 @@ namespace ValleLia.Commands.Facility
 			/// </summary>
 			public virtual int CompareTo(object obj)
 			{
-				bool flag = obj.GetType() == typeof(OptionWeldDBPanel.InsertDBItem);
+				bool sameType = obj.GetType() == typeof(OptionWeldDBPanel.InsertDBItem);
 				int result;
-				if (flag)
+				if (sameType)
 				{
 					OptionWeldDBPanel.InsertDBItem insertDBItem = obj as OptionWeldDBPanel.InsertDBItem;
 					result = this.Size.CompareTo(insertDBItem.Size);
@@ -815,9 +815,9 @@ namespace ValleLia.Commands.Facility
 			{
 				get
 				{
-					bool flag = this.items.ContainsKey(size);
+					bool hasSize = this.items.ContainsKey(size);
 					OptionWeldDBPanel.InsertDBItem result;
-					if (flag)
+					if (hasSize)
 					{
 						result = this.items[size];
 					}
@@ -835,16 +835,16 @@ namespace ValleLia.Commands.Facility
 			/// </summary>
 			public void Add(string pipeName)
 			{
-				bool flag = string.IsNullOrEmpty(pipeName);
-				if (!flag)
+				bool noPipeName = string.IsNullOrEmpty(pipeName);
+				if (!noPipeName)
 				{
 					OptionWeldDBPanel.InsertDBItem insertDBItem = new OptionWeldDBPanel.InsertDBItem();
 					string text = this.sheets.GetPartsItem(pipeName).ItemID;
-					bool flag2 = text.Contains("×");
-					if (flag2)
+					bool hasCross = text.Contains("×");
+					if (hasCross)
 					{
-						int num = text.IndexOf("×");
-						text = text.Substring(0, num);
+						int crossIndex = text.IndexOf("×");
+						text = text.Substring(0, crossIndex);
 					}
 					insertDBItem.Size = StringConvert.ToDouble(text);
 					int i = 0;
@@ -853,8 +853,8 @@ namespace ValleLia.Commands.Facility
 						insertDBItem.WeldDBs[i] = this.weldDBs.get_WeldDB((WeldDBSettings.WeldType)i, pipeName);
 					}
 					while (++i < 7);
-					bool flag3 = !this.items.ContainsKey(insertDBItem.Size);
-					if (flag3)
+					bool newSize = !this.items.ContainsKey(insertDBItem.Size);
+					if (newSize)
 					{
 						this.items[insertDBItem.Size] = insertDBItem;
 					}
@@ -863,8 +863,8 @@ namespace ValleLia.Commands.Facility
 						int j = 0;
 						do
 						{
-							bool flag4 = !this.items[insertDBItem.Size].Differences[j] && this.items[insertDBItem.Size].WeldDBs[j] != insertDBItem.WeldDBs[j];
-							if (flag4)
+							bool differs = !this.items[insertDBItem.Size].Differences[j] && this.items[insertDBItem.Size].WeldDBs[j] != insertDBItem.WeldDBs[j];
+							if (differs)
 							{
 								this.items[insertDBItem.Size].Differences[j] = true;
 							}
@@ -902,24 +902,24 @@ namespace ValleLia.Commands.Facility
 				{
 					do
 					{
-						double num = enumerator.Current;
-						bool flag = this.items.ContainsKey(num);
-						if (flag)
+						double size = enumerator.Current;
+						bool hasSize = this.items.ContainsKey(size);
+						if (hasSize)
 						{
 							int k = 0;
 							do
 							{
-								bool flag2 = this.items[num].WeldDBs[k] != value.items[num].WeldDBs[k];
-								if (flag2)
+								bool differs = this.items[size].WeldDBs[k] != value.items[size].WeldDBs[k];
+								if (differs)
 								{
-									this.items[num].Differences[k] = true;
+									this.items[size].Differences[k] = true;
 								}
 							}
 							while (++k < 7);
 						}
 						else
 						{
-							this.items[num] = value.items[num];
+							this.items[size] = value.items[size];
 						}
 					}
 					while (enumerator.MoveNext());
@@ -932,8 +932,8 @@ namespace ValleLia.Commands.Facility
 			/// </summary>
 			public void SetWeldDB(double size, int weldType, double db)
 			{
-				bool flag = this.items.ContainsKey(size);
-				if (flag)
+				bool hasSize = this.items.ContainsKey(size);
+				if (hasSize)
 				{
 					this.items[size].WeldDBs[weldType] = db;
 				}
