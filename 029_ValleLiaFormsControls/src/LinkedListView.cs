@@ -91,15 +91,15 @@ namespace ValleLia.Forms.Controls
           e.Graphics.DrawImage(image, left, (float) e.Bounds.Top);
         left = (float) this.SmallImageList.ImageSize.Width + left;
       }
-      // num1 ends as the total width of all columns left of this one; with widths 100 and 80,
+      // columnsLeft ends as the total width of all columns left of this one; with widths 100 and 80,
       // column 2 gets 180.
-      int num1 = 0;
+      int columnsLeft = 0;
       int index = 0;
       if (0 < e.ColumnIndex)
       {
         do
         {
-          num1 += this.Columns[index].Width;
+          columnsLeft += this.Columns[index].Width;
           ++index;
         }
         while (index < e.ColumnIndex);
@@ -126,7 +126,7 @@ namespace ValleLia.Forms.Controls
       List<KeyValuePair<bool, string>>.Enumerator enumerator = keyValuePairList.GetEnumerator();
       if (enumerator.MoveNext())
       {
-        float num2 = num1;
+        float columnLeftEdge = columnsLeft;
         do
         {
           KeyValuePair<bool, string> current = enumerator.Current;
@@ -136,7 +136,7 @@ namespace ValleLia.Forms.Controls
           double offset = ((double) bounds.Height - (double) sizeF.Height) * 0.5;
           RectangleF layoutRectangle = new RectangleF(
             new PointF(left, (float) (bounds.Top + offset)),
-            new SizeF((float) this.Columns[e.ColumnIndex].Width - (left - num2), (float) (bounds.Height - offset)));
+            new SizeF((float) this.Columns[e.ColumnIndex].Width - (left - columnLeftEdge), (float) (bounds.Height - offset)));
           if (current.Key)
             e.Graphics.DrawString(current.Value, font, brush2, layoutRectangle, format);
           else
@@ -206,23 +206,23 @@ namespace ValleLia.Forms.Controls
       int startIndex = 0;
       while (startIndex < text.Length)
       {
-        int num1 = text.IndexOf("<link", startIndex);
-        if (num1 < 0)
+        int linkStart = text.IndexOf("<link", startIndex);
+        if (linkStart < 0)
         {
           keyValuePairList.Add(new KeyValuePair<bool, string>(false, text.Substring(startIndex)));
           break;
         }
-        keyValuePairList.Add(new KeyValuePair<bool, string>(false, text.Substring(startIndex, num1 - startIndex)));
+        keyValuePairList.Add(new KeyValuePair<bool, string>(false, text.Substring(startIndex, linkStart - startIndex)));
         startIndex = text.IndexOf(">", startIndex) + 1;
-        int num2 = text.IndexOf("</link>", startIndex);
-        if (num2 < 0)
+        int linkEnd = text.IndexOf("</link>", startIndex);
+        if (linkEnd < 0)
         {
           keyValuePairList.Add(new KeyValuePair<bool, string>(true, text.Substring(startIndex)));
           break;
         }
-        keyValuePairList.Add(new KeyValuePair<bool, string>(true, text.Substring(startIndex, num2 - startIndex)));
+        keyValuePairList.Add(new KeyValuePair<bool, string>(true, text.Substring(startIndex, linkEnd - startIndex)));
         // 7 is the length of "</link>".
-        startIndex = num2 + 7;
+        startIndex = linkEnd + 7;
       }
       return keyValuePairList;
     }
@@ -242,31 +242,31 @@ namespace ValleLia.Forms.Controls
       Graphics graphics = this.CreateGraphics();
       if (graphics == null)
         return false;
-      float num1 = subItem.Bounds.Left;
+      float textRight = subItem.Bounds.Left;
       SizeF sizeF = new SizeF();
       int startIndex = 0;
       bool found = false;
-      while (startIndex < text.Length && (float) point.X > num1)
+      while (startIndex < text.Length && (float) point.X > textRight)
       {
-        int num2 = text.IndexOf("<link", startIndex);
-        if (num2 < 0)
+        int linkStart = text.IndexOf("<link", startIndex);
+        if (linkStart < 0)
           break;
-        sizeF = graphics.MeasureString(text.Substring(startIndex, num2 - startIndex), this.Font);
-        num1 = sizeF.Width + num1;
-        if ((float) point.X <= num1)
+        sizeF = graphics.MeasureString(text.Substring(startIndex, linkStart - startIndex), this.Font);
+        textRight = sizeF.Width + textRight;
+        if ((float) point.X <= textRight)
           break;
-        int index = text.IndexOf("</link>", num2);
+        int index = text.IndexOf("</link>", linkStart);
         if (index < 0)
           break;
-        XmlNode xmlNode = this.StringToXml(text.Substring(num2, index - num2 + 7));
+        XmlNode xmlNode = this.StringToXml(text.Substring(linkStart, index - linkStart + 7));
         if (xmlNode == null)
           break;
         linkText = xmlNode.InnerText;
         // A missing arg attribute yields "", so Arg is never null when LinkClick is raised.
         arg = xmlNode.Attributes["arg"] == null ? "" : xmlNode.Attributes["arg"].Value;
         sizeF = graphics.MeasureString(linkText, this.Font);
-        num1 = sizeF.Width + num1;
-        if ((float) point.X <= num1)
+        textRight = sizeF.Width + textRight;
+        if ((float) point.X <= textRight)
         {
           found = true;
           break;
