@@ -115,7 +115,7 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         public BranchDesignSymbolCreatePanel(BranchDesignSymbolCreatePanel ribbonPanel, bool ductMode)
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
@@ -131,16 +131,16 @@ namespace ValleLia.Commands.Facility
                     this.flatComboBox.AddButtonItem(0, 0, "", "BranchDesignSymbolRouteType0.Pipe");
                     this.flatComboBox.AddButtonItem(1, 0, "", "BranchDesignSymbolRouteType1.Pipe");
                 }
-                // Fills both length lists with 1.0 through 20.0; the loop stops once num reaches
+                // Fills both length lists with 1.0 through 20.0; the loop stops once length reaches
                 // 21.0, giving 20 entries each.
-                double num = 1.0;
+                double length = 1.0;
                 do
                 {
-                    this.comboBoxWithHeadlineLength0.Items.Add(num);
-                    this.comboBoxWithHeadlineLength1.Items.Add(num);
-                    num += 1.0;
+                    this.comboBoxWithHeadlineLength0.Items.Add(length);
+                    this.comboBoxWithHeadlineLength1.Items.Add(length);
+                    length += 1.0;
                 }
-                while (num < 21.0);
+                while (length < 21.0);
                 this.ribbonPanel = ribbonPanel;
                 if (ribbonPanel != null)
                 {
@@ -188,13 +188,13 @@ namespace ValleLia.Commands.Facility
                     this.Height *= 2;
                 }
                 base.Text = "結合方法";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                // flag is set only as the last step, so any exception during construction disposes
+                // constructed is set only as the last step, so any exception during construction disposes
                 // the partly built control before the exception leaves the constructor.
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -308,12 +308,12 @@ namespace ValleLia.Commands.Facility
         {
             string text = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length0";
             this.Length0 = Parameters.GetDouble(text, 5.0);
-            string text2 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length1";
-            this.Length1 = Parameters.GetDouble(text2, 7.0);
-            string text3 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.SingleRouteMode";
-            this.SingleRouteMode = Parameters.GetBoolean(text3, true);
-            string text4 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.AllTrackerMode";
-            this.AllTrackerMode = Parameters.GetBoolean(text4, true);
+            string length1Key = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length1";
+            this.Length1 = Parameters.GetDouble(length1Key, 7.0);
+            string singleRouteModeKey = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.SingleRouteMode";
+            this.SingleRouteMode = Parameters.GetBoolean(singleRouteModeKey, true);
+            string allTrackerModeKey = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.AllTrackerMode";
+            this.AllTrackerMode = Parameters.GetBoolean(allTrackerModeKey, true);
             GC.KeepAlive(this);
         }
 
@@ -325,12 +325,12 @@ namespace ValleLia.Commands.Facility
         {
             string text = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length0";
             Parameters.set_Double(text, this.Length0);
-            string text2 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length1";
-            Parameters.set_Double(text2, this.Length1);
-            string text3 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.SingleRouteMode";
-            Parameters.set_Boolean(text3, this.SingleRouteMode);
-            string text4 = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.AllTrackerMode";
-            Parameters.set_Boolean(text4, this.AllTrackerMode);
+            string length1Key = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.Length1";
+            Parameters.set_Double(length1Key, this.Length1);
+            string singleRouteModeKey = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.SingleRouteMode";
+            Parameters.set_Boolean(singleRouteModeKey, this.SingleRouteMode);
+            string allTrackerModeKey = "CmdPanel.Facility.BranchDesignSymbolCreatePanel.AllTrackerMode";
+            Parameters.set_Boolean(allTrackerModeKey, this.AllTrackerMode);
             GC.KeepAlive(this);
         }
 
