@@ -13,20 +13,20 @@ namespace ValleLia.Commands.Facility
 
         public NorleTiaCalcRefrigerantPanel()
         {
-            // flag becomes true only after setup has finished. If InitializeComponent or the font
+            // constructed becomes true only after setup has finished. If InitializeComponent or the font
             // setup throws, the finally block disposes the partly built control, so its child
             // controls and handle are not left behind when the exception leaves the constructor.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "冷媒選定";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -174,17 +174,17 @@ namespace ValleLia.Commands.Facility
         public NorleTiaCalcRefrigerantTargetPanel()
         {
             // Disposes the partly built control if construction throws, as in the start panel.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "対象範囲";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -334,13 +334,13 @@ namespace ValleLia.Commands.Facility
 
         public virtual void AcquireParameters()
         {
-            int num = 0;
+            int targetMode = 0;
             string text = "Cmd.Facility.NorleTiaCalcRefrigerant.Target";
-            num = ValleLia.Application.Parameters.GetInt32(text, 0);
+            targetMode = ValleLia.Application.Parameters.GetInt32(text, 0);
             // Any stored value outside 0..2, and a missing parameter (which reads as the default
             // 0), falls back to the whole drawing, so one radio button is always checked after
             // loading.
-            switch (num)
+            switch (targetMode)
             {
                 case 0:
                     this.IsDrawing = true;
@@ -364,22 +364,22 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         public virtual void UpdateParameters()
         {
-            int num = 0;
+            int targetMode = 0;
             if (this.IsDrawing)
             {
-                num = 0;
+                targetMode = 0;
             }
             else if (this.IsCurrentView)
             {
-                num = 1;
+                targetMode = 1;
             }
             else
             {
-                // If no button is checked, num keeps its initial 0 and the whole drawing is saved.
-                num = this.IsSelectedEntities ? 2 : num;
+                // If no button is checked, targetMode keeps its initial 0 and the whole drawing is saved.
+                targetMode = this.IsSelectedEntities ? 2 : targetMode;
             }
             string text = "Cmd.Facility.NorleTiaCalcRefrigerant.Target";
-            ValleLia.Application.Parameters.set_Int32(text, num);
+            ValleLia.Application.Parameters.set_Int32(text, targetMode);
             System.GC.KeepAlive(this);
         }
 
@@ -415,17 +415,17 @@ namespace ValleLia.Commands.Facility
         public NorleTiaCalcRefrigerantWaitPanel()
         {
             // Disposes the partly built control if construction throws, as in the start panel.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "冷媒選定";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -571,17 +571,17 @@ namespace ValleLia.Commands.Facility
         public NorleTiaCalcRefrigerantResultPanel()
         {
             // Disposes the partly built control if construction throws, as in the start panel.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "冷媒選定";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
