@@ -31,7 +31,7 @@ namespace ValleLia.Commands.Facility
             ValleLia.Entities.Facility.PartsSubSet part = null;
             System.Collections.Generic.List<System.Tuple<WiringMaterialInfo, string>> typeInfos = null;
             this.argSubsetName = "";
-            int num1 = -1, num2, num3 = 0;
+            int startPipeKind = -1, num2, num3 = 0;
             double height = 0;
             this.materialMode = 0;
             Command.SubMaterialMode mode = Command.SubMaterialMode.None;
@@ -497,9 +497,9 @@ namespace ValleLia.Commands.Facility
 
             // defPipeKind keeps the raw kind including its markers, while pipeKind is reduced to
             // the base shape: 24→2, 25→1, 22→2, 23→3, 38→8.
-            num1 = this.pipeKind;
-            this.defPipeKind = num1;
-            switch (num1)
+            startPipeKind = this.pipeKind;
+            this.defPipeKind = startPipeKind;
+            switch (startPipeKind)
             {
                 case 24:
                     this.pipeKind = 2;
@@ -511,10 +511,10 @@ namespace ValleLia.Commands.Facility
                     this.pipeKind = 2;
                     break;
                 default: {
-                    if (num1 > 20 && num1 < 30)
-                        this.pipeKind = num1 - 20;
-                    else if (num1 > 30)
-                        this.pipeKind = num1 - 30;
+                    if (startPipeKind > 20 && startPipeKind < 30)
+                        this.pipeKind = startPipeKind - 20;
+                    else if (startPipeKind > 30)
+                        this.pipeKind = startPipeKind - 30;
                     break;
                 }
             }
