@@ -95,10 +95,10 @@ namespace ValleLia.Commands.Parts
 			SelectEntity spuitSelectEntity = this.spuitSelectEntity;
 			if (this.SelectItem != spuitSelectEntity)
 			{
-				bool flag = PartsSpuit.IsTargetEntity(entity);
+				bool isTarget = PartsSpuit.IsTargetEntity(entity);
 				GC.KeepAlive(this);
-				bool flag2 = flag;
-				bool result = flag2;
+				bool targetAccepted = isTarget;
+				bool result = targetAccepted;
 				return result;
 			}
 			if (!PartsSpuit.IsTargetEntity(entity))
@@ -116,28 +116,28 @@ namespace ValleLia.Commands.Parts
 			{
 				// With one class already selected, the source must match it; a selection made only
 				// of UserPart accepts any supported class.
-				bool flag3 = this.selectEntityClasses.Contains(className) || this.selectEntityClasses.Contains("UserPart");
+				bool classMatches = this.selectEntityClasses.Contains(className) || this.selectEntityClasses.Contains("UserPart");
 				GC.KeepAlive(this);
-				bool flag4 = flag3;
-				bool result2 = flag4;
+				bool classAccepted = classMatches;
+				bool result2 = classAccepted;
 				return result2;
 			}
 			if (this.selectEntityClasses.Count == 2)
 			{
-				int num;
+				int sameClassValue;
 				// A mixed selection of one class plus UserPart accepts a source only of that same
 				// class (UserPart sources were accepted above).
 				if (this.selectEntityClasses.Contains(className) && this.selectEntityClasses.Contains("UserPart"))
 				{
-					num = 1;
+					sameClassValue = 1;
 				}
 				else
 				{
-					num = 0;
+					sameClassValue = 0;
 				}
 				GC.KeepAlive(this);
-				bool flag5 = num != 0;
-				bool result3 = flag5;
+				bool sameClass = sameClassValue != 0;
+				bool result3 = sameClass;
 				return result3;
 			}
 			// Three or more distinct classes in the target selection admit no source except
@@ -156,8 +156,8 @@ namespace ValleLia.Commands.Parts
 					SelectedEntity selectedEntity = spuitSelectEntity[0];
 					DbEntity entity = selectedEntity.Entity;
 					bool obj = false;
-					bool flag = this.ReplaceParts(this.selectEntity.GetEntities(), entity as FacilityEntity, out obj);
-					if (flag)
+					bool replaced = this.ReplaceParts(this.selectEntity.GetEntities(), entity as FacilityEntity, out obj);
+					if (replaced)
 					{
 						base.FlushUpdateEntities();
 					}
@@ -221,10 +221,10 @@ namespace ValleLia.Commands.Parts
 			this.CopyTo(entity, "PartsStemCode", partsDatas);
 			foreach (string text in entity.GetPropertyKeys(true))
 			{
-				string text2 = text;
+				string key = text;
 				// PartsCode and PartsSubCode are skipped because they identify the part being
 				// replaced; of the other keys only Link-typed properties are carried over.
-				if (!(text2 == "PartsCode") && !(text2 == "PartsSubCode"))
+				if (!(key == "PartsCode") && !(key == "PartsSubCode"))
 				{
 					if (entity.GetPropertyType(text, true) != PartsDataTypes.Link)
 					{
@@ -251,9 +251,9 @@ namespace ValleLia.Commands.Parts
 			this.CopyTo(entity, "電気_始動方式", partsDatas);
 			this.CopyTo(entity, "電気_移動方法", partsDatas);
 			this.CopyTo(entity, "電気_自動オフセット", partsDatas);
-			string text3 = "Luminaire";
+			string luminaireGroup = "Luminaire";
 			// Luminaire data is copied only for entities in the Luminaire aggregation group.
-			if (entity.AggregateGroupKey == text3)
+			if (entity.AggregateGroupKey == luminaireGroup)
 			{
 				this.CopyTo(entity, "Lp_Key", partsDatas);
 				this.CopyTo(entity, "Lp_H_Name", partsDatas);
@@ -275,8 +275,8 @@ namespace ValleLia.Commands.Parts
 				// The count is read from the entity itself, so a missing or non-numeric value
 				// copies no indexed entries; entries are keyed Lp_EmergencyLighting0,
 				// Lp_EmergencyLighting1, and so on.
-				int num = StringConvert.ToInt32(entity.GetPropertyValue("Lp_EmergencyLighting.Count"));
-				for (int i = 0; i < num; i++)
+				int lightingCount = StringConvert.ToInt32(entity.GetPropertyValue("Lp_EmergencyLighting.Count"));
+				for (int i = 0; i < lightingCount; i++)
 				{
 					this.CopyTo(entity, "Lp_EmergencyLighting" + i, partsDatas);
 				}
@@ -340,8 +340,8 @@ namespace ValleLia.Commands.Parts
 			{
 				return true;
 			}
-			bool flag = className == "UBolt";
-			return flag;
+			bool isUBolt = className == "UBolt";
+			return isUBolt;
 		}
 
 		public static void OnCommandStatus(SelectEntity selectEntity, CommandStatus status)
