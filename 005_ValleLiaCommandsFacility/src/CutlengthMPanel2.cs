@@ -126,12 +126,12 @@ namespace ValleLia.Commands.Facility
             // avoid this.
             for (int i = 0; i < this.maxlengthHistory && Parameters.ContainsKey("CmdPanel.General.CutlengthMPanel2.LengthList" + i); i++)
             {
-                double num2 = Parameters.GetDouble("CmdPanel.General.CutlengthMPanel2.LengthList" + i, 0.0);
+                double savedLength = Parameters.GetDouble("CmdPanel.General.CutlengthMPanel2.LengthList" + i, 0.0);
                 // Zero is treated as an empty slot and skipped, which means a stored 0 never
                 // reaches the drop-down list.
-                if (num2 != 0.0)
+                if (savedLength != 0.0)
                 {
-                    this.comboBoxWithHeadlineLength.Items.Add(num2);
+                    this.comboBoxWithHeadlineLength.Items.Add(savedLength);
                 }
             }
             GC.KeepAlive(this);
@@ -180,31 +180,31 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         public void AddlengthHistory(List<double> lengthList)
         {
-            int num;
+            int itemIndex;
             // The current length is captured before the list changes, so the same value can be
             // reselected once the items have shifted.
             double length = this.Length;
             if ((lengthList != null) && (lengthList.Count > 0))
             {
-                for (num = 0; num < lengthList.Count; num++)
+                for (itemIndex = 0; itemIndex < lengthList.Count; itemIndex++)
                 {
                     // Duplicates are skipped and not moved to the top, so re-adding an existing
                     // value keeps its old position.
-                    if (!this.comboBoxWithHeadlineLength.Items.Contains(lengthList[num]))
+                    if (!this.comboBoxWithHeadlineLength.Items.Contains(lengthList[itemIndex]))
                     {
-                        this.comboBoxWithHeadlineLength.Items.Insert(0, lengthList[num]);
+                        this.comboBoxWithHeadlineLength.Items.Insert(0, lengthList[itemIndex]);
                     }
                 }
             }
             while (this.comboBoxWithHeadlineLength.Items.Count > this.maxlengthHistory)
             {
-                num = this.comboBoxWithHeadlineLength.Items.Count - 1;
-                this.comboBoxWithHeadlineLength.Items.RemoveAt(num);
+                itemIndex = this.comboBoxWithHeadlineLength.Items.Count - 1;
+                this.comboBoxWithHeadlineLength.Items.RemoveAt(itemIndex);
             }
-            num = this.comboBoxWithHeadlineLength.Items.IndexOf(length);
+            itemIndex = this.comboBoxWithHeadlineLength.Items.IndexOf(length);
             // If the previous length is no longer in the list, this falls back to the first item.
             // If the list is empty, IndexOf gives -1 and SelectedIndex becomes 0.
-            this.comboBoxWithHeadlineLength.SelectedIndex = (num >= 0) ? num : 0;
+            this.comboBoxWithHeadlineLength.SelectedIndex = (itemIndex >= 0) ? itemIndex : 0;
             GC.KeepAlive(this);
         }
 
@@ -279,9 +279,9 @@ namespace ValleLia.Commands.Facility
                 {
                     return false;
                 }
-                bool flag = this.radioButtonCenterLength.Checked;
+                bool centerLength = this.radioButtonCenterLength.Checked;
                 GC.KeepAlive(this);
-                return flag;
+                return centerLength;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -322,9 +322,9 @@ namespace ValleLia.Commands.Facility
                     GC.KeepAlive(this);
                     return valueDouble;
                 }
-                double num2 = this.textBoxWithHeadlineLength.ValueDouble;
+                double length = this.textBoxWithHeadlineLength.ValueDouble;
                 GC.KeepAlive(this);
-                return num2;
+                return length;
             }
             set
             {
@@ -364,9 +364,9 @@ namespace ValleLia.Commands.Facility
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool flag = this.checkBoxRev.Checked;
+                bool reversed = this.checkBoxRev.Checked;
                 GC.KeepAlive(this);
-                return flag;
+                return reversed;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -415,9 +415,9 @@ namespace ValleLia.Commands.Facility
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool flag = this.radioButtonDirectSection.Checked;
+                bool directSection = this.radioButtonDirectSection.Checked;
                 GC.KeepAlive(this);
-                return flag;
+                return directSection;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -519,8 +519,8 @@ namespace ValleLia.Commands.Facility
             {
                 // The cast assumes every item is a boxed double. That holds while items come only
                 // from AcquireLengthHistory and AddlengthHistory.
-                double num2 = (double) this.comboBoxWithHeadlineLength.Items[i];
-                Parameters.set_Double("CmdPanel.General.CutlengthMPanel2.LengthList" + i, num2);
+                double listLength = (double) this.comboBoxWithHeadlineLength.Items[i];
+                Parameters.set_Double("CmdPanel.General.CutlengthMPanel2.LengthList" + i, listLength);
             }
             GC.KeepAlive(this);
         }
