@@ -98,14 +98,14 @@ namespace ValleLia.Commands
 				return true;
 			}
 
-			bool flag = false;
+			bool referenceCleared = false;
 			foreach ( uint layoutID3 in dialog.GetLoadLayoutIDs() ) {
 				if ( dialog.FrameExternalReferenceSetting.IsReference( layoutID3 ) ) {
 					dialog.FrameExternalReferenceSetting.SetReferenceLayout( layoutID3, null );
-					flag = true;
+					referenceCleared = true;
 				}
 			}
-			if ( flag ) {
+			if ( referenceCleared ) {
 				FrameExternalReferenceSetting setting2 = dialog.FrameExternalReferenceSetting;
 				this.database.SetFrameExternalReferenceSetting( setting2, false );
 			}
@@ -287,13 +287,13 @@ namespace ValleLia.Commands
 			string group = null;
 			foreach ( DbEntity entity2 in layerEntities.Values ) {
 				Layer layer = (Layer)entity2;
-				bool flag = this.ReviceNoFolderLayerName( layer, ref @default, ref group );
+				bool nameRevised = this.ReviceNoFolderLayerName( layer, ref @default, ref group );
 				short penPattern = layer.PenPattern;
 				short penWidth = layer.PenWidth;
 				short penColor = layer.PenColor;
 				string text = @default;
 				uint id2 = this.GetLayerID( text, "", penColor, penWidth, penPattern );
-				if ( flag ) {
+				if ( nameRevised ) {
 					Layer layer2 = (Layer)this.database.FindEntity( id2 );
 					if ( string.IsNullOrEmpty( layer2.GroupName ) )
 						layer2.GroupName = group;
@@ -491,19 +491,19 @@ namespace ValleLia.Commands
 				Type type2 = typeof( LayoutOrder );
 				layoutOrder = (LayoutOrder)this.database.CreateEntity( type2 );
 			}
-			int num;
+			int orderLength;
 			if ( layoutOrder.Order == null )
-				num = 1;
+				orderLength = 1;
 			else
-				num = layoutOrder.Order.Length + 1;
+				orderLength = layoutOrder.Order.Length + 1;
 
-			uint[] array = new uint[num];
-			bool flag = false;
-			if ( num > 1 ) {
+			uint[] array = new uint[orderLength];
+			bool inserted = false;
+			if ( orderLength > 1 ) {
 				int j = 0;
 				for ( int i = 0; i < layoutOrder.Order.Length; i++ ) {
-					if ( layoutOrder.Order[i] == posID && !flag ) {
-						flag = true;
+					if ( layoutOrder.Order[i] == posID && !inserted ) {
+						inserted = true;
 						array[j] = addID;
 						j++;
 					}
@@ -512,8 +512,8 @@ namespace ValleLia.Commands
 				}
 			}
 
-			if ( !flag )
-				array[num - 1] = addID;
+			if ( !inserted )
+				array[orderLength - 1] = addID;
 			layoutOrder.Order = array;
 			Layouts layouts = ( this.database.Layouts );
 			ValleLia.Drawing.Layout layout = layouts[addID];
@@ -528,13 +528,13 @@ namespace ValleLia.Commands
 						}
 					}
 					if ( !found ) {
-						int num2 = groupOrder.Length;
-						string[] array2 = new string[num2 + 1];
-						for ( int l = 0; l < num2; l++ ) {
-							array2[l] = groupOrder[l];
+						int groupCount = groupOrder.Length;
+						string[] newGroupOrder = new string[groupCount + 1];
+						for ( int l = 0; l < groupCount; l++ ) {
+							newGroupOrder[l] = groupOrder[l];
 						}
-						array2[array2.Length - 1] = layout.TabGroup;
-						layoutOrder.GroupOrder = array2;
+						newGroupOrder[newGroupOrder.Length - 1] = layout.TabGroup;
+						layoutOrder.GroupOrder = newGroupOrder;
 					}
 				}
 			}
