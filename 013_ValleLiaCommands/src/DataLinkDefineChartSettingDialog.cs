@@ -287,11 +287,11 @@ namespace ValleLia.Commands
 			cellLength.AutoMode = this.AutoMode;
 
 			int length = this.dataGridViewColumnRow.Rows.Count;
-			for (int num = 0; num < length; ++num)
+			for (int rowIndex = 0; rowIndex < length; ++rowIndex)
 			{
 				// Every row is passed through Normalize again, so values set directly in code
 				// follow the same rule as values the user typed.
-				Double value = DataLinkCellLength.Normalize(this.dataGridViewColumnRow["ColumnValue", num].Value);
+				Double value = DataLinkCellLength.Normalize(this.dataGridViewColumnRow["ColumnValue", rowIndex].Value);
 				cellLength.Add(value);
 			}
 
@@ -321,19 +321,19 @@ namespace ValleLia.Commands
 			}
 			else
 			{
-				Int32 num = index + 1;
+				Int32 remaining = index + 1;
 				String str = "";
 				do
 				{
-					Int32 num2 = num - 1;
+					Int32 digitValue = remaining - 1;
 					// Spreadsheet-style letters: 1 becomes "A", 26 becomes "Z", 27 becomes "AA".
 					// Subtracting one before each division makes the numbering bijective base 26,
 					// so there is no zero digit.
-					Char c = (Char)(num2 % 26 + 65);
+					Char c = (Char)(digitValue % 26 + 65);
 					str = c.ToString() + str;
-					num = num2 / 26;
+					remaining = digitValue / 26;
 				}
-				while (num > 0);
+				while (remaining > 0);
 				result = str;
 			}
 
@@ -404,27 +404,27 @@ namespace ValleLia.Commands
 		/// </summary>
 		private void SetValues(IEnumerable<Double> values)
 		{
-			int num = 0;
+			int rowIndex = 0;
 			int length = this.dataGridViewColumnRow.Rows.Count;
 			if (values != null)
 			{
 				foreach (Double item in values)
 				{
-					if (num >= length) break;
+					if (rowIndex >= length) break;
 
-					this.dataGridViewColumnRow["ColumnValue", num].Value = item;
-					++num;
+					this.dataGridViewColumnRow["ColumnValue", rowIndex].Value = item;
+					++rowIndex;
 				}
 			}
 
-			if (num < length)
+			if (rowIndex < length)
 			{
 				do
 				{
-					this.dataGridViewColumnRow["ColumnValue", num].Value = 0.0;
-					++num;
+					this.dataGridViewColumnRow["ColumnValue", rowIndex].Value = 0.0;
+					++rowIndex;
 				}
-				while (num < length);
+				while (rowIndex < length);
 			}
 		}
 
@@ -451,19 +451,19 @@ namespace ValleLia.Commands
 		{
 			Windows.DataGridViewCell cell = this.dataGridViewColumnRow.CurrentCell;
 
-			Int32 num;
+			Int32 isCurrent;
 			if (cell != null && cell.ColumnIndex == col && cell.RowIndex == row)
 			{
-				num = 1;
+				isCurrent = 1;
 			}
 			else
 			{
-				num = 0;
+				isCurrent = 0;
 			}
 			
 			
 			
-			return num != 0;
+			return isCurrent != 0;
 		}
 
 		private void CalculateDialog_Selected(Object sender, SelectedValueEventArgs e)
@@ -542,8 +542,8 @@ namespace ValleLia.Commands
 			// shown without the "0.## mm" format, so the editor text can be parsed back.
 			if (this.IsValidValueCell(e.ColumnIndex, e.RowIndex) && IsCurrentCell(e.ColumnIndex, e.RowIndex))
 			{
-				Boolean flag = this.dataGridViewColumnRow.IsCurrentCellInEditMode;
-				if (flag && e.Value != null)
+				Boolean editing = this.dataGridViewColumnRow.IsCurrentCellInEditMode;
+				if (editing && e.Value != null)
 				{
 					if (e.DesiredType == typeof(String))
 					{
