@@ -65,8 +65,8 @@ namespace ValleLia.Forms.Controls
                 short result;
                 if (selectedIndex >= 0 && selectedIndex < this.Items.Count)
                 {
-                    short num = (short)this.Items[selectedIndex];
-                    result = num;
+                    short patternNo = (short)this.Items[selectedIndex];
+                    result = patternNo;
                 }
                 else
                 {
@@ -82,8 +82,8 @@ namespace ValleLia.Forms.Controls
                 int selectedIndex = -1;
                 for (int i = 0; i < this.Items.Count; i++)
                 {
-                    short num = (short)this.Items[i];
-                    if (num == value)
+                    short patternNo = (short)this.Items[i];
+                    if (patternNo == value)
                     {
                         selectedIndex = i;
                         break;
@@ -162,18 +162,18 @@ namespace ValleLia.Forms.Controls
         {
             if (e.Index >= 0 && e.Index < this.Items.Count)
             {
-                short num = (short)this.Items[e.Index];
+                short patternNo = (short)this.Items[e.Index];
                 // Item 0 gets the by-layer caption only while ByLayer is on and the text is
                 // non-empty; otherwise 0 is measured as an ordinary pattern number.
-                if (num == 0 && this.byLayer && !string.IsNullOrEmpty(this.byLayerText))
+                if (patternNo == 0 && this.byLayer && !string.IsNullOrEmpty(this.byLayerText))
                 {
                     // A positive layer pattern number adds a preview of that pattern beside the
                     // caption; 0 or less measures the caption alone.
                     if (this.layerPatternNo > 0)
                     {
                         string byLayerText = this.byLayerText;
-                        short num2 = this.layerPatternNo;
-                        System.Drawing.Size size = ControlPaint.MeasurePatternItem(this.patterns, 0, num2, base.Font, byLayerText);
+                        short layerPattern = this.layerPatternNo;
+                        System.Drawing.Size size = ControlPaint.MeasurePatternItem(this.patterns, 0, layerPattern, base.Font, byLayerText);
                         e.ItemWidth = size.Width;
                     }
                     else
@@ -184,8 +184,8 @@ namespace ValleLia.Forms.Controls
                 }
                 else
                 {
-                    short num3 = this.layerPatternNo;
-                    System.Drawing.Size size = ControlPaint.MeasurePatternItem(this.patterns, num, num3, base.Font);
+                    short itemLayerPattern = this.layerPatternNo;
+                    System.Drawing.Size size = ControlPaint.MeasurePatternItem(this.patterns, patternNo, itemLayerPattern, base.Font);
                     e.ItemWidth = size.Width;
                 }
                 GC.KeepAlive(this);
@@ -200,30 +200,30 @@ namespace ValleLia.Forms.Controls
         {
             if (e.Index >= 0 && e.Index < this.Items.Count)
             {
-                short num = (short)this.Items[e.Index];
+                short patternNo = (short)this.Items[e.Index];
                 // The same three cases as in OnMeasureItem, so the drawn item matches the width
                 // measured for it.
-                if (num == 0 && this.byLayer && !string.IsNullOrEmpty(this.byLayerText))
+                if (patternNo == 0 && this.byLayer && !string.IsNullOrEmpty(this.byLayerText))
                 {
                     if (this.layerPatternNo > 0)
                     {
                         PatternsEx patterns = this.patterns;
-                        short num2 = this.layerPatternNo;
+                        short layerPattern = this.layerPatternNo;
                         string text = this.byLayerText;
                         System.Drawing.Rectangle bounds = e.Bounds;
                         System.Drawing.Color foreColor = e.ForeColor;
                         System.Drawing.Color backColor = e.BackColor;
-                        ControlPaint.DrawPatternItem(e.Graphics, patterns, 0, num2, e.Font, bounds, foreColor, backColor, text);
+                        ControlPaint.DrawPatternItem(e.Graphics, patterns, 0, layerPattern, e.Font, bounds, foreColor, backColor, text);
                     }
                     else
                     {
                         System.Drawing.Color backColor2 = e.BackColor;
                         System.Drawing.Color foreColor2 = e.ForeColor;
                         System.Drawing.Rectangle bounds2 = e.Bounds;
-                        string text2 = this.byLayerText;
+                        string byLayerLabel = this.byLayerText;
                         // A null dash array together with the caption draws the by-layer entry
                         // with no pattern preview.
-                        ControlPaint.DrawPatternItem(e.Graphics, (float[])null, text2, true, e.Font, bounds2, foreColor2, backColor2);
+                        ControlPaint.DrawPatternItem(e.Graphics, (float[])null, byLayerLabel, true, e.Font, bounds2, foreColor2, backColor2);
                     }
                 }
                 else
@@ -231,9 +231,9 @@ namespace ValleLia.Forms.Controls
                     System.Drawing.Color backColor3 = e.BackColor;
                     System.Drawing.Color foreColor3 = e.ForeColor;
                     System.Drawing.Rectangle bounds3 = e.Bounds;
-                    short num3 = this.layerPatternNo;
+                    short itemLayerPattern = this.layerPatternNo;
                     PatternsEx patterns2 = this.patterns;
-                    ControlPaint.DrawPatternItem(e.Graphics, patterns2, num, num3, e.Font, bounds3, foreColor3, backColor3);
+                    ControlPaint.DrawPatternItem(e.Graphics, patterns2, patternNo, itemLayerPattern, e.Font, bounds3, foreColor3, backColor3);
                 }
             }
             else
@@ -268,10 +268,10 @@ namespace ValleLia.Forms.Controls
                 short[] sortedNumbers = patternsEx.Patterns.GetSortedNumbers();
                 for (int i = 0; i < sortedNumbers.Length; i++)
                 {
-                    short num = sortedNumbers[i];
-                    if (this.patterns.Patterns.IsEnableIndex(num))
+                    short patternNo = sortedNumbers[i];
+                    if (this.patterns.Patterns.IsEnableIndex(patternNo))
                     {
-                        this.Items.Add(num);
+                        this.Items.Add(patternNo);
                     }
                 }
                 Dictionary<short, CustomPatterns.Item>.ValueCollection.Enumerator enumerator = this.patterns.CustomPatterns.Values.GetEnumerator();
