@@ -18,16 +18,16 @@ namespace ValleLia.Commands.Facility
 	{
 		public OptionPlanHeightExpressPanel()
 		{
-		   bool flag1 = false;
+		   bool constructed = false;
 		   try {
 			InitializeComponent();
 			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 			this.Text = "設計作図";
-			flag1 = true;
+			constructed = true;
 		   } finally {
 			// If InitializeComponent throws, the half built control is disposed before the
 			// exception leaves the constructor.
-			if ( ! flag1 ) {
+			if ( ! constructed ) {
 			 base.Dispose(true);
 			}
 		   }
@@ -77,21 +77,21 @@ namespace ValleLia.Commands.Facility
 			// groupBox2
 			// 
 			resources.ApplyResources(this.groupBox2, "groupBox2");
-			System.Drawing.Color obj2;
-			ValleLia.Forms.Controls.DataGridView obj3;
-			ValleLia.Forms.Controls.TextBoxWithHeadline obj4;
-			ValleLia.Forms.Controls.TextBoxWithHeadline obj5 = this.textBoxWithHeadlineVerticalHeight1;
-			this.groupBox2.Controls.Add(obj5);
-			obj4 = this.textBoxWithHeadlineVerticalHeight2;
-			this.groupBox2.Controls.Add(obj4);
+			System.Drawing.Color gridBackColor;
+			ValleLia.Forms.Controls.DataGridView gridControl;
+			ValleLia.Forms.Controls.TextBoxWithHeadline height2Control;
+			ValleLia.Forms.Controls.TextBoxWithHeadline height1Control = this.textBoxWithHeadlineVerticalHeight1;
+			this.groupBox2.Controls.Add(height1Control);
+			height2Control = this.textBoxWithHeadlineVerticalHeight2;
+			this.groupBox2.Controls.Add(height2Control);
 			this.groupBox2.Name = "groupBox2";
 			this.groupBox2.TabStop = false;
 			// 
 			// groupBox3
 			// 
 			resources.ApplyResources(this.groupBox3, "groupBox3");
-			obj3 = this.heightGridView;
-			this.groupBox3.Controls.Add(obj3);
+			gridControl = this.heightGridView;
+			this.groupBox3.Controls.Add(gridControl);
 			this.groupBox3.Name = "groupBox3";
 			this.groupBox3.TabStop = false;
 			// 
@@ -101,8 +101,8 @@ namespace ValleLia.Commands.Facility
 			this.heightGridView.AllowDrop = true;
 			this.heightGridView.AllowUserToAddRows = false;
 			this.heightGridView.AllowUserToResizeRows = false;
-			obj2 = System.Drawing.SystemColors.Window;
-			this.heightGridView.BackgroundColor = obj2;
+			gridBackColor = System.Drawing.SystemColors.Window;
+			this.heightGridView.BackgroundColor = gridBackColor;
 			this.heightGridView.ColumnHeadersHeightSizeMode = System.Windows.Forms.DataGridViewColumnHeadersHeightSizeMode.AutoSize;
 			windowsFormsDataGridViewColumns = new System.Windows.Forms.DataGridViewColumn[] {
         this.attributeColumn,
@@ -150,12 +150,12 @@ namespace ValleLia.Commands.Facility
 			// 
 			resources.ApplyResources(this, "$this");
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-			System.Windows.Forms.GroupBox obj6;
-			System.Windows.Forms.GroupBox obj7;
-			obj6 = this.groupBox3;
-			this.Controls.Add(obj6);
-			obj7 = this.groupBox2;
-			this.Controls.Add(obj7);
+			System.Windows.Forms.GroupBox groupBox3Control;
+			System.Windows.Forms.GroupBox groupBox2Control;
+			groupBox3Control = this.groupBox3;
+			this.Controls.Add(groupBox3Control);
+			groupBox2Control = this.groupBox2;
+			this.Controls.Add(groupBox2Control);
 			this.Name = "OptionPlanHeightExpressPanel";
 			this.groupBox2.ResumeLayout(false);
 			this.groupBox3.ResumeLayout(false);
