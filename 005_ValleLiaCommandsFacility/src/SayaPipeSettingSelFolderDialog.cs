@@ -132,21 +132,21 @@ namespace ValleLia.Commands.Facility
                 // The loop compares the item values against value.ToString(), while the early
                 // return above compares against "CN", "EN" or "JP". If no item matches, the combo
                 // box falls back to index 0 and the application language is reset to the default.
-                int num = 0;
+                int itemIndex = 0;
                 bool found = false;
-                while (num < languageComboBox.Items.Count)
+                while (itemIndex < languageComboBox.Items.Count)
                 {
-                    ValueListItem valueListItem = languageComboBox.Items[num] as ValueListItem;
+                    ValueListItem valueListItem = languageComboBox.Items[itemIndex] as ValueListItem;
                     if (valueListItem != null && valueListItem.Value == value.ToString())
                     {
                         found = true;
                         break;
                     }
-                    num++;
+                    itemIndex++;
                 }
                 if (found)
                 {
-                    languageComboBox.SelectedIndex = num;
+                    languageComboBox.SelectedIndex = itemIndex;
                     ValleLia.Application.SpotPartsTreeLanguage = value;
                 }
                 else
@@ -366,17 +366,17 @@ namespace ValleLia.Commands.Facility
         {
             if (folder != null)
             {
-                int num = 0;
+                int itemIndex = 0;
                 if (0 < folder.Count)
                 {
                     do
                     {
                         // Each item is looked up by ID in ItemIDs order. An empty folder adds
                         // nothing.
-                        list.Add(folder.GetPartsItem(folder.ItemIDs[num]));
-                        num++;
+                        list.Add(folder.GetPartsItem(folder.ItemIDs[itemIndex]));
+                        itemIndex++;
                     }
-                    while (num < folder.Count);
+                    while (itemIndex < folder.Count);
                 }
                 GC.KeepAlive(this);
             }
@@ -386,34 +386,34 @@ namespace ValleLia.Commands.Facility
         {
             if (tree != null)
             {
-                int num = 0;
-                int num2;
+                int treeItemIndex = 0;
+                int childIndex;
                 if (0 < tree.TreeItemCount)
                 {
                     do
                     {
-                        if (tree.get_TreeItem(num).PartsID != null)
+                        if (tree.get_TreeItem(treeItemIndex).PartsID != null)
                         {
                             // Each tree item that has a parts ID brings in every item of its
                             // folder. The method then recurses into the subtrees, so the result
                             // lists items depth-first and may repeat items when folders are
                             // shared.
-                            PartsFolder pf = this.partsSheets.GetPartsFolder(tree.get_TreeItem(num).PartsID.FolderFullID);
+                            PartsFolder pf = this.partsSheets.GetPartsFolder(tree.get_TreeItem(treeItemIndex).PartsID.FolderFullID);
                             this.GetPartsItems(pf, list);
                         }
-                        num++;
+                        treeItemIndex++;
                     }
-                    while (num < tree.TreeItemCount);
+                    while (treeItemIndex < tree.TreeItemCount);
                 }
-                num2 = 0;
+                childIndex = 0;
                 if (0 < tree.Count)
                 {
                     do
                     {
-                        this.GetPartsItems(tree.get_Item(num2), list);
-                        num2++;
+                        this.GetPartsItems(tree.get_Item(childIndex), list);
+                        childIndex++;
                     }
-                    while (num2 < tree.Count);
+                    while (childIndex < tree.Count);
                 }
                 GC.KeepAlive(this);
             }
