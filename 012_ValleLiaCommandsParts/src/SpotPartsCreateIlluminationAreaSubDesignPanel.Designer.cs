@@ -65,16 +65,16 @@ namespace ValleLia.Commands.Parts
 
         public SpotPartsCreateIlluminationAreaSubDesignPanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -412,40 +412,40 @@ namespace ValleLia.Commands.Parts
         public virtual void SpuitedEntity(DesignPanel designPanel, DbEntity entity)
         {
             this.ColorNo = 0;
-            short num = designPanel.Color;
-            if (num == 0)
+            short colorNo = designPanel.Color;
+            if (colorNo == 0)
             {
-                num = designPanel.LayerColor;
+                colorNo = designPanel.LayerColor;
             }
-            this.EntityColorNo = num;
+            this.EntityColorNo = colorNo;
             this.WidthNo = 0;
-            short num2 = designPanel.Width;
-            if (num2 == 0)
+            short widthNo = designPanel.Width;
+            if (widthNo == 0)
             {
-                num2 = designPanel.LayerWidth;
+                widthNo = designPanel.LayerWidth;
             }
-            this.EntityWidthNo = num2;
+            this.EntityWidthNo = widthNo;
             this.BrightestLuxPatternNo = 0;
             this.MiddleLuxPatternNo = 0;
             this.DarkestLuxPatternNo = 0;
-            short num3 = designPanel.Pattern;
-            if (num3 == 0)
+            short patternNo = designPanel.Pattern;
+            if (patternNo == 0)
             {
-                num3 = designPanel.LayerPattern;
+                patternNo = designPanel.LayerPattern;
             }
-            this.EntityPatternNo = num3;
+            this.EntityPatternNo = patternNo;
             FacilityEntity entity2 = entity as FacilityEntity;
             if ((entity2 != null) && entity2.IsEmergencyLighting)
             {
                 this.ColorNo = entity2.EmergencyLightingRangeColor;
                 if (designPanel.UseDisplayDesign && (this.ColorNo == 0))
                 {
-                    this.ColorNo = num;
+                    this.ColorNo = colorNo;
                 }
                 this.WidthNo = entity2.EmergencyLightingRangeWidth;
                 if (designPanel.UseDisplayDesign && (this.WidthNo == 0))
                 {
-                    this.WidthNo = num2;
+                    this.WidthNo = widthNo;
                 }
                 this.BrightestLuxPatternNo = entity2.EmergencyLightingBrightestPattern;
                 this.MiddleLuxPatternNo = entity2.EmergencyLightingMiddlePattern;
@@ -454,15 +454,15 @@ namespace ValleLia.Commands.Parts
                 {
                     if (this.BrightestLuxPatternNo == 0)
                     {
-                        this.BrightestLuxPatternNo = num3;
+                        this.BrightestLuxPatternNo = patternNo;
                     }
                     if (this.MiddleLuxPatternNo == 0)
                     {
-                        this.MiddleLuxPatternNo = num3;
+                        this.MiddleLuxPatternNo = patternNo;
                     }
                     if (this.DarkestLuxPatternNo == 0)
                     {
-                        this.DarkestLuxPatternNo = num3;
+                        this.DarkestLuxPatternNo = patternNo;
                     }
                 }
                 this.Paint = entity2.EmergencyLightingRangePaint != default(PaintFlags);
