@@ -428,11 +428,11 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
             errs.Add("部材が選択されていません。");
         }
         ISpotPartsCtrlTreeTabPage[] spotPartsCtrlTreeTabPages = GetSpotPartsCtrlTreeTabPages();
-        int num = 0;
+        int firstIndex = 0;
         if (spotPartsCtrlTreeTabPages.Length > 0)
         {
             ISpotPartsCtrlTreeTabPage[] array = spotPartsCtrlTreeTabPages;
-            int i = num;
+            int i = firstIndex;
             // The do-while is entered only after the length check, so an empty tab page array is
             // never indexed.
             do
@@ -586,21 +586,21 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         // Before the parts ID and folder ID are handed to SetDefault, they start as empty strings
         // so that no null reaches it when no list item is selected.
         string text = "";
-        string text2 = text;
+        string partsFullID = text;
         string upFolderID = text;
         SpotPartsCtrlTree.ListPartsItem listPartsItem = GetListPartsItem();
         if (listPartsItem != null)
         {
-            text2 = listPartsItem.PartsItem.PartsID.FullID;
+            partsFullID = listPartsItem.PartsItem.PartsID.FullID;
             upFolderID = listPartsItem.PartsID.FullID;
             // When the list entry is the part itself, its parent ID is blanked so the same ID is
             // not stored as both part and folder.
-            if (text2 == upFolderID)
+            if (partsFullID == upFolderID)
             {
                 upFolderID = "";
             }
         }
-        Arg.SetDefault(treeUpFolderID, text2, upFolderID);
+        Arg.SetDefault(treeUpFolderID, partsFullID, upFolderID);
         GC.KeepAlive(this);
     }
 
@@ -651,18 +651,18 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         {
             string text = "ライブラリに登録";
             ValleLia.Databases.PartsSheetFileTypes dlgFileType = Arg.DlgFileType;
-            bool flag;
+            bool isPartSheetDialog;
             // In the part sheet dialogs, the shared label needs sharing to be on for both the
             // library and the parts. In the other dialogs, library sharing alone decides it.
             if (dlgFileType != ValleLia.Databases.PartsSheetFileTypes.SingleLocal && dlgFileType != ValleLia.Databases.PartsSheetFileTypes.Single && dlgFileType != ValleLia.Databases.PartsSheetFileTypes.SetLocal && dlgFileType != ValleLia.Databases.PartsSheetFileTypes.Set)
             {
-                flag = false;
+                isPartSheetDialog = false;
             }
             else
             {
-                flag = true;
+                isPartSheetDialog = true;
             }
-            if (!flag)
+            if (!isPartSheetDialog)
             {
                 if (Application.SharingSettings.SharingModeLibrary)
                 {
@@ -703,12 +703,12 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         }
         Matrix identity = Matrix.Identity;
         Matrix identity2 = Matrix.Identity;
-        double num = 1.0;
+        double viewScale = 1.0;
         if (viewport != null)
         {
             identity = viewport.TransformMatrix;
             identity2 = viewport.TransformReverseMatrix;
-            num = viewport.Scale;
+            viewScale = viewport.Scale;
         }
         Box boundingBox = facilityEntity.GetBoundingBox(viewport);
         // The label direction runs from the box centre towards the base point, flattened into the
@@ -744,12 +744,12 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         {
             // The 3.0 gap is divided by the viewport scale so it stays the same on screen; with
             // scale 2.0 the text starts 1.5 model units past the box edge.
-            Point v3 = yVector * (3.0 / num);
+            Point v3 = yVector * (3.0 / viewScale);
             v2 = crossPoints[0] - boundingBox.Center + v3;
         }
         else
         {
-            Point v4 = yVector * (3.0 / num);
+            Point v4 = yVector * (3.0 / viewScale);
             v2 = crossPoints[1] - boundingBox.Center + v4;
         }
         ValleLia.Drawing.Text.Alignment baseAlignment = ValleLia.Drawing.Text.Alignment.Right;
@@ -757,20 +757,20 @@ public partial class SpotPartsCtrlTree : SpotPartsControl, IMoveFocusByEnterKey
         // Alignment follows the screen angle of the direction: straight up gives BottomCenter,
         // straight down gives TopCenter, the right half gives MiddleRight and the left half gives
         // MiddleLeft.
-        double num2 = Angle.Revise360(p2.AngleXY());
-        if (Angle.IsNear(num2, 90.0))
+        double directionAngle = Angle.Revise360(p2.AngleXY());
+        if (Angle.IsNear(directionAngle, 90.0))
         {
             baseAlignment = ValleLia.Drawing.Text.Alignment.Bottom;
         }
-        else if (Angle.IsNear(num2, 270.0))
+        else if (Angle.IsNear(directionAngle, 270.0))
         {
             baseAlignment = ValleLia.Drawing.Text.Alignment.Top;
         }
-        else if ((-0.001 <= num2 && num2 < 90.001) || (269.999 < num2 && num2 <= 360.001))
+        else if ((-0.001 <= directionAngle && directionAngle < 90.001) || (269.999 < directionAngle && directionAngle <= 360.001))
         {
             baseAlignment = ValleLia.Drawing.Text.Alignment.Right;
         }
-        else if (90.0 < num2 && num2 < 270.0)
+        else if (90.0 < directionAngle && directionAngle < 270.0)
         {
             baseAlignment = ValleLia.Drawing.Text.Alignment.Left;
         }
