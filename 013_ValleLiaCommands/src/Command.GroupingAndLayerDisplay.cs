@@ -31,12 +31,12 @@ namespace ValleLia.Commands
 		/// </summary>
 		protected void Grouping(DbEntities entities)
 		{
-			bool flag = false;
+			bool hasWorkBookChart = false;
 			foreach (DbEntity current in entities.Values)
 			{
 				if (current.GetType() == typeof(Chart) && ((Chart)current).HaveWorkBook())
 				{
-					flag = true;
+					hasWorkBookChart = true;
 					break;
 				}
 			}
@@ -47,7 +47,7 @@ namespace ValleLia.Commands
 				if (entity != null)
 				{
 					entity.GroupID = newGroupID;
-					if (flag)
+					if (hasWorkBookChart)
 					{
 						switch (entity.EntityCategoryType)
 						{
@@ -131,12 +131,12 @@ namespace ValleLia.Commands
 			// For each missing module, the first member that is an Entity and not a SingleLine
 			// becomes the base. Without backup module data no base is chosen and every member's
 			// ModuleID is set to 0.
-			foreach (uint num in dictionary.Keys)
+			foreach (uint moduleID in dictionary.Keys)
 			{
-				DbEntities dbEntities = dictionary[num];
+				DbEntities dbEntities = dictionary[moduleID];
 				Entity base_Entity = null;
 				ModuleData moduleData = null;
-				Entity entity2 = database.FindBackupEntity(num) as Entity;
+				Entity entity2 = database.FindBackupEntity(moduleID) as Entity;
 				if (entity2 != null)
 				{
 					moduleData = entity2.GetModuleData();
@@ -273,10 +273,10 @@ namespace ValleLia.Commands
 					dictionary[iD2] = current2.LayerMask;
 				}
 			}
-			foreach (uint num in dictionary.Keys)
+			foreach (uint ownerID in dictionary.Keys)
 			{
-				Mask mask = dictionary[num];
-				bool flag = true;
+				Mask mask = dictionary[ownerID];
+				bool noGroupLayer = true;
 				bool paint = false;
 				bool print = false;
 				bool search = false;
@@ -287,7 +287,7 @@ namespace ValleLia.Commands
 					{
 						if (layer.ID != layerID && layer.GroupName == seeGroupName)
 						{
-							flag = false;
+							noGroupLayer = false;
 							if (!display)
 							{
 								if (mask.get_Display(layer.ID))
@@ -319,14 +319,14 @@ namespace ValleLia.Commands
 						}
 					}
 				}
-				mask.set_Display(layerID, flag || display);
-				mask.set_Search(layerID, flag || search);
-				mask.set_Print(layerID, flag || print);
-				mask.set_Paint(layerID, flag || paint);
+				mask.set_Display(layerID, noGroupLayer || display);
+				mask.set_Search(layerID, noGroupLayer || search);
+				mask.set_Print(layerID, noGroupLayer || print);
+				mask.set_Paint(layerID, noGroupLayer || paint);
 				LayerPanel layerPanel = this.layerPanel;
 				if (layerPanel != null)
 				{
-					layerPanel.SetNewLayerMask(layerID, num, mask);
+					layerPanel.SetNewLayerMask(layerID, ownerID, mask);
 				}
 			}
 			// Repeats the same rule per floor name for each viewport's floor mask, so a floor is
@@ -342,14 +342,14 @@ namespace ValleLia.Commands
 					{
 						dictionary2[namesArray[i]] = false;
 					}
-					bool flag2 = true;
+					bool noFloorGroupLayer = true;
 					if (seeGroupName != null)
 					{
 						foreach (ValleLia.Drawing.Layer layer2 in this.database.Layers.LayerCollection)
 						{
 							if (layer2.ID != layerID && layer2.GroupName == seeGroupName)
 							{
-								flag2 = false;
+								noFloorGroupLayer = false;
 								for (int j = 0; j < namesArray.Length; j++)
 								{
 									string text = namesArray[j];
@@ -363,8 +363,8 @@ namespace ValleLia.Commands
 					}
 					for (int k = 0; k < namesArray.Length; k++)
 					{
-						string text2 = namesArray[k];
-						floorMask.SetDisplay(layerID, text2, flag2 || dictionary2[text2]);
+						string floorName = namesArray[k];
+						floorMask.SetDisplay(layerID, floorName, noFloorGroupLayer || dictionary2[floorName]);
 					}
 				}
 			}
