@@ -24,7 +24,7 @@ namespace ValleLia.Commands
         private System.ComponentModel.Container components;
         public DataLinkDefineExcelMappingChangeDialog()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
@@ -39,11 +39,11 @@ namespace ValleLia.Commands
                 dataGridViewExcel.RowCount = 0;
                 textBoxRebro.Text = "";
                 comboBoxRebro.Text = "";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -217,9 +217,9 @@ namespace ValleLia.Commands
                         dataGridViewExcel.ColumnCount = excelValueList.Length;
                         var dataGridViewRow = new System.Windows.Forms.DataGridViewRow();
                         var array = value.ExcelValueList;
-                        for (var num = 0; num < array.Length; num++)
+                        for (var itemIndex = 0; itemIndex < array.Length; itemIndex++)
                         {
-                            var text = array[num];
+                            var text = array[itemIndex];
                             var cell = new System.Windows.Forms.DataGridViewTextBoxCell
                             {
                                 Value = text
@@ -230,20 +230,20 @@ namespace ValleLia.Commands
                         dataGridViewExcel.Rows.Add(dataGridViewRow);
                     }
 
-                    string text2;
+                    string rebroValue;
                     if (string.IsNullOrEmpty(value.RebroValue))
                     {
-                        text2 = "";
+                        rebroValue = "";
                     }
                     else
                     {
-                        text2 = value.RebroValue;
+                        rebroValue = value.RebroValue;
                     }
 
                     // Both boxes get the same text, so the result is the same whichever mode is
                     // chosen later.
-                    textBoxRebro.Text = text2;
-                    comboBoxRebro.Text = text2;
+                    textBoxRebro.Text = rebroValue;
+                    comboBoxRebro.Text = rebroValue;
                 }
             }
         }
@@ -261,19 +261,19 @@ namespace ValleLia.Commands
                         dataGridViewExcel.ColumnCount = value.Length;
                     }
 
-                    var num = 0;
+                    var headerIndex = 0;
                     var enumerator =
                         dataGridViewExcel.Columns.GetEnumerator();
-                    int num2 = value.Length;
+                    int headerCount = value.Length;
                     while (enumerator.MoveNext())
                     {
                         var dataGridViewColumn =
                             (System.Windows.Forms.DataGridViewColumn)enumerator.Current;
                         dataGridViewColumn.HeaderText = "";
-                        if (num < num2)
+                        if (headerIndex < headerCount)
                         {
-                            dataGridViewColumn.HeaderText = value[num];
-                            num++;
+                            dataGridViewColumn.HeaderText = value[headerIndex];
+                            headerIndex++;
                         }
                     }
                 }
