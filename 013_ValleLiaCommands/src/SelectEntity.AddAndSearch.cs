@@ -126,8 +126,8 @@ public partial class SelectEntity : SelectItem
         // cleared after each pass so the two lists never mix.
         for (int i = 0; i < 2; i++)
         {
-            List<SelectedEntity> list2 = ((i == 0) ? items : externalItems);
-            foreach (SelectedEntity item2 in list2)
+            List<SelectedEntity> sourceItems = ((i == 0) ? items : externalItems);
+            foreach (SelectedEntity item2 in sourceItems)
             {
                 DbEntity entity = item2.Entity;
                 SelectCommand selectCommand = Command;
@@ -144,10 +144,10 @@ public partial class SelectEntity : SelectItem
             }
             // The list is rebuilt from the kept entries rather than edited while enumerating,
             // which would throw inside the foreach.
-            list2.Clear();
+            sourceItems.Clear();
             if (list.Count > 0)
             {
-                list2.AddRange(list);
+                sourceItems.AddRange(list);
             }
             list.Clear();
         }
@@ -171,8 +171,8 @@ public partial class SelectEntity : SelectItem
             List<SelectedEntity> list = new List<SelectedEntity>();
             for (int i = 0; i < 2; i++)
             {
-                List<SelectedEntity> list2 = ((i == 0) ? items : externalItems);
-                foreach (SelectedEntity item in list2)
+                List<SelectedEntity> sourceItems = ((i == 0) ? items : externalItems);
+                foreach (SelectedEntity item in sourceItems)
                 {
                     DbEntity entity = item.Entity;
                     // Every old flag is reset first; only entries that survive the lookups are
@@ -216,10 +216,10 @@ public partial class SelectEntity : SelectItem
                         list.Add(item);
                     }
                 }
-                list2.Clear();
+                sourceItems.Clear();
                 if (list.Count > 0)
                 {
-                    list2.AddRange(list);
+                    sourceItems.AddRange(list);
                 }
                 list.Clear();
             }
@@ -398,16 +398,16 @@ public partial class SelectEntity : SelectItem
     private int GetSelectNo()
     {
         int result = 1;
-        int num = 1;
+        int nextSelectNo = 1;
         if (items.Count > 0)
         {
             result = items[items.Count - 1].SelectNo + 1;
         }
         if (externalItems.Count > 0)
         {
-            num = externalItems[externalItems.Count - 1].SelectNo + 1;
+            nextSelectNo = externalItems[externalItems.Count - 1].SelectNo + 1;
         }
-        result = ((result < num) ? num : result);
+        result = ((result < nextSelectNo) ? nextSelectNo : result);
         GC.KeepAlive(this);
         return result;
     }
@@ -452,12 +452,12 @@ public partial class SelectEntity : SelectItem
         {
             return false;
         }
-        bool flag = cancelMode;
+        bool cancel = cancelMode;
         if (Application.ModifierKeys.Shift)
         {
-            flag = !cancelMode;
+            cancel = !cancelMode;
         }
-        return flag;
+        return cancel;
     }
 
     /// <summary>
@@ -767,8 +767,8 @@ public partial class SelectEntity : SelectItem
             {
                 bool alt = Application.ModifierKeys.Alt;
                 GC.KeepAlive(this);
-                bool num = alt || searchIsCancelMode;
-                if (value.IsSearchEntity(range, activeDrawingPanel.Scale, num) && value.Intersects(range, activeDrawingPanel.Scale) && (!value.MarginClip || !marginClip))
+                bool ignoreLayer = alt || searchIsCancelMode;
+                if (value.IsSearchEntity(range, activeDrawingPanel.Scale, ignoreLayer) && value.Intersects(range, activeDrawingPanel.Scale) && (!value.MarginClip || !marginClip))
                 {
                     DbEntity dbEntity = (DbEntity)value.Entity;
                     // A module child is replaced by its module base, so the whole module is picked
