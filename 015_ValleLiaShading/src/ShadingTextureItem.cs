@@ -42,9 +42,9 @@ namespace ValleLia.Shading
 		{
 			get
 			{
-				int num = this.vertices.Count;
+				int vertexCount = this.vertices.Count;
 				GC.KeepAlive(this);
-				return num;
+				return vertexCount;
 			}
 		}
 
@@ -52,9 +52,9 @@ namespace ValleLia.Shading
 		{
 			get
 			{
-				int num = this.indices.Count / 3;
+				int triangleCount = this.indices.Count / 3;
 				GC.KeepAlive(this);
-				return num;
+				return triangleCount;
 			}
 		}
 
@@ -81,9 +81,9 @@ namespace ValleLia.Shading
 			short index1 = (short)count;
 			this.indices.Add(index1);
 			this.indices.Add((short)(count + 1));
-			int num = count + 2;
-			this.indices.Add((short)num);
-			this.indices.Add((short)num);
+			int corner2Index = count + 2;
+			this.indices.Add((short)corner2Index);
+			this.indices.Add((short)corner2Index);
 			this.indices.Add((short)(count + 3));
 			this.indices.Add(index1);
 			GC.KeepAlive(this);
@@ -179,31 +179,31 @@ namespace ValleLia.Shading
 				Point point4 = point3 + point2;
 				pointArray2.Add(point4);
 			}
-			float num1 = 0.0f;
+			float bottomStep = 0.0f;
 			// With n distinct divide points there are n+1 ring points, so tu steps by 1/n.
-			float num2 = (float)(pointArray1.Count - 1);
+			float lastStep = (float)(pointArray1.Count - 1);
 			POSITION_TEXTURE posTexture1 = new POSITION_TEXTURE();
 			foreach (Point point3 in pointArray1)
 			{
 				posTexture1.x = (float)point3.X;
 				posTexture1.y = (float)point3.Y;
 				posTexture1.z = (float)point3.Z;
-				posTexture1.tu = (float)((double)num1 / (double)num2);
+				posTexture1.tu = (float)((double)bottomStep / (double)lastStep);
 				posTexture1.tv = 1f;
 				this.vertices.Add(posTexture1);
-				num1 += 1f;
+				bottomStep += 1f;
 			}
-			float num3 = 0.0f;
+			float topStep = 0.0f;
 			foreach (Point point3 in pointArray2)
 			{
 				POSITION_TEXTURE posTexture2 = new POSITION_TEXTURE();
 				posTexture2.x = (float)point3.X;
 				posTexture2.y = (float)point3.Y;
 				posTexture2.z = (float)point3.Z;
-				posTexture2.tu = (float)((double)num3 / (double)num2);
+				posTexture2.tu = (float)((double)topStep / (double)lastStep);
 				posTexture2.tv = 0.0f;
 				this.vertices.Add(posTexture2);
-				num3 += 1f;
+				topStep += 1f;
 			}
 			// Each quad between the rings uses bottom i, i+1 and top i+1, i. Indices are offset
 			// by the vertex count taken at the start.
@@ -212,12 +212,12 @@ namespace ValleLia.Shading
 				short index1 = (short)(count + index);
 				this.indices.Add(index1);
 				this.indices.Add((short)(count + index + 1));
-				int num4 = count + pointArray1.Count + index + 1;
-				this.indices.Add((short)num4);
-				int num5 = count + pointArray1.Count + index + 1;
-				this.indices.Add((short)num5);
-				int num6 = count + pointArray1.Count + index;
-				this.indices.Add((short)num6);
+				int topNextIndex = count + pointArray1.Count + index + 1;
+				this.indices.Add((short)topNextIndex);
+				int repeatedTopNextIndex = count + pointArray1.Count + index + 1;
+				this.indices.Add((short)repeatedTopNextIndex);
+				int topIndex = count + pointArray1.Count + index;
+				this.indices.Add((short)topIndex);
 				this.indices.Add(index1);
 			}
 			GC.KeepAlive(this);
