@@ -435,11 +435,11 @@ namespace ValleLia.Databases
 		public string GetPropertyText(PropertyInfo info, string formatName, string value)
 		{
 			string text = "";
-			uint num = externalID;
+			uint lookupExternalID = externalID;
 			// Property text always comes from the main drawing's document; a referenced drawing
 			// asks its parent's document and passes its own externalID so the text is resolved for
 			// that reference. With no document the result is an empty string.
-			if (num == 0)
+			if (lookupExternalID == 0)
 			{
 				Document document = this.document;
 				if (document != null)
@@ -455,7 +455,7 @@ namespace ValleLia.Databases
 					Document document = database.document;
 					if (document != null)
 					{
-						text = document.GetPropertyText(num, info, formatName, value);
+						text = document.GetPropertyText(lookupExternalID, info, formatName, value);
 					}
 				}
 			}
@@ -466,14 +466,14 @@ namespace ValleLia.Databases
 
 		public string NewLayoutName()
 		{
-			int num = 0;
+			int layoutNumber = 0;
 			string text;
 			// Tries numbered names from 1 upward and returns the first one no existing layout
 			// uses, e.g. with layouts 1 and 2 present it returns number 3.
 			do
 			{
-				num++;
-				text = ("レイアウト" + num);
+				layoutNumber++;
+				text = ("レイアウト" + layoutNumber);
 			}
 			while (!checkName0());
 			GC.KeepAlive(this);
@@ -496,7 +496,7 @@ namespace ValleLia.Databases
 		{
 			// A name ending in "(digits)" continues from that number on its base name, so copying
 			// "Plan(2)" tries "Plan(3)" first; any other name starts at "(2)".
-			int num = 1;
+			int suffixNumber = 1;
 			if (layoutName.EndsWith(")"))
 			{
 				int openIndex = layoutName.LastIndexOf("(");
@@ -507,21 +507,21 @@ namespace ValleLia.Databases
 					string numberText = layoutName.Substring(openIndex + 1, layoutName.Length - 2 - openIndex);
 					if (!string.IsNullOrEmpty(numberText))
 					{
-						bool flag = true;
+						bool allDigits = true;
 						// Every character inside the parentheses must be a digit; "(2a)" leaves
 						// the whole name as the base.
 						for (int i = 0; i < numberText.Length; i++)
 						{
-							flag = char.IsDigit(numberText, i);
-							if (!flag)
+							allDigits = char.IsDigit(numberText, i);
+							if (!allDigits)
 							{
 								break;
 							}
 						}
 
-						if (flag)
+						if (allDigits)
 						{
-							num = StringConvert.ToInt32(numberText);
+							suffixNumber = StringConvert.ToInt32(numberText);
 							layoutName = layoutName.Substring(0, openIndex);
 						}
 					}
@@ -531,9 +531,9 @@ namespace ValleLia.Databases
 			string result;
 			do
 			{
-				num++;
+				suffixNumber++;
 				string str = ")";
-				result = layoutName + "(" + num + str;
+				result = layoutName + "(" + suffixNumber + str;
 			}
 			while (layouts.Contains(result));
 			GC.KeepAlive(this);
@@ -596,7 +596,7 @@ namespace ValleLia.Databases
 				else
 				{
 					bool byLayer = layout.UpdateDrawEntityByLayer || layout.UpdateDrawEntityByEntity;
-					bool flag = false;
+					bool anyViewportUpdate = false;
 					if (!byLayer)
 					{
 						// The scan stops at the first viewport needing a layer rebuild, because
@@ -609,7 +609,7 @@ namespace ValleLia.Databases
 								break;
 							}
 
-							flag |= viewport.UpdateDrawEntity;
+							anyViewportUpdate |= viewport.UpdateDrawEntity;
 						}
 					}
 
@@ -625,7 +625,7 @@ namespace ValleLia.Databases
 							}
 						}
 					}
-					else if (flag)
+					else if (anyViewportUpdate)
 					{
 						foreach (Viewport viewport in layout.ViewportList.List)
 						{
