@@ -374,11 +374,11 @@ namespace ValleLia.Forms.Controls
 			for(index=0; index < length; ++index)
 			{
                 int j = index;
-                string text2 = text + j.ToString();
+                string colorKey = text + j.ToString();
                 // A missing key yields uint.MaxValue, which is opaque white (0xFFFFFFFF). The keys
                 // are recentKey + ".RecentColor" + index, for example "X.RecentColor0" through
                 // "X.RecentColor13".
-                uint recentColor = Application.Parameters.GetUInt32(text2, uint.MaxValue);
+                uint recentColor = Application.Parameters.GetUInt32(colorKey, uint.MaxValue);
                 Color backColor = Color.FromArgb((int)recentColor);
                 labels[index].BackColor = backColor;
 			}
@@ -399,18 +399,18 @@ namespace ValleLia.Forms.Controls
 
             System.Windows.Forms.Label[] labels = new System.Windows.Forms.Label[] { recentBox1, recentBox2, recentBox3, recentBox4, recentBox5, recentBox6, recentBox7, recentBox8, recentBox9, recentBox10, recentBox11, recentBox12, recentBox13, recentBox14 };
             int i2, l, u, j, w;
-			uint num2;
+			uint color;
             string text = recentKey + ".RecentColor";
             i2 = 0;
-            num2 = selectedColor;
+            color = selectedColor;
             // The selected color goes into slot 0 first, unless it is 0. The existing boxes then
             // fill the following slots in order. Any box equal to the selected color is skipped,
             // so a re-picked color moves to the front and is not duplicated.
-            if (num2 != 0)
+            if (color != 0)
             {
                 int i1 = 0;
-                string text2 = text + i1.ToString();
-                Application.Parameters.set_UInt32(text2, num2);
+                string firstColorKey = text + i1.ToString();
+                Application.Parameters.set_UInt32(firstColorKey, color);
                 i2 = 1;
             }
             u = 0;
@@ -423,12 +423,12 @@ namespace ValleLia.Forms.Controls
 			{
                 Color backColor = labels[j].BackColor;
                 w = backColor.ToArgb();
-                num2 = (uint)w;
-                if (num2 != this.selectedColor)
+                color = (uint)w;
+                if (color != this.selectedColor)
                 {
                     int i3 = i2;
-                    string text3 = text + i3.ToString();
-                    Application.Parameters.set_UInt32(text3, num2);
+                    string colorKey = text + i3.ToString();
+                    Application.Parameters.set_UInt32(colorKey, color);
                     i2 = i2 + 1;
                 }
             }
@@ -500,11 +500,11 @@ namespace ValleLia.Forms.Controls
         /// </summary>
 		private void InitZeroBoxToolTip()
 		{
-			uint num = this.zeroColor;
+			uint zeroColorValue = this.zeroColor;
 			// With a zero color of 0, the zero box keeps its tooltip from the resources.
-			if (num != 0u)
+			if (zeroColorValue != 0u)
 			{
-				string toolTip = this.zeroText + " " + Application.RGBColorNames[num];
+				string toolTip = this.zeroText + " " + Application.RGBColorNames[zeroColorValue];
                 toolTip1.SetToolTip(zeroBox, toolTip);
 			}
             GC.KeepAlive(this);
@@ -684,8 +684,8 @@ namespace ValleLia.Forms.Controls
 								Size szText = ControlPaint.MeasureRGBColorItem(this.zeroText, colorBox.Font);
 								// Centers the text horizontally. For example, a width of 100 and
 								// text 60 wide moves X by 20 and narrows the rectangle to 60.
-								int num = (clientRectangle.Width - szText.Width) / 2;
-								clientRectangle.X += num;
+								int textOffset = (clientRectangle.Width - szText.Width) / 2;
+								clientRectangle.X += textOffset;
 								clientRectangle.Width = szText.Width;
 								string rgb10Text = this.zeroText;
 								ControlPaint.DrawRGBNonColorItem(e.Graphics, rgb10Text, colorBox.Font, clientRectangle, foreColor, backColor2);
@@ -693,8 +693,8 @@ namespace ValleLia.Forms.Controls
 							else
 							{
 								Size szText = ControlPaint.MeasureTextItem(this.zeroText, colorBox.Font);
-								int num = (clientRectangle.Width - szText.Width) / 2;
-								clientRectangle.X += num;
+								int textOffset = (clientRectangle.Width - szText.Width) / 2;
+								clientRectangle.X += textOffset;
 								clientRectangle.Width = szText.Width;
 								string s = this.zeroText;
 								ControlPaint.DrawTextItem(e.Graphics, s, colorBox.Font, clientRectangle, foreColor, backColor2);
@@ -703,8 +703,8 @@ namespace ValleLia.Forms.Controls
 						else
 						{
 							Size szText = ControlPaint.MeasureColorItem(this.zeroText, colorBox.Font);
-							int num = (clientRectangle.Width - szText.Width) / 2;
-							clientRectangle.X += num;
+							int textOffset = (clientRectangle.Width - szText.Width) / 2;
+							clientRectangle.X += textOffset;
 							clientRectangle.Width = szText.Width;
 							string rgbText = this.zeroText;
 							uint rgb = this.zeroColor;
