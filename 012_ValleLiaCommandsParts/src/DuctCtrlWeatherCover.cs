@@ -37,16 +37,16 @@ namespace ValleLia.Commands.Parts
 		{
 			// If InitializeComponent or the font setup throws, the partly built control is
 			// disposed before the exception leaves the constructor.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				Application.DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -286,23 +286,23 @@ namespace ValleLia.Commands.Parts
 			PartsID defaultPartsID = Arg.DefaultPartsID;
 			if (defaultPartsID != null)
 			{
-				int num = 0;
+				int itemIndex = 0;
 				if (0 < this.listBox1.Items.Count)
 				{
 					// This is a linear search by parts ID, and every list item is treated as a
-					// PartsItem. If no item matches, num ends equal to Count and the current
+					// PartsItem. If no item matches, itemIndex ends equal to Count and the current
 					// selection is kept.
-					while (!defaultPartsID.IsEqual((this.listBox1.Items[num] as PartsItem).PartsID))
+					while (!defaultPartsID.IsEqual((this.listBox1.Items[itemIndex] as PartsItem).PartsID))
 					{
-						num++;
-						if (num >= this.listBox1.Items.Count)
+						itemIndex++;
+						if (itemIndex >= this.listBox1.Items.Count)
 						{
 							break;
 						}
 					}
-					if (num < this.listBox1.Items.Count)
+					if (itemIndex < this.listBox1.Items.Count)
 					{
-						this.listBox1.SelectedIndex = num;
+						this.listBox1.SelectedIndex = itemIndex;
 					}
 				}
 			}
@@ -342,13 +342,13 @@ namespace ValleLia.Commands.Parts
 					}
 					// The value must be one of the combo's listed values. An unknown value returns
 					// false and keeps the current selection.
-					int num = this.comboBoxPithType.IndexOfValue(value);
-					if (num < 0)
+					int pitchTypeIndex = this.comboBoxPithType.IndexOfValue(value);
+					if (pitchTypeIndex < 0)
 					{
 						GC.KeepAlive(this);
 						return false;
 					}
-					this.comboBoxPithType.SelectedIndex = num;
+					this.comboBoxPithType.SelectedIndex = pitchTypeIndex;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -382,20 +382,20 @@ namespace ValleLia.Commands.Parts
 					GC.KeepAlive(this);
 					return false;
 				}
-				int num2 = 0;
+				int itemIndex = 0;
 				if (0 < this.listBox1.Items.Count)
 				{
-					while (!partsID.IsEqual((this.listBox1.Items[num2] as PartsItem).PartsID))
+					while (!partsID.IsEqual((this.listBox1.Items[itemIndex] as PartsItem).PartsID))
 					{
-						num2++;
-						if (num2 >= this.listBox1.Items.Count)
+						itemIndex++;
+						if (itemIndex >= this.listBox1.Items.Count)
 						{
 							break;
 						}
 					}
-					if (num2 < this.listBox1.Items.Count)
+					if (itemIndex < this.listBox1.Items.Count)
 					{
-						this.listBox1.SelectedIndex = num2;
+						this.listBox1.SelectedIndex = itemIndex;
 					}
 				}
 				GC.KeepAlive(this);
