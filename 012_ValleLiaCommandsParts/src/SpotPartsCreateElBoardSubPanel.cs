@@ -75,11 +75,11 @@ namespace ValleLia.Commands.Parts
 			}
 			set
 			{
-				for (int num = 0; num < ((System.Collections.ArrayList)boardClassComboBox.Items).Count; num++)
+				for (int itemIndex = 0; itemIndex < ((System.Collections.ArrayList)boardClassComboBox.Items).Count; itemIndex++)
 				{
-					if (((ElectricBoardClassificationItem)((System.Collections.ArrayList)boardClassComboBox.Items)[num]).ID == value)
+					if (((ElectricBoardClassificationItem)((System.Collections.ArrayList)boardClassComboBox.Items)[itemIndex]).ID == value)
 					{
-						boardClassComboBox.SelectedIndex = num;
+						boardClassComboBox.SelectedIndex = itemIndex;
 						return;
 					}
 				}
@@ -162,7 +162,7 @@ namespace ValleLia.Commands.Parts
 
 		public SpotPartsCreateElBoardSubPanel(ElectricBoardManagementInfo boardManagementInfo)
 		{
-			bool flag = default(bool);
+			bool constructed = default(bool);
 			try
 			{
 				InitializeComponent();
@@ -179,11 +179,11 @@ namespace ValleLia.Commands.Parts
 					boardClassComboBox.SelectedIndex = 0;
 				}
 				((UserControl)this).Text = "盤名称";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -283,15 +283,15 @@ namespace ValleLia.Commands.Parts
 		public void UpdateComboBox()
 		{
 			boardNameComboBox.Items.Clear();
-			int num = 0;
-			if (num < names.Count)
+			int nameIndex = 0;
+			if (nameIndex < names.Count)
 			{
 				while (true)
 				{
 					List<string> list = names;
-					((System.Collections.ArrayList)boardNameComboBox.Items).Add((object)list[num]);
-					num++;
-					if (num >= 20 || num >= names.Count)
+					((System.Collections.ArrayList)boardNameComboBox.Items).Add((object)list[nameIndex]);
+					nameIndex++;
+					if (nameIndex >= 20 || nameIndex >= names.Count)
 					{
 						break;
 					}
@@ -380,19 +380,19 @@ namespace ValleLia.Commands.Parts
 			if (boardManagementInfo.TryGetBoardClassificationItem(BoardClassificationID, ref item))
 			{
 				string text = itemFullID;
-				int num3 = text.LastIndexOf('\\');
-				if (num3 >= 0)
+				int separatorIndex = text.LastIndexOf('\\');
+				if (separatorIndex >= 0)
 				{
-					text = itemFullID.Substring(0, num3);
+					text = itemFullID.Substring(0, separatorIndex);
 				}
 				Parameters.set_String(registryKeyName + "LastClassificationName." + text, item.Name);
 			}
-			int num = names.Count;
+			int nameCount = names.Count;
 			// The stored count is capped at 20, matching the cap in UpdateComboBox.
-			int num2 = ((num <= 20) ? num : 20);
-			num = num2;
-			Parameters.set_Int32(registryKeyName + "NameCount", num);
-			for (int i = 0; i < num; i++)
+			int cappedCount = ((nameCount <= 20) ? nameCount : 20);
+			nameCount = cappedCount;
+			Parameters.set_Int32(registryKeyName + "NameCount", nameCount);
+			for (int i = 0; i < nameCount; i++)
 			{
 				List<string> list = names;
 				Parameters.set_String(registryKeyName + "Name." + i, list[i]);
