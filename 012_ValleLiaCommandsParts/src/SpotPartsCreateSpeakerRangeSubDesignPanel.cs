@@ -118,16 +118,16 @@ namespace ValleLia.Commands.Parts
 		/// </summary>
 		public SpotPartsCreateSpeakerRangeSubDesignPanel()
 		{
-			bool flag = default(bool);
+			bool constructed = default(bool);
 			try
 			{
 				InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -338,26 +338,26 @@ namespace ValleLia.Commands.Parts
 		public virtual void SpuitedEntity(DesignPanel designPanel, DbEntity entity)
 		{
 			ColorNo = 0;
-			short num = designPanel.Color;
-			if (num == 0)
+			short colorNo = designPanel.Color;
+			if (colorNo == 0)
 			{
-				num = designPanel.LayerColor;
+				colorNo = designPanel.LayerColor;
 			}
-			SetEntityColorNo(num);
+			SetEntityColorNo(colorNo);
 			WidthNo = 0;
-			short num2 = designPanel.Width;
-			if (num2 == 0)
+			short widthNo = designPanel.Width;
+			if (widthNo == 0)
 			{
-				num2 = designPanel.LayerWidth;
+				widthNo = designPanel.LayerWidth;
 			}
-			SetEntityWidthNo(num2);
+			SetEntityWidthNo(widthNo);
 			PatternNo = 0;
-			short num3 = designPanel.Pattern;
-			if (num3 == 0)
+			short patternNo = designPanel.Pattern;
+			if (patternNo == 0)
 			{
-				num3 = designPanel.LayerPattern;
+				patternNo = designPanel.LayerPattern;
 			}
-			SetEntityPatternNo(num3);
+			SetEntityPatternNo(patternNo);
 			FacilityEntity facilityEntity = entity as FacilityEntity;
 			if (facilityEntity != null && facilityEntity.IsSpeaker())
 			{
@@ -366,17 +366,17 @@ namespace ValleLia.Commands.Parts
 				// panel's resolved value. The same rule applies to width and pattern below.
 				if (designPanel.UseDisplayDesign && ColorNo == 0)
 				{
-					ColorNo = num;
+					ColorNo = colorNo;
 				}
 				WidthNo = facilityEntity.SpeakerRangeCircleWidth;
 				if (designPanel.UseDisplayDesign && WidthNo == 0)
 				{
-					WidthNo = num2;
+					WidthNo = widthNo;
 				}
 				PatternNo = facilityEntity.SpeakerRangeCirclePattern;
 				if (designPanel.UseDisplayDesign && PatternNo == 0)
 				{
-					PatternNo = num3;
+					PatternNo = patternNo;
 				}
 				// Paint is copied as it stands, because PaintFlags has no 0-to-layer fallback.
 				Paint = facilityEntity.SpeakerRangeCirclePaint;
