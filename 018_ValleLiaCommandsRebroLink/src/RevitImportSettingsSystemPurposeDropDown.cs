@@ -38,18 +38,18 @@ namespace ValleLia.Commands.RebroLink
 
         public RevitImportSettingsSystemPurposeDropDown()
         {
-            // If the constructor fails partway, the flag being still false makes sure the form's
+            // If the constructor fails partway, constructed being still false makes sure the form's
             // resources are released before the exception propagates.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
                 Application.DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag) { base.Dispose(true); }
+                if (!constructed) { base.Dispose(true); }
             }
         }
 
@@ -191,7 +191,7 @@ namespace ValleLia.Commands.RebroLink
         {
             Purpose purpose = null;
             List<Purpose> purposeList = null;
-            List<Purpose> list2 = null;
+            List<Purpose> categoryPurposes = null;
             // Keyed by purpose name, so a later entity with the same name replaces an earlier one.
             Dictionary<string, Purpose> dictionary = new Dictionary<string, Purpose>();
             foreach (DbEntity entity in purposeEntities)
@@ -239,13 +239,13 @@ namespace ValleLia.Commands.RebroLink
             // dictionary enumeration order.
             foreach (Purpose purpose2 in dictionary.Values)
             {
-                list2 = null;
-                if (!purposeLists.TryGetValue(purpose2.Category, out list2))
+                categoryPurposes = null;
+                if (!purposeLists.TryGetValue(purpose2.Category, out categoryPurposes))
                 {
-                    list2 = new List<Purpose>();
-                    purposeLists[purpose2.Category] = list2;
+                    categoryPurposes = new List<Purpose>();
+                    purposeLists[purpose2.Category] = categoryPurposes;
                 }
-                list2.Add(purpose2);
+                categoryPurposes.Add(purpose2);
             }
             foreach (string key in purposeLists.Keys)
             {
@@ -313,8 +313,8 @@ namespace ValleLia.Commands.RebroLink
                     size.Width = size2.Width;
                 }
             }
-            int num2 = borderSize.Width * 2;
-            size.Width += num2;
+            int borderWidths = borderSize.Width * 2;
+            size.Width += borderWidths;
             size.Height = Application.DpiHelper.ToDevice(300);
             size.Width += SystemInformation.VerticalScrollBarWidth;
             if (size.Width < cellBounds.Width)
@@ -369,10 +369,10 @@ namespace ValleLia.Commands.RebroLink
             {
                 string categoryKeyName = str2.Substring(str2.IndexOf("|") + 1);
                 string categoryName = categoryKeyName;
-                PurposeList list2 = Application.PurposeList;
-                if (list2 != null)
+                PurposeList purposeList = Application.PurposeList;
+                if (purposeList != null)
                 {
-                    foreach (PurposeCategory category in list2)
+                    foreach (PurposeCategory category in purposeList)
                     {
                         if (category.Name == categoryKeyName)
                         {
@@ -562,10 +562,10 @@ namespace ValleLia.Commands.RebroLink
                             else
                             {
                                 string str5 = "PurposeEditDialog.Symbol";
-                                ValueList list2 = Application.ValueLists[str5];
-                                if (list2 != null)
+                                ValueList valueList = Application.ValueLists[str5];
+                                if (valueList != null)
                                 {
-                                    str2 = list2.get_ValueOfName(key);
+                                    str2 = valueList.get_ValueOfName(key);
                                 }
                             }
                             // An empty name from the value list, or a missing image, leaves the
