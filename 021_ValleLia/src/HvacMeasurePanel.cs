@@ -1567,8 +1567,8 @@ namespace ValleLia
                     }
                 }
 
-                for (int num = 0; num < list.Count; num++)
-                    AddDataGrid(list[num]);
+                for (int itemIndex = 0; itemIndex < list.Count; itemIndex++)
+                    AddDataGrid(list[itemIndex]);
 
                 // Preselects the first row, counting from the widest, whose aspect ratio is 1.5 or
                 // less. If there is none, nothing is preselected unless a commanded size sets it.
@@ -1698,8 +1698,8 @@ namespace ValleLia
 
             // Shows a five-row window centred on the chosen standard size, from two smaller to two
             // larger. Indexes outside the list are skipped, so near either end fewer rows appear.
-            int num = pipeDuctSizeNo;
-            for(int n = num - 2; n < num + 3; n++)
+            int centerSizeNo = pipeDuctSizeNo;
+            for(int n = centerSizeNo - 2; n < centerSizeNo + 3; n++)
             {
                 if (n < 0 || n >= outSizies.Count)
                     continue;
@@ -1769,12 +1769,12 @@ namespace ValleLia
                         double v = ValleLia.Tools.CalculationTables.GetDuctVelocity(Volume, d);
                         double pressureLossUnitDuct2 = Application.CalculationTables.GetPressureLossUnitDuct2(d, v, RoughnessDegree);
                         rowIndex1 = rowIndex;
-                        double num2 = commandDuctSize1;
-                        if (num2 < size)
+                        double commandSize = commandDuctSize1;
+                        if (commandSize < size)
                         {
                             dataGridView.Rows.Insert(rowIndex, new object[]
                             {
-                                num2.ToString(),
+                                commandSize.ToString(),
                                 "",
                                 "",
                                 v.ToString("0.00") + " m/s",
@@ -1785,7 +1785,7 @@ namespace ValleLia
                         {
                             rowIndex1 = dataGridView.Rows.Add(new object[]
                             {
-                                num2.ToString(),
+                                commandSize.ToString(),
                                 "",
                                 "",
                                 v.ToString("0.00") + " m/s",
@@ -1818,10 +1818,10 @@ namespace ValleLia
 
                     if (rowIndex1 >= 0)
                     {
-                        for (int num1 = 0; num1 < dataGridView.ColumnCount; num1++)
+                        for (int columnIndex = 0; columnIndex < dataGridView.ColumnCount; columnIndex++)
                         {
                             Color lightPink = Color.LightPink;
-                            dataGridView.Rows[rowIndex1].Cells[num1].Style.BackColor = lightPink;
+                            dataGridView.Rows[rowIndex1].Cells[columnIndex].Style.BackColor = lightPink;
                         }
 
                         dataGridView.Rows[rowIndex1].Selected = true;
@@ -2082,8 +2082,8 @@ namespace ValleLia
             this.useDW = Application.Settings.GetBoolean("StaticSettings.Facility.Calculation.Sizing.UseDW", true);
             double pressureLossUnit = this.PipePressureLossUnit;
             double pipeVelocity = this.PipeVelocity;
-            int num = this.pipeSizeNo;
-            for (int n = num - 2; n < num + 3; n++)
+            int centerSizeNo = this.pipeSizeNo;
+            for (int n = centerSizeNo - 2; n < centerSizeNo + 3; n++)
             {
                 if (n < 0 || n >= this.pipeOutSizies.Count)
                     continue;
@@ -2154,12 +2154,12 @@ namespace ValleLia
                             unit = Application.CalculationTables.GetPressureLossUnitPipeHW(this.c, size, PipeVolume);
 
                         rowIndex1 = rowIndex;
-                        double num2 = commandPipeSize;
-                        if (num2 < d)
+                        double commandSize = commandPipeSize;
+                        if (commandSize < d)
                         {
                             dataGridViewFlow.Rows.Insert(rowIndex, new object[]
                             {
-                                num2.ToString(),
+                                commandSize.ToString(),
                                 v.ToString("0.00") + " m/s",
                                 unit.ToString("0.00") + " Pa/m"
                             });
@@ -2168,7 +2168,7 @@ namespace ValleLia
                         {
                             rowIndex1 = dataGridViewFlow.Rows.Add(new object[]
                             {
-                                num2.ToString(),
+                                commandSize.ToString(),
                                 v.ToString("0.00") + " m/s",
                                 unit.ToString("0.00") + " Pa/m"
                             });
@@ -2199,10 +2199,10 @@ namespace ValleLia
 
                     if (rowIndex1 >= 0)
                     {
-                        for (int num1 = 0; num1 < dataGridViewFlow.ColumnCount; num1++)
+                        for (int columnIndex = 0; columnIndex < dataGridViewFlow.ColumnCount; columnIndex++)
                         {
                             Color lightPink = Color.LightPink;
-                            dataGridViewFlow.Rows[rowIndex1].Cells[num1].Style.BackColor = lightPink;
+                            dataGridViewFlow.Rows[rowIndex1].Cells[columnIndex].Style.BackColor = lightPink;
                         }
 
                         dataGridViewFlow.Rows[rowIndex1].Selected = true;
