@@ -109,10 +109,10 @@ namespace ValleLia.Forms.Controls
 				{
 					foreach ( Layout layout in layouts )
 					{
-						int num = layout.Viewports.Length - 1;
-						if ( num >= 0 )
+						int lastIndex = layout.Viewports.Length - 1;
+						if ( lastIndex >= 0 )
 						{
-							Viewport viewport = layout.Viewports[ num ];
+							Viewport viewport = layout.Viewports[ lastIndex ];
 							_selectedID = viewport.ID;
 							this.Refresh();
 							OnSelectedChanged( EventArgs.Empty );
@@ -188,9 +188,9 @@ namespace ValleLia.Forms.Controls
 			{
 				return;
 			}
-			// flag marks that the current item has been passed, so the item after it is chosen;
+			// passedCurrent marks that the current item has been passed, so the item after it is chosen;
 			// when the current item is last or absent, nothing changes.
-			bool flag = false;
+			bool passedCurrent = false;
 			if ( LayoutMode )
 			{
 				Layout[] array = layouts;
@@ -198,10 +198,10 @@ namespace ValleLia.Forms.Controls
 				{
 					if ( layout.ID == SelectedID )
 					{
-						flag = true;
+						passedCurrent = true;
 						continue;
 					}
-					if ( flag )
+					if ( passedCurrent )
 					{
 						_selectedID = layout.ID;
 						this.Refresh();
@@ -211,20 +211,20 @@ namespace ValleLia.Forms.Controls
 				}
 				return;
 			}
-			Layout[] array2 = layouts;
-			foreach ( Layout layout2 in array2 )
+			Layout[] allLayouts = layouts;
+			foreach ( Layout layout2 in allLayouts )
 			{
 				Viewport[] viewports = layout2.Viewports;
 				// Viewports are walked from last to first within each layout, matching the
 				// fallback in SelectedID that picks the last viewport as the start.
-				for ( int num = viewports.Length - 1; num >= 0; num-- )
+				for ( int viewportIndex = viewports.Length - 1; viewportIndex >= 0; viewportIndex-- )
 				{
-					Viewport viewport = viewports[ num ];
+					Viewport viewport = viewports[ viewportIndex ];
 					if ( viewport.ID == SelectedID )
 					{
-						flag = true;
+						passedCurrent = true;
 					}
-					else if ( flag )
+					else if ( passedCurrent )
 					{
 						_selectedID = viewport.ID;
 						this.Refresh();
@@ -268,13 +268,13 @@ namespace ValleLia.Forms.Controls
 			// order; if the current item comes first, viewport2 stays null and nothing changes.
 			Viewport viewport2 = null;
 			bool found = false;
-			Layout[] array2 = layouts;
-			foreach ( Layout layout3 in array2 )
+			Layout[] allLayouts = layouts;
+			foreach ( Layout layout3 in allLayouts )
 			{
 				Viewport[] viewports = layout3.Viewports;
-				for ( int num = viewports.Length - 1; num >= 0; num-- )
+				for ( int viewportIndex = viewports.Length - 1; viewportIndex >= 0; viewportIndex-- )
 				{
-					Viewport viewport = viewports[ num ];
+					Viewport viewport = viewports[ viewportIndex ];
 					if ( viewport.ID == SelectedID )
 					{
 						found = true;
@@ -324,8 +324,8 @@ namespace ValleLia.Forms.Controls
 			}
 			else
 			{
-				Layout[] array2 = layouts;
-				foreach ( Layout layout2 in array2 )
+				Layout[] allLayouts = layouts;
+				foreach ( Layout layout2 in allLayouts )
 				{
 					Viewport[] viewports = layout2.Viewports;
 					foreach ( Viewport viewport in viewports )
