@@ -519,29 +519,29 @@ namespace ValleLia.Commands.Facility
         private void ComboBoxMarkType_SelectedChanged(object sender, EventArgs e)
         {
             ValueBox valueBox = valueBoxDiameterCircle;
-            byte flag = (MarkType == MachineNumberLinked.MarkTypes.Circle ? (byte)1 : (byte)0);
-            valueBox.Visible = flag != 0;
+            byte isCircle = (MarkType == MachineNumberLinked.MarkTypes.Circle ? (byte)1 : (byte)0);
+            valueBox.Visible = isCircle != 0;
             ValueBox valueBox1 = valueBoxHeightEllipse;
-            byte flag1 = (MarkType == MachineNumberLinked.MarkTypes.Ellipse ? (byte)1 : (byte)0);
-            valueBox1.Visible = flag1 != 0;
+            byte isEllipse = (MarkType == MachineNumberLinked.MarkTypes.Ellipse ? (byte)1 : (byte)0);
+            valueBox1.Visible = isEllipse != 0;
             ValueBox valueBox2 = valueBoxWidthEllipse;
             byte flag2 = (MarkType == MachineNumberLinked.MarkTypes.Ellipse ? (byte)1 : (byte)0);
             valueBox2.Visible = flag2 != 0;
             ValueBox valueBox3 = valueBoxHeightCapsule;
-            byte flag3 = (MarkType == MachineNumberLinked.MarkTypes.Capsule ? (byte)1 : (byte)0);
-            valueBox3.Visible = flag3 != 0;
+            byte isCapsule = (MarkType == MachineNumberLinked.MarkTypes.Capsule ? (byte)1 : (byte)0);
+            valueBox3.Visible = isCapsule != 0;
             ValueBox valueBox4 = valueBoxWidthCapsule;
             byte flag4 = (MarkType == MachineNumberLinked.MarkTypes.Capsule ? (byte)1 : (byte)0);
             valueBox4.Visible = flag4 != 0;
             ValueBox valueBox5 = valueBoxWidthCube;
-            byte flag5 = (MarkType == MachineNumberLinked.MarkTypes.Cube ? (byte)1 : (byte)0);
-            valueBox5.Visible = flag5 != 0;
+            byte isCube = (MarkType == MachineNumberLinked.MarkTypes.Cube ? (byte)1 : (byte)0);
+            valueBox5.Visible = isCube != 0;
             ValueBox valueBox6 = valueBoxHeightCube;
             byte flag6 = (MarkType == MachineNumberLinked.MarkTypes.Cube ? (byte)1 : (byte)0);
             valueBox6.Visible = flag6 != 0;
             ValueBox valueBox7 = valueBoxDiameterHexagonal;
-            byte flag7 = (MarkType == MachineNumberLinked.MarkTypes.Hexagonal ? (byte)1 : (byte)0);
-            valueBox7.Visible = flag7 != 0;
+            byte isHexagonal = (MarkType == MachineNumberLinked.MarkTypes.Hexagonal ? (byte)1 : (byte)0);
+            valueBox7.Visible = isHexagonal != 0;
             GC.KeepAlive(this);
         }
 
@@ -570,8 +570,8 @@ namespace ValleLia.Commands.Facility
         {
             // Break positions only apply with two or more rows, so the button is disabled for a
             // single row.
-            byte flag = (RowCount > 1 ? (byte)1 : (byte)0);
-            flatButtonRowDlg.Enabled = flag != 0;
+            byte hasRows = (RowCount > 1 ? (byte)1 : (byte)0);
+            flatButtonRowDlg.Enabled = hasRows != 0;
             GC.KeepAlive(this);
         }
 
