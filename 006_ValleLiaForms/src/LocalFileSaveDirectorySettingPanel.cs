@@ -117,20 +117,20 @@ namespace ValleLia.Forms
 
 		public LocalFileSaveDirectorySettingPanel()
 		{
-			// If InitializeComponent or the setting construction throws, flag stays false and the
+			// If InitializeComponent or the setting construction throws, constructed stays false and the
 			// partly built panel is disposed before the exception propagates.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				setting = new LocalFileSaveDirectorySetting(Info.CompanyName, Info.ProductName, Info.AcademicOption);
 				GC.KeepAlive(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
@@ -232,7 +232,7 @@ namespace ValleLia.Forms
 			ValueBox valueBox = null;
 			FlatButton flatButton = null;
 			string text = null;
-			bool flag = false;
+			bool isDefault = false;
 			if (label != null)
 			{
 				if (label == labelLocalDataDirectory)
@@ -241,7 +241,7 @@ namespace ValleLia.Forms
 					valueBox = valueBoxLocalDataDirectory;
 					flatButton = flatButtonLocalDataDirectorySelect;
 					text = beforeLocalDataDirectory;
-					flag = IsDefaultLocalDataDirectory;
+					isDefault = IsDefaultLocalDataDirectory;
 				}
 				else if (label == labelCommonDataDirectory)
 				{
@@ -249,7 +249,7 @@ namespace ValleLia.Forms
 					valueBox = valueBoxCommonDataDirectory;
 					flatButton = flatButtonCommonDataDirectorySelect;
 					text = beforeCommonDataDirectory;
-					flag = IsDefaultCommonDataDirectory;
+					isDefault = IsDefaultCommonDataDirectory;
 				}
 				else if (label == labelTemporaryFileDirectory)
 				{
@@ -257,7 +257,7 @@ namespace ValleLia.Forms
 					valueBox = valueBoxTemporaryFileDirectory;
 					flatButton = flatButtonTemporaryFileDirectorySelect;
 					text = beforeTemporaryFileDirectory;
-					flag = IsDefaultTemporaryFileDirectory;
+					isDefault = IsDefaultTemporaryFileDirectory;
 				}
 				checkBox.Checked = !checkBox.Checked;
 			}
@@ -266,21 +266,21 @@ namespace ValleLia.Forms
 				valueBox = valueBoxLocalDataDirectory;
 				flatButton = flatButtonLocalDataDirectorySelect;
 				text = beforeLocalDataDirectory;
-				flag = IsDefaultLocalDataDirectory;
+				isDefault = IsDefaultLocalDataDirectory;
 			}
 			else if (checkBox == checkBoxCommonDataDirectory)
 			{
 				valueBox = valueBoxCommonDataDirectory;
 				flatButton = flatButtonCommonDataDirectorySelect;
 				text = beforeCommonDataDirectory;
-				flag = IsDefaultCommonDataDirectory;
+				isDefault = IsDefaultCommonDataDirectory;
 			}
 			else if (checkBox == checkBoxTemporaryFileDirectory)
 			{
 				valueBox = valueBoxTemporaryFileDirectory;
 				flatButton = flatButtonTemporaryFileDirectorySelect;
 				text = beforeTemporaryFileDirectory;
-				flag = IsDefaultTemporaryFileDirectory;
+				isDefault = IsDefaultTemporaryFileDirectory;
 			}
 			valueBox.Enabled = checkBox.Checked;
 			// Unchecked clears the box; the empty text is what later stands for the default
@@ -289,7 +289,7 @@ namespace ValleLia.Forms
 			{
 				valueBox.Text = "";
 			}
-			else if (flag)
+			else if (isDefault)
 			{
 				valueBox.Text = "初期設定";
 			}
@@ -430,10 +430,10 @@ namespace ValleLia.Forms
 			Dictionary<string, string> dictionary = new Dictionary<string, string>();
 			string text = "初期設定";
 			dictionary["LocalDataDirectory"] = ((valueBoxLocalDataDirectory.Text != text) ? valueBoxLocalDataDirectory.Text : "");
-			string text2 = "初期設定";
-			dictionary["CommonDataDirectory"] = ((valueBoxCommonDataDirectory.Text != text2) ? valueBoxCommonDataDirectory.Text : "");
-			string text3 = "初期設定";
-			dictionary["TemporaryFileDirectory"] = ((valueBoxTemporaryFileDirectory.Text != text3) ? valueBoxTemporaryFileDirectory.Text : "");
+			string commonDefaultMarker = "初期設定";
+			dictionary["CommonDataDirectory"] = ((valueBoxCommonDataDirectory.Text != commonDefaultMarker) ? valueBoxCommonDataDirectory.Text : "");
+			string temporaryDefaultMarker = "初期設定";
+			dictionary["TemporaryFileDirectory"] = ((valueBoxTemporaryFileDirectory.Text != temporaryDefaultMarker) ? valueBoxTemporaryFileDirectory.Text : "");
 			// Saving and the restart flag happen only when some folder actually changed.
 			if (IsDirectorySelectionChanged)
 			{
