@@ -27,8 +27,8 @@ namespace ValleLia.Commands.Facility
 			// Snapshot of the state that ChangeTypePathFromContext and the SaveTypePath calls may
 			// overwrite; each value is written back after the saves.
 			string text = this.shapePath;
-			string text2 = this.shapeType;
-			bool flag = this.useSaddle;
+			string savedShapeType = this.shapeType;
+			bool savedUseSaddle = this.useSaddle;
 			SettingsProvider ductJointData = null;
 			// Cloned rather than shared, so edits made during the saves cannot reach the restored
 			// joint settings.
@@ -38,8 +38,8 @@ namespace ValleLia.Commands.Facility
 				ductJointData = ductJointData2.Clone();
 			}
 			uint subsetID = this.changeSubsetID;
-			string text3 = this.changeShapePath;
-			string text4 = this.changeShapeType;
+			string savedChangeShapePath = this.changeShapePath;
+			string savedChangeShapeType = this.changeShapeType;
 			// Copied into a fresh instance so the restore later in this method does not see
 			// changes made to the live list.
 			ChainedItems changeChainedItems = new ChainedItems();
@@ -50,10 +50,10 @@ namespace ValleLia.Commands.Facility
 			this.ChangeTypePathFromContext(sender, ref flag2);
 			// The preview is reset only when no shape path is selected and
 			// ChangeTypePathFromContext cleared its ref flag.
-			bool flag3 = false;
+			bool resetPreview = false;
 			if (string.IsNullOrEmpty(this.shapePath))
 			{
-				flag3 |= !flag2;
+				resetPreview |= !flag2;
 			}
 			PipingCreateTypePathInfo pipingCreateTypePathInfo = this.backupTypePathInfo;
 			if (pipingCreateTypePathInfo.Enabled)
@@ -102,18 +102,18 @@ namespace ValleLia.Commands.Facility
 			// Restore order does not matter here, but every field captured above must be written
 			// back, or the highlight would leave a half-changed type selection.
 			this.changeSubsetID = subsetID;
-			this.changeShapeType = text4;
-			this.changeShapePath = text3;
+			this.changeShapeType = savedChangeShapeType;
+			this.changeShapePath = savedChangeShapePath;
 			// A new instance again, so the snapshot list stays separate from the live one.
 			this.changeChainedItems = new ChainedItems();
 			this.changeChainedItems.Copy(changeChainedItems);
 			this.s_newSubset = s_newSubset;
 			this.e_newSubset = e_newSubset;
 			this.ductJointData = ductJointData;
-			this.useSaddle = flag;
-			this.shapeType = text2;
+			this.useSaddle = savedUseSaddle;
+			this.shapeType = savedShapeType;
 			this.shapePath = text;
-			if (flag3)
+			if (resetPreview)
 			{
 				this.ResetEntity();
 			}
@@ -583,14 +583,14 @@ namespace ValleLia.Commands.Facility
 				this.BackupCancelInfo();
 				// Records whether the change shape type was empty before SetEntity, because
 				// SetEntity may fill it.
-				bool flag = string.IsNullOrEmpty(this.changeShapeType);
+				bool hadNoChangeType = string.IsNullOrEmpty(this.changeShapeType);
 				if (!this.SetEntity(null))
 				{
 					base.CancelUpdateEntities();
 					this.selectPoint.SelectByEnter = false;
 					// If the first build failed and filled an empty change shape type, the state
 					// is restored and one retry is made with that type.
-					if (flag && !string.IsNullOrEmpty(this.changeShapeType))
+					if (hadNoChangeType && !string.IsNullOrEmpty(this.changeShapeType))
 					{
 						this.RestoreCancelInfo();
 						this.BackupCancelInfo();
