@@ -205,7 +205,7 @@ namespace ValleLia.Commands.Facility
 			}
 
 			var entities = this.GetEntities(this.selectEntity);
-			bool flag = false;
+			bool unified = false;
 
 			FacilityEntity facEntity = null;
 			Container container = null;
@@ -360,10 +360,10 @@ namespace ValleLia.Commands.Facility
 									}
 								}
 
-								// flag records that at least one unification succeeded, so the
+								// unified records that at least one unification succeeded, so the
 								// flow, lifting-height and static-pressure updates below run only
 								// after a change.
-								flag = true;
+								unified = true;
 								if (nodes != null && nodes.Count > 0)
 								{
 									foreach (ContainerNode node in nodes)
@@ -386,7 +386,7 @@ namespace ValleLia.Commands.Facility
 
 			if (!this.dispPanel.FlowDisplayMode)
 			{
-				if (flag)
+				if (unified)
 				{
 					this.Calc_UpdateVolumeData(2, entities);
 					this.FlushUpdateEntities();
@@ -789,14 +789,14 @@ namespace ValleLia.Commands.Facility
 						else
 						{
 							str = null;
-							bool flag = false;
+							bool changed = false;
 							string param1 = StringConvert.GetParameterName(item.Parameter1);
 							// A name found in the map moves to its opposite end, for example
 							// EdgePointS to EdgePointE. A name not in the map keeps its name and
 							// is rewritten only if a "(n)" or "[v]" part follows.
 							if (dic.TryGetValue(param1, out str))
 							{
-								flag = true;
+								changed = true;
 							}
 							else
 							{
@@ -806,18 +806,18 @@ namespace ValleLia.Commands.Facility
 							if (item.Parameter1.IndexOf("(") >= 0)
 							{
 								// 1を2に、2を1に変更
-								var num = StringConvert.GetParameterParenthesisToInt(item.Parameter1, 0);
-								if (num == 1)
+								var parenthesisNo = StringConvert.GetParameterParenthesisToInt(item.Parameter1, 0);
+								if (parenthesisNo == 1)
 								{
-									num = 2;
+									parenthesisNo = 2;
 								}
 								else
 								{
-									num = (num == 2) ? 1 : num;
+									parenthesisNo = (parenthesisNo == 2) ? 1 : parenthesisNo;
 								}
 
-								str = str + "(" + num + ")";
-								flag = true;
+								str = str + "(" + parenthesisNo + ")";
+								changed = true;
 							}
 
 							if (item.Parameter1.IndexOf("[") >= 0)
@@ -826,22 +826,22 @@ namespace ValleLia.Commands.Facility
 								// For "OnLineRidge" the first bracket holds an angle and the ratio
 								// moves to the second bracket. The angle is mirrored about 90°.
 								// For example, if the normalised value and its half are both 30,
-								// then num3 is 60 and the new angle is 30 + 120 = 150.
+								// then offsetAngle is 60 and the new angle is 30 + 120 = 150.
 								if (param1 == "OnLineRidge")
 								{
 									// 反転
 									var parameterBracketValue = StringConvert.GetParameterBracketToDouble(item.Parameter1, 0);
 									var half = Angle.ReviseHalf(parameterBracketValue);
-									double num3;
+									double offsetAngle;
 									if (half > 0)
 									{
-										num3 = 90 - half;
+										offsetAngle = 90 - half;
 									}
 									else
 									{
-										num3 = (-90) - half;
+										offsetAngle = (-90) - half;
 									}
-									var angle = Angle.Revise(parameterBracketValue) + (num3 * 2);
+									var angle = Angle.Revise(parameterBracketValue) + (offsetAngle * 2);
 									str = str + "[" + Angle.Revise360(angle) + "]";
 									index = 1;
 								}
@@ -850,7 +850,7 @@ namespace ValleLia.Commands.Facility
 								var value = StringConvert.GetParameterBracketToDouble(item.Parameter1, index);
 								str = str + "[" + (1 - value) + "]";
 							}
-							else if (!flag)
+							else if (!changed)
 							{
 								continue;
 							}
