@@ -296,23 +296,23 @@ namespace ValleLia.Forms
 			CommandInfo commandInfo = Application.CommandInfos[commandID];
 			if (commandInfo != null) 
 			{
-				int num = this.commandCategoryValueBox.IndexOf(commandInfo.Category);
-				int num2;
-				if (num >= 0) 
+				int categoryIndex = this.commandCategoryValueBox.IndexOf(commandInfo.Category);
+				int validIndex;
+				if (categoryIndex >= 0) 
 				{
-					num2 = num;
+					validIndex = categoryIndex;
 				} 
 				else 
 				{
 					// If the command's category is not in the list, fall back to the first
 					// category. The search below then finds no row and leaves the default
 					// selection.
-					num2 = 0;
+					validIndex = 0;
 				}
-				num = num2;
+				categoryIndex = validIndex;
 				// Setting SelectedIndex raises SelectedIndexChanged, which rebuilds the grid for
 				// that category, so the row search below has to come after it.
-				this.commandCategoryValueBox.SelectedIndex = num;
+				this.commandCategoryValueBox.SelectedIndex = categoryIndex;
 				for (int i = 0; i < this.commandDataGridView.RowCount; i++)
 				{
 					// This is a reference comparison. It matches because the grid rows hold the
@@ -340,26 +340,26 @@ namespace ValleLia.Forms
 					item.ID = commandInfo.ID;
 				}
 			}
-			int flag;
+			int showImage;
 			if (!this.iconRadioButton.Checked && !this.bothRadioButton.Checked) 
 			{
-				flag = 0;
+				showImage = 0;
 			} 
 			else 
 			{
-				flag = 1;
+				showImage = 1;
 			}
-			item.ShowImage = (flag != 0);
-			int flag2;
+			item.ShowImage = (showImage != 0);
+			int showText;
 			if (!this.textRadioButton.Checked && !this.bothRadioButton.Checked) 
 			{
-				flag2 = 0;
+				showText = 0;
 			} 
 			else 
 			{
-				flag2 = 1;
+				showText = 1;
 			}
-			item.ShowText = (flag2 != 0);
+			item.ShowText = (showText != 0);
 			// The caption box is enabled only while text or both is chosen, so an icon-only button
 			// stores an empty text.
 			if (this.textValueBox.Enabled) 
@@ -480,10 +480,10 @@ namespace ValleLia.Forms
 				string category = commandInfo.Category;
 				// A category not in the list means nothing changes. This happens when the search
 				// returns a command outside the ShortcutKey filter.
-				int num = this.commandCategoryValueBox.Items.IndexOf(category);
-				if (num >= 0) 
+				int categoryIndex = this.commandCategoryValueBox.Items.IndexOf(category);
+				if (categoryIndex >= 0) 
 				{
-					this.commandCategoryValueBox.SelectedIndex = num;
+					this.commandCategoryValueBox.SelectedIndex = categoryIndex;
 					foreach (DataGridViewRow dataGridViewRow in this.commandDataGridView.Rows) 
 					{
 						// This column name refers to the same column as index 2 used elsewhere.
