@@ -311,7 +311,7 @@ public class LayerComboBox2 : ValueBox
 
 	public LayerComboBox2()
 	{
-		bool flag = false;
+		bool constructed = false;
 		try
 		{
 			// Owner draw is required because OnDrawItem paints the colour swatch and layer name
@@ -323,11 +323,11 @@ public class LayerComboBox2 : ValueBox
 			defaultLayer = null;
 			base.ResizeRedraw = true;
 			list = new List<Layer>();
-			flag = true;
+			constructed = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!constructed)
 			{
 				base.Dispose(true);
 			}
@@ -397,37 +397,37 @@ public class LayerComboBox2 : ValueBox
 
 	protected override void OnNextItem(EventArgs e)
 	{
-		int num = list.IndexOf(selectedLayer);
-		if (num >= 0 && num < list.Count)
+		int layerIndex = list.IndexOf(selectedLayer);
+		if (layerIndex >= 0 && layerIndex < list.Count)
 		{
 			// From the last entry this goes past the end and the check below leaves the selection
 			// as is; with no selection it starts at 0.
-			num = num + 1;
+			layerIndex = layerIndex + 1;
 		}
 		else
 		{
-			num = 0;
+			layerIndex = 0;
 		}
-		if (num >= 0 && num < list.Count)
+		if (layerIndex >= 0 && layerIndex < list.Count)
 		{
-			SelectedLayer = list[num];
+			SelectedLayer = list[layerIndex];
 		}
 		GC.KeepAlive(this);
 	}
 
 	protected override void OnPrevItem(EventArgs e)
 	{
-		int num = list.IndexOf(selectedLayer);
+		int layerIndex = list.IndexOf(selectedLayer);
 		// With no selection, stepping back does nothing.
-		if (num >= 0)
+		if (layerIndex >= 0)
 		{
-			if (num < list.Count)
+			if (layerIndex < list.Count)
 			{
-				num = num - 1;
+				layerIndex = layerIndex - 1;
 			}
-			if (num >= 0 && num < list.Count)
+			if (layerIndex >= 0 && layerIndex < list.Count)
 			{
-				SelectedLayer = list[num];
+				SelectedLayer = list[layerIndex];
 			}
 		}
 		GC.KeepAlive(this);
@@ -483,7 +483,7 @@ public class LayerComboBox2 : ValueBox
 		{
 			name = layer.Name;
 		}
-		bool flag = false;
+		bool hasDefaultStandIn = false;
 		List<Layer> source = layers;
 		if (source != null)
 		{
@@ -496,12 +496,12 @@ public class LayerComboBox2 : ValueBox
 					{
 						// Only a same-named layer without a Filename stands in for the default;
 						// file-backed layers of that name do not.
-						flag = ((!string.IsNullOrEmpty(item.Filename)) ? flag : true);
+						hasDefaultStandIn = ((!string.IsNullOrEmpty(item.Filename)) ? hasDefaultStandIn : true);
 					}
 				}
 			}
 		}
-		if (!flag)
+		if (!hasDefaultStandIn)
 		{
 			Layer layer2 = defaultLayer;
 			// A default with an empty name is never listed.
