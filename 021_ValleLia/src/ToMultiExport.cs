@@ -40,7 +40,7 @@ namespace ValleLia {
 
         public void ParseCommandLine(string[] args)
         {
-            int num2;
+            int argIndex;
             // With fewer than two arguments nothing is loaded. exitCode stays 0 and the groups
             // stay empty.
             if (args.Length >= 2)
@@ -49,17 +49,17 @@ namespace ValleLia {
                 // Index 0 is skipped, so only later arguments are read. Arguments are handled left
                 // to right: a "-L:" option only affects errors logged after it, and each list path
                 // replaces enumPath while adding to the same groups.
-                for (num2 = 1; num2 < args.Length; num2++)
+                for (argIndex = 1; argIndex < args.Length; argIndex++)
                 {
-                    if (args[num2].StartsWith(str))
+                    if (args[argIndex].StartsWith(str))
                     {
                         char[] chArray = new char[] { '"' };
-                        string str2 = args[num2];
+                        string str2 = args[argIndex];
                         this.logPath = str2.Substring(str.Length).Trim(chArray);
                     }
                     else
                     {
-                        LoadCommandList(args[num2]);
+                        LoadCommandList(args[argIndex]);
                     }
                 }
             }
@@ -127,18 +127,18 @@ namespace ValleLia {
                 this.MyError(-2, builder.ToString());
                 return;
             }
-            // flag means "some line produced a result". It is set for valid lines and for
+            // anyResult means "some line produced a result". It is set for valid lines and for
             // malformed ones, but not for unsupported ones. So a file holding only blank,
             // non-target or unsupported lines still ends with the "no executable commands" error.
-            bool flag = false;
+            bool anyResult = false;
             // An empty file skips the loop and falls through to the "no executable commands"
             // error.
             if (strArray.Length > 0)
             {
                 Int32Collection col = new Int32Collection();
-                for (int num = 0; num < strArray.Length; num++)
+                for (int lineIndex = 0; lineIndex < strArray.Length; lineIndex++)
                 {
-                    string[] strArray3 = StringConvert.ParseRawCommandLine(strArray[num]);
+                    string[] strArray3 = StringConvert.ParseRawCommandLine(strArray[lineIndex]);
                     // Blank or unparsable lines are skipped silently and count as neither valid
                     // nor rejected.
                     if ((strArray3 == null) || (strArray3.Length <= 0))
@@ -149,7 +149,7 @@ namespace ValleLia {
                     {
                         // Unlike the other error paths, col stores 1-based line numbers. For
                         // example, rejected lines 2 and 5 produce "2, 5".
-                        col.Add(num + 1);
+                        col.Add(lineIndex + 1);
                         continue;
                     }
                     object argInfo = null;
@@ -160,7 +160,7 @@ namespace ValleLia {
                                 string rebroDrawingFilename = this.GetRebroDrawingFilename(argInfo);
                                 // A valid command with no drawing name, such as one whose argInfo
                                 // type GetRebroDrawingFilename does not recognise, is not queued.
-                                // It still sets flag.
+                                // It still sets anyResult.
                                 if (!string.IsNullOrEmpty(rebroDrawingFilename))
                                 {
                                     // The key is the drawing name as written, with the default
@@ -172,22 +172,22 @@ namespace ValleLia {
                                     }
                                     // Entries keep the zero-based line index and file order within
                                     // each drawing's group.
-                                    this.cmdLnInfoDict[rebroDrawingFilename].Add(num, strArray3, argInfo);
+                                    this.cmdLnInfoDict[rebroDrawingFilename].Add(lineIndex, strArray3, argInfo);
                                 }
-                                flag = true;
+                                anyResult = true;
                                 break;
                             }
                         case Functions.Result18.False:
                             {
-                                // num is zero-based here; WriteFatalErrorLogCore adds 1 when it
+                                // lineIndex is zero-based here; WriteFatalErrorLogCore adds 1 when it
                                 // prints the line.
-                                this.WriteFatalErrorLogCore(strArray3[0], num, "コマンドラインが不正です。");
-                                flag = true;
+                                this.WriteFatalErrorLogCore(strArray3[0], lineIndex, "コマンドラインが不正です。");
+                                anyResult = true;
                                 break;
                             }
                         case Functions.Result18.NotSupport:
                             {
-                                this.NotSupportCommandLine(num, strArray3);
+                                this.NotSupportCommandLine(lineIndex, strArray3);
                                 break;
                             }
                     }
@@ -198,7 +198,7 @@ namespace ValleLia {
                     // code is whichever error was logged last.
                     this.MyError(0, string.Format("対象外のコマンドです。（{0}行目）", string.Join<int>(", ", col)));
                 }
-                if (flag)
+                if (anyResult)
                 {
                     return;
                 }
