@@ -486,15 +486,15 @@ namespace ValleLia.Databases
 			}
 			PartsItem partsItem2 = CreateUserDesignSymbol(GUID.NewID, GUID.NewID, partsItemSrc);
 			string text = (partsItemSrc != null) ? partsItemSrc.ItemName : "単線記号";
-			int num2 = 2;
+			int copyNumber = 2;
 			// Unlike user parts, the original name is kept if it is free. Otherwise suffixes run
 			// from (2) up to (998), and the loop stops with the last tried name even if it
 			// clashes.
 			while (stringCollection.Contains(partsItem2.ItemName))
 			{
-				partsItem2.ItemName = text + "(" + num2 + ")";
-				num2++;
-				if (num2 >= 1000)
+				partsItem2.ItemName = text + "(" + copyNumber + ")";
+				copyNumber++;
+				if (copyNumber >= 1000)
 				{
 					break;
 				}
@@ -562,7 +562,7 @@ namespace ValleLia.Databases
 			{
 				return null;
 			}
-			bool flag = false;
+			bool folderCreated = false;
 			bool revision = false;
 			string text = "ST" + array[0];
 			PartsItem partsItem = GetPartsItem(text, array[1], array[2]);
@@ -597,10 +597,10 @@ namespace ValleLia.Databases
 				partsFolder.PropertyDatasReferrer.SetData("形状タイプ", "J", value3, PartsDataTypes.SystemOnly);
 				string value4 = "";
 				partsFolder.PropertyDatasReferrer.SetData("保温不可", "TRUE", value4, PartsDataTypes.SystemOnly);
-				flag = true;
+				folderCreated = true;
 			}
 			partsFolder.Add(partsItem);
-			if (flag)
+			if (folderCreated)
 			{
 				partsSheet.Add(partsFolder);
 			}
@@ -967,7 +967,7 @@ namespace ValleLia.Databases
 			partsSheetReader.ReadInt32("Count", ref value);
 			if (0 < value)
 			{
-				int num = 0;
+				int sheetIndex = 0;
 				do
 				{
 					PartsSheet partsSheet = new PartsSheet();
@@ -1007,7 +1007,7 @@ namespace ValleLia.Databases
 						}
 					}
 				}
-				while (++num < value);
+				while (++sheetIndex < value);
 			}
 			// This matches the flush before the customisations count. Each customisation is
 			// preceded by its own flush.
@@ -1015,7 +1015,7 @@ namespace ValleLia.Databases
 			partsSheetReader.ReadInt32("Count", ref value);
 			if (0 < value)
 			{
-				int num2 = 0;
+				int customIndex = 0;
 				do
 				{
 					partsSheetReader.ReadFlush();
@@ -1023,7 +1023,7 @@ namespace ValleLia.Databases
 					partsFolderCustom.Read(partsSheetReader, "");
 					customs[partsFolderCustom.Key] = partsFolderCustom;
 				}
-				while (++num2 < value);
+				while (++customIndex < value);
 			}
 			partsSheetReader.End();
 		}
@@ -1131,8 +1131,8 @@ namespace ValleLia.Databases
 		public bool LoadCacheSheetsOld(Stream stream, [MarshalAs(UnmanagedType.U1)] bool stepUpProgressBar)
 		{
 			BinaryReader binaryReader = new BinaryReader(stream);
-			int num = binaryReader.ReadInt32();
-			for (int i = 0; i < num; i++)
+			int sheetCount = binaryReader.ReadInt32();
+			for (int i = 0; i < sheetCount; i++)
 			{
 				PartsSheet partsSheet = new PartsSheet();
 				if (!partsSheet.ReadSheetOld(stream))
@@ -1145,8 +1145,8 @@ namespace ValleLia.Databases
 					Application.ProgressBar.PerformStep();
 				}
 			}
-			int num2 = binaryReader.ReadInt32();
-			for (int j = 0; j < num2; j++)
+			int customCount = binaryReader.ReadInt32();
+			for (int j = 0; j < customCount; j++)
 			{
 				PartsSheetReader partsSheetReader = new PartsSheetReader(stream);
 				PartsFolderCustom partsFolderCustom = new PartsFolderCustom();
@@ -1221,9 +1221,9 @@ namespace ValleLia.Databases
 			{
 				// The loop walks backwards so removing a child does not shift the indices still to
 				// be visited.
-				for (int num = spotPartsTree3.Count - 1; 0 <= num; num--)
+				for (int treeIndex = spotPartsTree3.Count - 1; 0 <= treeIndex; treeIndex--)
 				{
-					SpotPartsTree spotPartsTree5 = spotPartsTree3[num];
+					SpotPartsTree spotPartsTree5 = spotPartsTree3[treeIndex];
 					if (spotPartsTree5.IsUserPartsTab())
 					{
 						spotPartsTree3.Remove(spotPartsTree5);
