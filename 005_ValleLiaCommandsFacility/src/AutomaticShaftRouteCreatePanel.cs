@@ -113,16 +113,16 @@ namespace ValleLia.Commands.Facility {
 				// The setting is copied into the existing instance rather than replaced, so
 				// objects already holding this instance see the new values.
 				this.automaticShaftRouteCreateSetting.Copy(value);
-				int num = 0;
-				// Indexes past the end of the new FlowItemList are removed; num is decremented
+				int position = 0;
+				// Indexes past the end of the new FlowItemList are removed; position is decremented
 				// after RemoveAt so the element shifted into that slot is checked next.
-				while (num < this.selectedFlowIndexs.Count) {
+				while (position < this.selectedFlowIndexs.Count) {
 					AutomaticShaftRouteCreateSetting automaticShaftRouteCreateSetting = this.automaticShaftRouteCreateSetting;
-					if (this.selectedFlowIndexs[num] >= automaticShaftRouteCreateSetting.FlowItemList.Count) {
-						this.selectedFlowIndexs.RemoveAt(num);
-						num--;
+					if (this.selectedFlowIndexs[position] >= automaticShaftRouteCreateSetting.FlowItemList.Count) {
+						this.selectedFlowIndexs.RemoveAt(position);
+						position--;
 					}
-					num++;
+					position++;
 				}
 				// Unlike the SelectedFlowIndexs setter, this neither updates the create button nor
 				// raises SelectFlowChanged after pruning.
@@ -155,8 +155,8 @@ namespace ValleLia.Commands.Facility {
 			// assignment on and an empty manual ID when nothing is stored.
 			automaticShaftRouteCreateOptionDropDown.IsUseAutomaticCustomProperty = this.document.Settings.GetBoolean(text, true);
 			string defaultID = "";
-			string text2 = "Cmd.AutomaticShaftRouteCreate.ManualCustomPropertyID";
-			automaticShaftRouteCreateOptionDropDown.ManualCustomPropertyID = this.document.Settings.GetString(text2, defaultID);
+			string customPropertyKey = "Cmd.AutomaticShaftRouteCreate.ManualCustomPropertyID";
+			automaticShaftRouteCreateOptionDropDown.ManualCustomPropertyID = this.document.Settings.GetString(customPropertyKey, defaultID);
 			automaticShaftRouteCreateOptionDropDown.Closed += this.ShaftCreateOptionButton_DropDownClosed;
 			Rectangle rectangle = base.RectangleToScreen(bounds);
 			automaticShaftRouteCreateOptionDropDown.CalcBounds(rectangle);
@@ -171,17 +171,17 @@ namespace ValleLia.Commands.Facility {
 			AutomaticShaftRouteCreateOptionDropDown automaticShaftRouteCreateOptionDropDown = (AutomaticShaftRouteCreateOptionDropDown)sender;
 			string text = "Cmd.AutomaticShaftRouteCreate.IsUseAutomaticCustomProperty";
 			this.document.Settings.set_Boolean(text, automaticShaftRouteCreateOptionDropDown.IsUseAutomaticCustomProperty);
-			string text2 = "Cmd.AutomaticShaftRouteCreate.ManualCustomPropertyID";
-			this.document.Settings.set_String(text2, automaticShaftRouteCreateOptionDropDown.ManualCustomPropertyID);
+			string customPropertyKey = "Cmd.AutomaticShaftRouteCreate.ManualCustomPropertyID";
+			this.document.Settings.set_String(customPropertyKey, automaticShaftRouteCreateOptionDropDown.ManualCustomPropertyID);
 		}
 
         void FlowSelectValueBox_DropDown(object sender, EventArgs e) {
 			Rectangle boxBounds = this.flowSelectValueBox.BoxBounds;
 			// The popup is widened by 6 device units to the left plus 16 more to the right, e.g. a
 			// 100-wide box at 96 DPI gives a 122-wide popup starting 6 units left.
-			int num = DpiHelper.ToDevice(6);
-			boxBounds.X -= num;
-			boxBounds.Width += num;
+			int margin = DpiHelper.ToDevice(6);
+			boxBounds.X -= margin;
+			boxBounds.Width += margin;
 			boxBounds.Width += DpiHelper.ToDevice(16);
 			AutomaticShaftRouteCreateFlowDropDown automaticShaftRouteCreateFlowDropDown = new AutomaticShaftRouteCreateFlowDropDown(this.document, this.automaticShaftRouteCreateSetting);
 			// The drop-down receives this panel's list, and on change this panel takes the
@@ -216,10 +216,10 @@ namespace ValleLia.Commands.Facility {
 				ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, label, e.Font, bounds, foreColor, backColor);
 			}
 			else {
-				int num = this.selectedFlowIndexs[0];
+				int flowIndex = this.selectedFlowIndexs[0];
 				// A single stored index can be out of range, so it is checked before indexing
 				// FlowItemList.
-				if (num < 0 || num >= this.automaticShaftRouteCreateSetting.FlowItemList.Count) {
+				if (flowIndex < 0 || flowIndex >= this.automaticShaftRouteCreateSetting.FlowItemList.Count) {
 					Color backColor2 = e.BackColor;
 					Color foreColor2 = e.ForeColor;
 					Rectangle bounds2 = e.Bounds;
@@ -227,7 +227,7 @@ namespace ValleLia.Commands.Facility {
 					ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text, e.Font, bounds2, foreColor2, backColor2);
 				}
 				else {
-					AutomaticShaftRouteCreateFlowAttribute flowAttribute = this.automaticShaftRouteCreateSetting.FlowItemList[num].FlowAttribute;
+					AutomaticShaftRouteCreateFlowAttribute flowAttribute = this.automaticShaftRouteCreateSetting.FlowItemList[flowIndex].FlowAttribute;
 					string layerName = "不明なレイヤー";
 					// The flow's layer may no longer exist in the document, in which case a
 					// placeholder name is shown.
