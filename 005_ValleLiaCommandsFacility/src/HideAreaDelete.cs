@@ -36,9 +36,9 @@ namespace ValleLia.Commands.Facility
             status.Enabled = false;
             if (selectEntity.Count > 0)
             {
-                for (int num = 0; num < selectEntity.Count; num++)
+                for (int entityIndex = 0; entityIndex < selectEntity.Count; entityIndex++)
                 {
-                    FacilityEntity entity = selectEntity[num].Entity as FacilityEntity;
+                    FacilityEntity entity = selectEntity[entityIndex].Entity as FacilityEntity;
                     if ((entity != null) && !entity.IsUnitChart())
                     {
                         status.Enabled = true;
@@ -190,11 +190,11 @@ namespace ValleLia.Commands.Facility
                     List<uint> list = ((SingleLine)entity.Entity).GetSingleLineIDs((entity.Viewport != null) ? entity.Viewport.ID : 0);
                     if (list != null)
                     {
-                        foreach (uint num in list)
+                        foreach (uint entityID in list)
                         {
-                            if (!entities.Contains(num))
+                            if (!entities.Contains(entityID))
                             {
-                                ValleLia.Databases.DbEntity entity2 = base.FindEntity(num);
+                                ValleLia.Databases.DbEntity entity2 = base.FindEntity(entityID);
                                 if (entity2 != null)
                                 {
                                     entities.Add(entity2);
@@ -266,7 +266,7 @@ namespace ValleLia.Commands.Facility
         {
             ValleLia.Databases.DbEntity entity;
             ValleLia.Entities.Facility.FacilityEntity fent;
-            int num;
+            int branchIndex;
             // Nodes with ID 0 have no entity but are still walked through, so the walk can cross
             // them.
             if (node.ID > 0)
@@ -289,18 +289,18 @@ namespace ValleLia.Commands.Facility
             {
                 this.ExtendHideEntities(node.Parent, node, ents, viewid);
             }
-            num = 0;
+            branchIndex = 0;
             if (0 < node.BranchNodeCount)
             {
                 do
                 {
-                    if ((node.get_Branch(num) != before) && !ents.Contains(node.get_Branch(num).ID))
+                    if ((node.get_Branch(branchIndex) != before) && !ents.Contains(node.get_Branch(branchIndex).ID))
                     {
-                        this.ExtendHideEntities(node.get_Branch(num), node, ents, viewid);
+                        this.ExtendHideEntities(node.get_Branch(branchIndex), node, ents, viewid);
                     }
-                    num++;
+                    branchIndex++;
                 }
-                while (num < node.BranchNodeCount);
+                while (branchIndex < node.BranchNodeCount);
             }
             System.GC.KeepAlive(this);
         }
@@ -329,15 +329,15 @@ namespace ValleLia.Commands.Facility
             {
                 this.ExtendHideEntities(containerNode.Parent, containerNode, entities, viewid);
             }
-            int num = 0;
+            int branchIndex = 0;
             if (0 < containerNode.BranchNodeCount)
             {
                 do
                 {
-                    this.ExtendHideEntities(containerNode.get_Branch(num), containerNode, entities, viewid);
-                    num++;
+                    this.ExtendHideEntities(containerNode.get_Branch(branchIndex), containerNode, entities, viewid);
+                    branchIndex++;
                 }
-                while (num < containerNode.BranchNodeCount);
+                while (branchIndex < containerNode.BranchNodeCount);
             }
             System.GC.KeepAlive(this);
             return entities;
@@ -355,9 +355,9 @@ namespace ValleLia.Commands.Facility
                 }
                 // This falls back to a stored hide-area entry keyed by the viewport ID when
                 // ContainsHideAreas finds none for that viewport.
-                int num = (fent.CanHideAreas() && ((fent.HideAreas != null) && fent.HideAreas.ContainsKey(viewid))) ? 1 : 0;
+                int hasHideArea = (fent.CanHideAreas() && ((fent.HideAreas != null) && fent.HideAreas.ContainsKey(viewid))) ? 1 : 0;
                 System.GC.KeepAlive(this);
-                return num != 0;
+                return hasHideArea != 0;
             }
             return false;
         }
