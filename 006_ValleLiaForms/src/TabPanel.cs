@@ -586,8 +586,8 @@ namespace ValleLia.Forms
 			var array = new uint[this.list.Count];
 			for (int i = 0; i < this.list.Count; i++)
 			{
-				uint num = this.list[i].ID;
-				array[i] = num;
+				uint itemID = this.list[i].ID;
+				array[i] = itemID;
 			}
 			GC.KeepAlive(this);
 			return array;
@@ -913,8 +913,8 @@ namespace ValleLia.Forms
 						do
 						{
 							this.Refresh();
-							int num = start + 10;
-							while (num > Environment.TickCount)
+							int waitUntil = start + 10;
+							while (waitUntil > Environment.TickCount)
 							{
 							}
 							start = Environment.TickCount;
@@ -1238,8 +1238,8 @@ namespace ValleLia.Forms
 					var color = this.list[i].Color;
 					item.Image = SmallImages.get_LayoutIcon(color);
 				}
-				var flag = ((i == this.selectItem) ? 1 : 0);
-				item.Checked = flag != 0;
+				var isSelected = ((i == this.selectItem) ? 1 : 0);
+				item.Checked = isSelected != 0;
 				item.Click += this.ContextMenuItemClickEvent;
 				this.contextMenu.Items.Add(item);
 			}
@@ -1486,10 +1486,10 @@ namespace ValleLia.Forms
 					string text = this.list[i].Text;
 					if (this.list[i].FixTail)
 						text = string.Empty;
-					var flag = ((i == this.selectItem) ? 1 : 0);
+					var isSelected = ((i == this.selectItem) ? 1 : 0);
 					var image = this.list[i].Image;
 					var color = this.list[i].Color;
-					this.PaintTab(e.Graphics, rect, alignment, color, image, this.Font, textFormat, text, flag != 0);
+					this.PaintTab(e.Graphics, rect, alignment, color, image, this.Font, textFormat, text, isSelected != 0);
 					rect.X = rect.Right - divSpace;
 					if (rect.X >= this.tabAreaRectangle.Right)
 						break;
@@ -1508,10 +1508,10 @@ namespace ValleLia.Forms
 					string text = this.list[i].Text;
 					if (this.list[i].FixTail)
 						text = string.Empty;
-					var flag = ((i == this.selectItem) ? 1 : 0);
+					var isSelected = ((i == this.selectItem) ? 1 : 0);
 					var image = this.list[i].Image;
 					var color = this.list[i].Color;
-					this.PaintTab(e.Graphics, rect, alignment, color, image, this.Font, textFormat, text, flag != 0);
+					this.PaintTab(e.Graphics, rect, alignment, color, image, this.Font, textFormat, text, isSelected != 0);
 					rect.Y = rect.Bottom - divSpace;
 					if (rect.Y >= this.tabAreaRectangle.Bottom)
 						break;
@@ -1918,19 +1918,19 @@ namespace ValleLia.Forms
 			if (item != null)
 			{
 				ValleLia.Application.MainForm.Refresh();
-				var num = 0;
-				if (int.TryParse(item.Name, out num) && num >= 0 && num < this.list.Count)
+				var itemIndex = 0;
+				if (int.TryParse(item.Name, out itemIndex) && itemIndex >= 0 && itemIndex < this.list.Count)
 				{
-					if (this.list[num].FixTail)
+					if (this.list[itemIndex].FixTail)
 					{
 						this.OnClickedFixTail(EventArgs.Empty);
 					}
 					else
 					{
-						this.ScrollInItem(num, false);
-						if (this.selectItem != num)
+						this.ScrollInItem(itemIndex, false);
+						if (this.selectItem != itemIndex)
 						{
-							this.selectItem = num;
+							this.selectItem = itemIndex;
 							this.Refresh();
 							this.OnSelected(EventArgs.Empty);
 						}
