@@ -825,13 +825,13 @@ namespace ValleLia.Forms.Controls
                 if (!this.IsTrackingColumnDivider(ref columnIndex))
                 {
 
-                    int num = this.UpdateColumnMaxWidth(e.ColumnIndex, e.NewWidth);
+                    int clampedWidth = this.UpdateColumnMaxWidth(e.ColumnIndex, e.NewWidth);
 
-                    if (e.NewWidth != num)
+                    if (e.NewWidth != clampedWidth)
                     {
                         // 値が等しくない、設定を変更する
                         e.Cancel = true;
-                        e.NewWidth = num;
+                        e.NewWidth = clampedWidth;
                     }
                 }
             }
@@ -1158,7 +1158,7 @@ namespace ValleLia.Forms.Controls
             int targetEndIndex;
             int movedIndex = 0;
             int targetListViewIndex = 0;
-            int num;
+            int itemIndex;
             Boolean hasGroups = false;
             int startIndex = this.GetStartIndex();
             targetEndIndex = this.GetEndIndex();
@@ -1298,13 +1298,13 @@ namespace ValleLia.Forms.Controls
                 if (hasGroups)
                 {
                     // 移動した行のうち最後の行の位置を検出
-                    for (num = 0; num < this.Items.Count; num++)
+                    for (itemIndex = 0; itemIndex < this.Items.Count; itemIndex++)
                     {
                         for (j = 0; j < sels.Length; j++)
                         {
-                            if (this.Items[num] == sels[j])
+                            if (this.Items[itemIndex] == sels[j])
                             {
-                                ns = num;
+                                ns = itemIndex;
                                 break;
                             }
                         }
@@ -1536,17 +1536,17 @@ namespace ValleLia.Forms.Controls
             {
                 if (this.Items[i].Selected == sel)
                 {
-                    int num;
+                    int firstIndex;
                     if (noAddendum <= i)
                     {
-                        num = noAddendum;
+                        firstIndex = noAddendum;
                     }
                     else
                     {
-                        num = i;
+                        firstIndex = i;
                     }
 
-                    noAddendum = num;
+                    noAddendum = firstIndex;
                     SelectedRowIndex.Add(i);
                 }
             }
@@ -1584,17 +1584,17 @@ namespace ValleLia.Forms.Controls
             {
                 if (this.Items[i].Selected == sel)
                 {
-                    int num;
+                    int firstIndex;
                     if (noExclamation >= i)
                     {
-                        num = noExclamation;
+                        firstIndex = noExclamation;
                     }
                     else
                     {
-                        num = i;
+                        firstIndex = i;
                     }
 
-                    noExclamation = num;
+                    noExclamation = firstIndex;
                     SelectedRowIndex.Add(i);
                 }
             }
@@ -1701,9 +1701,9 @@ namespace ValleLia.Forms.Controls
 
                     Rectangle itemRect = this.GetItemRect(index);
                     Size clientSize = this.ClientSize;
-                    int num = clientSize.Height - 1;
+                    int bottomLimit = clientSize.Height - 1;
                     // 行の下端が表示領域からはみ出しているとき
-                    if (itemRect.Bottom > num)
+                    if (itemRect.Bottom > bottomLimit)
                     {
                         index = index - 1;
                     }
