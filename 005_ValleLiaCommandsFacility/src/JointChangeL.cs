@@ -49,13 +49,13 @@ namespace ValleLia.Commands.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
-			bool flag = selectEntity.Count > 0;
-			this.ObjectStart = flag;
+			bool hasSelection = selectEntity.Count > 0;
+			this.ObjectStart = hasSelection;
 			// Returning false cancels the command when nothing was preselected.
-			if (!flag)
+			if (!hasSelection)
 			{
-				bool flag1 = false;
-				return flag1;
+				bool accepted = false;
+				return accepted;
 			}
 			this.selectEntity = selectEntity;
 			this.addCleanoutwithL45Elbow = false;
@@ -87,9 +87,9 @@ namespace ValleLia.Commands.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool OnSelectingEntity(DbEntity entity)
 		{
-			bool flag = JointChangeLToT.CheckEntity(entity.Database, entity, ValleLia.Entities.FacilityItems.Size.GetSizeTable(base.DocumentSettings));
+			bool isTarget = JointChangeLToT.CheckEntity(entity.Database, entity, ValleLia.Entities.FacilityItems.Size.GetSizeTable(base.DocumentSettings));
 			GC.KeepAlive(this);
-			return flag;
+			return isTarget;
 		}
 
 		public override void OnSelectChangedEntity()
@@ -121,8 +121,8 @@ namespace ValleLia.Commands.Facility
 				{
 					continue;
 				}
-				bool flag1 = this.addCleanoutwithL45Elbow;
-				container.JointChangeToJointWithCleanout(containerEntities[key], flag1);
+				bool addCleanout = this.addCleanoutwithL45Elbow;
+				container.JointChangeToJointWithCleanout(containerEntities[key], addCleanout);
 			}
 			GC.KeepAlive(this);
 		}
@@ -196,12 +196,12 @@ namespace ValleLia.Commands.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
-			bool flag = selectEntity.Count > 0;
-			this.ObjectStart = flag;
-			if (!flag)
+			bool hasSelection = selectEntity.Count > 0;
+			this.ObjectStart = hasSelection;
+			if (!hasSelection)
 			{
-				bool flag1 = false;
-				return flag1;
+				bool accepted = false;
+				return accepted;
 			}
 			this.selectEntity = selectEntity;
 			return true;
@@ -295,8 +295,8 @@ namespace ValleLia.Commands.Facility
 						List<uint> jointwithCleanoutIDs = Container.GetJointwithCleanoutIDs(container.Nodes.Find(entity.ID), database);
 
 						// A null ID list is treated the same as an empty one: nothing to revert.
-						bool flag = (jointwithCleanoutIDs == null ? false : jointwithCleanoutIDs.Count > 0);
-						return flag;
+						bool hasCleanoutJoints = (jointwithCleanoutIDs == null ? false : jointwithCleanoutIDs.Count > 0);
+						return hasCleanoutJoints;
 					}
 				}
 			}
