@@ -166,20 +166,20 @@ namespace ValleLia.Commands.Fabricate
 								if (!@string.StartsWith("***") && !(@string == "**図面名") && !(@string == "**日付"))
 								{
 									string key = null;
-									int num = 0;
+									int blockNo = 0;
 									// A trailing number picks the block, so "**X2" would go to
 									// block 2 under key "**X"; text with no number belongs to
 									// block 1 under its full string.
-									if (!ValleLia.Math.StringConvert.DivideStringNumber(@string, ref key, ref num))
+									if (!ValleLia.Math.StringConvert.DivideStringNumber(@string, ref key, ref blockNo))
 									{
 										key = @string;
-										num = 1;
+										blockNo = 1;
 									}
 									Dictionary<string, ValleLia.Tools.UInt32Collection> dictionary3 = null;
-									if (!dictionary.TryGetValue(num, out dictionary3))
+									if (!dictionary.TryGetValue(blockNo, out dictionary3))
 									{
 										dictionary3 = new Dictionary<string, ValleLia.Tools.UInt32Collection>();
-										dictionary[num] = dictionary3;
+										dictionary[blockNo] = dictionary3;
 									}
 									string key2 = key;
 									ValleLia.Tools.UInt32Collection uint32Collection = null;
@@ -212,19 +212,19 @@ namespace ValleLia.Commands.Fabricate
 						if (viewport.LayoutID == layoutID)
 						{
 							string key4 = null;
-							int num2 = 0;
+							int viewportBlockNo = 0;
 							// Viewport names are split the same way as texts, so a viewport and
 							// texts ending in the same number share a block.
-							if (!ValleLia.Math.StringConvert.DivideStringNumber(viewport.Name, ref key4, ref num2))
+							if (!ValleLia.Math.StringConvert.DivideStringNumber(viewport.Name, ref key4, ref viewportBlockNo))
 							{
 								key4 = viewport.Name;
-								num2 = 1;
+								viewportBlockNo = 1;
 							}
 							ValleLia.Tools.UInt32Collection uint32Collection4 = null;
-							if (!dictionary2.TryGetValue(num2, out uint32Collection4))
+							if (!dictionary2.TryGetValue(viewportBlockNo, out uint32Collection4))
 							{
 								uint32Collection4 = new ValleLia.Tools.UInt32Collection();
-								dictionary2[num2] = uint32Collection4;
+								dictionary2[viewportBlockNo] = uint32Collection4;
 							}
 							uint32Collection4.Add(viewport.ID);
 						}
@@ -232,24 +232,24 @@ namespace ValleLia.Commands.Fabricate
 				}
 				// Blocks are built from 1 upward and stop at the first missing number; with blocks
 				// 1, 2 and 4, block 4 is never included.
-				int num3 = 1;
-				while (dictionary.ContainsKey(num3) || dictionary2.ContainsKey(num3))
+				int block = 1;
+				while (dictionary.ContainsKey(block) || dictionary2.ContainsKey(block))
 				{
 					Dictionary<string, ValleLia.Tools.UInt32Collection> dictionary4 = null;
 					// A block that has only texts or only viewports gets an empty collection for
 					// the other side.
-					if (!dictionary.TryGetValue(num3, out dictionary4))
+					if (!dictionary.TryGetValue(block, out dictionary4))
 					{
 						dictionary4 = new Dictionary<string, ValleLia.Tools.UInt32Collection>();
 					}
 					ValleLia.Tools.UInt32Collection uint32Collection5 = null;
-					if (!dictionary2.TryGetValue(num3, out uint32Collection5))
+					if (!dictionary2.TryGetValue(block, out uint32Collection5))
 					{
 						uint32Collection5 = new ValleLia.Tools.UInt32Collection();
 					}
 					ValleLia.Commands.Fabricate.ChartLoadCommand.ChartLoadBlockInfo chartLoadBlockInfo = new ValleLia.Commands.Fabricate.ChartLoadCommand.ChartLoadBlockInfo(dictionary4, uint32Collection5);
 					this.blockInfos.Add(chartLoadBlockInfo);
-					num3++;
+					block++;
 				}
 			}
 
