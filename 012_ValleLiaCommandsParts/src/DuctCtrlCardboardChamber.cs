@@ -29,18 +29,18 @@ namespace ValleLia.Commands.Parts
 		/// </summary>
 		public DuctCtrlCardboardChamber()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				// The flag is set only after both setup steps finish, so false here means one of
+				// constructed is set only after both setup steps finish, so false here means one of
 				// them threw.
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -183,15 +183,15 @@ namespace ValleLia.Commands.Parts
 		{
 			string text;
 			ValleLia.Forms.Controls.ValueBox valueBox;
-			string text2;
+			string heightKey;
 			ValleLia.Forms.Controls.ValueBox valueBox2;
-			string text3;
+			string widthKey;
 			ValleLia.Forms.Controls.ValueBox valueBox3 = this.comboBoxWidth;
-			text3 = "Width";
-			this.comboBoxWidth.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + text3, valueBox3.ValueDouble);
+			widthKey = "Width";
+			this.comboBoxWidth.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + widthKey, valueBox3.ValueDouble);
 			valueBox2 = this.comboBoxHeight;
-			text2 = "Height";
-			this.comboBoxHeight.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + text2, valueBox2.ValueDouble);
+			heightKey = "Height";
+			this.comboBoxHeight.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + heightKey, valueBox2.ValueDouble);
 			valueBox = this.comboBoxDepth;
 			text = "Depth";
 			this.comboBoxDepth.ValueDouble = ValleLia.Application.Parameters.GetDouble(prmKey + text, valueBox.ValueDouble);
@@ -205,15 +205,15 @@ namespace ValleLia.Commands.Parts
 		{
 			string text;
 			ValleLia.Forms.Controls.ValueBox valueBox;
-			string text2;
+			string widthKey;
 			ValleLia.Forms.Controls.ValueBox valueBox2;
-			string text3;
+			string heightKey;
 			ValleLia.Forms.Controls.ValueBox valueBox3 = this.comboBoxHeight;
-			text3 = "Height";
-			ValleLia.Application.Parameters.set_Double(prmKey + text3, valueBox3.ValueDouble);
+			heightKey = "Height";
+			ValleLia.Application.Parameters.set_Double(prmKey + heightKey, valueBox3.ValueDouble);
 			valueBox2 = this.comboBoxWidth;
-			text2 = "Width";
-			ValleLia.Application.Parameters.set_Double(prmKey + text2, valueBox2.ValueDouble);
+			widthKey = "Width";
+			ValleLia.Application.Parameters.set_Double(prmKey + widthKey, valueBox2.ValueDouble);
 			valueBox = this.comboBoxDepth;
 			text = "Depth";
 			ValleLia.Application.Parameters.set_Double(prmKey + text, valueBox.ValueDouble);
