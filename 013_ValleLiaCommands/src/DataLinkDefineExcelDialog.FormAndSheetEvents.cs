@@ -179,15 +179,15 @@ namespace ValleLia.Commands
         private void FlatButtonZoomDown_Click(object sender, EventArgs e)
         {
             // Zoom steps by 10 and never goes below 10.
-            int num = this.trackBarZoom.Value - 10;
-            this.trackBarZoom.Value = System.Math.Max(10, num);
+            int zoom = this.trackBarZoom.Value - 10;
+            this.trackBarZoom.Value = System.Math.Max(10, zoom);
             GC.KeepAlive(this);
         }
         private void FlatButtonZoomUp_Click(object sender, EventArgs e)
         {
-            int num = this.trackBarZoom.Value + 10;
+            int zoom = this.trackBarZoom.Value + 10;
             // The upper bound is the track bar maximum.
-            this.trackBarZoom.Value = System.Math.Min(this.trackBarZoom.Maximum, num);
+            this.trackBarZoom.Value = System.Math.Min(this.trackBarZoom.Maximum, zoom);
             GC.KeepAlive(this);
         }
         private void TrackBarZoom_ValueChanged(object sender, EventArgs e)
@@ -251,7 +251,7 @@ namespace ValleLia.Commands
                 List<string> list = new List<string>();
                 if (propertyIDList != null)
                 {
-                    List<string> list2 = new List<string>();
+                    List<string> outsideItems = new List<string>();
                     for (int i = 0; i < propertyIDList.Length; i++)
                     {
                         string propertyID = propertyIDList[i];
@@ -275,11 +275,11 @@ namespace ValleLia.Commands
                         {
                             value = propertyID;
                         }
-                        list2.Add(value);
+                        outsideItems.Add(value);
                     }
-                    if (list2.Count > 0)
+                    if (outsideItems.Count > 0)
                     {
-                        list.AddRange(list2);
+                        list.AddRange(outsideItems);
                     }
                 }
                 if (staticTextList != null)
@@ -287,9 +287,9 @@ namespace ValleLia.Commands
                     list.AddRange(staticTextList);
                 }
                 // All affected items are listed in one confirmation message.
-                bool flag = Application.MessageBox.ShowWarningYesNo($"{string.Join(", ", list)}の項目が基準範囲外になるため、項目がリセットされます。\nリセットしてよろしいですか？", this.Text) == DialogResult.Yes;
+                bool reset = Application.MessageBox.ShowWarningYesNo($"{string.Join(", ", list)}の項目が基準範囲外になるため、項目がリセットされます。\nリセットしてよろしいですか？", this.Text) == DialogResult.Yes;
                 GC.KeepAlive(this);
-                if (!flag)
+                if (!reset)
                 {
                     return false;
                 }
@@ -713,9 +713,9 @@ namespace ValleLia.Commands
                                     // created, and only for the IDs it reports.
                                     if (this.TryCreateMarkerCommentCell(false, selectedPropertyInfoList[0].ID, list))
                                     {
-                                        foreach (string text2 in list)
+                                        foreach (string propertyID in list)
                                         {
-                                            this.dgvResultManager.UpdateCellPos(text2);
+                                            this.dgvResultManager.UpdateCellPos(propertyID);
                                         }
                                     }
                                     break;
@@ -779,8 +779,8 @@ namespace ValleLia.Commands
                 // The free area must lie to the left of the base frame for the left-right
                 // direction, and above it otherwise.
                 string text = this.IsDirLeftRight ? "左" : "上";
-                string text2 = "フロア";
-                Application.MessageBox.ShowError(string.Format("{0}の項目を設定するための領域がありません。\n器具数を設定する場合は、基準枠の{1}に領域が必要です。", text2, text), this.Text);
+                string itemName = "フロア";
+                Application.MessageBox.ShowError(string.Format("{0}の項目を設定するための領域がありません。\n器具数を設定する場合は、基準枠の{1}に領域が必要です。", itemName, text), this.Text);
                 ((DataLinkDefineExcelOptionPanel)sender).CheckedFloorCheckButton = false;
                 return;
             }
