@@ -105,11 +105,11 @@ public partial class SelectEntity : SelectItem
 		// selection is enabled. Both passes share the same filtering rules.
 		for (int i = 0; i < 2; i++)
 		{
-			List<SelectedEntity> list2;
+			List<SelectedEntity> sourceItems;
 			if (i == 0)
 			{
-				list2 = lastItems;
-				foreach (SelectedEntity item2 in list2)
+				sourceItems = lastItems;
+				foreach (SelectedEntity item2 in sourceItems)
 				{
 					DbEntity entity = item2.Entity;
 					if (entity != null)
@@ -164,8 +164,8 @@ public partial class SelectEntity : SelectItem
 				{
 					break;
 				}
-				list2 = lastExternalItems;
-				foreach (SelectedEntity item3 in list2)
+				sourceItems = lastExternalItems;
+				foreach (SelectedEntity item3 in sourceItems)
 				{
 					DbEntity entity = item3.Entity;
 					if (entity != null)
@@ -210,10 +210,10 @@ public partial class SelectEntity : SelectItem
 			// Each last list is rebuilt with only the entries that survived, so entries that went
 			// stale are pruned for later calls too. A skipped entry still has its Entity, Layout
 			// or Viewport overwritten with the lookup result, which may be null.
-			list2.Clear();
+			sourceItems.Clear();
 			if (list.Count > 0)
 			{
-				list2.AddRange(list);
+				sourceItems.AddRange(list);
 			}
 			list.Clear();
 		}
@@ -573,32 +573,32 @@ public partial class SelectEntity : SelectItem
 		// desired set minus the total gives additions. Example: total {A,B} and desired {B,C}
 		// remove A and add C.
 		EntityKeySet totalEntityKeySet = GetTotalEntityKeySet();
-		bool flag = false;
-		bool flag2 = false;
+		bool trackerEntityRemoved = false;
+		bool changed = false;
 		EntityKeySet entityKeySet = new EntityKeySet(totalEntityKeySet);
 		entityKeySet.ExceptWith(entityKeyDictionary.Keys);
 		UInt32CollectionDictionary classifyByExternalID = entityKeySet.GetClassifyByExternalID();
 		foreach (uint key in classifyByExternalID.Keys)
 		{
-			flag2 = true;
+			changed = true;
 			Remove(key, classifyByExternalID[key]);
 		}
 		DbEntity entity4 = trackerParam.Entity;
 		if (entity4 != null)
 		{
 			EntityKey entityKey2 = entity4.EntityKey;
-			// flag means the current tracker entity was removed. The tracker is cleared later
+			// trackerEntityRemoved means the current tracker entity was removed. The tracker is cleared later
 			// unless value names a new target.
 			if (entityKeySet.Contains(entityKey2))
 			{
-				flag = true;
+				trackerEntityRemoved = true;
 			}
 		}
 		EntityKeySet entityKeySet2 = new EntityKeySet(entityKeyDictionary.Keys);
 		entityKeySet2.ExceptWith(totalEntityKeySet);
 		foreach (EntityKey item in entityKeySet2)
 		{
-			flag2 = true;
+			changed = true;
 			DbEntity entity5 = entityKeyDictionary[item];
 			Point basePoint = entity5.GetBasePoint();
 			int selectNo = GetSelectNo();
@@ -631,12 +631,12 @@ public partial class SelectEntity : SelectItem
 				}
 			}
 		}
-		if (!trackerSet && flag)
+		if (!trackerSet && trackerEntityRemoved)
 		{
 			Point empty = Point.Empty;
 			SetTrackerParam(null, null, null, null, empty);
 		}
-		if (flag2)
+		if (changed)
 		{
 			OnSelectChangedEntity(reset: false);
 		}
