@@ -573,7 +573,7 @@ namespace ValleLia.Commands.JWWdirect
                 // Reads the 32-bit LType from the top bit down. Each run of set bits becomes a
                 // dash and each run of clear bits becomes a gap, and every bit counts d in length.
                 // For example, 0xFF00FF00 with d = 0.5 gives [4, 4, 4, 4].
-                uint flag = 0x80000000;
+                uint bitMask = 0x80000000;
                 index = 0x20;
                 // lineFlag starts as true. If the top bit is clear, a zero-length dash is added
                 // first, so the list always begins with a dash entry.
@@ -582,7 +582,7 @@ namespace ValleLia.Commands.JWWdirect
 
                 do
                 {
-                    if ((flag & hex) != 0)
+                    if ((bitMask & hex) != 0)
                     {
                         if (lineFlag)
                         {
@@ -608,7 +608,7 @@ namespace ValleLia.Commands.JWWdirect
                             lineFlag = false;
                         }
                     }
-                    flag >>= 1;
+                    bitMask >>= 1;
                     index--;
                 } while (index > 0);
 
@@ -1181,7 +1181,7 @@ namespace ValleLia.Commands.JWWdirect
         /// <returns>属性取得用</returns>
         private int DeleteMark(ref string text)
         {
-            int flag = 0;
+            int attribute = 0;
 
             //JW_CADで使われている制御記号を削除する
             if (text != null)
@@ -1223,47 +1223,47 @@ namespace ValleLia.Commands.JWWdirect
                 {
                     if (text.EndsWith("^1"))
                     {
-                        flag = 1;
+                        attribute = 1;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^2"))
                     {
-                        flag = 2;
+                        attribute = 2;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^3"))
                     {
-                        flag = 3;
+                        attribute = 3;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^4"))
                     {
-                        flag = 4;
+                        attribute = 4;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^5"))
                     {
-                        flag = 5;
+                        attribute = 5;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^6"))
                     {
-                        flag = 6;
+                        attribute = 6;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^7"))
                     {
-                        flag = 7;
+                        attribute = 7;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^8"))
                     {
-                        flag = 8;
+                        attribute = 8;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^9"))
                     {
-                        flag = 9;
+                        attribute = 9;
                         text = text.Remove(text.Length - 2, 2);
                     }
                     else if (text.EndsWith("^m"))
@@ -1274,7 +1274,7 @@ namespace ValleLia.Commands.JWWdirect
             }
 
             GC.KeepAlive(this);
-            return flag;
+            return attribute;
         }
 
         private bool IsNotImportLayer(JWWEntity entity)
