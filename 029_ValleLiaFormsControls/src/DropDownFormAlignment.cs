@@ -75,50 +75,50 @@ public class DropDownFormAlignment : Form
     {
         get
         {
-            int num = -1;
+            int alignmentIndex = -1;
             if (leftBottomButton.Checked)
             {
-                num = 0;
+                alignmentIndex = 0;
             }
             else if (bottomButton.Checked)
             {
-                num = 1;
+                alignmentIndex = 1;
             }
             else if (rightBottomButton.Checked)
             {
-                num = 2;
+                alignmentIndex = 2;
             }
             else if (leftButton.Checked)
             {
-                num = 3;
+                alignmentIndex = 3;
             }
             else if (centerButton.Checked)
             {
-                num = 4;
+                alignmentIndex = 4;
             }
             else if (rightButton.Checked)
             {
-                num = 5;
+                alignmentIndex = 5;
             }
             else if (leftTopButton.Checked)
             {
-                num = 6;
+                alignmentIndex = 6;
             }
             else if (topButton.Checked)
             {
-                num = 7;
+                alignmentIndex = 7;
             }
             else if (rightTopButton.Checked)
             {
-                num = 8;
+                alignmentIndex = 8;
             }
             else 
             {
-                num = autoButton.Checked ? 9 : num;
+                alignmentIndex = autoButton.Checked ? 9 : alignmentIndex;
             }
 
             GC.KeepAlive(this);
-            return num;
+            return alignmentIndex;
         }
 
         set
@@ -151,7 +151,7 @@ public class DropDownFormAlignment : Form
 
     public DropDownFormAlignment([MarshalAs(UnmanagedType.U1)] bool enabledAuto)
     {
-        bool flag = false;
+        bool constructed = false;
         try
         {
             InitializeComponent();
@@ -166,12 +166,12 @@ public class DropDownFormAlignment : Form
             }
 
             GC.KeepAlive(this);
-            flag = true;
+            constructed = true;
         }
         finally
         {
             // If construction throws, the form is disposed before the exception propagates.
-            if (!flag)
+            if (!constructed)
             {
                 Dispose(true);
             }
