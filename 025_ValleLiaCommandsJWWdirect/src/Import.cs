@@ -1217,7 +1217,7 @@ namespace ValleLia.Commands.JWWdirect
                 text = text.Replace("^n", "");
 
                 // A trailing ^1..^9 is removed and returned as an attribute flag, and a trailing
-                // ^m is removed with flag 0. Only text of at least three characters is checked, so
+                // ^m is removed with attribute 0. Only text of at least three characters is checked, so
                 // a bare "^1" is kept as it is.
                 if (text.Length >= 3)
                 {
