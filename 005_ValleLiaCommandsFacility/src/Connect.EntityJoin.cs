@@ -60,13 +60,13 @@ namespace ValleLia.Commands.Facility
           return false;
       }
       container.CommandName = "Cmd.Facility.Connect";
-      uint num1 = 0;
-      // UnionContainer can report in num1 an entity left over by the merge. A non-zero id is
+      uint leftoverID = 0;
+      // UnionContainer can report in leftoverID an entity left over by the merge. A non-zero id is
       // deleted here, whether or not the union succeeded.
-      bool flag = container.UnionContainer(fentity0.ID, fentity1, ref num1);
-      if ((int) num1 != 0)
+      bool united = container.UnionContainer(fentity0.ID, fentity1, ref leftoverID);
+      if ((int) leftoverID != 0)
       {
-        DbEntity _entity = this.FindEntity(num1);
+        DbEntity _entity = this.FindEntity(leftoverID);
         if (_entity != null)
         {
           DbEntities _entities = new DbEntities();
@@ -74,10 +74,10 @@ namespace ValleLia.Commands.Facility
           this.DeleteEntities(_entities);
         }
       }
-      if (!flag)
+      if (!united)
         Message.Stock.Flush();
       GC.KeepAlive((object) this);
-      return flag;
+      return united;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -407,10 +407,10 @@ namespace ValleLia.Commands.Facility
         }
         if (routePoints != null && routePoints.Count >= 2)
         {
-          // flag is true when neither entity is in a container yet. In that case the parts subset
+          // bothFree is true when neither entity is in a container yet. In that case the parts subset
           // is switched to one that matches the part's language, and the connection fails if none
           // exists.
-          bool flag = fentity0.ContainerID == 0U && fentity1.ContainerID == 0U;
+          bool bothFree = fentity0.ContainerID == 0U && fentity1.ContainerID == 0U;
           uint id = fentity0.ID;
           short chainNo = chainNo0;
           uint fentity1ID = 0;
@@ -448,7 +448,7 @@ namespace ValleLia.Commands.Facility
           }
           fentCont.CommandName = "Cmd.Facility.Connect";
           List<uint> collectList1 = new List<uint>();
-          if (flag)
+          if (bothFree)
           {
             uint partsSubSetId1 = fentCont.CommonAttribute.PartsSubSetID;
             uint partsSubSetByLanguage = this.FindPartsSubSetByLanguage(((PartsEntity) fentity0).PartsID.GetPartsLanguage(), partsSubSetId1);
@@ -471,7 +471,7 @@ namespace ValleLia.Commands.Facility
           this.Grouping(fentCont.DiffuserAndBoxConnect(fentity0, fentity1));
           if (new_points2.Count > 0)
           {
-            bool flag1;
+            bool attributeSet;
             bool isStraight = false;
             // If the halves meet end to start in a straight line, the attribute comes from
             // fentity0. Otherwise it comes from fentity1's side.
@@ -489,10 +489,10 @@ namespace ValleLia.Commands.Facility
               }
             }
             if (isStraight)
-              flag1 = this.SetContainerAttribute(fentCont, ref fentity0, ref fentity1, ref chainNo0, ref chainNo1);
+              attributeSet = this.SetContainerAttribute(fentCont, ref fentity0, ref fentity1, ref chainNo0, ref chainNo1);
             else
-              flag1 = this.SetContainerAttribute(fentCont, ref fentity1, ref fentity0, ref chainNo1, ref chainNo0);
-            if (!flag1)
+              attributeSet = this.SetContainerAttribute(fentCont, ref fentity1, ref fentity0, ref chainNo1, ref chainNo0);
+            if (!attributeSet)
             {
               this.CancelUpdateEntities();
               GC.KeepAlive((object) this);
@@ -538,7 +538,7 @@ namespace ValleLia.Commands.Facility
               chainNo = facilityEntity1.GetContainerNode().Parent.Parent == null ? (short) 1 : (short) 2;
             fentCont.CommandName = "Cmd.Facility.Connect";
             List<uint> collectList4 = new List<uint>();
-            if (flag)
+            if (bothFree)
             {
               uint partsSubSetId2 = fentCont.CommonAttribute.PartsSubSetID;
               uint partsSubSetByLanguage = this.FindPartsSubSetByLanguage(((PartsEntity) fentity1).PartsID.GetPartsLanguage(), partsSubSetId2);
