@@ -83,13 +83,13 @@ namespace ValleLia.Forms
 			}
 			set
 			{
-				int num = this.comboBox.Find(value);
-				if (this.comboBox.SelectedIndex != num)
+				int groupIndex = this.comboBox.Find(value);
+				if (this.comboBox.SelectedIndex != groupIndex)
 				{
 					// OnGroupChanged still rebuilds the tabs, but GroupChanged is not raised while
 					// this flag is set.
 					this.noGroupChanged = true;
-					this.comboBox.SelectedIndex = num;
+					this.comboBox.SelectedIndex = groupIndex;
 					this.noGroupChanged = false;
 				}
 			}
@@ -189,16 +189,16 @@ namespace ValleLia.Forms
 			{
 				group = "未設定";
 			}
-			int num = this.comboBox.Find(group);
-			if (num < 0)
+			int groupIndex = this.comboBox.Find(group);
+			if (groupIndex < 0)
 			{
 				this.comboBox.Add(new LayoutTabItems()
 				{
 					Group = group
 				});
-				num = this.comboBox.Items.Count - 1;
+				groupIndex = this.comboBox.Items.Count - 1;
 			}
-			return num;
+			return groupIndex;
 		}
 
 		/// <summary>
@@ -275,8 +275,8 @@ namespace ValleLia.Forms
 
 		private LayoutTabItems GetTabItems(string group)
 		{
-			int num = this.AddGroup(group);
-			return this.comboBox.Items[num];
+			int groupIndex = this.AddGroup(group);
+			return this.comboBox.Items[groupIndex];
 		}
 
 		public void NextGroup()
@@ -592,17 +592,17 @@ namespace ValleLia.Forms
 
 		public void SelectTopTab()
 		{
-			uint num = 0;
+			uint firstID = 0;
 			if (this.tabPanel.ItemCount > 0)
 			{
-				num = this.tabPanel.get_ItemID(0);
+				firstID = this.tabPanel.get_ItemID(0);
 				// An id of uint.MaxValue is never selected. It becomes 0.
-				if (num == uint.MaxValue)
+				if (firstID == uint.MaxValue)
 				{
-					num = 0;
+					firstID = 0;
 				}
 			}
-			this.SelectedID = num;
+			this.SelectedID = firstID;
 		}
 
 		public bool IsEnabledPrevTab()
