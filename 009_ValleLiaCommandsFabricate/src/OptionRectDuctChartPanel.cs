@@ -1016,10 +1016,10 @@ namespace ValleLia.Commands.Fabricate
             TextFormatSetting textFormatSetting = this.formatText;
             // The combo shows percent and Magnification is a factor. For example, 80 in the box
             // gives 0.8, and Magnification 0.8 is shown as 80 by ListInitText.
-            double num = this.comboBoxRatio.ValueDouble * 0.01;
+            double magnification = this.comboBoxRatio.ValueDouble * 0.01;
             // This is an exact double comparison. A value that round-trips through *100 and *0.01
             // may differ in the last bit and still mark the format custom.
-            if (textFormatSetting.Magnification != num)
+            if (textFormatSetting.Magnification != magnification)
             {
                 // Editing any field detaches the format from its named preset. Custom is set and
                 // FormatName is cleared so the saved format is not mistaken for the preset.
@@ -1097,8 +1097,8 @@ namespace ValleLia.Commands.Fabricate
 
         private void comboBoxTextSize2_TextChanged(object sender, EventArgs e)
         {
-            double num = this.formatNumber.TextSize;
-            if (num != this.comboBoxTextSize2.ValueDouble)
+            double textSize = this.formatNumber.TextSize;
+            if (textSize != this.comboBoxTextSize2.ValueDouble)
             {
                 this.formatNumber.Custom = true;
                 this.formatNumber.FormatName = "";
@@ -1127,14 +1127,14 @@ namespace ValleLia.Commands.Fabricate
         {
             TextFormatSetting textFormatSetting = this.formatNumber;
             // The same percent-to-factor conversion applies, so 120 gives 1.2.
-            double num = this.comboBoxRatio2.ValueDouble * 0.01;
-            if (textFormatSetting.Magnification != num)
+            double magnification = this.comboBoxRatio2.ValueDouble * 0.01;
+            if (textFormatSetting.Magnification != magnification)
             {
                 this.formatNumber.Custom = true;
                 this.formatNumber.FormatName = "";
             }
-            double num1 = this.comboBoxRatio2.ValueDouble * 0.01;
-            this.formatNumber.Magnification = num1;
+            double newMagnification = this.comboBoxRatio2.ValueDouble * 0.01;
+            this.formatNumber.Magnification = newMagnification;
             GC.KeepAlive(this);
         }
 
@@ -1194,8 +1194,8 @@ namespace ValleLia.Commands.Fabricate
         }
         private void comboBoxTextSize3_TextChanged(object sender, EventArgs e)
         {
-            double num = this.formatMeasure.TextSize;
-            if (num != this.comboBoxTextSize3.ValueDouble)
+            double textSize = this.formatMeasure.TextSize;
+            if (textSize != this.comboBoxTextSize3.ValueDouble)
             {
                 this.formatMeasure.Custom = true;
                 this.formatMeasure.FormatName = "";
