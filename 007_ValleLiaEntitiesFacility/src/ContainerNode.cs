@@ -140,7 +140,7 @@ namespace ValleLia.Entities.Facility
                     ChainedItems chains       = node.Work.ChainedItems;                 Work.ChainedItems.Copy(chains);
 
                     uint         buf1         = node.Work.LayerID   ; Work.LayerID     = buf1;      // 17.01.26_Ver.4.7
-                    bool         flag         = node.Work.IsSingle  ; Work.IsSingle    = flag;      // 17.01.26_Ver.4.7
+                    bool         isSingle         = node.Work.IsSingle  ; Work.IsSingle    = isSingle;      // 17.01.26_Ver.4.7
                     string       buf2         = node.Work.BaseFloorName; Work.BaseFloorName= buf2;   // 17.06.01_Ver.4.7
                     double       flowvolume   = node.Work.FlowVolume; Work.FlowVolume  = flowvolume; // 17.06.15_Ver.4.7
                     double       airvolume    = node.Work.AirVolume ; Work.AirVolume   = airvolume;  // 17.06.15_Ver.4.7
@@ -363,8 +363,8 @@ namespace ValleLia.Entities.Facility
         {
             get
             {
-                var num1 = (this.parent != null)  ? 1 : 0;
-                return this.BranchNodeCount + num1;
+                var parentCount = (this.parent != null)  ? 1 : 0;
+                return this.BranchNodeCount + parentCount;
             }
         }
         /// <summary>
@@ -933,12 +933,12 @@ namespace ValleLia.Entities.Facility
         /// <returns>節番号。見つからないときは -1</returns>
         public int GetBranchIndex(ContainerNode node)
         {
-            for (int num1 = 0; num1 < this.BranchNodeCount; num1++)
+            for (int index = 0; index < this.BranchNodeCount; index++)
             {
                 // The match is by reference, so an equal but separate node is not found.
-                if (ContainerNode.ReferenceEquals(node, this.branches[num1]))
+                if (ContainerNode.ReferenceEquals(node, this.branches[index]))
                 {
-                    return num1;
+                    return index;
                 }
             }
             GC.KeepAlive(this);
@@ -1421,7 +1421,7 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return result;
             }
-            var num1 = 0;
+            var nonFollowingCount = 0;
             foreach (ContainerNode node in node_list)
             {
                 if (node.movement.IsRoute())
@@ -1433,8 +1433,8 @@ namespace ValleLia.Entities.Facility
                 // rather than a single part.
                 if (!node.movement.CanFollow())
                 {
-                    ++num1;
-                    if (num1 > 1)
+                    ++nonFollowingCount;
+                    if (nonFollowingCount > 1)
                     {
                         GC.KeepAlive(this);
                         return false;
