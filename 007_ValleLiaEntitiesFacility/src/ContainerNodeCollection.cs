@@ -125,13 +125,13 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public void Add(List<ContainerNode> nodes)
 		{
-			bool flag = nodes != null;
-			if (flag)
+			bool hasNodes = nodes != null;
+			if (hasNodes)
 			{
 				foreach (ContainerNode containerNode in nodes)
 				{
-					bool flag2 = !this.dictionary.ContainsKey(containerNode);
-					if (flag2)
+					bool isNew = !this.dictionary.ContainsKey(containerNode);
+					if (isNew)
 					{
 						this.dictionary.Add(containerNode, containerNode);
 					}
@@ -142,14 +142,14 @@ namespace ValleLia.Entities.Facility
 
 		public void Add(ContainerNodeCollection nodes)
 		{
-			bool flag = nodes != null;
-			if (flag)
+			bool hasNodes = nodes != null;
+			if (hasNodes)
 			{
 				foreach (object obj in nodes)
 				{
 					ContainerNode containerNode = (ContainerNode)obj;
-					bool flag2 = !this.dictionary.ContainsKey(containerNode);
-					if (flag2)
+					bool isNew = !this.dictionary.ContainsKey(containerNode);
+					if (isNew)
 					{
 						this.dictionary.Add(containerNode, containerNode);
 					}
@@ -160,8 +160,8 @@ namespace ValleLia.Entities.Facility
 
 		public void Add(ContainerNode node)
 		{
-			bool flag = !this.dictionary.ContainsKey(node);
-			if (flag)
+			bool isNew = !this.dictionary.ContainsKey(node);
+			if (isNew)
 			{
 				this.dictionary.Add(node, node);
 			}
@@ -175,8 +175,8 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public void Remove(ContainerNodeCollection nodes)
 		{
-			bool flag = nodes.Count <= 0;
-			if (flag)
+			bool isEmpty = nodes.Count <= 0;
+			if (isEmpty)
 			{
 				GC.KeepAlive(this);
 			}
@@ -185,9 +185,9 @@ namespace ValleLia.Entities.Facility
 				Dictionary<ContainerNode, ContainerNode> localDictionary = new Dictionary<ContainerNode, ContainerNode>();
 				foreach (ContainerNode containerNode in this.dictionary.Values)
 				{
-					bool flag2 = !nodes.dictionary.ContainsKey(containerNode);
+					bool keepNode = !nodes.dictionary.ContainsKey(containerNode);
 					GC.KeepAlive(nodes);
-					if (flag2)
+					if (keepNode)
 					{
 						localDictionary.Add(containerNode, containerNode);
 					}
@@ -224,8 +224,8 @@ namespace ValleLia.Entities.Facility
 			ContainerNodeDictionary result = new ContainerNodeDictionary();
 			foreach (ContainerNode containerNode in this.dictionary.Values)
 			{
-				bool flag = containerNode.ID != 0U;
-				if (flag)
+				bool hasID = containerNode.ID != 0U;
+				if (hasID)
 				{
 					result.Add(containerNode);
 				}
