@@ -327,11 +327,11 @@ namespace ValleLia.Entities.Facility
 
 									Point prevNodeLineVector = prevNodeLine.Vector;
 
-									double num = prevNodeLineVector.ComponentsOfVector(prevNodeVector);
+									double alongLine = prevNodeLineVector.ComponentsOfVector(prevNodeVector);
 
 									// If the drawn line runs against the movement vector, the two
 									// sides are swapped so that s1 stays at the lower point.
-									if (num < 0.0)
+									if (alongLine < 0.0)
 									{
 										s1 = prevNode.GetMainNodeOfBranchSide();
 										e1 = prevNode.GetMainNodeOfParentSide();
