@@ -33,10 +33,10 @@ namespace ValleLia.Entities.Facility
 				// flag so later passes still see the original state.
 				void createNotchAndJoint(ContainerNode target)
 				{
-					ContainerNode.WorkFlag flag = target.Flag;
+					ContainerNode.WorkFlag previousFlag = target.Flag;
 					target.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
 					CreateJointAndNotch(target);
-					target.Flag = flag;
+					target.Flag = previousFlag;
 				};
 
 				List<List<ContainerNode>> notches = new List<List<ContainerNode>>();
@@ -111,12 +111,12 @@ namespace ValleLia.Entities.Facility
 						}
 						// Poly headers pass false to SetBackNode; every other entity, or none,
 						// passes true.
-						bool flag1 = true;
+						bool canMove = true;
 						if (fEntity != null)
-							flag1 = fEntity.IsPolyHeader() ? false : flag1;
+							canMove = fEntity.IsPolyHeader() ? false : canMove;
 						// If SetBackNode returns a non-zero vector, the main node is moved by it
 						// and trimmed again.
-						Point backNodeMoveVector = SetBackNode(mainNode, flag1, viewport);
+						Point backNodeMoveVector = SetBackNode(mainNode, canMove, viewport);
 						if (!backNodeMoveVector.IsNear())
 						{
 							MoveNode(mainNode, backNodeMoveVector);
@@ -371,10 +371,10 @@ namespace ValleLia.Entities.Facility
 					ContainerNode p1 = elbow1.get_Node(p);
 					if (p1 != null)
 					{
-						List<ContainerNode> list0 = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(elbow1);
-						if (list0 != null && list0.Contains(elbow2))
+						List<ContainerNode> straightNodes = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(elbow1);
+						if (straightNodes != null && straightNodes.Contains(elbow2))
 						{
-							shapeS = list0;
+							shapeS = straightNodes;
 							// reversF is false when the connecting run leaves from a parent of
 							// elbow1. That decides which end survives the merge.
 							reversF = !elbow1.IsParent(p1) ? reversF : false;
@@ -404,24 +404,24 @@ namespace ValleLia.Entities.Facility
 					// At least two elbows plus one node between them are needed.
 					if (shapeS.Count >= 3)
 					{
-						List<ContainerNode> list3 = null;
-						List<ContainerNode> list5 = null;
+						List<ContainerNode> elbow1RouteNodes = null;
+						List<ContainerNode> elbow2RouteNodes = null;
 						ChainedItem c3 = null;
 						ChainedItem c5 = null;
 						for (int p = 0; c3 == null && p < elbow1.CountParentBranch; ++p)
 						{
-							list3 = elbow1.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow1);
-							if (list3 != null && list3.Count > 1 && !shapeS.Contains(list3[1]))
+							elbow1RouteNodes = elbow1.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow1);
+							if (elbow1RouteNodes != null && elbow1RouteNodes.Count > 1 && !shapeS.Contains(elbow1RouteNodes[1]))
 							{
-								c3 = GetChainedItem(elbow1, list3[1]);
+								c3 = GetChainedItem(elbow1, elbow1RouteNodes[1]);
 							}
 						}
 						for (int p = 0; c5 == null && p < elbow2.CountParentBranch; ++p)
 						{
-							list5 = elbow2.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow2);
-							if (list5 != null && list5.Count > 1 && !shapeS.Contains(list5[1]))
+							elbow2RouteNodes = elbow2.get_Node(p).GetNodesToRouteNodeOfOtherNodeSide(elbow2);
+							if (elbow2RouteNodes != null && elbow2RouteNodes.Count > 1 && !shapeS.Contains(elbow2RouteNodes[1]))
 							{
-								c5 = GetChainedItem(elbow2, list5[1]);
+								c5 = GetChainedItem(elbow2, elbow2RouteNodes[1]);
 							}
 						}
 						double length = 0;
@@ -462,7 +462,7 @@ namespace ValleLia.Entities.Facility
 								id1 = FacilityEntity.GetDuctScurve2FolderPartsID(elbowEntity1.GetPartsFolders(true));
 							if (id1 != null)
 								path = id1.FolderFullID;
-							TrimNode(list3[list3.Count - 1], elbow1, c3.Point);
+							TrimNode(elbow1RouteNodes[elbow1RouteNodes.Count - 1], elbow1, c3.Point);
 							elbow1.Movement.Set(c3.Point);
 						}
 						else
@@ -483,7 +483,7 @@ namespace ValleLia.Entities.Facility
 								id1 = FacilityEntity.GetDuctScurve2FolderPartsID(elbowEntity2.GetPartsFolders(true));
 							if (id1 != null)
 								path = id1.FolderFullID;
-							TrimNode(list5[list5.Count - 1], elbow2, c5.Point);
+							TrimNode(elbow2RouteNodes[elbow2RouteNodes.Count - 1], elbow2, c5.Point);
 							elbow2.Movement.Set(c5.Point);
 						}
 						if (string.IsNullOrEmpty(path))
@@ -572,10 +572,10 @@ namespace ValleLia.Entities.Facility
 					ContainerNode p1 = spiralElbow1.get_Node(p);
 					if (p1 != null)
 					{
-						List<ContainerNode> list0 = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(spiralElbow1);
-						if (list0.Contains(spiralElbow2))
+						List<ContainerNode> straightNodes = p1.GetNodes_StraightNodeWithBranchingNodeOfOtherNodeSide(spiralElbow1);
+						if (straightNodes.Contains(spiralElbow2))
 						{
-							shapeS = list0;
+							shapeS = straightNodes;
 							break;
 						}
 					}
