@@ -864,11 +864,11 @@ namespace ValleLia.Entities.Facility
 				{
 					movementType = "Node";
 				}
-				bool flag = node.Movement.IsProxy();
+				bool wasProxy = node.Movement.IsProxy();
 				ReplaceMovement(node, movementType);
 				// Only a change from proxy to non-proxy clears the notch, and it clears the route
 				// for every shape but S.
-				if ((node.Movement.IsProxy() != flag) && flag)
+				if ((node.Movement.IsProxy() != wasProxy) && wasProxy)
 				{
 					//代理ブロックでなくなった場合は、S形状以外は経路情報をクリアする
 					RemoveNotch(node);
