@@ -31,7 +31,7 @@ namespace ValleLia.Entities.Facility {
                     if (node.IsRoute()) {
                         continue;
                     }
-                    bool flag = false;
+                    bool routeAdded = false;
                     for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++) {
                         ContainerNode routeNode = node.GetRouteNode(i);
                         if (routeNode == null) {
@@ -54,12 +54,12 @@ namespace ValleLia.Entities.Facility {
                         // route are affected by the move.
                         if (group.ContainsBoundary(tempm)) {
                             routeRemakeNodeList.Add(routeNode);
-                            flag = true;
+                            routeAdded = true;
                         } else if (nodelist.Contains(tempm)) {
                             routeRemakeNodeList.Add(routeNode);
-                            flag = true;
+                            routeAdded = true;
                         }
-                        if (flag) {
+                        if (routeAdded) {
                             break;
                         }
                     }
