@@ -28,15 +28,15 @@ namespace ValleLia.Entities.Facility
 
             // EdaCountList => 繋がり番号による枝数 => List<EdaAttribute>[PathEndNumber]
             // PathEndNumber: 連続する管路の通し番号
-            List<EdaAttribute>[] list1 = new List<EdaAttribute>[edaCounts.Count];
-            // list1 and list2 are indexed by the path-end number counted in the top-level pass, so
-            // that count must stay below edaCountList[0].Count or the Add calls throw. list1 holds
-            // the right-hand run of each path end and list2 the left-hand run.
-            List<EdaAttribute>[] list2 = new List<EdaAttribute>[edaCounts.Count];
+            List<EdaAttribute>[] rightRuns = new List<EdaAttribute>[edaCounts.Count];
+            // rightRuns and leftRuns are indexed by the path-end number counted in the top-level pass, so
+            // that count must stay below edaCountList[0].Count or the Add calls throw. rightRuns holds
+            // the right-hand run of each path end and leftRuns the left-hand run.
+            List<EdaAttribute>[] leftRuns = new List<EdaAttribute>[edaCounts.Count];
             for (int i = 0; i < edaCounts.Count; i++)
             {
-                list1[i] = new List<EdaAttribute>();
-                list2[i] = new List<EdaAttribute>();
+                rightRuns[i] = new List<EdaAttribute>();
+                leftRuns[i] = new List<EdaAttribute>();
             }
 
             EdaAttribute edaAttr;
@@ -90,8 +90,8 @@ namespace ValleLia.Entities.Facility
                                 {
                                     if (fent.IsPolyHeader_L())
                                     {
-                                        list2[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
-                                        list1[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
+                                        leftRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
+                                        rightRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
                                         countPathEndAtOneLine++;
                                     }
                                 }
@@ -105,8 +105,8 @@ namespace ValleLia.Entities.Facility
                                     int startNo = fent.IsPolyHeader_C() ? 2 : 3;
                                     for (int no = startNo; no <= fent.ChainedItems.Count; no++)
                                     {
-                                        list2[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID + "-" + no]);
-                                        list1[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID + "-" + no]);
+                                        leftRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID + "-" + no]);
+                                        rightRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID + "-" + no]);
                                         countPathEndAtOneLine++;
                                     }
                                 }
@@ -115,8 +115,8 @@ namespace ValleLia.Entities.Facility
                             {
                                 if (fent.ContainerNode.IsShapeL90())
                                 {
-                                    list2[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
-                                    list1[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
+                                    leftRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
+                                    rightRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
                                     countPathEndAtOneLine++;
                                 }
                             }
@@ -127,7 +127,7 @@ namespace ValleLia.Entities.Facility
                                 // been seen yet.
                                 if (headerEntity != null)
                                 {
-                                    list2[countPathEndAtOneLine].Add(EdaAttrDic[headerEntity.ID.ToString()]);
+                                    leftRuns[countPathEndAtOneLine].Add(EdaAttrDic[headerEntity.ID.ToString()]);
                                 }
                                 isSame = true;
                             }
@@ -140,9 +140,9 @@ namespace ValleLia.Entities.Facility
                                 else
                                 {
                                     // For the sequence A (single), B (branching), C (single):
-                                    // list2[0] gets A, list1[0] gets C, and the path-end count
+                                    // leftRuns[0] gets A, rightRuns[0] gets C, and the path-end count
                                     // becomes 1.
-                                    list1[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
+                                    rightRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID.ToString()]);
                                     headerEntity = fent;
                                     isSame = false;
                                     countPathEndAtOneLine++;
@@ -159,7 +159,7 @@ namespace ValleLia.Entities.Facility
                             // The values in edaCounts are 1-based connection numbers. A value of 0
                             // would give index -1 and throw.
                             int connectionNum = edaCounts[j] - 1;
-                            List<EdaAttribute> attributes = list2[connectionNum];
+                            List<EdaAttribute> attributes = leftRuns[connectionNum];
 
                             // 一つ前のセグメントの確認
                             // 一つ前に似たようなセグメントがあれば、2つ目のセグメントは長さを伸ばしてOK
@@ -180,7 +180,7 @@ namespace ValleLia.Entities.Facility
                         else if (EdaAttrDic[((FacilityEntity)entities[j][0]).ID.ToString()].EntDirection == EdaAttribute.EntityDirection.Right)
                         {
                             int connectionNum = edaCounts[j] - 1;
-                            List<EdaAttribute> attributes = list1[connectionNum];
+                            List<EdaAttribute> attributes = rightRuns[connectionNum];
 
                             for (int b = 0; b < attributes.Count; b++)
                             {
@@ -307,7 +307,7 @@ namespace ValleLia.Entities.Facility
                             if (dir == EdaAttribute.EntityDirection.Left)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list2[connectionNum];
+                                List<EdaAttribute> attributes = leftRuns[connectionNum];
                                 bool start = false;
                                 // The run is walked from its end backwards. Only entries before
                                 // the matched parent grow; the parent itself and later entries
@@ -330,7 +330,7 @@ namespace ValleLia.Entities.Facility
                             else if (dir == EdaAttribute.EntityDirection.Right)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list1[connectionNum];
+                                List<EdaAttribute> attributes = rightRuns[connectionNum];
                                 bool start = false;
                                 for (int b = attributes.Count - 1; b >= 0; b--)
                                 {
@@ -378,12 +378,12 @@ namespace ValleLia.Entities.Facility
 
             // EdaCountList => 繋がり番号による枝数 => List<EdaAttribute>[PathEndNumber]
             // PathEndNumber: 連続する管路の通し番号
-            List<EdaAttribute>[] list1 = new List<EdaAttribute>[edaCounts.Count];
-            List<EdaAttribute>[] list2 = new List<EdaAttribute>[edaCounts.Count];
+            List<EdaAttribute>[] rightRuns = new List<EdaAttribute>[edaCounts.Count];
+            List<EdaAttribute>[] leftRuns = new List<EdaAttribute>[edaCounts.Count];
             for (int i = 0; i < edaCounts.Count; i++)
             {
-                list1[i] = new List<EdaAttribute>();
-                list2[i] = new List<EdaAttribute>();
+                rightRuns[i] = new List<EdaAttribute>();
+                leftRuns[i] = new List<EdaAttribute>();
             }
 
             EdaAttribute edaAttr;
@@ -429,7 +429,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     // A branching node closes the left run with the last
                                     // single-branch entity seen before it.
-                                    list2[countPathEndAtOneLine].Add(EdaAttrDic[headerEntity.ID]);
+                                    leftRuns[countPathEndAtOneLine].Add(EdaAttrDic[headerEntity.ID]);
                                 }
                                 isSame = true;
                             }
@@ -443,7 +443,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     // A single-branch entity right after a branching node starts
                                     // the right run and advances the path-end number.
-                                    list1[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID]);
+                                    rightRuns[countPathEndAtOneLine].Add(EdaAttrDic[fent.ID]);
                                     headerEntity = fent;
                                     isSame = false;
                                     countPathEndAtOneLine++;
@@ -466,7 +466,7 @@ namespace ValleLia.Entities.Facility
                             if (e.EntDirection == EdaAttribute.EntityDirection.Left)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list2[connectionNum];
+                                List<EdaAttribute> attributes = leftRuns[connectionNum];
 
                                 // 一つ前のセグメントの確認
                                 // 一つ前に似たようなセグメントがあれば、2つ目のセグメントは長さを伸ばしてOK
@@ -485,7 +485,7 @@ namespace ValleLia.Entities.Facility
                             else if (EdaAttrDic[feb.ID].EntDirection == EdaAttribute.EntityDirection.Right)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list1[connectionNum];
+                                List<EdaAttribute> attributes = rightRuns[connectionNum];
 
                                 // Unlike the string-keyed overload, the first right entry here
                                 // grows LengthRange and not LengthRangeR.
@@ -599,7 +599,7 @@ namespace ValleLia.Entities.Facility
                             if (dir == EdaAttribute.EntityDirection.Left)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list2[connectionNum];
+                                List<EdaAttribute> attributes = leftRuns[connectionNum];
                                 bool start = false;
                                 // Only entries that come before the matched parent on the run
                                 // grow. If the parent is not on the run, nothing changes.
@@ -621,7 +621,7 @@ namespace ValleLia.Entities.Facility
                             else if (dir == EdaAttribute.EntityDirection.Right)
                             {
                                 int connectionNum = edaCounts[j] - 1;
-                                List<EdaAttribute> attributes = list1[connectionNum];
+                                List<EdaAttribute> attributes = rightRuns[connectionNum];
                                 bool start = false;
                                 for (int b = attributes.Count - 1; b >= 0; b--)
                                 {
@@ -1058,22 +1058,22 @@ namespace ValleLia.Entities.Facility
                 // result. With no next node, or one that already has this purpose, the run counts
                 // as complete.
                 ContainerNode cn = node.GetNodeToBranchingNodeOfOtherNodeSide(nodeBefore);
-                bool flag = false;
+                bool chainComplete = false;
                 if (cn != null && purposeID != cn.PurposeID)
                 {
                     // The recursion continues only through connector nodes. A next node with a
-                    // nonzero ID and a different purpose leaves flag false.
+                    // nonzero ID and a different purpose leaves chainComplete false.
                     if (cn.ID == 0)
                     {
-                        flag = SetPurposeIDNext(node, cn, purposeID);
+                        chainComplete = SetPurposeIDNext(node, cn, purposeID);
                     }
                 }
-                else flag = true;
+                else chainComplete = true;
 
                 // A connector takes the purpose only when the rest of its chain completed, so the
                 // purpose is written back from the far end toward the start.
-                if (flag) node.PurposeID = purposeID;
-                return flag;
+                if (chainComplete) node.PurposeID = purposeID;
+                return chainComplete;
             }
             return false;
         }
