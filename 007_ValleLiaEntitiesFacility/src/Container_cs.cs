@@ -33,7 +33,7 @@ namespace ValleLia.Entities.Facility
           return true;
         }
         ChainedItem chainedItem1 = null;
-        bool flag = false;
+        bool tiltAllowed = false;
         // Junction-type parts get a port lookup of their own before the general rules apply.
         // Either the shape type or the action type marks a part as one.
         if (entity.get_PartsSystemData("形状タイプ") == "J" || entity.get_PartsSystemData("動作タイプ") == "Junction")
@@ -76,15 +76,15 @@ namespace ValleLia.Entities.Facility
             // From here on the port's own point replaces the picked point, so the direction tests
             // below measure against the real port position.
             point = chainedItem1.Point;
-            // flag marks a junction connection, and only then is a tilted route allowed to count
+            // tiltAllowed marks a junction connection, and only then is a tilted route allowed to count
             // as parallel further down.
-            flag = true;
+            tiltAllowed = true;
           }
           else if (chainNo > 0)
           {
-            // This only sets flag when the entity is not a poly header. It can never clear a flag
+            // This only sets tiltAllowed when the entity is not a poly header. It can never clear a flag
             // that is already true.
-            flag = !entity.IsPolyHeader() || flag;
+            tiltAllowed = !entity.IsPolyHeader() || tiltAllowed;
             if (this.IsShapeFlexibleRoute(routeNode))
             {
               return true;
@@ -133,7 +133,7 @@ namespace ValleLia.Entities.Facility
             if (!point5.IsNear(point3))
             {
               bool isJunctionParallel = false;
-              if (flag && chainedItem1.Point.IsNearXY(point))
+              if (tiltAllowed && chainedItem1.Point.IsNearXY(point))
               {
                 string str2 = "StaticSettings.Facility.TiltMax";
                 // The tilt limit comes from settings and defaults to 2.0. It lets a sloped route
@@ -283,114 +283,114 @@ namespace ValleLia.Entities.Facility
     /// </summary>
     private bool CrankToSlopeRoute(List<ContainerNode> nodelist, Point vector, double slope)
     {
-      bool flag1 = false;
+      bool mergeVertical = false;
       if (Calc.IsNearZero(slope))
       {
         GC.KeepAlive(this);
         return true;
       }
       if (slope > 80.0)
-        flag1 = true;
-      bool flag2 = false;
+        mergeVertical = true;
+      bool handled = false;
       Point point1 = vector;
-      int num1 = 1;
-      // num1 is the first vertical route. Index 0 is never tested.
-      while (num1 < nodelist.Count && (!nodelist[num1].Movement.IsRoute() || !nodelist[num1].IsVerticalVector()))
-        ++num1;
-      if (num1 < nodelist.Count)
+      int verticalIndex = 1;
+      // verticalIndex is the first vertical route. Index 0 is never tested.
+      while (verticalIndex < nodelist.Count && (!nodelist[verticalIndex].Movement.IsRoute() || !nodelist[verticalIndex].IsVerticalVector()))
+        ++verticalIndex;
+      if (verticalIndex < nodelist.Count)
       {
-        int num2 = num1 - 1;
-        // num2 is the nearest main node before the vertical route. It is flagged so its fitting is
-        // rebuilt. If there is none, it stays at num1-1.
-        for (int index1 = num1 - 1; index1 >= 0; --index1)
+        int mainBeforeIndex = verticalIndex - 1;
+        // mainBeforeIndex is the nearest main node before the vertical route. It is flagged so its fitting is
+        // rebuilt. If there is none, it stays at verticalIndex-1.
+        for (int index1 = verticalIndex - 1; index1 >= 0; --index1)
         {
           if (object.ReferenceEquals(nodelist[index1].GetMainNode(), nodelist[index1]))
           {
             nodelist[index1].FlagOr = ContainerNode.WorkFlag.RemakeShape;
-            num2 = index1;
+            mainBeforeIndex = index1;
             break;
           }
         }
         // A flexible vertical route is left alone unless the bend before it is itself flexible.
-        if (!this.IsShapeFlexibleRoute(nodelist[num1]) || nodelist[num2].IsShapeFlexibleBendNode())
+        if (!this.IsShapeFlexibleRoute(nodelist[verticalIndex]) || nodelist[mainBeforeIndex].IsShapeFlexibleBendNode())
         {
-          flag2 = true;
-          int num3 = num1 + 1;
-          // num3 is the main node after the vertical leg. num5 is the next horizontal route after
-          // it, and num4 is the main node after that. point1 becomes the direction from num3 to
-          // num4.
-          while (num3 < nodelist.Count && !object.ReferenceEquals(nodelist[num3].GetMainNode(), nodelist[num3]))
-            ++num3;
-          if (num3 < nodelist.Count)
+          handled = true;
+          int mainAfterIndex = verticalIndex + 1;
+          // mainAfterIndex is the main node after the vertical leg. nextRouteIndex is the next horizontal route after
+          // it, and nextMainIndex is the main node after that. point1 becomes the direction from mainAfterIndex to
+          // nextMainIndex.
+          while (mainAfterIndex < nodelist.Count && !object.ReferenceEquals(nodelist[mainAfterIndex].GetMainNode(), nodelist[mainAfterIndex]))
+            ++mainAfterIndex;
+          if (mainAfterIndex < nodelist.Count)
           {
-            int num4 = -1;
-            int num5 = num3 + 1;
-            while (num5 < nodelist.Count && (!nodelist[num5].Movement.IsRoute() || nodelist[num5].IsVerticalVector()))
-              ++num5;
-            if (num5 < nodelist.Count)
+            int nextMainIndex = -1;
+            int nextRouteIndex = mainAfterIndex + 1;
+            while (nextRouteIndex < nodelist.Count && (!nodelist[nextRouteIndex].Movement.IsRoute() || nodelist[nextRouteIndex].IsVerticalVector()))
+              ++nextRouteIndex;
+            if (nextRouteIndex < nodelist.Count)
             {
-              num4 = num5 + 1;
-              while (num4 < nodelist.Count && !object.ReferenceEquals(nodelist[num4].GetMainNode(), nodelist[num4]))
-                ++num4;
-              if (num4 < nodelist.Count)
+              nextMainIndex = nextRouteIndex + 1;
+              while (nextMainIndex < nodelist.Count && !object.ReferenceEquals(nodelist[nextMainIndex].GetMainNode(), nodelist[nextMainIndex]))
+                ++nextMainIndex;
+              if (nextMainIndex < nodelist.Count)
               {
-                Point point2 = nodelist[num3].Movement.OrignPoint;
-                Point point3 = nodelist[num4].Movement.OrignPoint - point2;
+                Point point2 = nodelist[mainAfterIndex].Movement.OrignPoint;
+                Point point3 = nodelist[nextMainIndex].Movement.OrignPoint - point2;
                 point1 = point3.UnitVector();
               }
             }
-            if (flag1)
+            if (mergeVertical)
             {
-              if (num4 > 0 && num4 < nodelist.Count && num5 > 0)
+              if (nextMainIndex > 0 && nextMainIndex < nodelist.Count && nextRouteIndex > 0)
               {
-                // For a steep slope, num3 and num5 are deleted and the vertical route is joined
-                // straight to num4. The container's root Nodes must be moved off any node that is
+                // For a steep slope, mainAfterIndex and nextRouteIndex are deleted and the vertical route is joined
+                // straight to nextMainIndex. The container's root Nodes must be moved off any node that is
                 // deleted.
-                this.RemoveNotch(nodelist[num3]);
-                this.RemoveNotch(nodelist[num4]);
-                nodelist[num1].ReplaceOfNodeSide(nodelist[num3], nodelist[num4]);
-                nodelist[num4].ReplaceOfNodeSide(nodelist[num5], nodelist[num1]);
-                this.DeleteEntity(nodelist[num3]);
-                if (object.ReferenceEquals(nodelist[num3], this.Nodes))
-                  this.Nodes = nodelist[num4];
-                this.DeleteEntity(nodelist[num5]);
-                if (object.ReferenceEquals(nodelist[num5], this.Nodes))
-                  this.Nodes = nodelist[num4];
-                Point orignPoint = nodelist[num4].Movement.OrignPoint;
-                this.RouteEdgeMove(nodelist[num1], nodelist[num4], orignPoint);
+                this.RemoveNotch(nodelist[mainAfterIndex]);
+                this.RemoveNotch(nodelist[nextMainIndex]);
+                nodelist[verticalIndex].ReplaceOfNodeSide(nodelist[mainAfterIndex], nodelist[nextMainIndex]);
+                nodelist[nextMainIndex].ReplaceOfNodeSide(nodelist[nextRouteIndex], nodelist[verticalIndex]);
+                this.DeleteEntity(nodelist[mainAfterIndex]);
+                if (object.ReferenceEquals(nodelist[mainAfterIndex], this.Nodes))
+                  this.Nodes = nodelist[nextMainIndex];
+                this.DeleteEntity(nodelist[nextRouteIndex]);
+                if (object.ReferenceEquals(nodelist[nextRouteIndex], this.Nodes))
+                  this.Nodes = nodelist[nextMainIndex];
+                Point orignPoint = nodelist[nextMainIndex].Movement.OrignPoint;
+                this.RouteEdgeMove(nodelist[verticalIndex], nodelist[nextMainIndex], orignPoint);
               }
             }
             else
             {
-              Point orignPoint1 = nodelist[num2].Movement.OrignPoint;
+              Point orignPoint1 = nodelist[mainBeforeIndex].Movement.OrignPoint;
               FacilityEntity entity = null;
-              if (this.IsPolyHeaderParts(nodelist[num2], ref entity))
+              if (this.IsPolyHeaderParts(nodelist[mainBeforeIndex], ref entity))
               {
-                ValleLia.Math.Line line = nodelist[num1].Movement.GetLine();
+                ValleLia.Math.Line line = nodelist[verticalIndex].Movement.GetLine();
                 orignPoint1 = line.Project(orignPoint1);
               }
               // Only the horizontal direction is used. For example, a 1000 horizontal run with
               // slope 0.02 moves the end 20 along point1.
               point1.Z = 0.0;
               Point point2 = point1.UnitVector();
-              Point point3 = nodelist[num3].Movement.OrignPoint - orignPoint1;
+              Point point3 = nodelist[mainAfterIndex].Movement.OrignPoint - orignPoint1;
               double length = point3.Length();
               point2.op_MultiplicationAssignment(length * slope);
               // When there is no further main node, the end point is simply shifted by the slope
               // offset.
-              if (num4 < 0)
+              if (nextMainIndex < 0)
               {
-                Point point4 = nodelist[num3].Movement.OrignPoint + point2;
-                nodelist[num3].Movement.Set(point4);
-                this.PointSetNode(nodelist[num3]);
-                nodelist[num3].FlagOr = ContainerNode.WorkFlag.RemakeShape;
+                Point point4 = nodelist[mainAfterIndex].Movement.OrignPoint + point2;
+                nodelist[mainAfterIndex].Movement.Set(point4);
+                this.PointSetNode(nodelist[mainAfterIndex]);
+                nodelist[mainAfterIndex].FlagOr = ContainerNode.WorkFlag.RemakeShape;
               }
-              else if (num5 > 0 && num5 < nodelist.Count)
+              else if (nextRouteIndex > 0 && nextRouteIndex < nodelist.Count)
               {
                 ValleLia.Math.Line line = new ValleLia.Math.Line();
-                ValleLia.Math.Line lineEnd = nodelist[num5].Movement.GetLine();
-                ValleLia.Math.Line lineStart = nodelist[num5].Movement.GetLine();
-                Point point4 = nodelist[num3].Movement.OrignPoint + point2;
+                ValleLia.Math.Line lineEnd = nodelist[nextRouteIndex].Movement.GetLine();
+                ValleLia.Math.Line lineStart = nodelist[nextRouteIndex].Movement.GetLine();
+                Point point4 = nodelist[mainAfterIndex].Movement.OrignPoint + point2;
                 // Otherwise the sloped line from the first node is crossed with the following
                 // route. The end is moved only when the lines really meet, meaning zero gap, and
                 // the meeting point lies on that route.
@@ -398,13 +398,13 @@ namespace ValleLia.Entities.Facility
                 {
                   if (Calc.IsNearZero(line.Length()))
                   {
-                    ValleLia.Math.Line lineA = nodelist[num5].Movement.GetLine();
-                    ValleLia.Math.Line lineB = nodelist[num5].Movement.GetLine();
+                    ValleLia.Math.Line lineA = nodelist[nextRouteIndex].Movement.GetLine();
+                    ValleLia.Math.Line lineB = nodelist[nextRouteIndex].Movement.GetLine();
                     if (ValleLia.Math.Line.IsOnLine(lineB.S, lineA.E, line.S))
                     {
-                      nodelist[num3].Movement.Set(line.S);
-                      this.PointSetNode(nodelist[num3]);
-                      nodelist[num3].FlagOr = ContainerNode.WorkFlag.RemakeShape;
+                      nodelist[mainAfterIndex].Movement.Set(line.S);
+                      this.PointSetNode(nodelist[mainAfterIndex]);
+                      nodelist[mainAfterIndex].FlagOr = ContainerNode.WorkFlag.RemakeShape;
                     }
                   }
                 }
@@ -414,7 +414,7 @@ namespace ValleLia.Entities.Facility
         }
       }
       GC.KeepAlive(this);
-      return flag2;
+      return handled;
     }
 
     /// <summary>
@@ -531,8 +531,8 @@ namespace ValleLia.Entities.Facility
               else
               {
                 var branches = node.PortNo.Branches;
-                short num2 = chainNo;
-                branches.Add(num2);
+                short portNo = chainNo;
+                branches.Add(portNo);
                 if (chainNo > 0 && node.Movement.CanChangeParts() && this.FindFacilityEntity(node) != null)
                   node.SortBranchByPortNo(false);
               }
@@ -659,8 +659,8 @@ namespace ValleLia.Entities.Facility
               else
               {
                 var branches = node.PortNo.Branches;
-                short num2 = chainNo;
-                branches.Add(num2);
+                short portNo = chainNo;
+                branches.Add(portNo);
                 if (chainNo > 0 && node.Movement.CanChangeParts() && this.FindFacilityEntity(node) != null)
                   node.SortBranchByPortNo(false);
               }
@@ -789,7 +789,7 @@ namespace ValleLia.Entities.Facility
       {
         if (nodelist.Count > 0)
         {
-          bool flag = false;
+          bool headerSeen = false;
           int index1 = -1;
           for (int index2 = 0; index2 < nodelist.Count; ++index2)
           {
@@ -797,14 +797,14 @@ namespace ValleLia.Entities.Facility
             {
               // After a poly header is seen, index1 keeps moving to the latest route. Before that,
               // it stays at -1.
-              int index3 = !flag ? index1 : index2;
+              int index3 = !headerSeen ? index1 : index2;
               index1 = index3;
             }
             else if (nodelist[index2].IsMainNode())
             {
               FacilityEntity entity = null;
               if (this.IsPolyHeaderAndParts(nodelist[index2], ref entity))
-                flag = true;
+                headerSeen = true;
               else if (index1 >= 0)
                 break;
             }
