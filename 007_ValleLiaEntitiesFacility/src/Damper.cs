@@ -2382,19 +2382,19 @@ namespace ValleLia.Entities.Facility
                 return ContainerNode.WorkFlag.RemakeMove;
             }
 
-            var flag = base.GetContainerNodeWorkFlag(name);
-            if (flag != ContainerNode.WorkFlag.RemakeUnconditional)
+            var workFlag = base.GetContainerNodeWorkFlag(name);
+            if (workFlag != ContainerNode.WorkFlag.RemakeUnconditional)
             {
-                return flag;
+                return workFlag;
             }
 
             if (name == "Length" || name == "VerticalHeight1" || name == "VerticalHeight2" ||
                 name == "VerticalHeight1_Flow" || name == "VerticalHeight2_Flow")
             {
-                flag = ContainerNode.WorkFlag.RemakeMove;
+                workFlag = ContainerNode.WorkFlag.RemakeMove;
             }
 
-            return flag;
+            return workFlag;
         }
 
         /// CEQ出力の書式を作成する
