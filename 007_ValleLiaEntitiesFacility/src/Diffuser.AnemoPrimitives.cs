@@ -88,12 +88,12 @@ namespace ValleLia.Entities.Facility
 
         public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
         {
-            var flag = base.GetContainerNodeWorkFlag(name);
+            var workFlag = base.GetContainerNodeWorkFlag(name);
 
             // A flag already decided by the base class takes priority and is returned unchanged.
-            if (flag != ContainerNode.WorkFlag.None)
+            if (workFlag != ContainerNode.WorkFlag.None)
             {
-                return flag;
+                return workFlag;
             }
 
             if (name == "ボックス縦サイズ"
@@ -118,11 +118,11 @@ namespace ValleLia.Entities.Facility
             {
                 // Any size, height or neck edit changes the geometry and connection points, so the
                 // part is always rebuilt.
-                flag = ContainerNode.WorkFlag.RemakeUnconditional;
+                workFlag = ContainerNode.WorkFlag.RemakeUnconditional;
             }
 
             GC.KeepAlive(this);
-            return flag;
+            return workFlag;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
