@@ -255,10 +255,10 @@ namespace ValleLia.Entities.Facility
 		public bool IsXVectorModelElevation()
 		{
 			bool result = false;
-			double num = global::System.Math.Abs(base.Vector.X);
-			double num2 = global::System.Math.Abs(base.Vector.Y);
-			double num3 = global::System.Math.Abs(base.Vector.Z);
-			if (num3 >= num && num3 >= num2)
+			double absX = global::System.Math.Abs(base.Vector.X);
+			double absY = global::System.Math.Abs(base.Vector.Y);
+			double absZ = global::System.Math.Abs(base.Vector.Z);
+			if (absZ >= absX && absZ >= absY)
 			{
 				result = true;
 			}
@@ -270,10 +270,10 @@ namespace ValleLia.Entities.Facility
 			// The same test as IsXVectorModelElevation, applied to YVector: true when YVector
 			// points mostly along Z.
 			bool result = false;
-			double num = global::System.Math.Abs(base.YVector.X);
-			double num2 = global::System.Math.Abs(base.YVector.Y);
-			double num3 = global::System.Math.Abs(base.YVector.Z);
-			if (num3 >= num && num3 >= num2)
+			double absX = global::System.Math.Abs(base.YVector.X);
+			double absY = global::System.Math.Abs(base.YVector.Y);
+			double absZ = global::System.Math.Abs(base.YVector.Z);
+			if (absZ >= absX && absZ >= absY)
 			{
 				result = true;
 			}
@@ -284,10 +284,10 @@ namespace ValleLia.Entities.Facility
 		{
 			// The same test applied to Normal: true when the outlet faces mostly up or down.
 			bool result = false;
-			double num = global::System.Math.Abs(base.Normal.X);
-			double num2 = global::System.Math.Abs(base.Normal.Y);
-			double num3 = global::System.Math.Abs(base.Normal.Z);
-			if (num3 >= num && num3 >= num2)
+			double absX = global::System.Math.Abs(base.Normal.X);
+			double absY = global::System.Math.Abs(base.Normal.Y);
+			double absZ = global::System.Math.Abs(base.Normal.Z);
+			if (absZ >= absX && absZ >= absY)
 			{
 				result = true;
 			}
@@ -307,17 +307,17 @@ namespace ValleLia.Entities.Facility
 			{
 				point = Normal;
 			}
-			double num = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Vector));
-			double num2 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.YVector));
-			double num3 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Normal));
+			double widthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Vector));
+			double heightDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.YVector));
+			double depthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Normal));
 			// The >= on the first test and the strict > on the second give the tie order
 			// WidthSize, then HeightSize, then DepthSize. Example: dots of 0.7, 0.7 and 0 give
 			// "WidthSize".
-			if (num >= num2 && num >= num3)
+			if (widthDot >= heightDot && widthDot >= depthDot)
 			{
 				return "WidthSize";
 			}
-			if (num2 > num3)
+			if (heightDot > depthDot)
 			{
 				return "HeightSize";
 			}
@@ -344,14 +344,14 @@ namespace ValleLia.Entities.Facility
 			{
 				point = Normal;
 			}
-			double num = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Vector));
-			double num2 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.YVector));
-			double num3 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Normal));
-			if (num2 >= num && num2 >= num3)
+			double widthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Vector));
+			double heightDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.YVector));
+			double depthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(point, chamber.Normal));
+			if (heightDot >= widthDot && heightDot >= depthDot)
 			{
 				return "HeightSize";
 			}
-			if (num > num3)
+			if (widthDot > depthDot)
 			{
 				return "WidthSize";
 			}
@@ -371,16 +371,16 @@ namespace ValleLia.Entities.Facility
 		public string GetBoxParameterNameDepthSizeH(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point vector = chamber.Vector;
-			double num = global::System.Math.Abs(vector.Z);
+			double widthZ = global::System.Math.Abs(vector.Z);
 			global::ValleLia.Math.Point yVector = chamber.YVector;
-			double num2 = global::System.Math.Abs(yVector.Z);
+			double heightZ = global::System.Math.Abs(yVector.Z);
 			global::ValleLia.Math.Point normal = chamber.Normal;
-			double num3 = global::System.Math.Abs(normal.Z);
-			if (num3 >= num && num3 >= num2)
+			double depthZ = global::System.Math.Abs(normal.Z);
+			if (depthZ >= widthZ && depthZ >= heightZ)
 			{
 				return "DepthSize";
 			}
-			if (num > num2)
+			if (widthZ > heightZ)
 			{
 				return "WidthSize";
 			}
@@ -399,16 +399,16 @@ namespace ValleLia.Entities.Facility
 		public string GetBoxParameterNameElevationSize(ValleLia.Entities.Facility.Chamber chamber)
 		{
 			global::ValleLia.Math.Point vector = chamber.Vector;
-			double num = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, vector));
+			double widthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, vector));
 			global::ValleLia.Math.Point yVector = chamber.YVector;
-			double num2 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, yVector));
+			double heightDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, yVector));
 			global::ValleLia.Math.Point normal = chamber.Normal;
-			double num3 = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, normal));
-			if (num3 >= num && num3 >= num2)
+			double depthDot = global::System.Math.Abs(global::ValleLia.Math.Point.Valvavan(Normal, normal));
+			if (depthDot >= widthDot && depthDot >= heightDot)
 			{
 				return "DepthSize";
 			}
-			if (num > num2)
+			if (widthDot > heightDot)
 			{
 				return "WidthSize";
 			}
@@ -469,12 +469,12 @@ namespace ValleLia.Entities.Facility
             {
                 double valueD9 = StringConvert.ToDouble(GetPropertyValue("ボックスの幅"));
                 double valueD10 = StringConvert.ToDouble(GetPropertyValue("長さ"));
-                double num = StringConvert.ToDouble(GetPropertyValue("ボックス高さ"));
-                double num2 = StringConvert.ToDouble(GetPropertyValue("ボックス高さサイズ(側面)"));
+                double boxHeight = StringConvert.ToDouble(GetPropertyValue("ボックス高さ"));
+                double sideBoxHeight = StringConvert.ToDouble(GetPropertyValue("ボックス高さサイズ(側面)"));
                 // The larger of the two box heights is used, so the box encloses both.
-                if (num < num2)
+                if (boxHeight < sideBoxHeight)
                 {
-                    num = num2;
+                    boxHeight = sideBoxHeight;
                 }
                 string propertyValue = GetPropertyValue("種別") as string;
                 double valueD11 = StringConvert.ToDouble(GetPropertyValue("ネックの長さ"));
@@ -497,23 +497,23 @@ namespace ValleLia.Entities.Facility
                 result.Normal = partsAlignmentInfo11.Normal;
                 global::ValleLia.Databases.PartsAlignmentInfo partsAlignmentInfo12 = base.PartsAlignmentInfo;
                 result.Vector = partsAlignmentInfo12.Vector;
-                result.Depth = num;
+                result.Depth = boxHeight;
                 result.Width = valueD10;
                 result.Height = valueD9;
             }
             else if (IsGallery())
             {
                 double valueD12 = StringConvert.ToDouble(GetPropertyValue("チャンバー長さ"));
-                double num4 = StringConvert.ToDouble(GetPropertyValue("チャンバー幅"));
+                double chamberWidth = StringConvert.ToDouble(GetPropertyValue("チャンバー幅"));
                 double valueD13 = StringConvert.ToDouble(GetPropertyValue("チャンバー高さ"));
                 // A fixed fraction of the chamber width. It both lifts the centre along Normal and
                 // is taken off the depth. Example: width 400 gives 107.18, so a height of 300
                 // leaves a depth of about 192.8.
-                double num5 = num4 * 0.2679491924311227;
+                double lift = chamberWidth * 0.2679491924311227;
                 global::ValleLia.Databases.PartsAlignmentInfo partsAlignmentInfo13 = base.PartsAlignmentInfo;
-                global::ValleLia.Math.Point offset2 = partsAlignmentInfo13.Vector * num4 * 0.5;
+                global::ValleLia.Math.Point offset2 = partsAlignmentInfo13.Vector * chamberWidth * 0.5;
                 global::ValleLia.Databases.PartsAlignmentInfo partsAlignmentInfo14 = base.PartsAlignmentInfo;
-                global::ValleLia.Math.Point offset3 = partsAlignmentInfo14.Normal * num5;
+                global::ValleLia.Math.Point offset3 = partsAlignmentInfo14.Normal * lift;
                 global::ValleLia.Databases.PartsAlignmentInfo partsAlignmentInfo15 = base.PartsAlignmentInfo;
                 global::ValleLia.Math.Point point3 = partsAlignmentInfo15.Point + offset3 + offset2;
                 result.Center = point3;
@@ -521,8 +521,8 @@ namespace ValleLia.Entities.Facility
                 result.Normal = partsAlignmentInfo16.Normal;
                 global::ValleLia.Databases.PartsAlignmentInfo partsAlignmentInfo17 = base.PartsAlignmentInfo;
                 result.Vector = partsAlignmentInfo17.Vector;
-                result.Depth = valueD13 - num5;
-                result.Width = num4;
+                result.Depth = valueD13 - lift;
+                result.Width = chamberWidth;
                 result.Height = valueD12;
             }
             else if (IsHood())
@@ -593,17 +593,17 @@ namespace ValleLia.Entities.Facility
                 global::ValleLia.Math.Rectangle rectangle = default(global::ValleLia.Math.Rectangle);
                 // Start at 180, the largest angle between two vectors. Among connectable faces,
                 // the one whose normal is nearest planeNormal wins, and the first one wins a tie.
-                double num = 180.0;
+                double minAngle = 180.0;
                 for (int i = 0; i < 6; i++)
                 {
                     if (boxConnectFlag[i])
                     {
                         global::ValleLia.Math.Rectangle plane = connectableBox.get_Plane(i);
-                        double num2 = global::ValleLia.Math.Point.Angle(planeNormal, plane.Normal);
-                        if (num2 < num)
+                        double faceAngle = global::ValleLia.Math.Point.Angle(planeNormal, plane.Normal);
+                        if (faceAngle < minAngle)
                         {
                             rectangle = connectableBox.get_Plane(i);
-                            num = num2;
+                            minAngle = faceAngle;
                         }
                     }
                 }
@@ -658,17 +658,17 @@ namespace ValleLia.Entities.Facility
             if (boxConnectFlag != null)
             {
                 global::ValleLia.Math.Rectangle rectangle = default(global::ValleLia.Math.Rectangle);
-                double num = 180.0;
+                double minAngle = 180.0;
                 for (int i = 0; i < 6; i++)
                 {
                     if (boxConnectFlag[i])
                     {
                         global::ValleLia.Math.Rectangle plane = connectableBox.get_Plane(i);
-                        double num2 = global::ValleLia.Math.Point.Angle(planeNormal, plane.Normal);
-                        if (num2 < num)
+                        double faceAngle = global::ValleLia.Math.Point.Angle(planeNormal, plane.Normal);
+                        if (faceAngle < minAngle)
                         {
                             rectangle = connectableBox.get_Plane(i);
-                            num = num2;
+                            minAngle = faceAngle;
                         }
                     }
                 }
@@ -696,8 +696,8 @@ namespace ValleLia.Entities.Facility
                 // Fallback when the point lies on no edge. First choice is the nearest
                 // perpendicular foot that falls on an edge. Second choice is the nearest edge
                 // midpoint. The -1 values mean that nothing has been found yet.
-                double num3 = -1.0;
-                double num4 = -1.0;
+                double nearestFootDistance = -1.0;
+                double nearestMiddleDistance = -1.0;
                 global::ValleLia.Math.Point point3 = default(global::ValleLia.Math.Point);
                 global::ValleLia.Math.Point point4 = default(global::ValleLia.Math.Point);
                 // The IsOnLineXY check here repeats the loop above and cannot succeed after it.
@@ -715,30 +715,30 @@ namespace ValleLia.Entities.Facility
                     global::ValleLia.Math.Line edgeLine4 = rectangle2.get_EdgeLine(k);
                     if (edgeLine4.IsOnLineXY(point5))
                     {
-                        double num5 = point5.DistanceXY(projectedPoint);
-                        if (num3 < 0.0 || num3 > num5)
+                        double footDistance = point5.DistanceXY(projectedPoint);
+                        if (nearestFootDistance < 0.0 || nearestFootDistance > footDistance)
                         {
-                            num3 = num5;
+                            nearestFootDistance = footDistance;
                             global::ValleLia.Math.Line edgeLine5 = rectangle.get_EdgeLine(k);
                             point3 = edgeLine5.Project(point);
                         }
                     }
                     global::ValleLia.Math.Line edgeLine6 = rectangle2.get_EdgeLine(k);
                     global::ValleLia.Math.Point middle = edgeLine6.Middle;
-                    double num6 = middle.DistanceXY(projectedPoint);
-                    if (num4 < 0.0 || num4 > num6)
+                    double middleDistance = middle.DistanceXY(projectedPoint);
+                    if (nearestMiddleDistance < 0.0 || nearestMiddleDistance > middleDistance)
                     {
-                        num4 = num6;
+                        nearestMiddleDistance = middleDistance;
                         point4 = rectangle.get_EdgeLine(k).Middle;
                     }
                 }
                 // A distance of exactly zero is treated as not found by this test.
-                if (num3 > 0.0)
+                if (nearestFootDistance > 0.0)
                 {
                     GC.KeepAlive(this);
                     return point3;
                 }
-                if (num4 > 0.0)
+                if (nearestMiddleDistance > 0.0)
                 {
                     // The midpoint is returned in model coordinates, like the other results.
                     return point4;
@@ -844,8 +844,8 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return nearPoint;
             }
-            bool flag = canSingleDepiction(drawingSurface);
-            if (!flag)
+            bool isSingle = canSingleDepiction(drawingSurface);
+            if (!isSingle)
             {
                 if (IsAnemo2() || IsPan2())
                 {
@@ -861,26 +861,26 @@ namespace ValleLia.Entities.Facility
                     // TransformScale turns them back into model units. Example: base 10, ratio 1,
                     // scale 0.01 gives 1000.
                     double symbolRatioByViewScaleW = GetSymbolRatioByViewScaleW(1.0 / drawingSurface.TransformScale);
-                    double num = GetSymbolBaseSizeX() * symbolRatioByViewScaleW;
-                    double num2 = num / drawingSurface.TransformScale;
+                    double symbolWidth = GetSymbolBaseSizeX() * symbolRatioByViewScaleW;
+                    double modelWidth = symbolWidth / drawingSurface.TransformScale;
                     double symbolRatioByViewScaleH = GetSymbolRatioByViewScaleH(1.0 / drawingSurface.TransformScale);
-                    double num3 = GetSymbolBaseSizeY() * symbolRatioByViewScaleH;
-                    double num4 = num3 / drawingSurface.TransformScale;
+                    double symbolHeight = GetSymbolBaseSizeY() * symbolRatioByViewScaleH;
+                    double modelHeight = symbolHeight / drawingSurface.TransformScale;
                     global::ValleLia.Math.Point point = default(global::ValleLia.Math.Point);
                     GC.KeepAlive(this);
-                    return GetRectangleConnectPoint(farPoint, nearPoint, num2, num4, true, ref point);
+                    return GetRectangleConnectPoint(farPoint, nearPoint, modelWidth, modelHeight, true, ref point);
                 }
                 double symbolRatioByViewScale = GetSymbolRatioByViewScale(1.0 / drawingSurface.TransformScale);
-                double num5 = GetSymbolBaseSize() * symbolRatioByViewScale;
-                double num6 = num5 / drawingSurface.TransformScale;
+                double symbolSize = GetSymbolBaseSize() * symbolRatioByViewScale;
+                double modelSize = symbolSize / drawingSurface.TransformScale;
                 GC.KeepAlive(this);
-                return GetCircleConnectPoint(farPoint, nearPoint, num6 * 0.5, true);
+                return GetCircleConnectPoint(farPoint, nearPoint, modelSize * 0.5, true);
             }
 
             // Single-line views that are not design symbols fall through to the main overload with
             // single = true.
             global::ValleLia.Math.Point point2 = default(global::ValleLia.Math.Point);
-            return GetConnectPoint(farPoint, nearPoint, flag, true, ref point2);
+            return GetConnectPoint(farPoint, nearPoint, isSingle, true, ref point2);
         }
 
         /// <summary>
@@ -895,18 +895,18 @@ namespace ValleLia.Entities.Facility
             bool[] boxConnectFlag = GetBoxConnectFlag();
             if (boxConnectFlag != null)
             {
-                double num = 180.0;
+                double minAngle = 180.0;
                 for (int i = 0; i < 6; i++)
                 {
                     if (boxConnectFlag[i])
                     {
                         global::ValleLia.Math.Rectangle plane = connectableBox.get_Plane(i);
-                        double num2 = global::ValleLia.Math.Point.Angle(connectVector, plane.Normal);
-                        if (num2 < num)
+                        double faceAngle = global::ValleLia.Math.Point.Angle(connectVector, plane.Normal);
+                        if (faceAngle < minAngle)
                         {
                             basePoint = plane.Center;
                             planeNormal = plane.Normal;
-                            num = num2;
+                            minAngle = faceAngle;
                         }
                     }
                 }
