@@ -29,7 +29,7 @@ namespace ValleLia.Entities.Facility
         public bool CEQDiffuser_SetParameter(CEQItem item)
         {
             CEQFacilityItem facility = null;
-            int num = 0;
+            int beCode = 0;
             Point point;
             Point point2;
             bool result = false;
@@ -50,10 +50,10 @@ namespace ValleLia.Entities.Facility
             // Every code starts as a supply outlet; the branches below switch it to an intake
             // (吸込口) only when the purpose flow is Return.
             SetPropertyValue("給排の区別", "吹出口");
-            num = item.BECodeL;
+            beCode = item.BECodeL;
 
             // 吹出口の属性
-            if (num is 101 or 102)
+            if (beCode is 101 or 102)
             {
                 result = true;
                 if (hantei)
@@ -72,7 +72,7 @@ namespace ValleLia.Entities.Facility
                 point2 = facility.MajorVector;
                 point = facility.NormalVector;
             }
-            else if (num == 103 || num == 104)
+            else if (beCode == 103 || beCode == 104)
             {
                 result = true;
                 if (hantei)
@@ -105,7 +105,7 @@ namespace ValleLia.Entities.Facility
                 point2 = facility.MajorVector;
                 point = facility.NormalVector;
             }
-            else if (num == 105)
+            else if (beCode == 105)
             {
                 result = true;
                 if (hantei)
@@ -118,7 +118,7 @@ namespace ValleLia.Entities.Facility
                 point2 = item.Facility.NormalVector * -1.0;
                 point = item.Facility.MinorVector;
             }
-            else if (num == 106)
+            else if (beCode == 106)
             {
                 result = true;
                 if (hantei)
@@ -155,7 +155,7 @@ namespace ValleLia.Entities.Facility
                 point2 = facility.MajorVector;
                 point = facility.NormalVector;
             }
-            else if (num == 107)
+            else if (beCode == 107)
             {
                 result = true;
                 if (hantei)
@@ -208,7 +208,7 @@ namespace ValleLia.Entities.Facility
                 // For example, h = 200 gives an offset of 100 along −MinorVector.
                 end = facility.MinorVector * h * -0.5;
             }
-            else if (num == 108)
+            else if (beCode == 108)
             {
                 result = true;
                 if (hantei)
@@ -219,7 +219,7 @@ namespace ValleLia.Entities.Facility
                 point2 = item.Facility.NormalVector * -1.0;
                 point = item.Facility.MinorVector;
             }
-            else if (num == 109)
+            else if (beCode == 109)
             {
                 result = true;
                 if (hantei)
@@ -261,7 +261,7 @@ namespace ValleLia.Entities.Facility
                 point2 = item.Facility.NormalVector * -1.0;
                 point = item.Facility.MinorVector;
             }
-            else if (num == 110)
+            else if (beCode == 110)
             {
                 result = true;
                 if (hantei)
@@ -301,7 +301,7 @@ namespace ValleLia.Entities.Facility
                 point2 = facility.MajorVector;
                 point = facility.NormalVector;
             }
-            else if (num == 111)
+            else if (beCode == 111)
             {
                 result = true;
                 // Code 111 ignores the flow direction and is always marked as double-line smoke
@@ -337,7 +337,7 @@ namespace ValleLia.Entities.Facility
                 point2 = facility.MajorVector;
                 point = facility.NormalVector;
             }
-            else if (num == 112)
+            else if (beCode == 112)
             {
                 result = true;
                 if (hantei)
