@@ -25,7 +25,7 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool GetParameter(string name, ref string value)
         {
-            bool flag = false;
+            bool found = false;
             if (name == "OldFormatedSize")
             {
                 value = this.OldFormatedSize;
@@ -260,16 +260,16 @@ namespace ValleLia.Entities.Facility
             {
                 return true;
             }
-            // These two branches set flag but do not return. Execution continues through the
+            // These two branches set found but do not return. Execution continues through the
             // kind-specific blocks, which only overwrite value when their own names match.
             if (name == "PartsSubSetCode")
             {
-                flag = true;
+                found = true;
                 value = PartsSubSetCode;
             }
             else if (name == "PartsReverse")
             {
-                flag = true;
+                found = true;
                 var alignmentInfo = this.PartsAlignmentInfo;
                 value = alignmentInfo.ReverseX.ToString();
             }
@@ -289,14 +289,14 @@ namespace ValleLia.Entities.Facility
                 // faces, in that order.
                 if (name == "CenterPointOfBoxUpper")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(0);
                     value = plane.Center.ToString();
                 }
                 else if (name == "CenterPointOfBoxLower")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(1);
                     value = plane.Center.ToString();
@@ -304,7 +304,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (name == "CenterPointOfBoxBack")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(2);
                     value = plane.Center.ToString();
@@ -312,7 +312,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (name == "CenterPointOfBoxLeft")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(3);
                     value = plane.Center.ToString();
@@ -320,7 +320,7 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (name == "CenterPointOfBoxFront")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(4);
                     value = plane.Center.ToString();
@@ -328,17 +328,17 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (name == "CenterPointOfBoxRight")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var plane = box.get_Plane(5);
                     value = plane.Center.ToString();
                 }
                 // This block returns only when one of its names matched. Any other name continues
                 // on to the later kind-specific checks.
-                if (flag)
+                if (found)
                 {
                     GC.KeepAlive(this);
-                    return flag;
+                    return found;
                 }
             }
 
@@ -346,11 +346,11 @@ namespace ValleLia.Entities.Facility
             // earlier branch is kept even if the helper reports false.
             if (this.IsAnemo() || this.IsPan() || this.IsAnemo2() || this.IsPan2())
             {
-                flag = GetAnemoSearchPoint(name, ref value) || flag;
+                found = GetAnemoSearchPoint(name, ref value) || found;
             }
             if (this.IsRegister() || this.IsSmoke() || this.IsRegister2() || this.IsSmoke2())
             {
-                flag = GetRegisterSearchPoint(name, ref value) || flag;
+                found = GetRegisterSearchPoint(name, ref value) || found;
             }
             if (this.IsHood())
             {
@@ -392,7 +392,7 @@ namespace ValleLia.Entities.Facility
                 }
                 if (name == "Taper")
                 {
-                    flag = true;
+                    found = true;
                     var tapper = HoodTaper;
                     value = tapper.ToString();
                 }
@@ -416,31 +416,31 @@ namespace ValleLia.Entities.Facility
                 // left-bottom and right-bottom corners, in that order.
                 if (name == "RightTopPointOfHoodLower")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = array[0];
                     value = delatpoint.ToString();
                 }
                 else if (name == "LeftTopPointOfHoodLower")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = array[1];
                     value = delatpoint.ToString();
                 }
                 else if (name == "LeftBottomPointOfHoodLower")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = array[2];
                     value = delatpoint.ToString();
                 }
                 else if (name == "RightBottomPointOfHoodLower")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = array[3];
                     value = delatpoint.ToString();
                 }
                 else if (name == "RightTopPointOfHoodUpper")
                 {
-                    flag = true;
+                    found = true;
                     // Edges 4 to 7 of the box are used as the upper-face corners, in the same
                     // right-top, left-top, left-bottom, right-bottom order as the lower face.
                     Point delatpoint = box1.get_Edge(4);
@@ -448,19 +448,19 @@ namespace ValleLia.Entities.Facility
                 }
                 else if (name == "LeftTopPointOfHoodUpper")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = box1.get_Edge(5);
                     value = delatpoint.ToString();
                 }
                 else if (name == "LeftBottomPointOfHoodUpper")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = box1.get_Edge(6);
                     value = delatpoint.ToString();
                 }
                 else if (name == "RightBottomPointOfHoodUpper")
                 {
-                    flag = true;
+                    found = true;
                     Point delatpoint = box1.get_Edge(7);
                     value = delatpoint.ToString();
                 }
@@ -480,7 +480,7 @@ namespace ValleLia.Entities.Facility
                         var point3 = lineBottom.Middle;
                         Line line = new Line(point3, point2);
                         point = line.Lerp(parameterBracketToDouble);
-                        flag = true;
+                        found = true;
                     }
                     else if (name.StartsWith("CenterLineOfVerticalUpper"))
                     {
@@ -490,7 +490,7 @@ namespace ValleLia.Entities.Facility
                         var point3 = lineBottom.Middle;
                         Line line = new Line(point3, point2);
                         point = line.Lerp(parameterBracketToDouble);
-                        flag = true;
+                        found = true;
                     }
                     else
                     {
@@ -524,7 +524,7 @@ namespace ValleLia.Entities.Facility
                                 var pointLeft = lineLeft.Middle;
                                 Line line = new Line(pointLeft, pointRight);
                                 point = line.Lerp(parameterBracketToDouble);
-                                flag = true;
+                                found = true;
                                 break;
 
 
@@ -539,7 +539,7 @@ namespace ValleLia.Entities.Facility
                                 var pointBottom = line2.Middle;
                                 Line line = new Line(pointBottom, pointTop);
                                 point = line.Lerp(parameterBracketToDouble);
-                                flag = true;
+                                found = true;
                                 break;
 
                             }
@@ -548,8 +548,8 @@ namespace ValleLia.Entities.Facility
 
                     }
                     // value is written only when a prefix matched. An unmatched "CenterLineOf..."
-                    // name leaves value untouched and flag as it was.
-                    if (flag)
+                    // name leaves value untouched and found as it was.
+                    if (found)
                     {
                         value = point.ToString();
                     }
@@ -565,27 +565,27 @@ namespace ValleLia.Entities.Facility
                     };
                     if (name == listP[0])
                     {
-                        flag = true;
+                        found = true;
                         var plane = box2.get_Plane(2);
                         value = plane.Center.ToString();
                     }
                     else if (name == listP[1])
                     {
-                        flag = true;
+                        found = true;
                         var plane = box2.get_Plane(3);
                         value = plane.Center.ToString();
 
                     }
                     else if (name == listP[2])
                     {
-                        flag = true;
+                        found = true;
                         var plane = box2.get_Plane(4);
                         value = plane.Center.ToString();
 
                     }
                     else if (name == listP[3])
                     {
-                        flag = true;
+                        found = true;
                         var plane = box2.get_Plane(5);
                         value = plane.Center.ToString();
                     }
@@ -594,14 +594,14 @@ namespace ValleLia.Entities.Facility
             }
             if (this.IsLinear() || this.IsLinear2())
             {
-                flag = GetLinerSearchPoint(name, ref value) || flag;
+                found = GetLinerSearchPoint(name, ref value) || found;
             }
             if (this.IsGallery() || this.IsGallery2())
             {
-                flag = GetGallarySearchPoint(name, ref value) || flag;
+                found = GetGallarySearchPoint(name, ref value) || found;
             }
 
-            // For these kinds, flag is set before any prefix is tested. Any name starting with
+            // For these kinds, found is set before any prefix is tested. Any name starting with
             // "CenterLineOf" is therefore reported as handled, and an unmatched suffix yields the
             // string of a default point.
             if (this.IsAnemo() || this.IsPan() || this.IsRegister() || this.IsGallery() || this.IsSmoke())
@@ -611,7 +611,7 @@ namespace ValleLia.Entities.Facility
                 // which one matches.
                 if (name.StartsWith("CenterLineOf"))
                 {
-                    flag = true;
+                    found = true;
                     var parameterBracketToDouble = ValleLia.Math.StringConvert.GetParameterBracketToDouble(name, 0);
                     var box = GetConnectableBox();
                     var point = default(Point);
@@ -716,14 +716,14 @@ namespace ValleLia.Entities.Facility
                 // then rounded.
                 if ((this.IsAnemo() || this.IsPan()) && name == "BoxBottomHeight")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var roundDouble = Calc.RoundEntity(FloorHeightSetting.GetReviceHeightFromFloor(box.Center.Z, this.BaseFloorName));
                     value = roundDouble.ToString();
                 }
                 else if (name == "BoxTopHeight")
                 {
-                    flag = true;
+                    found = true;
                     var box = GetConnectableBox();
                     var point = box.Normal * box.Depth;
                     var center = box.Center + point;
@@ -736,18 +736,18 @@ namespace ValleLia.Entities.Facility
                 {
                     var bInsulation = this.IsManualDiffuserWithBox;
                     value = bInsulation.ToString();
-                    flag = true;
+                    found = true;
                 }
                 else if (name == "WithBoxInsulation")
                 {
-                    // The box settings are only answered when the item has a box. Otherwise flag
+                    // The box settings are only answered when the item has a box. Otherwise found
                     // stays false and value is left unchanged, so callers see the name as
                     // unhandled.
                     if (IsHaveBox())
                     {
                         var bInsulation = this.WithBoxInsulation;
                         value = bInsulation.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxInsulationThickness")
@@ -756,7 +756,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxInsulationThickness;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxInsulationType")
@@ -765,7 +765,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var bType = this.WithBoxInsulationType;
                         value = bType.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxHeightSize_W")
@@ -774,7 +774,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxHeightSizeW;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxWidthSize_L")
@@ -783,7 +783,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxWidthSizeL;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxDepthSize_H")
@@ -792,7 +792,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxDepthSizeH;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxNeckSize")
@@ -801,7 +801,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxNeckSize;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxNeckSizeW")
@@ -810,7 +810,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxNeckSizeW;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxNeckSizeH")
@@ -819,7 +819,7 @@ namespace ValleLia.Entities.Facility
                     {
                         var db = this.WithBoxNeckSizeH;
                         value = db.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "WithBoxChamberSize")
@@ -832,7 +832,7 @@ namespace ValleLia.Entities.Facility
                         double d2 = this.WithBoxWidthSizeL;
                         double d3 = this.WithBoxHeightSizeW;
                         value = d3 + "×" + d2 + "×" + d + "H";
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "ParentDiffuserID")
@@ -843,7 +843,7 @@ namespace ValleLia.Entities.Facility
                     if (id != 0)
                     {
                         value = id.ToString();
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "給排の区別_PartsLanguage")
@@ -860,7 +860,7 @@ namespace ValleLia.Entities.Facility
                         if (listTdiffuserKind != null && listTdiffuserKind.ContainsValue(purpose))
                         {
                             value = listTdiffuserKind.get_NameOfValue(purpose);
-                            flag = true;
+                            found = true;
                         }
                     }
                 }
@@ -874,14 +874,14 @@ namespace ValleLia.Entities.Facility
                     if (listTdiffuserKind != null && listTdiffuserKind.ContainsName(EntityType))
                     {
                         value = listTdiffuserKind.get_ValueOfName(EntityType);
-                        flag = true;
+                        found = true;
                     }
                 }
                 else if (name == "SmokeExhaustAreaID")
                 {
                     var id = SmokeExhaustAreaID;
                     value = id.ToString();
-                    flag = true;
+                    found = true;
                 }
                 else if (name == "SmokeExhaustAreaIDForProperty")
                 {
@@ -889,7 +889,7 @@ namespace ValleLia.Entities.Facility
                     // The key combines the base floor and the area ID. For example, floor "1F" and
                     // ID 12 give "1F|12".
                     value = BaseFloor + "|" + id.ToString();
-                    flag = true;
+                    found = true;
                 }
                 else if (name == "AdjacentSmokeExhaustAreaNames")
                 {
@@ -914,13 +914,13 @@ namespace ValleLia.Entities.Facility
                         }
                     }
                     value = names;
-                    flag = true;
+                    found = true;
                 }
             }
             // Reached when no early return fired. The result is true only if a branch above marked
             // the name as handled.
             GC.KeepAlive(this);
-            return flag;
+            return found;
         }
     }
 }
