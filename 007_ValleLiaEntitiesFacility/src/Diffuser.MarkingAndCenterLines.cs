@@ -724,11 +724,11 @@ namespace ValleLia.Entities.Facility
                 alignNormal *= drawingSurface.TransformMatrix;
             }
 
-            bool flag = false;
+            bool isInversion = false;
             // The part counts as lying flat only when its normal, once transformed, is parallel to
             // Z and the out flag is false. Judging by the name, the flag stands for the opposite
             // direction, so a part facing away from the viewer does not count.
-            res = alignNormal.IsParallel(Point.ZVector, ref flag) && !flag;
+            res = alignNormal.IsParallel(Point.ZVector, ref isInversion) && !isInversion;
 
             GC.KeepAlive(this);
             return res;

@@ -229,9 +229,9 @@ public partial class Diffuser : DuctParts, IMeasure, IUseSymbolRatioByViewScale,
                             for (int index = 0; index < 8; index++) {
                                 matrix = drawingSurface.TransformMatrix;
                                 Point edgePoint = box.get_Edge(index) * matrix;
-                                double num = edgePoint.Y + edgePoint.X;
-                                if (max < num) {
-                                    max = num;
+                                double xPlusY = edgePoint.Y + edgePoint.X;
+                                if (max < xPlusY) {
+                                    max = xPlusY;
                                     max_point = box.get_Edge(index);
                                 }
                             }
