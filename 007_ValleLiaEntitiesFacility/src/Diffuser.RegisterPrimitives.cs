@@ -26,36 +26,36 @@ namespace ValleLia.Entities.Facility
       if (!isSideView && IsPlaneView(drawingSurface) && (IsRegister2() || IsSmoke2()))
         return GetPrimitivesRegisterPlane(drawingSurface);
       Primitives primitives1 = new Primitives();
-      double num1 = StringConvert.ToDouble(GetPropertyValue("縦サイズ"));
-      double num2 = StringConvert.ToDouble(GetPropertyValue("横サイズ"));
-      double num3 = StringConvert.ToDouble(GetPropertyValue("ボックス高さ"));
-      double num4 = StringConvert.ToDouble(GetPropertyValue("FW(外枠の横)"));
-      double num5 = StringConvert.ToDouble(GetPropertyValue("FH(外枠の縦)"));
-      double num6 = StringConvert.ToDouble(GetPropertyValue("FD(外枠の厚み)"));
+      double bodyHeight = StringConvert.ToDouble(GetPropertyValue("縦サイズ"));
+      double bodyWidth = StringConvert.ToDouble(GetPropertyValue("横サイズ"));
+      double boxDepth = StringConvert.ToDouble(GetPropertyValue("ボックス高さ"));
+      double frameWidth = StringConvert.ToDouble(GetPropertyValue("FW(外枠の横)"));
+      double frameHeight = StringConvert.ToDouble(GetPropertyValue("FH(外枠の縦)"));
+      double frameThickness = StringConvert.ToDouble(GetPropertyValue("FD(外枠の厚み)"));
       string propertyValue = GetPropertyValue("種別");
       bool boolean1 = StringConvert.ToBoolean(GetPropertyValue("ボックスの表示"));
-      bool flag1 = StringConvert.ToBoolean(GetPropertyValue("制気口の表示"));
+      bool showBody = StringConvert.ToBoolean(GetPropertyValue("制気口の表示"));
       // Register2 bodies are 2 units narrower and shorter than the nominal size, e.g. 300 x 200
       // becomes 298 x 198.
-      double num7 = 0.0;
+      double bodyShrink = 0.0;
       if (IsRegister2())
-        num7 = 2.0;
+        bodyShrink = 2.0;
       bool boxDrawn = false;
       // Outlets that cannot have a box always show the outlet body, whatever the display setting
       // says.
       if (!IsEnabledHaveBox())
       {
-        flag1 = true;
+        showBody = true;
       }
       else if (boolean1)
       {
         Cube cube = new Cube();
-        cube.Depth = num3;
+        cube.Depth = boxDepth;
         cube.ShapeOfLower.Center = PartsAlignmentInfo.Point;
         cube.ShapeOfLower.Normal = PartsAlignmentInfo.Normal;
         cube.ShapeOfLower.Vector = PartsAlignmentInfo.Vector;
-        cube.ShapeOfLower.Width = num2;
-        cube.ShapeOfLower.Height = num1;
+        cube.ShapeOfLower.Width = bodyWidth;
+        cube.ShapeOfLower.Height = bodyHeight;
         // Hatching is used only when there is insulation thickness and this surface shows
         // insulation.
         cube.HatchStyle = InsulationThickness <= 0.0 || !IsInsulationDisp(drawingSurface) ? (short) 0 : (short) 1;
@@ -63,7 +63,7 @@ namespace ValleLia.Entities.Facility
         boxDrawn = true;
       }
       // A drawn box replaces the body cube, so the two are never both added.
-      if (!boxDrawn && flag1)
+      if (!boxDrawn && showBody)
       {
         Cube cube1 = new Cube();
         // Shuttered V, H and VH types and smoke outlets get a 100-deep body; every other type gets
@@ -75,8 +75,8 @@ namespace ValleLia.Entities.Facility
         cube1.ShapeOfLower.Center = PartsAlignmentInfo.Point;
         cube1.ShapeOfLower.Normal = PartsAlignmentInfo.Normal;
         cube1.ShapeOfLower.Vector = PartsAlignmentInfo.Vector;
-        cube1.ShapeOfLower.Width = num2 - num7;
-        cube1.ShapeOfLower.Height = num1 - num7;
+        cube1.ShapeOfLower.Width = bodyWidth - bodyShrink;
+        cube1.ShapeOfLower.Height = bodyHeight - bodyShrink;
         cube1.HatchStyle = InsulationThickness <= 0.0 || !IsInsulationDisp(drawingSurface) ? (short) 0 : (short) 1;
         primitives1.Add("Cube1", cube1);
         if (IsSmoke2() && canSingleDepiction(drawingSurface))
@@ -94,20 +94,20 @@ namespace ValleLia.Entities.Facility
             SetMarking(rectangle, primitives1, drawingSurface);
         }
       }
-      if (flag1)
+      if (showBody)
       {
         Cube cube2 = new Cube();
-        cube2.Depth = num6;
+        cube2.Depth = frameThickness;
         cube2.ShapeOfLower.Center = PartsAlignmentInfo.Point;
         // The frame extends opposite to the body, from the mounting point outward by the frame
         // thickness.
         cube2.ShapeOfLower.Normal = -PartsAlignmentInfo.Normal;
         cube2.ShapeOfLower.Vector = PartsAlignmentInfo.Vector;
         // Frame size is the body plus the frame width on both sides, e.g. 300 + 2 x 25 = 350.
-        double num8 = num4 * 2.0 + num2;
-        cube2.ShapeOfLower.Width = num8;
-        double num9 = num5 * 2.0 + num1;
-        cube2.ShapeOfLower.Height = num9;
+        double outerWidth = frameWidth * 2.0 + bodyWidth;
+        cube2.ShapeOfLower.Width = outerWidth;
+        double outerHeight = frameHeight * 2.0 + bodyHeight;
+        cube2.ShapeOfLower.Height = outerHeight;
         primitives1.Add("Cube", cube2);
         bool facesViewer = true;
         if (!isSideView)
@@ -123,14 +123,14 @@ namespace ValleLia.Entities.Facility
           Rectangle rectangle = new Rectangle();
           // The face panel sits on the outer face of the frame, inset 15 on each side from the
           // nominal size.
-          Point point3 = PartsAlignmentInfo.Point - PartsAlignmentInfo.Normal * num6;
+          Point point3 = PartsAlignmentInfo.Point - PartsAlignmentInfo.Normal * frameThickness;
           rectangle.Shape.Center = point3;
           rectangle.Shape.Normal = PartsAlignmentInfo.Normal;
           rectangle.Shape.Vector = PartsAlignmentInfo.Vector;
-          double num10 = num2 - 30.0;
-          rectangle.Shape.Width = num10;
-          double num11 = num1 - 30.0;
-          rectangle.Shape.Height = num11;
+          double panelWidth = bodyWidth - 30.0;
+          rectangle.Shape.Width = panelWidth;
+          double panelHeight = bodyHeight - 30.0;
+          rectangle.Shape.Height = panelHeight;
           primitives1.Add("Rectangle", rectangle);
           if (!IsSmoke())
           {
@@ -142,92 +142,92 @@ namespace ValleLia.Entities.Facility
                 {
                   // VH type draws both vertical and horizontal louvers. Their key counter runs on
                   // across both loops so the "Line" keys do not collide.
-                  Point point4 = PartsAlignmentInfo.Vector * num10 * 0.5;
-                  Point point5 = PartsAlignmentInfo.YVector * num11 * 0.5;
-                  int num12 = 0;
-                  double num13 = 0.0;
+                  Point point4 = PartsAlignmentInfo.Vector * panelWidth * 0.5;
+                  Point point5 = PartsAlignmentInfo.YVector * panelHeight * 0.5;
+                  int lineNo = 0;
+                  double widthOffset = 0.0;
                   // Louvers are 20 apart starting at one edge. With a width of 70 they fall at
                   // offsets 0, 20, 40 and 60. A width of zero or less draws none.
-                  if (0.0 < num10)
+                  if (0.0 < panelWidth)
                   {
-                    double num14 = num10 * 0.5;
+                    double halfWidth = panelWidth * 0.5;
                     do
                     {
                       Line line = new Line();
-                      Point point6 = rectangle.Shape.Center - PartsAlignmentInfo.Vector * (num14 - num13);
+                      Point point6 = rectangle.Shape.Center - PartsAlignmentInfo.Vector * (halfWidth - widthOffset);
                       line.Shape.S = point6;
                       line.Shape.E = line.Shape.S + point5;
                       // The end point is set before the start point is moved, so the line spans
                       // half the length on each side of the grid point.
                       line.Shape.S -= point5;
-                      primitives1.Add("Line" + num12, line);
-                      ++num12;
-                      num13 += 20.0;
+                      primitives1.Add("Line" + lineNo, line);
+                      ++lineNo;
+                      widthOffset += 20.0;
                     }
-                    while (num13 < num10);
+                    while (widthOffset < panelWidth);
                   }
-                  double num15 = 0.0;
-                  if (0.0 < num11)
+                  double heightOffset = 0.0;
+                  if (0.0 < panelHeight)
                   {
-                    double num14 = num11 * 0.5;
+                    double halfHeight = panelHeight * 0.5;
                     do
                     {
                       Line line = new Line();
-                      Point point6 = rectangle.Shape.Center - PartsAlignmentInfo.YVector * (num14 - num15);
+                      Point point6 = rectangle.Shape.Center - PartsAlignmentInfo.YVector * (halfHeight - heightOffset);
                       line.Shape.S = point6;
                       line.Shape.E = line.Shape.S + point4;
                       line.Shape.S -= point4;
-                      primitives1.Add("Line" + num12, line);
-                      ++num12;
-                      num15 += 20.0;
+                      primitives1.Add("Line" + lineNo, line);
+                      ++lineNo;
+                      heightOffset += 20.0;
                     }
-                    while (num15 < num11);
+                    while (heightOffset < panelHeight);
                   }
                 }
               }
               else
               {
-                Point point4 = PartsAlignmentInfo.Vector * num10 * 0.5;
-                int num12 = 0;
-                double num15 = 0.0;
-                if (0.0 < num11)
+                Point point4 = PartsAlignmentInfo.Vector * panelWidth * 0.5;
+                int lineNo = 0;
+                double heightOffset = 0.0;
+                if (0.0 < panelHeight)
                 {
-                  double num13 = num11 * 0.5;
+                  double halfHeight = panelHeight * 0.5;
                   do
                   {
                     Line line = new Line();
-                    Point point5 = rectangle.Shape.Center - PartsAlignmentInfo.YVector * (num13 - num15);
+                    Point point5 = rectangle.Shape.Center - PartsAlignmentInfo.YVector * (halfHeight - heightOffset);
                     line.Shape.S = point5;
                     line.Shape.E = line.Shape.S + point4;
                     line.Shape.S -= point4;
-                    primitives1.Add("Line" + num12, line);
-                    ++num12;
-                    num15 += 20.0;
+                    primitives1.Add("Line" + lineNo, line);
+                    ++lineNo;
+                    heightOffset += 20.0;
                   }
-                  while (num15 < num11);
+                  while (heightOffset < panelHeight);
                 }
               }
             }
             else
             {
-              Point point4 = PartsAlignmentInfo.YVector * num11 * 0.5;
-              int num12 = 0;
-              double num16 = 0.0;
-              if (0.0 < num10)
+              Point point4 = PartsAlignmentInfo.YVector * panelHeight * 0.5;
+              int lineNo = 0;
+              double widthOffset = 0.0;
+              if (0.0 < panelWidth)
               {
-                double num13 = num10 * 0.5;
+                double halfWidth = panelWidth * 0.5;
                 do
                 {
                   Line line = new Line();
-                  Point point5 = rectangle.Shape.Center - PartsAlignmentInfo.Vector * (num13 - num16);
+                  Point point5 = rectangle.Shape.Center - PartsAlignmentInfo.Vector * (halfWidth - widthOffset);
                   line.Shape.S = point5;
                   line.Shape.E = line.Shape.S + point4;
                   line.Shape.S -= point4;
-                  primitives1.Add("Line" + num12, line);
-                  ++num12;
-                  num16 += 20.0;
+                  primitives1.Add("Line" + lineNo, line);
+                  ++lineNo;
+                  widthOffset += 20.0;
                 }
-                while (num16 < num10);
+                while (widthOffset < panelWidth);
               }
             }
           }
@@ -235,19 +235,19 @@ namespace ValleLia.Entities.Facility
           {
             Rectangle rectangle1 = new Rectangle();
             // Smoke outlets draw a plain inner panel inset 50 on each side instead of louvers.
-            Point point4 = PartsAlignmentInfo.Normal * num6;
+            Point point4 = PartsAlignmentInfo.Normal * frameThickness;
             Point point5 = PartsAlignmentInfo.Point - point4;
             rectangle1.Shape.Center = point5;
             rectangle1.Shape.Normal = PartsAlignmentInfo.Normal;
             rectangle1.Shape.Vector = PartsAlignmentInfo.Vector;
-            rectangle1.Shape.Height = num1 - 100.0;
-            rectangle1.Shape.Width = num2 - 100.0;
+            rectangle1.Shape.Height = bodyHeight - 100.0;
+            rectangle1.Shape.Width = bodyWidth - 100.0;
             primitives1.Add("Rectangle1", rectangle1);
           }
         }
         // Center lines use the full frame size, not the body size.
         if (IsCenterLineDiaplay(drawingSurface) && !IsHideCenterLine(drawingSurface.ViewportID))
-          CreateCenterLines(num8, num9, primitives1);
+          CreateCenterLines(outerWidth, outerHeight, primitives1);
       }
       return primitives1;
     }
@@ -259,23 +259,23 @@ namespace ValleLia.Entities.Facility
     private Primitives GetPrimitivesRegisterPlane(IDrawingSurface drawingSurface)
     {
       Primitives primitives = new Primitives();
-      double num1 = StringConvert.ToDouble(GetPropertyValue("縦サイズ"));
-      double num2 = StringConvert.ToDouble(GetPropertyValue("横サイズ"));
-      double num3 = StringConvert.ToDouble(GetPropertyValue("FW(外枠の横)"));
-      double num4 = StringConvert.ToDouble(GetPropertyValue("FH(外枠の縦)"));
+      double bodyHeight = StringConvert.ToDouble(GetPropertyValue("縦サイズ"));
+      double bodyWidth = StringConvert.ToDouble(GetPropertyValue("横サイズ"));
+      double frameWidth = StringConvert.ToDouble(GetPropertyValue("FW(外枠の横)"));
+      double frameHeight = StringConvert.ToDouble(GetPropertyValue("FH(外枠の縦)"));
       Rectangle rectangle1 = new Rectangle();
       rectangle1.Shape.Center = PartsAlignmentInfo.Point;
       rectangle1.Shape.Normal = PartsAlignmentInfo.Normal;
       rectangle1.Shape.Vector = PartsAlignmentInfo.Vector;
-      rectangle1.Shape.Height = num1;
-      rectangle1.Shape.Width = num2;
+      rectangle1.Shape.Height = bodyHeight;
+      rectangle1.Shape.Width = bodyWidth;
       primitives.Add("Rectangle", rectangle1);
       SetMarking(rectangle1.Shape, primitives, drawingSurface);
-      double num5 = num4 * 2.0 + num1;
-      double num6 = num3 * 2.0 + num2;
+      double outerHeight = frameHeight * 2.0 + bodyHeight;
+      double outerWidth = frameWidth * 2.0 + bodyWidth;
       Point point1 = PartsAlignmentInfo.Point;
-      Point point2 = PartsAlignmentInfo.Vector * (num6 * 0.5);
-      Point point3 = PartsAlignmentInfo.YVector * (num5 * 0.5);
+      Point point2 = PartsAlignmentInfo.Vector * (outerWidth * 0.5);
+      Point point3 = PartsAlignmentInfo.YVector * (outerHeight * 0.5);
       Face face = new Face();
       // Corners are listed in a loop order (+X+Y, +X-Y, -X-Y, -X+Y) so the face does not cross
       // itself.
@@ -297,7 +297,7 @@ namespace ValleLia.Entities.Facility
           primitive.SetPenPattern(DiffuserHiddenPattern);
       }
       if (!IsHideCenterLine(drawingSurface.ViewportID))
-        CreateCenterLines(num6, num5, primitives);
+        CreateCenterLines(outerWidth, outerHeight, primitives);
       return primitives;
     }
   }
