@@ -430,7 +430,7 @@ namespace ValleLia.Entities.Facility
     private Point GetRectangleConnectPoint(Point farPoint, Point nearPoint, double width, double height, bool singleLineMode, ref Point vector)
     {
       PointArray item;
-      int num;
+      int edgeIndex;
       Point point = nearPoint - farPoint;
       Point unitVector = point.UnitVector();
       Rectangle rectangle = new Rectangle()
@@ -447,12 +447,12 @@ namespace ValleLia.Entities.Facility
       PointArray pointArray = new PointArray();
       PointArray pointArrays = new PointArray();
       rectangle.op_MultiplicationAssignment(matrix);
-      num = 0;
+      edgeIndex = 0;
       // At most two crossings are collected, and the edge index stops at 4. A line through a
       // corner can match two edges at one point; the loop still keeps only the first two hits.
       while (pointArray.Count < 2)
       {
-        Line edgeLine = rectangle.get_EdgeLine(num);
+        Line edgeLine = rectangle.get_EdgeLine(edgeIndex);
         Point point3 = new Point();
         // GetCrossPointXY crosses infinite lines, so IsOnLineXY keeps only hits that lie within
         // the edge segment itself.
@@ -466,8 +466,8 @@ namespace ValleLia.Entities.Facility
           Point point4 = center.UnitVector();
           pointArrays.Add(point4);
         }
-        num++;
-        if (num >= 4)
+        edgeIndex++;
+        if (edgeIndex >= 4)
         {
           break;
         }
