@@ -115,7 +115,7 @@ namespace ValleLia.Entities.Facility {
 							}
 						}
 						foreach(Point point4 in points) {
-							bool flag = false;
+							bool sideTaken = false;
 							for(int j = 0; j < pointArray1.Count; j ++) {
 								// A handle counts as taken when its offset from the base point, in
 								// view space, has a positive component along some existing branch
@@ -131,14 +131,14 @@ namespace ValleLia.Entities.Facility {
 										Point point8 = pointArray2[j];
 										Point point9 = pointArray1[j] + point8;
 										if(Line.DistanceXY(pointArray1[j], point9, point7) < 0.001) {
-											flag = true;
+											sideTaken = true;
 										}
 									} else {
-										flag = true;
+										sideTaken = true;
 									}
 								}
 							}
-							if(! flag) {
+							if(! sideTaken) {
 								string info = null;
 								if(chamber != null) {
 									// The connection number is -1 - Count of this outlet's
@@ -177,15 +177,15 @@ namespace ValleLia.Entities.Facility {
 					}
 				}
 				foreach(Point point4 in points) {
-					bool flag = false;
+					bool sideTaken = false;
 					for(int j = 0; j < pointArray1.Count; j ++) {
 						Point point5 = (point4 * (Matrix) drawingSurface.TransformMatrix) - ((Point) this.BasePoint * (Matrix) drawingSurface.TransformMatrix);
 						Point point6 = pointArray2[j];
 						if(point5.ComponentsOfVector(point6) > 0) {
-							flag = true;
+							sideTaken = true;
 						}
 					}
-					if(! flag) {
+					if(! sideTaken) {
 						string info = null;
 						//2019/12/04
 						info = string.Format("TrackerInfo|{0}|{1}|{2}|{3}|{4}", drawingSurface.LayoutID, drawingSurface.ViewportID, this.ID, -1 - this.ChainedItems.Count, point4);
@@ -445,87 +445,87 @@ namespace ValleLia.Entities.Facility {
 					}
 					// Sizes are read as text, converted, and compared with IsNearValue's
 					// tolerance, not by exact equality.
-					double num1 = (double) StringConvert.ToDouble(this.GetPropertyValue("長さ"));
-					double num2 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("長さ"));
-					if(! Calc.IsNearValue(num1, num2)) {
+					double length = (double) StringConvert.ToDouble(this.GetPropertyValue("長さ"));
+					double otherLength = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("長さ"));
+					if(! Calc.IsNearValue(length, otherLength)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num3 = (double) StringConvert.ToDouble(this.GetPropertyValue("幅"));
-					double num4 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("幅"));
-					if(! Calc.IsNearValue(num3, num4)) {
+					double width = (double) StringConvert.ToDouble(this.GetPropertyValue("幅"));
+					double otherWidth = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("幅"));
+					if(! Calc.IsNearValue(width, otherWidth)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
 				} else if(this.IsWeatherCover()) {
 					// Weather covers read parametric values rather than properties, so their sizes
 					// come from another store.
-					double num5 = (double) StringConvert.ToDouble(this.GetParametricValue("W(幅)"));
-					double num6 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("W(幅)"));
-					if(! Calc.IsNearValue(num5, num6)) {
+					double width = (double) StringConvert.ToDouble(this.GetParametricValue("W(幅)"));
+					double otherWidth = (double) StringConvert.ToDouble(diffuser.GetParametricValue("W(幅)"));
+					if(! Calc.IsNearValue(width, otherWidth)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num7 = (double) StringConvert.ToDouble(this.GetParametricValue("H(高さ)"));
-					double num8 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("H(高さ)"));
-					if(! Calc.IsNearValue(num7, num8)) {
+					double height = (double) StringConvert.ToDouble(this.GetParametricValue("H(高さ)"));
+					double otherHeight = (double) StringConvert.ToDouble(diffuser.GetParametricValue("H(高さ)"));
+					if(! Calc.IsNearValue(height, otherHeight)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num9 = (double) StringConvert.ToDouble(this.GetParametricValue("D(厚み)"));
-					double num10 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("D(厚み)"));
-					if(! Calc.IsNearValue(num9, num10)) {
+					double depth = (double) StringConvert.ToDouble(this.GetParametricValue("D(厚み)"));
+					double otherDepth = (double) StringConvert.ToDouble(diffuser.GetParametricValue("D(厚み)"));
+					if(! Calc.IsNearValue(depth, otherDepth)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num11 = (double) StringConvert.ToDouble(this.GetParametricValue("L(カット部の高さ)"));
-					double num12 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("L(カット部の高さ)"));
-					if(! Calc.IsNearValue(num11, num12)) {
+					double cutHeight = (double) StringConvert.ToDouble(this.GetParametricValue("L(カット部の高さ)"));
+					double otherCutHeight = (double) StringConvert.ToDouble(diffuser.GetParametricValue("L(カット部の高さ)"));
+					if(! Calc.IsNearValue(cutHeight, otherCutHeight)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num13 = (double) StringConvert.ToDouble(this.GetParametricValue("W2(外枠の幅)"));
-					double num14 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("W2(外枠の幅)"));
-					if(! Calc.IsNearValue(num13, num14)) {
+					double frameWidth = (double) StringConvert.ToDouble(this.GetParametricValue("W2(外枠の幅)"));
+					double otherFrameWidth = (double) StringConvert.ToDouble(diffuser.GetParametricValue("W2(外枠の幅)"));
+					if(! Calc.IsNearValue(frameWidth, otherFrameWidth)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num15 = (double) StringConvert.ToDouble(this.GetParametricValue("H2(外枠の高さ)"));
-					double num16 = (double) StringConvert.ToDouble(diffuser.GetParametricValue("H2(外枠の高さ)"));
-					if(! Calc.IsNearValue(num15, num16)) {
+					double frameHeight = (double) StringConvert.ToDouble(this.GetParametricValue("H2(外枠の高さ)"));
+					double otherFrameHeight = (double) StringConvert.ToDouble(diffuser.GetParametricValue("H2(外枠の高さ)"));
+					if(! Calc.IsNearValue(frameHeight, otherFrameHeight)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
 				} else if(this.IsGallery2()) {
-					double num17 = (double) StringConvert.ToDouble(this.GetPropertyValue("幅"));
-					double num18 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("幅"));
-					if(! Calc.IsNearValue(num17, num18)) {
+					double width = (double) StringConvert.ToDouble(this.GetPropertyValue("幅"));
+					double otherWidth = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("幅"));
+					if(! Calc.IsNearValue(width, otherWidth)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num19 = (double) StringConvert.ToDouble(this.GetPropertyValue("高さ"));
-					double num20 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("高さ"));
-					if(! Calc.IsNearValue(num19, num20)) {
+					double height = (double) StringConvert.ToDouble(this.GetPropertyValue("高さ"));
+					double otherHeight = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("高さ"));
+					if(! Calc.IsNearValue(height, otherHeight)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
 				//2020/05/11
 				} else if(this.IsHood()) {
-					double num17 = (double) StringConvert.ToDouble(this.GetPropertyValue("横"));
-					double num18 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("横"));
-					if(! Calc.IsNearValue(num17, num18)) {
+					double horizontal = (double) StringConvert.ToDouble(this.GetPropertyValue("横"));
+					double otherHorizontal = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("横"));
+					if(! Calc.IsNearValue(horizontal, otherHorizontal)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num19 = (double) StringConvert.ToDouble(this.GetPropertyValue("縦"));
-					double num20 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("縦"));
-					if(! Calc.IsNearValue(num19, num20)) {
+					double vertical = (double) StringConvert.ToDouble(this.GetPropertyValue("縦"));
+					double otherVertical = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("縦"));
+					if(! Calc.IsNearValue(vertical, otherVertical)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
-					double num25 = (double) StringConvert.ToDouble(this.GetPropertyValue("高さ"));
-					double num26 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("高さ"));
-					if(! Calc.IsNearValue(num25, num26)) {
+					double height = (double) StringConvert.ToDouble(this.GetPropertyValue("高さ"));
+					double otherHeight = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("高さ"));
+					if(! Calc.IsNearValue(height, otherHeight)) {
 						System.GC.KeepAlive(this);
 						return false;
 					}
@@ -535,67 +535,67 @@ namespace ValleLia.Entities.Facility {
 						return false;
 					}
 					if(HoodTaper) {
-						double num21 = (double) StringConvert.ToDouble(this.GetPropertyValue("W2(横)"));
-						double num22 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("W2(横)"));
-						if(! Calc.IsNearValue(num21, num22)) {
+						double horizontal2 = (double) StringConvert.ToDouble(this.GetPropertyValue("W2(横)"));
+						double otherHorizontal2 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("W2(横)"));
+						if(! Calc.IsNearValue(horizontal2, otherHorizontal2)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						double num23 = (double) StringConvert.ToDouble(this.GetParameter("H2(縦)"));
-						double num24 = (double) StringConvert.ToDouble(diffuser.GetParameter("H2(縦)"));
-						if(! Calc.IsNearValue(num23, num24)) {
+						double vertical2 = (double) StringConvert.ToDouble(this.GetParameter("H2(縦)"));
+						double otherVertical2 = (double) StringConvert.ToDouble(diffuser.GetParameter("H2(縦)"));
+						if(! Calc.IsNearValue(vertical2, otherVertical2)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						double num27 = (double) StringConvert.ToDouble(this.GetPropertyValue("L1(長さ)"));
-						double num28 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("L1(長さ)"));
-						if(! Calc.IsNearValue(num27, num28)) {
+						double length1 = (double) StringConvert.ToDouble(this.GetPropertyValue("L1(長さ)"));
+						double otherLength1 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("L1(長さ)"));
+						if(! Calc.IsNearValue(length1, otherLength1)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						double num29 = (double) StringConvert.ToDouble(this.GetPropertyValue("L2(長さ)"));
-						double num30 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("L2(長さ)"));
-						if(! Calc.IsNearValue(num29, num30)) {
+						double length2 = (double) StringConvert.ToDouble(this.GetPropertyValue("L2(長さ)"));
+						double otherLength2 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("L2(長さ)"));
+						if(! Calc.IsNearValue(length2, otherLength2)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
 						//方向が変わるだけで幅と高さは同じだが同一判定になってしまうためここで判定する必要あり
-						string text1 = this.GetPropertyValue("揃え(横)");
-						string text2 = diffuser.GetPropertyValue("揃え(横)");
-						if(text1 != text2) {
+						string horizontalAlign = this.GetPropertyValue("揃え(横)");
+						string otherHorizontalAlign = diffuser.GetPropertyValue("揃え(横)");
+						if(horizontalAlign != otherHorizontalAlign) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						string text11 = this.GetPropertyValue("揃え(縦)");
-						string text3 = diffuser.GetPropertyValue("揃え(縦)");
-						if(text11 != text3) {
+						string verticalAlign = this.GetPropertyValue("揃え(縦)");
+						string otherVerticalAlign = diffuser.GetPropertyValue("揃え(縦)");
+						if(verticalAlign != otherVerticalAlign) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						double num41 = (double) StringConvert.ToDouble(this.GetPropertyValue("OffsetX"));
-						double num42 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("OffsetX"));
-						if(! Calc.IsNearValue(num41, num42)) {
+						double offsetX = (double) StringConvert.ToDouble(this.GetPropertyValue("OffsetX"));
+						double otherOffsetX = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("OffsetX"));
+						if(! Calc.IsNearValue(offsetX, otherOffsetX)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
-						double num43 = (double) StringConvert.ToDouble(this.GetPropertyValue("OffsetY"));
-						double num44 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("OffsetY"));
-						if(! Calc.IsNearValue(num43, num44)) {
+						double offsetY = (double) StringConvert.ToDouble(this.GetPropertyValue("OffsetY"));
+						double otherOffsetY = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("OffsetY"));
+						if(! Calc.IsNearValue(offsetY, otherOffsetY)) {
 							System.GC.KeepAlive(this);
 							return false;
 						}
 					}
 				}
 			} else {
-				double num21 = (double) StringConvert.ToDouble(this.GetPropertyValue("横サイズ"));
-				double num22 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("横サイズ"));
-				if(! Calc.IsNearValue(num21, num22)) {
+				double horizontalSize = (double) StringConvert.ToDouble(this.GetPropertyValue("横サイズ"));
+				double otherHorizontalSize = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("横サイズ"));
+				if(! Calc.IsNearValue(horizontalSize, otherHorizontalSize)) {
 					System.GC.KeepAlive(this);
 					return false;
 				}
-				double num23 = (double) StringConvert.ToDouble(this.GetPropertyValue("縦サイズ"));
-				double num24 = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("縦サイズ"));
-				if(! Calc.IsNearValue(num23, num24)) {
+				double verticalSize = (double) StringConvert.ToDouble(this.GetPropertyValue("縦サイズ"));
+				double otherVerticalSize = (double) StringConvert.ToDouble(diffuser.GetPropertyValue("縦サイズ"));
+				if(! Calc.IsNearValue(verticalSize, otherVerticalSize)) {
 					System.GC.KeepAlive(this);
 					return false;
 				}
