@@ -3076,7 +3076,7 @@ namespace ValleLia.Entities.Facility
             } while (point < 4);
 
             var crossPoint = new Point();
-            var num = double.NaN;
+            var nearestRatio = double.NaN;
             var i = 0;
             do
             {
@@ -3093,18 +3093,18 @@ namespace ValleLia.Entities.Facility
                 if (Line.GetCrossPointXY(rects[i], rects[j], point2d1, point3d1, ref crossPoint))
                 {
                     var d = Line.GetProjectInterpolaterXY(point2d1, point3d1, crossPoint);
-                    if (double.IsNaN(num) || (d < num && d > -5.0 && d < 5.0))
+                    if (double.IsNaN(nearestRatio) || (d < nearestRatio && d > -5.0 && d < 5.0))
                     {
-                        num = d;
+                        nearestRatio = d;
                     }
                 }
 
                 i++;
             } while (i < 4);
 
-            if (!double.IsNaN(num) && num > 0)
+            if (!double.IsNaN(nearestRatio) && nearestRatio > 0)
             {
-                var pointP = Line.Lerp(chain2.Point, chain1.Point, num);
+                var pointP = Line.Lerp(chain2.Point, chain1.Point, nearestRatio);
                 var line = GetPrimitivesSingleLine(chain2.Point, pointP);
                 GC.KeepAlive(this);
                 return line;
