@@ -17,7 +17,7 @@ namespace ValleLia.Entities.Facility
 		private AggregateData[] GetAggregateDatasOfRectDuct(AggregateArg arg, AggregateZones zones)
 		{
 			List<Line> list = null;
-			List<Line> list2 = null;
+			List<Line> t16Lines = null;
 			AggregateDataPipeDuct commonAggregateDataPipeDuct = GetCommonAggregateDataPipeDuct();
 			commonAggregateDataPipeDuct.DuctSize = FormatedSize;
 			commonAggregateDataPipeDuct.Construction = PartsName;
@@ -45,19 +45,19 @@ namespace ValleLia.Entities.Facility
 				// are dropped, so a zone gets no entry when no length falls in it at that
 				// thickness.
 				GetAggregatePipeDivideData(true, aggregateZones, arg.IsContainExternal);
-				List<AggregateData> list3 = new List<AggregateData>();
+				List<AggregateData> zoneDatas = new List<AggregateData>();
 				foreach (AggregateZone aggregateZone2 in aggregateZones)
 				{
 					if (!ValleLia.Math.Calc.IsNearZero(aggregateZone2.Sum))
 					{
 						AggregateDataPipeDuct aggregateDataPipeDuct = new AggregateDataPipeDuct();
 						aggregateDataPipeDuct.Copy(commonAggregateDataPipeDuct);
-						int num = 0;
-						while (num < aggregateZone2.Count)
+						int index = 0;
+						while (index < aggregateZone2.Count)
 						{
-							string text = aggregateZone2[num];
+							string text = aggregateZone2[index];
 							aggregateDataPipeDuct.set_ZoneProperty(text, aggregateZone2[text]);
-							num++;
+							index++;
 						}
 						aggregateDataPipeDuct.Value = aggregateZone2.Sum;
 						if (aggregateZone2.AggregateZoneT16)
@@ -68,38 +68,38 @@ namespace ValleLia.Entities.Facility
 						{
 							aggregateDataPipeDuct.Size = GetDuctThickness().ToString() + "mm";
 						}
-						list3.Add(aggregateDataPipeDuct);
+						zoneDatas.Add(aggregateDataPipeDuct);
 					}
 				}
 				// The zoned path returns here and never reaches the whole-duct totals below. If
 				// every Sum is near zero, the result is an empty array.
-				return list3.ToArray();
+				return zoneDatas.ToArray();
 			}
 			// Without zones, the common entry starts at zero so that it is still returned with
 			// value 0 when the normal-gauge length is near zero.
 			commonAggregateDataPipeDuct.Value = 0.0;
 			list = null;
-			list2 = null;
+			t16Lines = null;
 			// The first list receives the normal-gauge center lines and the second the T16 ones.
 			// Their summed lengths become two separate area entries.
-			GetRouteCenterLineWithT16(ref list, ref list2);
-			double num2 = 0.0;
-			double num3 = 0.0;
+			GetRouteCenterLineWithT16(ref list, ref t16Lines);
+			double normalLength = 0.0;
+			double t16Length = 0.0;
 			foreach (Line line in list)
 			{
-				num2 += line.Length();
+				normalLength += line.Length();
 			}
-			foreach (Line line2 in list2)
+			foreach (Line line2 in t16Lines)
 			{
-				num3 += line2.Length();
+				t16Length += line2.Length();
 			}
-			List<AggregateData> list4 = new List<AggregateData>();
-			if (!ValleLia.Math.Calc.IsNearZero(num2))
+			List<AggregateData> results = new List<AggregateData>();
+			if (!ValleLia.Math.Calc.IsNearZero(normalLength))
 			{
 				// Surface area of a rectangular duct run is its perimeter times its length: 2 ×
 				// (Value1 + Value2) × length. For example, 0.4 and 0.3 over 10 gives 2 × 0.7 × 10
 				// = 14.
-				double value = (Size.Value2 * num2 + Size.Value1 * num2) * 2.0;
+				double value = (Size.Value2 * normalLength + Size.Value1 * normalLength) * 2.0;
 				commonAggregateDataPipeDuct.Value = value;
 				// With IsProperty set, Size keeps whatever the common data already held instead of
 				// being replaced by a thickness label.
@@ -108,22 +108,22 @@ namespace ValleLia.Entities.Facility
 					commonAggregateDataPipeDuct.Size = GetDuctThickness().ToString() + "mm";
 				}
 			}
-			if (!ValleLia.Math.Calc.IsNearZero(num3))
+			if (!ValleLia.Math.Calc.IsNearZero(t16Length))
 			{
 				AggregateDataPipeDuct aggregateDataPipeDuct2 = new AggregateDataPipeDuct();
 				aggregateDataPipeDuct2.Copy(commonAggregateDataPipeDuct);
-				double value2 = (Size.Value2 * num3 + Size.Value1 * num3) * 2.0;
+				double value2 = (Size.Value2 * t16Length + Size.Value1 * t16Length) * 2.0;
 				aggregateDataPipeDuct2.Value = value2;
 				if (!arg.IsProperty)
 				{
 					aggregateDataPipeDuct2.Size = GetDuctThicknessT16().ToString() + "mm";
 				}
-				list4.Add(aggregateDataPipeDuct2);
+				results.Add(aggregateDataPipeDuct2);
 			}
 			// The common entry is always appended last, after any T16 entry, even when its value
 			// is zero.
-			list4.Add(commonAggregateDataPipeDuct);
-			return list4.ToArray();
+			results.Add(commonAggregateDataPipeDuct);
+			return results.ToArray();
 		}
 
 		/// <summary>
@@ -162,7 +162,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public int GetWedgeEntities(List<ChainedItem> items, List<FacilityEntity> wedges)
 		{
-			int num = 0;
+			int count = 0;
 			ContainerNode containerNode = GetContainerNode();
 			if (containerNode == null)
 			{
@@ -186,7 +186,7 @@ namespace ValleLia.Entities.Facility
 							{
 								wedges.Add(null);
 								items.Add(facilityEntity.get_ChainedItem((short)wedgeBranchRouteNode.GetPortNo(node)));
-								num++;
+								count++;
 							}
 						}
 					}
@@ -209,12 +209,12 @@ namespace ValleLia.Entities.Facility
 								item = facilityEntity2.get_ChainedItem((short)node.GetPortNo(containerNode));
 							}
 							items.Add(item);
-							num++;
+							count++;
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -278,7 +278,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public int GetWedgeRouteEntities(List<ChainedItem> items, List<FacilityEntity> routes)
 		{
-			int num = 0;
+			int count = 0;
 			ContainerNode containerNode = GetContainerNode();
 			if (containerNode == null)
 			{
@@ -299,13 +299,13 @@ namespace ValleLia.Entities.Facility
 							{
 								routes.Add(facilityEntity);
 								items.Add(facilityEntity.get_ChainedItem((short)wedgeBranchRouteNode.GetPortNo(node)));
-								num++;
+								count++;
 							}
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 
 		/// <summary>
@@ -324,9 +324,9 @@ namespace ValleLia.Entities.Facility
 				{
 					// Each zone line contributes the span DistanceE − DistanceS. Two pieces of 2.0
 					// and 1.5 in zone A total 3.5.
-					double num = zoneLine.DistanceE - zoneLine.DistanceS;
-					double num2 = dictionary[zoneLine.ZoneName] + num;
-					dictionary[zoneLine.ZoneName] = num2;
+					double lineSpan = zoneLine.DistanceE - zoneLine.DistanceS;
+					double zoneTotal = dictionary[zoneLine.ZoneName] + lineSpan;
+					dictionary[zoneLine.ZoneName] = zoneTotal;
 				}
 				else
 				{
@@ -351,14 +351,14 @@ namespace ValleLia.Entities.Facility
 					list.Sort(new ValleLia.Tools.StringListComparer(obj.GetUsingNames()));
 				}
 			}
-			double num3 = 0.0;
+			double longest = 0.0;
 			zoneName = list[0];
 			foreach (string text in list)
 			{
 				double dimNet = dictionary[text];
-				if (dimNet > num3 + 0.001)
+				if (dimNet > longest + 0.001)
 				{
-					num3 = dimNet;
+					longest = dimNet;
 					zoneName = text;
 				}
 			}
@@ -516,17 +516,17 @@ namespace ValleLia.Entities.Facility
 			}
 			ContainerNode portNode = GetPortNode(1, findeNode);
 			ContainerNode portNode2 = GetPortNode(2, findeNode);
-			int num;
+			int portNo;
 			// Works out which port of the found fitting faces this duct, either directly or
 			// through a chip node's branching node. If neither port does, an empty array is
 			// returned.
 			if (portNode != null && (portNode.ID == ID || (portNode.Movement.IsChip() && portNode.GetNodeToBranchingNodeOfOtherNodeSide(findeNode).ID == ID)))
 			{
-				num = 1;
+				portNo = 1;
 			}
 			else if (portNode2 != null && (portNode2.ID == ID || (portNode2.Movement.IsChip() && portNode2.GetNodeToBranchingNodeOfOtherNodeSide(findeNode).ID == ID)))
 			{
-				num = 2;
+				portNo = 2;
 			}
 			else
 			{
@@ -535,12 +535,12 @@ namespace ValleLia.Entities.Facility
 			DuctJoint ductJoint = FindEntity(findeNode.ID) as DuctJoint;
 			if (ductJoint != null)
 			{
-				return ductJoint.GetCenterLinesPointsForSCurveAndSCurve2ToCenter(num);
+				return ductJoint.GetCenterLinesPointsForSCurveAndSCurve2ToCenter(portNo);
 			}
 			DodgeBeam dodgeBeam = FindEntity(findeNode.ID) as DodgeBeam;
 			if (dodgeBeam != null)
 			{
-				return dodgeBeam.GetCenterLinesPointsToCenterPoint(num);
+				return dodgeBeam.GetCenterLinesPointsToCenterPoint(portNo);
 			}
 			return new PointArray();
 		}
@@ -563,30 +563,30 @@ namespace ValleLia.Entities.Facility
 				return;
 			}
 			Backup();
-			double num = 0.0;
+			double slope = 0.0;
 			if (!string.IsNullOrEmpty(strSlope))
 			{
-				int num2 = strSlope.IndexOf("/");
-				if (0 < num2)
+				int slashIndex = strSlope.IndexOf("/");
+				if (0 < slashIndex)
 				{
-					int count = num2 + 1;
+					int count = slashIndex + 1;
 					if (strSlope.Length > count)
 					{
-						double value = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(0, num2)));
-						double num3 = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(count, strSlope.Length - num2 - 1)));
+						double value = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(0, slashIndex)));
+						double divisor = System.Math.Abs(StringConvert.ToDouble(strSlope.Substring(count, strSlope.Length - slashIndex - 1)));
 						// Only an "a/b" form with a positive
 						// denominator is stored, rewritten with absolute values. For example,
-						// "-2/100" becomes "2/100". Any other input gives num = 0 and clears the
+						// "-2/100" becomes "2/100". Any other input gives slope = 0 and clears the
 						// property.
-						if (0.0 < num3)
+						if (0.0 < divisor)
 						{
-							strSlope = value.ToString() + "/" + num3.ToString();
-							num = StringConvert.Calculate(strSlope);
+							strSlope = value.ToString() + "/" + divisor.ToString();
+							slope = StringConvert.Calculate(strSlope);
 						}
 					}
 				}
 			}
-			if (ValleLia.Math.Calc.IsNearZero(num))
+			if (ValleLia.Math.Calc.IsNearZero(slope))
 			{
 				ResetPropertyValue("入力勾配値");
 				return;
@@ -612,9 +612,9 @@ namespace ValleLia.Entities.Facility
 		{
 			if (HaveInputSlope() && IsSlopeRoute())
 			{
-				double num = StringConvert.Calculate(GetInputSlope());
-				double num2 = StringConvert.Calculate(GetSlope(false));
-				return ValleLia.Math.Calc.IsNearZero(num - num2);
+				double inputSlope = StringConvert.Calculate(GetInputSlope());
+				double currentSlope = StringConvert.Calculate(GetSlope(false));
+				return ValleLia.Math.Calc.IsNearZero(inputSlope - currentSlope);
 			}
 			return false;
 		}
@@ -636,37 +636,37 @@ namespace ValleLia.Entities.Facility
 			if (IsSlopeRoute())
 			{
 				Purpose purpose = FindEntity(PurposeID) as Purpose;
-				bool flag = false;
+				bool isFlowReverse = false;
 				if (purpose != null)
 				{
-					flag = purpose.IsFlowReverse();
+					isFlowReverse = purpose.IsFlowReverse();
 				}
-				double num = get_ChainedItem(1).Point.DistanceXY(get_ChainedItem(2).Point);
+				double planLength = get_ChainedItem(1).Point.DistanceXY(get_ChainedItem(2).Point);
 				// The slope is the plan length over the rise. A plan length of 100 with a rise of
 				// 2 gives 50, shown as "1/50". The sign is dropped in every branch.
-				double num2 = num / (get_ChainedItem(2).Point.Z - get_ChainedItem(1).Point.Z);
+				double ratio = planLength / (get_ChainedItem(2).Point.Z - get_ChainedItem(1).Point.Z);
 				if (isRound)
 				{
-					num2 = ValleLia.Math.Calc.Round(num2, 1);
+					ratio = ValleLia.Math.Calc.Round(ratio, 1);
 				}
-				if (flag)
+				if (isFlowReverse)
 				{
-					if (num2 < 0.0)
+					if (ratio < 0.0)
 					{
-						text = "1/" + System.Math.Abs(num2).ToString();
+						text = "1/" + System.Math.Abs(ratio).ToString();
 					}
 					else
 					{
-						text = "1/" + num2.ToString();
+						text = "1/" + ratio.ToString();
 					}
 				}
-				else if (0.0 < num2)
+				else if (0.0 < ratio)
 				{
-					text = "1/" + num2.ToString();
+					text = "1/" + ratio.ToString();
 				}
 				else
 				{
-					text = "1/" + System.Math.Abs(num2).ToString();
+					text = "1/" + System.Math.Abs(ratio).ToString();
 				}
 			}
 			return text;
@@ -795,10 +795,10 @@ namespace ValleLia.Entities.Facility
 			get
 			{
 				string text = null;
-				string text2 = null;
-				if (this.GetParameter("Duct_W", ref text) && this.GetParameter("Duct_H", ref text2))
+				string heightText = null;
+				if (this.GetParameter("Duct_W", ref text) && this.GetParameter("Duct_H", ref heightText))
 				{
-					return text + "W×" + text2 + "H";
+					return text + "W×" + heightText + "H";
 				}
 				return "";
 			}
@@ -817,16 +817,16 @@ namespace ValleLia.Entities.Facility
 					double ductThickness = this.GetDuctThickness();
 					double defaultWeight = ValleLia.Application.CustomSizeDefaultWeightSettings.GetDuctWeight(this.PartsID.FolderFullID, ductThickness, 0.0);
 					double ductWeight = ValleLia.Application.WeightSettings.GetDuctWeight(this.PartsID.FolderFullID, ductThickness, defaultWeight);
-					double num = this.Size.W * 2.0;
+					double twoWidths = this.Size.W * 2.0;
 					// Perimeter 2H + 2W is scaled by MaxPaperMarkSize and multiplied by the
 					// per-thickness weight. For example, W 400, H 300 and a divisor of 1000 give
 					// 1.4 × weight.
-					return (this.Size.H * 2.0 + num) / MaxPaperMarkSize * ductWeight;
+					return (this.Size.H * 2.0 + twoWidths) / MaxPaperMarkSize * ductWeight;
 				}
 				else
 				{
-					double num2 = StringConvert.ToDouble(this.GetPropertyValue("単位重量"));
-					return ValleLia.Application.WeightSettings.GetDuctWeight(this.PartsID.FullID, -1.0, num2);
+					double propertyWeight = StringConvert.ToDouble(this.GetPropertyValue("単位重量"));
+					return ValleLia.Application.WeightSettings.GetDuctWeight(this.PartsID.FullID, -1.0, propertyWeight);
 				}
 			}
 		}
