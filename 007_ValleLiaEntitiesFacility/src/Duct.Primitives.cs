@@ -274,7 +274,7 @@ namespace ValleLia.Entities.Facility
 							// when several clipped pieces qualify.
 							bool eFlangeAdded = false;
 							bool sFlangeAdded = false;
-							int num = 0;
+							int pieceNo = 0;
 							// An end that was cut by the clip box borrows porCon as its check
 							// flag, so the cut edge is treated like a connection.
 							if (!sCheck && (clipLineResultList.ContainsSW(1) || clipLineResultList.ContainsSW(3)))
@@ -458,8 +458,8 @@ namespace ValleLia.Entities.Facility
 								}
 								else
 								{
-									num = num + 1;
-									text = num.ToString();
+									pieceNo = pieceNo + 1;
+									text = pieceNo.ToString();
 								}
 								Primitive primitiveDuct = GetPrimitiveDuct(ductLine.S, ductLine.Length(), line.Vector, YVector, lowerFlag, upperFlag, drawingSurface);
 								if (hideAreaList != null)
@@ -492,7 +492,7 @@ namespace ValleLia.Entities.Facility
 							// gaps are skipped.
 							if (hideAreaList != null)
 							{
-								int num2 = 0;
+								int hidePieceNo = 0;
 								for (int j = 0; j < clipLineResultList.Count; j++)
 								{
 									ViewportClipBox.ClipLineResult clipLineResult = clipLineResultList[j];
@@ -543,8 +543,8 @@ namespace ValleLia.Entities.Facility
 												}
 												else
 												{
-													num2 = num2 + 1;
-													text = num2.ToString();
+													hidePieceNo = hidePieceNo + 1;
+													text = hidePieceNo.ToString();
 												}
 												Primitive primitiveDuct2 = GetPrimitiveDuct(areaLine.S, areaLine.Length(), line.Vector, YVector, lowerFlag, upperFlag, drawingSurface);
 												Primitives.Cube cube = primitiveDuct2 as Primitives.Cube;
