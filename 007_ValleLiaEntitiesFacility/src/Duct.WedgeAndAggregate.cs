@@ -39,12 +39,12 @@ namespace ValleLia.Entities.Facility
                 if (childNode.IsWedgeNode() && myNode.IsWedgeParentRouteNode(childNode))
                 {
                     ContainerNode wedgeBranchRouteNode = childNode.GetMainNode().GetWedgeBranchRouteNode();
-                    bool flag = false;
+                    bool reverseBranch = false;
                     if (wedgeBranchRouteNode != null)
                     {
                         // A wedge whose branch route's parent is not this tap's own main node
                         // flows the other way, so its volume is later stored negated.
-                        flag = !ReferenceEquals(wedgeBranchRouteNode.Parent.GetMainNode(), childNode.GetMainNode());
+                        reverseBranch = !ReferenceEquals(wedgeBranchRouteNode.Parent.GetMainNode(), childNode.GetMainNode());
                     }
                     // Air volume measurement ports are skipped, so they never change the running
                     // volume along the duct.
@@ -63,7 +63,7 @@ namespace ValleLia.Entities.Facility
                     {
                         CalcWedgeData calcWedgeData = new CalcWedgeData();
                         calcWedgeData.Nodes.Add(childNode);
-                        if (flag)
+                        if (reverseBranch)
                         {
                             calcWedgeData.BranchVolume = -branchAirVolume;
                         }
@@ -78,7 +78,7 @@ namespace ValleLia.Entities.Facility
                     }
                     else
                     {
-                        if (flag)
+                        if (reverseBranch)
                         {
                             sortedCalcWedgeData[lineInterpolater].BranchVolume -= branchAirVolume;
                         }
