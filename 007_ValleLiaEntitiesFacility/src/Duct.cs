@@ -360,29 +360,29 @@ namespace ValleLia.Entities.Facility
 						GC.KeepAlive(this);
 						return null;
 					}
-					string text3;
+					string remaining;
 					result = Application.Settings.GetString(sizeLists.SizeFormatName, "");
 					// Each {#Link#}...{#/Link#} span is replaced by a property value. The opening
 					// part is split on ':' and fields 2 and 3 give the property name and snap
 					// number, so a span with fewer than four fields throws. Text between the spans
 					// is kept as it is.
-					int num = result.IndexOf("{#Link#}");
-					if (num >= 0)
+					int linkIndex = result.IndexOf("{#Link#}");
+					if (linkIndex >= 0)
 					{
 						string propertyName;
 						do
 						{
-							text += result.Substring(0, num);
-							string text2 = result.Substring(num, result.IndexOf("{#/Link#}") - num);
-							string[] array = text2.Split(':');
+							text += result.Substring(0, linkIndex);
+							string linkSpan = result.Substring(linkIndex, result.IndexOf("{#/Link#}") - linkIndex);
+							string[] array = linkSpan.Split(':');
 							string snapno = array[3];
 							propertyName = array[2];
 							text += GetPropertyText(Application.PropertyInfos[propertyName], snapno);
 							result = result.Substring(result.IndexOf("{#/Link#}") + "{#/Link#}".Length);
-							text3 = result;
-							num = text3.IndexOf("{#Link#}");
+							remaining = result;
+							linkIndex = remaining.IndexOf("{#Link#}");
 						}
-						while (num >= 0);
+						while (linkIndex >= 0);
 					}
 					// Appends the literal text that follows the last link span, or the whole
 					// format string when there are no spans.
@@ -408,8 +408,8 @@ namespace ValleLia.Entities.Facility
 					if (chainedItem != null)
 					{
 						double value = chainedItem.LUSize;
-						double num = chainedItem.LRSize;
-						text = $"{num}×{value}";
+						double lrSize = chainedItem.LRSize;
+						text = $"{lrSize}×{value}";
 					}
 				}
 				GC.KeepAlive(this);
@@ -429,17 +429,17 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					string text2 = get_PartsSystemData("サイズ種類");
-					if (string.IsNullOrEmpty(text2))
+					string sizeKind = get_PartsSystemData("サイズ種類");
+					if (string.IsNullOrEmpty(sizeKind))
 					{
 						GC.KeepAlive(this);
 						return null;
 					}
 					// Rectangular ducts use a fixed vertical format setting; every other size kind
 					// uses the format named by its size list.
-					if (text2 != "矩形ダクト系")
+					if (sizeKind != "矩形ダクト系")
 					{
-						SizeList sizeLists = Application.SizeTable.get_SizeLists(text2);
+						SizeList sizeLists = Application.SizeTable.get_SizeLists(sizeKind);
 						if (sizeLists == null)
 						{
 							GC.KeepAlive(this);
@@ -452,21 +452,21 @@ namespace ValleLia.Entities.Facility
 						string section = "StaticSettings.Facility.SizeFormatDuctV";
 						result = Application.Settings.GetString(section, "");
 					}
-					int num = result.IndexOf("{#Link#}");
-					if (num >= 0)
+					int linkIndex = result.IndexOf("{#Link#}");
+					if (linkIndex >= 0)
 					{
 						do
 						{
-							text += result.Substring(0, num);
-							string text3 = result.Substring(num, result.IndexOf("{#/Link#}") - num);
-							string[] array = text3.Split(':');
+							text += result.Substring(0, linkIndex);
+							string linkSpan = result.Substring(linkIndex, result.IndexOf("{#/Link#}") - linkIndex);
+							string[] array = linkSpan.Split(':');
 							string snapno = array[3];
 							string name = array[2];
 							text += GetPropertyText(Application.PropertyInfos[name], snapno);
 							result = result.Substring(result.IndexOf("{#/Link#}") + "{#/Link#}".Length);
-							num = result.IndexOf("{#Link#}");
+							linkIndex = result.IndexOf("{#Link#}");
 						}
-						while (num >= 0);
+						while (linkIndex >= 0);
 					}
 					text += result;
 				}
@@ -500,13 +500,13 @@ namespace ValleLia.Entities.Facility
 						return null;
 					}
 					result = Application.Settings.GetString(sizeLists.SizeFormatName, "");
-					int num = result.IndexOf("{#Link#}");
-					if (num >= 0)
+					int linkIndex = result.IndexOf("{#Link#}");
+					if (linkIndex >= 0)
 					{
 						do
 						{
-							text += result.Substring(0, num);
-							string str = result.Substring(num, result.IndexOf("{#/Link#}") - num);
+							text += result.Substring(0, linkIndex);
+							string str = result.Substring(linkIndex, result.IndexOf("{#/Link#}") - linkIndex);
 							string[] array = str.Split(':');
 							string name = array[2];
 							// Swaps the width and height properties so the label reads in reverse
@@ -522,9 +522,9 @@ namespace ValleLia.Entities.Facility
 							string snapno = array[3];
 							text += GetPropertyText(Application.PropertyInfos[name], snapno);
 							result = result.Substring(result.IndexOf("{#/Link#}") + "{#/Link#}".Length);
-							num = result.IndexOf("{#Link#}");
+							linkIndex = result.IndexOf("{#Link#}");
 						}
-						while (num >= 0);
+						while (linkIndex >= 0);
 					}
 					text += result;
 				}
@@ -565,9 +565,9 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				double num = LengthRealLines;
-				double num2 = Size.Value1 * num;
-				double result = (Size.Value2 * num + num2) * 2.0;
+				double realLength = LengthRealLines;
+				double side1Area = Size.Value1 * realLength;
+				double result = (Size.Value2 * realLength + side1Area) * 2.0;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -577,9 +577,9 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				double num = LengthRectDuctCenterLinesForAggregate;
-				double num2 = Size.Value1 * num;
-				double result = (Size.Value2 * num + num2) * 2.0;
+				double centerLength = LengthRectDuctCenterLinesForAggregate;
+				double side1Area = Size.Value1 * centerLength;
+				double result = (Size.Value2 * centerLength + side1Area) * 2.0;
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -589,21 +589,21 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				double num = EndPoint.Distance(StartPoint);
+				double realLength = EndPoint.Distance(StartPoint);
 				// For rectangular cardboard ducts the real length also includes each end's insert
 				// length, added per connector that is present.
 				if (IsRectCardboardDuct())
 				{
 					if (get_ChainedItem(1) != null)
 					{
-						num = get_ChainedItem(1).InsertLength + num;
+						realLength = get_ChainedItem(1).InsertLength + realLength;
 					}
 					if (get_ChainedItem(2) != null)
 					{
-						num = get_ChainedItem(2).InsertLength + num;
+						realLength = get_ChainedItem(2).InsertLength + realLength;
 					}
 				}
-				return num;
+				return realLength;
 			}
 		}
 
@@ -628,11 +628,11 @@ namespace ValleLia.Entities.Facility
 				// For rectangular ducts the aggregate length is the sum of the start-side lines,
 				// the duct's own line and the end-side lines. Other ducts use the route centre
 				// line.
-				double num = 0.0 + GetRectDuctCenterLinesForS().GetTotalLength();
-				num = GetOwnRectDuctCenterLine().GetTotalLength() + num;
-				num = GetRectDuctCenterLinesForE().GetTotalLength() + num;
+				double totalLength = 0.0 + GetRectDuctCenterLinesForS().GetTotalLength();
+				totalLength = GetOwnRectDuctCenterLine().GetTotalLength() + totalLength;
+				totalLength = GetRectDuctCenterLinesForE().GetTotalLength() + totalLength;
 				GC.KeepAlive(this);
-				return num;
+				return totalLength;
 			}
 		}
 
@@ -726,10 +726,10 @@ namespace ValleLia.Entities.Facility
 				// per-hour flow into per-second flow. For example, 3600 over 0.4 × 0.3 = 0.12 m²
 				// gives 8.33. A zero size gives Infinity or NaN with double arithmetic, not an
 				// exception, so the catch does not cover that case.
-				double num = Size.Value1 * 0.001 * (Size.Value2 * 0.001);
+				double area = Size.Value1 * 0.001 * (Size.Value2 * 0.001);
 				try
 				{
-					double result = AirVolume / 3600.0 / num;
+					double result = AirVolume / 3600.0 / area;
 					GC.KeepAlive(this);
 					return result;
 				}
@@ -777,8 +777,8 @@ namespace ValleLia.Entities.Facility
 			{
 				// The effective diameter scales with MaxPaperMarkSize before the roughness
 				// correction is looked up.
-				double num = Diameter * MaxPaperMarkSize;
-				double result = Application.CalculationTables.GetRoughnessDegreeRevice(RoughnessDegree, AirCircleVelocity, num);
+				double effectiveDiameter = Diameter * MaxPaperMarkSize;
+				double result = Application.CalculationTables.GetRoughnessDegreeRevice(RoughnessDegree, AirCircleVelocity, effectiveDiameter);
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -788,12 +788,12 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				double num = hideMarkScale;
-				if (num <= 0.0)
+				double scale = hideMarkScale;
+				if (scale <= 0.0)
 				{
 					return 1.0;
 				}
-				return num;
+				return scale;
 			}
 			set
 			{
@@ -829,16 +829,16 @@ namespace ValleLia.Entities.Facility
 		{
 			get
 			{
-				bool flag = false;
+				bool isOut = false;
 				// Port 2 is the outlet and every other port is the inlet, unless the purpose
 				// reverses the flow.
-				flag = portNo == 2;
+				isOut = portNo == 2;
 				Purpose purpose = GetPurpose();
 				if (purpose != null && purpose.IsFlowReverse())
 				{
-					flag = !flag;
+					isOut = !isOut;
 				}
-				if (flag)
+				if (isOut)
 				{
 					GC.KeepAlive(this);
 					return ChainedItem.FlowDirection.OUT;
