@@ -844,11 +844,11 @@ namespace ValleLia.Entities.Facility
                 {
                     return true;
                 }
-                byte flag0 = (arrayItem[1].Size.IsRectDuctCategory() ? (byte)1 : (byte)0);
-                byte flag1 = (arrayItem[0].Size.IsRectDuctCategory() ? (byte)1 : (byte)0);
+                byte secondIsRect = (arrayItem[1].Size.IsRectDuctCategory() ? (byte)1 : (byte)0);
+                byte firstIsRect = (arrayItem[0].Size.IsRectDuctCategory() ? (byte)1 : (byte)0);
                 // A round-to-rect hopper counts as bent only when exactly one of its two ends is a
                 // rectangular duct.
-                if (flag1 == flag0)
+                if (firstIsRect == secondIsRect)
                 {
                     GC.KeepAlive(this);
                     return true;
@@ -925,9 +925,9 @@ namespace ValleLia.Entities.Facility
                 {
                     return false;
                 }
-                byte flag0 = (arrayItem[1].Size.IsRectDuctType() ? (byte)1 : (byte)0);
-                byte flag1 = (arrayItem[0].Size.IsRectDuctType() ? (byte)1 : (byte)0);
-                if (flag1 != flag0)
+                byte secondIsRect = (arrayItem[1].Size.IsRectDuctType() ? (byte)1 : (byte)0);
+                byte firstIsRect = (arrayItem[0].Size.IsRectDuctType() ? (byte)1 : (byte)0);
+                if (firstIsRect != secondIsRect)
                 {
                     return false;
                 }
