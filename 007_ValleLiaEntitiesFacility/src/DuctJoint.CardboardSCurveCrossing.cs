@@ -16,7 +16,7 @@ namespace ValleLia.Entities.Facility
 			{
 				straight1 = 0.0;
 			}
-			bool flag = true;
+			bool arcsOk = true;
 			// Builds the face of chain1's end from its outside size, with the normal reversed
 			// against chain1's direction.
 			Math.Rectangle rectangle = default(Math.Rectangle);
@@ -34,57 +34,57 @@ namespace ValleLia.Entities.Facility
 			double height = rectangle.Height;
 			Math.Arc arc = default(Math.Arc);
 			Math.Arc arc2 = default(Math.Arc);
-			// GetScurveParametersArcs may clear flag. When any combination has its second arc
-			// starting more than 0.001 behind the first arc's end along the normal, flag is set
+			// GetScurveParametersArcs may clear arcsOk. When any combination has its second arc
+			// starting more than 0.001 behind the first arc's end along the normal, arcsOk is set
 			// back to that call's success.
-			bool scurveParametersArcs = GetScurveParametersArcs(false, false, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc, ref arc2, ref flag);
+			bool scurveParametersArcs = GetScurveParametersArcs(false, false, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc, ref arc2, ref arcsOk);
 			if (scurveParametersArcs)
 			{
 				Math.Point e = arc.E;
 				e = arc2.S - e;
 				if (Math.Point.Valvavan(e, rectangle.Normal) < -0.001)
 				{
-					flag = scurveParametersArcs;
+					arcsOk = scurveParametersArcs;
 				}
 			}
 			Math.Arc arc3 = default(Math.Arc);
 			Math.Arc arc4 = default(Math.Arc);
-			bool scurveParametersArcs2 = GetScurveParametersArcs(false, true, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc3, ref arc4, ref flag);
+			bool scurveParametersArcs2 = GetScurveParametersArcs(false, true, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc3, ref arc4, ref arcsOk);
 			if (scurveParametersArcs2)
 			{
 				Math.Point e3 = arc3.E;
 				e3 = arc4.S - e3;
 				if (Math.Point.Valvavan(e3, rectangle.Normal) < -0.001)
 				{
-					flag = scurveParametersArcs2;
+					arcsOk = scurveParametersArcs2;
 				}
 			}
 			Math.Arc arc5 = default(Math.Arc);
 			Math.Arc arc6 = default(Math.Arc);
-			bool scurveParametersArcs3 = GetScurveParametersArcs(true, false, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc5, ref arc6, ref flag);
+			bool scurveParametersArcs3 = GetScurveParametersArcs(true, false, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc5, ref arc6, ref arcsOk);
 			if (scurveParametersArcs3)
 			{
 				Math.Point e5 = arc5.E;
 				e5 = arc6.S - e5;
 				if (Math.Point.Valvavan(e5, rectangle.Normal) < -0.001)
 				{
-					flag = scurveParametersArcs3;
+					arcsOk = scurveParametersArcs3;
 				}
 			}
 			Math.Arc arc7 = default(Math.Arc);
 			Math.Arc arc8 = default(Math.Arc);
-			bool scurveParametersArcs4 = GetScurveParametersArcs(true, true, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc7, ref arc8, ref flag);
+			bool scurveParametersArcs4 = GetScurveParametersArcs(true, true, rectangle, center, rectangle.Width, rectangle.Height, straight1, straight1, ref arc7, ref arc8, ref arcsOk);
 			if (scurveParametersArcs4)
 			{
 				Math.Point e7 = arc7.E;
 				e7 = arc8.S - e7;
 				if (Math.Point.Valvavan(e7, rectangle.Normal) < -0.001)
 				{
-					flag = scurveParametersArcs4;
+					arcsOk = scurveParametersArcs4;
 				}
 			}
-			// If flag ends false, every combination is discarded and the method returns straight1.
-			if (!flag)
+			// If arcsOk ends false, every combination is discarded and the method returns straight1.
+			if (!arcsOk)
 			{
 				scurveParametersArcs = false;
 				scurveParametersArcs2 = false;
