@@ -203,9 +203,9 @@ namespace ValleLia.Entities.Facility
             // Only the RR and SR type codes read a radius. Every other type exports R2 as 0.
             if (type == "RR" || type == "SR")
             {
-                string text22 = "";
-                GetParameterBranch2((type == "RR") ? "CurveRadiusOfInside" : "LengthCX", ref text22);
-                radiusRange = StringConvert.ToDouble(text22);
+                string radiusText = "";
+                GetParameterBranch2((type == "RR") ? "CurveRadiusOfInside" : "LengthCX", ref radiusText);
+                radiusRange = StringConvert.ToDouble(radiusText);
                 // A zero radius falls back to a length. RR uses the smaller of LengthY and
                 // LengthX; for example, 200 and 150 give 150. SR uses LengthX.
                 if (Calc.IsNearZero(radiusRange))
