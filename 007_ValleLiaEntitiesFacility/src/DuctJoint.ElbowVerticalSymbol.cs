@@ -21,64 +21,64 @@ namespace ValleLia.Entities.Facility
 			ValleLia.Primitives.Primitives primitives = new ValleLia.Primitives.Primitives();
 			Point point = Point.ZVector;
 			point *= drawingSurface.TransformReverseMatrix;
-			bool flag = item1.Vector.IsVertical(item2.Vector);
+			bool isPerpendicular = item1.Vector.IsVertical(item2.Vector);
 			// The symbol can be drawn only if item2 lies across the view, or if item1 does not
 			// point away from the viewer. Otherwise an empty set is returned.
-			bool flag2 = item2.Vector.IsVertical(point) || item1.Vector.ComponentsOfVector(point) >= 0.0;
+			bool canDraw = item2.Vector.IsVertical(point) || item1.Vector.ComponentsOfVector(point) >= 0.0;
 			// Leg 1 is drawn unless the two items are perpendicular and drawable. Later checks can
 			// still turn it off.
-			bool flag5 = !flag2 || !flag;
-			bool flag3 = true;
+			bool drawLeg1 = !canDraw || !isPerpendicular;
+			bool drawLeg2 = true;
 			Point currentPoint = GetSingleChainItemPoint(item1, drawingSurface);
 			Point empty = BasePoint;
 			Point currentPoint2 = GetSingleChainItemPoint(item2, drawingSurface);
 			Point empty2 = BasePoint;
-			if (!flag2)
+			if (!canDraw)
 			{
 				return primitives;
 			}
 			if (!item1.Vector.IsVertical(point))
 			{
-				bool flag4 = item1.Vector.ComponentsOfVector(point) >= 0.0;
+				bool towardViewer = item1.Vector.ComponentsOfVector(point) >= 0.0;
 				// Half the duct width sets how far the leg end is pulled back to the edge of the
 				// vertical-duct mark. A fixed paper size, when set, replaces the model size,
 				// divided by TransformScale so that it stays constant on paper.
-				double num = item1.Size.Value1 * 0.5;
+				double pullBack = item1.Size.Value1 * 0.5;
 				if (base.SingleLineSetting.VertialDuctPaperSize)
 				{
 					Point yVector = item1.YVector;
 					if (IsHorizontalVector(yVector, drawingSurface))
 					{
-						num = GetVerticalDuctWSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
+						pullBack = GetVerticalDuctWSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
 					}
 					else
 					{
-						num = GetVerticalDuctHSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
+						pullBack = GetVerticalDuctHSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
 					}
 				}
 				// A zero size falls back to the default single-line length, so the mark does not
 				// collapse to a point.
-				if (Calc.IsNearZero(num))
+				if (Calc.IsNearZero(pullBack))
 				{
-					num = this.GetSingleLength(1, drawingSurface);
+					pullBack = this.GetSingleLength(1, drawingSurface);
 				}
 				else if (!base.SingleLineSetting.VertialDuctPaperSize)
 				{
-					num = this.get_SingleScale(drawingSurface.ViewportID) * num;
+					pullBack = this.get_SingleScale(drawingSurface.ViewportID) * pullBack;
 				}
 				// When the mark is hidden at this scale, the pull-back is zero and the legs meet
 				// at BasePoint.
 				if (IsHideMarkScale(drawingSurface, 1.0))
 				{
-					num = 0.0;
+					pullBack = 0.0;
 				}
 				Point yVector2 = item1.YVector;
 				// The pull-back is scaled by |YVector·item2|. It vanishes when item2 is
 				// perpendicular to item1's Y axis.
-				Point value = item2.Vector * System.Math.Abs(yVector2.ComponentsOfVector(item2.Vector)) * num;
+				Point value = item2.Vector * System.Math.Abs(yVector2.ComponentsOfVector(item2.Vector)) * pullBack;
 				currentPoint -= value;
-				double num2;
-				if (flag4)
+				double markAngle;
+				if (towardViewer)
 				{
 					if (item2.Vector.IsVertical(point))
 					{
@@ -86,19 +86,19 @@ namespace ValleLia.Entities.Facility
 						Point yVector3 = item1.YVector;
 						// The mark angle is 0 or 180 depending on whether item1's Y axis faces
 						// item2 (reversed when item2 crosses the view).
-						num2 = ((yVector3.ComponentsOfVector(point3) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector3.ComponentsOfVector(point3) >= 0.0) ? 0.0 : 180.0);
 					}
 					else
 					{
 						Point yVector4 = item1.YVector;
-						num2 = ((yVector4.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector4.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
 					}
 					empty2 += value;
 				}
 				else
 				{
 					Point yVector5 = item1.YVector;
-					num2 = ((yVector5.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
+					markAngle = ((yVector5.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
 					empty -= value;
 				}
 				if (!isConnected)
@@ -116,12 +116,12 @@ namespace ValleLia.Entities.Facility
 						chainedItem2 = chainedItem3;
 						chainedItem3.Vector *= -1.0;
 						Point yVector6 = chainedItem3.YVector;
-						num2 = ((yVector6.ComponentsOfVector(item1.Vector) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector6.ComponentsOfVector(item1.Vector) >= 0.0) ? 0.0 : 180.0);
 					}
 					Point basePoint = BasePoint;
 					chainedItem2.Point = basePoint;
 					ValleLia.Primitives.Primitives primitivesSingleVMark;
-					if (flag4 && item1.Vector.IsParallel(point))
+					if (towardViewer && item1.Vector.IsParallel(point))
 					{
 						// An empty angle array is passed when item1 points straight at the viewer,
 						// so the mark gets no rotation.
@@ -132,7 +132,7 @@ namespace ValleLia.Entities.Facility
 					{
 						double[] vAngle = new double[]
 						{
-							num2
+							markAngle
 						};
 						primitivesSingleVMark = GetPrimitivesSingleVMark(chainedItem2, this[drawingSurface.BaseViewportID], drawingSurface, vAngle);
 					}
@@ -197,7 +197,7 @@ namespace ValleLia.Entities.Facility
 				Point basePoint2 = BasePoint;
 				Point point9 = plane.Project(basePoint2);
 				PointArray pointArray = new PointArray();
-				flag5 = false;
+				drawLeg1 = false;
 				Line line3 = new Line(point8, point9);
 				// A leg along the view normal is hidden when the line to the other item does not
 				// cross the footprint. With more than three hits, the second hit becomes the new
@@ -212,7 +212,7 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					flag3 = false;
+					drawLeg2 = false;
 				}
 			}
 			if (item2.Vector.IsParallel(point) && item2.Vector.ComponentsOfVector(point) >= 0.0)
@@ -224,7 +224,7 @@ namespace ValleLia.Entities.Facility
 				Point basePoint4 = BasePoint;
 				rectangle2.Center = basePoint4;
 				PointArray pointArray2 = new PointArray();
-				flag3 = false;
+				drawLeg2 = false;
 				Line line4 = new Line(point10, value2);
 				if (rectangle2.Intersect3D(line4, pointArray2) == Rectangle.ContainsRes.On)
 				{
@@ -236,7 +236,7 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					flag5 = false;
+					drawLeg1 = false;
 				}
 			}
 			if (item2.Vector.IsVertical(point))
@@ -246,10 +246,10 @@ namespace ValleLia.Entities.Facility
 				// inside the mark, so it is suppressed.
 				if (rectangle2.Contains3D(currentPoint) == Rectangle.ContainsRes.Between && item1.Vector.ComponentsOfVector(point) < 0.0)
 				{
-					flag5 = false;
+					drawLeg1 = false;
 				}
 			}
-			if (flag5)
+			if (drawLeg1)
 			{
 				ValleLia.Primitives.Primitives primitivesSingleLine = this.GetPrimitivesSingleLine(currentPoint, empty, false, 1.0);
 				Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator2 = primitivesSingleLine.Keys.GetEnumerator();
@@ -265,7 +265,7 @@ namespace ValleLia.Entities.Facility
 					while (enumerator2.MoveNext());
 				}
 			}
-			if (flag3)
+			if (drawLeg2)
 			{
 				ValleLia.Primitives.Primitives primitivesSingleLine2 = this.GetPrimitivesSingleLine(currentPoint2, empty2, false, 1.0);
 				Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator3 = primitivesSingleLine2.Keys.GetEnumerator();
@@ -292,71 +292,71 @@ namespace ValleLia.Entities.Facility
 			ValleLia.Primitives.Primitives primitives = new ValleLia.Primitives.Primitives();
 			Point point = Point.ZVector;
 			point *= drawingSurface.TransformReverseMatrix;
-			bool flag = item1.Vector.IsVertical(item2.Vector);
-			bool flag2 = item2.Vector.IsVertical(point) || item1.Vector.ComponentsOfVector(point) >= 0.0;
-			bool flag5 = !flag2 || !flag;
-			bool flag3 = true;
+			bool isPerpendicular = item1.Vector.IsVertical(item2.Vector);
+			bool canDraw = item2.Vector.IsVertical(point) || item1.Vector.ComponentsOfVector(point) >= 0.0;
+			bool drawLeg1 = !canDraw || !isPerpendicular;
+			bool drawLeg2 = true;
 			Point currentPoint = GetSingleChainItemPoint(item1, drawingSurface);
 			Point empty = BasePoint;
 			Point currentPoint2 = GetSingleChainItemPoint(item2, drawingSurface);
 			Point empty2 = BasePoint;
-			if (!flag2)
+			if (!canDraw)
 			{
 				return primitives;
 			}
 			if (!item1.Vector.IsVertical(point))
 			{
-				bool flag4 = item1.Vector.ComponentsOfVector(point) >= 0.0;
+				bool towardViewer = item1.Vector.ComponentsOfVector(point) >= 0.0;
 				// The outside width is used here because the cardboard duct is sized by its outer
 				// face.
-				double num = item1.Size.WOutside * 0.5;
+				double pullBack = item1.Size.WOutside * 0.5;
 				if (base.SingleLineSetting.VertialDuctPaperSize)
 				{
 					Point yVector = item1.YVector;
 					if (IsHorizontalVector(yVector, drawingSurface))
 					{
-						num = GetVerticalDuctWSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
+						pullBack = GetVerticalDuctWSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
 					}
 					else
 					{
-						num = GetVerticalDuctHSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
+						pullBack = GetVerticalDuctHSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
 					}
 				}
-				if (Calc.IsNearZero(num))
+				if (Calc.IsNearZero(pullBack))
 				{
-					num = this.GetSingleLength(1, drawingSurface);
+					pullBack = this.GetSingleLength(1, drawingSurface);
 				}
 				else if (!base.SingleLineSetting.VertialDuctPaperSize)
 				{
-					num = this.get_SingleScale(drawingSurface.ViewportID) * num;
+					pullBack = this.get_SingleScale(drawingSurface.ViewportID) * pullBack;
 				}
 				if (IsHideMarkScale(drawingSurface, 1.0))
 				{
-					num = 0.0;
+					pullBack = 0.0;
 				}
 				Point yVector2 = item1.YVector;
-				Point value = item2.Vector * System.Math.Abs(yVector2.ComponentsOfVector(item2.Vector)) * num;
+				Point value = item2.Vector * System.Math.Abs(yVector2.ComponentsOfVector(item2.Vector)) * pullBack;
 				currentPoint -= value;
-				double num2;
-				if (flag4)
+				double markAngle;
+				if (towardViewer)
 				{
 					if (item2.Vector.IsVertical(point))
 					{
 						Point point3 = -item2.Vector;
 						Point yVector3 = item1.YVector;
-						num2 = ((yVector3.ComponentsOfVector(point3) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector3.ComponentsOfVector(point3) >= 0.0) ? 0.0 : 180.0);
 					}
 					else
 					{
 						Point yVector4 = item1.YVector;
-						num2 = ((yVector4.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector4.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
 					}
 					empty2 += value;
 				}
 				else
 				{
 					Point yVector5 = item1.YVector;
-					num2 = ((yVector5.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
+					markAngle = ((yVector5.ComponentsOfVector(item2.Vector) >= 0.0) ? 0.0 : 180.0);
 					empty -= value;
 				}
 				if (!isConnected)
@@ -371,12 +371,12 @@ namespace ValleLia.Entities.Facility
 						chainedItem2 = chainedItem3;
 						chainedItem3.Vector *= -1.0;
 						Point yVector6 = chainedItem3.YVector;
-						num2 = ((yVector6.ComponentsOfVector(item1.Vector) >= 0.0) ? 0.0 : 180.0);
+						markAngle = ((yVector6.ComponentsOfVector(item1.Vector) >= 0.0) ? 0.0 : 180.0);
 					}
 					Point basePoint = BasePoint;
 					chainedItem2.Point = basePoint;
 					ValleLia.Primitives.Primitives primitivesSingleVMark;
-					if (flag4 && item1.Vector.IsParallel(point))
+					if (towardViewer && item1.Vector.IsParallel(point))
 					{
 						double[] vAngle = new double[0];
 						primitivesSingleVMark = GetPrimitivesSingleVMark(chainedItem2, this[drawingSurface.BaseViewportID], drawingSurface, vAngle);
@@ -385,7 +385,7 @@ namespace ValleLia.Entities.Facility
 					{
 						double[] vAngle = new double[]
 						{
-							num2
+							markAngle
 						};
 						primitivesSingleVMark = GetPrimitivesSingleVMark(chainedItem2, this[drawingSurface.BaseViewportID], drawingSurface, vAngle);
 					}
@@ -446,7 +446,7 @@ namespace ValleLia.Entities.Facility
 				Point basePoint2 = BasePoint;
 				Point point9 = plane.Project(basePoint2);
 				PointArray pointArray = new PointArray();
-				flag5 = false;
+				drawLeg1 = false;
 				Line line3 = new Line(point8, point9);
 				if (rectangle2.Intersect3D(line3, pointArray) == Rectangle.ContainsRes.On)
 				{
@@ -458,7 +458,7 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					flag3 = false;
+					drawLeg2 = false;
 				}
 			}
 			if (item2.Vector.IsParallel(point) && item2.Vector.ComponentsOfVector(point) >= 0.0)
@@ -470,7 +470,7 @@ namespace ValleLia.Entities.Facility
 				Point basePoint4 = BasePoint;
 				rectangle2.Center = basePoint4;
 				PointArray pointArray2 = new PointArray();
-				flag3 = false;
+				drawLeg2 = false;
 				Line line4 = new Line(point10, value2);
 				if (rectangle2.Intersect3D(line4, pointArray2) == Rectangle.ContainsRes.On)
 				{
@@ -482,7 +482,7 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					flag5 = false;
+					drawLeg1 = false;
 				}
 			}
 			if (item2.Vector.IsVertical(point))
@@ -490,10 +490,10 @@ namespace ValleLia.Entities.Facility
 				currentPoint = this.GetSingleChainItemPoint(item1, drawingSurface);
 				if (rectangle2.Contains3D(currentPoint) == Rectangle.ContainsRes.Between && item1.Vector.ComponentsOfVector(point) < 0.0)
 				{
-					flag5 = false;
+					drawLeg1 = false;
 				}
 			}
-			if (flag5)
+			if (drawLeg1)
 			{
 				ValleLia.Primitives.Primitives primitivesSingleLine = this.GetPrimitivesSingleLine(currentPoint, empty, false, 1.0);
 				Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator2 = primitivesSingleLine.Keys.GetEnumerator();
@@ -508,7 +508,7 @@ namespace ValleLia.Entities.Facility
 					while (enumerator2.MoveNext());
 				}
 			}
-			if (flag3)
+			if (drawLeg2)
 			{
 				ValleLia.Primitives.Primitives primitivesSingleLine2 = this.GetPrimitivesSingleLine(currentPoint2, empty2, false, 1.0);
 				Dictionary<string, Primitive>.KeyCollection.Enumerator enumerator3 = primitivesSingleLine2.Keys.GetEnumerator();
@@ -528,11 +528,11 @@ namespace ValleLia.Entities.Facility
 		}
 		private bool IsDrawVerticalSymbolAngle(Point vector, Point viewNormal)
 		{
-			double num = Calc.Round(Point.Angle(vector, viewNormal));
+			double angle = Calc.Round(Point.Angle(vector, viewNormal));
 			GC.KeepAlive(this);
 			// The symbol is drawn only when the duct runs within 75° of the view normal in either
 			// direction. Rounded angles from 76° to 104° are treated as lying in the view plane.
-			return num >= 0.0 && num <= 75.0 || (num >= 105.0 && num <= 180.0);
+			return angle >= 0.0 && angle <= 75.0 || (angle >= 105.0 && angle <= 180.0);
 		}
 		/// <summary>
 		/// Returns the points where the duct section is divided for the current joint kind. Each
@@ -641,16 +641,16 @@ namespace ValleLia.Entities.Facility
 				if ((bool)this.data[4])
 				{
 					Point normal4 = this.Normal;
-					int num;
+					int sign;
 					if (Point.Valvavan(this.get_ChainedItem(3).Point - this.get_ChainedItem(2).Point, normal4) >= 0.0)
 					{
-						num = 1;
+						sign = 1;
 					}
 					else
 					{
-						num = -1;
+						sign = -1;
 					}
-					pt = this.Normal * (double)num;
+					pt = this.Normal * (double)sign;
 					value1 = (double)chainedItem5.Size.Value2;
 				}
 				else
@@ -699,9 +699,9 @@ namespace ValleLia.Entities.Facility
 			// The item ID is the inside size of chained item 1, repeated as "size×size". For
 			// example, an inside size of 150 gives "150×150".
 			string text = string.Concat(inside2.ToString(), "×");
-			string text2 = text;
+			string prefix = text;
 			double inside3 = inside;
-			text = string.Concat(text2, inside3.ToString());
+			text = string.Concat(prefix, inside3.ToString());
 			string itemID = text;
 			PartsID duct_TCollarFolderPartsID = PartsID.GetDuctTCollarFolderPartsID();
 			duct_TCollarFolderPartsID.ItemID = itemID;
