@@ -750,7 +750,7 @@ namespace ValleLia.Entities.Facility
 				return propertyID;
 
 			} else {
-				bool flag;
+				bool isKnownKey;
 				string serachStr;
 				string separator;
 				string[] words;
@@ -769,23 +769,23 @@ namespace ValleLia.Entities.Facility
 							serachStr = words[1];
 						}
 						
-						flag = false ;
-						flag |= serachStr.StartsWith("CurveRadiusOfInside") ;
-						flag |= serachStr.StartsWith("DistributeSize") ;
-						flag |= serachStr.StartsWith("Length") ;
-						flag |= serachStr.StartsWith("ElbowType") ;
-						flag |= serachStr.StartsWith("CurvatureAdjust") ;
-						flag |= serachStr.StartsWith("CurveRadiusOfInsideAdjust") ;
-						flag |= serachStr.StartsWith("CurveRadiusOfOutsideAdjust") ;
-						flag |= serachStr.StartsWith("EdgeLength1Adjust") ;
-						flag |= serachStr.StartsWith("EdgeLength2Adjust") ;
-						flag |= serachStr.StartsWith("ShortPipeLength") ;
-						flag |= serachStr.StartsWith("StraightLength") ;
+						isKnownKey = false ;
+						isKnownKey |= serachStr.StartsWith("CurveRadiusOfInside") ;
+						isKnownKey |= serachStr.StartsWith("DistributeSize") ;
+						isKnownKey |= serachStr.StartsWith("Length") ;
+						isKnownKey |= serachStr.StartsWith("ElbowType") ;
+						isKnownKey |= serachStr.StartsWith("CurvatureAdjust") ;
+						isKnownKey |= serachStr.StartsWith("CurveRadiusOfInsideAdjust") ;
+						isKnownKey |= serachStr.StartsWith("CurveRadiusOfOutsideAdjust") ;
+						isKnownKey |= serachStr.StartsWith("EdgeLength1Adjust") ;
+						isKnownKey |= serachStr.StartsWith("EdgeLength2Adjust") ;
+						isKnownKey |= serachStr.StartsWith("ShortPipeLength") ;
+						isKnownKey |= serachStr.StartsWith("StraightLength") ;
 							
 
 						// "EdgeLength" already covers both EdgeLength adjust keys listed above.
-						flag |= serachStr.StartsWith("EdgeLength") ;
-						if (flag == false) {
+						isKnownKey |= serachStr.StartsWith("EdgeLength") ;
+						if (isKnownKey == false) {
 							GC.KeepAlive(this);
 							return propertyID;
 						}
