@@ -29,14 +29,14 @@ namespace ValleLia.Entities.Facility
         {
             Primitives primitives = new();
             Arc arc;
-            double num;
-            int num2;
-            double num3;
-            double num4;
-            short num5;
-            double num6;
-            double num8;
-            double num9;
+            double rotateAngle;
+            int arcSide;
+            double halfTan;
+            double sweepAngle;
+            short verticalChainNo;
+            double sideSign;
+            double arcRadius;
+            double oppositeAngle;
             short startOfAnotherSlope = default;
             bool isExpression = default;
             ContainerNode containerNode = null;
@@ -45,11 +45,11 @@ namespace ValleLia.Entities.Facility
             // Returns the connection index whose direction matches the view axis, and through the
             // ref argument the index that runs the other way along the slope. Zero or less means
             // no such item.
-            num5 = GetSameDirectionChainItem(point, ref startOfAnotherSlope);
+            verticalChainNo = GetSameDirectionChainItem(point, ref startOfAnotherSlope);
             double markInterpolater = GetMarkInterpolater(drawingSurface);
             // Only a joint lying across the view, with no connection pointing at the viewer, gets
             // the plan symbol.
-            if (num5 <= 0 && startOfAnotherSlope <= 0)
+            if (verticalChainNo <= 0 && startOfAnotherSlope <= 0)
             {
                 // When the mark would be too small at this scale, only a dummy point is returned,
                 // so the entity still has a pickable primitive.
@@ -107,48 +107,48 @@ namespace ValleLia.Entities.Facility
                     var cenPoint3 = chainedItem.CenterPoint - basePoint2;
                     var point4 = chainedItem.Normal * cenPoint3.ComponentsOfVector(chainedItem.Normal);
                     chainedItem.Point -= point4;
-                    num = Plane.GetRotateAngle(-chainedItem.Normal, chainedItem.Vector, vector2);
-                    num9 = num + 180.0;
-                    // num3 is tan(|num + 180| / 2). For num = 90 that is tan(135°) = -1, which
-                    // sets num2 to -1 and makes num8 equal to singleLength2.
-                    num3 = Math.Tan(Angle.ToRadian(Math.Abs(num9 * 0.5)));
+                    rotateAngle = Plane.GetRotateAngle(-chainedItem.Normal, chainedItem.Vector, vector2);
+                    oppositeAngle = rotateAngle + 180.0;
+                    // halfTan is tan(|rotateAngle + 180| / 2). For rotateAngle = 90 that is tan(135°) = -1, which
+                    // sets arcSide to -1 and makes arcRadius equal to singleLength2.
+                    halfTan = Math.Tan(Angle.ToRadian(Math.Abs(oppositeAngle * 0.5)));
                     // Right angles and a negative tangent put the arc on the opposite side of the
                     // chained item's Y axis.
-                    if (!Calc.IsNearValue(num, 90.0) && !Calc.IsNearValue(num, -90.0) && !(num3 < 0.0))
+                    if (!Calc.IsNearValue(rotateAngle, 90.0) && !Calc.IsNearValue(rotateAngle, -90.0) && !(halfTan < 0.0))
                     {
-                        num2 = 1;
+                        arcSide = 1;
                     }
                     else
                     {
-                        num2 = -1;
+                        arcSide = -1;
                     }
-                    if (num3 > 0.0)
+                    if (halfTan > 0.0)
                     {
-                        int num10;
+                        int keptSide;
                         // With a positive tangent the side is kept, except at -90 degrees, which
                         // always takes the positive side.
-                        if (!Calc.IsNearValue(num, -90.0))
+                        if (!Calc.IsNearValue(rotateAngle, -90.0))
                         {
-                            num10 = num2;
+                            keptSide = arcSide;
                         }
                         else
                         {
-                            num10 = 1;
+                            keptSide = 1;
                         }
-                        num2 = num10;
+                        arcSide = keptSide;
                     }
                     // The arc radius is the branch length over the tangent of the half angle. A
                     // tangent near zero makes the radius very large.
-                    num8 = Math.Abs(singleLength2 / num3);
+                    arcRadius = Math.Abs(singleLength2 / halfTan);
                     arc = new Arc();
-                    var point5 = chainedItem.YVector * num8;
-                    num6 = num2;
-                    var point6 = point5 * num6;
-                    var point7 = chainedItem.Vector * Math.Abs(singleLength3 / num3);
-                    num4 = 180.0 - num;
-                    // The centre is shifted back along the chained vector by tan((180 - num) / 2),
+                    var point5 = chainedItem.YVector * arcRadius;
+                    sideSign = arcSide;
+                    var point6 = point5 * sideSign;
+                    var point7 = chainedItem.Vector * Math.Abs(singleLength3 / halfTan);
+                    sweepAngle = 180.0 - rotateAngle;
+                    // The centre is shifted back along the chained vector by tan((180 - rotateAngle) / 2),
                     // so the arc meets the branch at the scaled distance.
-                    var point8 = point7 * Math.Tan(Angle.ToRadian(num4 * 0.5)) * num6;
+                    var point8 = point7 * Math.Tan(Angle.ToRadian(sweepAngle * 0.5)) * sideSign;
                     var point9 = centerPoint2 - point8 + point6;
                     arc.Shape.Center = point9;
                     var point10 = chainedItem.CenterPoint;
@@ -157,23 +157,23 @@ namespace ValleLia.Entities.Facility
                     // the same plane as the chained item.
                     var point11 = chainedItem.Normal * cenPoint6.ComponentsOfVector(chainedItem.Normal);
                     arc.Shape.Center -= point11;
-                    // Positive angles sweep from num through 180 - num. Otherwise the arc starts
-                    // at zero and sweeps num + 180.
-                    if (num > 0.0)
+                    // Positive angles sweep from rotateAngle through 180 - rotateAngle. Otherwise the arc starts
+                    // at zero and sweeps rotateAngle + 180.
+                    if (rotateAngle > 0.0)
                     {
-                        arc.Shape.StartAngle = num;
-                        arc.Shape.SweepAngle = num4;
+                        arc.Shape.StartAngle = rotateAngle;
+                        arc.Shape.SweepAngle = sweepAngle;
                     }
                     else
                     {
                         arc.Shape.StartAngle = 0.0;
-                        arc.Shape.SweepAngle = num9;
+                        arc.Shape.SweepAngle = oppositeAngle;
                     }
                     var normal = -chainedItem.Normal;
                     arc.Shape.Normal = normal;
                     var vector4 = -chainedItem.YVector;
                     arc.Shape.Vector = vector4;
-                    arc.Shape.Radius = num8;
+                    arc.Shape.Radius = arcRadius;
                     primitives.Add("arc1", arc);
                     var point12 = arc.Shape.S;
                     line.S = point12;
@@ -189,59 +189,59 @@ namespace ValleLia.Entities.Facility
                     }
                     // The same arc construction is repeated for connection 1, using singleLength1
                     // in place of singleLength2.
-                    num = Plane.GetRotateAngle(-chainedItem.Normal, chainedItem.Vector, vector);
-                    num9 = num + 180.0;
-                    num3 = Math.Tan(Angle.ToRadian(Math.Abs(num9 * 0.5)));
-                    if (!Calc.IsNearValue(num, 90.0) && !Calc.IsNearValue(num, -90.0) && !(num3 < 0.0))
+                    rotateAngle = Plane.GetRotateAngle(-chainedItem.Normal, chainedItem.Vector, vector);
+                    oppositeAngle = rotateAngle + 180.0;
+                    halfTan = Math.Tan(Angle.ToRadian(Math.Abs(oppositeAngle * 0.5)));
+                    if (!Calc.IsNearValue(rotateAngle, 90.0) && !Calc.IsNearValue(rotateAngle, -90.0) && !(halfTan < 0.0))
                     {
-                        num2 = 1;
+                        arcSide = 1;
                     }
                     else
                     {
-                        num2 = -1;
+                        arcSide = -1;
                     }
-                    if (num3 > 0.0)
+                    if (halfTan > 0.0)
                     {
-                        int num10;
-                        if (!Calc.IsNearValue(num, -90.0))
+                        int keptSide;
+                        if (!Calc.IsNearValue(rotateAngle, -90.0))
                         {
-                            num10 = num2;
+                            keptSide = arcSide;
                         }
                         else
                         {
-                            num10 = 1;
+                            keptSide = 1;
                         }
-                        num2 = num10;
+                        arcSide = keptSide;
                     }
-                    num8 = Math.Abs(singleLength1 / num3);
+                    arcRadius = Math.Abs(singleLength1 / halfTan);
                     arc = new Arc();
-                    var point15 = chainedItem.YVector * num8;
-                    num6 = num2;
-                    var point16 = point15 * num6;
-                    var point17 = chainedItem.Vector * Math.Abs(singleLength3 / num3);
-                    num4 = 180.0 - num;
-                    var point18 = point17 * Math.Tan(Angle.ToRadian(num4 * 0.5)) * num6;
+                    var point15 = chainedItem.YVector * arcRadius;
+                    sideSign = arcSide;
+                    var point16 = point15 * sideSign;
+                    var point17 = chainedItem.Vector * Math.Abs(singleLength3 / halfTan);
+                    sweepAngle = 180.0 - rotateAngle;
+                    var point18 = point17 * Math.Tan(Angle.ToRadian(sweepAngle * 0.5)) * sideSign;
                     var point19 = centerPoint - point18 + point16;
                     arc.Shape.Center = point19;
                     var point20 = chainedItem.CenterPoint;
                     var cenPoint = centerPoint - point20;
                     var point21 = chainedItem.Normal * cenPoint.ComponentsOfVector(chainedItem.Normal);
                     arc.Shape.Center -= point21;
-                    if (num > 0.0)
+                    if (rotateAngle > 0.0)
                     {
-                        arc.Shape.StartAngle = num;
-                        arc.Shape.SweepAngle = num4;
+                        arc.Shape.StartAngle = rotateAngle;
+                        arc.Shape.SweepAngle = sweepAngle;
                     }
                     else
                     {
                         arc.Shape.StartAngle = 0.0;
-                        arc.Shape.SweepAngle = num9;
+                        arc.Shape.SweepAngle = oppositeAngle;
                     }
                     var normal2 = -chainedItem.Normal;
                     arc.Shape.Normal = normal2;
                     var vector6 = -chainedItem.YVector;
                     arc.Shape.Vector = vector6;
-                    arc.Shape.Radius = num8;
+                    arc.Shape.Radius = arcRadius;
                     primitives.Add("arc2", arc);
                     var point22 = arc.Shape.S;
                     line.E = point22;
@@ -265,9 +265,9 @@ namespace ValleLia.Entities.Facility
             else
             {
                 containerNode = GetContainerNode();
-                if (num5 > 0)
+                if (verticalChainNo > 0)
                 {
-                    var chainedItem2 = GetChainedItem(num5);
+                    var chainedItem2 = GetChainedItem(verticalChainNo);
                     if (IsSingleEdgeSymbolAndEdgeShape(chainedItem2, drawingSurface, ref containerNode, ref isExpression))
                     {
                         // An empty scale array passes no extra mark angles. The other-slope branch
@@ -285,21 +285,21 @@ namespace ValleLia.Entities.Facility
                     }
                     // Every connection other than the vertical one (1 to 3 here) is linked to it
                     // by a single line. A null result means there is nothing to draw.
-                    var num11 = 1;
+                    var chainNo = 1;
                     do
                     {
-                        if (num11 != num5)
+                        if (chainNo != verticalChainNo)
                         {
-                            var primitives5 = GetPrimitivesConnectChainSingle(chainedItem2, items[(short)num11], drawingSurface, isExpression);
+                            var primitives5 = GetPrimitivesConnectChainSingle(chainedItem2, items[(short)chainNo], drawingSurface, isExpression);
                             if (primitives5 != null)
                             {
-                                primitives.Add("line" + num11, primitives5);
+                                primitives.Add("line" + chainNo, primitives5);
                             }
                         }
-                        num11++;
-                    } while (num11 < 4);
+                        chainNo++;
+                    } while (chainNo < 4);
                 }
-                if (num5 == 0 && startOfAnotherSlope > 0)
+                if (verticalChainNo == 0 && startOfAnotherSlope > 0)
                 {
                     _ = GetChainedItem(startOfAnotherSlope);
                     var obj = new double[2] { 0.0, 180.0 };
@@ -332,7 +332,7 @@ namespace ValleLia.Entities.Facility
                         primitives.Add(key7, GetPrimitivesSingleLine(point30, point31));
                     }
                 }
-                AddPrimitivesConnectChainToCubeCylinderHopper(primitives, "rectCircleLine", drawingSurface, containerNode, num5, startOfAnotherSlope, markInterpolater);
+                AddPrimitivesConnectChainToCubeCylinderHopper(primitives, "rectCircleLine", drawingSurface, containerNode, verticalChainNo, startOfAnotherSlope, markInterpolater);
             }
             GC.KeepAlive(this);
             return primitives;
@@ -347,22 +347,22 @@ namespace ValleLia.Entities.Facility
         {
             Primitives primitives = new();
             Arc arc;
-            double num;
-            int num2;
-            double num3;
-            double num5;
-            short num6;
-            int num7;
-            double num8;
-            double num9;
+            double rotateAngle;
+            int arcSide;
+            double halfTan;
+            double sideSign;
+            short verticalChainNo;
+            int chainNo;
+            double arcRadius;
+            double oppositeAngle;
             short startOfAnotherSlope = default;
             bool isExpression = default;
             ContainerNode containerNode = null;
             Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
             var point = Point.ZVector * transformReverseMatrix;
-            num6 = GetSameDirectionChainItem(point, ref startOfAnotherSlope);
+            verticalChainNo = GetSameDirectionChainItem(point, ref startOfAnotherSlope);
             double markInterpolater = GetMarkInterpolater(drawingSurface);
-            if (num6 <= 0 && startOfAnotherSlope <= 0)
+            if (verticalChainNo <= 0 && startOfAnotherSlope <= 0)
             {
                 if (IsHideMarkScale(drawingSurface, markInterpolater))
                 {
@@ -415,43 +415,43 @@ namespace ValleLia.Entities.Facility
                 else
                 {
                     var partsAlignmentInfo = PartsAlignmentInfo;
-                    num = Plane.GetRotateAngle(partsAlignmentInfo.Normal, vector3, vector);
-                    num9 = num + 180.0;
-                    num3 = Math.Tan(Angle.ToRadian(Math.Abs(num9 * 0.5)));
-                    num2 = ((!Calc.IsNearValue(num, 90.0) && !Calc.IsNearValue(num, -90.0) && !(num3 < 0.0)) ? 1 : (-1));
-                    if (num3 > 0.0)
+                    rotateAngle = Plane.GetRotateAngle(partsAlignmentInfo.Normal, vector3, vector);
+                    oppositeAngle = rotateAngle + 180.0;
+                    halfTan = Math.Tan(Angle.ToRadian(Math.Abs(oppositeAngle * 0.5)));
+                    arcSide = ((!Calc.IsNearValue(rotateAngle, 90.0) && !Calc.IsNearValue(rotateAngle, -90.0) && !(halfTan < 0.0)) ? 1 : (-1));
+                    if (halfTan > 0.0)
                     {
-                        int num10;
-                        if (!Calc.IsNearValue(num, -90.0))
+                        int keptSide;
+                        if (!Calc.IsNearValue(rotateAngle, -90.0))
                         {
-                            num10 = num2;
+                            keptSide = arcSide;
                         }
                         else
                         {
-                            num10 = 1;
+                            keptSide = 1;
                         }
-                        num2 = num10;
+                        arcSide = keptSide;
                     }
-                    num8 = Math.Abs(singleLength3 / num3);
+                    arcRadius = Math.Abs(singleLength3 / halfTan);
                     arc = new Arc();
                     var partsAlignmentInfo2 = PartsAlignmentInfo;
-                    var point10 = partsAlignmentInfo2.YVector * num8;
-                    num5 = num2;
-                    var point11 = point10 * num5;
+                    var point10 = partsAlignmentInfo2.YVector * arcRadius;
+                    sideSign = arcSide;
+                    var point11 = point10 * sideSign;
                     // The centre offset uses the main-connection length (singleLength) rather than
                     // the branch length, so both arcs line up on the main axis.
-                    var point12 = vector3 * Math.Abs(singleLength / num3) * Math.Tan(Angle.ToRadian((180.0 - num) * 0.5)) * num5;
+                    var point12 = vector3 * Math.Abs(singleLength / halfTan) * Math.Tan(Angle.ToRadian((180.0 - rotateAngle) * 0.5)) * sideSign;
                     var point13 = centerPoint - point12 + point11;
                     arc.Shape.Center = point13;
                     arc.Shape.StartAngle = 0.0;
-                    arc.Shape.SweepAngle = num9;
+                    arc.Shape.SweepAngle = oppositeAngle;
                     var partsAlignmentInfo3 = PartsAlignmentInfo;
                     ref var normal2 = ref arc.Shape.Normal;
                     normal2 = partsAlignmentInfo3.Normal;
                     var partsAlignmentInfo4 = PartsAlignmentInfo;
                     var vector5 = -partsAlignmentInfo4.YVector;
                     arc.Shape.Vector = vector5;
-                    arc.Shape.Radius = num8;
+                    arc.Shape.Radius = arcRadius;
                     primitives.Add("arc1", arc);
                     var point14 = arc.Shape.S;
                     line.S = point14;
@@ -465,42 +465,42 @@ namespace ValleLia.Entities.Facility
                         line.S = point16;
                     }
                     var partsAlignmentInfo5 = PartsAlignmentInfo;
-                    num = Plane.GetRotateAngle(partsAlignmentInfo5.Normal, vector3, vector2);
-                    num3 = Math.Tan(Angle.ToRadian(Math.Abs((num + 180.0) * 0.5)));
-                    num2 = ((!Calc.IsNearValue(num, 90.0) && !Calc.IsNearValue(num, -90.0) && !(num3 < 0.0)) ? 1 : (-1));
-                    if (num3 > 0.0)
+                    rotateAngle = Plane.GetRotateAngle(partsAlignmentInfo5.Normal, vector3, vector2);
+                    halfTan = Math.Tan(Angle.ToRadian(Math.Abs((rotateAngle + 180.0) * 0.5)));
+                    arcSide = ((!Calc.IsNearValue(rotateAngle, 90.0) && !Calc.IsNearValue(rotateAngle, -90.0) && !(halfTan < 0.0)) ? 1 : (-1));
+                    if (halfTan > 0.0)
                     {
-                        int num10;
-                        if (!Calc.IsNearValue(num, -90.0))
+                        int keptSide;
+                        if (!Calc.IsNearValue(rotateAngle, -90.0))
                         {
-                            num10 = num2;
+                            keptSide = arcSide;
                         }
                         else
                         {
-                            num10 = 1;
+                            keptSide = 1;
                         }
-                        num2 = num10;
+                        arcSide = keptSide;
                     }
-                    num8 = Math.Abs(singleLength4 / num3);
+                    arcRadius = Math.Abs(singleLength4 / halfTan);
                     arc = new Arc();
                     var partsAlignmentInfo6 = PartsAlignmentInfo;
-                    var point17 = partsAlignmentInfo6.YVector * num8;
-                    num5 = num2;
-                    var point18 = point17 * num5;
-                    var point19 = vector3 * Math.Abs(singleLength / num3) * Math.Tan(Angle.ToRadian((180.0 - num) * 0.5)) * num5;
+                    var point17 = partsAlignmentInfo6.YVector * arcRadius;
+                    sideSign = arcSide;
+                    var point18 = point17 * sideSign;
+                    var point19 = vector3 * Math.Abs(singleLength / halfTan) * Math.Tan(Angle.ToRadian((180.0 - rotateAngle) * 0.5)) * sideSign;
                     var point20 = centerPoint2 - point19 + point18;
                     arc.Shape.Center = point20;
-                    // The second arc starts at 180 degrees with a sweep of num - 180, mirroring
+                    // The second arc starts at 180 degrees with a sweep of rotateAngle - 180, mirroring
                     // the first arc across the main axis.
                     arc.Shape.StartAngle = 180.0;
-                    arc.Shape.SweepAngle = num - 180.0;
+                    arc.Shape.SweepAngle = rotateAngle - 180.0;
                     var partsAlignmentInfo7 = PartsAlignmentInfo;
                     ref var normal3 = ref arc.Shape.Normal;
                     normal3 = partsAlignmentInfo7.Normal;
                     var partsAlignmentInfo8 = PartsAlignmentInfo;
                     var vector6 = -partsAlignmentInfo8.YVector;
                     arc.Shape.Vector = vector6;
-                    arc.Shape.Radius = num8;
+                    arc.Shape.Radius = arcRadius;
                     primitives.Add("arc2", arc);
                     var point21 = arc.Shape.S;
                     line.E = point21;
@@ -529,9 +529,9 @@ namespace ValleLia.Entities.Facility
             else
             {
                 containerNode = GetContainerNode();
-                if (num6 > 0)
+                if (verticalChainNo > 0)
                 {
-                    var chainedItem = GetChainedItem(num6);
+                    var chainedItem = GetChainedItem(verticalChainNo);
                     if (IsSingleEdgeSymbolAndEdgeShape(chainedItem, drawingSurface, ref containerNode, ref isExpression))
                     {
                         var scale = Array.Empty<double>();
@@ -543,21 +543,21 @@ namespace ValleLia.Entities.Facility
                             primitives.Add(arg + key5, primitives4[key4]);
                         }
                     }
-                    num7 = 1;
+                    chainNo = 1;
                     do
                     {
-                        if (num7 != num6)
+                        if (chainNo != verticalChainNo)
                         {
-                            var primitives5 = GetPrimitivesConnectChainSingle(chainedItem, items[(short)num7], drawingSurface, isExpression);
+                            var primitives5 = GetPrimitivesConnectChainSingle(chainedItem, items[(short)chainNo], drawingSurface, isExpression);
                             if (primitives5 != null)
                             {
-                                primitives.Add("line" + num7, primitives5);
+                                primitives.Add("line" + chainNo, primitives5);
                             }
                         }
-                        num7++;
-                    } while (num7 < 5);
+                        chainNo++;
+                    } while (chainNo < 5);
                 }
-                if (num6 == 0 && startOfAnotherSlope > 0)
+                if (verticalChainNo == 0 && startOfAnotherSlope > 0)
                 {
                     var obj = Array.Empty<double>();
                     var primitives6 = GetPrimitivesSingleVMark(items[startOfAnotherSlope], this[drawingSurface.BaseViewportID], drawingSurface, obj);
@@ -568,7 +568,7 @@ namespace ValleLia.Entities.Facility
                         primitives.Add(arg2 + key7, primitives6[key6]);
                     }
                 }
-                AddPrimitivesConnectChainToCubeCylinderHopper(primitives, "rectCircleLine", drawingSurface, containerNode, num6, startOfAnotherSlope, markInterpolater);
+                AddPrimitivesConnectChainToCubeCylinderHopper(primitives, "rectCircleLine", drawingSurface, containerNode, verticalChainNo, startOfAnotherSlope, markInterpolater);
             }
             GC.KeepAlive(this);
             return primitives;
@@ -580,7 +580,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private Primitives GetPrimitivesSingleHopper(IDrawingSurface drawingSurface)
         {
-            short num3 = default;
+            short startOfAnotherSlope = default;
             bool isExpression2 = default;
             Primitives primitives = new();
             if (!IsShowSingleMark())
@@ -589,8 +589,8 @@ namespace ValleLia.Entities.Facility
             }
             var transformReverseMatrix = drawingSurface.TransformReverseMatrix;
             var point = Point.ZVector * transformReverseMatrix;
-            var num = GetSameDirectionChainItem(point, ref num3);
-            if (num <= 0 && num3 <= 0)
+            var verticalChainNo = GetSameDirectionChainItem(point, ref startOfAnotherSlope);
+            if (verticalChainNo <= 0 && startOfAnotherSlope <= 0)
             {
                 var largeItem = items[1];
                 var smallItem = items[2];
@@ -662,10 +662,10 @@ namespace ValleLia.Entities.Facility
             else
             {
                 ContainerNode containerNode;
-                if (num > 0)
+                if (verticalChainNo > 0)
                 {
                     containerNode = null;
-                    var chainedItem = GetChainedItem(num);
+                    var chainedItem = GetChainedItem(verticalChainNo);
                     if (IsSingleEdgeSymbolAndEdgeShape(chainedItem, drawingSurface, ref containerNode, ref isExpression2))
                     {
                         var obj = Array.Empty<double>();
@@ -677,24 +677,24 @@ namespace ValleLia.Entities.Facility
                             primitives.Add(arg + key2, primitives2[key]);
                         }
                     }
-                    var num2 = 1;
+                    var chainNo = 1;
                     do
                     {
-                        if (num2 != num)
+                        if (chainNo != verticalChainNo)
                         {
-                            var primitives3 = GetPrimitivesConnectChainSingle(chainedItem, items[(short)num2], drawingSurface, isExpression2);
+                            var primitives3 = GetPrimitivesConnectChainSingle(chainedItem, items[(short)chainNo], drawingSurface, isExpression2);
                             if (primitives3 != null)
                             {
-                                primitives.Add("line" + num2, primitives3);
+                                primitives.Add("line" + chainNo, primitives3);
                             }
                         }
-                        num2++;
-                    } while (num2 < 3);
+                        chainNo++;
+                    } while (chainNo < 3);
                 }
-                if (num == 0 && num3 > 0)
+                if (verticalChainNo == 0 && startOfAnotherSlope > 0)
                 {
                     var obj = Array.Empty<double>();
-                    var primitives4 = GetPrimitivesSingleVMark(items[num3], this[drawingSurface.BaseViewportID], drawingSurface, obj);
+                    var primitives4 = GetPrimitivesSingleVMark(items[startOfAnotherSlope], this[drawingSurface.BaseViewportID], drawingSurface, obj);
                     foreach (var key3 in primitives4.Keys)
                     {
                         var arg2 = key3;
@@ -717,10 +717,10 @@ namespace ValleLia.Entities.Facility
             Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
             var point = Point.ZVector * transformReverseMatrix;
             short startPoint = default;
-            var num = GetSameDirectionChainItem(point, ref startPoint);
-            if (num > 0)
+            var verticalChainNo = GetSameDirectionChainItem(point, ref startPoint);
+            if (verticalChainNo > 0)
             {
-                if (num == 1)
+                if (verticalChainNo == 1)
                 {
                     var scale = new double[2] { 0.0, 180.0 };
                     var primitives2 = GetPrimitivesSingleVMark(items[1], this[drawingSurface.BaseViewportID], drawingSurface, scale);
