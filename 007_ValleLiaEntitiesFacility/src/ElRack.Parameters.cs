@@ -446,14 +446,14 @@ namespace ValleLia.Entities.Facility {
             // same value.
             Point point2 = point - normal;
 
-            double num = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
+            double heightFromFloor = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
             if (parameterName == "Height_Meter") {
               // The _Meter form divides the rounded value by 1000. Example: 2500 becomes 2.5.
-              Double v = Calc.RoundEntity(num) * 0.001;
+              Double v = Calc.RoundEntity(heightFromFloor) * 0.001;
               value = v.ToString();
             }
             else {
-              Double v = Calc.RoundEntity(num);
+              Double v = Calc.RoundEntity(heightFromFloor);
               value = v.ToString();
             }
           }
@@ -474,13 +474,13 @@ namespace ValleLia.Entities.Facility {
 
             Point point2 = point + normal;
 
-            double num = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
+            double heightFromFloor = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
             if (parameterName == "TopHeight_Meter") {
-              Double v = Calc.RoundEntity(num) * 0.001;
+              Double v = Calc.RoundEntity(heightFromFloor) * 0.001;
               value = v.ToString();
             }
             else {
-              Double v = Calc.RoundEntity(num);
+              Double v = Calc.RoundEntity(heightFromFloor);
               value = v.ToString();
             }
           }
@@ -501,13 +501,13 @@ namespace ValleLia.Entities.Facility {
 
             Point point2 = point - normal;
 
-            double num = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
+            double heightFromFloor = GetReviceHeightFromFloor(point2.Z, BaseFloorName);
             if (parameterName == "BottomHeight_Meter") {
-              Double v = Calc.RoundEntity(num) * 0.001;
+              Double v = Calc.RoundEntity(heightFromFloor) * 0.001;
               value = v.ToString();
             }
             else {
-              Double v = Calc.RoundEntity(num);
+              Double v = Calc.RoundEntity(heightFromFloor);
               value = v.ToString();
             }
           }
