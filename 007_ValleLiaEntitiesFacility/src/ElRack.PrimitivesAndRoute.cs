@@ -814,8 +814,8 @@ namespace ValleLia.Entities.Facility
                 }
 
                 // 長さ
-                string text2 = " " + GetPropertyText(ValleLia.Application.PropertyInfos["Route.Length"], "b0");
-                text += text2;
+                string lengthText = " " + GetPropertyText(ValleLia.Application.PropertyInfos["Route.Length"], "b0");
+                text += lengthText;
 
                 text += GetAddToolTipMessage();
                 if (ValleLia.Application.PartsOptionSettings.ExtendedInfoToolTip)
