@@ -118,16 +118,16 @@ namespace ValleLia.Entities.Facility
 					bool c2 = false, c3 = false;
 					for(int i = 0; i < clippedArea.Count; i++ )
 					{
-						bool flag2 = false;
+						bool onClipLine = false;
 						foreach (ViewportClipBox.ClipLineResult lr in LineList)
 						{
 							if (ClipOnLine(new Line(clippedArea[i].S, clippedArea[i].E), lr.Line, ref c2, ref c3))
 							{
-								flag2 = true;
+								onClipLine = true;
 								break;
 							}
 						}
-						if( !flag2)
+						if( !onClipLine)
 						{
 							// The index is stepped back after RemoveAt so the element that moves
 							// into slot i is still checked.
