@@ -29,27 +29,27 @@ namespace ValleLia.Entities.Facility {
         public override List<string> GetDependOnZoneList(string categoryName, [MarshalAs(UnmanagedType.U1)] bool isContainExternal, ref bool existUnsetZone) {
             Dictionary<string, double> dictionary = new Dictionary<string, double>();
             existUnsetZone = false;
-            List<string> list3 = new List<string>();
-            List<string> list4 = new List<string>();
+            List<string> zoneNames = new List<string>();
+            List<string> dependZones = new List<string>();
             ValleLia.Math.Point endPoint = this.EndPoint;
             ValleLia.Math.Point startPoint = this.StartPoint;
             List<ZoneLine> zoneInnerLinesWithOutsideLine = base.GetZoneInnerLinesWithOutsideLine(categoryName, startPoint, endPoint, isContainExternal);
             if ((zoneInnerLinesWithOutsideLine != null) && (zoneInnerLinesWithOutsideLine.Count > 0)) {
                 foreach (ZoneLine current in zoneInnerLinesWithOutsideLine) {
-                    double num;
-                    double num2;
+                    double zoneTotal;
+                    double segmentLength;
                     if (!string.IsNullOrEmpty(current.ZoneName)) {
                         // One zone can appear as several separate segments, so the length inside
                         // it is summed per name. For example, two segments of 300 and 200 in zone
                         // A give A = 500.
-                        if (!list3.Contains(current.ZoneName)) {
-                            list3.Add(current.ZoneName);
+                        if (!zoneNames.Contains(current.ZoneName)) {
+                            zoneNames.Add(current.ZoneName);
                             dictionary[current.ZoneName] = current.DistanceE - current.DistanceS;
                             continue;
                         }
-                        num2 = current.DistanceE - current.DistanceS;
-                        num = dictionary[current.ZoneName] + num2;
-                        dictionary[current.ZoneName] = num;
+                        segmentLength = current.DistanceE - current.DistanceS;
+                        zoneTotal = dictionary[current.ZoneName] + segmentLength;
+                        dictionary[current.ZoneName] = zoneTotal;
                         continue;
                     }
                     existUnsetZone = true;
@@ -57,35 +57,35 @@ namespace ValleLia.Entities.Facility {
             }
             // With no named zone at all, an empty list is returned, even if existUnsetZone was
             // set.
-            if (list3.Count == 0) {
+            if (zoneNames.Count == 0) {
                 GC.KeepAlive(this);
-                return list4;
+                return dependZones;
             }
             // The order is only set when there is more than one zone, and only if the category is
             // found. Otherwise the zones keep the order in which the line first met them.
-            if (list3.Count > 1) {
+            if (zoneNames.Count > 1) {
                 ZoneSetting zoneSetting = base.Database.ZoneSetting;
                 if (isContainExternal) {
                     zoneSetting = base.Database.ZoneSettingWithExternal;
                 }
                 ZoneCategory categoryWithName = zoneSetting[categoryName];
                 if (categoryWithName != null) {
-                    list3.Sort(new StringListComparer(categoryWithName.GetUsingNames()));
+                    zoneNames.Sort(new StringListComparer(categoryWithName.GetUsingNames()));
                 }
             }
-            foreach (string str2 in list3) {
+            foreach (string str2 in zoneNames) {
                 if (!ValleLia.Math.Calc.IsNearZero(dictionary[str2])) {
-                    list4.Add(str2);
+                    dependZones.Add(str2);
                 }
             }
             // When every named zone got only a near-zero length and no segment lacked a zone, the
             // first sorted zone is still returned, so the rack always belongs somewhere. If an
             // unnamed segment exists, the list may come back empty.
-            if (((!existUnsetZone && (list4.Count == 0)) && (list3.Count != 0))) {
-                list4.Add(list3[0]);
+            if (((!existUnsetZone && (dependZones.Count == 0)) && (zoneNames.Count != 0))) {
+                dependZones.Add(zoneNames[0]);
             }
             GC.KeepAlive(this);
-            return list4;
+            return dependZones;
         }
         /// <summary>
         /// Builds one property entry per zone for each piece of the rack divided by zone.
@@ -93,8 +93,8 @@ namespace ValleLia.Entities.Facility {
         /// no pieces are skipped.
         /// </summary>
         public override PropertiesOnZones GetBelongZonePropertyData(List<string> zoneCategoryNameList, AggregateZones aggregateZones, [MarshalAs(UnmanagedType.U1)] bool isContainExternal, [MarshalAs(UnmanagedType.U1)] bool ignoreBendRoute) {
-            double num2;
-            int num;
+            double realLength;
+            int index;
             PropertySaveZone zone2;
             PropertyDataOnZone onZone;
             PropertiesOnZone zone4;
@@ -112,14 +112,14 @@ namespace ValleLia.Entities.Facility {
                 if (zone2.Count != 0) {
                     zone4 = new PropertiesOnZone();
                     zone4.SetZoneName(zone3);
-                    for (num = 0; num < zone2.Count; num++) {
-                        onZone = zone2[num].CreateGeometryDataForRoute(offSetValue);
-                        double centerLength = zone2[num].CenterLength;
+                    for (index = 0; index < zone2.Count; index++) {
+                        onZone = zone2[index].CreateGeometryDataForRoute(offSetValue);
+                        double centerLength = zone2[index].CenterLength;
                         onZone.AddData("Route.LengthCenterLines", centerLength);
-                        num2 = zone2[num].RealLength;
-                        onZone.AddData("Route.LengthRealLines", num2);
+                        realLength = zone2[index].RealLength;
+                        onZone.AddData("Route.LengthRealLines", realLength);
                         // RackLength is written with the real length, not the center-line length.
-                        onZone.AddData("Route.RackLength", num2);
+                        onZone.AddData("Route.RackLength", realLength);
                         zone4.Add(onZone);
                     }
                     result.Add(zone4);
@@ -297,17 +297,17 @@ namespace ValleLia.Entities.Facility {
         /// </summary>
         public void ConvertMeasure09010000() {
             if (this.IsElBusduct()) {
-                bool flag;
-                bool flag2;
-                int num;
+                bool endKept;
+                bool startKept;
+                int itemIndex;
                 LinkageItem item;
                 List<LinkageItem> links;
-                List<LinkageItem> list2;
+                List<LinkageItem> entityLinks;
                 DbEntity dbEntity;
                 List<uint> linkedList = base.GetLinkedList();
                 if ((linkedList != null) && (linkedList.Count != 0)) {
-                    flag2 = true;
-                    flag = true;
+                    startKept = true;
+                    endKept = true;
                     ChainedItem item2 = this.items[1];
                     ChainedItem item3 = this.items[2];
                     if (item2 != null && item3 != null) {
@@ -315,39 +315,39 @@ namespace ValleLia.Entities.Facility {
                         ValleLia.Math.Point point2;
                         ValleLia.Math.Point point5;
                         double projectInterpolater;
-                        double num3;
-                        double num4;
-                        double num8;
+                        double newParameter;
+                        double oldParameter;
+                        double endParameter;
                         ValleLia.Math.Line line2 = new ValleLia.Math.Line(item2.Point, item3.Point);
                         string str = "";
 
                         // A male start item that is off StartPoint moves the start of the
-                        // reference line to StartPoint, and flag2 = false marks the start as
+                        // reference line to StartPoint, and startKept = false marks the start as
                         // shifted. A non-male item leaves the line on the chained point.
                         if (item2.InsertTypeName == "オス") {
                             point = this.StartPoint;
                             if (!point.IsNear(item2.Point)) {
                                 line2.S = this.StartPoint;
-                                flag2 = false;
+                                startKept = false;
                             }
                         }
                         if (item3.InsertTypeName == "オス") {
                             point2 = this.EndPoint;
                             if (!point2.IsNear(item3.Point)) {
                                 line2.E = this.EndPoint;
-                                flag = false;
+                                endKept = false;
                             }
                         }
                         // This runs only when at least one end has shifted. When neither has,
                         // every linked parameter already refers to the same line.
-                        if (!flag2 || !flag) {
-                            foreach (uint num2 in linkedList) {
-                                dbEntity = base.FindEntity(num2);
+                        if (!startKept || !endKept) {
+                            foreach (uint linkedID in linkedList) {
+                                dbEntity = base.FindEntity(linkedID);
                                 if (dbEntity != null) {
                                     links = new List<LinkageItem>();
-                                    list2 = dbEntity.GetLinkageItems();
-                                    for (num = 0; num < list2.Count; num++) {
-                                        item = list2[num];
+                                    entityLinks = dbEntity.GetLinkageItems();
+                                    for (itemIndex = 0; itemIndex < entityLinks.Count; itemIndex++) {
+                                        item = entityLinks[itemIndex];
                                         // Only the links that point back at this rack are
                                         // rewritten. Links to other entities are left untouched.
                                         if (item.ID != base.ID) {
@@ -359,22 +359,22 @@ namespace ValleLia.Entities.Facility {
                                         // example, if the line was extended 100 back from a
                                         // 1000-long chained span, the start point projects to
                                         // about 100/1100 ≈ 0.09.
-                                        if ((str == "FlowInPoint") && !flag2) {
+                                        if ((str == "FlowInPoint") && !startKept) {
                                             projectInterpolater = line2.GetProjectInterpolater(item2.Point);
                                             item.Parameter1 = "OnLine" + "[" + projectInterpolater.ToString() + "]";
                                             links.Add(item);
                                         }
-                                        else if ((str == "FlowOutPoint") && !flag) {
-                                            num8 = line2.GetProjectInterpolater(item3.Point);
-                                            item.Parameter1 = "OnLine" + "[" + num8.ToString() + "]";
+                                        else if ((str == "FlowOutPoint") && !endKept) {
+                                            endParameter = line2.GetProjectInterpolater(item3.Point);
+                                            item.Parameter1 = "OnLine" + "[" + endParameter.ToString() + "]";
                                             links.Add(item);
                                         }
                                         else if (str == "OnLine") {
-                                            if (!flag2 || !flag) {
-                                                num4 = StringConvert.GetParameterBracketToDouble(item.Parameter1, 0);
-                                                point5 = ValleLia.Math.Line.Lerp(item2.Point, item3.Point, num4);
-                                                num3 = line2.GetProjectInterpolater(point5);
-                                                item.Parameter1 = "OnLine" + "[" + num3.ToString() + "]";
+                                            if (!startKept || !endKept) {
+                                                oldParameter = StringConvert.GetParameterBracketToDouble(item.Parameter1, 0);
+                                                point5 = ValleLia.Math.Line.Lerp(item2.Point, item3.Point, oldParameter);
+                                                newParameter = line2.GetProjectInterpolater(point5);
+                                                item.Parameter1 = "OnLine" + "[" + newParameter.ToString() + "]";
                                                 links.Add(item);
                                             }
                                         }
@@ -382,8 +382,8 @@ namespace ValleLia.Entities.Facility {
                                     // The rewritten items are written back through AddLinkageItem
                                     // under the same name. The list is collected first so the
                                     // entity's linkage list is not changed while it is being read.
-                                    for (int num5 = 0; num5 < links.Count; num5++) {
-                                        dbEntity.AddLinkageItem(links[num5].Name, this, links[num5].Parameter1, links[num5].Parameter2);
+                                    for (int linkIndex = 0; linkIndex < links.Count; linkIndex++) {
+                                        dbEntity.AddLinkageItem(links[linkIndex].Name, this, links[linkIndex].Parameter1, links[linkIndex].Parameter2);
                                     }
                                 }
                             }
@@ -709,9 +709,9 @@ namespace ValleLia.Entities.Facility {
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ContainsSelection(ContainerNode node) {
-            bool flag = this.selection.Contains(node);
+            bool contained = this.selection.Contains(node);
             GC.KeepAlive(this);
-            return flag;
+            return contained;
         }
 
         public void AddBoundary(ContainerNode node) {
@@ -755,9 +755,9 @@ namespace ValleLia.Entities.Facility {
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ContainsBoundary(ContainerNode node) {
-            bool flag = this.boundary.Contains(node);
+            bool contained = this.boundary.Contains(node);
             GC.KeepAlive(this);
-            return flag;
+            return contained;
         }
 
         public void AddDrop(ContainerNode node, ValleLia.Math.PointArray pa) {
@@ -779,9 +779,9 @@ namespace ValleLia.Entities.Facility {
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool ContainsDrop(ContainerNode node) {
-            bool flag = this.drop.ContainsKey(node);
+            bool contained = this.drop.ContainsKey(node);
             GC.KeepAlive(this);
-            return flag;
+            return contained;
         }
 
         /// <summary>
