@@ -295,8 +295,8 @@ namespace ValleLia.Entities.Facility
         public int ChildBeamCount
         {
             get {
-                var num = StringConvert.ToInt32(get_PartsSystemData("子桁数"));
-                return num;
+                var count = StringConvert.ToInt32(get_PartsSystemData("子桁数"));
+                return count;
             }
         }
         /// <summary>
