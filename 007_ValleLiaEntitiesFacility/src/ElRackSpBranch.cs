@@ -102,25 +102,25 @@ namespace ValleLia.Entities.Facility
                         else
                         {
                             Math.Point yVector = firstChain.YVector;
-                            double num3 = System.Math.Abs(firstChain.Normal.Z);
+                            double absNormalZ = System.Math.Abs(firstChain.Normal.Z);
                             // The rack is tilted. Whichever of chain 1's Normal or YVector leans
                             // more toward Z sets the vertical extent, and the half-size along that
                             // axis is used.
-                            if (System.Math.Abs(yVector.Z) < num3)
+                            if (System.Math.Abs(yVector.Z) < absNormalZ)
                             {
-                                double num;
+                                double normalSign;
                                 // The sign follows the axis direction so the offset always points
                                 // upward. For example, Normal.Z = -1 with RackHeight 100 gives (-1
                                 // * 100) * -0.5 = +50 in Z.
                                 if (firstChain.Normal.Z < 0.0)
                                 {
-                                    num = -0.5;
+                                    normalSign = -0.5;
                                 }
                                 else
                                 {
-                                    num = 0.5;
+                                    normalSign = 0.5;
                                 }
-                                Math.Point point3 = (firstChain.Normal * this.RackHeight) * num;
+                                Math.Point point3 = (firstChain.Normal * this.RackHeight) * normalSign;
                                 Math.Point point4 = firstChain.Point + point3;
                                 z = point4.Z;
                             }
@@ -129,16 +129,16 @@ namespace ValleLia.Entities.Facility
                                 // The YVector is the more vertical axis here, so half the rack
                                 // width, not the height, gives the top.
                                 Math.Point point = firstChain.YVector;
-                                double num2;
+                                double yVectorSign;
                                 if (point.Z < 0.0)
                                 {
-                                    num2 = -0.5;
+                                    yVectorSign = -0.5;
                                 }
                                 else
                                 {
-                                    num2 = 0.5;
+                                    yVectorSign = 0.5;
                                 }
-                                Math.Point point2 = (firstChain.YVector * this.RackWidth) * num2;
+                                Math.Point point2 = (firstChain.YVector * this.RackWidth) * yVectorSign;
                                 Math.Point point5 = firstChain.Point + point2;
                                 z = point5.Z;
                             }
@@ -173,37 +173,37 @@ namespace ValleLia.Entities.Facility
 					else
 					{
 						Math.Point yVector = firstChain.YVector;
-						double num3 = System.Math.Abs(firstChain.Normal.Z);
-						if (System.Math.Abs(yVector.Z) < num3)
+						double absNormalZ = System.Math.Abs(firstChain.Normal.Z);
+						if (System.Math.Abs(yVector.Z) < absNormalZ)
 						{
-							double num;
+							double normalSign;
                             // A normal pointing down (Z < 0) takes +0.5, which moves the point to
                             // the lower face.
                             if (firstChain.Normal.Z < 0.0)
                             {
-                                num = 0.5;
+                                normalSign = 0.5;
                             }
                             else
                             {
-                                num = -0.5;
+                                normalSign = -0.5;
                             }
-							Math.Point point3 = (firstChain.Normal * this.RackHeight) * num;
+							Math.Point point3 = (firstChain.Normal * this.RackHeight) * normalSign;
 							Math.Point point4 = firstChain.Point + point3;
 							z = point4.Z;
 						}
 						else
 						{
 							Math.Point point = firstChain.YVector;
-							double num2;
+							double yVectorSign;
 							if (point.Z < 0.0)
 							{
-								num2 = 0.5;
+								yVectorSign = 0.5;
 							}
 							else
 							{
-								num2 = -0.5;
+								yVectorSign = -0.5;
 							}
-							Math.Point point2 = (firstChain.YVector * this.RackWidth) * num2;
+							Math.Point point2 = (firstChain.YVector * this.RackWidth) * yVectorSign;
 							Math.Point point5 = firstChain.Point + point2;
 							z = point5.Z;
 						}
@@ -604,26 +604,26 @@ namespace ValleLia.Entities.Facility
 								// For the rack, the length runs to the end of the bend: straight
 								// length + beam width + bend radius. For example, 50 + 10 + 100 =
 								// 160.
-								double num = this.BeamWidth + this.RackRadius;
-								item = this.RackStraightLength + num;
+								double bendLength = this.BeamWidth + this.RackRadius;
+								item = this.RackStraightLength + bendLength;
 								break;
 							}
 						case ShowTypes.Clamp:
 							{
-								// num2 is the branch's offset from perpendicular. A 60° rack angle
+								// skewAngle is the branch's offset from perpendicular. A 60° rack angle
 								// gives 90 - 60 = 30°. At a rack angle of 90 the tangent is 0 and
 								// the division below goes to infinity.
-								double num2 = 90.0 - (180.0 - Math.Point.Angle(firstChain.Vector, secondChain.Vector));
-								double num3 = System.Math.Sin(Angle.ToRadian(num2));
-								double num4 = System.Math.Tan(Angle.ToRadian(num2));
+								double skewAngle = 90.0 - (180.0 - Math.Point.Angle(firstChain.Vector, secondChain.Vector));
+								double skewSin = System.Math.Sin(Angle.ToRadian(skewAngle));
+								double skewTan = System.Math.Tan(Angle.ToRadian(skewAngle));
 								// This is the straight length measured along the slanted chain,
 								// plus half a beam, plus the run that the skewed half-width adds.
 								// For example, with N=50, a 30° offset, beam 10 and width 300:
 								// 50/0.5 + 5 + (150-5)/0.577 ≈ 356.
-								item = this.RackStraightLength / num3;
+								item = this.RackStraightLength / skewSin;
 								item = this.BeamWidth * 0.5 + item;
-								double num5 = secondChain.Size.Value1 * 0.5;
-								item = (num5 - this.BeamWidth * 0.5) / num4 + item;
+								double halfWidth = secondChain.Size.Value1 * 0.5;
+								item = (halfWidth - this.BeamWidth * 0.5) / skewTan + item;
 								break;
 							}
 					}
@@ -740,12 +740,12 @@ namespace ValleLia.Entities.Facility
 				displayLevelFlag = get_DisplayLevel(drawingSurface.ViewportID);
 			}
 
-			double num = BeamWidth;
+			double beamWidth = BeamWidth;
 			if (displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
 			{
 				// For simplified display levels the beam becomes a hairline 0.01 units thick at
 				// the current scale.
-				num = 0.01 / drawingSurface.TransformScale;
+				beamWidth = 0.01 / drawingSurface.TransformScale;
 			}
 
             CubeBend bend = new CubeBend();
@@ -754,10 +754,10 @@ namespace ValleLia.Entities.Facility
             bend.ShapeOfLower.Vector = -this.YVector;
             // Each bend is centred on the outer beam line, half a beam inside the rack edge on
             // either side. The second bend mirrors the first across the YVector.
-            bend.ShapeOfLower.Center.op_AdditionAssignment(this.YVector * ((this.RackWidth - num) * 0.5));
+            bend.ShapeOfLower.Center.op_AdditionAssignment(this.YVector * ((this.RackWidth - beamWidth) * 0.5));
             bend.StraightOfLower = this.RackStraightLength;
             bend.StraightOfUpper = this.RackStraightLength;
-            bend.Deflection = this.RackRadius + num * 0.5;
+            bend.Deflection = this.RackRadius + beamWidth * 0.5;
             if (displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
             {
                 // In simplified views the girder-height-up type with an unconnected main end uses
@@ -774,25 +774,25 @@ namespace ValleLia.Entities.Facility
             }
             bend.Theta = 90.0;
             bend.ShapeOfLower.Height = this.RackHeight;
-            bend.ShapeOfLower.Width = num;
+            bend.ShapeOfLower.Width = beamWidth;
             // Clone is needed here because the same bend object is then changed for the right
             // side.
             primitives.Add("bendL", bend.Clone());
             bend.ShapeOfLower.Vector = this.YVector;
             bend.ShapeOfLower.Center = secondChain.Point;
-            bend.ShapeOfLower.Center.op_SubtractionAssignment(this.YVector * ((this.RackWidth - num) * 0.5));
+            bend.ShapeOfLower.Center.op_SubtractionAssignment(this.YVector * ((this.RackWidth - beamWidth) * 0.5));
             primitives.Add("bendR", bend);
             if (isHidden || displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
             {
                 // Hidden drawing uses the child beam height for the filler slabs. The simplified
                 // non-hidden view uses zero height, which gives outline-only shapes.
-                double num2 = ChildBeamHeight;
+                double fillerHeight = ChildBeamHeight;
                 if (isHidden == false)
                 {
-                    num2 = 0;
+                    fillerHeight = 0;
                 }
                 
-                Math.Point point = Normal * ((RackHeight - num2) * 0.5);
+                Math.Point point = Normal * ((RackHeight - fillerHeight) * 0.5);
                 // When the girder is inverted the slab offset flips to the other face.
                 if (InvertGirderPositionElRack(0.0 < Normal.Z))//逆さの場合はスタート側が逆になる・手動の位置調整が反転してしまった
                 {
@@ -806,7 +806,7 @@ namespace ValleLia.Entities.Facility
                 cubeVar.ShapeOfLower.Center = secondChain.Point - this.YVector * this.RackWidth * 0.25 + point;
                 cubeVar.Theta = 90.0;
                 cubeVar.ShapeOfLower.Width = this.RackWidth * 0.5;
-                cubeVar.ShapeOfLower.Height = num2;
+                cubeVar.ShapeOfLower.Height = fillerHeight;
                 if (isHidden==true)
                 {
                     cubeVar.WidthOfUpper = this.BeamWidth;
@@ -826,7 +826,7 @@ namespace ValleLia.Entities.Facility
                     cubeVar.DeflectionOfLower = RackRadius-0.001;
                 }
 
-                cubeVar.HeightOfUpper = num2;
+                cubeVar.HeightOfUpper = fillerHeight;
                 cubeVar.StraightOfLower = RackStraightLength;
                 // The upper straight is shortened by half a beam so it meets the beam centreline.
                 cubeVar.StraightOfUpper = RackStraightLength - BeamWidth * 0.5;
@@ -867,7 +867,7 @@ namespace ValleLia.Entities.Facility
 				Math.Point point5 = point2;
 				cube.ShapeOfLower.Center = point4 - point5;
 				// The cross beam fills the width between the two side beams.
-				cube.ShapeOfLower.Width = this.RackWidth - num * 2.0;
+				cube.ShapeOfLower.Width = this.RackWidth - beamWidth * 2.0;
 				if (displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
 				{
 					cube.ShapeOfLower.Height = 0.0;
@@ -888,14 +888,14 @@ namespace ValleLia.Entities.Facility
 					d *= d;
 					double num3 = System.Math.Sqrt(d - this.RackRadius * this.RackRadius);
 					double a = this.RackRadius - num3;
-					double num4 = -this.BeamWidth;
+					double upperOffset = -this.BeamWidth;
 					// The upper offset is recomputed only when the radius exceeds the child beam
 					// width; otherwise it stays at -BeamWidth.
 					if (this.RackRadius > this.ChildBeamWidth)
 					{
 						double num5 = this.RackRadius - this.ChildBeamWidth;
 						double b = System.Math.Sqrt(d - (this.RackRadius - this.ChildBeamWidth) * num5);
-						num4 = this.RackRadius - b;
+						upperOffset = this.RackRadius - b;
 					}
 					CubeLean cubeLean = new CubeLean();
 					cubeLean.ShapeOfLower.Normal = this.Vector;
@@ -907,7 +907,7 @@ namespace ValleLia.Entities.Facility
 					cubeLean.ShapeOfLower.Center = point7;
 					cubeLean.ShapeOfLower.Center.op_AdditionAssignment(this.Normal * (this.ChildBeamHeight * 0.5));
 					cubeLean.ShapeOfLower.Width = this.RackWidth + a * 2.0;
-					cubeLean.WidthOfUpper = this.RackWidth + num4 * 2.0;
+					cubeLean.WidthOfUpper = this.RackWidth + upperOffset * 2.0;
 					cubeLean.ShapeOfLower.Height = this.ChildBeamHeight;
 					cubeLean.HeightOfUpper = this.ChildBeamHeight;
 					cubeLean.Depth = this.ChildBeamWidth;
@@ -915,20 +915,20 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					double num6 = this.ChildBeamWidth * 0.5;
-					double num7 = this.RackRadius - num6;
-					double num8 = num7 - this.BeamWidth;
+					double halfChildBeam = this.ChildBeamWidth * 0.5;
+					double num7 = this.RackRadius - halfChildBeam;
+					double chordDistance = num7 - this.BeamWidth;
 					if (IsGirderHeightUpElRackSpBranch() && !firstChain.ConnectEnd)
 					{
-						num8 += BeamWidth;
+						chordDistance += BeamWidth;
 					}
-					// This is the half-chord of the arc at distance num8 from its centre. num8
+					// This is the half-chord of the arc at distance chordDistance from its centre. chordDistance
 					// must not exceed RackRadius, or Sqrt returns NaN.
-					double d2 = System.Math.Sqrt(System.Math.Pow(this.RackRadius, 2.0) - System.Math.Pow(num8, 2.0));
+					double d2 = System.Math.Sqrt(System.Math.Pow(this.RackRadius, 2.0) - System.Math.Pow(chordDistance, 2.0));
 					double num9 = (this.RackRadius - d2) * 2.0;
-					double num10 = this.RackWidth2 + num9;
+					double lineWidth = this.RackWidth2 + num9;
 					Primitives.Line line = new Primitives.Line();
-					Math.Point point9 = this.YVector * num10 / 2.0;
+					Math.Point point9 = this.YVector * lineWidth / 2.0;
 					Math.Point point10 = this.Vector;
 					double item = this.RackRadius + this.RackStraightLength;
 					Math.Point point11 = point10 * (item - this.ChildBeamWidth * 0.5);
@@ -940,7 +940,7 @@ namespace ValleLia.Entities.Facility
 					Math.Point point17 = point2;
 					Math.Point r = point16 - point17;
 					line.Shape.S = r;
-					Math.Point point18 = this.YVector * num10 / 2.0;
+					Math.Point point18 = this.YVector * lineWidth / 2.0;
 					Math.Point point19 = this.Vector;
 					double item2 = this.RackRadius + this.RackStraightLength;
 					Math.Point point20 = point19 * (item2 - this.ChildBeamWidth * 0.5);
@@ -959,10 +959,10 @@ namespace ValleLia.Entities.Facility
 			{
 				double item3 = this.RackRadius + this.RackStraightLength;
 				// The 0.001 pull-back keeps the line from touching the end face exactly.
-				double num11 = this.BeamWidth + item3 - 0.001;
+				double lineLength = this.BeamWidth + item3 - 0.001;
 				if (IsGirderHeightUpElRackSpBranch() && !firstChain.ConnectEnd)
 				{
-					num11 -= BeamWidth;
+					lineLength -= BeamWidth;
 				}
 
 				Primitives.Line line2 = new Primitives.Line();
@@ -972,7 +972,7 @@ namespace ValleLia.Entities.Facility
 				Math.Point point28 = point27 * (this.RackStraightLength + item4);
 				Math.Point point29 = point28;
 				Math.Point point30 = this.Vector;
-				Math.Point point31 = point30 * num11;
+				Math.Point point31 = point30 * lineLength;
 				Math.Point point32 = point31;
 				Math.Point point33 = secondChain.Point;
 				Math.Point point34 = point33 - point32;
@@ -987,7 +987,7 @@ namespace ValleLia.Entities.Facility
 				Math.Point point39 = point38 * (this.RackStraightLength + item5);
 				Math.Point point40 = point39;
 				Math.Point point41 = this.Vector;
-				Math.Point point42 = point41 * num11;
+				Math.Point point42 = point41 * lineLength;
 				Math.Point point43 = point42;
 				Math.Point point44 = secondChain.Point;
 				Math.Point point45 = point44 - point43;
@@ -1042,14 +1042,14 @@ namespace ValleLia.Entities.Facility
 				displayLevelFlag = get_DisplayLevel(drawingSurface.ViewportID);
 			}
 
-			double num = BeamWidth;
+			double beamWidth = BeamWidth;
 			Math.Point point = default(Math.Point);
 			// The side direction is whichever of ±YVector points from the main chain toward the
 			// branch, so the clamp faces the branch.
 			Math.Point point2 = secondChain.Point  - firstChain.Point;
 			Math.Point p = point2.UnitVector();
-			double num2 = Math.Point.Valvavan(p, secondChain.YVector);
-			if (num2 > 0.0)
+			double sideDot = Math.Point.Valvavan(p, secondChain.YVector);
+			if (sideDot > 0.0)
 			{
 				point = secondChain.YVector;
 			}
@@ -1063,19 +1063,19 @@ namespace ValleLia.Entities.Facility
 			{
 				if (displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
 				{
-					num = 0.0;
+					beamWidth = 0.0;
 				}
 				Cube cube = new Cube();
 				cube.ShapeOfLower.Normal = -secondChain.Vector;
 				cube.ShapeOfLower.Vector = -point;
 				cube.Depth = this.RackStraightLength + this.BeamWidth * 0.5;
-				Math.Point point3 = point * (this.RackWidth * 0.5 - num * 0.5);
+				Math.Point point3 = point * (this.RackWidth * 0.5 - beamWidth * 0.5);
 				Math.Point center = secondChain.Point + point3;
 				cube.ShapeOfLower.Center = center;
-				cube.ShapeOfLower.Width = num;
+				cube.ShapeOfLower.Width = beamWidth;
 				cube.ShapeOfLower.Height = this.RackHeight;
 				primitives.Add("cube1", cube.Clone());
-				Math.Point point4 = point * (this.RackWidth * 0.5 - num * 0.5);
+				Math.Point point4 = point * (this.RackWidth * 0.5 - beamWidth * 0.5);
 				Math.Point point5 = secondChain.Point - point4;
 				cube.ShapeOfLower.Center = point5;
 				primitives.Add("cube2", cube.Clone());
@@ -1206,13 +1206,13 @@ namespace ValleLia.Entities.Facility
 			}
 			if (isHidden || displayLevelFlag != FacilityEntity.DisplayLevelFlag.Normal)
 			{
-				double num21 = ChildBeamHeight;
+				double fillerHeight = ChildBeamHeight;
                 if (isHidden == false)
                 {
-                    num21 = 0;
+                    fillerHeight = 0;
                 }
 
-                Math.Point point18 = this.Normal * ((this.RackHeight - num21) * 0.5);
+                Math.Point point18 = this.Normal * ((this.RackHeight - fillerHeight) * 0.5);
 				// Unlike the rack path, the clamp flips the filler by the sign of normal Z alone
 				// and does not check the inverted-girder state.
 				if (0.0 < Normal.Z)
@@ -1229,7 +1229,7 @@ namespace ValleLia.Entities.Facility
 					Math.Point center4 = point19;
 					cube2.ShapeOfLower.Center = center4;
 					cube2.ShapeOfLower.Width = this.RackWidth;
-					cube2.ShapeOfLower.Height = num21;
+					cube2.ShapeOfLower.Height = fillerHeight;
 					primitives.Add("cubeH1", cube2.Clone());
 				}
 				else
@@ -1239,8 +1239,8 @@ namespace ValleLia.Entities.Facility
 					cubeVar4.ShapeOfLower.Normal = -secondChain.Vector;
 					cubeVar4.ShapeOfLower.Vector = -point;
 					cubeVar4.DeflectionOfLower = this.BeamWidth * 0.5;
-					double num22 = (this.RackWidth - this.BeamWidth) * 0.5 * tangent3;
-					cubeVar4.DeflectionOfLower = cubeVar4.DeflectionOfLower + num22;
+					double extraDeflection = (this.RackWidth - this.BeamWidth) * 0.5 * tangent3;
+					cubeVar4.DeflectionOfLower = cubeVar4.DeflectionOfLower + extraDeflection;
 					cubeVar4.DeflectionOfUpper = this.RackStraightLength;
 					cubeVar4.Theta = this.RackAngle;
 					cubeVar4.Type = CubeVarious.TypeFlag.YX;
@@ -1248,14 +1248,14 @@ namespace ValleLia.Entities.Facility
 					Math.Point center5 = point20;
 					cubeVar4.ShapeOfLower.Center = center5;
 					cubeVar4.ShapeOfLower.Width = this.RackWidth;
-					cubeVar4.ShapeOfLower.Height = num21;
+					cubeVar4.ShapeOfLower.Height = fillerHeight;
 					cubeVar4.WidthOfUpper = this.BeamWidth;
-					double num23 = this.RackWidth - this.BeamWidth;
+					double extraWidth = this.RackWidth - this.BeamWidth;
 					// The upper width is the slanted span (W - B)/cos(angle) plus one beam. At 60°
 					// with W=300 and B=10 this gives 10 + 580 = 590.
-					num23 /= System.Math.Cos(Angle.ToRadian(this.RackAngle));
-					cubeVar4.WidthOfUpper = cubeVar4.WidthOfUpper + num23;
-					cubeVar4.HeightOfUpper = num21;
+					extraWidth /= System.Math.Cos(Angle.ToRadian(this.RackAngle));
+					cubeVar4.WidthOfUpper = cubeVar4.WidthOfUpper + extraWidth;
+					cubeVar4.HeightOfUpper = fillerHeight;
 					primitives.Add("cubeH1", cubeVar4.Clone());
 				}
 			}
@@ -1286,10 +1286,10 @@ namespace ValleLia.Entities.Facility
 			cubeVar.HeightOfUpper = this.RackHeight;
 			cubeVar.StraightOfLower = this.RackStraightLength;
 			cubeVar.StraightOfUpper = this.RackStraightLength - this.BeamWidth * 0.5;
-			double num = this.BeamWidth * 0.5;
-			cubeVar.DeflectionOfLower = this.RackRadius + num;
-			double num2 = this.RackWidth * 0.25;
-			double num3 = this.RackRadius + num2;
+			double halfBeam = this.BeamWidth * 0.5;
+			cubeVar.DeflectionOfLower = this.RackRadius + halfBeam;
+			double quarterWidth = this.RackWidth * 0.25;
+			double num3 = this.RackRadius + quarterWidth;
 			cubeVar.DeflectionOfUpper = this.BeamWidth * 0.5 + num3;
 			cubeVar.Type = CubeVarious.TypeFlag.JY;
 			string key = "cube1";
@@ -1318,8 +1318,8 @@ namespace ValleLia.Entities.Facility
 			Math.Point point2 = secondChainedItem.YVector;
 			Math.Point point3 = secondChainedItem.Point - firstChainedItem.Point;
 			Math.Point point4 = point3.UnitVector();
-			double num = Math.Point.Valvavan(point4, point2);
-			if (num > 0.0)
+			double sideDot = Math.Point.Valvavan(point4, point2);
+			if (sideDot > 0.0)
 			{
 				point = secondChainedItem.YVector;
 			}
@@ -1348,8 +1348,8 @@ namespace ValleLia.Entities.Facility
 				cubeVar.ShapeOfLower.Normal = -secondChainedItem.Vector;
 				cubeVar.ShapeOfLower.Vector = -point;
 				cubeVar.DeflectionOfLower = this.BeamWidth * 0.5;
-				double num2 = (this.RackWidth - this.BeamWidth) * 0.5 * tangent;
-				cubeVar.DeflectionOfLower = cubeVar.DeflectionOfLower + num2;
+				double extraDeflection = (this.RackWidth - this.BeamWidth) * 0.5 * tangent;
+				cubeVar.DeflectionOfLower = cubeVar.DeflectionOfLower + extraDeflection;
 				cubeVar.DeflectionOfUpper = this.RackStraightLength;
 				cubeVar.Theta = this.RackAngle;
 				cubeVar.Type = CubeVarious.TypeFlag.YX;
@@ -1359,9 +1359,9 @@ namespace ValleLia.Entities.Facility
 				cubeVar.ShapeOfLower.Width = this.RackWidth;
 				cubeVar.ShapeOfLower.Height = this.RackHeight;
 				cubeVar.WidthOfUpper = this.BeamWidth;
-				double num3 = this.RackWidth - this.BeamWidth;
-				num3 /= System.Math.Cos(Angle.ToRadian(this.RackAngle));
-				cubeVar.WidthOfUpper = cubeVar.WidthOfUpper + num3;
+				double extraWidth = this.RackWidth - this.BeamWidth;
+				extraWidth /= System.Math.Cos(Angle.ToRadian(this.RackAngle));
+				cubeVar.WidthOfUpper = cubeVar.WidthOfUpper + extraWidth;
 				cubeVar.HeightOfUpper = this.RackHeight;
 				string key = "cube1";
 				primitives.Add(key, cubeVar.Clone());
