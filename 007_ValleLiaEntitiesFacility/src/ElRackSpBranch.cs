@@ -1089,9 +1089,9 @@ namespace ValleLia.Entities.Facility
 				cubeVar.DeflectionOfUpper = this.RackStraightLength;
 				cubeVar.Theta = this.RackAngle;
 				cubeVar.Type = CubeVarious.TypeFlag.YX;
-				double num3 = this.RackWidth * 0.5;
-				double num4 = num3 - this.BeamWidth * 0.5;
-				Math.Point point6 = point * num4;
+				double halfWidth = this.RackWidth * 0.5;
+				double beamOffset = halfWidth - this.BeamWidth * 0.5;
+				Math.Point point6 = point * beamOffset;
 				Math.Point center2 = secondChain.Point + point6;
 				cubeVar.ShapeOfLower.Center = center2;
 				cubeVar.ShapeOfLower.Width = this.BeamWidth;
@@ -1117,13 +1117,13 @@ namespace ValleLia.Entities.Facility
 					Math.Point left = shapeOfPassLower.Left * matrix;
 					Math.Point p2 = shapeOfBend.Left * matrix;
 					Math.Point left2 = shapeOfPassUpper.Left * matrix;
-					double num5 = left2.DistanceXY(p2) + left.DistanceXY(point7);
+					double pathLength = left2.DistanceXY(p2) + left.DistanceXY(point7);
 					Math.Point p3 = shapeOfBend.Left * matrix;
 					Math.Point left3 = shapeOfPassLower.Left * matrix;
-					double num6 = left3.DistanceXY(p3) / num5;
+					double pathRatio = left3.DistanceXY(p3) / pathLength;
 					Math.Point yVector = cubeVar.ShapeOfLower.YVector;
 					Math.Point top = shapeOfPassLower.Top;
-					Math.Point point8 = (shapeOfPassUpper.Top - top) * num6;
+					Math.Point point8 = (shapeOfPassUpper.Top - top) * pathRatio;
 					double num7 = Math.Point.Valvavan(top + point8, yVector);
 					double num8 = Math.Point.Valvavan(shapeOfBend.Left,cubeVar.ShapeOfLower.Vector);
 					double valvavan = Math.Point.Valvavan(shapeOfBend.Left, cubeVar.ShapeOfLower.Normal);
@@ -1131,21 +1131,21 @@ namespace ValleLia.Entities.Facility
 					Math.Point point10 = cubeVar.ShapeOfLower.YVector * num7;
 					edgeLower = cubeVar.ShapeOfLower.Vector * num8 + point10 + point9;
 					Math.Point p4 = edge - edgeLower;
-					double num9 = p4.Length();
+					double lowerDeflection = p4.Length();
 					CubeVarious cubeVar2 = new CubeVarious();
 					cubeVar2.Copy(cubeVar);
 					Math.Point val = point * this.BeamWidth * 0.5;
 					cubeVar2.ShapeOfLower.Center.op_AdditionAssignment(val);
 					cubeVar2.ShapeOfLower.Width = 0.01;
 					cubeVar2.WidthOfUpper = 0.01;
-					cubeVar2.DeflectionOfLower = num9;
+					cubeVar2.DeflectionOfLower = lowerDeflection;
 					// The upper deflection is trimmed by tan(angle/2) times half a beam. For
 					// example, a 90° angle and beam 10 give 5, so the inner plate stops 5 units
 					// short.
 					double a = this.RackAngle * 0.5;
-					double num10 = this.BeamWidth * 0.5;
-					double num11 = System.Math.Tan(Angle.ToRadian(a)) * num10;
-					cubeVar2.DeflectionOfUpper = this.RackStraightLength - num11;
+					double halfBeam = this.BeamWidth * 0.5;
+					double upperTrim = System.Math.Tan(Angle.ToRadian(a)) * halfBeam;
+					cubeVar2.DeflectionOfUpper = this.RackStraightLength - upperTrim;
 					primitives.Add("cube1", cubeVar2.Clone());
 				}
 				double tangent2 = System.Math.Tan(Angle.ToRadian(this.RackAngle));
@@ -1155,8 +1155,8 @@ namespace ValleLia.Entities.Facility
 				cubeVar.ShapeOfLower.Center = center3;
 				// The far beam sits across the full width, so its lower deflection grows by (W -
 				// B)·tan(angle). For example, W=300, B=10 and 45° add 290.
-				double num13 = (this.RackWidth - this.BeamWidth) * tangent2;
-				cubeVar.DeflectionOfLower = cubeVar.DeflectionOfLower + num13;
+				double widthDeflection = (this.RackWidth - this.BeamWidth) * tangent2;
+				cubeVar.DeflectionOfLower = cubeVar.DeflectionOfLower + widthDeflection;
 				if (displayLevelFlag == FacilityEntity.DisplayLevelFlag.Normal)
 				{
 					primitives.Add("cube2", cubeVar.Clone());
@@ -1173,13 +1173,13 @@ namespace ValleLia.Entities.Facility
 					Math.Point right4 = shapeOfPassLower2.Right * matrix2;
 					Math.Point point13 = shapeOfBend2.Right * matrix2;
 					Math.Point right5 = shapeOfPassUpper2.Right * matrix2;
-					double num14 = right5.DistanceXY(point13) + right4.DistanceXY(point12);
+					double pathLength = right5.DistanceXY(point13) + right4.DistanceXY(point12);
 					Math.Point point14 = shapeOfBend2.Right * matrix2;
 					Math.Point right6 = shapeOfPassLower2.Right * matrix2;
-					double num15 = right6.DistanceXY(point14) / num14;
+					double pathRatio = right6.DistanceXY(point14) / pathLength;
 					Math.Point yVector2 = cubeVar.ShapeOfLower.YVector;
 					Math.Point top2 = shapeOfPassLower2.Top;
-					Math.Point point15 = (shapeOfPassUpper2.Top - top2) * num15;
+					Math.Point point15 = (shapeOfPassUpper2.Top - top2) * pathRatio;
 					double num16 = Math.Point.Valvavan(top2 + point15, yVector2);
 					double num17 = Math.Point.Valvavan(shapeOfBend2.Right,cubeVar.ShapeOfLower.Vector);
 					double valvavan2 = Math.Point.Valvavan(shapeOfBend2.Right,cubeVar.ShapeOfLower.Normal);
@@ -1187,20 +1187,20 @@ namespace ValleLia.Entities.Facility
 					Math.Point point17 = cubeVar.ShapeOfLower.YVector * num16;
 					edgeRight = cubeVar.ShapeOfLower.Vector * num17 + point17 + point16;
 					Math.Point p5 = edge2 - edgeRight;
-					double num18 = p5.Length();
+					double lowerDeflection = p5.Length();
 					CubeVarious cubeVar3 = new CubeVarious();
 					cubeVar3.Copy(cubeVar);
 					Math.Point val2 = point * this.BeamWidth * 0.5;
 					cubeVar3.ShapeOfLower.Center.op_SubtractionAssignment(val2);
 					cubeVar3.ShapeOfLower.Width = 0.01;
 					cubeVar3.WidthOfUpper = 0.01;
-					cubeVar3.DeflectionOfLower = num18;
+					cubeVar3.DeflectionOfLower = lowerDeflection;
 					double a2 = this.RackAngle * 0.5;
-					double num19 = this.BeamWidth * 0.5;
-					double num20 = System.Math.Tan(Angle.ToRadian(a2)) * num19;
+					double halfBeam = this.BeamWidth * 0.5;
+					double upperTrim = System.Math.Tan(Angle.ToRadian(a2)) * halfBeam;
 					// On the outer side the same half-angle amount is added rather than
 					// subtracted.
-					cubeVar3.DeflectionOfUpper = this.RackStraightLength + num20;
+					cubeVar3.DeflectionOfUpper = this.RackStraightLength + upperTrim;
 					primitives.Add("cube2", cubeVar3.Clone());
 				}
 			}
