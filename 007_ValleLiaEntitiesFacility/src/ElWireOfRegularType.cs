@@ -1576,10 +1576,10 @@ namespace ValleLia.Entities.Facility
             // The tick list runs parallel to the pieces. Entry i−1 holds the tick at piece i's
             // start and entry i the tick at its end. Empty entries have zero size and draw
             // nothing.
-            int num13 = 0;
-            while (num13 < beziersList.Count)
+            int pieceIndex = 0;
+            while (pieceIndex < beziersList.Count)
             {
-                dataPoints = beziersList[num13];
+                dataPoints = beziersList[pieceIndex];
                 Connector connector = new Connector();
                 connector.PenColor = this.PenColor;
                 connector.PenWidth = this.PenWidth;
@@ -1592,7 +1592,7 @@ namespace ValleLia.Entities.Facility
                 {
                     connector.Add(dataPoint);
                 }
-                if (num13 == 0)
+                if (pieceIndex == 0)
                 {
                     connector.MarkTypeS = this.OmitMarkTypeS;
                     connector.MarkSizeS.Length = base.WiringMarkSetting.GetMarkLength(markSizeKey1, markDenominator);
@@ -1605,7 +1605,7 @@ namespace ValleLia.Entities.Facility
                         connector.MarkSizeS.Scale((float)(markDenominator / denominator));
                     }
                 }
-                if (num13 == (beziersList.Count - 1))
+                if (pieceIndex == (beziersList.Count - 1))
                 {
                     connector.MarkTypeE = this.OmitMarkTypeE;
                     connector.MarkSizeE.Length = base.WiringMarkSetting.GetMarkLength(markSizeKey2, markDenominator);
@@ -1616,9 +1616,9 @@ namespace ValleLia.Entities.Facility
                         connector.MarkSizeE.Scale((float)(markDenominator / denominator));
                     }
                 }
-                if ((num13 > 0) && (num13 <= tagHiddenLineMarkDataList.Count))
+                if ((pieceIndex > 0) && (pieceIndex <= tagHiddenLineMarkDataList.Count))
                 {
-                    tagViewData = tagHiddenLineMarkDataList[num13 - 1];
+                    tagViewData = tagHiddenLineMarkDataList[pieceIndex - 1];
                     if (!Math.Calc.IsNearZero(tagViewData.SizeStart))
                     {
                         ValleLia.Primitives.Line primitiveLine2 = new ValleLia.Primitives.Line();
@@ -1632,9 +1632,9 @@ namespace ValleLia.Entities.Facility
                         primitiveList.Add(primitiveLine2);
                     }
                 }
-                if (num13 < tagHiddenLineMarkDataList.Count)
+                if (pieceIndex < tagHiddenLineMarkDataList.Count)
                 {
-                    tagViewData = tagHiddenLineMarkDataList[num13];
+                    tagViewData = tagHiddenLineMarkDataList[pieceIndex];
                     if (!Math.Calc.IsNearZero(tagViewData.SizeEnd))
                     {
                         ValleLia.Primitives.Line primitiveLine = new ValleLia.Primitives.Line();
@@ -1649,7 +1649,7 @@ namespace ValleLia.Entities.Facility
                     }
                 }
                 primitiveList.Add(connector);
-                num13++;
+                pieceIndex++;
             }
             return primitiveList;
         }
