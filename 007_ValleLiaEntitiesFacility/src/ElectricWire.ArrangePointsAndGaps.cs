@@ -537,13 +537,13 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{	// 終了端ベクトル
-					int num=Points.Count-1;
-					Math.Point edPoint	= Points[num];
-					num=Points.Count-2;
+					int pointIndex=Points.Count-1;
+					Math.Point edPoint	= Points[pointIndex];
+					pointIndex=Points.Count-2;
                                         // The end vector points from the last point back toward
                                         // the one before it, so both edge vectors point into the
                                         // wire.
-                                        Math.Point edVector	= Points[num]-edPoint;
+                                        Math.Point edVector	= Points[pointIndex]-edPoint;
                                         Math.Point unit = edVector.UnitVector();
 					
 					System.GC.KeepAlive(this);
