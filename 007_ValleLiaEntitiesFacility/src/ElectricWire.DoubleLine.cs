@@ -475,7 +475,7 @@ namespace ValleLia.Entities.Facility
                     checkColor1 = GetDisplayCheckColor(false);
                 }
 
-                Primitives.PrimitiveList list1 = new Primitives.PrimitiveList();
+                Primitives.PrimitiveList primitiveList = new Primitives.PrimitiveList();
                 for (int i = 0; i < pointListList[0].Count; i++)
                 {
                     var ptsM = pointListList[0][i];
@@ -783,16 +783,16 @@ namespace ValleLia.Entities.Facility
                                             }
                                         }
                                     }
-                                    list1.AddRange(primList1);
+                                    primitiveList.AddRange(primList1);
                                 }
                             }
                         }
                     }
                 }
 
-                list1.AddRange(GetPrimitives_ArticleMarks(drawingSurface, markDenominator, articleMarkIDList, clip, checkMode));
+                primitiveList.AddRange(GetPrimitives_ArticleMarks(drawingSurface, markDenominator, articleMarkIDList, clip, checkMode));
                 GC.KeepAlive(this);
-                return list1;
+                return primitiveList;
             }
 
             GC.KeepAlive(this);
