@@ -415,14 +415,14 @@ namespace ValleLia.Entities.Facility
                             vector.op_MultiplicationAssignment(matrix1);
                             // Dividing by the view scale keeps the arrow near 1.5 units long on
                             // screen at any zoom; at scale 2 it is 0.75 model units.
-                            double num = 1.5 / drawingSurface.TransformScale;
+                            double arrowLength = 1.5 / drawingSurface.TransformScale;
                             primitives.Add(markPt);
                             LineArrowed line = new LineArrowed();
                             line.PenColor = 11;
                             line.PenWidth = 1;
                             line.PenPattern = 1;
                             line.Shape.S = markPt.Location;
-                            Point p1 = vector * num;
+                            Point p1 = vector * arrowLength;
                             Point p2 = markPt.Location + p1;
                             line.Shape.E = p2;
                             line.MarkTypeE = EdgeMark.Type.Arrow;
