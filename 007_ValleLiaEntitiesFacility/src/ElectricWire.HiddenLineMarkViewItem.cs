@@ -692,19 +692,19 @@ namespace ValleLia.Entities.Facility {
 						do {
 							var crossPoint2 = bezierA.Lerp(crossPoints[j]);
 							var positionOfBezier2 = crossPoints[j];
-							int num = lineNo;
+							int mappedLineNo = lineNo;
 							if (replaceLineNoOwn != null && replaceLineNoOwn.ContainsKey(lineNo)) {
-								num = replaceLineNoOwn[lineNo];
+								mappedLineNo = replaceLineNoOwn[lineNo];
 							}
-							int num2 = otherLineNo;
+							int mappedOtherLineNo = otherLineNo;
 							if (replaceLineNoOther != null && replaceLineNoOther.ContainsKey(otherLineNo)) {
-								num2 = replaceLineNoOther[otherLineNo];
+								mappedOtherLineNo = replaceLineNoOther[otherLineNo];
 							}
 							var vectorOfLineB = lineB.Vector;
 							var tangentOfBezier2 = bezierA.Tangent(positionOfBezier2);
 							// The other wire's direction is taken from the whole segment, and its
 							// position is measured along lineB rather than along line0.
-							var bezierItem = Create(drawingSurface, id, exchange, 0, sourceEntity, num, tangentOfBezier2, otherEntity, num2, vectorOfLineB);
+							var bezierItem = Create(drawingSurface, id, exchange, 0, sourceEntity, mappedLineNo, tangentOfBezier2, otherEntity, mappedOtherLineNo, vectorOfLineB);
 							if (bezierItem != null) {
 								bezierItem.positionOfLine = positionOfBezier2;
 								var crossPoint3 = bezierA.Lerp(positionOfBezier2);
@@ -734,20 +734,20 @@ namespace ValleLia.Entities.Facility {
 									if ((crossPoint3.IsNearXY(bezier0.S) == false) && (crossPoint3.IsNearXY(bezier0.E) == false)) {
 										var metrixOfBezier0Near = crossPoints2[k];
 										var metrixOfBezierAP = bezier0.GetProjectInterpolaterXY(crossPoint3);
-										int num = lineNo;
+										int mappedLineNo = lineNo;
 										if (replaceLineNoOwn != null && replaceLineNoOwn.ContainsKey(lineNo)) {
-											num = replaceLineNoOwn[lineNo];
+											mappedLineNo = replaceLineNoOwn[lineNo];
 										}
-										int num2 = otherLineNo;
+										int mappedOtherLineNo = otherLineNo;
 										if (replaceLineNoOther != null && replaceLineNoOther.ContainsKey(otherLineNo)) {
-											num2 = replaceLineNoOther[otherLineNo];
+											mappedOtherLineNo = replaceLineNoOther[otherLineNo];
 										}
 										var tangentOfBezier0Near = bezier0.Tangent(metrixOfBezierAP);
 										var tangentOfBezierAP = bezierA.Tangent(metrixOfBezier0Near);
 										// bendMode 2 marks the other wire's bend as the side being
 										// bent. With direction-curve ordering on, IsDirectionCurve
 										// decides which wire gets the gap.
-										var item2 = Create(drawingSurface, id, exchange, 2, sourceEntity, num, tangentOfBezierAP, otherEntity, num2, tangentOfBezier0Near);
+										var item2 = Create(drawingSurface, id, exchange, 2, sourceEntity, mappedLineNo, tangentOfBezierAP, otherEntity, mappedOtherLineNo, tangentOfBezier0Near);
 										if (item2 != null) {
 											item2.positionOfLine = metrixOfBezier0Near;
 											item2.positionOfOtherLine = metrixOfBezierAP;
