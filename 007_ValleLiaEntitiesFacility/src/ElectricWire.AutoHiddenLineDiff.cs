@@ -65,51 +65,51 @@ namespace ValleLia.Entities.Facility {
 												   ref bool isOnLine) {
 			// The target distance is the interpolater's share of the whole path length. For
 			// example, segments of length 3 and 4 with an interpolater of 0.5 give 3.5. The loop
-			// stops at segment 1 with 3 already walked, so num4 = (3.5 - 3) / 4 = 0.125.
+			// stops at segment 1 with 3 already walked, so segmentFraction = (3.5 - 3) / 4 = 0.125.
 			var length2 = this.GetLength(realPoints) * interpolater;
-			double num = 0;
-			int num2 = 0;
+			double walkedLength = 0;
+			int segmentIndex = 0;
 			if (0 < realPoints.Count - 1) {
 				do {
-					var realLine = GetLine(realPoints, num2);
+					var realLine = GetLine(realPoints, segmentIndex);
 					var length = realLine.Length();
-					var num3 = length + num;
-					if (num3 > length2) {
+					var walkedEnd = length + walkedLength;
+					if (walkedEnd > length2) {
 						break;
 					}
-					num = num3;
-					num2++;
-				} while (num2 < realPoints.Count - 1);
+					walkedLength = walkedEnd;
+					segmentIndex++;
+				} while (segmentIndex < realPoints.Count - 1);
 			}
-			double num4;
+			double segmentFraction;
 			// If the target lies beyond the path end (interpolater at or above 1, or rounding),
 			// the result is clamped to the end of the last segment. On a path with fewer than two
-			// points, num2 becomes negative here.
-			if (num2 >= realPoints.Count - 1) {
-				num2 = realPoints.Count - 2;
-				num4 = 1.0;
+			// points, segmentIndex becomes negative here.
+			if (segmentIndex >= realPoints.Count - 1) {
+				segmentIndex = realPoints.Count - 2;
+				segmentFraction = 1.0;
 			}
 			else {
-				var realLine = GetLine(realPoints, num2);
+				var realLine = GetLine(realPoints, segmentIndex);
 				var length = realLine.Length();
 				// The fraction is clamped to 0..1 so that an interpolater below zero or slight
 				// rounding cannot place the point outside the chosen segment.
-				num4 = (length2 - num) / length;
-				if (num4 < 0.0) {
-					num4 = 0.0;
+				segmentFraction = (length2 - walkedLength) / length;
+				if (segmentFraction < 0.0) {
+					segmentFraction = 0.0;
 				}
-				else if (num4 > 1.0) {
-					num4 = 1.0;
+				else if (segmentFraction > 1.0) {
+					segmentFraction = 1.0;
 				}
 			}
-			lineNo = num2;
-			var line = GetLine(points, num2);
+			lineNo = segmentIndex;
+			var line = GetLine(points, segmentIndex);
 			vector = line.Vector;
 			// The position is found on the gap-adjusted segment and then projected onto the
 			// segment with the same index in the other array. The two arrays must therefore have
 			// the same point count for lineNo to match both.
-			var line2 = GetLine(realPoints, num2);
-			var linePoint = line2.Lerp(num4);
+			var line2 = GetLine(realPoints, segmentIndex);
+			var linePoint = line2.Lerp(segmentFraction);
 			var ret = line.Project(linePoint);
 			isOnLine = line.IsOnLine(ret);
 			GC.KeepAlive(this);
@@ -493,19 +493,19 @@ namespace ValleLia.Entities.Facility {
 			using (var enumerator = GetAutoHiddenLineDiffIDs().GetEnumerator()) {
 				if (enumerator.MoveNext() == true) {
 					do {
-						short num = enumerator.Current;
-						var autoHiddenLineDiffItem = GetAutoHiddenLineDiffItem(num);
+						short itemID = enumerator.Current;
+						var autoHiddenLineDiffItem = GetAutoHiddenLineDiffItem(itemID);
 						if (autoHiddenLineDiffItem != null) {
 							var drawingSurface = FindViewport(autoHiddenLineDiffItem.ViewportID);
 							// A point was added, so segment numbers from the insert shift up by
 							// one. The item is shifted only if its mark fails to rebuild at its
 							// old number. If it still fails after the shift, it is removed.
-							if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, num)) {
+							if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, itemID)) {
 								// Every item is shifted without regard to addIndex or
 								// interpolater.
 								autoHiddenLineDiffItem.LineNo = autoHiddenLineDiffItem.LineNo + 1;
-								if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, num)) {
-									RemoveAutoHiddenLineDiffItem(num);
+								if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, itemID)) {
+									RemoveAutoHiddenLineDiffItem(itemID);
 								}
 							}
 						}
@@ -524,18 +524,18 @@ namespace ValleLia.Entities.Facility {
 								using (var enumerator4 = electricWire.GetAutoHiddenLineDiffIDs().GetEnumerator()) {
 									if (enumerator4.MoveNext() == true) {
 										do {
-											var num2 = enumerator4.Current;
-											var autoHiddenLineDiffItem2 = electricWire.GetAutoHiddenLineDiffItem(num2);
+											var linkedItemID = enumerator4.Current;
+											var autoHiddenLineDiffItem2 = electricWire.GetAutoHiddenLineDiffItem(linkedItemID);
 											if (autoHiddenLineDiffItem2 != null) {
 												var drawingSurface2 = FindViewport(autoHiddenLineDiffItem2.ViewportID);
-												if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, num2)) {
+												if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, linkedItemID)) {
 													electricWire.Backup();
 													// For linked wires, it is their OtherLineNo that
 													// refers to this wire's segments, so that field
 													// shifts instead of LineNo.
 													autoHiddenLineDiffItem2.OtherLineNo = autoHiddenLineDiffItem2.OtherLineNo + 1;
-													if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, num2)) {
-														electricWire.RemoveAutoHiddenLineDiffItem(num2);
+													if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, linkedItemID)) {
+														electricWire.RemoveAutoHiddenLineDiffItem(linkedItemID);
 													}
 												}
 											}
@@ -553,16 +553,16 @@ namespace ValleLia.Entities.Facility {
 			using (var enumerator = GetAutoHiddenLineDiffIDs().GetEnumerator()) {
 				if (enumerator.MoveNext() == true) {
 					do {
-						short num = enumerator.Current;
-						var autoHiddenLineDiffItem = GetAutoHiddenLineDiffItem(num);
+						short itemID = enumerator.Current;
+						var autoHiddenLineDiffItem = GetAutoHiddenLineDiffItem(itemID);
 						if (autoHiddenLineDiffItem != null) {
 							var drawingSurface = FindViewport(autoHiddenLineDiffItem.ViewportID);
-							if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, num)) {
+							if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, itemID)) {
 								// Same as for an added point, but segment numbers shift down by
 								// one after a deletion.
 								autoHiddenLineDiffItem.LineNo = autoHiddenLineDiffItem.LineNo - 1;
-								if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, num)) {
-									RemoveAutoHiddenLineDiffItem(num);
+								if (CheckRemoveAutoHiddenLineDiffItem(drawingSurface, itemID)) {
+									RemoveAutoHiddenLineDiffItem(itemID);
 								}
 							}
 						}
@@ -581,15 +581,15 @@ namespace ValleLia.Entities.Facility {
 								using (var enumerator4 = electricWire.GetAutoHiddenLineDiffIDs().GetEnumerator()) {
 									if (enumerator4.MoveNext() == true) {
 										do {
-											var num2 = enumerator4.Current;
-											var autoHiddenLineDiffItem2 = electricWire.GetAutoHiddenLineDiffItem(num2);
+											var linkedItemID = enumerator4.Current;
+											var autoHiddenLineDiffItem2 = electricWire.GetAutoHiddenLineDiffItem(linkedItemID);
 											if (autoHiddenLineDiffItem2 != null) {
 												var drawingSurface2 = FindViewport(autoHiddenLineDiffItem2.ViewportID);
-												if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, num2)) {
+												if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, linkedItemID)) {
 													electricWire.Backup();
 													autoHiddenLineDiffItem2.OtherLineNo = autoHiddenLineDiffItem2.OtherLineNo - 1;
-													if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, num2)) {
-														electricWire.RemoveAutoHiddenLineDiffItem(num2);
+													if (electricWire.CheckRemoveAutoHiddenLineDiffItem(drawingSurface2, linkedItemID)) {
+														electricWire.RemoveAutoHiddenLineDiffItem(linkedItemID);
 													}
 												}
 											}
@@ -678,24 +678,24 @@ namespace ValleLia.Entities.Facility {
 								// on the same segment is dropped so the two do not duplicate.
 								if(item.OtherEntityID == current)
 								{
-									var num = 0.0;
-									int num2 = -1;
+									var nearestDistance = 0.0;
+									int nearestIndex = -1;
 									for(int j = 0; j < collection2.Count; j ++)
 									{
 										var item2 = collection2[j];
 										if(item.LineNo == item2.LineNo)
 										{
-											double num3 = item.Point.DistanceXY(item2.Point);
-											if(num2 == -1 || num3 < num)
+											double pointDistance = item.Point.DistanceXY(item2.Point);
+											if(nearestIndex == -1 || pointDistance < nearestDistance)
 											{
-												num = num3;
-												num2 = j;
+												nearestDistance = pointDistance;
+												nearestIndex = j;
 											}
 										}
 									}
-									if(num2 != -1)
+									if(nearestIndex != -1)
 									{
-										collection2.RemoveAt(num2);
+										collection2.RemoveAt(nearestIndex);
 									}
 								}
 							}
