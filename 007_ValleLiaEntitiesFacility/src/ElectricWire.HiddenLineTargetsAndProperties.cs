@@ -275,7 +275,7 @@ namespace ValleLia.Entities.Facility
         {
             double result, distance, min;
             double linkSearchPosition = 0;
-            bool flag;
+            bool hasLinePoint;
             Point interpolationPoint;
             int lineNo = 0;
 
@@ -294,18 +294,18 @@ namespace ValleLia.Entities.Facility
             // Otherwise the nearest line-type search point is used; -1 means no such point exists,
             // and callers treat a negative value as no distance.
             min = double.MaxValue;
-            flag = false;
+            hasLinePoint = false;
             foreach (SearchPoint searchPoint in CreateSearchPoints(drawingSurface).List)
             {
                 if (searchPoint.PointType == SearchPointType.Line)
                 {
-                    flag = true;
+                    hasLinePoint = true;
                     distance = point.DistanceXY(searchPoint.Point);
                     min = System.Math.Min(distance, min);
                 }
             }
             GC.KeepAlive(this);
-            if (flag)
+            if (hasLinePoint)
             {
                 result = min;
             }
