@@ -399,8 +399,8 @@ namespace ValleLia.Entities.Facility
                 var coll = ViewportIDs;
                 if (coll != null && coll.Count > 0)
                 {
-                    var flag = IsAllViewport;
-                    return !ViewportIDs.Contains(viewportID) == flag;
+                    var isAllViewport = IsAllViewport;
+                    return !ViewportIDs.Contains(viewportID) == isAllViewport;
                 }
                 return IsAllViewport;
             }
