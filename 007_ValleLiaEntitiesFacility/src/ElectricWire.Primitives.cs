@@ -430,8 +430,8 @@ namespace ValleLia.Entities.Facility
 			var ptsCount = 0;
 			for (var i = 0; i < collectedVectorStartEndAndPointList.Count; ++i)
 			{
-				var flag = (collectedVectorStartEndAndPointList[i] == null) || (collectedVectorStartEndAndPointList[i].Count == 0);
-				if (flag == false)
+				var isEmpty = (collectedVectorStartEndAndPointList[i] == null) || (collectedVectorStartEndAndPointList[i].Count == 0);
+				if (isEmpty == false)
 				{
 					ptsCount += collectedVectorStartEndAndPointList[i].Count;
 					if (iStart == -1) iStart = i;
@@ -751,7 +751,7 @@ namespace ValleLia.Entities.Facility
 				if (!flag)
 				{
 					flag = rsmallest < 0.0;
-					double num;
+					double lerpDistance;
 
 					if (flag)
 					{
@@ -762,12 +762,12 @@ namespace ValleLia.Entities.Facility
 					else
 					{
 						var lerpP = bezier.Lerp(position);
-						num = point.DistanceXY(lerpP);
+						lerpDistance = point.DistanceXY(lerpP);
 
-						if (num < e)
+						if (lerpDistance < e)
 						{
 							rsmallest = position;
-							e = num;
+							e = lerpDistance;
 						}
 					}
 				}
