@@ -885,12 +885,12 @@ namespace ValleLia.Entities.Facility
         private UInt32Collection ReplacedEntityID(ReplacedInformation info, UInt32Collection showViewIDs)
         {
             var results = new UInt32Collection();
-            var flag = false;
+            var copyShown = false;
             foreach (var viewID in showViewIDs)
             {
                 if (viewID == info.CopyViewportID)
                 {
-                    flag = true;
+                    copyShown = true;
                 }
                 var replacedViewID = 0u;
                 if (info.Dictionary.TryGetValue(viewID, out replacedViewID))
@@ -906,7 +906,7 @@ namespace ValleLia.Entities.Facility
             // copy viewport.
             if (info.CopyViewportID != 0)
             {
-                if (flag)
+                if (copyShown)
                 {
                     foreach (var same in info.ViewportSameNameIDs)
                     {
