@@ -341,13 +341,13 @@ namespace ValleLia.Entities.Facility
                     {
                         if (sourceEntity.WiringHiddenLineSetting.UseConstructDivision || sourceEntity.WiringHiddenLineSetting.UseDirectionCurve)
                         {
-                            List<double> list2 = otherBezier.GetCrossPointProjectInterpolaterXY(line.S, line.E);
+                            List<double> lineCrossings = otherBezier.GetCrossPointProjectInterpolaterXY(line.S, line.E);
                             int index2 = 0;
-                            if (0 < list2.Count)
+                            if (0 < lineCrossings.Count)
                             {
                                 do
                                 {
-                                    Point crossPoint = otherBezier.Lerp(list2[index2]);
+                                    Point crossPoint = otherBezier.Lerp(lineCrossings[index2]);
                                     // The bend ends are excluded because they coincide with the
                                     // ends of the other straight part, and that crossing is
                                     // already handled by the straight-vs-straight test above.
@@ -369,7 +369,7 @@ namespace ValleLia.Entities.Facility
                                                 markOtherLineNo = replaceLineNoOther[otherLineNo];
                                             }
                                         }
-                                        Point otherTangent = otherBezier.Tangent(list2[index2]);
+                                        Point otherTangent = otherBezier.Tangent(lineCrossings[index2]);
                                         Point lineVector = line.Vector;
                                         // Mark type 2 marks a crossing between the source straight
                                         // part and the other wire's bend; nextArc stays false
@@ -378,7 +378,7 @@ namespace ValleLia.Entities.Facility
                                         if (item2 != null)
                                         {
                                             item2.positionOfLine = line.GetProjectInterpolaterXY(crossPoint);
-                                            item2.positionOfOtherLine = list2[index2];
+                                            item2.positionOfOtherLine = lineCrossings[index2];
                                             item2.point = crossPoint;
                                             list.Add(item2);
                                             if (id > 0)
@@ -393,7 +393,7 @@ namespace ValleLia.Entities.Facility
                                     }
                                     index2++;
                                 }
-                                while (index2 < list2.Count);
+                                while (index2 < lineCrossings.Count);
                             }
                         }
                     }
@@ -401,13 +401,13 @@ namespace ValleLia.Entities.Facility
                     // UseDirectionCurve itself; UseConstructDivision alone is not enough.
                     if (sourceEntity.WiringHiddenLineSetting.UseDirectionCurve && (divideType != 0))
                     {
-                        List<double> list3 = bezier.GetCrossPointProjectInterpolaterXY(otherLine.S, otherLine.E);
+                        List<double> otherLineCrossings = bezier.GetCrossPointProjectInterpolaterXY(otherLine.S, otherLine.E);
                         int index = 0;
-                        if (0 < list3.Count)
+                        if (0 < otherLineCrossings.Count)
                         {
                             do
                             {
-                                Point crossPoint = bezier.Lerp(list3[index]);
+                                Point crossPoint = bezier.Lerp(otherLineCrossings[index]);
                                 if (!crossPoint.IsNearXY(bezier.S) && !crossPoint.IsNearXY(bezier.E) && otherLine.IsOnLineXY(crossPoint))
                                 {
                                     int markLineNo = lineNo;
@@ -427,14 +427,14 @@ namespace ValleLia.Entities.Facility
                                         }
                                     }
                                     Point otherVector = otherLine.Vector;
-                                    Point bendTangent = bezier.Tangent(list3[index]);
+                                    Point bendTangent = bezier.Tangent(otherLineCrossings[index]);
                                     // Mark type 1 again, since the source side is the bend; its
                                     // position is a bezier parameter, which is why nextArc keeps
                                     // it apart in the sort.
                                     HiddenLineMarkViewItem item3 = Create(drawingSurface, id, exchange, 1, sourceEntity, markLineNo, bendTangent, otherEntity, markOtherLineNo, otherVector);
                                     if (item3 != null)
                                     {
-                                        item3.positionOfLine = list3[index];
+                                        item3.positionOfLine = otherLineCrossings[index];
                                         // This projects onto the transformed copy of the other
                                         // segment, which is in the same surface coordinates as
                                         // crossPoint.
@@ -454,17 +454,17 @@ namespace ValleLia.Entities.Facility
                                 }
                                 index++;
                             }
-                            while (index < list3.Count);
+                            while (index < otherLineCrossings.Count);
                         }
                         // Finds bend-vs-bend crossings; the bend ends are not filtered here,
                         // unlike the single-bend cases.
-                        List<double> list4 = bezier.GetCrossPointProjectInterpolaterXY(otherBezier);
+                        List<double> bezierCrossings = bezier.GetCrossPointProjectInterpolaterXY(otherBezier);
                         int index4 = 0;
-                        if (0 < list4.Count)
+                        if (0 < bezierCrossings.Count)
                         {
                             do
                             {
-                                Point crossPoint = bezier.Lerp(list4[index4]);
+                                Point crossPoint = bezier.Lerp(bezierCrossings[index4]);
                                 double otherPosition = otherBezier.GetProjectInterpolaterXY(crossPoint);
                                 int markLineNo = lineNo;
                                 if (replaceLineNoOwn != null)
@@ -483,12 +483,12 @@ namespace ValleLia.Entities.Facility
                                     }
                                 }
                                 Point otherTangent = otherBezier.Tangent(otherPosition);
-                                Point bendTangent = bezier.Tangent(list4[index4]);
+                                Point bendTangent = bezier.Tangent(bezierCrossings[index4]);
                                 // Mark type 3 marks a crossing between two bends.
                                 HiddenLineMarkViewItem item4 = Create(drawingSurface, id, exchange, 3, sourceEntity, markLineNo, bendTangent, otherEntity, markOtherLineNo, otherTangent);
                                 if (item4 != null)
                                 {
-                                    item4.positionOfLine = list4[index4];
+                                    item4.positionOfLine = bezierCrossings[index4];
                                     item4.positionOfOtherLine = otherPosition;
                                     item4.nextArc = true;
                                     item4.point = crossPoint;
@@ -504,7 +504,7 @@ namespace ValleLia.Entities.Facility
                                 }
                                 index4++;
                             }
-                            while (index4 < list4.Count);
+                            while (index4 < bezierCrossings.Count);
                         }
                     }
                     list.Sort(new ComparerViewItem());
@@ -848,9 +848,9 @@ namespace ValleLia.Entities.Facility
         {
             public virtual int Compare(HiddenLineMarkViewItem a, HiddenLineMarkViewItem b)
             {
-                int num = CompareBase(a, b);
+                int comparison = CompareBase(a, b);
                 GC.KeepAlive(this);
-                return num;
+                return comparison;
             }
 
             public static int CompareBase(HiddenLineMarkViewItem a, HiddenLineMarkViewItem b)
@@ -863,12 +863,12 @@ namespace ValleLia.Entities.Facility
                 }
                 if (a.NextArc != b.NextArc)
                 {
-                    int num = 1;
+                    int arcOrder = 1;
                     if (!a.NextArc)
                     {
-                        num = -num;
+                        arcOrder = -arcOrder;
                     }
-                    return num;
+                    return arcOrder;
                 }
                 if (a.PositionOfLine < b.PositionOfLine)
                 {
