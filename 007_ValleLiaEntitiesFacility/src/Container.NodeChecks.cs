@@ -42,23 +42,23 @@ namespace ValleLia.Entities.Facility
                     }
                     if (routenode0.Movement.IsShapeFlexible() && routenode1.Movement.IsShapeFlexible())
                     {
-                        int num;
+                        int neighbourIndex;
                         FacilityEntity entity;
                         FacilityEntity entity2;
-                        int num2 = 0;
+                        int linkCount = 0;
                         // Counts how many of routenode0's neighbours have a main node that sits on
                         // routenode1's branch or parent side. A count of zero means the nodes are
                         // not linked, and two or more means they are linked by more than one path,
                         // so both cases refuse the merge.
-                        for (num = 0; num < (routenode0.ParentNodeCount + routenode0.BranchNodeCount); num++)
+                        for (neighbourIndex = 0; neighbourIndex < (routenode0.ParentNodeCount + routenode0.BranchNodeCount); neighbourIndex++)
                         {
-                            ContainerNode mainNode = routenode0.get_Node(num).GetMainNode();
+                            ContainerNode mainNode = routenode0.get_Node(neighbourIndex).GetMainNode();
                             if ((mainNode != null) && mainNode.IsBranchOrParentSide(routenode1))
                             {
-                                num2++;
+                                linkCount++;
                             }
                         }
-                        if (num2 == 1)
+                        if (linkCount == 1)
                         {
                             if (!IsStraight(routenode0, routenode1))
                             {
@@ -139,9 +139,9 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = entity.IsDisplayPrimitive();
+            bool isDisplayed = entity.IsDisplayPrimitive();
             GC.KeepAlive(this);
-            return flag;
+            return isDisplayed;
         }
 
         /// <summary>
@@ -155,9 +155,9 @@ namespace ValleLia.Entities.Facility
             Size size;
             if ((item != null) && ((size = item.Size) != null))
             {
-                bool flag = size.IsBendMinRadiusPipeCategory();
+                bool sizeIsFixed = size.IsBendMinRadiusPipeCategory();
                 GC.KeepAlive(this);
-                return flag;
+                return sizeIsFixed;
             }
             FacilityEntity entity = facilityEntity;
             // The passed entity is reused only when its ID matches the route node's ID; in every
@@ -175,9 +175,9 @@ namespace ValleLia.Entities.Facility
                 Size size2;
                 if ((chainedItem != null) && ((size2 = chainedItem.Size) != null))
                 {
-                    bool flag2 = size2.IsBendMinRadiusPipeCategory();
+                    bool chainedSizeIsFixed = size2.IsBendMinRadiusPipeCategory();
                     GC.KeepAlive(this);
-                    return flag2;
+                    return chainedSizeIsFixed;
                 }
             }
             // subset is passed by ref and works as a cache. It is replaced only when its ID
@@ -189,9 +189,9 @@ namespace ValleLia.Entities.Facility
             }
             if (((subset != null) && (subset.Pipes != null)) && (subset.Pipes.Count > 0))
             {
-                bool flag3 = subset.Pipes[0].IsBendMinRadiusPipe();
+                bool pipeIsFixed = subset.Pipes[0].IsBendMinRadiusPipe();
                 GC.KeepAlive(this);
-                return flag3;
+                return pipeIsFixed;
             }
             GC.KeepAlive(this);
             return false;
@@ -210,7 +210,7 @@ namespace ValleLia.Entities.Facility
         /// <summary>
         /// Reports whether the link between node and beforNode runs back against itself, that is,
         /// whether some adjacent pair on the collected path is a branch of each other in both
-        /// directions. num records which collection rule filled the path: 1 means the path runs to
+        /// directions. collectionRule records which collection rule filled the path: 1 means the path runs to
         /// a main node, 2 means it runs to a route node, and 0 means no rule applied and the result
         /// is false.
         /// </summary>
@@ -223,20 +223,20 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
             source = new List<ContainerNode>();
-            int num = 0;
+            int collectionRule = 0;
             // When exactly one of the two nodes is a route node, the path starts at that route
             // node and runs towards the other side's main node.
             if (node.Movement.IsRoute() && !beforNode.Movement.IsRoute())
             {
                 source.Add(node);
                 beforNode.GetNodesToMainNodeOfOtherNodeSide(node, ref source);
-                num = 1;
+                collectionRule = 1;
             }
             else if (!node.Movement.IsRoute() && beforNode.Movement.IsRoute())
             {
                 source.Add(beforNode);
                 node.GetNodesToMainNodeOfOtherNodeSide(beforNode, ref source);
-                num = 1;
+                collectionRule = 1;
             }
             else
             {
@@ -246,7 +246,7 @@ namespace ValleLia.Entities.Facility
                 if (ReferenceEquals(mainNode, node))
                 {
                     source = beforNode.GetNodesToRouteNodeOfOtherNodeSide(node);
-                    num = 2;
+                    collectionRule = 2;
                 }
                 else
                 {
@@ -254,57 +254,57 @@ namespace ValleLia.Entities.Facility
                     if (ReferenceEquals(mainNode, beforNode))
                     {
                         source = node.GetNodesToRouteNodeOfOtherNodeSide(beforNode);
-                        num = 2;
+                        collectionRule = 2;
                     }
                     else
                     {
                         // Neither node is its own main node. The path between them is walked
                         // looking for beforNode's main node at position 2 or later, and the
                         // collection then restarts from the node just before it.
-                        List<ContainerNode> list2 = node.GetNodesToRouteNodeOfOtherNodeSide(beforNode);
-                        if ((list2 != null) && (list2.Count > 2))
+                        List<ContainerNode> pathNodes = node.GetNodesToRouteNodeOfOtherNodeSide(beforNode);
+                        if ((pathNodes != null) && (pathNodes.Count > 2))
                         {
                             int index = 0;
-                            while (index < (list2.Count - 1))
+                            while (index < (pathNodes.Count - 1))
                             {
-                                if (ReferenceEquals(mainNode, list2[index]) && (index > 1))
+                                if (ReferenceEquals(mainNode, pathNodes[index]) && (index > 1))
                                 {
-                                    source = list2[index - 1].GetNodesToRouteNodeOfOtherNodeSide(list2[index]);
-                                    num = 2;
+                                    source = pathNodes[index - 1].GetNodesToRouteNodeOfOtherNodeSide(pathNodes[index]);
+                                    collectionRule = 2;
                                     break;
                                 }
                                 index++;
                             }
                             // This branch runs only when source was produced earlier as an empty
-                            // list; it then falls back to the last two entries of list2. When
+                            // list; it then falls back to the last two entries of pathNodes. When
                             // source is still null, this branch is skipped.
                             if ((source != null) && (source.Count == 0))
                             {
-                                int num2;
-                                int num3;
-                                source.Add(list2[list2.Count - 1]);
-                                num3 = list2.Count - 2;
-                                num2 = list2.Count - 1;
-                                list2[num3].GetNodesToMainNodeOfOtherNodeSide(list2[num2], ref source);
-                                num = 1;
+                                int lastIndex;
+                                int secondLastIndex;
+                                source.Add(pathNodes[pathNodes.Count - 1]);
+                                secondLastIndex = pathNodes.Count - 2;
+                                lastIndex = pathNodes.Count - 1;
+                                pathNodes[secondLastIndex].GetNodesToMainNodeOfOtherNodeSide(pathNodes[lastIndex], ref source);
+                                collectionRule = 1;
                             }
                         }
                     }
                 }
             }
             // At least two nodes are needed to form one adjacent pair to test.
-            if (((source != null) && (source.Count > 1)) && (num != 0))
+            if (((source != null) && (source.Count > 1)) && (collectionRule != 0))
             {
-                int num5;
-                int num4 = 0;
-                while (num4 < (source.Count - 1))
+                int nextIndex;
+                int pairIndex = 0;
+                while (pairIndex < (source.Count - 1))
                 {
-                    if (source[num4].IsBranch(source[num5 = num4 + 1]) && source[num5].IsBranch(source[num4]))
+                    if (source[pairIndex].IsBranch(source[nextIndex = pairIndex + 1]) && source[nextIndex].IsBranch(source[pairIndex]))
                     {
                         GC.KeepAlive(this);
                         return true;
                     }
-                    num4++;
+                    pairIndex++;
                 }
             }
             return false;
@@ -340,9 +340,9 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = node.IsWedgeNode();
+            bool isWedge = node.IsWedgeNode();
             GC.KeepAlive(this);
-            return flag;
+            return isWedge;
         }
 
         /// <summary>
@@ -350,9 +350,9 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private bool IsSeparateNode(ContainerNode node)
         {
-            bool flag = node.IsSeparate();
+            bool isSeparate = node.IsSeparate();
             GC.KeepAlive(this);
-            return flag;
+            return isSeparate;
         }
 
         /// <summary>
@@ -481,9 +481,9 @@ namespace ValleLia.Entities.Facility
         {
             if ((((stargetNodes != null) && (stargetNodes.Count >= 2)) && (etargetNodes != null)) && (etargetNodes.Count >= 2))
             {
-                bool flag = this.CanDeleteWedgeNode(stargetNodes[stargetNodes.Count - 1], etargetNodes[etargetNodes.Count - 1], stargetNodes[0]);
+                bool canDelete = this.CanDeleteWedgeNode(stargetNodes[stargetNodes.Count - 1], etargetNodes[etargetNodes.Count - 1], stargetNodes[0]);
                 GC.KeepAlive(this);
-                return flag;
+                return canDelete;
             }
             GC.KeepAlive(this);
             return false;
@@ -580,8 +580,8 @@ namespace ValleLia.Entities.Facility
                             GC.KeepAlive(this);
                             return true;
                         }
-                        double num2 = xYVector.Angle(that3);
-                        if (Angle.ReviseHalf180(num2) > (crankAngle - 0.001))
+                        double turnAngle = xYVector.Angle(that3);
+                        if (Angle.ReviseHalf180(turnAngle) > (crankAngle - 0.001))
                         {
                             nodes = nodesToCutLengthNode;
                             GC.KeepAlive(this);
@@ -659,39 +659,39 @@ namespace ValleLia.Entities.Facility
             if (node != null)
             {
                 int i;
-                int num;
-                bool flag = true;
+                int lastParentIndex;
+                bool canConnect = true;
                 Point point = new Point();
                 Point point2 = new Point();
                 i = 0;
-                num = node.ParentNodeCount - 1;
-                while (flag && (i < (node.BranchNodeCount + num)))
+                lastParentIndex = node.ParentNodeCount - 1;
+                while (canConnect && (i < (node.BranchNodeCount + lastParentIndex)))
                 {
                     List<ContainerNode> nodesToRouteNodeOfOtherNodeSide = node.get_Node(i).GetNodesToRouteNodeOfOtherNodeSide(node);
                     if (!Calc.IsNearZero(nodesToRouteNodeOfOtherNodeSide[nodesToRouteNodeOfOtherNodeSide.Count - 1].Movement.GetLine().Length()))
                     {
                         if (this.GetRouteNodeVector(nodesToRouteNodeOfOtherNodeSide, ref point))
                         {
-                            List<ContainerNode> list2 = node.get_Node(i + 1).GetNodesToRouteNodeOfOtherNodeSide(node);
-                            if (this.GetRouteNodeVector(list2, ref point2) && point.IsNear(point2))
+                            List<ContainerNode> nextRouteNodes = node.get_Node(i + 1).GetNodesToRouteNodeOfOtherNodeSide(node);
+                            if (this.GetRouteNodeVector(nextRouteNodes, ref point2) && point.IsNear(point2))
                             {
-                                flag = false;
+                                canConnect = false;
                             }
                         }
                     }
                     else
                     {
-                        flag = false;
+                        canConnect = false;
                     }
                     i++;
-                    num = node.ParentNodeCount - 1;
-                    if (i >= (node.BranchNodeCount + num))
+                    lastParentIndex = node.ParentNodeCount - 1;
+                    if (i >= (node.BranchNodeCount + lastParentIndex))
                     {
                         break;
                     }
                 }
                 GC.KeepAlive(this);
-                return flag;
+                return canConnect;
             }
             return false;
         }
@@ -704,18 +704,18 @@ namespace ValleLia.Entities.Facility
             if (node != null)
             {
                 int index = 0;
-                bool flag = true;
-                for (index = 0; flag && (index < (node.ParentNodeCount + node.BranchNodeCount)); index++)
+                bool canConnect = true;
+                for (index = 0; canConnect && (index < (node.ParentNodeCount + node.BranchNodeCount)); index++)
                 {
                     Point point2 = new Point();
                     List<ContainerNode> nodesToRouteNodeOfOtherNodeSide = node.get_Node(index).GetNodesToRouteNodeOfOtherNodeSide(node);
                     if (this.GetRouteNodeVector(nodesToRouteNodeOfOtherNodeSide, ref point2))
                     {
-                        flag = vector.IsNear(point2) ? false : flag;
+                        canConnect = vector.IsNear(point2) ? false : canConnect;
                     }
                 }
                 GC.KeepAlive(this);
-                return flag;
+                return canConnect;
             }
             return false;
         }
@@ -749,17 +749,17 @@ namespace ValleLia.Entities.Facility
                     GC.KeepAlive(this);
                     return false;
                 }
-                bool flag = true;
-                for (int index = 0; flag && (index < (node0.ParentNodeCount + node0.BranchNodeCount)); index++)
+                bool canConnect = true;
+                for (int index = 0; canConnect && (index < (node0.ParentNodeCount + node0.BranchNodeCount)); index++)
                 {
                     Point point = new Point();
                     List<ContainerNode> nodesToRouteNodeOfOtherNodeSide = node0.get_Node(index).GetNodesToRouteNodeOfOtherNodeSide(node0);
                     if (this.GetRouteNodeVector(nodesToRouteNodeOfOtherNodeSide, ref point) && (!point.IsParallel(vector0) && !point.IsNear(vector1)))
                     {
-                        flag = this.CanConnectNode(node1, point);
+                        canConnect = this.CanConnectNode(node1, point);
                     }
                 }
-                return flag;
+                return canConnect;
             }
             return false;
         }
@@ -784,20 +784,20 @@ namespace ValleLia.Entities.Facility
         {
             if (((nodelist != null) && (deletenodelist != null)) && ((nodelist.Count >= 2) && (deletenodelist.Count >= 2)))
             {
-                int num = 0;
-                int num2 = 0;
+                int nodeIndex = 0;
+                int deleteNodeIndex = 0;
                 if (nodelist[0].Movement.IsRoute())
                 {
-                    num = nodelist.Count - 1;
-                    num2 = deletenodelist.Count - 1;
+                    nodeIndex = nodelist.Count - 1;
+                    deleteNodeIndex = deletenodelist.Count - 1;
                 }
                 Point point = new Point();
                 Point point2 = new Point();
                 if (this.GetRouteNodeVector(nodelist, ref point) && this.GetRouteNodeVector(deletenodelist, ref point2))
                 {
-                    bool flag = this.CanConnectNode(nodelist[num], point, deletenodelist[num2], point2);
+                    bool canConnect = this.CanConnectNode(nodelist[nodeIndex], point, deletenodelist[deleteNodeIndex], point2);
                     GC.KeepAlive(this);
-                    return flag;
+                    return canConnect;
                 }
                 return false;
             }
@@ -850,9 +850,9 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return true;
             }
-            bool flag = purpose.IsElectric();
+            bool isElectric = purpose.IsElectric();
             GC.KeepAlive(this);
-            return flag;
+            return isElectric;
         }
 
         /// <summary>
@@ -871,9 +871,9 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return true;
             }
-            bool flag = purpose.IsDuct();
+            bool isDuct = purpose.IsDuct();
             GC.KeepAlive(this);
-            return flag;
+            return isDuct;
         }
 
         /// <summary>
