@@ -212,9 +212,9 @@ namespace ValleLia.Commands.General
             // A command array with more than three entries means the command was launched from a
             // tracker on the zone. In that case cmd[3] names the tracker action and args[3] holds
             // the vertex or edge index.
-            bool flag = this.CheckCmdStart(cmd);
-            this.isTrackerStart = flag;
-            if (flag)
+            bool isFromTracker = this.CheckCmdStart(cmd);
+            this.isTrackerStart = isFromTracker;
+            if (isFromTracker)
             {
                 if (cmd[3] == "ZoneMoveSide")
                 {
@@ -2066,14 +2066,14 @@ namespace ValleLia.Commands.General
         /// <returns>true:TRUE false:FALSE</returns>
         private bool CheckCmdStart(string[] cmd)
         {
-            bool flag = false;
+            bool fromTracker = false;
             // More than three command entries means the command was started from a tracker, and
             // the extra entries name the tracker action.
             if (cmd.Length > 3)
             {
-                flag = true;
+                fromTracker = true;
             }
-            return flag;
+            return fromTracker;
         }
 
 
@@ -2226,10 +2226,10 @@ namespace ValleLia.Commands.General
             PointArray arcCenters = new PointArray();
             // The arc data is needed both to tell a radius-handle click from a vertex click and to
             // know whether bending can be computed.
-            bool flag = this.entity.GetArcTrackerData(trackerPoints, arcCenters);
+            bool hasArcData = this.entity.GetArcTrackerData(trackerPoints, arcCenters);
             if (this.entity.get_MaxRadius(index) != 0.0)
             {
-                if (flag)
+                if (hasArcData)
                 {
                     // トラッカーの中心点と移動点が同じトラッカーの場合のみ曲がりを調整できるようにする
                     for (int i = 0; i < arcCenters.Count; i++)
@@ -2347,31 +2347,31 @@ namespace ValleLia.Commands.General
                 if (this.divideIndex.Count > 1)
                 {
                     // 選んだ分割辺の前後が選択した辺の辺の前または後ろがでないかどうか
-                    int num = 0;
-                    // num is the vertex after the second pick and num2 the one before it, both
-                    // wrapping around. Example: with 6 vertices and a second pick of 5, num = 0
-                    // and num2 = 4.
+                    int nextVertex = 0;
+                    // nextVertex is the vertex after the second pick and previousVertex the one before it, both
+                    // wrapping around. Example: with 6 vertices and a second pick of 5, nextVertex = 0
+                    // and previousVertex = 4.
                     if (this.divideIndex[1] == (this.entity.VertexCount - 1))
                     {
-                        num = 0;
+                        nextVertex = 0;
                     }
                     else
                     {
-                        num = this.divideIndex[1] + 1;
+                        nextVertex = this.divideIndex[1] + 1;
                     }
-                    int num2 = 0;
+                    int previousVertex = 0;
                     if (this.divideIndex[1] == 0)
                     {
-                        num2 = this.entity.VertexCount - 1;
+                        previousVertex = this.entity.VertexCount - 1;
                     }
                     else
                     {
-                        num2 = this.divideIndex[1] - 1;
+                        previousVertex = this.divideIndex[1] - 1;
                     }
 
                     // Neighbouring vertices already share an edge, so they would give a part with
                     // too few vertices. The split needs non-adjacent vertices.
-                    if ((num != this.divideIndex[0]) && ((num2) != this.divideIndex[0]))
+                    if ((nextVertex != this.divideIndex[0]) && ((previousVertex) != this.divideIndex[0]))
                     {
                         // 隣接していなければ分割する
                         if (this.SpaceDivide())
@@ -2473,20 +2473,20 @@ namespace ValleLia.Commands.General
 
             zone.set_MaxRadius(startP, 0.0);
             zone.set_MaxRadius(endP, 0.0);
-            List<int> list2 = new List<int>();
+            List<int> innerIndices = new List<int>();
             for (int k = 0; k < zone.VertexCount; k++)
             {
                 if (k > startP && k < endP)
                 {
-                    list2.Add(k);
+                    innerIndices.Add(k);
                 }
             }
-            list2.Sort();
-            list2.Reverse();
+            innerIndices.Sort();
+            innerIndices.Reverse();
             // 後ろから削除する。
-            for (int l = 0; l < list2.Count; l++)
+            for (int l = 0; l < innerIndices.Count; l++)
             {
-                zone.DeletePoint(list2[l]);
+                zone.DeletePoint(innerIndices[l]);
             }
             zone.RemoveContinueNearPoint();
             zone.RemoveOutsideOpenings();
@@ -2563,12 +2563,12 @@ namespace ValleLia.Commands.General
             double form2Bottom = entity.BasePointOfLower.Z;
             double form2Top = entity.BasePointOfUpper.Z;
 
-            bool flag;
+            bool sameHeights;
             // Heights are compared after rounding to whole units, so tiny differences do not
             // trigger the question. Example: 2999.6 and 3000.4 both round to 3000.
-            flag = Calc.Round(form1Bottom, 0) == Calc.Round(form2Bottom, 0) && Calc.Round(form1Top, 0) == Calc.Round(form2Top, 0);
+            sameHeights = Calc.Round(form1Bottom, 0) == Calc.Round(form2Bottom, 0) && Calc.Round(form1Top, 0) == Calc.Round(form2Top, 0);
 
-            if (!flag)
+            if (!sameHeights)
             {
                 string caption = "確認";
 
@@ -2614,10 +2614,10 @@ namespace ValleLia.Commands.General
             Point perpendicular;
             Point originPoint = selectedItem.Point;
             // トラッカーの分割線の始点終点情報
-            int num = this.entity.CorrectIndex(this.moveIndex + 1);
+            int nextIndex = this.entity.CorrectIndex(this.moveIndex + 1);
             int index = this.moveIndex;
             Point point3 = (Point)this.entity.Vertex[index];
-             Point point4 = (Point)this.entity.Vertex[num];
+             Point point4 = (Point)this.entity.Vertex[nextIndex];
              // Foot of the perpendicular from the pointer to the edge line. The point is set even
              // when the foot lies outside the edge, but false is returned then.
              perpendicular = Math.Line.Project(point3, point4, originPoint);
@@ -2735,9 +2735,9 @@ namespace ValleLia.Commands.General
             this.dividePoints.RemoveNearPoint(true);
             {
                 //分割する辺の向きを統一
-                int num2 = this.entity.CorrectIndex(moveIndex + 1);
+                int edgeEndIndex = this.entity.CorrectIndex(moveIndex + 1);
                 int baseindex = this.moveIndex;
-                Point2D vector = this.entity.Vertex[num2] - this.entity.Vertex[baseindex];
+                Point2D vector = this.entity.Vertex[edgeEndIndex] - this.entity.Vertex[baseindex];
                 Point2D vector2 = vector.UnitVector();
                 Point point = vector2;
                 this.entity.Vertex.IsClockwise();
@@ -2748,13 +2748,13 @@ namespace ValleLia.Commands.General
 
             if (this.dividePoints.Count > 0)
             {
-                int num2 = this.moveIndex;
+                int insertIndex = this.moveIndex;
                 // 分割線上に垂直に座標を追加し分割する
                 for (int i = 0; i < this.dividePoints.Count; i++)
                 {
-                    num2++;
+                    insertIndex++;
                     Point point2 = this.dividePoints[i];
-                    this.entity.InsertPoint(num2, point2, 0.0);
+                    this.entity.InsertPoint(insertIndex, point2, 0.0);
                 }
                 return true;
             }
@@ -2777,8 +2777,8 @@ namespace ValleLia.Commands.General
             {
                 // The first inserted point is at moveIndex+1, so this moves the segment between
                 // the two divide points.
-                int num2 = this.moveIndex + 1;
-                this.entity.MoveLineEntity(ref num2, this.moveVector, tempItem.Value, false);
+                int startIndex = this.moveIndex + 1;
+                this.entity.MoveLineEntity(ref startIndex, this.moveVector, tempItem.Value, false);
             }
             return true;
         }
@@ -2813,22 +2813,22 @@ namespace ValleLia.Commands.General
         {
             // This step runs after an edge move. A vertex next to either end of the moved edge
             // that now coincides with that end is removed.
-            int num = this.entity.CorrectIndex(this.moveIndex + 1);
-            int index2 = this.entity.CorrectIndex(num + 1);
+            int endIndex = this.entity.CorrectIndex(this.moveIndex + 1);
+            int index2 = this.entity.CorrectIndex(endIndex + 1);
 
             {
                 Point val = (Point)this.entity.Vertex[index2];
-                Point point = (Point)this.entity.Vertex[num];
+                Point point = (Point)this.entity.Vertex[endIndex];
                 if (point.IsNear(val))
                 {
                     if (this.entity.DeletePoint(index2))
                     {
-                        int num2 = this.moveIndex;
+                        int oldMoveIndex = this.moveIndex;
                         // Removing a vertex with a lower index shifts moveIndex down by one so
                         // that it still names the moved edge's start.
-                        if (num2 > index2)
+                        if (oldMoveIndex > index2)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -2844,10 +2844,10 @@ namespace ValleLia.Commands.General
             {
                 if (this.entity.DeletePoint(index))
                 {
-                    int num2 = this.moveIndex;
-                    if (num2 > index)
+                    int oldMoveIndex = this.moveIndex;
+                    if (oldMoveIndex > index)
                     {
-                        this.moveIndex = num2 - 1;
+                        this.moveIndex = oldMoveIndex - 1;
                     }
                 }
                 else
@@ -2856,19 +2856,19 @@ namespace ValleLia.Commands.General
                 }
             }
             {
-                int num3 = this.entity.CorrectIndex(this.moveIndex + 1);
-                int index3 = this.entity.CorrectIndex(num3 + 1);
-                int num5 = this.entity.CorrectIndex(this.moveIndex - 1);
+                int movedEndIndex = this.entity.CorrectIndex(this.moveIndex + 1);
+                int index3 = this.entity.CorrectIndex(movedEndIndex + 1);
+                int beforeStartIndex = this.entity.CorrectIndex(this.moveIndex - 1);
                 // 移動する辺の向き
-                Point2D vector = this.entity.Vertex[num3] - this.entity.Vertex[this.moveIndex];
+                Point2D vector = this.entity.Vertex[movedEndIndex] - this.entity.Vertex[this.moveIndex];
                 Point2D vector2 = vector.UnitVector();
                 Point point7 = vector2;
                 // 次の辺の向き
-                Point2D vector3 = this.entity.Vertex[index3] - this.entity.Vertex[num3];
+                Point2D vector3 = this.entity.Vertex[index3] - this.entity.Vertex[movedEndIndex];
                 Point2D vector4 = vector3.UnitVector();
                 Point point3 = vector4;
                 // 前の辺の向き
-                Point2D vector5 = this.entity.Vertex[this.moveIndex] - this.entity.Vertex[num5];
+                Point2D vector5 = this.entity.Vertex[this.moveIndex] - this.entity.Vertex[beforeStartIndex];
                 Point2D vector6 = vector5.UnitVector();
                 Point point5 = vector6;
 
@@ -2876,12 +2876,12 @@ namespace ValleLia.Commands.General
                 // shared vertex, leaving one straight edge.
                 if (point7.IsParallelXY(point3))
                 {
-                    if (this.entity.DeletePoint(num3))
+                    if (this.entity.DeletePoint(movedEndIndex))
                     {
-                        int num2 = this.moveIndex;
-                        if (num2 > num3)
+                        int oldMoveIndex = this.moveIndex;
+                        if (oldMoveIndex > movedEndIndex)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -2915,19 +2915,19 @@ namespace ValleLia.Commands.General
             // Near-duplicate vertices are looked for in order around the moved edge: after its
             // end, before its start, then at each end of the edge itself. Any failed deletion
             // returns false.
-            int num = this.entity.CorrectIndex(this.moveIndex + 1);
-            int index3 = this.entity.CorrectIndex(num + 1);
+            int endIndex = this.entity.CorrectIndex(this.moveIndex + 1);
+            int index3 = this.entity.CorrectIndex(endIndex + 1);
             {
                 Point val = (Point)this.entity.Vertex[index3];
-                Point point = (Point)this.entity.Vertex[num];
+                Point point = (Point)this.entity.Vertex[endIndex];
                 if (point.IsNear(val))
                 {
                     if (this.entity.DeletePoint(index3))
                     {
-                        int num2 = this.moveIndex;
-                        if (num2 > index3)
+                        int oldMoveIndex = this.moveIndex;
+                        if (oldMoveIndex > index3)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -2945,10 +2945,10 @@ namespace ValleLia.Commands.General
                 {
                     if (this.entity.DeletePoint(index))
                     {
-                        int num2 = this.moveIndex;
-                        if (num2 > index)
+                        int oldMoveIndex = this.moveIndex;
+                        if (oldMoveIndex > index)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -2957,18 +2957,18 @@ namespace ValleLia.Commands.General
                     }
                 }
             }
-            int num3 = this.entity.CorrectIndex(this.moveIndex + 1);
+            int movedEndIndex = this.entity.CorrectIndex(this.moveIndex + 1);
             {
-                Point val3 = (Point)this.entity.Vertex[num3];
+                Point val3 = (Point)this.entity.Vertex[movedEndIndex];
                 Point point3 = (Point)this.entity.Vertex[this.moveIndex];
                 if (point3.IsNear(val3))
                 {
-                    if (this.entity.DeletePoint(num3))
+                    if (this.entity.DeletePoint(movedEndIndex))
                     {
-                        int num2 = this.moveIndex;
-                        if (num2 > num3)
+                        int oldMoveIndex = this.moveIndex;
+                        if (oldMoveIndex > movedEndIndex)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -2985,10 +2985,10 @@ namespace ValleLia.Commands.General
                 {
                     if (this.entity.DeletePoint(index4))
                     {
-                        int num2 = this.moveIndex;
-                        if (num2 > index4)
+                        int oldMoveIndex = this.moveIndex;
+                        if (oldMoveIndex > index4)
                         {
-                            this.moveIndex = num2 - 1;
+                            this.moveIndex = oldMoveIndex - 1;
                         }
                     }
                     else
@@ -3006,9 +3006,9 @@ namespace ValleLia.Commands.General
         /// <returns>true:TRUE false:FALSE</returns>
         private bool RemoveNearZoneCornerPoints()
         {
-            int num = this.entity.CorrectIndex(this.moveIndex - 1);
+            int previousIndex = this.entity.CorrectIndex(this.moveIndex - 1);
             int index3 = this.entity.CorrectIndex(this.moveIndex + 1);
-            Point val = (Point)this.entity.Vertex[num];
+            Point val = (Point)this.entity.Vertex[previousIndex];
             Point val2 = (Point)this.entity.Vertex[index3];
             Point selected = this.selectPoint[this.selectPoint.Count - 1].Point;
             // 指定した点が前後の頂点に近くなければ何もしない
@@ -3025,15 +3025,15 @@ namespace ValleLia.Commands.General
             Point val4 = (Point)this.entity.Vertex[this.moveIndex];
             if (val4.IsNear(val))
             {
-                if (!this.entity.DeletePoint(num))
+                if (!this.entity.DeletePoint(previousIndex))
                 {
                     return false;
                 }
-                if (this.moveIndex > num)
+                if (this.moveIndex > previousIndex)
                 {
                     // The neighbour before moveIndex was removed, so moveIndex is set to that
                     // neighbour's index, where the moved vertex now is.
-                    this.moveIndex = num;
+                    this.moveIndex = previousIndex;
                 }
                 return true;
             }
