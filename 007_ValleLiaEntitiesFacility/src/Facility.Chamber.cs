@@ -159,21 +159,21 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public short GetNewChainedItemNo( )
         {
-            var num1 = -1;
-            var num2 = 0;
+            var itemNo = -1;
+            var tryCount = 0;
             if( 0 < items.Count )
             {
-                while( items.ContainsKey( ( short ) num1 ) )
+                while( items.ContainsKey( ( short ) itemNo ) )
                 {
-                    --num1;
-                    if( ++num2 >= items.Count )
+                    --itemNo;
+                    if( ++tryCount >= items.Count )
                     {
                         break;
                     }
                 }
             }
 
-            return ( short ) num1;
+            return ( short ) itemNo;
         }
 
         public ChainedItem GetRectangleToChainedItem( Point point, Point vector )
@@ -360,27 +360,27 @@ namespace ValleLia.Entities.Facility
                 // Cardboard walls take up space on both sides, so two wall thicknesses are taken
                 // off each dimension across the connection direction. The depth along the
                 // connection is left as is.
-                var num = GetDuctThickness( ) * 2.0;
+                var wallAllowance = GetDuctThickness( ) * 2.0;
                 if( connectableBox.Vector.IsParallel( vector ) )
                 {
-                    connectableBox.Height -= num;
-                    connectableBox.Depth -= num;
+                    connectableBox.Height -= wallAllowance;
+                    connectableBox.Depth -= wallAllowance;
                 }
                 else
                 {
                     var yVector = connectableBox.YVector;
                     if( yVector.IsParallel( vector ) )
                     {
-                        connectableBox.Width -= num;
-                        connectableBox.Depth -= num;
+                        connectableBox.Width -= wallAllowance;
+                        connectableBox.Depth -= wallAllowance;
                     }
                     else
                     {
                         var normal = connectableBox.Normal;
                         if( normal.IsParallel( vector ) )
                         {
-                            connectableBox.Width -= num;
-                            connectableBox.Height -= num;
+                            connectableBox.Width -= wallAllowance;
+                            connectableBox.Height -= wallAllowance;
                         }
                     }
                 }
@@ -420,21 +420,21 @@ namespace ValleLia.Entities.Facility
             var connectableBox = GetConnectableBox( vector );
             var onPlaneRectangle = default( Rectangle );
             var res = false;
-            var num = 0;
+            var planeIndex = 0;
             do
             {
                 var oppositeVector = -vector;
-                var same = connectableBox.get_Plane( num );
+                var same = connectableBox.get_Plane( planeIndex );
                 // If several faces match, the last one found is used.
                 if( same.Normal.IsSameDirection( oppositeVector ) )
                 {
-                    onPlaneRectangle = connectableBox.get_Plane( num );
+                    onPlaneRectangle = connectableBox.get_Plane( planeIndex );
                     res = true;
                 }
 
-                ++num;
+                ++planeIndex;
             }
-            while( num < 6 );
+            while( planeIndex < 6 );
 
             if( !res )
             {
@@ -498,12 +498,12 @@ namespace ValleLia.Entities.Facility
             // Every face whose normal is perpendicular to the connection vector is tried, and the
             // projection nearest to the point wins. On a notched box the notch face stands in for
             // the plain face.
-            for( var num = 0; num < 6; ++num )
+            for( var planeIndex = 0; planeIndex < 6; ++planeIndex )
             {
-                var same = connectableBox.get_Plane( num );
+                var same = connectableBox.get_Plane( planeIndex );
                 if( IsNotch )
                 {
-                    same = GetPlane_BoxChamberWithNotch( num );
+                    same = GetPlane_BoxChamberWithNotch( planeIndex );
                 }
 
                 if( same.Normal.IsVertical( vector ) )
@@ -585,13 +585,13 @@ namespace ValleLia.Entities.Facility
 
             var chainedItem = GetChainedItem( 1 );
             var connectableBox = GetConnectableBox( );
-            var num = 0;
+            var planeIndex = 0;
             // Looks for the face that faces the neck. When chained item 1 exists, a face pointing
             // along item 1's vector is skipped so a neck is not put on that connection. No match
             // in six faces gives null.
             while( true )
             {
-                var same2 = connectableBox.get_Plane( num );
+                var same2 = connectableBox.get_Plane( planeIndex );
                 if( same2.Normal.IsSameDirection( rectangle.Normal ) )
                 {
                     if( chainedItem == null )
@@ -599,24 +599,24 @@ namespace ValleLia.Entities.Facility
                         break;
                     }
 
-                    var same = connectableBox.get_Plane( num );
+                    var same = connectableBox.get_Plane( planeIndex );
                     if( !same.Normal.IsSameDirection( chainedItem.Vector ) )
                     {
                         break;
                     }
                 }
 
-                ++num;
-                if( num >= 6 )
+                ++planeIndex;
+                if( planeIndex >= 6 )
                 {
                     return null;
                 }
             }
 
-            var same3 = connectableBox.get_Plane( num );
+            var same3 = connectableBox.get_Plane( planeIndex );
             if( IsNotch )
             {
-                same3 = GetPlane_BoxChamberWithNotch( num );
+                same3 = GetPlane_BoxChamberWithNotch( planeIndex );
             }
 
             if( isNear )
@@ -629,7 +629,7 @@ namespace ValleLia.Entities.Facility
             }
 
             var vertexes = new PointArray( );
-            var num2 = 0.0;
+            var neckRadius = 0.0;
             // A height of zero marks a round neck whose diameter is Width. It is accepted when the
             // circle reaches the face centre or an edge, or when it is not fully outside the face.
             if( rectangle.Height == 0.0 )
@@ -661,9 +661,9 @@ namespace ValleLia.Entities.Facility
                 }
 
                 vertexes.Add( rectangle.Center );
-                // For a round neck, num2 is the radius passed to the notch-face test. It is 0 for
+                // For a round neck, neckRadius is the radius passed to the notch-face test. It is 0 for
                 // a rectangle.
-                num2 = rectangle.Width * 0.5;
+                neckRadius = rectangle.Width * 0.5;
             }
             else
             {
@@ -676,7 +676,7 @@ namespace ValleLia.Entities.Facility
                 vertexes.Add( rectangle.Edges );
             }
 
-            if( !IsPointInsideTrapezoidalFace_BoxChamberWithNotch( same3, vertexes, num2 ) )
+            if( !IsPointInsideTrapezoidalFace_BoxChamberWithNotch( same3, vertexes, neckRadius ) )
             {
                 return null;
             }
@@ -694,8 +694,8 @@ namespace ValleLia.Entities.Facility
             var point2 = connectableBox.Normal * connectableBox.Depth * 0.5;
             var point3 = connectableBox.Center + point2;
             var point4 = rectangle.Center - point3;
-            var num3 = point4.ComponentsOfVector( rectangle.Normal );
-            if( num3 < 0.0 )
+            var normalOffset = point4.ComponentsOfVector( rectangle.Normal );
+            if( normalOffset < 0.0 )
             {
                 var point5 = -rectangle.Normal;
                 chainedItem2.Vector = point5;
@@ -762,16 +762,16 @@ namespace ValleLia.Entities.Facility
                                                              Point                vector1,
                                                              double               addSize1 )
         {
-            var flag = false;
+            var firstChanged = false;
             if( ChangeBoxSize( vector0, addSize0 ) )
             {
-                flag = true;
+                firstChanged = true;
             }
 
-            var flag2 = flag;
+            var wasChanged = firstChanged;
             // ChangeBoxSize(vector1) sits before the || so it still runs when the first call
             // already changed the size. The container is refreshed once if either axis changed.
-            if( ChangeBoxSize( vector1, addSize1 ) || flag2 )
+            if( ChangeBoxSize( vector1, addSize1 ) || wasChanged )
             {
                 var container = GetContainer( );
                 if( container != null )
@@ -835,7 +835,7 @@ namespace ValleLia.Entities.Facility
                                                            alignmentHeight )
         {
             var rectangle = box.get_Plane( 0 );
-            var num = 0;
+            var lowestPlane = 0;
             // Finds the face whose centre is lowest. On a tie the earlier face index is kept.
             for( var i = 1; i < 6; ++i )
             {
@@ -846,7 +846,7 @@ namespace ValleLia.Entities.Facility
                 }
 
                 rectangle = box.get_Plane( i );
-                num = i;
+                lowestPlane = i;
             }
 
             if( alignmentHeight == SpotCreateAlignmentHeights.CenterMediam )
@@ -858,29 +858,29 @@ namespace ValleLia.Entities.Facility
             {
                 // For None, the centre comes from a fixed pair of plane indices: 0 and 1, 2 and 4,
                 // 3 and 5.
-                var num2 = 1;
-                if( num == 1 )
+                var oppositePlane = 1;
+                if( lowestPlane == 1 )
                 {
-                    num2 = 0;
+                    oppositePlane = 0;
                 }
-                else if( num == 2 )
+                else if( lowestPlane == 2 )
                 {
-                    num2 = 4;
+                    oppositePlane = 4;
                 }
-                else if( num == 3 )
+                else if( lowestPlane == 3 )
                 {
-                    num2 = 5;
+                    oppositePlane = 5;
                 }
-                else if( num == 4 )
+                else if( lowestPlane == 4 )
                 {
-                    num2 = 2;
+                    oppositePlane = 2;
                 }
-                else if( num == 5 )
+                else if( lowestPlane == 5 )
                 {
-                    num2 = 3;
+                    oppositePlane = 3;
                 }
 
-                var rectangle2 = box.get_Plane( num2 );
+                var rectangle2 = box.get_Plane( oppositePlane );
                 rectangle.Center = rectangle2.Center;
             }
 
@@ -905,34 +905,34 @@ namespace ValleLia.Entities.Facility
             var centerPoint = GetCenterPoint( d );
             line.S = centerPoint;
             line.E = line.S;
-            double num;
+            double halfExtent;
             // The half extent is taken along whichever box axis lies along Z. For a tilted box the
             // first axis with a positive Z component is used, trying normal, then vector, with
             // height as the fallback. Example: Height 400 along Z gives a line 200 below and 200
             // above the centre.
             if( d.Vector.IsParallel( Point.ZVector ) )
             {
-                num = d.Width * 0.5;
+                halfExtent = d.Width * 0.5;
             }
             else if( d.YVector.IsParallel( Point.ZVector ) )
             {
-                num = d.Height * 0.5;
+                halfExtent = d.Height * 0.5;
             }
             else if( d.Normal.ComponentsOfVector( Point.ZVector ) > 0.0 )
             {
-                num = d.Depth * 0.5;
+                halfExtent = d.Depth * 0.5;
             }
             else if( d.Vector.ComponentsOfVector( Point.ZVector ) > 0.0 )
             {
-                num = d.Width * 0.5;
+                halfExtent = d.Width * 0.5;
             }
             else
             {
-                num = d.Height * 0.5;
+                halfExtent = d.Height * 0.5;
             }
 
-            line.S.Z -= num;
-            line.E.Z += num;
+            line.S.Z -= halfExtent;
+            line.E.Z += halfExtent;
             return line;
         }
 
