@@ -201,17 +201,17 @@ namespace ValleLia.Commands.General
 			{
 				return;
 			}
-			bool flag = false;
+			bool found = false;
 			for (int i = 0; i < this.referenceSelectEntity.Count; i++)
 			{
 				if (AttributeCopy.IsAttributeEntity(this.referenceSelectEntity[i].Entity))
 				{
-					flag = true;
+					found = true;
 					this.referenceEntity = this.referenceSelectEntity[i].Entity;
 					break;
 				}
 			}
-			if (!flag)
+			if (!found)
 			{
 				this.referenceSelectEntity.Clear();
 				GC.KeepAlive(this);
@@ -312,14 +312,14 @@ namespace ValleLia.Commands.General
 				GC.KeepAlive(this);
 				return true;
 			}
-			bool flag = true;
+			bool isFirstPass = true;
 			if (errEntities == null)
 			{
 				errEntities = new List<uint>();
 			}
 			else
 			{
-				flag = false;
+				isFirstPass = false;
 			}
 			string text = "";
 			for (int i = 0; i < this.selectEntity.Items.Count; i++)
@@ -350,17 +350,17 @@ namespace ValleLia.Commands.General
 								}
 								else if (current.Key1 == "StandardScale")
 								{
-									string text2 = null;
-									bool flag2 = false;
+									string scaleModeText = null;
+									bool isPaperScale = false;
 									string name = "ScaleModePaper";
-									if (this.selectEntity[i].Entity.GetParameter(name, ref text2))
+									if (this.selectEntity[i].Entity.GetParameter(name, ref scaleModeText))
 									{
-										flag2 = ValleLia.Math.StringConvert.ToBoolean(text2);
+										isPaperScale = ValleLia.Math.StringConvert.ToBoolean(scaleModeText);
 									}
 									// A scale is only applied when the target is not in
 									// paper-scale mode. A missing or unreadable ScaleModePaper
 									// counts as false.
-									if (!flag2)
+									if (!isPaperScale)
 									{
 										string checkForErr2 = current.ParamValue;
 										string Key1 = current.Key1;
@@ -377,24 +377,24 @@ namespace ValleLia.Commands.General
 						while (enumerator.MoveNext())
 						{
 							ReferenceParameter current = enumerator.Current;
-							string text3 = null;
+							string referenceValue = null;
 							if (current.Check && this.IsContainParameter(parameterList, current))
 							{
 								if (!(current.Key1 == "ScaleModePaper") && !(current.Key1 == "StandardScale"))
 								{
 									if (current.Key == "Geometry.Offset")
 									{
-										text3 = null;
+										referenceValue = null;
 										// When the reference also has AutoResizeOfOffset checked
 										// and the target has it in the Geometry category, that
 										// flag is set before Offset so the offset is applied under
 										// the copied resize setting.
-										if (this.GetParameterListValue(this.pList, "Geometry.AutoResizeOfOffset", ref text3))
+										if (this.GetParameterListValue(this.pList, "Geometry.AutoResizeOfOffset", ref referenceValue))
 										{
-											string text4 = null;
-											if (parameterList.TryGetValue("AutoResizeOfOffset", out text4) && text4 == "Geometry")
+											string autoResizeCategory = null;
+											if (parameterList.TryGetValue("AutoResizeOfOffset", out autoResizeCategory) && autoResizeCategory == "Geometry")
 											{
-												string checkForErr = text3;
+												string checkForErr = referenceValue;
 												string Key1 = "AutoResizeOfOffset";
 												this.selectEntity[i].Entity.SetParameter(Key1, checkForErr);
 												string point = current.ParamValue;
@@ -470,19 +470,19 @@ namespace ValleLia.Commands.General
 										}
 										else if (current.Key == "PulledLine.HaveLine")
 										{
-											text3 = null;
-											if (this.GetParameterListValue(this.pList, "Geometry.Offset", ref text3))
+											referenceValue = null;
+											if (this.GetParameterListValue(this.pList, "Geometry.Offset", ref referenceValue))
 											{
 												string offsetKey = "Offset";
-												this.selectEntity[i].Entity.SetParameter(offsetKey, text3);
+												this.selectEntity[i].Entity.SetParameter(offsetKey, referenceValue);
 											}
-											string text5 = "Decoration";
-											text5 = this.selectEntity[i].Entity.GetParameter(text5);
+											string decoration = "Decoration";
+											decoration = this.selectEntity[i].Entity.GetParameter(decoration);
 											string checkForErr = current.ParamValue;
 											string Key1 = current.Key1;
 											this.selectEntity[i].Entity.SetParameter(Key1, checkForErr);
 											string Key2 = "Decoration";
-											this.selectEntity[i].Entity.SetParameter(Key2, text5);
+											this.selectEntity[i].Entity.SetParameter(Key2, decoration);
 										}
 										else
 										{
@@ -500,7 +500,7 @@ namespace ValleLia.Commands.General
 					StringCollection stringCollection = new StringCollection();
 					if (!this.selectEntity[i].Entity.CheckParameters(stringCollection))
 					{
-						if (!flag)
+						if (!isFirstPass)
 						{
 							ValleLia.Application.Message.Error(stringCollection);
 							base.CancelUpdateEntities();
@@ -512,7 +512,7 @@ namespace ValleLia.Commands.General
 					}
 				}
 			}
-			if (flag && errEntities.Count > 0)
+			if (isFirstPass && errEntities.Count > 0)
 			{
 				base.CancelUpdateEntities();
 				GC.KeepAlive(this);
@@ -583,27 +583,27 @@ namespace ValleLia.Commands.General
 		}
 		private void GetParameterListForText(Dictionary<string, string> parameterList, DbEntity entity)
 		{
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			bool isPaperScale = false;
+			bool isText = false;
+			bool isCellNumber = false;
 			ValleLia.Entities.General.Text text = entity as ValleLia.Entities.General.Text;
 			if (text != null)
 			{
-				flag = text.ScaleModePaper;
-				flag2 = true;
+				isPaperScale = text.ScaleModePaper;
+				isText = true;
 			}
 			RouteInfomationText routeInfomationText = entity as RouteInfomationText;
 			if (routeInfomationText != null)
 			{
-				flag = routeInfomationText.ScaleModePaper;
-				flag3 = routeInfomationText.IsCellNumberText();
+				isPaperScale = routeInfomationText.ScaleModePaper;
+				isCellNumber = routeInfomationText.IsCellNumberText();
 			}
 			if (text == null && routeInfomationText == null)
 			{
 				GC.KeepAlive(this);
 				return;
 			}
-			if (!flag2)
+			if (!isText)
 			{
 				// CGColor is removed and re-added because Dictionary.Add throws on a duplicate
 				// key. This keeps CGColor listed after the inserted key.
@@ -619,32 +619,32 @@ namespace ValleLia.Commands.General
 			parameterList.Add("Size", "Text");
 			parameterList.Add("FontRatio", "Text");
 			parameterList.Add("ScaleModePaper", "Text");
-			if (!flag)
+			if (!isPaperScale)
 			{
 				parameterList.Add("StandardScale", "Text");
 			}
 			parameterList.Add("Bold", "Text");
 			parameterList.Add("Italic", "Text");
-			if (!flag3)
+			if (!isCellNumber)
 			{
 				parameterList.Add("Placement", "Text");
 				parameterList.Add("Decoration", "Text");
 				parameterList.Add("DecorationSize", "Text");
 			}
-			if (flag2)
+			if (isText)
 			{
 				parameterList.Add("TextType", "Paragraph");
 				parameterList.Add("Angle", "Paragraph");
 				parameterList.Add("Lateral", "Paragraph");
 			}
-			if (!flag3)
+			if (!isCellNumber)
 			{
 				parameterList.Add("LineVacancy", "Paragraph");
 				parameterList.Add("CharVacancy", "Paragraph");
 				parameterList.Add("VerticalMargin", "Paragraph");
 				parameterList.Add("HorizontalMargin", "Paragraph");
 			}
-			if (flag2)
+			if (isText)
 			{
 				parameterList.Add("BaseAlignment", "Paragraph");
 			}
@@ -658,12 +658,12 @@ namespace ValleLia.Commands.General
 			parameterList.Add("ArrowW", "PulledLine");
 			parameterList.Add("ArrowL", "PulledLine");
 			parameterList.Add("ArrowD", "PulledLine");
-			if (flag2)
+			if (isText)
 			{
 				parameterList.Add("DecorationNoneIsBasedOnFirstLine", "PulledLine");
 			}
 			parameterList.Add("Offset", "Geometry");
-			if (flag2)
+			if (isText)
 			{
 				parameterList.Add("AutoResizeOfOffset", "Geometry");
 			}
@@ -671,18 +671,18 @@ namespace ValleLia.Commands.General
 		}
 		private void GetParameterListForMeasure(Dictionary<string, string> parameterList, DbEntity entity, bool isDistination)
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool isPaperScale = false;
+			bool isAngleMeasure = false;
 			Measure measure = entity as Measure;
 			if (measure != null)
 			{
-				flag = measure.ScaleModePaper;
+				isPaperScale = measure.ScaleModePaper;
 			}
 			AngleMeasure angleMeasure = entity as AngleMeasure;
 			if (angleMeasure != null)
 			{
-				flag = angleMeasure.ScaleModePaper;
-				flag2 = true;
+				isPaperScale = angleMeasure.ScaleModePaper;
+				isAngleMeasure = true;
 			}
 			if (measure == null && angleMeasure == null)
 			{
@@ -710,7 +710,7 @@ namespace ValleLia.Commands.General
 			}
 			parameterList.Add("Gap", "Shape");
 			parameterList.Add("Offset", "Shape");
-			if (!flag2)
+			if (!isAngleMeasure)
 			{
 				parameterList.Add("FixDragLengthS", "Shape");
 				parameterList.Add("FixDragLengthE", "Shape");
@@ -727,12 +727,12 @@ namespace ValleLia.Commands.General
 			parameterList.Add("FontSize", "MeasureValue");
 			parameterList.Add("FontRatio", "MeasureValue");
 			parameterList.Add("ScaleModePaper", "MeasureValue");
-			if (!flag)
+			if (!isPaperScale)
 			{
 				parameterList.Add("StandardScale", "MeasureValue");
 			}
 			parameterList.Add("DigitNumber", "MeasureValue");
-			if (!flag2)
+			if (!isAngleMeasure)
 			{
 				parameterList.Add("TextShowZero", "MeasureValue");
 				parameterList.Add("TextCommaOff", "MeasureValue");
@@ -743,7 +743,7 @@ namespace ValleLia.Commands.General
 			}
 			parameterList.Add("CharVacancy", "MeasureValue");
 			parameterList.Add("VerticalMargin", "MeasureValue");
-			if (flag2)
+			if (isAngleMeasure)
 			{
 				parameterList.Add("HorizontalMargin", "MeasureValue");
 			}
@@ -752,7 +752,7 @@ namespace ValleLia.Commands.General
 				parameterList.Add("MeasureBaseAlignment", "MeasureValue");
 			}
 			parameterList.Add("Billboard", "MeasureValue");
-			if (!flag2)
+			if (!isAngleMeasure)
 			{
 				parameterList.Add("TextReverse", "MeasureValue");
 			}
