@@ -187,11 +187,11 @@ namespace ValleLia.Commands.General
                             ValleLia.Math.PolygonMesh.Vertex p2 = newShape.AddVertex(vec2,true);
                             PointF vec3 = (PointF)face.Point3;
                             ValleLia.Math.PolygonMesh.Vertex p3 = newShape.AddVertex(vec3,true);
-                            FaceEdgeFlags flag1 = face.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            FaceEdgeFlags flag2 = face.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            FaceEdgeFlags flag3 = face.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            FaceEdgeFlags flag4 = face.HideLine3 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            newShape.AddFace(p0, p1, p2, p3, flag1, flag2, flag3, flag4);
+                            FaceEdgeFlags edge0Flag = face.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge1Flag = face.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge2Flag = face.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge3Flag = face.HideLine3 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            newShape.AddFace(p0, p1, p2, p3, edge0Flag, edge1Flag, edge2Flag, edge3Flag);
 
                             face.Delete();
                         }
@@ -204,13 +204,13 @@ namespace ValleLia.Commands.General
                             ValleLia.Math.PolygonMesh.Vertex p1 = newShape.AddVertex(vec1,true);
                             PointF vec2 = (PointF)triangleFace.get_PassPoint(2);
                             ValleLia.Math.PolygonMesh.Vertex p2 = newShape.AddVertex(vec2,true);
-                            FaceEdgeFlags flag1 = triangleFace.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            FaceEdgeFlags flag2 = triangleFace.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                            FaceEdgeFlags flag3 = triangleFace.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge0Flag = triangleFace.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge1Flag = triangleFace.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                            FaceEdgeFlags edge2Flag = triangleFace.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
                             // A triangle is stored as a quad whose fourth vertex repeats the
                             // first; the closing edge from p0 back to p0 is degenerate, so it gets
                             // FaceEdgeFlags.None rather than a visibility flag.
-                            newShape.AddFace(p0, p1, p2, p0, flag1, flag2, flag3, FaceEdgeFlags.None);
+                            newShape.AddFace(p0, p1, p2, p0, edge0Flag, edge1Flag, edge2Flag, FaceEdgeFlags.None);
 
                             triangleFace.Delete();
                         }
@@ -247,11 +247,11 @@ namespace ValleLia.Commands.General
                                 ValleLia.Math.PolygonMesh.Vertex p2 = newShape.AddVertex(vec2, true);
                                 PointF vec3 = (PointF)face.Point3;
                                 ValleLia.Math.PolygonMesh.Vertex p3 = newShape.AddVertex(vec3, true);
-                                FaceEdgeFlags flag1 = face.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                                FaceEdgeFlags flag2 = face.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                                FaceEdgeFlags flag3 = face.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                                FaceEdgeFlags flag4 = face.HideLine3 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
-                                newShape.AddFace(p0, p1, p2, p3, flag1, flag2, flag3, flag4);
+                                FaceEdgeFlags edge0Flag = face.HideLine0 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                                FaceEdgeFlags edge1Flag = face.HideLine1 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                                FaceEdgeFlags edge2Flag = face.HideLine2 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                                FaceEdgeFlags edge3Flag = face.HideLine3 == false ? FaceEdgeFlags.Shape : FaceEdgeFlags.Hide;
+                                newShape.AddFace(p0, p1, p2, p3, edge0Flag, edge1Flag, edge2Flag, edge3Flag);
                             }
 
                             faces.Delete();
@@ -358,51 +358,51 @@ namespace ValleLia.Commands.General
                                 newFace.Point2 = vec2;
                                 Point vec3 = (Point)targetFace.Vertexs[3].Point;
                                 newFace.Point3 = vec3;
-                                bool flag;
-                                FaceEdgeFlags flag1 =targetFace.Flags[0];
+                                bool isHidden;
+                                FaceEdgeFlags edge0Flag =targetFace.Flags[0];
                                 // An edge stays visible only when it is Shape or VirtualShape;
                                 // every other flag, including Hide and None, becomes a hidden line
                                 // on the new face, so the degenerate edge of a stored triangle is
                                 // hidden.
-                                if (flag1 != FaceEdgeFlags.Shape && flag1 != FaceEdgeFlags.VirtualShape)
+                                if (edge0Flag != FaceEdgeFlags.Shape && edge0Flag != FaceEdgeFlags.VirtualShape)
                                 {
-                                    flag = true;
+                                    isHidden = true;
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isHidden = false;
                                 }
-                                newFace.HideLine0 = flag;
-                                FaceEdgeFlags flag2 = targetFace.Flags[1];
-                                if (flag2 != FaceEdgeFlags.Shape && flag2 != FaceEdgeFlags.VirtualShape)
+                                newFace.HideLine0 = isHidden;
+                                FaceEdgeFlags edge1Flag = targetFace.Flags[1];
+                                if (edge1Flag != FaceEdgeFlags.Shape && edge1Flag != FaceEdgeFlags.VirtualShape)
                                 {
-                                    flag = true;
+                                    isHidden = true;
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isHidden = false;
                                 }
-                                newFace.HideLine1 = flag;
-                                FaceEdgeFlags flag3 = targetFace.Flags[2];
-                                if (flag3 != FaceEdgeFlags.Shape && flag3 != FaceEdgeFlags.VirtualShape)
+                                newFace.HideLine1 = isHidden;
+                                FaceEdgeFlags edge2Flag = targetFace.Flags[2];
+                                if (edge2Flag != FaceEdgeFlags.Shape && edge2Flag != FaceEdgeFlags.VirtualShape)
                                 {
-                                    flag = true;
+                                    isHidden = true;
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isHidden = false;
                                 }
-                                newFace.HideLine2 = flag;
-                                FaceEdgeFlags flag4 = targetFace.Flags[3];
-                                if (flag4 != FaceEdgeFlags.Shape && flag4 != FaceEdgeFlags.VirtualShape)
+                                newFace.HideLine2 = isHidden;
+                                FaceEdgeFlags edge3Flag = targetFace.Flags[3];
+                                if (edge3Flag != FaceEdgeFlags.Shape && edge3Flag != FaceEdgeFlags.VirtualShape)
                                 {
-                                    flag = true;
+                                    isHidden = true;
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isHidden = false;
                                 }
-                                newFace.HideLine3 = flag;
+                                newFace.HideLine3 = isHidden;
                             }
 
                             polygonMesh.Delete();
