@@ -501,9 +501,9 @@ namespace ValleLia.Commands.General
 				int index = this.moveIndex[0];
 				Point point = this.entity.get_PassPoint(index) + vec;
 				this.entity.set_PassPoint(index, point);
-				int num = this.moveIndex[1];
-				Point point2 = this.entity.get_PassPoint(num) + vec;
-				this.entity.set_PassPoint(num, point2);
+				int secondIndex = this.moveIndex[1];
+				Point point2 = this.entity.get_PassPoint(secondIndex) + vec;
+				this.entity.set_PassPoint(secondIndex, point2);
 			}
 			GC.KeepAlive(this);
 		}
@@ -534,9 +534,9 @@ namespace ValleLia.Commands.General
 			int index = this.moveIndex[0];
 			Point point = this.entity.get_PassPoint(index) + vec;
 			this.entity.set_PassPoint(index, point);
-			int num2 = this.moveIndex[1];
-			Point point2 = this.entity.get_PassPoint(num2) + vec;
-			this.entity.set_PassPoint(num2, point2);
+			int secondIndex = this.moveIndex[1];
+			Point point2 = this.entity.get_PassPoint(secondIndex) + vec;
+			this.entity.set_PassPoint(secondIndex, point2);
 
 			//採寸リンク情報の取得
 			MeasureLinkItems savedMeasureLinkItems = this.entity.GetMeasureLinkItems();
@@ -928,49 +928,49 @@ namespace ValleLia.Commands.General
 			if (closed) {
 				Polyline polyline = (Polyline)this.CreateEntity(this.entity);
 				polyline.ClearPoints();
-				// Sorting makes num <= num2, so the first loop copies the run num..num2 in order.
+				// Sorting makes firstSplit <= secondSplit, so the first loop copies the run firstSplit..secondSplit in order.
 				this.moveIndex.Sort();
-				int num = this.moveIndex[0];
-				int num2 = this.moveIndex[1];
+				int firstSplit = this.moveIndex[0];
+				int secondSplit = this.moveIndex[1];
 				// Example: with 6 points and split vertices 1 and 4, the new polyline gets
-				// 1,2,3,4. this.entity keeps 1,4,5,0, walking from num2 past the end back to num.
-				int num3 = num;
-				if (num <= num2) {
+				// 1,2,3,4. this.entity keeps 1,4,5,0, walking from secondSplit past the end back to firstSplit.
+				int copyIndex = firstSplit;
+				if (firstSplit <= secondSplit) {
 					int i;
 					Point point;
 					do {
-						point = this.entity.get_PassPoint(num3);
+						point = this.entity.get_PassPoint(copyIndex);
 						polyline.Add(point);
-						i = num3 + 1;
-						num3 = i;
-					} while (i <= num2);
+						i = copyIndex + 1;
+						copyIndex = i;
+					} while (i <= secondSplit);
 				}
 				PointArray pointArray = new PointArray();
-				Point point2 = this.entity.get_PassPoint(num);
+				Point point2 = this.entity.get_PassPoint(firstSplit);
 				pointArray.Add(point2);
-				Point point3 = this.entity.get_PassPoint(num2);
+				Point point3 = this.entity.get_PassPoint(secondSplit);
 				pointArray.Add(point3);
-				// num4 is negative (num - num2), so Count + num4 is the number of points outside
+				// spanDelta is negative (firstSplit - secondSplit), so Count + spanDelta is the number of points outside
 				// the copied run plus the wrap. The loop runs only when that exceeds 1.
-				int num4 = num - num2;
-				if (1 < this.entity.Count + num4) {
-					int j = num2 + 1;
-					int num5 = -num2;
-					int num6;
+				int spanDelta = firstSplit - secondSplit;
+				if (1 < this.entity.Count + spanDelta) {
+					int j = secondSplit + 1;
+					int num5 = -secondSplit;
+					int wrappedIndex;
 					Point point4;
 					do {
 						// Wraps indices past the end back to the start; index Count is passed as
 						// is, and get_PassPoint reads it on this closed polyline as point 0.
 						if (j > this.entity.Count) {
-							num6 = j - this.entity.Count;
+							wrappedIndex = j - this.entity.Count;
 						}
 						else {
-							num6 = j;
+							wrappedIndex = j;
 						}
-						point4 = this.entity.get_PassPoint(num6);
+						point4 = this.entity.get_PassPoint(wrappedIndex);
 						pointArray.Add(point4);
 						j++;
-					} while (num5 + j < this.entity.Count + num4);
+					} while (num5 + j < this.entity.Count + spanDelta);
 				}
 				// this.entity is rebuilt from the collected points, so the shared split vertices
 				// appear in both halves.
@@ -1012,14 +1012,14 @@ namespace ValleLia.Commands.General
 				}
 				int count = this.entity.Count - 1;
 				if (count > this.moveIndex[0]) {
-					int num;
+					int lastIndex;
 					do {
 						// Removes from the end backwards so the indices still to be removed do not
 						// shift.
 						this.entity.RemoveAtPoint(count);
-						num = count + -1;
-						count = num;
-					} while (num > this.moveIndex[0]);
+						lastIndex = count + -1;
+						count = lastIndex;
+					} while (lastIndex > this.moveIndex[0]);
 				}
 				//採寸リンク情報の反映
 				MeasureLinkItems myMeasureLinkItemsForPolyline;
@@ -1054,8 +1054,8 @@ namespace ValleLia.Commands.General
 		private void PolyLineDeletePoint()
 		{
 			if (this.entity.Count > 2) {
-				int num = this.moveIndex.Count;
-				if (this.entity.Count - num > 1) {
+				int selectedCount = this.moveIndex.Count;
+				if (this.entity.Count - selectedCount > 1) {
 					//採寸リンク情報の取得
 					MeasureLinkItems savedMeasureLinkItems = this.entity.GetMeasureLinkItems();
 					this.myMeasureLinkItemsBf = savedMeasureLinkItems;
@@ -1082,8 +1082,8 @@ namespace ValleLia.Commands.General
 			for (int i = 0; i < this.entity.Count; i++) {
 				Tracker tracker = new Tracker();
 				tracker.LayoutID = this.selectedEntity.Layout.LayoutID;
-				int num = i;
-				tracker.Name = num.ToString();
+				int vertexIndex = i;
+				tracker.Name = vertexIndex.ToString();
 				tracker.Clicked += new TrackerEventHandler(this.TrackerClickedEvent);
 				tracker.ToolTipText = "辺を移動します。";
 				tracker.ClientColorNo = SystemColorNo.Temporary;
@@ -1113,8 +1113,8 @@ namespace ValleLia.Commands.General
 			for (int i = 0; i < this.entity.Count; i++) {
 				Tracker tracker = new Tracker();
 				tracker.LayoutID = this.selectedEntity.Layout.LayoutID;
-				int num = i;
-				tracker.Name = num.ToString();
+				int vertexIndex = i;
+				tracker.Name = vertexIndex.ToString();
 				tracker.Clicked += new TrackerEventHandler(this.TrackerClickedEvent);
 				tracker.ToolTipText = "頂点を移動します。";
 				tracker.ClientColorNo = SystemColorNo.Temporary;
@@ -1135,8 +1135,8 @@ namespace ValleLia.Commands.General
 			for (int i = 0; i < this.entity.Count; i++) {
 				Tracker tracker = new Tracker();
 				tracker.LayoutID = this.selectedEntity.Layout.LayoutID;
-				int num = i;
-				tracker.Name = num.ToString();
+				int vertexIndex = i;
+				tracker.Name = vertexIndex.ToString();
 				tracker.Clicked += new TrackerEventHandler(this.TrackerClickedEvent);
 				tracker.ToolTipText = "頂点を追加します。";
 				tracker.ClientColorNo = SystemColorNo.Blue;
@@ -1162,8 +1162,8 @@ namespace ValleLia.Commands.General
 			for (int i = 0; i < this.entity.Count; i++) {
 				Tracker tracker = new Tracker();
 				tracker.LayoutID = this.selectedEntity.Layout.LayoutID;
-				int num = i;
-				tracker.Name = num.ToString();
+				int vertexIndex = i;
+				tracker.Name = vertexIndex.ToString();
 				tracker.Clicked += new TrackerEventHandler(this.TrackerClickedEvent);
 				tracker.ToolTipText = "頂点を削除します。";
 				tracker.ClientColorNo = SystemColorNo.Magenta;
@@ -1184,8 +1184,8 @@ namespace ValleLia.Commands.General
 			for (int i = 0; i < this.entity.Count; i++) {
 				Tracker tracker = new Tracker();
 				tracker.LayoutID = this.selectedEntity.Layout.LayoutID;
-				int num = i;
-				tracker.Name = num.ToString();
+				int vertexIndex = i;
+				tracker.Name = vertexIndex.ToString();
 				tracker.Clicked += new TrackerEventHandler(this.TrackerClickedEvent);
 				// Hides the first chosen vertex so it cannot be picked again as the second split
 				// point.
@@ -1220,8 +1220,8 @@ namespace ValleLia.Commands.General
 			this.myMeasureLinkItemsBf = savedMeasureLinkItems;
 
 			// The modulo takes the closing edge of a closed shape back to vertex 0.
-			int num = (this.moveIndex[0] + 1) % this.entity.Count;
-			this.moveIndex.Add(num);
+			int nextIndex = (this.moveIndex[0] + 1) % this.entity.Count;
+			this.moveIndex.Add(nextIndex);
 			Point point = this.entity.get_PassPoint(this.moveIndex[0]);
 			Point point2 = this.entity.get_PassPoint(this.moveIndex[1]) - point;
 			Viewport viewport = tracker.Viewport;
@@ -1271,8 +1271,8 @@ namespace ValleLia.Commands.General
 		private void PointAddClickedEvent()
 		{
 			this.ClearTracker();
-			int num = this.moveIndex[0] + 1;
-			this.moveIndex.Add(num);
+			int nextIndex = this.moveIndex[0] + 1;
+			this.moveIndex.Add(nextIndex);
 
 			//採寸リンク情報の取得
 			MeasureLinkItems savedMeasureLinkItems = this.entity.GetMeasureLinkItems();
@@ -1325,23 +1325,23 @@ namespace ValleLia.Commands.General
 			if (this.entity.Count > 2) {
 				if (this.entity.Closed) {
 					if (this.moveIndex.Count > 1) {
-						int num;
+						int nextVertex;
 						// Works out the neighbours of the second vertex with wrap-around, to
 						// reject a split that would leave one part as a single edge.
 						if (this.moveIndex[1] == this.entity.Count - 1) {
-							num = 0;
+							nextVertex = 0;
 						}
 						else {
-							num = this.moveIndex[1] + 1;
+							nextVertex = this.moveIndex[1] + 1;
 						}
-						int num2;
+						int previousVertex;
 						if (this.moveIndex[1] == 0) {
-							num2 = this.entity.Count - 1;
+							previousVertex = this.entity.Count - 1;
 						}
 						else {
-							num2 = this.moveIndex[1] - 1;
+							previousVertex = this.moveIndex[1] - 1;
 						}
-						if (num != this.moveIndex[0] && num2 != this.moveIndex[0]) {
+						if (nextVertex != this.moveIndex[0] && previousVertex != this.moveIndex[0]) {
 							this.PolyLineDecomp(this.entity.Closed);
 							this.FlushUpdateEntities();
 						}
