@@ -362,8 +362,8 @@ namespace ValleLia.Commands.Drawing
                 // list items are reordered or inserted, this switch must change with them, or the
                 // wrong filter and dialog will be used. Any index not listed gives None, and then
                 // nothing is selectable or highlighted.
-                int num = this.exportTypePanel.FileTypeIndex;
-                switch (num)
+                int fileTypeIndex = this.exportTypePanel.FileTypeIndex;
+                switch (fileTypeIndex)
                 {
                     case 0:
                         {
@@ -411,8 +411,8 @@ namespace ValleLia.Commands.Drawing
         {
             // The dialog is tied to the export viewport's ID, so it follows the same current-view
             // or selection rule as ExportViewport.
-            uint num = this.ExportViewport.ID;
-            DordeNoExportDialog dordeNoExportDialog = new DordeNoExportDialog(base.Database.ZoneSettingWithExternal, num, base.Settings, base.FloorHeightSetting.GetNamesArray());
+            uint viewportId = this.ExportViewport.ID;
+            DordeNoExportDialog dordeNoExportDialog = new DordeNoExportDialog(base.Database.ZoneSettingWithExternal, viewportId, base.Settings, base.FloorHeightSetting.GetNamesArray());
             // The air volume dialog is filled with the entities found for the air volume type.
             List<DbEntity> entities = this.GetEntities(DordeNoExport.DordeNoExportType.AirVolumTest);
             dordeNoExportDialog.InitEntityTreeView(entities);
@@ -450,8 +450,8 @@ namespace ValleLia.Commands.Drawing
         /// <summary>防火区画貫通部確認用 出力設定画面を表示します。</summary>
         private void ShowExportSettingDialogForFirePenetrationCheck()
         {
-            uint num = this.ExportViewport.ID;
-            DordeNoExportDialog dordeNoExportDialog = new DordeNoExportDialog(base.Database.ZoneSettingWithExternal, num, base.Settings, base.FloorHeightSetting.GetNamesArray());
+            uint viewportId = this.ExportViewport.ID;
+            DordeNoExportDialog dordeNoExportDialog = new DordeNoExportDialog(base.Database.ZoneSettingWithExternal, viewportId, base.Settings, base.FloorHeightSetting.GetNamesArray());
             // Fire penetration uses its own tree setup, which takes the entities grouped with
             // floor data rather than the plain entity list.
             dordeNoExportDialog.InitEntityTreeViewForFirePenetration(this.GetFirePenetrationDbEntitiesWithFloor());
@@ -484,16 +484,16 @@ namespace ValleLia.Commands.Drawing
                 foreach (CustomPropertySetting customPropertySetting in customPropertySettings.GetCustomPropertySettings())
                 {
                     string section = "Facility.Machine.Luminaire";
-                    bool flag = !customPropertySetting.TargetPathList.Contains(section);
-                    if (flag)
+                    bool notMachine = !customPropertySetting.TargetPathList.Contains(section);
+                    if (notMachine)
                     {
                         section = "Facility.UserPart.Luminaire";
-                        bool flag2 = !customPropertySetting.TargetPathList.Contains(section);
-                        if (flag2)
+                        bool notUserPart = !customPropertySetting.TargetPathList.Contains(section);
+                        if (notUserPart)
                         {
                             section = "Facility.Stem.Luminaire";
-                            bool flag3 = !customPropertySetting.TargetPathList.Contains(section);
-                            if (flag3)
+                            bool notStem = !customPropertySetting.TargetPathList.Contains(section);
+                            if (notStem)
                             {
                                 continue;
                             }
@@ -504,8 +504,8 @@ namespace ValleLia.Commands.Drawing
                     // Property names are grouped under their category. The same property name can
                     // appear twice in one list if two settings repeat it, since no duplicate check
                     // is made.
-                    bool flag4 = dictionary.ContainsKey(categoryName);
-                    if (flag4)
+                    bool hasCategory = dictionary.ContainsKey(categoryName);
+                    if (hasCategory)
                     {
                         dictionary[categoryName].Add(propertyName);
                     }
@@ -568,13 +568,13 @@ namespace ValleLia.Commands.Drawing
                 // The stem code is only examined when it has this prefix. Any other stem falls
                 // through to the UserPart check and, since a Stem is not a UserPart there, ends up
                 // false.
-                bool flag4 = stemCode.StartsWith("5005300");
-                if (flag4)
+                bool hasPrefix = stemCode.StartsWith("5005300");
+                if (hasPrefix)
                 {
                     // Codes with this longer prefix match before the numeric range test, so they
                     // are accepted whatever digits follow.
-                    bool flag5 = stemCode.StartsWith("50053001100");
-                    if (flag5)
+                    bool hasLongPrefix = stemCode.StartsWith("50053001100");
+                    if (hasLongPrefix)
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -585,9 +585,9 @@ namespace ValleLia.Commands.Drawing
                     // "50053006000" gives 6000 and does not. Substring throws if the code is
                     // shorter than eleven characters, so only codes at least that long may reach
                     // this line.
-                    double num = global::ValleLia.Math.StringConvert.ToDouble(stemCode.Substring("5005300".Length, 4));
-                    bool flag6 = num >= 3000.0 && num <= 5306.0;
-                    if (flag6)
+                    double codeNumber = global::ValleLia.Math.StringConvert.ToDouble(stemCode.Substring("5005300".Length, 4));
+                    bool inRange = codeNumber >= 3000.0 && codeNumber <= 5306.0;
+                    if (inRange)
                     {
                         GC.KeepAlive(this);
                         return true;
@@ -756,24 +756,24 @@ namespace ValleLia.Commands.Drawing
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                            bool flag = entity is FireCompartment;
-                                                                                            if (flag)
+                                                                                            bool isFireCompartment = entity is FireCompartment;
+                                                                                            if (isFireCompartment)
                                                                                             {
                                                                                                 result = true;
                                                                                             }
                                                                                             else
                                                                                             {
                                                                                                 FireCompartmentParts fireCompartmentParts = entity as FireCompartmentParts;
-                                                                                                int num;
+                                                                                                int isParts;
                                                                                                 if (fireCompartmentParts == null)
                                                                                                 {
-                                                                                                    num = 0;
+                                                                                                    isParts = 0;
                                                                                                 }
                                                                                                 else
                                                                                                 {
-                                                                                                    num = 1;
+                                                                                                    isParts = 1;
                                                                                                 }
-                                                                                                result = (num != 0);
+                                                                                                result = (isParts != 0);
                                                                                             }
                                                                                         }
                                                                                     }
@@ -810,16 +810,16 @@ namespace ValleLia.Commands.Drawing
             else
             {
                 SleeveCube sleeveCube = entity as SleeveCube;
-                int num;
+                int isCube;
                 if (sleeveCube == null)
                 {
-                    num = 0;
+                    isCube = 0;
                 }
                 else
                 {
-                    num = 1;
+                    isCube = 1;
                 }
-                result = (num != 0);
+                result = (isCube != 0);
             }
             return result;
         }
@@ -835,8 +835,8 @@ namespace ValleLia.Commands.Drawing
                 string section = "Outlet";
                 // Supply and return outlets are the elements whose aggregate group key is exactly
                 // "Outlet".
-                bool flag = aggregateGroupKey == section;
-                if (flag)
+                bool isOutlet = aggregateGroupKey == section;
+                if (isOutlet)
                 {
                     GC.KeepAlive(this);
                     result = true;
@@ -848,8 +848,8 @@ namespace ValleLia.Commands.Drawing
             {
                 string aggregateGroupKey = stem.AggregateGroupKey;
                 string section = "Outlet";
-                bool flag2 = aggregateGroupKey == section;
-                if (flag2)
+                bool isOutlet = aggregateGroupKey == section;
+                if (isOutlet)
                 {
                     GC.KeepAlive(this);
                     result = true;
@@ -861,8 +861,8 @@ namespace ValleLia.Commands.Drawing
             {
                 string aggregateGroupKey = userPart.AggregateGroupKey;
                 string section = "Outlet";
-                bool flag3 = aggregateGroupKey == section;
-                if (flag3)
+                bool isOutlet = aggregateGroupKey == section;
+                if (isOutlet)
                 {
                     GC.KeepAlive(this);
                     result = true;
@@ -1069,8 +1069,8 @@ namespace ValleLia.Commands.Drawing
                                             // The sphere is oriented to face the viewer by turning
                                             // the Z and X axes through the viewport's reverse
                                             // transform.
-                                            bool flag = base.CurrentViewport != null;
-                                            if (flag)
+                                            bool hasViewport = base.CurrentViewport != null;
+                                            if (hasViewport)
                                             {
                                                 Matrix transformReverseMatrix = base.CurrentViewport.TransformReverseMatrix;
                                                 global::ValleLia.Math.Point center = Point.ZVector * transformReverseMatrix;
@@ -1134,15 +1134,15 @@ namespace ValleLia.Commands.Drawing
                         FireCompartment fireCompartment = base.FindEntity(entityKey.ExternalID, entityKey.EntityID) as FireCompartment;
                         // When the key does not resolve to a FireCompartment, the point is used as
                         // it is.
-                        bool flag = fireCompartment != null && fireCompartment.IsExternal;
-                        if (flag)
+                        bool isExternal = fireCompartment != null && fireCompartment.IsExternal;
+                        if (isExternal)
                         {
                             global::ValleLia.Math.Point externalBasePoint = fireCompartment.ExternalBasePoint;
                             point += externalBasePoint;
                         }
                         sphere.Shape.Center = point;
-                        bool flag2 = base.CurrentViewport != null;
-                        if (flag2)
+                        bool hasViewport = base.CurrentViewport != null;
+                        if (hasViewport)
                         {
                             Matrix transformReverseMatrix = base.CurrentViewport.TransformReverseMatrix;
                             global::ValleLia.Math.Point center = Point.ZVector * transformReverseMatrix;
