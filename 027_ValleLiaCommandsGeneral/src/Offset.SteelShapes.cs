@@ -46,16 +46,16 @@ namespace ValleLia.Commands.General {
 					int pointNo = 0;
 					foreach (Offset.TrimmingPolylineInfo.SectionItem sectionItem in trimmingPolylineInfo.SectionItems) {
 						PointArray pointArrays = new PointArray();
-						int num = pointNo;
+						int pointIndex = pointNo;
 						// A section's points run from the previous boundary through
 						// sectionItem.PointNo inclusive. That shared boundary point appears in
 						// both neighbouring pieces, so the pieces stay connected.
 						if (pointNo <= sectionItem.PointNo) {
-							while (num < points.Count) {
-								Point item = points[num];
+							while (pointIndex < points.Count) {
+								Point item = points[pointIndex];
 								pointArrays.Add(item);
-								num++;
-								if (num > sectionItem.PointNo) {
+								pointIndex++;
+								if (pointIndex > sectionItem.PointNo) {
 									break;
 								}
 							}
@@ -74,13 +74,13 @@ namespace ValleLia.Commands.General {
 					// Tail piece: from the last boundary to the final point. Example: with 6
 					// points and one boundary at index 2, the pieces are indices 0–2 and 2–5.
 					PointArray pointArrays1 = new PointArray();
-					int num1 = pointNo;
+					int tailIndex = pointNo;
 					if (pointNo < points.Count) {
 						do {
-							Point item1 = points[num1];
+							Point item1 = points[tailIndex];
 							pointArrays1.Add(item1);
-							num1++;
-						} while (num1 < points.Count);
+							tailIndex++;
+						} while (tailIndex < points.Count);
 					}
 					if (pointArrays1.Count >= 2) {
 						tiePolylines.Add(new Offset.TiePolyline(entityType, pointArrays1, false));
@@ -92,7 +92,7 @@ namespace ValleLia.Commands.General {
 					if (tiePolyline1.Points.Count < 2) {
 						continue;
 					}
-					bool flag = false;
+					bool lineAdded = false;
 					if (!tiePolyline1.Closed) {
 						// Only a two-point open piece of a line-like type becomes a single Line.
 						// Xline and ArchiBaseLine are rebuilt as an ordinary Line here, not as
@@ -136,30 +136,30 @@ namespace ValleLia.Commands.General {
 						// Side length, the valvavan product of consecutive edge directions, and turning
 						// direction are taken from the first corner. Every other corner must match
 						// them within tolerance, or the shape is not regular.
-						double num2 = 0;
-						double num3 = 0;
-						bool flag1 = false;
+						double sideLength = 0;
+						double cornerTurn = 0;
+						bool turnsRight = false;
 						bool isRegular = true;
-						int num4 = 0;
+						int cornerIndex = 0;
 						if (0 < points1.Count) {
 							do {
 								// Indices wrap to 0 so the last corners compare the closing edge.
 								// Example: with 5 points, corner 3 uses points 3, 4, 0 and corner
 								// 4 uses 4, 0, 1.
-								int num5 = (num4 == points1.Count - 1 ? 0 : num4 + 1);
-								int num6 = (num5 == points1.Count - 1 ? 0 : num5 + 1);
-								Point unitVectorXY = (points1[num5] - points1[num4]).UnitVectorXY();
-								Point point1 = (points1[num6] - points1[num5]).UnitVectorXY();
-								if (num4 == 0) {
-									num2 = points1[num6].DistanceXY(points1[num5]);
-									num3 = Point.Valvavan(point1, unitVectorXY);
-									flag1 = point1.IsRightVectorXY(unitVectorXY);
-								} else if (!(point1.IsRightVectorXY(unitVectorXY) == flag1) || !Calc.IsNearValue(points1[num6].DistanceXY(points1[num5]), num2) || !Calc.IsNearValue(Point.Valvavan(point1, unitVectorXY), num3)) {
+								int nextIndex = (cornerIndex == points1.Count - 1 ? 0 : cornerIndex + 1);
+								int afterNextIndex = (nextIndex == points1.Count - 1 ? 0 : nextIndex + 1);
+								Point unitVectorXY = (points1[nextIndex] - points1[cornerIndex]).UnitVectorXY();
+								Point point1 = (points1[afterNextIndex] - points1[nextIndex]).UnitVectorXY();
+								if (cornerIndex == 0) {
+									sideLength = points1[afterNextIndex].DistanceXY(points1[nextIndex]);
+									cornerTurn = Point.Valvavan(point1, unitVectorXY);
+									turnsRight = point1.IsRightVectorXY(unitVectorXY);
+								} else if (!(point1.IsRightVectorXY(unitVectorXY) == turnsRight) || !Calc.IsNearValue(points1[afterNextIndex].DistanceXY(points1[nextIndex]), sideLength) || !Calc.IsNearValue(Point.Valvavan(point1, unitVectorXY), cornerTurn)) {
 									isRegular = false;
 									break;
 								}
-								num4++;
-							} while (num4 < points1.Count);
+								cornerIndex++;
+							} while (cornerIndex < points1.Count);
 						}
 						if (isRegular) {
 							RegularPolygon regularPolygon = (RegularPolygon)base.CreateEntity(typeof(RegularPolygon));
@@ -180,21 +180,21 @@ namespace ValleLia.Commands.General {
 						// Steel section profiles are emitted as one Line per edge, including the
 						// closing edge from the last point back to the first. Only if no line
 						// could be created does it fall back to a polyline.
-						flag = false;
-						int num7 = 0;
+						lineAdded = false;
+						int edgeIndex = 0;
 						if (0 < tiePolyline1.Points.Count) {
 							do {
-								int count = (num7 == tiePolyline1.Points.Count - 1 ? 0 : num7 + 1);
+								int count = (edgeIndex == tiePolyline1.Points.Count - 1 ? 0 : edgeIndex + 1);
 								Line line1 = (Line)base.CreateEntity(typeof(Line));
 								if (line1 != null) {
-									line1.StartPoint = tiePolyline1.Points[num7];
+									line1.StartPoint = tiePolyline1.Points[edgeIndex];
 									line1.EndPoint = tiePolyline1.Points[count];
 									dbEntities.Add(line1);
-									flag = true;
+									lineAdded = true;
 								}
-								num7++;
-							} while (num7 < tiePolyline1.Points.Count);
-							if (flag) {
+								edgeIndex++;
+							} while (edgeIndex < tiePolyline1.Points.Count);
+							if (lineAdded) {
 								continue;
 							}
 						}
@@ -205,13 +205,13 @@ namespace ValleLia.Commands.General {
 					if (polyline != null) {
 						polyline.Closed = tiePolyline1.Closed;
 						polyline.ClearPoints();
-						int num8 = 0;
+						int copyIndex = 0;
 						if (0 < tiePolyline1.Points.Count) {
 							do {
-								Point item2 = tiePolyline1.Points[num8];
+								Point item2 = tiePolyline1.Points[copyIndex];
 								polyline.Add(item2);
-								num8++;
-							} while (num8 < tiePolyline1.Points.Count);
+								copyIndex++;
+							} while (copyIndex < tiePolyline1.Points.Count);
 						}
 						dbEntities.Add(polyline);
 					}
