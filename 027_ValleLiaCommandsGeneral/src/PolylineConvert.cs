@@ -74,13 +74,13 @@ public class PolylineConvert : Command
 
   private void JoinToPolyline(DbEntities entities)
   {
-    bool flag = false;
-    List<CommonEntity> list1 = entities.Values.OfType<CommonEntity>().ToList<CommonEntity>();
-    for (int index1 = 0; index1 < list1.Count; ++index1)
+    bool anyJoined = false;
+    List<CommonEntity> lineEntities = entities.Values.OfType<CommonEntity>().ToList<CommonEntity>();
+    for (int index1 = 0; index1 < lineEntities.Count; ++index1)
     {
-      CommonEntity commonEntity1 = list1[index1];
+      CommonEntity commonEntity1 = lineEntities[index1];
       PointArray pointArray = new PointArray();
-      bool flag1 = false;
+      bool seedJoined = false;
       if (commonEntity1.GetType() == typeof (Polyline))
       {
         Polyline polyline1 = (Polyline) commonEntity1;
@@ -102,9 +102,9 @@ public class PolylineConvert : Command
       do
       {
         joined = false;
-        for (int index2 = index1 + 1; index2 < list1.Count; ++index2)
+        for (int index2 = index1 + 1; index2 < lineEntities.Count; ++index2)
         {
-          CommonEntity lhs = list1[index2];
+          CommonEntity lhs = lineEntities[index2];
           if (!this.EqualsParameters(lhs, commonEntity1))
             continue;
           if (lhs.GetType() == typeof (Polyline))
@@ -167,14 +167,14 @@ public class PolylineConvert : Command
             // Removing the merged entity and breaking restarts the scan from index1+1 with the new
             // ends, so the do/while repeats until a full pass finds nothing to attach. Because the
             // list shrinks here, index1 still points at the seed.
-            list1.RemoveAt(index2);
-            flag1 = true;
+            lineEntities.RemoveAt(index2);
+            seedJoined = true;
             break;
           }
         }
       }
       while (joined);
-      if (flag1)
+      if (seedJoined)
       {
         Polyline entity = (Polyline) CreateEntity(typeof (Polyline));
         // The new polyline takes layer, pen and placement from the seed; every merged piece
@@ -193,12 +193,12 @@ public class PolylineConvert : Command
         // Passes Closed so collinear points are also checked across the closing segment.
         entity.Points.RemoveOnLinePoint(entity.Closed);
         commonEntity1.Delete();
-        flag = true;
+        anyJoined = true;
       }
     }
     // Only the no-join case reports; a selection with no connected matching pieces leaves the
     // drawing unchanged.
-    if (flag)
+    if (anyJoined)
     {
       FlushUpdateEntities();
       GC.KeepAlive(this);
@@ -216,14 +216,14 @@ public class PolylineConvert : Command
 
   private bool EqualsParameters(CommonEntity entity1, CommonEntity entity2)
   {
-    int num1;
+    int penMatches;
     // Pen colour, width, pattern and CG colour must all match before layer and placement are
     // compared.
     if (entity1.PenColor == entity2.PenColor && entity1.PenWidth == entity2.PenWidth && entity1.PenPattern == entity2.PenPattern && entity1.CGColor == entity2.CGColor)
-      num1 = 1;
+      penMatches = 1;
     else
-      num1 = 0;
-    if (num1 == 0)
+      penMatches = 0;
+    if (penMatches == 0)
     {
       GC.KeepAlive(this);
       return false;
@@ -233,25 +233,25 @@ public class PolylineConvert : Command
       GC.KeepAlive(this);
       return false;
     }
-    int num2;
+    int sameViewport;
     // Model-space entities must share the viewport name; paper-space entities must share the
     // layout ID. A model entity never joins a paper one.
     if (entity1.IsModel)
     {
       if (entity2.IsModel && entity1.ViewportName == entity2.ViewportName)
-        num2 = 1;
+        sameViewport = 1;
       else
-        num2 = 0;
+        sameViewport = 0;
       GC.KeepAlive(this);
-      return num2 != 0;
+      return sameViewport != 0;
     }
-    int num3;
+    int sameLayout;
     if (!entity2.IsModel && entity1.LayoutID == entity2.LayoutID)
-      num3 = 1;
+      sameLayout = 1;
     else
-      num3 = 0;
+      sameLayout = 0;
     GC.KeepAlive(this);
-    return num3 != 0;
+    return sameLayout != 0;
   }
 
   public static void OnCommandStatus(
@@ -268,14 +268,14 @@ public class PolylineConvert : Command
 
   public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
   {
-    int num1;
+    int hasSelection;
     if (selectEntity.Count < 1)
-      num1 = 0;
+      hasSelection = 0;
     else
-      num1 = 1;
-    bool flag = num1 != 0;
-    this.ObjectStart = flag;
-    if (!flag)
+      hasSelection = 1;
+    bool canStart = hasSelection != 0;
+    this.ObjectStart = canStart;
+    if (!canStart)
       return false;
     // The action name is read from cmd[3], so fewer than four parts aborts the command.
     if (cmd.Length <= 3)
