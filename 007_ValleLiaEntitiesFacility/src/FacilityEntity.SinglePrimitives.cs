@@ -172,12 +172,12 @@ namespace ValleLia.Entities.Facility
                         // angles near a full turn back to 0: 350 gives (350 + 45) / 90 = 4.39,
                         // truncated to 4, then 0. An angle of 30 gives 75 / 90, so 0; an angle of
                         // 80 gives 125 / 90, so 1.
-                        int num = (int)((ValleLia.Math.Angle.Revise360(hAngle2) + 45.0) / 90.0) % 4;
-                        if (!queue.Contains(num))
-                            queue.Enqueue(num);
+                        int quarterTurn = (int)((ValleLia.Math.Angle.Revise360(hAngle2) + 45.0) / 90.0) % 4;
+                        if (!queue.Contains(quarterTurn))
+                            queue.Enqueue(quarterTurn);
                     }
 
-                    var num1 = this.GetSectionMarkPenWidth();
+                    var penWidth = this.GetSectionMarkPenWidth();
                     // Two passes over the same four edges. Pass 0 draws them with the section-mark
                     // pen width and then gets hidden-line flags and the section-mark pattern. Pass
                     // 1 draws them again with the joint-barb width. When showSectionMark is false,
@@ -187,7 +187,7 @@ namespace ValleLia.Entities.Facility
                     {
                         if (index == 0 && !showSectionMark)
                         {
-                            num1 = jointBarbPenWidth;
+                            penWidth = jointBarbPenWidth;
                         }
                         else
                         {
@@ -202,7 +202,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     solidLines[key].SetPenPattern(1);
                                 }
-                                solidLines[key].SetPenWidth(num1);
+                                solidLines[key].SetPenWidth(penWidth);
                                 // The pass index is part of the key, so the pass 0 and pass 1
                                 // copies of an edge never share a key.
                                 primitives.Add(key + "frame1" + index, solidLines[key]);
@@ -215,7 +215,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     solidLines[key].SetPenPattern(1);
                                 }
-                                solidLines[key].SetPenWidth(num1);
+                                solidLines[key].SetPenWidth(penWidth);
                                 primitives.Add(key + "frame2" + index, solidLines[key]);
                             }
 
@@ -226,7 +226,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     solidLines[key].SetPenPattern(1);
                                 }
-                                solidLines[key].SetPenWidth(num1);
+                                solidLines[key].SetPenWidth(penWidth);
                                 primitives.Add(key + "frame3" + index, solidLines[key]);
                             }
 
@@ -237,7 +237,7 @@ namespace ValleLia.Entities.Facility
                                 {
                                     solidLines[key].SetPenPattern(1);
                                 }
-                                solidLines[key].SetPenWidth(num1);
+                                solidLines[key].SetPenWidth(penWidth);
                                 primitives.Add(key + "frame4" + index, solidLines[key]);
                             }
 
@@ -246,13 +246,13 @@ namespace ValleLia.Entities.Facility
                             // never touches them.
                             if (index == 0)
                             {
-                                short num3 = 1;
+                                short penPattern = 1;
                                 // The direction is tested against the view's Z axis: a negative
                                 // component gets the section-mark pen pattern, anything else gets
                                 // pattern 1. Pattern 1 is also what UseSolidLineJointBarb sets for
                                 // solid lines.
                                 if (vector.ComponentsOfVector(zVector) < 0.0)
-                                    num3 = this.GetSectionMarkPenPattern();
+                                    penPattern = this.GetSectionMarkPenPattern();
                                 foreach (var primitive in primitives.Values)
                                 {
                                     primitive.NoneShowPart = false;
@@ -266,11 +266,11 @@ namespace ValleLia.Entities.Facility
                                     primitive.HL_NoneCrossLineMeshInEntity = true;
                                     primitive.HL_NotHiddenInEntity = true;
 
-                                    primitive.SetPenPattern(num3);
+                                    primitive.SetPenPattern(penPattern);
                                 }
                             }
 
-                            num1 = jointBarbPenWidth;
+                            penWidth = jointBarbPenWidth;
                         }
                     }
 
@@ -314,11 +314,11 @@ namespace ValleLia.Entities.Facility
                         primitives2 = this.GetPrimitivesSectionMark(this.GetSectionMarkType(), w, h, point3, point18, point2, drawingSurface);
                         if (primitives2 != null)
                         {
-                            var num3 = this.GetSectionMarkPenWidth();
-                            short num4 = 1;
+                            var markPenWidth = this.GetSectionMarkPenWidth();
+                            short markPenPattern = 1;
                             if (vector.ComponentsOfVector(zVector) < 0.0)
-                                num4 = this.GetSectionMarkPenPattern();
-                            this.SetSectionMarkDesign(primitives2, num4, num3);
+                                markPenPattern = this.GetSectionMarkPenPattern();
+                            this.SetSectionMarkDesign(primitives2, markPenPattern, markPenWidth);
                             foreach (var key in primitives2.Keys.ToArray())
                                 primitives.Add(key, primitives2[key]);
                             // A second rectangle in the section-mark style is drawn under the key
@@ -330,8 +330,8 @@ namespace ValleLia.Entities.Facility
                             rectangle2.Shape.Normal = vector;
                             rectangle2.Shape.Vector = point2;
 
-                            rectangle2.SetPenPattern(num4);
-                            rectangle2.SetPenWidth(num3);
+                            rectangle2.SetPenPattern(markPenPattern);
+                            rectangle2.SetPenWidth(markPenWidth);
                             rectangle2.NoneShowPart = false;
                             rectangle2.NoneHidePart = true;
                             rectangle2.HideShowPart = false;
@@ -385,14 +385,14 @@ namespace ValleLia.Entities.Facility
                 // For round sizes, Value1 is taken as the diameter, so half of it is the radius.
                 // In paper-size mode the radius comes from the paper pipe size instead, and no
                 // section mark is drawn.
-                var num1 = chain.Size.Value1 * 0.5;
+                var pipeRadius = chain.Size.Value1 * 0.5;
                 if (this.SingleLineSetting.VertialDuctPaperSize)
                 {
-                    num1 = GetVerticalPipeSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
+                    pipeRadius = GetVerticalPipeSingleSize(drawingSurface) / drawingSurface.TransformScale * 0.5;
                 }
                 else if (showSectionMark)
                 {
-                    solidLines = this.GetPrimitivesSectionMark(this.GetSectionMarkType(), num1, point3, drawingSurface);
+                    solidLines = this.GetPrimitivesSectionMark(this.GetSectionMarkType(), pipeRadius, point3, drawingSurface);
                     if (solidLines != null)
                     {
                         // Unlike the duct branch, a pipe uses pattern 1 only when its vector is
@@ -409,7 +409,7 @@ namespace ValleLia.Entities.Facility
 
                 var circle = new ValleLia.Primitives.Circle();
                 circle.Shape.Center = point3;
-                circle.Shape.Radius = num1;
+                circle.Shape.Radius = pipeRadius;
                 circle.Shape.Normal = vector;
                 circle.Shape.Vector = point2;
                 if (this.SingleLineSetting.UseSolidLineJointBarb)
@@ -465,14 +465,14 @@ namespace ValleLia.Entities.Facility
             ValleLia.Primitives.Line line2;
             // Half the gap length: 0.8 paper units converted by the scale. For example, at scale
             // 0.01 this is 80, so the gap around the midpoint is 160 long.
-            var num4 = 0.8 / scale;
+            var halfGap = 0.8 / scale;
             var point3 = new Point();
             line = new ValleLia.Primitives.Line();
             line.Shape.S = s;
             if (bDiv)
             {
                 point3 = (e - s) * 0.5;
-                var point4 = point3.UnitVector() * num4;
+                var point4 = point3.UnitVector() * halfGap;
                 var point5 = s + point3 - point4;
                 line.Shape.E = point5;
                 // When the shortened end does not lie on the segment, nothing is added. A segment
@@ -483,7 +483,7 @@ namespace ValleLia.Entities.Facility
                     line2 = new ValleLia.Primitives.Line();
                     // The second piece starts a full gap length past the end of the first, leaving
                     // a gap centred on the midpoint.
-                    var point6 = point3.UnitVector() * (num4 * 2.0);
+                    var point6 = point3.UnitVector() * (halfGap * 2.0);
                     var point7 = line.Shape.E + point6;
                     line2.Shape.S = point7;
                     line2.Shape.E = e;
