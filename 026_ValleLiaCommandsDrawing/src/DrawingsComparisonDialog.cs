@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public DrawingsComparisonDialog(Command com)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -82,11 +82,11 @@ namespace ValleLia.Commands.Drawing
                 Size size2 = new Size((this.Width * 3) / 4, size.Height);
                 base.MinimumSize = size2;
                 GC.KeepAlive(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -136,9 +136,9 @@ namespace ValleLia.Commands.Drawing
                     if (this.beforeComboBox.SelectedIndex < comboBox.Items.Count)
                     {
                         itemData = (string)this.beforeComboBox.GetItemData(this.beforeComboBox.SelectedIndex);
-                        uint num = StringConvert.ToUInt32(itemData.Substring(0, itemData.IndexOf('|')));
+                        uint externalId = StringConvert.ToUInt32(itemData.Substring(0, itemData.IndexOf('|')));
                         GC.KeepAlive(this);
-                        return num;
+                        return externalId;
                     }
                 }
                 GC.KeepAlive(this);
@@ -181,9 +181,9 @@ namespace ValleLia.Commands.Drawing
                     if (this.afterComboBox.SelectedIndex < comboBox.Items.Count)
                     {
                         itemData = (string)this.afterComboBox.GetItemData(this.afterComboBox.SelectedIndex);
-                        uint num = StringConvert.ToUInt32(itemData.Substring(0, itemData.IndexOf('|')));
+                        uint externalId = StringConvert.ToUInt32(itemData.Substring(0, itemData.IndexOf('|')));
                         GC.KeepAlive(this);
-                        return num;
+                        return externalId;
                     }
                 }
                 GC.KeepAlive(this);
@@ -217,43 +217,43 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public void SetBeforeFile(uint externalID, string fileName)
         {
-            int num2 = 0;
+            int selectedIndex = 0;
             for (int index = 0; index < this.beforeComboBox.Items.Count; index++)
             {
-                string text2 = this.beforeComboBox.GetItemData(index) as string;
-                if (!string.IsNullOrEmpty(text2))
+                string itemText = this.beforeComboBox.GetItemData(index) as string;
+                if (!string.IsNullOrEmpty(itemText))
                 {
-                    uint num3 = StringConvert.ToUInt32(text2.Substring(0, text2.IndexOf('|')));
-                    string str = text2.Substring(text2.IndexOf('|') + 1);
-                    if ((num3 == externalID) && (str == fileName))
+                    uint itemExternalId = StringConvert.ToUInt32(itemText.Substring(0, itemText.IndexOf('|')));
+                    string str = itemText.Substring(itemText.IndexOf('|') + 1);
+                    if ((itemExternalId == externalID) && (str == fileName))
                     {
-                        num2 = index;
+                        selectedIndex = index;
                         break;
                     }
                 }
             }
-            this.beforeComboBox.SelectedIndex = num2;
+            this.beforeComboBox.SelectedIndex = selectedIndex;
             GC.KeepAlive(this);
         }
 
         public void SetAfterFile(uint externalID, string fileName)
         {
-            int num2 = 0;
+            int selectedIndex = 0;
             for (int index = 0; index < this.afterComboBox.Items.Count; index++)
             {
-                string text2 = this.afterComboBox.GetItemData(index) as string;
-                if (!string.IsNullOrEmpty(text2))
+                string itemText = this.afterComboBox.GetItemData(index) as string;
+                if (!string.IsNullOrEmpty(itemText))
                 {
-                    uint num3 = StringConvert.ToUInt32(text2.Substring(0, text2.IndexOf('|')));
-                    string str = text2.Substring(text2.IndexOf('|') + 1);
-                    if ((num3 == externalID) && (str == fileName))
+                    uint itemExternalId = StringConvert.ToUInt32(itemText.Substring(0, itemText.IndexOf('|')));
+                    string str = itemText.Substring(itemText.IndexOf('|') + 1);
+                    if ((itemExternalId == externalID) && (str == fileName))
                     {
-                        num2 = index;
+                        selectedIndex = index;
                         break;
                     }
                 }
             }
-            this.afterComboBox.SelectedIndex = num2;
+            this.afterComboBox.SelectedIndex = selectedIndex;
             GC.KeepAlive(this);
         }
 
