@@ -330,16 +330,16 @@ namespace ValleLia.Commands.Drawing
 
                             // The base file name becomes the default name for an unnamed set. For
                             // example, "C:\a\Set1.RebroLayerSet" gives "Set1".
-                            string text2 = dialog.FileName;
-                            int num = text2.LastIndexOf('\\');
-                            if (num >= 0) {
-                                text2 = text2.Substring(num + 1);
+                            string baseName = dialog.FileName;
+                            int slashIndex = baseName.LastIndexOf('\\');
+                            if (slashIndex >= 0) {
+                                baseName = baseName.Substring(slashIndex + 1);
                             }
-                            int num2 = text2.LastIndexOf('.');
-                            if (num2 >= 0) {
-                                text2 = text2.Remove(num2);
+                            int dotIndex = baseName.LastIndexOf('.');
+                            if (dotIndex >= 0) {
+                                baseName = baseName.Remove(dotIndex);
                             }
-                            this.Import(reader, text2);
+                            this.Import(reader, baseName);
 
                             this.SetDialog();
                         } catch (Exception ) {
@@ -695,7 +695,7 @@ namespace ValleLia.Commands.Drawing
             }
             StringCollection collection = new StringCollection();
 
-            string text2;
+            string layerKey;
             if (this.selectEntity.Count > 0)
             {
                 foreach (SelectedEntity item in this.selectEntity.Items)
@@ -707,10 +707,10 @@ namespace ValleLia.Commands.Drawing
                         if (layer != null)
                         {
                             string name = layer.Name;
-                            text2 = layer.Filename + "\\" + name;
-                            if (!collection.Contains(text2))
+                            layerKey = layer.Filename + "\\" + name;
+                            if (!collection.Contains(layerKey))
                             {
-                                collection.Add(text2);
+                                collection.Add(layerKey);
                             }
                         }
                     }
@@ -718,31 +718,31 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                uint num = 0u;
+                uint externalId = 0u;
                 foreach (SelectedEntity item in this.selectEntity.ExternalItems)
                 {
                     object entity2 = item.Entity;
                     if (entity2 as Entity != null)
                     {
-                        if (num != 0)
+                        if (externalId != 0)
                         {
-                            if (num != ((Entity)entity2).ExternalID)
+                            if (externalId != ((Entity)entity2).ExternalID)
                             {
                                 continue;
                             }
                         }
                         else
                         {
-                            num = ((Entity)entity2).ExternalID;
+                            externalId = ((Entity)entity2).ExternalID;
                         }
                         ValleLia.Drawing.Layer layer = ((Entity)entity2).Database.Layers.FindLayer(((Entity)entity2).LayerID);
                         if (layer != null)
                         {
                             string name2 = layer.Name;
-                            text2 = layer.Filename + "\\" + name2;
-                            if (!collection.Contains(text2))
+                            layerKey = layer.Filename + "\\" + name2;
+                            if (!collection.Contains(layerKey))
                             {
-                                collection.Add(text2);
+                                collection.Add(layerKey);
                             }
                         }
                     }
@@ -769,43 +769,43 @@ namespace ValleLia.Commands.Drawing
             }
             PurposeOrder purposeOrder = new PurposeOrder(Application.PurposeList);
             purposeOrder.Load(database.DocumentSettings);
-            List<Purpose> list2 = new List<Purpose>();
+            List<Purpose> remainingPurposes = new List<Purpose>();
             foreach (Purpose value2 in database.FindEntities(typeof(Purpose)).Values)
             {
                 purposesDic[value2.ID] = value2;
-                list2.Add(value2);
+                remainingPurposes.Add(value2);
             }
             int i;
             for (i = 0; i < purposeOrder.Count; i++)
             {
-                for (int j = 0; j < list2.Count; j++)
+                for (int j = 0; j < remainingPurposes.Count; j++)
                 {
-                    if (list2[j].Name == purposeOrder[i])
+                    if (remainingPurposes[j].Name == purposeOrder[i])
                     {
-                        purposes.Add(list2[j]);
+                        purposes.Add(remainingPurposes[j]);
                         // The index is decremented after RemoveAt so the next element, shifted
                         // down into slot j, is not skipped.
-                        list2.RemoveAt(j--);
+                        remainingPurposes.RemoveAt(j--);
                     }
                 }
             }
-            if (list2.Count != 0)
+            if (remainingPurposes.Count != 0)
             {
                 foreach (string item in list)
                 {
-                    for (int k = 0; k < list2.Count; k++)
+                    for (int k = 0; k < remainingPurposes.Count; k++)
                     {
-                        if (list2[k].PurposeType == item)
+                        if (remainingPurposes[k].PurposeType == item)
                         {
-                            purposes.Add(list2[k]);
-                            list2.RemoveAt(k--);
+                            purposes.Add(remainingPurposes[k]);
+                            remainingPurposes.RemoveAt(k--);
                         }
                     }
                 }
             }
-            for (int l = 0; l < list2.Count; l++)
+            for (int l = 0; l < remainingPurposes.Count; l++)
             {
-                purposes.Add(list2[l]);
+                purposes.Add(remainingPurposes[l]);
             }
             foreach (PartsSubSet value in database.FindEntities(typeof(PartsSubSet)).Values)
             {
@@ -965,12 +965,12 @@ namespace ValleLia.Commands.Drawing
             {
                 LayerGroups layerGroups2 = new LayerGroups();
                 layerGroups2.Load(externalReferenceDatabase.Database.DocumentSettings);
-                List<Purpose> list2 = new List<Purpose>();
+                List<Purpose> externalPurposes = new List<Purpose>();
                 Dictionary<uint, Purpose> dictionary3 = new Dictionary<uint, Purpose>();
                 Dictionary<uint, PartsSubSet> dictionary4 = new Dictionary<uint, PartsSubSet>();
                 PartsSubSetOrder order = new PartsSubSetOrder();
                 order.Load(externalReferenceDatabase.Database.DocumentSettings);
-                GetExternalItemData(externalReferenceDatabase.Database, list2, dictionary3, dictionary4);
+                GetExternalItemData(externalReferenceDatabase.Database, externalPurposes, dictionary3, dictionary4);
                 UInt32Counter modelEntityCountEveryLayer = GetModelEntityCountEveryLayer(externalReferenceDatabase.Database);
                 ValleLia.Drawing.Mask layerMask = null;
                 ExternalReferenceSetting.Item settingItem = externalReferenceDatabase.SettingItem;
@@ -995,7 +995,7 @@ namespace ValleLia.Commands.Drawing
                         }
                     }
                 }
-                dlg.AddExternalItem(settingItem.ID, settingItem.Name, settingItem.GroupName, externalReferenceDatabase.Database.Layers, layerGroups2, externalReferenceDatabase.Database.Patterns, modelEntityCountEveryLayer, list2, dictionary3, dictionary4, order, layerMask);
+                dlg.AddExternalItem(settingItem.ID, settingItem.Name, settingItem.GroupName, externalReferenceDatabase.Database.Layers, layerGroups2, externalReferenceDatabase.Database.Patterns, modelEntityCountEveryLayer, externalPurposes, dictionary3, dictionary4, order, layerMask);
 
                 foreach (DbEntity value in externalReferenceDatabase.Database.FindEntities().Values)
                 {
