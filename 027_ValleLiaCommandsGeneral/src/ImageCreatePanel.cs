@@ -365,7 +365,7 @@ namespace ValleLia.Commands.General
 
                 // The page number is 1-based: the dialog's page is converted to a 0-based index
                 // for DeletePageExcept, and it stays 1 when the file has a single page.
-                int num = 1;
+                int pageNo = 1;
 
                 if (pDFDocument.PageCount > 1)
                 {
@@ -379,11 +379,11 @@ namespace ValleLia.Commands.General
                     return;
                   }
                   pDFDocument.DeletePageExcept(imageCreatePageDialog.Page - 1);
-                  num = imageCreatePageDialog.Page;
+                  pageNo = imageCreatePageDialog.Page;
                 }
                 // selectPDFArg is only set on a successful PDF load. Loading a bitmap or clearing
                 // the panel leaves the previous value in place.
-                selectPDFArg = new SelectPDFArg(filename, cloudFileName, text, num);
+                selectPDFArg = new SelectPDFArg(filename, cloudFileName, text, pageNo);
                 SetPDFDocument(pDFDocument, Path.GetFileName(filename));
                 // A cloud file name, when given, replaces the local file name in the name box.
                 if (!string.IsNullOrEmpty(cloudFileName))
@@ -478,17 +478,17 @@ namespace ValleLia.Commands.General
         // 101.6 mm. An axis with zero or negative resolution keeps its pixel count unchanged.
         imageSize.Width = image.Width;
         imageSize.Height = image.Height;
-        float num = 25.4f;
+        float mmPerInch = 25.4f;
 
         if (image.HorizontalResolution > 0f)
         {
           double width = imageSize.Width;
-          imageSize.Width = (float)(num / image.HorizontalResolution * width);
+          imageSize.Width = (float)(mmPerInch / image.HorizontalResolution * width);
         }
         if (image.VerticalResolution > 0f)
         {
           double height = imageSize.Height;
-          imageSize.Height = (float)(num / image.VerticalResolution * height);
+          imageSize.Height = (float)(mmPerInch / image.VerticalResolution * height);
         }
         string value = "{0:0.#} mm X {1:0.#} mm";
         sizeTextBox.Text = string.Format(value, imageSize.Width, imageSize.Height);
@@ -553,14 +553,14 @@ namespace ValleLia.Commands.General
     {
       // Width and height are the measured size times the scale value, rounded. Example: 101.6 mm
       // at scale 2 gives 203.2. With no image the size is empty, so both boxes become 0.
-      double num = imageSize.Width;
+      double imageWidth = imageSize.Width;
 
-      double num2 = scaleComboBox.ValueDouble * num;
-      widthTextBox.ValueDouble = Calc.Round(num2);
-      double num3 = imageSize.Height;
+      double scaledWidth = scaleComboBox.ValueDouble * imageWidth;
+      widthTextBox.ValueDouble = Calc.Round(scaledWidth);
+      double imageHeight = imageSize.Height;
 
-      double num4 = scaleComboBox.ValueDouble * num3;
-      heightTextBox.ValueDouble = Calc.Round(num4);
+      double scaledHeight = scaleComboBox.ValueDouble * imageHeight;
+      heightTextBox.ValueDouble = Calc.Round(scaledHeight);
       System.GC.KeepAlive(this);
     }
 
@@ -637,10 +637,10 @@ namespace ValleLia.Commands.General
       string path3 = "CmdPanel.General.ImageCreatePanel.RadioType";
       radioTypeComboBox.Selected = ValleLia.Application.Parameters.GetInt32(path3, 2);
       // Scale, width and height can only be edited in placement mode 2, the default.
-      bool flag = (radioTypeComboBox.Selected == 2) ? true : false;
-      scaleComboBox.Enabled = flag;
-      widthTextBox.Enabled = flag;
-      heightTextBox.Enabled = flag;
+      bool isSizeEditable = (radioTypeComboBox.Selected == 2) ? true : false;
+      scaleComboBox.Enabled = isSizeEditable;
+      widthTextBox.Enabled = isSizeEditable;
+      heightTextBox.Enabled = isSizeEditable;
       System.GC.KeepAlive(this);
     }
 
@@ -741,10 +741,10 @@ namespace ValleLia.Commands.General
 
     private void RadioTypeComboBox_SelectedChanged(object sender, System.EventArgs e)
     {
-      var flag = (radioTypeComboBox.Selected == 2) ? true : false;
-      scaleComboBox.Enabled = flag;
-      widthTextBox.Enabled = flag;
-      heightTextBox.Enabled = flag;
+      var isSizeEditable = (radioTypeComboBox.Selected == 2) ? true : false;
+      scaleComboBox.Enabled = isSizeEditable;
+      widthTextBox.Enabled = isSizeEditable;
+      heightTextBox.Enabled = isSizeEditable;
       if ((contextRibbon != null))
       {
         contextRibbon.radioTypeComboBox.Selected = radioTypeComboBox.Selected;
@@ -822,7 +822,7 @@ namespace ValleLia.Commands.General
 
     public ImageCreatePanel()
     {
-      bool flag = false;
+      bool initialized = false;
       try
       {
         InitializeComponent();
@@ -839,13 +839,13 @@ namespace ValleLia.Commands.General
           radioTypeComboBox.Items.AddRange(valueList.GetNameArray());
         }
         System.GC.KeepAlive((Object)this);
-        flag = true;
+        initialized = true;
       }
       finally
       {
         // If construction throws, the half-built control is disposed before the exception
         // propagates.
-        if (!flag)
+        if (!initialized)
         {
           base.Dispose(true);
         }
