@@ -362,15 +362,15 @@ namespace ValleLia.Commands.General
 			trianglePrism.PenPattern = DesignPanel.Pattern;
 			trianglePrism.Paint = DesignPanel.Paint;
 			List<SelectedPoint> list = new List<SelectedPoint>();
-			int num = 0;
+			int pointIndex = 0;
 			if (0 < selectPoint.Count)
 			{
 				do
 				{
-					list.Add(selectPoint[num]);
-					num++;
+					list.Add(selectPoint[pointIndex]);
+					pointIndex++;
 				}
-				while (num < selectPoint.Count);
+				while (pointIndex < selectPoint.Count);
 			}
 			if (tempPoint != null)
 			{
@@ -576,8 +576,8 @@ namespace ValleLia.Commands.General
 				// Panel radius is the apothem here (centre to mid-edge), so it is converted to the
 				// circumradius by dividing by cos(180/Corners). For 6 corners and radius 10, the
 				// half angle is 30 degrees and the stored radius is 10 / 0.866, about 11.55.
-				double num = 180.0 / (double)obj.Corners;
-				regularPrism.Radius = obj.Radius / System.Math.Cos(Angle.ToRadian(num));
+				double halfSector = 180.0 / (double)obj.Corners;
+				regularPrism.Radius = obj.Radius / System.Math.Cos(Angle.ToRadian(halfSector));
 			}
 			RotateArg rotateArg = new RotateArg();
 			rotateArg.BasePoint = p1.Point;
@@ -640,12 +640,12 @@ namespace ValleLia.Commands.General
 				// turned a further half sector, 180/Corners degrees, to land on a vertex. The
 				// radius is scaled by 1/cos of the same angle. For a square, a 5 unit click
 				// distance gives a 45 degree offset and a radius of about 7.07.
-				double num = 180.0 / (double)obj.Corners;
-				Matrix rot2 = Matrix.RotationV(n, vector3.AngleXY() + num);
+				double halfSector = 180.0 / (double)obj.Corners;
+				Matrix rot2 = Matrix.RotationV(n, vector3.AngleXY() + halfSector);
 				Point vector4 = regularPrism.Vector * rot2;
 				regularPrism.Vector = vector4;
-				double num2 = 180.0 / (double)obj.Corners;
-				regularPrism.Radius = point.DistanceXY(point2) / System.Math.Cos(Angle.ToRadian(num2));
+				double radiusAngle = 180.0 / (double)obj.Corners;
+				regularPrism.Radius = point.DistanceXY(point2) / System.Math.Cos(Angle.ToRadian(radiusAngle));
 			}
 			regularPrism.LayerID = GetLayerIDAndFloorCheck(regularPrism.BaseFloor);
 			Viewport viewport = p2.Viewport;
@@ -675,8 +675,8 @@ namespace ValleLia.Commands.General
 				Invalidate();
 				// Each new vertex becomes the base point for snapping the next one. The solid
 				// stays a preview and is never committed here.
-				int num = selectPoint.Count - 1;
-				var point = selectPoint[num].Point;
+				int lastIndex = selectPoint.Count - 1;
+				var point = selectPoint[lastIndex].Point;
 				selectPoint.SetBasePoint(point);
 			}
 			else
@@ -706,9 +706,9 @@ namespace ValleLia.Commands.General
 				// lines are kept and not rebuilt.
 				if (cmdSelectedLineList.Count < selectLine.Count)
 				{
-					for (int num = cmdSelectedLineList.Count; num < selectLine.Count; num++)
+					for (int lineIndex = cmdSelectedLineList.Count; lineIndex < selectLine.Count; lineIndex++)
 					{
-						MultiPointsCommand.TagSelectedLine item = new MultiPointsCommand.TagSelectedLine(selectLine[num].Points, selectLine[num].SelectPoint, selectLine[num].Bezier, modePanel.IsBezierToArc);
+						MultiPointsCommand.TagSelectedLine item = new MultiPointsCommand.TagSelectedLine(selectLine[lineIndex].Points, selectLine[lineIndex].SelectPoint, selectLine[lineIndex].Bezier, modePanel.IsBezierToArc);
 						cmdSelectedLineList.Add(item);
 					}
 				}
@@ -776,8 +776,8 @@ namespace ValleLia.Commands.General
 				}
 				else
 				{
-					string text2 = "SelectEntity";
-					if (radioButton.Name == text2)
+					string selectEntityName = "SelectEntity";
+					if (radioButton.Name == selectEntityName)
 					{
 						modePanel.IsSelectEntity = radioButton.Checked;
 					}
@@ -800,16 +800,16 @@ namespace ValleLia.Commands.General
 			{
 				selectedPoint = selectPoint[0];
 			}
-			int num = 0;
+			int pointIndex = 0;
 			if (0 < selectPoint.Count)
 			{
 				do
 				{
-					var point = selectPoint[num].Point;
+					var point = selectPoint[pointIndex].Point;
 					pointArray.Add(point);
-					num++;
+					pointIndex++;
 				}
-				while (num < selectPoint.Count);
+				while (pointIndex < selectPoint.Count);
 			}
 			if (tempPoint != null)
 			{
@@ -818,8 +818,8 @@ namespace ValleLia.Commands.General
 			SelectedPoint selectedPoint2 = null;
 			if (selectPoint.Count > 0)
 			{
-				int num2 = selectPoint.Count - 1;
-				selectedPoint2 = selectPoint[num2];
+				int lastIndex = selectPoint.Count - 1;
+				selectedPoint2 = selectPoint[lastIndex];
 			}
 			// The last clicked point's viewport is passed only when one exists; otherwise null is
 			// passed.
