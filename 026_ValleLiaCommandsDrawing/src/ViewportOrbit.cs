@@ -39,15 +39,15 @@ namespace ValleLia.Commands.Drawing
 			{
 				CursorName = "SelectPointMoveBasePoint"
 			};
-			uint num;
+			uint viewportId;
 			// args[1] must be a nonzero entity ID; fewer than two arguments or a zero value
 			// cancels the command.
-			if (args.Length < 2 || (num = StringConvert.ToUInt32(args[1])) == 0U)
+			if (args.Length < 2 || (viewportId = StringConvert.ToUInt32(args[1])) == 0U)
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			Viewport viewport = base.FindEntity(num) as Viewport;
+			Viewport viewport = base.FindEntity(viewportId) as Viewport;
 			this.viewport = viewport;
 			if (viewport == null)
 			{
@@ -113,10 +113,10 @@ namespace ValleLia.Commands.Drawing
 			Viewport viewport = this.viewport;
 			if (viewport != null)
 			{
-				uint num = viewport.LayoutID;
+				uint layoutId = viewport.LayoutID;
 				// Drags on a panel showing another layout are ignored, since paper coordinates
 				// would not match.
-				if (drawingPanel.LayoutID != num)
+				if (drawingPanel.LayoutID != layoutId)
 				{
 					GC.KeepAlive(this);
 					return;
@@ -127,18 +127,18 @@ namespace ValleLia.Commands.Drawing
 				View view = this.startView;
 				double direction = view.Direction;
 				// Half a degree per pixel: a 40 pixel drag to the left adds 20 to Direction.
-				double num2 = (double)(this.startPoint.X - point.X) * 0.5;
-				view.Direction = direction + num2;
+				double directionDelta = (double)(this.startPoint.X - point.X) * 0.5;
+				view.Direction = direction + directionDelta;
 				double elevation = view.Elevation;
-				double num3 = (double)(this.startPoint.Y - point.Y) * 0.5;
-				double num4 = elevation + num3;
-				view.Elevation = num4;
+				double elevationDelta = (double)(this.startPoint.Y - point.Y) * 0.5;
+				double newElevation = elevation + elevationDelta;
+				view.Elevation = newElevation;
 				// Elevation is clamped to 0..180, so the view cannot flip over the top or bottom.
-				if (num4 < 0.0)
+				if (newElevation < 0.0)
 				{
 					view.Elevation = 0.0;
 				}
-				else if (num4 > 180.0)
+				else if (newElevation > 180.0)
 				{
 					view.Elevation = 180.0;
 				}
@@ -210,8 +210,8 @@ namespace ValleLia.Commands.Drawing
 		public override void OnEnter()
 		{
 			// Enter ends the command only outside point picking and not mid-drag.
-			bool flag = base.SelectItem != this.selectPoint && !this.drag;
-			if (flag)
+			bool canEnd = base.SelectItem != this.selectPoint && !this.drag;
+			if (canEnd)
 			{
 				base.CommandEnd();
 			}
@@ -227,16 +227,16 @@ namespace ValleLia.Commands.Drawing
 		{
 			// Back first leaves point picking, then undoes flushed orbit steps one at a time, and
 			// ends the command only when nothing is left to undo.
-			bool flag = base.SelectItem == this.selectPoint;
-			if (flag)
+			bool isPickingPoint = base.SelectItem == this.selectPoint;
+			if (isPickingPoint)
 			{
                 this.basePointTracker.Visible = true;
 				base.SelectItem = null;
 			}
 			else
 			{
-				bool flag2 = base.FlushCount > 0;
-				if (flag2)
+				bool hasFlushed = base.FlushCount > 0;
+				if (hasFlushed)
 				{
 					base.Undo();
 				}
