@@ -643,19 +643,19 @@ namespace ValleLia.Commands.General
 				string text = dataGridViewRow.Cells[0].Value.ToString();
 				if (text != dataGridViewZoneData.Name)
 				{
-					bool flag = false;
+					bool isDuplicate = false;
 					// Compares the new name against every other row in the grid. Rows already
 					// deleted are not in the grid, so their names can be reused.
 					for (int i = 0; i < dataGridView.Rows.Count; i++)
 					{
 						if (i != e.RowIndex && text == dataGridView.Rows[i].Cells[0].Value?.ToString())
 						{
-							flag = true;
+							isDuplicate = true;
 						}
 					}
 					// On a duplicate, both the cell and the data are blanked rather than restored
 					// to the old name.
-					if (!string.IsNullOrEmpty(text) && text != dataGridViewZoneData.Name && flag)
+					if (!string.IsNullOrEmpty(text) && text != dataGridViewZoneData.Name && isDuplicate)
 					{
 						Application.MessageBox.ShowError("すでに同じ名称の項目があります。");
 						dataGridViewZoneData.Name = "";
@@ -731,10 +731,10 @@ namespace ValleLia.Commands.General
 			// The swatch is 16 logical pixels wide and 0.8 of that tall, centred in the cell. At
 			// 100% scaling this is a 16×12 swatch.
 			rectangle.Height = (int)((double)rectangle.Width * 0.8);
-			int num = (rect.Width - rectangle.Width) / 2;
-			rectangle.X = rect.X + num;
-			int num2 = (rect.Height - rectangle.Height) / 2;
-			rectangle.Y = rect.Y + num2;
+			int marginX = (rect.Width - rectangle.Width) / 2;
+			rectangle.X = rect.X + marginX;
+			int marginY = (rect.Height - rectangle.Height) / 2;
+			rectangle.Y = rect.Y + marginY;
 			Color color = dataGridViewZoneData.Color;
 			ValleLia.Forms.ControlPaint.FillRectangle(e.Graphics, rectangle, color);
 			Color foreColor = dataGridView.ForeColor;
@@ -755,7 +755,7 @@ namespace ValleLia.Commands.General
 				System.GC.KeepAlive(this);
 				return;
 			}
-			int num = 0;
+			int focusRow = 0;
 			IEnumerator enumerator = dataGridView.SelectedCells.GetEnumerator();
 			try
 			{
@@ -765,7 +765,7 @@ namespace ValleLia.Commands.General
 				while (enumerator.MoveNext())
 				{
 					System.Windows.Forms.DataGridViewCell dataGridViewCell = (System.Windows.Forms.DataGridViewCell)enumerator.Current;
-					num = dataGridViewCell.RowIndex;
+					focusRow = dataGridViewCell.RowIndex;
 					ZoneDataEdit dataGridViewZoneData = GetDataGridViewZoneData(dataGridViewCell.RowIndex);
 					dataGridViewZoneData.Deleted = true;
 				}
@@ -777,21 +777,21 @@ namespace ValleLia.Commands.General
 					disposable.Dispose();
 				}
 			}
-			for (int num2 = dataGridView.RowCount - 1; num2 >= 0; num2--)
+			for (int rowIndex = dataGridView.RowCount - 1; rowIndex >= 0; rowIndex--)
 			{
-				ZoneDataEdit dataGridViewZoneData2 = GetDataGridViewZoneData(num2);
+				ZoneDataEdit dataGridViewZoneData2 = GetDataGridViewZoneData(rowIndex);
 				if (dataGridViewZoneData2.Deleted)
 				{
-					dataGridView.Rows.RemoveAt(num2);
+					dataGridView.Rows.RemoveAt(rowIndex);
 				}
 			}
-			if (num >= dataGridView.RowCount)
+			if (focusRow >= dataGridView.RowCount)
 			{
-				num = dataGridView.RowCount - 1;
+				focusRow = dataGridView.RowCount - 1;
 			}
-			if (num >= 0)
+			if (focusRow >= 0)
 			{
-				dataGridView[0, num].Selected = true;
+				dataGridView[0, focusRow].Selected = true;
 				dataGridView.Focus();
 			}
 			SetButtonEnabled();
