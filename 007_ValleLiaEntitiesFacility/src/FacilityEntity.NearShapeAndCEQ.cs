@@ -398,10 +398,10 @@ namespace ValleLia.Entities.Facility
 
                     }
 
-                    // flag is true for routes, dampers, short pipes, canvases and machine
+                    // matchByChainedItems is true for routes, dampers, short pipes, canvases and machine
                     // foundations. These are matched by chained-item points, and they skip the
                     // alignment check at the end.
-                    bool flag = false;
+                    bool matchByChainedItems = false;
                     if (!IsRoute())
                     {
                         string defName0 = "Facility.Damper.Damper";
@@ -415,23 +415,23 @@ namespace ValleLia.Entities.Facility
                                 {
                                     string defName2 = "Facility.MachineFoundation";
                                     if (EntityType != defName2)
-                                        flag = false;
+                                        matchByChainedItems = false;
                                     else
-                                        flag = true;
+                                        matchByChainedItems = true;
                                 }
                                 else
-                                    flag = true;
+                                    matchByChainedItems = true;
                             }
                             else
-                                flag = true;
+                                matchByChainedItems = true;
                         }
                         else
-                            flag = true;
+                            matchByChainedItems = true;
                     }
                     else
-                        flag = true;
+                        matchByChainedItems = true;
 
-                    if (flag)
+                    if (matchByChainedItems)
                     {
 
                         if (ChainedItems.Count != entity.ChainedItems.Count) return false;
@@ -533,9 +533,9 @@ namespace ValleLia.Entities.Facility
                         }
                     }
 
-                    // Parts without flag must also have near-equal alignment info, with each
+                    // Parts without matchByChainedItems must also have near-equal alignment info, with each
                     // external part shifted by its base point.
-                    if (!flag) // グリッドが横断するを判定しない
+                    if (!matchByChainedItems) // グリッドが横断するを判定しない
                     {
 
                         PartsAlignmentInfo first = this.PartsAlignmentInfo;
