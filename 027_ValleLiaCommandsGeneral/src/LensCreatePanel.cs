@@ -21,17 +21,17 @@ namespace ValleLia.Commands.General
         {
             // If initialization throws, the finally block disposes the partly built control before
             // the exception propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont((ContainerControl)this);
                 this.Text = "作図方法";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     this.Dispose(true);
             }
         }
@@ -179,18 +179,18 @@ namespace ValleLia.Commands.General
         /// </summary>
         public virtual bool CheckParameters(StringCollection errs)
         {
-            bool flag = true;
+            bool isValid = true;
             // The threshold is 0.01 rather than 0, so a radius that displays as zero at two
             // decimals is also rejected; the message still reads "0 or less".
             if (this.Radius < 0.01)
             {
-                flag = false;
+                isValid = false;
                 if (errs != null)
                     errs.Add("直径、もしくは半径に0以下の数値は指定できません");
             }
             if (this.Height < 0.01)
             {
-                flag = false;
+                isValid = false;
                 if (errs != null)
                     errs.Add("高さに0以下の数値は指定できません");
             }
@@ -198,12 +198,12 @@ namespace ValleLia.Commands.General
             // three messages; equal radius and height passes.
             if (this.Radius < this.Height)
             {
-                flag = false;
+                isValid = false;
                 if (errs != null)
                     errs.Add("半径と高さの関係は、半径が高さ以上である必要があります");
             }
             GC.KeepAlive((object)this);
-            return flag;
+            return isValid;
         }
 
         public virtual void MoveFocusByEnterKey(MoveFocusByEnterKeyGroupList list)
