@@ -297,7 +297,7 @@ namespace ValleLia.Commands.General
 		{
 			// Every check runs, with no early return, so errs gets all failures at once. A null
 			// errs gives only the pass or fail result.
-			bool flag = true;
+			bool isValid = true;
 			// Width and height are only checked in placement mode 2. That is the only mode where
 			// their boxes are enabled, so in other modes stale values there never block creation.
 			if (this.ProcessType == 2)
@@ -306,7 +306,7 @@ namespace ValleLia.Commands.General
 				// example, 0.005 fails.
 				if (this.Width < 0.01)
 				{
-					flag = false;
+					isValid = false;
 					if (errs != null)
 					{
 						errs.Add("横に0以下の数値は指定できません");
@@ -314,7 +314,7 @@ namespace ValleLia.Commands.General
 				}
 				if (this.Height < 0.01)
 				{
-					flag = false;
+					isValid = false;
 					if (errs != null)
 					{
 						errs.Add("縦に0以下の数値は指定できません");
@@ -324,7 +324,7 @@ namespace ValleLia.Commands.General
 				// With width 1000, a cut of 500 passes (1000 is not > 1000) and 501 fails.
 				if (this.TrimLength * 2.0 > this.Width || this.TrimLength * 2.0 > this.Height)
 				{
-					flag = false;
+					isValid = false;
 					if (errs != null)
 					{
 						errs.Add("面取りに縦または横の1/2以上の数値は指定できません");
@@ -335,7 +335,7 @@ namespace ValleLia.Commands.General
 			// here, so a prism with no cut corners is valid.
 			if (this.TrimLength < 0.0)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("面取りに0未満の数値は指定できません");
@@ -343,13 +343,13 @@ namespace ValleLia.Commands.General
 			}
 			if (this.Depth < 0.01)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("高さに0以下の数値は指定できません");
 				}
 			}
-			return flag;
+			return isValid;
 		}
         public virtual void MoveFocusByEnterKey(MoveFocusByEnterKeyGroupList list)
 		{
