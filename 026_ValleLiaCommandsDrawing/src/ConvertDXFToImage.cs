@@ -115,17 +115,17 @@ namespace ValleLia.Commands.Drawing
         ldImageArg.ExternalID = StringConvert.ToUInt32(args[2]);
         ldImageArg.EntityID = StringConvert.ToUInt32(args[3]);
         ldImageArg.ImagePath = args[4];
-        bool num;
+        bool isValid;
         LightDistributionToImageArg lightDistributionToImageArg = ldImageArg;
         if (lightDistributionToImageArg.EntityID != 0 && !string.IsNullOrEmpty(lightDistributionToImageArg.ImagePath))
           {
-          num = true;
+          isValid = true;
           }
         else
           {
-          num = false;
+          isValid = false;
           }
-        return num;
+        return isValid;
         }
       return false;
       }
@@ -161,16 +161,16 @@ namespace ValleLia.Commands.Drawing
           Color color2 = Color.FromArgb((int)StringConvert.ToUInt32(args[7]));
           dxfImageArg.BackColor = color2;
           }
-        bool num;
+        bool isValid;
         if (!string.IsNullOrEmpty(dxfImageArg.DXFPath) && !string.IsNullOrEmpty(dxfImageArg.ImagePath))
           {
-          num = true;
+          isValid = true;
           }
         else
           {
-          num = false;
+          isValid = false;
           }
-        return num;
+        return isValid;
         }
       return false;
       }
@@ -316,9 +316,9 @@ namespace ValleLia.Commands.Drawing
           bool created = false;
           try
             {
-            double num = (double)dpi;
-            bitmapSize.Width = (int)(rectangle.Width * num * viewScale / 25.4);
-            bitmapSize.Height = (int)(rectangle.Height * num * viewScale / 25.4);
+            double dpiValue = (double)dpi;
+            bitmapSize.Width = (int)(rectangle.Width * dpiValue * viewScale / 25.4);
+            bitmapSize.Height = (int)(rectangle.Height * dpiValue * viewScale / 25.4);
             bitmap = new Bitmap(bitmapSize.Width, bitmapSize.Height);
             created = true;
             }
