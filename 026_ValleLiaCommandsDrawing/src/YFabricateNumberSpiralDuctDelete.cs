@@ -26,17 +26,17 @@ namespace ValleLia.Commands.Drawing
 			status.Enabled = false;
 			if (selectEntity.Count > 0)
 			{
-				int num = 0;
-				while (num < selectEntity.Count)
+				int entityIndex = 0;
+				while (entityIndex < selectEntity.Count)
 				{
-					if (YFabricateNumberSpiralDuctDelete.IsNumberingEnable(selectEntity[num].Entity))
+					if (YFabricateNumberSpiralDuctDelete.IsNumberingEnable(selectEntity[entityIndex].Entity))
 					{
 						status.Enabled = true;
 						break;
 					}
 					else
 					{
-						num++;
+						entityIndex++;
 					}
 				}
 			}
@@ -188,12 +188,12 @@ namespace ValleLia.Commands.Drawing
 				List<uint>.Enumerator enumerator2 = uInts.GetEnumerator();
 				while (enumerator2.MoveNext())
 				{
-					uint num = enumerator2.Current;
-					if (entities.Contains(num))
+					uint jointId = enumerator2.Current;
+					if (entities.Contains(jointId))
 					{
 						continue;
 					}
-					DbEntity dbEntity = base.FindEntity(num);
+					DbEntity dbEntity = base.FindEntity(jointId);
 					if (dbEntity == null)
 					{
 						continue;
@@ -272,9 +272,9 @@ namespace ValleLia.Commands.Drawing
 
 		public override bool OnSelectingEntity(DbEntity entity)
 		{
-			bool flag = YFabricateNumberSpiralDuctDelete.IsNumberingEnable(entity);
+			bool isEnabled = YFabricateNumberSpiralDuctDelete.IsNumberingEnable(entity);
 			System.GC.KeepAlive(this);
-			return flag;
+			return isEnabled;
 		}
 
 		/// <summary>
@@ -492,18 +492,18 @@ namespace ValleLia.Commands.Drawing
 					if (point.IsNear(basePoint))
 					{
 						ValleLia.Math.Point routeInfomationBasePoint = facilityEntity.GetRouteInfomationBasePoint(true);
-						double num = 500;
+						double halfSpread = 500;
 						if (facilityEntity.get_ChainedItem(1) != null && facilityEntity.get_ChainedItem(2) != null)
 						{
 							ValleLia.Math.Point chainedPoint2 = facilityEntity.get_ChainedItem(2).Point;
 							ValleLia.Math.Point chainedPoint1 = facilityEntity.get_ChainedItem(1).Point;
 							// The half-width is the mean distance to the two chained points; for
 							// distances 300 and 500 it is 400, otherwise it stays 500.
-							num = ((routeInfomationBasePoint.Distance(chainedPoint1) + routeInfomationBasePoint.Distance(chainedPoint2)) * 0.5);
+							halfSpread = ((routeInfomationBasePoint.Distance(chainedPoint1) + routeInfomationBasePoint.Distance(chainedPoint2)) * 0.5);
 						}
-						ValleLia.Math.Point point1 = vector * num;
+						ValleLia.Math.Point point1 = vector * halfSpread;
 						point = routeInfomationBasePoint - point1;
-						point1 = vector * num;
+						point1 = vector * halfSpread;
 						basePoint = routeInfomationBasePoint + point1;
 					}
           string str = "-";
