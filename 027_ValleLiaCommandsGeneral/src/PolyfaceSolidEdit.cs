@@ -1077,15 +1077,15 @@ namespace ValleLia.Commands.General
             Point epoint = this.entity.get_PassPoint(eindex);
             passpoints.Add(epoint);
 
-            // num is zero or negative because moveIndex was sorted, so Vertexs.Count + num is the
+            // spanDelta is zero or negative because moveIndex was sorted, so Vertexs.Count + spanDelta is the
             // number of vertices from eindex round to sindex, counted inclusive of one end. For
-            // example, with 6 vertices, sindex 1 and eindex 4, num is -3, and the loop collects
+            // example, with 6 vertices, sindex 1 and eindex 4, spanDelta is -3, and the loop collects
             // vertices 5 and then 6, which get_PassPoint reads as vertex 0, before stopping.
-            int num = sindex - eindex;
+            int spanDelta = sindex - eindex;
             // The remaining piece keeps the two split vertices, then walks from the vertex after
             // eindex round to the vertex before sindex. If the split vertices are the only ones
             // left on that side, no vertices are added.
-            if (1 < this.entity.Polyface.Vertexs.Count + num) {
+            if (1 < this.entity.Polyface.Vertexs.Count + spanDelta) {
                 int i = eindex + 1;
                 do {
                     int point;
@@ -1100,7 +1100,7 @@ namespace ValleLia.Commands.General
                     Point paea = this.entity.get_PassPoint(point);
                     passpoints.Add(paea);
                     i = i + 1;
-                } while (-eindex + i < this.entity.Polyface.Vertexs.Count + num);
+                } while (-eindex + i < this.entity.Polyface.Vertexs.Count + spanDelta);
             }
             this.entity.ClearPoints();
             this.entity.Add(passpoints);
@@ -1706,16 +1706,16 @@ namespace ValleLia.Commands.General
             // A prism with two or fewer vertices cannot be divided.
             if (this.entity.Polyface.Vertexs.Count > 2) {         // 板の削除はしない
                 if (this.moveIndex.Count > 1) {
-                    int num;
+                    int nextVertex;
                     
-                    // num is the vertex after the second pick and indwk the one before it, both
+                    // nextVertex is the vertex after the second pick and indwk the one before it, both
                     // wrapping around. A split is refused when the first pick is adjacent to the
                     // second, because the dividing line would coincide with an existing edge.
                     if (this.moveIndex[1] == this.entity.Polyface.Vertexs.Count - 1) {
-                        num = 0;
+                        nextVertex = 0;
                     }
                     else {
-                        num = this.moveIndex[1] + 1;
+                        nextVertex = this.moveIndex[1] + 1;
                     }
 
                     int   indwk = 0;
@@ -1726,7 +1726,7 @@ namespace ValleLia.Commands.General
                         indwk = this.moveIndex[1] - 1;
                     }
 
-                    if (num != this.moveIndex[0] && indwk != this.moveIndex[0]) {
+                    if (nextVertex != this.moveIndex[0] && indwk != this.moveIndex[0]) {
                         this.PolyfaceSolidDecomp();
                         this.FlushUpdateEntities();
                     }
@@ -1774,7 +1774,7 @@ namespace ValleLia.Commands.General
         //--------------------------------------------------------------------------------
         private void ResetPtmvLkInfo(MeasureLinkItems linkItems)
         {
-            int num;
+            int nextIndex;
             
             foreach(MeasureLinkItem measureLinkItem in linkItems){
                 MeasureLinkItem measuredata = measureLinkItem;
@@ -1788,16 +1788,16 @@ namespace ValleLia.Commands.General
 
                     for (int i = 0; i < this.entity.Polyface.Vertexs.Count; i++) {
                         if (i == this.entity.Polyface.Vertexs.Count - 1) {
-                            num = 0;
+                            nextIndex = 0;
                         }
                         else {
-                            num = i + 1;
+                            nextIndex = i + 1;
                         }
 
                         // Only the edge whose start index matches the link's parameter is
                         // examined.
                         if (i == parameter) {
-                            Point point1 = points[num];
+                            Point point1 = points[nextIndex];
                             Point dscr = points[i];
 
                             // When a move has collapsed this edge to zero length within 0.0001, a
