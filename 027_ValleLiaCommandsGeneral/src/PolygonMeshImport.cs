@@ -277,12 +277,12 @@ namespace ValleLia.Commands.General
 				{
 					do
 					{
-						int num = face[k];
+						int pointIndex = face[k];
 						// Indices outside the vertex list are dropped, so a face can end up with
 						// fewer points than listed.
-						if (num >= 0 && num < pointArray.Count)
+						if (pointIndex >= 0 && pointIndex < pointArray.Count)
 						{
-							var p = pointArray[num];
+							var p = pointArray[pointIndex];
 							ps.Add(p);
 						}
 						k = k + 1;
@@ -297,12 +297,12 @@ namespace ValleLia.Commands.General
 				// product is the face normal.
 				for (int l = 0; l < ps.Count - 1; l++)
 				{
-					int num1 = l + 1;
-					Point vertex1 = ps[num1];
+					int nextIndex = l + 1;
+					Point vertex1 = ps[nextIndex];
 					Point vertex = ps[l];
 					if (!vertex.IsNear(vertex1))
 					{
-						Point vertex2 = ps[num1];
+						Point vertex2 = ps[nextIndex];
 						Point point = ps[l] - vertex2;
 						Point vector = point.UnitVector();
 						if (u.IsEmpty())
@@ -356,14 +356,14 @@ namespace ValleLia.Commands.General
 							// The clone keeps the face's plane; only its vertices are replaced.
 							Polyface polyface1 = polyface.Clone();
 							polyface1.Vertexs.Clear();
-							int num2 = intList[m];
-							Point2D item = polyface.Vertexs[num2];
+							int firstIndex = intList[m];
+							Point2D item = polyface.Vertexs[firstIndex];
 							polyface1.Vertexs.Add(item);
-							int num3 = intList[m + 2 - 1];
-							Point2D point2D = polyface.Vertexs[num3];
+							int secondIndex = intList[m + 2 - 1];
+							Point2D point2D = polyface.Vertexs[secondIndex];
 							polyface1.Vertexs.Add(point2D);
-							int num4 = intList[m + 2];
-							Point2D item1 = polyface.Vertexs[num4];
+							int thirdIndex = intList[m + 2];
+							Point2D item1 = polyface.Vertexs[thirdIndex];
 							polyface1.Vertexs.Add(item1);
 							polyfaces.Add(polyface1);
 							m = m + 3;
