@@ -365,12 +365,12 @@ namespace ValleLia.Commands.General
 		/// </summary>
 		public virtual bool CheckParameters(StringCollection errs)
 		{
-			bool flag = true;
+			bool isValid = true;
 			// Anything below 0.01 counts as zero or negative; the message says "0 or less" but
 			// 0.005 is also rejected.
 			if (Depth < 0.01)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("高さに0以下の数値は指定できません");
@@ -381,7 +381,7 @@ namespace ValleLia.Commands.General
             // enabled.
             if (ProcessType == 1 && Radius < 0.01)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("直径、もしくは半径に0以下の数値は指定できません");
@@ -392,7 +392,7 @@ namespace ValleLia.Commands.General
             // 20 passes the box but fails here.
             if (Corners <= 2)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("角数に3未満の数値は指定できません");
@@ -401,13 +401,13 @@ namespace ValleLia.Commands.General
 
 			if (Corners > 16)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 				{
 					errs.Add("角数に16より大きな数値は指定できません");
 				}
 			}
-			return flag;
+			return isValid;
 		}
 		
 		/// <summary>
