@@ -523,38 +523,38 @@ namespace ValleLia.Commands.General
 		/// </summary>
 		public virtual bool CheckParameters(StringCollection errs)
 		{
-			bool flag = true;
+			bool isValid = true;
 			
 			//縦
 			if (Height < 0.01)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 					errs.Add("縦に0以下の数値は指定できません");
 			}
 			//横
 			if (RightWidth < 0)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 					errs.Add("横に0以下の数値は指定できません");
 			}
 			//横
 			if(LeftWidth < 0)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 					errs.Add("横に0以下の数値は指定できません");
 			}
 			//半径
 			if (Radius < 0)
 			{
-				flag = false;
+				isValid = false;
 				if (errs != null)
 					errs.Add("直径、もしくは半径に0以下の数値は指定できません");
 			}
 
-			return flag;
+			return isValid;
 		}
 		#endregion
 
