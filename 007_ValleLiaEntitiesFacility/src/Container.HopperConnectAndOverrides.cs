@@ -422,8 +422,8 @@ namespace ValleLia.Entities.Facility
 			if (duct != null && duct.get_ChainedItem(1) != null)
 			{
 				var chainedItem = duct.get_ChainedItem(1);
-				bool flag = false;
-				bool flag2 = false;
+				bool withinWidth = false;
+				bool withinHeight = false;
 				double distance;
 
 				Point vecWork ;
@@ -438,7 +438,7 @@ namespace ValleLia.Entities.Facility
 					double halfWidth = chainedItem.Size.Value1 * 0.5;
 					if (distance <= halfWidth || Calc.IsNearValue(distance, halfWidth))
 					{
-						flag = true;
+						withinWidth = true;
 					}
 				}
 				vecWork=(Point)line.Vector;
@@ -448,10 +448,10 @@ namespace ValleLia.Entities.Facility
 					double halfHeight = chainedItem.Size.Value2 * 0.5;
 					if (distance <= halfHeight || Calc.IsNearValue(distance, halfHeight))
 					{
-						flag2 = true;
+						withinHeight = true;
 					}
 				}
-				return flag || flag2;
+				return withinWidth || withinHeight;
 			}
 			return false;
 		}
