@@ -1825,19 +1825,19 @@ namespace ValleLia.Commands.General {
 						}
 					}
 				}
-				Boolean flag = false;
+				Boolean isBoundedLine = false;
 				Boolean checkOnLine = true;
 				if (p.Entity != null) {
 					if (p.Entity.GetType() != typeof(Xline)) {
 						if (p.Entity.GetType() != typeof(InterimLine)) {
-							flag = true;
+							isBoundedLine = true;
 						}
 					}
 					InterimLine interimLineEntity = p.Entity as InterimLine;
 					// An xline or a non-StartPoint interim reference is treated as unbounded, so
 					// the reference segment bounds are skipped. Other references, or none, keep
 					// them.
-					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!flag)) {
+					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!isBoundedLine)) {
 						checkOnLine = false;
 					}
 				}
@@ -1899,16 +1899,16 @@ namespace ValleLia.Commands.General {
 						}
 					}
 				}
-				Boolean flag = false;
+				Boolean isBoundedLine = false;
 				Boolean checkOnLine = true;
 				if (p.Entity != null) {
 					if (p.Entity.GetType() != typeof(Xline)) {
 						if (p.Entity.GetType() != typeof(InterimLine)) {
-							flag = true;
+							isBoundedLine = true;
 						}
 					}
 					InterimLine interimLineEntity = p.Entity as InterimLine;
-					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!flag)) {
+					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!isBoundedLine)) {
 						checkOnLine = false;
 					}
 				}
