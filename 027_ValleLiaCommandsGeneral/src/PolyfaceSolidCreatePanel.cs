@@ -21,17 +21,17 @@ namespace ValleLia.Commands.General
         {
             // If initialization throws, the finally block disposes the partly built control before
             // the exception propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont((ContainerControl)this);
                 this.Text = "作図方法";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     this.Dispose(true);
             }
         }
@@ -185,15 +185,15 @@ namespace ValleLia.Commands.General
         /// </summary>
         public virtual bool CheckParameters(StringCollection errs)
         {
-            bool flag = true;
+            bool isValid = true;
             if (this.Height < 0.01)
             {
-                flag = false;
+                isValid = false;
                 if (errs != null)
                     errs.Add("高さに0以下の数値は指定できません");
             }
             GC.KeepAlive((object)this);
-            return flag;
+            return isValid;
         }
 
         private void TextBoxWithHeadlineHeight_Enter(object sender, EventArgs e)
