@@ -169,23 +169,23 @@ namespace ValleLia.Commands.General
 		/// </summary>
 		public virtual bool CheckParameters(StringCollection errs)
 		{
-			bool flag = true;
+			bool isValid = true;
 			if (Width < 0.01)
 			{
-				flag = false;
+				isValid = false;
 				errs?.Add("幅に0以下の数値は指定できません");
 			}
 			if (RightWidth < 0 || LeftWidth < 0)
 			{
-				flag = false;
+				isValid = false;
 				errs?.Add("横に0以下の数値は指定できません");
 			}
 			if (Radius < 0)
 			{
-				flag = false;
+				isValid = false;
 				errs?.Add("直径、もしくは半径に0以下の数値は指定できません");
 			}
-			return flag;
+			return isValid;
 		}
 		#endregion
 
