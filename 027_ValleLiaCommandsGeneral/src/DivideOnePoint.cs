@@ -1825,19 +1825,19 @@ namespace ValleLia.Commands.General {
 						}
 					}
 				}
-				Boolean isBoundedLine = false;
+				Boolean notXlineOrInterim = false;
 				Boolean checkOnLine = true;
 				if (p.Entity != null) {
 					if (p.Entity.GetType() != typeof(Xline)) {
 						if (p.Entity.GetType() != typeof(InterimLine)) {
-							isBoundedLine = true;
+							notXlineOrInterim = true;
 						}
 					}
 					InterimLine interimLineEntity = p.Entity as InterimLine;
 					// An xline or a non-StartPoint interim reference is treated as unbounded, so
 					// the reference segment bounds are skipped. Other references, or none, keep
 					// them.
-					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!isBoundedLine)) {
+					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!notXlineOrInterim)) {
 						checkOnLine = false;
 					}
 				}
@@ -1899,16 +1899,16 @@ namespace ValleLia.Commands.General {
 						}
 					}
 				}
-				Boolean isBoundedLine = false;
+				Boolean notXlineOrInterim = false;
 				Boolean checkOnLine = true;
 				if (p.Entity != null) {
 					if (p.Entity.GetType() != typeof(Xline)) {
 						if (p.Entity.GetType() != typeof(InterimLine)) {
-							isBoundedLine = true;
+							notXlineOrInterim = true;
 						}
 					}
 					InterimLine interimLineEntity = p.Entity as InterimLine;
-					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!isBoundedLine)) {
+					if (((interimLineEntity == null)||(interimLineEntity.Style != InterimLine.StyleFlags.StartPoint))&&(!notXlineOrInterim)) {
 						checkOnLine = false;
 					}
 				}
