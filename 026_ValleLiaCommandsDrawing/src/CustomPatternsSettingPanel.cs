@@ -292,13 +292,13 @@ namespace ValleLia.Commands.Drawing
                     //
                     patternName = "NewPattern";
                     {
-                        int num = 1;
+                        int suffixNo = 1;
                         // Find returns a positive value when the name exists. Candidates run
                         // "NewPattern", then "NewPattern(2)", "NewPattern(3)" and so on, until the
                         // name is free among both built-in and custom patterns.
                         while (patterns.Find(patternName) > 0 || customPatterns.Find(patternName) > 0) {
-                            num = num+1;
-                            patternName = string.Format("NewPattern({0})", num);
+                            suffixNo = suffixNo+1;
+                            patternName = string.Format("NewPattern({0})", suffixNo);
                         }
                     }
 
@@ -468,12 +468,12 @@ namespace ValleLia.Commands.Drawing
             if (e.ColumnIndex == 2 && e.RowIndex >= 0) {
                 int i, len;
 
-                // Selected is bit 5 (value 32) of DataGridViewElementStates, so this flag is 1
+                // Selected is bit 5 (value 32) of DataGridViewElementStates, so this selectedBit is 1
                 // exactly when the cell is selected, and the background is painted with the
                 // selection colour.
-                byte flag = (byte) (((int) e.State >> 5) & 1);
+                byte selectedBit = (byte) (((int) e.State >> 5) & 1);
                 Rectangle cellBounds = e.CellBounds;
-                e.PaintBackground (cellBounds, flag != 0 ? true : false);
+                e.PaintBackground (cellBounds, selectedBit != 0 ? true : false);
                 // Pixels per millimetre at the device resolution. At 96 DPI this is 96 / 25.4,
                 // about 3.78.
                 double mm = e.Graphics.DpiX / (double) 25.4f;
