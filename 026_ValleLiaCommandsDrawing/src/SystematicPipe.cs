@@ -97,9 +97,9 @@ namespace ValleLia.Commands.Drawing
                 // Looks at the joints of the pipe that fent connects to. Whichever side of that
                 // pipe contains fent is copied into beforeJoint, so this object always describes
                 // fent's side through beforeJoint, never through nextJoint.
-                bool flag = pipe.GetJoints(ref quanE, ref quanB, ref joiningMethod2, ref joiningMethod, ref beginConnect, ref endConnect, ref beginings, ref ends, ref plugs2, ref plugs, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
+                bool hasJoints = pipe.GetJoints(ref quanE, ref quanB, ref joiningMethod2, ref joiningMethod, ref beginConnect, ref endConnect, ref beginings, ref ends, ref plugs2, ref plugs, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
 
-                if (flag && quanE != null)
+                if (hasJoints && quanE != null)
                 {
 
                     foreach (FacilityEntity entity in quanE)
@@ -204,8 +204,8 @@ namespace ValleLia.Commands.Drawing
                     Matrix matrix1 = new Matrix();
                     Matrix matrix = new Matrix();
 
-                    bool flag = fent.GetJoints(ref quanE, ref quanB, ref method, ref method1, ref facilityEntity1, ref facilityEntity, ref matrix1, ref matrix, ref quanEP, ref quanBP, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
-                    if (flag)
+                    bool hasJoints = fent.GetJoints(ref quanE, ref quanB, ref method, ref method1, ref facilityEntity1, ref facilityEntity, ref matrix1, ref matrix, ref quanEP, ref quanBP, ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Standard, false);
+                    if (hasJoints)
                     {
                         // The joint lists from GetJoints come in drawing order. With reverse flow,
                         // the end-side list (quanE) becomes the next joint and the begin-side list
@@ -330,10 +330,10 @@ namespace ValleLia.Commands.Drawing
                 }
                 if (useNextJoint)
                 {
-                    uint num3 = this.nextJoint.ID;
-                    if (num3 != 0u)
+                    uint nextJointId = this.nextJoint.ID;
+                    if (nextJointId != 0u)
                     {
-                        ids.Add(num3);
+                        ids.Add(nextJointId);
                     }
                     if (this.nextJoint.OverJoints != null && this.nextJoint.OverJoints.Count > 0)
                     {
