@@ -628,16 +628,16 @@ namespace ValleLia.Commands.General
 			// DecorationNoneIsBasedOnFirstLine reads index 0 as true and 1 as false, so this list
 			// must keep that order.
 			string yes_NoList = "BooleanDoCancel";
-			var list1 = ValleLia.Application.ValueLists[yes_NoList];
-			this.valueBoxFirstLineStandard.Items.AddRange( list1 );
+			var yesNoItems = ValleLia.Application.ValueLists[yes_NoList];
+			this.valueBoxFirstLineStandard.Items.AddRange( yesNoItems );
 
 			string drawoutLine = "DuctLead";
-			var list2 = ValleLia.Application.ValueLists[drawoutLine];
-			this.valueBoxDrawoutPosition.Items.AddRange( list2 );
+			var drawoutItems = ValleLia.Application.ValueLists[drawoutLine];
+			this.valueBoxDrawoutPosition.Items.AddRange( drawoutItems );
 
 			string decoration = "TextDecoration";
-			var list3 = ValleLia.Application.ValueLists[decoration];
-			this.valueBoxDecoration.Items.AddRange( list3 );
+			var decorationItems = ValleLia.Application.ValueLists[decoration];
+			this.valueBoxDecoration.Items.AddRange( decorationItems );
 			// The last entry of the TextDecoration list is dropped, so it can never be chosen
 			// here. This assumes the list has at least one entry, since RemoveAt(-1) would throw.
 			int count = this.valueBoxDecoration.Items.Count - 1;
