@@ -470,16 +470,16 @@ namespace ValleLia.Commands.General
                 {
                     Point v = entity.Vector;
                     var startAngle = selectAngleOnPlane.StartAngle;
-                    var num = startAngle - v.AngleXY();
-                    entity.StartAngle = angle.Angle + num;
+                    var startFromVector = startAngle - v.AngleXY();
+                    entity.StartAngle = angle.Angle + startFromVector;
                     entity.SweepAngle = angle.Angle * -1;
                 }
                 else
                 {
                     Point v = entity.Vector;
                     var startAngle = selectAngleOnPlane.StartAngle;
-                    var num = startAngle - v.AngleXY();
-                    entity.StartAngle = num;
+                    var startFromVector = startAngle - v.AngleXY();
+                    entity.StartAngle = startFromVector;
                     entity.SweepAngle = angle.Angle;
                 }
             }
@@ -510,8 +510,8 @@ namespace ValleLia.Commands.General
             // base floor is named.
             if (viewport2 != null && viewport2.EnabledPointReviseHeight)
             {
-                var num2 = basePoint.BaseFloor;
-                if (!string.IsNullOrEmpty(num2))
+                var baseFloorName = basePoint.BaseFloor;
+                if (!string.IsNullOrEmpty(baseFloorName))
                 {
                     entity.HeightFromZero = basePoint.Point.Z;
                 }
