@@ -230,8 +230,8 @@ namespace ValleLia.Commands.General
                 }
             } else if (this.panel.IsParallel) {
                 if (this.selectLine.Count == 1) {
-                    int num=this.panel.ParallelNum;
-                    for (int n=0;n<num;n++) {
+                    int parallelCount=this.panel.ParallelNum;
+                    for (int n=0;n<parallelCount;n++) {
                         this.SetEntityParallel(tempItem,this.selectLine[0],n);
                     }
                 }
@@ -309,9 +309,9 @@ namespace ValleLia.Commands.General
                         bool continued=false;
                         errors=null;
                         if (this.panel.IsParallel) {
-                            int num=this.panel.ParallelNum;
+                            int parallelCount=this.panel.ParallelNum;
                             int n;
-                            for (n=0;n<num;n++) {
+                            for (n=0;n<parallelCount;n++) {
                                 errors=this.SetEntityParallel(this.selectPoint2[index],this.selectLine[0],n);
                                 if (errors.Count > 0) {
                                     break;
@@ -320,7 +320,7 @@ namespace ValleLia.Commands.General
                             // A batch of two or more parallel copies that all succeeded ends the
                             // current placement as if Enter were pressed, so the next pick starts
                             // a fresh set.
-                            if ((num>=2) && (n==num)) {
+                            if ((parallelCount>=2) && (n==parallelCount)) {
                                 continued=true;
                             }
                         } else if (this.panel.IsDirect) {
