@@ -81,17 +81,17 @@ namespace ValleLia.Commands.General
 
 		public PointArrayImportPanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont((ContainerControl)this);
 				base.Text = "貼り付け方法";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -220,8 +220,8 @@ namespace ValleLia.Commands.General
 			}
 			set
 			{
-				bool flag = !value;
-				this.pointsRadioButton.Checked = flag;
+				bool isPoints = !value;
+				this.pointsRadioButton.Checked = isPoints;
 				this.polylineRadioButton.Checked = value;
 				GC.KeepAlive(this);
 			}
