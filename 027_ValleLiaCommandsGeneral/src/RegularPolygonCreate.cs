@@ -360,19 +360,19 @@ namespace ValleLia.Commands.General
             entity.Paint = this.DesignPanel.Paint;
             entity.BasePoint = p1.Point;
             entity.Corners = this.panel.CornersValidated;
-            double num;
+            double radius;
             if (panel.RadioType2 == 0)
             {
-                num = this.panel.Radius;
+                radius = this.panel.Radius;
             }
             else
             {
                 double angle = 180.0 / this.panel.CornersValidated;
                 double radian = Angle.ToRadian(angle);
                 double distance = this.panel.Radius;
-                num = distance / System.Math.Cos(radian);
+                radius = distance / System.Math.Cos(radian);
             }
-            entity.Radius = num;
+            entity.Radius = radius;
         }
 
         /// <summary>
@@ -429,8 +429,8 @@ namespace ValleLia.Commands.General
                 Point vector1 = entity.Vector * matrix;
                 entity.Vector = vector1;
                 double angle1 = 180.0 / this.panel.CornersValidated;
-                double num = destination.DistanceXY(point) / System.Math.Cos(Angle.ToRadian(angle1));
-                entity.Radius = num;
+                double radius = destination.DistanceXY(point) / System.Math.Cos(Angle.ToRadian(angle1));
+                entity.Radius = radius;
             }
             var viewport1 = p2.Viewport;
             if (viewport1 != null && viewport1.EnabledPointReviseHeight && !string.IsNullOrEmpty(p2.BaseFloor))
