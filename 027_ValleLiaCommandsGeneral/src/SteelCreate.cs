@@ -781,26 +781,26 @@ namespace ValleLia.Commands.General
             // start end moves. Type 2 does the same to the end of the previous member.
             if (xv1.IsParallel(yvector3))
             {
-              double num5 = (steelOfHType2.HeightB - steelOfHType2.ThicknessA) * 0.5;
+              double cutLength = (steelOfHType2.HeightB - steelOfHType2.ThicknessA) * 0.5;
               if (this.panelAngle.CornerType == 1)
               {
-                steelOfHType1.Depth += num5;
-                Point point7 = steelOfHType1.Vector * num5 * 0.5;
+                steelOfHType1.Depth += cutLength;
+                Point point7 = steelOfHType1.Vector * cutLength * 0.5;
                 Point point8 = steelOfHType1.BasePoint - point7;
                 steelOfHType1.BasePoint = point8;
                 steelOfHType1.CutTypeLeft = SteelOfHType.CutTypeFlag.Right;
-                steelOfHType1.CutLeftOfUpper = num5;
-                steelOfHType1.CutLeftOfLower = num5;
+                steelOfHType1.CutLeftOfUpper = cutLength;
+                steelOfHType1.CutLeftOfLower = cutLength;
               }
               else if (this.panelAngle.CornerType == 2)
               {
-                steelOfHType2.Depth += num5;
-                Point point9 = steelOfHType2.Vector * num5 * 0.5;
+                steelOfHType2.Depth += cutLength;
+                Point point9 = steelOfHType2.Vector * cutLength * 0.5;
                 Point point10 = steelOfHType2.BasePoint + point9;
                 steelOfHType2.BasePoint = point10;
                 steelOfHType2.CutTypeRight = SteelOfHType.CutTypeFlag.Right;
-                steelOfHType2.CutRightOfUpper = num5;
-                steelOfHType2.CutRightOfLower = num5;
+                steelOfHType2.CutRightOfUpper = cutLength;
+                steelOfHType2.CutRightOfLower = cutLength;
               }
             }
           }
