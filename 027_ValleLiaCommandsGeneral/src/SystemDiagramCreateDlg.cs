@@ -1343,7 +1343,7 @@ namespace ValleLia.Commands.General
         {
             string text = this.comboBoxGLBaseFloor.Value.ToString();
             this.comboBoxGLBaseFloor.Items.Clear();
-            int num1 = 0;
+            int floorIndex = 0;
             for (int index = 0; index < this.dataGridView.Rows.Count; ++index)
             {
                 if (!this.dataGridView.Rows[index].IsNewRow)
@@ -1352,8 +1352,8 @@ namespace ValleLia.Commands.General
                     {
                         this.comboBoxGLBaseFloor.Items.Add(this.dataGridView.Rows[index].Cells[0].Value.ToString());
                         if (text == this.dataGridView.Rows[index].Cells[0].Value.ToString())
-                            this.comboBoxGLBaseFloor.SelectedIndex = num1;
-                        ++num1;
+                            this.comboBoxGLBaseFloor.SelectedIndex = floorIndex;
+                        ++floorIndex;
                     }
                 }
             }
@@ -1361,8 +1361,8 @@ namespace ValleLia.Commands.General
             {
                 // Falls back to the bottom floor. This index counts only the named rows held in
                 // the list.
-                int num2 = this.comboBoxGLBaseFloor.Items.Count - 1;
-                this.comboBoxGLBaseFloor.SelectedIndex = num2;
+                int lastIndex = this.comboBoxGLBaseFloor.Items.Count - 1;
+                this.comboBoxGLBaseFloor.SelectedIndex = lastIndex;
             }
         }
 
@@ -1410,8 +1410,8 @@ namespace ValleLia.Commands.General
                         var floorHeight = StringConvert.ToDouble(str);
                         if (index != 0)
                         {
-                            var num = zPoint - floorHeight;
-                            this.dataGridView.Rows[index].Cells[1].Value = num.ToString();
+                            var heightFromFloor = zPoint - floorHeight;
+                            this.dataGridView.Rows[index].Cells[1].Value = heightFromFloor.ToString();
                         }
                         else
                             this.dataGridView.Rows[0].Cells[1].Value = string.Empty;
