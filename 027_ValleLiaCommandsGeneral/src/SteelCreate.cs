@@ -407,12 +407,12 @@ namespace ValleLia.Commands.General
       }
       else
       {
-        bool flag = false;
+        bool created = false;
         if (this.selectPoint.Count > 0)
         {
           StringCollection stringCollection = new StringCollection();
-          flag = this.CreateSteel((SelectedPoint) null, stringCollection);
-          if (flag)
+          created = this.CreateSteel((SelectedPoint) null, stringCollection);
+          if (created)
           {
             this.basePoint = this.selectPoint[0].Point;
             this.FlushUpdateEntities();
@@ -436,7 +436,7 @@ namespace ValleLia.Commands.General
           else if (this.FloorHeightSetting.GetFloorLevel(this.panelAngle.SelectedFloorName, ref height) != -1)
             this.panelAngle.FloorHeight = Calc.RoundEntity(this.basePoint.Z - height);
         }
-        if (this.selectPoint.Count > 0 && flag)
+        if (this.selectPoint.Count > 0 && created)
           this.prevPoints.Add(this.basePoint);
         this.selectPoint.Clear();
         this.selectPoint.SetBasePoint(this.basePoint);
