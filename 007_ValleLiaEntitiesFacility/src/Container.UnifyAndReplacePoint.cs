@@ -530,7 +530,7 @@ namespace ValleLia.Entities.Facility
                 List<ContainerNode> jointChange = new List<ContainerNode>();
                 bool airConRoot = false;        //サンダー(エアコン)ルートがあるか
 
-                ContainerNode.WorkFlag flag = workFlag;
+                ContainerNode.WorkFlag remakeFlag = workFlag;
                 bool fl = false;
                 if (ContainerNode.IsOnRemakeAttribute(workFlag))
                 {
@@ -538,12 +538,12 @@ namespace ValleLia.Entities.Facility
                     // Clear the attribute bit so only the remaining remake bits spread to
                     // neighbouring nodes; the full workFlag is re-applied to each target node
                     // below when fl is set.
-                    flag = workFlag ^ ContainerNode.WorkFlag.RemakeAttribute;
-                    if (!ContainerNode.IsOnRemakeSize(flag))
+                    remakeFlag = workFlag ^ ContainerNode.WorkFlag.RemakeAttribute;
+                    if (!ContainerNode.IsOnRemakeSize(remakeFlag))
                     {
                         // An attribute-only change still forces a size remake, so that nodes
                         // locked by their current size can be rebuilt.
-                        flag |= ContainerNode.WorkFlag.RemakeSize;     //ロックを解く為に取り敢えずサイズを変更
+                        remakeFlag |= ContainerNode.WorkFlag.RemakeSize;     //ロックを解く為に取り敢えずサイズを変更
                     }
                 }
                 
@@ -571,9 +571,9 @@ namespace ValleLia.Entities.Facility
                                 jointChange.Add(rem);
                             }
 
-                            if ((ushort)flag != 0)
+                            if ((ushort)remakeFlag != 0)
                             {
-                                rem.SetRemakeFlag_AroundNode(flag, ref setNodes);
+                                rem.SetRemakeFlag_AroundNode(remakeFlag, ref setNodes);
                             }
 
                             if (fl)
