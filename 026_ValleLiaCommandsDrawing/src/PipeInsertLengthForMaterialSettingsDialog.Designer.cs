@@ -797,9 +797,9 @@ namespace ValleLia.Commands.Drawing
 		{
 			var empty = "";
 			var connectionName = connectName.Replace("(オス)", empty).Replace("(メス)", empty).Replace("()", empty);
-			string text2 = this.connectTypeNameValueList.get_NameOfValue(connectionName);
-			if (text2 != null) {
-				return connectName.Replace(connectionName, text2).Replace("(オス)", "(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")").Replace("(メス)", "(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")");
+			string connectTypeName = this.connectTypeNameValueList.get_NameOfValue(connectionName);
+			if (connectTypeName != null) {
+				return connectName.Replace(connectionName, connectTypeName).Replace("(オス)", "(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")").Replace("(メス)", "(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")");
 			}
 			return connectName;
 		}
@@ -811,9 +811,9 @@ namespace ValleLia.Commands.Drawing
 			}
 			var empty = "";
 			var connectionName = connectName.Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", empty).Replace("()", empty);
-			string text2 = this.connectTypeNameValueList.get_ValueOfName(connectionName);
-			if (text2 != null) {
-				return connectName.Replace(connectionName, text2).Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "(オス)").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", "(メス)");
+			string connectTypeValue = this.connectTypeNameValueList.get_ValueOfName(connectionName);
+			if (connectTypeValue != null) {
+				return connectName.Replace(connectionName, connectTypeValue).Replace("(" + connectInsertTypeValueList.get_NameOfValue("オス") + ")", "(オス)").Replace("(" + connectInsertTypeValueList.get_NameOfValue("メス") + ")", "(メス)");
 			}
 			return connectName;
 		}
