@@ -474,9 +474,9 @@ namespace ValleLia.Commands.General {
 		/// </summary>
 		public bool ReverseAxis {
 			get {
-				bool flag = this.checkBoxReverseAxis.Checked;
+				bool reverseAxis = this.checkBoxReverseAxis.Checked;
 				GC.KeepAlive(this);
-				return flag;
+				return reverseAxis;
 			}
 			set {
 				this.checkBoxReverseAxis.Checked = value;
@@ -488,9 +488,9 @@ namespace ValleLia.Commands.General {
 		/// </summary>
 		public bool HaveBrokenLine {
 			get {
-				bool flag = this.checkBoxHaveBrokenLine.Checked;
+				bool haveBrokenLine = this.checkBoxHaveBrokenLine.Checked;
 				GC.KeepAlive(this);
-				return flag;
+				return haveBrokenLine;
 			}
 			set {
 				this.checkBoxHaveBrokenLine.Checked = value;
