@@ -394,8 +394,8 @@ namespace ValleLia.Commands.General
                 {
                     // Later picks are made relative to the first corner.
                     this.selectPoint.SetBasePoint(this.selectPoint[0].Point);
-                    string text2 = "X,Y";
-                    this.selectPoint.Panel.AnglePitch = text2;
+                    string axisPitch = "X,Y";
+                    this.selectPoint.Panel.AnglePitch = axisPitch;
                 }
                 else
                 {
@@ -406,8 +406,8 @@ namespace ValleLia.Commands.General
                         base.Invalidate();
                     }
                     this.selectPoint.SetBasePoint();
-                    string text3 = "15";
-                    this.selectPoint.Panel.AnglePitch = text3;
+                    string degreePitch = "15";
+                    this.selectPoint.Panel.AnglePitch = degreePitch;
                 }
             }
             else if (this.selectPoint.Count >= 1)
