@@ -22,14 +22,14 @@ namespace ValleLia.Commands.General
             ValleLia.Application.DpiHelper.SetupDefaultFont(this);
             base.Text = "作図方法";
             // Fills both count lists with 2 through 10 inclusive, nine entries each.
-            int num = 2;
+            int count = 2;
             do
             {
-                this.comboBoxWithHeadlineColumnCount.Items.Add(num);
-                this.comboBoxWithHeadlineRowCount.Items.Add(num);
-                num++;
+                this.comboBoxWithHeadlineColumnCount.Items.Add(count);
+                this.comboBoxWithHeadlineRowCount.Items.Add(count);
+                count++;
             }
-            while (num <= 10);
+            while (count <= 10);
             GC.KeepAlive(this);
         }
 
@@ -141,9 +141,9 @@ namespace ValleLia.Commands.General
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool flag = this.radioTypeComboBox.Selected == 0;
+                bool rangeChecked = this.radioTypeComboBox.Selected == 0;
                 GC.KeepAlive(this);
-                return flag;
+                return rangeChecked;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
