@@ -3566,20 +3566,20 @@ namespace ValleLia.Commands.General
             // outside every adjacent segment. Example: square corners (0,0),(10,0),(10,10),(0,10)
             // and a pick at (12,-3) project outside both segments at (10,0), so the corner itself
             // becomes the result.
-            int num = 0;
+            int startIndex = 0;
             if (isHit == false)
             {
                 // With no segment hit, vertex 0 seeds the best distance, and the scan starts at 1
                 // so vertex 0 is not compared with itself.
-                num = 1;
+                startIndex = 1;
                 pjt = points[0] * m;
                 Point ppoints = points[0] * m;
                 len = pp.DistanceXY(ppoints);
             }
-            if (num < points.Length)
+            if (startIndex < points.Length)
             {
                 int j;
-                for (j = num; j < points.Length; j++)
+                for (j = startIndex; j < points.Length; j++)
                 {
                     Point ppoints2 = points[j] * m;
                     if (pp.DistanceXY(ppoints2) < len)
