@@ -75,7 +75,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public EllipseCreatePanel()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -93,11 +93,11 @@ namespace ValleLia.Commands.General
                     "OnTwoPoints",
                     "OnTwoPoints"
                 });
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
