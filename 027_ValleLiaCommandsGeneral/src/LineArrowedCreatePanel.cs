@@ -48,7 +48,7 @@ namespace ValleLia.Commands.General
         {
             // If construction throws, the finally block disposes the half-built control and the
             // exception still propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -56,11 +56,11 @@ namespace ValleLia.Commands.General
                 cmdID = id;
                 Text = @"作図方法";
                 this.command = command;
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (flag == false)
+                if (initialized == false)
                 {
                     base.Dispose(true);
                 }
