@@ -439,8 +439,8 @@ namespace ValleLia.Commands.General {
                     if (selectPoint.Count > 0) {
                         Point angle = Point.ZVector;
                         int c = selectPoint.Count;
-                        int num = c - 1;
-                        double angle2 = Point.Angle(selectPoint[num].Normal, angle);
+                        int previousIndex = c - 1;
+                        double angle2 = Point.Angle(selectPoint[previousIndex].Normal, angle);
                         if (Angle.IsNear(angle2, 90)) {
                             selectPoint.Clear();
                             SetOperationMessage();
@@ -509,8 +509,8 @@ namespace ValleLia.Commands.General {
                     // base point to the latest vertex. Nothing is committed until Enter.
                     if(selectPoint.Count >= 1) {
                         CreatePolyfaceSolid4(null);
-                        int num = selectPoint.Count - 1;
-                        selectPoint.SetBasePoint(selectPoint[num].Point);
+                        int lastIndex = selectPoint.Count - 1;
+                        selectPoint.SetBasePoint(selectPoint[lastIndex].Point);
                         SetRedrawRubber();
                     } else {
                         CancelUpdateEntities();
