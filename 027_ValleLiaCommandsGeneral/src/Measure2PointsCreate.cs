@@ -37,17 +37,17 @@ namespace ValleLia.Commands.General
         {
             // Set only after setup finishes; if InitializeComponent or the font setup throws, the
             // finally block disposes the half-built control before the exception leaves.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 this.Text = "Drawing method";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
