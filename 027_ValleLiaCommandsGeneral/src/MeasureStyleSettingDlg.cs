@@ -606,11 +606,11 @@ namespace ValleLia.Commands.General {
 			// both ends are None, Circle or FillCircle. For example, Circle with None disables
 			// them, while Circle with any other name keeps them enabled. The diameter is enabled
 			// when either end is a circle.
-			bool flag1 = !((type1 == "None" || type1 == "Circle" || type1 == "FillCircle") && (type2 == "None" || type2 == "Circle" || type2 == "FillCircle"));
-			bool flag2 = (type1 == "Circle" || type1 == "FillCircle" || type2 == "Circle" || type2 == "FillCircle");
-			this.textBoxArrowWidth.Enabled = flag1;
-			this.textBoxArrowLength.Enabled = flag1;
-			this.textBoxArrowDiameter.Enabled = flag2;
+			bool hasArrowSize = !((type1 == "None" || type1 == "Circle" || type1 == "FillCircle") && (type2 == "None" || type2 == "Circle" || type2 == "FillCircle"));
+			bool hasCircle = (type1 == "Circle" || type1 == "FillCircle" || type2 == "Circle" || type2 == "FillCircle");
+			this.textBoxArrowWidth.Enabled = hasArrowSize;
+			this.textBoxArrowLength.Enabled = hasArrowSize;
+			this.textBoxArrowDiameter.Enabled = hasCircle;
 			GC.KeepAlive(this);
 		}
 
