@@ -673,13 +673,13 @@ public partial class Offset : Command
         public override void Rotate(Matrix mat)
         {
             ellipseArc *= mat;
-            bool flag;
+            bool isReversed;
             if (ellipseArc.Normal.Z < 0.0)
-                flag = true;
+                isReversed = true;
             else
-                flag = false;
+                isReversed = false;
 
-            reversed = flag;
+            reversed = isReversed;
         }
     }
 }
