@@ -187,12 +187,12 @@ namespace ValleLia.Commands.General
 		// 処理の対象になるエンティティが作成できているかを判定する。
 		private bool CheckEntity()
 		{
-			bool flag = false;
+			bool hasEntity = false;
 			
 			if (entity != null) {
-				flag = true;
+				hasEntity = true;
 			}
-			return flag;
+			return hasEntity;
 		}
 	}
 }
