@@ -37,7 +37,7 @@ namespace ValleLia.Commands.General
 		{
 			// If setup throws, the control is disposed before the exception leaves the
 			// constructor, so a half-built panel does not keep its handles.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -45,11 +45,11 @@ namespace ValleLia.Commands.General
 
 				this.plateType = plateType;
 				this.settingKey = key;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
