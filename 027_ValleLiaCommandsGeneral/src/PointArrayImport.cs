@@ -232,11 +232,11 @@ namespace ValleLia.Commands.General
                         // Only the text between the first "{" and the first "}" after it is
                         // parsed; lines without such a pair are skipped. For example "P1 {10,20}
                         // end" yields "10,20".
-                        int num = text.IndexOf("{");
-                        int num2 = text.IndexOf("}");
-                        if (num >= 0 && num < num2)
+                        int openBrace = text.IndexOf("{");
+                        int closeBrace = text.IndexOf("}");
+                        if (openBrace >= 0 && openBrace < closeBrace)
                         {
-                            text = text.Substring(num + 1, num2 - num - 1);
+                            text = text.Substring(openBrace + 1, closeBrace - openBrace - 1);
                             // Point.Parse does not throw: a field inside the braces that is not
                             // a number reads as 0.
                             ValleLia.Math.Point point = ValleLia.Math.Point.Parse(text);
