@@ -167,7 +167,7 @@ namespace ValleLia.Commands.General
 			// The flag becomes true only after the whole setup succeeds. If InitializeComponent or
 			// the font setup throws, the finally block disposes the half-built control before the
 			// exception propagates.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -175,11 +175,11 @@ namespace ValleLia.Commands.General
 				((UserControl)this).Text = "作図方法";
 				this.type = type;
 				this.cmdId = cmdId;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
