@@ -228,15 +228,15 @@ namespace ValleLia.Commands.General
 				this.contextControlHeight.FloorName = this.heightPanel.FloorName;
 				this.contextControlHeight.IsAutoHeight = this.heightPanel.IsAutoHeight;
 				this.contextControlHeight.AlignmentHeight = this.heightPanel.AlignmentHeight;
-				int num = 0;
+				int maxHeight = 0;
 				foreach (Control control in this.heightPanel.Controls)
 				{
-					if (num < control.Height)
+					if (maxHeight < control.Height)
 					{
-						num = control.Height;
+						maxHeight = control.Height;
 					}
 				}
-				this.contextControlHeight.Height = num;
+				this.contextControlHeight.Height = maxHeight;
 				double[] heightHistory = this.heightPanel.GetHeightHistory();
 				for (int i = 0; i < heightHistory.Length; i++)
 				{
