@@ -72,20 +72,20 @@ namespace ValleLia.Commands.General
 
 		public SupportCreatePanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				Application.DpiHelper.SetupDefaultFont(this);
 				this.Text = "Change of parts";
 				this.imgNull = null;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// If InitializeComponent or font setup throws, the partly built control is
 				// disposed before the exception leaves the constructor.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
