@@ -239,14 +239,14 @@ namespace ValleLia.Commands.General
         /// Shaft maps to Shaft.
         /// </summary>
         public FloorGroupList GetFloorGroup(int index) {
-            FloorWidthClassList flag;
+            FloorWidthClassList widthClass;
             if (index < this.FloorCount && index >= 0) {
-                flag = outSideSetting.FloorSetting[index].FloorWidthClass;
+                widthClass = outSideSetting.FloorSetting[index].FloorWidthClass;
             } else {
-                flag = FloorWidthClassList.None;
+                widthClass = FloorWidthClassList.None;
             }
 
-            switch (flag) {
+            switch (widthClass) {
                 case FloorWidthClassList.None:
                     return FloorGroupList.Top;
                 case FloorWidthClassList.Full:
