@@ -378,7 +378,7 @@ namespace ValleLia.Commands.General
         /// </summary>
         public TextFormatSettingDlg(ref ValleLia.Tools.TextFormatSettings textFormatSettings)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -402,11 +402,11 @@ namespace ValleLia.Commands.General
                 this.textFormatSettings = textFormatSettings;
                 // The flag becomes true only after every step succeeded. If anything throws, the
                 // finally block disposes the half-built form.
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
