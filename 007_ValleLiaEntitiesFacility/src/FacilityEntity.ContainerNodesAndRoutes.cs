@@ -80,10 +80,10 @@ namespace ValleLia.Entities.Facility
                     }
                     else
                     {
-                        int num = containerNode.PortNo.FindBranchIndex(itemNo);
-                        if (containerNode.get_Branch(num) != null)
+                        int branchIndex = containerNode.PortNo.FindBranchIndex(itemNo);
+                        if (containerNode.get_Branch(branchIndex) != null)
                         {
-                            containerNode2 = containerNode.get_Branch(num);
+                            containerNode2 = containerNode.get_Branch(branchIndex);
                         }
                     }
 
@@ -402,20 +402,20 @@ namespace ValleLia.Entities.Facility
                     return parent;
                 }
 
-                int num = 0;
+                int branchIndex = 0;
                 if (0 < node.BranchNodeCount)
                 {
                     do
                     {
-                        if (portno == node.GetPortNo(node.get_Branch(num)))
+                        if (portno == node.GetPortNo(node.get_Branch(branchIndex)))
                         {
-                            ContainerNode containerNode3 = node.get_Branch(num);
+                            ContainerNode containerNode3 = node.get_Branch(branchIndex);
                             GC.KeepAlive(this);
                             return containerNode3;
                         }
 
-                        num++;
-                    } while (num < node.BranchNodeCount);
+                        branchIndex++;
+                    } while (branchIndex < node.BranchNodeCount);
                 }
             }
 
@@ -676,18 +676,18 @@ namespace ValleLia.Entities.Facility
             // it fails, and they fill in the point, then the vector, then the normal.
             if (!parts.GetChainedItemPoint(no, valueParameter, ref x, ref point2, ref point))
             {
-                int num = no - 1;
+                int index = no - 1;
 
                 string text = PointName;
-                string text2 = parts.GetPropertyValue(text + ChainNumbers[num]);
-                if (!string.IsNullOrEmpty(text2))
+                string pointValue = parts.GetPropertyValue(text + ChainNumbers[index]);
+                if (!string.IsNullOrEmpty(pointValue))
                 {
-                    x = Point.Parse(text2);
+                    x = Point.Parse(pointValue);
                     text = VectorName;
-                    string text3 = parts.GetPropertyValue(text + ChainNumbers[num]);
-                    if (!string.IsNullOrEmpty(text3))
+                    string vectorValue = parts.GetPropertyValue(text + ChainNumbers[index]);
+                    if (!string.IsNullOrEmpty(vectorValue))
                     {
-                        point = Point.Parse(text3);
+                        point = Point.Parse(vectorValue);
                     }
                     else
                     {
@@ -697,10 +697,10 @@ namespace ValleLia.Entities.Facility
                     }
 
                     text = NormalName;
-                    string text4 = parts.GetPropertyValue(text + ChainNumbers[num]);
-                    if (!string.IsNullOrEmpty(text4))
+                    string normalValue = parts.GetPropertyValue(text + ChainNumbers[index]);
+                    if (!string.IsNullOrEmpty(normalValue))
                     {
-                        Point point3 = Point.Parse(text4);
+                        Point point3 = Point.Parse(normalValue);
                         // The cross product of parallel vectors is zero, so a generated normal is
                         // used instead of a zero normal.
                         if (!point.IsParallel(point3))
@@ -743,70 +743,70 @@ namespace ValleLia.Entities.Facility
 
             // Each property is read per port first (name plus port suffix), then falls back to the
             // part-wide name without a suffix.
-            int num2 = no - 1;
-            string text5 = parts.GetPropertyValue(SizeTypeName + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text5))
+            int portIndex = no - 1;
+            string sizeCategory = parts.GetPropertyValue(SizeTypeName + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(sizeCategory))
             {
-                text5 = parts.GetPropertyValue(SizeTypeName);
+                sizeCategory = parts.GetPropertyValue(SizeTypeName);
             }
 
-            chainedItem.Size.Category = text5;
+            chainedItem.Size.Category = sizeCategory;
 
-            string text6 = parts.GetPropertyValue(SizeName + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text6))
+            string sizeValue = parts.GetPropertyValue(SizeName + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(sizeValue))
             {
-                text6 = parts.GetPropertyValue(SizeName);
+                sizeValue = parts.GetPropertyValue(SizeName);
             }
 
             // If the size from the size property is not accepted, the size comes from the fallback
             // port property instead. Length is then forced to 0, so the offset found above is
             // dropped for such ports.
-            if (!chainedItem.Size.Set(new[] { StringConvert.ToDouble(text6) }))
+            if (!chainedItem.Size.Set(new[] { StringConvert.ToDouble(sizeValue) }))
             {
-                text6 = parts.GetPropertyValue("接続口" + ChainNumbers[num2]);
-                if (string.IsNullOrEmpty(text6))
+                sizeValue = parts.GetPropertyValue("接続口" + ChainNumbers[portIndex]);
+                if (string.IsNullOrEmpty(sizeValue))
                 {
-                    text6 = parts.GetPropertyValue("接続口");
+                    sizeValue = parts.GetPropertyValue("接続口");
                 }
 
-                chainedItem.Size.Set(new[] { StringConvert.ToDouble(text6) });
+                chainedItem.Size.Set(new[] { StringConvert.ToDouble(sizeValue) });
                 chainedItem.Length = 0.0;
             }
 
             chainedItem.InsertLength = GetInsertLength(no, parts);
-            string text7 = parts.GetPropertyValue(ConnectName1 + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text7))
+            string connectTypeName = parts.GetPropertyValue(ConnectName1 + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(connectTypeName))
             {
-                text7 = parts.GetPropertyValue(ConnectName1);
+                connectTypeName = parts.GetPropertyValue(ConnectName1);
             }
 
-            chainedItem.ConnectTypeName = text7;
+            chainedItem.ConnectTypeName = connectTypeName;
 
-            string text8 = parts.GetPropertyValue(ConnectName2 + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text8))
+            string insertTypeName = parts.GetPropertyValue(ConnectName2 + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(insertTypeName))
             {
-                text8 = parts.GetPropertyValue(ConnectName2);
+                insertTypeName = parts.GetPropertyValue(ConnectName2);
             }
 
-            chainedItem.InsertTypeName = text8;
+            chainedItem.InsertTypeName = insertTypeName;
 
-            string text9 = parts.GetPropertyValue(ConnectName3 + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text9))
+            string pipeTypeName = parts.GetPropertyValue(ConnectName3 + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(pipeTypeName))
             {
-                text9 = parts.GetPropertyValue(ConnectName3);
+                pipeTypeName = parts.GetPropertyValue(ConnectName3);
             }
 
-            chainedItem.PipeTypeName = text9;
+            chainedItem.PipeTypeName = pipeTypeName;
 
-            string text10 = parts.GetPropertyValue(PurposeName + ChainNumbers[num2]);
-            if (string.IsNullOrEmpty(text10))
+            string purposeName = parts.GetPropertyValue(PurposeName + ChainNumbers[portIndex]);
+            if (string.IsNullOrEmpty(purposeName))
             {
-                text10 = parts.GetPropertyValue(PurposeName);
+                purposeName = parts.GetPropertyValue(PurposeName);
             }
 
-            chainedItem.PurposeName = text10;
+            chainedItem.PurposeName = purposeName;
 
-            string text11 = parts.GetPropertyValue(ConnectNameFlow + ChainNumbers[num2]);
+            string text11 = parts.GetPropertyValue(ConnectNameFlow + ChainNumbers[portIndex]);
             if (string.IsNullOrEmpty(text11))
             {
                 text11 = parts.GetPropertyValue(ConnectNameFlow);
@@ -817,12 +817,12 @@ namespace ValleLia.Entities.Facility
             // Without symbol parts, SingleLength keeps whatever the new ChainedItem starts with.
             if (symbolParts != null)
             {
-                string text12 = SingleLength;
-                text11 = symbolParts.GetPropertyValue(text12 + ChainNumbers[num2]);
+                string lengthName = SingleLength;
+                text11 = symbolParts.GetPropertyValue(lengthName + ChainNumbers[portIndex]);
                 if (string.IsNullOrEmpty(text11))
                 {
-                    string text13 = SingleLength;
-                    text11 = symbolParts.GetPropertyValue(text13);
+                    string lengthPropertyName = SingleLength;
+                    text11 = symbolParts.GetPropertyValue(lengthPropertyName);
                 }
 
                 if (!string.IsNullOrEmpty(text11))
@@ -842,9 +842,9 @@ namespace ValleLia.Entities.Facility
             {
                 // Converts paper size to model size. For example, a paper size of 2.0 at scale
                 // 0.01 gives 200. A null surface or a scale at or below zero gives 0.
-                double num = GetPaperMarkSize(drawingSurface) / drawingSurface.TransformScale;
+                double modelSize = GetPaperMarkSize(drawingSurface) / drawingSurface.TransformScale;
                 GC.KeepAlive(this);
-                return num;
+                return modelSize;
             }
 
             GC.KeepAlive(this);
@@ -875,9 +875,9 @@ namespace ValleLia.Entities.Facility
             // viewport scale, the entity scale and the X scale.
             double markSize = SingleLineSetting.PurposeMarkSize.GetMarkSize(1.0 / transformScale);
             GC.KeepAlive(this);
-            double num = get_SingleScale(drawingSurface.ViewportID) * markSize;
-            double num2 = SingleScale * num;
-            return SingleScaleX * num2;
+            double viewportMarkSize = get_SingleScale(drawingSurface.ViewportID) * markSize;
+            double entityMarkSize = SingleScale * viewportMarkSize;
+            return SingleScaleX * entityMarkSize;
         }
 
         public virtual double GetPaperHideMarkSize(IDrawingSurface drawingSurface)
@@ -917,22 +917,22 @@ namespace ValleLia.Entities.Facility
                 return true;
             }
 
-            double num = get_SingleScale(drawingSurface.ViewportID) * markInterpolater;
+            double scaledSize = get_SingleScale(drawingSurface.ViewportID) * markInterpolater;
             GC.KeepAlive(this);
             // Marks whose scaled size falls below 0.01 are treated as hidden. A null surface
             // always counts as hidden.
-            return num < 0.01;
+            return scaledSize < 0.01;
         }
 
         public string GetRelativeHeight(ref string baseFloor, ref double relativeHeight)
         {
             baseFloor = BaseFloorName;
-            double num = FloorHeightSetting.GetReviceHeightFromFloor(BasePoint.Z, BaseFloorName);
-            relativeHeight = num;
+            double floorHeight = FloorHeightSetting.GetReviceHeightFromFloor(BasePoint.Z, BaseFloorName);
+            relativeHeight = floorHeight;
             string text;
             // Only non-negative heights get "+". A negative number already carries its own minus,
             // so both come out as floor name plus signed height, such as "X+300" or "X-50".
-            if (num >= 0.0)
+            if (floorHeight >= 0.0)
             {
                 text = "+";
             }
@@ -941,7 +941,7 @@ namespace ValleLia.Entities.Facility
                 text = "";
             }
 
-            string result = baseFloor + text + num;
+            string result = baseFloor + text + floorHeight;
             GC.KeepAlive(this);
             return result;
         }
