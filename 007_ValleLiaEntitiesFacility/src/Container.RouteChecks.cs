@@ -33,7 +33,7 @@ namespace ValleLia.Entities.Facility
             if (IsCrossoverRouteNode(endnode, routenode)) { return false; }
             Line line0 = endnode.Movement.GetLine();
             Line line1 = routenode.Movement.GetLine();
-            bool flag0 = false;
+            bool isLevelParallel = false;
             Point uvec1 = line1.Vector;
             Point vec0 = line0.Vector;
             // Only runs parallel in plan (XY) are candidates for the slope check; vertical runs
@@ -46,9 +46,9 @@ namespace ValleLia.Entities.Facility
                     // One unit vector comes from each line, so the two tilt checks below test
                     // the slopes of both runs.
                     Point uvec2 = line1.Vector.UnitVector();
-                    // flag0 true means the runs are treated as parallel in plan with a slope
+                    // isLevelParallel true means the runs are treated as parallel in plan with a slope
                     // within the tilt limit, which skips the crossing-point checks below.
-                    flag0 = true;
+                    isLevelParallel = true;
                     string key = "StaticSettings.Facility.TiltMax";
                     // Tilt limit in degrees read from settings, default 2.0; the 0.001 subtracted
                     // below makes a run tilted exactly at the limit count as too steep.
@@ -58,14 +58,14 @@ namespace ValleLia.Entities.Facility
                         Point v0 = uvec0;
                         v0.Z = 0;
                         // Angle between the vector and its flattened copy is the slope angle; for
-                        // example a 3-degree slope with the default 2.0 limit clears flag0.
-                        if (v0.Angle(uvec0) > tilt - 0.001) { flag0 = false; }
+                        // example a 3-degree slope with the default 2.0 limit clears isLevelParallel.
+                        if (v0.Angle(uvec0) > tilt - 0.001) { isLevelParallel = false; }
                     }
                     if (!Calc.IsNearZero(uvec2.Z))
                     {
                         Point v1 = uvec2;
                         v1.Z = 0;
-                        if (v1.Angle(uvec2) > tilt - 0.001) { flag0 = false; }
+                        if (v1.Angle(uvec2) > tilt - 0.001) { isLevelParallel = false; }
                     }
                 }
             }
@@ -73,7 +73,7 @@ namespace ValleLia.Entities.Facility
             Line crosspoint = new Line();
             // The crossing-point branch runs only when the runs are not treated as near-level
             // parallel and an intersection was found; crosspoint.S holds that intersection.
-            if (!flag0 && GetRouteCrossPoint(line0, line1, ref crosspoint))
+            if (!isLevelParallel && GetRouteCrossPoint(line0, line1, ref crosspoint))
             {
                 Point vector0 = endnode.Movement.Vector;
                 Point vector1 = routenode.Movement.Vector;
@@ -161,7 +161,7 @@ namespace ValleLia.Entities.Facility
                     if (upnodelist != null && upnodelist.Count > 1)
                     {
                         Point upvector = new Point();
-                        bool flag0 = GetRouteNodeVector(upnodelist, ref upvector);
+                        bool hasUpVector = GetRouteNodeVector(upnodelist, ref upvector);
 
                         Point downvector = new Point();
                         routeflag = false;
@@ -184,7 +184,7 @@ namespace ValleLia.Entities.Facility
                         Point tmpvec = -downvector;
                         // Both vectors must have been resolved; a default zero vector alone must
                         // not count as reversed.
-                        if (upvector.IsNear(tmpvec) && flag0 && routeflag)
+                        if (upvector.IsNear(tmpvec) && hasUpVector && routeflag)
                         {
                             GC.KeepAlive(this);
                             return false;
@@ -213,13 +213,13 @@ namespace ValleLia.Entities.Facility
                     if (upnodelist != null && upnodelist.Count > 1 && downnodelist != null && downnodelist.Count > 1)
                     {
                         Point upvector = new Point();
-                        bool flag0 = GetRouteNodeVector(upnodelist, ref upvector);
+                        bool hasUpVector = GetRouteNodeVector(upnodelist, ref upvector);
 
                         Point downvector = new Point();
                         routeflag = GetRouteNodeVector(downnodelist, ref downvector);
 
                         Point tmpvec = -downvector;
-                        if (upvector.IsNear(tmpvec) && flag0 && routeflag)
+                        if (upvector.IsNear(tmpvec) && hasUpVector && routeflag)
                         {
                             GC.KeepAlive(this);
                             return false;
@@ -251,13 +251,13 @@ namespace ValleLia.Entities.Facility
                     if (downnodelist[insertcnt1].Movement.IsInversion() != upnodelist[insertcnt2].Movement.IsInversion())
                     {
                         Point upvector = new Point();
-                        bool flag0 = GetRouteNodeVector(upnodelist, ref upvector);
+                        bool hasUpVector = GetRouteNodeVector(upnodelist, ref upvector);
 
                         Point downvector = new Point();
-                        bool flag1 = GetRouteNodeVector(downnodelist, ref downvector);
+                        bool hasDownVector = GetRouteNodeVector(downnodelist, ref downvector);
 
                         Point tmpvec = -downvector;
-                        if (upvector.IsNear(tmpvec) && flag0 && flag1)
+                        if (upvector.IsNear(tmpvec) && hasUpVector && hasDownVector)
                         {
                             GC.KeepAlive(this);
                             return true;
@@ -299,9 +299,9 @@ namespace ValleLia.Entities.Facility
             if (facilityEntity == null) { return false; }
             DuctParts entity = facilityEntity as DuctParts;
             if (entity == null) { return false; }
-            bool flag = entity.IsReverseRouteEntity();
+            bool isReverse = entity.IsReverseRouteEntity();
             GC.KeepAlive(this);
-            return flag;
+            return isReverse;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -380,9 +380,9 @@ namespace ValleLia.Entities.Facility
                     GC.KeepAlive(this);
                     return true;
                 }
-                bool flag = thisnode.IsMatchPortNoForShapeType(portno);
+                bool isMatch = thisnode.IsMatchPortNoForShapeType(portno);
                 GC.KeepAlive(this);
-                return flag;
+                return isMatch;
             }
             return true;
         }
@@ -462,7 +462,7 @@ namespace ValleLia.Entities.Facility
 
                 if (!node0.IsWedgeNode() && !node1.IsWedgeNode())
                 {
-                    bool flag0 = IsCrankRoute(node0, deleteroutenode1, ref deleteroutenode, 0);
+                    bool isCrank = IsCrankRoute(node0, deleteroutenode1, ref deleteroutenode, 0);
                     ContainerNode insertnode = node1;
                     ContainerNode routenode = node0.GetRouteNodeOfParentSide();
                     // Searches in order for a surviving route: node0 parent side, node1 parent
@@ -506,7 +506,7 @@ namespace ValleLia.Entities.Facility
                             ChainedItem siteitem = GetChainedItem(sitenode);
                             if (siteitem != null)
                             {
-                                bool flag = false;
+                                bool isDeleteTarget = false;
                                 // Parallel runs where either side is a rectangular duct get
                                 // shape-specific tests.
                                 if ((routeitem.Size.IsRectDuctCategory() || siteitem.Size.IsRectDuctCategory()) && routeitem.Vector.IsParallel(siteitem.Vector))
@@ -518,42 +518,42 @@ namespace ValleLia.Entities.Facility
                                     // they differ.
                                     if ((node1.ParentNodeCount + node1.BranchNodeCount) + count == 4 && !deleteDistance)
                                     {
-                                        if (flag0)
+                                        if (isCrank)
                                         {
-                                            if (Application.PlanMode) { flag = routeitem.IsLapOver_Plan(siteitem); }
+                                            if (Application.PlanMode) { isDeleteTarget = routeitem.IsLapOver_Plan(siteitem); }
                                             else
                                             {
                                                 double maxlength = GetDuctJointMaximumLength(node0);
                                                 if (routeitem.Size.IsEquals(siteitem.Size, Size.GetSizeTable(DocumentSettings)))
-                                                { flag = routeitem.IsShapeOk_Scurve(siteitem, 0, maxlength); }
+                                                { isDeleteTarget = routeitem.IsShapeOk_Scurve(siteitem, 0, maxlength); }
                                                 else
-                                                { flag = routeitem.IsShapeOk_Hopper(siteitem, maxlength); }
+                                                { isDeleteTarget = routeitem.IsShapeOk_Hopper(siteitem, maxlength); }
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        if (flag0) { flag = routeitem.IsLapOver_Part(siteitem, 0); }
+                                        if (isCrank) { isDeleteTarget = routeitem.IsLapOver_Part(siteitem, 0); }
                                         else
                                         {
                                             // When the route is not a crank, overlap is tested
                                             // along the deleted route's direction; this path
                                             // dereferences deleteroutenode1.
                                             Point vector = deleteroutenode1.Movement.Vector;
-                                            flag = routeitem.IsLapOver_Part(siteitem, 0, true, vector);
+                                            isDeleteTarget = routeitem.IsLapOver_Part(siteitem, 0, true, vector);
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    if (flag0) { flag = routeitem.IsLapOver_Part(siteitem, 0); }
+                                    if (isCrank) { isDeleteTarget = routeitem.IsLapOver_Part(siteitem, 0); }
                                     else
                                     {
                                         Point vector = deleteroutenode1.Movement.Vector;
-                                        flag = routeitem.IsLapOver_Part(siteitem, 0, true, vector);
+                                        isDeleteTarget = routeitem.IsLapOver_Part(siteitem, 0, true, vector);
                                     }
                                 }
-                                if (flag) { deletetarget.Add(sitenode); }
+                                if (isDeleteTarget) { deletetarget.Add(sitenode); }
                                 else { deleteitem.Add(sitenode); }
                             }
                         }
@@ -706,9 +706,9 @@ namespace ValleLia.Entities.Facility
             if ((node.ParentNodeCount + node.BranchNodeCount == 2) && !node.IsRoute())
             {
                 ContainerNode main = node.GetMainNode();
-                bool flag = IsShapeScurveOrHopper(main.GetRouteNode(0), main.GetRouteNode(1));
+                bool isScurveOrHopper = IsShapeScurveOrHopper(main.GetRouteNode(0), main.GetRouteNode(1));
                 GC.KeepAlive(this);
-                return flag;
+                return isScurveOrHopper;
             }
             GC.KeepAlive(this);
             return false;
@@ -895,10 +895,10 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         private bool IsEdgeCapeMoveRoute(ContainerNode routeNode)
         {
-            List<ContainerNode> list4;
-            List<ContainerNode> list3 = null;
-            list4 = null;
-            return (GetEdgeCapeMoveNodes(routeNode, ref list3, ref list4));
+            List<ContainerNode> afterNodes;
+            List<ContainerNode> beforeNodes = null;
+            afterNodes = null;
+            return (GetEdgeCapeMoveNodes(routeNode, ref beforeNodes, ref afterNodes));
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
