@@ -23,8 +23,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			selectEntity.Clear();
 			this.id = 0u;
-			bool flag = args.Length >= 2;
-			if (flag)
+			bool hasLayoutArg = args.Length >= 2;
+			if (hasLayoutArg)
 			{
 				this.id = StringConvert.ToUInt32(args[1]);
 			}
@@ -45,23 +45,23 @@ namespace ValleLia.Commands.Drawing
 				do
 				{
 					viewport = enumerator.Current;
-					bool flag = viewport.LayoutID != this.id;
-					if (flag)
+					bool isOtherLayout = viewport.LayoutID != this.id;
+					if (isOtherLayout)
 					{
-						bool flag2 = !string.IsNullOrEmpty(viewport.Name) && !exceptList.Contains(viewport.Name);
-						if (flag2)
+						bool isUnlistedName = !string.IsNullOrEmpty(viewport.Name) && !exceptList.Contains(viewport.Name);
+						if (isUnlistedName)
 						{
 							exceptList.Add(viewport.Name);
 						}
-						bool flag3 = viewport.ViewportNames != null;
-						if (flag3)
+						bool hasViewNames = viewport.ViewportNames != null;
+						if (hasViewNames)
 						{
 							string[] viewportNames = viewport.ViewportNames;
 							for (int i = 0; i < viewportNames.Length; i++)
 							{
 								string name = viewportNames[i];
-								bool flag4 = !exceptList.Contains(name);
-								if (flag4)
+								bool isUnlistedView = !exceptList.Contains(name);
+								if (isUnlistedView)
 								{
 									exceptList.Add(name);
 								}
@@ -80,23 +80,23 @@ namespace ValleLia.Commands.Drawing
 				do
 				{
 					viewport = enumerator2.Current;
-					bool flag5 = viewport.LayoutID != this.id;
-					if (!flag5)
+					bool isOtherLayoutViewport = viewport.LayoutID != this.id;
+					if (!isOtherLayoutViewport)
 					{
-						bool flag6 = !string.IsNullOrEmpty(viewport.Name) && !exceptList.Contains(viewport.Name) && !deleteList.Contains(viewport.Name);
-						if (flag6)
+						bool isNewDeleteName = !string.IsNullOrEmpty(viewport.Name) && !exceptList.Contains(viewport.Name) && !deleteList.Contains(viewport.Name);
+						if (isNewDeleteName)
 						{
 							deleteList.Add(viewport.Name);
 						}
-						bool flag7 = viewport.ViewportNames != null;
-						if (flag7)
+						bool hasDeleteViewNames = viewport.ViewportNames != null;
+						if (hasDeleteViewNames)
 						{
 							string[] viewportNames2 = viewport.ViewportNames;
 							for (int i = 0; i < viewportNames2.Length; i++)
 							{
 								string name2 = viewportNames2[i];
-								bool flag8 = !exceptList.Contains(name2) && !deleteList.Contains(name2);
-								if (flag8)
+								bool isNewDeleteView = !exceptList.Contains(name2) && !deleteList.Contains(name2);
+								if (isNewDeleteView)
 								{
 									deleteList.Add(name2);
 								}
@@ -106,22 +106,22 @@ namespace ValleLia.Commands.Drawing
 				}
 				while (enumerator2.MoveNext());
 			}
-			bool flag9 = deleteList.Count > 0;
-			if (flag9)
+			bool hasDeleteNames = deleteList.Count > 0;
+			if (hasDeleteNames)
 			{
 				// The lookup and warning happen only when some view name belongs to this layout
 				// alone. If there is none, no dialog is shown.
 				DbEntities entities = base.FindEntities(new FindEntitiesByPrivateViewport(deleteList, true));
-				bool flag10 = entities.Count > 0;
-				if (flag10)
+				bool hasViewEntities = entities.Count > 0;
+				if (hasViewEntities)
 				{
 					ViewportDeleteDialog deleteDialog = new ViewportDeleteDialog();
 					deleteDialog.Text = base.Name;
 					deleteDialog.SetMessage(true, entities.Count);
 					// Cancel ends the command before anything is deleted, including the layout
 					// itself.
-					bool flag11 = ModalDialog.Show(deleteDialog) != System.Windows.Forms.DialogResult.OK;
-					if (flag11)
+					bool isCancelled = ModalDialog.Show(deleteDialog) != System.Windows.Forms.DialogResult.OK;
+					if (isCancelled)
 					{
 						base.CommandEnd();
 						return;
@@ -136,15 +136,15 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			DbEntity layout = base.FindEntity(this.id);
-			bool flag12 = layout != null;
-			if (flag12)
+			bool layoutFound = layout != null;
+			if (layoutFound)
 			{
 				layout.Delete();
 			}
 			foreach (DbEntity entity in base.FindEntities(new FindEntitiesCallback(this.FindEntitiesCallback)).Values)
 			{
-				bool flag13 = entity is ValleLia.Entities.Drawing.Viewport;
-				if (flag13)
+				bool isViewport = entity is ValleLia.Entities.Drawing.Viewport;
+				if (isViewport)
 				{
 					// Section marks referenced by the viewport are deleted with it. IDs that no
 					// longer resolve to an entity are skipped.
@@ -155,8 +155,8 @@ namespace ValleLia.Commands.Drawing
 						{
 							uint markID = enumerator3.Current;
 							DbEntity sectionMark = base.FindEntity(markID);
-							bool flag14 = sectionMark == null;
-							if (flag14)
+							bool isMissing = sectionMark == null;
+							if (isMissing)
 							{
 								continue;
 							}
@@ -182,22 +182,22 @@ namespace ValleLia.Commands.Drawing
 		private void RemoveLayoutOrder(uint id)
 		{
 			LayoutOrder layoutOrder = (LayoutOrder)base.FindEntity(typeof(LayoutOrder));
-			bool flag = layoutOrder == null;
-			if (flag)
+			bool noLayoutOrder = layoutOrder == null;
+			if (noLayoutOrder)
 			{
 				GC.KeepAlive(this);
 			}
 			else
 			{
-				bool flag2 = layoutOrder.Order == null;
-				if (flag2)
+				bool noOrder = layoutOrder.Order == null;
+				if (noOrder)
 				{
 					GC.KeepAlive(this);
 				}
 				else
 				{
-					bool flag3 = layoutOrder.Order.Length == 0 || Array.IndexOf(layoutOrder.Order, id) < 0;
-					if (flag3)
+					bool idNotInOrder = layoutOrder.Order.Length == 0 || Array.IndexOf(layoutOrder.Order, id) < 0;
+					if (idNotInOrder)
 					{
 						GC.KeepAlive(this);
 					}
@@ -208,8 +208,8 @@ namespace ValleLia.Commands.Drawing
 						int count = 0;
 						for (int i = 0; i < layoutOrder.Order.Length; i++)
 						{
-							bool flag4 = layoutOrder.Order[i] != id;
-							if (flag4)
+							bool isOtherId = layoutOrder.Order[i] != id;
+							if (isOtherId)
 							{
 								move[count] = layoutOrder.Order[i];
 								count++;
@@ -229,9 +229,9 @@ namespace ValleLia.Commands.Drawing
 		private bool FindEntitiesCallback(DbEntity entity)
 		{
 			ValleLia.Entities.Drawing.Viewport viewport = entity as ValleLia.Entities.Drawing.Viewport;
-			bool flag = viewport != null;
+			bool isViewport = viewport != null;
 			bool result;
-			if (flag)
+			if (isViewport)
 			{
 				uint id = this.id;
 				result = (viewport.LayoutID == id);
@@ -239,8 +239,8 @@ namespace ValleLia.Commands.Drawing
 			else
 			{
 				CommonEntity common = entity as CommonEntity;
-				bool flag2 = common != null;
-				if (flag2)
+				bool isCommon = common != null;
+				if (isCommon)
 				{
 					uint id = this.id;
 					result = (common.LayoutID == id);
