@@ -356,19 +356,19 @@ namespace ValleLia.Entities.Facility
 				this.GetParameter("ElRackW2", ref electricSize2);
 				this.GetParameter("ElRackH", ref electricSize3);
 				string text = electricSize1;
-				string text2 = "W×";
+				string firstWidthMark = "W×";
 
-				string text3 = electricSize3;
-				string text4 = "H-";
+				string firstHeight = electricSize3;
+				string heightDash = "H-";
 
-				string text5 = electricSize2;
-				string text6 = "W×";
+				string secondWidth = electricSize2;
+				string secondWidthMark = "W×";
 
-				string text7 = electricSize3;
-				string text8 = "H";
+				string secondHeight = electricSize3;
+				string heightMark = "H";
 				// This builds "W1W×HH-W2W×HH". For example, W1=300, W2=200 and H=100 give
 				// "300W×100H-200W×100H". A missing parameter concatenates as an empty string.
-				collectDataElectric.SizeElectric = text + text2 + text3 + text4 + text5 + text6 + text7 + text8;
+				collectDataElectric.SizeElectric = text + firstWidthMark + firstHeight + heightDash + secondWidth + secondWidthMark + secondHeight + heightMark;
 			}
 			else
 			{
@@ -886,15 +886,15 @@ namespace ValleLia.Entities.Facility
 					// give 100 - 45.8 = 54.2.
 					double d = this.RackRadius + this.BeamWidth;
 					d *= d;
-					double num3 = System.Math.Sqrt(d - this.RackRadius * this.RackRadius);
-					double a = this.RackRadius - num3;
+					double halfChord = System.Math.Sqrt(d - this.RackRadius * this.RackRadius);
+					double a = this.RackRadius - halfChord;
 					double upperOffset = -this.BeamWidth;
 					// The upper offset is recomputed only when the radius exceeds the child beam
 					// width; otherwise it stays at -BeamWidth.
 					if (this.RackRadius > this.ChildBeamWidth)
 					{
-						double num5 = this.RackRadius - this.ChildBeamWidth;
-						double b = System.Math.Sqrt(d - (this.RackRadius - this.ChildBeamWidth) * num5);
+						double innerRadius = this.RackRadius - this.ChildBeamWidth;
+						double b = System.Math.Sqrt(d - (this.RackRadius - this.ChildBeamWidth) * innerRadius);
 						upperOffset = this.RackRadius - b;
 					}
 					CubeLean cubeLean = new CubeLean();
@@ -916,8 +916,8 @@ namespace ValleLia.Entities.Facility
 				else
 				{
 					double halfChildBeam = this.ChildBeamWidth * 0.5;
-					double num7 = this.RackRadius - halfChildBeam;
-					double chordDistance = num7 - this.BeamWidth;
+					double innerDistance = this.RackRadius - halfChildBeam;
+					double chordDistance = innerDistance - this.BeamWidth;
 					if (IsGirderHeightUpElRackSpBranch() && !firstChain.ConnectEnd)
 					{
 						chordDistance += BeamWidth;
@@ -925,8 +925,8 @@ namespace ValleLia.Entities.Facility
 					// This is the half-chord of the arc at distance chordDistance from its centre. chordDistance
 					// must not exceed RackRadius, or Sqrt returns NaN.
 					double d2 = System.Math.Sqrt(System.Math.Pow(this.RackRadius, 2.0) - System.Math.Pow(chordDistance, 2.0));
-					double num9 = (this.RackRadius - d2) * 2.0;
-					double lineWidth = this.RackWidth2 + num9;
+					double chordWidening = (this.RackRadius - d2) * 2.0;
+					double lineWidth = this.RackWidth2 + chordWidening;
 					Primitives.Line line = new Primitives.Line();
 					Math.Point point9 = this.YVector * lineWidth / 2.0;
 					Math.Point point10 = this.Vector;
@@ -967,8 +967,8 @@ namespace ValleLia.Entities.Facility
 
 				Primitives.Line line2 = new Primitives.Line();
 				Math.Point point27 = this.YVector;
-				double num12 = this.RackWidth * 0.5;
-				double item4 = this.RackRadius + num12;
+				double halfRackWidth = this.RackWidth * 0.5;
+				double item4 = this.RackRadius + halfRackWidth;
 				Math.Point point28 = point27 * (this.RackStraightLength + item4);
 				Math.Point point29 = point28;
 				Math.Point point30 = this.Vector;
@@ -982,8 +982,8 @@ namespace ValleLia.Entities.Facility
 				Math.Point s = point36 - point37;
 				line2.Shape.S = s;
 				Math.Point point38 = this.YVector;
-				double num13 = this.RackWidth * 0.5;
-				double item5 = this.RackRadius + num13;
+				double halfWidth = this.RackWidth * 0.5;
+				double item5 = this.RackRadius + halfWidth;
 				Math.Point point39 = point38 * (this.RackStraightLength + item5);
 				Math.Point point40 = point39;
 				Math.Point point41 = this.Vector;
@@ -1124,12 +1124,12 @@ namespace ValleLia.Entities.Facility
 					Math.Point yVector = cubeVar.ShapeOfLower.YVector;
 					Math.Point top = shapeOfPassLower.Top;
 					Math.Point point8 = (shapeOfPassUpper.Top - top) * pathRatio;
-					double num7 = Math.Point.Valvavan(top + point8, yVector);
-					double num8 = Math.Point.Valvavan(shapeOfBend.Left,cubeVar.ShapeOfLower.Vector);
+					double yOffset = Math.Point.Valvavan(top + point8, yVector);
+					double alongOffset = Math.Point.Valvavan(shapeOfBend.Left,cubeVar.ShapeOfLower.Vector);
 					double valvavan = Math.Point.Valvavan(shapeOfBend.Left, cubeVar.ShapeOfLower.Normal);
 					Math.Point point9 = cubeVar.ShapeOfLower.Normal * valvavan;
-					Math.Point point10 = cubeVar.ShapeOfLower.YVector * num7;
-					edgeLower = cubeVar.ShapeOfLower.Vector * num8 + point10 + point9;
+					Math.Point point10 = cubeVar.ShapeOfLower.YVector * yOffset;
+					edgeLower = cubeVar.ShapeOfLower.Vector * alongOffset + point10 + point9;
 					Math.Point p4 = edge - edgeLower;
 					double lowerDeflection = p4.Length();
 					CubeVarious cubeVar2 = new CubeVarious();
@@ -1149,8 +1149,8 @@ namespace ValleLia.Entities.Facility
 					primitives.Add("cube1", cubeVar2.Clone());
 				}
 				double tangent2 = System.Math.Tan(Angle.ToRadian(this.RackAngle));
-				double num12 = this.RackWidth * 0.5;
-				Math.Point point11 = point * (num12 - this.BeamWidth * 0.5);
+				double halfRackWidth = this.RackWidth * 0.5;
+				Math.Point point11 = point * (halfRackWidth - this.BeamWidth * 0.5);
 				Math.Point center3 = secondChain.Point - point11;
 				cubeVar.ShapeOfLower.Center = center3;
 				// The far beam sits across the full width, so its lower deflection grows by (W -
@@ -1180,12 +1180,12 @@ namespace ValleLia.Entities.Facility
 					Math.Point yVector2 = cubeVar.ShapeOfLower.YVector;
 					Math.Point top2 = shapeOfPassLower2.Top;
 					Math.Point point15 = (shapeOfPassUpper2.Top - top2) * pathRatio;
-					double num16 = Math.Point.Valvavan(top2 + point15, yVector2);
-					double num17 = Math.Point.Valvavan(shapeOfBend2.Right,cubeVar.ShapeOfLower.Vector);
+					double yOffset = Math.Point.Valvavan(top2 + point15, yVector2);
+					double alongOffset = Math.Point.Valvavan(shapeOfBend2.Right,cubeVar.ShapeOfLower.Vector);
 					double valvavan2 = Math.Point.Valvavan(shapeOfBend2.Right,cubeVar.ShapeOfLower.Normal);
 					Math.Point point16 = cubeVar.ShapeOfLower.Normal * valvavan2;
-					Math.Point point17 = cubeVar.ShapeOfLower.YVector * num16;
-					edgeRight = cubeVar.ShapeOfLower.Vector * num17 + point17 + point16;
+					Math.Point point17 = cubeVar.ShapeOfLower.YVector * yOffset;
+					edgeRight = cubeVar.ShapeOfLower.Vector * alongOffset + point17 + point16;
 					Math.Point p5 = edge2 - edgeRight;
 					double lowerDeflection = p5.Length();
 					CubeVarious cubeVar3 = new CubeVarious();
