@@ -42,12 +42,12 @@ namespace ValleLia.Commands.Drawing
 		public static void OnCommandStatus(Database database, string[] args, CommandStatus status)
 		{
 			status.Enabled = false;
-			bool flag = database.CurrentLayout != null && args.Length >= 2;
-			if (flag)
+			bool canCheckLayout = database.CurrentLayout != null && args.Length >= 2;
+			if (canCheckLayout)
 			{
 				uint layoutID = StringConvert.ToUInt32(args[1]);
-				bool flag2 = database.CurrentLayoutID == layoutID;
-				if (flag2)
+				bool isCurrentLayout = database.CurrentLayoutID == layoutID;
+				if (isCurrentLayout)
 				{
 					status.Enabled = true;
 				}
@@ -58,15 +58,15 @@ namespace ValleLia.Commands.Drawing
 		{
 			selectEntity.Clear();
 			this.layoutID = 0u;
-			bool flag = args.Length >= 2;
-			if (flag)
+			bool hasLayoutArg = args.Length >= 2;
+			if (hasLayoutArg)
 			{
 				this.layoutID = StringConvert.ToUInt32(args[1]);
 			}
 			Layout layout = base.FindEntity(this.layoutID) as Layout;
-			bool flag2 = layout == null;
+			bool layoutMissing = layout == null;
 			bool result;
-			if (flag2)
+			if (layoutMissing)
 			{
 				result = false;
 			}
@@ -110,8 +110,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			SelectPoint selectPoint = this.selectPoint;
 			// Enter, which ends the command, is disabled while a destination is still pending.
-			bool flag = base.SelectItem == selectPoint;
-			if (flag)
+			bool isChoosingDestination = base.SelectItem == selectPoint;
+			if (isChoosingDestination)
 			{
 				status.Enabled = false;
 			}
@@ -126,8 +126,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			// Back undoes the last applied move while any have been flushed. With none flushed, it
 			// ends the command.
-			bool flag = base.FlushCount > 0;
-			if (flag)
+			bool hasFlushed = base.FlushCount > 0;
+			if (hasFlushed)
 			{
 				base.Undo();
 			}
@@ -146,8 +146,8 @@ namespace ValleLia.Commands.Drawing
 		public override void OnMovePoint(SelectedPoint tempItem)
 		{
 			SelectPoint selectPoint = this.selectPoint;
-			bool flag = base.SelectItem == selectPoint;
-			if (flag)
+			bool isChoosingDestination = base.SelectItem == selectPoint;
+			if (isChoosingDestination)
 			{
 				Point pos = new Point(tempItem.Point.X, tempItem.Point.Y, 0.0);
 				// The preview centre is first put at the cursor and then shifted so that the base
@@ -165,8 +165,8 @@ namespace ValleLia.Commands.Drawing
 		public override void OnSelectChangedPoint()
 		{
 			SelectPoint selectPoint = this.selectPoint;
-			bool flag = base.SelectItem == selectPoint;
-			if (flag)
+			bool isChoosingDestination = base.SelectItem == selectPoint;
+			if (isChoosingDestination)
 			{
 				// After a move, the preview returns over the paper at (0,0) and the grab points
 				// reappear, ready for another move.
@@ -182,14 +182,14 @@ namespace ValleLia.Commands.Drawing
 			else
 			{
 				SelectPoint selectPoint2 = this.selectPointBasePoint;
-				bool flag2 = base.SelectItem == selectPoint2;
-				if (flag2)
+				bool isChoosingBasePoint = base.SelectItem == selectPoint2;
+				if (isChoosingBasePoint)
 				{
 					SelectedPoint item = selectPoint2[0];
-					bool flag3 = item == null;
+					bool noPointPicked = item == null;
 					// If no point was picked, the selection is cleared and the command keeps
 					// waiting for a base point.
-					if (flag3)
+					if (noPointPicked)
 					{
 						this.selectPointBasePoint.Clear();
 						GC.KeepAlive(this);
@@ -231,8 +231,8 @@ namespace ValleLia.Commands.Drawing
 		private void SetOperationMessage()
 		{
 			SelectPoint selectPoint = this.selectPoint;
-			bool flag = base.SelectItem != selectPoint;
-			if (flag)
+			bool notChoosingDestination = base.SelectItem != selectPoint;
+			if (notChoosingDestination)
 			{
 				base.OperationMessage = "移動元となる基準点と移動先を指定します。";
 			}
@@ -318,13 +318,13 @@ namespace ValleLia.Commands.Drawing
 
 		private void SetTrackerPosition(SizeF paperSize)
 		{
-			bool flag = this.trackers == null;
-			if (!flag)
+			bool noTrackers = this.trackers == null;
+			if (!noTrackers)
 			{
 				// Positions are set only when exactly nine trackers exist, one per TrackerPosition
 				// before Count.
-				bool flag2 = this.trackers.Count != 9;
-				if (flag2)
+				bool notNineTrackers = this.trackers.Count != 9;
+				if (notNineTrackers)
 				{
 					GC.KeepAlive(this);
 				}
@@ -375,12 +375,12 @@ namespace ValleLia.Commands.Drawing
 			Point move = new Point(basePoint.X - itemPoint.X, basePoint.Y - itemPoint.Y, 0.0);
 			foreach (ValleLia.Drawing.Viewport v in base.Viewports.Values)
 			{
-				bool flag = v.LayoutID != this.layoutID;
-				if (!flag)
+				bool isOtherLayout = v.LayoutID != this.layoutID;
+				if (!isOtherLayout)
 				{
 					ValleLia.Entities.Drawing.Viewport viewport = base.FindEntity(v.ID) as ValleLia.Entities.Drawing.Viewport;
-					bool flag2 = viewport == null;
-					if (!flag2)
+					bool viewportMissing = viewport == null;
+					if (!viewportMissing)
 					{
 						viewport.Offset += move;
 						// The range and each hollow rectangle shift by the same vector. The
@@ -410,11 +410,11 @@ namespace ValleLia.Commands.Drawing
 				do
 				{
 					CommonEntity entity = enumerator3.Current as CommonEntity;
-					bool flag3 = entity != null;
-					if (flag3)
+					bool isCommonEntity = entity != null;
+					if (isCommonEntity)
 					{
-						bool flag4 = entity.LayoutID != this.layoutID;
-						if (!flag4)
+						bool isOtherLayoutEntity = entity.LayoutID != this.layoutID;
+						if (!isOtherLayoutEntity)
 						{
 							// Only CommonEntity items on this layout are moved; other entity types
 							// are left unchanged.
@@ -427,8 +427,8 @@ namespace ValleLia.Commands.Drawing
 			}
 			// Scrolls by the window-pixel difference between destination and base, keeping the
 			// view in step with the shift above. This is skipped when no drawing panel exists.
-			bool flag5 = base.CurrentDrawingPanel != null;
-			if (flag5)
+			bool hasDrawingPanel = base.CurrentDrawingPanel != null;
+			if (hasDrawingPanel)
 			{
 				PointF wBase = (PointF)basePoint;
 				System.Drawing.Point windowBase = base.CurrentDrawingPanel.PointToWindow(wBase);
