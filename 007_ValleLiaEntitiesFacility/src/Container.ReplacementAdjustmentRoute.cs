@@ -47,7 +47,7 @@ namespace ValleLia.Entities.Facility
 			{
 				isConectRouteRecoverMove = true;
 				Point unitVector = Point.ZVector;
-				double num;
+				double rotationAngle;
 				// The rotation axis is normally perpendicular to both directions. When they are
 				// parallel the cross product is zero, so the viewport normal is used, or Z when
 				// there is no viewport.
@@ -59,21 +59,21 @@ namespace ValleLia.Entities.Facility
 				{
 					unitVector = viewport.Normal;
 				}
-				num = selectItem.Vector.Angle(removeTiltVector);
-				m = Matrix.RotationV(unitVector, num);
-				bool flag = false;
+				rotationAngle = selectItem.Vector.Angle(removeTiltVector);
+				m = Matrix.RotationV(unitVector, rotationAngle);
+				bool isReversed = false;
 				// The angle carries no sign, so the rotation may turn the wrong way. If the
-				// rotated vector is not parallel, or is parallel but reversed (flag), the opposite
+				// rotated vector is not parallel, or is parallel but reversed (isReversed), the opposite
 				// sign is used.
-				if (!(selectItem.Vector * m).IsParallel(removeTiltVector, ref flag) || flag)
+				if (!(selectItem.Vector * m).IsParallel(removeTiltVector, ref isReversed) || isReversed)
 				{
-					num = -num;
-					m = Matrix.RotationV(unitVector, num);
+					rotationAngle = -rotationAngle;
+					m = Matrix.RotationV(unitVector, rotationAngle);
 				}
 				selectItem.Rotate(m);
 				// m now holds the inverse rotation. It is applied later to restore the fitting and
 				// nodes after the size and part changes are made in the aligned frame.
-				m = Matrix.RotationV(unitVector, 0.0 - num);
+				m = Matrix.RotationV(unitVector, 0.0 - rotationAngle);
 			}
 			DbEntities dbEntities = new DbEntities();
 			List<ContainerNode> parallelMoveNodes = GetParallelMoveNodes(junctionroutenodes[junctionroutenodes.Count - 1], null, Point.Empty, false, false, false, false, true, true, dbEntities);
@@ -207,14 +207,14 @@ namespace ValleLia.Entities.Facility
 										CreateJointAndNotch(mainNode, null, 0u, null);
 										CreateJointAndNotch(containerNode3, null, 0u, null);
 										Point moveVector = SetBackNode(betweenRouteNode, containerNode3, true, base.CurrentViewport);
-										double num2 = Application.Settings.GetDouble("StaticSettings.Facility.SpacingLength", 50.0);
+										double spacingLength = Application.Settings.GetDouble("StaticSettings.Facility.SpacingLength", 50.0);
 										if (!selectItem.Size.IsDuctCategory())
 										{
 											// Non-duct routes, such as pipes, are set back an
 											// extra spacing length so the new joint has clearance.
 											// With the default 50, a set-back of 120 becomes 170
 											// along the same direction.
-											Point p = moveVector.UnitVector() * num2;
+											Point p = moveVector.UnitVector() * spacingLength;
 											moveVector += p;
 										}
 										MoveNode(containerNode3, moveVector);
@@ -266,8 +266,8 @@ namespace ValleLia.Entities.Facility
 				Point zVector = Point.ZVector;
 				if (!junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector.IsParallel(zVector) && !junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector.IsVertical(zVector))
 				{
-					double num3 = offsetMove.ComponentsOfVector(junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector);
-					Point p2 = junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector * num3;
+					double routeComponent = offsetMove.ComponentsOfVector(junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector);
+					Point p2 = junctionroutenodes[junctionroutenodes.Count - 1].Movement.Vector * routeComponent;
 					offsetMove -= p2;
 				}
 			}
@@ -281,12 +281,12 @@ namespace ValleLia.Entities.Facility
 				// Inner junction nodes are moved to the front of the set, in reverse order, so
 				// they are moved first. The last element, used below as the far end node, stays
 				// where it is.
-				for (int num4 = junctionroutenodes.Count - 2; num4 > 0; num4--)
+				for (int nodeIndex = junctionroutenodes.Count - 2; nodeIndex > 0; nodeIndex--)
 				{
-					if (parallelMoveNodes.Contains(junctionroutenodes[num4]))
+					if (parallelMoveNodes.Contains(junctionroutenodes[nodeIndex]))
 					{
-						parallelMoveNodes.Remove(junctionroutenodes[num4]);
-						parallelMoveNodes.Insert(0, junctionroutenodes[num4]);
+						parallelMoveNodes.Remove(junctionroutenodes[nodeIndex]);
+						parallelMoveNodes.Insert(0, junctionroutenodes[nodeIndex]);
 					}
 				}
 			}
@@ -301,12 +301,12 @@ namespace ValleLia.Entities.Facility
 			bool isVerticalRoute = false;
 			ContainerNode containerNode4 = junctionroutenodes[junctionroutenodes.Count - 1];
 			ContainerNode startNode = containerNode4.GetMainNodeOfOtherMainNodeSide(containerNode);
-			bool flag3 = false;
+			bool reachesFarEnd = false;
 			// When the chain reaches the far end directly and the fitting is not vertical, a
 			// separate junction segment may be inserted further on.
 			if (object.ReferenceEquals(startNode, parallelMoveNodes[parallelMoveNodes.Count - 1]) && !selectItem.Vector.IsParallel(Point.ZVector))
 			{
-				flag3 = true;
+				reachesFarEnd = true;
 			}
 			SelectionNodes selectionNodes = new SelectionNodes();
 			bool isEndNode = false;
@@ -422,7 +422,7 @@ namespace ValleLia.Entities.Facility
 					}
 				}
 			}
-			if (flag3)
+			if (reachesFarEnd)
 			{
 				double length = 0.0;
 				FacilityEntity facilityEntity4 = FindFacilityEntity(containerNode);
@@ -559,23 +559,23 @@ namespace ValleLia.Entities.Facility
 					continue;
 				}
 				ContainerNode routeNode = straightNodes[i];
-				int num = i;
-				// Finds the next S or C main node after this route. If there is none, num becomes
+				int nextShapeIndex = i;
+				// Finds the next S or C main node after this route. If there is none, nextShapeIndex becomes
 				// -1 and the route is skipped.
-				while (straightNodes[num].IsRoute() || !straightNodes[num].IsMainNode() || (!straightNodes[num].IsShapeS() && !straightNodes[num].IsShapeC()))
+				while (straightNodes[nextShapeIndex].IsRoute() || !straightNodes[nextShapeIndex].IsMainNode() || (!straightNodes[nextShapeIndex].IsShapeS() && !straightNodes[nextShapeIndex].IsShapeC()))
 				{
-					num++;
-					if (num >= straightNodes.Count)
+					nextShapeIndex++;
+					if (nextShapeIndex >= straightNodes.Count)
 					{
-						num = -1;
+						nextShapeIndex = -1;
 						break;
 					}
 				}
-				if (num < 0)
+				if (nextShapeIndex < 0)
 				{
 					continue;
 				}
-				ContainerNode containerNode = straightNodes[num];
+				ContainerNode containerNode = straightNodes[nextShapeIndex];
 				node = null;
 				Point maxMoveVector = new Point(0.0, 0.0, 0.0);
 				Point moveVector = SetBackNode(routeNode, containerNode, ref node, false, false, true, viewport, ref maxMoveVector);
