@@ -109,7 +109,7 @@ namespace ValleLia.Commands.Drawing
 
 		public override void OnSelectChangedEntity()
 		{
-			bool flag = false;
+			bool numberingDone = false;
 			if (this.selectEntity.Count > 0)
 			{
 				Message.Stock.Clear();
@@ -125,7 +125,7 @@ namespace ValleLia.Commands.Drawing
 						if (this.SetNumber(this.selectEntity[0].Entity, entityE, viewport))
 						{
 							this.panel.SetComboBox();
-							flag = true;
+							numberingDone = true;
 						}
 					}
 					else
@@ -140,20 +140,20 @@ namespace ValleLia.Commands.Drawing
 					if (this.SetNumber(this.selectEntity[0].Entity, setNumberEntities, true))
 					{
 						this.panel.SetComboBox();
-						flag = true;
+						numberingDone = true;
 					}
 				}
 				else if (this.SetNumberAll(this.selectEntity[0].Entity))
 				{
 					this.panel.SetComboBox();
-					flag = true;
+					numberingDone = true;
 				}
 			}
 			// Messages gathered during this pick are shown together. Changes are committed only
 			// when numbering succeeded and are otherwise rolled back, so a partial failure leaves
 			// no half-numbered route.
 			Message.Stock.Flush();
-			if (flag)
+			if (numberingDone)
 			{
 				base.FlushUpdateEntities();
 				this.ShowRubber();
@@ -286,15 +286,15 @@ namespace ValleLia.Commands.Drawing
 				GC.KeepAlive(this);
 				return false;
 			}
-			// With Overlap on, GetSameShape may replace num with the number of an existing part of
+			// With Overlap on, GetSameShape may replace partNumber with the number of an existing part of
 			// the same shape in this system, so identical parts reuse one number.
-			short num = this.panel.SystematicNumber;
+			short partNumber = this.panel.SystematicNumber;
 			if (this.panel.Overlap)
 			{
-				this.datas.GetSameShape(facilityEntity, this.panel.SystematicName, ref num);
+				this.datas.GetSameShape(facilityEntity, this.panel.SystematicName, ref partNumber);
 			}
 			facilityEntity.set_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, this.panel.SystematicName);
-			facilityEntity.set_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, num);
+			facilityEntity.set_SystematicNumber(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, partNumber);
 			facilityEntity.YFablicateDuctUnit = true;
 			this.datas.Add(facilityEntity);
 			this.AddRubber(facilityEntity);
@@ -505,7 +505,7 @@ namespace ValleLia.Commands.Drawing
 			{
 				return;
 			}
-			bool flag = false;
+			bool anyUpdated = false;
 			foreach (YSystematicDuct ysystematicDuct in sms.SystematicsDic.Values)
 			{
 				foreach (YFabricateDuct yfabricateDuct in ysystematicDuct.GetList())
@@ -516,7 +516,7 @@ namespace ValleLia.Commands.Drawing
 					{
 						foreach (FacilityEntity facilityEntity in yfabricateDuct.Entities)
 						{
-							flag = true;
+							anyUpdated = true;
 							if (!ysystematicDuct.Delete && !yfabricateDuct.Delete)
 							{
 								facilityEntity.set_SystematicName(ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.製作図, yfabricateDuct.Name);
@@ -533,7 +533,7 @@ namespace ValleLia.Commands.Drawing
 			}
 			// Commit and refresh happen only if some entity was touched, so an edit in the panel
 			// with no matching entities leaves the drawing unchanged.
-			if (flag)
+			if (anyUpdated)
 			{
 				base.FlushUpdateEntities();
 				this.CreateSystematics();
@@ -685,17 +685,17 @@ namespace ValleLia.Commands.Drawing
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool IsNumberingByEntityMask(DbEntity ent)
 		{
-			bool flag;
+			bool isTargetType;
 			if (ent.EntityType == "Facility.Canvas.Canvas")
 			{
 				Canvas canvas = (Canvas)ent;
-				flag = this.panelTarget.EntityTypes.Contains(canvas.GetEntityTypeEx());
+				isTargetType = this.panelTarget.EntityTypes.Contains(canvas.GetEntityTypeEx());
 				GC.KeepAlive(this);
-				return flag;
+				return isTargetType;
 			}
-			flag = this.panelTarget.EntityTypes.Contains(ent.EntityType);
+			isTargetType = this.panelTarget.EntityTypes.Contains(ent.EntityType);
 			GC.KeepAlive(this);
-			return flag;
+			return isTargetType;
 		}
 
 		public YSystematicsDuct datas;
