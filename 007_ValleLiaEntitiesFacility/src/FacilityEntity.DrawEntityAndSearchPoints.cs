@@ -144,19 +144,19 @@ namespace ValleLia.Entities.Facility
 						continue;
 					}
 					Primitive primitive2 = primitives[key2];
-					bool flag = false;
+					bool isCloned = false;
 					// In drawing comparison mode, lines flagged to stay are repainted blue on a
 					// clone; the flag avoids cloning a second time when a check colour is also
 					// applied.
 					if (DrawingsComparison && primitive2.Paint == PaintFlags.NotEraseLine)
 					{
-						flag = true;
+						isCloned = true;
 						primitive2 = primitive2.Clone();
 						primitive2.Paint = PaintFlags.Blue;
 					}
 					if (!color.IsEmpty)
 					{
-						if (!flag)
+						if (!isCloned)
 						{
 							primitive2 = primitive2.Clone();
 						}
@@ -472,36 +472,36 @@ namespace ValleLia.Entities.Facility
 			{
 				foreach (ChainedItem value3 in items.Dictionary.Values)
 				{
-					string text2 = value3.PurposeName;
-					if (string.IsNullOrEmpty(text2) && EnablePropertyPurpose)
+					string purposeName = value3.PurposeName;
+					if (string.IsNullOrEmpty(purposeName) && EnablePropertyPurpose)
 					{
 						Purpose purpose2 = GetPurpose();
 						if (purpose2 != null)
 						{
-							text2 = purpose2.PurposeType;
+							purposeName = purpose2.PurposeType;
 						}
 					}
-					searchPoints3.AddConnectPoint("ConnectPoint" + "(" + value3.No + ")", text2, value3.ConnectEnd, value3.Point, drawingSurface);
+					searchPoints3.AddConnectPoint("ConnectPoint" + "(" + value3.No + ")", purposeName, value3.ConnectEnd, value3.Point, drawingSurface);
 					if (value3.Size.Type == SizeType.RectDuct)
 					{
 						// Rectangular duct corners: half the outer width along YVector and half
 						// the outer height along Normal. For example W=400 and H=200 put the
 						// corners at ±200 and ±100 from the port centre.
 						Point vector2 = value3.YVector * (value3.Size.WOutside * 0.5);
-						double num2 = value3.Size.HOutside * 0.5;
-						Point vector3 = value3.Normal * num2;
+						double leftTopHalfHeight = value3.Size.HOutside * 0.5;
+						Point vector3 = value3.Normal * leftTopHalfHeight;
 						Point point13 = value3.Point + vector3 - vector2;
 						Point vector4 = value3.YVector * (value3.Size.WOutside * 0.5);
-						double num3 = value3.Size.HOutside * 0.5;
-						Point vector5 = value3.Normal * num3;
+						double rightTopHalfHeight = value3.Size.HOutside * 0.5;
+						Point vector5 = value3.Normal * rightTopHalfHeight;
 						Point point14 = value3.Point + vector5 + vector4;
 						Point vector6 = value3.YVector * (value3.Size.WOutside * 0.5);
-						double num4 = value3.Size.HOutside * 0.5;
-						Point vector7 = value3.Normal * num4;
+						double leftBottomHalfHeight = value3.Size.HOutside * 0.5;
+						Point vector7 = value3.Normal * leftBottomHalfHeight;
 						Point point15 = value3.Point - vector7 - vector6;
 						Point vector8 = value3.YVector * (value3.Size.WOutside * 0.5);
-						double num5 = value3.Size.HOutside * 0.5;
-						Point vector9 = value3.Normal * num5;
+						double rightBottomHalfHeight = value3.Size.HOutside * 0.5;
+						Point vector9 = value3.Normal * rightBottomHalfHeight;
 						Point point16 = value3.Point - vector9 + vector8;
 						searchPoints3.AddPoint("LeftTopPoint" + "(" + value3.No + ")", point13, drawingSurface, true);
 						searchPoints3.AddPoint("RightTopPoint" + "(" + value3.No + ")", point14, drawingSurface, true);
