@@ -53,8 +53,8 @@ public partial class DataLinkDefineImageSettingDialog : Form
             };
             for (int i = 0; i < array.Length; i++)
             {
-                int num = array[i];
-                ((ArrayList)valueBoxRatio.Items).Add((object)num);
+                int ratio = array[i];
+                ((ArrayList)valueBoxRatio.Items).Add((object)ratio);
             }
             valueBoxRatio.SelectedIndex = 0;
             initImageWidth = 0.001;
@@ -217,12 +217,12 @@ public partial class DataLinkDefineImageSettingDialog : Form
         {
             // All three buttons are set, so exactly one stays checked, and each CheckedChanged
             // handler enables only the box for the chosen size mode.
-            int num = ((value == DataLinkImageSetting.SizeType.FixedRatio) ? 1 : 0);
-            radioButtonRatio.Checked = num != 0;
-            int num2 = ((value == DataLinkImageSetting.SizeType.FixedHeight) ? 1 : 0);
-            radioButtonHeight.Checked = num2 != 0;
-            int num3 = ((value == DataLinkImageSetting.SizeType.FixedWidth) ? 1 : 0);
-            radioButtonWidth.Checked = num3 != 0;
+            int ratioChecked = ((value == DataLinkImageSetting.SizeType.FixedRatio) ? 1 : 0);
+            radioButtonRatio.Checked = ratioChecked != 0;
+            int heightChecked = ((value == DataLinkImageSetting.SizeType.FixedHeight) ? 1 : 0);
+            radioButtonHeight.Checked = heightChecked != 0;
+            int widthChecked = ((value == DataLinkImageSetting.SizeType.FixedWidth) ? 1 : 0);
+            radioButtonWidth.Checked = widthChecked != 0;
             GC.KeepAlive((object)this);
         }
     }
@@ -351,8 +351,8 @@ public partial class DataLinkDefineImageSettingDialog : Form
         // The form shrinks by the gap between the group box and the OK button, less one font
         // height. This leaves one text line of space where the hidden resolution and colour
         // controls were.
-        int num = ((Control)buttonOK).Top - ((Control)groupBoxImageSize).Bottom - ((Control)this).Font.Height;
-        ((Form)this).Height = ((Form)this).Height - num;
+        int shrinkHeight = ((Control)buttonOK).Top - ((Control)groupBoxImageSize).Bottom - ((Control)this).Font.Height;
+        ((Form)this).Height = ((Form)this).Height - shrinkHeight;
     }
 
     protected override void OnShown(EventArgs e)
