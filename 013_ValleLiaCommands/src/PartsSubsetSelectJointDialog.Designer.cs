@@ -177,23 +177,23 @@ namespace ValleLia.Commands
             SpotPartsTree spotPartsTreeSystem = Application.get_SpotPartsTreeSystem(this.LanguageType);
             if (spotPartsTreeSystem != null)
             {
-                int num = this.ductMode;
-                if (num == 1)
+                int mode = this.ductMode;
+                if (mode == 1)
                 {
                     SpotPartsTree spotPartsTree = spotPartsTreeSystem.FindTreeByName("ダクト[材料]");
                     this.treeView1.InitTreeFolder(spotPartsTree, 3);
                 }
-                else if (num == 2)
+                else if (mode == 2)
                 {
                     SpotPartsTree spotPartsTree2 = spotPartsTreeSystem.FindTreeByName("電気[材料]");
                     this.treeView1.InitTreeFolder(spotPartsTree2, 1);
                 }
-                else if (num == 3)
+                else if (mode == 3)
                 {
                     SpotPartsTree spotPartsTree3 = spotPartsTreeSystem.FindTreeByName("電気[材料]");
                     this.treeView1.InitTreeFolder(spotPartsTree3, 1);
                 }
-                else if (num == 4)
+                else if (mode == 4)
                 {
                     SpotPartsTree spotPartsTree4 = spotPartsTreeSystem.FindTreeByName("材料");
                     this.treeView1.InitTreeFolder(spotPartsTree4, 1);
@@ -306,8 +306,8 @@ namespace ValleLia.Commands
                 }
                 else
                 {
-                    int num = -1;
-                    int num2 = 0;
+                    int selectedIndex = -1;
+                    int itemIndex = 0;
                     this.languageComboBox.Items.Clear();
                     int i = 0;
                     if (0 < valueList.Count)
@@ -317,28 +317,28 @@ namespace ValleLia.Commands
                             if (list.Contains(valueList[i].Value))
                             {
                                 this.languageComboBox.Items.Add(valueList[i]);
-                                num = ((valueList[i].Value == selectLanguage.ToString()) ? num2 : num);
-                                num2++;
+                                selectedIndex = ((valueList[i].Value == selectLanguage.ToString()) ? itemIndex : selectedIndex);
+                                itemIndex++;
                             }
 
                             i++;
                         }
                         while (i < valueList.Count);
                     }
-                    if (num == -1) { num = 0; }
+                    if (selectedIndex == -1) { selectedIndex = 0; }
 
-                    this.languageComboBox.SelectedIndex = num;
+                    this.languageComboBox.SelectedIndex = selectedIndex;
                     System.Drawing.Point location = this.treeView1.Location;
                     System.Drawing.Point location2 = this.treeView1.Location;
                     int height = this.languageComboBox.Height;
-                    int num3 = location.Y + height;
-                    var head = new System.Drawing.Point(location2.X, num3);
+                    int treeTop = location.Y + height;
+                    var head = new System.Drawing.Point(location2.X, treeTop);
                     this.treeView1.Location = head;
                     System.Drawing.Size size = this.treeView1.Size;
                     System.Drawing.Size size2 = this.treeView1.Size;
                     int height2 = this.languageComboBox.Height;
-                    int num4 = size.Height - height2;
-                    var tableSize = new System.Drawing.Size(size2.Width, num4);
+                    int treeHeight = size.Height - height2;
+                    var tableSize = new System.Drawing.Size(size2.Width, treeHeight);
                     this.treeView1.Size = tableSize;
                     this.SetTree();
                 }
