@@ -43,7 +43,7 @@ namespace ValleLia.Commands
         // Methods
         public SpotPartsRotateControlPlane()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -59,11 +59,11 @@ namespace ValleLia.Commands
                 this.buttonRevX.Image = Application.OtherImages["ReverseX"];
                 this.buttonRevY.Image = Application.OtherImages["ReverseY"];
                 this.InitPanel(false, true);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -244,8 +244,8 @@ namespace ValleLia.Commands
             }
             if (!enabledRotateByLine)
             {
-                int num2 = this.RotateByLineButton.Height;
-                this.Height -= num2;
+                int buttonHeight = this.RotateByLineButton.Height;
+                this.Height -= buttonHeight;
             }
             GC.KeepAlive(this);
         }
@@ -268,12 +268,12 @@ namespace ValleLia.Commands
 
         public void buttonRotateL_Click(object sender, EventArgs e)
         {
-            double num2 = this.comboBoxAngle.ValueDouble;
+            double stepAngle = this.comboBoxAngle.ValueDouble;
             if (this.isSpotX || this.isSpotY)
             {
-                num2 = 180.0;
+                stepAngle = 180.0;
             }
-            double angle = -num2;
+            double angle = -stepAngle;
             Matrix matrix2 = Matrix.RotationZ(angle) * base.planeMatrix;
             base.planeMatrix = matrix2;
             this.raise_ButtonClickEvent(this, null);
@@ -364,8 +364,8 @@ namespace ValleLia.Commands
         {
             Matrix reverseMatrix;
             Point yVector;
-            int num = !base.isXReverse ? 1 : 0;
-            base.isXReverse = num != 0;
+            int newXReverse = !base.isXReverse ? 1 : 0;
+            base.isXReverse = newXReverse != 0;
             ValleLia.Databases.PartsAlignmentInfo info = new ValleLia.Databases.PartsAlignmentInfo();
             info.Vector = Point.XVector * base.planeMatrix;
             info.Normal = Point.ZVector * base.planeMatrix;
@@ -379,8 +379,8 @@ namespace ValleLia.Commands
         {
             Matrix reverseMatrix;
             Point yVector;
-            int num = !base.isXReverse ? 1 : 0;
-            base.isXReverse = num != 0;
+            int newXReverse = !base.isXReverse ? 1 : 0;
+            base.isXReverse = newXReverse != 0;
             ValleLia.Databases.PartsAlignmentInfo info = new ValleLia.Databases.PartsAlignmentInfo();
             info.Vector = Point.XVector * base.planeMatrix;
             info.Normal = Point.ZVector * base.planeMatrix;
