@@ -649,7 +649,7 @@ namespace ValleLia.Commands.Drawing
         {
             InterferenceItem item;
 
-            List<InterferenceItem> list2 = null;
+            List<InterferenceItem> cellTargets = null;
             bool categoryBase = false;
             bool categoryTarget = false;
             if (entity != null && this.GetCheckCategory(entity, ref categoryBase, ref categoryTarget))
@@ -741,14 +741,14 @@ namespace ValleLia.Commands.Drawing
                                     for (int z = item.RangeIndexZMin; z <= item.RangeIndexZMax; z++)
                                     {
                                         Point pos = new Point(x, y, z);
-                                        list2 = null;
-                                        if (!this.itemsDicTarget.TryGetValue(pos, out list2))
+                                        cellTargets = null;
+                                        if (!this.itemsDicTarget.TryGetValue(pos, out cellTargets))
                                         {
-                                            list2 = new List<InterferenceItem>();
-                                            this.itemsDicTarget.Add(pos, list2);
+                                            cellTargets = new List<InterferenceItem>();
+                                            this.itemsDicTarget.Add(pos, cellTargets);
                                         }
 
-                                        list2.Add(item);
+                                        cellTargets.Add(item);
                                     }
                                 }
                             }
