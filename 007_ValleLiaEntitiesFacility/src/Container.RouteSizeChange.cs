@@ -498,7 +498,7 @@ namespace ValleLia.Entities.Facility
                         // The port number is read before any removal, while nodes1[1] is still
                         // linked to nodes1[0]. The Count check below always passes, because the
                         // guard above needs both lists to hold more than one node.
-                        int num2 = nodes1[0].GetPortNo(nodes1[1]);
+                        int portNo = nodes1[0].GetPortNo(nodes1[1]);
                         if (nodes1.Count > 1)
                         {
                             do
@@ -515,11 +515,11 @@ namespace ValleLia.Entities.Facility
                         {
                             // That port is marked as a connection end again, its movement
                             // direction is reset, and the port number is dropped from the node.
-                            entity.SetConnectEnd((short)num2, true);
+                            entity.SetConnectEnd((short)portNo, true);
                         }
                         nodes1[0].Movement.Set(false);
 
-                        nodes1[0].PortNo.Remove((short)num2);
+                        nodes1[0].PortNo.Remove((short)portNo);
 
 
                         
@@ -560,7 +560,7 @@ namespace ValleLia.Entities.Facility
 
             ContainerNode node, node2;
             List<ContainerNode> nodes = null;
-            List<ContainerNode> list2 = null;
+            List<ContainerNode> routeNodes = null;
             FacilityEntity entity;
             List<ContainerNode> list3;
 
@@ -572,7 +572,7 @@ namespace ValleLia.Entities.Facility
             if (entities != null && entities.Count > 0)
             {
                 nodes = new List<ContainerNode>();
-                list2 = new List<ContainerNode>();
+                routeNodes = new List<ContainerNode>();
                 foreach (DbEntity ent in entities.Values)
                 {
                     entity = ent as FacilityEntity;
@@ -601,7 +601,7 @@ namespace ValleLia.Entities.Facility
                         {
                             if (node.Movement.IsRoute())
                             {
-                                list2.Add( node);
+                                routeNodes.Add( node);
                             }
 
 
@@ -614,7 +614,7 @@ namespace ValleLia.Entities.Facility
 
                 
 
-               this.JointUnfixedSizeChange(list2);
+               this.JointUnfixedSizeChange(routeNodes);
 
 
                 foreach (ContainerNode rmNode in nodes)
@@ -665,7 +665,7 @@ namespace ValleLia.Entities.Facility
             }
 
             List<ContainerNode> allNodes = this.nodes.GetAllNodes();
-            List<ContainerNode> list5 = new List<ContainerNode>();
+            List<ContainerNode> remakeDeleteNodes = new List<ContainerNode>();
             if (allNodes != null && allNodes.Count > 0)
             {
                 for (int i = 0; i < allNodes.Count; i++)
@@ -674,7 +674,7 @@ namespace ValleLia.Entities.Facility
                     // rebuilt, so they can be cleaned up afterwards.
                     if (allNodes[i].IsOnRemakeDelete())
                     {
-                        list5.Add(allNodes[i]);
+                        remakeDeleteNodes.Add(allNodes[i]);
                     }
                 }
             }
@@ -702,8 +702,8 @@ namespace ValleLia.Entities.Facility
             // Parts are built twice: once so the hoppers and sockets exist to be checked, and
             // again after the ones not needed are removed.
             this.CreateParts(0u, null, false);
-            this.RemoveUnnecessityHopper(list5);
-            this.RemoveUnnecessitySocket(list5);
+            this.RemoveUnnecessityHopper(remakeDeleteNodes);
+            this.RemoveUnnecessitySocket(remakeDeleteNodes);
             this.CreateParts(0u, null, false);
 
             AwayHopperFromWedge(wedgeHopperDeleteDic);
@@ -713,7 +713,7 @@ namespace ValleLia.Entities.Facility
             
             // The short routes are removed only after the parts are rebuilt. SeparateCreateParts
             // then runs on the trimmed network.
-            DeleteRouteEntitiesBySizeChange(list5);
+            DeleteRouteEntitiesBySizeChange(remakeDeleteNodes);
             this.SeparateCreateParts();
 
 
@@ -868,11 +868,11 @@ namespace ValleLia.Entities.Facility
                             isSet = true;
                             entity2.SetParameter(s, value);
 
-                            int num4;
-                            int num5;
+                            int secondLastIndex;
+                            int lastIndex;
                             // A parallel main node on the far side of the resized route is flagged
                             // RemakeSize, so it follows the new size.
-                            num4 = nodes.Count - 2; num5 = nodes.Count - 1; { ContainerNode node1 = nodes[num5].GetNodeToBranchingNodeOfOtherNodeSide(nodes[num4]); if (node1 != null) node1 = node1.GetMainNode(); if (node1 != null && node1.Movement.IsParallel()) node1.Flag = ContainerNode.WorkFlag.RemakeSize; };
+                            secondLastIndex = nodes.Count - 2; lastIndex = nodes.Count - 1; { ContainerNode node1 = nodes[lastIndex].GetNodeToBranchingNodeOfOtherNodeSide(nodes[secondLastIndex]); if (node1 != null) node1 = node1.GetMainNode(); if (node1 != null && node1.Movement.IsParallel()) node1.Flag = ContainerNode.WorkFlag.RemakeSize; };
 
                             Line line2 = nodes[nodes.Count - 1].Movement.GetLowerLine();
                             if (!Calc.IsNearZero(line2.Distance(vector2)))
