@@ -86,7 +86,7 @@ namespace ValleLia.Commands.Drawing
 
 		public ExternalPropertySettingDialog()
 		{
-			global::System.Boolean flag = false;
+			global::System.Boolean initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -96,13 +96,13 @@ namespace ValleLia.Commands.Drawing
 				this.FormBorderStyle = global::System.Windows.Forms.FormBorderStyle.Sizable;
 				this.MinimumSize = this.Size;
 				global::ValleLia.Application.DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// If setup throws, the partly built form is disposed before the exception
 				// propagates.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -332,25 +332,25 @@ namespace ValleLia.Commands.Drawing
 
 		public void GetExternalPropertyItems(global::ValleLia.Tools.ExternalPropertyItems items)
 		{
-			global::System.Int32 num = 0;
+			global::System.Int32 rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count)
 			{
 				do
 				{
 					// Rows are matched back to items by ID from column 1. A row whose ID is not in
 					// items is skipped silently.
-					global::ValleLia.Tools.ExternalPropertyItem externalPropertyItem = items.Find(this.dataGridView[1, num].Value.ToString());
+					global::ValleLia.Tools.ExternalPropertyItem externalPropertyItem = items.Find(this.dataGridView[1, rowIndex].Value.ToString());
 					if (externalPropertyItem != null)
 					{
 						global::System.String text = "True";
 						// The check column stores the strings "True" and "False" rather than
 						// booleans, so every read compares against the string "True".
-						externalPropertyItem.Enabled = (this.dataGridView[0, num].Value.ToString() == text);
-						externalPropertyItem.Name = this.dataGridView[2, num].Value.ToString();
+						externalPropertyItem.Enabled = (this.dataGridView[0, rowIndex].Value.ToString() == text);
+						externalPropertyItem.Name = this.dataGridView[2, rowIndex].Value.ToString();
 					}
-					num++;
+					rowIndex++;
 				}
-				while (num < this.dataGridView.Rows.Count);
+				while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			global::System.GC.KeepAlive(this);
 		}
@@ -590,40 +590,40 @@ namespace ValleLia.Commands.Drawing
 
 		private void AllSelectButton_ButtonClick(global::System.Object sender, global::System.EventArgs e)
 		{
-			global::System.Int32 num = 0;
+			global::System.Int32 rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count)
 			{
 				do
 				{
 					// Read-only rows keep their state when all rows are selected.
-					if (!this.dataGridView.Rows[num].ReadOnly)
+					if (!this.dataGridView.Rows[rowIndex].ReadOnly)
 					{
 						global::System.String value = "True";
-						this.dataGridView[0, num].Value = value;
+						this.dataGridView[0, rowIndex].Value = value;
 					}
-					num++;
+					rowIndex++;
 				}
-				while (num < this.dataGridView.Rows.Count);
+				while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			global::System.GC.KeepAlive(this);
 		}
 
 		private void AllClearButton_ButtonClick(global::System.Object sender, global::System.EventArgs e)
 		{
-			global::System.Int32 num = 0;
+			global::System.Int32 rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count)
 			{
 				do
 				{
 					// Read-only rows keep their state when all rows are cleared.
-					if (!this.dataGridView.Rows[num].ReadOnly)
+					if (!this.dataGridView.Rows[rowIndex].ReadOnly)
 					{
 						global::System.String value = "False";
-						this.dataGridView[0, num].Value = value;
+						this.dataGridView[0, rowIndex].Value = value;
 					}
-					num++;
+					rowIndex++;
 				}
-				while (num < this.dataGridView.Rows.Count);
+				while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			global::System.GC.KeepAlive(this);
 		}
