@@ -77,10 +77,10 @@ namespace ValleLia.Commands
                 if (!View.IsDirLeftRight)
                 {
                     int column = Column;
-                    int num = 0;
+                    int columnSteps = 0;
                     // Each step skips a whole cell, so index 2 lands on the third cell even when
                     // earlier cells are merged.
-                    while (num != index)
+                    while (columnSteps != index)
                     {
                         if (column >= Width + Column)
                         {
@@ -89,7 +89,7 @@ namespace ValleLia.Commands
 
                         size = View.GetCellSize(SheetIndex, Row, column);
                         column = column + size.Width;
-                        num ++;
+                        columnSteps ++;
                     }
 
                     // A last step that lands at or beyond the block's end gives null.
@@ -102,8 +102,8 @@ namespace ValleLia.Commands
                 }
 
                 int row = Row;
-                int num2 = 0;
-                while (num2 != index)
+                int rowSteps = 0;
+                while (rowSteps != index)
                 {
                     if (row >= Height + Row)
                     {
@@ -112,7 +112,7 @@ namespace ValleLia.Commands
 
                     size = View.GetCellSize(SheetIndex, row, Column);
                     row = row + size.Height;
-                    num2 ++;
+                    rowSteps ++;
                 }
 
                 if (row >= Height + Row)
@@ -191,16 +191,16 @@ namespace ValleLia.Commands
             }
             else
             {
-                int num = 0;
-                while (num < overrideFrames.Length)
+                int frameIndex = 0;
+                while (frameIndex < overrideFrames.Length)
                 {
-                    if (overrideFrames[num].ID != this.ID)
+                    if (overrideFrames[frameIndex].ID != this.ID)
                     {
                         result = false;
                         return result;
                     }
 
-                    num++;
+                    frameIndex++;
                 }
 
                 result = true;
@@ -276,15 +276,15 @@ namespace ValleLia.Commands
 
             if (frame != null)
             {
-                int num;
+                int appliedOffsetRow;
                 // The item's offset is applied only when the item moves together with this frame.
                 if (frameIDs != null && frameIDs.Contains(frame.ID))
                 {
-                    num = offsetRow;
+                    appliedOffsetRow = offsetRow;
                 }
                 else
                 {
-                    num = 0;
+                    appliedOffsetRow = 0;
                     offsetColumn = 0;
                 }
 
@@ -306,7 +306,7 @@ namespace ValleLia.Commands
                 }
                 else
                 {
-                    moveableArea.Y = frame.Row + num;
+                    moveableArea.Y = frame.Row + appliedOffsetRow;
                     if (isFollowMode)
                     {
                         moveableArea.X = Column;
