@@ -35,7 +35,7 @@ namespace ValleLia.Commands
         {
             // Stays false until construction finishes, so a throw from InitializeComponent or
             // InitTreeView releases the partly built form in the finally block.
-            bool flag = false;
+            bool initialized = false;
 
             try
             {
@@ -49,11 +49,11 @@ namespace ValleLia.Commands
 
                 this.InitTreeView();
 
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -258,7 +258,7 @@ namespace ValleLia.Commands
         {
             TreeNodeCollection nodes = this.treeView.Nodes;
 
-            bool flag = false;
+            bool unmatched = false;
 
             // The category path is valvavan-separated. For example, "Shapes.Curves" walks "Shapes" and
             // then "Curves". Each new node's Name is the path up to itself ("Shapes", then
@@ -271,12 +271,12 @@ namespace ValleLia.Commands
             {
                 path += categories[i];
 
-                // While flag is false, existing category nodes are still being matched by Text.
+                // While unmatched is false, existing category nodes are still being matched by Text.
                 // After the first segment that has no match, every remaining segment is created
                 // without searching.
-                if (!flag)
+                if (!unmatched)
                 {
-                    flag = true;
+                    unmatched = true;
 
                     foreach (TreeNode node in nodes)
                     {
@@ -288,14 +288,14 @@ namespace ValleLia.Commands
                             {
                                 nodes = node.Nodes;
 
-                                flag = false;
+                                unmatched = false;
 
                                 break;
                             }
                         }
                     }
 
-                    if (!flag)
+                    if (!unmatched)
                     {
                         path += ".";
                         continue;
