@@ -19,18 +19,18 @@ namespace ValleLia.Commands
 
 		public PropertyDataGridViewCGColorValueCell()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				// If the settings read throws, the half-built cell is disposed in the finally
 				// block before the exception propagates.
 				this.customColors = Application.ShadingSettings.CustomColors;
 				this.empty = true;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -79,8 +79,8 @@ namespace ValleLia.Commands
 				}
 				else
 				{
-					uint num = this.cgColor;
-					string value = num.ToString();
+					uint colorValue = this.cgColor;
+					string value = colorValue.ToString();
 					GC.KeepAlive(this);
 					return value;
 				}
@@ -102,12 +102,12 @@ namespace ValleLia.Commands
 				}
 				if (!this.empty)
 				{
-					uint num = this.cgColor;
+					uint colorValue = this.cgColor;
 					// Colour 0 shows the layer CG colour label, with the layer colour's sub-name
 					// appended only when that colour is non-zero.
-					if (num != 0)
+					if (colorValue != 0)
 					{
-						empty = ControlPaint.CGColorToString(num);
+						empty = ControlPaint.CGColorToString(colorValue);
 					}
 					else
 					{
@@ -135,7 +135,7 @@ namespace ValleLia.Commands
 
 		protected override void DrawValue(Graphics graphics, Rectangle bounds, Color foreColor, Color backColor, Font font)
 		{
-			uint num;
+			uint colorValue;
 			uint item = 0;
 			if (this.DataGridView is PropertyDataGrid propertyDataGrid)
 			{
@@ -146,10 +146,10 @@ namespace ValleLia.Commands
 			// colour.
 			if (!this.empty)
 			{
-				num = this.cgColor;
-				if (num != 0)
+				colorValue = this.cgColor;
+				if (colorValue != 0)
 				{
-					ControlPaint.DrawCGColorItem(graphics, num, font, bounds, foreColor, backColor);
+					ControlPaint.DrawCGColorItem(graphics, colorValue, font, bounds, foreColor, backColor);
 				}
 				else
 				{
