@@ -56,13 +56,13 @@ namespace ValleLia.Commands
 			}
 			get
 			{
-				uint num = this.layerID;
+				uint id = this.layerID;
 				string empty;
 				// ID 0 round-trips as an empty string, never as "0".
-				if (num != 0)
+				if (id != 0)
 				{
-					uint num1 = num;
-					empty = num1.ToString();
+					uint idToShow = id;
+					empty = idToShow.ToString();
 				}
 				else
 				{
@@ -78,9 +78,9 @@ namespace ValleLia.Commands
 			get
 			{
 				ValleLia.Drawing.Layer layer;
-				uint num = this.layerID;
+				uint id = this.layerID;
 				// An ID with no matching layer displays as empty text, just like ID 0.
-				layer = this.Database.Layers.FindLayer(num);
+				layer = this.Database.Layers.FindLayer(id);
 				string empty;
 				if (layer != null)
 				{
@@ -112,8 +112,8 @@ namespace ValleLia.Commands
 		{
 			ValleLia.Drawing.Layer layer;
 			Color color;
-			uint num1 = this.layerID;
-			layer = this.Database.Layers.FindLayer(num1);
+			uint id = this.layerID;
+			layer = this.Database.Layers.FindLayer(id);
 			if (layer != null)
 			{
 				color = new Color();
@@ -122,8 +122,8 @@ namespace ValleLia.Commands
 				// falls back to table entry 7.
 				if (this.Database.Colors.IsEnableIndex(subNum))
 				{
-					int num2 = layer.PenColor;
-					color = this.Database.Colors[num2].Color;
+					int penColor = layer.PenColor;
+					color = this.Database.Colors[penColor].Color;
 				}
 				else
 				{
