@@ -154,7 +154,7 @@ namespace ValleLia.Commands
             if(eTrackerArrow!.Index>=0)
             {
               ChainedItems? chainedItems;
-              int num;
+              int itemCount;
 
               ChainedItem[] array;
               // The chained items are fetched again, and the index is trusted only if it is still
@@ -167,8 +167,8 @@ namespace ValleLia.Commands
               }
               array=new ChainedItem[chainedItems.Count];
               chainedItems.Values.CopyTo(array,0);
-              num=array.Length;
-              if(eTrackerArrow.Index<num&&array[eTrackerArrow.Index]
+              itemCount=array.Length;
+              if(eTrackerArrow.Index<itemCount&&array[eTrackerArrow.Index]
                 is not null)
               {
                 portNo=array[eTrackerArrow.Index].No;
@@ -782,7 +782,7 @@ namespace ValleLia.Commands
     private CustomInfos GetCustomInfos()
     {
       string? text=null;
-      string? text2=null;
+      string? propertyValue=null;
       CustomInfos customInfos=new();
       customInfos.Add(this.GetCustomPropertyNameList());
       customInfos.Add(this.Database.Document.
@@ -811,11 +811,11 @@ namespace ValleLia.Commands
                   categoryKey,propertyName,item.Entity.EntityType))
                 {
                   // The buffer is reset so a failed read cannot reuse the previous item's value.
-                  text2=null;
+                  propertyValue=null;
                   if(item.Entity.GetParameter(customInfo.Parameter!,
-                    ref text2))
+                    ref propertyValue))
                   {
-                    customInfo.Increment(text2);
+                    customInfo.Increment(propertyValue);
                   }
                   else
                   {
@@ -887,10 +887,10 @@ namespace ValleLia.Commands
       CustomInfos customInfos2=new();
       foreach(CustomInfo customInfo in customInfos)
       {
-        bool flag=true;
+        bool allHaveValue=true;
         if(!customInfo.Parameter.StartsWith("CustomProperty_"))
         {
-          for(int index=0;index<2&&flag;index++)
+          for(int index=0;index<2&&allHaveValue;index++)
           {
             List<SelectedEntity> list=(index==0)?this.items:this.externalItems;
             foreach(SelectedEntity item in list)
@@ -899,12 +899,12 @@ namespace ValleLia.Commands
               if(!item.Entity.GetParameter(customInfo.Parameter!,ref text)||
                 text==null)
               {
-                flag=false;
+                allHaveValue=false;
                 break;
               }
             }
           }
-          if(!flag)
+          if(!allHaveValue)
           {
             continue;
           }
