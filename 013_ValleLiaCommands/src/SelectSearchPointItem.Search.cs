@@ -127,7 +127,7 @@ namespace ValleLia.Commands {
 			// 正式な配列を取得する. OSnapSettingsによって選別する.
 			public List<Item> GetList(OSnapSettings osnapSettings) {
 				List<Item> list = new List<Item>();
-				List<Item> list1 = new List<Item>();
+				List<Item> outOfRangeItems = new List<Item>();
 				StringCollection pointKeys = new StringCollection();
 				StringCollection searchPointKeys = new StringCollection();
 				for(int i = 0; i < itemsArray.Length; ++i) {
@@ -153,7 +153,7 @@ namespace ValleLia.Commands {
 								if(item1.SearchPoint.Contains(item1.SearchRange)) {
 									list.Add(item1);
 								} else {
-									list1.Add(item1);
+									outOfRangeItems.Add(item1);
 								}
 								if(pointKey != null && !pointKeys.Contains(pointKey)) {
 									pointKeys.Add(pointKey);
@@ -165,7 +165,7 @@ namespace ValleLia.Commands {
 						}
 					}
 				}
-				list.AddRange(list1);
+				list.AddRange(outOfRangeItems);
 				GC.KeepAlive(this);
 				return list;
 			}
@@ -777,13 +777,13 @@ namespace ValleLia.Commands {
 						entityName = entityInfo.CategoryKey + "." + key;
 					}
 					if(this.searchEntityType.EndsWith(".")) {
-						bool flag = entityName.StartsWith(this.searchEntityType);
+						bool isMatch = entityName.StartsWith(this.searchEntityType);
 						GC.KeepAlive(this);
-						return flag;
+						return isMatch;
 					} else {
-						bool flag = entityName == this.searchEntityType;
+						bool isMatch = entityName == this.searchEntityType;
 						GC.KeepAlive(this);
-						return flag;
+						return isMatch;
 					}
 				}
 				return true;
@@ -1094,7 +1094,7 @@ namespace ValleLia.Commands {
 										tragetEntityEditingID = targetEntity.GetSingleIdOfSearchPointsBeforeEditing();
 									}
 									{ // 交点線.
-										var flag = drawingResource.DrawHideItemsInRubber;
+										var drawHideItems = drawingResource.DrawHideItemsInRubber;
 										drawingResource.DrawHideItemsInRubber = false;
 										drawingResource.FixSolidPattern = true;
 										drawingResource.BeginFixColor(Application.SystemColors.Paper, DrawingResource.FixColorFlags.WithoutAlpha);
@@ -1110,7 +1110,7 @@ namespace ValleLia.Commands {
 											searchLayout.DrawSearchModel(drawingResource, this.searchSearchPoint.CrossTargetExternalID, tragetEntityEditingID);
 										}
 										drawingResource.FixDotPattern = false;
-										drawingResource.DrawHideItemsInRubber = flag;
+										drawingResource.DrawHideItemsInRubber = drawHideItems;
 									}
 								}
 							} else {
@@ -1119,7 +1119,7 @@ namespace ValleLia.Commands {
 								// 交点図形.
 								if(this.searchSearchPoint.CrossTargetEntityID != 0) {
 									{ // 交点線.
-										var flag = drawingResource.DrawHideItemsInRubber;
+										var drawHideItems = drawingResource.DrawHideItemsInRubber;
 										drawingResource.DrawHideItemsInRubber = false;
 										drawingResource.FixSolidPattern = true;
 										drawingResource.BeginFixColor(Application.SystemColors.Paper, DrawingResource.FixColorFlags.WithoutAlpha);
@@ -1129,7 +1129,7 @@ namespace ValleLia.Commands {
 										drawingResource.FixDotPattern = true;
 										searchLayout.DrawSearchPaper(drawingResource, this.searchSearchPoint.CrossTargetExternalID != 0, this.searchSearchPoint.CrossTargetEntityID);
 										drawingResource.FixDotPattern = false;
-										drawingResource.DrawHideItemsInRubber = flag;
+										drawingResource.DrawHideItemsInRubber = drawHideItems;
 									}
 								}
 							}
