@@ -794,25 +794,25 @@ namespace ValleLia.Commands {
             // "RouteInfomation" index.
             if(!setting.Load( baseKey, DatabaseSettings ) ) {
                 String indexKey = "Default.TextFormatSettings.Index.";
-                int num = 0;
+                int settingIndex = 0;
                 switch( textFormatType ) {
                 case TextFormatTypes.Text:
                 case TextFormatTypes.Measure:
                 case TextFormatTypes.StandPipeMark:
                 case TextFormatTypes.StandPipeAutoMark:
                 case TextFormatTypes.RouteInfomationArchitecture:
-                    num = Application.Settings.GetInt32( indexKey + keyType.ToString(), 0 );
+                    settingIndex = Application.Settings.GetInt32( indexKey + keyType.ToString(), 0 );
                     break;
                 case TextFormatTypes.Chart:
                 case TextFormatTypes.CalcText:
                 case TextFormatTypes.RoomSpecification:
-                    num = Application.Settings.GetInt32( indexKey + ((TextFormatTypes)this.textFormatType).ToString(), 4 );
+                    settingIndex = Application.Settings.GetInt32( indexKey + ((TextFormatTypes)this.textFormatType).ToString(), 4 );
                     break;
                 default:
-                    num = Application.Settings.GetInt32( indexKey + "RouteInfomation", 0 );
+                    settingIndex = Application.Settings.GetInt32( indexKey + "RouteInfomation", 0 );
                     break;
                 }
-                setting.Load( "Default.TextFormatSettings." + num + ".", Application.Settings );
+                setting.Load( "Default.TextFormatSettings." + settingIndex + ".", Application.Settings );
             }
 
             ListInit( setting );
