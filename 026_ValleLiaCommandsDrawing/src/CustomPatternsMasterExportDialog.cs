@@ -41,8 +41,8 @@ namespace ValleLia.Commands.Drawing
         if (!ValleLia.Application.SharingSettings.SelectedSharingDocument)
         {
           this.splitContainerSharing.Panel1Collapsed = true;
-          int num1 = this.splitContainerSharing.Panel1MinSize + this.splitContainerSharing.SplitterWidth;
-          this.Height -= num1;
+          int sharingPanelHeight = this.splitContainerSharing.Panel1MinSize + this.splitContainerSharing.SplitterWidth;
+          this.Height -= sharingPanelHeight;
         }
         this.labelSharingPath.PathEllipsis = true;
         this.labelSharingPath.Text = ValleLia.Application.SharingSettings.PathDocument;
@@ -50,9 +50,9 @@ namespace ValleLia.Commands.Drawing
         this.fileCustomPatterns = new ValleLia.Tools.CustomPatterns();
         // Both the starting radio choice and the tracked mode come from the shared-document
         // setting, so the path label starts out in step with them.
-        int num2 = ValleLia.Application.SharingSettings.SharingModeDocument ? 1 : 0;
-        this.sharingModeNewDocument = num2 != 0;
-        this.SharingModeChecked = num2 != 0;
+        int sharingMode = ValleLia.Application.SharingSettings.SharingModeDocument ? 1 : 0;
+        this.sharingModeNewDocument = sharingMode != 0;
+        this.SharingModeChecked = sharingMode != 0;
       }
       catch
       {
@@ -344,10 +344,10 @@ namespace ValleLia.Commands.Drawing
         foreach (short key in this.customPatterns.Keys)
         {
           string name = this.customPatterns[key].Name;
-          short num = this.fileCustomPatterns.Find(name);
-          if (num != (short) 0)
+          short fileIndex = this.fileCustomPatterns.Find(name);
+          if (fileIndex != (short) 0)
           {
-            this.fileCustomPatterns[num].Pattern = this.customPatterns[key].Pattern;
+            this.fileCustomPatterns[fileIndex].Pattern = this.customPatterns[key].Pattern;
           }
           else
           {
@@ -370,10 +370,10 @@ namespace ValleLia.Commands.Drawing
             if (this.customPatterns.Contains(current))
             {
               string name = this.customPatterns[current].Name;
-              short num = this.fileCustomPatterns.Find(name);
-              if (num != (short) 0)
+              short fileIndex = this.fileCustomPatterns.Find(name);
+              if (fileIndex != (short) 0)
               {
-                this.fileCustomPatterns[num].Pattern = this.customPatterns[current].Pattern;
+                this.fileCustomPatterns[fileIndex].Pattern = this.customPatterns[current].Pattern;
               }
               else
               {
