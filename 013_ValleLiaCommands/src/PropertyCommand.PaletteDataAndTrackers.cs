@@ -181,7 +181,7 @@ namespace ValleLia.Commands
 			}			
 			// The flag marks that a first value has been taken, so a null value returned by the
 			// first entity is not mistaken for "no value yet".
-			bool flag = false;
+			bool hasFirstValue = false;
 			foreach (DbEntity value in entities.Values)
 			{
 				// A single entity that isn't a search target makes the whole result null. A
@@ -191,10 +191,10 @@ namespace ValleLia.Commands
 				{
 					if (value.GetParameter(propertyInfo.ParameterName, ref text))
 					{
-						if (!flag)
+						if (!hasFirstValue)
 						{
 							result = text;
-							flag = true;
+							hasFirstValue = true;
 						}
 						else if (result != text)
 						{
@@ -269,11 +269,11 @@ namespace ValleLia.Commands
 				}
 				if (Application.StaticSettings.MeasureRubber && this.selectEntity.TrackerParam.DrawingPanel != null && this.selectEntity.TrackerParam.Viewport != null)
 				{
-					bool flag;
+					bool isDrawn;
 					if (!this.selectEntity.TrackerParam.Entity.IsExternal)
 					{
 						Viewport viewport = this.selectEntity.TrackerParam.Viewport;
-						flag = this.selectEntity.TrackerParam.Entity.IsDraw(viewport);
+						isDrawn = this.selectEntity.TrackerParam.Entity.IsDraw(viewport);
 					}
 					else
 					{
@@ -284,11 +284,11 @@ namespace ValleLia.Commands
 						// Begin call.
 						this.selectEntity.TrackerParam.Entity.BeginExternalViewport(viewport);
 						Viewport viewport2 = this.selectEntity.TrackerParam.Viewport;
-						flag = this.selectEntity.TrackerParam.Entity.IsDraw(viewport2);
+						isDrawn = this.selectEntity.TrackerParam.Entity.IsDraw(viewport2);
 						viewport = this.selectEntity.TrackerParam.Viewport;
 						this.selectEntity.TrackerParam.Entity.EndExternalViewport(viewport);
 					}
-					if (flag)
+					if (isDrawn)
 					{
 						Trackers trackers2 = this.CreateMeasureTrackers(this.selectEntity.TrackerParam);
 						if (trackers2 != null)
