@@ -52,13 +52,13 @@ namespace ValleLia.Commands
                     {
                         // Text after the first colon is shown; for "Code:abc" that is "abc", and
                         // later colons stay in the text.
-                        int num = value.IndexOf( ':' ) + 1 ;
-                        str = value.Substring( num ) ;
+                        int textStart = value.IndexOf( ':' ) + 1 ;
+                        str = value.Substring( textStart ) ;
                     }
                     else if ( value.StartsWith( "CodePartsPath:" ) )
                     {
-                        int num = value.IndexOf( ':' ) + 1 ;
-                        str = value.Substring( num ) ;
+                        int textStart = value.IndexOf( ':' ) + 1 ;
+                        str = value.Substring( textStart ) ;
                     }
                     else str = string.Empty ;
                 }
@@ -93,14 +93,14 @@ namespace ValleLia.Commands
                 // first.
                 if ( value.StartsWith( "Code:" ) )
                 {
-                    int num = value.IndexOf( ':' ) + 1 ;
-                    string str = value.Substring( num ) ;
+                    int textStart = value.IndexOf( ':' ) + 1 ;
+                    string str = value.Substring( textStart ) ;
                     ControlPaint.DrawTextItem( graphics, str, font, bounds, foreColor, backColor ) ;
                 }
                 else if ( value.StartsWith( "CodePartsPath:" ) )
                 {
-                    int num = value.IndexOf( ':' ) + 1 ;
-                    string str = value.Substring( num ) ;
+                    int textStart = value.IndexOf( ':' ) + 1 ;
+                    string str = value.Substring( textStart ) ;
                     try
                     {
                         string imageKeyName = str ;
