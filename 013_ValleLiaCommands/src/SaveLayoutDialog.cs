@@ -44,8 +44,8 @@ namespace ValleLia.Commands
             if (!Application.SharingSettings.SelectedSharingDocument)
             {
                 this.splitContainerSharing.Panel1Collapsed = true;
-                int num = this.Height - this.splitContainerSharing.Panel1MinSize;
-                this.Height = num - this.splitContainerSharing.SplitterWidth;
+                int heightWithoutPanel = this.Height - this.splitContainerSharing.Panel1MinSize;
+                this.Height = heightWithoutPanel - this.splitContainerSharing.SplitterWidth;
             }
             this.labelSharingPath.PathEllipsis = true;
             this.labelSharingPath.Text = Application.SharingSettings.PathDocument;
@@ -214,8 +214,8 @@ namespace ValleLia.Commands
             get { return this.radioButtonDataSharing.Checked; }
             set
             {
-                byte num = !value ? (byte)1 : (byte)0;
-                this.radioButtonDataLocal.Checked = num != (byte)0;
+                byte isLocal = !value ? (byte)1 : (byte)0;
+                this.radioButtonDataLocal.Checked = isLocal != (byte)0;
                 this.radioButtonDataSharing.Checked = value;
             }
         }
@@ -411,8 +411,8 @@ namespace ValleLia.Commands
             bool result;
             if (layoutInfo != null)
             {
-                bool flag = ValleLia.Application.MessageBox.Show(string.Format("‘{0}’は既に存在します。\n置き換えますか？", this.nameTextBox.Text), this.Text, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Exclamation, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes;
-                if (flag)
+                bool replaceConfirmed = ValleLia.Application.MessageBox.Show(string.Format("‘{0}’は既に存在します。\n置き換えますか？", this.nameTextBox.Text), this.Text, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Exclamation, System.Windows.Forms.MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.Yes;
+                if (replaceConfirmed)
                 {
                     this.fileName = layoutInfo.FileName;
                     result = true;
@@ -497,12 +497,12 @@ namespace ValleLia.Commands
             {
                 return false;
             }
-            int num = 0;
+            int fileNumber = 0;
             string fileName;
             do
             {
-                num++;
-                fileName = text + "Layouts\\layout" + num.ToString() + ".dat";
+                fileNumber++;
+                fileName = text + "Layouts\\layout" + fileNumber.ToString() + ".dat";
             }
             while (System.IO.File.Exists(fileName));
             return this.SaveLayout(fileName, info, viewportEntities, layerEntities, entities);
