@@ -129,19 +129,19 @@ namespace ValleLia
                 // gives 1 left, 2 right, 3 top, 4 top-left, 5 top-right, 6 bottom, 7 bottom-left
                 // and 8 bottom-right, matching the WMSZ values that SC_SIZE expects. 0 means the
                 // point is not on a border.
-                int num = 0;
+                int edgeCode = 0;
                 if (new Rectangle(((Control)this).Left, ((Control)this).Top, device, ((Control)this).Height).Contains(pt))
-                    num = 1;
+                    edgeCode = 1;
                 else if (new Rectangle(((Control)this).Right - device, ((Control)this).Top, device, ((Control)this).Height).Contains(pt))
-                    num = 2;
+                    edgeCode = 2;
                 if (new Rectangle(((Control)this).Left, ((Control)this).Top, ((Control)this).Width, device).Contains(pt))
-                    num += 3;
+                    edgeCode += 3;
                 else if (new Rectangle(((Control)this).Left, ((Control)this).Bottom - device, ((Control)this).Width, device).Contains(pt))
-                    num += 6;
+                    edgeCode += 6;
                 string name = "SizeAll";
                 // Opposite corners share a diagonal cursor: 4 and 8 use NW-SE, and 5 and 7 use
                 // NE-SW.
-                switch (num)
+                switch (edgeCode)
                 {
                     case 1:
                     case 2:
@@ -159,7 +159,7 @@ namespace ValleLia
                         name = "SizeNESW";
                         break;
                     default:
-                        if (num == 8)
+                        if (edgeCode == 8)
                         {
                             name = "SizeNWSE";
                             break;
@@ -170,7 +170,7 @@ namespace ValleLia
                     Cursor = Application.Cursors[name];
                 // The cursor shape is still updated while the mouse hovers. A resize only starts
                 // on a left-button drag over a border.
-                if (e.Button != MouseButtons.Left || num == 0)
+                if (e.Button != MouseButtons.Left || edgeCode == 0)
                     return;
                 // Capture is released first for the same reason as in the move branch, so the
                 // system resize loop gets the mouse.
@@ -178,7 +178,7 @@ namespace ValleLia
                 NativeMethods.ReleaseCapture();
                 // SC_SIZE (61440) plus the edge code picks which border the system resize loop
                 // drags. For example, the bottom-right corner gives 8 + 61440 = 61448.
-                NativeMethods.PostMessageW(Handle, 274U, new IntPtr(num + 61440L), new IntPtr());
+                NativeMethods.PostMessageW(Handle, 274U, new IntPtr(edgeCode + 61440L), new IntPtr());
             }
         }
 
@@ -285,8 +285,8 @@ namespace ValleLia
                 // Window state is saved only in normal run mode.
                 if (Application.Info.RunModeIsNormal)
                 {
-                    bool flag = visibleScrollBar;
-                    Application.Parameters.set_Boolean("MainForm.ScrollBar", flag);
+                    bool showScrollBar = visibleScrollBar;
+                    Application.Parameters.set_Boolean("MainForm.ScrollBar", showScrollBar);
                     if (((Form)this).WindowState == FormWindowState.Normal)
                     {
                         Application.Parameters.set_Boolean("MainForm.Maximized", false);
