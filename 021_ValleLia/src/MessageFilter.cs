@@ -137,10 +137,10 @@ namespace ValleLia
 			{
 				// Low word of wParam is the scroll request: 0 line up/left, 1 line down/right, 2
 				// page up/left, 3 page down/right.
-				int num = (int)(m.WParam.ToInt64() & 65535L);
+				int scrollRequest = (int)(m.WParam.ToInt64() & 65535L);
 				if (Application.StaticSettings.PerformZoomByScroll)
 				{
-					if (num == 0 || num == 1 || num == 2 || num == 3)
+					if (scrollRequest == 0 || scrollRequest == 1 || scrollRequest == 2 || scrollRequest == 3)
 					{
 						// Zoom fires once per MouseWheelScrollLines scroll clicks, e.g. with 3
 						// lines the third click zooms by one wheel delta (120) and the counter
@@ -149,18 +149,18 @@ namespace ValleLia
 						if (Module1.mmc_scroll_mouse_count >= SystemInformation.MouseWheelScrollLines)
 						{
 							Module1.mmc_scroll_mouse_count = 0;
-							int num2 = SystemInformation.MouseWheelScrollDelta;
+							int wheelDelta = SystemInformation.MouseWheelScrollDelta;
 							// Down/right requests zoom the opposite way, matching a backward wheel
 							// turn.
-							if (num == 1 || num == 3)
+							if (scrollRequest == 1 || scrollRequest == 3)
 							{
-								num2 = -num2;
+								wheelDelta = -wheelDelta;
 							}
 							Point pt = Control.MousePosition;
 							// The zoom centre is the cursor position in the panel's client
 							// coordinates.
 							Point delta = control.PointToClient(pt);
-							mouseEnterPanel.OnMouseWheel(delta, num2);
+							mouseEnterPanel.OnMouseWheel(delta, wheelDelta);
 						}
 					}
 				}
@@ -172,7 +172,7 @@ namespace ValleLia
 						Point delta2 = Point.Empty;
 						// Line steps pan by 32 pixels; page steps pan by the full panel width or
 						// height.
-						if (num == 0)
+						if (scrollRequest == 0)
 						{
 							if (m.Msg == 277)
 							{
@@ -183,7 +183,7 @@ namespace ValleLia
 								delta2.X = 32;
 							}
 						}
-						else if (num == 1)
+						else if (scrollRequest == 1)
 						{
 							if (m.Msg == 277)
 							{
@@ -194,7 +194,7 @@ namespace ValleLia
 								delta2.X = -32;
 							}
 						}
-						else if (num == 2)
+						else if (scrollRequest == 2)
 						{
 							if (m.Msg == 277)
 							{
@@ -205,7 +205,7 @@ namespace ValleLia
 								delta2.X = drawingPanel.Width;
 							}
 						}
-						else if (num == 3)
+						else if (scrollRequest == 3)
 						{
 							if (m.Msg == 277)
 							{
@@ -403,12 +403,12 @@ namespace ValleLia
 				{
 					MoveFocusByEnterKeyGroupList movFocGroupList = new MoveFocusByEnterKeyGroupList();
 					moveFocusByEnterKey.MoveFocusByEnterKey(movFocGroupList);
-					// num is shared state for GetNext across the chain; -1 means stop searching
+					// searchState is shared state for GetNext across the chain; -1 means stop searching
 					// and let the key through.
-					int num = 0;
+					int searchState = 0;
 					foreach (Control cNext in list)
 					{
-						Control next = movFocGroupList.GetNext(cNext, ref num);
+						Control next = movFocGroupList.GetNext(cNext, ref searchState);
 						if (next != null)
 						{
 							next.Focus();
@@ -437,7 +437,7 @@ namespace ValleLia
 							}
 							return true;
 						}
-						if (num == -1)
+						if (searchState == -1)
 						{
 							return false;
 						}
