@@ -703,8 +703,8 @@ namespace ValleLia.Entities.Facility
                     // exempt only when withoutCross is false.
                     if (withoutCross || !list[0].IsJointX())
                     {
-                        bool flag = portNo == 1 || portNo == 2;
-                        if (!flag)
+                        bool isPort1Or2 = portNo == 1 || portNo == 2;
+                        if (!isPort1Or2)
                         {
                             return null;
                         }
@@ -770,9 +770,9 @@ namespace ValleLia.Entities.Facility
         {
             if (targetNode != null)
             {
-                for (int num = 0; num < targetNode.ParentNodeCount + targetNode.BranchNodeCount; num++)
+                for (int connectionIndex = 0; connectionIndex < targetNode.ParentNodeCount + targetNode.BranchNodeCount; connectionIndex++)
                 {
-                    List<ContainerNode> nodesToRouteNode = targetNode.GetNodesToRouteNode(num);
+                    List<ContainerNode> nodesToRouteNode = targetNode.GetNodesToRouteNode(connectionIndex);
                     if (nodesToRouteNode != null && nodesToRouteNode.Count > 1)
                     {
                         int beforeLastIndex = nodesToRouteNode.Count - 2;
@@ -873,9 +873,9 @@ namespace ValleLia.Entities.Facility
         {
             if (targetNode != null && database != null)
             {
-                for (int num = 0; num < targetNode.ParentNodeCount + targetNode.BranchNodeCount; num++)
+                for (int connectionIndex = 0; connectionIndex < targetNode.ParentNodeCount + targetNode.BranchNodeCount; connectionIndex++)
                 {
-                    List<ContainerNode> nodesToRouteNode = targetNode.GetNodesToRouteNode(num);
+                    List<ContainerNode> nodesToRouteNode = targetNode.GetNodesToRouteNode(connectionIndex);
                     if (nodesToRouteNode != null && nodesToRouteNode.Count > 1)
                     {
                         int index = nodesToRouteNode.Count - 1;
