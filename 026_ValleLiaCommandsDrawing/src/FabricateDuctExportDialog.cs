@@ -694,16 +694,16 @@ namespace ValleLia.Commands.Drawing
 		{
 			get
 			{
-				int num;
+				int addChecked;
 				if (this.radioButtonAdd.Enabled && this.radioButtonAdd.Checked)
 				{
-					num = 1;
+					addChecked = 1;
 				}
 				else
 				{
-					num = 0;
+					addChecked = 0;
 				}
-				return (byte)num != 0;
+				return (byte)addChecked != 0;
 			}
 		}
 
@@ -1061,7 +1061,7 @@ namespace ValleLia.Commands.Drawing
 				Size size2 = this.groupBox2.Size;
 				Size size3 = new Size(size2.Width, size.Height - this.label3.Height);
 				this.groupBox2.Size = size3;
-				// num is the horizontal gap between the data grid and the arrow buttons. Once the
+				// rightShift is the horizontal gap between the data grid and the arrow buttons. Once the
 				// data grid is hidden, the arrows move right by this gap so they stay beside the
 				// widened systematics grid.
 				int rightShift = dataGridViewData.Right - upButton.Right;
@@ -2042,8 +2042,8 @@ namespace ValleLia.Commands.Drawing
 				{
 					dataGridViewSystematics.CurrentCell = dataGridViewSystematics[1, dataGridViewSystematics.CurrentCell.RowIndex];
 				}
-				int num = (!(bool)dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value) ? 1 : 0;
-				dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value = (byte)num != 0;
+				int newChecked = (!(bool)dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value) ? 1 : 0;
+				dataGridViewSystematics[e.ColumnIndex, e.RowIndex].Value = (byte)newChecked != 0;
 				this.dataGridViewSystematics.FirstDisplayedScrollingRowIndex = firstDisplayedScrollingRowIndex;
 			}
 		}
