@@ -170,7 +170,7 @@ namespace ValleLia.Commands
 						PartsItem part = cachePartsSheets_.GetPartsItem(entity.PartsID);
 						if(part != null)
 						{
-							bool flag = false;
+							bool parameterChanged = false;
 							d2 = StringConvert.ToDouble(part.ParametricValues.GetValue("パラメータＸ" , "0"));
 							// The valve is updated only when the part sheet's "パラメータＸ" is exactly
 							// 2 above the stored value, e.g. stored 10, sheet 12. Any other gap,
@@ -179,7 +179,7 @@ namespace ValleLia.Commands
 							{
 								entity.SetParameter("パラメータＸ" , d2.ToString());
 								executedFlag = true;
-								flag = true;
+								parameterChanged = true;
 							}
 							// "パラメータ⑩" is checked only for valves with exactly three chained
 							// items, and it is taken over only when the sheet value is exactly 1
@@ -193,13 +193,13 @@ namespace ValleLia.Commands
 								{
 									entity.SetParameter("パラメータ⑩" , d2.ToString());
 									executedFlag = true;
-									flag = true;
+									parameterChanged = true;
 								}
 							}
 
 							// When neither parameter changed, the valve keeps its chained items
 							// and its container is not queued for the update below.
-							if(flag == false)
+							if(parameterChanged == false)
 							{
 								continue;
 							}
