@@ -110,10 +110,10 @@ namespace ValleLia.Commands
                 this.Text = string.Format(this.Text, subTitle);
             }
 
-            int num = this.OutputCount;
+            int outputCount = this.OutputCount;
             // A count below 1 is shown as 1, the smallest value that closing accepts.
-            if (num < 1) num = 1;
-            this.valueBoxCount.ValueInteger = num;
+            if (outputCount < 1) outputCount = 1;
+            this.valueBoxCount.ValueInteger = outputCount;
 
             // Index 0 of valueBoxDir is top to bottom and index 1 is left to right, matching the
             // order in which the items are added.
@@ -137,12 +137,12 @@ namespace ValleLia.Commands
             if (this.DialogResult != DialogResult.Cancel)
             {
                 string s = this.valueBoxCount.Value.ToString().Trim();
-                uint num = 1u;
-                // Parsing as uint turns away negative input, and "num >= 1u" turns away zero. The
+                uint outputCount = 1u;
+                // Parsing as uint turns away negative input, and "outputCount >= 1u" turns away zero. The
                 // cast to int below can overflow for values above int.MaxValue.
-                if (!string.IsNullOrEmpty(s) && uint.TryParse(s, out num) && num >= 1u)
+                if (!string.IsNullOrEmpty(s) && uint.TryParse(s, out outputCount) && outputCount >= 1u)
                 {
-                    this.OutputCount = (int)num;
+                    this.OutputCount = (int)outputCount;
 #pragma warning disable IDE0045
                     bool isDirLeftRight;
                     if (this.valueBoxDir.SelectedIndex != 1)
