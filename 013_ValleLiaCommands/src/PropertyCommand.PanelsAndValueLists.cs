@@ -666,21 +666,21 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
     private static string GetJointName(Database database, string path)
     {
         string text = null;
-        string text2 = null;
-        string text3 = null;
-        string text4 = null;
-        PartsSubSet.SplitCapPath(path, ref text, ref text2, ref text3, ref text4);
+        string capPath = null;
+        string l45Text = null;
+        string idText = null;
+        PartsSubSet.SplitCapPath(path, ref text, ref capPath, ref l45Text, ref idText);
         PartsFolder partsFolder = database.CachePartsSheets.GetPartsFolder(text);
         if (partsFolder == null)
         {
             return null;
         }
         string propertyValue = partsFolder.GetPropertyValue("名称");
-        if (string.IsNullOrEmpty(text2))
+        if (string.IsNullOrEmpty(capPath))
         {
             return propertyValue;
         }
-        PartsFolder partsFolder2 = database.CachePartsSheets.GetPartsFolder(text2);
+        PartsFolder partsFolder2 = database.CachePartsSheets.GetPartsFolder(capPath);
         if (partsFolder2 == null)
         {
             return null;
@@ -695,9 +695,9 @@ public partial class PropertyCommand : Command, IMainFormSelectBarValueListCreat
         {
             if (i < propertyValue.Length && propertyValue2[i] != propertyValue[i])
             {
-                if (!string.IsNullOrEmpty(text3))
+                if (!string.IsNullOrEmpty(l45Text))
                 {
-                    propertyValue = propertyValue + "+" + text3;
+                    propertyValue = propertyValue + "+" + l45Text;
                 }
                 return propertyValue + "+" + propertyValue2.Substring(i);
             }
