@@ -63,12 +63,12 @@ namespace ValleLia.Commands
 			}
 			get
 			{
-				short num = this.colorNo;
+				short colorIndex = this.colorNo;
 				string empty;
-				if (num >= 0)
+				if (colorIndex >= 0)
 				{
-					short num1 = num;
-					empty = num1.ToString();
+					short indexToShow = colorIndex;
+					empty = indexToShow.ToString();
 				}
 				else
 				{
@@ -200,10 +200,10 @@ namespace ValleLia.Commands
 					// message, and 999 gets none.
 					if (dataGridView.SubParameter.ContainsKey(item1))
 					{
-						short num = this.colorNo;
-						if (num != 999)
+						short colorIndex = this.colorNo;
+						if (colorIndex != 999)
 						{
-							if (num == 0)
+							if (colorIndex == 0)
 							{
 								if (!this.SubColor)
 								{
