@@ -29,18 +29,18 @@ namespace ValleLia.Commands
     /// </summary>
     public SpotPartsHeightControl1(FloorHeightSetting floorsetting, SettingsProvider documentsettings)
     {
-      bool flag = false;
+      bool initialized = false;
       try
       {
         this.floorSetting = floorsetting;
         this.documentSettings = documentsettings;
         this.InitializeComponent();
         Application.DpiHelper.SetupDefaultFont(this);
-        flag = true;
+        initialized = true;
       }
       finally
       {
-        if (!flag)
+        if (!initialized)
           base.Dispose(true);
       }
     }
@@ -189,8 +189,8 @@ namespace ValleLia.Commands
         int index = 0;
         do
         {
-          double num1 = heightHistory[index];
-          Application.Parameters.set_Double(key + ".Height" + index, num1);
+          double height = heightHistory[index];
+          Application.Parameters.set_Double(key + ".Height" + index, height);
           ++index;
         }
         while (index < heightHistory.Length);
