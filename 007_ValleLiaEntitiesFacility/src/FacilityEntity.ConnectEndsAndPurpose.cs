@@ -681,9 +681,9 @@ namespace ValleLia.Entities.Facility
                 }
                 // The insert type is always cleared, whether or not a name was found.
                 item.InsertTypeName = "";
-                bool flag = item.IsWeldConnectType();
+                bool isWeld = item.IsWeldConnectType();
                 GC.KeepAlive(this);
-                return flag;
+                return isWeld;
             }
             GC.KeepAlive(this);
             return false;
@@ -934,13 +934,13 @@ namespace ValleLia.Entities.Facility
             }
             // Keeps the text before the first "(". Example: "ABC(20)" becomes "ABC". A name
             // without "(" is returned whole.
-            int num = name.IndexOf("(");
-            if (num < 0)
+            int bracketIndex = name.IndexOf("(");
+            if (bracketIndex < 0)
             {
                 GC.KeepAlive(this);
                 return name;
             }
-            string value = name.Substring(0, num);
+            string value = name.Substring(0, bracketIndex);
             GC.KeepAlive(this);
             return value;
         }
