@@ -36,13 +36,13 @@ namespace ValleLia.Commands.Drawing
             this.ListInit();
 
             string key ="CmdPanel.Drawing.ANDPADExportSettingPanel" + ".SelectIndex";
-            int num = ValleLia.Application.Parameters.GetInt32(key, 0);
+            int selectIndex = ValleLia.Application.Parameters.GetInt32(key, 0);
             // A stale index falls back to 0. -1 is kept only when the list is empty.
-            if ((num == -1 && base.propertySettings.Count > 0) || (num >= base.propertySettings.Count))
+            if ((selectIndex == -1 && base.propertySettings.Count > 0) || (selectIndex >= base.propertySettings.Count))
             {
-                num = 0;
+                selectIndex = 0;
             }
-            this.SelectIndex = num;
+            this.SelectIndex = selectIndex;
         }
 
         public override void UpdateParameters()
