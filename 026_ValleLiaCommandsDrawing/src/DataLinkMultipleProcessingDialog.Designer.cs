@@ -1340,12 +1340,12 @@ namespace ValleLia.Commands.Drawing
 				color = e.CellStyle.SelectionForeColor;
 			else
 				color = e.CellStyle.ForeColor;
-			string text1;
+			string cellText;
 			if(e.Value != null)
-				text1 = e.Value.ToString();
+				cellText = e.Value.ToString();
 			else
-				text1 = "";
-			ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, text1, e.CellStyle.Font, cellBounds, color);
+				cellText = "";
+			ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, cellText, e.CellStyle.Font, cellBounds, color);
 			GC.KeepAlive(this);
 		}
 		private void ShowFileOpenDialog(DataGridViewCellMouseEventArgs e)
