@@ -144,8 +144,8 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		public void SetMessage(bool layout, int count)
 		{
-			bool flag = layout;
-			if (flag)
+			bool isLayout = layout;
+			if (isLayout)
 			{
 				this.label1.Text = string.Format("このレイアウトでのみ使用されているビュー専用の要素が {0}個存在します。", count);
 			}
@@ -171,8 +171,8 @@ namespace ValleLia.Commands.Drawing
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			bool isDisposing = disposing;
+			if (isDisposing)
 			{
 				try
 				{
