@@ -57,7 +57,7 @@ namespace ValleLia.Commands.Drawing
 		private StringCollection usedNameList = null;
 		public LayersSettingStateRegisterDialog()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -65,11 +65,11 @@ namespace ValleLia.Commands.Drawing
 				// 初期化子のデフォルトフォント設定ができていないのでDPI対応したデフォルトフォント設定
 				DpiHelper.SetupDefaultFont(this);
 
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					Dispose(true);
 				}
