@@ -933,18 +933,18 @@ namespace ValleLia.Commands
                         {
                             EmergencyLightingItemList list = new EmergencyLightingItemList();
 
-                            bool flag = ldd.GetEmergencyLightingData(list);
-                            if (flag)
+                            bool hasLightingData = ldd.GetEmergencyLightingData(list);
+                            if (hasLightingData)
                             {
                                 //配置向けの照度計算用の部材に置き換える必要があるかどうか
-                                bool flag1 = false;
+                                bool abandonedByUser = false;
 
                                 EmergencyLightingItemList elil =
-                                    fEntity.GetDiffEmergencyLightingItemList(ref flag1);
+                                    fEntity.GetDiffEmergencyLightingItemList(ref abandonedByUser);
 
                                 // The list is stored only if it exists and the entity does not
                                 // need replacing; otherwise only a count of 0 is written.
-                                if ((elil != null) && (flag1 == false))
+                                if ((elil != null) && (abandonedByUser == false))
                                 {
                                     int nCount = elil.Count;
                                     str = "";
