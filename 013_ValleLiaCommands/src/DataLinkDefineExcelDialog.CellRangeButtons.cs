@@ -269,10 +269,10 @@ namespace ValleLia.Commands
 				};
 				// Moves the buttons left by the gap left by the hidden combo box, so they take its
 				// place.
-				int num = buttonFlushCellRange.Left - flatComboBoxTypes.Left;
+				int leftShift = buttonFlushCellRange.Left - flatComboBoxTypes.Left;
 				for (int i = 0; i < array.Length; i++)
 				{
-					array[i].Left -= num;
+					array[i].Left -= leftShift;
 				}
 
 				foreach (Control control in splitContainer.Panel1.Controls)
@@ -330,8 +330,8 @@ namespace ValleLia.Commands
 				{
 					text = $"{text}{", フロア"}";
 				}
-				string text2 = ((!IsDirLeftRight) ? "上" : "左");
-				Application.MessageBox.ShowError(string.Format("{0}の項目を設定するための領域がありません。\n器具数を設定する場合は、基準枠の{1}に領域が必要です。", text, text2), base.Text);
+				string sideName = ((!IsDirLeftRight) ? "上" : "左");
+				Application.MessageBox.ShowError(string.Format("{0}の項目を設定するための領域がありません。\n器具数を設定する場合は、基準枠の{1}に領域が必要です。", text, sideName), base.Text);
 				return false;
 			}
 			
