@@ -10,16 +10,16 @@ namespace ValleLia.Commands
         private System.ComponentModel.Container components;
         public DataLinkDefineExcelMappingPanel()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
                 Application.DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
