@@ -16,7 +16,7 @@ namespace ValleLia.Commands
         {
             // The flag stays false if any setup step throws, so the finally block disposes the
             // half-built form instead of leaking its handle and components.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -24,11 +24,11 @@ namespace ValleLia.Commands
                 // Starts in OneButton mode so the form is sized to the mapping panel until a
                 // caller switches it.
                 SetMode(DataLinkDefineExcelOptionPanel.ModeFlag.OneButton);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
