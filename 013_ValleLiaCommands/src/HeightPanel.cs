@@ -34,7 +34,7 @@ namespace ValleLia.Commands
         {
             // Set only after every step succeeds, so a throw part way through disposes the
             // half-built control in the finally block.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -44,11 +44,11 @@ namespace ValleLia.Commands
                 this.documentSettings = settingsProvider;
                 this.comboBoxFloorHeight.SetFloorHeightSetting(floorSetting);
                 GC.KeepAlive(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
