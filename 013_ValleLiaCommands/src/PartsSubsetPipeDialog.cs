@@ -273,8 +273,8 @@ namespace ValleLia.Commands
 			{
 				foreach(PartsSubSetPipeJoiningMethod dlgmethod in dlg.Methods)
 				{
-					int num=method.MethodNo;
-					if(dlgmethod.MethodNo==num && num>=0)
+					int methodNo=method.MethodNo;
+					if(dlgmethod.MethodNo==methodNo && methodNo>=0)
 					{
 						dlgmethod.Copy(method);
 						break;
@@ -635,8 +635,8 @@ namespace ValleLia.Commands
 				{
 					foreach(PartsSubSetPipeJoiningMethod dlgmethod in dlg.Methods)
 					{
-						int num=method.MethodNo;
-						if(dlgmethod.MethodNo==num && num>=0)
+						int methodNo=method.MethodNo;
+						if(dlgmethod.MethodNo==methodNo && methodNo>=0)
 						{
 							dlgmethod.Copy(method);
 							break;
