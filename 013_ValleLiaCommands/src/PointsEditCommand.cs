@@ -161,8 +161,8 @@ namespace ValleLia.Commands
                         }
                         else
                         {
-                            int num = combPoint1 - index;
-                            i = combiPoints.Count + num;
+                            int wrapOffset = combPoint1 - index;
+                            i = combiPoints.Count + wrapOffset;
                         }
 
                         double info;
@@ -253,8 +253,8 @@ namespace ValleLia.Commands
                         }
                         else
                         {
-                            int num = combPoint1 - index;
-                            i = combiPoints.Count + num;
+                            int wrapOffset = combPoint1 - index;
+                            i = combiPoints.Count + wrapOffset;
                         }
 
                         double info;
