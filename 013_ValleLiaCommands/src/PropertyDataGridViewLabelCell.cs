@@ -64,18 +64,18 @@ namespace ValleLia.Commands
         Color color = cellStyle.SelectionBackColor;
         Color color2 = cellStyle.SelectionForeColor;
 
-        string text2 = this.Text;
+        string cellText = this.Text;
 
-        ValleLia.Forms.ControlPaint.DrawTextItem(graphics, text2, cellStyle.Font, rect, color2, color);
+        ValleLia.Forms.ControlPaint.DrawTextItem(graphics, cellText, cellStyle.Font, rect, color2, color);
       }
       else
       {
         Color color = cellStyle.BackColor;
         Color color2 = cellStyle.ForeColor;
 
-        string text2 = this.Text;
+        string cellText = this.Text;
 
-        ValleLia.Forms.ControlPaint.DrawTextItem(graphics, text2, cellStyle.Font, rect, color2, color);
+        ValleLia.Forms.ControlPaint.DrawTextItem(graphics, cellText, cellStyle.Font, rect, color2, color);
       }
 
       graphics.DrawLine(System.Drawing.SystemPens.Control, rect.Left, rect.Bottom,
