@@ -61,12 +61,12 @@ namespace ValleLia.Commands
 			}
 			get
 			{
-				short num = this.widthNo;
+				short widthIndex = this.widthNo;
 				string empty;
-				if (num >= 0)
+				if (widthIndex >= 0)
 				{
-					short num1 = num;
-					empty = num1.ToString();
+					short indexToShow = widthIndex;
+					empty = indexToShow.ToString();
 				}
 				else
 				{
