@@ -934,12 +934,12 @@ namespace ValleLia.Commands
                 return item1.Index - item2.Index;
             }
 
-            var num = -1;
+            var order = -1;
             if (item1IsExternal)
             {
-                num = -num;
+                order = -order;
             }
-            return num;
+            return order;
         }
 
         /// <summary>
