@@ -232,16 +232,16 @@ namespace ValleLia.Commands
                 {
                     return Application.SelectEntitySettings.AppendMode;
                 }
-                int flag;
+                int appendFlag;
                 if (mode == 0)
                 {
-                    flag = 0;
+                    appendFlag = 0;
                 }
                 else
                 {
-                    flag = 1;
+                    appendFlag = 1;
                 }
-                return (byte)flag != 0;
+                return (byte)appendFlag != 0;
             }
             set
             {
