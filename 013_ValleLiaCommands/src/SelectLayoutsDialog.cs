@@ -278,7 +278,7 @@ namespace ValleLia.Commands
             {
                 // Only the first matching row is scrolled to and selected. Later matches are only
                 // ticked.
-                bool flag = true;
+                bool isFirstMatch = true;
                 for (int index1 = 0; index1 < this.dataGridView.RowCount; ++index1)
                 {
                     // Rows whose name is absent from the value end up unticked, so this replaces
@@ -292,11 +292,11 @@ namespace ValleLia.Commands
                         if (value[index2].Name == name)
                         {
                             this.dataGridView.Rows[index1].Cells[0].Value = true;
-                            if (flag)
+                            if (isFirstMatch)
                             {
                                 this.dataGridView.FirstDisplayedScrollingRowIndex = index1;
                                 this.dataGridView.Rows[index1].Selected = true;
-                                flag = false;
+                                isFirstMatch = false;
                             }
                             break;
                         }
