@@ -29,7 +29,7 @@ namespace ValleLia.Commands
         private ModeType modeType;
         public RouteInformationFabricateTextDialog(string formatType, ModeType modeType, string originalFormat)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -45,13 +45,13 @@ namespace ValleLia.Commands
                 // The original format is kept separately so that overwrite mode can find the entry
                 // to replace and allow it to match itself.
                 StringFormat = originalFormat;
-                flag = true;
+                initialized = true;
             }
             finally
             {
                 // If any step above throws, the half-built form is disposed before the exception
                 // leaves the constructor.
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
