@@ -98,7 +98,7 @@ namespace ValleLia.Commands
 
         public SpotPartsAlignmentPanel()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -156,13 +156,13 @@ namespace ValleLia.Commands
                 valueBoxSprinklerPitchH.Top = upbarWidth;
                 int deviceHeight = (int)Calc.Round(Application.DpiHelper.ToDevice(66.0), 0);
                 this.Height = deviceHeight;
-                flag = true;
+                initialized = true;
             }
             finally
             {
                 // If construction throws, the partly built control is disposed before the
                 // exception leaves the constructor.
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
