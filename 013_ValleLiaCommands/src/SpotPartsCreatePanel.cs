@@ -32,9 +32,9 @@ namespace ValleLia.Commands {
     private System.Drawing.Bitmap imgNull;
 
     public SpotPartsCreatePanel() {
-      bool flag = false;
+      bool initialized = false;
       // If construction throws after InitializeComponent, the finally block disposes the
-      // half-built control; flag marks success.
+      // half-built control; initialized marks success.
       try {
         this.InitializeComponent();
         Application.DpiHelper.SetupDefaultFont(this);
@@ -42,10 +42,10 @@ namespace ValleLia.Commands {
         // together.
         this.Width = this.buttonOpenDlg.Width;
         this.Text = "部材の変更";
-        flag = true;
+        initialized = true;
       }
       finally {
-        if (!flag)
+        if (!initialized)
           base.Dispose(true);
       }
     }
