@@ -109,7 +109,7 @@ namespace ValleLia.Commands
 
         public SpotPartsRotateControl()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 Matrix matrix1;
@@ -123,11 +123,11 @@ namespace ValleLia.Commands
                 this.ExistResetEvent = false;
                 // The flag is set only after every field is initialised; if any step throws, the
                 // finally block disposes the half-built control so its window handle is released.
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     this.Dispose(true);
                 }
