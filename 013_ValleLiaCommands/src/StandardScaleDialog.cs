@@ -206,10 +206,10 @@ namespace ValleLia.Commands
 					// and a positive value N means 1/N.
 					return 0.0;
 				}
-				string text1 = ("今から作図するビュー");
+				string currentViewText = ("今から作図するビュー");
 				// This text must match the item added in the constructor exactly, or the -1 case
 				// is never recognised.
-				if (comboBoxStandardScale.Text == text1)
+				if (comboBoxStandardScale.Text == currentViewText)
 				{
 					return -1.0;
 				}
@@ -298,8 +298,8 @@ namespace ValleLia.Commands
 
 		private void comboBoxStandardScale_Leave(object sender, System.EventArgs e)
 		{
-			string text1 = ("今から作図するビュー");
-			if (comboBoxStandardScale.Text == text1)
+			string currentViewText = ("今から作図するビュー");
+			if (comboBoxStandardScale.Text == currentViewText)
 			{
 				// The view item is plain text, so the 1/N format is dropped to keep it from being
 				// formatted as a number.
