@@ -19,16 +19,16 @@ namespace ValleLia.Commands
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsSetSucceed(double value)
         {
-            int num;
+            int succeeded;
             if ((this.PrevValue != value) && (this.InputValue == value))
             {
-                num = 1;
+                succeeded = 1;
             }
             else
             {
-                num = 0;
+                succeeded = 0;
             }
-            return (num != 0);
+            return (succeeded != 0);
         }
     }
 }
