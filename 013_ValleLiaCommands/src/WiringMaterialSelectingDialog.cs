@@ -61,7 +61,7 @@ namespace ValleLia.Commands
 		/// </summary>
 		public WiringMaterialSelectingDialog(ArticleMarkSetting setting, List<UInt32> materialIDs, UInt32 id, UInt32Collection usedIDs, UInt32Collection materialUsingIDs, bool delTabPage)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -88,11 +88,11 @@ namespace ValleLia.Commands
 				}
 				
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
