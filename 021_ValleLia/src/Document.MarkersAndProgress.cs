@@ -54,10 +54,10 @@ namespace ValleLia
 					// The label is "Name(ID)" for local entities and "Name(ID-ExternalID)" for
 					// external ones, for example "Duct(12-3)".
 					string text = (entityKey.ExternalID != 0) ? ("-" + item.ExternalID) : "";
-                    string text4 = item.TargetEntityName + "(" + item.ID + text + ")";
+                    string label = item.TargetEntityName + "(" + item.ID + text + ")";
 					ValleLia.Tools.EntityKey key = new ValleLia.Tools.EntityKey(item.ExternalID, item.ID);
-					System.Tuple<ValleLia.Tools.EntityKey, System.String> text5 = new System.Tuple<ValleLia.Tools.EntityKey, System.String>(key, text4);
-					targetEntities.Add(text5);
+					System.Tuple<ValleLia.Tools.EntityKey, System.String> target = new System.Tuple<ValleLia.Tools.EntityKey, System.String>(key, label);
+					targetEntities.Add(target);
 				}
 			}
 			System.GC.KeepAlive(this);
