@@ -289,9 +289,9 @@ namespace ValleLia
 		{
 			get
 			{
-				int num = numericUpDownNum.ValueInteger;
+				int printCount = numericUpDownNum.ValueInteger;
 				System.GC.KeepAlive( this );
-				return num;
+				return printCount;
 			}
 			set
 			{
@@ -590,8 +590,8 @@ namespace ValleLia
 									// -1 means the key is missing, and the file is reported as
 									// having no layouts. A count of 0 adds nothing and reports
 									// nothing.
-									int num = dbf.Settings.GetInt32( "PrintLayout.Num", -1 );
-									if( num < 0 )
+									int layoutCount = dbf.Settings.GetInt32( "PrintLayout.Num", -1 );
+									if( layoutCount < 0 )
 									{
 										// レイアウトが含まれていない
 										notLayoutfilePathList.Add( filepath );
@@ -607,10 +607,10 @@ namespace ValleLia
 										}
 										else
 										{
-											// Each layout's keys are indexed 0..num-1. Missing
+											// Each layout's keys are indexed 0..layoutCount-1. Missing
 											// keys fall back to 0 or an empty string rather than
 											// failing.
-											for( int i = 0; i < num; i++ )
+											for( int i = 0; i < layoutCount; i++ )
 											{
 												pl = new Layout
 												{
