@@ -22,17 +22,17 @@ namespace ValleLia
 
 		public RibbonBetaAutomaticRoutePanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
 				Application.DpiHelper.SetupDefaultFont(this);
 				Text = "自動作図";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
