@@ -440,11 +440,11 @@ namespace ValleLia.Entities.Facility
                 Point point4;
                 Point point5;
                 Line line2;
-                double num;
-                double num1;
-                double num2;
-                double num4;
-                int num3;
+                double bestInterpolater;
+                double bestDistance;
+                double lineDistance;
+                double lineInterpolater;
+                int bestLineNo;
                 int index;
 
                 // Gapped segments from GetLine are used so that a pick in a gap area maps to the
@@ -454,9 +454,9 @@ namespace ValleLia.Entities.Facility
                 Line line4 = GetLine(drawingSurface, 0);
                 point2 = line4.S * mat;
                 line1 = new Line(point2, point3);
-                num1 = line1.DistanceXY(point1);
-                num = line1.GetProjectInterpolaterXY(point1);
-                num3 = 0;
+                bestDistance = line1.DistanceXY(point1);
+                bestInterpolater = line1.GetProjectInterpolaterXY(point1);
+                bestLineNo = 0;
                 for (index=1; index < GetLineCount(); ++index)
                 {
                     Line line5 = GetLine(drawingSurface, index);
@@ -465,26 +465,26 @@ namespace ValleLia.Entities.Facility
                     point4 = line6.S * mat;
                     line = new Line(point4, point5);
                     line2 = line;
-                    num2 = line2.DistanceXY(point1);
-                    num4 = line2.GetProjectInterpolaterXY(point1);
+                    lineDistance = line2.DistanceXY(point1);
+                    lineInterpolater = line2.GetProjectInterpolaterXY(point1);
                     // A later segment replaces the current best when the best's foot point lies
                     // off its segment, or when the later one's foot point lies on its segment and
                     // is closer. A segment whose projection is on-segment is always preferred.
-                    if (num < 0 || num > 1 || (num4 >= 0 && num4 <= 1 && num2 < num1))
+                    if (bestInterpolater < 0 || bestInterpolater > 1 || (lineInterpolater >= 0 && lineInterpolater <= 1 && lineDistance < bestDistance))
                     {
-                        num1 = num2;
-                        num = num4;
-                        num3 = index;
+                        bestDistance = lineDistance;
+                        bestInterpolater = lineInterpolater;
+                        bestLineNo = index;
                     }
                 }
 
                 // The result is valid only when the chosen foot point lies within its segment
                 // (0..1). A point beyond every segment end returns -1.
-                if(num >= 0 && num <= 1)
+                if(bestInterpolater >= 0 && bestInterpolater <= 1)
                 {
-                    interpolater = num;
+                    interpolater = bestInterpolater;
                     GC.KeepAlive(this);
-                    return num3;
+                    return bestLineNo;
                 }
 
                 interpolater = 0.5;
@@ -498,21 +498,21 @@ namespace ValleLia.Entities.Facility
         private int GetLineNo(IDrawingSurface drawingSurface, double interpolater)
         {
             int index;
-            double length, num;
+            double length, endLength;
 
-            var num1 = GetLength(drawingSurface) * interpolater;
+            var targetLength = GetLength(drawingSurface) * interpolater;
             length = 0;
             for(index=0; index < GetLineCount(); ++index)
             {
                 Line line = GetLine(drawingSurface, index);
-                var num2 = line.Length();
-                num = num2 + length;
+                var lineLength = line.Length();
+                endLength = lineLength + length;
                 // The loop stops at the first segment whose running end passes the target length.
                 // For example, with lengths 100 and 300 and parameter 0.5 (target 200), it returns
                 // segment 1.
-                if(num > num1)
+                if(endLength > targetLength)
                     break;
-                length = num;
+                length = endLength;
             }
 
             if(index >= GetLineCount())
@@ -794,8 +794,8 @@ namespace ValleLia.Entities.Facility
             {
                 var hiddenLineMarkID = hiddenLineMarkIDs[i];
                 var item = this.GetHiddenLineMarkItem(hiddenLineMarkID);
-                int num = item.MyLineNo;
-                if(num > lineNo)
+                int markLineNo = item.MyLineNo;
+                if(markLineNo > lineNo)
                 {
                     this.RemoveHiddenLineMark(hiddenLineMarkID);
                     var viewport = this.FindViewport(item.ViewportID);
@@ -806,7 +806,7 @@ namespace ValleLia.Entities.Facility
                         newWire.AddHiddenLineMark(viewport, item.MyLineNo - lineNo, item.PositionOfLine, item.Distance, item.Vector, item.Size, item.EntityID, item.OtherLineNo, item.PositionOfOtherLine);
                     }
                 }
-                else if(num == lineNo)
+                else if(markLineNo == lineNo)
                 {
                     var line = this.GetLine(this.OwnerDrawingSurface, lineNo);
                     var projectInterpolater = line.GetProjectInterpolater(point);
@@ -842,7 +842,7 @@ namespace ValleLia.Entities.Facility
             this.GetLinkedItemParameters(list, stringCollection);
             for(i=0; i < list.Count; i++)
             {
-                var list2 = new List<LinkageItem>();
+                var newLinkageItems = new List<LinkageItem>();
                 var entity = this.FindEntity(list[i]);
                 for (int j=0; j < entity.CountLinkageItem(); j++)
                 {
@@ -866,7 +866,7 @@ namespace ValleLia.Entities.Facility
                                     hiddenLineMarkItem.EntityID = newWire.ID;
                                     var item2 = new LinkageItem(linkageItem);
                                     item2.ID = newWire.ID;
-                                    list2.Add(item2);
+                                    newLinkageItems.Add(item2);
                                     entity.DeleteLinkageItem(linkageItem.Name);
                                     // The entry was deleted from the collection being scanned, so
                                     // j steps back to avoid skipping the next item.
@@ -885,7 +885,7 @@ namespace ValleLia.Entities.Facility
                                         hiddenLineMarkItem.EntityID = newWire.ID;
                                         var item3 = new LinkageItem(linkageItem);
                                         item3.ID = newWire.ID;
-                                        list2.Add(item3);
+                                        newLinkageItems.Add(item3);
                                         entity.DeleteLinkageItem(linkageItem.Name);
                                         j--;
                                     }
@@ -901,7 +901,7 @@ namespace ValleLia.Entities.Facility
                         {
                             var item4 = new LinkageItem(linkageItem);
                             item4.ID = newWire.ID;
-                            list2.Add(item4);
+                            newLinkageItems.Add(item4);
                             entity.DeleteLinkageItem(linkageItem.Name);
                             j--;
                         }
@@ -915,7 +915,7 @@ namespace ValleLia.Entities.Facility
                                 // A pass point beyond the split is renamed by its index on the new
                                 // wire.
                                 item5.Parameter1 = PrmName.get_PassPoints(parameterParenthesisToInt2 - lineNo);
-								list2.Add(item5);
+								newLinkageItems.Add(item5);
                                 entity.DeleteLinkageItem(linkageItem.Name);
                                 j--;
                             }
@@ -933,7 +933,7 @@ namespace ValleLia.Entities.Facility
                                 // An OnLine link stores the segment number in parentheses and the
                                 // parameter in brackets; both are renumbered for newWire.
                                 item6.Parameter1 = PrmName.get_OnLines(lineNo2 - lineNo) + "[" + parameterBracketToDouble + "]";
-                                list2.Add(item6);
+                                newLinkageItems.Add(item6);
                                 entity.DeleteLinkageItem(linkageItem.Name);
                                 j--;
                             }
@@ -944,11 +944,11 @@ namespace ValleLia.Entities.Facility
                                     var line5 = newWire.GetLine(this.OwnerDrawingSurface, 0);
                                     // A position beyond the split point on the split segment is
                                     // rescaled onto segment 0 of newWire.
-                                    var num2 = line4.Length() / line5.Length() * (parameterBracketToDouble - projectInterpolater3);
+                                    var newPosition = line4.Length() / line5.Length() * (parameterBracketToDouble - projectInterpolater3);
                                     var item7 = new LinkageItem(linkageItem);
                                     item7.ID = newWire.ID;
-                                    item7.Parameter1 = PrmName.get_OnLines(0) + "[" + num2 + "]";
-                                    list2.Add(item7);
+                                    item7.Parameter1 = PrmName.get_OnLines(0) + "[" + newPosition + "]";
+                                    newLinkageItems.Add(item7);
                                 }
                                 else
                                 {
@@ -958,10 +958,10 @@ namespace ValleLia.Entities.Facility
                                     var point3 = line4.Lerp(parameterBracketToDouble);
                                     var point4 = this.pointArray[lineNo];
                                     var line6 = new Line(point4, point);
-                                    var num3 = line6.GetProjectInterpolater(point3);
+                                    var keptPosition = line6.GetProjectInterpolater(point3);
                                     var item8 = new LinkageItem(linkageItem);
-                                    item8.Parameter1 = PrmName.get_OnLines(lineNo2) + "[" + num3 + "]";
-                                    list2.Add(item8);
+                                    item8.Parameter1 = PrmName.get_OnLines(lineNo2) + "[" + keptPosition + "]";
+                                    newLinkageItems.Add(item8);
                                 }
                                 // The old entry is always deleted here, and one of the two
                                 // replacements above is added back.
@@ -971,7 +971,7 @@ namespace ValleLia.Entities.Facility
                         }
                     }
                 }
-                var enumerator = list2.GetEnumerator();
+                var enumerator = newLinkageItems.GetEnumerator();
                 if(enumerator.MoveNext())
                 {
                     do
@@ -1033,17 +1033,17 @@ namespace ValleLia.Entities.Facility
         public override Point Lerp(IDrawingSurface drawingSurface, double interpolater, ref Point vector, ref int lineNo)
         {
             int index;
-            double length, num, num2;
-            double num1 = GetLength(drawingSurface) * interpolater;
+            double length, endLength, num2;
+            double targetLength = GetLength(drawingSurface) * interpolater;
             length = 0;
             for(index=0; index < GetLineCount(); ++index)
             {
                 Line line = GetLine(drawingSurface, index);
                 num2 = line.Length();
-                num = num2 + length;
-                if(num > num1)
+                endLength = num2 + length;
+                if(endLength > targetLength)
                     break;
-                length = num;
+                length = endLength;
             }
 
             if(index >= GetLineCount())
@@ -1057,7 +1057,7 @@ namespace ValleLia.Entities.Facility
                 var line1 = GetLine(drawingSurface, index);
                 // Local parameter. For example, with lengths 100 and 300 and a target of 250, the
                 // result is segment 1 at (250-100)/300 = 0.5.
-                num2 = (num1 - length) / line1.Length();
+                num2 = (targetLength - length) / line1.Length();
                 if(num2 < 0)
                     num2 = 0;
                 else if(num2 > 1)
@@ -1176,7 +1176,7 @@ namespace ValleLia.Entities.Facility
         {
             Connector conn;
             PointArray pointArray5 = null;
-            double num8, num5, num2;
+            double viewScale, num5, num2;
 
             // If the wire plane is seen edge-on (the normal has no Z component in view), no
             // primitives are drawn.
@@ -1192,37 +1192,37 @@ namespace ValleLia.Entities.Facility
                 return new PrimitiveList();
             }
             PrimitiveList primitiveList = base.GetPrimitives(drawingSurface, scale);
-            double num;
-            // num converts mark sizes to model units: the fixed StandardScale, or the inverse of
+            double markScale;
+            // markScale converts mark sizes to model units: the fixed StandardScale, or the inverse of
             // the view or given scale in paper mode.
             if(StandardScale != 0)
-                num = StandardScale;
+                markScale = StandardScale;
             else if (drawingSurface != null)
             {
                 if (drawingSurface.Type == DrawingSurfaceType.VisualBlock && drawingSurface.BaseViewport != null)
-                    num = 1.0 / drawingSurface.BaseViewport.TransformScale;
+                    markScale = 1.0 / drawingSurface.BaseViewport.TransformScale;
                 else
-                    num = 1.0 / drawingSurface.TransformScale;
+                    markScale = 1.0 / drawingSurface.TransformScale;
             }
             else
-                num = 1.0 / scale;
+                markScale = 1.0 / scale;
 
-            // num8 is always the view-based factor. It is used for omit-mark sizes, which are then
-            // rescaled by num8 / num when the two differ.
+            // viewScale is always the view-based factor. It is used for omit-mark sizes, which are then
+            // rescaled by viewScale / markScale when the two differ.
             if(drawingSurface != null)
             {
                 if(drawingSurface.Type == DrawingSurfaceType.VisualBlock && drawingSurface.BaseViewport != null)
-                    num8 = 1.0 / drawingSurface.BaseViewport.TransformScale;
+                    viewScale = 1.0 / drawingSurface.BaseViewport.TransformScale;
                 else
-                    num8 = 1.0 / drawingSurface.TransformScale;
+                    viewScale = 1.0 / drawingSurface.TransformScale;
             }
             else
-                num8 = 1.0 / scale;
+                viewScale = 1.0 / scale;
 
             string markSizeKeyByType = GetMarkSizeKeyByType(OmitMarkTypeS.ToString());
             string markSizeKeyByType2 = GetMarkSizeKeyByType(OmitMarkTypeE.ToString());
             List<PointArray> list = new List<PointArray>();
-            List<TagHiddenLineMarkCreateView> list2 = new List<TagHiddenLineMarkCreateView>();
+            List<TagHiddenLineMarkCreateView> markViews = new List<TagHiddenLineMarkCreateView>();
             short[] markIDs;
             if(drawingSurface != null)
                 markIDs = GetHiddenLineMarkIDs(drawingSurface.ViewportID);
@@ -1231,7 +1231,7 @@ namespace ValleLia.Entities.Facility
 
             HiddenLineMarkItem item4 = null;
             TagHiddenLineMarkCreateView tagHiddenLineMarkCreateView2 = null;
-            int num4 = 0;
+            int markIndex = 0;
             int i = 0;
             // This loop walks the points and splits them into runs at each hidden-line mark. i is
             // not advanced when a run is closed, so the same point is processed again for the next
@@ -1248,13 +1248,13 @@ namespace ValleLia.Entities.Facility
                     wb = pointArray[i];
                     // Interior points next to the ends are shifted along their segments by the
                     // gaps so that the drawn polyline matches GetLine.
-                    var num3 = StartGap * num;
-                    num2 = EndGap * num;
+                    var startGapLength = StartGap * markScale;
+                    num2 = EndGap * markScale;
                     if(i == 1)
                     {
 						var pv = pointArray[1];
 						var pb = pointArray[2] - pv;
-                        var point = pb.UnitVector() * num3;
+                        var point = pb.UnitVector() * startGapLength;
                         wb = wb + point;
                     }
                     if(i == pointArray.Count - 2)
@@ -1285,18 +1285,18 @@ namespace ValleLia.Entities.Facility
                         if(!Calc.IsNearZero(num5))
                             num5 = 1.0 / num5;
 
-                        var num6 = item4.Distance * num;
-                        pv1 = line.Vector * num6 * 0.5 * num5;
+                        var markGap = item4.Distance * markScale;
+                        pv1 = line.Vector * markGap * 0.5 * num5;
                         var point6 = point4 + pv1;
                         pointArray5.Add(point6);
                     }
-                    if(num4 < markIDs.Length)
+                    if(markIndex < markIDs.Length)
                     {
-                        item4 = GetHiddenLineMarkItem(markIDs[num4]);
+                        item4 = GetHiddenLineMarkItem(markIDs[markIndex]);
                         tagHiddenLineMarkCreateView2 = new TagHiddenLineMarkCreateView();
                         tagHiddenLineMarkCreateView2.VectorStart = item4.Vector;
                         tagHiddenLineMarkCreateView2.SizeStart = item4.Size;
-                        num4++;
+                        markIndex++;
                     }
                     else
                         item4 = null;
@@ -1317,12 +1317,12 @@ namespace ValleLia.Entities.Facility
                         if(!Calc.IsNearZero(num5))
                             num5 = 1.0 / num5;
 
-                        num2 = item4.Distance * num;
+                        num2 = item4.Distance * markScale;
 						var pv3 = line2.Vector;
                         var pv3_1 = pv3 * num2 * 0.5 * num5;
                         var point9 = point7 - pv3_1;
                         pointArray5.Add(point9);
-                        bool flag = false;
+                        bool isSameDirection = false;
                         if(pointArray5.Count == 2)
                         {
                             bool isSeparated = false;
@@ -1335,7 +1335,7 @@ namespace ValleLia.Entities.Facility
                                 var wa = pointArray5[1] - pw;
                                 // A two-point run that is degenerate or points backward (the gap
                                 // swallowed the segment) is dropped instead of drawn.
-                                if(!wa.IsParallel(vector, ref flag) || !flag)
+                                if(!wa.IsParallel(vector, ref isSameDirection) || !isSameDirection)
                                     isSeparated = true;
                             }
                             if(!isSeparated)
@@ -1348,7 +1348,7 @@ namespace ValleLia.Entities.Facility
                         pointArray5 = null;
                         tagHiddenLineMarkCreateView2.VectorEnd = item4.Vector;
                         tagHiddenLineMarkCreateView2.SizeEnd = item4.Size;
-                        list2.Add(tagHiddenLineMarkCreateView2);
+                        markViews.Add(tagHiddenLineMarkCreateView2);
                         tagHiddenLineMarkCreateView2 = null;
                         continue;
                     }
@@ -1393,26 +1393,26 @@ namespace ValleLia.Entities.Facility
                 if(index == 0)
                 {
                     conn.MarkTypeS = OmitMarkTypeS;
-                    conn.MarkSizeS.Length = (float)base.WiringMarkSetting.GetMarkLength(markSizeKeyByType, num8);
-                    conn.MarkSizeS.Width = (float)base.WiringMarkSetting.GetMarkWidth(markSizeKeyByType, num8);
-                    conn.MarkSizeS.Diameter = (float)base.WiringMarkSetting.GetMarkDiameter(markSizeKeyByType, num8);
-                    if(num != num8)
-                        conn.MarkSizeS.Scale((float)(num8 / num));
+                    conn.MarkSizeS.Length = (float)base.WiringMarkSetting.GetMarkLength(markSizeKeyByType, viewScale);
+                    conn.MarkSizeS.Width = (float)base.WiringMarkSetting.GetMarkWidth(markSizeKeyByType, viewScale);
+                    conn.MarkSizeS.Diameter = (float)base.WiringMarkSetting.GetMarkDiameter(markSizeKeyByType, viewScale);
+                    if(markScale != viewScale)
+                        conn.MarkSizeS.Scale((float)(viewScale / markScale));
                 }
                 if(index == list.Count - 1)
                 {
                     conn.MarkTypeE = OmitMarkTypeE;
-                    conn.MarkSizeE.Length = (float)base.WiringMarkSetting.GetMarkLength(markSizeKeyByType2, num8);
-                    conn.MarkSizeE.Width = (float)base.WiringMarkSetting.GetMarkWidth(markSizeKeyByType2, num8);
-                    conn.MarkSizeE.Diameter = (float)base.WiringMarkSetting.GetMarkDiameter(markSizeKeyByType2, num8);
-                    if(num != num8)
-                        conn.MarkSizeE.Scale((float)(num8 / num));
+                    conn.MarkSizeE.Length = (float)base.WiringMarkSetting.GetMarkLength(markSizeKeyByType2, viewScale);
+                    conn.MarkSizeE.Width = (float)base.WiringMarkSetting.GetMarkWidth(markSizeKeyByType2, viewScale);
+                    conn.MarkSizeE.Diameter = (float)base.WiringMarkSetting.GetMarkDiameter(markSizeKeyByType2, viewScale);
+                    if(markScale != viewScale)
+                        conn.MarkSizeE.Scale((float)(viewScale / markScale));
                 }
                 // Run k>0 starts after mark k-1, so a tick is drawn across its first point. Run
                 // k<marks count ends at mark k and gets a tick at its last point.
-                if(index > 0 && index <= list2.Count)
+                if(index > 0 && index <= markViews.Count)
                 {
-                    TagHiddenLineMarkCreateView tagHiddenLineMarkCreateView3 = list2[index - 1];
+                    TagHiddenLineMarkCreateView tagHiddenLineMarkCreateView3 = markViews[index - 1];
                     if (!Calc.IsNearZero(tagHiddenLineMarkCreateView3.SizeStart))
                     {
                         ValleLia.Primitives.Line line3 = new ValleLia.Primitives.Line();
@@ -1420,7 +1420,7 @@ namespace ValleLia.Entities.Facility
                         line3.PenWidth = PenWidth;
                         line3.PenPattern = 1;
                         line3.CGColor = CGColor;
-                        var num5_11 = tagHiddenLineMarkCreateView3.SizeStart * num;
+                        var num5_11 = tagHiddenLineMarkCreateView3.SizeStart * markScale;
                         var vector2 = tagHiddenLineMarkCreateView3.VectorStart * num5_11 * 0.5;
                         var point11 = pointArray3[0] + vector2;
                         line3.Shape.S = point11;
@@ -1430,9 +1430,9 @@ namespace ValleLia.Entities.Facility
                         primitiveList.Add(line3);
                     }
                 }
-                if(index < list2.Count)
+                if(index < markViews.Count)
                 {
-                    TagHiddenLineMarkCreateView tagHiddenLineMarkCreateView4 = list2[index];
+                    TagHiddenLineMarkCreateView tagHiddenLineMarkCreateView4 = markViews[index];
                     if (!Calc.IsNearZero(tagHiddenLineMarkCreateView4.SizeEnd))
                     {
                         ValleLia.Primitives.Line line4 = new ValleLia.Primitives.Line();
@@ -1440,7 +1440,7 @@ namespace ValleLia.Entities.Facility
                         line4.PenWidth = PenWidth;
                         line4.PenPattern = 1;
                         line4.CGColor = CGColor;
-                        num5 = tagHiddenLineMarkCreateView4.SizeEnd * num;
+                        num5 = tagHiddenLineMarkCreateView4.SizeEnd * markScale;
                         var vector4 = tagHiddenLineMarkCreateView4.VectorEnd * num5 * 0.5;
                         var point13 = pointArray3[pointArray3.Count - 1] + vector4;
                         line4.Shape.S = point13;
@@ -1510,10 +1510,10 @@ namespace ValleLia.Entities.Facility
             }
             else if(lineNo == GetLineCount() - 1)
             {
-                var num6 = pointArray2.Count - 1;
+                var lastIndex = pointArray2.Count - 1;
                 Point point2 = GetEndGapVector(drawingSurface);
-                Point point1 = pointArray2[num6] + point2;
-                pointArray2[num6] = point1;
+                Point point1 = pointArray2[lastIndex] + point2;
+                pointArray2[lastIndex] = point1;
             }
             else
                 elWire.EndGap = EndGap;
@@ -1523,8 +1523,8 @@ namespace ValleLia.Entities.Facility
             // helpers measure it.
             Divide_ReplaceArticleMarks(interpolater, elWire);
             Divide_ReplaceHiddenLineMarks(interpolater, elWire);
-            int num1 = GetLineCount();
-            var num = GetLength(drawingSurface);
+            int oldLineCount = GetLineCount();
+            var oldLength = GetLength(drawingSurface);
             // Gap vectors and the total length are captured now because the trimming below changes
             // them.
             var gapStartVector = GetStartGapVector(drawingSurface);
@@ -1535,8 +1535,8 @@ namespace ValleLia.Entities.Facility
             // new end.
             for(index = lineNo + 1; pointArray.Count > index;)
             {
-                int num3 = pointArray.Count - 1;
-                pointArray.RemoveAt(num3);
+                int lastPointIndex = pointArray.Count - 1;
+                pointArray.RemoveAt(lastPointIndex);
             }
 
             pointArray.Add(p);
@@ -1547,17 +1547,17 @@ namespace ValleLia.Entities.Facility
                 Point point1 = pointArray[0] + gapStartVector;
                 pointArray[0] = point1;
             }
-            else if(lineNo == num1 - 1)
+            else if(lineNo == oldLineCount - 1)
             {
-                int num6 = pointArray.Count - 1;
-                Point point2 = pointArray[num6] - gapEndVector;
-                pointArray[num6] = point2;
+                int lastIndex = pointArray.Count - 1;
+                Point point2 = pointArray[lastIndex] - gapEndVector;
+                pointArray[lastIndex] = point2;
             }
             else
                 EndGap = 0;
 
             OmitMarkTypeE = ConnectorMark.Type.None;
-            int num7;
+            int pointIndex;
             // Zero-length segments left at the cut are removed from both wires, and hidden-line
             // marks are updated for each removed point.
             for(index=0; index < pointArray.Count - 1; index ++) 
@@ -1571,15 +1571,15 @@ namespace ValleLia.Entities.Facility
                     index--;
                 }
             }
-            for(num7=0; num7 < elWire.pointArray.Count - 1; num7 ++) 
+            for(pointIndex=0; pointIndex < elWire.pointArray.Count - 1; pointIndex ++) 
             {
-                Point point1 = elWire.pointArray[num7 + 1];
-                Point point2 = elWire.pointArray[num7];
+                Point point1 = elWire.pointArray[pointIndex + 1];
+                Point point2 = elWire.pointArray[pointIndex];
                 if(point2.IsNear(point1))
                 {
-                    elWire.pointArray.RemoveAt(num7);
-                    elWire.UpdateHiddenLineMarksByDeletePoint(num7);
-                    --num7;
+                    elWire.pointArray.RemoveAt(pointIndex);
+                    elWire.UpdateHiddenLineMarksByDeletePoint(pointIndex);
+                    --pointIndex;
                 }
             }
             var ids = GetArticleMarkIDs();
@@ -1588,8 +1588,8 @@ namespace ValleLia.Entities.Facility
                 var id = ids[index];
                 // Article marks are stretched by the old length over the new length so that they
                 // keep their absolute position on the shortened wire.
-                var num2 = num / GetLength(drawingSurface);
-                set_ArticleMarkPosition(id, get_ArticleMarkPosition(id) * num2);
+                var lengthRatio = oldLength / GetLength(drawingSurface);
+                set_ArticleMarkPosition(id, get_ArticleMarkPosition(id) * lengthRatio);
             }
 
             return elWire;
@@ -2059,10 +2059,10 @@ namespace ValleLia.Entities.Facility
         public override bool NotifyLinkage(string linkageName, DbEntity senderEntity, string parameter1, string parameter2)
         {
             string endValue;
-            bool flag;
+            bool isHandled;
             string str = null;
             endValue = null;
-            flag = base.NotifyLinkage(linkageName, senderEntity, parameter1, parameter2);
+            isHandled = base.NotifyLinkage(linkageName, senderEntity, parameter1, parameter2);
             Point point1;
             if(linkageName == "StartConnectEntity")
             {
@@ -2076,7 +2076,7 @@ namespace ValleLia.Entities.Facility
                 }
                 // Both link names are reported as handled even when the sender does not supply the
                 // value.
-                flag = true;
+                isHandled = true;
             }
             else if(linkageName == "EndConnectEntity")
             {
@@ -2086,10 +2086,10 @@ namespace ValleLia.Entities.Facility
                     point1 = Point.Parse(endValue);
                     EndPoint = point1;
                 }
-                flag = true;
+                isHandled = true;
             }
             GC.KeepAlive(this);
-            return flag;
+            return isHandled;
         }
         #endregion
 
@@ -2153,7 +2153,7 @@ namespace ValleLia.Entities.Facility
         public override SearchPoints CreateSearchPoints(IDrawingSurface drawingSurface)
         {
             int index;
-            int num;
+            int pointIndex;
             SearchPoints searchPoints;
             Point point, point1, point2;
             Line line;
@@ -2169,29 +2169,29 @@ namespace ValleLia.Entities.Facility
                 }
             }
             searchPoints = new SearchPoints();
-            num = 0;
+            pointIndex = 0;
             if(0 < pointArray.Count)
             {
                 do
                 {
-                    if(num == 0)
+                    if(pointIndex == 0)
                     {
                         point2 = GetStartPoint(drawingSurface);
                         searchPoints.AddPoint("StartPoint", point2, drawingSurface);
                     }
-                    else if(num == pointArray.Count - 1)
+                    else if(pointIndex == pointArray.Count - 1)
                     {
                         point1 = GetEndPoint(drawingSurface);
                         searchPoints.AddPoint("EndPoint", point1, drawingSurface);
                     }
                     else
                     {
-                        point = GetPoint(drawingSurface, num);
-                        searchPoints.AddPoint(PrmName.get_PassPoints(num), point, drawingSurface);
+                        point = GetPoint(drawingSurface, pointIndex);
+                        searchPoints.AddPoint(PrmName.get_PassPoints(pointIndex), point, drawingSurface);
                     }
-                    num++;
+                    pointIndex++;
                 }
-                while(num < pointArray.Count);
+                while(pointIndex < pointArray.Count);
             }
             index = 0;
             if(0 < GetLineCount())
@@ -2393,12 +2393,12 @@ namespace ValleLia.Entities.Facility
         public override Box GetBoundingBox()
         {
             IEnumerator enumerator;
-            double num;
-            double num1;
-            double num2;
-            double num3;
-            double num4;
-            double num5;
+            double maxY;
+            double minY;
+            double maxX;
+            double minX;
+            double offsetY;
+            double offsetX;
             IDisposable disposable;
             Point point;
             Point point1;
@@ -2427,10 +2427,10 @@ namespace ValleLia.Entities.Facility
             boundingBox.Depth = 0;
             Point basePoint = BasePoint;
             boundingBox.Center = basePoint;
-            num3 = 0;
-            num2 = 0;
-            num1 = 0;
-            num = 0;
+            minX = 0;
+            maxX = 0;
+            minY = 0;
+            maxY = 0;
             enumerator = pointArray.GetEnumerator();
             try
             {
@@ -2438,19 +2438,19 @@ namespace ValleLia.Entities.Facility
                 {
                     point4 = (Point)enumerator.Current;
                     point1 = point4 - boundingBox.Center;
-                    num5 = Point.Valvavan(boundingBox.Vector, point1);
+                    offsetX = Point.Valvavan(boundingBox.Vector, point1);
                     // The extents start at 0 around BasePoint, so BasePoint always lies inside the
                     // box.
-                    if(num5 < num3)
-                        num3 = num5;
-                    else if(num5 > num2)
-                        num2 = num5;
+                    if(offsetX < minX)
+                        minX = offsetX;
+                    else if(offsetX > maxX)
+                        maxX = offsetX;
                     point = point4 - boundingBox.Center;
-                    num4 = Point.Valvavan(boundingBox.YVector, point);
-                    if(num4 < num1)
-                        num1 = num4;
-                    else if(num4 > num)
-                        num = num4;
+                    offsetY = Point.Valvavan(boundingBox.YVector, point);
+                    if(offsetY < minY)
+                        minY = offsetY;
+                    else if(offsetY > maxY)
+                        maxY = offsetY;
                 }
             }
             finally
@@ -2459,12 +2459,12 @@ namespace ValleLia.Entities.Facility
                 if(disposable != null)
                     disposable.Dispose();
             }
-            boundingBox.Width = System.Math.Abs(num2) + System.Math.Abs(num3);
-            boundingBox.Height = System.Math.Abs(num) + System.Math.Abs(num1);
+            boundingBox.Width = System.Math.Abs(maxX) + System.Math.Abs(minX);
+            boundingBox.Height = System.Math.Abs(maxY) + System.Math.Abs(minY);
             // The center is moved to the middle of the extents. For example, extents -100..300
             // give a width of 400 and a shift of +100.
-            point5 = boundingBox.YVector * (num + num1) * 0.5;
-            point2 = boundingBox.Vector * (num2 + num3) * 0.5;
+            point5 = boundingBox.YVector * (maxY + minY) * 0.5;
+            point2 = boundingBox.Vector * (maxX + minX) * 0.5;
             point6 = boundingBox.Center + point2 + point5;
             boundingBox.Center = point6;
             GC.KeepAlive(this);
@@ -2507,25 +2507,25 @@ namespace ValleLia.Entities.Facility
         /// <returns>true:同じ,false:異なる</returns>
         public override bool IsNearShape(Entity entity)
         {
-            double num;
-            double num1;
+            double absoluteHeight;
+            double otherAbsoluteHeight;
             double level;
             ElWireOfFreeType elWire = entity as ElWireOfFreeType;
             if(elWire == null)
                 return false;
             if(!base.IsNearShape(entity))
                 return false;
-            num = Interval;
+            absoluteHeight = Interval;
             level = 0;
             // Heights are compared as absolute levels (floor level plus height above floor), so
             // wires on different base floors can still match.
             if(FloorHeightSetting.GetFloorLevel(BaseFloorName, ref level) >= 0)
-                num = level + num;
-            num1 = elWire.Interval;
+                absoluteHeight = level + absoluteHeight;
+            otherAbsoluteHeight = elWire.Interval;
             level = 0;
             if(FloorHeightSetting.GetFloorLevel(elWire.BaseFloorName, ref level) >= 0)
-                num1 = num1 + level;
-            if(!Calc.IsNearValue(num, num1))
+                otherAbsoluteHeight = otherAbsoluteHeight + level;
+            if(!Calc.IsNearValue(absoluteHeight, otherAbsoluteHeight))
             {
                 GC.KeepAlive(this);
                 return false;
@@ -2650,30 +2650,30 @@ namespace ValleLia.Entities.Facility
         public virtual void ModifyPoint(ModifyPointArg arg)
         {
             IDrawingSurface drawingSurface = OwnerDrawingSurface;
-            var num = 0;
+            var pointIndex = 0;
 
 
             switch (StringConvert.GetParameterName(arg.Name))
             {
                 case "PassPoint":
-                    num = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
+                    pointIndex = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
                     break;
                 case "StartPoint":
-                    num = 0;
+                    pointIndex = 0;
                     break;
                 case "EndPoint":
-                    num = pointArray.Count - 1;
+                    pointIndex = pointArray.Count - 1;
                     break;
             }
-            // An unknown name leaves num at 0 and moves the start point.
-            if(num >= pointArray.Count)
+            // An unknown name leaves pointIndex at 0 and moves the start point.
+            if(pointIndex >= pointArray.Count)
             {
                 GC.KeepAlive(this);
                 return;
             }
             Backup();
-            Point point = pointArray[num] + arg.Vector;
-            pointArray[num] = point;
+            Point point = pointArray[pointIndex] + arg.Vector;
+            pointArray[pointIndex] = point;
 
             GC.KeepAlive(this);
         }
@@ -2686,7 +2686,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="arg">追加引数</param>
         public virtual void AddPoint(AddPointArg arg)
         {
-            var num = 0;
+            var insertIndex = 0;
             double linePosition = 0.0;
             switch (StringConvert.GetParameterName(arg.Name))
             {
@@ -2694,19 +2694,19 @@ namespace ValleLia.Entities.Facility
                 case "PassCenterPoint":
                     // A new point is inserted after the named pass point or segment start, at
                     // position index + 1.
-                    num = StringConvert.GetParameterParenthesisToInt(arg.Name, 0) + 1;
+                    insertIndex = StringConvert.GetParameterParenthesisToInt(arg.Name, 0) + 1;
                     linePosition = 0.5;
                     break;
                 case "StartPoint":
-                    num = 0;
+                    insertIndex = 0;
                     linePosition = 0.0;
                     break;
                 case "EndPoint":
-                    num = pointArray.Count;
+                    insertIndex = pointArray.Count;
                     linePosition = 1.0;
                     break;
             }
-            if(num > pointArray.Count)
+            if(insertIndex > pointArray.Count)
             {
                 GC.KeepAlive(this);
             }
@@ -2714,12 +2714,12 @@ namespace ValleLia.Entities.Facility
             {
                 Backup();
                 IDrawingSurface ods = OwnerDrawingSurface;
-                pointArray.Insert(num, arg.Point);
+                pointArray.Insert(insertIndex, arg.Point);
                 double interpolater = 0;
                 GetProjectInterpolater(ods, arg.Point, ref interpolater);
                 // Marks are shifted around the new point. Inserting at 0 passes -1 as the segment
                 // index.
-                UpdateHiddenLineMarksByAddPoint(num - 1, linePosition);
+                UpdateHiddenLineMarksByAddPoint(insertIndex - 1, linePosition);
             }
         }
         #endregion
@@ -2731,20 +2731,20 @@ namespace ValleLia.Entities.Facility
         /// <param name="arg">削除引数</param>
         public virtual void DeletePoint(DeletePointArg arg)
         {
-            int num = 0;
+            int pointIndex = 0;
             switch (StringConvert.GetParameterName(arg.Name))
             {
                 case "PassPoint":
-                    num = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
+                    pointIndex = StringConvert.GetParameterParenthesisToInt(arg.Name, 0);
                     break;
                 case "StartPoint":
-                    num = 0;
+                    pointIndex = 0;
                     break;
                 case "EndPoint":
-                    num = pointArray.Count - 1;
+                    pointIndex = pointArray.Count - 1;
                     break;
             }
-            if (num >= pointArray.Count)
+            if (pointIndex >= pointArray.Count)
             {
                 GC.KeepAlive(this);
             }
@@ -2756,8 +2756,8 @@ namespace ValleLia.Entities.Facility
             {
                 Backup();
                 IDrawingSurface ods = OwnerDrawingSurface;
-                pointArray.RemoveAt(num);
-                UpdateHiddenLineMarksByDeletePoint(num);
+                pointArray.RemoveAt(pointIndex);
+                UpdateHiddenLineMarksByDeletePoint(pointIndex);
             }
         }
         #endregion
@@ -2788,16 +2788,16 @@ namespace ValleLia.Entities.Facility
             // The bend radius is returned in model units, using the same scaling as the gaps.
             if(StandardScale != 0)
             {
-                var num = bendRadius;
-                return StandardScale * num;
+                var rawRadius = bendRadius;
+                return StandardScale * rawRadius;
             }
 
             if(drawingSurface != null)
             {
-                var num = bendRadius;
-                double num2 = num / drawingSurface.TransformScale;
+                var rawRadius = bendRadius;
+                double scaledRadius = rawRadius / drawingSurface.TransformScale;
                 GC.KeepAlive(this);
-                return num2;
+                return scaledRadius;
             }
 
             GC.KeepAlive(this);
