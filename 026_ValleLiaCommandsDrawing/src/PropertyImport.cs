@@ -147,7 +147,7 @@ namespace ValleLia.Commands.Drawing
       Dictionary<int, PropertyImportReadInfo> columnIndexesFromCsv = this.GetColumnIndexesFromCSV(readInfos, csvDoc);
       if (columnIndexesFromCsv == null)
         return dictionary;
-      List<string> list1 = csvDoc[0];
+      List<string> headerCells = csvDoc[0];
       string str3;
       string str4;
       if (1 < csvDoc.Count) {
@@ -159,9 +159,9 @@ namespace ValleLia.Commands.Drawing
           if (linkIndexes == null || !linkIndexes.Contains(index1)) {
             PropertyKeyInfo key = new PropertyKeyInfo();
             List<PropertyReadItem> propertyReadItemList = new List<PropertyReadItem>();
-            List<string> list2 = csvDoc[index1];
+            List<string> rowCells = csvDoc[index1];
             int index2 = 0;
-            if (0 < list1.Count) {
+            if (0 < headerCells.Count) {
               do {
                 PropertyReadItem propertyReadItem1 = new PropertyReadItem();
                 // Columns chosen as keys go into the row's lookup key instead of being written;
@@ -170,20 +170,20 @@ namespace ValleLia.Commands.Drawing
                   PropertyImportReadInfo importReadInfo = columnIndexesFromCsv[index2];
                   string str5 = importReadInfo.PropertyItem;
                   string category = importReadInfo.PropertyCategory;
-                  key.Add(category, str5, list2[index2]);
+                  key.Add(category, str5, rowCells[index2]);
                 }
                 else {
                   str1 = string.Empty;
-                  if (readInfos.TryGetPropertyCategory(list1[index2], ref str1)) {
+                  if (readInfos.TryGetPropertyCategory(headerCells[index2], ref str1)) {
                     propertyReadItem1.PropertyCategory = str1;
                     str2 = string.Empty;
-                    if (readInfos.TryGetPropertyItem(list1[index2], ref str2)) {
+                    if (readInfos.TryGetPropertyItem(headerCells[index2], ref str2)) {
                       propertyReadItem1.PropertyItem = str2;
                       // A cell holding the literal [NULL] is left out of the write list, so that
                       // property is not touched for matching elements.
                       str3 = "[NULL]";
-                      if (list2[index2] != str3) {
-                        propertyReadItem1.ReadValue = list2[index2];
+                      if (rowCells[index2] != str3) {
+                        propertyReadItem1.ReadValue = rowCells[index2];
                         propertyReadItemList.Add(propertyReadItem1);
                       }
                       List<int> stemLinks = this.stemLinkIndexes;
@@ -192,9 +192,9 @@ namespace ValleLia.Commands.Drawing
                         // it, so each flag row applies to the data rows above it.
                         for (int index3 = 0; index3 < stemLinks.Count; ++index3) {
                           if (index1 < this.stemLinkIndexes[index3]) {
-                            List<string> list3 = csvDoc[this.stemLinkIndexes[index3]];
+                            List<string> stemLinkCells = csvDoc[this.stemLinkIndexes[index3]];
                             str4 = "TRUE";
-                            propertyReadItem1.IsStemLink = list3[index2].ToUpper() == str4;
+                            propertyReadItem1.IsStemLink = stemLinkCells[index2].ToUpper() == str4;
                             break;
                           }
                         }
@@ -203,7 +203,7 @@ namespace ValleLia.Commands.Drawing
                   }
                 }
                 ++index2;
-              } while (index2 < list1.Count);
+              } while (index2 < headerCells.Count);
             }
             // When two rows share the same key values, only the first row's values are kept.
             if (!dictionary.ContainsKey(key))
@@ -244,17 +244,17 @@ namespace ValleLia.Commands.Drawing
       Dictionary<CategoryPropertyPair, string> dictionary = new Dictionary<CategoryPropertyPair, string>();
       foreach (CategoryPropertyPair key in arg.CandidateIDsDict.Keys)
       {
-        bool flag = false;
+        bool found = false;
         foreach (string str in arg.CandidateIDsDict[key])
         {
           if (entity.GetPropertyState(str) != 0)
           {
             dictionary[key] = str;
-            flag = true;
+            found = true;
             break;
           }
         }
-        if (!flag)
+        if (!found)
           break;
       }
       if (dictionary.Count == arg.CandidateIDsDict.Count) {
@@ -484,7 +484,7 @@ namespace ValleLia.Commands.Drawing
         GC.KeepAlive((object) this);
         return true;
       }
-      bool flag1 = false;
+      bool propertyFound = false;
       StringCollection propertyKeys = fEntity.GetPropertyKeys(true);
       string str1 = readItem.PropertyItem;
       string str2 = "Parts.";
@@ -496,47 +496,47 @@ namespace ValleLia.Commands.Drawing
         if (str3.StartsWith(str2)) {
           string str4 = str3.Substring(length);
           if (propertyKeys.Contains(str4)) {
-            flag1 = true;
+            propertyFound = true;
             str1 = str4;
             break;
           }
         }
       }
       string name = str1;
-      bool flag2 = false;
+      bool isStemLink = false;
       // Without stem-link rows in the file, the flag comes from the element's current setting,
       // retried with the name before any bracket.
       if (this.stemLinkIndexes == null)
       {
-        if (!fEntity.TryGetPropertyIsStemLinkProperties(str1, ref flag2) && str1.Split(new char[1]{ '[' }).Length > 0)
-          flag2 = fEntity.GetPropertyIsStemLinkProperties(str1.Split(new char[1]{ '[' })[0]);
+        if (!fEntity.TryGetPropertyIsStemLinkProperties(str1, ref isStemLink) && str1.Split(new char[1]{ '[' }).Length > 0)
+          isStemLink = fEntity.GetPropertyIsStemLinkProperties(str1.Split(new char[1]{ '[' })[0]);
       }
       else
-        flag2 = readItem.IsStemLink;
-      if (!flag1) {
+        isStemLink = readItem.IsStemLink;
+      if (!propertyFound) {
         string parameter = str1;
         // A trailing bracketed part is read as a unit: Width[mm] matches the existing property
         // Width only when its unit is mm.
-        int num1 = str1.LastIndexOf('[');
-        int num2 = str1.LastIndexOf(']');
-        if (num1 != -1 && num2 != -1 && num1 < num2) {
-          str1 = str1.Substring(0, num1);
-          parameter = parameter.Substring(num1 + 1, num2 - num1 - 1);
+        int openIndex = str1.LastIndexOf('[');
+        int closeIndex = str1.LastIndexOf(']');
+        if (openIndex != -1 && closeIndex != -1 && openIndex < closeIndex) {
+          str1 = str1.Substring(0, openIndex);
+          parameter = parameter.Substring(openIndex + 1, closeIndex - openIndex - 1);
           if (propertyKeys.Contains(str1) && parameter == fEntity.GetPropertyUnit(str1))
-            flag1 = true;
+            propertyFound = true;
           else
             str1 = readItem.PropertyItem;
         }
       }
       // An unmatched name is added as a new parametric property; if the name is taken, a counter
       // is appended, so Width becomes Width(2), then Width(3).
-      if (!flag1) {
+      if (!propertyFound) {
         string str4 = str1;
-        int num3 = 1;
+        int suffixNumber = 1;
         if (fEntity.ContainsParametric(str1)) {
           do {
-            ++num3;
-            str4 = str1 + "(" + num3 + ")";
+            ++suffixNumber;
+            str4 = str1 + "(" + suffixNumber + ")";
           }
           while (fEntity.ContainsParametric(str4));
         }
@@ -546,8 +546,8 @@ namespace ValleLia.Commands.Drawing
         // A property whose stem info code parses to zero cannot be stem-linked, so the flag is
         // cleared whatever the file says.
         if (StemLinkProperties.Parse(fEntity.GetPropertyStemInfoCode(str4)) == 0)
-          flag2 = false;
-        fEntity.SetPropertyIsStemLinkProperties(str4, flag2);
+          isStemLink = false;
+        fEntity.SetPropertyIsStemLinkProperties(str4, isStemLink);
         GC.KeepAlive((object) this);
         return true;
       }
@@ -563,8 +563,8 @@ namespace ValleLia.Commands.Drawing
       if (this.stemCodeDict != null)
         this.SetPropertyStemInfoCode(fEntity, str1, new string[2]{ str1, name });
       if (StemLinkProperties.Parse(fEntity.GetPropertyStemInfoCode(str1)) == 0)
-        flag2 = false;
-      fEntity.SetPropertyIsStemLinkProperties(str1, flag2);
+        isStemLink = false;
+      fEntity.SetPropertyIsStemLinkProperties(str1, isStemLink);
       GC.KeepAlive((object) this);
       return true;
     }
@@ -624,30 +624,30 @@ namespace ValleLia.Commands.Drawing
 
 
     private bool UpdateVolumeInput(Entity entity, PropertyReadItem readItem, Dictionary<int, List<VolumeInputInfo>> updateVolumeInputEntDic) {
-      double num1 = 0.0, num2 = 0.0, num3 = 0.0, num4 = 0.0;
+      double prevAirVolume = 0.0, inputAirVolume = 0.0, prevFlowVolume = 0.0, inputFlowVolume = 0.0;
       System.Collections.Specialized.StringCollection ids = Application.PropertyInfos.GetIDs(readItem.PropertyCategory, readItem.PropertyItem);
       if (ids.Contains("Calculation.FlowVolume")) {
-        if (this.SetFlowVolumeValueFromExcel((DbEntity) entity, readItem.ReadValue, ref num4, ref num3)) {
+        if (this.SetFlowVolumeValueFromExcel((DbEntity) entity, readItem.ReadValue, ref inputFlowVolume, ref prevFlowVolume)) {
           // Key 0 collects flow-volume inputs and key 1 air-volume inputs, each with the previous
           // and new value.
           if (!updateVolumeInputEntDic.ContainsKey(0))
             updateVolumeInputEntDic[0] = new List<VolumeInputInfo>();
           VolumeInputInfo volumeInputInfo = new VolumeInputInfo();
           volumeInputInfo.Entity = entity;
-          volumeInputInfo.PrevValue = num3;
-          volumeInputInfo.InputValue = num4;
+          volumeInputInfo.PrevValue = prevFlowVolume;
+          volumeInputInfo.InputValue = inputFlowVolume;
           updateVolumeInputEntDic[0].Add(volumeInputInfo);
           GC.KeepAlive((object) this);
           return true;
         }
       }
-      else if (ids.Contains("Calculation.AirVolume") && this.SetAirVolumeValueFromExcel((DbEntity) entity, readItem.ReadValue, ref num2, ref num1)) {
+      else if (ids.Contains("Calculation.AirVolume") && this.SetAirVolumeValueFromExcel((DbEntity) entity, readItem.ReadValue, ref inputAirVolume, ref prevAirVolume)) {
         if (!updateVolumeInputEntDic.ContainsKey(1))
           updateVolumeInputEntDic[1] = new List<VolumeInputInfo>();
         VolumeInputInfo volumeInputInfo = new VolumeInputInfo();
         volumeInputInfo.Entity = entity;
-        volumeInputInfo.PrevValue = num1;
-        volumeInputInfo.InputValue = num2;
+        volumeInputInfo.PrevValue = prevAirVolume;
+        volumeInputInfo.InputValue = inputAirVolume;
         updateVolumeInputEntDic[1].Add(volumeInputInfo);
         GC.KeepAlive((object) this);
         return true;
@@ -783,9 +783,9 @@ namespace ValleLia.Commands.Drawing
         if (this.TryGetArticleMarkID((DbEntity) entity, readItem.ReadValue, ref result))
         {
           string propertyItem = "ArticleMarkInfoIDForRead";
-          bool flag = entity.SetParameter(propertyItem, result.ToString());
+          bool isSet = entity.SetParameter(propertyItem, result.ToString());
           GC.KeepAlive((object) this);
-          return flag;
+          return isSet;
         }
       }
       else if (ids.Contains("ElWire.ConstructDivisionID")) {
@@ -793,9 +793,9 @@ namespace ValleLia.Commands.Drawing
         if (this.TryGetConstructionID(readItem.ReadValue, ref result))
         {
           string propertyItem = "ConstructDivisionIDForRead";
-          bool flag = entity.SetParameter(propertyItem, result.ToString());
+          bool isSet = entity.SetParameter(propertyItem, result.ToString());
           GC.KeepAlive((object) this);
-          return flag;
+          return isSet;
         }
       }
       GC.KeepAlive((object) this);
@@ -835,13 +835,13 @@ namespace ValleLia.Commands.Drawing
       Diffuser diffuser = fEntity as Diffuser;
       if (diffuser == null)
         return false;
-      int num;
+      int available;
       if (!diffuser.IsRegister2() && !diffuser.IsLinear2())
-        num = 0;
+        available = 0;
       else
-        num = 1;
+        available = 1;
       GC.KeepAlive((object) this);
-      return num != 0;
+      return available != 0;
     }
 
     private void SetPropertyStemInfoCode(FacilityEntity fEntity, string propertyItem, string[] checkPropertyItems) {
