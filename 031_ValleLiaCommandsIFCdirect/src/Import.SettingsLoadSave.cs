@@ -285,7 +285,7 @@ namespace ValleLia.Commands.IFCdirect
         /// </summary>
         private void SaveImportSettings()
         {
-            bool flag;
+            bool enabled;
             UInt32 cgColor;
             string value;
             Int16 penColor;
@@ -309,86 +309,86 @@ namespace ValleLia.Commands.IFCdirect
             }
             ValleLia.Application.Parameters.set_Boolean("Cmd.IFCdirect.IsLayerPurpose", this.importSettings.IsLayerPurpose);
             ValleLia.Application.Parameters.set_Int32("Cmd.IFCdirect.FlagLoadPriortyFloorName", (Int32)this.importSettings.FlagLoadPriortyFloorName);
-            flag = this.importSettings.FlagLoadFloorDelete;
+            enabled = this.importSettings.FlagLoadFloorDelete;
             keyCompart = "Cmd.IFCdirect.FlagLoadFloorDelete";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLine;
+            enabled = this.importSettings.FlagLoadBaseLine;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLine";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLineShow;
+            enabled = this.importSettings.FlagLoadBaseLineShow;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLineShow";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLineBalloonT;
+            enabled = this.importSettings.FlagLoadBaseLineBalloonT;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLineBalloonT";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLineBalloonB;
+            enabled = this.importSettings.FlagLoadBaseLineBalloonB;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLineBalloonB";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLineBalloonL;
+            enabled = this.importSettings.FlagLoadBaseLineBalloonL;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLineBalloonL";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadBaseLineBalloonR;
+            enabled = this.importSettings.FlagLoadBaseLineBalloonR;
             keyCompart = "Cmd.IFCdirect.FlagLoadBaseLineBalloonR";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugLoadArchitectureOpening;
+            enabled = this.importSettings.FlugLoadArchitectureOpening;
             keyCompart = "Cmd.IFCdirect.FlugLoadArchitectureOpening";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugLoadMeji;
+            enabled = this.importSettings.FlugLoadMeji;
             keyCompart = "Cmd.IFCdirect.FlugLoadMeji";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugArchitectureEnvelope;
+            enabled = this.importSettings.FlugArchitectureEnvelope;
             keyCompart = "Cmd.IFCdirect.FlugArchitectureEnvelope";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugLoadArchitectureFixture;
+            enabled = this.importSettings.FlugLoadArchitectureFixture;
             keyCompart = "Cmd.IFCdirect.FlugLoadArchitectureFixture";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugOverallFitFixture;
+            enabled = this.importSettings.FlugOverallFitFixture;
             keyCompart = "Cmd.IFCdirect.FlugOverallFitFixture";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlugLoadCEQShape;
+            enabled = this.importSettings.FlugLoadCEQShape;
             keyCompart = "Cmd.IFCdirect.FlugLoadCEQShape";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-            flag = this.importSettings.FlagLoadDWG;
+            enabled = this.importSettings.FlagLoadDWG;
             keyCompart = "Cmd.IFCdirect.FlagLoadDWG";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
 
-            flag = this.importSettings.FlagRemoveOverlappedDWG;
+            enabled = this.importSettings.FlagRemoveOverlappedDWG;
             keyCompart = "Cmd.IFCdirect.FlagRemoveOverlappedDWG";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-			flag = this.importSettings.FlagTfasSheetName;
+			enabled = this.importSettings.FlagTfasSheetName;
 			keyCompart = "Cmd.IFCdirect.FlagTfasSheetName";
-			ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+			ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-			flag = this.importSettings.FlagLoadUsingPsetName;
+			enabled = this.importSettings.FlagLoadUsingPsetName;
 			keyCompart = "Cmd.IFCdirect.FlagLoadUsingPsetName";
-			ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+			ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-			flag = this.importSettings.FlagLoadSystem;
+			enabled = this.importSettings.FlagLoadSystem;
 			keyCompart = "Cmd.IFCdirect.FlagLoadSystem";
-			ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+			ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-			flag = this.importSettings.FlagFaceDirectionFix;
+			enabled = this.importSettings.FlagFaceDirectionFix;
 			keyCompart = "Cmd.IFCdirect.FlagFaceDirectionFix";
-			ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+			ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 
-			flag = this.importSettings.FlagByLayerColorDraw;
+			enabled = this.importSettings.FlagByLayerColorDraw;
             keyCompart = "Cmd.IFCdirect.ByLayerColorDraw";
-            ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+            ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
             penColor = this.importSettings.ColorLayer;
             keyCompart = "Cmd.IFCdirect.LayerColor.Layer";
             ValleLia.Application.Parameters.set_Int16(keyCompart, penColor);
@@ -417,9 +417,9 @@ namespace ValleLia.Commands.IFCdirect
             keyCompart = "Cmd.IFCdirect.LayerColor.Other";
             ValleLia.Application.Parameters.set_Int16(keyCompart, penColor);
 			//CG
-			flag = this.importSettings.FlagByLayerColorCG;
+			enabled = this.importSettings.FlagByLayerColorCG;
 			keyCompart = "Cmd.IFCdirect.ByLayerColorCG";
-			ValleLia.Application.Parameters.set_Boolean(keyCompart, flag);
+			ValleLia.Application.Parameters.set_Boolean(keyCompart, enabled);
 			cgColor = this.importSettings.CGColorLayer;
 			keyCompart = "Cmd.IFCdirect.LayerCGColor.Layer";
 			ValleLia.Application.Parameters.set_UInt32(keyCompart, cgColor);
