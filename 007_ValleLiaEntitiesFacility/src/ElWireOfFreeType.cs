@@ -1322,7 +1322,7 @@ namespace ValleLia.Entities.Facility
                         var pv3_1 = pv3 * num2 * 0.5 * num5;
                         var point9 = point7 - pv3_1;
                         pointArray5.Add(point9);
-                        bool isSameDirection = false;
+                        bool isReversed = false;
                         if(pointArray5.Count == 2)
                         {
                             bool isSeparated = false;
@@ -1335,7 +1335,7 @@ namespace ValleLia.Entities.Facility
                                 var wa = pointArray5[1] - pw;
                                 // A two-point run that is degenerate or points backward (the gap
                                 // swallowed the segment) is dropped instead of drawn.
-                                if(!wa.IsParallel(vector, ref isSameDirection) || !isSameDirection)
+                                if(!wa.IsParallel(vector, ref isReversed) || !isReversed)
                                     isSeparated = true;
                             }
                             if(!isSeparated)
