@@ -338,7 +338,7 @@ namespace ValleLia.Commands.IFCdirect
 		// 断面の線分を方向別のリストに分類する
 		private List<TagShapeLineList> GetShapeLineLists( PointArray points )
 		{
-			bool flag = false;
+			bool isReversed = false;
 
 			// 断面を構成する線分を長さ順に並ぶ
 			var lines = new List<TagShapeLine>();
@@ -384,7 +384,7 @@ namespace ValleLia.Commands.IFCdirect
 					// A line joins a group only when parallel and pointing the same way; an
 					// opposite edge of a rectangle therefore starts its own group, giving four
 					// groups for four sides.
-					if ( shapeLists[i].VectorXY.IsParallelXY( temp1, ref flag ) && ! flag )
+					if ( shapeLists[i].VectorXY.IsParallelXY( temp1, ref isReversed ) && ! isReversed )
 					{
 						shapeLists[i].LineList.Add( temp );
 						break;
@@ -479,7 +479,7 @@ namespace ValleLia.Commands.IFCdirect
 
 		private bool IsRectangle_FourPoints( PointArray points )
 		{
-			bool	flag = true;
+			bool	allRightAngles = true;
 			for ( int index = 0 ; index < 4 ; index ++ )
 			{
 				int		index2;
@@ -498,12 +498,12 @@ namespace ValleLia.Commands.IFCdirect
 				// outline is a rectangle in the XY plane.
 				if ( ! ( points[index3] - points[index2] ).IsVerticalXY( points[index2] - points[index] ) )
 				{
-					flag = false;
+					allRightAngles = false;
 					break;
 				}
 			}
 
-			return flag;
+			return allRightAngles;
 		}
 
 		/// <summary>
@@ -513,7 +513,7 @@ namespace ValleLia.Commands.IFCdirect
 		/// <returns></returns>
 		private bool IsRectangle( PointArray points, ref List<TagShapeLineList> shapeLists )
 		{
-			bool	flag = false;
+			bool	isReversed = false;
 
 			// 線分を方向別に分ける --> 以下の操作は線分リストベースに行う
 			shapeLists = GetShapeLineLists( points );
@@ -547,9 +547,9 @@ namespace ValleLia.Commands.IFCdirect
 			{
 				Point		work = shapeLists[index].VectorXY;
 
-				// flag set by IsParallelXY marks an opposite direction; only an opposite parallel
+				// isReversed set by IsParallelXY marks an opposite direction; only an opposite parallel
 				// group becomes side 3.
-				if ( work.IsParallelXY( pos, ref flag ) && flag )	// 平行チェック
+				if ( work.IsParallelXY( pos, ref isReversed ) && isReversed )	// 平行チェック
 				{
 					if ( iKb != 0 )
 						return false;
@@ -928,12 +928,12 @@ namespace ValleLia.Commands.IFCdirect
 
 					Point		work3 = Point.XVector;
 
-					bool		flag = false;
+					bool		isReversed = false;
 					// When the first side points along -X the vector is flipped, and when it runs
 					// along Y the width and height swap, so Vector stays near +X.
-					if ( tVector.IsParallelXY( work3, ref flag ) )
+					if ( tVector.IsParallelXY( work3, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 						{
 							Point		work6 = -tVector * downToward1;
 
@@ -952,9 +952,9 @@ namespace ValleLia.Commands.IFCdirect
 					else
 					{
 						Point pointYvector = Point.YVector;
-						if ( tVector.IsParallelXY( pointYvector, ref flag ) )
+						if ( tVector.IsParallelXY( pointYvector, ref isReversed ) )
 						{
-							if ( flag )
+							if ( isReversed )
 							{
 								Point		work7 = tVector.Vertical() * downToward1;
 
@@ -1076,12 +1076,12 @@ namespace ValleLia.Commands.IFCdirect
 
 						int		iKb = 0;
 						int		iVt = 0;
-						bool	flag = false;
+						bool	isOpposite = false;
 
 						for ( int index = 1 ; index < pos.Count ; index ++ )
 						{
 							Point		work = pos[index].VectorXY;
-							if ( work.IsParallelXY( pos1, ref flag ) && flag )	// 平行チェック
+							if ( work.IsParallelXY( pos1, ref isOpposite ) && isOpposite )	// 平行チェック
 							{
 								if ( iKb != 0 )
 									return false;
@@ -1168,10 +1168,10 @@ namespace ValleLia.Commands.IFCdirect
 						Point		wt = Vector * downCenter.X;
 						BasePoint = wt + w2XVector + baseCenterSize;
 
-						bool		flag2 = false;
-						if ( pos1.IsParallelXY( Point.XVector, ref flag2 ) )
+						bool		isReversed = false;
+						if ( pos1.IsParallelXY( Point.XVector, ref isReversed ) )
 						{
-							if ( flag2 )
+							if ( isReversed )
 								Vector = -pos1 * downToward2;
 							else
 								Vector = pos1 * downToward2;
@@ -1179,9 +1179,9 @@ namespace ValleLia.Commands.IFCdirect
 							Width = width1;
 							Height = height1;
 						}
-						else if ( pos1.IsParallelXY( Point.YVector, ref flag2 ) )
+						else if ( pos1.IsParallelXY( Point.YVector, ref isReversed ) )
 						{
-							if ( flag2 )
+							if ( isReversed )
 								Vector = pos1.Vertical() * downToward2;
 							else
 								Vector = -pos1.Vertical() * downToward2;
@@ -1230,7 +1230,7 @@ namespace ValleLia.Commands.IFCdirect
 					if ( lines1.Count != 4 )
 						return false;
 
-					bool	flag1 = false;			// 平行線ペア
+					bool	hasParallelPair = false;			// 平行線ペア
 					bool	isXParallel = false;	// X軸に平行な線ペア
 
 					line4 = default( Line );
@@ -1252,10 +1252,10 @@ namespace ValleLia.Commands.IFCdirect
 
 						Point		work7 = lines1[(index - 1)] - lines1[index - 2];
 
-						bool	flag = false;
-						if ( ( lines1[index1] - lines1[index] ).IsParallelXY( work7, ref flag ) && flag )
+						bool	isOpposite = false;
+						if ( ( lines1[index1] - lines1[index] ).IsParallelXY( work7, ref isOpposite ) && isOpposite )
 						{
-							flag1 = true;
+							hasParallelPair = true;
 							line5.S = lines1[index - 2];
 							line5.E = lines1[index - 1];
 							line4.S = lines1[index];
@@ -1275,22 +1275,22 @@ namespace ValleLia.Commands.IFCdirect
 					// -X, by swapping with line5.
 					if ( isXParallel )
 					{
-						bool	flag2 = false;
-						if ( line4.Vector.IsParallelXY( Point.XVector, ref flag2 ) && flag2 )
+						bool	isReversed = false;
+						if ( line4.Vector.IsParallelXY( Point.XVector, ref isReversed ) && isReversed )
 						{
 							Line		wt5 = line4;
 							line4 = line5;
 							line5 = wt5;
 						}
 					}
-					else if ( ! flag1 )
+					else if ( ! hasParallelPair )
 						return false;
 
-					double	num2 = line4.LengthXY();
-					double	num3 = line5.LengthXY();
+					double	line4Length = line4.LengthXY();
+					double	line5Length = line5.LengthXY();
 					double	dim = line4.DistanceXY( line5.Middle );
 					// If both bases are shorter than the height the outline is rejected.
-					if ( num2 < dim && num3 < dim )
+					if ( line4Length < dim && line5Length < dim )
 						return false;
 
 					Matrix mt = Matrix.FromPlane( Normal, Vector );
@@ -1298,8 +1298,8 @@ namespace ValleLia.Commands.IFCdirect
 					Point		work2 = work3 * mt;
 
 					Vector = work2;
-					Width = num2;
-					Width2 = num3;
+					Width = line4Length;
+					Width2 = line5Length;
 					Height = dim;
 					
 					Point		work5 = line5.Middle;
@@ -1488,8 +1488,8 @@ namespace ValleLia.Commands.IFCdirect
 
 					Point		work1 = Point.XVector;
 
-					bool	flag2 = false;
-					if ( tVector.IsParallelXY( work1, ref flag2 ) && flag2 )
+					bool	isReversed = false;
+					if ( tVector.IsParallelXY( work1, ref isReversed ) && isReversed )
 					{
 						Point		work8 = -tVector * downToward1;
 
@@ -1520,8 +1520,8 @@ namespace ValleLia.Commands.IFCdirect
 				{
 					PointArray		lines1;
 					int				iNext;
-					double		num;
-					bool		flag;
+					double		referenceProduct;
+					bool		isRightTurn;
 					Line		line;
 					Line		line1;
 
@@ -1540,8 +1540,8 @@ namespace ValleLia.Commands.IFCdirect
 					
 					line1 = default( Line );
 
-					num  = 0;
-					flag = false;
+					referenceProduct  = 0;
+					isRightTurn = false;
 					// The loop runs one step past the last point so that the closing segment is
 					// also compared with its neighbours; every pair of consecutive segments must
 					// share the same valvavan product and turn the same way, which holds only for a
@@ -1564,13 +1564,13 @@ namespace ValleLia.Commands.IFCdirect
 						if ( index == 1 )
 						{
 							Point		work5 = line1.Vector;
-							num = Point.Valvavan( line.Vector, work5 );
+							referenceProduct = Point.Valvavan( line.Vector, work5 );
 							Point		work4 = line1.Vector;
-							flag = line.Vector.IsRightVectorXY( work4 );
+							isRightTurn = line.Vector.IsRightVectorXY( work4 );
 						}
 						else if ( index != 0 )
 						{
-							if ( ! Calc.IsNearValue( Point.Valvavan( line.Vector, line1.Vector ), num ) || line.Vector.IsRightVectorXY( line1.Vector ) != flag )
+							if ( ! Calc.IsNearValue( Point.Valvavan( line.Vector, line1.Vector ), referenceProduct ) || line.Vector.IsRightVectorXY( line1.Vector ) != isRightTurn )
 								return false;
 						}
 						
@@ -1663,7 +1663,7 @@ namespace ValleLia.Commands.IFCdirect
 			Point		sweepVector = default( Point );					// スイープ方向
 			Point		xVector = default( Point );						// 断面X方向
 			Point		yVector = default( Point );						// 断面Y方向
-			bool		flag = false;
+			bool		isReversed = false;
 
 			// For beams the long side of the bottom face sets the sweep direction; for other
 			// entities the sweep runs along Z.
@@ -1673,9 +1673,9 @@ namespace ValleLia.Commands.IFCdirect
 				yVector = Point.ZVector;
 				foreach ( PolygonMesh.Face fc in pm.Faces )
 				{
-					if ( Point.IsParallel( yVector, fc.Normal, ref flag ) )
+					if ( Point.IsParallel( yVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceYNeg = fc;
 						else
 							faceYPos = fc;
@@ -1698,16 +1698,16 @@ namespace ValleLia.Commands.IFCdirect
 
 				foreach ( PolygonMesh.Face fc in pm.Faces )
 				{
-					if ( Point.IsParallel( xVector, fc.Normal, ref flag ) )
+					if ( Point.IsParallel( xVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceXNeg = fc;
 						else
 							faceXPos = fc;
 					}
-					else if ( Point.IsParallel( sweepVector, fc.Normal, ref flag ) )
+					else if ( Point.IsParallel( sweepVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceStart = fc;
 						else
 							faceEnd = fc;
@@ -1723,9 +1723,9 @@ namespace ValleLia.Commands.IFCdirect
 				sweepVector = Point.ZVector;
 				foreach ( PolygonMesh.Face fc in pm.Faces )
 				{
-					if ( Point.IsParallel( sweepVector, fc.Normal, ref flag ) )
+					if ( Point.IsParallel( sweepVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceStart = fc;
 						else
 							faceEnd = fc;
@@ -1748,16 +1748,16 @@ namespace ValleLia.Commands.IFCdirect
 
 				foreach ( PolygonMesh.Face fc in pm.Faces )
 				{
-					if ( Point.IsParallel( xVector, fc.Normal, ref flag ) )
+					if ( Point.IsParallel( xVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceXNeg = fc;
 						else
 							faceXPos = fc;
 					}
-					else if ( Point.IsParallel( yVector, fc.Normal, ref flag ) )
+					else if ( Point.IsParallel( yVector, fc.Normal, ref isReversed ) )
 					{
-						if ( flag )
+						if ( isReversed )
 							faceYNeg = fc;
 						else
 							faceYPos = fc;
