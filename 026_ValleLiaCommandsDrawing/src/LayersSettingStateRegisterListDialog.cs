@@ -130,7 +130,7 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		public LayersSettingStateRegisterListDialog()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -147,11 +147,11 @@ namespace ValleLia.Commands.Drawing
 				text = "LayersSettingStateRegisterListDialog.Height";
 				this.Height = Parameters.GetInt32(text, this.Height);
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -527,20 +527,20 @@ namespace ValleLia.Commands.Drawing
 		private StringCollection GetUsedNameList()
 		{
 			StringCollection stringCollection = new StringCollection();
-			int num = 0;
+			int rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count)
 			{
 				do
 				{
 					// Names are collected once each. A null cell value is also collected.
-					string text = this.dataGridView.Rows[num].Cells[0].Value as string;
+					string text = this.dataGridView.Rows[rowIndex].Cells[0].Value as string;
 					if (!stringCollection.Contains(text))
 					{
 						stringCollection.Add(text);
 					}
-					num++;
+					rowIndex++;
 				}
-				while (num < this.dataGridView.Rows.Count);
+				while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			GC.KeepAlive(this);
 			return stringCollection;
@@ -552,10 +552,10 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		private void ChangeEnabledButtonByDataGridViewCount()
 		{
-			bool flag = ((DataGridView)this.dataGridView).Rows.Count <= 0;
-			this.buttonOverwrite.Enabled = !flag;
-			this.buttonEdit.Enabled = !flag;
-			this.buttonDelete.Enabled = !flag;
+			bool isEmpty = ((DataGridView)this.dataGridView).Rows.Count <= 0;
+			this.buttonOverwrite.Enabled = !isEmpty;
+			this.buttonEdit.Enabled = !isEmpty;
+			this.buttonDelete.Enabled = !isEmpty;
 			GC.KeepAlive(this);
 		}
 
@@ -693,18 +693,18 @@ namespace ValleLia.Commands.Drawing
 				break;
 			case ActiveMaskType.View:
 			{
-				string text2 = this.activeMask.Name;
-				int num = text2.LastIndexOf("[");
+				string viewName = this.activeMask.Name;
+				int bracketIndex = viewName.LastIndexOf("[");
 				// A bracketed suffix is dropped together with the one character before "[". For
 				// example, "Plan [2]" becomes "Plan". A "[" at index 0 is left alone.
-				if (num != -1 && num > 0)
+				if (bracketIndex != -1 && bracketIndex > 0)
 				{
-					text2 = text2.Substring(0, num - 1);
+					viewName = viewName.Substring(0, bracketIndex - 1);
 				}
 				string arg = "]";
 				// The default view name is the layout name followed by the trimmed view name in
 				// brackets.
-				text = this.activeMask.LayoutName + " [" + text2 + arg;
+				text = this.activeMask.LayoutName + " [" + viewName + arg;
 				break;
 			}
 			}
@@ -751,15 +751,15 @@ namespace ValleLia.Commands.Drawing
 				ExternalReferenceSetting exernalReferenceSetting = this.externalReferenceSetting;
 				layerStateInfos.Load(openFileDialog.FileName, exernalReferenceSetting);
 				string[] array = new string[layerStateInfos.Count];
-				bool[] array2 = new bool[layerStateInfos.Count];
+				bool[] checkedStates = new bool[layerStateInfos.Count];
 				for (int i = 0; i < layerStateInfos.Count; i++)
 				{
 					array[i] = layerStateInfos[i].Name;
-					array2[i] = true;
+					checkedStates[i] = true;
 				}
 				ListSelectDialog listSelectDialog = new ListSelectDialog(false);
 				listSelectDialog.Text = "レイヤー状態の読み込み";
-				listSelectDialog.SetItem(array, array2);
+				listSelectDialog.SetItem(array, checkedStates);
 				if (ModalDialog.Show(listSelectDialog) != DialogResult.OK)
 				{
 					return;
@@ -773,25 +773,25 @@ namespace ValleLia.Commands.Drawing
 				// item is handled. Cancelling the overlap dialog returns with nothing changed. An
 				// exception is reported and also leaves the grid as it was.
 				LayerStateInfos layerStateInfos2 = this.stateInfos.Clone();
-				bool flag = false;
-				bool flag2 = false;
-				bool flag3 = false;
+				bool overlapAsked = false;
+				bool overwriteSelected = false;
+				bool renameSelected = false;
 				for (int j = 0; j < selectIndexs.Length; j++)
 				{
-					int num = selectIndexs[j];
-					LayerStateInfo layerStateInfo = layerStateInfos[num];
+					int selectIndex = selectIndexs[j];
+					LayerStateInfo layerStateInfo = layerStateInfos[selectIndex];
 					// Name clashes are checked against the current list, not against items added
 					// earlier in this loop. Two loaded items with one name can therefore both be
 					// appended.
-					int num2 = stateInfos.IndexOf(layerStateInfo.Name);
-					if (num2 >= 0)
+					int existingIndex = stateInfos.IndexOf(layerStateInfo.Name);
+					if (existingIndex >= 0)
 					{
 						// The overlap dialog is shown at most once per load, and its choice
 						// applies to every later clash. If neither overwrite nor rename is chosen,
 						// clashing items are skipped.
-						if (!flag)
+						if (!overlapAsked)
 						{
-							flag = true;
+							overlapAsked = true;
 							OverlapHandlingDialog overlapHandlingDialog = new OverlapHandlingDialog();
 							overlapHandlingDialog.Text = "レイヤー状態の読み込み";
 							overlapHandlingDialog.Message = "同名の設定が存在します。\n読み込み方法を選択してください。";
@@ -799,14 +799,14 @@ namespace ValleLia.Commands.Drawing
 							{
 								return;
 							}
-							flag2 = overlapHandlingDialog.OverwriteModeSelected;
-							flag3 = overlapHandlingDialog.RenameModeSelected;
+							overwriteSelected = overlapHandlingDialog.OverwriteModeSelected;
+							renameSelected = overlapHandlingDialog.RenameModeSelected;
 						}
-						if (flag2)
+						if (overwriteSelected)
 						{
-							layerStateInfos2[num2] = layerStateInfo.Clone();
+							layerStateInfos2[existingIndex] = layerStateInfo.Clone();
 						}
-						else if (flag3)
+						else if (renameSelected)
 						{
 							// The unique name is made only against the names in the loaded file,
 							// not against the existing list.
@@ -843,15 +843,15 @@ namespace ValleLia.Commands.Drawing
 			try
 			{
 				string[] array = new string[stateInfos.Count];
-				bool[] array2 = new bool[stateInfos.Count];
+				bool[] checkedStates = new bool[stateInfos.Count];
 				for (int i = 0; i < stateInfos.Count; i++)
 				{
 					array[i] = stateInfos[i].Name;
-					array2[i] = true;
+					checkedStates[i] = true;
 				}
 				ListSelectDialog listSelectDialog = new ListSelectDialog(false);
 				listSelectDialog.Text = "レイヤー状態の保存";
-				listSelectDialog.SetItem(array, array2);
+				listSelectDialog.SetItem(array, checkedStates);
 				if (ModalDialog.Show(listSelectDialog) != DialogResult.OK)
 				{
 					return;
