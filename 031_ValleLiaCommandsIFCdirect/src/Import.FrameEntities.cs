@@ -68,8 +68,8 @@ namespace ValleLia.Commands.IFCdirect
                 // positive here, so the sign is set from the side the midpoint lies on.
                 entity.OffsetOfArc = Line.Distance(item.Arc.S, item.Arc.E, item.Arc.Middle);
                 Point basePoint = entity.BasePoint;
-                double num7 = Point.Valvavan(entity.YVector, (item.Arc.Middle - basePoint).UnitVector());
-                if (num7 < 0.0)
+                double midpointSide = Point.Valvavan(entity.YVector, (item.Arc.Middle - basePoint).UnitVector());
+                if (midpointSide < 0.0)
                 {
                     entity.OffsetOfArc = -entity.OffsetOfArc;
                 }
@@ -148,47 +148,47 @@ namespace ValleLia.Commands.IFCdirect
                     Point point55 = entity.YVector;
                     Point normal = entity.Normal;
                     Point point53 = entity.BasePoint;
-                    double num30 = entity.BreadthOfWall;
-                    double num31 = entity.ThicknessOfWall;
+                    double wallBreadth = entity.BreadthOfWall;
+                    double wallThickness = entity.ThicknessOfWall;
                     double depth = entity.Depth;
                     // These are the angles of each local axis to global Z, folded by ReviseHalf.
                     // The axis closest to vertical becomes the new normal, so the wall stands
                     // upright.
-                    double num33 = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.Vector)));
-                    double num34 = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.YVector)));
-                    double num35 = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.Normal)));
+                    double vectorAngle = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.Vector)));
+                    double yVectorAngle = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.YVector)));
+                    double normalAngle = System.Math.Abs(Angle.ReviseHalf(Point.ZVector.Angle(entity.Normal)));
                     if (adjustAxes)
                     {
                         // The sweep normal is replaced only when the wall vector or the Y vector
                         // is closer to vertical than the normal is.
-                        if ((num33 < num35) || (num34 < num35))
+                        if ((vectorAngle < normalAngle) || (yVectorAngle < normalAngle))
                         {
-                            if (num33 < num34)
+                            if (vectorAngle < yVectorAngle)
                             {
                                 Calc.Swap<Point>(ref normal, ref yVector);
-                                Calc.Swap<double>(ref depth, ref num30);
+                                Calc.Swap<double>(ref depth, ref wallBreadth);
                                 point55 = Point.Cross(normal, yVector).UnitVector();
                                 // After the swap, the base point is moved so that it stays at the
                                 // centre of the bottom face in the new frame. It is shifted by
                                 // half the new breadth along the vector and by half the depth
                                 // against the normal.
-                                Point basePoint = ((yVector * num30) * 0.5) + ((-normal * depth) * 0.5);
+                                Point basePoint = ((yVector * wallBreadth) * 0.5) + ((-normal * depth) * 0.5);
                                 point53 += basePoint;
                             }
                             else
                             {
                                 Calc.Swap<Point>(ref normal, ref point55);
-                                Calc.Swap<double>(ref depth, ref num31);
+                                Calc.Swap<double>(ref depth, ref wallThickness);
                                 yVector = -Point.Cross(normal, point55).UnitVector();
-                                Point vector = ((point55 * num31) * 0.5) + ((-normal * depth) * 0.5);
+                                Point vector = ((point55 * wallThickness) * 0.5) + ((-normal * depth) * 0.5);
                                 point53 += vector;
                             }
                         }
                         // Breadth is kept as the longer horizontal side. If thickness is larger,
                         // the two are swapped and the axes are rotated a quarter turn to match.
-                        if (num30 < num31)
+                        if (wallBreadth < wallThickness)
                         {
-                            Calc.Swap<double>(ref num30, ref num31);
+                            Calc.Swap<double>(ref wallBreadth, ref wallThickness);
                             Point point20 = yVector;
                             yVector = point55;
                             point55 = -point20;
@@ -206,8 +206,8 @@ namespace ValleLia.Commands.IFCdirect
                     entity.Normal = normal;
                     entity.Vector = yVector;
                     entity.BasePoint = point53;
-                    entity.BreadthOfWall = num30;
-                    entity.ThicknessOfWall = num31;
+                    entity.BreadthOfWall = wallBreadth;
+                    entity.ThicknessOfWall = wallThickness;
                     entity.Depth = depth;
                 }
             }
@@ -451,8 +451,8 @@ namespace ValleLia.Commands.IFCdirect
                 Point point = point2.UnitVector();
                 entity.Vector = point;
                 Point point4 = entity.Normal;
-                double num = point4.Angle(item.SweepVector);
-                double toRadian = Angle.ToRadian(num);
+                double leanAngle = point4.Angle(item.SweepVector);
+                double toRadian = Angle.ToRadian(leanAngle);
                 double sweepDepth = item.SweepDepth;
                 entity.Depth = System.Math.Cos(toRadian) * sweepDepth;
                 double num3 = item.SweepDepth;
@@ -542,12 +542,12 @@ namespace ValleLia.Commands.IFCdirect
             {
                 // The outline and opening vertices are counted together. Floors with 1000 or more
                 // points are dropped and reported as failures.
-                int num2 = entity.Polyface.GetPoints().Count;
+                int pointCount = entity.Polyface.GetPoints().Count;
                 for (int i = 0; i < entity.GetOpeningCount(); i++)
                 {
-                    num2 += entity.GetOpeningPoints(i).Count;
+                    pointCount += entity.GetOpeningPoints(i).Count;
                 }
-                if (num2 >= 0x3e8)
+                if (pointCount >= 0x3e8)
                 {
                     failureAdded = true;
                     entity.Delete();
@@ -688,8 +688,8 @@ namespace ValleLia.Commands.IFCdirect
         [return: MarshalAs(UnmanagedType.U1)]
         private bool AddFixtureOverallOpening(AWall wall, IfcEntity ifcEntity)
         {
-            double num3;
-            double num2;
+            double overallWidth;
+            double overallHeight;
             PointArray array;
             Point point = new Point();
             Matrix matrix = Matrix.Identity;
@@ -709,19 +709,19 @@ namespace ValleLia.Commands.IFCdirect
                 }
                 // Both sizes are converted by the import length unit before they are compared with
                 // zero.
-                num3 = this.importSettings.UnitConvertLength * ifcEntity.GetDouble("OverallWidth");
-                num2 = this.importSettings.UnitConvertLength * ifcEntity.GetDouble("OverallHeight");
-                if ((num3 > 0.0) && (num2 > 0.0))
+                overallWidth = this.importSettings.UnitConvertLength * ifcEntity.GetDouble("OverallWidth");
+                overallHeight = this.importSettings.UnitConvertLength * ifcEntity.GetDouble("OverallHeight");
+                if ((overallWidth > 0.0) && (overallHeight > 0.0))
                 {
                     // The rectangle is closed by repeating the first point. It spans the element's
                     // X axis by width and its Z axis by height.
                     array = new PointArray();
                     array.Add(point);
-                    Point point3 = point + (xVector * num3);
+                    Point point3 = point + (xVector * overallWidth);
                     array.Add(point3);
-                    Point point4 = point + ((xVector * num3) + (zVector * num2));
+                    Point point4 = point + ((xVector * overallWidth) + (zVector * overallHeight));
                     array.Add(point4);
-                    Point point2 = point + (zVector * num2);
+                    Point point2 = point + (zVector * overallHeight);
                     array.Add(point2);
                     array.Add(point);
                     wall.AddOpening(array);
