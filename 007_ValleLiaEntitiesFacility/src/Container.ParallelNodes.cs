@@ -83,7 +83,7 @@ namespace ValleLia.Entities.Facility
 						continue;
 					}
 					List<ContainerNode> candidates = new List<ContainerNode>();
-					bool flag = false;
+					bool hasZRange = false;
 					int firstRoute = -1;
 					int lastRoute = -1;
 					for (int j = 0; j < straight.Count; j++)
@@ -118,11 +118,11 @@ namespace ValleLia.Entities.Facility
 								}
 							}
 							double z = straight[j].Movement.OrignPoint.Z;
-							if (!flag)
+							if (!hasZRange)
 							{
 								maxZ = z;
 								minZ = z;
-								flag = true;
+								hasZRange = true;
 							}
 							else
 							{
@@ -164,11 +164,11 @@ namespace ValleLia.Entities.Facility
 								firstRouteZ = straight[firstRoute].Movement.GetLine().E.Z;
 							}
 						}
-						if (!flag)
+						if (!hasZRange)
 						{
 							maxZ = firstRouteZ;
 							minZ = firstRouteZ;
-							flag = true;
+							hasZRange = true;
 						}
 						else
 						{
@@ -208,9 +208,9 @@ namespace ValleLia.Entities.Facility
 								lastRouteZ = straight[lastRoute].Movement.GetLine().E.Z;
 							}
 						}
-						// flag is not set here. Nothing after this point reads it again within
+						// hasZRange is not set here. Nothing after this point reads it again within
 						// this boundary.
-						if (!flag)
+						if (!hasZRange)
 						{
 							maxZ = lastRouteZ;
 							minZ = lastRouteZ;
@@ -664,23 +664,23 @@ namespace ValleLia.Entities.Facility
 					Point point2 = Point.ZVector;
 					// A move with any Z component is treated as a Z move, which changes how
 					// chained items are handled in GetParallelNodes.
-					bool flag = !Calc.IsNearZero(System.Math.Abs(moveVector.ComponentsOfVector(point2)));
-					GetParallelNodes(baseNode, point, paperMatrix, flag, ref list, skan, cellParts, addMovableJunction, addMovableCollectingPipe, machineSeparate, entities);
+					bool isZMove = !Calc.IsNearZero(System.Math.Abs(moveVector.ComponentsOfVector(point2)));
+					GetParallelNodes(baseNode, point, paperMatrix, isZMove, ref list, skan, cellParts, addMovableJunction, addMovableCollectingPipe, machineSeparate, entities);
 					// For horizontal runs, fittings already collected also pull in their side
 					// routes that are not parallel to the move. Those routes stretch rather than
 					// move, so their own parallel sets are added too.
 					if (point.IsNearXY())
 					{
 						Point point3 = moveVector.UnitVector() * paperMatrix;
-						List<ContainerNode> list2 = new List<ContainerNode>();
+						List<ContainerNode> fittingNodes = new List<ContainerNode>();
 						foreach (ContainerNode item in list)
 						{
 							if (!item.Movement.IsRoute())
 							{
-								list2.Add(item);
+								fittingNodes.Add(item);
 							}
 						}
-						foreach (ContainerNode item2 in list2)
+						foreach (ContainerNode item2 in fittingNodes)
 						{
 							for (int i = 0; i < item2.ParentNodeCount + item2.BranchNodeCount; i++)
 							{
@@ -694,7 +694,7 @@ namespace ValleLia.Entities.Facility
 									Point routeVector = routeNode.Movement.Vector * paperMatrix;
 									if (!point3.IsParallelXY(routeVector) && !point3.IsEmpty())
 									{
-										GetParallelNodes(item2.GetNode(i), routeVector, paperMatrix, flag, ref list, skan, cellParts, addMovableJunction, addMovableCollectingPipe, machineSeparate, entities);
+										GetParallelNodes(item2.GetNode(i), routeVector, paperMatrix, isZMove, ref list, skan, cellParts, addMovableJunction, addMovableCollectingPipe, machineSeparate, entities);
 									}
 								}
 							}
@@ -705,7 +705,7 @@ namespace ValleLia.Entities.Facility
 					// at the end of the moving set.
 					if (!AddEndJoint && list != null && list.Count > 0)
 					{
-						List<ContainerNode> list3 = new List<ContainerNode>();
+						List<ContainerNode> endNodesToRemove = new List<ContainerNode>();
 						for (int j = 0; j < list.Count; j++)
 						{
 							if (list[j].IsRoute() || !list[j].IsMainNode())
@@ -726,21 +726,21 @@ namespace ValleLia.Entities.Facility
 								}
 								if (routeCount == 1)
 								{
-									list3.Add(list[j]);
-									list3.AddRange(list[j].GetAroundNotchNodes());
+									endNodesToRemove.Add(list[j]);
+									endNodesToRemove.AddRange(list[j].GetAroundNotchNodes());
 								}
 							}
 						}
-						if (list3 != null && list3.Count > 0)
+						if (endNodesToRemove != null && endNodesToRemove.Count > 0)
 						{
-							for (int num = 0; num < list.Count; num++)
+							for (int nodeIndex = 0; nodeIndex < list.Count; nodeIndex++)
 							{
-								if (list3.Contains(list[num]))
+								if (endNodesToRemove.Contains(list[nodeIndex]))
 								{
-									list.RemoveAt(num);
+									list.RemoveAt(nodeIndex);
 									// Step back after RemoveAt so the element shifted into this
 									// index is not skipped.
-									num--;
+									nodeIndex--;
 								}
 							}
 						}
@@ -821,22 +821,22 @@ namespace ValleLia.Entities.Facility
 			}
 			Line line3 = routenode.Movement.GetLine();
 			Point point3 = line3.S - point;
-			double num = point3.Length();
+			double startDistance = point3.Length();
 			Line line4 = routenode.Movement.GetLine();
 			Point point4 = line4.E - point;
-			double num2 = point4.Length();
-			if (Calc.IsNearZero(num))
+			double endDistance = point4.Length();
+			if (Calc.IsNearZero(startDistance))
 			{
 				nearNode = mainNodeOfParentSide;
 			}
-			else if (Calc.IsNearZero(num2))
+			else if (Calc.IsNearZero(endDistance))
 			{
 				nearNode = mainNodeOfBranchSide;
 			}
 			else if (routenode.Movement.IsOnLine(point))
 			{
 				ContainerNode parallelNode;
-				if (num < num2)
+				if (startDistance < endDistance)
 				{
 					Point addVector = addroutenode.Movement.Vector;
 					parallelNode = GetRouteNode_ParalleVector(mainNodeOfParentSide, addVector);
@@ -865,7 +865,7 @@ namespace ValleLia.Entities.Facility
 			else if (mainNodeOfParentSide != null && mainNodeOfParentSide.ParentNodeCount + mainNodeOfParentSide.BranchNodeCount == 1)
 			{
 				nearNode = mainNodeOfParentSide;
-				if (mainNodeOfBranchSide != null && mainNodeOfBranchSide.ParentNodeCount + mainNodeOfBranchSide.BranchNodeCount == 1 && num > num2)
+				if (mainNodeOfBranchSide != null && mainNodeOfBranchSide.ParentNodeCount + mainNodeOfBranchSide.BranchNodeCount == 1 && startDistance > endDistance)
 				{
 					nearNode = mainNodeOfBranchSide;
 				}
