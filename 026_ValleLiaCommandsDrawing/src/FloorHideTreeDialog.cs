@@ -690,13 +690,13 @@ namespace ValleLia.Commands.Drawing
             // A definite state is applied to the host and to every external alike.
             if (checkBoxState != ThreeStateCheckTreeView.CheckBoxState.Indeterminate)
             {
-              int num1 = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
-              this.UpdateMasksByDivision(0U, treeNode1.Name, node.Name, num1 != 0);
+              int hostChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+              this.UpdateMasksByDivision(0U, treeNode1.Name, node.Name, hostChecked != 0);
               foreach (FloorHideTreeDialog.ExternalItem externalItem in this.externalItems)
               {
-                int num2 = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+                int externalChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
                 uint id = externalItem.ID;
-                this.UpdateMasksByDivision(id, treeNode1.Name, node.Name, num2 != 0);
+                this.UpdateMasksByDivision(id, treeNode1.Name, node.Name, externalChecked != 0);
               }
             }
           }
@@ -707,13 +707,13 @@ namespace ValleLia.Commands.Drawing
               ThreeStateCheckTreeView.CheckBoxState checkBoxState = this.treeViewGroup.GetCheckBoxState(node1);
               if (checkBoxState != ThreeStateCheckTreeView.CheckBoxState.Indeterminate)
               {
-                int num1 = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
-                this.UpdateMasksByDivision(0U, treeNode1.Name, node1.Name, num1 != 0);
+                int hostChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+                this.UpdateMasksByDivision(0U, treeNode1.Name, node1.Name, hostChecked != 0);
                 foreach (FloorHideTreeDialog.ExternalItem externalItem in this.externalItems)
                 {
-                  int num2 = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+                  int externalChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
                   uint id = externalItem.ID;
-                  this.UpdateMasksByDivision(id, treeNode1.Name, node1.Name, num2 != 0);
+                  this.UpdateMasksByDivision(id, treeNode1.Name, node1.Name, externalChecked != 0);
                 }
               }
             }
@@ -744,8 +744,8 @@ namespace ValleLia.Commands.Drawing
                     ThreeStateCheckTreeView.CheckBoxState checkBoxState = this.treeViewGroup.GetCheckBoxState(node4);
                     if (checkBoxState != ThreeStateCheckTreeView.CheckBoxState.Indeterminate)
                     {
-                      int num = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
-                      this.UpdateMasksByGroup(uint.Parse(node3.Name), treeNode1.Name, node4.Name, num != 0);
+                      int isChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+                      this.UpdateMasksByGroup(uint.Parse(node3.Name), treeNode1.Name, node4.Name, isChecked != 0);
                     }
                   }
                 }
@@ -755,8 +755,8 @@ namespace ValleLia.Commands.Drawing
                 ThreeStateCheckTreeView.CheckBoxState checkBoxState = this.treeViewGroup.GetCheckBoxState(node2);
                 if (checkBoxState != ThreeStateCheckTreeView.CheckBoxState.Indeterminate)
                 {
-                  int num = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
-                  this.UpdateMasksByExternalGroup(uint.Parse(node2.Name), treeNode1.Name, num != 0);
+                  int isChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+                  this.UpdateMasksByExternalGroup(uint.Parse(node2.Name), treeNode1.Name, isChecked != 0);
                 }
               }
             }
@@ -766,8 +766,8 @@ namespace ValleLia.Commands.Drawing
             ThreeStateCheckTreeView.CheckBoxState checkBoxState = this.treeViewGroup.GetCheckBoxState(node1);
             if (checkBoxState != ThreeStateCheckTreeView.CheckBoxState.Indeterminate)
             {
-              int num = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
-              this.UpdateMasksByGroup(0U, treeNode1.Name, node1.Name, num != 0);
+              int isChecked = checkBoxState == ThreeStateCheckTreeView.CheckBoxState.Checked ? 1 : 0;
+              this.UpdateMasksByGroup(0U, treeNode1.Name, node1.Name, isChecked != 0);
             }
           }
         }
@@ -851,10 +851,10 @@ namespace ValleLia.Commands.Drawing
         if ((int) floorMaskItem.ViewportID == (int) viewportID)
         {
           FloorHideTreeDialog.ExternalItem externalItem = this.GetExternalItem(floorMaskItem.ExternalID);
-          bool flag;
+          bool isShown;
           // Example: external 5 (group 2) hides every layer and external 6 (group 2) shows one.
           // Group 2 first becomes false, then true, and stays true.
-          if (!dictionary.TryGetValue(externalItem.GroupID, out flag) || !flag)
+          if (!dictionary.TryGetValue(externalItem.GroupID, out isShown) || !isShown)
           {
             dictionary[externalItem.GroupID] = false;
             foreach (Layer layer in externalItem.Layers.LayerCollection)
@@ -1071,10 +1071,10 @@ namespace ValleLia.Commands.Drawing
       }
       else if (selectedNode1.Level == 2)
       {
-        uint num = uint.Parse(selectedNode1.Name);
+        uint groupID = uint.Parse(selectedNode1.Name);
         foreach (FloorHideTreeDialog.ExternalItem externalItem in this.externalItems)
         {
-          if ((int) externalItem.GroupID == (int) num)
+          if ((int) externalItem.GroupID == (int) groupID)
             selectedLayers.Add(externalItem.ID, externalItem.Layers.GetLayerIDs());
         }
       }
@@ -1160,8 +1160,8 @@ namespace ValleLia.Commands.Drawing
         this.UpdateTreeViewGroupFromMasks();
       }
       this.treeViewDivision.Visible = this.IsDivision;
-      int num = !this.IsDivision ? 1 : 0;
-      this.treeViewGroup.Visible = num != 0;
+      int showGroup = !this.IsDivision ? 1 : 0;
+      this.treeViewGroup.Visible = showGroup != 0;
     }
 
     private void TreeViewDivision_CheckBoxClick(object sender, TreeNodeMouseClickEventArgs e) => System.Diagnostics.Debug.WriteLine(e.Node.Text);
@@ -1216,8 +1216,8 @@ namespace ValleLia.Commands.Drawing
           {
             foreach (FloorHideTreeDialog.FloorMaskItem floorMaskItem in this.floorMaskItems)
             {
-              foreach (uint num in selectedLayer1)
-                floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+              foreach (uint layerID in selectedLayer1)
+                floorMaskItem.Mask.SetDisplay(layerID, floor.Name, floorMaskItem.Mask.IsDisplay(layerID, selectedFloor));
             }
           }
           foreach (FloorHideTreeDialog.ExternalFloorMaskItem floorMaskItem in this.externalFloorMaskItems)
@@ -1225,14 +1225,14 @@ namespace ValleLia.Commands.Drawing
             selectedLayer1 = (UInt32Collection) null;
             if (selectedLayers.TryGetValue(floorMaskItem.ExternalID, out selectedLayer1))
             {
-              foreach (uint num in selectedLayer1)
-                floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+              foreach (uint layerID in selectedLayer1)
+                floorMaskItem.Mask.SetDisplay(layerID, floor.Name, floorMaskItem.Mask.IsDisplay(layerID, selectedFloor));
             }
           }
           foreach (FloorHideTreeDialog.ExternalGroupFloorMaskItem floorMaskItem in this.externalGroupFloorMaskItems)
           {
-            foreach (uint num in selectedExternalGroups)
-              floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+            foreach (uint groupID in selectedExternalGroups)
+              floorMaskItem.Mask.SetDisplay(groupID, floor.Name, floorMaskItem.Mask.IsDisplay(groupID, selectedFloor));
           }
         }
       }
@@ -1271,8 +1271,8 @@ namespace ValleLia.Commands.Drawing
           {
             foreach (FloorHideTreeDialog.FloorMaskItem floorMaskItem in this.floorMaskItems)
             {
-              foreach (uint num in selectedLayer1)
-                floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+              foreach (uint layerID in selectedLayer1)
+                floorMaskItem.Mask.SetDisplay(layerID, floor.Name, floorMaskItem.Mask.IsDisplay(layerID, selectedFloor));
             }
           }
           foreach (FloorHideTreeDialog.ExternalFloorMaskItem floorMaskItem in this.externalFloorMaskItems)
@@ -1280,14 +1280,14 @@ namespace ValleLia.Commands.Drawing
             selectedLayer1 = (UInt32Collection) null;
             if (selectedLayers.TryGetValue(floorMaskItem.ExternalID, out selectedLayer1))
             {
-              foreach (uint num in selectedLayer1)
-                floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+              foreach (uint layerID in selectedLayer1)
+                floorMaskItem.Mask.SetDisplay(layerID, floor.Name, floorMaskItem.Mask.IsDisplay(layerID, selectedFloor));
             }
           }
           foreach (FloorHideTreeDialog.ExternalGroupFloorMaskItem floorMaskItem in this.externalGroupFloorMaskItems)
           {
-            foreach (uint num in selectedExternalGroups)
-              floorMaskItem.Mask.SetDisplay(num, floor.Name, floorMaskItem.Mask.IsDisplay(num, selectedFloor));
+            foreach (uint groupID in selectedExternalGroups)
+              floorMaskItem.Mask.SetDisplay(groupID, floor.Name, floorMaskItem.Mask.IsDisplay(groupID, selectedFloor));
           }
         }
       }
