@@ -1315,17 +1315,17 @@ namespace ValleLia.Commands.Drawing
 
 		private void comboBoxWithHeadline1_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			bool flag;
+			bool isEditable;
 			YFabricateTemplate currentTemplate = this.CurrentTemplate;
-			flag = true;
+			isEditable = true;
 			if ((currentTemplate == null) || currentTemplate.SystemTemplate)
 			{
-				flag = false;
+				isEditable = false;
 			}
-			this.buttonFileEdit.Enabled = flag;
-			this.buttonFileDel.Enabled = flag;
-			this.buttonFileExp.Enabled = flag;
-			this.buttonEdit.Enabled = flag;
+			this.buttonFileEdit.Enabled = isEditable;
+			this.buttonFileDel.Enabled = isEditable;
+			this.buttonFileExp.Enabled = isEditable;
+			this.buttonEdit.Enabled = isEditable;
 			// nameChanged is cleared even when it was not set, so it suppresses only the one
 			// selection change that follows a rename.
 			if (!this.nameChanged)
@@ -1421,13 +1421,13 @@ namespace ValleLia.Commands.Drawing
 					if (this.dataGridView[e.ColumnIndex, e.RowIndex].Selected)
 					{
 						this.noEvent = true;
-						bool flag = (bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
+						bool isOutput = (bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
 						for (int i = 0; i < this.dataGridView.SelectedRows.Count; i++)
 						{
 							if (this.dataGridView.SelectedRows[i].Index != e.RowIndex)
 							{
-								this.dataGridView.SelectedRows[i].Cells[0].Value = flag;
-								((YSystematic)this.dataGridView.SelectedRows[i].Tag).Output = flag;
+								this.dataGridView.SelectedRows[i].Cells[0].Value = isOutput;
+								((YSystematic)this.dataGridView.SelectedRows[i].Tag).Output = isOutput;
 							}
 						}
 						this.noEvent = false;
@@ -1448,8 +1448,8 @@ namespace ValleLia.Commands.Drawing
 				}
 				// The model's Output is set before the cell is flipped, so both hold the same new
 				// value by the time CellValueChanged runs.
-				bool flag = !(bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
-				((YSystematic)this.dataGridView.Rows[e.RowIndex].Tag).Output = flag;
+				bool isOutput = !(bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
+				((YSystematic)this.dataGridView.Rows[e.RowIndex].Tag).Output = isOutput;
 				this.dataGridView[e.ColumnIndex, e.RowIndex].Value = !(bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
 			}
 		}
