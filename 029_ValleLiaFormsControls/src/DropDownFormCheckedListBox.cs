@@ -29,7 +29,7 @@ namespace ValleLia.Forms.Controls
 
 		public DropDownFormCheckedListBox()
 		{
-			bool flag = false;
+			bool initialized = false;
 			// If construction fails part way, the form is disposed before the exception leaves the
 			// constructor.
 			try
@@ -39,11 +39,11 @@ namespace ValleLia.Forms.Controls
 				this.maximumHeight = Application.DpiHelper.ToDevice(300);
 				this.maximumWidth = Application.DpiHelper.ToDevice(1000);
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -131,29 +131,29 @@ namespace ValleLia.Forms.Controls
 
 		public void SetCellData(Rectangle cellBounds)
 		{
-			int num = 0;
+			int itemWidth = 0;
 			for (int i = 0; i < this.checkedListBox.Items.Count; i++)
 			{
 				Size size = ControlPaint.MeasureTextItem(this.checkedListBox.get_ItemText(i), this.checkedListBox.Font);
-				if (num < size.Width)
+				if (itemWidth < size.Width)
 				{
-					num = size.Width;
+					itemWidth = size.Width;
 				}
 			}
 			// Room for the check box beside the widest text, scaled to the current DPI.
-			num = num + Application.DpiHelper.ToDevice(20);
+			itemWidth = itemWidth + Application.DpiHelper.ToDevice(20);
 			Size borderSize = SystemInformation.BorderSize;
 			Size size2 = default(Size);
-			size2.Width = borderSize.Width * 2 + num;
+			size2.Width = borderSize.Width * 2 + itemWidth;
 			size2.Height = borderSize.Height * 2 + this.checkedListBox.Items.Count * this.checkedListBox.ItemHeight;
 			// Height is cut down to whole rows, e.g. 300 px with 22 px rows gives 13 rows, 286 px,
 			// plus borders; a scroll bar is then needed, so its width is added.
 			if (size2.Height > this.maximumHeight)
 			{
-				int num2 = this.maximumHeight / this.checkedListBox.ItemHeight;
-				size2.Height = this.checkedListBox.ItemHeight * num2;
-				int num3 = borderSize.Height * 2;
-				size2.Height += num3;
+				int rowCount = this.maximumHeight / this.checkedListBox.ItemHeight;
+				size2.Height = this.checkedListBox.ItemHeight * rowCount;
+				int borderHeight = borderSize.Height * 2;
+				size2.Height += borderHeight;
 				size2.Width += SystemInformation.VerticalScrollBarWidth;
 			}
 			// Order matters: the minimum height, then the cell width, then the maximum width are

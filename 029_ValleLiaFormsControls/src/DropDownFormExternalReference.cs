@@ -23,7 +23,7 @@ public class DropDownFormExternalReference : Form
     {
         // If setup throws before the flag is set, the form is disposed in the finally block so a
         // half-built window is not leaked.
-        bool flag = false;
+        bool initialized = false;
         try
         {
             InitializeComponent();
@@ -34,17 +34,17 @@ public class DropDownFormExternalReference : Form
             this.showAllExternal = showAllExternal;
             if (!showAllExternal)
             {
-                flag = true;
+                initialized = true;
             }
             else
             {
                 AddAllExternal();
-                flag = true;
+                initialized = true;
             }
         }
         finally
         {
-            if (!flag)
+            if (!initialized)
             {
                 base.Dispose(disposing: true);
             }
@@ -271,22 +271,22 @@ public class DropDownFormExternalReference : Form
     /// </summary>
     public void CalcBounds(Rectangle cellBounds)
     {
-        int num = 0;
+        int maxRight = 0;
         foreach (TreeNode treeNode in TreeNodes)
         {
             foreach (TreeNode node in treeNode.Nodes)
             {
                 int right = node.Bounds.Right;
-                int num2 = ((num < right) ? right : num);
-                num = num2;
+                int largerRight = ((maxRight < right) ? right : maxRight);
+                maxRight = largerRight;
             }
         }
 
         Size size = Size;
         Size clientSize = ClientSize;
         size.Width = size.Width - clientSize.Width;
-        int num3 = size.Width + Application.DpiHelper.ToDevice(6);
-        size.Width = SystemInformation.VerticalScrollBarWidth + num3 + num;
+        int frameWidth = size.Width + Application.DpiHelper.ToDevice(6);
+        size.Width = SystemInformation.VerticalScrollBarWidth + frameWidth + maxRight;
         if (size.Width < cellBounds.Width)
         {
             size.Width = cellBounds.Width;
