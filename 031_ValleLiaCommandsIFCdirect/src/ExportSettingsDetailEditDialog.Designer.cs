@@ -22,7 +22,7 @@ namespace ValleLia.Commands.IFCdirect
 	{
 		public ExportSettingsDetailEditDialog(Command command, ExportSaveSets importSets, int selectIndex)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.SkipSave = true;
@@ -36,11 +36,11 @@ namespace ValleLia.Commands.IFCdirect
 				this.SetComboBoxSetting();
 				this.SetSettings(this.selectIndex);
 				this.SkipSave = false;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -420,17 +420,17 @@ namespace ValleLia.Commands.IFCdirect
 					}
 				}
 				this.labelInvalidPsetVerText2.Visible = false;
-				int num = this.labelInvalidPsetVerText2.Height;
-				this.buttonPsetSetting.Location = new Point(this.buttonPsetSetting.Location.X, this.buttonPsetSetting.Location.Y - num);
-				this.groupBoxPsetVersion.Height -= num;
-				this.groupEnableExternal.Location = new Point(this.groupEnableExternal.Location.X, this.groupEnableExternal.Location.Y - num);
-				this.groupElementType.Location = new Point(this.groupElementType.Location.X, this.groupElementType.Location.Y - num);
-				this.groupColorSetting.Location = new Point(this.groupColorSetting.Location.X, this.groupColorSetting.Location.Y - num);
-				this.groupDivisionPrecision.Location = new Point(this.groupDivisionPrecision.Location.X, this.groupDivisionPrecision.Location.Y - num);
-				this.groupBoxSaveStraightPartShapes.Location = new Point(this.groupBoxSaveStraightPartShapes.Location.X, this.groupBoxSaveStraightPartShapes.Location.Y - num);
-				this.groupStoreTheInsulatedShape.Location = new Point(this.groupStoreTheInsulatedShape.Location.X, this.groupStoreTheInsulatedShape.Location.Y - num);
-				this.groupTextFormat.Location = new Point(this.groupTextFormat.Location.X, this.groupTextFormat.Location.Y - num);
-				this.Size = new Size(this.Size.Width, this.Size.Height - num);
+				int labelHeight = this.labelInvalidPsetVerText2.Height;
+				this.buttonPsetSetting.Location = new Point(this.buttonPsetSetting.Location.X, this.buttonPsetSetting.Location.Y - labelHeight);
+				this.groupBoxPsetVersion.Height -= labelHeight;
+				this.groupEnableExternal.Location = new Point(this.groupEnableExternal.Location.X, this.groupEnableExternal.Location.Y - labelHeight);
+				this.groupElementType.Location = new Point(this.groupElementType.Location.X, this.groupElementType.Location.Y - labelHeight);
+				this.groupColorSetting.Location = new Point(this.groupColorSetting.Location.X, this.groupColorSetting.Location.Y - labelHeight);
+				this.groupDivisionPrecision.Location = new Point(this.groupDivisionPrecision.Location.X, this.groupDivisionPrecision.Location.Y - labelHeight);
+				this.groupBoxSaveStraightPartShapes.Location = new Point(this.groupBoxSaveStraightPartShapes.Location.X, this.groupBoxSaveStraightPartShapes.Location.Y - labelHeight);
+				this.groupStoreTheInsulatedShape.Location = new Point(this.groupStoreTheInsulatedShape.Location.X, this.groupStoreTheInsulatedShape.Location.Y - labelHeight);
+				this.groupTextFormat.Location = new Point(this.groupTextFormat.Location.X, this.groupTextFormat.Location.Y - labelHeight);
+				this.Size = new Size(this.Size.Width, this.Size.Height - labelHeight);
 			}
 			this.MinimumSize = this.Size;
 			this.MaximumSize = new Size(DpiHelper.ToDevice(1280), base.Height);
@@ -542,35 +542,35 @@ namespace ValleLia.Commands.IFCdirect
 		private void ComboBoxSetting_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			this.SaveDialogSettingToSaveSet(this.selectIndex);
-			bool flag = 0 < this.comboBoxSetting.Items.Count;
-			this.buttonSettingEdit.Enabled = flag;
-			this.buttonSettingDel.Enabled = flag;
-			this.buttonSettingCopy.Enabled = flag;
-			this.buttonSettingExp.Enabled = flag;
-			this.comboBoxPsetVersion.Enabled = flag;
-			this.buttonPsetSetting.Enabled = flag;
-			this.checkBoxEnableExternal.Enabled = flag;
-			this.checkBoxEnablePipe.Enabled = flag;
-			this.checkBoxEnableDuct.Enabled = flag;
-			this.checkBoxEnableDiffuser.Enabled = flag;
-			this.checkBoxEnableElectric.Enabled = flag;
-			this.checkBoxEnableMachine.Enabled = flag;
-			this.checkBoxEnableArchitecture.Enabled = flag;
-			this.checkBoxEnableSleeve.Enabled = flag;
-			this.checkBoxEnableSteel.Enabled = flag;
-			this.checkBoxEnable3DGeneral.Enabled = flag;
-			this.checkBoxEnableSpace.Enabled = flag;
-			this.checkBoxEnableFireCompartment.Enabled = flag;
-			this.checkBoxEnableCGColor.Enabled = flag;
-			this.divideTrackBar.Enabled = flag;
-			this.radioButtonShapeBrep.Enabled = flag;
-			this.radioButtonShapeSwept.Enabled = flag;
-			this.checkBoxInsulationThickness.Enabled = flag;
-			this.radioButtonInsulationToDiameterOutSide.Enabled = flag;
-			this.radioButtonInsulationToIfcCoveringType.Enabled = flag;
-			this.radioButtonStringJis.Enabled = flag;
-			this.radioButtonStringUtf.Enabled = flag;
-			this.buttonOK.Enabled = flag;
+			bool hasSettings = 0 < this.comboBoxSetting.Items.Count;
+			this.buttonSettingEdit.Enabled = hasSettings;
+			this.buttonSettingDel.Enabled = hasSettings;
+			this.buttonSettingCopy.Enabled = hasSettings;
+			this.buttonSettingExp.Enabled = hasSettings;
+			this.comboBoxPsetVersion.Enabled = hasSettings;
+			this.buttonPsetSetting.Enabled = hasSettings;
+			this.checkBoxEnableExternal.Enabled = hasSettings;
+			this.checkBoxEnablePipe.Enabled = hasSettings;
+			this.checkBoxEnableDuct.Enabled = hasSettings;
+			this.checkBoxEnableDiffuser.Enabled = hasSettings;
+			this.checkBoxEnableElectric.Enabled = hasSettings;
+			this.checkBoxEnableMachine.Enabled = hasSettings;
+			this.checkBoxEnableArchitecture.Enabled = hasSettings;
+			this.checkBoxEnableSleeve.Enabled = hasSettings;
+			this.checkBoxEnableSteel.Enabled = hasSettings;
+			this.checkBoxEnable3DGeneral.Enabled = hasSettings;
+			this.checkBoxEnableSpace.Enabled = hasSettings;
+			this.checkBoxEnableFireCompartment.Enabled = hasSettings;
+			this.checkBoxEnableCGColor.Enabled = hasSettings;
+			this.divideTrackBar.Enabled = hasSettings;
+			this.radioButtonShapeBrep.Enabled = hasSettings;
+			this.radioButtonShapeSwept.Enabled = hasSettings;
+			this.checkBoxInsulationThickness.Enabled = hasSettings;
+			this.radioButtonInsulationToDiameterOutSide.Enabled = hasSettings;
+			this.radioButtonInsulationToIfcCoveringType.Enabled = hasSettings;
+			this.radioButtonStringJis.Enabled = hasSettings;
+			this.radioButtonStringUtf.Enabled = hasSettings;
+			this.buttonOK.Enabled = hasSettings;
 			if (this.comboBoxSetting.Items.Count == 0)
 			{
 				this.comboBoxSetting.Value = "";
@@ -719,9 +719,9 @@ namespace ValleLia.Commands.IFCdirect
 				ValleLia.Application.Parameters.set_String(configID, Path.GetDirectoryName(saveFileDialog.FileName));
 				string fileName = saveFileDialog.FileName;
 				string text = ValleLia.Application.Temporary.BeginSaveForAcademic(saveFileDialog.FileName);
-				bool flag = exportSaveSet.Save(text);
-				bool flag2 = ValleLia.Application.Temporary.EndSaveForAcademic(text, fileName);
-				if (!flag2 && !flag)
+				bool saved = exportSaveSet.Save(text);
+				bool academicSaved = ValleLia.Application.Temporary.EndSaveForAcademic(text, fileName);
+				if (!academicSaved && !saved)
 				{
 					ValleLia.Application.MessageBox.Show("ファイルの保存に失敗しました。", base.Text);
 				}
