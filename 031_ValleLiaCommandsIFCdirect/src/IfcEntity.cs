@@ -2707,36 +2707,36 @@ namespace ValleLia.Commands.IFCdirect
 					double scaleX = Calc.Round(entity4.GetDouble("Scale"), 6);
 					double scaleY = Calc.Round(entity4.GetDouble("Scale2"), 6);
 					double scaleZ = Calc.Round(entity4.GetDouble("Scale3"), 6);
-					int num5;
+					int scaledX;
 					if (!Calc.IsNearValue(scaleX, 0.0) && !Calc.IsNearValue(scaleX, 1.0))
 					{
-						num5 = 1;
+						scaledX = 1;
 					}
 					else
 					{
-						num5 = 0;
+						scaledX = 0;
 					}
-					bool isScaledX = (byte)num5 != 0;
-					int num6;
+					bool isScaledX = (byte)scaledX != 0;
+					int scaledY;
 					if (!Calc.IsNearValue(scaleY, 0.0) && !Calc.IsNearValue(scaleY, 1.0))
 					{
-						num6 = 1;
+						scaledY = 1;
 					}
 					else
 					{
-						num6 = 0;
+						scaledY = 0;
 					}
-					bool isScaledY = (byte)num6 != 0;
-					int num7;
+					bool isScaledY = (byte)scaledY != 0;
+					int scaledZ;
 					if (!Calc.IsNearValue(scaleZ, 0.0) && !Calc.IsNearValue(scaleZ, 1.0))
 					{
-						num7 = 1;
+						scaledZ = 1;
 					}
 					else
 					{
-						num7 = 0;
+						scaledZ = 0;
 					}
-					bool isScaledZ = (byte)num7 != 0;
+					bool isScaledZ = (byte)scaledZ != 0;
 					if (isScaledX || isScaledY || isScaledZ)
 					{
 						ifcShapeItem.AutoCreateMesh = true;
