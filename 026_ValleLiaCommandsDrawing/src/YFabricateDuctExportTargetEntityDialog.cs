@@ -12,7 +12,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			// If any setup step throws, the partly built form is disposed before the exception
 			// leaves the constructor.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -20,11 +20,11 @@ namespace ValleLia.Commands.Drawing
 				this.FormBorderStyle = FormBorderStyle.Sizable;
 				Application.DpiHelper.SetupDefaultFont(this);
 				this.InitTreeView(mode);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -275,33 +275,33 @@ namespace ValleLia.Commands.Drawing
 
 		/// <summary>
 		/// Walks or builds the category path split on '.', e.g. "A.B" gives node A and child B with
-		/// Name "A.B". Once one level is missing, flag stays true, so every deeper level is created
+		/// Name "A.B". Once one level is missing, isMissing stays true, so every deeper level is created
 		/// without searching. Returns the child collection of the last level.
 		/// </summary>
 		private TreeNodeCollection GetCategoryNodes(string category)
 		{
 			TreeNodeCollection treeNodeCollection = this.treeView.Nodes;
 			string[] array = category.Split(new char[] { '.' });
-			bool flag = false;
+			bool isMissing = false;
 			string text = string.Empty;
 			for (int i = 0; i < array.Length; i++)
 			{
 				text += array[i];
-				if (!flag)
+				if (!isMissing)
 				{
-					flag = true;
+					isMissing = true;
 					foreach (object obj in treeNodeCollection)
 					{
 						TreeNode treeNode = (TreeNode)obj;
 						if (treeNode.ImageKey == "EntityCategory" && treeNode.Text == array[i])
 						{
 							treeNodeCollection = treeNode.Nodes;
-							flag = false;
+							isMissing = false;
 							break;
 						}
 					}
 				}
-				if (flag)
+				if (isMissing)
 				{
 					TreeNode treeNode2 = new TreeNode();
 					treeNode2.Text = array[i];
