@@ -817,20 +817,20 @@ namespace ValleLia.Commands.IFCdirect
 
                 case IfcShapeItem.ShapeTypes.Sweep:
                     {
-                        bool flag;
+                        bool voidsNotLoaded;
                         // When architectural openings are not loaded, voided columns, beams and
                         // footings skip native shapes. Walls, slabs, ceilings and roofs always
                         // try, because they take the voids themselves.
                         if (!importSettings.FlugLoadArchitectureOpening && ifcRelVoidsItems != null)
                         {
-                            flag = true;
+                            voidsNotLoaded = true;
                         }
                         else
                         {
-                            flag = false;
+                            voidsNotLoaded = false;
                         }
-                        bool ifcMap = flag;
-                        bool flag2 = false;
+                        bool ifcMap = voidsNotLoaded;
+                        bool failureAdded = false;
                         entity = null;
                         if (ifcEntity.IsColumn() && ifcMap == false)
                         {
@@ -842,19 +842,19 @@ namespace ValleLia.Commands.IFCdirect
                         }
                         else if (ifcEntity.IsWall())
                         {
-                            entity = CreateAWall(ifcEntity, item, ifcRelVoidsItems, ref flag2);
+                            entity = CreateAWall(ifcEntity, item, ifcRelVoidsItems, ref failureAdded);
                         }
                         else if (ifcEntity.IsSlab())
                         {
-                            entity = CreateAFloor(ifcEntity, item, ifcRelVoidsItems, ref flag2);
+                            entity = CreateAFloor(ifcEntity, item, ifcRelVoidsItems, ref failureAdded);
                         }
                         else if (ifcEntity.IsCeiling())
                         {
-                            entity = CreateACeiling(ifcEntity, item, ifcRelVoidsItems, ref flag2);
+                            entity = CreateACeiling(ifcEntity, item, ifcRelVoidsItems, ref failureAdded);
                         }
                         else if (ifcEntity.IsRoof())
                         {
-                            entity = CreateARoof(ifcEntity, item, ifcRelVoidsItems, ref flag2);
+                            entity = CreateARoof(ifcEntity, item, ifcRelVoidsItems, ref failureAdded);
                         }
                         else if (ifcEntity.IsFooting() && ifcMap == false)
                         {
@@ -863,16 +863,16 @@ namespace ValleLia.Commands.IFCdirect
 
                         if (entity == null)
                         {
-                            // flag2 set by a creator means it declined on purpose, so no generic
+                            // failureAdded set by a creator means it declined on purpose, so no generic
                             // sweep is made. Other voided, non-opening elements also skip the
                             // sweep, because it cannot carry the voids.
-                            if (flag2 == false)
+                            if (failureAdded == false)
                             {
                                 //梁、柱、壁、床、天井、基礎以外
                                 if (ifcRelVoidsItems != null
                                     && ifcEntity.IsOpeningElement() == false)
                                 {
-                                    flag2 = true;
+                                    failureAdded = true;
                                 }
                                 else
                                 {
