@@ -43,15 +43,15 @@ namespace ValleLia.Forms.Controls
 		/// </summary>
 		public CheckBoxes()
 		{
-			bool flag=false;
+			bool initialized=false;
 			try
 			{
 				this.itemSettings=new System.Collections.Generic.List<CheckBoxes.ItemSetting>();
-				flag=true;
+				initialized=true;
 			}
 			finally
 			{
-				if(!flag)
+				if(!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -337,7 +337,7 @@ namespace ValleLia.Forms.Controls
 			System.Windows.Forms.VisualStyles.CheckBoxState state;
 			System.Drawing.Size size;
 			System.Drawing.Size checkBoxSize;
-			int num;
+			int columnCount;
 			int iItemSetting;
 			float rowTop;
 			int maxWidth;
@@ -353,14 +353,14 @@ namespace ValleLia.Forms.Controls
 			{
 				// The column count is rounded up. Example: 10 items in 4 rows give 3 columns, and
 				// the last column holds 2 items.
-				num=this.itemSettings.Count/NumberOfRows;
+				columnCount=this.itemSettings.Count/NumberOfRows;
 				if(this.itemSettings.Count%NumberOfRows!=0)
 				{
-					num=num+1;
+					columnCount=columnCount+1;
 				}
 				iItemSetting=0;
 				columnLeft=0f;
-				for(int i=0;i<num;i++)
+				for(int i=0;i<columnCount;i++)
 				{
 					rowTop=0f;
 					maxWidth=0;
