@@ -355,7 +355,7 @@ namespace ValleLia.Commands.Drawing
             TreeNodeCollection nodes = treeView.Nodes;
             TreeNode node;
             string fullPathTmp = string.Empty;
-            bool flag = false;
+            bool isMissing = false;
             //カテゴリを分解
             var categoriesArr = category.Split('.');
             //フルパスを分解
@@ -369,22 +369,22 @@ namespace ValleLia.Commands.Drawing
                     key = categoriesArr[index];
                 }
                 fullPathTmp += path;
-                // flag stays true after the first missing segment, so every deeper segment is
+                // isMissing stays true after the first missing segment, so every deeper segment is
                 // created without searching.
-                if (!flag)
+                if (!isMissing)
                 {
-                    flag = true;
+                    isMissing = true;
                     foreach (TreeNode item in nodes)
                     {
                         if (item.ImageKey == "EntityCategory" && item.Text == key)
                         {
                             nodes = item.Nodes;
-                            flag = false;
+                            isMissing = false;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (isMissing)
                 {
                     StringCollection infos = Application.EntityInfos.GetIDsOfKey(fullPathTmp);
                     node = new TreeNode();
