@@ -252,8 +252,8 @@ namespace ValleLia.Commands.Drawing {
       // when the new template leaves them blank.
       this.inputData.Clear();
       int index1 = book.GetCellPos("输入项目名S").X;
-      int num1 = book.GetCellPos("输入项目名S").Y;
-      int num2 = book.GetCellPos("输入项目名E").Y;
+      int startRow = book.GetCellPos("输入项目名S").Y;
+      int endRow = book.GetCellPos("输入项目名E").Y;
       // Without the start marker the template has no input table, so the book is closed and false
       // keeps the dialog's grid unchanged.
       if(index1 < 0) {
@@ -262,9 +262,9 @@ namespace ValleLia.Commands.Drawing {
       }
 // When the end marker cell is absent its row is negative, so rows up to 20 are read; for example a
 // start row of 5 with no end marker reads rows 5 through 20.
-int y = (num2 >= 0) ? num2 : 20;
-      num2 = y;
-      for(int y1 = num1; y1 <= num2; ++y1) {
+int y = (endRow >= 0) ? endRow : 20;
+      endRow = y;
+      for(int y1 = startRow; y1 <= endRow; ++y1) {
         str = book.GetString(index1, y1);
         if(!string.IsNullOrEmpty(str)) {
           this.inputData[str] = book.GetString(index1 + 1, y1);
