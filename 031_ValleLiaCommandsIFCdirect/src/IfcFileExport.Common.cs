@@ -364,12 +364,12 @@ namespace ValleLia.Commands.IFCdirect
         {
             DateTime utc = tiCreateDate.ToUniversalTime();
             TimeSpan span = (utc - new DateTime(1970, 1, 1, 0, 0, 0));
-            int num = span.Days * 86400;
-            int num2 = utc.Hour * 60;
-            int num3 = (utc.Minute + num2) * 60;
-            int seconds = utc.Second + num3;
+            int daySeconds = span.Days * 86400;
+            int hourMinutes = utc.Hour * 60;
+            int minuteSeconds = (utc.Minute + hourMinutes) * 60;
+            int seconds = utc.Second + minuteSeconds;
             GC.KeepAlive(this);
-            return seconds + num;
+            return seconds + daySeconds;
         }
 
         /// <summary>
