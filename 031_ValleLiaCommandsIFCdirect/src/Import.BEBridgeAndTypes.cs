@@ -126,7 +126,7 @@ namespace ValleLia.Commands.IFCdirect
             string filePath = folder + @"\" + "lpdata.xml";
             // lpData is replaced only when both decompression and loading succeed; on failure the
             // caller's value is left as it was.
-            bool flag = false;
+            bool succeeded = false;
             if (Zip.DecompressZlib(files, filePath))
             {
                 var lpData2 = new ValleLia.Tools.LightDistributionData();
@@ -134,14 +134,14 @@ namespace ValleLia.Commands.IFCdirect
                 {
                     LpLightDistributionDatas.SetLightDistributionDataToFile(lpData2);
                     lpData = lpData2;
-                    flag = true;
+                    succeeded = true;
                 }
             }
 
             // The temporary folder is removed on both the success and failure paths, after the
             // data has been loaded into memory.
             Temporary.DeleteFolder(folder);
-            return flag;
+            return succeeded;
         }
 
         #endregion
@@ -263,8 +263,8 @@ namespace ValleLia.Commands.IFCdirect
             // The byte is 0 when the overlap-removal flag is set and 1 otherwise, so the value
             // passed on is the inverse of the setting.
             byte removeOverlapped = (byte) (importSettings.FlagRemoveOverlappedDWG ? 0 : 1);
-            bool flag = ceqImportFile.IsSuccessCreateItem(blockName, removeOverlapped != 0, ref layerName);
-            return flag;
+            bool isSuccess = ceqImportFile.IsSuccessCreateItem(blockName, removeOverlapped != 0, ref layerName);
+            return isSuccess;
         }
 
         public class UserPartsItem
