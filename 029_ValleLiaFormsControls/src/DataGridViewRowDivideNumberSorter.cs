@@ -24,7 +24,7 @@ namespace ValleLia.Forms.Controls
 
 		public virtual int Compare(object x, object y)
 		{
-			int num = 0;
+			int comparisonResult = 0;
 			DataGridViewRow dataGridViewRow = x as DataGridViewRow;
 			DataGridViewRow dataGridViewRow2 = y as DataGridViewRow;
 			// A non-row object or a null cell value compares as an empty string.
@@ -51,13 +51,13 @@ namespace ValleLia.Forms.Controls
 					otherText = dataGridViewRow2.Cells[index4].Value.ToString();
 				}
 			}
-			num = StringConvert.CompareDivideNumber(text, otherText);
+			comparisonResult = StringConvert.CompareDivideNumber(text, otherText);
 			// Negating the result reverses the order without changing the comparison itself.
 			if (descending)
 			{
-				num = -num;
+				comparisonResult = -comparisonResult;
 			}
-			return num;
+			return comparisonResult;
 		}
 	}
 }
