@@ -588,18 +588,18 @@ namespace ValleLia.Entities.Facility
       // call. It is turned back on only if it was on before, so a viewport where it was off stays
       // off.
       Valve val = this as Valve;
-      bool flag = false;
+      bool wasCircleShown = false;
 
       if (val != null && val.IsPipe_Sprinkler())
       {
-        flag = val[drawingSurface.BaseViewportID];
-        if (flag)
+        wasCircleShown = val[drawingSurface.BaseViewportID];
+        if (wasCircleShown)
         {
           val[drawingSurface.BaseViewportID] = false;
         }
       }
       Box res = GetBoundingBox(drawingSurface);
-      if (flag)
+      if (wasCircleShown)
       {
         val[drawingSurface.BaseViewportID] = true;
       }
