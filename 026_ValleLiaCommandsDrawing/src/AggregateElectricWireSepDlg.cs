@@ -439,16 +439,16 @@ namespace ValleLia.Commands.Drawing
 
             // Selection moves to the row above the removed one, or to row 0 when row 0 was
             // removed. For example, removing row 3 selects row 2.
-            int num;
+            int selectRowIndex;
             if (rowIndex > 0)
             {
-                num = rowIndex - 1;
+                selectRowIndex = rowIndex - 1;
             }
             else
             {
-                num = 0;
+                selectRowIndex = 0;
             }
-            dataGridViewSeparateSetting[0, num].Selected = true;
+            dataGridViewSeparateSetting[0, selectRowIndex].Selected = true;
             dataGridViewSeparateSetting.Focus();
 
             SetButtonEnabled();
