@@ -30,7 +30,7 @@ namespace ValleLia.Commands.Drawing
         {
             // Set only after every step succeeds, so the finally block disposes the half-built
             // control only when construction throws.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -51,11 +51,11 @@ namespace ValleLia.Commands.Drawing
 
                 String type4String = "タイプ２(ボックスなし)";
                 this.comboBoxWithHeadlineListType.Items.Add(type4String);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
