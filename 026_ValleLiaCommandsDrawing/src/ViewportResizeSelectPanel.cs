@@ -51,18 +51,18 @@ namespace ValleLia.Commands.Drawing
         {
             // If initialization throws, the partly built control is disposed before the exception
             // propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont((ContainerControl)this);
                 this.Text = "ビューの選択";
                 this.isKeyDown = false;
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
