@@ -478,9 +478,9 @@ namespace ValleLia.Commands.Drawing {
 
             // 行数が異なる場合は確認
             if (dataGridView.RowCount != backupItems.Count) {
-                bool flag = ValleLia.Application.MessageBox.ShowInformationYesNo(questionMessage, questionTitle) == DialogResult.Yes;
+                bool confirmed = ValleLia.Application.MessageBox.ShowInformationYesNo(questionMessage, questionTitle) == DialogResult.Yes;
                 GC.KeepAlive(this);
-                return flag;
+                return confirmed;
             }
 
             // 表示内容を比較
@@ -490,9 +490,9 @@ namespace ValleLia.Commands.Drawing {
 
                 // 異なる項目が見つかった場合は、確認
                 if (item1.IsChange(item2)) {
-                    bool flag = ValleLia.Application.MessageBox.ShowInformationYesNo(questionMessage, questionTitle) == DialogResult.Yes;
+                    bool confirmed = ValleLia.Application.MessageBox.ShowInformationYesNo(questionMessage, questionTitle) == DialogResult.Yes;
                     GC.KeepAlive(this);
-                    return flag;
+                    return confirmed;
                 }
             }
 
