@@ -210,8 +210,8 @@ namespace ValleLia.Commands.IFCdirect
                             double liningThickness = entity2.GetDouble("LiningThickness") * this.importSettings.UnitConvertLength;
                             // A lining thickness of zero means no frame. FrameWidth is left
                             // unchanged in that case, but LiningDepth is still read.
-                            byte num3 = (liningThickness != 0.0) ? (byte)1 : (byte)0;
-                            fixture.HaveFrame = num3 != 0;
+                            byte hasFrame = (liningThickness != 0.0) ? (byte)1 : (byte)0;
+                            fixture.HaveFrame = hasFrame != 0;
                             if (fixture.HaveFrame)
                             {
                                 fixture.FrameWidth = liningThickness;
@@ -407,8 +407,8 @@ namespace ValleLia.Commands.IFCdirect
                     {
                         // If a fixture was placed for this void, the opening counts as made and
                         // the plain opening cut is skipped.
-                        byte num = (byte)(this.SetFixtureLink(ifcEntity, creator, item2) ? 1 : 0);
-                        if (num != 0)
+                        byte fixtureLinked = (byte)(this.SetFixtureLink(ifcEntity, creator, item2) ? 1 : 0);
+                        if (fixtureLinked != 0)
                         {
                             item2.isCreateOpening = true;
                             continue;
