@@ -187,15 +187,15 @@ public class DataGridViewCustomTextColumn : DataGridViewTextBoxColumn
     /// </summary>
     public DataGridViewCustomTextColumn()
     {
-        bool flag = false;
+        bool initialized = false;
         try
         {
             CellTemplate = new DataGridViewCustomTextCell();
-            flag = true;
+            initialized = true;
         }
         finally
         {
-            if (!flag)
+            if (!initialized)
             {
                 Dispose(true);
             }
