@@ -57,16 +57,16 @@ namespace ValleLia.Forms.Controls
 			
 			get
 			{
-				int num;
+				int empty;
 				if (this.rowIndex != -1 && this.rowCount != -1 && this.columnIndex != -1 && this.columnCount != -1)
 				{
-					num = 0;
+					empty = 0;
 				}
 				else
 				{
-					num = 1;
+					empty = 1;
 				}
-				return (byte)num != 0;
+				return (byte)empty != 0;
 			}
 		}
 
