@@ -388,8 +388,8 @@ namespace ValleLia.Forms.Controls
 			{
 				selectIndex = dataGridView1.SelectedRows[0].Index;
 			}
-			List<string> list1 = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> pinnedNames = new List<string>();
+			List<string> unpinnedNames = new List<string>();
 			foreach (DataGridViewRow row in dataGridView1.Rows)
 			{
 				if (row.Cells[1].Value == Application.SmallImages["Transparence"]) continue;
@@ -397,34 +397,34 @@ namespace ValleLia.Forms.Controls
 				bool f = (row.Cells[1].Value == Application.SmallImages["PinON"]);
 				if (f)
 				{
-					list1.Add(s);
+					pinnedNames.Add(s);
 				}
 				else if (row.Index == selectIndex)
 				{
 					// The chosen non-pinned row moves to the front of the non-pinned entries;
 					// pinned rows keep their order.
-					list2.Insert(0, s);
+					unpinnedNames.Insert(0, s);
 				}
 				else
 				{
-					list2.Add(s);
+					unpinnedNames.Add(s);
 				}
 			}
 			Application.Parameters.RemoveStartsWith(prmKey);
 			int k = 0;
-			int m = list1.Count;
+			int m = pinnedNames.Count;
 			// Writes pins first, then the rest, as consecutive indices from 0; unlike AddParameter
 			// there is no 20-entry cap here.
-			for (int j = 0, jn = m + list2.Count; j < jn; ++j, ++k)
+			for (int j = 0, jn = m + unpinnedNames.Count; j < jn; ++j, ++k)
 			{
 				if (j < m)
 				{
-					Application.Parameters.set_String(prmKey + "." + k + ".Name", list1[j]);
+					Application.Parameters.set_String(prmKey + "." + k + ".Name", pinnedNames[j]);
 					Application.Parameters.set_Boolean(prmKey + "." + k + ".Fixed", true);
 				}
 				else
 				{
-					Application.Parameters.set_String(prmKey + "." + k + ".Name", list2[j - m]);
+					Application.Parameters.set_String(prmKey + "." + k + ".Name", unpinnedNames[j - m]);
 					Application.Parameters.set_Boolean(prmKey + "." + k + ".Fixed", false);
 				}
 			}
