@@ -29,16 +29,16 @@ namespace ValleLia.Forms.Controls
 		{
 			// If InitializeComponent or the font setup throws, the half-built form is disposed
 			// before the exception leaves the constructor.
-			bool flag=false;
+			bool initialized=false;
 			try
 			{
 				this.InitializeComponent();
 				Application.DpiHelper.SetupDefaultFont(this);
-				flag=true;
+				initialized=true;
 			}
 			finally
 			{
-				if(!flag)
+				if(!initialized)
 				{
 					base.Dispose(true);
 				}
