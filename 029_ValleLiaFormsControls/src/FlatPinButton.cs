@@ -44,14 +44,14 @@ public class FlatPinButton : Label
         ButtonState buttonState = ButtonState.Normal;
         if (Enabled)
         {
-            bool flag = hot;
+            bool isHot = hot;
             // Disabled wins. Pressed needs both hover and press. The pushed icon is drawn in every
             // state.
-            if (flag && mouseDown)
+            if (isHot && mouseDown)
             {
                 buttonState = ButtonState.Pressed;
             }
-            else if (flag)
+            else if (isHot)
             {
                 buttonState = ButtonState.Hot;
             }
@@ -61,8 +61,8 @@ public class FlatPinButton : Label
             buttonState = ButtonState.Disabled;
         }
 
-        bool flag2 = pushed;
-        ControlPaint.DrawPinIconButton(e.Graphics, ClientRectangle, ForeColor, BackColor, flag2, buttonState);
+        bool isPushed = pushed;
+        ControlPaint.DrawPinIconButton(e.Graphics, ClientRectangle, ForeColor, BackColor, isPushed, buttonState);
     }
 
     protected override void OnMouseMove(MouseEventArgs e)
