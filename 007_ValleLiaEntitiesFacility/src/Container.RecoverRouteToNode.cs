@@ -117,17 +117,17 @@ namespace ValleLia.Entities.Facility
 					}
 					node.Movement.Set(partsAlignmentInfo);
 				}
-				bool flag = false;
-				List<ContainerNode> list2 = new List<ContainerNode>();
-				list2.Add(routenode0[routenode0.Count - 1]);
+				bool isLapOver = false;
+				List<ContainerNode> routeEndNodes = new List<ContainerNode>();
+				routeEndNodes.Add(routenode0[routenode0.Count - 1]);
 				if (branchRouteNode.Count > 1)
 				{
-					list2.Add(branchRouteNode[branchRouteNode.Count - 1]);
+					routeEndNodes.Add(branchRouteNode[branchRouteNode.Count - 1]);
 					node.FlagOr = ContainerNode.WorkFlag.RemakePoint;
 					ValleLia.Entities.FacilityItems.ChainedItem item0 = GetChainedItem(branchRouteNode[branchRouteNode.Count - 1]);
 					ValleLia.Entities.FacilityItems.ChainedItem item = GetChainedItem(routenode[routenode.Count - 1]);
-					flag = IsShapeKeepNode(node, item0, item, addRouteAngle == 180.0);
-					if (!flag)
+					isLapOver = IsShapeKeepNode(node, item0, item, addRouteAngle == 180.0);
+					if (!isLapOver)
 					{
 						Point vector = routenode0[routenode0.Count - 1].Movement.Vector;
 						// When the branch vector is neither perpendicular nor parallel to the
@@ -166,8 +166,8 @@ namespace ValleLia.Entities.Facility
 								item.Vector = -point4;
 							}
 						}
-						flag = IsLapOver(item0, item, !addRoute || addRouteAngle == 180.0);
-						if (!flag)
+						isLapOver = IsLapOver(item0, item, !addRoute || addRouteAngle == 180.0);
+						if (!isLapOver)
 						{
 							list = BetweenNodeAndCreateJointAndNotch(node, branchRouteNode, routenode0);
 						}
@@ -175,7 +175,7 @@ namespace ValleLia.Entities.Facility
 				}
 				if (linearRouteNode.Count > 1)
 				{
-					list2.Add(linearRouteNode[linearRouteNode.Count - 1]);
+					routeEndNodes.Add(linearRouteNode[linearRouteNode.Count - 1]);
 					ValleLia.Entities.FacilityItems.ChainedItem item1 = GetChainedItem(routenode0[routenode0.Count - 1]);
 					ValleLia.Entities.FacilityItems.ChainedItem item2 = GetChainedItem(linearRouteNode[linearRouteNode.Count - 1]);
 					if (item1 != null && item2 != null)
@@ -198,14 +198,14 @@ namespace ValleLia.Entities.Facility
 							if (!item1.Size.IsRectDuctType() && !item2.Size.IsRectDuctType())
 							{
 								ductFlag = false;
-								flag = ((!ValleLia.Application.PlanMode || item1.Size.IsElCategory()) ? IsLapOverUnRectDuct(node, item1, item2) : item1.IsLapOver_Plan(item2));
-								// A step-matched node that cannot tilt is dropped from list2, so
+								isLapOver = ((!ValleLia.Application.PlanMode || item1.Size.IsElCategory()) ? IsLapOverUnRectDuct(node, item1, item2) : item1.IsLapOver_Plan(item2));
+								// A step-matched node that cannot tilt is dropped from routeEndNodes, so
 								// FindNoOrignRoutes does not handle the straight run again.
 								if (node.IsShapeMatchStep() && !node.CanTilt_AroundRouteNode())
 								{
-									list2.Remove(linearRouteNode[linearRouteNode.Count - 1]);
+									routeEndNodes.Remove(linearRouteNode[linearRouteNode.Count - 1]);
 								}
-								else if (!flag)
+								else if (!isLapOver)
 								{
 									list = BetweenNodeWithElectricAndCreateJointAndNotch(node, routenode0, linearRouteNode, routenode, addRoute, addRouteAngle, ductFlag, branchVector, item1, item2, lockedFlange);
 								}
@@ -215,17 +215,17 @@ namespace ValleLia.Entities.Facility
 								ductFlag = true;
 								if (ValleLia.Application.PlanMode)
 								{
-									bool flag2 = item1.IsLapOver_Plan(item2);
+									bool lapOverForward = item1.IsLapOver_Plan(item2);
 									item1.Vector = vector6;
 									item2.Vector = vector6;
-									bool flag3 = item2.IsLapOver_Plan(item1);
+									bool lapOverBackward = item2.IsLapOver_Plan(item1);
 									// In plan mode the overlap test runs in both directions, first
 									// with item1 taking item2's vector and then with both restored
 									// to item1's original vector, and either direction counts as
 									// an overlap. Both items keep vector6 after this block.
-									if (flag2 || flag3)
+									if (lapOverForward || lapOverBackward)
 									{
-										flag = true;
+										isLapOver = true;
 									}
 								}
 								else
@@ -238,13 +238,13 @@ namespace ValleLia.Entities.Facility
 									// Same two-way test as in plan mode, using the
 									// rectangular-duct overlap check. The final flag is true when
 									// the items overlap seen from either side.
-									bool flag2 = IsLapOverRectDuct(node, item1, item2, addRoute, addRouteAngle, value);
+									bool lapOverForward = IsLapOverRectDuct(node, item1, item2, addRoute, addRouteAngle, value);
 									item1.Vector = vector6;
 									item2.Vector = vector6;
-									bool flag3 = IsLapOverRectDuct(node, item2, item1, addRoute, addRouteAngle, value);
-									if (flag2 || flag3)
+									bool lapOverBackward = IsLapOverRectDuct(node, item2, item1, addRoute, addRouteAngle, value);
+									if (lapOverForward || lapOverBackward)
 									{
-										flag = true;
+										isLapOver = true;
 									}
 								}
 								// The route lists are widened to the longer node chains that end
@@ -258,11 +258,11 @@ namespace ValleLia.Entities.Facility
 									{
 										if (routenode0.Count > 1 && nodesToRouteNode.Count > routenode0.Count)
 										{
-											int num2 = nodesToRouteNode.Count - 1;
-											int num3 = routenode0.Count - 1;
+											int chainLastIndex = nodesToRouteNode.Count - 1;
+											int routeLastIndex = routenode0.Count - 1;
 											// Chains are matched by reference to the same last
 											// node object, not by position.
-											if (ReferenceEquals(routenode0[num3], nodesToRouteNode[num2]))
+											if (ReferenceEquals(routenode0[routeLastIndex], nodesToRouteNode[chainLastIndex]))
 											{
 												routenode0 = nodesToRouteNode;
 												continue;
@@ -270,9 +270,9 @@ namespace ValleLia.Entities.Facility
 										}
 										if (linearRouteNode.Count > 1 && nodesToRouteNode.Count > linearRouteNode.Count)
 										{
-											int num2 = nodesToRouteNode.Count - 1;
-											int num3 = linearRouteNode.Count - 1;
-											if (ReferenceEquals(linearRouteNode[num3], nodesToRouteNode[num2]))
+											int chainLastIndex = nodesToRouteNode.Count - 1;
+											int routeLastIndex = linearRouteNode.Count - 1;
+											if (ReferenceEquals(linearRouteNode[routeLastIndex], nodesToRouteNode[chainLastIndex]))
 											{
 												linearRouteNode = nodesToRouteNode;
 												continue;
@@ -280,16 +280,16 @@ namespace ValleLia.Entities.Facility
 										}
 										if (routenode.Count > 1 && nodesToRouteNode.Count > routenode.Count)
 										{
-											int num2 = nodesToRouteNode.Count - 1;
-											int num3 = routenode.Count - 1;
-											if (ReferenceEquals(routenode[num3], nodesToRouteNode[num2]))
+											int chainLastIndex = nodesToRouteNode.Count - 1;
+											int routeLastIndex = routenode.Count - 1;
+											if (ReferenceEquals(routenode[routeLastIndex], nodesToRouteNode[chainLastIndex]))
 											{
 												routenode = nodesToRouteNode;
 											}
 										}
 									}
 								}
-								if (flag)
+								if (isLapOver)
 								{
 									if (node.ParentNodeCount + node.BranchNodeCount == 2 && lockedFlange)
 									{
@@ -324,15 +324,15 @@ namespace ValleLia.Entities.Facility
 					}
 				}
 				ContainerNode node3 = null;
-				List<List<ContainerNode>> list3 = FindNoOrignRoutes(node, list2);
-				if (list3 != null && list3.Count > 0)
+				List<List<ContainerNode>> noOrignRoutes = FindNoOrignRoutes(node, routeEndNodes);
+				if (noOrignRoutes != null && noOrignRoutes.Count > 0)
 				{
-					for (int num4 = 0; num4 < list3.Count; num4++)
+					for (int routeIndex = 0; routeIndex < noOrignRoutes.Count; routeIndex++)
 					{
-						List<ContainerNode> list4 = list3[num4];
+						List<ContainerNode> noOrignRoute = noOrignRoutes[routeIndex];
 						// node3 holds the neighbour already re-attached in this pass. A route
 						// ending at it is skipped so it is not rebuilt twice.
-						if (node3 == null || !ReferenceEquals(list4[list4.Count - 1], node3))
+						if (node3 == null || !ReferenceEquals(noOrignRoute[noOrignRoute.Count - 1], node3))
 						{
 							PartsSubSet partsSubSet2 = null;
 							partsSubSet2 = FindPartsSubSet(node, partsSubSet2);
@@ -359,7 +359,7 @@ namespace ValleLia.Entities.Facility
 								System.GC.KeepAlive(this);
 								return list;
 							}
-							list = BetweenNodeWithElectricAndCreateJointAndNotch(node, list4, routenode0, addRoute, addRouteAngle);
+							list = BetweenNodeWithElectricAndCreateJointAndNotch(node, noOrignRoute, routenode0, addRoute, addRouteAngle);
 							if (list != null && list.Count == 1 && node3 == null)
 							{
 								ContainerNode betweenRouteNode = GetBetweenRouteNode(node, list[0]);
@@ -436,12 +436,12 @@ namespace ValleLia.Entities.Facility
 				do
 				{
 					node3 = null;
-					List<ContainerNode> list2 = ReplaceOrignPointAndRecoverRouteToNode(node2, points, drop, viewport, addRoute, addRouteAngle, lockedFlange, ref node3);
-					if (list2 == null || list2.Count == 0)
+					List<ContainerNode> passNodes = ReplaceOrignPointAndRecoverRouteToNode(node2, points, drop, viewport, addRoute, addRouteAngle, lockedFlange, ref node3);
+					if (passNodes == null || passNodes.Count == 0)
 					{
 						break;
 					}
-					list.AddRange(list2);
+					list.AddRange(passNodes);
 					node2 = node3;
 				}
 				while (node3 != null);
@@ -462,20 +462,20 @@ namespace ValleLia.Entities.Facility
 				}
 				// An empty list is returned when the port does not match the shape type, or when
 				// the collected chain does not end on a route.
-				List<ContainerNode> list2 = nextnode.GetNodesToRouteNodeOfOtherNodeSide(node);
-				if (list2 != null && list2.Count > 1 && !list2[list2.Count - 1].Movement.IsRoute())
+				List<ContainerNode> otherSideNodes = nextnode.GetNodesToRouteNodeOfOtherNodeSide(node);
+				if (otherSideNodes != null && otherSideNodes.Count > 1 && !otherSideNodes[otherSideNodes.Count - 1].Movement.IsRoute())
 				{
-					list2.Clear();
+					otherSideNodes.Clear();
 				}
 				System.GC.KeepAlive(this);
-				return list2;
+				return otherSideNodes;
 			}
 			return list;
 		}
 
 		private Point GetOnLinePointForViewport(Point orignPoint, Line line0, Viewport viewport)
 		{
-			double num;
+			double interpolater;
 			if (line0.IsOnLine(orignPoint))
 			{
 				System.GC.KeepAlive(this);
@@ -489,11 +489,11 @@ namespace ValleLia.Entities.Facility
 				if (line0.S.IsNearXY(line0.E))
 				{
 					Point point = line0.Project(orignPoint);
-					num = line0.GetProjectInterpolater(point);
+					interpolater = line0.GetProjectInterpolater(point);
 				}
 				else
 				{
-					num = line0.GetProjectInterpolaterXY(orignPoint);
+					interpolater = line0.GetProjectInterpolaterXY(orignPoint);
 				}
 			}
 			else
@@ -508,14 +508,14 @@ namespace ValleLia.Entities.Facility
 				if (line2.S.IsNearXY(line2.E))
 				{
 					Point point = line0.Project(orignPoint);
-					num = line0.GetProjectInterpolater(point);
+					interpolater = line0.GetProjectInterpolater(point);
 				}
 				else
 				{
-					num = line2.GetProjectInterpolaterXY(point4);
+					interpolater = line2.GetProjectInterpolaterXY(point4);
 				}
 			}
-			Point result = line0.Lerp(num);
+			Point result = line0.Lerp(interpolater);
 			System.GC.KeepAlive(this);
 			return result;
 		}
@@ -544,9 +544,9 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					int num4 = routenode.Count - 2;
-					int num = routenode.Count - 1;
-					if (routenode[num].IsBranch(routenode[num4]))
+					int secondLastIndex = routenode.Count - 2;
+					int lastIndex = routenode.Count - 1;
+					if (routenode[lastIndex].IsBranch(routenode[secondLastIndex]))
 					{
 						line = routenode[routenode.Count - 1].Movement.GetUpperVectorLine();
 						vector = routenode[routenode.Count - 1].Movement.UpperVector;
@@ -609,24 +609,24 @@ namespace ValleLia.Entities.Facility
 		private List<ContainerNode> BetweenNodeWithElectricAndCreateJointAndNotch(ContainerNode node, List<ContainerNode> routenode0, List<ContainerNode> straightroutenode, List<ContainerNode> maxroutenode, bool addRoute, double addRouteAngle, bool ductFlag, Point branchVector, ValleLia.Entities.FacilityItems.ChainedItem item0, ValleLia.Entities.FacilityItems.ChainedItem item1, bool lockedFlange)
 		{
 			List<ContainerNode> list = new List<ContainerNode>();
-			List<ContainerNode> list2 = new List<ContainerNode>();
+			List<ContainerNode> onLineRoute = new List<ContainerNode>();
 			if (maxroutenode.Count > 1)
 			{
 				Point targetVector = branchVector.UnitVector();
-				list2 = FindOnLineRoute(node, targetVector);
-				if (list2.Count > 1)
+				onLineRoute = FindOnLineRoute(node, targetVector);
+				if (onLineRoute.Count > 1)
 				{
-					Line line = list2[list2.Count - 1].Movement.GetLowerVectorLine();
+					Line line = onLineRoute[onLineRoute.Count - 1].Movement.GetLowerVectorLine();
 					Line result = default(Line);
 					if (GetRouteCrossPoint(straightroutenode[straightroutenode.Count - 1].Movement.GetLowerVectorLine(), line, ref result))
 					{
-						int num = straightroutenode.Count - 1;
-						int num2 = straightroutenode.Count - 2;
-						TrimNode(straightroutenode[num], straightroutenode[num2], result.S);
+						int lastIndex = straightroutenode.Count - 1;
+						int secondLastIndex = straightroutenode.Count - 2;
+						TrimNode(straightroutenode[lastIndex], straightroutenode[secondLastIndex], result.S);
 					}
 				}
 			}
-			ContainerNode containerNode = BetweenNode(node, straightroutenode, list2, ductFlag);
+			ContainerNode containerNode = BetweenNode(node, straightroutenode, onLineRoute, ductFlag);
 			ContainerNode betweenRouteNode = GetBetweenRouteNode(node, containerNode);
 			if (containerNode != null && betweenRouteNode != null)
 			{
@@ -638,7 +638,7 @@ namespace ValleLia.Entities.Facility
 				}
 				list.Add(containerNode);
 				bool ductFlag2 = true;
-				double num3 = addRouteAngle;
+				double targetAngle = addRouteAngle;
 				// For an added route at an angle other than 180, angles above 80 or near zero skip
 				// the back-set rotation. Otherwise 45 degrees is used for ordinary ducts and 90
 				// for cardboard ducts and busducts.
@@ -651,11 +651,11 @@ namespace ValleLia.Entities.Facility
 				}
 				else if (!item0.Size.IsRectCardboardDuctCategory() && !item1.Size.IsRectCardboardDuctCategory() && !item0.Size.IsPolygonCardboardDuctCategory() && !item1.Size.IsPolygonCardboardDuctCategory() && !item0.Size.IsElBusductCategory() && !item1.Size.IsElBusductCategory())
 				{
-					num3 = 45.0;
+					targetAngle = 45.0;
 				}
 				else
 				{
-					num3 = 90.0;
+					targetAngle = 90.0;
 				}
 				node.FlagOr = ContainerNode.WorkFlag.RemakeShape;
 				if (ductFlag2 && ((item0.Size.IsElCategory() && item0.Size.IsRectDuctType()) || (item1.Size.IsElCategory() && item1.Size.IsRectDuctType())))
@@ -713,15 +713,15 @@ namespace ValleLia.Entities.Facility
 					}
 					if (!empty.IsNear())
 					{
-						List<ContainerNode> list3 = routenode0;
-						List<ContainerNode> list4 = straightroutenode;
+						List<ContainerNode> fixedRoute = routenode0;
+						List<ContainerNode> otherRoute = straightroutenode;
 						ContainerNode containerNode2 = containerNode;
 						// If only the first route is already being remade, the roles swap so that
 						// the untouched side is the one aligned to.
 						if (routenode0[routenode0.Count - 1].IsOnRemakeMove() && !straightroutenode[straightroutenode.Count - 1].IsOnRemakeMove())
 						{
-							list3 = straightroutenode;
-							list4 = routenode0;
+							fixedRoute = straightroutenode;
+							otherRoute = routenode0;
 							containerNode2 = node;
 						}
 						Point point4 = default(Point);
@@ -734,13 +734,13 @@ namespace ValleLia.Entities.Facility
 							point4 = -betweenRouteNode.Movement.Vector;
 						}
 						Point point5 = default(Point);
-						if (list4[list4.Count - 1].IsRouteParentSide(containerNode2))
+						if (otherRoute[otherRoute.Count - 1].IsRouteParentSide(containerNode2))
 						{
-							point5 = list4[list4.Count - 1].Movement.Vector;
+							point5 = otherRoute[otherRoute.Count - 1].Movement.Vector;
 						}
 						else
 						{
-							point5 = -list4[list4.Count - 1].Movement.Vector;
+							point5 = -otherRoute[otherRoute.Count - 1].Movement.Vector;
 						}
 						// The between route is rotated about the normal of the two route
 						// directions by 90 minus the target angle, pivoting at its end nearer the
@@ -748,15 +748,15 @@ namespace ValleLia.Entities.Facility
 						// other route, no rotation is applied.
 						Point v = Point.Cross(-point4, point5);
 						Point p = v.UnitVector();
-						Matrix mat = Matrix.RotationV(p, 90.0 - num3);
+						Matrix mat = Matrix.RotationV(p, 90.0 - targetAngle);
 						Point point6 = point4 * mat;
 						if (point5.IsParallel(point6))
 						{
 							mat = Matrix.Identity;
 						}
 						Line line3 = betweenRouteNode.Movement.GetLine();
-						Line line4 = list3[list3.Count - 1].Movement.GetLine();
-						Line line5 = list3[list3.Count - 1].Movement.GetLine();
+						Line line4 = fixedRoute[fixedRoute.Count - 1].Movement.GetLine();
+						Line line5 = fixedRoute[fixedRoute.Count - 1].Movement.GetLine();
 						if (line4.Distance(line3.S) > line5.Distance(line3.E))
 						{
 							line3.Swap();
@@ -782,15 +782,15 @@ namespace ValleLia.Entities.Facility
 					containerNode.Flag = ContainerNode.WorkFlag.Remake;
 					if (node.ParentNodeCount + node.BranchNodeCount == 2 && containerNode.ParentNodeCount + containerNode.BranchNodeCount == 2 && lockedFlange)
 					{
-						int num2 = straightroutenode.Count - 1;
-						int num = routenode0.Count - 1;
-						LockedFlangeMove(node, routenode0[num], containerNode, straightroutenode[num2]);
+						int straightLastIndex = straightroutenode.Count - 1;
+						int routeLastIndex = routenode0.Count - 1;
+						LockedFlangeMove(node, routenode0[routeLastIndex], containerNode, straightroutenode[straightLastIndex]);
 					}
 					if (!addRoute || addRouteAngle == 180.0)
 					{
-						int num2 = straightroutenode.Count - 1;
-						int num = routenode0.Count - 1;
-						SetBackNodeAndMove(node, routenode0[num], containerNode, straightroutenode[num2]);
+						int straightLastIndex = straightroutenode.Count - 1;
+						int routeLastIndex = routenode0.Count - 1;
+						SetBackNodeAndMove(node, routenode0[routeLastIndex], containerNode, straightroutenode[straightLastIndex]);
 					}
 				}
 			}
