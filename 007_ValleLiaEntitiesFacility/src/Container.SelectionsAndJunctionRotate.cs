@@ -76,21 +76,21 @@ namespace ValleLia.Entities.Facility
                 // change parts, and that are set for remake without reallocation.
                 if ((node.NodeCount > 0) && (node.CreateRemakeFlag() && (!node.IsRemakeReallocate() && (node.IsMainNode() && node.Movement.CanChangeParts()))) && node.Movement.CanTurn())
                 {
-                    bool flag = false;
+                    bool deleteDistance = false;
                     if (!modeZero)
                     {
-                        flag = addRoute;
+                        deleteDistance = addRoute;
                         if (!addRoute && tempPlanMode)
                         {
                             // In plan mode, a node that IsSingleDisp reports for this viewport is
                             // treated as if a route were being added.
-                            flag = this.IsSingleDisp(node, viewport) ? true : flag;
+                            deleteDistance = this.IsSingleDisp(node, viewport) ? true : deleteDistance;
                         }
                     }
                     for (int index = 0; index < node.NodeCount; index++)
                     {
                         ContainerNode item = node.GetRouteNode(index);
-                        if ((item != null) && this.DeleteNode(node, item, flag))
+                        if ((item != null) && this.DeleteNode(node, item, deleteDistance))
                         {
                             if (lockedFlange)
                             {
@@ -121,16 +121,16 @@ namespace ValleLia.Entities.Facility
             addBoundaryNoReversionList = false;
             if ((selectionNodes != null) && (newnodes != null))
             {
-                bool flag = this.IsModuleNodeAndRouteNode(boundary);
+                bool hasModuleRoute = this.IsModuleNodeAndRouteNode(boundary);
                 for (int index = 0; index < newnodes.Count; index++)
                 {
-                    if (flag || this.IsModuleRouteNode(newnodes[index]))
+                    if (hasModuleRoute || this.IsModuleRouteNode(newnodes[index]))
                     {
-                        flag = true;
+                        hasModuleRoute = true;
                         break;
                     }
                 }
-                if (flag)
+                if (hasModuleRoute)
                 {
                     List<ContainerNode> list = new List<ContainerNode>();
                     for (int i = 0; i < newnodes.Count; i++)
@@ -154,46 +154,46 @@ namespace ValleLia.Entities.Facility
                         {
                             continue;
                         }
-                        List<ContainerNode> list3 = new List<ContainerNode>();
+                        List<ContainerNode> routesBehindBend = new List<ContainerNode>();
                         int index = nodesToRouteNode.Count - 2;
-                        List<ContainerNode> list4 = nodesToRouteNode[nodesToRouteNode.Count - 1].GetNodes_BentnessNodeOfOtherNodeSide(nodesToRouteNode[index]);
+                        List<ContainerNode> bentnessNodes = nodesToRouteNode[nodesToRouteNode.Count - 1].GetNodes_BentnessNodeOfOtherNodeSide(nodesToRouteNode[index]);
                         for (int k = 0; k < list.Count; k++)
                         {
-                            // Routes on the far side of this bend are moved from list into list3.
+                            // Routes on the far side of this bend are moved from list into routesBehindBend.
                             // Each route is claimed by at most one boundary route.
-                            if (list4.Contains(list[k]))
+                            if (bentnessNodes.Contains(list[k]))
                             {
-                                list3.Add(list[k]);
+                                routesBehindBend.Add(list[k]);
                                 list.RemoveAt(k);
                                 k--;
                             }
                         }
                         if (nodesToRouteNode[nodesToRouteNode.Count - 1].IsOnRemakeMove())
                         {
-                            if (!list3.Contains(nodesToRouteNode[nodesToRouteNode.Count - 1]))
+                            if (!routesBehindBend.Contains(nodesToRouteNode[nodesToRouteNode.Count - 1]))
                             {
-                                // list4 is reversed so the search picks the matching route that
+                                // bentnessNodes is reversed so the search picks the matching route that
                                 // came last in the original order. It is selected in place of the
                                 // route end, which is then deselected.
-                                list4.Reverse();
-                                for (int m = 0; m < list4.Count; m++)
+                                bentnessNodes.Reverse();
+                                for (int m = 0; m < bentnessNodes.Count; m++)
                                 {
-                                    if (list3.Contains(list4[m]))
+                                    if (routesBehindBend.Contains(bentnessNodes[m]))
                                     {
-                                        selectionNodes.AddSelection(list4[m]);
+                                        selectionNodes.AddSelection(bentnessNodes[m]);
                                         break;
                                     }
                                 }
                                 selectionNodes.RemoveSelection(nodesToRouteNode[nodesToRouteNode.Count - 1]);
                             }
                         }
-                        else if ((list3.Count > 1) && boundary.IsShapeS())
+                        else if ((routesBehindBend.Count > 1) && boundary.IsShapeS())
                         {
                             selectionNodes.AddSelection(nodesToRouteNode[nodesToRouteNode.Count - 1]);
                         }
                         // More than one route behind a bend tells the caller to leave the boundary
                         // out of the no-reversion handling.
-                        if (list3.Count > 1)
+                        if (routesBehindBend.Count > 1)
                         {
                             addBoundaryNoReversionList = true;
                         }
@@ -215,12 +215,12 @@ namespace ValleLia.Entities.Facility
                                 node3 = newnodes[0].GetRouteNode(1);
                                 if ((node2 != null) && (node3 != null))
                                 {
-                                    bool flag2 = selectionNodes.ContainsSelection(node2);
+                                    bool node2Selected = selectionNodes.ContainsSelection(node2);
                                     // Only when exactly one of the two neighbours is selected is
                                     // the selection moved across to the other one.
-                                    if ((selectionNodes.ContainsSelection(node3) ^ flag2))
+                                    if ((selectionNodes.ContainsSelection(node3) ^ node2Selected))
                                     {
-                                        if (flag2)
+                                        if (node2Selected)
                                         {
                                             if (object.ReferenceEquals(node2.GetMainNodeOfParentSide(), boundary) || object.ReferenceEquals(node2.GetMainNodeOfBranchSide(), boundary))
                                             {
@@ -243,12 +243,12 @@ namespace ValleLia.Entities.Facility
                                         {
                                             selectionNodes.RemoveSelection(node3);
                                             selectionNodes.AddSelection(node2);
-                                            uint num3 = node3.ID;
+                                            uint node3ID = node3.ID;
                                             node3.ID = node2.ID;
-                                            node2.ID = num3;
+                                            node2.ID = node3ID;
                                             if (node3.ID == 0)
                                             {
-                                                node3.WorkID = num3;
+                                                node3.WorkID = node3ID;
                                             }
                                         }
                                     }
@@ -280,14 +280,14 @@ namespace ValleLia.Entities.Facility
                                 if (selectionNodes.ContainsSelection(boundary))
                                 {
                                     flagSwap = false;
-                                    List<ContainerNode> list5 = null;
+                                    List<ContainerNode> junctionNodes = null;
                                     // A selected boundary still hands its selection over when it
                                     // can change parts and the last node of its junction chain is
                                     // not selected.
-                                    if (boundary.Movement.CanChangeParts() && this.IsConnectJunctionNode(boundary, ref list5))
+                                    if (boundary.Movement.CanChangeParts() && this.IsConnectJunctionNode(boundary, ref junctionNodes))
                                     {
-                                        int count = list5.Count - 1;
-                                        flagSwap = !selectionNodes.ContainsSelection(list5[count]);
+                                        int count = junctionNodes.Count - 1;
+                                        flagSwap = !selectionNodes.ContainsSelection(junctionNodes[count]);
                                     }
                                 }
                             }
@@ -389,13 +389,13 @@ namespace ValleLia.Entities.Facility
                     {
                         continue;
                     }
-                    // flag is worked out from IsPolyHeaderAndParts but is not read again in this
+                    // noPipe is worked out from IsPolyHeaderAndParts but is not read again in this
                     // loop.
-                    bool flag = true;
+                    bool noPipe = true;
                     FacilityEntity pipe = null;
                     if (this.IsPolyHeaderAndParts(node, ref pipe))
                     {
-                        flag = (pipe == null);
+                        noPipe = (pipe == null);
                     }
                     ChainedItems items = new ChainedItems();
                     ChainedItem item = null;
@@ -414,8 +414,8 @@ namespace ValleLia.Entities.Facility
                                 Point point = nodes[nodes.Count - 1].GetRoutePointOfNodeSide(node);
                                 item.Point = point;
                                 int index = nodes.Count - 1;
-                                int num4 = nodes.Count - 2;
-                                Point vectorOfRouteNodeSide = nodes[num4].GetVectorOfRouteNodeSide(nodes[index]);
+                                int secondLastIndex = nodes.Count - 2;
+                                Point vectorOfRouteNodeSide = nodes[secondLastIndex].GetVectorOfRouteNodeSide(nodes[index]);
                                 item.Vector = vectorOfRouteNodeSide;
                                 items.Add(item);
                             }
@@ -452,7 +452,7 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = false;
+            bool moveSucceeded = false;
             foreach (SelectionNodes nodes in groups)
             {
                 foreach (ContainerNode node4 in nodes.Selection)
@@ -498,14 +498,14 @@ namespace ValleLia.Entities.Facility
                                         nodes5.Reverse();
                                     }
                                     node7 = nodes5[0];
-                                    int num4 = 1;
-                                    while ((num4 < nodes5.Count) && (skipNode == null))
+                                    int nodes5Index = 1;
+                                    while ((nodes5Index < nodes5.Count) && (skipNode == null))
                                     {
-                                        if (nodes5[num4].IsRoute())
+                                        if (nodes5[nodes5Index].IsRoute())
                                         {
-                                            skipNode = nodes5[num4];
+                                            skipNode = nodes5[nodes5Index];
                                         }
-                                        num4++;
+                                        nodes5Index++;
                                     }
                                 }
                                 if ((node7 == null) || (skipNode == null))
@@ -638,14 +638,14 @@ namespace ValleLia.Entities.Facility
                                                     }
                                                     node15 = nodes6[0];
                                                     ContainerNode node17 = null;
-                                                    int num6 = 1;
-                                                    while ((num6 < nodes6.Count) && (node17 == null))
+                                                    int nodes6Index = 1;
+                                                    while ((nodes6Index < nodes6.Count) && (node17 == null))
                                                     {
-                                                        if (nodes6[num6].IsRoute())
+                                                        if (nodes6[nodes6Index].IsRoute())
                                                         {
-                                                            node17 = nodes6[num6];
+                                                            node17 = nodes6[nodes6Index];
                                                         }
-                                                        num6++;
+                                                        nodes6Index++;
                                                     }
                                                     if ((node15 != null) && ((node17 != null) && (!object.ReferenceEquals(node15, node7) && (!node15.IsRoute() && (node15.NodeCount == 2)))))
                                                     {
@@ -658,11 +658,11 @@ namespace ValleLia.Entities.Facility
                                                                 vector4 = -vector4;
                                                             }
                                                             Point removeTiltVector = node16.GetRemoveTiltVector(node15);
-                                                            double num8 = Angle.ReviseHalf180(vector4.Angle(removeTiltVector));
+                                                            double bendAngle = Angle.ReviseHalf180(vector4.Angle(removeTiltVector));
                                                             // When the next bend is square (90), straight (0) or
                                                             // obtuse (over 90), nodes6 is dropped. Then the
                                                             // remake does not spread past node7.
-                                                            if (Angle.IsNear(num8, 90.0) || (Angle.IsNear(num8, 0.0) || (num8 > 90.0)))
+                                                            if (Angle.IsNear(bendAngle, 90.0) || (Angle.IsNear(bendAngle, 0.0) || (bendAngle > 90.0)))
                                                             {
                                                                 nodes6 = null;
                                                             }
@@ -740,8 +740,8 @@ namespace ValleLia.Entities.Facility
                                                         Point point9 = Point.Cross(point4, point7);
                                                         Point point11 = point9.UnitVector();
                                                         point8 = point11;
-                                                        double num19 = point.ComponentsOfVector(point11);
-                                                        point = point11 * num19;
+                                                        double projectedLength = point.ComponentsOfVector(point11);
+                                                        point = point11 * projectedLength;
                                                     }
                                                     ent2 = new DbEntities();
                                                     List<ContainerNode> parallelMoveNodes = this.GetParallelMoveNodes(routeNodeOfOtherNode, viewport, point, false, true, false, false, true, true, ent2);
@@ -759,7 +759,7 @@ namespace ValleLia.Entities.Facility
                                             // The result is true only when the last move in the
                                             // loop returned an entity set. An earlier success is
                                             // overwritten by a later failure.
-                                            flag = this.MoveEntities(gripEntities, null, null, point, viewport, false, false) != null;
+                                            moveSucceeded = this.MoveEntities(gripEntities, null, null, point, viewport, false, false) != null;
                                         }
                                     }
                                 }
@@ -769,7 +769,7 @@ namespace ValleLia.Entities.Facility
                 }
             }
             GC.KeepAlive(this);
-            return flag;
+            return moveSucceeded;
         }
 
 
@@ -840,7 +840,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private bool Junction_AddVerticalRoute()
         {
-            bool flag1 = false;
+            bool changed = false;
             foreach (ContainerNode nd in this.GetAllNodes())
             {
                 if (nd.IsRoute() || nd.Movement.CanChangeParts())
@@ -868,7 +868,7 @@ namespace ValleLia.Entities.Facility
                         continue;
 
                     double value = 0.0;
-                    bool flag = false;
+                    bool verticalPort = false;
                     // A recorded port whose vector is vertical gives the Z height of the old
                     // joint. IsJunctionSeparate may then change value to the height difference
                     // that has to be bridged.
@@ -877,12 +877,12 @@ namespace ValleLia.Entities.Facility
                         ChainedItem ci = nd.WorkChainedItems[portNo];
                         if (ci.Vector.IsVertical(Point.ZVector))
                         {
-                            flag = true;
+                            verticalPort = true;
                             value = ci.Point.Z;
                         }
                     }
 
-                    if (!IsJunctionSeparate(lNd, fe, portNo, flag, ref value))
+                    if (!IsJunctionSeparate(lNd, fe, portNo, verticalPort, ref value))
                         continue;
 
                     // The displacement is purely vertical. Runs are only raised or lowered here,
@@ -916,7 +916,7 @@ namespace ValleLia.Entities.Facility
                             int i1 = lNd.Count - 1;
                             Point p0 = lNd[i1].GetRoutePointOfNodeSide(lNd[i0]) + ap0;
                             BetweenNode(lNd, p0, dp, ci, 0.0, true);
-                            flag1 = true;
+                            changed = true;
                         }
                     }
                     else
@@ -940,13 +940,13 @@ namespace ValleLia.Entities.Facility
                         if (lNd4 != null && lNd4.Count > 1)
                             BetweenNode(lNd2[0], lNd4, null);
 
-                        flag1 = true;
+                        changed = true;
                     }
                 }
             }
 
             GC.KeepAlive(this);
-            return flag1;
+            return changed;
         }
     }
 }
