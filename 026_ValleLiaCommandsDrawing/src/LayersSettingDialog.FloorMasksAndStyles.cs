@@ -64,8 +64,8 @@ namespace ValleLia.Commands.Drawing {
       }
 
       public bool ContainsCategory(ValleLia.Drawing.Layer.LayerCategory category) {
-        bool flag = this.Categories.Contains(category);
-        return flag;
+        bool contains = this.Categories.Contains(category);
+        return contains;
       }
 
       /// <summary>
@@ -86,8 +86,8 @@ namespace ValleLia.Commands.Drawing {
 
       public bool IsGroup() {
         // A group tab is recognised only by its folder key matching the group name exactly.
-        bool flag = this.FolderKey == "グループ";
-        return flag;
+        bool isGroup = this.FolderKey == "グループ";
+        return isGroup;
       }
 
       /// <summary>
@@ -238,13 +238,13 @@ namespace ValleLia.Commands.Drawing {
       /// </summary>
       public override CheckState GetDisplayState(uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (ViewportFloorMaskItem viewportFloorMaskItem in items) {
           // The first child sets the state the others are compared against. A viewport only
           // returns Checked or Unchecked, so no early exit is needed here.
-          if (flag) {
+          if (isFirst) {
             checkState = viewportFloorMaskItem.GetDisplayState(layerID, floorName);
-            flag = false;
+            isFirst = false;
           } else if (checkState != viewportFloorMaskItem.GetDisplayState(layerID, floorName))
             return CheckState.Indeterminate;
         }
@@ -253,11 +253,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalDisplayState(uint externalID, uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (ViewportFloorMaskItem viewportFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = viewportFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName);
-            flag = false;
+            isFirst = false;
           } else if (checkState != viewportFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName))
             return CheckState.Indeterminate;
         }
@@ -266,11 +266,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalGroupDisplayState(uint externalGroupID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (ViewportFloorMaskItem viewportFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = viewportFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName);
-            flag = false;
+            isFirst = false;
           } else if (checkState != viewportFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName))
             return CheckState.Indeterminate;
         }
@@ -315,11 +315,11 @@ namespace ValleLia.Commands.Drawing {
       /// </summary>
       public override CheckState GetDisplayState(uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutFloorMaskItem layoutFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutFloorMaskItem.GetDisplayState(layerID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutFloorMaskItem.GetDisplayState(layerID, floorName))
@@ -330,11 +330,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalDisplayState(uint externalID, uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutFloorMaskItem layoutFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName))
@@ -345,11 +345,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalGroupDisplayState(uint externalGroupID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutFloorMaskItem layoutFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName))
@@ -391,11 +391,11 @@ namespace ValleLia.Commands.Drawing {
       /// </summary>
       public override CheckState GetDisplayState(uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutTabGroupFloorMaskItem layoutTabGroupFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutTabGroupFloorMaskItem.GetDisplayState(layerID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutTabGroupFloorMaskItem.GetDisplayState(layerID, floorName))
@@ -406,11 +406,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalDisplayState(uint externalID, uint layerID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutTabGroupFloorMaskItem layoutTabGroupFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutTabGroupFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutTabGroupFloorMaskItem.GetExternalDisplayState(externalID, layerID, floorName))
@@ -421,11 +421,11 @@ namespace ValleLia.Commands.Drawing {
 
       public override CheckState GetExternalGroupDisplayState(uint externalGroupID, string floorName) {
         CheckState checkState = CheckState.Unchecked;
-        bool flag = true;
+        bool isFirst = true;
         foreach (LayoutTabGroupFloorMaskItem layoutTabGroupFloorMaskItem in items) {
-          if (flag) {
+          if (isFirst) {
             checkState = layoutTabGroupFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName);
-            flag = false;
+            isFirst = false;
             if (checkState == CheckState.Indeterminate)
               return CheckState.Indeterminate;
           } else if (checkState != layoutTabGroupFloorMaskItem.GetExternalGroupDisplayState(externalGroupID, floorName))
