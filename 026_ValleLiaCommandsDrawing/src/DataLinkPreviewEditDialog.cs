@@ -602,7 +602,7 @@ public partial class DataLinkPreviewEditDialog : Form
 
     public DataLinkPreviewEditDialog()
     {
-        bool flag = false;
+        bool constructed = false;
         try
         {
             InitializeComponent();
@@ -627,11 +627,11 @@ public partial class DataLinkPreviewEditDialog : Form
             checkExcelInstallTask = Task.Factory.StartNew(CheckExcelInstallTask);
             checkExcelInstallTask.ContinueWith(CompleteExcelInstallTask);
             GC.KeepAlive(this);
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 base.Dispose(true);
             }
@@ -1170,10 +1170,10 @@ public partial class DataLinkPreviewEditDialog : Form
         if (cell.Worksheet.ProtectContents)
         {
             cell.WorkbookSet.GetLock();
-            bool flag = cell.LockedDefined ? cell.Locked : true;
+            bool isLocked = cell.LockedDefined ? cell.Locked : true;
             cell.WorkbookSet.ReleaseLock();
             GC.KeepAlive(this);
-            return flag;
+            return isLocked;
         }
         return false;
     }
@@ -1262,10 +1262,10 @@ public partial class DataLinkPreviewEditDialog : Form
             // Room-floor mapping reads search info through the collapsed index. The attribute
             // addresses below still use the raw rangeIndex, so repeated blocks show the same key
             // data at their own positions.
-            int num = roomFloorAdjuster.AdjustRangeIndex(rangeIndex);
-            if (num >= 0 && num < categorizedSearchInfos.Count)
+            int adjustedIndex = roomFloorAdjuster.AdjustRangeIndex(rangeIndex);
+            if (adjustedIndex >= 0 && adjustedIndex < categorizedSearchInfos.Count)
             {
-                dataLinkKeyCategory = categorizedSearchInfos.DataLinkKeyWord[num];
+                dataLinkKeyCategory = categorizedSearchInfos.DataLinkKeyWord[adjustedIndex];
             }
         }
         else if (rangeIndex >= 0 && rangeIndex < categorizedSearchInfos.Count)
@@ -1280,7 +1280,7 @@ public partial class DataLinkPreviewEditDialog : Form
             {
                 continue;
             }
-            bool flag = IsReferOnlyTypePropertyID(item, setting, dataLinkKeyCategory);
+            bool referOnly = IsReferOnlyTypePropertyID(item, setting, dataLinkKeyCategory);
             int requestCountExcelValues = excelSetting.GetRequestCountExcelValues(item);
             // A property with one value, or no value count, gets a single cell. Otherwise it gets
             // a run of requestCountExcelValues cells that moves across or down by merge size.
@@ -1289,7 +1289,7 @@ public partial class DataLinkPreviewEditDialog : Form
                 int column = dataLinkCellAddress.Column;
                 int row = dataLinkCellAddress.Row;
                 IRange range = worksheet.Cells[row, column];
-                if (IsCellUserProtected(range) || flag)
+                if (IsCellUserProtected(range) || referOnly)
                 {
                     cellFrames.Collection.Add(new ReferCellInfo(range, item));
                 }
@@ -1299,16 +1299,16 @@ public partial class DataLinkPreviewEditDialog : Form
                 }
                 continue;
             }
-            int num2 = dataLinkCellAddress.Row;
-            int num3 = dataLinkCellAddress.Column;
+            int cellRow = dataLinkCellAddress.Row;
+            int cellColumn = dataLinkCellAddress.Column;
             for (int i = 0; i < requestCountExcelValues; i++)
             {
-                IRange range = worksheet.Cells[num2, num3];
+                IRange range = worksheet.Cells[cellRow, cellColumn];
                 if (IsCellUserProtected(range))
                 {
                     cellFrames.Collection.Add(new ReferCellInfo(range, item));
                 }
-                else if (flag)
+                else if (referOnly)
                 {
                     cellFrames.Collection.Add(new ReferCellInfo(range, item));
                 }
@@ -1325,11 +1325,11 @@ public partial class DataLinkPreviewEditDialog : Form
                     // a merged cell is framed once.
                     if (!excelSetting.IsDirLeftRight)
                     {
-                        num3 += range.MergeArea.ColumnCount;
+                        cellColumn += range.MergeArea.ColumnCount;
                     }
                     else
                     {
-                        num2 += range.MergeArea.RowCount;
+                        cellRow += range.MergeArea.RowCount;
                     }
                 }
                 catch (System.Exception)
@@ -1388,7 +1388,7 @@ public partial class DataLinkPreviewEditDialog : Form
         DataLinkCellRange range = excelSetting.ElBoardLink.Range;
         DataLinkCellRange range2 = excelSetting.CellRange.GetRange(rangeIndex);
         int column = range.Column + range2.Column;
-        int num = range.Row + range2.Row;
+        int startRow = range.Row + range2.Row;
         Int32Range int32Range = null;
         Int32Range int32Range2 = null;
         for (int i = 0; i < excelSetting.ElBoardLink.ColumnTypeItems.Count; i++)
@@ -1400,9 +1400,9 @@ public partial class DataLinkPreviewEditDialog : Form
                 if (int32Range2 != null)
                 {
                     int endColumn = int32Range2.End + column;
-                    int endRow = range.RowCount + num - 1;
+                    int endRow = range.RowCount + startRow - 1;
                     int startColumn = int32Range2.Start + column;
-                    IRange items = worksheet.Cells[num, startColumn, endRow, endColumn];
+                    IRange items = worksheet.Cells[startRow, startColumn, endRow, endColumn];
                     cellFrameCollection.Collection.Add(new ReferCellInfo(items, excelSetting.ElBoardLink));
                     int32Range2 = null;
                 }
@@ -1419,9 +1419,9 @@ public partial class DataLinkPreviewEditDialog : Form
             if (int32Range != null)
             {
                 int endColumn2 = int32Range.End + column;
-                int endRow2 = range.RowCount + num - 1;
+                int endRow2 = range.RowCount + startRow - 1;
                 int startColumn2 = int32Range.Start + column;
-                IRange range3 = worksheet.Cells[num, startColumn2, endRow2, endColumn2];
+                IRange range3 = worksheet.Cells[startRow, startColumn2, endRow2, endColumn2];
                 if (IsCellUserProtected(range3))
                 {
                     cellFrameCollection.Collection.Add(new WorkElBoardCellInfo(range3, locked: true));
@@ -1446,9 +1446,9 @@ public partial class DataLinkPreviewEditDialog : Form
         if (int32Range != null)
         {
             int endColumn3 = int32Range.End + column;
-            int endRow3 = range.RowCount + num - 1;
+            int endRow3 = range.RowCount + startRow - 1;
             int startColumn3 = int32Range.Start + column;
-            IRange range4 = worksheet.Cells[num, startColumn3, endRow3, endColumn3];
+            IRange range4 = worksheet.Cells[startRow, startColumn3, endRow3, endColumn3];
             if (IsCellUserProtected(range4))
             {
                 cellFrameCollection.Collection.Add(new WorkElBoardCellInfo(range4, locked: true));
@@ -1461,24 +1461,24 @@ public partial class DataLinkPreviewEditDialog : Form
         else if (int32Range2 != null)
         {
             int endColumn4 = int32Range2.End + column;
-            int endRow4 = range.RowCount + num - 1;
+            int endRow4 = range.RowCount + startRow - 1;
             int startColumn4 = int32Range2.Start + column;
-            IRange items2 = worksheet.Cells[num, startColumn4, endRow4, endColumn4];
+            IRange items2 = worksheet.Cells[startRow, startColumn4, endRow4, endColumn4];
             cellFrameCollection.Collection.Add(new ReferCellInfo(items2, excelSetting.ElBoardLink));
         }
-        bool flag = false;
+        bool anyLocked = false;
         foreach (WorkElBoardCellInfo workElBoardCellInfo in cellFrameCollection.Collection.OfType<WorkElBoardCellInfo>())
         {
             if (workElBoardCellInfo.Locked)
             {
-                flag = true;
+                anyLocked = true;
                 break;
             }
         }
         // If no work range is locked by sheet protection, each work range becomes editable and
         // each reference range is kept. If any work range is locked, the whole block turns into
         // one reference frame that runs from the first range to the last.
-        if (!flag)
+        if (!anyLocked)
         {
             foreach (CellInfo collection in cellFrameCollection.Collection)
             {
@@ -1781,16 +1781,16 @@ public partial class DataLinkPreviewEditDialog : Form
         UpdateButtonStatus();
         Refresh();
         dataLinkSpreadsheetGearView.Visible = false;
-        bool flag = true;
+        bool reloadView = true;
         // TypeSelectedArgs comes from UpdateRebroDrawing and sets whether the view is reloaded. A
         // real selection always reloads.
         if (e is TypeSelectedArgs typeSelectedArgs)
         {
-            flag = typeSelectedArgs.Reload;
+            reloadView = typeSelectedArgs.Reload;
         }
         // When generation fails, an empty workbook is shown and all per-type state is reset, so
         // the next change asks nothing.
-        if (!RunDatalinkSave(typeItem, flag))
+        if (!RunDatalinkSave(typeItem, reloadView))
         {
             ActiveBrandNewWorkbook();
             prevTypeItem = null;
@@ -2117,8 +2117,8 @@ public partial class DataLinkPreviewEditDialog : Form
             Temporary.DeleteFile(excelEditFilename);
         }
         string fileName = Temporary.CreateFileName(System.IO.Path.GetExtension(text).TrimStart('.'));
-        string text2 = (excelEditFilename = fileName);
-        SaveActiveWorkbook(text2);
+        string editFileName = (excelEditFilename = fileName);
+        SaveActiveWorkbook(editFileName);
         WaitCursor.Start();
         if (excelApp.Begin())
         {
@@ -2137,10 +2137,10 @@ public partial class DataLinkPreviewEditDialog : Form
     {
         System.Windows.Forms.TrackBar trackBarZoom = this.trackBarZoom;
         int value = this.trackBarZoom.Value;
-        int num = this.trackBarZoom.Minimum;
+        int step = this.trackBarZoom.Minimum;
         // The zoom steps by Minimum (10) and is held within Minimum and Maximum. Example: 15 minus
         // 10 stays at 10.
-        trackBarZoom.Value = System.Math.Max(this.trackBarZoom.Minimum, value - num);
+        trackBarZoom.Value = System.Math.Max(this.trackBarZoom.Minimum, value - step);
         GC.KeepAlive(this);
     }
 
@@ -2148,8 +2148,8 @@ public partial class DataLinkPreviewEditDialog : Form
     {
         System.Windows.Forms.TrackBar trackBarZoom = this.trackBarZoom;
         int value = this.trackBarZoom.Value;
-        int num = this.trackBarZoom.Minimum;
-        trackBarZoom.Value = System.Math.Min(this.trackBarZoom.Maximum, value + num);
+        int step = this.trackBarZoom.Minimum;
+        trackBarZoom.Value = System.Math.Min(this.trackBarZoom.Maximum, value + step);
         GC.KeepAlive(this);
     }
 
@@ -2241,9 +2241,9 @@ public partial class DataLinkPreviewEditDialog : Form
             // The angle moves 30° per 100 ms tick, and |cos| changes the fill alpha from 255 to 0
             // and back. One full pulse takes 180° / 30° = 6 ticks, which is 600 ms.
             double r = ValleLia.Math.Angle.ReviseHalf180((double)timer.Tag);
-            double num = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(r)));
-            System.Drawing.Color fillColor = System.Drawing.Color.FromArgb((int)(num * 255.0), System.Drawing.Color.Red);
-            System.Drawing.Color lineColor = System.Drawing.Color.FromArgb((int)(num * 32.0), System.Drawing.Color.Red);
+            double alphaRatio = System.Math.Abs(System.Math.Cos(ValleLia.Math.Angle.ToRadian(r)));
+            System.Drawing.Color fillColor = System.Drawing.Color.FromArgb((int)(alphaRatio * 255.0), System.Drawing.Color.Red);
+            System.Drawing.Color lineColor = System.Drawing.Color.FromArgb((int)(alphaRatio * 32.0), System.Drawing.Color.Red);
             timer.Tag = r + 30.0;
             IRange editingCell = inputDialog.EditingCell;
             // Old fill frames on the cell are removed and plain outline frames are put back, so
