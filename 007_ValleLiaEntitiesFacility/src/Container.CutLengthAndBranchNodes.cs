@@ -162,10 +162,10 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private List<ContainerNode> CreateContainer_GetCreateRouteNodes(ContainerNode lastRouteNode, ContainerNode lastNode, ContainerNode lastRouteNode2, uint startID, bool isRouteOnly)
         {
-            // list is the result. list2 holds candidate paths, and the first one that reaches
+            // list is the result. candidatePaths holds candidate paths, and the first one that reaches
             // startID wins.
             List<ContainerNode> list = new List<ContainerNode>();
-            List<List<ContainerNode>> list2 = new List<List<ContainerNode>>();
+            List<List<ContainerNode>> candidatePaths = new List<List<ContainerNode>>();
             if (lastRouteNode != null && lastRouteNode.ParentNodeCount + lastRouteNode.BranchNodeCount > 0 && lastRouteNode.IsRoute())
             {
                 // Starting on the last created route itself means there is nothing new to build.
@@ -173,20 +173,20 @@ namespace ValleLia.Entities.Facility
                 {
                     return list;
                 }
-                List<ContainerNode> list3 = null;
+                List<ContainerNode> bentnessNodes = null;
                 // The branch side is tried before the parent side. The path runs away from
                 // whichever side ends in a single-connection node.
                 if (lastRouteNode.GetMainNodeOfBranchSide() != null && lastRouteNode.GetMainNodeOfBranchSide().ParentNodeCount + lastRouteNode.GetMainNodeOfBranchSide().BranchNodeCount == 1)
                 {
-                    list3 = lastRouteNode.GetNodes_BentnessNodeOfOtherNodeSide(lastRouteNode.GetMainNodeOfBranchSide());
+                    bentnessNodes = lastRouteNode.GetNodes_BentnessNodeOfOtherNodeSide(lastRouteNode.GetMainNodeOfBranchSide());
                 }
                 else if (lastRouteNode.GetMainNodeOfParentSide() != null && lastRouteNode.GetMainNodeOfParentSide().ParentNodeCount + lastRouteNode.GetMainNodeOfParentSide().BranchNodeCount == 1)
                 {
-                    list3 = lastRouteNode.GetNodes_BentnessNodeOfOtherNodeSide(lastRouteNode.GetMainNodeOfParentSide());
+                    bentnessNodes = lastRouteNode.GetNodes_BentnessNodeOfOtherNodeSide(lastRouteNode.GetMainNodeOfParentSide());
                 }
-                if (list3 != null && list3.Count > 0)
+                if (bentnessNodes != null && bentnessNodes.Count > 0)
                 {
-                    list2.Add(list3);
+                    candidatePaths.Add(bentnessNodes);
                 }
             }
             else if (lastNode != null && lastNode.ParentNodeCount + lastNode.BranchNodeCount > 0 && !lastNode.IsRoute())
@@ -211,7 +211,7 @@ namespace ValleLia.Entities.Facility
                     // holding lastRouteNode2 are taken as they are.
                     if (startID != 0)
                     {
-                        list2.Add(nodes_BentnessNodeOfOtherNodeSide);
+                        candidatePaths.Add(nodes_BentnessNodeOfOtherNodeSide);
                     }
                     else if (lastRouteNode2 != null && nodes_BentnessNodeOfOtherNodeSide.Contains(lastRouteNode2))
                     {
@@ -226,9 +226,9 @@ namespace ValleLia.Entities.Facility
                     }
                 }
             }
-            if (list2 != null && list2.Count > 0)
+            if (candidatePaths != null && candidatePaths.Count > 0)
             {
-                foreach (List<ContainerNode> item2 in list2)
+                foreach (List<ContainerNode> item2 in candidatePaths)
                 {
                     // found marks that startID was reached. A path that never reaches it is
                     // discarded by the Clear below.
@@ -357,10 +357,10 @@ namespace ValleLia.Entities.Facility
                 {
                     for (int i = 0; i < node.ParentNodeCount + node.BranchNodeCount; i++)
                     {
-                        List<ContainerNode> list2 = GetAdjustHeightNodesByJunction(node.GetNodesToRouteNode(i));
-                        if (list2 != null && list2.Count > 0)
+                        List<ContainerNode> adjustNodes = GetAdjustHeightNodesByJunction(node.GetNodesToRouteNode(i));
+                        if (adjustNodes != null && adjustNodes.Count > 0)
                         {
-                            list.AddRange(list2);
+                            list.AddRange(adjustNodes);
                         }
                     }
                 }
@@ -378,16 +378,16 @@ namespace ValleLia.Entities.Facility
         private List<ContainerNode> GetNearDuctJoint(DbEntities entities, bool ductJointToDuctJoint, ref uint keyDuctJointID)
         {
             List<ContainerNode> list = new List<ContainerNode>();
-            List<uint> list2 = new List<uint>();
+            List<uint> ductJointIDs = new List<uint>();
             foreach (DbEntity value in entities.Values)
             {
                 if (value is DuctJoint)
                 {
-                    list2.Add(value.ID);
+                    ductJointIDs.Add(value.ID);
                 }
             }
             // Fewer than two joints cannot bound a run.
-            if (list2.Count < 2)
+            if (ductJointIDs.Count < 2)
             {
                 return list;
             }
@@ -395,7 +395,7 @@ namespace ValleLia.Entities.Facility
             // sees this through the ref.
             if (!entities.Contains(keyDuctJointID))
             {
-                keyDuctJointID = list2[0];
+                keyDuctJointID = ductJointIDs[0];
             }
             if (!(entities[keyDuctJointID] is DuctJoint))
             {
@@ -420,7 +420,7 @@ namespace ValleLia.Entities.Facility
                 // break after one try.
                 for (int i = 0; i < nodes_BentnessNode.Count; i++)
                 {
-                    if (!list2.Contains(nodes_BentnessNode[i].ID))
+                    if (!ductJointIDs.Contains(nodes_BentnessNode[i].ID))
                     {
                         continue;
                     }
@@ -438,7 +438,7 @@ namespace ValleLia.Entities.Facility
                             FacilityEntity facilityEntity = FindFacilityEntity(nodes_BentnessNode[j]);
                             // nextIndex can reach Count when the run ends on a route, so the walk
                             // stops there.
-                            if (facilityEntity == null || facilityEntity.IsDisplayPrimitive() || nextIndex >= nodes_BentnessNode.Count || !list2.Contains(nodes_BentnessNode[nextIndex].ID))
+                            if (facilityEntity == null || facilityEntity.IsDisplayPrimitive() || nextIndex >= nodes_BentnessNode.Count || !ductJointIDs.Contains(nodes_BentnessNode[nextIndex].ID))
                             {
                                 break;
                             }
@@ -845,7 +845,7 @@ namespace ValleLia.Entities.Facility
                 return new List<uint>();
             }
             List<ContainerNode> list = null;
-            List<ContainerNode> list2 = null;
+            List<ContainerNode> parallelNodes = null;
             // A start direction opposite to the route's own vector means the walk goes towards the
             // parent side. Otherwise it goes towards branch 0.
             if (node.Movement.Vector.ComponentsOfVector(startVector) < 0.0)
@@ -853,13 +853,13 @@ namespace ValleLia.Entities.Facility
                 if (node.Parent != null)
                 {
                     list = node.Parent.GetNodes_BentnessNodeOfOtherNodeSide(node);
-                    list2 = node.GetNodes_ParallelNodeWithBranchingNodeOfOtherNodeSide(node.Parent);
+                    parallelNodes = node.GetNodes_ParallelNodeWithBranchingNodeOfOtherNodeSide(node.Parent);
                 }
             }
             else if (node.get_Branch(0) != null)
             {
                 list = node.get_Branch(0).GetNodes_BentnessNodeOfOtherNodeSide(node);
-                list2 = node.GetNodes_ParallelNodeWithBranchingNodeOfOtherNodeSide(node.get_Branch(0));
+                parallelNodes = node.GetNodes_ParallelNodeWithBranchingNodeOfOtherNodeSide(node.get_Branch(0));
             }
             if (list == null || list.Count == 0)
             {
@@ -867,14 +867,14 @@ namespace ValleLia.Entities.Facility
             }
             // When the parallel run ends at a fitting, retVector is the reversed direction of that
             // fitting's first connection outside the run.
-            if (list2 != null && list2.Count > 1 && !list2[list2.Count - 1].IsRoute())
+            if (parallelNodes != null && parallelNodes.Count > 1 && !parallelNodes[parallelNodes.Count - 1].IsRoute())
             {
-                for (int i = 0; i < list2[list2.Count - 1].ParentNodeCount + list2[list2.Count - 1].BranchNodeCount; i++)
+                for (int i = 0; i < parallelNodes[parallelNodes.Count - 1].ParentNodeCount + parallelNodes[parallelNodes.Count - 1].BranchNodeCount; i++)
                 {
-                    ContainerNode routeNode = list2[list2.Count - 1].GetRouteNode(i);
-                    if (routeNode != null && !list2.Contains(routeNode))
+                    ContainerNode routeNode = parallelNodes[parallelNodes.Count - 1].GetRouteNode(i);
+                    if (routeNode != null && !parallelNodes.Contains(routeNode))
                     {
-                        retVector = -list2[list2.Count - 1].GetVectorOfNodeSide(list2[list2.Count - 1].get_Node(i));
+                        retVector = -parallelNodes[parallelNodes.Count - 1].GetVectorOfNodeSide(parallelNodes[parallelNodes.Count - 1].get_Node(i));
                         break;
                     }
                 }
@@ -941,20 +941,20 @@ namespace ValleLia.Entities.Facility
                     break;
                 }
             }
-            bool flag = false;
-            List<uint> list3 = new List<uint>();
+            bool hasRoute = false;
+            List<uint> routeIDs = new List<uint>();
             for (int m = 0; m < list.Count; m++)
             {
                 if (list[m].ID != 0)
                 {
-                    list3.Add(list[m].ID);
+                    routeIDs.Add(list[m].ID);
                 }
                 // Only IDs other than 0 are returned. If no route remains, the result is empty.
-                flag = list[m].IsRoute() || flag;
+                hasRoute = list[m].IsRoute() || hasRoute;
             }
-            if (flag)
+            if (hasRoute)
             {
-                return list3;
+                return routeIDs;
             }
             return new List<uint>();
         }
