@@ -414,7 +414,7 @@ namespace ValleLia.Entities.Facility
             List<ContainerNode> listModuleNodes;
             ContainerNodeCollection allNodes;
             int idx;
-            bool flag;
+            bool skip;
             FacilityItems.ChainedItem secondChainedItem = null;
             FacilityItems.ChainedItem firstChainedItem = null;
             FacilityItems.ChainedItem item;
@@ -462,14 +462,14 @@ namespace ValleLia.Entities.Facility
                                         secondChainedItem = null;
                                         firstChainedItem = null;
                                         Point orignPoint;
-                                        int num4;
+                                        int lastIndex;
                                         Point point2;
                                         int index2;
 
                                         point2 = new Point();
                                         index2 = second.Count - 2;
-                                        num4 = second.Count - 1;
-                                        Point point3 = this.SetBackModuleRouteNode(second[num4], second[index2], false, ref point2, ref firstChainedItem, ref secondChainedItem, ref byPass);
+                                        lastIndex = second.Count - 1;
+                                        Point point3 = this.SetBackModuleRouteNode(second[lastIndex], second[index2], false, ref point2, ref firstChainedItem, ref secondChainedItem, ref byPass);
                                         // For a node that is neither shape B nor shape S, when
                                         // both chained items project the origin point to the same
                                         // offset, the ports already line up. The back offset is
@@ -549,23 +549,23 @@ namespace ValleLia.Entities.Facility
                                                 Point point = node2.GetRouteNode(1).GetRoutePointOfNodeSide(node2);
                                                 if (routePointOfNodeSide.IsNear(point))
                                                 {
-                                                    flag = true;
+                                                    skip = true;
                                                     if ((this.IsModuleRouteNode(node2.GetRouteNode(0)) && this.IsModuleRouteNode(node2.GetRouteNode(1))))
                                                     {
                                                         short portNo = (short)node2.GetRouteNode(0).GetPortNo(node2);
                                                         FacilityItems.ChainedItem chainedItem = this.GetChainedItem(node2.GetRouteNode(0).ID, portNo);
-                                                        short num6 = (short)node2.GetRouteNode(1).GetPortNo(node2);
-                                                        FacilityItems.ChainedItem item4 = this.GetChainedItem(node2.GetRouteNode(1).ID, num6);
+                                                        short portNo2 = (short)node2.GetRouteNode(1).GetPortNo(node2);
+                                                        FacilityItems.ChainedItem item4 = this.GetChainedItem(node2.GetRouteNode(1).ID, portNo2);
                                                         // Two module routes whose ports sit apart, with the
                                                         // first port pointing along that gap, still count as
                                                         // a real break. In that case the node is not
                                                         // skipped.
                                                         if (((((chainedItem != null) && (item4 != null)) && !chainedItem.Point.IsNear(item4.Point)) && chainedItem.Vector.IsSameDirection(chainedItem.Point - item4.Point)))
                                                         {
-                                                            flag = false;
+                                                            skip = false;
                                                         }
                                                     }
-                                                    if (flag)
+                                                    if (skip)
                                                     {
                                                         i++;
                                                         continue;
@@ -669,20 +669,20 @@ namespace ValleLia.Entities.Facility
                                     listModuleNodes = node2.GetNodesToRouteNode(index);
                                     if (((listModuleNodes != null) && (listModuleNodes.Count > 1)))
                                     {
-                                        List<ContainerNode> list4 = this.GetBoundaryModuleNodes(listModuleNodes);
-                                        if (list4.Count < listModuleNodes.Count)
+                                        List<ContainerNode> boundaryNodes = this.GetBoundaryModuleNodes(listModuleNodes);
+                                        if (boundaryNodes.Count < listModuleNodes.Count)
                                         {
                                             ContainerNode node17;
                                             listModuleNodes.Reverse();
-                                            FacilityItems.ChainedItem item9 = this.GetChainedItem(list4[list4.Count - 1].ID, (short)list4[list4.Count - 1].GetPortNo(listModuleNodes[list4.Count]));
-                                            FacilityItems.ChainedItem item10 = this.GetChainedItem(listModuleNodes[list4.Count].ID, (short)listModuleNodes[list4.Count].GetPortNo(list4[list4.Count - 1]));
+                                            FacilityItems.ChainedItem item9 = this.GetChainedItem(boundaryNodes[boundaryNodes.Count - 1].ID, (short)boundaryNodes[boundaryNodes.Count - 1].GetPortNo(listModuleNodes[boundaryNodes.Count]));
+                                            FacilityItems.ChainedItem item10 = this.GetChainedItem(listModuleNodes[boundaryNodes.Count].ID, (short)listModuleNodes[boundaryNodes.Count].GetPortNo(boundaryNodes[boundaryNodes.Count - 1]));
 
-                                            if ((item10 == null) && listModuleNodes[list4.Count].Movement.IsProxy())
+                                            if ((item10 == null) && listModuleNodes[boundaryNodes.Count].Movement.IsProxy())
                                             {
-                                                node17 = listModuleNodes[list4.Count].GetNodeToBranchingNodeOfOtherNodeSide(list4[list4.Count - 1]);
+                                                node17 = listModuleNodes[boundaryNodes.Count].GetNodeToBranchingNodeOfOtherNodeSide(boundaryNodes[boundaryNodes.Count - 1]);
                                                 if (node17 != null)
                                                 {
-                                                    item10 = this.GetChainedItem(node17.ID, (short)node17.GetPortNo(listModuleNodes[list4.Count]));
+                                                    item10 = this.GetChainedItem(node17.ID, (short)node17.GetPortNo(listModuleNodes[boundaryNodes.Count]));
                                                 }
                                             }
 
@@ -703,10 +703,10 @@ namespace ValleLia.Entities.Facility
                                                     {
                                                         this.RemoveSingleID(listModuleNodes[index2], listModuleNodes[listModuleNodes.Count - 1]);
                                                     }
-                                                    if (list4.Count == 1)
+                                                    if (boundaryNodes.Count == 1)
                                                     {
-                                                        uint num8;
-                                                        num8 = listModuleNodes[listModuleNodes.Count - 1].ID;
+                                                        uint lastModuleID;
+                                                        lastModuleID = listModuleNodes[listModuleNodes.Count - 1].ID;
                                                         node13 = null;
                                                         ContainerNode first = this.DivideNode(listModuleNodes[listModuleNodes.Count - 1], item9.Point, true, ref node13);
                                                         addNodes.Add(first);
@@ -715,7 +715,7 @@ namespace ValleLia.Entities.Facility
                                                         if (!object.ReferenceEquals(node14, node13))
                                                         {
                                                             node14.ID = node13.ID;
-                                                            node13.ID = num8;
+                                                            node13.ID = lastModuleID;
                                                         }
                                                         this.ClearModuleEntity(node14);
                                                         // The node between takes the size of the
@@ -733,25 +733,25 @@ namespace ValleLia.Entities.Facility
                                                         addNodes.Add(node15);
                                                         routeByPass = true;
                                                     }
-                                                    else if (list4.Count < listModuleNodes.Count)
+                                                    else if (boundaryNodes.Count < listModuleNodes.Count)
                                                     {
                                                         listModuleNodes.Reverse();
-                                                        FacilityItems.ChainedItem item11 = this.GetChainedItem(list4[list4.Count - 1].ID, (short)listModuleNodes[list4.Count].GetPortNo(list4[list4.Count - 1]));
-                                                        this.SeparateNode(list4[list4.Count - 1], listModuleNodes[list4.Count]);
-                                                        list4[list4.Count - 1].Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.Start, item11.Point);
-                                                        if (list4.Count + 1 < listModuleNodes.Count)
+                                                        FacilityItems.ChainedItem item11 = this.GetChainedItem(boundaryNodes[boundaryNodes.Count - 1].ID, (short)listModuleNodes[boundaryNodes.Count].GetPortNo(boundaryNodes[boundaryNodes.Count - 1]));
+                                                        this.SeparateNode(boundaryNodes[boundaryNodes.Count - 1], listModuleNodes[boundaryNodes.Count]);
+                                                        boundaryNodes[boundaryNodes.Count - 1].Movement.Trim((short)ValleLia.Entities.Facility.Symbol.EndPosition.Start, item11.Point);
+                                                        if (boundaryNodes.Count + 1 < listModuleNodes.Count)
                                                         {
-                                                            short num10 = (short)listModuleNodes[list4.Count].GetPortNo(list4[list4.Count - 1]);
-                                                            addNodes.Add(this.AddRouteNodeToChainedItem(listModuleNodes[list4.Count], this.FindFacilityEntity(listModuleNodes[list4.Count]), num10));
+                                                            short modulePortNo = (short)listModuleNodes[boundaryNodes.Count].GetPortNo(boundaryNodes[boundaryNodes.Count - 1]);
+                                                            addNodes.Add(this.AddRouteNodeToChainedItem(listModuleNodes[boundaryNodes.Count], this.FindFacilityEntity(listModuleNodes[boundaryNodes.Count]), modulePortNo));
                                                         }
 
-                                                        fEntity = this.FindFacilityEntity(list4[list4.Count - 1]);
+                                                        fEntity = this.FindFacilityEntity(boundaryNodes[boundaryNodes.Count - 1]);
                                                         if ((fEntity != null) && !fEntity.IsFlange())
                                                         {
                                                             string name = "Node";
-                                                            this.SetMovement(list4[list4.Count - 1], name);
+                                                            this.SetMovement(boundaryNodes[boundaryNodes.Count - 1], name);
                                                         }
-                                                        list4[list4.Count - 1].Movement.Set(false);
+                                                        boundaryNodes[boundaryNodes.Count - 1].Movement.Set(false);
                                                         routeByPass = true;
                                                     }
                                                 }
@@ -773,8 +773,8 @@ namespace ValleLia.Entities.Facility
                                 {
                                     if (node2.Movement.IsProxy())
                                     {
-                                        int num = node2.ParentNodeCount + node2.BranchNodeCount;
-                                        if (num == 1)
+                                        int connectionCount = node2.ParentNodeCount + node2.BranchNodeCount;
+                                        if (connectionCount == 1)
                                         {
                                             if (!node2.GetNode(0).IsRoute())
                                             {
@@ -829,8 +829,8 @@ namespace ValleLia.Entities.Facility
 
         private ContainerNodeCollection SeparateNodes()
         {
-            bool flag = false;
-            return this.SeparateNodes(false, ref flag);
+            bool isSeparate = false;
+            return this.SeparateNodes(false, ref isSeparate);
         }
 
         /// <summary>
@@ -931,7 +931,7 @@ namespace ValleLia.Entities.Facility
 
         private bool SeparateNodes_Separate(ContainerNode node, FacilityEntity fEntity, bool extendSeparate, ContainerNodeCollection addNodes, ContainerNodeCollection delNodes, bool isCheckOnly)
         {
-            bool flag = false;
+            bool anySeparated = false;
             // The loop bound is read again on each pass, and index-- after a split keeps it on the
             // shifted slot.
             for (int index = 0; index < (node.ParentNodeCount + node.BranchNodeCount); index++)
@@ -960,7 +960,7 @@ namespace ValleLia.Entities.Facility
                         }
                     }
 
-                    flag = true;
+                    anySeparated = true;
 
                     // In check-only mode the method only reports that a separation would happen
                     // and does not touch the nodes.
@@ -1024,7 +1024,7 @@ namespace ValleLia.Entities.Facility
                 }
             }
             GC.KeepAlive(this);
-            return flag;
+            return anySeparated;
         }
 
         #endregion SeparateNodes
