@@ -156,16 +156,16 @@ this.OnSelectChangedPoint();this.isChangingCheckPlaceMachineNumberLinked=false;}
 return true;}if(this.IsDesignSymbolMode()){string entityTypeName="Facility.Chamber.ElBox";
 // In design-symbol mode an ElBox folder enables subscripts even when the part itself does not.
 if(partsItem.ParentFolder.EntityTypeName==entityTypeName){return true;}}return false;}private List<string> GetSubscriptTextList(
-bool isDesignSymbolMode){List<string> list=new List<string>();bool flag=isDesignSymbolMode;PartsItem partsItem;
-// When a separate symbol part is found, its subscripts are read in symbol mode (flag set to true)
+bool isDesignSymbolMode){List<string> list=new List<string>();bool symbolMode=isDesignSymbolMode;PartsItem partsItem;
+// When a separate symbol part is found, its subscripts are read in symbol mode (symbolMode set to true)
 // even though the command itself is not in design-symbol mode.
 if(isDesignSymbolMode){partsItem=createArg.DesignSymbolPartsItem;}else{partsItem=this.GetSymbolPartsItem(
-createArg.PartsItem);if(partsItem==null){partsItem=createArg.PartsItem;}else{flag=true;}}if(partsItem==
+createArg.PartsItem);if(partsItem==null){partsItem=createArg.PartsItem;}else{symbolMode=true;}}if(partsItem==
 null){return list;}string text;if(isDesignSymbolMode){text=createArg.DesignSymbolItemID.FullID;
 }else{text=partsItem.FullID;}switch(Arg.DlgFileType){case PartsSheetFileTypes.UserSharing:case PartsSheetFileTypes.UserDesignSymbolSharing:
 text+="\\UserSharing";break;}string prefix="SymbolSubscript.";string previousValue=Arg.GetPreviousValue(
-text,prefix+"Count",null);List<string> subscriptTexts=partsItem.GetSubscriptTexts(flag);int num=StringConvert.ToInt32(
-previousValue);if(num<subscriptTexts.Count){num=subscriptTexts.Count;}for(int i=0;i<num;i++){string defaultValue;
+text,prefix+"Count",null);List<string> subscriptTexts=partsItem.GetSubscriptTexts(symbolMode);int entryCount=StringConvert.ToInt32(
+previousValue);if(entryCount<subscriptTexts.Count){entryCount=subscriptTexts.Count;}for(int i=0;i<entryCount;i++){string defaultValue;
 // The count is the larger of the saved count and the part's default subscripts. For example, a
 // saved count of 3 with 2 defaults gives 3 entries, and the third defaults to an empty string.
 if(i<subscriptTexts.Count){defaultValue=subscriptTexts[i];}else{defaultValue="";}string previousValue2=
@@ -208,10 +208,10 @@ string tempFolder){string lPBatch=Application.Directories.LuminousPlanner.LPBatc
 "\\lpdata.xml";if(File.Exists(text)){File.Delete(text);}if(!File.Exists(lPBatch+"LPBatch.exe")){return
  null;}string arguments="/SearchAdd /XML \""+text+"\" /3D_IFCFix";Process process=new Process();ProcessStartInfo
 startInfo=new ProcessStartInfo(lPBatch+"LPBatch",arguments);startInfo.UseShellExecute=false;startInfo.RedirectStandardOutput=
-true;process.StartInfo=startInfo;process.Start();string text2=process.StandardOutput.ReadToEnd();process.WaitForExit();
+true;process.StartInfo=startInfo;process.Start();string batchOutput=process.StandardOutput.ReadToEnd();process.WaitForExit();
 // Any standard output from the batch tool is shown as a warning, but it does not stop processing;
 // only a missing or unreadable XML file ends the call with null.
-if(!string.IsNullOrEmpty(text2)){Application.MessageBox.ShowWarning(text2);}if(!File.Exists(text)){return
+if(!string.IsNullOrEmpty(batchOutput)){Application.MessageBox.ShowWarning(batchOutput);}if(!File.Exists(text)){return
  null;}LightDistributionData lightDistributionData=new LightDistributionData();if(!lightDistributionData.LoadXml(
 text)){Application.MessageBox.ShowError("ルミナスプランナーで指定した器具の情報が読み込めませんでした。");return
  null;}if(!base.LpLightDistributionDatas.SetLightDistributionDataToFile(Application.Directories.Parts.CommonLuminousPlanner,
@@ -221,20 +221,20 @@ if(!File.Exists(lPBatch+"LPBatch.exe")){return null;}string arguments="/Machiner
 "\"";Process process=new Process();ProcessStartInfo startInfo=new ProcessStartInfo(lPBatch+"LPBatch",arguments);
 startInfo.UseShellExecute=false;startInfo.RedirectStandardOutput=true;process.StartInfo=startInfo;process.Start();
 string text=process.StandardOutput.ReadToEnd();process.WaitForExit();if(!string.IsNullOrEmpty(text)){
-Application.MessageBox.ShowWarning(text);}string text2="";string[] directories=Directory.GetDirectories(
+Application.MessageBox.ShowWarning(text);}string idxFile="";string[] directories=Directory.GetDirectories(
 tempFolder);if(directories.Length==0){return null;}for(int i=0;i<directories.Length;i++){string[] directories2=
 Directory.GetDirectories(directories[i]);for(int j=0;j<directories2.Length;j++){string[] files=Directory.GetFiles(
-directories2[j],"*.idx");if(files.Length==0){continue;}text2=files[0];break;}if(!string.IsNullOrEmpty(text2)){
-break;}}if(string.IsNullOrEmpty(text2)){return null;}return text2;}private void ShowDialog_Debug(){string
+directories2[j],"*.idx");if(files.Length==0){continue;}idxFile=files[0];break;}if(!string.IsNullOrEmpty(idxFile)){
+break;}}if(string.IsNullOrEmpty(idxFile)){return null;}return idxFile;}private void ShowDialog_Debug(){string
 treeFolderFullPath=dialog.GetTreeFolderFullPath();if(dialog.DialogCloseAction==SpotPartsCreateDialog.DialogCloseActions.MeasureInterrupt)
-{string[] array=treeFolderFullPath.Split('\\');treeFolderFullPath="";for(int num=0;num<array.Length&&num<3;num++)
-{treeFolderFullPath=treeFolderFullPath+array[num]+"\\";}
+{string[] array=treeFolderFullPath.Split('\\');treeFolderFullPath="";for(int segmentIndex=0;segmentIndex<array.Length&&segmentIndex<3;segmentIndex++)
+{treeFolderFullPath=treeFolderFullPath+array[segmentIndex]+"\\";}
 // After an interrupt for measuring, only the first three path segments are kept, and the trailing
 // backslash is removed.
-treeFolderFullPath=treeFolderFullPath.Substring(0,treeFolderFullPath.Length-1);}bool flag=true;SpotPartsTree
+treeFolderFullPath=treeFolderFullPath.Substring(0,treeFolderFullPath.Length-1);}bool isSystem=true;SpotPartsTree
 spotPartsTree=Application.get_SpotPartsTreeSystem(SpotPartsTreeLanguage.JP).FindTreeByFullName(
 treeFolderFullPath);if(spotPartsTree==null){spotPartsTree=Application.SpotPartsTreeUserLocal.FindTreeByFullName(
-treeFolderFullPath);flag=spotPartsTree==null;if(spotPartsTree==null){spotPartsTree=Application.SpotPartsTreeMakerLocal.FindTreeByFullName(
-treeFolderFullPath);flag=spotPartsTree==null;}}if(SaveToPartsArrangementCSV(spotPartsTree,flag)){Application.MainForm.OnCommand(
+treeFolderFullPath);isSystem=spotPartsTree==null;if(spotPartsTree==null){spotPartsTree=Application.SpotPartsTreeMakerLocal.FindTreeByFullName(
+treeFolderFullPath);isSystem=spotPartsTree==null;}}if(SaveToPartsArrangementCSV(spotPartsTree,isSystem)){Application.MainForm.OnCommand(
 "Cmd.Parts.PartsArrangement.FromSpotPartsCreate");}else{Application.Message.Debug("CSVファイルの生成に失敗しました。(PartsDevelopフォルダが必要です。)");
 }}}}
