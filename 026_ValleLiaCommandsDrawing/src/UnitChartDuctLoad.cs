@@ -196,8 +196,8 @@ namespace ValleLia.Commands.Drawing
         {
             if (entity is Viewport localViewport)
             {
-                var flag = localViewport.Name == this.viewportName;
-                return flag;
+                var isMatch = localViewport.Name == this.viewportName;
+                return isMatch;
             }
 
             return false;
@@ -294,9 +294,9 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
 
-                foreach (var num2 in uInt32Collection)
+                foreach (var groupID in uInt32Collection)
                 {
-                    var localGroupEntity = this.FindEntity(num2) as Group;
+                    var localGroupEntity = this.FindEntity(groupID) as Group;
                     if (localGroupEntity != null)
                     {
                         enties.Add(localGroupEntity);
@@ -799,10 +799,10 @@ namespace ValleLia.Commands.Drawing
                 }
             }
 
-            // num ends as the smallest scale over all viewports after fitting, so one shared scale
+            // minScale ends as the smallest scale over all viewports after fitting, so one shared scale
             // lets every view of the unit fit. It stays 0.0 only when no viewport exists or all
             // scales are zero, and then no scale is applied.
-            var num = 0.0;
+            var minScale = 0.0;
             foreach (var localViewport in viewport)
             {
                 var localDrawingViewport = this.Viewports[localViewport.ID];
@@ -812,37 +812,37 @@ namespace ValleLia.Commands.Drawing
                     localViewport.Fit(rectangleF, true);
                 }
 
-                if (num == 0.0 || localViewport.Scale < num)
+                if (minScale == 0.0 || localViewport.Scale < minScale)
                 {
-                    num = localViewport.Scale;
+                    minScale = localViewport.Scale;
                 }
             }
 
-            // Scale is kept as a fraction, so 1/num is the denominator. If the list holds "50"
+            // Scale is kept as a fraction, so 1/minScale is the denominator. If the list holds "50"
             // followed by "100" and the smallest fitted scale is 0.02, the next entry is taken and
-            // num becomes 0.01. A denominator not found in the list, or the last entry, leaves num
+            // minScale becomes 0.01. A denominator not found in the list, or the last entry, leaves minScale
             // unchanged.
-            if (num != 0.0)
+            if (minScale != 0.0)
             {
                 var valueList = Application.ValueLists["ScaleDenominator"];
                 if (valueList is not null)
                 {
-                    var i = valueList.get_IndexOfValue((1.0 / num).ToString());
+                    var i = valueList.get_IndexOfValue((1.0 / minScale).ToString());
                     if (i >= 0 && i < valueList.Count - 1)
                     {
-                        num = 1.0 / StringConvert.ToDouble(valueList[i + 1].Value);
+                        minScale = 1.0 / StringConvert.ToDouble(valueList[i + 1].Value);
                     }
                 }
 
                 // The result is capped at 0.1, so no viewport is drawn larger than 1:10.
-                if (num > 0.1)
+                if (minScale > 0.1)
                 {
-                    num = 0.1;
+                    minScale = 0.1;
                 }
 
                 foreach (var localViewport in viewport)
                 {
-                    localViewport.Scale = num;
+                    localViewport.Scale = minScale;
                 }
             }
 
@@ -1169,9 +1169,9 @@ namespace ValleLia.Commands.Drawing
                 // Only duct ends with a non-zero insert length are extended. Each end point moves
                 // along its connection vector by that length; for example, a point at x=0 with
                 // vector (1,0,0) and an insert length of 50 is trimmed to x=50.
-                var num = !Calc.IsNearZero(localChainedItem.InsertLength) ? 1 : 0;
-                var flag = !Calc.IsNearZero(localChainedItem2.InsertLength);
-                if (num == 0 && flag == false)
+                var extendStart = !Calc.IsNearZero(localChainedItem.InsertLength) ? 1 : 0;
+                var extendEnd = !Calc.IsNearZero(localChainedItem2.InsertLength);
+                if (extendStart == 0 && extendEnd == false)
                 {
                     continue;
                 }
@@ -1185,7 +1185,7 @@ namespace ValleLia.Commands.Drawing
                 var container = duct.GetContainer();
                 if (container != null)
                 {
-                    if (num != 0)
+                    if (extendStart != 0)
                     {
                         var vector = localChainedItem.Vector;
                         var localPoint7 = vector * localChainedItem.InsertLength;
@@ -1194,7 +1194,7 @@ namespace ValleLia.Commands.Drawing
                         container.TrimContainer(duct, 1, point3);
                     }
 
-                    if (flag)
+                    if (extendEnd)
                     {
                         var vector2 = localChainedItem2.Vector;
                         var localPoint11 = vector2 * localChainedItem2.InsertLength;
@@ -1564,9 +1564,9 @@ namespace ValleLia.Commands.Drawing
             this.CreateEntities(localDbEntities3, replacedInfo);
             var dbEntities11 = new DbEntities();
             // uInt32Collection is never filled, so this deletion pass has no effect as written.
-            foreach (var num2 in uInt32Collection)
+            foreach (var oldID in uInt32Collection)
             {
-                var baseId = replacedInfo.GetNewID(num2);
+                var baseId = replacedInfo.GetNewID(oldID);
                 if (this.loadEntities[baseId] is Entity item)
                 {
                     dbEntities11.Add(item);
@@ -1594,24 +1594,24 @@ namespace ValleLia.Commands.Drawing
         private string GetLayerFilename(string? fileName)
         {
             var text = Path.GetFileNameWithoutExtension(fileName);
-            const int num = 1000;
+            const int maxTries = 1000;
             int i;
             // Tries "name", "name(1)" … "name(999)" and uses the first unused layer file name. If
             // all are used, the name is returned without its extension.
-            for (i = 0; i < num; i++)
+            for (i = 0; i < maxTries; i++)
             {
-                var text2 = text;
+                var candidate = text;
                 if (i > 0)
                 {
-                    text2 += $"({i})";
+                    candidate += $"({i})";
                 }
 
-                if (this.Layers.IsUsedFileName(text2 + Path.GetExtension(fileName)))
+                if (this.Layers.IsUsedFileName(candidate + Path.GetExtension(fileName)))
                 {
                     continue;
                 }
 
-                text = text2 + Path.GetExtension(fileName);
+                text = candidate + Path.GetExtension(fileName);
                 break;
             }
 
@@ -1843,14 +1843,14 @@ namespace ValleLia.Commands.Drawing
                             // This assumes the template ID appears exactly once in Order: the new
                             // array has one slot fewer, so a missing ID would overrun it.
                             var uInt32_ = new uint[layoutOrder.Order.Length - 1];
-                            var num2 = 0;
+                            var newIndex = 0;
                             for (var index = 0; index < layoutOrder.Order.Length; ++index)
                             {
                                 if (layoutOrder.Order[index] != id)
                                 {
                                     var uInt32_2 = layoutOrder.Order[index];
-                                    uInt32_[num2] = uInt32_2;
-                                    ++num2;
+                                    uInt32_[newIndex] = uInt32_2;
+                                    ++newIndex;
                                 }
                             }
 
@@ -1919,9 +1919,9 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
 
-                foreach (var num2 in list)
+                foreach (var deleteID in list)
                 {
-                    var recopelreBex = this.FindEntity(num2);
+                    var recopelreBex = this.FindEntity(deleteID);
                     recopelreBex?.Delete();
                 }
             }
