@@ -112,7 +112,7 @@ namespace ValleLia.Forms {
       CustomPropertySettings customPropertySettings) {
       // The flag is set only after every setup step succeeds. If the constructor throws part way,
       // the form is disposed in finally, so its handles do not leak.
-      bool flag = false;
+      bool constructed = false;
       try {
         this.InitializeComponent();
         DpiHelper.SetupDefaultFont((ContainerControl) this);
@@ -138,10 +138,10 @@ namespace ValleLia.Forms {
         this.selectPropertyButton.PropertyAlwaysEdit = true;
         this.selectPropertyButton.NoSelectCategory = true;
         this.selectPropertyButton.NoSelectProperty = true;
-        flag = true;
+        constructed = true;
       }
       finally {
-        if (!flag)
+        if (!constructed)
           base.Dispose(true);
       }
     }
@@ -410,7 +410,7 @@ namespace ValleLia.Forms {
       }
       else {
         var iDs = Application.PropertyInfos.GetIDs(categoryName, propertyName);
-        bool flag = true;
+        bool isFirst = true;
         foreach (PropertyInfo propertyInfo in Application.PropertyInfos.GetInfos(iDs, true)) {
           // If any one of the IDs has no format, or its Title list is missing, formatting is
           // turned off for the whole selection. Partial results gathered so far are thrown away.
@@ -426,7 +426,7 @@ namespace ValleLia.Forms {
             GC.KeepAlive((object) this);
             return;
           }
-          if (flag)
+          if (isFirst)
             valueList1.AddRange((IEnumerable<ValueListItem>) valueList2);
           else {
             // When the chosen property maps to several IDs, only format entries whose name and
@@ -441,7 +441,7 @@ namespace ValleLia.Forms {
             }
             valueList1 = valueList3;
           }
-          flag = false;
+          isFirst = false;
         }
       }
       foreach (ValueListItem valueListItem in valueList1)
@@ -598,13 +598,13 @@ namespace ValleLia.Forms {
     }
 
     public void ComboBoxPropertyName_TextChanged(object sender, EventArgs e) {
-      bool flag = true;
+      bool enableRadioButtons = true;
       if (this.CategoryName == "プロパティ以外の項目") {
         string propertyName = this.PropertyName;
         // A count can only be a total, so the sum option is forced and locked.
         if (propertyName == "個数") {
           this.radioButtonSum.Checked = true;
-          flag = false;
+          enableRadioButtons = false;
         }
         else {
           // Position, coordinate and fire-compartment penetration items are single values per
@@ -642,19 +642,19 @@ namespace ValleLia.Forms {
           }
           if (isValueItem) {
             this.radioButtonValue.Checked = true;
-            flag = false;
+            enableRadioButtons = false;
           }
         }
       }
       if (this.EnablePropertyAsterisk && !string.IsNullOrEmpty(this.CategoryName) && this.PropertyName == "*") {
         this.radioButtonValue.Checked = true;
-        flag = false;
+        enableRadioButtons = false;
       }
       // The format list is rebuilt only once both category and property are set. Before that it
       // stays as it was cleared on the category change.
       if (!string.IsNullOrEmpty(this.CategoryName) && !string.IsNullOrEmpty(this.PropertyName))
         this.SetComboBoxFormatName();
-      this.EnableSumValueRadioButtons(flag);
+      this.EnableSumValueRadioButtons(enableRadioButtons);
       this.buttonOK.Enabled = this.IsEnabledButtonOK();
       GC.KeepAlive((object) this);
     }
