@@ -208,8 +208,8 @@ namespace ValleLia.Commands.Drawing
 												// When a joint-number range exists, the same
 												// UseBeforeJoint flag is passed for both joint
 												// arguments.
-												var flag = pipe.UseBeforeJoint;
-												Systematics.FabricateUpdateEntities(entity, systematic.Name,pipe.Number,flag,flag,this.CurrentViewport, isSpiralDuct);
+												var useBeforeJoint = pipe.UseBeforeJoint;
+												Systematics.FabricateUpdateEntities(entity, systematic.Name,pipe.Number,useBeforeJoint,useBeforeJoint,this.CurrentViewport, isSpiralDuct);
 											}
 											else
 											{
@@ -229,8 +229,8 @@ namespace ValleLia.Commands.Drawing
 										else
 										{
 											//施工番号をコネクタで群化するか
-											var flag = pipe.UseBeforeJoint;
-											Systematics.FabricateUpdateEntities(entity, systematic.Name,pipe.Number,flag,flag,this.CurrentViewport, false);
+											var useBeforeJoint = pipe.UseBeforeJoint;
+											Systematics.FabricateUpdateEntities(entity, systematic.Name,pipe.Number,useBeforeJoint,useBeforeJoint,this.CurrentViewport, false);
 										}
 									}
 									else
@@ -384,8 +384,8 @@ namespace ValleLia.Commands.Drawing
 
 				Point sp = pipe.StartPoint;
 				Point ep = pipe.EndPoint;
-				string text1 = pipe.SystematicName + "-" + pipe.SystematicNumber.ToString();
-				text = new RubberOfRouteText(sp, ep, text1);
+				string labelText = pipe.SystematicName + "-" + pipe.SystematicNumber.ToString();
+				text = new RubberOfRouteText(sp, ep, labelText);
 				text.OffsetY = (float)offset;
 				text.TargetID = ent.ID;
 				return text;
@@ -419,21 +419,21 @@ namespace ValleLia.Commands.Drawing
 					offset = flexible.Size.Diameter / 2.0;
 				}
 				
-				string text1;
+				string labelText;
 				if(flexible.FablicateSpiralDuctUnit)
 				{
 					Point sp = flexible.get_OnLinePoint(flexible.GetMiddleLine(), 0.0);
 					Point ep = flexible.get_OnLinePoint(flexible.GetMiddleLine(), 1.0);
 					// A spiral-duct unit label adds the joint number, for example "A-3-2";
 					// otherwise the label is "A-3".
-					text1 = flexible.SystematicName + "-" + flexible.SystematicNumber.ToString() + "-" + flexible.SystematicJointNumber.ToString();
-					text = new RubberOfRouteText(sp, ep, text1);
+					labelText = flexible.SystematicName + "-" + flexible.SystematicNumber.ToString() + "-" + flexible.SystematicJointNumber.ToString();
+					text = new RubberOfRouteText(sp, ep, labelText);
 				}
 				else
 				{
 					Point ep = flexible.get_OnLinePoint(flexible.GetMiddleLine(), 1.0);
-					text1 = flexible.SystematicName + "-" + flexible.SystematicNumber.ToString();
-					text = new RubberOfRouteText(flexible.get_OnLinePoint(flexible.GetMiddleLine(), 0.0), ep, text1);
+					labelText = flexible.SystematicName + "-" + flexible.SystematicNumber.ToString();
+					text = new RubberOfRouteText(flexible.get_OnLinePoint(flexible.GetMiddleLine(), 0.0), ep, labelText);
 				}
 				
 				text.OffsetY = (float)offset;
@@ -464,16 +464,16 @@ namespace ValleLia.Commands.Drawing
 				Point sp = joint.get_ChainedItem((short)1).Point;
 				Point ep = joint.get_ChainedItem((short)2).Point;
 
-				string text1;
+				string labelText;
 				if(joint.FablicateSpiralDuctUnit)
 				{  
-					text1 = joint.SystematicName + "-" + joint.SystematicNumber.ToString() + "-" + joint.SystematicJointNumber.ToString();
-					text = new RubberOfRouteText(sp, ep, text1);
+					labelText = joint.SystematicName + "-" + joint.SystematicNumber.ToString() + "-" + joint.SystematicJointNumber.ToString();
+					text = new RubberOfRouteText(sp, ep, labelText);
 				}
 				else
 				{
-					text1 = joint.SystematicName + "-" + joint.SystematicNumber.ToString();
-					text = new RubberOfRouteText(sp, ep, text1);
+					labelText = joint.SystematicName + "-" + joint.SystematicNumber.ToString();
+					text = new RubberOfRouteText(sp, ep, labelText);
 				}
 				
 				text.TargetID = ent.ID;
