@@ -276,35 +276,35 @@ namespace ValleLia.Commands.Parts
         public virtual bool IsValid(ref string[] invalidMessages)
         {
             List<string> stringList = new List<string>();
-            bool flag = false;
+            bool hasInvalid = false;
             if (!this.mixiedValueKeys.Contains("横サイズ") && this.DiffuserWidth < 1.0)
             {
-                flag = true;
+                hasInvalid = true;
                 stringList.Add(this.widthValueBox.Title);
             }
             if (!this.mixiedValueKeys.Contains("縦サイズ") && this.DiffuserHeight < 1.0)
             {
-                flag = true;
+                hasInvalid = true;
                 stringList.Add(this.heightValueBox.Title);
             }
             if (!this.mixiedValueKeys.Contains("FW(外枠の横)") && this.DiffuserFrameWidth < 1.0)
             {
-                flag = true;
+                hasInvalid = true;
                 stringList.Add(this.frameWidthValueBox.Title);
             }
             if (!this.mixiedValueKeys.Contains("FH(外枠の縦)") && this.DiffuserFrameHeight < 1.0)
             {
-                flag = true;
+                hasInvalid = true;
                 stringList.Add(this.frameHeightValueBox.Title);
             }
             if (!this.mixiedValueKeys.Contains("FD(外枠の厚み)") && this.DiffuserFrameDepth < 1.0)
             {
-                flag = true;
+                hasInvalid = true;
                 stringList.Add(this.frameDepthValueBox.Title);
             }
-            if (flag)
+            if (hasInvalid)
                 invalidMessages = stringList.ToArray();
-            return !flag;
+            return !hasInvalid;
         }
 
         public virtual void MoveFocusByEnterKey(MoveFocusByEnterKeyGroupList list)
@@ -327,8 +327,8 @@ namespace ValleLia.Commands.Parts
                 // The area is computed from width and height each reduced by 20. For example, 600
                 // x 400 is passed as 580 x 380. The frame fields are only checked for being
                 // non-empty and are not used in the area.
-                double num = this.heightValueBox.ValueDouble - 20.0;
-                str = SpotPartsCommandArg.GetDiffuserSurfaceAreaTextWH(this.widthValueBox.ValueDouble - 20.0, num);
+                double innerHeight = this.heightValueBox.ValueDouble - 20.0;
+                str = SpotPartsCommandArg.GetDiffuserSurfaceAreaTextWH(this.widthValueBox.ValueDouble - 20.0, innerHeight);
             }
             this.simulationPanel.SurfaceArea = str;
         }
