@@ -45,9 +45,9 @@ namespace ValleLia.Commands.Parts
 
         public UserPartsCreatePanel()
         {
-            bool flag = false;
+            bool constructed = false;
             // If InitializeComponent or font setup throws, the finally block disposes the
-            // half-built control so its child controls and resources are not left alive; flag is
+            // half-built control so its child controls and resources are not left alive; constructed is
             // set only after every step succeeds.
             try
             {
@@ -56,11 +56,11 @@ namespace ValleLia.Commands.Parts
                 // exist.
                 DpiHelper.SetupDefaultFont(this);
                 base.Text = "部材の登録";
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
@@ -165,16 +165,16 @@ namespace ValleLia.Commands.Parts
             // never read back.
             string text = "CmdPanel.Parts.UserPartsCreatePanel.CheckPenColor";
             this.checkBoxPenColor.Checked = Parameters.GetBoolean(text, true);
-            string text2 = "CmdPanel.Parts.UserPartsCreatePanel.CheckPaint";
-            this.checkBoxPaint.Checked = Parameters.GetBoolean(text2, true);
-            string text3 = "CmdPanel.Parts.UserPartsCreatePanel.CheckPenPattern";
-            this.checkBoxPenPattern.Checked = Parameters.GetBoolean(text3, true);
-            string text4 = "CmdPanel.Parts.UserPartsCreatePanel.CheckHatchStyle";
-            this.checkBoxHatchStyle.Checked = Parameters.GetBoolean(text4, true);
-            string text5 = "CmdPanel.Parts.UserPartsCreatePanel.CheckPenWidth";
-            this.checkBoxPenWidth.Checked = Parameters.GetBoolean(text5, true);
-            string text6 = "CmdPanel.Parts.UserPartsCreatePanel.CheckCGColor";
-            this.checkBoxCGColor.Checked = Parameters.GetBoolean(text6, true);
+            string paintKey = "CmdPanel.Parts.UserPartsCreatePanel.CheckPaint";
+            this.checkBoxPaint.Checked = Parameters.GetBoolean(paintKey, true);
+            string penPatternKey = "CmdPanel.Parts.UserPartsCreatePanel.CheckPenPattern";
+            this.checkBoxPenPattern.Checked = Parameters.GetBoolean(penPatternKey, true);
+            string hatchStyleKey = "CmdPanel.Parts.UserPartsCreatePanel.CheckHatchStyle";
+            this.checkBoxHatchStyle.Checked = Parameters.GetBoolean(hatchStyleKey, true);
+            string penWidthKey = "CmdPanel.Parts.UserPartsCreatePanel.CheckPenWidth";
+            this.checkBoxPenWidth.Checked = Parameters.GetBoolean(penWidthKey, true);
+            string cgColorKey = "CmdPanel.Parts.UserPartsCreatePanel.CheckCGColor";
+            this.checkBoxCGColor.Checked = Parameters.GetBoolean(cgColorKey, true);
         }
 
         /// <summary>
