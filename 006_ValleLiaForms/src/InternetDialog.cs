@@ -35,18 +35,18 @@ namespace ValleLia.Forms
 		public InternetDialog()
 		{
 			// If setup throws, the partly built form is disposed before the exception propagates.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
 				// This replaces the None border style set in InitializeComponent.
 				this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 				DpiHelper.SetupDefaultFont(this);
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -257,27 +257,27 @@ namespace ValleLia.Forms
 
 		private void radioButtonType_CheckedChanged(object sender, System.EventArgs e)
 		{
-			// If no button is checked, num stays 0 and every entry field is disabled.
-			int num = 0;
+			// If no button is checked, connectionType stays 0 and every entry field is disabled.
+			int connectionType = 0;
 			if (this.radioButtonType0.Checked)
 			{
-				num = 0;
+				connectionType = 0;
 			}
 			else if (this.radioButtonType1.Checked)
 			{
-				num = 1;
+				connectionType = 1;
 			}
 			else if (this.radioButtonType2.Checked)
 			{
-				num = 2;
+				connectionType = 2;
 			}
 
-            this.textBoxAddress.Enabled = (num == 1);
-            this.textBoxPort.Enabled = (num == 1);
-            this.labelMsg.Enabled = (num == 1);
-            this.textBoxUser.Enabled = (num == 1);
-            this.textBoxPswd.Enabled = (num == 1);
-            this.textBoxUrl.Enabled = (num == 2);
+            this.textBoxAddress.Enabled = (connectionType == 1);
+            this.textBoxPort.Enabled = (connectionType == 1);
+            this.labelMsg.Enabled = (connectionType == 1);
+            this.textBoxUser.Enabled = (connectionType == 1);
+            this.textBoxPswd.Enabled = (connectionType == 1);
+            this.textBoxUrl.Enabled = (connectionType == 2);
             GC.KeepAlive(this);
         }
 
