@@ -41,7 +41,7 @@ namespace ValleLia.Forms
 		{
 			// If construction throws, the partly built form is disposed before the exception
 			// propagates.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
@@ -49,11 +49,11 @@ namespace ValleLia.Forms
 				base.FormBorderStyle = FormBorderStyle.FixedDialog;
 				this.disposeCancellationTokenSource = new CancellationTokenSource();
 				this.AutoLaunch = false;
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -170,13 +170,13 @@ namespace ValleLia.Forms
 				oAuth2Dialog.AutoLaunch = autoLaunch;
 				// A running progress bar is stopped during the prompt and resumed only if this
 				// call stopped it.
-				bool flag = Application.ProgressBar.Enabled && !Application.ProgressBar.Stop;
-				if (flag)
+				bool stoppedProgress = Application.ProgressBar.Enabled && !Application.ProgressBar.Stop;
+				if (stoppedProgress)
 				{
 					Application.ProgressBar.Stop = true;
 				}
 				dialogResult = Application.ModalDialog.Show(oAuth2Dialog);
-				if (flag)
+				if (stoppedProgress)
 				{
 					Application.ProgressBar.Stop = false;
 				}
@@ -285,9 +285,9 @@ namespace ValleLia.Forms
 			}
 			// A task that ran to completion means the sign-in already succeeded, so false tells
 			// callers to treat the dialog as authorized rather than canceled.
-			byte num = ((task.IsCanceled || task.IsFaulted) ? ((byte)1) : ((byte)0));
+			byte notCompleted = ((task.IsCanceled || task.IsFaulted) ? ((byte)1) : ((byte)0));
 			GC.KeepAlive(this);
-			return num != 0;
+			return notCompleted != 0;
 		}
 
 		private void OnTaskCompleted(Task task)
@@ -353,8 +353,8 @@ namespace ValleLia.Forms
 			{
 				this.descriptionLabel.Text = string.Format("「{0}」にログインします。\n自動でブラウザが開きます。\nブラウザでログイン後、レブロに戻ってください。\nログインを中止する場合はブラウザを閉じ、キャンセルボタンを押してください。", this.OAuth2Client.ServiceName);
 			}
-			byte num = (isAuthorizing ? ((byte)0) : ((byte)1));
-			this.authorizeButton.Visible = num != 0;
+			byte showButton = (isAuthorizing ? ((byte)0) : ((byte)1));
+			this.authorizeButton.Visible = showButton != 0;
 			GC.KeepAlive(this);
 		}
 
@@ -374,8 +374,8 @@ namespace ValleLia.Forms
 					base.ShowIcon = true;
 				}
 				this.authorizeButton.ButtonImageKey = this.OAuth2Client.ServiceKey;
-				byte num = (string.IsNullOrEmpty(this.OAuth2Client.ServiceKey) ? ((byte)0) : ((byte)1));
-				this.authorizeButton.ShowImage = num != 0;
+				byte hasImage = (string.IsNullOrEmpty(this.OAuth2Client.ServiceKey) ? ((byte)0) : ((byte)1));
+				this.authorizeButton.ShowImage = hasImage != 0;
 			}
 			// Auto-launch skips the remembered choice and hides its checkbox; otherwise a checked
 			// box starts sign-in at once.
