@@ -157,13 +157,13 @@ namespace ValleLia.Shading
         {
             get
             {
-                int num;
+                int frameRate;
                 if (this.qualityMidRadioButton.Checked)
-                    num = 20;
+                    frameRate = 20;
                 else
-                    num = !this.qualityHiRadioButton.Checked ? 10 : 40;
+                    frameRate = !this.qualityHiRadioButton.Checked ? 10 : 40;
                 GC.KeepAlive((object)this);
-                return num;
+                return frameRate;
             }
         }
 
@@ -174,13 +174,13 @@ namespace ValleLia.Shading
         {
             get
             {
-                int num;
+                int imageQuality;
                 if (this.qualityMidRadioButton.Checked)
-                    num = 90;
+                    imageQuality = 90;
                 else
-                    num = !this.qualityHiRadioButton.Checked ? 80 : 100;
+                    imageQuality = !this.qualityHiRadioButton.Checked ? 80 : 100;
                 GC.KeepAlive((object)this);
-                return num;
+                return imageQuality;
             }
         }
 
@@ -192,13 +192,13 @@ namespace ValleLia.Shading
         {
             get
             {
-                int num;
+                int quality;
                 if (this.qualityMidRadioButton.Checked)
-                    num = 1;
+                    quality = 1;
                 else
-                    num = this.qualityHiRadioButton.Checked ? 2 : 0;
+                    quality = this.qualityHiRadioButton.Checked ? 2 : 0;
                 GC.KeepAlive((object)this);
-                return num;
+                return quality;
             }
             set
             {
