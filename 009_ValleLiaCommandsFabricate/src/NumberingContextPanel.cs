@@ -13,7 +13,7 @@ namespace ValleLia.Commands.Fabricate
 		/// </summary>
 		public NumberingContextPanel(NumberingKind commandKind, NumberingCreateClassificationPanel panel1, NumberingCreateEditModePanel panel2, NumberingCreateNumberPanel panel3)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 
@@ -29,11 +29,11 @@ namespace ValleLia.Commands.Fabricate
 				this.SetContorolImageKey(commandKind);
 
 				this.InitParam();
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (flag == false)
+				if (constructed == false)
 				{
 					base.Dispose(true);
 				}
@@ -473,9 +473,9 @@ namespace ValleLia.Commands.Fabricate
 			{
 				// Numbering and delete are set as exact opposites, so exactly one of the two is
 				// always checked.
-				bool flag = value;
-				this.numberingRadioButton.Checked = (true && flag);
-				byte isDeleteMode = (byte)((!flag) ? 1 : 0);
+				bool isNumbering = value;
+				this.numberingRadioButton.Checked = (true && isNumbering);
+				byte isDeleteMode = (byte)((!isNumbering) ? 1 : 0);
 				this.deleteRadioButton.Checked = (isDeleteMode != 0);
 				GC.KeepAlive(this);
 			}
@@ -554,19 +554,19 @@ namespace ValleLia.Commands.Fabricate
 		{
 			get
 			{
-				int flag;
+				int isEnabled;
 				// Reports false only when the checkbox is disabled and visible. While hidden, as
 				// for RectDuct, it reports true whatever its Enabled state.
 				if (this.selectSameBlockCheckBox.Enabled == false && this.selectSameBlockCheckBox.Visible == true)
 				{
-					flag = 0;
+					isEnabled = 0;
 				}
 				else
 				{
-					flag = 1;
+					isEnabled = 1;
 				}
 				GC.KeepAlive(this);
-				return ((byte)flag != 0);
+				return ((byte)isEnabled != 0);
 			}
 			set
 			{
@@ -971,8 +971,8 @@ namespace ValleLia.Commands.Fabricate
 			{
 				// The number is round-tripped through text and a result of 0 is replaced by 1. So
 				// an edit that leaves 0 ends as 1, and 7 stays 7.
-				int num = ValleLia.Math.StringConvert.ToInt32(this.NumberingNumber.ToString());
-				this.NumberingNumber = ((num != 0) ? num : 1);
+				int editedNumber = ValleLia.Math.StringConvert.ToInt32(this.NumberingNumber.ToString());
+				this.NumberingNumber = ((editedNumber != 0) ? editedNumber : 1);
 				this.numberPanel.NumberingNumber = this.NumberingNumber;
 
 				GC.KeepAlive(this);
