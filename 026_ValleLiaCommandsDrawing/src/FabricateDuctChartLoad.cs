@@ -431,13 +431,13 @@ namespace ValleLia.Commands.Drawing
 					var m = r.Match(sameLayout.Name);
 					if (m.Success && m.Groups.Count == 4)
 					{
-						var num2 = StringConvert.ToInt32(m.Groups[3].Value);
-						var num1 = StringConvert.ToInt32(systematicNoKey);
-						if (num2 != num1)
+						var lastNo = StringConvert.ToInt32(m.Groups[3].Value);
+						var newNo = StringConvert.ToInt32(systematicNoKey);
+						if (lastNo != newNo)
 						{
 							// Consecutive numbers form a range. "SA-3" plus 4 gives "SA-3～4"; a
 							// further 5 replaces the range end, giving "SA-3～5".
-							if (num2 + 1 == num1)
+							if (lastNo + 1 == newNo)
 							{
 								if (m.Groups[2].Value == "～")
 								{
@@ -1902,25 +1902,25 @@ namespace ValleLia.Commands.Drawing
 
 			// 写①
 			Math.Point basePoint1 = new Math.Point(posLeftX, -100, 0);
-			Text text1 = this.CreateTextEntity(
+			Text portText1 = this.CreateTextEntity(
 				layerID,
 				PortNumberFontSize,
 				0.0,
 				ValleLia.Drawing.Text.Alignment.Center,
 				"①",
 				basePoint1);
-			newEntities.Add(text1);
+			newEntities.Add(portText1);
 
 			// 写②
 			Math.Point basePoint2 = new Math.Point(arg.L + 100, -100, 0);
-			Text text2 = this.CreateTextEntity(
+			Text portText2 = this.CreateTextEntity(
 				layerID,
 				PortNumberFontSize,
 				0.0,
 				ValleLia.Drawing.Text.Alignment.Center,
 				"②",
 				basePoint2);
-			newEntities.Add(text2);
+			newEntities.Add(portText2);
 
 			return newEntities;
 		}
@@ -2054,7 +2054,7 @@ namespace ValleLia.Commands.Drawing
 					continue;
 				}
 				var plane = opening["開口面"].Value;
-				var num = opening["開口番号"].Key;
+				var openingNo = opening["開口番号"].Key;
 				var planeCode = openingFaces.get_ValueOfName(plane);
 				var posX = StringConvert.ToDouble(opening["X"].Key);
 				var posY = StringConvert.ToDouble(opening["Y"].Key);
@@ -2070,7 +2070,7 @@ namespace ValleLia.Commands.Drawing
 						openings[plane] = new List<Tuple<string, double, double>>();
 					}
 
-					openings[plane].Add(Tuple.Create(num, posX, posY));
+					openings[plane].Add(Tuple.Create(openingNo, posX, posY));
 				}
 			}
 
