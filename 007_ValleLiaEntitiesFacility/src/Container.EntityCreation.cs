@@ -1101,8 +1101,8 @@ namespace ValleLia.Entities.Facility
                                         if (flexible != null && flexible.PassPoints != null && flexible.PassPoints.Count > 0)
                                         {
                                             Point point = flexible[0];
-                                            double num = 0;
-                                            FloorHeightSetting.GetReviceHeight(category.LookUp, point.Z, ref name, ref num);
+                                            double reviceHeight = 0;
+                                            FloorHeightSetting.GetReviceHeight(category.LookUp, point.Z, ref name, ref reviceHeight);
                                         }
                                     }
                                     else
@@ -1111,16 +1111,16 @@ namespace ValleLia.Entities.Facility
                                         if (route != null)
                                         {
                                             Line line = route.GetLine();
-                                            double num = 0;
-                                            FloorHeightSetting.GetReviceHeight(category.LookUp, line.S.Z, ref name, ref num);
+                                            double reviceHeight = 0;
+                                            FloorHeightSetting.GetReviceHeight(category.LookUp, line.S.Z, ref name, ref reviceHeight);
                                         }
                                     }
                                 }
                                 else
                                 {
                                     Point point2 = node.Movement.OrignPoint;
-                                    double num = 0;
-                                    FloorHeightSetting.GetReviceHeight(category.LookUp, point2.Z, ref name, ref num);
+                                    double reviceHeight = 0;
+                                    FloorHeightSetting.GetReviceHeight(category.LookUp, point2.Z, ref name, ref reviceHeight);
                                 }
                                 entity.BaseFloorName = name;
                             }
@@ -1132,8 +1132,8 @@ namespace ValleLia.Entities.Facility
                 if (string.IsNullOrEmpty(entity.BaseFloorName))
                 {
                     string text = entity.BaseFloorName;
-                    double num = 0;
-                    FloorHeightSetting.GetReviceHeight(node.Movement.OrignPoint.Z, ref text, ref num);
+                    double reviceHeight = 0;
+                    FloorHeightSetting.GetReviceHeight(node.Movement.OrignPoint.Z, ref text, ref reviceHeight);
                     entity.BaseFloorName = text;
                 }
 
