@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Drawing
 
         public HiddenLinePanel4()
         {
-            bool flag = false;
+            bool constructed = false;
 
             try
             {
@@ -32,13 +32,13 @@ namespace ValleLia.Commands.Drawing
 
                 this.Text = "隙間";
 
-                flag = true;
+                constructed = true;
             }
             finally
             {
                 // If initialization threw, the partly built control is disposed here so its child
                 // controls are not left alive after the exception.
-                if (!flag)
+                if (!constructed)
                     base.Dispose(true);
             }
         }
@@ -98,8 +98,8 @@ namespace ValleLia.Commands.Drawing
             bool visible = global::ValleLia.Application.HiddenLineSettings.CheckDoubleLineGap;
             this.enabledGapCheckBox.Checked = visible;
 
-            float num = global::ValleLia.Application.HiddenLineSettings.LineGapDouble;
-            this.hiddenGapTextBox.ValueSingle = num;
+            float doubleGap = global::ValleLia.Application.HiddenLineSettings.LineGapDouble;
+            this.hiddenGapTextBox.ValueSingle = doubleGap;
 
             single = global::ValleLia.Application.HiddenLineSettings.LineGapSingle;
             this.singleGapTextBox.ValueSingle = single;
@@ -115,8 +115,8 @@ namespace ValleLia.Commands.Drawing
             byte checkState = (byte)(this.enabledGapCheckBox.Checked ? 1 : 0);
             global::ValleLia.Application.HiddenLineSettings.CheckDoubleLineGap = (byte)checkState != 0;
 
-            float num = this.hiddenGapTextBox.ValueSingle;
-            global::ValleLia.Application.HiddenLineSettings.LineGapDouble = num;
+            float doubleGap = this.hiddenGapTextBox.ValueSingle;
+            global::ValleLia.Application.HiddenLineSettings.LineGapDouble = doubleGap;
 
             single = this.singleGapTextBox.ValueSingle;
             global::ValleLia.Application.HiddenLineSettings.LineGapSingle = single;
