@@ -334,8 +334,8 @@ namespace ValleLia.Commands.Parts
 				// radioButton0 stands for the double nozzle and radioButton1 for the single one.
 				// Setting them refills the list, and the loop below then picks the matching item.
 				this.radioButton0.Checked = partsID.IsNozzleDouble();
-				byte flag = (byte)(radioButton0.Checked ? 0 : 1);
-				radioButton1.Checked = flag != 0;
+				byte oppositeChecked = (byte)(radioButton0.Checked ? 0 : 1);
+				radioButton1.Checked = oppositeChecked != 0;
 
 				for (int i = 0; i < listBox1.Items.Count; i++)
 				{
@@ -487,13 +487,13 @@ namespace ValleLia.Commands.Parts
 			// selects index 0, which would overwrite the restored list index.
 			dataKey = "radio0";
 			radioButton0.Checked = Application.Parameters.GetBoolean(prmKey + dataKey, true);
-			byte flag = (byte)(!radioButton0.Checked ? 1 : 0);
-			radioButton1.Checked = flag != 0;
+			byte oppositeChecked = (byte)(!radioButton0.Checked ? 1 : 0);
+			radioButton1.Checked = oppositeChecked != 0;
 
 			dataKey = "radioHaiti";
 			radioButtonHaiti.Checked = Application.Parameters.GetBoolean(prmKey + dataKey, false);
-			flag = (byte)(!radioButtonHaiti.Checked ? 1 : 0);
-			radioButtonHaitiUp.Checked = flag != 0;
+			oppositeChecked = (byte)(!radioButtonHaiti.Checked ? 1 : 0);
+			radioButtonHaitiUp.Checked = oppositeChecked != 0;
 
 			dataKey = "list";
 			// A stored index outside the current list is ignored, leaving the first item that the
@@ -508,8 +508,8 @@ namespace ValleLia.Commands.Parts
 			// designer checks Single.
 			dataKey = "Single";
 			radioButtonSingle.Checked = Application.Parameters.GetBoolean(prmKey + dataKey, false);
-			flag = (byte)(!radioButtonSingle.Checked ? 1 : 0);
-			radioButtonDouble.Checked = flag != 0;
+			oppositeChecked = (byte)(!radioButtonSingle.Checked ? 1 : 0);
+			radioButtonDouble.Checked = oppositeChecked != 0;
 
 			dataKey = "PithType";
 			index = Application.Parameters.GetInt32(prmKey + dataKey, 0);
