@@ -314,12 +314,12 @@ namespace ValleLia.Commands.Parts
 		{
 			this.textBoxPartsName.Text = this.Arg.GetPreviousValue(this.PreviousItemID, "AggregateMachineName", fEntity.GetAggregateMachineName(true));
 			this.textBoxPartsNo.Text = this.Arg.GetPreviousValue(this.PreviousItemID, "AggregateModelNumber", fEntity.GetAggregateModelNumber(true));
-			byte flag = 0;
-			flag = (byte)(this.Arg.IsIlluminationCalculation || this.Arg.IsDesignSymbolRefParts ? 0 : 1);
-			this.textBoxPartsName.Enabled = flag == 1;
-			flag = 0;
-			flag = (byte)(this.Arg.IsIlluminationCalculation || this.Arg.IsDesignSymbolRefParts ? 0 : 1);
-			this.textBoxPartsNo.Enabled = flag == 1;
+			byte canEditName = 0;
+			canEditName = (byte)(this.Arg.IsIlluminationCalculation || this.Arg.IsDesignSymbolRefParts ? 0 : 1);
+			this.textBoxPartsName.Enabled = canEditName == 1;
+			canEditName = 0;
+			canEditName = (byte)(this.Arg.IsIlluminationCalculation || this.Arg.IsDesignSymbolRefParts ? 0 : 1);
+			this.textBoxPartsNo.Enabled = canEditName == 1;
 
 			if (this.Arg.IsMachineDlg ||
 				this.Arg.IsArchitectureDlg)
