@@ -2016,13 +2016,13 @@ namespace ValleLia.Forms
                 Rectangle bounds;
                 if (isCompareMode && compareColorTextButton.Checked)
                 {
-                    object obj1 = itemArray[4];
-                    object obj2 = itemArray[5];
+                    object value1 = itemArray[4];
+                    object value2 = itemArray[5];
                     // In compare mode a differing pair is drawn dark magenta when near and red
                     // otherwise. A one-sided row (one value null) is always red.
-                    if (!IsEqualsObjects(obj1, obj2))
+                    if (!IsEqualsObjects(value1, value2))
                     {
-                        if (IsNearObjects(obj1, obj2) == true)
+                        if (IsNearObjects(value1, value2) == true)
                         {
                             color = Color.FromKnownColor(KnownColor.DarkMagenta);
                         }
@@ -2045,9 +2045,9 @@ namespace ValleLia.Forms
             Font font = GetTextColorAndStyle(sender, e, ref color, ref color2);
             if (font != null)
             {
-                string text1 = GetTypeName(e.Value as Type);
+                string typeName = GetTypeName(e.Value as Type);
                 Rectangle bounds = e.CellBounds;
-                ControlPaint.DrawTextItem(e.Graphics, text1, font, bounds, color, color2);
+                ControlPaint.DrawTextItem(e.Graphics, typeName, font, bounds, color, color2);
                 e.Handled = true;
             }
         }
@@ -2060,8 +2060,8 @@ namespace ValleLia.Forms
             if (font != null)
             {
                 Rectangle bounds = e.CellBounds;
-                string text1 = "";
-                ControlPaint.DrawTextItem(e.Graphics, text1, font, bounds, color, color2);
+                string emptyText = "";
+                ControlPaint.DrawTextItem(e.Graphics, emptyText, font, bounds, color, color2);
                 e.Handled = true;
             }
         }
