@@ -27,9 +27,9 @@ namespace ValleLia.Shading
 			get
 			{
 				// A pair listed in the mask is not cut; every other pair is cut.
-				bool flag = !this.layerMask.Contains(externalID, layerID);
+				bool isCut = !this.layerMask.Contains(externalID, layerID);
 				GC.KeepAlive(this);
-				return flag;
+				return isCut;
 			}
 		}
 
@@ -98,18 +98,18 @@ namespace ValleLia.Shading
 			settings.GetValue(key + "Point", ref this.Point);
 			settings.GetValue(key + "Normal", ref this.Normal);
 			settings.GetValue(key + "NotCutInfiPoints", ref this.NotCutInfiPoints);
-			int num1 = 0;
-			settings.GetValue(key + "LMCount", ref num1);
+			int maskCount = 0;
+			settings.GetValue(key + "LMCount", ref maskCount);
 			this.layerMask.Clear();
-			for (int index = 0; index < num1; ++index)
+			for (int index = 0; index < maskCount; ++index)
 			{
-				uint num2 = 0;
-				uint num3 = 0;
-				settings.GetValue(key + "LM." + (object)index + ".EID", ref num2);
-				settings.GetValue(key + "LM." + (object)index + ".LID", ref num3);
+				uint externalID = 0;
+				uint layerID = 0;
+				settings.GetValue(key + "LM." + (object)index + ".EID", ref externalID);
+				settings.GetValue(key + "LM." + (object)index + ".LID", ref layerID);
 				// Entries with layer ID 0 are skipped, and so are entries that were never stored.
-				if (num3 != 0U)
-					this.layerMask.Add(num2, num3);
+				if (layerID != 0U)
+					this.layerMask.Add(externalID, layerID);
 			}
 			GC.KeepAlive(this);
 		}
