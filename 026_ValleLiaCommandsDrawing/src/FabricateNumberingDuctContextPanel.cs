@@ -52,7 +52,7 @@ namespace ValleLia.Commands.Drawing
 
 		public FabricateNumberingDuctContextPanel(FabricateNumberingDuctPanel panel, FabricateNumberingDuctTargetPanel panelTarget)
 		{
-			bool flag = false;
+			bool constructed = false;
 			// If setup throws, the base control is disposed before the exception leaves the
 			// constructor.
 			try
@@ -63,11 +63,11 @@ namespace ValleLia.Commands.Drawing
 				this.panel = panel;
 				this.panelTarget = panelTarget;
 				this.InitParam();
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
@@ -174,12 +174,12 @@ namespace ValleLia.Commands.Drawing
 			}
 			set
 			{
-				int num = value;
-				if (num != 0)
+				int radioIndex = value;
+				if (radioIndex != 0)
 				{
-					if (num != 1)
+					if (radioIndex != 1)
 					{
-						if (num != 2)
+						if (radioIndex != 2)
 						{
 							this.radioButtonOne.Checked = true;
 						}
