@@ -650,13 +650,13 @@ namespace ValleLia.Commands.Parts
 				keys.Add("小分類");
 				{
 					string text = "①②③④⑤⑥⑦⑧⑨⑩⑪⑫⑬⑭⑮⑯⑰⑱⑲⑳";
-					int num;
+					int markIndex;
 					// Adds the twenty numbered variants 差込み代① to 差込み代⑳, and the plain key is added
 					// after the loop.
-					for(num = 0; num < text.Length; num++)
+					for(markIndex = 0; markIndex < text.Length; markIndex++)
 					{
 						string str = "差込み代";
-						keys.Add(str + text[num]);
+						keys.Add(str + text[markIndex]);
 					}
 				}
 				keys.Add("差込み代");
@@ -1103,8 +1103,8 @@ namespace ValleLia.Commands.Parts
 						Point p = e.Location;
 						// Everything left of the right-hand square counts as link text. For a cell
 						// 120 wide and 20 high, x below 100 is text and 100 or more is the button.
-						int num = dataGridViewCell.Size.Width - dataGridViewCell.Size.Height;
-						if(p.X < num)
+						int textWidth = dataGridViewCell.Size.Width - dataGridViewCell.Size.Height;
+						if(p.X < textWidth)
 						{
 							onButton = false;
 							if(dataGridViewProperty[e.ColumnIndex, e.RowIndex].ReadOnly)
