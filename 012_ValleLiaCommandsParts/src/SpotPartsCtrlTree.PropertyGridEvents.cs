@@ -625,11 +625,11 @@ namespace ValleLia.Commands.Parts
 
 		private void contextMenuStripDirEdit_Opening(object sender, CancelEventArgs e)
 		{
-			bool flag = GetSelectTreeFolder() != null;
-			toolStripMenuDirName.Enabled = flag;
-			toolStripMenuDirMove.Enabled = flag;
-			toolStripMenuDirDelete.Enabled = flag;
-			toolStripMenuDirShortcut.Enabled = flag;
+			bool hasFolder = GetSelectTreeFolder() != null;
+			toolStripMenuDirName.Enabled = hasFolder;
+			toolStripMenuDirMove.Enabled = hasFolder;
+			toolStripMenuDirDelete.Enabled = hasFolder;
+			toolStripMenuDirShortcut.Enabled = hasFolder;
 			bool isMaker = Arg.IsMakerPartsTab;
 			toolStripMenuDirAdd.Visible = !isMaker;
 			toolStripMenuDirName.Visible = !isMaker;
@@ -640,8 +640,8 @@ namespace ValleLia.Commands.Parts
 
 		private void contextMenuStripDir_Opening(object sender, CancelEventArgs e)
 		{
-			bool flag = GetSelectTreeFolder() != null;
-			toolStripMenuDirShortcut2.Enabled = flag;
+			bool hasFolder = GetSelectTreeFolder() != null;
+			toolStripMenuDirShortcut2.Enabled = hasFolder;
 			GC.KeepAlive(this);
 		}
 
@@ -658,11 +658,11 @@ namespace ValleLia.Commands.Parts
 		private void contextMenuStripUserParts_Opening(object sender, CancelEventArgs e)
 		{
 			PartsItem pitem = GetPartsItem();
-			bool flag = pitem != null && pitem.IsUserParts();
-			toolStripMenuItemCopy.Enabled = flag;
-			toolStripMenuItemEdit.Enabled = flag;
-			toolStripMenuItemMove.Enabled = flag;
-			toolStripMenuItemDelete.Enabled = flag;
+			bool isUserParts = pitem != null && pitem.IsUserParts();
+			toolStripMenuItemCopy.Enabled = isUserParts;
+			toolStripMenuItemEdit.Enabled = isUserParts;
+			toolStripMenuItemMove.Enabled = isUserParts;
+			toolStripMenuItemDelete.Enabled = isUserParts;
 			bool folderCustomMode = Arg.IsFolderCustomMode;
 			bool isMaker = Arg.IsMakerPartsTab;
 			toolStripMenuItemAdd.Visible = !isMaker;
