@@ -514,8 +514,8 @@ namespace ValleLia.Commands.Parts {
 				if (support == null) {
 					continue;
 				}
-				bool flag = DeleteSupportByExemptionRule(support);
-				if (flag) {
+				bool isExempt = DeleteSupportByExemptionRule(support);
+				if (isExempt) {
 					deleteEntities.Add(support);
 				}
 			}
@@ -1203,16 +1203,16 @@ namespace ValleLia.Commands.Parts {
 						{
 							var start = new Point();
 							bool isFirst = false;
-							for (int num = 0; num < subRoute.Count; ++num)
+							for (int vecIndex = 0; vecIndex < subRoute.Count; ++vecIndex)
 							{
-								var vec = subRoute[num];
+								var vec = subRoute[vecIndex];
 								if (!isFirst)
 								{
 									start = vec.CenterS;
 									isFirst = true;
 								}
 
-								if ((num >= (subRoute.Count - 1)) || (vec.EdgeE != SupportNeighborRouteEdge.Connect))
+								if ((vecIndex >= (subRoute.Count - 1)) || (vec.EdgeE != SupportNeighborRouteEdge.Connect))
 								{
 									var searchVector = vec.SearchVector;
 									var offset = (vec.CenterE - start);
@@ -1650,17 +1650,17 @@ namespace ValleLia.Commands.Parts {
 
 				// 実長倍率の取得
 				string attribute2 = "CmdPanel.Architecture.InsertCreatePanel.StandardScale";
-				double num = base.Database.Settings.GetDouble(attribute2, -1);
+				double savedScale = base.Database.Settings.GetDouble(attribute2, -1);
 				// A negative setting means not configured. The scale is then the inverse of the
 				// viewport scale, so 0.01 gives 100, or 1 when there is no viewport scale.
-				if (num < 0.0) {
+				if (savedScale < 0.0) {
                     if(base.CurrentViewport != null && base.CurrentViewport.TransformScale != 0.0) {
 					    insert.StandardScale = 1 / base.CurrentViewport.TransformScale;
                     } else {
                         insert.StandardScale = 1;
                     }
 				} else {
-					insert.StandardScale = num;
+					insert.StandardScale = savedScale;
 				}
 
                 string layerInitialKey;
