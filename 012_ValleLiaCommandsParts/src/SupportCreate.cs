@@ -1301,18 +1301,18 @@ namespace ValleLia.Commands.Parts
                         var deleteEntities = new DbEntities();
 
                         //標準または耐震支持の再配置
-                        var flag = FindSupportNeighborCollectMode.Standard;
+                        var collectMode = FindSupportNeighborCollectMode.Standard;
 
                         if (recreateStandardSupport)
                         {
                             // Collect mode follows the two checkboxes: both on gives
                             // EqualOfSuport, standard only gives HorizontalStandardOnly,
                             // antiseismic only gives HorizontalAntiseismicOnly.
-                            flag = recreateAntiseismicSupport ? FindSupportNeighborCollectMode.EqualOfSuport : FindSupportNeighborCollectMode.HorizontalStandardOnly;
+                            collectMode = recreateAntiseismicSupport ? FindSupportNeighborCollectMode.EqualOfSuport : FindSupportNeighborCollectMode.HorizontalStandardOnly;
                         }
                         else
                         {
-                            flag = recreateAntiseismicSupport ? FindSupportNeighborCollectMode.HorizontalAntiseismicOnly : flag;
+                            collectMode = recreateAntiseismicSupport ? FindSupportNeighborCollectMode.HorizontalAntiseismicOnly : collectMode;
                         }
 
                         var ids = new ValleLia.Tools.UInt32Collection();
@@ -1321,7 +1321,7 @@ namespace ValleLia.Commands.Parts
 
                         var arg = new FindSupportNeighborArg();
                         arg.ExceedToEdge = true;
-                        arg.CollectMode = flag;
+                        arg.CollectMode = collectMode;
                         arg.FinishEntityIDs = ids;
                         arg.SleeveEntitiesByRoute = supportNeighborSleeveEntitiesByRoute;
 
