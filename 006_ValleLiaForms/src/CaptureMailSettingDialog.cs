@@ -69,7 +69,7 @@ namespace ValleLia.Forms
         
         public CaptureMailSettingDialog(bool visibleFileFormat)
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
@@ -79,21 +79,21 @@ namespace ValleLia.Forms
                 {
                     // Moves the message area up into the hidden panel's space and grows its height
                     // by the same amount, so its bottom edge stays put. With the panel at Top 120
-                    // and the label at Top 150, num is 30: the label moves to 120 and the box
+                    // and the label at Top 150, shift is 30: the label moves to 120 and the box
                     // gains 30 pixels.
-                    int num = messageLabel.Top - fileFormatPanel.Top;
-                    messageLabel.Top = messageLabel.Top - num;
-                    messageTextBox.Top = messageTextBox.Top - num;
-                    messageTextBox.Height = messageTextBox.Height + num;
+                    int shift = messageLabel.Top - fileFormatPanel.Top;
+                    messageLabel.Top = messageLabel.Top - shift;
+                    messageTextBox.Top = messageTextBox.Top - shift;
+                    messageTextBox.Height = messageTextBox.Height + shift;
                 }
                 GC.KeepAlive(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                // flag is set only when construction finishes, so a throw from layout setup
+                // constructed is set only when construction finishes, so a throw from layout setup
                 // disposes the half-built form before the exception leaves the constructor.
-                if (!flag)
+                if (!constructed)
                     base.Dispose(true);
             }
         }
