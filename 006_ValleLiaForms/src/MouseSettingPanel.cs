@@ -43,7 +43,7 @@ public class MouseSettingPanel : UserControl, ILocalSettingsPanel
     /// </summary>
     public MouseSettingPanel()
     {
-        var flag = false;
+        var constructed = false;
         try
         {
             this.InitializeComponent();
@@ -66,11 +66,11 @@ public class MouseSettingPanel : UserControl, ILocalSettingsPanel
             this.zoomComboBox.Items.Add("4");
             this.zoomComboBox.Items.Add("5");
             GC.KeepAlive(this);
-            flag = true;
+            constructed = true;
         }
         finally
         {
-            if (!flag)
+            if (!constructed)
             {
                 base.Dispose(true);
             }
@@ -192,8 +192,8 @@ public class MouseSettingPanel : UserControl, ILocalSettingsPanel
         var valueInteger = this.scrollComboBox.ValueInteger;
         data.LocalSettings.set_Int32("StaticSettings.ScrollRatio", valueInteger);
         // Narrowed back to float to match the stored type used by ImportSettings.
-        var num = (float)this.zoomComboBox.ValueDouble;
-        data.LocalSettings.set_Single("StaticSettings.ZoomRatio", num);
+        var zoomRatio = (float)this.zoomComboBox.ValueDouble;
+        data.LocalSettings.set_Single("StaticSettings.ZoomRatio", zoomRatio);
         GC.KeepAlive(this);
     }
 
