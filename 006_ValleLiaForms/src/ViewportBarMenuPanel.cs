@@ -62,16 +62,16 @@ public class ViewportBarMenuPanel : UserControl
 		{
 			if (checkBoxIsometric.Visible != value)
 			{
-				int num = checkBoxIsometric.Width - radioLookDown.Width;
+				int widthChange = checkBoxIsometric.Width - radioLookDown.Width;
 				if (value)
 				{
-					base.Width += num;
+					base.Width += widthChange;
 					checkBoxIsometric.Visible = true;
 				}
 				else
 				{
 					checkBoxIsometric.Visible = false;
-					base.Width -= num;
+					base.Width -= widthChange;
 				}
 			}
 		}
@@ -96,7 +96,7 @@ public class ViewportBarMenuPanel : UserControl
 	{
 		set
 		{
-			int num = labelTitle.Margin.Bottom + labelTitle.Size.Height;
+			int titleHeight = labelTitle.Margin.Bottom + labelTitle.Size.Height;
 			if (string.IsNullOrEmpty(value))
 			{
 				if (!labelTitle.Visible)
@@ -108,21 +108,21 @@ public class ViewportBarMenuPanel : UserControl
 				{
 					if (control != labelTitle)
 					{
-						control.Top -= num;
+						control.Top -= titleHeight;
 					}
 				}
-				base.Height -= num;
+				base.Height -= titleHeight;
 			}
 			else
 			{
 				if (!labelTitle.Visible)
 				{
-					base.Height += num;
+					base.Height += titleHeight;
 					foreach (Control control2 in Controls)
 					{
 						if (control2 != labelTitle)
 						{
-							control2.Top += num;
+							control2.Top += titleHeight;
 						}
 					}
 					labelTitle.Visible = true;
@@ -317,7 +317,7 @@ public class ViewportBarMenuPanel : UserControl
 
 	private void Button_Click(object sender, EventArgs e)
 	{
-		bool flag = ((checkBoxIsometric.Visible && checkBoxIsometric.Checked) ? true : false);
+		bool isometric = ((checkBoxIsometric.Visible && checkBoxIsometric.Checked) ? true : false);
 		IsLookUp = false;
 		if (sender == buttonPlane)
 		{
@@ -346,7 +346,7 @@ public class ViewportBarMenuPanel : UserControl
 		else if (sender == buttonRightFront)
 		{
 			IsLookUp = radioLookUp.Checked;
-			if (flag)
+			if (isometric)
 			{
 				ValueListsIndex = 10;
 			}
@@ -358,7 +358,7 @@ public class ViewportBarMenuPanel : UserControl
 		else if (sender == buttonLeftFront)
 		{
 			IsLookUp = radioLookUp.Checked;
-			if (flag)
+			if (isometric)
 			{
 				ValueListsIndex = 11;
 			}
@@ -370,7 +370,7 @@ public class ViewportBarMenuPanel : UserControl
 		else if (sender == buttonRightRear)
 		{
 			IsLookUp = radioLookUp.Checked;
-			if (flag)
+			if (isometric)
 			{
 				ValueListsIndex = 12;
 			}
@@ -382,7 +382,7 @@ public class ViewportBarMenuPanel : UserControl
 		else if (sender == buttonLeftRear)
 		{
 			IsLookUp = radioLookUp.Checked;
-			if (flag)
+			if (isometric)
 			{
 				ValueListsIndex = 13;
 			}
