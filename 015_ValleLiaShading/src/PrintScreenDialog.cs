@@ -143,9 +143,9 @@ namespace ValleLia.Shading
         {
             get
             {
-                int num = this.ratioTrackBar.Value;
+                int trackValue = this.ratioTrackBar.Value;
                 GC.KeepAlive((object)this);
-                return num;
+                return trackValue;
             }
         }
 
@@ -166,9 +166,9 @@ namespace ValleLia.Shading
         {
             // The dpi is truncated before multiplying. For example, 96.7 dpi at ratio 3 gives 96 ×
             // 3 = 288.
-            int num1 = (int)(double)this.dpi;
-            int num2 = this.Ratio * num1;
-            this.ratioLabel.Text = string.Format("解像度 {0}dpi", (object)num2);
+            int baseDpi = (int)(double)this.dpi;
+            int printDpi = this.Ratio * baseDpi;
+            this.ratioLabel.Text = string.Format("解像度 {0}dpi", (object)printDpi);
             GC.KeepAlive((object)this);
         }
 
