@@ -468,7 +468,7 @@ namespace ValleLia.Shading
 				{
 					uint nameId = nameToId[name];
 
-					bool flag = false;
+					bool isUsed = false;
 					foreach (var scene in scenes)
 					{
 						foreach (var viewpoint in scene.Viewpoints)
@@ -478,7 +478,7 @@ namespace ValleLia.Shading
 								var opacities = viewpoint.LayerOpacities;
 								if (opacities != null && opacities.Contains(nameId))
 								{
-									flag = true;
+									isUsed = true;
 									break;
 								}
 							}
@@ -488,14 +488,14 @@ namespace ValleLia.Shading
 								if (opacities != null && opacities.Contains(id) &&
 									viewpoint.ExternalLayerOpacities.FindOpacities(id).Contains(nameId))
 								{
-									flag = true;
+									isUsed = true;
 									break;
 								}
 							}
 						}
-						if (flag) break;
+						if (isUsed) break;
 					}
-					if (!flag) continue;
+					if (!isUsed) continue;
 
 					newNameToId[name] = nameId;
 				}
