@@ -44,7 +44,7 @@ namespace ValleLia.Shading
                 return false;
             }
             MarkupRotateInfo markupRotateInfo;
-            double num;
+            double rotateAngle;
             Size size1 = this.Size;
             PointF pt = MarkupItem.PointToMarkup(point, size1);
             markupRotateInfo = this.markupRotateInfo;
@@ -66,15 +66,15 @@ namespace ValleLia.Shading
                 ValleLia.Math.Point zVector = ValleLia.Math.Point.ZVector;
                 // The angle is measured from the centre-to-base vector to the centre-to-cursor
                 // vector, turning about the Z axis, so dragging back to the base point gives zero.
-                num = ValleLia.Math.Point.AngleXY360(v, v2, zVector);
-                num = ValleLia.Math.Calc.Revise(num, 5);
+                rotateAngle = ValleLia.Math.Point.AngleXY360(v, v2, zVector);
+                rotateAngle = ValleLia.Math.Calc.Revise(rotateAngle, 5);
                 // Rounding by Revise can turn a value just under 360 into exactly 360; folding it
                 // to zero keeps the stored angle in the range 0 up to but not including 360.
-                if (num >= 360)
+                if (rotateAngle >= 360)
                 {
-                    num = num - 360.0;
+                    rotateAngle = rotateAngle - 360.0;
                 }
-                this.markupRotateInfo.Angle = (float)num;
+                this.markupRotateInfo.Angle = (float)rotateAngle;
                 // Each update restores the backed-up items before rotating, so the rotation is
                 // applied once from the original state on every mouse move instead of piling up.
                 this.MarkupItems.Restore();
