@@ -299,7 +299,7 @@ namespace ValleLia.Commands.Fabricate
 		{
 			// The flag is set only once construction finishes. If InitializeComponent or the setup
 			// steps throw, the finally block disposes the half-built form.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
@@ -315,7 +315,7 @@ namespace ValleLia.Commands.Fabricate
 				if (editItem == null)
 				{
 					base.Text = "加工方法の追加";
-					flag = true;
+					constructed = true;
 				}
 				else
 				{
@@ -324,12 +324,12 @@ namespace ValleLia.Commands.Fabricate
 					// lock compare against the rule being edited. A null value means the dialog is
 					// adding a new rule.
 					this.bfEditItem = editItem;
-					flag = true;
+					constructed = true;
 				}
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
