@@ -20,18 +20,18 @@ namespace ValleLia.Forms
 
 		public LocalSettingPanel()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				InitializeComponent();
 				// Set after InitializeComponent so the resource values applied there do not
 				// replace this title.
 				base.Text = "その他";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					Dispose(disposing: true);
 				}
