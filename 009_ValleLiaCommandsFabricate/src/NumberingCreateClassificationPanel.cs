@@ -99,20 +99,20 @@ namespace ValleLia.Commands.Fabricate
 
 		public NumberingCreateClassificationPanel(string cmdKind)
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				this.cmdKind = cmdKind;
 				base.Text = "種別";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
 				// If construction throws, the half-built control is disposed so its handles and
 				// components are released.
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
