@@ -55,17 +55,17 @@ namespace ValleLia.Commands.Parts
 		}
 		public DesignSymbolCreateNotRotatePanel()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				base.Text = "形状の登録";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
