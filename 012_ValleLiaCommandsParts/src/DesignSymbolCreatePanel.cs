@@ -46,17 +46,17 @@ namespace ValleLia.Commands.Parts
 			// The flag only turns true once setup has finished, so any exception in it makes the
 			// finally block dispose the half-built control before the exception leaves the
 			// constructor.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				base.Text = "部材の登録";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
