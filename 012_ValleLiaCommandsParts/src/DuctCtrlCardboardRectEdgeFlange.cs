@@ -28,16 +28,16 @@ namespace ValleLia.Commands.Parts
 				// Tracks whether construction finished, so a throw from InitializeComponent or
 				// font setup disposes the half-built control before the exception leaves the
 				// constructor.
-				bool flag = false;
+				bool constructed = false;
 				try
 				{
 					 InitializeComponent();
 					 DpiHelper.SetupDefaultFont(this);
-					 flag = true;
+					 constructed = true;
 				}
 				finally
 				{
-					 if (!flag)
+					 if (!constructed)
 					 {
 						  base.Dispose(true);
 					 }
