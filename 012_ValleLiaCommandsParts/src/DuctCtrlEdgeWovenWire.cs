@@ -22,16 +22,16 @@ namespace ValleLia.Commands.Parts
         {
             // If initialisation throws, the base is disposed before the exception propagates, so a
             // half-built control does not hold window handles.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
