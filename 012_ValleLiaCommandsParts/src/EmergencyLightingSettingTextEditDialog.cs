@@ -20,16 +20,16 @@ namespace ValleLia.Commands.Parts
         {
             // If setup throws, the flag stays false and the half-built form is disposed before the
             // exception leaves the constructor.
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
