@@ -20,7 +20,7 @@ namespace ValleLia.Shading
 		{
 			// The flag stays false if InitializeComponent or the font setup throws, so the finally
 			// block disposes the half-built control.
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
@@ -28,11 +28,11 @@ namespace ValleLia.Shading
 				// Dpi対応
 				Application.DpiHelper.SetupDefaultFont(this);
 
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}
