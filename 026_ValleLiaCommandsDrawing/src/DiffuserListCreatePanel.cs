@@ -23,7 +23,7 @@ namespace ValleLia.Commands.Drawing
 
         public DiffuserListCreatePanel()
         {
-            bool flag = false;
+            bool constructed = false;
             try
             {
                 this.InitializeComponent();
@@ -50,11 +50,11 @@ namespace ValleLia.Commands.Drawing
                 int listType = ValleLia.Application.Parameters.GetInt32(KEY + "ListType", 0);
                 this.ListType = (listType >= 0 && listType < 4) ? listType : 0;
                 this.AutoInputOfRoomName = ValleLia.Application.Parameters.GetBoolean(KEY + "AutoInputOfRoomName", true);
-                flag = true;
+                constructed = true;
             }
             finally
             {
-                if (!flag)
+                if (!constructed)
                 {
                     base.Dispose(true);
                 }
