@@ -19,7 +19,7 @@ namespace ValleLia.Commands.Drawing {
         private List<string> usedNames;
 
         public AggregateTemplateEditNameDialog(List<string> usedNames) {
-            bool flag = false;
+            bool constructed = false;
             try {
                 this.InitializeComponent();
                 Size minimumSize = this.Size;
@@ -31,10 +31,10 @@ namespace ValleLia.Commands.Drawing {
                 MaximumSize = maximumSize;
                 DpiHelper.SetupDefaultFont(this);
                 this.usedNames = usedNames;
-                flag = true;
+                constructed = true;
             } finally {
                 // If construction throws, the partly built form is disposed.
-                if (!flag) {
+                if (!constructed) {
                     base.Dispose(true);
                 }
             }
