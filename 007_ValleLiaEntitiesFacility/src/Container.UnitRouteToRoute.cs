@@ -310,8 +310,8 @@ namespace ValleLia.Entities.Facility
                 // When every chained item of the fitting is connected and its parts can change,
                 // the movement is flipped if item 1's direction disagrees with the direction
                 // toward its first neighbour.
-                var num = insertNode.ParentNodeCount + insertNode.BranchNodeCount;
-                if (deleteRouteEntity.ChainedItems.Count == num && insertNode.Movement.CanChangeParts())
+                var connectionCount = insertNode.ParentNodeCount + insertNode.BranchNodeCount;
+                if (deleteRouteEntity.ChainedItems.Count == connectionCount && insertNode.Movement.CanChangeParts())
                 {
                     ChainedItem chainedItem = deleteRouteEntity.GetChainedItem(1);
                     parentNode2 = insertNode.Parent;
@@ -385,11 +385,11 @@ namespace ValleLia.Entities.Facility
             }
             else if (node1.ShapeType == "S")
             {
-                int num2 = node1.ParentNodeCount;
+                int parentCount = node1.ParentNodeCount;
                 // A single-connection joint fitting that meets something other than a run or a
                 // joint needs a notch only when the two ends cannot connect directly. The test is
                 // then made against both ends' conversion joints on the fitting's run.
-                if (node1.BranchNodeCount + num2 == 1 && node1.IsJoint())
+                if (node1.BranchNodeCount + parentCount == 1 && node1.IsJoint())
                 {
                     var node2 = edgeEntity2.GetContainerNode();
                     if( node2 == null || ( ! node2.IsRoute() && ! node2.IsJoint() ) )
