@@ -108,12 +108,12 @@ namespace ValleLia.Commands.Drawing {
             this.Type = Parameters.GetEnum<NumberType>("Cmd.BeamPenetrationViewportCreate.NumberType", NumberType.Number);
             this.Prefix = Parameters.GetString("Cmd.BeamPenetrationViewportCreate.NumberPrefix", "(");
             this.Suffix = Parameters.GetString("Cmd.BeamPenetrationViewportCreate.NumberSuffix", ")");
-            int num = Parameters.GetInt32("Cmd.BeamPenetrationViewportCreate.NumberPrefix.History.Count", 0);
-            for( int i = 0; i < num; i++ ) {
+            int historyCount = Parameters.GetInt32("Cmd.BeamPenetrationViewportCreate.NumberPrefix.History.Count", 0);
+            for( int i = 0; i < historyCount; i++ ) {
                 this.prefixHistories.Add(Parameters.GetString($"Cmd.BeamPenetrationViewportCreate.NumberPrefix.History.{i}", ""));
             }
-            num = Parameters.GetInt32("Cmd.BeamPenetrationViewportCreate.NumberSuffix.History.Count", 0);
-            for( int i = 0; i < num; i++ ) {
+            historyCount = Parameters.GetInt32("Cmd.BeamPenetrationViewportCreate.NumberSuffix.History.Count", 0);
+            for( int i = 0; i < historyCount; i++ ) {
                 this.suffixHistories.Add(Parameters.GetString($"Cmd.BeamPenetrationViewportCreate.NumberSuffix.History.{i}", ""));
             }
             this.prefixValueBox.Items.Clear();
