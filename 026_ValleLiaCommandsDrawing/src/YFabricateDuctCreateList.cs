@@ -1595,11 +1595,11 @@ namespace ValleLia.Commands.Drawing
             int size = (int)ValleLia.Math.Calc.RoundUp(steelItem.GetMaxSize(), 0);
             bool isLowPressure = YFabricateDuctCreateList.IsLowPressure(fabricateDuctExportValue);
 
-            int num = 0;
-            FacilityEntity.GetReinforcingHorizontalByRectDuct(isLowPressure, size, ref steelItem.SteelSizeW, ref steelItem.SteelSizeH, ref steelItem.SteelSizeT, ref num);
-            // The same instance is added num times, once per reinforcement piece. A num of 0 adds
+            int pieceCount = 0;
+            FacilityEntity.GetReinforcingHorizontalByRectDuct(isLowPressure, size, ref steelItem.SteelSizeW, ref steelItem.SteelSizeH, ref steelItem.SteelSizeT, ref pieceCount);
+            // The same instance is added pieceCount times, once per reinforcement piece. A pieceCount of 0 adds
             // nothing.
-            for (int i = 0; i < num; i++) { steelItemList.Add(steelItem); }
+            for (int i = 0; i < pieceCount; i++) { steelItemList.Add(steelItem); }
 
             GC.KeepAlive(this);
             return steelItemList;
@@ -1640,9 +1640,9 @@ namespace ValleLia.Commands.Drawing
             steelItem.SizeL = StringConvert.ToDouble(fabricateDuctExportValue.Parameters["L"]);
             int size = (int)ValleLia.Math.Calc.RoundUp(steelItem.GetMaxSize(), 0);
 
-            int num = 0;
-            FacilityEntity.GetReinforcingVerticalByRectDuct(size, ref steelItem.SteelSizeW, ref steelItem.SteelSizeH, ref steelItem.SteelSizeT, ref num);
-            for (int i = 0; i < num; i++) { steelItemList.Add(steelItem); }
+            int pieceCount = 0;
+            FacilityEntity.GetReinforcingVerticalByRectDuct(size, ref steelItem.SteelSizeW, ref steelItem.SteelSizeH, ref steelItem.SteelSizeT, ref pieceCount);
+            for (int i = 0; i < pieceCount; i++) { steelItemList.Add(steelItem); }
 
             GC.KeepAlive(this);
             return steelItemList;
