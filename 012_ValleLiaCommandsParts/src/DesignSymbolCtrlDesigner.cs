@@ -653,8 +653,8 @@ namespace ValleLia.Commands.Parts
           }
 
           // 部品IDを入れておくわ
-          string text2 = "部材ID：";
-          partsPathName.Add(text2 + refPartsItem.FullIDWithoutGUID);
+          string partsIdLabel = "部材ID：";
+          partsPathName.Add(partsIdLabel + refPartsItem.FullIDWithoutGUID);
 
           if (partsPathName.Count > 0)
           {
@@ -739,14 +739,14 @@ namespace ValleLia.Commands.Parts
         GC.KeepAlive(this);
         return;
       }
-      int num = this.listView.SelectedIndices[0];
+      int selectedIndex = this.listView.SelectedIndices[0];
       if (this.listView.Items.Count < 2)
       {
         GC.KeepAlive(this);
         return;
       }
       // Moving the first item up or the last item down does nothing.
-      if ((num == 0 && sortUp) || (num == this.listView.Items.Count - 1 && !sortUp))
+      if ((selectedIndex == 0 && sortUp) || (selectedIndex == this.listView.Items.Count - 1 && !sortUp))
       {
         GC.KeepAlive(this);
         return;
@@ -762,28 +762,28 @@ namespace ValleLia.Commands.Parts
       int viewScrollIndex = 0;
       for (int j = 0; j < array.Length; j++)
       {
-        if (j == num - 1 && sortUp)
+        if (j == selectedIndex - 1 && sortUp)
         {
-          ListViewItem value = array[num];
+          ListViewItem value = array[selectedIndex];
           this.listView.Items.Add(value);
           viewScrollIndex = j;
         }
-        else if (j == num)
+        else if (j == selectedIndex)
         {
           if (sortUp)
           {
-            ListViewItem value3 = array[num - 1];
+            ListViewItem value3 = array[selectedIndex - 1];
             this.listView.Items.Add(value3);
           }
           else
           {
-            ListViewItem value4 = array[num + 1];
+            ListViewItem value4 = array[selectedIndex + 1];
             this.listView.Items.Add(value4);
           }
         }
-        else if (j == num + 1 && !sortUp)
+        else if (j == selectedIndex + 1 && !sortUp)
         {
-          ListViewItem value5 = array[num];
+          ListViewItem value5 = array[selectedIndex];
           this.listView.Items.Add(value5);
           viewScrollIndex = j;
         }
