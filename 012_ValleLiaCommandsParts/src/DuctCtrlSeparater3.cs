@@ -959,8 +959,8 @@ namespace ValleLia.Commands.Parts
         {
             if (!this.manual)
             {
-                double num = this.comboBoxLengthY2.ValueDouble;
-                if (num < this.comboBoxRadius2.ValueDouble)
+                double lengthY2 = this.comboBoxLengthY2.ValueDouble;
+                if (lengthY2 < this.comboBoxRadius2.ValueDouble)
                 {
                     this.comboBoxLengthY2.ValueDouble = this.comboBoxRadius2.ValueDouble;
                 }
@@ -974,8 +974,8 @@ namespace ValleLia.Commands.Parts
         {
             if (!this.manual)
             {
-                double num = this.comboBoxLengthY3.ValueDouble;
-                if (num < this.comboBoxRadius3.ValueDouble)
+                double lengthY3 = this.comboBoxLengthY3.ValueDouble;
+                if (lengthY3 < this.comboBoxRadius3.ValueDouble)
                 {
                     this.comboBoxLengthY3.ValueDouble = this.comboBoxRadius3.ValueDouble;
                 }
