@@ -1708,8 +1708,8 @@ namespace ValleLia.Commands.Parts
 
                 // A 10-pixel margin is taken off the picture box size. If the box is 10 pixels or
                 // smaller in either direction no bitmap is made and the old image stays.
-                int num4 = controlSize.Height - 10;
-                System.Drawing.Size previewSize = new System.Drawing.Size((bitmapSize.Width - 10), num4);
+                int previewHeight = controlSize.Height - 10;
+                System.Drawing.Size previewSize = new System.Drawing.Size((bitmapSize.Width - 10), previewHeight);
 
                 previewView = new ValleLia.Math.View(0, 0, 0);
 
@@ -1766,7 +1766,7 @@ namespace ValleLia.Commands.Parts
         {
             List<TappingData> tappingClass = null;
 
-            int num;
+            int tapIndex;
 
             DataGridView tapGrid = null;
 
@@ -1806,7 +1806,7 @@ namespace ValleLia.Commands.Parts
             // added at any distance, its row index matches its new position in the list.
             tappingClass.Sort(CompareTapping);
 
-            for (num = 0; num < tappingClass.Count; num++)
+            for (tapIndex = 0; tapIndex < tappingClass.Count; tapIndex++)
             {
                 int rowIndex;
 
@@ -1815,9 +1815,9 @@ namespace ValleLia.Commands.Parts
                 // Column 4 shows the gap from the previous tapping and column 5 the absolute
                 // distance. The first row has no previous tapping, so its gap equals its distance.
                 // For distances 200, 733 and 1266 the gaps are 200, 533 and 533.
-                if (num == 0)
+                if (tapIndex == 0)
                 {
-                    valuesItem1 = new object[]{ ( num + 1 )
+                    valuesItem1 = new object[]{ ( tapIndex + 1 )
                                                 , this.valueList2.get_NameOfValue(tappingClass[0].TypeName)
                                                 , null
                                                 , tappingClass[0].Length
@@ -1829,18 +1829,18 @@ namespace ValleLia.Commands.Parts
                 }// タッピングの位置　間隔距離
                 else
                 {
-                    valuesItem = (new object[]{ ( num + 1 )
-                                                , this.valueList2.get_NameOfValue(tappingClass[num].TypeName)
+                    valuesItem = (new object[]{ ( tapIndex + 1 )
+                                                , this.valueList2.get_NameOfValue(tappingClass[tapIndex].TypeName)
                                                 , null
-                                                , tappingClass[num].Length
-                                                , tappingClass[num].Distance - tappingClass[ num-1].Distance
-                                                , tappingClass[num].Distance
+                                                , tappingClass[tapIndex].Length
+                                                , tappingClass[tapIndex].Distance - tappingClass[ tapIndex-1].Distance
+                                                , tappingClass[tapIndex].Distance
                                          });
 
                     rowIndex = tapGrid.Rows.Add(valuesItem);
                 }
 
-                tapSize = tappingClass[num].Size;
+                tapSize = tappingClass[tapIndex].Size;
 
                 // The size cell is filled before SetDataGridSizeComboBox runs, because that method
                 // reads it back as the value to keep selected.
