@@ -497,14 +497,14 @@ namespace ValleLia.Commands.Parts {
             // the message, each preceded by " . ", and start is refused by returning false.
             if (Arg.SelectTreeDialog == null) {
                 line = "";
-                int num;
+                int argIndex;
                 if (args.Length > 0) {
-                    num = 0;
+                    argIndex = 0;
                     do {
                         line += " . ";
-                        line += args[num];
-                        num++;
-                    } while (num < args.Length);
+                        line += args[argIndex];
+                        argIndex++;
+                    } while (argIndex < args.Length);
                 }
                 Application.MessageBox.Show("コマンドの起動に失敗しました。\n" + line, "部材配置");
                 System.GC.KeepAlive(this);
@@ -516,10 +516,10 @@ namespace ValleLia.Commands.Parts {
             // Up to three fallbacks are tried, in this order: list, tab, dialog. Each builds a
             // command ID from the tree's CmdID. The loop stops as soon as the ID is a registered
             // command, and after three tries the last ID set is kept.
-            int num1 = 0;
+            int fallbackStep = 0;
             // コマンドキーからコマンド選択に使用された、リボン、またはダイアログの本棚位置を更新する
             while (!Application.CommandInfos.Contains(this.ID)) {
-                switch (num1) {
+                switch (fallbackStep) {
                     case 0: {
                             var spotPartsTree = Arg.SelectTreeList;
                             if (spotPartsTree != null) {
@@ -541,10 +541,10 @@ namespace ValleLia.Commands.Parts {
                             break;
                         }
                 }
-                num1++;
+                fallbackStep++;
                 // After all three candidates fail, the loop stops so it can never spin forever on
                 // an unregistered ID.
-                if (num1 >= 3) {
+                if (fallbackStep >= 3) {
                     //IDは設定済みと判定し、元のIDを使用する
                     break;
                 }
