@@ -663,10 +663,10 @@ namespace ValleLia.Shading
 				// An empty name, or one not in the list, keeps the current selection.
 				if (!string.IsNullOrEmpty(value))
 				{
-					int num = this.comboBoxFacility.Items.IndexOf(value);
-					if (num >= 0)
+					int index = this.comboBoxFacility.Items.IndexOf(value);
+					if (index >= 0)
 					{
-						this.comboBoxFacility.SelectedIndex = num;
+						this.comboBoxFacility.SelectedIndex = index;
 					}
 				}
 			}
@@ -694,10 +694,10 @@ namespace ValleLia.Shading
 			{
 				if (!string.IsNullOrEmpty(value))
 				{
-					int num = this.comboBoxArchitecture.Items.IndexOf(value);
-					if (num >= 0)
+					int index = this.comboBoxArchitecture.Items.IndexOf(value);
+					if (index >= 0)
 					{
-						this.comboBoxArchitecture.SelectedIndex = num;
+						this.comboBoxArchitecture.SelectedIndex = index;
 					}
 				}
 			}
