@@ -420,11 +420,11 @@ namespace ValleLia.Commands.Fabricate {
 			outputFilterSettings.Load( Application.Settings, $"{PreviousValueKey}.OutputFilterSettings", exportMode, filterTargetEntitiesList );
 			if (outputFilterSettings.Count > 0) {
 				key = $"{PreviousValueKey}.OutputFilterSettings.SelectedIndex";
-				var num = Parameters.GetInt32( key, 0 );
+				var filterIndex = Parameters.GetInt32( key, 0 );
 				// A stored index at or past the loaded count (for example 5 when only 3 filters
 				// were loaded) falls back to the first filter.
-				num = (num < outputFilterSettings.Count ? num : 0 );
-				SetOutputFilterSettings( outputFilterSettings[num] );
+				filterIndex = (filterIndex < outputFilterSettings.Count ? filterIndex : 0 );
+				SetOutputFilterSettings( outputFilterSettings[filterIndex] );
 			}
 			SetEnabledToolStripMenuItem();
 
