@@ -576,7 +576,7 @@ namespace ValleLia.Entities.Facility
         protected bool UpdateHiddenLineMark(short id, ref double newPosition, ref Point newVector, ref double newOtherPosition, ref bool remove)
         {
             Viewport viewport;
-            double num, num2;
+            double position, otherPosition;
             ElWire otherEntity;
             Point point, point2;
             
@@ -625,21 +625,21 @@ namespace ValleLia.Entities.Facility
                 point = default(Point);
                 if (Line.GetCrossPointXY(line4.S, line4.E, line5.S, line5.E, ref point))
                 {
-                    num = line4.GetProjectInterpolaterXY(point);
-                    num2 = line5.GetProjectInterpolaterXY(point);
+                    position = line4.GetProjectInterpolaterXY(point);
+                    otherPosition = line5.GetProjectInterpolaterXY(point);
                     // A crossing counts only strictly inside both segments and not near either end
                     // (0 < t < 1 with a tolerance). A touch at a vertex, or a crossing that slid
                     // onto the next segment, sets remove instead of being kept.
-                    if (num > 0 && num < 1 && num2 > 0 && num2 < 1
-                        && !Calc.IsNearZero(num) && !Calc.IsNearValue(num, 1)
-                        && !Calc.IsNearZero(num2) && !Calc.IsNearValue(num2, 1))
+                    if (position > 0 && position < 1 && otherPosition > 0 && otherPosition < 1
+                        && !Calc.IsNearZero(position) && !Calc.IsNearValue(position, 1)
+                        && !Calc.IsNearZero(otherPosition) && !Calc.IsNearValue(otherPosition, 1))
                     {
-                        newPosition = num;
+                        newPosition = position;
                         // The direction stored on the mark is the other wire's segment vector
                         // before the viewport transform.
                         point2 = line2.Vector;
                         newVector = point2;
-                        newOtherPosition = num2;
+                        newOtherPosition = otherPosition;
                         
                         // Returning false means "nothing to apply", so the caller makes no backup
                         // and writes no setters when the recomputed values match the stored ones
@@ -677,12 +677,12 @@ namespace ValleLia.Entities.Facility
         protected void UpdateHiddenLineMarksByAddPoint(int addIndex, double interpolater)
         {
             ElWire.HiddenLineMarkItem item;
-            int num;
+            int index;
 
             short[] ids = this.GetHiddenLineMarkIDs();
-            for (num = 0; (num < ids.Length); num = (num + 1))
+            for (index = 0; (index < ids.Length); index = (index + 1))
             {
-                short id = ids[num];
+                short id = ids[index];
                 item = this.GetHiddenLineMarkItem(id);
                 int lineNo = item.MyLineNo;
                 // When a vertex is inserted, later segments move up by one, and on the split
@@ -709,9 +709,9 @@ namespace ValleLia.Entities.Facility
                     if ((linkEntity == null) == false)
                     {
                         short[] ids2 = linkEntity.GetHiddenLineMarkIDs();
-                        for (num = 0; (num < ids2.Length); num = (num + 1))
+                        for (index = 0; (index < ids2.Length); index = (index + 1))
                         {
-                            short id2 = ids2[num];
+                            short id2 = ids2[index];
                             item = linkEntity.GetHiddenLineMarkItem(id2);
                             // Only partner marks that point at this wire are touched, and their
                             // OtherLineNo follows the same shift rule as this wire's own marks.
@@ -740,11 +740,11 @@ namespace ValleLia.Entities.Facility
         protected void UpdateHiddenLineMarksByDeletePoint(int deleteIndex)
         {
             ElWire.HiddenLineMarkItem item;
-            int num;
+            int markIndex;
             short[] ids = this.GetHiddenLineMarkIDs();
-            for (num = 0; (num < ids.Length); num = (num + 1))
+            for (markIndex = 0; (markIndex < ids.Length); markIndex = (markIndex + 1))
             {
-                short id = ids[num];
+                short id = ids[markIndex];
                 item = this.GetHiddenLineMarkItem(id);
                 int lineNo = item.MyLineNo;
                 // When a vertex is deleted, marks on or after the deleted index move down one
@@ -768,9 +768,9 @@ namespace ValleLia.Entities.Facility
                     if ((linkEntity == null) == false)
                     {
                         short[] ids2 = linkEntity.GetHiddenLineMarkIDs();
-                        for (num = 0; (num < ids2.Length); num = (num + 1))
+                        for (markIndex = 0; (markIndex < ids2.Length); markIndex = (markIndex + 1))
                         {
-                            short id2 = ids2[num];
+                            short id2 = ids2[markIndex];
                             item = linkEntity.GetHiddenLineMarkItem(id2);
                             if ((item.EntityID == this.ID))
                             {
@@ -890,13 +890,13 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public short[] GetArticleMarkIDs()
         {
-            int num;
+            int index;
             short[] lst = new short[this.articleMarkItems.Count];
-            num = 0;
+            index = 0;
             foreach (ElWire.ArticleMarkItem item in this.articleMarkItems)
             {
-                lst[num] = item.ID;
-                num = (num + 1);
+                lst[index] = item.ID;
+                index = (index + 1);
             }
 
             System.GC.KeepAlive(this);
@@ -1061,11 +1061,11 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public int GetHiddenLineMarkCount(uint viewportID)
         {
-            int num,
+            int index,
                 rc = 0;
-            for (num = 0; (num < this.hiddenLineMarkItems.Count); num = (num + 1))
+            for (index = 0; (index < this.hiddenLineMarkItems.Count); index = (index + 1))
             {
-                if ((this.hiddenLineMarkItems[num].ViewportID == viewportID))
+                if ((this.hiddenLineMarkItems[index].ViewportID == viewportID))
                 {
                     rc = (rc + 1);
                 }
@@ -1091,13 +1091,13 @@ namespace ValleLia.Entities.Facility
 
         public short[] GetHiddenLineMarkIDs(uint viewportID)
         {
-            int num;
+            int index;
             List<short> lst = new List<short>();
-            for (num = 0; (num < this.hiddenLineMarkItems.Count); num = (num + 1))
+            for (index = 0; (index < this.hiddenLineMarkItems.Count); index = (index + 1))
             {
-                if ((this.hiddenLineMarkItems[num].ViewportID == viewportID))
+                if ((this.hiddenLineMarkItems[index].ViewportID == viewportID))
                 {
-                    lst.Add(this.hiddenLineMarkItems[num].ID);
+                    lst.Add(this.hiddenLineMarkItems[index].ID);
                 }
             }
 
@@ -1108,12 +1108,12 @@ namespace ValleLia.Entities.Facility
 
         public short[] GetHiddenLineMarkIDs()
         {
-            int num;
+            int index;
             short[] rv = new short[this.hiddenLineMarkItems.Count];
-            for (num = 0; (num < this.hiddenLineMarkItems.Count); num = (num + 1))
+            for (index = 0; (index < this.hiddenLineMarkItems.Count); index = (index + 1))
             {
-                short id = this.hiddenLineMarkItems[num].ID;
-                rv[num] = id;
+                short id = this.hiddenLineMarkItems[index].ID;
+                rv[index] = id;
             }
 
             System.GC.KeepAlive(this);
@@ -1247,11 +1247,11 @@ namespace ValleLia.Entities.Facility
             // バックアップ保存
             this.Backup();
 
-            int num;
+            int index;
             short[] ids = this.GetHiddenLineMarkIDs();
-            for (num = 0; (num < ids.Length); num = (num + 1))
+            for (index = 0; (index < ids.Length); index = (index + 1))
             {
-                short id = ids[num];
+                short id = ids[index];
                 ElWire.HiddenLineMarkItem item = this.GetHiddenLineMarkItem(id);
                 if ((item == null))
                 {
@@ -1272,14 +1272,14 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public void ClearHiddenLineMark()
         {
-            int num;
+            int index;
             ValleLia.Databases.LinkageItem item;
             bool found;
             ElWire otherEntity;
             short[] ids = this.GetHiddenLineMarkIDs();
-            for (num = 0; (num < ids.Length); num = (num + 1))
+            for (index = 0; (index < ids.Length); index = (index + 1))
             {
-                short id = ids[num];
+                short id = ids[index];
                 if ((this.GetHiddenLineMarkItem(id) == null))
                 {
                     // The loop ends at the first id that has vanished. The ids were read before
@@ -1396,7 +1396,7 @@ namespace ValleLia.Entities.Facility
         public virtual PrimitiveList GetPrimitives(IDrawingSurface drawingSurface, double scale)
         {
             double t;
-            int num;
+            int index;
             Point normal;
             short id;
             short[] ids;
@@ -1426,9 +1426,9 @@ namespace ValleLia.Entities.Facility
             if ((this.ArticleMarkSetting.Infos[this.ArticleMarkInfoID] == null) == false)
             {
                 ids = this.GetArticleMarkIDs();
-                for (num = 0; (num < ids.Length); num = (num + 1))
+                for (index = 0; (index < ids.Length); index = (index + 1))
                 {
-                    id = ids[num];
+                    id = ids[index];
 
                     string subscriptFontName = this.WiringMarkSetting.GetArticleMarkSubscriptFontName();
                     double subscriptFontSize = this.WiringMarkSetting.GetArticleMarkSubscriptFontSize(t);
@@ -1550,22 +1550,22 @@ namespace ValleLia.Entities.Facility
 
             reader.ReadUInt32("ArticleMarkInfoID", ref this.articleMarkInfoID);
 
-            int num;
+            int hiddenIndex;
             ElWire.HiddenLineMarkItem item;
             int count = 0;
             ElWire.ArticleMarkItem item2;
-            int num7,
+            int articleIndex,
                 count2 = 0;
             reader.ReadInt32("ArticleMarkCount", ref count2);
-            for (num7 = 0; (num7 < count2); num7 = (num7 + 1))
+            for (articleIndex = 0; (articleIndex < count2); articleIndex = (articleIndex + 1))
             {
                 item2 = new ElWire.ArticleMarkItem();
                 // These keys must match Write exactly. Items are appended to whatever the lists
                 // already hold, and PrevPoint is not stored.
-                reader.ReadInt16(("ArticleMark" + num7) + ".ID", ref item2.ID);
-                reader.ReadDouble(("ArticleMark" + num7) + ".Position", ref item2.Position);
-                reader.ReadBoolean(("ArticleMark" + num7) + ".Reverse", ref item2.Reverse);
-                reader.ReadEnum<ValleLia.Drawing.Text.Alignment>(("ArticleMark" + num7) + ".SubscriptAlignment", ref item2.SubscriptAlignment);
+                reader.ReadInt16(("ArticleMark" + articleIndex) + ".ID", ref item2.ID);
+                reader.ReadDouble(("ArticleMark" + articleIndex) + ".Position", ref item2.Position);
+                reader.ReadBoolean(("ArticleMark" + articleIndex) + ".Reverse", ref item2.Reverse);
+                reader.ReadEnum<ValleLia.Drawing.Text.Alignment>(("ArticleMark" + articleIndex) + ".SubscriptAlignment", ref item2.SubscriptAlignment);
 
                 articleMarkItems.Add(item2);
             }
@@ -1573,19 +1573,19 @@ namespace ValleLia.Entities.Facility
             // Marks are added in stored order without re-sorting, so Write must save them sorted
             // to keep the ordering rule.
             reader.ReadInt32("HiddenLineMarkCount", ref count);
-            for (num = 0; (num < count); num = (num + 1))
+            for (hiddenIndex = 0; (hiddenIndex < count); hiddenIndex = (hiddenIndex + 1))
             {
                 item = new ElWire.HiddenLineMarkItem();
-                reader.ReadInt16(("HiddenLineMark" + num) + ".ID", ref item.ID);
-                reader.ReadUInt32(("HiddenLineMark" + num) + ".ViewportID", ref item.ViewportID);
-                reader.ReadUInt32(("HiddenLineMark" + num) + ".EntityID", ref item.EntityID);
-                reader.ReadInt32(("HiddenLineMark" + num) + ".MyLineNo", ref item.MyLineNo);
-                reader.ReadInt32(("HiddenLineMark" + num) + ".OtherLineNo", ref item.OtherLineNo);
-                reader.ReadDouble(("HiddenLineMark" + num) + ".PositionOfLine", ref item.PositionOfLine);
-                reader.ReadVector(("HiddenLineMark" + num) + ".Vector", ref item.Vector);
-                reader.ReadDouble(("HiddenLineMark" + num) + ".Distance", ref item.Distance);
-                reader.ReadDouble(("HiddenLineMark" + num) + ".Size", ref item.Size);
-                reader.ReadDouble(("HiddenLineMark" + num) + ".PositionOfOtherLine", ref item.PositionOfOtherLine);
+                reader.ReadInt16(("HiddenLineMark" + hiddenIndex) + ".ID", ref item.ID);
+                reader.ReadUInt32(("HiddenLineMark" + hiddenIndex) + ".ViewportID", ref item.ViewportID);
+                reader.ReadUInt32(("HiddenLineMark" + hiddenIndex) + ".EntityID", ref item.EntityID);
+                reader.ReadInt32(("HiddenLineMark" + hiddenIndex) + ".MyLineNo", ref item.MyLineNo);
+                reader.ReadInt32(("HiddenLineMark" + hiddenIndex) + ".OtherLineNo", ref item.OtherLineNo);
+                reader.ReadDouble(("HiddenLineMark" + hiddenIndex) + ".PositionOfLine", ref item.PositionOfLine);
+                reader.ReadVector(("HiddenLineMark" + hiddenIndex) + ".Vector", ref item.Vector);
+                reader.ReadDouble(("HiddenLineMark" + hiddenIndex) + ".Distance", ref item.Distance);
+                reader.ReadDouble(("HiddenLineMark" + hiddenIndex) + ".Size", ref item.Size);
+                reader.ReadDouble(("HiddenLineMark" + hiddenIndex) + ".PositionOfOtherLine", ref item.PositionOfOtherLine);
                 this.hiddenLineMarkItems.Add(item);
             }
             System.GC.KeepAlive(this);
@@ -1603,37 +1603,37 @@ namespace ValleLia.Entities.Facility
 
             writer.WriteUInt32("ArticleMarkInfoID", this.articleMarkInfoID);
 
-            int num;
+            int hiddenIndex;
             ElWire.HiddenLineMarkItem item;
-            int num2;
+            int articleIndex;
             ElWire.ArticleMarkItem item2;
-            int num7 = this.articleMarkItems.Count;
+            int articleCount = this.articleMarkItems.Count;
             // The count comes first, then indexed keys "ArticleMark{i}.*", which Read relies on.
-            writer.WriteInt32("ArticleMarkCount", num7);
-            for (num2 = 0; (num2 < num7); num2 = (num2 + 1))
+            writer.WriteInt32("ArticleMarkCount", articleCount);
+            for (articleIndex = 0; (articleIndex < articleCount); articleIndex = (articleIndex + 1))
             {
-                item2 = this.articleMarkItems[num2];
-                writer.WriteInt16(("ArticleMark" + num2) + ".ID", item2.ID);
-                writer.WriteDouble(("ArticleMark" + num2) + ".Position", item2.Position);
-                writer.WriteBoolean(("ArticleMark" + num2) + ".Reverse", item2.Reverse);
-                writer.WriteEnum<ValleLia.Drawing.Text.Alignment>(("ArticleMark" + num2) + ".SubscriptAlignment", item2.SubscriptAlignment);
+                item2 = this.articleMarkItems[articleIndex];
+                writer.WriteInt16(("ArticleMark" + articleIndex) + ".ID", item2.ID);
+                writer.WriteDouble(("ArticleMark" + articleIndex) + ".Position", item2.Position);
+                writer.WriteBoolean(("ArticleMark" + articleIndex) + ".Reverse", item2.Reverse);
+                writer.WriteEnum<ValleLia.Drawing.Text.Alignment>(("ArticleMark" + articleIndex) + ".SubscriptAlignment", item2.SubscriptAlignment);
             }
 
-            int num3 = this.hiddenLineMarkItems.Count;
-            writer.WriteInt32("HiddenLineMarkCount", num3);
-            for (num = 0; (num < num3); num = (num + 1))
+            int hiddenCount = this.hiddenLineMarkItems.Count;
+            writer.WriteInt32("HiddenLineMarkCount", hiddenCount);
+            for (hiddenIndex = 0; (hiddenIndex < hiddenCount); hiddenIndex = (hiddenIndex + 1))
             {
-                item = this.hiddenLineMarkItems[num];
-                writer.WriteInt16(("HiddenLineMark" + num) + ".ID", item.ID);
-                writer.WriteUInt32(("HiddenLineMark" + num) + ".ViewportID", item.ViewportID);
-                writer.WriteUInt32(("HiddenLineMark" + num) + ".EntityID", item.EntityID);
-                writer.WriteInt32(("HiddenLineMark" + num) + ".MyLineNo", item.MyLineNo);
-                writer.WriteInt32(("HiddenLineMark" + num) + ".OtherLineNo", item.OtherLineNo);
-                writer.WriteDouble(("HiddenLineMark" + num) + ".PositionOfLine", item.PositionOfLine);
-                writer.WriteVector(("HiddenLineMark" + num) + ".Vector", item.Vector);
-                writer.WriteDouble(("HiddenLineMark" + num) + ".Distance", item.Distance);
-                writer.WriteDouble(("HiddenLineMark" + num) + ".Size", item.Size);
-                writer.WriteDouble(("HiddenLineMark" + num) + ".PositionOfOtherLine", item.PositionOfOtherLine);
+                item = this.hiddenLineMarkItems[hiddenIndex];
+                writer.WriteInt16(("HiddenLineMark" + hiddenIndex) + ".ID", item.ID);
+                writer.WriteUInt32(("HiddenLineMark" + hiddenIndex) + ".ViewportID", item.ViewportID);
+                writer.WriteUInt32(("HiddenLineMark" + hiddenIndex) + ".EntityID", item.EntityID);
+                writer.WriteInt32(("HiddenLineMark" + hiddenIndex) + ".MyLineNo", item.MyLineNo);
+                writer.WriteInt32(("HiddenLineMark" + hiddenIndex) + ".OtherLineNo", item.OtherLineNo);
+                writer.WriteDouble(("HiddenLineMark" + hiddenIndex) + ".PositionOfLine", item.PositionOfLine);
+                writer.WriteVector(("HiddenLineMark" + hiddenIndex) + ".Vector", item.Vector);
+                writer.WriteDouble(("HiddenLineMark" + hiddenIndex) + ".Distance", item.Distance);
+                writer.WriteDouble(("HiddenLineMark" + hiddenIndex) + ".Size", item.Size);
+                writer.WriteDouble(("HiddenLineMark" + hiddenIndex) + ".PositionOfOtherLine", item.PositionOfOtherLine);
             }
             System.GC.KeepAlive(this);
         }
@@ -1666,21 +1666,21 @@ namespace ValleLia.Entities.Facility
             }
             else
             {
-                int num;
+                int alignmentIndex;
                 short[] ids;
                 Alignment alignment;
                 short[] ids2,
                     ids4;
                 short id;
-                int num2;
+                int distanceIndex;
                 short[] ids3;
-                int num3;
+                int sizeIndex;
                 short id2;
-                int num5;
-                bool flag3,
-                    flag5,
-                    flag7,
-                    flag9;
+                int reverseIndex;
+                bool distanceSet,
+                    sizeSet,
+                    alignmentSet,
+                    reverseSet;
                 short id3;
                 if ((parameterName == "HiddenLineMarkDistance"))
                 {
@@ -1692,15 +1692,15 @@ namespace ValleLia.Entities.Facility
                         return true;
                     }
 
-                    flag3 = false;
+                    distanceSet = false;
                     ids2 = this.GetHiddenLineMarkIDs();
-                    for (num2 = 0; (num2 < ids2.Length); num2 = (num2 + 1))
+                    for (distanceIndex = 0; (distanceIndex < ids2.Length); distanceIndex = (distanceIndex + 1))
                     {
-                        id = ids2[num2];
-                        if ((flag3 == false))
+                        id = ids2[distanceIndex];
+                        if ((distanceSet == false))
                         {
                             dx = this.get_HiddenLineMarkDistance(id);
-                            flag3 = true;
+                            distanceSet = true;
                         }
                         else if ((this.get_HiddenLineMarkDistance(id) != dx))
                         {
@@ -1719,15 +1719,15 @@ namespace ValleLia.Entities.Facility
                         return true;
                     }
 
-                    flag5 = false;
+                    sizeSet = false;
                     ids4 = this.GetHiddenLineMarkIDs();
-                    for (num3 = 0; (num3 < ids4.Length); num3 = (num3 + 1))
+                    for (sizeIndex = 0; (sizeIndex < ids4.Length); sizeIndex = (sizeIndex + 1))
                     {
-                        id2 = ids4[num3];
-                        if ((flag5 == false))
+                        id2 = ids4[sizeIndex];
+                        if ((sizeSet == false))
                         {
                             ax = this.get_HiddenLineMarkSize(id2);
-                            flag5 = true;
+                            sizeSet = true;
                         }
                         else if ((this.get_HiddenLineMarkSize(id2) != ax))
                         {
@@ -1752,16 +1752,16 @@ namespace ValleLia.Entities.Facility
                         return true;
                     }
 
-                    flag7 = false;
+                    alignmentSet = false;
                     alignment = Alignment.LeftTop;
                     ids = this.GetArticleMarkIDs();
-                    for (num = 0; (num < ids.Length); num = (num + 1))
+                    for (alignmentIndex = 0; (alignmentIndex < ids.Length); alignmentIndex = (alignmentIndex + 1))
                     {
-                        id3 = ids[num];
-                        if ((flag7 == false))
+                        id3 = ids[alignmentIndex];
+                        if ((alignmentSet == false))
                         {
                             alignment = this.get_ArticleMarkSubscriptAlignment(id3);
-                            flag7 = true;
+                            alignmentSet = true;
                         }
                         else if ((this.get_ArticleMarkSubscriptAlignment(id3) != alignment))
                         {
@@ -1782,15 +1782,15 @@ namespace ValleLia.Entities.Facility
                         return true;
                     }
 
-                    flag9 = false;
+                    reverseSet = false;
                     ids3 = this.GetArticleMarkIDs();
-                    for (num5 = 0; (num5 < ids3.Length); num5 = (num5 + 1))
+                    for (reverseIndex = 0; (reverseIndex < ids3.Length); reverseIndex = (reverseIndex + 1))
                     {
-                        id = ids3[num5];
-                        if ((flag9 == false))
+                        id = ids3[reverseIndex];
+                        if ((reverseSet == false))
                         {
                             v = this.get_ArticleMarkReverse(id);
-                            flag9 = true;
+                            reverseSet = true;
                         }
                         else if ((this.get_ArticleMarkReverse(id) != v))
                         {
@@ -1839,32 +1839,32 @@ namespace ValleLia.Entities.Facility
             }
             else
             {
-                int num3;
-                int num,
-                    num2,
-                    num6;
+                int distanceIndex;
+                int reverseIndex,
+                    sizeIndex,
+                    alignmentIndex;
                 short[] ids;
                 short[] ids2;
                 short[] ids3;
                 short[] ids4;
-                double num4,
-                    num5;
+                double size,
+                    distance;
                 if ((name == "HiddenLineMarkDistance"))
                 {
                     ids3 = this.GetHiddenLineMarkIDs();
-                    num5 = StringConvert.ToDouble(value);
-                    for (num3 = 0; (num3 < ids3.Length); num3 = (num3 + 1))
+                    distance = StringConvert.ToDouble(value);
+                    for (distanceIndex = 0; (distanceIndex < ids3.Length); distanceIndex = (distanceIndex + 1))
                     {
-                        this.set_HiddenLineMarkDistance(ids3[num3], num5);
+                        this.set_HiddenLineMarkDistance(ids3[distanceIndex], distance);
                     }
                 }
                 else if ((name == "HiddenLineMarkSize"))
                 {
                     ids2 = this.GetHiddenLineMarkIDs();
-                    num4 = StringConvert.ToDouble(value);
-                    for (num2 = 0; (num2 < ids2.Length); num2 = (num2 + 1))
+                    size = StringConvert.ToDouble(value);
+                    for (sizeIndex = 0; (sizeIndex < ids2.Length); sizeIndex = (sizeIndex + 1))
                     {
-                        this.set_HiddenLineMarkSize(ids2[num2], num4);
+                        this.set_HiddenLineMarkSize(ids2[sizeIndex], size);
                     }
                 }
                 else if ((name == "ArticleMarkInfoID"))
@@ -1874,17 +1874,17 @@ namespace ValleLia.Entities.Facility
                 else if ((name == "ArticleMarkReverse"))
                 {
                     ids = this.GetArticleMarkIDs();
-                    for (num = 0; (num < ids.Length); num = (num + 1))
+                    for (reverseIndex = 0; (reverseIndex < ids.Length); reverseIndex = (reverseIndex + 1))
                     {
-                        this.set_ArticleMarkReverse(ids[num], StringConvert.ToBoolean(value));
+                        this.set_ArticleMarkReverse(ids[reverseIndex], StringConvert.ToBoolean(value));
                     }
                 }
                 else if ((name == "ArticleMarkSubscriptAlignment"))
                 {
                     ids4 = this.GetArticleMarkIDs();
-                    for (num6 = 0; (num6 < ids4.Length); num6 = (num6 + 1))
+                    for (alignmentIndex = 0; (alignmentIndex < ids4.Length); alignmentIndex = (alignmentIndex + 1))
                     {
-                        this.set_ArticleMarkSubscriptAlignment(ids4[num6], StringConvert.ToEnum<ValleLia.Drawing.Text.Alignment>(value));
+                        this.set_ArticleMarkSubscriptAlignment(ids4[alignmentIndex], StringConvert.ToEnum<ValleLia.Drawing.Text.Alignment>(value));
                     }
                 }
                 else
@@ -2201,23 +2201,23 @@ namespace ValleLia.Entities.Facility
             List<ElWire.HiddenLineMarkItem> viewportItems = new List<ElWire.HiddenLineMarkItem>();
             // The loop walks backwards, so removing by index does not skip the element that
             // follows.
-            int num2 = (this.hiddenLineMarkItems.Count - 1);
-            if ((num2 >= 0))
+            int markIndex = (this.hiddenLineMarkItems.Count - 1);
+            if ((markIndex >= 0))
             {
                 do
                 {
                     // 複製対象は削除
-                    if ((this.hiddenLineMarkItems[num2].ViewportID == copyViewportID))
+                    if ((this.hiddenLineMarkItems[markIndex].ViewportID == copyViewportID))
                     {
-                        this.hiddenLineMarkItems.Remove(this.hiddenLineMarkItems[num2]);
+                        this.hiddenLineMarkItems.Remove(this.hiddenLineMarkItems[markIndex]);
                     }
-                    else if ((this.hiddenLineMarkItems[num2].ViewportID == sourceViewportID))
+                    else if ((this.hiddenLineMarkItems[markIndex].ViewportID == sourceViewportID))
                     {
                         // コピーし配列へ入れる
-                        viewportItems.Add(this.hiddenLineMarkItems[num2].Clone());
+                        viewportItems.Add(this.hiddenLineMarkItems[markIndex].Clone());
                     }
-                    num2 = (num2 + -1);
-                } while ((num2 >= 0));
+                    markIndex = (markIndex + -1);
+                } while ((markIndex >= 0));
             }
 
             // 最大ID値取得
@@ -2231,19 +2231,19 @@ namespace ValleLia.Entities.Facility
                 } while (this.ContainsHiddenLineMarkID(id));
             }
 
-            int num;
-            num = (viewportItems.Count - 1);
-            if ((num >= 0))
+            int copyIndex;
+            copyIndex = (viewportItems.Count - 1);
+            if ((copyIndex >= 0))
             {
                 do
                 {
                     // 追加
-                    viewportItems[num].ID = id;
-                    viewportItems[num].ViewportID = copyViewportID;
-                    this.hiddenLineMarkItems.Add(viewportItems[num]);
+                    viewportItems[copyIndex].ID = id;
+                    viewportItems[copyIndex].ViewportID = copyViewportID;
+                    this.hiddenLineMarkItems.Add(viewportItems[copyIndex]);
                     id = ((short)((id + 1)));
-                    num = (num + -1);
-                } while ((num >= 0));
+                    copyIndex = (copyIndex + -1);
+                } while ((copyIndex >= 0));
             }
             System.GC.KeepAlive(this);
         }
