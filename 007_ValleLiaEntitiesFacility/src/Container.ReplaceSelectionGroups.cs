@@ -206,9 +206,9 @@ namespace ValleLia.Entities.Facility
             // Each boundary node is classified here. It goes to route-point replacement
             // (routePointNodes), is re-placed now (lineNodes), is deferred to routeNodeCollection,
             // or is removed from the boundary entirely.
-            for (int num = 0; num < group.BoundaryCount; num++)
+            for (int boundaryIndex = 0; boundaryIndex < group.BoundaryCount; boundaryIndex++)
             {
-                containearNode = group.get_Boundary(num);
+                containearNode = group.get_Boundary(boundaryIndex);
                 bool oppositeFlexibleBendMove = false;
                 changeNodes = new List<ContainerNode>();
                 changeBoundaryNodes = new List<ContainerNode>();
@@ -331,12 +331,12 @@ namespace ValleLia.Entities.Facility
                         {
                             //建屋壁に挟まれている平面上の経路の（セル間経路）は強制移動
                             containearNode.FlagOr = ContainerNode.WorkFlag.RemakeUnconditional;
-                            group.RemoveBoundary(num);
+                            group.RemoveBoundary(boundaryIndex);
                             group.RemoveDrop(containearNode);
-                            // num is decremented because RemoveBoundary shifts the following
+                            // boundaryIndex is decremented because RemoveBoundary shifts the following
                             // entries down by one. Without it, the next boundary node would be
                             // skipped.
-                            num--;
+                            boundaryIndex--;
                             continue;
                         }
                     }
@@ -458,13 +458,13 @@ namespace ValleLia.Entities.Facility
                     }
                 }
 
-                bool flag5 = false;
+                bool turnFlag = false;
 
                 if (boxNode.Movement.CanChangeParts() == false)
                 {
-                    flag5 = !this.IsBoundaryNodeContains(boxNode, group);
+                    turnFlag = !this.IsBoundaryNodeContains(boxNode, group);
                 }
-                List<ContainerNode> containearNodes2 = this.ReplaceOrignPoint_List(boxNode, group[boxNode], adjust_vector, viewport, flag5, false, collectionChangeFlag, angle, lockedFlange, calcBoundary);
+                List<ContainerNode> containearNodes2 = this.ReplaceOrignPoint_List(boxNode, group[boxNode], adjust_vector, viewport, turnFlag, false, collectionChangeFlag, angle, lockedFlange, calcBoundary);
                 if (containearNodes2 != null && containearNodes2.Count > 0)
                 {
                     this.AddSelectionsNode(group, containearNodes2, boxNode);
@@ -681,10 +681,10 @@ namespace ValleLia.Entities.Facility
             /***トリミング***/
             foreach (ContainerNode containearNode15 in group.Boundary)
             {
-                bool flag11 = collectionChangeFlag;
+                bool deleteDistance = collectionChangeFlag;
                 if (collectionChangeFlag == false && calcBoundary == true)
                 {
-                    flag11 = (this.IsSingleDisp(containearNode15, viewport)) ? true : flag11;
+                    deleteDistance = (this.IsSingleDisp(containearNode15, viewport)) ? true : deleteDistance;
                 }
 
                 for (int k = 0; k < containearNode15.NodeCount; k++)
@@ -695,7 +695,7 @@ namespace ValleLia.Entities.Facility
                         ContainerNodeCollection containearNodes6 = this.GetNodes_NextNextNode(routeNode);
                         // The next-next nodes are read before DeleteNode runs, so they are still
                         // reachable from routeNode when collected.
-                        if (this.DeleteNode(containearNode15, routeNode, flag11))
+                        if (this.DeleteNode(containearNode15, routeNode, deleteDistance))
                         {
                             group.AddDrop(containearNode15, this.SetDrop(containearNode15));
                             foreach (ContainerNode item in containearNodes6)
@@ -717,10 +717,10 @@ namespace ValleLia.Entities.Facility
 
             foreach (ContainerNode containearNode16 in lineNodes)
             {
-                bool flag12 = collectionChangeFlag;
+                bool deleteDistance = collectionChangeFlag;
                 if (collectionChangeFlag == false && calcBoundary == true)
                 {
-                    flag12 = (this.IsSingleDisp(containearNode16, viewport)) ? true : flag12;
+                    deleteDistance = (this.IsSingleDisp(containearNode16, viewport)) ? true : deleteDistance;
                 }
 
                 for (int k = 0; k < containearNode16.ParentNodeCount + containearNode16.BranchNodeCount; k++)
@@ -729,7 +729,7 @@ namespace ValleLia.Entities.Facility
                     if (routeNode != null)
                     {
                         ContainerNodeCollection containearNodes6 = this.GetNodes_NextNextNode(routeNode);
-                        if (this.DeleteNode(containearNode16, routeNode, flag12))
+                        if (this.DeleteNode(containearNode16, routeNode, deleteDistance))
                         {
                             foreach (ContainerNode item in containearNodes6)
                             {
@@ -767,9 +767,9 @@ namespace ValleLia.Entities.Facility
                                 FacilityEntity item13 = this.FindFacilityEntity(item9);
                                 if (item13 != null)
                                 {
-                                    double num10 = -1.0;
+                                    double bendRadius = -1.0;
                                     string keyName7 = "BendRadius";
-                                    item13.SetParameter(keyName7, num10.ToString());
+                                    item13.SetParameter(keyName7, bendRadius.ToString());
                                 }
                             }
                             if (item11 != null)
@@ -780,9 +780,9 @@ namespace ValleLia.Entities.Facility
                                     FacilityEntity item14 = this.FindFacilityEntity(item11);
                                     if (item14 != null)
                                     {
-                                        double num12 = -1.0;
+                                        double bendRadius = -1.0;
                                         string keyName9 = "BendRadius";
-                                        item14.SetParameter(keyName9, num12.ToString());
+                                        item14.SetParameter(keyName9, bendRadius.ToString());
                                     }
                                 }
                             }
@@ -801,9 +801,9 @@ namespace ValleLia.Entities.Facility
                             FacilityEntity item13 = this.FindFacilityEntity(containearNode2);
                             if (item13 != null)
                             {
-                                double num10 = -1.0;
+                                double bendRadius = -1.0;
                                 string keyName7 = "BendRadius";
-                                item13.SetParameter(keyName7, num10.ToString());
+                                item13.SetParameter(keyName7, bendRadius.ToString());
                             }
                         }
                         if (item16 != null)
@@ -814,9 +814,9 @@ namespace ValleLia.Entities.Facility
                                 FacilityEntity item14 = this.FindFacilityEntity(item16);
                                 if (item14 != null)
                                 {
-                                    double num12 = -1.0;
+                                    double bendRadius = -1.0;
                                     string keyName9 = "BendRadius";
-                                    item14.SetParameter(keyName9, num12.ToString());
+                                    item14.SetParameter(keyName9, bendRadius.ToString());
                                 }
                             }
                         }
@@ -916,8 +916,8 @@ namespace ValleLia.Entities.Facility
                     {
                         // The height-adjust command reports the vertical correction rounded to
                         // whole millimetres, so a Z of 12.6 is shown as 13mm.
-                        double num2 = System.Math.Round(reversedMove2.Z);
-                        Application.Message.Stock.Information("経路が、補正されました" + "(" + num2.ToString() + "mm)");
+                        double correctionZ = System.Math.Round(reversedMove2.Z);
+                        Application.Message.Stock.Information("経路が、補正されました" + "(" + correctionZ.ToString() + "mm)");
                     }
 
                     //発生座標の移動量を補正対象の座標へ
@@ -1076,14 +1076,14 @@ namespace ValleLia.Entities.Facility
 
             foreach (ContainerNode containearNode17 in group.Boundary)
             {
-                bool flag11 = false;
+                bool deleteDistance = false;
                 if (!sameValuePoint)
                 {
-                    flag11 = collectionChangeFlag;
+                    deleteDistance = collectionChangeFlag;
 
                     if (collectionChangeFlag == false && calcBoundary == true)
                     {
-                        flag11 = (this.IsSingleDisp(containearNode17, viewport)) ? true : flag11;
+                        deleteDistance = (this.IsSingleDisp(containearNode17, viewport)) ? true : deleteDistance;
                     }
                 }
 
@@ -1093,7 +1093,7 @@ namespace ValleLia.Entities.Facility
                     if (routeNode != null)
                     {
                         ContainerNodeCollection containearNodes7 = this.GetNodes_NextNextNode(routeNode);
-                        if (this.DeleteNode(containearNode17, routeNode, flag11))
+                        if (this.DeleteNode(containearNode17, routeNode, deleteDistance))
                         {
                             group.AddDrop(containearNode17, this.SetDrop(containearNode17));
                             foreach (ContainerNode item3 in containearNodes7)
@@ -1115,13 +1115,13 @@ namespace ValleLia.Entities.Facility
 
             foreach (ContainerNode containearNode18 in lineNodes)
             {
-                bool flag13 = false;
+                bool deleteDistance = false;
                 if (!sameValuePoint)
                 {
-                    flag13 = collectionChangeFlag;
+                    deleteDistance = collectionChangeFlag;
                     if (collectionChangeFlag == false && calcBoundary == true)
                     {
-                        flag13 = (this.IsSingleDisp(containearNode18, viewport)) ? true : flag13;
+                        deleteDistance = (this.IsSingleDisp(containearNode18, viewport)) ? true : deleteDistance;
                     }
                 }
                 for (int k = 0; k < containearNode18.ParentNodeCount + containearNode18.BranchNodeCount; k++)
@@ -1130,7 +1130,7 @@ namespace ValleLia.Entities.Facility
                     if (routeNode != null)
                     {
                         ContainerNodeCollection containearNodes7 = this.GetNodes_NextNextNode(routeNode);
-                        if (this.DeleteNode(containearNode18, routeNode, flag13))
+                        if (this.DeleteNode(containearNode18, routeNode, deleteDistance))
                         {
                             foreach (ContainerNode item3 in containearNodes7)
                             {
@@ -1158,13 +1158,13 @@ namespace ValleLia.Entities.Facility
                     continue;
                 }
 
-                bool flag13 = false;
+                bool deleteDistance = false;
                 if (!sameValuePoint)
                 {
-                    flag13 = collectionChangeFlag;
+                    deleteDistance = collectionChangeFlag;
                     if (collectionChangeFlag == false && calcBoundary == true)
                     {
-                        flag13 = (this.IsSingleDisp(lineNode, viewport)) ? true : flag13;
+                        deleteDistance = (this.IsSingleDisp(lineNode, viewport)) ? true : deleteDistance;
                     }
                 }
                 for (int k = 0; k < lineNode.ParentNodeCount + lineNode.BranchNodeCount; k++)
@@ -1173,7 +1173,7 @@ namespace ValleLia.Entities.Facility
                     if (routeNode != null)
                     {
                         ContainerNodeCollection containearNodes7 = this.GetNodes_NextNextNode(routeNode);
-                        if (this.DeleteNode(lineNode, routeNode, flag13))
+                        if (this.DeleteNode(lineNode, routeNode, deleteDistance))
                         {
                             foreach (ContainerNode item3 in containearNodes7)
                             {
@@ -1217,8 +1217,8 @@ namespace ValleLia.Entities.Facility
                     {
                         if (IsModuleNodeAndRouteNode(item2) && IsInpreMachineNode(item2))
                         {
-                            int num = item2.ParentNodeCount + item2.BranchNodeCount;
-                            if (num == 1)
+                            int routeCount = item2.ParentNodeCount + item2.BranchNodeCount;
+                            if (routeCount == 1)
                             {
                                 item2.Flag = ContainerNode.WorkFlag.Remake;
                             }
