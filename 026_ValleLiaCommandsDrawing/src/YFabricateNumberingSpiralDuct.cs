@@ -150,7 +150,7 @@ namespace ValleLia.Commands.Drawing
             }
             else
             {
-                bool flag = false;
+                bool numbered = false;
                 if (this.selectEntity.Count > 0)
                 {
                     Message.Stock.Clear();
@@ -159,7 +159,7 @@ namespace ValleLia.Commands.Drawing
                         if (this.SetNumberAll(this.selectEntity[0].Entity))
                         {
                             this.settingPanel.SetComboBox();
-                            flag = true;
+                            numbered = true;
                         }
                     }
                     else if (this.selectEntity.Count > 1)
@@ -169,7 +169,7 @@ namespace ValleLia.Commands.Drawing
                         if (this.SetNumberRange(this.selectEntity[0].Entity, entity, viewport))
                         {
                             this.settingPanel.SetComboBox();
-                            flag = true;
+                            numbered = true;
                         }
                     }
                     else
@@ -180,7 +180,7 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
                 Message.Stock.Flush();
-                if (flag)
+                if (numbered)
                 {
                     FlushUpdateEntities();
                     this.ShowRubber();
@@ -489,9 +489,9 @@ namespace ValleLia.Commands.Drawing
             UInt32Collection ids = this.selectedEntityIDs.Clone();
             ids.RemoveRange(this.selectEntity.GetEntityIDs());
             UInt32Collection collection = new UInt32Collection();
-            foreach (uint num2 in ids)
+            foreach (uint entityID in ids)
             {
-                FacilityEntity entity9 = this.FindEntity(num2) as FacilityEntity;
+                FacilityEntity entity9 = this.FindEntity(entityID) as FacilityEntity;
                 if (entity9 != null)
                 {
                     DbEntities bendRouteEntities = entity9.GetBendRouteEntities();
@@ -613,21 +613,21 @@ namespace ValleLia.Commands.Drawing
         private bool GetMatchJointList(FacilityEntity fent, List<FacilityEntity> jointList, List<FacilityEntity> removeList, ref bool useBeforeJoint, ref bool useNextJoint)
         {
             List<FacilityEntity> beforeJointList = null;
-            List<FacilityEntity> list2 = null;
+            List<FacilityEntity> nextJointList = null;
             List<FacilityEntity> afterJointList = null;
-            List<FacilityEntity> list4 = null;
-            if (!fent.GetJoints(ref beforeJointList, ref list2, ref afterJointList, ref list4, this.panelNumberingType))
+            List<FacilityEntity> nextOverJointList = null;
+            if (!fent.GetJoints(ref beforeJointList, ref nextJointList, ref afterJointList, ref nextOverJointList, this.panelNumberingType))
             {
                 return false;
             }
-            bool flag = false;
+            bool flowToLess = false;
             Purpose purpose = fent.GetPurpose();
             if (purpose != null)
             {
                 // On a run whose flow goes toward the smaller side, before and next swap. This
                 // keeps joint roles consistent with the flow direction rather than the drawing
                 // order.
-                flag = purpose.FlowDirection == ECFlow.EFlowToLess;
+                flowToLess = purpose.FlowDirection == ECFlow.EFlowToLess;
             }
             foreach (FacilityEntity entity in beforeJointList)
             {
@@ -635,7 +635,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     if (entity.ID == entity2.ID)
                     {
-                        if (!flag)
+                        if (!flowToLess)
                         {
                             useBeforeJoint = true;
                         }
@@ -655,7 +655,7 @@ namespace ValleLia.Commands.Drawing
                 {
                     if (entity3.ID == entity4.ID)
                     {
-                        if (!flag)
+                        if (!flowToLess)
                         {
                             useBeforeJoint = true;
                         }
@@ -667,13 +667,13 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
             }
-            foreach (FacilityEntity entity5 in list2)
+            foreach (FacilityEntity entity5 in nextJointList)
             {
                 foreach (FacilityEntity entity6 in jointList)
                 {
                     if (entity5.ID == entity6.ID)
                     {
-                        if (!flag)
+                        if (!flowToLess)
                         {
                             useNextJoint = true;
                         }
@@ -685,13 +685,13 @@ namespace ValleLia.Commands.Drawing
                     }
                 }
             }
-            foreach (FacilityEntity entity7 in list4)
+            foreach (FacilityEntity entity7 in nextOverJointList)
             {
                 foreach (FacilityEntity entity8 in jointList)
                 {
                     if (entity7.ID == entity8.ID)
                     {
-                        if (!flag)
+                        if (!flowToLess)
                         {
                             useNextJoint = true;
                         }
@@ -877,9 +877,9 @@ namespace ValleLia.Commands.Drawing
                 Dictionary<UInt32, YFabricateData> dictionary = new Dictionary<UInt32, YFabricateData>();
                 // The loop works on a copy of the entries, so the systematics updates made inside
                 // it do not change the collection being enumerated.
-                foreach (UInt32 num2 in pipe.IDs.Keys)
+                foreach (UInt32 entityID in pipe.IDs.Keys)
                 {
-                    dictionary[num2] = pipe.IDs[num2];
+                    dictionary[entityID] = pipe.IDs[entityID];
                 }
                 foreach (YFabricateDataForSpiralDuct data in dictionary.Values)
                 {
@@ -901,8 +901,8 @@ namespace ValleLia.Commands.Drawing
                                         // All joints numbered from one route share the route's
                                         // number and take the route's current maximum joint
                                         // number.
-                                        uint num3 = pipe.MaxJointNo;
-                                        this.SetNumberingEntityForJoint(entity, numberingMainEntity.get_SystematicName(panelNumberingType),numberingMainEntity.get_SystematicSubCode(this.panelNumberingType), numberingMainEntity.get_SystematicNumber(this.panelNumberingType), num3);
+                                        uint jointNo = pipe.MaxJointNo;
+                                        this.SetNumberingEntityForJoint(entity, numberingMainEntity.get_SystematicName(panelNumberingType),numberingMainEntity.get_SystematicSubCode(this.panelNumberingType), numberingMainEntity.get_SystematicNumber(this.panelNumberingType), jointNo);
                                         YFabricateJointForSpiralDuct joint = null;
                                         if (data.BeforeJointForSpiralDuct.ID == entity.ID)
                                         {
@@ -1223,7 +1223,7 @@ namespace ValleLia.Commands.Drawing
             {
                 return false;
             }
-            bool flag = false;
+            bool found = false;
             YFabricateDataForSpiralDuct duct2 = new YFabricateDataForSpiralDuct();
             duct2.Set(fent, false);
             for (int i = 0; i < duct.Pipes.Count; i++)
@@ -1237,11 +1237,11 @@ namespace ValleLia.Commands.Drawing
 )
                 {
                     number = duct3.DataForSpiralDcut.BeforeJointForSpiralDuct.SystematicNumber;
-                    flag = true;
+                    found = true;
                     break;
                 }
             }
-            return flag;
+            return found;
         }
         private bool SetNumberRange(DbEntity entityS, DbEntity entityE, Viewport viewport)
         {
@@ -1253,7 +1253,7 @@ namespace ValleLia.Commands.Drawing
                 List<DbEntity> selectEntities = new List<DbEntity>();
                 if (routeBetween != null)
                 {
-                    bool flag = false;
+                    bool prepend = false;
                     foreach (DbEntity entity3 in routeBetween.Values)
                     {
                         if (this.IsNumberingEnableForSpiralDuct(entity3))
@@ -1271,13 +1271,13 @@ namespace ValleLia.Commands.Drawing
                                     // the front so the list runs from the start pick.
                                     if (((containerNode != null) && (node2 != null)) && !containerNode.IsBranchOrParentSide(node2))
                                     {
-                                        flag = true;
+                                        prepend = true;
                                     }
                                 }
                             }
-                            if (flag)
+                            if (prepend)
                             {
-                                // Once the flag is set it stays set, so every later item is
+                                // Once the prepend is set it stays set, so every later item is
                                 // prepended and the whole middle section comes out reversed.
                                 selectEntities.Insert(0, entity3);
                                 continue;
@@ -1334,9 +1334,9 @@ namespace ValleLia.Commands.Drawing
                         }
                     }
                 }
-                foreach (uint num2 in collection2)
+                foreach (uint entityID in collection2)
                 {
-                    FacilityEntity entity9 = this.FindEntity(num2) as FacilityEntity;
+                    FacilityEntity entity9 = this.FindEntity(entityID) as FacilityEntity;
                     selectEntities.Remove(entity9);
                 }
                 // Range numbering advances the sub code instead of the number when a sub code is
@@ -1362,7 +1362,7 @@ namespace ValleLia.Commands.Drawing
                 Container container = this.FindEntity(entity2.ContainerID) as Container;
                 if ((container != null) && (container.Nodes.Find(entity2.ID) != null))
                 {
-                    bool flag = false;
+                    bool anyCleared = false;
                     GetRouteArg argv = new GetRouteArg();
                     argv.JunctionFlag = false;
                     argv.LowerFlag = true;
@@ -1379,10 +1379,10 @@ namespace ValleLia.Commands.Drawing
                             if ((entity4 != null) && !string.IsNullOrEmpty(entity4.get_SystematicName(this.panelNumberingType)))
                             {
                                 entity4.ClearFabricate();
-                                flag = true;
+                                anyCleared = true;
                             }
                         }
-                        if (flag)
+                        if (anyCleared)
                         {
                             this.CreateSystematics();
                         }
@@ -1434,9 +1434,9 @@ namespace ValleLia.Commands.Drawing
                                     // their own.
                                     if ((bendRouteIDs != null) && (bendRouteIDs.Count > 1))
                                     {
-                                        foreach (uint num2 in bendRouteIDs)
+                                        foreach (uint bendRouteID in bendRouteIDs)
                                         {
-                                            dictionary[num2] = true;
+                                            dictionary[bendRouteID] = true;
                                         }
                                     }
                                 }
@@ -1573,7 +1573,7 @@ namespace ValleLia.Commands.Drawing
             {
                 while (!branchSide.Movement.IsJunction() && !numberingList.Contains(branchSide))
                 {
-                    bool flag = false;
+                    bool endsUnit = false;
                     if (this.IsDivideUnitNode(branchSide, item, ref divideUnitNode))
                     {
                         // The boundary check is waived only when the list holds exactly two nodes
@@ -1587,10 +1587,10 @@ namespace ValleLia.Commands.Drawing
                             }
                         }
                         // An appended boundary node is included but ends the walk along this side.
-                        flag = true;
+                        endsUnit = true;
                     }
                     numberingList.Add(branchSide);
-                    if (flag)
+                    if (endsUnit)
                     {
                         break;
                     }
@@ -1608,7 +1608,7 @@ namespace ValleLia.Commands.Drawing
             // collects the side branches found in the next wave until none remain.
             while (list.Count > 0)
             {
-                List<ContainerNode> list2 = new List<ContainerNode>();
+                List<ContainerNode> nextBranches = new List<ContainerNode>();
                 foreach (ContainerNode node5 in list)
                 {
                     divideUnitNode = null;
@@ -1629,7 +1629,7 @@ namespace ValleLia.Commands.Drawing
                         branchSide = node5.get_Branch(0);
                         for (int j = 1; j < node5.BranchNodeCount; j++)
                         {
-                            list2.Add(node5.get_Branch(j));
+                            nextBranches.Add(node5.get_Branch(j));
                         }
                         if (branchSide != null)
                         {
@@ -1637,7 +1637,7 @@ namespace ValleLia.Commands.Drawing
                             {
                                 numberingList.Add(branchSide);
                                 ContainerNode previous = branchSide;
-                                branchSide = branchSide.GetNumberingNodeOfOtherNodeSide(node4, list2);
+                                branchSide = branchSide.GetNumberingNodeOfOtherNodeSide(node4, nextBranches);
                                 node4 = previous;
                                 if (branchSide == null)
                                 {
@@ -1647,7 +1647,7 @@ namespace ValleLia.Commands.Drawing
                         }
                     }
                 }
-                list = list2;
+                list = nextBranches;
             }
         }
         private bool IsAppendUnit(ContainerNode node, FacilityEntity fent)
@@ -1699,7 +1699,7 @@ namespace ValleLia.Commands.Drawing
         {
             if (sms != null)
             {
-                bool flag = false;
+                bool anyUpdated = false;
                 foreach (YSystematic system in sms.SystematicsDic.Values)
                 {
                     YSystematicForSpiralDuct duct = system as YSystematicForSpiralDuct;
@@ -1725,9 +1725,9 @@ namespace ValleLia.Commands.Drawing
                             {
                                 continue;
                             }
-                            foreach (UInt32 num in pipe.IDs.Keys)
+                            foreach (UInt32 entityID in pipe.IDs.Keys)
                             {
-                                FacilityEntity fent = FindEntity(num) as FacilityEntity;
+                                FacilityEntity fent = FindEntity(entityID) as FacilityEntity;
                                 if (fent != null)
                                 {
                                     if ((!pipe.Delete && !duct.DeleteFlag))
@@ -1736,11 +1736,11 @@ namespace ValleLia.Commands.Drawing
                                         // number back from its before-joint.
                                         if (pipe.Number != -1)
                                         {
-                                            bool flag2 = pipe.UseBeforeJoint;
+                                            bool useBeforeJoint = pipe.UseBeforeJoint;
                                             short systematicNumber = (short)pipe.Number;
                                             string systematicSubCode = duct.SubCode;
-                                            // The same joint-usage flag is passed for both sides.
-                                            YSystematics.FabricateUpdateEntities(fent, duct.Name, systematicSubCode, systematicNumber, flag2, flag2, CurrentViewport, true, duct.NumberingType);
+                                            // The same joint-usage anyUpdated is passed for both sides.
+                                            YSystematics.FabricateUpdateEntities(fent, duct.Name, systematicSubCode, systematicNumber, useBeforeJoint, useBeforeJoint, CurrentViewport, true, duct.NumberingType);
                                         }
                                         else
                                         {
@@ -1758,7 +1758,7 @@ namespace ValleLia.Commands.Drawing
                                     {
                                         YSystematics.FabricateDeleteEntities(fent, duct.NumberingType);
                                     }
-                                    flag = true;
+                                    anyUpdated = true;
                                 }
                             }
                         }
@@ -1766,7 +1766,7 @@ namespace ValleLia.Commands.Drawing
                 }
                 // After the edits are flushed, the systematics are rebuilt from the drawing, so
                 // the panel and the labels reflect what was stored.
-                if (flag)
+                if (anyUpdated)
                 {
                     this.FlushUpdateEntities();
                     this.CreateSystematics();
