@@ -130,9 +130,9 @@ namespace ValleLia.Commands.Drawing
 
             // When Excel is not installed, the path stays empty and ExportExcel shows a preview
             // instead of saving.
-            bool flag = ExportExcel(exportFilePath);
+            bool exported = ExportExcel(exportFilePath);
 
-            if (dlg.DispExcel && flag && ExcelReportCtrl.IsExcelInstall() && File.Exists(exportFilePath))
+            if (dlg.DispExcel && exported && ExcelReportCtrl.IsExcelInstall() && File.Exists(exportFilePath))
             {
                 Application.Tools.AddOpenFileProcessByIdle(exportFilePath);
             }
@@ -398,7 +398,7 @@ namespace ValleLia.Commands.Drawing
                 int endNowAddr = cellPos2.Y;
 
                 int currow = startRowAddr;
-                int num = 1;
+                int rowNumber = 1;
                 foreach (ExportRowItem rowItem in rowItemList)
                 {
                     // Once the cursor reaches the row just above the end marker, a row is inserted
@@ -419,7 +419,7 @@ namespace ValleLia.Commands.Drawing
                             string s;
                             if (key2 == "**编号")
                             {
-                                s = num.ToString();
+                                s = rowNumber.ToString();
                             }
                             else if (key2 == "**数量")
                             {
@@ -435,15 +435,15 @@ namespace ValleLia.Commands.Drawing
                             int x = cellPos3.X;
                             excelFile.SetValue(x, currow, s);
                         }
-                        num++;
+                        rowNumber++;
                     }
                     currow++;
                 }
 
-                int num3 = index;
+                int sheetNumber = index;
                 // The finished sheet is renamed with a two-digit index, e.g. "清单(01)", "清单(02)".
                 // The template sheet name is selected again at the start of the next group.
-                excelFile.SetSheetName(templateSheetName + "(" + num3.ToString("00") + ")");
+                excelFile.SetSheetName(templateSheetName + "(" + sheetNumber.ToString("00") + ")");
                 index++;
                 excelFile.CloseSheet();
             }
@@ -497,7 +497,7 @@ namespace ValleLia.Commands.Drawing
 
                 ExportRowItemList exportRowItemsToCSV = this.GetExportRowItemList(exportRowItemList);
 
-                int num = 1;
+                int rowNumber = 1;
                 foreach (ExportRowItem exportRowItem in exportRowItemsToCSV)
                 {
                     row = new List<string>();
@@ -514,7 +514,7 @@ namespace ValleLia.Commands.Drawing
                             string value = null;
                             if (keyword == "**编号")
                             {
-                                value = num.ToString();
+                                value = rowNumber.ToString();
                             }
                             else if (keyword == "**数量")
                             {
@@ -527,7 +527,7 @@ namespace ValleLia.Commands.Drawing
 
                             row.Add(value);
                         }
-                        num++;
+                        rowNumber++;
                     }
                     csvDoc.AddLine(row);
                 }
@@ -775,28 +775,28 @@ namespace ValleLia.Commands.Drawing
                 {
                     ChainedItem cItem = facilityEntity.GetChainedItem(portNum);
                     ExportSteelItem item = new ExportSteelItem();
-                    double num;
+                    double sizeW;
                     // With IsSizeSwap, width and height are taken crosswise, so W and H follow the
                     // port's orientation.
                     if (cItem.IsSizeSwap())
                     {
-                        num = cItem.Size.H;
+                        sizeW = cItem.Size.H;
                     }
                     else
                     {
-                        num = cItem.Size.W;
+                        sizeW = cItem.Size.W;
                     }
-                    item.SizeW = num;
-                    double num2;
+                    item.SizeW = sizeW;
+                    double sizeH;
                     if (cItem.IsSizeSwap())
                     {
-                        num2 = cItem.Size.W;
+                        sizeH = cItem.Size.W;
                     }
                     else
                     {
-                        num2 = cItem.Size.H;
+                        sizeH = cItem.Size.H;
                     }
-                    item.SizeH = num2;
+                    item.SizeH = sizeH;
                     // The larger side is rounded up before the steel is looked up. For example,
                     // 599.2 becomes 600.
                     FacilityEntity.GetFlangeSizeByRectDuct2(Calc.RoundUp(item.GetMaxSize(), 0), ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT);
@@ -828,11 +828,11 @@ namespace ValleLia.Commands.Drawing
                 item.SizeH = StringConvert.ToDouble(fabricateDuctExportValue.Parameters["H"]);
                 double roundUp = Calc.RoundUp(item.GetMaxSize(), 0);
                 bool isLowPressure = IsLowPressure(fabricateDuctExportValue);
-                int num = 0;
-                FacilityEntity.GetReinforcingHorizontalByRectDuct(isLowPressure, roundUp, ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT, ref num);
-                // The same item instance is added num times. The lookup gives the count, and each
+                int itemCount = 0;
+                FacilityEntity.GetReinforcingHorizontalByRectDuct(isLowPressure, roundUp, ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT, ref itemCount);
+                // The same item instance is added itemCount times. The lookup gives the count, and each
                 // copy later becomes a separate row that merges back into one row with its count.
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < itemCount; i++)
                 {
                     exportSteelItemList.Add(item);
                 }
@@ -861,9 +861,9 @@ namespace ValleLia.Commands.Drawing
                 // The vertical lookup is given a whole number, because the rounded size is cast to
                 // int.
                 int roundUp = (int)Calc.RoundUp(item.GetMaxSize(), 0);
-                int num = 0;
-                FacilityEntity.GetReinforcingVerticalByRectDuct((double)roundUp, ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT, ref num);
-                for (int i = 0; i < num; i++)
+                int itemCount = 0;
+                FacilityEntity.GetReinforcingVerticalByRectDuct((double)roundUp, ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT, ref itemCount);
+                for (int i = 0; i < itemCount; i++)
                 {
                     exportSteelItemList.Add(item);
                 }
@@ -896,26 +896,26 @@ namespace ValleLia.Commands.Drawing
                     {
                         ChainedItem cItem = facilityEntity.GetChainedItem(portNum);
                         ExportSteelItem item = new ExportSteelItem();
-                        double num;
+                        double sizeW;
                         if (cItem.IsSizeSwap())
                         {
-                            num = cItem.Size.H;
+                            sizeW = cItem.Size.H;
                         }
                         else
                         {
-                            num = cItem.Size.W;
+                            sizeW = cItem.Size.W;
                         }
-                        item.SizeW = num;
-                        double num2;
+                        item.SizeW = sizeW;
+                        double sizeH;
                         if (cItem.IsSizeSwap())
                         {
-                            num2 = cItem.Size.W;
+                            sizeH = cItem.Size.W;
                         }
                         else
                         {
-                            num2 = cItem.Size.H;
+                            sizeH = cItem.Size.H;
                         }
-                        item.SizeH = num2;
+                        item.SizeH = sizeH;
                         FacilityEntity.GetFlangeSizeByRectDuct2(Calc.RoundUp(item.GetMaxSize(), 0), ref item.SteelSizeW, ref item.SteelSizeH, ref item.SteelSizeT);
                         item.ItemType = ExportSteelItem.ItemTypes.FlatIron;
                         item.PortNo = portNum;
@@ -1147,15 +1147,15 @@ namespace ValleLia.Commands.Drawing
             /// </summary>
             public int GetItemCount(FabricateDuctCreateList.ExportRowItem rowItem)
             {
-                int num = 0;
+                int count = 0;
                 foreach (ExportRowItem item in this)
                 {
                     if (item.Equals(rowItem))
                     {
-                        num++;
+                        count++;
                     }
                 }
-                return num;
+                return count;
             }
         }
 
