@@ -95,8 +95,8 @@ namespace ValleLia.Entities.Facility {
 							// The extra run is twice Value1 of fEntity[1]'s size plus the default
 							// hopper length. For example, Value1 = 100 with a hopper length of 200
 							// gives 400. This makes room for the transition before the joint.
-							double num2 = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
-							ValleLia.Math.Point point4 = point2 * num2;
+							double runLength = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
+							ValleLia.Math.Point point4 = point2 * runLength;
 							edgePoint2 += point4;
 							node8 = CreateNode(prm1.edgeNode, edgePoint2);
 							prm1.edgeNode = node8;
@@ -130,8 +130,8 @@ namespace ValleLia.Entities.Facility {
 							// points[2], while the run still starts from points[2].
 							Point vector = this.RutCnt_GetStraightVector(points[1], prm2);
 							prm1.edgeNode = CreateNode(prm1.edgeNode, points[2]);                // 片側のパーツをパス指定で移動
-							double num = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
-							ValleLia.Math.Point point6 = vector * num;
+							double runLength = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
+							ValleLia.Math.Point point6 = vector * runLength;
 							ValleLia.Math.Point point7 = points[2] + point6;
 							node7 = CreateNode(prm1.edgeNode, point7);
 							prm1.edgeNode = node7;
@@ -229,8 +229,8 @@ namespace ValleLia.Entities.Facility {
 					} else if (info.Type == "Type9") {
 						// 終点同士を接続可能な位置に移動して接続
 						Point vector = -this.RutCnt_GetStraightVector(points[2], prm2);
-						double num = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
-						ValleLia.Math.Point point5 = vector * num;
+						double runLength = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
+						ValleLia.Math.Point point5 = vector * runLength;
 						Point pt1 = points[1] + point5;
 						point1 = CreateNode(prm1.edgeNode, pt1);
 						prm1.edgeNode = point1;
@@ -285,10 +285,10 @@ namespace ValleLia.Entities.Facility {
 							prm1.edgeNode = node;
 							prm1.edgeNode = CreateNode(node, points[2]);
 							Point point2 = this.RutCnt_GetStraightVector(points[2], prm2);
-							double num = prm1.fEntity[1].Size.Value1;
+							double ductSize = prm1.fEntity[1].Size.Value1;
 							// Here the run is one Value1 plus the hopper length, not twice Value1
 							// as in the parallel-plane method.
-							point = points[2] + (point2 * (DuctJoint.DefaultHopperLength + num));
+							point = points[2] + (point2 * (DuctJoint.DefaultHopperLength + ductSize));
 
 							ContainerNode node3 = CreateNode(prm1.edgeNode, point);
 							prm1.edgeNode = node3;
@@ -322,8 +322,8 @@ namespace ValleLia.Entities.Facility {
 							var point2 = RutCnt_GetStraightVector(points[2], prm2);
 							prm1.edgeNode = CreateNode(prm1.edgeNode, pt1);
 							prm1.edgeNode = CreateNode(prm1.edgeNode, points[2]);
-							var num = prm1.fEntity[1].Size.Value1;
-							pt1 = points[2] + (point2 * (DuctJoint.DefaultHopperLength + num));
+							var ductSize = prm1.fEntity[1].Size.Value1;
+							pt1 = points[2] + (point2 * (DuctJoint.DefaultHopperLength + ductSize));
 							ContainerNode node3 = CreateNode(prm1.edgeNode, pt1);
 							prm1.edgeNode = node3;
 
@@ -384,12 +384,12 @@ namespace ValleLia.Entities.Facility {
 					} else if (info.Type == "Type7") {
 						// 終点を移動可能にしてＳ管で移動
 						Point pt1 = Plane.Project(points[0], plane.Normal, points[2]);
-						double num = points[0].Distance(pt1);
+						double offsetLength = points[0].Distance(pt1);
 						Point point = points[1] - points[2];
 						// prm2's end is moved along the points[2]→points[1] direction by the
 						// projected offset distance. A zero-length direction has no defined unit
 						// vector.
-						ValleLia.Math.Point point1 = point.UnitVector() * num;
+						ValleLia.Math.Point point1 = point.UnitVector() * offsetLength;
 
 						ValleLia.Math.Point point2 = points[2] + point1;
 						prm2.edgeNode.Movement.Set(point2);
@@ -410,9 +410,9 @@ namespace ValleLia.Entities.Facility {
 						// The moved distance equals the offset of points[0] from its projection,
 						// so the elbow run matches the height difference.
 						Point parallelVector = this.RutCnt_GetParallelVector(pt, prm1, prm2);
-						double num = points[0].Distance(pt);
+						double offsetLength = points[0].Distance(pt);
 
-						ValleLia.Math.Point point1 = parallelVector * num;
+						ValleLia.Math.Point point1 = parallelVector * offsetLength;
 						pt = points[2] + point1;
 						prm2.edgeNode.Movement.Set(pt);
 						prm2.edgeNode.Flag = ContainerNode.WorkFlag.RemakeUnconditional;
@@ -470,8 +470,8 @@ namespace ValleLia.Entities.Facility {
 						Point point2 = (points[2] + point1);
 						if (info.GroupId == "Duct.Spiral" || info.GroupId == "Duct.ShapeFlexibleDuct") {
 							prm1.edgeNode = CreateNode(prm1.edgeNode, point2);
-							double num2 = prm1.fEntity[1].Size.Value1;
-							ValleLia.Math.Point point3 = parallelVector * (DuctJoint.DefaultHopperLength + num2);
+							double ductSize = prm1.fEntity[1].Size.Value1;
+							ValleLia.Math.Point point3 = parallelVector * (DuctJoint.DefaultHopperLength + ductSize);
 							point2 += point3;
 							ContainerNode node3 = CreateNode(prm1.edgeNode, point2);
 							prm1.edgeNode = node3;
@@ -486,8 +486,8 @@ namespace ValleLia.Entities.Facility {
 						if (info.GroupId == "Duct.Spiral" || info.GroupId == "Duct.ShapeFlexibleDuct") {
 							Point point2 = this.RutCnt_GetStraightVector(points[2], prm2);
 							prm1.edgeNode = CreateNode(prm1.edgeNode, points[2]);
-							double num = prm1.fEntity[1].Size.Value1;
-							ValleLia.Math.Point point3 = point2 * (DuctJoint.DefaultHopperLength + num);
+							double ductSize = prm1.fEntity[1].Size.Value1;
+							ValleLia.Math.Point point3 = point2 * (DuctJoint.DefaultHopperLength + ductSize);
 							Point edgePoint2 = points[2] + point3;
 							ContainerNode node3 = CreateNode(prm1.edgeNode, edgePoint2);
 							prm1.edgeNode = node3;
@@ -506,20 +506,20 @@ namespace ValleLia.Entities.Facility {
 							point = Plane.Project(points[0], plane.Normal, points[2]);
 						}
 						ValleLia.Math.Point point1 = this.RutCnt_GetParallelVector(point, prm1, prm2);
-						double num = points[0].Distance(point);
-						ValleLia.Math.Point point2 = point1 * num;
+						double offsetLength = points[0].Distance(point);
+						ValleLia.Math.Point point2 = point1 * offsetLength;
 						point += point2;
 						prm1.edgeNode = CreateNode(prm1.edgeNode, point);
 
 						// The elbow setback depends on the 45 degree angle and on which end was
 						// projected.
-						double num1 = RutCnt_GetElbowDistance(info.Type == "Type13", 45, plane, prm1);
+						double elbowSetback = RutCnt_GetElbowDistance(info.Type == "Type13", 45, plane, prm1);
 
-						ValleLia.Math.Point pt = point1 * num1;
+						ValleLia.Math.Point pt = point1 * elbowSetback;
 						point += pt;
 						prm1.edgeNode = CreateNode(prm1.edgeNode, point);
 
-						ValleLia.Math.Point point1A = point1 * (num1 + num);
+						ValleLia.Math.Point point1A = point1 * (elbowSetback + offsetLength);
 						Point point3 = (points[2] + point1A);
 
 						ValleLia.Math.Point vector = prm2.line.Vector;
@@ -539,11 +539,11 @@ namespace ValleLia.Entities.Facility {
 					} else if (info.Type == "Type14" || info.Type == "Type16") {
 						// ４５度の場合の連絡ダクト接続
 						// 終点を移動可能にして４５度で移動
-						bool flag15 = false;
-						// flag15 records whether points[2] is nearer prm2's line end than its
+						bool nearerEnd = false;
+						// nearerEnd records whether points[2] is nearer prm2's line end than its
 						// start, which sets the direction in which the offsets are applied.
 						if (points[2].Distance(prm2.line.S) > points[2].Distance(prm2.line.E)) {
-							flag15 = true;
+							nearerEnd = true;
 						}
 
 						Point point4;
@@ -556,7 +556,7 @@ namespace ValleLia.Entities.Facility {
 
 						double dis = RutCnt_GetElbowDistance(info.Type == "Type14", 90, plane,prm1);
 
-						if (flag15) {
+						if (nearerEnd) {
 							ValleLia.Math.Point point = -prm2.line.Vector * dis;
 							point4 += point;
 						} else {
@@ -566,7 +566,7 @@ namespace ValleLia.Entities.Facility {
 						prm1.edgeNode = CreateNode(prm1.edgeNode, point4);
 
 						ValleLia.Math.Point pt = new ValleLia.Math.Point();
-						if (flag15) {
+						if (nearerEnd) {
 							// Only in the reversed direction is the S-curve length added to the
 							// setback; the forward direction uses the setback alone.
 							ValleLia.Math.Point point1 = -(prm2.line.Vector * (DuctJoint.DefaultScurveLength + dis));
@@ -629,8 +629,8 @@ namespace ValleLia.Entities.Facility {
 						Point vector = -this.RutCnt_GetStraightVector(points[2], prm2);
 						// Same run rule as Type9 of the parallel-plane method: twice Value1 plus
 						// the hopper length, placed behind points[1].
-						double num = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
-						ValleLia.Math.Point point = vector * num;
+						double runLength = prm1.fEntity[1].Size.Value1 * 2 + DuctJoint.DefaultHopperLength;
+						ValleLia.Math.Point point = vector * runLength;
 						Point point2 = points[1] + point;
 
 						prm1.edgeNode = CreateNode(prm1.edgeNode, point2);
