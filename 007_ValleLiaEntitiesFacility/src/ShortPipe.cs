@@ -884,8 +884,8 @@ namespace ValleLia.Entities.Facility {
             else {
                 hatchStyle = 0;
             }
-            short num14 = (short)hatchStyle;
-            shapeDef.HatchStyle = num14;
+            short hatchStyleCode = (short)hatchStyle;
+            shapeDef.HatchStyle = hatchStyleCode;
             rtn.Add("duct", shapeDef);
             GC.KeepAlive(this);
             return rtn;
@@ -2236,74 +2236,74 @@ namespace ValleLia.Entities.Facility {
             }
             else if (linkedPointName == "OnLineBottomCenter") {
                 rt = true;
-                double num3 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineBottomCenter(num3);
+                point = get_OnLineBottomCenter(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineRightCenter") {
                 rt = true;
-                double num4 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineRightCenter(num4);
+                point = get_OnLineRightCenter(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineLeftCenter") {
                 rt = true;
-                double num5 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineLeftCenter(num5);
+                point = get_OnLineLeftCenter(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineTopCenterInnerFlange") {
                 rt = true;
-                double num6 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineTopCenterInnerFlange(num6);
+                point = get_OnLineTopCenterInnerFlange(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineBottomCenterInnerFlange") {
                 rt = true;
-                double num7 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineBottomCenterInnerFlange(num7);
+                point = get_OnLineBottomCenterInnerFlange(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineRightCenterInnerFlange") {
                 rt = true;
-                double num8 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineRightCenterInnerFlange(num8);
+                point = get_OnLineRightCenterInnerFlange(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineLeftCenterInnerFlange") {
                 rt = true;
-                double num9 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLineLeftCenterInnerFlange(num9);
+                point = get_OnLineLeftCenterInnerFlange(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLine") {
                 rt = true;
-                double num10 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
 
-                point = get_OnLine(num10);
+                point = get_OnLine(fraction);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineRidge") {
                 rt = true;
-                double num11 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
                 numericValue = StringConvert.GetParameterBracketToDouble(name, 1);
 
-                point = get_OnLineRidge(num11, numericValue);
+                point = get_OnLineRidge(fraction, numericValue);
                 value = point.ToString();
             }
             else if (linkedPointName == "OnLineRidgeInnerFlange") {
                 rt = true;
-                double num12 = StringConvert.GetParameterBracketToDouble(name, 0);
+                double fraction = StringConvert.GetParameterBracketToDouble(name, 0);
                 numericValue = StringConvert.GetParameterBracketToDouble(name, 1);
 
-                point = this[num12, numericValue];
+                point = this[fraction, numericValue];
                 value = point.ToString();
             }
             else if (linkedPointName == "UpperPoint1") {
