@@ -216,7 +216,7 @@ namespace ValleLia.Commands.Drawing
         {
             if (systematics != null)
             {
-                bool flag = false;
+                bool anyUpdated = false;
                 foreach (YSystematic item in systematics)
                 {
                     // A deleted system clears its numbering from every entity in the drawing, not
@@ -279,14 +279,14 @@ namespace ValleLia.Commands.Drawing
 
                                     // Set only when an entity was actually found, so nothing is
                                     // flushed or relabelled when every ID is stale.
-                                    flag = true;
+                                    anyUpdated = true;
                                 }
                             }
                         }
                     }
                 }
 
-                if (flag)
+                if (anyUpdated)
                 {
                     // Flushes before pruning the lists, so the entity changes are written first.
                     FlushUpdateEntities();
@@ -325,7 +325,7 @@ namespace ValleLia.Commands.Drawing
         {
             if (ySystematics != null)
             {
-                bool flag = false;
+                bool anyUpdated = false;
                 foreach (YSystematic value in ySystematics.SystematicsDic.Values)
                 {
                     if (value.Update && value.DeleteFlag)
@@ -405,14 +405,14 @@ namespace ValleLia.Commands.Drawing
                                         YSystematics.FabricateDeleteEntities(facilityEntity2, value.NumberingType);
                                     }
 
-                                    flag = true;
+                                    anyUpdated = true;
                                 }
                             }
                         }
                     }
                 }
 
-                if (flag)
+                if (anyUpdated)
                 {
                     FlushUpdateEntities();
                     // The cleaned set replaces the field so relabelling and a later pass see the
@@ -521,23 +521,23 @@ namespace ValleLia.Commands.Drawing
             ValleLia.Entities.Facility.Pipe pipe = ent as ValleLia.Entities.Facility.Pipe;
             if (pipe != null && !string.IsNullOrEmpty(pipe.get_SystematicName(dialogNumberingType)) && !pipe.ContainsHideAreas(base.CurrentViewport))
             {
-                double num = 0.0;
+                double labelOffset = 0.0;
                 if (pipe.Size.IsPipeType())
                 {
                     // The label is offset by half the outside diameter, so a 60 mm pipe puts the
                     // text 30 mm off its centre line; any other size type gets no offset.
-                    num = pipe.Size.Outside * 0.5;
+                    labelOffset = pipe.Size.Outside * 0.5;
                 }
                 else if (pipe.Size.IsCircleDuctType())
                 {
-                    num = pipe.Size.Diameter * 0.5;
+                    labelOffset = pipe.Size.Diameter * 0.5;
                 }
 
                 Point startPoint = pipe.StartPoint;
                 Point endPoint = pipe.EndPoint;
                 // Label text is "name-number", for example "A-3".
                 RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(startPoint, endPoint, pipe.get_SystematicName(dialogNumberingType) + "-" + pipe.get_SystematicNumber(dialogNumberingType));
-                rubberOfRouteText.OffsetY = (float)num;
+                rubberOfRouteText.OffsetY = (float)labelOffset;
                 rubberOfRouteText.TargetID = ent.ID;
                 GC.KeepAlive(this);
                 return rubberOfRouteText;
@@ -699,17 +699,17 @@ namespace ValleLia.Commands.Drawing
                         // 500 is the half span used when the entity lacks two connections; with
                         // both, the average distance to them is used, so ends 300 and 500 away
                         // give 400.
-                        double num = 500.0;
+                        double halfSpan = 500.0;
                         if (facilityEntity.get_ChainedItem(1) != null && facilityEntity.get_ChainedItem(2) != null)
                         {
                             Point point3 = facilityEntity.get_ChainedItem(1).Point;
                             Point point4 = facilityEntity.get_ChainedItem(2).Point;
-                            num = (routeInfomationBasePoint.Distance(point3) + routeInfomationBasePoint.Distance(point4)) * 0.5;
+                            halfSpan = (routeInfomationBasePoint.Distance(point3) + routeInfomationBasePoint.Distance(point4)) * 0.5;
                         }
 
-                        Point v = point2 * num;
+                        Point v = point2 * halfSpan;
                         point = routeInfomationBasePoint - v;
-                        Point v2 = point2 * num;
+                        Point v2 = point2 * halfSpan;
                         start = routeInfomationBasePoint + v2;
                     }
 
@@ -717,8 +717,8 @@ namespace ValleLia.Commands.Drawing
                     // The joint number is appended only when there is no sub code.
                     if (string.IsNullOrEmpty(facilityEntity.get_SystematicSubCode(dialogNumberingType)))
                     {
-                        string text2 = "-";
-                        text += text2 + facilityEntity.get_SystematicJointNumber(dialogNumberingType);
+                        string separator = "-";
+                        text += separator + facilityEntity.get_SystematicJointNumber(dialogNumberingType);
                     }
 
                     RubberOfRouteText rubberOfRouteText = new RubberOfRouteText(point, start, text);
