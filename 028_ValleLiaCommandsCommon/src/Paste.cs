@@ -2503,18 +2503,18 @@ namespace ValleLia.Commands.Common
                     var zV = Point.ZVector;
                     if (zV.IsParallel(toOnLine2) == false)
                     {
-                        var flag = isEdgeUp;
+                        var levelEndPoint = isEdgeUp;
                         var point5 = Point.ZVector;
                         if (point5.IsParallel(onLineVector))
                         {
-                            flag = false;
+                            levelEndPoint = false;
                         }
                         else
                         {
                             var zVector = Point.ZVector;
                             if (zVector.IsParallel(box.Normal))
                             {
-                                flag = true;
+                                levelEndPoint = true;
                             }
                         }
                         var onLine = false;
@@ -2533,7 +2533,7 @@ namespace ValleLia.Commands.Common
                                 onLine = true;
                             }
                         }
-                        if (flag && !onLine)
+                        if (levelEndPoint && !onLine)
                         {
                             var endPoint = pointArray[0];
                             var otherPoint = pointArray[1];
@@ -3322,13 +3322,13 @@ namespace ValleLia.Commands.Common
                     SpotPartsTreeItem item = null;
                     PartsSheetInfo info = null;
                     var language = Application.SpotPartsTreeDefaultLanguage;
-                    var text1 = "";
-                    var text2 = text1;
-                    var text3 = text1;
+                    var pcRevID = "";
+                    var resetRevID = pcRevID;
+                    var resetUpdate = pcRevID;
                     var checkedFromLibrary = true;
 
                     var baseEntity = SpotPartsEdit.GetEditBaseEntity(SpotPartsCommandArg.SpotPartsModes.Edit, entity,
-                                                                     null, ref item, ref info, ref language, ref text1, ref text2, ref text3, ref checkedFromLibrary);
+                                                                     null, ref item, ref info, ref language, ref pcRevID, ref resetRevID, ref resetUpdate, ref checkedFromLibrary);
 
                     if (baseEntity == null)
                     {
@@ -3455,7 +3455,7 @@ namespace ValleLia.Commands.Common
                 var marker = entity2 as IMarker;
                 if ((marker != null) && marker.IsMarkerShape)
                 {
-                    var flag = false;
+                    var markerExists = false;
                     var linkageItem = entity2.GetLinkageItem("Marker");
                     if (linkageItem != null)
                     {
@@ -3467,13 +3467,13 @@ namespace ValleLia.Commands.Common
                             {
                                 if ((marker3.ID == copiedMarker.ID) && (marker3.GUID == copiedMarker.GUID))
                                 {
-                                    flag = true;
+                                    markerExists = true;
                                     break;
                                 }
                             }
                         }
                     }
-                    if (!flag)
+                    if (!markerExists)
                     {
                         entities.Add(entity2);
                     }
