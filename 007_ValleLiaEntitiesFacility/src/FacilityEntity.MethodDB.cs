@@ -342,10 +342,10 @@ namespace ValleLia.Entities.Facility
             // Non-route parts get an empty list.
             if (this.IsRoute())
             {
-                DbEntities list2 = GetBendRouteEntities();
+                DbEntities bendRouteEntities = GetBendRouteEntities();
                 // A single straight pipe that is only an end bend gets no bend values, matching
                 // the other fabrication lookups.
-                if (list2.Count == 1 && list2[0] is Pipe pipe)
+                if (bendRouteEntities.Count == 1 && bendRouteEntities[0] is Pipe pipe)
                 {
                     //エンドベンドだけ直管
                     if (Calc.IsNearZero(pipe.BendLengthRealLines) && ChainedItems[1] != null && ChainedItems[2] != null &&
@@ -358,7 +358,7 @@ namespace ValleLia.Entities.Facility
                 
                 // Adds one entry for each pipe bend in the route, so a route with three bends
                 // yields three values.
-                foreach (DbEntity entity in list2.Values)
+                foreach (DbEntity entity in bendRouteEntities.Values)
                 {
                     FacilityEntity entity2 = entity as FacilityEntity;
                     if (entity2 != null)
@@ -574,10 +574,10 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
                             // The neighbour's default is computed into a separate position list,
                             // so the neighbour does not clear the caller's list.
-                            List<double> listB = siblngs[i].GetDefaultMethodFlare(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<double> listB = siblngs[i].GetDefaultMethodFlare(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             // list is always null here because the loop stops after the first
                             // route neighbour. The neighbour's list becomes the result and posList
@@ -588,7 +588,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -596,7 +596,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
@@ -653,8 +653,8 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
-                            List<double> listB = siblngs[i].GetDefaultMethodGrooving(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
+                            List<double> listB = siblngs[i].GetDefaultMethodGrooving(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             if (list == null)
                             {
@@ -662,7 +662,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -670,7 +670,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
@@ -724,8 +724,8 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
-                            List<double> listB = siblngs[i].GetDefaultMethodExpansion(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
+                            List<double> listB = siblngs[i].GetDefaultMethodExpansion(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             if (list == null)
                             {
@@ -733,7 +733,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -741,7 +741,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
@@ -795,8 +795,8 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
-                            List<double> listB = siblngs[i].GetDefaultMethodClincher(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
+                            List<double> listB = siblngs[i].GetDefaultMethodClincher(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             if (list == null)
                             {
@@ -804,7 +804,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -812,7 +812,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
@@ -865,8 +865,8 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
-                            List<double> listB = siblngs[i].GetDefaultMethodBend(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
+                            List<double> listB = siblngs[i].GetDefaultMethodBend(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             if (list == null)
                             {
@@ -874,7 +874,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -882,7 +882,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
@@ -934,8 +934,8 @@ namespace ValleLia.Entities.Facility
                         }
                         else
                         {
-                            List<KeyValuePair<uint, Point>> list2 = new List<KeyValuePair<uint, Point>>();
-                            List<double> listB = siblngs[i].GetDefaultMethodBurring(list2);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
+                            List<KeyValuePair<uint, Point>> posListB = new List<KeyValuePair<uint, Point>>();
+                            List<double> listB = siblngs[i].GetDefaultMethodBurring(posListB);  // 曲げ管のすぐ前後の管路を検出してそれぞれのDBを取得する
 
                             if (list == null)
                             {
@@ -943,7 +943,7 @@ namespace ValleLia.Entities.Facility
                                 if (posList != null)
                                 {
                                     posList.Clear();
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                             else
@@ -951,7 +951,7 @@ namespace ValleLia.Entities.Facility
                                 list.AddRange(listB);
                                 if (posList != null)
                                 {
-                                    posList.AddRange(list2);
+                                    posList.AddRange(posListB);
                                 }
                             }
                         }
