@@ -42,17 +42,17 @@ namespace ValleLia.Commands.Drawing
 
 		public FabricateNumberingDuctMaskDialog()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				this.InitTreeView();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -146,7 +146,7 @@ namespace ValleLia.Commands.Drawing
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool SetChecked(TreeNodeCollection nodes, StringCollection names)
 		{
-			bool flag = false;
+			bool anyChecked = false;
 			IEnumerator enumerator = nodes.GetEnumerator();
 			using (enumerator as IDisposable)
 			{
@@ -182,10 +182,10 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 					// Read after the node has been set, so this is its final state.
-					flag = (this.treeView.IsCheckBoxCheckedOrIndeterminate(treeNode) || flag);
+					anyChecked = (this.treeView.IsCheckBoxCheckedOrIndeterminate(treeNode) || anyChecked);
 				}
 			}
-			return flag;
+			return anyChecked;
 		}
 		/// <summary>
 		/// Lists the duct types that can be numbered under their display categories; types with one
@@ -308,15 +308,15 @@ namespace ValleLia.Commands.Drawing
 				{
 					'.'
 				});
-				bool flag2 = false;
+				bool levelMissing = false;
 				string text = string.Empty;
 				int i = 0;
 				while (i < array.Length)
 				{
 					text += array[i];
-					if (!flag2)
+					if (!levelMissing)
 					{
-						flag2 = true;
+						levelMissing = true;
 						IEnumerator enumerator = treeNodeCollection.GetEnumerator();
 						try
 						{
@@ -326,7 +326,7 @@ namespace ValleLia.Commands.Drawing
 								if (treeNode.ImageKey == "EntityCategory" && treeNode.Text == array[i])
 								{
 									treeNodeCollection = treeNode.Nodes;
-									flag2 = false;
+									levelMissing = false;
 									break;
 								}
 							}
@@ -340,7 +340,7 @@ namespace ValleLia.Commands.Drawing
 							}
 						}
 					}
-					if (flag2)
+					if (levelMissing)
 					{
 						TreeNode treeNode2 = new TreeNode();
 						treeNode2.Text = array[i];
