@@ -100,9 +100,9 @@ namespace ValleLia.Entities.Facility
         {
             // These hold the single straight joint and the two non-90-degree elbows found among
             // the remake entities; zero means none has been found yet.
-            uint num = 0u;
-            uint num2 = 0u;
-            uint num3 = 0u;
+            uint straightJointID = 0u;
+            uint firstElbowID = 0u;
+            uint secondElbowID = 0u;
             foreach (uint remakeEnt in remakeEntList)
             {
                 // Routes are skipped; only main joint nodes that are not cut-length nodes count
@@ -116,37 +116,37 @@ namespace ValleLia.Entities.Facility
                         {
                             // A second straight joint makes the pattern ambiguous, so the method
                             // gives up without changes.
-                            if (num != 0)
+                            if (straightJointID != 0)
                             {
                                 GC.KeepAlive(this);
                                 return;
                             }
-                            num = remakeEnt;
+                            straightJointID = remakeEnt;
                         }
                         // An elbow is taken into the first free slot; a third elbow also aborts
                         // the method.
                         if (node.IsShapeL() && !node.IsShapeL90())
                         {
-                            if (num2 == 0)
+                            if (firstElbowID == 0)
                             {
-                                num2 = remakeEnt;
+                                firstElbowID = remakeEnt;
                                 continue;
                             }
-                            if (num3 != 0)
+                            if (secondElbowID != 0)
                             {
                                 GC.KeepAlive(this);
                                 return;
                             }
-                            num3 = remakeEnt;
+                            secondElbowID = remakeEnt;
                         }
                     }
                 }
             }
             // Case one: exactly one straight joint and no elbows. The joint is shifted so that its
             // reference point lies on the drag line.
-            if (num != 0 && num2 == 0 && num3 == 0)
+            if (straightJointID != 0 && firstElbowID == 0 && secondElbowID == 0)
             {
-                ContainerNode node2 = GetNode(num);
+                ContainerNode node2 = GetNode(straightJointID);
                 if (node2 == null)
                 {
                     return;
@@ -193,12 +193,12 @@ namespace ValleLia.Entities.Facility
             {
                 // Case two applies only with exactly two elbows and no straight joint; every other
                 // combination makes no change.
-                if (!(num2 != 0) || !(num3 != 0) || num != 0)
+                if (!(firstElbowID != 0) || !(secondElbowID != 0) || straightJointID != 0)
                 {
                     return;
                 }
-                ContainerNode node3 = GetNode(num2);
-                ContainerNode node4 = GetNode(num3);
+                ContainerNode node3 = GetNode(firstElbowID);
+                ContainerNode node4 = GetNode(secondElbowID);
                 if (node3 != null && node4 != null)
                 {
                     ContainerNode betweenRouteNode = GetBetweenRouteNode(node3, node4);
