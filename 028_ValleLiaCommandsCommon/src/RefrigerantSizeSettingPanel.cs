@@ -110,11 +110,11 @@ namespace ValleLia.Commands.Facility
         private void EnabledControls()
         {
             // The delete and edit buttons are enabled only while at least one entry exists.
-            byte flag1 = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
-            delButton.Enabled = (flag1 != (byte)0);
+            byte canDelete = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
+            delButton.Enabled = (canDelete != (byte)0);
 
-            byte flag2 = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
-            editButton.Enabled = (flag2 != (byte)0);
+            byte canEdit = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
+            editButton.Enabled = (canEdit != (byte)0);
 
             // The order, sort-direction and naming options only take part in automatic sorting, so
             // they are disabled in manual mode.
@@ -147,10 +147,10 @@ namespace ValleLia.Commands.Facility
             // constructor fills the combo box.
             int sizeViewIndex = (int)((this.refrigerantSizeSetting.SizeViewType == RefrigerantSizeSetting.SizeViewTypeFlags.Default) ? 0 : 1);
             sizeViewTypeComboBox.SelectedIndex = sizeViewIndex;
-            byte flag = (byte)((this.refrigerantSizeSetting.SortMethod == RefrigerantSizeSetting.SortMethodFlags.Ascending) ? 1 : 0);
-            ascendingRadio.Checked = (flag != (byte)0);
-            byte flag2 = (byte)(!ascendingRadio.Checked ? 1 : 0);
-            descendingRadio.Checked = (flag2 != (byte)0);
+            byte ascending = (byte)((this.refrigerantSizeSetting.SortMethod == RefrigerantSizeSetting.SortMethodFlags.Ascending) ? 1 : 0);
+            ascendingRadio.Checked = (ascending != (byte)0);
+            byte descending = (byte)(!ascendingRadio.Checked ? 1 : 0);
+            descendingRadio.Checked = (descending != (byte)0);
 
             ValueList list = refrigerantSizeSetting.GetNameTypeValueList();
             // The combo items come from the same GetNameTypeValueList call, so an index in the
@@ -205,10 +205,10 @@ namespace ValleLia.Commands.Facility
             }
             this.RefrigerantSizeInfo = selectedItem;
 
-            byte flag3 = (byte)(!isAutoSortCheckBox.Checked ? 1 : 0);
+            byte manualOrder = (byte)(!isAutoSortCheckBox.Checked ? 1 : 0);
             // Drag-and-drop reordering is allowed only in manual mode, because automatic mode
             // decides the order itself.
-            patternGridView.EnabledRowsMoveInsertByDragDrop = (flag3 != (byte)0);
+            patternGridView.EnabledRowsMoveInsertByDragDrop = (manualOrder != (byte)0);
 
             #endregion
 
@@ -704,8 +704,8 @@ namespace ValleLia.Commands.Facility
                 // are refreshed.
                 UpdateNumbering();
 
-                byte flag = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
-                delButton.Enabled = (flag != (byte)0);
+                byte canDelete = (byte)((refrigerantSizeSetting.Count == 0) ? 0 : 1);
+                delButton.Enabled = (canDelete != (byte)0);
             }
         }
 
