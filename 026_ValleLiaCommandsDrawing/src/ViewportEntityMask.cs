@@ -44,10 +44,10 @@ namespace ValleLia.Commands.Drawing
 			{
 				if (args.Length >= 2)
 				{
-				    uint num = StringConvert.ToUInt32(args[1]);
-				    if (num != 0U)
+				    uint viewportID = StringConvert.ToUInt32(args[1]);
+				    if (viewportID != 0U)
 				    {
-				        if (database.FindEntity(num) is ValleLia.Entities.Drawing.Viewport viewport)
+				        if (database.FindEntity(viewportID) is ValleLia.Entities.Drawing.Viewport viewport)
 				        {
 				            if ((cmd[3] == "Hide") || (cmd[3] == "Show"))
 				            {
@@ -122,15 +122,15 @@ namespace ValleLia.Commands.Drawing
             this.ObjectStart = selectEntity.TotalCount > 0;
 			if (args.Length >= 2)
 			{
-				uint num = StringConvert.ToUInt32(args[1]);
+				uint viewportID = StringConvert.ToUInt32(args[1]);
 				// An ID that parses to zero is treated as invalid and aborts the command rather
 				// than falling back to picking a view.
-				if (num == 0u)
+				if (viewportID == 0u)
 				{
 					GC.KeepAlive(this);
 					return false;
 				}
-				ValleLia.Entities.Drawing.Viewport viewport = FindEntity(num) as ValleLia.Entities.Drawing.Viewport;
+				ValleLia.Entities.Drawing.Viewport viewport = FindEntity(viewportID) as ValleLia.Entities.Drawing.Viewport;
 				this.viewport = viewport;
 				if (viewport == null)
 				{
@@ -236,17 +236,17 @@ namespace ValleLia.Commands.Drawing
 
 		public override void OnEnterStatus(CommandStatus status)
 		{
-			bool flag;
+			bool enabled;
 			if (this.command == "Reset")
 			{
-				flag = !this.ObjectStart;
+				enabled = !this.ObjectStart;
 			}
 			else
 			{
 				SelectEntity selectEntity = this.selectEntity;
-				flag = (this.SelectItem == selectEntity);
+				enabled = (this.SelectItem == selectEntity);
 			}
-			status.Enabled = flag;
+			status.Enabled = enabled;
 			GC.KeepAlive(this);
 		}
 
@@ -407,9 +407,9 @@ namespace ValleLia.Commands.Drawing
 					// Keys are external reference IDs, with 0 for the drawing's own elements; the
 					// hidden lists differ by key.
 					DbEntitiesDictionary totalEntities = this.selectEntity.GetTotalEntities();
-					foreach (uint num in totalEntities.Keys)
+					foreach (uint referenceID in totalEntities.Keys)
 					{
-						DbEntities dbEntities = totalEntities[num];
+						DbEntities dbEntities = totalEntities[referenceID];
 						// dbEntities2 keeps the lines picked directly, so that lines added by
 						// IncludeSynonymousEntity can be told apart.
 						DbEntities dbEntities2 = new DbEntities();
@@ -431,17 +431,17 @@ namespace ValleLia.Commands.Drawing
 						    if (singleLine != null && (!dbEntities2.Contains(singleLine.ID)) && singleLine.OnLineIDs != null)
 						    {
 						        int count = singleLine.OnLineIDs.Count;
-						        int num2 = count - 1;
+						        int lastIndex = count - 1;
 						        int i = 0;
 						        if (0 < count)
 						        {
 						            do
 						            {
 						                DbEntity dbEntity = singleLine.Database.FindEntity(singleLine.OnLineIDs[i]);
-						                if (dbEntity != null && ((i != 0 && i != num2)
+						                if (dbEntity != null && ((i != 0 && i != lastIndex)
 						                    || ((dbEntity is FacilityEntity) && !((FacilityEntity)dbEntity).IsRoute()))
-						                    && (!dbEntities.Contains(dbEntity.ID)) && ((num != 0U) || !((System.Collections.ObjectModel.KeyedCollection<uint, uint>)hideEntityIDs).Contains(dbEntity.ID))
-                                            && ((num == 0U) || !hideExternalEntityIDs.Contains(num, dbEntity.ID)))
+						                    && (!dbEntities.Contains(dbEntity.ID)) && ((referenceID != 0U) || !((System.Collections.ObjectModel.KeyedCollection<uint, uint>)hideEntityIDs).Contains(dbEntity.ID))
+                                            && ((referenceID == 0U) || !hideExternalEntityIDs.Contains(referenceID, dbEntity.ID)))
 						                {
 						                    hasVisibleOnLineEntity = true;
 						                    break;
@@ -458,7 +458,7 @@ namespace ValleLia.Commands.Drawing
 						    // Own elements go into the plain ID lists and external ones are keyed
 						    // by reference ID; hiding always removes the element from the show
 						    // list.
-						    if (num == 0U)
+						    if (referenceID == 0U)
 						    {
 						        if (!((System.Collections.ObjectModel.KeyedCollection<uint, uint>)hideEntityIDs).Contains(current.ID))
 						        {
@@ -471,8 +471,8 @@ namespace ValleLia.Commands.Drawing
 						    }
 						    else
 						    {
-						        hideExternalEntityIDs.Add(num, current.ID);
-						        showExternalEntityIDs.Remove(num, current.ID);
+						        hideExternalEntityIDs.Add(referenceID, current.ID);
+						        showExternalEntityIDs.Remove(referenceID, current.ID);
 						    }
 						}
 					}
@@ -508,17 +508,17 @@ namespace ValleLia.Commands.Drawing
 						}
 					}
 					System.Collections.Generic.Dictionary<uint, DbEntities> externalEntities = this.selectEntity.GetExternalEntities();
-					foreach (uint num3 in externalEntities.Keys)
+					foreach (uint referenceID in externalEntities.Keys)
 					{
-						var externalEntities2 = externalEntities[num3];
+						var externalEntities2 = externalEntities[referenceID];
 						this.IncludeSynonymousEntity(externalEntities2, false);
 						using (var enumerator3 = externalEntities2.Values.GetEnumerator())
 						{
 							while (enumerator3.MoveNext())
 							{
 								DbEntity current3 = enumerator3.Current;
-								hideExternalEntityIDs2.Remove(num3, current3.ID);
-								showExternalEntityIDs2.Add(num3, current3.ID);
+								hideExternalEntityIDs2.Remove(referenceID, current3.ID);
+								showExternalEntityIDs2.Add(referenceID, current3.ID);
 							}
 						}
 					}
@@ -553,17 +553,17 @@ namespace ValleLia.Commands.Drawing
 							}
 						}
 						System.Collections.Generic.Dictionary<uint, DbEntities> externalEntities2 = this.selectEntity.GetExternalEntities();
-						foreach (uint num4 in externalEntities2.Keys)
+						foreach (uint referenceID in externalEntities2.Keys)
 						{
-							var dbEntities5 = externalEntities2[num4];
+							var dbEntities5 = externalEntities2[referenceID];
 							this.IncludeSynonymousEntity(dbEntities5);
 							using (var enumerator6 = dbEntities5.Values.GetEnumerator())
 							{
 								while (enumerator6.MoveNext())
 								{
 								DbEntity current5 = enumerator6.Current;
-								hideExternalEntityIDs3.Remove(num4, current5.ID);
-								showExternalEntityIDs3.Remove(num4, current5.ID);
+								hideExternalEntityIDs3.Remove(referenceID, current5.ID);
+								showExternalEntityIDs3.Remove(referenceID, current5.ID);
 								}
 							}
 						}
