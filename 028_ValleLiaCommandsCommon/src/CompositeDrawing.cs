@@ -2486,10 +2486,10 @@ namespace ValleLia.Commands.Common
       }
       else
       {
-        Point[] array2 = new Point[2];
-        array2[0] = chainedItem.Point;
-        array2[1] = chainedItem.Point;
-        pointArray.Add(array2);
+        Point[] zeroSegment = new Point[2];
+        zeroSegment[0] = chainedItem.Point;
+        zeroSegment[1] = chainedItem.Point;
+        pointArray.Add(zeroSegment);
       }
       container.CommonAttribute = container.GetFacilityCommonAttribute(routEntity);
       CreateContainerArg createContainerArg = container.GetCreateContainerArg(routEntity, routEntity);
@@ -2536,15 +2536,15 @@ namespace ValleLia.Commands.Common
         GC.KeepAlive(this);
         return false;
       }
-      bool flag = false;
+      bool isConnect = false;
       if (this.dlg.CombineOfRoutes_MakeIntoOne)
       {
         // When the dialog asks to make routes into one, the node test decides whether the two
         // routes are merged. Otherwise they merge only when the far end of the removed route
         // touches this route's end.
-        flag = container.IsConnectRouteNodeByCompositeDrawing(routEntity, deleteRouteEntity);
+        isConnect = container.IsConnectRouteNodeByCompositeDrawing(routEntity, deleteRouteEntity);
       }
-      if (!flag)
+      if (!isConnect)
       {
         ChainedItem chainedItem = routEntity.GetChainedItem(routeNo);
         ChainedItem chainedItem2 = deleteRouteEntity.GetChainedItem(1);
@@ -2553,15 +2553,15 @@ namespace ValleLia.Commands.Common
         {
           if (deleteRouteNo == 1)
           {
-            flag = Calc.IsNearZero(chainedItem.Point.Distance(chainedItem3.Point));
+            isConnect = Calc.IsNearZero(chainedItem.Point.Distance(chainedItem3.Point));
           }
           else
           {
-            flag = Calc.IsNearZero(chainedItem.Point.Distance(chainedItem2.Point));
+            isConnect = Calc.IsNearZero(chainedItem.Point.Distance(chainedItem2.Point));
           }
         }
       }
-      if (!flag)
+      if (!isConnect)
       {
         ChainedItem chainedItem4 = routEntity.GetChainedItem(1);
         ChainedItem chainedItem5 = routEntity.GetChainedItem(2);
@@ -2578,7 +2578,7 @@ namespace ValleLia.Commands.Common
           return true;
         }
       }
-      container.UnitRouteToRouteOrPartsContainer(routEntity, routeNo, deleteRouteEntity, deleteRouteNo, flag);
+      container.UnitRouteToRouteOrPartsContainer(routEntity, routeNo, deleteRouteEntity, deleteRouteNo, isConnect);
       GC.KeepAlive(this);
       return true;
     }
