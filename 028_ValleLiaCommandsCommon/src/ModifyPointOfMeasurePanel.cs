@@ -22,17 +22,17 @@ namespace ValleLia.Commands.Common
         /// </summary>
         public ModifyPointOfMeasurePanel()
         {
-            bool flag0 = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
                 base.Text = "編集方法";
-                flag0 = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag0)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -62,8 +62,8 @@ namespace ValleLia.Commands.Common
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool flag0 = this.checkBox_ModifyMode.Checked;
-                return flag0;
+                bool isChecked = this.checkBox_ModifyMode.Checked;
+                return isChecked;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -81,14 +81,14 @@ namespace ValleLia.Commands.Common
         {
             // This key spelling is used for both reading and writing, so changing it in one place
             // would lose the stored setting.
-            string text0 = "CmdPanel.Common.ModifyPointOfMearsurePanel.ModityMode";
-            this.ModifyMode = Parameters.GetBoolean(text0, false);
+            string parameterKey = "CmdPanel.Common.ModifyPointOfMearsurePanel.ModityMode";
+            this.ModifyMode = Parameters.GetBoolean(parameterKey, false);
         }
 
         public virtual void UpdateParameters()
         {
-            string text0 = "CmdPanel.Common.ModifyPointOfMearsurePanel.ModityMode";
-            Parameters.set_Boolean(text0, this.ModifyMode);
+            string parameterKey = "CmdPanel.Common.ModifyPointOfMearsurePanel.ModityMode";
+            Parameters.set_Boolean(parameterKey, this.ModifyMode);
         }
 
         /// <summary>
