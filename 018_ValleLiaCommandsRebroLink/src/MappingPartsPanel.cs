@@ -309,31 +309,31 @@ namespace ValleLia.Commands.RebroLink
     /// </summary>
     private void SelectListByCmdID(string cmdID)
     {
-      int num = -1;
+      int foundIndex = -1;
       for (int index = 0; index < this.partsTabControl.TabPages.Count; ++index)
       {
         if (this.partsTabControl.TabPages[index].Tag is SpotPartsTree tag)
         {
           if (tag.CmdID == cmdID)
           {
-            num = index;
+            foundIndex = index;
             break;
           }
           foreach (SpotPartsTree child in tag)
           {
             if (child.CmdID == cmdID)
             {
-              num = index;
+              foundIndex = index;
               break;
             }
           }
-          if (num != -1)
+          if (foundIndex != -1)
             break;
         }
       }
-      if (num == -1)
+      if (foundIndex == -1)
         return;
-      this.partsTabControl.SelectedIndex = num;
+      this.partsTabControl.SelectedIndex = foundIndex;
       this.mappingPartsListPanel.SelectListByCmdID(cmdID);
     }
 
@@ -397,7 +397,7 @@ namespace ValleLia.Commands.RebroLink
       this.mappingPartsListPanel.AcquireParameters();
       string str1 = "Cmd.Parts.SpotPartsCreate.";
       ImageList smallIconList = ValleLia.Application.Images.CreateSmallIconList(new string[0]);
-      int num1 = 0;
+      int imageIndex = 0;
       foreach (SpotPartsTree root in rootList)
       {
         Image image = (Image) null;
@@ -475,8 +475,8 @@ namespace ValleLia.Commands.RebroLink
             // Searches for the last '.' starting two characters before the end of the prefix,
             // which skips the prefix's own trailing '.'. Both the index and the Substring come
             // from str1.
-            int num2 = str1.Length - 2;
-            string str3 = str1.Substring(0, str1.LastIndexOf('.', num2));
+            int searchStart = str1.Length - 2;
+            string str3 = str1.Substring(0, str1.LastIndexOf('.', searchStart));
             str2 = str3 + '.' + root.IconKey;
             image = ValleLia.Application.Images.GetSmallIcon(str2);
           }
@@ -497,18 +497,18 @@ namespace ValleLia.Commands.RebroLink
               string nameOfValue = valueList.get_NameOfValue("Canvas");
               // The image index equals the tab position, which assumes one icon was added per root
               // in order; a root whose icon failed to load shifts the icons of later tabs.
-              this.partsTabControl.TabPages.Add(root.FullPath, nameOfValue, num1);
+              this.partsTabControl.TabPages.Add(root.FullPath, nameOfValue, imageIndex);
             }
           }
         }
         else
         {
           string name = root.Name;
-          this.partsTabControl.TabPages.Add(root.FullPath, name, num1);
+          this.partsTabControl.TabPages.Add(root.FullPath, name, imageIndex);
         }
         if (this.partsTabControl.TabPages.Count > 0 && this.partsTabControl.TabPages[this.partsTabControl.TabPages.Count - 1].Tag == null)
           this.partsTabControl.TabPages[this.partsTabControl.TabPages.Count - 1].Tag = (object) root;
-        ++num1;
+        ++imageIndex;
       }
       this.partsTabControl.ImageList = smallIconList;
       // After Clear, SelectedIndex can be -1; forcing 0 makes the first tab show its parts list.
