@@ -98,13 +98,13 @@ namespace ValleLia.Entities.Facility
             {
                 ContainerNode headNd;
                 ContainerNode nd;
-                int num;
+                int lastIndex;
                 int beheadnum;
 
                 headNd = nodelist[(nodelist.Count - 2)];
-                num = (nodelist.Count - 1);
+                lastIndex = (nodelist.Count - 1);
                 beheadnum = (nodelist.Count - 2);
-                nd = nodelist[beheadnum].GetNodeToBranchingNodeOfOtherNodeSide(nodelist[num]);
+                nd = nodelist[beheadnum].GetNodeToBranchingNodeOfOtherNodeSide(nodelist[lastIndex]);
                 if (nd != null)
                 {
                     nd = nd.GetMainNode();
@@ -616,7 +616,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private bool IsShapeFlexibleErr(ContainerNode lastRoutenode, List<ContainerNode> nodelist)
         {
-            int num;
+            int index;
             bool rtn = false;
 
             if (lastRoutenode != null)
@@ -629,13 +629,13 @@ namespace ValleLia.Entities.Facility
 
                     if (((topnode.ParentNodeCount + topnode.BranchNodeCount) == 1) && (nodelist[(nodelist.Count - 1)].ID == 0) && (nodelist.Count > 1))
                     {
-                        for (num = 1; num < (nodelist.Count - 1); num++)
+                        for (index = 1; index < (nodelist.Count - 1); index++)
                         {
                             FacilityEntity sEntity;
 
-                            if (!nodelist[num].Movement.IsRoute() && nodelist[num].Movement.IsFlexible())
+                            if (!nodelist[index].Movement.IsRoute() && nodelist[index].Movement.IsFlexible())
                             {
-                                sEntity = FindFacilityEntity(nodelist[num]);
+                                sEntity = FindFacilityEntity(nodelist[index]);
                                 if (sEntity != null)
                                 {
                                     PipeBend sBend = sEntity as PipeBend;
@@ -650,9 +650,9 @@ namespace ValleLia.Entities.Facility
                                 }
                             }
                         }
-                        // num reaches Count - 1 only when the loop ran to completion, so the wedge
+                        // index reaches Count - 1 only when the loop ran to completion, so the wedge
                         // check applies only when no negative-radius bend ended the loop early.
-                        if ((num >= (nodelist.Count - 1)) && !nodelist[0].Movement.IsRoute() && nodelist[0].IsWedgeNode())
+                        if ((index >= (nodelist.Count - 1)) && !nodelist[0].Movement.IsRoute() && nodelist[0].IsWedgeNode())
                         {
                             if (ValleLia.Application.PlanMode)
                                 rtn = rtn;
