@@ -326,15 +326,15 @@ namespace ValleLia.Entities.Facility
 					ContainerNode containerNode = GetContainerNode();
 					List<FacilityEntity> connectEntity = GetConnectEntity(null, true);
 					FacilityEntity item = null;
-					for(int num = 0; num < connectEntity.Count; num++)
+					for(int index = 0; index < connectEntity.Count; index++)
 					{
-						if(connectEntity[num].EntityType == "Facility.Packing.Packing" ||
-						   connectEntity[num].EntityType == "Facility.Packing.Weld")
+						if(connectEntity[index].EntityType == "Facility.Packing.Packing" ||
+						   connectEntity[index].EntityType == "Facility.Packing.Weld")
 						{
 							continue;
 						}
-						item = connectEntity[num];
-						ContainerNode containerNode1 = connectEntity[num].GetContainerNode();
+						item = connectEntity[index];
+						ContainerNode containerNode1 = connectEntity[index].GetContainerNode();
 						if(containerNode1.IsRoute())
 						{
 							break;
@@ -401,20 +401,20 @@ namespace ValleLia.Entities.Facility
 				{
 					// Pass 0 checks the parent side of the bend run, pass 1 the branch side.
 					// Unless isAll is set, branch picks pass 1 only and otherwise pass 0 only.
-					for(int num1 = 0; num1 < 2; num1++)
+					for(int passNo = 0; passNo < 2; passNo++)
 					{
 						if(!isAll)
 						{
 							if(branch)
 							{
-								if(num1 == 0)
+								if(passNo == 0)
 								{
 									continue;
 								}
 							}
 							else
 							{
-								if(num1 == 1)
+								if(passNo == 1)
 								{
 									continue;
 								}
@@ -422,7 +422,7 @@ namespace ValleLia.Entities.Facility
 						}
 						ContainerNode item2 = bendRouteNodes[0];
 						ContainerNode containerNode2 = bendRouteNodes[bendRouteNodes.Count - 1];
-						if(num1 == 0)
+						if(passNo == 0)
 						{
 							// The end node whose parent (or first branch) lies outside the run is
 							// the end that touches the outside on that side.
@@ -456,33 +456,33 @@ namespace ValleLia.Entities.Facility
 						// pass 1 when no end matches there.
 						if(pipe != null)
 						{
-							bool one = num1 == 1;
+							bool one = passNo == 1;
 							FacilityEntity findEntity = FindEntity(pipe.ID) as FacilityEntity;
 							if(findEntity != null)
 							{
 								List<short> shorts = new List<short>();
 								List<FacilityEntity> connectEntity1 = findEntity.GetConnectEntity(
 									shorts, one);
-								for(int num2 = 0; num2 < connectEntity1.Count; num2++)
+								for(int connectIndex = 0; connectIndex < connectEntity1.Count; connectIndex++)
 								{
-									if(!one && (connectEntity1[num2].EntityType == "Facility.Packing.Packing"
-									            || connectEntity1[num2].EntityType ==
+									if(!one && (connectEntity1[connectIndex].EntityType == "Facility.Packing.Packing"
+									            || connectEntity1[connectIndex].EntityType ==
 									            "Facility.Packing.Weld"))
 									{
 										continue;
 									}
-									if(connectEntity1[num2].get_ChainedItem(shorts[num2]) != null
-									   && connectEntity1[num2].EntityType !=
+									if(connectEntity1[connectIndex].get_ChainedItem(shorts[connectIndex]) != null
+									   && connectEntity1[connectIndex].EntityType !=
 									   "Facility.Packing.Packing"
-									   && connectEntity1[num2].EntityType !=
+									   && connectEntity1[connectIndex].EntityType !=
 									   "Facility.Packing.Weld")
 									{
 										string connectTypeName =
-											connectEntity1[num2].
-												get_ChainedItem(shorts[num2]).ConnectTypeName;
+											connectEntity1[connectIndex].
+												get_ChainedItem(shorts[connectIndex]).ConnectTypeName;
 										// A route entity reached on the branch side is always
 										// treated as a butt weld, whatever its connect type says.
-										if(connectEntity1[num2].IsRoute() && one)
+										if(connectEntity1[connectIndex].IsRoute() && one)
 										{
 											connectTypeName = "突合せ溶接";
 										}
@@ -496,7 +496,7 @@ namespace ValleLia.Entities.Facility
 											if(connectTypeName == "差込み溶接" ||
 											   connectTypeName == "突合せ溶接(差込み)")
 											{
-												if(connectEntity1[num2].IsFlange())
+												if(connectEntity1[connectIndex].IsFlange())
 												{
 													weldType = WeldType.フランジ溶接;
 												}
@@ -533,7 +533,7 @@ namespace ValleLia.Entities.Facility
 										if(posList != null)
 										{
 											posList.Add(new KeyValuePair<uint, Point>(ID,
-												connectEntity1[num2].get_ChainedItem(shorts[num2]).
+												connectEntity1[connectIndex].get_ChainedItem(shorts[connectIndex]).
 													Point));
 										}
 									}
@@ -760,9 +760,9 @@ namespace ValleLia.Entities.Facility
 				return false;
 			}
 
-			bool flag = this.get_HideAreaList(id).IsHide(point);
+			bool isHidden = this.get_HideAreaList(id).IsHide(point);
 			GC.KeepAlive(this);
-			return flag;
+			return isHidden;
 		}
 
 		public void DeleteHideArea(uint id, Point s, Point e)
