@@ -243,25 +243,25 @@ namespace ValleLia.Commands.Drawing
         private bool WriteOneLine(IWorksheet targetWorksheet, List<WriteCellData> writeTextsAndBorderStyle, int startRow, int startCol)
         {
             int currentColumn = startCol;
-            int num;
-            int num2;
+            int indexOffset;
+            int lastColumn;
 
             if (startCol < writeTextsAndBorderStyle.Count + startCol)
             {
-                // Because num is -startCol, num + currentColumn is the zero-based list index. For
+                // Because indexOffset is -startCol, indexOffset + currentColumn is the zero-based list index. For
                 // example, startCol 3 reads item 0 into column 3 and item 1 into column 4.
-                num = -startCol;
+                indexOffset = -startCol;
                 do
                 {
-                    bool writeNG = WriteWorksheetCell(targetWorksheet, startRow, currentColumn, writeTextsAndBorderStyle[num + currentColumn]) == false;
+                    bool writeNG = WriteWorksheetCell(targetWorksheet, startRow, currentColumn, writeTextsAndBorderStyle[indexOffset + currentColumn]) == false;
                     if (writeNG) { return false; }
                     // The checked addition throws on int overflow instead of wrapping to a
                     // negative column.
                     currentColumn = checked(currentColumn + 1);
-                    num2 = writeTextsAndBorderStyle.Count + startCol - 1;
+                    lastColumn = writeTextsAndBorderStyle.Count + startCol - 1;
 
                 }
-                while (currentColumn <= num2);
+                while (currentColumn <= lastColumn);
             }
 
             GC.KeepAlive(this);
@@ -275,21 +275,21 @@ namespace ValleLia.Commands.Drawing
         private bool WriteOneLine(IWorksheet targetWorksheet, List<string> writeTexts, SpreadsheetGear.Color color, int startRow, int startCol)
         {
             int currentColumn = startCol;
-            int num;
-            int num2;
+            int indexOffset;
+            int lastColumn;
 
             if (startCol < writeTexts.Count + startCol)
             {
-                num = -startCol;
+                indexOffset = -startCol;
                 do
                 {
-                    bool writeNG = WriteWorksheetCell(targetWorksheet, startRow, currentColumn, writeTexts[num + currentColumn]) == false;
+                    bool writeNG = WriteWorksheetCell(targetWorksheet, startRow, currentColumn, writeTexts[indexOffset + currentColumn]) == false;
                     if (writeNG) { return false; }
                     currentColumn = checked(currentColumn + 1);
-                    num2 = writeTexts.Count + startCol - 1;
+                    lastColumn = writeTexts.Count + startCol - 1;
 
                 }
-                while (currentColumn <= num2);
+                while (currentColumn <= lastColumn);
             }
 
             GC.KeepAlive(this);
