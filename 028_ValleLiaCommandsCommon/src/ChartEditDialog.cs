@@ -283,7 +283,7 @@ namespace ValleLia.Commands.Common
 		/// </summary>
 		public ChartEditDialog()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -292,11 +292,11 @@ namespace ValleLia.Commands.Common
 				this.cancelFlag = false;
 				this.enterFlag = false;
 				this.shiftFlag = false;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -488,8 +488,8 @@ namespace ValleLia.Commands.Common
 			Keys keys = keyData & Keys.KeyCode;
 			// Bit 16 of the key data is the Shift modifier flag, so ShiftFlag records whether
 			// Shift was held for whichever key closed the editor.
-			byte num = (byte)((int)keyData >> 16 & 1);
-			this.shiftFlag = num != 0;
+			byte shiftBit = (byte)((int)keyData >> 16 & 1);
+			this.shiftFlag = shiftBit != 0;
 			// Plain Enter and Shift+Enter both accept the edit and close; the caller can read
 			// ShiftFlag to tell them apart.
 			if (keyData == Keys.Return)
@@ -500,7 +500,7 @@ namespace ValleLia.Commands.Common
 			}
 			// Keys with other modifiers (Ctrl+Enter, Alt+Enter) match neither this test nor the
 			// one above and fall through to the base handling.
-			if (keys == Keys.Return && num != 0)
+			if (keys == Keys.Return && shiftBit != 0)
 			{
 				this.enterFlag = true;
 				this.Close();
@@ -525,7 +525,7 @@ namespace ValleLia.Commands.Common
 				this.Close();
 				return true;
 			}
-			if (keys == Keys.Tab && num != 0)
+			if (keys == Keys.Tab && shiftBit != 0)
 			{
 				this.tabFlag = true;
 				this.Close();
