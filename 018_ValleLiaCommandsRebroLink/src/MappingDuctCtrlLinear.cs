@@ -176,18 +176,18 @@ namespace ValleLia.Commands.RebroLink
             }
             string insulationTypeKey = "Parametric.外貼り保温";
             spotProvider.set_Boolean(insulationTypeKey, value4 != 0);
-            double num;
+            double insulationThickness;
             if (insulationCheckBox.Checked)
             {
-            	num = insulationThicknessComboBox.ValueDouble;
+            	insulationThickness = insulationThicknessComboBox.ValueDouble;
             }
             else
             {
             	// A zero thickness is how "no insulation" is carried to SetSpotPartsParameters.
-            	num = 0.0;
+            	insulationThickness = 0.0;
             }
             string insulationKey = "Parametric.保温厚";
-            spotProvider.set_Double(insulationKey, num);
+            spotProvider.set_Double(insulationKey, insulationThickness);
 
             GC.KeepAlive(this);
             return spotProvider;
@@ -494,22 +494,22 @@ namespace ValleLia.Commands.RebroLink
         
         private void BoxCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            bool flag = boxCheckBox.Checked;
+            bool hasBox = boxCheckBox.Checked;
             // Box size and position fields are editable only when a box is chosen and their own
             // manual check box is set.
-            bool flag2 = flag && boxSizeCheckBox.Checked;
-            bool enabled = flag && boxLevelCheckBox.Checked;
-            boxSizeCheckBox.Enabled = flag;
-            boxLevelCheckBox.Enabled = flag;
+            bool boxSizeEnabled = hasBox && boxSizeCheckBox.Checked;
+            bool enabled = hasBox && boxLevelCheckBox.Checked;
+            boxSizeCheckBox.Enabled = hasBox;
+            boxLevelCheckBox.Enabled = hasBox;
             boxLevelHeightComboBox.Enabled = enabled;
-            boxWidthComboBox.Enabled = flag2;
-            insulationCheckBox.Enabled = flag;
+            boxWidthComboBox.Enabled = boxSizeEnabled;
+            insulationCheckBox.Enabled = hasBox;
             // The insulation fields need both a box and the insulation check box, which is the
             // same rule InsulationCheckBox_CheckedChanged applies.
-            insulationTypeComboBox.Enabled = insulationCheckBox.Checked && flag;
-            insulationThicknessComboBox.Enabled = insulationCheckBox.Checked && flag;
-            boxDepthComboBox.Enabled = flag2;
-            boxHeightComboBox.Enabled = flag2;
+            insulationTypeComboBox.Enabled = insulationCheckBox.Checked && hasBox;
+            insulationThicknessComboBox.Enabled = insulationCheckBox.Checked && hasBox;
+            boxDepthComboBox.Enabled = boxSizeEnabled;
+            boxHeightComboBox.Enabled = boxSizeEnabled;
 
             GC.KeepAlive(this);
         }
