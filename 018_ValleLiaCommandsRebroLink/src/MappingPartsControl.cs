@@ -141,20 +141,20 @@ public class MappingPartsControl : UserControl
 	public static PartsItem GetPartsItem(PartsFolder partsFolder, double[] sizeValues)
 	{
 		// Only the largest size is matched. A null, empty or all-negative array leaves it at 0.
-		double num = 0.0;
+		double maxSize = 0.0;
 		if (sizeValues != null)
 		{
 			foreach (double sizeValue in sizeValues)
 			{
-				if (num < sizeValue)
+				if (maxSize < sizeValue)
 				{
-					num = sizeValue;
+					maxSize = sizeValue;
 				}
 			}
 		}
 		// The largest size is passed to Calc.RoundUp with zero digits before comparison against
 		// the item ID bounds.
-		num = ValleLia.Math.Calc.RoundUp(num, 0);
+		maxSize = ValleLia.Math.Calc.RoundUp(maxSize, 0);
 		if (partsFolder != null)
 		{
 			foreach (string itemID in partsFolder.ItemIDs)
@@ -162,17 +162,17 @@ public class MappingPartsControl : UserControl
 				// Item IDs of the form "min～max" are matched with both bounds inclusive, and an
 				// empty upper bound means no upper limit. IDs starting with "～" are skipped. An ID
 				// without "～" matches any size, and the first match in ItemIDs order is returned.
-				int num2 = itemID.IndexOf("～");
-				if (num2 > 0)
+				int separatorIndex = itemID.IndexOf("～");
+				if (separatorIndex > 0)
 				{
-					string value = itemID.Substring(0, num2);
-					string value2 = itemID.Substring(num2 + 1);
-					if (StringConvert.ToDouble(value) <= num && (string.IsNullOrEmpty(value2) || num <= StringConvert.ToDouble(value2)))
+					string value = itemID.Substring(0, separatorIndex);
+					string value2 = itemID.Substring(separatorIndex + 1);
+					if (StringConvert.ToDouble(value) <= maxSize && (string.IsNullOrEmpty(value2) || maxSize <= StringConvert.ToDouble(value2)))
 					{
 						return partsFolder.GetPartsItem(itemID);
 					}
 				}
-				else if (num2 < 0)
+				else if (separatorIndex < 0)
 				{
 					return partsFolder.GetPartsItem(itemID);
 				}
