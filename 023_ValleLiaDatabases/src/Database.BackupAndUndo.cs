@@ -466,7 +466,7 @@ namespace ValleLia.Databases
             }
             if (0 < count)
             {
-                int num2 = count;
+                int remaining = count;
                 do
                 {
                     undo.Push(RestoreBackup(redo.Pop(), DbEntity.DatabaseEventArg.Redo));
@@ -483,9 +483,9 @@ namespace ValleLia.Databases
                             }
                         }
                     }
-                    num2--;
+                    remaining--;
                 }
-                while (0 < num2 && redo.Count > 0);
+                while (0 < remaining && redo.Count > 0);
             }
             if (Application.get_Debug("[開発.DumpDatabase]パネルの表示"))
             {
@@ -577,10 +577,10 @@ namespace ValleLia.Databases
                 GC.KeepAlive(this);
                 return false;
             }
-            // Returns true as soon as the head name matches one shading command; num reaches the
+            // Returns true as soon as the head name matches one shading command; checkedCount reaches the
             // list length, giving false, only when none matches. A command with no CommandInfos
             // entry counts as a non-match.
-            int num = 0;
+            int checkedCount = 0;
             foreach (string item in GetCommandFromShading())
             {
                 var commandInfoEx = Application.CommandInfos[item];
@@ -592,8 +592,8 @@ namespace ValleLia.Databases
                         break;
                     }
                 }
-                num++;
-                if (num >= GetCommandFromShading().Length)
+                checkedCount++;
+                if (checkedCount >= GetCommandFromShading().Length)
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -610,7 +610,7 @@ namespace ValleLia.Databases
                 GC.KeepAlive(this);
                 return false;
             }
-            int num = 0;
+            int checkedCount = 0;
             foreach (string item in GetCommandFromShading())
             {
                 var commandInfoEx = Application.CommandInfos[item];
@@ -622,8 +622,8 @@ namespace ValleLia.Databases
                         break;
                     }
                 }
-                num++;
-                if (num >= GetCommandFromShading().Length)
+                checkedCount++;
+                if (checkedCount >= GetCommandFromShading().Length)
                 {
                     GC.KeepAlive(this);
                     return false;
@@ -788,19 +788,19 @@ namespace ValleLia.Databases
             List<DbEntity> list = new List<DbEntity>();
             // Four passes over the store gather sort numbers 0 to 3 in that order, keeping store
             // order within each; entities with any other number are not exported.
-            int num = 0;
+            int sortNo = 0;
             do
             {
                 foreach (DbEntity entity in entities.Values)
                 {
-                    if (entity.SortNoForExport3D == num)
+                    if (entity.SortNoForExport3D == sortNo)
                     {
                         list.Add(entity);
                     }
                 }
-                num++;
+                sortNo++;
             }
-            while (4 > num);
+            while (4 > sortNo);
             GC.KeepAlive(this);
             return list;
         }
