@@ -3916,8 +3916,8 @@ namespace ValleLia.Commands.Drawing
             }
 
             // Port 1 leads toward the parent and port 2 toward the branch.
-            int num = isParent ? 1 : 2;
-            ContainerNode containerNode2 = facilityEntity.GetPortNode(num);
+            int portNo = isParent ? 1 : 2;
+            ContainerNode containerNode2 = facilityEntity.GetPortNode(portNo);
 
             ContainerNode containerNode3 = facilityEntity.GetContainerNode();
             Point vector = containerNode.Movement.Vector;
@@ -4055,17 +4055,17 @@ namespace ValleLia.Commands.Drawing
             public uint[] GetOriginalRouteIDs()
             {
                 List<uint> result = new List<uint>();
-                uint num = this.parentRouteID;
-                if (num != 0)
+                uint routeID = this.parentRouteID;
+                if (routeID != 0)
                 {
-                    result.Add(num);
+                    result.Add(routeID);
                 }
-                num = this.branchRouteID;
-                if (num != 0)
+                routeID = this.branchRouteID;
+                if (routeID != 0)
                 {
                     // The branch ID is added only when it differs from the parent ID, so each
                     // route is re-checked once.
-                    if (result.Contains(num) == false) result.Add(this.branchRouteID);
+                    if (result.Contains(routeID) == false) result.Add(this.branchRouteID);
                 }
                 uint[] retList = result.ToArray();
                 GC.KeepAlive(this);
