@@ -32,7 +32,7 @@ namespace ValleLia.Commands.Common
         {
             // Set only after setup finishes; if any step throws, the finally block disposes the
             // half-built form.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -40,11 +40,11 @@ namespace ValleLia.Commands.Common
                 // after that call.
                 this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
                 DpiHelper.SetupDefaultFont(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -206,12 +206,12 @@ namespace ValleLia.Commands.Common
             string str3 = "Cmd.CompositeDrawingDlg.Combination";
             // The default 0x1f sets all five bits, so every link kind starts enabled, matching the
             // designer defaults. Bits above 0x10 are ignored.
-            ushort num = Settings.GetUInt16(str3, 0x1f);
-            this.checkBoxRouteToRoute.Checked = (num & 1) != 0;
-            this.checkBoxRouteToJoint.Checked = ((byte) ((num >> 1) & 1)) != 0;
-            this.checkBoxRouteToMachine.Checked = ((byte) ((num >> 2) & 1)) != 0;
-            this.checkBoxJointToJoint.Checked = ((byte) ((num >> 3) & 1)) != 0;
-            this.checkBoxJointToMachine.Checked = ((byte) ((num >> 4) & 1)) != 0;
+            ushort combinationBits = Settings.GetUInt16(str3, 0x1f);
+            this.checkBoxRouteToRoute.Checked = (combinationBits & 1) != 0;
+            this.checkBoxRouteToJoint.Checked = ((byte) ((combinationBits >> 1) & 1)) != 0;
+            this.checkBoxRouteToMachine.Checked = ((byte) ((combinationBits >> 2) & 1)) != 0;
+            this.checkBoxJointToJoint.Checked = ((byte) ((combinationBits >> 3) & 1)) != 0;
+            this.checkBoxJointToMachine.Checked = ((byte) ((combinationBits >> 4) & 1)) != 0;
         }
     }
 }
