@@ -72,8 +72,8 @@ namespace ValleLia.Commands.Common
         
         public override void OnEnterStatus(CommandStatus status)
         {
-            bool flag0 = false;
-            status.Enabled = flag0;
+            bool enabled = false;
+            status.Enabled = enabled;
         }
         
         public override void OnBack()
@@ -84,8 +84,8 @@ namespace ValleLia.Commands.Common
         
         public override void OnBackStatus(CommandStatus status)
         {
-            bool flag0 = true;
-            status.Enabled = flag0;
+            bool enabled = true;
+            status.Enabled = enabled;
         }
         
         /// <summary>
@@ -169,14 +169,14 @@ namespace ValleLia.Commands.Common
                     }
                 }
             }
-            List<uint> list0 = entity.GetLinkedList();
-            if (list0 != null)
+            List<uint> linkedIDs = entity.GetLinkedList();
+            if (linkedIDs != null)
             {
-                foreach (uint num0 in list0)
+                foreach (uint linkedID in linkedIDs)
                 {
-                    if (!modifyEntities.Contains(num0))
+                    if (!modifyEntities.Contains(linkedID))
                     {
-                        entity0 = this.FindEntity(num0);
+                        entity0 = this.FindEntity(linkedID);
                         if (entity0 != null && entity0.GetType() == typeof(Measure))
                         {
                             Measure measure1 = (Measure)entity0;
