@@ -56,11 +56,11 @@ namespace ValleLia.Commands.Common
                 LinkageItem linkageItem = null;
                 // Looks up the existing link by parameter ID. The cell stays empty when there is
                 // none.
-                foreach (string text2 in pms)
+                foreach (string parameterID in pms)
                 {
-                    if (text2 == pi.ID)
+                    if (parameterID == pi.ID)
                     {
-                        linkageItem = selectDbEntity.GetLinkageItemOfParameterLink(text2);
+                        linkageItem = selectDbEntity.GetLinkageItemOfParameterLink(parameterID);
                         break;
                     }
                 }
@@ -152,9 +152,9 @@ namespace ValleLia.Commands.Common
 
         public void ChangeButtonClicked(Object sender, EventArgs e)
         {
-             int num = (int)sender;
-             rowIndex = num;
-             PropertyInfo propertyInfo = selectInfos[num];
+             int clickedRow = (int)sender;
+             rowIndex = clickedRow;
+             PropertyInfo propertyInfo = selectInfos[clickedRow];
              // Nothing happens when the row has no link or its partner entity no longer exists.
              LinkageItem linkageItemOfParameterLink = selectDbEntity.GetLinkageItemOfParameterLink(propertyInfo.ID);
              if (linkageItemOfParameterLink != null)
@@ -174,9 +174,9 @@ namespace ValleLia.Commands.Common
             // Cancels any pending target pick before the link is removed.
             SelectItem = null;
 
-            int num = (int)sender;
-            rowIndex = num;
-            ParameterLinkDelete(selectDbEntity, selectInfos[num].ID);
+            int clickedRow = (int)sender;
+            rowIndex = clickedRow;
+            ParameterLinkDelete(selectDbEntity, selectInfos[clickedRow].ID);
             FlushUpdateEntities();
 
             DataGridInit();
@@ -264,9 +264,9 @@ namespace ValleLia.Commands.Common
                         Point point1 = Point.Parse(parameter);
                         // Only later entities are searched, so each pair of entities is compared
                         // once, in selection order.
-                        for (int num = j + 1; num < selectLinkEntity.Count; num++)
+                        for (int otherIndex = j + 1; otherIndex < selectLinkEntity.Count; otherIndex++)
                         {
-                            DbEntity dbEntity1 = selectLinkEntity[num].Entity;
+                            DbEntity dbEntity1 = selectLinkEntity[otherIndex].Entity;
                             PropertyInfo[] infos1 = Application.PropertyInfos.GetInfos(dbEntity1.GetParameterNamesOfParameterLink(), false);
                             PropertyInfo match = null;
                             foreach (PropertyInfo info1 in infos1)
