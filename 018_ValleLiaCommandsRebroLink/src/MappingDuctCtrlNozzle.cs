@@ -19,7 +19,7 @@ namespace ValleLia.Commands.RebroLink
 
     public MappingDuctCtrlNozzle()
     {
-      bool flag = false;
+      bool initialized = false;
       try
       {
         this.InitializeComponent();
@@ -27,12 +27,12 @@ namespace ValleLia.Commands.RebroLink
         // -1 marks that no nozzle type has been shown yet, so the first CheckedChanged saves no
         // text box value into either abbreviation field.
         this.radioButtonSelectIndex = -1;
-        flag = true;
+        initialized = true;
       }
       finally
       {
         // Disposes the partly built control when the constructor throws.
-        if (!flag)
+        if (!initialized)
           base.Dispose(true);
       }
     }
