@@ -184,8 +184,8 @@ namespace ValleLia.Commands.RebroLink
 
     public override void UpdateParameters(string prmKey)
     {
-      int num = this.dnRadioButton.Checked ? 1 : 0;
-      ValleLia.Application.Parameters.set_Int32(prmKey + "radioNo", num);
+      int radioNumber = this.dnRadioButton.Checked ? 1 : 0;
+      ValleLia.Application.Parameters.set_Int32(prmKey + "radioNo", radioNumber);
       ValleLia.Application.Parameters.set_Int32(prmKey + "list", this.partsListBox.SelectedIndex);
       // Only the visible type's abbreviation is taken from the text box; the other type keeps the
       // value cached when the user switched away.
