@@ -261,8 +261,8 @@ namespace ValleLia.Commands.RebroLink
                     this.dlgMain = new XMpLantImportDialog(this.isNewFile, Colors);
                 }
                 dlgMain.Restore = restore;
-                DialogResult flag = Application.ModalDialog.Show(dlgMain);
-                if (flag == DialogResult.OK)
+                DialogResult dialogResult = Application.ModalDialog.Show(dlgMain);
+                if (dialogResult == DialogResult.OK)
                 {
                     if (this.LoadXMpLantFile(this.filename))
                     {
@@ -273,7 +273,7 @@ namespace ValleLia.Commands.RebroLink
                         this.FlushUpdateEntities();
                     }
                 }
-                else if (flag == DialogResult.Cancel)
+                else if (dialogResult == DialogResult.Cancel)
                 {
                     this.CommandEnd();
                 }
@@ -303,8 +303,8 @@ namespace ValleLia.Commands.RebroLink
 
                 // ダイアログ初期化・表示
                 dlgMain.Restore = restore;
-                DialogResult flag = Application.ModalDialog.Show(dlgMain);
-                if (flag == DialogResult.OK)
+                DialogResult dialogResult = Application.ModalDialog.Show(dlgMain);
+                if (dialogResult == DialogResult.OK)
                 {
                     // インフィポイントから取り込む場合
                     if (this.LoadRebroLinkFromInfiPoints(this.filename) == true)
@@ -316,7 +316,7 @@ namespace ValleLia.Commands.RebroLink
                         this.FlushUpdateEntities();
                     }
                 }
-                else if (flag == DialogResult.Cancel)
+                else if (dialogResult == DialogResult.Cancel)
                 {
                     // Cancelling the packaged import is flagged as an open-import error before the
                     // command ends.
@@ -1572,17 +1572,17 @@ namespace ValleLia.Commands.RebroLink
                 // At most four connection points are created. The loop stops once every listed
                 // connection has a point, so three connections give indices 0 to 2, and more than
                 // four are ignored.
-                for (int num = 0; num < 4; num++)
+                for (int connectNo = 0; connectNo < 4; connectNo++)
                 {
-                    CEQConnectItem connectItem = new CEQConnectItem(ceqItem, num);
+                    CEQConnectItem connectItem = new CEQConnectItem(ceqItem, connectNo);
 
                     connectItem.Point = block.Position.Location;
-                    connectItem.NextCEQNo = block.Connections[num].ToString();
+                    connectItem.NextCEQNo = block.Connections[connectNo].ToString();
 
 
-                    ceqItem.Facility.ConnectItems[num] = connectItem;
+                    ceqItem.Facility.ConnectItems[connectNo] = connectItem;
 
-                    if (block.Connections.Count <= num + 1)
+                    if (block.Connections.Count <= connectNo + 1)
                     {
                         break;
                     }
