@@ -509,35 +509,35 @@ namespace ValleLia.Databases
             // Viewports are walked from the last index down to 0. For each one, every viewport
             // with a lower index is clipped out below, so lower-index viewports cover higher ones
             // on paper.
-            int num = drawingResource.Layout.ViewportList.Count - 1;
-            if (num >= 0)
+            int viewportIndex = drawingResource.Layout.ViewportList.Count - 1;
+            if (viewportIndex >= 0)
             {
                 // Cancel is only checked before each viewport starts. A viewport already being
                 // drawn runs to the end, and the frame and layout entities after the loop are
                 // still printed.
                 while (!drawingResource.Cancel)
                 {
-                    Viewport viewport = drawingResource.Layout.ViewportList[num];
+                    Viewport viewport = drawingResource.Layout.ViewportList[viewportIndex];
                     this.UpdateDrawLayer(viewport, false);
                     // The graphics state is saved before any clip exclusions and restored after
                     // the viewport. This keeps each viewport's clipping and transforms from
                     // leaking into the next viewport or the layout pass.
                     GraphicsState gState = drawingResource.Graphics.Save();
-                    int num2 = num - 1;
-                    if (num >= 1)
+                    int lowerIndex = viewportIndex - 1;
+                    if (viewportIndex >= 1)
                     {
                         do
                         {
-                            Viewport viewport2 = drawingResource.Layout.ViewportList[num2];
+                            Viewport viewport2 = drawingResource.Layout.ViewportList[lowerIndex];
                             // Viewports flagged NonBackground are not clipped out, so whatever
                             // lies under them stays visible through them.
                             if (!viewport2.NonBackground)
                             {
                                 viewport2.ExcludeClipTo(drawingResource.Graphics);
                             }
-                            num2--;
+                            lowerIndex--;
                         }
-                        while (num2 >= 0);
+                        while (lowerIndex >= 0);
                     }
                     viewport.ExcludeHollowTo(drawingResource.Graphics);
                     if (viewport.BeginDraw(drawingResource))
@@ -575,9 +575,9 @@ namespace ValleLia.Databases
                         drawEntities.DeleteAll();
                         // External references are drawn from the last index down to 0. An earlier
                         // reference is therefore drawn later and lies on top.
-                        for (int num3 = this.externalReferenceDatabases.Count - 1; num3 >= 0; num3--)
+                        for (int referenceIndex = this.externalReferenceDatabases.Count - 1; referenceIndex >= 0; referenceIndex--)
                         {
-                            ExternalReferenceDatabases.Item c = this.externalReferenceDatabases[num3];
+                            ExternalReferenceDatabases.Item c = this.externalReferenceDatabases[referenceIndex];
                             viewport.SetDrawFlowDirection(drawingResource.DrawFlowDirection);
                             DrawEntities drawEntities2 = c.Database.CreateExternalDrawEntities(CreateDrawEntityMode.Matrix, viewport, c.SettingItem, false, null);
                             if (drawEntities2.Count > 0)
@@ -669,8 +669,8 @@ namespace ValleLia.Databases
                         }
                     }
                     drawingResource.Graphics.Restore(gState);
-                    num--;
-                    if (num < 0)
+                    viewportIndex--;
+                    if (viewportIndex < 0)
                     {
                         break;
                     }
