@@ -111,9 +111,9 @@ namespace ValleLia.Databases
             uint externalID = this.externalID;
             if (externalID != 0u)
             {
-                int flag = parentDatabase.GetExternalShadingCutPlaneFlag(externalID, layerID);
+                int cutPlaneFlag = parentDatabase.GetExternalShadingCutPlaneFlag(externalID, layerID);
                 GC.KeepAlive(this);
-                return flag;
+                return cutPlaneFlag;
             }
             else
             {
@@ -123,9 +123,9 @@ namespace ValleLia.Databases
                 if (shadingDocument == null) return 0;
                 // The host drawing uses external ID 0 when querying cut planes, the same key
                 // reserved for non-external content elsewhere in this class.
-                int flag = shadingDocument.CutPlanes.GetCutPlaneFlag(0u, layerID);
+                int cutPlaneFlag = shadingDocument.CutPlanes.GetCutPlaneFlag(0u, layerID);
                 GC.KeepAlive(this);
-                return flag;
+                return cutPlaneFlag;
             }
         }
 
@@ -136,9 +136,9 @@ namespace ValleLia.Databases
 
             // With no shading document the flag is 0, regardless of the external ID.
             if (shadingDocument == null) return 0;
-            int flag = shadingDocument.CutPlanes.GetCutPlaneFlag(externalID, layerID);
+            int cutPlaneFlag = shadingDocument.CutPlanes.GetCutPlaneFlag(externalID, layerID);
             GC.KeepAlive(this);
-            return flag;
+            return cutPlaneFlag;
         }
         #endregion
 
