@@ -1008,9 +1008,9 @@ namespace ValleLia.Databases
 
                 int x = 1;
                 string InvalidText = "";
-                for (string text1 = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + 1, InvalidText); !string.IsNullOrEmpty(text1); text1 = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + x, InvalidText))
+                for (string materialLine = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + 1, InvalidText); !string.IsNullOrEmpty(materialLine); materialLine = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + x, InvalidText))
                 {
-                    string[] words1 = text1.Split(new char[] { '|' });
+                    string[] words1 = materialLine.Split(new char[] { '|' });
                     for (int i1 = 1; i1 < words1.Length; ++i1)
                     {
                         if (!string.IsNullOrEmpty(words1[i1]))
@@ -1124,9 +1124,9 @@ namespace ValleLia.Databases
                 }
                 int x1 = 1;
                 string empty = "";
-                for (string text2 = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + 1, empty); !string.IsNullOrEmpty(text2); text2 = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + x1, empty))
+                for (string materialLine = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + 1, empty); !string.IsNullOrEmpty(materialLine); materialLine = Settings.GetString("StaticSettings.Facility.DifferentMaterial" + x1, empty))
                 {
-                    string[] words1 = text2.Split(new char[] { '|' });
+                    string[] words1 = materialLine.Split(new char[] { '|' });
                     for (int i1 = 1; i1 < words1.Length; ++i1)
                     {
                         if (!string.IsNullOrEmpty(words1[i1]))
@@ -1151,8 +1151,8 @@ namespace ValleLia.Databases
             if (Entities != null)
             {
                 Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                string text2 = @"Parametric.txt";
-                string path = Application.Directories.Parts.ProgramFiles + text2;
+                string fileName = @"Parametric.txt";
+                string path = Application.Directories.Parts.ProgramFiles + fileName;
                 if (!File.Exists(path))
                 {
                     Application.MessageBox.Show("Parametric.txt がみつかりません。");
