@@ -207,53 +207,53 @@ namespace ValleLia.Entities.Facility
             {
                 if (nodes[index].IsRoute())
                 {
-                    int num2;
-                    int num;
+                    int backwardIndex;
+                    int forwardIndex;
                     int routeIndex = -1;
                     List<ContainerNode> divideRouteNodes = new List<ContainerNode>();
 
                     divideRouteNodes.Add(nodes[index]);
-                    num = index + 1;
-                    if (num < nodes.Count)
+                    forwardIndex = index + 1;
+                    if (forwardIndex < nodes.Count)
                     {
                         while (true)
                         {
-                            divideRouteNodes.Add(nodes[num]);
-                            if (nodes[num].IsRoute())
+                            divideRouteNodes.Add(nodes[forwardIndex]);
+                            if (nodes[forwardIndex].IsRoute())
                             {
                                 // Hitting another route before a main node means the section is
                                 // not a single route between main nodes, so no line is returned.
                                 return false;
                             }
                             
-                            if (nodes[num].IsMainNode())
+                            if (nodes[forwardIndex].IsMainNode())
                             {
                                 break;
                             }
-                            num++;
-                            if (num >= nodes.Count)
+                            forwardIndex++;
+                            if (forwardIndex >= nodes.Count)
                             {
                                 break;
                             }
                         }
                     }
 
-                    num2 = index-1;
-                    if (num2 >= 0)
+                    backwardIndex = index-1;
+                    if (backwardIndex >= 0)
                     {
                         while (true)
                         {
-                            divideRouteNodes.Insert(0, nodes[num2]);
-                            if (nodes[num2].IsRoute())
+                            divideRouteNodes.Insert(0, nodes[backwardIndex]);
+                            if (nodes[backwardIndex].IsRoute())
                             {
                                 return false;
                             }
-                            if (nodes[num2].IsMainNode())
+                            if (nodes[backwardIndex].IsMainNode())
                             {
                                 break;
                             }
-                            num2 += -1;
-                            if (num2 < 0)
+                            backwardIndex += -1;
+                            if (backwardIndex < 0)
                             {
                                 break;
                             }
