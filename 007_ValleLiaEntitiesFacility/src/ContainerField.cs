@@ -80,10 +80,10 @@ namespace ValleLia.Entities.Facility
 
             // Returns the pop-in nodes of the first route, not already added, that lies on an edge
             // node origin. Later routes are not looked at.
-            for (int num = 0; num < allNodes.Count; num++)
+            for (int nodeIndex = 0; nodeIndex < allNodes.Count; nodeIndex++)
             {
                 ContainerNode positiveDistanceNode = null;
-                ContainerNode node = allNodes[num];
+                ContainerNode node = allNodes[nodeIndex];
                 if (node.IsRoute() && !addEntites.Contains(node.ID))
                 {
                     bool isFound = false;
