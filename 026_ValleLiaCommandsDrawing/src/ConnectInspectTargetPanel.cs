@@ -42,10 +42,10 @@ namespace ValleLia.Commands.Drawing
             this.checkBoxUnconnectedRoute.Checked = parameters.GetBoolean(KEY + "UnconnectedRoute", true);
             this.checkBoxUnconnectedJoint.Checked = parameters.GetBoolean(KEY + "UnconnectedJoint", true);
             this.checkBoxUnconnectedEquipment.Checked = parameters.GetBoolean(KEY + "UnconnectedEquipment", true);
-            int flag = parameters.GetInt32(KEY + "CombinationFlag", 31);
+            int combinationBits = parameters.GetInt32(KEY + "CombinationFlag", 31);
             for (int i = 0; i < this.checkBoxCombinations.Length; i++)
             {
-                this.checkBoxCombinations[i].Checked = (flag & (1 << i)) != 0;
+                this.checkBoxCombinations[i].Checked = (combinationBits & (1 << i)) != 0;
             }
             this.checkBoxCurrentDrawing.Checked = parameters.GetBoolean(KEY + "CurrentDrawing", true);
             this.checkBoxExternalDrawing.Checked = parameters.GetBoolean(KEY + "ExternalDrawing", false);
@@ -124,15 +124,15 @@ namespace ValleLia.Commands.Drawing
         {
             get
             {
-                ushort flag = 0;
+                ushort combinationBits = 0;
                 for (int i = 0; i < this.checkBoxCombinations.Length; i++)
                 {
                     if (this.checkBoxCombinations[i].Checked)
                     {
-                        flag |= (ushort)(1 << i);
+                        combinationBits |= (ushort)(1 << i);
                     }
                 }
-                return flag;
+                return combinationBits;
             }
         }
 
