@@ -272,7 +272,7 @@ namespace ValleLia.Commands.Drawing
             // different values, so the box opens blank. Otherwise the result is the single value
             // they all share.
             string text = null;
-            string text2 = null;
+            string sharedValue = null;
             for (int i = 0; i < diffuserIDs.Length; i++)
             {
                 uint id = diffuserIDs[i];
@@ -283,18 +283,18 @@ namespace ValleLia.Commands.Drawing
                     // carrying over if GetParameter leaves it untouched.
                     text = null;
                     dbEntity.GetParameter("AirVolume", ref text);
-                    if (text2 == null)
+                    if (sharedValue == null)
                     {
-                        text2 = text;
+                        sharedValue = text;
                     }
-                    else if (text2 != text)
+                    else if (sharedValue != text)
                     {
                         return "";
                     }
                 }
             }
             GC.KeepAlive(this);
-            return text2;
+            return sharedValue;
         }
 
         private bool TryCastEditCellAddress(SelectedPoint selectedPoint, ref ChartCellAddress addr)
