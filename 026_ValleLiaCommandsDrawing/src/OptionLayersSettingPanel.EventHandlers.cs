@@ -623,9 +623,9 @@ namespace ValleLia.Commands.Drawing
             {
                 do
                 {
-                    string num = ")";
-                    string num2 = "(";
-                    initialName = CurrentLayerCreateItem.Name + num2 + currentValue + num;
+                    string closeParen = ")";
+                    string openParen = "(";
+                    initialName = CurrentLayerCreateItem.Name + openParen + currentValue + closeParen;
                     currentValue++;
                 } while (values.Contains(initialName));
             }

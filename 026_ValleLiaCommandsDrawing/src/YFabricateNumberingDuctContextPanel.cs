@@ -221,10 +221,10 @@ namespace ValleLia.Commands.Drawing
                 // Runs before bStarted is set, so the CheckedChanged this raises does not push the
                 // same value back to panelTarget.
                 this.RadioNo = panelTarget.RadioNo;
-                bool flag = this.RadioNo != 0;
+                bool targetEnabled = this.RadioNo != 0;
                 // Only the area and all scopes use the element-type mask, so the button is
                 // disabled for single selection.
-                this.flatButtonTarget.Enabled = flag;
+                this.flatButtonTarget.Enabled = targetEnabled;
             }
 
             YFabricateNumberingDuctPanel panel = this.panel;
@@ -259,8 +259,8 @@ namespace ValleLia.Commands.Drawing
                 if (panelTarget != null)
                 {
                     panelTarget.RadioNo = this.RadioNo;
-                    bool flag = this.RadioNo != 0;
-                    this.flatButtonTarget.Enabled = flag;
+                    bool targetEnabled = this.RadioNo != 0;
+                    this.flatButtonTarget.Enabled = targetEnabled;
                 }
                 GC.KeepAlive(this);
             }
