@@ -27,7 +27,7 @@ public class BimRvExportInstallGuidanceDialog : Form
 
 	public BimRvExportInstallGuidanceDialog()
 	{
-		bool flag = false;
+		bool initialized = false;
 		try
 		{
 			InitializeComponent();
@@ -40,13 +40,13 @@ public class BimRvExportInstallGuidanceDialog : Form
 				debugButton.Visible = true;
 			}
 			GC.KeepAlive(this);
-			flag = true;
+			initialized = true;
 		}
 		finally
 		{
 			// Reached only when construction threw, so the half-built form is disposed instead of
 			// leaking its handle.
-			if (!flag)
+			if (!initialized)
 			{
 				base.Dispose(true);
 			}

@@ -52,18 +52,18 @@ public class BimRvExportSettingExDebugSelectGeneratorDialog : Form
 
 	public BimRvExportSettingExDebugSelectGeneratorDialog()
 	{
-		bool flag = false;
+		bool initialized = false;
 		try
 		{
 			InitializeComponent();
 			ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 			// Overrides the None border that InitializeComponent sets last.
 			base.FormBorderStyle = FormBorderStyle.FixedToolWindow;
-			flag = true;
+			initialized = true;
 		}
 		finally
 		{
-			if (!flag)
+			if (!initialized)
 			{
 				base.Dispose(true);
 			}

@@ -33,17 +33,17 @@ namespace ValleLia.Commands.Common
         {
             // Set only after setup finishes; on an exception the finally block disposes the partly
             // built control.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont(this);
                 base.Text = "変換";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }

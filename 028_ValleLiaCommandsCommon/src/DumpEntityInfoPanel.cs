@@ -138,18 +138,18 @@ namespace ValleLia.Commands.Common
 		private bool initialized;
 		public DumpEntityInfoPanel()
 		{
-			bool flag = false;
+			bool constructed = false;
 			try
 			{
 				this.InitializeComponent();
 				this.Text = "動作";
-				flag = true;
+				constructed = true;
 			}
 			finally
 			{
 				// Disposes the partly built control if InitializeComponent throws, so child
 				// controls that were already created are not left undisposed.
-				if (!flag)
+				if (!constructed)
 				{
 					base.Dispose(true);
 				}

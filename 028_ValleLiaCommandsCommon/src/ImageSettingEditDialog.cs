@@ -151,7 +151,7 @@ namespace ValleLia.Commands.Common
 
 		public ImageSettingEditDialog(bool additionMode, bool embedded, string name, string path, int relativePath, StringCollection usingNames, StringCollection usingNamesOne)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -189,13 +189,13 @@ namespace ValleLia.Commands.Common
 					browseButton.Enabled = false;
 				}
 				skipEvent = false;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// If construction throws, the half-built form is disposed here because the caller
 				// never gets a reference to it.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
