@@ -2421,7 +2421,7 @@ namespace ValleLia.Commands.Common
                     return false;
                 }
                 var nodes = snode.GetAroundNotchNodes();
-                var flag = false;
+                var hasNotch = false;
                 foreach (var n in nodes)
                 {
                     if (n.Movement.IsNotch())
@@ -2431,10 +2431,10 @@ namespace ValleLia.Commands.Common
                             GC.KeepAlive(this);
                             return false;
                         }
-                        flag = true;
+                        hasNotch = true;
                     }
                 }
-                return flag;
+                return hasNotch;
             }
             return false;
         }
