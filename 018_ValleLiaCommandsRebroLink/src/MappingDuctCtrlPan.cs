@@ -506,8 +506,8 @@ namespace ValleLia.Commands.RebroLink
 			if (partsID != null)
 			{
 				this.epRadioButton.Checked = partsID.IsEqualFolder(PartsID.GetPanRectPartsID());
-				byte flag = this.epRadioButton.Checked ? (byte)0 : (byte)1;
-				this.cpRadioButton.Checked = flag != 0;
+				byte cpChecked = this.epRadioButton.Checked ? (byte)0 : (byte)1;
+				this.cpRadioButton.Checked = cpChecked != 0;
 
 				for (count = 0; count < this.partsListBox.Items.Count; count++)
 				{
@@ -550,8 +550,8 @@ namespace ValleLia.Commands.RebroLink
 
 			key = "radio0";
 			this.epRadioButton.Checked = Parameters.GetBoolean(prmKey + key, true);
-			byte flag = this.epRadioButton.Checked ? (byte)0 : (byte)1;
-			this.cpRadioButton.Checked = flag != 0;
+			byte cpChecked = this.epRadioButton.Checked ? (byte)0 : (byte)1;
+			this.cpRadioButton.Checked = cpChecked != 0;
 
 			// Called for both buttons because only the checked one acts; this fills the list
 			// before the saved list index is applied below.

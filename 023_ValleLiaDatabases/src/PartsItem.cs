@@ -490,13 +490,13 @@ namespace ValleLia.Databases
 
                 /** 記号登録済みフラグが存在する場合は記号作成を許可する！ **/
                 {
-                    string flag = "";
-                    if (!this.TryGetPropertyValue("記号登録済み", ref flag))
+                    string registeredValue = "";
+                    if (!this.TryGetPropertyValue("記号登録済み", ref registeredValue))
                     {
-                        flag = "";
+                        registeredValue = "";
                     }
 
-                    if (flag == "TRUE")
+                    if (registeredValue == "TRUE")
                     {
                         GC.KeepAlive(this);
 

@@ -1184,13 +1184,13 @@ public class PolygonMesh
 			faceVertexs[1] = faceVertexs[3];
 			face.Vertexs[3] = vertex;
 			Mesh.FaceEdgeFlags[] flags = face.Flags;
-			Mesh.FaceEdgeFlags flag0 = flags[0];
-			Mesh.FaceEdgeFlags flag1 = flags[1];
+			Mesh.FaceEdgeFlags edgeFlag0 = flags[0];
+			Mesh.FaceEdgeFlags edgeFlag1 = flags[1];
 			flags[0] = flags[3];
 			flags = face.Flags;
 			flags[1] = flags[2];
-			face.Flags[3] = flag0;
-			face.Flags[2] = flag1;
+			face.Flags[3] = edgeFlag0;
+			face.Flags[2] = edgeFlag1;
 		}
 	}
 
