@@ -185,10 +185,10 @@ namespace ValleLia.Commands.Electric
 			string key2 = "Cmd.Electric.ElectricReplace";
 			infomationDialog.SetImage(Application.LargeImages[key2]);
 			string text = "1)  Choose layer for conversion target.\n";
-			string text2 = "\n";
-			string text3 = "2) Set name, height in symbol drawn in drawing.\n";
-			string text4 = "3)  Assign number of articles symbol to wire drawn in drawing.  \n\n";
-			infomationDialog.Message = "Add attribute to electrical wire diagram which is read via DWG, DXF, JWW file, \nand convert into electrical wire element, a symbol of single line element.\n" + "After performing below setting, conversion begins\n" + text2 + text + text2 + text3 + text2 + text4;
+			string lineBreak = "\n";
+			string secondStep = "2) Set name, height in symbol drawn in drawing.\n";
+			string thirdStep = "3)  Assign number of articles symbol to wire drawn in drawing.  \n\n";
+			infomationDialog.Message = "Add attribute to electrical wire diagram which is read via DWG, DXF, JWW file, \nand convert into electrical wire element, a symbol of single line element.\n" + "After performing below setting, conversion begins\n" + lineBreak + text + lineBreak + secondStep + lineBreak + thirdStep;
 			DialogResult dialogResult = Application.ModalDialog.Show(infomationDialog);
 			// Ticking Ignore hides this dialog on later runs, through the key checked at the top
 			// of this method.
@@ -302,18 +302,18 @@ namespace ValleLia.Commands.Electric
 			}
 			Application.ProgressBar.Start(false, "Search of symbol and wire", 0, dictionary.Count, 1, 1000);
 			List<ElectricReplace.GroupingEntities> list = new List<ElectricReplace.GroupingEntities>();
-			List<ElectricReplace.GroupingEntities> list2 = new List<ElectricReplace.GroupingEntities>();
+			List<ElectricReplace.GroupingEntities> wireReplacementTextGroups = new List<ElectricReplace.GroupingEntities>();
 			foreach (DbEntities entities in dictionary.Values)
 			{
 				Application.ProgressBar.PerformStep();
-				this.AssortGroupingEntities_AnalizeGroupings(entities, list2, list);
+				this.AssortGroupingEntities_AnalizeGroupings(entities, wireReplacementTextGroups, list);
 			}
 			Application.ProgressBar.End();
 			// The progress total is taken from the lists passed in, which
 			// AssortGroupingEntities_AnalizeGroupings fills through the fields entitiesOfWireList
 			// and entitiesOfSymbolList, so these are expected to be the same list objects.
-			int num = entitiesOfWireList.Count + entitiesOfSymbolList.Count;
-			Application.ProgressBar.Start(false, "Search of additional character", 0, num, 1, 1000);
+			int progressTotal = entitiesOfWireList.Count + entitiesOfSymbolList.Count;
+			Application.ProgressBar.Start(false, "Search of additional character", 0, progressTotal, 1, 1000);
 			using (List<ElectricReplace.GroupingEntitiesForSymbol>.Enumerator enumerator3 = entitiesOfSymbolList.GetEnumerator())
 			{
 				while (enumerator3.MoveNext())
@@ -373,7 +373,7 @@ namespace ValleLia.Commands.Electric
 						Width = boundingBoxOfSymbol.Width + 600.0,
 						Height = boundingBoxOfSymbol.Height + 600.0
 					};
-					using (List<ElectricReplace.GroupingEntities>.Enumerator enumerator6 = list2.GetEnumerator())
+					using (List<ElectricReplace.GroupingEntities>.Enumerator enumerator6 = wireReplacementTextGroups.GetEnumerator())
 					{
 						while (enumerator6.MoveNext())
 						{
@@ -427,7 +427,7 @@ namespace ValleLia.Commands.Electric
 		{
 			// Stays true only if every Entity in the group is a Polyline; on a wire layer that
 			// decides the group is treated as a symbol.
-			bool flag = true;
+			bool allPolylines = true;
 			foreach (DbEntity dbEntity in entities)
 			{
 				ValleLia.Entities.Entity entityOfGroup = dbEntity as ValleLia.Entities.Entity;
@@ -437,32 +437,32 @@ namespace ValleLia.Commands.Electric
 				}
 				if (!typeof(ValleLia.Entities.General.Polyline).IsInstanceOfType(entityOfGroup))
 				{
-					flag = false;
+					allPolylines = false;
 					break;
 				}
 			}
-			uint num = 0U;
-			bool flag2 = false;
+			uint groupLayerID = 0U;
+			bool isRejected = false;
 			// Every member is cast to CommonEntity, so the group must hold only CommonEntity
 			// items. A group whose members span more than one layer is rejected.
 			foreach (CommonEntity commonEntity in entities)
 			{
-				if (num == 0U)
+				if (groupLayerID == 0U)
 				{
-					num = commonEntity.LayerID;
+					groupLayerID = commonEntity.LayerID;
 				}
-				else if (num != commonEntity.LayerID)
+				else if (groupLayerID != commonEntity.LayerID)
 				{
-					flag2 = true;
+					isRejected = true;
 					break;
 				}
 			}
-			if (flag2)
+			if (isRejected)
 			{
 				GC.KeepAlive(this);
 				return false;
 			}
-			ValleLia.Drawing.Layer layer = base.Layers.FindLayer(num);
+			ValleLia.Drawing.Layer layer = base.Layers.FindLayer(groupLayerID);
 			if (layer == null)
 			{
 				GC.KeepAlive(this);
@@ -470,10 +470,10 @@ namespace ValleLia.Commands.Electric
 			}
 			// Wire-layer groups made only of polylines become symbols; every other wire-layer
 			// group is a wire. Groups on layers in neither list are skipped.
-			bool flag3 = true;
+			bool isSymbol = true;
 			if (this.wireLayers.Contains(layer.ID))
 			{
-				flag3 = flag;
+				isSymbol = allPolylines;
 			}
 			else
 			{
@@ -482,23 +482,23 @@ namespace ValleLia.Commands.Electric
 					GC.KeepAlive(this);
 					return false;
 				}
-				flag3 = true;
+				isSymbol = true;
 			}
 			DbEntities dbEntities = new DbEntities();
 			Box box = default(Box);
 			DbEntities dbEntities2 = new DbEntities();
 			Box box2 = default(Box);
-			short num2 = 0;
-			short num3 = 0;
-			short num4 = 0;
-			bool flag4 = true;
+			short penColor = 0;
+			short penWidth = 0;
+			short penPattern = 0;
+			bool textOnly = true;
 			string text = "";
 			foreach (ValleLia.Databases.DbEntity dbEntity2 in entities)
 			{
 				ValleLia.Entities.Entity entity = dbEntity2 as ValleLia.Entities.Entity;
 				if (entity != null)
 				{
-					if (flag3)
+					if (isSymbol)
 					{
 						if (!this.IsRegistSymbolOK(entity))
 						{
@@ -515,40 +515,40 @@ namespace ValleLia.Commands.Electric
 						// whole.
 						if (typeof(ValleLia.Entities.General.Rectangle).IsInstanceOfType(entity) || typeof(ValleLia.Entities.General.Circle).IsInstanceOfType(entity) || typeof(ValleLia.Entities.General.Ellipse).IsInstanceOfType(entity))
 						{
-							flag2 = true;
+							isRejected = true;
 							break;
 						}
 					}
 					// Pen color, width and pattern are taken from the first entity that has a
 					// non-zero value, falling back to the layer's own value when the entity uses
 					// 0.
-					if (num2 == 0)
+					if (penColor == 0)
 					{
-						num2 = entity.PenColor;
-						if (num2 == 0)
+						penColor = entity.PenColor;
+						if (penColor == 0)
 						{
-							num2 = layer.PenColor;
+							penColor = layer.PenColor;
 						}
 					}
-					if (num3 == 0)
+					if (penWidth == 0)
 					{
-						num3 = entity.PenWidth;
-						if (num3 == 0)
+						penWidth = entity.PenWidth;
+						if (penWidth == 0)
 						{
-							num3 = layer.PenWidth;
+							penWidth = layer.PenWidth;
 						}
 					}
-					if (num4 == 0)
+					if (penPattern == 0)
 					{
-						num4 = entity.PenPattern;
-						if (num4 == 0)
+						penPattern = entity.PenPattern;
+						if (penPattern == 0)
 						{
-							num4 = layer.PenPattern;
+							penPattern = layer.PenPattern;
 						}
 					}
 					// Stays true while every accepted entity is Text; the texts are joined with
 					// newlines. The first non-text entity clears the collected text for good.
-					if (flag4)
+					if (textOnly)
 					{
 						if (typeof(Text).IsInstanceOfType(entity))
 						{
@@ -560,7 +560,7 @@ namespace ValleLia.Commands.Electric
 						}
 						else
 						{
-							flag4 = false;
+							textOnly = false;
 							text = "";
 						}
 					}
@@ -596,7 +596,7 @@ namespace ValleLia.Commands.Electric
 					}
 				}
 			}
-			if (flag2)
+			if (isRejected)
 			{
 				GC.KeepAlive(this);
 				return false;
@@ -604,7 +604,7 @@ namespace ValleLia.Commands.Electric
 			string name = layer.Name;
 			// Finds or creates a file layer with the source layer's name and group, using the
 			// collected pen color and width.
-			uint layerID = base.GetLayerID(ValleLia.Drawing.Layer.LayerCategory.File, name, layer.GroupName, num2, num3, 1, num3, 1, "");
+			uint layerID = base.GetLayerID(ValleLia.Drawing.Layer.LayerCategory.File, name, layer.GroupName, penColor, penWidth, 1, penWidth, 1, "");
 			ValleLia.Entities.Drawing.Layer layer2 = this.FindEntity(layerID) as ValleLia.Entities.Drawing.Layer;
 			if (layer2 == null)
 			{
@@ -613,14 +613,14 @@ namespace ValleLia.Commands.Electric
 			}
 			// Layer pen settings are overwritten only for groups that contain graphics, not for
 			// text-only groups.
-			if (!flag4)
+			if (!textOnly)
 			{
-				layer2.PenColor = num2;
-				layer2.PenWidth = num3;
-				layer2.SinglePenWidth = num3;
+				layer2.PenColor = penColor;
+				layer2.PenWidth = penWidth;
+				layer2.SinglePenWidth = penWidth;
 			}
 			ElectricReplace.GroupingEntities groupingEntities;
-			if (flag3)
+			if (isSymbol)
 			{
 				ElectricReplace.GroupingEntitiesForSymbol groupingEntitiesForSymbol = new ElectricReplace.GroupingEntitiesForSymbol();
 				groupingEntitiesForSymbol.SymbolReplacementText = text;
@@ -639,7 +639,7 @@ namespace ValleLia.Commands.Electric
 			// A text-only group uses the text box as its extent and moves its texts into the
 			// graphics list, leaving the loose-text list empty so no separate label entries are
 			// made below.
-			if (flag4)
+			if (textOnly)
 			{
 				groupingEntities.BoundingBox = box;
 				groupingEntities.BoundingBoxOfSymbol = box;
@@ -660,8 +660,8 @@ namespace ValleLia.Commands.Electric
 			groupingEntities.PenWidth = 0;
 			groupingEntities.PenPattern = 0;
 			groupingEntities.PrimitiveList = new PrimitiveList();
-			this.SetPrimitiveListAndEntityIDs(groupingEntities, dbEntities2, flag3);
-			if (flag3)
+			this.SetPrimitiveListAndEntityIDs(groupingEntities, dbEntities2, isSymbol);
+			if (isSymbol)
 			{
 				ElectricReplace.GroupingEntitiesForSymbol groupingEntitiesForSymbol2 = (ElectricReplace.GroupingEntitiesForSymbol)groupingEntities;
 				List<double> baseAngles = this.GetBaseAngles(groupingEntitiesForSymbol2.PrimitiveList);
@@ -705,16 +705,16 @@ namespace ValleLia.Commands.Electric
 								groupingEntitiesForSymbol3.MachingAngles.AddRange(baseAngles);
 							}
 							groupingEntitiesForSymbol3.PrimitiveList = new PrimitiveList();
-							this.SetPrimitiveListAndEntityIDs(groupingEntitiesForSymbol3, entity2, flag3);
+							this.SetPrimitiveListAndEntityIDs(groupingEntitiesForSymbol3, entity2, isSymbol);
 							groupingEntitiesForSymbol2.ReplacementTextGroupingEntitiesList.Add(groupingEntitiesForSymbol3);
 						}
 					}
 				}
 				// Text-only symbol groups wait as label candidates for other symbols; mixed groups
 				// become real symbols.
-				if (flag3)
+				if (isSymbol)
 				{
-					if (flag4)
+					if (textOnly)
 					{
 						entitiesOfSymbolReplacementTextList.Add(groupingEntitiesForSymbol2);
 					}
@@ -724,7 +724,7 @@ namespace ValleLia.Commands.Electric
 					}
 				}
 			}
-			else if (flag4)
+			else if (textOnly)
 			{
 				entitiesOfWireReplacementTextList.Add(groupingEntities);
 			}
