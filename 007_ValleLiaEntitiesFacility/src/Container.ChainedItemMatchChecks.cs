@@ -142,25 +142,25 @@ namespace ValleLia.Entities.Facility
                     vector = -vector;
                 }
             }
-            int num = 0;
-            while (num < node.ParentNodeCount + node.BranchNodeCount)
+            int routeIndex = 0;
+            while (routeIndex < node.ParentNodeCount + node.BranchNodeCount)
             {
-                if (this.IsCrossoverRouteNode(node.get_Node(num), routenode))
+                if (this.IsCrossoverRouteNode(node.get_Node(routeIndex), routenode))
                 {
                     GC.KeepAlive(this);
                     return true;
                 }
-                Point routeNodeVector = this.GetRouteNodeVector(node, node.get_Node(num));
-                double num5 = vector.Angle(routeNodeVector);
+                Point routeNodeVector = this.GetRouteNodeVector(node, node.get_Node(routeIndex));
+                double angle = vector.Angle(routeNodeVector);
                 // The tolerances around 0 and 30 degrees keep collinear joins and exact 30-degree
                 // joins from being flagged. For example, 15 degrees is a crossover and 30.0 is
                 // not.
-                if (num5 > 0.001 && num5 < 29.999)
+                if (angle > 0.001 && angle < 29.999)
                 {
                     GC.KeepAlive(this);
                     return true;
                 }
-                num++;
+                routeIndex++;
             }
             return false;
         }
@@ -210,19 +210,19 @@ namespace ValleLia.Entities.Facility
                 }
                 if (node.IsMainNode())
                 {
-                    int num = 0;
+                    int firstIndex = 0;
                     // Every unordered pair (i, j) with i < j is visited once. With 3 routes the
                     // pairs are (0,1), (0,2) and (1,2).
-                    while (num < node.BranchNodeCount + node.ParentNodeCount - 1)
+                    while (firstIndex < node.BranchNodeCount + node.ParentNodeCount - 1)
                     {
-                        ContainerNode routeNode = node.GetRouteNode(num);
+                        ContainerNode routeNode = node.GetRouteNode(firstIndex);
                         if (routeNode != null)
                         {
                             Point routeNodeVector = this.GetRouteNodeVector(node, routeNode);
-                            int num5 = num + 1;
-                            while (num5 < node.ParentNodeCount + node.BranchNodeCount)
+                            int secondIndex = firstIndex + 1;
+                            while (secondIndex < node.ParentNodeCount + node.BranchNodeCount)
                             {
-                                ContainerNode routeNode2 = node.GetRouteNode(num5);
+                                ContainerNode routeNode2 = node.GetRouteNode(secondIndex);
                                 if (routeNode2 != null)
                                 {
                                     Point routeNodeVector2 = this.GetRouteNodeVector(node, routeNode2);
@@ -266,10 +266,10 @@ namespace ValleLia.Entities.Facility
                                         }
                                     }
                                 }
-                                num5++;
+                                secondIndex++;
                             }
                         }
-                        num++;
+                        firstIndex++;
                     }
                 }
             }
@@ -320,10 +320,10 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = false;
+            bool isMainNode = false;
             if (node.IsMainNode())
             {
-                flag = true;
+                isMainNode = true;
             }
             // When no entity is passed in, the one placed on node is looked up.
             FacilityEntity facilityEntity2 = facilityEntity;
@@ -347,7 +347,7 @@ namespace ValleLia.Entities.Facility
                 ContainerNode containerNode;
                 // A main node resolves ports to route nodes. Other nodes resolve ports to any node
                 // on that side.
-                if (flag)
+                if (isMainNode)
                 {
                     containerNode = node.GetRouteNodeOfPortNoSide(current);
                 }
@@ -380,10 +380,10 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = false;
+            bool isMainNode = false;
             if (node.IsMainNode())
             {
-                flag = true;
+                isMainNode = true;
             }
             FacilityEntity facilityEntity2 = facilityEntity;
             if (facilityEntity == null)
@@ -406,7 +406,7 @@ namespace ValleLia.Entities.Facility
             {
                 ChainedItem item = facilityEntity2.get_ChainedItem(current);
                 ContainerNode containerNode;
-                if (flag)
+                if (isMainNode)
                 {
                     containerNode = node.GetRouteNodeOfPortNoSide(current);
                 }
@@ -427,8 +427,8 @@ namespace ValleLia.Entities.Facility
                     {
                         point2 = -point2;
                     }
-                    double num = Point.Angle(containerNode.Movement.Vector, point2);
-                    if (!Angle.IsNear(num, 0.0, @double))
+                    double angle = Point.Angle(containerNode.Movement.Vector, point2);
+                    if (!Angle.IsNear(angle, 0.0, @double))
                     {
                         GC.KeepAlive(this);
                         return false;
@@ -450,10 +450,10 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            bool flag = false;
+            bool isMainNode = false;
             if (node.IsMainNode())
             {
-                flag = true;
+                isMainNode = true;
             }
             FacilityEntity facilityEntity2 = facilityEntity;
             if (facilityEntity == null)
@@ -476,8 +476,8 @@ namespace ValleLia.Entities.Facility
             }
             // Presence of this property lets an S-shaped two-port fitting have an item off its
             // route axis.
-            bool flag2 = facilityEntity2.ContainsProperty("ソケットの許容角度");
-            long num = facilityEntity2.ChainedItems.Count;
+            bool allowsSocketAngle = facilityEntity2.ContainsProperty("ソケットの許容角度");
+            long itemCount = facilityEntity2.ChainedItems.Count;
             foreach (short current in facilityEntity2.ChainedItems.Dictionary.Keys)
             {
                 ChainedItem item = facilityEntity2.get_ChainedItem(current);
@@ -491,7 +491,7 @@ namespace ValleLia.Entities.Facility
                         return true;
                     }
                     ContainerNode containerNode;
-                    if (flag)
+                    if (isMainNode)
                     {
                         containerNode = node.GetRouteNodeOfPortNoSide(current);
                     }
@@ -514,9 +514,9 @@ namespace ValleLia.Entities.Facility
                         // below. The item count (2, 3 or 4) picks which offsets are allowed.
                         if (!point2.IsNear(0.02))
                         {
-                            if (num == 2L)
+                            if (itemCount == 2L)
                             {
-                                if (node.IsShapeS() && !flag2)
+                                if (node.IsShapeS() && !allowsSocketAngle)
                                 {
                                     GC.KeepAlive(this);
                                     return false;
@@ -570,7 +570,7 @@ namespace ValleLia.Entities.Facility
                                     }
                                 }
                             }
-                            else if (num == 3L)
+                            else if (itemCount == 3L)
                             {
                                 if (node.IsShapeT())
                                 {
@@ -628,7 +628,7 @@ namespace ValleLia.Entities.Facility
                             {
                                 // Item counts above four are rejected whenever an item is
                                 // off-axis.
-                                if (num != 4L)
+                                if (itemCount != 4L)
                                 {
                                     GC.KeepAlive(this);
                                     return false;
@@ -756,8 +756,8 @@ namespace ValleLia.Entities.Facility
                                 string text = null;
                                 if (facilityEntity2.GetParameter("MaxBendLength", ref text))
                                 {
-                                    double num = StringConvert.ToDouble(text);
-                                    Point vector = item.Vector * num;
+                                    double maxBendLength = StringConvert.ToDouble(text);
+                                    Point vector = item.Vector * maxBendLength;
                                     point.op_AdditionAssignment(vector);
                                 }
                             }
@@ -775,20 +775,20 @@ namespace ValleLia.Entities.Facility
                             {
                                 continue;
                             }
-                            double num2 = pipeBend.GetMinBendLength();
+                            double bendLength = pipeBend.GetMinBendLength();
                             // The bend length is capped at MaxBendLength. When no bend node lies
                             // across the route, the minimum collar length is added. For example,
                             // length 100 with bend 30 and collar 10 pulls the point back by 60
                             // along the vector.
-                            if (num2 > pipeBend.MaxBendLength)
+                            if (bendLength > pipeBend.MaxBendLength)
                             {
-                                num2 = pipeBend.MaxBendLength;
+                                bendLength = pipeBend.MaxBendLength;
                             }
                             if (nodeToBranchingNodeOfOtherNodeSide == null || !nodeToBranchingNodeOfOtherNodeSide.IsBendNode())
                             {
-                                num2 = pipeBend.GetMinNewHopeCollarLength() + num2;
+                                bendLength = pipeBend.GetMinNewHopeCollarLength() + bendLength;
                             }
-                            Point vector2 = item.Vector * (item.Length - num2);
+                            Point vector2 = item.Vector * (item.Length - bendLength);
                             point.op_SubtractionAssignment(vector2);
                         }
                         Line line = containerNode.Movement.GetLine();
@@ -949,8 +949,8 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         private bool IsMoveJointCutLength(ContainerNode wnode, PartsID panelPartsID, [MarshalAs(UnmanagedType.U1)] bool both)
         {
-            bool flag = false;
-            return this.IsMoveJointCutLength(wnode, panelPartsID, both, ref flag);
+            bool isDeleteEnt = false;
+            return this.IsMoveJointCutLength(wnode, panelPartsID, both, ref isDeleteEnt);
         }
         /// <summary>
         /// True when the last node's route, after reversal for reverse-flow purposes, rises in Z.
@@ -969,8 +969,8 @@ namespace ValleLia.Entities.Facility
             Purpose purpose = this.FindPurpose(nodelist[nodelist.Count - 1].PurposeID);
             if (purpose != null)
             {
-                bool flag = purpose.IsFlowReverse();
-                if (flag)
+                bool isFlowReverse = purpose.IsFlowReverse();
+                if (isFlowReverse)
                 {
                     vector = -vector;
                 }
@@ -1007,10 +1007,10 @@ namespace ValleLia.Entities.Facility
         private bool IsShapeFlexibleBendNode(ContainerNode node)
         {
             List<ContainerNode> list = null;
-            List<ContainerNode> list2 = null;
+            List<ContainerNode> bendNodes = null;
             list = new List<ContainerNode>();
-            list2 = new List<ContainerNode>();
-            return this.GetShapeFlexibleBendNode(node, ref list, ref list2);
+            bendNodes = new List<ContainerNode>();
+            return this.GetShapeFlexibleBendNode(node, ref list, ref bendNodes);
         }
     }
 }
