@@ -213,24 +213,24 @@ namespace ValleLia.Commands.Drawing
 			if (externalIDs.Count==0) {
 				return;
 			}
-			bool flag2=false;
-			bool flag3=false;
+			bool anyOn=false;
+			bool anyCounted=false;
 			foreach (LayerItem layerItem in layerItems) {
 				// Layers with no external reference or no entities are not counted, so they never
 				// turn the group on or off.
 				if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
 					uint id=layerItem.ID;
-					flag2|=maskItem.GetMask(layerItem.ExternalID).Display[id];
-					flag3=true;
+					anyOn|=maskItem.GetMask(layerItem.ExternalID).Display[id];
+					anyCounted=true;
 					// One displayed layer is enough to settle the result, so the scan stops there.
-					if (flag2) {
+					if (anyOn) {
 						break;
 					}
 				}
 			}
 			// If no layer counted, the group flag is left as it was rather than cleared.
-			if (flag3) {
-				SetExternalGroupDisplay(maskItem, externalGroupID, flag2);
+			if (anyCounted) {
+				SetExternalGroupDisplay(maskItem, externalGroupID, anyOn);
 			}
 		}
 		// -------------------------------------------------------------------
@@ -248,20 +248,20 @@ namespace ValleLia.Commands.Drawing
 			if (externalIDs.Count==0) {
 				return;
 			}
-			bool flag2=false;
-			bool flag3=false;
+			bool anyOn=false;
+			bool anyCounted=false;
 			foreach (LayerItem layerItem in layerItems) {
 				if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
 					uint id=layerItem.ID;
-					flag2|=maskItem.GetMask(layerItem.ExternalID).Search[id];
-					flag3=true;
-					if (flag2) {
+					anyOn|=maskItem.GetMask(layerItem.ExternalID).Search[id];
+					anyCounted=true;
+					if (anyOn) {
 						break;
 					}
 				}
 			}
-			if (flag3) {
-				SetExternalGroupSearch(maskItem, externalGroupID, flag2);
+			if (anyCounted) {
+				SetExternalGroupSearch(maskItem, externalGroupID, anyOn);
 			}
 		}
 		// -------------------------------------------------------------------
@@ -280,20 +280,20 @@ namespace ValleLia.Commands.Drawing
 			if (externalIDs.Count==0) {
 				return;
 			}
-			bool flag2=false;
-			bool flag3=false;
+			bool anyOn=false;
+			bool anyCounted=false;
 			foreach (LayerItem layerItem in layerItems) {
 				if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
 					uint id=layerItem.ID;
-					flag2|=maskItem.GetMask(layerItem.ExternalID).Print[id];
-					flag3=true;
-					if (flag2) {
+					anyOn|=maskItem.GetMask(layerItem.ExternalID).Print[id];
+					anyCounted=true;
+					if (anyOn) {
 						break;
 					}
 				}
 			}
-			if (flag3) {
-				SetExternalGroupPrint(maskItem, externalGroupID, flag2);
+			if (anyCounted) {
+				SetExternalGroupPrint(maskItem, externalGroupID, anyOn);
 			}
 		}
 		// -------------------------------------------------------------------
@@ -311,20 +311,20 @@ namespace ValleLia.Commands.Drawing
 			if (externalIDs.Count==0) {
 				return;
 			}
-			bool flag2=false;
-			bool flag3=false;
+			bool anyOn=false;
+			bool anyCounted=false;
 			foreach (LayerItem layerItem in layerItems) {
 				if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
 					uint id=layerItem.ID;
-					flag2|=maskItem.GetMask(layerItem.ExternalID).Paint[id];
-					flag3=true;
-					if (flag2) {
+					anyOn|=maskItem.GetMask(layerItem.ExternalID).Paint[id];
+					anyCounted=true;
+					if (anyOn) {
 						break;
 					}
 				}
 			}
-			if (flag3) {
-				SetExternalGroupPaint(maskItem, externalGroupID, flag2);
+			if (anyCounted) {
+				SetExternalGroupPaint(maskItem, externalGroupID, anyOn);
 			}
 		}
 		// -------------------------------------------------------------------
@@ -354,7 +354,7 @@ namespace ValleLia.Commands.Drawing
 				return;
 			}
 			bool state=false;
-			bool flag2=false;
+			bool anyCounted=false;
 			foreach (FloorMaskItem selectedFloorMask in selectedFloorMasks) {
 				foreach (LayerItem layerItem in layerItems) {
 					if (layerItem.ExternalID!=0 && layerItem.EntityCount!=0 && externalIDs.Contains(layerItem.ExternalID)) {
@@ -362,7 +362,7 @@ namespace ValleLia.Commands.Drawing
 						// The external ID and the layer ID are passed.
 						CheckState externalDisplayState=selectedFloorMask.GetExternalDisplayState(externalID, layerItem.ID, floor);
 						state=(state || externalDisplayState!=CheckState.Unchecked);
-						flag2=true;
+						anyCounted=true;
 						if (state) {
 							break;
 						}
@@ -374,7 +374,7 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			// With no counted layer the floor state is left unchanged.
-			if (flag2) {
+			if (anyCounted) {
 				SetExternalGroupFloorState(externalGroupID, floor, state);
 			}
 		}
@@ -390,16 +390,16 @@ namespace ValleLia.Commands.Drawing
 			// For a mixed folder the real state is worked out from its layers: the first layer
 			// that is not 3 sets the reference value, and any different value after that means the
 			// toggle is true.
-			int num=folder.Display;
-			if (num==1) {
+			int commonState=folder.Display;
+			if (commonState==1) {
 				foreach (LayerItem current in folder.Layers) {
 					if (current.CanOutputExcel()) {
 						int display=current.Display;
 						if (display!=3) {
-							if (num==1) {
-								num=display;
+							if (commonState==1) {
+								commonState=display;
 							}
-							else if (num!=display) {
+							else if (commonState!=display) {
 								return true;
 							}
 						}
@@ -407,7 +407,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				// The folder's layers all share 0. The toggle is true and the subfolders are not
 				// checked.
-				if (num==0) {
+				if (commonState==0) {
 					return true;
 				}
 				// If the layers are all 2, or none counted, the answer depends on the subfolders:
@@ -420,7 +420,7 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			// A folder that is not mixed is judged by its own value, so only 2 gives false.
-			return num!=2;
+			return commonState!=2;
 		}
 		// -------------------------------------------------------------------
 		bool GetToggleSearch(FolderItem folder)
@@ -429,22 +429,22 @@ namespace ValleLia.Commands.Drawing
 			if (folder==null) {
 				return true;
 			}
-			int num=folder.Search;
-			if (num==1) {
+			int commonState=folder.Search;
+			if (commonState==1) {
 				foreach (LayerItem current in folder.Layers) {
 					if (current.CanOutputExcel()) {
 						int search=current.Search;
 						if (search!=3) {
-							if (num==1) {
-								num=search;
+							if (commonState==1) {
+								commonState=search;
 							}
-							else if (num!=search) {
+							else if (commonState!=search) {
 								return true;
 							}
 						}
 					}
 				}
-				if (num==0) {
+				if (commonState==0) {
 					return true;
 				}
 				foreach (FolderItem current2 in folder.Folders) {
@@ -454,7 +454,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				return false;
 			}
-			return num!=2;
+			return commonState!=2;
 		}
 		// -------------------------------------------------------------------
 		bool GetTogglePrint(FolderItem folder)
@@ -463,22 +463,22 @@ namespace ValleLia.Commands.Drawing
 			if (folder==null) {
 				return true;
 			}
-			int num=folder.Print;
-			if (num==1) {
+			int commonState=folder.Print;
+			if (commonState==1) {
 				foreach (LayerItem current in folder.Layers) {
 					if (current.CanOutputExcel()) {
 						int print=current.Print;
 						if (print!=3) {
-							if (num==1) {
-								num=print;
+							if (commonState==1) {
+								commonState=print;
 							}
-							else if (num!=print) {
+							else if (commonState!=print) {
 								return true;
 							}
 						}
 					}
 				}
-				if (num==0) {
+				if (commonState==0) {
 					return true;
 				}
 				foreach (FolderItem current2 in folder.Folders) {
@@ -488,7 +488,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				return false;
 			}
-			return num!=2;
+			return commonState!=2;
 		}
 		// -------------------------------------------------------------------
 		bool GetTogglePaint(FolderItem folder)
@@ -497,22 +497,22 @@ namespace ValleLia.Commands.Drawing
 			if (folder==null) {
 				return true;
 			}
-			int num=folder.Paint;
-			if (num==1) {
+			int commonState=folder.Paint;
+			if (commonState==1) {
 				foreach (LayerItem current in folder.Layers) {
 					if (current.CanOutputExcel()) {
 						int paint=current.Paint;
 						if (paint!=3) {
-							if (num==1) {
-								num=paint;
+							if (commonState==1) {
+								commonState=paint;
 							}
-							else if (num!=paint) {
+							else if (commonState!=paint) {
 								return true;
 							}
 						}
 					}
 				}
-				if (num==0) {
+				if (commonState==0) {
 					return true;
 				}
 				foreach (FolderItem current2 in folder.Folders) {
@@ -522,7 +522,7 @@ namespace ValleLia.Commands.Drawing
 				}
 				return false;
 			}
-			return num!=2;
+			return commonState!=2;
 		}
 		// -------------------------------------------------------------------
 		uint GetExternalGroupID(uint externalID)
