@@ -27,7 +27,7 @@ namespace ValleLia.Commands.Electric
             // items as well, whatever the caller passed.
             removeItem |= this.selectedBoardID == 0x80000000u;
             Dictionary<int, List<DataGridViewCell>> dictionary = new Dictionary<int, List<DataGridViewCell>>();
-            bool flag = false;
+            bool anyCleared = false;
             // Selected cells are grouped by row. Header cells (index -1) are skipped so that only
             // data cells are counted.
             foreach (DataGridViewCell selectedCell in selectedCells)
@@ -63,51 +63,51 @@ namespace ValleLia.Commands.Electric
                 list.Reverse();
                 if (this.DeleteRows(list, removeItem))
                 {
-                    flag = true;
+                    anyCleared = true;
                 }
             }
-            List<int> list2 = new List<int>();
+            List<int> rowIndexes = new List<int>();
             foreach (int key in dictionary.Keys)
             {
-                list2.Add(key);
+                rowIndexes.Add(key);
             }
             // Partly selected rows are also handled from the bottom up, in the same order as the
             // row deletion above.
-            list2.Sort();
-            list2.Reverse();
-            foreach (int item in list2)
+            rowIndexes.Sort();
+            rowIndexes.Reverse();
+            foreach (int item in rowIndexes)
             {
                 // Rows already deleted as whole rows must not be cleared again, because their
                 // indexes may now point at other rows.
                 if (!list.Contains(item))
                 {
-                    List<DataGridViewCell> list3 = new List<DataGridViewCell>();
+                    List<DataGridViewCell> retryCells = new List<DataGridViewCell>();
                     foreach (DataGridViewCell item2 in dictionary[item])
                     {
                         if (this.ClearCell(item2.ColumnIndex, item2.RowIndex, removeItem))
                         {
-                            flag = true;
+                            anyCleared = true;
                         }
                         else
                         {
                             // A cell that cannot be cleared on the first pass is kept and tried
                             // once more after the rest of its row has been cleared. A cell that
                             // fails again is left as it is.
-                            list3.Add(item2);
+                            retryCells.Add(item2);
                         }
                     }
-                    foreach (DataGridViewCell item3 in list3)
+                    foreach (DataGridViewCell item3 in retryCells)
                     {
                         if (this.ClearCell(item3.ColumnIndex, item3.RowIndex, removeItem))
                         {
-                            flag = true;
+                            anyCleared = true;
                         }
                     }
                 }
             }
             // The tree, the selection, the totals and the backup are refreshed only if at least
             // one row or cell actually changed.
-            if (flag)
+            if (anyCleared)
             {
                 this.boardManagementPanel.UpdateTreeView();
                 uint boardClassificationID = this.boardClassificationID;
@@ -185,29 +185,29 @@ namespace ValleLia.Commands.Electric
             if (deletedMainLineParentSwitchBoardID != 2147483648u)
             {
                 ElectricBoardManagementSecondaryTable boardManagementSecondaryTable = this.boardManagementInfo.get_BoardItem(deletedMainLineParentSwitchBoardID).BoardManagementSecondaryTable;
-                uint num = 0u;
+                uint previousMainLineID = 0u;
                 using (IEnumerator<uint> enumerator = boardManagementSecondaryTable.GetChildMainLineIDs().GetEnumerator())
                 {
                     while (enumerator.MoveNext())
                     {
                         uint current = enumerator.Current;
                         // Enumeration stops at the first main line whose row is at or below the
-                        // deleted row. With IDs enumerated in row order, num ends up as the last
+                        // deleted row. With IDs enumerated in row order, previousMainLineID ends up as the last
                         // main line above it. For example, if main lines sit at rows 0, 4 and 9
                         // and row 4 is deleted, the branches go to the main line at row 0.
                         if (boardManagementSecondaryTable.IndexOfMainLineRow(current) >= deletedMainLineRowIndex)
                         {
                             break;
                         }
-                        num = current;
+                        previousMainLineID = current;
                     }
                 }
-                // When no main line lies above the deleted one, num stays 0 and its branches are
+                // When no main line lies above the deleted one, previousMainLineID stays 0 and its branches are
                 // removed together with it.
-                if (num != 0)
+                if (previousMainLineID != 0)
                 {
                     ElectricMainLineManagementInfoMainLineItem mainLine = this.mainLineManagementInfo.GetMainLine(deletedMainLineParentSwitchBoardID, deletedMainLineID);
-                    ElectricMainLineManagementInfoMainLineItem mainLine2 = this.mainLineManagementInfo.GetMainLine(deletedMainLineParentSwitchBoardID, num);
+                    ElectricMainLineManagementInfoMainLineItem mainLine2 = this.mainLineManagementInfo.GetMainLine(deletedMainLineParentSwitchBoardID, previousMainLineID);
                     foreach (ElectricMainLineManagementInfoBranchItem branch in mainLine.Branches)
                     {
                         // Each branch is copied into a newly added branch, so the data survives
@@ -234,56 +234,56 @@ namespace ValleLia.Commands.Electric
             BoardManagementTablePanelCopyCellDatas boardManagementTablePanelCopyCellDatas = new BoardManagementTablePanelCopyCellDatas();
             if (0 < rowCount)
             {
-                int num = rowIndex;
-                int num2 = rowCount;
-                while (num2 > 0)
+                int currentRowIndex = rowIndex;
+                int rowsLeft = rowCount;
+                while (rowsLeft > 0)
                 {
                     object[] array = new object[columnCount];
-                    int num3 = 0;
+                    int columnOffset = 0;
                     if (0 < columnCount)
                     {
                         do
                         {
                             // The new-row placeholder adds a row of nulls, so the copied shape
                             // still matches the selection.
-                            if (!this.dataGridView.Rows[num].IsNewRow)
+                            if (!this.dataGridView.Rows[currentRowIndex].IsNewRow)
                             {
-                                object obj = this.CopyCell_GetValue(num, num3 + columnIndex);
-                                array[num3] = obj;
+                                object obj = this.CopyCell_GetValue(currentRowIndex, columnOffset + columnIndex);
+                                array[columnOffset] = obj;
                             }
-                            num3++;
+                            columnOffset++;
                         }
-                        while (num3 < columnCount);
+                        while (columnOffset < columnCount);
                     }
                     boardManagementTablePanelCopyCellDatas.DatasList.Add(array);
-                    num++;
-                    num2--;
+                    currentRowIndex++;
+                    rowsLeft--;
                 }
             }
-            bool flag = false;
-            int num4 = 0;
+            bool clipboardSet = false;
+            int tryCount = 0;
             // Setting the clipboard is tried up to three times, because another process may hold
             // it open. The error is shown only when the third attempt fails.
-            while (!flag)
+            while (!clipboardSet)
             {
                 try
                 {
                     Clipboard.SetDataObject(boardManagementTablePanelCopyCellDatas);
-                    flag = true;
+                    clipboardSet = true;
                 }
                 catch (Exception ex)
                 {
-                    if (num4 == 2)
+                    if (tryCount == 2)
                     {
                         string title = "Copy to Clipboard";
                         string text = "The clipboard may be accessed by another process.\r\nPlease try again.";
-                        string text2 = "\r\n";
-                        ValleLia.Application.MessageBox.ShowError(ex.Message + text2 + text, title);
+                        string lineBreak = "\r\n";
+                        ValleLia.Application.MessageBox.ShowError(ex.Message + lineBreak + text, title);
                         GC.KeepAlive(this);
                         break;
                     }
                 }
-                num4++;
+                tryCount++;
             }
         }
 
@@ -523,7 +523,7 @@ namespace ValleLia.Commands.Electric
                         // suffix.
                         if (!newValue.Equals(mainLineItem.Name))
                         {
-                            int num = 2;
+                            int suffixNumber = 2;
                             if (this.boardManagementInfo.ContainsMainLineItem(newValue))
                             {
                                 // The suffix starts at 2 and counts up until a name is free. The
@@ -532,8 +532,8 @@ namespace ValleLia.Commands.Electric
                                 // exists keeps "M1 (2)".
                                 while (!text.Equals(mainLineItem.Name))
                                 {
-                                    text = newValue + " (" + num + ")";
-                                    num++;
+                                    text = newValue + " (" + suffixNumber + ")";
+                                    suffixNumber++;
                                     if (!this.boardManagementInfo.ContainsMainLineItem(text))
                                     {
                                         break;
@@ -570,37 +570,37 @@ namespace ValleLia.Commands.Electric
                         newValue2 = overwriteName;
                     }
                     ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = this.BoardManagementSecondaryTable.Rows[dstRowIndex];
-                    string text2 = newValue2;
-                    int num2 = 2;
+                    string mainLineName = newValue2;
+                    int newSuffixNumber = 2;
                     // For a new main line, the first free name is used. If "M1" and "M1 (2)"
                     // exist, the new main line is named "M1 (3)".
                     if (this.boardManagementInfo.ContainsMainLineItem(newValue2))
                     {
                         do
                         {
-                            text2 = newValue2 + " (" + num2 + ")";
-                            num2++;
+                            mainLineName = newValue2 + " (" + newSuffixNumber + ")";
+                            newSuffixNumber++;
                         }
-                        while (this.boardManagementInfo.ContainsMainLineItem(text2));
+                        while (this.boardManagementInfo.ContainsMainLineItem(mainLineName));
                     }
-                    uint mainLineID = this.boardManagementInfo.AddMainLineItem(text2);
+                    uint mainLineID = this.boardManagementInfo.AddMainLineItem(mainLineName);
                     electricBoardManagementSecondaryTableRow.SetCellMainLine(boardItemInfo.ItemId, mainLineID);
                     if (boardItem.IsSwitchBoardType && !boardItem.IsRootBoard)
                     {
-                        // num3 counts the rows from the destination down to, but not including,
+                        // branchCount counts the rows from the destination down to, but not including,
                         // the next row that holds a main line, or to the end of the table. For
                         // example, with the destination at row 3 and the next main line at row 6,
-                        // num3 is 3.
-                        int num3 = 1;
-                        int num4 = dstRowIndex + 1;
+                        // branchCount is 3.
+                        int branchCount = 1;
+                        int nextRowIndex = dstRowIndex + 1;
                         uint nextMainLineID = 0u;
-                        if (num4 < this.BoardManagementSecondaryTable.Rows.Count)
+                        if (nextRowIndex < this.BoardManagementSecondaryTable.Rows.Count)
                         {
-                            while (!this.BoardManagementSecondaryTable.Rows[num4].TryGetMainLineID(ref nextMainLineID))
+                            while (!this.BoardManagementSecondaryTable.Rows[nextRowIndex].TryGetMainLineID(ref nextMainLineID))
                             {
-                                num3++;
-                                num4++;
-                                if (num4 >= this.BoardManagementSecondaryTable.Rows.Count)
+                                branchCount++;
+                                nextRowIndex++;
+                                if (nextRowIndex >= this.BoardManagementSecondaryTable.Rows.Count)
                                 {
                                     break;
                                 }
@@ -608,18 +608,18 @@ namespace ValleLia.Commands.Electric
                         }
                         uint ParentMainLineID = 0u;
                         int ParentIndex = 0;
-                        // If the row above belongs to a parent main line, num3 branches starting
+                        // If the row above belongs to a parent main line, branchCount branches starting
                         // just after that row's index are moved from the parent to the new main
-                        // line. Otherwise the new main line is registered with num3 branches of
+                        // line. Otherwise the new main line is registered with branchCount branches of
                         // its own.
                         if (dstRowIndex >= 1 && this.BoardManagementSecondaryTable.Rows[dstRowIndex - 1].TryGetParentMainLineID(ref ParentMainLineID, ref ParentIndex))
                         {
                             uint boardManagementFileID = boardItem.ID;
-                            this.mainLineManagementInfo.MoveBranches(boardManagementFileID, ParentMainLineID, ParentIndex + 1, num3, boardManagementFileID, mainLineID);
+                            this.mainLineManagementInfo.MoveBranches(boardManagementFileID, ParentMainLineID, ParentIndex + 1, branchCount, boardManagementFileID, mainLineID);
                         }
                         else
                         {
-                            this.mainLineManagementInfo.AddMainLine(boardItem.ID, mainLineID, num3);
+                            this.mainLineManagementInfo.AddMainLine(boardItem.ID, mainLineID, branchCount);
                         }
                     }
                     ElectricBoardManagementSecondaryTableCell oCell = null;
@@ -707,15 +707,15 @@ namespace ValleLia.Commands.Electric
                         newValue2 = overwriteName;
                     }
                     ElectricBoardManagementSecondaryTableRow electricBoardManagementSecondaryTableRow = this.BoardManagementSecondaryTable.Rows[dstRowIndex];
-                    uint num = this.boardManagementInfo.AddCircuitItem(newValue2);
-                    electricBoardManagementSecondaryTableRow.SetCellCircuit(boardItemInfo.ItemId, num);
+                    uint circuitID = this.boardManagementInfo.AddCircuitItem(newValue2);
+                    electricBoardManagementSecondaryTableRow.SetCellCircuit(boardItemInfo.ItemId, circuitID);
                     ElectricBoardManagementSecondaryTableCell oCell = null;
                     if (electricBoardManagementSecondaryTableRow.TryGetCell(boardItemInfo.ItemId, ref oCell))
                     {
                         dataGridViewCell.Value = oCell;
                     }
                     this.boardManagementPanel.UpdateTreeView();
-                    this.boardManagementPanel.TreeViewPanel.ExpandCircuit(num);
+                    this.boardManagementPanel.TreeViewPanel.ExpandCircuit(circuitID);
                     result = true;
                 }
             }
