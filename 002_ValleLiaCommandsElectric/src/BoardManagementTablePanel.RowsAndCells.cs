@@ -151,11 +151,11 @@ public partial class BoardManagementTablePanel : UserControl
 
     private int AddRow()
     {
-        int num = dataGridView.Rows.Add();
+        int rowIndex = dataGridView.Rows.Add();
         // Handlers are attached per cell after the row exists, so every row must be created
         // through AddRow or InsertRow.
-        SetCells(dataGridView.Rows[num]);
-        return num;
+        SetCells(dataGridView.Rows[rowIndex]);
+        return rowIndex;
     }
 
     private void InsertRow(int index)
@@ -166,7 +166,7 @@ public partial class BoardManagementTablePanel : UserControl
 
     private int AddColumn(ElectricBoardTypeSettingItemInfo itemInfo, bool isSwitchBoardType)
     {
-        bool flag = false;
+        bool noDragAutoFill = false;
         DataGridViewColumn val;
         switch (itemInfo.ItemType)
         {
@@ -222,7 +222,7 @@ public partial class BoardManagementTablePanel : UserControl
             dataGridViewCustomTextColumn7.ShowDropDownButton = !isSwitchBoardType && !viewerMode;
             // Columns flagged here are added to DragAutoFillDisableColumns below, so drag
             // auto-fill skips them.
-            flag = true;
+            noDragAutoFill = true;
             val = dataGridViewCustomTextColumn7;
             break;
         }
@@ -237,7 +237,7 @@ public partial class BoardManagementTablePanel : UserControl
         {
             DataGridViewCustomTextColumn dataGridViewCustomTextColumn6 = new DataGridViewCustomTextColumn();
             dataGridViewCustomTextColumn6.ReadOnly = viewerMode;
-            flag = true;
+            noDragAutoFill = true;
             val = dataGridViewCustomTextColumn6;
             break;
         }
@@ -246,7 +246,7 @@ public partial class BoardManagementTablePanel : UserControl
             DataGridViewCustomTextColumn dataGridViewCustomTextColumn5 = new DataGridViewCustomTextColumn();
             // The parts count column is always read-only, even when not in viewer mode.
             dataGridViewCustomTextColumn5.ReadOnly = true;
-            flag = true;
+            noDragAutoFill = true;
             val = dataGridViewCustomTextColumn5;
             break;
         }
@@ -265,7 +265,7 @@ public partial class BoardManagementTablePanel : UserControl
         val.SortMode = DataGridViewColumnSortMode.NotSortable;
         val.Tag = itemInfo;
         dataGridView.Columns.Add(val);
-        if (flag)
+        if (noDragAutoFill)
         {
             dataGridView.DragAutoFillDisableColumns.Add(val);
         }
@@ -422,7 +422,7 @@ public partial class BoardManagementTablePanel : UserControl
         // caller passed.
         removeItem = removeItem || selectedBoardID == 2147483648u;
         Dictionary<int, List<DataGridViewCell>> dictionary = new Dictionary<int, List<DataGridViewCell>>();
-        bool flag = false;
+        bool anyCleared = false;
         foreach (DataGridViewCell current in selectedCells)
         {
             List<DataGridViewCell> value;
@@ -454,18 +454,18 @@ public partial class BoardManagementTablePanel : UserControl
             list.Reverse();
             if (DeleteRows(list, removeItem))
             {
-                flag = true;
+                anyCleared = true;
             }
         }
-        List<int> list2 = new List<int>();
+        List<int> rowIndexes = new List<int>();
         foreach (int key2 in dictionary.Keys)
         {
-            list2.Add(key2);
+            rowIndexes.Add(key2);
         }
         // Partial rows are also handled in descending order, matching the deletion order above.
-        list2.Sort();
-        list2.Reverse();
-        foreach (int item in list2)
+        rowIndexes.Sort();
+        rowIndexes.Reverse();
+        foreach (int item in rowIndexes)
         {
             // Rows already passed to DeleteRows are skipped even if that call returned false, so
             // they are neither deleted nor cleared.
@@ -473,33 +473,33 @@ public partial class BoardManagementTablePanel : UserControl
             {
                 continue;
             }
-            List<DataGridViewCell> list3 = new List<DataGridViewCell>();
+            List<DataGridViewCell> retryCells = new List<DataGridViewCell>();
             foreach (DataGridViewCell item2 in dictionary[item])
             {
                 if (ClearCell(item2.ColumnIndex, item2.RowIndex, removeItem))
                 {
-                    flag = true;
+                    anyCleared = true;
                 }
                 else
                 {
-                    list3.Add(item2);
+                    retryCells.Add(item2);
                 }
             }
             // Cells that refused to clear on the first pass get exactly one retry after the rest
             // of the row is cleared, because some cells can only be cleared once others in the
             // same row are gone. Only two passes are made, so a dependency two levels deep is not
             // resolved.
-            foreach (DataGridViewCell item3 in list3)
+            foreach (DataGridViewCell item3 in retryCells)
             {
                 if (ClearCell(item3.ColumnIndex, item3.RowIndex, removeItem))
                 {
-                    flag = true;
+                    anyCleared = true;
                 }
             }
         }
         // Backup, tree refresh and reselection run once for the whole batch, and only if at least
         // one row or cell actually changed.
-        if (flag)
+        if (anyCleared)
         {
             boardManagementPanel.BackupBoardManagementInfo();
             boardManagementPanel.UpdateTreeView();
@@ -582,14 +582,14 @@ public partial class BoardManagementTablePanel : UserControl
             {
                 return result;
             }
-            uint num = 0u;
+            uint classificationID = 0u;
             string text = "";
             if (electricBoardManagementTableBoardItemCell2 != null)
             {
                 ElectricBoardManagementInfoBoardItem electricBoardManagementInfoBoardItem2 = boardManagementInfo.get_BoardItem(electricBoardManagementTableBoardItemCell2.BoardID);
                 if (electricBoardManagementInfoBoardItem2 != null)
                 {
-                    num = electricBoardManagementInfoBoardItem2.BoardClassificationID;
+                    classificationID = electricBoardManagementInfoBoardItem2.BoardClassificationID;
                     text = electricBoardManagementInfoBoardItem2.Name;
                 }
             }
@@ -620,9 +620,9 @@ public partial class BoardManagementTablePanel : UserControl
                 }
                 // A classification change needs a full tree rebuild; a rename alone only refreshes
                 // that board's node.
-                if (num != 0 && electricBoardManagementInfoBoardItem.BoardClassificationID != num)
+                if (classificationID != 0 && electricBoardManagementInfoBoardItem.BoardClassificationID != classificationID)
                 {
-                    electricBoardManagementInfoBoardItem.BoardClassificationID = num;
+                    electricBoardManagementInfoBoardItem.BoardClassificationID = classificationID;
                     boardManagementPanel.UpdateTreeView();
                 }
                 else
@@ -634,27 +634,27 @@ public partial class BoardManagementTablePanel : UserControl
         }
         else
         {
-            uint num2 = 0u;
-            string text2 = "";
+            uint newClassificationID = 0u;
+            string boardName = "";
             if (electricBoardManagementTableBoardItemCell2 != null)
             {
                 ElectricBoardManagementInfoBoardItem electricBoardManagementInfoBoardItem3 = boardManagementInfo.get_BoardItem(electricBoardManagementTableBoardItemCell2.BoardID);
                 if (electricBoardManagementInfoBoardItem3 != null)
                 {
-                    num2 = electricBoardManagementInfoBoardItem3.BoardClassificationID;
-                    text2 = electricBoardManagementInfoBoardItem3.Name;
+                    newClassificationID = electricBoardManagementInfoBoardItem3.BoardClassificationID;
+                    boardName = electricBoardManagementInfoBoardItem3.Name;
                 }
             }
             else if (PasteCell_IsEnabledString(@object))
             {
-                num2 = 2147483649u;
-                text2 = @object.ToString();
+                newClassificationID = 2147483649u;
+                boardName = @object.ToString();
             }
-            if (!string.IsNullOrEmpty(text2))
+            if (!string.IsNullOrEmpty(boardName))
             {
                 if (!string.IsNullOrEmpty(overwriteName))
                 {
-                    text2 = overwriteName;
+                    boardName = overwriteName;
                 }
                 ElectricBoardManagementTableRow electricBoardManagementTableRow = BoardManagementTable.Rows[dstRowIndex];
                 // When the row cannot hold a board reference, the name is stored as plain cell
@@ -663,20 +663,20 @@ public partial class BoardManagementTablePanel : UserControl
                 {
                     // Each paste into an empty board cell creates a new board item, even when the
                     // source was an existing board.
-                    uint num3 = boardManagementInfo.AddBoardItem(text2, num2);
-                    electricBoardManagementTableRow.SetCellBoard(boardItemInfo.ItemId, num3);
+                    uint boardID = boardManagementInfo.AddBoardItem(boardName, newClassificationID);
+                    electricBoardManagementTableRow.SetCellBoard(boardItemInfo.ItemId, boardID);
                     ElectricBoardManagementTableCell cell = null;
                     if (electricBoardManagementTableRow.TryGetCell(boardItemInfo.ItemId, ref cell))
                     {
                         dataGridViewCell.Value = cell;
                     }
                     boardManagementPanel.UpdateTreeView();
-                    boardManagementPanel.TreeViewPanel.ExpandBoard(num3);
+                    boardManagementPanel.TreeViewPanel.ExpandBoard(boardID);
                 }
                 else
                 {
-                    electricBoardManagementTableRow.SetCellText(boardItemInfo.ItemId, text2);
-                    dataGridViewCell.Value = text2;
+                    electricBoardManagementTableRow.SetCellText(boardItemInfo.ItemId, boardName);
+                    dataGridViewCell.Value = boardName;
                 }
                 result = true;
             }
