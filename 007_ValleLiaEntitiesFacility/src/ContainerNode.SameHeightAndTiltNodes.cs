@@ -57,16 +57,16 @@ namespace ValleLia.Entities.Facility
 			// nodes.Contains check keeps loops in the graph from being visited twice.
 			while (true)
 			{
-				int num;
+				int parentCount;
 				if (parent != null)
 				{
-					num = 1;
+					parentCount = 1;
 				}
 				else
 				{
-					num = 0;
+					parentCount = 0;
 				}
-				maxNodes = num;
+				maxNodes = parentCount;
 				if (node_idx >= BranchNodeCount + maxNodes)
 				{
 					break;
@@ -106,44 +106,44 @@ namespace ValleLia.Entities.Facility
 									if (!nodes2[nodes2.Count - 1].movement.IsJunction() && !nodes2[0].movement.IsJunction())
 									{
 										connodeA = nodes2[nodes2.Count - 1];
-										int num2;
+										int parentCountA;
 										if (connodeA.parent != null)
 										{
-											num2 = 1;
+											parentCountA = 1;
 										}
 										else
 										{
-											num2 = 0;
+											parentCountA = 0;
 										}
-										cntA = num2;
+										cntA = parentCountA;
 										if (connodeA.BranchNodeCount + cntA == 1)
 										{
 											connodeB = nodes2[0];
-											int num3;
+											int parentCountB;
 											if (connodeB.parent != null)
 											{
-												num3 = 1;
+												parentCountB = 1;
 											}
 											else
 											{
-												num3 = 0;
+												parentCountB = 0;
 											}
-											cntB = num3;
+											cntB = parentCountB;
 											if (connodeB.BranchNodeCount + cntB == 1 && vector2.IsNearXY())
 											{
 												// Lengths are summed from index 1, and the node is
 												// dropped once the total passes line3length. For
 												// example, with a limit of 2000, runs of 1200 and
 												// 900 give 2100, so the node is dropped.
-												double num4 = 0.0;
+												double totalLength = 0.0;
 												node2idx = 1;
 												if (1 < nodes2.Count)
 												{
 													while (branchNode != null)
 													{
 														Line line3 = nodes2[node2idx].movement.GetLine();
-														num4 = line3.Length() + num4;
-														if (num4 > line3length)
+														totalLength = line3.Length() + totalLength;
+														if (totalLength > line3length)
 														{
 															branchNode = null;
 														}
@@ -617,32 +617,32 @@ namespace ValleLia.Entities.Facility
 			}
 			else
 			{
-				int num;
+				int parentCount;
 				if (parent != null)
 				{
-					num = 1;
+					parentCount = 1;
 				}
 				else
 				{
-					num = 0;
+					parentCount = 0;
 				}
-				cnt = num;
+				cnt = parentCount;
 				if (BranchNodeCount + cnt == 2)
 				{
 					target1 = GetNodeToBranchingNodeOfOtherNodeSide(beforenode);
 				}
 				else
 				{
-					int num2;
+					int parentCount2;
 					if (parent != null)
 					{
-						num2 = 1;
+						parentCount2 = 1;
 					}
 					else
 					{
-						num2 = 0;
+						parentCount2 = 0;
 					}
-					cnt2 = num2;
+					cnt2 = parentCount2;
 					if (BranchNodeCount + cnt2 == 1)
 					{
 						return null;
@@ -944,17 +944,17 @@ namespace ValleLia.Entities.Facility
             // For example, chains [A,P,R] and [B,P,R] match at P and split at index 0. The result
             // is A,P from the first chain (count 3+1-2) and B from the second (count 3-2), giving
             // [A,P,B].
-            int num = 1;
+            int offsetFromEnd = 1;
             if (_list.Count - 2 >= 0)
             {
                 bool found = false;
                 while (true)
                 {
-                    if (_list2.Count - num - 1 >= 0 && _list.Count - num - 1 < _list.Count && _list2.Count - num - 1 < _list2.Count)
+                    if (_list2.Count - offsetFromEnd - 1 >= 0 && _list.Count - offsetFromEnd - 1 < _list.Count && _list2.Count - offsetFromEnd - 1 < _list2.Count)
                     {
-						if (_list.Count - 1 != num && _list2.Count - 1 != num && _list.Count - num - 1 >= 0 && _list2.Count - num - 1 >= 0)
+						if (_list.Count - 1 != offsetFromEnd && _list2.Count - 1 != offsetFromEnd && _list.Count - offsetFromEnd - 1 >= 0 && _list2.Count - offsetFromEnd - 1 >= 0)
 						{
-							if (_list[_list.Count - num - 1].id != _list2[_list2.Count - num - 1].id)
+							if (_list[_list.Count - offsetFromEnd - 1].id != _list2[_list2.Count - offsetFromEnd - 1].id)
 							{
 								found = true;
 								break;
@@ -965,8 +965,8 @@ namespace ValleLia.Entities.Facility
 							found = true;
 							break;
 						}
-                        num++;
-                        if (_list.Count - num - 1 < 0)
+                        offsetFromEnd++;
+                        if (_list.Count - offsetFromEnd - 1 < 0)
                         {
                             break;
                         }
@@ -976,24 +976,24 @@ namespace ValleLia.Entities.Facility
                 }
                 if (found)
                 {
-                    if (_list[_list.Count - num - 1].id != _list2[_list2.Count - num - 1].id)
+                    if (_list[_list.Count - offsetFromEnd - 1].id != _list2[_list2.Count - offsetFromEnd - 1].id)
                     {
-                        int num2 = _list.Count + 1 - num;
-                        nodes.AddRange(_list.GetRange(0, num2));
+                        int firstCount = _list.Count + 1 - offsetFromEnd;
+                        nodes.AddRange(_list.GetRange(0, firstCount));
                     }
                     else
                     {
-                        int num3 = _list.Count - num;
-                        nodes.AddRange(_list.GetRange(0, num3));
+                        int firstCount = _list.Count - offsetFromEnd;
+                        nodes.AddRange(_list.GetRange(0, firstCount));
                     }
                     if (_list2.Count > 0)
                     {
-                        int num4 = _list2.Count - num;
-                        if (_list[_list.Count - num - 1].id == _list2[_list2.Count - num - 1].id)
+                        int secondCount = _list2.Count - offsetFromEnd;
+                        if (_list[_list.Count - offsetFromEnd - 1].id == _list2[_list2.Count - offsetFromEnd - 1].id)
                         {
-                            num4--;
+                            secondCount--;
                         }
-                        nodes.AddRange(_list2.GetRange(0, num4));
+                        nodes.AddRange(_list2.GetRange(0, secondCount));
                     }
                 }
             }
