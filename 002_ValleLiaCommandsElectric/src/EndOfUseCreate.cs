@@ -496,12 +496,12 @@ namespace ValleLia.Commands.Electric
           AddArticleMarkToWireWithoutMark(electricWire1X, null);
 
           Point vector2 = endOfUseEntity.Vector;
-          var num1 = (byte)((vector.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
-          SetArticleMarkID(electricWire1X, null, num1 != 0);
+          var markReversed = (byte)((vector.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
+          SetArticleMarkID(electricWire1X, null, markReversed != 0);
 
           Point vector3 = endOfUseEntity.Vector;
-          var num2 = (byte)((vector.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
-          SetConstructDivisionID(electricWire1X, null, num2 != 0, endOfUseEntity);
+          var divisionReversed = (byte)((vector.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
+          SetConstructDivisionID(electricWire1X, null, divisionReversed != 0, endOfUseEntity);
         }
 
         foreach (var electricWire2X in electricWires1)
@@ -509,12 +509,12 @@ namespace ValleLia.Commands.Electric
           AddArticleMarkToWireWithoutMark(electricWire2X, null);
 
           Point vector2 = endOfUseEntity.Vector;
-          var num1 = (byte)((-vector.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
-          SetArticleMarkID(electricWire2X, null, num1 != 0);
+          var markReversed = (byte)((-vector.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
+          SetArticleMarkID(electricWire2X, null, markReversed != 0);
 
           Point vector3 = endOfUseEntity.Vector;
-          var num2 = (byte)((-vector.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
-          SetConstructDivisionID(electricWire2X, null, num2 != 0, endOfUseEntity);
+          var divisionReversed = (byte)((-vector.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
+          SetConstructDivisionID(electricWire2X, null, divisionReversed != 0, endOfUseEntity);
         }
 
         selectPoint.SelectByEnter = true;
@@ -779,11 +779,11 @@ namespace ValleLia.Commands.Electric
           // The sign of the wire direction against the symbol's vector picks which of the two
           // panel marks and divisions this wire gets; at the start the sign is negated because the
           // wire runs away from the symbol.
-          var num1 = (byte)((-pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
-          SetArticleMarkID(electricWire1, null, num1 != 0);
+          var isReversed = (byte)((-pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
+          SetArticleMarkID(electricWire1, null, isReversed != 0);
           var vector3 = endOfUseEntity.Vector;
-          num1 = (byte)((-pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
-          SetConstructDivisionID(electricWire1, null, num1 != 0, endOfUseEntity);
+          isReversed = (byte)((-pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
+          SetConstructDivisionID(electricWire1, null, isReversed != 0, endOfUseEntity);
           electricWire1.AddSymbolLinkageItem(true, endOfUseEntity, "SymbolConnectPoint(BasePoint(DesignSymbolConnectingPortElectric))", null);
           if (p.Viewport != null)
           {
@@ -799,11 +799,11 @@ namespace ValleLia.Commands.Electric
 
           AddArticleMarkToWireWithoutMark(electricWire1, null);
           var vector2 = endOfUseEntity.Vector;
-          var num1 = (byte)((pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
-          SetArticleMarkID(electricWire1, null, num1 != 0);
+          var isReversed = (byte)((pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
+          SetArticleMarkID(electricWire1, null, isReversed != 0);
           var vector3 = endOfUseEntity.Vector;
-          num1 = (byte)((pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
-          SetConstructDivisionID(electricWire1, null, num1 != 0, endOfUseEntity);
+          isReversed = (byte)((pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
+          SetConstructDivisionID(electricWire1, null, isReversed != 0, endOfUseEntity);
           electricWire1.AddSymbolLinkageItem(false, endOfUseEntity, "SymbolConnectPoint(BasePoint(DesignSymbolConnectingPortElectric))", null);
           if (p.Viewport != null)
           {
@@ -824,12 +824,12 @@ namespace ValleLia.Commands.Electric
           AddArticleMarkToWireWithoutMark(electricWire1, electricWire2);
 
           var vector2 = endOfUseEntity.Vector;
-          var num1 = (byte)((pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
-          SetArticleMarkID(electricWire1, electricWire2, num1 != 0);
+          var isReversed = (byte)((pointCenter.ComponentsOfVector(vector2) > 0.0) ? 1 : 0);
+          SetArticleMarkID(electricWire1, electricWire2, isReversed != 0);
 
           var vector3 = endOfUseEntity.Vector;
-          num1 = (byte)((pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
-          SetConstructDivisionID(electricWire1, electricWire2, num1 != 0, endOfUseEntity);
+          isReversed = (byte)((pointCenter.ComponentsOfVector(vector3) > 0.0) ? 1 : 0);
+          SetConstructDivisionID(electricWire1, electricWire2, isReversed != 0, endOfUseEntity);
           // Both halves are snapped to the split point and linked to the symbol's connecting port:
           // the first half at its end, the second at its start.
           var planePoint1 = electricWire1.GetPlanePoint(pointOnWire);
