@@ -178,7 +178,7 @@ namespace ValleLia.Commands.Drawing
 		{
 			// If any step fails, the partly built control is disposed before the exception
 			// propagates.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -186,11 +186,11 @@ namespace ValleLia.Commands.Drawing
 				base.Text = "作図設定";
 				this.systematics = systematics;
 				this.SetComboBox();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -371,16 +371,16 @@ namespace ValleLia.Commands.Drawing
 			foreach (YSystematic ySystematic in this.systematics.SystematicsDic.Values)
 			{
 				YSystematicForSpiralDuct ySystematicForSpiralDuct = ySystematic as YSystematicForSpiralDuct;
-				bool flag;
+				bool nameMatches;
 				if (ySystematicForSpiralDuct != null)
 				{
-					flag = this.SystematicName == ySystematicForSpiralDuct.Name;
+					nameMatches = this.SystematicName == ySystematicForSpiralDuct.Name;
 				}
 				else
 				{
-					flag = false;
+					nameMatches = false;
 				}
-				if (flag)
+				if (nameMatches)
 				{
 					this.SystematicSubCode = ySystematicForSpiralDuct.SubCode;
 					break;
@@ -428,8 +428,8 @@ namespace ValleLia.Commands.Drawing
 			// after the stored maximum, e.g. MaxNo 12 gives 13.
 			if (string.IsNullOrEmpty(this.SystematicSubCode))
 			{
-				int num = ySystematicForSpiralDuct2.MaxNo + 1;
-				this.valueBoxNumber.Value = num.ToString();
+				int nextNo = ySystematicForSpiralDuct2.MaxNo + 1;
+				this.valueBoxNumber.Value = nextNo.ToString();
 				return;
 			}
 			// With a sub code, move past the highest sub code stored under this name, compared as
@@ -454,10 +454,10 @@ namespace ValleLia.Commands.Drawing
 			string value = this.valueBoxSubCode.Value;
 			List<object> list = StringConvert.DivideString(value);
 			this.valueBoxSubCode.Value = StringConvert.GetCountupText(this.valueBoxSubCode.Value);
-			List<object> list2 = StringConvert.DivideString(this.valueBoxSubCode.Value);
+			List<object> newSegments = StringConvert.DivideString(this.valueBoxSubCode.Value);
 			// If counting up changed the number of text and number segments, undo it. If the value
 			// is still unchanged, append "1" so that the sub code always differs after a step up.
-			if (list.Count != list2.Count)
+			if (list.Count != newSegments.Count)
 			{
 				this.valueBoxSubCode.Value = value;
 			}
@@ -474,12 +474,12 @@ namespace ValleLia.Commands.Drawing
 			List<object> list = StringConvert.DivideString(value);
 			this.valueBoxSubCode.Value = StringConvert.GetCountDownText(this.valueBoxSubCode.Value);
 			string text = string.Empty;
-			int num = 0;
+			int subCodeNumber = 0;
 			// A count of zero or below is rejected and the old value is restored. A value that
 			// does not split into text and number falls back to its text part.
-			if (StringConvert.DivideStringNumber(this.valueBoxSubCode.Value, ref text, ref num))
+			if (StringConvert.DivideStringNumber(this.valueBoxSubCode.Value, ref text, ref subCodeNumber))
 			{
-				if (num <= 0)
+				if (subCodeNumber <= 0)
 				{
 					this.valueBoxSubCode.Value = value;
 				}
@@ -488,10 +488,10 @@ namespace ValleLia.Commands.Drawing
 			{
 				this.valueBoxSubCode.Value = text;
 			}
-			List<object> list2 = StringConvert.DivideString(this.valueBoxSubCode.Value);
+			List<object> newSegments = StringConvert.DivideString(this.valueBoxSubCode.Value);
 			// A step down that changes the segment count is undone, so a sub code never loses or
 			// gains a segment.
-			if (list.Count != list2.Count)
+			if (list.Count != newSegments.Count)
 			{
 				this.valueBoxSubCode.Value = value;
 			}
@@ -572,8 +572,8 @@ namespace ValleLia.Commands.Drawing
 						YSystematicForSpiralDuct ySystematicForSpiralDuct = this.systematics.SystematicsDic[key] as YSystematicForSpiralDuct;
 						if (ySystematicForSpiralDuct != null && ySystematicForSpiralDuct.NameAndSubCode.Equals(key))
 						{
-							int num = ySystematicForSpiralDuct.MaxNo + 1;
-							this.valueBoxNumber.Value = num.ToString();
+							int nextNo = ySystematicForSpiralDuct.MaxNo + 1;
+							this.valueBoxNumber.Value = nextNo.ToString();
 							this.systematicNameBackup = this.valueBoxSystematicName.Value;
 							this.systematicSubCodeBackup = this.valueBoxSubCode.Value;
 							return;
@@ -601,17 +601,17 @@ namespace ValleLia.Commands.Drawing
 
 		private void ValueBoxNumber_ValueEditEnd(object sender, System.EventArgs e)
 		{
-			int num = StringConvert.ToInt32(this.valueBoxNumber.Value);
+			int enteredNumber = StringConvert.ToInt32(this.valueBoxNumber.Value);
 			// Clamp a typed number into the up/down range. The upper bound is used only when the
 			// range is not empty or inverted. The lower bound is skipped when minimum equals
 			// maximum.
-			if (this.valueBoxNumber.UpDownMinimum < this.valueBoxNumber.UpDownMaximum && num > this.valueBoxNumber.UpDownMaximum)
+			if (this.valueBoxNumber.UpDownMinimum < this.valueBoxNumber.UpDownMaximum && enteredNumber > this.valueBoxNumber.UpDownMaximum)
 			{
 				int upDownMaximum = this.valueBoxNumber.UpDownMaximum;
 				this.valueBoxNumber.Value = upDownMaximum.ToString();
 				return;
 			}
-			if (this.valueBoxNumber.UpDownMinimum != this.valueBoxNumber.UpDownMaximum && num < this.valueBoxNumber.UpDownMinimum)
+			if (this.valueBoxNumber.UpDownMinimum != this.valueBoxNumber.UpDownMaximum && enteredNumber < this.valueBoxNumber.UpDownMinimum)
 			{
 				int upDownMinimum = this.valueBoxNumber.UpDownMinimum;
 				this.valueBoxNumber.Value = upDownMinimum.ToString();
@@ -635,10 +635,10 @@ namespace ValleLia.Commands.Drawing
 			string value = this.valueBoxSystematicName.Value;
 			List<object> list = StringConvert.DivideString(value);
 			this.valueBoxSystematicName.Value = StringConvert.GetCountupText(this.valueBoxSystematicName.Value);
-			List<object> list2 = StringConvert.DivideString(this.valueBoxSystematicName.Value);
+			List<object> newSegments = StringConvert.DivideString(this.valueBoxSystematicName.Value);
 			// Same guard as IncrementSubCode, applied to the system name: a segment-count change
 			// is undone, and an unchanged name gets "1" appended.
-			if (list.Count != list2.Count)
+			if (list.Count != newSegments.Count)
 			{
 				this.valueBoxSystematicName.Value = value;
 			}
@@ -654,8 +654,8 @@ namespace ValleLia.Commands.Drawing
 			string value = this.valueBoxSystematicName.Value;
 			List<object> list = StringConvert.DivideString(value);
 			this.valueBoxSystematicName.Value = StringConvert.GetCountDownText(this.valueBoxSystematicName.Value);
-			List<object> list2 = StringConvert.DivideString(this.valueBoxSystematicName.Value);
-			if (list.Count != list2.Count)
+			List<object> newSegments = StringConvert.DivideString(this.valueBoxSystematicName.Value);
+			if (list.Count != newSegments.Count)
 			{
 				this.valueBoxSystematicName.Value = value;
 			}
