@@ -37,7 +37,7 @@ namespace ValleLia.Commands.Electric {
 
 		public BoardManagementTableRowSortDialog(Command command, ValleLia.Tools.ElectricBoardTypeSettingTypeInfo typeInfo, uint boardClassificationID)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try {
 				this.InitializeComponent();
 				this.InitializeDataGridView();
@@ -57,8 +57,8 @@ namespace ValleLia.Commands.Electric {
 				ElectricBoardTypeSettingItemInfo electricBoardTypeSettingItemInfo;
 				foreach (ElectricBoardTypeSettingItemInfo item in this.typeInfo.ItemList) {
 					electricBoardTypeSettingItemInfo = item;
-					uint num = electricBoardTypeSettingItemInfo.ItemId;
-					ValueListItem valueListItem = new ValueListItem(electricBoardTypeSettingItemInfo.ItemTitle, num.ToString());
+					uint itemId = electricBoardTypeSettingItemInfo.ItemId;
+					ValueListItem valueListItem = new ValueListItem(electricBoardTypeSettingItemInfo.ItemTitle, itemId.ToString());
 					this.itemValueList.Add(valueListItem);
 				}
 				this.orderValueList = new ValueList();
@@ -66,12 +66,12 @@ namespace ValleLia.Commands.Electric {
 				// settings and GetSortInfos depend only on the value.
 				this.orderValueList.Add("升序", SortOrder.Ascending.ToString());
 				this.orderValueList.Add("降序", SortOrder.Descending.ToString());
-				flag = true;
+				initialized = true;
 			}
 			finally {
 				// If any setup step throws, the partly built form is disposed before the exception
 				// leaves the constructor.
-				if (!flag)
+				if (!initialized)
 					base.Dispose(true);
 			}
 		}
@@ -174,9 +174,9 @@ namespace ValleLia.Commands.Electric {
 			// The default row is used only when no count key exists for this classification. A
 			// saved count of zero gives an empty grid.
 			if (settings.ContainsKey(str1 + "Count")) {
-				int num1 = settings.get_Int32(str1 + "Count");
-				int num2 = 0;
-				if (0 < num1) {
+				int savedCount = settings.get_Int32(str1 + "Count");
+				int entryIndex = 0;
+				if (0 < savedCount) {
 					do {
 						// The row is added before its entry is parsed, so it first gets SetRow's
 						// defaults. It stays with those defaults if the entry is malformed or
@@ -185,7 +185,7 @@ namespace ValleLia.Commands.Electric {
 						char[] chArray = new char[1] {
               '|'
             };
-						string[] strArray = settings.get_String(str1 + (object)num2).Split(chArray);
+						string[] strArray = settings.get_String(str1 + (object)entryIndex).Split(chArray);
 						// Only the first two '|' parts are read. Extra parts are ignored.
 						if (strArray.Length >= 2) {
 							string v1 = strArray[0];
@@ -197,8 +197,8 @@ namespace ValleLia.Commands.Electric {
 							if (index2 >= 0)
 								this.dataGridView.Rows[index].Cells[2].Value = (object)this.orderValueList[index2];
 						}
-						num2 = num2 + 1;
-					} while (num2 < num1);
+						entryIndex = entryIndex + 1;
+					} while (entryIndex < savedCount);
 				}
 			}
 			else {
@@ -231,23 +231,23 @@ namespace ValleLia.Commands.Electric {
 			uint boardClassificationId = this.boardClassificationID;
 			string str1 = "Cmd.Electric.BoardManagement." + (object)boardClassificationId + ".SortRowInfo";
 			SettingsProvider settings = this.command.Settings;
-			int num1 = 0;
-			int num2 = 0;
+			int savedCount = 0;
+			int rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count) {
 				do {
-					if (this.dataGridView.Rows[num2].Cells[1].Value is ValueListItem ValueListItem1 && this.dataGridView.Rows[num2].Cells[2].Value is ValueListItem ValueListItem2) {
+					if (this.dataGridView.Rows[rowIndex].Cells[1].Value is ValueListItem ValueListItem1 && this.dataGridView.Rows[rowIndex].Cells[2].Value is ValueListItem ValueListItem2) {
 						// Each row is stored as "itemId|orderName", for example "12|Ascending".
 						// The key suffix is the grid row index, while the count written below
 						// includes only rows that have both cells set.
-						settings.set_String(str1 + (object)num2, ValueListItem1.Value + "|" + ValueListItem2.Value);
-						++num1;
+						settings.set_String(str1 + (object)rowIndex, ValueListItem1.Value + "|" + ValueListItem2.Value);
+						++savedCount;
 					}
-					++num2;
-				} while (num2 < this.dataGridView.Rows.Count);
+					++rowIndex;
+				} while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			// The count is written even when it is zero. A saved empty list then stops the
 			// defaults in AcquireParameters from coming back.
-			settings.set_Int32(str1 + "Count", num1);
+			settings.set_Int32(str1 + "Count", savedCount);
 		}
 
 		public List<Tuple<uint, SortOrder>> GetSortInfos()
@@ -255,18 +255,18 @@ namespace ValleLia.Commands.Electric {
 			// Rows missing an item or an order are skipped. The list follows grid order from top
 			// to bottom.
 			List<Tuple<uint, SortOrder>> Tuple1 = new List<Tuple<uint, SortOrder>>();
-			int num = 0;
+			int rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count) {
 				do {
-					if (this.dataGridView.Rows[num].Cells[1].Value is ValueListItem ValueListItem1 && this.dataGridView.Rows[num].Cells[2].Value is ValueListItem ValueListItem2) {
+					if (this.dataGridView.Rows[rowIndex].Cells[1].Value is ValueListItem ValueListItem1 && this.dataGridView.Rows[rowIndex].Cells[2].Value is ValueListItem ValueListItem2) {
 						// The item value is the ItemId text set in the constructor, so it converts
 						// back to the same uint.
 						uint itemValue = StringConvert.ToUInt32(ValueListItem1.Value);
 						SortOrder sortOrder = StringConvert.ToEnum<System.Windows.Forms.SortOrder>(ValueListItem2.Value);
 						Tuple1.Add(new Tuple<uint, System.Windows.Forms.SortOrder>(itemValue, sortOrder));
 					}
-					++num;
-				} while (num < this.dataGridView.Rows.Count);
+					++rowIndex;
+				} while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			return Tuple1;
 		}
@@ -375,9 +375,9 @@ namespace ValleLia.Commands.Electric {
 		{
 			if (!(sender is System.Windows.Forms.DataGridViewCell dataGridViewCell))
 				return;
-			bool flag = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
-			Color foreColor = !flag ? e.Style.ForeColor : e.Style.SelectionForeColor;
-			Color backColor = !flag ? e.Style.BackColor : e.Style.SelectionBackColor;
+			bool isSelected = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
+			Color foreColor = !isSelected ? e.Style.ForeColor : e.Style.SelectionForeColor;
+			Color backColor = !isSelected ? e.Style.BackColor : e.Style.SelectionBackColor;
 			// The number is computed from the row index at paint time. Rows are therefore
 			// renumbered after moves, inserts and deletes without any stored value.
 			string sText = dataGridViewCell.OwningRow == null ? "" : (dataGridViewCell.OwningRow.Index + 1).ToString();
@@ -389,9 +389,9 @@ namespace ValleLia.Commands.Electric {
 		{
 			if (!(sender is System.Windows.Forms.DataGridViewCell dataGridViewCell))
 				return;
-			bool flag = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
-			Color foreColor = !flag ? e.CellStyle.ForeColor : e.CellStyle.SelectionForeColor;
-			Color backColor = !flag ? e.CellStyle.BackColor : e.CellStyle.SelectionBackColor;
+			bool isSelected = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
+			Color foreColor = !isSelected ? e.CellStyle.ForeColor : e.CellStyle.SelectionForeColor;
+			Color backColor = !isSelected ? e.CellStyle.BackColor : e.CellStyle.SelectionBackColor;
 			string itemValue = dataGridViewCell.Value?.ToString() ?? "";
 			Rectangle cellBounds = e.CellBounds;
 			ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, itemValue, e.CellStyle.Font, cellBounds, foreColor, backColor);
@@ -444,9 +444,9 @@ namespace ValleLia.Commands.Electric {
 		{
 			if (!(sender is System.Windows.Forms.DataGridViewCell dataGridViewCell))
 				return;
-			bool flag = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
-			Color foreColor = !flag ? e.CellStyle.ForeColor : e.CellStyle.SelectionForeColor;
-			Color backColor = !flag ? e.CellStyle.BackColor : e.CellStyle.SelectionBackColor;
+			bool isSelected = (e.State & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected;
+			Color foreColor = !isSelected ? e.CellStyle.ForeColor : e.CellStyle.SelectionForeColor;
+			Color backColor = !isSelected ? e.CellStyle.BackColor : e.CellStyle.SelectionBackColor;
 			string itemValue = dataGridViewCell.Value.ToString();
 			Rectangle cellBounds = e.CellBounds;
 			ValleLia.Forms.ControlPaint.DrawTextItem(e.Graphics, itemValue, e.CellStyle.Font, cellBounds, foreColor, backColor);
