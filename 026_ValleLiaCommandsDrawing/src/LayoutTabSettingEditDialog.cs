@@ -307,9 +307,9 @@ namespace ValleLia.Commands.Drawing
             get
             {
                 // SelectedIndex -1 means the tabs differ on visibility, so no state is shown.
-                int num = (int) this.showComboBox.SelectedIndex == -1 ? 1 : 0;
+                int noneSelected = (int) this.showComboBox.SelectedIndex == -1 ? 1 : 0;
                 GC.KeepAlive((object) this);
-                return num != 0;
+                return noneSelected != 0;
             }
             set
             {
@@ -327,9 +327,9 @@ namespace ValleLia.Commands.Drawing
             {
                 // Index 0 is the "show" entry and index 1 the "hide" entry, in the order the
                 // constructor added them.
-                int num = (int) this.showComboBox.SelectedIndex == 0 ? 1 : 0;
+                int showSelected = (int) this.showComboBox.SelectedIndex == 0 ? 1 : 0;
                 GC.KeepAlive((object) this);
-                return num != 0;
+                return showSelected != 0;
             }
             set
             {
@@ -651,8 +651,8 @@ namespace ValleLia.Commands.Drawing
         {
             float offsetX = 0.0f;
             float offsetY = 0.0f;
-            double num1 = this.GetPaperScale(newSize, prvSize, ref offsetX, ref offsetY) * (1.0 / scale);
-            double val1 = Calc.RoundUp(1.0 / num1, 0);
+            double viewScale = this.GetPaperScale(newSize, prvSize, ref offsetX, ref offsetY) * (1.0 / scale);
+            double val1 = Calc.RoundUp(1.0 / viewScale, 0);
             string str = "ScaleDenominator";
             ValueList valueList = Application.ValueLists[str];
             bool found = false;
@@ -698,15 +698,15 @@ namespace ValleLia.Commands.Drawing
             {
                 if (doubleList[index] >= scale)
                 {
-                    double num = doubleList[index];
+                    double listedScale = doubleList[index];
                     GC.KeepAlive((object) this);
-                    return num;
+                    return listedScale;
                 }
                 if (index == doubleList.Count - 1)
                 {
-                    double num = doubleList[doubleList.Count - 1];
+                    double listedScale = doubleList[doubleList.Count - 1];
                     GC.KeepAlive((object) this);
-                    return num;
+                    return listedScale;
                 }
             }
             GC.KeepAlive((object) this);
@@ -800,19 +800,19 @@ namespace ValleLia.Commands.Drawing
             // size when it has one.
             if (this.paperSizeValueBox.SelectedIndex == this.paperSizeValueBox.Items.Count - 1)
             {
-                double num1 = this.PaperWidth;
-                double num2 = this.PaperHeight;
+                double customWidth = this.PaperWidth;
+                double customHeight = this.PaperHeight;
                 ValueBox paperSizeValueBox = this.paperSizeValueBox;
                 if (((ArrayList) paperSizeValueBox.Items)[paperSizeValueBox.SelectedIndex] is ValueListItem valueListItem)
                 {
                     string[] strArray = valueListItem.Value.Split(',');
                     if (strArray.Length > 1)
                     {
-                        num1 = StringConvert.ToDouble(strArray[0]);
-                        num2 = StringConvert.ToDouble(strArray[1]);
+                        customWidth = StringConvert.ToDouble(strArray[0]);
+                        customHeight = StringConvert.ToDouble(strArray[1]);
                     }
                 }
-                LayoutPaperSizeSelectedCustomDialog sizeSelectedCustomDialog = new LayoutPaperSizeSelectedCustomDialog(this.IsEmptyPaperSize, num1, num2);
+                LayoutPaperSizeSelectedCustomDialog sizeSelectedCustomDialog = new LayoutPaperSizeSelectedCustomDialog(this.IsEmptyPaperSize, customWidth, customHeight);
                 if (Application.ModalDialog.Show((Form) sizeSelectedCustomDialog, (IWin32Window) this) == DialogResult.OK)
                 {
                     this.PaperWidth = sizeSelectedCustomDialog.CustomWidth;
@@ -906,10 +906,10 @@ namespace ValleLia.Commands.Drawing
                     // number falls back to fit-to-paper.
                     if (text.StartsWith("1/"))
                         text = text.Substring(2);
-                    double num = StringConvert.ToDouble(text);
-                    if (!Calc.IsNearZero(num) && num >= 0.0)
+                    double denominator = StringConvert.ToDouble(text);
+                    if (!Calc.IsNearZero(denominator) && denominator >= 0.0)
                     {
-                        double val1 = Calc.Round(num);
+                        double val1 = Calc.Round(denominator);
                         this.viewportScaleValueBox.Value = val1.ToString();
                     }
                     else
