@@ -50,9 +50,9 @@ namespace ValleLia.Commands.Electric
 		    panel.SpuitClicked += this.SpuitClicked;
 			// Walks backwards because Remove shrinks the selection; counting up would skip the
 			// entity after each removal.
-			for (int num = this.selectEntity.Count - 1; num >= 0; num--)
+			for (int entityIndex = this.selectEntity.Count - 1; entityIndex >= 0; entityIndex--)
 			{
-			    DbEntity ent = this.selectEntity[num].Entity;
+			    DbEntity ent = this.selectEntity[entityIndex].Entity;
 				if (!IsSelectableEntity(ent))
 				{
 					this.selectEntity.Remove(ent.ID);
@@ -502,10 +502,10 @@ namespace ValleLia.Commands.Electric
 					{
 						string text = current3.GetParameter("BoardName");
 					    string another2 = current3.GetParameter("CircuitType");
-						string text2 = current3.GetParameter("CircuitNumberName");
-						string text3 = current3.GetParameter("CircuitNumberSubScript");
-						string text4 = current3.GetParameter("CircuitNumberSubScript2");
-						string text5 = current3.GetParameter("CircuitNumberSubScript3");
+						string circuitNumberName = current3.GetParameter("CircuitNumberName");
+						string subScript = current3.GetParameter("CircuitNumberSubScript");
+						string subScript2 = current3.GetParameter("CircuitNumberSubScript2");
+						string subScript3 = current3.GetParameter("CircuitNumberSubScript3");
 						if (text == null)
 						{
 							text = "";
@@ -514,23 +514,23 @@ namespace ValleLia.Commands.Electric
 					    {
 					        another2 = "";
 					    }
-						if (text2 == null)
+						if (circuitNumberName == null)
 						{
-							text2 = "";
+							circuitNumberName = "";
 						}
-						if (text3 == null)
+						if (subScript == null)
 						{
-							text3 = "";
+							subScript = "";
 						}
-						if (text4 == null)
+						if (subScript2 == null)
 						{
-							text4 = "";
+							subScript2 = "";
 						}
-						if (text5 == null)
+						if (subScript3 == null)
 						{
-							text5 = "";
+							subScript3 = "";
 						}
-						if (text == parameter && another2 == parameter2 && text2 == parameter3 && text3 == parameter4 && text4 == parameter5 && text5 == parameter6)
+						if (text == parameter && another2 == parameter2 && circuitNumberName == parameter3 && subScript == parameter4 && subScript2 == parameter5 && subScript3 == parameter6)
 						{
 							dbEntities.Add(current3);
 						}
