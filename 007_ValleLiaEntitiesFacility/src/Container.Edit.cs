@@ -208,7 +208,7 @@ namespace ValleLia.Entities.Facility
       // KeepAlive call below.
       if (points != null && points.Count != 0)
       {
-        bool flag = false;
+        bool modified = false;
 
         var selectContainerNodeCollection = new List<ContainerNode>();
 
@@ -242,7 +242,7 @@ namespace ValleLia.Entities.Facility
             // 冷媒管高さの法線方向補正
             if (AlignRefrigerantPipeNormalForDivide(selectContainerNodeCollection[i]) == true)
             {
-              flag = true;
+              modified = true;
             }
           }
         }
@@ -264,7 +264,7 @@ namespace ValleLia.Entities.Facility
             if ((node.Movement.CanDivide() == true && node.Movement.IsOnLine(p, true) == true))
             {
               // バックアップでの１回だけでOK
-              if (flag == false)
+              if (modified == false)
               {
                 Backup();
               }
@@ -280,7 +280,7 @@ namespace ValleLia.Entities.Facility
                 workContainerNodeCollection.Add(oppositeEndNode);
               }
 
-              flag = true;
+              modified = true;
             }
           }
 
@@ -302,7 +302,7 @@ namespace ValleLia.Entities.Facility
           }
         }
 
-        if (flag == true)
+        if (modified == true)
         {
           CreateParts(0, null); // 分岐した経路ノードからコンテナを生成する
           return true;
@@ -327,7 +327,7 @@ namespace ValleLia.Entities.Facility
     {
       if (points != null && points.Count != 0)
       {
-        bool flag = false;
+        bool modified = false;
 
         var selectContainerNodeCollection = new List<ContainerNode>();
 
@@ -358,7 +358,7 @@ namespace ValleLia.Entities.Facility
             // 冷媒管高さの法線方向補正
             if (AlignRefrigerantPipeNormalForDivide(selectContainerNodeCollection[i]) == true)
             {
-              flag = true;
+              modified = true;
             }
           }
         }
@@ -380,7 +380,7 @@ namespace ValleLia.Entities.Facility
               var point = node.Movement.GetOnLinePoint(p, drawingSurface.TransformMatrix);
 
               // バックアップでの１回だけでOK
-              if (flag == false)
+              if (modified == false)
               {
                 Backup();
               }
@@ -396,7 +396,7 @@ namespace ValleLia.Entities.Facility
                 workContainerNodeCollection.Add(oppositeEndNode);
               }
 
-              flag = true;
+              modified = true;
             }
           }
 
@@ -415,7 +415,7 @@ namespace ValleLia.Entities.Facility
           }
         }
 
-        if (flag == true)
+        if (modified == true)
         {
           CreateParts(0, null); // 分岐した経路ノードからコンテナを生成する
           return true;
@@ -707,7 +707,7 @@ namespace ValleLia.Entities.Facility
           }
         }
 
-        bool flag = false;
+        bool modified = false;
 
         // 分岐点ごとにノードを切り出す
         for (int j = 0; j < points.Count; ++j)
@@ -728,7 +728,7 @@ namespace ValleLia.Entities.Facility
               // 分岐座標を取得
               var point = node.Movement.GetOnLinePoint(p, drawingSurface.TransformMatrix);
 
-              if (flag == false)
+              if (modified == false)
               {
                 Backup(); // バックアップでの１回だけでOK
               }
@@ -736,7 +736,7 @@ namespace ValleLia.Entities.Facility
               // 分岐ノードが作れた場合のみ、分岐元ノードを切り落とす
               var createNode = DivideNode(node, point); // 分岐ノード（ダミー）
               // The source node is removed only after a cut node has been made. When DivideNode
-              // returns null, the source is left whole, yet flag still becomes true.
+              // returns null, the source is left whole, yet modified still becomes true.
               if (createNode != null)
               {
                 // 分岐元ノードを外す
@@ -779,7 +779,7 @@ namespace ValleLia.Entities.Facility
                 }
               }
 
-              flag = true;
+              modified = true;
             }
           }
 
@@ -800,7 +800,7 @@ namespace ValleLia.Entities.Facility
         }
 
         // 分岐したノードからコンテナを新規生成する
-        if (flag == true)
+        if (modified == true)
         {
           // With a null myNode, SeparateContainer always rebuilds the root group when that group
           // still has links.
