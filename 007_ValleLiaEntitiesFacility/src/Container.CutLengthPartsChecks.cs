@@ -553,21 +553,21 @@ namespace ValleLia.Entities.Facility
     /// </summary>
     public int IsPipeBendForRefrigerantPipe(ContainerNode routenode)
     {
-      int num = 0;
+      int bendCount = 0;
       if (routenode.Parent != null && routenode.Parent.ID != 0U)
       {
         FacilityEntity facilityEntity = base.FindEntity(routenode.Parent.ID) as FacilityEntity;
         if (facilityEntity != null)
-          num = facilityEntity.IsPipeBend_RefrigerantPipe() ? 1 : num;
+          bendCount = facilityEntity.IsPipeBend_RefrigerantPipe() ? 1 : bendCount;
       }
       if (routenode.BranchNodeCount > 0 && (routenode.get_Branch(0) != null && routenode.get_Branch(0).ID != 0U))
       {
         FacilityEntity facilityEntity = base.FindEntity(routenode.get_Branch(0).ID) as FacilityEntity;
         if (facilityEntity != null && facilityEntity.IsPipeBend_RefrigerantPipe())
-          num += 1;
+          bendCount += 1;
       }
       GC.KeepAlive(this);
-      return num;
+      return bendCount;
     }
 
     public bool IsRectJointEntity(ContainerNode node, PartsSubSet subset)
@@ -588,9 +588,9 @@ namespace ValleLia.Entities.Facility
         }
         if (node.IsOnRemakeAttribute() && node.Movement.CanTurn())
         {
-          bool flag = subset.IsElFixSizeBusduct();
+          bool isFixSizeBusduct = subset.IsElFixSizeBusduct();
           GC.KeepAlive(this);
-          return flag;
+          return isFixSizeBusduct;
         }
         FacilityEntity facilityEntity = this.FindFacilityEntity(node);
         if (facilityEntity != null)
@@ -644,18 +644,18 @@ namespace ValleLia.Entities.Facility
 
     public bool EntityToAddSpotSizeFix(FacilityEntity facilityEntity, bool panelSizeFix)
     {
-      bool flag = panelSizeFix;
+      bool sizeFix = panelSizeFix;
       if (ValleLia.Application.PlanMode)
-        flag = false;
+        sizeFix = false;
       else if (facilityEntity is DuctParts)
-        flag = false;
+        sizeFix = false;
       else if (facilityEntity is ElRackParts)
-        flag = false;
+        sizeFix = false;
       // A wedge motion type always turns size fixing off, even when panelSizeFix is set.
       if (facilityEntity.IsEqualsPartsData("動作タイプ", "Wedge"))
-        flag = false;
+        sizeFix = false;
       GC.KeepAlive(this);
-      return flag;
+      return sizeFix;
     }
     public static bool IsAddProhibitionByModule(FacilityEntity entity, short connectNo, Point point0, Point point1)
     {
