@@ -141,20 +141,20 @@ namespace ValleLia.Commands.Drawing
 			// Air-volume and trunk-line exports share the generic sort. Every other type has its
 			// own sort.
 			List<DbEntity> dbEntities = this.SortEntities(outputDBEntitiesForAirVolumTest);
-			bool flag = this.OutputFile(dbEntities);
+			bool succeeded = this.OutputFile(dbEntities);
 			// The success message appears only when writing reports true; failures are left to
 			// OutputFile to report.
-			if (flag)
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("風量測定を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForPressureTest()
 		{
-			bool flag;
+			bool succeeded;
 			List<ValleLia.Entities.Drawing.Marker> outputMarkerEntitiesForPressureTest = this.GetOutputMarkerEntitiesForPressureTest();
 			// The marker list is never null here, so only its count is checked.
 			if (outputMarkerEntitiesForPressureTest.Count <= 0)
@@ -171,13 +171,13 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			// Markers are written in collection order; there is no sort step for pressure tests.
-			flag = this.OutputFileForPressureTest(outputMarkerEntitiesForPressureTest);
-			if (flag)
+			succeeded = this.OutputFileForPressureTest(outputMarkerEntitiesForPressureTest);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("圧力試験を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForFirePenetrationCheck()
@@ -199,13 +199,13 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			List<Tuple<string, EntityKey, Point, EntityKey>> tuples = this.SortEntitiesForFirePenetration(outputDBEntitiesForFirePenetrationCheck);
-			bool flag = this.OutputFileForFirePenetration(tuples);
-			if (flag)
+			bool succeeded = this.OutputFileForFirePenetration(tuples);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("防火区画貫通部の確認(カメラアイコン)を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForSleeveCheck()
@@ -225,13 +225,13 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			List<DbEntity> dbEntities = this.SortEntitiesForSleeveCheck(entities);
-			bool flag = this.OutputFile(dbEntities);
-			if (flag)
+			bool succeeded = this.OutputFile(dbEntities);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("スリーブの確認(カメラアイコン)を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForConsentTest()
@@ -251,13 +251,13 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			List<DbEntity> dbEntities = this.SortEntitiesForConsentTest(entities);
-			bool flag = this.OutputFile(dbEntities);
-			if (flag)
+			bool succeeded = this.OutputFile(dbEntities);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("コンセント試験を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForIlluminanceTest()
@@ -277,13 +277,13 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			List<DbEntity> dbEntities = this.SortEntitiesForIlluminanceTest(entities);
-			bool flag = this.OutputFile(dbEntities);
-			if (flag)
+			bool succeeded = this.OutputFile(dbEntities);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("照度測定(非常照明)を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private bool ExportForTrunkLineEquipmentTest()
@@ -303,18 +303,18 @@ namespace ValleLia.Commands.Drawing
 				return false;
 			}
 			List<DbEntity> dbEntities = this.SortEntities(entities);
-			bool flag = this.OutputFile(dbEntities);
-			if (flag)
+			bool succeeded = this.OutputFile(dbEntities);
+			if (succeeded)
 			{
 				ValleLia.Application.MessageBox.ShowInformation("幹線設備試験を出力しました。", "SPIDER+連携");
 			}
 			GC.KeepAlive(this);
-			return flag;
+			return succeeded;
 		}
 
 		private List<DbEntity> GetOutputDBEntitiesForAirVolumTest()
 		{
-			int num;
+			int entryIndex;
 			uint entityID;
 			EntityKeys entityKeys;
 			// Settings hold an exclusion list per viewport: "DordeNoExportDialog.<viewport
@@ -333,24 +333,24 @@ namespace ValleLia.Commands.Drawing
 				return entities;
 			}
 			entityKeys = new EntityKeys();
-			num = 0;
+			entryIndex = 0;
 			if (0 < int32)
 			{
 				do
 				{
 					string str2 = ".ExternalID";
-					external = base.Settings.GetUInt32(string.Concat(string.Concat(str1, num), str2), 0u);
+					external = base.Settings.GetUInt32(string.Concat(string.Concat(str1, entryIndex), str2), 0u);
 					string str3 = ".EntityID";
-					entityID = base.Settings.GetUInt32(string.Concat(string.Concat(str1, num), str3), 0u);
+					entityID = base.Settings.GetUInt32(string.Concat(string.Concat(str1, entryIndex), str3), 0u);
 					// An EntityID of 0 is the default returned for a missing key, so such entries
 					// are skipped. Duplicate (ExternalID, EntityID) pairs are added once.
 					if (entityID != 0 && entityKeys.IndexOf(external, entityID) == -1)
 					{
 						entityKeys.Add(external, entityID);
 					}
-					num++;
+					entryIndex++;
 				}
-				while (num < int32);
+				while (entryIndex < int32);
 			}
 			List<DbEntity> dbEntities = new List<DbEntity>();
 			foreach (DbEntity item in entities)
@@ -375,9 +375,9 @@ namespace ValleLia.Commands.Drawing
 			// reached through the pins of the selection.
 			if (this.exportPanel.IsCurrentView)
 			{
-				foreach (uint num in this.GetOutputMarkerEntityIDsForPressureTest())
+				foreach (uint markerID in this.GetOutputMarkerEntityIDsForPressureTest())
 				{
-					ValleLia.Entities.Drawing.Marker item = base.FindEntity(num) as ValleLia.Entities.Drawing.Marker;
+					ValleLia.Entities.Drawing.Marker item = base.FindEntity(markerID) as ValleLia.Entities.Drawing.Marker;
 					if (item == null)
 					{
 						continue;
