@@ -176,9 +176,9 @@ namespace ValleLia.Commands.Electric
 		[return: MarshalAs(UnmanagedType.U1)]
 		public override bool OnSelectingEntity(DbEntity entity)
 		{
-			bool flag = typeof(ElectricWire).IsInstanceOfType(entity);
+			bool isWire = typeof(ElectricWire).IsInstanceOfType(entity);
 			GC.KeepAlive(this);
-			return flag;
+			return isWire;
 		}
 
 		public override void OnSelectChangedEntity()
@@ -212,15 +212,15 @@ namespace ValleLia.Commands.Electric
 		public override void OnSelectTracker(SelectedTracker item)
 		{
 			// Each selected tracker is handled as if it had been clicked.
-			int num = 0;
+			int trackerIndex = 0;
 			if (0 < item.Count)
 			{
 				do
 				{
-					ExchangeHiddenLineTrackerClicked(item[num], null);
-					num++;
+					ExchangeHiddenLineTrackerClicked(item[trackerIndex], null);
+					trackerIndex++;
 				}
-				while (num < item.Count);
+				while (trackerIndex < item.Count);
 			}
 			GC.KeepAlive(this);
 		}
@@ -307,11 +307,11 @@ namespace ValleLia.Commands.Electric
                                     trackerHoop = new TrackerHoop();
                                     trackerHoop.ClientColorNo = SystemColorNo.Magna;
                                     trackerHoop.Type = TrackerType.Square;
-                                    short num = result;
+                                    short gapKey = result;
                                     uint iD = entity.ID;
                                     string closeParenthesis = ")";
                                     string openParenthesis = "(";
-                                    string text = iD.ToString() + openParenthesis + num.ToString() + closeParenthesis;
+                                    string text = iD.ToString() + openParenthesis + gapKey.ToString() + closeParenthesis;
                                     trackerHoop.Name = text;
                                     trackerHoop.Clicked += ExchangeHiddenLineTrackerClicked;
                                     trackerHoop.LayoutID = viewport.LayoutID;
@@ -391,23 +391,23 @@ namespace ValleLia.Commands.Electric
 			ElectricWire electricWire = FindEntity(parameterName) as ElectricWire;
 			if (electricWire != null)
 			{
-				short num = electricWire.ExchangeAutoHiddenLineDiffItem(parameterParenthesisToInt, tracker.Viewport);
+				short newKey = electricWire.ExchangeAutoHiddenLineDiffItem(parameterParenthesisToInt, tracker.Viewport);
 				// A return of 0 means nothing changed, so the pending update is discarded.
 				// Otherwise the change is committed at once.
-				if (num != 0)
+				if (newKey != 0)
 				{
 					FlushUpdateEntities();
 					// The exchange can give the gap a new key. The tracker is renamed so that a
 					// later click addresses the new key.
-					if (parameterParenthesisToInt != num)
+					if (parameterParenthesisToInt != newKey)
 					{
 						string text = tracker.Name.Substring(0, tracker.Name.IndexOf("("));
 						string closeParenthesis = ")";
 						string openParenthesis = "(";
-						string text2 = text;
-						short num2 = num;
-						string text3 = text2 + openParenthesis + num2.ToString() + closeParenthesis;
-						tracker.Name = text3;
+						string idPart = text;
+						short keyPart = newKey;
+						string newName = idPart + openParenthesis + keyPart.ToString() + closeParenthesis;
+						tracker.Name = newName;
 					}
 				}
 				else
