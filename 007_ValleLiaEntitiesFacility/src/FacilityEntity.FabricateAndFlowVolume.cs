@@ -48,8 +48,8 @@ namespace ValleLia.Entities.Facility
           text = null;
         }
         else if (value != "") {
-          double num = StringConvert.ToDouble(value);
-          text = num.ToString();
+          double parsedValue = StringConvert.ToDouble(value);
+          text = parsedValue.ToString();
         }
         if (this.methodDB == null) {
           this.methodDB = new MethodDB();
@@ -130,8 +130,8 @@ namespace ValleLia.Entities.Facility
           text = null;
         }
         else if (!string.IsNullOrEmpty(value)) {
-          double num = StringConvert.ToDouble(value);
-          text = num.ToString();
+          double parsedValue = StringConvert.ToDouble(value);
+          text = parsedValue.ToString();
         }
         if (this.methodDB == null) {
           this.methodDB = new MethodDB();
@@ -197,8 +197,8 @@ namespace ValleLia.Entities.Facility
           text = null;
         }
         else if (value != "") {
-          double num = StringConvert.ToDouble(value);
-          text = num.ToString();
+          double parsedValue = StringConvert.ToDouble(value);
+          text = parsedValue.ToString();
         }
         if (this.methodDB == null) {
           this.methodDB = new MethodDB();
@@ -264,8 +264,8 @@ namespace ValleLia.Entities.Facility
           text = null;
         }
         else if (value != "") {
-          double num = StringConvert.ToDouble(value);
-          text = num.ToString();
+          double parsedValue = StringConvert.ToDouble(value);
+          text = parsedValue.ToString();
         }
         if (this.methodDB == null) {
           this.methodDB = new MethodDB();
@@ -973,14 +973,14 @@ namespace ValleLia.Entities.Facility
         if (this.emergencyLightingSetting == null) {
           this.emergencyLightingSetting = new EmergencyLightingSetting();
         }
-        float num = StringConvert.ToSingle(value);
+        float recruitmentHeight = StringConvert.ToSingle(value);
         // Zero, which includes text that parses to 0, is treated as no input and never stored.
-        if (num == 0f) {
+        if (recruitmentHeight == 0f) {
           GC.KeepAlive(this);
           return;
         }
         Backup();
-        this.emergencyLightingSetting.RecruitmentHeight = num;
+        this.emergencyLightingSetting.RecruitmentHeight = recruitmentHeight;
         GC.KeepAlive(this);
       }
     }
@@ -1028,9 +1028,9 @@ namespace ValleLia.Entities.Facility
         GC.KeepAlive(this);
         return;
       }
-      double num = StringConvert.ToDouble(value);
+      double brightnessValue = StringConvert.ToDouble(value);
       // Zero is treated as no input and never stored, as for the height.
-      if (num == 0.0) {
+      if (brightnessValue == 0.0) {
         GC.KeepAlive(this);
         return;
       }
@@ -1039,16 +1039,16 @@ namespace ValleLia.Entities.Facility
       // A dataType outside 1 to 4 takes a backup and changes nothing.
       switch (dataType) {
         case 1:
-          obj.SetBrightestA1(num);
+          obj.SetBrightestA1(brightnessValue);
           break;
         case 2:
-          obj.SetBrightestAd1(num);
+          obj.SetBrightestAd1(brightnessValue);
           break;
         case 3:
-          obj.SetBrightestB1(num);
+          obj.SetBrightestB1(brightnessValue);
           break;
         case 4:
-          obj.SetBrightestBd1(num);
+          obj.SetBrightestBd1(brightnessValue);
           break;
       }
     }
