@@ -21,17 +21,17 @@ namespace ValleLia.Commands.Drawing
 		{
 			get
 			{
-				bool flag = this.radioButtonEdit.Checked;
+				bool isEdit = this.radioButtonEdit.Checked;
 				ViewportPolygoniseEditPanel.Type result;
-				if (flag)
+				if (isEdit)
 				{
 					GC.KeepAlive(this);
 					result = ViewportPolygoniseEditPanel.Type.Edit;
 				}
 				else
 				{
-					bool flag2 = this.radioButtonDelete.Checked;
-					if (flag2)
+					bool isDelete = this.radioButtonDelete.Checked;
+					if (isDelete)
 					{
 						GC.KeepAlive(this);
 						result = ViewportPolygoniseEditPanel.Type.Delete;
@@ -45,15 +45,15 @@ namespace ValleLia.Commands.Drawing
 			}
 			set
 			{
-				bool flag = value == ViewportPolygoniseEditPanel.Type.Edit;
-				if (flag)
+				bool isEdit = value == ViewportPolygoniseEditPanel.Type.Edit;
+				if (isEdit)
 				{
 					this.radioButtonEdit.Checked = true;
 				}
 				else
 				{
-					bool flag2 = value == ViewportPolygoniseEditPanel.Type.Delete;
-					if (flag2)
+					bool isDelete = value == ViewportPolygoniseEditPanel.Type.Delete;
+					if (isDelete)
 					{
 						this.radioButtonDelete.Checked = true;
 					}
@@ -126,19 +126,19 @@ namespace ValleLia.Commands.Drawing
 
 		public ViewportPolygoniseEditPanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				this.Text = "編集方法";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
                 // If setup throws, the half-built control is disposed before the exception leaves
                 // the constructor.
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
