@@ -40,7 +40,7 @@ namespace ValleLia.Commands.Electric
 
 		public BoardManagementBoardEditDialog(ElectricBoardManagementInfo boardManagementInfo, bool isAddMode, bool classOnly = false)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -79,13 +79,13 @@ namespace ValleLia.Commands.Electric
 					this.Height = Height - height - boardNameTextBox.Height;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// If any constructor step threw, the half-built form is disposed before the
 				// exception leaves the constructor.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -158,11 +158,11 @@ namespace ValleLia.Commands.Electric
 			}
 			set
 			{
-				for (int num = 0; num < boardClassComboBox.Items.Count; num++)
+				for (int itemIndex = 0; itemIndex < boardClassComboBox.Items.Count; itemIndex++)
 				{
-					if (((ElectricBoardClassificationItem)boardClassComboBox.Items[num]).ID == value)
+					if (((ElectricBoardClassificationItem)boardClassComboBox.Items[itemIndex]).ID == value)
 					{
-						boardClassComboBox.SelectedIndex = num;
+						boardClassComboBox.SelectedIndex = itemIndex;
 						return;
 					}
 				}
@@ -171,8 +171,8 @@ namespace ValleLia.Commands.Electric
 				if (value == 2147483649u)
 				{
 					boardClassComboBox.Items.Add(boardManagementInfo.RootBoardClassificationItem);
-					int num2 = boardClassComboBox.Items.Count - 1;
-					boardClassComboBox.SelectedIndex = num2;
+					int lastIndex = boardClassComboBox.Items.Count - 1;
+					boardClassComboBox.SelectedIndex = lastIndex;
 					GC.KeepAlive(this);
 					return;
 				}
@@ -253,13 +253,13 @@ namespace ValleLia.Commands.Electric
 					text = boardClassificationItem.Name;
 					// Suffixes start at 2: if "Main" is taken, "Main(2)", "Main(3)" and so on are
 					// tried until one is free.
-					int num = 1;
+					int suffixNumber = 1;
 					if (boardManagementInfo.ContainsBoardItem(text))
 					{
 						do
 						{
-							num = num + 1;
-							text = string.Format(boardClassificationItem.Name + "({0})", num);
+							suffixNumber = suffixNumber + 1;
+							text = string.Format(boardClassificationItem.Name + "({0})", suffixNumber);
 						}
 						while (boardManagementInfo.ContainsBoardItem(text));
 					}
