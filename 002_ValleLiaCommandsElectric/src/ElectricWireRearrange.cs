@@ -685,8 +685,8 @@ namespace ValleLia.Commands.Electric
                 tracker.Mode = TrackerMode.Bottom;
                 tracker.ToolTipText = "Change the reference wire.";
                 tracker.Clicked += new TrackerEventHandler(this.TrackerClicked);
-                int num = i;
-                tracker.Name = num.ToString();
+                int trackerIndex = i;
+                tracker.Name = trackerIndex.ToString();
                 trackers.Add(tracker);
                 i++;
             }
@@ -721,8 +721,8 @@ namespace ValleLia.Commands.Electric
             tracker.Mode = TrackerMode.Bottom;
             tracker.ToolTipText = "Change the reference wire.";
             tracker.Clicked += new TrackerEventHandler(this.TrackerClicked);
-            int num2 = i;
-            tracker.Name = num2.ToString();
+            int lastTrackerIndex = i;
+            tracker.Name = lastTrackerIndex.ToString();
             trackers.Add(tracker);
             this.AddTrackers(trackers);
             this.Invalidate();
@@ -815,11 +815,11 @@ namespace ValleLia.Commands.Electric
                 RearrangeItem item = this.rearrangeItems[i];
                 ElectricWire wire = item.ElectricWire;
                 bool isAutoOffsetLine = item.IsAutoOffsetLine(viewport);
-                bool flag2 = item.IsAutoOffsetLineS(viewport);
-                bool flag = item.IsAutoOffsetLineE(viewport);
+                bool isAutoOffsetS = item.IsAutoOffsetLineS(viewport);
+                bool isAutoOffsetE = item.IsAutoOffsetLineE(viewport);
                 // Auto offset is turned off and the gap cleared before the new value is set, so
                 // repeated previews start from zero rather than adding up.
-                if (flag2)
+                if (isAutoOffsetS)
                 {
                     wire.DisableAutoOffsetS = true;
                     wire.SetStartGap(0, 0);
@@ -831,7 +831,7 @@ namespace ValleLia.Commands.Electric
                         wire.SetEndGap(0, 0);
                     }
                 }
-                if (flag)
+                if (isAutoOffsetE)
                 {
                     wire.DisableAutoOffsetE = true;
                     wire.SetEndGap(0, 0);
@@ -859,7 +859,7 @@ namespace ValleLia.Commands.Electric
                     {
                         diff = -diff;
                     }
-                    if (flag2)
+                    if (isAutoOffsetS)
                     {
                         if (item.IsReverseGapS())
                         {
@@ -881,7 +881,7 @@ namespace ValleLia.Commands.Electric
                             }
                         }
                     }
-                    if (flag)
+                    if (isAutoOffsetE)
                     {
                         if (item.IsReverseGapE())
                         {
@@ -949,16 +949,16 @@ namespace ValleLia.Commands.Electric
             }
             else
             {
-                int num = this.rearrangeItems[0].LineIndex;
-                ValleLia.Math.Line line1 = this.rearrangeItems[0].ElectricWire.GetLine(this.CurrentViewport, num);
+                int firstLineIndex = this.rearrangeItems[0].LineIndex;
+                ValleLia.Math.Line line1 = this.rearrangeItems[0].ElectricWire.GetLine(this.CurrentViewport, firstLineIndex);
                 baseLine.S = line1.S;
                 int index3 = this.rearrangeItems[0].LineIndex;
                 ValleLia.Math.Line line2 = this.rearrangeItems[0].ElectricWire.GetLine(this.CurrentViewport, index3);
                 baseLine.E = line2.E;
                 int index4 = this.rearrangeItems.Count - 1;
-                int num2 = this.rearrangeItems[index4].LineIndex;
+                int lastLineIndex = this.rearrangeItems[index4].LineIndex;
                 int index5 = this.rearrangeItems.Count - 1;
-                ValleLia.Math.Line line3 = this.rearrangeItems[index5].ElectricWire.GetLine(this.CurrentViewport, num2);
+                ValleLia.Math.Line line3 = this.rearrangeItems[index5].ElectricWire.GetLine(this.CurrentViewport, lastLineIndex);
                 baseLine.S += line3.S;
                 int index6 = this.rearrangeItems.Count - 1;
                 int index7 = this.rearrangeItems[index6].LineIndex;
