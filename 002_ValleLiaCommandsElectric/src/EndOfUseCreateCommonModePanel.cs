@@ -79,19 +79,19 @@ public class EndOfUseCreateCommonModePanel : UserControl, ICommandChildPanel
 
 	public EndOfUseCreateCommonModePanel()
 	{
-		bool flag = false;
+		bool initialized = false;
 		try
 		{
 			InitializeComponent();
 			DpiHelper.SetupDefaultFont(this);
 			Text = "Movement condition";
-			flag = true;
+			initialized = true;
 		}
 		finally
 		{
 			// If initialization or font setup throws, the partly built control is disposed before
 			// the exception propagates.
-			if (!flag)
+			if (!initialized)
 			{
 				base.Dispose(true);
 			}
@@ -105,25 +105,25 @@ public class EndOfUseCreateCommonModePanel : UserControl, ICommandChildPanel
 	{
 		string text = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.IsMultipleWireMode";
 		IsMultipleWireMode = Parameters.GetBoolean(text, false);
-		string text2 = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.AddArticleMark";
+		string addArticleMarkKey = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.AddArticleMark";
 		// Stored as a double, not a boolean: any nonzero value reads as checked, and a missing
 		// entry defaults to checked (1.0).
-		bool addArticleMark = Parameters.GetDouble(text2, 1.0) != 0.0;
+		bool addArticleMark = Parameters.GetDouble(addArticleMarkKey, 1.0) != 0.0;
 		AddArticleMark = addArticleMark;
-		string text3 = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.ChangeHeight";
-		ChangeHeight = Parameters.GetBoolean(text3, true);
+		string changeHeightKey = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.ChangeHeight";
+		ChangeHeight = Parameters.GetBoolean(changeHeightKey, true);
 	}
 
 	public virtual void UpdateParameters()
 	{
 		string text = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.IsMultipleWireMode";
 		Parameters.set_Boolean(text, IsMultipleWireMode);
-		string text2 = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.AddArticleMark";
+		string addArticleMarkKey = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.AddArticleMark";
 		// Written as 1 or 0 to match the double read in AcquireParameters.
 		double value = AddArticleMark ? 1 : 0;
-		Parameters.set_Double(text2, value);
-		string text3 = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.ChangeHeight";
-		Parameters.set_Boolean(text3, ChangeHeight);
+		Parameters.set_Double(addArticleMarkKey, value);
+		string changeHeightKey = "CmdPanel.Electric.EndOfUseCreateCommonModePanel.ChangeHeight";
+		Parameters.set_Boolean(changeHeightKey, ChangeHeight);
 	}
 
 	public void InitContextPanel(EndOfUseCreateCommonModePanel control)
