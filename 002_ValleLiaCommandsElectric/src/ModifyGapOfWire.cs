@@ -283,15 +283,15 @@ namespace ValleLia.Commands.Electric
 					if (isStartEdgeDic[iD])
 					{
 						Point p = default(Point);
-						double num = electricWire.CalcManualGapS(viewport, ref p);
-						double num2 = selectedItem.Value;
+						double startGap = electricWire.CalcManualGapS(viewport, ref p);
+						double gapChange = selectedItem.Value;
 						// The drag value follows the command vector. A wire whose gap direction
 						// points against it gets the negated value, so all wires move the same way
 						// on screen. For example, a drag of 5 with a gap direction opposite the
 						// vector gives -5.
 						if (Point.Valvavan(cmdBaseVector, p) < 0)
 						{
-							num2 *= -1;
+							gapChange *= -1;
 						}
 						Viewport viewport1 = this.viewport;
 						if (viewport1 != null)
@@ -299,25 +299,25 @@ namespace ValleLia.Commands.Electric
 							// The screen distance is turned into a model distance through the
 							// viewport scale. For example, a drag of 5 at a TransformScale of 100
 							// adds 500 to the gap.
-							num2 = viewport1.TransformScale * num2;
+							gapChange = viewport1.TransformScale * gapChange;
 						}
-						electricWire.SetStartGap(0, num2 + num);
+						electricWire.SetStartGap(0, gapChange + startGap);
 					}
 					else
 					{
 						Point p2 = default(Point);
-						double num3 = electricWire.CalcManualGapE(viewport, ref p2);
-						double num4 = selectedItem.Value;
+						double endGap = electricWire.CalcManualGapE(viewport, ref p2);
+						double gapChange = selectedItem.Value;
 						if (Point.Valvavan(cmdBaseVector, p2) < 0)
 						{
-							num4 *= -1;
+							gapChange *= -1;
 						}
 						Viewport viewport2 = this.viewport;
 						if (viewport2 != null)
 						{
-							num4 = viewport2.TransformScale * num4;
+							gapChange = viewport2.TransformScale * gapChange;
 						}
-						electricWire.SetEndGap(0, num4 + num3);
+						electricWire.SetEndGap(0, gapChange + endGap);
 					}
 				}
 			}
