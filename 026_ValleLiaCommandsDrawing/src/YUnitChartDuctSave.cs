@@ -146,12 +146,12 @@ public partial class YUnitChartDuctSave : Command
             }
 
             Application.Parameters.set_String("UnitChartDuctSave.SaveFolder", Path.GetDirectoryName(saveFileDialog.FileName));
-            string text2 = saveFileDialog.FileName;
+            string savePath = saveFileDialog.FileName;
             // The extension check is case-insensitive, so "A.REB" is kept as it is, while "A"
             // becomes "A.reb" (or "A.areb" with the academic option).
-            if (!text2.ToLowerInvariant().EndsWith("." + text))
+            if (!savePath.ToLowerInvariant().EndsWith("." + text))
             {
-                text2 += "." + text;
+                savePath += "." + text;
             }
 
             // The CSV is written before the template is copied, so a failed template copy can
@@ -166,8 +166,8 @@ public partial class YUnitChartDuctSave : Command
                 // The template is copied over the target with overwrite on, and its attributes are
                 // reset to Normal so that a read-only template does not produce a read-only
                 // drawing.
-                File.Copy(dlg.CurrentTemplate.FullPath, text2, true);
-                File.SetAttributes(text2, FileAttributes.Normal);
+                File.Copy(dlg.CurrentTemplate.FullPath, savePath, true);
+                File.SetAttributes(savePath, FileAttributes.Normal);
             }
             catch (Exception ex)
             {
@@ -192,7 +192,7 @@ public partial class YUnitChartDuctSave : Command
             DoCopy(dbEntities4, basePoint, false);
             // The new drawing is opened only after DoCopy, so it opens with the copied routes
             // already in it.
-            Application.MainForm.OnCommand("Main.OpenDocument.YUnitChartDuct" + "|" + text2);
+            Application.MainForm.OnCommand("Main.OpenDocument.YUnitChartDuct" + "|" + savePath);
             datas.SaveOutputSettings(Settings);
             CommandEnd();
         }
@@ -674,23 +674,23 @@ public partial class YUnitChartDuctSave : Command
                 continue;
             }
 
-            string text2 = text.StringFormat.Substring(length);
-            if (!string.IsNullOrEmpty(text2))
+            string fieldName = text.StringFormat.Substring(length);
+            if (!string.IsNullOrEmpty(fieldName))
             {
-                string text3;
-                if (text2 == "ハゼ代")
+                string keyPrefix;
+                if (fieldName == "ハゼ代")
                 {
                     string defaultValue = "ボタン";
-                    text3 = "UnitChartDuctSave.";
+                    keyPrefix = "UnitChartDuctSave.";
                     // "ハゼ代" has a non-empty default; every other field defaults to an empty
                     // string.
-                    inputData[text2] = Application.Settings.GetString(text3 + text2, defaultValue);
+                    inputData[fieldName] = Application.Settings.GetString(keyPrefix + fieldName, defaultValue);
                 }
                 else
                 {
                     string defaultValue = "";
-                    text3 = "UnitChartDuctSave.";
-                    inputData[text2] = Application.Settings.GetString(text3 + text2, defaultValue);
+                    keyPrefix = "UnitChartDuctSave.";
+                    inputData[fieldName] = Application.Settings.GetString(keyPrefix + fieldName, defaultValue);
                 }
             }
         }
@@ -776,8 +776,8 @@ public partial class YUnitChartDuctSave : Command
         }
 
         string text = ".csv";
-        string text2 = "\\";
-        string result = Path.GetDirectoryName(filename) + text2 + Path.GetFileNameWithoutExtension(filename) + text;
+        string separator = "\\";
+        string result = Path.GetDirectoryName(filename) + separator + Path.GetFileNameWithoutExtension(filename) + text;
         GC.KeepAlive(this);
         return result;
     }
