@@ -120,10 +120,10 @@ namespace ValleLia.Commands.Electric
 				spuitButton.Checked = value;
 				comboBoxWithHeadlineBlinkPartition.ReadOnly = value;
 				comboBoxWithHeadlineSettingType.ReadOnly = value;
-				byte num = (byte)((!value) ? 1 : 0);
-				buttonPlus.Enabled = (byte)num != 0;
-				num = (byte)((!value) ? 1 : 0);
-				buttonMinus.Enabled = (byte)num != 0;
+				byte buttonsEnabled = (byte)((!value) ? 1 : 0);
+				buttonPlus.Enabled = (byte)buttonsEnabled != 0;
+				buttonsEnabled = (byte)((!value) ? 1 : 0);
+				buttonMinus.Enabled = (byte)buttonsEnabled != 0;
 				GC.KeepAlive(this);
 			}
 		}
@@ -138,7 +138,7 @@ namespace ValleLia.Commands.Electric
 
 		public BlinkPartitionContext(Dictionary<int, List<string>> blinkPartitionList)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -162,11 +162,11 @@ namespace ValleLia.Commands.Electric
 				partitionList = blinkPartitionList;
 				ValleLia.Application.ToolTip.Set(spuitButton, "BlinkPartitionPanelContext.SpuitButton", 2);
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -347,8 +347,8 @@ namespace ValleLia.Commands.Electric
 
 		private void ComboBoxWithHeadlineSettingType_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			int num = prevTypeIndex;
-			if (comboBoxWithHeadlineSettingType.SelectedIndex != num)
+			int previousIndex = prevTypeIndex;
+			if (comboBoxWithHeadlineSettingType.SelectedIndex != previousIndex)
 			{
 				SetComboBox();
 				prevTypeIndex = comboBoxWithHeadlineSettingType.SelectedIndex;
