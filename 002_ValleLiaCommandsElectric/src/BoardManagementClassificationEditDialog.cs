@@ -36,7 +36,7 @@ namespace ValleLia.Commands.Electric
 
 		public BoardManagementClassificationEditDialog(ElectricBoardTypeSetting boardTypeSetting, StringCollection usedNames, string title)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -52,11 +52,11 @@ namespace ValleLia.Commands.Electric
 					boardTypeComboBox.SelectedIndex = 0;
 				}
 				Text = title;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -141,11 +141,11 @@ namespace ValleLia.Commands.Electric
 			}
 			set
 			{
-				for (int num = 0; num < boardTypeComboBox.Items.Count; num++)
+				for (int itemIndex = 0; itemIndex < boardTypeComboBox.Items.Count; itemIndex++)
 				{
-					if (((ElectricBoardTypeSettingTypeInfo)boardTypeComboBox.Items[num]).TypeId == value)
+					if (((ElectricBoardTypeSettingTypeInfo)boardTypeComboBox.Items[itemIndex]).TypeId == value)
 					{
-						boardTypeComboBox.SelectedIndex = num;
+						boardTypeComboBox.SelectedIndex = itemIndex;
 						return;
 					}
 				}
@@ -190,16 +190,16 @@ namespace ValleLia.Commands.Electric
 			// Each type change replaces whatever name was typed. This assumes SelectedIndex is
 			// valid; setting it to -1 would throw here.
 			string text = ((ElectricBoardTypeSettingTypeInfo)boardTypeComboBox.Items[boardTypeComboBox.SelectedIndex]).TypeName;
-			int num = 1;
+			int suffixNumber = 1;
 			// If "Type" is already used, "Type(2)", "Type(3)" and so on are tried until an unused
 			// name is found.
 			if (usedNames.Contains(text))
 			{
 				do
 				{
-					num = num + 1;
+					suffixNumber = suffixNumber + 1;
 					text = ((ElectricBoardTypeSettingTypeInfo)boardTypeComboBox.Items[boardTypeComboBox.SelectedIndex]).TypeName + "({0})";
-					text = string.Format(text, num);
+					text = string.Format(text, suffixNumber);
 				}
 				while (usedNames.Contains(text));
 			}
