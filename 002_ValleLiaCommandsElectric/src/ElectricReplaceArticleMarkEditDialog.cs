@@ -199,7 +199,7 @@ namespace ValleLia.Commands.Electric
 			}
 			if (this.groupComboBox.Items.Count > 0)
 			{
-				bool flag = false;
+				bool groupFound = false;
 				for (int i = 0; i < this.groupComboBox.Items.Count; i++)
 				{
 					ValleLia.Tools.ArticleMarkGroup articleMarkGroup = this.groupComboBox.Items[i] as ValleLia.Tools.ArticleMarkGroup;
@@ -208,10 +208,10 @@ namespace ValleLia.Commands.Electric
 						// This fires groupComboBox_SelectedIndexChanged, which fills the mark
 						// list.
 						this.groupComboBox.SelectedIndex = i;
-						flag = true;
+						groupFound = true;
 					}
 				}
-				if (!flag)
+				if (!groupFound)
 				{
 					this.groupComboBox.SelectedIndex = 0;
 				}
