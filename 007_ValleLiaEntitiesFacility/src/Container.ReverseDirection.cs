@@ -602,7 +602,7 @@ namespace ValleLia.Entities.Facility
             if (routenode != null && routenode.Movement.IsRoute() && beforNode != null)
             {
                 var routeNodes = routenode.GetNodes_MainRoadNodeWithBranchingNodeOfOtherNodeSide(beforNode);
-                bool flag = true;
+                bool allSizesEqual = true;
                 int index = 0;
                 if (routeNodes != null && routeNodes.Count > 1)
                 {
@@ -652,12 +652,12 @@ namespace ValleLia.Entities.Facility
                             !addingSize.IsEquals(existingSize, Size.GetSizeTable(DocumentSettings)) &&
                             IsMainReversDirection(routeNodes[count]) == 0)
                         {
-                            flag = false;
+                            allSizesEqual = false;
                         }
                     }
                 }
 
-                if (level != 3 && !flag)
+                if (level != 3 && !allSizesEqual)
                 {
                     GC.KeepAlive(this);
                     return null;
