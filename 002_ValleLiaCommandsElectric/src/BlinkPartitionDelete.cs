@@ -31,19 +31,19 @@ namespace ValleLia.Commands.Electric
 				status.Enabled = true;
 				return;
 			}
-			int num = 0;
+			int entityIndex = 0;
 			if (0 < selectEntity.Count)
 			{
 				do
 				{
-					if (IsSelectableEntity(selectEntity[num].Entity))
+					if (IsSelectableEntity(selectEntity[entityIndex].Entity))
 					{
 						status.Enabled = true;
 						break;
 					}
-					num = checked(num + 1);
+					entityIndex = checked(entityIndex + 1);
 				}
-				while (num < selectEntity.Count);
+				while (entityIndex < selectEntity.Count);
 			}
 		}
 
@@ -83,21 +83,21 @@ namespace ValleLia.Commands.Electric
 		{
 			if (selectEntity.Count > 0)
 			{
-				int num = 0;
+				int entityIndex = 0;
 				if (0 < selectEntity.Count)
 				{
 					do
 					{
-						DbEntity entity = selectEntity[num].Entity;
+						DbEntity entity = selectEntity[entityIndex].Entity;
 						if (IsSelectableEntity(entity))
 						{
 							// Setting the parameter to an empty string is what removes every label
 							// from the entity.
 							entity.SetParameter("BlinkPartition", "");
 						}
-						num = checked(num + 1);
+						entityIndex = checked(entityIndex + 1);
 					}
-					while (num < selectEntity.Count);
+					while (entityIndex < selectEntity.Count);
 				}
 				// Flush before clearing the selection so the edits are recorded; OnBack relies on
 				// FlushCount to decide between Undo and ending.
