@@ -391,13 +391,13 @@ namespace ValleLia.Commands.Electric
 						}
 						else if (boardItem.IsDistributionBoardType)
 						{
-							bool flag = false;
-							var currentTexts = GetGearingTextsByItem(itemInfo2, rowIndex, ref flag);
+							bool isAutoValue = false;
+							var currentTexts = GetGearingTextsByItem(itemInfo2, rowIndex, ref isAutoValue);
 							string displayText = ElectricBoardManagementInfo.CreateDisplayTextCommaSeparated(currentTexts);
-							// Skip the write only when the flag is set and the comma-joined
+							// Skip the write only when isAutoValue is set and the comma-joined
 							// current texts equal the entry, so entering the displayed value again
 							// changes nothing.
-							if (!(flag && displayText == cellText))
+							if (!(isAutoValue && displayText == cellText))
 							{
 								SetGearingTextForCircuitItem(row, itemInfo2, cellText);
 
@@ -447,8 +447,8 @@ namespace ValleLia.Commands.Electric
 							}
 							if (!canBeMissed)
 							{
-								bool flag = false;
-								var currentVoltages = GetVoltagesByItem(itemInfo2, rowIndex, ref flag);
+								bool isAutoValue = false;
+								var currentVoltages = GetVoltagesByItem(itemInfo2, rowIndex, ref isAutoValue);
 								// Write when the circuits now have zero or several different
 								// voltages, or one voltage not equal to the entry.
 								if (currentVoltages.Count != 1 ||
@@ -510,15 +510,15 @@ namespace ValleLia.Commands.Electric
 								enabledOpeRatedOrMaxCurrentAll = false;
 							}
 
-							bool flag = false;
+							bool isAutoValue = false;
 							double doubleValue;
 							if (enabledOpeRatedOrMaxCurrentAll)
 							{
-								doubleValue = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo2, rowIndex, ref flag);
+								doubleValue = GetOpeRatedOrMaxCurrentAllSumByItem(itemInfo2, rowIndex, ref isAutoValue);
 							}
 							else
 							{
-								doubleValue = GetLoadCapacityByItem(itemInfo2, rowIndex, out flag);
+								doubleValue = GetLoadCapacityByItem(itemInfo2, rowIndex, out isAutoValue);
 							}
 
 							// An unchanged total is not written back, so the rows under it are
@@ -576,15 +576,15 @@ namespace ValleLia.Commands.Electric
 								enabledOpeRatedOrMaxCurrentAll = false;
 							}
 
-							bool flag = false;
+							bool isAutoValue = false;
 							IList<double> doubleValues;
 							if (enabledOpeRatedOrMaxCurrentAll)
 							{
-								doubleValues = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo2, rowIndex, ref flag);
+								doubleValues = GetOpeRatedOrMaxCurrentIndividualByItem(itemInfo2, rowIndex, ref isAutoValue);
 							}
 							else
 							{
-								doubleValues = GetLoadCapacityIndividualsByItem(itemInfo2, rowIndex, ref flag);
+								doubleValues = GetLoadCapacityIndividualsByItem(itemInfo2, rowIndex, ref isAutoValue);
 							}
 							// Machine load and machine input values are divided by 1000 before the
 							// compare, so they are in the same unit as the entry. Example: 1500
