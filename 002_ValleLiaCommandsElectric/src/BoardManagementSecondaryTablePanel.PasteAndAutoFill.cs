@@ -146,9 +146,9 @@ namespace ValleLia.Commands.Electric
                     if (n == 2)
                     {
                         string text = "Paste from clipboard";
-                        string text2 = "The clipboard may be accessed by another process.\r\nPlease try again.";
+                        string retryMessage = "The clipboard may be accessed by another process.\r\nPlease try again.";
                         string str2 = "\r\n";
-                        ValleLia.Application.MessageBox.ShowError(((exception.Message + str2) + text2), text);
+                        ValleLia.Application.MessageBox.ShowError(((exception.Message + str2) + retryMessage), text);
                         return;
                     }
                 }
@@ -484,7 +484,7 @@ namespace ValleLia.Commands.Electric
                 // runs once afterwards with the final selection.
                 this.skipEvent = true;
                 this.dataGridView.ClearSelection();
-                bool flag = false;
+                bool currentCellSet = false;
                 uint parentMainLineID = 0;
                 int columnIndex = 0;
 
@@ -499,12 +499,12 @@ namespace ValleLia.Commands.Electric
                         // The grid row and the table row are inserted at the same index, which
                         // keeps the grid and the table in step row by row.
                         this.InsertRow(rowIndex);
-                        if (!flag)
+                        if (!currentCellSet)
                         {
                             // Only the first inserted row becomes the current cell. Later passes
                             // insert at lower indices and only add to the selection.
                             this.dataGridView.CurrentCell = this.dataGridView.Rows[rowIndex].Cells[0];
-                            flag = true;
+                            currentCellSet = true;
                         }
                         foreach (DataGridViewCell item in this.dataGridView.Rows[rowIndex].Cells)
                         {
@@ -634,13 +634,13 @@ namespace ValleLia.Commands.Electric
                 // Branch bookkeeping is read before the table rows are removed, because it depends
                 // on the rows still being present.
                 List<uint> list = this.MainLineManagement_DeleteRows(this.selectedBoardID, indexList, ref branchItems);
-                List<uint> list2 = new List<uint>();
+                List<uint> childMainLineIDs = new List<uint>();
                 // The child main line IDs are copied into a new list so that the values from
                 // before removal stay available for combining branches afterwards.
-                list2.AddRange(boardItem.GetChildMainLineIDs());
+                childMainLineIDs.AddRange(boardItem.GetChildMainLineIDs());
                 if (boardManagementSecondaryTable.RemoveRows(indexList.ToArray(), removeItem))
                 {
-                    this.MainLineManagement_CombineMainLineBranches(this.selectedBoardID, list2, list);
+                    this.MainLineManagement_CombineMainLineBranches(this.selectedBoardID, childMainLineIDs, list);
                 }
                 else
                 {
