@@ -76,11 +76,11 @@ namespace ValleLia.Commands.Electric
                 this.InitializeTreeView();
             }
 
-            bool flag = 0 < this.treeViewBoards.Nodes.Count ? true : false;
-            this.buttonExpand.Enabled = flag;
-            this.buttonCollapse.Enabled = flag;
-            this.buttonSelectAll.Enabled = flag;
-            this.buttonSelectClear.Enabled = flag;
+            bool hasNodes = 0 < this.treeViewBoards.Nodes.Count ? true : false;
+            this.buttonExpand.Enabled = hasNodes;
+            this.buttonCollapse.Enabled = hasNodes;
+            this.buttonSelectAll.Enabled = hasNodes;
+            this.buttonSelectClear.Enabled = hasNodes;
         }
 
         /// <summary>
@@ -167,7 +167,7 @@ namespace ValleLia.Commands.Electric
         /// <returns></returns>
         public bool UpdateParameters(SettingsProvider drawingSettings)
         {
-            bool flag = false;
+            bool settingsChanged = false;
 
             StringCollection removeClasses = new StringCollection();
             // Class nodes that are fully Checked fall to the default branch. Their class needs no
@@ -188,7 +188,7 @@ namespace ValleLia.Commands.Electric
                 // Merging happens inside the loop. Removal is deferred to the loop below.
                 if (this.UpdateUncheckedBoardsInfo(node))
                 {
-                    flag = true;
+                    settingsChanged = true;
                 }
             }
 
@@ -197,10 +197,10 @@ namespace ValleLia.Commands.Electric
                 this.uncheckedBoardsDict.Remove(removeClass);
                 // This is set for every fully checked class, even one with no entry in the
                 // dictionary. So the settings are rewritten whenever any class is fully checked.
-                flag = true;
+                settingsChanged = true;
             }
 
-            if (flag)
+            if (settingsChanged)
             {
                 string tagBase = "Cmd.Electric.QrespoExport.Unchecked.Class";
 
@@ -232,7 +232,7 @@ namespace ValleLia.Commands.Electric
 
                 drawingSettings.set_Int32(tagBase + "Count", numClass);
             }
-            return flag;
+            return settingsChanged;
         }
 
         /// <summary>
