@@ -746,34 +746,34 @@ namespace ValleLia.Entities.Facility
             if (routeNode == null) { return null; }
             if (!routeNode.Movement.IsRoute()) { return null; }
 
-            List<ContainerNode> list1 = routeNode.GetNodesToMainNodeOfBranchSide();
-            List<ContainerNode> list2 = routeNode.GetNodesToMainNodeOfParentSide();
+            List<ContainerNode> lineNodes = routeNode.GetNodesToMainNodeOfBranchSide();
+            List<ContainerNode> parentSideNodes = routeNode.GetNodesToMainNodeOfParentSide();
 
-            if (list1 == null || list1.Count <= 1) { return null; }
-            if (list2 == null || list2.Count <= 1) { return null; }
+            if (lineNodes == null || lineNodes.Count <= 1) { return null; }
+            if (parentSideNodes == null || parentSideNodes.Count <= 1) { return null; }
 
             // The branch-side list is reversed and joined to the parent-side list, with its
             // duplicate start removed, so the result runs from end to end through routeNode.
-            list1.Reverse();
-            list2.RemoveAt(0);
-            list1.AddRange(list2);
+            lineNodes.Reverse();
+            parentSideNodes.RemoveAt(0);
+            lineNodes.AddRange(parentSideNodes);
 
             // 両端の端部図形の確認
-            if (list1[0].ParentNodeCount + list1[0].BranchNodeCount != 1 ||
-                list1[0].ID != 0)
+            if (lineNodes[0].ParentNodeCount + lineNodes[0].BranchNodeCount != 1 ||
+                lineNodes[0].ID != 0)
             {
-                if (list1[list1.Count - 1].ParentNodeCount + list1[list1.Count - 1].BranchNodeCount == 1 &&
-                    list1[list1.Count - 1].ID == 0)
+                if (lineNodes[lineNodes.Count - 1].ParentNodeCount + lineNodes[lineNodes.Count - 1].BranchNodeCount == 1 &&
+                    lineNodes[lineNodes.Count - 1].ID == 0)
                 {
-                    list1.Reverse();
+                    lineNodes.Reverse();
                 }
                 else
                 {
-                    list1 = null;
+                    lineNodes = null;
                 }
             }
 
-            if (list1 == null || list1.Count <= 2) { return null; }
+            if (lineNodes == null || lineNodes.Count <= 2) { return null; }
 
             // 他図形と連結させているか確認
             FacilityEntity facility = FindFacilityEntity(routeNode);
@@ -782,35 +782,35 @@ namespace ValleLia.Entities.Facility
             if (facility.IsDisplayPrimitive()) { return null; }
 
             // 削除
-            DeleteSingleLine(list1, true);
+            DeleteSingleLine(lineNodes, true);
 
             // 終端から、非表示図形の起点までループ
-            ContainerNode last_node = list1[list1.Count - 1];
+            ContainerNode last_node = lineNodes[lineNodes.Count - 1];
             // The last node is kept as the surviving anchor. Everything before it is unlinked from
             // the end backwards, and the root is moved off any deleted node.
-            list1.RemoveAt(list1.Count - 1);
-            RemovePortNo(last_node, list1[list1.Count - 1]);
+            lineNodes.RemoveAt(lineNodes.Count - 1);
+            RemovePortNo(last_node, lineNodes[lineNodes.Count - 1]);
 
             if (allnode != null)
             {
-                for (Int32 i = 0; i < list1.Count; i++)
+                for (Int32 i = 0; i < lineNodes.Count; i++)
                 {
-                    allnode.Remove(list1[i]);
+                    allnode.Remove(lineNodes[i]);
                 }
             }
 
-            while (list1.Count > 0)
+            while (lineNodes.Count > 0)
             {
-                last_node.RemoveOfNodeSide(list1[list1.Count - 1]);
-                DeleteEntity(list1[list1.Count - 1]);
+                last_node.RemoveOfNodeSide(lineNodes[lineNodes.Count - 1]);
+                DeleteEntity(lineNodes[lineNodes.Count - 1]);
 
-                if (ReferenceEquals(list1[list1.Count - 1], Nodes))
+                if (ReferenceEquals(lineNodes[lineNodes.Count - 1], Nodes))
                 {
                     Nodes = last_node;
                 }
 
-                list1[list1.Count - 1].LinkageClear();
-                list1.RemoveAt(list1.Count - 1);
+                lineNodes[lineNodes.Count - 1].LinkageClear();
+                lineNodes.RemoveAt(lineNodes.Count - 1);
             }
 
             GC.KeepAlive(this);
