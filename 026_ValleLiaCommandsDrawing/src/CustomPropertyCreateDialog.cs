@@ -131,23 +131,23 @@ namespace ValleLia.Commands.Drawing
                     }
                     if (option == "切上げ")
                     {
-                        string text2 = "RoundUp(" + this.formulaTextLinkBox.StringFormat + "," + decimalPlaces + ")";
+                        string roundUpFormula = "RoundUp(" + this.formulaTextLinkBox.StringFormat + "," + decimalPlaces + ")";
                         GC.KeepAlive(this);
-                        return text2;
+                        return roundUpFormula;
                     }
                     if (option == "切捨て")
                     {
-                        string text3 = "RoundDown(" + this.formulaTextLinkBox.StringFormat + "," + decimalPlaces + ")";
+                        string roundDownFormula = "RoundDown(" + this.formulaTextLinkBox.StringFormat + "," + decimalPlaces + ")";
                         GC.KeepAlive(this);
-                        return text3;
+                        return roundDownFormula;
                     }
                 }
                 // This fallback is reached only when the selected item matches none of the three
                 // methods. Every item built by GetValueRoundList does match, so with any list item
                 // selected the formula is always wrapped.
-                string text4 = this.formulaTextLinkBox.StringFormat;
+                string plainFormula = this.formulaTextLinkBox.StringFormat;
                 GC.KeepAlive(this);
-                return text4;
+                return plainFormula;
             }
             set
             {
