@@ -567,21 +567,21 @@ namespace ValleLia.Commands.Drawing
 		//-------------------------------------------------------------------------------
 		private void SetNewViewName()
 		{
-			var flag = true;
+			var nameTaken = true;
 			int index = 1;
 			string text = null;
 
-			while (flag)
+			while (nameTaken)
 			{
 				// The same letter code is written on both sides, as "X-X'".
 				text = string.Format("断面図 {0}-{0}'", StringConvert.GetHalfAlphaLToString(index));
 
-				flag = false;
+				nameTaken = false;
 				foreach (var item in Viewports.Values)
 				{
 					if (item.Name == text)
 					{
-						flag = true;
+						nameTaken = true;
 						break;
 					}
 				}
