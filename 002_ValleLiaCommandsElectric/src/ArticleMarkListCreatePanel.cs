@@ -33,7 +33,7 @@ namespace ValleLia.Commands.Electric
 		/// </summary>
 		public ArticleMarkListCreatePanel(ValleLia.Commands.Command command)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -44,11 +44,11 @@ namespace ValleLia.Commands.Electric
 				// WidthNo.
 				this.widthComboBox.Widths = command.Widths;
 				this.widthComboBox.ByLayer = false;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
@@ -162,14 +162,14 @@ namespace ValleLia.Commands.Electric
 				// Zero, or an ID not present in the list, leaves the current selection unchanged.
 				if (value != 0u && ((ArrayList)this.groupComboBox.Items).Count > 3)
 				{
-					int num = 3;
-					while (num < ((ArrayList)this.groupComboBox.Items).Count && ((ValleLia.Tools.ArticleMarkGroup)((ArrayList)this.groupComboBox.Items)[num]).ID != value)
+					int itemIndex = 3;
+					while (itemIndex < ((ArrayList)this.groupComboBox.Items).Count && ((ValleLia.Tools.ArticleMarkGroup)((ArrayList)this.groupComboBox.Items)[itemIndex]).ID != value)
 					{
-						num++;
+						itemIndex++;
 					}
-					if (num < ((ArrayList)this.groupComboBox.Items).Count)
+					if (itemIndex < ((ArrayList)this.groupComboBox.Items).Count)
 					{
-						this.groupComboBox.SelectedIndex = num;
+						this.groupComboBox.SelectedIndex = itemIndex;
 					}
 				}
 			}
