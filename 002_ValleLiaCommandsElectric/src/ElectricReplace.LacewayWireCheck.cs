@@ -164,16 +164,16 @@ namespace ValleLia.Commands.Electric
                         {
                             Arc arc3;
                             Line arc1 = (Line)shapes[k];
-                            int num = 0;
+                            int shapeIndex = 0;
                             if (0 < shapes.Count)
                             {
                                 while (true)
                                 {
                                     // Any arc meeting the wire line at an end makes the shape a
                                     // closed or rounded figure rather than a tray wire.
-                                    if (num != j && num != k && shapes[num] is Arc)
+                                    if (shapeIndex != j && shapeIndex != k && shapes[shapeIndex] is Arc)
                                     {
-                                        arc3 = (Arc)shapes[num];
+                                        arc3 = (Arc)shapes[shapeIndex];
                                         ConnectResult connectResult = IsConnect(((Line)shapes[j]).Shape, arc3.Shape);
                                         if ((connectResult & ConnectResult.End) != ConnectResult.None && (connectResult & ConnectResult.Hit) != ConnectResult.None)
                                         {
@@ -189,8 +189,8 @@ namespace ValleLia.Commands.Electric
                                             break;
                                         }
                                     }
-                                    num++;
-                                    if (num >= shapes.Count)
+                                    shapeIndex++;
+                                    if (shapeIndex >= shapes.Count)
                                     {
                                         GC.KeepAlive(this);
                                         return true;
