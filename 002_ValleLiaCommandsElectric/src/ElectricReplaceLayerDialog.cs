@@ -30,7 +30,7 @@ namespace ValleLia.Commands.Electric
 
         public ElectricReplaceLayerDialog(Layers layers, ValleLia.Tools.UInt32Collection symbolLayers, ValleLia.Tools.UInt32Collection wireLayers)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -42,13 +42,13 @@ namespace ValleLia.Commands.Electric
                     while (enumerator.MoveNext())
                     {
                         Layer current = enumerator.Current;
-                        int num = this.dataGridView.Rows.Add();
+                        int rowIndex = this.dataGridView.Rows.Add();
                         string str = current.Name;
-                        this.dataGridView.Rows[num].Cells[0].Value = str;
+                        this.dataGridView.Rows[rowIndex].Cells[0].Value = str;
                         // The Layer is kept in the row's Tag so GetUseLayers can still read its ID
                         // after sorting reorders the rows.
-                        this.dataGridView.Rows[num].Tag = current;
-                        DataGridViewComboBoxCell cell = (DataGridViewComboBoxCell)this.dataGridView.Rows[num].Cells[1];
+                        this.dataGridView.Rows[rowIndex].Tag = current;
+                        DataGridViewComboBoxCell cell = (DataGridViewComboBoxCell)this.dataGridView.Rows[rowIndex].Cells[1];
                         // GetUseLayers compares against these three texts literally; changing one
                         // here but not there puts that layer in neither collection.
                         string item = "Conversion to symbol";
@@ -91,11 +91,11 @@ namespace ValleLia.Commands.Electric
                 // Sorted by layer name once all rows are in.
                 this.dataGridView.Sort(this.Column1, ListSortDirection.Ascending);
                 GC.KeepAlive(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
