@@ -184,7 +184,7 @@ namespace ValleLia.Commands.Electric
 		/// </summary>
 		public HiddenLinePanel(ProcessTypes processType)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -193,18 +193,18 @@ namespace ValleLia.Commands.Electric
 				if (processType == ProcessTypes.None)
 				{
 					ProcessType = ProcessTypes.Create;
-					flag = true;
+					initialized = true;
 					return;
 				}
 				ProcessType = processType;
 				manualProcessType = true;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// If InitializeComponent or the first ProcessType assignment throws, the
 				// half-built control is disposed before the exception leaves the constructor.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
