@@ -153,9 +153,9 @@ namespace ValleLia.Commands.Electric
         /// </summary>
         public QrespoImportSelectBoardDialog() : base()
         {
-            // flag is set only after setup finishes. If any step throws, the finally block
+            // initialized is set only after setup finishes. If any step throws, the finally block
             // disposes the half-built form before the exception leaves the constructor.
-            bool flag = false;
+            bool initialized = false;
             try {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
@@ -178,11 +178,11 @@ namespace ValleLia.Commands.Electric
                 // The designer sets the border to None; it is switched to Sizable here, after
                 // MinimumSize, so the user can resize the dialog.
                 this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Sizable;
-                flag = true;
+                initialized = true;
             }
             
             finally {
-                if (!flag) {
+                if (!initialized) {
                     base.Dispose(true);
                 }
             }
@@ -435,11 +435,11 @@ namespace ValleLia.Commands.Electric
             // before the dialog is shown.
             this.AcquireParameters();
             this.buttonOK.Enabled = this.IsButtonOKEnabled();
-            bool flag = this.ContainsBoardExistsItem();
+            bool anyBoardExists = this.ContainsBoardExistsItem();
             // Select all and clear all only act on boards whose document exists, so both stay
             // disabled when there are none.
-            this.buttonAllSelect.Enabled = flag;
-            this.buttonAllClear.Enabled = flag;
+            this.buttonAllSelect.Enabled = anyBoardExists;
+            this.buttonAllClear.Enabled = anyBoardExists;
             global::System.GC.KeepAlive(this);
         }
 
