@@ -128,7 +128,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public PropertyExportSettingPanel()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 InitializeComponent();
@@ -142,11 +142,11 @@ namespace ValleLia.Commands.Drawing
                 {
                     propertySettings.Load(Application.Directories.DefaultLocalDataFiles + fileName, Application.EntityInfos);
                 }
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     // If construction fails part way, the partly built control is disposed before
                     // the exception leaves the constructor.
