@@ -458,8 +458,8 @@ namespace ValleLia.Commands.Drawing
 				{//構成線が直線で距離が極端に短い場合は表示しない
 					return null;
 				}
-				string text1 = pipe.SystematicName + "-" + pipe.SystematicNumber.ToString();
-				text = new RubberOfRouteText(sp, ep, text1);
+				string labelText = pipe.SystematicName + "-" + pipe.SystematicNumber.ToString();
+				text = new RubberOfRouteText(sp, ep, labelText);
 				text.OffsetY = 0;
 				text.DuctMode = true;
 				text.TargetID = ent.ID;
@@ -531,10 +531,10 @@ namespace ValleLia.Commands.Drawing
 					ep = bp + epVector;
 				}
 
-				string text1 = fac.SystematicName+ "-"
+				string labelText = fac.SystematicName+ "-"
 							  + fac.SystematicNumber.ToString()+ "-"
 							  + fac.SystematicJointNumber.ToString();
-				text = new RubberOfRouteText(sp, ep, text1);
+				text = new RubberOfRouteText(sp, ep, labelText);
 				text.DuctMode = true;
 				text.TargetID = ent.ID;
 				text.DispTriangle = true;
