@@ -32,18 +32,18 @@ namespace ValleLia.Commands.Electric
 		/// </summary>
 		public ArticleMarkListCreateSizePanel(ValleLia.Tools.SettingsProvider settings)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 				base.Text = "Size";
 				this.databaseSetting = settings;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
