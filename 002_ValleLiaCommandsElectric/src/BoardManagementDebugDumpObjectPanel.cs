@@ -24,7 +24,7 @@ namespace ValleLia.Commands.Electric
 
 		public BoardManagementDebugDumpObjectPanel(ElectricBoardManagementInfoBoardItem boardItem)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -44,13 +44,13 @@ namespace ValleLia.Commands.Electric
 				primaryTableSplitContainer.Panel2.Controls.Add(dumpBoardItemObjectPanel);
 				dumpBoardItemObjectPanel.SetObject(boardItem);
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
 				// Any failure during construction disposes the control before the exception
 				// propagates.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
