@@ -21,7 +21,7 @@ namespace ValleLia.Commands.Electric
         {
             // Stays false if any step below throws, so the finally block disposes the half-built
             // form before the exception leaves the constructor.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -41,11 +41,11 @@ namespace ValleLia.Commands.Electric
                 ElectricReplaceSymbolPanel symbolPanel3 = symbolPanel;
                 this.Controls.Add(symbolPanel3);
                 GC.KeepAlive(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
