@@ -65,7 +65,7 @@ namespace ValleLia.Commands.Electric
 		{
 			// Stays false until construction finishes; if anything throws first, the finally block
 			// disposes the half-built form.
-			bool flag = false;
+			bool initialized = false;
 			try 
 			{
 				//
@@ -84,11 +84,11 @@ namespace ValleLia.Commands.Electric
 
 				// Initialize the data grid view.
 				this.InitializeDataGridView( fent );
-				flag = true;
+				initialized = true;
 			}
 			finally 
 			{
-				if (!flag) 
+				if (!initialized) 
 				{
 					base.Dispose(true);
 				}
