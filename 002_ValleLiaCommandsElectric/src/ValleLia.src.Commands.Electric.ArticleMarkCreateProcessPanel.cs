@@ -79,7 +79,7 @@ namespace ValleLia.Commands.Electric
         /// </summary>
         public ArticleMarkCreateProcessPanel(Command command)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -89,11 +89,11 @@ namespace ValleLia.Commands.Electric
                 // The mode is saved by default. Callers clear IsUpdateParameter to keep the stored
                 // mode unchanged.
                 isUpdateParameter = true;
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
