@@ -1408,8 +1408,8 @@ namespace ValleLia.Commands.Electric
                     // of the cursor offset along the snapped direction. The result is the foot of
                     // the perpendicular from the cursor onto that ray, not a point at the cursor's
                     // full distance.
-                    double num2 = Point.Valvavan(point3, point2);
-                    point3 *= num2;
+                    double projectedLength = Point.Valvavan(point3, point2);
+                    point3 *= projectedLength;
                     Point point4 = yDir * point3.Y;
                     vector = xDir * point3.X + point4;
                     if (baseVector.IsEmpty() || !vector.IsParallel(baseVector))
@@ -1447,11 +1447,11 @@ namespace ValleLia.Commands.Electric
             Point point2 = basePoint - vector;
             if (Line.GetCrossPointXY(baseNextPoint, basePoint, linkItemPoint, point2, ref result))
             {
-                bool flag = false;
+                bool sameDirection = false;
                 Point point3 = result - baseNextPoint;
                 // Returns true only when the cross point lies in the same direction from
                 // baseNextPoint as basePoint does.
-                if (Point.IsParallelXY(basePoint - baseNextPoint, point3, ref flag) && flag)
+                if (Point.IsParallelXY(basePoint - baseNextPoint, point3, ref sameDirection) && sameDirection)
                 {
                     GC.KeepAlive(this);
                     return true;
