@@ -90,12 +90,12 @@ namespace ValleLia.Commands.Electric
 				}
 				// Index lookup relies on the combo holding the list names in list order. An index
 				// not found or out of range falls back to the first entry.
-				int num=valueList.get_IndexOfValue(value.ToString());
-				if (num < 0 || comboBoxWithHeadlineTextMode.Items.Count <= num)
+				int modeIndex=valueList.get_IndexOfValue(value.ToString());
+				if (modeIndex < 0 || comboBoxWithHeadlineTextMode.Items.Count <= modeIndex)
 				{
-					num = 0;
+					modeIndex = 0;
 				}
-				comboBoxWithHeadlineTextMode.SelectedIndex=num;
+				comboBoxWithHeadlineTextMode.SelectedIndex=modeIndex;
 				GC.KeepAlive(this);
 			}
 		}
