@@ -147,12 +147,12 @@ namespace ValleLia.Commands.Electric
 				ConstructDivisionID = constructDivisionComboBox.SelectedID;
 			}
 			string key = "CmdPanel.Electric.WiringPanel2.ConstructDivisionID";
-			uint num = command.Settings.GetUInt32(key, 0u);
+			uint savedDivisionID = command.Settings.GetUInt32(key, 0u);
 			// Stored IDs apply only if the current setting still holds them, so a stale ID leaves
 			// the earlier choice in place.
-			if (command.ConstructDivisionSetting.Contains(num))
+			if (command.ConstructDivisionSetting.Contains(savedDivisionID))
 			{
-				ConstructDivisionID = num;
+				ConstructDivisionID = savedDivisionID;
 			}
 			string key2 = "CmdPanel.Electric.FloorPanel2.ConstructDivison";
 			checkBoxConstructDivision.Checked = Settings.GetBoolean(key2, false);
@@ -161,10 +161,10 @@ namespace ValleLia.Commands.Electric
 			if (checkBoxConstructDivision.Checked)
 			{
 				string key3 = "CmdPanel.Electric.FloorPanel2.ConstructDivisonID";
-				num = Settings.GetUInt32(key3, 0u);
-				if (command.ConstructDivisionSetting.Contains(num))
+				savedDivisionID = Settings.GetUInt32(key3, 0u);
+				if (command.ConstructDivisionSetting.Contains(savedDivisionID))
 				{
-					ConstructDivisionID = num;
+					ConstructDivisionID = savedDivisionID;
 				}
 			}
 		}
