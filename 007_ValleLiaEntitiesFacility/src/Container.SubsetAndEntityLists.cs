@@ -61,21 +61,21 @@ namespace ValleLia.Entities.Facility
 			if (offsetFlagV != 0 && size != null)
 			{
 				Point pZVector;
-				double num;
+				double halfHeight;
 				Point pMidleVec;
 				if (!(pMidleVec = (s - e).UnitVector()).IsNearXY())
 				{
-					num = size.Height * 0.5;
+					halfHeight = size.Height * 0.5;
 					// The normal created here is not used. The offset is always along world Z.
 					PartsChainedItem.CreateNormal(pMidleVec);
 					pZVector = Point.ZVector;
 					switch (offsetFlagV)
 					{
 					case 1:
-						point = -pZVector * num;
+						point = -pZVector * halfHeight;
 						break;
 					case 2:
-						point = pZVector * num;
+						point = pZVector * halfHeight;
 						break;
 					}
 				}
@@ -93,20 +93,20 @@ namespace ValleLia.Entities.Facility
 			if (offsetFlagV != 0 && item != null)
 			{
 				Point pZVector;
-				double num;
+				double halfOutsideSize;
 				Size size = item.Size;
 				Point pTwoPointVec;
 				if (size != null && !size.IsEmpty() && !(pTwoPointVec = (s - e).UnitVector()).IsNearXY())
 				{
-					num = (double)item.LUOutsideSize * 0.5;
+					halfOutsideSize = (double)item.LUOutsideSize * 0.5;
 					pZVector = Point.ZVector;
 					switch (offsetFlagV)
 					{
 					case 1:
-						point = -pZVector * num;
+						point = -pZVector * halfOutsideSize;
 						break;
 					case 2:
-						point = pZVector * num;
+						point = pZVector * halfOutsideSize;
 						break;
 					}
 				}
@@ -122,7 +122,7 @@ namespace ValleLia.Entities.Facility
 		private Point GetOffsetVectorH(ChainedItem item0, ChainedItem item1, int offsetFlagH, double offsetLength)
 		{
 			Point point;
-			double num3;
+			double halfWidth;
 			Point point2 = new Point(0.0, 0.0, 0.0);
 			if (item1 != null)
 			{
@@ -130,7 +130,7 @@ namespace ValleLia.Entities.Facility
 				if (size != null && !size.IsRefrigerantPipeType())
 				{
 					point = new Point(0.0, 0.0, 0.0);
-					num3 = item1.Size.Width * 0.5;
+					halfWidth = item1.Size.Width * 0.5;
 					if (item0 != null)
 					{
 						// With a parallel Y, the shift aligns item1's centre onto item0's axis,
@@ -141,16 +141,16 @@ namespace ValleLia.Entities.Facility
 							Point pTwoPointVec9 = item0.Point + item1.YVector;
 							Point point10 = Line.Project(item0.Point, pTwoPointVec9, item1.Point);
 							point = item0.Point - point10;
-							double num6 = item0.Size.Width;
-							num3 = -(num6 - item1.Size.Width) * 0.5;
+							double item0Width = item0.Size.Width;
+							halfWidth = -(item0Width - item1.Size.Width) * 0.5;
 						}
 						else if (item1.YVector.IsParallel(item0.Normal))
 						{
 							Point pTwoPointVec6 = item0.Point + item1.YVector;
 							Point point7 = Line.Project(item0.Point, pTwoPointVec6, item1.Point);
 							point = item0.Point - point7;
-							double num5 = item0.Size.Height;
-							num3 = -(num5 - item1.Size.Width) * 0.5;
+							double item0Height = item0.Size.Height;
+							halfWidth = -(item0Height - item1.Size.Width) * 0.5;
 						}
 					}
 					switch (offsetFlagH)
@@ -160,13 +160,13 @@ namespace ValleLia.Entities.Facility
 						break;
 					case 1:
 					{
-						Point pVector2 = item1.YVector * (num3 - offsetLength);
+						Point pVector2 = item1.YVector * (halfWidth - offsetLength);
 						point2 = point + pVector2;
 						break;
 					}
 					case 2:
 					{
-						Point pVector = item1.YVector * (num3 - offsetLength);
+						Point pVector = item1.YVector * (halfWidth - offsetLength);
 						point2 = point - pVector;
 						break;
 					}
@@ -234,10 +234,10 @@ namespace ValleLia.Entities.Facility
 			uint result2 = 0u;
 			if (ents != null)
 			{
-				int num = 0;
+				int bestIndex = 0;
 				if (order != null)
 				{
-					num = order.Count;
+					bestIndex = order.Count;
 				}
 				foreach (DbEntity current in ents.Values)
 				{
@@ -248,10 +248,10 @@ namespace ValleLia.Entities.Facility
 						{
 							return current.ID;
 						}
-						int num2 = order.IndexOf(partsSubSet.Name);
-						if (num2 >= 0 && num > num2)
+						int orderIndex = order.IndexOf(partsSubSet.Name);
+						if (orderIndex >= 0 && bestIndex > orderIndex)
 						{
-							num = num2;
+							bestIndex = orderIndex;
 							result = current.ID;
 						}
 						else
@@ -310,7 +310,7 @@ namespace ValleLia.Entities.Facility
 			{
 				return partsSubSetEnt.ID;
 			}
-			uint num = 0u;
+			uint subsetID = 0u;
 			DbEntities partsSubSetEntities = FindPartsSubSetEntities(language, entities);
 			item = null;
 			if (partsSubSet.GetSizeCategory(ref item))
@@ -319,18 +319,18 @@ namespace ValleLia.Entities.Facility
 				{
 					// Spiral and flexible sets are both searched under the spiral duct category,
 					// and the add flag (1 or 2) keeps the same shape.
-					num = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, "スパイラルダクト系", 1);
+					subsetID = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, "スパイラルダクト系", 1);
 				}
 				else if (partsSubSet.IsShapeFlexible())
 				{
-					num = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, "スパイラルダクト系", 2);
+					subsetID = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, "スパイラルダクト系", 2);
 				}
 				else
 				{
-					num = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, item, 0);
+					subsetID = GetSubsetToSizeCategory(partsSubSetEntities, partsSubSetOrder, item, 0);
 				}
 			}
-			return num;
+			return subsetID;
 		}
 
 		/// <summary>
@@ -340,15 +340,15 @@ namespace ValleLia.Entities.Facility
 		public static uint GetSubsetToSizeCategory(DbEntities ents, PartsSubSetOrder order, string strCategory, int addFlag)
 		{
 			string result = null;
-			int num = 0;
+			int bestIndex = 0;
 			uint result2 = 0u;
 			uint result3 = 0u;
 			if (ents != null)
 			{
-				num = 0;
+				bestIndex = 0;
 				if (order != null)
 				{
-					num = order.Count;
+					bestIndex = order.Count;
 				}
 				foreach (DbEntity current in ents.Values)
 				{
@@ -392,10 +392,10 @@ namespace ValleLia.Entities.Facility
 					}
 					// The lowest order index wins. Sets not named in the order are kept only as a
 					// fallback, and the last such set seen is the one returned.
-					int num2 = order.IndexOf(partsSubSet.Name);
-					if (num2 >= 0 && num > num2)
+					int orderIndex = order.IndexOf(partsSubSet.Name);
+					if (orderIndex >= 0 && bestIndex > orderIndex)
 					{
-						num = num2;
+						bestIndex = orderIndex;
 						result2 = current.ID;
 					}
 					else
@@ -422,10 +422,10 @@ namespace ValleLia.Entities.Facility
 			uint result2 = 0u;
 			if (ents != null)
 			{
-				int num = 0;
+				int bestIndex = 0;
 				if (order != null)
 				{
-					num = order.Count;
+					bestIndex = order.Count;
 				}
 				foreach (DbEntity current in ents.Values)
 				{
@@ -436,10 +436,10 @@ namespace ValleLia.Entities.Facility
 						{
 							return current.ID;
 						}
-						int num2 = order.IndexOf(partsSubSet.Name);
-						if (num2 >= 0 && num > num2)
+						int orderIndex = order.IndexOf(partsSubSet.Name);
+						if (orderIndex >= 0 && bestIndex > orderIndex)
 						{
-							num = num2;
+							bestIndex = orderIndex;
 							result = current.ID;
 						}
 						else
@@ -466,10 +466,10 @@ namespace ValleLia.Entities.Facility
 			uint result2 = 0u;
 			if (ents != null)
 			{
-				int num = 0;
+				int bestIndex = 0;
 				if (order != null)
 				{
-					num = order.Count;
+					bestIndex = order.Count;
 				}
 				foreach (DbEntity current in ents.Values)
 				{
@@ -480,10 +480,10 @@ namespace ValleLia.Entities.Facility
 						{
 							return current.ID;
 						}
-						int num2 = order.IndexOf(partsSubSet.Name);
-						if (num2 >= 0 && num > num2)
+						int orderIndex = order.IndexOf(partsSubSet.Name);
+						if (orderIndex >= 0 && bestIndex > orderIndex)
 						{
-							num = num2;
+							bestIndex = orderIndex;
 							result = current.ID;
 						}
 						else
@@ -641,21 +641,21 @@ namespace ValleLia.Entities.Facility
 			DbEntities dbEntities = new DbEntities();
 			if (node.IsRoute() && node.ID != 0)
 			{
-				int num = 0;
-				if (num < node.SingleIDCount)
+				int index = 0;
+				if (index < node.SingleIDCount)
 				{
 					while (true)
 					{
-						if (!dbEntities.Contains(node.get_SingleID(num)))
+						if (!dbEntities.Contains(node.get_SingleID(index)))
 						{
-							DbEntity dbEntity = FindEntity(node.get_SingleID(num));
+							DbEntity dbEntity = FindEntity(node.get_SingleID(index));
 							if (dbEntity != null)
 							{
 								dbEntities.Add(dbEntity);
 							}
 						}
-						num++;
-						if (num >= node.SingleIDCount)
+						index++;
+						if (index >= node.SingleIDCount)
 						{
 							break;
 						}
@@ -738,7 +738,7 @@ namespace ValleLia.Entities.Facility
 		/// </summary>
 		public DbEntities GetEntitiesSingleToDouble(DbEntities entities)
 		{
-			int num = 0;
+			int index = 0;
 			DbEntities dbEntities = new DbEntities();
 			if (entities != null && entities.Count > 0)
 			{
@@ -753,16 +753,16 @@ namespace ValleLia.Entities.Facility
 							List<uint> onLineIDs = ((SingleLine)current).OnLineIDs;
 							if (onLineIDs != null && onLineIDs.Count != 0)
 							{
-								int num2 = -1;
+								int lastRouteIndex = -1;
 								DbEntities dbEntities2 = new DbEntities();
-								num = 0;
-								if (num < onLineIDs.Count)
+								index = 0;
+								if (index < onLineIDs.Count)
 								{
 									while (true)
 									{
-										if (!dbEntities.Contains(onLineIDs[num]))
+										if (!dbEntities.Contains(onLineIDs[index]))
 										{
-											FacilityEntity facilityEntity = base.FindEntity(onLineIDs[num]) as FacilityEntity;
+											FacilityEntity facilityEntity = base.FindEntity(onLineIDs[index]) as FacilityEntity;
 											if ((object)facilityEntity != null)
 											{
 												if (facilityEntity.IsRoute())
@@ -771,19 +771,19 @@ namespace ValleLia.Entities.Facility
 													// has been found. Each new route adds the
 													// pending batch first and then clears it, so the
 													// batch is only flushed when a later route arrives.
-													num2 = num;
+													lastRouteIndex = index;
 													dbEntities.Add(dbEntities2);
 													dbEntities2.Clear();
 													dbEntities.Add(facilityEntity);
 												}
-												else if (num2 >= 0)
+												else if (lastRouteIndex >= 0)
 												{
 													dbEntities2.Add(facilityEntity);
 												}
 											}
 										}
-										num++;
-										if (num >= onLineIDs.Count)
+										index++;
+										if (index >= onLineIDs.Count)
 										{
 											break;
 										}
@@ -834,16 +834,16 @@ namespace ValleLia.Entities.Facility
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool IsChainedItemChangeDuctPartsByRouteMaterial(FacilityEntity entity)
 		{
-			int num;
+			int isCanvas;
 			if ((object)entity != null && entity.IsCanvas())
 			{
-				num = 1;
+				isCanvas = 1;
 			}
 			else
 			{
-				num = 0;
+				isCanvas = 0;
 			}
-			return (byte)num != 0;
+			return (byte)isCanvas != 0;
 		}
 
 		/// <summary>
@@ -856,11 +856,11 @@ namespace ValleLia.Entities.Facility
 			{
 				if (top)
 				{
-					for (int num = 0; num < nodelist.Count; num++)
+					for (int index = 0; index < nodelist.Count; index++)
 					{
-						if (nodelist[num].Movement.IsRoute() == route)
+						if (nodelist[index].Movement.IsRoute() == route)
 						{
-							ContainerNode result = nodelist[num];
+							ContainerNode result = nodelist[index];
 							GC.KeepAlive(this);
 							return result;
 						}
@@ -868,11 +868,11 @@ namespace ValleLia.Entities.Facility
 				}
 				else
 				{
-					for (int num2 = nodelist.Count - 1; num2 >= 0; num2--)
+					for (int index = nodelist.Count - 1; index >= 0; index--)
 					{
-						if (nodelist[num2].Movement.IsRoute() == route)
+						if (nodelist[index].Movement.IsRoute() == route)
 						{
-							ContainerNode result3 = nodelist[num2];
+							ContainerNode result3 = nodelist[index];
 							GC.KeepAlive(this);
 							return result3;
 						}
