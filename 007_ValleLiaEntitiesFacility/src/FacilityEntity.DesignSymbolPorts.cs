@@ -45,7 +45,7 @@ namespace ValleLia.Entities.Facility
           double d = 1.0;
           // Records whether a vertical symbol offset was applied, because GetSingleLength is told
           // about it below.
-          bool flag = false;
+          bool hasVerticalOffset = false;
           if (!isDynamic)
           {
             d = this.GetMarkInterpolater(drawingSurface, ref container, ref owner);
@@ -55,7 +55,7 @@ namespace ValleLia.Entities.Facility
             Point designSymbolOffsetVector = this.GetVerticalSymbolOffsetVector(drawingSurface, container, owner, d);
             if (!designSymbolOffsetVector.IsEmpty())
             {
-              flag = true;
+              hasVerticalOffset = true;
               markPoint += designSymbolOffsetVector;
             }
           }
@@ -68,7 +68,7 @@ namespace ValleLia.Entities.Facility
             // with mark (0,0,0), vector (1,0,0), single length 10, barb 2 and d 0.5, the point
             // becomes (6,0,0).
             double exchangeBarb = this.GetRemoveAreaByExchangeBarb(chainedItem.No, drawingSurface);
-            double singleLength = this.GetSingleLength(no, drawingSurface, flag) + exchangeBarb;
+            double singleLength = this.GetSingleLength(no, drawingSurface, hasVerticalOffset) + exchangeBarb;
             Point point = markPoint + chainedItem.Vector * singleLength * d;
             chainedItem2.Point = point;
             chainedItems.Add(chainedItem2);
@@ -144,18 +144,18 @@ namespace ValleLia.Entities.Facility
         GC.KeepAlive(this);
         return empty;
       }
-      // num1 is the signed distance of the item from the base point, measured along its vector.
-      double num1 = Point.Valvavan(item.Point - this.BasePoint, item.Vector);
+      // distance is the signed distance of the item from the base point, measured along its vector.
+      double distance = Point.Valvavan(item.Point - this.BasePoint, item.Vector);
       bool singlePaperMode = this.SinglePaperMode;
-      double num2 = 1.0;
+      double paperScale = 1.0;
       if (singlePaperMode && drawingSurface != null)
       {
         // In paper mode, lengths are converted by the surface scale divided by the symbol ratio.
         // The division is undone at the end, so the result is in model units.
-        num2 = drawingSurface.TransformScale;
-        num2 /= this.GetSymbolRatioByViewScaleV(drawingSurface, item.Vector);
+        paperScale = drawingSurface.TransformScale;
+        paperScale /= this.GetSymbolRatioByViewScaleV(drawingSurface, item.Vector);
       }
-      double num3 = num2 * num1;
+      double itemLength = paperScale * distance;
       short no = item.No;
       // Extended and negative item numbers use the length stored on the item. A stored 0 keeps the
       // measured distance.
@@ -163,7 +163,7 @@ namespace ValleLia.Entities.Facility
       {
         double singleLength = item.SingleLength;
         if (singleLength != 0.0)
-          num3 = singleLength;
+          itemLength = singleLength;
       }
       else if (no > 0)
       {
@@ -172,7 +172,7 @@ namespace ValleLia.Entities.Facility
         // symbol property overrides every value taken from the part.
         if (symbolPartsItem != null && no <= 20 && symbolPartsItem.ContainsProperty(SingleLength + ChainNumbers[no - 1]))
         {
-          num3 = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue(SingleLength + ChainNumbers[no - 1]));
+          itemLength = StringConvert.ToDouble(symbolPartsItem.GetPropertyValue(SingleLength + ChainNumbers[no - 1]));
         }
         else if (partsItem.ChainedItems != null)
         {
@@ -191,11 +191,11 @@ namespace ValleLia.Entities.Facility
                 point1.Reverse(alignmentInfo.ReverseX, alignmentInfo.ReverseY, alignmentInfo.ReverseZ);
                 Matrix matrix = alignmentInfo.RotateMatrix;
                 point1 *= matrix;
-                num3 = point1.ComponentsOfVector(item.Vector) * num2;
+                itemLength = point1.ComponentsOfVector(item.Vector) * paperScale;
               }
               else
               {
-                num3 = partsChainedItem.SingleLength;
+                itemLength = partsChainedItem.SingleLength;
               }
             }
           }
@@ -204,7 +204,7 @@ namespace ValleLia.Entities.Facility
             Point point1 = new Point();
             Point point2 = new Point();
             Point point3 = new Point();
-            // Looks up the port point with the flag true first, then false; num3 keeps the
+            // Looks up the port point with the flag true first, then false; itemLength keeps the
             // measured distance when both lookups fail.
             if (partsItem.GetChainedItemPoint(no, true, this.ValueParameter, ref point1, ref point2, ref point3) || partsItem.GetChainedItemPoint(no, false, this.ValueParameter, ref point1, ref point2, ref point3))
             {
@@ -212,21 +212,21 @@ namespace ValleLia.Entities.Facility
               point1.Reverse(alignmentInfo.ReverseX, alignmentInfo.ReverseY, alignmentInfo.ReverseZ);
               Matrix matrix = alignmentInfo.RotateMatrix;
               point1 *= matrix;
-              num3 = point1.ComponentsOfVector(item.Vector) * num2;
+              itemLength = point1.ComponentsOfVector(item.Vector) * paperScale;
             }
           }
         }
       }
       // Applies the directional scale, the entity scale and, when a surface is given, the viewport
       // scale, in that order.
-      double num5 = this.get_SingleScaleV(item.Vector) * this.SingleScale * num3;
+      double scaledLength = this.get_SingleScaleV(item.Vector) * this.SingleScale * itemLength;
       if (drawingSurface != null)
-        num5 = this.get_SingleScale(drawingSurface.ViewportID) * num5;
+        scaledLength = this.get_SingleScale(drawingSurface.ViewportID) * scaledLength;
       Point point4 = Point.Empty;
       // A zero scaled length gives an empty offset, so the item stays where it is rather than
       // collapsing onto the base point.
-      if (num5 != 0.0)
-        point4 = item.Vector * ((singlePaperMode ? num5 / num2 : num5) - num1);
+      if (scaledLength != 0.0)
+        point4 = item.Vector * ((singlePaperMode ? scaledLength / paperScale : scaledLength) - distance);
       GC.KeepAlive(this);
       return point4;
     }
@@ -272,13 +272,13 @@ namespace ValleLia.Entities.Facility
             }
           }
           Point basePoint = this.BasePoint;
-          double num1 = (chainedItem2.Point - basePoint).ComponentsOfVector(chainedItem2.Vector);
-          double num2 = this.get_SingleScaleV(chainedItem2.Vector) * this.SingleScale * num1;
-          double num3 = this.get_SingleScale(drawingSurface.ViewportID) * num2;
+          double distance = (chainedItem2.Point - basePoint).ComponentsOfVector(chainedItem2.Vector);
+          double scaledDistance = this.get_SingleScaleV(chainedItem2.Vector) * this.SingleScale * distance;
+          double viewportDistance = this.get_SingleScale(drawingSurface.ViewportID) * scaledDistance;
           // Pulls the point back by the difference between the unscaled and scaled distances. For
           // example, a distance of 40 at a combined scale of 0.5 moves the point 20 toward the
           // base point.
-          Point switchYaxisIfNecessary = chainedItem2.Vector * (num1 - num3);
+          Point switchYaxisIfNecessary = chainedItem2.Vector * (distance - viewportDistance);
           Point point1 = chainedItem2.Point - switchYaxisIfNecessary;
           chainedItem2.Point = point1;
         }
@@ -430,11 +430,11 @@ namespace ValleLia.Entities.Facility
     public Dictionary<string, Point> GetDesignSymbolPort(FacilityEntity.EntityTypeFlag type, IDrawingSurface drawingSurface)
     {
       Dictionary<string, Point> dictionary = new Dictionary<string, Point>();
-      bool flag = true;
+      bool isSymbolPart = true;
       PartsItem partsItem = this.GetSymbolPartsItem();
       if (partsItem == null)
       {
-        flag = false;
+        isSymbolPart = false;
         partsItem = this.GetPartsItem();
         if (partsItem == null)
         {
@@ -443,7 +443,7 @@ namespace ValleLia.Entities.Facility
         }
       }
       PartsAlignmentInfo singlePartsAlignmentInfo = this.GetSinglePartsAlignmentInfo(drawingSurface, -1.0);
-      ValleLia.Primitives.Primitives primitives = partsItem.GetPrimitives(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !flag);
+      ValleLia.Primitives.Primitives primitives = partsItem.GetPrimitives(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !isSymbolPart);
       foreach (string key1 in primitives.Keys)
       {
         // An unsupported type returns an empty dictionary at the first design-symbol port key
@@ -610,26 +610,26 @@ namespace ValleLia.Entities.Facility
     [return: MarshalAs(UnmanagedType.U1)]
     public virtual bool IsReverseFlowDirection()
     {
-      bool flag = false;
+      bool isReverse = false;
       Purpose purpose = this.FindEntity(this.PurposeID) as Purpose;
       if (purpose != null)
-        flag = purpose.IsFlowReverse() ? true : flag;
+        isReverse = purpose.IsFlowReverse() ? true : isReverse;
       // The display flag inverts the purpose's direction, so a reversed purpose shown reversed
       // reads as normal.
       if (this.ReverseFlowDirectionDisplay)
-        flag = !flag;
-      return flag;
+        isReverse = !isReverse;
+      return isReverse;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     public bool IsReverseFlowDirectionPurpose()
     {
-      bool flag1 = false;
+      bool isReverse = false;
       Purpose purpose = this.FindEntity(this.PurposeID) as Purpose;
       if (purpose != null)
-        flag1 = purpose.IsFlowReverse() ? true : flag1;
+        isReverse = purpose.IsFlowReverse() ? true : isReverse;
       GC.KeepAlive(this);
-      return flag1;
+      return isReverse;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -637,9 +637,9 @@ namespace ValleLia.Entities.Facility
     {
       if (this.IsRectJointBusductBox())
         return true;
-      bool flag = this.PartsID.IsNormalReverse();
+      bool isNormalReverse = this.PartsID.IsNormalReverse();
       GC.KeepAlive(this);
-      return flag;
+      return isNormalReverse;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -674,11 +674,11 @@ namespace ValleLia.Entities.Facility
 
     public ValleLia.Primitives.Primitives GetPrimitivesElectricDesignSymbol(IDrawingSurface drawingSurface, [MarshalAs(UnmanagedType.U1)] bool scaleOff, double dispScale)
     {
-      bool flag = true;
+      bool isSymbolPart = true;
       PartsItem partsItem = this.GetSymbolPartsItem();
       if (partsItem == null)
       {
-        flag = false;
+        isSymbolPart = false;
         partsItem = this.GetPartsItem();
         if (partsItem == null)
           return null;
@@ -700,11 +700,11 @@ namespace ValleLia.Entities.Facility
       // previews use the CG variant of the electric symbol.
       if (drawingSurface.Type != DrawingSurfaceType.FloorPreview && drawingSurface.Type != DrawingSurfaceType.RackPreview)
       {
-        primitives = partsItem.GetPrimitives(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !flag);
+        primitives = partsItem.GetPrimitives(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !isSymbolPart);
       }
       else
       {
-        primitives = partsItem.GetPrimitivesElectricSymbolOfCG(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !flag);
+        primitives = partsItem.GetPrimitivesElectricSymbolOfCG(singlePartsAlignmentInfo, this.ValueParameter, drawingSurface, !isSymbolPart);
       }
       if (primitives == null)
       {
