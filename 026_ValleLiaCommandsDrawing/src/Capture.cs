@@ -203,29 +203,29 @@ namespace ValleLia.Commands.Drawing
 					// and height are never negative. For example, (30,10) and (10,40) give X=10,
 					// Y=10, Width=20, Height=30.
 					RectangleF val4 = default(RectangleF);
-					double num = val2.Point.X;
-					double num2 = val3.Point.X;
-					if (num < num2)
+					double firstX = val2.Point.X;
+					double secondX = val3.Point.X;
+					if (firstX < secondX)
 					{
-						val4.X = (float)num;
+						val4.X = (float)firstX;
 						val4.Width = (float)(val3.Point.X - val2.Point.X);
 					}
 					else
 					{
-						val4.X = (float)num2;
+						val4.X = (float)secondX;
 						val4.Width = (float)(val2.Point.X - val3.Point.X);
 					}
 
-					double num3 = val2.Point.Y;
-					double num4 = val3.Point.Y;
-					if (num3 < num4)
+					double firstY = val2.Point.Y;
+					double secondY = val3.Point.Y;
+					if (firstY < secondY)
 					{
-						val4.Y = (float)num3;
+						val4.Y = (float)firstY;
 						val4.Height = (float)(val3.Point.Y - val2.Point.Y);
 					}
 					else
 					{
-						val4.Y = (float)num4;
+						val4.Y = (float)secondY;
 						val4.Height = (float)(val2.Point.Y - val3.Point.Y);
 					}
 
@@ -433,9 +433,9 @@ namespace ValleLia.Commands.Drawing
 				}
 
 				ValleLia.Math.Point point = ValleLia.Math.Point.ZVector;
-				bool num = !val.Normal.IsNear(point);
+				bool isTilted = !val.Normal.IsNear(point);
 				point = ValleLia.Math.Point.ZVector;
-				if (num && value.Normal.IsNear(point))
+				if (isTilted && value.Normal.IsNear(point))
 				{
 					val = value;
 					continue;
@@ -502,11 +502,11 @@ namespace ValleLia.Commands.Drawing
 				((Entities.General.Image)val2).Height = range.Height;
 				((Entities.General.Image)val2).Width = range.Width;
 				double top = range.Top;
-				double num2 = (range.Bottom + top) * 0.5;
-				double num3 = num2 - range.Top;
+				double centerY = (range.Bottom + top) * 0.5;
+				double halfHeight = centerY - range.Top;
 				double left = range.Left;
-				double num4 = (range.Right + left) * 0.5;
-				ValleLia.Math.Point val4 = (((Entities.General.Image)val2).BasePoint = new ValleLia.Math.Point(num4 - (double)range.Left, num3, 100000.0));
+				double centerX = (range.Right + left) * 0.5;
+				ValleLia.Math.Point val4 = (((Entities.General.Image)val2).BasePoint = new ValleLia.Math.Point(centerX - (double)range.Left, halfHeight, 100000.0));
 				((Entities.General.Image)val2).Lock = false;
 				((Entities.General.Image)val2).Front = true;
 			}
@@ -522,8 +522,8 @@ namespace ValleLia.Commands.Drawing
 					string text = " KB";
 					// The size is rounded up by adding one whole KB. For example, 2048 bytes is
 					// shown as 3 KB.
-					long num5 = val5.Length / 1024 + 1;
-					Application.Message.Normal("ファイルサイズ: " + string.Format("{0:N0}", num5) + text);
+					long sizeKB = val5.Length / 1024 + 1;
+					Application.Message.Normal("ファイルサイズ: " + string.Format("{0:N0}", sizeKB) + text);
 				}
 			}
 
@@ -535,8 +535,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			// The shift moves the range's top-left corner to the origin, and the paper is resized
 			// to the range, so the export covers only the picked area.
-			double num = 0 - range.Top;
-			ValleLia.Math.Point point = new ValleLia.Math.Point((double)(0f - range.Left), num, 0.0);
+			double shiftY = 0 - range.Top;
+			ValleLia.Math.Point point = new ValleLia.Math.Point((double)(0f - range.Left), shiftY, 0.0);
 			// pdfLayout must be set before FindEntities, because both callbacks read it.
 			pdfLayout = layout;
 			Entities.Drawing.Layout layout2 = (Entities.Drawing.Layout)FindEntity(layout.LayoutID);
@@ -557,21 +557,21 @@ namespace ValleLia.Commands.Drawing
 				// when it lies wholly outside the new paper, with no overlap on either axis.
 				if (base.Viewports[((Databases.DbEntity)viewport).ID] != null)
 				{
-					double num2 = viewport.LocationX;
-					viewport.LocationX = (float)((float)point.X + num2);
-					double num3 = viewport.LocationY;
-					viewport.LocationY = (float)((float)point.Y + num3);
-					double num4 = viewport.LocationX;
-					if (!(num4 >= pdfLayout.Size.Width))
+					double oldX = viewport.LocationX;
+					viewport.LocationX = (float)((float)point.X + oldX);
+					double oldY = viewport.LocationY;
+					viewport.LocationY = (float)((float)point.Y + oldY);
+					double newX = viewport.LocationX;
+					if (!(newX >= pdfLayout.Size.Width))
 					{
-						double num5 = viewport.LocationY;
-						if (!(num5 >= pdfLayout.Size.Height))
+						double newY = viewport.LocationY;
+						if (!(newY >= pdfLayout.Size.Height))
 						{
-							double num6 = viewport.LocationX;
-							if (!(viewport.RangeWidth + num6 <= 0.0))
+							double locationX = viewport.LocationX;
+							if (!(viewport.RangeWidth + locationX <= 0.0))
 							{
-								num5 = viewport.LocationY;
-								if (!(viewport.RangeHeight + num5 <= 0.0))
+								newY = viewport.LocationY;
+								if (!(viewport.RangeHeight + newY <= 0.0))
 								{
 									continue;
 								}
@@ -630,13 +630,13 @@ namespace ValleLia.Commands.Drawing
 			if (panel.CaptureType != CapturePanel.CaptureTypes.Mail || !panel.IsMailPdfFormat)
 			{
 				int resolutionRatio = resolutionPanel.ResolutionRatio;
-				int num = resolutionRatio;
+				int requestedRatio = resolutionRatio;
 				Size empty = default(Size);
 				// The dpi is the ratio × 50, and the pixel size is range × dpi / 25.4, which
 				// treats the range as millimetres. For example, a width of 100 at ratio 6 gives
 				// 300 dpi and 1181 px.
-				uint num2 = (uint)(resolutionRatio * 50);
-				uint num3 = 0u;
+				uint requestedDpi = (uint)(resolutionRatio * 50);
+				uint dpi = 0u;
 				// On failure the ratio is stepped down by one until a bitmap is made or the ratio
 				// reaches 0. At 0 an error is shown and null is returned.
 				while (resolutionRatio > 0)
@@ -645,10 +645,10 @@ namespace ValleLia.Commands.Drawing
 					{
 						try
 						{
-							num3 = (uint)(resolutionRatio * 50);
-							float num4 = num3;
-							empty.Width = (int)((double)range.Width * (double)num4 / 25.399999618530273);
-							empty.Height = (int)((double)range.Height * (double)num4 / 25.399999618530273);
+							dpi = (uint)(resolutionRatio * 50);
+							float floatDpi = dpi;
+							empty.Width = (int)((double)range.Width * (double)floatDpi / 25.399999618530273);
+							empty.Height = (int)((double)range.Height * (double)floatDpi / 25.399999618530273);
 							bitmap = CreateCaptureBitmap(empty, range);
 						}
 						catch (Exception)
@@ -680,9 +680,9 @@ namespace ValleLia.Commands.Drawing
 
 				// When a lower ratio had to be used, the user is told the requested and the actual
 				// dpi, and the panel keeps the ratio that worked.
-				if (num != resolutionRatio)
+				if (requestedRatio != resolutionRatio)
 				{
-					Application.MessageBox.ShowInformation($"現在のウィンドウサイズでは、{(int)num2}dpiの画像が作成できません。{(int)num3}dpiに下げて作成します。", "キャプチャ");
+					Application.MessageBox.ShowInformation($"現在のウィンドウサイズでは、{(int)requestedDpi}dpiの画像が作成できません。{(int)dpi}dpiに下げて作成します。", "キャプチャ");
 					resolutionPanel.ResolutionRatio = resolutionRatio;
 				}
 			}
