@@ -308,9 +308,9 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			// list is never filled, so this loop removes nothing.
-			for (int num = 0; num < list.Count; num++)
+			for (int index = 0; index < list.Count; index++)
 			{
-				entities.Remove(list[num]);
+				entities.Remove(list[index]);
 			}
 			foreach (DbEntity entity2 in database3.Values)
 			{
@@ -615,9 +615,9 @@ namespace ValleLia.Commands.Drawing
 					{
 						PartsID partsID = facilityEntity.PartsID;
 						PartsItem partsItem = facilityEntity.GetPartsItem();
-						for (int num = 0; num < 2; num++)
+						for (int pass = 0; pass < 2; pass++)
 						{
-							if (num == 1)
+							if (pass == 1)
 							{
 								if (!facilityEntity.IsDesignSymbol())
 								{
@@ -809,7 +809,7 @@ namespace ValleLia.Commands.Drawing
 				}
 			}
 			List<string> list = new List<string>();
-			List<string> list2 = new List<string>();
+			List<string> groupNames = new List<string>();
 			foreach (YSystematic ysystematic in this.ySystematicList)
 			{
 				if (ysystematic.Output)
@@ -817,10 +817,10 @@ namespace ValleLia.Commands.Drawing
 					if (ysystematic.NumberingType == ValleLia.Entities.Facility.YFabricateData.NumberingTypeFlag.Group)
 					{
 						string name = ysystematic.Name;
-						if (!list2.Contains(name))
+						if (!groupNames.Contains(name))
 						{
 							string name2 = ysystematic.Name;
-							list2.Add(name2);
+							groupNames.Add(name2);
 						}
 					}
 					else
@@ -840,11 +840,11 @@ namespace ValleLia.Commands.Drawing
 				string str = "UnitChart.Systematics.";
 				settingsProvider.set_String(str + i.ToString(), list[i]);
 			}
-			settingsProvider.set_Int32("UnitChart.GroupSystematics.Count", list2.Count);
-			for (int j = 0; j < list2.Count; j++)
+			settingsProvider.set_Int32("UnitChart.GroupSystematics.Count", groupNames.Count);
+			for (int j = 0; j < groupNames.Count; j++)
 			{
 				string str2 = "UnitChart.GroupSystematics.";
-				settingsProvider.set_String(str2 + j.ToString(), list2[j]);
+				settingsProvider.set_String(str2 + j.ToString(), groupNames[j]);
 			}
 			GC.KeepAlive(this);
 			return settingsProvider;
@@ -870,12 +870,12 @@ namespace ValleLia.Commands.Drawing
 				Text text = (Text)entity;
 				if (text.StringFormat.StartsWith("***") && text.StringFormat.StartsWith("***"))
 				{
-					string text2 = text.StringFormat.Substring(length);
-					if (!string.IsNullOrEmpty(text2))
+					string fieldKey = text.StringFormat.Substring(length);
+					if (!string.IsNullOrEmpty(fieldKey))
 					{
 						string defaultValue = "";
 						string str = "UnitChartSave.";
-						this.inputData[text2] = Application.Settings.GetString(str + text2, defaultValue);
+						this.inputData[fieldKey] = Application.Settings.GetString(str + fieldKey, defaultValue);
 					}
 				}
 			}
@@ -1041,37 +1041,37 @@ namespace ValleLia.Commands.Drawing
 						int length = "***".Length;
 						foreach (DbEntity entity2 in database3.Values)
 						{
-							Text text2 = (Text)entity2;
-							if (text2.StringFormat.StartsWith("***") && text2.StringFormat.StartsWith("***"))
+							Text templateText = (Text)entity2;
+							if (templateText.StringFormat.StartsWith("***") && templateText.StringFormat.StartsWith("***"))
 							{
-								string text3 = text2.StringFormat.Substring(length);
-								if (!string.IsNullOrEmpty(text3))
+								string fieldKey = templateText.StringFormat.Substring(length);
+								if (!string.IsNullOrEmpty(fieldKey))
 								{
-									list.Add(text3);
+									list.Add(fieldKey);
 								}
 							}
 						}
-						List<string> list2 = new List<string>();
+						List<string> propertyKeys = new List<string>();
 						Regex regex = new Regex(PropertyKeyPattern);
 						foreach (DbEntity entity3 in database3.Values)
 						{
-							Text text4 = (Text)entity3;
+							Text propertyText = (Text)entity3;
 							array = null;
-							if (this.TryGetPropertyNameFormat(regex, text4.StringFormat, ref array))
+							if (this.TryGetPropertyNameFormat(regex, propertyText.StringFormat, ref array))
 							{
-								string text5 = array[1];
-								string text6 = array[2];
-								string text7 = "]";
-								string text8 = "[";
+								string firstName = array[1];
+								string secondName = array[2];
+								string closeBracket = "]";
+								string openBracket = "[";
 								// Rebuilds the key in the form "**[a][b]" from the two captured
 								// groups, e.g. a="P", b="Q" gives "**[P][Q]".
-								string text9 = "**[" + text5 + text7 + text8 + text6 + text7;
-								list2.Add(text9);
+								string propertyKey = "**[" + firstName + closeBracket + openBracket + secondName + closeBracket;
+								propertyKeys.Add(propertyKey);
 							}
 						}
-						if (list2.Count > 0 && !propertyDicForFile.ContainsKey(text))
+						if (propertyKeys.Count > 0 && !propertyDicForFile.ContainsKey(text))
 						{
-							propertyDicForFile.Add(text, list2);
+							propertyDicForFile.Add(text, propertyKeys);
 						}
 						Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
 						DbEntities database4 = database.FindEntities(typeof(Viewport));
@@ -1210,12 +1210,12 @@ namespace ValleLia.Commands.Drawing
 						List<string> list = csvdocument[0];
 						csvdocument2.AddLine(list);
 
-						List<string> list2 = null;
+						List<string> propertyKeys = null;
 						if (!string.IsNullOrEmpty(filenameXML))
 						{
-							list2 = this.GetExportPropertyKeys(filenameXML);
+							propertyKeys = this.GetExportPropertyKeys(filenameXML);
 						}
-						bool flag = list2 != null && list2.Count != 0;
+						bool hasPropertyKeys = propertyKeys != null && propertyKeys.Count != 0;
 						if (isAddOtherDB)
 						{
 							CSVDocument csvdocument3 = new CSVDocument();
@@ -1223,8 +1223,8 @@ namespace ValleLia.Commands.Drawing
 							{
 								for (int i = 1; i < csvdocument3.LineCount; i++)
 								{
-									List<string> list3 = csvdocument3[i];
-									csvdocument2.AddLine(list3);
+									List<string> otherRow = csvdocument3[i];
+									csvdocument2.AddLine(otherRow);
 								}
 							}
 						}
@@ -1238,12 +1238,12 @@ namespace ValleLia.Commands.Drawing
 									// numbered and is left out of the CSV.
 									if (ysystematic.Pipes[j].Number >= 0 && ysystematic.Pipes[j].Data.Pipe.ID != 0U)
 									{
-										List<string> list4 = this.ExportCSVCommon(list, ysystematic.Name, (YSystematicPipe)ysystematic.Pipes[j]);
-										if (flag)
+										List<string> pipeRow = this.ExportCSVCommon(list, ysystematic.Name, (YSystematicPipe)ysystematic.Pipes[j]);
+										if (hasPropertyKeys)
 										{
-											list4.AddRange(this.AddPropertyLineCSV(list2, entityTreeNodes, ((YSystematicPipe)ysystematic.Pipes[j]).Data.Pipe));
+											pipeRow.AddRange(this.AddPropertyLineCSV(propertyKeys, entityTreeNodes, ((YSystematicPipe)ysystematic.Pipes[j]).Data.Pipe));
 										}
-										csvdocument2.AddLine(list4);
+										csvdocument2.AddLine(pipeRow);
 									}
 								}
 							}
@@ -1251,9 +1251,9 @@ namespace ValleLia.Commands.Drawing
 						// The property headers are added to list after it has already been added
 						// as the first line, so they reach the saved header only if AddLine keeps
 						// a reference to list rather than a copy.
-						if (flag)
+						if (hasPropertyKeys)
 						{
-							list.AddRange(this.AddHeaderPropertyLineCSV(list2));
+							list.AddRange(this.AddHeaderPropertyLineCSV(propertyKeys));
 						}
 						csvdocument2.Save(exportFilePath, encoding);
 						return true;
@@ -1365,17 +1365,17 @@ namespace ValleLia.Commands.Drawing
 					}
 				}
 			}
-			string text2 = Application.Temporary.CreateFileName(".xml");
+			string xmlFileName = Application.Temporary.CreateFileName(".xml");
 			try
 			{
-				xmlDocument.Save(text2);
+				xmlDocument.Save(xmlFileName);
 			}
 			catch (Exception)
 			{
 				GC.KeepAlive(this);
 				return string.Empty;
 			}
-			return text2;
+			return xmlFileName;
 		}
 
 
