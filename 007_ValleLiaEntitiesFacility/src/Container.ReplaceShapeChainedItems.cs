@@ -82,35 +82,35 @@ namespace ValleLia.Entities.Facility {
 			// From source 2, ends 0 and 1 change only as a pair: both must be open and both must
 			// match. If only one matches, neither is touched. End 3 is handled on its own.
 			if (routeitem2 != null && routeitem2.Size != null && item2 != null && item2.Size != null) {
-				bool flag = false;
-				bool flag2 = false;
+				bool end0Matches = false;
+				bool end1Matches = false;
 				if (routeitem0 == null && item0 != null) {
 					Size size29 = item0.Size;
 					if (size29 != null && (!checkCategory || size29.IsPipeType()) && item2.Size.Category == item0.Size.Category) {
-						bool flag4;
+						bool newEnd0Matches;
 						if (!item2.Size.IsEquals(item0.Size, Size.GetSizeTable(base.DocumentSettings))) {
-							flag4 = flag;
+							newEnd0Matches = end0Matches;
 						} else {
-							flag4 = true;
+							newEnd0Matches = true;
 						}
-						flag = flag4;
+						end0Matches = newEnd0Matches;
 					}
 				}
 				if (routeitem1 == null && item1 != null) {
 					Size size30 = item1.Size;
 					if (size30 != null && (!checkCategory || size30.IsPipeType()) && item2.Size.Category == item1.Size.Category) {
-						bool flag5;
+						bool newEnd1Matches;
 						if (!item2.Size.IsEquals(item1.Size, Size.GetSizeTable(base.DocumentSettings))) {
-							flag5 = flag2;
+							newEnd1Matches = end1Matches;
 						} else {
-							flag5 = true;
+							newEnd1Matches = true;
 						}
-						flag2 = flag5;
+						end1Matches = newEnd1Matches;
 					}
 				}
 				// Both flags can be true only when item0 and item1 are non-null with a size, so
 				// these dereferences are covered.
-				if (flag && flag2) {
+				if (end0Matches && end1Matches) {
 					item0.Size.Copy(routeitem2.Size);
 					point7 = routeitem2.YVector;
 					item0.SwapRectDuctSize(routeitem2.Normal, point7);
@@ -129,33 +129,33 @@ namespace ValleLia.Entities.Facility {
 			}
 			// Mirrors the source-2 block. Ends 0 and 1 change together or not at all.
 			if (routeitem3 != null && routeitem3.Size != null && item3 != null && item3.Size != null) {
-				bool flag6 = false;
-				bool flag7 = false;
+				bool end0Matches = false;
+				bool end1Matches = false;
 				if (routeitem0 == null && item0 != null) {
 					Size size32 = item0.Size;
 					if (size32 != null && (!checkCategory || size32.IsPipeType()) && item3.Size.Category == item0.Size.Category) {
-						bool flag9;
+						bool newEnd0Matches;
 						if (!item3.Size.IsEquals(item0.Size, Size.GetSizeTable(base.DocumentSettings))) {
-							flag9 = flag6;
+							newEnd0Matches = end0Matches;
 						} else {
-							flag9 = true;
+							newEnd0Matches = true;
 						}
-						flag6 = flag9;
+						end0Matches = newEnd0Matches;
 					}
 				}
 				if (routeitem1 == null && item1 != null) {
 					Size size33 = item1.Size;
 					if (size33 != null && (!checkCategory || size33.IsPipeType()) && item3.Size.Category == item1.Size.Category) {
-						bool flag10;
+						bool newEnd1Matches;
 						if (!item3.Size.IsEquals(item1.Size, Size.GetSizeTable(base.DocumentSettings))) {
-							flag10 = flag7;
+							newEnd1Matches = end1Matches;
 						} else {
-							flag10 = true;
+							newEnd1Matches = true;
 						}
-						flag7 = flag10;
+						end1Matches = newEnd1Matches;
 					}
 				}
-				if (flag6 && flag7) {
+				if (end0Matches && end1Matches) {
 					item0.Size.Copy(routeitem3.Size);
 					point10 = routeitem3.YVector;
 					item0.SwapRectDuctSize(routeitem3.Normal, point10);
@@ -281,7 +281,7 @@ namespace ValleLia.Entities.Facility {
 
 			// Insert type names are copied only when the fitting's ends mix empty and set insert
 			// types.
-			bool flag = fentity.ChainedItems.IsMixedEmptyInsertType();
+			bool isMixedInsertType = fentity.ChainedItems.IsMixedEmptyInsertType();
 			// Connection, insert and pipe type names come from route 0, or from route 1 when route
 			// 0 is missing.
 			ChainedItem chainedItem = routeitem0;
@@ -290,7 +290,7 @@ namespace ValleLia.Entities.Facility {
 				// Open end 0 can only take names from route 1, and only when route 0 is absent.
 				if (routeitem1 != null && chainedItems[1] != null && !chainedItems[1].Size.IsDuctCategory()) {
 					chainedItems[1].ConnectTypeName = routeitem1.ConnectTypeName;
-					if (flag) {
+					if (isMixedInsertType) {
 						chainedItems[1].InsertTypeName = routeitem1.InsertTypeName;
 					}
 					// An existing pipe type name is kept. Only an empty or null one is filled.
@@ -304,7 +304,7 @@ namespace ValleLia.Entities.Facility {
 			if (chainedItem != null) {
 				if (routeitem1 == null && chainedItems[2] != null && !chainedItems[2].Size.IsDuctCategory()) {
 					chainedItems[2].ConnectTypeName = chainedItem.ConnectTypeName;
-					if (flag) {
+					if (isMixedInsertType) {
 						chainedItems[2].InsertTypeName = chainedItem.InsertTypeName;
 					}
 					if (string.IsNullOrEmpty(chainedItems[2].PipeTypeName)) {
@@ -313,7 +313,7 @@ namespace ValleLia.Entities.Facility {
 				}
 				if (routeitem2 == null && chainedItems[3] != null && !chainedItems[3].Size.IsDuctCategory()) {
 					chainedItems[3].ConnectTypeName = chainedItem.ConnectTypeName;
-					if (flag) {
+					if (isMixedInsertType) {
 						chainedItems[3].InsertTypeName = chainedItem.InsertTypeName;
 					}
 					if (string.IsNullOrEmpty(chainedItems[3].PipeTypeName)) {
@@ -322,7 +322,7 @@ namespace ValleLia.Entities.Facility {
 				}
 				if (routeitem3 == null && chainedItems[4] != null && !chainedItems[4].Size.IsDuctCategory()) {
 					chainedItems[4].ConnectTypeName = chainedItem.ConnectTypeName;
-					if (flag) {
+					if (isMixedInsertType) {
 						chainedItems[4].InsertTypeName = chainedItem.InsertTypeName;
 					}
 					if (string.IsNullOrEmpty(chainedItems[4].PipeTypeName)) {
