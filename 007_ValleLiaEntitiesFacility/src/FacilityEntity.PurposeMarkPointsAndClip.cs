@@ -641,43 +641,43 @@ namespace ValleLia.Entities.Facility
 				ChainedItem chainedItem4 = null;
 				ContainerNode containerNode2 = null;
 				containerNode = null;
-				// num counts the parent link as slot 1, so branches fill the slots after it. With
+				// parentSlots counts the parent link as slot 1, so branches fill the slots after it. With
 				// a parent, the first branch becomes slot 2. Without one, it takes slot 1.
 				// Branches past the fourth slot are ignored.
-				short num = 0;
+				short parentSlots = 0;
 				if (node.Parent != null)
 				{
-					num = 1;
+					parentSlots = 1;
 					containerNode = node;
 					containerNode2 = node.Parent;
 					GetRouteNode(ref containerNode, ref containerNode2);
 					Point orignPoint = node.Movement.OrignPoint;
 					chainedItem = GetRouteInformationData(containerNode2, containerNode, orignPoint, containerNode.IsParent(containerNode2));
 				}
-				short num2 = 0;
+				short branchNo = 0;
 				for (int i = 0; i < node.BranchNodeCount; i++)
 				{
-					num2 = (short)(num2 + 1);
+					branchNo = (short)(branchNo + 1);
 					containerNode = node;
 					containerNode2 = node.get_Branch(i);
 					GetRouteNode(ref containerNode, ref containerNode2);
-					int num3 = num2 + num;
-					if (num3 == 1)
+					int slot = branchNo + parentSlots;
+					if (slot == 1)
 					{
 						Point orignPoint2 = node.Movement.OrignPoint;
 						chainedItem = GetRouteInformationData(containerNode2, containerNode, orignPoint2, containerNode.IsParent(containerNode2));
 					}
-					if (num3 == 2)
+					if (slot == 2)
 					{
 						Point orignPoint3 = node.Movement.OrignPoint;
 						chainedItem2 = GetRouteInformationData(containerNode2, containerNode, orignPoint3, containerNode.IsParent(containerNode2));
 					}
-					if (num3 == 3)
+					if (slot == 3)
 					{
 						Point orignPoint4 = node.Movement.OrignPoint;
 						chainedItem3 = GetRouteInformationData(containerNode2, containerNode, orignPoint4, containerNode.IsParent(containerNode2));
 					}
-					if (num3 == 4)
+					if (slot == 4)
 					{
 						Point orignPoint5 = node.Movement.OrignPoint;
 						chainedItem4 = GetRouteInformationData(containerNode2, containerNode, orignPoint5, containerNode.IsParent(containerNode2));
@@ -745,17 +745,17 @@ namespace ValleLia.Entities.Facility
 			}
 			if (shaftClipLine != null)
 			{
-				bool flag = false;
-				ViewportClipBox.ClipLineResultList result = GetClipLineResult(ClipCutType, false, shaftClipLine, drawingSurface, clipCheck, ref clippedByViewportClip, ref flag);
+				bool clippedOfExternalBaseViewport = false;
+				ViewportClipBox.ClipLineResultList result = GetClipLineResult(ClipCutType, false, shaftClipLine, drawingSurface, clipCheck, ref clippedByViewportClip, ref clippedOfExternalBaseViewport);
 				Point vector = clipDispLine.Vector;
 				Matrix transformReverseMatrix = drawingSurface.TransformReverseMatrix;
 				Point v = Point.ZVector * transformReverseMatrix;
-				double num = v.Angle(vector);
-				num = Angle.ReviseHalf(num);
+				double depthAxisAngle = v.Angle(vector);
+				depthAxisAngle = Angle.ReviseHalf(depthAxisAngle);
 				// A line tilted more than about 45 degrees from the view's depth axis shows the
 				// hidden-area mark by default. A clip on the view, or on the external base view,
 				// overrides that default.
-				if (System.Math.Abs(num) > 44.999)
+				if (System.Math.Abs(depthAxisAngle) > 44.999)
 				{
 					clipHideAreaMark = true;
 					// The view's own clip applies to a part that is not external, or to a view
@@ -780,10 +780,10 @@ namespace ValleLia.Entities.Facility
 			Point vector2 = clipDispLine.Vector;
 			Matrix transformReverseMatrix2 = drawingSurface.TransformReverseMatrix;
 			Point point = Point.ZVector * transformReverseMatrix2;
-			double num2 = point.Angle(vector2);
-			num2 = Angle.ReviseHalf(num2);
+			double angle = point.Angle(vector2);
+			angle = Angle.ReviseHalf(angle);
 			// Unlike the shaft branch, this branch keeps the mark false unless a clip sets it.
-			if (System.Math.Abs(num2) > 44.999)
+			if (System.Math.Abs(angle) > 44.999)
 			{
 				if (drawingSurface is Viewport viewport4 && ((viewport4.Clip != null && ((!isExternal || viewport4.ExternalBaseViewport == null) || viewport4.ExternalBaseViewportUseOriginalClip)) || (isExternal && viewport4.ExternalBaseViewport != null)))
 				{
