@@ -1030,25 +1030,25 @@ namespace ValleLia.Commands.Drawing {
                     var aggregateDataPipeDuctList = new List<Tools.AggregateData>();
 
                     var itemNames = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        itemNames.Add(rectJointEntity.GetPropertyValue("拾い集計_品目_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        itemNames.Add(rectJointEntity.GetPropertyValue("拾い集計_品目_" + pointIndex));
                     }
 
                     var sizeNames = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        sizeNames.Add(rectJointEntity.GetPropertyValue("拾い集計_サイズ_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        sizeNames.Add(rectJointEntity.GetPropertyValue("拾い集計_サイズ_" + pointIndex));
                     }
 
                     for(var i = 0; i < aggregateDatas.Length; i++) {
                         if(aggregateDatas[i] is Tools.AggregateDataElectric electricData) {
-                            for(var num = 0; num < pointNum; num++) {
+                            for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
                                 //品目・サイズが設定されていない場合は結果に反映しない
-                                if(!string.IsNullOrEmpty(itemNames[num]) || !string.IsNullOrEmpty(sizeNames[num])) {
+                                if(!string.IsNullOrEmpty(itemNames[pointIndex]) || !string.IsNullOrEmpty(sizeNames[pointIndex])) {
                                     var data = new Tools.AggregateDataElectric();
                                     data.Copy(electricData);
 
-                                    data.ItemCategory = itemNames[num];
-                                    data.SizeElectric = sizeNames[num];
+                                    data.ItemCategory = itemNames[pointIndex];
+                                    data.SizeElectric = sizeNames[pointIndex];
 
                                     aggregateDataPipeDuctList.Add(data);
                                 }
@@ -1085,39 +1085,39 @@ namespace ValleLia.Commands.Drawing {
                     var aggregateDataPipeDuctList = new List<Tools.AggregateData>();
 
                     var itemNames = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        itemNames.Add(jointEntity.GetPropertyValue("拾い集計_品目・材料_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        itemNames.Add(jointEntity.GetPropertyValue("拾い集計_品目・材料_" + pointIndex));
                     }
 
                     var modelNumbers = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        modelNumbers.Add(jointEntity.GetPropertyValue("拾い集計_型番_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        modelNumbers.Add(jointEntity.GetPropertyValue("拾い集計_型番_" + pointIndex));
                     }
 
                     var sizes = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        sizes.Add(jointEntity.GetPropertyValue("拾い集計_パーツ名_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        sizes.Add(jointEntity.GetPropertyValue("拾い集計_パーツ名_" + pointIndex));
                     }
 
                     var units = new List<string>();
-                    for(var num = 0; num < pointNum; num++) {
-                        units.Add(jointEntity.GetPropertyValue("拾い集計_単位_" + num));
+                    for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
+                        units.Add(jointEntity.GetPropertyValue("拾い集計_単位_" + pointIndex));
                     }
 
                     for(var i = 0; i < aggregateDatas.Length; i++) {
                         if(aggregateDatas[i] is Tools.AggregateDataPipeDuct pipeDuctData) {
                             var pipeDuctZeroCutFlag = false;
 
-                            for(var num = 0; num < pointNum; num++) {
+                            for(var pointIndex = 0; pointIndex < pointNum; pointIndex++) {
                                 //品目・型番が設定されていない場合は結果に反映しない
-                                if(!string.IsNullOrEmpty(itemNames[num]) || !string.IsNullOrEmpty(modelNumbers[num])) {
+                                if(!string.IsNullOrEmpty(itemNames[pointIndex]) || !string.IsNullOrEmpty(modelNumbers[pointIndex])) {
                                     var data = new Tools.AggregateDataPipeDuct();
                                     data.Copy(pipeDuctData);
 
-                                    data.Item = itemNames[num];
-                                    data.ModelNumber = modelNumbers[num];
-                                    data.Size = sizes[num];
-                                    data.Unit = units[num];
+                                    data.Item = itemNames[pointIndex];
+                                    data.ModelNumber = modelNumbers[pointIndex];
+                                    data.Size = sizes[pointIndex];
+                                    data.Unit = units[pointIndex];
 
                                     //2件目以降は単位重量を空にする
                                     if(pipeDuctZeroCutFlag) {
