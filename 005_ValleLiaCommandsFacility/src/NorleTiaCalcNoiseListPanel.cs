@@ -33,17 +33,17 @@ namespace ValleLia.Commands.Facility
         {
             // If initialization throws, the partly built control is disposed before the exception
             // leaves the constructor.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 DpiHelper.SetupDefaultFont((ContainerControl) this);
                 this.Text = "一覧";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
@@ -252,7 +252,7 @@ namespace ValleLia.Commands.Facility
                 throw new InvalidOperationException();
             ValleLia.Math.Point basePoint = entity.BasePoint;
             ValleLia.Math.Point externalBasePoint = entity.ExternalBasePoint;
-            double num = externalBasePoint.Z + basePoint.Z;
+            double absoluteZ = externalBasePoint.Z + basePoint.Z;
             string Str;
             if (entity.IsExternal)
             {
@@ -261,11 +261,11 @@ namespace ValleLia.Commands.Facility
             }
             else
             {
-                uint num1 = entity.ID;
-                Str = num1.ToString();
+                uint id = entity.ID;
+                Str = id.ToString();
             }
             // Cell order is null No., Z, name, then ID text, matching InitEntityColumns.
-            this.itemDataGridView.Rows.Add(null, num, entity.Appellation, Str);
+            this.itemDataGridView.Rows.Add(null, absoluteZ, entity.Appellation, Str);
             this.UpdateCountLabel();
         }
 
@@ -419,20 +419,20 @@ namespace ValleLia.Commands.Facility
 
         private void ItemDataGridView_SelectionChanged(object sender, EventArgs e)
         {
-            bool flag;
+            bool canDelete;
             // Delete is enabled only while a current row exists, so DeleteButton_ButtonClick
             // usually sees a valid index.
             if (this.itemDataGridView.CurrentCellAddress.Y < 0)
             {
                 int num1 = 0;
-                flag = num1 != 0;
+                canDelete = num1 != 0;
             }
             else
             {
                 int num2 = 1;
-                flag = num2 != 0;
+                canDelete = num2 != 0;
             }
-            this.deleteButton.Enabled = flag;
+            this.deleteButton.Enabled = canDelete;
             GC.KeepAlive((object) this);
         }
 
