@@ -16,7 +16,7 @@ namespace ValleLia.Commands.Drawing
         /// </summary>
         public LayoutDownConvertDialog()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -25,11 +25,11 @@ namespace ValleLia.Commands.Drawing
                 // Taken after the font setup has rescaled the form, so the user can enlarge the
                 // dialog but not shrink it below its initial layout.
                 base.MinimumSize = base.Size;
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -103,15 +103,15 @@ namespace ValleLia.Commands.Drawing
                         // margins. With a 16 px icon, 2 px margins and a 4 px space: (16 + 4) / 4
                         // + 1 = 6 spaces.
                         int width = ValleLia.Application.DpiHelper.ToDevice(2) * 2;
-                        int num3 = image.Width + width;
+                        int iconSpace = image.Width + width;
                         g = this.treeViewLayout.CreateGraphics();
                         int spaceWidth = TextRenderer.MeasureText(g, " ", this.treeViewLayout.Font, Size.Empty, TextFormatFlags.NoPadding).Width;
                         if (g != null)
                         {
                             g.Dispose();
                         }
-                        int num4 = (num3 / spaceWidth) + 1;
-                        text = new string(' ', num4);
+                        int spaceCount = (iconSpace / spaceWidth) + 1;
+                        text = new string(' ', spaceCount);
                     }
                 }
                 string name = layout.Name;
@@ -162,14 +162,14 @@ namespace ValleLia.Commands.Drawing
         {
             // Bit 1 of the draw state is the selected flag; selected layouts are painted in
             // highlight text colour on the highlight colour.
-            int num = ((int)e.State) & 1;
+            int selected = ((int)e.State) & 1;
             Rectangle bounds = e.Bounds;
             bounds.X += ValleLia.Application.DpiHelper.ToDevice(1);
             bounds.Width -= ValleLia.Application.DpiHelper.ToDevice(1);
             Layout tag = e.Node.Tag as Layout;
             if (tag != null)
             {
-                if (num != 0)
+                if (selected != 0)
                 {
                     Color backColor = SystemColors.Highlight;
                     Color highlightText = SystemColors.HighlightText;
@@ -181,9 +181,9 @@ namespace ValleLia.Commands.Drawing
                 {
                     Color window = SystemColors.Window;
                     Color foreColor = e.Node.ForeColor;
-                    string text2 = tag.Name;
-                    uint num4 = tag.TabColor;
-                    ValleLia.Forms.ControlPaint.DrawLayoutItem(e.Graphics, num4, text2, e.Node.TreeView.Font, bounds, foreColor, window);
+                    string layoutName = tag.Name;
+                    uint layoutTabColor = tag.TabColor;
+                    ValleLia.Forms.ControlPaint.DrawLayoutItem(e.Graphics, layoutTabColor, layoutName, e.Node.TreeView.Font, bounds, foreColor, window);
                 }
             }
             else
