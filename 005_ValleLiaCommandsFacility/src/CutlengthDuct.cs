@@ -342,7 +342,7 @@ namespace ValleLia.Commands.Facility
 							container.GetNodesEntities(cutLengthNodes, ref dbEntities2);
 							if (dbEntities2 != null && 0 < dbEntities2.Count)
 							{
-								int num3 = 0;
+								int index = 0;
 								if (0 < list.Count)
 								{
 									do
@@ -350,16 +350,16 @@ namespace ValleLia.Commands.Facility
 										// IDs already covered by this run leave the queue, so each
 										// run is handled once; the decrement keeps the index on
 										// the item that moved into the gap.
-										if (dbEntities2.Contains(list[num3]))
+										if (dbEntities2.Contains(list[index]))
 										{
-											list.RemoveAt(num3);
-											num3 = checked(num3 - 1);
+											list.RemoveAt(index);
+											index = checked(index - 1);
 										}
-										num3 = checked(num3 + 1);
+										index = checked(index + 1);
 									}
-									while (num3 < list.Count);
+									while (index < list.Count);
 								}
-								int num4 = 0;
+								int gatheredCount = 0;
 								Dictionary<uint, DbEntity>.ValueCollection.Enumerator enumerator3 = dbEntities2.Values.GetEnumerator();
 								if (enumerator3.MoveNext())
 								{
@@ -368,14 +368,14 @@ namespace ValleLia.Commands.Facility
 										DbEntity current5 = enumerator3.Current;
 										if (dbEntities.Contains(current5.ID))
 										{
-											num4 = checked(num4 + 1);
+											gatheredCount = checked(gatheredCount + 1);
 										}
 									}
 									while (enumerator3.MoveNext());
 									// The whole run is added only when exactly one of its entities
 									// was already gathered; runs touching two or more are left as
 									// they are.
-									if (num4 == 1)
+									if (gatheredCount == 1)
 									{
 										container.GetNodesEntities(cutLengthNodes, ref dbEntities);
 									}
@@ -393,12 +393,12 @@ namespace ValleLia.Commands.Facility
 						List<ContainerNode> cutLengthNodes2 = container.GetCutLengthNodes(facilityEntity.ID, dbEntities);
 						if (cutLengthNodes2 != null && 0 < cutLengthNodes2.Count)
 						{
-							int num3 = 0;
+							int nodeIndex = 0;
 							if (0 < cutLengthNodes2.Count)
 							{
 								do
 								{
-									FacilityEntity facilityEntity4 = dbEntities[cutLengthNodes2[num3].ID] as FacilityEntity;
+									FacilityEntity facilityEntity4 = dbEntities[cutLengthNodes2[nodeIndex].ID] as FacilityEntity;
 									if (facilityEntity4 != null)
 									{
 										if (routeInfo == null)
@@ -445,9 +445,9 @@ namespace ValleLia.Commands.Facility
 											}
 										}
 									}
-									num3 = checked(num3 + 1);
+									nodeIndex = checked(nodeIndex + 1);
 								}
-								while (num3 < cutLengthNodes2.Count);
+								while (nodeIndex < cutLengthNodes2.Count);
 							}
 						}
 					}
