@@ -899,12 +899,12 @@ namespace ValleLia.Entities.Facility
 							FacilityEntity first2 = entities[firrstRoute.ID] as FacilityEntity;
 							if (first2 != null)
 							{
-								Int16 num = tohidenum;
+								Int16 itemNo = tohidenum;
 
-								if (first2.get_ChainedItem(num) != null)
+								if (first2.get_ChainedItem(itemNo) != null)
 								{
 									Point ht = firstmastrer.Movement.OrignPoint;
-									Point to = first2.get_ChainedItem(num).Point;
+									Point to = first2.get_ChainedItem(itemNo).Point;
 
 									// The first route's hide area is redrawn from its chained item
 									// at the start-side index to the origin of the main node on
@@ -920,7 +920,7 @@ namespace ValleLia.Entities.Facility
 										{
 											// フィーチャーを合わせる
 											Point ht2 = firstmastrer.Movement.OrignPoint;
-											Point to2 = first2.get_ChainedItem(num).Point;
+											Point to2 = first2.get_ChainedItem(itemNo).Point;
 											entity.UpdateHideArea(to2, ht2);
 										}
 									}
@@ -936,11 +936,11 @@ namespace ValleLia.Entities.Facility
 							FacilityEntity last = entities[lasttRoute.ID] as FacilityEntity;
 							if (last != null)
 							{
-								Int16 num = frhidenum;
-								if (last.get_ChainedItem(num) != null)
+								Int16 itemNo = frhidenum;
+								if (last.get_ChainedItem(itemNo) != null)
 								{
 									Point ht = lastmastrer.Movement.OrignPoint;
-									Point to = last.get_ChainedItem(num).Point;
+									Point to = last.get_ChainedItem(itemNo).Point;
 
 									last.UpdateHideArea(to, ht);
 
@@ -953,7 +953,7 @@ namespace ValleLia.Entities.Facility
 
 											// フィーチャーを合わせる
 											Point ht2 = lastmastrer.Movement.OrignPoint;
-											Point to2 = last.get_ChainedItem(num).Point;
+											Point to2 = last.get_ChainedItem(itemNo).Point;
 
 											entity.UpdateHideArea(to2, ht2);
 
