@@ -370,7 +370,7 @@ namespace ValleLia.Entities.Facility
                 return false;
             }
 
-            bool flag = false;
+            bool sizeCategoryCheck = false;
             bool branchFlag = false;
             branch = null;
             parent = null;
@@ -383,8 +383,8 @@ namespace ValleLia.Entities.Facility
                 branch = node;
                 parent = node.Parent;
                 // GetRouteNode may replace both nodes with the actual route pair. It also sets
-                // flag, which later enables copying the port size onto the route.
-                GetRouteNode(ref branch, ref parent, ref flag);
+                // sizeCategoryCheck, which later enables copying the port size onto the route.
+                GetRouteNode(ref branch, ref parent, ref sizeCategoryCheck);
                 if (node.IsMatchPortNoForShapeType(node.PortNo.Parent))
                 {
                     if (branch.GetRouteNodeOfNodeSide(parent) != null)
@@ -406,7 +406,7 @@ namespace ValleLia.Entities.Facility
                             // The code -1 marks this route as the parent connection, for the
                             // binder.
                             item.No = -1;
-                            ReplaceShape_GetRouteChainedItemAndRotateNode(item, node, item0, item1, item2, item3, flag, unUseRoute,
+                            ReplaceShape_GetRouteChainedItemAndRotateNode(item, node, item0, item1, item2, item3, sizeCategoryCheck, unUseRoute,
                                                         ref routeitem0, ref routeitem1, ref routeitem2, ref routeitem3);
 
                             if (item.No == 0)
@@ -648,7 +648,7 @@ namespace ValleLia.Entities.Facility
 
             FacilityEntity entity, clientEntity;
             int i;
-            bool flag = false;
+            bool copyPortSize = false;
             bool branchFlag = false;
             bool dimensionFlag = true;
 
@@ -666,7 +666,7 @@ namespace ValleLia.Entities.Facility
                 childNode = node;
                 parentNode = node.Parent;
 
-                GetRouteNode(ref childNode, ref parentNode, ref flag);
+                GetRouteNode(ref childNode, ref parentNode, ref copyPortSize);
 
                 clientEntity = FindFacilityEntity(parentNode);
                 if (GetUnfixedSizeFlag(parentNode, clientEntity))
@@ -684,23 +684,23 @@ namespace ValleLia.Entities.Facility
                 chainedItem = GetChainedItem(node, node.Parent);
                 if (chainedItem != null && chainedItem.Size != null && item0 != null && item0.Size != null)
                 {
-                    // flag stays set only when the sizes share a type but differ in category. Two
+                    // copyPortSize stays set only when the sizes share a type but differ in category. Two
                     // rectangular duct sizes never take the port size.
-                    if (flag == true &&
+                    if (copyPortSize == true &&
                         chainedItem.Size.Category != item0.Size.Category &&
                         chainedItem.Size.Type == item0.Size.Type) { }
-                    else { flag = false; }
+                    else { copyPortSize = false; }
 
-                    if (chainedItem.Size.IsRectDuctCategory() && item0.Size.IsRectDuctCategory()) { flag = false; }
+                    if (chainedItem.Size.IsRectDuctCategory() && item0.Size.IsRectDuctCategory()) { copyPortSize = false; }
 
                     unUseRoute = (IsUseRouteSizeNode(entity, node, parentNode) == false) ? true : false;
                     // When the route size is not used, or when a rectangular duct subset meets a
                     // non-rectangular route on anything other than a canvas or hopper item, the
                     // port size is forced onto the route item.
-                    if (unUseRoute == true) { flag = true; }
+                    if (unUseRoute == true) { copyPortSize = true; }
                     else if (subset != null && subset.IsRectDuct() && chainedItem.Size.IsRectDuctCategory() && 
-                            item0.Size.IsRectDuctCategory() == false && !entity.IsCanvas() && !entity.IsHopper() && !entity.IsCubeCylinderHopper()) { flag = true; }
-                    if (flag == true)
+                            item0.Size.IsRectDuctCategory() == false && !entity.IsCanvas() && !entity.IsHopper() && !entity.IsCubeCylinderHopper()) { copyPortSize = true; }
+                    if (copyPortSize == true)
                     {
                         item0.Size.Copy(chainedItem.Size);
                     }
