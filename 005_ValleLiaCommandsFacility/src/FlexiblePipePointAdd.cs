@@ -217,21 +217,21 @@ namespace ValleLia.Commands.Facility
 			{
 				return false;
 			}
-			double num = double.MaxValue;
+			double nearestDistance = double.MaxValue;
 			Point point2 = default(Point);
-			int num2 = -1;
+			int segmentIndex = -1;
 			for (int i = 0; i < flexiblePipe.VertexCount - 1; i++)
 			{
 				Point vertexPoint = flexiblePipe.GetVertexPoint(i + 1);
 				Point vertexPoint2 = flexiblePipe.GetVertexPoint(i);
 				Line line = new Line(vertexPoint2, vertexPoint);
 				Point point3 = line.ProjectOnSegment(point);
-				double num3 = point3.Distance(point);
-				if (num3 < num)
+				double distance = point3.Distance(point);
+				if (distance < nearestDistance)
 				{
-					num = num3;
+					nearestDistance = distance;
 					point2 = point3;
-					num2 = i;
+					segmentIndex = i;
 				}
 			}
 			if (bRubber)
@@ -264,22 +264,22 @@ namespace ValleLia.Commands.Facility
 			{
 				rubberItem.Visible = false;
 			}
-			if (num2 == -1)
+			if (segmentIndex == -1)
 			{
 				return false;
 			}
-			Point vertexPoint4 = flexiblePipe.GetVertexPoint(num2);
+			Point vertexPoint4 = flexiblePipe.GetVertexPoint(segmentIndex);
 			// No vertex is added when the projection coincides with either end of the segment, so
 			// this never creates duplicate vertices. For example, a projection on segment 2 goes
 			// in at index 3.
 			if (!vertexPoint4.IsNear(point2))
 			{
-				int num4 = num2 + 1;
-				Point vertexPoint5 = flexiblePipe.GetVertexPoint(num4);
+				int insertIndex = segmentIndex + 1;
+				Point vertexPoint5 = flexiblePipe.GetVertexPoint(insertIndex);
 				if (!vertexPoint5.IsNear(point2))
 				{
 					PointArray vertexPoints = flexiblePipe.VertexPoints;
-					vertexPoints.Insert(num4, point2);
+					vertexPoints.Insert(insertIndex, point2);
 					flexiblePipe.Set(vertexPoints);
 					ContainerNode containerNode = flexiblePipe.ContainerNode;
 					// The route's pass points are kept in sync with the new vertex list.
