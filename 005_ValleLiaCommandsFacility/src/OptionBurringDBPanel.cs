@@ -47,7 +47,7 @@ namespace ValleLia.Commands.Facility
         /// <param name="lan">部材検索の言語</param>
         public OptionBurringDBPanel(PartsSheets sheets, SpotPartsTreeLanguage lan)
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -57,13 +57,13 @@ namespace ValleLia.Commands.Facility
                 this.editRows = new List<int>();
                 this.language = lan;
                 this.SetPartsTree();
-                flag = true;
+                initialized = true;
             }
             finally
             {
                 // If any step of the setup throws, the control is disposed before the exception
                 // continues upward.
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
@@ -778,10 +778,10 @@ namespace ValleLia.Commands.Facility
                     // other tick. The node's new state is then put back with events held off.
                     if (!this.multiSelect)
                     {
-                        bool flag = e.Node.Checked;
+                        bool isChecked = e.Node.Checked;
                         this.CheckClear();
                         this.noCheckEvent = true;
-                        e.Node.Checked = flag;
+                        e.Node.Checked = isChecked;
                         this.noCheckEvent = false;
                     }
                     System.Windows.Forms.Cursor cursor = base.Cursor;
@@ -919,14 +919,14 @@ namespace ValleLia.Commands.Facility
                 {
                     return this.Unit2.CompareTo(item.Unit2);
                 }
-                double num = this.Size1;
-                double num2 = item.Size1;
-                if (num == num2)
+                double size1 = this.Size1;
+                double otherSize1 = item.Size1;
+                if (size1 == otherSize1)
                 {
-                    double num3 = this.Size2;
-                    return num3.CompareTo(item.Size2);
+                    double size2 = this.Size2;
+                    return size2.CompareTo(item.Size2);
                 }
-                return num.CompareTo(num2);
+                return size1.CompareTo(otherSize1);
             }
 
         }
