@@ -557,24 +557,24 @@ namespace ValleLia.Commands.Facility
                         {
                             if (ductJointData != null && ductJointData.Count > 0)
                             {
-                                var flag = true;
+                                var sameJointData = true;
                                 foreach (var currentKey in preDuctJointData.Keys)
                                 {
                                     if (ductJointData.ContainsKey(currentKey))
                                     {
                                         if (preDuctJointData.GetString(currentKey, "") != ductJointData.GetString(currentKey, ""))
                                         {
-                                            flag = false;
+                                            sameJointData = false;
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        flag = false;
+                                        sameJointData = false;
                                         break;
                                     }
                                 }
-                                if (flag)
+                                if (sameJointData)
                                 {
                                     // "def" is a marker for "revert to default", and it is cleared
                                     // just below.
