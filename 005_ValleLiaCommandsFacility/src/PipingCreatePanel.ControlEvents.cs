@@ -32,14 +32,14 @@ namespace ValleLia.Commands.Facility
 			this.raise_SizeTextChanged(this, e);
 			// notChangeConnectSizeMode is saved here and restored after SetRefrigerantPipSize, so
 			// any change that call makes to it does not leak into the check below.
-			bool flag = this.notChangeConnectSizeMode;
+			bool savedNotChangeConnectSizeMode = this.notChangeConnectSizeMode;
 			// The flag is raised around SetRefrigerantPipSize so that
 			// sizeRefrigerantPipeComboBox_SelectedIndexChanged returns early. That handler must
 			// not change sizeType or the plan subset while the size text is being synced.
 			this.notChangeRefrigerantPipeCategory = true;
 			this.SetRefrigerantPipSize();
 			this.notChangeRefrigerantPipeCategory = false;
-			this.notChangeConnectSizeMode = flag;
+			this.notChangeConnectSizeMode = savedNotChangeConnectSizeMode;
 			// In connect-size mode, only the box matching SameAsMainControl (1 to 3) stays
 			// editable, and width and height cannot be swapped. Otherwise, every size box is
 			// disabled when a purpose size is selected.
@@ -102,11 +102,11 @@ namespace ValleLia.Commands.Facility
 				this.ConnectSizeMode = false;
 			}
 			this.raise_SizeTextChanged(this, e);
-			bool flag = this.notChangeConnectSizeMode;
+			bool savedNotChangeConnectSizeMode = this.notChangeConnectSizeMode;
 			this.notChangeRefrigerantPipeCategory = true;
 			this.SetRefrigerantPipSize();
 			this.notChangeRefrigerantPipeCategory = false;
-			this.notChangeConnectSizeMode = flag;
+			this.notChangeConnectSizeMode = savedNotChangeConnectSizeMode;
 			if (this.IsSelectedConnectSize())
 			{
 				this.size1ComboBox.Enabled = this.SameAsMainControl == 1;
@@ -416,8 +416,8 @@ namespace ValleLia.Commands.Facility
 					// When the chosen refrigerant size disagrees with the current sizeType on
 					// triple versus pair, sizeType is switched to the matching category before the
 					// plan subset is resolved.
-					bool flag = ValleLia.Entities.FacilityItems.Size.IsRefrigerantPipe3Category(this.sizeType);
-					if (isTriple != flag)
+					bool isTripleCategory = ValleLia.Entities.FacilityItems.Size.IsRefrigerantPipe3Category(this.sizeType);
+					if (isTriple != isTripleCategory)
 					{
 						if (selectRefrigerantSizeItem.RefrigerantSizeInfo.IsTriple)
 						{
@@ -442,10 +442,10 @@ namespace ValleLia.Commands.Facility
 		{
 			// materialMode 2 opens the cable rack width dialog. Mode 6 opens the conduit size
 			// dialog. Any other mode does nothing.
-			int num = this.materialMode;
-			if (num != 2)
+			int mode = this.materialMode;
+			if (mode != 2)
 			{
-				if (num == 6)
+				if (mode == 6)
 				{
 					PartsSubSet partsSubSet = this.PartsSubSet;
 					// The conduit dialog needs a subset whose first pipe is an electrical pipe. A
@@ -510,7 +510,7 @@ namespace ValleLia.Commands.Facility
 		public void wiringMaterialValueBox_DrawItem(object sender, DrawItemEventArgs e)
 		{
 			string text = this.wiringMaterialValueBox.Text;
-			string text2 = "";
+			string secondLine = "";
 			// The text is split at the first backslash. The part before it is drawn in the top
 			// half of the bounds, and the part after it in the bottom half. Text without a
 			// backslash is drawn whole in the top half.
@@ -521,7 +521,7 @@ namespace ValleLia.Commands.Facility
 			if (array != null && array.Length > 1)
 			{
 				text = array[0];
-				text2 = array[1];
+				secondLine = array[1];
 			}
 			Color backColor = e.BackColor;
 			Rectangle bounds = e.Bounds;
@@ -537,10 +537,10 @@ namespace ValleLia.Commands.Facility
 			// Y is offset from e.Bounds.Y by the half height. With bounds of
 			// height 40 at Y=0, the second line goes at Y=20.
 			bounds2.Y = e.Bounds.Y + bounds2.Height;
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(secondLine))
 			{
 				Color foreColor2 = e.ForeColor;
-				ControlPaint.DrawTextItem(e.Graphics, text2, e.Font, bounds2, foreColor2);
+				ControlPaint.DrawTextItem(e.Graphics, secondLine, e.Font, bounds2, foreColor2);
 			}
 			GC.KeepAlive(this);
 		}
