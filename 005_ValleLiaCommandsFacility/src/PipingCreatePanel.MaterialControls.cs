@@ -461,9 +461,9 @@ namespace ValleLia.Commands.Facility
                 return false;
             }
 
-            bool flag = this.ductulatorButton.Enabled;
+            bool enabled = this.ductulatorButton.Enabled;
             GC.KeepAlive(this);
-            return flag;
+            return enabled;
         }
 
         /// <summary>
@@ -810,15 +810,15 @@ namespace ValleLia.Commands.Facility
         /// <returns>TRUEは置き換えが必要</returns>
         public bool IsSwapSizeCategory(string sizeType)
         {
-            bool flag = false;
+            bool needsSwap = false;
             // Rack, duct and raceway size codes use swapped size boxes. Busduct and other codes do
             // not.
             if (ValleLia.Entities.FacilityItems.Size.IsElRackCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElDuctCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElLacewayCategory(sizeType))
             {
-                flag = true;
+                needsSwap = true;
             }
             GC.KeepAlive(this);
-            return flag;
+            return needsSwap;
         }
 
         /// <summary>
@@ -830,14 +830,14 @@ namespace ValleLia.Commands.Facility
         /// <returns>TRUEは置き換えが必要</returns>
         public bool IsSwapSize1ToSize2(string sizeType, double size1, double size2)
         {
-            bool flag = false;
+            bool needsSwap = false;
             if (ValleLia.Entities.FacilityItems.Size.IsElRackCategory(sizeType) || ValleLia.Entities.FacilityItems.Size.IsElDuctCategory(sizeType))
             {
                 // For rack and duct, a swap is needed when size 1 is smaller than size 2, for
                 // example 100 and 200 need it while 200 and 100 do not.
                 if (size1 < size2)
                 {
-                    flag = true;
+                    needsSwap = true;
                 }
             }
             else if (ValleLia.Entities.FacilityItems.Size.IsElLacewayCategory(sizeType))
@@ -845,11 +845,11 @@ namespace ValleLia.Commands.Facility
                 // For raceway, the swap is needed whenever size 1 is anything other than 40.
                 if (size1 != 40)
                 {
-                    flag = true;
+                    needsSwap = true;
                 }
             }
             GC.KeepAlive(this);
-            return flag;
+            return needsSwap;
         }
 
 
