@@ -961,8 +961,8 @@ namespace ValleLia.Commands.Facility
                         double num = text.ArrowL;
                         // Arrow sizes pass through Calc.Round before they reach the panel.
                         panelStyle.ArrowLength = Calc.Round(num);
-                        double num2 = text.ArrowW;
-                        panelStyle.ArrowWidth = Calc.Round(num2);
+                        double arrowWidth = text.ArrowW;
+                        panelStyle.ArrowWidth = Calc.Round(arrowWidth);
 
                         num = text.ArrowD;
                         panelStyle.ArrowDiameter = Calc.Round(num);
@@ -1026,8 +1026,8 @@ namespace ValleLia.Commands.Facility
 
                             double num = route.ArrowL;
                             panelStyle.ArrowLength = Calc.Round(num);
-                            double num2 = route.ArrowW;
-                            panelStyle.ArrowWidth = Calc.Round(num2);
+                            double arrowWidth = route.ArrowW;
+                            panelStyle.ArrowWidth = Calc.Round(arrowWidth);
 
                             num = route.ArrowD;
                             panelStyle.ArrowDiameter = Calc.Round(num);
