@@ -87,16 +87,16 @@ namespace ValleLia.Commands.Facility
         {
             get
             {
-                bool flag;
+                bool isMixed;
                 if (this.scaleEffectCheckBox.CheckState == System.Windows.Forms.CheckState.Indeterminate)
                 {
-                    flag = true;
+                    isMixed = true;
                 }
                 else
                 {
-                    flag = false;
+                    isMixed = false;
                 }
-                return flag;
+                return isMixed;
             }
         }
 
@@ -107,16 +107,16 @@ namespace ValleLia.Commands.Facility
         {
             get
             {
-                bool flag;
+                bool isDefault;
                 if (this.scaleEffectCheckBox.Checked)
                 {
-                    flag = false;
+                    isDefault = false;
                 }
                 else
                 {
-                    flag = true;
+                    isDefault = true;
                 }
-                return flag;
+                return isDefault;
             }
             set => 
                 this.scaleEffectCheckBox.Checked = !value;
@@ -139,7 +139,7 @@ namespace ValleLia.Commands.Facility
             ValleLia.Entities.Facility.FacilityEntity facility;
             // Stays Unchecked when the list holds no facility entity.
             System.Windows.Forms.CheckState state = System.Windows.Forms.CheckState.Unchecked;
-            bool flag = false;
+            bool hasFirst = false;
             foreach (ValleLia.Databases.DbEntity current in entities)
             {
                 if (current is ValleLia.Entities.Facility.FacilityEntity)
@@ -161,10 +161,10 @@ namespace ValleLia.Commands.Facility
                     state1 = System.Windows.Forms.CheckState.Checked;
                 }
                 // The first facility entity sets the reference state for the rest.
-                if (!flag)
+                if (!hasFirst)
                 {
                     state = state1;
-                    flag = true;
+                    hasFirst = true;
                     continue;
                 }
                 if (state1 != state)
