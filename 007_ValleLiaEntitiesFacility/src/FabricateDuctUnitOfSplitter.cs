@@ -261,7 +261,7 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         private void NormarizationStartEnd()
         {
-            bool flag = false;
+            bool swapBranches = false;
             // The wider branch becomes branch 1. Height breaks a width tie, then inside radius,
             // then position. This gives mirror-image splitters one canonical order.
             if (Calc.IsNearValue(this.branch1Width, this.branch2Width) == false)
@@ -269,7 +269,7 @@ namespace ValleLia.Entities.Facility
                 // 分岐の入口の幅が入替の場合
                 if (this.branch1Width < this.branch2Width)
                 {
-                    flag = true;
+                    swapBranches = true;
                 }
             }
             else if (Calc.IsNearValue(this.branch1Height, this.branch2Height) == false)
@@ -277,7 +277,7 @@ namespace ValleLia.Entities.Facility
                 // 分岐の入口の高さが入替の場合
                 if (this.branch1Height < this.branch2Height)
                 {
-                    flag = true;
+                    swapBranches = true;
                 }
             }
             else if (Calc.IsNearValue(this.branch1InsideCurveRadius, this.branch2InsideCurveRadius) == false)
@@ -285,7 +285,7 @@ namespace ValleLia.Entities.Facility
                 // 開口部の内側円弧の半径が入替の場合
                 if (this.branch1InsideCurveRadius < this.branch2InsideCurveRadius)
                 {
-                    flag = true;
+                    swapBranches = true;
                 }
             }
             else
@@ -295,11 +295,11 @@ namespace ValleLia.Entities.Facility
                 bool z2Minus = Calc.IsNearZero(this.branch2OffsetZ) == false && this.branch2OffsetZ < 0.0f;
                 if (z1Minus || (Calc.IsNearZero(this.branch1OffsetZ) && z2Minus))
                 {
-                    flag = true;
+                    swapBranches = true;
                 }
             }
             // 入替設定で始端と終端を入替える
-            if (flag)
+            if (swapBranches)
             {
                 // Every per-branch field, including the separator width, must be swapped together,
                 // or a branch's sizes end up paired with the other branch's position.
