@@ -46,7 +46,7 @@ namespace ValleLia.Commands.Drawing {
         /// half-built form before the exception propagates.
         /// </summary>
         public ViewportNamePrintDetailDialog() {
-            bool flag = false;
+            bool initialized = false;
             try {
                 this.InitializeComponent();
                 this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -74,9 +74,9 @@ namespace ValleLia.Commands.Drawing {
                 if (ValleLia.Application.ValueLists["ViewportNameDecorationType"] is ValueList decorationList)
                     ((ArrayList)this.decorationValueBox.Items).AddRange((ICollection)decorationList);
                 GC.KeepAlive((object)this);
-                flag = true;
+                initialized = true;
             } finally {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
@@ -321,13 +321,13 @@ namespace ValleLia.Commands.Drawing {
 
         public double? FontSize {
             get {
-                double num;
+                double size;
                 double? nullable;
                 // Empty or unparsable text gives null, so Save writes nothing for a size the user
                 // cleared or mistyped.
-                if (!string.IsNullOrEmpty(this.sizeValueBox.Value) && double.TryParse(this.sizeValueBox.Value, out num)) {
+                if (!string.IsNullOrEmpty(this.sizeValueBox.Value) && double.TryParse(this.sizeValueBox.Value, out size)) {
                     GC.KeepAlive((object)this);
-                    nullable = new double?(num);
+                    nullable = new double?(size);
                 } else {
                     GC.KeepAlive((object)this);
                     nullable = new double?();
@@ -349,11 +349,11 @@ namespace ValleLia.Commands.Drawing {
         /// </summary>
         public double? FontRatio {
             get {
-                double num;
+                double ratio;
                 double? nullable;
-                if (!string.IsNullOrEmpty(this.ratioValueBox.Value) && double.TryParse(this.ratioValueBox.Value, out num)) {
+                if (!string.IsNullOrEmpty(this.ratioValueBox.Value) && double.TryParse(this.ratioValueBox.Value, out ratio)) {
                     GC.KeepAlive((object)this);
-                    nullable = new double?(num);
+                    nullable = new double?(ratio);
                 } else {
                     GC.KeepAlive((object)this);
                     nullable = new double?();
@@ -399,11 +399,11 @@ namespace ValleLia.Commands.Drawing {
 
         public double? Margin {
             get {
-                double num;
+                double margin;
                 double? nullable;
-                if (!string.IsNullOrEmpty(this.marginValueBox.Value) && double.TryParse(this.marginValueBox.Value, out num)) {
+                if (!string.IsNullOrEmpty(this.marginValueBox.Value) && double.TryParse(this.marginValueBox.Value, out margin)) {
                     GC.KeepAlive((object)this);
-                    nullable = new double?(num);
+                    nullable = new double?(margin);
                 } else {
                     GC.KeepAlive((object)this);
                     nullable = new double?();
@@ -451,9 +451,9 @@ namespace ValleLia.Commands.Drawing {
         /// </summary>
         private bool IndeterminateBold {
             get {
-                bool flag = this.boldButton.ButtonImageKey == "TextBoldQ";
+                bool isIndeterminate = this.boldButton.ButtonImageKey == "TextBoldQ";
                 GC.KeepAlive((object)this);
-                return flag;
+                return isIndeterminate;
             }
             set {
                 // The comparison skips the image swap and repaint when the state is unchanged.
@@ -470,9 +470,9 @@ namespace ValleLia.Commands.Drawing {
 
         private bool IndeterminateItalic {
             get {
-                bool flag = this.italicButton.ButtonImageKey == "TextItalicQ";
+                bool isIndeterminate = this.italicButton.ButtonImageKey == "TextItalicQ";
                 GC.KeepAlive((object)this);
-                return flag;
+                return isIndeterminate;
             }
             set {
                 if (this.IndeterminateItalic != value) {
@@ -593,8 +593,8 @@ namespace ValleLia.Commands.Drawing {
                 databaseSettings.set_String("PrintSettingViewPort.EnableViewportNamePrint.TextFormat.FormatName", "");
                 fontRatio = this.FontRatio;
                 // Converts the percent back to the stored factor: 75 in the box saves as 0.75.
-                double num = fontRatio.Value * 0.01;
-                databaseSettings.set_Double("PrintSettingViewPort.EnableViewportNamePrint.TextFormat.Magnification", num);
+                double magnification = fontRatio.Value * 0.01;
+                databaseSettings.set_Double("PrintSettingViewPort.EnableViewportNamePrint.TextFormat.Magnification", magnification);
             }
             Alignment? alignment = this.Alignment;
             if (alignment.HasValue)
