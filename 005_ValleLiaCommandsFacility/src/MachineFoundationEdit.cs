@@ -341,18 +341,18 @@ namespace ValleLia.Commands.Facility
         public override void OnShownContextForm(ContextForm contextForm)
         {
             ContextPanel panel = new ContextPanel();
-            bool flag = this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.MoveLine;
+            bool isCurrentType = this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.MoveLine;
             string btn_1 = "辺の移動";
-            panel.AddButton(btn_1, null, null, true, flag, new EventHandler(ClickContextMenuItemMoveLine));
-            flag = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.AddPoint);
+            panel.AddButton(btn_1, null, null, true, isCurrentType, new EventHandler(ClickContextMenuItemMoveLine));
+            isCurrentType = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.AddPoint);
             string btn_2 = "頂点の追加";
-            panel.AddButton(btn_2, null, null, true, flag, new EventHandler(ClickContextMenuItemAdd));
-            flag = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.MovePoint);
+            panel.AddButton(btn_2, null, null, true, isCurrentType, new EventHandler(ClickContextMenuItemAdd));
+            isCurrentType = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.MovePoint);
             string btn_3 = "頂点の移動";
-            panel.AddButton(btn_3, null, null, true, flag, new EventHandler(ClickContextMenuItemMove));
-            flag = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.DeletePoint);
+            panel.AddButton(btn_3, null, null, true, isCurrentType, new EventHandler(ClickContextMenuItemMove));
+            isCurrentType = (this.panel.EditType == MachineFoundationEditPanel.MachineFoundationEditType.DeletePoint);
             string btn_4 = "頂点の削除";
-            panel.AddButton(btn_4, null, null, true, flag, new EventHandler(ClickContextMenuItemDelete));
+            panel.AddButton(btn_4, null, null, true, isCurrentType, new EventHandler(ClickContextMenuItemDelete));
             contextForm.Panel = panel;
         }
 
@@ -526,21 +526,21 @@ namespace ValleLia.Commands.Facility
                 return;
 
             PointArray points = new PointArray();
-            int num = moveIndex;
+            int index = moveIndex;
             int next;
-            if (num >= machineFoundation.Vertexs.Count - 1)
+            if (index >= machineFoundation.Vertexs.Count - 1)
             {
                 next = 0;
             }
             else
             {
-                next = num + 1;
+                next = index + 1;
             }
             // The drag always starts from the points captured at click time, so the offset is
             // never applied on top of itself. Both ends of the edge move by moveVector × Value.
             points.Add(this.tempEntityPoints);
-            points[num] = points[num] + (this.moveVector * tempItem.Value);
-            Point point = points[num];
+            points[index] = points[index] + (this.moveVector * tempItem.Value);
+            Point point = points[index];
             point.Round();
             points[next] = points[next] + (this.moveVector * tempItem.Value);
             Point point2 = points[next];
