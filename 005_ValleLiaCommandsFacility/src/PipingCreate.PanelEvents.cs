@@ -105,7 +105,7 @@ namespace ValleLia.Commands.Facility
                 // Keep the size type from before the change; it is compared with the new category
                 // further down to decide whether alignment defaults must be reset.
                 string sizeType = this.panel.SizeType;
-                bool flag = false;
+                bool noThirdDimension = false;
                 bool isSizeWidth_1 = false;
                 List<string> list = null;
                 List<string> widthList = null;
@@ -132,7 +132,7 @@ namespace ValleLia.Commands.Facility
                 {
                     if (!string.IsNullOrEmpty(sizeCategory))
                     {
-                        // A failed size-list lookup is ignored; flag and isSizeWidth_1 then stay
+                        // A failed size-list lookup is ignored; noThirdDimension and isSizeWidth_1 then stay
                         // false and all three size boxes get the same list.
                         try
                         {
@@ -142,7 +142,7 @@ namespace ValleLia.Commands.Facility
                                 // An empty fifth label means the category has no third dimension;
                                 // an empty second label means it has a single width value only.
                                 if (string.IsNullOrEmpty(sizeList.Label5))
-                                    flag = true;
+                                    noThirdDimension = true;
                                 if (string.IsNullOrEmpty(sizeList.Label2))
                                     isSizeWidth_1 = true;
                             }
@@ -173,27 +173,27 @@ namespace ValleLia.Commands.Facility
                         {
                             // Racks, electric ducts and laceways take separate width and height
                             // lists from named value lists instead of the size table.
-                            ValleLia.Tools.ValueList list1 = new ValleLia.Tools.ValueList();
+                            ValleLia.Tools.ValueList widthValueList = new ValleLia.Tools.ValueList();
                             ValleLia.Tools.ValueList valueList1 = new ValleLia.Tools.ValueList();
                             if (partsSubSet.IsElRack())
                             {
-                                list1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElRack_W"]);
+                                widthValueList.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElRack_W"]);
                                 valueList1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElRack_H"]);
                             }
                             else if (partsSubSet.IsElDuct())
                             {
-                                list1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElDuct_W"]);
+                                widthValueList.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElDuct_W"]);
                                 valueList1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElDuct_H"]);
                             }
                             else
                             {
-                                list1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElLaceway_W"]);
+                                widthValueList.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElLaceway_W"]);
                                 valueList1.AddRange((IEnumerable<ValueListItem>)ValleLia.Application.ValueLists["ElLaceway_H"]);
                             }
                             widthList = new List<string>();
-                            if (list1.Count > 0)
+                            if (widthValueList.Count > 0)
                             {
-                                foreach (ValueListItem valueListItem in (List<ValueListItem>)list1)
+                                foreach (ValueListItem valueListItem in (List<ValueListItem>)widthValueList)
                                     widthList.Add(valueListItem.Name);
                             }
                             heightList = new List<string>();
@@ -218,7 +218,7 @@ namespace ValleLia.Commands.Facility
                             if (sizeLists != null)
                             {
                                 if (string.IsNullOrEmpty(sizeLists.Label5))
-                                    flag = true;
+                                    noThirdDimension = true;
                                 if (string.IsNullOrEmpty(sizeLists.Label2))
                                     isSizeWidth_1 = true;
                             }
@@ -242,7 +242,7 @@ namespace ValleLia.Commands.Facility
                 // Without the third-dimension flag, all three boxes get the full list. With it,
                 // two boxes get width and height (separate lists where available) unless the
                 // category is width-only, in which case just the first box is filled.
-                if (!flag)
+                if (!noThirdDimension)
                     this.panel.SetSizeList(list, list, list, sizeCategory);
                 else if (!isSizeWidth_1)
                 {
@@ -322,8 +322,8 @@ namespace ValleLia.Commands.Facility
                 {
                     this.startTypeChangeInfo.ChangeShapeType = "";
                     this.startTypeChangeInfo.ChangeSubsetID = this.panel.PartsSubSetID;
-                    uint num = this.connectID;
-                    this.startTypeChangeInfo.UseSaddle = this.GetSaddleFlag(num, this.panel.PartsSubSetID);
+                    uint connectEntityID = this.connectID;
+                    this.startTypeChangeInfo.UseSaddle = this.GetSaddleFlag(connectEntityID, this.panel.PartsSubSetID);
                 }
                 // After startup, if the start point is connected to a non-route entity, re-read
                 // the connection size by running ConnectSizeSelected with connect-size mode forced
