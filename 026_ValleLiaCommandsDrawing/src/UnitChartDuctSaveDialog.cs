@@ -613,11 +613,11 @@ namespace ValleLia.Commands.Drawing
         this.comboBoxWithHeadline1.Items.Add(template);
       }
       OutputCSV = Parameters.GetBoolean("StaticSettings.Drawing.UnitChartDuctSaveDialog.CSV", true);
-      int num = Parameters.GetInt32("StaticSettings.Drawing.UnitChartDuctSaveDialog.TemplateNo", 0);
+      int templateNo = Parameters.GetInt32("StaticSettings.Drawing.UnitChartDuctSaveDialog.TemplateNo", 0);
       // Index 0 is the system template and is also the fallback; a stored index outside the list,
       // such as after a custom template was deleted elsewhere, falls back to it.
-      if ((num > 0) && (num < this.comboBoxWithHeadline1.Items.Count)) {
-        this.comboBoxWithHeadline1.SelectedIndex = num;
+      if ((templateNo > 0) && (templateNo < this.comboBoxWithHeadline1.Items.Count)) {
+        this.comboBoxWithHeadline1.SelectedIndex = templateNo;
       }
       else {
         this.comboBoxWithHeadline1.SelectedIndex = 0;
@@ -946,14 +946,14 @@ namespace ValleLia.Commands.Drawing
     private void comboBoxWithHeadline1_SelectedIndexChanged(object sender, EventArgs e)
     {
       FabricateTemplate currentTemplate = this.CurrentTemplate;
-      bool flag = true;
+      bool isCustom = true;
       if ((currentTemplate == null) || currentTemplate.SystemTemplate) {
-        flag = false;
+        isCustom = false;
       }
-      this.buttonFileEdit.Enabled = flag;
-      this.buttonFileDel.Enabled = flag;
-      this.buttonFileExp.Enabled = flag;
-      this.buttonEdit.Enabled = flag;
+      this.buttonFileEdit.Enabled = isCustom;
+      this.buttonFileDel.Enabled = isCustom;
+      this.buttonFileExp.Enabled = isCustom;
+      this.buttonEdit.Enabled = isCustom;
       // A rename removes and reinserts the item, which fires this handler; nameChanged suppresses
       // TemplateChanged for that case, since the template itself did not change.
       if (!this.nameChanged) {
@@ -1049,7 +1049,7 @@ namespace ValleLia.Commands.Drawing
       if (e.RowIndex >= 0 && e.ColumnIndex == 0) {
         // Changing the current cell can scroll the grid, so the first visible row is remembered
         // and restored after the toggle.
-        int num = this.dataGridView.FirstDisplayedScrollingRowIndex;
+        int firstRow = this.dataGridView.FirstDisplayedScrollingRowIndex;
         // The current cell is moved off the checkbox column before the value is flipped, so no
         // open checkbox edit overwrites the new value.
         if ((this.dataGridView.CurrentCell != null) && (this.dataGridView.CurrentCell.ColumnIndex == 0)) {
@@ -1057,7 +1057,7 @@ namespace ValleLia.Commands.Drawing
         }
         var b = !(bool)this.dataGridView[e.ColumnIndex, e.RowIndex].Value;
         this.dataGridView[e.ColumnIndex, e.RowIndex].Value = b;
-        this.dataGridView.FirstDisplayedScrollingRowIndex = num;
+        this.dataGridView.FirstDisplayedScrollingRowIndex = firstRow;
       }
     }
 
