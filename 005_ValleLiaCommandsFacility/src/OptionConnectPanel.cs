@@ -13,9 +13,9 @@ namespace ValleLia.Commands.Facility
 
         public OptionConnectPanel()
         {
-            // The flag becomes true only if every step completes; on any exception the finally
+            // initialized becomes true only if every step completes; on any exception the finally
             // block disposes the partly built control before the exception propagates.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -28,11 +28,11 @@ namespace ValleLia.Commands.Facility
                 // Keeps this instance reachable until this point so it is not finalized while the
                 // call is still running.
                 System.GC.KeepAlive((object)this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
@@ -140,12 +140,12 @@ namespace ValleLia.Commands.Facility
         {
             // Lengths are rounded before saving, and only positive results are stored; a zero or
             // negative entry leaves the previously saved value in place.
-            double num = ValleLia.Math.Calc.Round(this.textBoxWithHeadlineVerticalLength.ValueDouble);
-            if (num > 0.0)
-                data.LocalSettings.set_Double("StaticSettings.Facility.ConnectSprinklerVerticalLength", num);
-            num = ValleLia.Math.Calc.Round(this.textBoxWithHeadlineFlatLength.ValueDouble);
-            if (num > 0.0)
-                data.LocalSettings.set_Double("StaticSettings.Facility.ConnectSprinklerFlatLength", num);
+            double length = ValleLia.Math.Calc.Round(this.textBoxWithHeadlineVerticalLength.ValueDouble);
+            if (length > 0.0)
+                data.LocalSettings.set_Double("StaticSettings.Facility.ConnectSprinklerVerticalLength", length);
+            length = ValleLia.Math.Calc.Round(this.textBoxWithHeadlineFlatLength.ValueDouble);
+            if (length > 0.0)
+                data.LocalSettings.set_Double("StaticSettings.Facility.ConnectSprinklerFlatLength", length);
             // Saved every time, since the getter always yields one of four IDs.
             data.LocalSettings.set_String("StaticSettings.Facility.ConnectSprinklerPipeFolderID", this.PipeFolderID);
             System.GC.KeepAlive((object)this);
