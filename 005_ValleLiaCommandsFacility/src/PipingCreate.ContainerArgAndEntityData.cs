@@ -167,8 +167,8 @@ namespace ValleLia.Commands.Facility
 				// if the main end did not.
 				if (this.connectID != 0u)
 				{
-					int num1 = this.pipeKind;
-					if (((num1 == 1) || (num1 == 2)) && (((startTypeChangeInfo.ShapeType != null) && startTypeChangeInfo.ShapeType.StartsWith("S")) || ((startTypeChangeInfo.ChangeShapeType != null) && startTypeChangeInfo.ChangeShapeType.StartsWith("S"))))
+					int kind = this.pipeKind;
+					if (((kind == 1) || (kind == 2)) && (((startTypeChangeInfo.ShapeType != null) && startTypeChangeInfo.ShapeType.StartsWith("S")) || ((startTypeChangeInfo.ChangeShapeType != null) && startTypeChangeInfo.ChangeShapeType.StartsWith("S"))))
 					{
 						createContainerArg.OffsetLength = this.conditionPanel.OffsetLength;
 					}
@@ -212,18 +212,18 @@ namespace ValleLia.Commands.Facility
 				PipingCreateUpDnPanel panel3 = this.updnPanel;
 				if (panel3 != null)
 				{
-					int num2 = materialMode;
+					int mode = materialMode;
 					// In plan mode with material mode 1 and no vertical vector, an up/down flag on
 					// pipeKind 3 appends the command name to the container's command name, so
 					// repeated calls keep lengthening it.
-					if ((num2 == 1) && !verticalVectorOn)
+					if ((mode == 1) && !verticalVectorOn)
 					{
 						if ((panel3.UpDownFlag != 0) && (pipeKind == 3))
 						{
                             container.CommandName = container.CommandName + eCommandName;
 						}
 					}
-					else if ((num2 == 0) && (panel3.UpDownFlag != 0))
+					else if ((mode == 0) && (panel3.UpDownFlag != 0))
 					{
 						createContainerArg.ShapeType = "";
 						createContainerArg.ShapePath = "";
@@ -470,12 +470,12 @@ namespace ValleLia.Commands.Facility
 			PartsSubSet set2;
 			ValleLia.Drawing.Layer layer;
 			ValleLia.Entities.Facility.Purpose purpose;
-            bool flag = false;
+            bool hasPurposeLayer = false;
             sameElSubset = false;
             layer = this.Layers.FindLayer(fent.LayerID);
             if ((layer != null) && (layer.PurposeID != 0))
             {
-                flag = true;
+                hasPurposeLayer = true;
                 sameElSubset = true;
                 purpose = FindEntity(layer.PurposeID) as Purpose;
                 if (purpose != null)
@@ -499,7 +499,7 @@ namespace ValleLia.Commands.Facility
                 }
             }
 			GC.KeepAlive(this);
-			return flag;
+			return hasPurposeLayer;
 		}
 
         private void SetEntitySizeData(ValleLia.Entities.Facility.FacilityEntity facilityEntity, ValleLia.Entities.FacilityItems.ChainedItem item, ValleLia.Math.Point basepoint)
