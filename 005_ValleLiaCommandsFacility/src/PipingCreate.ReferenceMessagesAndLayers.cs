@@ -985,25 +985,25 @@ namespace ValleLia.Commands.Facility
         /// </summary>
         private bool CheckPurposeType(Purpose purpose, string purposeType)
         {
-            bool flag;
+            bool matches;
             if (purposeType == "厚鋼電線管")
             {
-                flag = purpose.IsElPipeThick();
+                matches = purpose.IsElPipeThick();
             }
             else if (purposeType == "薄鋼電線管")
             {
-                flag = purpose.IsElPipeThin();
+                matches = purpose.IsElPipeThin();
             }
             else if (purposeType == "電気可とう管")
             {
-                flag = purpose.IsElPipe();
+                matches = purpose.IsElPipe();
             }
             else
             {
-                flag = (purpose.PurposeType == purposeType);
+                matches = (purpose.PurposeType == purposeType);
             }
             GC.KeepAlive(this);
-            return flag;
+            return matches;
         }
 
         /// <summary>
