@@ -62,7 +62,7 @@ namespace ValleLia.Commands.Facility
 
 		public PipingCreateDisplayPanel(int materialMode)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -73,23 +73,23 @@ namespace ValleLia.Commands.Facility
 				if (materialMode == 0)
 				{
 					formatType = "Pipe";
-					flag = true;
+					initialized = true;
 					return;
 				}
 				if (materialMode == 1)
 				{
 					formatType = "Duct";
-					flag = true;
+					initialized = true;
 					return;
 				}
 				formatType = "Electric";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				// The flag is set on every path that completes, so the control is disposed here
+				// initialized is set on every path that completes, so the control is disposed here
 				// only if setup throws.
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
