@@ -225,32 +225,32 @@ namespace ValleLia.Commands.Facility
 		/// <param name="e"></param>
 		private void wiringMaterialValueBox_DrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
 		{
-			string text1 = wiringMaterialValueBox.Text;
-			string text2 = "";
+			string firstLine = wiringMaterialValueBox.Text;
+			string secondLine = "";
 			// Text holding a backslash is shown on two lines: the part before it on the top line
 			// and the part after it underneath. With no backslash, the whole text goes on the top
 			// line and the bottom line stays blank.
 			string [] ary = wiringMaterialValueBox.Text.Split('\\');
 			if(ary != null && ary.Length > 1)
 			{
-				text1 = ary[0];
-				text2 = ary[1];
+				firstLine = ary[0];
+				secondLine = ary[1];
 			}
 			ControlPaint.FillRectangle(e.Graphics, e.Bounds, e.BackColor);
 			SD.Rectangle drawRect = e.Bounds;
 			drawRect.Height = e.Bounds.Height / 2;
-			if(!string.IsNullOrEmpty(text1))
+			if(!string.IsNullOrEmpty(firstLine))
 			{
 				SD.Color foreColor = e.ForeColor;
-				ControlPaint.DrawTextItem(e.Graphics, text1, e.Font, drawRect, foreColor);	
+				ControlPaint.DrawTextItem(e.Graphics, firstLine, e.Font, drawRect, foreColor);	
 			}
 
 			// The second line starts one half-height down, directly under the first line.
 			drawRect.Y = e.Bounds.Y + drawRect.Height;
-			if(!string.IsNullOrEmpty(text2))
+			if(!string.IsNullOrEmpty(secondLine))
 			{
 				SD.Color foreColor = e.ForeColor;
-				ControlPaint.DrawTextItem(e.Graphics, text2, e.Font, drawRect, foreColor);					
+				ControlPaint.DrawTextItem(e.Graphics, secondLine, e.Font, drawRect, foreColor);					
 			}
 		}
 		/// <summary>
