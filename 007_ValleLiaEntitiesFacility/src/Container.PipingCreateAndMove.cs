@@ -494,12 +494,12 @@ namespace ValleLia.Entities.Facility
                 this.MoveSprinklerHead(entities, m_vector, planMode);
             }
             // Flags 16, 1 and 256 are combined for a normal move. Separate mode keeps only 256.
-            short num = 16 | 1 | 256;
+            short workFlags = 16 | 1 | 256;
             if (separateFlag)
             {
-                num = 256;
+                workFlags = 256;
             }
-            List<SelectionNodes> list = this.MakeSelectionNodes(entities, num, m_vector);
+            List<SelectionNodes> list = this.MakeSelectionNodes(entities, workFlags, m_vector);
             UInt32Dictionary uInt32Dictionary = null;
             // The entity dictionary is built only when there is more than one selection group.
             // Otherwise null is passed down.
@@ -541,7 +541,7 @@ namespace ValleLia.Entities.Facility
             Point horizontalVector = m_vector - verticalVector;
             foreach (SelectionNodes item3 in list)
             {
-                List<ContainerNode> list2 = new List<ContainerNode>();
+                List<ContainerNode> boundaryNodes = new List<ContainerNode>();
                 foreach (ContainerNode containerNode2 in item3.Selection)
                 {
                     // Unselected nodes whose parts can change, which cannot turn and have
@@ -552,11 +552,11 @@ namespace ValleLia.Entities.Facility
                         FacilityEntity facilityEntity2 = FindEntity(containerNode2.ID) as FacilityEntity;
                         if (facilityEntity2 != null && facilityEntity2.CanExtendChainedItem() && facilityEntity2.ChainedItems != null && facilityEntity2.ChainedItems.IsExistExtendChainedItem())
                         {
-                            list2.Add(containerNode2);
+                            boundaryNodes.Add(containerNode2);
                         }
                     }
                 }
-                foreach (ContainerNode item5 in list2)
+                foreach (ContainerNode item5 in boundaryNodes)
                 {
                     item3.RemoveSelection(item5);
                     item3.AddBoundary(item5);
