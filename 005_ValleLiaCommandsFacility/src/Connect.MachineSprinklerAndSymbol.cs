@@ -177,9 +177,9 @@ namespace ValleLia.Commands.Facility
 
                             // With no numbered port the connection direction defaults to facing
                             // the route. A boxed diffuser or a chamber then recomputes its own
-                            // connect point from that direction, and flag records this.
+                            // connect point from that direction, and flexMode records this.
                             Point conVec = -outVec;
-                            bool flag = false;
+                            bool flexMode = false;
                             if (machineChainNo > 0)
                             {
                                 conVec = machine.get_ChainedItem(machineChainNo).Vector;
@@ -191,7 +191,7 @@ namespace ValleLia.Commands.Facility
                                 {
                                     Point conPoint = new Point();
                                     machineConnectPoint = diffuser.GetConnectPoint(conVec, ref conPoint);
-                                    flag = true;
+                                    flexMode = true;
                                 }
                                 else
                                 {
@@ -200,7 +200,7 @@ namespace ValleLia.Commands.Facility
                                     {
                                         Point p = new Point();
                                         machineConnectPoint = machineChamber.GetConnectPoint(conVec, ref p);
-                                        flag = true;
+                                        flexMode = true;
                                     }
                                 }
                             }
@@ -250,7 +250,7 @@ namespace ValleLia.Commands.Facility
                             bool merge = false;
                             // At least two points are needed to make any part. A shorter or null
                             // result ends the join with false and no message.
-                            PointArray array = this.GetRoutePoints(routeIP, outVec, 0.0, machineConnectPoint, conVec, 0.0, flag, valid, ref merge);
+                            PointArray array = this.GetRoutePoints(routeIP, outVec, 0.0, machineConnectPoint, conVec, 0.0, flexMode, valid, ref merge);
                             if (array != null && 2 <= array.Count)
                             {
                                 Size routeSize = this.GetSize(routeEntityTmp, machine);
