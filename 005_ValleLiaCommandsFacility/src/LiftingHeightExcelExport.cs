@@ -239,19 +239,19 @@ namespace ValleLia.Commands.Facility
                         int rowMachine = target.Cells["MachineDrag"].Row;
                         // There are five machine slots. The row advances even for an empty slot,
                         // so slot n always lands n rows below "MachineDrag".
-                        for (int num = 0; num < 5; num++)
+                        for (int slot = 0; slot < 5; slot++)
                         {
-                            if (0 < num)
+                            if (0 < slot)
                                 rowMachine += 1;
 
-                            if (string.IsNullOrEmpty(set.get_Machine(num).Name))
+                            if (string.IsNullOrEmpty(set.get_Machine(slot).Name))
                                 continue;
 
                             // 機器名を出力する
-                            targetCells[rowMachine, index.columnMachineName].Value = set.get_Machine(num).Name;
+                            targetCells[rowMachine, index.columnMachineName].Value = set.get_Machine(slot).Name;
 
                             // 部分抵抗を出力する
-                            targetCells[rowMachine, index.columnMachineDrag].Value = set.get_Machine(num).Drag;
+                            targetCells[rowMachine, index.columnMachineDrag].Value = set.get_Machine(slot).Drag;
                         }
                     }
                 }
@@ -274,9 +274,9 @@ namespace ValleLia.Commands.Facility
         {
             string pipeName = string.Empty;
 
-            for (int num = 0; num < set.IntervalCount; ++num)
+            for (int intervalIndex = 0; intervalIndex < set.IntervalCount; ++intervalIndex)
             {
-                LiftingHeightInterval interval = set.get_Interval(num);
+                LiftingHeightInterval interval = set.get_Interval(intervalIndex);
                 // Intervals without results are skipped and take up no rows.
                 if (interval.GetAllResultList().Count == 0)
                     continue;
@@ -447,7 +447,7 @@ namespace ValleLia.Commands.Facility
                 IRange rangeNext = cells[currentRow + 1, 2].EntireRow;
                 if (0 < addRows)
                 {
-                    for (int num = addRows; num > 0; num--)
+                    for (int remaining = addRows; remaining > 0; remaining--)
                         rangeNext.Insert();
                 }
 
