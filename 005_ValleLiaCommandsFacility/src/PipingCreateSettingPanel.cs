@@ -779,8 +779,8 @@ namespace ValleLia.Commands.Facility
             {
                 if (height == (double)((int)height))
                 {
-                    double num = height - this.BaseFloorHeight;
-                    this.heightComboBox.AddHistory(Calc.BasePointRound(num));
+                    double relativeHeight = height - this.BaseFloorHeight;
+                    this.heightComboBox.AddHistory(Calc.BasePointRound(relativeHeight));
                 }
             }
         }
@@ -1144,8 +1144,8 @@ namespace ValleLia.Commands.Facility
 
             if (this.historiesBuckup.Count > 10)
             {
-                int num = this.historiesBuckup.Count - 10;
-                this.historiesBuckup.RemoveRange(0, num);
+                int excess = this.historiesBuckup.Count - 10;
+                this.historiesBuckup.RemoveRange(0, excess);
             }
             this.intervalComboBox.Items.Clear();
             List<double> list = new List<double>();
@@ -1177,8 +1177,8 @@ namespace ValleLia.Commands.Facility
             }
             else if (this.historiesBuckup.Count > 10)
             {
-                int num = this.historiesBuckup.Count - 10;
-                this.historiesBuckup.RemoveRange(0, num);
+                int excess = this.historiesBuckup.Count - 10;
+                this.historiesBuckup.RemoveRange(0, excess);
             }
             this.intervalComboBox.Items.Clear();
             List<double> list = new List<double>();
