@@ -902,21 +902,21 @@ namespace ValleLia.Commands.Facility
                 if (purposeListView1.SelectedItems.Count > 0)
                 {
                     string message = null;
-                    bool flag = false;
+                    bool usedInDrawing = false;
                     if (usedPurposeByContainer.Contains(current.ID))
                     {
                         message = "図面";
-                        flag = true;
+                        usedInDrawing = true;
                     }
                     if (usedPurposeByLayer.Contains(current.ID))
                     {
-                        if (flag)
+                        if (usedInDrawing)
                         {
                             message = message + "、";
                         }
                         message = message + "レイヤー";
                     }
-                    else if (!flag)
+                    else if (!usedInDrawing)
                     {
                         // The event goes to the owner first and only then is the purpose taken out
                         // of the local list and the list view, so the owner can still look it up
@@ -1468,10 +1468,10 @@ namespace ValleLia.Commands.Facility
                     {
                         string text = purpose.CodePartsPath;
                         string displayMemberName = "OptionPurposeEditDialog.PurposeSymbol";
-                        ValueList list2 = Application.ValueLists[displayMemberName];
-                        if (list2 != null)
+                        ValueList symbolList = Application.ValueLists[displayMemberName];
+                        if (symbolList != null)
                         {
-                            text = list2.get_NameOfValue(purpose.CodePartsPath);
+                            text = symbolList.get_NameOfValue(purpose.CodePartsPath);
                         }
                         item.SubItems.Add(text).Tag = true;
                     }
