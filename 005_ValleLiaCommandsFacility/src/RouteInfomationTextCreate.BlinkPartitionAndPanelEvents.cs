@@ -37,7 +37,7 @@ namespace ValleLia.Commands.Facility {
 
 				Point normal = Point.Empty;
 				
-				bool flag = true;
+				bool isFirstLabel = true;
 				Point lastOffset = Point.Empty;
 				
 				foreach (DbEntity dbent in this.linkEntities) {
@@ -167,14 +167,14 @@ namespace ValleLia.Commands.Facility {
 								// Only the first label takes its own offset, flattened onto the
 								// paper plane. Every later label reuses that offset through
 								// lastOffset, so the labels line up.
-								if (flag) {
+								if (isFirstLabel) {
 									
 									var paperLastOffset = p1.Viewport.VectorToPaper(entity.Offset);
 									paperLastOffset.Z = 0;
 									var modelLastOffset = p1.Viewport.VectorToModel(paperLastOffset);
 									entity.Offset = modelLastOffset;
 									
-									flag = false;
+									isFirstLabel = false;
 									lastOffset = entity.Offset;
 								} else {
 
@@ -336,9 +336,9 @@ namespace ValleLia.Commands.Facility {
 			
 			RouteInfomationText ent = this.entity;
 			if (ent != null) {
-				bool flag = ent.CheckParameters(errs);
+				bool valid = ent.CheckParameters(errs);
 				GC.KeepAlive(this);
-				return flag;
+				return valid;
 			}
 			
 			EntityKeyDictionary<RouteInfomationText> dic = this.entityDict;
