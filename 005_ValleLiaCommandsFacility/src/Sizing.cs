@@ -1178,7 +1178,7 @@ namespace ValleLia.Commands.Facility
             if ( ent != null  &&  ! equalSurfacesHopper.ContainsKey( ent.ID ) ) {
                 var duct = ent as Duct ;
                 if ( duct != null ) {
-                    var flag = EqualSideFlag.NoEqual ;
+                    var equalSide = EqualSideFlag.NoEqual ;
 
                     var containerNode = duct.ContainerNode ;
                     if ( containerNode == null ) {
@@ -1199,7 +1199,7 @@ namespace ValleLia.Commands.Facility
                             foreach ( var n in searchedNodes ) {
                                 // The search stops at the first hopper found, or at a node already
                                 // visited, which keeps a looped run from being walked again.
-                                if ( flag != EqualSideFlag.NoEqual ) {
+                                if ( equalSide != EqualSideFlag.NoEqual ) {
                                     break ;
                                 }
 
@@ -1211,10 +1211,10 @@ namespace ValleLia.Commands.Facility
                                     if ( ! equalSurfacesHopper.ContainsKey( n.ID ) ) {
                                         var joint = FindEntity( n.ID ) as DuctJoint ;
                                         if ( joint != null  &&  joint.IsCubeCylinderHopper() ) {
-                                            flag = joint.GetEqualSide() ;
+                                            equalSide = joint.GetEqualSide() ;
                                             equalSurfacesHopper[ n.ID ] = new EqualSurface() ;
                                             equalSurfacesHopper[ n.ID ].ID = n.ID ;
-                                            equalSurfacesHopper[ n.ID ].EqualSide = flag ;
+                                            equalSurfacesHopper[ n.ID ].EqualSide = equalSide ;
                                         }
                                     }
                                 }
@@ -1228,7 +1228,7 @@ namespace ValleLia.Commands.Facility
                                                                                         containerNode.Parent ) ;
                         if ( searchedNodes2 != null ) {
                             foreach ( var n in searchedNodes2 ) {
-                                if ( flag != EqualSideFlag.NoEqual ) {
+                                if ( equalSide != EqualSideFlag.NoEqual ) {
                                     break ;
                                 }
 
@@ -1237,10 +1237,10 @@ namespace ValleLia.Commands.Facility
                                         if ( ! equalSurfacesHopper.ContainsKey( n.ID ) ) {
                                             var joint = FindEntity( n.ID ) as DuctJoint ;
                                             if ( joint != null  &&  joint.IsCubeCylinderHopper() ) {
-                                                flag = joint.GetEqualSide() ;
+                                                equalSide = joint.GetEqualSide() ;
                                                 equalSurfacesHopper[ n.ID ] = new EqualSurface() ;
                                                 equalSurfacesHopper[ n.ID ].ID = n.ID ;
-                                                equalSurfacesHopper[ n.ID ].EqualSide = flag ;
+                                                equalSurfacesHopper[ n.ID ].EqualSide = equalSide ;
                                             }
                                         }
                                     }
