@@ -28,33 +28,33 @@ namespace ValleLia.Commands.Facility
 
         public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
         {
-            int num;
+            int argIndex;
             // args[0] is skipped; without at least one area ID the command does not start.
             if (args.Length <= 1)
             {
                 return false;
             }
             this.smokeExhaustAreaIds = new UInt32Collection();
-            for (num = 1; num < args.Length; num++)
+            for (argIndex = 1; argIndex < args.Length; argIndex++)
             {
-                this.smokeExhaustAreaIds.Add(StringConvert.ToUInt32(args[num]));
+                this.smokeExhaustAreaIds.Add(StringConvert.ToUInt32(args[argIndex]));
             }
             return true;
         }
 
         public override void OnStart()
         {
-            bool flag = false;
+            bool anySet = false;
             using (IEnumerator<uint> enumerator = this.smokeExhaustAreaIds.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     // Every area is processed even after one succeeds, and any success triggers
                     // the recalculation.
-                    flag = this.SetAdjacentAreas(enumerator.Current) ? true : flag;
+                    anySet = this.SetAdjacentAreas(enumerator.Current) ? true : anySet;
                 }
             }
-            if (flag)
+            if (anySet)
             {
                 // Volumes are refreshed only for containers that have nodes, and static pressure
                 // only after the updates are flushed.
