@@ -35,17 +35,17 @@ namespace ValleLia.Commands.Facility
         {
             // If setup throws, the half-built control is disposed before the exception propagates,
             // so no window handle or font is left behind.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
                 ValleLia.Application.DpiHelper.SetupDefaultFont(this);
                 base.Text = "フランジ表現";
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                 {
                     base.Dispose(true);
                 }
