@@ -53,7 +53,7 @@ namespace ValleLia.Commands.Facility
 
 		public PipingCreateAngleSettingPanel(int pipeKind, bool planMode)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -68,11 +68,11 @@ namespace ValleLia.Commands.Facility
 				slopeComboBox.Enabled = !planMode;
 				slopeReverseCheckBox.Enabled = !planMode;
 				SetUpPipeKind(pipeKind);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
