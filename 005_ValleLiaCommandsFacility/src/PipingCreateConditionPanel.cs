@@ -41,18 +41,18 @@ namespace ValleLia.Commands.Facility
 
 		public PipingCreateConditionPanel(int materialMode)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 				base.Text = "条件";
 				this.materialMode = materialMode;
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
