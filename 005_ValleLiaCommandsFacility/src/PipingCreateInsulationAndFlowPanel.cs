@@ -46,7 +46,7 @@ namespace ValleLia.Commands.Facility
 
 		public PipingCreateInsulationAndFlowPanel(int materialMode)
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
@@ -56,11 +56,11 @@ namespace ValleLia.Commands.Facility
 				// Electric routes carry no flow.
 				flowDisplayCheckBox.Enabled = FlowEnable;
 				UpdateEnabled();
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
