@@ -51,7 +51,7 @@ namespace ValleLia.Commands.Facility
         {
             // If setup throws, the control is disposed before the exception leaves the
             // constructor.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -71,11 +71,11 @@ namespace ValleLia.Commands.Facility
                     "RealignmentParts.WHChange",
                     2);
                 GC.KeepAlive(this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
 
