@@ -31,18 +31,18 @@ namespace ValleLia.Commands.Facility
 
 		public SingleChangeModePanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 				base.Text = "範囲";
 				TextChange(true);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
