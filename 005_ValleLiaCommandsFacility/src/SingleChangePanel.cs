@@ -32,17 +32,17 @@ namespace ValleLia.Commands.Facility
 
 		public SingleChangePanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitializeComponent();
 				ValleLia.Application.DpiHelper.SetupDefaultFont(this);
 				base.Text = "単線・複線";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
