@@ -34,7 +34,7 @@ namespace ValleLia.Commands.Facility {
 		/// If setup throws, the half-built control is disposed before the exception propagates.
 		/// </summary>
 		public StandPipeMarkManualCreateContextPanel(StandPipeMarkManualCreatePanel panel, StandPipeMarkManualCreateTextPanel textPanel) {
-			bool flag = false;
+			bool initialized = false;
 			try {
 				InitializeComponent();
 				DpiHelper.SetupDefaultFont((ContainerControl)this);
@@ -44,10 +44,10 @@ namespace ValleLia.Commands.Facility {
 
 				InitParam();
 
-				flag = true;
+				initialized = true;
 			}
 			finally {
-				if (!flag) {
+				if (!initialized) {
 					Dispose(true);
 				}
 			}
