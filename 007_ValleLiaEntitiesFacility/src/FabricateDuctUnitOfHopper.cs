@@ -171,7 +171,7 @@ namespace ValleLia.Entities.Facility
         private void NormarizationStartEnd()
         {
             // 正規化の必要性を判定する
-            bool flag = false;
+            bool startIsSmaller = false;
             // The larger side of each port is compared first, then the smaller. The bigger port
             // becomes the inlet. Example: inlet 300×500 and outlet 600×200 compare (500,300) with
             // (600,200), so the ends are swapped.
@@ -189,10 +189,10 @@ namespace ValleLia.Entities.Facility
             }
             if (a < c || ((Calc.IsNearValue(a, c) && b < d)))
             {
-                flag = true;
+                startIsSmaller = true;
             }
             // 判定で始端と終端を入替える
-            if (this.startWidth == this.endHeight && this.startHeight == this.endWidth && this.startWidth > this.startHeight || flag)
+            if (this.startWidth == this.endHeight && this.startHeight == this.endWidth && this.startWidth > this.startHeight || startIsSmaller)
             {
                 Calc.Swap<double>(ref this.startWidth, ref this.endWidth);
                 Calc.Swap<double>(ref this.startHeight, ref this.endHeight);
