@@ -372,15 +372,15 @@ namespace ValleLia.Commands.Drawing
             float[] value = null;
             //新規追加する線種名を決める
             string patternName = "NewPattern";
-            int num = 1;
+            int suffixNo = 1;
             // Find returning a value above 0 means the name is already in use in either list. The
             // number is raised until the name is unique, giving NewPattern, then NewPattern(2),
             // NewPattern(3), and so on. Names never end in (1).
             while (Patterns.Find(patternName) > 0
                 || CustomPatterns.Find(patternName) > 0) {
-                num++;
+                suffixNo++;
                 patternName = string.Format(
-                    "NewPattern({0})", num);
+                    "NewPattern({0})", suffixNo);
             }
             
             //選択行が存在する場合は値を取り出し、ダイアログの初期値に設定する
