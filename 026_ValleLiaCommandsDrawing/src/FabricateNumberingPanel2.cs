@@ -237,8 +237,8 @@ namespace ValleLia.Commands.Drawing
                 {
                     return 1;
                 }
-                int num = this.radioButtonAll.Checked ? 2 : 0;
-                return num;
+                int radioNo = this.radioButtonAll.Checked ? 2 : 0;
+                return radioNo;
             }
             set
             {
@@ -272,8 +272,8 @@ namespace ValleLia.Commands.Drawing
                 {
                     return 0;
                 }
-                int num = this.radioButtonUnit.Checked ? 1 : 0;
-                return num;
+                int modeNo = this.radioButtonUnit.Checked ? 1 : 0;
+                return modeNo;
             }
             set
             {
