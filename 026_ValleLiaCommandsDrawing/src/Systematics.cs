@@ -133,12 +133,12 @@ namespace ValleLia.Commands.Drawing
                         }
                     }
 
-                    bool flag = CanNumberingRoute(fent);
+                    bool canNumbering = CanNumberingRoute(fent);
 
                     // Parts that cannot be numbered and are not routes, such as joints and valves,
                     // are collected as unit parts and registered after all routes, since their
                     // owner system may come only from the routes.
-                    if (!flag && !fent.IsRoute())
+                    if (!canNumbering && !fent.IsRoute())
                     {
                         unitEnts.Add((DbEntity)fent);
                     }
@@ -191,7 +191,7 @@ namespace ValleLia.Commands.Drawing
                                 }
                             }
 
-                            if (flag)
+                            if (canNumbering)
                             {
                                 Pipe pipe = fent as Pipe;
                                 // A zero-length stub without a bend whose ends are not both male
@@ -208,7 +208,7 @@ namespace ValleLia.Commands.Drawing
 
                         }
 
-                        if (flag)
+                        if (canNumbering)
                         {
                             // 系統名で系統データを取得
                             if (!string.IsNullOrEmpty(fent.SystematicName))
@@ -837,8 +837,8 @@ namespace ValleLia.Commands.Drawing
                 Dictionary<string, Systematic> sortedSystematics = new Dictionary<string, Systematic>();
                 if (order != null)
                 {
-                    int num = order.Length;
-                    if (num > 0)
+                    int orderCount = order.Length;
+                    if (orderCount > 0)
                     {
                         for (int i = 0; i < order.Length; i++)
                         {
