@@ -220,8 +220,8 @@ namespace ValleLia.Commands.Facility
                         Point onClickPoint = viewLine.ProjectXY(selectPoint);
                         // If the click projects outside the pipe segment, the midpoint is kept.
                         if (viewLine.IsOnLineXY(onClickPoint)) {
-                            double num3 = viewLine.GetProjectInterpolaterXY(onClickPoint);
-                            point = projectLine.Lerp(num3);
+                            double ratio = viewLine.GetProjectInterpolaterXY(onClickPoint);
+                            point = projectLine.Lerp(ratio);
                         }
                     }
                 }
@@ -1854,12 +1854,12 @@ namespace ValleLia.Commands.Facility
             // A port vector with no XY component has no angle to rotate by, so the marker keeps a
             // zero offset.
             if (!vector.IsNearXY()) {
-                double num = vector.AngleXY();
+                double viewAngle = vector.AngleXY();
                 // The marker is pushed 8 units along the port direction as it appears in the
                 // current view. For a view angle of 90°, the rotated point is (0,8), so the offset
                 // becomes Width 0, Height -8. The Y component is negated for the height.
                 Point point = new Point(8, 0, 0);
-                point.RotateZ(num);
+                point.RotateZ(viewAngle);
                 point.Round(0);
                 tracker.Offset.Width = ((int)point.X);
                 tracker.Offset.Height = (-(int)point.Y);
