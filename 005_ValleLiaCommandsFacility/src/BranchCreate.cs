@@ -1064,12 +1064,12 @@ namespace ValleLia.Commands.Facility
             // reversal, the middle point is removed so the final leg is one straight segment.
             if (pts.Count > 2)
             {
-                bool flag = false;
+                bool isReverse = false;
                 Point point1 = pts[pts.Count - 2];
                 Point point2 = pts[pts.Count - 3] - point1;
                 Point point3 = pts[pts.Count - 1];
                 Point point4 = pts[pts.Count - 2] - point3;
-                if (point4.IsParallel(point2, ref flag) && !flag)
+                if (point4.IsParallel(point2, ref isReverse) && !isReverse)
                 {
                     pts.RemoveAt(pts.Count - 2);
                 }
@@ -2126,10 +2126,10 @@ namespace ValleLia.Commands.Facility
 
             string key7 = "StaticSettings.Facility.CreateRouteInfomation";
             string key8 = "StandardScale";
-            double num = ValleLia.Application.Settings.GetDouble(key7 + panelkey + key8, -1.0);
+            double standardScale = ValleLia.Application.Settings.GetDouble(key7 + panelkey + key8, -1.0);
             // A stored scale of -1 means unset; the label then follows the viewport scale, or the
             // drawing surface scale, or 1.
-            if (num == -1.0)
+            if (standardScale == -1.0)
             {
                 if (viewport != null && viewport.TransformScale != 0.0)
                 {
@@ -2146,7 +2146,7 @@ namespace ValleLia.Commands.Facility
             }
             else
             {
-                textEntity.StandardScale = num;
+                textEntity.StandardScale = standardScale;
             }
             textEntity.FontName = setting.FamilyName;
             textEntity.Bold = setting.Bold;
