@@ -73,9 +73,9 @@ namespace ValleLia.Commands.Facility {
             if (ductMode) {
                 this.Mode = PanelMode.Spiral;
                 string val = "FlexLength";
-                ValueList list1 = Application.ValueLists[val];
-                if (list1 != null) {
-                    comboBoxWithUnitFlexLength.Items.AddRange(list1.GetValueArray());
+                ValueList flexLengths = Application.ValueLists[val];
+                if (flexLengths != null) {
+                    comboBoxWithUnitFlexLength.Items.AddRange(flexLengths.GetValueArray());
                 }
                 string key = "直付け";
                 comboBoxWithHeadlineConnect.Items.Add(key);
@@ -90,9 +90,9 @@ namespace ValleLia.Commands.Facility {
             } else {
                 this.Mode = PanelMode.Pipe;
                 string val = "Slope";
-                ValueList list1 = Application.ValueLists[val];
-                if (list1 != null) {
-                    comboBoxWithHeadlineSlope.Items.AddRange(list1.GetValueArray());
+                ValueList slopes = Application.ValueLists[val];
+                if (slopes != null) {
+                    comboBoxWithHeadlineSlope.Items.AddRange(slopes.GetValueArray());
                 }
                 checkBoxFlexLength.Visible = false;
                 comboBoxWithUnitFlexLength.Visible = false;
