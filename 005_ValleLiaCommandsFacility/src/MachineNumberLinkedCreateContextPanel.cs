@@ -401,8 +401,8 @@ namespace ValleLia.Commands.Facility
 
 			dialog.Bounds = dropDownBounds;
 
-			bool flag = (this.panel.RowCount == 3);
-			dialog.EnableSecondRow(flag);
+			bool hasSecondRow = (this.panel.RowCount == 3);
+			dialog.EnableSecondRow(hasSecondRow);
 			// Splits are read from the create panel's first two entries and narrowed to ushort.
 			dialog.FirstRow = (ushort)this.panel[0];
 			dialog.SecondRow = (ushort)this.panel[1];
@@ -488,10 +488,10 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void CheckBoxAlignment_CheckedChanged(object sender, System.EventArgs e)
 		{
-			bool flag = checkBoxAlignment.Checked;
+			bool alignment = checkBoxAlignment.Checked;
 
-			this.panelMethod.Alignment = flag;
-			this.textBoxMargin.Enabled = flag;
+			this.panelMethod.Alignment = alignment;
+			this.textBoxMargin.Enabled = alignment;
 		}
 
 		private void TextBoxMargin_TextChanged(object sender, System.EventArgs e)
