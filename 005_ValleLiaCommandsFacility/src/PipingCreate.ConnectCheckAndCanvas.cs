@@ -130,12 +130,12 @@ namespace ValleLia.Commands.Facility
 					// here with id 0.
 					if (0 != entity.ContainerID && null == node) { return; }
 
-					short num = entity.GetConnectPointNo(
+					short connectPointNo = entity.GetConnectPointNo(
 						selectPoint.SearchPropertyName);
-					no = num;
+					no = connectPointNo;
 
 					//ディフューザーを選択した時、ひとつだけ表示設定のハウンドボックスと接続する
-					if (0 == num && 
+					if (0 == connectPointNo && 
 						entity.GetType() == typeof(Entities.Facility.Diffuser))
 					{
 						Entities.Facility.Diffuser diffuser =
@@ -388,8 +388,8 @@ namespace ValleLia.Commands.Facility
 								{
 									if (null != entity.ChainedItems)
 									{
-										short num = no;
-										if (true == entity.ChainedItems.canRotatePolyHeader(num, vector))
+										short portNo = no;
+										if (true == entity.ChainedItems.canRotatePolyHeader(portNo, vector))
 										{
 											return;
 										}
