@@ -46,14 +46,14 @@ namespace ValleLia.Commands.Facility
 			changeChainedItems.Copy(this.changeChainedItems);
 			bool s_newSubset = this.s_newSubset;
 			bool e_newSubset = this.e_newSubset;
-			bool flag2 = true;
-			this.ChangeTypePathFromContext(sender, ref flag2);
+			bool isDefaultType = true;
+			this.ChangeTypePathFromContext(sender, ref isDefaultType);
 			// The preview is reset only when no shape path is selected and
 			// ChangeTypePathFromContext cleared its ref flag.
 			bool resetPreview = false;
 			if (string.IsNullOrEmpty(this.shapePath))
 			{
-				resetPreview |= !flag2;
+				resetPreview |= !isDefaultType;
 			}
 			PipingCreateTypePathInfo pipingCreateTypePathInfo = this.backupTypePathInfo;
 			if (pipingCreateTypePathInfo.Enabled)
@@ -125,8 +125,8 @@ namespace ValleLia.Commands.Facility
 		/// </summary>
 		private void Context_TypeSelectedChanged(object sender, System.EventArgs e)
 		{
-			bool flag = false;
-			this.ChangeTypePathFromContext(sender, ref flag);
+			bool isDefaultType = false;
+			this.ChangeTypePathFromContext(sender, ref isDefaultType);
 			PipingCreateContextPanel2 pipingCreateContextPanel = sender as PipingCreateContextPanel2;
 			if (pipingCreateContextPanel != null)
 			{
