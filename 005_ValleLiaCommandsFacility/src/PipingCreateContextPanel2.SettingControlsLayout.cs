@@ -200,8 +200,8 @@ namespace ValleLia.Commands.Facility
                 hopperAngleComboBox.ValueDouble = DuctJoint.DefaultHopperLimitAngle;
                 // The angle-mode button is checked exactly when length mode is off, so the two
                 // radio buttons always start opposite.
-                byte flag = DuctJoint.DefaultHopperLengthMode ? (byte)0 : (byte)1;
-                hopperAngleModeRadioButton.Checked = flag != 0;
+                byte isAngleMode = DuctJoint.DefaultHopperLengthMode ? (byte)0 : (byte)1;
+                hopperAngleModeRadioButton.Checked = isAngleMode != 0;
                 hopperLengthModeRadioButton.Checked = DuctJoint.DefaultHopperLengthMode;
 
                 Point p2 = typeListBox.Location;
@@ -323,8 +323,8 @@ namespace ValleLia.Commands.Facility
                 hopperAngleComboBox.ValueDouble = DuctJoint.DefaultCubeCylinderHopperLimitAngle;
                 // This branch follows the same pattern as Hopper, but it loads the
                 // cube-to-cylinder defaults into the shared hopper panel.
-                byte flag = DuctJoint.DefaultCubeCylinderHopperLengthMode ? (byte)0 : (byte)1;
-                hopperAngleModeRadioButton.Checked = flag != 0;
+                byte isAngleMode = DuctJoint.DefaultCubeCylinderHopperLengthMode ? (byte)0 : (byte)1;
+                hopperAngleModeRadioButton.Checked = isAngleMode != 0;
                 hopperLengthModeRadioButton.Checked = DuctJoint.DefaultCubeCylinderHopperLengthMode;
 
                 Point p2 = typeListBox.Location;
