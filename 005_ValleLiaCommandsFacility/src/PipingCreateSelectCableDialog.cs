@@ -130,11 +130,11 @@ public partial class PipingCreateSelectCableDialog : Form, IMoveFocusByEnterKey 
         /// </summary>
         public virtual int Compare(object x, object y) {
             if (x == null) {
-                int num = 0;
+                int comparison = 0;
                 if (y != null) {
-                    num = ~num;
+                    comparison = ~comparison;
                 }
-                return num;
+                return comparison;
             }
             if (y == null) {
                 return 1;
