@@ -791,8 +791,8 @@ namespace ValleLia.Commands.Facility
 			}
 			set
 			{
-                int num = value ? 1 : 0;
-                this.comboBoxLineType.Selected = num;
+                int lineTypeIndex = value ? 1 : 0;
+                this.comboBoxLineType.Selected = lineTypeIndex;
 				GC.KeepAlive(this);
 			}
 		}
