@@ -159,21 +159,21 @@ namespace ValleLia.Commands.Facility
             {
                 // The work flag is taken from the first facility item that reports a non-zero one;
                 // later items are assumed to need the same flag.
-                ContainerNode.WorkFlag flag = 0;
+                ContainerNode.WorkFlag workFlag = 0;
                 foreach (DbEntity dent in ents.Values)
                 {
                     if (dent is FacilityEntity fent)
                     {
                         fent.SetParameter(propertyID, propertyValue);
-                        if (flag == 0)
+                        if (workFlag == 0)
                         {
-                            flag = fent.GetContainerNodeWorkFlag(propertyID);
+                            workFlag = fent.GetContainerNodeWorkFlag(propertyID);
                         }
                     }
                 }
                 // Containers are refreshed only when the parameter reports a container work flag;
                 // a zero flag means a parameter-only change.
-                if (flag != 0)
+                if (workFlag != 0)
                 {
                     var containerEntities = Container.GetContainerEntities(ents);
                     foreach (var id in containerEntities.Keys)
@@ -181,7 +181,7 @@ namespace ValleLia.Commands.Facility
                         // Container IDs that no longer resolve to a Container are skipped.
                         if (FindEntity(id) is Container cont)
                         {
-                            cont.ReplacePointContainer(containerEntities[id], flag, true, false, true, true);
+                            cont.ReplacePointContainer(containerEntities[id], workFlag, true, false, true, true);
                         }
                     }
                 }
