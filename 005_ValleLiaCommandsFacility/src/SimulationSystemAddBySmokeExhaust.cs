@@ -320,19 +320,19 @@ namespace ValleLia.Commands.Facility
         {
             // 火災区画に含まれるスモークエリアの並び順を取得
             Dictionary<uint, int> orders = new Dictionary<uint, int>();
-            int num = 0;
+            int nextOrder = 0;
             foreach (ValleLia.Tools.SmokeExhaustArea area in this.SmokeExhaustAreaSetting.GetAreasInGroup(smokeExhaustAreaGroupId))
             {
                 if (areaIdsFilter == null || areaIdsFilter.Contains(area.ID))
                 {
                     // The area's position in the section becomes its sort key. Filtered-out areas
                     // get no key, so their diffusers are dropped.
-                    orders[area.ID] = num++;
+                    orders[area.ID] = nextOrder++;
                 }
             }
 
             // 対象スモークエリアに属する排煙口をスモークエリアの並び順でソート
-            List<Tuple<int, EntityKey>> list2 = new List<Tuple<int, EntityKey>>();
+            List<Tuple<int, EntityKey>> orderedDiffusers = new List<Tuple<int, EntityKey>>();
             foreach (EntityKey item in this.Document.GetSmokeExhaustEdgeEntityKeys())
             {
                 if (this.FindEntity(item) is ISmokeExhaustDiffuser smokeExhaustDiffuser)
@@ -340,18 +340,18 @@ namespace ValleLia.Commands.Facility
                     int value;
                     if (orders.TryGetValue(smokeExhaustDiffuser.SmokeExhaustAreaID, out value))
                     {
-                        list2.Add(new Tuple<int, EntityKey>(value, item));
+                        orderedDiffusers.Add(new Tuple<int, EntityKey>(value, item));
                     }
                 }
             }
 
             // Tuple sorting is by area order first, then by EntityKey, which keeps the system
             // order stable within one area.
-            list2.Sort();
+            orderedDiffusers.Sort();
 
             // ソート順に系統を作成
             SimulationDocumentDuct simulationDocumentDuct = new SimulationDocumentSmokeExhaust();
-            foreach (Tuple<int, EntityKey> item2 in list2)
+            foreach (Tuple<int, EntityKey> item2 in orderedDiffusers)
             {
                 EntityKey key = item2.Item2;
                 if (!(this.FindEntity(key) is FacilityEntity facilityEntity))
