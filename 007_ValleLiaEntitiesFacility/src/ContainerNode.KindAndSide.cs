@@ -24,8 +24,8 @@ namespace ValleLia.Entities.Facility
             }
             // The neighbour count used throughout this class is BranchNodeCount plus one when a
             // parent exists. A node with a parent and one branch gives 1 + 1 = 2.
-            int num = (parent == null) ? 0 : 1;
-            if (BranchNodeCount + num != 2)
+            int parentCount = (parent == null) ? 0 : 1;
+            if (BranchNodeCount + parentCount != 2)
             {
                 return false;
             }
@@ -54,8 +54,8 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return false;
             }
-            int num = (parent == null) ? 0 : 1;
-            if (BranchNodeCount + num != 2)
+            int parentCount = (parent == null) ? 0 : 1;
+            if (BranchNodeCount + parentCount != 2)
             {
                 return false;
             }
@@ -77,20 +77,20 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool CanTilt_AroundRouteNode()
         {
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
                 ContainerNode branchNodeOfIndexNo;
-                if ((branchNodeOfIndexNo = GetRouteNode(num)) != null && !branchNodeOfIndexNo.CanTilt())
+                if ((branchNodeOfIndexNo = GetRouteNode(nodeIndex)) != null && !branchNodeOfIndexNo.CanTilt())
                 {
                     return false;
                 }
-                num++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return true;
@@ -111,20 +111,20 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return false;
             }
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
                 ContainerNode branchNodeOfIndexNo;
-                if ((branchNodeOfIndexNo = GetRouteNode(num)) != null && branchNodeOfIndexNo.CanTilt() && !branchNodeOfIndexNo.IsFlatVector())
+                if ((branchNodeOfIndexNo = GetRouteNode(nodeIndex)) != null && branchNodeOfIndexNo.CanTilt() && !branchNodeOfIndexNo.IsFlatVector())
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return false;
@@ -145,24 +145,24 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            int num = (parent == null) ? 0 : 1;
-            if (BranchNodeCount + num != 2)
+            int parentCount = (parent == null) ? 0 : 1;
+            if (BranchNodeCount + parentCount != 2)
             {
                 return false;
             }
-            int num2 = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num3 = (parent == null) ? 0 : 1;
-                if (num2 >= BranchNodeCount + num3)
+                int loopParentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + loopParentCount)
                 {
                     break;
                 }
-                if (!get_Node(num2).movement.IsRoute())
+                if (!get_Node(nodeIndex).movement.IsRoute())
                 {
                     return false;
                 }
-                num2++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return true;
@@ -174,19 +174,19 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsWedgeNode()
         {
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
-                if (get_Node(num).movement.IsRoute() && get_Node(num).IsWedgeParentRouteNode(this))
+                if (get_Node(nodeIndex).movement.IsRoute() && get_Node(nodeIndex).IsWedgeParentRouteNode(this))
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             return false;
         }
@@ -197,21 +197,21 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsBoxNode()
         {
-            bool flag = false;
+            bool isBox = false;
             // The parent port is tested even when there is no parent node.
-            flag = (flag || portNo.Parent < 0);
-            int num = 0;
+            isBox = (isBox || portNo.Parent < 0);
+            int branchIndex = 0;
             if (0 < portNo.Branches.Count)
             {
                 do
                 {
-                    flag = (flag || portNo[num] < 0);
-                    num++;
+                    isBox = (isBox || portNo[branchIndex] < 0);
+                    branchIndex++;
                 }
-                while (!flag && num < portNo.Branches.Count);
+                while (!isBox && branchIndex < portNo.Branches.Count);
             }
             GC.KeepAlive(this);
-            return flag;
+            return isBox;
         }
         /// <summary>
         /// An edge node has exactly one neighbour. A node with a parent and no branches, or with
@@ -220,8 +220,8 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsEdgeNode()
         {
-            int num = (parent == null) ? 0 : 1;
-            return BranchNodeCount + num == 1;
+            int parentCount = (parent == null) ? 0 : 1;
+            return BranchNodeCount + parentCount == 1;
         }
         /// <summary>
         /// The comparison is by reference, so only the exact node that GetMainNode returns counts
@@ -285,8 +285,8 @@ namespace ValleLia.Entities.Facility
                 GC.KeepAlive(this);
                 return false;
             }
-            int num = (parent == null) ? 0 : 1;
-            if (BranchNodeCount + num != 2)
+            int parentCount = (parent == null) ? 0 : 1;
+            if (BranchNodeCount + parentCount != 2)
             {
                 return false;
             }
@@ -323,20 +323,20 @@ namespace ValleLia.Entities.Facility
             {
                 return false;
             }
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
                 ContainerNode branchNodeOfIndexNo;
-                if ((branchNodeOfIndexNo = GetRouteNode(num)) != null && !branchNodeOfIndexNo.movement.IsShapeFlexible())
+                if ((branchNodeOfIndexNo = GetRouteNode(nodeIndex)) != null && !branchNodeOfIndexNo.movement.IsShapeFlexible())
                 {
                     return false;
                 }
-                num++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return true;
@@ -347,20 +347,20 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool HaveShapeFlexibleRoute()
         {
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
                 ContainerNode branchNodeOfIndexNo;
-                if ((branchNodeOfIndexNo = GetRouteNode(num)) != null && branchNodeOfIndexNo.movement.IsShapeFlexible())
+                if ((branchNodeOfIndexNo = GetRouteNode(nodeIndex)) != null && branchNodeOfIndexNo.movement.IsShapeFlexible())
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return false;
@@ -471,9 +471,9 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsAvailableCutLengthNode()
         {
-            int num = (parent == null) ? 0 : 1;
+            int parentCount = (parent == null) ? 0 : 1;
             int result;
-            if (BranchNodeCount + num == 2 && movement.CanMoveOnRouteM() && movement.CanTurn() && !movement.IsProxy())
+            if (BranchNodeCount + parentCount == 2 && movement.CanMoveOnRouteM() && movement.CanTurn() && !movement.IsProxy())
             {
                 result = 1;
             }
@@ -529,18 +529,18 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsBranch(ContainerNode node)
         {
-            int num = 0;
+            int branchIndex = 0;
             if (0 < BranchNodeCount)
             {
                 do
                 {
-                    if (object.ReferenceEquals(node, branches[num]))
+                    if (object.ReferenceEquals(node, branches[branchIndex]))
                     {
                         return true;
                     }
-                    num++;
+                    branchIndex++;
                 }
-                while (num < BranchNodeCount);
+                while (branchIndex < BranchNodeCount);
             }
             GC.KeepAlive(this);
             return false;
@@ -564,18 +564,18 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsBranchSide(ContainerNode node)
         {
-            int num = 0;
+            int branchIndex = 0;
             if (0 < BranchNodeCount)
             {
                 do
                 {
-                    if (IsNodeSide(node, branches[num]))
+                    if (IsNodeSide(node, branches[branchIndex]))
                     {
                         return true;
                     }
-                    num++;
+                    branchIndex++;
                 }
-                while (num < BranchNodeCount);
+                while (branchIndex < BranchNodeCount);
             }
             GC.KeepAlive(this);
             return false;
@@ -672,19 +672,19 @@ namespace ValleLia.Entities.Facility
         {
             if (movement.CanTrim())
             {
-                int num = 1;
+                int branchIndex = 1;
                 if (1 < BranchNodeCount)
                 {
                     do
                     {
-                        if (object.ReferenceEquals(get_Branch(num), wedgeNode))
+                        if (object.ReferenceEquals(get_Branch(branchIndex), wedgeNode))
                         {
                             GC.KeepAlive(this);
                             return true;
                         }
-                        num++;
+                        branchIndex++;
                     }
-                    while (num < BranchNodeCount);
+                    while (branchIndex < BranchNodeCount);
                 }
             }
             return false;
@@ -712,20 +712,20 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsBranchesConnect()
         {
-            int num = 0;
+            int nodeIndex = 0;
             while (true)
             {
-                int num2 = (parent == null) ? 0 : 1;
-                if (num >= BranchNodeCount + num2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (nodeIndex >= BranchNodeCount + parentCount)
                 {
                     break;
                 }
                 ContainerNode node;
-                if ((node = get_Node(num)) != null && IsBranch(node) && node.IsBranch(this))
+                if ((node = get_Node(nodeIndex)) != null && IsBranch(node) && node.IsBranch(this))
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             return false;
         }
@@ -921,25 +921,25 @@ namespace ValleLia.Entities.Facility
         {
             if (beforeroutenode != null)
             {
-                int num = (parent == null) ? 0 : 1;
-                if (BranchNodeCount + num == 2)
+                int parentCount = (parent == null) ? 0 : 1;
+                if (BranchNodeCount + parentCount == 2)
                 {
-                    int num2 = 0;
+                    int nodeIndex = 0;
                     while (true)
                     {
-                        int num3 = (parent == null) ? 0 : 1;
-                        if (num2 >= BranchNodeCount + num3)
+                        int loopParentCount = (parent == null) ? 0 : 1;
+                        if (nodeIndex >= BranchNodeCount + loopParentCount)
                         {
                             break;
                         }
                         List<ContainerNode> nodesToRouteNode;
                         // Count > 1 means the path holds more than just this node, so its last
                         // entry is a route node reached beyond it.
-                        if ((nodesToRouteNode = GetNodesToRouteNode(num2)) != null && nodesToRouteNode.Count > 1 && !object.ReferenceEquals(nodesToRouteNode[nodesToRouteNode.Count - 1], beforeroutenode))
+                        if ((nodesToRouteNode = GetNodesToRouteNode(nodeIndex)) != null && nodesToRouteNode.Count > 1 && !object.ReferenceEquals(nodesToRouteNode[nodesToRouteNode.Count - 1], beforeroutenode))
                         {
                             return nodesToRouteNode;
                         }
-                        num2++;
+                        nodeIndex++;
                     }
                     GC.KeepAlive(this);
                     return null;
@@ -956,7 +956,7 @@ namespace ValleLia.Entities.Facility
         {
             List<ContainerNode> result = null;
             List<ContainerNode> list = null;
-            List<ContainerNode> list2 = null;
+            List<ContainerNode> sideNodes = null;
             if (node == null)
             {
                 return null;
@@ -983,23 +983,23 @@ namespace ValleLia.Entities.Facility
             else
             {
                 ContainerNode mainNode = GetMainNode();
-                int num2 = 0;
+                int nodeIndex = 0;
                 while (true)
                 {
-                    int num3 = (mainNode.parent == null) ? 0 : 1;
-                    if (num2 >= mainNode.BranchNodeCount + num3)
+                    int mainParentCount = (mainNode.parent == null) ? 0 : 1;
+                    if (nodeIndex >= mainNode.BranchNodeCount + mainParentCount)
                     {
                         break;
                     }
-                    ContainerNode node2 = mainNode.get_Node(num2);
-                    list2 = new List<ContainerNode>();
-                    list2.Add(mainNode);
-                    node2.GetNodesToRouteNodeOfOtherNodeSide(mainNode, ref list2);
-                    if (list2 != null && list2.Count > 0 && list2.Contains(node))
+                    ContainerNode node2 = mainNode.get_Node(nodeIndex);
+                    sideNodes = new List<ContainerNode>();
+                    sideNodes.Add(mainNode);
+                    node2.GetNodesToRouteNodeOfOtherNodeSide(mainNode, ref sideNodes);
+                    if (sideNodes != null && sideNodes.Count > 0 && sideNodes.Contains(node))
                     {
-                        return list2;
+                        return sideNodes;
                     }
-                    num2++;
+                    nodeIndex++;
                 }
             }
             return null;
@@ -1037,18 +1037,18 @@ namespace ValleLia.Entities.Facility
             {
                 return parent;
             }
-            int num = 0;
+            int branchIndex = 0;
             if (0 < BranchNodeCount)
             {
-                while (!IsNodeSide(node, get_Branch(num)))
+                while (!IsNodeSide(node, get_Branch(branchIndex)))
                 {
-                    num++;
-                    if (num >= BranchNodeCount)
+                    branchIndex++;
+                    if (branchIndex >= BranchNodeCount)
                     {
                         return null;
                     }
                 }
-                return get_Branch(num);
+                return get_Branch(branchIndex);
             }
             return null;
         }
@@ -1155,7 +1155,7 @@ namespace ValleLia.Entities.Facility
                     containerNode2 = null;
                 }
             }
-            int num = 0;
+            int branchIndex = 0;
             if (0 < BranchNodeCount)
             {
                 ContainerNode containerNode5;
@@ -1163,7 +1163,7 @@ namespace ValleLia.Entities.Facility
                 do
                 {
                     containerNode4 = this;
-                    containerNode5 = get_Branch(num);
+                    containerNode5 = get_Branch(branchIndex);
                     if (containerNode5 != null)
                     {
                         do
@@ -1194,9 +1194,9 @@ namespace ValleLia.Entities.Facility
                         }
                         while (containerNode5 != null);
                     }
-                    num++;
+                    branchIndex++;
                 }
-                while (num < BranchNodeCount);
+                while (branchIndex < BranchNodeCount);
             }
             GC.KeepAlive(this);
             return this;
