@@ -151,17 +151,17 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsOnRemakeMove_AroundRouteNode()
         {
-            int num = 0;
+            int nodeIndex = 0;
             // The index runs over every branch, plus one more slot when a parent exists. With a
             // parent the range is 0..BranchNodeCount, and without one it is 0..BranchNodeCount-1.
-            while (this.parent != null && num < this.BranchNodeCount + 1 || num < this.BranchNodeCount)
+            while (this.parent != null && nodeIndex < this.BranchNodeCount + 1 || nodeIndex < this.BranchNodeCount)
             {
-                ContainerNode routeNode = this.GetRouteNode(num);
+                ContainerNode routeNode = this.GetRouteNode(nodeIndex);
                 if (routeNode != null && routeNode.IsOnRemakeMove())
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             // GC.KeepAlive keeps this node reachable until the loop and its GetRouteNode calls are
             // done.
@@ -172,17 +172,17 @@ namespace ValleLia.Entities.Facility
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsOnRemakeDelete_AroundRouteNode()
         {
-            int num = 0;
+            int nodeIndex = 0;
             // This uses the same index range as IsOnRemakeMove_AroundRouteNode: one extra slot
             // when a parent exists.
-            while (this.parent != null && num < this.BranchNodeCount + 1 || num < this.BranchNodeCount)
+            while (this.parent != null && nodeIndex < this.BranchNodeCount + 1 || nodeIndex < this.BranchNodeCount)
             {
-                ContainerNode routeNode = this.GetRouteNode(num);
+                ContainerNode routeNode = this.GetRouteNode(nodeIndex);
                 if (routeNode != null && routeNode.IsOnRemakeDelete())
                 {
                     return true;
                 }
-                num++;
+                nodeIndex++;
             }
             GC.KeepAlive(this);
             return false;
@@ -222,20 +222,20 @@ namespace ValleLia.Entities.Facility
                         }
                     }
                 }
-                for (int num = 0; num < this.BranchNodeCount; num++)
+                for (int branchIndex = 0; branchIndex < this.BranchNodeCount; branchIndex++)
                 {
                     // Branches follow the same rule as the parent: recurse if parts can change,
                     // else flag once if the branch can be trimmed.
-                    if (this.get_Branch(num).movement.CanChangeParts())
+                    if (this.get_Branch(branchIndex).movement.CanChangeParts())
                     {
-                        if (!nodes.Contains(this.get_Branch(num)))
-                            this.get_Branch(num).SetRemakeFlag_AroundNode(flag, ref nodes);
+                        if (!nodes.Contains(this.get_Branch(branchIndex)))
+                            this.get_Branch(branchIndex).SetRemakeFlag_AroundNode(flag, ref nodes);
                     }
-                    else if (this.get_Branch(num).movement.CanTrim() && !nodes.Contains(this.get_Branch(num)))
+                    else if (this.get_Branch(branchIndex).movement.CanTrim() && !nodes.Contains(this.get_Branch(branchIndex)))
                     {
-                        ContainerNode branch = this.get_Branch(num);
+                        ContainerNode branch = this.get_Branch(branchIndex);
                         branch.Wflag |= flag;
-                        nodes.Add(this.get_Branch(num));
+                        nodes.Add(this.get_Branch(branchIndex));
                     }
                 }
             }
@@ -265,15 +265,15 @@ namespace ValleLia.Entities.Facility
                         this.parent.Wflag |= flag;
                     }
                 }
-                for (int num = 0; num < this.BranchNodeCount; num++)
+                for (int branchIndex = 0; branchIndex < this.BranchNodeCount; branchIndex++)
                 {
-                    if (this.get_Branch(num).movement.CanChangeParts())
+                    if (this.get_Branch(branchIndex).movement.CanChangeParts())
                     {
-                        this.get_Branch(num).SetRemakeFlag_AroundNode(flag);
+                        this.get_Branch(branchIndex).SetRemakeFlag_AroundNode(flag);
                     }
-                    else if (this.get_Branch(num).movement.CanTrim())
+                    else if (this.get_Branch(branchIndex).movement.CanTrim())
                     {
-                        ContainerNode branch = this.get_Branch(num);
+                        ContainerNode branch = this.get_Branch(branchIndex);
                         branch.Wflag |= flag;
                     }
                 }
@@ -288,9 +288,9 @@ namespace ValleLia.Entities.Facility
         public void SetRemakeFlagOr_AroundNode(WorkFlag flag)
         {
             this.Wflag |= flag;
-            for (int num = 0; num < this.BranchNodeCount + ((this.parent != null) ? 1 : 0); num++)
+            for (int nodeIndex = 0; nodeIndex < this.BranchNodeCount + ((this.parent != null) ? 1 : 0); nodeIndex++)
             {
-                List<ContainerNode> nodesToRouteNode = this.GetNodesToRouteNode(num);
+                List<ContainerNode> nodesToRouteNode = this.GetNodesToRouteNode(nodeIndex);
                 if (nodesToRouteNode != null)
                 {
                     // A path with a single entry is skipped, so only the nodes on multi-node paths
@@ -447,25 +447,25 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public string GetWorkPath(ContainerNode route)
         {
-            int num = 2;
+            int segmentIndex = 2;
             string result = "";
             if (this.Work.Path != null)
             {
                 if (this.parent != null)
                 {
-                    num = ((!this.IsNodeSide(route, this.parent)) ? ((this.BranchNodeCount <= 0 || !this.IsNodeSide(route, this.get_Branch(0))) ? 2 : 1) : 0);
+                    segmentIndex = ((!this.IsNodeSide(route, this.parent)) ? ((this.BranchNodeCount <= 0 || !this.IsNodeSide(route, this.get_Branch(0))) ? 2 : 1) : 0);
                 }
                 else if (this.BranchNodeCount > 0 && this.IsNodeSide(route, this.get_Branch(0)))
                 {
-                    num = 0;
+                    segmentIndex = 0;
                 }
                 else if (this.BranchNodeCount > 1 && this.IsNodeSide(route, this.get_Branch(1)))
                 {
-                    num = 1;
+                    segmentIndex = 1;
                 }
                 else
                 {
-                    num = 2;
+                    segmentIndex = 2;
                 }
                 if (this.Work.Path.Count > 0)
                 {
@@ -477,9 +477,9 @@ namespace ValleLia.Entities.Facility
                         '|'
                     };
                     string[] array = text.Split(separator);
-                    if (array.Length > num && num >= 0)
+                    if (array.Length > segmentIndex && segmentIndex >= 0)
                     {
-                        result = array[num];
+                        result = array[segmentIndex];
                     }
                     else if (array.Length > 0)
                     {
@@ -514,15 +514,15 @@ namespace ValleLia.Entities.Facility
                     if (!this.movement.IsProxy() || array.Length != 2)
                     {
                         text2 = "";
-                        int num = array.Length;
-                        if (num > 0)
+                        int segmentCount = array.Length;
+                        if (segmentCount > 0)
                         {
                             text = array[0];
                         }
-                        if (num > 1)
+                        if (segmentCount > 1)
                         {
                             text2 = array[1];
-                            for (int i = 2; i < num; i++)
+                            for (int i = 2; i < segmentCount; i++)
                             {
                                 text2 += "|" + array[i];
                             }
@@ -544,7 +544,7 @@ namespace ValleLia.Entities.Facility
             {
                 // Port numbers start at 1 and array indexes at 0, so port 1 picks segment 0. A
                 // port of 0 or less falls back to segment 0.
-                int num = this.GetPortNo(route) - 1;
+                int segmentIndex = this.GetPortNo(route) - 1;
                 if (this.Work.FullPath.Count > 0)
                 {
                     string text = this.Work.FullPath.Pop();
@@ -553,12 +553,12 @@ namespace ValleLia.Entities.Facility
                         '|'
                     };
                     string[] array = text.Split(separator);
-                    int num2 = array.Length;
-                    if (num2 > num && num >= 0)
+                    int segmentCount = array.Length;
+                    if (segmentCount > segmentIndex && segmentIndex >= 0)
                     {
-                        result = array[num];
+                        result = array[segmentIndex];
                     }
-                    else if (num2 > 0)
+                    else if (segmentCount > 0)
                     {
                         result = array[0];
                     }
@@ -588,15 +588,15 @@ namespace ValleLia.Entities.Facility
                     if (!this.movement.IsProxy() || array.Length != 2)
                     {
                         text2 = "";
-                        int num = array.Length;
-                        if (num > 0)
+                        int segmentCount = array.Length;
+                        if (segmentCount > 0)
                         {
                             text = array[0];
                         }
-                        if (num > 1)
+                        if (segmentCount > 1)
                         {
                             text2 = array[1];
-                            for (int i = 2; i < num; i++)
+                            for (int i = 2; i < segmentCount; i++)
                             {
                                 text2 += "|" + array[i];
                             }
@@ -801,22 +801,22 @@ namespace ValleLia.Entities.Facility
             this.SetWorkChainedItems(point, items);
             if (this.Work.ChainedItems != null && this.Work.ChainedItems.Count > 0)
             {
-                double num = limitAngle;
+                double usedLimit = limitAngle;
                 // A limit below 0.001 counts as unset and becomes 2.0, in the same unit as the
                 // angle that Angle.ReviseHalf180 returns.
                 if (limitAngle < 0.001)
                 {
-                    num = 2.0;
+                    usedLimit = 2.0;
                 }
                 ChainedItem chainedItem = null;
-                double num2 = 0.0;
+                double rotateAngle = 0.0;
                 foreach (ChainedItem current in this.Work.ChainedItems.Values)
                 {
-                    double num3 = Angle.ReviseHalf180(current.Vector.Angle(edgeRouteVector));
+                    double itemAngle = Angle.ReviseHalf180(current.Vector.Angle(edgeRouteVector));
                     // Items that are already aligned (angle near 0) are ignored. Rotation happens
                     // only when exactly one item lies within the limit. A second candidate cancels
                     // it, so items that disagree are never rotated.
-                    if (!Angle.IsNear(num3, 0.0) && num3 < num)
+                    if (!Angle.IsNear(itemAngle, 0.0) && itemAngle < usedLimit)
                     {
                         if (chainedItem != null)
                         {
@@ -824,7 +824,7 @@ namespace ValleLia.Entities.Facility
                             break;
                         }
                         chainedItem = current;
-                        num2 = num3;
+                        rotateAngle = itemAngle;
                     }
                 }
                 if (chainedItem != null)
@@ -834,11 +834,11 @@ namespace ValleLia.Entities.Facility
                     // first and reversed when it does not land parallel to the route.
                     Point point2 = Point.Cross(chainedItem.Vector, edgeRouteVector);
                     Point point3 = point2.UnitVector();
-                    Matrix matrix = Matrix.RotationV(point3, num2);
+                    Matrix matrix = Matrix.RotationV(point3, rotateAngle);
                     Point point4 = chainedItem.Vector * matrix;
                     if (!point4.IsParallel(edgeRouteVector))
                     {
-                        matrix = Matrix.RotationV(point3, -num2);
+                        matrix = Matrix.RotationV(point3, -rotateAngle);
                     }
                     this.Work.ChainedItems.VectorRotate(matrix);
                 }
@@ -887,8 +887,8 @@ namespace ValleLia.Entities.Facility
                 string text = "";
                 foreach (uint current in hideViewportIDs)
                 {
-                    string text2 = ",";
-                    text += current + text2;
+                    string separator = ",";
+                    text += current + separator;
                 }
                 if (this.Work.DuctParameter == null)
                 {
@@ -917,12 +917,12 @@ namespace ValleLia.Entities.Facility
             string[] array = @string.Split(separator);
             for (int i = 0; i < array.Length; i++)
             {
-                uint num = StringConvert.ToUInt32(array[i]);
+                uint viewportID = StringConvert.ToUInt32(array[i]);
                 // Zero counts as no ID. The empty piece after the trailing comma converts to 0
                 // here, and so is dropped.
-                if (num != 0u)
+                if (viewportID != 0u)
                 {
-                    list.Add(num);
+                    list.Add(viewportID);
                 }
             }
             GC.KeepAlive(this);
