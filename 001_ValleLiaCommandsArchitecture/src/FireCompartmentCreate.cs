@@ -86,7 +86,7 @@ namespace ValleLia.Commands.Architecture
 			}
 			if (status.Enabled && selectEntity.ExternalCount > 0)
 			{
-				string text2 = "";
+				string externalEntityName = "";
 				Dictionary<uint, DbEntities> externalEntities = selectEntity.GetExternalEntities();
 				Dictionary<uint, DbEntities>.KeyCollection.Enumerator enumerator2 = externalEntities.Keys.GetEnumerator();
 				while (enumerator2.MoveNext())
@@ -103,11 +103,11 @@ namespace ValleLia.Commands.Architecture
 								status.Enabled = false;
 								break;
 							}
-							if (string.IsNullOrEmpty(text2))
+							if (string.IsNullOrEmpty(externalEntityName))
 							{
-								text2 = dbEntity2.EntityName;
+								externalEntityName = dbEntity2.EntityName;
 							}
-							else if (!(dbEntity2.EntityName == text2))
+							else if (!(dbEntity2.EntityName == externalEntityName))
 							{
 								status.Enabled = false;
 								break;
@@ -650,8 +650,8 @@ namespace ValleLia.Commands.Architecture
 				}
 			}
 			Point zVector = Point.ZVector;
-			double num = Point.Angle(tempItem.Normal, zVector);
-			if (Angle.IsNear(num, 90.0))
+			double normalAngle = Point.Angle(tempItem.Normal, zVector);
+			if (Angle.IsNear(normalAngle, 90.0))
 			{
 				GC.KeepAlive(this);
 				return false;
@@ -812,32 +812,32 @@ namespace ValleLia.Commands.Architecture
 					value = Calc.Round(value);
 					double value2 = base.FloorHeightSetting.GetHeight(this.heightPanel.FloorName2, this.heightPanel.Height2);
 					value2 = Calc.Round(value2);
-					double num3;
-					double num;
+					double topHeight;
+					double bottomHeight;
 					string text;
 					// Near-equal heights count as ascending, so floor 1 is preferred. Depth = top
 					// - bottom, e.g. heights 3500 and 0 give base 0 and depth 3500 on floor 2.
 					if (value < value2 || Calc.IsNearValue(value, value2))
 					{
-						num = value;
-						num3 = value2;
+						bottomHeight = value;
+						topHeight = value2;
 						text = this.heightPanel.FloorName1;
 					}
 					else
 					{
-						num = value2;
-						num3 = value;
+						bottomHeight = value2;
+						topHeight = value;
 						text = this.heightPanel.FloorName2;
 					}
 					for (int j = 0; j < pointArray.Count; j++)
 					{
 						Point point = pointArray[j];
 						Point point2 = pointArray[j];
-						Point value3 = new Point(point2.X, point.Y, num);
+						Point value3 = new Point(point2.X, point.Y, bottomHeight);
 						pointArray[j] = value3;
 					}
 					this.entity.SetPoints(pointArray);
-					this.entity.Height = num;
+					this.entity.Height = bottomHeight;
 					// If the lower height has no floor name, fall back to whichever floor name is
 					// set.
 					if (!string.IsNullOrEmpty(text))
@@ -852,7 +852,7 @@ namespace ValleLia.Commands.Architecture
 					{
 						this.entity.BaseFloorName = this.heightPanel.FloorName2;
 					}
-					this.entity.Depth = num3 - num;
+					this.entity.Depth = topHeight - bottomHeight;
 					GC.KeepAlive(this);
 					return true;
 				}
@@ -892,20 +892,20 @@ namespace ValleLia.Commands.Architecture
 						value6 = Calc.Round(value6);
 						double value7 = base.FloorHeightSetting.GetHeight(this.heightPanel.FloorName2, this.heightPanel.Height2);
 						value7 = Calc.Round(value7);
-						double num6;
+						double topHeight;
 						double height;
-						string text2;
+						string bottomFloorName;
 						if (value6 < value7 || Calc.IsNearValue(value6, value7))
 						{
 							height = value6;
-							num6 = value7;
-							text2 = this.heightPanel.FloorName1;
+							topHeight = value7;
+							bottomFloorName = this.heightPanel.FloorName1;
 						}
 						else
 						{
 							height = value7;
-							num6 = value6;
-							text2 = this.heightPanel.FloorName2;
+							topHeight = value6;
+							bottomFloorName = this.heightPanel.FloorName2;
 						}
 						for (int k = 0; k < pointArray2.Count; k++)
 						{
@@ -916,9 +916,9 @@ namespace ValleLia.Commands.Architecture
 						}
 						this.entity.SetPoints(pointArray2);
 						this.entity.Height = height;
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(bottomFloorName))
 						{
-							this.entity.BaseFloorName = text2;
+							this.entity.BaseFloorName = bottomFloorName;
 						}
 						else if (!string.IsNullOrEmpty(this.heightPanel.FloorName1))
 						{
@@ -928,7 +928,7 @@ namespace ValleLia.Commands.Architecture
 						{
 							this.entity.BaseFloorName = this.heightPanel.FloorName2;
 						}
-						this.entity.Depth = num6 - height;
+						this.entity.Depth = topHeight - height;
 						GC.KeepAlive(this);
 						return true;
 					}
@@ -1129,7 +1129,7 @@ namespace ValleLia.Commands.Architecture
 					PointArray pointArray = this.entity.GetPoints();
 					PointArray pointArray2 = new PointArray();
 					text = "";
-					double num = 0.0;
+					double wallDepth = 0.0;
 					Point point = default(Point);
 					Point point2 = default(Point);
 					Point point3 = default(Point);
@@ -1142,14 +1142,14 @@ namespace ValleLia.Commands.Architecture
 						point2 = aWall.RightPointOfLower;
 						point3 = aWall.BasePoint;
 						normal = aWall.Normal;
-						num = aWall.Depth;
+						wallDepth = aWall.Depth;
 					}
 					else
 					{
 						FireCompartment.FireRetardingType type = FireCompartment.FireRetardingType.Line;
 						// Picks whose points cannot be read are skipped, so they add no segment
 						// but still count in the info list.
-						if (!base.GetPointsForFireCompartment(this.fireCompartmentInfos[i].SelectedEntity, ref type, pointArray2, ref text, ref num))
+						if (!base.GetPointsForFireCompartment(this.fireCompartmentInfos[i].SelectedEntity, ref type, pointArray2, ref text, ref wallDepth))
 						{
 							continue;
 						}
@@ -1170,14 +1170,14 @@ namespace ValleLia.Commands.Architecture
 						if (num2 > 0.0)
 						{
 							num2 = base.FloorHeightSetting.GetFloorData(baseFloorName).Height - point3.Z + num2;
-							if (num2 > num)
+							if (num2 > wallDepth)
 							{
-								num = num2;
+								wallDepth = num2;
 							}
 						}
 					}
 					// Current top, kept so a later lower wall does not cut the compartment down.
-					double num3 = this.entity.Depth + this.entity.BasePoint.Z;
+					double topHeight = this.entity.Depth + this.entity.BasePoint.Z;
 					if (pointArray.Count == 0)
 					{
 						if (!this.CreateLine(point, point2, pointArray))
@@ -1185,10 +1185,10 @@ namespace ValleLia.Commands.Architecture
 							GC.KeepAlive(this);
 							return false;
 						}
-						Point point4 = normal * num;
+						Point point4 = normal * wallDepth;
 						Point point5 = point3 + point4;
-						num3 = point5.Z;
-						this.AdjustHeight(point3, normal, num, pointArray, ref num3);
+						topHeight = point5.Z;
+						this.AdjustHeight(point3, normal, wallDepth, pointArray, ref topHeight);
 					}
 					else
 					{
@@ -1205,14 +1205,14 @@ namespace ValleLia.Commands.Architecture
 							GC.KeepAlive(this);
 							return false;
 						}
-						this.AdjustHeight(point3, normal, num, this.entity.BasePoint.Z, pointArray, ref num3);
+						this.AdjustHeight(point3, normal, wallDepth, this.entity.BasePoint.Z, pointArray, ref topHeight);
 					}
 					this.entity.SetPoints(pointArray);
 					Point centerPoint = pointArray.CenterPoint;
 					this.entity.Height = centerPoint.Z;
 					// Depth is recomputed from the accumulated top and the entity's base Z, so the
 					// stored Depth always spans the full height of all merged walls.
-					this.entity.Depth = num3 - this.entity.BasePoint.Z;
+					this.entity.Depth = topHeight - this.entity.BasePoint.Z;
 					this.entity.BaseFloorName = text;
 				}
 				// Walls from external references are drawn in their own coordinates; the result is
@@ -1432,8 +1432,8 @@ namespace ValleLia.Commands.Architecture
 				if (this.entity != null)
 				{
 					StringCollection stringCollection = new StringCollection();
-					bool flag = this.entity.CheckParameters(stringCollection);
-					if (flag)
+					bool parametersValid = this.entity.CheckParameters(stringCollection);
+					if (parametersValid)
 					{
 						if (this.entity.IsCrossArea())
 						{
@@ -1526,16 +1526,16 @@ namespace ValleLia.Commands.Architecture
 				datumID = this.entity.ID;
 			}
 			List<SelectedEntity> totalSelectedEntityList = this.selectEntity.GetTotalSelectedEntityList();
-			bool flag;
+			bool entitySet;
 			if (this.modePanel.IsWallType)
 			{
-				flag = this.SetEntityForSelectEntityByWall(totalSelectedEntityList);
+				entitySet = this.SetEntityForSelectEntityByWall(totalSelectedEntityList);
 			}
 			else
 			{
-				flag = this.SetEntityForSelectEntity(totalSelectedEntityList);
+				entitySet = this.SetEntityForSelectEntity(totalSelectedEntityList);
 			}
-			if (flag)
+			if (entitySet)
 			{
 				if (this.entity != null)
 				{
@@ -1897,9 +1897,9 @@ namespace ValleLia.Commands.Architecture
 			}
 			// A merge line matching an existing segment in either direction means the wall is
 			// already part of the outline, so nothing is added.
-			for (int num = 0; num < points.Count - 1; num++)
+			for (int pointIndex = 0; pointIndex < points.Count - 1; pointIndex++)
 			{
-				Line segment = new Line(points[num], points[num + 1]);
+				Line segment = new Line(points[pointIndex], points[pointIndex + 1]);
 				if (margeLine.S.IsNear(segment.S) && margeLine.E.IsNear(segment.E))
 				{
 					return false;
@@ -1968,12 +1968,12 @@ namespace ValleLia.Commands.Architecture
 			// not tested.
 			for (int i = 0; i < margePoints.Count; i += 2)
 			{
-				int num2 = i + 1;
-				if (num2 >= margePoints.Count)
+				int nextIndex = i + 1;
+				if (nextIndex >= margePoints.Count)
 				{
 					break;
 				}
-				Line line4 = new Line(margePoints[i], margePoints[num2]);
+				Line line4 = new Line(margePoints[i], margePoints[nextIndex]);
 				int j = 0;
 				while (j < margePoints.Count)
 				{
@@ -2641,11 +2641,11 @@ namespace ValleLia.Commands.Architecture
 				Point value = new Point(point2.X, point.Y, bottomHeight);
 				points[i] = value;
 			}
-			double num = topHeight;
+			double oldTopHeight = topHeight;
 			Point point3 = wallNormal * wallDepth;
 			Point point4 = wallPoint + point3;
 			double z2 = point4.Z;
-			if (num < z2 && !Calc.IsNearValue(num, z2))
+			if (oldTopHeight < z2 && !Calc.IsNearValue(oldTopHeight, z2))
 			{
 				topHeight = Calc.Round(z2);
 			}
@@ -2665,11 +2665,11 @@ namespace ValleLia.Commands.Architecture
 				Point value = new Point(point2.X, point.Y, z);
 				points[i] = value;
 			}
-			double num = topHeight;
+			double oldTopHeight = topHeight;
 			Point point3 = wallNormal * wallDepth;
 			Point point4 = wallPoint + point3;
 			double z2 = point4.Z;
-			if (num < z2 && !Calc.IsNearValue(num, z2))
+			if (oldTopHeight < z2 && !Calc.IsNearValue(oldTopHeight, z2))
 			{
 				topHeight = Calc.Round(z2);
 			}
