@@ -300,47 +300,47 @@ namespace ValleLia.Commands.Architecture
 						// component and brought into 0-360.
 						Point point = Point.XVector;
 						Point point2 = archiBaseLineArc.Vector;
-						double num = point2.AngleXY(point);
+						double arcVectorAngle = point2.AngleXY(point);
 						Point point3 = archiBaseLineArc.Vector;
 						if (point3.Y < 0.0)
 						{
-							num = -num;
+							arcVectorAngle = -arcVectorAngle;
 						}
-						num = Angle.Revise360(num);
+						arcVectorAngle = Angle.Revise360(arcVectorAngle);
 						RotateArg rotateArg = new RotateArg();
 						rotateArg.BasePoint = this.basePoint;
-						Matrix rotateMatrix = Matrix.RotationZ(-num);
+						Matrix rotateMatrix = Matrix.RotationZ(-arcVectorAngle);
 						rotateArg.RotateMatrix = rotateMatrix;
 						// Rotating by minus that angle and adding it to both end angles turns the
 						// geometry while keeping its angular extent.
 						archiBaseLineArc.Rotate(rotateArg);
-						double num2 = archiBaseLineArc.get_StartAngle(viewportID) + num;
-						archiBaseLineArc.set_StartAngle(viewportID, num2);
-						double num3 = archiBaseLineArc.get_EndAngle(viewportID) + num;
-						archiBaseLineArc.set_EndAngle(viewportID, num3);
+						double newStartAngle = archiBaseLineArc.get_StartAngle(viewportID) + arcVectorAngle;
+						archiBaseLineArc.set_StartAngle(viewportID, newStartAngle);
+						double newEndAngle = archiBaseLineArc.get_EndAngle(viewportID) + arcVectorAngle;
+						archiBaseLineArc.set_EndAngle(viewportID, newEndAngle);
 						Point point4 = Point.XVector;
-						double num4 = point4.AngleXY(this.vector);
+						double planeAngle = point4.AngleXY(this.vector);
 						if (this.vector.Y < 0.0)
 						{
-							num4 = -num4;
+							planeAngle = -planeAngle;
 						}
-						num4 = Angle.Revise360(num4);
+						planeAngle = Angle.Revise360(planeAngle);
 						RotateArg rotateArg2 = new RotateArg();
 						rotateArg2.BasePoint = this.basePoint;
-						Matrix rotateMatrix2 = Matrix.RotationZ(num4);
+						Matrix rotateMatrix2 = Matrix.RotationZ(planeAngle);
 						rotateArg2.RotateMatrix = rotateMatrix2;
 						// The arc is then turned to the dragged plane's vector, and the end angles
 						// are reduced by the same amount.
 						archiBaseLineArc.Rotate(rotateArg2);
-						double num5 = archiBaseLineArc.get_StartAngle(viewportID) - num4;
-						archiBaseLineArc.set_StartAngle(viewportID, num5);
-						double num6 = archiBaseLineArc.get_EndAngle(viewportID) - num4;
-						archiBaseLineArc.set_EndAngle(viewportID, num6);
-						double num7 = 0.0;
+						double turnedStartAngle = archiBaseLineArc.get_StartAngle(viewportID) - planeAngle;
+						archiBaseLineArc.set_StartAngle(viewportID, turnedStartAngle);
+						double turnedEndAngle = archiBaseLineArc.get_EndAngle(viewportID) - planeAngle;
+						archiBaseLineArc.set_EndAngle(viewportID, turnedEndAngle);
+						double angleShift = 0.0;
 						if (this.name == "StartPoint")
 						{
-							double num8 = this.startAngle;
-							num7 = archiBaseLineArc.get_StartAngle(viewportID) - num8;
+							double dragStartAngle = this.startAngle;
+							angleShift = archiBaseLineArc.get_StartAngle(viewportID) - dragStartAngle;
 						}
 						else if (this.name == "StartBalloonCenterPoint")
 						{
@@ -350,54 +350,54 @@ namespace ValleLia.Commands.Architecture
 							// Converts the balloon distance along the arc into degrees:
 							// distance*360 / (2*pi*Radius*scale). For example, a 10 distance,
 							// radius 100 and scale 1 gives about 5.73 degrees.
-							double num9 = balloonOffsetS * 360.0;
+							double scaledOffset = balloonOffsetS * 360.0;
 							double transformScale = viewport.TransformScale;
-							double num10 = num9 / (archiBaseLineArc.Radius * 2.0 * 3.141592653589793 * transformScale);
-							double num11 = archiBaseLineArc.get_StartAngle(viewportID2) - num10;
-							num7 = num11 - this.startAngle;
+							double offsetAngle = scaledOffset / (archiBaseLineArc.Radius * 2.0 * 3.141592653589793 * transformScale);
+							double balloonAngle = archiBaseLineArc.get_StartAngle(viewportID2) - offsetAngle;
+							angleShift = balloonAngle - this.startAngle;
 						}
 						else if (this.name == "EndPoint")
 						{
-							double num12 = this.startAngle;
-							num7 = archiBaseLineArc.get_EndAngle(viewportID) - num12;
+							double dragStartAngle = this.startAngle;
+							angleShift = archiBaseLineArc.get_EndAngle(viewportID) - dragStartAngle;
 						}
 						else if (this.name == "EndBalloonCenterPoint")
 						{
 							uint viewportID3 = this.viewportID;
 							double balloonOffsetE = archiBaseLineArc.get_BalloonOffsetE(viewportID3) + archiBaseLineArc.get_BalloonRadius(viewportID3);
-							double num13 = balloonOffsetE * 360.0;
+							double scaledOffset = balloonOffsetE * 360.0;
 							double transformScale = viewport.TransformScale;
-							double num14 = num13 / (archiBaseLineArc.Radius * 2.0 * 3.141592653589793 * transformScale);
+							double offsetAngle = scaledOffset / (archiBaseLineArc.Radius * 2.0 * 3.141592653589793 * transformScale);
 							// The end balloon lies past the end angle, so the offset is added
 							// here; the start balloon lies before the start angle, so it is
 							// subtracted.
-							double num15 = archiBaseLineArc.get_EndAngle(viewportID3) + num14;
-							num7 = num15 - this.startAngle;
+							double balloonAngle = archiBaseLineArc.get_EndAngle(viewportID3) + offsetAngle;
+							angleShift = balloonAngle - this.startAngle;
 						}
-						double num16 = selectedItem.Angle - num7;
-						modifyAngleArg.Angle = num16;
+						double newAngle = selectedItem.Angle - angleShift;
+						modifyAngleArg.Angle = newAngle;
 						// Values beyond one turn are wrapped into -360..360. For example, 725
 						// becomes 5, while exactly 360 and -360 stay as they are.
-						if (num16 > 360.0)
+						if (newAngle > 360.0)
 						{
-							double num17 = num16;
+							double wrappedAngle = newAngle;
 							do
 							{
-								num17 -= 360.0;
+								wrappedAngle -= 360.0;
 							}
-							while (num17 > 360.0);
-							modifyAngleArg.Angle = num17;
+							while (wrappedAngle > 360.0);
+							modifyAngleArg.Angle = wrappedAngle;
 						}
 						double angle = modifyAngleArg.Angle;
 						if (angle < -360.0)
 						{
-							double num18 = angle;
+							double wrappedAngle = angle;
 							do
 							{
-								num18 += 360.0;
+								wrappedAngle += 360.0;
 							}
-							while (num18 < -360.0);
-							modifyAngleArg.Angle = num18;
+							while (wrappedAngle < -360.0);
+							modifyAngleArg.Angle = wrappedAngle;
 						}
 					}
 					else
