@@ -291,12 +291,12 @@ namespace ValleLia.Commands.Drawing
 		private int AddRow(string readItem)
 		{
 			PropertyImportReadInfo readInfo = null;
-			bool flag = comboBoxReadSetting.Items.Count > 0;
+			bool hasSetting = comboBoxReadSetting.Items.Count > 0;
 			readInfo = new PropertyImportReadInfo();
-			bool flag2 = false;
-			if (flag)
+			bool infoFound = false;
+			if (hasSetting)
 			{
-				flag2 = ((PropertyImportSetting)comboBoxReadSetting.SelectedItem).TryGetInfo(readItem, ref readInfo);
+				infoFound = ((PropertyImportSetting)comboBoxReadSetting.SelectedItem).TryGetInfo(readItem, ref readInfo);
 			}
 			int row = dataGridView.Rows.Add();
 			foreach (DataGridViewCell cell in dataGridView.Rows[row].Cells)
@@ -306,9 +306,9 @@ namespace ValleLia.Commands.Drawing
 				case 0:
 				{
 					DataGridViewCheckBoxCell checkBoxCell = (DataGridViewCheckBoxCell)cell;
-					if (flag)
+					if (hasSetting)
 					{
-						if (!flag2)
+						if (!infoFound)
 						{
 							checkBoxCell.Value = false;
 						}
@@ -361,7 +361,7 @@ namespace ValleLia.Commands.Drawing
 				{
 					DataGridViewCustomTextCell customTextCell3 = (DataGridViewCustomTextCell)cell;
 					customTextCell3.DropDownButtonClicked += DropDownCategoryItem;
-					if (flag && flag2)
+					if (hasSetting && infoFound)
 					{
 						customTextCell3.Value = CustomPropertySetting.ToCategoryTitleFromCategory(readInfo.PropertyCategory);
 					}
@@ -375,7 +375,7 @@ namespace ValleLia.Commands.Drawing
 				{
 					DataGridViewCustomTextCell customTextCell = (DataGridViewCustomTextCell)cell;
 					customTextCell.DropDownButtonClicked += DropDownPropertyItem;
-					if (flag && flag2)
+					if (hasSetting && infoFound)
 					{
 						customTextCell.Value = readInfo.PropertyItem;
 					}
@@ -430,12 +430,12 @@ namespace ValleLia.Commands.Drawing
 					continue;
 				}
 				string text = item.Cells[1].Value.ToString();
-				string text2 = item.Cells[3].Value.ToString();
+				string propertyName = item.Cells[3].Value.ToString();
 				string categoryItemTitle = item.Cells[2].Value.ToString();
 				string key = cmdID + ".Category." + text;
 				Parameters.set_String(key, categoryItemTitle);
 				string key2 = cmdID + ".PropertyName." + text;
-				Parameters.set_String(key2, text2);
+				Parameters.set_String(key2, propertyName);
 			}
 		}
 
@@ -469,10 +469,10 @@ namespace ValleLia.Commands.Drawing
 					MessageBox.ShowError("空白のプロパティ項目があります。", caption);
 					return false;
 				}
-				List<string> list2 = new List<string>();
-				list2.AddRange(list);
-				list2.Remove(text);
-				if (list2.Contains(text))
+				List<string> otherItems = new List<string>();
+				otherItems.AddRange(list);
+				otherItems.Remove(text);
+				if (otherItems.Contains(text))
 				{
 					MessageBox.ShowError("プロパティ項目が重複しています。", caption);
 					return false;
@@ -519,7 +519,7 @@ namespace ValleLia.Commands.Drawing
 		public PropertyImportReadInfos GetReadInfos()
 		{
 			string text = "False";
-			string text4 = string.Empty;
+			string category = string.Empty;
 			PropertyImportReadInfos propertyImportReadInfos = new PropertyImportReadInfos();
 			foreach (DataGridViewRow item in dataGridView.Rows)
 			{
@@ -528,17 +528,17 @@ namespace ValleLia.Commands.Drawing
 					PropertyImportReadInfo readInfo = new PropertyImportReadInfo();
 					string[] array = item.Cells[1].Value.ToString().Split('[');
 					readInfo.ReadItem = array[0];
-					text4 = item.Cells[2].Value.ToString();
-					if (text4 == "カスタム")
+					category = item.Cells[2].Value.ToString();
+					if (category == "カスタム")
 					{
-						text4 = "UnCategorizedKey";
+						category = "UnCategorizedKey";
 					}
 					else
 					{
-						text4 = text4.Remove(text4.Length - 1);
-						text4 = text4.Substring("カスタム".Length + 1);
+						category = category.Remove(category.Length - 1);
+						category = category.Substring("カスタム".Length + 1);
 					}
-					readInfo.PropertyCategory = text4;
+					readInfo.PropertyCategory = category;
 					readInfo.PropertyItem = item.Cells[3].Value.ToString();
 					propertyImportReadInfos.Add(readInfo);
 				}
@@ -701,13 +701,13 @@ namespace ValleLia.Commands.Drawing
 			string baseName = text;
 			result = string.Empty;
 			StringCollection settingNames = propertyImportSettings.SettingNames;
-			int num = 2;
+			int copyNo = 2;
 			if (settingNames.Contains(text))
 			{
 				do
 				{
-					text = baseName + "(" + num + ")";
-					num++;
+					text = baseName + "(" + copyNo + ")";
+					copyNo++;
 				}
 				while (settingNames.Contains(text));
 			}
@@ -827,8 +827,8 @@ namespace ValleLia.Commands.Drawing
 				return;
 			}
 			string key = "propertyCategoryColumn";
-			string text2 = dataGridView[key, e.RowIndex].Value.ToString();
-			if (CustomPropertySetting.CheckNGCategory(text2))
+			string category = dataGridView[key, e.RowIndex].Value.ToString();
+			if (CustomPropertySetting.CheckNGCategory(category))
 			{
 				MessageBox.ShowError("入力された分類名は使用できません。\r\n「CustomProperty」「Custom.CustomProperty」は分類名にできません。\r\n「__」「UnCategorizedKey」は使用できません。\r\n末尾に「_」は使用できません。");
 				string value = "カスタム";
@@ -838,7 +838,7 @@ namespace ValleLia.Commands.Drawing
 			else
 			{
 				string key3 = "propertyCategoryColumn";
-				dataGridView[key3, e.RowIndex].Value = CustomPropertySetting.ToCategoryTitleFromCategory(text2);
+				dataGridView[key3, e.RowIndex].Value = CustomPropertySetting.ToCategoryTitleFromCategory(category);
 			}
 		}
 
@@ -990,46 +990,46 @@ namespace ValleLia.Commands.Drawing
 			{
 				return;
 			}
-			string text2 = "";
+			string previousName = "";
 			if (comboBoxReadSetting.Items.Count > 0)
 			{
-				text2 = comboBoxReadSetting.SelectedItem.ToString();
+				previousName = comboBoxReadSetting.SelectedItem.ToString();
 			}
 			for (int i = 0; i < selectNames.Length; i++)
 			{
-				string text3 = selectNames[i];
+				string settingName = selectNames[i];
 				PropertyImportSetting info2;
-				if (propertyImportSettings.SettingNames.Contains(text3))
+				if (propertyImportSettings.SettingNames.Contains(settingName))
 				{
 					info = new PropertyImportSetting();
-					if (!settings.TryGetSetting(text3, ref info))
+					if (!settings.TryGetSetting(settingName, ref info))
 					{
 						continue;
 					}
-					int num = propertyImportSettings.IndexOf(text3);
-					propertyImportSettings.RemoveAt(num);
-					propertyImportSettings.Insert(num, info);
-					comboBoxReadSetting.Items.RemoveAt(num);
-					comboBoxReadSetting.Items.Insert(num, info);
+					int settingIndex = propertyImportSettings.IndexOf(settingName);
+					propertyImportSettings.RemoveAt(settingIndex);
+					propertyImportSettings.Insert(settingIndex, info);
+					comboBoxReadSetting.Items.RemoveAt(settingIndex);
+					comboBoxReadSetting.Items.Insert(settingIndex, info);
 				}
 				else
 				{
 					info2 = new PropertyImportSetting();
-					if (settings.TryGetSetting(text3, ref info2))
+					if (settings.TryGetSetting(settingName, ref info2))
 					{
 						propertyImportSettings.Add(info2);
 						comboBoxReadSetting.Items.Add(info2);
 					}
 				}
 			}
-			int num2 = propertyImportSettings.IndexOf(text2);
-			if (num2 == -1)
+			int previousIndex = propertyImportSettings.IndexOf(previousName);
+			if (previousIndex == -1)
 			{
 				comboBoxReadSetting.SelectedIndex = 0;
 			}
 			else
 			{
-				comboBoxReadSetting.SelectedIndex = num2;
+				comboBoxReadSetting.SelectedIndex = previousIndex;
 			}
 			ComboBoxReadSetting_SelectedIndexChanged(null, null);
 			UpdateControls();
@@ -1056,29 +1056,29 @@ namespace ValleLia.Commands.Drawing
 				string text = selectNames[i];
 				infos.Add(propertyImportSettings[propertyImportSettings.IndexOf(text)].Clone());
 			}
-			string text2 = "Cmd.Drawing.PropertyImport.DordeNo.Setting.Directory";
+			string directoryKey = "Cmd.Drawing.PropertyImport.DordeNo.Setting.Directory";
 			SaveFileDialog saveFileDialog = new SaveFileDialog();
-			saveFileDialog.InitialDirectory = Parameters.GetDirectory(text2);
+			saveFileDialog.InitialDirectory = Parameters.GetDirectory(directoryKey);
 			saveFileDialog.Filter = "RebroDordeNoからの読み込み設定ファイル (*.RebroDordeNoJSONImport)|*.RebroDordeNoJSONImport";
 			saveFileDialog.RestoreDirectory = true;
-			string text3 = "";
+			string fileTitle = "";
 			switch (importType)
 			{
 			case DordeNoImportType.Illuminance:
-				text3 = "SPIDER+読み込み設定(照度測定(一般照明))";
+				fileTitle = "SPIDER+読み込み設定(照度測定(一般照明))";
 				break;
 			case DordeNoImportType.Pressure:
-				text3 = "SPIDER+読み込み設定(圧力試験)";
+				fileTitle = "SPIDER+読み込み設定(圧力試験)";
 				break;
 			}
-			saveFileDialog.FileName = text3 + "- " + DateTime.Today.ToString("yyMMdd");
+			saveFileDialog.FileName = fileTitle + "- " + DateTime.Today.ToString("yyMMdd");
 			saveFileDialog.FileName = StringConvert.GetUniqueFileName(saveFileDialog.InitialDirectory, saveFileDialog.FileName, saveFileDialog.DefaultExt);
 			saveFileDialog.Title = "設定の保存";
 			if (ValleLia.Application.ModalDialog.Show(saveFileDialog) != DialogResult.OK)
 			{
 				return;
 			}
-			Parameters.set_String(text2, Path.GetDirectoryName(saveFileDialog.FileName));
+			Parameters.set_String(directoryKey, Path.GetDirectoryName(saveFileDialog.FileName));
 			SettingsProvider settingsProvider = new SettingsProvider();
 			switch (importType)
 			{
