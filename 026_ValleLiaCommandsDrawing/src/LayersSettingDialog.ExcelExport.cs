@@ -31,22 +31,22 @@ namespace ValleLia.Commands.Drawing
 			
 			var rows = new List<DataGridViewRow>();
 			
-			int num = 0;
+			int rowNo = 0;
 			
 			if (0 < this.dataGridView.RowCount)
 			{
 				do
 				{
-					if (this.dataGridView.Rows[num].Tag is FolderItem folderItem)
+					if (this.dataGridView.Rows[rowNo].Tag is FolderItem folderItem)
 					{
 						if (names.Contains(folderItem.Name) || ids.Contains(folderItem.ID))
 						{
-							rows.Add(this.dataGridView.Rows[num]);
+							rows.Add(this.dataGridView.Rows[rowNo]);
 						}
 					}
-					num = num + 1;
+					rowNo = rowNo + 1;
 				}
-				while (num < this.dataGridView.RowCount);
+				while (rowNo < this.dataGridView.RowCount);
 			}
 			
 			if (rows.Count >= 1)
@@ -105,83 +105,83 @@ namespace ValleLia.Commands.Drawing
 			}
 
 			workSheet.Name = "レイヤー一覧";
-			int num;
+			int layerSheetDone;
 			if (this.AddLayerListSheet(workSheet, layerList))
 			{
-				num = 1;
+				layerSheetDone = 1;
 			}
 			else
 			{
-				num = 0;
+				layerSheetDone = 0;
 			}
 
-			int num2;
+			int purposeSheetDone;
 			// Each sheet is written only if every earlier step succeeded, because the &&
 			// short-circuits. The first failure skips the remaining sheets and the workbook is
 			// closed without saving.
-			if (num != 0 && this.AddPurposeListSheet(factory, this.GetOrCreateWorkSheet(factory, "用途一覧")))
+			if (layerSheetDone != 0 && this.AddPurposeListSheet(factory, this.GetOrCreateWorkSheet(factory, "用途一覧")))
 			{
-				num2 = 1;
+				purposeSheetDone = 1;
 			}
 			else
 			{
-				num2 = 0;
+				purposeSheetDone = 0;
 			}
 
-			int num3;
-			if (num2 != 0 && this.AddPartsSubSetListSheet(factory, this.GetOrCreateWorkSheet(factory, "材料一覧")))
+			int partsSheetDone;
+			if (purposeSheetDone != 0 && this.AddPartsSubSetListSheet(factory, this.GetOrCreateWorkSheet(factory, "材料一覧")))
 			{
-				num3 = 1;
+				partsSheetDone = 1;
 			}
 			else
 			{
-				num3 = 0;
+				partsSheetDone = 0;
 			}
 
-			int num4;
-			if (num3 != 0 && this.AddGroupListSheet(factory, this.GetOrCreateWorkSheet(factory, "グループ一覧")))
+			int groupSheetDone;
+			if (partsSheetDone != 0 && this.AddGroupListSheet(factory, this.GetOrCreateWorkSheet(factory, "グループ一覧")))
 			{
-				num4 = 1;
+				groupSheetDone = 1;
 			}
 			else
 			{
-				num4 = 0;
+				groupSheetDone = 0;
 			}
 
-			int num5;
-			if (num4 != 0 && this.AddWidthListSheet(factory, this.GetOrCreateWorkSheet(factory, "太さ一覧")))
+			int widthSheetDone;
+			if (groupSheetDone != 0 && this.AddWidthListSheet(factory, this.GetOrCreateWorkSheet(factory, "太さ一覧")))
 			{
-				num5 = 1;
+				widthSheetDone = 1;
 			}
 			else
 			{
-				num5 = 0;
+				widthSheetDone = 0;
 			}
 
-			int num6;
-			if (num5 != 0 && this.AddPatternListSheet(factory, this.GetOrCreateWorkSheet(factory, "線種一覧")))
+			int patternSheetDone;
+			if (widthSheetDone != 0 && this.AddPatternListSheet(factory, this.GetOrCreateWorkSheet(factory, "線種一覧")))
 			{
-				num6 = 1;
+				patternSheetDone = 1;
 			}
 			else
 			{
-				num6 = 0;
+				patternSheetDone = 0;
 			}
 
-			int num7;
-			if (num6 != 0 && this.AddColorsLegendSheet(factory, this.GetOrCreateWorkSheet(factory, "色の凡例")))
+			int colorsSheetDone;
+			if (patternSheetDone != 0 && this.AddColorsLegendSheet(factory, this.GetOrCreateWorkSheet(factory, "色の凡例")))
 			{
-				num7 = 1;
+				colorsSheetDone = 1;
 			}
 			else
 			{
-				num7 = 0;
+				colorsSheetDone = 0;
 			}
 
 			// The layer sheet is made active again after the lookup sheets are added, so the saved
 			// file opens on it.
 			this.GetOrCreateWorkSheet(factory, "レイヤー一覧").Select();
-			if (num7 == 0)
+			if (colorsSheetDone == 0)
 			{
 				factory.Close();
 				GC.KeepAlive(this);
@@ -459,17 +459,17 @@ namespace ValleLia.Commands.Drawing
 			var dataList = new List<string>();
 			// 太さデータを読み込む
 
-			int num = 1;
+			int widthNo = 1;
 
 			if (1 <= this.Widths.Count)
 			{
 				// Widths is read with indices 1 through Count, so it is treated as one-based.
 				do
 				{
-					dataList.Add(this.Widths[num].Name);
-					num = num + 1;
+					dataList.Add(this.Widths[widthNo].Name);
+					widthNo = widthNo + 1;
 				}
-				while (num <= this.Widths.Count);
+				while (widthNo <= this.Widths.Count);
 			}
 
 			int colNo = 2;
