@@ -209,15 +209,15 @@ namespace ValleLia.Commands.Architecture
 		public override bool OnInitialize(string[] cmd,string[] args,SelectEntity selectEntity)
 		{
 			selectEntity.Clear();
-			int flag=0;
-			// With three or fewer command tokens, or an unknown token, flag stays 0, which is
+			int sleeveType=0;
+			// With three or fewer command tokens, or an unknown token, sleeveType stays 0, which is
 			// round horizontal Kami.
 			if(cmd.Length>3)
 			{
 				if(cmd[3]=="RoundHorizon")
 				{
 					string item="SleeveCreate.SleeveTypeRound";
-					flag=Application.Settings.GetInt32(item,SleeveCreate.SleeveTypeRoundHorizonKami);
+					sleeveType=Application.Settings.GetInt32(item,SleeveCreate.SleeveTypeRoundHorizonKami);
 				}
 				else if(cmd[3]=="RoundVertical")
 				{
@@ -226,67 +226,67 @@ namespace ValleLia.Commands.Architecture
 					// OnEnd writes only horizontal constants. Adding 7 maps it to the matching
 					// vertical code (7 to 11). For example, stored Zitu (1) becomes
 					// RoundVerticalZitu (8), and the default Kami (0) becomes 7.
-					flag=Application.Settings.GetInt32(item,SleeveCreate.SleeveTypeRoundHorizonKami)+7;
+					sleeveType=Application.Settings.GetInt32(item,SleeveCreate.SleeveTypeRoundHorizonKami)+7;
 				}
 				else if(cmd[3]=="RoundHorizonKami")
 				{
-					flag=SleeveCreate.SleeveTypeRoundHorizonKami;
+					sleeveType=SleeveCreate.SleeveTypeRoundHorizonKami;
 				}
 				else if(cmd[3]=="RoundHorizonZitu")
 				{
-					flag=SleeveCreate.SleeveTypeRoundHorizonZitu;
+					sleeveType=SleeveCreate.SleeveTypeRoundHorizonZitu;
 				}
 				else if(cmd[3]=="RoundHorizonZituTuba")
 				{
-					flag=SleeveCreate.SleeveTypeRoundHorizonZituTuba;
+					sleeveType=SleeveCreate.SleeveTypeRoundHorizonZituTuba;
 				}
 				else if(cmd[3]=="RoundHorizonVU")
 				{
-					flag=SleeveCreate.SleeveTypeRoundHorizonVU;
+					sleeveType=SleeveCreate.SleeveTypeRoundHorizonVU;
 				}
 				else if(cmd[3]=="RoundHorizonTetu")
 				{
-					flag=SleeveCreate.SleeveTypeRoundHorizonTetu;
+					sleeveType=SleeveCreate.SleeveTypeRoundHorizonTetu;
 				}
 				else if(cmd[3]=="RoundVerticalKami")
 				{
-					flag=SleeveTypeRoundVerticalKami;
+					sleeveType=SleeveTypeRoundVerticalKami;
 				}
 				else if(cmd[3]=="RoundVerticalZitu")
 				{
-					flag=SleeveTypeRoundVerticalZitu;
+					sleeveType=SleeveTypeRoundVerticalZitu;
 				}
 				else if(cmd[3]=="RoundVerticalZituTuba")
 				{
-					flag=SleeveTypeRoundVerticalZituTuba;
+					sleeveType=SleeveTypeRoundVerticalZituTuba;
 				}
 				else if(cmd[3]=="RoundVerticalVU")
 				{
-					flag=SleeveTypeRoundVerticalVU;
+					sleeveType=SleeveTypeRoundVerticalVU;
 				}
 				else if(cmd[3]=="RoundVerticalTetu")
 				{
-					flag=SleeveTypeRoundVerticalTetu;
+					sleeveType=SleeveTypeRoundVerticalTetu;
 				}
 				else if(cmd[3]=="CornerHorizon")
 				{
-					flag=SleeveCreate.SleeveTypeCornerHorizon;
+					sleeveType=SleeveCreate.SleeveTypeCornerHorizon;
 				}
 				else if(cmd[3]=="CornerVertical")
 				{
-					flag=SleeveTypeCornerVertical;
+					sleeveType=SleeveTypeCornerVertical;
 				}
 				else if(cmd[3]=="CubeZituHorizon")
 				{
-					flag=SleeveCreate.SleeveTypeCubeZituHorizon;
+					sleeveType=SleeveCreate.SleeveTypeCubeZituHorizon;
 				}
 				else if(cmd[3]=="CubeZituVertical")
 				{
-					flag=SleeveTypeCubeZituVertical;
+					sleeveType=SleeveTypeCubeZituVertical;
 				}
 			}
 			this.AddLayerPanel(LayerPanelValueType.LayerName,"",30,1,1);
-			SetLayerName(flag);
+			SetLayerName(sleeveType);
 			this.AddDesignPanel(DesignPanelValueType.Color
 				|DesignPanelValueType.Pattern
 				|DesignPanelValueType.Width
@@ -301,7 +301,7 @@ namespace ValleLia.Commands.Architecture
 			panel.floorHeightSetting=this.FloorHeightSetting;
 			panel.documentSettings = this.Settings;
 			panel.Widths=this.Widths;
-			panel.SetSleeveSplitButton(flag);
+			panel.SetSleeveSplitButton(sleeveType);
 			this.AddPanel(panel,20);
 			panel.SetData();
 			// Starts with no rotation for vertical box sleeves.
