@@ -236,19 +236,19 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 	{
 		get
 		{
-			short num;
+			short resolvedWidth;
 			// Single mode falls back in three steps: the item's own single width, then the layer's
 			// single width, then the layer's normal width. A 0 at any step means "follow the next
 			// source".
 			if (IsSingle(CurrentViewportID))
 			{
-				num = SinglePenWidth;
-				if (num == 0)
+				resolvedWidth = SinglePenWidth;
+				if (resolvedWidth == 0)
 				{
-					num = LayerSinglePenWidth;
-					if (num == 0)
+					resolvedWidth = LayerSinglePenWidth;
+					if (resolvedWidth == 0)
 					{
-						num = LayerPenWidth;
+						resolvedWidth = LayerPenWidth;
 					}
 				}
 			}
@@ -256,13 +256,13 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 			{
 				// Outside single mode only two steps apply: the item's width, then the layer's
 				// width; the single-mode values are ignored here.
-				num = PenWidth;
-				if (num == 0)
+				resolvedWidth = PenWidth;
+				if (resolvedWidth == 0)
 				{
-					num = LayerPenWidth;
+					resolvedWidth = LayerPenWidth;
 				}
 			}
-			return num;
+			return resolvedWidth;
 		}
 	}
 
@@ -273,30 +273,30 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 	{
 		get
 		{
-			short num;
+			short resolvedPattern;
 			// Same three-step fallback as EntityPenWidth, applied to the pattern; keep both
 			// getters and the message getters below in step.
 			if (IsSingle(CurrentViewportID))
 			{
-				num = SinglePenPattern;
-				if (num == 0)
+				resolvedPattern = SinglePenPattern;
+				if (resolvedPattern == 0)
 				{
-					num = LayerSinglePenPattern;
-					if (num == 0)
+					resolvedPattern = LayerSinglePenPattern;
+					if (resolvedPattern == 0)
 					{
-						num = LayerPenPattern;
+						resolvedPattern = LayerPenPattern;
 					}
 				}
 			}
 			else
 			{
-				num = PenPattern;
-				if (num == 0)
+				resolvedPattern = PenPattern;
+				if (resolvedPattern == 0)
 				{
-					num = LayerPenPattern;
+					resolvedPattern = LayerPenPattern;
 				}
 			}
-			return num;
+			return resolvedPattern;
 		}
 	}
 
@@ -883,17 +883,17 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 		short result = 1;
 		if (ChainedItems != null && ChainedItems.Count > 0)
 		{
-			short num = 0;
+			short maxKey = 0;
 			foreach (short key in ChainedItems.Keys)
 			{
-				if (num < key)
+				if (maxKey < key)
 				{
-					num = key;
+					maxKey = key;
 				}
 			}
-			// Computed as int so that num + 2 cannot overflow short when the largest key is near
+			// Computed as int so that maxKey + 2 cannot overflow short when the largest key is near
 			// short.MaxValue; the loop counter itself is still short.
-			int end = num + 2;
+			int end = maxKey + 2;
 			for (short no = 1; no < end; no++)
 			{
 				if (!ChainedItems.ContainsKey(no))
@@ -925,11 +925,11 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 		}
 		// Plain Duct or Chamber swap a rectangular size only when the item itself reports a swap;
 		// other duct parts swap every rectangular size when the part is size-swapped.
-		bool flag = typeof(Duct) == facilityEntity.GetType() || typeof(Chamber) == facilityEntity.GetType();
-		bool flag2 = false;
+		bool isPlainDuct = typeof(Duct) == facilityEntity.GetType() || typeof(Chamber) == facilityEntity.GetType();
+		bool isSizeSwapped = false;
 		if (facilityEntity is DuctParts ductParts)
 		{
-			flag2 = ductParts.IsSizeSwap();
+			isSizeSwapped = ductParts.IsSizeSwap();
 		}
 		// Two passes keep items with No >= 0 ahead of those with No < 0 in the result; the copies
 		// are altered, never the stored items.
@@ -941,14 +941,14 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 				chainedItem.Copy(value);
 				if (chainedItem.Size.IsRectDuctType())
 				{
-					if (flag)
+					if (isPlainDuct)
 					{
 						if (chainedItem.IsSizeSwap(chainedItem))
 						{
 							chainedItem.Size.SwapWHSize();
 						}
 					}
-					else if (flag2)
+					else if (isSizeSwapped)
 					{
 						chainedItem.Size.SwapWHSize();
 					}
@@ -964,14 +964,14 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 				chainedItem2.Copy(value2);
 				if (chainedItem2.Size.IsRectDuctType())
 				{
-					if (flag)
+					if (isPlainDuct)
 					{
 						if (chainedItem2.IsSizeSwap(chainedItem2))
 						{
 							chainedItem2.Size.SwapWHSize();
 						}
 					}
-					else if (flag2)
+					else if (isSizeSwapped)
 					{
 						chainedItem2.Size.SwapWHSize();
 					}
@@ -1174,14 +1174,14 @@ public abstract partial class FacilityEntity : PartsEntity, IMove, IRotate, ISca
 		{
 			return -1;
 		}
-		int num = 0;
+		int listIndex = 0;
 		foreach (uint item in list)
 		{
 			if (item == viewportID)
 			{
-				return num;
+				return listIndex;
 			}
-			num++;
+			listIndex++;
 		}
 		return -1;
 	}
