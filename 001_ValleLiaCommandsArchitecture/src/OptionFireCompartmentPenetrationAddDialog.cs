@@ -139,8 +139,8 @@ namespace ValleLia.Commands.Architecture
         }
         else
         {
-          int num = this.compartmentTypeValueBox.IndexOf((object) value);
-          this.compartmentTypeValueBox.SelectedIndex = num == -1 ? 0 : num;
+          int typeIndex = this.compartmentTypeValueBox.IndexOf((object) value);
+          this.compartmentTypeValueBox.SelectedIndex = typeIndex == -1 ? 0 : typeIndex;
         }
       }
     }
@@ -768,14 +768,14 @@ namespace ValleLia.Commands.Architecture
 
     /// <summary>
     /// Shows or hides rows for the current structure and kind, then shrinks the groups and the form
-    /// to fit. num1, num2 and num3 count the hidden rows in the frame, route and process groups.
+    /// to fit. hiddenFrameRows, hiddenRouteRows and hiddenProcessRows count the hidden rows in the frame, route and process groups.
     /// Each row is 22 device-independent units, scaled for DPI. For example, a duct through a wall
     /// hides 1 + 2 + 0 rows, so at 96 DPI the form ends up 66 pixels shorter than originalHeight,
     /// the frame group is 3 × 22 = 66 high, the route group 66, and the process group 132.
     /// </summary>
     private void SetControlVisible()
     {
-      int num1 = 0;
+      int hiddenFrameRows = 0;
       if (this.TargetStructure == FireCompartmentPenetrationItem.TargetStructures.Floor)
       {
         this.floorThicknessValueBox.Visible = true;
@@ -783,68 +783,68 @@ namespace ValleLia.Commands.Architecture
       else
       {
         this.floorThicknessValueBox.Visible = false;
-        num1 = 1;
+        hiddenFrameRows = 1;
       }
-      int num2;
-      int num3;
+      int hiddenRouteRows;
+      int hiddenProcessRows;
       if (this.purposeKind == "配管")
       {
         this.purposeValueBox.Visible = true;
         this.materialValueBox.Visible = true;
         this.sizeValueBox.Visible = true;
-        num2 = 0;
+        hiddenRouteRows = 0;
         ((ValueBox) this.penetrationMaterialComboBox).Visible = true;
         this.penetrationLengthValueBox.Visible = true;
         this.damperValueBox.Visible = false;
         this.damperLengthValueBox.Visible = false;
-        num3 = 2;
+        hiddenProcessRows = 2;
       }
       else if (this.purposeKind == "ダクト")
       {
         this.purposeValueBox.Visible = true;
         this.materialValueBox.Visible = false;
         this.sizeValueBox.Visible = false;
-        num2 = 2;
+        hiddenRouteRows = 2;
         ((ValueBox) this.penetrationMaterialComboBox).Visible = true;
         this.penetrationLengthValueBox.Visible = true;
         this.damperValueBox.Visible = true;
         this.damperLengthValueBox.Visible = true;
-        num3 = 0;
+        hiddenProcessRows = 0;
       }
       else
       {
         this.purposeValueBox.Visible = false;
         this.materialValueBox.Visible = false;
         this.sizeValueBox.Visible = false;
-        num2 = 3;
+        hiddenRouteRows = 3;
         ((ValueBox) this.penetrationMaterialComboBox).Visible = false;
         this.penetrationLengthValueBox.Visible = false;
         this.damperValueBox.Visible = false;
         this.damperLengthValueBox.Visible = false;
-        num3 = 4;
+        hiddenProcessRows = 4;
       }
-      int num4 = ValleLia.Application.DpiHelper.ToDevice(22);
-      this.frameGroupBox.Height = (4 - num1) * num4;
+      int rowHeight = ValleLia.Application.DpiHelper.ToDevice(22);
+      this.frameGroupBox.Height = (4 - hiddenFrameRows) * rowHeight;
       Point location1 = this.frameGroupBox.Location;
       Point location2 = this.routeGroupBox.Location;
       // The groups are restacked top to bottom, each placed from the previous group's new bottom
       // plus the recorded gap. This order must hold, because each position depends on the height
       // just set above it.
-      int num5 = this.frameGroupBox.Height + location1.Y + this.offsetFromConditionGroupBox;
-      this.routeGroupBox.Location = new Point(location2.X, num5);
-      this.routeGroupBox.Height = (5 - num2) * num4;
-      int num6 = this.routeGroupBox.Location.Y + this.routeGroupBox.Height + ValleLia.Application.DpiHelper.ToDevice(3);
-      this.conditionGroupBox.Height = num6;
-      this.processGroupBox.Height = (6 - num3) * num4;
+      int routeTop = this.frameGroupBox.Height + location1.Y + this.offsetFromConditionGroupBox;
+      this.routeGroupBox.Location = new Point(location2.X, routeTop);
+      this.routeGroupBox.Height = (5 - hiddenRouteRows) * rowHeight;
+      int conditionHeight = this.routeGroupBox.Location.Y + this.routeGroupBox.Height + ValleLia.Application.DpiHelper.ToDevice(3);
+      this.conditionGroupBox.Height = conditionHeight;
+      this.processGroupBox.Height = (6 - hiddenProcessRows) * rowHeight;
       Point location5 = this.processGroupBox.Location;
-      int num7 = this.conditionGroupBox.Location.Y + this.conditionGroupBox.Height + this.offsetFromConditionGroupBox;
-      this.processGroupBox.Location = new Point(location5.X, num7);
-      int num8 = this.originalHeight - (num3 + num2 + num1) * num4;
-      this.MinimumSize = new Size(this.MinimumSize.Width, num8);
+      int processTop = this.conditionGroupBox.Location.Y + this.conditionGroupBox.Height + this.offsetFromConditionGroupBox;
+      this.processGroupBox.Location = new Point(location5.X, processTop);
+      int formHeight = this.originalHeight - (hiddenProcessRows + hiddenRouteRows + hiddenFrameRows) * rowHeight;
+      this.MinimumSize = new Size(this.MinimumSize.Width, formHeight);
       // Minimum and maximum height are set to the same value, so the dialog cannot be stretched
       // vertically past the visible rows.
-      this.MaximumSize = new Size(ValleLia.Application.DpiHelper.ToDevice(1280), num8);
-      this.Height = num8;
+      this.MaximumSize = new Size(ValleLia.Application.DpiHelper.ToDevice(1280), formHeight);
+      this.Height = formHeight;
       // Visible rows are moved into consecutive recorded slots in a fixed order. Hidden rows keep
       // their old positions and take no slot.
       int index1 = 0;
