@@ -47,11 +47,11 @@ namespace ValleLia.Entities.Facility
             conversionJoint = subset.GetConversionJoint(item, pipesize, materialPath);
             if (conversionJoint != null && !hasExceptionalConnectType)
             {
-              for (int num = 0; num < conversionJoint.Joints.Length; num++)
+              for (int jointIndex = 0; jointIndex < conversionJoint.Joints.Length; jointIndex++)
               {
-                if (!string.IsNullOrEmpty(conversionJoint.Joints[num]))
+                if (!string.IsNullOrEmpty(conversionJoint.Joints[jointIndex]))
                 {
-                  if (conversionJoint.Joints[num].StartsWith("GUID"))
+                  if (conversionJoint.Joints[jointIndex].StartsWith("GUID"))
                   {
                     useGasketDuctPartsID = true;
                     break;
@@ -134,11 +134,11 @@ namespace ValleLia.Entities.Facility
         conversionJoint = subset.GetConversionJoint(item, pipesize, materialPath);
         if (conversionJoint != null)
         {
-          for (int num = 0; num < conversionJoint.Joints.Length; num++)
+          for (int jointIndex = 0; jointIndex < conversionJoint.Joints.Length; jointIndex++)
           {
-            if (!string.IsNullOrEmpty(conversionJoint.Joints[num]))
+            if (!string.IsNullOrEmpty(conversionJoint.Joints[jointIndex]))
             {
-              if (conversionJoint.Joints[num].StartsWith("GUID"))
+              if (conversionJoint.Joints[jointIndex].StartsWith("GUID"))
               {
                 hasConversionJoint = true;
                 break;
@@ -171,11 +171,11 @@ namespace ValleLia.Entities.Facility
                   // Here hasConversionJoint means a conversion joint exists whose entries are all
                   // non-GUID. Any GUID entry turns it back to false.
                   hasConversionJoint = true;
-                  for (int num = 0; num < conversionJoint.Joints.Length; num++)
+                  for (int jointIndex = 0; jointIndex < conversionJoint.Joints.Length; jointIndex++)
                   {
-                    if (!string.IsNullOrEmpty(conversionJoint.Joints[num]))
+                    if (!string.IsNullOrEmpty(conversionJoint.Joints[jointIndex]))
                     {
-                      if (conversionJoint.Joints[num].StartsWith("GUID"))
+                      if (conversionJoint.Joints[jointIndex].StartsWith("GUID"))
                       {
                         hasConversionJoint = false;
                         break;
@@ -192,7 +192,7 @@ namespace ValleLia.Entities.Facility
           (targetNode.IsOnRemakePacking() && !node.IsOnRemakePacking()) || item.IsGasketConnectType())
         {
           // The loop runs over inner nodes only, because index 0 and Count - 1 are the two ends.
-          for (int num = list.Count - 2; num > 0; num--)
+          for (int nodeIndex = list.Count - 2; nodeIndex > 0; nodeIndex--)
             jointpaths.Add(string.Empty);
         }
 
@@ -215,22 +215,22 @@ namespace ValleLia.Entities.Facility
           if (writeExtendedJoint)
           {
             /// 모듈이 있으면 맨끝에 입력된 패킹을 Jiont의 패킹으로 간주하고 이전의 모듈이 있는 노드의 모듈이 같으면 추가하지 않음.
-            for (int num = list.Count - 2; num > 0; num--)
+            for (int nodeIndex = list.Count - 2; nodeIndex > 0; nodeIndex--)
             {
               if (writeExtendedJoint == false)
                 break;
 
               // Chip nodes carry no packing of their own. A module on a chip means the packing
               // already exists, so writing stops.
-              if (list[num].Movement.IsChip())
+              if (list[nodeIndex].Movement.IsChip())
               {
-                if (IsModuleNode(list[num]))
+                if (IsModuleNode(list[nodeIndex]))
                   writeExtendedJoint = false;
                 continue;
               }
 
               entity_pipetype = null;
-              if (IsModuleNode(list[num], ref entity_pipetype))
+              if (IsModuleNode(list[nodeIndex], ref entity_pipetype))
               {
                 entity_extended = null;
                 if (IsModuleNode(list[list.Count - 1], ref entity_extended))
@@ -258,10 +258,10 @@ namespace ValleLia.Entities.Facility
           {
             // The existing packing IDs of the inner nodes are reused instead of writing a new
             // packing.
-            for (int num = list.Count - 2; num > 0; num--)
+            for (int nodeIndex = list.Count - 2; nodeIndex > 0; nodeIndex--)
             {
               packingPartsID = null;
-              if (IsPackingEntity(list[num], true, ref packingPartsID))
+              if (IsPackingEntity(list[nodeIndex], true, ref packingPartsID))
                 jointpaths.Add(packingPartsID);
             }
           }
@@ -293,10 +293,10 @@ namespace ValleLia.Entities.Facility
         }
         else if (isIntersectionPanel == true && writeExtendedJoint == false)
         {
-          for (int num = list.Count - 2; num > 0; num--)
+          for (int nodeIndex = list.Count - 2; nodeIndex > 0; nodeIndex--)
           {
             packingPartsID = null;
-            if (IsPackingEntity(list[num], true, ref packingPartsID))
+            if (IsPackingEntity(list[nodeIndex], true, ref packingPartsID))
               jointpaths.Add(packingPartsID);
           }
         }
@@ -312,8 +312,8 @@ namespace ValleLia.Entities.Facility
           // When a stored work path is present, it takes priority over the conversion joint, and
           // each $-separated segment becomes one joint path in order.
           string[] paths = workPath.Split(new char[] { '$' });
-          for (int num = 0; num < paths.Length; num++)
-            jointpaths.Add(paths[num]);
+          for (int pathIndex = 0; pathIndex < paths.Length; pathIndex++)
+            jointpaths.Add(paths[pathIndex]);
         }
         else
         {
@@ -323,12 +323,12 @@ namespace ValleLia.Entities.Facility
           joint = subset.GetConversionJoint(item, pipesize, materialPath);
           if (joint != null && !hasExceptionalConnectType)
           {
-            for (int num = 0; num < joint.Joints.Length; num++)
+            for (int jointIndex = 0; jointIndex < joint.Joints.Length; jointIndex++)
             {
-              if (!string.IsNullOrEmpty(joint.Joints[num]))
+              if (!string.IsNullOrEmpty(joint.Joints[jointIndex]))
               {
-                if (joint.Joints[num].StartsWith("GUID"))
-                  jointpaths.Add(joint.Joints[num]);
+                if (joint.Joints[jointIndex].StartsWith("GUID"))
+                  jointpaths.Add(joint.Joints[jointIndex]);
               }
             }
           }
@@ -355,12 +355,12 @@ namespace ValleLia.Entities.Facility
       {
         // Without a gasket, the part IDs of the existing inner entities are kept, skipping chip
         // nodes and IDs that no facility entity matches.
-        for (int num = list.Count - 2; num > 0; num--)
+        for (int nodeIndex = list.Count - 2; nodeIndex > 0; nodeIndex--)
         {
-          if (list[num].Movement.IsChip())
+          if (list[nodeIndex].Movement.IsChip())
             continue;
 
-          FacilityEntity entityNode = FindFacilityEntity(list[num].ID);
+          FacilityEntity entityNode = FindFacilityEntity(list[nodeIndex].ID);
           if (entityNode != null)
             jointpaths.Add(entityNode.PartsID.FolderFullID);
         }
