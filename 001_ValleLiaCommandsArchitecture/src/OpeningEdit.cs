@@ -636,8 +636,8 @@ namespace ValleLia.Commands.Architecture
 			// corners are p+(2,0), p, p-(0,1) and p+(2,-1): a top anchor hangs the opening below p.
 			Point point6 = yVector * this.panelCreate.Height * (1 - height);
 			Point width1 = xVector * this.panelCreate.Width;
-			double num = 1 - width;
-			Point point7 = width1 * num;
+			double rightFraction = 1 - width;
+			Point point7 = width1 * rightFraction;
 			Point item = point2 + point7 + point6;
 			pointArray.Add(item);
 			Point point8 = yVector * this.panelCreate.Height * (1 - height);
@@ -650,7 +650,7 @@ namespace ValleLia.Commands.Architecture
 			Point point12 = point2 - width2 - point11;
 			pointArray.Add(point12);
 			Point point13 = yVector * this.panelCreate.Height * height;
-			Point point14 = xVector * this.panelCreate.Width * num;
+			Point point14 = xVector * this.panelCreate.Width * rightFraction;
 			Point point15 = point2 + point14 - point13;
 			pointArray.Add(point15);
 			return this.SetPointsToFrame(pointArray);
@@ -659,12 +659,12 @@ namespace ValleLia.Commands.Architecture
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected bool SetPointsToFrame(PointArray points)
 		{
-			bool flag;
+			bool isValid;
 			ARoof roof = this.selectEntity[0].Entity as ARoof;
 			ACeiling ceiling = this.selectEntity[0].Entity as ACeiling;
 			AFloor floor = this.selectEntity[0].Entity as AFloor;
 			AWall wall = this.selectEntity[0].Entity as AWall;
-			flag = true;
+			isValid = true;
 			if (wall == null)
 			{
 				if (floor == null)
@@ -674,27 +674,27 @@ namespace ValleLia.Commands.Architecture
 						if (roof != null)
 						{
 							roof.AddOpening(points);
-							flag = !roof.IsOpeningError();
+							isValid = !roof.IsOpeningError();
 						}
 					}
 					else
 					{
 						ceiling.AddOpening(points);
-						flag = !ceiling.IsOpeningError();
+						isValid = !ceiling.IsOpeningError();
 					}
 				}
 				else
 				{
 					floor.AddOpening(points);
-					flag = !floor.IsOpeningError();
+					isValid = !floor.IsOpeningError();
 				}
 			}
 			else
 			{
 				wall.AddOpening(points);
-				flag = !wall.IsOpeningError();
+				isValid = !wall.IsOpeningError();
 			}
-			return flag;
+			return isValid;
 		}
 
 		/// <summary>
@@ -1385,12 +1385,12 @@ namespace ValleLia.Commands.Architecture
 			int lineIndex = StringConvert.GetParameterBracketToInt(tracker.CursorName, 1);
 			this.moveIndex = lineIndex;
 			int item = lineIndex;
-			int num = 0;
+			int nextIndex = 0;
 			if (item != this.openingList[this.moveOpeningIndex].Count - 1)
 			{
-				num = item + 1;
+				nextIndex = item + 1;
 			}
-			Point endPoint = this.openingList[this.moveOpeningIndex][num];
+			Point endPoint = this.openingList[this.moveOpeningIndex][nextIndex];
 			startPoint = this.openingList[this.moveOpeningIndex][item];
 			// moveVector starts as the edge direction and is then turned 90 degrees about the
 			// negated plane normal. This makes the resize axis perpendicular to the edge within
