@@ -28,15 +28,15 @@ namespace ValleLia.Commands.Architecture {
 		// クラスのインスタンスを初期化します。
 		//
 		public OptionWallInfosPanel() {
-			bool flag = false;
+			bool initialized = false;
 			try {
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				this.Text = "Wall material";
 				this.wallInfos = new WallInfos();
-				flag = true;
+				initialized = true;
 			} finally {
-				if (!flag) {
+				if (!initialized) {
 					base.Dispose(true);
 				}
 			}
@@ -231,14 +231,14 @@ namespace ValleLia.Commands.Architecture {
 
 		private void SetGridView() {
 			this.dataGridView.Rows.Clear();
-			int num = 0;
+			int infoIndex = 0;
 			if (0 < this.wallInfos.Infos.Count) {
 				do {
 					// Each row gets a clone, so grid edits leave the loaded list untouched until
 					// UpdateInfos runs.
-					this.InsertItem(num, this.wallInfos.Infos[num].Clone());
-					num++;
-				} while (num < this.wallInfos.Infos.Count);
+					this.InsertItem(infoIndex, this.wallInfos.Infos[infoIndex].Clone());
+					infoIndex++;
+				} while (infoIndex < this.wallInfos.Infos.Count);
 			}
 			GC.KeepAlive(this);
 		}
@@ -275,21 +275,21 @@ namespace ValleLia.Commands.Architecture {
 		}
 
 		private System.Collections.Specialized.StringCollection GetUsedWallMaterialNames() {
-			int num;
+			int rowIndex;
 			System.Collections.Specialized.StringCollection stringCollection = new System.Collections.Specialized.StringCollection();
 			if (this.dataGridView.Rows.Count == 0) {
 				GC.KeepAlive(this);
 				return stringCollection;
 			}
-			num = 0;
+			rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count) {
 				do {
 					// Reads the visible name cell, not the Tag. This is the list the edit dialog
 					// checks for duplicates.
-					string str = this.dataGridView.Rows[num].Cells[0].Value.ToString();
+					string str = this.dataGridView.Rows[rowIndex].Cells[0].Value.ToString();
 					stringCollection.Add(str);
-					num++;
-				} while (num < this.dataGridView.Rows.Count);
+					rowIndex++;
+				} while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			GC.KeepAlive(this);
 			return stringCollection;
@@ -299,13 +299,13 @@ namespace ValleLia.Commands.Architecture {
 			// Rebuilds the list in the current row order, so drag-and-drop and up/down moves are
 			// kept.
 			this.wallInfos.Infos.Clear();
-			int num = 0;
+			int rowIndex = 0;
 			if (0 < this.dataGridView.Rows.Count) {
 				do {
-					WallInfo item = (WallInfo)this.dataGridView.Rows[num].Tag;
+					WallInfo item = (WallInfo)this.dataGridView.Rows[rowIndex].Tag;
 					this.wallInfos.Infos.Add(item.Clone());
-					num++;
-				} while (num < this.dataGridView.Rows.Count);
+					rowIndex++;
+				} while (rowIndex < this.dataGridView.Rows.Count);
 			}
 			GC.KeepAlive(this);
 		}
@@ -316,24 +316,24 @@ namespace ValleLia.Commands.Architecture {
 				WallInfo wallInfo = new WallInfo();
 				wallInfo.WallMaterialName = optionWallInfosEditDialog.WallMaterialName;
 				wallInfo.FireProofType = wallInfo.GetFireProofStructureIndex(optionWallInfosEditDialog.FireProofType);
-				var num = this.AddItem(wallInfo);
+				var rowIndex = this.AddItem(wallInfo);
 				// Selecting the new row moves the selection to it and refreshes the button states.
-				this.dataGridView.Rows[num].Selected = true;
+				this.dataGridView.Rows[rowIndex].Selected = true;
 			}
 			GC.KeepAlive(this);
 		}
 
 		private void EditButton_Click(object sender, System.EventArgs e) {
-			int num = -1;
+			int rowIndex = -1;
 			if (this.dataGridView.SelectedRows.Count > 0) {
-				num = this.dataGridView.SelectedRows[0].Index;
+				rowIndex = this.dataGridView.SelectedRows[0].Index;
 			}
-			if (num < 0) {
+			if (rowIndex < 0) {
 				GC.KeepAlive(this);
 				return;
 			}
 			OptionWallInfosEditDialog optionWallInfosEditDialog = new OptionWallInfosEditDialog(this.GetUsedWallMaterialNames(), true);
-			WallInfo wallInfo = (WallInfo)this.dataGridView.Rows[num].Tag;
+			WallInfo wallInfo = (WallInfo)this.dataGridView.Rows[rowIndex].Tag;
 			optionWallInfosEditDialog.WallMaterialName = wallInfo.WallMaterialName;
 			optionWallInfosEditDialog.FireProofType = wallInfo.GetFireProofStructureText(wallInfo.FireProofType);
 			// Recording the name before editing lets the dialog accept an unchanged name as no
@@ -342,26 +342,26 @@ namespace ValleLia.Commands.Architecture {
 			if (ModalDialog.Show(optionWallInfosEditDialog) == DialogResult.OK) {
 				// The cells and the Tag are updated together, because saving reads the Tag and the
 				// duplicate check reads the cell.
-				this.dataGridView.Rows[num].Cells[0].Value = optionWallInfosEditDialog.WallMaterialName;
-				this.dataGridView.Rows[num].Cells[1].Value = optionWallInfosEditDialog.FireProofType;
+				this.dataGridView.Rows[rowIndex].Cells[0].Value = optionWallInfosEditDialog.WallMaterialName;
+				this.dataGridView.Rows[rowIndex].Cells[1].Value = optionWallInfosEditDialog.FireProofType;
 				wallInfo.WallMaterialName = optionWallInfosEditDialog.WallMaterialName;
 				wallInfo.FireProofType = wallInfo.GetFireProofStructureIndex(optionWallInfosEditDialog.FireProofType);
-				this.dataGridView.Rows[num].Tag = wallInfo;
-				this.dataGridView.Rows[num].Selected = true;
+				this.dataGridView.Rows[rowIndex].Tag = wallInfo;
+				this.dataGridView.Rows[rowIndex].Selected = true;
 			}
 			GC.KeepAlive(this);
 		}
 
 		private void DelButton_Click(object sender, System.EventArgs e) {
-			int num = -1;
+			int rowIndex = -1;
 			if (this.dataGridView.SelectedRows.Count > 0) {
-				num = this.dataGridView.SelectedRows[0].Index;
+				rowIndex = this.dataGridView.SelectedRows[0].Index;
 			}
-			if (num < 0) {
+			if (rowIndex < 0) {
 				GC.KeepAlive(this);
 				return;
 			}
-			this.dataGridView.Rows.RemoveAt(num);
+			this.dataGridView.Rows.RemoveAt(rowIndex);
 			GC.KeepAlive(this);
 		}
 
