@@ -125,22 +125,22 @@ namespace ValleLia.Commands.Drawing
 				string extension = "";
 				if (dlg.IsRebroTemplete)
 				{
-					string text2;
+					string documentExtension;
 					if (ValleLia.Application.Info.AcademicOption)
 					{
-						text2 = "areb";
+						documentExtension = "areb";
 					}
 					else
 					{
-						text2 = "reb";
+						documentExtension = "reb";
 					}
-					extension = text2;
+					extension = documentExtension;
 					saveFileDialog.InitialDirectory = ValleLia.Application.Parameters.GetDirectory("UnitChartSpiralDuctSave.SaveFolder");
 					// Only the text "reb" is replaced, so the academic build gets both its label
 					// and its filter pattern changed to "areb".
-					saveFileDialog.Filter = "Rebro图形 (*.reb)|*.reb".Replace("reb", text2);
+					saveFileDialog.Filter = "Rebro图形 (*.reb)|*.reb".Replace("reb", documentExtension);
 					saveFileDialog.RestoreDirectory = true;
-					saveFileDialog.DefaultExt = text2;
+					saveFileDialog.DefaultExt = documentExtension;
 					DateTime today = DateTime.Today;
 					// The default name is the prefix, the document name in full-width brackets,
 					// and a yyMMdd stamp, for example "…（Plan1）- 240315". GetUniqueFileName then
@@ -259,8 +259,8 @@ namespace ValleLia.Commands.Drawing
 			{
 				// An Excel template is filled in memory and saved to the copied path. The file is
 				// only opened afterwards if Excel is installed and the save produced a file.
-				bool flag = ListupAll(exportFilePath);
-				if (dlg.DispExcel && flag && ExcelReportCtrl.IsExcelInstall() && System.IO.File.Exists(exportFilePath))
+				bool listedUp = ListupAll(exportFilePath);
+				if (dlg.DispExcel && listedUp && ExcelReportCtrl.IsExcelInstall() && System.IO.File.Exists(exportFilePath))
 				{
 					ValleLia.Application.Tools.AddOpenFileProcessByIdle(exportFilePath);
 				}
@@ -817,12 +817,12 @@ namespace ValleLia.Commands.Drawing
 			int length = text.Length;
 			foreach (DbEntity value in dbEntities.Values)
 			{
-				Text text2 = (Text)value;
-				if (!text2.StringFormat.StartsWith(text) || !text2.StringFormat.StartsWith(text))
+				Text textEntity = (Text)value;
+				if (!textEntity.StringFormat.StartsWith(text) || !textEntity.StringFormat.StartsWith(text))
 				{
 					continue;
 				}
-				empty = text2.StringFormat.Substring(length);
+				empty = textEntity.StringFormat.Substring(length);
 				if (!string.IsNullOrEmpty(empty))
 				{
 					inputData[empty] = ValleLia.Application.Settings.GetString("UnitChartSpiralDuct." + empty, "");
@@ -846,35 +846,35 @@ namespace ValleLia.Commands.Drawing
 			excelReportCtrl.SelectSheet("设置");
 			inputData.Clear();
 			string empty = string.Empty;
-			int num = excelReportCtrl.GetCellPos("输入项目名S").X;
+			int nameColumn = excelReportCtrl.GetCellPos("输入项目名S").X;
 			int y = excelReportCtrl.GetCellPos("输入项目名S").Y;
 			int y2 = excelReportCtrl.GetCellPos("输入项目名E").Y;
 			// A missing start cell gives a negative position, and the template is then treated as
 			// having no fields.
-			if (num < 0)
+			if (nameColumn < 0)
 			{
 				return false;
 			}
 			// Without an end marker, the scan stops at row 20. If the start row is below the end
 			// row, no rows are read.
-			int num2 = ((y2 >= 0) ? y2 : 20);
-			y2 = num2;
-			int num3 = y;
+			int endRow = ((y2 >= 0) ? y2 : 20);
+			y2 = endRow;
+			int rowNo = y;
 			if (y <= y2)
 			{
 				while (true)
 				{
-					empty = excelReportCtrl.GetString(num, num3);
+					empty = excelReportCtrl.GetString(nameColumn, rowNo);
 					if (!string.IsNullOrEmpty(empty))
 					{
-						inputData[empty] = excelReportCtrl.GetString(num + 1, num3);
+						inputData[empty] = excelReportCtrl.GetString(nameColumn + 1, rowNo);
 						inputData[empty] = base.Settings.GetString("FabricateListup.SpiralDuct." + empty, inputData[empty]);
 					}
-					if (num3 == y2)
+					if (rowNo == y2)
 					{
 						break;
 					}
-					num3++;
+					rowNo++;
 				}
 			}
 			excelReportCtrl.Close();
@@ -997,10 +997,10 @@ namespace ValleLia.Commands.Drawing
 				int length = text.Length;
 				foreach (DbEntity value2 in dbEntities2.Values)
 				{
-					Text text2 = (Text)value2;
-					if (text2.StringFormat.StartsWith(text) && text2.StringFormat.StartsWith(text))
+					Text textEntity = (Text)value2;
+					if (textEntity.StringFormat.StartsWith(text) && textEntity.StringFormat.StartsWith(text))
 					{
-						empty = text2.StringFormat.Substring(length);
+						empty = textEntity.StringFormat.Substring(length);
 						if (!string.IsNullOrEmpty(empty))
 						{
 							list.Add(empty);
@@ -1068,8 +1068,8 @@ namespace ValleLia.Commands.Drawing
 		{
 			// Without a readable header template, or without a target name that passes
 			// IsCSVFileName, no CSV is written.
-			int num = (!string.IsNullOrEmpty(tempFileName) && System.IO.File.Exists(tempFileName)) ? 1 : 0;
-			if (systematics == null && num == 0 && string.IsNullOrEmpty(exportFilePath))
+			int hasTemplate = (!string.IsNullOrEmpty(tempFileName) && System.IO.File.Exists(tempFileName)) ? 1 : 0;
+			if (systematics == null && hasTemplate == 0 && string.IsNullOrEmpty(exportFilePath))
 			{
 				return false;
 			}
