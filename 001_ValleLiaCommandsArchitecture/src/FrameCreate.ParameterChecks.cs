@@ -213,12 +213,12 @@ namespace ValleLia.Commands.Architecture
   // 梁の作図確定処理
   private void CheckParametersOfBeam()
   {
-   bool flag = false;
+   bool parametersValid = false;
 
    StringCollection strings = new StringCollection();
-   flag = this.entityBeam.CheckParameters(strings);
+   parametersValid = this.entityBeam.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -242,7 +242,7 @@ namespace ValleLia.Commands.Architecture
    {
     // After a failed check the base point is left unchanged, so the next input still starts from
     // the previous point.
-    if (flag)
+    if (parametersValid)
     {
      // 基準点
      Point basePoint = this.selectPoint.GetBasePoint();
@@ -277,9 +277,9 @@ namespace ValleLia.Commands.Architecture
   private void CheckParametersOfPillar()
   {
    StringCollection strings = new StringCollection();
-   bool flag = this.entityPillar.CheckParameters(strings);
+   bool parametersValid = this.entityPillar.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -310,12 +310,12 @@ namespace ValleLia.Commands.Architecture
   // 壁の作図確定処理
   private void CheckParametersOfWall()
   {
-   bool flag = false;
+   bool parametersValid = false;
 
    StringCollection strings = new StringCollection();
-   flag = this.entityWall.CheckParameters(strings);
+   parametersValid = this.entityWall.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -332,7 +332,7 @@ namespace ValleLia.Commands.Architecture
    // 連続入力
    if (this.IsContinuouslyEdgeMode())
    {
-    if (flag)
+    if (parametersValid)
     {
      // 基準点
      Point basePoint = this.selectPoint.GetBasePoint();
@@ -367,9 +367,9 @@ namespace ValleLia.Commands.Architecture
   private void CheckParametersOfFloor()
   {
    StringCollection strings = new StringCollection();
-   bool flag = this.entityFloor.CheckParameters(strings);
+   bool parametersValid = this.entityFloor.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -401,9 +401,9 @@ namespace ValleLia.Commands.Architecture
   private void CheckParametersOfCeiling()
   {
    StringCollection strings = new StringCollection();
-   bool flag = this.entityCeiling.CheckParameters(strings);
+   bool parametersValid = this.entityCeiling.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -435,9 +435,9 @@ namespace ValleLia.Commands.Architecture
   private void CheckParametersOfRoof()
   {
    StringCollection strings = new StringCollection();
-   bool flag = this.entityRoof.CheckParameters(strings);
+   bool parametersValid = this.entityRoof.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
@@ -469,9 +469,9 @@ namespace ValleLia.Commands.Architecture
   private void CheckParametersOfFooting()
   {
    StringCollection strings = new StringCollection();
-   bool flag = this.entityFooting.CheckParameters(strings);
+   bool parametersValid = this.entityFooting.CheckParameters(strings);
 
-   if (flag)
+   if (parametersValid)
    {
     // 更新を確定する
     this.FlushUpdateEntities();
