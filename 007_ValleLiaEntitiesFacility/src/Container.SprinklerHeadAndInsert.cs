@@ -730,8 +730,8 @@ namespace ValleLia.Entities.Facility
             {
                 ValleLia.Entities.FacilityItems.ChainedItem item;
                 FacilityEntity entity;
-                double num3;
-                double num4;
+                double centreOffset;
+                double halfWidth;
                 if (node.ID != 0)
                 {
                     entity = this.FindFacilityEntity(node);
@@ -743,14 +743,14 @@ namespace ValleLia.Entities.Facility
                             if (object.ReferenceEquals(item, null) == false)
                             {
                                 Point point = item.Point - basePoint;
-                                double num = point.ComponentsOfVector(vector);
+                                double itemOffset = point.ComponentsOfVector(vector);
                                 double width = item.Size.Width;
                                 if (Calc.IsNearZero(width) && item.Size.IsPipeType())
                                 {
                                     width = item.Size.Inside;
                                 }
-                                double num2 = width * 0.5;
-                                ranges.RemoveRangeArea(num - num2, num2 + num);
+                                double itemHalfWidth = width * 0.5;
+                                ranges.RemoveRangeArea(itemOffset - itemHalfWidth, itemHalfWidth + itemOffset);
                                 continue;
                             }
                         }
@@ -762,10 +762,10 @@ namespace ValleLia.Entities.Facility
                             if (object.ReferenceEquals(bumpChainItem, null) == false)
                             {
                                 Point point = bumpChainItem.Point - basePoint;
-                                num3 = point.ComponentsOfVector(vector);
-                                double num7 = bumpChainItem.Size.Width;
-                                num4 = num7 * 0.5;
-                                ranges.RemoveRangeArea(num3 - num4, num4 + num3);
+                                centreOffset = point.ComponentsOfVector(vector);
+                                double bumpWidth = bumpChainItem.Size.Width;
+                                halfWidth = bumpWidth * 0.5;
+                                ranges.RemoveRangeArea(centreOffset - halfWidth, halfWidth + centreOffset);
                                 continue;
                             }
                         }
@@ -780,10 +780,10 @@ namespace ValleLia.Entities.Facility
                     if (object.ReferenceEquals(entity, null) == false)
                     {
                         Point point = node.Movement.OrignPoint - basePoint;
-                        num3 = point.ComponentsOfVector(vector);
-                        double num6 = entity.Size.Width;
-                        num4 = num6 * 0.5;
-                        ranges.RemoveRangeArea(num3 - num4, num4 + num3);
+                        centreOffset = point.ComponentsOfVector(vector);
+                        double routeWidth = entity.Size.Width;
+                        halfWidth = routeWidth * 0.5;
+                        ranges.RemoveRangeArea(centreOffset - halfWidth, halfWidth + centreOffset);
                     }
                 }
             }
