@@ -35,7 +35,7 @@ namespace ValleLia.Commands.Drawing
     {
       // The flag stays false if InitializeComponent or the list setup throws, so the finally block
       // disposes the partly built control instead of leaking its handles.
-      bool flag = false;
+      bool initialized = false;
       try
       {
         this.InitializeComponent();
@@ -58,11 +58,11 @@ namespace ValleLia.Commands.Drawing
         // Keeps this instance reachable until construction ends so it cannot be finalized while
         // its own fields are still being filled.
         GC.KeepAlive((object) this);
-        flag = true;
+        initialized = true;
       }
       finally
       {
-        if (!flag)
+        if (!initialized)
           base.Dispose(true);
       }
     }
@@ -327,27 +327,27 @@ namespace ValleLia.Commands.Drawing
       string path1 = path + "MarkLength";
       // Defaults apply only when the drawing has no stored value: mark length 10, arrow width 2,
       // arrow length 4, billboard off, background on.
-      double num1 = 10.0;
-      double @double1 = databaseSettings1.GetDouble(path1, num1);
+      double defaultMarkLength = 10.0;
+      double @double1 = databaseSettings1.GetDouble(path1, defaultMarkLength);
       this.MarkLength = @double1;
       SettingsProvider databaseSettings2 = data.DatabaseSettings;
       string path2 = path + "MarkArrowW";
-      double num2 = 2.0;
-      double double2 = databaseSettings2.GetDouble(path2, num2);
+      double defaultArrowWidth = 2.0;
+      double double2 = databaseSettings2.GetDouble(path2, defaultArrowWidth);
       this.MarkArrowW = double2;
       SettingsProvider databaseSettings3 = data.DatabaseSettings;
       string path3 = path + "MarkArrowL";
-      double num3 = 4.0;
-      double double3 = databaseSettings3.GetDouble(path3, num3);
+      double defaultArrowLength = 4.0;
+      double double3 = databaseSettings3.GetDouble(path3, defaultArrowLength);
       this.MarkArrowL = double3;
       SettingsProvider databaseSettings4 = data.DatabaseSettings;
       string path4 = path + "TextBillboard";
-      int num4 =  databaseSettings4.GetBoolean(path4, false) ? 1 : 0;
-      this.TextBillboard = num4 != 0;
+      int billboardOn =  databaseSettings4.GetBoolean(path4, false) ? 1 : 0;
+      this.TextBillboard = billboardOn != 0;
       SettingsProvider databaseSettings5 = data.DatabaseSettings;
       string path5 = path + "TextBackground";
-      int num5 =  databaseSettings5.GetBoolean(path5, true) ? 1 : 0;
-      this.TextBackground = num5 != 0;
+      int backgroundOn =  databaseSettings5.GetBoolean(path5, true) ? 1 : 0;
+      this.TextBackground = backgroundOn != 0;
       // Falls back to the application-wide section view mark format when the drawing has no stored
       // format, so a new drawing starts from the global default.
       TextFormatSetting textFormatSetting = new TextFormatSetting();
