@@ -39,7 +39,7 @@ namespace ValleLia.Commands.Architecture
             // The flag becomes true only once construction finishes. If InitializeComponent or the
             // setup steps throw, the finally block disposes the half-built form before the
             // exception leaves the constructor.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -51,11 +51,11 @@ namespace ValleLia.Commands.Architecture
                 // the dropper button.
                 ValleLia.Application.ToolTip.Set((Control)this.spuitButton, "ArchiBaseLineDesignDialog.SpuitButton", 2);
                 GC.KeepAlive((object) this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
@@ -443,17 +443,17 @@ namespace ValleLia.Commands.Architecture
             get
             {
                 // This property is the inverse of the check box: it returns true when the box is
-                // unchecked. Example: Checked = false gives num = 1, so the result is true.
-                int num = this.useDisplayDesignCheckBox.Checked ? 0 : 1;
+                // unchecked. Example: Checked = false gives useDesign = 1, so the result is true.
+                int useDesign = this.useDisplayDesignCheckBox.Checked ? 0 : 1;
                 GC.KeepAlive((object) this);
-                return num != 0;
+                return useDesign != 0;
             }
             set
             {
-                // The setter keeps the same inversion. Passing true gives num = 0, which leaves
+                // The setter keeps the same inversion. Passing true gives boxChecked = 0, which leaves
                 // the box unchecked; passing false checks it.
-                byte num = value ? (byte)0 : (byte)1;
-                this.useDisplayDesignCheckBox.Checked = (uint) num > 0U;
+                byte boxChecked = value ? (byte)0 : (byte)1;
+                this.useDisplayDesignCheckBox.Checked = (uint) boxChecked > 0U;
                 GC.KeepAlive((object) this);
             }
         }
@@ -650,9 +650,9 @@ namespace ValleLia.Commands.Architecture
         {
             get
             {
-                int num = this.spuitButton.Checked ? 1 : 0;
+                int pressed = this.spuitButton.Checked ? 1 : 0;
                 GC.KeepAlive((object) this);
-                return num != 0;
+                return pressed != 0;
             }
             set
             {
