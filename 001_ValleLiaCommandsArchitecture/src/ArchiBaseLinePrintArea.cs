@@ -610,7 +610,7 @@ namespace ValleLia.Commands.Architecture
 			{
 				// The first type that matches wins. A later block runs only while nothing has been
 				// taken yet.
-				bool flag = false;
+				bool formatTaken = false;
 				Text text = entity as Text;
 				if (text != null)
 				{
@@ -636,10 +636,10 @@ namespace ValleLia.Commands.Architecture
 					balloonTextFormat.LeftRightMargin = text.HorizontalMargin;
 					balloonTextFormat.TopBottomMargin = text.VerticalMargin;
 					panelShape.BalloonTextFormat = balloonTextFormat;
-					flag = true;
+					formatTaken = true;
 				}
 				RouteInfomationText routeInfomationText = entity as RouteInfomationText;
-				if (!flag && routeInfomationText != null)
+				if (!formatTaken && routeInfomationText != null)
 				{
 					TextFormatSetting balloonTextFormat2 = panelShape.BalloonTextFormat;
 					balloonTextFormat2.FamilyName = routeInfomationText.FontName;
@@ -660,10 +660,10 @@ namespace ValleLia.Commands.Architecture
 					balloonTextFormat2.LeftRightMargin = routeInfomationText.HorizontalMargin;
 					balloonTextFormat2.TopBottomMargin = routeInfomationText.VerticalMargin;
 					panelShape.BalloonTextFormat = balloonTextFormat2;
-					flag = true;
+					formatTaken = true;
 				}
 				ValleLia.Entities.General.Circle circle = entity as ValleLia.Entities.General.Circle;
-				if (!flag && circle != null)
+				if (!formatTaken && circle != null)
 				{
 					if (base.CurrentViewport != null)
 					{
@@ -671,11 +671,11 @@ namespace ValleLia.Commands.Architecture
 						// viewport it is not taken, but the pick still counts as handled.
 						panelShape.BalloonDiameter = base.CurrentViewport.TransformScale * circle.Diameter;
 					}
-					flag = true;
+					formatTaken = true;
 				}
 				uint currentViewportID = base.CurrentViewportID;
 				ArchiBaseLine archiBaseLine = entity as ArchiBaseLine;
-				if (!flag && archiBaseLine != null)
+				if (!formatTaken && archiBaseLine != null)
 				{
 					TextFormatSetting balloonTextFormat3 = panelShape.BalloonTextFormat;
 					balloonTextFormat3.FamilyName = archiBaseLine.TextFamilyName;
@@ -712,11 +712,11 @@ namespace ValleLia.Commands.Architecture
 					{
 						panelShape.BalloonYTypeName = ((ArchiBaseLine.TextTypes)archiBaseLine.get_TextType(currentViewportID)).ToString();
 					}
-					flag = true;
+					formatTaken = true;
 				}
 				ArchiBaseLineArc archiBaseLineArc = entity as ArchiBaseLineArc;
 				// An entity that matches no type leaves the dropper button as it was.
-				if (!flag)
+				if (!formatTaken)
 				{
 					if (archiBaseLineArc == null)
 					{
@@ -1719,7 +1719,7 @@ namespace ValleLia.Commands.Architecture
 		private void SetPrintAreaToExternalEntities(Rectangle rectangle, Viewport viewport)
 		{
 			List<DbEntity> list = new List<DbEntity>();
-			List<DbEntity> list2 = new List<DbEntity>();
+			List<DbEntity> arcEntities = new List<DbEntity>();
 			for (int i = 0; i < selectEntity.ExternalCount; i++)
 			{
 				if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLine)
@@ -1728,7 +1728,7 @@ namespace ValleLia.Commands.Architecture
 				}
 				else if (selectEntity.GetSelectedExternalEntity(i).Entity is ArchiBaseLineArc)
 				{
-					list2.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
+					arcEntities.Add(selectEntity.GetSelectedExternalEntity(i).Entity);
 				}
 			}
 			double width = rectangle.Width;
@@ -1760,7 +1760,7 @@ namespace ValleLia.Commands.Architecture
 							}
 						}
 					}
-					foreach (ArchiBaseLineArc archiBaseLineArc in list2)
+					foreach (ArchiBaseLineArc archiBaseLineArc in arcEntities)
 					{
 						ExternalReferenceSetting.Item referenceItem2 = base.ExternalReferenceSetting.Find(archiBaseLineArc.ExternalID);
 						if (referenceItem2 != null)
@@ -1806,7 +1806,7 @@ namespace ValleLia.Commands.Architecture
 					}
 				}
 			}
-			foreach (ArchiBaseLineArc item6 in list2)
+			foreach (ArchiBaseLineArc item6 in arcEntities)
 			{
 				ExternalReferenceSetting.Item referenceItem4 = base.ExternalReferenceSetting.Find(item6.ExternalID);
 				if (referenceItem4 != null)
