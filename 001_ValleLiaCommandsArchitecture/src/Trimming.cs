@@ -370,20 +370,20 @@ namespace ValleLia.Commands.Architecture
 						// The pick is projected onto the wall's vertical plane along the view
 						// normal, so a pick in any view maps onto the wall.
 						Point right = Plane.Project(aWall0.BasePoint, yvector, selectPoint0, normal);
-						bool flag = IsTrimmingEnd(wallLine.S, wallLine.E, left, right, method);
-						Line startToCrossLine = MakeTrimmingLine(wallLine.S, wallLine.E, left, flag);
+						bool firstTrimsEnd = IsTrimmingEnd(wallLine.S, wallLine.E, left, right, method);
+						Line startToCrossLine = MakeTrimmingLine(wallLine.S, wallLine.E, left, firstTrimsEnd);
 						normal = viewport.Normal;
 						yvector = aWall1.YVector;
 						Point left2 = Plane.Project(aWall1.BasePoint, yvector, selectPoint1, normal);
-						bool flag2 = IsTrimmingEnd(wallLine2.S, wallLine2.E, left, left2, method);
-						Line endToCrossLine = MakeTrimmingLine(wallLine2.S, wallLine2.E, left, flag2);
+						bool secondTrimsEnd = IsTrimmingEnd(wallLine2.S, wallLine2.E, left, left2, method);
+						Line endToCrossLine = MakeTrimmingLine(wallLine2.S, wallLine2.E, left, secondTrimsEnd);
 						// Lines are swapped so that each runs from its kept end towards the
 						// corner, the direction GetWallTrimPoint expects.
-						if (flag)
+						if (firstTrimsEnd)
 						{
 							wallLine.Swap();
 						}
-						if (flag2)
+						if (secondTrimsEnd)
 						{
 							wallLine2.Swap();
 						}
@@ -432,8 +432,8 @@ namespace ValleLia.Commands.Architecture
 						Point normal = viewport.Normal;
 						Point yvector = aWall.YVector;
 						Point right = Plane.Project(aWall.BasePoint, yvector, selectPoint0, normal);
-						bool flag = IsTrimmingEnd(wallLine.S, wallLine.E, left, right, method);
-						Line startToCrossLine = MakeTrimmingLine(wallLine.S, wallLine.E, left, flag);
+						bool trimsEnd = IsTrimmingEnd(wallLine.S, wallLine.E, left, right, method);
+						Line startToCrossLine = MakeTrimmingLine(wallLine.S, wallLine.E, left, trimsEnd);
 						if (IsUnderMiniLengthWall(startToCrossLine.Length()))
 						{
 							Message.Error("Wall width cannot be less than 1mm.");
@@ -465,13 +465,13 @@ namespace ValleLia.Commands.Architecture
 						Point normal = viewport.Normal;
 						Point yvector = aBeam0.YVector;
 						Point right = Plane.Project(aBeam0.BasePoint, yvector, selectPoint0, normal);
-						bool flag = IsTrimmingEnd(beamLine.S, beamLine.E, left, right, method);
-						Line startToCrossLine = MakeTrimmingLine(beamLine.S, beamLine.E, left, flag);
+						bool firstTrimsEnd = IsTrimmingEnd(beamLine.S, beamLine.E, left, right, method);
+						Line startToCrossLine = MakeTrimmingLine(beamLine.S, beamLine.E, left, firstTrimsEnd);
 						normal = viewport.Normal;
 						yvector = aBeam1.YVector;
 						Point left2 = Plane.Project(aBeam1.BasePoint, yvector, selectPoint1, normal);
-						bool flag2 = IsTrimmingEnd(beamLine2.S, beamLine2.E, left, left2, method);
-						Line endToCrossLine = MakeTrimmingLine(beamLine2.S, beamLine2.E, left, flag2);
+						bool secondTrimsEnd = IsTrimmingEnd(beamLine2.S, beamLine2.E, left, left2, method);
+						Line endToCrossLine = MakeTrimmingLine(beamLine2.S, beamLine2.E, left, secondTrimsEnd);
 						// Both beams are checked first so that neither changes when one would
 						// become too short.
 						if (IsUnderMiniLengthBeam(startToCrossLine.Length()) || IsUnderMiniLengthBeam(endToCrossLine.Length()))
@@ -505,8 +505,8 @@ namespace ValleLia.Commands.Architecture
 						Point normal = viewport.Normal;
 						Point yvector = aBeam.YVector;
 						Point right = Plane.Project(aBeam.BasePoint, yvector, selectPoint0, normal);
-						bool flag = IsTrimmingEnd(beamLine.S, beamLine.E, left, right, method);
-						Line startToCrossLine = MakeTrimmingLine(beamLine.S, beamLine.E, left, flag);
+						bool trimsEnd = IsTrimmingEnd(beamLine.S, beamLine.E, left, right, method);
+						Line startToCrossLine = MakeTrimmingLine(beamLine.S, beamLine.E, left, trimsEnd);
 						if (IsUnderMiniLengthBeam(startToCrossLine.Length()))
 						{
 							Message.Error("Beam length cannot be 0mm.");
