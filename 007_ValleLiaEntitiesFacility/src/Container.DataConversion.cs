@@ -538,7 +538,7 @@ namespace ValleLia.Entities.Facility
             FacilityEntity facilityEntity;
             Layer layer;
             ContainerNode containerNode;
-            bool flag = false;
+            bool backedUp = false;
             foreach (DbEntity value in entities.Values)
             {
                 facilityEntity = value as FacilityEntity;
@@ -552,10 +552,10 @@ namespace ValleLia.Entities.Facility
                         // differs from the node's is copied to both the node and the entity.
                         if (layer != null && layer.PurposeID != 0 && layer.PurposeID != containerNode.PurposeID)
                         {
-                            if (!flag)
+                            if (!backedUp)
                             {
                                 this.Backup();
-                                flag = true;
+                                backedUp = true;
                             }
                             containerNode.PurposeID = layer.PurposeID;
                             value.Backup(true);
@@ -613,7 +613,7 @@ namespace ValleLia.Entities.Facility
         /// <param name="info"></param>
         public void LooseFlangeDownConvertContainer(PathConvertInfos info)
         {
-            bool flag = false;
+            bool backedUp = false;
             foreach (ContainerNode node in this.GetAllNodes())
             {
                 if (node == null || node.IsRoute() || node.ID == 0)
@@ -628,9 +628,9 @@ namespace ValleLia.Entities.Facility
                     continue;
                 }
 
-                if (!flag)
+                if (!backedUp)
                 {
-                    flag = true;
+                    backedUp = true;
                     this.Backup();
                 }
                 ContainerNode nodeOfPortNoSide = node.GetNodeOfPortNoSide(1);
@@ -674,7 +674,7 @@ namespace ValleLia.Entities.Facility
                     }
                 }
             }
-            if (!flag)
+            if (!backedUp)
             {
                 GC.KeepAlive(this);
                 return;
@@ -775,10 +775,10 @@ namespace ValleLia.Entities.Facility
             foreach (DbEntity value in jointEntities.Values)
             {
                 Joint joint = value as Joint;
-                bool flag = false;
+                bool needsRebuild = false;
                 // A joint is flagged only when the conversion succeeds and also reports through
-                // flag that the joint needs a rebuild.
-                if (joint != null && joint.Convert0600010D(ref flag) && flag)
+                // needsRebuild that the joint needs a rebuild.
+                if (joint != null && joint.Convert0600010D(ref needsRebuild) && needsRebuild)
                 {
                     node = this.GetNode(joint.ID);
                     if (node != null)
