@@ -29,47 +29,47 @@ namespace ValleLia.Entities.Facility
             // has no on-screen direction to align text with, so no label is made.
             if (pararight.IsParallel(zvector))
                 return null;
-            ValleLia.Primitives.Text text1 = new ValleLia.Primitives.Text();
+            ValleLia.Primitives.Text textPrimitive = new ValleLia.Primitives.Text();
             Point point1 = new Point();
             point1 = Point.ZVector;
-            text1.Normal = point1;
-            text1.Vector = info.UpperVector;
-            text1.Vector = text1.Vector * drawingSurface.TransformMatrix;
+            textPrimitive.Normal = point1;
+            textPrimitive.Vector = info.UpperVector;
+            textPrimitive.Vector = textPrimitive.Vector * drawingSurface.TransformMatrix;
             // Z is dropped so the upright test only looks at the on-screen XY direction; the
             // vector is re-normalised on the next line because dropping Z shortens it.
-            text1.Vector.Z = 0.0;
-            text1.Vector = text1.Vector.UnitVector();
+            textPrimitive.Vector.Z = 0.0;
+            textPrimitive.Vector = textPrimitive.Vector.UnitVector();
             // Keep the label reading upright on screen: a screen-space direction near +Y is kept,
             // one near -Y is flipped to +Y, and any other direction is flipped when its X
             // component is negative, so text never runs right to left or upside down.
-            if (!Point.YVector.IsNearXY(text1.Vector))
+            if (!Point.YVector.IsNearXY(textPrimitive.Vector))
             {
-                Point point2 = -text1.Vector;
+                Point point2 = -textPrimitive.Vector;
                 if (Point.YVector.IsNearXY(point2))
                 {
-                    text1.Vector = text1.Vector * -1.0;
+                    textPrimitive.Vector = textPrimitive.Vector * -1.0;
                 }
                 else
                 {
                     Point point3 = Point.XVector;
-                    if (point3.ComponentsOfVector(text1.Vector) < 0.0)
+                    if (point3.ComponentsOfVector(textPrimitive.Vector) < 0.0)
                     {
-                        text1.Vector = text1.Vector * -1.0;
+                        textPrimitive.Vector = textPrimitive.Vector * -1.0;
                     }
                 }
             }
             // The direction was settled in screen space, so it is mapped back through the reverse
             // matrix before it is stored on the primitive; storing the screen-space vector would
             // draw the label rotated by the view transform.
-            text1.Vector = text1.Vector * drawingSurface.TransformReverseMatrix;
-            text1.Vector = text1.Vector.UnitVector();
+            textPrimitive.Vector = textPrimitive.Vector * drawingSurface.TransformReverseMatrix;
+            textPrimitive.Vector = textPrimitive.Vector.UnitVector();
             // The normal starts as screen-space +Z and is taken back through the same reverse
             // matrix, so the text faces the viewer in every view.
-            text1.Normal = text1.Normal * drawingSurface.TransformReverseMatrix;
-            text1.Normal = text1.Normal.UnitVector();
-            text1.Point = info.Point;
-            text1.TypeOfText = ValleLia.Primitives.Text.DrawingType.type6;
-            text1.Decoration = ValleLia.Primitives.Text.DecorationType.None;
+            textPrimitive.Normal = textPrimitive.Normal * drawingSurface.TransformReverseMatrix;
+            textPrimitive.Normal = textPrimitive.Normal.UnitVector();
+            textPrimitive.Point = info.Point;
+            textPrimitive.TypeOfText = ValleLia.Primitives.Text.DrawingType.type6;
+            textPrimitive.Decoration = ValleLia.Primitives.Text.DecorationType.None;
             ValleLia.Drawing.Text.Setting setting = new ValleLia.Drawing.Text.Setting();
             setting.FamilyName = "ＭＳ ゴシック";
             setting.Fitting = ValleLia.Drawing.Text.Alignment.Center;
@@ -80,19 +80,19 @@ namespace ValleLia.Entities.Facility
             setting.Size = this.GetFlowDispSize();
             setting.String = text;
             setting.Magnification = 1.0;
-            text1.Setting = setting;
+            textPrimitive.Setting = setting;
             // The label draws with a background and is excluded from every hidden-line and mesh
             // hiding pass, so crossing routes never cut or hide it.
-            text1.Background = true;
-            text1.HL_NoneHiddenLine = true;
-            text1.HL_NoneHideMesh = true;
-            text1.HL_NoneGapHideMesh = true;
-            text1.HL_NoneCrossLineMesh = true;
-            text1.HL_NoneHideMeshInEntity = true;
-            text1.HL_NoneCrossLineMeshInEntity = true;
+            textPrimitive.Background = true;
+            textPrimitive.HL_NoneHiddenLine = true;
+            textPrimitive.HL_NoneHideMesh = true;
+            textPrimitive.HL_NoneGapHideMesh = true;
+            textPrimitive.HL_NoneCrossLineMesh = true;
+            textPrimitive.HL_NoneHideMeshInEntity = true;
+            textPrimitive.HL_NoneCrossLineMeshInEntity = true;
             //このプリミティブが同一エンティティ同士の隠線処理をしないようにする。
-            text1.HL_NotHiddenInEntity = true;
-            return text1;
+            textPrimitive.HL_NotHiddenInEntity = true;
+            return textPrimitive;
         }
 
         public virtual bool IsDuctPurpose()
@@ -224,19 +224,19 @@ namespace ValleLia.Entities.Facility
         {
             if (!string.IsNullOrEmpty(this.LayerName))
             {
-                int num1 = this.LayerName.LastIndexOf("\\");
-                int num = num1 + 1;
-                if (num1 < 0)
+                int backslashIndex = this.LayerName.LastIndexOf("\\");
+                int segmentStart = backslashIndex + 1;
+                if (backslashIndex < 0)
                 {
                     Purpose purpose1 = this.GetPurpose();
                     // && binds tighter than ||, so "用途未設定" matches even when there is no purpose.
                     if (purpose1 != null && this.LayerName.Contains(purpose1.Name) || this.LayerName.Contains("用途未設定"))
                         return true;
                 }
-                else if (this.LayerName.Length > num)
+                else if (this.LayerName.Length > segmentStart)
                 {
                     Purpose purpose = this.GetPurpose();
-                    if (purpose != null && this.LayerName.Substring(num) == purpose.Name || this.LayerName.Substring(num) == "用途未設定")
+                    if (purpose != null && this.LayerName.Substring(segmentStart) == purpose.Name || this.LayerName.Substring(segmentStart) == "用途未設定")
                         return true;
                 }
             }
@@ -248,13 +248,13 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public bool IsPossibleInsert()
         {
-            bool num1 = false;
+            bool canInsert = false;
             if (!string.IsNullOrEmpty(this.PartsShapeType))
             {
                 if (this.PartsShapeType != "J")
-                    num1 = true;
+                    canInsert = true;
             }
-            return num1;
+            return canInsert;
         }
         public bool IsMoveByRoute()
         {
