@@ -21,9 +21,9 @@ namespace ValleLia.Commands.Drawing
 			{
 				// Combo index 1 is Center and 0 is TwoPoints, matching the order of
 				// ItemImageKeyArray; any other index reads as TwoPoints.
-				bool flag = this.flatComboBoxType.Selected == 1;
+				bool isCenter = this.flatComboBoxType.Selected == 1;
 				ViewportPolygoniseApproachPanel.Type result;
-				if (flag)
+				if (isCenter)
 				{
 					GC.KeepAlive(this);
 					result = ViewportPolygoniseApproachPanel.Type.Center;
@@ -36,8 +36,8 @@ namespace ValleLia.Commands.Drawing
 			}
 			set
 			{
-				bool flag = value == ViewportPolygoniseApproachPanel.Type.Center;
-				if (flag)
+				bool isCenter = value == ViewportPolygoniseApproachPanel.Type.Center;
+				if (isCenter)
 				{
 					this.flatComboBoxType.Selected = 1;
 				}
@@ -193,10 +193,10 @@ namespace ValleLia.Commands.Drawing
 		{
 			// Size and alignment inputs matter only for Center, so they are disabled for
 			// TwoPoints.
-			bool flag = this.ApproachType == ViewportPolygoniseApproachPanel.Type.Center;
-			this.valueBoxHeight.Enabled =  flag;
-			this.valueBoxWidth.Enabled = flag;
-			this.flatButtonPosition.Enabled=flag;
+			bool isCenter = this.ApproachType == ViewportPolygoniseApproachPanel.Type.Center;
+			this.valueBoxHeight.Enabled =  isCenter;
+			this.valueBoxWidth.Enabled = isCenter;
+			this.flatButtonPosition.Enabled=isCenter;
 			this.raise_TypeChanged(this, e);
 		}
 
@@ -217,17 +217,17 @@ namespace ValleLia.Commands.Drawing
 		/// </summary>
 		public ViewportPolygoniseApproachPanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
 				this.Text = "作図方法";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
