@@ -225,9 +225,9 @@ namespace ValleLia.Commands.Architecture
 							ArchiBaseLine archiBaseLine2 = (ArchiBaseLine)dbEntity2;
 							if ((!this.entities.Contains(archiBaseLine2.ID)) && (!dbEntities.Contains(archiBaseLine2.ID)))
 							{
-								bool flag2 = archiBaseLine.IsTopBottom(this.viewport);
-								bool flag3 = archiBaseLine2.IsTopBottom(this.viewport);
-								if (flag2 == flag3)
+								bool isTopBottom = archiBaseLine.IsTopBottom(this.viewport);
+								bool otherIsTopBottom = archiBaseLine2.IsTopBottom(this.viewport);
+								if (isTopBottom == otherIsTopBottom)
 								{
 									dbEntities.Add(archiBaseLine2);
 								}
@@ -258,7 +258,7 @@ namespace ValleLia.Commands.Architecture
 		{
 			// Set by GetShapeVector; when true, start and end are swapped, so Point1 is measured
 			// from the end point.
-			bool flag = default(bool);
+			bool reversed = default(bool);
 			ModifyOnAxisArg modifyLengthArg = new ModifyOnAxisArg();
 			modifyLengthArg.Name = this.name;
 			foreach (DbEntity dbEntity in entities.Values)
@@ -290,78 +290,78 @@ namespace ValleLia.Commands.Architecture
 					if (this.panel.IsTrimming)
 					{
 						Point point4 = this.viewport.VectorToPaper(this.vector);
-						bool flag2 = archiBaseLine.IsTopBottom(this.viewport);
+						bool isTopBottom = archiBaseLine.IsTopBottom(this.viewport);
 						// Trimming applies only to lines whose orientation matches the drag
 						// direction in paper space; others take the raw value.
-						if (point4.IsArchiBaseLineXType() == flag2)
+						if (point4.IsArchiBaseLineXType() == isTopBottom)
 						{
 							trimmed = true;
 							Point point5 = this.vector * selectedItem.Value;
 							Point point6 = this.basePoint + point5;
-							Point shapeVector2 = archiBaseLine.GetShapeVector(this.viewport, ref flag);
+							Point shapeVector2 = archiBaseLine.GetShapeVector(this.viewport, ref reversed);
 							// Converts distance along the drag vector into distance along the
 							// line. For example, a line at 60 degrees to the drag gives a valvavan
 							// product of 0.5, so the value is doubled. A perpendicular line would
 							// divide by zero.
-							double num = 1.0 / System.Math.Abs(Point.Valvavan(shapeVector2, this.vector));
+							double lengthScale = 1.0 / System.Math.Abs(Point.Valvavan(shapeVector2, this.vector));
 							if (this.name == "Point1")
 							{
-								if (flag)
+								if (reversed)
 								{
 									Point endPoint = archiBaseLine.get_EndPoint(this.viewport);
 									Point point7 = point6 - endPoint;
-									modifyLengthArg.Value = Point.Valvavan(point7, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point7, this.vector) * lengthScale;
 								}
 								else
 								{
 									Point startPoint = archiBaseLine.get_StartPoint(this.viewport);
 									Point point8 = point6 - startPoint;
-									modifyLengthArg.Value = Point.Valvavan(point8, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point8, this.vector) * lengthScale;
 								}
 							}
 							else if (this.name == "Point2")
 							{
-								if (flag)
+								if (reversed)
 								{
 									Point startPoint2 = archiBaseLine.get_StartPoint(this.viewport);
 									Point point9 = point6 - startPoint2;
-									modifyLengthArg.Value = Point.Valvavan(point9, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point9, this.vector) * lengthScale;
 								}
 								else
 								{
 									Point endPoint2 = archiBaseLine.get_EndPoint(this.viewport);
 									Point point10 = point6 - endPoint2;
-									modifyLengthArg.Value = Point.Valvavan(point10, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point10, this.vector) * lengthScale;
 								}
 							}
 							else if (this.name == "PointC1")
 							{
-								if (flag)
+								if (reversed)
 								{
 									Point endBalloonCenterPoint = archiBaseLine.get_EndBalloonCenterPoint(this.viewport);
 									Point point11 = point6 - endBalloonCenterPoint;
-									modifyLengthArg.Value = Point.Valvavan(point11, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point11, this.vector) * lengthScale;
 								}
 								else
 								{
 									Point startBalloonCenterPoint = archiBaseLine.get_StartBalloonCenterPoint(this.viewport);
 									Point point12 = point6 - startBalloonCenterPoint;
-									modifyLengthArg.Value = Point.Valvavan(point12, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point12, this.vector) * lengthScale;
 								}
 							}
 							else if (this.name == "PointC2")
 							{
-								if (flag)
+								if (reversed)
 								{
 									Point startBalloonCenterPoint2 = archiBaseLine.get_StartBalloonCenterPoint(this.viewport);
 									Point point13 = point6 - startBalloonCenterPoint2;
-									modifyLengthArg.Value = Point.Valvavan(point13, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point13, this.vector) * lengthScale;
 								}
 								else
 								{
 									Point endBalloonCenterPoint2 = archiBaseLine.get_EndBalloonCenterPoint(this.viewport);
 									Point point14 = point6 - endBalloonCenterPoint2;
-									modifyLengthArg.Value = Point.Valvavan(point14, this.vector) * num;
+									modifyLengthArg.Value = Point.Valvavan(point14, this.vector) * lengthScale;
 								}
 							}
 						}
