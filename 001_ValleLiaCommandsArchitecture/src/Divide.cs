@@ -159,13 +159,13 @@ namespace ValleLia.Commands.Architecture
         {
             if (this.SelectItem == this.selectPoint)
             {
-                byte flag;
-                int num = this.FlushCount;
-                int num2 = this.startFlushCount;
+                byte hasSplit;
+                int currentCount = this.FlushCount;
+                int startCount = this.startFlushCount;
                 // Enter is enabled at the point stage only after at least one split has been
                 // committed in this session.
-                flag = (byte)((num > num2) ? 1 : 0);
-                status.Enabled = (flag != 0);
+                hasSplit = (byte)((currentCount > startCount) ? 1 : 0);
+                status.Enabled = (hasSplit != 0);
             }
             else
             {
@@ -179,11 +179,11 @@ namespace ValleLia.Commands.Architecture
             this.CancelUpdateEntities();
             if (this.SelectItem == this.selectPoint)
             {
-                int num = this.FlushCount;
-                int num2 = this.startFlushCount;
+                int currentCount = this.FlushCount;
+                int startCount = this.startFlushCount;
                 // Back undoes the last split only while splits from this session remain. Undo can
                 // remove entities, so entries that are no longer valid are pruned.
-                if (num > num2)
+                if (currentCount > startCount)
                 {
                     this.Undo();
                     this.targetEntities.RemoveDisableEntity();
