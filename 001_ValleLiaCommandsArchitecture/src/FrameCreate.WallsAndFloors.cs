@@ -288,12 +288,12 @@ namespace ValleLia.Commands.Architecture
 			entityWall.BaseFloorName = panelStyle.SelectedFloorName;
 			entityWall.OffsetOfArc = panelStyle.OffsetOfArc;
 
-			// flag marks a bulge toward −YVector. It flips the meaning of "outward" in the face
+			// reverseBulge marks a bulge toward −YVector. It flips the meaning of "outward" in the face
 			// shifts below.
-			bool flag = false;
+			bool reverseBulge = false;
 			if (entityWall.OffsetOfArc < 0)
 			{
-				flag = true;
+				reverseBulge = true;
 			}
 
 			double breadthWall = entityWall.BreadthOfWall;
@@ -324,7 +324,7 @@ namespace ValleLia.Commands.Architecture
 				double xLocate = radius;
 				if (panelStyle.Position == 2)
 				{
-					if (flag)
+					if (reverseBulge)
 					{
 						Point p1 = normal1 * entityWall.ThicknessOfWall / 2;
 						endPoint += p1;
@@ -342,7 +342,7 @@ namespace ValleLia.Commands.Architecture
 				}
 				else if (panelStyle.Position == 0)
 				{
-					if (flag)
+					if (reverseBulge)
 					{
 						Point m1 = -normal1 * entityWall.ThicknessOfWall / 2;
 						endPoint += m1;
@@ -434,7 +434,7 @@ namespace ValleLia.Commands.Architecture
 			// when the arc point lies on the −YVector side (more than 90° from YVector).
 			double offset = lineArc.DistanceXY(arcPoint);
 			// 凸部が外部
-			bool flag = false;
+			bool reverseBulge = false;
 			Point normal1 = entityWall.YVector;
 			Point baseOfOffset = (firstPoint + secondPoint) / 2;
 			Line line1 = new Line(baseOfOffset, arcPoint);
@@ -442,7 +442,7 @@ namespace ValleLia.Commands.Architecture
 			if (normalOffset.Angle(normal1) > 90)
 			{
 				offset = - offset;
-				flag = true;
+				reverseBulge = true;
 			}
 
 			entityWall.OffsetOfArc = offset;
@@ -468,7 +468,7 @@ namespace ValleLia.Commands.Architecture
 				double xLocate = radius;
 				if (panelStyle.Position == 2)
 				{
-					if (flag)
+					if (reverseBulge)
 					{
 						Point p1 = normal1_1 * entityWall.ThicknessOfWall / 2;
 						endPoint += p1;
@@ -486,7 +486,7 @@ namespace ValleLia.Commands.Architecture
 				}
 				else if (panelStyle.Position == 0)
 				{
-					if (flag)
+					if (reverseBulge)
 					{
 						Point m1 = -normal1_1 * entityWall.ThicknessOfWall / 2;
 						endPoint += m1;
