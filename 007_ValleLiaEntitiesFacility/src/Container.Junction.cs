@@ -824,26 +824,26 @@ namespace ValleLia.Entities.Facility
 
 		private List<ContainerNode> ReplaceOrignPointAndRecoverRouteToJunction(ContainerNode node, Point drop, Point drop2, Viewport viewport, double addRouteAngle)
 		{
-			List<ContainerNode> list3 = new List<ContainerNode>();
+			List<ContainerNode> createdNodes = new List<ContainerNode>();
 
 			if (GetCellEntity(node) == null)
 			{
 				FacilityEntity entity = null;
-				List<ContainerNode> list2 = new List<ContainerNode>();
+				List<ContainerNode> junctionPath = new List<ContainerNode>();
 
-				if (IsConnectJunctionNode(node, ref list2) == true && IsModuleNodeAndRouteNode(node) == false 
+				if (IsConnectJunctionNode(node, ref junctionPath) == true && IsModuleNodeAndRouteNode(node) == false 
 					&& node.IsOnRemakeMove() == true && node.Movement.CanChangeParts() == true)
 				{
-					for (int i = 0; i < list2.Count; i++)
+					for (int i = 0; i < junctionPath.Count; i++)
 					{
-						if (list2[(i)].Movement.IsRoute() == true)
+						if (junctionPath[(i)].Movement.IsRoute() == true)
 						{
-							if (list2[(i)].IsOnRemakeMove() == false)
+							if (junctionPath[(i)].IsOnRemakeMove() == false)
 							{
-								ChainedItem item2 = GetChainedItem(list2[(i)]);
+								ChainedItem item2 = GetChainedItem(junctionPath[(i)]);
 								if (item2 != null)
 								{
-									ChainedItem item1 = GetChainedItem(list2[(0)], list2[(1)]);
+									ChainedItem item1 = GetChainedItem(junctionPath[(0)], junctionPath[(1)]);
 									if (item1 != null)
 									{
 										Point p = item2.Project(item1.Point) - item1.Point;
@@ -900,18 +900,18 @@ namespace ValleLia.Entities.Facility
 					}
 
 				}
-				list3 = BetweenNodeJunction(node, drop2, viewport, addRouteAngle);
-				if (list3 != null && 0 < list3.Count)
+				createdNodes = BetweenNodeJunction(node, drop2, viewport, addRouteAngle);
+				if (createdNodes != null && 0 < createdNodes.Count)
 				{
 					PartsSubSet parts = null;
 					// Only the last connecting node gets joints and notches, and is marked for
 					// remake.
-					CreateJointAndNotch(list3[(list3.Count - 1)], parts, 0, (Size)null);
-					list3[(list3.Count - 1)].Flag = ContainerNode.WorkFlag.Remake;
+					CreateJointAndNotch(createdNodes[(createdNodes.Count - 1)], parts, 0, (Size)null);
+					createdNodes[(createdNodes.Count - 1)].Flag = ContainerNode.WorkFlag.Remake;
 				}
 			}
 			GC.KeepAlive(this);
-			return list3;
+			return createdNodes;
 		}
 
 		private List<ContainerNode> ReplaceOrignPointAndRecoverRouteToJunction(ContainerNode node, Point drop, Viewport viewport, double addRouteAngle)
