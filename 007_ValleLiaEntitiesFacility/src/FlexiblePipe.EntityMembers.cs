@@ -242,12 +242,12 @@ namespace ValleLia.Entities.Facility
         /// </summary>
         public override ContainerNode.WorkFlag GetContainerNodeWorkFlag(string name)
 		{
-			ContainerNode.WorkFlag flag = base.GetContainerNodeWorkFlag(name);
-			if (flag == ContainerNode.WorkFlag.RemakeUnconditional)
+			ContainerNode.WorkFlag workFlag = base.GetContainerNodeWorkFlag(name);
+			if (workFlag == ContainerNode.WorkFlag.RemakeUnconditional)
 			{
 				if (name == "PipeSize" || Application.SizeTable.ContainsPropertyName(name))
 				{
-					flag = ContainerNode.WorkFlag.RemakeSize;
+					workFlag = ContainerNode.WorkFlag.RemakeSize;
 				}
 				else
 				{
@@ -255,13 +255,13 @@ namespace ValleLia.Entities.Facility
 					if (name == "Height1" || name == "Height2" ||
 						name == "Height1_Flow" || name == "Height2_Flow")
 					{
-						flag = ContainerNode.WorkFlag.RemakePoint;
+						workFlag = ContainerNode.WorkFlag.RemakePoint;
 					};
 				}
 			}
 
 			GC.KeepAlive(this);
-			return flag;
+			return workFlag;
 		}
 
 
