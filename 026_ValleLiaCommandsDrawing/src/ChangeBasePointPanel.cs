@@ -33,7 +33,7 @@ namespace ValleLia.Commands.Drawing
         {
             // The flag stays false if anything below throws, so the finally block disposes the
             // half-built control instead of leaving it alive.
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -47,11 +47,11 @@ namespace ValleLia.Commands.Drawing
                     this.angleComboBox.Items.AddRange(valueList.GetValueArray());
                 }
                 GC.KeepAlive((object)this);
-                flag = true;
+                initialized = true;
             }
             finally
             {
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
@@ -244,9 +244,9 @@ namespace ValleLia.Commands.Drawing
         {
             get
             {
-                bool flag = this.buttonAngle.Checked;
+                bool pushed = this.buttonAngle.Checked;
                 GC.KeepAlive((object)this);
-                return flag;
+                return pushed;
             }
             set
             {
