@@ -609,8 +609,8 @@ namespace ValleLia.Commands.Drawing
               {
                 if (dic.ContainsKey(key2))
                 {
-                  OverlapEntityList list2 = dic[key2];
-                  for (int i3 = 0; i3 < list2.Count(); i3++)
+                  OverlapEntityList otherGroup = dic[key2];
+                  for (int i3 = 0; i3 < otherGroup.Count(); i3++)
                   {
                     if (key1 != key2 || i3 != 0)
                     {
@@ -626,9 +626,9 @@ namespace ValleLia.Commands.Drawing
 
                         cell = new DataGridViewTextBoxCell();
                         cell.Value = overlapEntityList[0];
-                        OverlapEntityList list1 = new OverlapEntityList();
-                        list1.Add(overlapEntityList);
-                        cell.Tag = list1;//属性情報
+                        OverlapEntityList keptList = new OverlapEntityList();
+                        keptList.Add(overlapEntityList);
+                        cell.Tag = keptList;//属性情報
                         dataGridViewRow.Cells.Add(cell);
 
                         cell = new DataGridViewTextBoxCell();
@@ -638,21 +638,21 @@ namespace ValleLia.Commands.Drawing
 
                         //削除する要素
                         cell = new DataGridViewTextBoxCell();
-                        cell.Value = list2[i3];
-                        OverlapEntityList list3 = new OverlapEntityList();
-                        list3.Add(list2.get_Item(i3), list2.get_EntityLayers(i3), list2[i3]);
-                        cell.Tag = list3;//属性情報
+                        cell.Value = otherGroup[i3];
+                        OverlapEntityList deletedList = new OverlapEntityList();
+                        deletedList.Add(otherGroup.get_Item(i3), otherGroup.get_EntityLayers(i3), otherGroup[i3]);
+                        cell.Tag = deletedList;//属性情報
                         dataGridViewRow.Cells.Add(cell);
 
                         cell = new DataGridViewTextBoxCell();
-                        cell.Value = list2.get_EntityLayers(0).Name;
-                        cell.Tag = list2.get_EntityLayers(0);//属性情報
+                        cell.Value = otherGroup.get_EntityLayers(0).Name;
+                        cell.Tag = otherGroup.get_EntityLayers(0);//属性情報
                         dataGridViewRow.Cells.Add(cell);
 
                         // dic2 records, per ExternalID, the entity IDs already given a delete row
                         // for this overlap set, so an entity reached from several keeper ranks is
                         // counted once, under the highest-ranked keeper.
-                        if (!dic2.ContainsKey(list2.get_Item(i3).ExternalID) || !dic2[list2.get_Item(i3).ExternalID].Contains(list2.get_Item(i3).ID))
+                        if (!dic2.ContainsKey(otherGroup.get_Item(i3).ExternalID) || !dic2[otherGroup.get_Item(i3).ExternalID].Contains(otherGroup.get_Item(i3).ID))
                         {
                           cell = new DataGridViewTextBoxCell();
                           cell.Value = 1;
@@ -664,10 +664,10 @@ namespace ValleLia.Commands.Drawing
                           dataGridViewRow.Cells.Add(cell);
 
                           cell = new DataGridViewTextBoxCell();
-                          cell.Value = list2.get_Item(i3).IsExternal;
+                          cell.Value = otherGroup.get_Item(i3).IsExternal;
                           dataGridViewRow.Cells.Add(cell);
 
-                          if (list2.get_Item(i3).IsExternal)
+                          if (otherGroup.get_Item(i3).IsExternal)
                           {
                             System.Drawing.Color byColor;
                             byColor = System.Drawing.Color.Gray;
@@ -713,7 +713,7 @@ namespace ValleLia.Commands.Drawing
                             }
 
                             ((OverlapEntityList)sameRow.Cells[1].Tag).Add(overlapEntityList);
-                            ((OverlapEntityList)sameRow.Cells[3].Tag).Add(list2.get_Item(i3), list2.get_EntityLayers(i3), list2[i3]);
+                            ((OverlapEntityList)sameRow.Cells[3].Tag).Add(otherGroup.get_Item(i3), otherGroup.get_EntityLayers(i3), otherGroup[i3]);
                             // Merging adds one to the count, plus one more when the row came from
                             // a different overlap set; cell 5's tag holds the index of the last
                             // set that touched the row. Example: count 1 with tag "0", merged from
@@ -732,19 +732,19 @@ namespace ValleLia.Commands.Drawing
                             dataGridViewRow.Cells[5].Value = count.ToString();//重複件数
                             rows.Add(dataGridViewRow);
                           }
-                          if (dic2.ContainsKey(list2.get_Item(i3).ExternalID))
+                          if (dic2.ContainsKey(otherGroup.get_Item(i3).ExternalID))
                           {
-                            UInt32Collection ids = dic2[list2.get_Item(i3).ExternalID];
-                            if (!ids.Contains(list2.get_Item(i3).ID))
+                            UInt32Collection ids = dic2[otherGroup.get_Item(i3).ExternalID];
+                            if (!ids.Contains(otherGroup.get_Item(i3).ID))
                             {
-                              ids.Add(list2.get_Item(i3).ID);
+                              ids.Add(otherGroup.get_Item(i3).ID);
                             }
                           }
                           else
                           {
                             UInt32Collection ids = new UInt32Collection();
-                            ids.Add(list2.get_Item(i3).ID);
-                            dic2[list2.get_Item(i3).ExternalID] = ids;
+                            ids.Add(otherGroup.get_Item(i3).ID);
+                            dic2[otherGroup.get_Item(i3).ExternalID] = ids;
                           }
                         }
                       }
