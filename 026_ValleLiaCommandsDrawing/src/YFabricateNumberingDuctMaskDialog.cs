@@ -303,7 +303,7 @@ namespace ValleLia.Commands.Drawing
         private TreeNodeCollection GetCategoryNodes(string category)
         {
             TreeNodeCollection current = this.treeView.Nodes;
-            bool flag = false;
+            bool notFound = false;
             // category is a dotted path. For example, "X.Y" finds or creates a category with Text
             // "X" and Name "X", then a child with Text "Y" and Name "X.Y".
             string[] buf = category.Split(new char[] { '.' });
@@ -313,9 +313,9 @@ namespace ValleLia.Commands.Drawing
                 name += (string)buf[i];
                 // Lookups match Text at each level. Once a segment is missing, every deeper
                 // segment is created without searching.
-                if (!flag)
+                if (!notFound)
                 {
-                    flag = true;
+                    notFound = true;
                     foreach (TreeNode j in current)
                     {
                         if ((string)j.ImageKey == "EntityCategory")
@@ -323,13 +323,13 @@ namespace ValleLia.Commands.Drawing
                             if (j.Text == buf[i])
                             {
                                 current = j.Nodes;
-                                flag = false;
+                                notFound = false;
                                 break;
                             }
                         }
                     }
                 }
-                if (flag)
+                if (notFound)
                 {
                     TreeNode node = new TreeNode();
                     node.Text = buf[i];
