@@ -195,7 +195,7 @@ namespace ValleLia.Entities.Facility
         private void NormarizationStartEnd()
         {
             // 正規化の必要性を判定する
-            bool flag = false;
+            bool swapNeeded = false;
             // Each port's sides are sorted into larger and smaller and then compared, so the
             // larger port becomes the inlet. Example: 400×200 against 250×450 compares (400,200)
             // with (450,250) and swaps.
@@ -213,10 +213,10 @@ namespace ValleLia.Entities.Facility
             }
             if (a < c || ((Calc.IsNearValue(a, c) && b < d)))
             {
-                flag = true;
+                swapNeeded = true;
             }
             // 判定で始端と終端を入替える
-            if (this.startWidth == this.endHeight && this.startHeight == this.endWidth && this.startWidth > this.startHeight || flag)
+            if (this.startWidth == this.endHeight && this.startHeight == this.endWidth && this.startWidth > this.startHeight || swapNeeded)
             {
                 Calc.Swap<double>(ref this.startWidth, ref this.endWidth);
                 Calc.Swap<double>(ref this.startHeight, ref this.endHeight);
