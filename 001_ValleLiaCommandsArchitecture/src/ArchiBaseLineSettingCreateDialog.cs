@@ -1109,7 +1109,7 @@ namespace ValleLia.Commands.Architecture
                 {
                     int i;
                     DataGridView dataGridView_Box;
-                    bool flag = false;
+                    bool hasZero = false;
                     bool negative = false;
                     for (int type = 0; type < 2 && !negative; type++)
                     {
@@ -1146,7 +1146,7 @@ namespace ValleLia.Commands.Architecture
                                     }
                                     else if (value == 0.0)
                                     {
-                                        flag = true;
+                                        hasZero = true;
                                     }
                                 }
                             }
@@ -1160,7 +1160,7 @@ namespace ValleLia.Commands.Architecture
                         e.Cancel = true;
                         return;
                     }
-                    if(flag)//(間隔に0がある場合)
+                    if(hasZero)//(間隔に0がある場合)
                     {
                         string text = "0 values are set to distance.  Do draw a figure?";
                         if (DialogResult.Yes != global::ValleLia.Application.MessageBox.ShowWarningYesNo(text, this.Text))
