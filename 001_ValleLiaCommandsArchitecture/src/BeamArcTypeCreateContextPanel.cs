@@ -194,16 +194,16 @@ namespace ValleLia.Commands.Architecture
 					// gives index 2. The stored SelectedFloor on line 205 then replaces this
 					// value.
 					selected = -2 - this.panel.floorHeightSetting.CurrentFloorNo + this.panel.floorHeightSetting.FloorCount;
-					int num;
+					int clampedIndex;
 					if (selected < 0)
 					{
-						num = 0;
+						clampedIndex = 0;
 					}
 					else
 					{
-						num = selected;
+						clampedIndex = selected;
 					}
-					selected = num;
+					selected = clampedIndex;
 					this.flatComboBoxFL.Selected = selected;
 				}
 				this.radioTypeComboBox.Selected = this.panel.RadioType;
