@@ -38,7 +38,7 @@ namespace ValleLia.Commands.Drawing
     {
       // The flag stays false if setup throws, so the finally block disposes the partly built
       // control.
-      bool flag = false;
+      bool initialized = false;
       try
       {
         this.InitializeComponent();
@@ -55,11 +55,11 @@ namespace ValleLia.Commands.Drawing
         this.nameTextBox.Items.Add((object) "(レイアウト名と同じ)");
         this.nameTextBox.Items.AddRange((ICollection) viewportNames);
         GC.KeepAlive((object) this);
-        flag = true;
+        initialized = true;
       }
       finally
       {
-        if (!flag)
+        if (!initialized)
           base.Dispose(true);
       }
     }
