@@ -15,7 +15,7 @@ namespace ValleLia.Commands.Architecture
 	{
 		public BeamCubeCreatePanel()
 		{
-			bool flag = false;
+			bool initialized = false;
 			// The flag stays false if any step throws. The finally block then disposes the partly
 			// built control, so it does not leak its child controls.
 			try
@@ -40,11 +40,11 @@ namespace ValleLia.Commands.Architecture
 				// Runs the method-change handler once, so the enabled state matches the default
 				// method before first display. It also raises RadioChanged with null event args.
 				this.radioTypeComboBox_SelectedChanged(null, null);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
