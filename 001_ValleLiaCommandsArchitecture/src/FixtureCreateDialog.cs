@@ -146,7 +146,7 @@ namespace ValleLia.Commands.Architecture
         /// </summary>
         public FixtureCreateDialog()
         {
-            bool flag = false;
+            bool initialized = false;
             try
             {
                 this.InitializeComponent();
@@ -243,13 +243,13 @@ namespace ValleLia.Commands.Architecture
                 // event fires during construction.
                 this.TabControlMain_SelectedIndexChanged(this, null);
 
-                flag = true;
+                initialized = true;
             }
             finally
             {
                 // If any step threw, the partly built form is disposed before the exception leaves
                 // the constructor.
-                if (!flag)
+                if (!initialized)
                     base.Dispose(true);
             }
         }
