@@ -41,7 +41,7 @@ namespace ValleLia.Commands.Architecture
 		{
 			// The flag stays false if InitializeComponent or the font setup throws, so the finally
 			// block disposes the half-built control before the exception propagates.
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				this.InitializeComponent();
@@ -49,11 +49,11 @@ namespace ValleLia.Commands.Architecture
 				// controls that now exist.
 				DpiHelper.SetupDefaultFont(this);
 				base.Text = "自动生成套管图层";
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					base.Dispose(true);
 				}
