@@ -24,7 +24,7 @@ namespace ValleLia.Commands.Architecture {
 		/// isEdit is true.
 		/// </summary>
 		public OptionWallInfosEditDialog(System.Collections.Specialized.StringCollection usingWallMaterialName, bool isEdit) {
-			bool flag = false;
+			bool initialized = false;
 			try {
 				this.InitializeComponent();
 				DpiHelper.SetupDefaultFont(this);
@@ -39,11 +39,11 @@ namespace ValleLia.Commands.Architecture {
 					this.fireProofTypeComboBox.SelectedIndex = 0;
 				}
 				GC.KeepAlive(this);
-				flag = true;
+				initialized = true;
 			} finally {
 				// If construction throws part way, the controls already created are disposed
 				// before the exception leaves.
-				if (!flag) {
+				if (!initialized) {
 					base.Dispose(true);
 				}
 			}
