@@ -1182,7 +1182,7 @@ public partial class TerritoryDivide : Command
                     bool isBeam = false;
                     bool isFloor = false;
 
-                    bool flag = false;
+                    bool isSkewedPillar = false;
 
                     DbEntities entities = this.selectEntity.GetEntities();
 
@@ -1205,7 +1205,7 @@ public partial class TerritoryDivide : Command
                                         Point yVector = pillar.YVector;
                                         if(!yVector.IsParallel(normal1))
                                         {
-                                            flag = true;
+                                            isSkewedPillar = true;
                                         }
                                     }
                                 }
@@ -1281,7 +1281,7 @@ public partial class TerritoryDivide : Command
                                 text += "Floor";
                             }
                         }
-                        if(flag)
+                        if(isSkewedPillar)
                         {
                             if(isWall || isBeam || isSlope)
                             { text += "and"; }
