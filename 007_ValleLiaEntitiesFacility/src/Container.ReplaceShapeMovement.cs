@@ -223,10 +223,10 @@ namespace ValleLia.Entities.Facility
                     }
                 }
                 //法線が同じか判断
-                bool isSameDirection = false;
-                // Only a normal that is parallel and points the same way counts. Antiparallel
-                // normals leave both the reverse flag and the normal as they are.
-                bool isparallel = item1.Normal.IsParallel(checknormal, ref isSameDirection) && isSameDirection;
+                bool isInversion = false;
+                // Only a normal that is parallel to checknormal and points the opposite way counts;
+                // any other leaves both the reverse flag and the normal as they are.
+                bool isparallel = item1.Normal.IsParallel(checknormal, ref isInversion) && isInversion;
 
                 if (isparallel)
                 {   //法線が同じなら元に戻したフラグ
