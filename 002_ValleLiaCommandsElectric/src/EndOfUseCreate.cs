@@ -912,11 +912,11 @@ namespace ValleLia.Commands.Electric
         var vector2 = endOfUseEntity.YVector;
         var transformScale = p.Viewport.TransformScale;
         wire1Gap = offset.ComponentsOfVector(vector2) * transformScale;
-        var isSameDirection = false;
+        var isOpposite = false;
         var vector3 = lineVector.Vertical();
         var vector4 = -vector3.UnitVectorXY();
         var vector5 = endOfUseEntity.YVector;
-        if (vector5.IsParallelXY(vector4, ref isSameDirection) && !isSameDirection)
+        if (vector5.IsParallelXY(vector4, ref isOpposite) && !isOpposite)
         {
           wire1Gap *= -1.0;
         }

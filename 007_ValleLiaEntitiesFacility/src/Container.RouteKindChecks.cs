@@ -625,7 +625,7 @@ namespace ValleLia.Entities.Facility
         // 向きが反対向きかどうかを判定する
         bool IsInversion(ContainerNode node0, ContainerNode node1)
         {
-            bool isSameDirection = false;
+            bool isOpposite = false;
 
             if (node0 != null && node1 != null)
             {
@@ -634,9 +634,9 @@ namespace ValleLia.Entities.Facility
 
                 if ((v0.IsNear() == false) && (v1.IsNear() == false))
                 {
-                    if (v0.IsParallel(v1, ref isSameDirection))
+                    if (v0.IsParallel(v1, ref isOpposite))
                     {
-                        return isSameDirection;
+                        return isOpposite;
                     }
                 }
             }

@@ -1003,8 +1003,8 @@ namespace ValleLia.Commands.Drawing
             // Face selection is by the port direction. Only a same-direction match counts, so a
             // port facing -point cannot land on Top. A port that matches none of the four faces is
             // given Plane None with X and Y left unset.
-            bool isSameDirection = false;
-            if (item.Vector.IsParallel(point, ref isSameDirection) && isSameDirection)
+            bool isOpposite = false;
+            if (item.Vector.IsParallel(point, ref isOpposite) && isOpposite)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Top;
                 // The Top origin is end 1's centre moved half the height up and half the width
@@ -1015,7 +1015,7 @@ namespace ValleLia.Commands.Drawing
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, -point)));
                 return opening;
             }
-            if (item.Vector.IsParallel(point2, ref isSameDirection) && isSameDirection)
+            if (item.Vector.IsParallel(point2, ref isOpposite) && isOpposite)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Front;
                 // The Front origin is the corner shifted down by half the height and along the
@@ -1026,7 +1026,7 @@ namespace ValleLia.Commands.Drawing
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, -point2)));
                 return opening;
             }
-            if (item.Vector.IsParallel(-point2, ref isSameDirection) && isSameDirection)
+            if (item.Vector.IsParallel(-point2, ref isOpposite) && isOpposite)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Back;
                 point3 = (item2.Point + ((point * height) * 0.5)) - ((point2 * x) * 0.5);
@@ -1034,7 +1034,7 @@ namespace ValleLia.Commands.Drawing
                 opening.Y = Calc.Round((item.Point - point3).ComponentsOfVector(ValleLia.Math.Point.Cross(-item2.Vector, point2)));
                 return opening;
             }
-            if (item.Vector.IsParallel(-point, ref isSameDirection) && isSameDirection)
+            if (item.Vector.IsParallel(-point, ref isOpposite) && isOpposite)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Bottom;
                 point3 = (item2.Point - ((point * height) * 0.5)) - ((point2 * x) * 0.5);
@@ -1088,13 +1088,13 @@ namespace ValleLia.Commands.Drawing
             {
                 opening.Type = FabricateDuctOpeningTypes.None;
             }
-            bool isSameDirection = false;
+            bool isOpposite = false;
             ValleLia.Math.Point point2 = new ValleLia.Math.Point();
             ValleLia.Math.Point point3 = new ValleLia.Math.Point();
             // The flag set by IsParallel tells same direction from opposite direction. On each
             // axis, same direction gives the first face (Top, Front, Left) and opposite gives the
             // paired face.
-            if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector, ref isSameDirection))
+            if (item.Vector.IsParallel(ValleLia.Math.Point.ZVector, ref isOpposite))
             {
                 ValleLia.Math.Box boundingBox = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle = boundingBox.GetRectangle(ValleLia.Math.Point.ZVector);
@@ -1102,7 +1102,7 @@ namespace ValleLia.Commands.Drawing
                 // are assigned so that width is always the extent along point2 and height the extent
                 // along point3.
                 bool isSwapped = Math.Abs(rectangle.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
-                if (isSameDirection)
+                if (isOpposite)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Top;
                     point2 = ValleLia.Math.Point.XVector;
@@ -1131,12 +1131,12 @@ namespace ValleLia.Commands.Drawing
                     height = rectangle.Height;
                 }
             }
-            else if (item.Vector.IsParallel(-ValleLia.Math.Point.YVector, ref isSameDirection))
+            else if (item.Vector.IsParallel(-ValleLia.Math.Point.YVector, ref isOpposite))
             {
                 ValleLia.Math.Box box2 = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle2 = box2.GetRectangle(-ValleLia.Math.Point.YVector);
                 bool isSwapped = Math.Abs(rectangle2.Vector.ComponentsOfVector(ValleLia.Math.Point.XVector)) < Math.Abs(rectangle2.YVector.ComponentsOfVector(ValleLia.Math.Point.XVector));
-                if (isSameDirection)
+                if (isOpposite)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Front;
                     point2 = ValleLia.Math.Point.XVector;
@@ -1165,12 +1165,12 @@ namespace ValleLia.Commands.Drawing
                     height = rectangle2.Height;
                 }
             }
-            else if (item.Vector.IsParallel(-ValleLia.Math.Point.XVector, ref isSameDirection))
+            else if (item.Vector.IsParallel(-ValleLia.Math.Point.XVector, ref isOpposite))
             {
                 ValleLia.Math.Box box3 = chamber.GetBoundingBox();
                 ValleLia.Math.Rectangle rectangle3 = box3.GetRectangle(-ValleLia.Math.Point.XVector);
                 bool isSwapped = Math.Abs(rectangle3.Vector.ComponentsOfVector(ValleLia.Math.Point.YVector)) < Math.Abs(rectangle3.YVector.ComponentsOfVector(ValleLia.Math.Point.YVector));
-                if (isSameDirection)
+                if (isOpposite)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Left;
                     point2 = -ValleLia.Math.Point.YVector;
@@ -1287,14 +1287,14 @@ namespace ValleLia.Commands.Drawing
             {
                 opening.Type = FabricateDuctOpeningTypes.None;
             }
-            bool isSameDirection = false;
+            bool isOpposite = false;
             ValleLia.Math.Point point3 = new ValleLia.Math.Point();
             ValleLia.Math.Point point4 = new ValleLia.Math.Point();
             double baseOffset = 0.0;
-            if (item.Vector.IsParallel(normal, ref isSameDirection))
+            if (item.Vector.IsParallel(normal, ref isOpposite))
             {
                 point3 = point2;
-                if (isSameDirection)
+                if (isOpposite)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Top;
                     point4 = -item2.Vector;
@@ -1307,9 +1307,9 @@ namespace ValleLia.Commands.Drawing
                 width = connectingDuct.HeightSize;
                 height = connectingDuct.WidthSize;
             }
-            else if (item.Vector.IsParallel(point2, ref isSameDirection))
+            else if (item.Vector.IsParallel(point2, ref isOpposite))
             {
-                if (isSameDirection)
+                if (isOpposite)
                 {
                     opening.Plane = FabricateDuctOpeningPlanes.Right;
                     point3 = -item2.Vector;
@@ -1336,7 +1336,7 @@ namespace ValleLia.Commands.Drawing
                 width = connectingDuct.WidthSize;
                 height = connectingDuct.DepthSize;
             }
-            else if (item.Vector.IsParallel(item2.Vector, ref isSameDirection) && !isSameDirection)
+            else if (item.Vector.IsParallel(item2.Vector, ref isOpposite) && !isOpposite)
             {
                 opening.Plane = FabricateDuctOpeningPlanes.Back;
                 point3 = point2;
