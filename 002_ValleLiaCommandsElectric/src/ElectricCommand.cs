@@ -1447,11 +1447,11 @@ namespace ValleLia.Commands.Electric
             Point point2 = basePoint - vector;
             if (Line.GetCrossPointXY(baseNextPoint, basePoint, linkItemPoint, point2, ref result))
             {
-                bool sameDirection = false;
+                bool isOpposite = false;
                 Point point3 = result - baseNextPoint;
-                // Returns true only when the cross point lies in the same direction from
-                // baseNextPoint as basePoint does.
-                if (Point.IsParallelXY(basePoint - baseNextPoint, point3, ref sameDirection) && sameDirection)
+                // Returns true only when the cross point lies on the other side of baseNextPoint
+                // from basePoint.
+                if (Point.IsParallelXY(basePoint - baseNextPoint, point3, ref isOpposite) && isOpposite)
                 {
                     GC.KeepAlive(this);
                     return true;
