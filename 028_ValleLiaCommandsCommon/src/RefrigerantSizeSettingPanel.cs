@@ -696,9 +696,8 @@ namespace ValleLia.Commands.Facility
                 if (i >= 0)
                 {
                     refrigerantSizeSetting.RemoveAt(i);
+                    patternGridView.Rows.RemoveAt(i);
                 }
-
-                patternGridView.Rows.RemoveAt(i);
 
                 // The grid is changed in place here and not rebuilt, so only the generated names
                 // are refreshed.
