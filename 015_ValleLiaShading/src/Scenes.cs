@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using ValleLia.Tools;
@@ -583,6 +584,7 @@ namespace ValleLia.Shading
 				{
 					//	以下、旧バージョンファイルの読み込み
 					BinaryFormatter bf = new BinaryFormatter();
+					bf.Binder = new ScenesBinder();
 					var isr = (Scenes)bf.Deserialize(stream);
 					isr.ConvertAfterDeserialize();
 					Copy(isr);
@@ -803,6 +805,41 @@ namespace ValleLia.Shading
 			}
 
 			GC.KeepAlive(this);
+		}
+
+		/// <summary>
+		/// An old scene file may only create this program's own ValleLia types and the framework
+		/// values and collections that they hold; any other type throws, which Load turns into a
+		/// false result. Generic arguments are not checked: only the objects in the file are
+		/// created, and each of them passes through here with its own type name.
+		/// </summary>
+		private sealed class ScenesBinder : SerializationBinder
+		{
+			static readonly Type[] frameworkTypes =
+			{
+				typeof(object), typeof(string), typeof(bool), typeof(byte), typeof(short), typeof(int), typeof(uint),
+				typeof(long), typeof(float), typeof(double), typeof(DateTime), typeof(Guid),
+				typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), typeof(HashSet<>),
+				typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
+				typeof(EqualityComparer<>).Assembly.GetType("System.Collections.Generic.ObjectEqualityComparer`1"),
+				typeof(System.Drawing.Bitmap), typeof(System.Drawing.PointF), typeof(System.Drawing.RectangleF),
+			};
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				string assembly = new System.Reflection.AssemblyName(assemblyName).Name;
+				if (assembly.StartsWith("ValleLia", StringComparison.Ordinal))
+				{
+					return null;
+				}
+				int bracket = typeName.IndexOf('[');
+				string name = bracket < 0 ? typeName : typeName.Substring(0, bracket);
+				if (frameworkTypes.Any(type => type != null && type.FullName == name && type.Assembly.GetName().Name == assembly))
+				{
+					return null;
+				}
+				throw new SerializationException(typeName);
+			}
 		}
 
 		public void ConvertAfterDeserialize()

@@ -36,6 +36,39 @@ namespace ValleLia.Shading.Tests
         }
 
         [Fact]
+        public void AnOldFormatSceneFileStillLoads()
+        {
+            // The old format: version, format 2, then the scenes and the name table as the binary
+            // formatter wrote them.
+            var scene = new Scene { Name = "S1", Thumbnail = new System.Drawing.Bitmap(2, 2), CutPlaneSettings = new SettingsProvider() };
+            scene.CutPlaneSettings.set_String("a", "b");
+            var viewpoint = new SceneViewpoint { MarkupItems = new MarkupItems(), CutPlaneSettings = new SettingsProvider() };
+            viewpoint.MarkupItems.Add(new MarkupLineItem());
+            scene.Viewpoints.Add(viewpoint, true);
+            var scenes = new Scenes();
+            scenes.AddByTabForInterference(scene);
+            scenes.FilterSetting.TopicType.InactiveTypeSet = new System.Collections.Generic.HashSet<SceneComment.TopicTypes>(new SceneComment.TopicTypesComparer()) { SceneComment.TopicTypes.Unknown };
+            var names = new NameToIdConverterDictionary();
+            names[0] = new NameToIdConverter();
+            names[0]["L1"] = 1;
+            string fileName = Path.GetTempFileName();
+            using (var stream = File.Create(fileName))
+            {
+                var writer = new BinaryWriter(stream);
+                writer.Write(1);
+                writer.Write(2);
+                writer.Flush();
+                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Serialize(stream, scenes);
+                formatter.Serialize(stream, names);
+            }
+
+            var loaded = new Scenes();
+            Assert.True(loaded.Load(fileName, new NameToIdConverterDictionary()));
+            Assert.Equal("S1", loaded[0].Name);
+        }
+
+        [Fact]
         public void TurningTowardATargetFromFarAwayStaysOnTheNearSide()
         {
             // Both views look straight down on the target at the origin, 10000 and 1000 above it.
