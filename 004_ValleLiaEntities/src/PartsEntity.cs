@@ -4130,11 +4130,11 @@ public abstract class PartsEntity : Entity
 					if (!partsDatas.Contains(key) && !(key == "IsAggregate") && !(key == "AggregateGroupKey"))
 					{
 						string unit = "";
-						partsDatas.SetData(key, partsDatas.GetValue(key), unit, PartsDataTypes.ReadWrite);
+						partsDatas.SetData(key, partsData.get_Item(key), unit, PartsDataTypes.ReadWrite);
 					}
 					else
 					{
-						partsDatas.SetValue(key, partsDatas.GetValue(key));
+						partsDatas.SetValue(key, partsData.get_Item(key));
 					}
 				}
 			}
