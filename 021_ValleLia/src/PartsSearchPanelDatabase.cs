@@ -1405,7 +1405,7 @@ namespace ValleLia
 					continue;
 				}
 				Box box = pm.GetBoundingBox();
-				if (box.Contains(point))
+				if (!string.IsNullOrEmpty(pm.WallMaterialName) && box.Contains(point))
 				{
 					targetInfo.StructureMaterial = pm.WallMaterialName;
 					GC.KeepAlive(this);
@@ -1428,7 +1428,7 @@ namespace ValleLia
 						Point basePoint = pm.ExternalBasePoint;
 						bbox.Move(basePoint);
 					}
-					if (bbox.Contains(point))
+					if (!string.IsNullOrEmpty(pm.WallMaterialName) && bbox.Contains(point))
 					{
 						targetInfo.StructureMaterial = pm.WallMaterialName;
 						GC.KeepAlive(this);
