@@ -1649,7 +1649,7 @@ namespace ValleLia.Commands.Architecture
             }
 
             Box boundingBox2 = polygonMesh.GetBoundingBox();
-            if (boundingBox2.Contains(point))
+            if (!string.IsNullOrEmpty(polygonMesh.WallMaterialName) && boundingBox2.Contains(point))
             {
                targetInfo.StructureMaterial = polygonMesh.WallMaterialName;
                GC.KeepAlive(this);
@@ -1675,7 +1675,7 @@ namespace ValleLia.Commands.Architecture
                Box boundingBox3 = polygonMesh.GetBoundingBox();
                Point basePoint2 = polygonMesh.ExternalBasePoint;
                boundingBox3.Move(basePoint2);
-               if (boundingBox3.Contains(point))
+               if (!string.IsNullOrEmpty(polygonMesh.WallMaterialName) && boundingBox3.Contains(point))
                {
                   targetInfo.StructureMaterial = polygonMesh.WallMaterialName;
                   GC.KeepAlive(this);
