@@ -1808,9 +1808,9 @@ namespace ValleLia.Commands.Architecture
             Box boundingBox = aBeam.GetBoundingBox();
             if (boundingBox.Contains(point))
             {
-               // An I-beam is given the steel-beam material, and every other beam type is given
+               // An H beam is given the steel-beam material, and every other beam type is given
                // the RC material.
-               if (aBeam.Type == ABeam.BeamType.Ibeam)
+               if (aBeam.Type == ABeam.BeamType.H)
                {
                   targetInfo.StructureMaterial = "H steel beam";
                }
@@ -1835,7 +1835,7 @@ namespace ValleLia.Commands.Architecture
                boundingBox2.Move(basePoint);
                if (boundingBox2.Contains(point))
                {
-                  if (aBeam.Type == ABeam.BeamType.Ibeam)
+                  if (aBeam.Type == ABeam.BeamType.H)
                   {
                      targetInfo.StructureMaterial = "H steel beam";
                   }

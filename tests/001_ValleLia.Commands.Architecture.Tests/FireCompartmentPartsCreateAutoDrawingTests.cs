@@ -61,5 +61,37 @@ namespace ValleLia.Commands.Architecture.Tests
             setWallMaterial.Invoke(command, new object[] { point, targetInfo });
             Assert.Equal("RC wall", targetInfo.StructureMaterial);
         }
+
+        /// <summary>
+        /// A penetration point inside an H steel beam (the type FrameCreate gives an H beam) takes
+        /// the beam material "H steel beam", which the penetration settings offer for beams.
+        /// </summary>
+        [Fact]
+        public void HBeamGivesTheSteelBeamMaterial()
+        {
+            Document doc = TheProgram.NewDrawing();
+            Database db = doc.Database;
+            string id = "Cmd.Architecture.FireCompartmentPartsCreateAutoDrawing";
+            string[] cmd = id.Split('.');
+            var command = Assert.IsType<FireCompartmentPartsCreateAutoDrawing>(Command.CreateInstance(cmd));
+            Assert.True(command.Initialize(cmd, new[] { id }, doc, db, TheProgram.Selection(doc)));
+            db.BeginBackup("Test");
+            var beam = (ValleLia.Entities.Architecture.ABeam)db.CreateEntity(typeof(ValleLia.Entities.Architecture.ABeam));
+            beam.Type = ValleLia.Entities.Architecture.ABeam.BeamType.HType;
+            beam.Vector = Point.XVector;
+            beam.Normal = Point.ZVector;
+            beam.Length = 6000;
+            beam.BreadthOfBeam = 300;
+            beam.BackOfBeam = 600;
+            beam.BasePoint = new Point(0, 0, 3000);
+            db.EndBackup(false, false, false);
+            var targetInfo = new FireCompartmentPenetrationItem.TargetInfo();
+
+            object found = typeof(FireCompartmentPartsCreateAutoDrawing).GetMethod("SetBeamMaterial", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(command, new object[] { new Point(3000, 0, 2700), targetInfo, null });
+
+            Assert.True((bool)found);
+            Assert.Equal("H steel beam", targetInfo.StructureMaterial);
+        }
     }
 }
