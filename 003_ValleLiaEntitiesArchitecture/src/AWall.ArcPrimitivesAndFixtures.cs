@@ -594,10 +594,8 @@ namespace ValleLia.Entities.Architecture
         {
             bool clip = false;
             bool clipExternal = false;
-            // The setOpening and autoOpeningList arguments are not passed on. This overload always
-            // cuts openings and always takes the fixture-derived opening list.
-            return GetPolyfaceSolids(drawingSurface, CreatePolyfaceSolidBase_OpningOrOffset(), clipCheck, true,
-                                     GetAutoOpeningListByFixture(),
+            return GetPolyfaceSolids(drawingSurface, CreatePolyfaceSolidBase_OpningOrOffset(), clipCheck, setOpening,
+                                     autoOpeningList,
                                      envelopeLines,
                                      ref clip,
                                      ref clipExternal);

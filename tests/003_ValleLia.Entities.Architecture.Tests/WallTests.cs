@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using ValleLia.Entities.Architecture;
 using ValleLia.Math;
+using ValleLia.Primitives;
 using Xunit;
 using Point = ValleLia.Math.Point;
 
@@ -90,6 +92,34 @@ namespace ValleLia.Entities.Architecture.Tests
 
             Assert.Equal(905, wall.HatchStyle);
             Assert.Equal(92, wall.HatchStyleType);
+        }
+
+        [Fact]
+        public void SolidsFollowTheOpeningFlagAndListTheyAreGiven()
+        {
+            AWall wall = Wall();
+            wall.AddOpening(Square(-500, 1000, 400));
+            AWall plain = Wall();
+            Point2DArray hole = new Point2DArray();
+            hole.Add(new Point2D(-500, 1000));
+            hole.Add(new Point2D(-100, 1000));
+            hole.Add(new Point2D(-100, 1400));
+            hole.Add(new Point2D(-500, 1400));
+
+            Assert.Equal(FacePoints(plain.GetPolyfaceSolids(null, false, true, new List<Point2DArray>(), null)),
+                FacePoints(wall.GetPolyfaceSolids(null, false, false, new List<Point2DArray>(), null)));
+            Assert.Equal(FacePoints(wall.GetPolyfaceSolids(null, false, true, new List<Point2DArray>(), null)),
+                FacePoints(plain.GetPolyfaceSolids(null, false, true, new List<Point2DArray> { hole }, null)));
+        }
+
+        private static int FacePoints(List<PolyfaceSolid> solids)
+        {
+            int count = 0;
+            foreach (PolyfaceSolid solid in solids)
+            {
+                count += solid.GetPolyface().GetPoints().Count;
+            }
+            return count;
         }
 
         [Fact]
