@@ -1511,6 +1511,112 @@ namespace ValleLia.Databases
             }
             GC.KeepAlive(this);
         }
+        /// <summary>
+        /// Binds only the types that the binary formatted sections of a drawing file hold: the
+        /// given types of this program, or, when none are given, any type of this program's
+        /// ValleLia and Rebro assemblies (the entities come from many of them), and the framework
+        /// types that their fields use. Any other type is refused.
+        /// </summary>
+        private sealed class DrawingFileBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly HashSet<string> frameworkAssemblyNames = new HashSet<string>
+            {
+                "mscorlib", "System", "System.Core", "System.Drawing"
+            };
+            private static readonly HashSet<string> frameworkTypeNames = new HashSet<string>
+            {
+                "System.Object", "System.String", "System.Boolean", "System.Byte", "System.SByte", "System.Char",
+                "System.Int16", "System.UInt16", "System.Int32", "System.UInt32", "System.Int64", "System.UInt64",
+                "System.Single", "System.Double", "System.Decimal", "System.DateTime", "System.Nullable`1", "System.Tuple`2",
+                "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2",
+                "System.Collections.Generic.KeyValuePair`2", "System.Collections.Generic.HashSet`1",
+                "System.Collections.Generic.Queue`1", "System.Collections.Generic.SortedList`2",
+                "System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1",
+                "System.Collections.Generic.EnumEqualityComparer`1", "System.Collections.Generic.GenericComparer`1",
+                "System.Collections.Generic.ObjectComparer`1",
+                "System.Collections.ObjectModel.Collection`1", "System.Collections.ObjectModel.KeyedCollection`2",
+                "System.Drawing.Bitmap", "System.Drawing.Color", "System.Drawing.Point", "System.Drawing.PointF",
+                "System.Drawing.RectangleF", "System.Drawing.SizeF"
+            };
+            private readonly HashSet<string> programTypeNames = new HashSet<string>();
+
+            public DrawingFileBinder(params Type[] programTypes)
+            {
+                foreach (Type type in programTypes)
+                {
+                    programTypeNames.Add(type.FullName);
+                }
+            }
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (!IsAllowed(assemblyName, typeName))
+                {
+                    throw new System.Runtime.Serialization.SerializationException("Unexpected type: " + typeName);
+                }
+                return null;
+            }
+
+            private bool IsAllowed(string assemblyName, string typeName)
+            {
+                while (typeName.EndsWith("[]"))
+                {
+                    typeName = typeName.Substring(0, typeName.Length - 2);
+                }
+                int open = typeName.IndexOf('[');
+                string name = open < 0 ? typeName : typeName.Substring(0, open);
+                string simpleName = new System.Reflection.AssemblyName(assemblyName).Name;
+                bool allowed;
+                if (simpleName == "Rebro" || simpleName.StartsWith("ValleLia"))
+                {
+                    allowed = programTypeNames.Count == 0 || programTypeNames.Contains(name);
+                }
+                else
+                {
+                    allowed = frameworkAssemblyNames.Contains(simpleName) && frameworkTypeNames.Contains(name);
+                }
+
+                // The generic arguments follow as [[type, assembly],[type, assembly]].
+                int depth = 0;
+                int argumentStart = 0;
+                for (int i = open; allowed && i >= 0 && i < typeName.Length; i++)
+                {
+                    if (typeName[i] == '[' && ++depth == 2)
+                    {
+                        argumentStart = i + 1;
+                    }
+                    else if (typeName[i] == ']' && depth-- == 2)
+                    {
+                        string argument = typeName.Substring(argumentStart, i - argumentStart);
+                        int comma = FindAssemblyComma(argument);
+                        allowed = comma > 0 && IsAllowed(argument.Substring(comma + 1).Trim(), argument.Substring(0, comma));
+                    }
+                }
+                return allowed;
+            }
+
+            private static int FindAssemblyComma(string argument)
+            {
+                int depth = 0;
+                for (int i = 0; i < argument.Length; i++)
+                {
+                    if (argument[i] == '[')
+                    {
+                        depth++;
+                    }
+                    else if (argument[i] == ']')
+                    {
+                        depth--;
+                    }
+                    else if (argument[i] == ',' && depth == 0)
+                    {
+                        return i;
+                    }
+                }
+                return -1;
+            }
+        }
+
         private void WriteEntitiesSection_Ver02(Stream stream, int partitionSize, bool compress, bool progress)
         {
             BinaryWriter writer = new BinaryWriter(stream);
@@ -1735,6 +1841,7 @@ namespace ValleLia.Databases
                 stream = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, true);
             }
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder(typeof(MovieScenes), typeof(MovieScene), typeof(MovieFrame), typeof(MovieFrame.Scene), typeof(ShadingView), typeof(PointF));
             object obj = binaryFormatter.Deserialize(stream);
             MovieScenes = (MovieScenes)obj;
 
@@ -1765,6 +1872,7 @@ namespace ValleLia.Databases
                 stream = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, true);
             }
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder();
             Scenes scenes = (Scenes)binaryFormatter.Deserialize(stream);
             Scenes = scenes;
             scenes.ConvertAfterDeserialize();
