@@ -1531,6 +1531,7 @@ namespace ValleLia.Databases
                 "System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2",
                 "System.Collections.Generic.KeyValuePair`2", "System.Collections.Generic.HashSet`1",
                 "System.Collections.Generic.Queue`1", "System.Collections.Generic.SortedList`2",
+                "System.Collections.Generic.SortedList`2+KeyList", "System.Collections.Generic.SortedList`2+ValueList",
                 "System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1",
                 "System.Collections.Generic.EnumEqualityComparer`1", "System.Collections.Generic.GenericComparer`1",
                 "System.Collections.Generic.ObjectComparer`1",
@@ -1662,6 +1663,7 @@ namespace ValleLia.Databases
                 stream = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, true);
             }
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder();
             if (partitionCount > 0)
             {
                 this.Entities = new DbEntities();
@@ -1702,6 +1704,7 @@ namespace ValleLia.Databases
                 stream = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, true);
             }
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder();
             Entities = new DbEntities();
             for (int i = 0; i < count; ++i)
             {
@@ -1754,6 +1757,7 @@ namespace ValleLia.Databases
                 stream = new System.IO.Compression.DeflateStream(stream, System.IO.Compression.CompressionMode.Decompress, true);
             }
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder(typeof(SettingsProvider));
             object obj = binaryFormatter.Deserialize(stream);
             Settings = (SettingsProvider)obj;
         }
@@ -1793,6 +1797,7 @@ namespace ValleLia.Databases
             }
 
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            binaryFormatter.Binder = new DrawingFileBinder();
             object obj = binaryFormatter.Deserialize(stream);
             PartsAssembly = obj as PartsAssembly;
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -20,14 +21,19 @@ namespace ValleLia.Databases.Tests
 
         /// <summary>
         /// Writes a section the way the binary formatted sections are written: a compress flag
-        /// (off) and then the serialized graphs.
+        /// (off), the count of graphs where the entities of version 0 have it, and then the
+        /// serialized graphs.
         /// </summary>
-        public static void WriteBinarySection(BinaryWriter writer, string sectionName, params object[] graphs)
+        public static void WriteBinarySection(BinaryWriter writer, string sectionName, bool withCount, params object[] graphs)
         {
             writer.Write(sectionName);
             long lengthPosition = writer.BaseStream.Position;
             writer.Write(0L);
             writer.Write(false);
+            if (withCount)
+            {
+                writer.Write(graphs.Length);
+            }
             writer.Flush();
             foreach (object graph in graphs)
             {
@@ -101,6 +107,24 @@ namespace ValleLia.Databases.Tests
     }
 
     /// <summary>
+    /// An entity with a value of any type, as entities hold in their lists and dictionaries.
+    /// </summary>
+    [Serializable]
+    public class TagEntity : DbEntity
+    {
+        public object Tag;
+
+        public override string EntityType { get { return "TagEntity"; } }
+
+        public override DbEntity Clone()
+        {
+            TagEntity clone = new TagEntity();
+            clone.Tag = this.Tag;
+            return clone;
+        }
+    }
+
+    /// <summary>
     /// The sections of a drawing file that are binary formatted read back what the program
     /// writes, and refuse a type that such a section never holds.
     /// </summary>
@@ -155,6 +179,75 @@ namespace ValleLia.Databases.Tests
             Assert.Equal("On", read.Scenes[0].CutPlaneSettings.get_String("CutPlane"));
         }
 
+        private static MemoryStream WriteOldFormat(uint databaseVersion, params DbEntity[] entities)
+        {
+            SettingsProvider settings = new SettingsProvider();
+            settings.set_String("Drawing.Title", "Old");
+            settings.set_Int32("Database.EntityPartitionCount", 1);
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write(databaseVersion);
+            SectionDatabaseFile.WriteBinarySection(writer, "Settings", false, settings);
+            if (databaseVersion == 0)
+            {
+                SectionDatabaseFile.WriteBinarySection(writer, "Entities", true, entities);
+            }
+            else
+            {
+                SectionDatabaseFile.WriteBinarySection(writer, "Entities", false, new List<DbEntity>(entities));
+            }
+            return stream;
+        }
+
+        private static TagEntity[] CreateEntities(int count)
+        {
+            Database db = new Database((Document)null);
+            db.BeginBackup("Create");
+            TagEntity[] entities = new TagEntity[count];
+            for (int i = 0; i < count; i++)
+            {
+                entities[i] = (TagEntity)db.CreateEntity(typeof(TagEntity));
+            }
+            db.EndBackup(false, true, false);
+            return entities;
+        }
+
+        [Theory]
+        [InlineData(0u)]
+        [InlineData(2u)]
+        public void OldFormatSettingsAndEntitiesReadBackWhatWasWritten(uint databaseVersion)
+        {
+            TagEntity[] entities = CreateEntities(2);
+            Dictionary<uint, ValleLia.Math.Point> points = new Dictionary<uint, ValleLia.Math.Point>();
+            points.Add(5, new ValleLia.Math.Point(1, 2, 3));
+            entities[0].Tag = points;
+            entities[1].Tag = new List<Color> { Color.Red };
+            MemoryStream stream = WriteOldFormat(databaseVersion, entities);
+
+            SectionDatabaseFile read = new SectionDatabaseFile();
+            Assert.Equal(DatabaseFile.ReadResult.Success, Read(read, stream));
+            Assert.Equal("Old", read.Settings.get_String("Drawing.Title"));
+            Assert.Equal(2, read.Entities.Count);
+            TagEntity first = (TagEntity)read.Entities.Find(entities[0].ID);
+            Assert.Equal(3.0, ((Dictionary<uint, ValleLia.Math.Point>)first.Tag)[5].Z);
+            TagEntity second = (TagEntity)read.Entities.Find(entities[1].ID);
+            Assert.Equal(Color.Red, ((List<Color>)second.Tag)[0]);
+        }
+
+        [Theory]
+        [InlineData(0u)]
+        [InlineData(2u)]
+        public void OldFormatEntitiesRefuseAForeignType(uint databaseVersion)
+        {
+            TagEntity[] entities = CreateEntities(1);
+            entities[0].Tag = new FileInfo("drawing.reb");
+            MemoryStream stream = WriteOldFormat(databaseVersion, entities);
+
+            SectionDatabaseFile read = new SectionDatabaseFile();
+            Assert.Equal(DatabaseFile.ReadResult.Error, Read(read, stream));
+            Assert.Contains("System.IO.FileInfo", read.LastErrorMessage);
+        }
+
         [Theory]
         [InlineData("MovieScenes")]
         [InlineData("Scenes")]
@@ -163,7 +256,7 @@ namespace ValleLia.Databases.Tests
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
             writer.Write(0x0203u);
-            SectionDatabaseFile.WriteBinarySection(writer, sectionName, new FileInfo("drawing.reb"));
+            SectionDatabaseFile.WriteBinarySection(writer, sectionName, false, new FileInfo("drawing.reb"));
 
             SectionDatabaseFile read = new SectionDatabaseFile();
             Assert.Equal(DatabaseFile.ReadResult.Error, Read(read, stream));
