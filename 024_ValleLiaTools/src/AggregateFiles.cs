@@ -3,7 +3,9 @@ using System.Runtime.InteropServices;
 using System.IO;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 using System.Diagnostics;
 using System.Threading;
 using ValleLia.Math;
@@ -31,6 +33,44 @@ namespace ValleLia.Tools
         /// 編集されたかどうか
         /// </summary>
         private bool isEdit;
+
+        /// <summary>
+        /// 拾い集計のファイルが持つ型（その配列を含む）だけを復元します。型引数に付くアセンブリの
+        /// Version・Culture・PublicKeyToken は比べないので、別の版が書いたファイルも読めます。
+        /// それ以外の型はファイルの誤りとして例外になります。
+        /// </summary>
+        private sealed class AggregateFilesBinder : SerializationBinder
+        {
+            private static readonly Type[] allowedTypes =
+            {
+                typeof(List<AggregateFile>), typeof(AggregateFile), typeof(AggregateFile.LengthType),
+                typeof(List<AggregateFileBunrui>), typeof(AggregateFileBunrui), typeof(Queue<string>),
+                typeof(Dictionary<string, string>), typeof(KeyValuePair<string, string>),
+                typeof(Dictionary<string, AggregateFile.LengthType>), typeof(KeyValuePair<string, AggregateFile.LengthType>),
+                EqualityComparer<string>.Default.GetType(),
+                typeof(AggregateInfosBunrui), typeof(List<AggregateInfosGroup>), typeof(AggregateInfosGroup),
+                typeof(List<AggregateInfosItem>), typeof(AggregateInfosItem), typeof(AggregateInfosItem.ItemTypes),
+                typeof(StringCollection), typeof(List<string>),
+                typeof(List<AggregateFileData>), typeof(AggregateFileData),
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                string name = WithoutVersions(typeName);
+                foreach (Type type in allowedTypes)
+                {
+                    string allowedName = WithoutVersions(type.FullName);
+                    if (name == allowedName) return type;
+                    if (name == allowedName + "[]") return type.MakeArrayType();
+                }
+                throw new SerializationException("Rebroの拾い集計でないファイルが指定されました。");
+            }
+
+            private static string WithoutVersions(string typeName)
+            {
+                return Regex.Replace(typeName ?? "", @", (Version|Culture|PublicKeyToken)=[^,\]]*", "");
+            }
+        }
 
         /// <summary>
         /// コンストラクタです。
@@ -146,6 +186,7 @@ namespace ValleLia.Tools
 
             // ファイルのリストを復元する
             BinaryFormatter bin = new BinaryFormatter();
+            bin.Binder = new AggregateFilesBinder();
             List<AggregateFile> files = bin.Deserialize(r.BaseStream) as List<AggregateFile>;
             this.files = files;
             if (version < FileVersion)
