@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Math = ValleLia.Math;
 
@@ -10,6 +11,15 @@ namespace ValleLia.Tools {
 
         public struct PointIndex {
             public int X, Y, Z;
+        }
+
+        // WriteObject で書かれる値は画像（Bitmap）とバイト配列だけなので、Bitmap のほかの型は
+        // 復元せずに例外とする。バイト配列は型名を持たないのでここを通らない。
+        private sealed class ObjectBinder : SerializationBinder {
+            public override Type BindToType(string assemblyName, string typeName) {
+                if(typeName == typeof(System.Drawing.Bitmap).FullName) return typeof(System.Drawing.Bitmap);
+                throw new SerializationException(typeName);
+            }
         }
 
         int format = 0;
@@ -1162,7 +1172,7 @@ namespace ValleLia.Tools {
 		}
 
 		protected object ReadObject(BinaryReader reader) {
-			object @object = new BinaryFormatter().Deserialize(reader.BaseStream); GC.KeepAlive(this);
+			object @object = new BinaryFormatter { Binder = new ObjectBinder() }.Deserialize(reader.BaseStream); GC.KeepAlive(this);
 			return @object;
 		}
 

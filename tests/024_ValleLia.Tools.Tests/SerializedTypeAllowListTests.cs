@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -13,6 +14,26 @@ namespace ValleLia.Tools.Tests
 	/// </summary>
 	public class SerializedTypeAllowListTests
 	{
+		private class Writer : DictionaryWriter
+		{
+			public void Save(BinaryWriter values, BinaryWriter buffer) { WriteValues(values); WriteBuffer(buffer); }
+		}
+
+		private class Reader : DictionaryReader
+		{
+			public void Load(BinaryReader values, BinaryReader buffer) { ReadBuffer(buffer); ReadValues(values); }
+		}
+
+		private static Reader SaveAndLoad(Writer writer)
+		{
+			MemoryStream values = new MemoryStream(), buffer = new MemoryStream();
+			writer.Save(new BinaryWriter(values), new BinaryWriter(buffer));
+			values.Position = buffer.Position = 0;
+			Reader reader = new Reader();
+			reader.Load(new BinaryReader(values), new BinaryReader(buffer));
+			return reader;
+		}
+
 		private static AggregateFiles CreateAggregateFiles()
 		{
 			AggregateFile file = new AggregateFile();
@@ -75,6 +96,36 @@ namespace ValleLia.Tools.Tests
 			stream.Position = 0;
 
 			Assert.Throws<SerializationException>(() => new AggregateFiles().Load(stream, new AggregateInfos()));
+		}
+	
+		/// <summary>
+		/// Objects that drawings keep, a thumbnail bitmap and workbook bytes, read back.
+		/// </summary>
+		[Fact]
+		public void DictionaryObjectsWrittenByTheProgramReadBack()
+		{
+			Writer writer = new Writer();
+			writer.WriteObject("Thumbnail", new Bitmap(4, 3));
+			writer.WriteObject("WorkBook", new byte[] { 1, 2, 3 });
+			Reader reader = SaveAndLoad(writer);
+
+			object thumbnail = null, workBook = null;
+			Assert.True(reader.ReadObject("Thumbnail", ref thumbnail));
+			Assert.True(reader.ReadObject("WorkBook", ref workBook));
+			Assert.Equal(new Size(4, 3), ((Bitmap)thumbnail).Size);
+			Assert.Equal(new byte[] { 1, 2, 3 }, (byte[])workBook);
+		}
+
+		/// <summary>
+		/// A dictionary object of any other type is refused when the values are read.
+		/// </summary>
+		[Fact]
+		public void DictionaryObjectOfAnotherTypeIsRefused()
+		{
+			Writer writer = new Writer();
+			writer.WriteObject("Image", new FileInfo("a.txt"));
+
+			Assert.Throws<SerializationException>(() => SaveAndLoad(writer));
 		}
 	}
 }
