@@ -344,10 +344,10 @@ namespace ValleLia.Commands.Facility
                     // A checked Area button is sent to panel1 as 0 and the All button as 1.
                     int radioNo = (!radioButtonArea.Checked) ? 1 : 0;
                     panel1.RadioNo = radioNo;
+                    // The keep-size check box is enabled only while panel1 reports RadioNo 0, the
+                    // area scope.
+                    EnabledKeepSizeConstant = (panel1.RadioNo == 0) ? true : false;
                 }
-                // The keep-size check box is enabled only while panel1 reports RadioNo 0, the area
-                // scope. This line reads panel1 even when the null check above skipped it.
-                EnabledKeepSizeConstant = (panel1.RadioNo == 0) ? true : false;
             }
         }
 
