@@ -269,10 +269,9 @@ namespace ValleLia.Commands.Facility
                 {
                     int radioNo = (!radioButtonArea.Checked) ? 1 : 0;
                     panel1.RadioNo = radioNo;
+                    // The keep-size check box is enabled only for the area scope (RadioNo 0).
+                    EnabledKeepSizeConstant = (panel1.RadioNo == 0) ? true : false;
                 }
-                // The keep-size check box is enabled only for the area scope (RadioNo 0). This
-                // line reads panel1 even when the null check above skipped it.
-                EnabledKeepSizeConstant = (panel1.RadioNo == 0) ? true : false;
             }
         }
        

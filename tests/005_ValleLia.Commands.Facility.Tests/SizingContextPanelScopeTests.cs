@@ -28,5 +28,18 @@ namespace ValleLia.Commands.Facility.Tests
                 Assert.Null(Record.Exception(() => area.Checked = !area.Checked));
             }
         }
+
+        /// <summary>
+        /// The pipe sizing context panel, built without its main panels, takes a change of scope.
+        /// </summary>
+        [Fact]
+        public void PipeSizingContextPanelWithoutMainPanelTakesScopeChange()
+        {
+            using (var panel = new SizingContextPanel2(null, null))
+            {
+                RadioButton area = AreaButton(panel);
+                Assert.Null(Record.Exception(() => area.Checked = !area.Checked));
+            }
+        }
     }
 }
