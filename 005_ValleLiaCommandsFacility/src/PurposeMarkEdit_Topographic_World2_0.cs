@@ -468,11 +468,11 @@ namespace ValleLia.Commands.Facility
 		{
 			ClearTracker();
 			selectPoint.CursorName = "";
-			// The clicked position is kept for Move, which reads it when the destination is
-			// picked.
-			clickedTrackerPoints.Add(tracker.Point);
 			if (panel.Move == true)
 			{
+				// The clicked position is kept for Move, which reads it when the destination is
+				// picked.
+				clickedTrackerPoints.Add(tracker.Point);
 				SelectItem = selectPoint;
 				OperationMessage = GetOperationMessage();
 			}
