@@ -58,13 +58,13 @@ namespace ValleLia.Commands.Electric
 			{
 				defaultDetail = markDetail;
 			}
-			// Detail gets the argument, not defaultDetail. A null argument shows the setter's null
-			// state (zero lines, empty plumbing, no subscript), not the created empty detail.
-			Detail = markDetail;
-
 			string[] values = {"0", "1", "2", "3", "2,2", "2,3"};
 			powerLinesTextBox.Items.AddRange(values);
 			earthLinesTextBox.Items.AddRange(values);
+
+			// Detail gets the argument, not defaultDetail. A null argument shows the setter's null
+			// state (zero lines, empty plumbing, no subscript), not the created empty detail.
+			Detail = markDetail;
 
 			GC.KeepAlive(this);
         }
