@@ -301,11 +301,10 @@ namespace ValleLia.Commands.Electric
         {
             return (string)this.symbolDataGridView.Rows[index].Cells[2].Value;
         }
-        public HeightKeys GetTemplateHeightKey(int index)
+        public double GetTemplateHeight(int index)
         {
-            // Cell 3 holds a double after SetTemplates and CellEndEdit, so this unboxing cast to
-            // HeightKeys fails unless something else stores a HeightKeys there.
-            return (HeightKeys)this.symbolDataGridView.Rows[index].Cells[3].Value;
+            // Cell 3 holds the height as a double, set in SetTemplates and CellEndEdit.
+            return (double)this.symbolDataGridView.Rows[index].Cells[3].Value;
         }
         public class SymbolImages
         {

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using ValleLia.Forms.Controls;
 using ValleLia.Tools;
 using Xunit;
+using static ValleLia.Commands.Electric.ElectricReplace;
 
 namespace ValleLia.Commands.Electric.Tests
 {
@@ -26,5 +28,23 @@ namespace ValleLia.Commands.Electric.Tests
             }
         }
 
+        /// <summary>
+        /// The height of a symbol row reads back as the number the template was listed with.
+        /// </summary>
+        [Fact]
+        public void SymbolRowHeightReadsBack()
+        {
+            ElectricSymbolTemplateInfo template = new ElectricSymbolTemplateInfo();
+            template.EntityIDs = new UInt32Collection();
+            template.Setting = new ElectricSymbolTemplateSetting();
+            template.Setting.Name = "Outlet";
+            template.Setting.Height = 300;
+
+            using (ElectricReplaceSymbolPanel panel = new ElectricReplaceSymbolPanel(new ElectricReplace()))
+            {
+                panel.SetTemplates(null, null, new List<ElectricSymbolTemplateInfo> { template }, true);
+                Assert.Equal(300.0, panel.GetTemplateHeight(0));
+            }
+        }
     }
 }
