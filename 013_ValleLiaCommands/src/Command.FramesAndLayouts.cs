@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 
@@ -316,6 +317,51 @@ namespace ValleLia.Commands
 		}
 
 		/// <summary>
+		/// Lets a layout file create only the types that a saved layout is made of: the layout
+		/// information and the entities with their members from the program's drawing assemblies,
+		/// and the system values, collections and comparers that these hold. Any other type throws.
+		/// </summary>
+		internal sealed class LayoutFileBinder : SerializationBinder
+		{
+			private static readonly string[] assemblies = { "ValleLia.Databases", "ValleLia.Drawing", "ValleLia.Entities", "ValleLia.Entities.Architecture", "ValleLia.Entities.Drawing", "ValleLia.Entities.Facility", "ValleLia.Entities.General", "ValleLia.Math", "ValleLia.Primitives", "ValleLia.Tools" };
+			private static readonly string[] systemTypes = {
+				"System.String", "System.DateTime", "System.Nullable`1", "System.Tuple`2",
+				"System.Collections.Generic.List`1", "System.Collections.Generic.Dictionary`2", "System.Collections.Generic.KeyValuePair`2",
+				"System.Collections.Generic.HashSet`1", "System.Collections.Generic.SortedList`2", "System.Collections.Generic.SortedList`2+KeyList", "System.Collections.Generic.SortedList`2+ValueList",
+				"System.Collections.ObjectModel.ReadOnlyCollection`1", "System.Collections.Generic.IList`1", "System.Collections.Generic.IEqualityComparer`1", "System.Collections.Generic.IComparer`1",
+				"System.Collections.Generic.GenericEqualityComparer`1", "System.Collections.Generic.ObjectEqualityComparer`1", "System.Collections.Generic.NullableEqualityComparer`1",
+				"System.Collections.Generic.EnumEqualityComparer`1", "System.Collections.Generic.SByteEnumEqualityComparer`1", "System.Collections.Generic.ShortEnumEqualityComparer`1", "System.Collections.Generic.LongEnumEqualityComparer`1",
+				"System.Collections.Generic.InternalStringComparer", "System.Collections.Generic.GenericComparer`1", "System.Collections.Generic.ObjectComparer`1", "System.Collections.Generic.NullableComparer`1",
+				"System.Drawing.Color", "System.Drawing.PointF", "System.Drawing.RectangleF", "System.Drawing.SizeF", "System.Drawing.Image", "System.Drawing.Bitmap" };
+
+			public override Type BindToType( string assemblyName, string typeName )
+			{
+				Type type = Type.GetType( typeName + ", " + assemblyName, false );
+				if ( type == null || !IsAllowed( type ) )
+					throw new SerializationException( typeName );
+				return type;
+			}
+
+			private static bool IsAllowed( Type type )
+			{
+				if ( type.IsArray )
+					return IsAllowed( type.GetElementType() );
+				if ( type.IsGenericType ) {
+					foreach ( Type argument in type.GetGenericArguments() ) {
+						if ( !IsAllowed( argument ) )
+							return false;
+					}
+					type = type.GetGenericTypeDefinition();
+				}
+				if ( Array.IndexOf( assemblies, type.Assembly.GetName().Name ) >= 0 )
+					return true;
+				if ( type.Assembly != typeof( object ).Assembly && type.Assembly != typeof( Uri ).Assembly && type.Assembly != typeof( HashSet<> ).Assembly && type.Assembly != typeof( Color ).Assembly )
+					return false;
+				return ( type.IsPrimitive && type != typeof( IntPtr ) && type != typeof( UIntPtr ) ) || Array.IndexOf( systemTypes, type.FullName ) >= 0;
+			}
+		}
+
+		/// <summary>
 		/// レイアウトデータを読み込みます。
 		/// </summary>
 		/// <param name="name">読み込んだレイアウトの名前</param>
@@ -330,6 +376,7 @@ namespace ValleLia.Commands
 			try {
 				FileStream fs = new FileStream( filename, FileMode.Open, FileAccess.Read );
 				BinaryFormatter bf = new BinaryFormatter();
+				bf.Binder = new LayoutFileBinder();
 				layoutInfo = (LayoutInfo)bf.Deserialize( fs );
 				viewportEntities = (DbEntities)bf.Deserialize( fs );
 				layerEntities = (DbEntities)bf.Deserialize( fs );
