@@ -859,6 +859,7 @@ namespace ValleLia.Commands
                 {
                     stream = new FileStream(info.FileName, FileMode.Open, FileAccess.Read);
                     BinaryFormatter formatter = new BinaryFormatter();
+                    formatter.Binder = new Command.LayoutFileBinder();
 
                     var infoDummy = (LayoutInfo)formatter.Deserialize(stream);
                     layoutPack.ViewportEntities = (DbEntities)formatter.Deserialize(stream);

@@ -57,6 +57,32 @@ namespace ValleLia.Commands.Tests
         }
 
         /// <summary>
+        /// The new layout dialog reads the layout files of the Layouts folder (the shared one in
+        /// sharing mode) to list them; one whose second record is a type that no layout holds makes
+        /// no such object.
+        /// </summary>
+        [Fact]
+        public void TheNewLayoutDialogMakesNoTypeThatALayoutDoesNotHold()
+        {
+            TheProgram.NewDrawing();
+            string folder = Application.Directories.LocalDataFiles + "Layouts\\";
+            Directory.CreateDirectory(folder);
+            string file = folder + "layoutNotOfALayout.dat";
+            File.Copy(Write(new LayoutInfo { Name = "A3", Size = new SizeF(420, 297) }, new NotOfALayout()), file, true);
+            NotOfALayout.Made = false;
+            try
+            {
+                using (var dialog = new CreateLayoutDialog(null))
+                    typeof(CreateLayoutDialog).GetMethod("LoadFile", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.False(NotOfALayout.Made);
+        }
+
+        /// <summary>
         /// What a layout file holds as the save writes it, from a new drawing's layout (its
         /// viewports, layers and shapes, with a line and a text put on it), reads back through the
         /// layout files' binder; a set or a file information (no part of a layout) does not.
