@@ -128,7 +128,7 @@ namespace ValleLia.Entities.Facility
 
 		private string baseFloorName;
 
-		private List<SymbolSubScriptItem> symbolSubScriptItems;
+		private List<SymbolSubScriptItem> symbolSubScriptItems = new List<SymbolSubScriptItem>();
 		private double symbolSubscriptStandardScale;
 
 		[NonSerialized] private bool isSymbolSubScriptOldCompatibleMode;
