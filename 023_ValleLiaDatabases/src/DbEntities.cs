@@ -13,6 +13,7 @@ namespace ValleLia.Databases
     /// Entities are keyed by their ID, so one ID holds at most one entity. The order of the values
     /// is the drawing order: the head is drawn first (at the back), the tail last (in front).
     /// </summary>
+    [Serializable]
     public class DbEntities : IEnumerable<DbEntity>
     {
         #region Private fields

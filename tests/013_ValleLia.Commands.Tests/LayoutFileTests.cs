@@ -42,6 +42,14 @@ namespace ValleLia.Commands.Tests
             return file;
         }
 
+        private static DbEntities Of(IEnumerable<DbEntity> list)
+        {
+            var entities = new DbEntities();
+            foreach (DbEntity entity in list)
+                entities.Add(entity);
+            return entities;
+        }
+
         /// <summary>
         /// A layout file (layout information, then the viewports, layers and shapes) whose second
         /// record is a type that no layout holds: loading it makes no such object.
@@ -84,8 +92,9 @@ namespace ValleLia.Commands.Tests
 
         /// <summary>
         /// What a layout file holds as the save writes it, from a new drawing's layout (its
-        /// viewports, layers and shapes, with a line and a text put on it), reads back through the
-        /// layout files' binder; a set or a file information (no part of a layout) does not.
+        /// viewports, layers and shapes, with a line and a text put on it, each set an entity
+        /// collection), is written and reads back through the layout files' binder; a set or a
+        /// file information (no part of a layout) does not.
         /// </summary>
         [Fact]
         public void TheLayoutFileBinderReadsALayoutAndRefusesOtherTypes()
@@ -105,16 +114,16 @@ namespace ValleLia.Commands.Tests
             shapes.Add(text);
             var layers = shapes.Select(e => db.FindEntity(((CommonEntity)e).LayerID)).Where(l => l != null).Distinct().ToList();
             var info = new LayoutInfo { Name = "A3", Size = new SizeF(420, 297), ViewportNames = "平面" };
-            string file = Write(info, viewports.ToDictionary(e => e.ID), layers.ToDictionary(e => e.ID), shapes.ToDictionary(e => e.ID));
+            string file = Write(info, Of(viewports), Of(layers), Of(shapes));
 
             var formatter = new BinaryFormatter();
             formatter.Binder = (SerializationBinder)Activator.CreateInstance(typeof(Command).GetNestedType("LayoutFileBinder", BindingFlags.NonPublic));
             using (var stream = new FileStream(file, FileMode.Open, FileAccess.Read))
             {
                 Assert.Equal("A3", ((LayoutInfo)formatter.Deserialize(stream)).Name);
-                Assert.Equal(viewports.Count, ((Dictionary<uint, DbEntity>)formatter.Deserialize(stream)).Count);
-                Assert.Equal(layers.Count, ((Dictionary<uint, DbEntity>)formatter.Deserialize(stream)).Count);
-                var read = (Dictionary<uint, DbEntity>)formatter.Deserialize(stream);
+                Assert.Equal(viewports.Count, ((DbEntities)formatter.Deserialize(stream)).Count);
+                Assert.Equal(layers.Count, ((DbEntities)formatter.Deserialize(stream)).Count);
+                var read = (DbEntities)formatter.Deserialize(stream);
                 Assert.IsType<Text>(read[text.ID]);
                 Assert.Equal(shapes.Count, read.Count);
             }
