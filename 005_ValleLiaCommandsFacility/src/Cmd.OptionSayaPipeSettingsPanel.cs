@@ -478,8 +478,8 @@ namespace ValleLia.Commands.Facility
       int index = dataGridView.Rows.Add(new object[] {
           partsItemFullName,
           partsItemName,
-          ens.Subtractions,
           partsFolderName,
+          ens.Subtractions,
         }
       );
       // Sorting, editing and deleting all read the setting back from Tag, so every row must carry
