@@ -63,13 +63,9 @@ namespace ValleLia.Commands.Facility
 
 		public override bool OnInitialize(string[] cmd, string[] args, SelectEntity selectEntity)
 		{
-			// Without a preselection the command does not start; ObjectStart also decides whether
-			// OnEnd clears the selection.
+			// Without a preselection the ducts are selected after the start; ObjectStart also
+			// decides whether OnEnd clears the selection.
 			ObjectStart = selectEntity.Count > 0;
-			if (!ObjectStart)
-			{
-				return false;
-			}
 			this.selectEntity = selectEntity;
 			trackerDirection2 = new TrackerDirection2();
 			trackerDirection2.Selected += TrackerDirection2_Selected;

@@ -8,7 +8,8 @@ using Xunit;
 namespace ValleLia.Commands.Facility.Tests
 {
     /// <summary>
-    /// The sleeve pipe table of the options.
+    /// The sleeve pipe table of the options and the duct re-division command started with nothing
+    /// selected.
     /// </summary>
     public class SleeveTableDuctCutAndRackSizeTests
     {
@@ -50,6 +51,24 @@ namespace ValleLia.Commands.Facility.Tests
                 Assert.Equal("さや管の差引長さ", grid.Columns[3].HeaderText);
                 Assert.Equal(25.0, row.Cells[3].Value);
             }
+        }
+
+        /// <summary>
+        /// Started with nothing selected, as its menu state allows, the duct re-division runs and
+        /// waits for the ducts to be picked.
+        /// </summary>
+        [Fact]
+        public void DuctCutStartsWithNothingSelected()
+        {
+            var database = new Database((ValleLia.Databases.Document)null);
+            ValleLia.Databases.Document document = IdleDocument.Create();
+            SelectEntity selection = Picker.Select(database, document);
+            string[] cmd = "Cmd.Facility.CutlengthDuct".Split('.');
+            CutlengthDuct command = Assert.IsType<CutlengthDuct>(Command.CreateInstance(cmd));
+            Assert.True(command.Initialize(cmd, new string[0], document, database, selection));
+            command.Start();
+            Assert.Same(selection, command.SelectItem);
+            command.End();
         }
     }
 }
