@@ -610,16 +610,17 @@ namespace ValleLia.Commands.Facility
 
 		public void rackBothSidescheckBox_CheckedChanged(object sender, EventArgs e)
 		{
-			// The suffix is empty when planMode is true and ".Plan" otherwise. Swapping the
-			// branches would make the two modes read and write each other's stored sizes.
+			// The suffix is ".Plan" when planMode is true and empty otherwise, as the panel's own
+			// size keys have it. Swapping the branches would make the two modes read and write each
+			// other's stored sizes.
 			string arg;
 			if (this.planMode)
 			{
-				arg = "";
+				arg = ".Plan";
 			}
 			else
 			{
-				arg = ".Plan";
+				arg = "";
 			}
 			string text = string.Concat(new string[]
 			{

@@ -8,8 +8,8 @@ using Xunit;
 namespace ValleLia.Commands.Facility.Tests
 {
     /// <summary>
-    /// The sleeve pipe table of the options and the duct re-division command started with nothing
-    /// selected.
+    /// The sleeve pipe table of the options, the duct re-division command started with nothing
+    /// selected, and the rack's both-sides depth of the vertical route panel.
     /// </summary>
     public class SleeveTableDuctCutAndRackSizeTests
     {
@@ -69,6 +69,29 @@ namespace ValleLia.Commands.Facility.Tests
             command.Start();
             Assert.Same(selection, command.SelectItem);
             command.End();
+        }
+
+        /// <summary>
+        /// Ticking the rack's both-sides box shows the both-sides depth stored under the panel's own
+        /// size key, and unticking it gives back the one-side depth shown before.
+        /// </summary>
+        [Fact]
+        public void RackBothSidesRestoresTheDepthsThePanelSaved()
+        {
+            TheProgram.NewDrawing();
+            const string key = "CmdPanel.General.VerticalPipingCreatePanel.SizeType.ケーブルラック系";
+            ValleLia.Application.Parameters.set_Double(key + ".BothSides.Size2", 200.0);
+
+            // A rack panel of the vertical route command, not in plan mode.
+            using (var panel = new PipingCreatePanel(2, 1, false, null))
+            {
+                typeof(PipingCreatePanel).GetField("sizeType", Members).SetValue(panel, "ケーブルラック系");
+                panel.Size2 = 100.0;
+                panel.RackBothSides = true;
+                Assert.Equal(200.0, panel.Size2);
+                panel.RackBothSides = false;
+                Assert.Equal(100.0, panel.Size2);
+            }
         }
     }
 }
