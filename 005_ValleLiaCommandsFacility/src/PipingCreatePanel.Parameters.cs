@@ -494,8 +494,8 @@ namespace ValleLia.Commands.Facility
                     }
                 }
             } else {
-                // Runs before the assignments so the free-size values are swapped into the
-                // orientation the category expects.
+                // Runs before the assignments so the size boxes' lists are swapped into the
+                // orientation the category expects; the values themselves are put in as read.
                 SwapSize1ToSize2(this.sizeType, size1Value, size2Value);
                 if (size1ComboBox.Visible == true) {
                     if (IsSelectedConnectSize() == false || this.SizeCheckBoxChecked == false) {
