@@ -808,13 +808,18 @@ namespace ValleLia.Shading
 		}
 
 		/// <summary>
-		/// An old scene file may only create this program's own ValleLia types and the framework
-		/// values and collections that they hold; any other type throws, which Load turns into a
-		/// false result. Generic arguments are not checked: only the objects in the file are
-		/// created, and each of them passes through here with its own type name.
+		/// An old scene file may only create the types of the assemblies that scenes are made of
+		/// and the framework values and collections that they hold; any other type throws, which
+		/// Load turns into a false result. Generic arguments are not checked: only the objects in
+		/// the file are created, and each of them passes through here with its own type name.
 		/// </summary>
 		private sealed class ScenesBinder : SerializationBinder
 		{
+			static readonly string[] sceneAssemblies =
+			{
+				typeof(Scenes).Assembly.GetName().Name, typeof(Opacities).Assembly.GetName().Name,
+				typeof(SettingsProvider).Assembly.GetName().Name, typeof(ValleLia.Math.Point).Assembly.GetName().Name,
+			};
 			static readonly Type[] frameworkTypes =
 			{
 				typeof(object), typeof(string), typeof(bool), typeof(byte), typeof(short), typeof(int), typeof(uint),
@@ -828,7 +833,7 @@ namespace ValleLia.Shading
 			public override Type BindToType(string assemblyName, string typeName)
 			{
 				string assembly = new System.Reflection.AssemblyName(assemblyName).Name;
-				if (assembly.StartsWith("ValleLia", StringComparison.Ordinal))
+				if (sceneAssemblies.Contains(assembly))
 				{
 					return null;
 				}

@@ -68,6 +68,37 @@ namespace ValleLia.Shading.Tests
             Assert.Equal("S1", loaded[0].Name);
         }
 
+        /// <summary>A type that no scene file holds; it notes when a formatter makes one.</summary>
+        [Serializable]
+        public class NotOfAScene
+        {
+            public static bool Made;
+
+            [System.Runtime.Serialization.OnDeserialized]
+            private void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+            {
+                Made = true;
+            }
+        }
+
+        [Fact]
+        public void AnOldFormatSceneFileMakesNoTypeThatScenesDoNotHold()
+        {
+            string fileName = Path.GetTempFileName();
+            using (var stream = File.Create(fileName))
+            {
+                var writer = new BinaryWriter(stream);
+                writer.Write(1);
+                writer.Write(1);
+                writer.Flush();
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new NotOfAScene());
+            }
+            NotOfAScene.Made = false;
+
+            Assert.False(new Scenes().Load(fileName, new NameToIdConverterDictionary()));
+            Assert.False(NotOfAScene.Made);
+        }
+
         [Fact]
         public void TurningTowardATargetFromFarAwayStaysOnTheNearSide()
         {
