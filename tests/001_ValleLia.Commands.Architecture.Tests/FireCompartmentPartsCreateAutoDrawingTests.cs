@@ -36,6 +36,18 @@ namespace ValleLia.Commands.Architecture.Tests
             db.EndBackup(false, false, false);
         }
 
+        // The command as its start creates it, on the program's new drawing.
+        private static FireCompartmentPartsCreateAutoDrawing Start(out Database db)
+        {
+            Document doc = TheProgram.NewDrawing();
+            db = doc.Database;
+            string id = "Cmd.Architecture.FireCompartmentPartsCreateAutoDrawing";
+            string[] cmd = id.Split('.');
+            var command = Assert.IsType<FireCompartmentPartsCreateAutoDrawing>(Command.CreateInstance(cmd));
+            Assert.True(command.Initialize(cmd, new[] { id }, doc, db, TheProgram.Selection(doc)));
+            return command;
+        }
+
         /// <summary>
         /// The wall material of a penetration point: an IFC wall mesh without a material name does
         /// not count, so the material stays "All", or comes from a wall mesh that has one.
@@ -43,12 +55,8 @@ namespace ValleLia.Commands.Architecture.Tests
         [Fact]
         public void IfcWallWithoutMaterialLeavesTheMaterialAll()
         {
-            Document doc = TheProgram.NewDrawing();
-            Database db = doc.Database;
-            string id = "Cmd.Architecture.FireCompartmentPartsCreateAutoDrawing";
-            string[] cmd = id.Split('.');
-            var command = Assert.IsType<FireCompartmentPartsCreateAutoDrawing>(Command.CreateInstance(cmd));
-            Assert.True(command.Initialize(cmd, new[] { id }, doc, db, TheProgram.Selection(doc)));
+            Database db;
+            FireCompartmentPartsCreateAutoDrawing command = Start(out db);
             MethodInfo setWallMaterial = typeof(FireCompartmentPartsCreateAutoDrawing).GetMethod("SetWallMaterial", BindingFlags.NonPublic | BindingFlags.Instance);
             var targetInfo = new FireCompartmentPenetrationItem.TargetInfo();
             Point point = new Point(100, 2000, 1500);
@@ -69,12 +77,8 @@ namespace ValleLia.Commands.Architecture.Tests
         [Fact]
         public void HBeamGivesTheSteelBeamMaterial()
         {
-            Document doc = TheProgram.NewDrawing();
-            Database db = doc.Database;
-            string id = "Cmd.Architecture.FireCompartmentPartsCreateAutoDrawing";
-            string[] cmd = id.Split('.');
-            var command = Assert.IsType<FireCompartmentPartsCreateAutoDrawing>(Command.CreateInstance(cmd));
-            Assert.True(command.Initialize(cmd, new[] { id }, doc, db, TheProgram.Selection(doc)));
+            Database db;
+            FireCompartmentPartsCreateAutoDrawing command = Start(out db);
             db.BeginBackup("Test");
             var beam = (ValleLia.Entities.Architecture.ABeam)db.CreateEntity(typeof(ValleLia.Entities.Architecture.ABeam));
             beam.Type = ValleLia.Entities.Architecture.ABeam.BeamType.HType;
