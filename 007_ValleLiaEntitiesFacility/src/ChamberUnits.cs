@@ -79,13 +79,13 @@ namespace ValleLia.Entities.Facility
             {
                 // ダクト寸法
                 val = null;
-                // The duct sizes are read under the fixed size key prefix, but
-                // SetSpotPartsParameters writes them without that prefix.
-                if (GetParameter(FixedSizePropertyKey + "Duct_W", ref val))
+                // The duct sizes are read under the same keys SetSpotPartsParameters writes them
+                // with.
+                if (GetParameter("Duct_W", ref val))
                 {
                     d.SetString("Duct_W", val);
                 }
-                if (GetParameter(FixedSizePropertyKey + "Duct_H", ref val))
+                if (GetParameter("Duct_H", ref val))
                 {
                     d.SetString("Duct_H", val);
                 }
