@@ -534,8 +534,8 @@ namespace ValleLia.Entities.Facility
         
         /// <summary>
         /// Trims, from both ends of removenodes, leading pairs whose two nodes are already in
-        /// allNodes, keeping at least one node. The list is reversed once per end and once more
-        /// after the loop, so the final order matches the input.
+        /// allNodes, keeping at least one node. The list is reversed once per end, so the final
+        /// order matches the input.
         /// </summary>
         private void ContainsRemoveNodes(List <ContainerNode> removenodes, ContainerNodeCollection allNodes)
         {
@@ -557,7 +557,6 @@ namespace ValleLia.Entities.Facility
                     removenodes.Reverse();
                     lcv--;
                 } while (lcv > 0u);
-                removenodes.Reverse();
             }
             System.GC.KeepAlive(this);
         }
