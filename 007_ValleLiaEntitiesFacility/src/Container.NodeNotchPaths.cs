@@ -168,16 +168,15 @@ namespace ValleLia.Entities.Facility
                 conversionJoint = subset.GetConversionJoint(startItem, pipesize, materialPath);
                 if (conversionJoint != null)
                 {
-                  // Here hasConversionJoint means a conversion joint exists whose entries are all
-                  // non-GUID. Any GUID entry turns it back to false.
-                  hasConversionJoint = true;
+                  // As for the item itself, the start item's conversion joint counts only when
+                  // one of its entries starts with "GUID".
                   for (int jointIndex = 0; jointIndex < conversionJoint.Joints.Length; jointIndex++)
                   {
                     if (!string.IsNullOrEmpty(conversionJoint.Joints[jointIndex]))
                     {
                       if (conversionJoint.Joints[jointIndex].StartsWith("GUID"))
                       {
-                        hasConversionJoint = false;
+                        hasConversionJoint = true;
                         break;
                       }
                     }
