@@ -811,9 +811,9 @@ namespace ValleLia.Entities.Facility
                 }
 
                 Tracker tracker2 = CreateRotateVTracker(drawingSurface, trackerBasePoint, deltaAngle);
-                tracker2.Command += command;
                 if (tracker2 != null)
                 {
+                    tracker2.Command += command;
                     if (isInvisibleRotateV)
                         trackers.Add(tracker2);
                     else
