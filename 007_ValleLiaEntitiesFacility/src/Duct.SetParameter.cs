@@ -360,7 +360,7 @@ namespace ValleLia.Entities.Facility
                                         if ((node.Movement.IsJunction()) && (node.ID > 0))
                                         {
                                             portNo = node.GetPortNo(beforeContainerNode);
-                                            if (portNo < 0)
+                                            if (portNo > 0)
                                             {
                                                 entity = FindEntity(node.ID) as FacilityEntity;
                                                 if (entity != null)

@@ -1,0 +1,55 @@
+using ValleLia.Databases;
+using ValleLia.Entities.FacilityItems;
+using ValleLia.Math;
+using ValleLia.Tools;
+using Xunit;
+using Point = ValleLia.Math.Point;
+
+namespace ValleLia.Entities.Facility.Tests
+{
+    public class DuctSizeRouteAndJointTests
+    {
+        private static Size RectDuct(string planSize)
+        {
+            Size size = new Size();
+            size.Category = Size.sizeRectDuctCategory;
+            size.SetPlanSize(planSize);
+            return size;
+        }
+
+        /// <summary>
+        /// A level duct whose route node ends at a fitting joined by the fitting's port 1: a
+        /// height edit on the duct gives the fitting's port 1 the new size too.
+        /// </summary>
+        [Fact]
+        public void DuctHeightEditGivesTheJoinedFittingPortTheNewSize()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            Container container = (Container)db.CreateEntity(typeof(Container));
+            PartsSubSet subset = (PartsSubSet)db.CreateEntity(typeof(PartsSubSet));
+            Duct duct = (Duct)db.CreateEntity(typeof(Duct));
+            duct.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, Size = RectDuct("500|400") });
+            duct.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(1000, 0, 0), Vector = Point.XVector, Normal = Point.ZVector, Size = RectDuct("500|400") });
+            duct.Set(RectDuct("500|400"));
+            DuctJoint joint = (DuctJoint)db.CreateEntity(typeof(DuctJoint));
+            joint.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(1000, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, Size = RectDuct("500|400") });
+
+            ContainerNode route = new ContainerNode(0, 0, new MvRoute());
+            route.Movement.Set(new Point(0, 0, 0), new Point(1000, 0, 0), Point.ZVector);
+            route.ID = duct.ID;
+            route.PartsSubSetID = subset.ID;
+            ContainerNode fitting = new ContainerNode(0, 0, new MvJunction());
+            fitting.ID = joint.ID;
+            fitting.PortNo.Parent = 1;
+            route.AddBranch(fitting);
+            container.Nodes = route;
+            duct.ContainerID = container.ID;
+
+            Assert.True(duct.SetParameter("Duct_H", "300"));
+
+            Assert.Equal(300.0, duct.Size.H, 3);
+            Assert.Equal(300.0, joint.get_ChainedItem(1).Size.H, 3);
+        }
+    }
+}
