@@ -748,7 +748,7 @@ namespace ValleLia.Entities.Facility
 
 
           // The second pass reuses the same growth rule with zVector as the reference direction.
-          if (zVector.IsEmpty())
+          if (!zVector.IsEmpty())
           {
               //端点番号を前に移動
               if (s - 1 >= 0)

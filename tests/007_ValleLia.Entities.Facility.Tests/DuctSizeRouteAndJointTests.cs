@@ -51,5 +51,26 @@ namespace ValleLia.Entities.Facility.Tests
             Assert.Equal(300.0, duct.Size.H, 3);
             Assert.Equal(300.0, joint.get_ChainedItem(1).Size.H, 3);
         }
+
+        /// <summary>
+        /// A flexible pipe run along X that then rises along Z: searching the straight part from
+        /// the first run with Z as the reference direction takes in the rising part as well.
+        /// </summary>
+        [Fact]
+        public void StraightSearchWithAReferenceDirectionTakesInTheRunAlongIt()
+        {
+            PointArray points = new PointArray();
+            points.Add(new Point(0, 0, 0));
+            points.Add(new Point(100, 0, 0));
+            points.Add(new Point(100, 0, 100));
+            points.Add(new Point(100, 0, 200));
+            int start = 0;
+            int end = 1;
+
+            Assert.True(FlexiblePipe.StraightPointIndex(points, ref start, ref end, Point.ZVector));
+
+            Assert.Equal(0, start);
+            Assert.Equal(3, end);
+        }
     }
 }
