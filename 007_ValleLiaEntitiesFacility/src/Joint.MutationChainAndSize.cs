@@ -461,10 +461,10 @@ namespace ValleLia.Entities.Facility
                             temp = symbolPartsItem.GetPropertyValue(SingleLength + ChainNumbers[i - 1]);
                             if (string.IsNullOrEmpty(temp))
                             {
-                                // This retries the same key as the lookup above, because
-                                // ChainedItem.No and i hold the same value. An empty result here
-                                // leaves the chained item's current SingleLength unchanged.
-                                temp = symbolPartsItem.GetPropertyValue(SingleLength + ChainNumbers[chainedItem.No - 1]);
+                                // Without a per-chain value the shared single length is used. An
+                                // empty result here leaves the chained item's current SingleLength
+                                // unchanged.
+                                temp = symbolPartsItem.GetPropertyValue(SingleLength);
                             }
                             if (!string.IsNullOrEmpty(temp))
                             {

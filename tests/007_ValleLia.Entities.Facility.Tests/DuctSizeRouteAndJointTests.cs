@@ -72,5 +72,35 @@ namespace ValleLia.Entities.Facility.Tests
             Assert.Equal(0, start);
             Assert.Equal(3, end);
         }
+
+        /// <summary>
+        /// A joint whose symbol part gives only the shared single length (単線距離), with no value
+        /// for either end: both ends take the shared length.
+        /// </summary>
+        [Fact]
+        public void JointEndsTakeTheSharedSingleLengthOfTheSymbol()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            PartsID folderID = PartsID.GetJoint0SymbolFolderPartsID();
+            PartsItem item = new PartsItem { ItemID = "エルボ" };
+            PartsFolder folder = new PartsFolder { FolderID = folderID.FolderID };
+            folder.Add(item);
+            PartsSheet sheet = new PartsSheet { SheetID = folderID.SheetID };
+            sheet.Add(folder);
+            db.CachePartsSheets.Add(sheet);
+            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "75");
+
+            Joint joint = (Joint)db.CreateEntity(typeof(Joint));
+            joint.SetPropertySystemValue("記号", "エルボ");
+            joint.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            joint.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.YVector, Normal = Point.ZVector, SingleLength = 10 });
+            Assert.NotNull(joint.GetSymbolPartsItem());
+
+            joint.SetSingleLength();
+
+            Assert.Equal(75.0, joint.get_ChainedItem(1).SingleLength, 3);
+            Assert.Equal(75.0, joint.get_ChainedItem(2).SingleLength, 3);
+        }
     }
 }
