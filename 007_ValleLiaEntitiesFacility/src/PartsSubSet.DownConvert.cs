@@ -72,15 +72,15 @@ namespace ValleLia.Entities.Facility
             // Backup runs before any check, so it is taken even when Pipes is null.
             Backup();
 
-            // One method instance is created and the same object is added to every pipe. A change
-            // made through one pipe shows up on all of them.
+            // One method is built from the info, and every pipe gets its own copy of it, so a
+            // change made through one pipe does not show up on the others.
             PartsSubSetPipeJoiningMethod method = new PartsSubSetPipeJoiningMethod();
             method.SetPartsSubSetPipeJoiningMethodInfo(joiningMethod);
             if (this.Pipes != null)
             {
                 foreach (PartsSubSetPipe pipe in this.Pipes)
                 {
-                    pipe.JoiningMethods.Add(method);
+                    pipe.JoiningMethods.Add(method.Copy());
                 }
             }
         }
