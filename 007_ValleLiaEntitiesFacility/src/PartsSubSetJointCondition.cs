@@ -209,7 +209,7 @@ namespace ValleLia.Entities.Facility
     /// </summary>
     public static string[] GetOperatorStringArray()
     {
-      string[] strArrays = new string[] { "と同じ", "と異なる", "より小さい", "より大きい", "以下", "以上" };
+      string[] strArrays = new string[] { "と同じ", "と異なる", "より大きい", "より小さい", "以下", "以上" };
 
       return strArrays;
     }
@@ -462,13 +462,13 @@ namespace ValleLia.Entities.Facility
       if (this.comparisonOperator == ">")
       {
 
-        return "より小さい";
+        return "より大きい";
       }
 
       if (this.comparisonOperator == "<")
       {
 
-        return "より大きい";
+        return "より小さい";
       }
 
       if (this.comparisonOperator == "<=")

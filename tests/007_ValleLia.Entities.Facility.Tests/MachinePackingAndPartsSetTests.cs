@@ -27,5 +27,21 @@ namespace ValleLia.Entities.Facility.Tests
 
             Assert.Equal("ねじ切り", subSet.Pipes[1].JoiningMethods[0].ProcessingMethod);
         }
+
+        /// <summary>
+        /// A condition "size &gt; 25" reads as "greater than" and "size &lt; 25" as "smaller than".
+        /// </summary>
+        [Fact]
+        public void JointConditionTextFollowsGreaterAndLessOperators()
+        {
+            PartsSubSetJointCondition condition = new PartsSubSetJointCondition();
+            condition.SetMaxCondition(25);
+
+            condition.ComparisonOperator = ">";
+            Assert.Equal("サイズが25より大きい", condition.ToString());
+
+            condition.ComparisonOperator = "<";
+            Assert.Equal("サイズが25より小さい", condition.ToString());
+        }
     }
 }
