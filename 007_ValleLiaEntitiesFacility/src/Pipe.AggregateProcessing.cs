@@ -787,7 +787,7 @@ namespace ValleLia.Entities.Facility
 								ValueList valueList = Application.ValueLists[valueListName];
 								if (valueList != null)
 								{
-									newValue = valueList.get_NameOfValue("ChainedProcessingMethod.Pipe");
+									newValue = valueList.get_NameOfValue(method.ProcessingMethod);
 								}
 							}
 							if (string.IsNullOrEmpty(newValue) == true)
@@ -810,7 +810,7 @@ namespace ValleLia.Entities.Facility
 								ValueList valueList = Application.ValueLists[valueListName];
 								if (valueList != null)
 								{
-									newValue = valueList.get_NameOfValue("ChainedProcessingMethod.Pipe");
+									newValue = valueList.get_NameOfValue(method.ProcessingMethod);
 								}
 							}
 							if (string.IsNullOrEmpty(newValue) == true)
