@@ -81,7 +81,7 @@ namespace ValleLia.Entities.Facility {
           LeadLineOffset = _leadLinePoint - BasePoint;
           // An electric wire link point depends on the leader, so it is refreshed again after the
           // leader changes.
-          if (_linkEntity.GetType() == typeof(ElectricWire)) {
+          if (_linkEntity != null && _linkEntity.GetType() == typeof(ElectricWire)) {
             UpdateLinkPoint(BasePoint);
           }
         }
