@@ -155,7 +155,7 @@ namespace ValleLia.Entities.Facility {
           DuctLead = _movedRL;
         }
         LeadLineOffset = _leadLinePoint - BasePoint;
-        if (_linkEntity.GetType() == typeof(ElectricWire)) {
+        if (_linkEntity != null && _linkEntity.GetType() == typeof(ElectricWire)) {
           UpdateLinkPoint(BasePoint);
         }
       }

@@ -29,5 +29,19 @@ namespace ValleLia.Entities.Facility.Tests
 
             Assert.Equal(200.0, text.LeadLineOffset.X, 3);
         }
+
+        /// <summary>
+        /// A route text with a moved leader and no linked element, mirrored in X about its base
+        /// point, gets its leader mirrored.
+        /// </summary>
+        [Fact]
+        public void UnlinkedRouteTextWithLeaderMirrorsItsLeader()
+        {
+            RouteInfomationText text = UnlinkedTextWithLeader();
+
+            text.Reverse(new ReverseArg { BasePoint = new Point(0, 0, 0), ReverseX = true });
+
+            Assert.Equal(-100.0, text.LeadLineOffset.X, 3);
+        }
     }
 }
