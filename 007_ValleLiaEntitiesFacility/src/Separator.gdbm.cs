@@ -120,12 +120,10 @@ namespace ValleLia.Entities.Facility
 			ret[30] = this.GetCEQFormatChains(ceqFile, chains[3]);
 			if (hasExit2) {
 				ret[31] = this.GetCEQFormatChains(ceqFile, chains[4]);
-				// The -1 and the fourth construction value seem placed the wrong way round in the
-				// two branches.
-				ret[32] = chains[1].Construction + "," + chains[2].Construction + "," + chains[3].Construction + ",-1";
+				ret[32] = chains[1].Construction + "," + chains[2].Construction + "," + chains[3].Construction + "," + chains[4].Construction;
 			} else {
 				ret[31] = this.GetCEQPoint(ceqFile, chains[2].Item.Point) + ",0";
-				ret[32] = chains[1].Construction + "," + chains[2].Construction + "," + chains[3].Construction + "," + chains[4].Construction;
+				ret[32] = chains[1].Construction + "," + chains[2].Construction + "," + chains[3].Construction + ",-1";
 			}
 			ret[33] = "0";
 			ret[34] = this.GetCEQPurposeCode(ceqFile);
