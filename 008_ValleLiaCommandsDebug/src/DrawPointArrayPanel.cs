@@ -36,7 +36,7 @@ namespace ValleLia.Commands.Debug {
       this.pointTypeDict = new Dictionary<PointMark.Type, string>() {
           { PointMark.Type.NONE, "ドット" },
           { PointMark.Type.CIRCLE_OBLIQUE, "丸" },
-          { PointMark.Type.CIRCLE, "矩形" },
+          { PointMark.Type.Rectangle, "矩形" },
           { PointMark.Type.CROSS, "クロス" },
           { PointMark.Type.STRAIGHT_LEG, "十字" },
           { PointMark.Type.CIRCLE_STRAIGHT_LEG, "丸・十字" },
