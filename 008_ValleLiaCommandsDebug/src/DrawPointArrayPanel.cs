@@ -35,11 +35,11 @@ namespace ValleLia.Commands.Debug {
       // Initializes a dictionary.
       this.pointTypeDict = new Dictionary<PointMark.Type, string>() {
           { PointMark.Type.NONE, "ドット" },
-          { PointMark.Type.CIRCLE_OBLIQUE, "丸" },
+          { PointMark.Type.Circle, "丸" },
           { PointMark.Type.Rectangle, "矩形" },
           { PointMark.Type.CROSS, "クロス" },
-          { PointMark.Type.STRAIGHT_LEG, "十字" },
-          { PointMark.Type.CIRCLE_STRAIGHT_LEG, "丸・十字" },
+          { PointMark.Type.Plus, "十字" },
+          { PointMark.Type.Mark, "丸・十字" },
       };
       // Items are added in the order of the initializer, which sets the order shown in the
       // drop-down.

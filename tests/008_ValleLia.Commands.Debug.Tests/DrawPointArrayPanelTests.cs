@@ -20,5 +20,17 @@ namespace ValleLia.Commands.Debug.Tests
                 Assert.Equal(PointMark.Type.Rectangle, panel.PointType);
             }
         }
+
+        [Fact]
+        public void PickingTheCircleEntryGivesTheCircleMark()
+        {
+            using (var panel = new DrawPointArrayPanel())
+            {
+                var shape = (ValueBox)panel.Controls.Find("valueBoxShape", true)[0];
+                shape.SelectedItem = "丸";
+
+                Assert.Equal(PointMark.Type.Circle, panel.PointType);
+            }
+        }
     }
 }
