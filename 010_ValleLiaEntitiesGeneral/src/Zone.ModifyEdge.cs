@@ -634,11 +634,11 @@ namespace ValleLia.Entities.General
                         pointArray.Add(vector4);
                     }
 
-                    Point2D point2D = default(Point2D);
+                    Point2D point2D = movePoint;
 
                     // When several projections qualify, movePoint ends up as the last one added,
                     // in the order prev edge, next edge, prevPrev edge, nextNext edge. If none
-                    // qualifies, movePoint becomes default(Point2D).
+                    // qualifies, movePoint is left as it was.
                     for (int i = 0; pointArray.Count > i; i++)
                     {
                         Math.Point subPoint = pointArray[i];
