@@ -2961,12 +2961,12 @@ namespace ValleLia.Drawing
 					// Order is decided only from the first two comments, so the array is assumed
 					// to be already sorted one way or the other; one reverse flips it. Index 0
 					// puts newest first.
-					if (comments[1].CreatedAt < comments[0].CreatedAt) {
+					if (comments[1].CreatedAt > comments[0].CreatedAt) {
 						Array.Reverse(comments);
 					}
 				}
 				else {
-					if (comments[1].CreatedAt > comments[0].CreatedAt) {
+					if (comments[1].CreatedAt < comments[0].CreatedAt) {
 						Array.Reverse(comments);
 					}
 				}
