@@ -2390,6 +2390,20 @@ namespace ValleLia.Drawing
 				}
 			}
 
+			// The display columns are copied into the filter columns before the filter is applied,
+			// so the filter sees the markers' current values, including edits and new markers.
+			int count = dataTable.Rows.Count;
+			for (int i = 0; i < count; ++i)
+			{
+				var row = dataTable.Rows[i];
+				if (row != null)
+				{
+					row[8] = row[2];
+					row[9] = row[3];
+					row[10] = row[5];
+				}
+			}
+
 			string filterText = filterSettingsDlg.GetFilterText();
 			this.bindingSource.Filter = filterText;
 
@@ -2411,20 +2425,6 @@ namespace ValleLia.Drawing
 				{
 					//無かったら解除
 					row.Selected = false;
-				}
-			}
-
-			// The display columns are copied into the filter columns after the filter is applied.
-			// New values are therefore only seen by the next filter application.
-			int count = dataTable.Rows.Count;
-			for (int i = 0; i < count; ++i)
-			{
-				var row = dataTable.Rows[i];
-				if (row != null)
-				{
-					row[8] = row[2];
-					row[9] = row[3];
-					row[10] = row[5];
 				}
 			}
 

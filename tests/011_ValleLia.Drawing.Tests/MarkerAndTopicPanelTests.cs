@@ -3,13 +3,35 @@ using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Windows.Forms;
+using CheckBox = System.Windows.Forms.CheckBox;
+using DataGridView = System.Windows.Forms.DataGridView;
+using Castle.DynamicProxy;
 using ValleLia.Forms.Controls;
+using ValleLia.Tools;
 using ValleLia.Web.CatendaHub;
 using ValleLia.Web.Json;
 using Xunit;
 
 namespace ValleLia.Drawing.Tests
 {
+    /// <summary>The drawing the marker bar belongs to: its marker lists are empty, its commands do nothing.</summary>
+    internal sealed class IdleDrawing : IInterceptor
+    {
+        public void Intercept(IInvocation invocation)
+        {
+            Type type = invocation.Method.ReturnType;
+            if (type == typeof(MarkerManagementInfos))
+                invocation.ReturnValue = new MarkerManagementInfos();
+            else if (type.IsValueType && type != typeof(void))
+                invocation.ReturnValue = Activator.CreateInstance(type);
+        }
+
+        public static Document Create()
+        {
+            return (Document)new ProxyGenerator().CreateClassProxy(typeof(Document), new IdleDrawing());
+        }
+    }
+
     /// <summary>
     /// The marker bar's list and its filter, and the comment list of a Catenda Hub topic.
     /// </summary>
@@ -18,6 +40,40 @@ namespace ValleLia.Drawing.Tests
         private static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true)[0];
+        }
+
+        /// <summary>
+        /// A selected marker whose condition was changed from OK to NG stays listed and selected
+        /// when the filter then shows NG markers only; an OK marker is hidden.
+        /// </summary>
+        [Fact]
+        public void FilterAfterAConditionEditKeepsTheEditedMarkerListedAndSelected()
+        {
+            using (Form form = new Form())
+            {
+                MarkerPanel panel = new MarkerPanel(IdleDrawing.Create());
+                form.Controls.Add(panel);
+                form.Show();
+
+                panel.AddList(new MarkerPanel.MarkerItem { ID = 5, ShapeType = "Pin", Condition = MarkerComment.ConditionTypes.OK }, 1, false);
+                panel.AddList(new MarkerPanel.MarkerItem { ID = 6, ShapeType = "Pin", Condition = MarkerComment.ConditionTypes.OK }, 2, false);
+                DataGridView grid = Find<DataGridView>(panel, "dataGridViewMarkers");
+                grid.Rows[0].Selected = true;
+                MarkerPanel.MarkerItem edited = new MarkerPanel.MarkerItem { ID = 5, ShapeType = "Pin", Condition = MarkerComment.ConditionTypes.NG };
+                panel.UpdateList(edited);
+
+                FlatButton filterButton = Find<FlatButton>(panel, "filterButton");
+                typeof(FlatButton).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(filterButton, new object[] { EventArgs.Empty });
+                MarkerFilterSettingsDlg dialog = System.Windows.Forms.Application.OpenForms.OfType<MarkerFilterSettingsDlg>().Single();
+                Find<CheckBox>(dialog, "conditionOKCheckBox").Checked = false;
+                Find<CheckBox>(dialog, "conditionConfirmedCheckBox").Checked = false;
+                Find<CheckBox>(dialog, "conditionNoneCheckBox").Checked = false;
+                dialog.Close();
+
+                DataGridViewRow row = Assert.Single(grid.Rows.Cast<DataGridViewRow>());
+                Assert.Same(edited, row.Cells[1].Value);
+                Assert.True(row.Selected);
+            }
         }
 
         /// <summary>
