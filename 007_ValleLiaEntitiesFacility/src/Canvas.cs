@@ -3176,8 +3176,7 @@ namespace ValleLia.Entities.Facility
 								SingleLength + ChainNumbers[i-1]);
 							
 							if(string.IsNullOrEmpty(singleLength))
-								singleLength=item.GetPropertyValue(
-									SingleLength + ChainNumbers[chain.No-1]);
+								singleLength=item.GetPropertyValue(SingleLength);
 							
 							if(!string.IsNullOrEmpty(singleLength))
 								chain.SingleLength=StringConvert.ToDouble(singleLength);

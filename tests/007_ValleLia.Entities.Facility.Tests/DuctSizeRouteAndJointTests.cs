@@ -102,5 +102,33 @@ namespace ValleLia.Entities.Facility.Tests
             Assert.Equal(75.0, joint.get_ChainedItem(1).SingleLength, 3);
             Assert.Equal(75.0, joint.get_ChainedItem(2).SingleLength, 3);
         }
+
+        /// <summary>
+        /// A canvas whose symbol gives only the shared single length: both ends take it.
+        /// </summary>
+        [Fact]
+        public void CanvasEndsTakeTheSharedSingleLengthOfTheSymbol()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            PartsID symbolID = PartsID.GetCanvasSymbolPartsID();
+            PartsItem item = new PartsItem { ItemID = symbolID.ItemID };
+            PartsFolder folder = new PartsFolder { FolderID = symbolID.FolderID };
+            folder.Add(item);
+            PartsSheet sheet = new PartsSheet { SheetID = symbolID.SheetID };
+            sheet.Add(folder);
+            db.CachePartsSheets.Add(sheet);
+            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "60");
+
+            Canvas canvas = (Canvas)db.CreateEntity(typeof(Canvas));
+            canvas.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            canvas.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            Assert.NotNull(canvas.GetSymbolPartsItem());
+
+            canvas.SetSingleLength();
+
+            Assert.Equal(60.0, canvas.get_ChainedItem(1).SingleLength, 3);
+            Assert.Equal(60.0, canvas.get_ChainedItem(2).SingleLength, 3);
+        }
     }
 }
