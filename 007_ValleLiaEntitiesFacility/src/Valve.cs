@@ -3798,7 +3798,7 @@ namespace ValleLia.Entities.Facility
 							
 							if (string.IsNullOrEmpty(symbol))
 							{
-								chainedSymbol = SingleLength + ChainNumbers[item.No - 1];
+								chainedSymbol = SingleLength;
 								symbol = partsItem.GetPropertyValue(chainedSymbol);
 							}
 

@@ -130,5 +130,32 @@ namespace ValleLia.Entities.Facility.Tests
             Assert.Equal(60.0, canvas.get_ChainedItem(1).SingleLength, 3);
             Assert.Equal(60.0, canvas.get_ChainedItem(2).SingleLength, 3);
         }
+
+        /// <summary>
+        /// An air cut valve whose symbol gives only the shared single length: its ends take it.
+        /// </summary>
+        [Fact]
+        public void AirCutValveEndsTakeTheSharedSingleLengthOfTheSymbol()
+        {
+            Database db = new Database((ValleLia.Databases.Document)null);
+            db.BeginBackup("Test");
+            PartsItem item = new PartsItem { ItemID = "エアカットバルブ" };
+            PartsFolder folder = new PartsFolder { FolderID = "100" };
+            folder.Add(item);
+            PartsSheet sheet = new PartsSheet { SheetID = "2-07-01-03-001" };
+            sheet.Add(folder);
+            db.CachePartsSheets.Add(sheet);
+            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "45");
+
+            Valve valve = (Valve)db.CreateEntity(typeof(Valve));
+            valve.SetPropertySystemValue("記号", "GUID\\2-07-01-03-001\\100\\エアカットバルブ");
+            valve.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            valve.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+
+            Assert.True(valve.ConvertSingleLength(false));
+
+            Assert.Equal(45.0, valve.get_ChainedItem(1).SingleLength, 3);
+            Assert.Equal(45.0, valve.get_ChainedItem(2).SingleLength, 3);
+        }
     }
 }
