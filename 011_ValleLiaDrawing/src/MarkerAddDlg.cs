@@ -980,7 +980,7 @@ namespace ValleLia.Drawing
             {
                 case MarkerComment.ConditionTypes.OK: this.okRadioButton.Checked = true; break;
                 case MarkerComment.ConditionTypes.NG: this.ngRadioButton.Checked = true; break;
-                case MarkerComment.ConditionTypes.Confirm: this.confirmRadioButton.Checked = true; break;
+                case MarkerComment.ConditionTypes.Confirmed: this.confirmRadioButton.Checked = true; break;
                 default: this.notSetRadioButton.Checked = true; break;
             }
 
@@ -1022,11 +1022,11 @@ namespace ValleLia.Drawing
             }
             else if (this.confirmRadioButton.Checked)
             {
-                markerItem.Condition = MarkerComment.ConditionTypes.Confirm;
+                markerItem.Condition = MarkerComment.ConditionTypes.Confirmed;
             }
             else
             {
-                markerItem.Condition = MarkerComment.ConditionTypes.NotSet;
+                markerItem.Condition = MarkerComment.ConditionTypes.None;
             }
 
             // 指示事項
@@ -1286,12 +1286,12 @@ namespace ValleLia.Drawing
 
             MarkerComment comment = null;
             // The scan runs from the last row backwards. The icon shows the condition of the
-            // newest comment that is not NotSet. If every comment is NotSet, endRowIndex ends at
+            // newest comment that is not None. If every comment is None, endRowIndex ends at
             // -1 and the icon stays empty.
             for ( ; endRowIndex >= 0; endRowIndex--)
             {
                 comment = this.dataTable.Rows[endRowIndex][0] as MarkerComment;
-                if (comment != null && comment.Condition != MarkerComment.ConditionTypes.NotSet)
+                if (comment != null && comment.Condition != MarkerComment.ConditionTypes.None)
                 {
                     break;
                 }
@@ -1302,7 +1302,7 @@ namespace ValleLia.Drawing
                 return;
             }
 
-            // NotSet cannot reach this point, so only the three remaining conditions choose an
+            // None cannot reach this point, so only the three remaining conditions choose an
             // image.
             switch (comment.Condition)
             {
@@ -1314,7 +1314,7 @@ namespace ValleLia.Drawing
                     string ngImageKey = "MarkerConditionNG_Wide";
                     this.conditionPictureBox.Image = Application.OtherImages[ngImageKey];
                     break;
-                case MarkerComment.ConditionTypes.Confirm:
+                case MarkerComment.ConditionTypes.Confirmed:
                     string confirmImageKey = "MarkerConditionConfirmed_Wide";
                     this.conditionPictureBox.Image = Application.OtherImages[confirmImageKey];
                     break;

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace ValleLia.Drawing.Tests
 {
-    /// <summary>The drawing the marker bar belongs to: its marker lists are empty, its commands do nothing.</summary>
+    /// <summary>The drawing the marker bar belongs to: its marker, layout and scene lists are empty, its commands do nothing.</summary>
     internal sealed class IdleDrawing : IInterceptor
     {
         public void Intercept(IInvocation invocation)
@@ -23,6 +23,10 @@ namespace ValleLia.Drawing.Tests
             if (type == typeof(MarkerManagementInfos))
                 invocation.ReturnValue = new MarkerManagementInfos();
             else if (type.IsValueType && type != typeof(void))
+                invocation.ReturnValue = Activator.CreateInstance(type);
+            else if (type.IsArray)
+                invocation.ReturnValue = Array.CreateInstance(type.GetElementType(), 0);
+            else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
                 invocation.ReturnValue = Activator.CreateInstance(type);
         }
 
@@ -73,6 +77,26 @@ namespace ValleLia.Drawing.Tests
                 DataGridViewRow row = Assert.Single(grid.Rows.Cast<DataGridViewRow>());
                 Assert.Same(edited, row.Cells[1].Value);
                 Assert.True(row.Selected);
+            }
+        }
+
+        /// <summary>
+        /// A comment set to 確認済 in the marker dialog holds the confirmed condition, and one set
+        /// back to 未設定 holds none, the conditions the marker bar's filter and icons test for.
+        /// </summary>
+        [Fact]
+        public void CommentConditionsPickedInTheMarkerDialogAreTheOnesTheBarFilters()
+        {
+            using (MarkerAddDlg dialog = new MarkerAddDlg(IdleDrawing.Create()))
+            {
+                dialog.Show();
+                Find<System.Windows.Forms.Button>(dialog, "addButton").PerformClick();
+
+                Find<System.Windows.Forms.RadioButton>(dialog, "confirmRadioButton").Checked = true;
+                Assert.Equal(MarkerComment.ConditionTypes.Confirmed, dialog.GetCommentList()[0].Condition);
+
+                Find<System.Windows.Forms.RadioButton>(dialog, "notSetRadioButton").Checked = true;
+                Assert.Equal(MarkerComment.ConditionTypes.None, dialog.GetCommentList()[0].Condition);
             }
         }
 
