@@ -21,9 +21,7 @@ namespace ValleLia.Tools
 			/// <summary>！</summary>
 			Confirmed	= 3,
 			// 呼び出し側が使う項目
-			Confirm = 4,
 			Fail = 5,
-			NotSet = 6,
 			Success = 7,
 			Warning = 8,
 		}
