@@ -74,6 +74,28 @@ namespace ValleLia.Entities.Facility.Tests
         }
 
         /// <summary>
+        /// Puts a symbol part that gives only the shared single length (単線距離) into the
+        /// drawing's parts sheets.
+        /// </summary>
+        private static void AddSymbolWithSharedSingleLength(Database db, string sheetID, string folderID, string itemID, string singleLength)
+        {
+            PartsItem item = new PartsItem { ItemID = itemID };
+            PartsFolder folder = new PartsFolder { FolderID = folderID };
+            folder.Add(item);
+            PartsSheet sheet = new PartsSheet { SheetID = sheetID };
+            sheet.Add(folder);
+            db.CachePartsSheets.Add(sheet);
+            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, singleLength);
+        }
+
+        /// <summary>Gives the entity ends 1 and 2, each with a single length of 10.</summary>
+        private static void AddTwoEnds(FacilityEntity entity, Point secondVector)
+        {
+            entity.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            entity.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = secondVector, Normal = Point.ZVector, SingleLength = 10 });
+        }
+
+        /// <summary>
         /// A joint whose symbol part gives only the shared single length (単線距離), with no value
         /// for either end: both ends take the shared length.
         /// </summary>
@@ -83,18 +105,11 @@ namespace ValleLia.Entities.Facility.Tests
             Database db = new Database((ValleLia.Databases.Document)null);
             db.BeginBackup("Test");
             PartsID folderID = PartsID.GetJoint0SymbolFolderPartsID();
-            PartsItem item = new PartsItem { ItemID = "エルボ" };
-            PartsFolder folder = new PartsFolder { FolderID = folderID.FolderID };
-            folder.Add(item);
-            PartsSheet sheet = new PartsSheet { SheetID = folderID.SheetID };
-            sheet.Add(folder);
-            db.CachePartsSheets.Add(sheet);
-            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "75");
+            AddSymbolWithSharedSingleLength(db, folderID.SheetID, folderID.FolderID, "エルボ", "75");
 
             Joint joint = (Joint)db.CreateEntity(typeof(Joint));
             joint.SetPropertySystemValue("記号", "エルボ");
-            joint.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
-            joint.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.YVector, Normal = Point.ZVector, SingleLength = 10 });
+            AddTwoEnds(joint, Point.YVector);
             Assert.NotNull(joint.GetSymbolPartsItem());
 
             joint.SetSingleLength();
@@ -112,17 +127,10 @@ namespace ValleLia.Entities.Facility.Tests
             Database db = new Database((ValleLia.Databases.Document)null);
             db.BeginBackup("Test");
             PartsID symbolID = PartsID.GetCanvasSymbolPartsID();
-            PartsItem item = new PartsItem { ItemID = symbolID.ItemID };
-            PartsFolder folder = new PartsFolder { FolderID = symbolID.FolderID };
-            folder.Add(item);
-            PartsSheet sheet = new PartsSheet { SheetID = symbolID.SheetID };
-            sheet.Add(folder);
-            db.CachePartsSheets.Add(sheet);
-            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "60");
+            AddSymbolWithSharedSingleLength(db, symbolID.SheetID, symbolID.FolderID, symbolID.ItemID, "60");
 
             Canvas canvas = (Canvas)db.CreateEntity(typeof(Canvas));
-            canvas.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
-            canvas.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            AddTwoEnds(canvas, Point.XVector);
             Assert.NotNull(canvas.GetSymbolPartsItem());
 
             canvas.SetSingleLength();
@@ -139,18 +147,11 @@ namespace ValleLia.Entities.Facility.Tests
         {
             Database db = new Database((ValleLia.Databases.Document)null);
             db.BeginBackup("Test");
-            PartsItem item = new PartsItem { ItemID = "エアカットバルブ" };
-            PartsFolder folder = new PartsFolder { FolderID = "100" };
-            folder.Add(item);
-            PartsSheet sheet = new PartsSheet { SheetID = "2-07-01-03-001" };
-            sheet.Add(folder);
-            db.CachePartsSheets.Add(sheet);
-            item.PropertyDatasReferrer.SetValue(FacilityEntity.SingleLength, "45");
+            AddSymbolWithSharedSingleLength(db, "2-07-01-03-001", "100", "エアカットバルブ", "45");
 
             Valve valve = (Valve)db.CreateEntity(typeof(Valve));
             valve.SetPropertySystemValue("記号", "GUID\\2-07-01-03-001\\100\\エアカットバルブ");
-            valve.ChainedItems.Add(new ChainedItem { No = 1, Point = new Point(0, 0, 0), Vector = -Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
-            valve.ChainedItems.Add(new ChainedItem { No = 2, Point = new Point(0, 0, 0), Vector = Point.XVector, Normal = Point.ZVector, SingleLength = 10 });
+            AddTwoEnds(valve, Point.XVector);
 
             Assert.True(valve.ConvertSingleLength(false));
 
