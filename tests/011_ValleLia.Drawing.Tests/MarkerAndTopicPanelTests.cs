@@ -37,7 +37,8 @@ namespace ValleLia.Drawing.Tests
     }
 
     /// <summary>
-    /// The marker bar's list and its filter, and the comment list of a Catenda Hub topic.
+    /// The marker bar's list and its filter, the conditions of the marker dialog, and the comment
+    /// list of a Catenda Hub topic.
     /// </summary>
     public class MarkerAndTopicPanelTests
     {
