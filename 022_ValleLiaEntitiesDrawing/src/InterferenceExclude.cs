@@ -611,7 +611,7 @@ namespace ValleLia.Entities.Drawing
                 // it.
                 if (arg != DatabaseEventArg.CloseFile)
                 {
-                     InterferencePanel.RemoveExclude(Target1ExternalID, Target1EntityID, Target2ExternalID,Target2EntityID);
+                     InterferencePanel?.RemoveExclude(Target1ExternalID, Target1EntityID, Target2ExternalID,Target2EntityID);
                 }
             }
         }

@@ -7,7 +7,8 @@ namespace ValleLia.Entities.Drawing.Tests
 {
     /// <summary>
     /// Drawing entity repairs: an interference's CG colour kept through saving and
-    /// copying, and the systematic order's lists read back from a drawing.
+    /// copying, the systematic order's lists read back from a drawing, and an interference
+    /// exclusion deleted where no panel is open.
     /// </summary>
     public class InterferenceColourTests
     {
@@ -86,6 +87,21 @@ namespace ValleLia.Entities.Drawing.Tests
             Assert.Equal(new[] { "A", "B" }, opened.Order);
             Assert.Empty(opened.DuctOrder);
             Assert.Empty(opened.SpiralDuctOrderForFlexibleDuctList);
+        }
+
+        /// <summary>
+        /// An interference exclusion is deleted from a database that no document shows, as the
+        /// chart loads make, without an interference panel to take its row out.
+        /// </summary>
+        [Fact]
+        public void ExclusionIsDeletedWithoutAnInterferencePanel()
+        {
+            InterferenceExclude exclude = Create<InterferenceExclude>();
+            Database db = exclude.Database;
+
+            db.DeleteEntity(exclude.ID);
+
+            Assert.Null(db.FindEntity(exclude.ID));
         }
     }
 }
