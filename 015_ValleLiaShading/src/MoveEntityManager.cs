@@ -66,14 +66,14 @@ namespace ValleLia.Shading
         public bool Initialize(ShadingEntity shadingEntity, ValleLia.Math.PointF point, float distance)
         {
             MoveEntityInfo moveEntityInfo;
-            // When the entity gives no move info, the entity ID and arrows are left unchanged and
-            // false is returned.
+            // When the entity gives no move info, the move info, entity ID and arrows are left
+            // unchanged and false is returned.
             moveEntityInfo = shadingEntity.Entity.GetMoveEntityInfo();
-            this.info = moveEntityInfo;
             if (moveEntityInfo == null)
             {
                 return false;
             }
+            this.info = moveEntityInfo;
             this.entityID = shadingEntity.ID;
             // Arrow size scales with the given distance. For example, a distance of 200 gives a
             // radius of 5.
