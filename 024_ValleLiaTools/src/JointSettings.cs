@@ -635,6 +635,9 @@ namespace ValleLia.Tools
 					}
 				}
 			}
+			// Custom data comes back from the keys Save writes, and is null when none are stored.
+			SettingsProvider customData = new SettingsProvider();
+			this.CustomData = PartsSubSetInfos.LoadSettingsProvider(customData, baseKey + ".CustomData", settings) ? customData : null;
 			SpotPartsTreeLanguage value30 = this.language;
 			// A stored language takes precedence over the values guessed above.
 			this.language = settings.GetEnum<SpotPartsTreeLanguage>(baseKey + ".Language", value30);
@@ -696,7 +699,7 @@ namespace ValleLia.Tools
 				string key3 = baseKey + ".NodesCount";
 				settings.SetValue<int>(key3, 0);
 			}
-			// CustomData is written here but is not read back by Load.
+			// CustomData is written under ".CustomData", where Load reads it back.
 			PartsSubSetInfos.SaveSettingsProvider(this.CustomData, baseKey + ".CustomData", settings);
 			SpotPartsTreeLanguage language = this.language;
 			string key4 = baseKey + ".Language";

@@ -6,7 +6,8 @@ namespace ValleLia.Tools.Tests
 {
     /// <summary>
     /// Tools repairs: burring heights kept over a save, sheet names counted past
-    /// 999, a mark group added after an empty load, and key groups with no keys.
+    /// 999, a mark group added after an empty load, key groups with no keys, and a
+    /// joint's custom data kept over a save.
     /// </summary>
     public class ToolSettingsTests
     {
@@ -72,6 +73,24 @@ namespace ValleLia.Tools.Tests
 
             Assert.Equal(1, categorize.Count);
             Assert.True(categorize.ContainsEntity(keys, 1u, 11u));
+        }
+
+        /// <summary>
+        /// A joint definition's custom data saved to the settings comes back on load.
+        /// </summary>
+        [Fact]
+        public void JointInfoKeepsCustomDataOverSaveAndLoad()
+        {
+            var saved = new PartsSubSetJointInfo { Name = "エルボ", CustomData = new SettingsProvider() };
+            saved.CustomData.SetValue("定尺長さ", "4000");
+            var settings = new SettingsProvider();
+            saved.Save("Joint0", settings);
+
+            var loaded = new PartsSubSetJointInfo();
+            loaded.Load("Joint0", settings);
+
+            Assert.Equal("4000", loaded.CustomData.get_String("定尺長さ"));
+            Assert.True(saved.IsEqualsForObjectCompare(loaded));
         }
     }
 }
