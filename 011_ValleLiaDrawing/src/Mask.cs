@@ -235,9 +235,10 @@ namespace ValleLia.Drawing
         //------------------------------
         public bool get_Contains(uint id)
         {
-            // Reports whether the ID has any entry at all, not whether the Contains bit is set.
+            // Reports whether the Contains bit is set. An ID with no entry reads as false.
             bool returnValue;
-            returnValue = this.m_dictionary.ContainsKey(id);
+            Mask.Flags flags = Mask.Flags.None;
+            returnValue = this.m_dictionary.TryGetValue(id, out flags) && (flags & Mask.Flags.Contains) != 0;
             System.GC.KeepAlive(this);
             return returnValue;
         }

@@ -81,5 +81,18 @@ namespace ValleLia.Drawing.Tests
             Assert.True(read.FindMask(5).get_Display(11));
             Assert.False(read.FindMask(6).get_Print(20));
         }
+
+        [Fact]
+        public void ClearingTheContainsBitOfAHiddenLayerReadsAsNotContained()
+        {
+            var mask = new Mask();
+            mask.set_Display(4, false);
+            mask.set_Contains(4, true);
+            Assert.True(mask.get_Contains(4));
+
+            mask.set_Contains(4, false);
+            Assert.False(mask.get_Contains(4));
+            Assert.False(mask.get_Display(4));
+        }
     }
 }
