@@ -61,20 +61,20 @@ namespace ValleLia.Drawing {
 		}
 
 		public void Set(PointF point, string text, Text.Alignment textAlignment) {
-			// Alignment names are given in Y-up terms. After the Y flip, a bottom anchor means the
-			// text extends downward on screen, so it maps to Near.
+			// The alignment names the anchor's place on the text. A bottom anchor means the text
+			// extends upward on screen, so in the drawn Y-down space it maps to Far.
 			Set( point, text );
 			textAlignment = Text.Setting.Plain( textAlignment );
 			switch(textAlignment) {
 			case Text.Alignment.LeftBottom:
 			case Text.Alignment.Bottom:
 			case Text.Alignment.RightBottom:
-				lineAlignment = StringAlignment.Near;
+				lineAlignment = StringAlignment.Far;
 				break;
 			case Text.Alignment.LeftTop:
 			case Text.Alignment.Top:
 			case Text.Alignment.RightTop:
-				lineAlignment = StringAlignment.Far;
+				lineAlignment = StringAlignment.Near;
 				break;
 			default:
 				lineAlignment = StringAlignment.Center;

@@ -47,5 +47,25 @@ namespace ValleLia.Drawing.Tests
                 Assert.True(inked > 30, inked + " pixels inked");
             }
         }
+
+        private class ProbedTextMark : TextMarkItem
+        {
+            public StringAlignment LineAlignment { get { return lineAlignment; } }
+        }
+
+        [Fact]
+        public void ABottomAnchoredMarkLabelSitsAboveItsAnchorAsAnUpwardOffsetDoes()
+        {
+            var upward = new ProbedTextMark();
+            upward.Set(new PointF(0, 0), "A", new PointF(0, 1), 10);
+            var bottom = new ProbedTextMark();
+            bottom.Set(new PointF(0, 0), "A", ValleLia.Drawing.Text.Alignment.LeftBottom);
+            var top = new ProbedTextMark();
+            top.Set(new PointF(0, 0), "A", ValleLia.Drawing.Text.Alignment.Top);
+
+            Assert.Equal(StringAlignment.Far, upward.LineAlignment);
+            Assert.Equal(StringAlignment.Far, bottom.LineAlignment);
+            Assert.Equal(StringAlignment.Near, top.LineAlignment);
+        }
     }
 }
