@@ -42,11 +42,6 @@ namespace ValleLia.Commands.Parts
                 //スポット処理
                 if (cmdSelectedPoint != null)
                 {
-                    if (createArg.IsConnectMode)
-                    {
-                        // Spot placement is not performed in connect mode; the caller gets false.
-                        return false;
-                    }
                     temp = null;
                     DBaseEnt = null;
                     if (GetSpotContainer(cmdSelectedPoint, ref temp, ref DBaseEnt) == false)
