@@ -55,9 +55,9 @@ namespace ValleLia.Commands.Parts
         /// </summary>
         public void SetTreeAndListParts(SpotPartsTree changeTree)
         {
-            this.treeView.SelectTreeNode(changeTree);
             bool checkSize = this.checkBoxChangeSize.Checked;
             bool editCheckSize = this.checkBoxChangeSizeForEdit.Checked;
+            this.treeView.SelectTreeNode(changeTree);
             if (this.listBoxPartsItem.Items.Count > 0)
                 this.listBoxPartsItem.SelectedIndex = 0;
             this.checkBoxChangeSize.Checked = checkSize;
