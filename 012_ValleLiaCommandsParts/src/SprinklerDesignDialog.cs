@@ -424,16 +424,12 @@ namespace ValleLia.Commands.Parts {
 
 		public bool UseDisplayDesign {
 			get {
-				// The checkbox is stored inverted: checked means UseDisplayDesign is false, and
-				// unchecked means true.
-				var r = !useDisplayDesignCheckBox.Checked;
+				var r = useDisplayDesignCheckBox.Checked;
 				GC.KeepAlive(this);
 				return r;
 			}
 			set {
-				// Inverting here keeps the setter symmetric with the getter, so a value written
-				// and read back is unchanged.
-				bool b = !value;
+				bool b = value;
 				useDisplayDesignCheckBox.Checked = b;
 				GC.KeepAlive(this);
 			}
@@ -667,8 +663,6 @@ namespace ValleLia.Commands.Parts {
 			// to 0 would give the circle the same reset value as the others.
 			SprayWaterCircleWidth = 1;
 			SprayWaterCirclePaint = PaintFlags.False;
-			// Setting this to true leaves the display design checkbox unchecked, because the
-			// property is inverted.
 			UseDisplayDesign = true;
 		}
 

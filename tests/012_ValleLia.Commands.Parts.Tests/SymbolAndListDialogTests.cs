@@ -8,7 +8,8 @@ namespace ValleLia.Commands.Parts.Tests
 {
     /// <summary>
     /// Parts command repairs: the symbol list that restores a stored choice, the list
-    /// move dialog with no user tabs and the parts registration tree with an unknown group.
+    /// move dialog with no user tabs, the sprinkler design dialog's display design box and the
+    /// parts registration tree with an unknown group.
     /// </summary>
     public class SymbolAndListDialogTests
     {
@@ -51,6 +52,25 @@ namespace ValleLia.Commands.Parts.Tests
 
                 Assert.True(e.Cancel);
                 Assert.Null(dialog.TreeParentNew);
+            }
+        }
+
+        /// <summary>
+        /// Ticking the display design box of the sprinkler design dialog turns the display design
+        /// on, and turning it on ticks the box.
+        /// </summary>
+        [Fact]
+        public void TickingTheDisplayDesignBoxTurnsTheDisplayDesignOn()
+        {
+            using (var dialog = new SprinklerDesignDialog())
+            {
+                var box = (CheckBox)typeof(SprinklerDesignDialog)
+                    .GetField("useDisplayDesignCheckBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+
+                box.Checked = true;
+                Assert.True(dialog.UseDisplayDesign);
+                dialog.UseDisplayDesign = false;
+                Assert.False(box.Checked);
             }
         }
 
