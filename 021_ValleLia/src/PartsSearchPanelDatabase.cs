@@ -917,12 +917,31 @@ namespace ValleLia
 		private List<Box> DivideBaseBox(Box baseBox, List<KeyValuePair<Box, DbEntity>> pillarBoxs)
 		{
 			List<Box> boxs = new List<Box>();
+			// Each pillar cuts its span along Vector out of the base range. The pieces left between
+			// the pillars are returned, or the whole range when no pillar crosses it.
+			Point left = baseBox.Center - baseBox.Vector * baseBox.Width * 0.5;
+			List<double[]> spans = new List<double[]>();
 			if (pillarBoxs != null && pillarBoxs.Count > 0)
 			{
 				for (int i = 0; i < pillarBoxs.Count; ++i)
 				{
-					boxs.Add(pillarBoxs[i].Key);
+					double position = (pillarBoxs[i].Key.Median - left).ComponentsOfVector(baseBox.Vector);
+					spans.Add(new double[] { position - pillarBoxs[i].Key.Width * 0.5, position + pillarBoxs[i].Key.Width * 0.5 });
 				}
+			}
+			spans.Add(new double[] { baseBox.Width, baseBox.Width });
+			double start = 0;
+			foreach (double[] span in spans.OrderBy(s => s[0]))
+			{
+				double end = System.Math.Min(span[0], baseBox.Width);
+				if (end > start && !Calc.IsNearValue(start, end))
+				{
+					Box box = baseBox;
+					box.Width = end - start;
+					box.Center = left + baseBox.Vector * ((start + end) * 0.5);
+					boxs.Add(box);
+				}
+				start = System.Math.Max(start, span[1]);
 			}
 			GC.KeepAlive(this);
 			return boxs;
