@@ -186,14 +186,15 @@ namespace ValleLia.Primitives
                 // Points.Add, so the shapes already made depend on Add taking its own copy of
                 // them.
                 temp2.Clear();
+                // Once a run has been split, the whole line can no longer be emitted as one closed
+                // shape. temp3 (closed) is cleared; the loop below then appends the first point to
+                // the last run to complete the loop. The first vertex starts a run without
+                // splitting one, so it keeps the line closed.
+                temp3 = false;
               }
               Math.Point temp11 = item.Point;
               temp2.Add(temp11);
               index = newIndex;
-              // Once a run has been split, the whole line can no longer be emitted as one closed
-              // shape. temp3 (closed) is cleared; the loop below then appends the first point to
-              // the last run to complete the loop.
-              temp3 = false;
             }
             else
             {

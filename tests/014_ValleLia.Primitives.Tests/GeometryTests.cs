@@ -8,7 +8,8 @@ namespace ValleLia.Primitives.Tests
 {
 	/// <summary>
 	/// The shapes the primitives build: a cube's mesh, a line's hit test and cut by a range, an
-	/// arc's angle range, the box steel's section and end cuts, and the pieces other parts copy.
+	/// arc's angle range, the box steel's section and end cuts, a circle brought back from hidden
+	/// lines, and the pieces other parts copy.
 	/// </summary>
 	public class GeometryTests
 	{
@@ -214,6 +215,21 @@ namespace ValleLia.Primitives.Tests
 			Near(P(-3, 2, 0), text.Point);
 			Near(MathPoint.XVector, text.Vector);
 			Near(MathPoint.ZVector, text.Normal);
+		}
+
+		[Fact]
+		public void FullyVisibleHiddenCircleComesBackAsACircle()
+		{
+			Math.Circle shape = new Math.Circle { Center = P(0, 0, 0), Normal = MathPoint.ZVector, Vector = MathPoint.XVector, Radius = 5 };
+			ValleLia.Drawing.HiddenLine hiddenLine = new ValleLia.Drawing.HiddenLine();
+			hiddenLine.AddCurve(new ValleLia.Drawing.CurveInfo { Center = shape.Center, Normal = shape.Normal, Vector = shape.Vector, XRadius = 5, YRadius = 5 }, shape.Divide(12), true);
+			ValleLia.Drawing.HiddenLines hiddenLines = new ValleLia.Drawing.HiddenLines();
+			hiddenLines.Add(hiddenLine);
+
+			PrimitiveList primitives = Primitive.CreatePrimitives(hiddenLines);
+
+			Circle circle = Assert.IsType<Circle>(Assert.Single(primitives));
+			Assert.Equal(5.0, circle.Shape.Radius, 6);
 		}
 
 		[Fact]
