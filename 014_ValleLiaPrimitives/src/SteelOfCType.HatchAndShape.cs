@@ -622,10 +622,10 @@ namespace ValleLia.Primitives
             Math.Point p7 = points[1] + vector - vectorYHeight;
             Math.Point p4 = points[0] - vectorYHeight;
 
-            points.Add(p4);
             points.Add(p5);
             points.Add(p6);
             points.Add(p7);
+            points.Add(p4);
 
             return points;
         }

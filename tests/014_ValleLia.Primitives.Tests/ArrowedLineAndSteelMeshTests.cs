@@ -6,8 +6,8 @@ using MathPoint = ValleLia.Math.Point;
 namespace ValleLia.Primitives.Tests
 {
 	/// <summary>
-	/// Primitive repairs: the overlap check of arrowed lines, the I-steel's mesh, the
-	/// scaling of tank bottoms and the box of an empty mesh.
+	/// Primitive repairs: the overlap check of arrowed lines, the I-steel's mesh, the C-steel's
+	/// lower edges, the scaling of tank bottoms and the box of an empty mesh.
 	/// </summary>
 	public class ArrowedLineAndSteelMeshTests
 	{
@@ -53,6 +53,33 @@ namespace ValleLia.Primitives.Tests
 			{
 				MathPoint vertex = mesh.Vertexs[i].Point;
 				Assert.True(edges[i].IsNear(vertex, 1e-6), $"point {i}: expected {edges[i]}, got {vertex}");
+			}
+		}
+
+		/// <summary>
+		/// The C-steel's lower edges come in the corner order of its mesh.
+		/// </summary>
+		[Fact]
+		public void CSteelLowerEdgesFollowTheMeshCorners()
+		{
+			SteelOfCType steel = new SteelOfCType();
+			steel.BasePoint = P(0, 0, 0);
+			steel.Normal = MathPoint.ZVector;
+			steel.Vector = MathPoint.XVector;
+			steel.HeightA = 100;
+			steel.HeightB = 50;
+			steel.ThicknessA = 7;
+			steel.ThicknessB = 5;
+			steel.Depth = 1000;
+
+			PointArray edges = steel.GetLowerEdges();
+			Math.Mesh mesh = steel.CreateMesh(new DivideSetting());
+
+			Assert.Equal(8, edges.Count);
+			for (int i = 0; i < edges.Count; i++)
+			{
+				MathPoint vertex = mesh.Vertexs[i].Point;
+				Assert.True(edges[i].IsNear(vertex, 1e-6), $"point {i}: expected {vertex}, got {edges[i]}");
 			}
 		}
 
