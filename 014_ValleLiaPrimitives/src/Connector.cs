@@ -2501,15 +2501,14 @@ namespace ValleLia.Primitives
                 AlphaType = this.ShadingAlphaType
             };
             Connector xConnector = (Connector)this.Clone();
-            // With StandardScale 0, mark sizes and bend radius are divided by the output scale, so
-            // marks keep a fixed size relative to the output scale. The clone keeps this connector
-            // unchanged.
+            // With StandardScale 0, mark sizes are divided by the output scale, so marks keep a
+            // fixed size relative to the output scale; the bend radius is a model length and is
+            // kept. The clone keeps this connector unchanged.
             if (this.StandardScale == 0.0)
             {
                 float value = (float)(1.0 / createSettings.Scale);
                 xConnector.MarkSizeS.Scale(value);
                 xConnector.MarkSizeE.Scale(value);
-                xConnector.BendRadius *= value;
             }
             PrimitiveList primList = new PrimitiveList();
             xConnector.CreateConnectorDrawingObjects(0, Matrix.Identity, 1.0, Math.Point.Empty, null, primList);

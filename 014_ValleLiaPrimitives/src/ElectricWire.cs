@@ -2412,12 +2412,11 @@ namespace ValleLia.Primitives
             ElectricWire ew = (ElectricWire)Clone();
 
 
-            // Mark sizes and the bend radius are screen-sized, so they are divided by the shading
-            // scale before being built in model space.
+            // Mark sizes are screen-sized, so they are divided by the shading scale before being
+            // built in model space. The bend radius is already in model units.
             float scale = (float)(1.0 / createSettings.Scale);
             ew.MarkSizeS.Scale(scale);
             ew.MarkSizeE.Scale(scale);
-            ew.BendRadius = ew.BendRadius * scale;
 
             PrimitiveList pl = new PrimitiveList();
             ew.CreateWireDrawingObjects(0, Matrix.Identity, 1.0, Math.Point.Empty, null, pl);

@@ -9,7 +9,7 @@ namespace ValleLia.Primitives.Tests
 	/// <summary>
 	/// The shapes the primitives build: a cube's mesh, a line's hit test and cut by a range, an
 	/// arc's angle range, the box steel's section and end cuts, a circle brought back from hidden
-	/// lines, and the pieces other parts copy.
+	/// lines, a shaded wire's bend, and the pieces other parts copy.
 	/// </summary>
 	public class GeometryTests
 	{
@@ -230,6 +230,61 @@ namespace ValleLia.Primitives.Tests
 
 			Circle circle = Assert.IsType<Circle>(Assert.Single(primitives));
 			Assert.Equal(5.0, circle.Shape.Radius, 6);
+		}
+
+		/// <summary>Keeps the line items a primitive hands to shading.</summary>
+		private class LineItems : Shading.ShadingEntity
+		{
+			public readonly System.Collections.Generic.List<Shading.ShadingLineItem> Items = new System.Collections.Generic.List<Shading.ShadingLineItem>();
+			public override void Add(Shading.ShadingLineItem shadingLineItem) => Items.Add(shadingLineItem);
+			public override void Add(Shading.ShadingFaceItem shadingFaceItem) { }
+			public override Shading.ShadingPanel ShadingPanel => throw new NotSupportedException();
+			public override bool HasItem => throw new NotSupportedException();
+			public override bool HasTextureItem => throw new NotSupportedException();
+			public override bool HasDrillItem => throw new NotSupportedException();
+			public override void Add(Shading.ShadingTextureItem shadingTextureItem) => throw new NotSupportedException();
+			public override void Add(Shading.ShadingTextItem shadingTextItem) => throw new NotSupportedException();
+			public override void Add(Shading.ShadingItem shadingItem) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingTextItem item, MathPoint point, System.Collections.Generic.List<Shading.BillboardPlane> planes) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingTextItem item, MathPoint point) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingFaceItem item, MathPoint point, System.Collections.Generic.List<Shading.BillboardPlane> planes) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingFaceItem item, MathPoint point) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingLineItem item, MathPoint point, System.Collections.Generic.List<Shading.BillboardPlane> planes) => throw new NotSupportedException();
+			public override void AddBillboard(Shading.ShadingLineItem item, MathPoint point) => throw new NotSupportedException();
+			public override void AddDrill(Shading.ShadingItem shadingItem, MathPoint centerPoint) => throw new NotSupportedException();
+			public override bool SimpleHitTest(PointF point, PointF vector, float zNear) => throw new NotSupportedException();
+			public override void HitTest(PointF point, PointF vector, float zNear, Shading.CutPlanes cutPlanes, bool gap, Shading.HitTestInfo info) => throw new NotSupportedException();
+			public override PointFArray GetSamePlaneTriangle(int itemIndex, int triangleIndex) => throw new NotSupportedException();
+			public override PointArray GetPoints() => throw new NotSupportedException();
+			public override RangeF GetRange() => throw new NotSupportedException();
+			public override Box GetBoundingBox(PointF normal, PointF vector) => throw new NotSupportedException();
+			public override Tools.VizitMesh[] GetVizitMeshs() => throw new NotSupportedException();
+			public override void WriteGLTF(Tools.GLTFDocument gltf, System.IO.BinaryWriter binaryWriter, MathPoint offset) => throw new NotSupportedException();
+			public override bool IsRenderPerforated(MathPoint basePoint, MathPoint position, MathPoint vector, double distance) => throw new NotSupportedException();
+		}
+
+		/// <summary>
+		/// The bend radius of a wire is a model length: shaded at a scale of 1/2, a corner with radius
+		/// 10 still leaves its legs 10 from the corner.
+		/// </summary>
+		[Fact]
+		public void ShadedWireBendKeepsItsModelRadius()
+		{
+			ElectricWire wire = new ElectricWire { Normal = MathPoint.ZVector, BendRadius = 10 };
+			wire.Points.Add(P(0, 0, 0));
+			wire.Points.Add(P(100, 0, 0));
+			wire.Points.Add(P(100, 100, 0));
+			LineItems shading = new LineItems();
+
+			wire.AddShadingItemsToShadingEntity(shading, new Tools.ShadingCreateSettings { Scale = 0.5 });
+
+			System.Collections.Generic.List<MathPoint> vertices = new System.Collections.Generic.List<MathPoint>();
+			foreach (Shading.POSITION_ONLY v in Assert.Single(shading.Items).Vertices)
+			{
+				vertices.Add(P(v.x, v.y, v.z));
+			}
+			Assert.Contains(vertices, v => v.IsNear(P(90, 0, 0), 1e-3));
+			Assert.Contains(vertices, v => v.IsNear(P(100, 10, 0), 1e-3));
 		}
 
 		[Fact]
