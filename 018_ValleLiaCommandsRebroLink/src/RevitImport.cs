@@ -588,7 +588,7 @@ namespace ValleLia.Commands.RebroLink
 			string workGroupName = ceqLayerGrpName + ".RebroLinkFromRevit";
 			string layoutName = workGroupName + "（設備）";
 
-			uint layerID = GetLayerID(DrwLayer.LayerCategory.Internet, elayerName, layoutName, penColor, penWidth, penPattern, penWidth, penPattern, workGroupName);
+			uint layerID = GetLayerID(DrwLayer.LayerCategory.Facility, elayerName, layoutName, penColor, penWidth, penPattern, penWidth, penPattern, workGroupName);
 			DrwLayer layer = Layers.FindLayer(layerID);
 			// A purpose is attached only to layers that do not have one yet, so a purpose already
 			// set on a layer is never overwritten. The loop does not break, so if several purposes

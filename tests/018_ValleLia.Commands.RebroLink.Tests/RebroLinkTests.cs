@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
 using RebroLinkForRevit.Documents;
@@ -117,6 +118,26 @@ namespace ValleLia.Commands.RebroLink.Tests
 
             valve.Mirrored = true;
             Assert.False(mappings.TryGetFamilyMappingInfo(contents, valve, ref mapping));
+        }
+
+        /// <summary>
+        /// An imported electrical element goes on a layer of the facility category, where the
+        /// electrical layers live and purposes can be set.
+        /// </summary>
+        [Fact]
+        public void ElectricalElementsGoOnFacilityLayers()
+        {
+            Database database = new Database((ValleLia.Databases.Document)null);
+            database.BeginBackup("Test");
+            RevitImport import = new RevitImport();
+            typeof(Command).GetField("database", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, database);
+            typeof(RevitImport).GetField("ceqLayerGrpName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, "Plan");
+            typeof(RevitImport).GetField("purposeEntities", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, new DbEntities());
+
+            uint layerID = (uint)typeof(RevitImport).GetMethod("GetElectricalLayerNameAndPenColor", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(import, new object[] { null, "Lighting Fixtures", null, new RevitMEPPartsInstance(), (short)7, (short)1, (short)1 });
+
+            Assert.Equal(ValleLia.Drawing.Layer.LayerCategory.Facility, database.Layers.FindLayer(layerID).Category);
         }
     }
 }
