@@ -114,10 +114,9 @@ namespace ValleLia.Commands.RebroLink
           }
           else
           {
-            // This branch runs for every type other than one-value and two-value sizes, so those
-            // get only Value1; one-value sizes fall through to the else and pass both Value1 and
-            // Value2.
-            if (chainedItem.Size.Type != SizeType.Pipe && chainedItem.Size.Type != SizeType.RefrigerantPipe)
+            // One-value (pipe) sizes pass only Value1; every other type passes Value1 and Value2,
+            // so a rectangular duct keeps its height.
+            if (chainedItem.Size.Type == SizeType.Pipe)
             {
               var mat1 = ExchangeCategory(chainedItem.Size.Value1);
               size.Set( [mat1] );

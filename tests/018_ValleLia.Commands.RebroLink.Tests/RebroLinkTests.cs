@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using ValleLia.Databases;
 using ValleLia.Entities.Facility;
+using ValleLia.Entities.FacilityItems;
 using RebroLinkForRevit.Documents;
 using RebroLinkForRevit.Elements;
 using Xunit;
@@ -138,6 +140,47 @@ namespace ValleLia.Commands.RebroLink.Tests
                 .Invoke(import, new object[] { null, "Lighting Fixtures", null, new RevitMEPPartsInstance(), (short)7, (short)1, (short)1 });
 
             Assert.Equal(ValleLia.Drawing.Layer.LayerCategory.Facility, database.Layers.FindLayer(layerID).Category);
+        }
+
+        /// <summary>
+        /// A rectangular duct end that falls to the undefined duct parts set keeps both its width
+        /// and its height in the size it is given, not a square of its width.
+        /// </summary>
+        [Fact]
+        public void UndefinedDuctSizeKeepsTheHeightOfARectangularEnd()
+        {
+            // The part set group names the mapping lists part sets under, as the program loads them.
+            string valueLists = Path.Combine(Path.GetTempPath(), "RebroLinkTests.ValueLists.xml");
+            File.WriteAllText(valueLists, "<ValueLists><ValueList ID=\"PartsSubSetOrder.GroupName\"><Item Name=\"ダクト\"/></ValueList></ValueLists>");
+            Application.ValueLists.Load(valueLists);
+            File.Delete(valueLists);
+            Database database = new Database((ValleLia.Databases.Document)null);
+            database.BeginBackup("Test");
+            PartsFolder folder = new PartsFolder { FolderID = "F" };
+            folder.DefaultFolderKey.AddRange(new[] { "", "ダクト", "矩形" });
+            folder.PropertyDatasReferrer.SetValue("サイズ種類", Size.sizeRectDuctCategory);
+            PartsSheet sheet = new PartsSheet { SheetID = "S" };
+            sheet.Add(folder);
+            database.CachePartsSheets.Add(sheet);
+            PartsSubSet subSet = (PartsSubSet)database.CreateEntity(typeof(PartsSubSet));
+            subSet.Name = "ダクト";
+            subSet.Pipes.Add(new PartsSubSetPipe(subSet) { AssemblyPath = "GUID\\S\\F" });
+            Purpose undefinedDuct = (Purpose)database.CreateEntity(typeof(Purpose));
+            undefinedDuct.Name = "未設定";
+            undefinedDuct.PurposeType = "未設定のダクト";
+            undefinedDuct.SubSetID = subSet.ID;
+
+            RevitImport import = new RevitImport();
+            typeof(Command).GetField("database", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, database);
+            typeof(RevitImport).GetField("mepMappings", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, new RevitMEPMappings(database, null));
+            ChainedItem end = new ChainedItem { Size = new Size { Category = Size.sizeRectDuctCategory } };
+            end.Size.Set(400, 300);
+
+            object[] args = { end, 0u, 0u };
+            Size size = (Size)typeof(RevitImport).GetMethod("GetPartsSubSetSize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(import, args);
+
+            Assert.Equal(400.0, size.W);
+            Assert.Equal(300.0, size.H);
         }
     }
 }
