@@ -71,7 +71,7 @@ namespace ValleLia.Commands.RebroLink
         string layerName = "接続用" + " (";
         layerName += undefinedPurpose.Name;
         layerName += ")";
-        var layerID = GetLayerID(ValleLia.Drawing.Layer.LayerCategory.Parts
+        var layerID = GetLayerID(ValleLia.Drawing.Layer.LayerCategory.Facility
           , layerName
           , layerGrpName + "（設備）"
           , 7

@@ -144,7 +144,8 @@ namespace ValleLia.Commands.RebroLink.Tests
 
         /// <summary>
         /// A rectangular duct end that falls to the undefined duct parts set keeps both its width
-        /// and its height in the size it is given, not a square of its width.
+        /// and its height in the size it is given, not a square of its width, and goes on a
+        /// facility layer, as the layer's purpose asks.
         /// </summary>
         [Fact]
         public void UndefinedDuctSizeKeepsTheHeightOfARectangularEnd()
@@ -181,6 +182,7 @@ namespace ValleLia.Commands.RebroLink.Tests
 
             Assert.Equal(400.0, size.W);
             Assert.Equal(300.0, size.H);
+            Assert.Equal(ValleLia.Drawing.Layer.LayerCategory.Facility, database.Layers.FindLayer((uint)args[1]).Category);
         }
     }
 }
