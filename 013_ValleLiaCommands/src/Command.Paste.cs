@@ -791,8 +791,8 @@ namespace ValleLia.Commands
                         // カスタムパターン番号の変更が発生した場合には参照情報を修正する
                         createdEntity.ReplacedPatternNo(replacedCustomPatternNo);
 
-                        // Unlike the parts set conversions, only one of these runs, the first
-                        // whose version bound applies.
+                        // As with the parts set conversions, every conversion whose version
+                        // bound applies runs, oldest first.
                         if (version < 17040128)
                         {
                             if (createdEntity is Purpose createPurpose)
@@ -801,7 +801,7 @@ namespace ValleLia.Commands
                                 createPurpose.EntityConvert();
                             }
                         }
-                        else
+
                         if (version < 134217742)
                         {
                             if (createdEntity is Purpose createPurpose)
@@ -809,7 +809,7 @@ namespace ValleLia.Commands
                                 createPurpose.EntityConvert0800000E();
                             }
                         }
-                        else
+
                         if (version < 167837696)
                         {
                             if (createdEntity is Purpose createPurpose)

@@ -11,8 +11,8 @@ using Xunit;
 namespace ValleLia.Commands.Tests
 {
     /// <summary>
-    /// Command repairs: the chart text editor's paste and the conversion that adds
-    /// the parts subsets an old drawing lacks.
+    /// Command repairs: the chart text editor's paste, the conversion that adds
+    /// the parts subsets an old drawing lacks and the pasting of purposes from old drawings.
     /// </summary>
     public class ChartPasteAndSubsetTests
     {
@@ -58,6 +58,34 @@ namespace ValleLia.Commands.Tests
             db.EndBackup(false, false, false);
 
             Assert.Single(db.FindEntities(typeof(PartsSubSet)).Values.OfType<PartsSubSet>(), s => s.Name == name);
+        }
+
+        /// <summary>
+        /// A purpose pasted from a drawing older than two of the purpose conversions gets both: a
+        /// purpose with a manual code from version 8.0.0.0 has its code quoted.
+        /// </summary>
+        [Fact]
+        public void APurposePastedFromAnOldDrawingGetsEveryLaterConversion()
+        {
+            Database from = TheProgram.NewDrawing().Database;
+            from.BeginBackup("Test");
+            var purpose = (Purpose)from.CreateEntity(typeof(Purpose));
+            purpose.Name = "Pasted";
+            purpose.ManualCode = "M";
+            from.EndBackup(false, false, false);
+            Database db = TheProgram.NewDrawing().Database;
+            var command = new Probe();
+            typeof(Command).GetField("database", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(command, db);
+            var entities = new DbEntities();
+            entities.Add(purpose);
+
+            db.BeginBackup("Test");
+            typeof(Command).GetMethod("Paste_CreateFacilityPurpose", BindingFlags.Instance | BindingFlags.NonPublic, null,
+                new[] { typeof(DbEntities), typeof(ReplacedInformation), typeof(Int16Dictionary), typeof(uint) }, null)
+                .Invoke(command, new object[] { entities, new ReplacedInformation(), new Int16Dictionary(), 0x08000000u });
+            db.EndBackup(false, false, false);
+
+            Assert.True(db.FindEntities(typeof(Purpose)).Values.OfType<Purpose>().Single(p => p.Name == "Pasted").QuoteCode);
         }
     }
 }
