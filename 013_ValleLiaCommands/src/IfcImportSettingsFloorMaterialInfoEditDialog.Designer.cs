@@ -84,6 +84,7 @@ namespace ValleLia.Commands
 			Name = "IfcImportSettingsFloorMaterialInfoEditDialog";
 			ShowIcon = false;
 			ShowInTaskbar = false;
+			FormClosing += IfcImportSettingsFloorMaterialInfoEditDialog_FormClosing;
 			ResumeLayout(false);
 		}
 		#endregion

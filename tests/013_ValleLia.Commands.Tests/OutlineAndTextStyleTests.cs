@@ -1,3 +1,4 @@
+using System.Windows.Forms;
 using ValleLia.Math;
 using ValleLia.Tests;
 using ValleLia.Tools;
@@ -6,8 +7,8 @@ using Xunit;
 namespace ValleLia.Commands.Tests
 {
     /// <summary>
-    /// Command repairs: joining picked lines into one outline and the text style
-    /// dialog's preset.
+    /// Command repairs: joining picked lines into one outline, the text style
+    /// dialog's preset and the IFC floor material dialog's OK.
     /// </summary>
     public class OutlineAndTextStyleTests
     {
@@ -47,6 +48,25 @@ namespace ValleLia.Commands.Tests
                 TextFormatSetting read = dialog.Format;
                 Assert.False(read.Custom);
                 Assert.Equal("Preset", read.FormatName);
+            }
+        }
+
+        /// <summary>
+        /// OK in the IFC floor material dialog with the classification left empty says so and
+        /// keeps the dialog open.
+        /// </summary>
+        [Fact]
+        public void FloorMaterialDialogKeepsOpenOnOkWithAnEmptyClassification()
+        {
+            TheProgram.NewDrawing();
+            using (var dialog = new IfcImportSettingsFloorMaterialInfoEditDialog(null, null))
+            {
+                dialog.Show();
+                dialog.DialogResult = DialogResult.OK;
+                string message = TheProgram.CloseMessageBoxes(() => dialog.Close());
+
+                Assert.Equal("分類が設定されていません。\n", message);
+                Assert.True(dialog.Visible);
             }
         }
     }
