@@ -406,8 +406,8 @@ namespace ValleLia.Commands
         /// <returns></returns>
         protected override Math.Line GetRubberCrossLine(Viewport viewport)
         {
-            // Builds the snapped rubber line from basePoint, also storing the plane X/Y of the
-            // mouse in reviseXValue and reviseYValue as a side effect.
+            // Builds the snapped rubber line from basePoint; the plane X/Y of the mouse are kept
+            // in locals, so the revised values of the current pick are left as they are.
             Math.Line line = new Math.Line();
             line.S = basePoint;
 
@@ -450,14 +450,13 @@ namespace ValleLia.Commands
             // Plane X is the component along vector; plane Y is the component along normal ×
             // vector, so the two axes stay right-handed about normal.
             Point v1 = line.E - basePoint;
-            reviseXValue = Point.Dot(vector, v1);
+            double px = Point.Dot(vector, v1);
 
             Point v2 = line.E - basePoint;
             double py = Point.Dot(Point.Cross(normal, vector), v2);
-            reviseYValue = py;
 
             // Z is left at 0 so AngleXY measures the angle inside the plane's own X/Y axes.
-            Point rp = new Point(reviseXValue, py, 0);
+            Point rp = new Point(px, py, 0);
 
             double angle = reviseAngle;
             bool shift = Application.ModifierKeys.Shift;
@@ -531,8 +530,7 @@ namespace ValleLia.Commands
                 return true;
             }
             // The next steps repeat the rubber-line construction from GetRubberCrossLine with the
-            // search point in place of the mouse, and they overwrite reviseXValue and reviseYValue
-            // as well.
+            // search point in place of the mouse, keeping its plane X/Y in locals as well.
             Math.Line line = new Math.Line();
             line.S = basePoint;
             // searchPoint.Point is used as it is, with no viewport conversion before the
@@ -562,13 +560,12 @@ namespace ValleLia.Commands
 
 
             Point v1 = line.E - basePoint;
-            reviseXValue = Point.Dot(vector, v1);
+            double px = Point.Dot(vector, v1);
 
             Point v2 = line.E - basePoint;
             double py = Point.Dot(Point.Cross(normal, vector), v2);
-            reviseYValue = py;
 
-            Point rp = new Point(reviseXValue, py, 0);
+            Point rp = new Point(px, py, 0);
 
             double angle = reviseAngle;
             bool shift = Application.ModifierKeys.Shift;

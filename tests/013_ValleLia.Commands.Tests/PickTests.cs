@@ -132,6 +132,26 @@ namespace ValleLia.Commands.Tests
             Assert.Equal(new[] { cloud.ID }, TheProgram.Selection(doc).Items.Select(i => i.Entity.ID).ToArray());
         }
 
+        /// <summary>
+        /// Drawing the rubber cross of a vector pick on a plane leaves the revised position of the
+        /// pick (100, 0) as it is; the mouse's own plane position (37, 3) does not replace it.
+        /// </summary>
+        [Fact]
+        public void TheRubberCrossOfAVectorOnAPlaneKeepsTheRevisedPosition()
+        {
+            var select = new SelectVectorOnPlane();
+            BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(SelectVectorOnPlane).GetField("normal", flags).SetValue(select, ValleLia.Math.Point.ZVector);
+            typeof(SelectVectorOnPlane).GetField("vector", flags).SetValue(select, ValleLia.Math.Point.XVector);
+            typeof(SelectVectorOnPlane).GetField("reviseXValue", flags).SetValue(select, 100.0);
+            typeof(SelectSearchPointItem).GetField("activePaperPoint", flags).SetValue(select, new ValleLia.Math.Point(37, 3, 0));
+
+            typeof(SelectVectorOnPlane).GetMethod("GetRubberCrossLine", flags).Invoke(select, new object[] { null });
+
+            Assert.Equal(100.0, typeof(SelectVectorOnPlane).GetField("reviseXValue", flags).GetValue(select));
+            Assert.Equal(0.0, typeof(SelectVectorOnPlane).GetField("reviseYValue", flags).GetValue(select));
+        }
+
         // Two points of the view inside the current viewport, far apart.
         private static System.Drawing.Point[] Corners(Document doc)
         {
