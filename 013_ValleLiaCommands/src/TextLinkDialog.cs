@@ -481,10 +481,9 @@ namespace ValleLia.Commands
 
 			PropertyInfo info = Application.PropertyInfos[propertyID];
 			ValueList vl = GetValueList(info.FormatID);
-			// The last item of the filtered list is never chosen by a saved index; with 5 items
-			// only indexes 0 to 3 are applied, and anything else leaves the combo unchanged and
-			// returns false.
-			if (index >= 0 && index < vl.Count - 1)
+			// A saved index within the filtered list (0 to 4 with 5 items) is applied; anything
+			// else leaves the combo unchanged and returns false.
+			if (index >= 0 && index < vl.Count)
 			{
 				dataGridViewLink[1, n].Value = dbEntity.GetPropertyText(info, vl[index].Name);
 				combo.Value = combo.Items[index];

@@ -1,4 +1,7 @@
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
+using ValleLia.Databases;
 using ValleLia.Math;
 using ValleLia.Tests;
 using ValleLia.Tools;
@@ -8,7 +11,7 @@ namespace ValleLia.Commands.Tests
 {
     /// <summary>
     /// Command repairs: joining picked lines into one outline, the text style
-    /// dialog's preset and the IFC floor material dialog's OK.
+    /// dialog's preset, the IFC floor material dialog's OK and the data link dialog's date formats.
     /// </summary>
     public class OutlineAndTextStyleTests
     {
@@ -67,6 +70,46 @@ namespace ValleLia.Commands.Tests
 
                 Assert.Equal("分類が設定されていません。\n", message);
                 Assert.True(dialog.Visible);
+            }
+        }
+
+        /// <summary>
+        /// The last date format picked in the data link dialog is the one shown when it is opened
+        /// again (the date property given three formats, as the program's lists give it).
+        /// </summary>
+        [Fact]
+        public void DataLinkDialogRemembersTheLastDateFormat()
+        {
+            DbEntity settings = TheProgram.NewDrawing().Database.FindDocumentSettingsEntity();
+            string file = Path.Combine(Path.GetTempPath(), "ValleLia.Commands.Tests.DateFormats.xml");
+            File.WriteAllText(file, "<ValueLists><ValueList ID=\"TestDate\"><Item Name=\"yyyy\"/><Item Name=\"MM\"/><Item Name=\"dd\"/></ValueList>" +
+                "<ValueList ID=\"TestDateTitle\"><Item Name=\"yyyy\" Value=\"Year\"/><Item Name=\"MM\" Value=\"Month\"/><Item Name=\"dd\" Value=\"Day\"/></ValueList></ValueLists>");
+            Application.ValueLists.Load(file);
+            ValleLia.Tools.PropertyInfo info = Application.PropertyInfos["DocumentSystemInfo.CurrentDateTime"];
+            string formatID = info.FormatID;
+            bool textLink = info.TextLink;
+            info.FormatID = "TestDate";
+            info.TextLink = true;
+            try
+            {
+                foreach (bool reopen in new[] { false, true })
+                {
+                    using (var dialog = new TextLinkDialog { dbEntity = settings })
+                    {
+                        dialog.Show();
+                        var grid = (DataGridView)typeof(TextLinkDialog).GetField("dataGridViewLink", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                        var combo = (DataGridViewComboBoxCell)grid[2, dialog.listIDs.IndexOf(info.ID)];
+                        if (reopen)
+                            Assert.Equal("Day", combo.Value);
+                        combo.Value = "Day";
+                        dialog.Close();
+                    }
+                }
+            }
+            finally
+            {
+                info.FormatID = formatID;
+                info.TextLink = textLink;
             }
         }
     }
