@@ -311,7 +311,7 @@ namespace ValleLia.Databases{
         }
 
         /// <summary>
-        /// Thumbnail variant: only entities in Normal status are drawn, and existing entries are
+        /// Thumbnail variant: only entities in Create status are drawn, and existing entries are
         /// never removed.
         /// </summary>
         protected void SetDrawEntityToLayoutThumbnail(ValleLia.Drawing.Layout layout, DbEntity entity)
@@ -321,7 +321,7 @@ namespace ValleLia.Databases{
             ValleLia.Drawing.DrawEntity de = layout.DrawEntities.Find(cid);
             if (de == null)
             {
-                if (entity.status == EntityStatus.Normal)
+                if (entity.status == EntityStatus.Create)
                 {
                     layout.CreateDrawEntityMode = ValleLia.Drawing.CreateDrawEntityMode.Normal;
                     GC.KeepAlive(this);

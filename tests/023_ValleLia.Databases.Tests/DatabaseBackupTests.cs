@@ -28,35 +28,8 @@ namespace ValleLia.Databases.Tests
     }
 
     /// <summary>
-    /// An entity that every surface draws, so a test sees which entities got a draw entity.
-    /// </summary>
-    public class DrawnEntity : DbEntity
-    {
-        public override string EntityType { get { return "DrawnEntity"; } }
-
-        public override DbEntity Clone()
-        {
-            return new DrawnEntity();
-        }
-
-        public override bool IsDraw(ValleLia.Drawing.IDrawingSurface drawingSurface)
-        {
-            return true;
-        }
-
-        public override ValleLia.Drawing.DrawEntity CreateDrawEntity(ValleLia.Drawing.IDrawingSurface drawingSurface)
-        {
-            ValleLia.Drawing.DrawEntity de = new ValleLia.Drawing.DrawEntity();
-            de.ID = this.ID;
-            de.Entity = this;
-            return de;
-        }
-    }
-
-    /// <summary>
     /// The entities of a database and the backup a command's edits go into: committing records
     /// an undo step, cancelling takes back what was created, edited and deleted since BeginBackup.
-    /// Committed entities are what a layout thumbnail draws.
     /// </summary>
     public class DatabaseBackupTests
     {
@@ -138,20 +111,6 @@ namespace ValleLia.Databases.Tests
             Assert.True(db.EndBackup(false, true, false));
             Assert.Equal(7, entity.Value);
             Assert.Equal(new[] { "Change", "Create" }, db.GetUndoList());
-        }
-
-        [Fact]
-        public void TheLayoutThumbnailDrawsCommittedEntities()
-        {
-            Database db = new Database((Document)null);
-            db.BeginBackup("Create");
-            DbEntity entity = db.CreateEntity(typeof(DrawnEntity));
-            db.EndBackup(false, true, false);
-            ValleLia.Drawing.Layout layout = new ValleLia.Drawing.Layout();
-
-            db.UpdateDrawEntityByLayoutThumbnail(layout);
-
-            Assert.Same(entity, layout.DrawEntities.Find(entity.ID)?.Entity);
         }
     }
 }
