@@ -13,7 +13,7 @@ namespace ValleLia.Drawing
         // 印刷
         public bool Enable;
         /// <summary>
-        /// Only ViewportNameRightScale adds the scale to the text in GetTextSetting. Every other
+        /// Only ViewportNameAndScale adds the scale to the text in GetTextSetting. Every other
         /// type prints the name alone.
         /// </summary>
         public ViewportNamePrintType PrintType;
