@@ -6,7 +6,8 @@ namespace ValleLia.Drawing.Tests
 {
     /// <summary>
     /// The layer mask of a viewport: a layer without an entry is shown, searched, printed and
-    /// painted; an entry holds the switched-off flags only.
+    /// painted; an entry holds the switched-off flags only, and the contains bit reads back as it
+    /// was set.
     /// </summary>
     public class MaskTests
     {

@@ -9,6 +9,7 @@ namespace ValleLia.Drawing.Tests
     /// A text's glyphs are drawn inside the view's clip: the view's buffers are clipped to the
     /// window, and the text's own matrix is then put on the view's transform (under Mono,
     /// Graphics.MultiplyTransform moved the clip off the window and every glyph was cut away).
+    /// A mark label anchored at its bottom sits above its point, as an upward offset puts it.
     /// </summary>
     public class TextItemTests
     {
