@@ -442,17 +442,13 @@ namespace ValleLia.Commands.Architecture
         {
             get
             {
-                // This property is the inverse of the check box: it returns true when the box is
-                // unchecked. Example: Checked = false gives useDesign = 1, so the result is true.
-                int useDesign = this.useDisplayDesignCheckBox.Checked ? 0 : 1;
+                int useDesign = this.useDisplayDesignCheckBox.Checked ? 1 : 0;
                 GC.KeepAlive((object) this);
                 return useDesign != 0;
             }
             set
             {
-                // The setter keeps the same inversion. Passing true gives boxChecked = 0, which leaves
-                // the box unchecked; passing false checks it.
-                byte boxChecked = value ? (byte)0 : (byte)1;
+                byte boxChecked = value ? (byte)1 : (byte)0;
                 this.useDisplayDesignCheckBox.Checked = (uint) boxChecked > 0U;
                 GC.KeepAlive((object) this);
             }
@@ -733,8 +729,6 @@ namespace ValleLia.Commands.Architecture
             this.TextColor = (short) 0;
             this.BalloonColor = (short) 0;
             this.BalloonWidth = (short) 0;
-            // Because of that inversion, setting UseDisplayDesign to true here leaves the check
-            // box unchecked after a reset.
             this.UseDisplayDesign = true;
         }
 

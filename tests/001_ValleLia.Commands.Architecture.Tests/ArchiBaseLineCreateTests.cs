@@ -40,5 +40,16 @@ namespace ValleLia.Commands.Architecture.Tests
             Assert.Equal(2, db.FindEntities(typeof(ValleLia.Entities.Architecture.ArchiBaseLine)).Count);
             command.End();
         }
+
+        /// <summary>The design dialog's "use display design" box shows the value it is given and reads back as it shows.</summary>
+        [Fact]
+        public void TheDesignDialogShowsUseDisplayDesignAsChecked()
+        {
+            using (ArchiBaseLineDesignDialog dialog = new ArchiBaseLineDesignDialog())
+            {
+                dialog.UseDisplayDesign = true;
+                Assert.True(((System.Windows.Forms.CheckBox)dialog.Controls["useDisplayDesignCheckBox"]).Checked);
+            }
+        }
     }
 }
