@@ -95,9 +95,9 @@ namespace ValleLia.Commands.IFCdirect
 					{
 						Viewport viewport = viewportList[ vpLoop] ;
 						Ent.Drawing.Viewport VPE = (this.FindEntity( viewport.ID) as Ent.Drawing.Viewport) ;
-						VPE.EnabledPlanBasePoint = true ;
 						if (VPE != null)
 						{
+							VPE.EnabledPlanBasePoint = true ;
 							// Viewport 0 of the first floor layout sets the scale and centre for
 							// viewport 0 of every later floor layout, and viewport 1 does the same
 							// for viewport 1. This keeps every floor sheet at the same framing.
