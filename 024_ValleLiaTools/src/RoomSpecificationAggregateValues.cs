@@ -115,13 +115,13 @@ namespace ValleLia.Tools
 		}
 		public void Copy(RoomSpecificationAggregateValues source)
 		{
-			// The index table and each room object are shared with the source, not duplicated, so
-			// editing a room through a clone also changes the source.
+			// The index table is shared with the source, while each room object is cloned, so
+			// editing a room through a clone leaves the source unchanged.
 			this.indexTable = source.indexTable;
 			this.rooms.Clear();
 			foreach (var key in source.rooms.Keys)
 			{
-				this.rooms[key] = source.rooms[key];
+				this.rooms[key] = source.rooms[key].Clone();
 			}
 		}
 		public RoomSpecificationAggregateValues Clone()

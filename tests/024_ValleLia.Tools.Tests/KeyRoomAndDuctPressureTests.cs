@@ -7,7 +7,7 @@ namespace ValleLia.Tools.Tests
 	/// <summary>
 	/// Tools repairs: mixed print settings with different keys, the room data taken
 	/// out of a shortcut's sub-argument, a duct line's pressure with a changed length, and the
-	/// purpose mark ratio of a store without it.
+	/// purpose mark ratio of a store without it, and a cloned room aggregate edited apart from its source.
 	/// </summary>
 	public class KeyRoomAndDuctPressureTests
 	{
@@ -75,6 +75,21 @@ namespace ValleLia.Tools.Tests
 			setting.Read(reader, "");
 
 			Assert.Equal(80.0, setting.PurposeMarkRatio, 6);
+		}
+
+		/// <summary>
+		/// Equipment set for a room of a cloned aggregate stays out of the source's room.
+		/// </summary>
+		[Fact]
+		public void EquipmentSetOnAClonedAggregateLeavesTheSourceRoomAlone()
+		{
+			var source = new RoomSpecificationAggregateValues();
+			source.SetRoomValues("1F", "Office", new[] { "20" });
+			source.Clone().SetEquipmentValues("1F", "Office", "FCU", new[] { "1" });
+
+			int count = -1;
+			Assert.True(source.TryGetEquipmentCount("1F", "Office", ref count));
+			Assert.Equal(0, count);
 		}
 	}
 }
