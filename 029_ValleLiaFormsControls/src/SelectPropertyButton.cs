@@ -741,8 +741,8 @@ namespace ValleLia.Forms.Controls
         /// <summary>
         /// Adds a category only once. When the category is in the application's master category
         /// list, the code looks for the first dropdown item that comes later in that list and
-        /// inserts at that item's master-list index minus one. If the category is missing from the
-        /// master list, or no later item exists, it is appended at the end.
+        /// inserts just before that item. If the category is missing from the master list, or no
+        /// later item exists, it is appended at the end.
         /// </summary>
         private void AddCategoryIfNothing(string categoryName)
         {
@@ -761,9 +761,9 @@ namespace ValleLia.Forms.Controls
                         int otherIndex = categoryList.IndexOf(text);
                         if (otherIndex >= 0 && categoryIndex < otherIndex)
                         {
-                            // The insert index comes from categoryList, the master list, not from
-                            // the position of the item in CategoryItems.
-                            this.CategoryItems.Insert(otherIndex - 1, categoryName);
+                            // The dropdown may leave out categories of the master list, so the
+                            // position in CategoryItems is used, not the master-list index.
+                            this.CategoryItems.Insert(i, categoryName);
                             GC.KeepAlive(this);
                             return;
                         }

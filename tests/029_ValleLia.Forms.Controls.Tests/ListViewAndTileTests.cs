@@ -12,7 +12,8 @@ namespace ValleLia.Forms.Controls.Tests
     /// <summary>
     /// Plain inputs that used to crash or show a wrong result: a linked list's cells, three tiles
     /// moved down, a page bar that shrinks while scrolled, a part removed before the selected one,
-    /// the first subset of a new list, and a board drop-down closed with nothing chosen.
+    /// the first subset of a new list, a board drop-down closed with nothing chosen, and the board
+    /// info category added to a category list shorter than the application's.
     /// </summary>
     public class ListViewAndTileTests
     {
@@ -127,6 +128,23 @@ namespace ValleLia.Forms.Controls.Tests
 
             Assert.Null(thrown);
             Assert.False(reported);
+        }
+
+        [Fact]
+        public void BoardInfoCategoryGoesBeforeTheNextCategoryOfAShortList()
+        {
+            string file = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(file, "<Infos>" + string.Concat(new[] { "A", "盤情報 (1次側)", "B", "C", "D" }.Select((c, i) =>
+                $"<Category Name=\"{c}\"><PropertyInfo Name=\"P\" ID=\"Test{i}.P\"><CellType>Text</CellType></PropertyInfo></Category>")) + "</Infos>");
+            ValleLia.Application.PropertyInfos.Load(file);
+            using (var button = new SelectPropertyButton())
+            {
+                button.CategoryItems.AddRange(new[] { "A", "D" });
+
+                button.AddElBoardManagementPrimaryTableItemTitles(new[] { "X" });
+
+                Assert.Equal(new object[] { "A", "盤情報 (1次側)", "D" }, button.CategoryItems.ToArray());
+            }
         }
     }
 }
