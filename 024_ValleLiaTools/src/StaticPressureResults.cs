@@ -154,11 +154,15 @@ namespace ValleLia.Tools
         }
         /// <summary>
         /// The start point is set only when exactly one item is held after adding. Passing an empty
-        /// list to an empty collection indexes -1 and throws.
+        /// list to an empty collection leaves both points as they were.
         /// </summary>
         public void AddRange(List<StaticPressureResult> list)
         {
             resultList.AddRange(list);
+            if (Count == 0)
+            {
+                return;
+            }
             if (Count == 1)
             {
                 rubberStartPoint = resultList[0].RubberS;

@@ -6,8 +6,9 @@ namespace ValleLia.Tools.Tests
 {
 	/// <summary>
 	/// Tools repairs: mixed print settings with different keys, the room data taken
-	/// out of a shortcut's sub-argument, a duct line's pressure with a changed length, and the
-	/// purpose mark ratio of a store without it, and a cloned room aggregate edited apart from its source.
+	/// out of a shortcut's sub-argument, a duct line's pressure with a changed length, an empty
+	/// list added to a duct line without results, the purpose mark ratio of a store without it,
+	/// and a cloned room aggregate edited apart from its source.
 	/// </summary>
 	public class KeyRoomAndDuctPressureTests
 	{
@@ -56,6 +57,19 @@ namespace ValleLia.Tools.Tests
 			result.OverwriteLength(20.0);
 
 			Assert.Equal(24.0, result.GetDuctPressure(), 6);
+		}
+
+		/// <summary>
+		/// Adding an empty list of results to a line without results leaves it empty.
+		/// </summary>
+		[Fact]
+		public void AddingNoResultsToAnEmptyDuctLineLeavesItEmpty()
+		{
+			var results = new StaticPressureResults();
+
+			results.AddRange(new System.Collections.Generic.List<StaticPressureResult>());
+
+			Assert.Equal(0, results.Count);
 		}
 
 		/// <summary>
