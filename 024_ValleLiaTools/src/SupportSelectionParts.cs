@@ -135,13 +135,13 @@ namespace ValleLia.Tools
 				if (this.Count != count || Size != size)
 				{
 					// 大小関係が一致するか？
-					if (this.Count > count && Size > size)
+					if (this.Count < count && Size < size)
 					{
 						// 肯定的
 						return 1;
 					}
 					// 大小関係が一致するか？
-					if (this.Count < count && Size < size)
+					if (this.Count > count && Size > size)
 					{
 						// 否定的
 						return -1;

@@ -6,8 +6,8 @@ namespace ValleLia.Tools.Tests
 {
     /// <summary>
     /// Tools repairs: burring heights kept over a save, sheet names counted past
-    /// 999, a mark group added after an empty load, key groups with no keys, and a
-    /// joint's custom data kept over a save.
+    /// 999, a mark group added after an empty load, key groups with no keys, a
+    /// joint's custom data kept over a save, and a support insert's size order.
     /// </summary>
     public class ToolSettingsTests
     {
@@ -91,6 +91,22 @@ namespace ValleLia.Tools.Tests
 
             Assert.Equal("4000", loaded.CustomData.get_String("定尺長さ"));
             Assert.True(saved.IsEqualsForObjectCompare(loaded));
+        }
+
+        /// <summary>
+        /// A table insert smaller in count and size than the support's insert is a positive match,
+        /// as a smaller table section is for the steel kinds.
+        /// </summary>
+        [Fact]
+        public void SmallerTableInsertIsAPositiveMatchForALargerSupportInsert()
+        {
+            var insert = new SupportSelectionPartsMaterialSteelOfInsertInfo(null) { Count = 2, Type = "SteelOfInsert", Size = 12 };
+            var values = new List<SupportSelectionParameter> {
+                new SupportSelectionParameter("IsAnchorBolt", false), new SupportSelectionParameter("Count", 4),
+                new SupportSelectionParameter("Type", "SteelOfInsert"), new SupportSelectionParameter("Size", 16) };
+            bool isUnknown = false;
+
+            Assert.Equal(1, insert.CompareTo(values, ref isUnknown));
         }
     }
 }
