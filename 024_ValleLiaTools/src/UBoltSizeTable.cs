@@ -153,7 +153,8 @@ namespace ValleLia.Tools
 				if (itemElement.Name == TagName2)
 				{
 					UBoltSizeItem item = new UBoltSizeItem(this);
-					item.Load(itemElement);
+					if (!item.Load(itemElement))
+						continue;
 					this.items.Add(item);
 					// Every item is also registered in the parent table by its full ID; a later
 					// item with the same ID replaces the earlier entry.

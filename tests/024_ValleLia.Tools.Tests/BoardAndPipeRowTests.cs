@@ -7,7 +7,8 @@ namespace ValleLia.Tools.Tests
 {
 	/// <summary>
 	/// Tool repairs: board management info saved under a key, the drawing note of a
-	/// pipe exchange row, the text type of an Excel XML cell and the emergency lighting clauses.
+	/// pipe exchange row, the text type of an Excel XML cell, the emergency lighting clauses and
+	/// a U-bolt item that fails to load.
 	/// </summary>
 	public class BoardAndPipeRowTests
 	{
@@ -93,6 +94,21 @@ namespace ValleLia.Tools.Tests
 			list.Add(new EmergencyLightingItem { No = "3", Type = "B1", Height = 2.5f, Distance = 5.0 });
 
 			Assert.Equal(new[] { "A1", "B'1", "A'1", "B1" }, list.GetElectricLightShapeTypes());
+		}
+
+		/// <summary>
+		/// A U-bolt item whose text has no folder separator is left out of its group, so a search
+		/// for its size gets the next listed item.
+		/// </summary>
+		[Fact]
+		public void UBoltGroupLeavesOutAnItemWithoutAFolder()
+		{
+			XmlDocument document = new XmlDocument();
+			document.LoadXml("<Group SheetID=\"S\"><Item Size=\"20\" SizeType=\"A\">bad</Item><Item Size=\"25\" SizeType=\"A\">F\\I</Item></Group>");
+			UBoltSizeGroup group = new UBoltSizeGroup(new UBoltSizeTable());
+
+			Assert.True(group.Load(document.DocumentElement));
+			Assert.Equal(25.0, group.Find(20.0, UBoltSizeType.A).Size);
 		}
 	}
 }
