@@ -1198,7 +1198,7 @@ namespace ValleLia.Commands.General
             // Each drop-down choice first stores a new mode and relabels the split button. Only
             // then does it run the panel action and close. The next click on the main button
             // repeats whatever mode was stored here.
-            this.linkMode = TextCreatePanelTextBox.SelectedDropDownButtons.Link;
+            this.linkMode = TextCreatePanelTextBox.SelectedDropDownButtons.Spuit;
             this.SetButtonLinkText();
 
             this.panelTextBox.SpoitClick(this, e);
@@ -1208,7 +1208,7 @@ namespace ValleLia.Commands.General
 
         private void LinkClick(object sender, EventArgs e)
         {
-            this.linkMode = TextCreatePanelTextBox.SelectedDropDownButtons.Spuit;
+            this.linkMode = TextCreatePanelTextBox.SelectedDropDownButtons.Link;
             this.SetButtonLinkText();
 
             this.panelTextBox.LinkClick(this, e);

@@ -156,5 +156,24 @@ namespace ValleLia.Commands.General.Tests
             Assert.Equal("配管確認", text.StringFormat);
             Assert.Equal(marker.ID, text.GetLinkageItem("Marker").ID);
         }
+
+        /// <summary>
+        /// The link drop-down of the right-click panel in Cmd.General.TextCreate: the dropper and
+        /// link items each store their own mode, which the main button then repeats.
+        /// </summary>
+        [Fact]
+        public void TextContextDropDownItemStoresItsOwnLinkMode()
+        {
+            TextCreate command = StartCommand<TextCreate>(TheProgram.NewDrawing(), "Cmd.General.TextCreate.Text");
+            object Field(System.Type t, object o, string name) => t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+            foreach (var mode in new[] { TextCreatePanelTextBox.SelectedDropDownButtons.Spuit, TextCreatePanelTextBox.SelectedDropDownButtons.Link })
+            {
+                var context = new TextCreateContext(command);
+                context.InitContextPanel((TextCreatePanelTextBox)Field(typeof(TextCreate), command, "panelTextBox"), (TextCreatePanelFormat1)Field(typeof(TextCreate), command, "panelFormat"), (TextCreatePanelArrow)Field(typeof(TextCreate), command, "panelArrow"));
+                new System.Windows.Forms.Form().Controls.Add(context);
+                typeof(TextCreateContext).GetMethod(mode == TextCreatePanelTextBox.SelectedDropDownButtons.Spuit ? "SpoitClick" : "LinkClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(context, new object[] { null, System.EventArgs.Empty });
+                Assert.Equal(mode, Field(typeof(TextCreateContext), context, "linkMode"));
+            }
+        }
     }
 }
