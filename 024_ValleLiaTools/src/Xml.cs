@@ -160,20 +160,19 @@ namespace ValleLia.Tools {
 				const string yTag = "Y";
 				const string zTag = "Z";
 				parentElem = doc.CreateElement(tagName, namespaceURI);
-				// ToString uses the current culture, so a comma-decimal locale writes "1,5"; the
-				// reader parses with the current culture as well, so files only round-trip between
-				// machines with matching settings.
-				child = CreateTextXmlElement(doc, xTag, point.X.ToString());
+				// The invariant culture is used, so every locale writes "1.5" and the reader, which
+				// parses with the invariant culture as well, loads it the same on any machine.
+				child = CreateTextXmlElement(doc, xTag, point.X.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				if (child == null) {
 					return null;
 				}
 				parentElem.AppendChild(child);
-				child = CreateTextXmlElement(doc, yTag, point.Y.ToString());
+				child = CreateTextXmlElement(doc, yTag, point.Y.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				if (child == null) {
 					return null;
 				}
 				parentElem.AppendChild(child);
-				child = CreateTextXmlElement(doc, zTag, point.Z.ToString());
+				child = CreateTextXmlElement(doc, zTag, point.Z.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				if (child == null) {
 					return null;
 				}
@@ -205,7 +204,7 @@ namespace ValleLia.Tools {
 					if (child.NodeType != XmlNodeType.Text) {
 						continue;
 					}
-					if (float.TryParse(child.Value, out value)) {
+					if (float.TryParse(child.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value)) {
 						getFlag = true;
 						break;
 					}

@@ -10,8 +10,8 @@ namespace ValleLia.Tools.Tests
 {
     /// <summary>
     /// Repairs in ValleLia.Tools: a renamed static pressure row, boundary
-    /// points of an empty set, oversize weights over a save, utilization factors under a comma
-    /// culture and standard slopes of imported pipes.
+    /// points of an empty set, oversize weights over a save, utilization factors and XML points
+    /// under a comma culture and standard slopes of imported pipes.
     /// </summary>
     public class StaticPressureAndWeightTests
     {
@@ -91,6 +91,30 @@ namespace ValleLia.Tools.Tests
                 Assert.NotNull(parsed);
                 Assert.Equal(0.55, parsed[0, 0]);
                 Assert.Equal(1.25, parsed[11, 16]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+        }
+
+        /// <summary>
+        /// A point saved under a culture with a decimal comma loads the same under one with a dot.
+        /// </summary>
+        [Fact]
+        public void PointSavedUnderADecimalCommaCultureLoadsTheSameUnderADot()
+        {
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var element = Xml.CreatePointFXmlElement(Xml.CreateXmlDocument(false), "P", new PointF(1.5f, 2.25f, 3f));
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+                PointF point = PointF.Empty;
+
+                Assert.True(Xml.TryGetPointFFromXmlElement(element.ChildNodes, ref point));
+                Assert.Equal(1.5f, point.X);
+                Assert.Equal(2.25f, point.Y);
             }
             finally
             {
