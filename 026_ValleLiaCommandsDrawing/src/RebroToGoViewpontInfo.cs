@@ -49,7 +49,7 @@ namespace ValleLia.Commands.Drawing
                 // 参照図面データ
                 foreach (ExternalReferenceDatabases.Item item in ExternalReferenceDatabases)
                 {
-                    dbEntities = FindEntities(typeof(Zone));
+                    dbEntities = item.Database.FindEntities(typeof(Zone));
 
                     outlist.AddRange(GetDataList(item.Database, dbEntities));
                 }
