@@ -131,6 +131,7 @@ namespace ValleLia.Commands.Drawing
 				SetTemplate();
 				SetFiles();
 				SetDataGridSystematics();
+				UpdateSystematicVisible();
 				initialized = true;
 			}
 			finally

@@ -11,7 +11,8 @@ namespace ValleLia.Commands.Drawing.Tests
     /// <summary>
     /// Results of the fabrication commands that a user meets: the product CSV row of a pipe under
     /// a thickness column, identical bent pipes counted together, the CSV columns of a duct chart
-    /// template, the layer purposes a spiral-duct unit chart file carries.
+    /// template, the layer purposes a spiral-duct unit chart file carries, the systems a duct chart
+    /// added to a drawing leaves out.
     /// </summary>
     public class DuctChartAndPipeRowTests
     {
@@ -108,6 +109,27 @@ namespace ValleLia.Commands.Drawing.Tests
             };
 
             Assert.True(pipe.Clone().Equals(pipe));
+        }
+
+        /// <summary>
+        /// The duct chart export opened to add to an existing drawing hides the systems that the
+        /// drawing already holds.
+        /// </summary>
+        [Fact]
+        public void ChartDialogAddingToADrawingHidesItsSystems()
+        {
+            ValleLia.Tests.TheProgram.NewDrawing(); // the program's value lists fill the dialog's combos
+            ValleLia.Application.Parameters.set_Boolean("Cmd.Drawing.FabricateDuctExportDialog.FabricateDuctChart.CreateNew", false);
+            var systematics = new SystematicsDuct();
+            systematics.SystematicsDic["S1"] = new SystematicDuct("S1");
+            var files = new Dictionary<string, List<string>> { ["/d/a.reb"] = new List<string>() };
+            var names = new Dictionary<string, Dictionary<string, string>> { ["/d/a.reb"] = new Dictionary<string, string> { ["S1"] = "" } };
+
+            using (var dialog = new FabricateDuctExportDialog(systematics, files, names, ValleLia.Tools.FabricateDuctExportSettings.ExportModes.FabricateDuctChart))
+            {
+                var grid = (System.Windows.Forms.DataGridView)typeof(FabricateDuctExportDialog).GetField("dataGridViewSystematics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+                Assert.False(grid.Rows[0].Visible);
+            }
         }
     }
 }
