@@ -281,9 +281,9 @@ namespace ValleLia.Commands.Drawing
                                 break;
                             }
                         }
-                        // Reached only when every before entity was matched, so the item is
-                        // treated as unchanged and not listed.
-                        if (!unmatched) continue;
+                        // When every before entity was matched and no after entity is left over,
+                        // the item is treated as unchanged and not listed.
+                        if (!unmatched && afters.List.Count == 0) continue;
                     }
                     CreateSearchItemOfDrawingsComparison(it);
                     items.Add(it);

@@ -9,7 +9,8 @@ namespace ValleLia.Commands.Drawing.Tests
     /// <summary>
     /// Plain inputs that used to crash or show a wrong result: a batch export path with a brace,
     /// an entity view list ending in an unpaired ID, a property export panel left with no
-    /// settings, and a print preview with no plans.
+    /// settings, a print preview with no plans, and a drawings comparison whose after side gained
+    /// a copy of a part.
     /// </summary>
     public class BatchExportAndPanelTests
     {
@@ -78,6 +79,34 @@ namespace ValleLia.Commands.Drawing.Tests
                 // The print area fills 10..210 x 10..110.
                 Assert.Equal(Color.FromArgb(220, 240, 255).ToArgb(), bitmap.GetPixel(110, 60).ToArgb());
             }
+        }
+
+        /// <summary>
+        /// Comparing the drawing with a layer file that holds the same part and one more copy of it
+        /// (same GUID) lists the part as changed.
+        /// </summary>
+        [Fact]
+        public void ComparisonListsAPartWhoseAfterSideGainedACopy()
+        {
+            var doc = ValleLia.Tests.TheProgram.NewDrawing();
+            ValleLia.Databases.Database db = doc.Database;
+            db.BeginBackup("Test");
+            var layer = (ValleLia.Entities.Drawing.Layer)db.CreateEntity(typeof(ValleLia.Entities.Drawing.Layer));
+            layer.Filename = "b.rlf";
+            var before = (ValleLia.Entities.Entity)db.CreateEntity(typeof(ValleLia.Entities.Facility.Pipe));
+            before.LayerID = db.CreateEntity(typeof(ValleLia.Entities.Drawing.Layer)).ID;
+            for (int i = 0; i < 2; i++)
+            {
+                var after = (ValleLia.Entities.Entity)db.CreateEntity(typeof(ValleLia.Entities.Facility.Pipe));
+                after.LayerID = layer.ID;
+                after.GUID = before.GUID;
+            }
+            db.EndBackup(false, false, false);
+
+            // "true" skips the dialog: its defaults compare the drawing with its first layer file.
+            doc.OnCommand("Cmd.Drawing.DrawingsComparison|true");
+
+            Assert.Single(db.PartsSearchPanel.GetSearchItems(true));
         }
     }
 }
