@@ -852,13 +852,13 @@ namespace ValleLia.Commands.Drawing
               ids3.IntersectWith(ids);
               foreach (UInt32 id in ids3)
               {
-                UInt32 pipeID = 0;
                 Boolean fb;//前
                 Boolean fn;//後
-                Boolean brings = false;
-                Boolean padkings = false;
                 foreach (SystematicPipe sp in systematics.GetAllPipes())
                 {
+                  UInt32 pipeID = 0;
+                  Boolean brings = false;
+                  Boolean padkings = false;
                   if (sp.Data.Pipe != null)
                   {
                     pipeID = sp.Data.Pipe.ID;

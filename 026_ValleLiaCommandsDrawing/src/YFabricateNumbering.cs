@@ -773,12 +773,12 @@ namespace ValleLia.Commands.Drawing
 							elimIDs.IntersectWith(existJointIDs);
 							foreach (UInt32 id in elimIDs)
 							{
-								UInt32 bePipeID = 0;
-								bool beBeforeJointRemove = false;
-								bool beNextJointRemove = false;
-
 								foreach (YSystematicPipe tempPipe in systematics.GetAllPipes())
 								{
+									UInt32 bePipeID = 0;
+									bool beBeforeJointRemove = false;
+									bool beNextJointRemove = false;
+
 									if (tempPipe.Data.Pipe != null)
 									{
 										bePipeID = tempPipe.Data.Pipe.ID;
