@@ -19,10 +19,11 @@ namespace ValleLia.Tools
             FlangeList,     //フランジリスト出力
             // 呼び出し側が使う項目
             Drain = 4,
-            FabricateDuctChart = 5,
-            FabricateDuctFlangeList = 6,
-            FabricateDuctStraightList = 7,
-            FabricationPipingCamLink = 8,
+            // The export dialog's names for the four modes above, which the commands pass by name
+            FabricateDuctChart = Chart,
+            FabricateDuctFlangeList = FlangeList,
+            FabricateDuctStraightList = StraightList,
+            FabricationPipingCamLink = LinkFile,
             FPC = 9,
             OneSideList = 10,
             Parameter = 11,

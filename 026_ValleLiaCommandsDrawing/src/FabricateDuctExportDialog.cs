@@ -770,8 +770,8 @@ namespace ValleLia.Commands.Drawing
 			get
 			{
 				// This prefix keeps every remembered value separate per export mode. For example,
-				// the chart mode stores its template index under
-				// "Cmd.Drawing.FabricateDuctExportDialog.FabricateDuctChart.TemplateNo".
+				// the chart mode stores its template index under this prefix and its enum name, then
+				// ".TemplateNo".
 				return "Cmd.Drawing.FabricateDuctExportDialog." + ((FabricateDuctExportSettings.ExportModes)exportMode).ToString();
 			}
 		}

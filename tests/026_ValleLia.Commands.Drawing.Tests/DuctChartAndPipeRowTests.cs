@@ -12,7 +12,7 @@ namespace ValleLia.Commands.Drawing.Tests
     /// Results of the fabrication commands that a user meets: the product CSV row of a pipe under
     /// a thickness column, identical bent pipes counted together, the CSV columns of a duct chart
     /// template, the layer purposes a spiral-duct unit chart file carries, the systems a duct chart
-    /// added to a drawing leaves out.
+    /// added to a drawing leaves out, the export dialog opening for the modes the commands pass.
     /// </summary>
     public class DuctChartAndPipeRowTests
     {
@@ -119,7 +119,7 @@ namespace ValleLia.Commands.Drawing.Tests
         public void ChartDialogAddingToADrawingHidesItsSystems()
         {
             ValleLia.Tests.TheProgram.NewDrawing(); // the program's value lists fill the dialog's combos
-            ValleLia.Application.Parameters.set_Boolean("Cmd.Drawing.FabricateDuctExportDialog.FabricateDuctChart.CreateNew", false);
+            ValleLia.Application.Parameters.set_Boolean("Cmd.Drawing.FabricateDuctExportDialog." + ValleLia.Tools.FabricateDuctExportSettings.ExportModes.FabricateDuctChart + ".CreateNew", false);
             var systematics = new SystematicsDuct();
             systematics.SystematicsDic["S1"] = new SystematicDuct("S1");
             var files = new Dictionary<string, List<string>> { ["/d/a.reb"] = new List<string>() };
@@ -129,6 +129,21 @@ namespace ValleLia.Commands.Drawing.Tests
             {
                 var grid = (System.Windows.Forms.DataGridView)typeof(FabricateDuctExportDialog).GetField("dataGridViewSystematics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
                 Assert.False(grid.Rows[0].Visible);
+            }
+        }
+
+        /// <summary>
+        /// The export dialog opens for the modes that the duct chart and link file commands hand
+        /// in by name.
+        /// </summary>
+        [Fact]
+        public void ExportDialogOpensForTheModesTheCommandsPass()
+        {
+            ValleLia.Tests.TheProgram.NewDrawing();
+            foreach (var mode in new[] { FabricateDuctCommonCommand.ExportModes.Chart, FabricateDuctCommonCommand.ExportModes.LinkFile })
+            {
+                var exportMode = ValleLia.Math.StringConvert.ToEnum<ValleLia.Tools.FabricateDuctExportSettings.ExportModes>(mode.ToString());
+                Assert.Null(Record.Exception(() => new FabricateDuctExportDialog(new SystematicsDuct(), new Dictionary<string, List<string>>(), new Dictionary<string, Dictionary<string, string>>(), exportMode).Dispose()));
             }
         }
     }
