@@ -769,9 +769,9 @@ namespace ValleLia.Commands.Drawing
 		{
 			get
 			{
-				// This prefix keeps every remembered value separate per export mode. For example,
-				// the chart mode stores its template index under this prefix and its enum name, then
-				// ".TemplateNo".
+				// This prefix, ended by the mode's enum name, keeps every remembered value separate
+				// per export mode. For example, the chart mode stores its template index under this
+				// key followed by ".TemplateNo".
 				return "Cmd.Drawing.FabricateDuctExportDialog." + ((FabricateDuctExportSettings.ExportModes)exportMode).ToString();
 			}
 		}

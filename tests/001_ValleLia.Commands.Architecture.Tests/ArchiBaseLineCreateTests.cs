@@ -41,7 +41,9 @@ namespace ValleLia.Commands.Architecture.Tests
             command.End();
         }
 
-        /// <summary>The design dialog's "use display design" box shows the value it is given and reads back as it shows.</summary>
+        /// <summary>
+        /// The design dialog's "use display design" box shows the value that the panel gives it.
+        /// </summary>
         [Fact]
         public void TheDesignDialogShowsUseDisplayDesignAsChecked()
         {

@@ -130,6 +130,10 @@ namespace ValleLia.Forms.Controls.Tests
             Assert.False(reported);
         }
 
+        /// <summary>
+        /// The board info category added to a drop-down that leaves out categories of the
+        /// application's list goes just before the next category that the drop-down holds.
+        /// </summary>
         [Fact]
         public void BoardInfoCategoryGoesBeforeTheNextCategoryOfAShortList()
         {
